@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Windows.Forms;
+using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
+using Microsoft.Win32;
+using ControlPair = GrapeCity.ActiveReports.Design.ArDesigner.SnapLines.SnapLinesManager.SnapPair<GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems.IControlItem>;
+using PointPair = GrapeCity.ActiveReports.Design.ArDesigner.SnapLines.SnapLinesManager.SnapPair<System.Drawing.PointF>;
+
+namespace GrapeCity.ActiveReports.Design.ArDesigner.SnapLines
+{
+	/// <summary>
+	/// Moving points depend on the hit test points, while fixed points take no argument at all.
+	/// </summary>
+	internal interface ISnapPointProvider
+	{
+		IEnumerable<SnapPoint> GetMovingPoints(HitTestPoints hitTestPoints);
+
+        IEnumerable<SnapPoint> GetFixedPoints();
+	}
+}

@@ -1,0 +1,24 @@
+using System.Collections.Generic;
+using GrapeCity.ActiveReports.PageReportModel;
+
+namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
+{
+	/// <summary>
+	/// A style setting whose values alternate by index, such as row colours.
+	/// </summary>
+	internal interface IAlternatingNode
+	{
+		string SettingName { get; }
+
+		/// <summary>
+		/// Upper bound for the index passed to GetAlternatingValues and SetAlternation.
+		/// </summary>
+		int MaxIndex { get; }
+
+		IList<StyleValue> GetStyleExpressions();
+
+		StyleValues GetAlternatingValues(int index);
+
+		void SetAlternation(int index, Style alternatingStyle);
+	}
+}

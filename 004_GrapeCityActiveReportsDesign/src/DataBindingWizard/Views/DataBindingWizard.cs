@@ -1,0 +1,543 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows.Forms;
+using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
+using GrapeCity.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
+
+namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
+{
+    partial class DataBindingWizard : Form
+    {
+        private readonly WizardViewModelManager _manager;
+        private readonly DesignControlFactory _ui;
+        private Button _helpButton;
+        private Button _backButton;
+        private Button _skipAndCreateButton;
+        private Button _nextButton;
+        private Button _finishButton;
+        private Button _cancelButton;
+        private Button _testConnectionButton;
+        /// <summary>
+        /// Bindings to the manager, kept for the form's whole life.
+        /// </summary>
+        private List<IDisposable> _bindings = new List<IDisposable>();
+        /// <summary>
+        /// Bindings to the active view model, replaced on each active view model change.
+        /// </summary>
+        private List<IDisposable> _viewModelBindings = new List<IDisposable>();
+        /// <summary>
+        /// Index of the gap column before the Back button. It must match the index used in
+        /// InitializeComponent and in the Back visibility binding.
+        /// </summary>
+        private int _backGapColumnStyleIndex;
+
+        public DataBindingWizard(WizardViewModelManager manager, DesignControlFactory ui)
+        {
+            _manager = manager;
+            _ui = ui;
+            // Must run before BindToModel, because the bindings use the buttons and panels created
+            // here.
+            InitializeComponent();
+            BindToModel();
+        }
+
+        private void BindToModel()
+        {
+            // Existing bindings are disposed first, so calling this again does not subscribe every
+            // handler twice.
+            ClearBindings();
+            _bindings.AddRange(new IDisposable[]
+                               {
+                                   _cancelButton.Bind(_manager.CancelCmd),
+                                   _backButton.Bind(_manager.BackCmd),
+                                   _skipAndCreateButton.Bind(_manager.SkipAndCreateCmd),
+                                   _helpButton.Bind(_manager, m => m.HelpButtonVisible, (button, visible) => button.Visible = visible),
+                                   _backButton.Bind(_manager, m => m.BackButtonVisible, (button, visible) =>
+                                                                                        {
+                                                                                            // Replace the gap column in front of Back rather
+                                                                                            // than editing it, so the column count stays at
+                                                                                            // twelve and the cell positions of the other buttons
+                                                                                            // still hold. A hidden Back leaves an empty
+                                                                                            // auto-sized column that takes no width, so no stray
+                                                                                            // gap is left before Next.
+                                                                                            _buttonsPanel.ColumnStyles.RemoveAt(_backGapColumnStyleIndex);
+                                                                                            // A visible Back gets a fixed gap before it. A
+                                                                                            // hidden Back gets an auto column, which collapses
+                                                                                            // to zero width.
+                                                                                            var newColumnStyle = visible ? DesignControlFactory.ColumnGap() : DesignControlFactory.ColumnAuto();
+                                                                                            _buttonsPanel.ColumnStyles.Insert(_backGapColumnStyleIndex, newColumnStyle);
+                                                                                            button.Visible = visible;
+                                                                                        }),
+                                   _skipAndCreateButton.Bind(_manager, m => m.SkipAndCreateVisible,(button, visible) =>
+                                                                                        {
+                                                                                            button.Visible = visible;
+                                                                                            // Enabled is recomputed from CanExecute whenever
+                                                                                            // visibility changes, so a button that reappears
+                                                                                            // shows the command's current state.
+                                                                                            button.Enabled = _manager.SkipAndCreateCmd.CanExecute(null);
+                                                                                        }),
+                                   _nextButton.Bind(_manager.NextCmd),
+                                   _finishButton.Bind(_manager.FinishCmd, () => WizardManager.FinishState.CommonFinish),
+                                   this.Bind(_manager, m => m.ActiveViewModel, (w, page) => BindToViewModel()), // rebind view model on active view model change
+                                   this.Bind(_manager, m => m.CurrentStep, (w, page) =>
+                                                                                {
+                                                                                    // Declared outside the try so the focus step after
+                                                                                    // ResumeLayout can reach the new page. If CreatePage
+                                                                                    // throws, the old page is already gone, the main
+                                                                                    // panel is left empty and the exception propagates.
+                                                                                    Control pageControl = null;
+                                                                                    // Suspend layout so removing the old page,
+                                                                                    // relabelling the test button and docking the new
+                                                                                    // page lay out only once.
+                                                                                    SuspendLayout();
+                                                                                    try
+                                                                                    {
+                                                                                        foreach (Control control in _mainPanel.Controls)
+                                                                                        {
+                                                                                            _mainPanel.Controls.Remove(control);
+                                                                                        }
+                                                                                        pageControl = CreatePage(page);
+                                                                                        // The Web API step reuses the test-connection button
+                                                                                        // as a request tester, so only its caption changes.
+                                                                                        // Every other step restores the connection caption.
+                                                                                        if (page is WizardManager.WizardSteps.WebApiConnection)
+                                                                                        {
+                                                                                            _testConnectionButton.Text = DataBindingWizardResources.TestRequestCaption;
+                                                                                        }
+                                                                                        else
+                                                                                        {
+                                                                                            _testConnectionButton.Text = DataBindingWizardResources.TestConnectionCaption;
+                                                                                        }
+
+                                                                                        pageControl.Dock = DockStyle.Fill;
+                                                                                        _mainPanel.Controls.Add(pageControl);
+                                                                                    }
+                                                                                    finally
+                                                                                    {
+                                                                                        ResumeLayout(true);
+                                                                                    }
+
+                                                                                    // Skip focusing when the step was entered by going
+                                                                                    // back, so focus is not moved off whatever the user
+                                                                                    // had chosen.
+                                                                                    if (!_manager.InProgressToPreviousStep && pageControl != null)
+                                                                                    {
+                                                                                        // Pages mark their preferred control by naming it
+                                                                                        // "DefaultFocus". The search includes nested
+                                                                                        // children, and a page without one gets no focus
+                                                                                        // change.
+                                                                                        pageControl.Controls.Find("DefaultFocus", true).FirstOrDefault()?.Select();
+                                                                                    }
+                                                                                }),
+                                   this.Bind(_manager, m => m.CurrentFinishState, (w, finish) =>
+                                                                                  {
+                                                                                      // NoActionRequested is ignored so the value read
+                                                                                      // when the binding is first made does not close the
+                                                                                      // dialog.
+                                                                                      if (finish == WizardManager.FinishState.NoActionRequested)
+                                                                                          return;
+                                                                                      // Setting DialogResult on a modal form closes it, so
+                                                                                      // any other finish state ends the wizard with OK.
+                                                                                      DialogResult = DialogResult.OK;
+                                                                                  }),
+                                   this.Bind(_manager, m => m.Title, (w, title) => Text = title),
+                                   this.Bind(_manager, m => m.IsBusy, (w, waiting) =>
+                                                                      {
+                                                                          // While busy, both the page and the buttons are
+                                                                          // disabled so no second command can start until the
+                                                                          // first has finished.
+                                                                          if (waiting)
+                                                                          {
+                                                                              _mainPanel.Enabled = false;
+                                                                              _buttonsPanel.Enabled = false;
+                                                                              Cursor = Cursors.WaitCursor;
+                                                                          }
+                                                                          else
+                                                                          {
+                                                                              _mainPanel.Enabled = true;
+                                                                              _buttonsPanel.Enabled = true;
+                                                                              Cursor = Cursors.Default;
+                                                                              // Focus returns to the page's "DefaultFocus"
+                                                                              // control, if it has one, once the busy state ends.
+                                                                              _mainPanel.Controls.Find("DefaultFocus", true).FirstOrDefault()?.Focus();
+                                                                          }
+                                                                      }),
+                                   _manager.InfoViewModel.Bind(m => m.Message, this, (window, message) =>
+                                                                                     {
+                                                                                         // A null message means there is nothing to show.
+                                                                                         if (!message.HasValue)
+                                                                                             return;
+                                                                                         // Errors go to the modal ErrorDialog with its
+                                                                                         // details. Every other message type is shown as an
+                                                                                         // information box with the success title.
+                                                                                         if (message.Value.Type == InfoPanelMessageType.Error)
+                                                                                         {
+                                                                                             using (var infoDialog = new ErrorDialog(message.Value.ErrorType, message.Value.Message, message.Value.Details) { StartPosition = FormStartPosition.CenterParent })
+                                                                                             {
+                                                                                                 infoDialog.ShowDialog(window);
+                                                                                             }
+                                                                                         }
+                                                                                         else
+                                                                                         {
+                                                                                             MessageBox.Show(window, message.Value.Message, DataBindingWizardResources.SuccessMessageFormTitle, MessageBoxButtons.OK, MessageBoxIcon.Information);
+                                                                                         }
+                                                                                     })
+                               });
+        }
+
+        private void BindToViewModel()
+        {
+            // Runs on every active view model change. The previous bindings are dropped first, and
+            // when the new view model is not a ReportWizard2 none are made, so the test-connection
+            // button is then left unbound.
+            ClearViewModelBindings();
+            var viewModel = _manager.ActiveViewModel as ReportWizard2;
+            if (viewModel == null)
+                return;
+            // The view model asks the form to pick a parameter. The setter is called only when a
+            // named parameter was selected, and Cancel leaves the value unchanged.
+            viewModel.SetParameter = (setter, defaultParameterName) =>
+                                     {
+                                         if (TryGetSelectedParameter(defaultParameterName, out var parameter))
+                                         {
+                                             // The parameter is passed as both its plain name and
+                                             // its UI representation, which is built from the name
+                                             // with the substitutor pattern.
+                                             setter(new ParameterInfo2(parameter.Name, string.Format(ParameterSubstitutor.UIRepresentationParameterPattern, parameter.Name)));
+                                         }
+                                     };
+
+            // The view model hands over its option collection and a title, and the form edits a
+            // copy through AdvancedOptionsModel.
+            viewModel.AdvancedOptions = (options, title) =>
+                                         {
+                                             using (var editor = new AdvancedOptionsModel(options))
+                                             {
+                                                 using (var panel = new AdvancedOptionsDialog(editor, _ui) { Text = title, StartPosition = FormStartPosition.CenterParent })
+                                                 {
+                                                     // Anything other than OK leaves the original options
+                                                     // untouched.
+                                                     if (panel.ShowDialog(this) != DialogResult.OK)
+                                                         return;
+                                                     // The collection is rebuilt from the editor rather
+                                                     // than merged, so keys removed in the dialog
+                                                     // disappear and invalid keys are dropped.
+                                                     options.Clear();
+                                                     foreach (var editorOption in editor.Keys)
+                                                     {
+                                                         if (!editorOption.IsValid)
+                                                             continue;
+                                                         var option = options.AddNewKey();
+                                                         option.Name = editorOption.Name;
+                                                         option.Value = editorOption.Value;
+                                                     }
+                                                 }
+                                             }
+                                         };
+            // These handlers capture this particular viewModel and must be disposed before another
+            // one is bound.
+            _viewModelBindings.AddRange(new IDisposable[]
+                                        {
+                                            _testConnectionButton.Bind(viewModel.TestConnectionVm.TestConnectionCommand),
+                                            _testConnectionButton.Bind(viewModel.TestConnectionVm, x => x.TestConnectionButtonVisible, (btn, b) =>
+                                                                                                                                       {
+                                                                                                                                           btn.Visible = b;
+                                                                                                                                           // Enabled is read from the command again each time
+                                                                                                                                           // the button is shown, as in the skip-and-create
+                                                                                                                                           // binding.
+                                                                                                                                           btn.Enabled = viewModel.TestConnectionVm.TestConnectionCommand.CanExecute(null);
+                                                                                                                                       }),
+                                            _testConnectionButton.Bind(viewModel.TestConnectionVm, m => m.ConnectionState, (btn, st) =>
+                                                                                                                           {
+                                                                                                                               // A change in connection state can change whether
+                                                                                                                               // testing is allowed, so Enabled is refreshed here
+                                                                                                                               // too.
+                                                                                                                               btn.Enabled = viewModel.TestConnectionVm.TestConnectionCommand.CanExecute(null);
+                                                                                                                           })
+                                        });
+        }
+
+        private void ClearBindings()
+        {
+            // Null entries are tolerated, and the list is emptied so the bindings are never
+            // disposed twice.
+            _bindings.ForEach(binding => binding?.Dispose());
+            _bindings.Clear();
+        }
+
+        private void ClearViewModelBindings()
+        {
+            // Same rule as ClearBindings, for the view model list.
+            _viewModelBindings.ForEach(binding => binding?.Dispose());
+            _viewModelBindings.Clear();
+        }
+
+        protected override void WndProc(ref Message m)
+        {
+            // WM_NCLBUTTONDBLCLK, a double-click in the non-client area such as the title bar.
+            const int wmNcLButtonDblClk = 0x00A3;
+            if (m.Msg == wmNcLButtonDblClk)
+
+            {
+                // The message is swallowed so double-clicking the caption does not resize this
+                // fixed dialog. All other messages go to the base handler.
+                m.Result = IntPtr.Zero;
+                return;
+            }
+            else base.WndProc(ref m);
+        }
+
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                // Manager bindings are disposed before the buttons they update, so change
+                // notifications no longer reach controls being disposed.
+                ClearBindings();
+                _backButton?.Dispose();
+                _nextButton?.Dispose();
+                _finishButton?.Dispose();
+                _cancelButton?.Dispose();
+                _buttonsPanel?.Dispose();
+                _bindings = null;
+            }
+
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// Maps each wizard step type to a new page control, and a new page is built on every
+        /// visit. A step type not listed here throws InvalidOperationException.
+        /// </summary>
+        private Control CreatePage(WizardManager.IWizardStep<INotifyPropertyChanged> step)
+        {
+            if (step is WizardManager.WizardSteps.NewReport newReportPage)
+            {
+                return new ReportTypePage(newReportPage.ViewModel, _ui);
+            }
+            if (step is WizardManager.WizardSteps.SampleReportStep sampleReportStep)
+            {
+                return new SampleReportStep(sampleReportStep.ViewModel, _ui, _buttonsPanel);
+            }
+            if (step is WizardManager.WizardSteps.PageSettingsStep pageSettingsStep)
+            {
+                // Only a ReportWizard2 building an RDL dashboard gets PageSettingsPanel. Every
+                // other case, including a different active view model, gets PageSettingsView.
+                var viewModel = _manager.ActiveViewModel as ReportWizard2;
+                if (viewModel?.Model.ReportType == ReportWizardReportType.RdlDashboard)
+                {
+                    return new PageSettingsPanel(pageSettingsStep.ViewModel, _ui);
+                }
+
+                return new PageSettingsView(pageSettingsStep.ViewModel, _ui);
+            }
+            if (step is WizardManager.WizardSteps.DataSource dataSourcePageS)
+            {
+                return new DataSourceSelectionPage(dataSourcePageS.ViewModel, _ui);
+            }
+            // Each SQL provider shares the connection-string chooser, paired with its own
+            // connection panel built from the step's data source view model.
+            if (step is WizardManager.WizardSteps.SqlConnection<SqlServerConnectionModel> mssqlsConnectionPage)
+            {
+                return new ConnectionStringChooser<SqlServerConnectionModel>(mssqlsConnectionPage.ViewModel, _ui, DataBindingWizardResources.MSSQLConnectionTitle, new MsSqlConnectionPanel(mssqlsConnectionPage.ViewModel.DataSourceViewModel, _ui));
+            }
+            if (step is WizardManager.WizardSteps.SqlConnection<PostgreSqlConnectionModel> pgsqlConnectionPage)
+            {
+                return new ConnectionStringChooser<PostgreSqlConnectionModel>(pgsqlConnectionPage.ViewModel, _ui, DataBindingWizardResources.PostgreSQLConnectionTitle, new PgSqlConnectionPanel(pgsqlConnectionPage.ViewModel.DataSourceViewModel, _ui));
+            }
+            if (step is WizardManager.WizardSteps.SqlConnection<SqliteConnectionViewModel> sqlitesConnectionPage)
+            {
+                return new ConnectionStringChooser<SqliteConnectionViewModel>(sqlitesConnectionPage.ViewModel, _ui, DataBindingWizardResources.SQLiteConnectionTitle, new SqliteConnectionPanel(sqlitesConnectionPage.ViewModel.DataSourceViewModel, _ui));
+            }
+            if (step is WizardManager.WizardSteps.SqlConnection<MySqlConnectionModel> mysqlsConnectionPage)
+            {
+                return new ConnectionStringChooser<MySqlConnectionModel>(mysqlsConnectionPage.ViewModel, _ui, DataBindingWizardResources.MySqlConnectionTitle, new MySqlConnectionPanel(mysqlsConnectionPage.ViewModel.DataSourceViewModel, _ui));
+            }
+            if (step is WizardManager.WizardSteps.XmlConnection xmlConnectionPage)
+            {
+                return new XmlConnectionPanel(xmlConnectionPage.ViewModel, _ui);
+            }
+            if (step is WizardManager.WizardSteps.CsvConnection csvConnectionPage)
+            {
+                return new CsvConnectionPanel(csvConnectionPage.ViewModel, _ui);
+            }
+            if (step is WizardManager.WizardSteps.JsonConnection jsonConnectionPage)
+            {
+                return new JsonPathEditor(jsonConnectionPage.ViewModel, _ui);
+            }
+            if (step is WizardManager.WizardSteps.SqlDataSets dataSetsStep)
+            {
+                // The title depends on the step's data source, and GetDataSetsTitle throws for any
+                // source other than the four SQL ones.
+                return new CollectionEditorBase2<QueryDesignerViewModel>(GetDataSetsTitle(dataSetsStep.DataSource), dataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryDesignerViewModel>(dataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetBase.DataSetName), false), new DataSetEditor(_ui));
+            }
+            if (step is WizardManager.WizardSteps.ObjectDataSets objectDataSetsStep)
+            {
+                return new DataClassSelectionPage(objectDataSetsStep.ViewModel,_ui);
+            }
+            if (step is WizardManager.WizardSteps.JsonDataSets jsonDataSetsStep)
+            {
+                return new CollectionEditorBase2<QueryModel>(DataBindingWizardResources.JsonDataSetsStepTitle, jsonDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryModel>(jsonDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetBase.DataSetName), false), new DataSetQueryPanel(_ui));
+            }
+            if (step is WizardManager.WizardSteps.ObjectConnection objectConnectionPage)
+            {
+                return new AssemblySelectionPage(objectConnectionPage.ViewModel, _ui);
+            }
+            if (step is WizardManager.WizardSteps.XmlDataSets xmlDataSetsStep)
+            {
+                return new CollectionEditorBase2<QueryModel>(DataBindingWizardResources.XmlDataSetsStepTitle, xmlDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryModel>(xmlDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetBase.DataSetName), false), new DataSetQueryPanel(_ui));
+            }
+            if (step is WizardManager.WizardSteps.CsvDataSets csvDataSetsStep)
+            {
+                return new CsvDataSourceEditorControl(_ui, csvDataSetsStep.ViewModel);
+            }
+            if (step is WizardManager.WizardSteps.WebApiConnection wepApiConnectionStep)
+            {
+                return new WebApiConnectionPanel(wepApiConnectionStep.ViewModel, _ui);
+            }
+            if (step is WizardManager.WizardSteps.ExcelConnection excelConnectionStep)
+            {
+                return new ExcelConnectionControl(excelConnectionStep.ViewModel, _ui);
+            }
+            if (step is WizardManager.WizardSteps.ExcelDataSets excelDataSetsStep)
+            {
+                return new CollectionEditorBase2<ExcelSourceModel>(DataBindingWizardResources.ExcelDataSetsStepTitle,
+                    excelDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<ExcelSourceModel>(excelDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetBase.DataSetName), false),
+                    new ExcelSourceEditor(_ui, true));
+            }
+            if (step is WizardManager.WizardSteps.AddDataRegion addDataRegionStep)
+            {
+                return new DataRegionSelectionPanel(addDataRegionStep.ViewModel, _ui);
+            }
+            if (step is WizardManager.WizardSteps.TableFields tableFieldsStep)
+            {
+                return new FieldSelector(tableFieldsStep.ViewModel, _ui,
+                    DataBindingWizardResources.TableFieldsSelectDescription);
+            }
+            if (step is WizardManager.WizardSteps.TablixFields tablixFieldsStep)
+            {
+                return new FieldSelector(tablixFieldsStep.ViewModel, _ui, DataBindingWizardResources.TablixFieldsSelectDescription);
+            }
+            if (step is WizardManager.WizardSteps.TableGrouping tableGroupingStep)
+            {
+                return CreateTableGroupingsPage(tableGroupingStep);
+            }
+            if (step is WizardManager.WizardSteps.TableColumns tableColumnsGroupingStep)
+            {
+                return new CollectionEditorBase2<ColumnGrouping2>(DataBindingWizardResources.TableColumnsHeader, tableColumnsGroupingStep.ViewModel.Groupings, _ui,
+                    new CollectionListAdapter<ColumnGrouping2>(tableColumnsGroupingStep.ViewModel.Groupings, _ui, nameof(ColumnGroupingBase.GroupName), false),
+                    new TableColumnsPanel(_ui), 230);
+            }
+            if (step is WizardManager.WizardSteps.TablixRowGrouping tablixRowGroupingStep)
+            {
+                return CreateTablixRowGroupingPage(tablixRowGroupingStep);
+            }
+            if (step is WizardManager.WizardSteps.TablixValues tablixValuesStep)
+            {
+                return new CollectionEditorBase2<GroupingFieldViewModel>(DataBindingWizardResources.TablixValuesHeader,
+                    tablixValuesStep.ViewModel.Groupings, _ui, new CollectionListAdapter<GroupingFieldViewModel>(tablixValuesStep.ViewModel.Groupings, _ui, nameof(ColumnGroupingBase.GroupName), false),
+                    new TablixValuesPanel(_ui), 230);
+            }
+            if (step is WizardManager.WizardSteps.TablixColumnGrouping tablixColumnGroupingStep)
+            {
+                return new CollectionEditorBase2<TotalGrouping>(DataBindingWizardResources.TablixColumnGroupingHeader, tablixColumnGroupingStep.ViewModel.Groupings, _ui, new CollectionListAdapter<TotalGrouping>(tablixColumnGroupingStep.ViewModel.Groupings, _ui, nameof(ColumnGroupingBase.GroupName), false),
+                    new TablixColumnGroupingsEditor(_ui, tablixColumnGroupingStep.ViewModel), 230);
+            }
+            if (step is WizardManager.WizardSteps.ChartQuery chartQueryStep)
+            {
+                return new ChartQueryPanel(chartQueryStep.ViewModel, _manager.NextCmd, _ui);
+            }
+            // Scatter values use field ranges, other charts single values. The two closed generic
+            // types are distinct, so the order of these checks does not matter.
+            if (step is WizardManager.WizardSteps.ChartValues<ChartValueList<FieldRangeViewModel>> scatterChartValuesStep)
+            {
+                // The active view model must be a ChartWizard here, otherwise the cast throws
+                // InvalidCastException. The plot type is handed to the editor.
+                return new ChartValuesEditor<FieldRangeViewModel>(scatterChartValuesStep.ViewModel, _ui, ((ChartWizard)_manager.ActiveViewModel).Model.PlotType);
+            }
+            if (step is WizardManager.WizardSteps.ChartValues<ChartValueList<ChartValueViewModel>> chartValuesStep)
+            {
+                return new ChartValuesEditor<ChartValueViewModel>(chartValuesStep.ViewModel, _ui, ((ChartWizard)_manager.ActiveViewModel).Model.PlotType);
+            }
+            if (step is WizardManager.WizardSteps.ChartDataGroupings chartDataGroupingsStep)
+            {
+                return new ChartGroupingsPanel(chartDataGroupingsStep.ViewModel, _ui);
+            }
+            if (step is WizardManager.WizardSteps.GaugeRanges gaugeRangesStep)
+            {
+                return new GaugeChartRangesEditor(gaugeRangesStep.ViewModel, _ui);
+            }
+            if (step is WizardManager.WizardSteps.ReportColors reportColorsStep)
+            {
+                return new ReportColorsPage(reportColorsStep.ViewModel, _ui);
+            }
+            if (step is WizardManager.WizardSteps.AISettings aiSettingsStep)
+            {
+                return new FieldSelector(aiSettingsStep.ViewModel, _ui, DataBindingWizardResources.AISettingsSelectDescription);
+            }
+            if (step is WizardManager.WizardSteps.AIDataRegionsSelector dataRegionsStep)
+            {
+                return new AIDataRegionsPanel(_ui, dataRegionsStep.ViewModel);
+            }
+            if (step is WizardManager.WizardSteps.ReportFromImage reportFromImagePage)
+            {
+                return new ReportFromImagePage(reportFromImagePage.ViewModel, _ui);
+            }
+            throw new InvalidOperationException($"Unknown data wizard step {step}");
+        }
+
+        /// <summary>
+        /// The table grouping page pairs a general-settings section holding the layout type with an
+        /// editor for the row groupings.
+        /// </summary>
+        private PageSettingsEditor<RowGrouping2> CreateTableGroupingsPage(WizardManager.WizardSteps.TableGrouping step)
+        {
+            return new PageSettingsEditor<RowGrouping2>(new GeneralPageSettings(DataBindingWizardResources.GeneralSettingsTitle,
+                DataBindingWizardResources.GroupSettingsTitle,
+                new LayoutTypePanel(step.ViewModel)), new CollectionEditorBase2<RowGrouping2>(DataBindingWizardResources.TableGroupingHeader,
+                step.ViewModel.Groupings, _ui,
+                new CollectionListAdapter<RowGrouping2>(step.ViewModel.Groupings, _ui, nameof(ColumnGroupingBase.GroupName), true),
+                new TableGroupingsPanel(_ui, step.ViewModel),
+                230, true), _ui);
+        }
+
+        /// <summary>
+        /// Same shape as the table grouping page, with stepped row groups in place of the layout
+        /// type.
+        /// </summary>
+        private PageSettingsEditor<SteppedGrouping> CreateTablixRowGroupingPage(WizardManager.WizardSteps.TablixRowGrouping step)
+        {
+            return new PageSettingsEditor<SteppedGrouping>(new GeneralPageSettings(DataBindingWizardResources.GeneralSettingsTitle,
+                DataBindingWizardResources.GroupSettingsTitle,
+                new SteppedRowGroupsEditor(_ui, step.ViewModel)), new CollectionEditorBase2<SteppedGrouping>(DataBindingWizardResources.TablixGroupingHeader,
+                step.ViewModel.Groupings, _ui,
+                new CollectionListAdapter<SteppedGrouping>(step.ViewModel.Groupings, _ui, nameof(ColumnGroupingBase.GroupName), true),
+                new TablixRowGroupingsEditor(_ui, step.ViewModel),
+                230, true), _ui);
+        }
+
+        /// <summary>
+        /// Only the four SQL sources have a data set title. Any other value throws
+        /// ArgumentOutOfRangeException.
+        /// </summary>
+        private string GetDataSetsTitle(DataSources dataSource)
+        {
+            switch (dataSource)
+            {
+                case DataSources.MSSQLServer:
+                    return DataBindingWizardResources.MsSqlDataSetsTitle;
+                case DataSources.MySQL:
+                    return DataBindingWizardResources.MySqlDataSetsTitle;
+                case DataSources.PostgreSQL:
+                    return DataBindingWizardResources.PgSqlDataSetsTitle;
+                case DataSources.SQLite:
+                    return DataBindingWizardResources.SQLiteDataSetsTitle;
+                default:
+                    throw new ArgumentOutOfRangeException(nameof(dataSource), dataSource, null);
+            }
+        }
+    }
+}

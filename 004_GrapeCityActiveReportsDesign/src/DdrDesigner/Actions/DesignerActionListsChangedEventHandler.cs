@@ -1,0 +1,11 @@
+using System.ComponentModel;
+using System.Runtime.CompilerServices;
+
+namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
+{
+    /// <summary>
+    /// Hidden from IntelliSense through EditorBrowsableState.Never.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    internal delegate void DesignerActionListsChangedEventHandler(object sender, DesignerActionListsChangedEventArgs e);
+}

@@ -1,0 +1,18 @@
+using System;
+using System.ComponentModel.Design;
+
+using GrapeCity.ActiveReports.Design.Win.Internal;
+namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
+{
+	/// <exclude/>
+	internal sealed class DataSeriesCollectionEditor : DesignCollectionEditor
+	{
+		public DataSeriesCollectionEditor(Type type) : base(type) { }
+		protected override string GetDisplayText(object value)
+		{
+			// Every row shows the name of the series that owns the collection, not a name taken
+			// from the item itself.
+			return ((DataSeriesDesigner)Context.Instance).Component.Name;
+		}
+	}
+}

@@ -1,0 +1,22 @@
+using System;
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using System.Drawing.Design;
+using SOLDENIX.ActiveReports.Design.Win.Internal;
+
+namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
+{
+  internal sealed class RuleCollectionEditor : SubclassCollectionEditor
+  {
+    public RuleCollectionEditor(Type type)
+      : base(type)
+    {
+    }
+
+    protected override string GetDisplayText(object value)
+    {
+      // A value that is not a RuleDesigner shows null text.
+      return (value as RuleDesigner)?.Component.Name;
+    }
+  }
+}

@@ -1,0 +1,22 @@
+using System;
+using System.ComponentModel.Design;
+using System.Drawing.Design;
+using SOLDENIX.ActiveReports.Design.Win.Internal;
+
+namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
+{
+  internal sealed class RulePropertyCollectionEditor : SubclassCollectionEditor
+  {
+    public RulePropertyCollectionEditor(Type type)
+      : base(type)
+    {
+    }
+
+    protected override string GetDisplayText(object value)
+    {
+      var col = ((RuleDesigner)Context.Instance).RuleProperties;
+      // Names are 1-based, so the second rule property shows as "RuleProperty2".
+      return "RuleProperty" + (CollectionExtensions2.IndexOf<object>(col, value) + 1);
+    }
+  }
+}

@@ -1,0 +1,20 @@
+using System;
+using GrapeCity.ActiveReports.PageReportModel.DV;
+using SOLDENIX.ActiveReports.Design.Win.Internal;
+
+namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
+{
+  internal sealed class TextAggregateEncodingCollectionEditor : SubclassCollectionEditor
+  {
+    public TextAggregateEncodingCollectionEditor(Type type)
+      : base(type)
+    {
+    }
+
+    protected override string GetDisplayText(object value)
+    {
+      // The display text is the caption of the first field item, so an empty Items list throws.
+      return (value as TextAggregateEncodingDesigner)?.Component.Field.Items[0].Caption;
+    }
+  }
+}

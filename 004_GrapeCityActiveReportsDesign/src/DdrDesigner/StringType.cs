@@ -1,0 +1,20 @@
+using System.Resources;
+using GrapeCity.ActiveReports.Design.Resources;
+using GrapeCity.ActiveReports.Resources;
+using Strings = GrapeCity.ActiveReports.Design.DdrDesigner.Resources.Strings;
+
+namespace GrapeCity.ActiveReports.Design.DdrDesigner
+{
+	/// <summary>
+	/// ButtonText is zero; LocCanonicalName, the last member, is five.
+	/// </summary>
+	internal enum StringType
+	{
+		ButtonText,
+		ToolTipText,
+		MenuText,
+		CommandName,
+		CanonicalName,
+		LocCanonicalName,
+	}
+}

@@ -1,0 +1,11 @@
+namespace GARRITO
+{
+    /// <summary>
+    /// RSA public key parts as byte arrays.
+    /// </summary>
+    internal struct RSAParameters
+    {
+        public byte[] Exponent;
+        public byte[] Modulus;
+    }
+}

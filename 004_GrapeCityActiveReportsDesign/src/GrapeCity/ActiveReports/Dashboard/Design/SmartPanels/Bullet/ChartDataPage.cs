@@ -1,0 +1,33 @@
+using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
+using System.Diagnostics.CodeAnalysis;
+using GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls;
+using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
+
+namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
+{
+	[SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance", Justification = "Standard design pattern")]
+	internal class ChartDataPage : ChartPageBase
+	{
+		public ChartDataPage(BulletChartDesigner designer) : base(designer, "Data_Panel")
+		{
+			InitializeControls();
+		}
+
+		/// <summary>
+		/// Value and TargetValue are bound directly to the report item, so edits apply with no
+		/// separate save step.
+		/// </summary>
+		private void InitializeControls()
+		{
+			var valueEditor = new TypedValueEditor(ServiceProvider, Resources.BulletChartSmartPanelValueLabel,
+				Designer.ReportItem, "Value");
+			var targetValueEditor = new TypedValueEditor(ServiceProvider, Resources.BulletChartSmartPanelTargetValueLabel,
+				Designer.ReportItem, "TargetValue");
+
+			using (new SuspendLayoutTransaction(this, true))
+			{
+				Controls.Add(Stack(valueEditor, targetValueEditor));
+			}
+		}
+	}
+}

@@ -1,0 +1,37 @@
+using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
+using System.Diagnostics.CodeAnalysis;
+using GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls;
+using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
+
+namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
+{
+	[SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance", Justification = "Standard design pattern")]
+	internal class ChartNavigationPage : ChartPageBase
+	{
+		public ChartNavigationPage(BulletChartDesigner designer)
+			: base(designer, "Navigation_Panel")
+		{
+			InitializeControls();
+		}
+
+		/// <summary>
+		/// The document map caption is bound to the Label property and the bookmark caption to
+		/// Bookmark.
+		/// </summary>
+		private void InitializeControls()
+		{
+			var docMapEditor = new TypedValueEditor(ServiceProvider, Resources.SparklineSmartPanelDocumentMapLabel,
+				Designer.ReportItem, "Label");
+			var bookmarkEditor = new TypedValueEditor(ServiceProvider, Resources.SparklineSmartPanelBookmarkIDLabel,
+				Designer.ReportItem, "Bookmark");
+
+			using (new SuspendLayoutTransaction(this, true))
+			{
+				Controls.Add(Stack(
+					docMapEditor,
+					bookmarkEditor
+				));
+			}
+		}
+	}
+}

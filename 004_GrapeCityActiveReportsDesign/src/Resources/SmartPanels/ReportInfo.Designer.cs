@@ -1,0 +1,134 @@
+namespace GrapeCity.ActiveReports.Design.Resources.SmartPanels {
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class ReportInfo {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal ReportInfo() {
+        }
+        
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("GrapeCity.ActiveReports.Design.Resources.SmartPanels.ReportInfo", typeof(ReportInfo).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
+        internal static string FormatStringLabel {
+            get {
+                return ResourceManager.GetString("FormatStringLabel", resourceCulture);
+            }
+        }
+        
+        internal static string ReportInfoAlignmentPageTitle {
+            get {
+                return ResourceManager.GetString("ReportInfoAlignmentPageTitle", resourceCulture);
+            }
+        }
+        
+        internal static string ReportInfoAlignmentTitle {
+            get {
+                return ResourceManager.GetString("ReportInfoAlignmentTitle", resourceCulture);
+            }
+        }
+        
+        internal static string ReportInfoAppearancePageTitle {
+            get {
+                return ResourceManager.GetString("ReportInfoAppearancePageTitle", resourceCulture);
+            }
+        }
+        
+        internal static string ReportInfoAppearanceTitle {
+            get {
+                return ResourceManager.GetString("ReportInfoAppearanceTitle", resourceCulture);
+            }
+        }
+        
+        internal static string ReportInfoFontPageTitle {
+            get {
+                return ResourceManager.GetString("ReportInfoFontPageTitle", resourceCulture);
+            }
+        }
+        
+        internal static string ReportInfoFontTitle {
+            get {
+                return ResourceManager.GetString("ReportInfoFontTitle", resourceCulture);
+            }
+        }
+        
+        internal static string ReportInfoFormatPageTitle {
+            get {
+                return ResourceManager.GetString("ReportInfoFormatPageTitle", resourceCulture);
+            }
+        }
+        
+        internal static string ReportInfoFormatTitle {
+            get {
+                return ResourceManager.GetString("ReportInfoFormatTitle", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap ReportInfoGeneral_16 {
+            get {
+                object obj = ResourceManager.GetObject("ReportInfoGeneral_16", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap ReportInfoGeneral_32 {
+            get {
+                object obj = ResourceManager.GetObject("ReportInfoGeneral_32", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static string ReportInfoGeneralPageTitle {
+            get {
+                return ResourceManager.GetString("ReportInfoGeneralPageTitle", resourceCulture);
+            }
+        }
+        
+        internal static string ReportInfoGeneralTitle {
+            get {
+                return ResourceManager.GetString("ReportInfoGeneralTitle", resourceCulture);
+            }
+        }
+        
+        internal static string ReportInfoSummaryPageTitle {
+            get {
+                return ResourceManager.GetString("ReportInfoSummaryPageTitle", resourceCulture);
+            }
+        }
+        
+        internal static string ReportInfoSummaryTitle {
+            get {
+                return ResourceManager.GetString("ReportInfoSummaryTitle", resourceCulture);
+            }
+        }
+        
+        internal static string ReportInfoTextHeightGroupHeading {
+            get {
+                return ResourceManager.GetString("ReportInfoTextHeightGroupHeading", resourceCulture);
+            }
+        }
+    }
+}

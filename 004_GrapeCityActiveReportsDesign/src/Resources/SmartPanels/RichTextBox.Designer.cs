@@ -1,0 +1,104 @@
+namespace GrapeCity.ActiveReports.Design.Resources.SmartPanels {
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
+    [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
+    internal class RichTextBox {
+        
+        private static global::System.Resources.ResourceManager resourceMan;
+        
+        private static global::System.Globalization.CultureInfo resourceCulture;
+        
+        [global::System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal RichTextBox() {
+        }
+        
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Resources.ResourceManager ResourceManager {
+            get {
+                if (object.ReferenceEquals(resourceMan, null)) {
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("GrapeCity.ActiveReports.Design.Resources.SmartPanels.RichTextBox", typeof(RichTextBox).Assembly);
+                    resourceMan = temp;
+                }
+                return resourceMan;
+            }
+        }
+        
+        [global::System.ComponentModel.EditorBrowsableAttribute(global::System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static global::System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+        
+        internal static string AutoReplaceFieldsText {
+            get {
+                return ResourceManager.GetString("AutoReplaceFieldsText", resourceCulture);
+            }
+        }
+        
+        internal static string MaxLengthLabel {
+            get {
+                return ResourceManager.GetString("MaxLengthLabel", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap RichTextBoxGeneral_16 {
+            get {
+                object obj = ResourceManager.GetObject("RichTextBoxGeneral_16", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap RichTextBoxGeneral_32 {
+            get {
+                object obj = ResourceManager.GetObject("RichTextBoxGeneral_32", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static string RichTextBoxSmartPanelAppearancePageTitle {
+            get {
+                return ResourceManager.GetString("RichTextBoxSmartPanelAppearancePageTitle", resourceCulture);
+            }
+        }
+        
+        internal static string RichTextBoxSmartPanelAppearanceTitle {
+            get {
+                return ResourceManager.GetString("RichTextBoxSmartPanelAppearanceTitle", resourceCulture);
+            }
+        }
+        
+        internal static string RichTextBoxSmartPanelFormatPageTitle {
+            get {
+                return ResourceManager.GetString("RichTextBoxSmartPanelFormatPageTitle", resourceCulture);
+            }
+        }
+        
+        internal static string RichTextBoxSmartPanelFormatTitle {
+            get {
+                return ResourceManager.GetString("RichTextBoxSmartPanelFormatTitle", resourceCulture);
+            }
+        }
+        
+        internal static string RichTextBoxSmartPanelGeneralPageTitle {
+            get {
+                return ResourceManager.GetString("RichTextBoxSmartPanelGeneralPageTitle", resourceCulture);
+            }
+        }
+        
+        internal static string RichTextBoxSmartPanelGeneralTitle {
+            get {
+                return ResourceManager.GetString("RichTextBoxSmartPanelGeneralTitle", resourceCulture);
+            }
+        }
+        
+        internal static string RichTextBoxTextHeightGroupHeading {
+            get {
+                return ResourceManager.GetString("RichTextBoxTextHeightGroupHeading", resourceCulture);
+            }
+        }
+    }
+}

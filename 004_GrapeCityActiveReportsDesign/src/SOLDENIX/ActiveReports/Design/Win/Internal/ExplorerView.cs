@@ -1,0 +1,9 @@
+using System.Windows.Forms;
+using GrapeCity.ActiveReports.Viewer.Win.Theming;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+    internal partial class ExplorerView : UserControl, IObservableColorableControl, IColorableControl, IIconicControl
+    {
+    }
+}

@@ -1,0 +1,26 @@
+using GrapeCity.ActiveReports.Dashboard.Design;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+	internal class VisibilityPanel3 : BulletChartPanelBase
+	{
+		/// <summary>
+		/// Registers this page under the name "Visibility_Panel".
+		/// </summary>
+		public VisibilityPanel3(BulletChartDesigner designer) : base(designer, "Visibility_Panel")
+		{
+			InitializeControls();
+		}
+
+		private void InitializeControls()
+		{
+			using (new LayoutSuspender(this, true))
+			{
+				// The only child is a VisibilityPanel2 bound to the report item.
+				Controls.Add(Stack(
+					new VisibilityPanel2(ServiceProvider, Designer.ReportItem) // Visibility
+					));
+			}
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System.ComponentModel;
+using System.ComponentModel.Design;
+using GrapeCity.ActiveReports.Core.Rendering.Data;
+using GrapeCity.ActiveReports.Design.ArDesigner;
+using DesignerConfiguration = GrapeCity.ActiveReports.Design.Configuration;
+using ReportingConfiguration = GrapeCity.ActiveReports.Configuration;
+using GrapeCity.ActiveReports.Design.Tools;
+using GrapeCity.ActiveReports.Design.Win.Internal;
+
+namespace GrapeCity.ActiveReports.Design.Services
+{
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public static class DesignerServices
+    {
+        /// <summary>
+        /// Each EnsureService call registers its factory only when the service is missing, so
+        /// services already present are kept.
+        /// </summary>
+        public static void EnsureDataServices(this IServiceContainer serviceContainer)
+        {
+            serviceContainer.EnsureService<IDataProvidersFactory>(() => LazyDataProvidersFactory.Create(serviceContainer));
+            serviceContainer.EnsureService<ConnectionFactory>(() => new DbConnectionFactory(serviceContainer));
+            serviceContainer.EnsureService<SchemaProvider>(() => DataSourceValidator.Create(serviceContainer));
+            serviceContainer.EnsureService<DataSourceSchemaProvider>(() => new DataSourceSchemaService(serviceContainer));
+        }
+
+        public static void EnsureConfigServices(this IServiceContainer serviceContainer)
+        {
+            // Both values are resolved right away from the global services, so every container
+            // that calls this gets the same configuration manager and provider. A
+            // DefaultConfigurationProvider is used only when none is registered globally.
+            var configurationManager = GlobalServices.Instance.EnsureConfigurationManager();
+            var configurationProvider = GlobalServices.Instance.GetService(typeof(ReportingConfiguration.IConfigurationProvider)) as ReportingConfiguration.IConfigurationProvider ?? new ReportingConfiguration.DefaultConfigurationProvider();
+            serviceContainer.EnsureService<ReportingConfiguration.IConfigurationProvider>(() => configurationProvider);
+            serviceContainer.EnsureService<ReportingConfiguration.IConfigurationManager>(() => configurationManager);
+            // The design configuration is fetched through the factory, so it is looked up from the
+            // global services only when this service is missing.
+            serviceContainer.EnsureService<DesignerConfiguration.IDesignConfiguration>(() => GlobalServices.Instance.EnsureDesignConfiguration());
+        }
+    }
+}

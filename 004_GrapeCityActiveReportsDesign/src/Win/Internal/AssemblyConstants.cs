@@ -1,0 +1,215 @@
+using System;
+
+namespace GrapeCity.ActiveReports.Design.Win.Internal
+{
+    internal static class AssemblyConstants
+    {
+        /// <summary>
+        /// Token shared by the full names built here; GetAssemblyFullName appends it, so any change
+        /// affects every name it builds.
+        /// </summary>
+        public const string PublicKeyToken = "cc4967777c49a3ff";
+
+        #region Assembly names and info
+        public const string BlendAssemblyName = "Blend";
+        public const string BlendAssemblyPublicToken = "31bf3856ad364e35";
+        public const string DocumentFormatOpenXml = "DocumentFormat.OpenXml, Version=3.2.0.0, Culture=neutral, PublicKeyToken=8fb06cb64d019a17";
+        /// <summary>
+        /// Identity strings given with the full public key instead of a token; they must match
+        /// PublicKey in the Keys region.
+        /// </summary>
+        public const string ViewerAssemblyInfo = "SOLDENIX.ActiveReports.Viewer.Win, PublicKey=0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+        public const string DesignAssemblyInfo = "SOLDENIX.ActiveReports.Design.Win, PublicKey=0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+        public const string WpfViewerAssemblyInfo = "SOLDENIX.ActiveReports.Viewer.Wpf, PublicKey=0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+        public const string PdfAssemblyInfo = "SOLDENIX.ActiveReports.Export.Pdf, PublicKey=0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+        public const string VSPackageAssemblyInfo = "SOLDENIX.ActiveReports.VisualStudio, PublicKey=0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+        /// <summary>
+        /// Full display names with version, culture and token; loading by these fails if the
+        /// deployed assembly's version differs.
+        /// </summary>
+        public const string CoreAssembly = "SOLDENIX.ActiveReports, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+        public const string WinCoreAssembly = "SOLDENIX.ActiveReports.Win, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+        public const string WinPdfAssembly = "SOLDENIX.ActiveReports.Export.Pdf.Win, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+        public const string WinImageAssembly = "SOLDENIX.ActiveReports.Export.Image.Win, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+        public const string ViewerAssembly = "SOLDENIX.ActiveReports.Viewer.Win, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+        public const string DesignAssembly = "SOLDENIX.ActiveReports.Design.Win, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+        public const string CodeDomAssembly = "SOLDENIX.ActiveReports.Serializer, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+        public const string InteropAssembly = "SOLDENIX.ActiveReports.Interop, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+        #endregion
+
+        #region Assembly name without version and publickeytoken
+        /// <summary>
+        /// Names in this region carry no version or key, so callers can use them with
+        /// GetAssemblyFullName or GetAssemblyInfo to pick the form they need.
+        /// </summary>
+        public const string prefix = "SOLDENIX";
+        public const string WebViewerCommonAssemblyName = "SOLDENIX.ActiveReports.Web.Viewer";
+        public const string WebFormsViewerAssemblyName = "SOLDENIX.ActiveReports.Web";
+        public const string MVC5ViewerAssemblyName = "SOLDENIX.ActiveReports.Aspnet.Viewer";
+        public const string CoreMVCViewerAssemblyName = "SOLDENIX.ActiveReports.Aspnetcore.Viewer";
+        public const string MVC5DesignerAssemblyName = "SOLDENIX.ActiveReports.Aspnet.Designer";
+        public const string CoreMVCDesignerAssemblyName = "SOLDENIX.ActiveReports.Aspnetcore.Designer";
+        public const string BlazorViewerAssemblyName = "SOLDENIX.ActiveReports.Blazor.Viewer";
+        public const string BlazorDesignerAssemblyName = "SOLDENIX.ActiveReports.Blazor.Designer";
+        public const string VSPackageAssemblyName = "SOLDENIX.ActiveReports.VisualStudio";
+        public const string WebFormsViewerDesignAssemblyName = "SOLDENIX.ActiveReports.Web.Design";
+        public const string DesignAssemblyName = "SOLDENIX.ActiveReports.Design.Win";
+        public const string WpfViewerAssemblyName = "SOLDENIX.ActiveReports.Viewer.Wpf";
+        // Windows - WinForms
+        public const string ViewerAssemblyName = "SOLDENIX.ActiveReports.Viewer.Win";
+        public const string ViewerCommonAssemblyName = "SOLDENIX.ActiveReports.Viewer.Common";
+        public const string ChartAssemblyName = "SOLDENIX.ActiveReports.Chart";
+        public const string ChartWinAssemblyName = "SOLDENIX.ActiveReports.Chart.Win";
+        public const string InteropAssemblyName = "SOLDENIX.ActiveReports.Interop";
+        public const string CoreAssemblyName = "SOLDENIX.ActiveReports";
+        public const string WinCoreAssemblyName = "SOLDENIX.ActiveReports.Win";
+        public const string WinPdfAssemblyName = "SOLDENIX.ActiveReports.Export.Pdf.Win";
+        public const string WinImageAssemblyName = "SOLDENIX.ActiveReports.Export.Image.Win";
+        public const string CodeDomAssemblyName = "SOLDENIX.ActiveReports.Serializer";
+        public const string ExcelAssemblyName = "SOLDENIX.ActiveReports.Export.Excel";
+        public const string SpreadBuilderAssemblyName = "SOLDENIX.ActiveReports.SpreadBuilder";
+        public const string WordAssemblyName = "SOLDENIX.ActiveReports.Export.Word";
+        public const string HtmlAssemblyName = "SOLDENIX.ActiveReports.Export.Html";
+        public const string XmlAssemblyName = "SOLDENIX.ActiveReports.Export.Xml";
+        /// <summary>
+        /// Csv, Json and Txt share the Xml export assembly name, so all three resolve to the same
+        /// library.
+        /// </summary>
+        public const string CsvAssemblyName = "SOLDENIX.ActiveReports.Export.Xml";
+        public const string JsonAssemblyName = "SOLDENIX.ActiveReports.Export.Xml";
+        public const string TxtAssemblyName = "SOLDENIX.ActiveReports.Export.Xml";
+        public const string PdfAssemblyName = "SOLDENIX.ActiveReports.Export.Pdf";
+        public const string ImageAssemblyName = "SOLDENIX.ActiveReports.Export.Image";
+        public const string RdfAssemblyName = "SOLDENIX.ActiveReports.Export.Rdf";
+        public const string VQDAssemblyName = "SOLDENIX.ActiveReports.QueryDesigner";
+        public const string DataProvidersCoreAssemblyName = "SOLDENIX.ActiveReports.Core.DataProviders";
+        public const string DataProvidersExcelCoreAssemblyName = "SOLDENIX.ActiveReports.Core.DataProviders.Excel";
+        public const string RdlCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Rdl";
+        public const string RenderingCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Rendering";
+        public const string DrawingGdiCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Drawing.Gdi";
+        public const string DocumentDrawingGdiAssemblyName = "SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi";
+        public const string DrawingGcCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Drawing.Gc";
+        public const string ExcelCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Export.Excel.Page";
+        public const string WordCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Export.Word.Page";
+        public const string HtmlCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Export.Html.Page";
+        public const string TextCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Export.Text.Page";
+        public const string PdfCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Export.Pdf.Page";
+        public const string ImageCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Export.Image.Page";
+        public const string SvgCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Export.Svg.Page";
+        public const string ScriptingAssemblyName = "SOLDENIX.ActiveReports.Core.Scripting";
+        public const string DVChartAssemblyName = "SOLDENIX.ActiveReports.Core.ReportItems.Chart";
+        public const string CoreDocumentAssemblyName = "SOLDENIX.ActiveReports.Core.Document";
+        /// <summary>
+        /// These name executables rather than libraries, and unlike the entries above they include
+        /// version and token.
+        /// </summary>
+        public const string WpfViewerExeAssemblyName = "ActiveReports.WpfViewer, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+
+
+        public const string ViewerExeAssemblyName = "ActiveReports.Viewer, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+        public const string DesignerExeAssemblyName = "ActiveReports.DesignerClassic, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+        public const string AdvancedDesignerExeAssemblyName = "ActiveReports.Designer, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+
+        #endregion
+
+        #region Namespaces
+        /// <summary>
+        /// Namespaces are built by concatenating the root with the rest; the result is an ordinary
+        /// compile-time constant string.
+        /// </summary>
+        public const string CodeDomNs = "GrapeCity" + ".ActiveReports.Serializer";
+        // DDR Controls
+        public const string DdrToolsNs = "GrapeCity" + ".ActiveReports.Design.DdrDesigner.Tools";
+        public const string DdrColorEditorsNs = "GrapeCity" + ".ActiveReports.Design.DdrDesigner.Editors.ColorEditor";
+        // AR Controls
+        public const string ArDesignersNs = "GrapeCity" + ".ActiveReports.Design.ArDesigner.Designers";
+        public const string ArTypeEditorsNs = "GrapeCity" + ".ActiveReports.Design.ArDesigner.TypeEditors";
+        public const string ArReportDesignerNs = "GrapeCity" + ".ActiveReports.Design.ArDesigner.ReportDesigner";
+        public const string SectionControlsNs = "GrapeCity" + ".ActiveReports.SectionReportModel";
+        #endregion Namespaces
+
+        #region Class names with namespace
+        public const string ActiveReportClass = "GrapeCity" + ".ActiveReports.SectionReport";
+        public const string PageReportClass = "GrapeCity" + ".ActiveReports.PageReport";
+        public const string DesignSiteClass = "GrapeCity" + ".ActiveReports.Design.DesignerHost.DesignSite";
+        public const string UOleObjectClass = "GrapeCity" + ".ActiveReports.Interop.UOleObject";
+        // DDR Controls
+        public const string ARControlClass = SectionControlsNs + ".ARControl";
+        public const string DdrControlClass = "GrapeCity" + ".ActiveReports.PageReportModel.ReportComponent";
+        // Viewer Controls
+        public const string WinViewerClass = "GrapeCity" + ".ActiveReports.Viewer.Win" + ".Viewer";
+        public const string WinDesignerClass = "GrapeCity" + ".ActiveReports.Design.Designer";
+        public const string WebViewerControlClass = "GrapeCity" + ".ActiveReports.Web.WebViewer";
+        public const string WebViewerClass = "GrapeCity" + ".ActiveReports.Aspnet.WebViewer";
+        public const string WebDesignerClass = "GrapeCity" + ".ActiveReports.Aspnet.WebDesigner";
+        public const string WpfViewerClass = "GrapeCity" + ".ActiveReports.Viewer.Wpf" + ".Viewer";
+        // Export Controls
+        public const string TiffExportClass = "GrapeCity" + ".ActiveReports.Export.Image.Tiff" + ".Section.TiffExport";
+        public const string ExcelExportClass = "GrapeCity" + ".ActiveReports.Export.Excel" + ".Section.XlsExport";
+        public const string WordExportClass = "GrapeCity" + ".ActiveReports.Export.Word" + ".Section.RtfExport";
+        public const string HtmlExportClass = "GrapeCity" + ".ActiveReports.Export.Html" + ".Section.HtmlExport";
+        public const string XmlExportClass = "GrapeCity" + ".ActiveReports.Export.Xml" + ".Section.TextExport";
+        public const string PdfExportClass = "GrapeCity" + ".ActiveReports.Export.Pdf" + ".Section.PdfExport";
+        public const string ExcelTDClass = "GrapeCity" + ".ActiveReports.Export.Excel" + ".Page.ExcelTransformationDevice";
+        public const string ExcelREClass = "GrapeCity" + ".ActiveReports.Export.Excel" + ".Page.ExcelRenderingExtension";
+        public const string WordREClass = "GrapeCity" + ".ActiveReports.Export.Word" + ".Page.WordRenderingExtension";
+        public const string HtmlREClass = "GrapeCity" + ".ActiveReports.Export.Html" + ".Page.HtmlRenderingExtension";
+        public const string XmlREClass = "GrapeCity" + ".ActiveReports.Export.Xml" + ".Page.XmlRenderingExtension";
+        /// <summary>
+        /// Csv, Json and Txt extensions live under Export.Text, while their assembly names above
+        /// point at Export.Xml.
+        /// </summary>
+        public const string CsvREClass = "GrapeCity" + ".ActiveReports.Export.Text" + ".Page.CsvRenderingExtension";
+        public const string JsonREClass = "GrapeCity" + ".ActiveReports.Export.Text" + ".Page.JsonRenderingExtension";
+        public const string TxtREClass = "GrapeCity" + ".ActiveReports.Export.Text" + ".Page.TxtRenderingExtension";
+        public const string PdfREClass = "GrapeCity" + ".ActiveReports.Export.Pdf" + ".Page.PdfRenderingExtension";
+        public const string ImageREClass = "GrapeCity" + ".ActiveReports.Export.Image" + ".Page.ImageRenderingExtension";
+        /// <summary>
+        /// Unlike the other rendering extensions, this one has no ".Page" segment.
+        /// </summary>
+        public const string RdfREClass = "GrapeCity" + ".ActiveReports.Export.Rdf" + ".RdfRenderingExtension";
+        #endregion
+
+        #region Keys
+        /// <summary>
+        /// Full strong-name public key; it must stay identical to the key used in the *AssemblyInfo
+        /// constants and in GetAssemblyInfo.
+        /// </summary>
+        public const string PublicKey = "0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+        #endregion
+
+        /// <summary>
+        /// Gets the assembly info string including the public key
+        /// </summary>
+        /// <param name="name">Base assembly name</param>
+        /// <returns>Full assembly info string with public key</returns>
+        public static string GetAssemblyInfo(string name)
+        {
+            // Repeats the key text rather than using PublicKey, so both must be updated together.
+            return $"{name}, PublicKey=0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+        }
+
+        /// <summary>
+        /// Gets the full assembly name with version and culture neutral info
+        /// </summary>
+        /// <param name="name">Base assembly name</param>
+        /// <returns>Full assembly name with version and culture info</returns>
+        public static string GetAssemblyFullName(string name)
+        {
+            return $"{name}, Version=20.2.1.0, Culture=neutral, PublicKeyToken={PublicKeyToken}";
+        }
+
+        /// <summary>
+        /// Gets the full assembly name with specified version and culture neutral info
+        /// </summary>
+        /// <param name="name">Base assembly name</param>
+        /// <param name="version">Assembly version</param>
+        /// <returns>Full assembly name with version and culture info</returns>
+        public static string GetAssemblyFullName(string name, string version)
+        {
+            // The version string is inserted as given without checks, so a malformed value yields
+            // a malformed assembly name.
+            return $"{name}, Version={version}, Culture=neutral, PublicKeyToken={PublicKeyToken}";
+        }
+    }
+}

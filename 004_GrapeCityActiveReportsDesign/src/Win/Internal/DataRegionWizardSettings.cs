@@ -1,0 +1,17 @@
+using GrapeCity.Enterprise.Data.Common;
+
+namespace GrapeCity.ActiveReports.Design.Win.Internal
+{
+	internal class DataRegionWizardSettings : DesignerSettingsBase
+	{
+		public DataRegionWizardSettings()
+		{
+			// The flag defaults to true when the configuration does not set it.
+			AutoInvokeDataRegionWizard =
+				CalroRenamics.Globalization.Globals.GetConfigFlag("Designer.AutoInvokeDataRegionWizard",
+					"AutoInvokeDataRegionWizard", true);
+		}
+
+		public bool AutoInvokeDataRegionWizard { get; set; }
+	}
+}

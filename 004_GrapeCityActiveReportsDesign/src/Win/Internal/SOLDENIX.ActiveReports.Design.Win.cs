@@ -1,0 +1,651 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Configuration;
+using System.ComponentModel;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using System.Drawing;
+using System.IO;
+using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.ActiveReports.Core.Rendering;
+using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
+using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromImageServices;
+using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
+using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Common;
+using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
+using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
+
+namespace GrapeCity.ActiveReports.Design.Win.Internal {
+    internal interface IPreferenceStore
+    {
+        object GetPreference(string preferenceName);
+        void SetPreferenceValue(string preferenceName, object value);
+        /// <summary>
+        /// Entries are enumerated as non-generic key/value pairs. As with GetPreference, values
+        /// come back as object and need a cast.
+        /// </summary>
+        IDictionaryEnumerator GetEnumerator();
+    }
+    internal interface IDataObjectNavigatorFactory
+    {
+        DataObjectNavigator CreateDataObjectNavigator(object forObject);
+        DataObjectNavigator CreateDataObjectNavigator(DataObjectNavigator.Category category, object forObject);
+        /// <summary>
+        /// This overload builds a navigator from a type and serialized data, so no live instance of
+        /// the object is needed.
+        /// </summary>
+        DataObjectNavigator CreateDataObjectNavigator(DataObjectNavigator.Category category, Type forObjectType, object serializedData);
+        DataObjectNavigator GetDataObjectNavigator(IDataObject fromDataObject);
+        bool IsToolboxData(IDataObject dataObject);
+        bool CheckDataObjectCategory(IDataObject dataObject, DataObjectNavigator.Category category);
+    }
+    /// <summary>
+    /// Disposable, so whoever holds the document must dispose it. The text is read and written only
+    /// through the reader and writer properties.
+    /// </summary>
+    internal interface ITextDocument : IDisposable
+    {
+        TextReader TextReader { get; }
+        TextWriter TextWriter { get; }
+        bool Modified { get; set; }
+        bool IsLoaded { get; }
+        string Name { get; }
+        string Path { get; }
+        event EventHandler DataChanged;
+        event EventHandler Modifying;
+        event EventHandler LoadCompleted;
+        event EventHandler Saving;
+        event EventHandler Saved;
+        void ReloadContent(string content);
+    }
+    internal interface IControlMover
+    {
+        void BeginMove(IList<IMovingPointsProvider> controlViews, HitTestPoints hitTestPoints);
+        void EndMove();
+        void PaintDecoration(SizeF delta, MoveControlsOptions options);
+        SizeF MoveControls(SizeF delta, MoveControlsOptions options);
+        SizeF MoveByStep(SizeF direction, MoveControlsOptions options, DdrDesigner.Behavior.SnapLines.SnapLineType restrictedTypes);
+    }
+    internal interface IItemInfoContextProvider
+    {
+        ControlPlacementInfo GetItemInfoContext();
+    }
+    internal interface IGridController
+    {
+        GridController GridUI { get; }
+        IList<PageReportModel.Length> RowHeights { get; }
+        IList<PageReportModel.Length> ColumnWidths { get; }
+        HeaderImageInfo GetRowHeaderImage(int row);
+        TableCellCollection Cells { get; }
+        void Update();
+        object GetComponentForColumn(int columnIndex);
+        object GetComponentForRow(int rowIndex);
+        GridSelection GetSelection();
+        Guid GetUIContext();
+        /// <summary>
+        /// rowsIndex is a non-generic collection, so the type of its elements is not checked at
+        /// compile time.
+        /// </summary>
+        void IncreaseRowsHeight(ICollection rowsIndex, PageReportModel.Length heightIncrease, PageReportModel.Length minRowSize);
+        /// <summary>
+        /// As with rows, the element type of columnsIndex is not checked at compile time.
+        /// </summary>
+        void IncreaseColumnsWidth(ICollection columnsIndex, PageReportModel.Length widthIncrease, PageReportModel.Length minColumnSize);
+        bool CanSizeColumn(int columnIndex);
+        bool CanSizeRow(int rowIndex);
+        bool AssignReportItemToCell(PageReportModel.ReportItem reportItem, TableCell2 cell);
+        bool AssignDataToCell(DataObjectNavigator dataNavigator, TableCell2 cell, TableCell2.DropInsertDirection direction);
+        TableCell2.DropInsertDirection GetDropInsertDirection(TableCell2 cell, Point point, Point prevPoint);
+        bool MoveSelection(KeyEventArgs e);
+    }
+    internal interface IMovingPointsProvider
+    {
+        IEnumerable<GlyphPoint> GetMovingPoints(HitTestPoints hitTestPoints);
+        IEnumerable<GlyphPoint> GetFixedPoints();
+        PointF GetMovingPoint(HitTestPoints hitTestPoints);
+    }
+    internal interface ISectionPointsProvider : IMovingPointsProvider
+    {
+        int GetSectionIndex();
+    }
+    internal interface IDataRegionWizardOptions
+    {
+        bool AutoInvokeDataRegionWizard { get; set; }
+    }
+    internal static class LicenseKeys
+    {
+        internal const string LicenseKey = "YOUR_LICENSE_KEY";
+    }
+    internal interface IReportTypeProvider
+    {
+        IEnumerable<DesignerReportType> GetDesignerReportTypes();
+        DesignerReportType GetDefaultDesignerReportType();
+        IEnumerable<GrapeCity.ActiveReports.Design.Configuration.ReportTypes> GetReportTypes();
+    }
+    internal interface IExpressionEvaluatorFactory
+    {
+        GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService GetExpressionEvaluatorService(IEnumerable<ReportParameter2> parameters);
+    }
+    internal interface IComponentFactory
+    {
+        TableLayoutPanel CreateComponent();
+    }
+    internal interface IConnectionViewModel : INotifyPropertyChanged
+    {
+        string ConnectionString { get; }
+        ExpressionInfo ConnectionExpression { get; }
+        bool CanGoNext { get; }
+    }
+    internal interface INamedParameter
+    {
+        string Name { get; }
+    }
+    internal interface IValidatable
+    {
+        bool IsValid { get; set; }
+        ValidationResult Validate();
+    }
+    internal interface IValidationService
+    {
+        ValidationState ValidationState { get; set; }
+        Task ValidateQueryAsync(WizardSteps.QueryValidationSettings settings);
+        void ValidateDataSet(IDataSetReference dataSet);
+        void ValidateParameter(INamedParameter parameter, bool displayAlert);
+        bool ValidateResource(string uri);
+    }
+    internal interface IDataSetReference
+    {
+        string DataSetName { get; }
+    }
+    internal interface IWizardServices
+    {
+        IServiceProvider ServiceProvider { get; }
+        IWizardManager WizardManager { get; }
+        IThemeProvider ReportColorsProvider { get; }
+        IExpressionEvaluatorFactory EvaluatorService { get; }
+        IDataRegionCache AIDataRegionsCache { get; }
+        INameCreationService2 NameCreationService { get; }
+    }
+    internal interface IConnectionWizardServices : IWizardServices
+    {
+        System.Data.Common.DbProviderFactory GetFactory(string providerName);
+        Task<ConnectionTestResult> TestConnectionAsync(string providerName, string connectionString);
+        Task<ConnectionTestResult> ValidateAsync(WizardSteps.QueryValidationSettings queryValidationSettings, IExpressionEvaluatorService eval, bool isIntegratedSecurity);
+        SchemaProvider SchemaProvider { get; }
+        ISampleReportsProvider SampleReportsProvider { get; }
+        GrapeCity.ActiveReports.Design.AI.Contracts.Types.ReportFromImage.IOcrReportImageAnalyzer ReportImageAnalyzerService { get; }
+        Task<SchemaInfo> GetSchemaAsync(DataSource dataSource, Query query, CredentialInfo credentials, IEnumerable<ReportParameter2> parameters);
+        Task<GrapeCity.ActiveReports.Extensibility.Data.SchemaModel.DataSchema> GetSchemaAsync(DataSource dataSource, CredentialInfo credentials, IEnumerable<ReportParameter2> parameters);
+        GrapeCity.ActiveReports.ResourceLocator ResourceLocator { get; }
+        IObjectDataSourceProvider ObjectDataSourceProvider { get; }
+        IReadOnlyCollection<ConnectionStringSettings> GetConnectionStringSettings();
+    }
+    internal interface IPageSize
+    {
+        Length Width { get; }
+        Length Height { get; }
+        GrapeCity.Viewer.Common.Margin MarginValue { get; }
+    }
+    internal interface IReportWizardModel
+    {
+        ReportWizardReportType ReportType { get; set; }
+        WizardPageSettings PageSettings { get; set; }
+        DataRegionType? DataRegionType { get; set; }
+    }
+    internal interface IReportWizardSubModel : IReportWizardModel
+    {
+        IReportWizardModel SubModel { get; set; }
+    }
+    internal interface IWizardDataSource
+    {
+        IEnumerable<IDataSetReference> DataSets { get; }
+        IEnumerable<INamedParameter> Parameters { get; }
+    }
+    internal interface IWizardStepViewModel
+    {
+        WizardSteps.WizardStep<INotifyPropertyChanged> FirstStep { get; }
+        IReportWizardModel Model { get; }
+        string GetFormTitle();
+        Task<bool> BeforeNextAsync();
+        void BeforeGoBack(WizardSteps.WizardStep<INotifyPropertyChanged> previousStep, WizardSteps.WizardStep<INotifyPropertyChanged> currentStep);
+        void BeforeCancel(WizardSteps.WizardStep<INotifyPropertyChanged> currentStep);
+        bool TryGetNextStep(out WizardSteps.WizardStep<INotifyPropertyChanged> nextStep);
+    }
+    internal interface IWizardFinisher
+    {
+        bool CanGoNext();
+        WizardSteps.FinishState BeforeFinish(WizardSteps.FinishState finishState);
+    }
+    internal interface IBusyStateController
+    {
+        bool SetBusyState(bool isBusy);
+    }
+    internal interface IMessageNotifier
+    {
+        void ShowSuccess(string message);
+        void ShowError(string errorType, string caption, string details);
+        void HideInfo();
+        void SuppressSuccessMsg(bool suppress);
+    }
+    internal interface IWizardManager : INotifyPropertyChanged
+    {
+        IWizardStepViewModel RootViewModel { get; }
+        IWizardStepViewModel ActiveViewModel { get; }
+        WizardSteps.WizardStep<INotifyPropertyChanged> CurrentStep { get; }
+        InfoViewModel InfoViewModel { get; }
+        WizardSteps.FinishState CurrentFinishState { get; }
+        string Title { get; }
+        bool InProgressToPreviousStep { get; }
+        bool IsBusy { get; }
+        event Action<bool> BeforeBusyStateChanged;
+        bool SuppessBusyState { get; set; }
+        string HelpButtonLink { get; }
+        bool HelpButtonVisible { get; }
+        bool BackButtonVisible { get; }
+        bool SkipAndCreateVisible { get; }
+        bool NextButtonVisible { get; }
+        GrapeCity.Viewer.Common.IDelegateCommand CancelCmd { get; }
+        GrapeCity.ActiveReports.Viewer.Common.IAsyncCommand FinishCmd { get; }
+        GrapeCity.Viewer.Common.IDelegateCommand BackCmd { get; }
+        GrapeCity.Viewer.Common.IDelegateCommand SkipAndCreateCmd { get; }
+        GrapeCity.ActiveReports.Viewer.Common.IAsyncCommand NextCmd { get; }
+        Task<bool> BeforeNextAsync();
+        void AddViewModel(IWizardStepViewModel viewModel);
+    }
+    internal interface IReportDecorationFactory
+    {
+        PageReportModel.TextBox CreateReportName(Length pageWidth, Length pageHeight, Length panelWidth);
+        PageReportModel.TextBox CreatePageNumbers(Length pageWidth, Length pageHeight, Length panelWidth);
+        PageReportModel.TextBox CreateCurrentDate(Length pageHeight, Length panelWidth);
+    }
+    internal interface IGroupFieldSelection
+    {
+        string GroupName { get; set; }
+        string SourceFieldName { get; set; }
+        IEnumerable<ISchemaField> SelectedFields { get; }
+    }
+    internal interface IBitmapRenderer
+    {
+        Bitmap Render(RenderOptions renderOptions);
+    }
+    internal interface IExpressionBuilder
+    {
+        /// <summary>
+        /// The default Quotes is compiled into each caller. Changing it here reaches a caller only
+        /// when that caller is rebuilt.
+        /// </summary>
+        ExpressionInfo BuildExpressionValue(string expression, EncodingParameters encodingParameters = EncodingParameters.Quotes);
+    }
+    internal static class ExpressionPatterns
+    {
+        /// <summary>
+        /// With string.Format the doubled braces become literal braces around the argument, so the
+        /// name Region yields {Region}.
+        /// </summary>
+        internal const string UserInterfacePattern = "{{{0}}}";
+        /// <summary>
+        /// With string.Format, a parameter named Region yields Parameters!Region.Value. The name is
+        /// inserted as it stands, with no escaping.
+        /// </summary>
+        internal const string CommonParameterPattern = "Parameters!{0}.Value";
+    }
+    internal interface ICredentialsOptions
+    {
+        bool IsWindowsAuth { get; set; }
+    }
+    internal interface IThemeProvider
+    {
+        IEnumerable<Theme2> Themes { get; }
+        IEnumerable<StyleSheet> StyleSheets { get; }
+        Style DefaultStyle { get; }
+        Stream GetTheme(string uri);
+    }
+    internal interface IReportFromImageRecognizer
+    {
+        Analyzer.RecognitionStatus CurrentRecognitionStatus { get; }
+        event Action<Analyzer.RecognitionStatus> RecognitionStatusChanged;
+        Task<RecognizedReport> RecognizeReportFromImage(Stream imageStream);
+        void CancelRecognition();
+    }
+    internal interface IConfigurableRenderer<TOptions> : IRenderer
+    {
+        /// <summary>
+        /// Options reach the renderer only through this call, because Render takes just the style
+        /// tree.
+        /// </summary>
+        void Setup(TOptions options);
+    }
+    internal interface IRenderer
+    {
+        Bitmap Render(StyleTreeBuilder styleTree);
+    }
+    internal interface IRendererFactory
+    {
+        IRenderer GetRenderer(ReportItemType itemType, EvaluatedStyle defaultStyle);
+    }
+    internal interface IStyleEvaluator
+    {
+        EvaluatedStyle EvaluateStyle(Style style);
+    }
+    internal interface IIndentLevel
+    {
+        int Level { get; set; }
+    }
+    internal interface IAlternatingStyleSettings
+    {
+        string SettingName { get; }
+        int MaxIndex { get; }
+        IList<PropertyValuePair> GetStyleExpressions();
+        EvaluatedStyle GetAlternatingValues(int index);
+        void SetAlternation(int index, Style alternatingStyle);
+    }
+    internal interface IDataRegionCache
+    {
+        IEnumerable<GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters.ReportItemDescriptor> Get(string dataSetName, string dataSourceName, GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder.DataRegionBuilderType dataRegionBuilderType);
+        /// <summary>
+        /// A call with two strings binds to this overload with a null builder type, not to the
+        /// single-string Remove below.
+        /// </summary>
+        void Remove(string dataSetName, string dataSourceName, GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder.DataRegionBuilderType? dataRegionBuilderType = null);
+        void AddOrUpdate(string dataSetName, string dataSourceName, IEnumerable<GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters.ReportItemDescriptor> descriptor, IEnumerable<string> fields);
+        void ClearExcept(string dataSourceName, IReadOnlyCollection<string> dataSetNames);
+        bool Contains(string dataSetName, string dataSourceName);
+        bool Contains(string dataSetName, string dataSourceName, IEnumerable<string> fieldNames);
+        /// <summary>
+        /// This overload takes only a data source name, so it never clashes with the one above,
+        /// which always needs a data set name first.
+        /// </summary>
+        void Remove(string dataSourceName);
+        bool IsEmpty();
+        void Clear();
+    }
+    internal interface IBuilder<TResult>
+    {
+        TResult Build();
+    }
+    internal interface IStyleApplicable
+    {
+        void ApplyStyle();
+    }
+    internal interface IReportItemBuilder
+    {
+        ReportItem Build(Report report, WizardItemContext settings);
+    }
+    internal interface ITableStructureBuilder
+    {
+        IEnumerable<TableGroup> CreateGroups(TableWizardSettings tableWizardSettings, Table table, IEnumerable<TableRow> footerSummaryRows);
+        IEnumerable<TableRow> CreateSummaryRows(TableWizardSettings tableWizardSettings);
+        Details CreateDetails(TableWizardSettings tableWizardSettings, Report report, Table table, Length initialWidth);
+        Header CreateHeader(Table table, TableWizardSettings tableWizardSettings, Report report, Length initialWidth, bool limitColumnMaxSize = false);
+        Footer CreateFooter(IEnumerable<TableRow> footerSummaryRows);
+    }
+    internal interface IReportItemCloner
+    {
+        ReportItem Clone(ReportItem source);
+    }
+    internal interface INameCreationService2
+    {
+        string CreateName(Type controlType);
+        void ResetMemory();
+    }
+    internal interface IChartTemplateBuilder
+    {
+        DdrDesigner.Designers.DvChart.UI.TemplateManager.ChartTemplateContext Build();
+    }
+    internal interface IDataRegionsBuilder
+    {
+        /// <summary>
+        /// The token is nullable and defaults to null, so callers may omit it. Null is a distinct
+        /// state from CancellationToken.None.
+        /// </summary>
+        Task<IEnumerable<GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters.ReportItemDescriptor>> BuildDataRegionsAsync(GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder.DataRegionBuilderType dataRegionType, DataFieldCollection fields, GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters.Services.INameCreationService nameCreationService, CancellationToken? cancellationToken = null);
+    }
+    internal interface IDataRegionLayout
+    {
+        GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models.ComponentSize GetComponentSize(GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder.DataRegionBuilderType dataRegionType);
+        ReportItem NormalizeRowSizes(ReportItem item);
+    }
+    internal interface ICredentialPromptService
+    {
+        /// <summary>
+        /// The result is nullable, so callers must handle the case where no credentials come back.
+        /// </summary>
+        CredentialInfo? ShowCredentialPrompt(DataSource dataSource, string prompt, IWin32Window owner);
+        CredentialInfo? ShowCredentialPrompt(string providerName, string prompt, IWin32Window owner);
+    }
+    internal interface ICredentialStore
+    {
+        CredentialInfo? GetCredentials(DataSource dataSource);
+        CredentialInfo? GetCredentials(string connectionString);
+        void SetCredentials(DataSource dataSource, CredentialInfo credentials);
+        void SetCredentials(string connectionString, CredentialInfo credentials);
+        void ClearCredentials(DataSource dataSource);
+        void ClearCredentials(GrapeCity.ActiveReports.Data.DbDataSource dataSource);
+        void Clear();
+    }
+    internal interface ICredentialResolver
+    {
+        CredentialInfo? ResolveCredentials(DataSource dataSource, IWin32Window owner, SchemaManager schemaProvider);
+        CredentialInfo? ResolveCredentials(string connectionString, string providerName, GrapeCity.ActiveReports.Data.CredentialsMode credentialsMode, IWin32Window owner, SchemaManager schemaProvider);
+    }
+    internal interface ICredentialValidator
+    {
+        bool EnsureCredentialsAreValid(SchemaManager schemaProvider, DataSource dataSource, CredentialInfo credentials, IWin32Window owner);
+        bool EnsureCredentialsAreValid(SchemaManager schemaProvider, string connectionString, string providerName, CredentialInfo credentials, IWin32Window owner);
+    }
+}
+
+namespace GrapeCity.ActiveReports.Licensing.Resources
+{
+    /// <summary>
+    /// Values rise with severity from Info to Error, and any ordering comparison depends on that.
+    /// </summary>
+    internal enum LicenseDialogKind
+    {
+        Info = 0,
+        Warning = 1,
+        Error = 2,
+    }
+}
+
+namespace GrapeCity.ActiveReports.Toolbar
+{
+    /// <summary>
+    /// This is hidden from editor member lists but is still public and usable. The default value is
+    /// Normal.
+    /// </summary>
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    public enum ColorTheme
+    {
+        Normal = 0,
+        SystemTheme = 1,
+    }
+}
+
+namespace GrapeCity.Licenses
+{
+    [Flags]
+    internal enum Features
+    {
+        /// <summary>
+        /// Zero is the default for an unset Features value. HasFlag(None) is true for every value,
+        /// so it cannot test for an empty set; compare with None instead.
+        /// </summary>
+        None = 0,
+        Engine = 1 << 0,
+        /// <summary>
+        /// This includes the Engine bit, so EnginePro is 3. A test of (value &amp; EnginePro) ==
+        /// EnginePro fails for Engine alone (1), while a nonzero test of value &amp; EnginePro
+        /// passes for it.
+        /// </summary>
+        EnginePro = Engine | 1 << 1,
+        Export = 1 << 2,
+        /// <summary>
+        /// This includes the Export bit, so ExportPro is 12 (4 | 8). Any value holding ExportPro
+        /// also passes a test for Export.
+        /// </summary>
+        ExportPro = Export | 1 << 3,
+        WebViewer = 1 << 4,
+        WebDesigner = 1 << 5,
+        WinViewer = 1 << 6,
+        WinDesigner = 1 << 7,
+        EditorPane = 1 << 8,
+        WebFormsViewer = 1 << 9,
+        /// <summary>
+        /// Every bit from 0 through 12 is set, giving 8191 (0x1FFF). Bits 10 to 12 have no named
+        /// member of their own, so this value is the only way to reach them.
+        /// </summary>
+        Professional = EnginePro | ExportPro | WebViewer | WebDesigner | WinViewer | WinDesigner | EditorPane | WebFormsViewer | 1 << 10 | 1 << 11 | 1 << 12,
+        /// <summary>
+        /// This works out to 325 (1 | 4 | 64 | 256). Each of these bits is also in Professional, so
+        /// Professional passes any check that a Standard value passes.
+        /// </summary>
+        Standard = Engine | Export | WinViewer | EditorPane
+    }
+}
+
+namespace GARRITO
+{
+    /// <summary>
+    /// Codes are grouped by area in blocks of a thousand, and the round x000 value is the block's
+    /// general error. Integer division by 1000 gives the block, for example 1004 / 1000 = 1 for the
+    /// request block.
+    /// </summary>
+    internal enum ActivationResult
+    {
+        /// <summary>
+        /// OK is also the default value, so a field of this type that was never assigned reads as
+        /// OK.
+        /// </summary>
+        OK = 0,
+        RequestError = 1000,
+        RequestInvalidData = 1001,
+        RequestInvalidSchema = 1002,
+        RequestInvalidDate = 1003,
+        RequestInvalidKey = 1004,
+        RequestInvalidVersion = 1005,
+        RequestInvalidInstance = 1006,
+        RequestInvalidPreviousActivation = 1007,
+        RequestInvalidExtras = 1008,
+        RequestInvalidBaseKey = 1009,
+        ResponseError = 2000,
+        ResponseInvalidData = 2001,
+        ResponseInvalidSchema = 2002,
+        ResponseInvalidToken = 2003,
+        ResponseInvalidDate = 2004,
+        LicenseError = 3000,
+        LicenseDisabled = 3001,
+        LicenseExpired = 3002,
+        LicenseInvalidVersion = 3003,
+        LicenseInvalidReleaseDate = 3004,
+        OperationError = 4000,
+        OperationDisallowOffline = 4001,
+        OperationDisallowDeactivation = 4002,
+        OperationOverCount = 4003,
+        OperationOverFrequency = 4004,
+        ServerError = 5000,
+        ServerDatabaseError = 5001,
+        ServerBaseDatabaseError = 5002,
+        MigrationError = 6000,
+        MigrationErrorKeyNotFound = 6001,
+        MigrationErrorProductNotFound = 6002,
+        MigrationErrorTemplateNotFound = 6003,
+        MigrationErrorUnknown = 6004,
+        LocalPackageError = 7000,
+        LocalPackageInvalidFile = 7001,
+        LocalPackageInvalidSchema = 7002,
+        LocalPackageInvalidKey = 7003,
+        LocalPackageInvalidPassword = 7004,
+        LocalPackageInvalidDate = 7005,
+        LocalPackageInvalidLicense = 7006,
+        /// <summary>
+        /// 65535 is 0xFFFF, the largest unsigned 16-bit number, although the underlying type here
+        /// is still int.
+        /// </summary>
+        Unknown = 65535
+    }
+
+    /// <summary>
+    /// The values are spaced out but ordered, so state &gt;= GracePeriod holds only for GracePeriod
+    /// and Valid. Any comparison by value relies on keeping this order.
+    /// </summary>
+    internal enum ActivationState
+    {
+        None = 0,
+        Invalid = 1,
+        Expired = 2,
+        GracePeriod = 5,
+        Valid = 10
+    }
+
+    /// <summary>
+    /// This is a local enum, not System.Security.Cryptography.CipherMode. The numbers do not line
+    /// up (CBC is 0 here and 1 there), so a cast between the two gives the wrong member.
+    /// </summary>
+    internal enum CipherMode
+    {
+        CBC = 0
+    }
+
+    internal enum CryptoStreamMode
+    {
+        Read = 0
+    }
+
+    /// <summary>
+    /// In System.Security.Cryptography the type with this name is a struct, not an enum. These
+    /// members cannot be cast to it and must be mapped explicitly.
+    /// </summary>
+    internal enum HashAlgorithmName
+    {
+        SHA1 = 0,
+        SHA256 = 1
+    }
+
+    internal enum InstancePolicy
+    {
+        Hex = 16,
+        Hundred = 100
+    }
+
+    /// <summary>
+    /// This is distinct from the framework PaddingMode, where None is 1 and PKCS7 is 2. Only None
+    /// happens to share its number, so map members by name.
+    /// </summary>
+    internal enum PaddingMode
+    {
+        PKCS7 = 0,
+        None = 1
+    }
+
+    /// <summary>
+    /// The framework type with this name is a class. These members carry only the numbers shown and
+    /// must be mapped explicitly.
+    /// </summary>
+    internal enum RSAEncryptionPadding
+    {
+        Pkcs1 = 0,
+        OaepSHA1 = 1,
+        OaepSHA256 = 2
+    }
+
+    internal enum RSASignaturePadding
+    {
+        Pkcs1 = 0
+    }
+
+    internal enum SerialKeyKind
+    {
+        NormalKey = 0,
+        VersionUpKey = 1,
+        LocalKey = 2,
+        /// <summary>
+        /// This is the only negative member. default(SerialKeyKind) is NormalKey, not Error, so an
+        /// unassigned value reads as a normal key.
+        /// </summary>
+        Error = -1
+    }
+}

@@ -1,0 +1,40 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+using GrapeCity.ActiveReports.Design.Controls.Theming;
+using GrapeCity.ActiveReports.Design.DataBindingWizard.PortableSetting;
+using GrapeCity.ActiveReports.Design.DataBindingWizard.Resources;
+using GrapeCity.Viewer.Common.Model;
+
+namespace GrapeCity.ActiveReports.Design.Win.Internal
+{
+	internal abstract partial class ViewModelHostBase<TViewModel> : BindingPanel where TViewModel : ActiveModel
+	{
+		protected ViewModelHostBase(ControlFactory ui) : base(ui)
+		{
+		}
+
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
+		public TViewModel ViewModel
+		{
+			get
+			{
+				return this._viewModel;
+			}
+			set
+			{
+				// Reference comparison skips rebinding when the same view model instance is
+				// assigned again.
+				if ((object)this._viewModel == (object)value)
+				{
+					return;
+				}
+
+				// Old bindings are cleared before the field changes so none stay attached to the
+				// previous view model.
+				this.ClearBindings();
+				this._viewModel = value;
+				this.OnSetViewModel(_viewModel);
+			}
+		}
+	}
+}

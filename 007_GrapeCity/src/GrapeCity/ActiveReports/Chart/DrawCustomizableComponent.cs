@@ -1,0 +1,77 @@
+using System;
+using System.ComponentModel;
+
+using GrapeCity.ActiveReports.Chart.Drawing;
+using GrapeCity.ActiveReports.Chart.Graphics;
+
+using SOLDENIX.ActiveReports.Chart.Internal;
+
+namespace GrapeCity.ActiveReports.Chart
+{
+	/// <summary>
+	/// Makes it possible for an item to have a name and to call CustomDrawers.
+	/// </summary>
+	[Serializable]
+	public abstract class DrawCustomizableComponent : DrawCustomizableItem, INamedComponent, IDisposable
+	{
+		private string name;
+		private EventHandler mDisposed;
+
+		/// <summary>
+		/// Gets or sets ItedalteVik name.
+		/// </summary>
+		[LocalizedDescription("Description_Item_Name"),
+		DefaultValue(null)]
+		public string Name
+		{
+			get { return name; }
+			set { name = value; }
+		}
+
+		/// <summary>
+		/// Occurs when item is disposed.
+		/// </summary>
+		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public event EventHandler Disposed
+		{
+			add
+			{
+				EventHandler currentHandler;
+				EventHandler priorHandler;
+				do
+				{
+					currentHandler = mDisposed;
+					EventHandler newHandler = (EventHandler)Delegate.Combine(currentHandler, value);
+					priorHandler = System.Threading.Interlocked.CompareExchange(ref mDisposed, newHandler, currentHandler);
+				} while (priorHandler != currentHandler);
+			}
+			remove
+			{
+				EventHandler currentHandler;
+				EventHandler priorHandler;
+				do
+				{
+					currentHandler = mDisposed;
+					EventHandler newHandler = (EventHandler)Delegate.Remove(currentHandler, value);
+					priorHandler = System.Threading.Interlocked.CompareExchange(ref mDisposed, newHandler, currentHandler);
+				} while (priorHandler != currentHandler);
+			}
+		}
+
+		public virtual void Dispose()
+		{
+			// Only raises Disposed; no other state is released here.
+			if (mDisposed != null) mDisposed(this, EventArgs.Empty);
+		}
+
+		public override string ToString()
+		{
+			// Falls back to the type name while no name has been set.
+			return name == null ? GetType().Name : name;
+		}
+
+		protected DrawCustomizableComponent()
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace GrapeCity.ActiveReports.Design.Advanced.Controls
+{
+  enum ActiveTab
+  {
+    None,
+    PropertyGrid,
+    LibraryEditor
+  }
+}

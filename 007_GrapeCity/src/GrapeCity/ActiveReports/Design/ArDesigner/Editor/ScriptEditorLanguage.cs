@@ -1,0 +1,10 @@
+using GrapeCity.ActiveReports.Design.ArDesigner.Models;
+
+namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor
+{ 
+  internal enum ScriptEditorLanguage
+  {
+    CSharp,
+    VbNet
+  }
+}

@@ -1,0 +1,8 @@
+namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
+{
+  internal enum InfoPanelMessageType
+  {
+    Success,
+    Error
+  }
+}

@@ -1,0 +1,10 @@
+namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
+{
+  internal enum MsSqlProperties
+  {
+    Server,
+    DataBase,
+    User,
+    Password
+  }
+}

@@ -1,0 +1,7 @@
+namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
+{
+  internal enum SqliteProperties
+  {
+    DataSource
+  }
+}

@@ -1,0 +1,60 @@
+namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel
+{
+    /// <summary>
+    /// Represents the filters page of the table group.
+    /// </summary>
+    internal class TableGroupsFiltersPage : FiltersPageBase
+    {
+        #region Fields
+        /// <summary>
+        /// Page that edits the filters of the selected table group. The provider always names the
+        /// table's Filters property as its descriptor.
+        /// </summary>
+        private DesignTableGroup _activeTableGroup;
+        private readonly TableGroupsPageBase _owner;
+
+        private void OnSelectedTableGroupChanged(object sender, System.EventArgs e)
+        {
+            // The detail grouping is ignored here, so the provider keeps whatever was set before.
+            if (_owner.IsDetailGrouping)
+                return;
+
+            _activeTableGroup = _owner.SelectedTableGroup;
+            if (_activeTableGroup != null)
+            {
+                SetFiltersPropertyProvider(new FiltersPropertyProvider()
+                {
+                    Owner = _owner.Table,
+                    Filters = _activeTableGroup.Grouping.Filters,
+                    PropertyDescriptor = System.ComponentModel.TypeDescriptor.GetProperties(_owner.Table.GetType())[@"Filters"]
+                });
+            }
+            else
+            {
+                // With no selection, an empty wrapper's filters are shown instead.
+                SetFiltersPropertyProvider(new FiltersPropertyProvider()
+                {
+                    Owner = _owner.Table,
+                    Filters = new GrapeCity.ActiveReports.Design.DdrDesigner.Tools.GroupingWrapper().Filters,
+                    PropertyDescriptor = System.ComponentModel.TypeDescriptor.GetProperties(_owner.Table.GetType())[@"Filters"]
+                });
+            }
+        }
+        #endregion
+
+        public override System.Guid UserContext
+        {
+            get
+            {
+                if (_owner is TableDetailGroupsPage)
+                {
+                    return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableDetailGroupingSPFiltersContext;
+                }
+                else
+                {
+                    return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableGroupsSPFiltersContext;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
+
+internal interface IDesignerActionStateControl
+{
+	/// <summary>
+	/// Enables or disables the accept button.
+	/// </summary>
+	void SetAcceptButtonState(bool enabled);
+}

@@ -1,0 +1,15 @@
+using GrapeCity.ActiveReports.PageReportModel;
+using SOLDENIX.ActiveReports.Design.Win.Internal;
+
+namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.SmartPanelUITypeEditors
+{
+    /// <summary>
+    /// Opens the designer panel for a chart's custom palette colors.
+    /// </summary>
+    internal class ChartCustomPaletteColorsUiTypeEditor : SmartPanelUiTypeEditor<Chart>
+    {
+        public ChartCustomPaletteColorsUiTypeEditor() : base(ReportDesignerCommands.EditCustomPaletteColors)
+        {
+        }
+    }
+}

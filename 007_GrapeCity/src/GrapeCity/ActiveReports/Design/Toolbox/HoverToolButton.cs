@@ -1,0 +1,368 @@
+using System;
+using System.Drawing;
+using System.Drawing.Text;
+using System.Windows.Forms;
+
+using SOLDENIX.ActiveReports.Design.Win.Internal;
+namespace GrapeCity.ActiveReports.Design.Toolbox
+{
+	/// <summary>
+	/// A toolbox button that fills its background with HoverColor on hover and PressColor when
+	/// pressed or checked, and draws its label only when IsTextShown is set.
+	/// </summary>
+	[Serializable]
+	internal class HoverToolButton : Button
+	{
+		private bool _isTextShown;
+
+		public Color HoverColor { get; set; } = Color.FromKnownColor(KnownColor.Control);
+
+		public Color PressColor { get; set; } = Color.FromKnownColor(KnownColor.ControlDark);
+
+		public HoverToolButton()
+		{
+
+		}
+
+		/// <summary>
+		/// Deserialization constructor required by the Serializable attribute; it only passes the
+		/// data to the base class.
+		/// </summary>
+		protected HoverToolButton(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+			: base(info, context)
+		{
+		}
+
+		public bool IsTextShown
+		{
+			get => _isTextShown;
+			set
+			{
+				// Setting the same value returns early so no repaint is requested.
+				if (_isTextShown == value)
+				{
+					return;
+				}
+
+				_isTextShown = value;
+				Invalidate();
+			}
+		}
+
+		/// <summary>
+		/// Lays out image and text bounds for the current image alignment and returns the tool
+		/// size; an empty bounds measures the text unwrapped.
+		/// </summary>
+		internal override SizeF CalcSize(Graphics graphics, RectangleF bounds)
+		{
+			var sizeF = new SizeF(0, Size.Height);
+
+			_imageBounds = RectangleF.Empty;
+			_textBounds = RectangleF.Empty;
+			if (Image != null)
+			{
+				_imageBounds.Size = Image.Size;
+			}
+
+			var sizeF2 = new SizeF(0, 0);
+			// With the label hidden the text size stays zero, so the width comes from the image,
+			// padding and available bounds only.
+			if (IsTextShown)
+			{
+				using (var stringFormat = (StringFormat)StringFormat.GenericDefault.Clone())
+				{
+					stringFormat.LineAlignment = _textLineAlignment;
+					stringFormat.Alignment = _textAlignment;
+					stringFormat.FormatFlags = 0;
+					if (RectangleF.Empty == bounds)
+					{
+						sizeF2 = graphics.MeasureString(Text, Font);
+					}
+					else if (_imageAlignment == ImageAlignment.Bottom || _imageAlignment == ImageAlignment.Top)
+					{
+						// Image above or below the text leaves the full width for wrapping, less
+						// the scroll bar when it is visible.
+						sizeF2 = graphics.MeasureString(Text, Font, (int)bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0), stringFormat);
+					}
+					else
+					{
+						// Image beside the text takes its width plus padding from the wrap width,
+						// e.g. 220 wide, 16px image, padding 15: 220 - (31 + 30) = 159 for text.
+						sizeF2 = graphics.MeasureString(Text, Font, (int)bounds.Width - ((Image != null ? Image.Width + HorizontalPadding : 0) + (2 * HorizontalPadding) + (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0)), stringFormat);
+					}
+				}
+			}
+
+			_textBounds.Size = sizeF2;
+			switch (_imageAlignment)
+			{
+				case ImageAlignment.Left:
+					{
+						sizeF.Width = (Image != null ? Image.Width + HorizontalPadding : 0) + _textBounds.Width + HorizontalPadding;
+						// The tool never gets narrower than the available width, so every button
+						// spans the whole row.
+						sizeF.Width = Math.Max(sizeF.Width, bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0));
+						_imageBounds.Offset(HorizontalPadding, VerticalPadding);
+						_textBounds.Offset(_imageBounds.Right, VerticalPadding);
+						_textBounds.Height = Math.Max(_textBounds.Height, _imageBounds.Height);
+						switch (_textAlignment)
+						{
+							case StringAlignment.Near:
+								SizeHitTest = new SizeF(sizeF2.Width + _imageBounds.Width + HorizontalPadding, _textBounds.Height);
+								break;
+							case StringAlignment.Center:
+								// Centred text ends halfway through the free space: text 60 in a
+								// box 100 gives 20 + 60 = 80.
+								var num = ((_textBounds.Width - sizeF2.Width) / 2f) + sizeF2.Width;
+								SizeHitTest = new SizeF(num + _imageBounds.Width + HorizontalPadding, _textBounds.Height);
+								break;
+							case StringAlignment.Far:
+								SizeHitTest = sizeF;
+								break;
+						}
+
+						break;
+					}
+				case ImageAlignment.Top:
+					{
+						sizeF.Width = Math.Max((Image != null ? Image.Width + HorizontalPadding : 0), _textBounds.Width + (2 * HorizontalPadding));
+						sizeF.Width = Math.Max(sizeF.Width, bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0));
+						// The image is centred horizontally in the final width.
+						_imageBounds.X = (sizeF.Width - _imageBounds.Width) / 2f;
+						_imageBounds.Y = VerticalPadding;
+						_textBounds.Width = sizeF.Width;
+						// Text sits below the image, separated by two vertical paddings.
+						_textBounds.Y += _imageBounds.Height + (2 * VerticalPadding);
+						var num2 = _imageBounds.X;
+						_ = VerticalPadding;
+						var sizeX = _imageBounds.Width;
+						var sizeY = sizeF.Height;
+						switch (_textAlignment)
+						{
+							case StringAlignment.Near:
+								{
+									num2 = HorizontalPadding;
+									if (num2 + sizeF2.Width > _imageBounds.Right)
+									{
+										sizeX = sizeF2.Width;
+									}
+									else
+									{
+										sizeX = _imageBounds.Right - num2;
+									}
+
+									break;
+								}
+							case StringAlignment.Center:
+								{
+									var num4 = (sizeF.Width - sizeF2.Width) / 2f;
+									if (num4 < num2)
+									{
+										num2 = num4;
+										sizeX = sizeF2.Width;
+									}
+
+									break;
+								}
+							case StringAlignment.Far:
+								{
+									var num3 = sizeF.Width - HorizontalPadding - sizeF2.Width;
+									if (num3 < num2)
+									{
+										num2 = num3;
+									}
+
+									sizeX = sizeF.Width - num2;
+									break;
+								}
+						}
+
+						SizeHitTest = new SizeF(sizeX, sizeY);
+
+						break;
+					}
+				case ImageAlignment.Right:
+					{
+						sizeF.Width = (Image != null ? Image.Width + HorizontalPadding : 0) + _textBounds.Width + (2 * HorizontalPadding);
+						sizeF.Width = Math.Max(sizeF.Width, bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0));
+						// Image is placed from the right edge of bounds, one pixel inside the
+						// right padding.
+						_imageBounds.X = bounds.Right;
+						_imageBounds.Offset(-(HorizontalPadding + _imageBounds.Width + 1), VerticalPadding);
+						_textBounds.X = HorizontalPadding;
+						_textBounds.Y = VerticalPadding;
+						_textBounds.Height = Math.Max(_textBounds.Height, _imageBounds.Height);
+						_textBounds.Width = sizeF.Width;
+						switch (_textAlignment)
+						{
+							case StringAlignment.Near:
+								SizeHitTest = sizeF;
+								break;
+							case StringAlignment.Center:
+								var sizeX3 = ((_textBounds.Width - sizeF2.Width) / 2f) + sizeF2.Width + _imageBounds.Width + HorizontalPadding;
+								var sizeY3 = _textBounds.Height;
+								SizeHitTest = new SizeF(sizeX3, sizeY3);
+								break;
+							case StringAlignment.Far:
+								var sizeX2 = sizeF2.Width + _imageBounds.Width + HorizontalPadding;
+								SizeHitTest = new SizeF(sizeX2, _textBounds.Height);
+								break;
+						}
+
+						break;
+					}
+				case ImageAlignment.Bottom:
+					{
+						sizeF.Width = Math.Max((Image != null ? Image.Width + HorizontalPadding : 0), _textBounds.Width + (2 * HorizontalPadding));
+						sizeF.Width = Math.Max(sizeF.Width, bounds.Width - (ScrollButtonVisible ? SystemInformation.VerticalScrollBarWidth : 0));
+						_imageBounds.X = (sizeF.Width - _imageBounds.Width) / 2f;
+						// Text is on top here, so the image starts after the text height and two
+						// paddings.
+						_imageBounds.Y = _textBounds.Height + (2 * VerticalPadding);
+						_textBounds.Width = sizeF.Width;
+						_textBounds.Y = VerticalPadding;
+						var num2 = _imageBounds.X;
+						_ = VerticalPadding;
+						var sizeX = _imageBounds.Width;
+						var sizeY = sizeF.Height;
+						switch (_textAlignment)
+						{
+							case StringAlignment.Near:
+								{
+									num2 = HorizontalPadding;
+									if (num2 + sizeF2.Width > _imageBounds.Right)
+									{
+										sizeX = sizeF2.Width;
+									}
+									else
+									{
+										sizeX = _imageBounds.Right - num2;
+									}
+
+									break;
+								}
+							case StringAlignment.Center:
+								{
+									var num5 = (sizeF.Width - sizeF2.Width) / 2f;
+									if (num5 < num2)
+									{
+										num2 = num5;
+										sizeX = sizeF2.Width;
+									}
+
+									break;
+								}
+							case StringAlignment.Far:
+								{
+									var num3 = sizeF.Width - HorizontalPadding - sizeF2.Width;
+									if (num3 < num2)
+									{
+										num2 = num3;
+									}
+
+									sizeX = sizeF.Width - num2;
+									break;
+								}
+						}
+
+						SizeHitTest = new SizeF(sizeX, sizeY);
+
+						break;
+					}
+			}
+
+			// The hit area is always reset to the whole tool, overriding the per-alignment
+			// SizeHitTest set above.
+			PointHitTest = new PointF(0, 0);
+			Size = sizeF;
+			SizeHitTest = sizeF;
+			return Size;
+		}
+
+		/// <summary>
+		/// Paints the tool at its bounds shifted by offset; tools outside the clip region are
+		/// skipped.
+		/// </summary>
+		internal override void Draw(Graphics g, PointF offset)
+		{
+			var rectangleF = ToolBounds;
+			rectangleF.Offset(offset);
+			if (!g.IsVisible(rectangleF))
+			{
+				return;
+			}
+
+			var imageBounds = _imageBounds;
+			var textBounds = _textBounds;
+			// Text spans the tool's full height less two pixels so vertical centring matches the
+			// row.
+			textBounds.Height = rectangleF.Height - 2;
+			imageBounds.Offset(rectangleF.Location);
+			textBounds.Offset(rectangleF.Location);
+			// Checked takes the pressed colour so a selected tool stays highlighted; otherwise
+			// only hover fills.
+			if (Checked || Pressed)
+			{
+				using (var solidBrush = new SolidBrush(PressColor))
+				{
+					g.FillRectangle(solidBrush, Rectangle.Round(rectangleF));
+				}
+			}
+			else if (Hover)
+			{
+				using (var solidBrush2 = new SolidBrush(HoverColor))
+				{
+					g.FillRectangle(solidBrush2, Rectangle.Round(rectangleF));
+				}
+			}
+
+			if (Image != null)
+			{
+				// The image is recentred vertically on every paint, ignoring the Y computed during
+				// layout.
+				imageBounds.Y = rectangleF.Y + (rectangleF.Height / 2f) - (Image.Height / 2);
+				var point = new Point((int)Math.Round(imageBounds.Left), (int)Math.Round(imageBounds.Top));
+				if (Enabled)
+				{
+					g.DrawImage(Image, new Rectangle(point, Image.Size));
+				}
+				else
+				{
+					ControlPaint.DrawImageDisabled(g, Image, point.X, point.Y, Color.Transparent);
+				}
+			}
+
+			if (!IsTextShown)
+			{
+				return;
+			}
+
+			g.TextRenderingHint = TextRenderingHint.SystemDefault;
+			using (var stringFormat = (StringFormat)StringFormat.GenericDefault.Clone())
+			{
+				stringFormat.LineAlignment = StringAlignment.Center;
+				stringFormat.Alignment = StringAlignment.Near;
+				stringFormat.FormatFlags = StringFormatFlags.NoWrap;
+				// Text runs to the tool's right edge; NoWrap keeps a long name on one line.
+				textBounds.Width = rectangleF.Width + rectangleF.X - textBounds.X;
+				using (Brush brush = new SolidBrush(ForeColor))
+				{
+					g.DrawString(Text, Font, brush, textBounds, stringFormat);
+				}
+			}
+		}
+
+		protected override void WndProc(ref Message m)
+		{
+			// Answers this accessibility object request with the automation provider for this
+			// button; all other messages take the default handling.
+			if (m.Msg == 0x3D && m.LParam.ToInt64() == -25)
+			{
+				m.Result = AutomationProviderHost.Instance.GetProviderResult(m.WParam, m.LParam, "UIAutomationProviders.HoverToolButtonProvider", this);
+				return;
+			}
+
+			base.WndProc(ref m);
+		}
+	}
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace GrapeCity.ActiveReports.Drawing;
+
+/// <summary>
+/// Round is 2 and Triangle becomes 3, leaving 1 unused, as in System.Drawing.Drawing2D.DashCap.
+/// </summary>
+[CLSCompliant(true)]
+public enum DashCap
+{
+	Flat,
+	Round = 2,
+	Triangle
+}

@@ -1,0 +1,6 @@
+namespace GrapeCity.ActiveReports.Drawing;
+
+public interface IFontNameResolver
+{
+	string GetFontFamily(string fontFamily);
+}

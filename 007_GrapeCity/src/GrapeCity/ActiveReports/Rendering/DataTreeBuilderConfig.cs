@@ -1,0 +1,105 @@
+using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
+using System.Collections.Generic;
+using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.BI.Data.DataProviders;
+
+namespace GrapeCity.ActiveReports.Rendering
+{
+    /// <summary>
+    /// Custom context args
+    /// </summary>
+    public class CustomContextArgs
+    {
+        /// <summary>
+        /// The parameters are lazy because the context that owns them can exist before the
+        /// parameters manager is created; reading Parameters too early can fail.
+        /// </summary>
+        private readonly System.Lazy<GrapeCity.ActiveReports.Expressions.Remote.GlobalDataTypes.Parameters> _parameters;
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public CustomContextArgs(Report report, System.Lazy<GrapeCity.ActiveReports.Expressions.Remote.GlobalDataTypes.Parameters> parameters)
+        {
+            _parameters = parameters;
+            Report = report;
+        }
+
+        /// <summary>
+        /// Report properties.
+        /// </summary>
+        public Report Report { get; }
+
+        /// <summary>
+        /// Parameters of the report.
+        /// </summary>
+        public GrapeCity.ActiveReports.Expressions.Remote.GlobalDataTypes.Parameters Parameters => _parameters.Value;
+    }
+
+    /// <summary>
+    /// Configuration for building tree
+    /// </summary>
+    public class DataTreeBuilderConfig
+    {
+        /// <summary>
+        /// ctor
+        /// </summary>
+        public DataTreeBuilderConfig()
+        {
+        }
+
+        /// <summary>
+        /// Data providers factory for specific cases
+        /// </summary>
+        public IDataProvidersFactory DataProviders;
+
+        /// <summary>
+        /// Functor to fetch right data from custom datasource
+        /// </summary>
+        public System.Func<LocateDataSourceArgs, object> LocateDataSource;
+
+        /// <summary>
+        /// Functor to set credentials for specific datasources
+        /// </summary>
+        public ResolveCredentials ResolveCredentials;
+
+        /// <summary>
+        /// True, when full data item must be loaded before its processing, instead of streaming
+        /// parsing process.
+        /// </summary>
+        public bool PrefetchData;
+    }
+
+    /// <summary>
+    /// Locate data source context
+    /// </summary>
+    public sealed class LocateDataSourceArgs
+    {
+        /// <summary>
+        /// Return current dataset (instance of the datasource is searching for).
+        /// </summary>
+        public IDataSet DataSet { get; }
+
+        /// <summary>
+        /// Report, from which dataset is searching for.
+        /// </summary>
+        public Report Report { get; }
+
+        /// <summary>
+        /// datasource parameters, from the dataset context.
+        /// </summary>
+        public IReadOnlyList<DataParameter> Parameters { get; }
+
+        /// <summary>
+        /// Constructor
+        /// </summary>
+        public LocateDataSourceArgs(Report report, IDataSet dataSet, IReadOnlyList<DataParameter> parameters)
+        {
+            // Any argument may be null; building the cache key tolerates a null report, data set,
+            // parameters or name.
+            DataSet = dataSet;
+            Report = report;
+            Parameters = parameters;
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace GrapeCity.Common {
+	/// <summary>
+	/// Unset fields read as NoLicense, since it is zero.
+	/// </summary>
+	internal enum ActivationState {
+		NoLicense,
+		InvalidLicense,
+		ProductActivated,
+		ProductExpired,
+		TrialActivated,
+		TrialExpired
+	}
+}

@@ -1,0 +1,14 @@
+namespace GrapeCity.Common {
+	/// <summary>
+	/// Same members and numbers as ActivationState, but a distinct type, so converting between them
+	/// needs a cast.
+	/// </summary>
+	internal enum ActivationState1 {
+		NoLicense,
+		InvalidLicense,
+		ProductActivated,
+		ProductExpired,
+		TrialActivated,
+		TrialExpired
+	}
+}

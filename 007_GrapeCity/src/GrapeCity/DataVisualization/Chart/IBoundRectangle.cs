@@ -1,0 +1,10 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+	/// <summary>
+	/// Gives the bounding rectangle.
+	/// </summary>
+	public interface IBoundRectangle
+	{
+		IRectangle _boundRectangle();
+	}
+}

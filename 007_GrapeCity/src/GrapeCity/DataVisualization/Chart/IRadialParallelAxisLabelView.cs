@@ -1,0 +1,15 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+	/// <summary>
+	/// Label of a radial parallel axis, placed by location, center and degree.
+	/// </summary>
+	public interface IRadialParallelAxisLabelView : IParallelAxisLabelView
+	{
+		IPoint _getLocation();
+		void _setLocation(IPoint value);
+		IPoint _getCenter();
+		void _setCenter(IPoint value);
+		double _getDegree();
+		void _setDegree(double value);
+	}
+}

@@ -1,0 +1,13 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+    public interface ISortDefinition : IEquatable<ISortDefinition>
+    {
+        /// <summary>
+        /// False means descending order.
+        /// </summary>
+        bool _isAscending
+        {
+            get;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+  public class _RadialCartesianCoordinateSystemDefinition :_BaseCoordinateSystemDefinition
+  {
+    /// <summary>
+    /// Must match the string the radial plugin checks, or the plugin would never create this
+    /// definition.
+    /// </summary>
+    public const string _type = "CartesianRadial";
+
+    public _RadialCartesianCoordinateSystemDefinition(IPlotListLayoutDefinition layoutDefinition, GrapeCity.DataVisualization.Options.HAlign? hAlign, GrapeCity.DataVisualization.Options.VAlign? vAlign)
+      :base(layoutDefinition, _type, hAlign, vAlign, _RadialCartesianCoordinateSystemViewBuilder._viewBuilder)
+    {
+    }
+  }
+}

@@ -1,0 +1,33 @@
+namespace GrapeCity.DataVisualization.Chart {
+
+    /// <summary>
+    /// Clone copies only the transform info; width, height and rotation angle start from
+    /// constructor defaults.
+    /// </summary>
+    public class _RectangleAnnotation : _RotatableAnnotation {
+        public override IAnnotation _clone() {
+            var annotation = new _RectangleAnnotation();
+            if (this._transformInfo != null) {
+                annotation._transformInfo = this._transformInfo.clone();
+            }
+            return annotation;
+        }
+
+        private double _width;
+        private double _height;
+        public double width {
+            get { return this._width; }
+            // Ignores NaN, zero and negative values, so the last valid width is kept.
+            set { if (!(double.IsNaN(value)) && value > 0) { this._width = value; } }
+        }
+        public double height {
+            get { return this._height; }
+            set { if (!(double.IsNaN(value)) && value > 0) { this._height = value; } }
+        }
+        public _RectangleAnnotation(double? width = null, double? height = null, double? rotateAngle = null) : base(rotateAngle) {
+            // Constructor bypasses the setter, so a missing width becomes 0.
+            this._width = _NativeExtension._toNonNullNumber(width, 0);
+            this._height = _NativeExtension._toNonNullNumber(height, 0);
+        }
+    }
+}

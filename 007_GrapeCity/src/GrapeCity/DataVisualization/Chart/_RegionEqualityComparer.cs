@@ -1,0 +1,12 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+	public class _RegionEqualityComparer : _ObjectEqualityComparer<IRegion>
+	{
+		public static readonly _RegionEqualityComparer _regionEqualityComparer = new _RegionEqualityComparer();
+
+		/// <summary>
+		/// Compares region lists element by element using the region comparer.
+		/// </summary>
+		public static readonly _ArrayEqualityComparer<IRegion> _regionArrayEqualityComparer = new _ArrayEqualityComparer<IRegion>(_regionEqualityComparer);
+	}
+}

@@ -1,0 +1,161 @@
+using System;
+using System.Text.RegularExpressions;
+
+namespace GrapeCity.DataVisualization.TypeScript
+{
+    /// <summary>
+    /// Regex subclass that keeps JavaScript-style state; the flag properties have private setters,
+    /// and nothing shown ever assigns them.
+    /// </summary>
+    public class RegExp : Regex
+    {
+        private string flagsValue;
+        private bool ignoreCaseValue;
+        private bool multilineValue;
+        private bool globalValue;
+        private int lastIndexValue;
+        public string flags
+        {
+            get
+            {
+                return flagsValue;
+            }
+            private set
+            {
+                flagsValue = value;
+            }
+        }
+
+        public bool ignoreCase
+        {
+            get
+            {
+                return ignoreCaseValue;
+            }
+            private set
+            {
+                ignoreCaseValue = value;
+            }
+        }
+
+        public bool multiline
+        {
+            get
+            {
+                return multilineValue;
+            }
+            private set
+            {
+                multilineValue = value;
+            }
+        }
+
+        public bool global
+        {
+            get
+            {
+                return globalValue;
+            }
+            private set
+            {
+                globalValue = value;
+            }
+        }
+
+        public string source
+        {
+            get
+            {
+                return this.pattern;
+            }
+        }
+        public int lastIndex
+        {
+            get
+            {
+                return lastIndexValue;
+            }
+            private set
+            {
+                lastIndexValue = value;
+            }
+        }
+
+        public bool test(string input)
+        {
+            // The loop body always returns on its first pass, so the loop never repeats.
+            for (; ; )
+            {
+                if (!string.IsNullOrEmpty(input))
+                {
+                    var index = lastIndex;
+                    // Matching runs on the tail after lastIndex, so match.Index is relative to
+                    // that tail and is shifted back by index below.
+                    var s = index > 0 ? input.Substring(index) : input;
+                    var match = Match(s);
+                    // Only global matching moves lastIndex; otherwise every call searches from the
+                    // start.
+                    if (this.global == true)
+                    {
+                        if (!match.Success)
+                        {
+                            // A failed global search resets lastIndex to 0 so the next call starts
+                            // over, as in JavaScript.
+                            lastIndex = 0;
+                        }
+                        else
+                        {
+                            // Example: lastIndex 3, match at tail offset 2 with length 4 gives
+                            // lastIndex 9.
+                            lastIndex = index + match.Index + match.Length;
+                        }
+                    }
+                    return match.Success;
+                }
+                // Null or empty input returns false and leaves lastIndex unchanged.
+                return false;
+            }
+        }
+
+        public RegExpArray exec(string input)
+        {
+            for (; ; )
+            {
+                if (!string.IsNullOrEmpty(input))
+                {
+                    var index = lastIndex;
+                    var s = index > 0 ? input.Substring(index) : input;
+                    var match = Match(s);
+                    if (this.global == true)
+                    {
+                        lastIndex = match.Success ? index + match.Index + match.Length : 0;
+                    }
+                    RegExpArray gr;
+                    if (match.Success)
+                    {
+                        gr = new RegExpArray();
+                        // Group 0 is the whole match and the groups that follow are the captures;
+                        // a group that did not take part adds null, so group positions stay fixed.
+                        foreach (Group self in match.Groups)
+                        {
+                            if (self.Success == true)
+                                gr.Add(self.Value);
+                            else
+                                gr.Add((string)null);
+                        }
+                        gr.input = input;
+                    }
+                    else
+                    {
+                        return null;
+                    }
+                    // Index is reported against the full input; without global, lastIndex is never
+                    // moved, so match.Index is already absolute.
+                    gr.index = this.global ? index + match.Index : match.Index;
+                    return gr;
+                }
+                return null;
+            }
+        }
+    }
+}

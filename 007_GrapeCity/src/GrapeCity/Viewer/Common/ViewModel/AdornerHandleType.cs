@@ -1,0 +1,32 @@
+namespace GrapeCity.Viewer.Common.ViewModel
+{
+	/// <summary>
+	/// The part of a selection adorner under the pointer or being dragged.
+	/// </summary>
+	public enum AdornerHandleType
+	{
+		/// <summary>
+		/// The pointer is not over any handle.
+		/// </summary>
+		None,
+		Rotate,
+		Move,
+		/// <summary>
+		/// The eight values from TopLeft to BottomRight are the resize handles, one per corner and
+		/// edge midpoint.
+		/// </summary>
+		TopLeft,
+		TopCenter,
+		TopRight,
+		MiddleLeft,
+		MiddleRight,
+		BottomLeft,
+		BottomCenter,
+		BottomRight,
+		/// <summary>
+		/// These last two are buttons on the adorner, not drag handles.
+		/// </summary>
+		PropertiesButton,
+		RemoveButton
+	}
+}

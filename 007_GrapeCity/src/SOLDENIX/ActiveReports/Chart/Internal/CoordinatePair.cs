@@ -1,0 +1,11 @@
+namespace SOLDENIX.ActiveReports.Chart.Internal
+{
+	/// <summary>
+	/// A pair of integers with no fixed meaning for either field.
+	/// </summary>
+	internal struct CoordinatePair
+	{
+		public int First;
+		public int Second;
+	}
+}

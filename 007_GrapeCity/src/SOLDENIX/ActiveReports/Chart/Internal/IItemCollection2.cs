@@ -1,0 +1,11 @@
+namespace SOLDENIX.ActiveReports.Chart.Internal
+{
+	/// <summary>
+	/// Read-only indexed view of a collection.
+	/// </summary>
+	internal interface IItemCollection2
+	{
+		int Count { get; }
+		object this[int index] { get; }
+	}
+}

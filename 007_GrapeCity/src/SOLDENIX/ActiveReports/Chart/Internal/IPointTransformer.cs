@@ -1,0 +1,12 @@
+namespace SOLDENIX.ActiveReports.Chart.Internal
+{
+	using System.Drawing;
+
+	/// <summary>
+	/// Maps a point from one coordinate space to another.
+	/// </summary>
+	internal interface IPointTransformer
+	{
+		PointF Transform(PointF point);
+	}
+}

@@ -1,0 +1,10 @@
+namespace SOLDENIX.ActiveReports.Chart.Internal
+{
+	/// <summary>
+	/// Scale factor that can be set on an item.
+	/// </summary>
+	internal interface IScalable
+	{
+		float Scale { get; set; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace SOLDENIX.ActiveReports.Chart.Internal
+{
+	/// <summary>
+	/// Returns the style slot at an index.
+	/// </summary>
+	internal interface ISlotProvider
+	{
+		StyleSlot GetSlot(int index);
+	}
+}

@@ -1,0 +1,10 @@
+namespace SOLDENIX.ActiveReports.Chart.Internal
+{
+	/// <summary>
+	/// Returns the value at an index.
+	/// </summary>
+	internal interface IValueSource
+	{
+		object GetValue(int index);
+	}
+}

@@ -1,0 +1,7 @@
+namespace SOLDENIX.ActiveReports.Chart.Internal
+{
+	/// <summary>
+	/// Carries the graphics state along with item notifications.
+	/// </summary>
+	internal delegate void ItemEventHandler(object sender, GraphicsStateBase e);
+}

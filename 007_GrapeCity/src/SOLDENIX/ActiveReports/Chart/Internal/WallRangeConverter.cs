@@ -1,0 +1,19 @@
+using System;
+using System.ComponentModel;
+using GrapeCity.ActiveReports.Chart;
+
+namespace SOLDENIX.ActiveReports.Chart.Internal
+{
+    [Browsable(false)]
+    [EditorBrowsable(EditorBrowsableState.Never)]
+    internal sealed class WallRangeConverter : InstanceDescriptorConverter
+    {
+        internal override Type TargetType
+        {
+            get
+            {
+                return typeof(WallRange);
+            }
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using GrapeCity.Documents.Metafile.Emf.EmfPlus;
+using System;
+using System.IO;
+
+namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+{
+    internal sealed class UnknownImageData : ImageDataBase
+    {
+        #region private fields
+
+        private readonly byte[] data;
+
+        #endregion private fields
+
+        public UnknownImageData(BinaryReader reader, EmfPlusImageDataType imageType, int dataSize)
+            : base(imageType, dataSize, reader.BaseStream.Position)
+        {
+            if (imageType != EmfPlusImageDataType.ImageDataTypeUnknown)
+            {
+                throw new ArgumentOutOfRangeException("imageType");
+            }
+
+            if (dataSize > 8)
+            {
+                data = reader.ReadBytes(dataSize - 8);
+            }
+        }
+
+        /// <summary>
+        /// Data
+        /// </summary>
+        public byte[] Data
+        {
+            get { return data; }
+        }
+
+        public override void Render(IGraphicsContext renderDevice)
+        {
+        }
+    }
+}

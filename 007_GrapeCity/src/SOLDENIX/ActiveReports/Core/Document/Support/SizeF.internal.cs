@@ -1,0 +1,10 @@
+namespace SOLDENIX.ActiveReports.Core.Document.Support
+{
+	/// <summary>
+	/// Private constructor prevents instances.
+	/// </summary>
+	internal class DocumentUtilities
+	{
+		private DocumentUtilities() { }
+	}
+}

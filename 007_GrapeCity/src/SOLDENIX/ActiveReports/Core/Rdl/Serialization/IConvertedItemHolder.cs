@@ -1,0 +1,12 @@
+namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+{
+	using GrapeCity.ActiveReports.PageReportModel;
+
+	/// <summary>
+	/// Holds the item produced by converting this one.
+	/// </summary>
+	internal interface IConvertedItemHolder
+	{
+		ReportItem ConvertedItem { get; set; }
+	}
+}

@@ -1,0 +1,17 @@
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	using System.Collections.Generic;
+	using ZXing;
+
+	/// <summary>
+	/// Lowercase names follow the ZXing.Net writer style.
+	/// </summary>
+	internal interface IBarcodeEncoder
+	{
+		BitMatrix encode(string contents);
+		/// <summary>
+		/// hints pass ZXing encoding options such as error correction or margin.
+		/// </summary>
+		BitMatrix encode(string contents, IDictionary<EncodeHintType, object> hints);
+	}
+}

@@ -1,0 +1,11 @@
+using System.Drawing;
+using GrapeCity.ActiveReports.Drawing;
+using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IBorderRenderer
+	{
+		void DrawBorder(BoxStyle style, PointF start, PointF end, IDrawingCanvas canvas, BoxSide side);
+	}
+}

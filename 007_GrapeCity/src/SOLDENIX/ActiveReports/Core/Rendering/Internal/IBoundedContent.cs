@@ -1,0 +1,12 @@
+using GrapeCity.ActiveReports.Extensibility.Layout;
+using GrapeCity.ActiveReports.Layout;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IBoundedContent : ILayoutArea, ISpannedContent
+	{
+		Rect<int> Bounds { get; }
+
+		bool IsInteractive { get; }
+	}
+}

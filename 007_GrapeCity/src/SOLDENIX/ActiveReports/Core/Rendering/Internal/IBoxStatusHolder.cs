@@ -1,0 +1,11 @@
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	/// <summary>
+	/// Tracks the layout box in progress and the page number.
+	/// </summary>
+	internal interface IBoxStatusHolder
+	{
+		LayoutBox CurrentBoxStatus { get; set; }
+		int CurrentPageNumber { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IChartPointNamer
+	{
+		object GetPointName(int index);
+	}
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	/// <summary>
+	/// Resolves a content URI to a source that can be opened as a stream.
+	/// </summary>
+	internal interface IContentProvider
+	{
+		IContentSource GetContent(Uri uri);
+	}
+}

@@ -1,0 +1,8 @@
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface ICssStyleSheet : IStyleSheet
+	{
+		ICssRuleList CssRules { get; }
+		ICssRule OwnerRule { get; }
+	}
+}

@@ -1,0 +1,10 @@
+using GrapeCity.ActiveReports.Drawing.Serialization;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IDelayedTextStateProvider : IDelayedStateProvider
+	{
+		ITextItem GetDelayedTextItem(string id);
+	}
+}

@@ -1,0 +1,9 @@
+using System.Drawing;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IDeviceTransform
+	{
+		PointF TransformDeviceToUser(PointF point);
+	}
+}

@@ -1,0 +1,11 @@
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IDocumentMapEntry
+	{
+		string Path { get; }
+
+		int Level { get; }
+
+		string Label { get; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	/// <summary>
+	/// Document side of the link, giving its default view.
+	/// </summary>
+	internal interface IDocumentViewer
+	{
+		IViewOwner DefaultView { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface ILayoutWrapper : ILayoutItem
+	{
+		ILayoutItem Content { get; }
+	}
+}

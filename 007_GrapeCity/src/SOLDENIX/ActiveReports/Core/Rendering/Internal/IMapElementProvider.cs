@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IMapElementProvider
+	{
+		IEnumerable<IMapSpatialElement> RequestElements();
+	}
+}

@@ -1,0 +1,11 @@
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IMapMarkerSettings
+	{
+		MapMarkerStyle MarkerStyle { get; }
+
+		IMapMarkerImage MarkerImage { get; }
+	}
+}

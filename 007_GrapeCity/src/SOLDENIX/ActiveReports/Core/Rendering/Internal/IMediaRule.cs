@@ -1,0 +1,8 @@
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IMediaRule : ICssRule
+	{
+		ICssRuleList CssRules { get; }
+		IMediaList Media { get; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IPageRule : ICssRule
+	{
+		ICssStyleDeclaration Style { get; }
+	}
+}

@@ -1,0 +1,15 @@
+using GrapeCity.ActiveReports.Core.Rendering.ReportParameters;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IParameterValidator
+	{
+		void Validate(ParameterHolder parameter);
+
+		bool IsValid { get; }
+
+		ParameterValidationError ValidationState { get; }
+
+		string ErrorMessage { get; }
+	}
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using System.Drawing;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IPointTransform
+	{
+		IEnumerable<PointF> Transform(IEnumerable<PointF> points);
+	}
+}

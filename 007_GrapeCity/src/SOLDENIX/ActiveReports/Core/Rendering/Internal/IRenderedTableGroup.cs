@@ -1,0 +1,10 @@
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IRenderedTableGroup : ITableGroup, IToggleReceiver, IDocumentMapItem, ISectionRegion
+	{
+		bool PreventOrphanedHeader { get; }
+	}
+}

@@ -1,0 +1,10 @@
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	/// <summary>
+	/// Item that carries its own declarations.
+	/// </summary>
+	internal interface IStyled
+	{
+		ICssStyleDeclaration Style { get; }
+	}
+}

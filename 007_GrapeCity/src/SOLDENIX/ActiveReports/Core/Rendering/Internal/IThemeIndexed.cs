@@ -1,0 +1,7 @@
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IThemeIndexed
+	{
+		int ThemeIndex { get; }
+	}
+}

@@ -1,0 +1,9 @@
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal interface IValueFormatter
+	{
+		string Format(object value, IStyle style, string format);
+	}
+}

@@ -1,0 +1,943 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Drawing;
+using System.Linq;
+using GrapeCity.ActiveReports.Core.Rendering;
+using GrapeCity.ActiveReports.Drawing;
+using GrapeCity.ActiveReports.Extensibility.Layout;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
+using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
+using GrapeCity.ActiveReports.Rendering.Text;
+using TextboxProxy = GrapeCity.ActiveReports.Rendering.Components.TextboxProxy;
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	/// <summary>
+	/// Stands for an empty text range. It has no characters (start 0, end -1, empty text), is
+	/// single-line with scale 1, and keeps only the owner's box size.
+	/// </summary>
+	internal sealed class EmptyTextContentRange : ITextContentRange, IContentRange
+	{
+		private IReportItem owner;
+
+		private int width;
+
+		private int height;
+
+		public IReportItem Owner
+		{
+			get
+			{
+				return owner;
+			}
+			private set
+			{
+				owner = value;
+			}
+		}
+
+		public int StartPosition => 0;
+
+		public int EndPosition => -1;
+
+		public string Text => string.Empty;
+
+		public int HorizontalOffset => 0;
+
+		public int Width
+		{
+			get
+			{
+				return width;
+			}
+			private set
+			{
+				width = value;
+			}
+		}
+
+		public int Height
+		{
+			get
+			{
+				return height;
+			}
+			private set
+			{
+				height = value;
+			}
+		}
+
+		public bool IsSingleLine => true;
+
+		public float ScaleX => 1f;
+
+		public EmptyTextContentRange(IReportItem owner, int width, int height)
+		{
+			Owner = owner;
+			Width = width;
+			Height = height;
+		}
+	}
+	internal static class CellPlacementExtensions
+	{
+		public static bool InsideCell(this LayoutContext2 provider)
+		{
+			if (!provider.InsideCell)
+			{
+				if (provider.IsFpl)
+				{
+					return provider.InsideDataRegion;
+				}
+				return true;
+			}
+			return false;
+		}
+	}
+}
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal struct InteractivityCaps
+	{
+		public readonly bool SupportsInteractivity;
+
+		public readonly bool SupportsInteractiveSorting;
+
+		public InteractivityCaps(bool supportsInteractivity, bool supportsInteractiveSorting)
+		{
+			SupportsInteractivity = supportsInteractivity;
+			SupportsInteractiveSorting = supportsInteractiveSorting;
+		}
+	}
+	internal struct TextMeasureResult
+	{
+		public readonly int Width;
+
+		public readonly int Height;
+
+		public readonly int CharactersFitted;
+
+		public readonly int LinesFilled;
+
+		public readonly bool Fitted;
+
+		public TextMeasureResult(int width, int height, int charactersFitted, int linesFilled, bool fitted)
+		{
+			Width = width;
+			Height = height;
+			CharactersFitted = charactersFitted;
+			LinesFilled = linesFilled;
+			Fitted = fitted;
+		}
+	}
+	internal static class TextContentRangeExtensions
+	{
+		private const int TwipsPerPoint = 20;
+
+		/// <summary>
+		/// The first part covers length characters from the start. The second part starts there and
+		/// keeps -1 as its end position. Both parts keep the offset and scale and are not
+		/// single-line.
+		/// </summary>
+		public static ITextContentRange[] Split(this ITextContentRange range, int length)
+		{
+			int endPosition = range.StartPosition + length;
+			ITextContentRange item = new TextContentRange2(range, range.HorizontalOffset, range.StartPosition, endPosition, isSingleLine: false, range.ScaleX);
+			ITextContentRange item2 = new TextContentRange2(range, range.HorizontalOffset, endPosition, -1, isSingleLine: false, range.ScaleX);
+			return new ITextContentRange[2] { item, item2 };
+		}
+
+		/// <summary>
+		/// A zero offset returns the same instance, so the caller cannot rely on getting a new
+		/// object.
+		/// </summary>
+		public static ITextContentRange Offset(this ITextContentRange range, int offset)
+		{
+			if (offset != 0)
+			{
+				return new TextContentRange2(range, range.HorizontalOffset + offset, range.StartPosition, range.EndPosition, isSingleLine: false, range.ScaleX);
+			}
+			return range;
+		}
+
+		/// <summary>
+		/// Any wrap mode other than "NoWrap" (case-insensitive) allows wrapping, including a null
+		/// mode.
+		/// </summary>
+		public static bool CanWrap(this ITextContentRange range)
+		{
+			string wrapMode = range.Owner.Style.WrapMode;
+			return !string.Equals(wrapMode, "NoWrap", StringComparison.InvariantCultureIgnoreCase);
+		}
+
+		public static bool CanGrow(this ITextContentRange range)
+		{
+			if (range.Owner is ITextBox textBox)
+			{
+				return textBox.CanGrow;
+			}
+			return false;
+		}
+
+		/// <summary>
+		/// Shrink-to-fit takes precedence. A text box that has both set reports CanShrink as false
+		/// unless the text is vertical.
+		/// </summary>
+		public static bool CanShrink(this ITextContentRange range)
+		{
+			if (range.Owner is ITextBox textBox)
+			{
+				if (textBox.CanShrink)
+				{
+					return !range.ShrinkToFit();
+				}
+				return false;
+			}
+			return false;
+		}
+
+		public static bool ShrinkToFit(this ITextContentRange range)
+		{
+			if (range.Owner is ITextBox textBox)
+			{
+				if (textBox.Style.ShrinkToFit)
+				{
+					return !range.IsVertical();
+				}
+				return false;
+			}
+			return false;
+		}
+
+		public static bool IsVertical(this ITextContentRange range)
+		{
+			return range.Owner.Style.IsVertical();
+		}
+
+		/// <summary>
+		/// With CanGrow off, a range counts as void when its vertical padding alone uses up its
+		/// height, for example padding of 100 + 100 against a height of 200.
+		/// </summary>
+		public static bool IsWorkspaceVoid(this ITextContentRange range)
+		{
+			IStyle style = range.Owner.Style;
+			if (style == null)
+			{
+				throw new InvalidOperationException();
+			}
+			int num = style.PaddingTop.ToLayoutUnits() + style.PaddingBottom.ToLayoutUnits();
+			if (!range.CanGrow())
+			{
+				return num >= range.Height;
+			}
+			return false;
+		}
+
+		public static ITextContentRange ToEmpty(this ITextContentRange range)
+		{
+			return new EmptyTextContentRange(range.Owner, range.Width, range.Height);
+		}
+
+		public static TextMeasureResult OneLineRoughMeasure(this ITextContentRange range, string text, float width, float height, InteractivityCaps rendererCaps, ITextMetricsProvider textMetricsProvider)
+		{
+			if (!(range.Owner is ITextItem textItem))
+			{
+				throw new InvalidOperationException("Invalid ITextItem for IContentRange");
+			}
+			IStyle style = textItem.Style;
+			if (style == null)
+			{
+				throw new InvalidOperationException();
+			}
+			FontInfo drawingFont = style.GetDrawingFont();
+			int num = (string.IsNullOrEmpty(text) ? 0 : text.Length);
+			// This rough check rejects text when size × 20 × length × 2 exceeds the width, that
+			// is, two font-sizes in twips per character. A 10 pt font with 5 characters needs
+			// 2000.
+			if (drawingFont.Size * 20f * (float)num * 2f > width)
+			{
+				return new TextMeasureResult(0, 0, 0, 0, fitted: false);
+			}
+			float num2 = height;
+			float num3 = width;
+			float num4 = style.HorzMarginsAndBorders();
+			// Toggle and sort images are counted only for the range that starts at the first
+			// character, where they are drawn.
+			if (range.StartPosition == 0)
+			{
+				num4 += MeasureInteractiveElements(textItem, rendererCaps.SupportsInteractivity, rendererCaps.SupportsInteractiveSorting);
+			}
+			float num5 = style.VertMarginsAndBorders();
+			if (string.IsNullOrEmpty(text))
+			{
+				return new TextMeasureResult((int)Math.Ceiling(num4), (int)Math.Ceiling(num5), 0, 0, fitted: true);
+			}
+			num3 -= num4;
+			num2 -= num5;
+			if (num2 <= 0f)
+			{
+				return new TextMeasureResult(0, 0, 0, 0, fitted: false);
+			}
+			return new TextMeasureResult(0, 0, 0, 0, fitted: false);
+		}
+
+		/// <summary>
+		/// Returns the outer size, including margins, borders and any toggle or sort image, in
+		/// layout units, rounded up. The width is divided by ScaleX first, so a range scaled to 0.5
+		/// measures against twice the width.
+		/// </summary>
+		public static TextMeasureResult Measure(this ITextContentRange range, string text, float width, float height, float maxWidth, InteractivityCaps rendererCaps, ITextMetricsProvider textMetricsProvider, bool isMeasureMinWidth = false)
+		{
+			if (!(range.Owner is ITextItem textItem))
+			{
+				throw new InvalidOperationException("Invalid ITextItem for IContentRange");
+			}
+			IStyle style = textItem.Style;
+			if (style == null)
+			{
+				throw new InvalidOperationException();
+			}
+			float num = height;
+			float num2 = width / range.ScaleX;
+			// When measuring the minimum width, horizontal margins and borders are left out.
+			// Interactive images are still added for the first range of the text.
+			float num3 = (isMeasureMinWidth ? 0f : (style.HorzMarginsAndBorders() / range.ScaleX));
+			if (range.StartPosition == 0)
+			{
+				num3 += MeasureInteractiveElements(textItem, rendererCaps.SupportsInteractivity, rendererCaps.SupportsInteractiveSorting);
+			}
+			float num4 = style.VertMarginsAndBorders();
+			if (string.IsNullOrEmpty(text))
+			{
+				return new TextMeasureResult((int)Math.Ceiling(num3), (int)Math.Ceiling(num4), 0, 0, fitted: true);
+			}
+			num2 -= num3;
+			num -= num4;
+			// A zero or negative height means no height limit. Only when a positive height is used
+			// up by vertical margins does the method stop without measuring.
+			if (num <= 0f && height > 0f)
+			{
+				return new TextMeasureResult((int)Math.Ceiling(num2), 0, 0, 0, fitted: false);
+			}
+			ITextBox textBox = textItem as ITextBox;
+			bool flag = textBox.IsVerticalAngled();
+			// Vertically angled text is measured with width and height swapped.
+			SizeF availableTextSize = (flag ? new SizeF(num, num2) : new SizeF(num2, num));
+			FontInfo drawingFont = style.GetDrawingFont();
+			ITextLayoutService textLayoutService = textItem.GetService(typeof(ITextLayoutService)) as ITextLayoutService;
+			TextMetrics textMetrics = textMetricsProvider.MeasureString(drawingFont, text, style, availableTextSize.Width, availableTextSize.Height, textLayoutService?.CurrentCulture);
+			// If the vertical layout comes out wider than maxWidth, the text is measured again
+			// horizontally, and all later steps treat it as horizontal.
+			if (flag && (float)textMetrics.Width > maxWidth)
+			{
+				flag = false;
+				availableTextSize = new SizeF(num2, num);
+				textMetrics = textMetricsProvider.MeasureString(drawingFont, text, style, availableTextSize.Width, availableTextSize.Height, textLayoutService?.CurrentCulture);
+			}
+			num = (float)(flag ? textMetrics.Width : textMetrics.Height) + num4;
+			num2 = (float)(flag ? textMetrics.Height : textMetrics.Width) + num3;
+			RotateBoundsForAngle(textBox, flag, ref num2, ref num);
+			// Rotated text that can grow or shrink is capped at the available area plus margins,
+			// so rotation never reports a box larger than the space offered.
+			if (textBox != null && textBox.Style.Angle != 0f && (textBox.CanGrow || textBox.CanShrink))
+			{
+				num = Math.Min(num, availableTextSize.Height + num4);
+				num2 = Math.Min(num2, availableTextSize.Width + num3);
+			}
+			return new TextMeasureResult((int)Math.Ceiling(num2), (int)Math.Ceiling(num), textMetrics.CharsFitted, textMetrics.LinesFilled, textMetrics.Fitted);
+		}
+
+		/// <summary>
+		/// Only the height is adjusted. It grows only when CanGrow is set and shrinks only when
+		/// CanShrink is set. The angle is negated before rotating.
+		/// </summary>
+		private static void RotateBoundsForAngle(ITextBox textBox, bool verticalText, ref float width, ref float height)
+		{
+			if (textBox == null || textBox.Style.Angle == 0f || (!textBox.CanGrow && !textBox.CanShrink))
+			{
+				return;
+			}
+			RectangleF rectangleF = GetRotatedBounds(verticalText ? height : width, verticalText ? width : height, 0f - textBox.Style.Angle);
+			if (rectangleF.Height > height && textBox.CanGrow)
+			{
+				height = rectangleF.Height;
+			}
+			else if (rectangleF.Height < height && textBox.CanShrink)
+			{
+				height = rectangleF.Height;
+			}
+		}
+
+		/// <summary>
+		/// Returns the axis-aligned bounds of a width × height box rotated about its origin by
+		/// angle degrees. The origin is always inside the bounds. For example, 100 × 20 at 90°
+		/// gives X = -20, Y = 0, width 20, height 100.
+		/// </summary>
+		internal static RectangleF GetRotatedBounds(float width, float height, float angle)
+		{
+			PointF pointF = new PointF(width, 0f);
+			PointF pointF2 = new PointF(0f, height);
+			PointF pointF3 = new PointF(width, height);
+			PointF pointF4 = default(PointF);
+			PointF pointF5 = default(PointF);
+			PointF pointF6 = default(PointF);
+			double num = Math.Cos(angle * Math.PI / 180.0);
+			double num2 = Math.Sin(angle * Math.PI / 180.0);
+			pointF4.X = (float)((double)pointF.X * num - (double)pointF.Y * num2);
+			pointF4.Y = (float)((double)pointF.X * num2 + (double)pointF.Y * num);
+			pointF5.X = (float)((double)pointF2.X * num - (double)pointF2.Y * num2);
+			pointF5.Y = (float)((double)pointF2.X * num2 + (double)pointF2.Y * num);
+			pointF6.X = (float)((double)pointF3.X * num - (double)pointF3.Y * num2);
+			pointF6.Y = (float)((double)pointF3.X * num2 + (double)pointF3.Y * num);
+			float num3 = Math.Min(0f, Math.Min(pointF4.X, Math.Min(pointF5.X, pointF6.X)));
+			float num4 = Math.Max(0f, Math.Max(pointF4.X, Math.Max(pointF5.X, pointF6.X))) - num3;
+			float num5 = Math.Min(0f, Math.Min(pointF4.Y, Math.Min(pointF5.Y, pointF6.Y)));
+			float height2 = Math.Max(0f, Math.Max(pointF4.Y, Math.Max(pointF5.Y, pointF6.Y))) - num5;
+			return new RectangleF(num3, num5, num4, height2);
+		}
+
+		private static float MeasureInteractiveElements(ITextItem item, bool rendererSupportsInteractivity, bool rendererSupportsInteractiveSorting)
+		{
+			float num = 0f;
+			if (rendererSupportsInteractivity && item is IToggleController toggleController && toggleController.IsToggle)
+			{
+				num = num + (float)RenderHelpers2.ToggleImageLeftOffset + (float)RenderHelpers2.ToggleImageWidth;
+			}
+			if (rendererSupportsInteractiveSorting && item is ISortingController sortingController && sortingController.CanSort)
+			{
+				num = num + (float)RenderHelpers2.SortingImageTextSpacing + (float)RenderHelpers2.SortingImageWidth;
+			}
+			return num;
+		}
+	}
+	internal class ShrinkToFitMeasurer
+	{
+		internal struct ShrinkToFitResult
+		{
+			public readonly ITextContentRange ContentRange;
+
+			public readonly TextMeasureResult TextMetrics;
+
+			public readonly int IterationsCount;
+
+			public ShrinkToFitResult(ITextContentRange contentRange, TextMeasureResult textMetrics, int iterationsCount)
+			{
+				this = default(ShrinkToFitResult);
+				ContentRange = contentRange;
+				TextMetrics = textMetrics;
+				IterationsCount = iterationsCount;
+			}
+		}
+
+		private class ShrinkToFitContext
+		{
+			private ITextMetricsProvider textMetricsProvider;
+
+			private IExpressionEvaluatorService expressionEvaluator;
+
+			private ITextBox textBox;
+
+			private InteractivityCaps caps;
+
+			private SizeF size;
+
+			private int linesCount;
+
+			private float originalFontSize;
+
+			public ITextMetricsProvider TextMetricsProvider
+			{
+				get
+				{
+					return textMetricsProvider;
+				}
+				set
+				{
+					textMetricsProvider = value;
+				}
+			}
+
+			public IExpressionEvaluatorService ExpressionEvaluator
+			{
+				get
+				{
+					return expressionEvaluator;
+				}
+				set
+				{
+					expressionEvaluator = value;
+				}
+			}
+
+			public ITextBox TextBox
+			{
+				get
+				{
+					return textBox;
+				}
+				set
+				{
+					textBox = value;
+				}
+			}
+
+			public InteractivityCaps Caps
+			{
+				get
+				{
+					return caps;
+				}
+				set
+				{
+					caps = value;
+				}
+			}
+
+			public SizeF Size
+			{
+				get
+				{
+					return size;
+				}
+				set
+				{
+					size = value;
+				}
+			}
+
+			public int LinesCount
+			{
+				get
+				{
+					return linesCount;
+				}
+				set
+				{
+					linesCount = value;
+				}
+			}
+
+			public float OriginalFontSize
+			{
+				get
+				{
+					return originalFontSize;
+				}
+				set
+				{
+					originalFontSize = value;
+				}
+			}
+		}
+
+		/// <summary>
+		/// Fits text by measuring once at the original size and returning that result with zero
+		/// iterations when it already fits; otherwise it shrinks the font. "Fits" needs all three:
+		/// the measurer reports Fitted, the height is within the box, and at least lineCount lines
+		/// are filled. The box height is passed as maxWidth as well, so rotated text that measures
+		/// wider than the box height falls back to horizontal measurement.
+		/// </summary>
+		internal static ShrinkToFitResult FitTextToBox(LayoutContext2 measuringSettings, int width, int height, int lineCount, ITextContentRange range, string text)
+		{
+			ITextContentRange textContentRange = range;
+			TextMeasureResult textMetrics = textContentRange.Measure(text, width, height, height, measuringSettings.DeviceCaps, measuringSettings.TextMetricsProvider);
+			if (textMetrics.Fitted && textMetrics.Height <= height && textMetrics.LinesFilled >= lineCount)
+			{
+				return new ShrinkToFitResult(textContentRange, textMetrics, 0);
+			}
+			// If more than 40% of the characters already fit (for example 50 of 100), the size
+			// needed is close to the current one, so small linear steps are used. Text that cannot
+			// wrap also takes the linear path. Otherwise the binary search is used.
+			bool flag = (float)textMetrics.CharactersFitted / (float)textContentRange.Text.Length > 0.4f;
+			ITextBox textBox = (ITextBox)textContentRange.Owner;
+			IStyle style = textBox.Style;
+			if (style == null)
+			{
+				return default(ShrinkToFitResult);
+			}
+			float num = style.FontSize.ToPoints();
+			IExpressionEvaluatorService expressionEvaluator = (IExpressionEvaluatorService)textBox.GetService(typeof(IExpressionEvaluatorService));
+			ShrinkToFitContext context = new ShrinkToFitContext
+			{
+				Caps = measuringSettings.DeviceCaps,
+				TextMetricsProvider = measuringSettings.TextMetricsProvider,
+				ExpressionEvaluator = expressionEvaluator,
+				LinesCount = lineCount,
+				OriginalFontSize = num,
+				Size = new SizeF(width, height),
+				TextBox = textBox
+			};
+			// The iteration count is written to the dump dictionary only when the text box offers
+			// an IDumpable service with a "ShrinkToFitMeasurings" entry of type
+			// IDictionary<string, int>; otherwise nothing is recorded.
+			ShrinkToFitResult result = (flag || !textContentRange.CanWrap()) ? LinearDecreaseMeasuringContainerRange(context, textContentRange, text) : BinaryDecreaseMeasuringContainerRange(context, textContentRange, text);
+			VisualizeMeasurings(textBox, result.IterationsCount);
+			return result;
+		}
+
+		private static void VisualizeMeasurings(ITextBox textBox, int iterations)
+		{
+			if (textBox.GetService(typeof(IDumpable)) is IDumpable dumpable && dumpable.Dump.TryGetValue("ShrinkToFitMeasurings", out var value) && value is IDictionary<string, int> dictionary)
+			{
+				dictionary[textBox.Name] = iterations;
+			}
+		}
+
+		/// <summary>
+		/// Measures through a proxy of the text box with the trial font size applied, so the trial
+		/// size is applied to the proxy rather than the text box itself. The new range has ScaleX
+		/// reset to 1.
+		/// </summary>
+		private static ShrinkToFitResult TryMeasureAndCreateContainerRange(ShrinkToFitContext settings, float fontSize, ITextContentRange range, string text)
+		{
+			TextboxProxy proxy = new TextboxProxy(settings.TextBox, settings.ExpressionEvaluator);
+			proxy.SetFontSizePoints(fontSize);
+			ITextContentRange range2 = new TextContentRange2(proxy, range.Width, range.Height, range.HorizontalOffset, range.StartPosition, range.EndPosition, false, 1f);
+			TextMeasureResult textMetrics = range2.Measure(text, settings.Size.Width, settings.Size.Height, settings.Size.Height, settings.Caps, settings.TextMetricsProvider);
+			return new ShrinkToFitResult(range2, textMetrics, 0);
+		}
+
+		/// <summary>
+		/// Lowers the size by 0.5 pt per pass until the first size that meets the same three fit
+		/// conditions as FitTextToBox. From 10 pt it tries 9.5, 9.0 and so on down to 1.0, which is
+		/// at most 18 measurements. If nothing fits, the last result, at 1 pt, is returned
+		/// unfitted.
+		/// </summary>
+		private static ShrinkToFitResult LinearDecreaseMeasuringContainerRange(ShrinkToFitContext settings, ITextContentRange range, string text)
+		{
+			float originalFontSize = settings.OriginalFontSize;
+			ITextContentRange textContentRange = new TextContentRange2(settings.TextBox, range.Width, range.Height, range.HorizontalOffset, range.StartPosition, range.EndPosition, false, 1f);
+			ShrinkToFitResult result = new ShrinkToFitResult(textContentRange, default(TextMeasureResult), 0);
+			int num = 0;
+			while (originalFontSize > 1f)
+			{
+				num++;
+				originalFontSize -= 0.5f;
+				result = TryMeasureAndCreateContainerRange(settings, originalFontSize, textContentRange, text);
+				if (result.TextMetrics.Fitted && result.TextMetrics.Height <= settings.Size.Height && result.TextMetrics.LinesFilled >= settings.LinesCount)
+				{
+					break;
+				}
+			}
+			return new ShrinkToFitResult(result.ContentRange, result.TextMetrics, num);
+		}
+
+		/// <summary>
+		/// Bisects between a low bound of 0.5 pt and the original size. A fitted measurement raises
+		/// the low bound and an unfitted one lowers the high bound. The loop stops once the bounds
+		/// are within 0.5 pt and the latest try fitted, or once the high bound drops below 1 pt.
+		/// Only Fitted is checked here, not the height or line count. From 10 pt the first try is
+		/// 5.25 pt.
+		/// </summary>
+		private static ShrinkToFitResult BinaryDecreaseMeasuringContainerRange(ShrinkToFitContext settings, ITextContentRange range, string text)
+		{
+			float originalFontSize = settings.OriginalFontSize;
+			ITextContentRange contentRange = TryMeasureAndCreateContainerRange(settings, originalFontSize, range, text).ContentRange;
+			ShrinkToFitResult result = new ShrinkToFitResult(contentRange, default(TextMeasureResult), 0);
+			float num = 0.5f;
+			float num2 = originalFontSize;
+			bool flag = false;
+			int num3 = 0;
+			while ((!(num2 - num <= 0.5f) || !flag) && num2 >= 1f)
+			{
+				originalFontSize = (num + num2) / 2f;
+				// Sizes below 1 pt are clamped to 1 before measuring, but the unclamped midpoint
+				// is what moves the bounds.
+				result = TryMeasureAndCreateContainerRange(settings, Math.Max(1f, originalFontSize), range, text);
+				flag = result.TextMetrics.Fitted;
+				if (flag)
+				{
+					num = originalFontSize;
+				}
+				else
+				{
+					num2 = originalFontSize;
+				}
+				num3++;
+			}
+			return new ShrinkToFitResult(result.ContentRange, result.TextMetrics, num3);
+		}
+	}
+	/// <summary>
+	/// Each call takes the lock on the shared syncRoot separately. Enumeration is therefore not a
+	/// snapshot: items added during a loop may be visited, and the count is read again on each
+	/// MoveNext.
+	/// </summary>
+	internal sealed class SynchronizedList<T0> : IEnumerable<T0>, IEnumerable, IReadOnlyCollection<T0>
+	{
+		private sealed class SynchronizedEnumerator : IEnumerator<T0>, IEnumerator, IDisposable
+		{
+			private readonly IList<T0> items;
+
+			private readonly object syncRoot;
+
+			private int position = -1;
+
+			public SynchronizedEnumerator(IList<T0> listToEnumerate, object syncRoot)
+			{
+				items = listToEnumerate;
+				this.syncRoot = syncRoot;
+			}
+
+			public bool MoveNext()
+			{
+				lock (syncRoot)
+				{
+					// The check uses the old position before the increment, so the first call
+					// succeeds only when Count ≥ 1 and leaves the position at 0.
+					return items.Count - 1 > position++;
+				}
+			}
+
+			public void Reset()
+			{
+				position = -1;
+			}
+
+			public T0 Current
+			{
+				get
+				{
+					lock (syncRoot)
+					{
+						return items[position];
+					}
+				}
+			}
+
+			object IEnumerator.Current
+			{
+				get
+				{
+					lock (syncRoot)
+					{
+						return items[position];
+					}
+				}
+			}
+
+			public void Dispose()
+			{
+				// Moving the position to the maximum value makes the next MoveNext return false.
+				position = int.MaxValue;
+			}
+		}
+
+		private readonly IList<T0> items;
+
+		private readonly object syncRoot;
+
+		public SynchronizedList(object syncRoot)
+		{
+			items = new List<T0>();
+			this.syncRoot = syncRoot;
+		}
+
+		public void Add(T0 item)
+		{
+			lock (syncRoot)
+			{
+				items.Add(item);
+			}
+		}
+
+		public T0 this[int index]
+		{
+			get
+			{
+				lock (syncRoot)
+				{
+					return items[index];
+				}
+			}
+		}
+
+		public int Count
+		{
+			get
+			{
+				lock (syncRoot)
+				{
+					return items.Count;
+				}
+			}
+		}
+
+		IEnumerator IEnumerable.GetEnumerator()
+		{
+			return new SynchronizedEnumerator(items, syncRoot);
+		}
+
+		public IEnumerator<T0> GetEnumerator()
+		{
+			return new SynchronizedEnumerator(items, syncRoot);
+		}
+	}
+}
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	/// <summary>
+	/// The query runs when enumerated, not when called. It keeps items that are not toggle
+	/// receivers and items that are not hidden. Hidden items are kept only when includeCollapsible
+	/// is set and they name a toggle item.
+	/// </summary>
+	internal static class VisibilityFilterExtensions
+	{
+		public static IEnumerable<T> VisibilityFilter<T>(this IEnumerable<T> itemsToFilter, bool includeCollapsible = false)
+		{
+			return from item in itemsToFilter
+				let r = item as IToggleReceiver
+				where r == null || !r.Hidden || (includeCollapsible && !string.IsNullOrEmpty(r.ToggleItem))
+				select item;
+		}
+	}
+}
+namespace GrapeCity.ActiveReports.Layout
+{
+	public struct PageInfoResult
+	{
+		public PageInfoResult(object value, PageInfoStatus status, bool hasValue)
+		{
+			this = default(PageInfoResult);
+			Value = value;
+			Status = status;
+			HasValue = hasValue;
+		}
+
+		public object Value
+		{
+			get;
+			private set;
+		}
+
+		public PageInfoStatus Status
+		{
+			get;
+			private set;
+		}
+
+		public bool HasValue
+		{
+			get;
+			private set;
+		}
+
+		/// <summary>
+		/// True only when a value is present and its status is Valid.
+		/// </summary>
+		public bool ValueIsValid
+		{
+			get
+			{
+				if (HasValue)
+				{
+					return Status == PageInfoStatus.Valid;
+				}
+				return false;
+			}
+		}
+
+		/// <summary>
+		/// No value, with status Invalid.
+		/// </summary>
+		public static readonly PageInfoResult Invalid = new PageInfoResult(null, PageInfoStatus.Invalid, hasValue: false);
+	}
+	[DebuggerDisplay("[{Left}, {Top}, {Width}, {Height}]")]
+	public struct Rect<T> where T : struct
+	{
+		public Rect(T left, T top, T width, T height)
+			: this(new Point<T>(left, top), new Size<T>(width, height))
+		{
+		}
+
+		public Rect(Point<T> location, Size<T> size)
+		{
+			this = default(Rect<T>);
+			Location = location;
+			Size = size;
+		}
+
+		public Point<T> Location
+		{
+			get;
+			private set;
+		}
+
+		public Size<T> Size
+		{
+			get;
+			private set;
+		}
+
+		public T Left => Location.X;
+
+		public T Top => Location.Y;
+
+		public T Width => Size.Width;
+
+		public T Height => Size.Height;
+
+		public static Rect<T> Empty = new Rect<T>(Point<T>.Origin, Size<T>.Empty);
+	}
+	[DebuggerDisplay("[{X}, {Y}]")]
+	public struct Point<T> where T : struct
+	{
+		public T X
+		{
+			get;
+			set;
+		}
+
+		public T Y
+		{
+			get;
+			set;
+		}
+
+		public Point(T x, T y)
+		{
+			this = default(Point<T>);
+			X = x;
+			Y = y;
+		}
+
+		public static readonly Point<T> Origin = new Point<T>(default(T), default(T));
+	}
+	public class Line<T> where T : struct
+	{
+		public Point<T> P1 { get; private set; }
+
+		public Point<T> P2 { get; private set; }
+
+		public Line(Point<T> p1, Point<T> p2)
+		{
+			P1 = p1;
+			P2 = p2;
+		}
+	}
+	[DebuggerDisplay("[{Width}, {Height}]")]
+	public struct Size<T> where T : struct
+	{
+		public T Width
+		{
+			get;
+			set;
+		}
+
+		public T Height
+		{
+			get;
+			set;
+		}
+
+		public Size(T width, T height)
+		{
+			this = default(Size<T>);
+			Width = width;
+			Height = height;
+		}
+
+		public static readonly Size<T> Empty = new Size<T>(default(T), default(T));
+	}
+}

@@ -1,0 +1,17 @@
+using System;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	/// <summary>
+	/// Represents an error that occurs while retrieving map tiles.
+	/// </summary>
+	internal class MapTileException : ApplicationException
+	{
+		/// <summary>
+		/// Carries a message meant for display; tile fetch failures are reported through this type.
+		/// </summary>
+		public MapTileException(string message) : base(message)
+		{
+		}
+	}
+}

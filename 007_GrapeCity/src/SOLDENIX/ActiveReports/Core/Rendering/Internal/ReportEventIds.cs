@@ -1,0 +1,15 @@
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal static class ReportEventIds
+	{
+		/// <summary>
+		/// Suffixes that tag event ids by kind; producers and consumers have to use the same
+		/// strings for events to match.
+		/// </summary>
+		public const string ToggleEventId = ".toggle";
+
+		public const string ActionEventId = ".action";
+
+		public const string SortingEventId = ".sorting";
+	}
+}

@@ -1,0 +1,49 @@
+using System;
+using System.Drawing;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	internal sealed class ScatterAreaRenderer : ScatterRenderer
+	{
+		/// <summary>
+		/// Creates graphics element for the given line style.
+		/// </summary>
+		/// <param name="aStyle">Series style.</param>
+		/// <returns></returns>
+		protected override Drawable CreateLineShape(SeriesStyle2 aStyle)
+		{
+			// Style is used before the null check, so a style other than LineBackdropStyle fails
+			// here.
+			LineBackdropStyle style = aStyle as LineBackdropStyle;
+			float thickness = Math.Min(style.Width, (Layer.drawWidth * Layer.drawHeight));
+			Ribbon3D draw3D = null;
+			if (style != null)
+			{
+				draw3D = new Ribbon3D(style.Line, style.Backdrop.GraphicsBackdrop, thickness, style.Thickness, null);
+			}
+			
+			return draw3D;
+		}
+
+		/// <summary>
+		/// Draws the specified element with the specified points,
+		/// </summary>
+		/// <param name="graphics">The output graphics interface.</param>
+		/// <param name="element">The element to draw.</param>
+		/// <param name="points">Points to use.</param>
+		protected override void AddSeriesViewGraphics(Viewport3D graphics, Drawable element, PointF[] points)
+		{
+			Ribbon3D draw3D = element as Ribbon3D;
+			if (points.Length > 1)
+			{
+				// One ribbon object is reused for every run of the view, with its points replaced
+				// each time.
+				draw3D.PointData = points;
+				graphics.Draw(draw3D);
+			}
+		}
+	}
+}

@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using System.Linq;
+using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData;
+using GrapeCity.ActiveReports.Rendering;
+using GrapeCity.ActiveReports.Rendering.Components.Map.Data;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	/// <summary>
+	/// Produces one entry per region member; members whose value is not a GeoShape still produce an
+	/// entry with a null shape.
+	/// </summary>
+	internal class ScopeSpatialDataProvider : ISpatialDataProvider
+	{
+		public ScopeSpatialDataProvider(IDataScopeInternal scope, ExpressionInfo dataExp)
+		{
+			this.Data = (from matrix in DataScopeLookup.GetScopeMembers(scope)
+			select new
+			{
+				member = matrix,
+				shape = (matrix.Evaluate(dataExp) as GeoShape)
+			} into e
+			select new SpatialData(e.shape, e.member, true)).ToArray<SpatialData>();
+		}
+
+		public IEnumerable<SpatialData> Data
+		{
+			get
+			{
+				return this.data;
+			}
+			private set
+			{
+				this.data = value;
+			}
+		}
+
+		private IEnumerable<SpatialData> data;
+	}
+}

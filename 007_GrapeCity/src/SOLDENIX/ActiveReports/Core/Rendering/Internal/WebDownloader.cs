@@ -1,0 +1,56 @@
+using System;
+using System.IO;
+using System.Net;
+
+namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+{
+	/// <summary>
+	/// Asynchronous download of web resources.
+	/// </summary> 
+	internal static class WebDownloader
+	{
+		/// <summary>
+		/// Returns at once; the callbacks run on a thread-pool thread, and exactly one of c or d is
+		/// called for each request.
+		/// </summary>
+		public static void DownloadDataAsync(string a, int b, Action<MemoryStream, string> c, Action<Exception> d, string e = null)
+		{
+			HttpWebRequest request = WebRequest.CreateHttp(a);
+			if (!string.IsNullOrEmpty(e))
+			{
+				request.UserAgent = e;
+			}
+			// Zero or negative keeps the default request timeout.
+			if (b > 0)
+			{
+				request.Timeout = b;
+			}
+			request.BeginGetResponse(delegate(IAsyncResult result)
+			{
+				MemoryStream memoryStream = null;
+				try
+				{
+					WebResponse response = request.EndGetResponse(result);
+					memoryStream = new MemoryStream();
+					System.IO.Stream responseStream = response.GetResponseStream();
+					if (responseStream != null)
+					{
+						responseStream.CopyTo(memoryStream);
+						// The stream is passed positioned at its end after the copy, so readers
+						// must rewind it; the response is not disposed here.
+						c(memoryStream, response.ContentType);
+					}
+					else
+					{
+						// Exceptions thrown by c are also caught below and reported through d.
+						d(new NullReferenceException("responseStream"));
+					}
+				}
+				catch (Exception obj)
+				{
+					d(obj);
+				}
+			}, null);
+		}
+	}
+}

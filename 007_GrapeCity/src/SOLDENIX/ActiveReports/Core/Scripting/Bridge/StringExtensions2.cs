@@ -1,0 +1,13 @@
+using System.Text.RegularExpressions;
+
+namespace SOLDENIX.ActiveReports.Core.Scripting.Bridge
+{
+    internal static class StringExtensions2
+    {
+        public static int LinesNumber(this string source)
+        {
+            Regex regEx = new Regex("\r\n");
+            return regEx.Matches(source).Count;
+        }
+    }
+}

@@ -1,0 +1,17 @@
+using System.Windows.Forms;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+    internal sealed class CommandBarNoneItem : CommandBarItem
+    {
+        /// <summary>
+        /// The entry is labelled "None" and starts with no shortcut key.
+        /// </summary>
+        public CommandBarNoneItem()
+            : base("None")
+        {
+            Shortcut = Keys.None;
+        }
+        public Keys Shortcut { get; set; }
+    }
+}

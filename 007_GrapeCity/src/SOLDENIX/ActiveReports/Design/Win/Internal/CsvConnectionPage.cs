@@ -1,0 +1,242 @@
+using System;
+using System.Windows.Forms;
+using GrapeCity.ActiveReports.Design.DataBindingWizard;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+	internal class CsvConnectionPage : WizardPageBase
+	{
+		private const int _columnLastCheckboxWidth = 240;
+		private GroupBox _delimitersGroupBox;
+		private TextBox _uriTextBox;
+		private TextBox _dataStartsTextBox;
+		private RadioButton _delimitedRadioButton;
+		private RadioButton _fixedRadioButton;
+		private ComboBox _encodingComboBox;
+		private ComboBox _localeComboBox;
+		private CheckBox _readFieldsFromFirstRowCheckBox;
+		private LinkLabel _uriParamLinkLabel;
+		private ComboBox _columnDelimiterComboBox;
+		private ComboBox _rowDelimiterComboBox;
+		private ComboBox _textQualifierComboBox;
+		private CheckBox _mergeConsecutiveColumnDelimitersCheckBox;
+		private CheckBox _mergeConsecutiveRowDelimitersCheckBox;
+		private readonly CsvSettingsModel _viewModel;
+
+		public CsvConnectionPage(CsvSettingsModel viewModel, ControlFactory position) : base(position)
+		{
+			_viewModel = viewModel;
+			InitializeComponent();
+			BindToModel();
+		}
+
+		private void InitializeComponent()
+		{
+			SuspendLayout();
+			AutoScaleMode = AutoScaleMode.Dpi;
+			AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
+			Controls.Add(Ui.VStack(
+				Ui.Header(DataBindingWizardResources.CsvConnectionTitle),
+				CreateGeneralGroupBox(),
+				CreateDataGroupBox(),
+				_delimitersGroupBox = CreateDelimitersGroupBox()
+			));
+			ResumeLayout(true);
+		}
+
+		private GroupBox CreateGeneralGroupBox()
+		{
+			_uriTextBox = Ui.FocusedTextBox();
+			var selectFileButton = Ui.Button(DataBindingWizardResources.OpenFile);
+			selectFileButton.Click += selectFilePathButton_Click;
+			_uriParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption);
+
+			_delimitedRadioButton = Ui.RadioButton(DataBindingWizardResources.CSVFileTypeDelimited);
+			_fixedRadioButton = Ui.RadioButton(DataBindingWizardResources.CSVFileTypeFixed);
+			_encodingComboBox = Ui.ComboBox(false);
+			_localeComboBox = Ui.ComboBox(false);
+			var tl = Ui.TableLayoutEditors(new[] {
+				Ui.Column(125), Ui.ColumnPercent(50), Ui.ColumnPercent(50), Ui.ColumnAuto(), Ui.ColumnAuto()
+			}, new[]
+			{
+				new Control[]
+				{
+					Ui.Label(DataBindingWizardResources.FilePathLabel), _uriTextBox, null, selectFileButton, _uriParamLinkLabel
+				},
+				new Control[]
+				{
+					Ui.Label(DataBindingWizardResources.FileTypeCaption), _delimitedRadioButton, _fixedRadioButton
+				},
+				new Control[]
+				{
+					Ui.Label(DataBindingWizardResources.FileEncodingCaption), _encodingComboBox
+				}, new Control[]
+				{
+					Ui.Label(DataBindingWizardResources.FileLocaleCaption), _localeComboBox
+				}
+			});
+			tl.SetColumnSpan(_uriTextBox, 2);
+			tl.SetColumnSpan(_fixedRadioButton, 3);
+			tl.SetColumnSpan(_encodingComboBox, 2);
+			tl.SetColumnSpan(_localeComboBox, 2);
+			_delimitedRadioButton.CheckedChanged += RadioButton_CheckedChanged;
+			_fixedRadioButton.CheckedChanged += RadioButton_CheckedChanged;
+			_uriParamLinkLabel.Click += selectFilePathParameter_Click;
+			return Ui.Group(DataBindingWizardResources.CSVGeneralGroupName, tl);
+		}
+
+		private void RadioButton_CheckedChanged(object sender, EventArgs e)
+		{
+			if (_delimitersGroupBox == null || _delimitedRadioButton == null)
+				return;
+
+			_delimitersGroupBox.Visible = _delimitedRadioButton.Checked;
+			_delimitersGroupBox.Enabled = _delimitedRadioButton.Checked;
+		}
+
+		private GroupBox CreateDataGroupBox()
+		{
+			var label = Ui.Label(DataBindingWizardResources.CSVDataStartsAtRowCaption);
+			_dataStartsTextBox = Ui.TextBox(a =>
+			{
+				a.Dock = DockStyle.Fill;
+				a.TextAlign = HorizontalAlignment.Right;
+			}, false);
+			_dataStartsTextBox.KeyPress += DataStartsTextBox_KeyPress;
+			_readFieldsFromFirstRowCheckBox = Ui.DefaultCheckBox(DataBindingWizardResources.CSVReadFieldNamesFromTheFirstRow);
+			var tl = Ui.TableLayoutEditors(new[] {
+				Ui.Column(125), Ui.ColumnPercent(100), Ui.Column(_columnLastCheckboxWidth)
+			}, new[]
+			{
+				new Control[] { label, _dataStartsTextBox, _readFieldsFromFirstRowCheckBox }
+			});
+			return Ui.Group(DataBindingWizardResources.CSVDataGroupName, tl);
+		}
+
+		private void DataStartsTextBox_KeyPress(object sender, KeyPressEventArgs e)
+		{
+			if (!char.IsControl(e.KeyChar) && !char.IsDigit(e.KeyChar))
+				e.Handled = true;
+		}
+
+		private GroupBox CreateDelimitersGroupBox()
+		{
+			var labelColumns = Ui.Label(DataBindingWizardResources.CSVColumnDelimiterCaption);
+			_columnDelimiterComboBox = Ui.ComboBox(false);
+			_mergeConsecutiveColumnDelimitersCheckBox = Ui.DefaultCheckBox(DataBindingWizardResources.CSVMergeColumnsSeparatorsCaption);
+
+			var labelRows = Ui.Label(DataBindingWizardResources.CSVRowDelimiterCaption);
+			_rowDelimiterComboBox = Ui.ComboBox(false);
+			_mergeConsecutiveRowDelimitersCheckBox = Ui.DefaultCheckBox(DataBindingWizardResources.CSVMergeRowSeparatorsCaption);
+
+			var labelQualifier = Ui.Label(DataBindingWizardResources.CSVTextQualifierCaption);
+			_textQualifierComboBox = Ui.ComboBox(false);
+			var tl = Ui.TableLayoutEditors(new[] {
+				Ui.Column(125), Ui.ColumnPercent(100), Ui.Column(_columnLastCheckboxWidth)
+			}, new[]
+			{
+				new Control[]
+				{
+					labelColumns, _columnDelimiterComboBox, _mergeConsecutiveColumnDelimitersCheckBox
+				},
+				new Control[]
+				{
+					labelRows, _rowDelimiterComboBox, _mergeConsecutiveRowDelimitersCheckBox
+				},
+				new Control[]
+				{
+					labelQualifier, _textQualifierComboBox
+				},
+			});
+			return Ui.Group(DataBindingWizardResources.CSVDelimitersGroupName, tl);
+		}
+
+		private void selectFilePathParameter_Click(object sender, EventArgs e)
+		{
+			_viewModel.SelectFilePathParameter();
+		}
+
+		private void selectFilePathButton_Click(object sender, EventArgs e)
+		{
+			using (var dlg = new OpenFileDialog())
+			{
+				dlg.Title = DataBindingWizardResources.CSVOpenFileDialogTitle;
+				dlg.Filter = DataBindingWizardResources.CSVOpenFileDialogFilter;
+				if (dlg.ShowDialog() == DialogResult.OK)
+				{
+					_viewModel.Uri = dlg.FileName;
+				}
+			}
+		}
+
+		private string ConvertUIntToString(uint value)
+		{
+			return Convert.ToString(value);
+		}
+
+		public void BindToModel()
+		{
+			ClearBindings();
+			_localeComboBox.Items.AddRange(_viewModel.Locales);
+			_localeComboBox.DisplayMember = "EnglishName";
+			_encodingComboBox.Items.AddRange(_viewModel.Encodings);
+			_encodingComboBox.DisplayMember = "DisplayName";
+			_textQualifierComboBox.Items.AddRange(_viewModel.GetTextQualifiers());
+			_rowDelimiterComboBox.Items.AddRange(_viewModel.GetRowDelimiters());
+			_columnDelimiterComboBox.Items.AddRange(_viewModel.GetColumnDelimiters());
+
+			AddBindings(
+				_viewModel.TwoWayBind(m => m.Uri, _uriTextBox, (a, b) =>
+				{
+					a.Uri = b;
+				}, new TextBoxAdapter(_uriTextBox, true)),
+				_viewModel.TwoWayBind(m => m.DataStartsRow, _dataStartsTextBox, (a, b) =>
+				{
+					a.DataStartsRow = b;
+				}, new TextBoxConverterAdapter<uint>(_dataStartsTextBox,
+					a => ConvertUIntToString(a), a => _viewModel.GetValidStartRowValue(a), true)),
+				_viewModel.TwoWayBind(m => m.MergeConsecutiveColumnDelimiters, _mergeConsecutiveColumnDelimitersCheckBox, (a, b) =>
+				{
+					a.MergeConsecutiveColumnDelimiters = b;
+				}, new CheckBoxAdapter(_mergeConsecutiveColumnDelimitersCheckBox)),
+				_viewModel.TwoWayBind(m => m.MergeConsecutiveRowDelimiters, _mergeConsecutiveRowDelimitersCheckBox, (a, b) =>
+				{
+					a.MergeConsecutiveRowDelimiters = b;
+				}, new CheckBoxAdapter(_mergeConsecutiveRowDelimitersCheckBox)),
+				_viewModel.TwoWayBind(m => m.ReadFieldsFromFirstRow, _readFieldsFromFirstRowCheckBox, (a, b) =>
+				{
+					a.ReadFieldsFromFirstRow = b;
+				}, new CheckBoxAdapter(_readFieldsFromFirstRowCheckBox)),
+				_viewModel.TwoWayBind(m => m.Delimited, _delimitedRadioButton, (a, b) =>
+				{
+					a.Delimited = b;
+				}, new RadioButtonAdapter(_delimitedRadioButton)),
+				_viewModel.TwoWayBind(m => m.Fixed, _fixedRadioButton, (a, b) =>
+				{
+					a.Fixed = b;
+				}, new RadioButtonAdapter(_fixedRadioButton)),
+				_viewModel.TwoWayBind(m => m.Encoding, _encodingComboBox, (a, b) =>
+				{
+					a.Encoding = b;
+				}, new ComboBoxValueAdapter<System.Text.EncodingInfo>(_encodingComboBox)),
+				_viewModel.TwoWayBind(m => m.Locale, _localeComboBox, (a, b) =>
+				{
+					a.Locale = b;
+				}, new ComboBoxValueAdapter<System.Globalization.CultureInfo>(_localeComboBox)),
+				_viewModel.TwoWayBind(m => m.ColumnDelimiter, _columnDelimiterComboBox, (a, b) =>
+				{
+					a.ColumnDelimiter = b;
+				}, new ComboBoxValueAdapter<string>(_columnDelimiterComboBox)),
+				_viewModel.TwoWayBind(m => m.RowDelimiter, _rowDelimiterComboBox, (a, b) =>
+				{
+					a.RowDelimiter = b;
+				}, new ComboBoxValueAdapter<string>(_rowDelimiterComboBox)),
+				_viewModel.TwoWayBind(m => m.TextQualifier, _textQualifierComboBox, (a, b) =>
+				{
+					a.TextQualifier = b;
+				}, new ComboBoxValueAdapter<string>(_textQualifierComboBox))
+			);
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System.Collections.ObjectModel;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+    internal interface DataSchemaResult
+    {
+        /// <summary>
+        /// A read-only collection: callers cannot add or remove fields.
+        /// </summary>
+        ReadOnlyCollection<SchemaField> Fields { get; }
+    }
+}

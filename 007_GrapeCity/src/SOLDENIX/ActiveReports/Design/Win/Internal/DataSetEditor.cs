@@ -1,0 +1,117 @@
+using System.Windows.Forms;
+using GrapeCity.ActiveReports.Design.DataBindingWizard;
+using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Win;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+    /// <summary>
+    /// Edits one dataset's name and query. The view model can be swapped at runtime or set to null.
+    /// </summary>
+    class DataSetEditor : ViewModelControl<QueryViewModel>
+    {
+        TextBox _nameTextBox;
+        TextBox _queryTextBox;
+        LinkLabel _selectParameter;
+        TreeQueryEditorControl _queryEditor;
+
+        public DataSetEditor(ControlFactory loader) : base(loader)
+        {
+            InitializeComponent();
+        }
+
+        private void InitializeComponent()
+        {
+            SuspendLayout();
+            Margin = Padding.Empty;
+            Padding = Padding.Empty;
+            AutoScaleMode = AutoScaleMode.Dpi;
+            AutoScaleDimensions = new System.Drawing.SizeF((float)96, (float)96);
+
+            var table = new TableLayoutPanel()
+            {
+                RowCount = 4,
+                ColumnCount = 2,
+                Dock = DockStyle.Fill,
+                Padding = Padding.Empty,
+                Margin = Padding.Empty,
+                Font = DefaultFontFactory.ApplicationDefaultFont,
+            };
+
+            table.ColumnStyles.Add(new ColumnStyle());
+            table.ColumnStyles.Add(new ColumnStyle(SizeType.Percent, 100));
+            table.RowStyles.Add(new RowStyle(SizeType.Absolute, 25));
+            table.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
+            table.RowStyles.Add(new RowStyle(SizeType.Absolute, 25));
+            table.RowStyles.Add(new RowStyle(SizeType.Absolute, 25));
+
+            var nameLabel = Ui.Label(DataBindingWizardResources.DataSetNameHeader);
+            nameLabel.Padding = new Padding(4, 4, 4, 6);
+            nameLabel.TextAlign = System.Drawing.ContentAlignment.TopLeft;
+            table.Controls.Add(nameLabel, 0, 0);
+
+            _nameTextBox = Ui.TextBox();
+            _nameTextBox.Dock = DockStyle.Fill;
+            _nameTextBox.Margin = new Padding(1);
+            table.Controls.Add(_nameTextBox, 1, 0);
+
+            var pathLabel = Ui.Label(DataBindingWizardResources.JsonPathLabel);
+            pathLabel.Padding = new Padding(4, 4, 4, 6);
+            pathLabel.TextAlign = System.Drawing.ContentAlignment.TopLeft;
+            table.Controls.Add(pathLabel, 0, 1);
+
+            _queryEditor = new TreeQueryEditorControl
+            {
+                Name = "DefaultFocus",
+                Dock = DockStyle.Fill,
+                Margin = new Padding(1, 5, 1, 5),
+            };
+            table.Controls.Add(_queryEditor, 1, 1);
+
+            var queryLabel = Ui.Label(DataBindingWizardResources.JsonQueryLabel);
+            queryLabel.Padding = new Padding(4, 4, 4, 6);
+            queryLabel.TextAlign = System.Drawing.ContentAlignment.TopLeft;
+            table.Controls.Add(queryLabel, 0, 2);
+
+            _queryTextBox = Ui.TextBox();
+            _queryTextBox.Dock = DockStyle.Fill;
+            _queryTextBox.Margin = new Padding(1);
+            table.Controls.Add(_queryTextBox, 1, 2);
+
+            _selectParameter = Ui.Link(DataBindingWizardResources.InsertParameter);
+            _selectParameter.Dock = DockStyle.Right;
+            table.Controls.Add(_selectParameter, 1, 3);
+
+            Controls.Add(table);
+            ResumeLayout(true);
+        }
+
+        /// <summary>
+        /// When the value is null, no bindings are added and the fields are reset, with the name
+        /// box shown as valid again.
+        /// </summary>
+        protected override void OnSetViewModel(QueryViewModel value)
+        {
+            if (value != null)
+            {
+                _queryEditor.ViewModel = value.QueryEditor;
+                AddBindings
+                (
+                    value.TwoWayBind(_nameTextBox, m => m.DataSetName, (m, text) => m.DataSetName = text),
+                    value.TwoWayBind(_queryTextBox, m => m.Query, (m, text) => m.Query = text),
+                    value.Bind(m => m.IsDataSetNameValid, _nameTextBox, (c, valid) => c.BackColor = valid ? Ui.ValidBackgroundColor : Ui.InvalidBackgroundColor),
+                    _selectParameter.Bind(value.LinkParameterCommand, () =>
+                        _queryTextBox.SelectionStart)
+                );
+            }
+            else
+            {
+                // This only clears the visible text. Any earlier view model receives nothing here.
+                _nameTextBox.Text = string.Empty;
+                _nameTextBox.BackColor = Ui.ValidBackgroundColor;
+                _queryTextBox.Text = string.Empty;
+            }
+        }
+    }
+}

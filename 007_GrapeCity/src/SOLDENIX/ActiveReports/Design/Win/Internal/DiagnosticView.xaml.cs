@@ -1,0 +1,23 @@
+using System;
+using VelneNo.Editor;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+	/// <summary>
+	/// Event data saying why the editor text changed and how far positions shifted horizontally and
+	/// vertically.
+	/// </summary>
+	internal class TextSourceUpdateEventArgs : EventArgs
+	{
+		public TextSource.UpdateReason Reason;
+		public int DeltaX;
+		public int DeltaY;
+
+		public TextSourceUpdateEventArgs(TextSource.UpdateReason reason, int deltaX, int deltaY)
+		{
+			this.Reason = reason;
+			this.DeltaX = deltaX;
+			this.DeltaY = deltaY;
+		}
+	}
+}

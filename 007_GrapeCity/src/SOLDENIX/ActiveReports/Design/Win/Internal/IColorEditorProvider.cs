@@ -1,0 +1,9 @@
+using System.Drawing.Design;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+	internal interface IColorEditorProvider
+	{
+		ColorEditor Editor { get; }
+	}
+}

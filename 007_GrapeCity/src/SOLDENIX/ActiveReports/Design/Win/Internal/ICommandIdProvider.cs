@@ -1,0 +1,14 @@
+using System.ComponentModel.Design;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+	internal interface ICommandIdProvider
+	{
+		/// <summary>
+		/// Returns a command id generated from name.
+		/// </summary>
+		CommandID GenerateCommandId(string name);
+
+		int FindBitmapId(string name);
+	}
+}

@@ -1,0 +1,12 @@
+using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+    /// <summary>
+    /// A data set as the wizard sees it; only its name is exposed.
+    /// </summary>
+    internal interface IDataSetItem
+    {
+        string DataSetName { get; }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using GrapeCity.ActiveReports.ReportsCore.Configuration;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+	internal interface IDataSourceTypeProvider
+	{
+		IEnumerable<DataSourceType> GetDataSourceTypes();
+	}
+}

@@ -1,0 +1,9 @@
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+	internal interface IDesignSurfaceOptions
+	{
+		bool LockControls { get; set; }
+
+		bool ShowDataSourceIcon { get; set; }
+	}
+}

@@ -1,0 +1,7 @@
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+	internal interface IReportPartHost
+	{
+		void AddReportPart(DependentNode reportPart);
+	}
+}

@@ -1,0 +1,11 @@
+using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+	internal interface IRoundingRadiusHolder
+	{
+		DesignRoundingRadius RoundingRadius { get; set; }
+
+		GrapeCity.ActiveReports.PageReportModel.RoundingRadius RoundingRadiusDefinition { get; }
+	}
+}

@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+    /// <summary>
+    /// Data sets and parameters known to the wizard, exposed as read-only sequences.
+    /// </summary>
+    internal interface IWizardData
+    {
+        IEnumerable<IDataSetItem> DataSets { get; }
+        IEnumerable<IParameterItem> Parameters { get; }
+    }
+}

@@ -1,0 +1,91 @@
+using GrapeCity.ActiveReports.Design.DataBindingWizard;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
+using System;
+using System.Windows.Forms;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+    /// <summary>
+    /// Wizard page that sets the path of a JSON file, either picked from disk or linked to a report
+    /// parameter.
+    /// </summary>
+    internal class JsonConnectionEditor : WizardPageBase
+    {
+        private TextBox _pathTextBox;
+        private readonly JsonDataSetViewModel _viewModel;
+
+        public JsonConnectionEditor(JsonDataSetViewModel viewModel, ControlFactory loader)
+            : base(loader)
+        {
+            _viewModel = viewModel;
+
+            InitializeComponent();
+
+            BindToModel();
+        }
+
+        /// <summary>
+        /// Bindings are cleared first so that calling this again does not leave duplicate bindings
+        /// on the path box.
+        /// </summary>
+        public void BindToModel()
+        {
+            ClearBindings();
+
+            AddBindings
+            (
+                _viewModel.TwoWayBind(_pathTextBox, m => m.Path, (m, v) => m.Path = v, new TextBoxAdapter(_pathTextBox, true))
+            );
+        }
+
+        private void InitializeComponent()
+        {
+            SuspendLayout();
+
+            AutoScaleMode = AutoScaleMode.Dpi;
+            AutoScaleDimensions = new System.Drawing.SizeF((float)96, (float)96);
+
+            _pathTextBox = Ui.FocusedTextBox(null);
+
+            var paramLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption);
+            paramLinkLabel.Click += PathParamLinkLabel_Click;
+
+
+            var selectFileButton = Ui.Button(DataBindingWizardResources.OpenFile);
+            selectFileButton.Click += SelectFileButton_Click;
+
+
+            var layout = Ui.TableLayoutEditors(
+                Ui.ColumnAuto(), Ui.ColumnPercent(100), Ui.ColumnAuto(),Ui.ColumnAuto(),
+                new Control[][]
+                {
+                    new Control[] { Ui.Label(DataBindingWizardResources.FilePathLabel), _pathTextBox, selectFileButton, paramLinkLabel },
+                });
+
+            Controls.Add(Ui.VStack(
+                Ui.Header(DataBindingWizardResources.JsonConnectionTitle),
+                Ui.Group(DataBindingWizardResources.GeneralGroupTitle, layout)));
+
+            ResumeLayout(true);
+        }
+
+        private void PathParamLinkLabel_Click(object sender, EventArgs e)
+        {
+            _viewModel.SelectPathParameter();
+        }
+
+        private void SelectFileButton_Click(object sender, EventArgs e)
+        {
+            // A path is stored only when the user confirms the dialog. Cancelling leaves the
+            // existing path unchanged.
+            using var dialog = new OpenFileDialog();
+            dialog.Title = DataBindingWizardResources.JsonOpenFileDialogTitle;
+            dialog.Filter = DataBindingWizardResources.JsonOpenFileDialogFilter;
+            if (dialog.ShowDialog() == DialogResult.OK)
+            {
+                _viewModel.Path = dialog.FileName;
+            }
+        }
+
+    }
+}

@@ -1,0 +1,7 @@
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+	internal static class LicenseConstants
+	{
+		internal const string LicenseKey = "YOUR_LICENSE_KEY";
+	}
+}

@@ -1,0 +1,157 @@
+using System;
+using System.Windows.Forms;
+using GrapeCity.ActiveReports.Design.DataBindingWizard;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+	/// <summary>
+	/// Connection page for PostgreSQL: host, database, port, user and password. Each field has a
+	/// link that can bind it to a report parameter.
+	/// </summary>
+	internal class PgSqlConnectionPanel : WizardPageBase
+	{
+		public PgSqlConnectionPanel(PostgreSqlConnectionModel viewModel, ControlFactory ui)
+			: base(ui)
+		{
+			this._viewModel = viewModel;
+			this.InitializeComponent();
+			// Binding must follow InitializeComponent because it attaches to the text boxes and
+			// links created there.
+			this.BindToModel();
+		}
+
+		private void InitializeComponent()
+		{
+			base.SuspendLayout();
+			Func<ColumnStyle[]> func = delegate
+			{
+				int mediumWidthInGroup = LayoutConstants.MediumWidthInGroup;
+				return new ColumnStyle[]
+				{
+					base.Ui.Column(mediumWidthInGroup),
+					base.Ui.ColumnFill(),
+					base.Ui.ColumnAuto()
+				};
+			};
+			TableLayoutPanel tableLayoutPanel = base.Ui.TableLayoutEditors(func(), new Control[][]
+			{
+				new Control[]
+				{
+					base.Ui.Label(DataBindingWizardResources.HostCaption),
+					this._serverTextBox = base.Ui.FocusedTextBox(null, false),
+					this._serverParamLink = base.Ui.Link(DataBindingWizardResources.SelectParameterCaption)
+				},
+				new Control[]
+				{
+					base.Ui.Label(DataBindingWizardResources.DataBaseCaption),
+					this._databaseTextBox = base.Ui.TextBox(false),
+					this._dataBaseParamLink = base.Ui.Link(DataBindingWizardResources.SelectParameterCaption)
+				},
+				new Control[]
+				{
+					base.Ui.Label(DataBindingWizardResources.PortCaption),
+					this._portTextBox = base.Ui.TextBox(false),
+					this._portParamLink = base.Ui.Link(DataBindingWizardResources.SelectParameterCaption)
+				}
+			});
+			TableLayoutPanel tableLayoutPanel2 = base.Ui.TableLayoutEditors(func(), new Control[][]
+			{
+				new Control[]
+				{
+					base.Ui.Label(DataBindingWizardResources.UserIDCaption),
+					this._userTextBox = base.Ui.TextBox(false),
+					this._userParamLink = base.Ui.Link(DataBindingWizardResources.SelectParameterCaption)
+				},
+				new Control[]
+				{
+					base.Ui.Label(DataBindingWizardResources.PasswordCaption),
+					this._passwordTextBox = base.Ui.TextBox(delegate(TextBox a)
+					{
+						a.Dock = DockStyle.Top;
+					}, false),
+					this._passwordParamLink = base.Ui.Link(DataBindingWizardResources.SelectParameterCaption)
+				}
+			});
+			this._passwordTextBox.PasswordChar = '*';
+			TableLayoutPanel tableLayoutPanel3 = base.Ui.TableLayoutEditors(new ColumnStyle[]
+			{
+				base.Ui.ColumnAuto(),
+				base.Ui.ColumnFill()
+			}, new Control[][]
+			{
+				new Control[] { this._advancedButton = base.Ui.WideButton(DataBindingWizardResources.AdvancedCaption) }
+			});
+			base.Controls.Add(base.Ui.VStack(new Control[]
+			{
+				base.Ui.Group(DataBindingWizardResources.GeneralGroupTitle, tableLayoutPanel),
+				base.Ui.Group(DataBindingWizardResources.AuthCaption, tableLayoutPanel2),
+				tableLayoutPanel3
+			}));
+			base.ResumeLayout(false);
+		}
+
+		public void BindToModel()
+		{
+			// Existing bindings are cleared first so the method can be called again to rebind.
+			this.ClearBindings();
+			// All five links share SelectParameterCommand and pass the property they stand for.
+			// HidePassword switches masking, and a PasswordChar of '\0' shows the password as
+			// plain text.
+			base.AddBindings(new IDisposable[]
+			{
+				this._serverParamLink.Bind(this._viewModel.SelectParameterCommand, () => PostgreSqlConnectionModel.PgSqlProperties.Server),
+				this._dataBaseParamLink.Bind(this._viewModel.SelectParameterCommand, () => PostgreSqlConnectionModel.PgSqlProperties.DataBase),
+				this._userParamLink.Bind(this._viewModel.SelectParameterCommand, () => PostgreSqlConnectionModel.PgSqlProperties.User),
+				this._passwordParamLink.Bind(this._viewModel.SelectParameterCommand, () => PostgreSqlConnectionModel.PgSqlProperties.Password),
+				this._portParamLink.Bind(this._viewModel.SelectParameterCommand, () => PostgreSqlConnectionModel.PgSqlProperties.Port),
+				this.Bind(this._viewModel, (PostgreSqlConnectionModel m) => m.HidePassword, (PgSqlConnectionPanel v, bool val) => v._passwordTextBox.PasswordChar = (val ? '*' : '\0')),
+				this._viewModel.TwoWayBind(this._serverTextBox, (PostgreSqlConnectionModel m) => m.Server, delegate(PostgreSqlConnectionModel m, string val)
+				{
+					m.Server = val;
+				}),
+				this._viewModel.TwoWayBind(this._portTextBox, (PostgreSqlConnectionModel m) => m.Port, delegate(PostgreSqlConnectionModel m, string val)
+				{
+					m.Port = val;
+				}),
+				this._viewModel.TwoWayBind(this._databaseTextBox, (PostgreSqlConnectionModel m) => m.Database, delegate(PostgreSqlConnectionModel m, string val)
+				{
+					m.Database = val;
+				}),
+				this._viewModel.TwoWayBind(this._userTextBox, (PostgreSqlConnectionModel m) => m.User, delegate(PostgreSqlConnectionModel m, string val)
+				{
+					m.User = val;
+				}),
+				this._viewModel.TwoWayBind(this._passwordTextBox, (PostgreSqlConnectionModel m) => m.Password, delegate(PostgreSqlConnectionModel m, string val)
+				{
+					m.Password = val;
+				}),
+				this._advancedButton.Bind(this._viewModel.AdvancedOptionsCommand)
+			});
+		}
+
+		private TextBox _serverTextBox;
+
+		private TextBox _portTextBox;
+
+		private TextBox _databaseTextBox;
+
+		private TextBox _userTextBox;
+
+		private TextBox _passwordTextBox;
+
+		private LinkLabel _serverParamLink;
+
+		private LinkLabel _portParamLink;
+
+		private LinkLabel _dataBaseParamLink;
+
+		private LinkLabel _userParamLink;
+
+		private LinkLabel _passwordParamLink;
+
+		private Button _advancedButton;
+
+		private readonly PostgreSqlConnectionModel _viewModel;
+	}
+}

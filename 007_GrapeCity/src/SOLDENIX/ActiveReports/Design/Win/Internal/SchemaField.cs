@@ -1,0 +1,14 @@
+using System;
+using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+    /// <summary>
+    /// A schema field's name and its .NET type.
+    /// </summary>
+    internal interface SchemaField
+    {
+        string Name { get; }
+        Type DataType { get; }
+    }
+}

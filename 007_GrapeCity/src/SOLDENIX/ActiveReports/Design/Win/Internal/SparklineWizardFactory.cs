@@ -1,0 +1,105 @@
+using GrapeCity.ActiveReports.Design.Resources.Dashboard;
+using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
+using GrapeCity.ActiveReports.Dashboard.Design;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+	/// <summary>
+	/// Builds the wizard navigators for the sparkline smart panel; step order here is the order the
+	/// pages are shown.
+	/// </summary>
+	internal static class SparklineWizardFactory
+	{
+		/// <summary>
+		/// Full wizard: general, data, appearance, visibility, navigation, filters, sorting, data
+		/// output.
+		/// </summary>
+		public static IWizardNavigator CreateHomePageWizard(SparklineChartDesigner designer)
+		{
+			var site = designer.ReportItem.Site;
+			var pages = WizardStep.CreateaWizardNavigator(null, null, site);
+			pages.Steps.Add(new WizardStep(
+				pages,
+				new SparklineGeneralPanel(designer),
+				Resources.SparklineSmartPanelGeneralPageTitle,
+				Resources.SparklineSmartPanelGeneralTitle,
+				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.General_16));
+			pages.Steps.Add(new WizardStep(
+				pages,
+				new DataPanel(designer),
+				Resources.SparklineSmartPanelDataPageTitle,
+				Resources.SparklineSmartPanelDataTitle,
+				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Data_16));
+			pages.Steps.Add(new WizardStep(
+				pages,
+				new SparklineAppearancePanel(designer),
+				Resources.SparklineSmartPanelAppearancePageTitle,
+				Resources.SparklineSmartPanelAppearanceTitle,
+				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Appearance_16));
+			pages.Steps.Add(new WizardStep(
+				pages,
+				new VisibilityPanel(designer),
+				Resources.SparklineSmartPanelVisibilityPageTitle,
+				Resources.SparklineSmartPanelVisibilityTitle,
+				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Visibility_16));
+			pages.Steps.Add(new WizardStep(
+				pages,
+				new NavigationPanel(designer),
+				Resources.SparklineSmartPanelNavigationPageTitle,
+				Resources.SparklineSmartPanelNavigationTitle,
+				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Navigation_16));
+			pages.Steps.Add(new WizardStep(
+				pages,
+				new SparklineFiltersPage(designer),
+				Resources.SparklineSmartPanelFiltersPageTitle,
+				Resources.SparklineSmartPanelFiltersTitle,
+				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Filters_16));
+			pages.Steps.Add(new WizardStep(
+				pages,
+				new SortingPanel(designer),
+				Resources.SparklineSmartPanelSortingPageTitle,
+				Resources.SparklineSmartPanelSortingTitle,
+				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Sorting_16));
+			pages.Steps.Add(new WizardStep(
+				pages,
+				new DataOutputPanel(designer),
+				Resources.SparklineSmartPanelDataOutputPageTitle,
+				Resources.SparklineSmartPanelDataOutputTitle,
+				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Data_Output_16));
+			return pages;
+		}
+
+		/// <summary>
+		/// One-step wizard holding only the data page, used for editing groups.
+		/// </summary>
+		public static IWizardNavigator CreateGroupEditPageWizard(SparklineChartDesigner designer)
+		{
+			var site = designer.ReportItem.Site;
+			var pages = WizardStep.CreateaWizardNavigator(null, null, site);
+			pages.Steps.Add(new WizardStep(
+				pages,
+				new DataPanel(designer),
+				Resources.SparklineSmartPanelDataPageTitle,
+				Resources.SparklineSmartPanelDataTitle,
+				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Data_16));
+			return pages;
+		}
+
+		/// <summary>
+		/// One-step wizard holding only the filters page; its icon is the data icon, not the
+		/// filters icon.
+		/// </summary>
+		public static IWizardNavigator CreateFiltersPageWizard(SparklineChartDesigner designer)
+		{
+			var site = designer.ReportItem.Site;
+			var pages = WizardStep.CreateaWizardNavigator(null, null, site);
+			pages.Steps.Add(new WizardStep(
+				pages,
+				new SparklineFiltersPage(designer),
+				Resources.SparklineSmartPanelFiltersPageTitle,
+				Resources.SparklineSmartPanelFiltersTitle,
+				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Data_16));
+			return pages;
+		}
+	}
+}

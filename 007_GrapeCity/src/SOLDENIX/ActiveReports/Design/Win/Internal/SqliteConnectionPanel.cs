@@ -1,0 +1,101 @@
+using System;
+using System.Windows.Forms;
+using GrapeCity.ActiveReports.Design.DataBindingWizard;
+using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
+
+namespace SOLDENIX.ActiveReports.Design.Win.Internal
+{
+	/// <summary>
+	/// Connection page for SQLite. The database file path can be typed, picked with a file dialog,
+	/// or bound to a report parameter.
+	/// </summary>
+	internal class SqliteConnectionPanel : WizardPageBase
+	{
+		public SqliteConnectionPanel(SqliteConnectionViewModel viewModel, ControlFactory ui)
+			: base(ui)
+		{
+			this._viewModel = viewModel;
+			this.InitializeComponent();
+			this.BindToModel();
+		}
+
+		private void InitializeComponent()
+		{
+			base.SuspendLayout();
+			GroupBox groupBox = this.CreateGeneralGroupBox();
+			TableLayoutPanel tableLayoutPanel = base.Ui.TableLayoutEditors(new ColumnStyle[]
+			{
+				base.Ui.ColumnAuto(),
+				base.Ui.ColumnFill()
+			}, new Control[][]
+			{
+				new Control[] { this._advancedButton = base.Ui.WideButton(DataBindingWizardResources.AdvancedCaption) }
+			});
+			TableLayoutPanel tableLayoutPanel2 = base.Ui.VStack(new Control[] { groupBox, tableLayoutPanel });
+			base.Controls.Add(tableLayoutPanel2);
+			base.ResumeLayout(false);
+		}
+
+		private GroupBox CreateGeneralGroupBox()
+		{
+			Label label = base.Ui.Label(DataBindingWizardResources.SQLiteDatabasePathCaption);
+			this._uriTextBox = base.Ui.FocusedTextBox(delegate(TextBox a)
+			{
+				// TabIndex 0 puts the path box first in tab order within its table.
+				a.TabIndex = 0;
+			}, false);
+			this._selectDbFieButton = base.Ui.Button(DataBindingWizardResources.OpenFile);
+			this._selectDbFieButton.Click += this.SelectDbFileButtonClick;
+			this._uriParamLinkLabel = base.Ui.Link(DataBindingWizardResources.SelectParameterCaption);
+			TableLayoutPanel tableLayoutPanel = base.Ui.TableLayoutEditors(new ColumnStyle[]
+			{
+				base.Ui.Column(125 - LayoutConstants.GroupPaddings.Left),
+				base.Ui.ColumnPercent(100),
+				base.Ui.ColumnAuto(),
+				base.Ui.ColumnAuto()
+			}, new Control[][]
+			{
+				new Control[] { label, this._uriTextBox, this._selectDbFieButton, this._uriParamLinkLabel }
+			});
+			return base.Ui.Group(DataBindingWizardResources.GeneralGroupTitle, tableLayoutPanel);
+		}
+
+		/// <summary>
+		/// Only a confirmed choice replaces the path, and cancelling leaves the text box unchanged.
+		/// The file name is written to the text box, and the binding on it carries the value to
+		/// DataSource.
+		/// </summary>
+		private void SelectDbFileButtonClick(object sender, EventArgs e)
+		{
+			OpenFileDialog openFileDialog = new OpenFileDialog();
+			openFileDialog.Multiselect = false;
+			openFileDialog.Filter = DataBindingWizardResources.SQLiteFileFilter;
+			if (openFileDialog.ShowDialog() == DialogResult.OK)
+			{
+				this._uriTextBox.Text = openFileDialog.FileName;
+			}
+		}
+
+		public void BindToModel()
+		{
+			this.ClearBindings();
+			base.AddBindings(new IDisposable[]
+			{
+				this._viewModel.TwoWayBind(this._uriTextBox, (SqliteConnectionViewModel m) => m.DataSource, (SqliteConnectionViewModel m, string val) => m.DataSource = val, new TextBoxAdapter(this._uriTextBox, true))
+			});
+			this._advancedButton.Bind(this._viewModel.AdvancedOptionsCommand);
+			this._uriParamLinkLabel.Bind(this._viewModel.SelectParameterCommand, () => SqliteProperties.DataSource);
+		}
+
+		private TextBox _uriTextBox;
+
+		private Button _selectDbFieButton;
+
+		private LinkLabel _uriParamLinkLabel;
+
+		private Button _advancedButton;
+
+		private readonly SqliteConnectionViewModel _viewModel;
+	}
+}

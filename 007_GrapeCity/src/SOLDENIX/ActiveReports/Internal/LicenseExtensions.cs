@@ -1,0 +1,19 @@
+using System.ComponentModel;
+using GrapeCity.Licenses;
+
+namespace SOLDENIX.ActiveReports.Internal
+{
+	internal static class LicenseExtensions
+	{
+		/// <summary>
+		/// True only for a FeatureLicense that exists, is valid, is not expired and has every
+		/// requested flag set.
+		/// </summary>
+		public static bool IsLicensed(this License license, Features3 features)
+		{
+			if (license is FeatureLicense impl)
+				return !impl.Info.Expired && impl.Info.Exist && impl.Info.Valid && impl.Info.Features.HasFlag(features);
+			return false;
+		}
+	}
+}

@@ -1,0 +1,101 @@
+namespace SOLDENIX.ActiveReports.Internal {
+    using GrapeCity.ActiveReports;
+    using GrapeCity.ActiveReports.Rendering;
+    using GrapeCity.ActiveReports.Core.Rendering.Data;
+    using GrapeCity.ActiveReports.Core.Rendering;
+    using GrapeCity.ActiveReports.Rendering.DataSets;
+    using GrapeCity.ActiveReports.Rendering.GomRenderContext;
+    using System;
+    using System.Collections.Generic;
+    using System.Linq;
+    using System.Threading;
+    using GrapeCity.ActiveReports.Rendering.Common;
+    using GrapeCity.ActiveReports.Rendering.RenderTask;
+    using System.Collections.Generic;
+    using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
+    using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
+    using System.Threading;
+    using GrapeCity.ActiveReports.ReportsCore.DataBuilder;
+    using GrapeCity.ActiveReports.Rendering.Subreports;
+    using GrapeCity.ActiveReports.Rendering.Utilities;
+    using GrapeCity.BI.Data.DataProviders;
+    using System.Linq;
+    using GrapeCity.ARJSON;
+    using GrapeCity.ActiveReports.Expressions.Remote.GlobalDataTypes;
+    using GrapeCity.Rdl.EngineDataProcessor;
+    using GrapeCity.ActiveReports.Internal;
+    using GrapeCity.ActiveReports.PageReportModel;
+    internal static class ReportDataLoader {
+        public static ReportDataSnapshot FetchData(PageReport pageReport, bool mergeSingleDataSetColumns = true) {
+            // Single-report convenience overload: a fresh context and report store, no context
+            // factory and no cancellation, so a nested report would reach the null factory.
+            return FetchData(pageReport, MakeContext(pageReport), new ReportStore(pageReport.Report, pageReport.ResourceLocator), null, CancellationToken.None, null, mergeSingleDataSetColumns);
+        }
+        public static IEvaluationContext MakeContext(PageReport pageReport) {
+            return ReportEval.MakeContext(pageReport.Report, pageReport.ThemeService, new ReportInformationService(pageReport.ReportFolder, pageReport.ReportName), pageReport.ResourceLocator, null, 0, null);
+        }
+        public static ReportDataSnapshot FetchData(PageReport pageReport, IExpressionContext evaluationContext, ReportStore reportStore, EvaluationContextFactory makeContext, CancellationToken cancellationToken, InteractiveSortState interactive = null, bool mergeSingleDataSetColumns = true) {
+            var resolver = pageReport.ResourceLocator;
+            var reportDef = pageReport.Report;
+            // Null-conditional chain: with no document or data, subreportsInfo is null and
+            // SubreportService gets no precomputed subreport details.
+            var subreportsInfo = pageReport?.Document?.Data?.Subreports;
+            var subreportService = new SubreportService(reportDef, reportStore, subreportsInfo);
+            var buildContext = new GrapeCity.ActiveReports.ReportsCore.DataBuilder.ReportBuilder.Context(reportDef, resolver, reportStore, subreportService);
+            var reportQuery = GrapeCity.ActiveReports.ReportsCore.DataBuilder.ReportBuilder.Build(buildContext, reportDef, mergeSingleDataSetColumns);
+            // Stores the query name so the report's identity matches the name that decides which
+            // context is reused.
+            pageReport.InternalName = reportQuery.Name;
+            // The data-set lookup ignores reportName and always returns the top-level definition's
+            // data sets, sources and parameters, even for nested reports.
+            return EngineDataProcessor.FetchData(reportQuery, reportName => {
+                var parent = reportDef;
+                return new EngineDataProcessor.DataExecutionContext {
+                    DataSets = parent.DataSets.OfType<GrapeCity.ActiveReports.PageReportModel.DataSet>().ToArray(),
+                    DataSources = parent.DataSources.OfType<GrapeCity.ActiveReports.PageReportModel.DataSource>().ToArray(),
+                    ReportParameters = parent.ReportParameters.OfType<GrapeCity.ActiveReports.PageReportModel.ReportParameter>().ToArray(),
+                };
+            }, resolver, (p, paramValues) => {
+                // The top-level report reuses the caller's evaluationContext; every other report
+                // name gets a fresh context from makeContext, so makeContext must not be null
+                // whenever the query holds nested reports.
+                if (p.Name == reportQuery.Name) return evaluationContext;
+                return makeContext(pageReport, paramValues, p.Name);
+            }, cancellationToken, null, reportName => LocatorFn(reportStore.GetReport(reportName), pageReport.Document.LocateDataSourceFn), reportName => CredentialsFn(reportStore.GetReport(reportName), pageReport.Document.ResolveCredentialsFn),
+            null);
+        }
+        /// <summary>
+        /// Binds the report's name into the callback so the credential resolver knows which report
+        /// owns the data source.
+        /// </summary>
+        static Func<DataSource, LoginPasswordCredentials> CredentialsFn(GrapeCity.ActiveReports.PageReportModel.Report report, ResolveCredentials resolveCredentials)
+        {
+            return ds => resolveCredentials(ds, report.Name);
+        }
+        /// <summary>
+        /// Binds the report definition into each locate request along with the data set and its
+        /// parameter values.
+        /// </summary>
+        static Func<IDataSet, IReadOnlyList<DataParameter>, object> LocatorFn(GrapeCity.ActiveReports.PageReportModel.Report report, Func<LocateDataSourceArgs, object> locateDataSource)
+        {
+            return (dataSet, parameters) => locateDataSource(new LocateDataSourceArgs(report, dataSet, parameters));
+        }
+        public delegate IEvaluationContext EvaluationContextFactory(PageReport pageReport, DataParameter[] paramValues, string scriptNamespace);
+        public static GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Snapshot RebuildResultTree(GrapeCity.ActiveReports.PageReportModel.Report reportDef, DataParameter[] reportParamValues, ReportStore reportStore, EvaluationContextFactory makeContext, ReportDataSnapshot dataSnapshot, InteractiveSortState interactiveSortState)
+        {
+            // No PageReport is passed, so the factory must handle a null first argument. reportDef
+            // and reportStore are unused; the snapshot alone supplies the data.
+            return DataTreeBuilder.RebuildResultTree(dataSnapshot, reportParamValues, (p, paramValues) => makeContext(null, paramValues, p.Name), interactiveSortState);
+        }
+    }
+}
+namespace GrapeCity.ActiveReports {
+    [Serializable]
+    internal sealed class ServiceUnavailableException : Exception {
+        /// <summary>
+        /// Deserialization constructor only; this exception is never constructed with a message
+        /// here.
+        /// </summary>
+        public ServiceUnavailableException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
+    }
+}

@@ -1,0 +1,31 @@
+using System;
+using System.Reflection;
+
+namespace SOLDENIX.ActiveReports.Internal
+{
+    internal static class TypeStaticValueExtensions
+    {
+        /// <summary>
+        /// Reads a public static property, or failing that a public static field, by name; returns
+        /// default(T) when neither is found or the check fails.
+        /// </summary>
+        public static T GetStaticVal<T>(this Type type, string name)
+        {
+            var p = type.GetProperty(name, BindingFlags.Static | BindingFlags.Public);
+            // The check runs against ReflectedType, the declaring type, rather than the member's
+            // value type.
+            if (p != null && typeof(T).IsAssignableFrom(p.ReflectedType))
+            {
+                return (T)p.GetValue(null);
+            }
+
+            var f = type.GetField(name, BindingFlags.Static | BindingFlags.Public);
+            if (f != null && typeof(T).IsAssignableFrom(f.ReflectedType))
+            {
+                return (T)f.GetValue(null);
+            }
+
+            return default(T);
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+{
+    /// <summary>
+    /// Like ParserActionHandler, but it also gets the parsing context.
+    /// </summary>
+    internal delegate void ContextActionHandler(ParsingContext context, ParserAction action);
+}

@@ -1,0 +1,13 @@
+using System.Collections;
+
+namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+{
+    internal interface IParseNodeInfo
+    {
+        /// <summary>
+        /// Position of the node in the parsed source.
+        /// </summary>
+        int Position { get; }
+        IEnumerable GetChildNodes();
+    }
+}

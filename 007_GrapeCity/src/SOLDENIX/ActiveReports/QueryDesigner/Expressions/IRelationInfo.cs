@@ -1,0 +1,12 @@
+using GrapeCity.ActiveReports.QueryDesigner.Implementation;
+
+namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+{
+    internal interface IRelationInfo
+    {
+        /// <summary>
+        /// Kind of join or relation between query tables.
+        /// </summary>
+        RelationType RelationType { get; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+{
+    internal interface IRequestHandler
+    {
+        /// <summary>
+        /// Returns true if this handler handled the request.
+        /// </summary>
+        bool ProcessRequest(RequestContext context);
+    }
+}

@@ -1,0 +1,10 @@
+namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+{
+	internal interface ISampleRunner
+	{
+		/// <summary>
+		/// Returns the sample output as text.
+		/// </summary>
+		string RunSample(SampleArgs args);
+	}
+}

@@ -1,0 +1,159 @@
+using System;
+using System.Windows.Forms;
+
+namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+{
+    /// <summary>
+    /// Wraps an IQueryDialog so each call runs on the thread that owns the control, with a wait
+    /// cursor shown while a call from another thread is marshaled across.
+    /// </summary>
+    internal sealed class MarshaledQueryService : IQueryDialog
+    {
+        private readonly IQueryDialog _service;
+
+        private readonly Control _control;
+
+        object IQueryDialog.GetSchema()
+        {
+            object result = null;
+            // Only calls from a non-interface thread are marshaled; calls already on the owning
+            // thread go straight to the service with no cursor change.
+            if (_control.InvokeRequired)
+            {
+                // The cursor is set before Invoke blocks and reset after it returns; if the
+                // service throws, Invoke rethrows here and the wait cursor stays set.
+                _control.Cursor = Cursors.WaitCursor;
+                _control.Invoke(new MethodInvoker(delegate
+                {
+                    // The result is captured by the closure because MethodInvoker returns nothing;
+                    // Invoke blocks until this runs, so it is assigned before it is read below.
+                    result = _service.GetSchema();
+                }));
+                _control.Cursor = Cursors.Default;
+                return result;
+            }
+            return _service.GetSchema();
+        }
+
+        QueryEditorModel IQueryDialog.GetViewModel()
+        {
+            QueryEditorModel result = null;
+            if (_control.InvokeRequired)
+            {
+                _control.Cursor = Cursors.WaitCursor;
+                _control.Invoke(new MethodInvoker(delegate
+                {
+                    result = _service.GetViewModel();
+                }));
+                _control.Cursor = Cursors.Default;
+                return result;
+            }
+            return _service.GetViewModel();
+        }
+
+        int IQueryDialog.SaveQuery()
+        {
+            int result = 0;
+            if (_control.InvokeRequired)
+            {
+                _control.Cursor = Cursors.WaitCursor;
+                _control.Invoke(new MethodInvoker(delegate
+                {
+                    result = _service.SaveQuery();
+                }));
+                _control.Cursor = Cursors.Default;
+                return result;
+            }
+            return _service.SaveQuery();
+        }
+
+        GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.DataTable IQueryDialog.Execute()
+        {
+            GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.DataTable result = null;
+            if (_control.InvokeRequired)
+            {
+                _control.Cursor = Cursors.WaitCursor;
+                _control.Invoke(new MethodInvoker(delegate
+                {
+                    result = _service.Execute();
+                }));
+                _control.Cursor = Cursors.Default;
+                return result;
+            }
+            return _service.Execute();
+        }
+
+        string IQueryDialog.Validate()
+        {
+            string result = null;
+            if (_control.InvokeRequired)
+            {
+                _control.Cursor = Cursors.WaitCursor;
+                _control.Invoke(new MethodInvoker(delegate
+                {
+                    result = _service.Validate();
+                }));
+                _control.Cursor = Cursors.Default;
+                return result;
+            }
+            return _service.Validate();
+        }
+
+        QueryEditorModel IQueryDialog.Cancel()
+        {
+            QueryEditorModel result = null;
+            if (_control.InvokeRequired)
+            {
+                _control.Cursor = Cursors.WaitCursor;
+                _control.Invoke(new MethodInvoker(delegate
+                {
+                    result = _service.Cancel();
+                }));
+                _control.Cursor = Cursors.Default;
+                return result;
+            }
+            return _service.Cancel();
+        }
+
+        QueryEditorModel IQueryDialog.Clear()
+        {
+            QueryEditorModel result = null;
+            if (_control.InvokeRequired)
+            {
+                _control.Cursor = Cursors.WaitCursor;
+                _control.Invoke(new MethodInvoker(delegate
+                {
+                    result = _service.Clear();
+                }));
+                _control.Cursor = Cursors.Default;
+                return result;
+            }
+            return _service.Clear();
+        }
+
+        /// <summary>
+        /// Handlers attach directly to the wrapped service, so the event is raised on whatever
+        /// thread the service raises it, not marshaled.
+        /// </summary>
+        event Action<DialogResult> IQueryDialog.CloseDialogRequested
+        {
+            add
+            {
+                _service.CloseDialogRequested += value;
+            }
+            remove
+            {
+                _service.CloseDialogRequested -= value;
+            }
+        }
+
+        /// <summary>
+        /// Neither argument is checked for null; a null control fails on the first call, not here.
+        /// </summary>
+        public MarshaledQueryService(IQueryDialog service, Control control)
+        {
+            _service = service;
+            _control = control;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+{
+    /// <summary>
+    /// Delegate form of IParseNodeInitializer.Init.
+    /// </summary>
+    internal delegate void NodeInitializer(NodeContext context, ParseTreeNode parseNode);
+}

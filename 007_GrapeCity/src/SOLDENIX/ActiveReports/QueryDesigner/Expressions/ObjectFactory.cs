@@ -1,0 +1,7 @@
+namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+{
+    /// <summary>
+    /// Creates a new object on each call, with no arguments.
+    /// </summary>
+    internal delegate object ObjectFactory();
+}

@@ -1,0 +1,7 @@
+namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+{
+    /// <summary>
+    /// Callback run for one parser action.
+    /// </summary>
+    internal delegate void ParserActionHandler(ParserAction action);
+}

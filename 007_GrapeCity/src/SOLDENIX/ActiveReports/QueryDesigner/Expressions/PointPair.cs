@@ -1,0 +1,11 @@
+namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+{
+	internal struct PointPair
+	{
+        /// <summary>
+        /// A pair of integer coordinates.
+        /// </summary>
+        public int X;
+		public int Y;
+    }
+}

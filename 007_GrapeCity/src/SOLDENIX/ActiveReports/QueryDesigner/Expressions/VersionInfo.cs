@@ -1,0 +1,13 @@
+using System;
+using System.Reflection;
+
+namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+{
+    internal static class VersionInfo
+    {
+        /// <summary>
+        /// Read once, from this assembly's own version.
+        /// </summary>
+        public static int MajorVersion = Assembly.GetExecutingAssembly().GetName().Version.Major; 
+    }
+}

@@ -1,0 +1,14 @@
+using GrapeCity.ActiveReports;
+
+namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+{
+    internal interface IDataSourceEvents
+    {
+        /// <summary>
+        /// Raised when the viewer needs a data source or credentials.
+        /// </summary>
+        event LocateDataSourceEventHandler LocateDataSource;
+
+        event LocateCredentialsEventHandler LocateCredentials;
+    }
+}

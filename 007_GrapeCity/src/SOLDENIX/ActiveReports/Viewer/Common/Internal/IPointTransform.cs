@@ -1,0 +1,12 @@
+using GrapeCity.Viewer.Common;
+
+namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+{
+    internal interface IPointTransform
+    {
+        /// <summary>
+        /// Maps a point from source page coordinates into output sheet coordinates.
+        /// </summary>
+        Point Translate(Point sourcePt);
+    }
+}

@@ -1,0 +1,36 @@
+using System.ComponentModel;
+using GrapeCity.Licenses;
+
+namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+{
+	/// <summary>
+	/// Requires the Export feature. Trial detection matches EngineLicense, where a licence that is
+	/// not a LicenseHandle counts as a trial.
+	/// </summary>
+	internal class ExportLicense : EngineLicense
+	{
+		internal override Features2 FeatureRequired
+		{
+			get
+			{
+				return Features2.Export;
+			}
+		}
+
+		public static bool IsLicensed(License license)
+		{
+			return license.IsLicensed(Features2.Export);
+		}
+
+		public static bool IsProLicensed(License license)
+		{
+			return license.IsLicensed(Features2.ExportPro);
+		}
+
+		public static bool IsTrial(License license)
+		{
+			LicenseHandle handle = license as LicenseHandle;
+			return handle == null || handle.Info.IsTrial;
+		}
+	}
+}

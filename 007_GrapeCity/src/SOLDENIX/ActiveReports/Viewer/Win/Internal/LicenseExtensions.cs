@@ -1,0 +1,28 @@
+using System.ComponentModel;
+using GrapeCity.Licenses;
+
+namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+{
+	internal static class LicenseExtensions
+	{
+		/// <summary>
+		/// True only for an existing, valid, unexpired LicenseHandle whose feature flags include
+		/// every bit of the given feature.
+		/// </summary>
+		public static bool IsLicensed(this License license, Features2 feature)
+		{
+			LicenseHandle handle = license as LicenseHandle;
+			if (handle != null)
+			{
+				if (!handle.Info.Expired)
+				{
+					if (handle.Info.Exist && handle.Info.Valid)
+					{
+						return handle.Info.Features.HasFlag(feature);
+					}
+				}
+			}
+			return false;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+{
+	/// <summary>
+	/// Binds the provider base to the ActiveReports product.
+	/// </summary>
+	internal abstract class ProductLicenseBase : LicenseProviderBase<ActiveReportsProduct>
+	{
+	}
+}

@@ -1,0 +1,20 @@
+using GrapeCity.Licenses;
+using System.ComponentModel;
+
+namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+{
+    internal class ViewerLicenseProvider : LicenseProviderBase2
+    {
+        internal override Features2 FeatureRequired => Features2.WinViewer;
+        internal override bool AllowShowDialog(LicenseUsageMode usageMode, LicenseInfo info, object instance)
+        {
+            // With no component instance there is nothing to attach a dialog to, so it is
+            // suppressed.
+            if(instance == null)
+            {
+                return false;
+            }
+            return base.AllowShowDialog(usageMode, info, instance);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+{
+    // ReSharper disable once InconsistentNaming
+    internal static class ViewerWinVersion
+    {
+        // ReSharper disable once InconsistentNaming
+        public const string Version = "18.3.0.0";
+        // ReSharper disable once InconsistentNaming
+        public const string PackageVersion = "18.3.0";
+    }
+}

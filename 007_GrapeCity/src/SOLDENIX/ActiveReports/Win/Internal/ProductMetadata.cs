@@ -1,0 +1,41 @@
+using System.Diagnostics;
+using System.Reflection;
+
+namespace SOLDENIX.ActiveReports.Win.Internal
+{
+	/// <summary>
+	/// Same values as ProductConstants. Keep the two in step when editing.
+	/// </summary>
+	internal static class ProductMetadata
+	{
+		public const string ProductName = "ActiveReports";
+		public const string SalesEmail = "sales@vendor.example";
+		public const string SupportEmail = "support@vendor.example";
+		public const string SoftwareKeyPrefix = "SOFTWARE\\";
+		public const string Software64KeyPrefix = "SOFTWARE\\Wow6432Node\\";
+
+		private static string GetCopyright()
+		{
+			string location = Assembly.GetExecutingAssembly().Location;
+			if( string.IsNullOrEmpty( location ) )
+				return null;
+
+			return FileVersionInfo.GetVersionInfo( location )?.LegalCopyright;
+		}
+
+		public static int MajorVersion = Assembly.GetExecutingAssembly().GetName().Version.Major;
+		/// <summary>
+		/// The company name is the text before the first dot of the assembly full name.
+		/// </summary>
+		public static string CompanyName = Assembly.GetExecutingAssembly().FullName.Split( new char[1]
+		{
+			'.'
+		} )[0];
+		public static string Copyright = GetCopyright();
+		/// <summary>
+		/// Registry subkey built from fields above. Declaration order matters for static
+		/// initialisation.
+		/// </summary>
+		public static string ActiveReportsKey = CompanyName + "\\" + ProductName + "\\v" + MajorVersion;
+	}
+}

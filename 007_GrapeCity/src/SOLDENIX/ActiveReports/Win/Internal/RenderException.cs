@@ -1,0 +1,17 @@
+using System;
+
+namespace SOLDENIX.ActiveReports.Win.Internal
+{
+	internal class RenderException : Exception
+	{
+		public RenderException ( string message ) : base ( message )
+		{
+		}
+		/// <summary>
+		/// Keeps the underlying failure as InnerException, so its stack trace is not lost.
+		/// </summary>
+		public RenderException ( string message, Exception innerException ) : base ( message, innerException )
+		{
+		}
+	}
+}

@@ -1,0 +1,3 @@
+namespace SOLDENIX.ActiveReports.Win.Internal
+{
+}

@@ -1,0 +1,36 @@
+#nullable disable
+namespace SOLDENIX.ActiveReports.Win.Internal
+{
+  internal static class RtfConstants
+  {
+    /// <summary>
+    /// An inch is 1440 twips and a point is 20 twips: 72 pt × 20 = 1440.
+    /// </summary>
+    public const float TwipsPerInch = 1440f;
+    /// <summary>
+    /// These are listed alphabetically, not by value, so look each one up by name.
+    /// </summary>
+    public const int JC_CENTER = 1;
+    public const int JC_DISTRIB = 6;
+    public const int JC_HIGH = 5;
+    public const int JC_LEFT = 0;
+    public const int JC_LEFTRIGHT = 3;
+    public const int JC_MEDIUM = 4;
+    public const int JC_RIGHT = 2;
+    /// <summary>
+    /// These are also listed by name. The values run from 0 to 11 with no gaps.
+    /// </summary>
+    public const int ULCODE_DASH = 7;
+    public const int ULCODE_DASHD = 9;
+    public const int ULCODE_DASHDD = 10;
+    public const int ULCODE_DOT = 8;
+    public const int ULCODE_DOTTED = 4;
+    public const int ULCODE_DOUBLE = 3;
+    public const int ULCODE_HAIR = 5;
+    public const int ULCODE_NONE = 0;
+    public const int ULCODE_SINGLE = 1;
+    public const int ULCODE_THICK = 6;
+    public const int ULCODE_WAVE = 11;
+    public const int ULCODE_WORD = 2;
+  }
+}

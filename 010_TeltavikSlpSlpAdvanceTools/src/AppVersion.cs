@@ -1,0 +1,3 @@
+using System.Reflection;
+
+[assembly:AssemblyVersion("1.0.9559.20582")]

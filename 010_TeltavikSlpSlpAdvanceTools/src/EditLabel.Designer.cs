@@ -1,0 +1,6 @@
+namespace Teltavik.Slp.SlpAdvanceTools
+{
+	public partial class EditLabel
+	{
+	}
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Linq.Expressions;
+using System.Reflection;
+
+namespace GrapeCity.ActiveReports.Internal
+{
+    internal static class StaticValueReflection
+    {
+        /// <summary>
+        /// Looks for a public static property first, then a field of the same name; returns
+        /// default(T) when neither exists or the type check fails.
+        /// </summary>
+        public static T GetStaticVal<T>(this Type dataProviderFactoryType, string propFldName)
+        {
+            PropertyInfo pi = dataProviderFactoryType.GetProperty(propFldName, BindingFlags.Static | BindingFlags.Public);
+            // The check uses the declaring type reflected on, not the member's own type, so it
+            // passes only when T is assignable from the type being inspected.
+            if (pi != null && typeof(T).IsAssignableFrom(pi.ReflectedType))
+            {
+                return (T)pi.GetValue(null, null);
+            }
+            FieldInfo fi = dataProviderFactoryType.GetField(propFldName, BindingFlags.Static | BindingFlags.Public);
+            if (fi != null && typeof(T).IsAssignableFrom(fi.ReflectedType))
+            {
+                return (T)fi.GetValue(null);
+            }
+            return default(T);
+        }
+    }
+}

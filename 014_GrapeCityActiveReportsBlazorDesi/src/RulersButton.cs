@@ -1,0 +1,16 @@
+using System.Text.Json.Serialization;
+
+namespace GrapeCity.ActiveReports.Blazor.Designer
+{
+  /// <summary>
+  /// Determines if the Show Rulers button appears in the designer toolbar.
+  /// </summary>
+  public class RulersButton
+  {
+    /// <summary>
+    /// Determines if the Show Rulers button appears in the designer toolbar.
+    /// </summary>
+    [JsonIgnore(Condition = JsonIgnoreCondition.WhenWritingNull)]
+    public bool? Visible { get; set; }
+  }
+}

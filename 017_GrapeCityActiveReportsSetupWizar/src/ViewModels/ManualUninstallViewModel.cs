@@ -1,0 +1,15 @@
+using GrapeCity.ActiveReports.SetupWizard.Models;
+
+namespace GrapeCity.ActiveReports.SetupWizard.ViewModels
+{
+    /// <summary>
+    /// Page with no behaviour of its own beyond PageBase.
+    /// </summary>
+    class ManualUninstallViewModel : PageBase
+    {
+        public ManualUninstallViewModel(MainViewModel mainViewModel, InstallationModel installationModel) 
+            : base(mainViewModel, installationModel)
+        {
+        }
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+namespace GrapeCity.ActiveReports.QueryDesigner.Joins;
+
+internal static class ResponseExtensions
+{
+    /// <summary>
+    /// Routes one request and writes a 404 text reply when no route matches; the output stream is
+    /// disposed on every path.
+    /// </summary>
+    public static void ProcessRequest(this IClientConnection connection, RequestRouter router, ServerOptions options)
+    {
+        HttpServerContext context = new HttpServerContext(connection, options);
+        HttpServerResponse response = context.Response;
+        using (response.OutputStream)
+        {
+            try
+            {
+                if (!router.ProcessRequest(context))
+                {
+                    response.StatusCode = 404;
+                    response.StatusDescription = "Not found";
+                    response.ContentType = "text/plain";
+                    response.Write("Resource not found!");
+                }
+                // Flush and End run only on success; if they throw, the 500 text is written into
+                // the same response.
+                response.Flush();
+                response.End();
+            }
+            catch (Exception ex)
+            {
+                // The full exception text, stack trace included, goes both to stderr and into the
+                // response body.
+                Console.Error.WriteLine(ex);
+                response.StatusCode = 500;
+                response.ContentType = "text/plain";
+                response.Write(ex.ToString());
+            }
+        }
+    }
+}

@@ -1,0 +1,198 @@
+using System;
+
+#pragma warning disable IDE1006,IDE0044,CA1824,IDE0052,IDE0028,IDE0060,IDE0051
+/// <summary>
+/// Product assembly, type and namespace names kept as constants. Constants are compiled into the
+/// assemblies that use them, so a changed value only takes effect once those callers are rebuilt.
+/// </summary>
+static class AssemblyNames
+{
+    /// <summary>
+    /// This token is also typed out in every full-name constant below and in both
+    /// GetAssemblyFullName overloads. Changing it here does not update those strings, so they must
+    /// be edited together.
+    /// </summary>
+    public const string PublicKeyToken = "cc4967777c49a3ff";
+
+    public const string BlendAssemblyName = "Blend";
+    public const string BlendAssemblyPublicToken = "31bf3856ad364e35";
+
+    /// <summary>
+    /// This assembly has its own version and token, so GetAssemblyFullName must not be used to
+    /// build its name.
+    /// </summary>
+    public const string DocumentFormatOpenXml = "DocumentFormat.OpenXml, Version=3.2.0.0, Culture=neutral, PublicKeyToken=8fb06cb64d019a17";
+    /// <summary>
+    /// These take the form "name, PublicKey=&lt;full key&gt;", with no version or culture. That is
+    /// the form InternalsVisibleTo accepts. It is a different form from the token-based full names
+    /// below.
+    /// </summary>
+    public const string ViewerAssemblyInfo = "SOLDENIX.ActiveReports.Viewer.Win, PublicKey=0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+    public const string DesignAssemblyInfo = "SOLDENIX.ActiveReports.Design.Win, PublicKey=0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+    public const string WpfViewerAssemblyInfo = "SOLDENIX.ActiveReports.Viewer.Wpf, PublicKey=0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+    public const string PdfAssemblyInfo = "SOLDENIX.ActiveReports.Export.Pdf, PublicKey=0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+    public const string VSPackageAssemblyInfo = "SOLDENIX.ActiveReports.VisualStudio, PublicKey=0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+    /// <summary>
+    /// These are full display names. A strong-named reference resolves only when name, version,
+    /// culture and token all match, so a version bump means editing every one of these lines.
+    /// </summary>
+    public const string CoreAssembly = "SOLDENIX.ActiveReports, Version=20.2.2.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+    public const string WinCoreAssembly = "SOLDENIX.ActiveReports.Win, Version=20.2.2.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+    public const string WinPdfAssembly = "SOLDENIX.ActiveReports.Export.Pdf.Win, Version=20.2.2.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+    public const string WinImageAssembly = "SOLDENIX.ActiveReports.Export.Image.Win, Version=20.2.2.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+    public const string ViewerAssembly = "SOLDENIX.ActiveReports.Viewer.Win, Version=20.2.2.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+    public const string DesignAssembly = "SOLDENIX.ActiveReports.Design.Win, Version=20.2.2.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+    public const string CodeDomAssembly = "SOLDENIX.ActiveReports.Serializer, Version=20.2.2.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+    public const string InteropAssembly = "SOLDENIX.ActiveReports.Interop, Version=20.2.2.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+
+    //Assembly Filename
+    public const string prefix = "SOLDENIX";
+
+    /// <summary>
+    /// These are simple names with no version, culture or token. Pass one to GetAssemblyFullName to
+    /// get a full identity, e.g. WinCoreAssemblyName gives the same string as WinCoreAssembly.
+    /// </summary>
+    public const string WebViewerCommonAssemblyName = "SOLDENIX.ActiveReports.Web.Viewer";
+    public const string WebFormsViewerAssemblyName = "SOLDENIX.ActiveReports.Web";
+    public const string MVC5ViewerAssemblyName = "SOLDENIX.ActiveReports.Aspnet.Viewer";
+    public const string CoreMVCViewerAssemblyName = "SOLDENIX.ActiveReports.Aspnetcore.Viewer";
+    public const string MVC5DesignerAssemblyName = "SOLDENIX.ActiveReports.Aspnet.Designer";
+    public const string CoreMVCDesignerAssemblyName = "SOLDENIX.ActiveReports.Aspnetcore.Designer";
+    public const string BlazorViewerAssemblyName = "SOLDENIX.ActiveReports.Blazor.Viewer";
+    public const string BlazorDesignerAssemblyName = "SOLDENIX.ActiveReports.Blazor.Designer";
+    public const string AiWebAssemblyName = "SOLDENIX.ActiveReports.AI.Web";
+
+    public const string VSPackageAssemblyName = "SOLDENIX.ActiveReports.VisualStudio";
+
+    public const string WebFormsViewerDesignAssemblyName = "SOLDENIX.ActiveReports.Web.Design";
+    public const string WebFormsViewerDesignVS2022AssemblyName = "SOLDENIX.ActiveReports.Web.Design.VS2022";
+
+    public const string DesignAssemblyName = "SOLDENIX.ActiveReports.Design.Win";
+    public const string WpfViewerAssemblyName = "SOLDENIX.ActiveReports.Viewer.Wpf";
+    public const string ViewerAssemblyName = "SOLDENIX.ActiveReports.Viewer.Win";
+    public const string ViewerCommonAssemblyName = "SOLDENIX.ActiveReports.Viewer.Common";
+    public const string ChartAssemblyName = "SOLDENIX.ActiveReports.Chart";
+    public const string ChartWinAssemblyName = "SOLDENIX.ActiveReports.Chart.Win";
+    public const string InteropAssemblyName = "SOLDENIX.ActiveReports.Interop";
+    public const string CoreAssemblyName = "SOLDENIX.ActiveReports";
+    public const string WinCoreAssemblyName = "SOLDENIX.ActiveReports.Win";
+    public const string WinPdfAssemblyName = "SOLDENIX.ActiveReports.Export.Pdf.Win";
+    public const string WinImageAssemblyName = "SOLDENIX.ActiveReports.Export.Image.Win";
+    public const string CodeDomAssemblyName = "SOLDENIX.ActiveReports.Serializer";
+    public const string AiAssistanceAssemblyName = "SOLDENIX.ActiveReports.Design.AI";
+    public const string AiAssistanceReportingAssemblyName = "SOLDENIX.ActiveReports.Design.AI.Reporting";
+
+    public const string ExcelAssemblyName = "SOLDENIX.ActiveReports.Export.Excel";
+    public const string SpreadBuilderAssemblyName = "SOLDENIX.ActiveReports.SpreadBuilder";
+    public const string WordAssemblyName = "SOLDENIX.ActiveReports.Export.Word";
+    public const string HtmlAssemblyName = "SOLDENIX.ActiveReports.Export.Html";
+    public const string XmlAssemblyName = "SOLDENIX.ActiveReports.Export.Xml";
+    public const string CsvAssemblyName = "SOLDENIX.ActiveReports.Export.Xml";
+    public const string JsonAssemblyName = "SOLDENIX.ActiveReports.Export.Xml";
+    public const string TxtAssemblyName = "SOLDENIX.ActiveReports.Export.Xml";
+    public const string PdfAssemblyName = "SOLDENIX.ActiveReports.Export.Pdf";
+    public const string ImageAssemblyName = "SOLDENIX.ActiveReports.Export.Image";
+    public const string RdfAssemblyName = "SOLDENIX.ActiveReports.Export.Rdf";
+
+    public const string VQDAssemblyName = "SOLDENIX.ActiveReports.QueryDesigner";
+
+    public const string DataProvidersCoreAssemblyName = "SOLDENIX.ActiveReports.Core.DataProviders";
+    public const string DataProvidersExcelCoreAssemblyName = "SOLDENIX.ActiveReports.Core.DataProviders.Excel";
+
+    public const string RdlCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Rdl";
+    public const string RenderingCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Rendering";
+    public const string DrawingGdiCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Drawing.Gdi";
+    public const string DocumentDrawingGdiAssemblyName = "SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi";
+    public const string DrawingGcCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Drawing.Gc";
+
+    public const string ExcelCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Export.Excel.Page";
+    public const string WordCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Export.Word.Page";
+    public const string HtmlCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Export.Html.Page";
+    public const string TextCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Export.Text.Page";
+    public const string PdfCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Export.Pdf.Page";
+    public const string ImageCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Export.Image.Page";
+    public const string SvgCoreAssemblyName = "SOLDENIX.ActiveReports.Core.Export.Svg.Page";
+    public const string ScriptingAssemblyName = "SOLDENIX.ActiveReports.Core.Scripting";
+
+    public const string DVChartAssemblyName = "SOLDENIX.ActiveReports.Core.ReportItems.Chart";
+
+    public const string CoreDocumentAssemblyName = "SOLDENIX.ActiveReports.Core.Document";
+
+    public const string CoreExpressionInfoAssemblyName = "SOLDENIX.ActiveReports.Core.Data.ExpressionInfo";
+
+    //Entry EXE names
+    public const string WpfViewerExeAssemblyName = "ActiveReports.WpfViewer, Version=20.2.2.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+    /// <summary>
+    /// The executable names have no prefix, unlike the library names above, so they cannot be built
+    /// from the prefix constant.
+    /// </summary>
+    public const string ViewerExeAssemblyName = "ActiveReports.Viewer, Version=20.2.2.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+    public const string DesignerExeAssemblyName = "ActiveReports.DesignerClassic, Version=20.2.2.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+    public const string AdvancedDesignerExeAssemblyName = "ActiveReports.Designer, Version=20.2.2.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+
+    //Type namespaces
+    public const string CodeDomNs = "GrapeCity.ActiveReports.Serializer";
+    /// <summary>
+    /// The namespace prefix differs from the assembly name prefix. A type's namespace therefore
+    /// cannot be worked out from the name of the assembly that holds it.
+    /// </summary>
+    public const string DdrToolsNs = "GrapeCity.ActiveReports.Design.DdrDesigner.Tools";
+    public const string DdrColorEditorsNs = "GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor";
+    public const string ArDesignersNs = "GrapeCity.ActiveReports.Design.ArDesigner.Designers";
+    public const string ArTypeEditorsNs = "GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors";
+    public const string ArReportDesignerNs = "GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner";
+    public const string SectionControlsNs = "GrapeCity.ActiveReports.SectionReportModel";
+
+    //Types Names
+    public const string ActiveReportClass = "GrapeCity.ActiveReports.SectionReport";
+    /// <summary>
+    /// These are namespace-qualified type names with no assembly part. To load one by name, append
+    /// the matching assembly full name after a comma.
+    /// </summary>
+    public const string PageReportClass = "GrapeCity.ActiveReports.PageReport";
+    public const string DesignSiteClass = "GrapeCity.ActiveReports.Design.DesignerHost.DesignSite";
+    public const string UOleObjectClass = "GrapeCity.ActiveReports.Interop.UOleObject";
+
+    public const string ARControlClass = "GrapeCity.ActiveReports.SectionReportModel.ARControl";
+    public const string DdrControlClass = "GrapeCity.ActiveReports.PageReportModel.ReportComponent";
+    public const string WinViewerClass = "GrapeCity.ActiveReports.Viewer.Win.Viewer";
+    public const string WinDesignerClass = "GrapeCity.ActiveReports.Design.Designer";
+    public const string WebViewerControlClass = "GrapeCity.ActiveReports.Web.WebViewer";
+    public const string WebViewerClass = "GrapeCity.ActiveReports.Aspnet.WebViewer";
+    public const string WebDesignerClass = "GrapeCity.ActiveReports.Aspnet.WebDesigner";
+    public const string WpfViewerClass = "GrapeCity.ActiveReports.Viewer.Wpf.Viewer";
+
+    /// <summary>
+    /// These are the section-report export classes. The page-report rendering extensions follow
+    /// below in separate assemblies, so the two sets are not interchangeable.
+    /// </summary>
+    public const string TiffExportClass = "GrapeCity.ActiveReports.Export.Image.Tiff.Section.TiffExport";
+    public const string ExcelExportClass = "GrapeCity.ActiveReports.Export.Excel.Section.XlsExport";
+    public const string WordExportClass = "GrapeCity.ActiveReports.Export.Word.Section.RtfExport";
+    public const string HtmlExportClass = "GrapeCity.ActiveReports.Export.Html.Section.HtmlExport";
+    public const string XmlExportClass = "GrapeCity.ActiveReports.Export.Xml.Section.TextExport";
+    public const string PdfExportClass = "GrapeCity.ActiveReports.Export.Pdf.Section.PdfExport";
+
+    public const string ExcelTDClass = "GrapeCity.ActiveReports.Export.Excel.Page.ExcelTransformationDevice";
+    public const string ExcelREClass = "GrapeCity.ActiveReports.Export.Excel.Page.ExcelRenderingExtension";
+    public const string WordREClass = "GrapeCity.ActiveReports.Export.Word.Page.WordRenderingExtension";
+    public const string HtmlREClass = "GrapeCity.ActiveReports.Export.Html.Page.HtmlRenderingExtension";
+    public const string XmlREClass = "GrapeCity.ActiveReports.Export.Xml.Page.XmlRenderingExtension";
+    public const string CsvREClass = "GrapeCity.ActiveReports.Export.Text.Page.CsvRenderingExtension";
+    public const string JsonREClass = "GrapeCity.ActiveReports.Export.Text.Page.JsonRenderingExtension";
+    public const string TxtREClass = "GrapeCity.ActiveReports.Export.Text.Page.TxtRenderingExtension";
+    public const string PdfREClass = "GrapeCity.ActiveReports.Export.Pdf.Page.PdfRenderingExtension";
+    public const string ImageREClass = "GrapeCity.ActiveReports.Export.Image.Page.ImageRenderingExtension";
+    public const string RdfREClass = "GrapeCity.ActiveReports.Export.Rdf.RdfRenderingExtension";
+
+    //Other constants
+    public const string PublicKey = "0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+    /// <summary>
+    /// Example: "Foo" gives "Foo, PublicKey=" followed by the key. The key is repeated here as a
+    /// literal rather than taken from PublicKey, so the two must be kept identical.
+    /// </summary>
+    public static string GetAssemblyInfo(string name) => $"{name}, PublicKey=0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+    public static string GetAssemblyFullName(string name) => $"{name}, Version=20.2.2.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+
+    public static string GetAssemblyFullName(string name, string version) => $"{name}, Version={version}, Culture=neutral, PublicKeyToken=cc4967777c49a3ff";
+}

@@ -1,0 +1,44 @@
+namespace GrapeCity.ActiveReports.Win.Internal
+{
+    internal static class AssemblyNames
+    {
+        //This assembly name does not have any prefix combined with it in order to maintain backwards compatibility with AR 11.0
+        public const string PreviewGeneratorCore = "PreviewGeneratorCore";
+        public const string WpfSurfaceAssemblyName = "WpfSurface";
+        public const string XDesProcAssemblyName = "XDesProc";
+        public const string DesignToolsServerAssemblyName = "DesignToolsServer";
+        public const string BlendAssemblyName = "Blend";
+        /// <summary>
+        /// Token of the external Blend assembly, separate from this product's PublicKeyToken below.
+        /// </summary>
+        public const string BlendAssemblyPublicToken = "31bf3856ad364e35";
+
+        /// <summary>
+        /// PublicKeyToken is derived from PublicKey by the .NET strong-name rules, so replacing the
+        /// key means recomputing the token.
+        /// </summary>
+        public const string PublicKeyToken = "cc4967777c49a3ff";
+        public const string PublicKey = "0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+
+        //This assembly name now has the prefix in front of the names in order to avoid conflicts with other libraries
+        public const string prefix = "SOLDENIX";
+        /// <summary>
+        /// Executable names carry no prefix, unlike the assembly-info strings below.
+        /// </summary>
+        public const string WpfViewerExeAssemblyName = "ActiveReports.WpfViewer";
+        public const string ViewerExeAssemblyName = "ActiveReports.Viewer";
+        public const string DesignerExeAssemblyName = "ActiveReports.DesignerClassic";
+        public const string AdvancedDesignerExeAssemblyName = "ActiveReports.Designer";
+        /// <summary>
+        /// Each string is a name plus the full PublicKey; the names spell out prefix by hand, so
+        /// changing prefix means editing every one of them.
+        /// </summary>
+        public const string ViewerAssemblyInfo = "SOLDENIX.ActiveReports.Viewer.Win, PublicKey=" + PublicKey;
+        public const string DesignAssemblyInfo = "SOLDENIX.ActiveReports.Design.Win, PublicKey=" + PublicKey;
+        public const string WpfViewerAssemblyInfo = "SOLDENIX.ActiveReports.Viewer.Wpf, PublicKey=" + PublicKey;
+        public const string PdfAssemblyInfo = "SOLDENIX.ActiveReports.Export.Pdf, PublicKey=" + PublicKey;
+        public const string VSPackageAssemblyInfo = "SOLDENIX.ActiveReports.VisualStudio, PublicKey=" + PublicKey;
+        public const string LicensingWinAssemblyInfo = "SOLDENIX.ActiveReports.Licensing.Win, PublicKey=" + PublicKey;
+        public const string LicensingWebAssemblyInfo = "SOLDENIX.ActiveReports.Licensing.Web, PublicKey=" + PublicKey;
+    }
+}

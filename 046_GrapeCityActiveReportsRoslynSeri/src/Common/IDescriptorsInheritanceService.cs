@@ -1,0 +1,15 @@
+using SOLDENIX.ActiveReports;
+using SOLDENIX.ActiveReports.Expressions;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace GrapeCity.ActiveReports.RoslynSerializer.Common
+{
+	/// <summary>
+	/// Records a component against the property descriptor it belongs to, for inheritance tracking.
+	/// </summary>
+	internal interface IDescriptorsInheritanceService
+	{
+		void AddComponent(Property propertyDescriptor, IComponent component);
+	}
+}

@@ -1,0 +1,134 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Text.Json;
+using System.Threading.Tasks;
+using Microsoft.AspNetCore.Http;
+
+namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
+{
+    /// <summary>
+    /// Result written to an HTTP response or a text log; the private subclasses carry the payload
+    /// and WriteTo picks the output by runtime type.
+    /// </summary>
+    internal class ApiResult
+    {
+        /// <summary>
+        /// Shared bodiless results; only the status code is written for them, since WriteTo matches
+        /// no subclass.
+        /// </summary>
+        public static readonly ApiResult NoContent = new ApiResult(HttpStatusCode.NoContent);
+
+        public static readonly ApiResult NotFound = new ApiResult(HttpStatusCode.NotFound);
+
+        public static readonly ApiResult BadRequest = new ApiResult(HttpStatusCode.BadRequest);
+
+        private readonly HttpStatusCode _statusCode;
+
+        private ApiResult(HttpStatusCode statusCode)
+        {
+            _statusCode = statusCode;
+        }
+
+        public static ApiResult Json(object result) =>
+            new JsonResult(HttpStatusCode.OK, result);
+
+        public static ApiResult File(byte[] bytes, string mimeType) =>
+            new FileBytesResult(bytes, mimeType);
+
+        /// <summary>
+        /// The stream is disposed by WriteTo(HttpResponse) after copying, so callers must not reuse
+        /// it.
+        /// </summary>
+        public static ApiResult FileStream(Stream result, string mimeType = "application/json") =>
+            new FileStreamResult(result, mimeType);
+
+        public async Task WriteTo(HttpResponse response)
+        {
+            // Status is set before any body write, because headers are sent once the body starts.
+            response.StatusCode = (int) _statusCode;
+            switch (this)
+            {
+                case JsonResult jsonResult:
+                    response.ContentType = "application/json";
+                    await response.WriteAsync(
+                        JsonSerializer.Serialize(jsonResult.Result, DesignerBackend.JsonSerializerOptions));
+                    break;
+                case FileBytesResult rawResult:
+                    response.ContentType = rawResult.MimeType;
+                    using (var stream = new MemoryStream(rawResult.Bytes))
+                        await stream.CopyToAsync(response.Body);
+                    break;
+                // A stream result is read from its current position, so producers should rewind it
+                // first.
+                case FileStreamResult streamResult:
+                    response.ContentType = streamResult.MimeType;
+                    await streamResult.Stream.CopyToAsync(response.Body);
+                    // Disposal happens only after a full copy; if CopyToAsync throws, the stream
+                    // is left open.
+                    streamResult.Stream.Dispose();
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// Diagnostic form: byte results are summarised by length, and stream and bodiless results
+        /// write nothing.
+        /// </summary>
+        public void WriteTo(TextWriter writer)
+        {
+            switch (this)
+            {
+                case JsonResult jsonResult:
+                    writer.WriteLine("ContentType=application/json");
+                    writer.Write(JsonSerializer.Serialize(jsonResult.Result, DesignerBackend.JsonSerializerOptions));
+                    break;
+                case FileBytesResult rawResult:
+                    writer.WriteLine("ContentType=" + rawResult.MimeType);
+                    // For 1024 bytes this writes "RawData: 1024 bytes".
+                    writer.Write($"RawData: {rawResult.Bytes.Length} bytes");
+                    break;
+            }
+        }
+
+        private class JsonResult : ApiResult
+        {
+            public readonly object Result;
+
+            public JsonResult(HttpStatusCode statusCode, object result) : base(statusCode)
+            {
+                Result = result;
+            }
+        }
+
+        private class FileBytesResult : ApiResult
+        {
+            private readonly byte[] _bytes;
+            private readonly string _mimeType;
+
+            public byte[] Bytes => _bytes;
+            public string MimeType => _mimeType;
+
+            public FileBytesResult(byte[] bytes, string mimeType) : base(HttpStatusCode.OK)
+            {
+                _bytes = bytes;
+                _mimeType = mimeType;
+            }
+        }
+
+        private class FileStreamResult : ApiResult
+        {
+            private readonly Stream _stream;
+            private readonly string _mimeType;
+
+            public Stream Stream => _stream;
+            public string MimeType => _mimeType;
+
+            public FileStreamResult(Stream stream, string mimeType) : base(HttpStatusCode.OK)
+            {
+                _stream = stream;
+                _mimeType = mimeType;
+            }
+        }
+    }
+}

@@ -1,0 +1,853 @@
+using System.Collections.Generic;
+
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// Types in this file have no access modifier, so they are internal to this assembly.
+    /// </summary>
+    static class AssemblyKeys
+    {
+        /// <summary>
+        /// Because this is a const string, its value is copied into each use at compile time and
+        /// can be passed as an attribute argument. Changing it requires rebuilding everything that
+        /// refers to it.
+        /// </summary>
+        public const string
+            PublicKey =
+                "0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+    }
+
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// The hints overload passes ZXing EncodeHintType options through, and each key's value must be
+    /// of the type ZXing defines for that key.
+    /// </summary>
+    interface IBarcodeEncoder
+    {
+        EncodedBarcode encode(string contents);
+        GrapeCity.ActiveReports.Core.Rendering.Internal.EncodedBarcode encode(string contents, System.Collections.Generic.IDictionary<ZXing.EncodeHintType, object> hints);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IBlockBox
+    {
+        GrapeCity.ActiveReports.PageReportModel.Length Width { get; }
+        GrapeCity.ActiveReports.PageReportModel.Length Height { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.BlockBox ContainingBlock { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IBoxStatusTracker
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox CurrentBoxStatus { get; set; }
+        int CurrentPageNumber { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IDocumentView
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.IDocument Document { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IDocument
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.IDocumentView DefaultView { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IStyleSheetHost
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.IStyleSheetList StyleSheets { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IStyleSheetReference
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.IStyleSheet Sheet { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// Length and the indexer are ulong, standing for the DOM's unsigned long, and valid indexes
+    /// run from 0 to Length - 1. C# will not compare an int counter with a ulong Length, so loop
+    /// with a ulong. IStyleSheetList, ICssRuleList and ICssValueList follow the same convention.
+    /// </summary>
+    interface IMediaList
+    {
+        ulong Length { get; }
+        string MediaText { get; }
+        string this[ulong index] { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// ICssStyleSheet extends this interface with CssRules and OwnerRule. Code holding only an
+    /// IStyleSheet must type-test to reach the rules.
+    /// </summary>
+    interface IStyleSheet
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.IMediaList Media { get; }
+        string Title { get; }
+        string Href { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.IStyleSheet ParentStyleSheet { get; }
+        System.Xml.XmlNode OwnerNode { get; }
+        bool Disabled { get; }
+        string Type { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IStyleSheetList
+    {
+        ulong Length { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.IStyleSheet this[ulong index] { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ICounter
+    {
+        string Separator { get; }
+        string ListStyle { get; }
+        string Identifier { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ICharsetRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
+    {
+        string Encoding { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IFontFaceRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration Style { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IImportRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleSheet StyleSheet { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.IMediaList Media { get; }
+        string Href { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IMediaRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRuleList CssRules { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.IMediaList Media { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IStyleRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration Style { get; }
+        string SelectorText { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// Check PrimitiveType before picking a getter, since there is one getter per kind of value
+    /// (float, string, counter, rect, colour). GetFloatValue takes the unit the number should be
+    /// returned in.
+    /// </summary>
+    interface ICssPrimitiveValue
+    {
+        GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssPrimitiveType PrimitiveType { get; }
+        double GetFloatValue(GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssPrimitiveType unitType);
+        string GetStringValue();
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICounter GetCounterValue();
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRect GetRectValue();
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRgbColor GetRgbColorValue();
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ICssProperty
+    {
+        GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssStyleSheetType Origin { get; }
+        string Name { get; }
+        string Value { get; }
+        GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.PropertyPriority Priority { get; }
+        /// <summary>
+        /// In the CSS cascade, Origin and Priority are compared first. Specificity only decides
+        /// between declarations that tie on both, and source order decides after that.
+        /// </summary>
+        int Specificity { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.CssValue CssValue { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// This is the base of the six rule interfaces in this file: IStyleRule, IImportRule,
+    /// IMediaRule, IFontFaceRule, IPageRule and ICharsetRule.
+    /// </summary>
+    interface ICssRule
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleSheet ParentStyleSheet { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule ParentRule { get; }
+        GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssRuleType Type { get; }
+        string CssText { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ICssRuleList
+    {
+        ulong Length { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule this[ulong Item] { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ICssPropertyCollector
+    {
+        /// <summary>
+        /// This takes the same inputs a resolved ICssProperty exposes, one declaration per call.
+        /// Only the parsed CssValue is passed, not the string Value.
+        /// </summary>
+        void CollectProperty(string name, int specificity, GrapeCity.ActiveReports.Core.Rendering.Internal.CssValue cssValue, GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssStyleSheetType origin, GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.PropertyPriority priority);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// GetPropertyValue returns text, GetPropertyCssValue returns a parsed value, and GetProperty
+    /// returns the full ICssProperty with its cascade data. ContainsProperty answers presence
+    /// directly, without relying on what those getters return for a missing name.
+    /// </summary>
+    interface ICssStyleDeclaration
+    {
+        GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.PropertyPriority GetPropertyPriority(string propertyName);
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssValueBase GetPropertyCssValue(string propertyName);
+        string GetPropertyValue(string propertyName);
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssProperty GetProperty(string propertyName);
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule ParentRule { get; }
+        string CssText { get; }
+        bool ContainsProperty(string propertyName);
+        GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.PseudoSelectors PseudoContext { get; }
+        System.Collections.Generic.IEnumerable<string> PropertyNames { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IPageRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
+    {
+        string SelectorText { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration Style { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ICssStyleSheet : GrapeCity.ActiveReports.Core.Rendering.Internal.IStyleSheet
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRuleList CssRules { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule OwnerRule { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ICssValueBase
+    {
+        string CssText { get; }
+        GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssValueType CssValueType { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ICssValueList : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssValueBase
+    {
+        ulong Length { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssValueBase this[ulong index] { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// GetOverrideStyle and IComputedStyleProvider.GetComputedStyle take the same element and
+    /// pseudo-element pair, so both styles are looked up per element and pseudo-element.
+    /// </summary>
+    interface IOverrideStyleProvider : GrapeCity.ActiveReports.Core.Rendering.Internal.IStyleSheetHost
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration GetOverrideStyle(System.Xml.XmlElement elt, GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.PseudoSelectors pseudoElt);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ICssStyleSheetFactory
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleSheet CreateCssStyleSheet(string title, string media);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IStyledElement
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration Style { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// Members are declared Left, Bottom, Right, Top, which is not the top, right, bottom, left
+    /// order of CSS rect(). Read the sides by name, never by declaration order.
+    /// </summary>
+    interface ICssRect
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssPrimitiveValue Left { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssPrimitiveValue Bottom { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssPrimitiveValue Right { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssPrimitiveValue Top { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// The components are ICssPrimitiveValue rather than numbers because a CSS rgb() component can
+    /// be a number or a percentage. Read them through GetFloatValue with the unit wanted.
+    /// </summary>
+    interface ICssRgbColor
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssPrimitiveValue Red { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssPrimitiveValue Green { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssPrimitiveValue Blue { get; }
+        System.Drawing.Color Color { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IComputedStyleProvider
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration GetComputedStyle(System.Xml.XmlElement elt, GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.PseudoSelectors pseudoElt);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ILineLayout : GrapeCity.ActiveReports.Core.Rendering.Internal.ILayoutBox, GrapeCity.ActiveReports.Core.Rendering.Internal.IPageBreakSettings
+    {
+        void Reset();
+        GrapeCity.ActiveReports.Core.Rendering.Internal.LineBox RequestLineBox(GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2 box);
+        /// <summary>
+        /// ResizeLineBox returns a LineBox, so continue with the returned box rather than the one
+        /// passed in.
+        /// </summary>
+        GrapeCity.ActiveReports.Core.Rendering.Internal.LineBox ResizeLineBox(GrapeCity.ActiveReports.Core.Rendering.Internal.LineBox linebox, GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2 box, System.Drawing.SizeF size);
+        void CommitLineBox(GrapeCity.ActiveReports.Core.Rendering.Internal.LineBox lineBox, bool isFullLine);
+        System.Collections.Generic.IList<GrapeCity.ActiveReports.Core.Rendering.Internal.LineBox> Lines { get; }
+        void EstablishFloatBox(GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2 box);
+        System.Collections.Generic.IList<GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2> Floats { get; }
+        bool RequestFloatClearance(GrapeCity.ActiveReports.FormattedText.Layout.Clearance clearance);
+        void EstablishPositionedBox(GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2 box);
+        System.Collections.Generic.IList<GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2> PositionedBoxes { get; }
+        System.Drawing.SizeF TopLeftOffset { get; }
+        System.Drawing.SizeF BottomRightOffset { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// OrphanMinimum and WidowMinimum follow CSS orphans and widows. They are the fewest lines a
+    /// block may leave at the bottom of a page before a break, and at the top of the next page
+    /// after it.
+    /// </summary>
+    interface IPageBreakSettings
+    {
+        int OrphanMinimum { get; }
+        int WidowMinimum { get; }
+        GrapeCity.ActiveReports.FormattedText.Layout.Boxes.PageBreak PageBreakBefore { get; }
+        GrapeCity.ActiveReports.FormattedText.Layout.Boxes.PageBreak PageBreakAfter { get; }
+        GrapeCity.ActiveReports.FormattedText.Layout.Boxes.PageBreak PageBreakInside { get; }
+        System.Collections.Generic.List<GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2> SortedChildren { get; }
+        bool ContentCanOverflow { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// Parent is an ILayoutBox while Children are LayoutBox2, so walking down yields the concrete
+    /// type but walking up yields only the interface.
+    /// </summary>
+    interface ILayoutBox
+    {
+        System.Drawing.SizeF ChildSize { get; }
+        System.Drawing.SizeF MaxSize { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ILayoutBox Parent { get; }
+        System.Collections.Generic.IList<GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2> Children { get; }
+        System.Drawing.PointF CurrentOffset { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IValueChangeListener
+    {
+        void ChangeValue(object sender);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// The value comes in as text or bytes through the two Init overloads, and Data and BinaryData
+    /// expose those two forms. FixedModuleSize and IsAutoModuleSize are separate settable
+    /// properties, and this interface does not link them.
+    /// </summary>
+    interface IBarCode
+    {
+        void Init(byte[] binaryValue, bool checkDigit);
+        void Init(string value, bool checkDigit);
+        string Data { get; }
+        byte[] BinaryData { get; }
+        string CaptionLabel { get; }
+        bool HasFnc1Support { get; }
+        GrapeCity.ActiveReports.BarCodes.BarCodeOptionsBase Options { get; }
+
+        void Render(GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode.IDrawingDevice dc, System.Drawing.PointF location);
+        System.Drawing.SizeF CalculateSize(System.Drawing.SizeF desiredSize);
+        double FixedModuleSize { get; set; }
+        bool IsAutoModuleSize { get; set; }
+        GrapeCity.ActiveReports.BarCodes.GS1CompositeType GS1CompositeType { get; set; }
+        GrapeCity.ActiveReports.BarCodes.BarEngine.EncodingMode Mode { get; set; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// Each AppendPattern method returns a bool that callers need to check. Labels are appended one
+    /// char at a time through their own two methods, separate from the patterns.
+    /// </summary>
+    interface IBarPatternWriter
+    {
+        bool AppendPattern505(string data505);
+        bool AppendPattern93(string data93);
+        void GuardBar(bool startEnd);
+        bool AppendPatternS2(string dataS2);
+        bool AppendPatternS(string dataS);
+        bool AppendPatternS4(string dataS4);
+        bool AppendPattern412(string data412);
+        IEnumerable<BarPatternBuffer.BufferItem> Items { get; }
+
+        void AppendLabel(char ch);
+        void AppendChecksumLabel(char ch);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// The delegate and ILayoutSegment are both covariant in T, which lets Tail be a
+    /// SegmentFactory&lt;T&gt;, since T appears only in output positions. An
+    /// ILayoutSegment&lt;string&gt; can therefore stand in for an ILayoutSegment&lt;object&gt;.
+    /// Variance applies to reference types only, so ILayoutSegment&lt;int&gt; cannot.
+    /// </summary>
+    delegate ILayoutSegment<T> SegmentFactory<out T>(int size);
+    interface ILayoutSegment<out T>
+    {
+        int Size { get; }
+        T Body { get; }
+        /// <summary>
+        /// Tail is a factory that is called with a size to produce a further segment.
+        /// </summary>
+        GrapeCity.ActiveReports.Core.Rendering.Internal.SegmentFactory<T> Tail { get; }
+        bool IsFailed { get; }
+        bool IsSplit { get; }
+        bool IsCompleted { get; }
+        bool IsPageBreak { get; }
+        bool IsPageBreakAfter { get; }
+        GrapeCity.ActiveReports.Layout.EndSection EndSection { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ILayoutItem
+    {
+        object Item { get; }
+        int Width { get; }
+        int Height { get; }
+        GrapeCity.ActiveReports.Layout.Size<int> Size { get; }
+        GrapeCity.ActiveReports.Layout.Arrangement2 Arrangement { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ILayoutContainer : GrapeCity.ActiveReports.Core.Rendering.Internal.ILayoutItem
+    {
+        System.Collections.Generic.IEnumerable<GrapeCity.ActiveReports.Core.Rendering.Internal.ILayoutItem> Content { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// ILayoutContainer and ILayoutWrapper both declare Content with different types. A class
+    /// implementing both must implement at least one of them explicitly, and callers must cast to
+    /// choose which one they get.
+    /// </summary>
+    interface ILayoutWrapper : GrapeCity.ActiveReports.Core.Rendering.Internal.ILayoutItem
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ILayoutItem Content { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IPageProcessor
+    {
+        void ProcessPage(GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport report, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IMetadataDictionary metadata, GrapeCity.ActiveReports.Extensibility.Layout.ILayoutPage page, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ReportSectionBase reportSection);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ICumulativeTotalsProvider
+    {
+        GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant GetCumulativeTotals(GrapeCity.ActiveReports.Core.Rendering.Internal.CumulativeAggregates.AggregateInfo info);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IDumpable
+    {
+        System.Collections.Generic.IDictionary<string, object> Dump { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IReportItemsStatus
+    {
+        bool HasReportItems { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// No member takes T as input, which keeps the out variance legal. UpdateRowSpan returns an
+    /// ISpanCell and RowSpan has no setter, so continue with the returned cell.
+    /// </summary>
+    interface ISpanCell<out T>
+    {
+        int Size { get; }
+        int RowSpan { get; }
+        int ColSpan { get; }
+        object Item { get; }
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ISpanCell<T> UpdateRowSpan(int rowSpan);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IPagedContentRange : GrapeCity.ActiveReports.Extensibility.Layout.IContentRange
+    {
+        System.Drawing.PointF Offset { get; }
+        int CurrentPageNumber { get; set; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ISectionArea : GrapeCity.ActiveReports.Extensibility.Layout.ILayoutSection, GrapeCity.ActiveReports.Extensibility.Layout.ILayoutArea
+    {
+        GrapeCity.ActiveReports.Extensibility.Rendering.Components.ReportSectionBase ReportSection { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IFixedPageRange : GrapeCity.ActiveReports.Extensibility.Layout.IFixedPageLayoutRange, GrapeCity.ActiveReports.Extensibility.Layout.IContentRange
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.IRenderedPage Page { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IRenderedPage : GrapeCity.ActiveReports.Extensibility.Rendering.Components.IPage, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IRenderComponent, System.IServiceProvider, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReportItemContainer, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IToggleReceiver
+    {
+        GrapeCity.ActiveReports.Extensibility.Rendering.Components.IStyle Style { get; }
+        GrapeCity.ActiveReports.Extensibility.Rendering.Components.PaperOrientation PaperOrientation { get; }
+        GrapeCity.ActiveReports.PageReportModel.Length Width { get; }
+        GrapeCity.ActiveReports.PageReportModel.Length Height { get; }
+        GrapeCity.ActiveReports.PageReportModel.Length LeftMargin { get; }
+        GrapeCity.ActiveReports.PageReportModel.Length TopMargin { get; }
+        GrapeCity.ActiveReports.PageReportModel.Length RightMargin { get; }
+        GrapeCity.ActiveReports.PageReportModel.Length BottomMargin { get; }
+
+        GrapeCity.ActiveReports.Extensibility.Rendering.Components.IStyle GetStyleForDataScope(GrapeCity.ActiveReports.Rendering.IDataScopeInternal dataScope);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ITableDataRegion : GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table.ITable, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataRegion, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IOverflowItem, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReportItem, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IRenderComponent, System.IServiceProvider, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDocumentMapItem, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ISectionRegion, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IPageRegion, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IFixedSizeItem
+    {
+        GrapeCity.ActiveReports.PageReportModel.RepeatBlankRows RepeatBlankRows { get; }
+        int MaxDetailsPerPage { get; }
+        bool PreventOrphanedHeader { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ITableGroupRegion : GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table.ITableGroup, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IToggleReceiver, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDocumentMapItem, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ISectionRegion
+    {
+        bool PreventOrphanedHeader { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ITreeItem
+    {
+        object Item { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// Items that are not an ITreeNode have no children through these interfaces. A walker has to
+    /// test each ITreeItem for ITreeNode before recursing.
+    /// </summary>
+    interface ITreeNode : GrapeCity.ActiveReports.Core.Rendering.Internal.ITreeItem
+    {
+        System.Collections.Generic.IEnumerable<GrapeCity.ActiveReports.Core.Rendering.Internal.ITreeItem> GetChildren();
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IThemeIndexed
+    {
+        int ThemeIndex { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// IsValid, ValidationState and ErrorMessage are read-only, so Validate is the only member of
+    /// this interface that can change them.
+    /// </summary>
+    interface IParameterValidator
+    {
+        void Validate(GrapeCity.ActiveReports.Core.Rendering.Internal.ValidationContext ctx);
+        bool IsValid { get; }
+        GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValidationError ValidationState { get; }
+        string ErrorMessage { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IReportPartResolver
+    {
+        GrapeCity.ActiveReports.PageReportModel.ReportItem GetReportPartItem(GrapeCity.ActiveReports.PageReportModel.PartItem reportPartName);
+        ResourceLocator ResourceLocator { get; }
+        GrapeCity.ActiveReports.PageReportModel.Report Report { get; }
+        GrapeCity.ActiveReports.PageReportModel.ReportPart GetReportPart(string reportPartName);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// The null defaults for dataSource and parameters are supplied at the call site from the
+    /// delegate type. Methods or lambdas bound to the delegate must still handle null for both.
+    /// </summary>
+    delegate System.Data.IDbCommand DbCommandFactory(GrapeCity.ActiveReports.PageReportModel.IDataSet dataSet, GrapeCity.ActiveReports.PageReportModel.DataSource dataSource = null, GrapeCity.Enterprise.Data.DataEngine.DataParameter[] parameters = null);
+    interface ICacheableCommand
+    {
+        /// <summary>
+        /// This is the property form of IDbCommandAdapterWithCache.CanBeCached, asked of the
+        /// command itself instead of through an adapter.
+        /// </summary>
+        bool CanBeCached { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// This combines the internal and public data scope with IExpressionEvaluatorService, so a
+    /// scope can evaluate expressions itself.
+    /// </summary>
+    interface IDataScopeEvaluator : GrapeCity.ActiveReports.Rendering.IDataScopeInternal, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope, GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService
+    {
+        bool NoRows { get; }
+    }
+
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IUriContentLoader
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.IContentResource GetContent(System.Uri uri);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IContentResource
+    {
+        System.IO.Stream Open();
+        System.Text.Encoding Encoding { get; }
+        string MimeType { get; }
+        System.Uri Redirect { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IBorderRenderer
+    {
+        void DrawBorder(GrapeCity.ActiveReports.Core.Rendering.Internal.BoxStyle boxInfo, System.Drawing.PointF start, System.Drawing.PointF end, GrapeCity.ActiveReports.Drawing.IDrawingCanvas canvas, GrapeCity.ActiveReports.FormattedText.Layout.Boxes.BoxSide boxSide);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ICellSpan
+    {
+        GrapeCity.ActiveReports.Extensibility.Layout.ILayoutArea Content { get; }
+        int RowSpan { get; }
+        int ColSpan { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ICellArea : GrapeCity.ActiveReports.Extensibility.Layout.ILayoutArea, GrapeCity.ActiveReports.Core.Rendering.Internal.ICellSpan
+    {
+        GrapeCity.ActiveReports.Layout.Rect<int> Bounds { get; }
+        bool IsInteractive { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    static class EventIds
+    {
+        public const string ToggleEventId = ".toggle";
+        public const string ActionEventId = ".action";
+        public const string SortingEventId = ".sorting";
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IReportItemRender : GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReportItem, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IRenderComponent, System.IServiceProvider, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDocumentMapItem
+    {
+        GrapeCity.ActiveReports.Rendering.IDataScopeInternal DataScope { get; }
+        GrapeCity.ActiveReports.Rendering.Components.IReportItemProgram<GrapeCity.ActiveReports.PageReportModel.ReportItem> Program { get; }
+        GrapeCity.ActiveReports.PageReportModel.ReportItem ReportItemDefinition { get; }
+        GrapeCity.ActiveReports.Rendering.Components.ReportItemKey ReportItemKey { get; }
+        bool RequiresRenderingServices { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ILocalizationService
+    {
+        /// <summary>
+        /// This follows the Try pattern: value carries meaning only when true is returned.
+        /// </summary>
+        bool TryGetLocalizedValue(string propertyName, out string value);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IProgramLocalizationServices : GrapeCity.ActiveReports.Rendering.Components.IProgramServices
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ILocalizationService LocalizationService { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IEvalProgram<out T> : GrapeCity.ActiveReports.Rendering.Components.IReportItemProgram<T>, GrapeCity.ActiveReports.Rendering.Components.IProgram
+    {
+        GrapeCity.ActiveReports.Rendering.Components.EvalFunc<string> NoRows { get; }
+        GrapeCity.ActiveReports.Rendering.Components.EvalFunc<string> PageName { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// Both values are casts from numbers at the top of the byte range. No BorderDrawingStyle
+    /// member may take 254 or 255, or it could no longer be told apart from these.
+    /// </summary>
+    static class SpecialBorderStyles
+    {
+        internal const GrapeCity.ActiveReports.PageReportModel.BorderDrawingStyle NoValue = (GrapeCity.ActiveReports.PageReportModel.BorderDrawingStyle) 255;
+        internal const GrapeCity.ActiveReports.PageReportModel.BorderDrawingStyle EmptyValue = (GrapeCity.ActiveReports.PageReportModel.BorderDrawingStyle) 254;
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    delegate T ScopeFunc<T>(GrapeCity.ActiveReports.Rendering.IDataScopeInternal scope);
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ITocEntry
+    {
+        string Path { get; }
+        int Level { get; }
+        string Label { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IPartItemContextFactory
+    {
+        GrapeCity.ActiveReports.Rendering.Components.Interfaces.IReportRenderingContext CreatePartItemContext(GrapeCity.ActiveReports.PageReportModel.Report libraryReport, ResourceLocator reportItemResourceLocator);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IMapComponent
+    {
+        /// <summary>
+        /// This has the same shape as IMapSizedComponent, but the two are separate types, so an
+        /// object of one is not accepted where the other is expected.
+        /// </summary>
+        System.Drawing.SizeF Measure(GrapeCity.ActiveReports.Drawing.ITextMetricsProvider tm, GrapeCity.ActiveReports.Drawing.IDrawingCanvas canvas, System.Drawing.SizeF constraints);
+        void Render(GrapeCity.ActiveReports.Rendering.Components.Map.IMapRenderDevice device, System.Drawing.RectangleF bounds);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IMapLayerRenderer
+    {
+        void Render(GrapeCity.ActiveReports.Rendering.Components.Map.IMapRenderDevice device, GrapeCity.ActiveReports.Core.Rendering.Internal.IPointTransform transform, GrapeCity.ActiveReports.Rendering.Components.Map.MapLayerLevel level);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ITileSource
+    {
+        System.IO.Stream GetTileImage();
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IMapSizedComponent
+    {
+        System.Drawing.SizeF Measure(GrapeCity.ActiveReports.Drawing.ITextMetricsProvider tm, GrapeCity.ActiveReports.Drawing.IDrawingCanvas canvas, System.Drawing.SizeF constaints);
+        void Render(GrapeCity.ActiveReports.Rendering.Components.Map.IMapRenderDevice context, System.Drawing.RectangleF bounds);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// Both methods report isFit through an out parameter, which is assigned on every call.
+    /// </summary>
+    interface IFitMeasurable
+    {
+        System.Drawing.SizeF Measure(GrapeCity.ActiveReports.Drawing.ITextMetricsProvider tm, GrapeCity.ActiveReports.Drawing.IDrawingCanvas canvas, System.Drawing.SizeF constraints, out bool isFit);
+        void Arrange(GrapeCity.ActiveReports.Drawing.ITextMetricsProvider tm, GrapeCity.ActiveReports.Drawing.IDrawingCanvas canvas, System.Drawing.RectangleF bounds, out bool isFit);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IPointTransform
+    {
+        /// <summary>
+        /// PointF is a struct, so the input sequence yields copies, and transformed points come
+        /// back only through the returned sequence.
+        /// </summary>
+        System.Collections.Generic.IEnumerable<System.Drawing.PointF> Transform(System.Collections.Generic.IEnumerable<System.Drawing.PointF> points);
+    }
+}

@@ -1,0 +1,40 @@
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
+
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    internal class LegendMarkerStyleConverter
+    {
+        /// <summary>
+        /// Legends have no wedge shape, so a wedge shows as a triangle. Rectangle maps to Square,
+        /// and styles not listed map to None.
+        /// </summary>
+        public static MapLegendMarkerStyle Convert(MapMarkerStyle style)
+        {
+            switch (style)
+            {
+                case MapMarkerStyle.Rectangle:
+                    return MapLegendMarkerStyle.Square;
+                case MapMarkerStyle.Circle:
+                    return MapLegendMarkerStyle.Circle;
+                case MapMarkerStyle.Diamond:
+                    return MapLegendMarkerStyle.Diamond;
+                case MapMarkerStyle.Triangle:
+                    return MapLegendMarkerStyle.Triangle;
+                case MapMarkerStyle.Trapezoid:
+                    return MapLegendMarkerStyle.Trapezoid;
+                case MapMarkerStyle.Star:
+                    return MapLegendMarkerStyle.Star;
+                case MapMarkerStyle.Wedge:
+                    return MapLegendMarkerStyle.Triangle;
+                case MapMarkerStyle.Pentagon:
+                    return MapLegendMarkerStyle.Pentagon;
+                case MapMarkerStyle.PushPin:
+                    return MapLegendMarkerStyle.PushPin;
+                case MapMarkerStyle.Image:
+                    return MapLegendMarkerStyle.Image;
+                default:
+                    return MapLegendMarkerStyle.None;
+            }
+        }
+    }
+}

@@ -1,0 +1,23 @@
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+	/// <summary>
+	/// Custom property names read from the report definition. Changing a value breaks lookups for
+	/// existing definitions.
+	/// </summary>
+	internal class PropertyNames
+	{
+		public const string FieldName = "FieldName";
+		public const string Readonly = "Readonly";
+		public const string Required = "Required";
+		public const string InputType = "InputType";
+		public const string TabIndex = "TabIndex";
+		public const string Text = "Text";
+		public const string Checked = "Checked";
+		public const string Multiline = "Multiline";
+		public const string Password = "Password";
+		public const string Value = "Value";
+		public const string CheckStyle = "CheckStyle";
+		public const string SpellCheck = "SpellCheck";
+		public const string MaxLength = "MaxLength";
+	}
+}

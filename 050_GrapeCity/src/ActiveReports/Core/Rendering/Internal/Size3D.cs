@@ -1,0 +1,51 @@
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// The integer extent of the 3D input space.
+    /// </summary>
+    internal struct Size3D
+    {
+        private int width;
+        private int height;
+        private int depth;
+
+        public int Width
+        {
+            get { return width; }
+            set { width = value; }
+        }
+
+        public int Height
+        {
+            get { return height; }
+            set { height = value; }
+        }
+
+        public int Depth
+        {
+            get { return depth; }
+            set { depth = value; }
+        }
+
+        public Size3D(int width, int height, int depth)
+        {
+            this.width = width;
+            this.height = height;
+            this.depth = depth;
+        }
+
+        /// <summary>
+        /// A size is empty only when all three dimensions are zero, so a size with just one
+        /// non-zero dimension is not empty.
+        /// </summary>
+        public bool IsEmpty
+        {
+            get
+            {
+                return width == 0 && height == 0 && depth == 0;
+            }
+        }
+
+        public static readonly Size3D Empty = new Size3D(0, 0, 0);
+    }
+}

@@ -1,0 +1,7 @@
+namespace GrapeCity.ActiveReports.Extensibility.Layout
+{
+	public interface IFixedPageLayoutRange : IContentRange
+	{
+		int GroupIndex { get; }
+	}
+}

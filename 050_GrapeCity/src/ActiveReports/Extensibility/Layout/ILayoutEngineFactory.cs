@@ -1,0 +1,7 @@
+namespace GrapeCity.ActiveReports.Extensibility.Layout
+{
+	public interface ILayoutEngineFactory
+	{
+		ILayoutEngine GetLayoutEngine();
+	}
+}

@@ -1,0 +1,11 @@
+using System;
+
+namespace GrapeCity.ActiveReports.Extensibility.Layout
+{
+	[Obsolete("This is not used anywhere, and should be removed")]
+	public enum SpanCellResolveMethod
+	{
+		DuplicateCell,
+		NullCell
+	}
+}

@@ -1,0 +1,11 @@
+namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map
+{
+	/// <summary>
+	/// Units of the view center.
+	/// </summary>
+	public enum MapViewCenterUnits
+	{
+		Percents,
+		Coordinates
+	}
+}

@@ -1,0 +1,15 @@
+using System;
+
+namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix
+{
+	/// <summary>
+	/// Kept only for compatibility.
+	/// </summary>
+	[Obsolete("This is not used anywhere, and should be removed")]
+	public interface ILabelData
+	{
+		string DataSetName { get; }
+		string Key { get; }
+		string Label { get; }
+	}
+}

@@ -1,0 +1,14 @@
+using System;
+
+namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix
+{
+	/// <summary>
+	/// Kept only for compatibility.
+	/// </summary>
+	[Obsolete("This is not used anywhere, and should be removed")]
+	public interface ITabStrip
+	{
+		INavigationItem NavigationItem { get; }
+		ISlider Slider { get; }
+	}
+}

@@ -1,0 +1,16 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+
+    public class _TextCategoriesCoordinateSystemViewBuilder : ICoordinateSystemViewBuilder
+    {
+        /// <summary>
+        /// Stateless shared instance; every call builds a new view.
+        /// </summary>
+        public static readonly _TextCategoriesCoordinateSystemViewBuilder _viewBuilder = new _TextCategoriesCoordinateSystemViewBuilder();
+
+        public ICoordinateSystemView _buildCoordinateSystemView(ILayoutView layoutView, ICoordinateSystemDefinition definition)
+        {
+            return new _TextCategoriesCoordinateSystemView(layoutView, definition);
+        }
+    }
+}

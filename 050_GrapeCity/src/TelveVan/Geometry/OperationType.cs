@@ -1,0 +1,13 @@
+namespace TelveVan.Geometry
+{
+    /// <summary>
+    /// Boolean operation applied when clipping one shape by another.
+    /// </summary>
+    internal enum OperationType
+    {
+        INTERSECTION,
+        UNION,
+        DIFFERENCE,
+        XOR
+    }
+}

@@ -1,0 +1,34 @@
+using GrapeCity.SharpCells.Implementation.Biff;
+
+namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
+{
+	/// <summary>
+	/// Summary description for PrintHeadingsRecord.
+	/// </summary>
+	internal class PrintHeadingsRecord:BooleanRecordBase
+	{
+		public PrintHeadingsRecord() : base(RecordId.PrintHeadersRecord)
+		{
+		}
+
+        #region Write & Read
+
+        public override void Read(RecordManager manager, RecordContext context)
+        {
+            base.Read(manager, context);
+
+            SheetContext xlsheet = (SheetContext)context;
+
+            xlsheet.Sheet.PageSetup.PrintHeadings = this.flag;
+        }
+
+        public override void Write(RecordManager manager, RecordContext context)
+        {
+            // The flag is taken from the page setup just before the base class writes it.
+            this.flag = ((SheetContext)context).Sheet.PageSetup.PrintHeadings; 
+            base.Write(manager, context);
+        }
+
+        #endregion
+	}
+}

@@ -1,0 +1,246 @@
+using GrapeCity.CompoundDocument.DorviNix;
+using System.Collections.Generic;
+
+namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
+{
+	internal class TreeNodeInfo
+	{
+		private RedBlackColor _TreeNodeColor;
+		private int _LeftSibling;
+		private int _RightSibling;
+		private int _Index;
+		private bool _AddedToTree;
+
+		public RedBlackColor TreeNodeColor
+		{
+			get
+			{
+				return _TreeNodeColor;
+			}
+			set
+			{
+				_TreeNodeColor = value;
+			}
+		}
+
+		public int LeftSibling
+		{
+			get
+			{
+				return _LeftSibling;
+			}
+			set
+			{
+				_LeftSibling = value;
+			}
+		}
+
+		public int RightSibling
+		{
+			get
+			{
+				return _RightSibling;
+			}
+			set
+			{
+				_RightSibling = value;
+			}
+		}
+
+		public int Index
+		{
+			get
+			{
+				return _Index;
+			}
+			set
+			{
+				_Index = value;
+			}
+		}
+
+		public bool AddedToTree
+		{
+			get
+			{
+				return _AddedToTree;
+			}
+			set
+			{
+				_AddedToTree = value;
+			}
+		}
+	}
+
+	internal class TreeBuilder
+	{
+		public static List<T> DescendantsAndSelf<T>(T root) where T : TreeNode<T>
+		{
+			List<T> list = new List<T>();
+			// The root's Index ends up pointing at the list slot of the middle child, and the root
+			// always sits at slot 0.
+			ResetTreeData((TreeNodeInfo)root);
+			list.Add(root);
+			root.Index = FillTreeDataOnNode<T>(root, list);
+			return list;
+		}
+
+		public static void AddRange<T>(T root, List<T> children) where T : TreeNode<T>
+		{
+			// The AddedToTree flag stops a node from being linked twice if the same slot is
+			// reached again through another path.
+			if (root.AddedToTree)
+			{
+				return;
+			}
+			root.AddedToTree = true;
+			// Slot 0 is the root, so an index or sibling value of 0 or less means there is no
+			// link.
+			if (root.Index > 0)
+			{
+				T val = children[root.Index];
+				val.Parent = root;
+				root.Children.Add(val);
+				TreeBuilder.AddRange<T>(val, children);
+			}
+			if (root.LeftSibling > 0)
+			{
+				T val2 = children[root.LeftSibling];
+				val2.Parent = root.Parent;
+				// The left sibling is inserted in front of this node, and the right sibling
+				// directly after it. This keeps the parent's child list in sorted order.
+				int item = root.Parent.Children.IndexOf(root);
+				val2.Parent.Children.Insert(item, val2);
+				TreeBuilder.AddRange<T>(val2, children);
+			}
+			if (root.RightSibling > 0)
+			{
+				T val3 = children[root.RightSibling];
+				val3.Parent = root.Parent;
+				int item2 = root.Parent.Children.IndexOf(root) + 1;
+				root.Parent.Children.Insert(item2, val3);
+				TreeBuilder.AddRange<T>(val3, children);
+			}
+		}
+
+		private static void ResetTreeData(TreeNodeInfo node)
+		{
+			node.LeftSibling = -1;
+			node.RightSibling = -1;
+			node.AddedToTree = false;
+		}
+
+		/// <summary>
+		/// This turns each child list into a balanced binary tree. The children are sorted, the
+		/// middle one is picked as the pivot, and its left and right halves are linked recursively.
+		/// The return value is the list slot of the subtree's pivot, or -1 when there are no
+		/// children.
+		/// </summary>
+		private static int FillTreeDataOnNode<T>(T node, List<T> results) where T : TreeNode<T>
+		{
+			int num = -1;
+			// Every node is colored black. A tree that is perfectly balanced meets the red/black
+			// rules without using any red nodes.
+			node.TreeNodeColor = RedBlackColor.Black;
+			List<T> children = node.Children;
+			if (children.Count > 0)
+			{
+				foreach (T item3 in children)
+				{
+					ResetTreeData(item3);
+				}
+				// Sorting goes through DirectoryEntry.CompareTo, so entries are ordered by name
+				// length first and then by name. The balanced layout relies on this order.
+				children.Sort();
+				// The offset results.Count turns positions within the child list into absolute
+				// slots. For example, with 3 children appended at slot 1, the pivot child at
+				// position 1 is stored as 2.
+				num = FillTreeDataOnChildren<T>(children, results.Count, -1, 0, children.Count - 1);
+				results.AddRange(children);
+				foreach (T item4 in children)
+				{
+					item4.Index = TreeBuilder.FillTreeDataOnNode<T>(item4, results);
+				}
+			}
+			return num;
+		}
+
+		private static void GetLeftSibling<T>(List<T> results, T node) where T : TreeNode<T>
+		{
+			if (node.LeftSibling <= 0)
+			{
+				return;
+			}
+			T item = results[node.LeftSibling];
+			if ((object)item.Parent == null)
+			{
+				return;
+			}
+			item.Parent = node.Parent;
+			int item2 = node.Parent.Children.IndexOf(node);
+			item.Parent.Children.Insert(item2, item);
+			node.AddedToTree = true;
+			TreeBuilder.GetLeftSibling<T>(results, item);
+		}
+
+		private static void GetRightSibling<T>(List<T> results, T node) where T : TreeNode<T>
+		{
+			if (node.RightSibling <= 0)
+			{
+				return;
+			}
+			T item = results[node.RightSibling];
+			item.Parent = node.Parent;
+			int item2 = node.Parent.Children.IndexOf(node) + 1;
+			node.Parent.Children.Insert(item2, item);
+			node.AddedToTree = true;
+			TreeBuilder.GetRightSibling<T>(results, item);
+		}
+
+		private static int FillTreeDataOnChildren<T>(List<T> children, int arrSize, int returnCode, int lower, int upper) where T : TreeNode<T>
+		{
+			int num = CalculatePivotIndex(lower, upper);
+			T val = children[num];
+			if (val.AddedToTree)
+			{
+				return returnCode;
+			}
+			val.AddedToTree = true;
+			if (lower == upper)
+			{
+				// For a single-element range, the absolute slot is returned directly and no
+				// siblings are linked.
+				return lower + arrSize;
+			}
+			// num2 is derived from num, which is an absolute position in the list rather than an
+			// offset within the range.
+			int num2 = num / 2;
+			if (num2 <= 0)
+			{
+				num2 = 1;
+			}
+			int num3 = CalculatePivotIndex(lower, num - 1);
+			int index = CalculatePivotIndex(num + 1, upper);
+			if (num2 == 1 && children[num3].AddedToTree && children[index].AddedToTree)
+			{
+				return num + arrSize;
+			}
+			if (num3 > -1 && num3 >= lower)
+			{
+				val.LeftSibling = TreeBuilder.FillTreeDataOnChildren<T>(children, arrSize, val.LeftSibling, lower, num - 1);
+			}
+			if (index < children.Count && index <= upper)
+			{
+				val.RightSibling = TreeBuilder.FillTreeDataOnChildren<T>(children, arrSize, val.RightSibling, num + 1, upper);
+			}
+			return num + arrSize;
+		}
+
+		private static int CalculatePivotIndex(int lower, int upper)
+		{
+			// This is the midpoint rounded down. For lower 0 and upper 3, it returns 1.
+			int num = (upper - lower) / 2;
+			return lower + num;
+		}
+	}
+}

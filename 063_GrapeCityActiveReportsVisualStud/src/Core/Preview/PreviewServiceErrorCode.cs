@@ -1,0 +1,12 @@
+namespace GrapeCity.ActiveReports.VisualStudio.Core.Preview
+{
+    /// <summary>
+    /// Reasons a report preview can fail.
+    /// </summary>
+    public enum PreviewServiceErrorCode
+    {
+        ReportCompilationFailed,
+        RenderingFailed,
+        NoRdfDataGenerated,
+    }
+}

@@ -1,0 +1,19 @@
+using System.Linq.Expressions;
+using GrapeCity.ActiveReports.Drawing;
+using GrapeCity.ActiveReports.ReportModel.Expressions;
+using GrapeCity.ActiveReports.Rdl;
+
+namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
+{
+    /// <summary>
+    /// Holds the public key as a hex string.
+    /// </summary>
+    internal static class AssemblyKeys
+    {
+        /// <summary>
+        /// Must stay a single unbroken hex string; it is kept exactly as given.
+        /// </summary>
+        public const string PublicKey = @"0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
+        
+    }
+}

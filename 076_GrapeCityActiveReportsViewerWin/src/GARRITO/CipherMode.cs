@@ -1,0 +1,10 @@
+namespace GARRITO
+{
+	/// <summary>
+	/// Only CBC is defined.
+	/// </summary>
+	internal enum CipherMode
+	{
+		CBC
+	}
+}

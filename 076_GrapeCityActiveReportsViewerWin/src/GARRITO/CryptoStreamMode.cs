@@ -1,0 +1,10 @@
+namespace GARRITO
+{
+	/// <summary>
+	/// Only reading is defined.
+	/// </summary>
+	internal enum CryptoStreamMode
+	{
+		Read
+	}
+}

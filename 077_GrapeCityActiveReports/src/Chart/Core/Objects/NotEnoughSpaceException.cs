@@ -1,0 +1,20 @@
+using System;
+using System.Runtime.Serialization;
+
+namespace GrapeCity.ActiveReports.Chart.Core.Objects
+{
+	/// <summary>
+	/// Keeps the serialization constructor so the exception can cross serialization boundaries.
+	/// </summary>
+	[Serializable()]
+	internal class NotEnoughSpaceException : Exception
+	{
+		public NotEnoughSpaceException(string message) : base(message)
+		{
+		}
+
+		protected NotEnoughSpaceException(SerializationInfo info, StreamingContext context) : base(info, context)
+		{
+		}
+	}
+}

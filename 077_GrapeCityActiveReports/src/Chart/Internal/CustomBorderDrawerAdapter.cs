@@ -1,0 +1,28 @@
+using System.Drawing;
+using GrapeCity.ActiveReports.Chart.Internal;
+
+namespace GrapeCity.ActiveReports.Chart.Internal
+{
+	internal class CustomBorderDrawerAdapter : ICustomBorderDrawer2
+	{
+		private ICustomBorderDrawer borderDrawer;
+
+		private CustomBorderDrawerAdapter()
+		{
+		}
+		public CustomBorderDrawerAdapter(ICustomBorderDrawer handler)
+		{
+			this.borderDrawer = handler;
+		}
+
+		public void DrawBorder(RectangleF drawSpace, DrawDevice device)
+		{
+			borderDrawer.DrawBorder(drawSpace, device);
+		}
+
+		public Margins2 MeasureBorder()
+		{
+			return borderDrawer.MeasureBorder().GetCoreBorderSizes();
+		}
+	}
+}

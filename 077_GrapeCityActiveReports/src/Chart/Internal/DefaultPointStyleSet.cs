@@ -1,0 +1,9 @@
+namespace GrapeCity.ActiveReports.Chart.Internal
+{
+    internal class DefaultPointStyleSet : PointStyleSet
+    {
+        public DefaultPointStyleSet() : base()
+        {
+        }
+    }
+}

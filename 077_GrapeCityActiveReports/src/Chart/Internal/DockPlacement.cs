@@ -1,0 +1,40 @@
+using GrapeCity.ActiveReports.Chart.Core.Objects;
+
+namespace GrapeCity.ActiveReports.Chart.Internal
+{
+	/// <summary>
+	/// Layout parameters structure 
+	/// </summary>
+	internal struct DockPlacement
+	{
+		public bool IsFloating;
+		public DockPanel.Alignment Alignment;
+		public Alignment FloatingAlignment;
+        public int MarginX, MarginY;
+		
+		/// <summary>
+		/// A docked placement gets zero margins and Auto floating alignment, and those are ignored
+		/// while IsFloating is false.
+		/// </summary>
+		public DockPlacement(DockPanel.Alignment alignment)
+		{
+			IsFloating = false;
+			Alignment = alignment;
+			FloatingAlignment = Core.Objects.Alignment.Auto;
+            MarginX = MarginY = 0;
+		}
+
+		/// <summary>
+		/// For floating placement, negative margins are clamped to 0. The dock alignment is set to
+		/// Near but is not used for floating parts.
+		/// </summary>
+		public DockPlacement(Alignment alignment, int marginX, int marginY)
+		{
+			IsFloating = true;
+			FloatingAlignment = alignment;
+            MarginX = System.Math.Max(0, marginX);
+            MarginY = System.Math.Max(0, marginY);
+			Alignment = DockPanel.Alignment.Near;
+		}
+	}
+}

@@ -1,0 +1,38 @@
+using System.Collections;
+using System.Drawing;
+using GrapeCity.ActiveReports.Chart.Core.Objects;
+
+namespace GrapeCity.ActiveReports.Chart.Internal
+{
+	#region LineSeriesLayer
+
+	/// <summary>
+	/// Stacked line layer
+	/// </summary>
+	internal sealed class LineSeriesLayer : AreaLayerBase
+	{
+		/// <summary>
+		/// Standard constructor
+		/// </summary>
+		public LineSeriesLayer( SeriesView layer ) : base( layer )
+		{
+		}
+
+		public override LegendItemBase[] CreateLegendItems( ChartSeries2 seriesView )
+		{
+			return CreateLegendItemsWithMarker( seriesView, StdLegendMarkers.Line );
+		}
+
+		protected override void DrawArea( ProjectionRenderer device, ArrayList points, ChartSeries2 seriesView )
+		{
+			LineStyle2 style = seriesView.Style as LineStyle2;
+			// This tests BorderLine for a zero weight yet draws Line, so a null BorderLine fails
+			// here.
+			if( style == null || style.Line == null || points.Count < 2 || style.BorderLine.Weight == 0 )
+				return;
+			device.AddItem( new Polyline( style.Line, (PointF[])points.ToArray( typeof( PointF ) ), style.LineJoin ) );
+		}
+	}
+
+	#endregion //LineSeriesLayer
+}

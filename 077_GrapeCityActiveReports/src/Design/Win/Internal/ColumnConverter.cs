@@ -1,0 +1,24 @@
+using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
+namespace GrapeCity.ActiveReports.Design.Win.Internal
+{
+    internal static class ColumnConverter
+    {
+        /// <summary>
+        /// A null settings still yields a column carrying the given policy, with no field or header
+        /// text.
+        /// </summary>
+        internal static MergeableColumn Convert(HeaderFooterGroupSettings settings, PageReportModel.MergePolicy mergePolicy = PageReportModel.MergePolicy.Never)
+        {
+            if (settings == null)
+            {
+                return new MergeableColumn(mergePolicy);
+            }
+            return new MergeableColumn(mergePolicy)
+            {
+                SourceFieldName = settings.SourceFieldName,
+                SortingItem = settings.SortingItem,
+                HeaderText = CaseSplitter.Convert(settings.SourceFieldName),
+            };
+        }
+    }
+}

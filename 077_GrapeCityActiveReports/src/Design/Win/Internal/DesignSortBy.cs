@@ -1,0 +1,146 @@
+using System.Windows.Forms;
+using System.ComponentModel.Design;
+using GrapeCity.ActiveReports.Core.Rendering;
+using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
+using Expressions = GrapeCity.Enterprise.Data.Expressions;
+
+namespace GrapeCity.ActiveReports.Design.Win.Internal
+{
+    /// <summary>
+    /// Wraps a SortBy. Each committed change is reported to the owning DesignSortByCollection under
+    /// the name "SortBy".
+    /// </summary>
+    internal sealed class DesignSortBy : IWrappedComponent
+    {
+        private PageReportModel.SortBy wrappedInstance;
+        private readonly object ownerInstance;
+        private Expressions.ExpressionInfo sortExpression;
+        private PageReportModel.SortByDirection direction;
+        private int transactionLevel = 0;
+        private bool pendingChanges = false;
+
+        private DesignSortBy()
+        {
+        }
+
+        public DesignSortBy(DesignSortByCollection ownerInstance, PageReportModel.SortBy sortby)
+            : this()
+        {
+            this.ownerInstance = ownerInstance;
+            SynchronizeWithSortBy(sortby);
+        }
+
+        public static explicit operator PageReportModel.SortBy(DesignSortBy designSortBy)
+        {
+            return designSortBy.wrappedInstance;
+        }
+
+        #region Implementation of IWrappedComponent
+        object IWrappedComponent.WrappedInstance
+        {
+            get { return wrappedInstance; }
+        }
+
+        string IWrappedComponent.Name
+        {
+            get { return "SortBy"; }
+        }
+
+        public object Owner
+        {
+            get { return ownerInstance; }
+        }
+
+        public object GetValue(string name)
+        {
+            return typeof(DesignSortBy).GetProperty(name).GetValue(this, null);
+        }
+
+        public void SetValue(string name, object val)
+        {
+            typeof(DesignSortBy).GetProperty(name).SetValue(this, val, null);
+        }
+
+        public void BeginUpdate()
+        {
+            transactionLevel++;
+        }
+
+        public void EndUpdate()
+        {
+            transactionLevel--;
+            // Extra EndUpdate calls are clamped at zero, so the depth never goes negative.
+            if (transactionLevel < 0)
+                transactionLevel = 0;
+            if (transactionLevel == 0)
+            {
+                Commit();
+            }
+        }
+        #endregion
+        public Expressions.ExpressionInfo SortExpression
+        {
+            get { return sortExpression; }
+            set
+            {
+                sortExpression = value; UpdateProperty();
+            }
+        }
+
+        public PageReportModel.SortByDirection Direction
+        {
+            get { return direction; }
+            set
+            {
+                direction = value; UpdateProperty();
+            }
+        }
+
+        private bool AutoCommitChanges
+        {
+            get
+            {
+                return transactionLevel == 0;
+            }
+        }
+
+        private void Commit()
+        {
+            if (!pendingChanges)
+            {
+                return;
+            }
+            SynchronizeValues();
+            (ownerInstance as IWrappedComponent).SetValue(((IWrappedComponent)this).Name, this);
+        }
+
+        private void UpdateProperty()
+        {
+
+            // Outside a batch Commit runs with the flag unset, so it returns without copying; the
+            // value is written to the SortBy only at the end of a batch.
+            if (!AutoCommitChanges)
+            {
+                pendingChanges = true;
+                return;
+            }
+            Commit();
+        }
+
+        private void SynchronizeWithSortBy(PageReportModel.SortBy value)
+        {
+            wrappedInstance = value;
+            // Loads the model's values through the setters; no change is pending, so nothing is
+            // committed.
+            SortExpression = wrappedInstance.SortExpression;
+            Direction = wrappedInstance.Direction;
+        }
+
+        private void SynchronizeValues()
+        {
+            wrappedInstance.SortExpression = SortExpression;
+            wrappedInstance.Direction = Direction;
+            pendingChanges = false;
+        }
+    }
+}

@@ -1,0 +1,23 @@
+#nullable disable
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel.Design;
+
+namespace GrapeCity.ActiveReports.Design.Win.Internal
+{
+  /// <summary>
+  /// Builds the context menu items for a command.
+  /// </summary>
+  internal interface IContextMenuProvider
+  {
+    IList<ICommandBarItem> GetContextMenu(CommandID commandID);
+  }
+
+  internal interface ICommonCommandExecutor
+  {
+    /// <summary>
+    /// Returns whether the command was handled.
+    /// </summary>
+    bool ExecuteCommonCommand(CommandID commandID, IEnumerable arguments);
+  }
+}

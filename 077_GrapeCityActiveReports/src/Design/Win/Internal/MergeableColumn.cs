@@ -1,0 +1,11 @@
+using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
+namespace GrapeCity.ActiveReports.Design.Win.Internal
+{
+    /// <summary>
+    /// Column settings that also carry a merge policy, fixed at construction.
+    /// </summary>
+    internal sealed class MergeableColumn : GroupingColumnSettings { 
+        internal PageReportModel.MergePolicy MergePolicy => _mergePolicy;
+ 
+        private PageReportModel.MergePolicy _mergePolicy;
+        public MergeableColumn(PageReportModel.MergePolicy mergePolicy){ _mergePolicy = mergePolicy; } } }

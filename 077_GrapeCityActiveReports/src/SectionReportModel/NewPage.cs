@@ -1,0 +1,16 @@
+namespace GrapeCity.ActiveReports.SectionReportModel
+{
+	/// <summary>
+	/// Values run 0 to 3, so Before (1) OR After (2) gives BeforeAfter (3).
+	/// </summary>
+	public enum NewPage
+	{
+		None,
+
+		Before,
+
+		After,
+
+		BeforeAfter
+	}
+}

@@ -1,0 +1,73 @@
+namespace GrapeCity.ActiveReports.Advanced.Win.Controls
+{
+    partial class AdvancedComboboxControl
+    {
+        /// <summary>
+        /// Required designer variable.
+        /// </summary>
+        private System.ComponentModel.IContainer components = null;
+
+        /// <summary> 
+        /// Clean up any resources being used.
+        /// </summary>
+        /// <param name="disposing">true if managed resources should be disposed; otherwise, false.</param>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                if (components != null)
+                    components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Component Designer generated code
+
+        /// <summary> 
+        /// Required method for Designer support - do not modify 
+        /// the contents of this method with the code editor.
+        /// </summary>
+        private void InitializeComponent()
+        {
+            this.components = new System.ComponentModel.Container();
+            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(AdvancedComboboxControl));
+            this.button = new GrapeCity.ActiveReports.Advanced.Win.Controls.AdvancedComboboxControl.AdvancedComboBoxButton();
+            this.panel = new System.Windows.Forms.Panel();
+            this.SuspendLayout();
+            // 
+            // button
+            // 
+            this.button.Active = false;
+            this.button.ActiveColor = System.Drawing.Color.Empty;
+            this.button.ActiveFontColor = System.Drawing.Color.Black;
+            this.button.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(241)))), ((int)(((byte)(241)))), ((int)(((byte)(241)))));
+            this.button.HoverColor = System.Drawing.Color.FromArgb(((int)(((byte)(216)))), ((int)(((byte)(216)))), ((int)(((byte)(216)))));
+            this.button.Dock = System.Windows.Forms.DockStyle.Fill;
+            this.button.Image = ((System.Drawing.Image)(resources.GetObject("button.Image")));
+            this.button.Text = " ";
+            this.button.Location = new System.Drawing.Point(0, 0);
+            this.button.MinimumSize = new System.Drawing.Size(50, 20);
+            this.button.Name = "button";
+            this.button.NonActiveColor = System.Drawing.Color.Empty;
+            this.button.NonActiveFontColor = System.Drawing.Color.Black;
+            this.button.Size = new System.Drawing.Size(120, 40);
+            this.button.TabIndex = 0;
+            this.button.UseVisualStyleBackColor = false;
+            this.button.Click += new System.EventHandler(this.button1_Click);
+            // 
+            // AdvancedCombobox
+            // 
+            this.AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
+            this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
+            this.Controls.Add(this.button);
+            this.Name = "AdvancedCombobox";
+            this.Size = new System.Drawing.Size(120, 40);
+            this.ResumeLayout(false);
+        }
+
+        #endregion
+
+        private AdvancedComboBoxButton button;
+        private System.Windows.Forms.Panel panel;
+    }
+}

@@ -1,0 +1,63 @@
+using System;
+using System.Data;
+
+using Teltavik.FarEast.Utils;
+using Teltavik.Slp.ScaleDb;
+using Teltavik.Slp.Utils;
+using Teltavik.Slp.Setup;
+
+namespace Teltavik.Slp.SlpApp
+{
+    /// <summary>
+    /// Free message table 5. It is called by the blend column Free5No and writes the Free5 header
+    /// names.
+    /// </summary>
+    [Serializable]
+    public class IzTableFreeMsg5 : IzTableFreeMsg //IZ_FREE_MSG_5
+    {
+        public IzTableFreeMsg5() : base()
+        {
+        }
+
+        public override void AddTableFields()
+        {
+            // This must be set before base.AddTableFields runs, so that the base class sees the
+            // right blend column.
+            m_sCallNoColName = "Free5No";
+            
+            base.AddTableFields();
+        }
+
+        /////////////////////////////////////////////////////////////////////////////////////////////
+        public override bool GetSendFieldsIdIz(SlpCommsSerialize ar, SlpScaleCmd cmd, ScaleSpecification spec)
+        {
+           
+            // spec is not checked; the header line is always written and true is returned.
+            for(int i = 0; i < Free5MsgFIELDSNAMELIST.Length; i++)
+            {
+                if(i != 0)
+                {
+                    ar.WriteValue(",");
+                }
+                ar.WriteValue(Free5MsgFIELDSNAMELIST[i]);
+            }
+
+            ar.WriteValue( System.Environment.NewLine ); 
+            return true;
+        }
+
+        /////////////////////////////////////////////////////////////////////////////////////////////
+        #region IZ scales
+        public override bool GetScaleDeleteDataIz(SlpCommsSerialize ar, int nSendRecNo, ScaleSpecification spec)
+        {
+            return base.GetScaleDeleteDataIz(ar, nSendRecNo, spec);
+        }
+
+        /////////////////////////////////////////////////////////////////////////////////////////////
+        public override bool GetScaleSendDataIz(SlpCommsSerialize ar, DataRow row, long nRecNo, ScaleSpecification spec)
+        {
+            return base.GetScaleSendDataIz(ar, row, nRecNo, spec);
+        }
+        #endregion IZ scales
+    }
+}

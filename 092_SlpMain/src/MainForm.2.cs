@@ -1,0 +1,624 @@
+using System;
+using System.Drawing;
+using System.ComponentModel;
+using System.Windows.Forms;
+
+using Teltavik.Slp;
+using Teltavik.Slp.Setup;
+using Teltavik.Slp.UI;
+using Teltavik.Slp.UI.WinControls;
+using Teltavik.Slp.AppLogic;
+using Teltavik.Slp.PropertyForms;
+using Teltavik.Slp.Utils;
+
+namespace SlpMain
+{
+    public partial class MainForm : FormEx, IParentForm
+    {
+        public SlpClient m_SlpClient;
+
+        /// <summary>
+        /// Determines whether the menu node is supported.
+        /// </summary>
+        /// <param name="sNodeName">The node name.</param>
+        /// <returns>
+        /// 	<c>true</c> if the specified node is supported; otherwise, <c>false</c>.
+        /// </returns>
+        private bool IsSupported(string sNodeName)
+        {
+            // Node names not handled by the switch stay false, so unknown or misspelt names are
+            // hidden.
+            bool bIsSupported = false;
+            // Case labels are exact, case-sensitive display strings; some contain "…" characters,
+            // so renaming a menu node requires the same change here.
+            switch (sNodeName)
+            {
+                #region Products
+                case "Add/Modify/Delete PLUs":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.PLU_DB_ID);
+                    break;
+                case "Price Changes":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_PriceChanges_Supported);
+                    break;
+                case "Campaigns":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.PRC_SETUP_DB_ID);
+                    break;
+                case "Batch Price Changes":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.BatchPriceChange_DB_ID);
+                    break;
+                case "Batch Mode":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_BatchMode_Supported);
+                    break;
+                case "Keyboard Presets":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.UFD_10KEY_DB_ID);
+                    break;
+                case "Memo Presets":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.MEMO_TABLE_DB_ID);
+                    break;
+                case "WMAI Memo Presets":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Memo_WMAITABLE_DB_ID);
+                    break;
+                case "Category Presets":
+                    // Either the scheme-based or the generic category table is enough to show the
+                    // node.
+                    bool bSchemeControl = m_SlpClient.IsDataViewSupported(SlpDataTableId.CAT_SETUP_DB_ID);
+                    bool bGenControl = m_SlpClient.IsDataViewSupported(SlpDataTableId.GEN_CATEGORY_DB_ID);
+                    bIsSupported = bSchemeControl || bGenControl;
+                    break;
+                case "SR Presets":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.SR_TABLE_DB_ID);
+                    break;
+                case "SR Images":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.SR_IMAGES_DB_ID);
+                    break;
+                case "UNI-7 Presets":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.UNI7_TABLE_DB_ID);
+                    break;
+                case "UNI-3 Presets":
+                    bIsSupported =m_SlpClient.IsDataViewSupported(SlpDataTableId.UNI3_TABLE_DB_ID);
+                    // The table alone is not enough. A UNI scale defined as UNI-3 must also exist,
+                    // which IsUni3Exist checks.
+                    bIsSupported = bIsSupported && IsUni3Exist();
+                    break;
+                case "NET4 Presets":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.NET4_TABLE_DB_ID);
+                    // The data view alone is not enough. If none of these five scale models is
+                    // configured, the node is hidden even when the table is supported.
+                    if(false == SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.AW)
+                        && false == SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.IP)
+                        && false == SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.AW_JP)
+                        && false == SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.IP_US)
+                        && false == SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.IP_JP))
+                        bIsSupported = false;
+                    break;
+                case "UNI-7 Images":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.UNI7_IMAGES_DB_ID);
+                    break;
+                case "Label Batch Printing":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.LBLBATCHPRT_DB_ID);
+                    break;
+                case "Net4 Images":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.NET4_IMAGES_DB_ID);
+                    break;
+                case "UNI-8 Images":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.UNI8_IMAGES_DB_ID);
+                    break;
+                case "UNI-10 Images":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.UNI10_IMAGES_DB_ID);
+                    break;
+              
+                    #endregion
+
+                #region Messages
+                case "Extra Message1":
+                    // Message nodes go through IsBuildMessageMenu instead of a direct data view
+                    // check.
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.ExMsg1_DB_ID);
+                    break;
+                case "Extra Message2":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.ExMsg2_DB_ID);
+                    break;
+                case "Extra Message3":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.ExMsg3_DB_ID);
+                    break;
+                case "Coupon":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.COUPON_DB_ID);
+                    break;
+                case "Comment":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.COMMENT_DB_ID);
+                    break;
+                case "Free Message1":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg1_DB_ID);
+                    break;
+                case "Free Message2":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg2_DB_ID);
+                    break;
+                case "Free Message3":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg3_DB_ID);
+                    break;
+                case "Free Message4":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg4_DB_ID);
+                    break;
+                case "Free Message5":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg5_DB_ID);
+                    break;
+                case "Free Message6":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg6_DB_ID);
+                    break;
+                case "Free Message7":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg7_DB_ID);
+                    break;
+                case "Free Message8":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg8_DB_ID);
+                    break;
+                case "Free Message9":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg9_DB_ID);
+                    break;
+                case "Free Message10":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg10_DB_ID);
+                    break;
+                case "Free Message11":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg11_DB_ID);
+                    break;
+                case "Free Message12":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg12_DB_ID);
+                    break;
+                case "Free Message13":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg13_DB_ID);
+                    break;
+                case "Free Message14":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg14_DB_ID);
+                    break;
+                case "Free Message15":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg15_DB_ID);
+                    break;
+                case "Ingredients":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.NUTRIENT_DB_ID);
+                    break;
+                case "Free Message Name":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FREEMSG_NAME_DB_ID);
+                    break;
+                case "Storage Temperature":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.STRG_TEMP_DB_ID);
+                    break;
+                case "Storage Instructions":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.STRG_INST_DB_ID);
+                    break;
+                case "POP Message":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.POP_MSG_DB_ID);
+                    break;
+                case "Origin":
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.ORIGIN_DB_ID);
+                    break;
+                case "Advertisement Messages":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.ADVERTISE_MSG_DB_ID);
+                    break;
+                case "Planner(Scheduler)":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Planner);
+                    break;
+                #endregion
+
+                #region Setup
+                case "Operators":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.OPERATOR_DB_ID);
+                    break;
+                case "Store Setting":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.STORE_SETTING_DB_ID);
+                    break;
+                case "Department Names":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.DEPT_NAME_DB_ID);
+                    // SysTypeOnlyExist hides the node only when AP is the sole configured model. A
+                    // mix of AP with other models keeps it available.
+                    if (SlpApp.theApp.theSetup.SysTypeOnlyExist(SlpScaleModel.AP))
+                        bIsSupported = false;
+                    break;
+                case "Group Names":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.GROUP_NAME_DB_ID);
+                    if (SlpApp.theApp.theSetup.SysTypeOnlyExist(SlpScaleModel.AP))
+                        bIsSupported = false;
+                    break;
+                case "WM4000 Trays":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.WM4000_DB_ID);
+                    // The tray table also needs an LP or AP scale in the setup. Without either
+                    // model the node stays hidden.
+                    if(!(SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.LP) 
+                        || SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.AP)))
+                        bIsSupported = false;
+                    break;
+                case "WM-NANO Trays":
+                    // Support comes entirely from bExistWMNANO, with no data view check here.
+                    bIsSupported = bExistWMNANO();
+                    break;
+                case "WM-AI Trays":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.WMAI_DB_ID);
+                    // The WM-AI tray table is shown only when an AW scale is configured.
+                    if (!SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.AW))
+                        bIsSupported = false;
+                    break;
+                case "WM-MICRO Trays":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.WM_MICRO_DB_ID);
+                    // The WM-MICRO tray table is shown only when an IP_JP scale is configured.
+                    if (!SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.IP_JP))
+                        bIsSupported = false;                       
+                    break;
+                case "RankMaster":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.RankMaster_DB_ID);
+                    // The RankMaster table is hidden unless SlpUtils.EnableSlpVFunc is set, even
+                    // when the data view is supported.
+                    if (false == SlpUtils.EnableSlpVFunc)
+                        bIsSupported = false;
+                    break;
+
+                case "CustomerAccount":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Customer_DB_ID);
+                    // The customer table is shown only when at least one IP_US, IP or AW_JP scale
+                    // is configured.
+                    if (!SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.IP_US)
+                        && !SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.IP)
+                        && !SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.AW_JP))
+                        bIsSupported = false;
+                    break;
+
+                case "Traceability Data":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.INGREDIENT_DATA_DB_ID);
+                    break;
+                #endregion
+
+                #region Reports
+                case "Sales Transaction Data":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.TRANSACTION_DATA_SALES);
+                    break;
+                case "Production Transaction Data":
+                    // The performance setting takes priority. When it is on, production
+                    // transaction data is hidden even when the report is supported.
+                    bIsSupported = !SlpUtils.GetSetting(SlpSettingId.SlpSettings_PerformanceSetting)
+                        && m_SlpClient.IsReportSupported(SlpReportId.TRANSACTION_DATA_PRODUCTION);
+                    break;
+                case "PLU Total":
+                    // One menu entry covers three reports, so it is shown if any one of them is
+                    // supported.
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PLU_SALES)
+                            || m_SlpClient.IsReportSupported(SlpReportId.PLU_PRODUCTION)
+                            || m_SlpClient.IsReportSupported(SlpReportId.PRODUCTION_TOTAL_ON_SCALE);
+                    break;
+                case "Dept & Group Total":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.DEPT_GROUP_SALES);
+                    break;
+                case "Daily Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.DAILY_TOTALS_SALES);
+                    break;
+                case "Weekly Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.WEEKLY_TOTALS_SALES);
+                    break;
+                case "Hourly Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.HOURLY_TOTALS_SALES);
+                    break;
+                case "Operator Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.OPERATOR_TOTALS_SALES);
+                    break;
+                case "Scale Totals":
+                    // Shown when either the sales or the production scale total is supported.
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.SCALE_TOTALS_SALES)
+                                    || m_SlpClient.IsReportSupported(SlpReportId.SCALE_TOTALS_PRODUCTION);
+                    break;
+                case "Batch Prod Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.BATCH_PROD_TOTALS);
+                    break;
+                case "Batch Daily Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.BATCH_DAILY_TOTALS);
+                    break;
+                case "Batch Weekly Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.BATCH_WEEKLY_TOTALS);
+                    break;
+                case "Traceability Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.INGREDIENT_TOTALS);
+                    break;
+                case "Discounted PLU Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.DISCOUNTED_TOTALS);
+                    break;
+                case "Returned PLU Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.RETURNED_PLU_TOTALS);
+                    break;
+                case "Deposit Returned Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.DEPOSIT_RETURNED_TOTALS);
+                    break;
+                case "VAT Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.VAT_TOTALS);
+                    break;
+                case "Paid In / Out":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PAID_IN_OUT);
+                    break;
+                case "Stamp Price Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.STAMP_PRICE_TOTALS);
+                    break;
+                case "Operator Void Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.OPERATOR_VOID_TOTALS);
+                    break;
+                case "PLU Void Totals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PLU_VOID_TOTALS);
+                    break;
+                case "Drawer Open":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.DRAWER_OPEN);
+                    break;
+                case "PLU List":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PLU_LIST);
+                    break;
+                case "Message List":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.MESSAGE_LIST);
+                    break;
+                case "PLU by Price Zone":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PLU_BY_PRICE_ZONE);
+                    break;
+                case "PLU Profit List":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PLU_PROFIT_LIST);
+                    break;
+                case "SR & UNI-7 Preset Image":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.SR_UNI7_PRESET_IMAGE);
+                    break;
+                case "Pricer EAN Code List":
+                    bIsSupported =
+                        m_SlpClient.IsReportSupported(SlpReportId.PRICER_EAN_LIST);
+                    break;
+                #endregion
+
+                #region Operations
+                case "Scale Network Status":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_CheckScaleStatus);
+                    break;
+                case "Send & Receive":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_SendToScale);
+                    break;
+                case "Receive and Delete Totals From Scales":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_ReceiveDeleteTotals);
+                    break;
+                case "Receive Transaction Data":
+                    // Either transaction table is enough, but the IsIPEMZHK configuration hides
+                    // the entry regardless.
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.TRANSACTION_SALES_DATA)
+                                || m_SlpClient.IsDataViewSupported(SlpDataTableId.TRANSACTION_PRODUCTION_DATA);
+                    if(SlpUtils.IsIPEMZHK)
+                        bIsSupported = false;
+                    break;
+                case "Delete Totals on Scale…":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_DeleteTotals_Scale);
+                    break;
+                case "Delete Totals From Database":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_DeleteTotals_Database);
+                    break;
+                case "Delete Records":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_DeleteRecords);
+                    break;
+                case "Import From Text File":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_ImportFromText);
+                    break;
+                case "Export To Text File":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_ExportToText);
+                    break;
+                case "Import Host Data":
+                    // Both parts are needed: the operation must be supported, and the
+                    // configuration must match one of the listed customer flags or codes. Codes
+                    // are compared after ToUpper, so "caldatix" and "CALDATIX" both match.
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_ImportHostDataTxt) &&
+                        (SlpUtils.IsZalviMex ||
+                         SlpClient.m_Setup.m_GeneralSettings.m_sCustomerCode.ToUpper() == "SYLAVIK" ||
+                         SlpClient.m_Setup.m_GeneralSettings.m_sCustomerCode.ToUpper() == "GALVENEX" ||
+                         SlpClient.m_Setup.m_GeneralSettings.m_sCustomerCode.ToUpper() == "JALVAVIA" ||
+                         SlpClient.m_Setup.m_GeneralSettings.m_sCustomerCode.ToUpper() == "WELNERIA" ||
+                         SlpUtils.IsArRenbenex ||
+                         SlpUtils.IsArPelsanix ||
+                         SlpUtils.IsZentaViaDta ||
+                         SlpUtils.IsAltaRel ||
+                         SlpUtils.IsSurefire ||
+                         SlpUtils.IsCyvoZa ||
+                         SlpClient.m_Setup.m_GeneralSettings.m_sCustomerCode.ToUpper() == "CALDATIX" ||
+                         SlpUtils.IsZentaViaDtaLatvia ||
+                         SlpUtils.IsQuaraLia);
+                    break;
+                case "EU Allergen Settings":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_EuAllergenSettings);
+                    break;
+                case "Scheduler":
+                    // The scheduler needs a remote server and is never offered in the lite
+                    // version.
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_Scheduler)
+                                && m_SlpClient.m_bIsRemoteServer && !SlpApp.theApp.m_bIsLiteVersion;
+                    break;
+                case "Adjust Production Totals":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_AdjustProdTotals);
+                    break;
+                case "Update Date and Time on Scale":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_UpdateDateTime);
+                    break;
+                #endregion
+
+                #region SetUp
+                case "Unit Type":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.UNIT_TYPE_DB);
+                    break;
+                case "Menu Protect":
+                    // Menu protection needs both the data table and the operation.
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.MENU_PROTECT_DB) &&
+                                    m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_MenuProtect)
+                                    ;
+                    break;
+                case "Currency":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.CURRENCY_DB);
+                    break;
+                case "Tax":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.TAX_DB);
+                    break;
+                case "Scheme Table":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.SCHEME_TABLE_DB);
+                    break;
+
+                case "Gen Table":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.GEN_TABLE_DB);
+                    break;
+                case "Lookup Table":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.LOOK_TABLE_DB);
+                    break;
+                case "Cooking Time":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.COOKING_TIME_DB);
+                    break;
+                case "Stamp Price":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.STAMP_PRICE_DB);
+                    break;
+                case "Mince Traceability Data":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.MEAT_INGREDIENT_DATA_DB_ID);
+                    break;
+                case "Receipt Description":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.RECEIPT_DESC_DB_ID);
+                    break;
+                case "Server Settings":
+                    // m_bIsRemoteServer is checked first, so the operation support is only queried
+                    // for a remote server.
+                    bIsSupported = m_SlpClient.m_bIsRemoteServer
+                                && m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_ServerSetting);
+                    break;
+                case "Currency Convert":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_CurrencyConvert);
+                    // As with the department and group names, the option is hidden only when AP is
+                    // the only configured model.
+                    if (SlpApp.theApp.theSetup.SysTypeOnlyExist(SlpScaleModel.AP))
+                        bIsSupported = false;
+                    break;
+
+                case "Exchange Rate":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.EXCHANGE_RATE_DB_ID);
+                    break;
+                case "Change Database":
+                    bIsSupported = m_SlpClient.AllowChangeDb;
+                    break;
+
+                case "Save As…":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_SaveAs);
+                    // A missing database definition turns the option off before the engine test,
+                    // so the next check never reads m_DbDef when it is null.
+                    if (m_SlpClient.m_DbDef == null)
+                        bIsSupported = false;
+                    // Save As is offered only for an Access database. Any other engine hides it
+                    // even when the operation is supported.
+                    if (bIsSupported)
+                        bIsSupported = (m_SlpClient.m_DbDef.m_nDbEngine == SlpDbEngine.Access);
+                    break;
+
+                case "Database Utilitys":
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_DbUtility_Connection);
+                    break;
+               case "Update All PLUs to Pricer-Server":
+                    bool bIsLicense;
+                    // The licence is read through an out parameter. The menu item needs all three
+                    // conditions: the licence, the ESL setting and the operation.
+                    m_SlpClient.GetConnectToEslLicense(out bIsLicense);
+                    bIsSupported = bIsLicense && SlpApp.theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting(
+                        (int)SlpSettingId.SlpSettings_UseEslSystem)
+                        && m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_UpdateAllPluToPricerServer);
+                    break;
+                #endregion
+                #region Help & Utility
+                // These help entries are always supported by the switch, although the override
+                // below can still hide "Help".
+                case "Refresh Setup Data":
+                case "Help":
+                case "About SLP-V":
+                    bIsSupported = true;
+                    break;
+
+                #endregion
+
+                #region Indicator
+
+                case "IndicatorItem":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorItemTable_DB_ID);
+                    break;
+                case "IndicatorBlend":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorBlendTable_DB_ID);
+                    // The blend table needs at least one configured scale with the multi-weighing
+                    // specification.
+                    if(false == SlpApp.theApp.theSetup.SysTypeIzScaleSpecificationExist(
+                        ScaleSpecification.IzMultiWeighing))
+                        bIsSupported = false;
+                    break;
+                case "IndicatorManufacturer":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorManufacturer_DB_ID);
+                    break;
+                case "IndicatorTare":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorTare_DB_ID);
+                    break;
+                case "IndicatorFree1":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorFreeMsg1_DB_ID);
+                    break;
+                case "IndicatorFree2":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorFreeMsg2_DB_ID);
+                    break;
+                case "IndicatorFree3":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorFreeMsg3_DB_ID);
+                    break;
+                case "IndicatorFree4":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorFreeMsg4_DB_ID);
+                    break;
+                case "IndicatorFree5":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorFreeMsg5_DB_ID);
+                    break;
+                case "IndicatorInstruction":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorInstruction_DB_ID);
+                    // Instructions are hidden when multi-weighing is the only scale specification
+                    // present. This is the opposite sense of the blend check above.
+                    if(SlpApp.theApp.theSetup.SysTypeIzScaleSpecificationOnlyExist(
+                        ScaleSpecification.IzMultiWeighing))
+                        bIsSupported = false;
+                    break;
+                case "IndicatorOperator":
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorOperator_DB_ID);
+                    break;
+                case "IndicatorProductionTotals":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.INDIC_PRODUCTION_TOTALS);
+                    break;
+                case "IndicatorItemList":
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.INDIC_ITEM_LIST);
+                    break;
+                case "Setup Utility":
+                    // Setup Utility depends only on the lite-version flag, not on any table or
+                    // operation support.
+                    bIsSupported = SlpApp.theApp.m_bIsLiteVersion;
+                    break;
+                #endregion
+            }
+
+            // This override runs after the switch, so under this configuration it hides every node
+            // except the six listed below, even the Help entries that the switch marks as always
+            // supported.
+            if (SlpUtils.IsCPSWHO)
+            {
+                // The names must match the switch labels exactly, including "Database Utilitys". A
+                // node not in this list is hidden whatever the switch decided.
+                if (sNodeName != "Add/Modify/Delete PLUs"
+                    && sNodeName != "Net4 Images"
+                    && sNodeName != "PLU List"
+                    && sNodeName != "Database Utilitys"
+                    && sNodeName != "Refresh Setup Data"
+                    && sNodeName != "About SLP-V")
+                    bIsSupported = false;
+            }
+
+            return bIsSupported;
+        }
+
+        /// <summary>
+        /// True when any configured scale is a UNI model flagged as UNI-3. Returns false when no
+        /// scales are defined.
+        /// </summary>
+        private bool IsUni3Exist()
+        {
+            foreach (SlpScaleDef def in SlpApp.theApp.theSetup.m_ScaleSettings.m_aScaleDefs)
+            {
+                // The model check and the flag must both hold. The UNI-3 flag on a scale of
+                // another model does not count.
+                if (def.m_nModel == SlpScaleModel.UNI && def.m_bUNI_3)
+                    return true;
+            }
+            return false;
+        }
+    }
+
+}
