@@ -1,4 +1,3 @@
-using Teltavik.Slp.Scaleapp;
 using Teltavik.Slp.Setup;
 using System;
 

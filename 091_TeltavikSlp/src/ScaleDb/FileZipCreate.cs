@@ -4,7 +4,7 @@ using ICSharpCode.SharpZipLib.Zip;
 using System.IO;
 using System.Collections;
 using Teltavik.Slp.Resource;
-using ICSharpCode.SharpZipLib.Checksums;
+using ICSharpCode.SharpZipLib.Checksum;
 using Teltavik.Slp.Utils;
 
 namespace Teltavik.Slp.ScaleDb

@@ -2,13 +2,7 @@ using System;
 using System.Windows.Forms;
 using System.Net.Sockets;
 using Teltavik.Slp;
-using Teltavik.Slp.Comms;
-using Teltavik.Slp.Db;
-using Teltavik.Slp.ErrorService;
-using Teltavik.Slp.ScaleConfig;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.SlpResource;
-using Teltavik.Slp.SlpUtils;
 
 namespace Teltavik.Slp.ScaleDb
 {

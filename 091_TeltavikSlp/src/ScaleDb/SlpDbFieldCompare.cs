@@ -1,11 +1,7 @@
 using System;
 using System.Collections;
 using System.Data;
-using Teltavik.Db;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.Utility;
-using Teltavik.Utility;
-using VBBarCode;
 
 namespace Teltavik.Slp.ScaleDb
 {

@@ -1,8 +1,5 @@
 using System;
-using Teltavik.Db;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.Utility;
-using Teltavik.Utility;
 
 namespace Teltavik.Slp.ScaleDb
 {

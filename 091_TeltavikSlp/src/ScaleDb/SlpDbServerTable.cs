@@ -3,6 +3,7 @@ using System;
 using System.Data;
 using System.Data.SqlClient; 
 using System.Data.OleDb; 
+using System.Data.Common;
 using Teltavik.Slp; 
 using Teltavik.Slp.Setup;
 using System.Reflection;

@@ -13,10 +13,7 @@ using System.Threading;
 using Microsoft.VisualBasic.FileIO;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.Db;
 using Teltavik.Slp.SlpApp;
-using Teltavik.Slp.ScaleManager;
-using Teltavik.Slp.SlpResource;
 
 namespace Teltavik.Slp.ScaleDb
 {

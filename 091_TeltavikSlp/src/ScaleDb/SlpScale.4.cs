@@ -8,7 +8,6 @@ using System.Net.Sockets;
 
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.Server;
 using System.Data.SqlTypes;
 
 namespace Teltavik.Slp.ScaleDb

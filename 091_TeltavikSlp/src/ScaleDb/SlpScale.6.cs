@@ -7,7 +7,6 @@ using System.Collections.Generic;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.Resource;
-using Teltavik.Slp.Accessory;
 using EslSendData = Teltavik.Slp.Utils.SlpPricerESL.EslSendData;
 
 

@@ -11,20 +11,6 @@ namespace Teltavik.Slp.ScaleDb
     public abstract partial class SlpScale
     {
         /// <summary>
-        /// One meat-cut test-buy record, filled field by field in the order ProcessReceivedMeatCut
-        /// reads them from the scale buffer.
-        /// </summary>
-        public struct sMeatCutBuyExp
-        {
-            public int testNo;
-            public int OperatorNo;
-            public int VenderNo;
-            public int ProdNo;
-            public int ProdCose;
-            public int ProdWeight;
-        }
-
-        /// <summary>
         /// Parses one meat-cut record from aRcvData, always appends it as a CSV line to sb, and
         /// appends a fixed-width export line to sbExport only for IPEMZ scales with bExport set.
         /// Any exception is logged and swallowed, so the result is always OK and sb may hold a

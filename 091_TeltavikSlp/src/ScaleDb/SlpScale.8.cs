@@ -737,7 +737,7 @@ namespace Teltavik.Slp.ScaleDb
         /// <summary>
         /// This structure has record formats for the purchase data and process information
         /// </summary>
-        private struct sMeatCutBuyExp
+        public struct sMeatCutBuyExp
         {
             public int testNo;          /* Purchases data number: To process */
             public int ProdNo;          /* PLU No. assigned to purchase items */

@@ -5,7 +5,6 @@ using System.Threading;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.SlpApp;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.Utils.Winsock;
 using Teltavik.Slp.ScaleDb;
 
 namespace Teltavik.Slp.ScaleDb

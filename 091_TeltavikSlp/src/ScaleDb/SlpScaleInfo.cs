@@ -1,7 +1,6 @@
 using System;
 using System.Text;
 using System.Collections;
-using Teltavik.Slp.Interface;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
 

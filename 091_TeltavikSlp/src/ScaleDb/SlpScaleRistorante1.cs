@@ -4,8 +4,6 @@ using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
 using System.Data;
 using System.Linq;
-using Teltavik.Slp.Operations;
-using Teltavik.Generic;
 using System.Collections;
 
 namespace Teltavik.Slp.ScaleDb

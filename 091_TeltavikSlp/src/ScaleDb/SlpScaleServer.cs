@@ -9,7 +9,6 @@ using System.Management;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.Resource;
-using Teltavik.Slp.Persist;
 
 namespace Teltavik.Slp.ScaleDb
 {

@@ -1,9 +1,5 @@
-using Teltavik.Comms;
-using Teltavik.Comms.Drivers;
-using Teltavik.Slp.AppServer;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Utils;
-using SlpResource;
 using System;
 using System.Net.NetworkInformation;
 using System.Net.Sockets;

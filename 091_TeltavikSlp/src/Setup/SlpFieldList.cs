@@ -3,10 +3,7 @@ namespace Teltavik.Slp.Setup
 	using System;
     using System.Collections;
     using System.Windows.Forms;
-	using SlpUtility;
     using Teltavik.Slp.ScaleDb;
-    using Teltavik.Slp.SlpSetting;
-    using Teltavik.Slp.SetupScales;
 
 	/// <summary>
 	/// Ordered list of item fields for a scale setup, kept in step with the database field

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.SlpApp;
-using SlpAccessory;
 
 namespace Teltavik.Slp.Setup
 {

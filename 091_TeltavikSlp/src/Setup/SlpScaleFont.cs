@@ -2,8 +2,6 @@ using System;
 
 namespace Teltavik.Slp.Setup
 {
-    using SlpUtility;
-    using SlpSetting;
     using ScaleDb;
 
 	/// <summary>

@@ -4,10 +4,6 @@ using System.Text;
 using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
 using ICSharpCode.SharpZipLib.Core;
-using VBBarCode.BarCode;
-using ShapeKernel;  // Fro VBBarCode
-using DocumentKernel;  
-using U;
 using Teltavik.Slp.Resource;
 
 namespace Teltavik.Slp.Setup

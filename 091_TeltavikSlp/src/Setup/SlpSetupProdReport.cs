@@ -40,7 +40,7 @@ namespace Teltavik.Slp.Setup
 		/// @return			なし
 		///
 		///----------------------------------------------------------------------
-		public void SlpSerialize(Teltavik.Slp.SlpArchive ar)
+		public void SlpSerialize(Teltavik.Slp.Setup.SlpArchive ar)
 		{
 			// The value returned by CheckVersion decides which of the later field lists are
 			// present in the archive. It is compared against 100 to 107 below.

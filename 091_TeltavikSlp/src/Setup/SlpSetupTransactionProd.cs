@@ -3,7 +3,6 @@ using Teltavik.Slp.Resource;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.SlpApp;
 using Teltavik.Slp.Utils;
-using SlpAccessory;
 
 namespace Teltavik.Slp.Setup
 {

@@ -6,7 +6,6 @@ using System.Diagnostics;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.SlpResource.E2K;
 
 namespace Teltavik.Slp.SlpApp
 {

@@ -2,7 +2,6 @@ using System;
 using Teltavik.Slp.SlpApp;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.FtpServer;
 using Teltavik.Slp.Utils;
 
 using System.Data;

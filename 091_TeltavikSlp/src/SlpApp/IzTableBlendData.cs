@@ -1,7 +1,6 @@
 using System;
 using System.Data;
 
-using Teltavik.FarEast.Utils;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.Setup;

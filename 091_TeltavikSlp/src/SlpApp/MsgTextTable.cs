@@ -7,7 +7,6 @@ using System.Data;
 using System.Data.OleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.SlpResource;
 using Teltavik.Slp.ScaleDb;
 
 namespace Teltavik.Slp.SlpApp
@@ -313,11 +312,11 @@ namespace Teltavik.Slp.SlpApp
                case MsgTextType.DeptName:
                   // The limit follows the edit width of the PLU department field. A width of 4
                   // gives 9999. If the field is not defined, 9999 is used.
-                  SlpField field = theApp.theSetup.m_aPluFields.GetSlpField((int)SlpPluFieldId.DeptId);
-                  if (field!=null)
+                  SlpField @field = theApp.theSetup.m_aPluFields.GetSlpField((int)SlpPluFieldId.DeptId);
+                  if (@field!=null)
                   {
                      nMax = 1;
-                     for (i=0; i < field.m_nEditWidth; i++)
+                     for (i=0; i < @field.m_nEditWidth; i++)
                      {
                         nMax *= 10;
                      }

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Windows.Forms;
 
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.ViewDb;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 

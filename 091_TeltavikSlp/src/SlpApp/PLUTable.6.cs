@@ -7,7 +7,6 @@ using LIB = Teltavik.Slp.Utils.SlpUtils;
 using SYS = Teltavik.Slp.Setup;
 using ZIP = ICSharpCode.SharpZipLib.Zip;
 
-using SlpAccessory;
 using Teltavik.Slp.ScaleDb;
 
 namespace Teltavik.Slp.SlpApp {

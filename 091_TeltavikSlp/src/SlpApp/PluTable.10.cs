@@ -6,15 +6,11 @@ using System.Xml.Serialization;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.Database;
 
 namespace Teltavik.Slp.SlpApp
 {
-    [Serializable]
-    public class PluTable : SlpDbTable
+    public partial class PluTable : SlpDbTable
     {
-        public const int nMaxDescLengthAc3000Nz = 150;			//#0018666: [Korea][Restore] 21" Nz Korean is limited to 150 bytes. Extend 300bytes char compatibility.
-        public const int nMaxDescLengthWpl5000 = 519;         //#0019581: [050-0001] WPL5000 Product Name is limited to 519 bytes
 
         #region WPL5000
         private void SerializeDeliveryTruck(SlpCommsSerialize ar, SlpDbServerTable deliveryTruckTable, DataRow row, bool bFirst)

@@ -5,9 +5,6 @@ using System.Data.OleDb;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.ScaleComms;
-using Teltavik.Slp.Log;
-using Teltavik.Slp.SlpEditor;
 
 namespace Teltavik.Slp.SlpApp
 {

@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.Modbus;
 using Teltavik.Slp.ScaleDb;
 
 using System.Collections.Generic;

@@ -1,7 +1,5 @@
 using System;
 using System.Collections;
-using Teltavik.Utils;
-using Teltavik.Utils.Ccr;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.Setup;
@@ -9,11 +7,8 @@ using System.Data;
 
 namespace Teltavik.Slp.SlpApp
 {
-    [Serializable]
-    public class PluTable : SlpDbTable
+    public partial class PluTable : SlpDbTable
     {
-        public const int nMaxDescLengthAc3000 = 1000;
-
         public override bool GetScaleDeleteData(SlpCommsSerialize ar, int nSendRecNo, out int nMsgNo)
         {
             switch (ar.Model)

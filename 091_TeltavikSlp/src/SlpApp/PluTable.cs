@@ -9,7 +9,6 @@ using ICSharpCode.SharpZipLib.Zip;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.PreProcessor;
 using Teltavik.Slp.Resource;
 
 namespace Teltavik.Slp.SlpApp
@@ -18,7 +17,7 @@ namespace Teltavik.Slp.SlpApp
     /// Maintains the PLU data for the Slp Database
     /// </summary>
     [Serializable] 
-    public class PluTable : SlpDbTable
+    public partial class PluTable : SlpDbTable
     {
         /* Note read setup\ReadMe before changing Plu fields!!
          * Check this list against TABLE PLUS in data/scaleaccess_template.mdb 
@@ -34,7 +33,7 @@ namespace Teltavik.Slp.SlpApp
         public const int nMaxDescLengthAc4000Emz = 1025;
         public const int nMaxDescLengthAc4000 = 2049;
         public const int nMaxDescLengthAc3000 = 1000;
-        public const int nMaxDescLengthAc3000Nz = 150;
+        public const int nMaxDescLengthAc3000Nz = 150;			//#0018666: [Korea][Restore] 21" Nz Korean is limited to 150 bytes. Extend 300bytes char compatibility.
         public const int nMaxDescLongLengthBC4000 = 2049;
         public const int nMaxDescLengthSr2000 = 2049;
         public const int nMaxDescLengthUni7 = 5121; 
@@ -46,7 +45,7 @@ namespace Teltavik.Slp.SlpApp
         public const int nMaxDescLengthDB = 8000;
 
         public const int nMaxDescLengthUni9 = 5120;
-        public const int nMaxDescLengthWpl5000 = 519;
+        public const int nMaxDescLengthWpl5000 = 519;         //#0019581: [050-0001] WPL5000 Product Name is limited to 519 bytes
 
         public const string sDisablePosFileOutput = "DisablePosFileOutput";
 
@@ -77,13 +76,6 @@ namespace Teltavik.Slp.SlpApp
          [NonSerialized]
          public SlpDbServerTable m_NutrtionUSATable;     // NutrtionUSA table
 
-        #endregion
-        #region Sql
-        // converted to sql version
-        [NonSerialized] 
-        public string m_sUpdateCmd;
-        [NonSerialized] 
-        public string m_sDeleteCmd;
         #endregion
         #region properties
         /// <summary>

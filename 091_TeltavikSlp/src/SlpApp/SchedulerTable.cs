@@ -4,7 +4,6 @@ using System.Collections;
 using System.Data;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.Databases;
 using Teltavik.Slp.Utils;
 
 namespace Teltavik.Slp.SlpApp

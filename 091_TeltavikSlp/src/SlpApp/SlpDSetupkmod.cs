@@ -1980,26 +1980,6 @@ public enum ArchiveType
     
     
 /// <summary>
-/// The values are explicit. ScheduleOpType_End takes the implicit next value, 3, so it stays the
-/// count only while values remain contiguous from 0.
-/// </summary>
-public enum ScheduleOpType
-    
-{
-    
-	PreUpdate = 0,
-    
-	LinkUpload = 1,
-    
-	AutoUpload = 2,
-    
- 
-    
-	ScheduleOpType_End
-    
-};
-    
-/// <summary>
 /// An implementation reports its kind through OpType, so callers can tell operations apart through
 /// this interface alone.
 /// </summary>

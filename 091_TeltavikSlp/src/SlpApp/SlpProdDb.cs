@@ -3,7 +3,6 @@ using System.Security.Cryptography.X509Certificates;
 using Teltavik.Slp;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.Basic;
 
 namespace Teltavik.Slp.SlpApp
 {

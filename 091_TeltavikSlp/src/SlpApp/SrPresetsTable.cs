@@ -7,9 +7,6 @@ using System.Net.Sockets;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.Comms;
-using Teltavik.Slp.UserControls;
-using Teltavik.Slp.SlpAccessory;
 using Teltavik.Slp.Resource;
 
 namespace Teltavik.Slp.SlpApp

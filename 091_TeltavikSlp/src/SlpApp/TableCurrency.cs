@@ -6,7 +6,6 @@ using Teltavik.Slp.Setup;
 using Teltavik.Slp.Resource;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.FtpServer;
 
 namespace Teltavik.Slp.SlpApp
 {

@@ -2,7 +2,6 @@ using System;
 using System.Data;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.Print;
 using System.Runtime.CompilerServices;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 namespace Teltavik.Slp.SlpApp
 {
-    using Teltavik.Slp.ResourceServices;
     using Teltavik.Slp.ScaleDb;
     using Teltavik.Slp.Setup;
     using Teltavik.Slp.Utils;

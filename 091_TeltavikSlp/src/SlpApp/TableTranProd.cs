@@ -9,8 +9,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Linq;
-using VBBarCode.BarCode;
-using VBBarCode.Support;
 using System.Text;
 using System.Windows.Forms;
 

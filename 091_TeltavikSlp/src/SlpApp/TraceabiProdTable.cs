@@ -8,7 +8,6 @@ using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.Resource;
-using Teltavik.Slp.Common;
 
 
 namespace Teltavik.Slp.SlpApp

@@ -8,11 +8,8 @@ using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.Resource;
-using Teltavik.Slp.Common;
 
-using TDataBase;
 
-using VBBarCode;
 
 namespace Teltavik.Slp.SlpApp
 {

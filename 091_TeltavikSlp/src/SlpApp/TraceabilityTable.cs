@@ -3,7 +3,6 @@ using System;
 using System.Data;
 using System.Linq;
 using System.Text;
-using SlpResource;
 using Teltavik.Slp.Utils;
 using System.Collections.Generic;
 using System.Collections;

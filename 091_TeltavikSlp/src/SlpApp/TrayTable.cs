@@ -2,11 +2,8 @@ using System;
 using System.Data;
 
 using Teltavik.Slp;
-using Teltavik.Slp.Network;
-using Teltavik.Slp.ScaleDivision;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.Setup.IL;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.SlpApp;
 namespace Teltavik.Slp.SlpApp

@@ -5,7 +5,6 @@ using System.Drawing.Imaging;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.Device;
 using System.Drawing;
 using System.IO;
 

@@ -4,8 +4,6 @@ using System.Data;
 using System.Drawing;
 using System.Text;
 
-using Teltavik.Slp.Buffer;
-using Teltavik.Slp.Database;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;

@@ -8,7 +8,6 @@ using System.Drawing.Drawing2D;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Resource;
-using Teltavik.Slp.SlpItemServerDb;
 
 namespace Teltavik.Slp.SlpApp
 {

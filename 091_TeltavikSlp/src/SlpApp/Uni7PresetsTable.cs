@@ -7,7 +7,6 @@ using System.Windows.Forms;
 
 using Teltavik.Slp;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.Region;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.ScaleDb;
 

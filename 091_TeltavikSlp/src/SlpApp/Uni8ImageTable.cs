@@ -1,8 +1,6 @@
 using System;
 using System.Data;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.SlpPlatform;
-using Teltavik.Slp.PrintScale;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 

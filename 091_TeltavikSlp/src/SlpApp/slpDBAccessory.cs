@@ -1,5 +1,3 @@
-using Teltavik.SlpSysAccessory;
-using Teltavik.SlpApp;
 
 namespace Teltavik.Slp.SlpApp
 {

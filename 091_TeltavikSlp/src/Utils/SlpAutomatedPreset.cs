@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using ICSharpCode.SharpZipLib.Zip;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.Accessory;
 using Teltavik.Slp.Utils;
 
 namespace Teltavik.Slp.Utils

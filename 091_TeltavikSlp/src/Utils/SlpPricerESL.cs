@@ -8,7 +8,6 @@ using System.Timers;
 
 using Teltavik.Slp;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.DataSet;
 using System.ServiceProcess;
 
 using Timer = System.Timers.Timer;

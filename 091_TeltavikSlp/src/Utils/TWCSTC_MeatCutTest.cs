@@ -6,7 +6,6 @@ using System.Text;
 using System.IO;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.Accessory;
 using ICSharpCode.SharpZipLib.Zip;
 using Teltavik.Slp.Utils;
 

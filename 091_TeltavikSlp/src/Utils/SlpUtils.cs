@@ -1,0 +1,659 @@
+// Written for the build: the helper class that the first commit's files call as SlpUtils (country,
+// customer and model checks, settings, file and directory helpers, bitmap packing). Only the
+// members that this project's files use, with their behaviour worked out from the callers.
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Text;
+using ICSharpCode.SharpZipLib.Zip.Compression;
+using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
+using Teltavik.Slp.Resource;
+using Teltavik.Slp.Setup;
+
+namespace Teltavik.Slp.Utils
+{
+	public class SlpUtils
+	{
+		private const int nThumbnailSize = 64;
+
+		#region settings and country
+
+		private static SlpGeneralSetup General
+		{
+			get { return SlpApp.theApp.theSetup.m_GeneralSettings; }
+		}
+
+		private static SlpCountryVersion Country
+		{
+			get { return General.m_nCountryVersion; }
+		}
+
+		private static bool IsCustomer(string sCode)
+		{
+			string s = General.m_sCustomerCode;
+			return s != null && s.Trim().ToUpper() == sCode;
+		}
+
+		public static bool GetSetting(SlpSettingId nId)
+		{
+			return General.m_aSettings.GetSetting((int)nId);
+		}
+
+		public static bool IsNzAust
+		{
+			get { return Country == SlpCountryVersion.NZ || Country == SlpCountryVersion.Australia; }
+		}
+
+		public static bool IsUsaCanada
+		{
+			get { return Country == SlpCountryVersion.USA || Country == SlpCountryVersion.Canada; }
+		}
+
+		public static bool IsSthAmerica
+		{
+			get { return Country == SlpCountryVersion.SouthAmerica; }
+		}
+
+		public static bool IsArgentina
+		{
+			get { return Country == SlpCountryVersion.Argentina; }
+		}
+
+		public static bool IsHKChina
+		{
+			get { return Country == SlpCountryVersion.HongKong || Country == SlpCountryVersion.China; }
+		}
+
+		public static bool IsAusAlreza
+		{
+			get { return Country == SlpCountryVersion.Australia && IsCustomer("ALREZA"); }
+		}
+
+		public static bool IsAusCostco
+		{
+			get { return Country == SlpCountryVersion.Australia && IsCustomer("COSTCO"); }
+		}
+
+		public static bool IsTaiwanAlrezaMeatCutTest
+		{
+			get { return Country == SlpCountryVersion.Taiwan && IsCustomer("ALREZA"); }
+		}
+
+		public static bool IsZalviMex
+		{
+			get { return Country == SlpCountryVersion.Mexico && IsCustomer("ZALVI"); }
+		}
+
+		public static bool IsSurefire
+		{
+			get { return IsCustomer("SUREFIRE"); }
+		}
+
+		public static bool IsCyvoZa
+		{
+			get { return Country == SlpCountryVersion.SouthAfrica && IsCustomer("CYVO"); }
+		}
+
+		public static bool IsIndonesiaRaltetro
+		{
+			get { return Country == SlpCountryVersion.Indonesia && IsCustomer("RALTETRO"); }
+		}
+
+		public static bool IsMscu2000
+		{
+			get { return IsCustomer("MSCU2000"); }
+		}
+
+		public static bool IsPosFeed
+		{
+			get { return IsCustomer("POSFEED"); }
+		}
+
+		/// <summary>The extra functions of the V version, for Thailand only.</summary>
+		public static bool EnableSlpVFunc
+		{
+			get { return Country == SlpCountryVersion.Thailand && GetSetting(SlpSettingId.EnableSlpVFunctionsThailandOnly); }
+		}
+
+		public static bool IsUseCategoryKeys
+		{
+			get { return SlpApp.theApp.theSetup.m_ScaleSettings.SysTypeExist(SlpScaleModel.UNI7); }
+		}
+
+		public static bool IsEuropeCountry(SlpCountryVersion nCountry)
+		{
+			switch (nCountry)
+			{
+				case SlpCountryVersion.Iceland:
+				case SlpCountryVersion.Sweden:
+				case SlpCountryVersion.WesternEurope:
+				case SlpCountryVersion.Hungary:
+				case SlpCountryVersion.Baltic:
+				case SlpCountryVersion.EastEurope:
+				case SlpCountryVersion.Cyrille:
+				case SlpCountryVersion.Greece:
+				case SlpCountryVersion.Finland:
+				case SlpCountryVersion.Turkey:
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>True when the scale of this stream talks the European protocol.</summary>
+		public static bool IsEUComms(SlpCommsSerialize ar)
+		{
+			return IsEuropeCountry(ar.m_nCountryVersion);
+		}
+
+		public static bool IsUSAComms()
+		{
+			return IsUsaCanada;
+		}
+
+		public static bool IsDigiComms()
+		{
+			return Country == SlpCountryVersion.Japan;
+		}
+
+		public static bool IsSr2000CT()
+		{
+			return IsNzAust && SlpApp.theApp.theSetup.m_ScaleSettings.SysTypeExist(SlpScaleModel.SR2000);
+		}
+
+		public static bool IsExportImportByUTF8()
+		{
+			return GetSetting(SlpSettingId.ExportImportByUTF8);
+		}
+
+		public static bool IsExportImportByUniCode()
+		{
+			return GetSetting(SlpSettingId.ExportImportByUniCode);
+		}
+
+		#endregion
+
+		#region scale models
+
+		public static bool IsChinaBc4000(SlpScaleModel nModel)
+		{
+			return nModel == SlpScaleModel.BC4000 && (Country == SlpCountryVersion.China || Country == SlpCountryVersion.HongKong);
+		}
+
+		public static bool IsNonChinaBc4000(SlpScaleModel nModel)
+		{
+			return nModel == SlpScaleModel.BC4000 && !IsChinaBc4000(nModel);
+		}
+
+		public static bool IsThailandBc4000(SlpScaleModel nModel)
+		{
+			return nModel == SlpScaleModel.BC4000 && Country == SlpCountryVersion.Thailand;
+		}
+
+		public static bool IsNzBc4000(SlpScaleModel nModel)
+		{
+			return nModel == SlpScaleModel.BC4000 && Country == SlpCountryVersion.NZ;
+		}
+
+		public static bool IsUsaCanadaBc4kAc4k(SlpScaleModel nModel)
+		{
+			return IsUsaCanada && IsAcOrBc4000(nModel);
+		}
+
+		public static bool IsAcOrBc4000(SlpScaleModel nModel)
+		{
+			return nModel == SlpScaleModel.AC4000 || nModel == SlpScaleModel.BC4000;
+		}
+
+		/// <summary>The Astra protocol (BCD record numbers in message 0).</summary>
+		public static bool IsAstraComms(SlpScaleModel nModel)
+		{
+			return nModel == SlpScaleModel.AstraXT || nModel == SlpScaleModel.AC4000XT || IsChinaBc4000(nModel);
+		}
+
+		/// <summary>The WM4000 is the IPEMZ model sold in Europe.</summary>
+		public static bool IsWm4000(SlpScaleModel nModel)
+		{
+			return nModel == SlpScaleModel.IPEMZ && IsEuropeCountry(Country);
+		}
+
+		public static bool IsUni7(SlpScaleModel nModel)
+		{
+			return nModel == SlpScaleModel.UNI7;
+		}
+
+		public static bool IsWpl5000(SlpScaleModel nModel)
+		{
+			return nModel == SlpScaleModel.WPL5000;
+		}
+
+		public static bool IsSR2000Uni7(SlpScaleModel nModel)
+		{
+			return nModel == SlpScaleModel.SR2000 || nModel == SlpScaleModel.UNI7;
+		}
+
+		/// <summary>The models driven by the Net4 protocol.</summary>
+		public static bool IsNet4Scale(SlpScaleModel nModel)
+		{
+			switch (nModel)
+			{
+				case SlpScaleModel.WMAI:
+				case SlpScaleModel.UNI9:
+				case SlpScaleModel.UNI8:
+				case SlpScaleModel.UNI10:
+				case SlpScaleModel.WMMICRO:
+					return true;
+			}
+			return false;
+		}
+
+		/// <summary>Models whose labels can link a second label (label numbers from 100).</summary>
+		public static bool IsSupportLinkLabel(SlpScaleModel nModel)
+		{
+			return nModel == SlpScaleModel.SR2000 || nModel == SlpScaleModel.UNI7 || IsNet4Scale(nModel);
+		}
+
+		public static string GetScaleModelName(SlpScaleModel nModel)
+		{
+			return nModel.ToString();
+		}
+
+		#endregion
+
+		#region tables and names
+
+		public static bool IsKeyboardTable(SlpDataTableId nTableId)
+		{
+			return nTableId == SlpDataTableId.Keyboard || nTableId == SlpDataTableId.KeyboardKeys;
+		}
+
+		/// <summary>True for a main table that has child tables sent with it.</summary>
+		public static bool HasChildTable(SlpDataTableId nTableId)
+		{
+			switch (nTableId)
+			{
+				case SlpDataTableId.PLU:
+				case SlpDataTableId.Keyboard:
+				case SlpDataTableId.IndexPresets:
+				case SlpDataTableId.CategoryPresets:
+				case SlpDataTableId.Campaigns:
+				case SlpDataTableId.PriceChanges:
+				case SlpDataTableId.SrPresets:
+				case SlpDataTableId.Uni7Presets:
+				case SlpDataTableId.Uni7SelfPresets:
+				case SlpDataTableId.Uni3Presets:
+				case SlpDataTableId.Uni3SelfPresets:
+				case SlpDataTableId.Net4Presets:
+				case SlpDataTableId.Scheme:
+				case SlpDataTableId.Traceability:
+				case SlpDataTableId.Customer:
+				case SlpDataTableId.IzBlend:
+				case SlpDataTableId.IzInstruction:
+					return true;
+			}
+			return false;
+		}
+
+		public static string GetSlpDataTableName(SlpDataTableId nTableId)
+		{
+			return GetResourceName(nTableId.ToString());
+		}
+
+		public static string GetSlpSetupTypeName(SlpSetupType nSetupType)
+		{
+			return GetResourceName(nSetupType.ToString());
+		}
+
+		public static string GetDataOpTypeName(DataOpType nOp)
+		{
+			return GetResourceName(nOp.ToString());
+		}
+
+		public static string GetErrorMessage(SlpErrCode nErrCode)
+		{
+			return GetResourceName(nErrCode.ToString());
+		}
+
+		private static string GetResourceName(string sKey)
+		{
+			string s = ResourceManage.GetString(sKey);
+			return string.IsNullOrEmpty(s) ? sKey : s;
+		}
+
+		public static string GetWin32ErrorMessage(int nError)
+		{
+			return new System.ComponentModel.Win32Exception(nError).Message;
+		}
+
+		public static string GetInstallPath()
+		{
+			return ResourceManage.GetInstallPath();
+		}
+
+		/// <summary>Only the production transaction fields that have a column are exported.</summary>
+		public static bool IsAvailableProductionTransactionField(SlpField field)
+		{
+			return field != null && field.m_nId >= 0;
+		}
+
+		#endregion
+
+		#region numbers
+
+		public static bool LimitCheck(int nValue, int nMin, int nMax)
+		{
+			return nValue >= nMin && nValue <= nMax;
+		}
+
+		public static bool CheckBit(int nFlags, int nBit)
+		{
+			return (nFlags & (1 << nBit)) != 0;
+		}
+
+		public static int SetBit(int nFlags, int nBit, bool bValue)
+		{
+			return bValue ? (nFlags | (1 << nBit)) : (nFlags & ~(1 << nBit));
+		}
+
+		/// <summary>Price types 2 and 3 are the percent markdowns.</summary>
+		public static bool IsPercentMarkdown(int nPriceType)
+		{
+			return nPriceType == 2 || nPriceType == 3;
+		}
+
+		/// <summary>A price in cents as text with two decimals; a weighed price (nUsePrice 0) gets "/kg".</summary>
+		public static string GetFormattedPrice(int nUnitPrice, int nUsePrice)
+		{
+			string s = (nUnitPrice / 100.0).ToString("0.00");
+			return nUsePrice == 0 ? s + "/kg" : s;
+		}
+
+		/// <summary>Appends the modulus 10 check digit (weights 3 and 1 from the right) to a code of digits.</summary>
+		public static string SetModulus10Weight3(string sCode)
+		{
+			int nSum = 0;
+			bool bWeight3 = true;
+			for (int i = sCode.Length - 1; i >= 0; i--)
+			{
+				if (!char.IsDigit(sCode[i]))
+					continue;
+				int n = sCode[i] - '0';
+				nSum += bWeight3 ? n * 3 : n;
+				bWeight3 = !bWeight3;
+			}
+			return sCode + ((10 - nSum % 10) % 10).ToString();
+		}
+
+		#endregion
+
+		#region files
+
+		public static bool CopyFile(string sSource, string sDest, bool bOverwrite)
+		{
+			try
+			{
+				File.Copy(sSource, sDest, bOverwrite);
+				return true;
+			}
+			catch (Exception e)
+			{
+				SlpApp.theApp.m_EventLog.LogException(e);
+				return false;
+			}
+		}
+
+		public static bool DeleteFile(string sFile)
+		{
+			try
+			{
+				if (File.Exists(sFile))
+					File.Delete(sFile);
+				return true;
+			}
+			catch (Exception e)
+			{
+				SlpApp.theApp.m_EventLog.LogException(e);
+				return false;
+			}
+		}
+
+		public static bool DeleteDirectory(string sDir)
+		{
+			try
+			{
+				if (Directory.Exists(sDir))
+					Directory.Delete(sDir, true);
+				return true;
+			}
+			catch (Exception e)
+			{
+				SlpApp.theApp.m_EventLog.LogException(e);
+				return false;
+			}
+		}
+
+		public static byte[] GetByteFromFile(string sFile)
+		{
+			return File.Exists(sFile) ? File.ReadAllBytes(sFile) : null;
+		}
+
+		private static string GetBackupDir(string sFile)
+		{
+			string sDir = General.m_sBackupDir;
+			if (string.IsNullOrEmpty(sDir))
+				sDir = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(sFile)), "Backup");
+			return sDir;
+		}
+
+		/// <summary>
+		/// Copies the file into the backup folder under its name and the current date and time;
+		/// with bPurge, backups of it older than nKeepDays are deleted.
+		/// </summary>
+		public static bool BackupFile(string sFile, int nKeepDays, bool bPurge)
+		{
+			if (!File.Exists(sFile))
+				return false;
+			string sDir = GetBackupDir(sFile);
+			Directory.CreateDirectory(sDir);
+			string sName = Path.GetFileNameWithoutExtension(sFile);
+			string sExt = Path.GetExtension(sFile);
+			bool bSaved = CopyFile(sFile, Path.Combine(sDir, string.Format("{0}{1:yyyyMMddHHmmss}{2}", sName, DateTime.Now, sExt)), true);
+			if (bPurge)
+				DeleteOldFiles(sDir, sName + "*" + sExt, nKeepDays, true);
+			return bSaved;
+		}
+
+		/// <summary>Backs up the currency conversion file that stands beside the database.</summary>
+		public static bool BackupCurrencyConvertFile(string sDbName, int nKeepDays, bool bPurge)
+		{
+			string sFile = Path.Combine(Path.GetDirectoryName(Path.GetFullPath(sDbName)), "CurrencyConvert.csv");
+			return File.Exists(sFile) && BackupFile(sFile, nKeepDays, bPurge);
+		}
+
+		/// <summary>Deletes files matching the pattern last written more than nKeepDays ago.</summary>
+		public static void DeleteOldFiles(string sDir, string sPattern, int nKeepDays, bool bLog)
+		{
+			if (nKeepDays <= 0 || !Directory.Exists(sDir))
+				return;
+			DateTime limit = DateTime.Now.AddDays(-nKeepDays);
+			foreach (string sFile in Directory.GetFiles(sDir, sPattern))
+			{
+				if (File.GetLastWriteTime(sFile) < limit)
+				{
+					DeleteFile(sFile);
+					if (bLog)
+						SlpApp.theApp.m_EventLog.LogMessage("Deleted old file " + sFile);
+				}
+			}
+		}
+
+		/// <summary>Deletes files matching the pattern created more than nKeepDays ago.</summary>
+		public static void DeleteOldFilesByOsDate(string sDir, string sPattern, int nKeepDays)
+		{
+			if (!Directory.Exists(sDir))
+				return;
+			DateTime limit = DateTime.Now.AddDays(-nKeepDays);
+			foreach (string sFile in Directory.GetFiles(sDir, sPattern))
+			{
+				if (File.GetCreationTime(sFile) < limit)
+					DeleteFile(sFile);
+			}
+		}
+
+		/// <summary>Deletes old log files from the log folder.</summary>
+		public static void DeleteOldFiles2()
+		{
+			string sDir = General.m_sLogDir;
+			if (!string.IsNullOrEmpty(sDir))
+				DeleteOldFiles(sDir, "*.log", General.m_nEventLogKeepDays, false);
+		}
+
+		public static void DeleteOldDirectories(string sDir, string sPattern, int nKeepDays)
+		{
+			if (nKeepDays <= 0 || !Directory.Exists(sDir))
+				return;
+			DateTime limit = DateTime.Now.AddDays(-nKeepDays);
+			foreach (string sSub in Directory.GetDirectories(sDir, sPattern))
+			{
+				if (Directory.GetLastWriteTime(sSub) < limit)
+					DeleteDirectory(sSub);
+			}
+		}
+
+		/// <summary>
+		/// Connects a network folder with a user and password. Returns 0 on success, else the
+		/// Win32 error code.
+		/// </summary>
+		public static int NetworkAuthentication(string sRemotePath, string sUser, string sPassword)
+		{
+			if (string.IsNullOrEmpty(sUser) || !sRemotePath.StartsWith(@"\\"))
+				return 0;
+			Win32Api.NETRESOURCE nr = new Win32Api.NETRESOURCE();
+			nr.dwType = 1;	// RESOURCETYPE_DISK
+			nr.lpRemoteName = sRemotePath.TrimEnd('\\');
+			try
+			{
+				int nRes = Win32Api.WNetAddConnection2(ref nr, sPassword, sUser, 0);
+				return nRes == 1219 ? 0 : nRes;	// ERROR_SESSION_CREDENTIAL_CONFLICT: already connected
+			}
+			catch (Exception)
+			{
+				return Directory.Exists(sRemotePath) ? 0 : 53;	// ERROR_BAD_NETPATH
+			}
+		}
+
+		/// <summary>Connects the log and backup folders when they are on the network.</summary>
+		public static void LogAndBackupDirAuthentication()
+		{
+			// The folders carry no credentials of their own; a network folder is used as the
+			// process's user reaches it, so only its presence is checked and logged.
+			foreach (string sDir in new string[] { General.m_sLogDir, General.m_sBackupDir })
+			{
+				if (!string.IsNullOrEmpty(sDir) && sDir.StartsWith(@"\\") && !Directory.Exists(sDir) && SlpApp.theApp.m_EventLog != null)
+					SlpApp.theApp.m_EventLog.LogMessage("Cannot reach folder " + sDir);
+			}
+		}
+
+		#endregion
+
+		#region bitmaps
+
+		/// <summary>Packs bitmap bytes with deflate; null when the input is empty or packing fails.</summary>
+		public static byte[] CompressBitmap(byte[] aData)
+		{
+			if (aData == null || aData.Length == 0)
+				return null;
+			try
+			{
+				using (MemoryStream ms = new MemoryStream())
+				{
+					using (DeflaterOutputStream ds = new DeflaterOutputStream(ms, new Deflater(Deflater.BEST_COMPRESSION)))
+					{
+						ds.IsStreamOwner = false;
+						ds.Write(aData, 0, aData.Length);
+					}
+					return ms.ToArray();
+				}
+			}
+			catch (Exception)
+			{
+				return null;
+			}
+		}
+
+		public static byte[] DecompressBitmap(byte[] aData)
+		{
+			if (aData == null)
+				return null;
+			using (MemoryStream msOut = new MemoryStream())
+			{
+				using (InflaterInputStream ins = new InflaterInputStream(new MemoryStream(aData)))
+				{
+					ins.CopyTo(msOut);
+				}
+				return msOut.ToArray();
+			}
+		}
+
+		private static void CreateImageFile(string sFileName, byte[] aData)
+		{
+			string sDir = Path.GetDirectoryName(Path.GetFullPath(sFileName));
+			Directory.CreateDirectory(sDir);
+			File.WriteAllBytes(sFileName, aData ?? new byte[0]);
+		}
+
+		public static void CreateImageFileNet4(string sFileName, byte[] aData)
+		{
+			CreateImageFile(sFileName, aData);
+		}
+
+		public static void CreateImageFileUni8(string sFileName, byte[] aData)
+		{
+			CreateImageFile(sFileName, aData);
+		}
+
+		public static void CreateImageFileUni10(string sFileName, byte[] aData)
+		{
+			CreateImageFile(sFileName, aData);
+		}
+
+		/// <summary>A small PNG of the image in the file, kept in proportion.</summary>
+		private static byte[] CreateThumbnailData(string sFileName, int nSize)
+		{
+			using (Image image = Image.FromFile(sFileName))
+			{
+				double f = Math.Min((double)nSize / image.Width, (double)nSize / image.Height);
+				int w = Math.Max(1, (int)(image.Width * f));
+				int h = Math.Max(1, (int)(image.Height * f));
+				using (Bitmap thumb = new Bitmap(w, h))
+				{
+					using (Graphics g = Graphics.FromImage(thumb))
+						g.DrawImage(image, 0, 0, w, h);
+					using (MemoryStream ms = new MemoryStream())
+					{
+						thumb.Save(ms, ImageFormat.Png);
+						return ms.ToArray();
+					}
+				}
+			}
+		}
+
+		public static byte[] CreateThumbnailDataNet4(string sFileName)
+		{
+			return CreateThumbnailData(sFileName, nThumbnailSize);
+		}
+
+		public static byte[] CreateThumbnailDataUni8(string sFileName)
+		{
+			return CreateThumbnailData(sFileName, nThumbnailSize);
+		}
+
+		public static byte[] CreateThumbnailDataUni10(string sFileName)
+		{
+			return CreateThumbnailData(sFileName, nThumbnailSize);
+		}
+
+		#endregion
+	}
+}
