@@ -156,14 +156,14 @@ namespace Teltavik.Slp.AppLogic
         if (!m_bRun)
           timer2.Enabled = true;
 
-        if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.eSE_ASIA_PLU)
+        if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLU)
         {
           if (m_ExportSettings.m_bPriceZone)
             this.Text = ResourceManage.GetString("Export to Text File")
-              + " - " + SlpUtils.GetSlpDataTableName(SlpDataTableId.eSE_ASIA_PLU_PRICEZONE);
+              + " - " + SlpUtils.GetSlpDataTableName(SlpDataTableId.PriceZone);
           else
             this.Text = ResourceManage.GetString("Export to Text File")
-              + " - " + SlpUtils.GetSlpDataTableName(SlpDataTableId.ePluTable);
+              + " - " + SlpUtils.GetSlpDataTableName(SlpDataTableId.PLU);
         }
         else
           this.Text = ResourceManage.GetString("Export to Text File")
@@ -209,15 +209,15 @@ namespace Teltavik.Slp.AppLogic
           && (m_TextExport.m_ExportSettings.m_nExportData == (int)SlpDataTableId.eIzKanjiTranTable))
       {
           aDataTable.Sort(new DataIzTranRowComparer());
-      }else if(m_TextExport.m_ExportSettings.m_nExportData == (int)SlpDataTableId.eIzBlendTable )
+      }else if(m_TextExport.m_ExportSettings.m_nExportData == (int)SlpDataTableId.IzBlend )
       {
           aDataTable.Sort(new DataRowComparerEx(m_TextExport.GetKeyIndexsIzBlend(m_slpTable)));
       }
-      else if (m_TextExport.m_ExportSettings.m_nExportData == (int)SlpDataTableId.eIzInstructionTable)
+      else if (m_TextExport.m_ExportSettings.m_nExportData == (int)SlpDataTableId.IzInstruction)
       {
           aDataTable.Sort(new DataRowComparerEx(m_TextExport.GetKeyIndexsIzInstruction(m_slpTable)));
       }
-      else if (m_TextExport.m_ExportSettings.m_nExportData == (int)SlpDataTableId.eTraceabilityTable)
+      else if (m_TextExport.m_ExportSettings.m_nExportData == (int)SlpDataTableId.Traceability)
       {
           aDataTable.Sort(new DataRowComparerEx2(m_TextExport.GetKeyIndexsTraceabilityData()));
       }
@@ -236,7 +236,7 @@ namespace Teltavik.Slp.AppLogic
       if (m_TextExport.m_ExportSettings.m_bPriceZone && m_TextExport.m_ExportSettings.m_nExportData == 1) //#3942
       {
           m_TextExport.GetZoneData(out hash, out hash2);
-          tb = m_SlpClient.GetTable(SlpDataTableId.ePluTable);
+          tb = m_SlpClient.GetTable(SlpDataTableId.PLU);
       }
       else
       {
@@ -296,7 +296,7 @@ namespace Teltavik.Slp.AppLogic
                   // opening quote and perig the closing one.
                   if (m_sDelim == ",")
                   {
-                      if (field.m_nType == dbType.DB_STRING || field.m_nType == dbType.DB_CHAR)
+                      if (field.m_nType == dbType.dbText || field.m_nType == dbType.dbText)
                       {
                           delim += "\"";
                           perig += "\"";
@@ -312,10 +312,10 @@ namespace Teltavik.Slp.AppLogic
                   }
 
                   //NLIC
-                  if (field.m_nType == dbType.DB_STRING &&
+                  if (field.m_nType == dbType.dbText &&
                       m_TextExport.m_ExportSettings.IsLineByLine && this.m_slpTable.m_nTableIdx != (int)SlpDataTableId.eMessageTable)
                   {
-                      if ((m_TextExport.m_ExportSettings.m_nExportData == (int)SlpDataTableId.ePluTable)
+                      if ((m_TextExport.m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLU)
                           && (SlpUtils.EnabledPriceMaster()))
                                   PriceMasterDataTableSet((int)row[0]);
 
@@ -332,7 +332,7 @@ namespace Teltavik.Slp.AppLogic
                   // current zone instead of the row value.
                   if (arrPriceZoneRow != null)
                   {
-                      if (field.m_nType == dbType.DB_SHORT || field.m_nType == dbType.DB_INT || field.m_nType == dbType.DB_LONG)
+                      if (field.m_nType == dbType.dbShortInt || field.m_nType == dbType.dbInteger || field.m_nType == dbType.dbInteger)
                       {
                           int nValue = tb.GetNumericZoneValue(row, arrPriceZoneRow, field.m_nFieldId, nPriceZone);
                           this.m_StreamWriter.Write(delim + nValue.ToString() + perig);
@@ -341,7 +341,7 @@ namespace Teltavik.Slp.AppLogic
                       }
                   }
 
-                  if (field.m_nType == dbType.DB_DECIMAL)
+                  if (field.m_nType == dbType.dbDecimal)
                   {
                       data = row.ItemArray[field.m_nColumnIdx];
                       string strData = "";
@@ -380,7 +380,7 @@ namespace Teltavik.Slp.AppLogic
               }
 
               // Price-master columns follow the row's own columns on the same line.
-              if ((m_TextExport.m_ExportSettings.m_nExportData == (int)SlpDataTableId.ePluTable) 
+              if ((m_TextExport.m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLU) 
                   && (SlpUtils.EnabledPriceMaster())
                   && !m_TextExport.m_ExportSettings.IsLineByLine)
               {
@@ -418,7 +418,7 @@ namespace Teltavik.Slp.AppLogic
       progressBar1.Value = 0;
 
       try {
-        if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.eSE_ASIA_PLU)
+        if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLU)
         {
           DataTable table = null;
           // If both tables are set, table2's data replaces table1's.
@@ -474,8 +474,8 @@ namespace Teltavik.Slp.AppLogic
           }
         }
 
-        if ((m_ExportSettings.m_nExportData == (int)SlpDataTableId.eIngredMessageTable) ||
-            (m_ExportSettings.m_nExportData == (int)SlpDataTableId.eNutriValueTable))
+        if ((m_ExportSettings.m_nExportData == (int)SlpDataTableId.Ingredients) ||
+            (m_ExportSettings.m_nExportData == (int)SlpDataTableId.Nutrition))
         {
           DataTable table = null;
           if (table1 != null)
@@ -534,7 +534,7 @@ namespace Teltavik.Slp.AppLogic
           }
         }
 
-        if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.ePluTable)
+        if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLU)
         {
           DataTable table = null;
           object data;
@@ -548,7 +548,7 @@ namespace Teltavik.Slp.AppLogic
             table1.Get(out table);
 
           if (m_ExportSettings.m_bPriceZone)
-            tb = m_SlpClient.GetTable(SlpDataTableId.ePluPriceZoneTable);
+            tb = m_SlpClient.GetTable(SlpDataTableId.PriceZone);
 
           DataRow[] foundRows = table.Select("", "Plu_No");
           if (m_ExportSettings.m_bPriceZone)
@@ -1292,7 +1292,7 @@ namespace Teltavik.Slp.AppLogic
               break;
 
             bool bIsNoData = true;
-            if (textExport.DoExport(numCSVExportTime, ref bIsNoData) == SlpErrCode.SLPERR_OK)
+            if (textExport.DoExport(numCSVExportTime, ref bIsNoData) == SlpErrCode.OK)
             {
               if (!bIsNoData) // no export data don't add value #3021 2021/07/09
               {
@@ -1330,13 +1330,13 @@ namespace Teltavik.Slp.AppLogic
       table2 = m_SlpClient.GetTable(SlpDataTableId.ePluMessageTable);
       table2.Get((Int64)plu_No, out datatable2);
 
-      table3 = m_SlpClient.GetTable(SlpDataTableId.ePluExMessageTable);
+      table3 = m_SlpClient.GetTable(SlpDataTableId.ExtraMsg1);
       table3.Get((Int64)plu_No, out datatable3);
 
-      table4 = m_SlpClient.GetTable(SlpDataTableId.ePluNutriMessageTable);
+      table4 = m_SlpClient.GetTable(SlpDataTableId.Nutrition);
       table4.Get((Int64)plu_No, out datatable4);
 
-      table5 = m_SlpClient.GetTable(SlpDataTableId.ePluIngredMessageTable);
+      table5 = m_SlpClient.GetTable(SlpDataTableId.Ingredients);
       table5.Get((Int64)plu_No, out datatable5);
 
       for (int i = 2; i <= 5; i++)
@@ -1383,20 +1383,20 @@ namespace Teltavik.Slp.AppLogic
             perig = "";
             if (this.m_sDelim == ",")
             {
-              if (field.m_nType == dbType.DB_STRING || field.m_nType == dbType.DB_CHAR)
+              if (field.m_nType == dbType.dbText || field.m_nType == dbType.dbText)
               {
                 delim += "\"";
                 perig += "\"";
               }
             }
-            if (field.m_nType == dbType.DB_SHORT || field.m_nType == dbType.DB_INT || field.m_nType == dbType.DB_LONG)
+            if (field.m_nType == dbType.dbShortInt || field.m_nType == dbType.dbInteger || field.m_nType == dbType.dbInteger)
             {
               int nValue = tb.GetNumericValue(row, field.m_nId);
               this.m_StreamWriter.Write(delim + nValue.ToString() + perig);
               continue;
             }
 
-            if (field.m_nType == dbType.DB_DECIMAL)
+            if (field.m_nType == dbType.dbDecimal)
             {
               data = tb.GetNumericValue(row, field.m_nId);
 

@@ -47,22 +47,22 @@ namespace Teltavik.Slp.AppLogic
             if (m_ExportSettings.m_bPriceZone)
             {
                 // An unsupported table returns before anything is logged or any file is touched.
-                if (!m_SlpClient.IsDataUpdateSupported(SlpDataTableId.SLP_TABLE_PRICEZONE))
+                if (!m_SlpClient.IsDataUpdateSupported(SlpDataTableId.PriceZone))
                 {
-                    return SlpErrCode.SLPERR_UNSUPPORTED;
+                    return SlpErrCode.OperationNotSupported;
                 }
             }
             else
             {
-                if (!m_SlpClient.IsDataUpdateSupported(SlpDataTableId.SLP_TABLE_PLU))
+                if (!m_SlpClient.IsDataUpdateSupported(SlpDataTableId.PLU))
                 {
-                    return SlpErrCode.SLPERR_UNSUPPORTED;
+                    return SlpErrCode.OperationNotSupported;
                 }
             }
 
             #endregion
 
-            SlpErrCode nErrCode = SlpErrCode.SLPERR_OK;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             string sLog = "";
             FileStream file = null;
@@ -77,12 +77,12 @@ namespace Teltavik.Slp.AppLogic
             {
                 if (m_ExportSettings.m_bPriceZone)
                 {
-                    table2 = m_SlpClient.GetTable(SlpDataTableId.SLP_TABLE_PRICEZONE);
+                    table2 = m_SlpClient.GetTable(SlpDataTableId.PriceZone);
                     if (table2 == null)
                     {
                         throw new Exception(string.Format(
                                 "m_SlpClient.GetTable({0}) returned null",
-                                (int)SlpDataTableId.SLP_TABLE_PRICEZONE));
+                                (int)SlpDataTableId.PriceZone));
                     }
 
                     // The export is logged before the file is opened. A start entry therefore
@@ -91,24 +91,24 @@ namespace Teltavik.Slp.AppLogic
                     sLog = string.Format(
                         sLog,
                         m_SlpClient.m_sUserName,
-                        SlpUtils.GetSlpDataTableName(SlpDataTableId.SLP_TABLE_PRICEZONE),
+                        SlpUtils.GetSlpDataTableName(SlpDataTableId.PriceZone),
                         m_ExportSettings.m_sFilePath);
                     SlpClient.m_EventLog.LogMessage(sLog);
                     m_SlpClient.WriteServerLog(sLog);
                 }
                 else
                 {
-                    table1 = m_SlpClient.GetTable(SlpDataTableId.SLP_TABLE_PLU);
+                    table1 = m_SlpClient.GetTable(SlpDataTableId.PLU);
                     if (table1 == null)
                     {
-                        throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", (int)SlpDataTableId.SLP_TABLE_PLU));
+                        throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", (int)SlpDataTableId.PLU));
                     }
 
                     sLog = ResourceManage.GetString("LogTextExport");
                     sLog = string.Format(
                         sLog,
                         m_SlpClient.m_sUserName,
-                        SlpUtils.GetSlpDataTableName(SlpDataTableId.SLP_TABLE_PLU),
+                        SlpUtils.GetSlpDataTableName(SlpDataTableId.PLU),
                         m_ExportSettings.m_sFilePath);
                     SlpClient.m_EventLog.LogMessage(sLog);
                     m_SlpClient.WriteServerLog(sLog);
@@ -141,9 +141,9 @@ namespace Teltavik.Slp.AppLogic
             {
                 // The catch only replaces the code when it is still OK, so an error code already
                 // set before the throw is kept.
-                if (nErrCode == SlpErrCode.SLPERR_OK)
+                if (nErrCode == SlpErrCode.OK)
                 {
-                    nErrCode = SlpErrCode.SLPERR_EXPORTFILE;
+                    nErrCode = SlpErrCode.InternalSoftError;
                 }
                 SlpClient.m_EventLog.LogException(e);
                 // The last exception message is kept for the caller to show. It is not cleared on
@@ -168,7 +168,7 @@ namespace Teltavik.Slp.AppLogic
             // Failures are logged twice: the exception detail in the catch, and here a localized
             // message for the error code. The localized message goes to both the local and the
             // server log.
-            if (nErrCode != SlpErrCode.SLPERR_OK)
+            if (nErrCode != SlpErrCode.OK)
             {
                 sLog = ResourceManage.GetString("LogTextExportError");
                 sLog = string.Format(sLog, SlpUtils.GetErrorMessage(nErrCode));
@@ -208,7 +208,7 @@ namespace Teltavik.Slp.AppLogic
                     // The column index is copied across so the writer can locate the value in the
                     // table's data. The table id records which table the field came from.
                     fieldExtend.m_nColumnIdx = field.m_nColumnIdx;
-                    fieldExtend.m_nDataTableId = SlpDataTableId.SLP_TABLE_PRICEZONE;
+                    fieldExtend.m_nDataTableId = SlpDataTableId.PriceZone;
 
                     _FieldList.Add(fieldExtend);
                 }
@@ -226,7 +226,7 @@ namespace Teltavik.Slp.AppLogic
                         fieldExtend = new SlpDbFieldExtend(field.m_sName, field.m_nType, field.m_nFieldId, field.m_nSize);
 
                         fieldExtend.m_nColumnIdx = field.m_nColumnIdx;
-                        fieldExtend.m_nDataTableId = SlpDataTableId.SLP_TABLE_PLU;
+                        fieldExtend.m_nDataTableId = SlpDataTableId.PLU;
 
                         _FieldList.Add(fieldExtend);
                     }
@@ -257,7 +257,7 @@ namespace Teltavik.Slp.AppLogic
 
             // The result is always SLPERR_OK. Nothing from the dialog's run is read back here, so
             // the callers only see errors raised before the dialog was shown.
-            return SlpErrCode.SLPERR_OK;
+            return SlpErrCode.OK;
         }
 
         #endregion
@@ -274,11 +274,11 @@ namespace Teltavik.Slp.AppLogic
             // An unsupported table returns before anything is logged or any file is touched.
             if (!m_SlpClient.IsDataUpdateSupported((SlpDataTableId)m_ExportSettings.m_nExportData))
             {
-                return SlpErrCode.SLPERR_UNSUPPORTED;
+                return SlpErrCode.OperationNotSupported;
             }
             #endregion
 
-            SlpErrCode nErrCode = SlpErrCode.SLPERR_OK;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             string sLog = "";
             FileStream file = null;
@@ -322,9 +322,9 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception e)
             {
-                if (nErrCode == SlpErrCode.SLPERR_OK)
+                if (nErrCode == SlpErrCode.OK)
                 {
-                    nErrCode = SlpErrCode.SLPERR_EXPORTFILE;
+                    nErrCode = SlpErrCode.InternalSoftError;
                 }
                 SlpClient.m_EventLog.LogException(e);
                 m_sErrorMsg = e.Message;
@@ -341,7 +341,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            if (nErrCode != SlpErrCode.SLPERR_OK)
+            if (nErrCode != SlpErrCode.OK)
             {
                 sLog = ResourceManage.GetString("LogTextExportError");
                 sLog = string.Format(sLog, SlpUtils.GetErrorMessage(nErrCode));
@@ -365,11 +365,11 @@ namespace Teltavik.Slp.AppLogic
             #region Type Check
             if (!m_SlpClient.IsDataUpdateSupported((SlpDataTableId)m_ExportSettings.m_nExportData))
             {
-                return SlpErrCode.SLPERR_UNSUPPORTED;
+                return SlpErrCode.OperationNotSupported;
             }
             #endregion
 
-            SlpErrCode nErrCode = SlpErrCode.SLPERR_OK;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             string sLog = "";
             FileStream file = null;
@@ -412,9 +412,9 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception e)
             {
-                if (nErrCode == SlpErrCode.SLPERR_OK)
+                if (nErrCode == SlpErrCode.OK)
                 {
-                    nErrCode = SlpErrCode.SLPERR_EXPORTFILE;
+                    nErrCode = SlpErrCode.InternalSoftError;
                 }
                 SlpClient.m_EventLog.LogException(e);
                 m_sErrorMsg = e.Message;
@@ -431,7 +431,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            if (nErrCode != SlpErrCode.SLPERR_OK)
+            if (nErrCode != SlpErrCode.OK)
             {
                 sLog = ResourceManage.GetString("LogTextExportError");
                 sLog = string.Format(sLog, SlpUtils.GetErrorMessage(nErrCode));

@@ -217,7 +217,7 @@ namespace Teltavik.Slp.AppLogic
         /// <returns>エラーコード</returns>
         public SlpErrCode DoImport(out int nReqId, ImportProgressShow progress, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist)
         {
-            SlpErrCode err = SlpErrCode.ERR_NONE;
+            SlpErrCode err = SlpErrCode.OK;
             FileStream fs = null;
             StreamReader stream = null;
             string strTmp, strLog;
@@ -244,15 +244,15 @@ namespace Teltavik.Slp.AppLogic
             nReqId = -1;
             ArrayList aScaleList = new ArrayList();
 
-            if (m_ImportSettings == null) return SlpErrCode.ERR_IMPORT_INVALID_SETTING;
-            if (!m_SlpClient.IsOperationSupported(SlpOperationId.PLU_IMPORT)) return SlpErrCode.ERR_OPERATION_NOT_SUPPORTED;
+            if (m_ImportSettings == null) return SlpErrCode.NoSetupData;
+            if (!m_SlpClient.IsOperationSupported(SlpOperationId.PLU_IMPORT)) return SlpErrCode.OperationNotSupported;
 
             try
             {
                 //取込ファイル存在チェック
                 if (!File.Exists(m_ImportSettings.m_sFilePath))
                 {
-                    err = SlpErrCode.ERR_IMPORT_NOFILE;
+                    err = SlpErrCode.FileNotExist;
                     throw new Exception(SlpUtils.GetErrorMessage(err));
                 }
 
@@ -272,7 +272,7 @@ namespace Teltavik.Slp.AppLogic
                     // The file name is checked after the stream is opened and the request is
                     // logged, so a rejected file still leaves an import log entry. The stream is
                     // closed in finally.
-                    return SlpErrCode.ERR_IMPORT_NO_VALID_DATA;
+                    return SlpErrCode.TextFormatError;
                 }
 
                 //計量器一覧を取得
@@ -297,7 +297,7 @@ namespace Teltavik.Slp.AppLogic
                 string strCommand = string.Empty;
                 // err is not changed inside the loop, so every line is read; bad lines are
                 // collected in aErrorRecords and do not stop the import.
-                while (err == SlpErrCode.ERR_NONE && strTmp != null)
+                while (err == SlpErrCode.OK && strTmp != null)
                 {
                     if (!string.Empty.Equals(strTmp))
                     {
@@ -313,11 +313,11 @@ namespace Teltavik.Slp.AppLogic
                                 break;
 
                             case "EMD":	//原料表示No+CO2
-                                GetMsgRecord(strTmp, icount, SlpDataTableId.EXTRA_MESSAGE1, ref m_aExtraMsg1Records, ref aErrorRecords);
+                                GetMsgRecord(strTmp, icount, SlpDataTableId.ExtraMsg1, ref m_aExtraMsg1Records, ref aErrorRecords);
                                 break;
 
                             case "ING":	//原料
-                                GetMsgRecord(strTmp, icount, SlpDataTableId.EXTRA_MESSAGE2, ref m_aExtraMsg2Records, ref aErrorRecords);
+                                GetMsgRecord(strTmp, icount, SlpDataTableId.ExtraMsg2, ref m_aExtraMsg2Records, ref aErrorRecords);
                                 break;
 
                             case "COO":	//フリーメッセージ
@@ -363,12 +363,12 @@ namespace Teltavik.Slp.AppLogic
                     {
                         //原料印字無効チェック
                         m_aNoPrintIngredList[nPluNo] = true;
-                        aOpTypes.Add(DataOpType.DELETE);
+                        aOpTypes.Add(DataOpType.Delete);
                         continue;
                     }
                     else
                     {
-                        aOpTypes.Add(DataOpType.CREATE);
+                        aOpTypes.Add(DataOpType.Add);
                     }
                 }
 
@@ -379,7 +379,7 @@ namespace Teltavik.Slp.AppLogic
                     {
                         //ノーコード
                         GetDummyExtraMsg2Record(pair.Key, ref m_aExtraMsg2Records);
-                        aOpTypes.Add(DataOpType.DELETE);
+                        aOpTypes.Add(DataOpType.Delete);
                     }
                 }
 
@@ -387,40 +387,40 @@ namespace Teltavik.Slp.AppLogic
                 if (m_aExtraMsg1Records.Count > 0)
                 {
                     //EXTRA_MESSAGE1 取込
-                    err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.EXTRA_MESSAGE1, m_aExtraMsg1FieldIds, m_aExtraMsg1Records, null, null, progress, out aChangedExtraMsg1s, out aDeletedExtraMsg1s);
+                    err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.ExtraMsg1, m_aExtraMsg1FieldIds, m_aExtraMsg1Records, null, null, progress, out aChangedExtraMsg1s, out aDeletedExtraMsg1s);
 
                     //並べなおし
                     aChangedExtraMsg1s.Sort();
 
                     //ScaleCmds作成
-                    AddScaleCmds(SlpDataTableId.EXTRA_MESSAGE1, aChangedExtraMsg1s, aDeletedExtraMsg1s, ref aScaleCmds);
+                    AddScaleCmds(SlpDataTableId.ExtraMsg1, aChangedExtraMsg1s, aDeletedExtraMsg1s, ref aScaleCmds);
 
                     nUpdateCount += aChangedExtraMsg1s.Count;
 
                     //SlpScaleCmdのパターン生成
                     if (aChangedExtraMsg1s.Count > 0)
                     {
-                        SlpScaleCmd ScaleCmdQ = new SlpScaleCmd(SlpScaleOp.DATA_SET_EXPORT, (int)SlpDataTableId.EXTRA_MESSAGE1, 1, 1);
+                        SlpScaleCmd ScaleCmdQ = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.ExtraMsg1, 1, 1);
                         ScaleCmdQ.m_bIsSerial = false;
                         ScaleCmdQ.m_Tag = aChangedExtraMsg1s;
                         aScaleList.Add(ScaleCmdQ);
                     }
 
                     //EXTRA_MESSAGE3 取込
-                    err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.EXTRA_MESSAGE3, m_aExtraMsg1FieldIds, m_aExtraMsg1Records, null, null, progress, out aChangedExtraMsg3s, out aDeletedExtraMsg3s);
+                    err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.ExtraMsg3, m_aExtraMsg1FieldIds, m_aExtraMsg1Records, null, null, progress, out aChangedExtraMsg3s, out aDeletedExtraMsg3s);
 
                     //並べなおし
                     aChangedExtraMsg3s.Sort();
 
                     //ScaleCmds作成
-                    AddScaleCmds(SlpDataTableId.EXTRA_MESSAGE3, aChangedExtraMsg3s, aDeletedExtraMsg3s, ref aScaleCmds);
+                    AddScaleCmds(SlpDataTableId.ExtraMsg3, aChangedExtraMsg3s, aDeletedExtraMsg3s, ref aScaleCmds);
 
                     nUpdateCount += aChangedExtraMsg3s.Count;
 
                     //SlpScaleCmdのパターン生成
                     if (aChangedExtraMsg3s.Count > 0)
                     {
-                        SlpScaleCmd ScaleCmdQ = new SlpScaleCmd(SlpScaleOp.DATA_SET_EXPORT, (int)SlpDataTableId.EXTRA_MESSAGE3, 1, 1);
+                        SlpScaleCmd ScaleCmdQ = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.ExtraMsg3, 1, 1);
                         ScaleCmdQ.m_bIsSerial = false;
                         ScaleCmdQ.m_Tag = aChangedExtraMsg3s;
                         aScaleList.Add(ScaleCmdQ);
@@ -440,7 +440,7 @@ namespace Teltavik.Slp.AppLogic
                     //SlpScaleCmdのパターン生成
                     if (aChangedExtraMsg4s.Count > 0)
                     {
-                        SlpScaleCmd ScaleCmdQ = new SlpScaleCmd(SlpScaleOp.DATA_SET_EXPORT, (int)SlpDataTableId.EXTRA_MESSAGE4, 1, 1);
+                        SlpScaleCmd ScaleCmdQ = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.EXTRA_MESSAGE4, 1, 1);
                         ScaleCmdQ.m_bIsSerial = false;
                         ScaleCmdQ.m_Tag = aChangedExtraMsg4s;
                         aScaleList.Add(ScaleCmdQ);
@@ -452,14 +452,14 @@ namespace Teltavik.Slp.AppLogic
                 if (m_aExtraMsg2Records.Count > 0)
                 {
                     //原料取込
-                    err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.EXTRA_MESSAGE2, m_aExtraMsg2FieldIds, m_aExtraMsg2Records, null, aOpTypes, progress, out aChangedExtraMsg2s, out aDeletedExtraMsg2s);
+                    err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.ExtraMsg2, m_aExtraMsg2FieldIds, m_aExtraMsg2Records, null, aOpTypes, progress, out aChangedExtraMsg2s, out aDeletedExtraMsg2s);
 
                     //並べなおし
                     aChangedExtraMsg2s.Sort();
                     aDeletedExtraMsg2s.Sort();
 
                     //ScaleCmds作成
-                    AddScaleCmds(SlpDataTableId.EXTRA_MESSAGE2, aChangedExtraMsg2s, aDeletedExtraMsg2s, ref aScaleCmds);
+                    AddScaleCmds(SlpDataTableId.ExtraMsg2, aChangedExtraMsg2s, aDeletedExtraMsg2s, ref aScaleCmds);
 
                     nUpdateCount += aChangedExtraMsg2s.Count;
                     nDeleteCount += aDeletedExtraMsg2s.Count;
@@ -467,14 +467,14 @@ namespace Teltavik.Slp.AppLogic
                     //SlpScaleCmdのパターン生成
                     if (aChangedExtraMsg2s.Count > 0)
                     {
-                        SlpScaleCmd ScaleCmdQ = new SlpScaleCmd(SlpScaleOp.DATA_SET_EXPORT, (int)SlpDataTableId.EXTRA_MESSAGE2, 1, 1);
+                        SlpScaleCmd ScaleCmdQ = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.ExtraMsg2, 1, 1);
                         ScaleCmdQ.m_bIsSerial = false;
                         ScaleCmdQ.m_Tag = aChangedExtraMsg2s;
                         aScaleList.Add(ScaleCmdQ);
                     }
                     if (aDeletedExtraMsg2s.Count > 0)
                     {
-                        SlpScaleCmd ScaleCmdD = new SlpScaleCmd(SlpScaleOp.DELETE_DATA_SET, (int)SlpDataTableId.EXTRA_MESSAGE2, 1, 1);
+                        SlpScaleCmd ScaleCmdD = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.ExtraMsg2, 1, 1);
                         ScaleCmdD.m_bIsSerial = false;
                         ScaleCmdD.m_Tag = aDeletedExtraMsg2s;
                         aScaleList.Add(ScaleCmdD);
@@ -498,7 +498,7 @@ namespace Teltavik.Slp.AppLogic
                     //SlpScaleCmdのパターン生成
                     if (aChangedFreeMsg1s.Count > 0)
                     {
-                        SlpScaleCmd ScaleCmdQ = new SlpScaleCmd(SlpScaleOp.DATA_SET_EXPORT, (int)SlpDataTableId.COOL, 1, 1);
+                        SlpScaleCmd ScaleCmdQ = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.COOL, 1, 1);
                         ScaleCmdQ.m_bIsSerial = false;
                         ScaleCmdQ.m_Tag = aChangedFreeMsg1s;
                         aScaleList.Add(ScaleCmdQ);
@@ -521,7 +521,7 @@ namespace Teltavik.Slp.AppLogic
                     //SlpScaleCmdのパターン生成
                     if (aChangedPlus.Count > 0)
                     {
-                        SlpScaleCmd ScaleCmdQ = new SlpScaleCmd(SlpScaleOp.DATA_SET_EXPORT, (int)SlpDataTableId.PLU, 1, 1);
+                        SlpScaleCmd ScaleCmdQ = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, 1, 1);
                         ScaleCmdQ.m_bIsSerial = false;
                         ScaleCmdQ.m_Tag = aChangedPlus;
                         aScaleList.Add(ScaleCmdQ);
@@ -595,7 +595,7 @@ namespace Teltavik.Slp.AppLogic
                 m_SlpClient.WriteImportLog(SlpCustLogType.EXEC_RESULT, null, aScaleStatusList);
                 Utils.SlpUtils.RewriteCustomLogLastWriteTime(progress);
 
-                if (err == SlpErrCode.ERR_NONE)
+                if (err == SlpErrCode.OK)
                 {
                     strLog = (string)ResourceManage.GetString("LogTextImportDone");
                     strLog = string.Format(strLog, nUpdateCount, nDeleteCount);
@@ -606,7 +606,7 @@ namespace Teltavik.Slp.AppLogic
             catch (Exception ex)
             {
                 // An exception with no error code set is reported as an invalid setting.
-                if (err == SlpErrCode.ERR_NONE) err = SlpErrCode.ERR_IMPORT_INVALID_SETTING;
+                if (err == SlpErrCode.OK) err = SlpErrCode.NoSetupData;
                 SlpClient.m_EventLog.LogException(ex);
                 m_sErrorMsg = ex.Message;
             }
@@ -616,7 +616,7 @@ namespace Teltavik.Slp.AppLogic
                 if (fs != null) fs.Close();
             }
 
-            if (err != SlpErrCode.ERR_NONE)
+            if (err != SlpErrCode.OK)
             {
                 strLog = (string)ResourceManage.GetString("LogTextImportError");
                 strLog = string.Format(strLog, SlpUtils.GetErrorMessage(err));
@@ -637,18 +637,18 @@ namespace Teltavik.Slp.AppLogic
         /// <returns></returns>
         private SlpErrCode AddScaleCmds(SlpDataTableId nTableId, ArrayList aModifiedRecords, ArrayList aDeletedRecords, ref ArrayList aScaleCmds)
         {
-            SlpErrCode err = SlpErrCode.ERR_NONE;
+            SlpErrCode err = SlpErrCode.OK;
             if (m_SlpClient.IsBatchMode) return err;
 
             //SlpScaleCmdのパターン生成
             foreach (long nRecNo in aDeletedRecords)
             {
-                SlpScaleCmd ScaleCmdD = new SlpScaleCmd(SlpScaleOp.DELETE_DATA_SET, (int)nTableId, nRecNo, nRecNo);
+                SlpScaleCmd ScaleCmdD = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTableId, nRecNo, nRecNo);
                 aScaleCmds.Add(ScaleCmdD);
             }
             foreach (long nRecNo in aModifiedRecords)
             {
-                SlpScaleCmd ScaleCmdQ = new SlpScaleCmd(SlpScaleOp.DATA_SET_EXPORT, (int)nTableId, nRecNo, nRecNo);
+                SlpScaleCmd ScaleCmdQ = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTableId, nRecNo, nRecNo);
                 aScaleCmds.Add(ScaleCmdQ);
             }
 

@@ -5,7 +5,6 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.BaseForm;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.Resource;
 
@@ -54,7 +53,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode DoImport(out int nReqId, ImportProgressShow progress, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist)
         {
-            SlpErrCode err = SlpErrCode.ERR_NONE;
+            SlpErrCode err = SlpErrCode.OK;
             FileStream file = null;
             StreamReader reader = null;
             string sLine;
@@ -77,19 +76,19 @@ namespace Teltavik.Slp.AppLogic
 
             if (m_ImportSettings == null)
             {
-                return SlpErrCode.ERR_COULD_NOT_READ_IMPORT_SETTINGS;
+                return SlpErrCode.SetupLoadError;
             }
 
             if (!m_SlpClient.IsOperationSupported(SlpOperationId.OP_IMPORT))
             {
-                return SlpErrCode.ERR_OP_NOT_SUPPORTED;
+                return SlpErrCode.OperationNotSupported;
             }
 
             try
             {
                 if (!File.Exists(m_ImportSettings.m_sFilePath))
                 {
-                    err = SlpErrCode.ERR_INVALID_IMPORT_FILE;
+                    err = SlpErrCode.TextFormatError;
                     throw new Exception(SlpUtils.GetErrorMessage(err));
                 }
 
@@ -114,7 +113,7 @@ namespace Teltavik.Slp.AppLogic
                 ArrayList updateRecord2;
 
                 DataTable dt;
-                m_SlpClient.GetTable(SlpDataTableId.DT_PLU).Get(out dt);
+                m_SlpClient.GetTable(SlpDataTableId.PLU).Get(out dt);
 
                 string seplin = "|";
 
@@ -122,7 +121,7 @@ namespace Teltavik.Slp.AppLogic
                 sLine = reader.ReadLine();
 
 
-                while (err == SlpErrCode.ERR_NONE && sLine != null)
+                while (err == SlpErrCode.OK && sLine != null)
                 {
                     string[] arrValue = sLine.Split(seplin.ToCharArray());
                     // The first field holds a two-digit barcode flag followed by a ten-character
@@ -181,7 +180,7 @@ namespace Teltavik.Slp.AppLogic
                         }
                         // Exactly one op type is added per PLU record, because SubmitRecordUpdates
                         // pairs them by position.
-                        aDataOpTypes.Add(DataOpType.WriteWithoutDelete);
+                        aDataOpTypes.Add(DataOpType.Update);
                     }
                     sLine = reader.ReadLine();
                 }
@@ -198,7 +197,7 @@ namespace Teltavik.Slp.AppLogic
                         // Bulk commands for net-capable scales use range 1..1 as a placeholder and
                         // carry the sorted record ids in m_Tag. Non-serial mode lets the ids be
                         // sent as one list.
-                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.WRITE_TABLE, (int)SlpDataTableId.DT_MSG, 1, 1);
+                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.DT_MSG, 1, 1);
                         cmd.m_bIsSerial = false;
                         aMsgModified.Sort();
                         cmd.m_Tag = aMsgModified;
@@ -207,7 +206,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                     if (aMsgDeleted.Count > 0)
                     {
-                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.DELETE_TABLE, (int)SlpDataTableId.DT_MSG, 1, 1);
+                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.DT_MSG, 1, 1);
                         cmd.m_bIsSerial = false;
                         aMsgDeleted.Sort();
                         cmd.m_Tag = aMsgDeleted;
@@ -218,13 +217,13 @@ namespace Teltavik.Slp.AppLogic
 
                 if (m_aPluRecords.Count > 0)
                 {
-                    err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.DT_PLU, m_aPluFieldIds, m_aPluRecords, null, aDataOpTypes, progress, out aPluModified, out aPluDeleted);
-                    AddScaleCmds(SlpDataTableId.DT_PLU, aPluModified, aPluDeleted, ref aUpLoadDelatailList);
+                    err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, m_aPluFieldIds, m_aPluRecords, null, aDataOpTypes, progress, out aPluModified, out aPluDeleted);
+                    AddScaleCmds(SlpDataTableId.PLU, aPluModified, aPluDeleted, ref aUpLoadDelatailList);
                     nCount += aPluModified.Count;
 
                     if (aPluModified.Count > 0)
                     {
-                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.WRITE_TABLE, (int)SlpDataTableId.DT_PLU, 1, 1);
+                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, 1, 1);
                         cmd.m_bIsSerial = false;
                         aPluModified.Sort();
                         cmd.m_Tag = aPluModified;
@@ -232,7 +231,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                     if (aPluDeleted.Count > 0)
                     {
-                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.DELETE_TABLE, (int)SlpDataTableId.DT_PLU, 1, 1);
+                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.PLU, 1, 1);
                         cmd.m_bIsSerial = false;
                         aPluDeleted.Sort();
                         cmd.m_Tag = aPluDeleted;
@@ -320,7 +319,7 @@ namespace Teltavik.Slp.AppLogic
 
                 SlpUtils.RewriteCustomLogLastWriteTime(progress);
 
-                if (err == SlpErrCode.ERR_NONE)
+                if (err == SlpErrCode.OK)
                 {
                     sMsg = ResourceManage.GetString("LogTextImportDone");
                     // The success count adds modified messages and modified PLUs together.
@@ -333,9 +332,9 @@ namespace Teltavik.Slp.AppLogic
             {
                 // Any exception without a more specific code is reported as an import settings
                 // read error. The message text is kept in m_sErrorMsg for the caller.
-                if (err == SlpErrCode.ERR_NONE)
+                if (err == SlpErrCode.OK)
                 {
-                    err = SlpErrCode.ERR_COULD_NOT_READ_IMPORT_SETTINGS;
+                    err = SlpErrCode.SetupLoadError;
                 }
                 SlpClient.m_EventLog.LogException(e);
                 m_sErrorMsg = e.Message;
@@ -353,7 +352,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            if (err != SlpErrCode.ERR_NONE)
+            if (err != SlpErrCode.OK)
             {
                 sMsg = ResourceManage.GetString("LogTextImportError");
                 sMsg = String.Format(sMsg, SlpUtils.GetErrorMessage(err));
@@ -396,13 +395,13 @@ namespace Teltavik.Slp.AppLogic
             else
             {
                 sNewDesc = SlpDescTextUtils.AppendDescLine(sNewDesc, "", 
-                SlpDescTextUtils.GetDefaultFont(SlpDataTableId.DT_PLU, 0, -1),
+                SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, 0, -1),
                 aIsBold,
                 nDefaultLabelWidth);
             }
 
             sNewDesc = SlpDescTextUtils.AppendDescLine(sNewDesc, sDesc2.Trim(), 
-                SlpDescTextUtils.GetDefaultFont(SlpDataTableId.DT_PLU, 1, -1),
+                SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, 1, -1),
                 aIsBold,
                 nDefaultLabelWidth);
 
@@ -525,7 +524,7 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode AddScaleCmds(SlpDataTableId nTableId, ArrayList aModifiedRecords, ArrayList aDeletedRecords, ref ArrayList aScaleCmds)
         {
-            SlpErrCode err = SlpErrCode.ERR_NONE;
+            SlpErrCode err = SlpErrCode.OK;
 
             if (m_SlpClient.IsBatchMode == true)
             {
@@ -534,13 +533,13 @@ namespace Teltavik.Slp.AppLogic
 
             foreach (long nIndex in aDeletedRecords)
             {
-                SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.DELETE_TABLE, (int)nTableId, nIndex, nIndex);
+                SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTableId, nIndex, nIndex);
                 aScaleCmds.Add(cmd);
             }
 
             foreach (long nIndex in aModifiedRecords)
             {
-                SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.WRITE_TABLE, (int)nTableId, nIndex, nIndex);
+                SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTableId, nIndex, nIndex);
                 aScaleCmds.Add(cmd);
             }
 

@@ -65,7 +65,7 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         public SlpErrCode DoImport(out int nReqId, ImportProgressShow progress, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist)
         {
-            SlpErrCode nError = SlpErrCode.SLP_SUCCESS;
+            SlpErrCode nError = SlpErrCode.OK;
             FileStream fstream = null;
             StreamReader reader = null;
             string sRecord, sLog;
@@ -81,15 +81,15 @@ namespace Teltavik.Slp.AppLogic
             GetScaleList();
 
             if (m_ImportSettings == null)
-                return SlpErrCode.SLPERR_NO_IMPORT_SETUP;
+                return SlpErrCode.NoSetupData;
             if (m_SlpClient.IsOperationSupported(SlpOperationId.SLP_IMPORT) == false)
-                return SlpErrCode.SLPERR_OP_NOT_SUPPORTED;
+                return SlpErrCode.OperationNotSupported;
 
             try
             {
                 if (File.Exists(m_ImportSettings.m_sFilePath) == false)
                 {
-                    nError = SlpErrCode.SLPERR_IMPORT_FILE_OPEN;
+                    nError = SlpErrCode.FileNotExist;
                     throw new Exception(SlpUtils.GetErrorMessage(nError));
                 }
 
@@ -115,7 +115,7 @@ namespace Teltavik.Slp.AppLogic
                     // characters, '-' and '.' are accepted.
                     if (!Regex.IsMatch(sFileName, @"^[\w\-\.]+$"))
                     {
-                        nError = SlpErrCode.SLPERR_IMPORT_WRONG_FORMAT;
+                        nError = SlpErrCode.TextFormatError;
                         throw new Exception("Unrecognized file name");
                     }
 
@@ -152,7 +152,7 @@ namespace Teltavik.Slp.AppLogic
 
                     //Update data got from host into PLU table
                     DataTable pluTable;
-                    m_SlpClient.GetTable(SlpDataTableId.SLP_TABLEID_PLU).Get(out pluTable);
+                    m_SlpClient.GetTable(SlpDataTableId.PLU).Get(out pluTable);
                     foreach (ArrayList aHostdata in alHostData)
                     {
                         // CODIGO is matched against the FreeMsg15 column. Convert.ToInt32 throws
@@ -201,14 +201,14 @@ namespace Teltavik.Slp.AppLogic
                         reader = new StreamReader(fstream, enCode);
                         sRecord = reader.ReadLine();
 
-                        while ((nError == SlpErrCode.SLP_SUCCESS) && (sRecord != null))
+                        while ((nError == SlpErrCode.OK) && (sRecord != null))
                         {
                             // ALTA records are fixed-width and are read up to column 126. Any line
                             // shorter than 180 characters is treated as malformed and stops the
                             // import.
                             if (sRecord.Length < 180)
                             {
-                                nError = SlpErrCode.SLPERR_IMPORT_WRONG_FORMAT;
+                                nError = SlpErrCode.TextFormatError;
                                 throw new Exception("Unrecognized file format - blank line in file");
                             }
                             string tindex = sRecord.Substring(11, 7);
@@ -255,13 +255,13 @@ namespace Teltavik.Slp.AppLogic
                         reader = new StreamReader(fstream, enCode);
                         sRecord = reader.ReadLine();
 
-                        while ((nError == SlpErrCode.SLP_SUCCESS) && (sRecord != null))
+                        while ((nError == SlpErrCode.OK) && (sRecord != null))
                         {
                             // Delete records only need the five-digit PLU number at offset 18, so
                             // the minimum length is 23.
                             if (sRecord.Length < 23)
                             {
-                                nError = SlpErrCode.SLPERR_IMPORT_WRONG_FORMAT;
+                                nError = SlpErrCode.TextFormatError;
                                 throw new Exception("Unrecognized file format - blank line in file");
                             }
                             ArrayList aTableData = new ArrayList();
@@ -278,16 +278,16 @@ namespace Teltavik.Slp.AppLogic
                 {
                     aModifiedRecords = new ArrayList();
                     aDeletedRecords = new ArrayList();
-                    nError = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLP_TABLEID_PLU, m_aPluFieldIds, m_aPluRecords, null, aDataOps, progress, out aModifiedRecords, out aDeletedRecords);
+                    nError = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, m_aPluFieldIds, m_aPluRecords, null, aDataOps, progress, out aModifiedRecords, out aDeletedRecords);
 
                     // The per-record commands in aPluDefaults are for the other scales. The range
                     // commands in tmpCmdList carry sorted record lists for the network scales.
-                    AddScaleCmds(SlpDataTableId.SLP_TABLEID_PLU, aModifiedRecords, aDeletedRecords, ref aPluDefaults);
+                    AddScaleCmds(SlpDataTableId.PLU, aModifiedRecords, aDeletedRecords, ref aPluDefaults);
                     nCount += aModifiedRecords.Count;
 
                     if (aModifiedRecords.Count > 0)
                     {
-                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.SLP_UPDATE, (int)SlpDataTableId.SLP_TABLEID_PLU, 1, 1);
+                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, 1, 1);
                         cmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
                         cmd.m_Tag = aModifiedRecords;
@@ -296,7 +296,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                     if (aDeletedRecords.Count > 0)
                     {
-                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.SLP_DELETE, (int)SlpDataTableId.SLP_TABLEID_PLU, 1, 1);
+                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.PLU, 1, 1);
                         cmd.m_bIsSerial = false;
                         aDeletedRecords.Sort();
                         cmd.m_Tag = aDeletedRecords;
@@ -365,7 +365,7 @@ namespace Teltavik.Slp.AppLogic
                 m_SlpClient.WriteImportLog(SlpCustLogType.SCALE_UPDATE, null, aStatus);
                 SlpUtils.RewriteCustomLogLastWriteTime(progress);
 
-                if (nError == SlpErrCode.SLP_SUCCESS)
+                if (nError == SlpErrCode.OK)
                 {
                     sLog = ResourceManage.GetString("LogTextImportDone");
                     sLog = string.Format(sLog, nCount, 0);
@@ -376,9 +376,9 @@ namespace Teltavik.Slp.AppLogic
             catch (Exception ex)
             {
                 // A failure that set no specific code is reported as SLPERR_NO_IMPORT_SETUP.
-                if (nError == SlpErrCode.SLP_SUCCESS)
+                if (nError == SlpErrCode.OK)
                 {
-                    nError = SlpErrCode.SLPERR_NO_IMPORT_SETUP;
+                    nError = SlpErrCode.NoSetupData;
                 }
                 SlpClient.m_EventLog.LogException(ex);
                 m_sErrorMsg = ex.Message;
@@ -395,7 +395,7 @@ namespace Teltavik.Slp.AppLogic
                     fstream.Close();
                 }
             }
-            if (nError != SlpErrCode.SLP_SUCCESS)
+            if (nError != SlpErrCode.OK)
             {
                 sLog = ResourceManage.GetString("LogTextImportError");
                 sLog = string.Format(sLog, SlpUtils.GetErrorMessage(nError));
@@ -414,7 +414,7 @@ namespace Teltavik.Slp.AppLogic
         private string GetNewDesc(string sOldDesc, string sDesc2, string sDesc3, string sDesc4)
         {
             string sReturn = "";
-            int reDescWidth = SlpClient.m_Setup.m_LabelSizeSettings.GetDefaultLabelWidth((Int64)SlpDataTableId.SLP_TABLEID_PLU, -1);
+            int reDescWidth = SlpClient.m_Setup.m_LabelSizeSettings.GetDefaultLabelWidth((Int64)SlpDataTableId.PLU, -1);
             bool[] bDefaultBold = null;
             // A one-element array asks for bold on the appended lines. Null leaves them at the
             // normal weight.
@@ -432,12 +432,12 @@ namespace Teltavik.Slp.AppLogic
             }
             else
             {
-                sReturn = SlpDescTextUtils.AppendDescLine(sReturn, "", SlpDescTextUtils.GetDefaultFont(SlpDataTableId.SLP_TABLEID_PLU, 0, -1), bDefaultBold, reDescWidth);
+                sReturn = SlpDescTextUtils.AppendDescLine(sReturn, "", SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, 0, -1), bDefaultBold, reDescWidth);
             }
 
-            sReturn = SlpDescTextUtils.AppendDescLine(sReturn, sDesc2.Trim(), SlpDescTextUtils.GetDefaultFont(SlpDataTableId.SLP_TABLEID_PLU, 1, -1), bDefaultBold, reDescWidth);
-            sReturn = SlpDescTextUtils.AppendDescLine(sReturn, sDesc3.Trim(), SlpDescTextUtils.GetDefaultFont(SlpDataTableId.SLP_TABLEID_PLU, 2, -1), bDefaultBold, reDescWidth);
-            sReturn = SlpDescTextUtils.AppendDescLine(sReturn, sDesc4.Trim(), SlpDescTextUtils.GetDefaultFont(SlpDataTableId.SLP_TABLEID_PLU, 3, -1), bDefaultBold, reDescWidth);
+            sReturn = SlpDescTextUtils.AppendDescLine(sReturn, sDesc2.Trim(), SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, 1, -1), bDefaultBold, reDescWidth);
+            sReturn = SlpDescTextUtils.AppendDescLine(sReturn, sDesc3.Trim(), SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, 2, -1), bDefaultBold, reDescWidth);
+            sReturn = SlpDescTextUtils.AppendDescLine(sReturn, sDesc4.Trim(), SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, 3, -1), bDefaultBold, reDescWidth);
             return sReturn;
         }
 
@@ -540,7 +540,7 @@ namespace Teltavik.Slp.AppLogic
 
         private SlpErrCode AddScaleCmds(SlpDataTableId nTableId, ArrayList aModifiedRecords, ArrayList aDeletedRecords, ref ArrayList aScaleCmds)
         {
-            SlpErrCode nError = SlpErrCode.SLP_SUCCESS;
+            SlpErrCode nError = SlpErrCode.OK;
 
             if (m_SlpClient.IsBatchMode == true)
                 return nError;
@@ -551,13 +551,13 @@ namespace Teltavik.Slp.AppLogic
             // both set to that record.
             foreach (long nRecordId in aDeletedRecords)
             {
-                scalecmd = new SlpScaleCmd(SlpScaleOp.SLP_DELETE, (int)nTableId, nRecordId, nRecordId);
+                scalecmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTableId, nRecordId, nRecordId);
                 aScaleCmds.Add(scalecmd);
             }
 
             foreach (long nRecordId in aModifiedRecords)
             {
-                scalecmd = new SlpScaleCmd(SlpScaleOp.SLP_UPDATE, (int)nTableId, nRecordId, nRecordId);
+                scalecmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTableId, nRecordId, nRecordId);
                 aScaleCmds.Add(scalecmd);
             }
 

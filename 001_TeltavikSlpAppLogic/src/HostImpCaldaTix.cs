@@ -93,7 +93,7 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		public SlpErrCode DoImport(out int nReqId, ImportProgressShow progress, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist )
 		{
-			SlpErrCode errCode = SlpErrCode.ERR_NONE;
+			SlpErrCode errCode = SlpErrCode.OK;
 			FileStream fileStream = null;
 			StreamReader streamReader = null;
 			string sMsg;
@@ -115,13 +115,13 @@ namespace Teltavik.Slp.AppLogic
             GetScaleList();
 			if (m_ImportSettings == null)
 			{
-				return SlpErrCode.ERR_GENERIC_FAILURE;
+				return SlpErrCode.InternalSoftError;
 			}
 
 			if (!m_SlpClient.IsOperationSupported(SlpOperationId.OPERATION_TYPE_UPDATE))
 			{
 				// Permission denied.
-				return SlpErrCode.ERR_NO_PERMISSION;
+				return SlpErrCode.OperationNotAllowed;
 			}
 
 			// Copy the user selected file to the temporary directory.
@@ -134,7 +134,7 @@ namespace Teltavik.Slp.AppLogic
 				if (!File.Exists(m_ImportSettings.m_sFilePath))
 				{
 					// Unable to find the user selected file.
-					return SlpErrCode.ERR_FILE_NOT_FOUND;
+					return SlpErrCode.FileNotExist;
 				}
 				if (!Directory.Exists(sTempDir))
 				{
@@ -143,7 +143,7 @@ namespace Teltavik.Slp.AppLogic
 				if (!SlpUtils.CopyFile(m_ImportSettings.m_sFilePath, sTempFile, true))
 				{
 					// Unable to copy the user selected file to the application's working directory.
-					return SlpErrCode.ERR_FILE_NOT_FOUND;
+					return SlpErrCode.FileNotExist;
 				}
 
 				// The reader works on the temp copy, so the host can replace the source file while
@@ -165,7 +165,7 @@ namespace Teltavik.Slp.AppLogic
 				try
 				{
 					errCode = InitImportOp(streamReader, ref aFields);
-					if (errCode == SlpErrCode.ERR_NONE)
+					if (errCode == SlpErrCode.OK)
 					{
 						errCode = ReadImportLines(streamReader, ref aLines, ref aRecordOps);
 					}
@@ -187,11 +187,11 @@ namespace Teltavik.Slp.AppLogic
 
 				// With no data lines, no records are submitted and no scale commands are built.
 				// The logs and the temp-file cleanup below still run.
-				if (errCode == SlpErrCode.ERR_NONE && aLines.Count > 0)
+				if (errCode == SlpErrCode.OK && aLines.Count > 0)
 				{
                     //更新 Plu/TextData 的資料
                     errCode = m_SlpClient.SubmitRecordUpdates(
-                        SlpDataTableId.SLP_TABLE_PLU,
+                        SlpDataTableId.PLU,
                         aFields,
                         aLines,
                         null,
@@ -202,7 +202,7 @@ namespace Teltavik.Slp.AppLogic
 
 					// This builds one command per key for non-ES-A scales. In batch mode it adds
 					// nothing, so the dispatch block below is skipped.
-					AddScaleCmds(SlpDataTableId.SLP_TABLE_PLU, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
+					AddScaleCmds(SlpDataTableId.PLU, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
 
 					nNewRecord += aModifiedRecords.Count;
 					nDelRecord += aDeletedRecords.Count;
@@ -211,7 +211,7 @@ namespace Teltavik.Slp.AppLogic
 					if (aModifiedRecords.Count > 0)
 					{
                         //建立 commmand - 刪除所有記錄與 File System上的 Plu/TextData 檔案
-                        SlpScaleCmd oScaleCmd = new SlpScaleCmd(SlpScaleOp.SCALE_OP_CLEAR, (int)SlpDataTableId.SLP_TABLE_PLU, 1, 1);
+                        SlpScaleCmd oScaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.PLU, 1, 1);
 						oScaleCmd.m_bIsSerial = false;
                         //鍵內容依照數字排順
                         aModifiedRecords.Sort();
@@ -225,7 +225,7 @@ namespace Teltavik.Slp.AppLogic
 					if (aDeletedRecords.Count > 0)
 					{
                         //建立 commmand - 刪除指定記錄與 File System上的 Plu/TextData 檔案
-                        SlpScaleCmd oScaleCmd = new SlpScaleCmd(SlpScaleOp.SCALE_OP_DELETE, (int)SlpDataTableId.SLP_TABLE_PLU, 1, 1);
+                        SlpScaleCmd oScaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.PLU, 1, 1);
 						oScaleCmd.m_bIsSerial = false;
                         //鍵內容依照數字排順
                         aDeletedRecords.Sort();
@@ -307,7 +307,7 @@ namespace Teltavik.Slp.AppLogic
                 // modified.
                 m_SlpClient.WriteImportLog(SlpCustLogType.LOG_TYPE_SCALE_IMPORT_RESULT,  null, statusList);
 				SlpUtils.RewriteCustomLogLastWriteTime(progress);
-				if (errCode == SlpErrCode.ERR_NONE)
+				if (errCode == SlpErrCode.OK)
 				{
 					sMsg = ResourceManage.GetString("LogTextImportDone");
 					sMsg = string.Format(sMsg, nNewRecord, nDelRecord);
@@ -317,9 +317,9 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch (Exception e)
 			{
-				if (errCode == SlpErrCode.ERR_NONE)
+				if (errCode == SlpErrCode.OK)
 				{
-					errCode = SlpErrCode.ERR_GENERIC_FAILURE;
+					errCode = SlpErrCode.InternalSoftError;
 				}
 				SlpClient.m_EventLog.LogException(e);
 				m_sErrorMsg = e.Message;
@@ -345,7 +345,7 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch {}
 
-			if (errCode != SlpErrCode.ERR_NONE)
+			if (errCode != SlpErrCode.OK)
 			{
 				sMsg = ResourceManage.GetString("LogTextImportError");
 				sMsg = string.Format(sMsg, SlpUtils.GetErrorMessage(errCode));
@@ -366,15 +366,15 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		private SlpErrCode InitImportOp(StreamReader streamReader, ref ArrayList aRecordFieldIds)
 		{
-			SlpErrCode errCode = SlpErrCode.ERR_NONE;
+			SlpErrCode errCode = SlpErrCode.OK;
 			errCode = DefineImportFields(streamReader);
-			if (errCode != SlpErrCode.ERR_NONE)
+			if (errCode != SlpErrCode.OK)
 			{
 				throw new TextImportException(string.Format("Error determining text import data fields: {0}", SlpUtils.GetErrorMessage(errCode)));
 			}
 			string sMsg;
 			errCode = CheckImportFields(out sMsg);
-			if (errCode != SlpErrCode.ERR_NONE)
+			if (errCode != SlpErrCode.OK)
 			{
 				throw new TextImportException(sMsg);
 			}
@@ -402,7 +402,7 @@ namespace Teltavik.Slp.AppLogic
 			}
 			if (aRecordFieldIds.Count == 0)
 			{
-				throw new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.ERR_CANT_DETERMINE_DATA_FIELD));
+				throw new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError));
 			}
 			return errCode;
 		}
@@ -423,20 +423,20 @@ namespace Teltavik.Slp.AppLogic
 			if (sLine == null)
 			{
 				// Empty file.
-				return SlpErrCode.ERR_NONE;
+				return SlpErrCode.OK;
 			}
 
 			char[] aChars = sLine.ToCharArray();
 			ArrayList aFieldIdxs, aFieldLens;
 			if (!ParseLine(aChars, out aFieldIdxs, out aFieldLens))
 			{
-				return SlpErrCode.ERR_CANT_DETERMINE_DATA_FIELD;
+				return SlpErrCode.TextFormatError;
 			}
 
-			SlpDbTable pTable = m_SlpClient.GetTable(SlpDataTableId.SLP_TABLE_PLU);
+			SlpDbTable pTable = m_SlpClient.GetTable(SlpDataTableId.PLU);
 			if (pTable == null)
 			{
-				throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", (int)SlpDataTableId.SLP_TABLE_PLU));
+				throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", (int)SlpDataTableId.PLU));
 			}
 			for (int i = 0; i < aFieldIdxs.Count; i++)
 			{
@@ -449,7 +449,7 @@ namespace Teltavik.Slp.AppLogic
 					for (int j = 0; !bAdd && j < pTable.m_aFields.Count; j++)
 					{
 						oDbField = (SlpDbField)pTable.m_aFields[j];
-						if (oDbField.m_nType == dbType.TYPE_STRING)
+						if (oDbField.m_nType == dbType.dbText)
 							bAdd = true;
 					}
 					bDescExist = true;
@@ -475,7 +475,7 @@ namespace Teltavik.Slp.AppLogic
 				for (int j = 0; !bAdd && j < pTable.m_aFields.Count;j++)
 				{
 					oDbField = (SlpDbField)pTable.m_aFields[j];
-					if (SlpUtils.IsMatchingField(oDbField, sValue, SlpDataTableId.SLP_TABLE_PLU))
+					if (SlpUtils.IsMatchingField(oDbField, sValue, SlpDataTableId.PLU))
 					{
 						bAdd = true;
 					}
@@ -483,9 +483,9 @@ namespace Teltavik.Slp.AppLogic
 
 				// Once any description title has been seen, a later title that resolves to a
 				// non-string field rejects the whole title line.
-				if (bAdd && bDescExist && oDbField.m_nType != dbType.TYPE_STRING)
+				if (bAdd && bDescExist && oDbField.m_nType != dbType.dbText)
 				{
-					return SlpErrCode.ERR_CANT_DETERMINE_DATA_FIELD;
+					return SlpErrCode.TextFormatError;
 				}
 				
 				if (bAdd)
@@ -500,7 +500,7 @@ namespace Teltavik.Slp.AppLogic
 					m_aImpFields.Add(null);
 				}
 			}
-			return SlpErrCode.ERR_NONE;
+			return SlpErrCode.OK;
 		}
 
 		/// <summary>
@@ -606,7 +606,7 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		protected SlpErrCode CheckImportFields(out string sMsg)
 		{
-			SlpErrCode errCode = SlpErrCode.ERR_NONE;
+			SlpErrCode errCode = SlpErrCode.OK;
 			sMsg = "";
 			int nRecNoIdx = -1;
 			m_nLabelWidthIdx = -1;
@@ -643,7 +643,7 @@ namespace Teltavik.Slp.AppLogic
 			if (nRecNoIdx < 0)
 			{
 				sMsg = ResourceManage.GetString("MsgNoRecNoInImport");
-				errCode = SlpErrCode.ERR_CANT_DETERMINE_DATA_FIELD;
+				errCode = SlpErrCode.TextFormatError;
 			}
 			return errCode;
 		}
@@ -654,7 +654,7 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		private SlpErrCode ReadImportLines(StreamReader streamReader, ref ArrayList aRecords, ref ArrayList aOps)
 		{
-			SlpErrCode errCode = SlpErrCode.ERR_NONE;
+			SlpErrCode errCode = SlpErrCode.OK;
 
 			char[] aChars;
 			ArrayList aFieldIdxs;
@@ -681,7 +681,7 @@ namespace Teltavik.Slp.AppLogic
 					aChars = sLine.ToCharArray();
 					if (!ParseLine(aChars, out aFieldIdxs, out aFieldLens))
 					{
-						throw new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.ERR_CANT_DETERMINE_DATA_FIELD), nLineNo, sLine);
+						throw new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError), nLineNo, sLine);
 					}
 
 					iRecordOp = m_ImportSettings.m_TextImportOpType;
@@ -802,7 +802,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 				catch (Exception ex)
 				{
-					throw new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.ERR_GENERIC_FAILURE), ex, nLineNo, sLine);
+					throw new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.InternalSoftError), ex, nLineNo, sLine);
 				}
 			}
 			return errCode;
@@ -852,7 +852,7 @@ namespace Teltavik.Slp.AppLogic
 			{
 				return "";
 			}
-			if (oImpField.m_DbField != null && (oImpField.m_DbField.m_nType == dbType.TYPE_STRING))
+			if (oImpField.m_DbField != null && (oImpField.m_DbField.m_nType == dbType.dbText))
 			{
 				string sRet = string.Empty;
 				{	// Line by Line Desc part, Comma is consider to be the end of the desc field.
@@ -914,13 +914,13 @@ namespace Teltavik.Slp.AppLogic
 					if (!int.TryParse(new string(aChars, (int)aFieldIdxs[nFieldIdx], (int)aFieldLengths[nFieldIdx]), out nFont))
 					{
 						// Set the default Font if the value is not a number
-						nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.SLP_TABLE_PLU, nLine, -1);
+						nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, nLine, -1);
 					}
 					nFieldIdx++;
 				}
 				else // just using as seperator
 				{
-					nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.SLP_TABLE_PLU, nLine, -1);
+					nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, nLine, -1);
 				}
 
 				// If Desc format is Font||Plu desc||Line1+TypeFont
@@ -1017,11 +1017,11 @@ namespace Teltavik.Slp.AppLogic
 		protected DataOpType GetOperation(string sValue, DataOpType nDefault)
 		{
 			if (sValue.ToUpper() == SlpApp.theApp.theSetup.m_GeneralSettings.m_sImportCmdAdd.ToUpper())
-				return DataOpType.OP_ADD;
+				return DataOpType.Add;
 			if (sValue.ToUpper() == SlpApp.theApp.theSetup.m_GeneralSettings.m_sImportCmdUpd.ToUpper())
-				return DataOpType.OP_UPDATE;
+				return DataOpType.Update;
 			if (sValue.ToUpper() == SlpApp.theApp.theSetup.m_GeneralSettings.m_sImportCmdDel.ToUpper())
-				return DataOpType.OP_DELETE;
+				return DataOpType.Delete;
 			return nDefault;
 		}
 
@@ -1041,16 +1041,16 @@ namespace Teltavik.Slp.AppLogic
 			int nValue;
 			switch(impField.m_DbField.m_nType)
 			{
-				case dbType.TYPE_INT64:
-				case dbType.TYPE_STRING:
+				case dbType.dbInteger:
+				case dbType.dbText:
 					aRecordValues.Add(sValue);
 					break;
 
-				case dbType.TYPE_DATETIME:
+				case dbType.dbDate:
 					aRecordValues.Add(SlpConvert.String2DateTime(sValue));
 					break;
 
-				case dbType.TYPE_FLOAT:
+				case dbType.dbDecimal:
 					if (sValue == "")
 					{
 						sValue= "0";
@@ -1088,7 +1088,7 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		private SlpErrCode AddScaleCmds(SlpDataTableId nTableId, ArrayList aModifiedRecords, ArrayList aDeletedRecords, ref ArrayList aScaleCmds)
 		{
-			SlpErrCode errCode = SlpErrCode.ERR_NONE;
+			SlpErrCode errCode = SlpErrCode.OK;
 			if (m_SlpClient.IsBatchMode)
 				return errCode;
 
@@ -1096,14 +1096,14 @@ namespace Teltavik.Slp.AppLogic
 			// Add "Delete Command" of the registered key
 			foreach (long nKey in aDeletedRecords)
 			{
-				oScaleCmd = new SlpScaleCmd(SlpScaleOp.SCALE_OP_DELETE, (int)nTableId, nKey, nKey);
+				oScaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTableId, nKey, nKey);
 				aScaleCmds.Add(oScaleCmd);
 			}
 
 			// Add "Clear Command" of the registered key
 			foreach (long nKey in aModifiedRecords)
 			{
-				oScaleCmd = new SlpScaleCmd(SlpScaleOp.SCALE_OP_CLEAR, (int)nTableId, nKey, nKey);
+				oScaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTableId, nKey, nKey);
 				aScaleCmds.Add(oScaleCmd);
 			}
 			return errCode;

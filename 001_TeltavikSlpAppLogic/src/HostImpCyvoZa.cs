@@ -149,7 +149,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode DoImport(out int nReqId, ImportProgressShow progress, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist)
         {
-            SlpErrCode nErrorCode = SlpErrCode.SLPERR_OK;
+            SlpErrCode nErrorCode = SlpErrCode.OK;
             FileStream fs = null;
             StreamReader sr = null;
 
@@ -189,19 +189,19 @@ namespace Teltavik.Slp.AppLogic
             // Both early returns come before the try, so nothing is logged and no file is opened.
             if (m_ImportSettings == null)
             {
-                return SlpErrCode.SLPERR_DATAABORTED;
+                return SlpErrCode.UserCancel;
             }
 
             if (!m_SlpClient.IsOperationSupported(SlpOperationId.PLU_IMPORT))
             {
-                return SlpErrCode.SLPERR_UNSUPPORTED;
+                return SlpErrCode.OperationNotSupported;
             }
 
             try
             {
                 if (!File.Exists(m_ImportSettings.m_sFilePath))
                 {
-                    nErrorCode = SlpErrCode.SLPERR_NOFILE;
+                    nErrorCode = SlpErrCode.FileNotExist;
                     throw new Exception(SlpUtils.GetErrorMessage(nErrorCode));
                 }
 
@@ -218,7 +218,7 @@ namespace Teltavik.Slp.AppLogic
                 // both streams.
                 if (!CheckTargetFileName(m_ImportSettings.m_sFilePath))
                 {
-                    return SlpErrCode.SLPERR_OPENFILEFAILED;
+                    return SlpErrCode.FileNotExist;
                 }
 
                 GetScaleList();
@@ -235,7 +235,7 @@ namespace Teltavik.Slp.AppLogic
 
                 // nErrorCode does not change inside the loop, so every line is read. Errors on
                 // individual lines are collected in aErrorRecords instead of stopping the import.
-                while (nErrorCode == SlpErrCode.SLPERR_OK && sLine != null)
+                while (nErrorCode == SlpErrCode.OK && sLine != null)
                 {
                     if (!string.Empty.Equals(sLine))
                     {
@@ -284,7 +284,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     ArrayList arrayExtraMsg1RecordList = new ArrayList(aExtraMsg1RecordList.Values);
                     nErrorCode = m_SlpClient.SubmitRecordUpdates(
-                                                     SlpDataTableId.EXTRAMSG1,
+                                                     SlpDataTableId.ExtraMsg1,
                                                      m_aExtraMsg1FieldIds,
                                                      arrayExtraMsg1RecordList,
                                                      null,
@@ -296,7 +296,7 @@ namespace Teltavik.Slp.AppLogic
                     // tag, so uploads go in ascending record order.
                     aExtraMsg1ChangedRecords.Sort();
 
-                    AddScaleCmds(SlpDataTableId.EXTRAMSG1, aExtraMsg1ChangedRecords, aExtraMsg1DeletedRecords, ref aScaleCmds2Send);
+                    AddScaleCmds(SlpDataTableId.ExtraMsg1, aExtraMsg1ChangedRecords, aExtraMsg1DeletedRecords, ref aScaleCmds2Send);
                     nPluCnt += aExtraMsg1ChangedRecords.Count;
 
                     if (aExtraMsg1ChangedRecords.Count > 0)
@@ -304,7 +304,7 @@ namespace Teltavik.Slp.AppLogic
                         // Each table adds one bulk upload with range 1..1 for the Net4 group. Its
                         // m_Tag carries the sorted changed ids. The per-record commands from
                         // AddScaleCmds go into aScaleCmds2Send for the other scales.
-                        SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP2000_UPLOAD, (int)SlpDataTableId.EXTRAMSG1, 1, 1);
+                        SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.ExtraMsg1, 1, 1);
                         scaleCmd.m_bIsSerial = false;
                         scaleCmd.m_Tag = aExtraMsg1ChangedRecords; ;
                         aScaleCmds.Add(scaleCmd);
@@ -328,14 +328,14 @@ namespace Teltavik.Slp.AppLogic
 
                     if (aDescTextChangedRecords.Count > 0)
                     {
-                        SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP2000_UPLOAD, (int)SlpDataTableId.DESCTEXT, 1, 1);
+                        SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.DESCTEXT, 1, 1);
                         scaleCmd.m_bIsSerial = false;
                         scaleCmd.m_Tag = aDescTextChangedRecords; ;
                         aScaleCmds.Add(scaleCmd);
                     }
 
                     nErrorCode = m_SlpClient.SubmitRecordUpdates(
-                                                     SlpDataTableId.MESSAGE2,
+                                                     SlpDataTableId.ExtraMsg2,
                                                      m_aExtraMsg1FieldIds,
                                                      arrayExtraMsg1RecordList,
                                                      null,
@@ -345,12 +345,12 @@ namespace Teltavik.Slp.AppLogic
                                                      out aMessage2DeletedRecords);
                     aMessage2ChangedRecords.Sort();
 
-                    AddScaleCmds(SlpDataTableId.MESSAGE2, aMessage2ChangedRecords, aMessage2DeletedRecords, ref aScaleCmds2Send);
+                    AddScaleCmds(SlpDataTableId.ExtraMsg2, aMessage2ChangedRecords, aMessage2DeletedRecords, ref aScaleCmds2Send);
                     nPluCnt += aMessage2ChangedRecords.Count;
 
                     if (aMessage2ChangedRecords.Count > 0)
                     {
-                        SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP2000_UPLOAD, (int)SlpDataTableId.MESSAGE2, 1, 1);
+                        SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.ExtraMsg2, 1, 1);
                         scaleCmd.m_bIsSerial = false;
                         scaleCmd.m_Tag = aMessage2ChangedRecords; ;
                         aScaleCmds.Add(scaleCmd);
@@ -361,7 +361,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     ArrayList arrayExtraMsg2RecordList = new ArrayList(aExtraMsg2RecordList.Values);
                     nErrorCode = m_SlpClient.SubmitRecordUpdates(
-                                                     SlpDataTableId.EXTRAMSG2,
+                                                     SlpDataTableId.ExtraMsg2,
                                                      m_aExtraMsg2FieldIds,
                                                      arrayExtraMsg2RecordList,
                                                      null,
@@ -371,12 +371,12 @@ namespace Teltavik.Slp.AppLogic
                                                      out aExtraMsg2DeletedRecords);
                     aExtraMsg2ChangedRecords.Sort();
 
-                    AddScaleCmds(SlpDataTableId.EXTRAMSG2, aExtraMsg2ChangedRecords, aExtraMsg2DeletedRecords, ref aScaleCmds2Send);
+                    AddScaleCmds(SlpDataTableId.ExtraMsg2, aExtraMsg2ChangedRecords, aExtraMsg2DeletedRecords, ref aScaleCmds2Send);
                     nPluCnt += aExtraMsg2ChangedRecords.Count;
 
                     if (aExtraMsg2ChangedRecords.Count > 0)
                     {
-                        SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP2000_UPLOAD, (int)SlpDataTableId.EXTRAMSG2, 1, 1);
+                        SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.ExtraMsg2, 1, 1);
                         scaleCmd.m_bIsSerial = false;
                         scaleCmd.m_Tag = aExtraMsg2ChangedRecords; ;
                         aScaleCmds.Add(scaleCmd);
@@ -387,7 +387,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     ArrayList arrayFreeMsg1RecordList = new ArrayList(aFreeMsg1RecordList.Values);
                     nErrorCode = m_SlpClient.SubmitRecordUpdates(
-                                                     SlpDataTableId.FREEMSG1,
+                                                     SlpDataTableId.FreeMsg1,
                                                      m_aFreeMsg1FieldIds,
                                                      arrayFreeMsg1RecordList,
                                                      null,
@@ -397,12 +397,12 @@ namespace Teltavik.Slp.AppLogic
                                                      out aFreeMsg1DeletedRecords);
                     aFreeMsg1ChangedRecords.Sort();
 
-                    AddScaleCmds(SlpDataTableId.FREEMSG1, aFreeMsg1ChangedRecords, aFreeMsg1DeletedRecords, ref aScaleCmds2Send);
+                    AddScaleCmds(SlpDataTableId.FreeMsg1, aFreeMsg1ChangedRecords, aFreeMsg1DeletedRecords, ref aScaleCmds2Send);
                     nPluCnt += aFreeMsg1ChangedRecords.Count;
 
                     if (aFreeMsg1ChangedRecords.Count > 0)
                     {
-                        SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP2000_UPLOAD, (int)SlpDataTableId.FREEMSG1, 1, 1);
+                        SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.FreeMsg1, 1, 1);
                         scaleCmd.m_bIsSerial = false;
                         scaleCmd.m_Tag = aFreeMsg1ChangedRecords; ;
                         aScaleCmds.Add(scaleCmd);
@@ -429,7 +429,7 @@ namespace Teltavik.Slp.AppLogic
 
                     if (aPluChangedRecords.Count > 0)
                     {
-                        SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP2000_UPLOAD, (int)SlpDataTableId.PLU, 1, 1);
+                        SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, 1, 1);
                         scaleCmd.m_bIsSerial = false;
                         scaleCmd.m_Tag = aPluChangedRecords; ;
                         aScaleCmds.Add(scaleCmd);
@@ -503,7 +503,7 @@ namespace Teltavik.Slp.AppLogic
 
                 SlpUtils.RewriteCustomLogLastWriteTime(progress);
 
-                if (nErrorCode == SlpErrCode.SLPERR_OK)
+                if (nErrorCode == SlpErrCode.OK)
                 {
                     sOutMsg = ResourceManage.GetString("LogTextImportDone");
                     sOutMsg = string.Format(sOutMsg, nPluCnt, nMsgCnt);
@@ -516,9 +516,9 @@ namespace Teltavik.Slp.AppLogic
             {
                 // A code that was already set, such as SLPERR_NOFILE, is kept. Any other exception
                 // is reported as an aborted import.
-                if (nErrorCode == SlpErrCode.SLPERR_OK)
+                if (nErrorCode == SlpErrCode.OK)
                 {
-                    nErrorCode = SlpErrCode.SLPERR_DATAABORTED;
+                    nErrorCode = SlpErrCode.UserCancel;
                 }
 
                 SlpClient.m_EventLog.LogException(e);
@@ -536,7 +536,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            if (nErrorCode != SlpErrCode.SLPERR_OK)
+            if (nErrorCode != SlpErrCode.OK)
             {
                 sOutMsg = ResourceManage.GetString("LogTextImportError");
                 sOutMsg = string.Format(sOutMsg, SlpUtils.GetErrorMessage(nErrorCode));
@@ -553,7 +553,7 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode AddScaleCmds(SlpDataTableId nTableId, ArrayList aModifiedRecords, ArrayList aDeletedRecords, ref ArrayList aScaleCmds)
         {
-            SlpErrCode nErrorCode = SlpErrCode.SLPERR_OK;
+            SlpErrCode nErrorCode = SlpErrCode.OK;
             SlpScaleCmd scaleCmd;
 
             if (m_SlpClient.IsBatchMode)
@@ -564,7 +564,7 @@ namespace Teltavik.Slp.AppLogic
             foreach (long mnRecId in aDeletedRecords)
             {
                 scaleCmd = new SlpScaleCmd(
-                                        SlpScaleOp.SLP2000_DELETE,
+                                        SlpScaleOp.slpScaleOpDelete,
                                         (int)nTableId,
                                         mnRecId,
                                         mnRecId);
@@ -574,7 +574,7 @@ namespace Teltavik.Slp.AppLogic
             foreach (long mnRecId in aModifiedRecords)
             {
                 scaleCmd = new SlpScaleCmd(
-                                        SlpScaleOp.SLP2000_UPLOAD,
+                                        SlpScaleOp.slpScaleOpSend,
                                         (int)nTableId,
                                         mnRecId,
                                         mnRecId);
@@ -841,16 +841,16 @@ namespace Teltavik.Slp.AppLogic
                             // aExtraMsg2Record starts as null on every line, so several size-5
                             // blocks on one line append to one record. Across lines, the record is
                             // reused from the dictionary, so its text keeps growing.
-                            GetMsgDesc(nCommand, sDesc, SlpDataTableId.EXTRAMSG2, ref aExtraMsg2RecordList, ref aExtraMsg2Record);
+                            GetMsgDesc(nCommand, sDesc, SlpDataTableId.ExtraMsg2, ref aExtraMsg2RecordList, ref aExtraMsg2Record);
                             break;
                         case "6":
-                            GetMsgDesc(nCommand, sDesc, SlpDataTableId.EXTRAMSG1, ref aExtraMsg1RecordList, ref aExtraMsg1Record);
+                            GetMsgDesc(nCommand, sDesc, SlpDataTableId.ExtraMsg1, ref aExtraMsg1RecordList, ref aExtraMsg1Record);
                             // The PLU links extra message 1 and free message 1 under its own PLU
                             // number, the same key used for the message records.
                             aPluRecord[(int)PLU_COL.EX_MESSAGE1] = nCommand;                                   // EX MESSAGE1
                             break;
                         case "7":
-                            GetMsgDesc(nCommand, sDesc, SlpDataTableId.FREEMSG1, ref aFreeMsg1RecordList, ref aFreeMsg1Record);
+                            GetMsgDesc(nCommand, sDesc, SlpDataTableId.FreeMsg1, ref aFreeMsg1RecordList, ref aFreeMsg1Record);
                             aPluRecord[(int)PLU_COL.FREE_MSG1] = nCommand;                                   // FREE_MSG1
                             break;
                     }

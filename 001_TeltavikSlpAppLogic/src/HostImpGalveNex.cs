@@ -56,7 +56,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode DoImport(out int nReqId, ImportProgressShow progress, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist)
         {
-            SlpErrCode nReturn = SlpErrCode.ALL_OK;
+            SlpErrCode nReturn = SlpErrCode.OK;
             FileStream objStream = null;
             StreamReader objSReader = null;
             string sRecord;
@@ -79,19 +79,19 @@ namespace Teltavik.Slp.AppLogic
 
             if (m_ImportSettings == null)
             {
-                return SlpErrCode.SLP_ERRMSG_IMP_OPEN_SETTINGS_FAIL;
+                return SlpErrCode.NoSetupData;
             }
 
             if (m_SlpClient.IsOperationSupported(SlpOperationId.IMPORT) == false)
             {
-                return SlpErrCode.SLP_ERRMSG_OPERATION_DISABLED;
+                return SlpErrCode.OperationNotAllowed;
             }
 
             try
             {
                 if (File.Exists(m_ImportSettings.m_sFilePath) == false)
                 {
-                    nReturn = SlpErrCode.SLP_ERRMSG_IMP_FILE_NOT_FOUND;
+                    nReturn = SlpErrCode.FileNotExist;
                     throw new Exception(SlpUtils.GetErrorMessage(nReturn));
                 }
                 objStream = new FileStream(m_ImportSettings.m_sFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
@@ -105,14 +105,14 @@ namespace Teltavik.Slp.AppLogic
 
                 // The loop condition checks nReturn, so the first record that fails to parse ends
                 // the reading. Records already collected before it are still submitted below.
-                for (sRecord = objSReader.ReadLine(); nReturn == SlpErrCode.ALL_OK && sRecord != null; sRecord = objSReader.ReadLine())
+                for (sRecord = objSReader.ReadLine(); nReturn == SlpErrCode.OK && sRecord != null; sRecord = objSReader.ReadLine())
                 {
                     byte[] aChars = encoding.GetBytes(sRecord);
                     // An empty line counts as a format error, and the exception aborts the whole
                     // import.
                     if (aChars.Length == 0) // blank line.
                     {
-                        nReturn = SlpErrCode.SLP_ERRMSG_IMP_UNRECOG_FILE;
+                        nReturn = SlpErrCode.TextFormatError;
                         throw new Exception("Unrecognized file format - blank line in file");
                     }
 
@@ -122,18 +122,18 @@ namespace Teltavik.Slp.AppLogic
                     if (cType == 'D')
                     {
                         nReturn = ReadPluDelete(aChars, ref m_aPluFieldIds, ref m_aPluRecords);
-                        if (nReturn != SlpErrCode.ALL_OK) { continue; }
+                        if (nReturn != SlpErrCode.OK) { continue; }
                         nPluOps.Add(DataOpType.Delete);
                     }
                     else if (cType == 'M')
                     {
                         nReturn = ReadPluAdd(aChars, ref m_aPluFieldIds, ref m_aPluRecords, ref m_aMsgRecords);
-                        if (nReturn != SlpErrCode.ALL_OK) { continue; }
-                        nPluOps.Add(DataOpType.New);
+                        if (nReturn != SlpErrCode.OK) { continue; }
+                        nPluOps.Add(DataOpType.Add);
                     }
                     else
                     {
-                        nReturn = SlpErrCode.SLP_ERRMSG_IMP_UNRECOG_FILE; continue;
+                        nReturn = SlpErrCode.TextFormatError; continue;
                     }
                 }
 
@@ -149,7 +149,7 @@ namespace Teltavik.Slp.AppLogic
                     {
                         // Net4 scales get a single table update whose m_Tag holds the sorted ids
                         // of the changed records, not one command per record.
-                        SlpScaleCmd msgDataOp = new SlpScaleCmd(SlpScaleOp.UPDATE_TABLE, (int)SlpDataTableId.DTI_MESSAGE, 1, 1);
+                        SlpScaleCmd msgDataOp = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.DTI_MESSAGE, 1, 1);
                         msgDataOp.m_bIsSerial = false;
                         aModifiedRecords.Sort();
                         msgDataOp.m_Tag = aModifiedRecords;
@@ -164,13 +164,13 @@ namespace Teltavik.Slp.AppLogic
 
                 if (m_aPluRecords.Count > 0) // update Plu table.
                 {
-                    nReturn = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.DTI_PLU, m_aPluFieldIds, m_aPluRecords, null,
+                    nReturn = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, m_aPluFieldIds, m_aPluRecords, null,
                         nPluOps, progress, out aModifiedRecords, out aDeletedRecords);
-                    AddScaleCmds(SlpDataTableId.DTI_PLU, aModifiedRecords, aDeletedRecords, ref cmdlist2);
+                    AddScaleCmds(SlpDataTableId.PLU, aModifiedRecords, aDeletedRecords, ref cmdlist2);
                     nNumRecs += aModifiedRecords.Count;
                     if (aModifiedRecords.Count > 0)
                     {
-                        SlpScaleCmd pluDataOp = new SlpScaleCmd(SlpScaleOp.UPDATE_TABLE, (int)SlpDataTableId.DTI_PLU, 1, 1);
+                        SlpScaleCmd pluDataOp = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, 1, 1);
                         pluDataOp.m_bIsSerial = false;
                         aModifiedRecords.Sort();
                         pluDataOp.m_Tag = aModifiedRecords;
@@ -235,7 +235,7 @@ namespace Teltavik.Slp.AppLogic
                 // Rewrite custom log last write time. Host import may cause real write time changing.
                 SlpUtils.RewriteCustomLogLastWriteTime(progress);
 
-                if (nReturn == SlpErrCode.ALL_OK)
+                if (nReturn == SlpErrCode.OK)
                 {
                     sTitle = ResourceManage.GetString("LogTextImportDone");
                     sTitle = string.Format(sTitle, nNumRecs, 0);
@@ -246,7 +246,7 @@ namespace Teltavik.Slp.AppLogic
             catch (System.Exception e)
             {
                 // An exception that set no specific code is reported as a settings failure.
-                if (nReturn == SlpErrCode.ALL_OK) nReturn = SlpErrCode.SLP_ERRMSG_IMP_OPEN_SETTINGS_FAIL;
+                if (nReturn == SlpErrCode.OK) nReturn = SlpErrCode.NoSetupData;
                 SlpClient.m_EventLog.LogException(e);
                 m_sErrorMsg = e.Message;
             }
@@ -255,7 +255,7 @@ namespace Teltavik.Slp.AppLogic
                 if (objSReader != null) objSReader.Close();
                 if (objStream != null) objStream.Close();
             }
-            if (nReturn != SlpErrCode.ALL_OK)
+            if (nReturn != SlpErrCode.OK)
             {
                 sTitle = ResourceManage.GetString("LogTextImportError");
                 sTitle = string.Format(sTitle, SlpUtils.GetErrorMessage(nReturn));
@@ -310,10 +310,10 @@ namespace Teltavik.Slp.AppLogic
         private void ReadExtraMsg(byte[] aChars, ref ArrayList aFieldIds, ref ArrayList aRecValues, int nFieldId, int nOffset, int nLength, int nPluNo)
         {
             ArrayList aArrayList;
-            SlpErrCode err = SlpErrCode.ALL_OK;
+            SlpErrCode err = SlpErrCode.OK;
             int nMsgNo = 0;
             err = m_SlpClient.GetAllRecords(SlpDataTableId.DTI_MESSAGE, null, out aArrayList);
-            if (err != SlpErrCode.ALL_OK)
+            if (err != SlpErrCode.OK)
             {
                 SlpClient.m_EventLog.LogMessage(err);
                 // On lookup failure no value is added, so this record ends up one value shorter
@@ -373,10 +373,10 @@ namespace Teltavik.Slp.AppLogic
         //Plu Delete Row
         private SlpErrCode ReadPluDelete(byte[] aChars, ref ArrayList aPluFieldIds,  ref ArrayList aPluRecords)
         {
-            SlpErrCode err = SlpErrCode.ALL_OK;
+            SlpErrCode err = SlpErrCode.OK;
             // Delete lines must still be at least 185 bytes long even though only the PLU number
             // at bytes 3 to 6 is read.
-            if (aChars.Length < 185) return SlpErrCode.SLP_ERRMSG_IMP_UNRECOG_FILE;
+            if (aChars.Length < 185) return SlpErrCode.TextFormatError;
             ArrayList aPluRec = new ArrayList();
             ReadVal(aChars, ref aPluFieldIds, ref aPluRec, 0, 3, 4);
             aPluRecords.Add(aPluRec);
@@ -385,10 +385,10 @@ namespace Teltavik.Slp.AppLogic
         //Plu Add Row
         private SlpErrCode ReadPluAdd(byte[] aChars, ref ArrayList aPluFieldIds, ref ArrayList aPluRecords, ref ArrayList aMsgFiel)
         {
-            SlpErrCode err = SlpErrCode.ALL_OK;
+            SlpErrCode err = SlpErrCode.OK;
             try
             {
-            if (aChars.Length < 185) return SlpErrCode.SLP_ERRMSG_IMP_UNRECOG_FILE;
+            if (aChars.Length < 185) return SlpErrCode.TextFormatError;
             ArrayList aPluRec = new ArrayList();
             ReadVal(aChars, ref aPluFieldIds, ref aPluRec, 0, 3, 4);
             // Throws when the PLU number is not numeric, because the stored value is then null.
@@ -405,14 +405,14 @@ namespace Teltavik.Slp.AppLogic
             }
             catch
             {
-               err = SlpErrCode.SLP_ERRMSG_IMP_UNRECOG_FILE;
+               err = SlpErrCode.TextFormatError;
             }
             return err;
         }
         
         private SlpErrCode AddScaleCmds(SlpDataTableId nTableId, ArrayList aModifiedRecords, ArrayList aDeletedRecords, ref ArrayList aScaleCmds)
         {
-            SlpErrCode nReturn = SlpErrCode.ALL_OK;
+            SlpErrCode nReturn = SlpErrCode.OK;
 
             // In batch mode no scale commands are built, so the caller's command list stays empty
             // and nothing is sent to the scales.
@@ -421,12 +421,12 @@ namespace Teltavik.Slp.AppLogic
             // Deletes are queued before updates for each table.
             foreach (long nId in aDeletedRecords)
             {
-                SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.DELETE_RECORD, (int)nTableId, nId, nId);
+                SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTableId, nId, nId);
                 aScaleCmds.Add(cmd);
             }
             foreach (long nId in aModifiedRecords)
             {
-                SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.UPDATE_TABLE, (int)nTableId, nId, nId);
+                SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTableId, nId, nId);
                 aScaleCmds.Add(cmd);
             }
 

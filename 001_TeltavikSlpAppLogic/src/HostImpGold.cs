@@ -125,10 +125,10 @@ namespace Teltavik.Slp.AppLogic {
         /// PLU table delete result is not returned.
         /// </summary>
         private SlpErrCode DoDeletePlu( long nPluNo ) {
-            SlpDbTable aSlpTable = this.m_SlpClient.GetTable( SlpDataTableId.SLP_DBT_PLU );
+            SlpDbTable aSlpTable = this.m_SlpClient.GetTable( SlpDataTableId.PLU );
             this.m_SlpClient.LogDeletion( aSlpTable, nPluNo, nPluNo );
             aSlpTable.Delete( nPluNo, nPluNo );
-            return this.DeletePriceMaster( SlpDataTableId.SLP_DBT_PLU, nPluNo );
+            return this.DeletePriceMaster( SlpDataTableId.PLU, nPluNo );
         }
 
         /// <summary>
@@ -136,8 +136,8 @@ namespace Teltavik.Slp.AppLogic {
         /// code is that of the last table only.
         /// </summary>
         private SlpErrCode DeletePriceMaster( SlpDataTableId nTableId, long nPluNo ) {
-            SlpErrCode nErr = SlpErrCode.ERR_NONE;
-            if ( nTableId == SlpDataTableId.SLP_DBT_PLU ) {
+            SlpErrCode nErr = SlpErrCode.OK;
+            if ( nTableId == SlpDataTableId.PLU ) {
                 object generalSetup;
                 this.m_SlpClient.GetSetupObject( SlpSetupType.SLP_SETUP_GENERAL, false, out generalSetup );
                 if ( !((SlpGeneralSetup)generalSetup).m_aSettings.GetSetting( 1 ) ) {
@@ -186,7 +186,7 @@ namespace Teltavik.Slp.AppLogic {
         /// instead of being sent here.
         /// </summary>
         public SlpErrCode DoImport( out int nReqId, ImportProgressShow progress, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist ) {
-            SlpErrCode nErr = SlpErrCode.ERR_NONE;
+            SlpErrCode nErr = SlpErrCode.OK;
             FileStream fileStream = null;
             StreamReader streamReader = null;
             string sLog;
@@ -200,20 +200,20 @@ namespace Teltavik.Slp.AppLogic {
 
             this.GetScaleList();
             if ((object)m_ImportSettings == null) {
-                return SlpErrCode.ERR_ARGUMENT;
+                return SlpErrCode.InvalidParameter;
             }
 
             InitPluFields();
             InitPromotionFields();
 
             if ( !this.m_SlpClient.IsOperationSupported( SlpOperationId.OPER_PLU_IMPORT ) ) {
-                return SlpErrCode.ERR_NOT_SUPPORT;
+                return SlpErrCode.OperationNotSupported;
             }
 
             try
             {
                 if ( !File.Exists( m_ImportSettings.m_sFilePath ) ) {
-                    return SlpErrCode.ERR_IMPORT_FILE;
+                    return SlpErrCode.FileNotExist;
                 }
 
                 sLog = ResourceManage.GetString("LogTextImport");
@@ -228,19 +228,19 @@ namespace Teltavik.Slp.AppLogic {
                 streamReader = new StreamReader( fileStream, aEncoding );
 
                 nErr = this.DealWithItem( streamReader );
-                if ( nErr != SlpErrCode.ERR_NONE ) {
+                if ( nErr != SlpErrCode.OK ) {
                     return nErr;
                 }
 
                 if ( this.m_aPluRecords.Count > 0 ) {
                     aAddedRecordIdValues.Clear();
                     aModifiedRecordIdValues.Clear();
-                    nErr = this.m_SlpClient.SubmitRecordUpdates( SlpDataTableId.SLP_DBT_PLU, this.m_aPluFieldIds, this.m_aPluRecords, null,
+                    nErr = this.m_SlpClient.SubmitRecordUpdates( SlpDataTableId.PLU, this.m_aPluFieldIds, this.m_aPluRecords, null,
                        this.m_aPluOps, progress, out aAddedRecordIdValues, out aModifiedRecordIdValues );
                     // AddScaleCmds turns its second list into DELETE commands and its first into
                     // CHANGE commands. Added ids are passed first and modified ids second, so
                     // modified records are deleted on the scale before anything is changed.
-                    AddScaleCmds( SlpDataTableId.SLP_DBT_PLU,
+                    AddScaleCmds( SlpDataTableId.PLU,
                        aAddedRecordIdValues, aModifiedRecordIdValues, ref aScaleCmds );
 
                     // The NET4 form always uses one DELETE command for modified ids, followed by
@@ -249,7 +249,7 @@ namespace Teltavik.Slp.AppLogic {
                     // the working lists cannot empty the command.
                     if (aModifiedRecordIdValues.Count > 0)
                     {
-                        SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.DELETE, (int)SlpDataTableId.SLP_DBT_PLU, 1, 1);
+                        SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.PLU, 1, 1);
                         aChangeCmd.m_bIsSerial = false;
                         aModifiedRecordIdValues.Sort();
                         System.Collections.ArrayList change = new System.Collections.ArrayList();
@@ -259,7 +259,7 @@ namespace Teltavik.Slp.AppLogic {
                     }
                     if (aAddedRecordIdValues.Count > 0)
                     {
-                        SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.CHANGE, (int)SlpDataTableId.SLP_DBT_PLU, 1, 1);
+                        SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, 1, 1);
                         aChangeCmd.m_bIsSerial = false;
                         aAddedRecordIdValues.Sort();
                         System.Collections.ArrayList change = new System.Collections.ArrayList();
@@ -267,7 +267,7 @@ namespace Teltavik.Slp.AppLogic {
                         aChangeCmd.m_Tag = change;
                         aScaleCmds2.Add(aChangeCmd);
                     }
-                    if ( nErr == SlpErrCode.ERR_NONE ) {
+                    if ( nErr == SlpErrCode.OK ) {
                         sLog = ResourceManage.GetString( "LogTextImportDone" ) + "-PLU";
                         sLog = string.Format( sLog, aAddedRecordIdValues.Count, aModifiedRecordIdValues.Count );
                         SlpClient.m_EventLog.LogMessage( sLog );
@@ -284,17 +284,17 @@ namespace Teltavik.Slp.AppLogic {
                     // log line below.
                     foreach ( ArrayList aKeys in this.m_aPluDelRecords ) {
                         nErr = this.DoDeletePlu( Convert.ToInt64( aKeys[0] ) );
-                        if ( nErr == SlpErrCode.ERR_NONE ) {
+                        if ( nErr == SlpErrCode.OK ) {
                             aModifiedRecordIdValues.Add( Convert.ToInt64( aKeys[0] ) );
                         }
                     }
                     // Deleted ids go in the slot that produces DELETE commands. The added list is
                     // empty here, so no CHANGE command is built.
-                    AddScaleCmds( SlpDataTableId.SLP_DBT_PLU,
+                    AddScaleCmds( SlpDataTableId.PLU,
                        aAddedRecordIdValues, aModifiedRecordIdValues, ref aScaleCmds );
                     if (aModifiedRecordIdValues.Count > 0)
                     {
-                        SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.DELETE, (int)SlpDataTableId.SLP_DBT_PLU, 1, 1);
+                        SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.PLU, 1, 1);
                         aChangeCmd.m_bIsSerial = false;
                         aModifiedRecordIdValues.Sort();
                         System.Collections.ArrayList change = new System.Collections.ArrayList();
@@ -304,7 +304,7 @@ namespace Teltavik.Slp.AppLogic {
                     }
                     if (aAddedRecordIdValues.Count > 0)
                     {
-                        SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.CHANGE, (int)SlpDataTableId.SLP_DBT_PLU, 1, 1);
+                        SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, 1, 1);
                         aChangeCmd.m_bIsSerial = false;
                         aAddedRecordIdValues.Sort();
                         System.Collections.ArrayList change = new System.Collections.ArrayList();
@@ -312,7 +312,7 @@ namespace Teltavik.Slp.AppLogic {
                         aChangeCmd.m_Tag = change;
                         aScaleCmds2.Add(aChangeCmd);
                     }
-                    if ( nErr == SlpErrCode.ERR_NONE ) {
+                    if ( nErr == SlpErrCode.OK ) {
                         sLog = ResourceManage.GetString( "LogTextImportDone" ) + "-PLU";
                         sLog = string.Format( sLog, aAddedRecordIdValues.Count, aModifiedRecordIdValues.Count );
                         SlpClient.m_EventLog.LogMessage( sLog );
@@ -391,9 +391,9 @@ namespace Teltavik.Slp.AppLogic {
                 if ( this.m_aPromotionRecords.Count > 0 && !SlpApp.theApp.m_bStandAlone) {
                     aAddedRecordIdValues.Clear();
                     aModifiedRecordIdValues.Clear();
-                    nErr = this.m_SlpClient.SubmitRecordUpdates( SlpDataTableId.SLP_DBT_PROMOTION, this.m_aPromotionFieldIds,
+                    nErr = this.m_SlpClient.SubmitRecordUpdates( SlpDataTableId.Promotion, this.m_aPromotionFieldIds,
                        this.m_aPromotionRecords, null, this.m_aPromotionOps, progress, out aAddedRecordIdValues, out aModifiedRecordIdValues );
-                    if ( nErr == SlpErrCode.ERR_NONE ) {
+                    if ( nErr == SlpErrCode.OK ) {
                         sLog = ResourceManage.GetString( "LogTextImportDone" ) + "-Promotion";
                         sLog = string.Format( sLog, aAddedRecordIdValues.Count, aModifiedRecordIdValues.Count );
                         SlpClient.m_EventLog.LogMessage( sLog );
@@ -405,8 +405,8 @@ namespace Teltavik.Slp.AppLogic {
             } catch ( Exception ex ) {
                 // An error already set by a step keeps its code; an exception with no prior error
                 // is reported as ERR_ARGUMENT.
-                if (nErr == SlpErrCode.ERR_NONE) {
-                    nErr = SlpErrCode.ERR_ARGUMENT;
+                if (nErr == SlpErrCode.OK) {
+                    nErr = SlpErrCode.InvalidParameter;
                 }
 
                 SlpClient.m_EventLog.LogException( ex );
@@ -422,7 +422,7 @@ namespace Teltavik.Slp.AppLogic {
                 // The early returns inside try also pass through here, but they carry an error
                 // code, so the file is only moved after a fully successful run. Reader and stream
                 // are closed first because the file cannot be deleted while open.
-                if (nErr == SlpErrCode.ERR_NONE) {
+                if (nErr == SlpErrCode.OK) {
                     if (!Directory.Exists(@"C:\temp")) {
                         Directory.CreateDirectory(@"C:\temp");
                     }
@@ -438,7 +438,7 @@ namespace Teltavik.Slp.AppLogic {
                     }
                 }
             }
-            if ( nErr != SlpErrCode.ERR_NONE ) {
+            if ( nErr != SlpErrCode.OK ) {
                 sLog = ResourceManage.GetString( "LogTextImportError" );
                 sLog = string.Format( sLog, SlpUtils.GetErrorMessage( nErr ) ); 
                 SlpClient.m_EventLog.LogMessage( sLog );
@@ -473,7 +473,7 @@ namespace Teltavik.Slp.AppLogic {
                         continue;
                     }
                     if ( aItem.Length < START_DATE_COL ) {
-                        return SlpErrCode.ERR_IMPORT_DATA;
+                        return SlpErrCode.TextFormatError;
                     }
 
                     aValues = new ArrayList();
@@ -571,7 +571,7 @@ namespace Teltavik.Slp.AppLogic {
 
                     // Delete rows are kept apart because they bypass SubmitRecordUpdates and go
                     // through DoDeletePlu.
-                    if ( nOp == DataOpType.DELETE ) {
+                    if ( nOp == DataOpType.Delete ) {
                         this.m_aPluDelRecords.Add( aValues );
                         this.m_aPluDelOps.Add( nOp );
                     } else {
@@ -625,9 +625,9 @@ namespace Teltavik.Slp.AppLogic {
                         this.m_aPromotionOps.Add( nOp );
                     }
                 }
-                return SlpErrCode.ERR_NONE;
+                return SlpErrCode.OK;
             } catch {
-                return SlpErrCode.ERR_IMPORT_DATA;
+                return SlpErrCode.TextFormatError;
             }
         }
 
@@ -635,7 +635,7 @@ namespace Teltavik.Slp.AppLogic {
             if ( Convert.ToInt32( aItem[4] ) == 0 ) {
                 return DataOpType.ANY;
             }
-            return DataOpType.DELETE;
+            return DataOpType.Delete;
         }
 
         /// <summary>
@@ -702,7 +702,7 @@ namespace Teltavik.Slp.AppLogic {
 
             foreach ( int nColumn in aLocations ) {
                 if ( this.CheckIndexForArrayList( aItem, nColumn ) && aItem[nColumn].ToString().Trim() != "" ) {
-                    int nFont = SlpDescTextUtils.GetDefaultFont( SlpDataTableId.SLP_DBT_PLU, nLine, -1 );
+                    int nFont = SlpDescTextUtils.GetDefaultFont( SlpDataTableId.PLU, nLine, -1 );
                     bool[] aAttributes = new bool[8];
                     aAttributes[0] = SlpApp.theApp.theSetup.m_ScaleFontSettings.m_bPluDefaultBold;
                     sFont = SlpDescTextUtils.GetScaleFontString( nFont, aAttributes );
@@ -758,11 +758,10 @@ namespace Teltavik.Slp.AppLogic {
             int nValue;
 
             switch ( dbField.m_nType ) {
-                case dbType.String:
-                case dbType.Text:
+                case dbType.dbText:
                     aEachRecord.Add( sValue );
                     break;
-                case dbType.DateTime:
+                case dbType.dbDate:
                     aEachRecord.Add( SlpConvert.String2DateTime( sValue ) );
                     break;
                 default:
@@ -790,18 +789,18 @@ namespace Teltavik.Slp.AppLogic {
         /// DELETE commands and are queued before the CHANGE commands from aModifiedRecords.
         /// </summary>
         private SlpErrCode AddScaleCmds( SlpDataTableId nTableId, ArrayList aModifiedRecords, ArrayList aDeletedRecords, ref ArrayList aScaleCmds ) {
-            SlpErrCode nErr = SlpErrCode.ERR_NONE;
+            SlpErrCode nErr = SlpErrCode.OK;
             if ( this.m_SlpClient.IsBatchMode ) {
                 return nErr;
             }
 
             SlpScaleCmd aCmd;
             foreach ( long nId in aDeletedRecords ) {
-                aCmd = new SlpScaleCmd( SlpScaleOp.DELETE, (int)nTableId, nId, nId );
+                aCmd = new SlpScaleCmd( SlpScaleOp.slpScaleOpDelete, (int)nTableId, nId, nId );
                 aScaleCmds.Add( aCmd );
             }
             foreach ( long nId in aModifiedRecords ) {
-                aCmd = new SlpScaleCmd( SlpScaleOp.CHANGE, (int)nTableId, nId, nId );
+                aCmd = new SlpScaleCmd( SlpScaleOp.slpScaleOpSend, (int)nTableId, nId, nId );
                 aScaleCmds.Add( aCmd );
             }
             return nErr;
@@ -812,7 +811,7 @@ namespace Teltavik.Slp.AppLogic {
 		/// uses the same scale dispatch, logging and archiving rules as DoImport.
 		/// </summary>
 		public SlpErrCode DoImportIngred( out int nReqId, ImportProgressShow progress, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist ) {
-			SlpErrCode nErr = SlpErrCode.ERR_NONE;
+			SlpErrCode nErr = SlpErrCode.OK;
 			FileStream fileStream = null;
 			StreamReader streamReader = null;
 			string sLog;
@@ -827,7 +826,7 @@ namespace Teltavik.Slp.AppLogic {
 
 			this.GetScaleList();
 			if ( (object)m_ImportSettings == null ) {
-				return SlpErrCode.ERR_ARGUMENT;
+				return SlpErrCode.InvalidParameter;
 			}
 
 			m_aMsgFieldIds.Add( 0 );
@@ -848,13 +847,13 @@ namespace Teltavik.Slp.AppLogic {
             m_aPluFieldIds.Add(73);
 
 			if ( !this.m_SlpClient.IsOperationSupported( SlpOperationId.OPER_MESSAGE_IMPORT ) ) {
-				return SlpErrCode.ERR_NOT_SUPPORT;
+				return SlpErrCode.OperationNotSupported;
 			}
 
 			try
 			{
 				if ( !File.Exists( m_ImportSettings.m_sFilePath ) ) {
-					return SlpErrCode.ERR_IMPORT_FILE;
+					return SlpErrCode.FileNotExist;
 				}
 
 				sLog = ResourceManage.GetString("LogTextImport");
@@ -867,7 +866,7 @@ namespace Teltavik.Slp.AppLogic {
 				streamReader = new StreamReader( fileStream, aEncoding );
 
 				nErr = this.DealWithItemIngred( streamReader, aDateList );
-				if ( nErr != SlpErrCode.ERR_NONE ) {
+				if ( nErr != SlpErrCode.OK ) {
 					return nErr;
 				}
 
@@ -881,7 +880,7 @@ namespace Teltavik.Slp.AppLogic {
 
 					if (aModifiedRecordIdValues.Count > 0)
 					{
-						SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.DELETE, (int)SlpDataTableId.SLP_DBT_MSG_TEXT, 1, 1);
+						SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.SLP_DBT_MSG_TEXT, 1, 1);
 						aChangeCmd.m_bIsSerial = false;
 						aModifiedRecordIdValues.Sort();
 						ArrayList change = new ArrayList();
@@ -891,7 +890,7 @@ namespace Teltavik.Slp.AppLogic {
 					}
 					if (aAddedRecordIdValues.Count > 0)
 					{
-						SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.CHANGE, (int)SlpDataTableId.SLP_DBT_MSG_TEXT, 1, 1);
+						SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.SLP_DBT_MSG_TEXT, 1, 1);
 						aChangeCmd.m_bIsSerial = false;
 						aAddedRecordIdValues.Sort();
 						ArrayList change = new ArrayList();
@@ -900,7 +899,7 @@ namespace Teltavik.Slp.AppLogic {
 						aScaleCmds2.Add(aChangeCmd);
 					}
 
-					if ( nErr == SlpErrCode.ERR_NONE ) {
+					if ( nErr == SlpErrCode.OK ) {
 						sLog = ResourceManage.GetString( "LogTextImportDone" ) + "-Ingredients";
 						sLog = string.Format( sLog, aAddedRecordIdValues.Count, aModifiedRecordIdValues.Count );
 						SlpClient.m_EventLog.LogMessage( sLog );
@@ -939,14 +938,14 @@ namespace Teltavik.Slp.AppLogic {
 					}
 					// Uses the message operation list, which holds one ANY per record and so
 					// matches the PLU record count.
-					nErr = this.m_SlpClient.SubmitRecordUpdates( SlpDataTableId.SLP_DBT_PLU, this.m_aPluFieldIds, this.m_aPluRecords, null,
+					nErr = this.m_SlpClient.SubmitRecordUpdates( SlpDataTableId.PLU, this.m_aPluFieldIds, this.m_aPluRecords, null,
 					   this.m_aMsgOps, progress, out aAddedRecordIdValues, out aModifiedRecordIdValues );
-					AddScaleCmds( SlpDataTableId.SLP_DBT_PLU,
+					AddScaleCmds( SlpDataTableId.PLU,
 					   aAddedRecordIdValues, aModifiedRecordIdValues, ref aScaleCmds );
 
 					if (aModifiedRecordIdValues.Count > 0)
 					{
-						SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.DELETE, (int)SlpDataTableId.SLP_DBT_PLU, 1, 1);
+						SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.PLU, 1, 1);
 						aChangeCmd.m_bIsSerial = false;
 						aModifiedRecordIdValues.Sort();
 						ArrayList change = new ArrayList();
@@ -956,7 +955,7 @@ namespace Teltavik.Slp.AppLogic {
 					}
 					if (aAddedRecordIdValues.Count > 0)
 					{
-						SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.CHANGE, (int)SlpDataTableId.SLP_DBT_PLU, 1, 1);
+						SlpScaleCmd aChangeCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, 1, 1);
 						aChangeCmd.m_bIsSerial = false;
 						aAddedRecordIdValues.Sort();
 						ArrayList change = new ArrayList();
@@ -965,7 +964,7 @@ namespace Teltavik.Slp.AppLogic {
 						aScaleCmds2.Add(aChangeCmd);
 					}
 
-					if ( nErr == SlpErrCode.ERR_NONE ) {
+					if ( nErr == SlpErrCode.OK ) {
 						sLog = ResourceManage.GetString( "LogTextImportDone" ) + "-PLU";
 						sLog = string.Format( sLog, aAddedRecordIdValues.Count, aModifiedRecordIdValues.Count );
 						SlpClient.m_EventLog.LogMessage( sLog );
@@ -1029,8 +1028,8 @@ namespace Teltavik.Slp.AppLogic {
 				SlpUtils.RewriteCustomLogLastWriteTime( progress );
 
 			} catch ( Exception ex ) {
-				if ( nErr == SlpErrCode.ERR_NONE ) {
-					nErr = SlpErrCode.ERR_ARGUMENT;
+				if ( nErr == SlpErrCode.OK ) {
+					nErr = SlpErrCode.InvalidParameter;
 				}
 	
 				SlpClient.m_EventLog.LogException( ex );
@@ -1043,7 +1042,7 @@ namespace Teltavik.Slp.AppLogic {
 					fileStream.Close();
 				}
 
-				if ( nErr == SlpErrCode.ERR_NONE ) {
+				if ( nErr == SlpErrCode.OK ) {
 					if (!Directory.Exists(@"C:\temp")) {
 						Directory.CreateDirectory(@"C:\temp");
 					}
@@ -1057,7 +1056,7 @@ namespace Teltavik.Slp.AppLogic {
 				}
 			}
 
-			if ( nErr != SlpErrCode.ERR_NONE ) {
+			if ( nErr != SlpErrCode.OK ) {
 				sLog = ResourceManage.GetString( "LogTextImportError" );
 				sLog = string.Format( sLog, SlpUtils.GetErrorMessage( nErr ) ); 
 				SlpClient.m_EventLog.LogMessage( sLog );
@@ -1089,7 +1088,7 @@ namespace Teltavik.Slp.AppLogic {
 						continue;
 					}
 					if ( aItem.Length < 13 ) {
-						return SlpErrCode.ERR_IMPORT_DATA;
+						return SlpErrCode.TextFormatError;
 					}
 
 					aValues = new ArrayList();
@@ -1114,9 +1113,9 @@ namespace Teltavik.Slp.AppLogic {
 					this.m_aMsgRecords.Add( aValues );
 					this.m_aMsgOps.Add( DataOpType.ANY );
 				}
-				return SlpErrCode.ERR_NONE;
+				return SlpErrCode.OK;
 			} catch {
-				return SlpErrCode.ERR_IMPORT_DATA;
+				return SlpErrCode.TextFormatError;
 			}
 
 		}

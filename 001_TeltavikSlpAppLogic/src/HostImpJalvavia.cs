@@ -47,7 +47,7 @@ namespace Teltavik.Slp.AppLogic
         }
         public SlpErrCode DoImport(out int nReqId, ImportProgressShow progress, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist)
         {
-            SlpErrCode nErr = SlpErrCode.SLPERR_OK;
+            SlpErrCode nErr = SlpErrCode.OK;
             FileStream inputFile = null;
             System.IO.StreamReader theReader = null;
             string sLogMsg;
@@ -64,19 +64,19 @@ namespace Teltavik.Slp.AppLogic
 
             if (m_ImportSettings == null)
             {
-                return SlpErrCode.SLPERR_FILE_INVALID;
+                return SlpErrCode.TextFormatError;
             }
 
             if (!m_SlpClient.IsOperationSupported(SlpOperationId.SLP_OP_SCLIMPORT_BEGIN))
             {
-                return SlpErrCode.SLPERR_OPERATION_FAILED;
+                return SlpErrCode.InternalSoftError;
             }
 
             try
             {
                 byte[] aChars = GetByteArrayFromFile(m_ImportSettings.m_sFilePath);
                 if (aChars == null)
-                    return SlpErrCode.SLPERR_OPEN_FILE;
+                    return SlpErrCode.FileNotExist;
                 sLogMsg = ResourceManage.GetString("LogTextImport");
                 sLogMsg = string.Format(sLogMsg, m_SlpClient.m_sUserName, (object)"Jalvavia host import", m_ImportSettings.m_sFilePath);
                 SlpClient.m_EventLog.LogMessage(sLogMsg);
@@ -108,13 +108,13 @@ namespace Teltavik.Slp.AppLogic
                                 // An unknown record tag does not stop the inner loop; the
                                 // remaining records of the same chunk are still parsed before the
                                 // outer loop breaks.
-                                nErr = SlpErrCode.SLPERR_INVALID_DATA;
+                                nErr = SlpErrCode.TextFormatError;
                             }
                         }
                     }
                     // A bad record ends parsing, but the records already collected are still
                     // submitted below.
-                    if (nErr != SlpErrCode.SLPERR_OK)
+                    if (nErr != SlpErrCode.OK)
                         break;
                 }
 
@@ -127,7 +127,7 @@ namespace Teltavik.Slp.AppLogic
                     nSuccessNum += aModifiedRecords.Count;
                     if (aDeletedRecords.Count > 0)
                     {
-                        SlpScaleCmd scmd = new SlpScaleCmd(SlpScaleOp.SLPSL_DELETE, (int)SlpDataTableId.MESSAGE_RECORDS, 1, 1);
+                        SlpScaleCmd scmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.MESSAGE_RECORDS, 1, 1);
                         scmd.m_bIsSerial = false;
                         aDeletedRecords.Sort();
                         scmd.m_Tag = aDeletedRecords;
@@ -135,7 +135,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                     if (aModifiedRecords.Count > 0)
                     {
-                        SlpScaleCmd scmd = new SlpScaleCmd(SlpScaleOp.SLPSL_WRITE, (int)SlpDataTableId.MESSAGE_RECORDS, 1, 1);
+                        SlpScaleCmd scmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.MESSAGE_RECORDS, 1, 1);
                         scmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
                         scmd.m_Tag = aModifiedRecords;
@@ -154,13 +154,13 @@ namespace Teltavik.Slp.AppLogic
 
                 if (m_aPluRecords.Count > 0)
                 {
-                    nErr = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.RETAIL_RECORDS, m_aPluFieldIds, m_aPluRecords, null, null, progress, out aModifiedRecords, out aDeletedRecords);
+                    nErr = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, m_aPluFieldIds, m_aPluRecords, null, null, progress, out aModifiedRecords, out aDeletedRecords);
 
-                    AddScaleCmds(SlpDataTableId.RETAIL_RECORDS, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
+                    AddScaleCmds(SlpDataTableId.PLU, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
                     nSuccessNum += aModifiedRecords.Count;
                     if (aDeletedRecords.Count > 0)
                     {
-                        SlpScaleCmd scmd = new SlpScaleCmd(SlpScaleOp.SLPSL_DELETE, (int)SlpDataTableId.RETAIL_RECORDS, 1, 1);
+                        SlpScaleCmd scmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.PLU, 1, 1);
                         scmd.m_bIsSerial = false;
                         aDeletedRecords.Sort();
                         scmd.m_Tag = aDeletedRecords;
@@ -168,7 +168,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                     if (aModifiedRecords.Count > 0)
                     {
-                        SlpScaleCmd scmd = new SlpScaleCmd(SlpScaleOp.SLPSL_WRITE, (int)SlpDataTableId.RETAIL_RECORDS, 1, 1);
+                        SlpScaleCmd scmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, 1, 1);
                         scmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
                         scmd.m_Tag = aModifiedRecords;
@@ -208,7 +208,7 @@ namespace Teltavik.Slp.AppLogic
 
 
 
-                if (nErr == SlpErrCode.SLPERR_OK)
+                if (nErr == SlpErrCode.OK)
                 {
                     sLogMsg = ResourceManage.GetString("LogTextImportDone");
                     sLogMsg = string.Format(sLogMsg, nSuccessNum, 0);
@@ -250,8 +250,8 @@ namespace Teltavik.Slp.AppLogic
             {
                 // Keep an earlier specific error and fall back to invalid-file only when none was
                 // set.
-                if (nErr == SlpErrCode.SLPERR_OK)
-                    nErr = SlpErrCode.SLPERR_FILE_INVALID;
+                if (nErr == SlpErrCode.OK)
+                    nErr = SlpErrCode.TextFormatError;
                 SlpClient.m_EventLog.LogException(e);
                 m_sErrorMsg = e.Message;
             }
@@ -266,7 +266,7 @@ namespace Teltavik.Slp.AppLogic
                     inputFile.Close();
                 }
             }
-            if (nErr != SlpErrCode.SLPERR_OK)
+            if (nErr != SlpErrCode.OK)
             {
                 sLogMsg = ResourceManage.GetString("LogTextImportError");
                 sLogMsg = string.Format(sLogMsg, SlpUtils.GetErrorMessage(nErr));
@@ -423,19 +423,19 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode AddScaleCmds(SlpDataTableId nTableId, ArrayList aModifiedRecords, ArrayList aDeletedRecords, ref ArrayList aScaleCmds)
         {
-            SlpErrCode nErr = SlpErrCode.SLPERR_OK;
+            SlpErrCode nErr = SlpErrCode.OK;
             if (m_SlpClient.IsBatchMode)
                 return nErr;
             // The foreach casts every entry to long; entries of another boxed type raise an
             // exception during the cast.
             foreach (long lPluNo in aDeletedRecords)
             {
-                SlpScaleCmd sc = new SlpScaleCmd(SlpScaleOp.SLPSL_DELETE, (int)nTableId, lPluNo, lPluNo);
+                SlpScaleCmd sc = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTableId, lPluNo, lPluNo);
                 aScaleCmds.Add(sc);
             }
             foreach (long lPluNo in aModifiedRecords)
             {
-                SlpScaleCmd sc = new SlpScaleCmd(SlpScaleOp.SLPSL_WRITE, (int)nTableId, lPluNo, lPluNo);
+                SlpScaleCmd sc = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTableId, lPluNo, lPluNo);
                 aScaleCmds.Add(sc);
             }
 

@@ -112,7 +112,7 @@ namespace Teltavik.Slp.AppLogic
         /// <returns>error code</returns>
         public SlpErrCode DoImport(out int nReqId, ImportProgressShow progress, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist)
         {
-            SlpErrCode nErrCode = SlpErrCode.SLP_ERR_OK;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             FileStream fs = null;
             StreamReader sr = null;
             string line, sLogMsg;
@@ -131,11 +131,11 @@ namespace Teltavik.Slp.AppLogic
 
             if (this.m_ImportSettings == null)
             {
-                return SlpErrCode.SLP_ERR_BAD_PARAMETER;
+                return SlpErrCode.InvalidParameter;
             }
             if (!m_SlpClient.IsOperationSupported(SlpOperationId.SLP_OP_SET_FILE))
             {
-                return SlpErrCode.SLP_ERR_DATA_OP_REQ_NOT_SUPPORTED;
+                return SlpErrCode.OperationNotSupported;
             }
 
             string sDir = Path.GetDirectoryName(this.m_ImportSettings.m_sFilePath);
@@ -143,7 +143,7 @@ namespace Teltavik.Slp.AppLogic
             if (sfilename.Length < 15)
             {
                 this.m_sErrorMsg = ResourceManage.GetString("The import data does not comply with the file layout standards. Import aborted.");
-                return SlpErrCode.SLP_ERR_YL_FILE_NOT_FOLLOW_LAYOUT;
+                return SlpErrCode.TextFormatError;
             }
             // The last 14 characters of the name are taken as the timestamp and the rest is the
             // prefix. For example, "ABC" followed by 14 digits gives the prefix "ABC". The length
@@ -171,7 +171,7 @@ namespace Teltavik.Slp.AppLogic
 
             if (aArriaftDel.Count == 0)
             {
-                return SlpErrCode.SLP_ERR_YL_FILE_FOLLOW_IMPORT_NO_FIND_FILE;
+                return SlpErrCode.FileNotExist;
             }
             // Every candidate has the same prefix and a fixed-width digit suffix, so sorting the
             // names processes the files in ascending suffix order.
@@ -199,7 +199,7 @@ namespace Teltavik.Slp.AppLogic
                     m_ImportSettings.m_sFilePath = sFilePath;
                     if (!File.Exists(sFilePath))
                     {
-                        nErrCode = SlpErrCode.SLP_ERR_YL_FILE_FOLLOW_IMPORT_NO_FIND_FILE;
+                        nErrCode = SlpErrCode.FileNotExist;
                         // The throw goes to the outer catch, so the remaining files are skipped.
                         // The error code set here is kept there.
                         throw new Exception(SlpUtils.GetErrorMessage(nErrCode));
@@ -280,7 +280,7 @@ namespace Teltavik.Slp.AppLogic
                     count = 1;
                     // nErrCode is not reset between files. Once a submit or scale request has
                     // failed, later files are opened but none of their lines are parsed.
-                    while (nErrCode == SlpErrCode.SLP_ERR_OK && line != null)
+                    while (nErrCode == SlpErrCode.OK && line != null)
                     {
                         // Blank lines are skipped but still counted, so the line numbers in error
                         // messages match the file.
@@ -306,13 +306,13 @@ namespace Teltavik.Slp.AppLogic
                     if (m_aPluRecords.Count > 0)
                     {
                         
-                        nErrCode = this.m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLP_DATA_TABLE_PLU,
+                        nErrCode = this.m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU,
                             m_aPluFieldIds, m_aPluRecords, null, aOps, progress, out aModifiedRecords,
                             out aDeletedRecords);
 
                         // ScaleCmdList and aScaleCmds1 are not reset per file, so each request
                         // below also carries the commands from earlier files in this run.
-                        AddScaleCmds(SlpDataTableId.SLP_DATA_TABLE_PLU, aModifiedRecords, aDeletedRecords, ref ScaleCmdList);
+                        AddScaleCmds(SlpDataTableId.PLU, aModifiedRecords, aDeletedRecords, ref ScaleCmdList);
 
                         nTotalModifiedRecords += aModifiedRecords.Count;
                         nTotalDeletedRecords += aDeletedRecords.Count;
@@ -321,7 +321,7 @@ namespace Teltavik.Slp.AppLogic
                         {
                             // The record ids travel in m_Tag, sorted ascending, instead of in the
                             // record range arguments.
-                            SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_BATCH_MODIFY, (int)SlpDataTableId.SLP_DATA_TABLE_PLU, 1, 1);
+                            SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, 1, 1);
                             cmd.m_bIsSerial = false;
                             aModifiedRecords.Sort();
                             cmd.m_Tag = aModifiedRecords;
@@ -329,7 +329,7 @@ namespace Teltavik.Slp.AppLogic
                         }
                         if (aDeletedRecords.Count > 0)
                         {
-                            SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_DELETE, (int)SlpDataTableId.SLP_DATA_TABLE_PLU, 1, 1);
+                            SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.PLU, 1, 1);
                             cmd.m_bIsSerial = false;
                             aDeletedRecords.Sort();
                             cmd.m_Tag = aDeletedRecords;
@@ -420,7 +420,7 @@ namespace Teltavik.Slp.AppLogic
                     this.m_SlpClient.WriteImportLog(SlpCustLogType.SLP_LOG_TYPE_DAY_UPDATE, null, sysDt);
                     SlpUtils.RewriteCustomLogLastWriteTime(progress);
 
-                    if (nErrCode == SlpErrCode.SLP_ERR_OK)
+                    if (nErrCode == SlpErrCode.OK)
                     {
                         // Success.
                         // Messages YY:Finish import: [modified count] modified [deleted count] deleted.
@@ -497,9 +497,9 @@ namespace Teltavik.Slp.AppLogic
             {
                 // A more specific code that is already set, such as "file not found", is kept.
                 // Only an unexpected exception is reported as a read error.
-                if (nErrCode == SlpErrCode.SLP_ERR_OK)
+                if (nErrCode == SlpErrCode.OK)
                 {
-                    nErrCode = SlpErrCode.SLP_ERR_READFILE_ERROR;
+                    nErrCode = SlpErrCode.FileNotExist;
                 }
                 SlpClient.m_EventLog.LogException(exception);
                 this.m_sErrorMsg = exception.Message;
@@ -518,7 +518,7 @@ namespace Teltavik.Slp.AppLogic
             }
 
             // This abort message is written once for the whole run, using the last error code.
-            if (nErrCode != SlpErrCode.SLP_ERR_OK)
+            if (nErrCode != SlpErrCode.OK)
             {
                 // Messages YY:Abort import: [error code]
                 sLogMsg = ResourceManage.GetString("LogTextImportError");
@@ -540,7 +540,7 @@ namespace Teltavik.Slp.AppLogic
         private SlpErrCode AddScaleCmds(SlpDataTableId nTableId, ArrayList aModifiedRecords, ArrayList aDeletedRecords,
             ref ArrayList aScaleCmds)
         {
-            SlpErrCode nErrCode = SlpErrCode.SLP_ERR_OK;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             if (m_SlpClient.IsBatchMode)
             {
                 return nErrCode;
@@ -551,13 +551,13 @@ namespace Teltavik.Slp.AppLogic
             // both the start and the end of its range.
             foreach (Int64 nRecordId in aDeletedRecords)
             {
-                cmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_DELETE, (int)nTableId, nRecordId, nRecordId);
+                cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTableId, nRecordId, nRecordId);
                 aScaleCmds.Add(cmd);
             }
 
             foreach (Int64 nRecordId in aModifiedRecords)
             {
-                cmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_BATCH_MODIFY, (int)nTableId, nRecordId, nRecordId);
+                cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTableId, nRecordId, nRecordId);
                 aScaleCmds.Add(cmd);
             }
 
@@ -596,7 +596,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     // Layout errors are thrown as a plain Exception, so they are logged in the
                     // "Exception error" form with the resource message.
-                    throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.SLP_ERR_YL_FILE_NOT_FOLLOW_LAYOUT));
+                    throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError));
                 }
 
                 // Field index 2 has no case, so its content is read but never validated or
@@ -615,7 +615,7 @@ namespace Teltavik.Slp.AppLogic
                                     // configured maximum.
                                     if (!int.TryParse(aPLU, out nLoop) || Convert.ToInt32(aPLU) > this.nMaxPLU)
                                     {
-                                        throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.SLP_ERR_YL_FILE_NOT_FOLLOW_LAYOUT));
+                                        throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError));
                                     }
                                 }
 
@@ -640,7 +640,7 @@ namespace Teltavik.Slp.AppLogic
                                     }
                                     if (!int.TryParse(aUnitPrice, out nLoop) || Convert.ToInt32(aUnitPrice) > nMaxUNITPRICE)
                                     {
-                                        throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.SLP_ERR_YL_FILE_NOT_FOLLOW_LAYOUT));
+                                        throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError));
                                     }
                                 }
                                 break;
@@ -656,7 +656,7 @@ namespace Teltavik.Slp.AppLogic
                                         || !int.TryParse(aSaleMode, out nLoop)
                                         || Convert.ToInt32(aSaleMode) > 7)
                                     {
-                                        throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.SLP_ERR_YL_FILE_NOT_FOLLOW_LAYOUT));
+                                        throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError));
                                     }
                                 }
                                 break;
@@ -668,7 +668,7 @@ namespace Teltavik.Slp.AppLogic
                                     aDept = lines[nIndex];
                                     if (!int.TryParse(aDept, out nLoop) || Convert.ToInt32(aDept) > this.nMaxDEPT)
                                     {
-                                        throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.SLP_ERR_YL_FILE_NOT_FOLLOW_LAYOUT));
+                                        throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError));
                                     }
                                 }
                                 break;
@@ -681,7 +681,7 @@ namespace Teltavik.Slp.AppLogic
                                     aTaxStatus = lines[nIndex];
                                     if (!int.TryParse(aTaxStatus, out nLoop) || Convert.ToInt32(aTaxStatus) > this.nMaxPOSFLAGCD)
                                     {
-                                        throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.SLP_ERR_YL_FILE_NOT_FOLLOW_LAYOUT));
+                                        throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError));
                                     }
                                 }
                                 break;
@@ -694,7 +694,7 @@ namespace Teltavik.Slp.AppLogic
                                     sComment = lines[nIndex];
                                     if (!int.TryParse(sComment, out nLoop) || Convert.ToInt32(sComment) > this.nMaxITEM)
                                     {
-                                        throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.SLP_ERR_YL_FILE_NOT_FOLLOW_LAYOUT));
+                                        throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError));
                                     }
                                 }
                                 break;
@@ -706,7 +706,7 @@ namespace Teltavik.Slp.AppLogic
                                 // empty value is allowed and selects the defaults below.
                                 if (sLabelCode.Length > 3)
                                 {
-                                    throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.SLP_ERR_YL_FILE_NOT_FOLLOW_LAYOUT));
+                                    throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError));
                                 }
                                 break;
                             }
@@ -715,7 +715,7 @@ namespace Teltavik.Slp.AppLogic
                                 sLabelType = lines[nIndex];
                                 if (sLabelType.Length > 3)
                                 {
-                                    throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.SLP_ERR_YL_FILE_NOT_FOLLOW_LAYOUT));
+                                    throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError));
                                 }
                                 break;
                             }
@@ -770,7 +770,7 @@ namespace Teltavik.Slp.AppLogic
                     // numeric conversion error.
                     if (!int.TryParse(sLabelCode, out nLoop))
                     {
-                        throw new FormatException(SlpUtils.GetErrorMessage(SlpErrCode.SLP_ERR_YL_FILE_NOT_FOLLOW_LAYOUT));
+                        throw new FormatException(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError));
                     }
 
                     aPluRecord.Add(Convert.ToInt32(sLabelCode));
@@ -791,7 +791,7 @@ namespace Teltavik.Slp.AppLogic
                 m_aPluRecords.Add(aPluRecord);
                 // Every line is submitted as a modify. aOps must stay index-aligned with
                 // m_aPluRecords.
-                aOps.Add(DataOpType.SLP_DATA_OP_MODIFY); //always modify
+                aOps.Add(DataOpType.Update); //always modify
            
             }
             catch (ArgumentOutOfRangeException)

@@ -86,7 +86,7 @@ public class HostImpSylaVik
 		/// </summary>
 		protected SlpErrCode SendToScales( ArrayList aModifiedRecords, ArrayList aDeletedRecords, out int nReqId, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist )
 		{
-		SlpErrCode		eRetCode = SlpErrCode.ERR_NONE;
+		SlpErrCode		eRetCode = SlpErrCode.OK;
 		nReqId = -1;		// We are returning this reqid as an important info, so give it an invalid value (in case of error)
 		ArrayList scales = new ArrayList();
 		ArrayList cmds = new ArrayList();
@@ -110,11 +110,11 @@ public class HostImpSylaVik
 		}
 		foreach ( long nRecord in aDeletedRecords )
 		{
-			newcmd = new SlpScaleCmd(SlpScaleOp.Delete, m_ImportSettings.m_nImportData, nRecord, nRecord);
+			newcmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, m_ImportSettings.m_nImportData, nRecord, nRecord);
 			if (m_ImportSettings.m_nImportData == 1) //for import_food data
 			{
-				 cdscmdFood = new SlpScaleCmd(SlpScaleOp.Delete, (int) SlpDataTableId.FOOD, nRecord, nRecord);
-				 cdscmdIngred = new SlpScaleCmd(SlpScaleOp.Delete, (int) SlpDataTableId.INGRED, nRecord, nRecord);
+				 cdscmdFood = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int) SlpDataTableId.FOOD, nRecord, nRecord);
+				 cdscmdIngred = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int) SlpDataTableId.Ingredients, nRecord, nRecord);
 			}
 			InserteRecord = false;
 			// Keeps the delete commands ordered by start record number, e.g. deleting 30, 10, 20
@@ -146,7 +146,7 @@ public class HostImpSylaVik
 		}
 		if (aDeletedRecords.Count > 0)
 		{
-			SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.Delete, m_ImportSettings.m_nImportData, 1, 1);
+			SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, m_ImportSettings.m_nImportData, 1, 1);
 			cmd.m_bIsSerial = false;
 			aModifiedRecords.Sort();
 			cmd.m_Tag = aDeletedRecords;
@@ -162,11 +162,11 @@ public class HostImpSylaVik
 
 		foreach ( long nRecord in aModifiedRecords )
 		{
-			newcmd = new SlpScaleCmd(SlpScaleOp.UpdateRecord, m_ImportSettings.m_nImportData, nRecord, nRecord);
+			newcmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, m_ImportSettings.m_nImportData, nRecord, nRecord);
 			if (m_ImportSettings.m_nImportData == 1) //for import_food data
 			{
-				cdscmdFood = new SlpScaleCmd(SlpScaleOp.UpdateRecord, (int)SlpDataTableId.FOOD, nRecord, nRecord);
-				cdscmdIngred = new SlpScaleCmd(SlpScaleOp.UpdateRecord, (int)SlpDataTableId.INGRED, nRecord, nRecord);
+				cdscmdFood = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.FOOD, nRecord, nRecord);
+				cdscmdIngred = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.Ingredients, nRecord, nRecord);
 				aModifiedSerials.Add(nRecord);
 			}
 			InserteRecord = false;
@@ -202,7 +202,7 @@ public class HostImpSylaVik
 		
 		if ( aModifiedRecords.Count > 0 )
 		{
-			SlpScaleCmd cmd = new SlpScaleCmd( SlpScaleOp.UpdateRecord, m_ImportSettings.m_nImportData, 1, 1 );
+			SlpScaleCmd cmd = new SlpScaleCmd( SlpScaleOp.slpScaleOpSend, m_ImportSettings.m_nImportData, 1, 1 );
 			cmd.m_bIsSerial = false;
 			aModifiedRecords.Sort();
 			cmd.m_Tag = aModifiedRecords;
@@ -211,12 +211,12 @@ public class HostImpSylaVik
 
 		if (aModifiedSerials.Count > 0)
 		{
-			SlpScaleCmd cmdFood = new SlpScaleCmd(SlpScaleOp.UpdateRecord, (int)SlpDataTableId.FOOD, 1, 1);
+			SlpScaleCmd cmdFood = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.FOOD, 1, 1);
 			cmdFood.m_bIsSerial = false;
 			aModifiedSerials.Sort();
 			cmdFood.m_Tag = aModifiedSerials;
 			cmds.Add(cmdFood);
-			SlpScaleCmd cmdIngred = new SlpScaleCmd(SlpScaleOp.UpdateRecord, (int)SlpDataTableId.INGRED, 1, 1);
+			SlpScaleCmd cmdIngred = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.Ingredients, 1, 1);
 			cmdIngred.m_bIsSerial = false;
 			aModifiedSerials.Sort();
 			cmdIngred.m_Tag = aModifiedSerials;
@@ -348,7 +348,7 @@ public class HostImpSylaVik
 		/// </summary>
 		public SlpErrCode GetFields( char[] aColumnTitles, char cDelim, SlpDbTable slpTable, out ArrayList aTextFieldIds, out ArrayList aRecordFieldIds )
 		{
-			SlpErrCode	eRetCode = SlpErrCode.ERR_NONE;
+			SlpErrCode	eRetCode = SlpErrCode.OK;
 			int nStartPos, i;
 			int nStartAt = 0;
 			aTextFieldIds = new ArrayList();
@@ -411,7 +411,7 @@ public class HostImpSylaVik
 			}
 			catch ( Exception ex )
 			{
-				eRetCode = SlpErrCode.ERR_INVLID_COMMA_SEP_FILE;
+				eRetCode = SlpErrCode.TextFormatError;
 				SlpApp.theApp.m_EventLog.LogException(ex);
 			}
 
@@ -430,7 +430,7 @@ public class HostImpSylaVik
 			{
 				if ( field == null || sValue == "" )
 					aRecord.Add( null );
-				else if ( field.m_nType == dbType.dbSTRING)
+				else if ( field.m_nType == dbType.dbText)
 					aRecord.Add( sValue );
 				else
 				{
@@ -452,7 +452,7 @@ public class HostImpSylaVik
 		/// </summary>
 		public SlpErrCode ProcDataLines( char[] aData, char cDelim, ArrayList aTextFieldIds, SlpDbTable slpTable, out ArrayList aRecords, out ArrayList aOps, out ArrayList aInactive )
 		{
-			SlpErrCode		eRetCode = SlpErrCode.ERR_NONE;
+			SlpErrCode		eRetCode = SlpErrCode.OK;
 			int nStartPos, nColNum;
 			int nDescLine = 0;
 			int nBadPlu = 0;
@@ -464,7 +464,7 @@ public class HostImpSylaVik
 			string		sDesc = "", sDesc1 = "", sDesc2 = "", sDesc3 = "";
 			int			nFlag = 0;
 
-			DataOpType	nOp = DataOpType.Save;
+			DataOpType	nOp = DataOpType.Update;
 			SlpDbField	slpField = null;
 			bool		bValuesOk = true;
 
@@ -488,7 +488,7 @@ public class HostImpSylaVik
 								if ( sValue == "D" )
 									nOp = DataOpType.Delete;
 								else
-									nOp = DataOpType.Save;
+									nOp = DataOpType.Update;
 							}
 							else if ( (int)(aTextFieldIds[nColNum] ) == (int)SylaVikFieldId.DescText1 )
 								sDesc1 = sValue;
@@ -532,7 +532,7 @@ public class HostImpSylaVik
 								// A bad numeric value in an INGRED field with id 49 or more is
 								// kept as a line index instead of rejecting the line: 0 for fields
 								// 52 and 72, otherwise 1.
-								if ( ! bValuesOk && slpTable.m_nTableIdx == (int)SlpDataTableId.INGRED && slpField.m_nFieldId >= 49 )
+								if ( ! bValuesOk && slpTable.m_nTableIdx == (int)SlpDataTableId.Ingredients && slpField.m_nFieldId >= 49 )
 								{
 									bValuesOk = true;
 									int	nLineIdx = 1;
@@ -582,7 +582,7 @@ public class HostImpSylaVik
 					// All per-line state is reset so no flags or descriptions carry over to the
 					// next line.
 					aRecord = new ArrayList();	// Create a new array, as the previous one is now queued up
-					nOp = DataOpType.Save;
+					nOp = DataOpType.Update;
 					sDesc = sDesc1 = sDesc2 = sDesc3 = "";
 					nFlag = nBadPlu = 0;
 					bIsActive = false;
@@ -590,7 +590,7 @@ public class HostImpSylaVik
 			}
 			catch ( Exception ex )
 			{
-				eRetCode = SlpErrCode.ERR_INVLID_COMMA_SEP_FILE;
+				eRetCode = SlpErrCode.TextFormatError;
 				SlpApp.theApp.m_EventLog.LogException(ex);
 			}
 
@@ -603,7 +603,7 @@ public class HostImpSylaVik
 		/// </summary>
 		public SlpErrCode DeleteLinkedData( ArrayList aRecords, ArrayList aOps )
 		{
-		SlpErrCode			eRetCode = SlpErrCode.ERR_NONE;
+		SlpErrCode			eRetCode = SlpErrCode.OK;
 		int					i;
 		ArrayList			aPluErrors = null;
 		ArrayList			aInvalidFields = null;
@@ -623,7 +623,7 @@ public class HostImpSylaVik
 		{
 			aField.Add(0);		// item no column
 			eRetCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.FOOD, aField, aDelRecords, null, aDelOps, null, out aPluErrors, out aInvalidFields);
-			eRetCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.INGRED, aField, aDelRecords, null, aDelOps, null, out aPluErrors, out aInvalidFields);
+			eRetCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.Ingredients, aField, aDelRecords, null, aDelOps, null, out aPluErrors, out aInvalidFields);
 		}
 		return eRetCode;
 		}
@@ -656,7 +656,7 @@ public class HostImpSylaVik
 		public SlpErrCode DoImport( string sColumnTitles, string sData, out int nReqId, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist )
 		{
 			// Process the first line of the file (The column titles)
-			SlpErrCode		eRetCode = SlpErrCode.ERR_NONE;
+			SlpErrCode		eRetCode = SlpErrCode.OK;
 			char[] aColumnTitles = sColumnTitles.ToCharArray();
 			char[] aData = sData.ToCharArray();
 			char	cDelim = ',';
@@ -673,25 +673,25 @@ public class HostImpSylaVik
 			// must be emptied before parsing.
 			m_aBadPlus.Clear();
 			if ( ! m_SlpClient.IsOperationSupported( SlpOperationId.HostSend ) )
-				return SlpErrCode.ERR_INVALID_CMD_FOR_CONFIG;
+				return SlpErrCode.OperationNotSupported;
 
 			if ( m_ImportSettings.m_TextFormat == TextFormat.TAB )
 				cDelim = '\t';
 
 			SlpDbTable slpTable = m_SlpClient.GetTable( (SlpDataTableId)m_ImportSettings.m_nImportData );
 			if ( slpTable == null )
-				return SlpErrCode.ERR_COL_NAME_MISMATCH;
+				return SlpErrCode.TextFormatError;
 	
 			eRetCode = GetFields( aColumnTitles, cDelim, slpTable, out aTextFieldIds, out aFields );
-			if ( eRetCode == SlpErrCode.ERR_NONE )
+			if ( eRetCode == SlpErrCode.OK )
 				eRetCode = ProcDataLines( aData , cDelim, aTextFieldIds, slpTable, out aRecords, out aOps, out aInactive );
 			// Send the records to the scales.
-			if ( eRetCode == SlpErrCode.ERR_NONE )
+			if ( eRetCode == SlpErrCode.OK )
 			{
 				ArrayList aPluErrors = null;
 				ArrayList aInvalidFields = null;
 			    eRetCode = m_SlpClient.SubmitRecordUpdates( (SlpDataTableId)m_ImportSettings.m_nImportData, aFields, aRecords, null, aOps, null, out aPluErrors, out aInvalidFields );
-			    if ( eRetCode == SlpErrCode.ERR_NONE && m_ImportSettings.m_nImportData == 1 )
+			    if ( eRetCode == SlpErrCode.OK && m_ImportSettings.m_nImportData == 1 )
 			    {
 				    // Only for table 1: items marked for deletion also lose their FOOD and INGRED
 				    // rows; the return code of this call is ignored.
@@ -701,17 +701,17 @@ public class HostImpSylaVik
 					foreach (long record in aInactive)
 					aPluErrors.Remove(record);
 			    }
-			    if ( eRetCode == SlpErrCode.ERR_NONE && m_ImportSettings.m_bSendToScales )
+			    if ( eRetCode == SlpErrCode.OK && m_ImportSettings.m_bSendToScales )
 			    {
 				    // INGRED imports, and FOOD imports when IsNzAust holds, go through the
 				    // client's nutrition/ingredient path; everything else uses the local
 				    // SendToScales.
-				    if ( (int)m_ImportSettings.m_nImportData == (int)SlpDataTableId.INGRED || SlpUtils.IsNzAust && (int)m_ImportSettings.m_nImportData == (int)SlpDataTableId.FOOD)
+				    if ( (int)m_ImportSettings.m_nImportData == (int)SlpDataTableId.Ingredients || SlpUtils.IsNzAust && (int)m_ImportSettings.m_nImportData == (int)SlpDataTableId.FOOD)
                         m_SlpClient.SendNutrIngredToScales(aPluErrors, aInvalidFields, (SlpDataTableId)m_ImportSettings.m_nImportData, out nReqId, bSplitCmd, out scalelist, out cmdlist);
                     else
 					    SendToScales( aPluErrors, aInvalidFields, out nReqId, bSplitCmd, out scalelist, out cmdlist );
 			    }
-			    if ( eRetCode == SlpErrCode.ERR_NONE )
+			    if ( eRetCode == SlpErrCode.OK )
 			    {
 				    // The log text is a resource format string with three placeholders: user name,
 				    // import source and table name.

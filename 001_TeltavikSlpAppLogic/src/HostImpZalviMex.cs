@@ -211,11 +211,11 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode ReadPluRecord(char[] aChars, ref ArrayList aPluFieldIds, ref ArrayList aPluRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERRSYS_NO_ERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             if (aChars.Length < 107)
             {
-                return SlpErrCode.ERRIMPORT_INVALID_FILE_FORMAT;
+                return SlpErrCode.TextFormatError;
             }
             ArrayList aRecValues = new ArrayList();
             ReadVal(aChars, ref aPluFieldIds, ref aRecValues, 0, 1, 6);
@@ -331,7 +331,7 @@ namespace Teltavik.Slp.AppLogic
 
             // Starts the description as one empty line in the default font. Name lines then fill
             // it in.
-            int nDefaultFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.SLP_TABLE_PRODUCT, 0, -1);
+            int nDefaultFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, 0, -1);
             int nDefaultDescWidth = SlpClient.m_Setup.m_LabelSizeSettings.m_nDefaultDescWidth;
             string sDescText = SlpDescTextUtils.AppendDescLine("", "", nDefaultFont, null, nDefaultDescWidth);
             SetVal(ref aPluFieldIds, ref aRecValues, 94, sDescText);
@@ -361,7 +361,7 @@ namespace Teltavik.Slp.AppLogic
             }
             sLongText += sNewText;
 
-            int nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.SLP_TABLE_PRODUCT, 0, -1);
+            int nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, 0, -1);
             bool[] aIsNewLine = { true };
             int nDefaultWidth = SlpApp.theApp.theSetup.m_LabelSizeSettings.GetDefaultLabelWidth(nPluNo, nDept);
             string sNewDescText = SlpDescTextUtils.AppendDescLine("", sLongText, nFont, aIsNewLine, nDefaultWidth);
@@ -376,11 +376,11 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode ReadPluNameRecord(char[] aChars, ref ArrayList aPluFieldIds, ref ArrayList aPluRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERRSYS_NO_ERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             if (aChars.Length < 14)
             {
-                return SlpErrCode.ERRSYS_NO_ERROR;
+                return SlpErrCode.OK;
             }
             int nPluNo = ReadNumericVal(aChars, 1, 6);
             if (nPluNo <= 0)
@@ -400,11 +400,11 @@ namespace Teltavik.Slp.AppLogic
             }
             else if (0 < nLineNo)
             {
-                nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.SLP_TABLE_PRODUCT, nLineNo - 1, -1);
+                nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, nLineNo - 1, -1);
             }
             else
             {
-                nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.SLP_TABLE_PRODUCT, 0, -1);
+                nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, 0, -1);
             }
 
             ArrayList aRecValues = null;
@@ -450,7 +450,7 @@ namespace Teltavik.Slp.AppLogic
                 // line 3 becomes 2 and is word-wrapped onto the existing text.
                 if (nLineNo <= 1)
                 {
-                    aRecValues[aRecValues.Count - 1] = SlpDescTextUtils.CopyDescLine(SlpDataTableId.SLP_TABLE_PRODUCT, sDescText, sLineText, nFont, aIsNewLine, nLineNo);
+                    aRecValues[aRecValues.Count - 1] = SlpDescTextUtils.CopyDescLine(SlpDataTableId.PLU, sDescText, sLineText, nFont, aIsNewLine, nLineNo);
                 }
                 else
                 {
@@ -467,11 +467,11 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode ReadIngredRecord(char[] aChars, ref ArrayList aMsgFieldIds, ref ArrayList aIngredRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERRSYS_NO_ERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             if (aChars.Length < 14)
             {
-                return SlpErrCode.ERRSYS_NO_ERROR;
+                return SlpErrCode.OK;
             }
             int nPluNo = ReadNumericVal(aChars, 1, 6);
             int nLineNo = ReadNumericVal(aChars, 7, 2);
@@ -524,10 +524,10 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode ReadExMsgRecords(char[] aChars, ref ArrayList aMsgFieldIds, ref ArrayList aMsgRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERRSYS_NO_ERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             if (aChars.Length < 155)
             {
-                return SlpErrCode.ERRSYS_NO_ERROR;
+                return SlpErrCode.OK;
             }
 
             int nMsgNo = ReadNumericVal(aChars, 151, 4);
@@ -560,7 +560,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            int nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.SLP_TABLE_EX_MSGS, 0, 0);
+            int nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.ExtraMsg1, 0, 0);
             int nDefaultDescWidth = SlpClient.m_Setup.m_LabelSizeSettings.m_nDefaultDescWidth;
             String sLineText = new String(aChars, 1, nLen-1);
             // Index 1 is the text slot, the second value added for a new record.
@@ -575,15 +575,15 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode ReadDeptRecord(char[] aChars, ref ArrayList aDeptFieldIds, ref ArrayList aDeptRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERRSYS_NO_ERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             if (aChars.Length < 9)
             {
-                return SlpErrCode.ERRSYS_NO_ERROR;
+                return SlpErrCode.OK;
             }
             int nDeptNo = ReadNumericVal(aChars, 1, 3);
             ArrayList aRecValues = new ArrayList();
             SetVal(ref aDeptFieldIds, ref aRecValues, 0, nDeptNo);
-            int nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.SLP_TABLE_DEPT, 0, 0);
+            int nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.DeptName, 0, 0);
 
             int nDefaultDescWidth = SlpClient.m_Setup.m_LabelSizeSettings.m_nDefaultDescWidth;
             int nLen = aChars.Length;
@@ -601,16 +601,16 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode ReadSubDeptRecord(char[] aChars, ref ArrayList aSubDeptFieldIds, ref ArrayList aSubDeptRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERRSYS_NO_ERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             if (aChars.Length < 5)
             {
-                return SlpErrCode.ERRSYS_NO_ERROR;
+                return SlpErrCode.OK;
             }
             int nSubDeptNo = ReadNumericVal(aChars, 1, 3);
             ArrayList aRecValues = new ArrayList();
             SetVal(ref aSubDeptFieldIds, ref aRecValues, 0, nSubDeptNo);
-            int nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.SLP_TABLE_SUB_DEPT, 0, 0);
+            int nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.GroupName, 0, 0);
 
             int nDefaultDescWidth = SlpClient.m_Setup.m_LabelSizeSettings.m_nDefaultDescWidth;
             int nLen = aChars.Length;
@@ -632,7 +632,7 @@ namespace Teltavik.Slp.AppLogic
         private SlpErrCode ReadNutritionRecords(char[] aChars, ref ArrayList aNutrFieldIds, ref ArrayList aNutrRecords,
                                                         /* Plu fields for NP.   */ ref ArrayList aPluFieldIds, ref ArrayList aPluRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERRSYS_NO_ERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             // Maps a nutrient code (5-13) to the offset added to the base field ids 9, 29, 49 and
             // 69. Codes 12 and 13 have offsets 13 and 14, which also select the extra text at
@@ -641,7 +641,7 @@ namespace Teltavik.Slp.AppLogic
 
             if (aChars.Length < 23)
             {
-                return SlpErrCode.ERRSYS_NO_ERROR;
+                return SlpErrCode.OK;
             }
             int nPluNo = ReadNumericVal(aChars, 1, 6);
             ArrayList aPluRecData = null;
@@ -800,24 +800,24 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode CreateRestoreBatch()
         {
             if (m_aOldPrices.Count == 0)
-                return SlpErrCode.ERRSYS_NO_ERROR;
+                return SlpErrCode.OK;
 
-            SlpErrCode nErrCode = SlpErrCode.ERRSYS_NO_ERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             SlpDbTable batchTable = m_SlpClient.GetTable(SlpDataTableId.SLP_TABLE_BATCH);
             SlpDbTable priceTable = m_SlpClient.GetTable(SlpDataTableId.SLP_TABLE_SCALE_PRICE);
             
             if (batchTable == null || priceTable == null)
             {
-                return SlpErrCode.ERRSYS_INTERNAL_FAILURE;
+                return SlpErrCode.InternalSoftError;
             }
 
             DataTable dataTable;
             nErrCode = batchTable.Get(0, out dataTable);
-            if (nErrCode != SlpErrCode.ERRSYS_NO_ERROR || dataTable == null)
+            if (nErrCode != SlpErrCode.OK || dataTable == null)
             {
-                if (nErrCode == SlpErrCode.ERRSYS_NO_ERROR)
+                if (nErrCode == SlpErrCode.OK)
                 {
-                    nErrCode = SlpErrCode.ERRSYS_INTERNAL_FAILURE;
+                    nErrCode = SlpErrCode.InternalSoftError;
                 }
                 return nErrCode;
             }
@@ -833,11 +833,11 @@ namespace Teltavik.Slp.AppLogic
             batchTable.Update(dataTable);
 
             nErrCode = priceTable.GetChildRows(nBatchNo, out dataTable);
-            if (nErrCode != SlpErrCode.ERRSYS_NO_ERROR || dataTable == null)
+            if (nErrCode != SlpErrCode.OK || dataTable == null)
             {
-                if (nErrCode == SlpErrCode.ERRSYS_NO_ERROR)
+                if (nErrCode == SlpErrCode.OK)
                 {
-                    nErrCode = SlpErrCode.ERRSYS_INTERNAL_FAILURE;
+                    nErrCode = SlpErrCode.InternalSoftError;
                 }
                 return nErrCode;
             }
@@ -883,7 +883,7 @@ namespace Teltavik.Slp.AppLogic
         //  using suitable label & text properties.
         private void ConvertIngredRecords(ref ArrayList aIngredRecords, ArrayList aPluRecords)
         {
-            int nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.SLP_TABLE_INGREDIENTS, 0, 0);
+            int nFont = SlpDescTextUtils.GetDefaultFont(SlpDataTableId.Ingredients, 0, 0);
             foreach (ArrayList aIngredRecord in aIngredRecords)
             {
                 int nDeptNo = GetDeptForPlu(aPluRecords, (int)aIngredRecord[0]);
@@ -938,12 +938,12 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode ReadPriceRecord(char[] aChars, ref ArrayList aPluRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERRSYS_NO_ERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             ArrayList aFieldIdxs, aFieldLens;
             if (!ParseLine(aChars, out aFieldIdxs, out aFieldLens) || aFieldIdxs.Count < 2)
             {
-                return SlpErrCode.ERRIMPORT_INVALID_FILE_FORMAT;
+                return SlpErrCode.TextFormatError;
             }
             try
             {
@@ -962,7 +962,7 @@ namespace Teltavik.Slp.AppLogic
             }
             catch
             {
-                nErrCode = SlpErrCode.ERRIMPORT_INVALID_FILE_FORMAT;
+                nErrCode = SlpErrCode.TextFormatError;
             }
             return nErrCode;
         }
@@ -975,7 +975,7 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode SendPricesToScales(ArrayList aModifiedRecords, bool bIsCurrentPrice, out int nReqId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERRSYS_NO_ERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nReqId = -1;
             if (m_SlpClient.IsBatchMode)
             {
@@ -990,12 +990,12 @@ namespace Teltavik.Slp.AppLogic
                 if (bIsCurrentPrice)
                 {
                     aNew.Add(nPluNo);
-                    scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_WRITE_CURR_PLU_PRICE, 1, nPluNo, nPluNo);
+                    scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpPriceChange, 1, nPluNo, nPluNo);
                 }
                 else
                 {
                     aOld.Add(nPluNo);
-                    scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_WRITE_PLU_DATA, 1, nPluNo, nPluNo);
+                    scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, 1, nPluNo, nPluNo);
                 }
                 aScaleCmds.Add(scaleCmd);
             }
@@ -1005,7 +1005,7 @@ namespace Teltavik.Slp.AppLogic
                 if (aNew.Count > 0)
                 {
                     aNew.Sort();
-                    SlpScaleCmd _newCmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_WRITE_CURR_PLU_PRICE, 1, (long)1, (long)1);
+                    SlpScaleCmd _newCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpPriceChange, 1, (long)1, (long)1);
                     _newCmd.m_bIsSerial = false;
                     _newCmd.m_Tag = aNew;
                     newCmdlist.Add(_newCmd);
@@ -1013,7 +1013,7 @@ namespace Teltavik.Slp.AppLogic
                 if (aOld.Count > 0)
                 {
                     aOld.Sort();
-                    SlpScaleCmd _oldCmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_WRITE_PLU_DATA, 1, (long)1, (long)1);
+                    SlpScaleCmd _oldCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, 1, (long)1, (long)1);
                     _oldCmd.m_bIsSerial = false;
                     _oldCmd.m_Tag = aOld;
                     newCmdlist.Add(_oldCmd);
@@ -1036,7 +1036,7 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode AddScaleCmds(SlpDataTableId nTableId, ArrayList aModifiedRecords, ArrayList aDeletedRecords, ref ArrayList aScaleCmds)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERRSYS_NO_ERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             if (m_SlpClient.IsBatchMode)
             {
                 return nErrCode;
@@ -1044,12 +1044,12 @@ namespace Teltavik.Slp.AppLogic
             SlpScaleCmd scaleCmd;
             foreach (long nRecNo in aDeletedRecords)
             {
-                scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_DELETE_RECORD, (int)nTableId, nRecNo, nRecNo);
+                scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTableId, nRecNo, nRecNo);
                 aScaleCmds.Add(scaleCmd);
             }
             foreach (long nRecNo in aModifiedRecords)
             {
-                scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_WRITE_PLU_DATA, (int)nTableId, nRecNo, nRecNo);
+                scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTableId, nRecNo, nRecNo);
                 aScaleCmds.Add(scaleCmd);
             }
             return nErrCode;
@@ -1063,7 +1063,7 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode AddScaleNutrIngredCmds(SlpDataTableId nTableId, ArrayList aModifiedRecords, ArrayList aDeletedRecords, ref ArrayList aScaleCmds)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERRSYS_NO_ERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             if (m_SlpClient.IsBatchMode)
             {
                 return nErrCode;
@@ -1074,7 +1074,7 @@ namespace Teltavik.Slp.AppLogic
             int i;
             foreach (long nRecNo in aDeletedRecords)
             {
-                scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_DELETE_RECORD, (int)nTableId, nRecNo, nRecNo);
+                scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTableId, nRecNo, nRecNo);
                 bInserted = false;
                 for (i = 0; !bInserted && i < aTempCmds.Count; i++)
                 {
@@ -1093,7 +1093,7 @@ namespace Teltavik.Slp.AppLogic
             int nOffset = aTempCmds.Count;
             foreach (long nRecNo in aModifiedRecords)
             {
-                scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_WRITE_PLU_DATA, (int)nTableId, nRecNo, nRecNo);
+                scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTableId, nRecNo, nRecNo);
                 bInserted = false;
                 for (i = nOffset; !bInserted && i < aTempCmds.Count; i++)
                 {
@@ -1112,7 +1112,7 @@ namespace Teltavik.Slp.AppLogic
             nOffset = aTempCmds.Count;
             foreach (long nRecNo in aModifiedRecords)
             {
-                scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_WRITE_PLU_DATA, (int)SlpDataTableId.SLP_TABLE_PRODUCT, nRecNo, nRecNo);
+                scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, nRecNo, nRecNo);
                 bInserted = false;
                 for (i = nOffset; !bInserted && i < aTempCmds.Count; i++)
                 {
@@ -1131,7 +1131,7 @@ namespace Teltavik.Slp.AppLogic
             nOffset = aTempCmds.Count;
             foreach (long nRecNo in aDeletedRecords)
             {
-                scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_WRITE_PLU_DATA, (int)SlpDataTableId.SLP_TABLE_PRODUCT, nRecNo, nRecNo);
+                scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, nRecNo, nRecNo);
                 bInserted = false;
                 for (i = nOffset; !bInserted && i < aTempCmds.Count; i++)
                 {
@@ -1179,7 +1179,7 @@ namespace Teltavik.Slp.AppLogic
         //      3. Sends the changed records to the scales.
         public SlpErrCode DoImport(out int nReqId, ImportProgressShow progress, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERRSYS_NO_ERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             FileStream aStream = null;
             StreamReader aReader = null;
             string sLine, sLogEntry;
@@ -1209,16 +1209,16 @@ namespace Teltavik.Slp.AppLogic
 
             GetScaleList();
             if (m_ImportSettings == null)
-                return SlpErrCode.ERRSYS_INTERNAL_FAILURE;
+                return SlpErrCode.InternalSoftError;
 
             if (!m_SlpClient.IsOperationSupported(SlpOperationId.SLP_OPERATION_DOWNLOAD_DATA))
-                return SlpErrCode.ERRSYS_OPERATION_DISABLED;
+                return SlpErrCode.OperationNotAllowed;
             try
             {
                 //  Open the file for read access
                 if (!File.Exists(m_ImportSettings.m_sFilePath))
                 {
-                    nErrCode = SlpErrCode.ERRIMPORT_FILE_NOT_FOUND;
+                    nErrCode = SlpErrCode.FileNotExist;
                     throw new Exception(SlpUtils.GetErrorMessage(nErrCode));
                 }
                 aStream = new FileStream(m_ImportSettings.m_sFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
@@ -1230,7 +1230,7 @@ namespace Teltavik.Slp.AppLogic
                 // internal failure through the catch block.
                 if (sLine.Substring(0, 4) != "HPLU")
                 {
-                    nErrCode = SlpErrCode.ERRIMPORT_INVALID_FILE_FORMAT;
+                    nErrCode = SlpErrCode.TextFormatError;
                     throw new Exception("Unrecognized file format - Line 1 dos not start with HPLU");
                 }
 
@@ -1250,15 +1250,15 @@ namespace Teltavik.Slp.AppLogic
                 aRequiredFields.Add(94);
                 // Loaded before the loop because SaveOldPluInfo searches these rows for each 'P'
                 // line.
-                nErrCode = m_SlpClient.GetAllRecords(SlpDataTableId.SLP_TABLE_PRODUCT, aRequiredFields, out m_aPluRecords);
+                nErrCode = m_SlpClient.GetAllRecords(SlpDataTableId.PLU, aRequiredFields, out m_aPluRecords);
                 //  Read lines from the file
                 sLine = aReader.ReadLine();
-                while (nErrCode == SlpErrCode.ERRSYS_NO_ERROR && sLine != null)
+                while (nErrCode == SlpErrCode.OK && sLine != null)
                 {
                     aChars = sLine.ToCharArray();
                     if (aChars.Length == 0)
                     {
-                        nErrCode = SlpErrCode.ERRIMPORT_INVALID_FILE_FORMAT;
+                        nErrCode = SlpErrCode.TextFormatError;
                         throw new Exception("Unrecognized file format - blank line in file");
                     }
                     // Line types not listed are skipped. Order matters: 'N' and 'V' only attach to
@@ -1314,15 +1314,15 @@ namespace Teltavik.Slp.AppLogic
                     m_SlpClient.SetUserProperty("DisablePosFileOutput", "true");
                     // Each table's submit overwrites nErrCode. Only the last table's result
                     // decides the outcome that is logged.
-                    nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLP_TABLE_PRODUCT, aPluFieldIds, aPluRecords,
+                    nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, aPluFieldIds, aPluRecords,
                                                                     null, null, progress, out aModifiedRecords, out aDeletedRecords);
-                    AddScaleCmds(SlpDataTableId.SLP_TABLE_PRODUCT, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
+                    AddScaleCmds(SlpDataTableId.PLU, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
                     nRecordsUpdated += aModifiedRecords.Count;
                     if (aModifiedRecords.Count > 0)
                     {
                         // The NET25 form of the update: one non-serial command per table whose
                         // m_Tag carries the sorted list of changed record numbers.
-                        SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_WRITE_PLU_DATA, (int)SlpDataTableId.SLP_TABLE_PRODUCT, (long)1, (long)1);
+                        SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, (long)1, (long)1);
                         _cmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
                         _cmd.m_Tag = aModifiedRecords;
@@ -1336,14 +1336,14 @@ namespace Teltavik.Slp.AppLogic
                 }
                 if (aMsgRecords.Count > 0)
                 {
-                    nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLP_TABLE_EX_MSGS, aMsgFieldIds, aMsgRecords,
+                    nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.ExtraMsg1, aMsgFieldIds, aMsgRecords,
                                                                     null, null, progress, out aModifiedRecords, out aDeletedRecords);
 
-                    AddScaleCmds(SlpDataTableId.SLP_TABLE_EX_MSGS, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
+                    AddScaleCmds(SlpDataTableId.ExtraMsg1, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
                     nRecordsUpdated += aModifiedRecords.Count;
                     if (aModifiedRecords.Count > 0)
                     {
-                        SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_WRITE_PLU_DATA, (int)SlpDataTableId.SLP_TABLE_EX_MSGS, (long)1, (long)1);
+                        SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.ExtraMsg1, (long)1, (long)1);
                         _cmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
                         _cmd.m_Tag = aModifiedRecords;
@@ -1355,14 +1355,14 @@ namespace Teltavik.Slp.AppLogic
 
                 if (aIngredRecords.Count > 0)
                 {
-                    nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLP_TABLE_INGREDIENTS, aIngredFieldIds, aIngredRecords,
+                    nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.Ingredients, aIngredFieldIds, aIngredRecords,
                                                                     null, null, progress, out aModifiedRecords, out aDeletedRecords);
 
-                    AddScaleNutrIngredCmds(SlpDataTableId.SLP_TABLE_INGREDIENTS, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
+                    AddScaleNutrIngredCmds(SlpDataTableId.Ingredients, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
                     nRecordsUpdated += aModifiedRecords.Count;
                     if (aModifiedRecords.Count > 0)
                     {
-                        SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_WRITE_PLU_DATA, (int)SlpDataTableId.SLP_TABLE_INGREDIENTS, (long)1, (long)1);
+                        SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.Ingredients, (long)1, (long)1);
                         _cmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
                         _cmd.m_Tag = aModifiedRecords;
@@ -1374,14 +1374,14 @@ namespace Teltavik.Slp.AppLogic
 
                 if (aNutrRecords.Count > 0)
                 {
-                    nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLP_TABLE_NUTRITION, aNutrFieldIds, aNutrRecords,
+                    nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.Nutrition, aNutrFieldIds, aNutrRecords,
                                                                     null, null, progress, out aModifiedRecords, out aDeletedRecords);
 
-                    AddScaleNutrIngredCmds(SlpDataTableId.SLP_TABLE_NUTRITION, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
+                    AddScaleNutrIngredCmds(SlpDataTableId.Nutrition, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
                     nRecordsUpdated += aModifiedRecords.Count;
                     if (aModifiedRecords.Count > 0)
                     {
-                        SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_WRITE_PLU_DATA, (int)SlpDataTableId.SLP_TABLE_NUTRITION, (long)1, (long)1);
+                        SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.Nutrition, (long)1, (long)1);
                         _cmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
                         _cmd.m_Tag = aModifiedRecords;
@@ -1392,14 +1392,14 @@ namespace Teltavik.Slp.AppLogic
                 }
                 if (aDeptRecords.Count > 0)
                 {
-                    nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLP_TABLE_DEPT, aDeptFieldIds, aDeptRecords,
+                    nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.DeptName, aDeptFieldIds, aDeptRecords,
                                                                     null, null, progress, out aModifiedRecords, out aDeletedRecords);
 
-                    AddScaleCmds(SlpDataTableId.SLP_TABLE_DEPT, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
+                    AddScaleCmds(SlpDataTableId.DeptName, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
                     nRecordsUpdated += aModifiedRecords.Count;
                     if (aModifiedRecords.Count > 0)
                     {
-                        SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_WRITE_PLU_DATA, (int)SlpDataTableId.SLP_TABLE_DEPT, (long)1, (long)1);
+                        SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.DeptName, (long)1, (long)1);
                         _cmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
                         _cmd.m_Tag = aModifiedRecords;
@@ -1410,14 +1410,14 @@ namespace Teltavik.Slp.AppLogic
                 }
                 if (aSubDeptRecords.Count > 0)
                 {
-                    nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLP_TABLE_SUB_DEPT, aSubDeptFieldIds, aSubDeptRecords,
+                    nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.GroupName, aSubDeptFieldIds, aSubDeptRecords,
                                                                     null, null, progress, out aModifiedRecords, out aDeletedRecords);
 
-                    AddScaleCmds(SlpDataTableId.SLP_TABLE_SUB_DEPT, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
+                    AddScaleCmds(SlpDataTableId.GroupName, aModifiedRecords, aDeletedRecords, ref aScaleCmds);
                     nRecordsUpdated += aModifiedRecords.Count;
                     if (aModifiedRecords.Count > 0)
                     {
-                        SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.SLP_OP_WRITE_PLU_DATA, (int)SlpDataTableId.SLP_TABLE_SUB_DEPT, (long)1, (long)1);
+                        SlpScaleCmd _cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.GroupName, (long)1, (long)1);
                         _cmd.m_bIsSerial = false;
                         aModifiedRecords.Sort();
                         _cmd.m_Tag = aModifiedRecords;
@@ -1458,7 +1458,7 @@ namespace Teltavik.Slp.AppLogic
                         }
                     }
                 }                
-                if (nErrCode == SlpErrCode.ERRSYS_NO_ERROR)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     sLogEntry = ResourceManage.GetString("LogTextImportDone");
                     sLogEntry = String.Format(sLogEntry, nRecordsUpdated, 0);
@@ -1471,9 +1471,9 @@ namespace Teltavik.Slp.AppLogic
             {
                 // Failures before an error code was set are reported as internal failures.
                 // ex.Message is kept for the caller in m_sErrorMsg.
-                if (nErrCode == SlpErrCode.ERRSYS_NO_ERROR)
+                if (nErrCode == SlpErrCode.OK)
                 {
-                    nErrCode = SlpErrCode.ERRSYS_INTERNAL_FAILURE;
+                    nErrCode = SlpErrCode.InternalSoftError;
                 }
                 SlpClient.m_EventLog.LogException(ex);
                 m_sErrorMsg = ex.Message;
@@ -1492,7 +1492,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
             //  Log errors
-            if (nErrCode != SlpErrCode.ERRSYS_NO_ERROR)
+            if (nErrCode != SlpErrCode.OK)
             {
                 sLogEntry = ResourceManage.GetString("LogTextImportError");
                 sLogEntry = String.Format(sLogEntry, SlpUtils.GetErrorMessage(nErrCode));
@@ -1505,7 +1505,7 @@ namespace Teltavik.Slp.AppLogic
         
         public SlpErrCode DoImportPrice(bool bIsCurrentPrice, out int nReqId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERRSYS_NO_ERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             FileStream aStream = null;
             StreamReader aReader = null;
             string sLine;
@@ -1519,17 +1519,17 @@ namespace Teltavik.Slp.AppLogic
 
             GetScaleList();
             if (m_ImportSettings == null)
-                return SlpErrCode.ERRSYS_INTERNAL_FAILURE;
+                return SlpErrCode.InternalSoftError;
 
             if (!m_SlpClient.IsOperationSupported(SlpOperationId.SLP_OPERATION_DOWNLOAD_DATA))
-                return SlpErrCode.ERRSYS_OPERATION_DISABLED;
+                return SlpErrCode.OperationNotAllowed;
 
             try
             {
                 //  Open the file for read access
                 if (!File.Exists(m_ImportSettings.m_sFilePath))
                 {
-                    nErrCode = SlpErrCode.ERRIMPORT_FILE_NOT_FOUND;
+                    nErrCode = SlpErrCode.FileNotExist;
                     throw new Exception(SlpUtils.GetErrorMessage(nErrCode));
                 }
                 aStream = new FileStream(m_ImportSettings.m_sFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
@@ -1552,12 +1552,12 @@ namespace Teltavik.Slp.AppLogic
                 m_SlpClient.WriteServerLog(sLogEntry);
                 //  Read lines from the file
                 sLine = aReader.ReadLine();
-                while (nErrCode == SlpErrCode.ERRSYS_NO_ERROR && sLine != null)
+                while (nErrCode == SlpErrCode.OK && sLine != null)
                 {
                     aChars = sLine.ToCharArray();
                     if (aChars.Length == 0)
                     {
-                        nErrCode = SlpErrCode.ERRIMPORT_INVALID_FILE_FORMAT;
+                        nErrCode = SlpErrCode.TextFormatError;
                         throw new Exception("Unrecognized file format - blank line in file");
                     }
                     nErrCode = ReadPriceRecord(aChars, ref aPluRecords);
@@ -1567,17 +1567,17 @@ namespace Teltavik.Slp.AppLogic
                 if (aPluRecords.Count > 0)
                 {
                     m_SlpClient.SetUserProperty("DisablePosFileOutput", "true");
-                    nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLP_TABLE_PRODUCT, aPluFieldIds, aPluRecords,
+                    nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, aPluFieldIds, aPluRecords,
                                                                 null, null, null, out ArrayList aModifiedRecords, out ArrayList aDeletedRecords);
                     // Every line that fails to parse as a price line stops the loop with a format
                     // error. Records parsed before it are still submitted.
                     nRecordsUpdated = aModifiedRecords.Count;
-                    if (nErrCode == SlpErrCode.ERRSYS_NO_ERROR)
+                    if (nErrCode == SlpErrCode.OK)
                     {
                         SendPricesToScales(aModifiedRecords, bIsCurrentPrice, out nReqId);
                     }
                 }
-                if (nErrCode == SlpErrCode.ERRSYS_NO_ERROR)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     sLogEntry = ResourceManage.GetString("LogTextImportDone");
                     sLogEntry = String.Format(sLogEntry, nRecordsUpdated, 0);
@@ -1587,9 +1587,9 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception ex)
             {
-                if (nErrCode == SlpErrCode.ERRSYS_NO_ERROR)
+                if (nErrCode == SlpErrCode.OK)
                 {
-                    nErrCode = SlpErrCode.ERRSYS_INTERNAL_FAILURE;
+                    nErrCode = SlpErrCode.InternalSoftError;
                 }
                 SlpClient.m_EventLog.LogException(ex);
                 m_sErrorMsg = ex.Message;
@@ -1607,7 +1607,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
             //  Log errors
-            if (nErrCode != SlpErrCode.ERRSYS_NO_ERROR)
+            if (nErrCode != SlpErrCode.OK)
             {
                 sLogEntry = ResourceManage.GetString("LogTextImportError");
                 sLogEntry = String.Format(sLogEntry, SlpUtils.GetErrorMessage(nErrCode));

@@ -4,7 +4,6 @@ using System.IO;
 using System.Text;
 using System.Windows.Forms;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.BaseForm;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.Resource;
 
@@ -51,7 +50,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode DoImport(out int nReqId, ImportProgressShow progress, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist)
         {
-            SlpErrCode err = SlpErrCode.ERR_NONE;
+            SlpErrCode err = SlpErrCode.OK;
             FileStream file = null;
             StreamReader reader = null;
             string sLine;
@@ -72,19 +71,19 @@ namespace Teltavik.Slp.AppLogic
 
             if (m_ImportSettings == null)
             {
-                return SlpErrCode.ERR_COULD_NOT_READ_IMPORT_SETTINGS;
+                return SlpErrCode.SetupLoadError;
             }
 
             if (!m_SlpClient.IsOperationSupported(SlpOperationId.OP_IMPORT))
             {
-                return SlpErrCode.ERR_OP_NOT_SUPPORTED;
+                return SlpErrCode.OperationNotSupported;
             }
 
             try
             {
                 if (!File.Exists(m_ImportSettings.m_sFilePath))
                 {
-                    err = SlpErrCode.ERR_INVALID_IMPORT_FILE;
+                    err = SlpErrCode.TextFormatError;
                     throw new Exception(SlpUtils.GetErrorMessage(err));
                 }
 
@@ -112,7 +111,7 @@ namespace Teltavik.Slp.AppLogic
 
                 ArrayList updateRecord = null;
 
-                while (err == SlpErrCode.ERR_NONE && sLine != null)
+                while (err == SlpErrCode.OK && sLine != null)
                 {
                     updateRecord = new ArrayList();
 
@@ -209,15 +208,15 @@ namespace Teltavik.Slp.AppLogic
                     m_aPluRecords.Add(updateRecord);
                     if (s2 == "D")
                     {
-                        aDataOpTypes.Add(DataOpType.WriteWithDelete);
+                        aDataOpTypes.Add(DataOpType.Update);
                     }
                     else if (s3.Trim() == "" && s4.Trim() == "" && (s5.Trim() == "" || Convert.ToInt32(s5) == 0) && s6.Trim() == "")
                     {
-                        aDataOpTypes.Add(DataOpType.WriteWithDelete);
+                        aDataOpTypes.Add(DataOpType.Update);
                     }
                     else
                     {
-                        aDataOpTypes.Add(DataOpType.WriteWithoutDelete);
+                        aDataOpTypes.Add(DataOpType.Update);
                     }
 
                     sLine = reader.ReadLine();
@@ -226,13 +225,13 @@ namespace Teltavik.Slp.AppLogic
                 if (m_aPluRecords.Count > 0)
                 {
                     // The op types line up one-to-one with m_aPluRecords.
-                    err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.DT_PLU, m_aPluFieldIds, m_aPluRecords, null, aDataOpTypes, progress, out aPluModified, out aPluDeleted);
-                    AddScaleCmds(SlpDataTableId.DT_PLU, aPluModified, aPluDeleted, ref aUpLoadDelatailList);
+                    err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, m_aPluFieldIds, m_aPluRecords, null, aDataOpTypes, progress, out aPluModified, out aPluDeleted);
+                    AddScaleCmds(SlpDataTableId.PLU, aPluModified, aPluDeleted, ref aUpLoadDelatailList);
                     nCount += aPluModified.Count;
 
                     if (aPluModified.Count > 0)
                     {
-                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.WRITE_TABLE, (int)SlpDataTableId.DT_PLU, 1, 1);
+                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, 1, 1);
                         cmd.m_bIsSerial = false;
                         aPluModified.Sort();
                         cmd.m_Tag = aPluModified;
@@ -240,7 +239,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                     if (aPluDeleted.Count > 0)
                     {
-                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.DELETE_TABLE, (int)SlpDataTableId.DT_PLU, 1, 1);
+                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.PLU, 1, 1);
                         cmd.m_bIsSerial = false;
                         aPluDeleted.Sort();
                         cmd.m_Tag = aPluDeleted;
@@ -313,7 +312,7 @@ namespace Teltavik.Slp.AppLogic
 
                 SlpUtils.RewriteCustomLogLastWriteTime(progress);
 
-                if (err == SlpErrCode.ERR_NONE)
+                if (err == SlpErrCode.OK)
                 {
                     sMsg = ResourceManage.GetString("LogTextImportDone");
                     sMsg = String.Format(sMsg, nCount, 0);
@@ -326,9 +325,9 @@ namespace Teltavik.Slp.AppLogic
             {
                 // Any exception without a more specific code is reported as an import settings
                 // read error.
-                if (err == SlpErrCode.ERR_NONE)
+                if (err == SlpErrCode.OK)
                 {
-                    err = SlpErrCode.ERR_COULD_NOT_READ_IMPORT_SETTINGS;
+                    err = SlpErrCode.SetupLoadError;
                 }
                 SlpClient.m_EventLog.LogException(e);
                 m_sErrorMsg = e.Message;
@@ -346,7 +345,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            if (err != SlpErrCode.ERR_NONE)
+            if (err != SlpErrCode.OK)
             {
                 sMsg = ResourceManage.GetString("LogTextImportError");
                 sMsg = String.Format(sMsg, SlpUtils.GetErrorMessage(err));
@@ -359,7 +358,7 @@ namespace Teltavik.Slp.AppLogic
 
         private SlpErrCode AddScaleCmds(SlpDataTableId nTableId, ArrayList aModifiedRecords, ArrayList aDeletedRecords, ref ArrayList aScaleCmds)
         {
-            SlpErrCode err = SlpErrCode.ERR_NONE;
+            SlpErrCode err = SlpErrCode.OK;
 
             if (m_SlpClient.IsBatchMode == true)
             {
@@ -368,13 +367,13 @@ namespace Teltavik.Slp.AppLogic
 
             foreach (long nIndex in aDeletedRecords)
             {
-                SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.DELETE_TABLE, (int)nTableId, nIndex, nIndex);
+                SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTableId, nIndex, nIndex);
                 aScaleCmds.Add(cmd);
             }
 
             foreach (long nIndex in aModifiedRecords)
             {
-                SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.WRITE_TABLE, (int)nTableId, nIndex, nIndex);
+                SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTableId, nIndex, nIndex);
                 aScaleCmds.Add(cmd);
             }
 

@@ -25,7 +25,7 @@ namespace Teltavik.Slp.AppLogic
 		public SlpErrCode DoPriceChange(ImportProgressShow progress, out int nReqId, 
 			out ArrayList aModifiedRecords, out ArrayList aDeletedRecords)
 		{
-			SlpErrCode retCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode retCode = SlpErrCode.OK;
 			FileStream infile = null;
 			StreamReader sr = null;
 			string line;
@@ -52,13 +52,13 @@ namespace Teltavik.Slp.AppLogic
 
 			if (m_ImportSettings == null)
 			{
-				return SlpErrCode.SLPERR_INVALID_IMPORT_SETTING;
+				return SlpErrCode.NoSetupData;
 			}
 
 			if (!m_SlpClient.IsOperationSupported(SlpOperationId.SLPOP_IMPORT))
 			{
 				// Feature not supported
-				return SlpErrCode.SLPERR_NOT_SUPPORTED;
+				return SlpErrCode.OperationNotSupported;
 			}
 
 			try
@@ -66,7 +66,7 @@ namespace Teltavik.Slp.AppLogic
 				// Check file path existence
 				if (!System.IO.File.Exists(m_ImportSettings.m_sFilePath))
 				{
-					retCode = SlpErrCode.SLPERR_OPEN_FILE;
+					retCode = SlpErrCode.FileNotExist;
 					throw new Exception(SlpUtils.GetErrorMessage(retCode));
 				}
 
@@ -82,13 +82,13 @@ namespace Teltavik.Slp.AppLogic
 				m_SlpClient.WriteServerLog(strLog);
 
 				// Get the existing price zone table
-				table = m_SlpClient.GetTable(SlpDataTableId.SLPTABLE_PLU_PRICE_ZONE);
+				table = m_SlpClient.GetTable(SlpDataTableId.PriceZone);
 
 				// read line
 				line = sr.ReadLine();
 				// A non-OK return from a record reader stops the loop, yet the records gathered so
 				// far are still submitted.
-				while (retCode == SlpErrCode.SLPERR_OK && line != null)
+				while (retCode == SlpErrCode.OK && line != null)
 				{
 					byte[] charrecord = encoding.GetBytes(line);
 
@@ -96,7 +96,7 @@ namespace Teltavik.Slp.AppLogic
 					// submitted.
 					if (charrecord.Length == 0)
 					{
-						retCode = SlpErrCode.SLPERR_SLP11_IMPORT_FORMAT_ERR;
+						retCode = SlpErrCode.TextFormatError;
 						throw new Exception("Unrecognized file format - blank line in file");
 					}
 
@@ -109,7 +109,7 @@ namespace Teltavik.Slp.AppLogic
 				// submit record update
 				if (aPluRecords.Count > 0)
 				{
-					retCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLPTABLE_PLU, 
+					retCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, 
 						aFieldIds, aPluRecords, null//price zone disabled
 						, null,	progress, out aModifiedRecords, out aDeletedRecords);
 				}
@@ -128,12 +128,12 @@ namespace Teltavik.Slp.AppLogic
 						}
 					}
 					// submit record update
-					retCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLPTABLE_PLU_PRICE_ZONE, 
+					retCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PriceZone, 
 						aPriceZoneFieldIds, aPriceZoneRecords, null,
 						null,	progress, out aModifiedRecords, out aDeletedRecords);
 				}
 
-				if (retCode == SlpErrCode.SLPERR_OK)
+				if (retCode == SlpErrCode.OK)
 				{
 					// Save done import event to log
 					strLog = ResourceManage.GetString("LogTextImportDone");
@@ -146,9 +146,9 @@ namespace Teltavik.Slp.AppLogic
 			{
 				// Exceptions that occur without a specific code are reported as an invalid import
 				// setting.
-				if (retCode == SlpErrCode.SLPERR_OK)
+				if (retCode == SlpErrCode.OK)
 				{
-					retCode = SlpErrCode.SLPERR_INVALID_IMPORT_SETTING;
+					retCode = SlpErrCode.NoSetupData;
 				}
 
 				SlpClient.m_EventLog.LogException(except);
@@ -166,7 +166,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 			}
 
-			if (retCode != SlpErrCode.SLPERR_OK)
+			if (retCode != SlpErrCode.OK)
 			{
 				strLog = ResourceManage.GetString("LogTextImportError");
 				strLog = string.Format(strLog, SlpUtils.GetErrorMessage(retCode));
@@ -180,7 +180,7 @@ namespace Teltavik.Slp.AppLogic
 		public SlpErrCode DoPlu(ImportProgressShow progress, out int nReqId,
 			out ArrayList aModifiedRecords, out ArrayList aDeletedRecords)
 		{
-			SlpErrCode retCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode retCode = SlpErrCode.OK;
 			FileStream infile = null;
 			StreamReader sr = null;
 			string line;
@@ -197,13 +197,13 @@ namespace Teltavik.Slp.AppLogic
 
 			if (m_ImportSettings == null)
 			{
-				return SlpErrCode.SLPERR_INVALID_IMPORT_SETTING;
+				return SlpErrCode.NoSetupData;
 			}
 
 			if (!m_SlpClient.IsOperationSupported(SlpOperationId.SLPOP_IMPORT))
 			{
 				// Feature not supported
-				return SlpErrCode.SLPERR_NOT_SUPPORTED;
+				return SlpErrCode.OperationNotSupported;
 			}
 
 			try
@@ -211,7 +211,7 @@ namespace Teltavik.Slp.AppLogic
 				// Check file path existence
 				if (!System.IO.File.Exists(m_ImportSettings.m_sFilePath))
 				{
-					retCode = SlpErrCode.SLPERR_OPEN_FILE;
+					retCode = SlpErrCode.FileNotExist;
 					throw new Exception(SlpUtils.GetErrorMessage(retCode));
 				}
 
@@ -235,13 +235,13 @@ namespace Teltavik.Slp.AppLogic
 
 				// read line
 				line = sr.ReadLine();
-				while (retCode == SlpErrCode.SLPERR_OK && line != null)
+				while (retCode == SlpErrCode.OK && line != null)
 				{
 					byte[] charrecord = encoding.GetBytes(line);
 
 					if (charrecord.Length == 0)
 					{
-						retCode = SlpErrCode.SLPERR_SLP11_IMPORT_FORMAT_ERR;
+						retCode = SlpErrCode.TextFormatError;
 						throw new Exception("Unrecognized file format - blank line in file");
 					}
 
@@ -262,7 +262,7 @@ namespace Teltavik.Slp.AppLogic
 				// submit record update
 				if (aPluRecords.Count > 0)
 				{
-					retCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLPTABLE_PLU, 
+					retCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, 
 						aFieldIds, aPluRecords, aPriceZoneRecords, null,
 						progress, out aModifiedRecords, out aDeletedRecords);
 				}
@@ -275,7 +275,7 @@ namespace Teltavik.Slp.AppLogic
 					}
 				}
 
-				if (retCode == SlpErrCode.SLPERR_OK)
+				if (retCode == SlpErrCode.OK)
 				{
 					// Save done import event to log
 					strLog = ResourceManage.GetString("LogTextImportDone");
@@ -286,9 +286,9 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch (Exception except)
 			{
-				if (retCode == SlpErrCode.SLPERR_OK)
+				if (retCode == SlpErrCode.OK)
 				{
-					retCode = SlpErrCode.SLPERR_INVALID_IMPORT_SETTING;
+					retCode = SlpErrCode.NoSetupData;
 				}
 
 				SlpClient.m_EventLog.LogException(except);
@@ -306,7 +306,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 			}
 
-			if (retCode != SlpErrCode.SLPERR_OK)
+			if (retCode != SlpErrCode.OK)
 			{
 				strLog = ResourceManage.GetString("LogTextImportError");
 				strLog = string.Format(strLog, SlpUtils.GetErrorMessage(retCode));
@@ -320,7 +320,7 @@ namespace Teltavik.Slp.AppLogic
 		public SlpErrCode DoMessage(out int nReqId, 
 			out ArrayList aModifiedRecords, out ArrayList aDeletedRecords)
 		{	
-			SlpErrCode retCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode retCode = SlpErrCode.OK;
 			FileStream infile = null;
 			StreamReader sr = null;
 			string line;
@@ -340,13 +340,13 @@ namespace Teltavik.Slp.AppLogic
 
 			if (m_ImportSettings == null)
 			{
-				return SlpErrCode.SLPERR_INVALID_IMPORT_SETTING;
+				return SlpErrCode.NoSetupData;
 			}
 
 			if (!m_SlpClient.IsOperationSupported(SlpOperationId.SLPOP_IMPORT))
 			{
 				// Feature not supported
-				return SlpErrCode.SLPERR_NOT_SUPPORTED;
+				return SlpErrCode.OperationNotSupported;
 			}
 
 			try
@@ -354,7 +354,7 @@ namespace Teltavik.Slp.AppLogic
 				// Check file path existence
 				if (!System.IO.File.Exists(m_ImportSettings.m_sFilePath))
 				{
-					retCode = SlpErrCode.SLPERR_OPEN_FILE;
+					retCode = SlpErrCode.FileNotExist;
 					throw new Exception(SlpUtils.GetErrorMessage(retCode));
 				}
 
@@ -374,13 +374,13 @@ namespace Teltavik.Slp.AppLogic
 
 				// read line
 				line = sr.ReadLine();
-				while (retCode == SlpErrCode.SLPERR_OK && line != null)
+				while (retCode == SlpErrCode.OK && line != null)
 				{
 					byte[] charrecord = encoding.GetBytes(line);
 
 					if (charrecord.Length == 0)
 					{
-						retCode = SlpErrCode.SLPERR_SLP11_IMPORT_FORMAT_ERR;
+						retCode = SlpErrCode.TextFormatError;
 						throw new Exception("Unrecognized file format - blank line in file");
 					}
 
@@ -407,7 +407,7 @@ namespace Teltavik.Slp.AppLogic
 					}
 				}
 
-				if (retCode == SlpErrCode.SLPERR_OK)
+				if (retCode == SlpErrCode.OK)
 				{
 					// Save done import event to log
 					strLog = ResourceManage.GetString("LogTextImportDone");
@@ -418,9 +418,9 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch (Exception except)
 			{
-				if (retCode == SlpErrCode.SLPERR_OK)
+				if (retCode == SlpErrCode.OK)
 				{
-					retCode = SlpErrCode.SLPERR_INVALID_IMPORT_SETTING;
+					retCode = SlpErrCode.NoSetupData;
 				}
 
 				SlpClient.m_EventLog.LogException(except);
@@ -438,7 +438,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 			}
 
-			if (retCode != SlpErrCode.SLPERR_OK)
+			if (retCode != SlpErrCode.OK)
 			{
 				strLog = ResourceManage.GetString("LogTextImportError");
 				strLog = string.Format(strLog, SlpUtils.GetErrorMessage(retCode));
@@ -451,13 +451,13 @@ namespace Teltavik.Slp.AppLogic
 
 		private SlpErrCode ReadMessage(byte[] aChars, ref ArrayList aRecords)
 		{
-			SlpErrCode errCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode errCode = SlpErrCode.OK;
 
 			int MINIMUM_LENGTH = 48;
 
 			if (aChars.Length < MINIMUM_LENGTH)
 			{
-				return SlpErrCode.SLPERR_SLP11_IMPORT_FORMAT_ERR; // wrong format
+				return SlpErrCode.TextFormatError; // wrong format
 			}
 
 			int i;
@@ -518,14 +518,14 @@ namespace Teltavik.Slp.AppLogic
 
 		private SlpErrCode ReadPlu(byte[] aChars, ref ArrayList aPriceZones, ref ArrayList aPluRecords)
 		{
-			SlpErrCode errCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode errCode = SlpErrCode.OK;
 			int numExMsgDigits = SlpApp.theApp.theSetup.m_GeneralSettings.m_nNumExMsgDigits;
 			int MINIMUM_LENGTH = 114 + numExMsgDigits;
 			int PluOffset = 0;
 
 			if (aChars.Length < MINIMUM_LENGTH)
 			{
-				return SlpErrCode.SLPERR_SLP11_IMPORT_FORMAT_ERR; // wrong format
+				return SlpErrCode.TextFormatError; // wrong format
 			}
 
 			int i;
@@ -614,13 +614,13 @@ namespace Teltavik.Slp.AppLogic
 
 		private SlpErrCode ReadPriceChange(byte[] aChars, ref ArrayList aPluRecords, ref ArrayList aPriceZoneRecords)
 		{
-			SlpErrCode errCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode errCode = SlpErrCode.OK;
 
 			// Only 14 bytes are required, but the price-zone layout reads up to byte 17, so
 			// shorter records in that mode reach the decoder out of range.
 			if (aChars.Length < 14)
 			{
-				return SlpErrCode.SLPERR_SLP11_IMPORT_FORMAT_ERR; // wrong format
+				return SlpErrCode.TextFormatError; // wrong format
 			}
 			ArrayList aOnePluRecord = new ArrayList();
 			ArrayList aOnePriceZoneRecord = new ArrayList();

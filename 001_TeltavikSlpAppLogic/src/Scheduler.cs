@@ -368,7 +368,7 @@ namespace Teltavik.Slp.AppLogic
 				//	Operations
 				try
 				{
-					if (theApp.theSetup.IsDataSupported(SlpDataTableId.BatchPriceChanges))
+					if (theApp.theSetup.IsDataSupported(SlpDataTableId.PriceChanges))
 					{
 						// Load up any price changes from database
 						RefreshBatchPriceChanges(true);
@@ -409,7 +409,7 @@ namespace Teltavik.Slp.AppLogic
 					else
 					{
 						//	Log error
-						theApp.m_EventLog.LogMessage("Scheduler error: " + SlpUtils.GetErrorMessage(SlpErrCode.ERR_BUSY));
+						theApp.m_EventLog.LogMessage("Scheduler error: " + SlpUtils.GetErrorMessage(SlpErrCode.DataIsLocked));
 						//设置一个错误锁的时间限制
 						tsTimeOut = new TimeSpan(0, 0, 10);
 						//	Calc next execution time
@@ -454,7 +454,7 @@ namespace Teltavik.Slp.AppLogic
 						return;
 					}
 
-					if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.ERR_NOERROR)
+					if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.OK)
 					{
 						return;
 					}
@@ -505,7 +505,7 @@ namespace Teltavik.Slp.AppLogic
 			}
 
 			//	Load up any price changes from database
-			if (theApp.theSetup.IsDataSupported(SlpDataTableId.BatchPriceChanges))
+			if (theApp.theSetup.IsDataSupported(SlpDataTableId.PriceChanges))
 			{
 				RefreshBatchPriceChanges(false);
 			}
@@ -613,7 +613,7 @@ namespace Teltavik.Slp.AppLogic
 						setupLock.RefreshLock(true);
 
 						//	Delete item if required & finished
-						if (item.m_bDeleteWhenFinished && item.m_nRepeatType <= ScheduleRepeatType.Once && item.m_nLastResult == SlpErrCode.ERR_NOERROR)
+						if (item.m_bDeleteWhenFinished && item.m_nRepeatType <= ScheduleRepeatType.Once && item.m_nLastResult == SlpErrCode.OK)
 						{
 							((ArrayList)theApp.theSetup.m_ScheduledOps.m_aOps).Remove(item);
 							--i;
@@ -654,8 +654,8 @@ namespace Teltavik.Slp.AppLogic
 		/// <returns></returns>
 		private SlpErrCode WaitForCommsToFinish(SlpClient slpClient, int nReqId)
 		{
-			SlpErrCode error = SlpErrCode.ERR_NOERROR;
-			SlpErrCode scaleError = SlpErrCode.ERR_NOERROR;
+			SlpErrCode error = SlpErrCode.OK;
+			SlpErrCode scaleError = SlpErrCode.OK;
 			var status = SlpScaleCmdStatus.Scanning;
 
 			int scaleErrorCode = 0;
@@ -667,12 +667,12 @@ namespace Teltavik.Slp.AppLogic
 			// error or once the status leaves Scanning/Processing. The result is whatever the last
 			// poll returned.
 			SlpTimer slpTimer = new SlpTimer(300000L);
-			while(error == SlpErrCode.ERR_NOERROR && !slpTimer.IsTimedOut() &&
+			while(error == SlpErrCode.OK && !slpTimer.IsTimedOut() &&
 				(status == SlpScaleCmdStatus.Scanning || status == SlpScaleCmdStatus.Processing))
 			{
 				if ((error = slpClient.GetScaleOpStatus(nReqId, 
 					out status, out scaleError, out scaleErrorCode, out scalesSucceeded, 
-					out scalesFailed, out scalesNotQueued)) != SlpErrCode.ERR_NOERROR)
+					out scalesFailed, out scalesNotQueued)) != SlpErrCode.OK)
 				{
 					//	Networking/Other error
 					scaleError = error;
@@ -681,7 +681,7 @@ namespace Teltavik.Slp.AppLogic
 				Thread.Sleep(1000);
 			}
 
-			if (error != SlpErrCode.ERR_NOERROR)
+			if (error != SlpErrCode.OK)
 			{
 				//	Networking/Other error
 				scaleError = error;
@@ -707,7 +707,7 @@ namespace Teltavik.Slp.AppLogic
 
 			theApp.m_EventLog.LogMessage(sMsg);
 
-			if (error == SlpErrCode.ERR_NOERROR)
+			if (error == SlpErrCode.OK)
 			{
 				error = scaleError;
 			}
@@ -731,14 +731,14 @@ namespace Teltavik.Slp.AppLogic
 				int reqId;
 
 				SlpClient slpClient = new SlpClient();
-				if (slpClient.ServerSideLogin("Scheduler", null) == SlpErrCode.ERR_NOERROR)
+				if (slpClient.ServerSideLogin("Scheduler", null) == SlpErrCode.OK)
 				{
-					if (OpenDbForOp(slpClient, item) == SlpErrCode.ERR_NOERROR)
+					if (OpenDbForOp(slpClient, item) == SlpErrCode.OK)
 					{
 						switch(item.m_nScheduleOpType)
 						{
 							case ScheduleOpType.ProdReceive:
-								if (slpClient.ReceiveProdFromScale((ArrayList)item.m_aRetryScaleIds, out reqId) == SlpErrCode.ERR_NOERROR &&
+								if (slpClient.ReceiveProdFromScale((ArrayList)item.m_aRetryScaleIds, out reqId) == SlpErrCode.OK &&
 									reqId >= 0)
 								{
 									WaitForCommsToFinish(slpClient, item, reqId, false);
@@ -746,7 +746,7 @@ namespace Teltavik.Slp.AppLogic
 								}
 								break;
 							case ScheduleOpType.AlrezaMeatCutReceive:
-								if (slpClient.ReceiveTransactionFromScale(out reqId) == SlpErrCode.ERR_NOERROR
+								if (slpClient.ReceiveTransactionFromScale(out reqId) == SlpErrCode.OK
 									&& reqId >= 0)
 								{
 									WaitForCommsToFinish(slpClient, item, reqId, false);
@@ -795,8 +795,8 @@ namespace Teltavik.Slp.AppLogic
 		/// <returns></returns>
 		private SlpErrCode WaitForCommsToFinish(SlpClient slpClient, ScheduleItem item, int nReqId, bool bDoLog)
 		{
-			SlpErrCode error = SlpErrCode.ERR_NOERROR;
-			SlpErrCode scaleError = SlpErrCode.ERR_NOERROR;
+			SlpErrCode error = SlpErrCode.OK;
+			SlpErrCode scaleError = SlpErrCode.OK;
 			var status = SlpScaleCmdStatus.Scanning;
 
 			int scaleErrorCode = 0;
@@ -806,12 +806,12 @@ namespace Teltavik.Slp.AppLogic
 			Hashtable scalesRetry = new Hashtable();
 
 			SlpTimer slpTimer = new SlpTimer(300000L);
-			while(error == SlpErrCode.ERR_NOERROR && !slpTimer.IsTimedOut() &&
+			while(error == SlpErrCode.OK && !slpTimer.IsTimedOut() &&
 				(status == SlpScaleCmdStatus.Scanning || status == SlpScaleCmdStatus.Processing))
 			{
 				if ((error = slpClient.GetScaleOpStatus(nReqId, 
 					out status, out scaleError, out scaleErrorCode, out scalesSucceeded, 
-					out scalesFailed, out scalesNotQueued, out scalesRetry)) != SlpErrCode.ERR_NOERROR)
+					out scalesFailed, out scalesNotQueued, out scalesRetry)) != SlpErrCode.OK)
 				{
 					//	Networking/Other error
 					scaleError = error;
@@ -825,7 +825,7 @@ namespace Teltavik.Slp.AppLogic
 			if (item != null)
 				item.m_nScaleErrorCode = scaleErrorCode;
 
-			if (error != SlpErrCode.ERR_NOERROR)
+			if (error != SlpErrCode.OK)
 			{
 				//	Networking/Other error
 				scaleError = error;
@@ -862,7 +862,7 @@ namespace Teltavik.Slp.AppLogic
 			{
                 string sMsg = ResourceManage.GetString("LogSchedulerOpComms");
                 string errorMsg;
-                if (scaleError == SlpErrCode.ERR_SCALE_OP_FAILED)
+                if (scaleError == SlpErrCode.ErrorOnScale)
                 {
                     errorMsg = string.Format(SlpUtils.GetErrorMessage(scaleError), scaleErrorCode);
                 }
@@ -875,7 +875,7 @@ namespace Teltavik.Slp.AppLogic
 				theApp.m_EventLog.LogMessage(msg);
 			}
 
-			if (error == SlpErrCode.ERR_NOERROR)
+			if (error == SlpErrCode.OK)
 			{
 				error = scaleError;
 			}
@@ -893,7 +893,7 @@ namespace Teltavik.Slp.AppLogic
 		{
 			// If m_nMode matches none of the cases, the result stays ERR_DB_ERROR and the
 			// operation is not run.
-			SlpErrCode error = SlpErrCode.ERR_DB_ERROR;
+			SlpErrCode error = SlpErrCode.DbOpenError;
 
 			switch(theApp.theSetup.m_dbSettings.m_nMode)
 			{
@@ -919,7 +919,7 @@ namespace Teltavik.Slp.AppLogic
 		/// <returns>SlpErrCode</returns>
 		private SlpErrCode DoOperation(SlpClient slpClient, ScheduleItem item)
 		{
-			SlpErrCode error = SlpErrCode.ERR_NOERROR;
+			SlpErrCode error = SlpErrCode.OK;
 
 			switch (item.m_nScheduleOpType)
 			{
@@ -927,25 +927,25 @@ namespace Teltavik.Slp.AppLogic
 					bool bIsStockServerSupported = false;
 					int reqId;
 					error = slpClient.ReceiveProdFromScale(out reqId, out bIsStockServerSupported);
-					if (error == SlpErrCode.ERR_NOERROR && reqId >= 0)
+					if (error == SlpErrCode.OK && reqId >= 0)
 					{
 						error = WaitForCommsToFinish(slpClient, item, reqId, true);
 					}
 					SlpErrCode error1 = error;
-					SlpErrCode error2 = SlpErrCode.ERR_NOERROR;
+					SlpErrCode error2 = SlpErrCode.OK;
 
 					// 如果没有Stock，那么就Request到EthernetMasterLink来接收SR2000
 					if (!bIsStockServerSupported)
 					{
 						error = slpClient.ReceiveProdFromScaleSr2000(out reqId);
-						if (error == SlpErrCode.ERR_NOERROR && reqId >= 0)
+						if (error == SlpErrCode.OK && reqId >= 0)
 						{
 							error = WaitForCommsToFinish(slpClient, item, reqId, true);
 						}
 						error2 = error;
 					}
 
-					if (error1 != SlpErrCode.ERR_NOERROR || error2 != SlpErrCode.ERR_NOERROR)
+					if (error1 != SlpErrCode.OK || error2 != SlpErrCode.OK)
 					{
 						string subject = @" Read Production Totals Error";
 						string body = "Time:\t\t" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "\r\n" +
@@ -981,7 +981,7 @@ namespace Teltavik.Slp.AppLogic
 					ArrayList aReceiveScaleIds;
 					ArrayList aSendScaleIds;
 					error = textImporter.DoImport(out nRequestId, null, false, out aReceiveScaleIds, out aSendScaleIds);
-					if (error == SlpErrCode.ERR_NOERROR)
+					if (error == SlpErrCode.OK)
 					{
 						error = WaitForCommsToFinish(slpClient, item, nRequestId, true);
 					}
@@ -998,13 +998,13 @@ namespace Teltavik.Slp.AppLogic
 					}
 					else
 					{
-						error = SlpErrCode.ERR_INVALID_DB_ID;
+						error = SlpErrCode.DbOpenError;
 					}
 					break;
 
 				case ScheduleOpType.DbBackup:
 					error = theApp.BackupDatabase(item.m_nDbId);
-					if (error != SlpErrCode.ERR_NOERROR)
+					if (error != SlpErrCode.OK)
 					{
 						string subject = @" Backup Database Error";
 						string body = "Time:\t\t" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "\r\n" +
@@ -1072,7 +1072,7 @@ namespace Teltavik.Slp.AppLogic
 					if (item.m_Operation is SlpPromoMsg)
 					{
 						error = DoSendPromoMsg(slpClient, item, out reqId);
-						if (error == SlpErrCode.ERR_NOERROR && reqId >= 0)
+						if (error == SlpErrCode.OK && reqId >= 0)
 						{
 							error = WaitForCommsToFinish(slpClient, item, reqId, true);
 						}
@@ -1084,7 +1084,7 @@ namespace Teltavik.Slp.AppLogic
 				case ScheduleOpType.AlrezaMeatCutReceive:
 					error = slpClient.ReceiveTransactionFromScale(out reqId);
 					SlpErrCode errorReceive = error;
-					if (error == SlpErrCode.ERR_NOERROR && reqId >= 0)
+					if (error == SlpErrCode.OK && reqId >= 0)
 					{
 						error = WaitForCommsToFinish(slpClient, item, reqId, true);
 					}
@@ -1099,7 +1099,7 @@ namespace Teltavik.Slp.AppLogic
 						slpClient.ConvertMeatCutFile();
 					}
 
-					if (errorReceive != SlpErrCode.ERR_NOERROR || error != SlpErrCode.ERR_NOERROR)
+					if (errorReceive != SlpErrCode.OK || error != SlpErrCode.OK)
 					{
 						string subject = @" Read Transaction Data Error";
 						string body = "Time:\t\t" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "\r\n" +
@@ -1127,7 +1127,7 @@ namespace Teltavik.Slp.AppLogic
                     ArrayList aEnabledScaleIdList = new ArrayList();
                     ArrayList aCmdList = new ArrayList();
                     error = slpClient.GetScaleStatusList(out aScaleStatusList);
-                    if (error == SlpErrCode.ERR_NOERROR)
+                    if (error == SlpErrCode.OK)
                     {
                         foreach (SlpScaleSts scaleSts in (ArrayList)aScaleStatusList)
                         {
@@ -1144,9 +1144,9 @@ namespace Teltavik.Slp.AppLogic
                         {
                             // The Elog request goes only to enabled scales whose model supports
                             // Elog. Models em1060, em106, MkScal and Generic are left out.
-                            aCmdList.Add(new SlpScaleCmd(SlpScaleOp.GetElog, 2, 0, 0));
+                            aCmdList.Add(new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveNonDb, 2, 0, 0));
                             error = slpClient.RequestScaleOp(aEnabledScaleIdList, aCmdList, out reqId);
-                            if (error == SlpErrCode.ERR_NOERROR)
+                            if (error == SlpErrCode.OK)
                             {
                                 // The status of the Elog request is overwritten by
                                 // GetScaleElogList, so only the fetch result decides the error.
@@ -1213,7 +1213,7 @@ namespace Teltavik.Slp.AppLogic
                     if (item.m_Operation is SlpSetupReceiveData)
                     {
                         error = DoReceiveScaleData(slpClient,item, out reqId);
-                        if (error == SlpErrCode.ERR_NOERROR && reqId >= 0)
+                        if (error == SlpErrCode.OK && reqId >= 0)
                         {
                             error = WaitForCommsToFinish(slpClient, item, reqId, true);
                         }
@@ -1300,12 +1300,12 @@ namespace Teltavik.Slp.AppLogic
             WaitForCommsToFinish(slpClient, reqIdHost);
 
             // Refresh scale status
-            if (slpClient.GetScaleStatusList(out aScaleStatusList) != SlpErrCode.ERR_NOERROR)
+            if (slpClient.GetScaleStatusList(out aScaleStatusList) != SlpErrCode.OK)
                 return;
 
             // compare table Id 追加はここの配列の値を変更
             List<SlpDataTableId> iTableIds = new List<SlpDataTableId>();
-            iTableIds.Add(SlpDataTableId.Plu);
+            iTableIds.Add(SlpDataTableId.PLU);
 
             // enable scale id list
             ArrayList enableScaleIdList = new ArrayList();
@@ -1387,7 +1387,7 @@ namespace Teltavik.Slp.AppLogic
 
                         foreach (Int64 iRecNo in (ArrayList)result.m_CompareNotInDbRecList)
                         {
-                            cmd = new SlpScaleCmd(SlpScaleOp.DelPlu, (int)iTableId, iRecNo, iRecNo);
+                            cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)iTableId, iRecNo, iRecNo);
                             cmdList.Add(cmd);
                             isNeedToSync = true;
                         }
@@ -1398,14 +1398,14 @@ namespace Teltavik.Slp.AppLogic
                         int deletePluIndex = cmdList.Count;
                         foreach (Int64 iRecNo in (ArrayList)result.m_CompareNGRecList)
                         {
-                            cmd = new SlpScaleCmd(SlpScaleOp.SendPlu, (int)iTableId, iRecNo, iRecNo);
+                            cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)iTableId, iRecNo, iRecNo);
                             cmdList.Add(cmd);
                             isNeedToSync = true;
                         }
 
                         foreach (Int64 iRecNo in (ArrayList)result.m_CompareNotOnScaleRecList)
                         {
-                            cmd = new SlpScaleCmd(SlpScaleOp.SendPlu, (int)iTableId, iRecNo, iRecNo);
+                            cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)iTableId, iRecNo, iRecNo);
                             bool isInsSucceed = false;
 
                             for (int j = deletePluIndex; !isInsSucceed && j < cmdList.Count; j++)
@@ -1430,7 +1430,7 @@ namespace Teltavik.Slp.AppLogic
                             ArrayList scaleIds1 = new ArrayList();
                             scaleIds1.Add(result.m_nId);
                             error = slpClient.RequestScaleOp(scaleIds1, cmdList, out reqIdHost);
-                            if (error != SlpErrCode.ERR_NOERROR)
+                            if (error != SlpErrCode.OK)
                             {
                                 compareSyncResult.LogMessage(error.ToString());
                                 isNeedToSync = true;
@@ -1448,7 +1448,7 @@ namespace Teltavik.Slp.AppLogic
 
             // Only the last request id is waited on. Earlier per-scale requests are not awaited
             // here.
-            if (error == SlpErrCode.ERR_NOERROR && reqIdHost >= 0)
+            if (error == SlpErrCode.OK && reqIdHost >= 0)
             {
                 error = WaitForCommsToFinish(slpClient, null, reqIdHost, true);
             }
@@ -1460,7 +1460,7 @@ namespace Teltavik.Slp.AppLogic
 
             long nStartRecNo, nEndRecNo;
             ArrayList cmdList = new ArrayList();
-            SlpDbTable slpDbTbl = slpClient.GetTable(SlpDataTableId.Plu);
+            SlpDbTable slpDbTbl = slpClient.GetTable(SlpDataTableId.PLU);
 
             if (slpDbTbl == null)
                 return;
@@ -1470,7 +1470,7 @@ namespace Teltavik.Slp.AppLogic
             ArrayList recs;
             ArrayList itemIDs = new ArrayList();
             itemIDs.Add(0);
-            slpClient.GetAllRecords(SlpDataTableId.Plu, itemIDs, out recs);
+            slpClient.GetAllRecords(SlpDataTableId.PLU, itemIDs, out recs);
             // When the table is empty the range is 0..1. Otherwise it runs from 0 to the highest
             // record number found, capped at MaxRecNo.
             long maxPluRecNo = 1;
@@ -1487,7 +1487,7 @@ namespace Teltavik.Slp.AppLogic
             slpDbTbl.Delete(nStartRecNo, nEndRecNo);
 
             // Notify other scales
-            SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.DelPlu, (int)SlpDataTableId.Plu, 0, 0);
+            SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.PLU, 0, 0);
             cmdList.Add(cmd);
 
             int reqId;
@@ -1527,11 +1527,11 @@ namespace Teltavik.Slp.AppLogic
             slpDbTbl.Delete(nStartRecNo, nEndRecNo);
 
             // Notify other scales
-            SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.DelPlu, (int)SlpDataTableId.Item, 0, 0);
+            SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.Item, 0, 0);
     		cmdList.Add(cmd);
 
             int reqId;
-            if (slpClient.RequestScaleOp(null, cmdList, out reqId) == SlpErrCode.ERR_NOERROR && reqId >= 0)
+            if (slpClient.RequestScaleOp(null, cmdList, out reqId) == SlpErrCode.OK && reqId >= 0)
             {
                 WaitForCommsToFinish(slpClient, null, reqId, true);
             }
@@ -1541,7 +1541,7 @@ namespace Teltavik.Slp.AppLogic
 
         private SlpErrCode DoHostImport(SlpClient slpClient, ScheduleItem item,string sCustCode)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NOERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             string errDesc = "";
 
@@ -1549,7 +1549,7 @@ namespace Teltavik.Slp.AppLogic
             // ERR_COUNTRY_NOT_SUPPORTED.
             if (sCustCode.Trim() == "")
             {
-                return SlpErrCode.ERR_COUNTRY_NOT_SUPPORTED;
+                return SlpErrCode.OperationNotSupported;
             }
 
             int reqId = 0;
@@ -1572,12 +1572,12 @@ namespace Teltavik.Slp.AppLogic
                     ArrayList aSendScaleIds;
                     nErrCode = hostImp.DoImport(out reqId, null, false, out aReceiveScaleIds, out aSendScaleIds);
                     slpClient.EndBatchMode();
-                    if (nErrCode == SlpErrCode.ERR_NOERROR)
+                    if (nErrCode == SlpErrCode.OK)
                     {
                         ArrayList aBatches;
                         ArrayList aTableIds;
                         nErrCode = slpClient.GetBatchInfo(nBatchId, out aBatches,out aTableIds);
-                        if (nErrCode == SlpErrCode.ERR_NOERROR && aBatches.Count > 0)
+                        if (nErrCode == SlpErrCode.OK && aBatches.Count > 0)
                         {
                             SlpBatchDef batchDef = (SlpBatchDef)aBatches[0];
                             batchDef.m_bScheduleLoad = true;
@@ -1590,7 +1590,7 @@ namespace Teltavik.Slp.AppLogic
                             slpClient.SetBatchInfo(batchDef, null);
                         }
                     }
-                    if (nErrCode == SlpErrCode.ERR_NOERROR)
+                    if (nErrCode == SlpErrCode.OK)
                     {
                         string sPath = theApp.m_sWorkDirectory + "\\HostArchive";
                         if (!Directory.Exists(sPath))
@@ -1613,7 +1613,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     errDesc = String.Format("Host import failed because file not found : {0}", hostImp.m_ImportSettings.m_sFilePath);
                     theApp.m_EventLog.LogMessage(errDesc);
-                    nErrCode = SlpErrCode.ERR_FILE_NOT_FOUND;
+                    nErrCode = SlpErrCode.FileNotExist;
                 }
 
                 if (!string.IsNullOrEmpty(errDesc))
@@ -1763,7 +1763,7 @@ namespace Teltavik.Slp.AppLogic
 
             else
             {
-                return SlpErrCode.ERR_COUNTRY_NOT_SUPPORTED;
+                return SlpErrCode.OperationNotSupported;
             }
 
             return nErrCode;
@@ -1847,7 +1847,7 @@ namespace Teltavik.Slp.AppLogic
 		{
             // A promo message that has just begun stays Idle. DoSendPromoMsg has moved its exec
             // time to the end time, so it runs again at the end.
-            if (item.m_nLastResult == SlpErrCode.ERR_NOERROR && item.m_Operation is SlpPromoMsg && ((SlpPromoMsg)item.m_Operation).m_PromoMsgStatus == SlpPromoMsgStatus.Begin)
+            if (item.m_nLastResult == SlpErrCode.OK && item.m_Operation is SlpPromoMsg && ((SlpPromoMsg)item.m_Operation).m_PromoMsgStatus == SlpPromoMsgStatus.Begin)
             {//メッセージが掲示開始の場合
                 item.m_nStatus = ScheduleItemSts.Idle;
                 return;
@@ -1862,7 +1862,7 @@ namespace Teltavik.Slp.AppLogic
 				case ScheduleRepeatType.Once:
 					// A Once item that fails becomes Retry. DoScheduleOps still picks it up as
 					// long as NextExecTime has passed.
-					if (item.m_nLastResult == SlpErrCode.ERR_NOERROR)
+					if (item.m_nLastResult == SlpErrCode.OK)
 					{
 						item.m_nStatus = ScheduleItemSts.Finished;
 					}
@@ -1895,7 +1895,7 @@ namespace Teltavik.Slp.AppLogic
 		/// <param name="item">Item to execute</param>
 		private void ExecuteItem(ScheduleItem item)
 		{
-			SlpErrCode error = SlpErrCode.ERR_NOERROR;
+			SlpErrCode error = SlpErrCode.OK;
 			DateTime dt;
 
 			try
@@ -1909,19 +1909,19 @@ namespace Teltavik.Slp.AppLogic
 				item.m_LastExecTime = DateTime.Now;
 				// The result is reset before the run so that DoScheduleOps' deletion test sees
 				// this run's outcome, which is set below.
-				item.m_nLastResult = SlpErrCode.ERR_NOERROR;
+				item.m_nLastResult = SlpErrCode.OK;
 
 				//	Login, open db & do operation then shutdown
 				SlpClient slpClient = new SlpClient();
 				error = slpClient.ServerSideLogin("Scheduler", null);
-				if (error == SlpErrCode.ERR_NOERROR)
+				if (error == SlpErrCode.OK)
 				{
 					if (IsDbOp(item))
 					{
 						error = OpenDbForOp(slpClient, item);
 					}
 					
-					if (error == SlpErrCode.ERR_NOERROR)
+					if (error == SlpErrCode.OK)
 					{
 						error = DoOperation(slpClient, item);
 					}
@@ -1932,7 +1932,7 @@ namespace Teltavik.Slp.AppLogic
 			catch(Exception e)
 			{
 				theApp.m_EventLog.LogException(e);
-				error = SlpErrCode.ERR_DB_ERROR;
+				error = SlpErrCode.DbOpenError;
 			}
 
 			//	Set last result
@@ -1947,7 +1947,7 @@ namespace Teltavik.Slp.AppLogic
 			string sLog2;
 			string errorMsg;
 
-            if (error == SlpErrCode.ERR_SCALE_OP_FAILED)
+            if (error == SlpErrCode.ErrorOnScale)
             {
                 errorMsg = string.Format(SlpUtils.GetErrorMessage(error), item.m_nScaleErrorCode);
             }
@@ -2008,9 +2008,9 @@ namespace Teltavik.Slp.AppLogic
 		/// <param name="aBatchPriceChanges">Batch price change schedule items</param>
 		private void AddBatchChangeSched(int nDbId, SlpClient slpClient, ArrayList aBatchPriceChanges)
 		{
-			PriceChangeTable table = (PriceChangeTable)slpClient.GetTable(SlpDataTableId.BatchPriceChanges);
+			PriceChangeTable table = (PriceChangeTable)slpClient.GetTable(SlpDataTableId.PriceChanges);
 			DateTime dt;
-			foreach(DataRow rec in slpClient.GetDb().GetServerTable((int)(SlpDataTableId.BatchPriceChanges)).GetDataTable().Rows)
+			foreach(DataRow rec in slpClient.GetDb().GetServerTable((int)(SlpDataTableId.PriceChanges)).GetDataTable().Rows)
 			{
 				if (table.GetNextExecTime(rec, out dt))
 				{
@@ -2068,7 +2068,7 @@ namespace Teltavik.Slp.AppLogic
 
 				//	Login, open dbs & create batch price change schedule items
 				slpClient = new SlpClient();
-				if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.ERR_NOERROR)
+				if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.OK)
 				{
 					m_aBatchPriceChanges = null;
 					return;
@@ -2087,7 +2087,7 @@ namespace Teltavik.Slp.AppLogic
 							if (!bOpenDbsOnly || theApp.IsDbOpen(dbDef.m_nId))
 							{
 								// Try open db and get batch price changes
-								if (slpClient.OpenDb(dbDef.m_nId) == SlpErrCode.ERR_NOERROR)
+								if (slpClient.OpenDb(dbDef.m_nId) == SlpErrCode.OK)
 								{
 									AddBatchChangeSched(dbDef.m_nId, slpClient, aBatchPriceChanges);
 									slpClient.CloseDb();
@@ -2119,7 +2119,7 @@ namespace Teltavik.Slp.AppLogic
 					case SlpDbMode.Network:
 						if (!bOpenDbsOnly || theApp.IsDbOpen(0))
 						{
-							if (slpClient.OpenDb(0) == SlpErrCode.ERR_NOERROR)
+							if (slpClient.OpenDb(0) == SlpErrCode.OK)
 							{
 								AddBatchChangeSched(0, slpClient, aBatchPriceChanges);
 								slpClient.CloseDb();
@@ -2172,7 +2172,7 @@ namespace Teltavik.Slp.AppLogic
 
 				//	Login, open dbs & create promotion schedule items
 				slpClient = new SlpClient();
-				if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.ERR_NOERROR)
+				if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.OK)
 				{
 					m_aPromotion = null;
 					return;
@@ -2189,7 +2189,7 @@ namespace Teltavik.Slp.AppLogic
 								if (!bOpenDbsOnly || theApp.IsDbOpen(dbDef.m_nId))
 								{
 									// Try open db and get promotions
-									if (slpClient.OpenDb(dbDef.m_nId) == SlpErrCode.ERR_NOERROR)
+									if (slpClient.OpenDb(dbDef.m_nId) == SlpErrCode.OK)
 									{
 										AddPromotionSched(dbDef.m_nId, slpClient, aPromotion);
 										slpClient.CloseDb();
@@ -2214,7 +2214,7 @@ namespace Teltavik.Slp.AppLogic
 					case SlpDbMode.Network:
 						if (!bOpenDbsOnly || theApp.IsDbOpen(0))
 						{
-							if (slpClient.OpenDb(0) == SlpErrCode.ERR_NOERROR)
+							if (slpClient.OpenDb(0) == SlpErrCode.OK)
 							{
 								AddPromotionSched(0, slpClient, aPromotion);
 								slpClient.CloseDb();
@@ -2300,14 +2300,14 @@ namespace Teltavik.Slp.AppLogic
 								if (slpClient == null)
 								{
 									slpClient = new SlpClient();
-									if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.ERR_NOERROR)
+									if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.OK)
 									{
 										slpClient = null;
 									}
 								}
 
 								//	Open db & do batch changes
-								if (slpClient != null && slpClient.OpenDb(dbDef.m_nId) == SlpErrCode.ERR_NOERROR)
+								if (slpClient != null && slpClient.OpenDb(dbDef.m_nId) == SlpErrCode.OK)
 								{
 									DoPriceChangesForDb(slpClient);
 									// Items are rebuilt after the changes are applied, so rows
@@ -2319,7 +2319,7 @@ namespace Teltavik.Slp.AppLogic
 								else
 								{
 									CopyBatchChangeSchedForDb(dbDef.m_nId, aBatchPriceChanges);
-									theApp.m_EventLog.LogMessage(SlpErrCode.ERR_DB_INIT_FAILED);
+									theApp.m_EventLog.LogMessage(SlpErrCode.DbOpenError);
 								}
 							}
 							//	Else copy all schedule items for this db to new list
@@ -2347,12 +2347,12 @@ namespace Teltavik.Slp.AppLogic
 						if (bExec)
 						{
 							slpClient = new SlpClient();
-							if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.ERR_NOERROR)
+							if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.OK)
 							{
 								slpClient = null;
 							}
 
-							if (slpClient != null && slpClient.OpenDb(0) == SlpErrCode.ERR_NOERROR)
+							if (slpClient != null && slpClient.OpenDb(0) == SlpErrCode.OK)
 							{
 								DoPriceChangesForDb(slpClient);
 								m_aBatchPriceChanges.Clear();
@@ -2432,14 +2432,14 @@ namespace Teltavik.Slp.AppLogic
 									if (slpClient == null)
 									{
 										slpClient = new SlpClient();
-										if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.ERR_NOERROR)
+										if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.OK)
 										{
 											slpClient = null;
 										}
 									}
 
 									//	Open db & do promotions
-									if (slpClient != null && slpClient.OpenDb(dbDef.m_nId) == SlpErrCode.ERR_NOERROR)
+									if (slpClient != null && slpClient.OpenDb(dbDef.m_nId) == SlpErrCode.OK)
 									{
 										DoPromotionForDb(slpClient);
 										AddPromotionSched(dbDef.m_nId, slpClient, m_aPromotion);
@@ -2449,7 +2449,7 @@ namespace Teltavik.Slp.AppLogic
 									else
 									{
 										CopyPromotionSchedForDb(dbDef.m_nId, aPromotionData);
-										theApp.m_EventLog.LogMessage(SlpErrCode.ERR_DB_INIT_FAILED);
+										theApp.m_EventLog.LogMessage(SlpErrCode.DbOpenError);
 									}
 								}
 								//	Else copy all schedule items for this db to new list
@@ -2477,12 +2477,12 @@ namespace Teltavik.Slp.AppLogic
 							if (bExec)
 							{
 								slpClient = new SlpClient();
-								if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.ERR_NOERROR)
+								if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.OK)
 								{
 									slpClient = null;
 								}
 
-								if (slpClient != null && slpClient.OpenDb(0) == SlpErrCode.ERR_NOERROR)
+								if (slpClient != null && slpClient.OpenDb(0) == SlpErrCode.OK)
 								{
 									DoPromotionForDb(slpClient);
 									m_aPromotion.Clear();
@@ -2517,7 +2517,7 @@ namespace Teltavik.Slp.AppLogic
 		/// <returns>Error code</returns>
 		private SlpErrCode DoPriceChangesForDb(SlpClient slpClient)
 		{
-			SlpErrCode error = SlpErrCode.ERR_NOERROR;
+			SlpErrCode error = SlpErrCode.OK;
 			DateTime batchTime;
 			DateTime dt = DateTime.Now;
 
@@ -2525,8 +2525,8 @@ namespace Teltavik.Slp.AppLogic
 			{
 				long nRecNo;
 				SlpDb slpDb = slpClient.GetDb();
-				SlpDbServerTable slpDbServTable = slpDb.GetServerTable((int)(SlpDataTableId.BatchPriceChanges));
-				PriceChangeTable changeTable = (PriceChangeTable)slpClient.GetTable(SlpDataTableId.BatchPriceChanges);
+				SlpDbServerTable slpDbServTable = slpDb.GetServerTable((int)(SlpDataTableId.PriceChanges));
+				PriceChangeTable changeTable = (PriceChangeTable)slpClient.GetTable(SlpDataTableId.PriceChanges);
 
 				DataTable batchTable = slpDbServTable.GetDataTable();
 				// This is IMPORTANT as you may have problems if, for example, deleted records
@@ -2543,18 +2543,18 @@ namespace Teltavik.Slp.AppLogic
 						int reqId, reqIdHost;
 						error = changeTable.DoPriceChange(slpClient.m_nSessionId, slpDb,nRecNo, out reqId, out reqIdHost);
 
-						SlpErrCode slpErr = SlpErrCode.ERR_NOERROR;
-						if (error == SlpErrCode.ERR_NOERROR)
+						SlpErrCode slpErr = SlpErrCode.OK;
+						if (error == SlpErrCode.OK)
 						{
 							slpErr = WaitForCommsToFinish(slpClient, null, reqId, true);
 						}
 						// The host request is waited on only if the scale request succeeded.
 						// Either failure sends the price change error mail.
-						if (slpErr == SlpErrCode.ERR_NOERROR)
+						if (slpErr == SlpErrCode.OK)
 						{
 							slpErr = WaitForCommsToFinish(slpClient, null, reqIdHost, true);
 						}
-						if (slpErr != SlpErrCode.ERR_NOERROR)
+						if (slpErr != SlpErrCode.OK)
 						{
 							string subject = @" ";
 							string body = "Time:\t\t" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "\r\n" +
@@ -2580,7 +2580,7 @@ namespace Teltavik.Slp.AppLogic
 			catch(Exception e)
 			{
 				theApp.m_EventLog.LogException(e);
-				error = SlpErrCode.ERR_DB_ERROR;
+				error = SlpErrCode.DbOpenError;
 			}
 
 			return error;
@@ -2593,7 +2593,7 @@ namespace Teltavik.Slp.AppLogic
 		/// <returns>Error code</returns>
 		private SlpErrCode DoPromotionForDb(SlpClient slpClient)
 		{
-			SlpErrCode error = SlpErrCode.ERR_NOERROR;
+			SlpErrCode error = SlpErrCode.OK;
 			DateTime promoTime;
 			DateTime dt = DateTime.Now;
 
@@ -2622,7 +2622,7 @@ namespace Teltavik.Slp.AppLogic
 				if (notifObj.Count > 0)
 				{
 					error = theApp.RequestScaleOp(slpClient.m_nSessionId, (ArrayList)null, notifObj, out reqId);
-					if (error == SlpErrCode.ERR_NOERROR)
+					if (error == SlpErrCode.OK)
 					{
 						WaitForCommsToFinish(slpClient, null, reqId, true);
 					}
@@ -2631,7 +2631,7 @@ namespace Teltavik.Slp.AppLogic
 			catch (Exception e)
 			{
 				theApp.m_EventLog.LogException(e);
-				error = SlpErrCode.ERR_DB_ERROR;
+				error = SlpErrCode.DbOpenError;
 			}
 
 			return error;
@@ -2644,7 +2644,7 @@ namespace Teltavik.Slp.AppLogic
 		{
 			int nReqId;
 			SlpClient slpClient = null;
-			SlpErrCode error = SlpErrCode.ERR_NOERROR;
+			SlpErrCode error = SlpErrCode.OK;
 			bool bSaveIndex = false;
 
 			if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.SingleFile)
@@ -2670,7 +2670,7 @@ namespace Teltavik.Slp.AppLogic
 							if (slpClient == null)
 							{
 								slpClient = new SlpClient();
-								if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.ERR_NOERROR)
+								if (slpClient.ServerSideLogin("Scheduler", null) != SlpErrCode.OK)
 								{
 									throw new Exception("Error logging in for scheduler batch load operation");
 								}
@@ -2683,19 +2683,19 @@ namespace Teltavik.Slp.AppLogic
 							}
 
 							//	Open database
-							if (slpClient.OpenDb(nDbId) != SlpErrCode.ERR_NOERROR)
+							if (slpClient.OpenDb(nDbId) != SlpErrCode.OK)
 							{
 								throw new Exception("Error opening DB for scheduler batch load operation");
 							}
 
 							error = theApp.LoadBatch(slpClient.m_nSessionId, slpClient.m_sUserName,
 								slpClient.GetDb(), batchDef, out nReqId);
-							SlpErrCode slpErrScale = SlpErrCode.ERR_NOERROR;
-							if (error == SlpErrCode.ERR_NOERROR)
+							SlpErrCode slpErrScale = SlpErrCode.OK;
+							if (error == SlpErrCode.OK)
 							{
 								slpErrScale = WaitForCommsToFinish(slpClient, null, nReqId, true);
 							}
-							if (slpErrScale != SlpErrCode.ERR_NOERROR)
+							if (slpErrScale != SlpErrCode.OK)
 							{
 								string subject = @" ";
 								string body = "Time:\t\t" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "\r\n" +
@@ -2717,7 +2717,7 @@ namespace Teltavik.Slp.AppLogic
 							}
 							// A BUSY batch stays pending and is tried again on the next pass. Any
 							// other result, including failure, marks it loaded.
-							if (error != SlpErrCode.ERR_BUSY)
+							if (error != SlpErrCode.DataIsLocked)
 							{
 								//	Update batch info
 								batchDef.m_dtDateLoaded = DateTime.Now;
@@ -2760,7 +2760,7 @@ namespace Teltavik.Slp.AppLogic
 		/// <returns></returns>
 		public SlpErrCode DoSendPromoMsg(SlpClient slpClient, ScheduleItem item, out int nReqId)
 		{
-			SlpErrCode error = SlpErrCode.ERR_NOERROR;
+			SlpErrCode error = SlpErrCode.OK;
 			nReqId = -1;
 			try
 			{
@@ -2773,7 +2773,7 @@ namespace Teltavik.Slp.AppLogic
 				{
 					// プラグラムアップで無効と判断している場合
 					promoMsg.m_PromoMsgStatus = SlpPromoMsgStatus.Finished;
-					return SlpErrCode.ERR_NOERROR;
+					return SlpErrCode.OK;
 				}
 
 				ArrayList pluSummaries = slpClient.PluSummary;
@@ -2805,7 +2805,7 @@ namespace Teltavik.Slp.AppLogic
 						data.Add(msgNo);
 						aUpdates.Add(data);
 
-						SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.SendPlu, (int)SlpDataTableId.Plu, summary.m_nPluNo, summary.m_nPluNo);
+						SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, summary.m_nPluNo, summary.m_nPluNo);
 						apluScaleCmds.Add(cmd);
 					}
 				}
@@ -2817,7 +2817,7 @@ namespace Teltavik.Slp.AppLogic
 					ArrayList aColIndexes = new ArrayList();
 					aColIndexes.Add(PLU_FIELDS.Plu_No);
 					aColIndexes.Add(PLU_FIELDS.PopMessage);
-					slpClient.SubmitRecordUpdates(SlpDataTableId.Plu, aColIndexes, aUpdates, (ArrayList)null, (ArrayList)null, (ImportProgressShow)null, out aCols, out aOutColIndexes);
+					slpClient.SubmitRecordUpdates(SlpDataTableId.PLU, aColIndexes, aUpdates, (ArrayList)null, (ArrayList)null, (ImportProgressShow)null, out aCols, out aOutColIndexes);
 					// Notify other scales
 					error = slpClient.RequestScaleOp(null, apluScaleCmds, out nReqId);
 				}
@@ -2825,7 +2825,7 @@ namespace Teltavik.Slp.AppLogic
 			catch (Exception e)
 			{
 				theApp.m_EventLog.LogException(e);
-				error = SlpErrCode.ERR_DB_ERROR;
+				error = SlpErrCode.DbOpenError;
 			}
 
 			return error;
@@ -2892,7 +2892,7 @@ namespace Teltavik.Slp.AppLogic
 				SlpClient slpClient = new SlpClient();
 				try
 				{
-                    if (slpClient.ServerSideLogin("Scheduler", null) == SlpErrCode.ERR_NOERROR)
+                    if (slpClient.ServerSideLogin("Scheduler", null) == SlpErrCode.OK)
                     {
                         if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.Network)
                         {
@@ -2925,7 +2925,7 @@ namespace Teltavik.Slp.AppLogic
 				m_dtLastExecTime = now;
 			}
 
-			return SlpErrCode.ERR_NOERROR;
+			return SlpErrCode.OK;
 		}
 
         /// <summary>
@@ -2941,7 +2941,7 @@ namespace Teltavik.Slp.AppLogic
 				SlpClient slpClient = new SlpClient();
 				try
 				{
-					if (slpClient.ServerSideLogin("Scheduler", null) == SlpErrCode.ERR_NOERROR)
+					if (slpClient.ServerSideLogin("Scheduler", null) == SlpErrCode.OK)
 					{
 						if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.Network)
 						{
@@ -2988,7 +2988,7 @@ namespace Teltavik.Slp.AppLogic
 				m_dtLastExecTime = now;
 			}
 
-			return SlpErrCode.ERR_NOERROR;
+			return SlpErrCode.OK;
 		}
 
 		/// <summary>
@@ -3000,11 +3000,11 @@ namespace Teltavik.Slp.AppLogic
 		/// <returns>Error code</returns>
 		private SlpErrCode DoCurrenyConvert(SlpClient slpClient, int dbId)
 		{
-			SlpErrCode error = SlpErrCode.ERR_NOERROR;
+			SlpErrCode error = SlpErrCode.OK;
 
 			// 変換前に、設定DBをバックアップとして存在しておく
 			error = theApp.BackupCurrencyConvertDatabase(dbId);
-			if (error == SlpErrCode.ERR_NOERROR)
+			if (error == SlpErrCode.OK)
 			{
 				// データを変換
 				error = DealWithData(slpClient);
@@ -3020,7 +3020,7 @@ namespace Teltavik.Slp.AppLogic
 		/// <returns></returns>
 		private SlpErrCode DealWithData(SlpClient slpClient)
 		{
-			SlpErrCode error = SlpErrCode.ERR_NOERROR;
+			SlpErrCode error = SlpErrCode.OK;
 
 			try
 			{
@@ -3042,7 +3042,7 @@ namespace Teltavik.Slp.AppLogic
 
 				SlpClient client = new SlpClient();
 				client = slpClient;
-				SlpDbTable pluTable = client.GetTable(SlpDataTableId.Plu);
+				SlpDbTable pluTable = client.GetTable(SlpDataTableId.PLU);
 				DataTable pluDataTable;
 				error = pluTable.Get(out pluDataTable);
 				m_aPluSummary = client.PluSummary;
@@ -3065,7 +3065,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 				#endregion
 
-				if (error == SlpErrCode.ERR_NOERROR)
+				if (error == SlpErrCode.OK)
 				{
 					#region sales file currency conversion
 					int nDbIndex;
@@ -3076,13 +3076,13 @@ namespace Teltavik.Slp.AppLogic
 					{
 						// These early returns skip RemoveRefForProdDbId, so the reference added
 						// above stays held.
-						return SlpErrCode.ERR_UNSUPPORTED_OPERATION;
+						return SlpErrCode.OperationNotSupported;
 					}
 
 					SlpDbServerTable prodTable = prodDb.GetServerTable(1);
 					if (prodTable == null)
 					{
-						return SlpErrCode.ERR_UNSUPPORTED_OPERATION;
+						return SlpErrCode.OperationNotSupported;
 					}
 
 					lock (prodDb)
@@ -3097,7 +3097,7 @@ namespace Teltavik.Slp.AppLogic
 					SlpDbServerTable discTable = prodDb.GetServerTable(4);
 					if (discTable == null)
 					{
-						return SlpErrCode.ERR_UNSUPPORTED_OPERATION;
+						return SlpErrCode.OperationNotSupported;
 					}
 
 					lock (prodDb)
@@ -3112,7 +3112,7 @@ namespace Teltavik.Slp.AppLogic
 					SlpDbServerTable bonusHourTable = prodDb.GetServerTable(2);
 					if (bonusHourTable == null)
 					{
-						return SlpErrCode.ERR_UNSUPPORTED_OPERATION;
+						return SlpErrCode.OperationNotSupported;
 					}
 
 					lock (prodDb)
@@ -3127,7 +3127,7 @@ namespace Teltavik.Slp.AppLogic
 					SlpDbServerTable stranTable = prodDb.GetServerTable(3);
 					if (stranTable == null)
 					{
-						return SlpErrCode.ERR_UNSUPPORTED_OPERATION;
+						return SlpErrCode.OperationNotSupported;
 					}
 
 					lock (prodDb)
@@ -3158,9 +3158,9 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch (Exception e)
 			{
-				if (error == SlpErrCode.ERR_NOERROR)
+				if (error == SlpErrCode.OK)
 				{
-					error = SlpErrCode.ERR_INVALID_DB;
+					error = SlpErrCode.DbOpenError;
 				}
 				theApp.m_EventLog.LogException(e);
 			}
@@ -3662,7 +3662,7 @@ namespace Teltavik.Slp.AppLogic
 
 				SlpErrCode error;
 				error = slpClient.ServerSideLogin("Scheduler", null);
-				if (error == SlpErrCode.ERR_NOERROR)
+				if (error == SlpErrCode.OK)
 				{
 					while(!bShutdown)
 					{
@@ -3823,7 +3823,7 @@ namespace Teltavik.Slp.AppLogic
 										{
 											case SlpDbMode.Network:
 												// Open db & do import
-												if (slpClient.OpenDb(0) == SlpErrCode.ERR_NOERROR)
+												if (slpClient.OpenDb(0) == SlpErrCode.OK)
 												{
 													try
 													{
@@ -3840,7 +3840,7 @@ namespace Teltavik.Slp.AppLogic
 												foreach (SlpDbDef dbDef in (ArrayList)theApp.theSetup.m_dbSettings.m_aDbDefs)
 												{
 													// Open db & do import
-													if (slpClient.OpenDb(dbDef.m_nId) == SlpErrCode.ERR_NOERROR)
+													if (slpClient.OpenDb(dbDef.m_nId) == SlpErrCode.OK)
 													{
 														try
 														{
@@ -3854,7 +3854,7 @@ namespace Teltavik.Slp.AppLogic
 													}
 
 													// エラーあり、終了する
-													if (error != SlpErrCode.ERR_NOERROR)
+													if (error != SlpErrCode.OK)
 													{
 														break;
 													}
@@ -3862,7 +3862,7 @@ namespace Teltavik.Slp.AppLogic
 												break;
 										}
 										// 取り込めた！
-										if (error == SlpErrCode.ERR_NOERROR)
+										if (error == SlpErrCode.OK)
 										{
 											// 一度成功している場合は削除する
 											SlpUtils.DeleteFile(item);
@@ -3896,13 +3896,13 @@ namespace Teltavik.Slp.AppLogic
 									sCurrentFile = item;
 
 									// データ取り込み結果
-									error = SlpErrCode.ERR_DB_ERROR;
+									error = SlpErrCode.DbOpenError;
 
 									switch (theApp.theSetup.m_dbSettings.m_nMode)
 									{
 										case SlpDbMode.Network:
 											// Open db & do import
-											if (slpClient.OpenDb(0) == SlpErrCode.ERR_NOERROR)
+											if (slpClient.OpenDb(0) == SlpErrCode.OK)
 											{
 												try
 												{
@@ -3919,7 +3919,7 @@ namespace Teltavik.Slp.AppLogic
 											foreach (SlpDbDef dbDef in (ArrayList)theApp.theSetup.m_dbSettings.m_aDbDefs)
 											{
 												// Open db & do import
-												if (slpClient.OpenDb(dbDef.m_nId) == SlpErrCode.ERR_NOERROR)
+												if (slpClient.OpenDb(dbDef.m_nId) == SlpErrCode.OK)
 												{
 													try
 													{
@@ -3933,7 +3933,7 @@ namespace Teltavik.Slp.AppLogic
 												}
 
 												// エラーあり、終了する
-												if (error != SlpErrCode.ERR_NOERROR)
+												if (error != SlpErrCode.OK)
 												{
 													break;
 												}
@@ -3941,7 +3941,7 @@ namespace Teltavik.Slp.AppLogic
 											break;
 									}
 									// 取り込めた！
-									if (error == SlpErrCode.ERR_NOERROR)
+									if (error == SlpErrCode.OK)
 									{
 										// 一度成功している場合は削除する
 										SlpUtils.DeleteFile(item);
@@ -4035,7 +4035,7 @@ namespace Teltavik.Slp.AppLogic
         /// <param name="sFilePath"></param>
         private SlpErrCode DoHoNet4ImageImport(SlpClient slpClient, string sFilePath)
         {
-            SlpErrCode error = SlpErrCode.ERR_DB_ERROR;
+            SlpErrCode error = SlpErrCode.DbOpenError;
 
             SlpDbTable table = slpClient.GetTable(SlpDataTableId.BMS);
 
@@ -4052,7 +4052,7 @@ namespace Teltavik.Slp.AppLogic
             if (!long.TryParse(num, out imageNo))
             {
                 // ファイル名の不正
-                return SlpErrCode.ERR_DB_CHANGE;
+                return SlpErrCode.InvalidParameter;
             }
 
             DataRow[] selectRow = ds.Select(string.Format("ImageNo = {0}", imageNo.ToString()));
@@ -4096,7 +4096,7 @@ namespace Teltavik.Slp.AppLogic
                 slpClient.SetNet4ImageDirPath();
             }
 
-            if (error == SlpErrCode.ERR_NOERROR)
+            if (error == SlpErrCode.OK)
             {
                 // 成功した場合、Log記録
                 slpClient.LogAddition(table, imageNo);
@@ -4120,9 +4120,9 @@ namespace Teltavik.Slp.AppLogic
                     if (scaleSts.m_bIsEnabled)
                     {
                         // Only enabled Uni7, Uni9 and Uni10 scales receive the image.
-                        if (scaleSts.m_nModel == SlpScaleModel.Uni7
-                            || scaleSts.m_nModel == SlpScaleModel.Uni9
-                            || scaleSts.m_nModel == SlpScaleModel.Uni10)
+                        if (scaleSts.m_nModel == SlpScaleModel.UNI7
+                            || scaleSts.m_nModel == SlpScaleModel.UNI9
+                            || scaleSts.m_nModel == SlpScaleModel.UNI10)
                         {
                             actSacleIDList.Add(scaleSts.m_nId);
                         }

@@ -20,7 +20,6 @@ using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.Resource;
 using Teltavik.Slp.SlpApp;
-using Teltavik.Slp.AppLogic.Properties;
 namespace Teltavik.Slp.AppLogic
 {
 	public class SlpClient : SlpSetupContainer
@@ -143,7 +142,7 @@ namespace Teltavik.Slp.AppLogic
             DataTable sTranMgmtTable;
             SlpErrCode slpErrCode = slpDbTable.Get(out sTranMgmtTable);
 
-            if (sTranMgmtTable == null || slpErrCode != SlpErrCode.ERR_NONE)
+            if (sTranMgmtTable == null || slpErrCode != SlpErrCode.OK)
             {
                 return;
             }
@@ -492,7 +491,7 @@ namespace Teltavik.Slp.AppLogic
             }
             else
             {
-                return SlpErrCode.ERR_EXCEPTION;
+                return SlpErrCode.InternalSoftError;
             }
         }
 
@@ -501,7 +500,7 @@ namespace Teltavik.Slp.AppLogic
             m_sSetupFile = sFileName;
             if (!Load(sFileName))
             {
-                return SlpErrCode.ERR_SETUP_FILE_LOAD;
+                return SlpErrCode.SetupLoadError;
             }
 
             SlpErrCode nErrCode = InitializeRemoting();
@@ -513,7 +512,7 @@ namespace Teltavik.Slp.AppLogic
             m_sLastError = "";
             bNeedLogin = true;
 
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if (m_EventLog == null)
@@ -552,7 +551,7 @@ namespace Teltavik.Slp.AppLogic
                     nErrCode = m_SetupServer.UserLogin("", "", out m_nSessionId, out m_UserSettings, false);
                     m_sUserName = "";
                                         
-                    if (nErrCode == SlpErrCode.ERR_NONE)
+                    if (nErrCode == SlpErrCode.OK)
                     {
                         nErrCode = RefreshSetup();
                         
@@ -560,7 +559,7 @@ namespace Teltavik.Slp.AppLogic
                         {
                             m_sServerWorkDirectory = m_SetupServer.GetServerWorkDirectory();
                         }
-                        if (nErrCode == SlpErrCode.ERR_NONE)
+                        if (nErrCode == SlpErrCode.OK)
                         {
                             nErrCode = InitializeDb();
                         }
@@ -571,7 +570,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 m_EventLog.LogException(e);
                 m_sLastError = "Error connecting to server : " + e.Message;
-                nErrCode = SlpErrCode.ERR_CONNECT_TO_SERVER;
+                nErrCode = SlpErrCode.ServerConnectError;
             }
 
             return nErrCode;
@@ -584,18 +583,18 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode ServerSideLogin(string sUserName, SlpUser userSettings)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             if (!IsOnServer)
             {
-                return SlpErrCode.ERR_NO_PERMISSION;
+                return SlpErrCode.OperationNotAllowed;
             }
 
             try
             {
                 SlpUserInfo userInfo = null;
                 nErrCode = WinFormPreLoginInitialize(out userInfo);
-                if (nErrCode != SlpErrCode.ERR_NONE)
+                if (nErrCode != SlpErrCode.OK)
                 {
                     return nErrCode;
                 }
@@ -632,7 +631,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     m_EventLog.LogException(e);
                 }
-                nErrCode = SlpErrCode.ERR_EXCEPTION;
+                nErrCode = SlpErrCode.InternalSoftError;
             }
             return nErrCode;
         }
@@ -645,7 +644,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode WinFormPreLoginInitialize(out SlpUserInfo userInfo)
         {
             m_sLastError = "";
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             userInfo = null;
             try
             {
@@ -688,7 +687,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 m_EventLog.LogException(e);
                 m_sLastError = "Error connecting to server : " + e.Message;
-                nErrCode = SlpErrCode.ERR_CONNECT_TO_SERVER;
+                nErrCode = SlpErrCode.ServerConnectError;
             }
 
             return nErrCode;
@@ -696,20 +695,20 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode UserLogin(string sUserName, string sPassword, bool bOK, bool bSetupUtil)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_SetupServer.UserLogin(sUserName, sPassword, out m_nSessionId, out m_UserSettings, bOK);
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     m_sUserName = sUserName;
                     string sLogMes = string.Empty;
-                    if ((nErrCode == SlpErrCode.ERR_NONE) && (bOK == false))
+                    if ((nErrCode == SlpErrCode.OK) && (bOK == false))
                     {
                         sLogMes = "Successful login by user : " + m_sUserName;
                         m_EventLog.LogMessage(sLogMes);
                     }
-                    else if (nErrCode != SlpErrCode.ERR_NONE)
+                    else if (nErrCode != SlpErrCode.OK)
                     {
                         m_sLastError = "Unsuccessful login : Error = " + SlpUtils.GetErrorMessage(nErrCode);
                         m_EventLog.LogMessage(m_sLastError);
@@ -722,7 +721,7 @@ namespace Teltavik.Slp.AppLogic
                     {
                         m_sServerWorkDirectory = m_SetupServer.GetServerWorkDirectory();
                     }
-                    if (nErrCode == SlpErrCode.ERR_NONE)
+                    if (nErrCode == SlpErrCode.OK)
                     {
                         if (m_ClientEventHandler == null)
                         {
@@ -746,14 +745,14 @@ namespace Teltavik.Slp.AppLogic
             {
                 m_EventLog.LogException(e);
                 m_sLastError = "Error connecting to server : " + e.Message;
-                nErrCode = SlpErrCode.ERR_CONNECT_TO_SERVER;
+                nErrCode = SlpErrCode.ServerConnectError;
             }
             return nErrCode;
         }
 
         public SlpErrCode UserLogin(string sUserName, string sPassword, bool bOK)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 string sLogMes = string.Empty;
@@ -764,15 +763,15 @@ namespace Teltavik.Slp.AppLogic
                         out m_UserSettings,
                         bOK);
 
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     m_sUserName = sUserName;
-                    if ((nErrCode == SlpErrCode.ERR_NONE) && (bOK == false))
+                    if ((nErrCode == SlpErrCode.OK) && (bOK == false))
                     {
                         sLogMes = "Successful login by user : " + m_sUserName;
                         m_EventLog.LogMessage(sLogMes);
                     }
-                    else if (nErrCode != SlpErrCode.ERR_NONE)
+                    else if (nErrCode != SlpErrCode.OK)
                     {
                         m_sLastError = "Unsuccessful login : Error = " + SlpUtils.GetErrorMessage(nErrCode);
                         m_EventLog.LogMessage(m_sLastError);
@@ -785,7 +784,7 @@ namespace Teltavik.Slp.AppLogic
                     {
                         m_sServerWorkDirectory = m_SetupServer.GetServerWorkDirectory();
                     }
-                    if (nErrCode == SlpErrCode.ERR_NONE)
+                    if (nErrCode == SlpErrCode.OK)
                     {
                         if (m_ClientEventHandler == null)
                         {
@@ -805,7 +804,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 m_EventLog.LogException(e);
                 m_sLastError = "Error connecting to server : " + e.Message;
-                nErrCode = SlpErrCode.ERR_CONNECT_TO_SERVER;
+                nErrCode = SlpErrCode.ServerConnectError;
             }
             return nErrCode;
         }
@@ -823,11 +822,11 @@ namespace Teltavik.Slp.AppLogic
             {
                 if (SlpApp.theApp.StartStandalone())
                 {
-                    return SlpErrCode.ERR_NONE;
+                    return SlpErrCode.OK;
                 }
                 else
                 {
-                    return SlpErrCode.ERR_SETUP_FILE_LOAD;
+                    return SlpErrCode.SetupLoadError;
                 }
             }
 
@@ -862,19 +861,19 @@ namespace Teltavik.Slp.AppLogic
             {
                 m_EventLog.LogException(e);
                 m_sLastError = "Error initializing remoting : " + e.Message;
-                return SlpErrCode.ERR_CONNECT_TO_SERVER;
+                return SlpErrCode.ServerConnectError;
             }
 
-            return SlpErrCode.ERR_NONE;
+            return SlpErrCode.OK;
         }
 
         public SlpErrCode InitializeDb()
         {
             m_sLastError = "";
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     if (m_bUseDb)
                     {
@@ -896,7 +895,7 @@ namespace Teltavik.Slp.AppLogic
 
                         object dbDefs;
                         nErrCode = GetSetupObject(SlpSetupType.Database, false, out dbDefs);
-                        if (nErrCode != SlpErrCode.ERR_NONE)
+                        if (nErrCode != SlpErrCode.OK)
                         {
                             return nErrCode;
                         }
@@ -925,7 +924,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 HandleException(e);
                 m_sLastError = "Error opening database : " + e.Message;
-                nErrCode = SlpErrCode.ERR_OPEN_DB;
+                nErrCode = SlpErrCode.DbOpenError;
             }
             return nErrCode;
         }
@@ -933,7 +932,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode Shutdown()
         {
             m_sLastError = "";
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if (m_ClientEventHandler != null)
@@ -962,7 +961,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     m_EventLog.LogException(e);
                 }
-                nErrCode = SlpErrCode.ERR_EXCEPTION;
+                nErrCode = SlpErrCode.InternalSoftError;
                 m_sLastError = "Error ending server session : " + e.Message;
             }
             return nErrCode;
@@ -975,7 +974,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode ResetSetup()
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 m_Setup = (SlpSetup)SlpApp.theApp.theSetup;
@@ -990,7 +989,7 @@ namespace Teltavik.Slp.AppLogic
         #region 販売ターミナル.オーバーライド
         void GetNextPermittedRecRange(SlpUser user, SlpDbTable clientTable, ref long nStartRecNo, ref long nEndRecNo)
         {
-            if (user != null && clientTable.m_nTableIdx == (int)SlpDataTableId.SlpPlu)
+            if (user != null && clientTable.m_nTableIdx == (int)SlpDataTableId.PLU)
             {
                 user.GetNextPermittedRecRange(ref nStartRecNo, ref nEndRecNo);
             }
@@ -1090,12 +1089,12 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode BackupDb(int nDbId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if (m_DbServer == null)
                 {
-                    return SlpErrCode.ERR_EXCEPTION;
+                    return SlpErrCode.InternalSoftError;
                 }
                 nErrCode = m_DbServer.BackupDb(m_nSessionId, nDbId);
             }
@@ -1108,12 +1107,12 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode BackupCurrencyConvertDb(int nDbId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if (m_DbServer == null)
                 {
-                    return SlpErrCode.ERR_EXCEPTION;
+                    return SlpErrCode.InternalSoftError;
                 }
                 nErrCode = m_DbServer.BackupCurrencyConvertDb(m_nSessionId, nDbId);
             }
@@ -1126,15 +1125,15 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode RestoreDb(int nDbId, string sFileName, string sUserName, string sPassword)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if (m_DbServer == null)
                 {
-                    return SlpErrCode.ERR_EXCEPTION;
+                    return SlpErrCode.InternalSoftError;
                 }
                 nErrCode = m_DbServer.RestoreDb(m_nSessionId, nDbId, sFileName, sUserName, sPassword);
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     // Net4画像データベースのメンテナンス
                     string DbNo = String.Empty;
@@ -1219,15 +1218,15 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode RestoreUni8Db(int nDbId, string sFileName, string sUserName, string sPassword)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if (m_DbServer == null)
                 {
-                    return SlpErrCode.ERR_EXCEPTION;
+                    return SlpErrCode.InternalSoftError;
                 }
                 nErrCode = m_DbServer.RestoreDb(m_nSessionId, nDbId, sFileName, sUserName, sPassword);
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     // Uni8画像データベースのメンテナンス
                     string DbNo = String.Empty;
@@ -1312,15 +1311,15 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode RestoreUni10Db(int nDbId, string sFileName, string sUserName, string sPassword)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if (m_DbServer == null)
                 {
-                    return SlpErrCode.ERR_EXCEPTION;
+                    return SlpErrCode.InternalSoftError;
                 }
                 nErrCode = m_DbServer.RestoreDb(m_nSessionId, nDbId, sFileName, sUserName, sPassword);
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     // Uni10画像データベースのメンテナンス
                     string DbNo = String.Empty;
@@ -1405,12 +1404,12 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode RestoreProdDb(int nDbId, string sFileName, string sUserName, string sPassword)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if (m_DbServer == null)
                 {
-                    return SlpErrCode.ERR_EXCEPTION;
+                    return SlpErrCode.InternalSoftError;
                 }
                 nErrCode = m_DbServer.RestoreProdDb(m_nSessionId, nDbId, sFileName, sUserName, sPassword);
             }
@@ -1423,12 +1422,12 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode RestoreSTranDb(int nDbId, string sFileName, string sUserName, string sPassword)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if (m_DbServer == null)
                 {
-                    return SlpErrCode.ERR_EXCEPTION;
+                    return SlpErrCode.InternalSoftError;
                 }
                 nErrCode = m_DbServer.RestoreSTranDb(m_nSessionId, nDbId, sFileName, sUserName, sPassword);
             }
@@ -1441,12 +1440,12 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode LoadSTranDb(int nDbId, string sUserName, string sPassword)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if (m_DbServer == null)
                 {
-                    return SlpErrCode.ERR_EXCEPTION;
+                    return SlpErrCode.InternalSoftError;
                 }
 
                 nErrCode = m_DbServer.LoadSTranDb(m_nSessionId, nDbId, sUserName, sPassword);
@@ -1460,12 +1459,12 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode LoadProdDb(int nDbId, string sUserName, string sPassword)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if (m_DbServer == null)
                 {
-                    return SlpErrCode.ERR_EXCEPTION;
+                    return SlpErrCode.InternalSoftError;
                 }
 
                 nErrCode = m_DbServer.LoadProdDb(m_nSessionId, nDbId, sUserName, sPassword);
@@ -1481,10 +1480,10 @@ namespace Teltavik.Slp.AppLogic
         {
             if ((m_DbServer == null) || (m_dbSettings == null))
             {
-                return SlpErrCode.ERR_EXCEPTION;
+                return SlpErrCode.InternalSoftError;
             }
 
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if (m_bIsDbOpen)
@@ -1496,13 +1495,13 @@ namespace Teltavik.Slp.AppLogic
                 if ((m_dbSettings.m_nMode == SlpDbMode.DbFromFile) &&
                     (sFileName == ""))
                 {
-                    return SlpErrCode.ERR_DB_NAME_BLANK;
+                    return SlpErrCode.InvalidParameter;
                 }
 
                 if ((m_dbSettings.m_nMode == SlpDbMode.DbOnServer) &&
                     (nDbId < 0))
                 {
-                    return SlpErrCode.ERR_DB_NAME_BLANK;
+                    return SlpErrCode.InvalidParameter;
                 }
 
                 switch (m_dbSettings.m_nMode)
@@ -1515,7 +1514,7 @@ namespace Teltavik.Slp.AppLogic
                     case SlpDbMode.DbFromFile:
                         nErrCode = m_DbServer.OpenDb(m_nSessionId, sFileName);
 
-                        if (nErrCode == SlpErrCode.ERR_NONE)
+                        if (nErrCode == SlpErrCode.OK)
                         {
                             m_sLastDb = sFileName;
                         }
@@ -1526,12 +1525,12 @@ namespace Teltavik.Slp.AppLogic
                         // Check that the database is allowed for this user
                         if ((m_UserSettings != null) && !m_UserSettings.IsDbAllowed(nDbId))
                         {
-                            return SlpErrCode.ERR_NO_PERMISSION;
+                            return SlpErrCode.OperationNotAllowed;
                         }
 
                         nErrCode = m_DbServer.OpenDb(m_nSessionId, nDbId);
 
-                        if (nErrCode == SlpErrCode.ERR_NONE)
+                        if (nErrCode == SlpErrCode.OK)
                         {
                             m_nLastDbIdx = nDbId;
                         }
@@ -1540,16 +1539,16 @@ namespace Teltavik.Slp.AppLogic
                         break;
 
                     default:
-                        return SlpErrCode.ERR_EXCEPTION;
+                        return SlpErrCode.InternalSoftError;
                 }
 
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     m_aTables = null;
                     nErrCode = m_DbServer.GetTables(m_nSessionId, out m_aTables);
                 }
 
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     foreach (SlpDbTable table in m_aTables)
                     {
@@ -1587,9 +1586,9 @@ namespace Teltavik.Slp.AppLogic
                             return OpenDb("", dbDef.m_nId);
                         }
                     }
-                    return SlpErrCode.ERR_INVERT_MISSING_FILE;
+                    return SlpErrCode.FileNotExist;
                 }
-                return SlpErrCode.ERR_DB_NAME_BLANK;
+                return SlpErrCode.InvalidParameter;
             }
             catch (Exception e)
             {
@@ -1604,7 +1603,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode CloseDb()
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if (m_bIsDbOpen)
@@ -1759,7 +1758,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetAllRecords(SlpDataTableId nTableId, ArrayList aRecordFieldIds, out ArrayList aRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             aRecords = null;
             try
             {
@@ -1809,7 +1808,7 @@ namespace Teltavik.Slp.AppLogic
         {
             if (progress == null)
             {
-                SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+                SlpErrCode nErrCode = SlpErrCode.OK;
                 aModifiedRecords = null;
                 aDeletedRecords = null;
                 nModifiedRecCount = 0;
@@ -1850,7 +1849,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode SubmitRecordAddsIzProd(SlpProdTableId nTableId, ArrayList aRecordFieldIds,
             ArrayList aRecords, ArrayList aOps, out ArrayList aModifiedRecords, out ArrayList aDeletedRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             aModifiedRecords = new ArrayList();
             aDeletedRecords = new ArrayList();
 
@@ -1869,7 +1868,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode SetTableValue(SlpDataTableId nTableId, long nRecNo, int nFieldId, int nValue)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 ArrayList aRecordFieldIds = new ArrayList();
@@ -1894,7 +1893,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetProdDataTable(SlpProdTableId nTableId, out SlpDbTable clientTable, out DataTable newDataTable)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             newDataTable = null;
             clientTable = null;
             try
@@ -1910,7 +1909,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode UpdateProdDataTable(SlpProdTableId nTableId, PluProdTable pluProdTable, bool IsExist)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_DbServer.UpdateProdTable(m_nSessionId, nTableId, pluProdTable, IsExist);
@@ -1923,7 +1922,7 @@ namespace Teltavik.Slp.AppLogic
         }
         public SlpErrCode UpdateTransProdTable(SlpProdTableId nTableId, TableTranProd transProdTable, bool IsExist)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_DbServer.UpdateTransTable(m_nSessionId, nTableId, transProdTable, IsExist);
@@ -1936,7 +1935,7 @@ namespace Teltavik.Slp.AppLogic
         }
         public SlpErrCode GetSelectProdRecords(SlpProdTableId nTableId, ArrayList aRecordFieldIds, string sStartDate, string sEndDate, out ArrayList aRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             aRecords = null;
             try
             {
@@ -1951,7 +1950,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetSelectIzProdRecords(SlpProdTableId nTableId, ArrayList aRecordFieldIds, string sStartDate, string sEndDate, out ArrayList aRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             aRecords = null;
             try
             {
@@ -1966,7 +1965,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetSelectRecords(SlpDataTableId nTableId, ArrayList aRecordFieldIds, string sStartDate, string sEndDate, out ArrayList aRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             aRecords = null;
             try
             {
@@ -1981,7 +1980,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetSelSTranRecords(SlpSTranTableId nTableId, ArrayList aRecordFieldIds, string sStartDate, string sEndDate, out ArrayList aRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             aRecords = null;
             try
             {
@@ -2002,7 +2001,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetAllProdRecords(SlpProdTableId nTableId, ArrayList aRecordFieldIds, out ArrayList aRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             aRecords = null;
             try
             {
@@ -2017,7 +2016,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode DeleteProdOnDb()
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_DbServer.DeleteProdData(m_nSessionId);
@@ -2031,7 +2030,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode LoadBatchPriceChange(long nPriceChangeNo, out int nRequestId, out int nNet4RequestId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nRequestId = -1;
             nNet4RequestId = -1;
             try
@@ -2047,7 +2046,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetPriceChangePlus(out Hashtable htCampaignPlus, out Hashtable htPriceChangePlus)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             htCampaignPlus = null;
             htPriceChangePlus = null;
             try
@@ -2063,7 +2062,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetDataSetId(int nScaleId, bool bCreateIfMissing, out int nDataSetId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nDataSetId = -1;
             try
             {
@@ -2078,7 +2077,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetDataSetId(SlpScaleModel nModel, bool bCreateIfMissing, out int nDataSetId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nDataSetId = -1;
             try
             {
@@ -2117,7 +2116,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode SendToScale(ArrayList aScales, SlpDataTableId nTable, long nStartRecNo, long nEndRecNo, out int nReqId)
         {
             ArrayList theCommands = new ArrayList();
-            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_TO_SCALE, (int)nTable, nStartRecNo, nEndRecNo);
+            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTable, nStartRecNo, nEndRecNo);
             theCommands.Add(slpCmd);
 
             return RequestScaleOp(aScales, theCommands, out nReqId);
@@ -2126,7 +2125,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode SendToScale(ArrayList aScales, SlpDataTableId nTable, string sStartCode, string sEndCode, out int nReqId)
         {
             ArrayList theCommands = new ArrayList();
-            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_TO_SCALE, (int)nTable, sStartCode, sEndCode);
+            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTable, sStartCode, sEndCode);
             theCommands.Add(slpCmd);
 
             return RequestScaleOp(aScales, theCommands, out nReqId);
@@ -2134,7 +2133,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode SendToScale(ArrayList aScales, SlpDataTableId nTable, ArrayList aStartKeyValueList, ArrayList aEndKeyValueList, out int nReqId)
         {
             ArrayList theCommands = new ArrayList();
-            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_TO_SCALE, (int)nTable, aStartKeyValueList, aEndKeyValueList);
+            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTable, aStartKeyValueList, aEndKeyValueList);
             theCommands.Add(slpCmd);
 
             return RequestScaleOp(aScales, theCommands, out nReqId);
@@ -2144,7 +2143,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode SendToScale(ArrayList aScales, SlpDataTableId nTable, long nStartRecNo, long nEndRecNo, long nSelRecNo, out int nReqId)
         {
             ArrayList theCommands = new ArrayList();
-            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_TO_SCALE, (int)nTable, nStartRecNo, nEndRecNo);
+            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTable, nStartRecNo, nEndRecNo);
             slpCmd.m_Tag = nSelRecNo;
             theCommands.Add(slpCmd);
 
@@ -2192,7 +2191,7 @@ namespace Teltavik.Slp.AppLogic
         {
             int nReqId;
             ArrayList theCommands = new ArrayList();
-            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_TO_SCALE, (int)SlpDataTableId.SlpLegend, sKeyValue, true);
+            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.SlpLegend, sKeyValue, true);
             theCommands.Add(slpCmd);
             return RequestScaleOp(aScales, theCommands, out nReqId);
         }
@@ -2200,7 +2199,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode DeleteOnScale(ArrayList aScales, SlpDataTableId nTable, long nStartRecNo, long nEndRecNo, out int nReqId)
         {
             ArrayList theCommands = new ArrayList();
-            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE, (int)nTable, nStartRecNo, nEndRecNo);
+            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTable, nStartRecNo, nEndRecNo);
             theCommands.Add(slpCmd);
 
             return RequestScaleOp(aScales, theCommands, out nReqId);
@@ -2209,7 +2208,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode DeleteOnScale(ArrayList aScales, SlpDataTableId nTable, string sStartKeyCode, string sEndKeyCode, out int nReqId)
         {
             ArrayList theCommands = new ArrayList();
-            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE, (int)nTable, sStartKeyCode, sEndKeyCode);
+            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTable, sStartKeyCode, sEndKeyCode);
             theCommands.Add(slpCmd);
 
             return RequestScaleOp(aScales, theCommands, out nReqId);
@@ -2217,7 +2216,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode DeleteOnScale(ArrayList aScales, SlpDataTableId nTable, ArrayList aStartKeyValues, ArrayList aEndKeyValues, out int nReqId)
         {
             ArrayList theCommands = new ArrayList();
-            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE, (int)nTable, aStartKeyValues, aEndKeyValues);
+            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTable, aStartKeyValues, aEndKeyValues);
             theCommands.Add(slpCmd);
 
             return RequestScaleOp(aScales, theCommands, out nReqId);
@@ -2226,7 +2225,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode DeleteOnScale(ArrayList aScales, SlpDataTableId nTable, long nStartRecNo, long nEndRecNo, long nSelRecNo, out int nReqId)
         {
             ArrayList theCommands = new ArrayList();
-            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE, (int)nTable, nStartRecNo, nEndRecNo);
+            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTable, nStartRecNo, nEndRecNo);
             slpCmd.m_Tag = nSelRecNo;
             theCommands.Add(slpCmd);
 
@@ -2261,7 +2260,7 @@ namespace Teltavik.Slp.AppLogic
         {
             int nReqId;
             ArrayList theCommands = new ArrayList();
-            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE, (int)nTable, aKeyValues, aKeyValues);
+            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTable, aKeyValues, aKeyValues);
             theCommands.Add(slpCmd);
 
             return RequestScaleOp(aScales, theCommands, out nReqId);
@@ -2271,7 +2270,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode PriceChangeOnScale(ArrayList aScales, long nStartRecNo, long nEndRecNo, out int nReqId)
         {
             ArrayList theCommands = new ArrayList();
-            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_PRICE_CHANGE, 1, nStartRecNo, nEndRecNo);
+            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpPriceChange, 1, nStartRecNo, nEndRecNo);
             slpCmd.m_Tag = "1";
             theCommands.Add(slpCmd);
 
@@ -2287,7 +2286,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode SendDateTimeToScale(ArrayList aScales, out int nReqId)
         {
             ArrayList theCommands = new ArrayList();
-            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_SEND_DATE_TIME, 1, 1, 1);
+            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSendNonDb, 1, 1, 1);
             theCommands.Add(slpCmd);
 
             return RequestScaleOp(aScales, theCommands, out nReqId);
@@ -2297,7 +2296,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode CompareScaleVsDb(ArrayList aScales, SlpDataTableId nTable, out int nReqId)
         {
             ArrayList theCommands = new ArrayList();
-            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_COMPARE, (int)nTable, 0, 0);
+            SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpCompare, (int)nTable, 0, 0);
             theCommands.Add(slpCmd);
 
             return RequestScaleOp(aScales, theCommands, out nReqId);
@@ -2305,14 +2304,14 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode ReceiveFromScale(int nId, SlpDataTableId nTable, out int nReqId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nReqId = 0;
             try
             {
                 ArrayList theScales = new ArrayList();
                 theScales.Add(nId);
                 ArrayList theCommands = new ArrayList();
-                SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_FROM_SCALE, (int)nTable, 0, 0);
+                SlpScaleCmd slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, (int)nTable, 0, 0);
                 theCommands.Add(slpCmd);
                 nErrCode = RequestScaleOp(theScales, theCommands, out nReqId);
             }
@@ -2331,7 +2330,7 @@ namespace Teltavik.Slp.AppLogic
 
             SlpArrayList scaleStsList;
             SlpErrCode nErrCode = GetScaleStatusList(out scaleStsList);
-            if (nErrCode != SlpErrCode.ERR_NONE)
+            if (nErrCode != SlpErrCode.OK)
             {
                 return nErrCode;
             }
@@ -2341,7 +2340,7 @@ namespace Teltavik.Slp.AppLogic
             foreach (SlpScaleSts scaleSts in scaleStsList)
             {
                 if ((scaleSts.m_nModel != SlpScaleModel.SLP_APOLLO) &&
-                    (scaleSts.m_nModel != SlpScaleModel.SLP_SR2000))
+                    (scaleSts.m_nModel != SlpScaleModel.SR2000))
                 {
                     aScales.Add(scaleSts.m_nId);
                 }
@@ -2366,7 +2365,7 @@ namespace Teltavik.Slp.AppLogic
 
             SlpArrayList scaleStsList;
             SlpErrCode nErrCode = GetScaleStatusList(out scaleStsList);
-            if (nErrCode != SlpErrCode.ERR_NONE)
+            if (nErrCode != SlpErrCode.OK)
             {
                 return nErrCode;
             }
@@ -2377,7 +2376,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 if ((scaleSts.m_nModel != SlpScaleModel.SLP_APOLLO) && scaleSts.m_bIsEnabled)
                 {
-                    if (scaleSts.m_nModel != SlpScaleModel.SLP_SR2000)
+                    if (scaleSts.m_nModel != SlpScaleModel.SR2000)
                     {
                         aScales.Add(scaleSts.m_nId);
                     }
@@ -2404,7 +2403,7 @@ namespace Teltavik.Slp.AppLogic
 
             SlpArrayList scaleStsList;
             SlpErrCode nErrCode = GetScaleStatusList(out scaleStsList);
-            if (nErrCode != SlpErrCode.ERR_NONE)
+            if (nErrCode != SlpErrCode.OK)
             {
                 return nErrCode;
             }
@@ -2413,7 +2412,7 @@ namespace Teltavik.Slp.AppLogic
 
             foreach (SlpScaleSts scaleSts in scaleStsList)
             {
-                if (scaleSts.m_bIsEnabled && (scaleSts.m_nModel == SlpScaleModel.SLP_SR2000))
+                if (scaleSts.m_bIsEnabled && (scaleSts.m_nModel == SlpScaleModel.SR2000))
                 {
                     aScales.Add(scaleSts.m_nId);
                 }
@@ -2424,29 +2423,29 @@ namespace Teltavik.Slp.AppLogic
             } 
             else
             {
-                return SlpErrCode.ERR_NONE;
+                return SlpErrCode.OK;
             }
         }
 
         public SlpErrCode ReceiveProdFromScale(ArrayList aScales, out int nReqId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nReqId = 0;
             try
             {
                 ArrayList theCommands = new ArrayList();
                 SlpScaleCmd slpCmd;
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_RECEIVE_ALL, 1, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 1, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE_ALL, 1, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 1, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_RECEIVE_ALL, 3, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 3, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE_ALL, 3, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 3, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_RECEIVE_ALL, 2, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 2, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE_ALL, 2, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 2, 0, 0);
                 theCommands.Add(slpCmd);
 
                 AddReceiveProdCommands(theCommands);
@@ -2462,23 +2461,23 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode ReceiveProdFromScaleSr2000(ArrayList aScales, out int nReqId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nReqId = 0;
             try
             {
                 ArrayList theCommands = new ArrayList();
                 SlpScaleCmd slpCmd;
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_RECEIVE_ALL, 1, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 1, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_RECEIVE_ALL, 3, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 3, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_RECEIVE_ALL, 2, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 2, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE_ALL, 1, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 1, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE_ALL, 3, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 3, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE_ALL, 2, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 2, 0, 0);
                 theCommands.Add(slpCmd);
 
                 AddReceiveProdCommands(theCommands);
@@ -2531,13 +2530,13 @@ namespace Teltavik.Slp.AppLogic
 
         void AddReceiveProdPair(ArrayList theCommands, int nTable)
         {
-            theCommands.Add(new SlpScaleCmd(SlpScaleOp.SCALE_CMD_RECEIVE_ALL, nTable, 0, 0));
-            theCommands.Add(new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE_ALL, nTable, 0, 0));
+            theCommands.Add(new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, nTable, 0, 0));
+            theCommands.Add(new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, nTable, 0, 0));
         }
      
         public SlpErrCode ReceiveTransactionFromScale(out int nReqId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nReqId = 0;
 
             try
@@ -2547,32 +2546,32 @@ namespace Teltavik.Slp.AppLogic
 
                 if (m_Setup.IsOperationSupported(SlpOperationId.SlpOpSendTransactions))
                 {
-                    slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_MEATCUT_RECEIVE, 17, 0, 0);
+                    slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveNonDb, 17, 0, 0);
                     theCommands.Add(slpCmd);
-                    slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_RECEIVE_TRANS, 17, 0, 0);
+                    slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveTrans, 17, 0, 0);
                     theCommands.Add(slpCmd);
                 }
                 if (m_Setup.IsDataSupported(SlpDataTableId.SlpLogTable))
                 {
                     if (!SlpUtils.GetSetting(SlpSettingId.SlpBulkTrsMeatcutAutoReceive) || SlpUtils.IsTaiwanAlrezaMeatCutTest)
                     {
-                        slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_RECEIVE_ALL, 6, 0, 0);
+                        slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 6, 0, 0);
                         theCommands.Add(slpCmd);
                     }
                     else
                     {
-                        slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_MEATCUT_RECEIVE, 15, 0, 0);
+                        slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveNonDb, 15, 0, 0);
                         theCommands.Add(slpCmd);
                     }
-                    slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_RECEIVE_TRANS, 15, 0, 0);
+                    slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveTrans, 15, 0, 0);
                     theCommands.Add(slpCmd);
                 }
                 if (m_Setup.IsDataSupported(SlpDataTableId.SlpDiscountCodeTable))
                 {
-                    slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_RECEIVE_TRANS_SUMMARY, 1, 0, 0);
+                    slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveProd, 1, 0, 0);
                     theCommands.Add(slpCmd);
                 }
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_RECEIVE_GAP_DATA, 200, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveProd, 200, 0, 0);
                 theCommands.Add(slpCmd);
                 nErrCode = RequestScaleOp(null, theCommands, out nReqId);
             }
@@ -2586,15 +2585,15 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode ReceiveCassetteListFromScale(out int nReqId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nReqId = 0;
             try
             {
                 ArrayList theCommands = new ArrayList();
                 SlpScaleCmd slpCmd;
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_FROM_SCALE, 127, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 127, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE, 127, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 127, 0, 0);
                 theCommands.Add(slpCmd);
                 nErrCode = RequestScaleOp(null, theCommands, out nReqId);
             }
@@ -2607,15 +2606,15 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode ReceiveLblSpecificationFromScale(out int nReqId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nReqId = 0;
             try
             {
                 ArrayList theCommands = new ArrayList();
                 SlpScaleCmd slpCmd;
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_FROM_SCALE, 517, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 517, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE, 517, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 517, 0, 0);
                 theCommands.Add(slpCmd);
                 nErrCode = RequestScaleOp(null, theCommands, out nReqId);
             }
@@ -2628,22 +2627,22 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode DeleteProdOnScale(out int nReqId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nReqId = 0;
             try
             {
                 ArrayList theCommands = new ArrayList();
                 SlpScaleCmd slpCmd;
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE_ALL, 1, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 1, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE_ALL, 3, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 3, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE_ALL, 2, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 2, 0, 0);
                 theCommands.Add(slpCmd);
                 if (m_Setup.m_GeneralSettings.m_aReportPermissions.GetSetting((int)ScaleReportButtons.GroupReport) &&
                     m_Setup.m_aReportPermissions.GetSetting((int)ReportAvailableButtons.GroupReport))
                 {
-                    slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE_ALL, 5, 0, 0);
+                    slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 5, 0, 0);
                     theCommands.Add(slpCmd);
                 }
                 nErrCode = RequestScaleOp(null, theCommands, out nReqId);
@@ -2661,10 +2660,10 @@ namespace Teltavik.Slp.AppLogic
 
             if (IsBatchMode)
             {
-                return SlpErrCode.ERR_NOT_WHILE_IN_BATCH;
+                return SlpErrCode.OpNotOkInBatchMode;
             }
 
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.RequestScaleOp(m_nSessionId, aScales, aScaleCmds, out nReqId);
@@ -2678,7 +2677,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode CancelScaleOp(int nReqId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.CancelScaleOp(m_nSessionId, nReqId);
@@ -2706,9 +2705,9 @@ namespace Teltavik.Slp.AppLogic
             out Hashtable aNumSendRecs, out Hashtable aNumReceiveRecs, out Hashtable aNumSendTotal,
             out Hashtable aScaleErrorCodes)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nStatus = SlpScaleCmdStatus.SCALE_CMD_COMPLETED;
-            nErrorCode = SlpErrCode.ERR_NONE;
+            nErrorCode = SlpErrCode.OK;
             nScaleErrorCode = 0;
 
             try
@@ -2728,8 +2727,8 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode WaitForCommsToFinish(int nReqId, int nTimeout)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
-            SlpErrCode nStatCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
+            SlpErrCode nStatCode = SlpErrCode.OK;
             SlpScaleCmdStatus nStatus = SlpScaleCmdStatus.SCALE_CMD_INPROGRESS;
             int nScaleErrorCode = 0;
             Hashtable aNumSendRecs = new Hashtable();
@@ -2738,7 +2737,7 @@ namespace Teltavik.Slp.AppLogic
 
             SlpTimer timer = new SlpTimer(nTimeout * 1000);
 
-            while (nErrCode == SlpErrCode.ERR_NONE &&
+            while (nErrCode == SlpErrCode.OK &&
                 !timer.IsTimedOut() &&
                 (nStatus == SlpScaleCmdStatus.SCALE_CMD_INPROGRESS || nStatus == SlpScaleCmdStatus.SCALE_CMD_WAITING))
             {
@@ -2749,12 +2748,12 @@ namespace Teltavik.Slp.AppLogic
 
             if (nStatus == SlpScaleCmdStatus.SCALE_CMD_INPROGRESS || nStatus == SlpScaleCmdStatus.SCALE_CMD_WAITING)
             {
-                nErrCode = SlpErrCode.ERR_TIMEOUT;
+                nErrCode = SlpErrCode.CommsTimeout;
             }
 
-            if (nErrCode == SlpErrCode.ERR_NONE && nStatus == SlpScaleCmdStatus.SCALE_CMD_CANCELLED)
+            if (nErrCode == SlpErrCode.OK && nStatus == SlpScaleCmdStatus.SCALE_CMD_CANCELLED)
             {
-                nErrCode = SlpErrCode.ERR_CANCEL;
+                nErrCode = SlpErrCode.UserCancel;
             }
             return nErrCode;
         }
@@ -2765,10 +2764,10 @@ namespace Teltavik.Slp.AppLogic
 
             if (IsBatchMode)
             {
-                return SlpErrCode.ERR_NOT_WHILE_IN_BATCH;
+                return SlpErrCode.OpNotOkInBatchMode;
             }
 
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.GetCompareResults(m_nSessionId, aScales, out aResults);
@@ -2782,7 +2781,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode LogCompareResults(string sFileName, ArrayList aResults)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             FileStream file = null;
             StreamWriter writer = null;
 
@@ -2842,7 +2841,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode GetScaleStatusList(out SlpArrayList scaleStsList)
         {
             scaleStsList = null;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if ((m_DbDef != null) && (m_DbDef.m_aScales != null) &&
@@ -2865,7 +2864,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode GetScaleStatusList(SlpScaleModel nModel, out SlpArrayList scaleStsList)
         {
             scaleStsList = null;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if ((m_DbDef != null) && (m_DbDef.m_aScales != null) &&
@@ -2888,7 +2887,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode GetScaleElogList(out SlpArrayList aScaleElogList)
         {
             aScaleElogList = null;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.GetScaleElogList(m_nSessionId, out aScaleElogList);
@@ -2902,7 +2901,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode ClearScaleElog(int nScaleId, bool bClearComms, bool bClearScales, bool bClearAlarmOnly)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.ClearScaleElog(m_nSessionId, nScaleId, bClearComms, bClearScales, bClearAlarmOnly);
@@ -2917,7 +2916,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode GetScaleInfoList(ArrayList aScaleIds, out SlpArrayList aScaleInfoList)
         {
             aScaleInfoList = null;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.GetScaleInfoList(m_nSessionId, aScaleIds, out aScaleInfoList);
@@ -2931,7 +2930,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode EnableScales(ArrayList aScales, bool bEnable)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.EnableScales(m_nSessionId, aScales, bEnable);
@@ -2945,7 +2944,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode ClearWaitingData(ArrayList aScales)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.ClearWaitingData(m_nSessionId, aScales);
@@ -2959,7 +2958,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode UpdateServiceJournal()
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             int i;
             int j;
             bool bFound = false;
@@ -2969,7 +2968,7 @@ namespace Teltavik.Slp.AppLogic
             }
             object aScaleDefs;
             nErrCode = GetSetupObject(SlpSetupType.Scales, true, out aScaleDefs);
-            if (nErrCode != SlpErrCode.ERR_NONE)
+            if (nErrCode != SlpErrCode.OK)
             {
                 return nErrCode;
             }
@@ -3000,7 +2999,7 @@ namespace Teltavik.Slp.AppLogic
             ArrayList aRecords = new ArrayList();
             ArrayList aRecord = new ArrayList();
 
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             try
             {
@@ -3017,19 +3016,19 @@ namespace Teltavik.Slp.AppLogic
                 byte[] dummyOut = new byte[1024];
 
                 nErrCode = scaleConfig.ConvertToScale(dummyOut, dummyOut.Length, scaleConfig.m_ScaleConfigSetup.m_nModel, out theScaleConfigSerialize);
-                if (nErrCode != SlpErrCode.ERR_NONE)
+                if (nErrCode != SlpErrCode.OK)
                 {
                     return nErrCode;
                 }
                 aRecord.Add(theScaleConfigSerialize.GetByteData(0, theScaleConfigSerialize.DataSize));
                 aRecords.Add(aRecord);
 
-                nErrCode = SubmitRecordUpdates(SlpDataTableId.SlpScaleConfigSetup, aFields, aRecords);
+                nErrCode = SubmitRecordUpdates(SlpDataTableId.ScaleConfig, aFields, aRecords);
             }
             catch (Exception e)
             {
                 m_EventLog.LogException(e);
-                nErrCode = SlpErrCode.ERR_TABLE_UPDATE;
+                nErrCode = SlpErrCode.DbUpdateError;
             }
             return nErrCode;
         }
@@ -3039,7 +3038,7 @@ namespace Teltavik.Slp.AppLogic
             ArrayList aRecords = new ArrayList();
             ArrayList aRecord = new ArrayList();
 
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             try
             {
@@ -3056,19 +3055,19 @@ namespace Teltavik.Slp.AppLogic
                 // The Uni-7 configuration needs a larger buffer than the other models
                 byte[] dummyOut = new byte[8192];
                 nErrCode = scaleConfig.ConvertToScale(dummyOut, dummyOut.Length, scaleConfig.m_ScaleConfigSetup.m_nModel, out theScaleConfigSerialize);
-                if (nErrCode != SlpErrCode.ERR_NONE)
+                if (nErrCode != SlpErrCode.OK)
                 {
                     return nErrCode;
                 }
                 aRecord.Add(theScaleConfigSerialize.GetByteData(0, theScaleConfigSerialize.DataSize));
                 aRecords.Add(aRecord);
 
-                nErrCode = SubmitRecordUpdates(SlpDataTableId.SlpScaleConfigSetup, aFields, aRecords);
+                nErrCode = SubmitRecordUpdates(SlpDataTableId.ScaleConfig, aFields, aRecords);
             }
             catch (Exception e)
             {
                 m_EventLog.LogException(e);
-                nErrCode = SlpErrCode.ERR_TABLE_UPDATE;
+                nErrCode = SlpErrCode.DbUpdateError;
             }
             return nErrCode;
         }
@@ -3079,7 +3078,7 @@ namespace Teltavik.Slp.AppLogic
             ArrayList aRecords = new ArrayList();
             ArrayList aRecord = new ArrayList();
 
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             try
             {
@@ -3094,7 +3093,7 @@ namespace Teltavik.Slp.AppLogic
                 aRecord.Add(scaleConfig.m_aAllDataCache);
                 aRecords.Add(aRecord);
 
-                nErrCode = SubmitRecordUpdates(SlpDataTableId.SlpScaleConfigSetup, aFields, aRecords);
+                nErrCode = SubmitRecordUpdates(SlpDataTableId.ScaleConfig, aFields, aRecords);
 
 
                 aFields.Clear();
@@ -3108,12 +3107,12 @@ namespace Teltavik.Slp.AppLogic
                 aRecord.Add(scaleConfig.m_aAllDataCache_Adjust);
                 aRecords.Add(aRecord);
 
-                nErrCode = SubmitRecordUpdates(SlpDataTableId.SlpScaleConfigAdjust, aFields, aRecords);
+                nErrCode = SubmitRecordUpdates(SlpDataTableId.ScaleConfigAdjust, aFields, aRecords);
             }
             catch (Exception e)
             {
                 m_EventLog.LogException(e);
-                nErrCode = SlpErrCode.ERR_TABLE_UPDATE;
+                nErrCode = SlpErrCode.DbUpdateError;
             }
             return nErrCode;
         }
@@ -3121,7 +3120,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode AssignKeyboardToScale(int nScaleId, int nMachineId, int nKeyboardId, bool bSendToScales, out int nReqId)
         {
             nReqId = 0;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.AssignKeyboardToScale(m_nSessionId, nScaleId, nMachineId, nKeyboardId, bSendToScales, out nReqId);
@@ -3136,7 +3135,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode AssignIndexToScale(int nScaleId, int nIndexId, out int nReqId)
         {
             nReqId = 0;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.AssignIndexToScale(m_nSessionId, nScaleId, nIndexId, out nReqId);
@@ -3151,7 +3150,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode AssignCategoryToScale(int nScaleId, int nCategoryId, out int nReqId)
         {
             nReqId = 0;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.AssignCategoryToScale(m_nSessionId, nScaleId, nCategoryId, out nReqId);
@@ -3166,7 +3165,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode AssignScrollToScale(int nScaleId, int nScrollId, out int nReqId)
         {
             nReqId = 0;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.AssignScrollToScale(m_nSessionId, nScaleId, nScrollId, out nReqId);
@@ -3181,7 +3180,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode AssignUni7PresetToScale(int nScaleId, int nIndexId, long nRecNo, out int nReqId)
         {
             nReqId = 0;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.AssignUni7PresetToScale(m_nSessionId, nScaleId, nIndexId, nRecNo, out nReqId);
@@ -3196,7 +3195,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode AssignUni3PresetToScale(int nScaleId, int nIndexId, long nRecNo, bool bSendToScales, out int nReqId)
         {
             nReqId = 0;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.AssignUni3PresetToScale(m_nSessionId, nScaleId, nIndexId, nRecNo, bSendToScales, out nReqId);
@@ -3211,7 +3210,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode AssignNet4PresetToScale(int nScaleId, int nIndexId, long nRecNo, int nScaleType, out int nReqId)
         {
             nReqId = 0;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.AssignNet4PresetToScale(m_nSessionId, nScaleId, nIndexId, nRecNo, nScaleType, out nReqId);
@@ -3225,7 +3224,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode SetNet4ScaleErrorsToScale(int nScaleId, SlpArrayList aScaleErrors)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.SetNet4ScaleErrorsToScale(m_nSessionId, nScaleId, aScaleErrors);
@@ -3240,7 +3239,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode AssignSrPresetToScale(int nScaleId, int nIndexId, out int nReqId)
         {
             nReqId = 0;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.AssignSrPresetToScale(m_nSessionId, nScaleId, nIndexId, out nReqId);
@@ -3255,7 +3254,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode AssignLabelSpecSettingToScale(int nScaleId, int nIndexId, out int nReqId)
         {
             nReqId = 0;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.AssignLabSpecSettingToScale(m_nSessionId, nScaleId, nIndexId, out nReqId);
@@ -3269,7 +3268,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode AssignCasetteSettingToScale(int nScaleId, int nIndexId, out int nReqId)
         {
             nReqId = 0;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.AssignCasetteSettingToScale(m_nSessionId, nScaleId, nIndexId, out nReqId);
@@ -3322,11 +3321,11 @@ namespace Teltavik.Slp.AppLogic
         }
         public SlpErrCode AddWorkFile(string sFileName, out int nFileId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nFileId = -1;
             if (!IsLocalHost)
             {
-                return SlpErrCode.ERR_INVERT_MISSING_FILE;
+                return SlpErrCode.FileNotExist;
             }
             try
             {
@@ -3341,7 +3340,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode AddWorkFile(out int nFileId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nFileId = -1;
             try
             {
@@ -3356,7 +3355,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode WriteToWorkFile(int nFileId, byte[] aData)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.WriteToWorkFile(m_nSessionId, nFileId, aData);
@@ -3370,7 +3369,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode ReadFromWorkFile(int nFileId, ref int nOffset, out byte[] aData, out bool bEof)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             aData = null;
             bEof = false;
             try
@@ -3386,7 +3385,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode RemoveWorkFile(int nFileId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.RemoveWorkFile(m_nSessionId, nFileId);
@@ -3400,12 +3399,12 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode SendFileToServer(string sFileName, out int nFileId)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nFileId = -1;
 
             if (!File.Exists(sFileName))
             {
-                return SlpErrCode.ERR_INVERT_MISSING_FILE;
+                return SlpErrCode.FileNotExist;
             }
             try
             {
@@ -3416,7 +3415,7 @@ namespace Teltavik.Slp.AppLogic
                 else
                 {
                     nErrCode = AddWorkFile(out nFileId);
-                    if (nErrCode == SlpErrCode.ERR_NONE)
+                    if (nErrCode == SlpErrCode.OK)
                     {
                         FileStream readFile = new FileStream(sFileName, FileMode.Open, FileAccess.Read);
                         long nFileSize = readFile.Length;
@@ -3460,7 +3459,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetFileFromServer(int nFileId, string sFileName)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nFileId = -1;
             try
             {
@@ -3468,7 +3467,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     if (!File.Exists(sFileName))
                     {
-                        nErrCode = SlpErrCode.ERR_FILE_NOT_FOUND;
+                        nErrCode = SlpErrCode.FileNotExist;
                     }
                 }
                 else
@@ -3499,7 +3498,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode SendNutrIngredToScales(ArrayList aModifiedRecords, ArrayList aDeletedRecords, SlpDataTableId nImportData, out int nReqId, bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nReqId = -1;
             scalelist = new ArrayList();
             cmdlist = new ArrayList();
@@ -3521,7 +3520,7 @@ namespace Teltavik.Slp.AppLogic
             for (i = 0; i < SlpApp.theApp.theSetup.m_ScaleSettings.m_aScaleDefs.Count; i++)
             {
                 SlpScaleDef scaleDef = (SlpScaleDef)SlpApp.theApp.theSetup.m_ScaleSettings.m_aScaleDefs[i];
-                if (scaleDef.m_nModel == SlpScaleModel.SLP_NET4 || scaleDef.m_nModel == SlpScaleModel.SLP_UNI7 || scaleDef.m_nModel == SlpScaleModel.SLP_UNI8 || scaleDef.m_nModel == SlpScaleModel.SLP_UNI10 || scaleDef.m_nModel == SlpScaleModel.SLP_UNI9)
+                if (scaleDef.m_nModel == SlpScaleModel.SLP_NET4 || scaleDef.m_nModel == SlpScaleModel.UNI7 || scaleDef.m_nModel == SlpScaleModel.UNI8 || scaleDef.m_nModel == SlpScaleModel.UNI10 || scaleDef.m_nModel == SlpScaleModel.UNI9)
                 {
                     aApoScales.Add(scaleDef.m_nId);
                 }
@@ -3534,7 +3533,7 @@ namespace Teltavik.Slp.AppLogic
 
             foreach (long nRecNo in aDeletedRecords)
             {
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE, (int)nImportData, nRecNo, nRecNo);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nImportData, nRecNo, nRecNo);
                 bFound = false;
                 for (i = 0; (bFound == false) && (i < theCommands.Count); i++)
                 {
@@ -3553,15 +3552,15 @@ namespace Teltavik.Slp.AppLogic
             if (aDeletedRecords.Count > 0)
             {
                 SlpScaleCmd slpCmd2;
-                slpCmd2 = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_DELETE, (int)nImportData, 1, 1);
+                slpCmd2 = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nImportData, 1, 1);
                 slpCmd2.m_bIsSerial = false;
                 aDeletedRecords.Sort();
                 slpCmd2.m_Tag = aDeletedRecords;
                 aCmdList.Add(slpCmd2);
-                if (nImportData != SlpDataTableId.SlpPlu)
+                if (nImportData != SlpDataTableId.PLU)
                 {
                     SlpScaleCmd cmdPluDel;
-                    cmdPluDel = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_TO_SCALE, (int)SlpDataTableId.SlpPlu, 1, 1);
+                    cmdPluDel = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, 1, 1);
                     cmdPluDel.m_bIsSerial = false;
                     aModifiedRecords.Sort();
                     cmdPluDel.m_Tag = aDeletedRecords;
@@ -3571,7 +3570,7 @@ namespace Teltavik.Slp.AppLogic
             int nNormalCmdCount = theCommands.Count;
             foreach (long nRecNo in aModifiedRecords)
             {
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_TO_SCALE, (int)nImportData, nRecNo, nRecNo);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nImportData, nRecNo, nRecNo);
                 bFound = false;
                 for (i = nNormalCmdCount; (bFound == false) && (i < theCommands.Count); i++)
                 {
@@ -3590,15 +3589,15 @@ namespace Teltavik.Slp.AppLogic
             if (aModifiedRecords.Count > 0)
             {
                 SlpScaleCmd slpCmd1;
-                slpCmd1 = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_TO_SCALE, (int)nImportData, 1, 1);
+                slpCmd1 = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nImportData, 1, 1);
                 slpCmd1.m_bIsSerial = false;
                 aModifiedRecords.Sort();
                 slpCmd1.m_Tag = aModifiedRecords;
                 aCmdList.Add(slpCmd1);
-                if (nImportData != SlpDataTableId.SlpPlu)
+                if (nImportData != SlpDataTableId.PLU)
                 {
                     SlpScaleCmd cmdPluSave;
-                    cmdPluSave = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_TO_SCALE, (int)SlpDataTableId.SlpPlu, 1, 1);
+                    cmdPluSave = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, 1, 1);
                     cmdPluSave.m_bIsSerial = false;
                     aModifiedRecords.Sort();
                     cmdPluSave.m_Tag = aModifiedRecords;
@@ -3608,7 +3607,7 @@ namespace Teltavik.Slp.AppLogic
             nNormalCmdCount = theCommands.Count;
             foreach (long nRecNo in aModifiedRecords)
             {
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_TO_SCALE, (int)SlpDataTableId.SlpPlu, nRecNo, nRecNo);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, nRecNo, nRecNo);
                 bFound = false;
                 for (i = nNormalCmdCount; (bFound == false) && (i < theCommands.Count); i++)
                 {
@@ -3627,7 +3626,7 @@ namespace Teltavik.Slp.AppLogic
             nNormalCmdCount = theCommands.Count;
             foreach (long nRecNo in aDeletedRecords)
             {
-                slpCmd = new SlpScaleCmd(SlpScaleOp.SCALE_CMD_TO_SCALE, (int)SlpDataTableId.SlpPlu, nRecNo, nRecNo);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, nRecNo, nRecNo);
                 bFound = false;
                 for (i = nNormalCmdCount; (bFound == false) && (i < theCommands.Count); i++)
                 {
@@ -3677,10 +3676,10 @@ namespace Teltavik.Slp.AppLogic
         {
             if (IsBatchMode)
             {
-                return SlpErrCode.ERR_NOT_WHILE_IN_BATCH;
+                return SlpErrCode.OpNotOkInBatchMode;
             }
 
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 m_ScaleServer.SetNet4ImageDirPath(m_DbDef);
@@ -3695,10 +3694,10 @@ namespace Teltavik.Slp.AppLogic
         {
             if (IsBatchMode)
             {
-                return SlpErrCode.ERR_NOT_WHILE_IN_BATCH;
+                return SlpErrCode.OpNotOkInBatchMode;
             }
 
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 m_ScaleServer.SetUni8ImageDirPath(m_DbDef);
@@ -3713,10 +3712,10 @@ namespace Teltavik.Slp.AppLogic
         {
             if (IsBatchMode)
             {
-                return SlpErrCode.ERR_NOT_WHILE_IN_BATCH;
+                return SlpErrCode.OpNotOkInBatchMode;
             }
 
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 m_ScaleServer.SetUni10ImageDirPath(m_DbDef);
@@ -4065,15 +4064,15 @@ namespace Teltavik.Slp.AppLogic
         #region Batch file operations
         public SlpErrCode StartBatchMode(ref int nBatchId, string sBatchName)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             if (!m_bIsDbOpen)
             {
-                return SlpErrCode.ERR_NO_DATABASE;
+                return SlpErrCode.DbNotOpen;
             }
             try
             {
                 nErrCode = m_DbServer.StartBatchMode(m_nSessionId, ref nBatchId, sBatchName);
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     m_bIsBatchMode = true;
                     m_aPluSummary = null;
@@ -4092,10 +4091,10 @@ namespace Teltavik.Slp.AppLogic
 
             if (IsBatchMode)
             {
-                return SlpErrCode.ERR_NOT_WHILE_IN_BATCH;
+                return SlpErrCode.OpNotOkInBatchMode;
             }
 
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_DbServer.LoadBatch(m_nSessionId, nBatchId, out nRequestId);
@@ -4109,7 +4108,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode EndBatchMode()
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 m_bIsBatchMode = false;
@@ -4127,7 +4126,7 @@ namespace Teltavik.Slp.AppLogic
         {
             batchSummaries = null;
             batchDefs = null;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_DbServer.GetBatchInfo(m_nSessionId, nBatchId, out batchDefs, out batchSummaries);
@@ -4141,7 +4140,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode SetBatchInfo(SlpBatchDef batchDef, SlpBatchSummary batchSummary)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_DbServer.SetBatchInfo(m_nSessionId, batchDef, batchSummary);
@@ -4157,10 +4156,10 @@ namespace Teltavik.Slp.AppLogic
         {
             if (IsBatchMode)
             {
-                return SlpErrCode.ERR_NOT_WHILE_IN_BATCH;
+                return SlpErrCode.OpNotOkInBatchMode;
             }
 
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_DbServer.DeleteBatch(m_nSessionId, nBatchId);
@@ -4180,11 +4179,11 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode RefreshSetup()
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_SetupServer.RefreshSetup(m_nSessionId, out m_Setup);
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     SlpApp.theApp.theSetup = m_Setup;
                     SlpApp.theApp.m_EventLog = m_EventLog;
@@ -4199,7 +4198,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode ApplySetupToScales()
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.ApplySetupToScales(m_nSessionId);
@@ -4214,12 +4213,12 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode GetSetupObject(SlpSetupType nSetupType, bool bLock, out object setupObject)
         {
             setupObject = null;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_SetupServer.GetSetupObject(m_nSessionId, nSetupType, bLock, out setupObject);
 
-                if (((nErrCode == SlpErrCode.ERR_NONE) && (m_bIsRemoteServer == false)))
+                if (((nErrCode == SlpErrCode.OK) && (m_bIsRemoteServer == false)))
                 {
                     setupObject = SlpArchive.MakeObjectCopy((ISlpSetupItem)setupObject);
                 }
@@ -4233,7 +4232,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode LockSetupObject(SlpSetupType nSetupType, bool bLock)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_SetupServer.LockSetupObject(m_nSessionId, nSetupType, bLock);
@@ -4252,7 +4251,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode PutSetupObject(SlpSetupType nSetupType, object setupObject, bool bAdminFlag)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 if (m_ClientEventHandler != null)
@@ -4278,12 +4277,12 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode SaveSetupToFile(string sFileName)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 byte[] aSetupImage;
                 nErrCode = m_SetupServer.GetSetupImage(m_nSessionId, out aSetupImage);
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     FileStream file = new FileStream(sFileName, FileMode.Create, FileAccess.Write);
                     file.Write(aSetupImage, 0, aSetupImage.Length);
@@ -4299,7 +4298,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode LoadSetupFromFile(string sFileName)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 FileStream file = new FileStream(sFileName, FileMode.Open, FileAccess.Read);
@@ -4308,7 +4307,7 @@ namespace Teltavik.Slp.AppLogic
                 file.Close();
 
                 nErrCode = m_SetupServer.PutSetupImage(m_nSessionId, aSetupImage);
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     string sLogMes = string.Format(ResourceManage.GetString("LogUpdatedSetup"), "from file: " + sFileName, m_sUserName);
                     WriteServerLog(sLogMes);
@@ -4360,7 +4359,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode GetScaleStatusListNoLogin(out SlpArrayList scaleStsList)
         {
             scaleStsList = null;
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.GetScaleStatusListNoLogin(out scaleStsList);
@@ -4374,7 +4373,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode WriteImportLog(SlpCustLogType type, ArrayList aAllRow, SlpArrayList scaleStsList)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_DbServer.WriteImportLog(type, aAllRow, scaleStsList);
@@ -4462,9 +4461,9 @@ namespace Teltavik.Slp.AppLogic
         {
             DataTable rowPlus = null;
             DataTable rowNet4Images = null;
-            if (tablePlus.Get(nRecNo, out rowPlus) != SlpErrCode.ERR_NONE)
+            if (tablePlus.Get(nRecNo, out rowPlus) != SlpErrCode.OK)
             {
-                return SlpErrCode.ERR_TABLE_OPEN;
+                return SlpErrCode.MissingRow;
             }
             long nImage = tablePlus.GetNumericValue(rowPlus.Rows[0], (int)PluField.PluFieldImageRecNo);
             tableNet4Images.Get(nImage, out rowNet4Images);
@@ -4474,7 +4473,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode AllDistribution(SlpDbTable tablePlus, SlpDbTable tableNet4Images, out bool bProcessing)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             DataTable newTablePlu = null;
             DataTable newTableNet4Image = null;
             bProcessing = false;
@@ -4493,7 +4492,7 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception excep)
             {
-                nErrCode = SlpErrCode.ERR_EXCEPTION;
+                nErrCode = SlpErrCode.InternalSoftError;
                 throw excep;
             }
             finally
@@ -4506,7 +4505,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode PartDistribution(out bool bNotUnsentData)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             bNotUnsentData = false;
 
             try
@@ -4516,7 +4515,7 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception excep)
             {
-                nErrCode = SlpErrCode.ERR_EXCEPTION;
+                nErrCode = SlpErrCode.InternalSoftError;
                 throw excep;
             }
             finally
@@ -4531,7 +4530,7 @@ namespace Teltavik.Slp.AppLogic
         // モバイルリソースファイルを取得
         public SlpErrCode ReadFromResourceFile(out byte[] aData, out string fileName)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             aData = null;
             fileName = null;
             try
@@ -4547,7 +4546,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode ReadFromMenuXmlFile(out byte[] aData, out string fileName)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             aData = null;
             fileName = null;
             try
@@ -4564,7 +4563,7 @@ namespace Teltavik.Slp.AppLogic
         // 画像ファイルの存在確認
         public SlpErrCode ExistsNet4ImageFile(string sFileName, out bool bExists)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             bExists = false;
             try
             {
@@ -4580,7 +4579,7 @@ namespace Teltavik.Slp.AppLogic
         // Net-4画像フォルダーの存否を確認
         public SlpErrCode ExistsImageDirectory(out string sImageDirPath, out bool bExists)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             sImageDirPath = string.Empty;
             bExists = false;
             try
@@ -4598,7 +4597,7 @@ namespace Teltavik.Slp.AppLogic
         // 画像ファイルの存在確認
         public SlpErrCode ExistsUni8ImageFile(string sFileName, out bool bExists)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             bExists = false;
             try
             {
@@ -4613,7 +4612,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode ExistsUni8ImageDirectory(out string sImageDirPath, out bool bExists)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             sImageDirPath = string.Empty;
             bExists = false;
             try
@@ -4632,7 +4631,7 @@ namespace Teltavik.Slp.AppLogic
         // 画像ファイルの存在確認
         public SlpErrCode ExistsUni10ImageFile(string sFileName, out bool bExists)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             bExists = false;
             try
             {
@@ -4647,7 +4646,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode ExistsUni10ImageDirectory(out string sImageDirPath, out bool bExists)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             sImageDirPath = string.Empty;
             bExists = false;
             try
@@ -4665,7 +4664,7 @@ namespace Teltavik.Slp.AppLogic
         // マーチャンダイジングファイルを削除 -- Begin
         public SlpErrCode DeleteResultOfSendStore()
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.DeleteResultOfSendStore(m_nSessionId);
@@ -4680,7 +4679,7 @@ namespace Teltavik.Slp.AppLogic
         // マーチャン 実績送受信用チェック
         public SlpErrCode GetResultOfSendStore(out bool bExists, out bool bResult)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             bExists = false;
             bResult = false;
             try
@@ -4697,7 +4696,7 @@ namespace Teltavik.Slp.AppLogic
         
         public SlpErrCode SaveNet4Image(byte[] bytImage, long nRecNo, string sType)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.SaveNet4Image(m_nSessionId, bytImage, nRecNo, sType);
@@ -4711,7 +4710,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode DeleteNet4Image(long nRecNo)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.DeleteNet4Image(m_nSessionId, nRecNo);
@@ -4725,7 +4724,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode CopyNet4Image(string sSrcFileName, string sDestFileName)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.CopyNet4Image(m_nSessionId, sSrcFileName, sDestFileName);
@@ -4739,7 +4738,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetNet4ImageInfo(string sFileName, bool bSizeShowFlg, out string sImageInfo)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             sImageInfo = string.Empty;
             try
             {
@@ -4754,7 +4753,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetNet4ImageBinaryData(string sFileName, out MemoryStream ms)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             ms = null;
             try
             {
@@ -4770,7 +4769,7 @@ namespace Teltavik.Slp.AppLogic
         #region Uni-8 Function
         public SlpErrCode SaveUni8Image(byte[] bytImage, long nRecNo, string sType)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.SaveUni8Image(m_nSessionId, bytImage, nRecNo, sType);
@@ -4784,7 +4783,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode DeleteUni8Image(long nRecNo)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.DeleteUni8Image(m_nSessionId, nRecNo);
@@ -4798,7 +4797,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode CopyUni8Image(string sSrcFileName, string sDestFileName)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.CopyUni8Image(m_nSessionId, sSrcFileName, sDestFileName);
@@ -4812,7 +4811,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetUni8ImageInfo(string sFileName, bool bSizeShowFlg, out string sImageInfo)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             sImageInfo = string.Empty;
             try
             {
@@ -4827,7 +4826,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetUni8ImageBinaryData(string sFileName, out MemoryStream ms)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             ms = null;
             try
             {
@@ -4844,7 +4843,7 @@ namespace Teltavik.Slp.AppLogic
         #region Uni-10 Function
         public SlpErrCode SaveUni10Image(byte[] bytImage, long nRecNo, string sType)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.SaveUni10Image(m_nSessionId, bytImage, nRecNo, sType);
@@ -4858,7 +4857,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode DeleteUni10Image(long nRecNo)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.DeleteUni10Image(m_nSessionId, nRecNo);
@@ -4872,7 +4871,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode CopyUni10Image(string sSrcFileName, string sDestFileName)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.CopyUni10Image(m_nSessionId, sSrcFileName, sDestFileName);
@@ -4886,7 +4885,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetUni10ImageInfo(string sFileName, bool bSizeShowFlg, out string sImageInfo)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             sImageInfo = string.Empty;
             try
             {
@@ -4901,7 +4900,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetUni10ImageBinaryData(string sFileName, out MemoryStream ms)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             ms = null;
             try
             {
@@ -4919,7 +4918,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetBinaryDataInServer(string sServerFilePath, out MemoryStream ms)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             ms = null;
             try
             {
@@ -4950,7 +4949,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode SetConnectToEslLicense(bool bIsAllow)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_ScaleServer.SetConnectToEslLicense(m_nSessionId, bIsAllow);
@@ -4964,7 +4963,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetConnectToEslLicense(out bool bIsAllow)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             bIsAllow = false;
             try
             {
@@ -4978,7 +4977,7 @@ namespace Teltavik.Slp.AppLogic
         }
         public SlpErrCode SendToPricerEslAllPlus(bool bIsFirstTime)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_DbServer.SendToPricerEslAllPlus(m_nSessionId, bIsFirstTime);
@@ -4992,18 +4991,18 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode CheckPricerEslLicense(bool bAllowTrial)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             try
             {
                 nErrCode = m_SetupServer.CheckPricerEslLicense(m_nSessionId, IsLocalHost, bAllowTrial);
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     SlpApp.theApp.m_EventLog.LogMessage("PricerESL license: OK");
                 }
                 else
                 {
                     SlpApp.theApp.m_EventLog.LogMessage("PricerESL license: NG");
-                    if (nErrCode == SlpErrCode.ERR_EXCEPTION)
+                    if (nErrCode == SlpErrCode.InternalSoftError)
                     {
                         System.Windows.Forms.MessageBox.Show(ResourceManage.GetString("SocketConnectionError of PricerEsl License"), SlpApp.theApp.sSoftName);
                     }
@@ -5017,14 +5016,14 @@ namespace Teltavik.Slp.AppLogic
         }
         public SlpErrCode DecorateDescriptionForAllergen(SlpDataTableId nMyTableId, string sSrcDesc, out string sDestDesc)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             sDestDesc = sSrcDesc;
             try
             {
                 if (!IsOperationSupported(SlpOperationId.SlpOpAllergiesSetup))
                     return nErrCode;
 
-                SlpDbTable sdt = GetTable(SlpDataTableId.SlpAllergenData);
+                SlpDbTable sdt = GetTable(SlpDataTableId.AllergenItems);
 
                 if (!IsDataViewSupported(nMyTableId))
                     return nErrCode;
@@ -5039,11 +5038,11 @@ namespace Teltavik.Slp.AppLogic
                 bool bAllDecoration;
 
                 nErrCode = ((AllergenTable)(object)sdt).GetAllergenDecorationStr(out sDecoration, out bAllDecoration);
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     DataTable dt;
-                    nErrCode = GetTable(SlpDataTableId.SlpAllergenText).Get(out dt);
-                    if (nErrCode == SlpErrCode.ERR_NONE)
+                    nErrCode = GetTable(SlpDataTableId.Allergen).Get(out dt);
+                    if (nErrCode == SlpErrCode.OK)
                     {
                         ArrayList rows = new ArrayList();
                         ArrayList list = new ArrayList();
@@ -5098,7 +5097,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetRemoteOperationResult(int nScaleId, out int nResult)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             nResult = -1;
             try
             {

@@ -95,7 +95,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 m_SlpClient = new SlpClient();
 
-                if (m_SlpClient.ServerSideLogin("Administrator", null) != SlpErrCode.ERR_OK)
+                if (m_SlpClient.ServerSideLogin("Administrator", null) != SlpErrCode.OK)
                 {
                     SendNG(state, 99);
                     LogErrEvent( SlpScaleLog.LOG_FATALERROR, "SlpScaleServer Failed to login." );
@@ -603,7 +603,7 @@ namespace Teltavik.Slp.AppLogic
 
                 foreach (byte[] byteRcvData in aRcvRecList)
                 {
-                    if (GetReceiveTranDataNet4(state, byteRcvData, out aFieldIdList, out aValueList) == SlpErrCode.ERR_OK)
+                    if (GetReceiveTranDataNet4(state, byteRcvData, out aFieldIdList, out aValueList) == SlpErrCode.OK)
                     {
                         if (aFieldIdList.Count > 0 && aValueList.Count > 0)
                         {
@@ -631,7 +631,7 @@ namespace Teltavik.Slp.AppLogic
             nRecvReceiptNo = 0;
             bool bRetVal = false;
 
-            SlpErrCode nErr = SlpErrCode.ERR_OK;
+            SlpErrCode nErr = SlpErrCode.OK;
 
             if (nDb == 0)
             {
@@ -718,7 +718,7 @@ namespace Teltavik.Slp.AppLogic
             if (nDbIndex == -1)
             {
                 SendNG(state, 99);
-                string sErrMsg = string.Format("[Receive SalesTransactionData] {0} (Scale ID = {1})", SlpUtils.GetErrorMessage(SlpErrCode.ERR_SERVER_SOCK_NODB), state.nScaleId);
+                string sErrMsg = string.Format("[Receive SalesTransactionData] {0} (Scale ID = {1})", SlpUtils.GetErrorMessage(SlpErrCode.DbNotOpen), state.nScaleId);
                 LogErrEvent(SlpScaleLog.LOG_FATALERROR, sErrMsg);
                 return bRetVal;
             }
@@ -732,7 +732,7 @@ namespace Teltavik.Slp.AppLogic
                 if(pRetrievedDb == null)
                 {
                     SendNG(state, 99);
-                    LogErrEvent( SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE) );
+                    LogErrEvent( SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError) );
                     return bRetVal;
                 }
                 if (state.nMsgNo == 49)  //2742
@@ -752,7 +752,7 @@ namespace Teltavik.Slp.AppLogic
                     if(pServerTable == null)
                     {
                         SendNG(state, 99);
-                        LogErrEvent( SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE) );
+                        LogErrEvent( SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError) );
                         return bRetVal;
                     }
                     if (state.nMsgNo == 49)  //2742
@@ -763,7 +763,7 @@ namespace Teltavik.Slp.AppLogic
 					if(pDataTable == null)
                     {
                         SendNG(state, 99);
-                        LogErrEvent( SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE) );
+                        LogErrEvent( SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError) );
                         return bRetVal;
                     }
                     SlpScale pScale = new SlpNet4Scale((SlpNet4ScaleDef)SlpApp.theApp.theSetup.m_ScaleSettings.GetScaleDef(state.nScaleId), "", SlpApp.theApp.theSetup.m_GeneralSettings.m_nMaxCommsLogSize);
@@ -775,11 +775,11 @@ namespace Teltavik.Slp.AppLogic
                         if (byteRcvData.Length != 34)
                         {
                             // Get received data
-                            if (nErr == SlpErrCode.ERR_OK)
+                            if (nErr == SlpErrCode.OK)
                             {
                                 nErr = pServerTable.m_clientTable.GetReceiveDataNet4(pScale, pServerTable, byteRcvData, out aFieldIdList, out aValueList);
                             }
-                            if (nErr == SlpErrCode.ERR_OK && aFieldIdList.Count > 0 && aValueList.Count > 0)
+                            if (nErr == SlpErrCode.OK && aFieldIdList.Count > 0 && aValueList.Count > 0)
                             {
                                 // Update server db
                                 SlpCommsSerialize pComms = new SlpCommsSerialize(byteRcvData,
@@ -810,7 +810,7 @@ namespace Teltavik.Slp.AppLogic
                                         /* 2742 */
                                     }
                                 }
-                                if (nErr == SlpErrCode.ERR_OK)
+                                if (nErr == SlpErrCode.OK)
                                 {
                                     continue;
                                 }
@@ -824,7 +824,7 @@ namespace Teltavik.Slp.AppLogic
                             }
                             else
                             {
-                                if (nErr == SlpErrCode.ERR_SERVER_SOCK_SERIALIZE)
+                                if (nErr == SlpErrCode.ScaleReceiveDataInvalid)
                                 {
                                     // Here the error code sent to the scale is 16, the value of
                                     // nSizeHeader.
@@ -843,7 +843,7 @@ namespace Teltavik.Slp.AppLogic
                     } /* end foreach (byte[] aRcvData in aRcvBufferList) */
 
                     /* Update DB */
-                    if (pServerTable.UpdateChanges(sIpAddress, state.nMsgNo) != SlpErrCode.ERR_OK)
+                    if (pServerTable.UpdateChanges(sIpAddress, state.nMsgNo) != SlpErrCode.OK)
                     {
                         SendNG(state, 99);
                         LogErrEvent(SlpScaleLog.LOG_FATALERROR, "Failed to update database by SlpScaleTcpServer.");
@@ -889,7 +889,7 @@ namespace Teltavik.Slp.AppLogic
         /// <param name="aRcvBufferList">received data list</param>
         private SlpErrCode ProcessReceivedTransactionNet4(StateObject state, ArrayList aFieldIdList, ArrayList aValueList, ref StringBuilder sb, ref ArrayList aLabelSerialNoList)
         {
-            SlpErrCode nErr = SlpErrCode.ERR_OK;
+            SlpErrCode nErr = SlpErrCode.OK;
             try
             {
                 if (SlpUtils.GetSetting(SlpSettingId.DB_MASTER_3600SCALE))
@@ -904,7 +904,7 @@ namespace Teltavik.Slp.AppLogic
                         SlpDb pRetrievedDb = this.GetDatabase(1, nDbIndex);      //2691 tran
                         if (pRetrievedDb == null)
                         {
-                            LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE));
+                            LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                             CloseDataBase(1, nDbIndex);
                             return nErr;
                         }
@@ -913,7 +913,7 @@ namespace Teltavik.Slp.AppLogic
                             SlpDbServerTable pDbSrvTable = pRetrievedDb.GetServerTable(1);
                             if (pDbSrvTable == null)
                             {
-                                LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE));
+                                LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                                 CloseDataBase(1, nDbIndex);
                                 return nErr;
                             }
@@ -944,7 +944,7 @@ namespace Teltavik.Slp.AppLogic
                         SlpDb pRetrievedDb = this.GetDatabase(1, nDbIndex);      //2691 tran
                         if (pRetrievedDb == null)
                         {
-                            LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE));
+                            LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                             CloseDataBase(1, nDbIndex);
                             return nErr;
                         }
@@ -958,7 +958,7 @@ namespace Teltavik.Slp.AppLogic
                             // nothing is exported and ERR_OK is still returned.
                             if (pDbSrvTopTable == null || pDbSrvTable == null)
                             {
-                                LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE));
+                                LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                                 CloseDataBase(1, nDbIndex);
                                 return nErr;
                             }
@@ -995,7 +995,7 @@ namespace Teltavik.Slp.AppLogic
         /// <returns></returns>
         private SlpErrCode GetReceiveTranDataNet4(StateObject state, byte[] aRcvData, out ArrayList aFieldIdList, out ArrayList aValueList)
         {
-            SlpErrCode nRetErr = SlpErrCode.ERR_OK;
+            SlpErrCode nRetErr = SlpErrCode.OK;
             ArrayList fieldIdList = new ArrayList();
             ArrayList valueList = new ArrayList();
 
@@ -1042,7 +1042,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 SendNG(state, 99);
                 HandleException(ex);
-                nRetErr = SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE;
+                nRetErr = SlpErrCode.DbOpenError;
             }
 
             aFieldIdList = fieldIdList;
@@ -1058,14 +1058,14 @@ namespace Teltavik.Slp.AppLogic
         /// <returns>error code</returns>
         public SlpErrCode ExportToText(StateObject state, int nRecvReceiptNo)
         {
-            SlpErrCode nErr = SlpErrCode.ERR_OK;
+            SlpErrCode nErr = SlpErrCode.OK;
 
             // Database 3 is locked while database 1 is opened as well. The table-1 rows of
             // database 3 are exported with the help of table 1 of database 1.
             int nDbIndex = OpenDataBase(state, 3, true);
             if (nDbIndex == -1)
             {
-                LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE));
+                LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                 return nErr;
             }
             try
@@ -1073,7 +1073,7 @@ namespace Teltavik.Slp.AppLogic
                 SlpDb pRetrievedDb = GetDatabase(3, nDbIndex);      //2691 tran
                 if (pRetrievedDb == null)
                 {
-                    LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE));
+                    LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                     CloseDataBase(3, nDbIndex);
                     return nErr;
                 }
@@ -1082,7 +1082,7 @@ namespace Teltavik.Slp.AppLogic
                     SlpDbServerTable pDbSrvTable = pRetrievedDb.GetServerTable(1);
                     if (pDbSrvTable == null)
                     {
-                        LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE));
+                        LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                         CloseDataBase(3, nDbIndex);
                         return nErr;
                     }
@@ -1092,20 +1092,20 @@ namespace Teltavik.Slp.AppLogic
                     int nDbIndex2 = OpenDataBase(state, 1, false);
                     if (nDbIndex2 == -1)
                     {
-                        LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE));
+                        LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                         return nErr;
                     }
                     SlpDb pRetrievedDb2 = GetDatabase(1, nDbIndex2);      //2691 tran
                     if (pRetrievedDb2 == null)
                     {
-                        LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE));
+                        LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                         CloseDataBase(1, nDbIndex2);
                         return nErr;
                     }
                     SlpDbServerTable pDbSrvTable2 = pRetrievedDb2.GetServerTable(1);
                     if (pDbSrvTable2 == null)
                     {
-                        LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE));
+                        LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                         CloseDataBase(1, nDbIndex2);
                         return nErr;
                     }
@@ -1121,7 +1121,7 @@ namespace Teltavik.Slp.AppLogic
             catch (Exception ex)
             {
                 SlpApp.theApp.m_EventLog.LogException(ex);
-                nErr = SlpErrCode.ERR_SERVER_SOCK_OPENDATABASE;
+                nErr = SlpErrCode.DbOpenError;
                 CloseDataBase(3, nDbIndex);
             }
             return nErr;
@@ -1227,7 +1227,7 @@ namespace Teltavik.Slp.AppLogic
             SlpScaleElog pScaleElog = null;
             try
             {
-                if (m_SlpClient.GetScaleElogList(out pScaleElogList) != SlpErrCode.ERR_OK)
+                if (m_SlpClient.GetScaleElogList(out pScaleElogList) != SlpErrCode.OK)
                 {
                     return nRetVal;
                 }
@@ -1343,12 +1343,12 @@ namespace Teltavik.Slp.AppLogic
         /// <returns></returns>
         private SlpErrCode OpenDB()
         {
-            SlpErrCode nErr = SlpErrCode.ERR_OK;
+            SlpErrCode nErr = SlpErrCode.OK;
 
             try
             {
                 nErr = m_SlpClient.OpenDb(0);
-                if (nErr != SlpErrCode.ERR_OK)
+                if (nErr != SlpErrCode.OK)
                 {
                     LogErrEvent(SlpScaleLog.LOG_FATALERROR, "Failed to open DB.");
                     return nErr;
@@ -1357,7 +1357,7 @@ namespace Teltavik.Slp.AppLogic
             catch (Exception ex)
             {
                 HandleException(ex);
-                return SlpErrCode.ERR_SERVER_SOCK_NODB;
+                return SlpErrCode.DbNotOpen;
             }
 
             return nErr;
@@ -1604,7 +1604,7 @@ namespace Teltavik.Slp.AppLogic
             int nWhere = -1;
             object RetVal;
 
-            if (m_SlpClient.GetSetupObject(SlpSetupType.SETUP_SCALE, true, out RetVal) == SlpErrCode.ERR_OK)
+            if (m_SlpClient.GetSetupObject(SlpSetupType.SETUP_SCALE, true, out RetVal) == SlpErrCode.OK)
             {
             }
             else

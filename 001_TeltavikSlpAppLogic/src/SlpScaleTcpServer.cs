@@ -6,7 +6,6 @@ using System.Net.Sockets;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.DbServer;
 
 namespace Teltavik.Slp.AppLogic
 {
@@ -47,7 +46,7 @@ namespace Teltavik.Slp.AppLogic
             if (this.m_SlpClient == null || this.m_SlpClient.m_nSessionId == -1)
             {
                 this.m_SlpClient = new SlpClient();
-                if (this.m_SlpClient.ServerSideLogin("Administrator", null) != SlpErrCode.ERR_NOERROR)
+                if (this.m_SlpClient.ServerSideLogin("Administrator", null) != SlpErrCode.OK)
                 {
                     SendNG(state);
                     LogErrEvent(SlpScaleLog.ERR, "SlpScaleServer Failed to login.");
@@ -335,7 +334,7 @@ namespace Teltavik.Slp.AppLogic
             int pos = 0;
             int nCode = 0; 
             DataRow row = null;
-            SlpErrCode err=SlpErrCode.ERR_NOERROR;
+            SlpErrCode err=SlpErrCode.OK;
 
             ArrayList arrCode = new ArrayList();
             ArrayList arrbAdded = new ArrayList();
@@ -344,7 +343,7 @@ namespace Teltavik.Slp.AppLogic
             if ( nWhichDb == -1)
             {
                 SendNG(state);
-                LogErrEvent(SlpScaleLog.ERR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_NODATABASE));
+                LogErrEvent(SlpScaleLog.ERR, SlpUtils.GetErrorMessage(SlpErrCode.DbNotOpen));
                 return bRet;
             }
 
@@ -354,7 +353,7 @@ namespace Teltavik.Slp.AppLogic
                 if (db == null)
                 {
                     SendNG(state);
-                    LogErrEvent(SlpScaleLog.ERR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_NODATABASE));
+                    LogErrEvent(SlpScaleLog.ERR, SlpUtils.GetErrorMessage(SlpErrCode.DbNotOpen));
                     return bRet;
                 }
 
@@ -365,7 +364,7 @@ namespace Teltavik.Slp.AppLogic
                     if (table == null)
                     {
                         SendNG(state);
-                        LogErrEvent(SlpScaleLog.ERR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_NODATABASE));
+                        LogErrEvent(SlpScaleLog.ERR, SlpUtils.GetErrorMessage(SlpErrCode.DbNotOpen));
                         return bRet;
                     }
 
@@ -373,7 +372,7 @@ namespace Teltavik.Slp.AppLogic
                     if (deleteDataTable == null)
                     {
                         SendNG(state);
-                        LogErrEvent(SlpScaleLog.ERR, SlpUtils.GetErrorMessage(SlpErrCode.ERR_NODATABASE));
+                        LogErrEvent(SlpScaleLog.ERR, SlpUtils.GetErrorMessage(SlpErrCode.DbNotOpen));
                         return bRet;
                     }
 
@@ -414,14 +413,14 @@ namespace Teltavik.Slp.AppLogic
                         // A new row joins the table only after the record is parsed without error;
                         // other errors skip that record silently while ERR_DBMAXRECORD rejects the
                         // whole message.
-                        if (err == SlpErrCode.ERR_NOERROR)
+                        if (err == SlpErrCode.OK)
                         {
                             if (bAdded)
                             {
                                 deleteDataTable.Rows.Add(row);
                             }
                         }
-                        else if (err == SlpErrCode.ERR_DBMAXRECORD)
+                        else if (err == SlpErrCode.DbTableFull)
                         {
                             SendNG(state);
                             LogErrEvent(SlpScaleLog.ERR, SlpUtils.GetErrorMessage(err));
@@ -434,7 +433,7 @@ namespace Teltavik.Slp.AppLogic
                     
                     // All records of one message are written in one update while the database is
                     // locked; on failure no response is sent from here.
-                    if (table.UpdateChanges("", 0) != SlpErrCode.ERR_NOERROR)
+                    if (table.UpdateChanges("", 0) != SlpErrCode.OK)
                     {
                         LogErrEvent(SlpScaleLog.ERR, "Failed to update database by SclpScaleTcpServer.");
                         return false;
@@ -460,13 +459,13 @@ namespace Teltavik.Slp.AppLogic
 
         private SlpErrCode OpenDB()
         {
-            SlpErrCode err = SlpErrCode.ERR_NOERROR;
+            SlpErrCode err = SlpErrCode.OK;
 
             try
             {
                 // Always opens database index 0 of the client session.
                 err = m_SlpClient.OpenDb(0);
-                if (err != SlpErrCode.ERR_NOERROR)
+                if (err != SlpErrCode.OK)
                 {
                     LogErrEvent(SlpScaleLog.ERR, "Failed to open DB.");
                     return err;
@@ -475,7 +474,7 @@ namespace Teltavik.Slp.AppLogic
             catch (Exception e)
             {
                 this.HandleException(e);
-                return SlpErrCode.ERR_CANCEL;
+                return SlpErrCode.UserCancel;
             }
 
             return err;
@@ -589,7 +588,7 @@ namespace Teltavik.Slp.AppLogic
             int nWhichId = -1;
             object scaleSettingsObj;
 
-            if (m_SlpClient.GetSetupObject(SlpSetupType.SCALE, true, out scaleSettingsObj) != SlpErrCode.ERR_NOERROR)
+            if (m_SlpClient.GetSetupObject(SlpSetupType.SCALE, true, out scaleSettingsObj) != SlpErrCode.OK)
                 return nWhichId;
 
             SlpScaleSettings scaleSettings = (SlpScaleSettings)scaleSettingsObj;

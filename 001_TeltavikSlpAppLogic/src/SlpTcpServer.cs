@@ -9,7 +9,6 @@ using System.Threading;
 
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.SlpDbServer;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.Resource;
 

@@ -32,7 +32,7 @@ namespace Teltavik.Slp.AppLogic
 
 		public SlpErrCode InsertZoneField(ref ArrayList aDbFieldList)
 		{
-			SlpErrCode	nErrCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode	nErrCode = SlpErrCode.OK;
 			bool bFound = false;
 			SlpDbField aDbField = null;
 
@@ -45,7 +45,7 @@ namespace Teltavik.Slp.AppLogic
 				// The negative id nZoneFieldIdx marks this as a synthetic column, so the row
 				// writer prints the zone number instead of reading a data column; m_nColumnIdx is
 				// 0 so the ">= 0" checks still let it through.
-				aDbField = new SlpDbField("PriceZone",dbType.dbNumeric2, nZoneFieldIdx, 0);
+				aDbField = new SlpDbField("PriceZone",dbType.dbDecimal, nZoneFieldIdx, 0);
 				aDbField.m_nColumnIdx = 0;
 				for (int i=0; !bFound && i < aDbFieldList.Count; i++)
 				{
@@ -65,7 +65,7 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch (Exception e)
 			{
-				nErrCode = SlpErrCode.SLPERR_INTERNAL;
+				nErrCode = SlpErrCode.InternalSoftError;
 				SlpClient.m_EventLog.LogException(e);
 			}
 			return nErrCode;
@@ -87,25 +87,25 @@ namespace Teltavik.Slp.AppLogic
 		/// <returns>Error Code</returns>
 		public SlpErrCode GetZoneData(out Hashtable htZoneData, out Hashtable htZoneIDs)
 		{
-			SlpErrCode	nErrCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode	nErrCode = SlpErrCode.OK;
 			htZoneData = null;
 			htZoneIDs = null;
 			
 			try
 			{
 				DataTable ZoneData = null;
-				SlpDbTable slpTable = m_SlpClient.GetTable(SlpDataTableId.ZONEPRICEDATA);
+				SlpDbTable slpTable = m_SlpClient.GetTable(SlpDataTableId.PriceZone);
 				if (slpTable == null)
 				{
-					nErrCode = SlpErrCode.SLPERR_INTERNAL;
+					nErrCode = SlpErrCode.InternalSoftError;
 					return nErrCode;
 				}
 
 				nErrCode = slpTable.Get(out ZoneData); // all data which stored in table PLUZoneLabelInfoTable
-				if (nErrCode != SlpErrCode.SLPERR_OK) return nErrCode;
+				if (nErrCode != SlpErrCode.OK) return nErrCode;
 				if (ZoneData == null || ZoneData.Rows == null)
 				{
-					nErrCode = SlpErrCode.SLPERR_INTERNAL;
+					nErrCode = SlpErrCode.InternalSoftError;
 					return nErrCode;
 				}
 
@@ -158,13 +158,13 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch (Exception e)
 			{
-				nErrCode = SlpErrCode.SLPERR_INTERNAL;
+				nErrCode = SlpErrCode.InternalSoftError;
 				SlpClient.m_EventLog.LogException(e);
 			}
 
 			// On failure only htZoneData is reset; callers test htZoneData for null to decide
 			// whether zone values apply.
-			if (nErrCode != SlpErrCode.SLPERR_OK) htZoneData = null;
+			if (nErrCode != SlpErrCode.OK) htZoneData = null;
 			return nErrCode;
 		}
 		#endregion //#region GetZoneData
@@ -301,7 +301,7 @@ namespace Teltavik.Slp.AppLogic
 		/// <param name="tablePriceChangePlus">SlpDataTableId.PRINTWAITLISTPLUS</param>
 		public SlpErrCode DoExportBatchPriceChange(ArrayList aExpBatchRows, SlpDbTable tablePriceChanges, SlpDbTable tablePriceChangePlus)
 		{
-			SlpErrCode	nErrCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode	nErrCode = SlpErrCode.OK;
 			FileStream	streamOutFile = null;
 			StreamWriter streamWriter = null;
 			string sDelim = ",";
@@ -372,7 +372,7 @@ namespace Teltavik.Slp.AppLogic
 					// One output line per child row: parent columns repeat on each, and a parent
 					// with no children produces no line at all.
 					nErrCode = tablePriceChangePlus.GetChildRows(recordNo, out childRows);
-					if (nErrCode == SlpErrCode.SLPERR_OK && childRows != null)
+					if (nErrCode == SlpErrCode.OK && childRows != null)
 					{
 						foreach (DataRow dChileRow in childRows.Rows)
 						{
@@ -388,8 +388,8 @@ namespace Teltavik.Slp.AppLogic
 									// embedded quotes are not escaped.
 									if (sDelim == ",")
 									{
-										if (importField.m_DbField.m_nType == dbType.dbBool
-											|| importField.m_DbField.m_nType == dbType.dbString)
+										if (importField.m_DbField.m_nType == dbType.dbByte
+											|| importField.m_DbField.m_nType == dbType.dbText)
 										{
 											sLeftEscape = sLeftEscape + "\"";
 											sRightEscape = sRightEscape + "\"";
@@ -412,7 +412,7 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch (Exception e)
 			{
-				nErrCode = SlpErrCode.SLPERR_INTERNAL;
+				nErrCode = SlpErrCode.InternalSoftError;
 				SlpClient.m_EventLog.LogException(e);
 			}
 			finally
@@ -430,13 +430,13 @@ namespace Teltavik.Slp.AppLogic
 
 		private SlpErrCode DoExportSeAsia(ExportProgressShow progress)
 		{
-			SlpErrCode nErrCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode nErrCode = SlpErrCode.OK;
 			ExportSeAsia expSeAsia = new ExportSeAsia(m_SlpClient, m_ExportSettings);
 			if (m_ExportSettings.m_nExportData == SlpPriceChangeTranIndex.GPortal_POSPriceChange)
 			{
 				nErrCode = expSeAsia.DoExportPriceChange(progress);
 			}
-			else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLUFILETABLE)
+			else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLU)
 			{
 				nErrCode = expSeAsia.DoExportPLU(progress);
 			}
@@ -466,7 +466,7 @@ namespace Teltavik.Slp.AppLogic
 		/// <param name="progress">whether a progress bar is shown when exporting.</param>
 		public SlpErrCode DoExport(ExportProgressShow progress)
 		{
-			SlpErrCode nErrCode = SlpErrCode.SLPERR_OK;;
+			SlpErrCode nErrCode = SlpErrCode.OK;;
 			FileStream streamOutFile = null;
 			StreamWriter streamWriter = null;
 			string sDelim = ",";
@@ -518,7 +518,7 @@ namespace Teltavik.Slp.AppLogic
 				// nDataTableIdLimit are handled here; any other id leaves dataTable and fieldList
 				// null and ends in the "Invalid export data type" exception below.
 				if (((int)m_ExportSettings.m_nExportData < 500)
-					|| ((int)m_ExportSettings.m_nExportData == (int)SlpDataTableId.KDBNET4PRESETSLAYOUT)
+					|| ((int)m_ExportSettings.m_nExportData == (int)SlpDataTableId.Net4PresetDefLayout)
 					|| ((1000 < m_ExportSettings.m_nExportData) && (m_ExportSettings.m_nExportData < SlpTableFactory.nDataTableIdLimit)))
 				{
 					if (1000 < m_ExportSettings.m_nExportData && m_ExportSettings.m_nExportData < SlpTableFactory.nDataTableIdLimit)
@@ -532,7 +532,7 @@ namespace Teltavik.Slp.AppLogic
 						sLogStr = string.Format(sLogStr, m_SlpClient.m_sUserName, 
 							SlpUtils.GetSlpProdTableName(slpProdTableId), m_ExportSettings.m_sFilePath);
 					}
-					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.KDBPROPERTIESTABLE)
+					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.Keyboard)
 					{
 						slpTable = m_SlpClient.GetTable((SlpDataTableId) m_ExportSettings.m_nExportData);
 						if (slpTable == null)
@@ -553,12 +553,12 @@ namespace Teltavik.Slp.AppLogic
 						nErrCode = textExportKbd.DoKbdExport(progress);
 
 						// if nErrCode == SLPERR_OK, means have exported new kdb file out.
-						if (nErrCode == SlpErrCode.SLPERR_OK || nErrCode == SlpErrCode.SLPERR_KEYBOARD_NOTVALID)
-							return SlpErrCode.SLPERR_OK;
+						if (nErrCode == SlpErrCode.OK || nErrCode == SlpErrCode.TextFormatError)
+							return SlpErrCode.OK;
 						else
 							throw new Exception(string.Format("Export table {0} is failed.", (int)m_ExportSettings.m_nExportData));
 					}
-					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.KDBUNI7PROPERTIESTABLE)
+					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.Uni7Presets)
 					{	
 						// V5.1.0 Re-edit
 						TextExportUni7Kdb textExportKbdUni7 = new TextExportUni7Kdb(m_SlpClient, m_ExportSettings);
@@ -567,8 +567,8 @@ namespace Teltavik.Slp.AppLogic
 						nErrCode = textExportKbdUni7.DoUni7KbdExport(progress);
 
 						// if nErrCode == SLPERR_OK, means have exported new kdb file out.
-						if (nErrCode == SlpErrCode.SLPERR_OK || nErrCode == SlpErrCode.SLPERR_KEYBOARD_NOTVALID)
-							return SlpErrCode.SLPERR_OK;
+						if (nErrCode == SlpErrCode.OK || nErrCode == SlpErrCode.TextFormatError)
+							return SlpErrCode.OK;
 						else
 							throw new Exception(string.Format("Export table {0} is failed.", (int)m_ExportSettings.m_nExportData));
 					}
@@ -580,12 +580,12 @@ namespace Teltavik.Slp.AppLogic
 
 						nErrCode = textExportKbdUni3.DoUni3KbdExport(progress);
 
-						if (nErrCode == SlpErrCode.SLPERR_OK || nErrCode == SlpErrCode.SLPERR_KEYBOARD_NOTVALID)
-							return SlpErrCode.SLPERR_OK;
+						if (nErrCode == SlpErrCode.OK || nErrCode == SlpErrCode.TextFormatError)
+							return SlpErrCode.OK;
 						else
 							throw new Exception(string.Format("Export table {0} is failed.", (int)m_ExportSettings.m_nExportData));
 					}
-					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.KDBNET4PROPERTIESTABLE)
+					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.Net4Presets)
 					{	// V5.1.0 table Net4, V5.1b Add
 						TextExportNet4Kdb textExportKbdNet4 = new TextExportNet4Kdb(m_SlpClient, m_ExportSettings);
 						textExportKbdNet4.m_sDelim = sDelim;
@@ -593,82 +593,82 @@ namespace Teltavik.Slp.AppLogic
 						nErrCode = textExportKbdNet4.DoNet4KbdExport(progress);
 
 						// if nErrCode == SLPERR_OK, means have exported new kdb file out.
-						if (nErrCode == SlpErrCode.SLPERR_OK || nErrCode == SlpErrCode.SLPERR_KEYBOARD_NOTVALID)
-							return SlpErrCode.SLPERR_OK;
+						if (nErrCode == SlpErrCode.OK || nErrCode == SlpErrCode.TextFormatError)
+							return SlpErrCode.OK;
 						else
 							throw new Exception(string.Format("Export table {0} is failed.", (int)m_ExportSettings.m_nExportData));
 					}
-					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.KDBNET4PRESETSLAYOUT)
+					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.Net4PresetDefLayout)
 					{	// V5.1.1 Added
 						TextExportNet4PresetLayout exAfx = new TextExportNet4PresetLayout(m_SlpClient, m_ExportSettings);
 						exAfx.m_sDelim = sDelim;
 
 						nErrCode = exAfx.DoNet4PresetLayoutExport(progress);
 
-						if (nErrCode == SlpErrCode.SLPERR_OK || nErrCode == SlpErrCode.SLPERR_KEYBOARD_NOTVALID)
-							return SlpErrCode.SLPERR_OK;
+						if (nErrCode == SlpErrCode.OK || nErrCode == SlpErrCode.TextFormatError)
+							return SlpErrCode.OK;
 						else
 							throw new Exception(string.Format("Export table {0} is failed.", (int)m_ExportSettings.m_nExportData));
 					}
 					else if((SlpUtils.IsEUComms() 
 						|| (SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.Bulgaria))
-						&& m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLUNUTRITIONTABLE)
+						&& m_ExportSettings.m_nExportData == (int)SlpDataTableId.Nutrition)
 					{	// V5.4.1 Added
 						TextExportEuNutrition exportEuNutrition = new TextExportEuNutrition(m_SlpClient, m_ExportSettings);
 						exportEuNutrition.m_sDelim = sDelim;
 
 						nErrCode = exportEuNutrition.DoEuNutritionExport(progress);
 
-						if (nErrCode == SlpErrCode.SLPERR_OK || nErrCode == SlpErrCode.SLPERR_KEYBOARD_NOTVALID)
-							return SlpErrCode.SLPERR_OK;
+						if (nErrCode == SlpErrCode.OK || nErrCode == SlpErrCode.TextFormatError)
+							return SlpErrCode.OK;
 						else
 							throw new Exception(string.Format("Export table {0} is failed.", (int)m_ExportSettings.m_nExportData));
 					}
-					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.TSCHEMEPROPERTIESTABLE)
+					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.Scheme)
 					{	// V5.1.0 made a new part to export scheme(Form settings), right button make kdb
 						TextExportScheme exportScheme = new TextExportScheme(m_SlpClient, m_ExportSettings);
 						exportScheme.m_sDelim = sDelim;
 
 						nErrCode = exportScheme.DoSchemeExport(progress);
 
-						if (nErrCode == SlpErrCode.SLPERR_OK || nErrCode == SlpErrCode.SLPERR_KEYBOARD_NOTVALID)
-							return SlpErrCode.SLPERR_OK;
+						if (nErrCode == SlpErrCode.OK || nErrCode == SlpErrCode.TextFormatError)
+							return SlpErrCode.OK;
 						else
 							throw new Exception(string.Format("Export table {0} is failed.", (int)m_ExportSettings.m_nExportData));
 					}
-					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.TTRACEABILITYPROPERTIESTABLE)
+					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.Traceability)
 					{	// V5.2.2 made a new part to export scheme(Traceability), right button make kdb
 						TextExportTraceability exportTraceability = new TextExportTraceability(m_SlpClient, m_ExportSettings);
 						exportTraceability.m_sDelim = sDelim;
 
 						nErrCode = exportTraceability.DoTraceabilityExport(progress);
 
-						if (nErrCode == SlpErrCode.SLPERR_OK || nErrCode == SlpErrCode.SLPERR_KEYBOARD_NOTVALID)
-							return SlpErrCode.SLPERR_OK;
+						if (nErrCode == SlpErrCode.OK || nErrCode == SlpErrCode.TextFormatError)
+							return SlpErrCode.OK;
 						else
 							throw new Exception(string.Format("Export table {0} is failed.", (int)m_ExportSettings.m_nExportData));
 					}
-					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.KDBCASSSETTING)
+					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.CassetteSettings)
 					{	// V5.0.2, CassetteSetting(TeraStar)
 						TextExportCassetteSetting exportCassSetting = new TextExportCassetteSetting(m_SlpClient, m_ExportSettings);
 						exportCassSetting.m_sDelim = sDelim;
 
 						nErrCode = exportCassSetting.DoCassetteSettingExport(progress);
 
-						if (nErrCode == SlpErrCode.SLPERR_OK || nErrCode == SlpErrCode.SLPERR_KEYBOARD_NOTVALID)
-							return SlpErrCode.SLPERR_OK;
+						if (nErrCode == SlpErrCode.OK || nErrCode == SlpErrCode.TextFormatError)
+							return SlpErrCode.OK;
 						else
 							throw new Exception(string.Format("Export table {0} is failed.", (int)m_ExportSettings.m_nExportData));
 					}
-					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.KDBLABELSPEC)
+					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.LabelSpecificationSettings)
 					{	// V5.1.0, LabelSpecifition(TeraStar)
 						TextExportLabelSpecifitionSetting exportLabelSpecSetting = new TextExportLabelSpecifitionSetting(m_SlpClient, m_ExportSettings);
 						exportLabelSpecSetting.m_sDelim = sDelim;
 
 						nErrCode = exportLabelSpecSetting.DoLabelSpecifitionSettingExport(progress);
 
-						if (nErrCode == SlpErrCode.SLPERR_OK || nErrCode == SlpErrCode.SLPERR_KEYBOARD_NOTVALID)
-							return SlpErrCode.SLPERR_OK;
+						if (nErrCode == SlpErrCode.OK || nErrCode == SlpErrCode.TextFormatError)
+							return SlpErrCode.OK;
 						else
 							throw new Exception(string.Format("Export table {0} is failed.", (int)m_ExportSettings.m_nExportData));
 					}
@@ -679,20 +679,20 @@ namespace Teltavik.Slp.AppLogic
 
 						nErrCode = exportCustomer.DoCustomerExport(progress);
 
-						if (nErrCode == SlpErrCode.SLPERR_OK || nErrCode == SlpErrCode.SLPERR_KEYBOARD_NOTVALID)
-							return SlpErrCode.SLPERR_OK;
+						if (nErrCode == SlpErrCode.OK || nErrCode == SlpErrCode.TextFormatError)
+							return SlpErrCode.OK;
 						else
 							throw new Exception(string.Format("Export table {0} is failed.", (int)m_ExportSettings.m_nExportData));
 					}
-					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.EXCHANGERATETABLE)
+					else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.ExchangeRate)
 					{	// V5.8.2, ExchangeRateSetting
 						TextExportExchangeRate exportResultType = new TextExportExchangeRate(m_SlpClient, m_ExportSettings);
 						exportResultType.m_sDelim = sDelim;
 
 						nErrCode = exportResultType.DoExchangeRateExport(progress);
 
-						if (nErrCode == SlpErrCode.SLPERR_OK || nErrCode == SlpErrCode.SLPERR_KEYBOARD_NOTVALID)
-							return SlpErrCode.SLPERR_OK;
+						if (nErrCode == SlpErrCode.OK || nErrCode == SlpErrCode.TextFormatError)
+							return SlpErrCode.OK;
 						else
 							throw new Exception(string.Format("Export table {0} is failed.", (int)m_ExportSettings.m_nExportData));
 					}
@@ -700,7 +700,7 @@ namespace Teltavik.Slp.AppLogic
 					{
 						// The flag comes from the caller and selects the sales transaction table
 						// even when the export id differs.
-						if (bIsSalesTranExport || m_ExportSettings.m_nExportData == (int)SlpDataTableId.SALESTRANTABLE)
+						if (bIsSalesTranExport || m_ExportSettings.m_nExportData == (int)SlpDataTableId.SalesTransactionData)
 						{
 							slpTable = m_SlpClient.GetSTranTable(SlpSTranTableId.STran_Sales);
 						}
@@ -752,7 +752,7 @@ namespace Teltavik.Slp.AppLogic
 							dataTable = OutputDataTable.Copy();
 						}
 					
-						else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.SALESTRANTABLE)
+						else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.SalesTransactionData)
 						{
 							slpTable.slpDbServer = m_SlpClient.m_DbServer;
 							slpTable.SessionId = m_SlpClient.m_nSessionId;
@@ -766,13 +766,13 @@ namespace Teltavik.Slp.AppLogic
 							}
 						}
 						// Triple Station Issue
-						else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.IZBLENDPROPERTIESTABLE)
+						else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.IzBlend)
 						{
 							SlpDbTable blendTable = slpTable;
-							SlpDbTable blendAuTable = m_SlpClient.GetTable(SlpDataTableId.IZBLENDAUTOPROPERTIESTABLE);
+							SlpDbTable blendAuTable = m_SlpClient.GetTable(SlpDataTableId.IzBlendData);
 							if (blendAuTable == null)
 							{
-								throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", SlpDataTableId.IZBLENDAUTOPROPERTIESTABLE));		
+								throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", SlpDataTableId.IzBlendData));		
 							}
 
 							DataTable dataBlendTable;
@@ -866,7 +866,7 @@ namespace Teltavik.Slp.AppLogic
 								}
 							} // foreach
 						} // IZBLENDPROPERTIESTABLE
-						else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.IZINSTRUCTIONPROPERTIESTABLE)
+						else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.IzInstruction)
 						{
 							// Three-level join: instruction rows, then nutrition rows per
 							// instruction, then line rows per nutrition row; each level repeats
@@ -1172,7 +1172,7 @@ namespace Teltavik.Slp.AppLogic
 						{
 							SlpDbField DbField = (SlpDbField)fieldList[i];
 							// V5.2R4 No SeAsia LineByLine description text (DescTextLBLS)
-							if (DbField.m_nType == dbType.dbString && slpTable.m_nTableIdx != (int)SlpDataTableId.SENDADPROPERTIESTABLE)
+							if (DbField.m_nType == dbType.dbText && slpTable.m_nTableIdx != (int)SlpDataTableId.SENDADPROPERTIESTABLE)
 							{
 								OldDbField = DbField;
 								break;
@@ -1186,7 +1186,7 @@ namespace Teltavik.Slp.AppLogic
 					}
 				}
 
-				if (nErrCode != SlpErrCode.SLPERR_OK
+				if (nErrCode != SlpErrCode.OK
 					|| dataTable == null || fieldList == null)
 				{
 					throw new Exception(string.Format("Invalid export data type: {0}", (int)m_ExportSettings.m_nExportData));
@@ -1200,7 +1200,7 @@ namespace Teltavik.Slp.AppLogic
 				else if (SlpUtils.IsExportImportByUniCode())
 					fileEncoding = Encoding.Unicode;
 				else if (SlpApp.theApp.theSetup.m_GeneralSettings.m_sCustomerCode == "THDNQ" 
-					&& m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLUFILETABLE)
+					&& m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLU)
 					fileEncoding = Encoding.UTF8;
 				else
 					fileEncoding = SlpDescTextUtils.GetEncoding(SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion); // Addition for Vietnam, Poland, China
@@ -1218,7 +1218,7 @@ namespace Teltavik.Slp.AppLogic
 				{	
 					m_ExportSettings.m_bPriceZone = true;
 				}
-				if (m_ExportSettings.m_bPriceZone && m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLUFILETABLE)
+				if (m_ExportSettings.m_bPriceZone && m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLU)
 				{	
 					InsertZoneField(ref fieldList);
 				}
@@ -1238,7 +1238,7 @@ namespace Teltavik.Slp.AppLogic
 								&& entry.m_sName == "ReadDate")
 								entry.m_sName = "Day";
 							
-							if (entry.m_nType == dbType.dbString && m_ExportSettings.IsLineByLine
+							if (entry.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine
 								&& slpTable.m_nTableIdx != (int)SlpDataTableId.SENDADPROPERTIESTABLE) // DescTextLBLS
 							{
 								// V5.2R4 No SeAsia lbl description text (DescTextLBLS)
@@ -1288,15 +1288,15 @@ namespace Teltavik.Slp.AppLogic
 				{
 					aux.Sort(new DataIzTranRowComparer());
 				}
-				else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.IZBLENDPROPERTIESTABLE)
+				else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.IzBlend)
 				{
 					aux.Sort(new DataRowComparerEx(GetKeyIndexsIzBlend(slpTable)));
 				}
-				else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.IZINSTRUCTIONPROPERTIESTABLE)
+				else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.IzInstruction)
 				{
 					aux.Sort(new DataRowComparerEx(GetKeyIndexsIzInstruction(slpTable)));
 				}
-				else if(m_ExportSettings.m_nExportData == (int)SlpDataTableId.TTRACEABILITYPROPERTIESTABLE)
+				else if(m_ExportSettings.m_nExportData == (int)SlpDataTableId.Traceability)
 				{
 					aux.Sort(new DataRowComparerEx2(GetKeyIndexsTraceabilityData()));
 				}
@@ -1312,7 +1312,7 @@ namespace Teltavik.Slp.AppLogic
 					Hashtable htZoneIDs = null;
 					ArrayList zoneIDList = new ArrayList();
 					// Without zone data each row is written once with zone 0.
-					if (m_ExportSettings.m_bPriceZone && m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLUFILETABLE)
+					if (m_ExportSettings.m_bPriceZone && m_ExportSettings.m_nExportData == (int)SlpDataTableId.PLU)
 					{
 						GetZoneData(out htZoneData, out htZoneIDs);
 					}
@@ -1357,8 +1357,8 @@ namespace Teltavik.Slp.AppLogic
 									sRightEscape = "";
 									if (sDelim == ",")
 									{
-										if (entry.m_nType == dbType.dbBool 
-											|| entry.m_nType == dbType.dbString)
+										if (entry.m_nType == dbType.dbByte 
+											|| entry.m_nType == dbType.dbText)
 										{
 											sLeftEscape = sLeftEscape + "\"";
 											sRightEscape = sRightEscape + "\"";
@@ -1369,7 +1369,7 @@ namespace Teltavik.Slp.AppLogic
 									{
 										streamWriter.Write(sLeftEscape + nZoneNo.ToString() + sRightEscape); 
 									}
-									else if (entry.m_nType == dbType.dbString 
+									else if (entry.m_nType == dbType.dbText 
 										&& m_ExportSettings.IsLineByLine)
 									{
 										if (m_ExportSettings.m_nExportData == 1 && SlpUtils.EnabledPriceMaster())
@@ -1389,16 +1389,16 @@ namespace Teltavik.Slp.AppLogic
 									else
 									{
 										if (ZoneData != null 
-											&& (entry.m_nType == dbType.dbNumeric 
-											|| entry.m_nType == dbType.dbNumeric2
-											|| entry.m_nType == dbType.dbNumeric4))
+											&& (entry.m_nType == dbType.dbDecimal 
+											|| entry.m_nType == dbType.dbDecimal
+											|| entry.m_nType == dbType.dbDecimal))
 										{
 											// Numeric fields take the zone value for nZoneNo from
 											// the zone rows whenever this PLU has any.
 											int nValue = slpTable.GetNumericZoneValue(row, ZoneData, entry.m_nFieldId, nZoneNo);
 											streamWriter.Write(sLeftEscape + nValue.ToString() + sRightEscape); 														
 										}
-										else if (entry.m_nType == dbType.dbFixed)
+										else if (entry.m_nType == dbType.dbDecimal)
 										{
 											val = row.ItemArray[entry.m_nColumnIdx];
 											string str = "";
@@ -1468,7 +1468,7 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch (Exception e)
 			{
-				nErrCode = SlpErrCode.SLPERR_INTERNAL;
+				nErrCode = SlpErrCode.InternalSoftError;
 				SlpClient.m_EventLog.LogException(e);
 				// Failure notice mail
 				string sSubject = "Text Export Error";
@@ -1511,8 +1511,8 @@ namespace Teltavik.Slp.AppLogic
 
 		public ArrayList GetKeyIndexsIzBlend(SlpDbTable dbTableMerged)
 		{
-			SlpDbTable dbTableB = m_SlpClient.GetTable(SlpDataTableId.IZBLENDPROPERTIESTABLE);
-			SlpDbTable dbTableA = m_SlpClient.GetTable(SlpDataTableId.IZBLENDAUTOPROPERTIESTABLE);
+			SlpDbTable dbTableB = m_SlpClient.GetTable(SlpDataTableId.IzBlend);
+			SlpDbTable dbTableA = m_SlpClient.GetTable(SlpDataTableId.IzBlendData);
 			// Sort keys are the blend record field and the automatic table's second field, looked
 			// up by name in the merged table.
 			var keyFields = new List<string>() { dbTableB.GetField(0).m_sName, dbTableA.GetField(1).m_sName };
@@ -1521,7 +1521,7 @@ namespace Teltavik.Slp.AppLogic
 
 		public ArrayList GetKeyIndexsIzInstruction(SlpDbTable dbTableMerged)
 		{
-			SlpDbTable dbTableB = m_SlpClient.GetTable(SlpDataTableId.IZINSTRUCTIONPROPERTIESTABLE);
+			SlpDbTable dbTableB = m_SlpClient.GetTable(SlpDataTableId.IzInstruction);
 			SlpDbTable dbTableA = m_SlpClient.GetTable(SlpDataTableId.IZPLUNUTRITMANPROPERTIESTABLE);
 			var keyFields = new List<string>() { dbTableB.GetField(0).m_sName, dbTableA.GetField(1).m_sName };
 			return new ArrayList(GetFieldColumnIndexList(dbTableMerged, keyFields));
@@ -1632,21 +1632,21 @@ namespace Teltavik.Slp.AppLogic
 						sRightEscape = "";
 						if (m_sDelim == ",")
 						{
-							if (dbField.m_nType == dbType.dbBool
-								|| dbField.m_nType == dbType.dbString)
+							if (dbField.m_nType == dbType.dbByte
+								|| dbField.m_nType == dbType.dbText)
 							{
 								sLeftEscape = sLeftEscape + "\"";
 								sRightEscape = sRightEscape + "\"";
 							}
 						}
 
-						if (dbField.m_nType == dbType.dbNumeric || dbField.m_nType == dbType.dbNumeric2
-							|| dbField.m_nType == dbType.dbNumeric4)
+						if (dbField.m_nType == dbType.dbDecimal || dbField.m_nType == dbType.dbDecimal
+							|| dbField.m_nType == dbType.dbDecimal)
 						{
 							int nValue = slpTable.GetNumericValue(row, dbField.m_nId);
 							m_StreamWriter.Write(sLeftEscape + nValue.ToString() + sRightEscape);
 						}
-						else if (dbField.m_nType == dbType.dbFixed)
+						else if (dbField.m_nType == dbType.dbDecimal)
 						{
 							val = slpTable.GetNumericValue(row, dbField.m_nId);
 							string str = "";

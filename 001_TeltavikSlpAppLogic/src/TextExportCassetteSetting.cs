@@ -43,16 +43,16 @@ namespace Teltavik.Slp.AppLogic
 			// below are always the cassette ones.
 			if (!m_SlpClient.IsDataUpdateSupported((SlpDataTableId)m_ExportSettings.m_nExportData))
 			{
-				return SlpErrCode.SLPERR_FUNCTION_INVALID;
+				return SlpErrCode.OperationNotSupported;
 			}
 			try
 			{
-                CassetteSettingTable = m_SlpClient.GetTable(SlpDataTableId.CASSETTE_SETTING);
+                CassetteSettingTable = m_SlpClient.GetTable(SlpDataTableId.CassetteSettings);
 				if (CassetteSettingTable == null)
 				{
 					throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData));
 				}
-				CassetteTable = m_SlpClient.GetTable(SlpDataTableId.CASSETTE);
+				CassetteTable = m_SlpClient.GetTable(SlpDataTableId.Cassette);
 				if (CassetteTable == null)
 				{
 					throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData));
@@ -100,7 +100,7 @@ namespace Teltavik.Slp.AppLogic
 						//１行目にフィールド名を書き込む
 						foreach (SlpDbField pField in theFieldList)
 						{
-							if ((pField.m_nType == dbType.TEXT) && (this.m_ExportSettings.IsLineByLine))
+							if ((pField.m_nType == dbType.dbText) && (this.m_ExportSettings.IsLineByLine))
 							{
 								// Line-by-line text fields write their own titles instead of the
 								// field name.
@@ -129,9 +129,9 @@ namespace Teltavik.Slp.AppLogic
 			{
 				// Keeps an error code already set before the exception; otherwise reports the file
 				// as not created.
-				if (nErrCode == SlpErrCode.SLPERR_OK)
+				if (nErrCode == SlpErrCode.OK)
 				{
-					nErrCode = SlpErrCode.SLPERR_COULD_NOT_CREATE_FILE;
+					nErrCode = SlpErrCode.InternalSoftError;
 				}
 
 				SlpClient.m_EventLog.LogException(e);
@@ -146,7 +146,7 @@ namespace Teltavik.Slp.AppLogic
 					fs.Close();
 			}
 
-			if (nErrCode != SlpErrCode.SLPERR_OK)
+			if (nErrCode != SlpErrCode.OK)
 			{
 				sLogMsg = ResourceManage.GetString("LogTextExportError");
 				sLogMsg = string.Format(sLogMsg, SlpUtils.GetErrorMessage(nErrCode));
@@ -178,7 +178,7 @@ namespace Teltavik.Slp.AppLogic
 				// append field informattion
 				pField = new SlpDbFieldExtend(pDbField.m_sName, pDbField.m_nType, pDbField.m_nFieldId, pDbField.m_nSize);
 				pField.m_nColumnIdx = pDbField.m_nColumnIdx;
-                pField.m_nDataTableId = SlpDataTableId.CASSETTE_SETTING;
+                pField.m_nDataTableId = SlpDataTableId.CassetteSettings;
 
 				_FieldList.Add(pField);
 			}
@@ -189,7 +189,7 @@ namespace Teltavik.Slp.AppLogic
 				{
 					pField = new SlpDbFieldExtend(item.m_sName, item.m_nType, item.m_nFieldId, item.m_nSize);
 					pField.m_nColumnIdx = item.m_nColumnIdx;
-                    pField.m_nDataTableId = SlpDataTableId.CASSETTE;
+                    pField.m_nDataTableId = SlpDataTableId.Cassette;
 					_FieldList.Add(pField);
 				}
 			}
@@ -202,7 +202,7 @@ namespace Teltavik.Slp.AppLogic
 		{
 			// Writes one line per cassette row of each setting row, or a single line with blank
 			// cassette columns when the setting has no cassette rows.
-			SlpErrCode nErrCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode nErrCode = SlpErrCode.OK;
 			DataTable pCassetteSettingTable = null;
 			DataTable pCassetteTable = null;
 			object objValue;
@@ -210,7 +210,7 @@ namespace Teltavik.Slp.AppLogic
 
 			nErrCode = _CassetteSettingTable.Get(out pCassetteSettingTable);
 
-			if (nErrCode != SlpErrCode.SLPERR_OK)
+			if (nErrCode != SlpErrCode.OK)
 				return nErrCode;
 
 			foreach (System.Data.DataRow r in pCassetteSettingTable.Rows)
@@ -222,7 +222,7 @@ namespace Teltavik.Slp.AppLogic
 				// rows.
 				nErrCode = _CassetteTable.Get(Convert.ToInt64(keydata), out pCassetteTable);
 
-				if (nErrCode != SlpErrCode.SLPERR_OK)
+				if (nErrCode != SlpErrCode.OK)
 				{
 					throw new Exception();
 				}
@@ -254,27 +254,27 @@ namespace Teltavik.Slp.AppLogic
 								// comma, so tab or other delimited files carry them bare.
 								if (this.m_sDelim == ",")
 								{
-									if (field.m_nType == dbType.TEXT || field.m_nType == dbType.TIME_HM)
+									if (field.m_nType == dbType.dbText || field.m_nType == dbType.dbText)
 									{
 										sSeparator = sSeparator + "\"";
 										sAfter = "\"";
 									}
 								}
 
-								if (field.m_nDataTableId == SlpDataTableId.CASSETTE_SETTING)
+								if (field.m_nDataTableId == SlpDataTableId.CassetteSettings)
 								{
 									objValue = r.ItemArray[field.m_nColumnIdx];
 								}
-								else if (field.m_nDataTableId == SlpDataTableId.CASSETTE)
+								else if (field.m_nDataTableId == SlpDataTableId.Cassette)
 								{
 									objValue = dr.ItemArray[field.m_nColumnIdx];
 								}
 								else
 								{
-									return SlpErrCode.SLPERR_DB_ACCESS_ERR;
+									return SlpErrCode.DbOpenError;
 								}
 
-								if ((field.m_nType == dbType.TEXT) && (this.m_ExportSettings.IsLineByLine))
+								if ((field.m_nType == dbType.dbText) && (this.m_ExportSettings.IsLineByLine))
 								{
 									this.OutputLineByLineValue(EOR, this.m_sDelim, streamWriter, (string)objValue);
 								}
@@ -312,18 +312,18 @@ namespace Teltavik.Slp.AppLogic
 
 							if (this.m_sDelim == ",")
 							{
-								if (field.m_nType == dbType.TEXT || field.m_nType == dbType.TIME_HM)
+								if (field.m_nType == dbType.dbText || field.m_nType == dbType.dbText)
 								{
 									sSeparator = sSeparator + "\"";
 									sAfter = "\"";
 								}
 							}
 
-							if (field.m_nDataTableId == SlpDataTableId.CASSETTE_SETTING)
+							if (field.m_nDataTableId == SlpDataTableId.CassetteSettings)
 							{
 								objValue = r.ItemArray[field.m_nColumnIdx];
 							}
-							else if (field.m_nDataTableId == SlpDataTableId.CASSETTE)
+							else if (field.m_nDataTableId == SlpDataTableId.Cassette)
 							{
 								// Cassette columns are written empty so the line keeps the same
 								// column count as the header.
@@ -331,10 +331,10 @@ namespace Teltavik.Slp.AppLogic
 							}
 							else
 							{
-								return SlpErrCode.SLPERR_DB_ACCESS_ERR;
+								return SlpErrCode.DbOpenError;
 							}
 
-							if ((field.m_nType == dbType.TEXT) && (this.m_ExportSettings.IsLineByLine))
+							if ((field.m_nType == dbType.dbText) && (this.m_ExportSettings.IsLineByLine))
 							{
 								this.OutputLineByLineValue(EOR, this.m_sDelim, streamWriter, (string)objValue);
 							}

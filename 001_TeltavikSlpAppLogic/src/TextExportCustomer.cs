@@ -35,19 +35,19 @@ namespace Teltavik.Slp.AppLogic
 			SlpDbTable customerTable = null;
 			SlpDbTable customerItemTable = null;
 
-			if (!m_SlpClient.IsDataUpdateSupported(SlpDataTableId.CUSTOMER))
+			if (!m_SlpClient.IsDataUpdateSupported(SlpDataTableId.Customer))
 			{
-				return SlpErrCode.SLPERR_FUNCTION_INVALID;
+				return SlpErrCode.OperationNotSupported;
 			}
 
 			try
 			{
-				customerTable = m_SlpClient.GetTable(SlpDataTableId.CUSTOMER);
+				customerTable = m_SlpClient.GetTable(SlpDataTableId.Customer);
 				if (customerTable == null)
 				{
 					throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData));
 				}
-				customerItemTable = m_SlpClient.GetTable(SlpDataTableId.CUSTOMER_ITEM);
+				customerItemTable = m_SlpClient.GetTable(SlpDataTableId.CustomerItems);
 				if (customerItemTable == null)
 				{
 					throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData));
@@ -109,9 +109,9 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch (Exception e)
 			{
-				if (nErrCode == SlpErrCode.SLPERR_OK)
+				if (nErrCode == SlpErrCode.OK)
 				{
-					nErrCode = SlpErrCode.SLPERR_COULD_NOT_CREATE_FILE;
+					nErrCode = SlpErrCode.InternalSoftError;
 				}
 
 				SlpClient.m_EventLog.LogException(e);
@@ -126,7 +126,7 @@ namespace Teltavik.Slp.AppLogic
 					fs.Close();
 			}
 
-			if (nErrCode != SlpErrCode.SLPERR_OK)
+			if (nErrCode != SlpErrCode.OK)
 			{
 				sLogMsg = ResourceManage.GetString("LogTextExportError");
 				sLogMsg = string.Format(sLogMsg, SlpUtils.GetErrorMessage(nErrCode));
@@ -144,7 +144,7 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		private SlpErrCode WriteToFile(SlpDbTable customerTable, SlpDbTable customerItemsTable, StreamWriter streamWriter)
 		{
-			SlpErrCode nErrCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode nErrCode = SlpErrCode.OK;
 			DataTable dtCustomer = null;
 			DataTable dtCustomerItems = null;
 
@@ -157,7 +157,7 @@ namespace Teltavik.Slp.AppLogic
 			// No customer rows returns an error code, leaving the file with the header only.
 			if (dtCustomer == null || dtCustomer.Rows.Count <= 0)
 			{
-				return SlpErrCode.SLPERR_FOODSTAMP_GROUP_NEEDED;
+				return SlpErrCode.MissingRow;
 			}
 
 			foreach (DataRow r in dtCustomer.Rows)
@@ -180,7 +180,7 @@ namespace Teltavik.Slp.AppLogic
 					}
 					SlpDbField dbfield = (SlpDbField)customerTable.m_aFields[i];
 					// Here text and time values are quoted whatever the delimiter is.
-					if ((dbType.TEXT == dbfield.m_nType) || (dbType.TIME_HM == dbfield.m_nType))
+					if ((dbType.dbText == dbfield.m_nType) || (dbType.dbText == dbfield.m_nType))
 					{
 						formatOutputString = formatOutputString + "\"" + r.ItemArray[i].ToString() + "\"";
 					}
@@ -203,7 +203,7 @@ namespace Teltavik.Slp.AppLogic
 						if (i < dtCustomerItems.Rows.Count)
 						{
 							SlpDbField dbfield = (SlpDbField)customerItemsTable.m_aFields[j];
-							if ((dbType.TEXT == dbfield.m_nType) || (dbType.TIME_HM == dbfield.m_nType))
+							if ((dbType.dbText == dbfield.m_nType) || (dbType.dbText == dbfield.m_nType))
 							{
 								formatOutputString = formatOutputString + "\"" + dtCustomerItems.Rows[i].ItemArray[j].ToString() + "\"";
 							}

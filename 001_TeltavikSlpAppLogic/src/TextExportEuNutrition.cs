@@ -53,7 +53,7 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		public Setup.SlpErrCode DoEuNutritionExport(ExportProgressShow progress)
 		{
-			Setup.SlpErrCode	nRetVal = Setup.SlpErrCode.SLPERR_OK;
+			Setup.SlpErrCode	nRetVal = Setup.SlpErrCode.OK;
 			String				strLogMsg;
 			FileStream			outFile = null;
 			StreamWriter		streamWriter = null;
@@ -61,16 +61,16 @@ namespace Teltavik.Slp.AppLogic
 
 			// Returns before any file is opened or any log entry is made, so an unsupported client
 			// leaves the existing target file untouched.
-			if (!m_SlpClient.IsDataUpdateSupported(Setup.SlpDataTableId.DATA_CUSTOMTEXT))
+			if (!m_SlpClient.IsDataUpdateSupported(Setup.SlpDataTableId.CustomText))
 			{
-				return Setup.SlpErrCode.SLPERR_UPDATE_NOT_SUPPORTED;
+				return Setup.SlpErrCode.OperationNotSupported;
 			}
 
 			try
 			{
 				// A null table is turned into an exception so that the catch block below maps it
 				// to SLPERR_FILEEXPORT_GENERAL_ERROR.
-				customTextTable = m_SlpClient.GetTable(Setup.SlpDataTableId.DATA_CUSTOMEUROPA);
+				customTextTable = m_SlpClient.GetTable(Setup.SlpDataTableId.CustomText);
 				if (customTextTable == null)
 					throw new Exception("m_SlpClient.GetTable(" + m_ExportSettings.m_nExportData + ") returned null");
 
@@ -133,8 +133,8 @@ namespace Teltavik.Slp.AppLogic
 			{
 				// A non-OK code that was already set is kept in preference to the generic file
 				// export error.
-				if (nRetVal == Setup.SlpErrCode.SLPERR_OK)
-					nRetVal = Setup.SlpErrCode.SLPERR_FILEEXPORT_GENERAL_ERROR;
+				if (nRetVal == Setup.SlpErrCode.OK)
+					nRetVal = Setup.SlpErrCode.InternalSoftError;
 
 				SlpClient.m_EventLog.LogException(ex);
 				m_sErrorMsg = ex.Message;
@@ -152,7 +152,7 @@ namespace Teltavik.Slp.AppLogic
 
 			// This runs after finally, so the file is already closed when the error is logged. It
 			// also covers the no-data code that WriteToFile returns without throwing.
-			if (nRetVal != Setup.SlpErrCode.SLPERR_OK)
+			if (nRetVal != Setup.SlpErrCode.OK)
 			{
 				strLogMsg = Resource.ResourceManage.GetString("LogTextExportError");
 				strLogMsg = String.Format(strLogMsg, Utils.SlpUtils.GetErrorMessage(nRetVal));
@@ -172,14 +172,14 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		private Setup.SlpErrCode WriteToFile(ScaleDb.SlpDbTable customTextTable, StreamWriter streamWriter)
 		{
-			Setup.SlpErrCode	nRetVal = Setup.SlpErrCode.SLPERR_OK;
+			Setup.SlpErrCode	nRetVal = Setup.SlpErrCode.OK;
 			DataTable			dataTable = null;
 			bool				bFirstField;
 			String				strDeliminator = String.Empty;
 
 			nRetVal = customTextTable.Get(out dataTable);
 			if ((dataTable == null) || (dataTable.Rows.Count <= 0))
-				return Setup.SlpErrCode.SLPERR_NO_DATA_MATCHES_ACTIVE_VISIBILITY_FILTER;
+				return Setup.SlpErrCode.ExcludedByProfile;
 
 			// Rows are written in the order the DataTable holds them. No sorting or filtering
 			// happens here.

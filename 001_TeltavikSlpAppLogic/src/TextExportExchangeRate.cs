@@ -29,7 +29,7 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		public Setup.SlpErrCode DoExchangeRateExport(ExportProgressShow progress)
 		{
-			Setup.SlpErrCode	nRetVal = Setup.SlpErrCode.SLPERR_OK;
+			Setup.SlpErrCode	nRetVal = Setup.SlpErrCode.OK;
 			String				strLogMsg;
 			FileStream			outFile = null;
 			StreamWriter		streamWriter = null;
@@ -38,12 +38,12 @@ namespace Teltavik.Slp.AppLogic
 			// Returns before any file is opened or any log entry is made.
 			if (!m_SlpClient.IsDataUpdateSupported((Setup.SlpDataTableId)m_ExportSettings.m_nExportData))
 			{
-				return Setup.SlpErrCode.SLPERR_UPDATE_NOT_SUPPORTED;
+				return Setup.SlpErrCode.OperationNotSupported;
 			}
 
 			try
 			{
-				exchangeRateTable = m_SlpClient.GetTable(Setup.SlpDataTableId.DATA_CURRENCY);
+				exchangeRateTable = m_SlpClient.GetTable(Setup.SlpDataTableId.ExchangeRate);
 				if (exchangeRateTable == null)
 					throw new Exception("m_SlpClient.GetTable(" + m_ExportSettings.m_nExportData + ") returned null");
 
@@ -84,8 +84,8 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch (Exception ex)
 			{
-				if (nRetVal == Setup.SlpErrCode.SLPERR_OK)
-					nRetVal = Setup.SlpErrCode.SLPERR_FILEEXPORT_GENERAL_ERROR;
+				if (nRetVal == Setup.SlpErrCode.OK)
+					nRetVal = Setup.SlpErrCode.InternalSoftError;
 
 				SlpClient.m_EventLog.LogException(ex);
 				m_sErrorMsg = ex.Message;
@@ -101,7 +101,7 @@ namespace Teltavik.Slp.AppLogic
 					outFile.Close();
 			}
 
-			if (nRetVal != Setup.SlpErrCode.SLPERR_OK)
+			if (nRetVal != Setup.SlpErrCode.OK)
 			{
 				strLogMsg = Resource.ResourceManage.GetString("LogTextExportError");
 				strLogMsg = String.Format(strLogMsg, Utils.SlpUtils.GetErrorMessage(nRetVal));
@@ -119,7 +119,7 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		private Setup.SlpErrCode WriteToFile(ScaleDb.SlpDbTable exchangeRateTable, StreamWriter streamWriter)
 		{
-			Setup.SlpErrCode	nRetVal = Setup.SlpErrCode.SLPERR_OK;
+			Setup.SlpErrCode	nRetVal = Setup.SlpErrCode.OK;
 			DataTable			dataTable = null;
 			int					iExchangeRate			= 0;
 			int					iExchangeRateDecimals	= 0;
@@ -128,7 +128,7 @@ namespace Teltavik.Slp.AppLogic
 
 			nRetVal = exchangeRateTable.Get(out dataTable);
 			if ((dataTable == null) || (dataTable.Rows.Count <= 0))
-				return Setup.SlpErrCode.SLPERR_NO_DATA_MATCHES_ACTIVE_VISIBILITY_FILTER;
+				return Setup.SlpErrCode.ExcludedByProfile;
 
 			foreach (DataRow dataRow in dataTable.Rows)
 			{

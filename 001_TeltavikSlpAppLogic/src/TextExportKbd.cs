@@ -5,7 +5,6 @@ using System.Data;
 using Microsoft.VisualBasic;
 
 using Teltavik.Slp;
-using Teltavik.Slp.Db;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Resource;
@@ -31,7 +30,7 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		public SlpErrCode DoKbdExport(ExportProgressShow progress)
 		{
-			SlpErrCode nErr = SlpErrCode.SLPERR_OK;
+			SlpErrCode nErr = SlpErrCode.OK;
 			string sMsg;
 			FileStream fs = null;
 			StreamWriter sw = null ;
@@ -42,16 +41,16 @@ namespace Teltavik.Slp.AppLogic
 
 			if( m_SlpClient.IsDataUpdateSupported( (SlpDataTableId)m_ExportSettings.m_nExportData ) == false )
 			{
-				return SlpErrCode.SLPERR_PERMISSION;				
+				return SlpErrCode.OperationNotAllowed;				
 			}
 			try
 			{
-				pKbdDbTable = m_SlpClient.GetTable( SlpDataTableId.SLP_TABLEID_KEYBOARDN );
+				pKbdDbTable = m_SlpClient.GetTable( SlpDataTableId.Keyboard );
 				if( pKbdDbTable == null )
 				{
 					throw new Exception(string.Format( "m_SlpClient.GetTable({0}) returned null" , m_ExportSettings.m_nExportData ));
 				}
-				pKbdKeysDbTable = m_SlpClient.GetTable( SlpDataTableId.SLP_TABLEID_KEYBOARDN_KEYS );
+				pKbdKeysDbTable = m_SlpClient.GetTable( SlpDataTableId.KeyboardKeys );
 				if( pKbdKeysDbTable == null )
 				{
 					throw new Exception(string.Format( "m_SlpClient.GetTable({0}) returned null" , m_ExportSettings.m_nExportData ));
@@ -105,7 +104,7 @@ namespace Teltavik.Slp.AppLogic
 						SlpDbField field = (SlpDbField)aDbFieldList[i];
 						// Line-by-line memo fields write their own title columns instead of the
 						// single field name.
-						if (field.m_nType == dbType.SLPDBTYPE_MEMO && m_ExportSettings.IsLineByLine == true )
+						if (field.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine == true )
 						{
 							// SPC-3493.
 							OutputLineByLineTitles( bFirst , m_sDelim , sw);
@@ -131,9 +130,9 @@ namespace Teltavik.Slp.AppLogic
 			{
 				// An error code already returned by the data writer is kept; only an exception
 				// with no code yet is reported as a write error.
-				if (nErr == SlpErrCode.SLPERR_OK)
+				if (nErr == SlpErrCode.OK)
 				{
-					nErr = SlpErrCode.SLPERR_IMPORT_WRITE;
+					nErr = SlpErrCode.DbUpdateError;
 				}
 				SlpClient.m_EventLog.LogException(e);
 				this.m_sErrorMsg = e.Message;
@@ -144,7 +143,7 @@ namespace Teltavik.Slp.AppLogic
 				if (fs != null) fs.Close();
 			}
 
-			if (nErr != SlpErrCode.SLPERR_OK)
+			if (nErr != SlpErrCode.OK)
 			{
 				sMsg = ResourceManage.GetString("LogTextExportError");
 				sMsg = string.Format(sMsg,SlpUtils.GetErrorMessage(nErr));
@@ -163,7 +162,7 @@ namespace Teltavik.Slp.AppLogic
 			System.Collections.ArrayList aDbFieldList,
 			StreamWriter streamWriter)
 		{
-			SlpErrCode nErr = SlpErrCode.SLPERR_OK;
+			SlpErrCode nErr = SlpErrCode.OK;
 			DataTable Ds = null;
 			DataTable DtKeys = null;
 			object val;
@@ -186,7 +185,7 @@ namespace Teltavik.Slp.AppLogic
 			// in the file.
 			if (Ds == null || Ds.Rows.Count <= 0)
 			{
-				return SlpErrCode.SLPERR_NODATA;
+				return SlpErrCode.MissingRow;
 			}
 			foreach(DataRow dr in Ds.Rows)				// Record loop
 			{
@@ -200,7 +199,7 @@ namespace Teltavik.Slp.AppLogic
 					// this keyboard.
 					if (DtKeys == null || DtKeys.Rows.Count <= 0)
 					{
-						return SlpErrCode.SLPERR_NODATA;
+						return SlpErrCode.MissingRow;
 					}
 					foreach (DataRow dr1 in DtKeys.Rows)
 					{
@@ -224,26 +223,26 @@ namespace Teltavik.Slp.AppLogic
 								// quotes; embedded quotes are not escaped.
 								if (m_sDelim == ",")
 								{
-									if (field.m_nType == dbType.SLPDBTYPE_MEMO || field.m_nType == dbType.SLPDBTYPE_TEXT)
+									if (field.m_nType == dbType.dbText || field.m_nType == dbType.dbText)
 									{
 										sDelem1 = sDelem1 + "\"";
 										sDelem2 = sDelem2 + "\"";
 									}
 								}
-								if (field.m_nDataTableId == SlpDataTableId.SLP_TABLEID_KEYBOARDN)
+								if (field.m_nDataTableId == SlpDataTableId.Keyboard)
 								{
 									val = dr[field.m_nColumnIdx];
 								}
-								else if (field.m_nDataTableId == SlpDataTableId.SLP_TABLEID_KEYBOARDN_KEYS)
+								else if (field.m_nDataTableId == SlpDataTableId.KeyboardKeys)
 								{
 									val = dr1[field.m_nColumnIdx];
 								}
 								else
 								{
-									return SlpErrCode.SLPERR_IMPORT_UNEXPECTED;
+									return SlpErrCode.InternalSoftError;
 								}
 								// SPC-3493.
-								if (field.m_nType == dbType.SLPDBTYPE_MEMO && m_ExportSettings.IsLineByLine == true )
+								if (field.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine == true )
 								{
 									OutputLineByLineValue(bFirst, m_sDelim, streamWriter, (string)val); 
 								}
@@ -265,7 +264,7 @@ namespace Teltavik.Slp.AppLogic
 					nErr = kbdKeysTable.Get(nKey,out DtKeys);	// SPC-3644 Get sepcified data from table.
 					if (DtKeys == null || DtKeys.Rows.Count <= 0)
 					{
-						return SlpErrCode.SLPERR_NODATA;
+						return SlpErrCode.MissingRow;
 					}
 					// Scale details are looked up once per keyboard and reused for each of its key
 					// rows.
@@ -289,7 +288,7 @@ namespace Teltavik.Slp.AppLogic
 							sDelem2 = "";
 							if (m_sDelim == ",")
 							{
-								if (field.m_nType == dbType.SLPDBTYPE_MEMO || field.m_nType == dbType.SLPDBTYPE_TEXT)
+								if (field.m_nType == dbType.dbText || field.m_nType == dbType.dbText)
 								{
 									sDelem1 = sDelem1 + "\"";
 									sDelem2 = sDelem2 + "\"";
@@ -298,20 +297,20 @@ namespace Teltavik.Slp.AppLogic
 
 							if (field.m_nColumnIdx >= 0)
 							{
-								if (field.m_nDataTableId == SlpDataTableId.SLP_TABLEID_KEYBOARDN)
+								if (field.m_nDataTableId == SlpDataTableId.Keyboard)
 								{
 									val = dr[field.m_nColumnIdx];
 								}
-								else if (field.m_nDataTableId == SlpDataTableId.SLP_TABLEID_KEYBOARDN_KEYS)
+								else if (field.m_nDataTableId == SlpDataTableId.KeyboardKeys)
 								{
 									val = dr1[field.m_nColumnIdx];
 								}
 								else
 								{
-									return SlpErrCode.SLPERR_IMPORT_UNEXPECTED;
+									return SlpErrCode.InternalSoftError;
 								}
 								// SPC-3493.
-								if (field.m_nType == dbType.SLPDBTYPE_MEMO && m_ExportSettings.IsLineByLine == true )
+								if (field.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine == true )
 								{
 									OutputLineByLineValue(bFirst, m_sDelim, streamWriter, (string)val); 
 								}
@@ -373,7 +372,7 @@ namespace Teltavik.Slp.AppLogic
 			// Newlines become "~~" so that a value stays on one line of the file.
 			sValue = sValue.Trim();
 			sValue = sValue.Replace("\n","~~");
-			if (field.m_nDataTableId == SlpDataTableId.SLP_TABLEID_KEYBOARDN_KEYS
+			if (field.m_nDataTableId == SlpDataTableId.KeyboardKeys
 				&& field.m_nFieldId == 1)
 			{ 
 
@@ -395,10 +394,10 @@ namespace Teltavik.Slp.AppLogic
 				}
 				sValue = iTemp.ToString();
 			}
-			else if ((field.m_nDataTableId == SlpDataTableId.SLP_TABLEID_KEYBOARDN 
+			else if ((field.m_nDataTableId == SlpDataTableId.Keyboard 
 				&& (field.m_nFieldId >= 3 && field.m_nFieldId <= 18))
 				|| 
-				(field.m_nDataTableId == SlpDataTableId.SLP_TABLEID_KEYBOARDN_KEYS
+				(field.m_nDataTableId == SlpDataTableId.KeyboardKeys
 				&& (field.m_nFieldId == 17 || field.m_nFieldId == 18)))
 			{
 				// Keyboard fields 3 to 18 and key fields 17 and 18 go through ConvertColor.
@@ -406,7 +405,7 @@ namespace Teltavik.Slp.AppLogic
 				iTemp = this.ConvertColor( iTemp);
 				sValue = iTemp.ToString();
 			}
-			else if (field.m_nDataTableId == SlpDataTableId.SLP_TABLEID_KEYBOARDN_KEYS
+			else if (field.m_nDataTableId == SlpDataTableId.KeyboardKeys
 				&& field.m_nFieldId == 12)
 			{
 				int iTemp = System.Convert.ToInt32(sValue);				
@@ -414,7 +413,7 @@ namespace Teltavik.Slp.AppLogic
 				iTemp = iTemp/10;
 				sValue = iTemp.ToString();
 			}
-			else if (field.m_nDataTableId == SlpDataTableId.SLP_TABLEID_KEYBOARDN_KEYS
+			else if (field.m_nDataTableId == SlpDataTableId.KeyboardKeys
 				&& field.m_nFieldId == 13)					
 			{
 				int iTemp = System.Convert.ToInt32(sValue);
@@ -469,7 +468,7 @@ namespace Teltavik.Slp.AppLogic
 					field = new SlpDbFieldExtend(tempField.m_sName,tempField.m_nType,
 						tempField.m_nFieldId,tempField.m_nSize);
 					field.m_nColumnIdx = tempField.m_nColumnIdx;  
-					field.m_nDataTableId = SlpDataTableId.SLP_TABLEID_KEYBOARDN_KEYS;
+					field.m_nDataTableId = SlpDataTableId.KeyboardKeys;
 					aDbFieldList.Add(field);
 				}
 				// Colour fields are inserted from position 4 onward in table order. KeyboardType
@@ -481,7 +480,7 @@ namespace Teltavik.Slp.AppLogic
 					field = new SlpDbFieldExtend(kbdField.m_sName,kbdField.m_nType,
 						kbdField.m_nFieldId ,kbdField.m_nSize);
 					field.m_nColumnIdx = kbdField.m_nColumnIdx;  
-					field.m_nDataTableId = SlpDataTableId.SLP_TABLEID_KEYBOARDN;
+					field.m_nDataTableId = SlpDataTableId.Keyboard;
 					// Matches names longer than "Color" that start with it, such as Color1; a
 					// field named exactly "Color" is left out.
 					if ((kbdField.m_sName.Length > "Color".Length) 
@@ -504,21 +503,21 @@ namespace Teltavik.Slp.AppLogic
 					field = new SlpDbFieldExtend(kbdField.m_sName,kbdField.m_nType,
 						kbdField.m_nFieldId ,kbdField.m_nSize);
 					field.m_nColumnIdx = kbdField.m_nColumnIdx;  
-					field.m_nDataTableId = SlpDataTableId.SLP_TABLEID_KEYBOARDN;
+					field.m_nDataTableId = SlpDataTableId.Keyboard;
 					aDbFieldList.Add(field);
 
 				}
 				SlpDbField tempField=null;
 				// ScaleId and Scale take positions 1 and 2, after the first keyboard field. Their
 				// column index is used as the marker for computed values.
-				tempField = new SlpDbField("ScaleId",dbType.SLPDBTYPE_NUMBER,-1,5);
+				tempField = new SlpDbField("ScaleId",dbType.dbInteger,-1,5);
 				field = new SlpDbFieldExtend(tempField.m_sName,tempField.m_nType,
 					tempField.m_nFieldId,tempField.m_nSize);
 				field.m_nColumnIdx = tempField.m_nColumnIdx;  
 				field.m_nDataTableId = SlpDataTableId.SLP_TABLEID_GENEARL;
 				aDbFieldList.Insert(1,field);
 
-				tempField = new SlpDbField("Scale",dbType.SLPDBTYPE_TEXT,-1,5);
+				tempField = new SlpDbField("Scale",dbType.dbText,-1,5);
 				field = new SlpDbFieldExtend(tempField.m_sName,tempField.m_nType,
 					tempField.m_nFieldId,tempField.m_nSize);
 				field.m_nColumnIdx = tempField.m_nColumnIdx;  
@@ -533,7 +532,7 @@ namespace Teltavik.Slp.AppLogic
 					field = new SlpDbFieldExtend(tempField.m_sName,tempField.m_nType,
 						tempField.m_nFieldId,tempField.m_nSize);
 					field.m_nColumnIdx = tempField.m_nColumnIdx;  
-					field.m_nDataTableId = SlpDataTableId.SLP_TABLEID_KEYBOARDN_KEYS;
+					field.m_nDataTableId = SlpDataTableId.KeyboardKeys;
 					aDbFieldList.Add(field);
 				}
 

@@ -5,7 +5,6 @@ using System.Data;
 using Microsoft.VisualBasic;
 
 using Teltavik.Slp;
-using Teltavik.Slp.Db;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Resource;
@@ -31,7 +30,7 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		public SlpErrCode DoLabelSpecifitionSettingExport(ExportProgressShow progress)
 		{
-			SlpErrCode nErr = SlpErrCode.SLPERR_OK;
+			SlpErrCode nErr = SlpErrCode.OK;
 			string sMsg = "";
 			FileStream fs = null;
 			StreamWriter sw = null ;
@@ -41,16 +40,16 @@ namespace Teltavik.Slp.AppLogic
 			bool bFirst = false;
 			if( m_SlpClient.IsDataUpdateSupported( (SlpDataTableId)m_ExportSettings.m_nExportData ) == false )
 			{
-				return SlpErrCode.SLPERR_PERMISSION;				
+				return SlpErrCode.OperationNotAllowed;				
 			}
 			try
 			{
-				pLabelSpecifitionSettingDbTable = m_SlpClient.GetTable( SlpDataTableId.SLP_TABLEID_LABEL_SETTING );
+				pLabelSpecifitionSettingDbTable = m_SlpClient.GetTable( SlpDataTableId.LabelSpecificationSettings );
 				if( pLabelSpecifitionSettingDbTable == null )
 				{
 					throw new Exception(string.Format( "m_SlpClient.GetTable({0}) returned null" , m_ExportSettings.m_nExportData ));
 				}
-				pLabelSpecifitionDbTable = m_SlpClient.GetTable( SlpDataTableId.SLP_TABLEID_LABEL_SPECIFITION_ENTRY );
+				pLabelSpecifitionDbTable = m_SlpClient.GetTable( SlpDataTableId.LabelSpecifications );
 				if( pLabelSpecifitionDbTable == null )
 				{
 					throw new Exception(string.Format( "m_SlpClient.GetTable({0}) returned null" , m_ExportSettings.m_nExportData ));
@@ -96,7 +95,7 @@ namespace Teltavik.Slp.AppLogic
 					for(int i = 0;i<aDbFieldList.Count;i++)
 					{
 						SlpDbField field = (SlpDbField)aDbFieldList[i];
-						if (field.m_nType == dbType.SLPDBTYPE_MEMO && m_ExportSettings.IsLineByLine == true )
+						if (field.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine == true )
 						{
 							// SPC-3493.
 							OutputLineByLineTitles( bFirst , m_sDelim , sw );
@@ -120,9 +119,9 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch(Exception e)
 			{
-				if (nErr == SlpErrCode.SLPERR_OK)
+				if (nErr == SlpErrCode.OK)
 				{
-					nErr = SlpErrCode.SLPERR_IMPORT_WRITE;
+					nErr = SlpErrCode.DbUpdateError;
 				}
 				SlpClient.m_EventLog.LogException(e);
 				this.m_sErrorMsg = e.Message;
@@ -133,7 +132,7 @@ namespace Teltavik.Slp.AppLogic
 				if (fs != null) fs.Close();
 			}
 
-			if (nErr != SlpErrCode.SLPERR_OK)
+			if (nErr != SlpErrCode.OK)
 			{
 				sMsg = ResourceManage.GetString("LogTextExportError");
 				sMsg = string.Format(sMsg,SlpUtils.GetErrorMessage(nErr));
@@ -161,7 +160,7 @@ namespace Teltavik.Slp.AppLogic
 				field = new SlpDbFieldExtend(tempField.m_sName,tempField.m_nType,
 					tempField.m_nFieldId,tempField.m_nSize);
 				field.m_nColumnIdx = tempField.m_nColumnIdx;  
-				field.m_nDataTableId = SlpDataTableId.SLP_TABLEID_LABEL_SETTING;
+				field.m_nDataTableId = SlpDataTableId.LabelSpecificationSettings;
 				_FieldList.Add(field);
 			}
 
@@ -172,7 +171,7 @@ namespace Teltavik.Slp.AppLogic
 					field = new SlpDbFieldExtend(kbdField.m_sName,kbdField.m_nType,
 						kbdField.m_nFieldId ,kbdField.m_nSize);
 					field.m_nColumnIdx = kbdField.m_nColumnIdx;  
-					field.m_nDataTableId = SlpDataTableId.SLP_TABLEID_LABEL_SPECIFITION_ENTRY;
+					field.m_nDataTableId = SlpDataTableId.LabelSpecifications;
 					_FieldList.Add(field);
 				}
 			}
@@ -186,7 +185,7 @@ namespace Teltavik.Slp.AppLogic
 			StreamWriter streamWriter)
 		{
 
-			SlpErrCode nErr = SlpErrCode.SLPERR_OK;
+			SlpErrCode nErr = SlpErrCode.OK;
 			DataTable Ds = null;
 			DataTable DtLabelSpecifition = null;
 			object val;
@@ -195,7 +194,7 @@ namespace Teltavik.Slp.AppLogic
 
 			nErr = _LabelSpecifitionSettingTable.Get(out Ds);
 			// A failed read of the settings table returns that code, leaving only the title line.
-			if (nErr!= SlpErrCode.SLPERR_OK)
+			if (nErr!= SlpErrCode.OK)
 			{
 				return nErr;
 			}
@@ -208,7 +207,7 @@ namespace Teltavik.Slp.AppLogic
 
 				nErr = _LabelSpecifitionTable.Get(nKey,out DtLabelSpecifition);
 				// Failing to read the entries throws; the caller then reports SLPERR_IMPORT_WRITE.
-				if (nErr != SlpErrCode.SLPERR_OK)
+				if (nErr != SlpErrCode.OK)
 				{
 					throw new Exception();
 				}				
@@ -234,26 +233,26 @@ namespace Teltavik.Slp.AppLogic
 								// inside values are not escaped.
 								if (m_sDelim == ",")
 								{
-									if (field.m_nType == dbType.SLPDBTYPE_MEMO || field.m_nType == dbType.SLPDBTYPE_TEXT)
+									if (field.m_nType == dbType.dbText || field.m_nType == dbType.dbText)
 									{
 										sTemp = sTemp + "\"";
 										sTemp1 = sTemp1 + "\"";
 									}
 								}
-								if (field.m_nDataTableId == SlpDataTableId.SLP_TABLEID_LABEL_SETTING)
+								if (field.m_nDataTableId == SlpDataTableId.LabelSpecificationSettings)
 								{
 									val = dr.ItemArray[field.m_nColumnIdx];
 								}
-								else if (field.m_nDataTableId == SlpDataTableId.SLP_TABLEID_LABEL_SPECIFITION_ENTRY)
+								else if (field.m_nDataTableId == SlpDataTableId.LabelSpecifications)
 								{
 									val = dr1.ItemArray[field.m_nColumnIdx];
 								}
 								else
 								{
-									return SlpErrCode.SLPERR_IMPORT_UNEXPECTED;
+									return SlpErrCode.InternalSoftError;
 								}
 								// SPC-3493.
-								if (field.m_nType == dbType.SLPDBTYPE_MEMO && m_ExportSettings.IsLineByLine == true )
+								if (field.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine == true )
 								{
 									OutputLineByLineValue(bFirst, m_sDelim, streamWriter, (string)val ); 
 								}
@@ -286,17 +285,17 @@ namespace Teltavik.Slp.AppLogic
 							string sTemp1 = "";
 							if (m_sDelim == ",")
 							{
-								if (field.m_nType == dbType.SLPDBTYPE_MEMO || field.m_nType == dbType.SLPDBTYPE_TEXT)
+								if (field.m_nType == dbType.dbText || field.m_nType == dbType.dbText)
 								{
 									sTemp = sTemp + "\"";
 									sTemp1 = sTemp1 + "\"";
 								}
 							}
-							if (field.m_nDataTableId == SlpDataTableId.SLP_TABLEID_LABEL_SETTING)
+							if (field.m_nDataTableId == SlpDataTableId.LabelSpecificationSettings)
 							{
 								val = dr.ItemArray[field.m_nColumnIdx];
 							}
-							else if (field.m_nDataTableId == SlpDataTableId.SLP_TABLEID_LABEL_SPECIFITION_ENTRY)
+							else if (field.m_nDataTableId == SlpDataTableId.LabelSpecifications)
 							{
 								// The empty string still receives quotes for text fields, giving
 								// "" in CSV output.
@@ -304,10 +303,10 @@ namespace Teltavik.Slp.AppLogic
 							}
 							else
 							{
-								return SlpErrCode.SLPERR_IMPORT_UNEXPECTED;
+								return SlpErrCode.InternalSoftError;
 							}
 							// SPC-3493.
-							if (field.m_nType == dbType.SLPDBTYPE_MEMO  && m_ExportSettings.IsLineByLine == true )
+							if (field.m_nType == dbType.dbText  && m_ExportSettings.IsLineByLine == true )
 							{
 								OutputLineByLineValue(bFirst, m_sDelim, streamWriter, (string)val); 
 							}

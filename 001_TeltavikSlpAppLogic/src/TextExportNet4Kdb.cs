@@ -27,11 +27,11 @@ namespace Teltavik.Slp.AppLogic
 		}
 
 		/// <summary>
-		/// Exports the keyboards and their keys to the text file; returns SlpErrCode.SLPERR_OK or an error code
+		/// Exports the keyboards and their keys to the text file; returns SlpErrCode.OK or an error code
 		/// </summary>
 		public SlpErrCode DoNet4KbdExport(ExportProgressShow progress)
 		{
-			SlpErrCode nRetCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode nRetCode = SlpErrCode.OK;
 			string sLogMessage;
 			FileStream fStream = null;
 			StreamWriter fileWriter = null;
@@ -41,15 +41,15 @@ namespace Teltavik.Slp.AppLogic
 
 			if (! m_SlpClient.IsDataUpdateSupported((SlpDataTableId)m_ExportSettings.m_nExportData))
 			{
-				return SlpErrCode.SLPERR_NOT_SUPPORTED_OPERATION;
+				return SlpErrCode.OperationNotSupported;
 			}
 
 			try
 			{
-				net4KdbTable = m_SlpClient.GetTable(SlpDataTableId.SLP_TABLE_NET4_KEYBOARD_KDB);
+				net4KdbTable = m_SlpClient.GetTable(SlpDataTableId.Net4Presets);
 				if (net4KdbTable == null) 
 					throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData));
-				net4KbdKeysTable = m_SlpClient.GetTable(SlpDataTableId.SLP_TABLE_NET4_KEYBOARD_KEYS);
+				net4KbdKeysTable = m_SlpClient.GetTable(SlpDataTableId.Net4PresetKeys);
 				if (net4KbdKeysTable == null) 
 					throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData));
 
@@ -92,7 +92,7 @@ namespace Teltavik.Slp.AppLogic
 					bFirst = true;
 					foreach (SlpDbField dbField in aDbFieldList)
 					{
-						if (dbField.m_nType == dbType.SLPDATATYPE_MEMO && m_ExportSettings.IsLineByLine)
+						if (dbField.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine)
 						{
 							OutputLineByLineTitles(bFirst,m_sDelim,fileWriter);
 						}
@@ -116,9 +116,9 @@ namespace Teltavik.Slp.AppLogic
 			{
 				// Keeps an error code that was already set; only an exception raised while the
 				// code is still OK becomes SLPERR_SCRIPT_EXPORT_FAILED.
-				if (nRetCode == SlpErrCode.SLPERR_OK)
+				if (nRetCode == SlpErrCode.OK)
 				{
-					nRetCode = SlpErrCode.SLPERR_SCRIPT_EXPORT_FAILED;
+					nRetCode = SlpErrCode.InternalSoftError;
 				}
 
 				SlpClient.m_EventLog.LogException(ex);
@@ -140,7 +140,7 @@ namespace Teltavik.Slp.AppLogic
 
 			// Failures are logged both locally and on the server, including those returned without
 			// an exception.
-			if (nRetCode != SlpErrCode.SLPERR_OK)
+			if (nRetCode != SlpErrCode.OK)
 			{
 				sLogMessage = ResourceManage.GetString("LogTextExportError");
 				sLogMessage = string.Format(sLogMessage,SlpUtils.GetErrorMessage(nRetCode));
@@ -182,7 +182,7 @@ namespace Teltavik.Slp.AppLogic
 				// WriteLineDataToFile knows which row to read it from.
 				newField = new SlpDbFieldExtend(field2.m_sName,field2.m_nType,field2.m_nFieldId,field2.m_nSize);
 				newField.m_nColumnIdx = field2.m_nColumnIdx;
-				newField.m_nDataTableId = SlpDataTableId.SLP_TABLE_NET4_KEYBOARD_KDB;
+				newField.m_nDataTableId = SlpDataTableId.Net4Presets;
 				aDbFieldList.Add(newField);
 			}
 
@@ -194,7 +194,7 @@ namespace Teltavik.Slp.AppLogic
 				field2 = (SlpDbField)net4KbdKeysTable.m_aFields[nStartTable];
 				newField = new SlpDbFieldExtend(field2.m_sName,field2.m_nType,field2.m_nFieldId,field2.m_nSize);
 				newField.m_nColumnIdx = field2.m_nColumnIdx;
-				newField.m_nDataTableId = SlpDataTableId.SLP_TABLE_NET4_KEYBOARD_KEYS;
+				newField.m_nDataTableId = SlpDataTableId.Net4PresetKeys;
 				aDbFieldList.Add(newField);
 			}
 		}
@@ -228,7 +228,7 @@ namespace Teltavik.Slp.AppLogic
 				sMarkRight2 = "";
 				if (m_sDelim == ",")
 				{
-					if (field.m_nType == dbType.SLPDATATYPE_MEMO || field.m_nType == dbType.SLPDATATYPE_ASC)
+					if (field.m_nType == dbType.dbText || field.m_nType == dbType.dbAscii)
 					{
 						// The opening quote follows the delimiter, for example ,"text".
 						sMarkLeft += "\"";
@@ -236,15 +236,15 @@ namespace Teltavik.Slp.AppLogic
 					}
 				}
 
-				if (field.m_nDataTableId == SlpDataTableId.SLP_TABLE_NET4_KEYBOARD_KDB)
+				if (field.m_nDataTableId == SlpDataTableId.Net4Presets)
 				{
 					pValue = Presetrow.ItemArray[field.m_nColumnIdx];
 				}
-				else if (field.m_nDataTableId == SlpDataTableId.SLP_TABLE_NET4_KEYBOARD_KEYS)
+				else if (field.m_nDataTableId == SlpDataTableId.Net4PresetKeys)
 				{
 					pValue = row.ItemArray[field.m_nColumnIdx];
 				}
-				else if (field.m_nDataTableId == SlpDataTableId.SLP_TABLE_VIRTUAL) //id=0:SLP_TABLE_VIRTUAL
+				else if (field.m_nDataTableId == SlpDataTableId.none) //id=0:SLP_TABLE_VIRTUAL
 				{
 					// The scale is looked up by the value in column 0 of the key row, and the
 					// lookup runs once for each virtual field.
@@ -271,10 +271,10 @@ namespace Teltavik.Slp.AppLogic
 				}
 				else
 				{
-					return SlpErrCode.SLPERR_INVALID_FIELD_ID;
+					return SlpErrCode.InvalidParameter;
 				}
 
-				if (field.m_nType == dbType.SLPDATATYPE_MEMO && m_ExportSettings.IsLineByLine)
+				if (field.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine)
 				{
 					OutputLineByLineValue(bFirst,m_sDelim,streamWriter,(string)pValue);
 				}
@@ -283,9 +283,9 @@ namespace Teltavik.Slp.AppLogic
 					// An empty value is written as a single space, so the column is never empty.
 					streamWriter.Write(sMarkLeft + " " + sMarkRight2);
 				}
-				else if (field.m_nType == dbType.SLPDATATYPE_ASC)
+				else if (field.m_nType == dbType.dbAscii)
 				{
-					if ((field.m_nDataTableId == SlpDataTableId.SLP_TABLE_NET4_KEYBOARD_KEYS) &&
+					if ((field.m_nDataTableId == SlpDataTableId.Net4PresetKeys) &&
 						 field.m_nFieldId == 16 )
 					{
 						// For key field 16, each CRLF pair is written as the literal text \x0d, so
@@ -315,12 +315,12 @@ namespace Teltavik.Slp.AppLogic
 
 			streamWriter.WriteLine("");
 
-			return SlpErrCode.SLPERR_OK;
+			return SlpErrCode.OK;
 		}
 
 		private SlpErrCode WriteKbdDataToFile(SlpDbTable net4KdbTable, SlpDbTable net4kbdKeysTable, ArrayList aDbFieldList,StreamWriter streamWriter)
 		{
-			SlpErrCode nRetCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode nRetCode = SlpErrCode.OK;
 
 			DataTable table = null;
 			DataTable tableKey = null;
@@ -336,20 +336,20 @@ namespace Teltavik.Slp.AppLogic
 			// An empty or missing keyboard table ends the export with SLPERR_NO_RECORD after the
 			// titles have already been written.
 			if (table == null || table.Rows.Count<=0)
-				return SlpErrCode.SLPERR_NO_RECORD;
+				return SlpErrCode.MissingRow;
 
 			foreach (DataRow row in table.Rows)
 			{
 				int nKeyNo = Convert.ToInt32(row[0]);
 				nRetCode = net4kbdKeysTable.Get((long)nKeyNo,out tableKey);
 
-				if (nRetCode != SlpErrCode.SLPERR_OK)
+				if (nRetCode != SlpErrCode.OK)
 					return nRetCode;
 
 				// Any keyboard without keys stops the whole export with SLPERR_NO_RECORD, even
 				// when earlier keyboards have already been written.
 				if (tableKey==null || tableKey.Rows.Count<=0)
-					return SlpErrCode.SLPERR_NO_RECORD;
+					return SlpErrCode.MissingRow;
 
 				foreach (DataRow rec in tableKey.Rows)
 				{
@@ -357,7 +357,7 @@ namespace Teltavik.Slp.AppLogic
 					bFirst = true;
 					nRetCode = WriteLineDataToFile(row,rec,aDbFieldList,streamWriter,bFirst);
 
-					if (nRetCode != SlpErrCode.SLPERR_OK)
+					if (nRetCode != SlpErrCode.OK)
 						return nRetCode;
 				}
 			}

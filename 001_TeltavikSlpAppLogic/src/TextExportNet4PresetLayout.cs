@@ -27,11 +27,11 @@ namespace Teltavik.Slp.AppLogic
 		}
 
 		/// <summary>
-		/// Exports the preset keyboards and their layouts to the text file; returns SlpErrCode.SLPERR_OK or an error code
+		/// Exports the preset keyboards and their layouts to the text file; returns SlpErrCode.OK or an error code
 		/// </summary>
 		public SlpErrCode DoNet4PresetLayoutExport(ExportProgressShow progress)
 		{
-			SlpErrCode nRetCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode nRetCode = SlpErrCode.OK;
 			string sLogMessage;
 			FileStream fStream = null;
 			StreamWriter fileWriter = null;
@@ -41,7 +41,7 @@ namespace Teltavik.Slp.AppLogic
 
 			if (! m_SlpClient.IsDataUpdateSupported((SlpDataTableId)m_ExportSettings.m_nExportData))
 			{
-				return SlpErrCode.SLPERR_NOT_SUPPORTED_OPERATION;
+				return SlpErrCode.OperationNotSupported;
 			}
 
 			try
@@ -49,7 +49,7 @@ namespace Teltavik.Slp.AppLogic
 				presetKbdTable = m_SlpClient.GetTable(SlpDataTableId.SLP_TABLE_NET4_PRESET_KYBD);
 				if (presetKbdTable == null) 
 					throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData));
-				net4KbdKeysTable = m_SlpClient.GetTable(SlpDataTableId.SLP_TABLE_NET4_PRESET_LAYOUT);
+				net4KbdKeysTable = m_SlpClient.GetTable(SlpDataTableId.Net4PresetDefLayout);
 				if (net4KbdKeysTable == null) 
 					throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData));
 
@@ -90,7 +90,7 @@ namespace Teltavik.Slp.AppLogic
 					bFirst = true;
 					foreach (SlpDbField dbField in aDbFieldList)
 					{
-						if (dbField.m_nType == dbType.SLPDATATYPE_MEMO && m_ExportSettings.IsLineByLine)
+						if (dbField.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine)
 						{
 							OutputLineByLineTitles(bFirst,m_sDelim,fileWriter);
 						}
@@ -114,9 +114,9 @@ namespace Teltavik.Slp.AppLogic
 			{
 				// Keeps an error code that was already set; only an exception raised while the
 				// code is still OK becomes SLPERR_SCRIPT_EXPORT_FAILED.
-				if (nRetCode == SlpErrCode.SLPERR_OK)
+				if (nRetCode == SlpErrCode.OK)
 				{
-					nRetCode = SlpErrCode.SLPERR_SCRIPT_EXPORT_FAILED;
+					nRetCode = SlpErrCode.InternalSoftError;
 				}
 
 				SlpClient.m_EventLog.LogException(ex);
@@ -138,7 +138,7 @@ namespace Teltavik.Slp.AppLogic
 
 			// Failures are logged both locally and on the server, including those returned without
 			// an exception.
-			if (nRetCode != SlpErrCode.SLPERR_OK)
+			if (nRetCode != SlpErrCode.OK)
 			{
 				sLogMessage = ResourceManage.GetString("LogTextExportError");
 				sLogMessage = string.Format(sLogMessage,SlpUtils.GetErrorMessage(nRetCode));
@@ -192,7 +192,7 @@ namespace Teltavik.Slp.AppLogic
 				field2 = (SlpDbField)net4PresetLayoutTable.m_aFields[nStartTable];
 				newField = new SlpDbFieldExtend(field2.m_sName,field2.m_nType,field2.m_nFieldId,field2.m_nSize);
 				newField.m_nColumnIdx = field2.m_nColumnIdx;
-				newField.m_nDataTableId = SlpDataTableId.SLP_TABLE_NET4_PRESET_LAYOUT;
+				newField.m_nDataTableId = SlpDataTableId.Net4PresetDefLayout;
 				aDbFieldList.Add(newField);
 			}
 		}
@@ -224,7 +224,7 @@ namespace Teltavik.Slp.AppLogic
 				sMarkRight2 = "";
 				if (m_sDelim == ",")
 				{
-					if (field.m_nType == dbType.SLPDATATYPE_MEMO || field.m_nType == dbType.SLPDATATYPE_ASC)
+					if (field.m_nType == dbType.dbText || field.m_nType == dbType.dbAscii)
 					{
 						// The opening quote follows the delimiter, for example ,"text".
 						sMarkLeft += "\"";
@@ -236,11 +236,11 @@ namespace Teltavik.Slp.AppLogic
 				{
 					pValue = Presetrow.ItemArray[field.m_nColumnIdx];
 				}
-				else if (field.m_nDataTableId == SlpDataTableId.SLP_TABLE_NET4_PRESET_LAYOUT)
+				else if (field.m_nDataTableId == SlpDataTableId.Net4PresetDefLayout)
 				{
 					pValue = row.ItemArray[field.m_nColumnIdx];
 				}
-				else if (field.m_nDataTableId == SlpDataTableId.SLP_TABLE_VIRTUAL) //id=0:SLP_TABLE_VIRTUAL
+				else if (field.m_nDataTableId == SlpDataTableId.none) //id=0:SLP_TABLE_VIRTUAL
 				{
 					// The scale is looked up by the value in column 0 of the layout row.
 					GetScaleInfo(Convert.ToInt32(row[0]),out nScaleId,out sScaleName);
@@ -266,10 +266,10 @@ namespace Teltavik.Slp.AppLogic
 				}
 				else
 				{
-					return SlpErrCode.SLPERR_INVALID_FIELD_ID;
+					return SlpErrCode.InvalidParameter;
 				}
 
-				if (field.m_nType == dbType.SLPDATATYPE_MEMO && m_ExportSettings.IsLineByLine)
+				if (field.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine)
 				{
 					OutputLineByLineValue(bFirst,m_sDelim,streamWriter,(string)pValue);
 				}
@@ -278,9 +278,9 @@ namespace Teltavik.Slp.AppLogic
 					// An empty value is written as a single space, so the column is never empty.
 					streamWriter.Write(sMarkLeft + " " + sMarkRight2);
 				}
-				else if (field.m_nType == dbType.SLPDATATYPE_ASC)
+				else if (field.m_nType == dbType.dbAscii)
 				{
-					if ((field.m_nDataTableId == SlpDataTableId.SLP_TABLE_NET4_PRESET_LAYOUT) &&
+					if ((field.m_nDataTableId == SlpDataTableId.Net4PresetDefLayout) &&
 						field.m_nFieldId == 16 )
 					{
 						// For layout field 16, each CRLF pair is written as the literal text \x0d,
@@ -310,12 +310,12 @@ namespace Teltavik.Slp.AppLogic
 
 			streamWriter.WriteLine("");
 
-			return SlpErrCode.SLPERR_OK;
+			return SlpErrCode.OK;
 		}
 
 		private SlpErrCode WriteKbdDataToFile(SlpDbTable net4PresetTable, SlpDbTable net4PresetLayoutTable, ArrayList aDbFieldList,StreamWriter streamWriter)
 		{
-			SlpErrCode nRetCode = SlpErrCode.SLPERR_OK;
+			SlpErrCode nRetCode = SlpErrCode.OK;
 
 			DataTable table = null;
 			DataTable tableKey = null;
@@ -334,14 +334,14 @@ namespace Teltavik.Slp.AppLogic
 			// An empty or missing preset table ends the export with SLPERR_NO_RECORD after the
 			// titles have already been written.
 			if (table == null || table.Rows.Count<=0)
-				return SlpErrCode.SLPERR_NO_RECORD;
+				return SlpErrCode.MissingRow;
 
 			foreach (DataRow row in table.Rows)
 			{
 				int nKeyNo = Convert.ToInt32(row[0]);
 				nRetCode = net4PresetLayoutTable.Get((long)nKeyNo,out tableKey);
 
-				if (nRetCode != SlpErrCode.SLPERR_OK)
+				if (nRetCode != SlpErrCode.OK)
 					return nRetCode;
 
 				if (tableKey!=null && tableKey.Rows.Count>0)
@@ -351,7 +351,7 @@ namespace Teltavik.Slp.AppLogic
 						bFirst = true;
 						nRetCode = WriteLineDataToFile(row,rec,aDbFieldList,streamWriter,bFirst);
 
-						if (nRetCode != SlpErrCode.SLPERR_OK)
+						if (nRetCode != SlpErrCode.OK)
 							return nRetCode;
 						bData = true;
 					}
@@ -361,7 +361,7 @@ namespace Teltavik.Slp.AppLogic
 			// already be in the file.
 			if (!bData)
 			{
-				nRetCode = SlpErrCode.SLPERR_NO_RECORD;
+				nRetCode = SlpErrCode.MissingRow;
 			}
 			return nRetCode;
 		}

@@ -337,7 +337,7 @@ namespace Teltavik.Slp.AppLogic
 
             // This logs the localized export error and also writes it to the server log when e is
             // not SLPERR_NOERROR.
-            if (e != SlpErrCode.SLPERR_NOERROR)
+            if (e != SlpErrCode.OK)
             {
                 ss = ResourceManage.GetString("LogTextExportError");
                 ss = string.Format(ss, SlpUtils.GetErrorMessage(e));
@@ -518,7 +518,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 sw_2.Stop();
                 SlpClient.m_EventLog.LogException(exception);
-                SlpErrCode error = SlpErrCode.SLPERR_UNEXPECTED_ERROR;
+                SlpErrCode error = SlpErrCode.InternalSoftError;
                 SlpClient.m_EventLog.LogError(error);
             }
             SlpClient.m_EventLog.LogMessage("[GenerateTopLowestPluSalesDataForSchedulerList] Time that was used to create data= " + sw_2.Elapsed.ToString());
@@ -608,9 +608,9 @@ namespace Teltavik.Slp.AppLogic
                 // An unknown department or group name gives -1. Filters run only for numbers above
                 // 0, so -1 means no department or group filter. Start and end are the same number,
                 // so the range matches one message number.
-                StartDeptNo = GetMsgNoByDescText(m_SlpClient, SlpDataTableId.PLU_DEPT_MSG, m_scheduleItem.m_PluProd.m_sDepartment);
+                StartDeptNo = GetMsgNoByDescText(m_SlpClient, SlpDataTableId.DeptName, m_scheduleItem.m_PluProd.m_sDepartment);
                 EndDeptNo = StartDeptNo;
-                StartGroupNo = GetMsgNoByDescText(m_SlpClient, SlpDataTableId.PLU_GROUP_MSG, m_scheduleItem.m_PluProd.m_sGroup);
+                StartGroupNo = GetMsgNoByDescText(m_SlpClient, SlpDataTableId.GroupName, m_scheduleItem.m_PluProd.m_sGroup);
                 EndGroupNo = StartGroupNo;
                 orderField = GetOrderField();
                 aTotalRecords = GetProdReportData();
@@ -649,7 +649,7 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception ex)
             {
-                SlpClient.m_EventLog.LogException(ex, SlpUtils.GetErrorMessage(SlpErrCode.SLPERR_UNEXPECTED_ERROR));
+                SlpClient.m_EventLog.LogException(ex, SlpUtils.GetErrorMessage(SlpErrCode.InternalSoftError));
             }
 
         }
@@ -673,7 +673,7 @@ namespace Teltavik.Slp.AppLogic
                 // EXT2 to EXT5.
                 for (int k = 0; k < 4; k++)
                 {
-                    m_PriceMasterTableList.Add(m_SlpClient.GetTable((SlpDataTableId)((int)SlpDataTableId.PRICE_MASTER + k)));
+                    m_PriceMasterTableList.Add(m_SlpClient.GetTable((SlpDataTableId)((int)SlpDataTableId.PriceMaster2 + k)));
                 }
 
                 StartDate = m_scheduleItem.NextExecTime.AddDays(-m_scheduleItem.m_PluProd.m_nExportDays);
@@ -689,9 +689,9 @@ namespace Teltavik.Slp.AppLogic
 
                 ScaleId = GetScaleId(m_scheduleItem.m_PluProd.m_sScales);
 
-                StartDeptNo = GetMsgNoByDescText(m_SlpClient, SlpDataTableId.PLU_DEPT_MSG, m_scheduleItem.m_PluProd.m_sDepartment);
+                StartDeptNo = GetMsgNoByDescText(m_SlpClient, SlpDataTableId.DeptName, m_scheduleItem.m_PluProd.m_sDepartment);
                 EndDeptNo = StartDeptNo;
-                StartGroupNo = GetMsgNoByDescText(m_SlpClient, SlpDataTableId.PLU_GROUP_MSG, m_scheduleItem.m_PluProd.m_sGroup);
+                StartGroupNo = GetMsgNoByDescText(m_SlpClient, SlpDataTableId.GroupName, m_scheduleItem.m_PluProd.m_sGroup);
                 EndGroupNo = StartGroupNo;
                 orderField = GetOrderField();
                 // The scale group and production/sales filters apply only to the basic production
@@ -763,7 +763,7 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception ex)
             {
-                SlpClient.m_EventLog.LogException(ex, SlpUtils.GetErrorMessage(SlpErrCode.SLPERR_UNEXPECTED_ERROR));
+                SlpClient.m_EventLog.LogException(ex, SlpUtils.GetErrorMessage(SlpErrCode.InternalSoftError));
             }
 
         }
@@ -806,7 +806,7 @@ namespace Teltavik.Slp.AppLogic
             object setupObject;
 
             SlpErrCode error = m_SlpClient.GetSetupObject(SlpSetupType.GENERAL, true, out setupObject);
-            if (error != SlpErrCode.SLPERR_NOERROR)
+            if (error != SlpErrCode.OK)
             {
                 SlpClient.m_EventLog.LogMessage(error);
                 return;
@@ -1256,7 +1256,7 @@ namespace Teltavik.Slp.AppLogic
 
             ArrayList pluLists = new ArrayList();
 
-            if (slpClient.GetAllRecords(SlpDataTableId.PLU_DATA, null, out pluLists) != SlpErrCode.SLPERR_NOERROR)
+            if (slpClient.GetAllRecords(SlpDataTableId.PLU, null, out pluLists) != SlpErrCode.OK)
             {
                 return null;
             }

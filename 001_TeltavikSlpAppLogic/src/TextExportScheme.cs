@@ -6,11 +6,8 @@ using System.Collections;
 
 using Teltavik.Slp;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.Db;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.WinService;
-using Teltavik.Slp.Integration;
 using Teltavik.Slp.Resource;
 
 namespace Teltavik.Slp.AppLogic
@@ -46,7 +43,7 @@ namespace Teltavik.Slp.AppLogic
         {
             // Stays SLP_OK until a step reports otherwise, so the catch block can tell a failure
             // code already set from one it must supply.
-            SlpErrCode code = SlpErrCode.SLP_OK;
+            SlpErrCode code = SlpErrCode.OK;
             string strWrite = null;
             FileStream fileStream = null;
             StreamWriter streamWriter = null;
@@ -59,13 +56,13 @@ namespace Teltavik.Slp.AppLogic
             if (!m_SlpClient.IsDataUpdateSupported(m_ExportSettings.m_nExportData))
             {
                 // Returns before any log entry is written or any file is created.
-                return SlpErrCode.SLP_ERR_OPERATION_NOT_SUPPORTED;
+                return SlpErrCode.OperationNotSupported;
             }
 
             try
             {
                 //SchemeTable for keyboard
-                SchemeTable = m_SlpClient.GetTable(SlpDataTableId.SLP_TAB_SCHEME);
+                SchemeTable = m_SlpClient.GetTable(SlpDataTableId.Scheme);
                 if (SchemeTable == null)
                 {
                     throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", 
@@ -73,7 +70,7 @@ namespace Teltavik.Slp.AppLogic
                 }
 
                 //SchemeTextTable for key
-                SchemeTextTable = m_SlpClient.GetTable(SlpDataTableId.SLP_TAB_SCHEMETEXT);
+                SchemeTextTable = m_SlpClient.GetTable(SlpDataTableId.SchemeText);
                 if (SchemeTextTable == null)
                 {
                     throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null",
@@ -132,7 +129,7 @@ namespace Teltavik.Slp.AppLogic
                     {
 						// In line-by-line mode a URX field writes its own titles in place of the
 						// field name.
-						if (dbField.m_nType == dbType.SLP_DBTYPE_URX 
+						if (dbField.m_nType == dbType.dbText 
 							&& m_ExportSettings.IsLineByLine)
 						{
 							OutputLineByLineTitles(bFirst, m_sDelim, streamWriter);
@@ -160,9 +157,9 @@ namespace Teltavik.Slp.AppLogic
             {
 				// A code already set by WriteKbdDataToFile is kept; only an exception with no code
 				// becomes SLP_ERR_FILE_OPERATION.
-				if (code == SlpErrCode.SLP_OK)
+				if (code == SlpErrCode.OK)
 				{
-					code = SlpErrCode.SLP_ERR_FILE_OPERATION;
+					code = SlpErrCode.FileNotExist;
 				}
                 SlpClient.m_EventLog.LogException(e);
                 m_sErrorMsg = e.Message;
@@ -182,7 +179,7 @@ namespace Teltavik.Slp.AppLogic
             }         
 
 			// A failure is logged whether it was returned as a code or thrown as an exception.
-			if (code != SlpErrCode.SLP_OK)
+			if (code != SlpErrCode.OK)
 			{
 				strWrite = ResourceManage.GetString("LogTextExportError");
 				strWrite = String.Format(strWrite, SlpUtils.GetErrorMessage(code));
@@ -222,7 +219,7 @@ namespace Teltavik.Slp.AppLogic
 						                                   dbField.m_nFieldId, 
 						                                   dbField.m_nSize);
 					dbFieldInfoTemp.m_nColumnIdx = dbField.m_nColumnIdx;
-					dbFieldInfoTemp.m_nDataTableId = SlpDataTableId.SLP_TAB_SCHEMETEXT;
+					dbFieldInfoTemp.m_nDataTableId = SlpDataTableId.SchemeText;
 					aDbFieldList.Add(dbFieldInfoTemp);
                 }
                 // In single-keyboard mode the SchemeTable entries are built but never added, so
@@ -234,7 +231,7 @@ namespace Teltavik.Slp.AppLogic
 						                                   dbField1.m_nFieldId, 
 						                                   dbField1.m_nSize);
 					dbFieldInfoTemp.m_nColumnIdx = dbField1.m_nColumnIdx;
-					dbFieldInfoTemp.m_nDataTableId = SlpDataTableId.SLP_TAB_SCHEME;
+					dbFieldInfoTemp.m_nDataTableId = SlpDataTableId.Scheme;
 				}
 			}
 			else
@@ -247,7 +244,7 @@ namespace Teltavik.Slp.AppLogic
 						                                   dbField1.m_nFieldId, 
 						                                   dbField1.m_nSize);
 					dbFieldInfoTemp.m_nColumnIdx = dbField1.m_nColumnIdx;
-					dbFieldInfoTemp.m_nDataTableId = SlpDataTableId.SLP_TAB_SCHEME;
+					dbFieldInfoTemp.m_nDataTableId = SlpDataTableId.Scheme;
 					aDbFieldList.Add(dbFieldInfoTemp);
 				}
 
@@ -262,7 +259,7 @@ namespace Teltavik.Slp.AppLogic
 						                                   dbField.m_nFieldId, 
 						                                   dbField.m_nSize);
 					dbFieldInfoTemp.m_nColumnIdx = dbField.m_nColumnIdx;
-					dbFieldInfoTemp.m_nDataTableId = SlpDataTableId.SLP_TAB_SCHEMETEXT;
+					dbFieldInfoTemp.m_nDataTableId = SlpDataTableId.SchemeText;
 					aDbFieldList.Add(dbFieldInfoTemp);
 				}
 			}
@@ -277,7 +274,7 @@ namespace Teltavik.Slp.AppLogic
 			                                    ArrayList  aDbFieldList, 
 			                                    StreamWriter streamWriter)
         {
-            SlpErrCode code = SlpErrCode.SLP_OK;
+            SlpErrCode code = SlpErrCode.OK;
             DataTable tableData = null;
             DataTable tableDataChild = null;
             object objValue = null;
@@ -300,7 +297,7 @@ namespace Teltavik.Slp.AppLogic
             // Having no keyboard rows is an error, and no data line is written.
             if (tableData == null || tableData.Rows.Count <= 0)
             {
-                return SlpErrCode.SLP_ERR_NO_DATA_RECORD;
+                return SlpErrCode.MissingRow;
             }
             // Column 0 of a keyboard row is taken as its id.
             foreach (DataRow rowKbd in tableData.Rows)
@@ -319,7 +316,7 @@ namespace Teltavik.Slp.AppLogic
                     {
                         // A keyboard without keys ends the whole export here, even if other
                         // keyboards follow.
-                        return SlpErrCode.SLP_ERR_NO_DATA_RECORD;
+                        return SlpErrCode.MissingRow;
                     }
                     foreach (DataRow row in tableDataChild.Rows)
                     {
@@ -346,27 +343,27 @@ namespace Teltavik.Slp.AppLogic
 								// quote inside the value is not escaped.
 								if (m_sDelim == ",")
 								{
-									if (dbField.m_nType == dbType.SLP_DBTYPE_STRING 
-										|| dbField.m_nType == dbType.SLP_DBTYPE_URX)
+									if (dbField.m_nType == dbType.dbText 
+										|| dbField.m_nType == dbType.dbText)
 									{
 										sExpSymbol += "\"";
 										sWriteStr  += "\"";
 									}
 								}
 
-								if (dbField.m_nDataTableId == SlpDataTableId.SLP_TAB_SCHEME)
+								if (dbField.m_nDataTableId == SlpDataTableId.Scheme)
 								{
 									objValue = rowKbd.ItemArray[dbField.m_nColumnIdx];
 								}
-								else if (dbField.m_nDataTableId == SlpDataTableId.SLP_TAB_SCHEMETEXT)
+								else if (dbField.m_nDataTableId == SlpDataTableId.SchemeText)
 								{
 									objValue = row.ItemArray[dbField.m_nColumnIdx];
 								}
 								else
 								{
-									return SlpErrCode.SLP_ERR_SWITCH_NO_DEFAULT;
+									return SlpErrCode.InvalidParameter;
 								}
-								if (dbField.m_nType == dbType.SLP_DBTYPE_URX 
+								if (dbField.m_nType == dbType.dbText 
 									&& m_ExportSettings.IsLineByLine)
 								{
 									// Line-by-line mode casts the URX value to string, so a DBNull
@@ -390,7 +387,7 @@ namespace Teltavik.Slp.AppLogic
                         out tableDataChild);
 					if (tableDataChild == null || tableDataChild.Rows.Count <= 0)
 					{
-						return SlpErrCode.SLP_ERR_NO_DATA_RECORD;
+						return SlpErrCode.MissingRow;
 					}
 
                     // Job 1098587: Export URXs for demand generation
@@ -413,8 +410,8 @@ namespace Teltavik.Slp.AppLogic
 							sWriteStr = "";
 							if (m_sDelim == ",")
 							{
-								if (dbField.m_nType == dbType.SLP_DBTYPE_STRING 
-									|| dbField.m_nType == dbType.SLP_DBTYPE_URX)
+								if (dbField.m_nType == dbType.dbText 
+									|| dbField.m_nType == dbType.dbText)
 								{
 									sExpSymbol += "\"";
 									sWriteStr  += "\"";
@@ -423,20 +420,20 @@ namespace Teltavik.Slp.AppLogic
 
                             if (dbField.m_nColumnIdx >= 0)
 							{
-								if (dbField.m_nDataTableId == SlpDataTableId.SLP_TAB_SCHEME)
+								if (dbField.m_nDataTableId == SlpDataTableId.Scheme)
 								{
 									objValue = rowKbd.ItemArray[dbField.m_nColumnIdx];
 								}
-								else if (dbField.m_nDataTableId == SlpDataTableId.SLP_TAB_SCHEMETEXT)
+								else if (dbField.m_nDataTableId == SlpDataTableId.SchemeText)
 								{
 									objValue = row.ItemArray[dbField.m_nColumnIdx];
 								}
 								else
 								{
-									return SlpErrCode.SLP_ERR_SWITCH_NO_DEFAULT;
+									return SlpErrCode.InvalidParameter;
 								}
 
-								if (dbField.m_nType == dbType.SLP_DBTYPE_URX 
+								if (dbField.m_nType == dbType.dbText 
 									&& m_ExportSettings.IsLineByLine)
 								{
 									OutputLineByLineValue(bFirst, m_sDelim, streamWriter, 

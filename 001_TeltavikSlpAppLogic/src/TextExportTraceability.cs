@@ -9,8 +9,6 @@ using Teltavik.Slp;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.WinService;
-using Teltavik.Slp.Integration;
 using Teltavik.Slp.Resource;
 
 namespace Teltavik.Slp.AppLogic
@@ -37,7 +35,7 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         public SlpErrCode DoTraceabilityExport(ExportProgressShow progress)
         {
-            SlpErrCode code = SlpErrCode.SLP_OK;
+            SlpErrCode code = SlpErrCode.OK;
             string strWrite = null;
             FileStream fileStream = null;
             StreamWriter streamWriter = null;
@@ -47,18 +45,18 @@ namespace Teltavik.Slp.AppLogic
 
             if (!m_SlpClient.IsDataUpdateSupported(m_ExportSettings.m_nExportData))
             {
-                return SlpErrCode.SLP_ERR_OPERATION_NOT_SUPPORTED;
+                return SlpErrCode.OperationNotSupported;
             }
 
             try
             {                
-                table = m_SlpClient.GetTable(SlpDataTableId.SLP_TAB_PARTSSTD);
+                table = m_SlpClient.GetTable(SlpDataTableId.Traceability);
                 if (table == null)
                 {
                     throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", 
 						m_ExportSettings.m_nExportData));
                 }
-                childTable = m_SlpClient.GetTable(SlpDataTableId.SLP_TAB_SCALE_PARTSSTD);
+                childTable = m_SlpClient.GetTable(SlpDataTableId.TraceabilityData);
                 if (childTable == null)
                 {
                     throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", 
@@ -134,9 +132,9 @@ namespace Teltavik.Slp.AppLogic
             {
 				// A code returned by WriteToFile is kept; an exception without one becomes
 				// SLP_ERR_FILE_OPERATION.
-				if (code == SlpErrCode.SLP_OK)
+				if (code == SlpErrCode.OK)
 				{
-					code = SlpErrCode.SLP_ERR_FILE_OPERATION;
+					code = SlpErrCode.FileNotExist;
 				}
                 SlpClient.m_EventLog.LogException(e);
                 m_sErrorMsg = e.Message;
@@ -153,7 +151,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-			if (code != SlpErrCode.SLP_OK)
+			if (code != SlpErrCode.OK)
 			{
 				strWrite = ResourceManage.GetString("LogTextExportError");
 				strWrite = String.Format(strWrite, SlpUtils.GetErrorMessage(code));
@@ -179,19 +177,19 @@ namespace Teltavik.Slp.AppLogic
             aDbFieldList = new ArrayList();
 			SlpDbFieldExtend tmpField = null;
 
-			tmpField = new SlpDbFieldExtend(SlpDataTableId.SLP_TAB_PARTSSTD, 
+			tmpField = new SlpDbFieldExtend(SlpDataTableId.Traceability, 
 											table.GetField((int)SlpDbPartsStd.SLP_DBPARTSSTD_NAME));
 			aDbFieldList.Add(tmpField);
 
-			tmpField = new SlpDbFieldExtend(SlpDataTableId.SLP_TAB_PARTSSTD, 
+			tmpField = new SlpDbFieldExtend(SlpDataTableId.Traceability, 
 											table.GetField((int)SlpDbPartsStd.SLP_DBPARTSSTD_DESCRIPTION));
 			aDbFieldList.Add(tmpField);
 
-			tmpField = new SlpDbFieldExtend(SlpDataTableId.SLP_TAB_PARTSSTD, 
+			tmpField = new SlpDbFieldExtend(SlpDataTableId.Traceability, 
 											table.GetField((int)SlpDbPartsStd.SLP_DBPARTSSTD_ITEMCODE));
 			aDbFieldList.Add(tmpField);
 
-			tmpField = new SlpDbFieldExtend(SlpDataTableId.SLP_TAB_SCALE_PARTSSTD, 
+			tmpField = new SlpDbFieldExtend(SlpDataTableId.TraceabilityData, 
 											childTable.GetField((int)SlpDbScalePartsStd.SLP_DBSCALEPARTSSTD_TARGETTYPE));
 			aDbFieldList.Add(tmpField);
 
@@ -200,7 +198,7 @@ namespace Teltavik.Slp.AppLogic
 			for (int i = (int)SlpDbPartsStd.SLP_DBPARTSSTD_PRODUCTIONDATE; 
 				i < (int)SlpDbPartsStd.SLP_DBPARTSSTD_MAX; i++)
 			{
-				tmpField = new SlpDbFieldExtend(SlpDataTableId.SLP_TAB_PARTSSTD, 
+				tmpField = new SlpDbFieldExtend(SlpDataTableId.Traceability, 
 												table.GetField(i));
 				aDbFieldList.Add(tmpField);
 			}
@@ -208,7 +206,7 @@ namespace Teltavik.Slp.AppLogic
 			for (int i = (int)SlpDbScalePartsStd.SLP_DBSCALEPARTSSTD_TARGETVALUE; 
 				 i < (int)SlpDbScalePartsStd.SLP_DBSCALEPARTSSTD_MAX; i++)
 			{
-				tmpField = new SlpDbFieldExtend(SlpDataTableId.SLP_TAB_SCALE_PARTSSTD, 
+				tmpField = new SlpDbFieldExtend(SlpDataTableId.TraceabilityData, 
 												childTable.GetField(i));
 				aDbFieldList.Add(tmpField);
 			}
@@ -217,7 +215,7 @@ namespace Teltavik.Slp.AppLogic
 		private SlpErrCode WriteToFile(SlpDbTable table, SlpDbTable childTable,
 							  ArrayList  aDbFieldList, StreamWriter streamWriter)
         {
-            SlpErrCode code = SlpErrCode.SLP_OK;
+            SlpErrCode code = SlpErrCode.OK;
             DataTable tableData = null;
 			DataTable tableDataChild = null;
 			ArrayList aKeyData = null;
@@ -230,7 +228,7 @@ namespace Teltavik.Slp.AppLogic
 			code = table.Get(out tableData);
 			if (tableData == null || tableData.Rows.Count <= 0)
 			{
-				return SlpErrCode.SLP_ERR_NO_DATA_RECORD;
+				return SlpErrCode.MissingRow;
 			}
 
 			//Ordered by PartStdName, PartStdDescription, PartStdItemCode
@@ -269,11 +267,11 @@ namespace Teltavik.Slp.AppLogic
 								sLine = sLine + m_sDelim;
 							}
 
-							if (tmpField.m_nDataTableId == SlpDataTableId.SLP_TAB_PARTSSTD)
+							if (tmpField.m_nDataTableId == SlpDataTableId.Traceability)
 							{
 								sLine = sLine + GetValue(rowData, tmpField);
 							}
-							else if (tmpField.m_nDataTableId == SlpDataTableId.SLP_TAB_SCALE_PARTSSTD)
+							else if (tmpField.m_nDataTableId == SlpDataTableId.TraceabilityData)
 							{
 								sLine = sLine + GetValue(rowDataChild, tmpField);
 							}
@@ -300,11 +298,11 @@ namespace Teltavik.Slp.AppLogic
 							sLine = sLine + m_sDelim;
 						}
 
-						if (tmpField.m_nDataTableId == SlpDataTableId.SLP_TAB_PARTSSTD)
+						if (tmpField.m_nDataTableId == SlpDataTableId.Traceability)
 						{
 							sLine = sLine + GetValue(rowData, tmpField);
 						}
-						else if (tmpField.m_nDataTableId == SlpDataTableId.SLP_TAB_SCALE_PARTSSTD 
+						else if (tmpField.m_nDataTableId == SlpDataTableId.TraceabilityData 
 							&& tmpField.m_nFieldId == (int)SlpDbScalePartsStd.SLP_DBSCALEPARTSSTD_TARGETTYPE)
 						{
 							sLine = sLine + "1";
@@ -329,8 +327,8 @@ namespace Teltavik.Slp.AppLogic
 			string val = string.Empty;
 
 			dbType type = field.m_nType;
-			if (type == dbType.SLP_DBTYPE_STRING ||
-				type == dbType.SLP_DBTYPE_URX)
+			if (type == dbType.dbText ||
+				type == dbType.dbText)
 			{
 				val = "\"" + row[field.m_nFieldId].ToString() + "\"";
 			}

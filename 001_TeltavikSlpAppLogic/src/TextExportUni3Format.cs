@@ -85,7 +85,7 @@ namespace Teltavik.Slp.AppLogic
         *         *****************************************************************************/
         public SlpErrCode DoExport(UNI3_CSVEXPORT_NUM num, ref bool bIgnore)
         {
-            SlpErrCode err = SlpErrCode.SLPERR_OK;
+            SlpErrCode err = SlpErrCode.OK;
             // Start as skipped; only a successful path through ExportCSVFile clears this.
             bIgnore = true;
             string sexportdata = string.Empty;
@@ -100,7 +100,7 @@ namespace Teltavik.Slp.AppLogic
                 switch (num)
                 {
                     case UNI3_CSVEXPORT_NUM.EXPORT_PLU:
-                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ID_TABLE_PLU))
+                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.PLU))
                         {
                             sexportdata = this.CreateHeaderPlu();
                             sexportdata += NEWLINE;
@@ -109,7 +109,7 @@ namespace Teltavik.Slp.AppLogic
                         }
                         break;
                     case UNI3_CSVEXPORT_NUM.EXPORT_STORE:
-                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ID_TABLE_STORE))
+                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.StoreSettings))
                         {
                             sexportdata = this.CreateHeaderStore();
                             sexportdata += NEWLINE;
@@ -118,43 +118,43 @@ namespace Teltavik.Slp.AppLogic
                         }
                         break;
                     case UNI3_CSVEXPORT_NUM.EXPORT_EXMSG1:
-                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ID_TABLE_EXMSG1))
+                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ExtraMsg1))
                         {
                             sexportdata = this.CreateHeaderExMsg1();
                             sexportdata += NEWLINE;
-                            sexportdata += this.CreateDataMessage(SlpDataTableId.ID_TABLE_EXMSG1);
+                            sexportdata += this.CreateDataMessage(SlpDataTableId.ExtraMsg1);
                             sfilename = CSV_EXMSG1;
                         }
                         break;
                     case UNI3_CSVEXPORT_NUM.EXPORT_EXMSG2:
-                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ID_TABLE_EXMSG2))
+                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ExtraMsg2))
                         {
                             sexportdata = this.CreateHeaderExMsg2();
                             sexportdata += NEWLINE;
-                            sexportdata += this.CreateDataMessage(SlpDataTableId.ID_TABLE_EXMSG2);
+                            sexportdata += this.CreateDataMessage(SlpDataTableId.ExtraMsg2);
                             sfilename = CSV_EXMSG2;
                         }
                         break;
                     case UNI3_CSVEXPORT_NUM.EXPORT_EXMSG3:
-                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ID_TABLE_EXMSG3))
+                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ExtraMsg3))
                         {
                             sexportdata = this.CreateHeaderExMsg3();
                             sexportdata += NEWLINE;
-                            sexportdata += this.CreateDataMessage(SlpDataTableId.ID_TABLE_EXMSG3);
+                            sexportdata += this.CreateDataMessage(SlpDataTableId.ExtraMsg3);
                             sfilename = CSV_EXMSG3;
                         }
                         break;
                     case UNI3_CSVEXPORT_NUM.EXPORT_COUPON:
-                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ID_TABLE_COUPON))
+                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.Coupon))
                         {
                             sexportdata = this.CreateHeaderCoupon();
                             sexportdata += NEWLINE;
-                            sexportdata += this.CreateDataMessage(SlpDataTableId.ID_TABLE_COUPON);
+                            sexportdata += this.CreateDataMessage(SlpDataTableId.Coupon);
                             sfilename = CSV_COUPON;
                         }
                         break;
                     case UNI3_CSVEXPORT_NUM.EXPORT_SCROLLMSG:
-                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ID_TABLE_SCROLLMSG))
+                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ScrollMsg))
                         {
                             sexportdata = this.CreateHeaderScrollMsg();
                             sexportdata += NEWLINE;
@@ -163,7 +163,7 @@ namespace Teltavik.Slp.AppLogic
                         }
                         break;
                     case UNI3_CSVEXPORT_NUM.EXPORT_CAMPAIGN:
-                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ID_TABLE_CAMPAIGN))
+                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.Campaigns))
                         {
                             sexportdata = this.CreateHeaderCampaignSchedule();
                             sexportdata += NEWLINE;
@@ -174,7 +174,7 @@ namespace Teltavik.Slp.AppLogic
                     case UNI3_CSVEXPORT_NUM.EXPORT_CAMPAIGNITEM:
                         // Campaign items have no permission of their own; they are gated by the
                         // campaign permission.
-                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ID_TABLE_CAMPAIGN))
+                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.Campaigns))
                         {
                             sexportdata = this.CreateHeaderCampaignItem();
                             sexportdata += NEWLINE;
@@ -183,7 +183,7 @@ namespace Teltavik.Slp.AppLogic
                         }
                         break;
                     case UNI3_CSVEXPORT_NUM.EXPORT_UNI3PRESET:
-                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ID_TABLE_UNI3PRESET))
+                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.Uni3Presets))
                         {
                             sexportdata = this.CreateHeaderUni3Preset();
                             sexportdata += NEWLINE;
@@ -214,7 +214,7 @@ namespace Teltavik.Slp.AppLogic
                 }
                 // An empty file name means the export was skipped. In that case no file is created
                 // or deleted, so an earlier file from a previous run is left as it was.
-                if (sfilename != string.Empty && err == SlpErrCode.SLPERR_OK)
+                if (sfilename != string.Empty && err == SlpErrCode.OK)
                 {
                     err = this.ExportCSVFile(sexportdata, sfilename);
                     bIgnore = false;
@@ -222,7 +222,7 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception ex)
             {
-                err = SlpErrCode.SLPERR_EXCEPTION;
+                err = SlpErrCode.InternalSoftError;
                 SlpClient.m_EventLog.LogException(ex);
             }
             return err;
@@ -237,7 +237,7 @@ namespace Teltavik.Slp.AppLogic
 
         private SlpErrCode ExportCSVFile(string exportdata, string filename)
         {
-            SlpErrCode nError = SlpErrCode.SLPERR_OK;
+            SlpErrCode nError = SlpErrCode.OK;
 
             string fn = m_sExportDirPath + m_sDirectoryData1;
             if (!(Directory.Exists(fn)))
@@ -989,17 +989,17 @@ namespace Teltavik.Slp.AppLogic
         {
             SlpDbTable slpDBtablePLU;
             DataTable aDataTablPLU;
-            SlpErrCode err = GetTable(SlpDataTableId.ID_TABLE_PLU, -1, out slpDBtablePLU, out aDataTablPLU);
+            SlpErrCode err = GetTable(SlpDataTableId.PLU, -1, out slpDBtablePLU, out aDataTablPLU);
             // The cast comes before the error check; GetTable sets the table object whenever the
             // client returns one, even if reading its rows failed.
             PluTable tablePlu = (PluTable)slpDBtablePLU;
-            if (err != SlpErrCode.SLPERR_OK)
+            if (err != SlpErrCode.OK)
             {
                 return null;
             }
             SlpDbTable slpDBtablePriceZone;
             DataTable aDataTablPriceZone;
-            if (GetTable(SlpDataTableId.ID_TABLE_PRICEZONE, -1, out slpDBtablePriceZone, out aDataTablPriceZone) != SlpErrCode.SLPERR_OK)
+            if (GetTable(SlpDataTableId.PriceZone, -1, out slpDBtablePriceZone, out aDataTablPriceZone) != SlpErrCode.OK)
             {
                 return null;
             }
@@ -1479,7 +1479,7 @@ namespace Teltavik.Slp.AppLogic
         {
             SlpDbTable slpDBtableStore;
             DataTable aDataTablStore;
-            if (GetTable(SlpDataTableId.ID_TABLE_STORE, -1, out slpDBtableStore, out aDataTablStore) != SlpErrCode.SLPERR_OK)
+            if (GetTable(SlpDataTableId.StoreSettings, -1, out slpDBtableStore, out aDataTablStore) != SlpErrCode.OK)
             {
                 return null;
             }
@@ -1524,7 +1524,7 @@ namespace Teltavik.Slp.AppLogic
         {
             SlpDbTable slpDBtableMsg;
             DataTable aDataTablMsg;
-            if (GetTable(nTableId, -1, out slpDBtableMsg, out aDataTablMsg) != SlpErrCode.SLPERR_OK)
+            if (GetTable(nTableId, -1, out slpDBtableMsg, out aDataTablMsg) != SlpErrCode.OK)
             {
                 return null;
             }
@@ -1565,7 +1565,7 @@ namespace Teltavik.Slp.AppLogic
         {
             SlpDbTable slpDBtableScroll;
             DataTable aDataTablScroll;
-            if (GetTable(SlpDataTableId.ID_TABLE_SCROLLMSG, -1, out slpDBtableScroll, out aDataTablScroll) != SlpErrCode.SLPERR_OK)
+            if (GetTable(SlpDataTableId.ScrollMsg, -1, out slpDBtableScroll, out aDataTablScroll) != SlpErrCode.OK)
             {
                 return null;
             }
@@ -1644,7 +1644,7 @@ namespace Teltavik.Slp.AppLogic
         {
             SlpDbTable slpDBtableCampaign;
             DataTable aDataTablCampaign;
-            if (GetTable(SlpDataTableId.ID_TABLE_CAMPAIGN, -1, out slpDBtableCampaign, out aDataTablCampaign) != SlpErrCode.SLPERR_OK)
+            if (GetTable(SlpDataTableId.Campaigns, -1, out slpDBtableCampaign, out aDataTablCampaign) != SlpErrCode.OK)
             {
                 return null;
             }
@@ -1685,7 +1685,7 @@ namespace Teltavik.Slp.AppLogic
                 DataTable aDataTablPLU_CAMPAIGN;
                 // Reads only the items of this campaign. Its error code is not checked; a null
                 // data table is handled below by writing a count of 0.
-                GetTable(SlpDataTableId.ID_TABLE_CAMPAIGN_ITEM, lnRecNo, out slpDBtablePLU_CAMPAIGN, out aDataTablPLU_CAMPAIGN);
+                GetTable(SlpDataTableId.CampaignPlus, lnRecNo, out slpDBtablePLU_CAMPAIGN, out aDataTablPLU_CAMPAIGN);
                 ArrayList rowlistTemp = new ArrayList();
 
                 ArrayList rowlistPr = null;
@@ -1770,7 +1770,7 @@ namespace Teltavik.Slp.AppLogic
         {
             SlpDbTable slpDBtableCampaign;
             DataTable aDataTablCampaign;
-            if (GetTable(SlpDataTableId.ID_TABLE_CAMPAIGN, -1, out slpDBtableCampaign, out aDataTablCampaign) != SlpErrCode.SLPERR_OK)
+            if (GetTable(SlpDataTableId.Campaigns, -1, out slpDBtableCampaign, out aDataTablCampaign) != SlpErrCode.OK)
             {
                 return null;
             }
@@ -1788,7 +1788,7 @@ namespace Teltavik.Slp.AppLogic
                 long lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CampaignFieldId.A_CAMPAIGN_NUM);
                 SlpDbTable slpDBtablePLU_CAMPAIGN;
                 DataTable aDataTablPLU_CAMPAIGN;
-                GetTable(SlpDataTableId.ID_TABLE_CAMPAIGN_ITEM, lnRecNo, out slpDBtablePLU_CAMPAIGN, out aDataTablPLU_CAMPAIGN);
+                GetTable(SlpDataTableId.CampaignPlus, lnRecNo, out slpDBtablePLU_CAMPAIGN, out aDataTablPLU_CAMPAIGN);
 
                 if (aDataTablPLU_CAMPAIGN != null)
                 {
@@ -1996,7 +1996,7 @@ namespace Teltavik.Slp.AppLogic
             string sJunk = string.Empty;
             SlpDbTable slpDBtableNutrition;
             DataTable aDataTablNutrition;
-            if (GetTable(SlpDataTableId.ID_TABLE_EXFLASH, -1, out slpDBtableNutrition, out aDataTablNutrition) != SlpErrCode.SLPERR_OK)
+            if (GetTable(SlpDataTableId.ID_TABLE_EXFLASH, -1, out slpDBtableNutrition, out aDataTablNutrition) != SlpErrCode.OK)
             {
                 return null;
             }
@@ -2248,7 +2248,7 @@ namespace Teltavik.Slp.AppLogic
         {
             SlpDbTable slpDBtable;
             DataTable aDataTable;
-            if (GetTable(SlpDataTableId.ID_TABLE_UNI3PRESET, -1, out slpDBtable, out aDataTable) != SlpErrCode.SLPERR_OK)
+            if (GetTable(SlpDataTableId.Uni3Presets, -1, out slpDBtable, out aDataTable) != SlpErrCode.OK)
             {
                 return null;
             }
@@ -2267,7 +2267,7 @@ namespace Teltavik.Slp.AppLogic
                     DataTable aDataTable2;
                     // Reads the key items of the matching keyboard. The rows are used in the order
                     // returned, unsorted.
-                    GetTable(SlpDataTableId.ID_TABLE_UNI3PRESET_ITEM, nKeyboardId, out slpDBtable2, out aDataTable2);
+                    GetTable(SlpDataTableId.Uni3PresetKeys, nKeyboardId, out slpDBtable2, out aDataTable2);
                     int nPos = 1;
                     foreach (DataRow oRow1 in aDataTable2.Rows)
                     {
@@ -2347,18 +2347,18 @@ namespace Teltavik.Slp.AppLogic
         *                   nRecNo: Rec No for that table
         *                   slpDBtable: output to contain a valid SlpDbTable object
         *                   aDataTable: output to contain a valid DataTable object
-        *   Return:         SlpErrCode: SlpErrCode.SLPERR_OK if successful
+        *   Return:         SlpErrCode: SlpErrCode.OK if successful
         *   Notes:          This API will create and send to SlpClient access object
         *****************************************************************************/
         private SlpErrCode GetTable(SlpDataTableId ntableId, long nRecNo, out SlpDbTable slpDBtable, out DataTable aDataTable)
         {
-            SlpErrCode err = SlpErrCode.SLPERR_OK;
+            SlpErrCode err = SlpErrCode.OK;
             slpDBtable = null;
             aDataTable = null;
             slpDBtable = m_SlpClient.GetTable(ntableId);
             if (slpDBtable == null)
             {
-                err = SlpErrCode.SLPERR_EXCEPTION;			//ScaleDB Exception
+                err = SlpErrCode.InternalSoftError;			//ScaleDB Exception
                 return err;
             }
             err = this.GetDBtable(nRecNo, ref slpDBtable, out aDataTable);
@@ -2377,11 +2377,11 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode GetDBtable(long nRecNo, ref SlpDbTable slpDBtable, out DataTable aDataTable)
         {
-            SlpErrCode err = SlpErrCode.SLPERR_OK;
+            SlpErrCode err = SlpErrCode.OK;
             aDataTable = null;
             if (slpDBtable == null)
             {
-                err = SlpErrCode.SLPERR_EXCEPTION;			//ScaleDB Exception
+                err = SlpErrCode.InternalSoftError;			//ScaleDB Exception
                 return err;
             }
             if (nRecNo == -1)

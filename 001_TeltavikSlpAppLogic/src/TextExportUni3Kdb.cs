@@ -36,7 +36,7 @@ namespace Teltavik.Slp.AppLogic
 
 		public SlpErrCode		DoUni3KbdExport( ExportProgressShow progress)
 		{
-			SlpErrCode		nResult = SlpErrCode.SLPERR_OK;
+			SlpErrCode		nResult = SlpErrCode.OK;
 			String			sLogStr;
 			FileStream		fs = null;
 			StreamWriter	aStream = null;
@@ -50,18 +50,18 @@ namespace Teltavik.Slp.AppLogic
 			// truncated.
 			if( !m_SlpClient.IsDataUpdateSupported( (SlpDataTableId)m_ExportSettings.m_nExportData ) )
 			{
-				return SlpErrCode.SLPERR_READONLY;
+				return SlpErrCode.OperationNotAllowed;
 			}
 			try
 			{
-				uni3KdbTable = m_SlpClient.GetTable(SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_1_6);
+				uni3KdbTable = m_SlpClient.GetTable(SlpDataTableId.Uni3Presets);
 				if( uni3KdbTable == null )
 				{
 					// Every failed table lookup throws; the catch below turns it into
 					// SLPERR_CANT_READ_PARAM_FILE and keeps the message in m_sErrorMsg.
 					throw new Exception( string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData) );
 				}
-				uni3KbdKeysTable = m_SlpClient.GetTable(SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_SKEYBOARD);
+				uni3KbdKeysTable = m_SlpClient.GetTable(SlpDataTableId.Uni3PresetKeys);
 				if( uni3KbdKeysTable == null )
 				{
 					throw new Exception( string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData) );
@@ -70,15 +70,15 @@ namespace Teltavik.Slp.AppLogic
 				// The self-layout tables are only needed for the label-unit export or a single
 				// keyboard; this same condition must match the checks at the second field list and
 				// in WriteKbdDataToFile.
-				if(m_ExportSettings.m_nExportData == (int)SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_1_6_LABELUNIT || m_ExportSettings.m_bIsSingleKeyboard == true)
+				if(m_ExportSettings.m_nExportData == (int)SlpDataTableId.Uni3SelfPresets || m_ExportSettings.m_bIsSingleKeyboard == true)
 				{
 					// UNI3kbd-self-layout
-					uni3KdbTableSelf = m_SlpClient.GetTable(SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_1_6_LABELUNIT);
+					uni3KdbTableSelf = m_SlpClient.GetTable(SlpDataTableId.Uni3SelfPresets);
 					if( uni3KdbTableSelf == null )
 					{
 						throw new Exception( string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData) );
 					}
-					uni3kbdKeysTable = m_SlpClient.GetTable(SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_LABELUNIT_SKEYBOARD);
+					uni3kbdKeysTable = m_SlpClient.GetTable(SlpDataTableId.Uni3SelfServicePresetKeys);
 					if( uni3kbdKeysTable == null )
 					{
 						throw new Exception( string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData) );
@@ -94,15 +94,15 @@ namespace Teltavik.Slp.AppLogic
 
 				// The main field list comes from the keys table, so each exported line is one key
 				// row, with the keyboard name in front.
-				IniExportFieldList(uni3KdbTable, uni3KbdKeysTable, SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_1_6, out aDbFieldList);
+				IniExportFieldList(uni3KdbTable, uni3KbdKeysTable, SlpDataTableId.Uni3Presets, out aDbFieldList);
 				if(aDbFieldList.Count <= 0)
 				{
 					throw new Exception( string.Format("Initialization field list is failed {0}", aDbFieldList.Count) );
 				}
 
-				if(m_ExportSettings.m_nExportData == (int)SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_1_6_LABELUNIT || m_ExportSettings.m_bIsSingleKeyboard == true)
+				if(m_ExportSettings.m_nExportData == (int)SlpDataTableId.Uni3SelfPresets || m_ExportSettings.m_bIsSingleKeyboard == true)
 				{	// initialize fieldlist for UNI3kbd-self-layout
-					IniExportFieldList(uni3KdbTableSelf, uni3kbdKeysTable, SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_1_6_LABELUNIT, out m_aDbFieldListSelf);
+					IniExportFieldList(uni3KdbTableSelf, uni3kbdKeysTable, SlpDataTableId.Uni3SelfPresets, out m_aDbFieldListSelf);
 					if(m_aDbFieldListSelf.Count <= 0)
 					{
 						throw new Exception( string.Format("Initialization field list is failed {0}", m_aDbFieldListSelf.Count) );
@@ -141,7 +141,7 @@ namespace Teltavik.Slp.AppLogic
 					foreach ( SlpDbField aDbField in aDbFieldList )
 					{
 						// Start a new line for each wordwrapped string field (Message, Description or Footer, etc...)
-						if ( aDbField.m_nType == dbType.STRING_WW && m_ExportSettings.IsLineByLine )
+						if ( aDbField.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine )
 						{
 							OutputLineByLineTitles( bFirst, m_sDelim, aStream );
 						}
@@ -175,9 +175,9 @@ namespace Teltavik.Slp.AppLogic
 			{
 				// Only a status still at OK is replaced, so a code already set before the
 				// exception is kept.
-				if( nResult == SlpErrCode.SLPERR_OK )
+				if( nResult == SlpErrCode.OK )
 				{
-					nResult = SlpErrCode.SLPERR_CANT_READ_PARAM_FILE;
+					nResult = SlpErrCode.SetupLoadError;
 				}
 				SlpClient.m_EventLog.LogException(e);
 				m_sErrorMsg = e.Message;
@@ -197,7 +197,7 @@ namespace Teltavik.Slp.AppLogic
 			}
 				
 			// Covers both a caught exception and an error code returned by WriteKbdDataToFile.
-			if( nResult != SlpErrCode.SLPERR_OK )
+			if( nResult != SlpErrCode.OK )
 			{
 				sLogStr = ResourceManage.GetString( "LogTextExportError" );
 				sLogStr = String.Format( sLogStr, SlpUtils.GetErrorMessage( nResult ) );
@@ -248,7 +248,7 @@ namespace Teltavik.Slp.AppLogic
 			{
 				// TableError marks a column that is not read from the row; WriteLineDataToFile
 				// looks it up from the scale settings instead.
-				dbField = new SlpDbField( "ScaleId", dbType.INT, -1, 5 );
+				dbField = new SlpDbField( "ScaleId", dbType.dbInteger, -1, 5 );
 				dbFieldExtended = new SlpDbFieldExtend(dbField.m_sName, dbField.m_nType, 
 					dbField.m_nFieldId, dbField.m_nSize);
 				dbFieldExtended.m_nColumnIdx = dbField.m_nColumnIdx;
@@ -257,7 +257,7 @@ namespace Teltavik.Slp.AppLogic
 				// column; this needs at least two key fields.
 				aDbFieldList.Insert(2, dbFieldExtended);
 
-				dbField = new SlpDbField( "Scale", dbType.STRING, -1, 5 );
+				dbField = new SlpDbField( "Scale", dbType.dbText, -1, 5 );
 				dbFieldExtended = new SlpDbFieldExtend(dbField.m_sName, dbField.m_nType, 
 					dbField.m_nFieldId, dbField.m_nSize);
 				dbFieldExtended.m_nColumnIdx = dbField.m_nColumnIdx;
@@ -270,7 +270,7 @@ namespace Teltavik.Slp.AppLogic
 			dbFieldExtended = new SlpDbFieldExtend(dbField.m_sName, dbField.m_nType, 
 				dbField.m_nFieldId, dbField.m_nSize);
 			dbFieldExtended.m_nColumnIdx = dbField.m_nColumnIdx;
-			dbFieldExtended.m_nDataTableId = SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_1_6;
+			dbFieldExtended.m_nDataTableId = SlpDataTableId.Uni3Presets;
 			// Name is inserted last so the earlier insert positions still count from the key
 			// fields.
 			aDbFieldList.Insert(0, dbFieldExtended);
@@ -305,7 +305,7 @@ namespace Teltavik.Slp.AppLogic
 				// quote rides on sDelim.
 				if (m_sDelim == ",")
 				{
-					if( dbField.m_nType == dbType.STRING_WW || dbField.m_nType == dbType.STRING )
+					if( dbField.m_nType == dbType.dbText || dbField.m_nType == dbType.dbText )
 					{
 						//field type is string, quote it
 						sDelim += "\"";
@@ -318,7 +318,7 @@ namespace Teltavik.Slp.AppLogic
 					// the key row.
 					oField = sName;
 				}
-				else if( dbField.m_nDataTableId == SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_1_6 ||dbField.m_nDataTableId == SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_1_6_LABELUNIT)
+				else if( dbField.m_nDataTableId == SlpDataTableId.Uni3Presets ||dbField.m_nDataTableId == SlpDataTableId.Uni3SelfPresets)
 				{
 					oField = row[dbField.m_nColumnIdx];
 				}
@@ -348,10 +348,10 @@ namespace Teltavik.Slp.AppLogic
 				{
 					// A column from any other table stops the line halfway; the caller gives up
 					// the export with this code.
-					return SlpErrCode.SLPERR_BAD_TABLE;
+					return SlpErrCode.InvalidTableName;
 				}
 
-				if ( dbField.m_nType == dbType.STRING_WW && m_ExportSettings.IsLineByLine )
+				if ( dbField.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine )
 				{
 					OutputLineByLineValue( bFirst, m_sDelim, streamWriter, (string)oField );
 				}
@@ -363,7 +363,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 				else
 				{
-					if( dbField.m_nType == dbType.STRING )
+					if( dbField.m_nType == dbType.dbText )
 					{
 						string sTemp = oField.ToString();
 						// Line breaks inside a plain string become tabs so one record stays on one
@@ -381,7 +381,7 @@ namespace Teltavik.Slp.AppLogic
 			}
 			streamWriter.WriteLine( "" );
 
-			return SlpErrCode.SLPERR_OK;
+			return SlpErrCode.OK;
 		}
 
 		/// <summary>
@@ -391,7 +391,7 @@ namespace Teltavik.Slp.AppLogic
 		private SlpErrCode WriteKbdDataToFile(SlpDbTable uni3KdbTable, SlpDbTable uni3kbdKeysTable, SlpDbTable uni3SelfKdbTable, SlpDbTable uni3SelfKbdKeysTable,
 			ArrayList aDbFieldList, StreamWriter streamWriter)
 		{
-			SlpErrCode  nResult = SlpErrCode.SLPERR_OK;
+			SlpErrCode  nResult = SlpErrCode.OK;
 			DataTable	aDataTable;
 			DataTable	aDataTableKeys;
 			DataTable	aDataTableSelf;
@@ -409,7 +409,7 @@ namespace Teltavik.Slp.AppLogic
 			// An empty keyboard table fails the export even if the file already holds the header.
 			if ( aDataTable == null || aDataTable.Rows.Count <= 0)
 			{
-				return SlpErrCode.SLPERR_KEYBOARD_TABLE_EMPTY;
+				return SlpErrCode.MissingRow;
 			}
 
 			//Export by iterating through the uni3kdb table
@@ -430,14 +430,14 @@ namespace Teltavik.Slp.AppLogic
 				// In a multi-keyboard export, type 1 keyboards go only to the label-unit file and
 				// type 0 keyboards only to the standard file; a single keyboard is always
 				// exported.
-				if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_1_6)
+				if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.Uni3Presets)
 				{
 					if((nKeyboardType == 1) && (m_ExportSettings.m_bIsSingleKeyboard == false))
 					{
 						continue;
 					}
 				}
-				else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_1_6_LABELUNIT)
+				else if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.Uni3SelfPresets)
 				{
 					if((nKeyboardType == 0) && (m_ExportSettings.m_bIsSingleKeyboard == false))
 					{
@@ -447,14 +447,14 @@ namespace Teltavik.Slp.AppLogic
 
 				//Get the one entry in the skeyboard tables
 				nResult = uni3kbdKeysTable.Get( nUni3Kdb_KeyNo, out aDataTableKeys );
-				if( nResult != SlpErrCode.SLPERR_OK )
+				if( nResult != SlpErrCode.OK )
 				{
 					return nResult;
 				}
 				// A keyboard with no key rows ends the whole export, not just that keyboard.
 				if ( aDataTableKeys == null || aDataTableKeys.Rows.Count <= 0)
 				{
-					return SlpErrCode.SLPERR_KEYBOARD_TABLE_EMPTY;
+					return SlpErrCode.MissingRow;
 				}
 
 				foreach ( DataRow rowKeys in aDataTableKeys.Rows )
@@ -462,18 +462,18 @@ namespace Teltavik.Slp.AppLogic
 					bColumnTitle = true;
 
 					nResult = WriteLineDataToFile(rowKeys, aDbFieldList, streamWriter, bColumnTitle, nUni3Kdb_KeyNo, sUni3Kdb_Name);
-					if (nResult != SlpErrCode.SLPERR_OK)
+					if (nResult != SlpErrCode.OK)
 					{
 						return nResult;
 					}
 				}
 
-				if(m_ExportSettings.m_nExportData == (int)SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_1_6_LABELUNIT
+				if(m_ExportSettings.m_nExportData == (int)SlpDataTableId.Uni3SelfPresets
 					|| m_ExportSettings.m_bIsSingleKeyboard == true)
 				{
 					// uni3kdb-self-layout
 					nResult = uni3SelfKdbTable.Get( nUni3Kdb_KeyNo, out aDataTableSelf );
-					if( nResult != SlpErrCode.SLPERR_OK )
+					if( nResult != SlpErrCode.OK )
 					{
 						return nResult;
 					}
@@ -484,7 +484,7 @@ namespace Teltavik.Slp.AppLogic
 						int	nUni3Kdb_LabelUnitNum = Convert.ToInt32(aDataTableSelf.Rows[0][0]);
 
 						nResult = uni3SelfKbdKeysTable.Get( nUni3Kdb_KeyNo, out aDataTableSelfKeys );
-						if( nResult != SlpErrCode.SLPERR_OK )
+						if( nResult != SlpErrCode.OK )
 						{
 							return nResult;
 						}
@@ -492,7 +492,7 @@ namespace Teltavik.Slp.AppLogic
 						{
 							bColumnTitle = true;
 							nResult = WriteLineDataToFile(rowKeys, m_aDbFieldListSelf, streamWriter, bColumnTitle, nUni3Kdb_LabelUnitNum, sUni3Kdb_Name);
-							if (nResult != SlpErrCode.SLPERR_OK)
+							if (nResult != SlpErrCode.OK)
 							{
 								return nResult;
 							}

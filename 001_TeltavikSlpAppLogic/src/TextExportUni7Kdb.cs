@@ -26,7 +26,7 @@ namespace Teltavik.Slp.AppLogic
 
 		public SlpErrCode DoUni7KbdExport(ExportProgressShow progress)
 		{
-			SlpErrCode  nResult = SlpErrCode.SLPERR_OK;
+			SlpErrCode  nResult = SlpErrCode.OK;
 			FileStream fs = null;
 			StreamWriter streamWriter = null;
 			SlpDbTable uni7KdbTable = null;
@@ -40,28 +40,28 @@ namespace Teltavik.Slp.AppLogic
 			// Check that this file can be exported
 			if( !m_SlpClient.IsDataUpdateSupported( (SlpDataTableId)m_ExportSettings.m_nExportData ) )
 			{
-				return SlpErrCode.SLPERR_READONLY;
+				return SlpErrCode.OperationNotAllowed;
 			}
 
 			try
 			{
-				uni7KdbTable = m_SlpClient.GetTable( SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_2_2 );
+				uni7KdbTable = m_SlpClient.GetTable( SlpDataTableId.Uni7Presets );
 				if( uni7KdbTable == null )
 				{
 					throw new Exception( string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData) );
 				}
-				uni7KbdKeysTable = m_SlpClient.GetTable( SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_2_2_SKEYBOARD );
+				uni7KbdKeysTable = m_SlpClient.GetTable( SlpDataTableId.Uni7PresetKeys );
 				if( uni7KbdKeysTable == null )
 				{
 					throw new Exception( string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData) );
 				}
 					
-				uni7kbdCodesTable = m_SlpClient.GetTable( SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_2_5 );
+				uni7kbdCodesTable = m_SlpClient.GetTable( SlpDataTableId.Uni7SelfPresets );
 				if( uni7kbdCodesTable == null )
 				{
 					throw new Exception( string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData) );
 				}
-				uni7FooterKeysTable = m_SlpClient.GetTable( SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_2_5_SKEYBOARD );
+				uni7FooterKeysTable = m_SlpClient.GetTable( SlpDataTableId.Uni7SelfServicePresetKeys );
 				if( uni7FooterKeysTable == null )
 				{
 					throw new Exception( string.Format("m_SlpClient.GetTable({0}) returned null", m_ExportSettings.m_nExportData) );
@@ -113,7 +113,7 @@ namespace Teltavik.Slp.AppLogic
 					foreach ( SlpDbField aDbField in aDbFieldList )
 					{
 						// Start a new line for each wordwrapped string field (Message, Description or Footer, etc...)
-						if ( aDbField.m_nType == dbType.STRING_WW && m_ExportSettings.IsLineByLine )
+						if ( aDbField.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine )
 						{
 							OutputLineByLineTitles( bFirst, m_sDelim, streamWriter );
 						}
@@ -143,9 +143,9 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch( Exception e )
 			{
-				if( nResult == SlpErrCode.SLPERR_OK )
+				if( nResult == SlpErrCode.OK )
 				{
-					nResult = SlpErrCode.SLPERR_CANT_READ_PARAM_FILE;
+					nResult = SlpErrCode.SetupLoadError;
 				}
 				SlpClient.m_EventLog.LogException(e);
 				m_sErrorMsg = e.Message;
@@ -162,7 +162,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 			}
 				
-			if( nResult != SlpErrCode.SLPERR_OK )
+			if( nResult != SlpErrCode.OK )
 			{
 				sLogStr = ResourceManage.GetString( "LogTextExportError" );
 				sLogStr = String.Format( sLogStr, SlpUtils.GetErrorMessage( nResult ) );
@@ -199,7 +199,7 @@ namespace Teltavik.Slp.AppLogic
 			dbFieldExtended = new SlpDbFieldExtend(dbField.m_sName, dbField.m_nType, 
 				dbField.m_nFieldId, dbField.m_nSize);
 			dbFieldExtended.m_nColumnIdx = dbField.m_nColumnIdx;
-			dbFieldExtended.m_nDataTableId = SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_2_2;
+			dbFieldExtended.m_nDataTableId = SlpDataTableId.Uni7Presets;
 			aDbFieldList.Add(dbFieldExtended);
 			
 			for (int i = nKbdKeysStart; i < uni7KbdKeysTable.m_aFields.Count; i++)
@@ -208,20 +208,20 @@ namespace Teltavik.Slp.AppLogic
 				dbFieldExtended = new SlpDbFieldExtend(dbField.m_sName, dbField.m_nType, 
 						dbField.m_nFieldId, dbField.m_nSize);
 				dbFieldExtended.m_nColumnIdx = dbField.m_nColumnIdx;
-				dbFieldExtended.m_nDataTableId = SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_2_2;
+				dbFieldExtended.m_nDataTableId = SlpDataTableId.Uni7Presets;
 				aDbFieldList.Add(dbFieldExtended);
 			}
 
 			if (m_ExportSettings.m_bIsSingleKeyboard == false)
 			{
-				dbField = new SlpDbField( "ScaleId", dbType.INT, -1, 5 );
+				dbField = new SlpDbField( "ScaleId", dbType.dbInteger, -1, 5 );
 				dbFieldExtended = new SlpDbFieldExtend(dbField.m_sName, dbField.m_nType, 
 					dbField.m_nFieldId, dbField.m_nSize);
 				dbFieldExtended.m_nColumnIdx = dbField.m_nColumnIdx;
 				dbFieldExtended.m_nDataTableId = SlpDataTableId.TableError;
 				aDbFieldList.Insert(2, dbFieldExtended);
 
-				dbField = new SlpDbField( "Scale", dbType.STRING, -1, 5 );
+				dbField = new SlpDbField( "Scale", dbType.dbText, -1, 5 );
 				dbFieldExtended = new SlpDbFieldExtend(dbField.m_sName, dbField.m_nType, 
 					dbField.m_nFieldId, dbField.m_nSize);
 				dbFieldExtended.m_nColumnIdx = dbField.m_nColumnIdx;
@@ -234,7 +234,7 @@ namespace Teltavik.Slp.AppLogic
 			dbFieldExtended = new SlpDbFieldExtend(dbField.m_sName, dbField.m_nType, 
 				dbField.m_nFieldId, dbField.m_nSize);
 			dbFieldExtended.m_nColumnIdx = dbField.m_nColumnIdx;
-			dbFieldExtended.m_nDataTableId = SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_2_2;
+			dbFieldExtended.m_nDataTableId = SlpDataTableId.Uni7Presets;
 			// Inserted at 2 after the scale columns, so it pushes them one position to the right.
 			aDbFieldList.Insert(2, dbFieldExtended);
 		}
@@ -267,7 +267,7 @@ namespace Teltavik.Slp.AppLogic
 				sQuote = "";
 				if (m_sDelim == ",")
 				{
-					if( dbField.m_nType == dbType.STRING_WW || dbField.m_nType == dbType.STRING )
+					if( dbField.m_nType == dbType.dbText || dbField.m_nType == dbType.dbText )
 					{
 						//field type is string, quote it
 						sDelim += "\"";
@@ -278,7 +278,7 @@ namespace Teltavik.Slp.AppLogic
 				{
 					oField = sName;
 				}
-				else if( dbField.m_nDataTableId == SlpDataTableId.IDEMP_SCALE_KEYBOARD_RECORD_V_2_2)
+				else if( dbField.m_nDataTableId == SlpDataTableId.Uni7Presets)
 				{
 					// Key fields and the Name template share the 2_2 table id, so the footer key
 					// rows must have the same column layout.
@@ -308,10 +308,10 @@ namespace Teltavik.Slp.AppLogic
 				}
 				else
 				{
-					return SlpErrCode.SLPERR_BAD_TABLE;
+					return SlpErrCode.InvalidTableName;
 				}
 
-				if ( dbField.m_nType == dbType.STRING_WW && m_ExportSettings.IsLineByLine )
+				if ( dbField.m_nType == dbType.dbText && m_ExportSettings.IsLineByLine )
 				{
 					OutputLineByLineValue( bFirst, m_sDelim, streamWriter, (string)oField );
 				}
@@ -323,7 +323,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 				else
 				{
-					if( dbField.m_nType == dbType.STRING )
+					if( dbField.m_nType == dbType.dbText )
 					{
 						string sTemp = oField.ToString();
 						// Line breaks in plain strings become tabs to keep one record per line.
@@ -340,13 +340,13 @@ namespace Teltavik.Slp.AppLogic
 			}
 			streamWriter.WriteLine( "" );
 
-			return SlpErrCode.SLPERR_OK;
+			return SlpErrCode.OK;
 		}
 
 		private SlpErrCode WriteKbdDataToFile(SlpDbTable uni7KdbTable, SlpDbTable uni7kbdKeysTable, SlpDbTable uni7SelfKdbTable, SlpDbTable uni7SelfKbdKeysTable,
 			ArrayList aDbFieldList, StreamWriter streamWriter)
 		{
-			SlpErrCode  nResult = SlpErrCode.SLPERR_OK;
+			SlpErrCode  nResult = SlpErrCode.OK;
 			DataTable	aDataTable;
 			DataTable	aDataTableKeys;
 			DataTable	aDataTableSelf;
@@ -367,7 +367,7 @@ namespace Teltavik.Slp.AppLogic
 			}
 			if ( aDataTable == null || aDataTable.Rows.Count <= 0)
 			{
-				return SlpErrCode.SLPERR_KEYBOARD_TABLE_EMPTY;
+				return SlpErrCode.MissingRow;
 			}
 
 			//Export by iterating through the uni7kdb table
@@ -388,14 +388,14 @@ namespace Teltavik.Slp.AppLogic
 
 				//Get the one entry in the skeyboard tables
 				nResult = uni7kbdKeysTable.Get( nUni7Kdb_KeyNo, out aDataTableKeys );
-				if( nResult != SlpErrCode.SLPERR_OK )
+				if( nResult != SlpErrCode.OK )
 				{
 					return nResult;
 				}
 				// A keyboard with no key rows stops the whole export with this code.
 				if ( aDataTableKeys == null || aDataTableKeys.Rows.Count <= 0)
 				{
-					return SlpErrCode.SLPERR_KEYBOARD_TABLE_EMPTY;
+					return SlpErrCode.MissingRow;
 				}
 
 				foreach ( DataRow rowKeys in aDataTableKeys.Rows )
@@ -403,7 +403,7 @@ namespace Teltavik.Slp.AppLogic
 					bColumnTitle = true;
 
 					nResult = WriteLineDataToFile(rowKeys, aDbFieldList, streamWriter, bColumnTitle, nType, sUni7Kdb_Name);
-					if (nResult != SlpErrCode.SLPERR_OK)
+					if (nResult != SlpErrCode.OK)
 					{
 						return nResult;
 					}
@@ -411,7 +411,7 @@ namespace Teltavik.Slp.AppLogic
 
 				// uni7kdb-self-footer
 				nResult = uni7SelfKdbTable.Get( nUni7Kdb_KeyNo, out aDataTableSelf );
-				if( nResult != SlpErrCode.SLPERR_OK )
+				if( nResult != SlpErrCode.OK )
 				{
 					return nResult;
 				}
@@ -422,7 +422,7 @@ namespace Teltavik.Slp.AppLogic
 					int nUni7Kdb_FooterKeyNo = Convert.ToInt32(aDataTableSelf.Rows[0][2]);
 
 					nResult = uni7SelfKbdKeysTable.Get( nUni7Kdb_KeyNo, out aDataTableSelfKeys );
-					if( nResult != SlpErrCode.SLPERR_OK )
+					if( nResult != SlpErrCode.OK )
 					{
 						return nResult;
 					}
@@ -432,7 +432,7 @@ namespace Teltavik.Slp.AppLogic
 						// Footer rows reuse the main field list, so they are written with the same
 						// columns as the key rows.
 						nResult = WriteLineDataToFile(rowKeys, aDbFieldList, streamWriter, bColumnTitle, nUni7Kdb_FooterKeyNo, sUni7Kdb_Name);
-						if (nResult != SlpErrCode.SLPERR_OK)
+						if (nResult != SlpErrCode.OK)
 						{
 							return nResult;
 						}

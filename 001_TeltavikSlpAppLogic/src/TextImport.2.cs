@@ -42,12 +42,12 @@ namespace Teltavik.Slp.AppLogic
                 if (str == null)
                 {
                     // An empty file is not an error here; it leaves m_aImpFields empty.
-                    return SlpErrCode.SLPERR_OK;
+                    return SlpErrCode.OK;
                 }
                 char[] lineChars = str.ToCharArray();
                 if (!this.ParseLine(lineChars, out ArrayList aFieldLocs, out ArrayList aFieldLens))
                 {
-                    return SlpErrCode.SLPERR_IMP_TITLE_DATATYPE;
+                    return SlpErrCode.TextFormatError;
                 }
                 for (n = 0; n < aFieldLocs.Count; n++)
                 {
@@ -68,7 +68,7 @@ namespace Teltavik.Slp.AppLogic
                         for (m = 0; !bMatchAnyField && m < slpTable.m_aFields.Count; m++)
                         {
                             field = (SlpDbField)slpTable.m_aFields[m];
-                            if (field.m_nType == dbType.STRING)
+                            if (field.m_nType == dbType.dbText)
                             {
                                 bMatchAnyField = true;
                             }
@@ -118,7 +118,7 @@ namespace Teltavik.Slp.AppLogic
                     // selects the price table. This only applies to PLU imports with N from 2 to
                     // 5.
                     string suffix = string.Empty;
-                    if (m_nImportData == SlpDataTableId.TBL_PLU && fieldName.Length > 2 && Regex.IsMatch(fieldName, "_[2-5]$"))
+                    if (m_nImportData == SlpDataTableId.PLU && fieldName.Length > 2 && Regex.IsMatch(fieldName, "_[2-5]$"))
                     {
                         suffix = fieldName.Substring(0, fieldName.Length - 2);
                     }
@@ -139,9 +139,9 @@ namespace Teltavik.Slp.AppLogic
                     }
                     // Once any description title has been seen, a later title that resolves to a
                     // non-string field ends the whole header parse with an error.
-                    if (bMatchAnyField && bMatchStringField && field.m_nType != dbType.STRING)
+                    if (bMatchAnyField && bMatchStringField && field.m_nType != dbType.dbText)
                     {
-                        return SlpErrCode.SLPERR_IMP_TITLE_DATATYPE;
+                        return SlpErrCode.TextFormatError;
                     }
                     if (bMatchAnyField)
                     {
@@ -262,7 +262,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            return SlpErrCode.SLPERR_OK;
+            return SlpErrCode.OK;
         }
 
         /// <summary>
@@ -272,7 +272,7 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         protected SlpErrCode CheckImportFields(out string sMsg)
         {
-            SlpErrCode nSlpError = SlpErrCode.SLPERR_OK;
+            SlpErrCode nSlpError = SlpErrCode.OK;
             sMsg = "";
             int n;
             int nRecNoIdx = -1;
@@ -289,7 +289,7 @@ namespace Teltavik.Slp.AppLogic
                         nRecNoIdx = n;
                     }
 
-                    if (m_nImportData == SlpDataTableId.TBL_PLU)
+                    if (m_nImportData == SlpDataTableId.PLU)
                     {
                         // General setting 23 chooses which field id is the label width column for
                         // PLU imports: 59 when it is on, 51 when it is off.
@@ -323,7 +323,7 @@ namespace Teltavik.Slp.AppLogic
             if (nRecNoIdx < 0)
             {
                 sMsg = ResourceManage.GetString("MsgNoRecNoInImport");
-                nSlpError = SlpErrCode.SLPERR_IMP_TITLE_DATATYPE;
+                nSlpError = SlpErrCode.TextFormatError;
             }
 
             return nSlpError;
@@ -374,7 +374,7 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         protected SlpErrCode SendToScales(ArrayList aModifiedRecords, ArrayList aDeletedRecords, out int nReqId)
         {
-            SlpErrCode nSlpError = SlpErrCode.SLPERR_OK;
+            SlpErrCode nSlpError = SlpErrCode.OK;
             nReqId = -1;
             if (m_SlpClient.IsBatchMode)
             {
@@ -391,11 +391,11 @@ namespace Teltavik.Slp.AppLogic
 
             // A whole-table delete comes first in both lists so that the later writes are not
             // wiped out by it.
-            if (m_ImportSettings.m_bDelScaleBefSend && m_nImportData == SlpDataTableId.TBL_PLU)
+            if (m_ImportSettings.m_bDelScaleBefSend && m_nImportData == SlpDataTableId.PLU)
             {
-                scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_DELETE, (int)m_nImportData, 0, 0);
+                scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)m_nImportData, 0, 0);
                 scaleCmds4.Add(scaleCmd);
-                scaleCmd2 = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_DELETE, (int)m_nImportData, 0, 0);
+                scaleCmd2 = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)m_nImportData, 0, 0);
                 scaleCmds2.Add(scaleCmd2);
             }
 
@@ -406,7 +406,7 @@ namespace Teltavik.Slp.AppLogic
                     break;
                 }
 
-                scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_DELETE, (int)m_nImportData, nRecNo, nRecNo);
+                scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)m_nImportData, nRecNo, nRecNo);
 
                 bInserted = false;
                 // Insertion by start record number keeps each group in ascending order. For
@@ -429,7 +429,7 @@ namespace Teltavik.Slp.AppLogic
             // are taken from m_Tag. Note that Sort reorders the caller's list in place.
             if (aDeletedRecords.Count > 0)
             {
-                scaleCmd3 = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_DELETE, (int)m_nImportData, 1, 1);
+                scaleCmd3 = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)m_nImportData, 1, 1);
                 scaleCmd3.m_bIsSerial = false;
                 aDeletedRecords.Sort();
                 scaleCmd3.m_Tag = aDeletedRecords;
@@ -443,7 +443,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 foreach (long nRecNo in aModifiedRecords)
                 {
-                    scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_DELETE, (int)m_nImportData, nRecNo, nRecNo);
+                    scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)m_nImportData, nRecNo, nRecNo);
 
                     bInserted = false;
                     for (n = 0; !bInserted && n < scaleCmds4.Count; n++)
@@ -477,19 +477,19 @@ namespace Teltavik.Slp.AppLogic
                 {
                     // A normal-format price import targets the PLU table rather than the import
                     // table, both here and in the bulk command below.
-                    scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_PRICE_CHANGE_VIA_FILE, (int)SlpDataTableId.TBL_PLU, nRecNo, nRecNo);
+                    scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpPriceChange, (int)SlpDataTableId.PLU, nRecNo, nRecNo);
                 }
 				else if (IsPriceImport && m_ImportSettings.m_TextFormat != TextFormat.Normal)
                 {
-                    scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_PRICE_CHANGE_VIA_FILE, (int)m_nImportData, nRecNo, nRecNo);
+                    scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpPriceChange, (int)m_nImportData, nRecNo, nRecNo);
                 }
                 else if (IsMkdPriceImport)
                 {
-                    scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_MARKDOWN_PRICE_CHANGE_VIA_FILE, (int)m_nImportData, nRecNo, nRecNo);
+                    scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpMkdPriceChange, (int)m_nImportData, nRecNo, nRecNo);
                 }
                 else
                 {
-                    scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_WRITE, (int)m_nImportData, nRecNo, nRecNo);
+                    scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)m_nImportData, nRecNo, nRecNo);
                 }
 
                 bInserted = false;
@@ -512,28 +512,28 @@ namespace Teltavik.Slp.AppLogic
                 aModifiedRecords.Sort();
                 if (IsPriceImport && m_ImportSettings.m_TextFormat == TextFormat.Normal)
                 {
-                    scaleCmd3 = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_PRICE_CHANGE_VIA_FILE, (int)SlpDataTableId.TBL_PLU, 1, 1);
+                    scaleCmd3 = new SlpScaleCmd(SlpScaleOp.slpScaleOpPriceChange, (int)SlpDataTableId.PLU, 1, 1);
                     scaleCmd3.m_bIsSerial = false;
                     scaleCmd3.m_Tag = aModifiedRecords;
                     scaleCmds2.Add(scaleCmd3);
                 }
                 else if (IsPriceImport && m_ImportSettings.m_TextFormat != TextFormat.Normal)
                 {
-                    scaleCmd3 = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_PRICE_CHANGE_VIA_FILE, (int)m_nImportData, 1, 1);
+                    scaleCmd3 = new SlpScaleCmd(SlpScaleOp.slpScaleOpPriceChange, (int)m_nImportData, 1, 1);
                     scaleCmd3.m_bIsSerial = false;
                     scaleCmd3.m_Tag = aModifiedRecords;
                     scaleCmds2.Add(scaleCmd3);
                 }
                 else if (IsMkdPriceImport)
                 {
-                    scaleCmd3 = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_MARKDOWN_PRICE_CHANGE_VIA_FILE, (int)m_nImportData, 1, 1);
+                    scaleCmd3 = new SlpScaleCmd(SlpScaleOp.slpScaleOpMkdPriceChange, (int)m_nImportData, 1, 1);
                     scaleCmd3.m_bIsSerial = false;
                     scaleCmd3.m_Tag = aModifiedRecords;
                     scaleCmds2.Add(scaleCmd3);
                 }
                 else
                 {
-                    scaleCmd3 = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_WRITE, (int)m_nImportData, 1, 1);
+                    scaleCmd3 = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)m_nImportData, 1, 1);
                     scaleCmd3.m_bIsSerial = false;
                     scaleCmd3.m_Tag = aModifiedRecords;
                     scaleCmds2.Add(scaleCmd3);
@@ -542,13 +542,13 @@ namespace Teltavik.Slp.AppLogic
             // Price zone imports, and quantity price 3 imports for NZ/Australia, also rewrite the
             // PLU with the same record numbers so the scale picks up the change. These extra
             // commands go only to non-network scales.
-            if (m_nImportData == SlpDataTableId.TBL_PRICEZONE || (SlpUtils.IsNzAust && m_nImportData == SlpDataTableId.TBL_PLU_QTYPRICE3))
+            if (m_nImportData == SlpDataTableId.PriceZone || (SlpUtils.IsNzAust && m_nImportData == SlpDataTableId.TBL_PLU_QTYPRICE3))
             {
                 nStartIdx = scaleCmds4.Count;
 
                 foreach (long nRecNo in aModifiedRecords)
                 {
-                    scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_WRITE, (int)SlpDataTableId.TBL_PLU, nRecNo, nRecNo);
+                    scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.PLU, nRecNo, nRecNo);
 
                     bInserted = false;
                     for (n = nStartIdx; !bInserted && n < scaleCmds4.Count; n++)
@@ -570,7 +570,7 @@ namespace Teltavik.Slp.AppLogic
             // Bitmap commands are sorted and placed at the very front of scaleCmds4, ahead even of
             // the whole-table delete. For messages, the per-record loops above stopped at once, so
             // only these bitmap commands are sent for them.
-            if (m_nImportData == SlpDataTableId.TBL_PLU && DescBitmapUtil.IsCreateBitmap())
+            if (m_nImportData == SlpDataTableId.PLU && DescBitmapUtil.IsCreateBitmap())
             {
                 List<SlpScaleCmd> emptyBitmapCmds = new List<SlpScaleCmd> {};
                 if (aDeletedRecords.Count > 0)
@@ -580,7 +580,7 @@ namespace Teltavik.Slp.AppLogic
                 if (aModifiedRecords.Count > 0)
                 {
                     nSlpError = GetPluBitmapCmd(aModifiedRecords, emptyBitmapCmds);
-                    if (nSlpError != SlpErrCode.SLPERR_OK)
+                    if (nSlpError != SlpErrCode.OK)
                     {
                         return nSlpError;
                     }
@@ -602,7 +602,7 @@ namespace Teltavik.Slp.AppLogic
                 if (aDeletedRecords.Count > 0)
                 {
                     nSlpError = GetExtraMsgEmptyBitmapCmd(aDeletedRecords, emptyBitmapCmds);
-                    if (nSlpError != SlpErrCode.SLPERR_OK)
+                    if (nSlpError != SlpErrCode.OK)
                     {
                         return nSlpError;
                     }
@@ -610,7 +610,7 @@ namespace Teltavik.Slp.AppLogic
                 if (aModifiedRecords.Count > 0)
                 {
                     nSlpError = GetExtraMsgBitmapCmd(aModifiedRecords, emptyBitmapCmds);
-                    if (nSlpError != SlpErrCode.SLPERR_OK)
+                    if (nSlpError != SlpErrCode.OK)
                     {
                         return nSlpError;
                     }
@@ -631,10 +631,10 @@ namespace Teltavik.Slp.AppLogic
             if (IsIzInstructionImport)
             {
                 scaleCmds4 = new ArrayList();
-                scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_DELETE, (int)m_nImportData, 0, 0);
+                scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)m_nImportData, 0, 0);
                 scaleCmds4.Add(scaleCmd);
                 SlpDbTable aTable = m_SlpClient.GetTable(m_nImportData);
-                scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_WRITE, (int)m_nImportData, aTable.MinRecNo, aTable.MaxRecNo);
+                scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)m_nImportData, aTable.MinRecNo, aTable.MaxRecNo);
                 scaleCmds4.Add(scaleCmd);
             }
 

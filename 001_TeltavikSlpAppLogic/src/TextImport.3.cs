@@ -24,7 +24,7 @@ namespace Teltavik.Slp.AppLogic
 			// Commands are built in two lists: aCmdList goes to the non-net4 scales and
 			// aAltCmdList to the net4 scales. The net4 list is kept short by a few sentinel
 			// commands that carry the whole sorted key list in m_Tag.
-			SlpErrCode nResult = SlpErrCode.ERR_SLP_NONE;
+			SlpErrCode nResult = SlpErrCode.OK;
 			nReqId = -1;
 
 			scalelist = new ArrayList();
@@ -48,14 +48,14 @@ namespace Teltavik.Slp.AppLogic
 			GetScaleList();					// The list of scales to process gets set in GetScaleList.
 
 			/* Delete -> Create command */
-			if (m_ImportSettings.m_bDelScaleBefSend && m_nImportData == SlpDataTableId.plu)	//DEL -> IMPORT (EXCLUDE>499)
+			if (m_ImportSettings.m_bDelScaleBefSend && m_nImportData == SlpDataTableId.PLU)	//DEL -> IMPORT (EXCLUDE>499)
 			{
 				// A key range of 0..0 stands for the whole table. It is placed first in both lists
 				// so every later delete and update runs against an emptied PLU table.
-				cmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_DELETE, (int)m_nImportData, 0, 0);
+				cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)m_nImportData, 0, 0);
 				aCmdList.Add(cmd);
 
-                cmdDel = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_DELETE, (int)m_nImportData, 0, 0);
+                cmdDel = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)m_nImportData, 0, 0);
 				aAltCmdList.Add(cmdDel);
 			}
 
@@ -76,17 +76,17 @@ namespace Teltavik.Slp.AppLogic
                 if(record is ArrayList)
                 {
                     ArrayList list = (ArrayList)record;
-				    cmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_DELETE, (int)m_nImportData, list, list);
+				    cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)m_nImportData, list, list);
                 }
                 else if (record is string)
                 {
-                    cmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_DELETE, (int)m_nImportData, (string)record, (string)record);
+                    cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)m_nImportData, (string)record, (string)record);
                 }
 				else
 				{
 				    // Anything that is neither an ArrayList nor a string is cast to long, so a
 				    // boxed int here throws InvalidCastException.
-				    cmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_DELETE, (int)m_nImportData, (long)record, (long)record);
+				    cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)m_nImportData, (long)record, (long)record);
 				}
 				bInserted = false;
 
@@ -121,7 +121,7 @@ namespace Teltavik.Slp.AppLogic
 				// The overall delete operation may be incorrect for all tables other that PLU for scales like the scps controller which
 				// may need a change.
 
-				cmdDel = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_DELETE, (int)m_nImportData, 1, 1);
+				cmdDel = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)m_nImportData, 1, 1);
 				// Sentinel commands are flagged as not serial, which keeps them apart from the
 				// per-record serial commands in aCmdList.
 				cmdDel.m_bIsSerial = false;
@@ -183,7 +183,7 @@ namespace Teltavik.Slp.AppLogic
 				{
 					// These extra deletes are ordered by m_nStartRecNo and are counted in the
 					// delete block, so they run ahead of all updates.
-					cmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_DELETE, (int)m_nImportData, record, record);
+					cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)m_nImportData, record, record);
 					bInserted = false;
 
 					for (int ii = 0; bInserted == false && ii < aCmdList.Count; ii++)
@@ -207,7 +207,7 @@ namespace Teltavik.Slp.AppLogic
 			// the delete block.
 			nDelCnts = aCmdList.Count;
 
-			SlpScaleOp nOpType = SlpScaleOp.SLP_SCOP_UPDATE;
+			SlpScaleOp nOpType = SlpScaleOp.slpScaleOpSend;
 			int nDataTable = (int)m_nImportData;
 
 			foreach (var record in aModifiedRecords)
@@ -225,16 +225,16 @@ namespace Teltavik.Slp.AppLogic
 				// prices, table 1 is targeted instead of m_nImportData.
 				if (IsPriceImport && m_ImportSettings.m_TextFormat == TextFormat.Presentation)	// TEC-15998.3 - Updated techniques for price file processing
 				{
-					nOpType = SlpScaleOp.SLP_SCOP_MERCH_UPDATE;
+					nOpType = SlpScaleOp.slpScaleOpSend;
 					nDataTable = 1;
 				}
 				else if (IsPriceImport && m_ImportSettings.m_TextFormat != TextFormat.Presentation)	// TEC-15998.3
 				{
-					nOpType = SlpScaleOp.SLP_SCOP_MERCH_UPDATE;
+					nOpType = SlpScaleOp.slpScaleOpSend;
 				}
 				else if (IsMkdPriceImport)	// CAS-20114
 				{
-					nOpType = SlpScaleOp.SLP_SCOP_PRICE_UPDATE;	// for pr6000mkd
+					nOpType = SlpScaleOp.slpScaleOpMkdPriceChange;	// for pr6000mkd
 				}
 
 				if(record is ArrayList)
@@ -298,19 +298,19 @@ namespace Teltavik.Slp.AppLogic
 				{
 					// The sentinel's table follows the same rule as the per-record commands: table
 					// 1 for presentation prices, otherwise the import table.
-					cmdDel = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_MERCH_UPDATE, 1, 1, 1);
+					cmdDel = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, 1, 1, 1);
 				}
 				else if (IsPriceImport && m_ImportSettings.m_TextFormat != TextFormat.Presentation)	// TEC-15998.3
 				{
-					cmdDel = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_MERCH_UPDATE, (int)m_nImportData, 1, 1);
+					cmdDel = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)m_nImportData, 1, 1);
 	            }
 				else if (IsMkdPriceImport)	// CAS-20114
 				{
-					cmdDel = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_PRICE_UPDATE, (int)m_nImportData, 1, 1);	// for pr6000mkd
+					cmdDel = new SlpScaleCmd(SlpScaleOp.slpScaleOpMkdPriceChange, (int)m_nImportData, 1, 1);	// for pr6000mkd
 				}
 				else
 				{                 
-                    cmdDel = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_UPDATE, (int)m_nImportData, 1, 1);
+                    cmdDel = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)m_nImportData, 1, 1);
 				}
 
 				cmdDel.m_bIsSerial = false;
@@ -360,7 +360,7 @@ namespace Teltavik.Slp.AppLogic
 
 				foreach (var record in aModifiedRecords)
 				{
-					cmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_UPDATE, 1, (long)record, (long)record);
+					cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, 1, (long)record, (long)record);
 					bInserted = false;
 
 					for (int ii = nDelCnts; bInserted == false && ii < aCmdList.Count; ii++)
@@ -388,19 +388,19 @@ namespace Teltavik.Slp.AppLogic
                 // CAS-PDR-652
                 // New sentinel algorithm
                 aCmdList = new ArrayList();
-                cmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_DELETE, (int)m_nImportData, 0, 0);
+                cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)m_nImportData, 0, 0);
 				aCmdList.Add(cmd);
 
                 SlpDbTable table = m_SlpClient.GetTable(m_nImportData);
 				// This dereferences table without a null check, so GetTable must return a table
 				// for this import type.
-				cmd = new SlpScaleCmd(SlpScaleOp.SLP_SCOP_UPDATE, (int)m_nImportData, table.MinRecNo, table.MaxRecNo); 
+				cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)m_nImportData, table.MinRecNo, table.MaxRecNo); 
 				aCmdList.Add(cmd);
             }
 
             // CAS-PDR-AS-979.5 - This functionality impacts the import of the PLU file and the import of the PLU Label Attributes file.
             //                  - Difference rests in initial delete of data out of all records.
-			if (m_nImportData == SlpDataTableId.plu && DescBitmapUtil.IsCreateBitmap())
+			if (m_nImportData == SlpDataTableId.PLU && DescBitmapUtil.IsCreateBitmap())
 			{
 				List<SlpScaleCmd> execBitmapCmds = new List<SlpScaleCmd>();
 
@@ -413,7 +413,7 @@ namespace Teltavik.Slp.AppLogic
 				if(aModifiedRecords.Count > 0)
 				{
 					nResult = GetPluBitmapCmd(aModifiedRecords, execBitmapCmds);
-					if (nResult != SlpErrCode.ERR_SLP_NONE)
+					if (nResult != SlpErrCode.OK)
 					{
 						return nResult;
 					}
@@ -439,7 +439,7 @@ namespace Teltavik.Slp.AppLogic
 				if (aDeletedRecords.Count > 0)
 				{
 					nResult = GetExtraMsgEmptyBitmapCmd(aDeletedRecords, execBitmapCmds);
-					if (nResult != SlpErrCode.ERR_SLP_NONE)
+					if (nResult != SlpErrCode.OK)
 					{
 						return nResult;
 					}
@@ -447,7 +447,7 @@ namespace Teltavik.Slp.AppLogic
 				if (aModifiedRecords.Count > 0)
 				{
 					nResult = GetExtraMsgBitmapCmd(aModifiedRecords, execBitmapCmds);
-					if (nResult != SlpErrCode.ERR_SLP_NONE)
+					if (nResult != SlpErrCode.OK)
 					{
 						return nResult;
 					}
@@ -556,15 +556,15 @@ namespace Teltavik.Slp.AppLogic
 			// matches none of them gets nDefault. A null sValue throws.
 			if (sValue.ToUpper() == SlpApp.theApp.theSetup.m_GeneralSettings.m_sImportCmdAdd.ToUpper())
 			{
-				return DataOpType.OPTYPE_ADD;
+				return DataOpType.Add;
 			}
 			else if (sValue.ToUpper() == SlpApp.theApp.theSetup.m_GeneralSettings.m_sImportCmdUpd.ToUpper())
 			{
-				return DataOpType.OPTYPE_UPDATE;
+				return DataOpType.Update;
 			}
 			else if (sValue.ToUpper() == SlpApp.theApp.theSetup.m_GeneralSettings.m_sImportCmdDel.ToUpper())
 			{
-				return DataOpType.OPTYPE_DELETE;
+				return DataOpType.Delete;
 			}
 
 			return nDefault;
@@ -582,16 +582,15 @@ namespace Teltavik.Slp.AppLogic
 
 			switch (impField.m_DbField.m_nType)
 			{
-				case dbType.WSTR:
-				case dbType.STR:
+				case dbType.dbText:
 					// CAS-39965.3.2.1
 					// do NOT use EmzLib.Mulilang.StrSpecialConvert to convert escaped characters
 					aRecordValues.Add(sValue);
 					break;
-				case dbType.LONGTIME_T:
+				case dbType.dbDate:
 					aRecordValues.Add(SlpConvert.String2DateTime(sValue));
 					break;
-				case dbType.DOUBLE:
+				case dbType.dbDecimal:
 					if (sValue == "")
 					{
 						sValue = "0";
@@ -635,7 +634,7 @@ namespace Teltavik.Slp.AppLogic
 		/// <returns></returns>
 		protected SlpErrCode InitImportOp(StreamReader streamReader, ref SlpDbTable slpTable, ref ArrayList aRecordFieldIds, ref Dictionary<SlpDataTableId, ArrayList> dicRecordFieldIdsForEmzPriceList, out TextImportException e)
 		{
-			SlpErrCode nResult = SlpErrCode.ERR_SLP_NONE;
+			SlpErrCode nResult = SlpErrCode.OK;
             e = null;
 
             slpTable = m_SlpClient.GetTable(m_nImportData);
@@ -645,7 +644,7 @@ namespace Teltavik.Slp.AppLogic
 			// Field definitions have to be checked before the log entry is written, so a bad
 			// column mapping ends the import without logging it.
 			nResult = DefineImportFields(streamReader, slpTable);
-			if (nResult != SlpErrCode.ERR_SLP_NONE)
+			if (nResult != SlpErrCode.OK)
 			{
                 e = new TextImportException(string.Format("Error determining text import data fields: {0}", SlpUtils.GetErrorMessage(nResult)));
 				return nResult;
@@ -653,7 +652,7 @@ namespace Teltavik.Slp.AppLogic
 
 			string sMessage;
 			nResult = CheckImportFields(out sMessage);
-			if (nResult != SlpErrCode.ERR_SLP_NONE)
+			if (nResult != SlpErrCode.OK)
 			{
                 e = new TextImportException(sMessage);
 				return nResult;
@@ -701,7 +700,7 @@ namespace Teltavik.Slp.AppLogic
 			// rejected.
 			if (aRecordFieldIds.Count == 0)
 			{
-				nResult = SlpErrCode.ERR_SLP_TEXTIMP_MANDATORY;
+				nResult = SlpErrCode.TextFormatError;
                 e = new TextImportException(SlpUtils.GetErrorMessage(nResult));
                 return nResult;
 			}
@@ -733,14 +732,14 @@ namespace Teltavik.Slp.AppLogic
                 throw new Exception(string.Format("m_SlpClient.GetProdTable({0}) returned null", (int)m_nImportProd));
 
             SlpErrCode nResult = DefineImportFields(streamReader, slpTable);
-			if (nResult != SlpErrCode.ERR_SLP_NONE)
+			if (nResult != SlpErrCode.OK)
 			{
                 e = new Exception(string.Format("Error determining text import data fields: {0}", SlpUtils.GetErrorMessage(nResult)));
 				return nResult;
 			}
 
 			nResult = CheckImportFields(out string sMessage);
-			if (nResult != SlpErrCode.ERR_SLP_NONE)
+			if (nResult != SlpErrCode.OK)
 			{
                 e = new Exception(sMessage);
                 return nResult;
@@ -770,7 +769,7 @@ namespace Teltavik.Slp.AppLogic
 
 			if (aRecordFieldIds.Count == 0)
 			{
-				nResult = SlpErrCode.ERR_SLP_TEXTIMP_MANDATORY;
+				nResult = SlpErrCode.TextFormatError;
                 e = new Exception(SlpUtils.GetErrorMessage(nResult));
                 return nResult;
 			}

@@ -19,7 +19,7 @@ namespace Teltavik.Slp.AppLogic
         protected SlpErrCode ReadImportLines(StreamReader streamReader, ref ArrayList aRecords, ref ArrayList aPriceZones, ref ArrayList aPriceZoneFlags, ref ArrayList aPriceMasters,
             ref Dictionary<SlpDataTableId, ArrayList> dicRecordsForEmzPriceList, ref ArrayList aOps, out TextImportException e)
         {
-            SlpErrCode slpErr = SlpErrCode.MSG_OK;	// returned error code
+            SlpErrCode slpErr = SlpErrCode.OK;	// returned error code
             char[] cCurrentImportLine;
             ArrayList aStartIdxs;
             ArrayList aLengths;
@@ -65,7 +65,7 @@ namespace Teltavik.Slp.AppLogic
 
                     if (!ParseLine(cCurrentImportLine, out aStartIdxs, out aLengths))
                     {
-                        slpErr = SlpErrCode.ERR_IMPORT_LINE;
+                        slpErr = SlpErrCode.TextFormatError;
                         e = new TextImportException(SlpUtils.GetErrorMessage(slpErr), nLn, sLine);
                         return slpErr;
                     }
@@ -113,7 +113,7 @@ namespace Teltavik.Slp.AppLogic
                             // if layout no. in data and setting 'use setup default' -> use setup default label format
                             if (SlpUtils.GetSetting(SlpSettingId.MLT_IS_CONFIGURABLE)
                                 && SlpUtils.GetSetting(SlpSettingId.MLT_AV_LABEL_FORMAT)
-                                && m_nImportData == SlpDataTableId.T0608_Plu
+                                && m_nImportData == SlpDataTableId.PLU
                                 && impField.m_DbField != null
                                 && impField.m_DbField.m_nFieldId == SlpFieldId.F0608_LabLayNo)
                             {
@@ -126,7 +126,7 @@ namespace Teltavik.Slp.AppLogic
                             {
                                 AddToRecordValues(impField, sVal, ref aDataValues);
 
-                                if (m_nImportData == SlpDataTableId.T0608_Plu)
+                                if (m_nImportData == SlpDataTableId.PLU)
                                 {
                                     if (impField.m_DbField.m_nFieldId == SlpFieldId.F0608_PluNo) nPriceZoneColumn = ii;
                                 }
@@ -143,7 +143,7 @@ namespace Teltavik.Slp.AppLogic
                                 }
                                 else
                                 {
-                                    slpErr = SlpErrCode.ERR_IMPORT_LINE;
+                                    slpErr = SlpErrCode.TextFormatError;
                                     e = new TextImportException(SlpUtils.GetErrorMessage(slpErr), nLn, sLine);
                                     return slpErr;
                                 }
@@ -162,7 +162,7 @@ namespace Teltavik.Slp.AppLogic
                                 }
                                 else
                                 {
-                                    slpErr = SlpErrCode.ERR_IMPORT_LINE;
+                                    slpErr = SlpErrCode.TextFormatError;
                                     e = new TextImportException(SlpUtils.GetErrorMessage(slpErr), nLn, sLine);
                                     return slpErr;
                                 }
@@ -179,7 +179,7 @@ namespace Teltavik.Slp.AppLogic
                                 }
                                 else
                                 {
-                                    slpErr = SlpErrCode.ERR_IMPORT_LINE;
+                                    slpErr = SlpErrCode.TextFormatError;
                                     e = new TextImportException(SlpUtils.GetErrorMessage(slpErr), nLn, sLine);
                                     return slpErr;
                                 }
@@ -219,7 +219,7 @@ namespace Teltavik.Slp.AppLogic
                         && !m_ImportSettings.m_bIncludePriceZone
                         && !m_ImportSettings.m_bIncludePriceMaster)
                     {
-                        SlpDataTableId tableId = SlpDataTableId.Undefined;
+                        SlpDataTableId tableId = SlpDataTableId.none;
 
                         // Walks the table ids as integers, so the four EMZ tables must stay
                         // contiguous in the enum; any id in between would have no entry in
@@ -245,8 +245,8 @@ namespace Teltavik.Slp.AppLogic
                 {
                     // Any unexpected failure is mapped to a file read error instead of a line
                     // error.
-                    e = new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.ERR_READ_IMPORT_FILE), ex, nLn, sLine);
-                    return SlpErrCode.ERR_READ_IMPORT_FILE;
+                    e = new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError), ex, nLn, sLine);
+                    return SlpErrCode.TextFormatError;
                 }
             }
 

@@ -55,7 +55,7 @@ namespace Teltavik.Slp.AppLogic
             }
             else if (500 < m_ImportSettings.m_nImportData && m_ImportSettings.m_nImportData <= 502)
             {
-                m_nImportData = SlpDataTableId.Plu;
+                m_nImportData = SlpDataTableId.PLU;
             }
             else
             {
@@ -66,7 +66,7 @@ namespace Teltavik.Slp.AppLogic
             // copied.
             if (m_SlpClient.IsDataUpdateSupported(m_nImportData) == false)
             {
-                return SlpErrCode.RCERR_ILLEGAL_USAGE;
+                return SlpErrCode.InvalidParameter;
             }
             try
             {
@@ -82,7 +82,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     encoding = Encoding.Unicode;
                 }
-                else if (SlpApp.theApp.theSetup.m_GeneralSettings.m_sCustomerCode == "THDNQ" && m_nImportData == SlpDataTableId.Plu)
+                else if (SlpApp.theApp.theSetup.m_GeneralSettings.m_sCustomerCode == "THDNQ" && m_nImportData == SlpDataTableId.PLU)
                 {
                     encoding = Encoding.UTF8;
                 }
@@ -102,7 +102,7 @@ namespace Teltavik.Slp.AppLogic
                     // exit if file not found.
                     if (File.Exists(m_ImportSettings.m_sFilePath) == false)
                     {
-                        nErrCode = SlpErrCode.RCERR_FILE_NOT_FOUND;
+                        nErrCode = SlpErrCode.FileNotExist;
                         throw new Exception(SlpUtils.GetErrorMessage(nErrCode));
                     }
 
@@ -181,7 +181,7 @@ namespace Teltavik.Slp.AppLogic
                         throw ex;
                     }
 
-                    if (nErrCode == SlpErrCode.RCERR_NOERROR)
+                    if (nErrCode == SlpErrCode.OK)
                     {
                         // Lines are read only when the header was accepted. A layout fault comes
                         // back as an out exception and is rethrown so it reaches the catch below.
@@ -218,7 +218,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     int nPluNoIndex = dbFields.IndexOf(0);
                     int nScaleUpdHOPlusIndex = dbFields.IndexOf(68);
-                    SlpDbTable pluTable = m_SlpClient.GetTable(SlpDataTableId.Plu);
+                    SlpDbTable pluTable = m_SlpClient.GetTable(SlpDataTableId.PLU);
                     DataTable dt = null;
                     for (int i = 0; i < aKeyLists.Count; i++)
                     {
@@ -240,7 +240,7 @@ namespace Teltavik.Slp.AppLogic
                         }
                         else
                         {   // [UI Import File]
-                            if (m_ImportSettings.m_nImportData == (int)SlpDataTableId.Plu && !SlpUtils.IsCPSWHO)
+                            if (m_ImportSettings.m_nImportData == (int)SlpDataTableId.PLU && !SlpUtils.IsCPSWHO)
                             {
                                 ArrayList aPluLine = (ArrayList)aKeyLists[i];
                                 if (SlpUtils.GetSetting(SlpSettingId.DATA_PLUID_CHANGE_NG))
@@ -248,7 +248,7 @@ namespace Teltavik.Slp.AppLogic
                                     // With the PLU-number-change setting on, a Change row flagged
                                     // with 1 in field 68 is turned into a Delete. Its number is
                                     // queued in pluList so it is also sent as a deletion.
-                                    if ((DataOpType)aOpTypes[i] == DataOpType.Change
+                                    if ((DataOpType)aOpTypes[i] == DataOpType.Update
                                         && (int)aPluLine[nScaleUpdHOPlusIndex] == 1
                                         )
                                     {
@@ -276,7 +276,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                 }
 
-                if (m_nImportData == SlpDataTableId.Plu
+                if (m_nImportData == SlpDataTableId.PLU
                     && SlpUtils.GetSetting(SlpSettingId.DATA_SCLUPD_HOPLUS_ADD)
                     && dbFields.IndexOf(68) < 0)
                 {
@@ -298,7 +298,7 @@ namespace Teltavik.Slp.AppLogic
 
                 if (SlpUtils.GetSetting(SlpSettingId.AUTO_PRESET_REFLECT)
                     && SlpUtils.GetSetting(SlpSettingId.TYPE_LABEL)
-                    && m_nImportData == SlpDataTableId.Plu
+                    && m_nImportData == SlpDataTableId.PLU
                     && dbFields.IndexOf(59) < 0)
                 {
                     // This insert also goes at index 0, after the possible insert of field 68, so
@@ -313,12 +313,12 @@ namespace Teltavik.Slp.AppLogic
                 }
 
                 //delete all Plu data of scale before import start when data is Plu.
-                if (nErrCode == SlpErrCode.RCERR_NOERROR)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     // When this option is on, every PLU record up to table.MaxRecNo is deleted
                     // before the update is submitted. A failure here skips the update and the
                     // scale sending.
-                    if (m_ImportSettings.m_bDelScaleBefSend && m_nImportData == SlpDataTableId.Plu)
+                    if (m_ImportSettings.m_bDelScaleBefSend && m_nImportData == SlpDataTableId.PLU)
                     {
                         SlpDbTable table = m_SlpClient.GetTable(m_nImportData);
                         nErrCode = table.Delete(0, table.MaxRecNo);
@@ -326,7 +326,7 @@ namespace Teltavik.Slp.AppLogic
                 }
 
                 //update data
-                if (nErrCode == SlpErrCode.RCERR_NOERROR)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     nErrCode = m_SlpClient.SubmitRecordUpdates(m_nImportData, dbFields, aKeyLists,
                         aKeyFields, aNonKeyFields, aNonKeyValues, aOpTypes,
@@ -337,23 +337,23 @@ namespace Teltavik.Slp.AppLogic
 
                 // The price tables are updated here only when the file carries price fields and
                 // neither price option is set.
-                if (nErrCode == SlpErrCode.RCERR_NOERROR
+                if (nErrCode == SlpErrCode.OK
                     && m_bIncludeEmzPriceField
                     && !m_ImportSettings.m_bIncludePriceZone
                     && !m_ImportSettings.m_bIncludePriceMaster)
                 {
-                    SlpDataTableId dataId = SlpDataTableId.NONE;
+                    SlpDataTableId dataId = SlpDataTableId.none;
                     ArrayList modifiedRecordIds = null;
                     ArrayList deletedRecordIds = null;
 
                     // This loop runs over every table id from PriceMaster through PriceZone4,
                     // which relies on those enum values being consecutive. Each id is looked up in
                     // descFieldList and HACCPLists as filled by the line reader.
-                    for (Int32 id = (Int32)SlpDataTableId.PriceMaster; id <= (Int32)SlpDataTableId.PriceZone4; id++)
+                    for (Int32 id = (Int32)SlpDataTableId.PriceMaster2; id <= (Int32)SlpDataTableId.PriceMaster5; id++)
                     {
                         dataId = (SlpDataTableId)id;
                         if (m_SlpClient.SubmitRecordUpdates(dataId, (ArrayList)descFieldList[dataId], (ArrayList)HACCPLists[dataId],
-                            null, aOpTypes, progress, out modifiedRecordIds, out deletedRecordIds) == SlpErrCode.RCERR_NOERROR)
+                            null, aOpTypes, progress, out modifiedRecordIds, out deletedRecordIds) == SlpErrCode.OK)
                         {
                             sLogMsg = string.Format("Text import complete {0} records added, {1} records deleted. ({2})", modifiedRecordIds.Count, deletedRecordIds.Count, Enum.GetName(typeof(SlpDataTableId), id));
                             SlpClient.m_EventLog.LogMessage(sLogMsg);
@@ -375,9 +375,9 @@ namespace Teltavik.Slp.AppLogic
 
                 // For this locale, messages and PLUs sharing a number are kept in step. The scale
                 // commands are built here instead of by SendToScales alone.
-                if (nErrCode == SlpErrCode.RCERR_NOERROR
+                if (nErrCode == SlpErrCode.OK
                     && SlpUtils.IsArPelsanix
-                    && (m_nImportData == SlpDataTableId.Message || m_nImportData == SlpDataTableId.Plu))
+                    && (m_nImportData == SlpDataTableId.Message || m_nImportData == SlpDataTableId.PLU))
                 {
                     ArrayList desckeyFields = new ArrayList();
                     ArrayList desckeyValues = new ArrayList();
@@ -385,7 +385,7 @@ namespace Teltavik.Slp.AppLogic
                     ArrayList descKeyOptypes = new ArrayList();
                     Int32 key_no = 0;
 
-                    SlpDbTable tableplu = m_SlpClient.GetTable(SlpDataTableId.Plu);
+                    SlpDbTable tableplu = m_SlpClient.GetTable(SlpDataTableId.PLU);
                     SlpDbTable tableMessage = m_SlpClient.GetTable(SlpDataTableId.Message);
 
                     ArrayList otherScaleCmds = new ArrayList();
@@ -408,7 +408,7 @@ namespace Teltavik.Slp.AppLogic
                             // Only Change rows of a message import are checked here. A PLU whose
                             // number equals the message number gets a Delete on fields 0 and 74,
                             // with a value of 0 for 74.
-                            if ((DataOpType)aOpTypes[i] == DataOpType.Change)
+                            if ((DataOpType)aOpTypes[i] == DataOpType.Update)
                             {
                                 key_no = Convert.ToInt32(((ArrayList)aKeyLists[i])[0]);
                                 strFilter = string.Format("Plu_No = {0}", key_no);
@@ -434,15 +434,15 @@ namespace Teltavik.Slp.AppLogic
                             // This call reuses aModifiedRecords and aDeletedRecords as out
                             // parameters. The message results were already turned into commands
                             // above, so from here on these lists hold the PLU update results.
-                            nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.Plu, desckeyFields, desckeyValues,
+                            nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, desckeyFields, desckeyValues,
                                 null, descKeyOptypes, progress, out aModifiedRecords, out aDeletedRecords);
                             // The legacy command list receives the affected PLU numbers as
                             // modifications. The second list receives whatever the PLU update
                             // actually reported.
-                            AddScaleCmds(SlpDataTableId.Plu, descRecordIds, new ArrayList(), ref otherScaleCmds);
-                            AddScaleCmds2(SlpDataTableId.Plu, aModifiedRecords, aDeletedRecords, ref net4ScaleCmds);
+                            AddScaleCmds(SlpDataTableId.PLU, descRecordIds, new ArrayList(), ref otherScaleCmds);
+                            AddScaleCmds2(SlpDataTableId.PLU, aModifiedRecords, aDeletedRecords, ref net4ScaleCmds);
 
-                            if (nErrCode == SlpErrCode.RCERR_NOERROR && m_ImportSettings.m_bSendToScales)
+                            if (nErrCode == SlpErrCode.OK && m_ImportSettings.m_bSendToScales)
                             {
                                 // Only one request goes out here: to the legacy scales if there
                                 // are any, otherwise to the second scale list.
@@ -473,7 +473,7 @@ namespace Teltavik.Slp.AppLogic
                                 }
                             }
                         }
-                        else if (nErrCode == SlpErrCode.RCERR_NOERROR && m_ImportSettings.m_bSendToScales)
+                        else if (nErrCode == SlpErrCode.OK && m_ImportSettings.m_bSendToScales)
                         {
                             SendToScales(aModifiedRecords, aDeletedRecords, out nReqId, bSplitCmd, out scaleList, out cmdList);
                         }
@@ -490,13 +490,13 @@ namespace Teltavik.Slp.AppLogic
                             // For a PLU import, a Change row whose number matches an existing
                             // message creates a Change on field 0 only of that message. The ids
                             // are sent to the scales as deletions, not as updates.
-                            if ((DataOpType)aOpTypes[i] == DataOpType.Change)
+                            if ((DataOpType)aOpTypes[i] == DataOpType.Update)
                             {
                                 key_no = Convert.ToInt32(((ArrayList)aKeyLists[i])[0]);
                                 strFilter = string.Format("Message_No = {0}", key_no);
                                 if (dt.Select(strFilter).Length != 0)
                                 {
-                                    descKeyOptypes.Add(DataOpType.Change);
+                                    descKeyOptypes.Add(DataOpType.Update);
                                     onevalue = new ArrayList();
                                     onevalue.Add(key_no);
                                     desckeyValues.Add(onevalue);
@@ -505,8 +505,8 @@ namespace Teltavik.Slp.AppLogic
                             }
                         }
 
-                        AddScaleCmds(SlpDataTableId.Plu, aModifiedRecords, aDeletedRecords, ref otherScaleCmds);
-                        AddScaleCmds2(SlpDataTableId.Plu, aModifiedRecords, aDeletedRecords, ref net4ScaleCmds);
+                        AddScaleCmds(SlpDataTableId.PLU, aModifiedRecords, aDeletedRecords, ref otherScaleCmds);
+                        AddScaleCmds2(SlpDataTableId.PLU, aModifiedRecords, aDeletedRecords, ref net4ScaleCmds);
 
                         // This checks the operation-type list, which grows in step with
                         // desckeyValues, so it behaves the same as the count test in the message
@@ -518,7 +518,7 @@ namespace Teltavik.Slp.AppLogic
                             AddScaleCmds(SlpDataTableId.Message, new ArrayList(), descRecordIds, ref otherScaleCmds);
                             AddScaleCmds2(SlpDataTableId.Message, new ArrayList(), descRecordIds, ref net4ScaleCmds);
 
-                            if (nErrCode == SlpErrCode.RCERR_NOERROR && m_ImportSettings.m_bSendToScales)
+                            if (nErrCode == SlpErrCode.OK && m_ImportSettings.m_bSendToScales)
                             {
                                 if (m_aOtherScaleList.Count > 0)
                                 {
@@ -543,13 +543,13 @@ namespace Teltavik.Slp.AppLogic
                                 }
                             }
                         }
-                        else if (nErrCode == SlpErrCode.RCERR_NOERROR && m_ImportSettings.m_bSendToScales)
+                        else if (nErrCode == SlpErrCode.OK && m_ImportSettings.m_bSendToScales)
                         {
                             SendToScales(aModifiedRecords, aDeletedRecords, out nReqId, bSplitCmd, out scaleList, out cmdList);
                         }
                     }
                 }
-                else if (nErrCode == SlpErrCode.RCERR_NOERROR && m_ImportSettings.m_bSendToScales)
+                else if (nErrCode == SlpErrCode.OK && m_ImportSettings.m_bSendToScales)
                 {
                     if ((m_nImportData == SlpDataTableId.SP_RESOURCE) ||
                         (SlpUtils.IsNzAust && m_nImportData == SlpDataTableId.ItemMaster))  /*NZ_AUST Specific*/
@@ -584,7 +584,7 @@ namespace Teltavik.Slp.AppLogic
                 }
 
                 //if it's left to do automated preset key command, then send it to scales.
-                if (nErrCode == SlpErrCode.RCERR_NOERROR)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     // The automated preset key command is sent after the data sending, and only if
                     // every earlier step succeeded.
@@ -594,7 +594,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                 }
 
-                if (nErrCode == SlpErrCode.RCERR_NOERROR)
+                if (nErrCode == SlpErrCode.OK)
                 {
                     sLogMsg = ResourceManage.GetString("LogTextImportDone");
                     // When the submit left both counts at zero, the counts are taken from the
@@ -612,8 +612,8 @@ namespace Teltavik.Slp.AppLogic
             {
                 // Any error code already set is kept. Only an unclassified exception becomes an
                 // import failure. The first message set is the one kept.
-                if (nErrCode == SlpErrCode.RCERR_NOERROR)
-                    nErrCode = SlpErrCode.RCERR_IMPORT_FAILD;
+                if (nErrCode == SlpErrCode.OK)
+                    nErrCode = SlpErrCode.TextFormatError;
 
                 SlpClient.m_EventLog.LogException(exc);
 
@@ -634,7 +634,7 @@ namespace Teltavik.Slp.AppLogic
                     m_MemoryStream.Close();
             }
 
-            if (nErrCode != SlpErrCode.RCERR_NOERROR)
+            if (nErrCode != SlpErrCode.OK)
             {
                 sLogMsg = ResourceManage.GetString("LogTextImportError");
                 sLogMsg = string.Format(sLogMsg, SlpUtils.GetErrorMessage(nErrCode));
@@ -662,7 +662,7 @@ namespace Teltavik.Slp.AppLogic
             out Int32 nReqId, out ArrayList aModifiedRecords, out ArrayList aDeletedRecords,
             out Int32 nModifiedRecCount, out Int32 nDeletedRecCount, bool bSplitCmd, out ArrayList aScaleList, out ArrayList aCmdList)
         {
-            SlpErrCode nErrCode = SlpErrCode.RCERR_NOERROR;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             nReqId = -1;
             aModifiedRecords = null;
@@ -677,14 +677,14 @@ namespace Teltavik.Slp.AppLogic
             // before touching the file.
             if (textPluImport.m_ImportSettings == null)
             {
-                return SlpErrCode.RCERR_ERROR_EXPORT_INFO;
+                return SlpErrCode.NoSetupData;
             }
             try
             {
                 // exit if file not found.
                 if (File.Exists(m_ImportSettings.m_sFilePath) == false)
                 {
-                    nErrCode = SlpErrCode.RCERR_FILE_NOT_FOUND;
+                    nErrCode = SlpErrCode.FileNotExist;
                     throw new Exception(SlpUtils.GetErrorMessage(nErrCode));
                 }
 
@@ -751,10 +751,10 @@ namespace Teltavik.Slp.AppLogic
                     {
                         aDeletedDelRecords.Add(aDeletedRecords[iLoop]);
                     }
-                    AddScaleCmds(SlpDataTableId.Plu, aModifiedRecords, aDeletedDelRecords, ref pluScaleList);
+                    AddScaleCmds(SlpDataTableId.PLU, aModifiedRecords, aDeletedDelRecords, ref pluScaleList);
                     AddScaleCmds(SlpDataTableId.Message, new ArrayList(), aKeyLists, ref pluScaleList);
 
-                    AddScaleCmds2(SlpDataTableId.Plu, aModifiedRecords, aDeletedDelRecords, ref messageScaleList);
+                    AddScaleCmds2(SlpDataTableId.PLU, aModifiedRecords, aDeletedDelRecords, ref messageScaleList);
                     AddScaleCmds2(SlpDataTableId.Message, new ArrayList(), aKeyLists, ref messageScaleList);
 
                     // Both kinds of scale receive their commands here, and nothing is split. When
@@ -769,24 +769,24 @@ namespace Teltavik.Slp.AppLogic
                         nErrCode = m_SlpClient.RequestScaleOp(m_aNet4ScaleList, messageScaleList, out nReqId);
                     }
                 }
-                else if (nErrCode == SlpErrCode.RCERR_NOERROR && m_ImportSettings.m_bSendToScales)
+                else if (nErrCode == SlpErrCode.OK && m_ImportSettings.m_bSendToScales)
                 {
                     // The table id is set to Plu before sending, because the custom path never
                     // sets it and SendToScales works on that table.
-                    m_nImportData = SlpDataTableId.Plu;
+                    m_nImportData = SlpDataTableId.PLU;
                     nErrCode = SendToScales(aModifiedRecords, aDeletedRecords, out nReqId, bSplitCmd, out aScaleList, out aCmdList);
                 }
             }
             catch (Exception e)
             {
-                if (nErrCode == SlpErrCode.RCERR_NOERROR)
-                    nErrCode = SlpErrCode.RCERR_IMPORT_FAILD;
+                if (nErrCode == SlpErrCode.OK)
+                    nErrCode = SlpErrCode.TextFormatError;
 
                 SlpClient.m_EventLog.LogException(e);
                 if (string.IsNullOrEmpty(m_sErrorMsg))
                     m_sErrorMsg = e.Message;
             }
-            if (nErrCode != SlpErrCode.RCERR_NOERROR)
+            if (nErrCode != SlpErrCode.OK)
             {
                 string sLogMsg = ResourceManage.GetString("LogTextImportError");
                 sLogMsg = string.Format(sLogMsg, SlpUtils.GetErrorMessage(nErrCode));

@@ -9,7 +9,6 @@ using System.Data;
 using System.ServiceProcess;
 using Teltavik.Slp.Resource;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.Cmd;
 using Teltavik.Slp.SlpApp;
 using System.Windows.Forms;
 using SlpRes = Teltavik.Slp.Resource;
@@ -23,7 +22,7 @@ namespace Teltavik.Slp.AppLogic
                                                 out ArrayList aModifiedRecords, 
                                                 out ArrayList aDeletedRecords)
         {
-            SlpErrCode nSts = SlpErrCode.SLPERR_OK;
+            SlpErrCode nSts = SlpErrCode.OK;
             nReqId = -1;
             aModifiedRecords = null;
             aDeletedRecords = null;
@@ -33,7 +32,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 if (!File.Exists(m_ImportSettings.m_sFilePath))
                 {
-                    nSts = SlpErrCode.SLPERR_FILEOPEN;
+                    nSts = SlpErrCode.FileNotExist;
                     throw new Exception(SlpUtils.GetErrorMessage(nSts));
                 }
                 string sTempFile = m_ImportSettings.m_sFilePath;
@@ -103,7 +102,7 @@ namespace Teltavik.Slp.AppLogic
                 // Scale commands are sent only when the import succeeded and sending is enabled.
                 // This branch is used when the import also produced command tag records; otherwise
                 // the plain item send path below is used.
-                if (aCommandTagModifiyRecords != null && aCommandTagModifiyRecords.Count > 0 && nSts == SlpErrCode.SLPERR_OK &&
+                if (aCommandTagModifiyRecords != null && aCommandTagModifiyRecords.Count > 0 && nSts == SlpErrCode.OK &&
                     m_ImportSettings.m_bSendToScales)
                 {
                     ArrayList scaleCmds = new ArrayList();
@@ -122,7 +121,7 @@ namespace Teltavik.Slp.AppLogic
                     AddScaleCmds(SlpDataTableId.SLP_COMMAND_TAG, new ArrayList(), aCommandTagModifiyRecords, ref scaleCmds);
                     nSts = m_SlpClient.RequestScaleOp(null, scaleCmds, out nReqId);
                 }
-                else if (nSts == SlpErrCode.SLPERR_OK &&
+                else if (nSts == SlpErrCode.OK &&
                     m_ImportSettings.m_bSendToScales)
                 {
                     m_nImportData = SlpDataTableId.SLP_ITEM;
@@ -133,9 +132,9 @@ namespace Teltavik.Slp.AppLogic
             {
                 // A status set before the throw, such as SLPERR_FILEOPEN, is kept. Only an
                 // exception that leaves the status at OK is reported as SLPERR_IMPORT_FAIL.
-                if (nSts == SlpErrCode.SLPERR_OK)
+                if (nSts == SlpErrCode.OK)
                 {
-                    nSts = SlpErrCode.SLPERR_IMPORT_FAIL;
+                    nSts = SlpErrCode.TextFormatError;
                 }
                 SlpClient.m_EventLog.LogException(e);
                 // A message set earlier by a more specific handler takes precedence over the raw
@@ -145,7 +144,7 @@ namespace Teltavik.Slp.AppLogic
                     m_sErrorMsg = e.Message;
                 }
             }
-            if (nSts != SlpErrCode.SLPERR_OK)
+            if (nSts != SlpErrCode.OK)
             {
                 sErrInfo = SlpRes.ResourceManage.GetString("LogTextImportError");
                 sErrInfo = String.Format(sErrInfo, SlpUtils.GetErrorMessage(nSts));
@@ -171,7 +170,7 @@ namespace Teltavik.Slp.AppLogic
                                                         ArrayList aDeletedRecords,
                                                         ref ArrayList aScaleCmds)
         {
-            SlpErrCode nSts = SlpErrCode.SLPERR_OK;
+            SlpErrCode nSts = SlpErrCode.OK;
             if (m_SlpClient.IsBatchMode)
             {
                 return nSts;
@@ -181,12 +180,12 @@ namespace Teltavik.Slp.AppLogic
             // int entry throws InvalidCastException.
             foreach (long nDelRec in aDeletedRecords)
             {
-                SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_SCALE_DIFFPUT_DEL, (int)nTableId, nDelRec, nDelRec);
+                SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTableId, nDelRec, nDelRec);
                 aScaleCmds.Add(scaleCmd);
             }
             foreach (long nModRec in aModifiedRecords)
             {
-                SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_SCALE_DIFFPUT_MOD, (int)nTableId, nModRec, nModRec);
+                SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTableId, nModRec, nModRec);
                 aScaleCmds.Add(scaleCmd);
             }
 
@@ -203,7 +202,7 @@ namespace Teltavik.Slp.AppLogic
                                         ArrayList aDeletedRecords,
                                         ref ArrayList aScaleCmds)
         {
-            SlpErrCode nSts = SlpErrCode.SLPERR_OK;
+            SlpErrCode nSts = SlpErrCode.OK;
 
             if (m_SlpClient.IsBatchMode)
             {
@@ -215,7 +214,7 @@ namespace Teltavik.Slp.AppLogic
                 // Sort works in place, so the caller's list comes back reordered. All entries must
                 // be mutually comparable, for example all long, or Sort throws.
                 aDeletedRecords.Sort();
-                SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_SCALE_DIFFPUT_DEL, (int)nTableId, 1, 1);
+                SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)nTableId, 1, 1);
                 scaleCmd.m_Tag = aDeletedRecords;
                 scaleCmd.m_bIsSerial = false;
                 aScaleCmds.Add(scaleCmd);
@@ -224,7 +223,7 @@ namespace Teltavik.Slp.AppLogic
             if (aModifiedRecords.Count > 0)
             {
                 aModifiedRecords.Sort();
-                SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.SLP_SCALE_DIFFPUT_MOD, (int)nTableId, 1, 1);
+                SlpScaleCmd scaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)nTableId, 1, 1);
                 scaleCmd.m_Tag = aModifiedRecords;
                 scaleCmd.m_bIsSerial = false;
                 aScaleCmds.Add(scaleCmd);
@@ -239,7 +238,7 @@ namespace Teltavik.Slp.AppLogic
         {
             aModifiedRecords = null;
             aDeletedRecords = null;
-            SlpErrCode nSts = SlpErrCode.SLPERR_OK;
+            SlpErrCode nSts = SlpErrCode.OK;
             String sInfoData;
 
             FileStream fs = null;
@@ -248,26 +247,26 @@ namespace Teltavik.Slp.AppLogic
             SlpDbTable slpTablePricePlanItemRel = null;
             nReqId = -1;
 
-            m_nImportData = SlpDataTableId.SLP_BATCH_PRICE;
+            m_nImportData = SlpDataTableId.PriceChanges;
             // The support check runs before the file is opened. An unsupported table returns
             // SLPERR_OPERATION_LIMIT without logging anything and without setting the error
             // message.
             if (!m_SlpClient.IsDataUpdateSupported(m_nImportData))
             {
-                return SlpErrCode.SLPERR_OPERATION_LIMIT;
+                return SlpErrCode.OperationNotAllowed;
             }
 
             try
             {
                 if (!File.Exists(m_ImportSettings.m_sFilePath))
                 {
-                    nSts = SlpErrCode.SLPERR_FILEOPEN;
+                    nSts = SlpErrCode.FileNotExist;
                     throw new Exception(SlpUtils.GetErrorMessage(nSts));
                 }
                 fs = new FileStream(m_ImportSettings.m_sFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
                 sr = new StreamReader(fs);
 
-                slpTable = m_SlpClient.GetTable(SlpDataTableId.SLP_BATCH_PRICE);
+                slpTable = m_SlpClient.GetTable(SlpDataTableId.PriceChanges);
                 if (slpTable == null)
                 {
                     throw new Exception(String.Format("m_SlpClient.GetTable({0}) returned null", (int)m_nImportData));
@@ -282,14 +281,14 @@ namespace Teltavik.Slp.AppLogic
                 InitBatchPriceChangeFields(slpTable, slpTablePricePlanItemRel, ref m_aImpFields);
 
                 nSts = ReadBatchPriceColumnTitles(sr, slpTable, slpTablePricePlanItemRel);
-                if (nSts != SlpErrCode.SLPERR_OK)
+                if (nSts != SlpErrCode.OK)
                 {
                     throw new Exception(String.Format("Error reading batch price column titles {0}", SlpUtils.GetErrorMessage(nSts)));
                 }
 
                 // Ensure import file column order, and exit without importing if not exact match.
                 nSts = CheckBatchPriceFields(slpTable, slpTablePricePlanItemRel, out sInfoData);
-                if (nSts != SlpErrCode.SLPERR_OK)
+                if (nSts != SlpErrCode.OK)
                 {
                     throw new Exception(sInfoData);
                 }
@@ -304,7 +303,7 @@ namespace Teltavik.Slp.AppLogic
                 ArrayList aReadPricePlanItemRelRecords = new ArrayList();
                 try
                 {
-                    if (nSts == SlpErrCode.SLPERR_OK)
+                    if (nSts == SlpErrCode.OK)
                     {
                         nSts = ReadImportLines(sr, ref aPriceRecords, ref aHackedAdvanceSkuImportRecords, ref aImpTags, ref aReadPricePlanItemRelRecords, out TextImportException ex1);
                         if (ex1 != null)
@@ -335,17 +334,17 @@ namespace Teltavik.Slp.AppLogic
                 // update, decided by the import settings.
                 for (int i = 0; i < aSubmitPriceRecords.Count; ++i)
                 {
-                    if (m_ImportSettings.m_TextImportOpType == DataOpType.DATA_OP_DELETE)
+                    if (m_ImportSettings.m_TextImportOpType == DataOpType.Delete)
                     {
-                        arUpdateOpTypes.Add(DataOpType.DATA_OP_DELETE);
+                        arUpdateOpTypes.Add(DataOpType.Delete);
                     }
                     else
                     {
-                        arUpdateOpTypes.Add(DataOpType.DATA_OP_UPDATE);
+                        arUpdateOpTypes.Add(DataOpType.Update);
                     }
                 }
 
-                if (nSts == SlpErrCode.SLPERR_OK)
+                if (nSts == SlpErrCode.OK)
                 {
                     nSts = m_SlpClient.SubmitRecordUpdates(m_nImportData, 
                                                             arReadPriceRecords, 
@@ -360,7 +359,7 @@ namespace Teltavik.Slp.AppLogic
                 // The price plan relation rows are submitted only after the price records succeed.
                 // This call overwrites aModifiedRecords and aDeletedRecords, so the counts logged
                 // and returned afterwards refer to the relation table.
-                if (nSts == SlpErrCode.SLPERR_OK)
+                if (nSts == SlpErrCode.OK)
                 {
                     nSts = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLP_PRICE_PLAN_ITEM_REL,
                                                             arReadPricePlanItemRelRecords,
@@ -373,13 +372,13 @@ namespace Teltavik.Slp.AppLogic
                                                             out aDeletedRecords);
                 }
 
-                if (nSts == SlpErrCode.SLPERR_OK)
+                if (nSts == SlpErrCode.OK)
                 {
                     // Schedule listeners are notified only after both tables were written.
                     m_SlpClient.OnModifiedSchedules();
                 }
 
-                if (nSts == SlpErrCode.SLPERR_OK)
+                if (nSts == SlpErrCode.OK)
                 {
                     sInfoData = SlpRes.ResourceManage.GetString("LogTextImportDone");
 
@@ -390,9 +389,9 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception e)
             {
-                if (nSts == SlpErrCode.SLPERR_OK)
+                if (nSts == SlpErrCode.OK)
                 {
-                    nSts = SlpErrCode.SLPERR_IMPORT_FAIL;
+                    nSts = SlpErrCode.TextFormatError;
                 }
                 SlpClient.m_EventLog.LogException(e);
                 if (String.IsNullOrEmpty(m_sErrorMsg))
@@ -414,7 +413,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            if (nSts != SlpErrCode.SLPERR_OK)
+            if (nSts != SlpErrCode.OK)
             {
                 sInfoData = SlpRes.ResourceManage.GetString("LogTextImportError");
                 sInfoData = String.Format(sInfoData, SlpUtils.GetErrorMessage(nSts));
@@ -431,7 +430,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode DoImport(out int nReqId, ImportProgressShow progress, bool bSplitCmd,
             out ArrayList scalelist, out ArrayList cmdlist)
         {
-            SlpErrCode nSts = SlpErrCode.SLPERR_OK;
+            SlpErrCode nSts = SlpErrCode.OK;
             nReqId = -1;
             ArrayList aModifiedRecords = null;
             ArrayList aDeletedRecords = null;
@@ -591,7 +590,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     nSts = seAsia.DoPriceChange(progress, out nReqId, out aModifiedRecords, out aDeletedRecords);
                 }
-                if (m_ImportSettings.m_nImportData == (int)SlpDataTableId.SLP_PLU)
+                if (m_ImportSettings.m_nImportData == (int)SlpDataTableId.PLU)
                 {
                     nSts = seAsia.DoPlu(progress, out nReqId, out aModifiedRecords, out aDeletedRecords);
                 }
@@ -599,7 +598,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     nSts = seAsia.DoMessage(out nReqId, out aModifiedRecords, out aDeletedRecords);
                 }
-                if (nSts == SlpErrCode.SLPERR_OK && m_ImportSettings.m_bSendToScales)
+                if (nSts == SlpErrCode.OK && m_ImportSettings.m_bSendToScales)
                 {
                     if (m_ImportSettings.m_bIncludePriceZone && m_ImportSettings.m_nImportData == (int)SlpDataTableId.SLP_PRICE)
                     {
@@ -669,7 +668,7 @@ namespace Teltavik.Slp.AppLogic
             // DelImportFile removes or moves files only when the status is OK.
             DelImportFile(nSts);
                 
-            if (nSts != SlpErrCode.SLPERR_OK)
+            if (nSts != SlpErrCode.OK)
             {
                 string mailSubject = "Text Import Error";
                 string mailBody = "Text Import Error:\r\n";
@@ -739,7 +738,7 @@ namespace Teltavik.Slp.AppLogic
                 m_SlpClient.WriteImportSummaryLog(sDbName, m_ImportSettings.m_sFilePath, nAdd, nMod, scalestslist);
             }
 
-            if (m_ImportSettings.m_nImportData == (int)SlpDataTableId.SLP_PLU &&
+            if (m_ImportSettings.m_nImportData == (int)SlpDataTableId.PLU &&
                 SlpApp.theApp.theSetup.m_CustLog.m_bPluImport && aModifiedRecords.Count > 0)
             {
                 ArrayList adds = m_SlpClient.GetLogData(aModifiedRecords, sDbName, m_ImportSettings.m_sFilePath);
@@ -755,7 +754,7 @@ namespace Teltavik.Slp.AppLogic
                 m_SlpClient.WriteImportLog(SlpCustLogType.SLPLOG_ITEM_IMPORT, adds, null);
             }
 
-            if (m_ImportSettings.m_nImportData == (int)SlpDataTableId.SLP_PLU &&
+            if (m_ImportSettings.m_nImportData == (int)SlpDataTableId.PLU &&
                 SlpApp.theApp.theSetup.m_CustLog.m_bTextImportSend && aModifiedRecords.Count > 0)
             {
                 ArrayList adds = m_SlpClient.GetLogData(aModifiedRecords, sDbName, m_ImportSettings.m_sFilePath);
@@ -783,7 +782,7 @@ namespace Teltavik.Slp.AppLogic
 
             try
             {
-                if (nSts == SlpErrCode.SLPERR_OK)
+                if (nSts == SlpErrCode.OK)
                 {
                     if (m_ImportSettings.m_bIsDelImportFile || m_ImportSettings.m_bIsMoveFile)
                     {

@@ -6,27 +6,12 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows.Forms;
-using Teltavik.Slp.Db;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.Resource;
 using System.IO.Ports;
 using Teltavik.Slp.SlpApp;
-using Teltavik.Slp.Interfaces.Log;
-using Teltavik.Slp.Interfaces.Labels;
-using Teltavik.Slp.Interfaces.Codes;
-using Teltavik.Slp.Interfaces.External;
-using Teltavik.Slp.Interfaces.Security;
-using Teltavik.Slp.Interfaces.Records;
-using Teltavik.Slp.Interfaces.Scales;
-using Teltavik.Slp.Interfaces.Data;
-using Teltavik.Slp.Interfaces.Errors;
-using Teltavik.Slp.Interfaces.Scros;
-using Teltavik.Slp.Interfaces.Printing;
-using Teltavik.Slp.Interfaces.RealTime;
-using Teltavik.Slp.Interfaces.Voting;
-using Teltavik.Slp.Interfaces.NutritionValues;
 
 namespace Teltavik.Slp.AppLogic
 {
@@ -43,7 +28,7 @@ namespace Teltavik.Slp.AppLogic
 		{
 			aModifiedRecords = null;
 			aDeletedRecords = null;
-			SlpErrCode nErrCode = SlpErrCode.SLP_OK;
+			SlpErrCode nErrCode = SlpErrCode.OK;
 			string sLogEntry;
 			FileStream fileStream = null;
 			StreamReader streamReader = null;
@@ -66,7 +51,7 @@ namespace Teltavik.Slp.AppLogic
 			// Check is allowed to modify import data(not allowed for sold out by in-store scale)
 			if (m_SlpClient.IsDataUpdateSupported(m_nImportData) == false)
 			{
-				return SlpErrCode.SLP_ERR_NOT_ALLOWED_FOR_SL;
+				return SlpErrCode.OperationNotAllowed;
 			}
 
 			try
@@ -101,7 +86,7 @@ namespace Teltavik.Slp.AppLogic
 					// file must exist
 					if (File.Exists(m_ImportSettings.m_sFilePath) == false)
 					{
-						nErrCode = SlpErrCode.SLP_ERR_FILE_NOT_FOUND;
+						nErrCode = SlpErrCode.FileNotExist;
 						throw new Exception(SlpUtils.GetErrorMessage(nErrCode));
 					}
 
@@ -161,7 +146,7 @@ namespace Teltavik.Slp.AppLogic
 					throw inportException;
 				}
 
-				if (nErrCode == SlpErrCode.SLP_OK)
+				if (nErrCode == SlpErrCode.OK)
 				{
 					ArrayList aOpFields = new ArrayList();
 					ArrayList aOpValues = null;
@@ -199,14 +184,14 @@ namespace Teltavik.Slp.AppLogic
 					Dictionary<SlpDataTableId, ArrayList> dictTableValues = null;
 					Dictionary<SlpDataTableId, ArrayList> dictTableScrLinks = null;
 
-					if (nErrCode == SlpErrCode.SLP_OK)
+					if (nErrCode == SlpErrCode.OK)
 					{
 						nErrCode = PostProcessImportMulti(aOpFields, aLinesNo, nTableToKeysDict, relation, out dictTableFields, out dictTableValues, out dictTableScrLinks);
 					}
-					if (nErrCode == SlpErrCode.SLP_OK)
+					if (nErrCode == SlpErrCode.OK)
 					{
 						// temporary for itemno -> single key ; version 1.0.7.5
-						if (dictTableFields.ContainsKey(SlpDataTableId.SLP_TBLID_ITEMCODE_EXTENSIONS) && (DataOpType)aLinesNo[0] == DataOpType.ADD)
+						if (dictTableFields.ContainsKey(SlpDataTableId.SLP_TBLID_ITEMCODE_EXTENSIONS) && (DataOpType)aLinesNo[0] == DataOpType.Add)
 						{
 							long nKeys = 1;
 
@@ -284,7 +269,7 @@ namespace Teltavik.Slp.AppLogic
 
 									SlpErrCode nErrar = tblLink.Delete((long)(int)((ArrayList)dictTableValues[SlpDataTableId.SLP_TBLID_ITEMCODE_EXTENSIONS][nExtIdx])[0], nKey2, "ItemNo");
 
-									if (nErrar != SlpErrCode.SLP_OK)
+									if (nErrar != SlpErrCode.OK)
 									{
 										try
 										{
@@ -294,10 +279,10 @@ namespace Teltavik.Slp.AppLogic
 												// application once the message is shown. Any other
 												// error is only reported, and the loop moves on to
 												// the next link.
-												case SlpErrCode.SLP_ERR_SERVER_SHUTDOWN:
-												case SlpErrCode.SLP_ERR_SCALE_CONNECT: // falling through...
-												case SlpErrCode.SLP_ERR_SERVER_CONNECT:
-												case SlpErrCode.SLP_ERR_SERVER_VERSION:
+												case SlpErrCode.ServerNotRunning:
+												case SlpErrCode.ScaleConnectError: // falling through...
+												case SlpErrCode.ServerConnectError:
+												case SlpErrCode.BadFileVersion:
 													MessageBox.Show(ResourceManage.GetString("MsgServerConnectError"), theApp.sSoftName);
 
 													if (m_SlpClient != null)
@@ -341,7 +326,7 @@ namespace Teltavik.Slp.AppLogic
 							nErrCode = m_SlpClient.SubmitRecordUpdates(nTableId, dictTableFields[nTableId], dictTableValues[nTableId], aOpValues, aOpLinks,
 								dictTableScrLinks[nTableId], progress, out aModifiedRecords, out aDeletedRecords);
 
-							if (nErrCode != SlpErrCode.SLP_OK)
+							if (nErrCode != SlpErrCode.OK)
 								break;
 
 							// save import table data separately (send to scale)
@@ -356,7 +341,7 @@ namespace Teltavik.Slp.AppLogic
 							}
 						}
 
-						if (nErrCode == SlpErrCode.SLP_OK)
+						if (nErrCode == SlpErrCode.OK)
 						{
 							// download data on scale
 							if (m_ImportSettings.m_bSendToScales == true)
@@ -377,9 +362,9 @@ namespace Teltavik.Slp.AppLogic
 			{
 				// Any exception that arrives without an error code already set is reported as
 				// SLP_ERR_INSUF_MEMORY, so the caller always gets a non-OK code.
-				if (nErrCode == SlpErrCode.SLP_OK)
+				if (nErrCode == SlpErrCode.OK)
 				{
-					nErrCode = SlpErrCode.SLP_ERR_INSUF_MEMORY;
+					nErrCode = SlpErrCode.InternalSoftError;
 				}
 
 				SlpClient.m_EventLog.LogException(exTextImport);
@@ -411,7 +396,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 			}
 
-			if (nErrCode != SlpErrCode.SLP_OK)
+			if (nErrCode != SlpErrCode.OK)
 			{
 				sLogEntry = ResourceManage.GetString("LogTextImportError");
 				sLogEntry = String.Format(sLogEntry, SlpUtils.GetErrorMessage(nErrCode));
@@ -433,7 +418,7 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		private SlpErrCode InitImportOpMulti(StreamReader streamReader, Dictionary<SlpDataTableId, List<int>> nTableToKeysDict, SlpTableRelation relation, out TextImportException e)
 		{
-			SlpErrCode nErrCode = SlpErrCode.SLP_OK;
+			SlpErrCode nErrCode = SlpErrCode.OK;
 
 			e = null;
 
@@ -457,7 +442,7 @@ namespace Teltavik.Slp.AppLogic
 			// try to identify the layout of the file
 			nErrCode = DefineImportFieldsMulti(streamReader, slpTableDict, relation);
 
-			if (nErrCode != SlpErrCode.SLP_OK)
+			if (nErrCode != SlpErrCode.OK)
 			{
 				e = new TextImportException(string.Format("Error determining text import data fields: {0}", SlpUtils.GetErrorMessage(nErrCode)));
 				return nErrCode;
@@ -466,7 +451,7 @@ namespace Teltavik.Slp.AppLogic
 			// check we've found all required fields
 			nErrCode = CheckImportFields(out sLogMsg);
 
-			if (nErrCode != SlpErrCode.SLP_OK)
+			if (nErrCode != SlpErrCode.OK)
 			{
 				e = new TextImportException(sLogMsg);
 				return nErrCode;
@@ -498,7 +483,7 @@ namespace Teltavik.Slp.AppLogic
 				{
 					// An empty file yields no fields and SLP_OK. Whether the import is allowed to
 					// continue is left to CheckImportFields.
-					return SlpErrCode.SLP_OK;
+					return SlpErrCode.OK;
 				}
 
 				char[] aChars = sHeaders.ToCharArray();
@@ -508,7 +493,7 @@ namespace Teltavik.Slp.AppLogic
 				// parse the header line to get words (fields)
 				if (!ParseLine(aChars, out aStarts, out aLengths))
 				{
-					return SlpErrCode.SLP_ERR_INVALID_DATA_FORMAT;
+					return SlpErrCode.TextFormatError;
 				}
 
 				for (int nHeadingIndex = 0; nHeadingIndex < aStarts.Count; nHeadingIndex++)
@@ -603,7 +588,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 			}
 
-			return SlpErrCode.SLP_OK;
+			return SlpErrCode.OK;
 		}
 
 	}

@@ -22,7 +22,7 @@ public partial class TextImport
     /// </summary>
     private SlpErrCode PostProcessImportMulti(ArrayList aRecords, ArrayList aOps, Dictionary<SlpDataTableId, List<int>> nTableToKeysDict, SlpTableRelation relation, out Dictionary<SlpDataTableId, ArrayList> aFieldIdsDict, out Dictionary<SlpDataTableId, ArrayList> aRecordsDict, out Dictionary<SlpDataTableId, ArrayList> aOpsDict)
     {
-        SlpErrCode slpErrCode = SlpErrCode.SLP_ERR_OK;
+        SlpErrCode slpErrCode = SlpErrCode.OK;
         aFieldIdsDict = null;
         aRecordsDict = null;
         aOpsDict = null;
@@ -80,7 +80,7 @@ public partial class TextImport
             {
                 if (0 > item3)
                 {
-                    return SlpErrCode.SLP_ERR_INVALID_OP;
+                    return SlpErrCode.OperationNotAllowed;
                 }
             }
 
@@ -166,14 +166,13 @@ public partial class TextImport
                         {
                             switch (importField2.m_DbField.m_nType)
                             {
-                                case dbType.STRING:
-                                case dbType.DESCTEXT:
+                                case dbType.dbText:
                                     obj = "";
                                     break;
-                                case dbType.DATETIME:
+                                case dbType.dbDate:
                                     obj = DateTime.Now;
                                     break;
-                                case dbType.IMAGE:
+                                case dbType.dbBinImage:
                                     obj = new byte[0];
                                     break;
                             }
@@ -305,7 +304,7 @@ public partial class TextImport
             {
                 ArrayList arrayList6 = (ArrayList)arrayList4[m];
                 DataOpType dataOpType2 = (DataOpType)arrayList5[m];
-                if (DataOpType.OP_ADD != dataOpType2)
+                if (DataOpType.Add != dataOpType2)
                 {
                     continue;
                 }
@@ -359,13 +358,13 @@ public partial class TextImport
 
                     aRecordsDict[key12].Add(value2);
                     // Related rows found for a new main record are sent again as adds.
-                    aOpsDict[key12].Add(DataOpType.OP_ADD);
+                    aOpsDict[key12].Add(DataOpType.Add);
                 }
             }
         }
         catch (Exception ex)
         {
-            slpErrCode = SlpErrCode.SLP_ERR_INVALID_OP;
+            slpErrCode = SlpErrCode.OperationNotAllowed;
             SlpClient.m_EventLog.LogException(ex);
             m_sErrorMsg = ex.Message;
         }
@@ -378,7 +377,7 @@ public partial class TextImport
         aModifiedRecords = null;
         aDeletedRecords = null;
         nReqId = -1;
-        SlpErrCode slpErrCode = SlpErrCode.SLP_ERR_OK;
+        SlpErrCode slpErrCode = SlpErrCode.OK;
         StreamReader streamReader = null;
         // Sets the data table to DEFINE; the product table comes from the setting minus 1000.
         m_nImportData = SlpDataTableId.DEFINE;
@@ -402,7 +401,7 @@ public partial class TextImport
             encoding = (SlpUtils.IsExportImportByUTF8() ? Encoding.UTF8 : ((!SlpUtils.IsExportImportByUniCode()) ? ((theApp.theSetup.m_GeneralSettings.m_sCustomerCode == "THDNQ" && (int)m_nImportData == 1) ? Encoding.UTF8 : SlpDescTextUtils.GetEncoding(theApp.theSetup.m_GeneralSettings.m_nCountryVersion)) : Encoding.Unicode));
             if (m_MemoryStream == null)
             {
-                throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.SLP_ERR_TXTFILE_NONAME));
+                throw new Exception(SlpUtils.GetErrorMessage(SlpErrCode.FileNotExist));
             }
 
             // The header must be read from this same reader before the lines, because the reader's
@@ -422,7 +421,7 @@ public partial class TextImport
             m_sErrorLine = string.Empty;
             try
             {
-                if (slpErrCode == SlpErrCode.SLP_ERR_OK)
+                if (slpErrCode == SlpErrCode.OK)
                 {
                     slpErrCode = ReadImportLines(streamReader, ref arrayList, ref aOut2, ref aOut3, ref arrayList2, out var ex2);
                     if (ex2 != null)
@@ -446,7 +445,7 @@ public partial class TextImport
                 throw;
             }
 
-            if (slpErrCode == SlpErrCode.SLP_ERR_OK)
+            if (slpErrCode == SlpErrCode.OK)
             {
                 slpErrCode = m_SlpClient.SubmitRecordAddsIzProd(m_nImportProd, aOut, arrayList, arrayList2, out aModifiedRecords, out aDeletedRecords);
             }
@@ -455,9 +454,9 @@ public partial class TextImport
         {
             // A failure after an error code is already set keeps that code, so the log shows the
             // first failure.
-            if (slpErrCode == SlpErrCode.SLP_ERR_OK)
+            if (slpErrCode == SlpErrCode.OK)
             {
-                slpErrCode = SlpErrCode.SLP_ERR_INVALID_OP;
+                slpErrCode = SlpErrCode.OperationNotAllowed;
             }
 
             SlpClient.m_EventLog.LogException(ex4);
@@ -475,7 +474,7 @@ public partial class TextImport
             m_MemoryStream?.Close();
         }
 
-        if (slpErrCode == SlpErrCode.SLP_ERR_OK)
+        if (slpErrCode == SlpErrCode.OK)
         {
             // On success the submit call has filled both out lists, so the counts can be read
             // here.

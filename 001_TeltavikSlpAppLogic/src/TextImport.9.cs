@@ -24,9 +24,9 @@ namespace Teltavik.Slp.AppLogic
 			string strMessage = ResourceManage.GetString("start automated preset key layout.");
 			SlpClient.m_EventLog.LogMessage(strMessage);
 
-			SlpErrCode nRet = SlpErrCode.ERR_NONE;
+			SlpErrCode nRet = SlpErrCode.OK;
 
-			SlpDbTable						PluTable							= m_SlpClient.GetTable(SlpDataTableId.SLP_DT_PLU);
+			SlpDbTable						PluTable							= m_SlpClient.GetTable(SlpDataTableId.PLU);
 			SlpDbTable						PresetKeyboardSetupTable			= m_SlpClient.GetTable(SlpDataTableId.SLP_DT_PRESET_KEYBOARD_SETUP);
 			SlpDbTable						PresetKeyDataTable					= m_SlpClient.GetTable(SlpDataTableId.SLP_DT_PRESET_KEYDATA);
 			SlpDbTable						PresetKeyLayoutKeyTable				= m_SlpClient.GetTable(SlpDataTableId.SLP_DT_PRESET_KEYLAYOUTKEY);
@@ -37,16 +37,16 @@ namespace Teltavik.Slp.AppLogic
 			DataTable						PresetKeyLayoutKeyDataTable			= null;
 			DataTable						PresetKeyLayoutNoDataTable			= null;
 
-			if (PluTable == null) 						throw new Exception(string.Format("slpClient.GetTable({0}) returned null", (int)SlpDataTableId.SLP_DT_PLU));
+			if (PluTable == null) 						throw new Exception(string.Format("slpClient.GetTable({0}) returned null", (int)SlpDataTableId.PLU));
 			if (PresetKeyboardSetupTable == null)		throw new Exception(string.Format("slpClient.GetTable({0}) returned null", (int)SlpDataTableId.SLP_DT_PRESET_KEYBOARD_SETUP));
 			if (PresetKeyDataTable == null)				throw new Exception(string.Format("slpClient.GetTable({0}) returned null", (int)SlpDataTableId.SLP_DT_PRESET_KEYDATA));
 			if (PresetKeyLayoutKeyTable == null)		throw new Exception(string.Format("slpClient.GetTable({0}) returned null", (int)SlpDataTableId.SLP_DT_PRESET_KEYLAYOUTKEY));
 			if (PresetKeyLayoutNoTable == null)			throw new Exception(string.Format("slpClient.GetTable({0}) returned null", (int)SlpDataTableId.SLP_DT_PRESET_KEYLAYOUTNO));
 
 			PluTable.Get(out PluDataTable);
-			if (PluDataTable == null)					return SlpErrCode.ERR_READ_DATABASE_RECORD;
+			if (PluDataTable == null)					return SlpErrCode.MissingRow;
 			PresetKeyboardSetupTable.Get(out PresetKeyboardSetupDataTable);
-			if (PresetKeyboardSetupDataTable == null)	return SlpErrCode.ERR_READ_DATABASE_RECORD;
+			if (PresetKeyboardSetupDataTable == null)	return SlpErrCode.MissingRow;
 
 			// Get applicable preset key layouts
 			DataRow[] PresetKeyboardSetupRows = PresetKeyboardSetupDataTable.Select("IsAutoLayout = 1", "KeyboardNo, KeyAreaType");
@@ -56,7 +56,7 @@ namespace Teltavik.Slp.AppLogic
 			{
 				strMessage = ResourceManage.GetString("Applicable preset key layout data were not found.");
 				SlpClient.m_EventLog.LogMessage(strMessage);
-				return SlpErrCode.ERR_NONE;
+				return SlpErrCode.OK;
 			}
 
 			// Get import field index
@@ -97,7 +97,7 @@ namespace Teltavik.Slp.AppLogic
 			// change.
 			if (nPluNoIdx == -1)
 			{
-				return SlpErrCode.ERR_MISSING_PLUNO;
+				return SlpErrCode.NoRecordNumber;
 			}
 
 			// Get preset key layout
@@ -137,14 +137,14 @@ namespace Teltavik.Slp.AppLogic
 					// Delete records are not looked up, so rowPluSelection stays null. Their
 					// control flag and group then come only from the import fields and otherwise
 					// stay 0.
-					if ((DataOpType)aOps[nIdx] != DataOpType.IMP_OP_DELETE)
+					if ((DataOpType)aOps[nIdx] != DataOpType.Delete)
 					{
 						rowPluSelection = PluDataTable.Select(string.Format("Plu_No = {0}", nPluNo.ToString()));
 						if (rowPluSelection.Length == 0)
 						{
 							// Save-new-only records whose PLU was not stored are skipped and still
 							// counted for progress.
-							if ((DataOpType)aOps[nIdx] == DataOpType.IMP_OP_SAVE_NEWONLY)
+							if ((DataOpType)aOps[nIdx] == DataOpType.Add)
 							{
 								if (progress == null)
 									continue;
@@ -154,7 +154,7 @@ namespace Teltavik.Slp.AppLogic
 							// An update for a PLU that is not in the database aborts the whole
 							// layout run. Nothing has been written yet at this point, since the
 							// save happens only after the loop.
-							return SlpErrCode.ERR_ILLEGAL_PRESET_KEYLAYOUT;
+							return SlpErrCode.MissingRow;
 						}
 					}
 					if (nCtrlFlagIdx >= 0)	
@@ -234,7 +234,7 @@ namespace Teltavik.Slp.AppLogic
 							// Only a PLU with control flag 0 gets a key. A nonzero flag on a
 							// non-delete record changes nothing here, apart from the removals from
 							// other groups above.
-							if ((DataOpType)aOps[nIdx] != DataOpType.IMP_OP_DELETE && nCtrlFlag == 0)
+							if ((DataOpType)aOps[nIdx] != DataOpType.Delete && nCtrlFlag == 0)
 							{
 								string strImageKeyText = PluTable.GetStringValue(rowPluSelection[0], 94);
 								int nImageNo = PluTable.GetNumericValue(rowPluSelection[0], 97);
@@ -330,7 +330,7 @@ namespace Teltavik.Slp.AppLogic
 								}
 								bUpdated = true;
 							}
-							else if ((DataOpType)aOps[nIdx] == DataOpType.IMP_OP_DELETE)
+							else if ((DataOpType)aOps[nIdx] == DataOpType.Delete)
 							{
 								if (rowPresetKeyDataOfGroup.Length > 0)
 								{
@@ -344,7 +344,7 @@ namespace Teltavik.Slp.AppLogic
 								if (!PresetKeyboards.ContainsKey(nKeyboardNo) && PresetKeyDataDataTable != null)
 									PresetKeyboards.Add(nKeyboardNo, PresetKeyDataDataTable);
 								// Add KeyboardNo and KeyAreaType to List to send
-								if ((nRet == SlpErrCode.ERR_NONE) && (!aKeyInfo2Send.Contains(aKeyInfo)))
+								if ((nRet == SlpErrCode.OK) && (!aKeyInfo2Send.Contains(aKeyInfo)))
 									aKeyInfo2Send.Add(aKeyInfo);
 							}
 						}
@@ -355,7 +355,7 @@ namespace Teltavik.Slp.AppLogic
 					}
 				}
 				// Got no error
-				if (nRet == SlpErrCode.ERR_NONE)
+				if (nRet == SlpErrCode.OK)
 				{
 					// Update to database
 					foreach (KeyValuePair<int, DataTable> PresetKeyboard in PresetKeyboards)
@@ -367,7 +367,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 			}
 			// Got no error
-			if ((nRet == SlpErrCode.ERR_NONE) && (m_ImportSettings.m_bSendToScales))
+			if ((nRet == SlpErrCode.OK) && (m_ImportSettings.m_bSendToScales))
 			{
 				// Get the scale list
 				object oScales;
@@ -411,10 +411,10 @@ namespace Teltavik.Slp.AppLogic
 						int		nError = 0;
 
 						// Delete the existing keyboard
-						m_SlpClient.DeleteOnScale(aScaleIds, SlpDataTableId.SLP_DT_KEYBOARD, nKeyboardNo, nKeyboardNo, nKeyAreaType, out nError);
+						m_SlpClient.DeleteOnScale(aScaleIds, SlpDataTableId.Keyboard, nKeyboardNo, nKeyboardNo, nKeyAreaType, out nError);
 						// Send the modified keyboard to the scale
 						// スケールにキーボードの変更を送信する
-						m_SlpClient.SendToScale(aScaleIds, SlpDataTableId.SLP_DT_KEYBOARD, nKeyboardNo, nKeyboardNo, nKeyAreaType, out nError);
+						m_SlpClient.SendToScale(aScaleIds, SlpDataTableId.Keyboard, nKeyboardNo, nKeyboardNo, nKeyAreaType, out nError);
 					}
 				}
 			}
@@ -436,7 +436,7 @@ namespace Teltavik.Slp.AppLogic
 			bool		nRet = false;
 
 			// Automated Preset Key Layout only support PLU import type
-			if (m_ImportSettings.m_nImportData == (int)SlpDataTableId.SLP_DT_PLU && SlpUtils.IsCPSWHO == false && SlpUtils.GetSetting(SlpSettingId.SLP_SETTING_AUTOMATIC_PRESET_KEYLAYOUT))
+			if (m_ImportSettings.m_nImportData == (int)SlpDataTableId.PLU && SlpUtils.IsCPSWHO == false && SlpUtils.GetSetting(SlpSettingId.SLP_SETTING_AUTOMATIC_PRESET_KEYLAYOUT))
 			{
 				int nPluNoIdx			= -1;
 				int nCtrlFlagIdx		= -1;
@@ -490,7 +490,7 @@ namespace Teltavik.Slp.AppLogic
 						|| nPresetKeyGroupIdx >= 0
 						|| nPluImIdx >= 0)
 					{
-						SlpDbTable				PluTable = m_SlpClient.GetTable(SlpDataTableId.SLP_DT_PLU);
+						SlpDbTable				PluTable = m_SlpClient.GetTable(SlpDataTableId.PLU);
 						{
 							DataTable				PluDataTable;
 
@@ -500,7 +500,7 @@ namespace Teltavik.Slp.AppLogic
 								int				nPluNo = (int)aEachRecord[nPluNoIdx];
 								
 								PluTable.Get(nPluNo, out PluDataTable );
-								if ((DataOpType)aOps[i] != DataOpType.IMP_OP_DELETE)
+								if ((DataOpType)aOps[i] != DataOpType.Delete)
 								{
 									if ((PluDataTable == null) || (PluDataTable.Rows.Count == 0))
 									{
@@ -508,7 +508,7 @@ namespace Teltavik.Slp.AppLogic
 										break;
 									}
 								}
-								if (((DataOpType)aOps[i] == DataOpType.IMP_OP_DELETE) && (PluDataTable != null) && (PluDataTable.Rows.Count > 0))
+								if (((DataOpType)aOps[i] == DataOpType.Delete) && (PluDataTable != null) && (PluDataTable.Rows.Count > 0))
 								{
 									nRet = true;
 									break;
@@ -619,16 +619,16 @@ namespace Teltavik.Slp.AppLogic
 			ArrayList aModifiedRecords, 
 			List<SlpScaleCmd> aScaleCmds)
 		{
-			SlpErrCode					nRet = SlpErrCode.ERR_NONE;
+			SlpErrCode					nRet = SlpErrCode.OK;
 			DataTable		PluDataTable									= null;
 			DataRow[]		PluDataRows;
 			string			strSelect;
 
-			SlpDbTable		SlpPluTable										= m_SlpClient.GetTable(SlpDataTableId.SLP_DT_PLU);
+			SlpDbTable		SlpPluTable										= m_SlpClient.GetTable(SlpDataTableId.PLU);
 			SlpDbField		SlpPluExtraMsgField								= SlpPluTable.GetField(74);
 
 			nRet = SlpPluTable.Get(out PluDataTable);
-			if (nRet != SlpErrCode.ERR_NONE)
+			if (nRet != SlpErrCode.OK)
 			{
 				return nRet;
 			}
@@ -647,7 +647,7 @@ namespace Teltavik.Slp.AppLogic
 					string		strKey = DescBitmapUtil.GetExtraMsgKey(
 											SlpPluTable.GetNumericValue(PluDataRows[i], 0));
 					ScaleCmd = new  SlpScaleCmd(
-						SlpScaleOp.SLP_CMD_SEND,
+						SlpScaleOp.slpScaleOpSend,
 						(int)SlpDataTableId.SLP_DT_BITMAP,
 						strKey,
 						strKey);
@@ -664,16 +664,16 @@ namespace Teltavik.Slp.AppLogic
 			ArrayList aDeleteRecords, 
 			List<SlpScaleCmd> aScaleCmds)
 		{
-			SlpErrCode					nRet = SlpErrCode.ERR_NONE;
+			SlpErrCode					nRet = SlpErrCode.OK;
 			DataTable		PluDataTable									= null;
 			DataRow[]		PluDataRows;
 			string			strSelect;
 
-			SlpDbTable		SlpPluTable										= m_SlpClient.GetTable(SlpDataTableId.SLP_DT_PLU);
+			SlpDbTable		SlpPluTable										= m_SlpClient.GetTable(SlpDataTableId.PLU);
 			SlpDbField		SlpPluExtraMsgField								= SlpPluTable.GetField(74);
 
 			nRet = SlpPluTable.Get(out PluDataTable);
-			if (nRet != SlpErrCode.ERR_NONE)
+			if (nRet != SlpErrCode.OK)
 			{
 				return nRet;
 			}
@@ -690,7 +690,7 @@ namespace Teltavik.Slp.AppLogic
 					// The true argument builds the command that clears the bitmap with this key on
 					// the scale.
 					ScaleCmd = new SlpScaleCmd(
-						SlpScaleOp.SLP_CMD_SEND,
+						SlpScaleOp.slpScaleOpSend,
 						(int)SlpDataTableId.SLP_DT_BITMAP,
 						strKey,
 						true);
@@ -707,9 +707,9 @@ namespace Teltavik.Slp.AppLogic
 			ArrayList aModifiedRecords, 
 			List<SlpScaleCmd> aScaleCmds)
 		{
-			SlpErrCode		nRet = SlpErrCode.ERR_NONE;
+			SlpErrCode		nRet = SlpErrCode.OK;
 			DataTable		PluDataTable = null;
-			SlpDbTable		SlpPluTable = m_SlpClient.GetTable(SlpDataTableId.SLP_DT_PLU);
+			SlpDbTable		SlpPluTable = m_SlpClient.GetTable(SlpDataTableId.PLU);
 
 			for (int nIndex = 0; nIndex < aModifiedRecords.Count; nIndex++)
 			{
@@ -718,7 +718,7 @@ namespace Teltavik.Slp.AppLogic
 
 				// Records are unboxed as long, so a boxed int here throws.
 				nRet = SlpPluTable.Get((long)aModifiedRecords[nIndex], out PluDataTable);
-				if (nRet != SlpErrCode.ERR_NONE)
+				if (nRet != SlpErrCode.OK)
 				{
 					return nRet;
 				}
@@ -731,7 +731,7 @@ namespace Teltavik.Slp.AppLogic
 					// Each PLU gets two commands, one for its PLU bitmap and one for its
 					// extra-message bitmap.
 					PluCmd = new SlpScaleCmd(
-						SlpScaleOp.SLP_CMD_SEND,
+						SlpScaleOp.slpScaleOpSend,
 						(int)SlpDataTableId.SLP_DT_BITMAP,
 						nextCommand,
 						nextCommand);
@@ -739,7 +739,7 @@ namespace Teltavik.Slp.AppLogic
 
 					nextCommand = DescBitmapUtil.GetExtraMsgKey((long)aModifiedRecords[nIndex]);
 					MsgCmd = new SlpScaleCmd(
-						SlpScaleOp.SLP_CMD_SEND,
+						SlpScaleOp.slpScaleOpSend,
 						(int)SlpDataTableId.SLP_DT_BITMAP,
 						nextCommand,
 						nextCommand);
@@ -765,7 +765,7 @@ namespace Teltavik.Slp.AppLogic
 
 				nextCommand = DescBitmapUtil.GetPluKey((long)aDeleteRecords[i]);
 				PluCmd = new SlpScaleCmd(
-					SlpScaleOp.SLP_CMD_SEND,
+					SlpScaleOp.slpScaleOpSend,
 					(int)SlpDataTableId.SLP_DT_BITMAP,
 					nextCommand,
 					true);
@@ -773,7 +773,7 @@ namespace Teltavik.Slp.AppLogic
 
 				nextCommand = DescBitmapUtil.GetExtraMsgKey((long)aDeleteRecords[i]);
 				MsgCmd = new SlpScaleCmd(
-					SlpScaleOp.SLP_CMD_SEND,
+					SlpScaleOp.slpScaleOpSend,
 					(int)SlpDataTableId.SLP_DT_BITMAP,
 					nextCommand,
 					true);

@@ -4,17 +4,11 @@ using System.Collections;
 
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.Settings;
-using Teltavik.Slp.Settings.UserApplications;
 using SlpDB = Teltavik.Slp.ScaleDb.SlpDb;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.Resource;
 using Teltavik.Slp.SlpApp;
-using Teltavik.Slp.EventNum;
 
-using SlpDbServer;
-using Teltavik.Slp.Security;
-using SlpResource;
 using System.Linq;
 using System.Text;
 
@@ -46,15 +40,15 @@ namespace Teltavik.Slp.AppLogic
 			m_SlpClient = slpClient;
 		}
 
-		protected bool IsBatchPriceImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.BatchPriceChange); } }
-		protected bool IsKeyboardImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.Key5WAY); } }
+		protected bool IsBatchPriceImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.PriceChanges); } }
+		protected bool IsKeyboardImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.Keyboard); } }
 		protected bool IsUni7PresetsImport { get { return (m_ImportSettings.m_nImportData == 122); } }
 		protected bool IsUni3PresetsImport { get { return (m_ImportSettings.m_nImportData == 152); } }
 		protected bool IsUni3SelfPresetsImport { get { return (m_ImportSettings.m_nImportData == 153); } }
 		protected bool IsNet4PresetsImport { get { return (m_ImportSettings.m_nImportData == 150); } }
 		protected bool IsNet4PresetDefLayoutImport { get { return (m_ImportSettings.m_nImportData == 541); } }
 		protected bool IsCampaignImport { get { return (m_ImportSettings.m_nImportData == 107); } }
-		protected bool IsLabelSpecifitionImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.LabelSpec); } }
+		protected bool IsLabelSpecifitionImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.LabelSpecificationSettings); } }
 		protected bool IsCassetteImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.Cassette); } }
 		protected bool IsIzBlendImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.IzBlend); } }
 		protected bool IsIzInstructionImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.IzInstruction); } }
@@ -114,10 +108,10 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		public SlpErrCode ReadBatchPriceColumnTitles(StreamReader streamReader, SlpDbTable priceChangeTable, SlpDbTable priceChangePluTable)
 		{
-			SlpErrCode errCode = SlpErrCode.NO_ERROR;
+			SlpErrCode errCode = SlpErrCode.OK;
 			if (m_ImportSettings.m_bColumnTitles == false)
 			{
-				return SlpErrCode.NO_ERROR;
+				return SlpErrCode.OK;
 			}
 
 			// With no title line (empty input) the field list is left as it was and no error is
@@ -125,7 +119,7 @@ namespace Teltavik.Slp.AppLogic
 			string sTitleLine = streamReader.ReadLine();
 			if (sTitleLine == null)
 			{
-				return SlpErrCode.NO_ERROR;
+				return SlpErrCode.OK;
 			}
 			char[] aChars = sTitleLine.ToCharArray();
 
@@ -134,7 +128,7 @@ namespace Teltavik.Slp.AppLogic
 			ArrayList aFieldLengths;
 			if (!ParseLine(aChars, out aFieldIdxs, out aFieldLengths))
 			{
-				return SlpErrCode.ERROR_IMPORT_FIELD_MISS;
+				return SlpErrCode.TextFormatError;
 			}
 
 			string[] aNames = new string[] { "SALES_NO", "SALES_NAME", "PLU_NO", "NEW_PRICE", "START_DATE", "END_DATE", "PRICE_ZONE", "REPEAT_TYPE", "START_DOW", "END_DOW" };
@@ -163,7 +157,7 @@ namespace Teltavik.Slp.AppLogic
 					for (j = 0; bFound == false && j < priceChangeTable.m_aFields.Count; j++)
 					{
 						SlpDbField field = (SlpDbField)priceChangeTable.m_aFields[j];
-						bFound = SlpUtils.IsMatchingField(field, sTitle, SlpDataTableId.BatchPriceChange);
+						bFound = SlpUtils.IsMatchingField(field, sTitle, SlpDataTableId.PriceChanges);
 						if (bFound)
 						{
 							aTemp.Add(new ImportField(field, priceChangeTable));
@@ -175,7 +169,7 @@ namespace Teltavik.Slp.AppLogic
 					for (j = 0; bFound == false && j < priceChangePluTable.m_aFields.Count; j++)
 					{
 						SlpDbField field = (SlpDbField)priceChangePluTable.m_aFields[j];
-						bFound = SlpUtils.IsMatchingField(field, sTitle, SlpDataTableId.PriceChangePlu);
+						bFound = SlpUtils.IsMatchingField(field, sTitle, SlpDataTableId.PriceChangePlus);
 						if (bFound)
 						{
 							aTemp.Add(new ImportField(field, priceChangePluTable));
@@ -207,7 +201,7 @@ namespace Teltavik.Slp.AppLogic
 		protected SlpErrCode PostProcessBatchPriceImport(ArrayList aRecords, SlpDbTable priceChangeTable, SlpDbTable priceChangePluTable,
 			out ArrayList aPriceCngFieldIds, out ArrayList aPriceCngPluFieldIds, out ArrayList aPriceCngRecords, out ArrayList aPriceCngPluRecords)
 		{
-			SlpErrCode errCode = SlpErrCode.NO_ERROR;
+			SlpErrCode errCode = SlpErrCode.OK;
 			aPriceCngFieldIds = null;
 			aPriceCngPluFieldIds = null;
 			aPriceCngRecords = null;
@@ -237,7 +231,7 @@ namespace Teltavik.Slp.AppLogic
 				// before any output lists are created.
 				if (nPriceChangeNoIdx < 0)
 				{
-					return SlpErrCode.ERROR_IMPORT_DATA;
+					return SlpErrCode.TextFormatError;
 				}
 
 				aPriceCngFieldIds = new ArrayList();
@@ -353,7 +347,7 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch (Exception ex)
 			{
-				errCode = SlpErrCode.ERROR_IMPORT_DATA;
+				errCode = SlpErrCode.TextFormatError;
 				SlpClient.m_EventLog.LogException(ex);
 				m_sErrorMsg = ex.Message;
 			}
@@ -363,7 +357,7 @@ namespace Teltavik.Slp.AppLogic
 
 		protected SlpErrCode CheckBatchPriceFields(SlpDbTable priceChangeTable, SlpDbTable priceChangePluTable, out string sMsg)
 		{
-			SlpErrCode errCode = SlpErrCode.NO_ERROR;
+			SlpErrCode errCode = SlpErrCode.OK;
 
 			// The three mandatory fields are the change number (price-change table), and the PLU
 			// number and price (PLU table). Any one missing fails with ERROR_IMPORT_FIELD_MISS.
@@ -390,7 +384,7 @@ namespace Teltavik.Slp.AppLogic
 				if (bFound == false)
 				{
 					sMsg = ResourceManage.GetString("MsgMandatoryMissingInImport");
-					return SlpErrCode.ERROR_IMPORT_FIELD_MISS;
+					return SlpErrCode.TextFormatError;
 				}
 			}
 			return errCode;
@@ -434,7 +428,7 @@ namespace Teltavik.Slp.AppLogic
 				return SlpClient.m_Setup.m_LabelSizeSettings.GetLabelSize((int)aRecordValues[m_nLabelWidthIdx]).m_nDescWidth;
 			}
 			else if (m_nImportData == SlpDataTableId.IzPlu ||				// Text PLU import
-				(SlpUtils.IsNzAust && m_nImportData == SlpDataTableId.Ingredient))		// NZ Background data import
+				(SlpUtils.IsNzAust && m_nImportData == SlpDataTableId.Ingredients))		// NZ Background data import
 			{
 				// The record-number column must hold a boxed int PLU number for this lookup.
 				int nPluNo = (int)aRecordValues[m_nRecNoIdx];
@@ -779,8 +773,8 @@ namespace Teltavik.Slp.AppLogic
 			// conversion. Non-empty results are then passed through the allergen decoration, and
 			// its output is returned instead.
 			if (field.m_DbField != null
-				 && field.m_DbField.m_nType == dbType.dbMemo
-				 && m_ImportSettings.m_nImportData != (int)SlpDataTableId.Store)
+				 && field.m_DbField.m_nType == dbType.dbText
+				 && m_ImportSettings.m_nImportData != (int)SlpDataTableId.StoreSettings)
 			{
 				string result = string.Empty;
 				if (m_ImportSettings.IsLineByLine) { result = GetLineByLineDescText(ref nFieldIdx, aChars, aFieldIdxs, aFieldLengths, aRecordValues); }	// In SLP3 (3.3), text can either be single-line, or this multi-line field per text file row.
@@ -905,9 +899,9 @@ namespace Teltavik.Slp.AppLogic
 			{
 				case SlpDataTableId.IzPlu:
 					return SlpClient.m_Setup.m_aPluFields.GetSlpField(nFieldId);
-				case SlpDataTableId.Store:
+				case SlpDataTableId.StoreSettings:
 					return SlpClient.m_Setup.m_aStoreFields.GetSlpField(nFieldId);
-				case SlpDataTableId.TrayMaster:
+				case SlpDataTableId.Tray:
 					return SlpClient.m_Setup.m_aTrayFields.GetSlpField(nFieldId);
 				default:
 					return null;

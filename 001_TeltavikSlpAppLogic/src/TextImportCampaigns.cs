@@ -31,7 +31,7 @@ namespace Teltavik.Slp.AppLogic
             aDeletedRecords = new ArrayList();
             scaleList = new ArrayList();
             cmdList = new ArrayList();
-            SlpErrCode ret = SlpErrCode.ERR_NONE;
+            SlpErrCode ret = SlpErrCode.OK;
             String sMsg;
             SlpDbTable table = null;
             SlpDbTable tablePlu = null;
@@ -41,10 +41,10 @@ namespace Teltavik.Slp.AppLogic
 
             nReqId = -1;
 
-            m_nImportData = SlpDataTableId.CAMPAIGN_DATA_CMN;
+            m_nImportData = SlpDataTableId.Campaigns;
             if (!m_SlpClient.IsDataUpdateSupported(m_nImportData))
             {
-                return SlpErrCode.ERR_UNSUPPORTED;
+                return SlpErrCode.OperationNotSupported;
             }
             try
             {
@@ -74,7 +74,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     if (!System.IO.File.Exists(m_ImportSettings.m_sFilePath))
                     {
-                        ret = SlpErrCode.ERR_IMPORTFILE_NOT_EXIST;
+                        ret = SlpErrCode.FileNotExist;
                         throw new Exception(SlpUtils.GetErrorMessage(ret));
                     }
 
@@ -122,14 +122,14 @@ namespace Teltavik.Slp.AppLogic
                     streamReader = new System.IO.StreamReader(fileStream, encoding);                    
                 }
 
-                table = m_SlpClient.GetTable(SlpDataTableId.CAMPAIGN_DATA_CMN);
+                table = m_SlpClient.GetTable(SlpDataTableId.Campaigns);
                 if (table == null)
                 {
                     throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null",
                         (int)m_nImportData));
                 }
 
-                tablePlu = m_SlpClient.GetTable(SlpDataTableId.CAMPAIGN_DATA_CMN_LINK);
+                tablePlu = m_SlpClient.GetTable(SlpDataTableId.CampaignPlus);
                 if (tablePlu == null)
                 {
                     // Reports the campaign table id, not the link table id.
@@ -147,7 +147,7 @@ namespace Teltavik.Slp.AppLogic
                     if (e != null)
                         throw e;
 
-                    if (ret == SlpErrCode.ERR_NONE)
+                    if (ret == SlpErrCode.OK)
                     {
                         ret = ReadCampaignImportLines(streamReader, table, tablePlu, out campFieldIds, out campRecords, out aPluFieldIds, out aPluRecords, out campOps, out aPluOps, out e);
                         if (e != null)
@@ -168,7 +168,7 @@ namespace Teltavik.Slp.AppLogic
                 }
                 // Campaign records are submitted before the PLU links, so a link can refer to a
                 // campaign created in the same import. A failure here skips the link submission.
-                if (ret == SlpErrCode.ERR_NONE && campRecords.Count > 0)
+                if (ret == SlpErrCode.OK && campRecords.Count > 0)
                 {
                     ret = m_SlpClient.SubmitRecordUpdates(m_nImportData, campFieldIds, campRecords, null, campOps, progress, out aModifiedRecords, out aDeletedRecords);
                 }
@@ -176,13 +176,13 @@ namespace Teltavik.Slp.AppLogic
                 ArrayList pluFieldIds = new ArrayList();
                 ArrayList pluRecords = new ArrayList();
 
-                if (ret == SlpErrCode.ERR_NONE && aPluRecords.Count > 0)
+                if (ret == SlpErrCode.OK && aPluRecords.Count > 0)
                 {
-                    ret = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.CAMPAIGN_DATA_CMN_LINK, aPluFieldIds, aPluRecords, null, aPluOps, progress, out pluFieldIds, out pluRecords);
+                    ret = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.CampaignPlus, aPluFieldIds, aPluRecords, null, aPluOps, progress, out pluFieldIds, out pluRecords);
 
                 }
 
-                if (ret == SlpErrCode.ERR_NONE && m_ImportSettings.m_bSendToScales)
+                if (ret == SlpErrCode.OK && m_ImportSettings.m_bSendToScales)
                 {
 
                     // Record numbers from the link submission are merged into aModifiedRecords
@@ -210,7 +210,7 @@ namespace Teltavik.Slp.AppLogic
                 }
 
 
-                if (ret == SlpErrCode.ERR_NONE)
+                if (ret == SlpErrCode.OK)
                 {
                     sMsg = ResourceManage.GetString("LogTextImportDone");
                     // When links were submitted, the log reports link counts instead of campaign
@@ -230,9 +230,9 @@ namespace Teltavik.Slp.AppLogic
             {
                 // An exception that arrives while ret is still ERR_NONE is reported as a parse
                 // error, so the caller never sees success after a throw.
-                if (ret == SlpErrCode.ERR_NONE)
+                if (ret == SlpErrCode.OK)
                 {
-                    ret = SlpErrCode.ERR_CSVPARSE;
+                    ret = SlpErrCode.TextFormatError;
                 }
 
                 SlpClient.m_EventLog.LogException(ex);
@@ -256,7 +256,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            if (ret != SlpErrCode.ERR_NONE)
+            if (ret != SlpErrCode.OK)
             {
                 sMsg = ResourceManage.GetString("LogTextImportError");
                 sMsg = string.Format(sMsg, SlpUtils.GetErrorMessage(ret));
@@ -273,12 +273,12 @@ namespace Teltavik.Slp.AppLogic
 
         private SlpErrCode InitCampaignImportOp(System.IO.StreamReader streamReader, SlpDbTable campaignTable, SlpDbTable campaignPluTable, ref ArrayList aRecordFieldIds, out TextImportException e)
         {
-            SlpErrCode ret = SlpErrCode.ERR_NONE;
+            SlpErrCode ret = SlpErrCode.OK;
             e = null;
 
             ret = DefineCampaignImportFields(streamReader, campaignTable, campaignPluTable);
 
-            if (ret != SlpErrCode.ERR_NONE)
+            if (ret != SlpErrCode.OK)
             {
                 e = new TextImportException(string.Format("Error determining text import data fields: {0}", SlpUtils.GetErrorMessage(ret)));
                 return ret;
@@ -286,7 +286,7 @@ namespace Teltavik.Slp.AppLogic
 
             string sErrMsg;
             ret = CheckImportFields(out sErrMsg);
-            if (ret != SlpErrCode.ERR_NONE)
+            if (ret != SlpErrCode.OK)
             {
                 e = new TextImportException(sErrMsg);
                 return ret;
@@ -318,7 +318,7 @@ namespace Teltavik.Slp.AppLogic
             // rejected.
             if (aRecordFieldIds.Count == 0)
             {
-                ret = SlpErrCode.ERR_INVALID_CSVLINE;
+                ret = SlpErrCode.TextFormatError;
                 e = new TextImportException(SlpUtils.GetErrorMessage(ret));
                 return ret;
             }
@@ -340,14 +340,14 @@ namespace Teltavik.Slp.AppLogic
                 // later fails with ERR_INVALID_CSVLINE.
                 if (sLine == null) //Unexpected
                 {
-                    return SlpErrCode.ERR_NONE;
+                    return SlpErrCode.OK;
                 }
                 char[] chars = sLine.ToCharArray();
 
                 ArrayList aOffsets, aLengths;
                 if (!ParseLine(chars, out aOffsets, out aLengths))
                 {
-                    return SlpErrCode.ERR_INVALID_CSVLINE;
+                    return SlpErrCode.TextFormatError;
                 }
 
                 for (idx = 0; idx < aOffsets.Count; idx++)
@@ -395,7 +395,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            return SlpErrCode.ERR_NONE;
+            return SlpErrCode.OK;
         }
 
         private List<ImportField> GetCampaignDefFieldList(SlpDbTable campaignTable, SlpDbTable campaignPluTable)
@@ -413,7 +413,7 @@ namespace Teltavik.Slp.AppLogic
             impField = new ImportField();
             // Synthetic date-only field sharing field id 2 with the start-time field; the name
             // "StartDate" is what ReadCampaignImportLines uses to tell the two apart.
-            impField.m_DbField = new SlpDbField("StartDate", dbType.DB_DATE, 2, 0); //Start Date
+            impField.m_DbField = new SlpDbField("StartDate", dbType.dbDate, 2, 0); //Start Date
             impField.m_Table = campaignTable;
             aImportFields.Add(impField);
 
@@ -421,7 +421,7 @@ namespace Teltavik.Slp.AppLogic
             impField = new ImportField();
             // Synthetic date-only field sharing field id 3 with the end-time field; told apart by
             // the name "EndDate".
-            impField.m_DbField = new SlpDbField("EndDate", dbType.DB_DATE, 3, 0); //End Date
+            impField.m_DbField = new SlpDbField("EndDate", dbType.dbDate, 3, 0); //End Date
             impField.m_Table = campaignTable;
             aImportFields.Add(impField);
 
@@ -439,7 +439,7 @@ namespace Teltavik.Slp.AppLogic
 
         private SlpErrCode ReadCampaignImportLines(System.IO.StreamReader streamReader, SlpDbTable campaignTable, SlpDbTable campaignPluTable, out ArrayList aCampFieldIds, out ArrayList aCampRecords, out ArrayList aCampPluFieldIds, out ArrayList aCampPluRecords, out ArrayList aCampOps, out ArrayList aCampPluOps, out TextImportException e)
         {
-            SlpErrCode ret = SlpErrCode.ERR_NONE;
+            SlpErrCode ret = SlpErrCode.OK;
             ArrayList offsets, lengths, aRecordValues, aPluValues;
             ImportField impField;
             int lineNo = 0;
@@ -465,7 +465,7 @@ namespace Teltavik.Slp.AppLogic
             pluEntries = new Dictionary<int, List<int>>();
 
             ret = campaignTable.Get(out DataTable existingCampaignTbl);
-            if (ret != SlpErrCode.ERR_NONE)
+            if (ret != SlpErrCode.OK)
             {
                 return ret;
             }
@@ -489,7 +489,7 @@ namespace Teltavik.Slp.AppLogic
                 
             }
             ret = campaignPluTable.Get(out DataTable existingPluTable);
-            if (ret != SlpErrCode.ERR_NONE)
+            if (ret != SlpErrCode.OK)
             {
                 return ret;
             }
@@ -519,7 +519,7 @@ namespace Teltavik.Slp.AppLogic
                     char[] chars = sLine.ToCharArray();
                     if (!ParseLine(chars, out offsets, out lengths))
                     {
-                        ret = SlpErrCode.ERR_INVALID_CSVLINE;
+                        ret = SlpErrCode.TextFormatError;
                         e = new TextImportException(SlpUtils.GetErrorMessage(ret), lineNo, sLine);
                         return ret;
                     }
@@ -795,7 +795,7 @@ namespace Teltavik.Slp.AppLogic
                     // A DELETE line that names an existing PLU removes only that link; the
                     // campaign record is kept. A DELETE line with no valid PLU deletes the
                     // campaign record.
-                    if (nDataOp != DataOpType.DELETE || (nDataOp == DataOpType.DELETE && string.IsNullOrEmpty(existingPluNo)))
+                    if (nDataOp != DataOpType.Delete || (nDataOp == DataOpType.Delete && string.IsNullOrEmpty(existingPluNo)))
                     {
                         //add the campaign line first to preserve device data export order - campaign/batch data then campaign/batch PLU links
                         aCampRecords.Add(aRecordValues);
@@ -840,8 +840,8 @@ namespace Teltavik.Slp.AppLogic
                 }
                 catch (Exception ex)
                 {
-                    e = new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.ERR_CSVPARSE), ex, lineNo, sLine);
-                    return SlpErrCode.ERR_CSVPARSE;
+                    e = new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError), ex, lineNo, sLine);
+                    return SlpErrCode.TextFormatError;
                 }
             }
 

@@ -5,10 +5,8 @@ using System.Text;
 
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.Printing;
 using Teltavik.Slp.Resource;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.ScaleUtils;
 
 namespace Teltavik.Slp.AppLogic
 {
@@ -39,7 +37,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode DoCassetteImport(out int nReqId, 
                                        out ArrayList aModifiedRecords, out ArrayList aDeletedRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             string sLogMsg;
             FileStream fsIn = null;
             StreamReader srIn = null;
@@ -61,7 +59,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 if (!(File.Exists(m_ImportSettings.m_sFilePath)))
                 {
-                    nErrCode = SlpErrCode.ERR_IMPORTFILE_NOTFOUND;
+                    nErrCode = SlpErrCode.FileNotExist;
                     throw new Exception(SlpUtils.GetErrorMessage(nErrCode));
                 }
 
@@ -86,8 +84,8 @@ namespace Teltavik.Slp.AppLogic
 
                 srIn = new StreamReader(fsIn, tmpEncrypting);
 
-                CassettSettingTable = GetDbTable(SlpDataTableId.CASSETTE_SETTING);
-                CassettTable = GetDbTable(SlpDataTableId.CASSETTE);
+                CassettSettingTable = GetDbTable(SlpDataTableId.CassetteSettings);
+                CassettTable = GetDbTable(SlpDataTableId.Cassette);
 
                 InitFields(CassettSettingTable, CassettTable);
 
@@ -103,7 +101,7 @@ namespace Teltavik.Slp.AppLogic
                     // The first line of the file was consumed by the check above and is never
                     // parsed. A file with no lines ends here with success, and this early return
                     // skips the error logging after the finally block.
-                    return SlpErrCode.ERR_NONE;
+                    return SlpErrCode.OK;
                 }
 
                 ArrayList alCassetteSetting = new ArrayList();//record values sent to the DLL
@@ -118,7 +116,7 @@ namespace Teltavik.Slp.AppLogic
                 try
                 {
                     // Read in the records
-                    if (nErrCode == SlpErrCode.ERR_NONE)
+                    if (nErrCode == SlpErrCode.OK)
                     {
                         nErrCode = ReadImportLines(srIn, ref alRecordOps, ref alCassette, ref CassetteSettingList, ref CassetteList, out oError);
 
@@ -154,18 +152,18 @@ namespace Teltavik.Slp.AppLogic
 
                 // The order of these field ids must match the order of values in each row built by
                 // ReadImportLines.
-                aCassetteSettingTableFieldIds = GetDbTableFieldIdList(SlpDataTableId.CASSETTE_SETTING);
-                aCassetteTableFieldIds = GetDbTableFieldIdList(SlpDataTableId.CASSETTE);
+                aCassetteSettingTableFieldIds = GetDbTableFieldIdList(SlpDataTableId.CassetteSettings);
+                aCassetteTableFieldIds = GetDbTableFieldIdList(SlpDataTableId.Cassette);
 
-                if (nErrCode == SlpErrCode.ERR_NONE && CassetteSettingList.Count > 0)
+                if (nErrCode == SlpErrCode.OK && CassetteSettingList.Count > 0)
                 {
                     ArrayList aRecList = null;
-                    m_SlpClient.GetAllRecords(SlpDataTableId.CASSETTE_SETTING, null, out aRecList);
+                    m_SlpClient.GetAllRecords(SlpDataTableId.CassetteSettings, null, out aRecList);
 
                     if (!IsAllowUpdate(CassetteSettingList, aRecList) || !IsAllowAddNew(CassetteSettingList, aRecList))
                     {
                         // Returning here skips the error logging after the finally block.
-                        return SlpErrCode.ERR_OLE_LOCKED;
+                        return SlpErrCode.DataIsLocked;
                     }
 
                     // Initialize the operations array
@@ -179,9 +177,9 @@ namespace Teltavik.Slp.AppLogic
                     }
 
                     // Submit changes to add new records to the database or to update existing records
-                    if (nErrCode == SlpErrCode.ERR_NONE && CassetteSettingList.Count > 0)
+                    if (nErrCode == SlpErrCode.OK && CassetteSettingList.Count > 0)
                     {
-                        nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.CASSETTE_SETTING, aCassetteSettingTableFieldIds, CassetteSettingList,
+                        nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.CassetteSettings, aCassetteSettingTableFieldIds, CassetteSettingList,
                                                             alRecordOps, aRecOps, null,
                                             out aModifiedRecords, out aDeletedRecords);
                     }
@@ -193,7 +191,7 @@ namespace Teltavik.Slp.AppLogic
                         aRecOps.Add(DataOpType.Delete);
                     }
 
-                    if (nErrCode == SlpErrCode.ERR_NONE && CassetteList.Count > 0)
+                    if (nErrCode == SlpErrCode.OK && CassetteList.Count > 0)
                     {
                         foreach (ArrayList row in CassetteList)
                         {
@@ -207,7 +205,7 @@ namespace Teltavik.Slp.AppLogic
                         // This overwrites the modified and deleted lists from the setting
                         // submission, so the reload check and the logged counts reflect the
                         // cassette submission whenever it runs.
-                        nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.CASSETTE, aCassetteTableFieldIds, CassetteList,
+                        nErrCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.Cassette, aCassetteTableFieldIds, CassetteList,
                                                             alRecordOps, aRecOps, null,
                                             out aModifiedRecords, out aDeletedRecords);
                     }
@@ -222,7 +220,7 @@ namespace Teltavik.Slp.AppLogic
                         // Tell it to go reload its setups
                         SlpScaleCmd tmpScaleCmd = new SlpScaleCmd(
                             SlpScaleOp.SCALE_COMMAND,
-                            (long)SlpDataTableId.CASSETTE_SETTING,
+                            (long)SlpDataTableId.CassetteSettings,
                             (long)SlpCmdCode.SetLinkDataChanged,
                             (long)SlpSecKey.CurrentPriceZone);
 
@@ -231,7 +229,7 @@ namespace Teltavik.Slp.AppLogic
                     }
 
                     // Log the results
-                    if (nErrCode == SlpErrCode.ERR_NONE)
+                    if (nErrCode == SlpErrCode.OK)
                     {
                         sLogMsg = ResourceManage.GetString("LogTextImportDone");
                         sLogMsg = string.Format(sLogMsg, aModifiedRecords.Count, aDeletedRecords.Count);
@@ -244,9 +242,9 @@ namespace Teltavik.Slp.AppLogic
             {
                 // Keeps a specific code set before the throw, such as ERR_IMPORTFILE_NOTFOUND;
                 // otherwise it falls back to the generic import error.
-                if (nErrCode == SlpErrCode.ERR_NONE)
+                if (nErrCode == SlpErrCode.OK)
                 {
-                    nErrCode = SlpErrCode.ERR_TXT_IMPORT;
+                    nErrCode = SlpErrCode.TextFormatError;
                 }
 
                 SlpClient.m_EventLog.LogException(ex);
@@ -279,7 +277,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            if (nErrCode != SlpErrCode.ERR_NONE)
+            if (nErrCode != SlpErrCode.OK)
             {
                 sLogMsg = ResourceManage.GetString("LogTextImportError");
                 sLogMsg = string.Format(sLogMsg, SlpUtils.GetErrorMessage(nErrCode));
@@ -327,13 +325,13 @@ namespace Teltavik.Slp.AppLogic
 
             switch (nTableId)
             {
-                case SlpDataTableId.CASSETTE_SETTING:
+                case SlpDataTableId.CassetteSettings:
                     {
                         aRet.Add(0);
                         aRet.Add(1);
                         break;
                     }
-                case SlpDataTableId.CASSETTE:
+                case SlpDataTableId.Cassette:
                     {
                         aRet.Add(0);
                         aRet.Add(1);
@@ -371,7 +369,7 @@ namespace Teltavik.Slp.AppLogic
         {
             // nLineCount counts lines read by this method, starting at 1, and is the number
             // reported with a failing line.
-            SlpErrCode nRet = SlpErrCode.ERR_NONE;
+            SlpErrCode nRet = SlpErrCode.OK;
 
             char[] achLine;
             ArrayList aFieldStartPositions, aFieldLen;
@@ -402,7 +400,7 @@ namespace Teltavik.Slp.AppLogic
                     if (!ParseLine(achLine,
                             out aFieldStartPositions, out aFieldLen))
                     {
-                        nRet = SlpErrCode.ERR_TEXTIMP_LAYOUT;
+                        nRet = SlpErrCode.TextFormatError;
                         e = new TextImportException(SlpUtils.GetErrorMessage(nRet), nLineCount, sLine);
                         return nRet;
                     }
@@ -482,8 +480,8 @@ namespace Teltavik.Slp.AppLogic
                 {
                     // Any exception on a line is turned into a TextImportException carrying that
                     // line's number and text, so the caller can log the failing line.
-                    e = new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.ERR_TXT_IMPORT), ex, nLineCount, sLine);
-                    return SlpErrCode.ERR_TXT_IMPORT;
+                    e = new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError), ex, nLineCount, sLine);
+                    return SlpErrCode.TextFormatError;
                 }
             }
 
@@ -522,7 +520,7 @@ namespace Teltavik.Slp.AppLogic
 
             if (bFlag)
             {
-                if (m_SlpClient.IsDataUpdateSupported(SlpDataTableId.CASSETTE_SETTING))
+                if (m_SlpClient.IsDataUpdateSupported(SlpDataTableId.CassetteSettings))
                 {
                     bUpdate = true;
                 }
@@ -569,7 +567,7 @@ namespace Teltavik.Slp.AppLogic
 
             if (bFlag)
             {
-                if (m_SlpClient.IsDataAddSupported(SlpDataTableId.CASSETTE_SETTING))
+                if (m_SlpClient.IsDataAddSupported(SlpDataTableId.CassetteSettings))
                 {
                     bAddNew = true;
                 }

@@ -61,7 +61,7 @@ namespace Teltavik.Slp.AppLogic
                            out int nReqId, out ArrayList aModifiedRecords, out ArrayList aDeletedRecords,
                            bool bSplitCmd, out ArrayList scalelist, out ArrayList cmdlist)
         {
-            SlpErrCode s = SlpErrCode.SLPERR_OK;
+            SlpErrCode s = SlpErrCode.OK;
             string sLogMsg;
             FileStream fs = null;
             StreamReader streamReader = null;
@@ -71,12 +71,12 @@ namespace Teltavik.Slp.AppLogic
             nReqId = -1;
             scalelist = new ArrayList();
             cmdlist = new ArrayList();
-            m_nImportData = SlpDataTableId.SLP_TABLE_CUSTOMER;
+            m_nImportData = SlpDataTableId.Customer;
             // Checked before any file is touched, so an unsupported table returns without a
             // backup, copy or log entry.
-            if (!m_SlpClient.IsDataUpdateSupported(SlpDataTableId.SLP_TABLE_CUSTOMER))
+            if (!m_SlpClient.IsDataUpdateSupported(SlpDataTableId.Customer))
             {
-                return SlpErrCode.SLPERR_CONVERT_UNSUPPORTED_DBTABLE;
+                return SlpErrCode.InvalidTableName;
             }
             try
             {
@@ -107,7 +107,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     if (!File.Exists(m_ImportSettings.m_sFilePath))
                     {
-                        s = SlpErrCode.SLPERR_CONVERT_FILE_NOT_FOUND;
+                        s = SlpErrCode.FileNotExist;
                         throw new Exception(SlpUtils.GetErrorMessage(s));
                     }
 
@@ -177,7 +177,7 @@ namespace Teltavik.Slp.AppLogic
                     s = InitImportOp(streamReader, slpTable, out aFields, out e);
                     if (e != null)
                         throw e;
-                    if (s == SlpErrCode.SLPERR_OK)
+                    if (s == SlpErrCode.OK)
                     {
                         s = ReadImportLines(streamReader, ref aRecords, ref aAppearanceIds, ref aPluAccounts, ref aStoreIds, out e);
                         if (e != null)
@@ -202,13 +202,13 @@ namespace Teltavik.Slp.AppLogic
 
                 // Records are only submitted when both the header definition and the line reading
                 // succeeded.
-                if (s == SlpErrCode.SLPERR_OK)
+                if (s == SlpErrCode.OK)
                 {
                     s = m_SlpClient.SubmitRecordUpdates(m_nImportData, aFields, aRecords, null, null, aStoreIds, progress,
                                        out aModifiedRecords, out aDeletedRecords);
                 }
                 
-                if (s == SlpErrCode.SLPERR_OK && m_ImportSettings.m_bSendToScales)
+                if (s == SlpErrCode.OK && m_ImportSettings.m_bSendToScales)
                 {
                     ArrayList aScaleIds = new ArrayList();
 
@@ -217,7 +217,7 @@ namespace Teltavik.Slp.AppLogic
                     s = SendToScales(aModifiedRecords, aScaleIds, out nReqId, bSplitCmd, out scalelist, out cmdlist);
                 }
 
-                if (s == SlpErrCode.SLPERR_OK)
+                if (s == SlpErrCode.OK)
                 {
                     sLogMsg = ResourceManage.GetString("LogTextImportDone");
                     sLogMsg = string.Format(sLogMsg, aModifiedRecords.Count, aDeletedRecords.Count);
@@ -228,9 +228,9 @@ namespace Teltavik.Slp.AppLogic
             {
                 // Keeps a specific code set before the throw (such as file-not-found) and only
                 // falls back to the generic convert error when none was set.
-                if (s == SlpErrCode.SLPERR_OK)
+                if (s == SlpErrCode.OK)
                 {
-                    s = SlpErrCode.SLPERR_CONVERT;
+                    s = SlpErrCode.TextFormatError;
                 }
                 SlpClient.m_EventLog.LogException(e);
                 // The layout message set by the inner catch blocks takes precedence over the raw
@@ -255,7 +255,7 @@ namespace Teltavik.Slp.AppLogic
 
             // Errors go to both the event log and the server log. The line detail is only logged
             // when a layout error recorded one.
-            if (s != SlpErrCode.SLPERR_OK)
+            if (s != SlpErrCode.OK)
             {
                 sLogMsg = ResourceManage.GetString("LogTextImportError");
                 sLogMsg = string.Format(sLogMsg, SlpUtils.GetErrorMessage(s));
@@ -280,20 +280,20 @@ namespace Teltavik.Slp.AppLogic
         /// <returns></returns>
         private SlpErrCode InitImportOp(StreamReader streamReader, SlpDbTable slpTable, out ArrayList aRecordFieldIds, out TextImportException e)
         {
-            SlpErrCode nSlpStatus = SlpErrCode.SLPERR_OK;
+            SlpErrCode nSlpStatus = SlpErrCode.OK;
             string sLogMsg;
             aRecordFieldIds = new ArrayList();
             e = null;
 
 
-            slpTable = m_SlpClient.GetTable(SlpDataTableId.SLP_TABLE_CUSTOMER);
+            slpTable = m_SlpClient.GetTable(SlpDataTableId.Customer);
             if (slpTable == null)
             {
                 throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", (int)m_nImportData));
             }
 
             nSlpStatus = DefineImportFields(streamReader, slpTable);
-            if (nSlpStatus != SlpErrCode.SLPERR_OK)
+            if (nSlpStatus != SlpErrCode.OK)
             {
                 e = new TextImportException(string.Format("Error determining text import data fields: {0}", SlpUtils.GetErrorMessage(nSlpStatus)));
                 return nSlpStatus;
@@ -301,7 +301,7 @@ namespace Teltavik.Slp.AppLogic
 
             string exMsg;
             nSlpStatus = CheckImportFields(out exMsg);
-            if (nSlpStatus != SlpErrCode.SLPERR_OK)
+            if (nSlpStatus != SlpErrCode.OK)
             {
                 e = new TextImportException(exMsg);
                 return nSlpStatus;
@@ -309,7 +309,7 @@ namespace Teltavik.Slp.AppLogic
 
             sLogMsg = ResourceManage.GetString("LogTextImport");
             sLogMsg = string.Format(sLogMsg, m_SlpClient.m_sUserName,
-                           SlpUtils.GetSlpDataTableName(SlpDataTableId.SLP_TABLE_CUSTOMER), m_ImportSettings.m_sFilePath);
+                           SlpUtils.GetSlpDataTableName(SlpDataTableId.Customer), m_ImportSettings.m_sFilePath);
             SlpClient.m_EventLog.LogMessage(sLogMsg);
 
             // -1 means there is no record-number column. Otherwise this is the index of
@@ -333,7 +333,7 @@ namespace Teltavik.Slp.AppLogic
             // passed.
             if (aRecordFieldIds.Count == 0)
             {
-                nSlpStatus = SlpErrCode.SLPERR_CONVERT_NO_VALID_FIELD;
+                nSlpStatus = SlpErrCode.TextFormatError;
                 e = new TextImportException(SlpUtils.GetErrorMessage(nSlpStatus));
             }
             return nSlpStatus;
@@ -356,14 +356,14 @@ namespace Teltavik.Slp.AppLogic
                 str = (string)streamReader.ReadLine();
                 // An empty input returns OK with no fields defined, leaving nothing to import.
                 if (str == null)
-                    return SlpErrCode.SLPERR_OK;
+                    return SlpErrCode.OK;
 
                 ImportField impField = null;
                 char[] achLine = str.ToCharArray();
                 ArrayList aColumnStart, aColumnLength;
                 if (!ParseLine(achLine, out aColumnStart, out aColumnLength))
                 {
-                    return SlpErrCode.SLPERR_CONVERT_NO_VALID_FIELD;
+                    return SlpErrCode.TextFormatError;
                 }
 
                 for (i = 0; i < aColumnStart.Count; i++)
@@ -419,7 +419,7 @@ namespace Teltavik.Slp.AppLogic
                     m_aImpFields.Add(slpTable.m_aFields[i]);
                 }
             }
-            return SlpErrCode.SLPERR_OK;
+            return SlpErrCode.OK;
         }
     }
 }

@@ -38,7 +38,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode DoEuNutritionImport(ImportProgressShow progress, out int nReqId,
            out ArrayList aModifiedRecords, out ArrayList aDeletedRecords, bool bSplitCmd, out ArrayList scalelist,out ArrayList cmdlist)
         {
-            SlpErrCode nErr = SlpErrCode.RET_OK;
+            SlpErrCode nErr = SlpErrCode.OK;
             string sMsg;
 
             FileStream fileStream = null;
@@ -53,9 +53,9 @@ namespace Teltavik.Slp.AppLogic
 
             // The log text and GetTable error messages use m_nImportData, so it is set before the
             // first place that can fail.
-            m_nImportData = SlpDataTableId.ID_CUSTOM_TEXT_TABLE;
-            if (this.m_SlpClient.IsDataUpdateSupported(SlpDataTableId.CUSTOM_TEXT_TABLE) == false)
-                return SlpErrCode.ERR_SLP_NOT_SUPPORTED;
+            m_nImportData = SlpDataTableId.CustomText;
+            if (this.m_SlpClient.IsDataUpdateSupported(SlpDataTableId.CustomText) == false)
+                return SlpErrCode.OperationNotSupported;
 
             TextImportException tie;
             // Lists every custom text field index, so the submit covers every field of each record
@@ -93,7 +93,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     if (!File.Exists(m_ImportSettings.m_sFilePath))
                     {
-                        nErr = SlpErrCode.ERR_TEXT_IMPORT_FILEREAD;
+                        nErr = SlpErrCode.FileNotExist;
                         throw new Exception(SlpUtils.GetErrorMessage(nErr));
                     }
 
@@ -172,7 +172,7 @@ namespace Teltavik.Slp.AppLogic
                     if (tie != null)
                         throw tie;
 
-                    if (nErr == SlpErrCode.RET_OK)
+                    if (nErr == SlpErrCode.OK)
                     {
                         nErr = ReadImportLines(streamReader, nImpFieldIdList, out aRecords, out aOps, out tie);
 
@@ -196,17 +196,17 @@ namespace Teltavik.Slp.AppLogic
                     throw;
                 }
 
-                if (nErr == SlpErrCode.RET_OK)
+                if (nErr == SlpErrCode.OK)
                 {
                     // Only parsed records reach the database. A format error on any line stops the
                     // whole import before anything is submitted.
                     nErr = m_SlpClient.SubmitRecordUpdates(this.m_nImportData, aFieldIdxs, aRecords, null, null, aOps, progress, out aModifiedRecords, out aDeletedRecords);
                 }
-                if (nErr == SlpErrCode.RET_OK && this.m_ImportSettings.m_bSendToScales == true)
+                if (nErr == SlpErrCode.OK && this.m_ImportSettings.m_bSendToScales == true)
                 {
                     this.m_SlpClient.SendNutrIngredToScales(aModifiedRecords, aDeletedRecords, this.m_nImportData, out nReqId, bSplitCmd, out scalelist,out cmdlist);
                 }
-                if (nErr == SlpErrCode.RET_OK)
+                if (nErr == SlpErrCode.OK)
                 {
                     sMsg = ResourceManage.GetString("LogTextImportDone");
                     sMsg = string.Format(sMsg, aModifiedRecords.Count, aDeletedRecords.Count);
@@ -218,9 +218,9 @@ namespace Teltavik.Slp.AppLogic
             {
                 // A code that was already set, such as the file-read error, is kept. Only a bare
                 // exception is turned into the general import error.
-                if (nErr == SlpErrCode.RET_OK)
+                if (nErr == SlpErrCode.OK)
                 {
-                    nErr = SlpErrCode.ERR_TEXT_IMPORT_GENERAL;
+                    nErr = SlpErrCode.TextFormatError;
                 }
                 SlpClient.m_EventLog.LogException(ex);
                 if (string.IsNullOrEmpty(this.m_sErrorMsg))
@@ -247,7 +247,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            if (nErr != SlpErrCode.RET_OK)
+            if (nErr != SlpErrCode.OK)
             {
                 sMsg = ResourceManage.GetString("LogTextImportError");
                 sMsg = string.Format(sMsg, SlpUtils.GetErrorMessage(nErr));
@@ -273,16 +273,16 @@ namespace Teltavik.Slp.AppLogic
         SlpErrCode InitImportOp(StreamReader streamReader,
               ref SlpDbTable slpTable, out List<int> nImpFieldIdList, out TextImportException e)
         {
-            SlpErrCode nErr = SlpErrCode.RET_OK;
+            SlpErrCode nErr = SlpErrCode.OK;
             e = null;
 
-            slpTable = this.m_SlpClient.GetTable(SlpDataTableId.ID_CUSTOM_TEXT_TABLE);
+            slpTable = this.m_SlpClient.GetTable(SlpDataTableId.CustomText);
             if (slpTable == null)
                 throw new Exception(string.Format("m_SlpClient.GetTable({0}) returned null", (int)this.m_nImportData));
 
             nErr = DefineImportFields(streamReader, slpTable, out nImpFieldIdList);
 
-            if (nErr != SlpErrCode.RET_OK)
+            if (nErr != SlpErrCode.OK)
             {
                 e = new TextImportException(string.Format("Error determining text import data fields: {0}",
                     SlpUtils.GetErrorMessage(nErr)));
@@ -290,14 +290,14 @@ namespace Teltavik.Slp.AppLogic
             }
             string sMsg;
             nErr = CheckImportFields(nImpFieldIdList, out sMsg);
-            if (nErr != SlpErrCode.RET_OK)
+            if (nErr != SlpErrCode.OK)
             {
                 e = new TextImportException(sMsg);
                 return nErr;
             }
 
             sMsg = ResourceManage.GetString("LogTextImport");
-            sMsg = string.Format(sMsg, m_SlpClient.m_sUserName, SlpUtils.GetSlpDataTableName(SlpDataTableId.ID_CUSTOM_TEXT_TABLE), m_ImportSettings.m_sFilePath);
+            sMsg = string.Format(sMsg, m_SlpClient.m_sUserName, SlpUtils.GetSlpDataTableName(SlpDataTableId.CustomText), m_ImportSettings.m_sFilePath);
             SlpClient.m_EventLog.LogMessage(sMsg);
 
 
@@ -330,14 +330,14 @@ namespace Teltavik.Slp.AppLogic
                 // then reports the missing key column.
                 if (sTitle == null)
                 {
-                    return SlpErrCode.RET_OK;
+                    return SlpErrCode.OK;
                 }
                 char[] aTitleChars = sTitle.ToCharArray();
                 ArrayList aFieldIdxs;
                 ArrayList aFieldLengths;
                 if (!ParseLine(aTitleChars, out aFieldIdxs, out aFieldLengths))
                 {
-                    return SlpErrCode.ERR_TEXT_IMPORT_FORMAT;
+                    return SlpErrCode.TextFormatError;
                 }
                 for (nFieldNo = 0; nFieldNo < aFieldIdxs.Count; nFieldNo++)
                 {
@@ -387,7 +387,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                 }
             }
-            return SlpErrCode.RET_OK;
+            return SlpErrCode.OK;
         }
 
         // ---------------------------------------------------------------------------
@@ -397,7 +397,7 @@ namespace Teltavik.Slp.AppLogic
         // ---------------------------------------------------------------------------
         SlpErrCode CheckImportFields(List<int> nImpFieldIdList, out string sMsg)
         {
-            SlpErrCode nErr = SlpErrCode.RET_OK;
+            SlpErrCode nErr = SlpErrCode.OK;
             sMsg = "";
 
             // The import requires a TextNo column. Without it there would be no key for the
@@ -405,7 +405,7 @@ namespace Teltavik.Slp.AppLogic
             if (nImpFieldIdList.IndexOf(0) < 0)
             {
                 sMsg = ResourceManage.GetString("MsgNoRecNoInImport");
-                nErr = SlpErrCode.ERR_TEXT_IMPORT_FORMAT;
+                nErr = SlpErrCode.TextFormatError;
             }
 
 
@@ -427,7 +427,7 @@ namespace Teltavik.Slp.AppLogic
         SlpErrCode ReadImportLines(StreamReader streamReader,
               List<int> nImpFieldIdList, out ArrayList aRecords, out ArrayList aOps, out TextImportException e)
         {
-            SlpErrCode nErr = SlpErrCode.RET_OK;
+            SlpErrCode nErr = SlpErrCode.OK;
             char[] aTemplateChars;
             ArrayList aFieldIdxs;
             ArrayList aFieldLengths;
@@ -460,7 +460,7 @@ namespace Teltavik.Slp.AppLogic
                     // read the line
                     if (!ParseLine(aTemplateChars, out aFieldIdxs, out aFieldLengths))
                     {
-                        nErr = SlpErrCode.ERR_TEXT_IMPORT_FORMAT;
+                        nErr = SlpErrCode.TextFormatError;
                         e = new TextImportException(SlpUtils.GetErrorMessage(nErr), iLineCounter, sLine);
                         return nErr;
                     }
@@ -526,7 +526,7 @@ namespace Teltavik.Slp.AppLogic
                                 }
                                 else
                                 {
-                                    nErr = SlpErrCode.ERR_TEXT_IMPORT_FORMAT;
+                                    nErr = SlpErrCode.TextFormatError;
                                     e = new TextImportException(SlpUtils.GetErrorMessage(nErr), iLineCounter, sLine);
                                     return nErr;
                                 }
@@ -551,9 +551,9 @@ namespace Teltavik.Slp.AppLogic
                 }
                 catch (Exception ex)
                 {
-                    e = new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.ERR_TEXT_IMPORT_GENERAL), ex, iLineCounter, sLine);
+                    e = new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError), ex, iLineCounter, sLine);
 
-                    return SlpErrCode.ERR_TEXT_IMPORT_GENERAL;
+                    return SlpErrCode.TextFormatError;
                 }
             }
 

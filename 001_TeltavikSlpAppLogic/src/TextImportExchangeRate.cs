@@ -33,7 +33,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode DoExchangeRateImport(out int nReqId, out ArrayList aModifiedRecords, out ArrayList aDeletedRecords)
         {
-            SlpErrCode nRet = SlpErrCode.SCC_OK;
+            SlpErrCode nRet = SlpErrCode.OK;
             string sLog;
             FileStream fileStream = null;
             StreamReader streamReader = null;
@@ -50,7 +50,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 if (!File.Exists(m_ImportSettings.m_sFilePath))
                 {
-                    nRet = SlpErrCode.SCC_ERR_EMPTY_FILE;
+                    nRet = SlpErrCode.TextFormatError;
                     throw new System.Exception(SlpUtils.GetErrorMessage(nRet));
                 }
 
@@ -119,7 +119,7 @@ namespace Teltavik.Slp.AppLogic
 
                 streamReader = new StreamReader(fileStream, encoding);
 
-                ExchangeRateTable = GetDbTable(SlpDataTableId.DB_EXCHANGERATE);
+                ExchangeRateTable = GetDbTable(SlpDataTableId.ExchangeRate);
                 // The import fields mirror the table's field order. ReadImportLines relies on
                 // indexes 0 to 2 existing.
                 InitFields(ExchangeRateTable);
@@ -135,7 +135,7 @@ namespace Teltavik.Slp.AppLogic
                 string sBuf = streamReader.ReadLine();
                 if (sBuf == null)
                 {
-                    return SlpErrCode.SCC_OK;
+                    return SlpErrCode.OK;
                 }
 
                 ArrayList recordIDValues = new ArrayList();
@@ -145,7 +145,7 @@ namespace Teltavik.Slp.AppLogic
                 m_sErrorLine = string.Empty;
                 try
                 {
-                    if (nRet == SlpErrCode.SCC_OK)
+                    if (nRet == SlpErrCode.OK)
                     {
                         // Read exchange rate data from the import file
                         nRet = ReadImportLines(streamReader, ref priceZones, ref values, ref ExchangeRateList, out lastChanceException);
@@ -180,36 +180,36 @@ namespace Teltavik.Slp.AppLogic
                 }
                 else
                 {
-                    recordIDs = GetDbTableFieldIdList(SlpDataTableId.DB_EXCHANGERATE);
-                    if ((nRet == SlpErrCode.SCC_OK) && (ExchangeRateList.Count > 0))
+                    recordIDs = GetDbTableFieldIdList(SlpDataTableId.ExchangeRate);
+                    if ((nRet == SlpErrCode.OK) && (ExchangeRateList.Count > 0))
                     {
                         ArrayList recOpTypeArray = new ArrayList();
                         for (int i = 0; i < ExchangeRateList.Count; i++)
                         {
                             // Every record is submitted as an overwrite, even when a line's
                             // command parsed as a delete.
-                            recOpTypeArray.Add(DataOpType.DATAOP_OVERWRITE);
+                            recOpTypeArray.Add(DataOpType.Update);
                         }
 
 
-                        if ((nRet == SlpErrCode.SCC_OK) && (ExchangeRateList.Count > 0))
+                        if ((nRet == SlpErrCode.OK) && (ExchangeRateList.Count > 0))
                         {
-                            nRet = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.DB_EXCHANGERATE, recordIDs, ExchangeRateList, priceZones, recOpTypeArray, null,
+                            nRet = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.ExchangeRate, recordIDs, ExchangeRateList, priceZones, recOpTypeArray, null,
                                                                    out aModifiedRecords, out aDeletedRecords);
                         }
 
                         // Scales are updated only when the submit succeeded and changed at least
                         // one record. One modify command covers the whole exchange rate table.
-                        if ((nRet == SlpErrCode.SCC_OK) && m_ImportSettings.m_bSendToScales && (aModifiedRecords.Count > 0))
+                        if ((nRet == SlpErrCode.OK) && m_ImportSettings.m_bSendToScales && (aModifiedRecords.Count > 0))
                         {
                             ArrayList aScaleCommands = new ArrayList();
-                            SlpScaleCmd ScaleCmd = new SlpScaleCmd(SlpScaleOp.SCALEOP_MODIFY, (long)SlpDataTableId.DB_EXCHANGERATE, 1, 99);
+                            SlpScaleCmd ScaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (long)SlpDataTableId.ExchangeRate, 1, 99);
                             aScaleCommands.Add(ScaleCmd);
                             nRet = m_SlpClient.RequestScaleOp(null, aScaleCommands, out nReqId);
                         }
 
                         // Write log information on success
-                        if (nRet == SlpErrCode.SCC_OK)
+                        if (nRet == SlpErrCode.OK)
                         {
                             sLog = ResourceManage.GetString("LogTextImportDone");
                             sLog = string.Format(sLog, aModifiedRecords.Count, aDeletedRecords.Count);
@@ -223,9 +223,9 @@ namespace Teltavik.Slp.AppLogic
             {
                 // A failure that set nRet before throwing keeps its specific code. Anything else
                 // is reported as a file I/O error.
-                if (nRet == SlpErrCode.SCC_OK)
+                if (nRet == SlpErrCode.OK)
                 {
-                    nRet = SlpErrCode.SCC_ERR_FILE_IO;
+                    nRet = SlpErrCode.FileNotExist;
                 }
                 SlpClient.m_EventLog.LogException(ex);
 
@@ -255,7 +255,7 @@ namespace Teltavik.Slp.AppLogic
             }
 
             // Write log information on error
-            if (nRet != SlpErrCode.SCC_OK)
+            if (nRet != SlpErrCode.OK)
             {
                 sLog = ResourceManage.GetString("LogTextImportError");
                 sLog = string.Format(sLog, SlpUtils.GetErrorMessage(nRet));
@@ -291,7 +291,7 @@ namespace Teltavik.Slp.AppLogic
         private ArrayList GetDbTableFieldIdList(SlpDataTableId nTableId)
         {
             ArrayList fieldIdList = new ArrayList();
-            if (nTableId == SlpDataTableId.DB_EXCHANGERATE)
+            if (nTableId == SlpDataTableId.ExchangeRate)
             {
                 fieldIdList.Add(SlpDbExchangeRateTableFieldIndex.DB_EXCHANGERATE_EXCHANGERATENAME);
                 fieldIdList.Add(SlpDbExchangeRateTableFieldIndex.DB_EXCHANGERATE_EXCHANGERATE);
@@ -312,7 +312,7 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode ReadImportLines(StreamReader streamReader, ref ArrayList aPriceZones, ref ArrayList aOps, ref ArrayList ExchangeRateList, out TextImportException e)
         {
-            SlpErrCode nRet = SlpErrCode.SCC_OK;
+            SlpErrCode nRet = SlpErrCode.OK;
             char[] textLine;
             ArrayList aStarts;
             ArrayList aLengths;
@@ -341,7 +341,7 @@ namespace Teltavik.Slp.AppLogic
 
                     if (!this.ParseLine(textLine, out aStarts, out aLengths))
                     {
-                        nRet = SlpErrCode.SCC_ERR_TIM_TEXTFORMAT;
+                        nRet = SlpErrCode.TextFormatError;
                         e = new TextImportException(SlpUtils.GetErrorMessage(nRet), iLineNo, readLine);
                         return nRet;
                     }
@@ -367,7 +367,7 @@ namespace Teltavik.Slp.AppLogic
                         {
                             // A delete line does not read its values. It writes the fixed values
                             // "1", "0", "0" into the three fields and stops the field loop.
-                            if (opType == DataOpType.DATAOP_DELETE)
+                            if (opType == DataOpType.Delete)
                             {
                                 this.AddToRecordValues(((ImportField)m_aImpFields[0]), "1", ref fieldList);
                                 this.AddToRecordValues(((ImportField)m_aImpFields[1]), "0", ref fieldList);
@@ -426,8 +426,8 @@ namespace Teltavik.Slp.AppLogic
                 }
                 catch (Exception ex)
                 {
-                    e = new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.SCC_ERR_FILE_IO), ex, iLineNo, readLine);
-                    return SlpErrCode.SCC_ERR_FILE_IO;
+                    e = new TextImportException(SlpUtils.GetErrorMessage(SlpErrCode.FileNotExist), ex, iLineNo, readLine);
+                    return SlpErrCode.FileNotExist;
                 }
 
             }//while

@@ -7,7 +7,6 @@ using Teltavik.Slp.Resource;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
-using static Teltavik.Slp.SlpApp;
 
 namespace Teltavik.Slp.AppLogic
 {
@@ -48,7 +47,7 @@ namespace Teltavik.Slp.AppLogic
         /// <returns></returns>
         public SlpErrCode ParseColumnHeaders(string sColumnTitles, SlpDbTable keyboardTable, SlpDbTable kbdKeysTable)
         {
-            SlpErrCode sec = SlpErrCode.NOERR;
+            SlpErrCode sec = SlpErrCode.OK;
             char cDelimiter = GetDelimiter();
             char[] s = sColumnTitles.ToCharArray();
             string elem;
@@ -64,7 +63,7 @@ namespace Teltavik.Slp.AppLogic
                 m_aImpFields.Clear();
                 if (!ParseLine(s, out aFirsts, out aLengths))
                 {
-                    return SlpErrCode.ERR_FILE_INCOMPLETE;
+                    return SlpErrCode.TextFormatError;
                 }
 
                 // Firsts and Lengths have same Count
@@ -81,13 +80,13 @@ namespace Teltavik.Slp.AppLogic
                     // which PostProcessMultiKbdImport looks for.
                     if (elem.ToUpper() == "SCALE")
                     {
-                        dbField = new SlpDbField(elem, dbType.SLPDB_STRING, 0, 0);
+                        dbField = new SlpDbField(elem, dbType.dbText, 0, 0);
                         isFound = true;
                     }
 
                     if (elem.ToUpper() == "SCALEID")
                     {
-                        dbField = new SlpDbField(elem, dbType.SLPDB_INT4, 1, 0);
+                        dbField = new SlpDbField(elem, dbType.dbInteger, 1, 0);
                         isFound = true;
                     }
 
@@ -128,7 +127,7 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception ex)
             {
-                sec = SlpErrCode.ERR_FILE_INVALID_FORMAT;
+                sec = SlpErrCode.TextFormatError;
                 SlpApp.theApp.m_EventLog.LogException(ex);
             }
 
@@ -198,7 +197,7 @@ namespace Teltavik.Slp.AppLogic
             // A candidate is rejected if it was already handed out earlier in this import or is
             // the keyboard of any configured scale. The database alone does not know about either
             // of these.
-            int nNewKbdNo = (int)m_SlpClient.GetUnusedRecordNo(SlpDataTableId.SLP_KEYBOARD);
+            int nNewKbdNo = (int)m_SlpClient.GetUnusedRecordNo(SlpDataTableId.Keyboard);
 
             while (!bIsFound)
             {
@@ -228,7 +227,7 @@ namespace Teltavik.Slp.AppLogic
 
                 // The search continues after the rejected number. The loop ends only when a
                 // candidate passes both checks.
-                nNewKbdNo = (int)m_SlpClient.GetNextUnusedRecordNo(SlpDataTableId.SLP_KEYBOARD, nNewKbdNo + 1);
+                nNewKbdNo = (int)m_SlpClient.GetNextUnusedRecordNo(SlpDataTableId.Keyboard, nNewKbdNo + 1);
                 bIsFound = false;
             }
 
@@ -373,7 +372,7 @@ namespace Teltavik.Slp.AppLogic
             out ArrayList aKeyboardRecords,
             out ArrayList aKbdKeyRecords)
         {
-            SlpErrCode sec = SlpErrCode.NOERR;
+            SlpErrCode sec = SlpErrCode.OK;
             ImportField impField = null;
             ArrayList aKeyboardRecord;
             ArrayList aKbdKeyRecord;
@@ -619,7 +618,7 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception ex)
             {
-                sec = SlpErrCode.ERR_FILE_INVALID_FORMAT;
+                sec = SlpErrCode.TextFormatError;
                 SlpClient.m_EventLog.LogException(ex);
                 m_sErrorMsg = ResourceManage.GetString("The import data does not comply with the file layout standards. Import aborted.");
             }
@@ -681,7 +680,7 @@ namespace Teltavik.Slp.AppLogic
             out ArrayList aKeyboardRecords,
             out ArrayList aKbdKeyRecords)
         {
-            SlpErrCode sec = SlpErrCode.NOERR;
+            SlpErrCode sec = SlpErrCode.OK;
             ArrayList aKeyboardRecord;
             ArrayList aKbdKeyRecord;
 
@@ -702,7 +701,7 @@ namespace Teltavik.Slp.AppLogic
                 }
                 else
                 {
-                    nKbdNo = (int)m_SlpClient.GetUnusedRecordNo(SlpDataTableId.SLP_KEYBOARD);
+                    nKbdNo = (int)m_SlpClient.GetUnusedRecordNo(SlpDataTableId.Keyboard);
                 }
 
                 // Zero or a negative value from the free-number lookup is treated as a full
@@ -739,7 +738,7 @@ namespace Teltavik.Slp.AppLogic
                 // Get keyboard settings.
                 if (aRecords.Count == 0)
                 {
-                    return SlpErrCode.ERR_FILE_INVALID_FORMAT;
+                    return SlpErrCode.TextFormatError;
                 }
 
                 // Keyboard settings come only from the first line. Every line, including the
@@ -879,7 +878,7 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception ex)
             {
-                sec = SlpErrCode.ERR_FILE_INVALID_FORMAT;
+                sec = SlpErrCode.TextFormatError;
                 SlpClient.m_EventLog.LogException(ex);
                 m_sErrorMsg = ResourceManage.GetString("The import data does not comply with the file layout standards. Import aborted.");
             }
@@ -894,7 +893,7 @@ namespace Teltavik.Slp.AppLogic
 
             // Returns the first column of every keyboard row as an int, or null when there are no
             // keyboards.
-            m_SlpClient.GetAllRecords(SlpDataTableId.SLP_KEYBOARD, null, out aKbdNoDbList);
+            m_SlpClient.GetAllRecords(SlpDataTableId.Keyboard, null, out aKbdNoDbList);
 
             if (aKbdNoDbList == null || aKbdNoDbList.Count == 0)
             {
@@ -947,7 +946,7 @@ namespace Teltavik.Slp.AppLogic
 
             if (isReturnValue)
             {
-                if (m_SlpClient.IsDataUpdateSupported(SlpDataTableId.SLP_KEYBOARD) == true)
+                if (m_SlpClient.IsDataUpdateSupported(SlpDataTableId.Keyboard) == true)
                 {
                     isAllow = true;
                 }
@@ -998,7 +997,7 @@ namespace Teltavik.Slp.AppLogic
             // written.
             if (isReturnValue)
             {
-                if (m_SlpClient.IsDataAddSupported(SlpDataTableId.SLP_KEYBOARD) == true)
+                if (m_SlpClient.IsDataAddSupported(SlpDataTableId.Keyboard) == true)
                 {
                     isAllow = true;
                 }
@@ -1014,7 +1013,7 @@ namespace Teltavik.Slp.AppLogic
 
         public SlpErrCode DoKbdImport(out int nReqId, out ArrayList aModifiedRecords, out ArrayList aDeletedRecords)
         {
-            SlpErrCode sec = SlpErrCode.NOERR;
+            SlpErrCode sec = SlpErrCode.OK;
             string sMsg;
             FileStream fsSrce = null;
             StreamReader srceFile = null;
@@ -1027,7 +1026,7 @@ namespace Teltavik.Slp.AppLogic
 
             m_aScalesToUpdate.Clear();
 
-            m_nImportData = SlpDataTableId.SLP_KEYBOARD;
+            m_nImportData = SlpDataTableId.Keyboard;
             // The first line is always read as a header, whatever the saved settings say.
             m_ImportSettings.m_bColumnTitles = true;
 
@@ -1036,7 +1035,7 @@ namespace Teltavik.Slp.AppLogic
                 // Check if file exists, open for read.
                 if (!File.Exists(m_ImportSettings.m_sFilePath))
                 {
-                    sec = SlpErrCode.ERR_FILE_NOT_EXIST;
+                    sec = SlpErrCode.FileNotExist;
                     throw new Exception(SlpUtils.GetErrorMessage(sec));
                 }
 
@@ -1061,14 +1060,14 @@ namespace Teltavik.Slp.AppLogic
                 srceFile = new StreamReader(fsSrce, enc);
 
                 // Initialize Keyboard table.
-                keyboardTable = m_SlpClient.GetTable(SlpDataTableId.SLP_KEYBOARD);
+                keyboardTable = m_SlpClient.GetTable(SlpDataTableId.Keyboard);
                 if (keyboardTable == null)
                 {
                     throw new Exception(String.Format("m_SlpClient.GetTable({0}) returned null", (int)m_nImportData));
                 }
 
                 // Initialize kbdKeys table.
-                kbdKeysTable = m_SlpClient.GetTable(SlpDataTableId.SLP_KBD_KEY_LAYOUT);
+                kbdKeysTable = m_SlpClient.GetTable(SlpDataTableId.KeyboardKeys);
                 if (kbdKeysTable == null)
                 {
                     throw new Exception(String.Format("m_SlpClient.GetTable({0}) returned null", (int)m_nImportData));
@@ -1086,7 +1085,7 @@ namespace Teltavik.Slp.AppLogic
                 // An empty file is not an error. Nothing is imported and NOERR is returned.
                 if (sRecordValues == null)
                 {
-                    return SlpErrCode.NOERR;
+                    return SlpErrCode.OK;
                 }
 
                 // Judge format
@@ -1123,7 +1122,7 @@ namespace Teltavik.Slp.AppLogic
                 
                 if (flgIllegalFormat == true)
                 {
-                    sec = SlpErrCode.ERR_FILE_INCOMPLETE;
+                    sec = SlpErrCode.TextFormatError;
                     throw new Exception(ResourceManage.GetString(String.Format("MsgImportKbdTypeMismatch")));
                 }
 
@@ -1149,7 +1148,7 @@ namespace Teltavik.Slp.AppLogic
 
                 try
                 {
-                    if (sec == SlpErrCode.NOERR)
+                    if (sec == SlpErrCode.OK)
                     {
                         // Any TextImportException from the read loop is rethrown here, so the
                         // catch below records its line number and text.
@@ -1168,7 +1167,7 @@ namespace Teltavik.Slp.AppLogic
                             // checked here.
                             if (CheckKbdType(aKbdRecord, 1) == false)
                             {
-                                sec = SlpErrCode.ERR_FILE_INCOMPLETE;
+                                sec = SlpErrCode.TextFormatError;
                                 throw new Exception(ResourceManage.GetString(String.Format("MsgImportKbdTypeMismatch")));
                             }
                         }
@@ -1218,14 +1217,14 @@ namespace Teltavik.Slp.AppLogic
                     aImpRecKeyIdList.Add(Convert.ToInt64(aRecord[0]));
                 }
 
-                if (sec == SlpErrCode.NOERR && aKeyboardRecords.Count > 0)
+                if (sec == SlpErrCode.OK && aKeyboardRecords.Count > 0)
                 {
                     ArrayList aRecList = null;
-                    m_SlpClient.GetAllRecords(SlpDataTableId.SLP_KEYBOARD, null, out aRecList);
+                    m_SlpClient.GetAllRecords(SlpDataTableId.Keyboard, null, out aRecList);
                     
                     if (IsAllowUpdate(aKeyboardRecords, aRecList) == false || IsAllowAddNew(aKeyboardRecords, aRecList) == false)
                     {
-                        return SlpErrCode.ERR_SLP3_DUPLICATE;
+                        return SlpErrCode.OperationNotAllowed;
                     }
 
                     ArrayList aDataOpList = new ArrayList();
@@ -1249,10 +1248,10 @@ namespace Teltavik.Slp.AppLogic
                         aDataOpList, null, out aModifiedRecords, out aDeletedRecords);
 
                     // Set keyboards detail and do update.
-                    if (sec == SlpErrCode.NOERR && aKeyboardRecords.Count > 0)
+                    if (sec == SlpErrCode.OK && aKeyboardRecords.Count > 0)
                     {
                         // Delete existing keyboards detail.
-                        SlpDbTable subTable = m_SlpClient.GetTable(SlpDataTableId.SLP_KBD_KEY_LAYOUT);
+                        SlpDbTable subTable = m_SlpClient.GetTable(SlpDataTableId.KeyboardKeys);
                         // Key layouts of each imported keyboard number are deleted before the new
                         // ones are submitted, so the imported keys replace the stored ones instead
                         // of merging with them. If a delete fails, the loop stops and no keys are
@@ -1260,7 +1259,7 @@ namespace Teltavik.Slp.AppLogic
                         foreach (long recKeyId in aImpRecKeyIdList)
                         {
                             sec = subTable.Delete(recKeyId); // KbdKeyId
-                            if (sec != SlpErrCode.NOERR)
+                            if (sec != SlpErrCode.OK)
                             {
                                 break;
                             }
@@ -1268,12 +1267,12 @@ namespace Teltavik.Slp.AppLogic
 
                         subTable = null;
 
-                        if (sec == SlpErrCode.NOERR)
+                        if (sec == SlpErrCode.OK)
                         {
                             // This call overwrites aModifiedRecords and aDeletedRecords, so the
                             // log line after it reports the key layout submission, not the
                             // keyboard one.
-                            sec = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLP_KBD_KEY_LAYOUT, aKbdKeyFieldIds, aKbdKeyRecords, aRecKeyIdList,
+                            sec = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.KeyboardKeys, aKbdKeyFieldIds, aKbdKeyRecords, aRecKeyIdList,
                                 aDataOpList, null, out aModifiedRecords, out aDeletedRecords);
                         }
                     }
@@ -1292,7 +1291,7 @@ namespace Teltavik.Slp.AppLogic
                     nReqId = -1;
                 }
 
-                if (sec == SlpErrCode.NOERR && aKeyboardRecords.Count > 0)
+                if (sec == SlpErrCode.OK && aKeyboardRecords.Count > 0)
                 {
                     // LOG: Import done.
                     sMsg = ResourceManage.GetString("LogTextImportDone");
@@ -1305,9 +1304,9 @@ namespace Teltavik.Slp.AppLogic
             {
                 // A code set before the throw, such as ERR_FILE_NOT_EXIST or ERR_FILE_INCOMPLETE,
                 // is kept. Only otherwise is the generic format error used.
-                if (sec == SlpErrCode.NOERR)
+                if (sec == SlpErrCode.OK)
                 {
-                    sec = SlpErrCode.ERR_FILE_INVALID_FORMAT;
+                    sec = SlpErrCode.TextFormatError;
                 }
                 SlpClient.m_EventLog.LogException(ex);
                 m_sErrorMsg = ResourceManage.GetString("The import data does not comply with the file layout standards. Import aborted.");
@@ -1336,7 +1335,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            if (sec != SlpErrCode.NOERR)
+            if (sec != SlpErrCode.OK)
             {
                 // LOG: Import error.
                 sMsg = ResourceManage.GetString("LogTextImportError");

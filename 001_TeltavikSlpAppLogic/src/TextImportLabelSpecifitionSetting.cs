@@ -41,7 +41,7 @@ namespace Teltavik.Slp.AppLogic
         ********************************************************************************** */
         public SlpErrCode DoLabelSpecImport(out int nReqId, out ArrayList aModifiedRecords, out ArrayList aDeletedRecords)
         {
-            SlpErrCode nRetCode = SlpErrCode.ERR_OPERATION_SUCCEEDED;
+            SlpErrCode nRetCode = SlpErrCode.OK;
             string sLog;
 
             FileStream importFile = null;
@@ -68,7 +68,7 @@ namespace Teltavik.Slp.AppLogic
                 // verify the file data exist
                 if (false == File.Exists(m_ImportSettings.m_sFilePath))
                 {
-                    nRetCode = SlpErrCode.ERR_IMPORT_DATA_FILE_NOT_EXIST;
+                    nRetCode = SlpErrCode.FileNotExist;
                     throw new Exception(SlpUtils.GetErrorMessage(nRetCode));
                 }
 
@@ -94,8 +94,8 @@ namespace Teltavik.Slp.AppLogic
 
                 streamReader = new StreamReader(importFile, encode);
 
-                LabelSpecifitionSettingTable = GetDbTable(SlpDataTableId.SLP_TABLEID_APP_CFG_FILE);
-                LabelSpecifitionTable = GetDbTable(SlpDataTableId.SLP_TABLEID_APP_SPECIFICATION);
+                LabelSpecifitionSettingTable = GetDbTable(SlpDataTableId.LabelSpecificationSettings);
+                LabelSpecifitionTable = GetDbTable(SlpDataTableId.LabelSpecifications);
 
                 // The import field list must be built before the lines are parsed, because
                 // ReadImportLines maps columns through m_aImpFields.
@@ -113,7 +113,7 @@ namespace Teltavik.Slp.AppLogic
                 // 1st line is Header - ignore it
                 if (streamReader.ReadLine() == null)
                 {
-                    return SlpErrCode.ERR_OPERATION_SUCCEEDED;
+                    return SlpErrCode.OK;
                 }
 
                 ArrayList fieldLists = null;
@@ -124,7 +124,7 @@ namespace Teltavik.Slp.AppLogic
 
                 try
                 {
-                    if (nRetCode == SlpErrCode.ERR_OPERATION_SUCCEEDED)
+                    if (nRetCode == SlpErrCode.OK)
                     {
                         nRetCode = ReadImportLines(streamReader, ref fieldLists, ref aOps, ref LabelSpecifitionSettingList, ref LabelSpecifitionList, out lineException);
 
@@ -154,18 +154,18 @@ namespace Teltavik.Slp.AppLogic
                     return nRetCode;
                 }
 
-                aFieldLists = GetDbTableFieldIdList(SlpDataTableId.SLP_TABLEID_APP_CFG_FILE);
-                aFieldIdsMin = GetDbTableFieldIdList(SlpDataTableId.SLP_TABLEID_APP_SPECIFICATION);
+                aFieldLists = GetDbTableFieldIdList(SlpDataTableId.LabelSpecificationSettings);
+                aFieldIdsMin = GetDbTableFieldIdList(SlpDataTableId.LabelSpecifications);
 
-                if (nRetCode == SlpErrCode.ERR_OPERATION_SUCCEEDED && LabelSpecifitionSettingList.Count > 0)
+                if (nRetCode == SlpErrCode.OK && LabelSpecifitionSettingList.Count > 0)
                 {
                     ArrayList aRecList = null;
-                    m_SlpClient.GetAllRecords(SlpDataTableId.SLP_TABLEID_APP_CFG_FILE, null, out aRecList);
+                    m_SlpClient.GetAllRecords(SlpDataTableId.LabelSpecificationSettings, null, out aRecList);
 
                     // check permission
                     if (!IsAllowUpdate(LabelSpecifitionSettingList, aRecList) || !IsAllowAddNew(LabelSpecifitionSettingList, aRecList))
                     {
-                        return SlpErrCode.ERR_NO_PERMISSION;
+                        return SlpErrCode.OperationNotAllowed;
                     }
 
                     ArrayList aCommands = new ArrayList(); // Store List<DataOpType>
@@ -173,12 +173,12 @@ namespace Teltavik.Slp.AppLogic
                     {
                         // Every record is submitted as add-or-update, whatever operation each line
                         // named.
-                        aCommands.Add(DataOpType.DATA_OP_ADD_UPDATE);
+                        aCommands.Add(DataOpType.Update);
                     }
 
-                    if (nRetCode == SlpErrCode.ERR_OPERATION_SUCCEEDED && LabelSpecifitionSettingList.Count > 0)
+                    if (nRetCode == SlpErrCode.OK && LabelSpecifitionSettingList.Count > 0)
                     {
-                        nRetCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLP_TABLEID_APP_CFG_FILE,
+                        nRetCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.LabelSpecificationSettings,
                                                                         aFieldLists,
                                                                         LabelSpecifitionSettingList,
                                                                         fieldLists,
@@ -191,10 +191,10 @@ namespace Teltavik.Slp.AppLogic
                     aCommands.Clear();
                     for (int i = 0; i < LabelSpecifitionList.Count; i++)
                     {
-                        aCommands.Add(DataOpType.DATA_OP_ADD_UPDATE);
+                        aCommands.Add(DataOpType.Update);
                     }
 
-                    if (nRetCode == SlpErrCode.ERR_OPERATION_SUCCEEDED && LabelSpecifitionList.Count > 0)
+                    if (nRetCode == SlpErrCode.OK && LabelSpecifitionList.Count > 0)
                     {
                         foreach (ArrayList aRec in LabelSpecifitionList)
                         {
@@ -204,7 +204,7 @@ namespace Teltavik.Slp.AppLogic
                             LabelSpecifitionTable.Delete(Convert.ToInt64(aRec[0]), Convert.ToInt64(aRec[1]), "LabelSpecificationNo");
                         }
 
-                        nRetCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.SLP_TABLEID_APP_SPECIFICATION,
+                        nRetCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.LabelSpecifications,
                                                                         aFieldIdsMin,
                                                                         LabelSpecifitionList,
                                                                         fieldLists,
@@ -220,14 +220,14 @@ namespace Teltavik.Slp.AppLogic
                     if (aModifiedRecords.Count > 0)
                     {
                         ArrayList Reqlst = new ArrayList();
-                        SlpScaleCmd Req = new SlpScaleCmd(SlpScaleOp.SLP_OP_SET_RECORD_FIELDS, (int)SlpDataTableId.SLP_TABLEID_APP_CFG_FILE, 1, 99);
+                        SlpScaleCmd Req = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.LabelSpecificationSettings, 1, 99);
                         Reqlst.Add(Req);
                         // The scales are asked to refresh only when something changed. The result
                         // of this request becomes the method's return code.
                         nRetCode = m_SlpClient.RequestScaleOp(null, Reqlst, out nReqId);
                     }
 
-                    if (nRetCode == SlpErrCode.ERR_OPERATION_SUCCEEDED)
+                    if (nRetCode == SlpErrCode.OK)
                     {
                         sLog = ResourceManage.GetString("LogTextImportDone");
                         sLog = String.Format(sLog, aModifiedRecords.Count, aDeletedRecords.Count);
@@ -240,9 +240,9 @@ namespace Teltavik.Slp.AppLogic
             {
                 // A specific code that was already set, such as a missing file or a format error,
                 // is kept; only unclassified failures become ERR_IMPORT_FAILED.
-                if (nRetCode == SlpErrCode.ERR_OPERATION_SUCCEEDED)
+                if (nRetCode == SlpErrCode.OK)
                 {
-                    nRetCode = SlpErrCode.ERR_IMPORT_FAILED;
+                    nRetCode = SlpErrCode.TextFormatError;
                 }
 
                 SlpClient.m_EventLog.LogException(ex);
@@ -275,7 +275,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            if (nRetCode != SlpErrCode.ERR_OPERATION_SUCCEEDED)
+            if (nRetCode != SlpErrCode.OK)
             {
                 sLog = ResourceManage.GetString("LogTextImportError");
                 sLog = String.Format(sLog, SlpUtils.GetErrorMessage(nRetCode));
@@ -329,7 +329,7 @@ namespace Teltavik.Slp.AppLogic
             switch (nTableId)
             {
                 // Specification settings for label
-                case SlpDataTableId.SLP_TABLEID_APP_CFG_FILE:
+                case SlpDataTableId.LabelSpecificationSettings:
                     {
                         aFldIds.Add(0);
                         aFldIds.Add(1);
@@ -337,7 +337,7 @@ namespace Teltavik.Slp.AppLogic
                     break;
 
                 // Specification for label
-                case SlpDataTableId.SLP_TABLEID_APP_SPECIFICATION:
+                case SlpDataTableId.LabelSpecifications:
                     {
                         aFldIds.Add(0);
                         aFldIds.Add(1);
@@ -380,7 +380,7 @@ namespace Teltavik.Slp.AppLogic
             // Fills the two record lists from the data lines after the header. On the first bad
             // line it returns an error code and sets e with the line number and text. The caller
             // throws e, so no record from the file is written.
-            SlpErrCode nRetCode = SlpErrCode.ERR_OPERATION_SUCCEEDED;
+            SlpErrCode nRetCode = SlpErrCode.OK;
             char[] cSeps;
             ArrayList aParseOps, aStrings;
             ImportField iField;
@@ -410,7 +410,7 @@ namespace Teltavik.Slp.AppLogic
                     {
                         // ParseLine failing means the line itself is malformed. This is reported
                         // as a format error rather than a general import failure.
-                        nRetCode = SlpErrCode.ERR_IMPORT_DATA_FILE_FORMAT_ERROR;
+                        nRetCode = SlpErrCode.TextFormatError;
                         e = new TextImportException(SlpUtils.GetErrorMessage(nRetCode), nLineNo, sLine);
                         return nRetCode;
                     }
@@ -489,7 +489,7 @@ namespace Teltavik.Slp.AppLogic
                 }
                 catch (Exception ex)
                 {
-                    nRetCode = SlpErrCode.ERR_IMPORT_FAILED;
+                    nRetCode = SlpErrCode.TextFormatError;
                     e = new TextImportException(SlpUtils.GetErrorMessage(nRetCode), ex, nLineNo, sLine);
 
                     return nRetCode;
@@ -530,7 +530,7 @@ namespace Teltavik.Slp.AppLogic
             // check permission
             if (bHasData)
             {
-                if (m_SlpClient.IsDataUpdateSupported(SlpDataTableId.SLP_TABLEID_APP_CFG_FILE))
+                if (m_SlpClient.IsDataUpdateSupported(SlpDataTableId.LabelSpecificationSettings))
                 {
                     bAllow = true;
                 }
@@ -579,7 +579,7 @@ namespace Teltavik.Slp.AppLogic
             // check permission
             if (bHasData)
             {
-                if (m_SlpClient.IsDataAddSupported(SlpDataTableId.SLP_TABLEID_APP_CFG_FILE))
+                if (m_SlpClient.IsDataAddSupported(SlpDataTableId.LabelSpecificationSettings))
                 {
                     bAllow = true;
                 }

@@ -9,11 +9,7 @@ using System.Windows.Forms;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.User;
 using Teltavik.Slp.Resource;
-using Teltavik.Slp.DAL;
-using Teltavik.Slp.Events;
-using Teltavik.Slp.Printer;
 using System.Security.Cryptography;
 using NET4_PRESETS_DEF_LAYOUT_FIELDS = Teltavik.Slp.SlpApp.NET4_PRESETS_DEF_LAYOUT_FIELDS;
 
@@ -61,13 +57,13 @@ namespace Teltavik.Slp.AppLogic
             SlpDbTable net4PresetTable = null;
             SlpDbTable net4PresetLayoutTable = null;
 
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             aModifiedRecords = null;
             aDeletedRecords = null;
             nReqId = -1;
 
             m_aScalesToUpdate.Clear();
-            m_nImportData = SlpDataTableId.TBL_NET4P_LAYOUTS;
+            m_nImportData = SlpDataTableId.Net4PresetDefLayout;
             // The first line is always taken as a header. ReadNet4ImportLines counts from 1
             // because of this, so reported error line numbers match the file.
             m_ImportSettings.m_bColumnTitles = true; //Always include column titles
@@ -77,7 +73,7 @@ namespace Teltavik.Slp.AppLogic
                 #region Open file
                 if (!File.Exists(m_ImportSettings.m_sFilePath))
                 {
-                    nErrCode = SlpErrCode.ERR_IMPORT_FILE_NOT_FOUND;
+                    nErrCode = SlpErrCode.FileNotExist;
                     throw new Exception(SlpUtils.GetErrorMessage(nErrCode));
                 }
                 fs = new FileStream(m_ImportSettings.m_sFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
@@ -91,8 +87,8 @@ namespace Teltavik.Slp.AppLogic
                     encoding = SlpDescTextUtils.GetEncoding(SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion);
 
                 streamReader = new StreamReader(fs, encoding);
-                net4PresetTable = GetDbTable(SlpDataTableId.TBL_NET4P_LAYOUTS);
-                net4PresetLayoutTable = GetDbTable(SlpDataTableId.TBL_NET4P_LAYOUT_FIELDS);
+                net4PresetTable = GetDbTable(SlpDataTableId.Net4PresetDefLayout);
+                net4PresetLayoutTable = GetDbTable(SlpDataTableId.Net4DefLayoutAssign);
 
                 logText = ResourceManage.GetString("LogTextImport");
                 logText = string.Format(logText, m_SlpClient.m_sUserName, SlpUtils.GetSlpDataTableName(m_nImportData), m_ImportSettings.m_sFilePath);
@@ -102,7 +98,7 @@ namespace Teltavik.Slp.AppLogic
                 // A file with no lines at all counts as success, and no error is logged.
                 string firstLine = streamReader.ReadLine();
                 if (firstLine == null)
-                    return SlpErrCode.ERR_NONE;
+                    return SlpErrCode.OK;
                 
                 // Import fields are built from both tables before parsing, because parsing and
                 // post-processing look columns up by their position in this list.
@@ -116,7 +112,7 @@ namespace Teltavik.Slp.AppLogic
                 m_sErrorLine = string.Empty;
                 try
                 {
-                    if (nErrCode == SlpErrCode.ERR_NONE)
+                    if (nErrCode == SlpErrCode.OK)
                     {
                         nErrCode = ReadNet4ImportLines(streamReader, ref aRecords, ref aPriceZones, ref aOps, out importException);
                         if (importException != null)
@@ -152,7 +148,7 @@ namespace Teltavik.Slp.AppLogic
                 nErrCode = PostProcessNet4PresetsImport(aRecords, out aNet4PresetFieldIds, out aNet4PresetLayoutFieldIds, out aNet4PresetRecords, out aNet4PresetLayoutRecords);
 
                 //Submit the update to SlpServer
-                if (nErrCode == SlpErrCode.ERR_NONE && aNet4PresetRecords.Count > 0)
+                if (nErrCode == SlpErrCode.OK && aNet4PresetRecords.Count > 0)
                 {
                     //Before submitting the import record the server must
                     //clear existing records.
@@ -169,13 +165,13 @@ namespace Teltavik.Slp.AppLogic
                         // choose which stored layouts are cleared before the submit.
                         aKeybNos.Add(Convert.ToInt64(aPresetRecord[0]));
                     }
-                    if (nErrCode == SlpErrCode.ERR_NONE && aNet4PresetLayoutRecords.Count > 0)
+                    if (nErrCode == SlpErrCode.OK && aNet4PresetLayoutRecords.Count > 0)
                     {
                         // Write removes every stored layout key of each keyboard. WriteChanged
                         // (DeleteRecord) removes only keys at the positions being imported and
                         // renumbers the rest. Deletion always happens before the submit, so
                         // imported keys never collide with old ones.
-                        if (m_ImportSettings.m_TextImportOpType == DataOpType.Write)
+                        if (m_ImportSettings.m_TextImportOpType == DataOpType.Update)
                         {
                             //Overwrite
                             if (m_ImportSettings.m_bIsSingleKeyboard)
@@ -187,7 +183,7 @@ namespace Teltavik.Slp.AppLogic
                                     nErrCode = net4PresetLayoutTable.Delete(keyboardNo);
                                     // Stop at the first failed delete. A non-zero code also skips
                                     // the submit below.
-                                    if (nErrCode != SlpErrCode.ERR_NONE)
+                                    if (nErrCode != SlpErrCode.OK)
                                         break;
                                 }
                             }
@@ -202,16 +198,16 @@ namespace Teltavik.Slp.AppLogic
                                 foreach (long keyboardNo in aKeybNos)
                                 {
                                     nErrCode = DeleteRecord(net4PresetLayoutTable, keyboardNo, aNet4PresetLayoutRecords);
-                                    if (nErrCode != SlpErrCode.ERR_NONE)
+                                    if (nErrCode != SlpErrCode.OK)
                                         break;
                                 }
                             }
                         }
 
-                        if (nErrCode == SlpErrCode.ERR_NONE)
+                        if (nErrCode == SlpErrCode.OK)
                         {
                             nErrCode = m_SlpClient.SubmitRecordUpdates(
-                                SlpDataTableId.TBL_NET4P_LAYOUT_FIELDS,
+                                SlpDataTableId.Net4DefLayoutAssign,
                                 aNet4PresetLayoutFieldIds,
                                 aNet4PresetLayoutRecords,
                                 aPriceZones,
@@ -229,8 +225,8 @@ namespace Teltavik.Slp.AppLogic
             {
                 // Keep any specific error code already set, such as file not found. Only an unset
                 // code becomes the generic one.
-                if (nErrCode == SlpErrCode.ERR_NONE)
-                    nErrCode = SlpErrCode.ERR_IMPORT_FILE_UNABLE;
+                if (nErrCode == SlpErrCode.OK)
+                    nErrCode = SlpErrCode.FileNotExist;
                 SlpClient.m_EventLog.LogException(e);
                 if (string.IsNullOrEmpty(m_sErrorMsg))
                     m_sErrorMsg = e.Message;
@@ -248,7 +244,7 @@ namespace Teltavik.Slp.AppLogic
             }
 
             // Determine if import was successful
-            if (nErrCode != SlpErrCode.ERR_NONE)
+            if (nErrCode != SlpErrCode.OK)
             {
                 logText = ResourceManage.GetString("LogTextImportError");
                 logText = string.Format(logText, SlpUtils.GetErrorMessage(nErrCode));
@@ -271,7 +267,7 @@ namespace Teltavik.Slp.AppLogic
             ArrayList aFieldIds = new ArrayList();
             switch (nTableId)
             {
-                case SlpDataTableId.TBL_NET4P_LAYOUTS:
+                case SlpDataTableId.Net4PresetDefLayout:
                     aFieldIds.Add(0);
                     aFieldIds.Add(1);
                     aFieldIds.Add(2);
@@ -280,7 +276,7 @@ namespace Teltavik.Slp.AppLogic
                     aFieldIds.Add(5);
                     aFieldIds.Add(6);
                     break;
-                case SlpDataTableId.TBL_NET4P_LAYOUT_FIELDS:
+                case SlpDataTableId.Net4DefLayoutAssign:
                     // This relies on enum order. Members up to and including ID are excluded, so
                     // ID and every member declared after it are never submitted.
                     foreach (int field in Enum.GetValues(typeof(NET4_PRESETS_DEF_LAYOUT_FIELDS)))
@@ -305,7 +301,7 @@ namespace Teltavik.Slp.AppLogic
         private SlpErrCode PostProcessNet4PresetsImport(ArrayList aRecords, out ArrayList aNet4PresetFieldIds, out ArrayList aNet4PresetLayoutFieldIds,
                                                             out ArrayList aNet4PresetRecords, out ArrayList aNet4PresetLayoutRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             ImportField importField = null;
             int keyboardNo = 0;
             int presetKbdNo = 0;
@@ -318,8 +314,8 @@ namespace Teltavik.Slp.AppLogic
             string presetNameKeybValue = "";
             int jump_counter = 0;
 
-            aNet4PresetFieldIds = GetDbTableFieldIdList(SlpDataTableId.TBL_NET4P_LAYOUTS);
-            aNet4PresetLayoutFieldIds = GetDbTableFieldIdList(SlpDataTableId.TBL_NET4P_LAYOUT_FIELDS);
+            aNet4PresetFieldIds = GetDbTableFieldIdList(SlpDataTableId.Net4PresetDefLayout);
+            aNet4PresetLayoutFieldIds = GetDbTableFieldIdList(SlpDataTableId.Net4DefLayoutAssign);
 
             aNet4PresetRecords = new ArrayList();
             aNet4PresetLayoutRecords = new ArrayList();
@@ -389,12 +385,12 @@ namespace Teltavik.Slp.AppLogic
                         if (j > netPresentKeybNoIdx)
                         {
                             dbType importType = importField.m_DbField.m_nType;
-                            if ((importType != dbType.BOOLEAN)
-                                && (importType != dbType.INTEGER)
-                                && (importType != dbType.BYTE))
+                            if ((importType != dbType.dbByte)
+                                && (importType != dbType.dbInteger)
+                                && (importType != dbType.dbByte))
                             {
-                                if ((importType != dbType.TEXT)
-                                    && (importType != dbType.BLOB))
+                                if ((importType != dbType.dbText)
+                                    && (importType != dbType.dbLongBinary))
                                 {
                                     // Field types other than boolean, integer, byte, text and blob
                                     // are left out of the layout record. All later positions in
@@ -455,7 +451,7 @@ namespace Teltavik.Slp.AppLogic
         /// <param name="aOps">Returns array of record operation types</param>
         private SlpErrCode ReadNet4ImportLines(StreamReader streamReader, ref ArrayList aRecords, ref ArrayList aPriceZones, ref ArrayList aOps, out TextImportException e)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             e = null;
             // Skip column headers row
@@ -477,7 +473,7 @@ namespace Teltavik.Slp.AppLogic
                     // Split the text line into the index & length of each field.
                     if (!ParseLine(linechars, out indices, out lengths))
                     {
-                        nErrCode = SlpErrCode.ERR_IMPORT_FILE_INVALID_DATA;
+                        nErrCode = SlpErrCode.TextFormatError;
                         e = new TextImportException(SlpUtils.GetErrorMessage(nErrCode), lineNoCount, line);
                         return nErrCode;
                     }
@@ -491,7 +487,7 @@ namespace Teltavik.Slp.AppLogic
                     {
                         string sMsg = ResourceManage.GetString("Net4ImpErrMsg");
                         e = new TextImportException(sMsg, lineNoCount, line);
-                        return SlpErrCode.ERR_IMPORT_FILE_INVALID_DATA;
+                        return SlpErrCode.TextFormatError;
                     }
 
                     // Create a new database aRecord
@@ -537,7 +533,7 @@ namespace Teltavik.Slp.AppLogic
 
                             if (importField.IsDataField)
                             {
-                                if (importField.m_DbField.m_nType == dbType.BLOB)
+                                if (importField.m_DbField.m_nType == dbType.dbLongBinary)
                                 {
                                     // Inside blob values, tabs in the file stand for line breaks.
                                     sValue = sValue.Replace("\t", "\n");
@@ -557,7 +553,7 @@ namespace Teltavik.Slp.AppLogic
                 }
                 catch (Exception ex)
                 {
-                    nErrCode = SlpErrCode.ERR_IMPORT_FILE_UNABLE;
+                    nErrCode = SlpErrCode.FileNotExist;
                     // Conversion or indexing errors are wrapped together with the current line
                     // number and text, for the caller's log.
                     e = new TextImportException(SlpUtils.GetErrorMessage(nErrCode), ex, lineNoCount, line);
@@ -574,12 +570,12 @@ namespace Teltavik.Slp.AppLogic
         /// </summary>
         private SlpErrCode DeleteRecord(SlpDbTable net4PresetLayoutTable, long nKeyboardNo, ArrayList aNet4PresetLayoutRecords)
         {
-            SlpErrCode nErrCode = SlpErrCode.ERR_NONE;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             DataTable dt = null;
 
             nErrCode = net4PresetLayoutTable.Get(nKeyboardNo, out dt);
 
-            if (nErrCode != SlpErrCode.ERR_NONE)
+            if (nErrCode != SlpErrCode.OK)
                 return nErrCode;
 
             int keybNoColIdx = -1;
@@ -631,7 +627,7 @@ namespace Teltavik.Slp.AppLogic
             if (keybNoColIdx == -1 || keyLocationColIdx == -1 || groupNoColIdx == -1 || pageNoColIdx == -1 || keyNoColIdx == -1 || itemVisualNoColIdx == -1 || labelEnabledColIdx == -1 || presetLabelColIdx == -1)
             {
                 string sMsg = ResourceManage.GetString("Net4ImpErrMsg");
-                nErrCode = SlpErrCode.ERR_IMPORT_FILE_INVALID_DATA;
+                nErrCode = SlpErrCode.TextFormatError;
                 throw new Exception(sMsg);
             }
 
@@ -660,7 +656,7 @@ namespace Teltavik.Slp.AppLogic
                 }
             }
 
-            if (m_ImportSettings.m_TextImportOpType == DataOpType.WriteChanged)
+            if (m_ImportSettings.m_TextImportOpType == DataOpType.UpdateOnlyExisting)
             {
                 // Select leaves out rows marked deleted. Only the surviving rows are renumbered,
                 // in position order.

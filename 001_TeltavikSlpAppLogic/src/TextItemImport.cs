@@ -80,7 +80,7 @@ namespace Teltavik.Slp.AppLogic
         public SlpErrCode DoItemImport( ImportProgressShow progress, out int nReqId, out ArrayList aModifiedRecords, out ArrayList aDeletedRecords, out ArrayList aItemRecords, ref int nItemLen)
         {
             // Setup default result (OK)
-            SlpErrCode nErrCode = SlpErrCode.SLPERR_OK;
+            SlpErrCode nErrCode = SlpErrCode.OK;
 
             // File handlers
             FileStream fs = null;
@@ -99,8 +99,8 @@ namespace Teltavik.Slp.AppLogic
             nReqId = -1;
 
             // Check if importing is supported
-            if (m_SlpClient.IsDataUpdateSupported(SlpDataTableId.DATAID_MS_ITEM_INFO) == false) {
-                nErrCode = SlpErrCode.SLPERR_NOT_SUPPORTED;
+            if (m_SlpClient.IsDataUpdateSupported(SlpDataTableId.IzItem) == false) {
+                nErrCode = SlpErrCode.OperationNotSupported;
                 return nErrCode;
             }
 
@@ -109,7 +109,7 @@ namespace Teltavik.Slp.AppLogic
 
                 // Make sure the file exists
                 if (File.Exists(m_sFilePath) == false) {
-                    nErrCode = SlpErrCode.SLPERR_CANNOT_FIND_FILE;
+                    nErrCode = SlpErrCode.FileNotExist;
                     throw new Exception(SlpUtils.GetErrorMessage(nErrCode));
                 }
 
@@ -137,7 +137,7 @@ namespace Teltavik.Slp.AppLogic
                 // Find out transaction records
                 ArrayList aTransactionDatas = new ArrayList();
                 ArrayList aTransactionOps = new ArrayList();
-				if ( nErrCode == SlpErrCode.SLPERR_OK ) {
+				if ( nErrCode == SlpErrCode.OK ) {
 					if ( m_ImportSettings.m_bFixLocation ) {
                         // Do read and import fix-length file
                         nErrCode = GetFixedValues( sr, aFieldIds,
@@ -169,10 +169,10 @@ namespace Teltavik.Slp.AppLogic
                 }
 
                 // if delete before send, delete all records
-                if ( nErrCode == SlpErrCode.SLPERR_OK ) {
+                if ( nErrCode == SlpErrCode.OK ) {
                     if (m_bDeleteScaleDataBefSend) 
                     {
-                        SlpDbTable slpTable = m_SlpClient.GetTable(SlpDataTableId.DATAID_MS_ITEM_INFO);
+                        SlpDbTable slpTable = m_SlpClient.GetTable(SlpDataTableId.IzItem);
                         // Clears every item record from 0 to the highest record number before the
                         // new records are submitted; it runs only after the whole file parsed
                         // without error.
@@ -181,9 +181,9 @@ namespace Teltavik.Slp.AppLogic
                 }
 
                 // Do the actual submit request
-                if (nErrCode == SlpErrCode.SLPERR_OK) {
+                if (nErrCode == SlpErrCode.OK) {
                     nErrCode = m_SlpClient.SubmitRecordUpdates(
-                        SlpDataTableId.DATAID_MS_ITEM_INFO,
+                        SlpDataTableId.IzItem,
                         aFieldIds,
                         aTransactionDatas,
                         null,
@@ -196,7 +196,7 @@ namespace Teltavik.Slp.AppLogic
                 // the lists.
                 if ( aDeletedRecords != null ) nItemLen = aDeletedRecords.Count;
 
-                if ( nErrCode == SlpErrCode.SLPERR_OK && SlpUtils.IsArPelsanix && m_TextImportOpType == DataOpType.Delete ) {
+                if ( nErrCode == SlpErrCode.OK && SlpUtils.IsArPelsanix && m_TextImportOpType == DataOpType.Delete ) {
 
                     ArrayList cmds = new ArrayList();
                     ArrayList deleteItemDatas = new ArrayList();
@@ -204,7 +204,7 @@ namespace Teltavik.Slp.AppLogic
                     ArrayList aDeletedItemOps = new ArrayList();
 
                     int itemNo = 0;
-                    SlpDbTable itemTable = m_SlpClient.GetTable( SlpDataTableId.DATAID_MS_ITEM_INFO );
+                    SlpDbTable itemTable = m_SlpClient.GetTable( SlpDataTableId.IzItem );
                     SlpDbTable messageTable = m_SlpClient.GetTable( SlpDataTableId.DATAID_AUX_MESSAGE ); 
                     ArrayList modifyAmsgNos = new ArrayList();
 
@@ -246,7 +246,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                 }
 
-                if ( nErrCode == SlpErrCode.SLPERR_OK ) {
+                if ( nErrCode == SlpErrCode.OK ) {
 	                sLogMessage = ResourceManage.GetString("LogTextImportDone");
                     // Reaching here with OK means both lists were filled by a submit, since the
                     // parse-error paths leave the status non-OK.
@@ -258,7 +258,7 @@ namespace Teltavik.Slp.AppLogic
             catch (Exception DbExcept) {
                 // Keeps a specific error code set before the throw, such as the missing-file code;
                 // otherwise a generic text import error is reported.
-                if ( nErrCode == SlpErrCode.SLPERR_OK ) nErrCode = SlpErrCode.SLPERR_DB_TEXT_IMPORT;
+                if ( nErrCode == SlpErrCode.OK ) nErrCode = SlpErrCode.TextFormatError;
                 SlpClient.m_EventLog.LogException(DbExcept);
             }
             finally {
@@ -268,7 +268,7 @@ namespace Teltavik.Slp.AppLogic
                 if (fs != null) fs.Close();
             }
 
-            if ( nErrCode != SlpErrCode.SLPERR_OK ) {
+            if ( nErrCode != SlpErrCode.OK ) {
 	            sLogMessage = ResourceManage.GetString("LogTextImportError");
 	            sLogMessage = string.Format( sLogMessage, SlpUtils.GetErrorMessage(nErrCode) );
 			    SlpClient.m_EventLog.LogMessage( sLogMessage );
@@ -347,7 +347,7 @@ namespace Teltavik.Slp.AppLogic
                 aFrom.Add( slpField.m_nImportFromList[0] );
                 aTo.Add( slpField.m_nImportToList[0] );
             }
-            return SlpErrCode.SLPERR_OK;
+            return SlpErrCode.OK;
         }
 
         /// <summary>
@@ -366,7 +366,7 @@ namespace Teltavik.Slp.AppLogic
             ref ArrayList aRecords, ref ArrayList aOps )
         {
             // Define variables
-            SlpErrCode nErrCode = SlpErrCode.SLPERR_OK;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             ArrayList aEachRecord;
             SlpDbTable scaleDbItemTable = new IzItemTable();
             ArrayList aFieldValues = null;
@@ -386,7 +386,7 @@ namespace Teltavik.Slp.AppLogic
 
             // loop each line until end of file
             sCurLineData = streamReader.ReadLine();
-            while (sCurLineData != null && nErrCode == SlpErrCode.SLPERR_OK) {
+            while (sCurLineData != null && nErrCode == SlpErrCode.OK) {
                 // This split result is not used; fields are located by ParseLine offsets below.
                 string[] s = sCurLineData.Split(this.m_ImportSettings.m_sDataSplit.ToCharArray());
                 char[] aTemp = sCurLineData.ToCharArray();
@@ -460,13 +460,13 @@ namespace Teltavik.Slp.AppLogic
                         m_nItemNo = (int)aEachRecord[nItemNoLocationIdx];
                         aRecords.Add(aEachRecord);
                     } else {
-                        nErrCode = SlpErrCode.SLPERR_TEXT_IMPORT_ITEM_NO;
+                        nErrCode = SlpErrCode.NoRecordNumber;
                     }
 
-                } else if ( aFieldValues.Count > 1 ) nErrCode = SlpErrCode.SLPERR_DB_TEXT_IMPORT;
+                } else if ( aFieldValues.Count > 1 ) nErrCode = SlpErrCode.TextFormatError;
 
                 // Read next line
-                if (nErrCode == SlpErrCode.SLPERR_OK) {
+                if (nErrCode == SlpErrCode.OK) {
                     sCurLineData = streamReader.ReadLine();
                 }
             }
@@ -553,7 +553,7 @@ namespace Teltavik.Slp.AppLogic
                 // Read the line
                 sCurLineData = streamReader.ReadLine();
             }
-            return SlpErrCode.SLPERR_OK;
+            return SlpErrCode.OK;
         }
 
         /// <summary>
@@ -571,14 +571,12 @@ namespace Teltavik.Slp.AppLogic
             switch (dbField.m_nType) {
 
                 // String type
-                case dbType.SLPDB_TYPE_STRING:
-                case dbType.SLPDB_TYPE_FIXED_STRING:
-                case dbType.SLPDB_TYPE_UNICODE_STRING:
+                case dbType.dbText:
                     aEachRecord.Add( sValue );
                     break;
 
                 // Date
-                case dbType.SLPDB_TYPE_DATETIME:
+                case dbType.dbDate:
                     aEachRecord.Add( SlpConvert.String2DateTime(sValue) );
                     break;
 

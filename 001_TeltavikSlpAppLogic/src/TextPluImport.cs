@@ -97,7 +97,7 @@ namespace Teltavik.Slp.AppLogic
 		public SlpErrCode DoPluImport(ImportProgressShow progress, out int nReqId, out ArrayList aModifiedRecords, 
 			out ArrayList aDeletedRecords, out ArrayList aPluRecords, ref int nPLULen, out int nModifiedRecCount, out int nDeletedRecCount)
 		{
-			SlpErrCode errCode = SlpErrCode.ERRDB_SUCCESS;
+			SlpErrCode errCode = SlpErrCode.OK;
 
 			ArrayList aRecordFieldIds = null;
 			ArrayList aLocation = null;
@@ -112,8 +112,8 @@ namespace Teltavik.Slp.AppLogic
 			nDeletedRecCount = 0;
 
 			nReqId = -1;
-			if (!m_SlpClient.IsDataUpdateSupported(SlpDataTableId.PLU_TABLE))
-				return SlpErrCode.NOTSUCCESS_OP;
+			if (!m_SlpClient.IsDataUpdateSupported(SlpDataTableId.PLU))
+				return SlpErrCode.InternalSoftError;
 
 			FileStream fileStream = null;
 			StreamReader streamReader = null;
@@ -123,7 +123,7 @@ namespace Teltavik.Slp.AppLogic
 				//Check file exists
 				if (!File.Exists(m_sFilePath))
 				{
-					errCode = SlpErrCode.ERRIMP_FILENOTFOUND;
+					errCode = SlpErrCode.FileNotExist;
 					throw new Exception(SlpUtils.GetErrorMessage(errCode));
 				}
 
@@ -168,7 +168,7 @@ namespace Teltavik.Slp.AppLogic
 				if (aPriceZones == null && aRecordFieldIds.Contains(-4)) //Apply only when not using zones
 					aPriceMasters = new ArrayList();
 
-				if (errCode == SlpErrCode.ERRDB_SUCCESS)
+				if (errCode == SlpErrCode.OK)
 				{
 					if (m_ImportSettings.m_bFixLocation)
 						errCode = GetFixedValues(streamReader, aRecordFieldIds, aLocation, aFrom, aTo, ref aRecords, ref aOperations, ref aPriceZones, ref aPriceZoneFlags, ref aPriceMasters);
@@ -210,26 +210,26 @@ namespace Teltavik.Slp.AppLogic
 				}
 
 				//Delete everything before import
-				if (errCode == SlpErrCode.ERRDB_SUCCESS &&
+				if (errCode == SlpErrCode.OK &&
 					m_bDeleteScaleDataBefSend)
 				{
-					SlpDbTable PluTable = m_SlpClient.GetTable(SlpDataTableId.PLU_TABLE);
+					SlpDbTable PluTable = m_SlpClient.GetTable(SlpDataTableId.PLU);
 					errCode = PluTable.Delete(0, PluTable.MaxRecNo);
 				}
 
-				if(errCode == SlpErrCode.ERRDB_SUCCESS)
-					errCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU_TABLE, aRecordFieldIds, aRecords, aPriceZones,
+				if(errCode == SlpErrCode.OK)
+					errCode = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.PLU, aRecordFieldIds, aRecords, aPriceZones,
 						aPriceZoneFlags, aPriceMasters, aOperations, progress, out aModifiedRecords, out aDeletedRecords,
 						out nModifiedRecCount, out nDeletedRecCount);
 
-				if (errCode == SlpErrCode.ERRDB_SUCCESS)
+				if (errCode == SlpErrCode.OK)
 				{
 					// The deleted record count is returned to the caller through nPLULen.
 					nPLULen = aDeletedRecords.Count;
 				}
 
 				//Delete the wine link records of the deleted PLUs
-				if (errCode == SlpErrCode.ERRDB_SUCCESS && SlpUtils.IsArPelsanix && m_TextImportOpType == DataOpType.Delete)
+				if (errCode == SlpErrCode.OK && SlpUtils.IsArPelsanix && m_TextImportOpType == DataOpType.Delete)
 				{
 					ArrayList aFieldIdsWL = new ArrayList();
 					ArrayList aRecordsWL = new ArrayList();
@@ -237,7 +237,7 @@ namespace Teltavik.Slp.AppLogic
 					ArrayList aOperationsWL = new ArrayList();
 					int PluNo = 0;
 
-					m_SlpClient.GetTable(SlpDataTableId.PLU_TABLE);
+					m_SlpClient.GetTable(SlpDataTableId.PLU);
 					SlpDbTable PelsanixTabelle = m_SlpClient.GetTable(SlpDataTableId.WINE_LINK_TABLE);
 
 					aFieldIdsWL.Add(0);
@@ -271,7 +271,7 @@ namespace Teltavik.Slp.AppLogic
 					}
 				}
 
-				if (errCode == SlpErrCode.ERRDB_SUCCESS)
+				if (errCode == SlpErrCode.OK)
 				{
 					string sLogMessage = ResourceManage.GetString("LogTextImportDone");
 					// Falls back to the list sizes when the submit reported no counts.
@@ -289,8 +289,8 @@ namespace Teltavik.Slp.AppLogic
 			{
 				// Keeps a specific error already set (such as file not found) and uses the file
 				// format error otherwise.
-				if (errCode == SlpErrCode.ERRDB_SUCCESS)
-					errCode = SlpErrCode.ERRIMP_FILEFORMAT;
+				if (errCode == SlpErrCode.OK)
+					errCode = SlpErrCode.TextFormatError;
 
 				SlpClient.m_EventLog.LogException(Ex);
 			}
@@ -302,7 +302,7 @@ namespace Teltavik.Slp.AppLogic
 					fileStream.Close();
 			}
 
-			if (errCode != SlpErrCode.ERRDB_SUCCESS)
+			if (errCode != SlpErrCode.OK)
 			{
 				string sLogMessage = ResourceManage.GetString("LogTextImportError");
 				sLogMessage = string.Format(sLogMessage, SlpUtils.GetErrorMessage(errCode));
@@ -385,7 +385,7 @@ namespace Teltavik.Slp.AppLogic
 
 			}
 
-			return SlpErrCode.ERRDB_SUCCESS;
+			return SlpErrCode.OK;
 		}
 
 		/// <summary>
@@ -394,7 +394,7 @@ namespace Teltavik.Slp.AppLogic
 		/// </summary>
 		private SlpErrCode GetFixedValues(StreamReader streamReader, ArrayList aFieldIds, ArrayList aLocation, ArrayList aFrom, ArrayList aTo, ref ArrayList aRecords, ref ArrayList aOps, ref ArrayList aPriceZones, ref ArrayList aPriceZoneFlags, ref ArrayList aPriceMasters)
 		{
-			SlpErrCode errCode = SlpErrCode.ERRDB_SUCCESS;
+			SlpErrCode errCode = SlpErrCode.OK;
 			SlpApp.PluTable pluTable = new SlpApp.PluTable();
 			ArrayList dataFldStart;
 			ArrayList dataFldLen;
@@ -424,7 +424,7 @@ namespace Teltavik.Slp.AppLogic
 				sLine = streamReader.ReadLine();
 				recordNum++;
 
-				while (sLine != null && errCode == SlpErrCode.ERRDB_SUCCESS)
+				while (sLine != null && errCode == SlpErrCode.OK)
 				{
 					bool bDeleteFlag = false;
 					int nPriceZone = 0;
@@ -460,7 +460,7 @@ namespace Teltavik.Slp.AppLogic
 						eachRecord = new ArrayList();
 
 						//Get the field data
-						for (int j = 0; j < aFieldIds.Count && errCode == SlpErrCode.ERRDB_SUCCESS; j++)
+						for (int j = 0; j < aFieldIds.Count && errCode == SlpErrCode.OK; j++)
 						{
 							int nFieldId = Convert.ToInt32(aFieldIds[j]);
 							int nLocation = Convert.ToInt32(aLocation[j]) - 1;
@@ -519,7 +519,7 @@ namespace Teltavik.Slp.AppLogic
 								}
 
 								errCode = AddPluValue(field, sData, ref eachRecord, ref bDeleteFlag, nLabelFmtNo);
-								if ((int)errCode == (int)SlpErrCode.ERRIMP_FILEFORMAT)
+								if ((int)errCode == (int)SlpErrCode.TextFormatError)
 								{
 									string log = string.Format("Custom PLU import error on line {0}: {1}", recordNum, sLine);
 									SlpClient.m_EventLog.LogError(log);
@@ -552,7 +552,7 @@ namespace Teltavik.Slp.AppLogic
 									if (bConvert)
 										nPriceZone = nConverted;
 									else
-										errCode = SlpErrCode.ERRIMP_FILEFORMAT;										
+										errCode = SlpErrCode.TextFormatError;										
 								}
 							}
 							else if (nFieldId == -3)
@@ -565,7 +565,7 @@ namespace Teltavik.Slp.AppLogic
 									if (bConvert)
 										nPriceZoneFlag = nConverted;
 									else
-										errCode = SlpErrCode.ERRIMP_FILEFORMAT;										
+										errCode = SlpErrCode.TextFormatError;										
 								}
 							}
 							else if (nFieldId == -4)
@@ -578,7 +578,7 @@ namespace Teltavik.Slp.AppLogic
 									if (bConvert)
 										nPriceMaster = nConverted;
 									else
-										errCode = SlpErrCode.ERRIMP_FILEFORMAT;										
+										errCode = SlpErrCode.TextFormatError;										
 								}
 							}
 							
@@ -603,15 +603,15 @@ namespace Teltavik.Slp.AppLogic
 						}
 						else
 						{
-							errCode = SlpErrCode.ERRIMP_INVALIDPLUNO;
+							errCode = SlpErrCode.NoRecordNumber;
 						}
 					}
 					else if (dataFldStart.Count > 1)
 					{
-						errCode = SlpErrCode.ERRIMP_FILEFORMAT;
+						errCode = SlpErrCode.TextFormatError;
 					}
 
-					if (errCode == SlpErrCode.ERRDB_SUCCESS)
+					if (errCode == SlpErrCode.OK)
 					{
 						if (bDeleteFlag)
 							nOpType = DataOpType.Delete;
@@ -653,13 +653,13 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch (Exception Ex)
 			{
-				if (errCode == SlpErrCode.ERRDB_SUCCESS)
-					errCode = SlpErrCode.ERRIMP_FILEFORMAT;
+				if (errCode == SlpErrCode.OK)
+					errCode = SlpErrCode.TextFormatError;
 
 				SlpClient.m_EventLog.LogException(Ex);
 			}
 
-			if (errCode != SlpErrCode.ERRDB_SUCCESS)
+			if (errCode != SlpErrCode.OK)
 			{
 				string sLogMessage = string.Format("Custom PLU import error on line {0}", recordNum);
 				SlpClient.m_EventLog.LogMessage(sLogMessage);
@@ -681,7 +681,7 @@ namespace Teltavik.Slp.AppLogic
 			string sData;
 			int descIdx = -1;
 			int recordNum = 0;
-			SlpErrCode errCode = SlpErrCode.ERRDB_SUCCESS;
+			SlpErrCode errCode = SlpErrCode.OK;
 			bool descValueFound = false;
 
 			try
@@ -694,7 +694,7 @@ namespace Teltavik.Slp.AppLogic
 				
 				sLine = streamReader.ReadLine();
 
-				while (sLine != null && errCode == SlpErrCode.ERRDB_SUCCESS)
+				while (sLine != null && errCode == SlpErrCode.OK)
 				{
 					recordNum++;
 					// Blank lines still advance recordNum so that logged line numbers stay
@@ -733,7 +733,7 @@ namespace Teltavik.Slp.AppLogic
 						nLabelFmtNo = m_SlpClient.m_DbDef.m_nLabelFormatNo;
 					}
 
-					for (int j = 0; j < aFieldIds.Count && errCode == SlpErrCode.ERRDB_SUCCESS; j++)
+					for (int j = 0; j < aFieldIds.Count && errCode == SlpErrCode.OK; j++)
 					{
 						int nFieldId = Convert.ToInt32(aFieldIds[j]);
 
@@ -761,7 +761,7 @@ namespace Teltavik.Slp.AppLogic
 							}
 
 							errCode = AddPluValue(field, sData, ref eachRecord, ref bDeleteFlag, nLabelFmtNo);
-							if ((int)errCode == (int)SlpErrCode.ERRIMP_FILEFORMAT)
+							if ((int)errCode == (int)SlpErrCode.TextFormatError)
 							{
 								string log = string.Format("Custom PLU import error on line {0}: {1}", recordNum, sLine);
 								SlpClient.m_EventLog.LogError(log);
@@ -795,7 +795,7 @@ namespace Teltavik.Slp.AppLogic
 							if (bConvert)
 								nPriceZone = nConverted;
 							else
-								return SlpErrCode.ERRIMP_FILEFORMAT;
+								return SlpErrCode.TextFormatError;
 						}
 						else if (nFieldId == -3)								//Parse price zone group flag
 						{
@@ -807,7 +807,7 @@ namespace Teltavik.Slp.AppLogic
 							if (bConvert)
 								nPriceZoneFlag = nConverted;
 							else
-								return SlpErrCode.ERRIMP_FILEFORMAT;
+								return SlpErrCode.TextFormatError;
 						}
 						else if (nFieldId == -4)								//Parse price master
 						{
@@ -819,7 +819,7 @@ namespace Teltavik.Slp.AppLogic
 							if (bConvert)
 								nPriceMaster = nConverted;
 							else
-								return SlpErrCode.ERRIMP_FILEFORMAT;
+								return SlpErrCode.TextFormatError;
 						}
 						else if (nFieldId < -4) //Basic support for extra description lines
 						{
@@ -867,13 +867,13 @@ namespace Teltavik.Slp.AppLogic
 			}
 			catch (Exception Ex)
 			{
-				if (errCode == SlpErrCode.ERRDB_SUCCESS)
-					errCode = SlpErrCode.ERRIMP_FILEFORMAT;
+				if (errCode == SlpErrCode.OK)
+					errCode = SlpErrCode.TextFormatError;
 
 				SlpClient.m_EventLog.LogException(Ex);
 			}
 
-			if (errCode != SlpErrCode.ERRDB_SUCCESS)
+			if (errCode != SlpErrCode.OK)
 			{
 				string sLogMessage = string.Format("Custom PLU import error on line {0}", recordNum);
 				SlpClient.m_EventLog.LogMessage(sLogMessage);
@@ -933,13 +933,13 @@ namespace Teltavik.Slp.AppLogic
 			else if(m_ImportSettings.m_bDescUpdateFields && sDescLines!=null)
 			{
 				sDesc = SlpDescTextUtils.AppendDescLine(sDesc, sDescLines[0],
-					SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU_TABLE, 1), defaultBolds, labelWidth);
+					SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, 1), defaultBolds, labelWidth);
 			}
 			// empty
 			else
 			{
 				sDesc = SlpDescTextUtils.AppendDescLine(sDesc, "",
-					SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU_TABLE, 1), defaultBolds, labelWidth);
+					SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, 1), defaultBolds, labelWidth);
 			}
 
 			if (m_ImportSettings.m_bDescUpdateFields && sDescLines!=null)
@@ -955,7 +955,7 @@ namespace Teltavik.Slp.AppLogic
 					if (nuw <= FixedLocDescCount && m_ImportSettings.GetDescField(nuw) != null)
 					{
 						sDesc = SlpDescTextUtils.AppendDescLine(sDesc, m_asExtraDesc[nuw].Trim(),
-							SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU_TABLE, nuw + 2), defaultBolds, labelWidth);
+							SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, nuw + 2), defaultBolds, labelWidth);
 						descAdded = true;
 					}
 
@@ -963,11 +963,11 @@ namespace Teltavik.Slp.AppLogic
 					{
 						if (nuw + 1 < sDescLines.Length)
 						{
-							sDesc = SlpDescTextUtils.AppendDescLine(sDesc, sDescLines[nuw + 1], SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU_TABLE, nuw + 2), defaultBolds, labelWidth);
+							sDesc = SlpDescTextUtils.AppendDescLine(sDesc, sDescLines[nuw + 1], SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, nuw + 2), defaultBolds, labelWidth);
 						}
 						else
 						{
-							sDesc = SlpDescTextUtils.AppendDescLine(sDesc, "", SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU_TABLE, nuw + 2), defaultBolds, labelWidth);
+							sDesc = SlpDescTextUtils.AppendDescLine(sDesc, "", SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, nuw + 2), defaultBolds, labelWidth);
 						}
 					}
 				}
@@ -978,17 +978,17 @@ namespace Teltavik.Slp.AppLogic
 				{
 					if (m_ImportSettings.GetDescField(nuw) != null)
 					{
-						sDesc = SlpDescTextUtils.AppendDescLine(sDesc, m_asExtraDesc[nuw].Trim(), SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU_TABLE, nuw + 1), defaultBolds, labelWidth);
+						sDesc = SlpDescTextUtils.AppendDescLine(sDesc, m_asExtraDesc[nuw].Trim(), SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, nuw + 1), defaultBolds, labelWidth);
 					}
 					else
 					{
-						sDesc = SlpDescTextUtils.AppendDescLine(sDesc, "", SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU_TABLE, nuw + 1), defaultBolds, labelWidth);
+						sDesc = SlpDescTextUtils.AppendDescLine(sDesc, "", SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, nuw + 1), defaultBolds, labelWidth);
 					}
 				}
 			}
 			// add allergen code with value from preference
 			string srcDesc = sDesc;
-			m_SlpClient.DecorateDescriptionForAllergen(SlpDataTableId.PLU_TABLE, srcDesc, out sDesc);
+			m_SlpClient.DecorateDescriptionForAllergen(SlpDataTableId.PLU, srcDesc, out sDesc);
 
 			if (nDescIdx < 0)
 				aRecord.Add(sDesc);
@@ -998,13 +998,13 @@ namespace Teltavik.Slp.AppLogic
 
 		private SlpErrCode AddPluValue(SlpDbField dbField, string sValue, ref ArrayList aEachRecord, ref bool bDeleteFlag, int nLabelFmtNo)
 		{
-			SlpErrCode errCode = SlpErrCode.ERRDB_SUCCESS;
+			SlpErrCode errCode = SlpErrCode.OK;
 
 			bool bConvert = false;
 			switch (dbField.m_nType)
 			{
-				case dbType.STRING:
-				case dbType.ASCII:
+				case dbType.dbText:
+				case dbType.dbAscii:
 					// Field 94 is rebuilt as a formatted description line. The width comes from
 					// the row's label format if one is known, otherwise from the default label
 					// width.
@@ -1028,15 +1028,15 @@ namespace Teltavik.Slp.AppLogic
 							nLabelWidth = SlpClient.m_Setup.m_LabelSizeSettings.GetDefaultLabelWidth(1, -1);
 						}
 
-						sValue = SlpDescTextUtils.AppendDescLine("", sValue.Trim(), SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU_TABLE, 0), defaultBolds, nLabelWidth);
+						sValue = SlpDescTextUtils.AppendDescLine("", sValue.Trim(), SlpDescTextUtils.GetDefaultFont(SlpDataTableId.PLU, 0), defaultBolds, nLabelWidth);
 						
 						string srcDesc = sValue;
-						errCode = m_SlpClient.DecorateDescriptionForAllergen(SlpDataTableId.PLU_TABLE, srcDesc, out sValue);
+						errCode = m_SlpClient.DecorateDescriptionForAllergen(SlpDataTableId.PLU, srcDesc, out sValue);
 					}
 
 					aEachRecord.Add(sValue);					
 					break;
-				case dbType.DATE:
+				case dbType.dbDate:
 					aEachRecord.Add(SlpConvert.String2DateTime(sValue));
 					break;
 				default:
@@ -1139,7 +1139,7 @@ namespace Teltavik.Slp.AppLogic
                     else
                     {
                         aEachRecord.Add(null);
-                        errCode = SlpErrCode.ERRIMP_FILEFORMAT;
+                        errCode = SlpErrCode.TextFormatError;
                     }
 					break;
 			}

@@ -2,7 +2,6 @@ using System;
 using System.Net.Sockets;
 using System.Runtime.InteropServices;
 using Teltavik.Slp.AppLogic;
-using Teltavik.Slp.DbTools;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
 

@@ -218,7 +218,7 @@ namespace Teltavik.Slp.Scripting
             // Range checks run first, before defaults are filled, so -1 counts as valid here.
             if (!CheckScaleParam(ref aScale, out sErrorParam))
             {
-                m_sLastErrorMsg = SlpUtils.GetErrorMessage(SlpErrCode.SLP_AUTO_INVALID_PARAMETER) + ":" + sErrorParam;
+                m_sLastErrorMsg = SlpUtils.GetErrorMessage(SlpErrCode.InvalidParameter) + ":" + sErrorParam;
                 return false;
             }
 
@@ -247,7 +247,7 @@ namespace Teltavik.Slp.Scripting
                         m_Scale = new SlpNet4ScaleDef((SlpScaleModel)aScale.nScaleModel);
                         break;
                     default:
-                        m_sLastErrorMsg = SlpUtils.GetErrorMessage(SlpErrCode.SLP_AUTO_INVALID_PARAMETER) + ":" + aScale.nScaleModel.ToString();
+                        m_sLastErrorMsg = SlpUtils.GetErrorMessage(SlpErrCode.InvalidParameter) + ":" + aScale.nScaleModel.ToString();
                         return false;
                 }
                 aScale.InitScaleDef(false);
@@ -266,14 +266,14 @@ namespace Teltavik.Slp.Scripting
 
             if (aScale.sHostName == null || aScale.sHostName == "")
             {
-                m_sLastErrorMsg = SlpUtils.GetErrorMessage(SlpErrCode.SLP_AUTO_INVALID_PARAMETER) + ":HostName";
+                m_sLastErrorMsg = SlpUtils.GetErrorMessage(SlpErrCode.InvalidParameter) + ":HostName";
                 return false;
             }
             IPAddress Result;
             // Only a literal IP address is accepted here; a DNS name fails TryParse.
             if (!IPAddress.TryParse(aScale.sHostName, out Result))
             {
-                m_sLastErrorMsg = SlpUtils.GetErrorMessage(SlpErrCode.SLP_AUTO_INVALID_PARAMETER) + ":HostName";
+                m_sLastErrorMsg = SlpUtils.GetErrorMessage(SlpErrCode.InvalidParameter) + ":HostName";
                 return false;
             }
 
@@ -393,7 +393,7 @@ namespace Teltavik.Slp.Scripting
             {
                 if (!DecodeFilter(aScale.sFilter, ref m_Scale))
                 {
-                    m_sLastErrorMsg = SlpUtils.GetErrorMessage(SlpErrCode.SLP_AUTO_INVALID_PARAMETER) + ":Filter";
+                    m_sLastErrorMsg = SlpUtils.GetErrorMessage(SlpErrCode.InvalidParameter) + ":Filter";
                     return false;
                 }
             }
