@@ -6,10 +6,7 @@ using System.Resources;
 using Teltavik.Slp.UI;
 using Teltavik.Slp.UI.CommandBars;
 using Teltavik.Slp.UI.Menus;
-using Teltavik.Slp.Database.DbFunctions;
 using Teltavik.Slp.Resource;
-using Teltavik.Slp.SlpClientTools.Forms;
-using Teltavik.Slp.SlpClientTools.Tools.ScaleMonitor;
 
 namespace Teltavik.Slp.SlpAdvanceTools
 {

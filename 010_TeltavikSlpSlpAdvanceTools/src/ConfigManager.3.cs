@@ -6,7 +6,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Windows.Forms;
 
-using Report;
 
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.Resource;

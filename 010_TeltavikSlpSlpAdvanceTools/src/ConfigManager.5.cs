@@ -9,19 +9,10 @@ using System.IO;
 using System.Xml.Serialization;
 
 using Teltavik.Slp.AppLogic;
-using Teltavik.Slp.ConfigTools;
-using Teltavik.Slp.CommAdaptor;
-using Teltavik.Slp.CommAdaptor.SharedMemory;
-using Teltavik.Slp.IPC;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.ScaleService;
 using Teltavik.Slp.SlpApp;
 using Teltavik.Slp.SlpClientTools;
-using Teltavik.Slp.Report;
-using Teltavik.Slp.SelfStart;
-using Teltavik.Slp.UIControl;
-using Teltavik.Slp.ImportService;
 
 using Teltavik.Slp.Resource;
 using Teltavik.Slp.Utils;

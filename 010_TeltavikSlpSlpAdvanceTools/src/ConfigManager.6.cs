@@ -7,7 +7,6 @@ using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.SlpClientTools;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.UI.CommandBars;
-using Teltavik.Slp.UI.Collections;
 
 namespace Teltavik.Slp.SlpAdvanceTools
 {

@@ -5,12 +5,8 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using Teltavik.Slp.UI.CommandBars;
 using Teltavik.Slp.UI.Menus;
-using Teltavik.Slp.UI.Controls;
 using Teltavik.Slp.AppLogic;
-using Teltavik.Slp.ClientTools;
-using Teltavik.Slp.DbServer;
 using Teltavik.Slp.Resource;
-using ResourceCenter = Teltavik.Slp.ClientTools.ResourceCenter;
 
 
 namespace Teltavik.Slp.SlpAdvanceTools

@@ -7,7 +7,6 @@ using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.SlpClientTools;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.UI.General;
 using Teltavik.Slp.UI.WinControls;
 using Teltavik.Slp.UI.CommandBars;
 
@@ -98,7 +97,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             this.radioNumeric = new Teltavik.Slp.UI.WinControls.RadioButtonEx();
             this.radioText = new Teltavik.Slp.UI.WinControls.RadioButtonEx();
             this.radioPointer = new Teltavik.Slp.UI.WinControls.RadioButtonEx();
-            this.panelDesign = new Teltavik.Slp.UI.WinControls.PanelDesign();
+            this.panelDesign = new Teltavik.Slp.SlpAdvanceTools.PanelDesign();
             this.panelLabelEditArea = new System.Windows.Forms.Panel();
             this.panel1 = new System.Windows.Forms.Panel();
             this.buttonText = new Teltavik.Slp.UI.WinControls.ButtonEx();
@@ -890,61 +889,61 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		{
 			// The pointer button sets a null factory, so clicks on the design select items instead
 			// of placing new ones.
-			Factory factory = new FactoryNull(panelDesign);
+			BaseFactory factory = new FactoryNull(panelDesign);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 
 		private void radioText_Click(object sender, System.EventArgs e)
 		{
-			Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_FIXED_TEXT);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_FIXED_TEXT);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 	
 		private void radioNumeric_Click(object sender, System.EventArgs e)
 		{
-			Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_NUMERIC);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_NUMERIC);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 
 		private void radioTitle_Click(object sender, System.EventArgs e)
 		{
-			Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_TITLE);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_TITLE);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 
 		private void radioDate_Click(object sender, System.EventArgs e)
 		{
-			Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_PRINT_TIME);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_PRINT_TIME);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 
 		private void radioBarCode_Click(object sender, System.EventArgs e)
 		{
-			Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_BAR_CODE);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_BAR_CODE);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 
 		private void radioLogo_Click(object sender, System.EventArgs e)
 		{
-			Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_LOGO_NUMBER);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_LOGO_NUMBER);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 
 		private void radioLineBox_Click(object sender, System.EventArgs e)
 		{
-			Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_LINE_BOX);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_LINE_BOX);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 
 		private void radioTime_Click(object sender, System.EventArgs e)
 		{
-			Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_TIME);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_TIME);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 
 		private void radioUserDefined_Click(object sender, System.EventArgs e)
 		{
-			Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_USERDEFINED);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_USERDEFINED);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 
@@ -1068,55 +1067,55 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				// mapping to an item type.
 				if(btnEx.Name == this.buttonText.Name)
 				{
-					Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_FIXED_TEXT);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_FIXED_TEXT);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonNumeric.Name)
 				{
-					Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_NUMERIC);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_NUMERIC);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonDate.Name)
 				{
 					// The Date button creates a print-time item, the same type the hidden Date
 					// radio uses.
-					Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_PRINT_TIME);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_PRINT_TIME);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonBarCode.Name)
 				{
-					Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_BAR_CODE);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_BAR_CODE);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonTitle.Name)
 				{
-					Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_TITLE);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_TITLE);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonLogo.Name)
 				{
-					Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_LOGO_NUMBER);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_LOGO_NUMBER);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonLineBox.Name)
 				{
-					Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_LINE_BOX);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_LINE_BOX);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonTime.Name)
 				{
-					Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_TIME);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_TIME);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonUserDefined.Name)
 				{
-					Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_USERDEFINED);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_USERDEFINED);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonLabelCombine.Name)
 				{
 					// The LabelCombine button places a label-name item.
-					Factory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_LABELNAME);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_LABELNAME);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 

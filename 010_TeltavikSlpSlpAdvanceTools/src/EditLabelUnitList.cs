@@ -14,7 +14,6 @@ using Teltavik.Slp.SlpApp;
 using Teltavik.Slp.SlpClientTools;
 using Teltavik.Slp.UI.WinControls;
 using Teltavik.Slp.UI.CommandBars;
-using Teltavik.Slp.WinLabelDesigner;
 
 namespace Teltavik.Slp.SlpAdvanceTools
 {

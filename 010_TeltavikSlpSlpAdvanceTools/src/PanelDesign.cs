@@ -10,7 +10,6 @@ using System.Runtime.Serialization.Formatters.Binary;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.UI.Menus;
-using Teltavik.Slp.SlpUI;
 using Teltavik.Slp.Resource;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.AppLogic;

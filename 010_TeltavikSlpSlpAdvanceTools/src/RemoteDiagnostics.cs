@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Teltavik.Slp.UI.WinControls;
-using Teltavik.Slp.UI.WinForms;
 using System.Linq;
 using System.Text;
 using System.Diagnostics;
@@ -17,7 +16,6 @@ using Teltavik.Slp.Resource;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.Utils.SlpString;
 using Teltavik.Slp.SlpClientTools;
 
 namespace Teltavik.Slp.SlpAdvanceTools

@@ -10,7 +10,6 @@ using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.SlpClientTools;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.Other;
 
 namespace Teltavik.Slp.SlpAdvanceTools
 {

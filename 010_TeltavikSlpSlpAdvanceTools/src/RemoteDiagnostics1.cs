@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.SlpCommon;
 using System.Globalization;
 using Teltavik.Slp.Resource;
 using System.Text;

@@ -3,7 +3,6 @@ using Teltavik.Slp.Resource;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.UI.SlpException;
 using Teltavik.Slp.UI.WinControls;
 using System;
 using System.Collections;

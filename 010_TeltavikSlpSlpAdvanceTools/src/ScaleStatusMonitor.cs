@@ -12,7 +12,6 @@ using Teltavik.Slp.Resource;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.ServerDb;
 using Teltavik.Slp.SlpClientTools;
 
 namespace Teltavik.Slp.SlpAdvanceTools

@@ -4,7 +4,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
 	using System.Drawing;
 	using System.Windows.Forms;
 	using Teltavik.Slp.AppLogic.Services;
-	using Teltavik.Slp.DbServer;
 	using Teltavik.Slp.UI.WinControls;
 	using Teltavik.Slp.Resource;
 
