@@ -8,15 +8,12 @@ using Teltavik.Slp.Setup;
 using Teltavik.Slp.UI;
 using Teltavik.Slp.UI.WinControls;
 using Teltavik.Slp.AppLogic;
-using Teltavik.Slp.PropertyForms;
 using Teltavik.Slp.Utils;
 
 namespace SlpMain
 {
     public partial class MainForm : FormEx, IParentForm
     {
-        public SlpClient m_SlpClient;
-
         /// <summary>
         /// Determines whether the menu node is supported.
         /// </summary>
@@ -38,7 +35,7 @@ namespace SlpMain
                     bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.PLU_DB_ID);
                     break;
                 case "Price Changes":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_PriceChanges_Supported);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.PriceChanges);
                     break;
                 case "Campaigns":
                     bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.PRC_SETUP_DB_ID);
@@ -47,7 +44,7 @@ namespace SlpMain
                     bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.BatchPriceChange_DB_ID);
                     break;
                 case "Batch Mode":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_BatchMode_Supported);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.BatchMode);
                     break;
                 case "Keyboard Presets":
                     bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.UFD_10KEY_DB_ID);
@@ -266,110 +263,110 @@ namespace SlpMain
 
                 #region Reports
                 case "Sales Transaction Data":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.TRANSACTION_DATA_SALES);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.SalesTransData);
                     break;
                 case "Production Transaction Data":
                     // The performance setting takes priority. When it is on, production
                     // transaction data is hidden even when the report is supported.
                     bIsSupported = !SlpUtils.GetSetting(SlpSettingId.SlpSettings_PerformanceSetting)
-                        && m_SlpClient.IsReportSupported(SlpReportId.TRANSACTION_DATA_PRODUCTION);
+                        && m_SlpClient.IsReportSupported(SlpReportId.ProdTransData);
                     break;
                 case "PLU Total":
                     // One menu entry covers three reports, so it is shown if any one of them is
                     // supported.
                     bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PLU_SALES)
-                            || m_SlpClient.IsReportSupported(SlpReportId.PLU_PRODUCTION)
+                            || m_SlpClient.IsReportSupported(SlpReportId.PluProduct)
                             || m_SlpClient.IsReportSupported(SlpReportId.PRODUCTION_TOTAL_ON_SCALE);
                     break;
                 case "Dept & Group Total":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.DEPT_GROUP_SALES);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.DeptGroupProduct);
                     break;
                 case "Daily Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.DAILY_TOTALS_SALES);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PluDailyTotals);
                     break;
                 case "Weekly Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.WEEKLY_TOTALS_SALES);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PluWeeklyTotals);
                     break;
                 case "Hourly Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.HOURLY_TOTALS_SALES);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PluHourlyTotals);
                     break;
                 case "Operator Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.OPERATOR_TOTALS_SALES);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.OpTotals);
                     break;
                 case "Scale Totals":
                     // Shown when either the sales or the production scale total is supported.
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.SCALE_TOTALS_SALES)
-                                    || m_SlpClient.IsReportSupported(SlpReportId.SCALE_TOTALS_PRODUCTION);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.ScaleTotals)
+                                    || m_SlpClient.IsReportSupported(SlpReportId.ScaleTotals);
                     break;
                 case "Batch Prod Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.BATCH_PROD_TOTALS);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.BatchProd);
                     break;
                 case "Batch Daily Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.BATCH_DAILY_TOTALS);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.BatchDailyProd);
                     break;
                 case "Batch Weekly Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.BATCH_WEEKLY_TOTALS);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.BatchWeeklyProd);
                     break;
                 case "Traceability Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.INGREDIENT_TOTALS);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.TraceabilityProd);
                     break;
                 case "Discounted PLU Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.DISCOUNTED_TOTALS);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.MarkdownPlu);
                     break;
                 case "Returned PLU Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.RETURNED_PLU_TOTALS);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.ReturnedPlu);
                     break;
                 case "Deposit Returned Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.DEPOSIT_RETURNED_TOTALS);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.DepositReturned);
                     break;
                 case "VAT Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.VAT_TOTALS);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.VAT);
                     break;
                 case "Paid In / Out":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PAID_IN_OUT);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PaidInOut);
                     break;
                 case "Stamp Price Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.STAMP_PRICE_TOTALS);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.CouponPrice);
                     break;
                 case "Operator Void Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.OPERATOR_VOID_TOTALS);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.OperatorVoid);
                     break;
                 case "PLU Void Totals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PLU_VOID_TOTALS);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PluVoid);
                     break;
                 case "Drawer Open":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.DRAWER_OPEN);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.DrawerReport);
                     break;
                 case "PLU List":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PLU_LIST);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PluList);
                     break;
                 case "Message List":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.MESSAGE_LIST);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.MessageList);
                     break;
                 case "PLU by Price Zone":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PLU_BY_PRICE_ZONE);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PluPriceZone);
                     break;
                 case "PLU Profit List":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.PLU_PROFIT_LIST);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.Profit);
                     break;
                 case "SR & UNI-7 Preset Image":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.SR_UNI7_PRESET_IMAGE);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.Image);
                     break;
                 case "Pricer EAN Code List":
                     bIsSupported =
-                        m_SlpClient.IsReportSupported(SlpReportId.PRICER_EAN_LIST);
+                        m_SlpClient.IsReportSupported(SlpReportId.PricerEANCodeList);
                     break;
                 #endregion
 
                 #region Operations
                 case "Scale Network Status":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_CheckScaleStatus);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.ScaleNetWorkStatus);
                     break;
                 case "Send & Receive":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_SendToScale);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SndAndRcv);
                     break;
                 case "Receive and Delete Totals From Scales":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_ReceiveDeleteTotals);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.ReadTotalsFromScales);
                     break;
                 case "Receive Transaction Data":
                     // Either transaction table is enough, but the IsIPEMZHK configuration hides
@@ -380,25 +377,25 @@ namespace SlpMain
                         bIsSupported = false;
                     break;
                 case "Delete Totals on Scale…":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_DeleteTotals_Scale);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.DeleteTotalOnScale);
                     break;
                 case "Delete Totals From Database":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_DeleteTotals_Database);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.DeleteTotalFromDb);
                     break;
                 case "Delete Records":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_DeleteRecords);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.BulkDeletions);
                     break;
                 case "Import From Text File":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_ImportFromText);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.TextImport);
                     break;
                 case "Export To Text File":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_ExportToText);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.TextExport);
                     break;
                 case "Import Host Data":
                     // Both parts are needed: the operation must be supported, and the
                     // configuration must match one of the listed customer flags or codes. Codes
                     // are compared after ToUpper, so "caldatix" and "CALDATIX" both match.
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_ImportHostDataTxt) &&
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.HostImport) &&
                         (SlpUtils.IsZalviMex ||
                          SlpClient.m_Setup.m_GeneralSettings.m_sCustomerCode.ToUpper() == "SYLAVIK" ||
                          SlpClient.m_Setup.m_GeneralSettings.m_sCustomerCode.ToUpper() == "GALVENEX" ||
@@ -415,19 +412,19 @@ namespace SlpMain
                          SlpUtils.IsQuaraLia);
                     break;
                 case "EU Allergen Settings":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_EuAllergenSettings);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.EUAllergenSettings);
                     break;
                 case "Scheduler":
                     // The scheduler needs a remote server and is never offered in the lite
                     // version.
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_Scheduler)
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.Scheduler)
                                 && m_SlpClient.m_bIsRemoteServer && !SlpApp.theApp.m_bIsLiteVersion;
                     break;
                 case "Adjust Production Totals":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_AdjustProdTotals);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.AdjustProd);
                     break;
                 case "Update Date and Time on Scale":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_UpdateDateTime);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.UpdateDateTime);
                     break;
                 #endregion
 
@@ -473,10 +470,10 @@ namespace SlpMain
                     // m_bIsRemoteServer is checked first, so the operation support is only queried
                     // for a remote server.
                     bIsSupported = m_SlpClient.m_bIsRemoteServer
-                                && m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_ServerSetting);
+                                && m_SlpClient.IsOperationSupported(SlpOperationId.ServerSettings);
                     break;
                 case "Currency Convert":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_CurrencyConvert);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.CurrencyConvert);
                     // As with the department and group names, the option is hidden only when AP is
                     // the only configured model.
                     if (SlpApp.theApp.theSetup.SysTypeOnlyExist(SlpScaleModel.AP))
@@ -491,7 +488,7 @@ namespace SlpMain
                     break;
 
                 case "Save As…":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_SaveAs);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.FileSaveAs);
                     // A missing database definition turns the option off before the engine test,
                     // so the next check never reads m_DbDef when it is null.
                     if (m_SlpClient.m_DbDef == null)
@@ -499,11 +496,11 @@ namespace SlpMain
                     // Save As is offered only for an Access database. Any other engine hides it
                     // even when the operation is supported.
                     if (bIsSupported)
-                        bIsSupported = (m_SlpClient.m_DbDef.m_nDbEngine == SlpDbEngine.Access);
+                        bIsSupported = (m_SlpClient.m_DbDef.m_nDbEngine == SlpDbEngine.Jet);
                     break;
 
                 case "Database Utilitys":
-                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_DbUtility_Connection);
+                    bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.DbUtils);
                     break;
                case "Update All PLUs to Pricer-Server":
                     bool bIsLicense;
@@ -511,8 +508,8 @@ namespace SlpMain
                     // conditions: the licence, the ESL setting and the operation.
                     m_SlpClient.GetConnectToEslLicense(out bIsLicense);
                     bIsSupported = bIsLicense && SlpApp.theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting(
-                        (int)SlpSettingId.SlpSettings_UseEslSystem)
-                        && m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_UpdateAllPluToPricerServer);
+                        (int)SlpSettingId.EnableToConnectToThePricerEsl)
+                        && m_SlpClient.IsOperationSupported(SlpOperationId.UpdateAllPlusToPricerESL);
                     break;
                 #endregion
                 #region Help & Utility
@@ -572,10 +569,10 @@ namespace SlpMain
                     bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorOperator_DB_ID);
                     break;
                 case "IndicatorProductionTotals":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.INDIC_PRODUCTION_TOTALS);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.IzProductionTotals);
                     break;
                 case "IndicatorItemList":
-                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.INDIC_ITEM_LIST);
+                    bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.IzItemList);
                     break;
                 case "Setup Utility":
                     // Setup Utility depends only on the lite-version flag, not on any table or

@@ -2,12 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using Teltavik.Slp.BizLogic;
-using Teltavik.Slp.DataBase.DataSet;
 using Teltavik.Slp.UI;
 using Teltavik.Slp.UI.Behavior;
 using Teltavik.Slp.UI.WinControls;
-using SlpResource;
 
 namespace SlpMain
 {

@@ -9,23 +9,13 @@ using System.Linq;
 using Teltavik.Slp;
 using Teltavik.Slp.UI.WinControls;
 using Teltavik.Slp.AppLogic;
-using Teltavik.Slp.AppLogic.Utility;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.UI;
 using Teltavik.Slp.UI.Behavior;
 using Teltavik.Slp.SlpClientTools;
 using Teltavik.Slp.SlpClientTools.Indicator;
-using Teltavik.Slp.SlpClientTools.Pricer;
-using Teltavik.Slp.SlpClientTools.DataSet;
-using Teltavik.Slp.SlpClientTools.Import;
 using Teltavik.Slp.Resource;
-using Teltavik.Slp.SlpClientTools.Monitoring;
-using Teltavik.Slp.SlpClientTools.Report;
-using Teltavik.Slp.SlpClientTools.Calculate;
-using Teltavik.Slp.SlpClientTools.Setting;
-using Teltavik.Slp.SlpClientTools.Utility;
 
-using Teltavik.Slp.SlpDbServer;
 
 namespace SlpMain
 {
@@ -661,7 +651,7 @@ namespace SlpMain
 				// Any failure while opening a screen is logged and reported here rather than
 				// thrown out of the tree event.
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_MSGID_GENERAL_ERROR_DETERMINED);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 			finally
 			{
@@ -851,7 +841,7 @@ namespace SlpMain
 							// The table always comes from the form's own m_SlpClient, while the
 							// dialog is given the slpClient argument; the two can differ.
 							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_BLEND);
-							if(theDlg.m_table.Get(out dt) != SlpErrCode.ERR_NONE) 
+							if(theDlg.m_table.Get(out dt) != SlpErrCode.OK) 
 							{
 								return false;
 							}
@@ -873,7 +863,7 @@ namespace SlpMain
 							theDlg.m_nSelectMode = SelectionListMode.INITIAL;
 							theDlg.m_SlpClient = slpClient;
 							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_MANUFACTURER);
-							if(theDlg.m_table.Get(out dt) != SlpErrCode.ERR_NONE) 
+							if(theDlg.m_table.Get(out dt) != SlpErrCode.OK) 
 							{
 								return false;
 							}
@@ -920,7 +910,7 @@ namespace SlpMain
 							{
 								theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_MSG_TABLE5);
 							}
-							if(theDlg.m_table.Get(out dt) != SlpErrCode.ERR_NONE) 
+							if(theDlg.m_table.Get(out dt) != SlpErrCode.OK) 
 							{
 								return false;
 							}
@@ -942,7 +932,7 @@ namespace SlpMain
 							theDlg.m_nSelectMode = SelectionListMode.INITIAL;
 							theDlg.m_SlpClient = slpClient;
 							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_TARE);
-							if(theDlg.m_table.Get(out dt) != SlpErrCode.ERR_NONE) 
+							if(theDlg.m_table.Get(out dt) != SlpErrCode.OK) 
 							{
 								return false;
 							}
@@ -964,7 +954,7 @@ namespace SlpMain
 							theDlg.m_nSelectMode = SelectionListMode.INITIAL;
 							theDlg.m_SlpClient = slpClient;
 							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_OPERATORS);
-							if(theDlg.m_table.Get(out dt) != SlpErrCode.ERR_NONE) 
+							if(theDlg.m_table.Get(out dt) != SlpErrCode.OK) 
 							{
 								return false;
 							}
@@ -986,7 +976,7 @@ namespace SlpMain
 							theDlg.m_nSelectMode = SelectionListMode.INITIAL;
 							theDlg.m_SlpClient = slpClient;
 							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_INSTRUCTION);
-							if(theDlg.m_table.Get(out dt) != SlpErrCode.ERR_NONE) 
+							if(theDlg.m_table.Get(out dt) != SlpErrCode.OK) 
 							{
 								return false;
 							}

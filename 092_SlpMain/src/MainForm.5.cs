@@ -14,7 +14,6 @@ using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
-using Teltavik.Slp.Registry;
 
 namespace SlpMain
 {
@@ -49,7 +48,7 @@ namespace SlpMain
 
 				string sSetupPath = Application.StartupPath + "\\" + "SlpMain.cfg";
 				SlpErrCode nResult = ClientUtils.CheckClientSetup(m_SlpClient, sSetupPath);
-				if (nResult != SlpErrCode.ERR_NONE)
+				if (nResult != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(nResult);
 					ClientUtils.Shutdown();
@@ -62,12 +61,12 @@ namespace SlpMain
 				SlpErrCode nLicenseResult = ClientUtils.CheckNewLicense(m_SlpClient, out nNumLicenses);
 				switch (nLicenseResult)
 				{
-					case SlpErrCode.ERR_NONE:
+					case SlpErrCode.OK:
 					// A skipped licence check is treated like success for startup, and is logged
 					// further down once login has passed.
-					case SlpErrCode.ERR_LICENSE_KEY_SKIP:		// ライセンス認証のスキップ
+					case SlpErrCode.SkipActivation:		// ライセンス認証のスキップ
 						nResult = m_SlpClient.LoadSetup(sSetupPath);
-						if (nResult != SlpErrCode.ERR_NONE)
+						if (nResult != SlpErrCode.OK)
 						{
 							if (m_SlpClient.m_sLastError != "")
 							{
@@ -125,18 +124,18 @@ namespace SlpMain
 							nResult = ClientUtils.WinFormLogin(m_SlpClient, SlpLoginType.LOGIN_SLP, nNumLicenses);
 							switch (nResult)
 							{
-								case SlpErrCode.ERR_SLP_NEED_CREATE_DB:
-								case SlpErrCode.ERR_DATABASE_NOT_FOUND:
-									if (DoChangeDb() != SlpErrCode.ERR_NONE)
+								case SlpErrCode.DbNotOpen:
+								case SlpErrCode.DbOpenError:
+									if (DoChangeDb() != SlpErrCode.OK)
 										bErrEncountered = true;
 									break;
 
-								case SlpErrCode.ERR_USER_LOGIN_CANCELLED:
+								case SlpErrCode.UserCancel:
 								case SlpErrCode.ERR_PASSWORD_EXPIRED:
 									bErrEncountered = true;
 									break;
 
-								case SlpErrCode.ERR_NO_SERVER_RESPONSE:
+								case SlpErrCode.ServerConnectError:
                                 case SlpErrCode.ERR_LICENSE_SERVER_OPEN_FAILED:
 									using (NotifyNoServer dlgNotifyNoServer = new NotifyNoServer())
 									{
@@ -149,7 +148,7 @@ namespace SlpMain
 									}
 									break;
 
-								case SlpErrCode.ERR_NONE:
+								case SlpErrCode.OK:
 									break;
 
 								default:
@@ -180,7 +179,7 @@ namespace SlpMain
 						}
 
 						// 「ライセンス認証のスキップ」のログを記録
-						if (nLicenseResult == SlpErrCode.ERR_LICENSE_KEY_SKIP)
+						if (nLicenseResult == SlpErrCode.SkipActivation)
 						{
 							SlpApp.theApp.m_EventLog.LogMessage(string.Format("Skip the license authentication. (AppName={0}, Country={1})",
 								SlpApp.theApp.m_sAppName, SlpUtils.GetCountryName(SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion)));
@@ -205,8 +204,8 @@ namespace SlpMain
 						{
 							DateTime dateTimeToday = System.DateTime.Now;
 							object oSetup;
-							SlpErrCode nResultGetSetup = m_SlpClient.GetSetupObject(SlpSetupType.GENERAL, true, out oSetup);
-							if (nResultGetSetup != SlpErrCode.ERR_NONE)
+							SlpErrCode nResultGetSetup = m_SlpClient.GetSetupObject(SlpSetupType.GeneralSettings, true, out oSetup);
+							if (nResultGetSetup != SlpErrCode.OK)
 							{
 								ClientUtils.ShowErrorMessage(nResultGetSetup);
 								// Returning here leaves the general setup as fetched with the lock
@@ -229,14 +228,14 @@ namespace SlpMain
 									// update the settings
 									settingGeneral.m_sRunTranDate = dateTimeToday.Date.ToString("yyyy-MM-dd");
 									Cursor.Current = Cursors.WaitCursor;
-									m_SlpClient.PutSetupObject(SlpSetupType.GENERAL, settingGeneral);
+									m_SlpClient.PutSetupObject(SlpSetupType.GeneralSettings, settingGeneral);
 									Cursor.Current = Cursors.Default;
 								}
 							}
 
 							// Releases the lock taken by GetSetupObject above, whether or not a
 							// zip happened.
-							m_SlpClient.LockSetupObject(SlpSetupType.GENERAL, false);
+							m_SlpClient.LockSetupObject(SlpSetupType.GeneralSettings, false);
 						}
 						// Stores the current database index against the user so it can be restored
 						// per user.
@@ -280,12 +279,12 @@ namespace SlpMain
             }
             catch (System.ApplicationException app)
             {
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL, "MainForm.Load(Application Exception):" + app.Message + System.Environment.NewLine);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, "MainForm.Load(Application Exception):" + app.Message + System.Environment.NewLine);
                 Close();
             }
             catch (System.Exception x)
             {
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL, "MainForm.Load:" + x.Message + System.Environment.NewLine + x.StackTrace);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, "MainForm.Load:" + x.Message + System.Environment.NewLine + x.StackTrace);
                 Close();
             }
         }  // End of MainForm_Load 
@@ -328,7 +327,7 @@ namespace SlpMain
             // Get status
             m_bHaveAlarm = false;
             SlpArrayList status;
-            if (m_SlpClient.GetScaleStatusList(out status) == SlpErrCode.ERR_NONE)
+            if (m_SlpClient.GetScaleStatusList(out status) == SlpErrCode.OK)
             {
                 foreach (SlpScaleSts aaa in status)
                 {
@@ -378,10 +377,10 @@ namespace SlpMain
                     ClientUtils.ShowErrorMessage(SlpErrCode.ERR_PASSWORD_EXPIRED_OTHER_DB);
                     break;
 
-                case SlpErrCode.ERR_NONE:
+                case SlpErrCode.OK:
                     break;
 
-                case SlpErrCode.ERR_USER_LOGIN_CANCELLED:
+                case SlpErrCode.UserCancel:
                     break;
 
                 default:
@@ -391,7 +390,7 @@ namespace SlpMain
                     }
                     else
                     {
-                        ClientUtils.ShowErrorMessage(SlpErrCode.ERR_NO_DATABASE);
+                        ClientUtils.ShowErrorMessage(SlpErrCode.DbNotOpen);
                     }
                     break;
             }
@@ -410,7 +409,7 @@ namespace SlpMain
             catch (System.Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }  // end of DoNetworkStatus 
 
@@ -436,7 +435,7 @@ namespace SlpMain
             catch (System.Exception x)
             {
                 SlpClient.m_EventLog.LogException(x);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }  // end of DoAddModDelPlus 
 
@@ -536,7 +535,7 @@ namespace SlpMain
             catch (System.Exception x)
             {
                 SlpClient.m_EventLog.LogException(x);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         #endregion
@@ -562,7 +561,7 @@ namespace SlpMain
                 DataTable dataCampaign;
                 // A failed table read shows the error and opens nothing.
                 SlpErrCode nResult = dlgCampaigns.m_table.Get(out dataCampaign);
-                if (nResult != SlpErrCode.ERR_NONE)
+                if (nResult != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(nResult);
                     return;
@@ -574,7 +573,7 @@ namespace SlpMain
             catch (System.Exception x)
             {
                 SlpClient.m_EventLog.LogException(x);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }  // end of DoCampaigns 
 
@@ -593,7 +592,7 @@ namespace SlpMain
             catch (System.Exception x)
             {
                 SlpClient.m_EventLog.LogException(x);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }  // end of DoBatchPriceChanges 
 
@@ -610,7 +609,7 @@ namespace SlpMain
             catch (System.Exception x)
             {
                 SlpClient.m_EventLog.LogException(x);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
 
@@ -635,7 +634,7 @@ namespace SlpMain
                 dlgKeyboards.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.KEYBOARD_KEYS);
                 DataTable dataKybo;
                 SlpErrCode nResult = dlgKeyboards.m_table.Get(out dataKybo);
-                if (nResult != SlpErrCode.ERR_NONE)
+                if (nResult != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(nResult);
                     return;
@@ -649,7 +648,7 @@ namespace SlpMain
             catch (System.Exception x)
             {
                 SlpClient.m_EventLog.LogException(x);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }  // end of DoKeyboards 
 
@@ -673,7 +672,7 @@ namespace SlpMain
                 dlgMemoPresets.m_table = m_SlpClient.GetTable(SlpDataTableId.MEMO_PRESETS);
                 DataTable dataTable;
                 SlpErrCode nResult = dlgMemoPresets.m_table.Get(out dataTable);
-                if (nResult != SlpErrCode.ERR_NONE)
+                if (nResult != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(nResult);
                     return;
@@ -685,7 +684,7 @@ namespace SlpMain
             catch (System.Exception x)
             {
                 SlpClient.m_EventLog.LogException(x);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }  // end of DoMemoPresets 
         #endregion
@@ -708,7 +707,7 @@ namespace SlpMain
                 dlgMemoPresets.m_table = m_SlpClient.GetTable(SlpDataTableId.PRESET_WEIGHING_MODE);
                 DataTable dataTable;
                 SlpErrCode nResult = dlgMemoPresets.m_table.Get(out dataTable);
-                if (nResult != SlpErrCode.ERR_NONE)
+                if (nResult != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(nResult);
                     return;
@@ -720,7 +719,7 @@ namespace SlpMain
             catch (System.Exception x)
             {
                 SlpClient.m_EventLog.LogException(x);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }  // end of DoWMAIMemoPresets 
         #endregion
@@ -754,7 +753,7 @@ namespace SlpMain
                 }
                 DataTable dataIndex;
                 SlpErrCode nResult = dlgIndexPresets.m_table.Get(out dataIndex);
-                if (nResult != SlpErrCode.ERR_NONE)
+                if (nResult != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(nResult);
                     return;
@@ -766,7 +765,7 @@ namespace SlpMain
             catch (System.Exception x)
             {
                 SlpClient.m_EventLog.LogException(x);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }  // end of DoIndexPreset 
 
@@ -791,7 +790,7 @@ namespace SlpMain
                 dlgSrPresets.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.PRESET_SR_KEYBOARD_KEYS);
                 DataTable dataSr;
                 SlpErrCode nResult = dlgSrPresets.m_table.Get(out dataSr);
-                if (nResult != SlpErrCode.ERR_NONE)
+                if (nResult != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(nResult);
                     return;
@@ -806,7 +805,7 @@ namespace SlpMain
             catch (System.Exception x)
             {
                 SlpClient.m_EventLog.LogException(x);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }  // end of DoSrPreset 
 
@@ -827,7 +826,7 @@ namespace SlpMain
                 dlgImage.m_table = m_SlpClient.GetTable(nTableId);
                 DataTable dataTable;
                 SlpErrCode nResult = dlgImage.m_table.Get(out dataTable);
-                if (nResult != SlpErrCode.ERR_NONE)
+                if (nResult != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(nResult);
                     return;
@@ -839,7 +838,7 @@ namespace SlpMain
             catch (System.Exception x)
             {
                 SlpClient.m_EventLog.LogException(x);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
 
@@ -852,7 +851,7 @@ namespace SlpMain
                 dlgImage.m_table = m_SlpClient.GetTable(nTableId);
                 DataTable dataTable;
                 SlpErrCode nResult = dlgImage.m_table.Get(out dataTable);
-                if (nResult != SlpErrCode.ERR_NONE)
+                if (nResult != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(nResult);
                     return;
@@ -864,7 +863,7 @@ namespace SlpMain
             catch (System.Exception x)
             {
                 SlpClient.m_EventLog.LogException(x);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
 
@@ -877,7 +876,7 @@ namespace SlpMain
                 dlgImage.m_table = m_SlpClient.GetTable(nTableId);
                 DataTable dataTable;
                 SlpErrCode nResult = dlgImage.m_table.Get(out dataTable);
-                if (nResult != SlpErrCode.ERR_NONE)
+                if (nResult != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(nResult);
                     return;
@@ -889,7 +888,7 @@ namespace SlpMain
             catch (System.Exception x)
             {
                 SlpClient.m_EventLog.LogException(x);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXTERNAL);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         #endregion

@@ -34,7 +34,7 @@ namespace SlpMain
                 // null table.
                 SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
 
-                if (nErrCode != SlpErrCode.ERR_NONE)
+                if (nErrCode != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(nErrCode);
                     return;
@@ -49,7 +49,7 @@ namespace SlpMain
 				// Unexpected failures are logged first and then shown as a generic error, so the
 				// exception never reaches the menu handler that called this method.
 				SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -68,7 +68,7 @@ namespace SlpMain
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
 
-				if (nErrCode != SlpErrCode.ERR_NONE)
+				if (nErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(nErrCode);
 					return;
@@ -81,7 +81,7 @@ namespace SlpMain
 			catch (Exception e)
 			{
 				SlpClient.m_EventLog.LogException(e);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
         }
         /// <summary>
@@ -143,7 +143,7 @@ namespace SlpMain
                 // second is never tried, and only the first error is shown to the user.
                 SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
 
-                if (nErrCode != SlpErrCode.ERR_NONE)
+                if (nErrCode != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(nErrCode);
                     return;
@@ -152,7 +152,7 @@ namespace SlpMain
                 DataTable dataTableSelf;
                 nErrCode = DlgForm.m_tableSelf.Get(out dataTableSelf);
 
-                if (nErrCode != SlpErrCode.ERR_NONE)
+                if (nErrCode != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(nErrCode);
                     return;
@@ -171,7 +171,7 @@ namespace SlpMain
 			catch (Exception e)
 			{
 				SlpClient.m_EventLog.LogException(e);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 		/// <summary>
@@ -199,7 +199,7 @@ namespace SlpMain
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
 
-				if (nErrCode != SlpErrCode.ERR_NONE)
+				if (nErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(nErrCode);
 					return;
@@ -208,7 +208,7 @@ namespace SlpMain
 				DataTable dataTableSelf;
 				nErrCode = DlgForm.m_tableSelf.Get(out dataTableSelf);
 
-				if (nErrCode != SlpErrCode.ERR_NONE)
+				if (nErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(nErrCode);
 					return;
@@ -225,7 +225,7 @@ namespace SlpMain
 			catch (Exception e)
 			{
 				SlpClient.m_EventLog.LogException(e);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
         /// <summary>
@@ -253,7 +253,7 @@ namespace SlpMain
                 DataTable dataTable;
                 SlpErrCode nErrCode = DlgForm.m_tablePreset.Get(out dataTable);
 
-                if (nErrCode != SlpErrCode.ERR_NONE)
+                if (nErrCode != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(nErrCode);
                     return;
@@ -268,7 +268,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
 
@@ -287,7 +287,7 @@ namespace SlpMain
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
 
-				if (nErrCode != SlpErrCode.ERR_NONE)
+				if (nErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(nErrCode);
 					return;
@@ -300,7 +300,7 @@ namespace SlpMain
 			catch (Exception e)
 			{
 				SlpClient.m_EventLog.LogException(e);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
         }
 
@@ -335,7 +335,7 @@ namespace SlpMain
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
 
-				if (nErrCode != SlpErrCode.ERR_NONE)
+				if (nErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(nErrCode);
 					return;
@@ -349,7 +349,7 @@ namespace SlpMain
 			{
 				SlpClient.m_EventLog.LogException(e);
 
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 		private void DoPlanner()
@@ -364,7 +364,7 @@ namespace SlpMain
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
 
-				if (nErrCode != SlpErrCode.ERR_NONE)
+				if (nErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(nErrCode);
 					return;
@@ -378,7 +378,7 @@ namespace SlpMain
 			{
 				SlpClient.m_EventLog.LogException(e);
 
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -394,7 +394,7 @@ namespace SlpMain
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
 
-				if (nErrCode != SlpErrCode.ERR_NONE)
+				if (nErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(nErrCode);
 					return;
@@ -407,7 +407,7 @@ namespace SlpMain
 			catch (Exception e)
 			{
 				SlpClient.m_EventLog.LogException(e);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
         }
 		private void DoOperators()
@@ -422,7 +422,7 @@ namespace SlpMain
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
 
-				if (nErrCode != SlpErrCode.ERR_NONE)
+				if (nErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(nErrCode);
 					return;
@@ -436,7 +436,7 @@ namespace SlpMain
 			{
 				SlpClient.m_EventLog.LogException(e);
 
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 		private void DoStore()
@@ -451,7 +451,7 @@ namespace SlpMain
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
 
-				if (nErrCode != SlpErrCode.ERR_NONE)
+				if (nErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(nErrCode);
 					return;
@@ -465,7 +465,7 @@ namespace SlpMain
 			{
 				SlpClient.m_EventLog.LogException(e);
 
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 		private void DoRankMaster()
@@ -480,7 +480,7 @@ namespace SlpMain
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
 
-				if (nErrCode != SlpErrCode.ERR_NONE)
+				if (nErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(nErrCode);
 					return;
@@ -494,7 +494,7 @@ namespace SlpMain
 			{
 				SlpClient.m_EventLog.LogException(e);
 
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 		private void DoCustomer()
@@ -512,7 +512,7 @@ namespace SlpMain
                 DataTable dataTable;
                 SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
 
-				if (nErrCode != SlpErrCode.ERR_NONE)
+				if (nErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(nErrCode);
 					return;
@@ -526,7 +526,7 @@ namespace SlpMain
 			{
 				SlpClient.m_EventLog.LogException(e);
 
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 		private void DoTraceabilityData()
@@ -544,7 +544,7 @@ namespace SlpMain
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
 
-				if (nErrCode != SlpErrCode.ERR_NONE)
+				if (nErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(nErrCode);
 					return;
@@ -558,7 +558,7 @@ namespace SlpMain
 			{
 				SlpClient.m_EventLog.LogException(e);
 
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
         }
         /// <summary>
@@ -581,7 +581,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -601,9 +601,9 @@ namespace SlpMain
                 // The general setup object is fetched before the form is shown, and a failure
                 // stops the form from opening. The cast only happens after ERR_NONE is returned,
                 // so it never runs on a failed fetch.
-                SlpErrCode nErrCode = m_SlpClient.GetSetupObject(SlpSetupType.SLP_SETUP_GENERAL, false, out pObject);
+                SlpErrCode nErrCode = m_SlpClient.GetSetupObject(SlpSetupType.GeneralSettings, false, out pObject);
 
-                if (nErrCode != SlpErrCode.ERR_NONE)
+                if (nErrCode != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(nErrCode);
                     return;
@@ -616,7 +616,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -637,7 +637,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -661,7 +661,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -675,15 +675,15 @@ namespace SlpMain
 
                 DlgForm.m_Type = nRptDateType;
 
-                // DateSpan and Week each get their own log name from the resources. Any other date
+                // BATCHDAY and BATCHWEEK each get their own log name from the resources. Any other date
                 // type falls back to m_sLogTaitle.
                 switch (nRptDateType)
                 {
-                    case RptDateType.DateSpan:
+                    case RptDateType.BATCHDAY:
                         String sLogDaily = ResourceManage.GetString("LogNameBatchProductionDaily");
                         ReportLogControl.GetInstance().ReportName = sLogDaily;
                         break;
-                    case RptDateType.Week:
+                    case RptDateType.BATCHWEEK:
                         String sLogWeek = ResourceManage.GetString("LogNameBatchProductionWeekly");
                         ReportLogControl.GetInstance().ReportName = sLogWeek;
                         break;
@@ -699,7 +699,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -713,17 +713,17 @@ namespace SlpMain
 
                 DlgForm.m_Type = nRptProdType;
 
-                // Only the Plu variant needs the general setup, so a setup load error can only
-                // stop the form from opening for Plu. The Product variant uses a resource log
+                // Only the PRODUCTION variant needs the general setup, so a setup load error can only
+                // stop the form from opening for PRODUCTION. The BATCH variant uses a resource log
                 // name, and every other variant uses m_sLogTaitle.
-                if (nRptProdType == RptProdType.Plu)
+                if (nRptProdType == RptProdType.PRODUCTION)
                 {
                     ReportLogControl.GetInstance().ReportName = m_sLogTaitle;
 
                     object pObject;
-                    SlpErrCode nErrCode = m_SlpClient.GetSetupObject(SlpSetupType.SLP_SETUP_GENERAL, false, out pObject);
+                    SlpErrCode nErrCode = m_SlpClient.GetSetupObject(SlpSetupType.GeneralSettings, false, out pObject);
 
-                    if (nErrCode != SlpErrCode.ERR_NONE)
+                    if (nErrCode != SlpErrCode.OK)
                     {
                         ClientUtils.ShowErrorMessage(nErrCode);
                         return;
@@ -731,7 +731,7 @@ namespace SlpMain
 
                     DlgForm.m_GeneralSetup = (SlpGeneralSetup)pObject;
                 }
-                else if (nRptProdType == RptProdType.Product)
+                else if (nRptProdType == RptProdType.BATCH)
                 {
                     String sLogProduction = ResourceManage.GetString("LogNameBatchProduction");
                     ReportLogControl.GetInstance().ReportName = sLogProduction;
@@ -749,7 +749,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
 
@@ -771,7 +771,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -791,7 +791,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -811,7 +811,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -831,7 +831,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -851,7 +851,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -871,7 +871,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -891,7 +891,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -911,7 +911,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -931,7 +931,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -951,7 +951,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
         /// <summary>
@@ -972,7 +972,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_UNEXPECTED);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
 

@@ -13,9 +13,7 @@ using Teltavik.Slp;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.SlpApp;
 using Teltavik.Slp.AppLogic;
-using Teltavik.Slp.DbServer;
 
-using Teltavik.Slp.Logger;
 
 using Teltavik.Slp.UI;
 using Teltavik.Slp.UI.WinControls;
@@ -43,7 +41,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -58,7 +56,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -74,7 +72,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}		
 		}
 
@@ -93,7 +91,7 @@ namespace SlpMain
 					frm.m_SlpClient = m_SlpClient;
 					frm.m_bShowScaleBusyError = true;
 					frm.m_bSendEmail = true;
-					frm.m_eMailTrigger = SlpEmailTrigger.SLP_EMT_GETPROD;
+					frm.m_eMailTrigger = SlpEmailTrigger.ReadProdTotals;
 					frm.IsVisbleProgress = false;
 					ShowForm(frm);
 				} 
@@ -101,7 +99,7 @@ namespace SlpMain
 				{
 					bool bIsProd = false;
 					bool bIncSr2000 = false;
-					SlpErrCode eErrCode = SlpErrCode.ERR_OK;
+					SlpErrCode eErrCode = SlpErrCode.OK;
 					ScaleCommsProgress frm = new ScaleCommsProgress();
 					frm.m_SlpClient = m_SlpClient;
 					frm.m_bShowScaleBusyError = true;
@@ -109,7 +107,7 @@ namespace SlpMain
 					frm.m_bIsProd = !bIsProd;
 					frm.m_bIncSr2000 = bIncSr2000;
 					frm.m_bSendEmail = true;
-					frm.m_eMailTrigger = SlpEmailTrigger.SLP_EMT_GETPROD;
+					frm.m_eMailTrigger = SlpEmailTrigger.ReadProdTotals;
                     frm.m_eParamErrCode = eErrCode;
 					frm.IsVisbleProgress = false;
 					frm.m_bCallAtMainMenu = true;
@@ -119,7 +117,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
         private void DoReceiveTransactionData()
@@ -137,7 +135,7 @@ namespace SlpMain
 				frm.m_bShowScaleBusyError = true;
                 frm.m_bConvertMeatCut = true;
 				frm.m_bSendEmail = true;
-                frm.m_eMailTrigger = SlpEmailTrigger.SLP_EMT_TRANSACTION;
+                frm.m_eMailTrigger = SlpEmailTrigger.ReadTransTotals;
                 frm.m_eParamErrCode = eErrCode;
 				frm.IsVisbleProgress = false;
                 
@@ -146,7 +144,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -174,7 +172,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}		
 		}
 
@@ -189,7 +187,7 @@ namespace SlpMain
 				}
 
 				SlpErrCode eErrCode =  m_SlpClient.DeleteProdOnDb();
-				if(eErrCode != SlpErrCode.ERR_OK)
+				if(eErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(eErrCode);
 				}
@@ -197,7 +195,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);		
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);		
 			}
             finally
             {
@@ -217,7 +215,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 		
@@ -229,7 +227,7 @@ namespace SlpMain
 				frm.m_sFilePathName = fileName;
 				frm.m_SlpClient = m_SlpClient;
 				object obj;
-				m_SlpClient.GetSetupObject(SlpSetupType.SLP_ST_TXTIMP, false, out obj);
+				m_SlpClient.GetSetupObject(SlpSetupType.TextImport, false, out obj);
 				frm.m_ImportSettings = (Teltavik.Slp.Setup.SlpSetupImport)obj;
 				// Keyboard number 0 with single-keyboard off is forced on each import, whatever
 				// the stored settings hold.
@@ -253,7 +251,7 @@ namespace SlpMain
 			frm.m_sFilePathName = fileName;
 			frm.m_SlpClient = m_SlpClient;
 			object obj;
-			m_SlpClient.GetSetupObject(SlpSetupType.SLP_ST_TXTEXP, false, out obj);
+			m_SlpClient.GetSetupObject(SlpSetupType.TextExport, false, out obj);
 			frm.m_ExportSettings = (Teltavik.Slp.Setup.SlpSetupExport)obj;
 			frm.m_ExportSettings.m_bIsSingleKeyboard = false;
 			ShowForm(frm);
@@ -269,8 +267,8 @@ namespace SlpMain
 				// Passing true here differs from the other GetSetupObject calls; a busy result
 				// gets its own scheduler message and clears the selection, other errors are also
 				// logged.
-				SlpErrCode eErrCode = m_SlpClient.GetSetupObject(SlpSetupType.SLP_ST_SCH, true, out obj);
-				if(eErrCode != SlpErrCode.ERR_OK)
+				SlpErrCode eErrCode = m_SlpClient.GetSetupObject(SlpSetupType.ScheduledOps, true, out obj);
+				if(eErrCode != SlpErrCode.OK)
 				{
 					if(eErrCode == SlpErrCode.ERR_SRPBUSY)
 					{
@@ -290,7 +288,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);		
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);		
 			}
 		}
 
@@ -305,7 +303,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}		
 		}
 
@@ -326,7 +324,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}		
 		}
 
@@ -341,7 +339,7 @@ namespace SlpMain
 				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_UTYPE);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
-				if(eErrCode != SlpErrCode.ERR_OK)
+				if(eErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(eErrCode);
 					return;
@@ -352,7 +350,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -365,7 +363,7 @@ namespace SlpMain
                 frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_MENUPTCT);
                 DataTable dt;
                 SlpErrCode eErrCode = frm.m_table.Get(out dt);
-                if (eErrCode != SlpErrCode.ERR_OK)
+                if (eErrCode != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(eErrCode);
                     return;
@@ -376,7 +374,7 @@ namespace SlpMain
             catch (Exception ex)
             {
                 SlpClient.m_EventLog.LogException(ex);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
 
@@ -389,7 +387,7 @@ namespace SlpMain
 				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_CURR);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
-				if(eErrCode != SlpErrCode.ERR_OK)
+				if(eErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(eErrCode);
 					return;
@@ -400,7 +398,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -413,7 +411,7 @@ namespace SlpMain
 				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_TAXRATE);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
-				if(eErrCode != SlpErrCode.ERR_OK)
+				if(eErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(eErrCode);
 					return;
@@ -424,7 +422,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -440,7 +438,7 @@ namespace SlpMain
 				frm.m_tableSchemeText = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_SCHMETXT);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
-				if(eErrCode != SlpErrCode.ERR_OK)
+				if(eErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(eErrCode);
 					return;
@@ -451,7 +449,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -464,7 +462,7 @@ namespace SlpMain
 				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_GEN);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
-				if(eErrCode != SlpErrCode.ERR_OK)
+				if(eErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(eErrCode);
 					return;
@@ -475,7 +473,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -488,7 +486,7 @@ namespace SlpMain
 				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_LABELBAT);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
-				if(eErrCode != SlpErrCode.ERR_OK)
+				if(eErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(eErrCode);
 					return;
@@ -499,7 +497,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -512,7 +510,7 @@ namespace SlpMain
 				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_LOOKUP);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
-				if(eErrCode != SlpErrCode.ERR_OK)
+				if(eErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(eErrCode);
 					return;
@@ -523,7 +521,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -536,7 +534,7 @@ namespace SlpMain
 				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_CKTIME);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
-				if(eErrCode != SlpErrCode.ERR_OK)
+				if(eErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(eErrCode);
 					return;
@@ -547,7 +545,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -560,7 +558,7 @@ namespace SlpMain
 				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_CPNPRICE);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
-				if(eErrCode != SlpErrCode.ERR_OK)
+				if(eErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(eErrCode);
 					return;
@@ -571,7 +569,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -584,7 +582,7 @@ namespace SlpMain
 				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_RECEIPTDESCR);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
-				if(eErrCode != SlpErrCode.ERR_OK)
+				if(eErrCode != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(eErrCode);
 					return;
@@ -595,7 +593,7 @@ namespace SlpMain
 			catch(Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -616,7 +614,7 @@ namespace SlpMain
                 frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_TRACEDATA);
                 DataTable dt;
                 SlpErrCode eErrCode = frm.m_table.Get(out dt);
-                if (eErrCode != SlpErrCode.ERR_OK)
+                if (eErrCode != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(eErrCode);
                     return;
@@ -627,7 +625,7 @@ namespace SlpMain
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
 
@@ -647,7 +645,7 @@ namespace SlpMain
                 frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_EXCRATE);
                 DataTable dt;
                 SlpErrCode eErrCode = frm.m_table.Get(out dt);
-                if (eErrCode != SlpErrCode.ERR_OK)
+                if (eErrCode != SlpErrCode.OK)
                 {
                     ClientUtils.ShowErrorMessage(eErrCode);
                     return;
@@ -658,7 +656,7 @@ namespace SlpMain
             catch (Exception ex)
             {
                 SlpClient.m_EventLog.LogException(ex);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNKNOWN);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
             }
         }
 
@@ -676,7 +674,7 @@ namespace SlpMain
 				SlpErrCode err = ClientUtils.SelectDb(m_SlpClient);
 				switch(err)
 				{
-					case SlpErrCode.ERR_OK:
+					case SlpErrCode.OK:
 						break;
 					case SlpErrCode.ERR_PROD_DB_NOTFOUND:
 					    ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SCRIPT_PDB_DATABASE_RENAMED);
@@ -732,7 +730,7 @@ namespace SlpMain
 				}
 			
 				object obj;
-				m_SlpClient.GetSetupObject(SlpSetupType.SLP_ST_DBSET, false, out obj);
+				m_SlpClient.GetSetupObject(SlpSetupType.dbSettings, false, out obj);
 				SlpDbSettings dbsetting = (SlpDbSettings)obj;
 
 				// The extension check is case-sensitive, so a name ending in ".MDB" gets ".mdb"
@@ -762,7 +760,7 @@ namespace SlpMain
 
 					// The setup is saved before OpenDb so the reopen uses the copied file, and the
 					// client from then on works on the copy, not the source.
-					m_SlpClient.PutSetupObject(SlpSetupType.SLP_ST_DBSET, dbsetting);
+					m_SlpClient.PutSetupObject(SlpSetupType.dbSettings, dbsetting);
 					m_SlpClient.OpenDb(0);
 				}
 				if (SlpDbMode.SLP_DBM_MULTIPLE == dbsetting.m_nMode)
@@ -777,7 +775,7 @@ namespace SlpMain
 					def.m_sDbName = dlg.FileName;
                     File.Copy(sProdDbName, def.ProdDbName, true);
 
-					m_SlpClient.PutSetupObject(SlpSetupType.SLP_ST_DBSET, dbsetting);
+					m_SlpClient.PutSetupObject(SlpSetupType.dbSettings, dbsetting);
 					m_SlpClient.OpenDb(m_SlpClient.m_nLastDbIdx);
 				}
 			}

@@ -63,7 +63,7 @@ namespace SlpMain
 			catch (Exception exception)
 			{
 				SlpClient.m_EventLog.LogException(exception);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SYSTEM_ERR);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -92,7 +92,7 @@ namespace SlpMain
 			catch (Exception exception)
 			{
 				SlpClient.m_EventLog.LogException(exception);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SYSTEM_ERR);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -119,7 +119,7 @@ namespace SlpMain
 			catch (Exception exception)
 			{
 				SlpClient.m_EventLog.LogException(exception);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SYSTEM_ERR);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -146,7 +146,7 @@ namespace SlpMain
 			catch (Exception exception)
 			{
 				SlpClient.m_EventLog.LogException(exception);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SYSTEM_ERR);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -173,7 +173,7 @@ namespace SlpMain
 			catch (Exception exception)
 			{
 				SlpClient.m_EventLog.LogException(exception);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SYSTEM_ERR);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -200,7 +200,7 @@ namespace SlpMain
 			catch (Exception exception)
 			{
 				SlpClient.m_EventLog.LogException(exception);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SYSTEM_ERR);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -227,7 +227,7 @@ namespace SlpMain
 			catch (Exception exception)
 			{
 				SlpClient.m_EventLog.LogException(exception);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SYSTEM_ERR);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -244,7 +244,7 @@ namespace SlpMain
 			catch (Exception exception)
 			{
 				SlpClient.m_EventLog.LogException(exception);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SYSTEM_ERR);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -262,7 +262,7 @@ namespace SlpMain
 			catch (Exception exception)
 			{
 				SlpClient.m_EventLog.LogException(exception);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SYSTEM_ERR);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -273,10 +273,10 @@ namespace SlpMain
 				// The full license is checked first; on failure nothing is sent and no message is
 				// shown here.
 				SlpErrCode slpErrCode = m_SlpClient.CheckPricerEslLicense(isLightLic: false);
-				if (slpErrCode == SlpErrCode.Success)
+				if (slpErrCode == SlpErrCode.OK)
 				{
 					slpErrCode = m_SlpClient.SendToPricerEslAllPlus(isLightLic: false);
-					if (slpErrCode == SlpErrCode.Success)
+					if (slpErrCode == SlpErrCode.OK)
 					{
 						MessageBox.Show(ResourceManage.GetString("Process Completed."), SlpApp.theApp.sSoftName);
 					}
@@ -293,7 +293,7 @@ namespace SlpMain
 			catch (Exception exception)
 			{
 				SlpClient.m_EventLog.LogException(exception);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SYSTEM_ERR);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 			finally
 			{
@@ -338,7 +338,7 @@ namespace SlpMain
 			catch (Exception exception)
 			{
 				SlpClient.m_EventLog.LogException(exception);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SYSTEM_ERR);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -364,7 +364,7 @@ namespace SlpMain
 					selectedNode.BackColor = SlpColor.DefaultBackColor;
 					// Every node Tag is assumed to be a NodeInfo; any other Tag makes this cast
 					// throw.
-					if (((NodeInfo)selectedNode.Tag).Type == NodeInfo.NodeType.Root)
+					if (((NodeInfo)selectedNode.Tag).Type == NodeInfo.NodeType.None)
 					{
 						selectedNode.ForeColor = SlpColor.ParentNodeForeColor;
 					}
@@ -375,11 +375,11 @@ namespace SlpMain
 				}
 				if (bIsLoad)
 				{
-					// Root nodes are searched among their children; a root with no matching child
+					// Folder (None) nodes are searched among their children; one with no matching child
 					// is skipped so the search continues at the next top-level node.
 					foreach (TreeNode treeNode2 in treeViewMenu.Nodes)
 					{
-						if (((NodeInfo)treeNode2.Tag).Type == NodeInfo.NodeType.Root)
+						if (((NodeInfo)treeNode2.Tag).Type == NodeInfo.NodeType.None)
 						{
 							TreeNode result = null;
 							foreach (TreeNode treeNode3 in treeNode2.Nodes)
@@ -450,7 +450,7 @@ namespace SlpMain
 			catch (Exception exception)
 			{
 				SlpClient.m_EventLog.LogException(exception);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SYSTEM_ERR);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 			}
 		}
 
@@ -550,7 +550,7 @@ namespace SlpMain
 				// pushes all items, otherwise the connection is disabled.
 				if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting(60))
 				{
-					if (m_SlpClient.CheckPricerEslLicense(isLightLic: true) == SlpErrCode.Success)
+					if (m_SlpClient.CheckPricerEslLicense(isLightLic: true) == SlpErrCode.OK)
 					{
 						m_SlpClient.SetConnectToEslLicense(enable: true);
 						m_SlpClient.SendToPricerEslAllPlus(isLightLic: true);

@@ -13,13 +13,8 @@ using Teltavik.Slp.UI;
 using Teltavik.Slp.UI.Behavior;
 using Teltavik.Slp.UI.WinControls;
 using Teltavik.Slp.AppLogic;
-using Teltavik.Slp.Database;
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.Report;
-using Teltavik.Slp.ClientTools;
 using Teltavik.Slp.Resource;
-using Teltavik.Slp.SlpIndicator;
-using Teltavik.Slp.SlpIndicator.SlpIZUnit;
 using SlpMain.Properties;
 
 namespace SlpMain

@@ -1,0 +1,18 @@
+// Written for the build: the screen of the record deletion that SlpMain's menu opens. Its own screen is
+// not in this tree: this one holds the members MainForm sets.
+using System.Windows.Forms;
+using Teltavik.Slp.AppLogic;
+using Teltavik.Slp.Setup;
+using Teltavik.Slp.UI.WinControls;
+
+namespace Teltavik.Slp.SlpClientTools
+{
+	/// <summary>
+	/// Screen of the record deletion.
+	/// </summary>
+	public class DeleteRange : FormEx
+	{
+		public SlpClient m_SlpClient;
+		public SlpDataTableId m_nTableId;
+	}
+}

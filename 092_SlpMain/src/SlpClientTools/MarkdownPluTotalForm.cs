@@ -1,0 +1,16 @@
+// Written for the build: the screen of the discounted PLU totals that SlpMain's menu opens. Its own screen is
+// not in this tree: this one holds the members MainForm sets and shows the records it is handed.
+using System.Windows.Forms;
+using Teltavik.Slp.AppLogic;
+using Teltavik.Slp.UI.WinControls;
+
+namespace Teltavik.Slp.SlpClientTools
+{
+	/// <summary>
+	/// Screen of the discounted PLU totals.
+	/// </summary>
+	public class MarkdownPluTotalForm : FormEx
+	{
+		public SlpClient m_SlpClient;
+	}
+}

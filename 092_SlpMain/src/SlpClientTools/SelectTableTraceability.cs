@@ -1,0 +1,27 @@
+// Written for the build: the screen of the traceability data that SlpMain's menu opens. Its own screen is
+// not in this tree: this one holds the members MainForm sets and shows the records it is handed.
+using System.Windows.Forms;
+using System.Data;
+using Teltavik.Slp.AppLogic;
+using Teltavik.Slp.ScaleDb;
+using Teltavik.Slp.UI.WinControls;
+
+namespace Teltavik.Slp.SlpClientTools
+{
+	/// <summary>
+	/// Screen of the traceability data.
+	/// </summary>
+	public class SelectTableTraceability : FormEx
+	{
+		public SlpClient m_SlpClient;
+		public SlpDbTable m_table;
+		public DataTable m_dataTable;
+		public SlpDbTable m_tableChild;
+
+		protected override void OnLoad(System.EventArgs e)
+		{
+			base.OnLoad(e);
+			Controls.Add(new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, DataSource = m_dataTable });
+		}
+	}
+}
