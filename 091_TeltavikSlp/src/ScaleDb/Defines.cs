@@ -118,6 +118,21 @@ namespace Teltavik.Slp.ScaleDb
 		//---以上は従来のIDをそのまま使用----
 
 		//---ここより、従来とは別の採番とし、ネットワークでは通信相手のPドラの条件から、上記IDを導き出す方法です。
+		// SLP3 backup record kinds, mapped to the IDs above when a backup is restored
+		ProdPrgPres,
+		ProdPrgOffPres,
+		NutMsgPres,
+		GraphPres,
+		LogoPrintItemPres,
+		LogoPrintDataPres,
+		StoreSetting,
+		CarouselPgm,
+		PatternPrg,
+		FilterPrg,
+		FilterPresInfo,
+		WrapperWriteArea,
+		KeySetting,
+		ItemDescriptPres,
 	}
 
 	//---データベースでの、通信相手の機種を抜きだすIDに対しひも付ける、もう一つのID---
@@ -256,8 +271,11 @@ namespace Teltavik.Slp.ScaleDb
 		Time,
 		UserDefined,
 		LabelCombine,      // ラベル合成
+		CompLinkPick,
+		CompLinkGive,
+		CompLink3,
 		/// <summary>
-		/// Evaluates to 11, one past LabelCombine (10). Kinds added later must precede it.
+		/// Evaluates to 14, one past CompLink3 (13). Kinds added later must precede it.
 		/// </summary>
 		SlpItemType_End,   // 数値アドバイザリ
 	}

@@ -1672,5 +1672,77 @@ namespace Teltavik.Slp.ScaleDb
 
 			return err;
 		}
+
+		/// <summary>
+		/// Field ids of the PLU table (PluTable) under the column names of the AC4000/SR2000 PLU
+		/// record layout. A name with no column in this database is NoColumn: it reads as 0 and a
+		/// value set on it is dropped, as for any unknown field id.
+		/// </summary>
+		public static class PluTableColumns
+		{
+			public const int NoColumn = -1;
+
+			public const int ActivationFlag               = NoColumn;
+			public const int Air_Flag                     = NoColumn;
+			public const int Allergen                     = NoColumn;
+			public const int Barcode_ID                   = 16;	// BarCodeNum
+			public const int Commodity_Code               = 67;	// ItemCode
+			public const int Container_Filled_With        = NoColumn;
+			public const int Cost_price                   = 65;	// CostPrice
+			public const int Coupon                       = 77;	// Coupon
+			public const int CurrencyFlag                 = NoColumn;
+			public const int Export                       = NoColumn;
+			public const int FixedMonth                   = NoColumn;
+			public const int FixedPrice                   = 63;	// FixedPrice
+			public const int FixedTransport               = NoColumn;
+			public const int Fixed_Pack_Tare              = NoColumn;
+			public const int Fixed_Pack_Tare_Value        = NoColumn;
+			public const int Fixed_Pack_Tare_Value_UseCW  = NoColumn;
+			public const int IngredientRef                = 73;	// Ingredients
+			public const int LLPValidation                = NoColumn;
+			public const int Label_ID                     = 59;	// LabelFormatNo1
+			public const int Market_price                 = NoColumn;
+			public const int MasterDescription            = 94;	// DescText
+			public const int Msg_Matrix_No                = NoColumn;
+			public const int Multiple_Printing_Flag       = NoColumn;
+			public const int Multiple_Printing_Number     = NoColumn;
+			public const int NetWeightIsW                 = NoColumn;
+			public const int Net_Weight                   = 64;	// Weight
+			public const int Nutritional                  = 78;	// NutritionID
+			public const int PLU_No                       = 0;	// Plu_No
+			public const int PackTare                     = 43;	// Tare
+			public const int PluImageFilename             = 97;	// ImageNo
+			public const int Preparation                  = NoColumn;
+			public const int RdCountry                    = NoColumn;
+			public const int RdNutrExtraLblText           = NoColumn;
+			public const int RdNutrMeat                   = NoColumn;
+			public const int RefPlu1                      = NoColumn;
+			public const int Rotation                     = 15;	// Rotate
+			public const int Sell_By_Type                 = NoColumn;
+			public const int Shelf_Life                   = 44;	// ShelfLife
+			public const int Stacking_Code                = NoColumn;
+			public const int StandardTare                 = NoColumn;
+			public const int StandardTareValue            = NoColumn;
+			public const int Station                      = NoColumn;
+			public const int Symbol                       = 17;	// Unit
+			public const int Type                         = NoColumn;
+			public const int UnitPrice                    = 62;	// UnitPrice
+			public const int UnitPriceQQ1                 = NoColumn;
+			public const int UnitPriceQQ2                 = NoColumn;
+			public const int Unknown_106_128              = NoColumn;
+			public const int Unknown_116_137              = NoColumn;
+			public const int Unknown_171                  = NoColumn;
+			public const int Unknown_57_66                = NoColumn;
+			public const int Unknown_82                   = NoColumn;
+			public const int Use1_UnitPriceZone1          = NoColumn;
+			public const int Use_Cust1_Label_Flag         = NoColumn;
+			public const int Use_Scale_Code               = NoColumn;
+			public const int Use_Std_Shelf_Life           = NoColumn;
+			public const int Valid                        = NoColumn;
+			public const int WeightAlteration             = NoColumn;
+			public const int WineCountry                  = NoColumn;
+			public const int Wine_Grape                   = NoColumn;
+			public const int Wine_Grape2                  = NoColumn;
+		}
 	}
 }

@@ -505,6 +505,23 @@ namespace Teltavik.Slp.ScaleDb
 			}
 		}
 
+		/// <summary>
+		/// The six-byte enquiry that opens an exchange: EOT, the scale's ID-ENQ number as four
+		/// ASCII digits, and ENQ. The scale sends the same string back when it starts one.
+		/// </summary>
+		public byte[] GetEnqString()
+		{
+			byte[] aEnq = new byte[6];
+			aEnq[0] = cEOT;
+			string sNo = (m_nIdEnqNo % 10000).ToString("D4");
+			for (int i = 0; i < 4; i++)
+			{
+				aEnq[1 + i] = (byte)sNo[i];
+			}
+			aEnq[5] = cENQ;
+			return aEnq;
+		}
+
 		public bool SendEnq()
 		{
 			byte[]	aChar = GetEnqString();

@@ -30,6 +30,9 @@ namespace Teltavik.Slp.ScaleDb
 		/// <summary>The formats a combine unit can name; set by the caller that draws it.</summary>
 		[NonSerialized]
 		public ArrayList		m_aLabelFormatList;
+		/// <summary>The logos an image unit can name; set by the caller that draws it.</summary>
+		[NonSerialized]
+		public ArrayList		m_aLogoList;
 
 		public SlpLabelUnit()
 		{
@@ -133,6 +136,13 @@ namespace Teltavik.Slp.ScaleDb
 		{
 			m_MinSize = new Size(0, 0);
 			return m_MinSize;
+		}
+
+		/// <summary>The text the designer shows in the unit: the name of its unit type.</summary>
+		public virtual string GetDrawString()
+		{
+			SlpUnitType unitType = m_LabelSetup == null ? null : m_LabelSetup.GetUnitType(m_nUnitType);
+			return unitType == null ? m_nUnitType.ToString() : unitType.m_sName;
 		}
 
 		/// <summary>Draws the unit as a frame with its type name.</summary>

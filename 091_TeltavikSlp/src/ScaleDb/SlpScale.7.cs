@@ -77,7 +77,7 @@ namespace Teltavik.Slp.ScaleDb
                         // The decimal digit count comes from PLU field definition 62. If that
                         // lookup or the division throws, the inner catch keeps decLen at 1 and
                         // fPrice at 0, and the export line is still written.
-                        decLen = SlpApp.theApp.theSetup.m_aPluFields.m_aFields[62].m_nDecPtDigits;
+                        decLen = ((SlpField)SlpApp.theApp.theSetup.m_aPluFields.m_aFields[62]).m_nDecPtDigits;
 
                         fPrice = (sMeatCutBuyExp.ProdCose / sMeatCutBuyExp.ProdWeight);
                         // Rounding to decLen digits and then scaling by 10^decLen turns the price

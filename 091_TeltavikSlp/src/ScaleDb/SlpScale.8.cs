@@ -654,7 +654,7 @@ namespace Teltavik.Slp.ScaleDb
 
             // Field 59 is used only when this setting is on. Otherwise, or when field 59 is zero,
             // field 51 supplies the label number.
-            if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting(SlpSettingId.AutomaticLabelSelectionForThaiPO21) == true)
+            if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting((int)SlpSettingId.AutomaticLabelSelectionForThaiPO21) == true)
             {
                 nLabelNo = pluTbl.m_clientTable.GetNumericValue(pluRow, 59);
             }

@@ -70,13 +70,14 @@ namespace Teltavik.Slp.Setup
     public enum SlpTranFileNameFormat
     {
         /// <summary>
-        /// StandardName is 0 and the formats follow from 1, so TranFileNameFormat_End is 5.
+        /// StandardName is 0 and the formats follow from 1, so TranFileNameFormat_End is 6.
         /// </summary>
         StandardName,
         SconNxxxx_dat,  //SCON00001.DAT
         ScoNxxxx_dat,   //SCO00001.DAT
         SconNxxx_dat,   //SCON001.DAT
         YYMMDDNSSxxxxxx_sco,   //YYMMDDNSSxxxxxx.SCO
+        YYYYMMDDLLLLLLNNNN_csv,   //YYYYMMDDLLLLLLNNNN.csv
         TranFileNameFormat_End
     }
     public enum TextImExportDataType

@@ -63,7 +63,7 @@ namespace Teltavik.Slp.Setup
         /// </summary>
         /// <param name="aDbFieldDefs">対象のアレイリスト</param>
         /// <param name="nFlagCnt">レーベー定義のフラッググループの数</param>
-        public void MergeFieldDefs(ArrayList aDbFieldDefs, int nFlagCnt)
+        public void MergeFieldDefs(ArrayList aDbFieldDefs, int nFlagCnt = 0)
         {
             // Two passes. The first pass updates or appends fields from the database definitions,
             // and the second drops fields the database no longer defines. The list order is kept,

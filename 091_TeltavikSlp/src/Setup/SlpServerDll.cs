@@ -216,9 +216,12 @@ namespace Teltavik.Slp.Setup
         ChangeFlagWhenShelfLifeZero = 81,
         EnableNutritionCANADAFor2019 = 82,
         SupportSending4DigitLogo = 83,
+        slpSinglePriceMaster = IsSinglePriceMaster,
+        ACCESSORY2_OPTIONS_ENABLED = 84,
+        AutomaticLabelSelectionForThaiPO21 = 85,
         /// <summary>
-        /// With the last id at 83 this comes out at 84, one past the highest; a new setting takes
-        /// 84 and moves this bound up.
+        /// With the last id at 85 this comes out at 86, one past the highest; a new setting takes
+        /// 86 and moves this bound up.
         /// </summary>
         SlpSettingId_End
     }
@@ -376,7 +379,8 @@ namespace Teltavik.Slp.Setup
         verbose= 0,
         consise,
         none,
-        debug
+        debug,
+        detail = verbose,
     };
     #endregion
 
@@ -434,7 +438,16 @@ namespace Teltavik.Slp.Setup
         /// <summary>
         /// With Cambodia at 31 this comes out at 32, one past the highest version.
         /// </summary>
-        SlpCountryVersion_End
+        SlpCountryVersion_End,
+        // Other names: aliases join a name to its version; the rest lie past SlpCountryVersion_End
+        US = USA,
+        USATest = USA,
+        JapanStandard = Japan,
+        NoCountry = 33,
+        NotConnected,
+        British,
+        JapanOsaka,
+        Netherlands_Mall,
     }
     #endregion
     #endregion
@@ -477,7 +490,12 @@ namespace Teltavik.Slp.Setup
         UpdateApps,
         UpdateOS,
         UpdateOSResult,
-        SlpNonDbScaleOp_End
+        SlpNonDbScaleOp_End,
+        // Wrapper/labeler status reads of the 4000 scales, past SlpNonDbScaleOp_End
+        WrapperCondition,
+        WrapperStatus,
+        LabelerOperatingStatus,
+        LabelRemain,
     };
     #endregion
     #region enum SlpAc3000CommsError
@@ -583,7 +601,15 @@ namespace Teltavik.Slp.Setup
         EUAllergenSettings,       // 40
         UpdateOS,                 // 41
         UpdateApps,               // 42
-        SlpOperationId_End
+        SlpOperationId_End,
+        // Operations of other scale families, past the 43 permission entries
+        slpOperationFullLoad,
+        slpOperationDelta,
+        slpOperationMenuDelta,
+        slpOperationRecallStoredRecord,
+        slpOperationTransferPluInfo,
+        slpOperationConsolidateOffers,
+        slpOperationProgramScaling,
     };
     #endregion
 
@@ -659,7 +685,42 @@ namespace Teltavik.Slp.Setup
         PricerEANCodeList,
         ScaleIndividualTotals,
         PluTopLowest10ScaleTotals,
-        SlpReport_End
+        SlpReport_End,
+        // Menu reports of other scale families, past SlpReport_End: the permission list (41 entries) holds none of them
+        slpReportPluMenuLock,
+        slpReportPluMenuBlock,
+        slpReportMenuPluBlock,
+        slpReportMenuMenuUsage,
+        slpReportPluMenuSummary,
+        slpReportPriceChange,
+        slpReportProductionSummary,
+        slpReportPluUpload,
+        slpReportPluZipCode,
+        slpReportPluOrigin,
+        slpReportOrigPricePluMenuRptSummary,
+        slpReportOrigPricePluMenuRptDetail,
+        slpReportRedPricePluMenuRptSummary,
+        slpReportRedPricePluMenuRptDetail,
+        slpReportRemPricePluMenuRptSummary,
+        slpReportRemPricePluMenuRptDetail,
+        slpReportExtraPricePluMenuRptSummary,
+        slpReportExtraPricePluMenuRptDetail,
+        slpReportBlockPluMenuRptSummary,
+        slpReportBlockPluMenuRptDetail,
+        slpReportDuplicateRecords,
+        slpReportInvalidRecords,
+        slpReportPriceSigns,
+        slpReportMenuMissingPlus,
+        slpReportTraceabilityFunctSelf,
+        slpReportTraceabilityProdSetting,
+        slpReportTraceabilityRetailSetting,
+        slpReportFontHardVersion,
+        slpReportFontPurchases,
+        slpReportIPLVersion,
+        slpReportScaleModelVersion,
+        slpReportScaleMemoryUtilization,
+        slpReportPluMenuPieceWt,
+        slpReportMenuUsageNutritional,
     };
     #endregion
     
@@ -668,7 +729,8 @@ namespace Teltavik.Slp.Setup
     {
         PluNo = 0,
         DepartmentCode,
-        SlpLabelSelectCriteria_End
+        SlpLabelSelectCriteria_End,
+        PluCode = PluNo,
     };
     #endregion
 
@@ -690,7 +752,7 @@ namespace Teltavik.Slp.ScaleDb
 {
     #region enum SlpLabelProp
     /// <summary>
-    /// Every value is set explicitly and the end marker is 74, so a new property takes 74 and moves
+    /// Every value is set explicitly and the end marker is 77, so a new property takes 77 and moves
     /// the marker up.
     /// </summary>
     public enum SlpLabelProp
@@ -791,7 +853,10 @@ namespace Teltavik.Slp.ScaleDb
         StartCharacter      = 71,
         StopCharacter       = 72,
         FormatNo            = 73,
-        SlpLabelProp_End    = 74
+        BarcodeType         = 74,
+        SubLabelCode        = 75,
+        IndirectFormat      = 76,
+        SlpLabelProp_End    = 77
     };
     #endregion
 
@@ -826,7 +891,9 @@ namespace Teltavik.Slp.ScaleDb
         dbDate,
         dbBinImage,
         dbAscii,
-        dbNone
+        dbNone,
+        dbLong,
+        dbSingle,
     };
     #endregion
     #region enum SlpPrintIdMeaning

@@ -1277,7 +1277,7 @@ namespace Teltavik.Slp.Setup
 		/// </summary>
 		public	SlpFieldList	GetPluProdFieldsWithExtension()
 		{
-			Teltavik.Slp.SlpArrayList	slpMyArrayList		= new Teltavik.Slp.SlpArrayList();
+			Teltavik.Slp.Setup.SlpArrayList	slpMyArrayList		= new Teltavik.Slp.Setup.SlpArrayList();
 			//生成.
 			foreach(Teltavik.Slp.Setup.SlpField fd in this.m_aPluProdFields.m_aFields)
 			{

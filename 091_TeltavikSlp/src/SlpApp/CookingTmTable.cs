@@ -55,13 +55,13 @@ namespace Teltavik.Slp.SlpApp
     /// </summary>
     public override void AddTableFields()
     {
-      AddField("CookingTimeNo", dbType.dbInteger, (int)CookingTmFields.CookingTimeNo);
-      AddField("BaseTime", dbType.dbInteger, (int)CookingTmFields.BaseTime);
-      AddField("Ming", dbType.dbInteger, (int)CookingTmFields.Ming);
+      AddField("CookingTimeNo", dbType.dbInteger, (int)COOKINGTIME_FIELDS.COOKINGTIME_NO);
+      AddField("BaseTime", dbType.dbInteger, (int)COOKINGTIME_FIELDS.BASETIME);
+      AddField("Ming", dbType.dbInteger, (int)COOKINGTIME_FIELDS.MIN);
 
-      AddField("LabelNo", dbType.dbInteger, (int)CookingTmFields.LabelNo);
-      AddField("DescLen", dbType.dbInteger, (int)CookingTmFields.DescLen);
-      AddField("CookingMethod", dbType.dbLongBinary, (int)CookingTmFields.Description, nMaxMsgLengthUni7 + 2);
+      AddField("LabelNo", dbType.dbInteger, (int)COOKINGTIME_FIELDS.LABELNO);
+      AddField("DescLen", dbType.dbInteger, (int)COOKINGTIME_FIELDS.DESCLEN);
+      AddField("CookingMethod", dbType.dbLongBinary, (int)COOKINGTIME_FIELDS.COOKINGMETHOD, nMaxMsgLengthUni7 + 2);
     }
 
     /// <summary>
@@ -153,11 +153,11 @@ namespace Teltavik.Slp.SlpApp
       
       try
       {
-        SerializeEmzValue(ar, row, (int)CookingTmFields.CookingTimeNo);
+        SerializeEmzValue(ar, row, (int)COOKINGTIME_FIELDS.COOKINGTIME_NO);
 
-        SerializeEmzValue(ar, row, (int)CookingTmFields.BaseTime);
-        SerializeEmzValue(ar, row, (int)CookingTmFields.Ming);
-        SerializeSr2000Description(ar, row, (int)CookingTmFields.Description, nMaxMsgLengthUni7);
+        SerializeEmzValue(ar, row, (int)COOKINGTIME_FIELDS.BASETIME);
+        SerializeEmzValue(ar, row, (int)COOKINGTIME_FIELDS.MIN);
+        SerializeSr2000Description(ar, row, (int)COOKINGTIME_FIELDS.COOKINGMETHOD, nMaxMsgLengthUni7);
       }
       catch (System.Exception exc)
       {
@@ -368,7 +368,7 @@ namespace Teltavik.Slp.SlpApp
           int nfieldId = GetFieldsIdNet4(aFieldIdList[i].ToString());
           if (nfieldId != -1)
           {
-            if (nfieldId == (int)CookingTmFieldsId.CookingTimeNo)
+            if (nfieldId == (int)COOKINGTIME_FIELDS.COOKINGTIME_NO)
             {
               // If no record-number id is present, nRecNo stays 0 and the select below looks for
               // record 0.
@@ -387,7 +387,7 @@ namespace Teltavik.Slp.SlpApp
             DataRow newRow = dt.NewRow();
             SetDefaults(newRow, nRecNo);
 
-            CopyRowData(newRow, rows[0]);
+            SlpDbServerTable.CopyRowData(newRow, rows[0]);
             row = newRow;
           }
           else
@@ -446,7 +446,7 @@ namespace Teltavik.Slp.SlpApp
 
     private bool IsStringValue(int nfieldId)
     {
-      if (nfieldId == (int)CookingTmFieldsId.CookingMethod)
+      if (nfieldId == (int)COOKINGTIME_FIELDS.COOKINGMETHOD)
         return true;
 
       return false;
@@ -506,11 +506,11 @@ namespace Teltavik.Slp.SlpApp
         int nDeptNo = GetNet4DeptNo(nScaleId);
         SerializeEmzValueDirect(ar, nDeptNo);
 
-        SerializeEmzValue(ar, row, (int)CookingTmFields.CookingTimeNo);
-        SerializeEmzValue(ar, row, (int)CookingTmFields.BaseTime);
-        SerializeEmzValue(ar, row, (int)CookingTmFields.Ming);
+        SerializeEmzValue(ar, row, (int)COOKINGTIME_FIELDS.COOKINGTIME_NO);
+        SerializeEmzValue(ar, row, (int)COOKINGTIME_FIELDS.BASETIME);
+        SerializeEmzValue(ar, row, (int)COOKINGTIME_FIELDS.MIN);
         // The description is written quoted and in UTF-8, followed by a trailing comma.
-        string sDate = SlpConvert.WriteNet4Description(GetStringValue(row, (int)CookingTmFields.Description), nMaxMsgLengthUni7);
+        string sDate = SlpConvert.WriteNet4Description(GetStringValue(row, (int)COOKINGTIME_FIELDS.COOKINGMETHOD), nMaxMsgLengthUni7);
         ar.WriteUTF8Value("\"" + sDate + "\",");
         
         ar.WriteByteValue(dbConstants.CR);

@@ -44,9 +44,9 @@ namespace Teltavik.Slp.SlpApp
     public override void AddTableFields()
     {
       // Common fields
-      AddField("CouponNo", dbType.dbInteger, (int)CouponPriceFields.CouponNo);
-      AddField("CouponPrice", dbType.dbInteger, (int)CouponPriceFields.CouponPrice);
-      AddField("ReferencePrice", dbType.dbInteger, (int)CouponPriceFields.ReferencePrice);
+      AddField("CouponNo", dbType.dbInteger, (int)COUPONPRICE_FIELDS.COUPON_NO);
+      AddField("CouponPrice", dbType.dbInteger, (int)COUPONPRICE_FIELDS.COUPON_PRICE);
+      AddField("ReferencePrice", dbType.dbInteger, (int)COUPONPRICE_FIELDS.REFERENCE_PRICE);
     }
 
     #region Serialize Overrides
@@ -79,9 +79,9 @@ namespace Teltavik.Slp.SlpApp
 
       try
       {
-        SerializeEmzValue(ar, row, (int)CouponPriceFields.CouponNo);
-        SerializeEmzValue(ar, row, (int)CouponPriceFields.CouponPrice);
-        SerializeEmzValue(ar, row, (int)CouponPriceFields.ReferencePrice);
+        SerializeEmzValue(ar, row, (int)COUPONPRICE_FIELDS.COUPON_NO);
+        SerializeEmzValue(ar, row, (int)COUPONPRICE_FIELDS.COUPON_PRICE);
+        SerializeEmzValue(ar, row, (int)COUPONPRICE_FIELDS.REFERENCE_PRICE);
       }
       catch (System.Exception exc)
       {
@@ -260,7 +260,7 @@ namespace Teltavik.Slp.SlpApp
           int nfieldId = GetFieldsIdNet4(aFieldIdList[i].ToString());
           if (nfieldId != -1)
           {
-            if (nfieldId == (int)CouponPriceFieldsId.CouponNo)
+            if (nfieldId == (int)COUPONPRICE_FIELDS.COUPON_NO)
             {
               // If no CouponNo id is present, nRecNo stays 0.
               nRecNo = Convert.ToInt64(aValueList[i].ToString());
@@ -278,7 +278,7 @@ namespace Teltavik.Slp.SlpApp
             DataRow newRow = dt.NewRow();
             SetDefaults(newRow, nRecNo);
 
-            CopyRowData(newRow, rows[0]);
+            SlpDbServerTable.CopyRowData(newRow, rows[0]);
             row = newRow;
           }
           else
@@ -375,9 +375,9 @@ namespace Teltavik.Slp.SlpApp
         int nDeptNo = GetNet4DeptNo(nScaleId);
         SerializeEmzValueDirect(ar, nDeptNo);
 
-        SerializeEmzValue(ar, row, (int)CouponPriceFields.CouponNo);
-        SerializeEmzValue(ar, row, (int)CouponPriceFields.CouponPrice);
-        SerializeEmzValue(ar, row, (int)CouponPriceFields.ReferencePrice);
+        SerializeEmzValue(ar, row, (int)COUPONPRICE_FIELDS.COUPON_NO);
+        SerializeEmzValue(ar, row, (int)COUPONPRICE_FIELDS.COUPON_PRICE);
+        SerializeEmzValue(ar, row, (int)COUPONPRICE_FIELDS.REFERENCE_PRICE);
 
         ar.WriteByteValue(dbConstants.CR);
         ar.WriteByteValue(dbConstants.LF);

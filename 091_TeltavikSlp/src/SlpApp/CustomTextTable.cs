@@ -74,15 +74,15 @@ namespace Teltavik.Slp.SlpApp
 
         }
         /// <summary>
-        /// A record counts as active only when the ClientTable holds a row with the same record
+        /// A record counts as active only when the PLU table holds a row with the same record
         /// number and that row is active. Without a server table it is treated as active.
         /// </summary>
         public override bool IsActive(DataRow row)
         {
-            // Find the parent in the ClientTable
+            // Find the parent in the PLU table: a custom text has the number of its PLU.
             if (m_serverTable == null) return true;
 
-            SlpDbServerTable theComponentServerTable = m_serverTable.m_slpDb.GetServerTable(SlpDbTables.ClientTable);
+            SlpDbServerTable theComponentServerTable = m_serverTable.m_slpDb.GetServerTable((int)SlpDataTableId.PLU);
             DataTable theComponentServerDataTable = theComponentServerTable.GetDataTable();
             DataRow theComponentServerRow = theComponentServerTable.FindRow(theComponentServerDataTable, GetRecordNo(row));
             if (theComponentServerRow == null) return false;

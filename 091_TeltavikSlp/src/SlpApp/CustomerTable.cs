@@ -28,6 +28,14 @@ namespace Teltavik.Slp.SlpApp
 		/// 顧客名の最大文字列長
 		/// </summary>
 		public const int nMaxNameLength = 50;
+
+		/// <summary>
+		/// Positions of the child tables of this table (m_aChildTables).
+		/// </summary>
+		public enum Tables
+		{
+			ItemsTable = 0
+		}
 		#endregion
 		#region Fields
 		/// <summary>
@@ -45,7 +53,7 @@ namespace Teltavik.Slp.SlpApp
 		{
 			get
 			{
-				return (int)CustomerFields.Count;
+				return (int)CUSTOMER_FIELDS.CUSTOMER_FIELDS_END;
 			}
 		}
 		/// <summary>
@@ -64,11 +72,11 @@ namespace Teltavik.Slp.SlpApp
 		/// </summary>
 		public override void AddTableFields()
 		{
-			AddField("CustomerNo",   dbType.dbInteger, (int)CustomerFields.CustomerNo);
-			AddField("CustomerName", dbType.dbText,    (int)CustomerFields.CustomerName, nMaxNameLength);
-			AddField("CreditLimit",  dbType.dbInteger, (int)CustomerFields.CreditLimit);
-			AddField("AccountBalance", dbType.dbInteger, (int)CustomerFields.AccountBalance);
-			AddField("Deposit",      dbType.dbInteger, (int)CustomerFields.Deposit);
+			AddField("CustomerNo",   dbType.dbInteger, (int)CUSTOMER_FIELDS.CUSTOMER_NO);
+			AddField("CustomerName", dbType.dbText,    (int)CUSTOMER_FIELDS.CUSTOMER_NAME, nMaxNameLength);
+			AddField("CreditLimit",  dbType.dbInteger, (int)CUSTOMER_FIELDS.CREDITLIMIT);
+			AddField("AccountBalance", dbType.dbInteger, (int)CUSTOMER_FIELDS.ACCOUNTBALANCE);
+			AddField("Deposit",      dbType.dbInteger, (int)CUSTOMER_FIELDS.DEPOSIT);
 		}
 
 		/// <summary>
@@ -177,7 +185,7 @@ namespace Teltavik.Slp.SlpApp
 					nFieldIdFetch = GetFieldsIdNet4(aFieldIdList[i].ToString());
 					if (nFieldIdFetch != -1)
 					{
-						if (nFieldIdFetch == (int)CustomerFields.CustomerNo)
+						if (nFieldIdFetch == (int)CUSTOMER_FIELDS.CUSTOMER_NO)
 						{
 							// If CustomerNo is missing from the reply, nRecNo stays 0 and the
 							// lookup below runs for customer 0.
@@ -324,14 +332,14 @@ namespace Teltavik.Slp.SlpApp
 						DataRow row2 = dt3.NewRow();
 
 						m_tableCustomerItems.SetDefaults(row2, nRecNo);
-						m_tableCustomerItems.SetValue(row2, (int)CustomerItemsFields.SeqNo, nSeq);
-						m_tableCustomerItems.SetValue(row2, (int)CustomerItemsFields.ReadDate, (object)listUsedDate[n]);
+						m_tableCustomerItems.SetValue(row2, (int)CUSTOMER_ITEMS_FIELDS.SEQNO, nSeq);
+						m_tableCustomerItems.SetValue(row2, (int)CUSTOMER_ITEMS_FIELDS.DATE, (object)listUsedDate[n]);
 						// The indexes assume that 4435 to 4437 arrived alongside 4434. If one is
 						// missing, its list is empty and this line throws, which rejects the
 						// record.
-						m_tableCustomerItems.SetValue(row2, (int)CustomerItemsFields.EntryNo, listUsedFlag[n]);
-						m_tableCustomerItems.SetValue(row2, (int)CustomerItemsFields.OperationFlg, (int)listStatus[n]);
-						m_tableCustomerItems.SetValue(row2, (int)CustomerItemsFields.Amount, listUpdateSerialNo[n]);
+						m_tableCustomerItems.SetValue(row2, (int)CUSTOMER_ITEMS_FIELDS.ENTRYNO, listUsedFlag[n]);
+						m_tableCustomerItems.SetValue(row2, (int)CUSTOMER_ITEMS_FIELDS.OPERATIONFLG, (int)listStatus[n]);
+						m_tableCustomerItems.SetValue(row2, (int)CUSTOMER_ITEMS_FIELDS.AMOUNT, listUpdateSerialNo[n]);
 
 						// Rows are added on every call, including compare mode, without removing
 						// earlier history for the same customer.
@@ -393,7 +401,7 @@ namespace Teltavik.Slp.SlpApp
 		{
 			// Only the name goes through the Unicode description decoding. Every other field is
 			// treated as numeric and has its quotes stripped.
-			if (nfieldId == (int)CustomerFields.CustomerName)       // 顧客名
+			if (nfieldId == (int)CUSTOMER_FIELDS.CUSTOMER_NAME)       // 顧客名
 			{
 				return true;
 			}
@@ -483,14 +491,14 @@ namespace Teltavik.Slp.SlpApp
 				int nDeptNo = GetNet4DeptNo(nScaleId);
 				SerializeEmzValueDirect(ar, nDeptNo);
 
-				SerializeEmzValue(ar, row, (int)CustomerFields.CustomerNo);		
+				SerializeEmzValue(ar, row, (int)CUSTOMER_FIELDS.CUSTOMER_NO);		
 				// The name is prefixed with two escaped CRs, which the receive path skips by
 				// removing 8 characters, and is limited to nMaxNameLength.
-				string sUnicode =SlpConvert.WriteNet4Description("\\x0d\\x0d" + GetStringValue(row, (int)CustomerFields.CustomerName), CustomerTable.nMaxNameLength);
+				string sUnicode =SlpConvert.WriteNet4Description("\\x0d\\x0d" + GetStringValue(row, (int)CUSTOMER_FIELDS.CUSTOMER_NAME), CustomerTable.nMaxNameLength);
 				// The encoded name is written as UTF-8 inside quotes, with its own trailing comma
 				// because it bypasses SerializeEmzValue.
 				ar.WriteUTF8Value("\"" + sUnicode + "\",");
-				SerializeEmzValue(ar, row, (int)CustomerFields.CreditLimit);
+				SerializeEmzValue(ar, row, (int)CUSTOMER_FIELDS.CREDITLIMIT);
 				ar.WriteByteValue((byte)'\r');
 				ar.WriteByteValue((byte)'\n');
 			}
@@ -522,7 +530,7 @@ namespace Teltavik.Slp.SlpApp
 			// Amounts use the decimal places of the PLU selling price field, or 0 when that field
 			// is not defined. For example, 1234 with 2 digits is formatted through Int2String with
 			// 2 decimal places.
-			SlpField field = theApp.theSetup.m_aPluFields.GetSlpField((int)PluFields.SellingPrice);	//W43_単価を使用している
+			SlpField field = theApp.theSetup.m_aPluFields.GetSlpField((int)PLU_FIELDS.UNITPRICE);	//W43_単価を使用している
 			int nDecPtDisp = 0;
 			if (field != null)
 				nDecPtDisp = field.m_nDecPtDigits;
@@ -576,7 +584,7 @@ namespace Teltavik.Slp.SlpApp
 		{
 			get
 			{
-				return (int)CustomerItemsFields.Count;
+				return (int)CUSTOMER_ITEMS_FIELDS.CUSTOMER_ITEMS_FIELDS_END;
 			}
 		}
 		/// <summary>
@@ -594,12 +602,12 @@ namespace Teltavik.Slp.SlpApp
 		/// </summary>
 		public override void AddTableFields()
 		{
-			AddField("CustomerNo",   dbType.dbInteger, (int)CustomerItemsFields.CustomerNo);
-			AddField("SeqNo",        dbType.dbInteger, (int)CustomerItemsFields.SeqNo);
-			AddField("ReadDate",     dbType.dbDate,    (int)CustomerItemsFields.ReadDate);
-			AddField("EntryNo",     dbType.dbInteger, (int)CustomerItemsFields.EntryNo);
-			AddField("OperationFlg", dbType.dbByte,    (int)CustomerItemsFields.OperationFlg);
-			AddField("Amount",      dbType.dbInteger, (int)CustomerItemsFields.Amount);
+			AddField("CustomerNo",   dbType.dbInteger, (int)CUSTOMER_ITEMS_FIELDS.CUSTOMER_NO);
+			AddField("SeqNo",        dbType.dbInteger, (int)CUSTOMER_ITEMS_FIELDS.SEQNO);
+			AddField("ReadDate",     dbType.dbDate,    (int)CUSTOMER_ITEMS_FIELDS.DATE);
+			AddField("EntryNo",     dbType.dbInteger, (int)CUSTOMER_ITEMS_FIELDS.ENTRYNO);
+			AddField("OperationFlg", dbType.dbByte,    (int)CUSTOMER_ITEMS_FIELDS.OPERATIONFLG);
+			AddField("Amount",      dbType.dbInteger, (int)CUSTOMER_ITEMS_FIELDS.AMOUNT);
 		}
 		/// <summary>
 		/// 操作フラグの文字列を取得する
@@ -614,7 +622,7 @@ namespace Teltavik.Slp.SlpApp
 			string sOperFlgName = string.Empty;
 
 			// Values outside 1 to 4 return an empty string.
-			switch ( this.GetNumericValue( row, (int)CustomerItemsFields.OperationFlg))
+			switch ( this.GetNumericValue( row, (int)CUSTOMER_ITEMS_FIELDS.OPERATIONFLG))
 			{
 				case 1:
 					sOperFlgName = ResourceManage.GetString("Credit");
@@ -642,7 +650,7 @@ namespace Teltavik.Slp.SlpApp
 		{
 			int nPrice = GetNumericValue(row, nFieldId);
 
-			SlpField field = theApp.theSetup.m_aPluFields.GetSlpField((int)PluFields.SellingPrice);	//W43_単価を使用している
+			SlpField field = theApp.theSetup.m_aPluFields.GetSlpField((int)PLU_FIELDS.UNITPRICE);	//W43_単価を使用している
 			int nDecPtDisp = 0;
 			if (field != null)
 				nDecPtDisp = field.m_nDecPtDigits;

@@ -56,6 +56,8 @@ namespace Teltavik.Slp.SlpApp
         SelfLarge,
         SelfBehind,
         SelfMedium,
+        KeySizeMedium = Medium,
+        KeySizeSmall = Small,
     }
     // END of KeySize enum
 	
@@ -252,7 +254,11 @@ namespace Teltavik.Slp.SlpApp
         QUANTITY,
         WEIGHT,
         PRICE,
-        MARKDOWNPLUTOTAL_END
+        MARKDOWNPLUTOTAL_END,
+        // Report-setup items with no column, numbered from 200, clear of the columns
+        ITEMNO = 201,
+        COUNT,
+        TOTALID,
     }
     // END of MARKDOWNPLUTOTAL_FIELD enum
 	
@@ -327,7 +333,12 @@ namespace Teltavik.Slp.SlpApp
         QUANTITY,
         WEIGHT,
         PRICE,
-        MINUSPLUTOTAL_END
+        MINUSPLUTOTAL_END,
+        // Report-setup items with no column, numbered from 200, clear of the columns
+        DIVISIONSTATUS = 200,
+        ITEMNO,
+        COUNT,
+        TOTALID,
     }
     // END of MINUSPLUTOTAL_FIELD enum
 	
@@ -830,7 +841,12 @@ namespace Teltavik.Slp.SlpApp
         OPERATORNO,
         VOIDQUANTITY,
         VOIDPRICE,
-        OPERATORVOIDTOTAL_END
+        OPERATORVOIDTOTAL_END,
+        // Report-setup items with no column, numbered from 200, clear of the columns
+        DIVISIONSTATUS = 200,
+        ITEMNO,
+        COUNT,
+        TOTALID,
     };
     // END of OPERATORVOIDTOTAL_FIELD enum
 	
@@ -879,7 +895,15 @@ namespace Teltavik.Slp.SlpApp
         NUMBER_OF_SUBTRACTION,
         SUBTRACTION_PRICE,
         TAX,
-        OPPROD_END
+        OPPROD_END,
+        // Report-setup items with no column, numbered from 200, clear of the columns
+        BATCH_TIME = 200,
+        HOURE_TIME,
+        CLIENTNO,
+        CLIENTNAME,
+        CANCEL_TOTAL,
+        CURRENCY_NET,
+        COUPONCALLTOTAL,
     };
     // END of OPPROD_FIELDS enum
 	
@@ -1013,7 +1037,11 @@ namespace Teltavik.Slp.SlpApp
         ACCOUNT_LOCAL_TYPE20,
         INVENTORY_DISCREPANCY,
         FLOAT_FOR_NAXT_DAY,
-        PAIDINOUT_END
+        PAIDINOUT_END,
+        // Report-setup items with no column, numbered from 200, clear of the columns
+        DIVISIONSTATUS = 200,
+        COUNT,
+        TOTALID,
     };
     // END of PAIDINOUT_FIELDS enum
 	
@@ -1060,7 +1088,16 @@ namespace Teltavik.Slp.SlpApp
         QUANTITY_SALES,     //Quantity (Sales Only)
         WEIGHT_SALES,       //Weight (Sales Only)
         PRICE_SALES,        //Price (Sales Only)
-        PLUPROD_END
+        PLUPROD_END,
+        // Report-setup items with no column, numbered from 200, clear of the columns
+        SHORTNAME = 200,
+        ITEM_NO,
+        BATCH_TIME,
+        HOUER_TIME,
+        HISTORY,
+        RESEND_CNT,
+        FLAG,
+        COUNT,
     }
     // END of PLUPROD_FIELDS enum
 	
@@ -1077,7 +1114,12 @@ namespace Teltavik.Slp.SlpApp
         PLUNO,
         VOIDQUANTITY,
         VOIDPRICE,
-        PLUVOIDTOTAL_END
+        PLUVOIDTOTAL_END,
+        // Report-setup items with no column, numbered from 200, clear of the columns
+        DIVISIONSTATUS = 200,
+        ITEMNO,
+        COUNT,
+        TOTALID,
     }
     // END of PLUVOIDTOTAL_FIELD enum
 }

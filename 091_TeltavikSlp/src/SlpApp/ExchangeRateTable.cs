@@ -26,7 +26,7 @@ namespace Teltavik.Slp.SlpApp
         {
             get
             {
-                return (int)FieldIdEnum.FieldIdCount;
+                return (int)EXCHANGERATE_FIELDS.EXCHANGERATE_FIELDS_END;
             }
         }
 
@@ -50,9 +50,9 @@ namespace Teltavik.Slp.SlpApp
 
         public override void AddTableFields()
         {
-            AddField("RecNo", dbType.dbInteger, (int)FieldIdEnum.FieldIdRecNo);
-            AddField("ExchangeRate", dbType.dbInteger, (int)FieldIdEnum.FieldIdSystemRate);
-            AddField("DecimalPosition", dbType.dbInteger, (int)FieldIdEnum.FieldIdDecimalPos);
+            AddField("RecNo", dbType.dbInteger, (int)EXCHANGERATE_FIELDS.REC_NO);
+            AddField("ExchangeRate", dbType.dbInteger, (int)EXCHANGERATE_FIELDS.EXCHANGERATE);
+            AddField("DecimalPosition", dbType.dbInteger, (int)EXCHANGERATE_FIELDS.DECIMALPOSITION);
         }
 
         /////////////////////////////////////////////////////////////////////////////////////////////
@@ -216,8 +216,8 @@ namespace Teltavik.Slp.SlpApp
                 nDeptNo = GetNet4DeptNo(nScaleId);
                 SerializeEmzValueDirect(ar, nDeptNo);
 
-                SerializeEmzValue(ar, row, (int)FieldIdEnum.FieldIdSystemRate);
-                SerializeEmzValue(ar, row, (int)FieldIdEnum.FieldIdDecimalPos);
+                SerializeEmzValue(ar, row, (int)EXCHANGERATE_FIELDS.EXCHANGERATE);
+                SerializeEmzValue(ar, row, (int)EXCHANGERATE_FIELDS.DECIMALPOSITION);
                 ar.WriteByteValue(0x0D);
                 ar.WriteByteValue(0x0A);
 

@@ -200,7 +200,7 @@ namespace Teltavik.Slp.SlpApp
 					break;
 				case SlpScaleModel.AC3000:
 					nMsgNo = 17;
-					if (ar.m_nCountryVersion == CountryVersion.cvInternational)
+					if (ar.m_nCountryVersion == SlpCountryVersion.International)
 					{
 						ar.WriteValue("17");
 					}
@@ -248,7 +248,7 @@ namespace Teltavik.Slp.SlpApp
 					break;
 				case SlpScaleModel.AC3000:
 					nMsgNo = 43;
-					if (ar.m_nCountryVersion == CountryVersion.cvInternational)
+					if (ar.m_nCountryVersion == SlpCountryVersion.International)
 					{
 						ar.WriteValue("43");
 					}
@@ -266,13 +266,13 @@ namespace Teltavik.Slp.SlpApp
 					ar.WriteValue(":3960,");
 					ar.WriteValue(":3961,");
 					ar.WriteValue(":3962");
-					ar.WriteByteValue(CompSerialTable.CR);
-					ar.WriteByteValue(CompSerialTable.LF);
+					ar.WriteByteValue(SlpCommsSerialize.CR);
+					ar.WriteByteValue(SlpCommsSerialize.LF);
 					ar.WriteValue("0,");
 					ar.WriteValue(GetNet4DeptNo(ar.m_Scale.m_nId).ToString() + ",");
 					ar.WriteValue("0");
-					ar.WriteByteValue(CompSerialTable.CR);
-					ar.WriteByteValue(CompSerialTable.LF);
+					ar.WriteByteValue(SlpCommsSerialize.CR);
+					ar.WriteByteValue(SlpCommsSerialize.LF);
 					break;
 				default:
 					return false;
@@ -287,15 +287,15 @@ namespace Teltavik.Slp.SlpApp
 			ar.WriteValue(":3960,");
 			ar.WriteValue(":3961,");
 			ar.WriteValue(":3962");
-			ar.WriteByteValue(CompSerialTable.CR);
-			ar.WriteByteValue(CompSerialTable.LF);
+			ar.WriteByteValue(SlpCommsSerialize.CR);
+			ar.WriteByteValue(SlpCommsSerialize.LF);
 			// Field 3962 carries the request description given by the caller, where the first
 			// request in GetCommandRequestData sends "0".
 			ar.WriteValue("0,");                            // product cnt (always 0)
 			ar.WriteValue(GetNet4DeptNo(ar.m_Scale.m_nId).ToString() + ",");
 			ar.WriteValue(sDesc);
-			ar.WriteByteValue(CompSerialTable.CR);
-			ar.WriteByteValue(CompSerialTable.LF);
+			ar.WriteByteValue(SlpCommsSerialize.CR);
+			ar.WriteByteValue(SlpCommsSerialize.LF);
 
 			return true;
 		}
@@ -445,15 +445,15 @@ namespace Teltavik.Slp.SlpApp
 			if (bFirst)
 			{
 				ar.WriteValue(":3960,:3961,:3962");
-				ar.WriteByteValue(CompSerialTable.CR);
-				ar.WriteByteValue(CompSerialTable.LF);
+				ar.WriteByteValue(SlpCommsSerialize.CR);
+				ar.WriteByteValue(SlpCommsSerialize.LF);
 			}
 			// Control value 9 makes the scale clear nSendRecNo records for this department.
 			ar.WriteValue("9,");										// control value:9
 			ar.WriteValue(GetNet4DeptNo(ar.m_Scale.m_nId).ToString() + ",");				// dept no 
 			ar.WriteValue(nSendRecNo.ToString());						// delete count
-			ar.WriteByteValue(CompSerialTable.CR);
-			ar.WriteByteValue(CompSerialTable.LF);
+			ar.WriteByteValue(SlpCommsSerialize.CR);
+			ar.WriteByteValue(SlpCommsSerialize.LF);
 		}
 
 		public override SlpErrCode ProcessReceivedRecord(SlpCommsSerialize ar, System.Data.DataRow row, long nRecNo, ref bool bUpdateChildren)
@@ -571,7 +571,7 @@ namespace Teltavik.Slp.SlpApp
 				int nPos = 0;
 				// The transmit number is 2 characters in the international version and 4 in other
 				// versions, matching the "17"/"1701" and "43"/"4301" message prefixes.
-				if (ar.m_nCountryVersion == CountryVersion.cvInternational)
+				if (ar.m_nCountryVersion == SlpCountryVersion.International)
 				{
 					ar.SkipFiller(0, 2);			// skip transmit no						
 				}

@@ -127,7 +127,7 @@ namespace Teltavik.Slp.SlpApp
             {
                 // Only the blend header fields are in this table; the weighing details live in
                 // IzTableBlendData.
-                return (int)FieldIdRangeIzBlendGroup.FIELD_IZ_BLEND_GROUP_0_COUNT;
+                return (int)IZ_BLEND_FIELDS.FIELDS_END;
             }
         }
 
@@ -144,29 +144,29 @@ namespace Teltavik.Slp.SlpApp
         {
             // The text lengths here (20, 10, 10, 99) set the column sizes. A value longer than its
             // size may not fit the record.
-            AddField("BlendNo",                  dbType.dbInteger, (int)FieldIdBlend.FieldIdBlendNo); 
-            AddField("BlendCode",                dbType.dbText,    (int)FieldIdBlend.FieldIdBlendCode,                20);
-            AddField("BlendSubCode1",            dbType.dbText,    (int)FieldIdBlend.FieldIdBlendSubCode1,            10);
-            AddField("BlendSubCode2",            dbType.dbText,    (int)FieldIdBlend.FieldIdBlendSubCode2,            10);
-            AddField("BatchNo",                  dbType.dbInteger, (int)FieldIdBlend.FieldIdBatchNo);
-            AddField("BlendMethod",              dbType.dbInteger, (int)FieldIdBlend.FieldIdBlendMethod); //HP100, HP200, HP300, UWH
-            AddField("MagnificationSetting",     dbType.dbInteger, (int)FieldIdBlend.FieldIdMagnificationSetting); //1X, 2X, 5X, 50X ,10X, 100X
-            AddField("BlendName",                dbType.dbText,    (int)FieldIdBlend.FieldIdBlendName,                99);
-            AddField("ProcessDateFlag",          dbType.dbInteger, (int)FieldIdBlend.FieldIdProcessDateFlag);
-            AddField("ProcessTimePrintFlag",     dbType.dbInteger, (int)FieldIdBlend.FieldIdProcessTimePrintFlag);
-            AddField("ProcessTimeFlag",          dbType.dbInteger, (int)FieldIdBlend.FieldIdProcessTimeFlag);
-            AddField("ProcessTime",              dbType.dbInteger, (int)FieldIdBlend.FieldIdProcessTime);
-            AddField("UseByFlag",                dbType.dbInteger, (int)FieldIdBlend.FieldIdUseByFlag);
-            AddField("UseByTimePrintFlag",       dbType.dbInteger, (int)FieldIdBlend.FieldIdUseByTimePrintFlag);
-            AddField("UseByTimeFlag",            dbType.dbInteger, (int)FieldIdBlend.FieldIdUseByTimeFlag);
-            AddField("UseByPeriod",              dbType.dbInteger, (int)FieldIdBlend.FieldIdUseByPeriod);
-            AddField("UseByTime",                dbType.dbInteger, (int)FieldIdBlend.FieldIdUseByTime);
-            AddField("BlendFormatNo",            dbType.dbInteger, (int)FieldIdBlend.FieldIdBlendFormatNo);
-            AddField("Free1No",                  dbType.dbInteger, (int)FieldIdBlend.FieldIdFree1No);
-            AddField("Free2No",                  dbType.dbInteger, (int)FieldIdBlend.FieldIdFree2No);
-            AddField("Free3No",                  dbType.dbInteger, (int)FieldIdBlend.FieldIdFree3No);
-            AddField("Free4No",                  dbType.dbInteger, (int)FieldIdBlend.FieldIdFree4No);
-            AddField("Free5No",                  dbType.dbInteger, (int)FieldIdBlend.FieldIdFree5No);
+            AddField("BlendNo",                  dbType.dbInteger, (int)IZ_BLEND_FIELDS.NO); 
+            AddField("BlendCode",                dbType.dbText,    (int)IZ_BLEND_FIELDS.BLENDCODE,                20);
+            AddField("BlendSubCode1",            dbType.dbText,    (int)IZ_BLEND_FIELDS.BLENDSUBCODE1,            10);
+            AddField("BlendSubCode2",            dbType.dbText,    (int)IZ_BLEND_FIELDS.BLENDSUBCODE2,            10);
+            AddField("BatchNo",                  dbType.dbInteger, (int)IZ_BLEND_FIELDS.BATCHNO);
+            AddField("BlendMethod",              dbType.dbInteger, (int)IZ_BLEND_FIELDS.BLENDMETHOD); //HP100, HP200, HP300, UWH
+            AddField("MagnificationSetting",     dbType.dbInteger, (int)IZ_BLEND_FIELDS.MAGNIFICATIONSETTING); //1X, 2X, 5X, 50X ,10X, 100X
+            AddField("BlendName",                dbType.dbText,    (int)IZ_BLEND_FIELDS.BLENDNAME,                99);
+            AddField("ProcessDateFlag",          dbType.dbInteger, (int)IZ_BLEND_FIELDS.PROCESSDATEFLAG);
+            AddField("ProcessTimePrintFlag",     dbType.dbInteger, (int)IZ_BLEND_FIELDS.PROCESSTIMEPRINTFLAG);
+            AddField("ProcessTimeFlag",          dbType.dbInteger, (int)IZ_BLEND_FIELDS.PROCESSTIMEFLAG);
+            AddField("ProcessTime",              dbType.dbInteger, (int)IZ_BLEND_FIELDS.PROCESSTIME);
+            AddField("UseByFlag",                dbType.dbInteger, (int)IZ_BLEND_FIELDS.USEBYFLAG);
+            AddField("UseByTimePrintFlag",       dbType.dbInteger, (int)IZ_BLEND_FIELDS.USEBYTIMEPRINTFLAG);
+            AddField("UseByTimeFlag",            dbType.dbInteger, (int)IZ_BLEND_FIELDS.USEBYTIMEFLAG);
+            AddField("UseByPeriod",              dbType.dbInteger, (int)IZ_BLEND_FIELDS.USEBYPERIOD);
+            AddField("UseByTime",                dbType.dbInteger, (int)IZ_BLEND_FIELDS.USEBYTIME);
+            AddField("BlendFormatNo",            dbType.dbInteger, (int)IZ_BLEND_FIELDS.BLENDFORMATNO);
+            AddField("Free1No",                  dbType.dbInteger, (int)IZ_BLEND_FIELDS.FREE1NO);
+            AddField("Free2No",                  dbType.dbInteger, (int)IZ_BLEND_FIELDS.FREE2NO);
+            AddField("Free3No",                  dbType.dbInteger, (int)IZ_BLEND_FIELDS.FREE3NO);
+            AddField("Free4No",                  dbType.dbInteger, (int)IZ_BLEND_FIELDS.FREE4NO);
+            AddField("Free5No",                  dbType.dbInteger, (int)IZ_BLEND_FIELDS.FREE5NO);
 
 
         }
@@ -243,51 +243,51 @@ namespace Teltavik.Slp.SlpApp
              
             try
             {
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdBlendNo));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.NO));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdBlendCode));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.BLENDCODE));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdBlendSubCode1));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.BLENDSUBCODE1));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdBlendSubCode2));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.BLENDSUBCODE2));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdBatchNo));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.BATCHNO));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdBlendMethod));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.BLENDMETHOD));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdMagnificationSetting));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.MAGNIFICATIONSETTING));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdBlendName));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.BLENDNAME));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdProcessDateFlag));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.PROCESSDATEFLAG));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdProcessTimePrintFlag));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.PROCESSTIMEPRINTFLAG));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdProcessTimeFlag));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.PROCESSTIMEFLAG));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdProcessTime));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.PROCESSTIME));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdUseByFlag));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.USEBYFLAG));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdUseByTimePrintFlag));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.USEBYTIMEPRINTFLAG));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdUseByTimeFlag));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.USEBYTIMEFLAG));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdUseByPeriod));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.USEBYPERIOD));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdUseByTime));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.USEBYTIME));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdBlendFormatNo));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.BLENDFORMATNO));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdFree1No));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.FREE1NO));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdFree2No));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.FREE2NO));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdFree3No));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.FREE3NO));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdFree4No));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.FREE4NO));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)FieldIdBlend.FieldIdFree5No));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)IZ_BLEND_FIELDS.FREE5NO));
                 // With no detail rows, only one empty detail group of 15 columns is written,
                 // whatever nDetailCount is. The line then matches a header only when nDetailCount
                 // is 1.
@@ -316,35 +316,35 @@ namespace Teltavik.Slp.SlpApp
                     for(int i = 0; i < rowSub.Length; i++)
                     {
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdItemNo));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.ITEMNO));
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdUpperLimit));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.UPPERLIMIT));
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdUpperLimitSymbol));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.UPPERLIMITSYMBOL));
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdStandardValue));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.STANDARDVALUE));
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdStandardValueSymbol));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.STANDARDVALUESYMBOL));
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdLowerLimit));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.LOWERLIMIT));
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdLowerLimitSymbol));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.LOWERLIMITSYMBOL));
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdSetting1));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.SETTING1));
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdSetting1Symbol));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.SETTING1SYMBOL));
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdSetting2));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.SETTING2));
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdSetting2Symbol));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.SETTING2SYMBOL));
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdSetting3));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.SETTING3));
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdSetting3Symbol));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.SETTING3SYMBOL));
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdScaleNo));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.SCALENO));
                         ar.WriteValue(",");
-                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)FieldIdBlendData.FieldIdQty));
+                        ar.WriteUTF8ValueDoubleQuotes(GetStringValue(rowSub[i], (int)IZ_BLENDDATA_FIELDS.QTY));
                     }
 
                     // Pads the missing slots with empty groups of 15 commas, so that 3 rows with
@@ -391,12 +391,12 @@ namespace Teltavik.Slp.SlpApp
             // which is set to 2.
             base.SetDefaults(dataRow, nRecNo);
 
-            SetValue(dataRow, (int)FieldIdBlend.FieldIdProcessDateFlag, 1);
-            SetValue(dataRow, (int)FieldIdBlend.FieldIdProcessTimePrintFlag, 1);
-            SetValue(dataRow, (int)FieldIdBlend.FieldIdProcessTimeFlag, 1);
-            SetValue(dataRow, (int)FieldIdBlend.FieldIdUseByFlag, 1);
-            SetValue(dataRow, (int)FieldIdBlend.FieldIdUseByTimePrintFlag, 1);
-            SetValue(dataRow, (int)FieldIdBlend.FieldIdUseByTimeFlag, 2);
+            SetValue(dataRow, (int)IZ_BLEND_FIELDS.PROCESSDATEFLAG, 1);
+            SetValue(dataRow, (int)IZ_BLEND_FIELDS.PROCESSTIMEPRINTFLAG, 1);
+            SetValue(dataRow, (int)IZ_BLEND_FIELDS.PROCESSTIMEFLAG, 1);
+            SetValue(dataRow, (int)IZ_BLEND_FIELDS.USEBYFLAG, 1);
+            SetValue(dataRow, (int)IZ_BLEND_FIELDS.USEBYTIMEPRINTFLAG, 1);
+            SetValue(dataRow, (int)IZ_BLEND_FIELDS.USEBYTIMEFLAG, 2);
         }
     }
 }

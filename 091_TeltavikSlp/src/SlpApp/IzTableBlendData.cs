@@ -14,6 +14,14 @@ namespace Teltavik.Slp.SlpApp
     [Serializable]
     public class IzTableBlendData : SlpDbTable
     {
+        /// <summary>
+        /// Database versions at which this table changed: 3.0.46.9 added OrderNo.
+        /// </summary>
+        public enum SlpDbServerVer
+        {
+            SLPDB_SERVER_VER_3_0_46_9 = SlpDbVersion.Version469
+        }
+
         // tag, FieldIdVal, DB colId
         // FieldIdVal is the value in the ScaleSend.xsd (grid maintained by SLP\FESA)
         public static string[] BlendFIELDSIDLIST = new string[] {
@@ -123,7 +131,7 @@ namespace Teltavik.Slp.SlpApp
             get
             {
                 // The field count comes from the blend data group, not the blend header group.
-                return (int)FieldIdRangeIzBlendDataGroup.FIELD_IZ_BLEND_DATA_GROUP_0_COUNT;
+                return (int)IZ_BLENDDATA_FIELDS.FIELDS_END;
             }
         }
 
@@ -137,24 +145,24 @@ namespace Teltavik.Slp.SlpApp
 
         public override void AddTableFields()
         {
-            AddField("BlendNo",                  dbType.dbInteger, (int)FieldIdBlend.FieldIdBlendNo); 
+            AddField("BlendNo",                  dbType.dbInteger, (int)IZ_BLEND_FIELDS.NO); 
 
-            AddField("ItemNo",                   dbType.dbInteger,  (int)FieldIdBlendData.FieldIdItemNo);
-            AddField("UpperLimit",               dbType.dbDecimal,  (int)FieldIdBlendData.FieldIdUpperLimit);
-            AddField("UpperLimitSymbol",         dbType.dbText,     (int)FieldIdBlendData.FieldIdUpperLimitSymbol,     2);
-            AddField("StandardValue",            dbType.dbDecimal,  (int)FieldIdBlendData.FieldIdStandardValue);
-            AddField("StandardValueSymbol",      dbType.dbText,     (int)FieldIdBlendData.FieldIdStandardValueSymbol,  2);
-            AddField("LowerLimit",               dbType.dbDecimal,  (int)FieldIdBlendData.FieldIdLowerLimit);
-            AddField("LowerLimitSymbol",         dbType.dbText,     (int)FieldIdBlendData.FieldIdLowerLimitSymbol,     2);
-            AddField("Setting1",                 dbType.dbDecimal,  (int)FieldIdBlendData.FieldIdSetting1);
-            AddField("Setting1Symbol",           dbType.dbText,     (int)FieldIdBlendData.FieldIdSetting1Symbol,       2);
-            AddField("Setting2",                 dbType.dbDecimal,  (int)FieldIdBlendData.FieldIdSetting2);
-            AddField("Setting2Symbol",           dbType.dbText,     (int)FieldIdBlendData.FieldIdSetting2Symbol,       2);
-            AddField("Setting3",                 dbType.dbDecimal,  (int)FieldIdBlendData.FieldIdSetting3);
-            AddField("Setting3Symbol",           dbType.dbText,     (int)FieldIdBlendData.FieldIdSetting3Symbol,       2);
-            AddField("ScaleNo",                  dbType.dbInteger,  (int)FieldIdBlendData.FieldIdScaleNo);
-            AddField("Qty",                      dbType.dbInteger,  (int)FieldIdBlendData.FieldIdQty);
-            AddField("OrderNo",                  dbType.dbInteger,  (int)FieldIdBlendData.OrderNo); //keeps track of send/receive order
+            AddField("ItemNo",                   dbType.dbInteger,  (int)IZ_BLENDDATA_FIELDS.ITEMNO);
+            AddField("UpperLimit",               dbType.dbDecimal,  (int)IZ_BLENDDATA_FIELDS.UPPERLIMIT);
+            AddField("UpperLimitSymbol",         dbType.dbText,     (int)IZ_BLENDDATA_FIELDS.UPPERLIMITSYMBOL,     2);
+            AddField("StandardValue",            dbType.dbDecimal,  (int)IZ_BLENDDATA_FIELDS.STANDARDVALUE);
+            AddField("StandardValueSymbol",      dbType.dbText,     (int)IZ_BLENDDATA_FIELDS.STANDARDVALUESYMBOL,  2);
+            AddField("LowerLimit",               dbType.dbDecimal,  (int)IZ_BLENDDATA_FIELDS.LOWERLIMIT);
+            AddField("LowerLimitSymbol",         dbType.dbText,     (int)IZ_BLENDDATA_FIELDS.LOWERLIMITSYMBOL,     2);
+            AddField("Setting1",                 dbType.dbDecimal,  (int)IZ_BLENDDATA_FIELDS.SETTING1);
+            AddField("Setting1Symbol",           dbType.dbText,     (int)IZ_BLENDDATA_FIELDS.SETTING1SYMBOL,       2);
+            AddField("Setting2",                 dbType.dbDecimal,  (int)IZ_BLENDDATA_FIELDS.SETTING2);
+            AddField("Setting2Symbol",           dbType.dbText,     (int)IZ_BLENDDATA_FIELDS.SETTING2SYMBOL,       2);
+            AddField("Setting3",                 dbType.dbDecimal,  (int)IZ_BLENDDATA_FIELDS.SETTING3);
+            AddField("Setting3Symbol",           dbType.dbText,     (int)IZ_BLENDDATA_FIELDS.SETTING3SYMBOL,       2);
+            AddField("ScaleNo",                  dbType.dbInteger,  (int)IZ_BLENDDATA_FIELDS.SCALENO);
+            AddField("Qty",                      dbType.dbInteger,  (int)IZ_BLENDDATA_FIELDS.QTY);
+            AddField("OrderNo",                  dbType.dbInteger,  (int)IZ_BLENDDATA_FIELDS.ORDERNO); //keeps track of send/receive order
         }
 
         /// <summary>
@@ -165,7 +173,7 @@ namespace Teltavik.Slp.SlpApp
         {
             if(nOldVersion < (int)SlpDbServerVer.SLPDB_SERVER_VER_3_0_46_9)
             {
-                dest[(int)FieldIdBlendData.OrderNo] = nCount;
+                dest[(int)IZ_BLENDDATA_FIELDS.ORDERNO] = nCount;
             }
         }
 
@@ -174,12 +182,12 @@ namespace Teltavik.Slp.SlpApp
             base.SetDefaults(dataRow, nRecNo);
 
             // All unit symbols default to "g". The symbol columns are 2 characters wide.
-            SetValue(dataRow, (int)FieldIdBlendData.FieldIdUpperLimitSymbol,     "g");
-            SetValue(dataRow, (int)FieldIdBlendData.FieldIdStandardValueSymbol,  "g");
-            SetValue(dataRow, (int)FieldIdBlendData.FieldIdLowerLimitSymbol,     "g");
-            SetValue(dataRow, (int)FieldIdBlendData.FieldIdSetting1Symbol,       "g");
-            SetValue(dataRow, (int)FieldIdBlendData.FieldIdSetting2Symbol,       "g");
-            SetValue(dataRow, (int)FieldIdBlendData.FieldIdSetting3Symbol,       "g");
+            SetValue(dataRow, (int)IZ_BLENDDATA_FIELDS.UPPERLIMITSYMBOL,     "g");
+            SetValue(dataRow, (int)IZ_BLENDDATA_FIELDS.STANDARDVALUESYMBOL,  "g");
+            SetValue(dataRow, (int)IZ_BLENDDATA_FIELDS.LOWERLIMITSYMBOL,     "g");
+            SetValue(dataRow, (int)IZ_BLENDDATA_FIELDS.SETTING1SYMBOL,       "g");
+            SetValue(dataRow, (int)IZ_BLENDDATA_FIELDS.SETTING2SYMBOL,       "g");
+            SetValue(dataRow, (int)IZ_BLENDDATA_FIELDS.SETTING3SYMBOL,       "g");
         }
     }
 }

@@ -22,6 +22,22 @@ namespace Teltavik.Slp.SlpApp
         /// page 2 is its page 1 position plus 120, so every model's converters split on this value.
         /// </summary>
         public const int nMaxKeyNo = 120;   // max is 2nd preset key in 2nd group for dual display
+        /// <summary>
+        /// Widths, in BCD digits, of fixed fields sent to the scale: the AstraXT key value is 8.
+        /// </summary>
+        public enum FieldWidths
+        {
+            Acdb321 = 8
+        }
+
+        /// <summary>
+        /// Offset from a send message number (1000 + n) to its request (command) message
+        /// (2000 + n), as 1022 and 2022 for the field titles (FieldTitleTable).
+        /// </summary>
+        public enum ScaleHeaderCode
+        {
+            Command = 1000
+        }
         public const int nNumColsAc3000 = 15;
         public const int nNumPresetColsAc3000 = 11;
         public const int nNumRowsAc3000 = 8;

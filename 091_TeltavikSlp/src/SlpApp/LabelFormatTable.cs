@@ -54,38 +54,38 @@ namespace Teltavik.Slp.SlpApp
         
         public override void AddTableFields()
         {
-            AddField("Label_No",       dbType.dbInteger,    (int)DataFields.Label_No);
+            AddField("Label_No",       dbType.dbInteger,    (int)LABFMT_FIELDS.LABEL_NO);
             // The two extra characters over the 40-character name limit are kept in the column
             // size.
-            AddField("LabelName",      dbType.dbText, (int)DataFields.LabelName,       nMaxNameLength+2);
-            AddField("DataSet_No",     dbType.dbInteger,    (int)DataFields.DataSet_No);
+            AddField("LabelName",      dbType.dbText, (int)LABFMT_FIELDS.NAME,       nMaxNameLength+2);
+            AddField("DataSet_No",     dbType.dbInteger,    (int)LABFMT_FIELDS.DATASET);
 
-            AddField("ShowBkgBmp",     dbType.dbByte,       (int)DataFields.ShowBkgBmp);
-            AddField("BackgroundBmp",  dbType.dbInteger,    (int)DataFields.BackgroundBmp);
-            AddField("BkgBmpSizeX",    dbType.dbInteger,    (int)DataFields.BkgBmpSizeX);
-            AddField("BkgBmpSizeY",    dbType.dbInteger,    (int)DataFields.BkgBmpSizeY);
-            AddField("BkgBmpOffsetX",  dbType.dbInteger,    (int)DataFields.BkgBmpOffsetX);
-            AddField("BkgBmpOffsetY",  dbType.dbInteger,    (int)DataFields.BkgBmpOffsetY);
+            AddField("ShowBkgBmp",     dbType.dbByte,       (int)LABFMT_FIELDS.SHOW_BKG_BMP);
+            AddField("BackgroundBmp",  dbType.dbInteger,    (int)LABFMT_FIELDS.BKG_BMP);
+            AddField("BkgBmpSizeX",    dbType.dbInteger,    (int)LABFMT_FIELDS.BKG_BMP_SIZE_X);
+            AddField("BkgBmpSizeY",    dbType.dbInteger,    (int)LABFMT_FIELDS.BKG_BMP_SIZE_Y);
+            AddField("BkgBmpOffsetX",  dbType.dbInteger,    (int)LABFMT_FIELDS.BKG_BMP_OFFSET_X);
+            AddField("BkgBmpOffsetY",  dbType.dbInteger,    (int)LABFMT_FIELDS.BKG_BMP_OFFSET_Y);
 
-            AddField("SubLabelName1", dbType.dbText, (int)DataFields.SubLabelName1,   nMaxNameLength+2);
-            AddField("SubLabelName2", dbType.dbText, (int)DataFields.SubLabelName2,   nMaxNameLength+2);
-            AddField("SubLabelName3", dbType.dbText, (int)DataFields.SubLabelName3,   nMaxNameLength+2);
-            AddField("SubLabelName4", dbType.dbText, (int)DataFields.SubLabelName4,   nMaxNameLength+2);
-            AddField("SubLabelName5", dbType.dbText, (int)DataFields.SubLabelName5,   nMaxNameLength+2);
-            AddField("SubLabelName6", dbType.dbText, (int)DataFields.SubLabelName6,   nMaxNameLength+2);
-            AddField("SubLabelName7", dbType.dbText, (int)DataFields.SubLabelName7,   nMaxNameLength+2);
-            AddField("SubLabelName8", dbType.dbText, (int)DataFields.SubLabelName8,   nMaxNameLength+2);
+            AddField("SubLabelName1", dbType.dbText, (int)LABFMT_FIELDS.SUB_LABEL_NAME1,   nMaxNameLength+2);
+            AddField("SubLabelName2", dbType.dbText, (int)LABFMT_FIELDS.SUB_LABEL_NAME2,   nMaxNameLength+2);
+            AddField("SubLabelName3", dbType.dbText, (int)LABFMT_FIELDS.SUB_LABEL_NAME3,   nMaxNameLength+2);
+            AddField("SubLabelName4", dbType.dbText, (int)LABFMT_FIELDS.SUB_LABEL_NAME4,   nMaxNameLength+2);
+            AddField("SubLabelName5", dbType.dbText, (int)LABFMT_FIELDS.SUB_LABEL_NAME5,   nMaxNameLength+2);
+            AddField("SubLabelName6", dbType.dbText, (int)LABFMT_FIELDS.SUB_LABEL_NAME6,   nMaxNameLength+2);
+            AddField("SubLabelName7", dbType.dbText, (int)LABFMT_FIELDS.SUB_LABEL_NAME7,   nMaxNameLength+2);
+            AddField("SubLabelName8", dbType.dbText, (int)LABFMT_FIELDS.SUB_LABEL_NAME8,   nMaxNameLength+2);
 
-            AddField("ShowSubLabel1",  dbType.dbByte, (int)DataFields.ShowSubLabel1);
-            AddField("ShowSubLabel2",  dbType.dbByte, (int)DataFields.ShowSubLabel2);
-            AddField("ShowSubLabel3",  dbType.dbByte, (int)DataFields.ShowSubLabel3);
-            AddField("ShowSubLabel4",  dbType.dbByte, (int)DataFields.ShowSubLabel4);
-            AddField("ShowSubLabel5",  dbType.dbByte, (int)DataFields.ShowSubLabel5);
-            AddField("ShowSubLabel6",  dbType.dbByte, (int)DataFields.ShowSubLabel6);
-            AddField("ShowSubLabel7",  dbType.dbByte, (int)DataFields.ShowSubLabel7);
-            AddField("ShowSubLabel8",  dbType.dbByte, (int)DataFields.ShowSubLabel8);
+            AddField("ShowSubLabel1",  dbType.dbByte, (int)LABFMT_FIELDS.SHOW_SUB_LABEL1);
+            AddField("ShowSubLabel2",  dbType.dbByte, (int)LABFMT_FIELDS.SHOW_SUB_LABEL2);
+            AddField("ShowSubLabel3",  dbType.dbByte, (int)LABFMT_FIELDS.SHOW_SUB_LABEL3);
+            AddField("ShowSubLabel4",  dbType.dbByte, (int)LABFMT_FIELDS.SHOW_SUB_LABEL4);
+            AddField("ShowSubLabel5",  dbType.dbByte, (int)LABFMT_FIELDS.SHOW_SUB_LABEL5);
+            AddField("ShowSubLabel6",  dbType.dbByte, (int)LABFMT_FIELDS.SHOW_SUB_LABEL6);
+            AddField("ShowSubLabel7",  dbType.dbByte, (int)LABFMT_FIELDS.SHOW_SUB_LABEL7);
+            AddField("ShowSubLabel8",  dbType.dbByte, (int)LABFMT_FIELDS.SHOW_SUB_LABEL8);
 
-            AddField("LabelData",     dbType.dbBinImage,   (int)DataFields.LabelData);
+            AddField("LabelData",     dbType.dbBinImage,   (int)LABFMT_FIELDS.LABEL_DATA);
         }
 
         /// <summary>
@@ -125,15 +125,15 @@ namespace Teltavik.Slp.SlpApp
         {
             SetDefaults(row, nLabelNo);
 
-            SetValue(row, (int)DataFields.DataSet_No,    nDataSetId);
-            SetValue(row, (int)DataFields.SubLabelName1, "Sub-Label 1");
-            SetValue(row, (int)DataFields.SubLabelName2, "Sub-Label 2");
-            SetValue(row, (int)DataFields.SubLabelName3, "Sub-Label 3");
-            SetValue(row, (int)DataFields.SubLabelName4, "Sub-Label 4");
-            SetValue(row, (int)DataFields.SubLabelName5, "Sub-Label 5");
-            SetValue(row, (int)DataFields.SubLabelName6, "Sub-Label 6");
-            SetValue(row, (int)DataFields.SubLabelName7, "Sub-Label 7");
-            SetValue(row, (int)DataFields.SubLabelName8, "Sub-Label 8");
+            SetValue(row, (int)LABFMT_FIELDS.DATASET,    nDataSetId);
+            SetValue(row, (int)LABFMT_FIELDS.SUB_LABEL_NAME1, "Sub-Label 1");
+            SetValue(row, (int)LABFMT_FIELDS.SUB_LABEL_NAME2, "Sub-Label 2");
+            SetValue(row, (int)LABFMT_FIELDS.SUB_LABEL_NAME3, "Sub-Label 3");
+            SetValue(row, (int)LABFMT_FIELDS.SUB_LABEL_NAME4, "Sub-Label 4");
+            SetValue(row, (int)LABFMT_FIELDS.SUB_LABEL_NAME5, "Sub-Label 5");
+            SetValue(row, (int)LABFMT_FIELDS.SUB_LABEL_NAME6, "Sub-Label 6");
+            SetValue(row, (int)LABFMT_FIELDS.SUB_LABEL_NAME7, "Sub-Label 7");
+            SetValue(row, (int)LABFMT_FIELDS.SUB_LABEL_NAME8, "Sub-Label 8");
         }
 
 
@@ -156,8 +156,8 @@ namespace Teltavik.Slp.SlpApp
             // and with the relevant language Pack 
             foreach (ArrayList row in aAllRecords)
             {
-                int nRecNo     = Convert.ToInt32(row[(int)DataFields.Label_No]);
-                int nDataSetNo = Convert.ToInt32(row[(int)DataFields.DataSet_No]);
+                int nRecNo     = Convert.ToInt32(row[(int)LABFMT_FIELDS.LABEL_NO]);
+                int nDataSetNo = Convert.ToInt32(row[(int)LABFMT_FIELDS.DATASET]);
                 // Records outside the selected scale's data set, outside the command range or
                 // excluded by the scale filter are not counted.
                 if (nDataSetId == nDataSetNo &&
@@ -329,7 +329,7 @@ namespace Teltavik.Slp.SlpApp
                 SerializeEmzValueDirect(ar, nModelId);
                 int nDeptNo = GetNet4DeptNo(nScaleId);
                 SerializeEmzValueDirect(ar, nDeptNo);
-                SerializeEmzValue(ar, row, (int)DataFields.Label_No);
+                SerializeEmzValue(ar, row, (int)LABFMT_FIELDS.LABEL_NO);
 
                 ar.WriteByteValue((Byte)0x0D);
                 ar.WriteByteValue((Byte)0x0A);
@@ -345,7 +345,7 @@ namespace Teltavik.Slp.SlpApp
                 // Start of the layout block. Convert4000Emz receives this offset as its nLength.
                 int nStart = ar.m_nOffset;
                 // Get the label data from the database
-                byte[] aLabelData = GetBinValue(row, (int)DataFields.LabelData);
+                byte[] aLabelData = GetBinValue(row, (int)LABFMT_FIELDS.LABEL_DATA);
                 SlpSetupLabel pLabelSetup = theApp.theSetup.m_LabelFormatSetup.GetSetupForScale(ar.Model);
                 SlpConfigDataSet cfgDataSet = new SlpConfigDataSet();
                 cfgDataSet.m_nCountryVersion = theApp.theSetup.m_GeneralSettings.m_nCountryVersion;
@@ -759,7 +759,7 @@ namespace Teltavik.Slp.SlpApp
                     int nfieldId = GetFieldsIdNet4(aFieldIdList[i].ToString());
                     if (nfieldId != -1)
                     {
-                        if (nfieldId != (int)DataFields.Label_No || !IsBinValue(nfieldId + 5))
+                        if (nfieldId != (int)LABFMT_FIELDS.LABEL_NO || !IsBinValue(nfieldId + 5))
                         {
                             // remove "\"" inside str
                             String sVal = aValueList[i].ToString();
@@ -775,19 +775,19 @@ namespace Teltavik.Slp.SlpApp
                 // skip field id "0245" & "3781" (offset 162)
                 ar.m_nOffset = 162;
                 int nLength = ar.m_aData.Length - ar.m_nOffset - 2;
-                SerializeBinValue(ar, row, (int)DataFields.LabelData, nLength);
+                SerializeBinValue(ar, row, (int)LABFMT_FIELDS.LABEL_DATA, nLength);
                 // The receive branch of Convert4000Emz puts the label number back at the front of
                 // the stored layout. It needs Label_No set, which the loop above has done.
                 Convert4000Emz(ar, row, nLength);
                 
-                byte[] aLabelData = GetBinValue(row, (int)DataFields.LabelData);
+                byte[] aLabelData = GetBinValue(row, (int)LABFMT_FIELDS.LABEL_DATA);
                 
                 // Update the default record name
-                string sName = GetStringValue(row, (int)DataFields.LabelName);
+                string sName = GetStringValue(row, (int)LABFMT_FIELDS.NAME);
                 if (sName == "")
                 {
-                    sName = ResourceManage.GetString("TitleLabel") + string.Format(" {0}", GetNumericValue(row, (int)DataFields.Label_No));
-                    SetValue(row, (int)DataFields.LabelName, sName);
+                    sName = ResourceManage.GetString("TitleLabel") + string.Format(" {0}", GetNumericValue(row, (int)LABFMT_FIELDS.LABEL_NO));
+                    SetValue(row, (int)LABFMT_FIELDS.NAME, sName);
                 }
 
                 // A new row is added to the table only when not comparing. An existing row was
@@ -821,7 +821,7 @@ namespace Teltavik.Slp.SlpApp
 
         private bool IsBinValue(int nfieldId)
         {
-            if (nfieldId == (int)DataFields.LabelData)
+            if (nfieldId == (int)LABFMT_FIELDS.LABEL_DATA)
                 return true;
             return false;
         }
@@ -919,22 +919,22 @@ namespace Teltavik.Slp.SlpApp
                     nLength = nMaxDataLengthAstraXt;
                 }
 
-                SerializeBinValue(ar, row, (int)DataFields.LabelData, nLength);
+                SerializeBinValue(ar, row, (int)LABFMT_FIELDS.LABEL_DATA, nLength);
 
                 if (ar.IsReading)
                 {
-                    byte[] aLabelData = GetBinValue(row, (int)DataFields.LabelData);
+                    byte[] aLabelData = GetBinValue(row, (int)LABFMT_FIELDS.LABEL_DATA);
 
                     int nPos = 0;
                     int nRecNo = SlpConvert.Bcd2Num(aLabelData, ref nPos, 2);
-                    SetValue(row, (int)DataFields.Label_No, nRecNo);
+                    SetValue(row, (int)LABFMT_FIELDS.LABEL_NO, nRecNo);
 
                     // Update the default record name
-                    string sName = GetStringValue(row, (int)DataFields.LabelName);
+                    string sName = GetStringValue(row, (int)LABFMT_FIELDS.NAME);
                     if (sName == "")
                     {
                         sName = ResourceManage.GetString("TitleLabel") + string.Format(" {0}", nRecNo);
-                        SetValue(row, (int)DataFields.LabelName, sName);
+                        SetValue(row, (int)LABFMT_FIELDS.NAME, sName);
                     }
                 }
             }
@@ -967,8 +967,8 @@ namespace Teltavik.Slp.SlpApp
 
             if (ar.IsReading)
             {
-                byte[] aLabelData = GetBinValue(row, (int)DataFields.LabelData);
-                int nLabelNo = GetNumericValue(row, (int)DataFields.Label_No);
+                byte[] aLabelData = GetBinValue(row, (int)LABFMT_FIELDS.LABEL_DATA);
+                int nLabelNo = GetNumericValue(row, (int)LABFMT_FIELDS.LABEL_NO);
                 int nLinkLabel = 0;
                 // With linked labels the stored number holds two parts. Example: 1205 gives link
                 // label 12 and label 5.
@@ -1049,7 +1049,7 @@ namespace Teltavik.Slp.SlpApp
                     // comma. This allows numbers of 100 and above.
                     if (SlpUtils.IsSupportLinkLabel(ar.Model))
                     {
-                        int nRecNo = GetNumericValue(row, (int)DataFields.Label_No);
+                        int nRecNo = GetNumericValue(row, (int)LABFMT_FIELDS.LABEL_NO);
                         string s = string.Format("{0},", nRecNo);
                         // UNI7 writes the number as UTF-8 only when the Unicode record-number
                         // setting is on.
@@ -1064,12 +1064,12 @@ namespace Teltavik.Slp.SlpApp
                     }
                     else
                     {
-                        SerializeEmzValue(ar, row, (int)DataFields.Label_No);
+                        SerializeEmzValue(ar, row, (int)LABFMT_FIELDS.LABEL_NO);
                     }
                 }
                 else
                 {
-                    SerializeEmzValue(ar, row, (int)DataFields.Label_No);
+                    SerializeEmzValue(ar, row, (int)LABFMT_FIELDS.LABEL_NO);
                 }
 
                 int nLength;
@@ -1101,7 +1101,7 @@ namespace Teltavik.Slp.SlpApp
                 // Net4.
                 if (ar.IsWriting && ar.Model == SlpScaleModel.UNI7)
                 {
-                    byte[] aLabelData = GetBinValue(row, (int)DataFields.LabelData);
+                    byte[] aLabelData = GetBinValue(row, (int)LABFMT_FIELDS.LABEL_DATA);
 
                     SlpSetupLabel pLabelSetup = theApp.theSetup.m_LabelFormatSetup.GetSetupForScale(ar.Model);
                     SlpConfigDataSet cfgDataSet = new SlpConfigDataSet();
@@ -1140,18 +1140,18 @@ namespace Teltavik.Slp.SlpApp
                 }
                 else
                 {
-                    SerializeBinValue(ar, row, (int)DataFields.LabelData, nLength);
+                    SerializeBinValue(ar, row, (int)LABFMT_FIELDS.LABEL_DATA, nLength);
                     Convert4000Emz(ar, row, nLength);
                 }
 
                 if (ar.IsReading)
                 {
                     // Update the default record name
-                    string sName = GetStringValue(row, (int)DataFields.LabelName);
+                    string sName = GetStringValue(row, (int)LABFMT_FIELDS.NAME);
                     if (sName == "")
                     {
-                        sName = ResourceManage.GetString("TitleLabel") + string.Format(" {0}", GetNumericValue(row, (int)DataFields.Label_No));
-                        SetValue(row, (int)DataFields.LabelName, sName);
+                        sName = ResourceManage.GetString("TitleLabel") + string.Format(" {0}", GetNumericValue(row, (int)LABFMT_FIELDS.LABEL_NO));
+                        SetValue(row, (int)LABFMT_FIELDS.NAME, sName);
                     }
                 }
 
@@ -1219,7 +1219,7 @@ namespace Teltavik.Slp.SlpApp
                     File.Delete(file);
                 }
 
-                int nColIdx = this.GetFieldColumnIdx((int)DataFields.LabelData);
+                int nColIdx = this.GetFieldColumnIdx((int)LABFMT_FIELDS.LABEL_DATA);
                 if (nColIdx >= 0)
                 {
                     foreach (DataRow row in filledRows)
@@ -1281,7 +1281,7 @@ namespace Teltavik.Slp.SlpApp
                 string fileName;
                 bool bIsNewRecord;
                 DataRow row;
-                int nLabelColIdx = GetFieldColumnIdx((int)DataFields.LabelData);
+                int nLabelColIdx = GetFieldColumnIdx((int)LABFMT_FIELDS.LABEL_DATA);
                 int nRowsReceived = 0;
 
                 // Holds the database lock for the whole scan, so rows cannot change between Find
@@ -1315,7 +1315,7 @@ namespace Teltavik.Slp.SlpApp
                             {
                                 row = dataTable.NewRow();
                                 SetDefaults(row, nRecNo);
-                                SetValue(row, (int)DataFields.DataSet_No, nDataSetId);
+                                SetValue(row, (int)LABFMT_FIELDS.DATASET, nDataSetId);
                                 bIsNewRecord = true;
                             }
 
@@ -1327,7 +1327,7 @@ namespace Teltavik.Slp.SlpApp
                             {
                                 // Set the default record name
                                 string sName = ResourceManage.GetString("TitleLabel") + string.Format(" {0}", nRecNo);
-                                SetValue(row, (int)DataFields.LabelName, sName);
+                                SetValue(row, (int)LABFMT_FIELDS.NAME, sName);
                                 dataTable.Rows.Add(row);
                             }
 
@@ -1378,9 +1378,9 @@ namespace Teltavik.Slp.SlpApp
             try
             {
                 // Writes one CSV line: the label number and name, each in double quotes, as UTF-8.
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)DataFields.Label_No));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)LABFMT_FIELDS.LABEL_NO));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)DataFields.LabelName));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)LABFMT_FIELDS.NAME));
                 ar.WriteValue(Environment.NewLine);
             }
             catch (Exception x)
@@ -1418,7 +1418,7 @@ namespace Teltavik.Slp.SlpApp
                     return SlpErrCode.NoSetupData;
                 }
 
-                int nColIdx = this.GetFieldColumnIdx((int)DataFields.LabelData);
+                int nColIdx = this.GetFieldColumnIdx((int)LABFMT_FIELDS.LABEL_DATA);
                 if (nColIdx >= 0)
                 {
                     foreach (DataRow row in filledRows)

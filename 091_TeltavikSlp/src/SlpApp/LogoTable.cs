@@ -30,7 +30,7 @@ namespace Teltavik.Slp.SlpApp
         public const int DESC_BITMAP_LOGO_NO_LEN = 8;
         public override int FieldCnt
         {
-            get { return (int)SlpLogoField.FIELD_CNT; }
+            get { return (int)LOGO_FIELDS.LOGO_FIELDS_END; }
         }
         public override long MaxRecNo
         {
@@ -67,13 +67,13 @@ namespace Teltavik.Slp.SlpApp
 
         public override void AddTableFields()
         {
-            AddField("Logo_No", dbType.dbInteger, (int)SlpLogoField.RECORD_NO);
+            AddField("Logo_No", dbType.dbInteger, (int)LOGO_FIELDS.LOGO_NO);
             // The column is sized 2 more than the maximum name length, 40 + 2 = 42.
-            AddField("LogoName", dbType.dbText, (int)SlpLogoField.NAME, nMaxNameLength + 2);
-            AddField("DataSet_No", dbType.dbInteger, (int)SlpLogoField.DATA_SET_NO);
-            AddField("IsCompressData", dbType.dbByte, (int)SlpLogoField.IS_COMPRESS);
-            AddField("DataLength", dbType.dbInteger, (int)SlpLogoField.DATA_LENGTH);
-            AddField("BmpData", dbType.dbBinImage, (int)SlpLogoField.BMP_DATA);
+            AddField("LogoName", dbType.dbText, (int)LOGO_FIELDS.NAME, nMaxNameLength + 2);
+            AddField("DataSet_No", dbType.dbInteger, (int)LOGO_FIELDS.DATASET);
+            AddField("IsCompressData", dbType.dbByte, (int)LOGO_FIELDS.BMP_COMPRESSION);
+            AddField("DataLength", dbType.dbInteger, (int)LOGO_FIELDS.BMP_DATA_LENGTH);
+            AddField("BmpData", dbType.dbBinImage, (int)LOGO_FIELDS.BITMAP_DATA);
         }
 
         /// <summary>
@@ -103,7 +103,7 @@ namespace Teltavik.Slp.SlpApp
         public void SetDefaults(DataRow row, long nLogoNo, int nDataSetId)
         {
             SetDefaults(row, nLogoNo);
-            SetValue(row, (int)SlpLogoField.DATA_SET_NO, nDataSetId);
+            SetValue(row, (int)LOGO_FIELDS.DATASET, nDataSetId);
         }
 
         /// <summary>
@@ -114,20 +114,20 @@ namespace Teltavik.Slp.SlpApp
         public SlpErrCode CompressBitmap(DataRow row)
         {
             SlpErrCode nRet = SlpErrCode.OK;
-            byte[] byteReceiveData = GetBinValue(row, (int)SlpLogoField.BMP_DATA);
+            byte[] byteReceiveData = GetBinValue(row, (int)LOGO_FIELDS.BITMAP_DATA);
 
             byte[] byteCompressData = SlpUtils.CompressBitmap(byteReceiveData);
             if (byteCompressData != null)
             {
-                SetValue(row, (int)SlpLogoField.BMP_DATA, byteCompressData);
-                SetValue(row, (int)SlpLogoField.IS_COMPRESS, (int)1);
-                SetValue(row, (int)SlpLogoField.DATA_LENGTH, byteCompressData.Length);
+                SetValue(row, (int)LOGO_FIELDS.BITMAP_DATA, byteCompressData);
+                SetValue(row, (int)LOGO_FIELDS.BMP_COMPRESSION, (int)1);
+                SetValue(row, (int)LOGO_FIELDS.BMP_DATA_LENGTH, byteCompressData.Length);
             }
             else
             {
-                SetValue(row, (int)SlpLogoField.BMP_DATA, byteReceiveData);
-                SetValue(row, (int)SlpLogoField.IS_COMPRESS, (int)0);
-                SetValue(row, (int)SlpLogoField.DATA_LENGTH, byteReceiveData.Length);
+                SetValue(row, (int)LOGO_FIELDS.BITMAP_DATA, byteReceiveData);
+                SetValue(row, (int)LOGO_FIELDS.BMP_COMPRESSION, (int)0);
+                SetValue(row, (int)LOGO_FIELDS.BMP_DATA_LENGTH, byteReceiveData.Length);
                 nRet = SlpErrCode.InternalSoftError;
             }
             return nRet;
@@ -142,7 +142,7 @@ namespace Teltavik.Slp.SlpApp
             System.Drawing.Bitmap oBmp = null;
             try
             {
-                byte[] byteReceiveData = GetBinValue(row, (int)SlpLogoField.BMP_DATA);
+                byte[] byteReceiveData = GetBinValue(row, (int)LOGO_FIELDS.BITMAP_DATA);
                 using (MemoryStream msReceiveBitmap = new MemoryStream(byteReceiveData))
                 {
                     using (BinaryReader br = new BinaryReader(msReceiveBitmap))
@@ -163,7 +163,7 @@ namespace Teltavik.Slp.SlpApp
                         oBmp = new System.Drawing.Bitmap(msReceiveBitmap);
                         if (oBmp.PixelFormat != PixelFormat.Format1bppIndexed)
                         {
-                            row.ItemArray[(int)SlpLogoField.DATA_LENGTH] = 0;
+                            row.ItemArray[(int)LOGO_FIELDS.BMP_DATA_LENGTH] = 0;
                             return true;
                         }
                     }
@@ -183,8 +183,8 @@ namespace Teltavik.Slp.SlpApp
         }
         public byte[] DecompressBitmap(DataRow row)
         {
-            int nCompress = GetNumericValue(row, (int)SlpLogoField.IS_COMPRESS);
-            byte[] byteReceiveData = GetBinValue(row, (int)SlpLogoField.BMP_DATA);
+            int nCompress = GetNumericValue(row, (int)LOGO_FIELDS.BMP_COMPRESSION);
+            byte[] byteReceiveData = GetBinValue(row, (int)LOGO_FIELDS.BITMAP_DATA);
 
             // Only a flag equal to exactly 1 means compressed. Any other value, or null data,
             // returns the stored bytes as they are.
@@ -207,8 +207,8 @@ namespace Teltavik.Slp.SlpApp
             }
             foreach (ArrayList record in aAllRecords)
             {
-                int nRecNo = Convert.ToInt32(record[(int)SlpLogoField.RECORD_NO]);
-                int nDataSet = Convert.ToInt32(record[(int)SlpLogoField.DATA_SET_NO]);
+                int nRecNo = Convert.ToInt32(record[(int)LOGO_FIELDS.LOGO_NO]);
+                int nDataSet = Convert.ToInt32(record[(int)LOGO_FIELDS.DATASET]);
                 if (nDataSetId == nDataSet && nRecNo >= scaleCmd.m_nStartRecNo
                     && nRecNo <= scaleCmd.m_nEndRecNo && !scale.ExcludedByFilter(record, scaleCmd.m_nTableId))
                 {
@@ -523,7 +523,7 @@ namespace Teltavik.Slp.SlpApp
             int nRet = -1;
             switch (sFieldId)
             {
-                case "0249": nRet = (int)SlpLogoField.RECORD_NO; break;//0249
+                case "0249": nRet = (int)LOGO_FIELDS.LOGO_NO; break;//0249
             }
 
             return nRet;
@@ -545,7 +545,7 @@ namespace Teltavik.Slp.SlpApp
                     {
                         switch (nVal)
                         {
-                            case (int)SlpLogoField.RECORD_NO:
+                            case (int)LOGO_FIELDS.LOGO_NO:
                                 nRecNo = Convert.ToInt64(aValueList[i].ToString());
                                 break;
                             default:
@@ -591,7 +591,7 @@ namespace Teltavik.Slp.SlpApp
                     {
                         // IsBinValue(5) is always true here, so this whole test reduces to nVal !=
                         // 0. The text value is stored only for a mapped field whose id is not 0.
-                        if ((nVal == 0 && IsBinValue(nVal + (int)SlpLogoField.BMP_DATA)) == false)
+                        if ((nVal == 0 && IsBinValue(nVal + (int)LOGO_FIELDS.BITMAP_DATA)) == false)
                         {
                             String sVal = aValueList[i].ToString();
                             sVal = sVal.Replace("\\\"", "");
@@ -604,19 +604,19 @@ namespace Teltavik.Slp.SlpApp
                 //バイナリデータは受信時データを領域に入れるためのオフセットが必要。
                 ar.m_nOffset = 154 + 8;
                 int nBinLength = ar.m_aData.Length - ar.m_nOffset - 2;
-                SerializeBinValue(ar, row, (int)SlpLogoField.BMP_DATA, nBinLength);
+                SerializeBinValue(ar, row, (int)LOGO_FIELDS.BITMAP_DATA, nBinLength);
                 // A rejected image still returns OK. Callers must look at theApp.m_bLogoBad to
                 // learn that the logo was refused.
                 if (CheckBmpColor(row))
                 {
                     theApp.m_bLogoBad = true;
-                    row.ItemArray[(int)SlpLogoField.DATA_LENGTH] = 0;
+                    row.ItemArray[(int)LOGO_FIELDS.BMP_DATA_LENGTH] = 0;
                     return ret;
                 }
                 this.CompressBitmap(row);
                 try
                 {
-                    int nCompress = GetNumericValue(row, (int)SlpLogoField.IS_COMPRESS);
+                    int nCompress = GetNumericValue(row, (int)LOGO_FIELDS.BMP_COMPRESSION);
                     // The empty body is intended: the image is decoded only to test that it can be
                     // read. On failure the flag is set, but the row is still kept and named.
                     using (System.IO.MemoryStream stm = new System.IO.MemoryStream((DecompressBitmap(row))))
@@ -630,13 +630,13 @@ namespace Teltavik.Slp.SlpApp
                     theApp.m_bLogoBad = true;
                 }
 
-                String sLogoName = GetStringValue(row, (int)SlpLogoField.NAME);
+                String sLogoName = GetStringValue(row, (int)LOGO_FIELDS.NAME);
                 if (sLogoName == "")
                 {
                     // The default name is the resource text followed by the record number. Record
                     // 12 gives "<LogoItemName> 12".
-                    sLogoName = ResourceManage.GetString("LogoItemName") + String.Format(" {0}", GetNumericValue(row, (int)SlpLogoField.RECORD_NO));
-                    SetValue(row, (int)SlpLogoField.NAME, sLogoName);
+                    sLogoName = ResourceManage.GetString("LogoItemName") + String.Format(" {0}", GetNumericValue(row, (int)LOGO_FIELDS.LOGO_NO));
+                    SetValue(row, (int)LOGO_FIELDS.NAME, sLogoName);
                 }
                 // In compare mode the row is a detached copy, so the table is never changed. A new
                 // row is added only outside compare mode.
@@ -700,7 +700,7 @@ namespace Teltavik.Slp.SlpApp
                 SerializeEmzValueDirect(ar, nReadType);
                 int nValue = GetNet4DeptNo(nScaleId);
                 SerializeEmzValueDirect(ar, nValue);
-                SerializeEmzValue(ar, row, (int)SlpLogoField.RECORD_NO);
+                SerializeEmzValue(ar, row, (int)LOGO_FIELDS.LOGO_NO);
 
                 //Serialize sendcode data.
                 int nOffset = ar.m_nOffset;
@@ -824,7 +824,7 @@ namespace Teltavik.Slp.SlpApp
             SlpErrCode ret = SlpErrCode.OK;
             try
             {
-                SerializeBcdValue(ar, row, (int)SlpLogoField.RECORD_NO, 2);
+                SerializeBcdValue(ar, row, (int)LOGO_FIELDS.LOGO_NO, 2);
                 if (ar.IsWriting)
                 {
                     byte[] byteBmp = DecompressBitmap(row);
@@ -833,7 +833,7 @@ namespace Teltavik.Slp.SlpApp
                 else
                 {
                     int nBinLength = ar.m_aData.Length - ar.m_nOffset;
-                    SerializeBinValue(ar, row, (int)SlpLogoField.BMP_DATA, nBinLength);
+                    SerializeBinValue(ar, row, (int)LOGO_FIELDS.BITMAP_DATA, nBinLength);
                     CompressBitmap(row);
                     try
                     {
@@ -847,13 +847,13 @@ namespace Teltavik.Slp.SlpApp
                     {
                         theApp.m_bLogoBad = true;
                     }
-                    String sLogoName = GetStringValue(row, (int)SlpLogoField.NAME);
+                    String sLogoName = GetStringValue(row, (int)LOGO_FIELDS.NAME);
                     if (sLogoName == "")
                     {
                         // On this path the default name uses the "Logo" resource, not
                         // "LogoItemName".
-                        sLogoName = ResourceManage.GetString("Logo") + String.Format(" {0}", GetNumericValue(row, (int)SlpLogoField.RECORD_NO));
-                        SetValue(row, (int)SlpLogoField.NAME, sLogoName);
+                        sLogoName = ResourceManage.GetString("Logo") + String.Format(" {0}", GetNumericValue(row, (int)LOGO_FIELDS.LOGO_NO));
+                        SetValue(row, (int)LOGO_FIELDS.NAME, sLogoName);
                     }
                 }
             }
@@ -877,7 +877,7 @@ namespace Teltavik.Slp.SlpApp
             SlpErrCode ret = SlpErrCode.OK;
             try
             {
-                SerializeEmzValue(ar, row, (int)SlpLogoField.RECORD_NO);
+                SerializeEmzValue(ar, row, (int)LOGO_FIELDS.LOGO_NO);
                 if (ar.IsWriting)
                 {
                     byte[] byteBmp = DecompressBitmap(row);
@@ -905,7 +905,7 @@ namespace Teltavik.Slp.SlpApp
                                 {
                                     //Too large to send.
                                     //Multiply ＝V28 画像ファイルは25KByteを使用して下さい。
-                                    row.ItemArray[(int)SlpLogoField.DATA_LENGTH] = 0;
+                                    row.ItemArray[(int)LOGO_FIELDS.BMP_DATA_LENGTH] = 0;
                                     return ret;
                                 }
                             }
@@ -917,24 +917,24 @@ namespace Teltavik.Slp.SlpApp
                                 if (nBinLength >= 512 * 1024)
                                 {
                                     //Too large to send.
-                                    row.ItemArray[(int)SlpLogoField.DATA_LENGTH] = 0;
+                                    row.ItemArray[(int)LOGO_FIELDS.BMP_DATA_LENGTH] = 0;
                                     return ret;
                                 }
                             }
                             break;
                     }
-                    SerializeBinValue(ar, row, (int)SlpLogoField.BMP_DATA, nBinLength);
+                    SerializeBinValue(ar, row, (int)LOGO_FIELDS.BITMAP_DATA, nBinLength);
                     if (CheckBmpColor(row))
                     {
                         theApp.m_bLogoBad = true;
-                        row.ItemArray[(int)SlpLogoField.DATA_LENGTH] = 0;
+                        row.ItemArray[(int)LOGO_FIELDS.BMP_DATA_LENGTH] = 0;
                         return ret;
                     }
 
                     CompressBitmap(row);
                     try
                     {
-                        int nCompress = GetNumericValue(row, (int)SlpLogoField.IS_COMPRESS);
+                        int nCompress = GetNumericValue(row, (int)LOGO_FIELDS.BMP_COMPRESSION);
                         using (System.IO.MemoryStream stm = new System.IO.MemoryStream((DecompressBitmap(row))))
                         using (System.Drawing.Image picture = System.Drawing.Image.FromStream(stm))
                         using (System.Drawing.Bitmap bm = new Bitmap(picture.Width, picture.Height))
@@ -946,11 +946,11 @@ namespace Teltavik.Slp.SlpApp
                         theApp.m_bLogoBad = true;
                     }
 
-                    String sLogoName = GetStringValue(row, (int)SlpLogoField.NAME);
+                    String sLogoName = GetStringValue(row, (int)LOGO_FIELDS.NAME);
                     if (sLogoName == "")
                     {
-                        sLogoName = ResourceManage.GetString("LogoItemName") + String.Format(" {0}", GetNumericValue(row, (int)SlpLogoField.RECORD_NO));
-                        SetValue(row, (int)SlpLogoField.NAME, sLogoName);
+                        sLogoName = ResourceManage.GetString("LogoItemName") + String.Format(" {0}", GetNumericValue(row, (int)LOGO_FIELDS.LOGO_NO));
+                        SetValue(row, (int)LOGO_FIELDS.NAME, sLogoName);
                     }
                 }
                 // The trailing one-field skip runs on both write and read, after the image. On
@@ -979,11 +979,11 @@ namespace Teltavik.Slp.SlpApp
             {
                 if (ar.IsWriting)
                 {
-                    SerializeEmzStringValueNoDoubleQuotes(ar, row, (int)SlpLogoField.RECORD_NO, DESC_BITMAP_LOGO_NO_LEN);
+                    SerializeEmzStringValueNoDoubleQuotes(ar, row, (int)LOGO_FIELDS.LOGO_NO, DESC_BITMAP_LOGO_NO_LEN);
 
                     // Unlike the other send paths, the stored bytes are sent without calling
                     // DecompressBitmap.
-                    byte[] byteBmp = GetBinValue(row, (int)SlpLogoField.BMP_DATA);
+                    byte[] byteBmp = GetBinValue(row, (int)LOGO_FIELDS.BITMAP_DATA);
                     SerializeBinValueDirect(ar, byteBmp, byteBmp.Length);
 
                     SkipEmzValue(ar, 1);
@@ -1032,7 +1032,7 @@ namespace Teltavik.Slp.SlpApp
                 {
                     File.Delete(sFile);
                 }
-                int nIdx = GetFieldColumnIdx((int)SlpLogoField.BMP_DATA);
+                int nIdx = GetFieldColumnIdx((int)LOGO_FIELDS.BITMAP_DATA);
                 if (nIdx >= 0)
                 {
                     foreach (DataRow dr in dRows)
@@ -1074,9 +1074,9 @@ namespace Teltavik.Slp.SlpApp
             try
             {
                 int nFileCount = 0;
-                int nBmpIdx = GetFieldColumnIdx((int)SlpLogoField.BMP_DATA);
-                int nBmpLenIdx = GetFieldColumnIdx((int)SlpLogoField.DATA_LENGTH);
-                int nCompressIdx = GetFieldColumnIdx((int)SlpLogoField.IS_COMPRESS);
+                int nBmpIdx = GetFieldColumnIdx((int)LOGO_FIELDS.BITMAP_DATA);
+                int nBmpLenIdx = GetFieldColumnIdx((int)LOGO_FIELDS.BMP_DATA_LENGTH);
+                int nCompressIdx = GetFieldColumnIdx((int)LOGO_FIELDS.BMP_COMPRESSION);
 
                 // The database lock is held for the whole lookup, add and commit, so no other
                 // access can interleave with these row changes.
@@ -1099,7 +1099,7 @@ namespace Teltavik.Slp.SlpApp
                                 // The defaults are set first, then the data set is assigned. A row
                                 // with no data set would not match its key.
                                 SetDefaults(row, nRecNo);
-                                SetValue(row, (int)SlpLogoField.DATA_SET_NO, nDataSetId);
+                                SetValue(row, (int)LOGO_FIELDS.DATASET, nDataSetId);
                                 bAdd = true;
                             }
                             row[nBmpIdx] = byteCompressData;
@@ -1110,7 +1110,7 @@ namespace Teltavik.Slp.SlpApp
                                 // Only new rows get a default name. Existing rows keep their name
                                 // and have only their image replaced.
                                 String sLogoName = ResourceManage.GetString("Logo") + String.Format(" {0}", nRecNo);
-                                SetValue(row, (int)SlpLogoField.NAME, sLogoName);
+                                SetValue(row, (int)LOGO_FIELDS.NAME, sLogoName);
                                 dt.Rows.Add(row);
                             }
                             nFileCount++;
@@ -1142,9 +1142,9 @@ namespace Teltavik.Slp.SlpApp
             {
                 // Each logo is written as one line: the quoted record number, a comma, then the
                 // quoted name.
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)SlpLogoField.RECORD_NO));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)LOGO_FIELDS.LOGO_NO));
                 ar.WriteValue(",");
-                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)SlpLogoField.NAME));
+                ar.WriteUTF8ValueDoubleQuotes(GetStringValue(row, (int)LOGO_FIELDS.NAME));
                 ar.WriteValue(Environment.NewLine);
             }
             catch (Exception ex)
@@ -1178,7 +1178,7 @@ namespace Teltavik.Slp.SlpApp
 
                 DataRow[] dRows = m_serverTable.FindRows(dt, obFindFrom, obFindTo);
 
-                int nIdx = GetFieldColumnIdx((int)SlpLogoField.BMP_DATA);
+                int nIdx = GetFieldColumnIdx((int)LOGO_FIELDS.BITMAP_DATA);
                 if (nIdx >= 0)
                 {
                     foreach (DataRow dr in dRows)

@@ -135,8 +135,8 @@ namespace Teltavik.Slp.SlpApp
 			SlpErrCode nRetCode = SlpErrCode.OK;
 			try
 			{
-				SerializeEmzValue( ar, row, (int)LookupTableFields.AttributeId );
-				SerializeEmzStringValue( ar, row, (int)LookupTableFields.Name, 32 );		
+				SerializeEmzValue( ar, row, (int)LOOKUP_FIELDS.ATTRIBUTEID );
+				SerializeEmzStringValue( ar, row, (int)LOOKUP_FIELDS.LOOKUPNAME, 32 );		
 			}
 			catch (Exception e)
 			{
@@ -168,8 +168,8 @@ namespace Teltavik.Slp.SlpApp
 					ar.ReadNumValue(ref addBacklightMethodsByScale);
 					ar.ReadStringValue(ref backlightMethods);
 				}
-				SerializeEmzValue( ar, row, (int)LookupTableFields.AttributeId );
-				SerializeEmzStringValue( ar, row, (int)LookupTableFields.Name, 32 );		
+				SerializeEmzValue( ar, row, (int)LOOKUP_FIELDS.ATTRIBUTEID );
+				SerializeEmzStringValue( ar, row, (int)LOOKUP_FIELDS.LOOKUPNAME, 32 );		
 			}
 			catch (Exception e)
 			{
@@ -231,9 +231,9 @@ namespace Teltavik.Slp.SlpApp
 		{
 			int nFieldId = -1;
 			if (sFieldId == "4115")
-				nFieldId = (int)LookupTableFields.AttributeId;
+				nFieldId = (int)LOOKUP_FIELDS.ATTRIBUTEID;
 			else if (sFieldId == "4116")
-				nFieldId = (int)LookupTableFields.Name;
+				nFieldId = (int)LOOKUP_FIELDS.LOOKUPNAME;
             return nFieldId;
 		}
 
@@ -257,7 +257,7 @@ namespace Teltavik.Slp.SlpApp
 					int nFieldId = GetFieldsIdNet4(aFieldIdList[i].ToString());
 					if (nFieldId != -1)
 					{
-						if (nFieldId == (int)LookupTableFields.AttributeId)
+						if (nFieldId == (int)LOOKUP_FIELDS.ATTRIBUTEID)
 						{
 							nRecNo = Convert.ToInt64(aValueList[i].ToString());
 							break;
@@ -277,7 +277,7 @@ namespace Teltavik.Slp.SlpApp
 					{
 						DataRow compareRow = dt.NewRow();
 						SetDefaults( compareRow , nRecNo);   
-						CopyRowData(compareRow, rows[0]);
+						SlpDbServerTable.CopyRowData(compareRow, rows[0]);
 						row = compareRow;  
 					}
 					else
@@ -339,7 +339,7 @@ namespace Teltavik.Slp.SlpApp
 
 		private bool IsStringValue(int nfieldId)
 		{
-			if (nfieldId == (int)LookupTableFields.Name)
+			if (nfieldId == (int)LOOKUP_FIELDS.LOOKUPNAME)
                 return true;
 			return false;
 		}
@@ -378,8 +378,8 @@ namespace Teltavik.Slp.SlpApp
 				int DeptNo = GetNet4DeptNo(nScaleId);
 				SerializeEmzValueDirect( ar, DeptNo );
 
-				SerializeEmzValue( ar, row, (int)LookupTableFields.AttributeId );
-				SerializeEmzStringValue( ar, row, (int)LookupTableFields.Name, 32 );
+				SerializeEmzValue( ar, row, (int)LOOKUP_FIELDS.ATTRIBUTEID );
+				SerializeEmzStringValue( ar, row, (int)LOOKUP_FIELDS.LOOKUPNAME, 32 );
 				ar.WriteByteValue( 0x0D );  
 				ar.WriteByteValue( 0x0A );  
 			}
@@ -582,24 +582,24 @@ namespace Teltavik.Slp.SlpApp
 			SlpErrCode nRetCode = SlpErrCode.OK;
 			try
 			{
-				SerializeEmzValue( ar, row, (int)LookupDataTableFields.AttributeId );
-				SerializeEmzValue( ar, row, (int)LookupDataTableFields.LookupData );
+				SerializeEmzValue( ar, row, (int)LOOKUPDATA_FIELDS.ATTRIBUTEID );
+				SerializeEmzValue( ar, row, (int)LOOKUPDATA_FIELDS.LOOKUPDATA );
 				// With setting 52 on, a UNI7 that is a WM_NANO or is not UNI_3 gets 64 characters
 				// of text; every other case gets 32. The column itself holds 66.
 				if( theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting(52) )
 				{
 					if( (ar.Model == SlpScaleModel.UNI7 && ar.m_Scale.m_bWM_NANO) || (ar.Model == SlpScaleModel.UNI7 && !ar.m_Scale.m_bUNI_3) )
 					{
-						SerializeEmzStringValue( ar, row, (int)LookupDataTableFields.LookupText, 64 );	
+						SerializeEmzStringValue( ar, row, (int)LOOKUPDATA_FIELDS.LOOKUPNAME, 64 );	
 					}
 					else
 					{
-						SerializeEmzStringValue( ar, row, (int)LookupDataTableFields.LookupText, 32 );	
+						SerializeEmzStringValue( ar, row, (int)LOOKUPDATA_FIELDS.LOOKUPNAME, 32 );	
 					}
 				}
 				else
 				{
-					SerializeEmzStringValue( ar, row, (int)LookupDataTableFields.LookupText, 32 );		
+					SerializeEmzStringValue( ar, row, (int)LOOKUPDATA_FIELDS.LOOKUPNAME, 32 );		
 				}
 			}
 			catch (Exception e)
@@ -684,11 +684,11 @@ namespace Teltavik.Slp.SlpApp
 		{
 			int nFieldId = -1;
 			if (sFieldId == "4119")
-				nFieldId = (int)LookupDataTableFields.AttributeId;
+				nFieldId = (int)LOOKUPDATA_FIELDS.ATTRIBUTEID;
 			else if (sFieldId == "4120")
-				nFieldId = (int)LookupDataTableFields.LookupData;
+				nFieldId = (int)LOOKUPDATA_FIELDS.LOOKUPDATA;
 			else if (sFieldId == "4121")
-				nFieldId = (int)LookupDataTableFields.LookupText;
+				nFieldId = (int)LOOKUPDATA_FIELDS.LOOKUPNAME;
 
             return nFieldId;
 		}
@@ -711,11 +711,11 @@ namespace Teltavik.Slp.SlpApp
 					int nFieldId = GetFieldsIdNet4(aFieldIdList[i].ToString());
 					if (nFieldId != -1)
 					{
-						if (nFieldId == (int)LookupDataTableFields.AttributeId)
+						if (nFieldId == (int)LOOKUPDATA_FIELDS.ATTRIBUTEID)
 						{
 							nRecNo = Convert.ToInt64(aValueList[i].ToString());
 						} 
-						else if (nFieldId == (int)LookupDataTableFields.LookupData)
+						else if (nFieldId == (int)LOOKUPDATA_FIELDS.LOOKUPDATA)
 						{	
 							nDataRecNo = Convert.ToInt64(aValueList[i].ToString());
 						}
@@ -732,7 +732,7 @@ namespace Teltavik.Slp.SlpApp
 					{
 						DataRow compareRow = dt.NewRow();
 						SetDefaults( compareRow , nRecNo);   
-						CopyRowData(compareRow, rows[0]);
+						SlpDbServerTable.CopyRowData(compareRow, rows[0]);
 						row = compareRow;  
 					}
 					else
@@ -783,7 +783,7 @@ namespace Teltavik.Slp.SlpApp
 
 		private bool IsStringValue(int nfieldId)
 		{
-			if (nfieldId == (int)LookupDataTableFields.LookupText)
+			if (nfieldId == (int)LOOKUPDATA_FIELDS.LOOKUPNAME)
 				return true;
 			return false;
 		}
@@ -819,9 +819,9 @@ namespace Teltavik.Slp.SlpApp
 				int DeptNo = GetNet4DeptNo(nScaleId);
 				SerializeEmzValueDirect( ar, DeptNo );
 
-				SerializeEmzValue( ar, row, (int)LookupDataTableFields.AttributeId );
-				SerializeEmzValue( ar, row, (int)LookupDataTableFields.LookupData );
-				SerializeEmzStringValue( ar, row, (int)LookupDataTableFields.LookupText, 32 );
+				SerializeEmzValue( ar, row, (int)LOOKUPDATA_FIELDS.ATTRIBUTEID );
+				SerializeEmzValue( ar, row, (int)LOOKUPDATA_FIELDS.LOOKUPDATA );
+				SerializeEmzStringValue( ar, row, (int)LOOKUPDATA_FIELDS.LOOKUPNAME, 32 );
 				ar.WriteByteValue( 0x0D );  
 				ar.WriteByteValue( 0x0A );  
 			}

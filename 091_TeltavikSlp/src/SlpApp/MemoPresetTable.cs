@@ -72,7 +72,7 @@ namespace Teltavik.Slp.SlpApp
             if (nRecNo <= 0)
             {
                 nRecNo = GetUnusedRecordNo(table);
-                ScaleSettings ss = theApp.theScales.AssignKeyboardToScale(theApp.theSetup.m_ScaleSettings, scale.m_nId, 0, (int)nRecNo);
+                SlpErrCode ss = theApp.theScales.AssignKeyboardToScale(theApp.theSetup.m_ScaleSettings, scale.m_nId, 0, (int)nRecNo);
             }
 
             return (SlpErrCode.OK);

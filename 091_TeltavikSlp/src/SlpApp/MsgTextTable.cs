@@ -312,7 +312,7 @@ namespace Teltavik.Slp.SlpApp
                case MsgTextType.DeptName:
                   // The limit follows the edit width of the PLU department field. A width of 4
                   // gives 9999. If the field is not defined, 9999 is used.
-                  SlpField @field = theApp.theSetup.m_aPluFields.GetSlpField((int)SlpPluFieldId.DeptId);
+                  SlpField @field = theApp.theSetup.m_aPluFields.GetSlpField((int)PLU_FIELDS.DEPT);
                   if (@field!=null)
                   {
                      nMax = 1;
@@ -326,7 +326,7 @@ namespace Teltavik.Slp.SlpApp
                //----------------------------------------------------------------------
                case MsgTextType.GroupName:
                   // Same rule as DeptName, using the PLU group field width.
-                  SlpField fieldGroup = theApp.theSetup.m_aPluFields.GetSlpField((int)SlpPluFieldId.GroupId);
+                  SlpField fieldGroup = theApp.theSetup.m_aPluFields.GetSlpField((int)PLU_FIELDS.GROUP);
                   if (fieldGroup!=null)
                   {
                      nMax = 1;
@@ -1639,16 +1639,16 @@ namespace Teltavik.Slp.SlpApp
       //----------------------------------------------------------------------
       public override void AddTableFields()
       {
-         AddField("Message_No", dbType.dbInteger, (int)MsgTextField.Message_No);
-         AddField("LabelNo", dbType.dbShortInt, (int)MsgTextField.LabelNo);
-         AddField("DescLen", dbType.dbShortInt, (int)MsgTextField.DescLen);
+         AddField("Message_No", dbType.dbInteger, (int)MSG_FIELDS.MESSAGE_NO);
+         AddField("LabelNo", dbType.dbShortInt, (int)MSG_FIELDS.LABELNO);
+         AddField("DescLen", dbType.dbShortInt, (int)MSG_FIELDS.DESCLEN);
          // The field order fixes the column indexes used elsewhere: 0 is Message_No, and 4 is
          // DescText, read through GetStringValue(row, 4).
-         AddField("Name", dbType.dbText, (int)MsgTextField.Name, 250);
+         AddField("Name", dbType.dbText, (int)MSG_FIELDS.NAME, 250);
          // DescText is sized at twice the data length. IsTextLengthOk rejects text at or above
          // that length.
-         AddField("DescText", dbType.dbLongBinary, (int)MsgTextField.DescText, 2*MaxDataLength);
-         AddField("WindowsFontId", dbType.dbShortInt, (int)MsgTextField.WindowsFontId);
+         AddField("DescText", dbType.dbLongBinary, (int)MSG_FIELDS.DESCRIPTION, 2*MaxDataLength);
+         AddField("WindowsFontId", dbType.dbShortInt, (int)MSG_FIELDS.WINDOWSFONTID);
       }
 
 
@@ -3868,7 +3868,7 @@ namespace Teltavik.Slp.SlpApp
               DataRow pvRow = pvServerTable.FindRow(pvTable, nRecNo);
               if (pvRow != null)
               {
-                nCouponMsgNo = pvServerTable.m_clientTable.GetNumericValue(pvRow, (int)PluField.Coupon);
+                nCouponMsgNo = pvServerTable.m_clientTable.GetNumericValue(pvRow, (int)PLU_FIELDS.COUPON);
               }
               if (nCouponMsgNo > 0)
               {
@@ -3877,7 +3877,7 @@ namespace Teltavik.Slp.SlpApp
                 DataRow msgRow = msgServerTable.FindRow(msgTable, nCouponMsgNo);
                 if (msgRow != null)
                 {
-                  sCouponDesc = msgServerTable.m_clientTable.GetStringValue(msgRow, (int)MsgTextField.DescText);
+                  sCouponDesc = msgServerTable.m_clientTable.GetStringValue(msgRow, (int)MSG_FIELDS.DESCRIPTION);
                   sDesc += sCouponDesc;
                 }
               }
@@ -4094,10 +4094,10 @@ namespace Teltavik.Slp.SlpApp
          try
          {
             // 4-byte record number
-            SerializeBcdValue(ar, row, (int)MsgTextField.Message_No, 8);
+            SerializeBcdValue(ar, row, (int)MSG_FIELDS.MESSAGE_NO, 8);
 
             // The length is capped at the fixed AstraXT limit of 1026, not at MaxScaleDataLength.
-            SerializeAstraXtDescription(ar, row, (int)MsgTextField.DescText, MsgTextTable.nMaxMsgLengthAstraXt);
+            SerializeAstraXtDescription(ar, row, (int)MSG_FIELDS.DESCRIPTION, MsgTextTable.nMaxMsgLengthAstraXt);
          }
          catch(Exception e)
          {
@@ -4180,28 +4180,28 @@ namespace Teltavik.Slp.SlpApp
             MsgTextType nTableId = GetMappedTableId(ar.m_Scale);
 
             // 4-byte record number
-            SerializeEmzValue(ar, row, (int)MsgTextField.Message_No);
+            SerializeEmzValue(ar, row, (int)MSG_FIELDS.MESSAGE_NO);
 
             // AC4000 and BC4000 use the AC4000 description format. Other EMZ-type models use the
             // free-message name, the EMZ string or the SR2000 format.
             if ((ar.Model == SlpScaleModel.AC4000) || (ar.Model == SlpScaleModel.BC4000))
             {
                // Message AC4000 format
-               SerializeAc4000Description(ar, row, (int)MsgTextField.DescText, MaxScaleDataLength(ar.m_Scale, ar.m_nCountryVersion, nTableId));
+               SerializeAc4000Description(ar, row, (int)MSG_FIELDS.DESCRIPTION, MaxScaleDataLength(ar.m_Scale, ar.m_nCountryVersion, nTableId));
             }
             else
             {
                if (nTableId == MsgTextType.FreeMsgName)
                {
-                  SerializeSpeDelDptFreeMesName(ar, row, (int)MsgTextField.DescText, MaxScaleDataLength(ar.m_Scale, ar.m_nCountryVersion, nTableId));
+                  SerializeSpeDelDptFreeMesName(ar, row, (int)MSG_FIELDS.DESCRIPTION, MaxScaleDataLength(ar.m_Scale, ar.m_nCountryVersion, nTableId));
                }
                else if (ar.Model == SlpScaleModel.IPEMZ && (ar.m_nCountryVersion == SlpCountryVersion.Taiwan  || ar.m_nCountryVersion == SlpCountryVersion.HongKong))
                {
-                 SerializeEmzStringValue(ar, row, (int)MsgTextField.DescText, MaxScaleDataLength(ar.m_Scale, ar.m_nCountryVersion, nTableId));
+                 SerializeEmzStringValue(ar, row, (int)MSG_FIELDS.DESCRIPTION, MaxScaleDataLength(ar.m_Scale, ar.m_nCountryVersion, nTableId));
                }
                else
                {
-                  SerializeSr2000Description(ar, row, (int)MsgTextField.DescText, MaxScaleDataLength(ar.m_Scale, ar.m_nCountryVersion, nTableId));
+                  SerializeSr2000Description(ar, row, (int)MSG_FIELDS.DESCRIPTION, MaxScaleDataLength(ar.m_Scale, ar.m_nCountryVersion, nTableId));
                }
             }
          }
@@ -4236,7 +4236,7 @@ namespace Teltavik.Slp.SlpApp
             MsgTextType nTableId = GetMappedTableId(ar.m_Scale);
 
             // 4-byte record number
-            SerializeEmzValue(ar, row, (int)MsgTextField.Message_No);
+            SerializeEmzValue(ar, row, (int)MSG_FIELDS.MESSAGE_NO);
 
             if (ar.IsWriting)
             {
@@ -4307,9 +4307,9 @@ namespace Teltavik.Slp.SlpApp
           MsgTextType nTableId = GetMappedTableId(ar.m_Scale);
 
           // 4-byte record number
-          SerializeEmzValue(ar, row, (int)MsgTextField.Message_No);
+          SerializeEmzValue(ar, row, (int)MSG_FIELDS.MESSAGE_NO);
 
-          SerializeWPL5000Description(ar, row, (int)MsgTextField.DescText, MaxScaleDataLength(ar.m_Scale, ar.m_nCountryVersion, nTableId));
+          SerializeWPL5000Description(ar, row, (int)MSG_FIELDS.DESCRIPTION, MaxScaleDataLength(ar.m_Scale, ar.m_nCountryVersion, nTableId));
 
         }
         catch (Exception e)
@@ -4342,7 +4342,7 @@ namespace Teltavik.Slp.SlpApp
          int nDefFont = SlpDescTextUtils.GetDefaultFont((SlpDataTableId) m_nTableIdx, 0, -1);
          int nDefWidth = theApp.theSetup.m_LabelSizeSettings.m_nDefaultDescWidth;
          string sDesc = SlpDescTextUtils.AppendDescLine("", "", nDefFont, null, nDefWidth);
-         SetValue(dataRow, (int)MsgTextField.DescText, sDesc);
+         SetValue(dataRow, (int)MSG_FIELDS.DESCRIPTION, sDesc);
       }
 
       /// <summary>

@@ -119,8 +119,8 @@ namespace Teltavik.Slp.SlpApp
 				nCode = GetNet4DeptNo(nScaleId);
 				SerializeEmzValueDirect(ar, nCode);			// 3988 Department code
 
-				SerializeEmzValue(ar, row, (int) GridColHdr.ColNo);	// 3989 image no
-				SerializeEmzStringValue(ar, row, (int) GridColHdr.ColType, 8); // 3990 image type
+				SerializeEmzValue(ar, row, (int) NET4IMAGE_FIELDS.IMAGENO);	// 3989 image no
+				SerializeEmzStringValue(ar, row, (int) NET4IMAGE_FIELDS.IMAGETYPE, 8); // 3990 image type
 
 				// Terminate the message
 				ar.WriteByteValue((byte) 0x0D); //CR
@@ -351,7 +351,7 @@ namespace Teltavik.Slp.SlpApp
 				// Deserialize image data
 				ar.m_nOffset = 162;	// start after headings
 				int nBinSize = ar.m_aData.Length - ar.m_nOffset - 2;
-				SerializeBinValue(ar, row, (int) GridColHdr.ColData, nBinSize);
+				SerializeBinValue(ar, row, (int) NET4IMAGE_FIELDS.IMAGEDATA, nBinSize);
 
                 // first, make sure destination directory exists. That is required to create image files.
                 if (!Directory.Exists(theApp.m_sNet4ImageDirectory))
@@ -361,18 +361,18 @@ namespace Teltavik.Slp.SlpApp
                 
                 // Now save image data to file
 				String sFileName = Path.Combine(theApp.m_sNet4ImageDirectory, nRecNo.ToString() + "." + 
-					GetStringValue(row, (int) GridColHdr.ColType));
-				SlpUtils.CreateImageFileNet4(sFileName, GetBinValue(row, (int) GridColHdr.ColData));
+					GetStringValue(row, (int) NET4IMAGE_FIELDS.IMAGETYPE));
+				SlpUtils.CreateImageFileNet4(sFileName, GetBinValue(row, (int) NET4IMAGE_FIELDS.IMAGEDATA));
 
 				if (bIsNew)
 				{
-					SetValue(row, (int) GridColHdr.ColName, String.Format("{0}:Image{0}.{1}", 
-					nRecNo.ToString(), GetStringValue(row, (int) GridColHdr.ColType)));
+					SetValue(row, (int) NET4IMAGE_FIELDS.IMAGENAME, String.Format("{0}:Image{0}.{1}", 
+					nRecNo.ToString(), GetStringValue(row, (int) NET4IMAGE_FIELDS.IMAGETYPE)));
 				}
 
 				// create thumbnail
                 byte[] nThumbnail = SlpUtils.CreateThumbnailDataNet4(sFileName);
-				SetValue(row, (int) GridColHdr.ColData, nThumbnail);
+				SetValue(row, (int) NET4IMAGE_FIELDS.IMAGEDATA, nThumbnail);
 
 				if (bIsNew)
 					dt.Rows.Add(row);

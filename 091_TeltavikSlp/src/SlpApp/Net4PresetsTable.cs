@@ -15,6 +15,19 @@ namespace Teltavik.Slp.SlpApp
   public class Net4PresetsTable : SlpDbTable
   {
     public const int MSG_NO = 100;
+    /// <summary>
+    /// Keyboard model stored in the KEYBOARD_MODEL column, the values of NET4_DEF_SCALEMODEL.
+    /// COM is the model of the scales that are none of the others.
+    /// </summary>
+    public enum KeyboardType
+    {
+      WMAI = NET4_DEF_SCALEMODEL.WMAI,
+      COM = NET4_DEF_SCALEMODEL.UNI9,
+      UNI8 = NET4_DEF_SCALEMODEL.UNI8,
+      UNI10 = NET4_DEF_SCALEMODEL.UNI10_BASIC_RIGHT_101,
+      WMMICRO = NET4_DEF_SCALEMODEL.WMMICRO
+    }
+
     public Net4PresetKeyTable m_tableNet4PresetKey;
     public Net4PresetDefLayoutTable m_tableNet4PresetDefLayout;
 

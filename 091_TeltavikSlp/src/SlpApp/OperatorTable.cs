@@ -11,6 +11,15 @@ namespace Teltavik.Slp.SlpApp
     [Serializable()]
     public class OperatorTable: SlpDbTable
     {
+        /// <summary>
+        /// Command value that starts a Net4 operator data line: 1 writes the record (read
+        /// requests start with 0, deletes with 9).
+        /// </summary>
+        public enum OperatorType
+        {
+            Txt = 1
+        }
+
         public const int nMaxOperatorNo = 9999;
         public const int nMaxNameLength = 30;
         public const int nMaxNameCharsAc4000 = 16;
@@ -394,7 +403,7 @@ namespace Teltavik.Slp.SlpApp
                     // Names are sent with the font prefix "\x0D\x03" added before the name text.
                     String sName = "\\x0D\\x03" + GetStringValue(row, 1);
 
-                    if (ar.Model == SlpScaleModel.UNI7 && theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting(GEN_SETTINGS.UNI7_UTF8))
+                    if (ar.Model == SlpScaleModel.UNI7 && theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting((int)SlpSettingId.Uni7UTF8Comm))
                     {
                         // The UTF-8 setting applies to UNI7 only. The length limit here is 4 * 8 =
                         // 32.
@@ -410,7 +419,7 @@ namespace Teltavik.Slp.SlpApp
                 {
                     String sName = "";
 
-                    if (ar.Model == SlpScaleModel.UNI7 && theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting(GEN_SETTINGS.UNI7_UTF8))
+                    if (ar.Model == SlpScaleModel.UNI7 && theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting((int)SlpSettingId.Uni7UTF8Comm))
                     {
                         ar.ReadUTF8StringValue(ref sName);
                     }

@@ -509,7 +509,7 @@ namespace Teltavik.Slp.SlpApp {
     /// <param name="nOpenPriceFlag"></param>
     /// <param name="nForcedTareFlag"></param>
     /// <param name="n2ndLabelFlag"></param>
-    void GetNet4DateFlags(int nScaleId, DataRow row, 
+    public void GetUni7DateFlag(int nScaleId, DataRow row, 
       ArrayList aZoneValues, int nPriceZone, // ゾーン５の情報。切り替わる場合はゾーン６の情報。６は６で、７の情報
       out int nPackDateFlag, out int nPackDateSourceFlag, out int nPackTimeFlag, out int nPackTimeSourceFlag, // 包装日
       out int nExpiryTimeFlag, out int nShelfLifeFlag, out int nExpiryTimeSourceFlag, out int nShelfLife, // 消費期限

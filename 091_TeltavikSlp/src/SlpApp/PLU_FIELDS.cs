@@ -195,10 +195,13 @@ namespace Teltavik.Slp.SlpApp
         TARGETLMTLEVEL2,
         TARGETLMTLEVEL3,
         /// <summary>
-        /// ID_PLU_END is the field count, 196 here, not a real field. Keep it last so it can size
+        /// ID_PLU_END is the field count, 188 here, not a real field. Keep it last so it can size
         /// arrays and bound loops.
         /// </summary>
         ID_PLU_END,
+        POSFLAG = POSFLAGCD,
+        Plu_No = PLUNO,
+        PopMessage = POPMSG,
     }
     /// <summary>
     /// Positions within the PLU control flag, numbered 0 to 2, with PluCtrlFlagIdxEnd as the count
@@ -210,5 +213,8 @@ namespace Teltavik.Slp.SlpApp
         IsHostSupported,
         IsHostControlled,
         PluCtrlFlagIdxEnd,
+        Status = IsDisabled,
+        Inactive = IsDisabled,
+        Host = IsHostSupported,
     }
 }

@@ -109,9 +109,9 @@ namespace Teltavik.Slp.SlpApp
             // through its own SerializeTareField.
             if (wplPriceTable.m_clientTable is PluTable)
             {
-              SerializeAc4000Tare(ar, row, (DataTable)null, 64, 0);     //#0019925:[074] Unit Price & Weight Shaking
-              SerializeAc4000Tare(ar, row, (DataTable)null, 69, 0);     //#0019925:[074] Unit Price & Weight Shaking
-              SerializeAc4000Tare(ar, row, (DataTable)null, 70, 0);     //#0019925:[074] Unit Price & Weight Shaking
+              SerializeAc4000Tare(ar, row, (ArrayList)null, 64, 0);     //#0019925:[074] Unit Price & Weight Shaking
+              SerializeAc4000Tare(ar, row, (ArrayList)null, 69, 0);     //#0019925:[074] Unit Price & Weight Shaking
+              SerializeAc4000Tare(ar, row, (ArrayList)null, 70, 0);     //#0019925:[074] Unit Price & Weight Shaking
             }
             else
             {
@@ -125,7 +125,7 @@ namespace Teltavik.Slp.SlpApp
             if (isFirst)
             {
               if (wplPriceTable.m_clientTable is PluTable)
-                SerializeAc4000Tare(ar, row, (DataTable)null, 43, 0);     //#0019925:[074] Unit Price & Weight Shaking
+                SerializeAc4000Tare(ar, row, (ArrayList)null, 43, 0);     //#0019925:[074] Unit Price & Weight Shaking
               else
                 ((WplPriceMasterTable)wplPriceDbTable).SerializeTareField(ar, row, 43); //#0019925:[074] Unit Price & Weight Shaking
             }

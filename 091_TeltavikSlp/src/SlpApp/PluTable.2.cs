@@ -1290,7 +1290,7 @@ namespace Teltavik.Slp.SlpApp
 
                     if (row1 != null)
                     {
-                        sDesc = msgTable.m_clientTable.GetStringValue(row1, (int)IngredTableFieldId.Ingredients);
+                        sDesc = msgTable.m_clientTable.GetStringValue(row1, (int)MSG_FIELDS.DESCRIPTION);
                         nLineNo = WriteDigiDescriptionText(sTemp, sDesc, nLineNo, "2", encoding, outStream);
                     }
 
@@ -1305,7 +1305,7 @@ namespace Teltavik.Slp.SlpApp
                         row1 = msgTable.FindRow(dataTable, nUsebyLibNo);
                         if (row1 != null)
                         {
-                            sDesc = msgTable.m_clientTable.GetStringValue(row1, (int)LabelLibraryFieldId.Barcode);
+                            sDesc = msgTable.m_clientTable.GetStringValue(row1, (int)MSG_FIELDS.DESCRIPTION);
                             nLineNo = WriteDigiDescriptionText(sTemp, sDesc, nLineNo, "2", encoding, outStream);
                         }
                     }
@@ -1316,7 +1316,7 @@ namespace Teltavik.Slp.SlpApp
                         row1 = msgTable.FindRow(dataTable, nReplaceByLibNo);
                         if (row1 != null)
                         {
-                            sDesc = msgTable.m_clientTable.GetStringValue(row1, (int)LabelLibraryFieldId.Barcode);
+                            sDesc = msgTable.m_clientTable.GetStringValue(row1, (int)MSG_FIELDS.DESCRIPTION);
                             nLineNo = WriteDigiDescriptionText(sTemp, sDesc, nLineNo, "2", encoding, outStream);
                         }
                     }

@@ -43,7 +43,7 @@ namespace Teltavik.Slp.SlpApp
                     if (bFirst)
                         SetZoneValue(row, aZoneValues, (int)FieldId.pack_time_flag, nPriceZone, (int)FieldValue.PACK_TIME_FLAG.NONE);
                     else
-                        SetValue(row, (int)FieldName.pack_time_flag, (int)FieldValue.PACK_TIME_FLAG.NONE);
+                        SetValue(row, (int)FieldId.pack_time_flag, (int)FieldValue.PACK_TIME_FLAG.NONE);
                     // Any pack time flag not listed here leaves pack_time_flag untouched.
                     break;
 
@@ -56,14 +56,14 @@ namespace Teltavik.Slp.SlpApp
                         if (bFirst)
                             SetZoneValue(row, aZoneValues, (int)FieldId.pack_time_flag, nPriceZone, (int)FieldValue.PACK_TIME_FLAG.PC_INPUT);
                         else
-                            SetValue(row, (int)FieldName.pack_time_flag, (int)FieldValue.PACK_TIME_FLAG.PC_INPUT);
+                            SetValue(row, (int)FieldId.pack_time_flag, (int)FieldValue.PACK_TIME_FLAG.PC_INPUT);
                     }
                     else
                     {
                         if (bFirst)
                             SetZoneValue(row, aZoneValues, (int)FieldId.pack_time_flag, nPriceZone, (int)FieldValue.PACK_TIME_FLAG.CURRENT);
                         else
-                            SetValue(row, (int)FieldName.pack_time_flag, (int)FieldValue.PACK_TIME_FLAG.CURRENT);
+                            SetValue(row, (int)FieldId.pack_time_flag, (int)FieldValue.PACK_TIME_FLAG.CURRENT);
                     }
                     break;
 
@@ -72,7 +72,7 @@ namespace Teltavik.Slp.SlpApp
                     if (bFirst)
                         SetZoneValue(row, aZoneValues, (int)FieldId.pack_time_flag, nPriceZone, (int)FieldValue.PACK_TIME_FLAG.INPUT);
                     else
-                        SetValue(row, (int)FieldName.pack_time_flag, (int)FieldValue.PACK_TIME_FLAG.INPUT);
+                        SetValue(row, (int)FieldId.pack_time_flag, (int)FieldValue.PACK_TIME_FLAG.INPUT);
                     break;
             }
 
@@ -87,21 +87,21 @@ namespace Teltavik.Slp.SlpApp
                     if (bFirst)
                         SetZoneValue(row, aZoneValues, (int)FieldId.expiry_time_flag, nPriceZone, (int)FieldValue.EXPIRY_TIME_FLAG.NONE);
                     else
-                        SetValue(row, (int)FieldName.expiry_time_flag, (int)FieldValue.EXPIRY_TIME_FLAG.NONE);
+                        SetValue(row, (int)FieldId.expiry_time_flag, (int)FieldValue.EXPIRY_TIME_FLAG.NONE);
                     break;
                 // 入力不可
                 case 2:
                     if (bFirst)
                         SetZoneValue(row, aZoneValues, (int)FieldId.expiry_time_flag, nPriceZone, (int)FieldValue.EXPIRY_TIME_FLAG.NO_ENTRY);
                     else
-                        SetValue(row, (int)FieldName.expiry_time_flag, (int)FieldValue.EXPIRY_TIME_FLAG.NO_ENTRY);
+                        SetValue(row, (int)FieldId.expiry_time_flag, (int)FieldValue.EXPIRY_TIME_FLAG.NO_ENTRY);
                     break;
                 // 時分
                 case 1:
                     if (bFirst)
                         SetZoneValue(row, aZoneValues, (int)FieldId.expiry_time_flag, nPriceZone, (int)FieldValue.EXPIRY_TIME_FLAG.HOUR_MINUTE);
                     else
-                        SetValue(row, (int)FieldName.expiry_time_flag, (int)FieldValue.EXPIRY_TIME_FLAG.HOUR_MINUTE);
+                        SetValue(row, (int)FieldId.expiry_time_flag, (int)FieldValue.EXPIRY_TIME_FLAG.HOUR_MINUTE);
                     break;
             }
 
@@ -109,7 +109,7 @@ namespace Teltavik.Slp.SlpApp
             if (bFirst)
                 SetZoneValue(row, aZoneValues, (int)FieldId.useby_time_prior_flag, nPriceZone, (int)FieldValue.USEBY_TIME_PRIOR_FLAG.USEBY_TIME);
             else
-                SetValue(row, (int)FieldName.useby_time_prior_flag, (int)FieldValue.USEBY_TIME_PRIOR_FLAG.USEBY_TIME);
+                SetValue(row, (int)FieldId.useby_time_prior_flag, (int)FieldValue.USEBY_TIME_PRIOR_FLAG.USEBY_TIME);
 
             // --- 包装日付フラグ ---
             if (nPackDateFlag == (int)SlpService.DATE_FLAG.NONE && nShelfLifeFlag == (int)SlpService.DATE_FLAG.NONE)
@@ -118,7 +118,7 @@ namespace Teltavik.Slp.SlpApp
                 if (bFirst)
                     SetZoneValue(row, aZoneValues, (int)FieldId.pack_date_flag, nPriceZone, (int)FieldValue.PACK_DATE_FLAG.NONE);
                 else
-                    SetValue(row, (int)FieldName.pack_date_flag, (int)FieldValue.PACK_DATE_FLAG.NONE);
+                    SetValue(row, (int)FieldId.pack_date_flag, (int)FieldValue.PACK_DATE_FLAG.NONE);
             }
             else if (nPackDateFlag == (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE && nShelfLifeFlag == (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE)
             {
@@ -126,7 +126,7 @@ namespace Teltavik.Slp.SlpApp
                 if (bFirst)
                     SetZoneValue(row, aZoneValues, (int)FieldId.pack_date_flag, nPriceZone, (int)FieldValue.PACK_DATE_FLAG.BOTH);
                 else
-                    SetValue(row, (int)FieldName.pack_date_flag, (int)FieldValue.PACK_DATE_FLAG.BOTH);
+                    SetValue(row, (int)FieldId.pack_date_flag, (int)FieldValue.PACK_DATE_FLAG.BOTH);
             }
             else if (nShelfLifeFlag == (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE)
             {
@@ -134,7 +134,7 @@ namespace Teltavik.Slp.SlpApp
                 if (bFirst)
                     SetZoneValue(row, aZoneValues, (int)FieldId.pack_date_flag, nPriceZone, (int)FieldValue.PACK_DATE_FLAG.SHELF_LIFE);
                 else
-                    SetValue(row, (int)FieldName.pack_date_flag, (int)FieldValue.PACK_DATE_FLAG.SHELF_LIFE);
+                    SetValue(row, (int)FieldId.pack_date_flag, (int)FieldValue.PACK_DATE_FLAG.SHELF_LIFE);
             }
             else if (nPackDateFlag == (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE)
             {
@@ -142,7 +142,7 @@ namespace Teltavik.Slp.SlpApp
                 if (bFirst)
                     SetZoneValue(row, aZoneValues, (int)FieldId.pack_date_flag, nPriceZone, (int)FieldValue.PACK_DATE_FLAG.PACK_DATE);
                 else
-                    SetValue(row, (int)FieldName.pack_date_flag, (int)FieldValue.PACK_DATE_FLAG.PACK_DATE);
+                    SetValue(row, (int)FieldId.pack_date_flag, (int)FieldValue.PACK_DATE_FLAG.PACK_DATE);
             }
             else
             {
@@ -150,7 +150,7 @@ namespace Teltavik.Slp.SlpApp
                 if (bFirst)
                     SetZoneValue(row, aZoneValues, (int)FieldId.pack_date_flag, nPriceZone, (int)LABEL_VALUE.DATE_FLG_DATE);
                 else
-                    SetValue(row, (int)FieldName.pack_date_flag, (int)LABEL_VALUE.DATE_FLG_DATE);
+                    SetValue(row, (int)FieldId.pack_date_flag, (int)LABEL_VALUE.DATE_FLG_DATE);
             }
 
             // --- 日付設定 ---
@@ -166,8 +166,8 @@ namespace Teltavik.Slp.SlpApp
             else
             {
                 // In the update path, these write shelf_life and best_before directly on the row.
-                SetValue(row, (int)FieldName.shelf_life, nShelfLife);
-                SetValue(row, (int)FieldName.best_before, nBestBefore);
+                SetValue(row, (int)FieldId.shelf_life, nShelfLife);
+                SetValue(row, (int)FieldId.best_before, nBestBefore);
             }
         }
 
@@ -200,21 +200,21 @@ namespace Teltavik.Slp.SlpApp
                     if (bFirst)
                         SetZoneValue(row, aZoneValues, (int)FieldId.expiry_time_flag, nPriceZone, (int)FieldValue.EXPIRY_TIME_FLAG.NONE);
                     else
-                        SetValue(row, (int)FieldName.expiry_time_flag, (int)FieldValue.EXPIRY_TIME_FLAG.NONE);
+                        SetValue(row, (int)FieldId.expiry_time_flag, (int)FieldValue.EXPIRY_TIME_FLAG.NONE);
                     break;
                 //WPL5000 入力可
                 case 1:
                     if (bFirst)
                         SetZoneValue(row, aZoneValues, (int)FieldId.expiry_time_flag, nPriceZone, (int)FieldValue.EXPIRY_TIME_FLAG.HOUR_MINUTE);
                     else
-                        SetValue(row, (int)FieldName.expiry_time_flag, (int)FieldValue.EXPIRY_TIME_FLAG.HOUR_MINUTE);
+                        SetValue(row, (int)FieldId.expiry_time_flag, (int)FieldValue.EXPIRY_TIME_FLAG.HOUR_MINUTE);
                     break;
                 //WPL5000 入力不可
                 case 2:
                     if (bFirst)
                         SetZoneValue(row, aZoneValues, (int)FieldId.expiry_time_flag, nPriceZone, (int)FieldValue.EXPIRY_TIME_FLAG.NO_ENTRY);
                     else
-                        SetValue(row, (int)FieldName.expiry_time_flag, (int)FieldValue.EXPIRY_TIME_FLAG.NO_ENTRY);
+                        SetValue(row, (int)FieldId.expiry_time_flag, (int)FieldValue.EXPIRY_TIME_FLAG.NO_ENTRY);
                     break;
             }
 
@@ -229,21 +229,21 @@ namespace Teltavik.Slp.SlpApp
                     if (bFirst)
                         SetZoneValue(row, aZoneValues, (int)FieldId.useby_time_flag, nPriceZone, (int)FieldValue.USEBY_TIME_FLAG.NONE);
                     else
-                        SetValue(row, (int)FieldName.useby_time_flag, (int)FieldValue.USEBY_TIME_FLAG.NONE);
+                        SetValue(row, (int)FieldId.useby_time_flag, (int)FieldValue.USEBY_TIME_FLAG.NONE);
                     break;
                 // 不可
                 case 2:
                     if (bFirst)
                         SetZoneValue(row, aZoneValues, (int)FieldId.useby_time_flag, nPriceZone, (int)FieldValue.USEBY_TIME_FLAG.NO_ENTRY);
                     else
-                        SetValue(row, (int)FieldName.useby_time_flag, (int)FieldValue.USEBY_TIME_FLAG.NO_ENTRY);
+                        SetValue(row, (int)FieldId.useby_time_flag, (int)FieldValue.USEBY_TIME_FLAG.NO_ENTRY);
                     break;
                 // 可
                 default:
                     if (bFirst)
                         SetZoneValue(row, aZoneValues, (int)FieldId.useby_time_flag, nPriceZone, (int)FieldValue.USEBY_TIME_FLAG.HOUR_MINUTE);
                     else
-                        SetValue(row, (int)FieldName.useby_time_flag, (int)FieldValue.USEBY_TIME_FLAG.HOUR_MINUTE);
+                        SetValue(row, (int)FieldId.useby_time_flag, (int)FieldValue.USEBY_TIME_FLAG.HOUR_MINUTE);
                     break;
             }
 
@@ -265,8 +265,8 @@ namespace Teltavik.Slp.SlpApp
             else
             {
                 // The update path writes shelf_life_ex/best_before_ex, not shelf_life/best_before.
-                SetValue(row, (int)FieldName.shelf_life_ex, nShelfLife);
-                SetValue(row, (int)FieldName.best_before_ex, nBestBefore);
+                SetValue(row, (int)FieldId.shelf_life_ex, nShelfLife);
+                SetValue(row, (int)FieldId.best_before_ex, nBestBefore);
             }
 
             // WPL5000 賞味期限フラグ（賞味期限のみではない場合）
@@ -278,19 +278,19 @@ namespace Teltavik.Slp.SlpApp
                     if (bFirst)
                         SetZoneValue(row, aZoneValues, (int)FieldId.best_before_flag, nPriceZone, (int)FieldValue.BEST_BEFORE_FLAG.NONE);
                     else
-                        SetValue(row, (int)FieldName.best_before_flag, (int)FieldValue.BEST_BEFORE_FLAG.NONE);
+                        SetValue(row, (int)FieldId.best_before_flag, (int)FieldValue.BEST_BEFORE_FLAG.NONE);
                     break;
                 case 1:
                     if (bFirst)
                         SetZoneValue(row, aZoneValues, (int)FieldId.best_before_flag, nPriceZone, (int)FieldValue.BEST_BEFORE_FLAG.USE_BY);
                     else
-                        SetValue(row, (int)FieldName.best_before_flag, (int)FieldValue.BEST_BEFORE_FLAG.USE_BY);
+                        SetValue(row, (int)FieldId.best_before_flag, (int)FieldValue.BEST_BEFORE_FLAG.USE_BY);
                     break;
                 case 2:
                     if (bFirst)
                         SetZoneValue(row, aZoneValues, (int)FieldId.best_before_flag, nPriceZone, (int)FieldValue.BEST_BEFORE_FLAG.SELL_BY);
                     else
-                        SetValue(row, (int)FieldName.best_before_flag, (int)FieldValue.BEST_BEFORE_FLAG.SELL_BY);
+                        SetValue(row, (int)FieldId.best_before_flag, (int)FieldValue.BEST_BEFORE_FLAG.SELL_BY);
                     break;
             }
 
@@ -934,34 +934,34 @@ namespace Teltavik.Slp.SlpApp
                 }else if( nPackDateFlag == (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE
                      && nShelfLifeFlag != (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE
                      && nBestBeforeFlag != (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE){
-                    nDateFlag = (int)FieldValue.DATE_FLAG.PACK;
+                    nDateFlag = (int)LABEL_VALUE.DATE_FLG_PACK;
                 }else if( nPackDateFlag != (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE
                      && nShelfLifeFlag != (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE
                      && nBestBeforeFlag == (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE){
-                    nDateFlag = (int)FieldValue.DATE_FLAG.BEST_BEFORE;
+                    nDateFlag = (int)LABEL_VALUE.DATE_FLG_BEST_BEFORE;
                     // When best before decides the label date, shelf life takes the best-before
                     // days.
                     nShelfLife = nBestBefore;
                 }else if( nPackDateFlag == (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE
                      && nShelfLifeFlag != (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE
                      && nBestBeforeFlag == (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE){
-                    nDateFlag = (int)FieldValue.DATE_FLAG.PACK_BEST_BEFORE;
+                    nDateFlag = (int)LABEL_VALUE.DATE_FLG_PACK_BEST_BEFORE;
                     // Shelf life takes the best-before days.
                     nShelfLife = nBestBefore;
 
                 }else if( nPackDateFlag != (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE
                      && nShelfLifeFlag == (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE
                      && nBestBeforeFlag != (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE){
-                    nDateFlag = (int)FieldValue.DATE_FLAG.USE_BY;
+                    nDateFlag = (int)LABEL_VALUE.DATE_FLG_USE_BY;
                 }else if( nPackDateFlag == (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE
                      && nShelfLifeFlag == (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE
                      && nBestBeforeFlag != (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE){
-                    nDateFlag = (int)FieldValue.DATE_FLAG.PACK_USE_BY;
+                    nDateFlag = (int)LABEL_VALUE.DATE_FLG_PACK_USE_BY;
 
                 }else if( nPackDateFlag == (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE
                      && nShelfLifeFlag == (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE
                      && nBestBeforeFlag == (int)SlpService.DATE_FLAG.YEAR_MONTH_DATE){
-                    nDateFlag = (int)FieldValue.DATE_FLAG.ALL;
+                    nDateFlag = (int)LABEL_VALUE.DATE_FLG_ALL;
                 }
 
                 // USE_BY and SELL_BY are swapped after the date flag is chosen.
@@ -1070,9 +1070,9 @@ namespace Teltavik.Slp.SlpApp
 
             // The current row string is the starting value. When the field is skipped, this
             // unchanged string is what the read block below stores back.
-            string str = pTable.GetStringValue(row, (int)FieldName.over_price);
+            string str = pTable.GetStringValue(row, (int)FieldId.over_price);
             // Skipping still advances one slot, so the following fields stay aligned.
-            if (IsSkipScaleSend(ar, (int)FieldName.over_price)) 
+            if (IsSkipScaleSend(ar, (int)FieldId.over_price)) 
                 pTable.SkipEmzValue(ar, 1);
             else
                 str = pTable.SerializeEmzStringValueDirect(ar, str, 3);
@@ -1117,7 +1117,7 @@ namespace Teltavik.Slp.SlpApp
             pTable.SerializeEmzValue(ar, row, aZoneValues, 16, nZone);
             pTable.SerializeEmzValue(ar, row, aZoneValues, 32, nZone);
             pTable.SerializeEmzValue(ar, row, aZoneValues, 47, nZone);
-            pTable.SerializeEmzNumStringValue(ar, row, (int)FieldName.package_form);           // 包装容器形態                                     
+            pTable.SerializeEmzNumStringValue(ar, row, (int)FieldId.package_form);           // 包装容器形態                                     
             pTable.SerializeEmzValue(ar, row, aZoneValues, (int)FieldId.pack_Kind_name, nZone);// 包装形態                                  
             pTable.SerializeEmzValue(ar, row, aZoneValues, (int)FieldId.print_use_by, nZone);  // 使用期限文言有無                                     
             // Field 89 comes right after print_use_by in the layout, and the CT variant also
@@ -1208,9 +1208,9 @@ namespace Teltavik.Slp.SlpApp
             // label_tare_attribute is NONE.
             pTable.SerializeEmzValue(ar, row, (int)FieldId.label_tare);
 
-            string str = pTable.GetStringValue(row, (int)FieldName.over_price);
+            string str = pTable.GetStringValue(row, (int)FieldId.over_price);
             // A skipped field still consumes one slot.
-            if (IsSkipScaleSend(ar, (int)FieldName.over_price))
+            if (IsSkipScaleSend(ar, (int)FieldId.over_price))
                 pTable.SkipEmzValue(ar, 1);
             else
                 str = pTable.SerializeEmzStringValueDirect(ar, str, 3);
@@ -1220,10 +1220,10 @@ namespace Teltavik.Slp.SlpApp
             {
                 try
                 {
-                    pTable.SetValue(row, (int)FieldName.over_price, Convert.ToInt32(str));
+                    pTable.SetValue(row, (int)FieldId.over_price, Convert.ToInt32(str));
                 }
                 catch { }
-                pTable.SetValue(row, (int)FieldName.over_price_ex, str);
+                pTable.SetValue(row, (int)FieldId.over_price_ex, str);
             }
             // over_price takes its own slot after the 3-character string.
             pTable.SerializeEmzValue(ar, row, (int)FieldId.over_price); // 金額上限
@@ -1241,7 +1241,7 @@ namespace Teltavik.Slp.SlpApp
             SkipEmzValue(ar, 1);
             pTable.SerializeEmzValue(ar, row, 32);
             pTable.SerializeEmzValue(ar, row, 47);
-            pTable.SerializeEmzNumStringValue(ar, row, (int)FieldName.package_form);           // 包装容器形態
+            pTable.SerializeEmzNumStringValue(ar, row, (int)FieldId.package_form);           // 包装容器形態
             pTable.SerializeEmzValue(ar, row, (int)FieldId.pack_Kind_name);// 包装形態
             // This occupies the print_use_by slot of the zone layout.
             SkipEmzValue(ar, 1); // 使用期限文言有無

@@ -36,15 +36,15 @@ namespace Teltavik.Slp.SlpApp
                 // RoundTime untouched.
                 case 0:     // 0:No Print
                     if (nPackTimeSourceFlag == 0)
-                        SetZoneValue(row, aZoneValues, (int)SlpDataTableId.RoundTime, nPriceZone, (int)SlpTimeFlag.PackTimeNoPrint);
+                        SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.TFLAG, nPriceZone, (int)SlpTimeFlag.PackTimeNoPrint);
                     else
-                        SetZoneValue(row, aZoneValues, (int)SlpDataTableId.RoundTime, nPriceZone, (int)SlpTimeFlag.PackTimePluTableType_A);
+                        SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.TFLAG, nPriceZone, (int)SlpTimeFlag.PackTimePluTableType_A);
                     break;
                 case 1:     // 1:Run Time
-                    SetZoneValue(row, aZoneValues, (int)SlpDataTableId.RoundTime, nPriceZone, (int)SlpTimeFlag.PackTimeClockTime);
+                    SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.TFLAG, nPriceZone, (int)SlpTimeFlag.PackTimeClockTime);
                     break;
                 case 2:     // 2:PackTimeClockTimeRun
-                    SetZoneValue(row, aZoneValues, (int)SlpDataTableId.RoundTime, nPriceZone, (int)SlpTimeFlag.PackTimePluTableType_C);
+                    SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.TFLAG, nPriceZone, (int)SlpTimeFlag.PackTimePluTableType_C);
                     break;
             }
 
@@ -55,15 +55,15 @@ namespace Teltavik.Slp.SlpApp
                 // means PLU-table type A. A flag outside 0 to 2 leaves UseByTime as it was.
                 case 0:     // 0:No Print
                     if (nExpiryTimeSourceFlag == 0)
-                        SetZoneValue(row, aZoneValues, (int)SlpDataTableId.UseByTime, nPriceZone, (int)SlpTimeFlag.ExpiryTimeNoPrint);
+                        SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.EXPTIMEFLAG, nPriceZone, (int)SlpTimeFlag.ExpiryTimeNoPrint);
                     else
-                        SetZoneValue(row, aZoneValues, (int)SlpDataTableId.UseByTime, nPriceZone, (int)SlpTimeFlag.ExpiryTimePluTableType_A);
+                        SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.EXPTIMEFLAG, nPriceZone, (int)SlpTimeFlag.ExpiryTimePluTableType_A);
                     break;
                 case 1:     // 1:Run Time
-                    SetZoneValue(row, aZoneValues, (int)SlpDataTableId.UseByTime, nPriceZone, (int)SlpTimeFlag.ExpiryTimePluTableType_B);
+                    SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.EXPTIMEFLAG, nPriceZone, (int)SlpTimeFlag.ExpiryTimePluTableType_B);
                     break;
                 case 2:     // 2:PackTimeClockTimeRun
-                    SetZoneValue(row, aZoneValues, (int)SlpDataTableId.UseByTime, nPriceZone, (int)SlpTimeFlag.ExpiryTimeClockTime);
+                    SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.EXPTIMEFLAG, nPriceZone, (int)SlpTimeFlag.ExpiryTimeClockTime);
                     break;
             }
 
@@ -141,9 +141,9 @@ namespace Teltavik.Slp.SlpApp
                 else if (nBestBeforeFlag == (int)UniPluDateFlag.BestBefore_PrintName)
                     nBestBeforeFlag = (int)SlpBestBeforeDateFlag.PrintName;
 
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.DateFlag, nPriceZone, nDateFlag);
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.BestBeforeDateFlag, nPriceZone, nBestBeforeFlag);
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.ShelfLife, nPriceZone, nShelfLife);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.DATEFLG, nPriceZone, nDateFlag);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.BESTBEFOREFLAG, nPriceZone, nBestBeforeFlag);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.SHELFLIFE, nPriceZone, nShelfLife);
 			}
             // Use Date Flag to use Sell By or Use By
 			else if (SlpUtils.GetSetting(SlpSettingId.UseDateFlagToUseSellByOrUseBy))
@@ -198,10 +198,10 @@ namespace Teltavik.Slp.SlpApp
                 else if (nBestBeforeFlag == (int)UniPluDateFlag.BestBefore_PrintName)
                     nBestBeforeFlag = (int)SlpBestBeforeDateFlag.PrintName;
 
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.DateFlag, nPriceZone, nDateFlag);
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.BestBeforeDateFlag, nPriceZone, nBestBeforeFlag);
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.BestBefore, nPriceZone, nBestBefore);
-				SetZoneValue(row, aZoneValues, (int)SlpDataTableId.ShelfLife, nPriceZone, nShelfLife);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.DATEFLG, nPriceZone, nDateFlag);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.BESTBEFOREFLAG, nPriceZone, nBestBeforeFlag);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.BESTBEFORE, nPriceZone, nBestBefore);
+				SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.SHELFLIFE, nPriceZone, nShelfLife);
 			}
 			else
 				// Original Operation for UNI.
@@ -250,10 +250,10 @@ namespace Teltavik.Slp.SlpApp
 				}				
 
                 // original setting is used.
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.DateFlag, nPriceZone, nDateFlag);
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.BestBeforeDateFlag, nPriceZone, nBestBeforeFlag);
-				SetZoneValue(row, aZoneValues, (int)SlpDataTableId.BestBefore, nPriceZone, nBestBefore);
-				SetZoneValue(row, aZoneValues, (int)SlpDataTableId.ShelfLife, nPriceZone, nShelfLife);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.DATEFLG, nPriceZone, nDateFlag);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.BESTBEFOREFLAG, nPriceZone, nBestBeforeFlag);
+				SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.BESTBEFORE, nPriceZone, nBestBefore);
+				SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.SHELFLIFE, nPriceZone, nShelfLife);
 			}
             theApp.m_EventLog.LogDebug(GetType().Name, string.Format("    -> nDateFlag={0},  nBestBeforeFlag={1},  nShelfLife={2},  nBestBefore={3}",
                 nDateFlag, nBestBeforeFlag, nShelfLife, nBestBefore));
@@ -279,15 +279,15 @@ namespace Teltavik.Slp.SlpApp
             {
                 // For Net4, flag 0 becomes a run-time value, not a no-print value.
                 case 0:         // 0:No Print
-                    SetZoneValue(row, aZoneValues, (int)SlpDataTableId.RoundTime, nPriceZone,
+                    SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.TFLAG, nPriceZone,
                         (int)SlpTimeFlag.PackTimeRunTime);
                     break;
                 case 1:         // 1:ClockTime
-                    SetZoneValue(row, aZoneValues, (int)SlpDataTableId.RoundTime, nPriceZone, 
+                    SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.TFLAG, nPriceZone, 
                         (int)SlpTimeFlag.PackTimeClockTime);
                     break;
                 case 2:         // 2:RunTime
-                    SetZoneValue(row, aZoneValues, (int)SlpDataTableId.RoundTime, nPriceZone,
+                    SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.TFLAG, nPriceZone,
                         (int)SlpTimeFlag.PackTimePluTableType_C);
                     break;
             }
@@ -297,13 +297,13 @@ namespace Teltavik.Slp.SlpApp
             {
                 // As with pack time, Net4 expiry flag 0 becomes run time.
                 case 0:         // 0:No Print
-                    SetZoneValue(row, aZoneValues, (int)SlpDataTableId.UseByTime, nPriceZone, (int)SlpTimeFlag.ExpiryTimeRunTime);
+                    SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.EXPTIMEFLAG, nPriceZone, (int)SlpTimeFlag.ExpiryTimeRunTime);
                     break;
                 case 1:         // 1:ClockTime
-                    SetZoneValue(row, aZoneValues, (int)SlpDataTableId.UseByTime, nPriceZone, (int)SlpTimeFlag.ExpiryTimePluTableType_B);
+                    SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.EXPTIMEFLAG, nPriceZone, (int)SlpTimeFlag.ExpiryTimePluTableType_B);
                     break;
                 case 2:         // 2:RunTime
-                    SetZoneValue(row, aZoneValues, (int)SlpDataTableId.UseByTime, nPriceZone, (int)SlpTimeFlag.ExpiryTimeClockTime);
+                    SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.EXPTIMEFLAG, nPriceZone, (int)SlpTimeFlag.ExpiryTimeClockTime);
                     break;
             }
 
@@ -373,9 +373,9 @@ namespace Teltavik.Slp.SlpApp
                 else if (nBestBeforeFlag == (int)Sr2000PluDateFlag.BestBefore_PrintName)
                     nBestBeforeFlag = (int)SlpBestBeforeDateFlag.PrintName;
 
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.DateFlag, nPriceZone, nDateFlag);
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.BestBeforeDateFlag, nPriceZone, nBestBeforeFlag);
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.ShelfLife, nPriceZone, nShelfLife);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.DATEFLG, nPriceZone, nDateFlag);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.BESTBEFOREFLAG, nPriceZone, nBestBeforeFlag);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.SHELFLIFE, nPriceZone, nShelfLife);
             }
             // Use Date Flag to use Sell By or Use By
             else if (SlpUtils.GetSetting(SlpSettingId.UseDateFlagToUseSellByOrUseBy))
@@ -425,10 +425,10 @@ namespace Teltavik.Slp.SlpApp
                 else if (nBestBeforeFlag == (int)Sr2000PluDateFlag.BestBefore_PrintName)
                     nBestBeforeFlag = (int)SlpBestBeforeDateFlag.PrintName;
 
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.DateFlag, nPriceZone, nDateFlag);
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.BestBeforeDateFlag, nPriceZone, nBestBeforeFlag);
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.BestBefore, nPriceZone, nBestBefore);
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.ShelfLife, nPriceZone, nShelfLife);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.DATEFLG, nPriceZone, nDateFlag);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.BESTBEFOREFLAG, nPriceZone, nBestBeforeFlag);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.BESTBEFORE, nPriceZone, nBestBefore);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.SHELFLIFE, nPriceZone, nShelfLife);
             }
             else    // Original
             {
@@ -465,23 +465,23 @@ namespace Teltavik.Slp.SlpApp
                         break;
                 }
 
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.DateFlag, nPriceZone, nDateFlag);
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.BestBeforeDateFlag, nPriceZone, nBestBeforeFlag);
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.BestBefore, nPriceZone, nBestBefore);
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.ShelfLife, nPriceZone, nShelfLife);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.DATEFLG, nPriceZone, nDateFlag);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.BESTBEFOREFLAG, nPriceZone, nBestBeforeFlag);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.BESTBEFORE, nPriceZone, nBestBefore);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.SHELFLIFE, nPriceZone, nShelfLife);
             }
 
             // Set Cancel & GSI Print
 			if (n2ndPrintFlag == (int)SlpPluSecondPrintFlag.AlwaysPrint)
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.SecondPrint, nPriceZone, (int)SlpPluSecondPrintFlag.NeverPrint);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.SECONDPRINTFLAG, nPriceZone, (int)SlpPluSecondPrintFlag.NeverPrint);
             else
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.SecondPrint, nPriceZone, n2ndPrintFlag);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.SECONDPRINTFLAG, nPriceZone, n2ndPrintFlag);
             // Only CanNotEntryOpenFixed is stored as UsePluData. Every other remark value enables
             // open price.
             if (nOpenPriceFlag == (int)Sr2000PluRemarkFlag.CanNotEntryOpenFixed)
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.OpenPriceFlag, nPriceZone, (int)SlpPluOpenPriceFlag.UsePluData);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.OPENPRICE, nPriceZone, (int)SlpPluOpenPriceFlag.UsePluData);
             else
-                SetZoneValue(row, aZoneValues, (int)SlpDataTableId.OpenPriceFlag, nPriceZone, (int)SlpPluOpenPriceFlag.Enable);
+                SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.OPENPRICE, nPriceZone, (int)SlpPluOpenPriceFlag.Enable);
 
             theApp.m_EventLog.LogDebug(GetType().Name, string.Format("    -> nDateFlag={0},  nBestBeforeFlag={1},  nShelfLife={2},  nBestBefore={3}",
                 nDateFlag, nBestBeforeFlag, nShelfLife, nBestBefore));
@@ -517,7 +517,7 @@ namespace Teltavik.Slp.SlpApp
                     }
                     break;
             }
-            SetZoneValue(row, aZoneValues, (int)SlpDataTableId.OpenPriceFlag, nPriceZone, nOpenPriceFlag);
+            SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.OPENPRICE, nPriceZone, nOpenPriceFlag);
 
             // Forced Tare
             switch (nForcedTareFlag)
@@ -530,7 +530,7 @@ namespace Teltavik.Slp.SlpApp
 					nForcedTareFlag = (int)SlpPluTareFlag.UsePluData;
 					break;
             }
-            SetZoneValue(row, aZoneValues, (int)SlpDataTableId.TareFlag, nPriceZone, nForcedTareFlag);
+            SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.FORCEDTARE, nPriceZone, nForcedTareFlag);
 
             // Cancel & GSI Print
             switch (n2ndLabelFlag)
@@ -543,7 +543,7 @@ namespace Teltavik.Slp.SlpApp
                     n2ndLabelFlag = (int)SlpPluSecondPrintFlag.NeverPrint;
                     break;
             }
-            SetZoneValue(row, aZoneValues, (int)SlpDataTableId.SecondPrint, nPriceZone, n2ndLabelFlag);
+            SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.SECONDPRINTFLAG, nPriceZone, n2ndLabelFlag);
 
         }
         #endregion
@@ -577,13 +577,13 @@ namespace Teltavik.Slp.SlpApp
                 int nReadTmpValue = 0;
                 // Despite its name, this holds the PLU number. It is later written as the link
                 // value for preparation, allergen, ingredient and extra-message slots.
-                int nCategoryNo = GetNumericValue(row, (int)SlpDataTableId.PluNo);
+                int nCategoryNo = GetNumericValue(row, (int)PLU_FIELDS.PLUNO);
 
                 // No. (3)
-                SerializeEmzValue(ar, row, (int)SlpDataTableId.PluNo);
+                SerializeEmzValue(ar, row, (int)PLU_FIELDS.PLUNO);
 
                 // Category No. Link (67)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.CategoryNo, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.ITEM, nPriceZone);
 
                 // Date Flag (4), Best Before Flag (18), Short Date (44)
                 GetUni7DateFlag(ar.m_Scale.m_nId, row, aZoneValues, ar.m_Scale.m_nPriceZone,
@@ -598,7 +598,7 @@ namespace Teltavik.Slp.SlpApp
                 nPackTimeFlagValue = SerializeEmzValueDirect(ar, nPackTimeFlagValue);
 
                 // Tray Tare Weight (46)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.TrayTare, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.PACKTIME, nPriceZone);
 
                 // Shelf Life Flag
                 nShelfLifeFlagValue = SerializeEmzValueDirect(ar, nShelfLifeFlagValue);
@@ -608,15 +608,15 @@ namespace Teltavik.Slp.SlpApp
                 nShelfLife = SerializeEmzValueDirect(ar, nShelfLife);
 
                 // Use By Time (45)
-                if (ar.IsWriting && GetNumericZoneValue(row, aZoneValues, (int)SlpDataTableId.UseByTime, nPriceZone) < (int)SlpTimeFlag.ExpiryTimePluTableType_B)
+                if (ar.IsWriting && GetNumericZoneValue(row, aZoneValues, (int)PLU_FIELDS.EXPTIMEFLAG, nPriceZone) < (int)SlpTimeFlag.ExpiryTimePluTableType_B)
                 {
                     // Don't write, if Time Flag is Disabled or NoPrint
-                    nReadTmpValue = (int)SlpCommonOffFlag.Off;
+                    nReadTmpValue = (int)SlpCommonOnOffFlag.Off;
                     SerializeEmzValueDirect(ar, nReadTmpValue);
                 }
                 else
                 {
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.UseByTimeValue, nPriceZone);
+                    SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.EXPTIME, nPriceZone);
                 }
 
                 // Best Before Flag, Best Before
@@ -634,19 +634,19 @@ namespace Teltavik.Slp.SlpApp
                 }                
 
                 // Pre-Pack_Bit.No (24)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PrepackFlag, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.PRINTFLAG, nPriceZone);
 
                 // Freezing Flag (28) - nouse
                 SkipEmzValue(ar, 3);
 
                 // Round Value1 (59), 2 (60), 3 (158)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.RoundWeight1, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.RoundWeight2, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.RoundWeight3, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.LABFMT1, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.LABFMT2, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.LABELFMTNOPREP, nPriceZone);
 
                 // Compulsory Flag, Compulsory Step (127), (128)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.CompulsoryFlag, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.CompulsoryWeight, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.LINKPLUNO, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.DEPOSITFLAG, nPriceZone);
                 SkipEmzValue(ar, 1);
 
                 // #11185 No.18624 use barcode to pass the ingredient info
@@ -661,53 +661,35 @@ namespace Teltavik.Slp.SlpApp
                 else
                 {
                     // Preparation (84)
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.Preparation, nPriceZone);
+                    SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.FREEMSG1, nPriceZone);
 
                     // Allergen (85)
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.Allergen, nPriceZone);
+                    SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.FREEMSG2, nPriceZone);
                 }
                 // CountryOriginCode (86)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.ArticleOrigin, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.FREEMSG3, nPriceZone);
 
                 // ProductTypeCode (87)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.ArticleType, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.FREEMSG4, nPriceZone);
 
                 // Size (88)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.ArticleSize, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.FREEMSG5, nPriceZone);
 
-                // Fat Rank
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.GradeRank, nPriceZone);
-
-                // Yield Rank
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.YieldRank, nPriceZone);
-
-                // Portion Grade
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PortionGrade, nPriceZone);
-
-                // Portion Weight
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PortionAverage, nPriceZone);
-
-                // Portion Weight Max
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PortionMaximum, nPriceZone);
-
-                // Portion Weight Min
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PortionMinimum, nPriceZone);
-
-                // Portion Tolerance, Portion Count
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PortionTolerance, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PortionCount, nPriceZone);
+                // Fat Rank, Yield Rank, Portion Grade, Portion Weight, Portion Weight Max,
+                // Portion Weight Min, Portion Tolerance, Portion Count - no PLUS column
+                SkipEmzValue(ar, 8);
 
                 // Ingredient Ayyay #1 #2 #3 (So2)
                 if (SlpUtils.IsNzAust)
                 {
                     // Ingredient Ayyay #1, #2
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.IngredientArray1, nPriceZone);
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.IngredientArray2, nPriceZone);
+                    SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.EXTRAMSG2, nPriceZone);
+                    SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.EXTRAMSG3, nPriceZone);
                 }
                 else
                 {
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.IngredientArray1_SR2000, nPriceZone);
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.IngredientArray2_SR2000, nPriceZone);
+                    // SR2000 ingredient arrays - no PLUS column
+                    SkipEmzValue(ar, 2);
                 }
 
                 // These skips, and the other Skip calls below, hold the place of fields this
@@ -715,17 +697,17 @@ namespace Teltavik.Slp.SlpApp
                 SkipEmzValue(ar, 2);
 
                 // Ingredient (65)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.Ingredients, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.COST, nPriceZone);
 
                 // Allergen Text (48)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.AllergenText, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.TAX, nPriceZone);
                 SkipEmzValue(ar, 1);
 
                 // Nutr Text No. (178)
                 if (ar.IsWriting)
                     SerializeEmzValueDirect(ar, GetNutrTextValue(row, aZoneValues, nPriceZone));
                 else
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.NutritionText, nPriceZone);
+                    SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.CUSTOMTEXT, nPriceZone);
 
                 // First Display (72)
                 SkipEmzValue(ar, 3);
@@ -745,7 +727,7 @@ namespace Teltavik.Slp.SlpApp
                     if (ar.IsWriting)
                         SerializeEmzValueDirect(ar, GetNutrValue(row, aZoneValues, nPriceZone));
                     else
-                        SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.NutritionPageNo, nPriceZone);
+                        SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.NUTRITION, nPriceZone);
                 }
                 else
                 {
@@ -762,75 +744,68 @@ namespace Teltavik.Slp.SlpApp
                     SetChangeFieldValue(row, aZoneValues, ar.m_Scale.m_nPriceZone, nOpenPriceFlag, nForcedTareFlag, n2ndLabelFlag);
                 }
 
-                // Print Label Number, at least one on write
+                // Print Label Number, at least one on write; no PLUS column holds the count,
+                // so it is 0 and goes out as 1, the scale prints at least one label.
                 if (ar.IsWriting)
-                {
-                    // A label count of 0 is always sent as 1, so the scale prints at least one
-                    // label.
-                    if (GetNumericZoneValue(row, aZoneValues, (int)SlpDataTableId.PrintLabelNumber, nPriceZone) == 0)
-                        SerializeEmzValueDirect2(ar, 1, (int)SlpDataTableId.PrintLabelNumber);
-                    else
-                        SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PrintLabelNumber, nPriceZone);
-                }
+                    SerializeEmzValueDirect(ar, 1);
                 else
-                {
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PrintLabelNumber, nPriceZone);
-                }
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PrintLabelNumber2nd, nPriceZone);
+                    SkipEmzValue(ar, 1);
+                // 2nd Print Label Number - no PLUS column
+                SkipEmzValue(ar, 1);
 
                 // 2 Label 2nd Category Link (71), First Display (72)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.SecondLabelCategoryLink, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.FirstDisplay, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.DEPT, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.GROUP, nPriceZone);
 
                 // Round Time Difference Flag, Time Diff (124), (125)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.RoundTimeDiffFlag, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.RoundTimeDiff, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.POINTFLAG, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.POINTTYPE, nPriceZone);
 
                 // Compulsory Flag Ext (126)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.CompulsoryFlagX, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.POINTS, nPriceZone);
 
                 // Top Balance(Tray) Disp (99)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.ArticleKind2, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.TARGETFLAG, nPriceZone);
 
             	// reserve (100)
-            	SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.ProductNo, nPriceZone);
+            	SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.TARGETLMT, nPriceZone);
                 
             	// Round Value1 (101), 2 (102), Output Set (103)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.RoundValueL, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.RoundValueR, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.OutputSetX, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.FEEFLAG, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.FEE, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.COOKINGNO, nPriceZone);
 
                 // Minimum Selling Weight (104)
                 if (ar.IsReading)
                 {
                     // The minimum-selling flag is swapped: Off read from the scale is stored as
                     // On, and On in the row is sent as Off.
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.MinimumSelling, nPriceZone);
-                    if (GetNumericZoneValue(row, aZoneValues, (int)SlpDataTableId.MinimumSelling, nPriceZone) == (int)SlpCommonOffFlag.Off)
-                        SetZoneValue(row, aZoneValues, (int)SlpDataTableId.MinimumSelling, nPriceZone, (int)SlpCommonOffFlag.On);
+                    SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.TRACEFLAG, nPriceZone);
+                    if (GetNumericZoneValue(row, aZoneValues, (int)PLU_FIELDS.TRACEFLAG, nPriceZone) == (int)SlpCommonOnOffFlag.Off)
+                        SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.TRACEFLAG, nPriceZone, (int)SlpCommonOnOffFlag.On);
                 }
                 else
                 {
-                    if (GetNumericValue(row, (int)SlpDataTableId.MinimumSelling) == (int)SlpCommonOffFlag.On)
-                        SerializeEmzValueDirect(ar, (int)SlpCommonOffFlag.Off);
+                    if (GetNumericValue(row, (int)PLU_FIELDS.TRACEFLAG) == (int)SlpCommonOnOffFlag.On)
+                        SerializeEmzValueDirect(ar, (int)SlpCommonOnOffFlag.Off);
                     else
-                        SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.MinimumSelling, nPriceZone);
+                        SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.TRACEFLAG, nPriceZone);
                 }
 
                 // Discount Mode Bit.No (105)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.DiscountMode, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.SCHEMENO, nPriceZone);
 
                 // Reserved? No.138 - nouse
                 SkipEmzValue(ar, 1);
 
                 // Bmp ID No
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.BitmapId, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.IMAGE_NO, nPriceZone);
 
                 // PLU Image
                 if (SlpUtils.GetSetting(SlpSettingId.PluImageLinkUni7))
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PluImageLink, nPriceZone);
+                    SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.PHOTONO, nPriceZone);
                 else
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PictureNo, nPriceZone);
+                    SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.PHOTONO, nPriceZone);
                 
                 // Description (94)
                 if (DescBitmapUtil.IsCreateBitmap())
@@ -844,10 +819,10 @@ namespace Teltavik.Slp.SlpApp
 					{
 						String strDesc = "";
 						int nLineNo = theApp.theSetup.m_GeneralSettings.m_nPluLineNo;
-						String strScaleFont = SlpDescTextUtils.GetScaleFontString(GetNumericValue(row, (int)SlpDataTableId.DescFontType));
+						String strScaleFont = SlpDescTextUtils.GetScaleFontString(GetNumericValue(row, (int)PLU_FIELDS.WINDOWSFONTID));
 						// Line breaks are normalised to "\n", so both CRLF and LF text split into
 						// the same lines.
-						String[] strTextLines = SlpDescTextUtils.GetAsText(GetStringValue(row, (int)SlpDataTableId.DescText)).Replace("\r\n", "\n").Split('\n');
+						String[] strTextLines = SlpDescTextUtils.GetAsText(GetStringValue(row, (int)PLU_FIELDS.DESCRIPTION)).Replace("\r\n", "\n").Split('\n');
 						if (strTextLines.Length >= nLineNo && nLineNo > 0)
 						{
 							strDesc = strTextLines[nLineNo - 1];
@@ -862,34 +837,34 @@ namespace Teltavik.Slp.SlpApp
 				}
 				else
 				{
-                    SerializeSr2000Description(ar, row, (int)SlpDataTableId.DescText, nMaxDescLengthUni7);
+                    SerializeSr2000Description(ar, row, (int)PLU_FIELDS.DESCRIPTION, nMaxDescLengthUni7);
 				}
 				
 				// Category Link (UNI series Weigh Unit_Bit.No = gram)(2)
 				if (ar.m_nCountryVersion == SlpCountryVersion.Canada)
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.UnitCategory, nPriceZone);
+                    SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.SALEMODE, nPriceZone);
                 else if (ar.IsReading)   // For Read
 				{
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.UnitCategory, nPriceZone);
-					int val = GetNumericZoneValue(row, aZoneValues, (int)SlpDataTableId.UnitCategory, nPriceZone);
+                    SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.SALEMODE, nPriceZone);
+					int val = GetNumericZoneValue(row, aZoneValues, (int)PLU_FIELDS.SALEMODE, nPriceZone);
 					if (SlpUtils.GetSetting(SlpSettingId.EnableBC4k100gWeightModeForUniSeries) && val == (int)SlpWeighUnitKind.g100)
 					{
-						SetZoneValue(row, aZoneValues, (int)SlpDataTableId.UnitCategory, nPriceZone, (int)SlpWeighUnitKind.g);
+						SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.SALEMODE, nPriceZone, (int)SlpWeighUnitKind.g);
 					}
 					else if (val == (int)SlpWeighUnitKind.g100)
 					{
-						SetZoneValue(row, aZoneValues, (int)SlpDataTableId.UnitCategory, nPriceZone, (int)SlpWeighUnitKind.g);
-						SetZoneValue(row, aZoneValues, (int)SlpDataTableId.TmpWeighUnitCategory, nPriceZone, (int)SlpCommonOnOffFlag.On);
+						SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.SALEMODE, nPriceZone, (int)SlpWeighUnitKind.g);
+						SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.WEIGHTUNIT, nPriceZone, (int)SlpCommonOnOffFlag.On);
 					}
 					else if (val == (int)SlpWeighUnitKind.g)
 					{
-						SetZoneValue(row, aZoneValues, (int)SlpDataTableId.TmpWeighUnitCategory, nPriceZone, (int)SlpCommonOnOffFlag.Off);
+						SetZoneValue(row, aZoneValues, (int)PLU_FIELDS.WEIGHTUNIT, nPriceZone, (int)SlpCommonOnOffFlag.Off);
 					}
 				}
 				else	// For Write
 				{
-                    int nUnitCategoryValue = GetNumericZoneValue(row, aZoneValues, (int)SlpDataTableId.UnitCategory, nPriceZone);
-                    int nTmpWeighUnitCategoryValue = GetNumericZoneValue(row, aZoneValues, (int)SlpDataTableId.TmpWeighUnitCategory, nPriceZone);
+                    int nUnitCategoryValue = GetNumericZoneValue(row, aZoneValues, (int)PLU_FIELDS.SALEMODE, nPriceZone);
+                    int nTmpWeighUnitCategoryValue = GetNumericZoneValue(row, aZoneValues, (int)PLU_FIELDS.WEIGHTUNIT, nPriceZone);
 					// With the BC4k setting on, every g unit is sent as 100 g. Without it, only a
 					// unit remembered by TmpWeighUnitCategory is sent that way.
 					if (SlpUtils.GetSetting(SlpSettingId.EnableBC4k100gWeightModeForUniSeries) && nUnitCategoryValue == (int)SlpWeighUnitKind.g)
@@ -902,7 +877,7 @@ namespace Teltavik.Slp.SlpApp
 					}
 					else
 					{
-                        SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.UnitCategory, nPriceZone);
+                        SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.SALEMODE, nPriceZone);
 					}
 				}
 				// NET weigh (62) - (UNI series Weigh Unit_Bit.No = kg) (3) - nouse
@@ -910,119 +885,119 @@ namespace Teltavik.Slp.SlpApp
 				{
                     // On read, the unit has already been converted above, so a scale 100 g is seen
                     // here as g and still selects the first slot.
-                    int nUnitCategory = GetNumericValue(row, (int)SlpDataTableId.UnitCategory);
+                    int nUnitCategory = GetNumericValue(row, (int)PLU_FIELDS.SALEMODE);
 
                     if (ar.m_nCountryVersion == SlpCountryVersion.Canada)
                     {
                         if ((nUnitCategory == (int)SlpWeighUnitKind.g) || (nUnitCategory == (int)SlpWeighUnitKind.lb) || (nUnitCategory == (int)SlpWeighUnitKind.kg))
                         {
-                            SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.NetWeigh, nPriceZone);
+                            SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.UNITPRICE, nPriceZone);
                             SkipEmzValue(ar, 1);
                         }
                         else
                         {
                             SkipEmzValue(ar, 1);
-                            SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.NetWeigh, nPriceZone);
+                            SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.UNITPRICE, nPriceZone);
                         }
                     }
                     else
                     {
                         if ((nUnitCategory == (int)SlpWeighUnitKind.g) || (nUnitCategory == (int)SlpWeighUnitKind.kg) || (nUnitCategory == (int)SlpWeighUnitKind.g100))
                         {
-                            SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.NetWeigh, nPriceZone);
+                            SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.UNITPRICE, nPriceZone);
                             SkipEmzValue(ar, 1);
                         }
                         else
                         {
                             SkipEmzValue(ar, 1);
-                            SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.NetWeigh, nPriceZone);
+                            SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.UNITPRICE, nPriceZone);
                         }
                     }
 				}
 				else
 				{
-                    int nUnitCategory = GetNumericZoneValue(row, aZoneValues, (int)SlpDataTableId.UnitCategory, nPriceZone);
+                    int nUnitCategory = GetNumericZoneValue(row, aZoneValues, (int)PLU_FIELDS.SALEMODE, nPriceZone);
                     if (ar.m_nCountryVersion == SlpCountryVersion.Canada)
                     {
                         if ((nUnitCategory == (int)SlpWeighUnitKind.g) || (nUnitCategory == (int)SlpWeighUnitKind.lb) || (nUnitCategory == (int)SlpWeighUnitKind.kg))
                         {
-                            SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.NetWeigh, nPriceZone);
+                            SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.UNITPRICE, nPriceZone);
                             SkipEmzValue(ar, 1);
                         }
                         else
                         {
                             SkipEmzValue(ar, 1);
-                            SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.NetWeigh, nPriceZone);
+                            SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.UNITPRICE, nPriceZone);
                         }
                     }
                     else
                     {
                         if ((nUnitCategory == (int)SlpWeighUnitKind.g) || (nUnitCategory == (int)SlpWeighUnitKind.kg) || (nUnitCategory == (int)SlpWeighUnitKind.g100))
                         {
-                            SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.NetWeigh, nPriceZone);
+                            SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.UNITPRICE, nPriceZone);
                             SkipEmzValue(ar, 1);
                         }
                         else
                         {
                             SkipEmzValue(ar, 1);
-                            SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.NetWeigh, nPriceZone);
+                            SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.UNITPRICE, nPriceZone);
                         }
                     }
 				}
 				
                 // Article No (3)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.ArticleNo, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.MKDFLAG, nPriceZone);
 
                 // Article Barcode Disp (66)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.ArticleBarcodeDisp, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.MKDPRICE, nPriceZone);
 
                 // Article Name 2 (reserve)
                 SkipEmzValue(ar, 1);
 
                 // Test PLU Flag (42)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.TestPluFlag, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.PACKQUANT, nPriceZone);
 
                 // Disp Adjust Price(Article)_Bit.No (17)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.UnitQuantity, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.UNIT, nPriceZone);
 
                 // Open Tare_Bit.No (64)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.OpenTare, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.FIXWGHT, nPriceZone);
 
                 // Fixed Tare1 (69) 2 (70), 3 (43)
-                SerializeAc4000Tare(ar, row, aZoneValues, (int)SlpDataTableId.FixedVessel1, nPriceZone);
-                SerializeAc4000Tare(ar, row, aZoneValues, (int)SlpDataTableId.FixedVessel2, nPriceZone);
-                SerializeAc4000Tare(ar, row, aZoneValues, (int)SlpDataTableId.FixedVessel3, nPriceZone);
+                SerializeAc4000Tare(ar, row, aZoneValues, (int)PLU_FIELDS.UPPERLIMIT, nPriceZone);
+                SerializeAc4000Tare(ar, row, aZoneValues, (int)PLU_FIELDS.LOWERLIMIT, nPriceZone);
+                SerializeAc4000Tare(ar, row, aZoneValues, (int)PLU_FIELDS.TARE, nPriceZone);
 
                 SkipEmzValue(ar, 4);
 
                 // G.D. Label No (6)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.GSILabelNo, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.POSCDSEL, nPriceZone);
 
                 // Reject (16)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.DefaultBarcode, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.BCODENUM, nPriceZone);
 
                 // IDC Link (32), No.19748 SLP is unsupported for Restaurant.
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.IDCLink, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.POSFLAGSEL, nPriceZone);
 
                 // Cancel (a-weigh) Label No (47)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PrintLabelNumber2ndY, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.POSFLAGCD, nPriceZone);
 
                 // GSI Label Quantity (92)
-                SerializeEmzNumStringValue(ar, row, (int)SlpDataTableId.GsiPrinterLabelNumberLink);
+                SerializeEmzNumStringValue(ar, row, (int)PLU_FIELDS.POSCODE);
 
                 // Side Dish Use Flag (91)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.SideFlag, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.REGCODE, nPriceZone);
 
                 // Main Dish No Flag (90) - no use in SLP
                 SkipEmzValue(ar, 1);
 
                 // Own Disp Price_Flag No.(89)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.OpenPrice, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.POPMSG, nPriceZone);
 
                 // Category Lilnk (77)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.DataTable08Link, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.COUPON, nPriceZone);
 
-                // Add Text Line4 (64)
+                // Add Text Line4 (74)
                 // for restaurant
                 if (DescBitmapUtil.IsCreateBitmap())
 				{
@@ -1045,7 +1020,7 @@ namespace Teltavik.Slp.SlpApp
                 }
                 else
                 {
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.AdditionalText3, nPriceZone);
+                    SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.EXTRAMSG1, nPriceZone);
                 }
 
                 // For New Zealand and Australia, these two slots carry the ingredient link derived
@@ -1057,7 +1032,7 @@ namespace Teltavik.Slp.SlpApp
                     if (ar.IsWriting)
                         SerializeEmzValueDirect(ar, GetNutrValue(row, aZoneValues, nPriceZone));
                     else
-                        SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.NutritionPageNo, nPriceZone);
+                        SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.NUTRITION, nPriceZone);
                 }
                 else
                 {
@@ -1071,50 +1046,50 @@ namespace Teltavik.Slp.SlpApp
                     }
                     else
                     {
-                        SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.IngredientArray1, nPriceZone);
+                        SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.EXTRAMSG2, nPriceZone);
                     }
-                    SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.IngredientArray2, nPriceZone);
+                    SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.EXTRAMSG3, nPriceZone);
                 }
 				
                 // 2nd Effective Time (53), 2nd Effective Qty. (54)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.EffectiveTime1, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.EffectiveQty1, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.LOGO1, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.LOGO2, nPriceZone);
 
                 // Used to store CSM2 to SR2 future Packshot ID (98)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PackshotId, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.LOGO3, nPriceZone);
 
                 // 2nd Short Date (79)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.ShortText1, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.TRAYNO, nPriceZone);
 
                 // Proteins Label Qty (11)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.PrintLabelNumberProt, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.WRAPMODE, nPriceZone);
 
                 // Reserve
                 SkipEmzValue(ar, 1);
 
                 // Fut (29)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.LabelFormat, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.SERVEHEIGHT, nPriceZone);
 
                 // PLU Search Sort Key (30), PLU Search key (31), Excepted Sort Key (141)
                 SkipEmzValue(ar, 3);
 
                 // Format Code (55), 2nd Format Code (61)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.FmtCodeX, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.SecondFmtCode, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.PROPTARE, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.SECONDTARE, nPriceZone);
 
                 // Wrapper Form (Formatter) 2nd Used (36), Wrapper Form (Formatter) 3rd Used (34)
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.WrapperFormUsed2nd, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.WrapperFormUsed3rd, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.EAN128CODETYPE, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.ITFCODETYPE, nPriceZone);
 
                 // Reserve (33)
                 SkipEmzValue(ar, 1);
 
                 // SR2 : #153 - #157
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.DescText2, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.DescText3, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.DescText4, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.DescText5, nPriceZone);
-                SerializeEmzValue(ar, row, aZoneValues, (int)SlpDataTableId.DescText6, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.PRICEGROUP1, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.PRICEGROUP2, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.PRICEGROUP3, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.PRICEGROUP4, nPriceZone);
+                SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.PRICEGROUP5, nPriceZone);
 			}
 
 			catch (Exception ex)

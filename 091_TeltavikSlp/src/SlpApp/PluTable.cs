@@ -594,7 +594,7 @@ namespace Teltavik.Slp.SlpApp
                         }
                     }
                 }
-                else if ((ar.Model == SlpScaleModel.UNI7 && nFieldId == (int)PLU_FIELDS.POSFLAG && ar.IsWriting == true))
+                else if ((ar.Model == SlpScaleModel.UNI7 && nFieldId == (int)PLU_FIELDS.POSFLAGCD && ar.IsWriting == true))
                 {
                     if (ar.IsWriting)
                     {

@@ -12,6 +12,19 @@ namespace Teltavik.Slp.SlpApp
     [Serializable]
     public partial class PluVoidTotalTable : SlpDbTable
     {
+        /// <summary>
+        /// Column positions, the same as PLUVOIDTOTAL_FIELD.
+        /// </summary>
+        public enum FieldName
+        {
+            RECNO = PLUVOIDTOTAL_FIELD.RECORD_NO,
+            READDATE = PLUVOIDTOTAL_FIELD.DATE,
+            SCALEID = PLUVOIDTOTAL_FIELD.SCALE_ID,
+            PLUCODE = PLUVOIDTOTAL_FIELD.PLUNO,
+            VOIDQTY = PLUVOIDTOTAL_FIELD.VOIDQUANTITY,
+            VOIDPRICE = PLUVOIDTOTAL_FIELD.VOIDPRICE
+        }
+
         public PluVoidTotalTable()
         {
         }

@@ -13,6 +13,11 @@ namespace Teltavik.Slp.SlpApp
         QUANTITY,       // INT64
         WEIGHT,         // INT32
         PRICE,          // INT32
-        RETURNEDPLUTOTAL_END
+        RETURNEDPLUTOTAL_END,
+        // Report-setup items with no column, numbered from 200, clear of the columns
+        DIVISIONSTATUS = 200,
+        ITEMNO,
+        COUNT,
+        TOTALID,
     }
 }

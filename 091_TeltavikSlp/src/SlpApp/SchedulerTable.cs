@@ -33,57 +33,57 @@ namespace Teltavik.Slp.SlpApp
         // Add table Fields to the SlpDbTable
         public override void AddTableFields()
         {
-            // The field order here follows SchedulerIndex, and SCHEDULERFIELDSIDLIST relies on the
+            // The field order here follows SCHEDULER_FIELDS, and SCHEDULERFIELDSIDLIST relies on the
             // same order.
-            AddField("SchedulerNo", dbType.dbInteger, (int)SchedulerIndex.SchedulerNo);
-            AddField("Description", dbType.dbText, (int)SchedulerIndex.Description, nMaxDescLength);
-            AddField("StartDate", dbType.dbDate, (int)SchedulerIndex.StartDate);
-            AddField("StartTime", dbType.dbDate, (int)SchedulerIndex.StartTime);
-            AddField("FinishDate", dbType.dbDate, (int)SchedulerIndex.FinishDate);
-            AddField("FinishTime", dbType.dbDate, (int)SchedulerIndex.FinishTime);
+            AddField("SchedulerNo", dbType.dbInteger, (int)SCHEDULER_FIELDS.SCHEDULER_NO);
+            AddField("Description", dbType.dbText, (int)SCHEDULER_FIELDS.DESCRIPTION, nMaxDescLength);
+            AddField("StartDate", dbType.dbDate, (int)SCHEDULER_FIELDS.STARTDATE);
+            AddField("StartTime", dbType.dbDate, (int)SCHEDULER_FIELDS.STARTTIME);
+            AddField("FinishDate", dbType.dbDate, (int)SCHEDULER_FIELDS.FINISHDATE);
+            AddField("FinishTime", dbType.dbDate, (int)SCHEDULER_FIELDS.FINISHTIME);
             // The repeat flags, repeat type and weekday flags are stored as single bytes and sent
             // as numbers.
-            AddField("RepeatFlag", dbType.dbByte, (int)SchedulerIndex.RepeatFlag);
-            AddField("RepeatType", dbType.dbByte, (int)SchedulerIndex.RepeatType);
-            AddField("Sunday", dbType.dbByte, (int)SchedulerIndex.Sunday);
-            AddField("Monday", dbType.dbByte, (int)SchedulerIndex.Monday);
-            AddField("Tuesday", dbType.dbByte, (int)SchedulerIndex.Tuesday);
-            AddField("Wednesday", dbType.dbByte, (int)SchedulerIndex.Wednesday);
-            AddField("Thursday", dbType.dbByte, (int)SchedulerIndex.Thursday);
-            AddField("Friday", dbType.dbByte, (int)SchedulerIndex.Friday);
-            AddField("Saturday", dbType.dbByte, (int)SchedulerIndex.Saturday);
+            AddField("RepeatFlag", dbType.dbByte, (int)SCHEDULER_FIELDS.REPEATFLAG);
+            AddField("RepeatType", dbType.dbByte, (int)SCHEDULER_FIELDS.REPEATTYPE);
+            AddField("Sunday", dbType.dbByte, (int)SCHEDULER_FIELDS.SUNDAY);
+            AddField("Monday", dbType.dbByte, (int)SCHEDULER_FIELDS.MONDAY);
+            AddField("Tuesday", dbType.dbByte, (int)SCHEDULER_FIELDS.TUESDAY);
+            AddField("Wednesday", dbType.dbByte, (int)SCHEDULER_FIELDS.WEDNESDAY);
+            AddField("Thursday", dbType.dbByte, (int)SCHEDULER_FIELDS.THURSDAY);
+            AddField("Friday", dbType.dbByte, (int)SCHEDULER_FIELDS.FRIDAY);
+            AddField("Saturday", dbType.dbByte, (int)SCHEDULER_FIELDS.SATURDAY);
             // Each of the ten actions is stored as a triple of action type, master data type and
             // data to activate. Every triple is sent and received, whether used or not.
-            AddField("ActionType1", dbType.dbByte, (int)SchedulerIndex.ActionType1);
-            AddField("MasterDataType1", dbType.dbInteger, (int)SchedulerIndex.MasterDataType1);
-            AddField("DataToActive1", dbType.dbInteger, (int)SchedulerIndex.DataToActive1);
-            AddField("ActionType2", dbType.dbByte, (int)SchedulerIndex.ActionType2);
-            AddField("MasterDataType2", dbType.dbInteger, (int)SchedulerIndex.MasterDataType2);
-            AddField("DataToActive2", dbType.dbInteger, (int)SchedulerIndex.DataToActive2);
-            AddField("ActionType3", dbType.dbByte, (int)SchedulerIndex.ActionType3);
-            AddField("MasterDataType3", dbType.dbInteger, (int)SchedulerIndex.MasterDataType3);
-            AddField("DataToActive3", dbType.dbInteger, (int)SchedulerIndex.DataToActive3);
-            AddField("ActionType4", dbType.dbByte, (int)SchedulerIndex.ActionType4);
-            AddField("MasterDataType4", dbType.dbInteger, (int)SchedulerIndex.MasterDataType4);
-            AddField("DataToActive4", dbType.dbInteger, (int)SchedulerIndex.DataToActive4);
-            AddField("ActionType5", dbType.dbByte, (int)SchedulerIndex.ActionType5);
-            AddField("MasterDataType5", dbType.dbInteger, (int)SchedulerIndex.MasterDataType5);
-            AddField("DataToActive5", dbType.dbInteger, (int)SchedulerIndex.DataToActive5);
-            AddField("ActionType6", dbType.dbByte, (int)SchedulerIndex.ActionType6);
-            AddField("MasterDataType6", dbType.dbInteger, (int)SchedulerIndex.MasterDataType6);
-            AddField("DataToActive6", dbType.dbInteger, (int)SchedulerIndex.DataToActive6);
-            AddField("ActionType7", dbType.dbByte, (int)SchedulerIndex.ActionType7);
-            AddField("MasterDataType7", dbType.dbInteger, (int)SchedulerIndex.MasterDataType7);
-            AddField("DataToActive7", dbType.dbInteger, (int)SchedulerIndex.DataToActive7);
-            AddField("ActionType8", dbType.dbByte, (int)SchedulerIndex.ActionType8);
-            AddField("MasterDataType8", dbType.dbInteger, (int)SchedulerIndex.MasterDataType8);
-            AddField("DataToActive8", dbType.dbInteger, (int)SchedulerIndex.DataToActive8);
-            AddField("ActionType9", dbType.dbByte, (int)SchedulerIndex.ActionType9);
-            AddField("MasterDataType9", dbType.dbInteger, (int)SchedulerIndex.MasterDataType9);
-            AddField("DataToActive9", dbType.dbInteger, (int)SchedulerIndex.DataToActive9);
-            AddField("ActionType10", dbType.dbByte, (int)SchedulerIndex.ActionType10);
-            AddField("MasterDataType10", dbType.dbInteger, (int)SchedulerIndex.MasterDataType10);
-            AddField("DataToActive10", dbType.dbInteger, (int)SchedulerIndex.DataToActive10);
+            AddField("ActionType1", dbType.dbByte, (int)SCHEDULER_FIELDS.ACTIONTYPE1);
+            AddField("MasterDataType1", dbType.dbInteger, (int)SCHEDULER_FIELDS.MASTERDATATYPE1);
+            AddField("DataToActive1", dbType.dbInteger, (int)SCHEDULER_FIELDS.DATATOACTIVE1);
+            AddField("ActionType2", dbType.dbByte, (int)SCHEDULER_FIELDS.ACTIONTYPE2);
+            AddField("MasterDataType2", dbType.dbInteger, (int)SCHEDULER_FIELDS.MASTERDATATYPE2);
+            AddField("DataToActive2", dbType.dbInteger, (int)SCHEDULER_FIELDS.DATATOACTIVE2);
+            AddField("ActionType3", dbType.dbByte, (int)SCHEDULER_FIELDS.ACTIONTYPE3);
+            AddField("MasterDataType3", dbType.dbInteger, (int)SCHEDULER_FIELDS.MASTERDATATYPE3);
+            AddField("DataToActive3", dbType.dbInteger, (int)SCHEDULER_FIELDS.DATATOACTIVE3);
+            AddField("ActionType4", dbType.dbByte, (int)SCHEDULER_FIELDS.ACTIONTYPE4);
+            AddField("MasterDataType4", dbType.dbInteger, (int)SCHEDULER_FIELDS.MASTERDATATYPE4);
+            AddField("DataToActive4", dbType.dbInteger, (int)SCHEDULER_FIELDS.DATATOACTIVE4);
+            AddField("ActionType5", dbType.dbByte, (int)SCHEDULER_FIELDS.ACTIONTYPE5);
+            AddField("MasterDataType5", dbType.dbInteger, (int)SCHEDULER_FIELDS.MASTERDATATYPE5);
+            AddField("DataToActive5", dbType.dbInteger, (int)SCHEDULER_FIELDS.DATATOACTIVE5);
+            AddField("ActionType6", dbType.dbByte, (int)SCHEDULER_FIELDS.ACTIONTYPE6);
+            AddField("MasterDataType6", dbType.dbInteger, (int)SCHEDULER_FIELDS.MASTERDATATYPE6);
+            AddField("DataToActive6", dbType.dbInteger, (int)SCHEDULER_FIELDS.DATATOACTIVE6);
+            AddField("ActionType7", dbType.dbByte, (int)SCHEDULER_FIELDS.ACTIONTYPE7);
+            AddField("MasterDataType7", dbType.dbInteger, (int)SCHEDULER_FIELDS.MASTERDATATYPE7);
+            AddField("DataToActive7", dbType.dbInteger, (int)SCHEDULER_FIELDS.DATATOACTIVE7);
+            AddField("ActionType8", dbType.dbByte, (int)SCHEDULER_FIELDS.ACTIONTYPE8);
+            AddField("MasterDataType8", dbType.dbInteger, (int)SCHEDULER_FIELDS.MASTERDATATYPE8);
+            AddField("DataToActive8", dbType.dbInteger, (int)SCHEDULER_FIELDS.DATATOACTIVE8);
+            AddField("ActionType9", dbType.dbByte, (int)SCHEDULER_FIELDS.ACTIONTYPE9);
+            AddField("MasterDataType9", dbType.dbInteger, (int)SCHEDULER_FIELDS.MASTERDATATYPE9);
+            AddField("DataToActive9", dbType.dbInteger, (int)SCHEDULER_FIELDS.DATATOACTIVE9);
+            AddField("ActionType10", dbType.dbByte, (int)SCHEDULER_FIELDS.ACTIONTYPE10);
+            AddField("MasterDataType10", dbType.dbInteger, (int)SCHEDULER_FIELDS.MASTERDATATYPE10);
+            AddField("DataToActive10", dbType.dbInteger, (int)SCHEDULER_FIELDS.DATATOACTIVE10);
         }
 
         /// <summary>
@@ -192,7 +192,7 @@ namespace Teltavik.Slp.SlpApp
                     {
                         switch (nIndex)
                         {
-                            case (int)SchedulerIndex.SchedulerNo:
+                            case (int)SCHEDULER_FIELDS.SCHEDULER_NO:
                                 nRecNo = Convert.ToInt64(aValueList[i].ToString());
                                 break;
                         }
@@ -316,7 +316,7 @@ namespace Teltavik.Slp.SlpApp
 
         private bool IsStringValue(int nfieldId)
         {
-            if (nfieldId == (int)SchedulerIndex.Description)
+            if (nfieldId == (int)SCHEDULER_FIELDS.DESCRIPTION)
             {
                 return true;
             }
@@ -325,7 +325,7 @@ namespace Teltavik.Slp.SlpApp
 
         private bool IsDateValue(int nfieldId)
         {
-            if (nfieldId == (int)SchedulerIndex.StartDate || nfieldId == (int)SchedulerIndex.FinishDate)
+            if (nfieldId == (int)SCHEDULER_FIELDS.STARTDATE || nfieldId == (int)SCHEDULER_FIELDS.FINISHDATE)
             {
                 return true;
             }
@@ -334,7 +334,7 @@ namespace Teltavik.Slp.SlpApp
 
         private bool IsTimeValue(int nfieldId)
         {
-            if (nfieldId == (int)SchedulerIndex.StartTime || nfieldId == (int)SchedulerIndex.FinishTime)
+            if (nfieldId == (int)SCHEDULER_FIELDS.STARTTIME || nfieldId == (int)SCHEDULER_FIELDS.FINISHTIME)
             {
                 return true;
             }
@@ -381,10 +381,10 @@ namespace Teltavik.Slp.SlpApp
 
                 // The stored dates and times are read as DateTime values and then reduced to the
                 // integer forms below.
-                DateTime StartDate = GetDateValue(row, (int)SchedulerIndex.StartDate);
-                DateTime FinishDate = GetDateValue(row, (int)SchedulerIndex.FinishDate);
-                DateTime StartTime = GetDateValue(row, (int)SchedulerIndex.StartTime);
-                DateTime FinishTime = GetDateValue(row, (int)SchedulerIndex.FinishTime);
+                DateTime StartDate = GetDateValue(row, (int)SCHEDULER_FIELDS.STARTDATE);
+                DateTime FinishDate = GetDateValue(row, (int)SCHEDULER_FIELDS.FINISHDATE);
+                DateTime StartTime = GetDateValue(row, (int)SCHEDULER_FIELDS.STARTTIME);
+                DateTime FinishTime = GetDateValue(row, (int)SCHEDULER_FIELDS.FINISHTIME);
 
                 // Dates are encoded as yyyyMMdd integers. For example, year 2001, month 2, day 3
                 // gives 20010203, which is the same form parsed on receive.
@@ -401,10 +401,10 @@ namespace Teltavik.Slp.SlpApp
                 SerializeEmzValueDirect(ar, nRecNo);
                 int nDeptNo = GetNet4DeptNo(nScaleId);
                 SerializeEmzValueDirect(ar, nDeptNo);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.SchedulerNo);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.SCHEDULER_NO);
                 if (ar.IsWriting)
                 {
-                    string sRemoveCtrlChars = GetStringValue(row, (int)SchedulerIndex.Description);
+                    string sRemoveCtrlChars = GetStringValue(row, (int)SCHEDULER_FIELDS.DESCRIPTION);
                     // Carriage returns and line feeds are removed because each record ends with CR
                     // LF. Leaving one inside the description would split the record.
                     sRemoveCtrlChars = sRemoveCtrlChars.Replace("\r", "").Replace("\n", ""); //Alpha description bug
@@ -414,7 +414,7 @@ namespace Teltavik.Slp.SlpApp
                 }
                 else
                 {
-                    SerializeEmzStringValue(ar, row, (int)SchedulerIndex.Description, nMaxDescLength);
+                    SerializeEmzStringValue(ar, row, (int)SCHEDULER_FIELDS.DESCRIPTION, nMaxDescLength);
                 }
 
                 SerializeEmzValueDirect(ar, nStartDate);
@@ -422,45 +422,45 @@ namespace Teltavik.Slp.SlpApp
                 SerializeEmzValueDirect(ar, nFinishDate);
                 SerializeEmzValueDirect(ar, nFinishTime);
 
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.RepeatFlag);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.RepeatType);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.Sunday);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.Monday);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.Tuesday);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.Wednesday);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.Thursday);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.Friday);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.Saturday);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.ActionType1);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.MasterDataType1);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.DataToActive1);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.ActionType2);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.MasterDataType2);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.DataToActive2);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.ActionType3);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.MasterDataType3);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.DataToActive3);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.ActionType4);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.MasterDataType4);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.DataToActive4);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.ActionType5);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.MasterDataType5);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.DataToActive5);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.ActionType6);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.MasterDataType6);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.DataToActive6);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.ActionType7);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.MasterDataType7);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.DataToActive7);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.ActionType8);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.MasterDataType8);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.DataToActive8);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.ActionType9);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.MasterDataType9);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.DataToActive9);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.ActionType10);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.MasterDataType10);
-                SerializeEmzValue(ar, row, (int)SchedulerIndex.DataToActive10);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.REPEATFLAG);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.REPEATTYPE);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.SUNDAY);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.MONDAY);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.TUESDAY);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.WEDNESDAY);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.THURSDAY);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.FRIDAY);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.SATURDAY);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.ACTIONTYPE1);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.MASTERDATATYPE1);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.DATATOACTIVE1);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.ACTIONTYPE2);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.MASTERDATATYPE2);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.DATATOACTIVE2);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.ACTIONTYPE3);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.MASTERDATATYPE3);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.DATATOACTIVE3);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.ACTIONTYPE4);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.MASTERDATATYPE4);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.DATATOACTIVE4);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.ACTIONTYPE5);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.MASTERDATATYPE5);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.DATATOACTIVE5);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.ACTIONTYPE6);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.MASTERDATATYPE6);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.DATATOACTIVE6);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.ACTIONTYPE7);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.MASTERDATATYPE7);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.DATATOACTIVE7);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.ACTIONTYPE8);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.MASTERDATATYPE8);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.DATATOACTIVE8);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.ACTIONTYPE9);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.MASTERDATATYPE9);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.DATATOACTIVE9);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.ACTIONTYPE10);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.MASTERDATATYPE10);
+                SerializeEmzValue(ar, row, (int)SCHEDULER_FIELDS.DATATOACTIVE10);
                 ar.WriteByteValue(13);
                 ar.WriteByteValue(10);
             }
@@ -547,8 +547,8 @@ namespace Teltavik.Slp.SlpApp
             SerializeFieldsId(ar, sVal, bIncFlag, 0);
         }
         /// <summary>
-        /// The position of each id is used as the SchedulerIndex value. Entry 0 must be the
-        /// SchedulerNo id, and the order must follow SchedulerIndex exactly. The 45 entries match
+        /// The position of each id is used as the SCHEDULER_FIELDS value. Entry 0 must be the
+        /// SchedulerNo id, and the order must follow SCHEDULER_FIELDS exactly. The 45 entries match
         /// FieldCnt. Inserting, removing or reordering an id shifts every later field into the
         /// wrong column when records are received.
         /// </summary>

@@ -1218,7 +1218,7 @@ namespace Teltavik.Slp.SlpApp
                         // the comparison.
                         DataRow tempRow = dt.NewRow();
                         this.SetDefaults(tempRow, nRecNo);
-                        CopyRowData(tempRow, rows[0]);
+                        SlpDbServerTable.CopyRowData(tempRow, rows[0]);
                         row = tempRow;
                     }
                     else

@@ -124,7 +124,14 @@ public enum BATCHPROD_FIELDS
     
 	
     
-	BATCHPROD_END 
+	BATCHPROD_END,
+	// Report-setup items with no column, numbered from 200, clear of the columns
+	ORDER = 200,
+	HISTORY,
+	BATCH_DAY,
+	TIME,
+	BEGIN_TIME,
+	END_TIME,
     
 };
     
@@ -719,7 +726,12 @@ public enum COUPONPRICETOTAL_FIELD
     
 	PRICE,			        // = 5,
     
-	COUPONPRICETOTAL_FIELD_END 
+	COUPONPRICETOTAL_FIELD_END,
+	// Report-setup items with no column, numbered from 200, clear of the columns
+	DIVISIONSTATUS = 200,
+	ITEMNO,
+	COUNT,
+	TOTALID,
     
 };
     
@@ -947,7 +959,11 @@ public enum CUSTOMTEXT_FIELDS
     
  
     
-	CUSTOMTEXT_FIELDS_END 
+	CUSTOMTEXT_FIELDS_END,
+	SlpDbFieldId = TEXT_NO,
+	CUSTOMTEXT_1 = CUSTOMTEXT_NO1,
+	CUSTOMTEXT_2 = CUSTOMTEXT_NO2,
+	CUSTOMTEXT_3 = CUSTOMTEXT_NO3,
     
  
     
@@ -1131,7 +1147,17 @@ public enum HOURLYPROD_FIELDS
     
 	 
     
-	HOURLYPROD_END 
+	HOURLYPROD_END,
+	// Report-setup items with no column, numbered from 200, clear of the columns
+	BATCH_TIME = 200,
+	HOURE_TIME,
+	TARE,
+	NET,
+	GROSS,
+	COUNT,
+	COUNT_REPRINT,
+	CHTOTAL,
+	DAY,
     
 };
     
@@ -1839,7 +1865,13 @@ public enum IZ_TRANPROD_FIELDS
 	
 	LOT3,				 		 //107
 	
-	FIELDS_END  
+	FIELDS_END,
+	PLU = ITEMNO,
+	UNITNO = UNIT,
+	QUANTITY = QTY,
+	UNITWEIGHT = UNITWGT,
+	BLENDWEIGHTINGSYMBOL = BLENDWEIGHTSYMBOL,
+	FIELDMAX = FIELDS_END,
     
 };
     

@@ -23,6 +23,23 @@ namespace Teltavik.Slp.SlpApp
 
         public long    m_nCurrentNo;
 
+        /// <summary>
+        /// Positions of the child tables of this table (m_aChildTables).
+        /// </summary>
+        public enum DefDbTableChildren
+        {
+            PresetKeys = 0
+        }
+
+        /// <summary>
+        /// How SrPresetKeyTable.SerializeEmzStringValue codes a key caption.
+        /// </summary>
+        public enum SlpStringType
+        {
+            Utf8 = 0,
+            EmzCodedName
+        }
+
         #region Variables
         //Table in a database made of any records of preset keys
         public SrPresetKeyTable m_tableSrPresetKeys;         // object controling SrPresetKeyTable for a database   
@@ -106,7 +123,7 @@ namespace Teltavik.Slp.SlpApp
             try {
                 long nRecNo = GetRecordNo(row);
 
-                SrPresetKbdType nKbdType = (SrPresetKbdType) GetNumericValue(row, (int) DefSrPresetsFieldOrder.KbdType);
+                SrPresetKbdType nKbdType = (SrPresetKbdType) GetNumericValue(row, (int) SR_PRESETS_FIELDS.KEYBOARD_TYPE);
                 int nNumToGet = nNumStdKeys; 
                 int nNumPerPage = nNumStdKeys; 
                 if (nKbdType == SrPresetKbdType.SelfServe) {
@@ -135,7 +152,7 @@ namespace Teltavik.Slp.SlpApp
                 // leave null slots.
                 for (int ii = 0; (ii < aChildRows.Count) && (ii + nSendKeyNo < aRows.Length); ii++) {                    
                     DataRow keyRow = aRows[ii + nSendKeyNo];
-                    int nKeyNo = serverTable.m_clientTable.GetNumericValue(keyRow, (int) DefPresetKeyFieldOrder.KeyNo); 
+                    int nKeyNo = serverTable.m_clientTable.GetNumericValue(keyRow, (int) SR_PRESET_KEY_FIELDS.KEY_NO); 
 
                     // This relies on the rows found being in key order, because the row index and
                     // the key number are both offset by nSendKeyNo.
@@ -171,7 +188,7 @@ namespace Teltavik.Slp.SlpApp
             // The page number is taken from the first row only. All rows passed in are assumed to
             // belong to one page.
             foreach (DataRow rowKey in aChildRows) {
-                nPageNo = GetNumericValue(rowKey, (int) DefPresetKeyFieldOrder.PageNo);
+                nPageNo = GetNumericValue(rowKey, (int) SR_PRESET_KEY_FIELDS.PAGE_NO);
                 break;
             }
             // The keys already stored for this keyboard and page are removed before the new rows
@@ -206,7 +223,7 @@ namespace Teltavik.Slp.SlpApp
         public override bool GetScaleSendData(SlpCommsSerialize ar, DataRow row, long nRecNo, out int nMsgNo)
         {
             nMsgNo = 0;            
-            int nKbdType = GetNumericValue(row, (int) DefSrPresetsFieldOrder.KbdType);
+            int nKbdType = GetNumericValue(row, (int) SR_PRESETS_FIELDS.KEYBOARD_TYPE);
             int nNumPerPage = nNumStdKeys;
             if (nKbdType == (int) SrPresetKbdType.SelfServe)
                 nNumPerPage = nNumSelfServeKeys;
@@ -268,8 +285,8 @@ namespace Teltavik.Slp.SlpApp
                 // The keyboard number and name come from the scale, not from the received data.
                 // m_nCurrentNo tells SerializeScaleDataSR which keyboard's keys to clear when page
                 // 0 arrives.
-                SetValue(row, (int) DefSrPresetsFieldOrder.KeyboardNo, ar.m_Scale.m_nKeyboardId);
-                SetValue(row, (int) DefSrPresetsFieldOrder.Name, ar.m_Scale.m_sName);
+                SetValue(row, (int) SR_PRESETS_FIELDS.KEYBOARD_NO, ar.m_Scale.m_nKeyboardId);
+                SetValue(row, (int) SR_PRESETS_FIELDS.KEYBOARD_NAME, ar.m_Scale.m_sName);
                 m_nCurrentNo = ar.m_Scale.m_nKeyboardId;
                 nErrCode = SerializeScaleDataSR(ar, row, aChildRows);             
             }
@@ -282,9 +299,9 @@ namespace Teltavik.Slp.SlpApp
         // Sets the values assigned to a new preset keyboard 
         public override void SetDefaults(DataRow dataRow, long nRecNo)
         {
-            SetValue(dataRow, (int) DefSrPresetsFieldOrder.KeyboardNo, (decimal) nRecNo);
-            SetValue(dataRow, (int) DefSrPresetsFieldOrder.KbdType, 0);
-            SetValue(dataRow, (int) DefSrPresetsFieldOrder.Name, SlpUtils.GetSlpDataTableName(SlpDataTableId.SrPresets) + ' ' + nRecNo);
+            SetValue(dataRow, (int) SR_PRESETS_FIELDS.KEYBOARD_NO, (decimal) nRecNo);
+            SetValue(dataRow, (int) SR_PRESETS_FIELDS.KEYBOARD_TYPE, 0);
+            SetValue(dataRow, (int) SR_PRESETS_FIELDS.KEYBOARD_NAME, SlpUtils.GetSlpDataTableName(SlpDataTableId.SrPresets) + ' ' + nRecNo);
         }
 
         public int NumDefaultPages()
@@ -319,7 +336,7 @@ namespace Teltavik.Slp.SlpApp
             int nPageNo = 0;
             try {
                 if (ar.IsReading) { 
-                    int nKbdType = GetNumericValue(row, (int) DefSrPresetsFieldOrder.KbdType);
+                    int nKbdType = GetNumericValue(row, (int) SR_PRESETS_FIELDS.KEYBOARD_TYPE);
                     int nNumPerPage = nNumStdKeys;
                     if (nKbdType == (int) SrPresetKbdType.SelfServe)
                         nNumPerPage = nNumSelfServeKeys;
@@ -340,29 +357,29 @@ namespace Teltavik.Slp.SlpApp
                     for (int ii = 0; (ar.m_nOffset < ar.m_nDataSize) && (ii < nNumSelfServeCommsKeys); ii++) {
                         DataRow dataRow = tableKey.NewRow(); 
                         m_tableSrPresetKeys.SetDefaults(dataRow, ar.m_Scale.m_nKeyboardId);           
-                        m_tableSrPresetKeys.SetValue(dataRow, (int) DefPresetKeyFieldOrder.PageNo, nPageNo);           
+                        m_tableSrPresetKeys.SetValue(dataRow, (int) SR_PRESET_KEY_FIELDS.PAGE_NO, nPageNo);           
                         // Key numbers assume the current type's page size. For a self-service page
                         // they are worked out again after this loop.
-                        m_tableSrPresetKeys.SetValue(dataRow, (int) DefPresetKeyFieldOrder.KeyNo, nPageNo * nNumPerPage + ii);           
-                        m_tableSrPresetKeys.SerializeEmzValue(ar, dataRow, (int) DefPresetKeyFieldOrder.BackColor);          
-                        m_tableSrPresetKeys.SerializeEmzValue(ar, dataRow, (int) DefPresetKeyFieldOrder.TextColor);          
-                        m_tableSrPresetKeys.SerializeEmzValue(ar, dataRow, (int) DefPresetKeyFieldOrder.KeySize);          
-                        m_tableSrPresetKeys.SerializeEmzValue(ar, dataRow, (int) DefPresetKeyFieldOrder.KeyType);          
-                        m_tableSrPresetKeys.SerializeEmzValue(ar, dataRow, (int) DefPresetKeyFieldOrder.KeyData);          
-                        m_tableSrPresetKeys.SerializeEmzStringValue(ar, dataRow, (int) DefPresetKeyFieldOrder.Description, (int) SlpStringType.Utf8);                                   
+                        m_tableSrPresetKeys.SetValue(dataRow, (int) SR_PRESET_KEY_FIELDS.KEY_NO, nPageNo * nNumPerPage + ii);           
+                        m_tableSrPresetKeys.SerializeEmzValue(ar, dataRow, (int) SR_PRESET_KEY_FIELDS.BACK_COLOR);          
+                        m_tableSrPresetKeys.SerializeEmzValue(ar, dataRow, (int) SR_PRESET_KEY_FIELDS.TEXT_COLOR);          
+                        m_tableSrPresetKeys.SerializeEmzValue(ar, dataRow, (int) SR_PRESET_KEY_FIELDS.KEY_SIZE);          
+                        m_tableSrPresetKeys.SerializeEmzValue(ar, dataRow, (int) SR_PRESET_KEY_FIELDS.KEY_TYPE);          
+                        m_tableSrPresetKeys.SerializeEmzValue(ar, dataRow, (int) SR_PRESET_KEY_FIELDS.KEY_DATA);          
+                        m_tableSrPresetKeys.SerializeEmzStringValue(ar, dataRow, (int) SR_PRESET_KEY_FIELDS.DESCRIPTION, (int) SlpStringType.Utf8);                                   
                         // Taiwan data carries no image number. The read order must match the send
                         // branch below, or every later key is read from the wrong offset.
                         if (theApp.theSetup.m_GeneralSettings.m_nCountryVersion != SlpCountryVersion.Taiwan)
-                            m_tableSrPresetKeys.SerializeEmzValue(ar, dataRow, (int) DefPresetKeyFieldOrder.ImageNo);          
+                            m_tableSrPresetKeys.SerializeEmzValue(ar, dataRow, (int) SR_PRESET_KEY_FIELDS.IMAGE_NO);          
 
-                        m_tableSrPresetKeys.SetValue(dataRow, (int) DefPresetKeyFieldOrder.PageName, SrPresetKeyTable.GetPageName(nPageNo));  
-                        m_tableSrPresetKeys.SetValue(dataRow, (int) DefPresetKeyFieldOrder.DefaultKeySize, 3);          
+                        m_tableSrPresetKeys.SetValue(dataRow, (int) SR_PRESET_KEY_FIELDS.PAGE_NAME, SrPresetKeyTable.GetPageName(nPageNo));  
+                        m_tableSrPresetKeys.SetValue(dataRow, (int) SR_PRESET_KEY_FIELDS.DEFAULT_KEY_SIZE, 3);          
                         if (theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.Taiwan)
-                            m_tableSrPresetKeys.SetValue(dataRow, (int) DefPresetKeyFieldOrder.DefaultFont, 12);
+                            m_tableSrPresetKeys.SetValue(dataRow, (int) SR_PRESET_KEY_FIELDS.DEFAULT_FONT, 12);
                         else
-                            m_tableSrPresetKeys.SetValue(dataRow, (int) DefPresetKeyFieldOrder.DefaultFont, 3);
-                        m_tableSrPresetKeys.SetValue(dataRow, (int) DefPresetKeyFieldOrder.DefaultBackColor, 15);
-                        m_tableSrPresetKeys.SetValue(dataRow, (int) DefPresetKeyFieldOrder.DefaultTextColor, 0);
+                            m_tableSrPresetKeys.SetValue(dataRow, (int) SR_PRESET_KEY_FIELDS.DEFAULT_FONT, 3);
+                        m_tableSrPresetKeys.SetValue(dataRow, (int) SR_PRESET_KEY_FIELDS.DEFAULT_BACK_COLOR, 15);
+                        m_tableSrPresetKeys.SetValue(dataRow, (int) SR_PRESET_KEY_FIELDS.DEFAULT_TEXT_COLOR, 0);
                         aChildRows.Add(dataRow);
                     }                    
                     // A page with more than 40 keys can only be a self-service page, so the
@@ -372,7 +389,7 @@ namespace Teltavik.Slp.SlpApp
                     {
                         
                         nNumPerPage = nNumSelfServeKeys;
-                        SetValue(row, (int)DefSrPresetsFieldOrder.KbdType, (int)SrPresetKbdType.SelfServe);
+                        SetValue(row, (int)SR_PRESETS_FIELDS.KEYBOARD_TYPE, (int)SrPresetKbdType.SelfServe);
                         ArrayList newData = new ArrayList();
                         for (int i = 0; i < 3; i++) { // row
                             for (int j = 0; j < 4; j++) { // col
@@ -390,8 +407,8 @@ namespace Teltavik.Slp.SlpApp
                                 // ends up with 12 rows.
                                 if (nIndex < aChildRows.Count) {
                                     DataRow dataRow = (DataRow)aChildRows[nIndex];
-                                    m_tableSrPresetKeys.SetValue(dataRow, (int)DefPresetKeyFieldOrder.KeyNo, nKey);
-                                    m_tableSrPresetKeys.SetValue(dataRow, (int)DefPresetKeyFieldOrder.KeySize, 3);
+                                    m_tableSrPresetKeys.SetValue(dataRow, (int)SR_PRESET_KEY_FIELDS.KEY_NO, nKey);
+                                    m_tableSrPresetKeys.SetValue(dataRow, (int)SR_PRESET_KEY_FIELDS.KEY_SIZE, 3);
                                     newData.Add(dataRow);
                                 }
                                 else {
@@ -412,7 +429,7 @@ namespace Teltavik.Slp.SlpApp
                     // A null row is passed when deleting. The page is then always sent with the
                     // standard layout.
                     if (row != null)
-                        nKbdType = (SrPresetKbdType) GetNumericValue(row, (int) DefSrPresetsFieldOrder.KbdType);
+                        nKbdType = (SrPresetKbdType) GetNumericValue(row, (int) SR_PRESETS_FIELDS.KEYBOARD_TYPE);
                     int nSizeSelfServe = 1;
                     int nNumPerPage = nNumStdKeys;                    
                     if (nKbdType == SrPresetKbdType.SelfServe)
@@ -423,28 +440,28 @@ namespace Teltavik.Slp.SlpApp
                     m_tableSrPresetKeys.SerializeEmzValueDirect(ar, nPageNo);
                     foreach (DataRow rowKey in aChildRows) {
                         if (rowKey != null) { 
-                            m_tableSrPresetKeys.SerializeEmzValue(ar, rowKey, (int) DefPresetKeyFieldOrder.BackColor);                                                               
-                            m_tableSrPresetKeys.SerializeEmzValue(ar, rowKey, (int) DefPresetKeyFieldOrder.TextColor);                                                               
+                            m_tableSrPresetKeys.SerializeEmzValue(ar, rowKey, (int) SR_PRESET_KEY_FIELDS.BACK_COLOR);                                                               
+                            m_tableSrPresetKeys.SerializeEmzValue(ar, rowKey, (int) SR_PRESET_KEY_FIELDS.TEXT_COLOR);                                                               
                             // Self-service keys are always sent as size 1, whatever size is stored
                             // for them.
                             if (nKbdType == SrPresetKbdType.SelfServe)                            
                                 m_tableSrPresetKeys.SerializeEmzValueDirect(ar, nSizeSelfServe); //KeySize is fixed 1x1
                             else
-                                m_tableSrPresetKeys.SerializeEmzValue(ar, rowKey, (int) DefPresetKeyFieldOrder.KeySize);                                                               
-                            m_tableSrPresetKeys.SerializeEmzValue(ar, rowKey, (int) DefPresetKeyFieldOrder.KeyType);                                                               
-                            m_tableSrPresetKeys.SerializeEmzValue(ar, rowKey, (int) DefPresetKeyFieldOrder.KeyData);                                                               
+                                m_tableSrPresetKeys.SerializeEmzValue(ar, rowKey, (int) SR_PRESET_KEY_FIELDS.KEY_SIZE);                                                               
+                            m_tableSrPresetKeys.SerializeEmzValue(ar, rowKey, (int) SR_PRESET_KEY_FIELDS.KEY_TYPE);                                                               
+                            m_tableSrPresetKeys.SerializeEmzValue(ar, rowKey, (int) SR_PRESET_KEY_FIELDS.KEY_DATA);                                                               
                             // The caption coding depends on the country version, and only
                             // non-Taiwan data carries the image number. These fields must stay in
                             // step with the read branch above.
                             if (theApp.theSetup.m_GeneralSettings.m_nCountryVersion != SlpCountryVersion.Taiwan) {
-                                m_tableSrPresetKeys.SerializeEmzStringValue(ar, rowKey, (int) DefPresetKeyFieldOrder.Description, (int) SlpStringType.Utf8); 
+                                m_tableSrPresetKeys.SerializeEmzStringValue(ar, rowKey, (int) SR_PRESET_KEY_FIELDS.DESCRIPTION, (int) SlpStringType.Utf8); 
                             }		
                             else
                             {
-                                m_tableSrPresetKeys.SerializeEmzStringValue(ar, rowKey, (int) DefPresetKeyFieldOrder.Description, (int) SlpStringType.EmzCodedName); 
+                                m_tableSrPresetKeys.SerializeEmzStringValue(ar, rowKey, (int) SR_PRESET_KEY_FIELDS.DESCRIPTION, (int) SlpStringType.EmzCodedName); 
                             }
                             if (theApp.theSetup.m_GeneralSettings.m_nCountryVersion != SlpCountryVersion.Taiwan)
-                                m_tableSrPresetKeys.SerializeEmzValue(ar, rowKey, (int) DefPresetKeyFieldOrder.ImageNo);                                                               
+                                m_tableSrPresetKeys.SerializeEmzValue(ar, rowKey, (int) SR_PRESET_KEY_FIELDS.IMAGE_NO);                                                               
                         }
                         else
                         {
@@ -490,6 +507,30 @@ namespace Teltavik.Slp.SlpApp
         public SrPresetKeyTable() : base() 
         {
         } 
+        /// <summary>
+        /// Key caption as a quoted string of at most 120 bytes (the width of Description): UTF-8
+        /// for SlpStringType.Utf8, the scale's own code (base method) for EmzCodedName.
+        /// </summary>
+        public new void SerializeEmzStringValue(SlpCommsSerialize ar, DataRow dataRow, int nFieldId, int nStringType)
+        {
+            if (nStringType != (int)SrPresetsTable.SlpStringType.Utf8)
+            {
+                base.SerializeEmzStringValue(ar, dataRow, nFieldId, 120);
+                return;
+            }
+            string sVal = "";
+            if (ar.IsWriting)
+            {
+                sVal = GetStringValue(dataRow, nFieldId).Replace("\"", "\"\"");
+                ar.WriteValue("\"");
+                ar.WriteUTF8Value(sVal, 120);
+                ar.WriteValue("\",");
+            }
+            else if (ar.ReadUTF8StringValue(ref sVal))
+            {
+                SetValue(dataRow, nFieldId, sVal);
+            }
+        }
         // Fieldcount of the "Key" table.
         public override int FieldCnt {
             get { return 16; }
@@ -531,32 +572,32 @@ namespace Teltavik.Slp.SlpApp
             int nNumPerPage = SrPresetsTable.nNumStdKeys;
             if (bIsSelfServe)
                 nNumPerPage = SrPresetsTable.nNumSelfServeKeys;
-            SetValue(row, (int) DefPresetKeyFieldOrder.KeyboardNo, (decimal) nKbdNo);   
+            SetValue(row, (int) SR_PRESET_KEY_FIELDS.KEYBOARD_NO, (decimal) nKbdNo);   
             // Keys are numbered across the keyboard, not within each page. Example: standard page
             // 2, index 5 is key 85.
-            SetValue(row, (int) DefPresetKeyFieldOrder.KeyNo, nIdx + nPage * nNumPerPage);  
-            SetValue(row, (int) DefPresetKeyFieldOrder.PageNo, nPage);       
-            SetValue(row, (int) DefPresetKeyFieldOrder.KeyType, 2);          
-            SetValue(row, (int) DefPresetKeyFieldOrder.KeyData, 0);          
+            SetValue(row, (int) SR_PRESET_KEY_FIELDS.KEY_NO, nIdx + nPage * nNumPerPage);  
+            SetValue(row, (int) SR_PRESET_KEY_FIELDS.PAGE_NO, nPage);       
+            SetValue(row, (int) SR_PRESET_KEY_FIELDS.KEY_TYPE, 2);          
+            SetValue(row, (int) SR_PRESET_KEY_FIELDS.KEY_DATA, 0);          
             if (bIsSelfServe)
-                SetValue(row, (int) DefPresetKeyFieldOrder.KeySize, 3);      
+                SetValue(row, (int) SR_PRESET_KEY_FIELDS.KEY_SIZE, 3);      
             else
-                SetValue(row, (int) DefPresetKeyFieldOrder.KeySize, 3);      
-            SetValue(row, (int) DefPresetKeyFieldOrder.ImageNo, 0);          
-            SetValue(row, (int) DefPresetKeyFieldOrder.BackColor, 15);       
-            SetValue(row, (int) DefPresetKeyFieldOrder.TextColor, 0);        
-            SetValue(row, (int) DefPresetKeyFieldOrder.Description, sDesc);         
-            SetValue(row, (int) DefPresetKeyFieldOrder.UseDefault, 1);          
-            SetValue(row, (int) DefPresetKeyFieldOrder.DefaultKeySize, 3);          
+                SetValue(row, (int) SR_PRESET_KEY_FIELDS.KEY_SIZE, 3);      
+            SetValue(row, (int) SR_PRESET_KEY_FIELDS.IMAGE_NO, 0);          
+            SetValue(row, (int) SR_PRESET_KEY_FIELDS.BACK_COLOR, 15);       
+            SetValue(row, (int) SR_PRESET_KEY_FIELDS.TEXT_COLOR, 0);        
+            SetValue(row, (int) SR_PRESET_KEY_FIELDS.DESCRIPTION, sDesc);         
+            SetValue(row, (int) SR_PRESET_KEY_FIELDS.USE_DEFAULT, 1);          
+            SetValue(row, (int) SR_PRESET_KEY_FIELDS.DEFAULT_KEY_SIZE, 3);          
             if (theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.Taiwan)
-                SetValue(row, (int) DefPresetKeyFieldOrder.DefaultFont, 12);          
+                SetValue(row, (int) SR_PRESET_KEY_FIELDS.DEFAULT_FONT, 12);          
             else
-                SetValue(row, (int) DefPresetKeyFieldOrder.DefaultFont, 3);          
-            SetValue(row, (int) DefPresetKeyFieldOrder.DefaultBackColor, 15);          
-            SetValue(row, (int) DefPresetKeyFieldOrder.DefaultTextColor, 0);  
+                SetValue(row, (int) SR_PRESET_KEY_FIELDS.DEFAULT_FONT, 3);          
+            SetValue(row, (int) SR_PRESET_KEY_FIELDS.DEFAULT_BACK_COLOR, 15);          
+            SetValue(row, (int) SR_PRESET_KEY_FIELDS.DEFAULT_TEXT_COLOR, 0);  
             // The page name is looked up on each call, so it follows the current format setting
             // and the current resource language.
-            SetValue(row, (int) DefPresetKeyFieldOrder.PageName, GetPageName(nPage)); 
+            SetValue(row, (int) SR_PRESET_KEY_FIELDS.PAGE_NAME, GetPageName(nPage)); 
         } 
 
         // Returns a string id for the name of a particular page

@@ -17,6 +17,21 @@ namespace Teltavik.Slp.SlpApp
     [Serializable()]
     public class TableTranProd : SlpDbTable
     {
+        /// <summary>
+        /// Ids of the CSV export items that follow the 37 table columns (ids below 37 are
+        /// TRANPROD_FIELDS): traceability values taken from the matching traceability row.
+        /// </summary>
+        public static class SlpDef
+        {
+            public enum ExtCsvItemNo
+            {
+                TRACEABILITY_INTERNAL_COMPANY_CODE = 37,
+                TRACEABILITY_COMPANY_CODE,
+                TRACEABILITY_SALE_LOCATION_CODE,
+                TRACEABILITY_SET_TEMPERATURE
+            }
+        }
+
         private int nRecNo;
         private DateTime datetime;
         private int nPluNo;

@@ -38,37 +38,37 @@ namespace Teltavik.Slp.SlpApp
         /// </summary>
         public override void AddTableFields()
         {
-            AddField("Tray_No", dbType.dbInteger, (int)db_iTrayNo);
+            AddField("Tray_No", dbType.dbInteger, (int)TRAY_FIELDS.TRAY_NO);
             // The database holds up to 32 characters, but at most 23 (IPEMZ) or 10 (WPL5000) are
             // exchanged with a machine.
-            AddField("TrayName", dbType.dbText, (int)db_iTrayName, 32);
-            AddField("TrayType", dbType.dbByte, (int)db_iTrayType);
-            AddField("TrayShape", dbType.dbByte, (int)db_iTrayShape);
-            AddField("AutoDetect", dbType.dbByte, (int)db_iTrayDetect);
-            AddField("FilmSel", dbType.dbByte, (int)db_iFilmNo);
-            AddField("LiftSel", dbType.dbByte, (int)db_iLiftNo);
-            AddField("WrapSpeed", dbType.dbByte, (int)db_iWrapSpeed);
-            AddField("Wrap1Pos", dbType.dbByte, (int)db_iWrapSel1);
-            AddField("Wrap1SidePos", dbType.dbByte, (int)db_iWrapPos1);
-            AddField("Wrap1VertPos", dbType.dbByte, (int)db_iWrapVert1);
-            AddField("Wrap2Pos", dbType.dbByte, (int)db_iWrapSel2);
-            AddField("Wrap2SidePos", dbType.dbByte, (int)db_iWrapPos2);
-            AddField("Wrap2VertPos", dbType.dbByte, (int)db_iWrapVert2);
-            AddField("Wrap3Pos", dbType.dbByte, (int)db_iWrapSel3);
-            AddField("Wrap3SidePos", dbType.dbByte, (int)db_iWrapPos3);
-            AddField("Wrap3VertPos", dbType.dbByte, (int)db_iWrapVert3);
-            AddField("TraySearch", dbType.dbByte, (int)db_iTraySearch);
-            AddField("TrayLength", dbType.dbShortInt, (int)db_iTrayLength);
-            AddField("TrayWidth", dbType.dbShortInt, (int)db_iTrayWidth);
-            AddField("TrayHeight", dbType.dbShortInt, (int)db_iTrayHeight);
-            AddField("BottomLength", dbType.dbShortInt, (int)db_iBottomLength);
-            AddField("DetectLength", dbType.dbShortInt, (int)db_iDetectLength);
-            AddField("DetectWidth", dbType.dbShortInt, (int)db_iDetectWidth);
-            AddField("TrayWeight", dbType.dbShortInt, (int)db_iTrayWeight);
-            AddField("FilmWeight", dbType.dbShortInt, (int)db_iFilmWeight);
-            AddField("TrayContainer", dbType.dbShortInt, (int)db_iContainerBarcode);
-            AddField("FeedingStopPosition", dbType.dbShortInt, (int)db_iFeedingStopPos);
-            AddField("GuideWidth", dbType.dbShortInt, (int)db_iGuideWidth);
+            AddField("TrayName", dbType.dbText, (int)TRAY_FIELDS.NAME, 32);
+            AddField("TrayType", dbType.dbByte, (int)TRAY_FIELDS.TRAYTYPE);
+            AddField("TrayShape", dbType.dbByte, (int)TRAY_FIELDS.TRAYSHAPE);
+            AddField("AutoDetect", dbType.dbByte, (int)TRAY_FIELDS.AUTODETECT);
+            AddField("FilmSel", dbType.dbByte, (int)TRAY_FIELDS.FILMSEL);
+            AddField("LiftSel", dbType.dbByte, (int)TRAY_FIELDS.LIFTSEL);
+            AddField("WrapSpeed", dbType.dbByte, (int)TRAY_FIELDS.WRAPSPEED);
+            AddField("Wrap1Pos", dbType.dbByte, (int)TRAY_FIELDS.WRAPPOS1);
+            AddField("Wrap1SidePos", dbType.dbByte, (int)TRAY_FIELDS.WRAPSIDEPOS1);
+            AddField("Wrap1VertPos", dbType.dbByte, (int)TRAY_FIELDS.WRAPVERTICALPOS1);
+            AddField("Wrap2Pos", dbType.dbByte, (int)TRAY_FIELDS.WRAPPOS2);
+            AddField("Wrap2SidePos", dbType.dbByte, (int)TRAY_FIELDS.WRAPSIDEPOS2);
+            AddField("Wrap2VertPos", dbType.dbByte, (int)TRAY_FIELDS.WRAPVERTICALPOS2);
+            AddField("Wrap3Pos", dbType.dbByte, (int)TRAY_FIELDS.WRAPPOS3);
+            AddField("Wrap3SidePos", dbType.dbByte, (int)TRAY_FIELDS.WRAPSIDEPOS3);
+            AddField("Wrap3VertPos", dbType.dbByte, (int)TRAY_FIELDS.WRAPVERTICALPOS3);
+            AddField("TraySearch", dbType.dbByte, (int)TRAY_FIELDS.TRAYSEARCH);
+            AddField("TrayLength", dbType.dbShortInt, (int)TRAY_FIELDS.LENGTH);
+            AddField("TrayWidth", dbType.dbShortInt, (int)TRAY_FIELDS.WIDTH);
+            AddField("TrayHeight", dbType.dbShortInt, (int)TRAY_FIELDS.HEIGHT);
+            AddField("BottomLength", dbType.dbShortInt, (int)TRAY_FIELDS.BOTTOMLENGTH);
+            AddField("DetectLength", dbType.dbShortInt, (int)TRAY_FIELDS.DETECTLENGTH);
+            AddField("DetectWidth", dbType.dbShortInt, (int)TRAY_FIELDS.DETECTWIDTH);
+            AddField("TrayWeight", dbType.dbShortInt, (int)TRAY_FIELDS.TRAYWEIGHT);
+            AddField("FilmWeight", dbType.dbShortInt, (int)TRAY_FIELDS.FILMWEIGHT);
+            AddField("TrayContainer", dbType.dbShortInt, (int)TRAY_FIELDS.CONTAINER);
+            AddField("FeedingStopPosition", dbType.dbShortInt, (int)TRAY_FIELDS.FEEDINGSTOPPOSITION);
+            AddField("GuideWidth", dbType.dbShortInt, (int)TRAY_FIELDS.GUIDEWIDTH);
         }
 
         /// <summary>
@@ -183,11 +183,11 @@ namespace Teltavik.Slp.SlpApp
 					// The same call sequence is used to read and to write, so the order and the
 					// skip counts must match the machine record field for field. For example, tray
 					// number, 3 skipped values, then length, width and height.
-					SerializeEmzValue(ar, row, (int)db_iTrayNo);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.TRAY_NO);
 					SkipEmzValue(ar, 3);
-					SerializeEmzValue(ar, row, (int)db_iTrayLength);
-					SerializeEmzValue(ar, row, (int)db_iTrayWidth);
-					SerializeEmzValue(ar, row, (int)db_iTrayHeight);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.LENGTH);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.WIDTH);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.HEIGHT);
 					SkipEmzValue(ar, 5);
 					// Set before the model check below, so this value is used whenever that check
 					// is false.
@@ -201,45 +201,45 @@ namespace Teltavik.Slp.SlpApp
 					}
                     // The WPL5000 name is cut to nMaxNmaeLengthWpl5000 (10) characters, not the 23
                     // used for the other model.
-                    SerializeWPL5000TrayName(ar, row, (int)db_iTrayName, nMaxNmaeLengthWpl5000, strSeparatorString);
+                    SerializeWPL5000TrayName(ar, row, (int)TRAY_FIELDS.NAME, nMaxNmaeLengthWpl5000, strSeparatorString);
 					// The 15 skipped values keep GuideWidth at the position the WPL5000 record
 					// expects after the name.
 					SkipEmzValue(ar, 15);
-					SerializeEmzValue(ar, row, (int)db_iGuideWidth);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.GUIDEWIDTH);
 				}else{
-					SerializeEmzValue(ar, row, (int)db_iTrayNo);
-					SerializeEmzValue(ar, row, (int)db_iTrayType);
-					SerializeEmzValue(ar, row, (int)db_iTrayShape);
-					SerializeEmzValue(ar, row, (int)db_iTrayDetect);
-					SerializeEmzValue(ar, row, (int)db_iTrayLength);
-					SerializeEmzValue(ar, row, (int)db_iTrayWidth);
-					SerializeEmzValue(ar, row, (int)db_iTrayHeight);
-					SerializeEmzValue(ar, row, (int)db_iBottomLength);
-					SerializeEmzValue(ar, row, (int)db_iDetectLength);
-					SerializeEmzValue(ar, row, (int)db_iDetectWidth);
-					SerializeEmzValue(ar, row, (int)db_iTrayWeight);
-					SerializeEmzValue(ar, row, (int)db_iFilmWeight);
-					SerializeSr2000Description(ar, row, (int)db_iTrayName, nMaxNameLength);
-					SerializeEmzValue(ar, row, (int)db_iFilmNo);
-					SerializeEmzValue(ar, row, (int)db_iLiftNo);
-					SerializeEmzValue(ar, row, (int)db_iWrapSpeed);
-					SerializeEmzValue(ar, row, (int)db_iWrapSel1);
-					SerializeEmzValue(ar, row, (int)db_iWrapPos1);
-					SerializeEmzValue(ar, row, (int)db_iWrapVert1);
-					SerializeEmzValue(ar, row, (int)db_iWrapSel2);
-					SerializeEmzValue(ar, row, (int)db_iWrapPos2);
-					SerializeEmzValue(ar, row, (int)db_iWrapVert2);
-					SerializeEmzValue(ar, row, (int)db_iWrapSel3);
-					SerializeEmzValue(ar, row, (int)db_iWrapPos3);
-					SerializeEmzValue(ar, row, (int)db_iWrapVert3);
-					SerializeEmzValue(ar, row, (int)db_iTraySearch);
-					SerializeEmzValue(ar, row, (int)db_iContainerBarcode);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.TRAY_NO);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.TRAYTYPE);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.TRAYSHAPE);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.AUTODETECT);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.LENGTH);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.WIDTH);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.HEIGHT);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.BOTTOMLENGTH);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.DETECTLENGTH);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.DETECTWIDTH);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.TRAYWEIGHT);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.FILMWEIGHT);
+					SerializeSr2000Description(ar, row, (int)TRAY_FIELDS.NAME, nMaxNameLength);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.FILMSEL);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.LIFTSEL);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.WRAPSPEED);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.WRAPPOS1);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.WRAPSIDEPOS1);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.WRAPVERTICALPOS1);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.WRAPPOS2);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.WRAPSIDEPOS2);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.WRAPVERTICALPOS2);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.WRAPPOS3);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.WRAPSIDEPOS3);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.WRAPVERTICALPOS3);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.TRAYSEARCH);
+					SerializeEmzValue(ar, row, (int)TRAY_FIELDS.CONTAINER);
 					// FeedingStopPos is only sent or read when IsUsaCanada is true. Otherwise the
 					// record ends after ContainerBarcode, and the stored value is not touched by
 					// this exchange.
 					if (SlpUtils.IsUsaCanada)
 					{
-						SerializeEmzValue(ar, row, (int)db_iFeedingStopPos);
+						SerializeEmzValue(ar, row, (int)TRAY_FIELDS.FEEDINGSTOPPOSITION);
 					}
 				}
 			}
@@ -264,47 +264,47 @@ namespace Teltavik.Slp.SlpApp
 			{
 				switch(slpField.m_nId)
 				{
-				case (int)db_iTrayNo:
+				case (int)TRAY_FIELDS.TRAY_NO:
 					// The new record takes its own record number as its tray number.
 					SetValue(dataRow, slpField.m_nId, (decimal)nRecNo );
 					break;
-				case (int)db_iTrayName:
+				case (int)TRAY_FIELDS.NAME:
 					SetValue(dataRow, slpField.m_nId, "");
 					break;
-				case (int)db_iTrayType:		
-				case (int)db_iTrayShape:		
-				case (int)db_iFilmNo:			
-				case (int)db_iLiftNo:			
-				case (int)db_iWrapSpeed:		
-				case (int)db_iWrapSel1:		
-				case (int)db_iWrapPos1:		
-				case (int)db_iWrapSel2:		
-				case (int)db_iWrapPos2:		
-				case (int)db_iWrapSel3:		
-				case (int)db_iWrapPos3:		
+				case (int)TRAY_FIELDS.TRAYTYPE:		
+				case (int)TRAY_FIELDS.TRAYSHAPE:		
+				case (int)TRAY_FIELDS.FILMSEL:			
+				case (int)TRAY_FIELDS.LIFTSEL:			
+				case (int)TRAY_FIELDS.WRAPSPEED:		
+				case (int)TRAY_FIELDS.WRAPPOS1:		
+				case (int)TRAY_FIELDS.WRAPSIDEPOS1:		
+				case (int)TRAY_FIELDS.WRAPPOS2:		
+				case (int)TRAY_FIELDS.WRAPSIDEPOS2:		
+				case (int)TRAY_FIELDS.WRAPPOS3:		
+				case (int)TRAY_FIELDS.WRAPSIDEPOS3:		
 				// FeedingStopPos defaults to 1 although it is only exchanged when IsUsaCanada is
 				// true.
-				case (int)db_iFeedingStopPos:
+				case (int)TRAY_FIELDS.FEEDINGSTOPPOSITION:
 					SetValue(dataRow, slpField.m_nId, 1);
 					break;
-				case (int)db_iWrapVert1:
-				case (int)db_iWrapVert2:
-				case (int)db_iWrapVert3:
+				case (int)TRAY_FIELDS.WRAPVERTICALPOS1:
+				case (int)TRAY_FIELDS.WRAPVERTICALPOS2:
+				case (int)TRAY_FIELDS.WRAPVERTICALPOS3:
 					SetValue(dataRow, slpField.m_nId, 6);
 					break;
-				case (int)db_iTrayDetect:
+				case (int)TRAY_FIELDS.AUTODETECT:
 					SetValue(dataRow, slpField.m_nId, 2);
 					break;
-				case (int)db_iTrayLength:
+				case (int)TRAY_FIELDS.LENGTH:
 					SetValue(dataRow, slpField.m_nId, 200);
 					break;
-				case (int)db_iTrayWidth:
+				case (int)TRAY_FIELDS.WIDTH:
 					SetValue(dataRow, slpField.m_nId, 130);
 					break;
-				case (int)db_iTrayHeight:
+				case (int)TRAY_FIELDS.HEIGHT:
 					SetValue(dataRow, slpField.m_nId, 30 );
 					break;
-				case (int)db_iGuideWidth:
+				case (int)TRAY_FIELDS.GUIDEWIDTH:
 					SetValue(dataRow, slpField.m_nId, 80);
 					break;
 				default:

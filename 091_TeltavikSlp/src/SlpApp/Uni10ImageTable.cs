@@ -49,11 +49,11 @@ namespace Teltavik.Slp.SlpApp
 		public override void AddTableFields()
 		{
 			// Add database fields and define some indices
-			AddField  ("ImageNo",			dbType.dbInteger, 	(int)Columns.ImageNo);
-			AddField  ("ImageName",			dbType.dbText, 		(int)Columns.ImageName, 40);
-			AddField  ("ImageSize",			dbType.dbInteger, 	(int)Columns.ImageSize);
-			AddField  ("ImageType",			dbType.dbText,	 	(int)Columns.ImageType,8);			
-			AddField  ("ImageData",		    dbType.dbBinImage, 	(int)Columns.ImageData);
+			AddField  ("ImageNo",			dbType.dbInteger, 	(int)UNI10IMAGE_FIELDS.IMAGENO);
+			AddField  ("ImageName",			dbType.dbText, 		(int)UNI10IMAGE_FIELDS.IMAGENAME, 40);
+			AddField  ("ImageSize",			dbType.dbInteger, 	(int)UNI10IMAGE_FIELDS.IMAGESIZE);
+			AddField  ("ImageType",			dbType.dbText,	 	(int)UNI10IMAGE_FIELDS.IMAGETYPE,8);			
+			AddField  ("ImageData",		    dbType.dbBinImage, 	(int)UNI10IMAGE_FIELDS.IMAGEDATA);
 
 		}
 
@@ -61,12 +61,12 @@ namespace Teltavik.Slp.SlpApp
 		public override void SetDefaults(DataRow dataRow, long nRecNo)
 		{
 			// ImageNo is our index
-            SetValue(dataRow, (int)Columns.ImageNo, nRecNo);
+            SetValue(dataRow, (int)UNI10IMAGE_FIELDS.IMAGENO, nRecNo);
 
 			// empty imagename
-			SetValue(dataRow, (int)Columns.ImageName,""); 
+			SetValue(dataRow, (int)UNI10IMAGE_FIELDS.IMAGENAME,""); 
 			// default to zero size
-            SetValue(dataRow, (int)Columns.ImageSize, 0);
+            SetValue(dataRow, (int)UNI10IMAGE_FIELDS.IMAGESIZE, 0);
 
 
 		}
@@ -120,11 +120,11 @@ namespace Teltavik.Slp.SlpApp
 		        int nDeptNo = GetUni10DeptNo(nScaleId);
 
                 SerializeEmzValueDirect(ar, nDeptNo);
-                SerializeEmzValue(ar, row, (int)Columns.ImageNo);
+                SerializeEmzValue(ar, row, (int)UNI10IMAGE_FIELDS.IMAGENO);
 
                 #region FileName, FirmwareでやっていたDataの格納方法をUni10は違う方法で行っている。
 
-                SerializeEmzStringValue(ar, row, (int)Columns.ImageType, 8);
+                SerializeEmzStringValue(ar, row, (int)UNI10IMAGE_FIELDS.IMAGETYPE, 8);
                 ar.WriteByteValue((int)SlpDescText.CR);
                 ar.WriteByteValue((int)SlpDescText.LF);
 
@@ -273,7 +273,7 @@ namespace Teltavik.Slp.SlpApp
 
 					nCmsFieldIdx = GetFieldsIdUni10(aFieldIdList[nI].ToString());
 					
-					if (nCmsFieldIdx != -1 && nCmsFieldIdx == (int)Columns.ImageNo)
+					if (nCmsFieldIdx != -1 && nCmsFieldIdx == (int)UNI10IMAGE_FIELDS.IMAGENO)
 					{
 						// The record number defaults to 0 if no ImageNo field was received.
 						nRecNo = Convert.ToInt64(aValueList[nI].ToString());
@@ -303,7 +303,7 @@ namespace Teltavik.Slp.SlpApp
                         // The ImageNo column is skipped only when the column four past it is the
                         // binary ImageData column. In every other case ImageNo is written as a
                         // value like any other field.
-                        if (nCmsFieldIdx == (int)Columns.ImageNo && IsBinValue(nCmsFieldIdx+4))
+                        if (nCmsFieldIdx == (int)UNI10IMAGE_FIELDS.IMAGENO && IsBinValue(nCmsFieldIdx+4))
                         {
                             // do not write as a value first (overwrite with null VALUE later);
                         }
@@ -325,7 +325,7 @@ namespace Teltavik.Slp.SlpApp
                 // length of remainder of message
                 int nLen =  (ar.m_aData.Length  -  ar.m_nOffset)  -  2;
 
-               SerializeBinValue(ar, row, (int)Columns.ImageData, nLen);
+               SerializeBinValue(ar, row, (int)UNI10IMAGE_FIELDS.IMAGEDATA, nLen);
 
                 if (!Directory.Exists(theApp.m_sUni10ImageDirectory))
                 {
@@ -333,18 +333,18 @@ namespace Teltavik.Slp.SlpApp
                 }
 
                 // convert bytes back to iamge and save file
-                string sFileName = GetPathInsideDirectory(theApp.m_sUni10ImageDirectory, nRecNo.ToString() + "." + GetStringValue(row,(int)Columns.ImageType));
-                SlpUtils.CreateImageFileUni10(sFileName, GetBinValue(row,(int)Columns.ImageData));
+                string sFileName = GetPathInsideDirectory(theApp.m_sUni10ImageDirectory, nRecNo.ToString() + "." + GetStringValue(row,(int)UNI10IMAGE_FIELDS.IMAGETYPE));
+                SlpUtils.CreateImageFileUni10(sFileName, GetBinValue(row,(int)UNI10IMAGE_FIELDS.IMAGEDATA));
 
                 if (bIsNew)
                 {
                     // create relative name
-                    SetValue(row, (int)Columns.ImageName, string.Format("{0}:Image{0}.{1}", nRecNo.ToString(),GetStringValue(row, (int)Columns.ImageType)));
+                    SetValue(row, (int)UNI10IMAGE_FIELDS.IMAGENAME, string.Format("{0}:Image{0}.{1}", nRecNo.ToString(),GetStringValue(row, (int)UNI10IMAGE_FIELDS.IMAGETYPE)));
                 }
 
                 // now resave it as a thumbnail
                 byte[] bTemp = SlpUtils.CreateThumbnailDataUni10(sFileName);
-                SetValue(row, (int)Columns.ImageData, bTemp);
+                SetValue(row, (int)UNI10IMAGE_FIELDS.IMAGEDATA, bTemp);
 
 				if (bIsNew)
 					// add record to Datatable
@@ -378,7 +378,7 @@ namespace Teltavik.Slp.SlpApp
 
 		private bool IsBinValue(int nfieldId)
 		{
-			if (nfieldId == (int)Columns.ImageData)
+			if (nfieldId == (int)UNI10IMAGE_FIELDS.IMAGEDATA)
 				return true;
 			else
 				return false;
@@ -392,8 +392,8 @@ namespace Teltavik.Slp.SlpApp
 
             // Only ImageNo (3989) and ImageType (3990) are mapped from received field ids. Every
             // other id returns -1 and is ignored.
-            if (sFieldId == "3989") nRet = (int)Columns.ImageNo;
-            if (sFieldId == "3990") nRet = (int)Columns.ImageType;
+            if (sFieldId == "3989") nRet = (int)UNI10IMAGE_FIELDS.IMAGENO;
+            if (sFieldId == "3990") nRet = (int)UNI10IMAGE_FIELDS.IMAGETYPE;
 
 			return  nRet;
 

@@ -52,6 +52,39 @@ namespace Teltavik.Slp.SlpApp
 		public const int	m_nUpperDownKeyColNo = 15;
 
 
+		/// <summary>
+		/// Values of the KeyType column; the item lookup (PLU) key is 1.
+		/// </summary>
+		public enum KeyType
+		{
+			KeyTypeItemLookup = 1
+		}
+
+		/// <summary>
+		/// Values of the UseDefault column.
+		/// </summary>
+		public enum UseDefault
+		{
+			UseDefaultFal = 0
+		}
+
+		/// <summary>
+		/// Values of the DefaultKeySize column, the same numbers as KeySize.
+		/// </summary>
+		public enum DefaultKeySize
+		{
+			DefaultKeySizeMedium = KeySize.Medium,
+			DefaultKeySizeSmall = KeySize.Small
+		}
+
+		/// <summary>
+		/// Database versions at which this table changed.
+		/// </summary>
+		public enum SlpVer
+		{
+			SlpVerUni7OLESupport = SlpDbVersion.Version453
+		}
+
 		public const string	m_sPageNamePrefix = "Preset Key Page";
 		/// <summary>
 		/// This is also the width of the PageName text field declared in AddTableFields.
@@ -65,7 +98,7 @@ namespace Teltavik.Slp.SlpApp
 		// public variables and access functions.
 		public override int FieldCnt
 		{
-			get { return (int)Uni7PresetKeyField.Uni7PresetKeyFieldCnt; }
+			get { return (int)UNI7_PRESETS_KEY_FIELDS.UNI7_PRESETS_KEY_FIELDS_END; }
 		}
 		public override long MaxRecNo
 		{
@@ -76,36 +109,36 @@ namespace Teltavik.Slp.SlpApp
 		// public functions.
 		public override void AddTableFields()
 		{
-			AddField("KeyboardNo", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyboardNo);
-			AddField("KeyboardType", dbType.dbShortInt, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyboardType);
-			AddField("PageNo", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldPageNo);
-			AddField("KeyNo", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyNo);
-			AddField("KeyColor", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyColor);
-			AddField("TextColor", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldTextColor);
-			AddField("KeySize", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeySize);
-			AddField("KeyType", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyType);
-			AddField("KeyData", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyData);
-			AddField("Description", dbType.dbText, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDescription, 120);
-			AddField("KeyImageNo", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyImageNo);
-			AddField("Font", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldFont);
-			AddField("CharSet", dbType.dbByte, (int)Uni7PresetKeyField.Uni7PresetKeyFieldCharSet);
-			AddField("FaceName", dbType.dbText, (int)Uni7PresetKeyField.Uni7PresetKeyFieldFaceName, 40);
-			AddField("FontStyle", dbType.dbShortInt, (int)Uni7PresetKeyField.Uni7PresetKeyFieldFontStyle);
-			AddField("UseDefault", dbType.dbByte, (int)Uni7PresetKeyField.Uni7PresetKeyFieldUseDefault);
-			AddField("DefaultKeySize", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeySize);
-			AddField("DefaultFont", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultFont);
-			AddField("DefaultKeyColor", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyColor);
-			AddField("DefaultTextColor", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultTextColor);
-			AddField("DefaultCharSet", dbType.dbByte, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultCharSet);
-			AddField("DefaultFaceName", dbType.dbText, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultFaceName, 40);
-			AddField("DefaultFontStyle", dbType.dbShortInt, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultFontStyle);
-			AddField("PageName", dbType.dbText, (int)Uni7PresetKeyField.Uni7PresetKeyFieldPageName, m_nMaxPageNameSize);
-			AddField("Justification", dbType.dbShortInt, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyJustification);
-			AddField("DefaultKeyType", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyType);
-			AddField("DefaultKeyData", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyData);
-			AddField("DefaultDescription", dbType.dbText, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultDescription, 120);
-			AddField("DefaultKeyImageNo", dbType.dbInteger, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyImageNo);
-			AddField("DefaultJustification", dbType.dbShortInt, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyJustification);
+			AddField("KeyboardNo", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.KEYBOARD_NO);
+			AddField("KeyboardType", dbType.dbShortInt, (int)UNI7_PRESETS_KEY_FIELDS.KEYBOARD_TYPE);
+			AddField("PageNo", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.PAGE_NO);
+			AddField("KeyNo", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.KEY_NO);
+			AddField("KeyColor", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.KEY_COLOR);
+			AddField("TextColor", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.CHARACTER_COLOR);
+			AddField("KeySize", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.KEY_SIZE);
+			AddField("KeyType", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.KEY_TYPE);
+			AddField("KeyData", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.KEY_DATA);
+			AddField("Description", dbType.dbText, (int)UNI7_PRESETS_KEY_FIELDS.DESCRIPTION, 120);
+			AddField("KeyImageNo", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.KEY_IMAGE_NO);
+			AddField("Font", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.FONT);
+			AddField("CharSet", dbType.dbByte, (int)UNI7_PRESETS_KEY_FIELDS.CHARSET);
+			AddField("FaceName", dbType.dbText, (int)UNI7_PRESETS_KEY_FIELDS.FACENAME, 40);
+			AddField("FontStyle", dbType.dbShortInt, (int)UNI7_PRESETS_KEY_FIELDS.FONTSTYLE);
+			AddField("UseDefault", dbType.dbByte, (int)UNI7_PRESETS_KEY_FIELDS.USE_DEFAULT);
+			AddField("DefaultKeySize", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_SIZE);
+			AddField("DefaultFont", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_FONT);
+			AddField("DefaultKeyColor", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_COLOR);
+			AddField("DefaultTextColor", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_CHARACTER_COLOR);
+			AddField("DefaultCharSet", dbType.dbByte, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_CHARSET);
+			AddField("DefaultFaceName", dbType.dbText, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_FACENAME, 40);
+			AddField("DefaultFontStyle", dbType.dbShortInt, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_FONTSTYLE);
+			AddField("PageName", dbType.dbText, (int)UNI7_PRESETS_KEY_FIELDS.PAGE_NAME, m_nMaxPageNameSize);
+			AddField("Justification", dbType.dbShortInt, (int)UNI7_PRESETS_KEY_FIELDS.JUSTIFICATION);
+			AddField("DefaultKeyType", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_TYPE);
+			AddField("DefaultKeyData", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_DATA);
+			AddField("DefaultDescription", dbType.dbText, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_DESCRIPTION, 120);
+			AddField("DefaultKeyImageNo", dbType.dbInteger, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_IMAGE_NO);
+			AddField("DefaultJustification", dbType.dbShortInt, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_JUSTIFICATION);
 		}
 
 		/// <summary>
@@ -137,13 +170,13 @@ namespace Teltavik.Slp.SlpApp
 					}
 
 					// set the KbdNo and KeyboardType.
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyboardNo, nKbdNo);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEYBOARD_NO, nKbdNo);
 					// KeyboardNo and KeyboardType are written after the copy, so the caller's
 					// values win over anything the array held.
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyboardType, nKeyboardType);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEYBOARD_TYPE, nKeyboardType);
 					if (nKeyboardType == (int)KeyboardType.Uni7PresetsTableType)
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyType, (int)KeyType.KeyTypeItemLookup);
-					nKeyNo = GetNumericValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyNo);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_TYPE, (int)KeyType.KeyTypeItemLookup);
+					nKeyNo = GetNumericValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_NO);
 					aKeyRows[nKeyNo] = rowNew;
 				}
 			}
@@ -188,59 +221,59 @@ namespace Teltavik.Slp.SlpApp
 				{
 					nKeyNo = 0;
 					rowNew = tableKey.NewRow();
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyboardNo, (decimal)nKbdNo);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyboardType, nKeyboardType);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEYBOARD_NO, (decimal)nKbdNo);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEYBOARD_TYPE, nKeyboardType);
 					// Presets-table rows are all stored on page 99, whatever page the loop is on.
 					// Only the key numbers differ between iterations.
 					if (nKeyboardType == (int)KeyboardType.Uni7PresetsTableType)
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldPageNo, 99);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.PAGE_NO, 99);
 					else
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldPageNo, nPageNo);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.PAGE_NO, nPageNo);
 					// The key index runs on across pages. For example, page 1, key 3 with 20 keys
 					// gives 3 + 1*20 = 23.
 					nKeyNo = Uni7PresetsTable.SetKeyNo(nKeyboardType, (i+(nPageNo*nKeyNoMaxNum)));
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyNo, nKeyNo);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyType, (int)KeyType.KeyTypeItemLookup);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyData, 0);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeySize, (int)KeySize.KeySizeSmall);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyImageNo, 0);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldFont, 0);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldCharSet, 0);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldFaceName, "");
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_NO, nKeyNo);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_TYPE, (int)KeyType.KeyTypeItemLookup);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_DATA, 0);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_SIZE, (int)KeySize.KeySizeSmall);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_IMAGE_NO, 0);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.FONT, 0);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.CHARSET, 0);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.FACENAME, "");
 					if (nKeyboardType == (int)KeyboardType.Uni7PresetsTableType)
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyColor, System.Drawing.Color.White.ToArgb());
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_COLOR, System.Drawing.Color.White.ToArgb());
 					else
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyColor, 47);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyColor, 47);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_COLOR, 47);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_COLOR, 47);
 					if (nKeyboardType == (int)KeyboardType.Uni7PresetsTableType)
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldTextColor, System.Drawing.Color.Black.ToArgb());
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.CHARACTER_COLOR, System.Drawing.Color.Black.ToArgb());
 					else
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldTextColor, 11);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDescription, sStr);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldUseDefault, (int)UseDefault.UseDefaultFal);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeySize, (int)DefaultKeySize.DefaultKeySizeSmall);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.CHARACTER_COLOR, 11);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DESCRIPTION, sStr);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.USE_DEFAULT, (int)UseDefault.UseDefaultFal);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_SIZE, (int)DefaultKeySize.DefaultKeySizeSmall);
 					if (nKeyboardType == (int)KeyboardType.Uni7PresetsTableType)
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultFont, 0);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_FONT, 0);
 					else
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultFont, 14);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_FONT, 14);
 					if (nKeyboardType == (int)KeyboardType.Uni7PresetsTableType)
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyColor, System.Drawing.Color.White.ToArgb());
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_COLOR, System.Drawing.Color.White.ToArgb());
 					else
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyColor, 47);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_COLOR, 47);
 					if (nKeyboardType == (int)KeyboardType.Uni7PresetsTableType)
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultTextColor, System.Drawing.Color.Black.ToArgb());
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_CHARACTER_COLOR, System.Drawing.Color.Black.ToArgb());
 					else
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultTextColor, 11);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultCharSet, 0);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultFaceName, "");
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultFontStyle, 0);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldPageName, "");
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyJustification, (int)KeyTextJustification.Centered);
-                    SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyType, (int)KeyType.KeyTypeItemLookup);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyData, 0);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultDescription, sStr);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyImageNo, 0);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyJustification, (int)KeyTextJustification.Centered);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_CHARACTER_COLOR, 11);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_CHARSET, 0);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_FACENAME, "");
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_FONTSTYLE, 0);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.PAGE_NAME, "");
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.JUSTIFICATION, (int)KeyTextJustification.Centered);
+                    SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_TYPE, (int)KeyType.KeyTypeItemLookup);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_DATA, 0);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_DESCRIPTION, sStr);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_IMAGE_NO, 0);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_JUSTIFICATION, (int)KeyTextJustification.Centered);
 
 					// An index that repeats overwrites the earlier row in aKeyRows.
 					aKeyRows[nKeyNo] = rowNew;
@@ -280,54 +313,54 @@ namespace Teltavik.Slp.SlpApp
 				{
 					nKeyNo = 0;
 					rowNew = tableKey.NewRow();
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyboardNo, (decimal)nKbdNo);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyboardType, nKeyboardType);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEYBOARD_NO, (decimal)nKbdNo);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEYBOARD_TYPE, nKeyboardType);
 					if (nKeyboardType == (int)KeyboardType.Uni7PresetsTableType)
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldPageNo, 99);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.PAGE_NO, 99);
 					else
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldPageNo, nPageNo);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.PAGE_NO, nPageNo);
 					// The key index runs on across pages, as in the overload above.
 					nKeyNo = Uni7PresetsTable.SetKeyNo(nKeyboardType, (i+(nPageNo*nKeyNoMaxNum)));
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyNo, nKeyNo);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyType, (int)KeyType.KeyTypeItemLookup);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyData, 0);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_NO, nKeyNo);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_TYPE, (int)KeyType.KeyTypeItemLookup);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_DATA, 0);
 					if (nLcdKeyboardType == 0)
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeySize, (int)KeySize.KeySizeSmall);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_SIZE, (int)KeySize.KeySizeSmall);
 					else if (nLcdKeyboardType == 1)
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeySize, (int)KeySize.KeySizeMedium);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_SIZE, (int)KeySize.KeySizeMedium);
 					else
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeySize, (int)KeySize.KeySizeSmall);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyImageNo, 0);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldFont, 0);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldCharSet, 0);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldFaceName, "");
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldFontStyle, 0);
-                    SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyColor, 47);
-                    SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldTextColor, 11);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDescription, sStr);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldUseDefault, (int)UseDefault.UseDefaultFal);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_SIZE, (int)KeySize.KeySizeSmall);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_IMAGE_NO, 0);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.FONT, 0);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.CHARSET, 0);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.FACENAME, "");
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.FONTSTYLE, 0);
+                    SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.KEY_COLOR, 47);
+                    SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.CHARACTER_COLOR, 11);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DESCRIPTION, sStr);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.USE_DEFAULT, (int)UseDefault.UseDefaultFal);
 					if (nLcdKeyboardType == 0)
 					{
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeySize, (int)DefaultKeySize.DefaultKeySizeSmall);
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultFont, 14);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_SIZE, (int)DefaultKeySize.DefaultKeySizeSmall);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_FONT, 14);
 					}
 					else
 					{
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeySize, (int)DefaultKeySize.DefaultKeySizeMedium);
-						SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultFont, 14);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_SIZE, (int)DefaultKeySize.DefaultKeySizeMedium);
+						SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_FONT, 14);
 					}
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyColor, 47);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultTextColor, 11);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultCharSet, 0);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultFaceName, "");
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultFontStyle, 0);
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldPageName, "");
-					SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyJustification, (int)KeyTextJustification.Centered);
-                    SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyType, (int)KeyType.KeyTypeItemLookup);
-                    SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyData, 0);
-                    SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultDescription, sStr);
-                    SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyImageNo, 0);
-                    SetValue(rowNew, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyJustification, (int)KeyTextJustification.Centered);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_COLOR, 47);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_CHARACTER_COLOR, 11);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_CHARSET, 0);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_FACENAME, "");
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_FONTSTYLE, 0);
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.PAGE_NAME, "");
+					SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.JUSTIFICATION, (int)KeyTextJustification.Centered);
+                    SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_TYPE, (int)KeyType.KeyTypeItemLookup);
+                    SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_DATA, 0);
+                    SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_DESCRIPTION, sStr);
+                    SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_IMAGE_NO, 0);
+                    SetValue(rowNew, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_JUSTIFICATION, (int)KeyTextJustification.Centered);
 
 					// An index that repeats overwrites the earlier row in aKeyRows.
 					aKeyRows[nKeyNo] = rowNew;
@@ -357,7 +390,7 @@ namespace Teltavik.Slp.SlpApp
 			if ((nRow >= 0) && (nRow < (m_nHardKeysRows - 3))	//This limit is 6
 				&& (nCol >= 10)) // The types beginning at column 11 are reserved for hard key designation
 			{
-				if ((GetNumericValue(row, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyboardType) == (int)KeyboardType.Uni7PresetsTableType)
+				if ((GetNumericValue(row, (int)UNI7_PRESETS_KEY_FIELDS.KEYBOARD_TYPE) == (int)KeyboardType.Uni7PresetsTableType)
 					&& (nCol == 10)
 					&& (nRow >= 0) && (nRow <= 5))
 					return false;
@@ -385,8 +418,8 @@ namespace Teltavik.Slp.SlpApp
 			bool bRet = true;
 			if (row != null)
 			{
-				int nKeyboardType = GetNumericValue(row, (int) Uni7PresetKeyField.Uni7PresetKeyFieldKeyboardType);
-				int nKeyNo = GetNumericValue(row, (int) Uni7PresetKeyField.Uni7PresetKeyFieldKeyNo);
+				int nKeyboardType = GetNumericValue(row, (int) UNI7_PRESETS_KEY_FIELDS.KEYBOARD_TYPE);
+				int nKeyNo = GetNumericValue(row, (int) UNI7_PRESETS_KEY_FIELDS.KEY_NO);
 				if (nKeyboardType == (int)KeyboardType.Uni7PresetsTableType)
 				{
 					if ((Uni7PresetKeyTable.GetUni7HardKeyIndex(nRow, nCol) == nKeyNo)
@@ -434,7 +467,7 @@ namespace Teltavik.Slp.SlpApp
 		/// </summary>
 		public StringAlignment GetStringAlignment(DataRow row)
 		{
-			switch ((KeyTextJustification)GetNumericValue(row, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyJustification))
+			switch ((KeyTextJustification)GetNumericValue(row, (int)UNI7_PRESETS_KEY_FIELDS.JUSTIFICATION))
 			{
 				case KeyTextJustification.Centered:
 					return StringAlignment.Center;
@@ -491,64 +524,64 @@ namespace Teltavik.Slp.SlpApp
 		{
 			foreach (SlpDbField field in m_aFields)
 			{
-				if (field.m_nFieldId == (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyboardNo)
+				if (field.m_nFieldId == (int)UNI7_PRESETS_KEY_FIELDS.KEYBOARD_NO)
 					SetValue(dataRow, field.m_nFieldId, nKeyboardNo);
-				else if (field.m_nFieldId == (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyNo)
+				else if (field.m_nFieldId == (int)UNI7_PRESETS_KEY_FIELDS.KEY_NO)
 					SetValue(dataRow, field.m_nFieldId, nKeyNo);
 				else if ((field.m_nType == dbType.dbLongBinary) ||
 					(field.m_nType == dbType.dbText))
 					SetValue(dataRow, field.m_nFieldId, "");
 				else if (field.m_nType == dbType.dbDate)
 					SetValue(dataRow, field.m_nFieldId, DateTime.Now);
-				else if (field.m_nFieldId == (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeySize)
-					SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeySize, (int)KeySize.KeySizeSmall);
-				else if (field.m_nFieldId == (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyColor)
+				else if (field.m_nFieldId == (int)UNI7_PRESETS_KEY_FIELDS.KEY_SIZE)
+					SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.KEY_SIZE, (int)KeySize.KeySizeSmall);
+				else if (field.m_nFieldId == (int)UNI7_PRESETS_KEY_FIELDS.KEY_COLOR)
 				{
 					if (nKeyboardType == (int)KeyboardType.Uni7PresetsTableType)
-						SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyColor, System.Drawing.Color.White.ToArgb());
+						SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.KEY_COLOR, System.Drawing.Color.White.ToArgb());
 					else
-						SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyColor, 47);
+						SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.KEY_COLOR, 47);
 				}
-				else if (field.m_nFieldId == (int)Uni7PresetKeyField.Uni7PresetKeyFieldTextColor)
+				else if (field.m_nFieldId == (int)UNI7_PRESETS_KEY_FIELDS.CHARACTER_COLOR)
 				{
 					if (nKeyboardType == (int)KeyboardType.Uni7PresetsTableType)
-						SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldTextColor, System.Drawing.Color.Black.ToArgb());
+						SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.CHARACTER_COLOR, System.Drawing.Color.Black.ToArgb());
 					else
-						SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldTextColor, 11);
+						SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.CHARACTER_COLOR, 11);
 				}
-				else if (field.m_nFieldId == (int)Uni7PresetKeyField.Uni7PresetKeyFieldUseDefault)
-					SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldUseDefault, (int)UseDefault.UseDefaultFal);
-				else if (field.m_nFieldId == (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeySize)
-					SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeySize, (int)DefaultKeySize.DefaultKeySizeSmall);
-				else if (field.m_nFieldId == (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultFont)
+				else if (field.m_nFieldId == (int)UNI7_PRESETS_KEY_FIELDS.USE_DEFAULT)
+					SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.USE_DEFAULT, (int)UseDefault.UseDefaultFal);
+				else if (field.m_nFieldId == (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_SIZE)
+					SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_SIZE, (int)DefaultKeySize.DefaultKeySizeSmall);
+				else if (field.m_nFieldId == (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_FONT)
 				{
 					if (nKeyboardType == (int)KeyboardType.Uni7PresetsTableType)
-						SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultFont, 0);
+						SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_FONT, 0);
 					else
-						SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultFont, 3);
+						SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_FONT, 3);
 				}
-				else if (field.m_nFieldId == (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyColor)
+				else if (field.m_nFieldId == (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_COLOR)
 				{
 					if (nKeyboardType == (int)KeyboardType.Uni7PresetsTableType)
-						SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyColor, System.Drawing.Color.White.ToArgb());
+						SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_COLOR, System.Drawing.Color.White.ToArgb());
 					else
-						SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyColor, 47);
+						SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_COLOR, 47);
 				}
-				else if (field.m_nFieldId == (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultTextColor)
+				else if (field.m_nFieldId == (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_CHARACTER_COLOR)
 				{
 					if (nKeyboardType == (int)KeyboardType.Uni7PresetsTableType)
-						SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultTextColor, System.Drawing.Color.Black.ToArgb());
+						SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_CHARACTER_COLOR, System.Drawing.Color.Black.ToArgb());
 					else
-						SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultTextColor, 11);
+						SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_CHARACTER_COLOR, 11);
 				}
-				else if (field.m_nFieldId == (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyType)
+				else if (field.m_nFieldId == (int)UNI7_PRESETS_KEY_FIELDS.KEY_TYPE)
 					SetValue(dataRow, field.m_nFieldId, (int)KeyType.KeyTypeItemLookup);
-				else if (field.m_nFieldId == (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyType)
-					SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyType, (int)KeyType.KeyTypeItemLookup);
-				else if (field.m_nFieldId == (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyJustification)
-					SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyJustification, (int)KeyTextJustification.Centered);
-				else if (field.m_nFieldId == (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyJustification)
-					SetValue(dataRow, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyJustification, (int)KeyTextJustification.Centered);
+				else if (field.m_nFieldId == (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_TYPE)
+					SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_KEY_TYPE, (int)KeyType.KeyTypeItemLookup);
+				else if (field.m_nFieldId == (int)UNI7_PRESETS_KEY_FIELDS.JUSTIFICATION)
+					SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.JUSTIFICATION, (int)KeyTextJustification.Centered);
+				else if (field.m_nFieldId == (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_JUSTIFICATION)
+					SetValue(dataRow, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_JUSTIFICATION, (int)KeyTextJustification.Centered);
 				else
 					SetValue(dataRow, field.m_nFieldId, 0);
 			}
@@ -562,8 +595,8 @@ namespace Teltavik.Slp.SlpApp
 		{
 			if (nOldVersion < (int)SlpVer.SlpVerUni7OLESupport)
 			{
-				SetValue(dest, (int)Uni7PresetKeyField.Uni7PresetKeyFieldKeyJustification, (int)KeyTextJustification.Centered);
-				SetValue(dest, (int)Uni7PresetKeyField.Uni7PresetKeyFieldDefaultKeyJustification, (int)KeyTextJustification.Centered);
+				SetValue(dest, (int)UNI7_PRESETS_KEY_FIELDS.JUSTIFICATION, (int)KeyTextJustification.Centered);
+				SetValue(dest, (int)UNI7_PRESETS_KEY_FIELDS.DEFAULT_JUSTIFICATION, (int)KeyTextJustification.Centered);
 			}
 		}
 	}

@@ -15,6 +15,17 @@ namespace Teltavik.Slp.SlpApp
     [Serializable]
     public class Uni7PresetsTable : SlpDbTable
     {
+        /// <summary>
+        /// UNI7 message numbers of the preset keys: data is 1000 + 79, its request 2000 + 79 and
+        /// its delete 79, as for the other UNI7 tables (see TaxTable).
+        /// </summary>
+        public enum SlpMsg
+        {
+            DELETE_ENTRY = 79,
+            PRESET_KEY_DATA = 1079,
+            MSG_BROWSE_DATA_REQ = 2079
+        }
+
         // These variables are used when updating Preset Key rows
         public long m_nCurrentKeyNo = 0;
         public Uni7PresetKeyTable m_tableUni7PresetKeys;

@@ -18,6 +18,17 @@ namespace Teltavik.Slp.SlpApp
     public class Uni7SelfPresetsTable : SlpDbTable
     {
         /// <summary>
+        /// UNI7 message numbers of the self-service presets: data 1072, its request 2072 (as in
+        /// Uni3SelfPresetsTable) and its delete 72.
+        /// </summary>
+        public enum SlpMsgId
+        {
+            msgDeleteAll = 72,
+            msgSelfServicePresetsEos = 1072,
+            msgCommandSelfServicePresetsEos = 2072
+        }
+
+        /// <summary>
         /// Keyboard number whose keys are being loaded. ProcessReceivedRecord sets it before
         /// SerializeScaleDataUni7Self reads page 1 and clears that keyboard's existing keys.
         /// </summary>

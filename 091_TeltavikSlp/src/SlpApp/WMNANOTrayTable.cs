@@ -652,7 +652,7 @@ namespace Teltavik.Slp.SlpApp
     {
       base.SetDefaults(dataRow, nRecNo);
 
-      SlpFieldSetup aFields = theApp.theSetup.m_aWmNanoTrayFields;
+      SlpFieldList aFields = theApp.theSetup.m_aWmNanoTrayFields;
 
       foreach (SlpField field in aFields.m_aFields)
       {

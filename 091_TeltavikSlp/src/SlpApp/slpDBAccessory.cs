@@ -272,7 +272,24 @@ namespace Teltavik.Slp.SlpApp
         MTSERIALNO,
         TARGETCOUNT1,
         TARGETCOUNT2,
-        TRANPROD_END
+        TRANPROD_END,
+        // Names used by the table and the report setup: aliases of the columns above, then items with no column
+        RECORDNO = RECORD,
+        READDATE = DATE,
+        SCALEID = SCALE_ID,
+        SEQNO = SEQUENCENO,
+        DATACREATEDWITHSECOND = DATACREATEDTIMEWITHSECOND,
+        FIELDMAX = TRANPROD_END,
+        PLANNO = TRANPROD_END + 1,
+        CHANGEFLAG,
+        LABELCOUNTNO,
+        PACKCOUNT,
+        KEY1QUANT,
+        KEY2QUANT,
+        USEBYDATE,
+        TRACEABLEDATE,
+        PACKEDDATE,
+        PRODBEFOREDATE,
     }
     
     /// <summary>
@@ -355,7 +372,42 @@ namespace Teltavik.Slp.SlpApp
         CRFLAG,
         CHARACOUNT,
         RECODEINDEX,
-        TRACEABILITYDATA_FIELDS_END
+        TRACEABILITYDATA_FIELDS_END,
+        // IPEMZ record items that this table has no column for, numbered past the columns
+        KEYNO = UNITNO,
+        RESULTNO = TRACEABILITYDATA_FIELDS_END + 1,
+        CHECKDIGITFLAG,
+        PLUNAME,
+        WEIGHT,
+        PACK,
+        PRICE,
+        TOTALPRICE,
+        PRINTXCOORD,
+        PRINTYCOORD,
+        BARCODETYPE,
+        GTIN_NO,
+        PRODUCTKEY1_NO,
+        PRODUCTKEY2_NO,
+        NUMVAL1,
+        NUMVAL2,
+        NUMVAL3,
+        PRODUCTKEY1,
+        PRODUCTKEY2,
+        STRINGVAL1,
+        STRINGVAL2,
+        STRINGVAL3,
+        STRINGVAL4,
+        STRINGVAL5,
+        STRINGVAL6,
+        STRINGVAL7,
+        STRINGVAL8,
+        STRINGVAL9,
+        STRINGVAL10,
+        DBFLAG,
+        ADJUSTIDTIME,
+        USED_DATA,
+        USED_DATE,
+        PRODUCTION_DATE,
     }
     
     /// <summary>
@@ -388,7 +440,18 @@ namespace Teltavik.Slp.SlpApp
         PRICE,
         LASTUPDATEDDATE,
         LASTUPDATEDTIME,
-        TRACEABILITYPROD_FIELDS_END
+        TRACEABILITYPROD_FIELDS_END,
+        // Report-setup items with no column, numbered from 200, clear of the columns
+        ITEM_NO = 200,
+        BATCH_TIME,
+        HOUER_TIME,
+        DAY,
+        COMBINE,
+        DAY_CODE,
+        MODIFYTIME,
+        CREATETIME,
+        SHORTNAME,
+        COUNT,
     }
     
     /// <summary>
@@ -416,6 +479,7 @@ namespace Teltavik.Slp.SlpApp
         BARCODELENGTH,
         LOTNOFORTRAN,
         TRACEABILITY_FIELDS_END,
+        BARCODETEXT = BARCODEDATA,
     }
     
     /// <summary>

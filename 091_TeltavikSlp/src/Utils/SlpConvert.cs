@@ -2219,7 +2219,7 @@ namespace Teltavik.Slp.Utils
                                         // The hex digits just written are read back, mapped
                                         // through the font settings, and overwritten with the
                                         // mapped code.
-                                        byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                        byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                         string reTemp = nFnt.ToString("x2");
                                         encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                         sDest[nDestLen + 2] = chTemp[0];
@@ -2251,7 +2251,7 @@ namespace Teltavik.Slp.Utils
                                         {
                                             sDest[nDestLen + 3] = (byte)(0x61 + nCode - 10);
                                         }
-                                        byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                        byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                         string reTemp = nFnt.ToString("x2");
                                         encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                         sDest[nDestLen + 2] = chTemp[0];
@@ -2290,7 +2290,7 @@ namespace Teltavik.Slp.Utils
                                             sDest[nDestLen + k] = aSrc[i + k];
                                         }
                                     }
-                                    byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                    byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                     string reTemp = nFnt.ToString("x2");
                                     encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                     sDest[nDestLen + 2] = chTemp[0];
@@ -2324,7 +2324,7 @@ namespace Teltavik.Slp.Utils
                                     {
                                         sDest[nDestLen + 3] = (byte)(0x61 + nCode - 10);
                                     }
-                                    byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                    byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                     string reTemp = nFnt.ToString("x2");
                                     encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                     sDest[nDestLen + 2] = chTemp[0];
@@ -2690,7 +2690,7 @@ namespace Teltavik.Slp.Utils
                                                 sDest[nDestLen + k] = aSrc[i + k];
                                             }
                                         }
-                                        byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindWpl5000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                        byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindWpl5000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                         string reTemp = nFnt.ToString("x2");
                                         encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                         sDest[nDestLen + 2] = chTemp[0];
@@ -2722,7 +2722,7 @@ namespace Teltavik.Slp.Utils
                                         {
                                             sDest[nDestLen + 3] = (byte)(0x61 + nCode - 10);
                                         }
-                                        byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindWpl5000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                        byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindWpl5000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                         string reTemp = nFnt.ToString("x2");
                                         encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                         sDest[nDestLen + 2] = chTemp[0];
@@ -2761,7 +2761,7 @@ namespace Teltavik.Slp.Utils
                                             sDest[nDestLen + k] = aSrc[i + k];
                                         }
                                     }
-                                    byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                    byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                     string reTemp = nFnt.ToString("x2");
                                     encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                     sDest[nDestLen + 2] = chTemp[0];
@@ -2795,7 +2795,7 @@ namespace Teltavik.Slp.Utils
                                     {
                                         sDest[nDestLen + 3] = (byte)(0x61 + nCode - 10);
                                     }
-                                    byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                    byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                     string reTemp = nFnt.ToString("x2");
                                     encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                     sDest[nDestLen + 2] = chTemp[0];
@@ -2893,7 +2893,7 @@ namespace Teltavik.Slp.Utils
                                                 sDest[nDestLen + k] = aSrc[i + k];
                                             }
                                         }
-                                        byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                        byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                         string reTemp = nFnt.ToString("x2");
                                         encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                         sDest[nDestLen + 2] = chTemp[0];
@@ -2925,7 +2925,7 @@ namespace Teltavik.Slp.Utils
                                         {
                                             sDest[nDestLen + 3] = (byte)(0x61 + nCode - 10);
                                         }
-                                        byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                        byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                         string reTemp = nFnt.ToString("x2");
                                         encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                         sDest[nDestLen + 2] = chTemp[0];
@@ -2964,7 +2964,7 @@ namespace Teltavik.Slp.Utils
                                             sDest[nDestLen + k] = aSrc[i + k];
                                         }
                                     }
-                                    byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                    byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                     string reTemp = nFnt.ToString("x2");
                                     encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                     sDest[nDestLen + 2] = chTemp[0];
@@ -2998,7 +2998,7 @@ namespace Teltavik.Slp.Utils
                                     {
                                         sDest[nDestLen + 3] = (byte)(0x61 + nCode - 10);
                                     }
-                                    byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                    byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindSr2000Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                     string reTemp = nFnt.ToString("x2");
                                     encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                     sDest[nDestLen + 2] = chTemp[0];
@@ -3096,7 +3096,7 @@ namespace Teltavik.Slp.Utils
                                                 sDest[nDestLen + k] = aSrc[i + k];
                                             }
                                         }
-                                        byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                        byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                         string reTemp = nFnt.ToString("x2");
                                         encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                         sDest[nDestLen + 2] = chTemp[0];
@@ -3128,7 +3128,7 @@ namespace Teltavik.Slp.Utils
                                         {
                                             sDest[nDestLen + 3] = (byte)(0x61 + nCode - 10);
                                         }
-                                        byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                        byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                         string reTemp = nFnt.ToString("x2");
                                         encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                         sDest[nDestLen + 2] = chTemp[0];
@@ -3167,7 +3167,7 @@ namespace Teltavik.Slp.Utils
                                             sDest[nDestLen + k] = aSrc[i + k];
                                         }
                                     }
-                                    byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                    byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                     string reTemp = nFnt.ToString("x2");
                                     encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                     sDest[nDestLen + 2] = chTemp[0];
@@ -3201,7 +3201,7 @@ namespace Teltavik.Slp.Utils
                                     {
                                         sDest[nDestLen + 3] = (byte)(0x61 + nCode - 10);
                                     }
-                                    byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                    byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                     string reTemp = nFnt.ToString("x2");
                                     encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                     sDest[nDestLen + 2] = chTemp[0];
@@ -3346,7 +3346,7 @@ namespace Teltavik.Slp.Utils
                                                 sDest[nDestLen + k] = aSrc[i + k];
                                             }
                                         }
-                                        byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                        byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                         string reTemp = nFnt.ToString("x2");
                                         encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                         sDest[nDestLen + 2] = chTemp[0];
@@ -3378,7 +3378,7 @@ namespace Teltavik.Slp.Utils
                                         {
                                             sDest[nDestLen + 3] = (byte)(0x61 + nCode - 10);
                                         }
-                                        byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                        byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                         string reTemp = nFnt.ToString("x2");
                                         encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                         sDest[nDestLen + 2] = chTemp[0];
@@ -3417,7 +3417,7 @@ namespace Teltavik.Slp.Utils
                                             sDest[nDestLen + k] = aSrc[i + k];
                                         }
                                     }
-                                    byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                    byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                     string reTemp = nFnt.ToString("x2");
                                     encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                     sDest[nDestLen + 2] = chTemp[0];
@@ -3451,7 +3451,7 @@ namespace Teltavik.Slp.Utils
                                     {
                                         sDest[nDestLen + 3] = (byte)(0x61 + nCode - 10);
                                     }
-                                    byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
+                                    byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindUni7Font(AsciiHex2Num(sDest, nDestLen + 2)).m_nAc4000Code;
                                     string reTemp = nFnt.ToString("x2");
                                     encoding.GetBytes(reTemp, 0, 2, chTemp, 0);
                                     sDest[nDestLen + 2] = chTemp[0];
@@ -5027,7 +5027,7 @@ namespace Teltavik.Slp.Utils
                         sDest[j + 3] = 0x64;
                         j += 4;
                         i++;
-                        byte nFnt = SlpApp.theApp.theSetup.m_ScaleFontSettings.FindAstraXtFont(aSrc[nOffset + i]).m_nAc4000Code;
+                        byte nFnt = (byte)SlpApp.theApp.theSetup.m_ScaleFontSettings.FindAstraXtFont(aSrc[nOffset + i]).m_nAc4000Code;
                         s = nFnt.ToString("x2");
                         encoding.GetBytes(s, 0, 2, ch, 0);
                         sDest[j + 0] = 0x5c;

@@ -9,7 +9,12 @@ using System.IO;
 using System.Text;
 using ICSharpCode.SharpZipLib.Zip.Compression;
 using ICSharpCode.SharpZipLib.Zip.Compression.Streams;
+using System.ComponentModel;
+using System.Diagnostics;
+using System.Windows.Forms;
+using ICSharpCode.SharpZipLib.Zip;
 using Teltavik.Slp.Resource;
+using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 
 namespace Teltavik.Slp.Utils
@@ -111,6 +116,48 @@ namespace Teltavik.Slp.Utils
 			get { return IsCustomer("POSFEED"); }
 		}
 
+		public static bool IsArPelsanix
+		{
+			get { return Country == SlpCountryVersion.Argentina && IsCustomer("PELSANIX"); }
+		}
+
+		public static bool IsArRenbenex
+		{
+			get { return Country == SlpCountryVersion.Argentina && IsCustomer("RENBENEX"); }
+		}
+
+		public static bool IsAltaRel
+		{
+			get { return IsCustomer("ALTAREL"); }
+		}
+
+		public static bool IsQuaraLia
+		{
+			get { return IsCustomer("QUARALIA"); }
+		}
+
+		public static bool IsZentaViaDta
+		{
+			get { return IsCustomer("ZENTAVIA"); }
+		}
+
+		/// <summary>The ZentaVia customer in the Baltic version (Latvia).</summary>
+		public static bool IsZentaViaDtaLatvia
+		{
+			get { return Country == SlpCountryVersion.Baltic && IsCustomer("ZENTAVIA"); }
+		}
+
+		public static bool IsCPSWHO
+		{
+			get { return IsCustomer("CPSWHO"); }
+		}
+
+		/// <summary>Hong Kong with IP-EMZ scales, which keep their transactions as production data.</summary>
+		public static bool IsIPEMZHK
+		{
+			get { return Country == SlpCountryVersion.HongKong && SlpApp.theApp.theSetup.m_ScaleSettings.SysTypeExist(SlpScaleModel.IPEMZ); }
+		}
+
 		/// <summary>The extra functions of the V version, for Thailand only.</summary>
 		public static bool EnableSlpVFunc
 		{
@@ -147,6 +194,12 @@ namespace Teltavik.Slp.Utils
 			return IsEuropeCountry(ar.m_nCountryVersion);
 		}
 
+		/// <summary>True when the country of the setup talks the European protocol.</summary>
+		public static bool IsEUComms()
+		{
+			return IsEuropeCountry(Country);
+		}
+
 		public static bool IsUSAComms()
 		{
 			return IsUsaCanada;
@@ -170,6 +223,29 @@ namespace Teltavik.Slp.Utils
 		public static bool IsExportImportByUniCode()
 		{
 			return GetSetting(SlpSettingId.ExportImportByUniCode);
+		}
+
+		public static string GetCountryName(SlpCountryVersion nCountry)
+		{
+			return GetResourceName(nCountry.ToString());
+		}
+
+		/// <summary>The scale list refreshes by itself when an interval is set.</summary>
+		public static bool EnabledScaleListRefresh()
+		{
+			return General.m_nScaleListRefreshInterval > 0;
+		}
+
+		/// <summary>PLU exports carry the price master columns unless the setup keeps a single price master.</summary>
+		public static bool EnabledPriceMaster()
+		{
+			return !GetSetting(SlpSettingId.IsSinglePriceMaster);
+		}
+
+		/// <summary>True when a scale of the setup is sent its files by FTP (IZ7000).</summary>
+		public static bool IsFTPComms()
+		{
+			return SlpApp.theApp.theSetup.m_ScaleSettings.SysTypeExist(SlpScaleModel.IZ7000);
 		}
 
 		#endregion
@@ -254,6 +330,26 @@ namespace Teltavik.Slp.Utils
 			return nModel == SlpScaleModel.SR2000 || nModel == SlpScaleModel.UNI7 || IsNet4Scale(nModel);
 		}
 
+		/// <summary>Models that take one logo at a time (Net4 and UNI-7) instead of the whole logo table.</summary>
+		public static bool IsSupportedOnebyOneLogo(SlpScaleModel nModel)
+		{
+			return IsNet4Scale(nModel) || IsUni7(nModel);
+		}
+
+		/// <summary>
+		/// Models that apply a scale configuration only after a reset key: the 4000 series
+		/// keyboard scales, and a UNI-7 used as a UNI-3.
+		/// </summary>
+		public static bool NeedSendResetKey(SlpScaleModel nModel, bool bIsUni3)
+		{
+			return IsAcOrBc4000(nModel) || IsAstraComms(nModel) || (IsUni7(nModel) && bIsUni3);
+		}
+
+		public static string Get880AutoMachineTypeName(MachineTypeOf880Auto nType)
+		{
+			return GetResourceName(nType.ToString());
+		}
+
 		public static string GetScaleModelName(SlpScaleModel nModel)
 		{
 			return nModel.ToString();
@@ -310,6 +406,50 @@ namespace Teltavik.Slp.Utils
 			return GetResourceName(nOp.ToString());
 		}
 
+		public static string GetSlpProdTableName(SlpProdTableId nTableId)
+		{
+			return GetResourceName(nTableId.ToString());
+		}
+
+		public static string GetRemoteOperationName(SlpRemoteOpeStatus nStatus)
+		{
+			return GetResourceName(nStatus.ToString());
+		}
+
+		public static string GetYesNoString(bool bValue)
+		{
+			return GetResourceName(bValue ? "Yes" : "No");
+		}
+
+		/// <summary>The text of a comms error code a scale reported; the number when there is none.</summary>
+		public static string GetScaleCommsErrorString(int nErrorId)
+		{
+			return GetNumberedText("ScaleCommsError", nErrorId);
+		}
+
+		/// <summary>The text of an error code in a scale's own error log; the number when there is none.</summary>
+		public static string GetScaleErrorString(int nErrorId)
+		{
+			return GetNumberedText("ScaleError", nErrorId);
+		}
+
+		private static string GetNumberedText(string sPrefix, int nId)
+		{
+			string sKey = sPrefix + nId.ToString();
+			string s = ResourceManage.GetString(sKey);
+			return string.IsNullOrEmpty(s) || s == sKey ? nId.ToString() : s;
+		}
+
+		/// <summary>True when the name is the field's column name or its title, case and spaces aside.</summary>
+		public static bool IsMatchingField(SlpDbField field, string sName, SlpDataTableId nTableId)
+		{
+			if (field == null || string.IsNullOrEmpty(sName))
+				return false;
+			string sWanted = sName.Trim();
+			return string.Equals(field.m_sName, sWanted, StringComparison.OrdinalIgnoreCase)
+				|| string.Equals(GetResourceName(field.m_sName), sWanted, StringComparison.OrdinalIgnoreCase);
+		}
+
 		public static string GetErrorMessage(SlpErrCode nErrCode)
 		{
 			return GetResourceName(nErrCode.ToString());
@@ -342,6 +482,11 @@ namespace Teltavik.Slp.Utils
 		#region numbers
 
 		public static bool LimitCheck(int nValue, int nMin, int nMax)
+		{
+			return nValue >= nMin && nValue <= nMax;
+		}
+
+		public static bool LimitCheck(long nValue, long nMin, long nMax)
 		{
 			return nValue >= nMin && nValue <= nMax;
 		}
@@ -553,6 +698,167 @@ namespace Teltavik.Slp.Utils
 				if (!string.IsNullOrEmpty(sDir) && sDir.StartsWith(@"\\") && !Directory.Exists(sDir) && SlpApp.theApp.m_EventLog != null)
 					SlpApp.theApp.m_EventLog.LogMessage("Cannot reach folder " + sDir);
 			}
+		}
+
+		/// <summary>The font control that starts a message line of the table in its default font.</summary>
+		public static string GetDefaultMsgFont(SlpDataTableId nTableId)
+		{
+			return SlpDescTextUtils.GetScaleFontString(SlpDescTextUtils.GetDefaultFont(nTableId, 0));
+		}
+
+		/// <summary>The font control that starts the first PLU name line in its default font.</summary>
+		public static string GetDefaultPluFont()
+		{
+			return GetDefaultMsgFont(SlpDataTableId.PLU);
+		}
+
+		/// <summary>The extension of a file without its dot ("BMP" for "a.BMP").</summary>
+		public static string GetFileExtFromPath(string sPath)
+		{
+			return Path.GetExtension(sPath).TrimStart('.');
+		}
+
+		/// <summary>The file name without folder and extension.</summary>
+		public static string GetFileNameFromPath(string sPath)
+		{
+			return Path.GetFileNameWithoutExtension(sPath);
+		}
+
+		public static string GetFolderNameFromPath(string sPath)
+		{
+			return Path.GetDirectoryName(sPath);
+		}
+
+		/// <summary>Unpacks the zip file into the folder.</summary>
+		public static void ZipToFile(string sZipFile, string sFolder)
+		{
+			new FastZip().ExtractZip(sZipFile, sFolder, null);
+		}
+
+		private static string TransactionDataDir
+		{
+			get { return Path.Combine(SlpApp.theApp.m_sWorkDirectory, "TransactionData"); }
+		}
+
+		/// <summary>Packs the transaction CSV files into a zip named after their first and last date.</summary>
+		public static void DoZipTransactionData()
+		{
+			try
+			{
+				if (!Directory.Exists(TransactionDataDir))
+					return;
+				FileZipCreate zip = FileZipCreate.ZipFileInstance();
+				zip.FileDirectoryPath = TransactionDataDir;
+				string sName = zip.GetZipFileName();
+				if (sName == null)
+					return;
+				zip.ZipFileCreateName = Path.Combine(TransactionDataDir, sName + ".zip");
+				zip.ZipFileCreate();
+			}
+			catch (Exception e)
+			{
+				SlpApp.theApp.m_EventLog.LogException(e);
+			}
+		}
+
+		/// <summary>Deletes the transaction zips past the keep days.</summary>
+		public static void DoRemoveZipFile()
+		{
+			try
+			{
+				FileZipCreate zip = FileZipCreate.ZipFileInstance();
+				zip.FileDirectoryPath = TransactionDataDir;
+				zip.RemoveZipFile();
+			}
+			catch (Exception e)
+			{
+				SlpApp.theApp.m_EventLog.LogException(e);
+			}
+		}
+
+		/// <summary>Deletes the transaction CSV files once this week's zip of them has been made.</summary>
+		public static void DoRemoveTransactionCsv()
+		{
+			try
+			{
+				FileZipCreate zip = FileZipCreate.ZipFileInstance();
+				zip.FileDirectoryPath = TransactionDataDir;
+				if (Directory.Exists(TransactionDataDir) && zip.ConfirmZip((DayOfWeek)General.m_nStartDayOfWeek))
+					zip.DelAllDirFiles();
+			}
+			catch (Exception e)
+			{
+				SlpApp.theApp.m_EventLog.LogException(e);
+			}
+		}
+
+		#endregion
+
+		#region windows and fonts
+
+		/// <summary>True while a form is open in the Visual Studio designer.</summary>
+		public static bool IsInDesignMode()
+		{
+			return LicenseManager.UsageMode == LicenseUsageMode.Designtime
+				|| Process.GetCurrentProcess().ProcessName == "devenv";
+		}
+
+		/// <summary>The family the printed reports and lists use.</summary>
+		private static FontFamily ReportFontFamily
+		{
+			get { return FontFamily.GenericSansSerif; }
+		}
+
+		public static Font GetReportFont(float fSize)
+		{
+			return new Font(ReportFontFamily, fSize);
+		}
+
+		public static Font GetReportFont(float fSize, FontStyle style, GraphicsUnit unit)
+		{
+			return new Font(ReportFontFamily, fSize, style, unit);
+		}
+
+		/// <summary>Moves the font to the report family, its size changed by nSizeDelta points.</summary>
+		public static void ModifyFonts(ref Font font, int nSizeDelta)
+		{
+			if (font == null)
+				return;
+			font = new Font(ReportFontFamily, Math.Max(1f, font.Size + nSizeDelta), font.Style, font.Unit);
+		}
+
+		public static void ModifyFonts(TextBox textBox)
+		{
+			Font font = textBox.Font;
+			ModifyFonts(ref font, 0);
+			textBox.Font = font;
+		}
+
+		/// <summary>Refuses a typed character that the scales' text encoding of the country cannot carry.</summary>
+		public static void OnKeypress(object sender, KeyPressEventArgs e)
+		{
+			if (char.IsControl(e.KeyChar))
+				return;
+			Encoding enc = Encoding.GetEncoding(SlpDescTextUtils.GetEncoding(Country).CodePage,
+				EncoderFallback.ExceptionFallback, DecoderFallback.ExceptionFallback);
+			try
+			{
+				enc.GetBytes(new char[] { e.KeyChar });
+			}
+			catch (EncoderFallbackException)
+			{
+				e.Handled = true;
+			}
+		}
+
+		/// <summary>An image from its stored bytes (a copy, so the bytes need not stay open); null when empty.</summary>
+		public static Image GetImageFromBytes(byte[] aData)
+		{
+			if (aData == null || aData.Length == 0)
+				return null;
+			using (MemoryStream ms = new MemoryStream(aData))
+			using (Image image = Image.FromStream(ms))
+				return new Bitmap(image);
 		}
 
 		#endregion

@@ -1,0 +1,9 @@
+// Written for the build: the department column (71) of a record, which the department filters
+// test (SlpScale.cs ExcludedByFilter; SlpScale.7.cs CompareNotOnScaleRecords).
+namespace Teltavik.Slp.ScaleDb
+{
+	public enum SlpGroupListField
+	{
+		GroupFlag = 71,
+	}
+}

@@ -1,0 +1,9 @@
+// Written for the build: table 171, the USA 2018 and Canada 2019 nutrition table (SlpScale.cs
+// ExcludedByFilter, SlpScale.7.cs CheckFilter).
+namespace Teltavik.Slp.ScaleDb
+{
+	public enum SlpNutritionListFilter
+	{
+		NutrientsAndPluNoFilter = 171,
+	}
+}
