@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
+using static SlpConfig.SlpConfig;
 
 
 namespace SlpConfig

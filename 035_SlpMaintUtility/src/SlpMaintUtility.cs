@@ -8,19 +8,13 @@ namespace SlpMaintUtility
 
 
 	using Teltavik.Slp;
-	using Teltavik.Slp.Client;
 	using Teltavik.Slp.AppLogic;
-	using Teltavik.Slp.AppLogic.ConfigFile;
-	using Teltavik.Slp.Db;
 	using Teltavik.Slp.Setup;
 	using Teltavik.Slp.Utils;
 	using Teltavik.Slp.Resource;
-	using Teltavik.Slp.Exception;
-	using Teltavik.Slp.Db.Macro;
-	using Teltavik.Slp.Db.Person;
-	using Teltavik.Slp.Db.Weigh;
 	using Teltavik.Slp.SlpClientTools;
 	using Teltavik.Slp.SlpAdvanceTools;
+	using SlpApp = Teltavik.Slp.SlpApp;
 
 
 	public class SlpMaintUtility : System.Windows.Forms.Form
@@ -96,7 +90,7 @@ namespace SlpMaintUtility
 			{
 				string sSetupFile = Application.StartupPath + "\\" + "i-Support.cfg";
 				SlpErrCode code = ClientUtils.CheckClientSetup(slpc, sSetupFile);
-				if (code != SlpErrCode.SLPERR_OK)
+				if (code != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(code);
 					ClientUtils.Shutdown();
@@ -105,7 +99,7 @@ namespace SlpMaintUtility
 					throw new System.ApplicationException("CheckClientSetup invalid.");
 				}
 				code = slpc.LoadSetup(sSetupFile);
-				if (code != SlpErrCode.SLPERR_OK)
+				if (code != SlpErrCode.OK)
 				{
 					if (slpc.m_sLastError != "")
 					{
@@ -122,8 +116,8 @@ namespace SlpMaintUtility
 				SlpErrCode restrictCode = ClientUtils.CheckNewLicense(slpc,out leftDays);
 				switch (restrictCode)
 				{
-					case SlpErrCode.SLPERR_OK:
-					case SlpErrCode.SLPERR_LICENSE_NOSERIAL:
+					case SlpErrCode.OK:
+					case SlpErrCode.SkipActivation:
 						// remote setting are only searched in SlpMain, SlpMaintUtility is incompatible
 						Process[] pstStandAlone	= Process.GetProcessesByName("SlpMain");
 
@@ -153,7 +147,7 @@ namespace SlpMaintUtility
 
 						bool bRetry = true;
 						bool bChangeDbOK = false;
-						// Only SLPERR_NOSERVER or SLPERR_CONNECT_DENY, with the user choosing
+						// Only ServerConnectError or ERR_LICENSE_SERVER_OPEN_FAILED, with the user choosing
 						// retry in NotifyNoServer, runs the login again. Each pass starts with
 						// bRetry cleared.
 						while (bRetry)
@@ -164,14 +158,14 @@ namespace SlpMaintUtility
 
 							switch (code)
 							{
-								case SlpErrCode.SLPERR_OK:
+								case SlpErrCode.OK:
 									bChangeDbOK = true;
 									break;
-								case SlpErrCode.SLPERR_NODBFILE:
-								case SlpErrCode.SLPERR_NODBSSLPSURVER:
-									// SLPERR_EXPIRY from DoChangeDb is not SLPERR_OK, so it also
+								case SlpErrCode.DbOpenError:
+								case SlpErrCode.DbNotOpen:
+									// ERR_PASSWORD_EXPIRED from DoChangeDb is not OK, so it also
 									// shuts down here, with no message shown.
-									if (DoChangeDb(slpc) != SlpErrCode.SLPERR_OK)
+									if (DoChangeDb(slpc) != SlpErrCode.OK)
 									{
 										ClientUtils.Shutdown();
 										// Returning from inside the try skips the slpc.Shutdown
@@ -184,12 +178,12 @@ namespace SlpMaintUtility
 										bChangeDbOK = true;
 									}
 									break;
-								case SlpErrCode.SLPERR_NOTSLPFILE:
-								case SlpErrCode.SLPERR_EXPIRY:
+								case SlpErrCode.DbFormatBad:
+								case SlpErrCode.ERR_PASSWORD_EXPIRED:
 									ClientUtils.Shutdown();
 									return;
-								case SlpErrCode.SLPERR_NOSERVER:
-								case SlpErrCode.SLPERR_CONNECT_DENY:
+								case SlpErrCode.ServerConnectError:
+								case SlpErrCode.ERR_LICENSE_SERVER_OPEN_FAILED:
                                     //if no server ,will show user a form;
                                     //this form can reconnect or change to another slpserver
                                     NotifyNoServer ns = new NotifyNoServer();
@@ -222,7 +216,7 @@ namespace SlpMaintUtility
 							}
 						}
 
-						if (restrictCode == SlpErrCode.SLPERR_LICENSE_NOSERIAL)
+						if (restrictCode == SlpErrCode.SkipActivation)
 						{
                             SlpApp.theApp.m_EventLog.LogMessage(string.Format(@"Skip the license authentication. (AppName={0}, Country={1})", SlpApp.theApp.m_sAppName, SlpUtils.GetCountryName(SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion)));
 						}
@@ -269,13 +263,13 @@ namespace SlpMaintUtility
 			}
 			catch (System.ApplicationException ae)
 			{
-				ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_INVALID_SETUP, "MainForm.Load(Application Exception):" + ae.Message + Environment.NewLine);
+				ClientUtils.ShowErrorMessage(SlpErrCode.SetupLoadError, "MainForm.Load(Application Exception):" + ae.Message + Environment.NewLine);
 
 				bShutdownClient = true;
 			}
 			catch (Exception e)
 			{ // for all unexpected errors.
-				ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_INVALID_SETUP, "MainForm.Load:" + e.Message + Environment.NewLine + e.StackTrace);
+				ClientUtils.ShowErrorMessage(SlpErrCode.SetupLoadError, "MainForm.Load:" + e.Message + Environment.NewLine + e.StackTrace);
 
 				bShutdownClient = true;
 			}
@@ -295,13 +289,13 @@ namespace SlpMaintUtility
 			code = ClientUtils.SelectDb(slpc);
 			switch (code)
 			{
-				case SlpErrCode.SLPERR_CANCEL:
+				case SlpErrCode.UserCancel:
 					// Cancelling the database selection is reported as an invalid user, and the
 					// code is returned unchanged.
-					ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_INVALID_USER);
+					ClientUtils.ShowErrorMessage(SlpErrCode.InvalidUserName);
 					break;
-				case SlpErrCode.SLPERR_OK:
-				case SlpErrCode.SLPERR_EXPIRY:
+				case SlpErrCode.OK:
+				case SlpErrCode.ERR_PASSWORD_EXPIRED:
 					break;
 				default:
 					if (slpc.m_sLastError != "")
@@ -310,7 +304,7 @@ namespace SlpMaintUtility
 					}
 					else
 					{
-						ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_NODBSSLPSURVER);
+						ClientUtils.ShowErrorMessage(SlpErrCode.DbNotOpen);
 					}
 					break;
 			}

@@ -4,7 +4,6 @@ using System.Collections;
 using System.ComponentModel;
 using System.Windows.Forms;
 using Teltavik.Slp.Resource;
-using Teltavik.Slp.UI.Forms;
 using Teltavik.Slp.UI.WinControls;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.Setup;

@@ -11,8 +11,8 @@ using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.SlpClientTools;
 using Teltavik.Slp.ScaleDb;
-using Teltavik.Slp.SlpDbServer;
 using Teltavik.Slp.Resource;
+using SlpApp = Teltavik.Slp.SlpApp;
 
 namespace SlpServerHost
 {
@@ -188,7 +188,7 @@ namespace SlpServerHost
 
 		/// <summary>
 		/// The port argument is always replaced by the value from PortNo.slp. Returns true only
-		/// when every step ends in err_none. On failure m_SlpClient is null.
+		/// when every step ends in OK. On failure m_SlpClient is null.
 		/// </summary>
 		public static bool LoginToHost(string sServerHost,int nServerPort)
 		{
@@ -198,7 +198,7 @@ namespace SlpServerHost
 			}
 
 			m_SlpClient.EnableDbSupport = false;
-			SlpErrCode err = SlpErrCode.err_none;
+			SlpErrCode err = SlpErrCode.OK;
             nServerPort = GetPortNoFromFile();
 			try
 			{
@@ -215,7 +215,7 @@ namespace SlpServerHost
 					err =m_SlpClient.InitializeRemoting();
 					m_bInitRemoting = true;
 				}
-				if (err !=  SlpErrCode.err_none)
+				if (err !=  SlpErrCode.OK)
 				{
 					{
 						m_SlpClient = null;
@@ -225,7 +225,7 @@ namespace SlpServerHost
 
 				SlpUserInfo uInfo;
 				err = m_SlpClient.WinFormPreLoginInitialize(out uInfo);
-				if (err == SlpErrCode.err_none)
+				if (err == SlpErrCode.OK)
 				{
 					err =m_SlpClient.UserLogin("ServerHost","",true);
 				}
@@ -246,10 +246,10 @@ namespace SlpServerHost
 				}
 				
 				m_SlpClient = null;
-				err = SlpErrCode.err_failure;
+				err = SlpErrCode.InternalSoftError;
 			}
 
-			return (err == SlpErrCode.err_none);
+			return (err == SlpErrCode.OK);
 		}
 
 		private void menuItemServerStatus_Click(object sender, System.EventArgs e)
@@ -339,7 +339,7 @@ namespace SlpServerHost
 						// starts at 0.
 						foreach (SlpEmailDef emailDef in SlpApp.theApp.theSetup.m_Emails.m_aEmailDefList)
 						{
-							if (emailDef.m_nTrigger == (int)SlpEmailTrigger.emailTrigger_ScaleOffline)
+							if (emailDef.m_nTrigger == (int)SlpEmailTrigger.OfflineScaleCheck)
 							{
 								m_nEmailCheckTime = emailDef.m_nOfflineTime;
 								break;
@@ -444,7 +444,7 @@ namespace SlpServerHost
 						String Subject = " Scale Offline";
 						if (bMailFlag)
 						{
-							SlpApp.theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.emailTrigger_ScaleOffline,Subject,sb.ToString());
+							SlpApp.theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.OfflineScaleCheck,Subject,sb.ToString());
 						}
 						
 					}
@@ -474,7 +474,7 @@ namespace SlpServerHost
 							String Subject = " Scale Offline";
 							if (bMailFlag)
 							{
-								SlpApp.theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.emailTrigger_ScaleOffline,Subject,sb.ToString());
+								SlpApp.theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.OfflineScaleCheck,Subject,sb.ToString());
 							}
 						}
 					}
@@ -500,7 +500,7 @@ namespace SlpServerHost
 							String Subject = " Scale Offline";
 							if (bMailFlag)
 							{
-								SlpApp.theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.emailTrigger_ScaleOffline,Subject,sb.ToString());
+								SlpApp.theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.OfflineScaleCheck,Subject,sb.ToString());
 							}
 						}
 					}

@@ -74,8 +74,8 @@ namespace Teltavik.Slp.SlpScaleDriver
             // Defaults used when no option overrides them: update, CSV, Unicode descriptions, and
             // sending to the scales.
             formObj.m_bSendToScales = true;
-            formObj.m_TextImportOpType = DataOpType.UPDATE;
-            formObj.m_TextFormat = TextFormat.CSV;
+            formObj.m_TextImportOpType = DataOpType.Update;
+            formObj.m_TextFormat = TextFormat.comma;
             formObj.m_DescTextFormat = DescTextFormat.Unicode;
 
 
@@ -95,7 +95,7 @@ namespace Teltavik.Slp.SlpScaleDriver
                 switch (optionValue)
                 {
                     case "-u":
-                        formObj.m_TextImportOpType = DataOpType.UPDATE;
+                        formObj.m_TextImportOpType = DataOpType.Update;
                         nOptionPos++;
                         break;
                     case "-e":
@@ -103,19 +103,19 @@ namespace Teltavik.Slp.SlpScaleDriver
                         nOptionPos++;
                         break;
                     case "-a":
-                        formObj.m_TextImportOpType = DataOpType.ADD;
+                        formObj.m_TextImportOpType = DataOpType.Add;
                         nOptionPos++;
                         break;
                     case "-d":
-                        formObj.m_TextImportOpType = DataOpType.DELETE;
+                        formObj.m_TextImportOpType = DataOpType.Delete;
                         nOptionPos++;
                         break;
                     case "-c":
-                        formObj.m_TextFormat = TextFormat.CSV;
+                        formObj.m_TextFormat = TextFormat.comma;
                         nOptionPos++;
                         break;
                     case "-t":
-                        formObj.m_TextFormat = TextFormat.TAB;
+                        formObj.m_TextFormat = TextFormat.tab;
                         nOptionPos++;
                         break;
                     case "-h":
@@ -138,16 +138,16 @@ namespace Teltavik.Slp.SlpScaleDriver
                         switch (strOption.ToLower())
                         {
                             case "plu":
-                                formObj.m_nImportData = (int)SlpDataTableId.WeighPlu;
+                                formObj.m_nImportData = (int)SlpDataTableId.PLU;
                                 break;
                             case "exmsg":
-                                formObj.m_nImportData = (int)SlpDataTableId.ExcheckMsg;
+                                formObj.m_nImportData = (int)SlpDataTableId.ExtraMsg1;
                                 break;
                             case "exmsg2":
-                                formObj.m_nImportData = (int)SlpDataTableId.ExcheckMsg2;
+                                formObj.m_nImportData = (int)SlpDataTableId.ExtraMsg2;
                                 break;
                             case "exmsg3":
-                                formObj.m_nImportData = (int)SlpDataTableId.ExcheckMsg3;
+                                formObj.m_nImportData = (int)SlpDataTableId.ExtraMsg3;
                                 break;
                             case "freemsg1":
                                 formObj.m_nImportData = (int)SlpDataTableId.FreeMsg1;
@@ -204,7 +204,7 @@ namespace Teltavik.Slp.SlpScaleDriver
                                 formObj.m_nImportData = (int)SlpDataTableId.Uni3PrstHang;
                                 break;
                             case "scroll":
-                                formObj.m_nImportData = (int)SlpDataTableId.Scroll;
+                                formObj.m_nImportData = (int)SlpDataTableId.ScrollMsg;
                                 break;
                             default:
                                 SlpClient.m_EventLog.LogMessage(ResourceManage.GetString("DataTypeNoSet"));
@@ -244,7 +244,7 @@ namespace Teltavik.Slp.SlpScaleDriver
             // shut down and nothing is imported.
             SlpErrCode err = ClientUtils.CheckClientSetup(m_SlpClient, file_cfg);
             //Profile file check NG
-            if (err != SlpErrCode.EC_None)
+            if (err != SlpErrCode.OK)
             {
                 ClientUtils.ShowErrorMessage(err);
                 ClientUtils.Shutdown();
@@ -253,7 +253,7 @@ namespace Teltavik.Slp.SlpScaleDriver
 
             //Load SlpMain.cfg file
             err = m_SlpClient.LoadSetup(file_cfg);
-            if (err != SlpErrCode.EC_None)
+            if (err != SlpErrCode.OK)
             {
                 // A specific error text from loading is preferred over the generic message for the
                 // code.
@@ -270,7 +270,7 @@ namespace Teltavik.Slp.SlpScaleDriver
             }
 
             //インポート処理
-            err = SlpErrCode.EC_None;
+            err = SlpErrCode.OK;
             int nErrPos = -1;
             try
             {
@@ -316,9 +316,9 @@ namespace Teltavik.Slp.SlpScaleDriver
                     //PLU以外の置換はインポートしない
                     if (formObj.m_TextImportOpType == DataOpType.REPLACE)
                     {
-                        if (formObj.m_nImportData != (int)SlpDataTableId.WeighPlu)
+                        if (formObj.m_nImportData != (int)SlpDataTableId.PLU)
                         {
-                            err = SlpErrCode.EC_DATA_IMPORT_NOTSUPPORT;
+                            err = SlpErrCode.OperationNotSupported;
                             string nTable = string.Format("specified import data is not support this operation. [Data]={0}, [Operation]={1}", SlpUtils.GetSlpDataTableName((SlpDataTableId)formObj.m_nImportData), SlpUtils.GetDataOpTypeName(formObj.m_TextImportOpType));
                             SlpClient.m_EventLog.LogError(nTable);
                         }
@@ -331,7 +331,7 @@ namespace Teltavik.Slp.SlpScaleDriver
                     //置換はインポートしない
                     if (formObj.m_TextImportOpType == DataOpType.REPLACE)
                     {
-                        err = SlpErrCode.EC_DATA_IMPORT_NOTSUPPORT;
+                        err = SlpErrCode.OperationNotSupported;
                         string nOpType = string.Format("specified import operation is not supported. [Operation]={0}", SlpUtils.GetDataOpTypeName(formObj.m_TextImportOpType));
                         SlpClient.m_EventLog.LogError(nOpType);
                     }
@@ -339,7 +339,7 @@ namespace Teltavik.Slp.SlpScaleDriver
                 }
 
                 //インポート可能機能の場合、インポート実行
-                if (err == SlpErrCode.EC_None)
+                if (err == SlpErrCode.OK)
                 {
                     // resultKeyCodeList and appPluList are replaced through out parameters, so
                     // their initial instances are not the ones returned.
@@ -347,7 +347,7 @@ namespace Teltavik.Slp.SlpScaleDriver
                 }
 
                 //書式エラーはログに出力
-                if ((int)err == (int)SlpErrCode.EC_IMPORT_TEXITFILE_ERROR)
+                if ((int)err == (int)SlpErrCode.TextFormatError)
                 {
                     SlpClient.m_EventLog.LogError(ResourceManage.GetString("TextFormatError"));
                 }
@@ -367,7 +367,7 @@ namespace Teltavik.Slp.SlpScaleDriver
                 // This runs on every exit from the try, including the checks that refused the
                 // operation. After an exception, err keeps whatever value it held before the
                 // throw, so only an earlier refusal or import result is printed.
-                if (err != SlpErrCode.EC_None)
+                if (err != SlpErrCode.OK)
                 {
                     Console.Write(SlpUtils.GetErrorMessage(err));
                 }

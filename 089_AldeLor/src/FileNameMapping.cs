@@ -1,4 +1,4 @@
-using TeltavikDriver;
+using static AldeLor.TeltavikDriver;
 
 namespace AldeLor
 {

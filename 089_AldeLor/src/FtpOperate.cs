@@ -1,4 +1,4 @@
-using TeltavikDriver;
+using static AldeLor.TeltavikDriver;
 using System;
 using System.Collections.Generic;
 using System.Threading;

@@ -1,4 +1,4 @@
-using TeltavikDriver;
+using static AldeLor.TeltavikDriver;
 using AldeLor.Properties;
 using System;
 using System.Diagnostics;

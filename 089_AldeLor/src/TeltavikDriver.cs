@@ -55,7 +55,9 @@ namespace AldeLor
             ISHDRV_SCALEDATA_FREE5DEF,
             ISHDRV_SCALEDATA_INSTDEF,
             ISHDRV_SCALEDATA_TRANDEF,
-            ISHDRV_SCALEDATA_DATETIMEDEF
+            ISHDRV_SCALEDATA_DATETIMEDEF,
+            // The first definition type: FileNameMapping gives ".DEF" to every type from here on.
+            ISHDRV_SCALEDATA_DEF = ISHDRV_SCALEDATA_ITEMDEF
         }
 
         //エラー種類
