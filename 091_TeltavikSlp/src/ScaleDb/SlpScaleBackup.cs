@@ -204,7 +204,7 @@ namespace Teltavik.Slp.ScaleDb
 						return SlpErrCode.OK;
 					}
 					if (!m_bSLP3BackupFile)
-						return SlpErrCode.BadFileVersion; // ERR_FILE_SLP3_BAC_FILE once SlpErrCode has it (part 010 tests for it)
+						return SlpErrCode.ERR_FILE_SLP3_BAC_FILE;
 					while (file.Read(aHeader, 0, nRecHeaderSize) == nRecHeaderSize)
 					{
 						ScaleReceiveID nRecId;

@@ -49,6 +49,8 @@ namespace Teltavik.Slp.Setup
 		public int					m_nScaleReplyTimeout = 10;
 		public int					m_nAnswerFileCheckTimeout = 30;
 		public int					m_nLinkCheckInterval = 60;
+		public int					m_nScaleListRefreshInterval = 0;	// seconds; 0 = the scale list does not refresh itself
+		public int					m_nStartDayOfWeek = 0;				// first day of the week (DayOfWeek, 0 = Sunday)
 		public int					m_nAutoBackupDays = 0;
 		public int					m_nDbBackupKeepDays = 30;
 		public int					m_nEventLogKeepDays = 30;
@@ -242,6 +244,8 @@ namespace Teltavik.Slp.Setup
 			ar.SerializeInt32(ref m_nNumExMsg3);
 			ar.SerializeInt32(ref m_nNumCoupon);
 			ar.SerializeInt32(ref m_nNumExMsgDigits);
+			ar.SerializeInt32(ref m_nScaleListRefreshInterval);
+			ar.SerializeInt32(ref m_nStartDayOfWeek);
 			ar.SerializeBoolean(ref m_bUseMsg28forXT);
 			ar.SerializeBoolean(ref m_bEnableVitaminsMinerals);
 			ar.SerializeBoolean(ref checkBoxIzCsvCheck);

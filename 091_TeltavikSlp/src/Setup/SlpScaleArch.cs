@@ -455,8 +455,10 @@ namespace Teltavik.Slp.Setup
         OSUpdateError,
         slpEvent_End,
         NotLoggedIn,
+        ERR_FILE_SLP3_BAC_FILE,                             // backup file in the SLP-3 format, not read
         SlpErrNone = OK,
         slpErrOK = OK,
+        ERR_NONE = OK,
     };
     #endregion
 

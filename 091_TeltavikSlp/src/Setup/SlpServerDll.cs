@@ -219,9 +219,11 @@ namespace Teltavik.Slp.Setup
         slpSinglePriceMaster = IsSinglePriceMaster,
         ACCESSORY2_OPTIONS_ENABLED = 84,
         AutomaticLabelSelectionForThaiPO21 = 85,
+        AdvertMode = 86,                // store record 1 goes to the scale as record 9999 (StoreTable)
+        EnableTaiwanCostco = 87,        // meat cut files converted for Taiwan (SlpDbServer.ConvertMeatCutFile)
         /// <summary>
-        /// With the last id at 85 this comes out at 86, one past the highest; a new setting takes
-        /// 86 and moves this bound up.
+        /// With the last id at 87 this comes out at 88, one past the highest; a new setting takes
+        /// 88 and moves this bound up.
         /// </summary>
         SlpSettingId_End
     }

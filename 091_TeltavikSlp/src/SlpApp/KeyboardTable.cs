@@ -610,7 +610,7 @@ namespace Teltavik.Slp.SlpApp
                     row = ssTable.FindRow(dataTable, (long)nKeyValue);
                     if (row != null)
                     {
-                        char[] aDesc = ssTable.m_clientTable.GetStringValue(row, (int)PLUTable.Fields.Line1).ToCharArray();
+                        char[] aDesc = ssTable.m_clientTable.GetStringValue(row, (int)PLU_FIELDS.DESCRIPTION).ToCharArray();
                         int nOffset = 0;
                         // Uses only the first line of the PLU's description text.
                         sKeysheetText = SlpDescTextUtils.GetNextLineText(aDesc, ref nOffset);

@@ -38,10 +38,10 @@ namespace Teltavik.Slp.SlpApp
 
         public override void AddTableFields()
         {
-            this.AddField("Keyboard_No", dbType.dbInteger, (int)MEMOPRESETFIELD.KEYBOARD);
-            this.AddField("Name", dbType.dbText, (int)MEMOPRESETFIELD.NAME, 40);
-            this.AddField("PluList", dbType.dbLongBinary, (int)MEMOPRESETFIELD.PLULIST, 3000);
-            this.AddField("Country", dbType.dbInteger, (int)MEMOPRESETFIELD.COUNTRY);
+            this.AddField("Keyboard_No", dbType.dbInteger, (int)MEMOKEY_FIELDS.KEYBOARD_NO);
+            this.AddField("Name", dbType.dbText, (int)MEMOKEY_FIELDS.KEYBOARD_NAME, 40);
+            this.AddField("PluList", dbType.dbLongBinary, (int)MEMOKEY_FIELDS.PLULIST, 3000);
+            this.AddField("Country", dbType.dbInteger, (int)MEMOKEY_FIELDS.COUNTRY);
         }
 
         /// <summary>
@@ -56,10 +56,10 @@ namespace Teltavik.Slp.SlpApp
                 sValue += "0" + MemoPresetTable.SPLIT_CHAR;
             }
             sValue = sValue.Substring(0, sValue.Length - 1);
-            this.SetValue(dataRow, (int)MEMOPRESETFIELD.PLULIST, sValue);
+            this.SetValue(dataRow, (int)MEMOKEY_FIELDS.PLULIST, sValue);
 
-            this.SetValue(dataRow, (int)MEMOPRESETFIELD.KEYBOARD, nRecNo);
-            this.SetValue(dataRow, (int)MEMOPRESETFIELD.COUNTRY, (int)theApp.theSetup.m_GeneralSettings.m_nCountryVersion);
+            this.SetValue(dataRow, (int)MEMOKEY_FIELDS.KEYBOARD_NO, nRecNo);
+            this.SetValue(dataRow, (int)MEMOKEY_FIELDS.COUNTRY, (int)theApp.theSetup.m_GeneralSettings.m_nCountryVersion);
         }
 
         public override SlpErrCode ReadReceiveRecNo(SlpScale scale, SlpDbServerTable table, byte[] aRcvData,
@@ -129,8 +129,8 @@ namespace Teltavik.Slp.SlpApp
         {
             if (ar.Model == SlpScaleModel.IPEMZ)
             {
-                this.SetValue(row, MEMOPRESETFIELD.NAME, ar.m_Scale.m_sName);
-                this.SetValue(row, MEMOPRESETFIELD.COUNTRY, (int)theApp.theSetup.m_GeneralSettings.m_nCountryVersion);
+                this.SetValue(row, (int)MEMOKEY_FIELDS.KEYBOARD_NAME, ar.m_Scale.m_sName);
+                this.SetValue(row, (int)MEMOKEY_FIELDS.COUNTRY, (int)theApp.theSetup.m_GeneralSettings.m_nCountryVersion);
                 return this.SerializeScaleDataEmz(ar, row);
             }
 
@@ -170,12 +170,12 @@ namespace Teltavik.Slp.SlpApp
 
         private void WriteValue(SlpCommsSerialize ar, DataRow row)
         {
-            string[] sValue = GetStringValue(row, (int)MEMOPRESETFIELD.PLULIST).Split(MemoPresetTable.SPLIT_CHAR.ToCharArray());
+            string[] sValue = GetStringValue(row, (int)MEMOKEY_FIELDS.PLULIST).Split(MemoPresetTable.SPLIT_CHAR.ToCharArray());
             // Under the Australia setting, only rows whose Country is 2 are sent, with 350 keys.
             // Other rows write nothing and still report success.
             if (theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.Australia)
             {
-                int nCountry = GetNumericValue(row, (int)MEMOPRESETFIELD.COUNTRY);
+                int nCountry = GetNumericValue(row, (int)MEMOKEY_FIELDS.COUNTRY);
                 if (nCountry == 2)//2 > Australia
                 {
                     for (int i = 0; i < NUM_OTHER; i++)
@@ -232,7 +232,7 @@ namespace Teltavik.Slp.SlpApp
             // The trailing "#" is removed so the stored format matches the one SetDefaults
             // produces.
             sValue = sValue.Substring(0, sValue.Length - 1);
-            this.SetValue(row, (int)MEMOPRESETFIELD.PLULIST, sValue);
+            this.SetValue(row, (int)MEMOKEY_FIELDS.PLULIST, sValue);
         }
 
     }

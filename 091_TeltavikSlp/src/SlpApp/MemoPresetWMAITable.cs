@@ -30,9 +30,9 @@ namespace Teltavik.Slp.SlpApp
 
         public override void AddTableFields()
         {
-            this.AddField("Keyboard_No", dbType.dbInteger, (int)MEMOPRESETFIELD.KEYBOARD);
-            this.AddField("Name", dbType.dbText, (int)MEMOPRESETFIELD.NAME, 40);
-            this.AddField("PluList", dbType.dbLongBinary, (int)MEMOPRESETFIELD.PLULIST, 3000);
+            this.AddField("Keyboard_No", dbType.dbInteger, (int)MEMOKEYWMAI_FIELDS.KEYBOARD_NO);
+            this.AddField("Name", dbType.dbText, (int)MEMOKEYWMAI_FIELDS.KEYBOARD_NAME, 40);
+            this.AddField("PluList", dbType.dbLongBinary, (int)MEMOKEYWMAI_FIELDS.PLULIST, 3000);
         }
 
         public override void SetDefaults(DataRow dataRow, long nRecNo)
@@ -43,8 +43,8 @@ namespace Teltavik.Slp.SlpApp
                 sValue += "0" + MemoPresetWMAITable.SPLIT_CHAR;
             }
             sValue = sValue.Substring(0, sValue.Length - 1);
-            this.SetValue(dataRow, (int)MEMOPRESETFIELD.PLULIST, sValue);
-            this.SetValue(dataRow, (int)MEMOPRESETFIELD.KEYBOARD, nRecNo);
+            this.SetValue(dataRow, (int)MEMOKEYWMAI_FIELDS.PLULIST, sValue);
+            this.SetValue(dataRow, (int)MEMOKEYWMAI_FIELDS.KEYBOARD_NO, nRecNo);
         }
 
         public override bool GetSendFieldsIdNet4(SlpCommsSerialize ar, SlpScaleCmd cmd)
@@ -102,7 +102,7 @@ namespace Teltavik.Slp.SlpApp
                 int nPluNo = 1;
                 int nDepartmentNo = this.GetNet4DeptNo(nScaleId);
 
-                string[] sValue = GetStringValue(row, (int)MEMOPRESETFIELD.PLULIST).Split(new char[] { '#' });
+                string[] sValue = GetStringValue(row, (int)MEMOKEYWMAI_FIELDS.PLULIST).Split(new char[] { '#' });
 
                 // A list that does not hold exactly 300 entries is refused rather than sent out of
                 // alignment with the item numbers.
@@ -223,7 +223,7 @@ namespace Teltavik.Slp.SlpApp
                 {
                     row = dt.NewRow();
                     this.SetDefaults(row, nRecNo);
-                    this.SetValue(row, MEMOPRESETFIELD.NAME, ar.m_Scale.m_sName);
+                    this.SetValue(row, (int)MEMOKEYWMAI_FIELDS.KEYBOARD_NAME, ar.m_Scale.m_sName);
                     bIsNew = true;
                 }
 
@@ -232,9 +232,9 @@ namespace Teltavik.Slp.SlpApp
                     int nIdx = this.GetFieldsIdNet4(aFieldIdList[i].ToString());
                     if (nIdx != -1)
                     {
-                        if (nIdx == (int)MEMOPRESETFIELD.PLULIST)
+                        if (nIdx == (int)MEMOKEYWMAI_FIELDS.PLULIST)
                         {
-                            string sValue = GetStringValue(row, (int)MEMOPRESETFIELD.PLULIST);
+                            string sValue = GetStringValue(row, (int)MEMOKEYWMAI_FIELDS.PLULIST);
                             string sData = aValueList[i].ToString();
                             sData = sData.Replace("\"", "");
 
@@ -294,12 +294,12 @@ namespace Teltavik.Slp.SlpApp
             // loop only writes PLULIST.
             if (sFieldId == "4297")
             {
-                nFieldFieldIdx = (int)MEMOPRESETFIELD.KEYBOARD;
+                nFieldFieldIdx = (int)MEMOKEYWMAI_FIELDS.KEYBOARD_NO;
             }
 
             if (sFieldId == "4298")
             {
-                nFieldFieldIdx = (int)MEMOPRESETFIELD.PLULIST;
+                nFieldFieldIdx = (int)MEMOKEYWMAI_FIELDS.PLULIST;
             }
 
             return nFieldFieldIdx;

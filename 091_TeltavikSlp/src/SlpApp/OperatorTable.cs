@@ -20,6 +20,28 @@ namespace Teltavik.Slp.SlpApp
             Txt = 1
         }
 
+        /// <summary>
+        /// Operator message numbers. The AC3000 ones are the headers the serializers write ("63"
+        /// data, "28" delete). The others follow the tables' patterns: EMZ, WPL5000 and Net4 send
+        /// 1000+n, request 2000+n, delete and Net4 n; AstraXT delete d, send d+30, request d+50.
+        /// n and d are not in the code: 28 sits between the Net4 field ids of its neighbours
+        /// (":3860" before the scroll message's ":3934", 29), and 9 is a free AstraXT number.
+        /// </summary>
+        public enum SCALE_MSG_NO
+        {
+            EMZ_ONLY = 28,
+            DATA_SEND = 1028,
+            DATA_RETRIEVE = 2028,
+            DELETE_SEND_WPL5K = EMZ_ONLY,
+            DATA_SEND_WPL5K = DATA_SEND,
+            DATA_RETRIEVE_WPL5K = DATA_RETRIEVE,
+            BCD_ONLY = 9,
+            DATA_SEND_AC4KXT = 39,
+            DATA_RETRIEVE_AC4KXT = 59,
+            DELETE_SEND_AC3K = 28,
+            DATA_SEND_AC3K = 63,
+        }
+
         public const int nMaxOperatorNo = 9999;
         public const int nMaxNameLength = 30;
         public const int nMaxNameCharsAc4000 = 16;

@@ -141,6 +141,23 @@ namespace Teltavik.Slp.SlpApp
 				SerializeFieldsId(ar, sVal, bIncFlag, nFlag);
 			}
 		}
+		// Fields written before the 0058/10058 slot. Keep the order when adding ids.
+		private static readonly String[] m_aNet4FieldsBefore = { "0023", "0024", "0025", "0028", "0029", "0030", "0032", "0033",
+								   "2558", "2559", "0037", "0042", "0043", "3732", "3734", "3735",
+								   "0050", "0051", "0052", "0053", "0054", "2560", "2561", "2562",
+								   "2563", "2564", "2565", "2566", "2567", "2568", "2569" };
+		// Fields written after the 0058/10058 slot, also in the order the scale expects.
+		private static readonly String[] m_aNet4FieldsAfter = { "0038", "2570", "2571", "2572", "2573", "2574", "2575", "2576",
+								  "2802", "2803", "2804", "2577", "2578", "2579", "2580", "2581",
+								  "2582", "2583", "2586", "3848", "0090", "3849", "3736", "3850",
+								  "3738", "3851", "3739", "3852", "3740", "0101", "0102", "0103",
+								  "0104", "0105", "0106", "0107", "0108", "0109", "0110", "0111",
+								  "0112", "0113", "0114", "0115", "0116", "0117", "0118", "2591",
+								  "2592", "2593", "2594", "0120", "0122", "2595", "0124", "0125",
+								  "2596", "2798", "0061", "0066", "0126", "0127", "0128", "0133",
+								  "0063", "0151", "4934", "0039", "0040", "0041", "0044", "0045",
+								  "0067", "4936", "2352", "2840", "4439", "2353", "2354", "3242",
+								  "3265", "30303", "30304" };
 		public override bool GetSendFieldsIdNet4(SlpCommsSerialize ar, SlpScaleCmd cmd)
 		{
 			// A non-markdown price change sends only the fixed price fields 4003 to 4007 with no
@@ -165,11 +182,7 @@ namespace Teltavik.Slp.SlpApp
 			SerializeFieldId(ar, "0022", true);
 			SerializeFieldId(ar, "0100", false);
 
-			// Fields written before the 0058/10058 slot. Keep the order when adding ids.
-			String[] aFieldsBefore = { "0023", "0024", "0025", "0028", "0029", "0030", "0032", "0033",
-									   "2558", "2559", "0037", "0042", "0043", "3732", "3734", "3735",
-									   "0050", "0051", "0052", "0053", "0054", "2560", "2561", "2562",
-									   "2563", "2564", "2565", "2566", "2567", "2568", "2569" };
+			String[] aFieldsBefore = m_aNet4FieldsBefore;
 			foreach (String sField in aFieldsBefore)
 			{
 				SerializeFieldId(ar, sField, true);
@@ -188,18 +201,7 @@ namespace Teltavik.Slp.SlpApp
 				SerializeFieldId(ar, "0058", true);
 			}
 
-			// Fields written after the 0058/10058 slot, also in the order the scale expects.
-			String[] aFieldsAfter = { "0038", "2570", "2571", "2572", "2573", "2574", "2575", "2576",
-									  "2802", "2803", "2804", "2577", "2578", "2579", "2580", "2581",
-									  "2582", "2583", "2586", "3848", "0090", "3849", "3736", "3850",
-									  "3738", "3851", "3739", "3852", "3740", "0101", "0102", "0103",
-									  "0104", "0105", "0106", "0107", "0108", "0109", "0110", "0111",
-									  "0112", "0113", "0114", "0115", "0116", "0117", "0118", "2591",
-									  "2592", "2593", "2594", "0120", "0122", "2595", "0124", "0125",
-									  "2596", "2798", "0061", "0066", "0126", "0127", "0128", "0133",
-									  "0063", "0151", "4934", "0039", "0040", "0041", "0044", "0045",
-									  "0067", "4936", "2352", "2840", "4439", "2353", "2354", "3242",
-									  "3265", "30303", "30304" };
+			String[] aFieldsAfter = m_aNet4FieldsAfter;
 			foreach (String sField in aFieldsAfter)
 			{
 				SerializeFieldId(ar, sField, true);
@@ -208,6 +210,108 @@ namespace Teltavik.Slp.SlpApp
 			ar.WriteByteValue(13);
 			ar.WriteByteValue(10);
 			return true;
+		}
+
+		/// <summary>
+		/// Writes one Net4 PLU record for price item nItem (1 the PLU itself, 2 to 5 the price
+		/// masters) in the field order of GetSendFieldsIdNet4, leaving out the fields it leaves
+		/// out. The record layout is inferred: it opens like the other Net4 records (1 to write,
+		/// the department, the PLU number, the item), and a field code's position in
+		/// PLUFIELDSIDLIST is the PLU field it carries. The date, time, open price, forced tare
+		/// and second label flags go out as GetUni7DateFlag converts them (it is the conversion
+		/// that SetNet4DateFlags reverses); 0029, which shares its send flag with the date flag
+		/// 0024, is the shelf life flag, and 10058 carries the field of 0058. A price master
+		/// without a used row is not sent.
+		/// </summary>
+		public SlpErrCode SerializeScaleDataNET4(SlpCommsSerialize ar, DataRow row, ArrayList aZoneValues, ArrayList aPriceRows, int nScaleId, int nItem)
+		{
+			SlpErrCode nErrCode = SlpErrCode.OK;
+			try
+			{
+				int nZone = ar.m_Scale.m_nPriceZone;
+				SlpDbTable priceTable = null;
+				DataRow priceRow = null;
+				if (nItem > 1)
+				{
+					if (aPriceRows == null || nItem - 1 >= aPriceRows.Count || aPriceRows[nItem - 1] == null)
+						return nErrCode;
+					priceTable = ((SlpDbServerTable)ar.m_Table.m_aChildTables[nItem - 1]).m_clientTable;
+					priceRow = (DataRow)aPriceRows[nItem - 1];
+					if (priceTable.GetNumericValue(priceRow, 1) <= 0)
+						return nErrCode;
+				}
+
+				int nPackDateFlag, nPackDateSourceFlag, nPackTimeFlag, nPackTimeSourceFlag, nExpiryTimeFlag, nShelfLifeFlag;
+				int nExpiryTimeSourceFlag, nShelfLife, nBestBefore, nBestBeforeFlag, nOpenPriceFlag, nForcedTareFlag, n2ndLabelFlag;
+				GetUni7DateFlag(nScaleId, row, aZoneValues, nZone,
+					out nPackDateFlag, out nPackDateSourceFlag, out nPackTimeFlag, out nPackTimeSourceFlag, out nExpiryTimeFlag, out nShelfLifeFlag,
+					out nExpiryTimeSourceFlag, out nShelfLife, out nBestBefore, out nBestBeforeFlag,
+					out nOpenPriceFlag, out nForcedTareFlag, out n2ndLabelFlag);
+
+				bool bTaiwanOrHongKong = theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.Taiwan ||
+										 theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.HongKong;
+				ArrayList aFieldIds = new ArrayList();
+				aFieldIds.AddRange(new String[] { "0020", "0021", "0022", "0100" });
+				aFieldIds.AddRange(m_aNet4FieldsBefore);
+				aFieldIds.Add(bTaiwanOrHongKong && (ar.Model == SlpScaleModel.WMAI || ar.Model == SlpScaleModel.WMMICRO) ? "10058" : "0058");
+				aFieldIds.AddRange(m_aNet4FieldsAfter);
+
+				foreach (String sFieldId in aFieldIds)
+				{
+					bool bSkip;
+					GetFieldNet4Flag(ar, sFieldId == "0029" ? "0024" : (sFieldId == "0103" ? "0102" : sFieldId), out bSkip);
+					if (bSkip)
+						continue;
+
+					int nFieldId = Array.IndexOf(PLUFIELDSIDLIST, sFieldId == "10058" ? "0058" : sFieldId);
+					switch (sFieldId)
+					{
+						case "0020": SerializeEmzValueDirect(ar, 1); continue;
+						case "0021": SerializeEmzValueDirect(ar, GetNet4DeptNo(nScaleId)); continue;
+						case "0100": SerializeEmzValueDirect(ar, nItem); continue;
+						case "0029": SerializeEmzValueDirect(ar, nShelfLifeFlag); continue;
+					}
+					switch (nFieldId)
+					{
+						case (int)PLU_FIELDS.DATEFLG: SerializeEmzValueDirect(ar, nPackDateFlag); continue;
+						case (int)PLU_FIELDS.TFLAG: SerializeEmzValueDirect(ar, nPackTimeFlag); continue;
+						case (int)PLU_FIELDS.EXPTIMEFLAG: SerializeEmzValueDirect(ar, nExpiryTimeFlag); continue;
+						case (int)PLU_FIELDS.BESTBEFOREFLAG: SerializeEmzValueDirect(ar, nBestBeforeFlag); continue;
+						case (int)PLU_FIELDS.SHELFLIFE: SerializeEmzValueDirect(ar, nShelfLife); continue;
+						case (int)PLU_FIELDS.BESTBEFORE: SerializeEmzValueDirect(ar, nBestBefore); continue;
+						case (int)PLU_FIELDS.OPENPRICE: SerializeEmzValueDirect(ar, nOpenPriceFlag); continue;
+						case (int)PLU_FIELDS.FORCEDTARE: SerializeEmzValueDirect(ar, nForcedTareFlag); continue;
+						case (int)PLU_FIELDS.SECONDPRINTFLAG: SerializeEmzValueDirect(ar, n2ndLabelFlag); continue;
+					}
+
+					SlpDbField field = GetField(nFieldId);
+					if (field == null)
+					{
+						SerializeEmzValueDirect(ar, 0);
+					}
+					else if (field.m_nType == dbType.dbText || field.m_nType == dbType.dbLongBinary)
+					{
+						int nMaxLen = field.m_nType == dbType.dbLongBinary ? nMaxDescLengthUni9 : field.m_nSize;
+						ar.WriteUTF8Value("\"" + SlpConvert.WriteNet4Description(GetStringValue(row, nFieldId), nMaxLen) + "\",");
+					}
+					else if (priceRow != null && priceTable.GetField(nFieldId) != null)
+					{
+						SerializeEmzValueDirect(ar, priceTable.GetNumericValue(priceRow, nFieldId));
+					}
+					else
+					{
+						SerializeEmzValueDirect(ar, GetNumericZoneValue(row, aZoneValues, nFieldId, nZone));
+					}
+				}
+				ar.WriteByteValue(13);
+				ar.WriteByteValue(10);
+			}
+			catch (Exception e)
+			{
+				theApp.m_EventLog.LogException(e);
+				nErrCode = SlpErrCode.InternalSoftError;
+			}
+			return nErrCode;
 		}
 
 		/// <summary>

@@ -760,7 +760,17 @@ theApp.m_EventLog.LogException(ex);
 		/// This uses the same contract as SerializeScaleDataEmz but with the WM4000 layout, which
 		/// has fewer country branches and takes the date flags per scale.
 		/// </summary>
-		public SlpErrCode SerializeScaleDataWM4000(SlpCommsSerialize ar, DataRow row, ArrayList aZoneValues, ArrayList aPriceRows)
+		/// <summary>
+		/// The WM4000 record of the EU countries and Finland. No file shows its layout; it is
+		/// taken to be the WM4000 record in which, as on the BC4000 in EU or Finland mode, the
+		/// ExtraMsg3 slot carries the nutrition text link (GetNutrTextValue).
+		/// </summary>
+		public SlpErrCode SerializeScaleDataWM4000EU(SlpCommsSerialize ar, DataRow row, ArrayList aZoneValues, ArrayList aPriceRows)
+		{
+			return SerializeScaleDataWM4000(ar, row, aZoneValues, aPriceRows, true);
+		}
+
+		public SlpErrCode SerializeScaleDataWM4000(SlpCommsSerialize ar, DataRow row, ArrayList aZoneValues, ArrayList aPriceRows, bool bEuNutrText = false)
 		{
 			SlpErrCode ret = SlpErrCode.OK;
 
@@ -920,7 +930,17 @@ if (ar.IsWriting == true)
 					SerializeEmzValue(ar, row, aZoneValues, 75, nZone);
 				}
 
-				SerializeEmzValue(ar, row, aZoneValues, 76, nZone);
+				if (bEuNutrText)
+				{
+					if (ar.IsWriting)
+						SerializeEmzValueDirect(ar, GetNutrTextValue(row, aZoneValues, nZone));
+					else
+						SerializeEmzValue(ar, row, aZoneValues, (int)PLU_FIELDS.CUSTOMTEXT, nZone);
+				}
+				else
+				{
+					SerializeEmzValue(ar, row, aZoneValues, 76, nZone);
+				}
 				SerializeSr2000Description(ar, row, 94, 2049);
 
 				// The zone value of field 95 is passed on as the flag that decides whether field

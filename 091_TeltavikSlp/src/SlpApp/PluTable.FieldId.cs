@@ -142,12 +142,13 @@ namespace Teltavik.Slp.SlpApp
                 SHELF_LIFE = 3,
                 BOTH = 4,
             }
-            /// <summary>best-before flag: 1 and 2 are read the other way round by the scales</summary>
+            /// <summary>best-before flag of the WPL5000: 0/1/2 from the scale are stored as
+            /// NONE/USE_BY/SELL_BY without swapping (SetWPL5000DateFlags)</summary>
             public enum BEST_BEFORE_FLAG : int
             {
                 NONE = 0,
-                SELL_BY = 1,
-                USE_BY = 2,
+                USE_BY = 1,
+                SELL_BY = 2,
             }
             /// <summary>price attribute: none and no entry carry the tare in the first slot</summary>
             public enum PRICE_ATTRIBUTE : int
@@ -227,14 +228,13 @@ namespace Teltavik.Slp.SlpApp
         }
 
         /// <summary>
-        /// Pack date source a UNI scale sends beside the date flags: GetUni7DateFlag sends the
-        /// stored date flag itself, so 0 (not printed) is Type_A and 4 (printed from the PLU) is
-        /// PLU_Table.
+        /// Pack date source a UNI scale sends beside the date flags: GetUni7DateFlag sends 0 for a
+        /// date that is not printed (Type_A) and 1, its default, for the date of the PLU table.
         /// </summary>
         public enum UniPluDateSourceFlag : int
         {
             Type_A = 0,
-            PLU_Table = 4,
+            PLU_Table = 1,
         }
 
         /// <summary>

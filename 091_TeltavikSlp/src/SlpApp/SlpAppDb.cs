@@ -87,6 +87,7 @@ namespace Teltavik.Slp.SlpApp
         public CustomTextTable               m_tableCustomText;
         public CustomerTable                 m_tableCustomers;
         public CustomerItemsTable            m_tableCustomerItems;
+        public NutritionTable                m_tableNutrition;
         public NutritionUSATable             m_tableNutritionUSA;
         public CustomBarcodeTable            m_tableCustomBarcode;
         public ExchangeRateTable             m_tableExchangeRate;
@@ -376,6 +377,9 @@ namespace Teltavik.Slp.SlpApp
             m_tableCustomerItems = new CustomerItemsTable();
             AddChildAppTable(m_tableCustomerItems, SlpDataTableId.CustomerItems, SlpDataTableId.Customer, "CustomerNo", "SeqNo");
             m_tableCustomers.m_tableCustomerItems = m_tableCustomerItems;
+
+            m_tableNutrition = new NutritionTable();
+            AddAppTable(m_tableNutrition, SlpDataTableId.Nutrition, "Nutrition_No");
 
             m_tableNutritionUSA = new NutritionUSATable();
             AddAppTable(m_tableNutritionUSA, SlpDataTableId.NutritionUSA, "Nutrition_No");

@@ -51,10 +51,10 @@ namespace Teltavik.Slp.SlpApp
                 // 20th keeps rows dated the 13th and later.
                 DateTime dtCompact = DateTime.Now.Date - new TimeSpan(nDays, 0, 0, 0);
                 DataTable dt = table.GetDataTable();
-                SlpDbField fld = GetField(MARKDOWNPLUTOTALFIELD.READ_DATE);
+                SlpDbField fld = GetField((int)MARKDOWNPLUTOTAL_FIELD.DATE);
 
                 //Move Record in the Former part////////////////////////////////////////////////////////////
-                SlpDbField fldRecno = GetField(MARKDOWNPLUTOTALFIELD.RECORD_NO);
+                SlpDbField fldRecno = GetField((int)MARKDOWNPLUTOTAL_FIELD.RECORD_NO);
 
                 // The date is compared as text in the current culture's short date form, so
                 // DataTable.Select has to parse it back under the same culture.
@@ -139,13 +139,13 @@ namespace Teltavik.Slp.SlpApp
 
         public override void AddTableFields()
         {
-            this.AddField("Record_No", dbType.dbInteger, (int)MARKDOWNPLUTOTALFIELD.RECORD_NO);
-            this.AddField("ReadDate", dbType.dbDate, (int)MARKDOWNPLUTOTALFIELD.READ_DATE);
-            this.AddField("ScaleID", dbType.dbInteger, (int)MARKDOWNPLUTOTALFIELD.SCALE_ID);
-            this.AddField("Plu_No", dbType.dbInteger, (int)MARKDOWNPLUTOTALFIELD.PLU_NO);
-            this.AddField("Quantity", dbType.dbInteger, (int)MARKDOWNPLUTOTALFIELD.QUANTITY);
-            this.AddField("Weight", dbType.dbInteger, (int)MARKDOWNPLUTOTALFIELD.WEIGHT);
-            this.AddField("Price", dbType.dbInteger, (int)MARKDOWNPLUTOTALFIELD.PRICE);
+            this.AddField("Record_No", dbType.dbInteger, (int)MARKDOWNPLUTOTAL_FIELD.RECORD_NO);
+            this.AddField("ReadDate", dbType.dbDate, (int)MARKDOWNPLUTOTAL_FIELD.DATE);
+            this.AddField("ScaleID", dbType.dbInteger, (int)MARKDOWNPLUTOTAL_FIELD.SCALE_ID);
+            this.AddField("Plu_No", dbType.dbInteger, (int)MARKDOWNPLUTOTAL_FIELD.PLU_NO);
+            this.AddField("Quantity", dbType.dbInteger, (int)MARKDOWNPLUTOTAL_FIELD.QUANTITY);
+            this.AddField("Weight", dbType.dbInteger, (int)MARKDOWNPLUTOTAL_FIELD.WEIGHT);
+            this.AddField("Price", dbType.dbInteger, (int)MARKDOWNPLUTOTAL_FIELD.PRICE);
         }
 
         public override bool GetScaleDeleteData(SlpCommsSerialize ar, int nSendRecNo, out int nMsgNo)
@@ -257,16 +257,16 @@ namespace Teltavik.Slp.SlpApp
 
             try
             {
-                SerializeEmzValue(ar, row, (int)MARKDOWNPLUTOTALFIELD.PLU_NO);
-                SerializeEmzValue(ar, row, (int)MARKDOWNPLUTOTALFIELD.QUANTITY);
-                SerializeEmzValue(ar, row, (int)MARKDOWNPLUTOTALFIELD.WEIGHT);
-                SerializeEmzValue(ar, row, (int)MARKDOWNPLUTOTALFIELD.PRICE);
+                SerializeEmzValue(ar, row, (int)MARKDOWNPLUTOTAL_FIELD.PLU_NO);
+                SerializeEmzValue(ar, row, (int)MARKDOWNPLUTOTAL_FIELD.QUANTITY);
+                SerializeEmzValue(ar, row, (int)MARKDOWNPLUTOTAL_FIELD.WEIGHT);
+                SerializeEmzValue(ar, row, (int)MARKDOWNPLUTOTAL_FIELD.PRICE);
 
                 // The read date is the day the server receives the data, with no time part, and
                 // this is the date Compact compares against.
                 DateTime dt = DateTime.Now.Date;
-                this.SetValue(row, MARKDOWNPLUTOTALFIELD.READ_DATE, dt);
-                this.SetValue(row, MARKDOWNPLUTOTALFIELD.SCALE_ID, ar.m_Scale.m_nId);
+                this.SetValue(row, (int)MARKDOWNPLUTOTAL_FIELD.DATE, dt);
+                this.SetValue(row, (int)MARKDOWNPLUTOTAL_FIELD.SCALE_ID, ar.m_Scale.m_nId);
             }
             catch (Exception ex)
             {
@@ -333,8 +333,8 @@ namespace Teltavik.Slp.SlpApp
 
                 DateTime dtNow = DateTime.Now.Date;
 
-                this.SetValue(row, MARKDOWNPLUTOTALFIELD.READ_DATE, dtNow);
-                this.SetValue(row, MARKDOWNPLUTOTALFIELD.SCALE_ID, ar.m_Scale.m_nId);
+                this.SetValue(row, (int)MARKDOWNPLUTOTAL_FIELD.DATE, dtNow);
+                this.SetValue(row, (int)MARKDOWNPLUTOTAL_FIELD.SCALE_ID, ar.m_Scale.m_nId);
 
                 for (int i = 0; i < aFieldIdList.Count; i++)
                 {

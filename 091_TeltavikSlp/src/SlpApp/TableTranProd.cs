@@ -63,7 +63,7 @@ namespace Teltavik.Slp.SlpApp
 
         public override void AddTableFields()
         {
-            this.AddField("Record_No", dbType.dbInteger, (int)TRANPROD_FIELDS.RECORD);
+            this.AddField("Record_No", dbType.dbInteger, (int)TRANPROD_FIELDS.RECORD_NO);
             this.AddField("ReadDate", dbType.dbDate, (int)TRANPROD_FIELDS.READDATE);
             this.AddField("ScaleId", dbType.dbInteger, (int)TRANPROD_FIELDS.SCALEID);
             this.AddField("RecordNo", dbType.dbInteger, (int)TRANPROD_FIELDS.RECORDNO);
@@ -718,7 +718,7 @@ namespace Teltavik.Slp.SlpApp
             SetDefaults(row, (long)this.nRecNo);
             DateTime dtNow = DateTime.Now;
 
-            row[(int)TRANPROD_FIELDS.RECORD] = this.nRecNo;
+            row[(int)TRANPROD_FIELDS.RECORD_NO] = this.nRecNo;
             row[(int)TRANPROD_FIELDS.READDATE] = this.datetime;
             row[(int)TRANPROD_FIELDS.PLUNO] = this.nPluNo;
             row[(int)TRANPROD_FIELDS.MARKPRICE] = this.nPrice;

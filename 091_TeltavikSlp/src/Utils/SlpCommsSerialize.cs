@@ -11,6 +11,9 @@ namespace Teltavik.Slp.Utils
 	/// </summary>
 	public class SlpCommsSerialize
 	{
+		public const byte CR = 0x0D;
+		public const byte LF = 0x0A;
+
 		public byte[] m_aData;
 		public int m_nDataSize;
 		// current read offset

@@ -7,6 +7,9 @@ namespace Teltavik.Slp.Utils
 {
     public class SlpConvert
     {
+        public const char m_chrCR = '\r';
+        public const char m_chrLF = '\n';
+
         /// <summary>
         /// True when the text holds a \x14 or \x0d font escape followed by one of the listed font
         /// codes. The patterns are verbatim strings, so this looks for the backslash-x text form,

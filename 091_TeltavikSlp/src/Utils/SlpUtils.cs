@@ -257,6 +257,11 @@ namespace Teltavik.Slp.Utils
 			return nModel == SlpScaleModel.BC4000 && (Country == SlpCountryVersion.China || Country == SlpCountryVersion.HongKong);
 		}
 
+		public static bool IsChinaBc4000(int nModel)
+		{
+			return IsChinaBc4000((SlpScaleModel)nModel);
+		}
+
 		public static bool IsNonChinaBc4000(SlpScaleModel nModel)
 		{
 			return nModel == SlpScaleModel.BC4000 && !IsChinaBc4000(nModel);
