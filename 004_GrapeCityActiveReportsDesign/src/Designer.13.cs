@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Design
 {
 	using GrapeCity.ActiveReports;
 
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 
 	using System;
 	using System.ComponentModel;

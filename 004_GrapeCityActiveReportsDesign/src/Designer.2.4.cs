@@ -24,7 +24,7 @@ using ResourceLocator = GrapeCity.ActiveReports.ResourceLocator;
 using ReportDefinitionDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDefinitionDesigner;
 using Service = GrapeCity.ActiveReports.Core.Rendering.Tools.ServiceProviderExtension;
 using ServiceContainer = System.ComponentModel.Design.ServiceContainer;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.ActiveReports.Toolbar;
 using GrapeCity.Viewer.Common.Model;

@@ -16,7 +16,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Design.Toolbox;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.Viewer.Common.Model;
 using SectionReport = GrapeCity.ActiveReports.SectionReport;
 using Path = System.IO.Path;

@@ -21,7 +21,7 @@ using IDesignerHost = System.ComponentModel.Design.IDesignerHost;
 using Microsoft.Win32;
 using GrapeCity.ActiveReports.Configuration;
 using DrdlReport = GrapeCity.ActiveReports.PageReport;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.ReportsLibrary;
 
 namespace GrapeCity.ActiveReports.Design

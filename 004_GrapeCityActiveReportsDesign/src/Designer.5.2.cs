@@ -38,7 +38,7 @@ using GrapeCity.ActiveReports.Toolbox;
 using GrapeCity.ActiveReports.Toolbox.Scm;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Viewer.Win.Internal;
-using SOLDENIX.ActiveReports.Design.AI;
+using GrapeCity.ActiveReports.Design.AI;
 using Microsoft.Win32;
 using System;
 using System.Collections;

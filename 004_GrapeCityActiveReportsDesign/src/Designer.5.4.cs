@@ -3,8 +3,8 @@ using System.Linq;
 namespace GrapeCity.ActiveReports.Design
 {
 	[global::System.ComponentModel.ToolboxItem(true)]
-	[global::System.ComponentModel.LicenseProvider(typeof(global::SOLDENIX.ActiveReports.Design.Win.Internal.ActiveReportsLicenseProvider))]
-	[global::SOLDENIX.ActiveReports.Design.Win.Internal.LocalizedDescriptionAttribute("Desc_Designer")]
+	[global::System.ComponentModel.LicenseProvider(typeof(global::GrapeCity.ActiveReports.Design.Win.Internal.ActiveReportsLicenseProvider))]
+	[global::GrapeCity.ActiveReports.Design.Win.Internal.LocalizedDescriptionAttribute("Desc_Designer")]
 	[global::System.Drawing.ToolboxBitmap(typeof(global::GrapeCity.ActiveReports.Design.Resources.CommonResources), "CommonResources.Designer.bmp")]
 	public partial class Designer : global::System.Windows.Forms.UserControl, global::System.Windows.Forms.Design.IUIService, global::GrapeCity.ActiveReports.Design.ArDesigner.IARDesignerService
 	{
@@ -38,13 +38,13 @@ namespace GrapeCity.ActiveReports.Design
 				// result other than False) gets no prompt text, so the resolver is not handed a
 				// prompt for it.
 				if (((this.ReportType == global::GrapeCity.ActiveReports.Design.DesignerReportType.Section) 
-							&& (new global::SOLDENIX.ActiveReports.Design.Win.Internal.LoginInfoChecker((string)connectionProperties.ConnectString).HasLoginInformation(connectionProperties.DataProvider) != global::GrapeCity.ActiveReports.Design.HasLoginResult.False)))
+							&& (new global::GrapeCity.ActiveReports.Design.Win.Internal.LoginInfoChecker((string)connectionProperties.ConnectString).HasLoginInformation(connectionProperties.DataProvider) != global::GrapeCity.ActiveReports.Design.HasLoginResult.False)))
 				{
 					prompt = null;
 				}
 				// A fresh data source is built from the possibly cleared prompt, so the caller's
 				// connection properties are not modified.
-				global::SOLDENIX.ActiveReports.Design.Win.Internal.CredentialsResult credentials = this.GetCredentials(serviceContainer, new global::GrapeCity.ActiveReports.PageReportModel.DataSource() {
+				global::GrapeCity.ActiveReports.Design.Win.Internal.CredentialsResult credentials = this.GetCredentials(serviceContainer, new global::GrapeCity.ActiveReports.PageReportModel.DataSource() {
 							Name = dataSourceName, 
 							ConnectionProperties = new global::GrapeCity.ActiveReports.PageReportModel.ConnectionProperties() {
 								Prompt = prompt, 
@@ -98,7 +98,7 @@ namespace GrapeCity.ActiveReports.Design
 			args.Password = locateArgs.Password;
 		}
 
-		private global::SOLDENIX.ActiveReports.Design.Win.Internal.CredentialsResult GetCredentials(global::System.ComponentModel.Design.IServiceContainer serviceContainer, global::GrapeCity.ActiveReports.PageReportModel.DataSource dataSource, global::System.Windows.Forms.IWin32Window owner, bool alreadyResolved)
+		private global::GrapeCity.ActiveReports.Design.Win.Internal.CredentialsResult GetCredentials(global::System.ComponentModel.Design.IServiceContainer serviceContainer, global::GrapeCity.ActiveReports.PageReportModel.DataSource dataSource, global::System.Windows.Forms.IWin32Window owner, bool alreadyResolved)
 		{
 			return global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel.CredentialsResolver.GetCredentials(serviceContainer, dataSource, this, alreadyResolved);
 		}
@@ -341,7 +341,7 @@ namespace GrapeCity.ActiveReports.Design
 			}
 			// Reports for which IsFplReport holds get no section mapping, and the result is
 			// Point.Empty.
-			if ((global::SOLDENIX.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(definitionDesigner.PageReport) == true))
+			if ((global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(definitionDesigner.PageReport) == true))
 			{
 				return global::System.Drawing.Point.Empty;
 			}
@@ -425,7 +425,7 @@ namespace GrapeCity.ActiveReports.Design
 			{
 				return null;
 			}
-			if ((global::SOLDENIX.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(definitionDesigner.PageReport) == true))
+			if ((global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(definitionDesigner.PageReport) == true))
 			{
 				return null;
 			}
@@ -449,7 +449,7 @@ namespace GrapeCity.ActiveReports.Design
 		}
 
 		[global::System.ComponentModel.Browsable(false)]
-		internal global::SOLDENIX.ActiveReports.Design.Win.Internal.DesignerHostBase FOR_TEST_ONLY_ReportDesignerImpl
+		internal global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerHostBase FOR_TEST_ONLY_ReportDesignerImpl
 		{
 			get
 			{
@@ -457,7 +457,7 @@ namespace GrapeCity.ActiveReports.Design
 			}
 		}
 
-		internal void FOR_TEST_ONLY_SetDesignerSettings(global::SOLDENIX.ActiveReports.Design.Win.Internal.DesignerSettings2 settings)
+		internal void FOR_TEST_ONLY_SetDesignerSettings(global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerSettings2 settings)
 		{
 			_designerSettings = settings;
 		}
@@ -476,7 +476,7 @@ namespace GrapeCity.ActiveReports.Design
 		{
 			get
 			{
-				return global::SOLDENIX.ActiveReports.Design.Win.Internal.ZoomLevels.Values;
+				return global::GrapeCity.ActiveReports.Design.Win.Internal.ZoomLevels.Values;
 			}
 		}
 
@@ -484,7 +484,7 @@ namespace GrapeCity.ActiveReports.Design
 		{
 			get
 			{
-				return global::SOLDENIX.ActiveReports.Design.Win.Internal.ZoomLevels.ValueStrings;
+				return global::GrapeCity.ActiveReports.Design.Win.Internal.ZoomLevels.ValueStrings;
 			}
 		}
 
@@ -517,7 +517,7 @@ namespace GrapeCity.ActiveReports.Design
 
 		private void RemoveImplService()
 		{
-			((global::System.ComponentModel.Design.IServiceContainer)this._host).RemoveService(typeof(global::SOLDENIX.ActiveReports.Design.Win.Internal.DesignerHostBase));
+			((global::System.ComponentModel.Design.IServiceContainer)this._host).RemoveService(typeof(global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerHostBase));
 		}
 
 		private void DetachImplHost()
@@ -535,9 +535,9 @@ namespace GrapeCity.ActiveReports.Design
 			(this._impl as global::GrapeCity.ActiveReports.Design.Designer.ActionCommandHandler)?.ReportDesigner?.NavigateScript(point);
 		}
 
-		private sealed partial class ActionCommandHandler : global::SOLDENIX.ActiveReports.Design.Win.Internal.DesignerHostBase
+		private sealed partial class ActionCommandHandler : global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerHostBase
 		{
-			public ActionCommandHandler(global::GrapeCity.ActiveReports.Design.Designer designer, global::SOLDENIX.ActiveReports.Design.Win.Internal.DesignerSettings2 designerSettings)
+			public ActionCommandHandler(global::GrapeCity.ActiveReports.Design.Designer designer, global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerSettings2 designerSettings)
 			{
 				// The settings object is held by reference, not copied.
 				_designer = designer;
@@ -685,7 +685,7 @@ namespace GrapeCity.ActiveReports.Design
 				};
 
 				this._report = ((global::GrapeCity.ActiveReports.SectionReport)(this._designer._host.RootComponent));
-				this.HostingServiceContainer.AddService(typeof(global::System.ComponentModel.Design.Serialization.IDesignerSerializationService), new global::SOLDENIX.ActiveReports.Design.Win.Internal.DesignerSerializationService(this._designer._host));
+				this.HostingServiceContainer.AddService(typeof(global::System.ComponentModel.Design.Serialization.IDesignerSerializationService), new global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerSerializationService(this._designer._host));
 				designerMain.LocateCredentials += this._designer.OnLocateCredentialsSection;
 				global::System.ComponentModel.Design.IMenuCommandService menuCommandService = ((global::System.ComponentModel.Design.IMenuCommandService)(this._report.Site.GetService(typeof(global::System.ComponentModel.Design.IMenuCommandService))));
 				// The Properties command is created once per handler and reused across attaches.

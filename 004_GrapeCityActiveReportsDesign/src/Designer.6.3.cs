@@ -15,7 +15,7 @@ using System.Linq;
 using Microsoft.Win32;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.Core.Rendering;

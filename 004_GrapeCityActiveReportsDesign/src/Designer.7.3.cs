@@ -17,7 +17,7 @@ using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design
 {

@@ -7,13 +7,13 @@ namespace GrapeCity.ActiveReports.Design
 	/// <code lang="cs" source="..\ARNETName_CS\Samples\ProgramControlDesignerExamples.cs" region="designerPreviewModeExample" title="preview designer"/>
 	/// <code lang="VB.NET" source="..\ARNETName_VB\Samples\ProgramControlDesignerExamples.vb" region="designerPreviewModeExample" title="preview designer"/>
 	/// </example>
-	[System.ComponentModel.LicenseProviderAttribute(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.ActiveReportsLicenseProvider))]
+	[System.ComponentModel.LicenseProviderAttribute(typeof(GrapeCity.ActiveReports.Design.Win.Internal.ActiveReportsLicenseProvider))]
 	[System.ComponentModel.ToolboxItem(true)]
 	[System.Drawing.ToolboxBitmapAttribute(typeof(Resources.CommonResources), "CommonResources.Designer.bmp")]
-	[SOLDENIX.ActiveReports.Design.Win.Internal.LocalizedDescriptionAttribute("Desc_Designer")]
+	[GrapeCity.ActiveReports.Design.Win.Internal.LocalizedDescriptionAttribute("Desc_Designer")]
 	public partial class Designer : System.Windows.Forms.UserControl, System.Windows.Forms.Design.IUIService, ArDesigner.IARDesignerService
 	{
-		internal sealed partial class DesignerController : SOLDENIX.ActiveReports.Design.Win.Internal.DesignerHostBase
+		internal sealed partial class DesignerController : GrapeCity.ActiveReports.Design.Win.Internal.DesignerHostBase
 		{
 			/// <summary>
 			/// Fires when the active tab of the designer has been changed.
@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Design
 				}
 			}
 
-			private SOLDENIX.ActiveReports.Design.Win.Internal.ICommandTarget CmdTarget
+			private GrapeCity.ActiveReports.Design.Win.Internal.ICommandTarget CmdTarget
 			{
 				get
 				{
@@ -119,7 +119,7 @@ namespace GrapeCity.ActiveReports.Design
 						System.IServiceProvider dr = _designer._host;
 						if (dr != null)
 						{
-							_commandTarget = (SOLDENIX.ActiveReports.Design.Win.Internal.ICommandTarget)dr.GetService(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.ICommandTarget)) ?? NullCommandTarget.Instance;
+							_commandTarget = (GrapeCity.ActiveReports.Design.Win.Internal.ICommandTarget)dr.GetService(typeof(GrapeCity.ActiveReports.Design.Win.Internal.ICommandTarget)) ?? NullCommandTarget.Instance;
 						}
 					}
 
@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.Design
 				}
 			}
 
-			private SOLDENIX.ActiveReports.Design.Win.Internal.ReportLoader Loader => (SOLDENIX.ActiveReports.Design.Win.Internal.ReportLoader)_designer._loader;
+			private GrapeCity.ActiveReports.Design.Win.Internal.ReportLoader Loader => (GrapeCity.ActiveReports.Design.Win.Internal.ReportLoader)_designer._loader;
 
 			/// <summary>
 			/// Maps the DesignerAction enum to the corresponding <see cref="System.ComponentModel.Design.CommandID"/>.
@@ -139,7 +139,7 @@ namespace GrapeCity.ActiveReports.Design
 				// callers always get a CommandID.
 				if (!__actionsMap.TryGetValue(a, out System.ComponentModel.Design.CommandID r))
 				{
-					return SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.Empty;
+					return GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.Empty;
 				}
 
 				return r;
@@ -163,10 +163,10 @@ namespace GrapeCity.ActiveReports.Design
 					{ DesignerAction.EditRedo, System.ComponentModel.Design.StandardCommands.Redo },
 					{ DesignerAction.EditUndo, System.ComponentModel.Design.StandardCommands.Undo},
 					{ DesignerAction.SelectAll, System.ComponentModel.Design.StandardCommands.SelectAll },
-					{ DesignerAction.ZoomIn, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ZoomIn },
-					{ DesignerAction.ZoomOut, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ZoomOut },
-					{ DesignerAction.ZoomActual, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ZoomReset },
-					{ DesignerAction.ZoomValue, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ZoomValue },
+					{ DesignerAction.ZoomIn, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ZoomIn },
+					{ DesignerAction.ZoomOut, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ZoomOut },
+					{ DesignerAction.ZoomActual, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ZoomReset },
+					{ DesignerAction.ZoomValue, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ZoomValue },
 					{ DesignerAction.FormatAlignBottom, System.ComponentModel.Design.StandardCommands.AlignBottom },
 					{ DesignerAction.FormatAlignCenter, System.ComponentModel.Design.StandardCommands.AlignVerticalCenters },
 					{ DesignerAction.FormatAlignLeft, System.ComponentModel.Design.StandardCommands.AlignLeft },
@@ -192,58 +192,58 @@ namespace GrapeCity.ActiveReports.Design
 					{ DesignerAction.FormatOrderBringToFront, System.ComponentModel.Design.StandardCommands.BringToFront },
 					{ DesignerAction.FormatSendToBack, System.ComponentModel.Design.StandardCommands.SendToBack },
 					{ DesignerAction.FormatOrderSendToBack, System.ComponentModel.Design.StandardCommands.SendToBack },
-					{ DesignerAction.FormatFontBold, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.Bold },
-					{ DesignerAction.FormatFontItalic, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.Italic },
-					{ DesignerAction.FormatFontUnderline, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.Underline },
-					{ DesignerAction.FormatTextAlignLeft, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.JustifyLeft },
-					{ DesignerAction.FormatTextAlignRight, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.JustifyRight },
-					{ DesignerAction.FormatTextAlignCenter, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.JustifyCenter },
+					{ DesignerAction.FormatFontBold, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.Bold },
+					{ DesignerAction.FormatFontItalic, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.Italic },
+					{ DesignerAction.FormatFontUnderline, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.Underline },
+					{ DesignerAction.FormatTextAlignLeft, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.JustifyLeft },
+					{ DesignerAction.FormatTextAlignRight, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.JustifyRight },
+					{ DesignerAction.FormatTextAlignCenter, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.JustifyCenter },
 					{ DesignerAction.FormatTextAlignJustify, ArDesigner.ReportDesigner.ARMenuCommands.FullJustify },
-					{ DesignerAction.FormatTextAlignTop, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.JustifyTop },
-					{ DesignerAction.FormatTextAlignMiddle, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.JustifyMiddle },
-					{ DesignerAction.FormatTextAlignBottom, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.JustifyBottom },
-					{ DesignerAction.FormatStyle, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.StyleName },
-					{ DesignerAction.FormatFontName, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.FontName },
-					{ DesignerAction.FormatFontSize, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.FontSize },
-					{ DesignerAction.BordersNone, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.NoBorder },
-					{ DesignerAction.BorderTop, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.TopBorder },
-					{ DesignerAction.BorderBottom, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.BottomBorder },
-					{ DesignerAction.BorderLeft, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.LeftBorder },
-					{ DesignerAction.BorderRight, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.RightBorder },
-					{ DesignerAction.BordersAll, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.BordersAll },
-					{ DesignerAction.FormatLineColor, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.BorderColor },
-					{ DesignerAction.FormatForeColor, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ForeColor },
-					{ DesignerAction.FormatBackColor, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.BackColor },
-					{ DesignerAction.ReportParams, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ReportParams },
-					{ DesignerAction.ReportSlicers, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ReportSlicers },
-					{ DesignerAction.ReportParts, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ReportParts },
-					{ DesignerAction.ReportImages, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ReportImages },
-					{ DesignerAction.ReportProperties, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ReportProperties },
-					{ DesignerAction.StyleSheetEditor, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.StyleSheetEditor },
-					{ DesignerAction.HeadingLevel, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.HeadingLevel },
-					{ DesignerAction.ConvertToMaster, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ConvertToMaster },
-					{ DesignerAction.SetMasterReport, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.SetMasterReport },
-					{ DesignerAction.PageHeader, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.PageHeader },
-					{ DesignerAction.PageFooter, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.PageFooter },
-					{ DesignerAction.ReportSection, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.AddReportSection },
-					{ DesignerAction.EditDesigner, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ViewLayout },
-					{ DesignerAction.EditScript, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ViewCode },
-					{ DesignerAction.EditPreview, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ViewPreview },
-					{ DesignerAction.GridMode, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.GridMode },
-					{ DesignerAction.ToggleViewGrid, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ToggleViewGrid },
-					{ DesignerAction.ToggleDimensionLines, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ToggleDimensionLines },
-					{ DesignerAction.ToggleSnapToGrid, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ToggleSnapToGrid },
-					{ DesignerAction.ToggleSnapToLines, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.ToggleSnapToLines },
-					{ DesignerAction.MouseModeSelect, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.MouseModeSelect },
-					{ DesignerAction.MouseModePan, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.MouseModePan },
+					{ DesignerAction.FormatTextAlignTop, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.JustifyTop },
+					{ DesignerAction.FormatTextAlignMiddle, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.JustifyMiddle },
+					{ DesignerAction.FormatTextAlignBottom, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.JustifyBottom },
+					{ DesignerAction.FormatStyle, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.StyleName },
+					{ DesignerAction.FormatFontName, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.FontName },
+					{ DesignerAction.FormatFontSize, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.FontSize },
+					{ DesignerAction.BordersNone, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.NoBorder },
+					{ DesignerAction.BorderTop, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.TopBorder },
+					{ DesignerAction.BorderBottom, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.BottomBorder },
+					{ DesignerAction.BorderLeft, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.LeftBorder },
+					{ DesignerAction.BorderRight, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.RightBorder },
+					{ DesignerAction.BordersAll, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.BordersAll },
+					{ DesignerAction.FormatLineColor, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.BorderColor },
+					{ DesignerAction.FormatForeColor, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ForeColor },
+					{ DesignerAction.FormatBackColor, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.BackColor },
+					{ DesignerAction.ReportParams, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ReportParams },
+					{ DesignerAction.ReportSlicers, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ReportSlicers },
+					{ DesignerAction.ReportParts, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ReportParts },
+					{ DesignerAction.ReportImages, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ReportImages },
+					{ DesignerAction.ReportProperties, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ReportProperties },
+					{ DesignerAction.StyleSheetEditor, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.StyleSheetEditor },
+					{ DesignerAction.HeadingLevel, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.HeadingLevel },
+					{ DesignerAction.ConvertToMaster, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ConvertToMaster },
+					{ DesignerAction.SetMasterReport, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.SetMasterReport },
+					{ DesignerAction.PageHeader, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.PageHeader },
+					{ DesignerAction.PageFooter, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.PageFooter },
+					{ DesignerAction.ReportSection, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.AddReportSection },
+					{ DesignerAction.EditDesigner, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ViewLayout },
+					{ DesignerAction.EditScript, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ViewCode },
+					{ DesignerAction.EditPreview, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ViewPreview },
+					{ DesignerAction.GridMode, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.GridMode },
+					{ DesignerAction.ToggleViewGrid, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ToggleViewGrid },
+					{ DesignerAction.ToggleDimensionLines, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ToggleDimensionLines },
+					{ DesignerAction.ToggleSnapToGrid, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ToggleSnapToGrid },
+					{ DesignerAction.ToggleSnapToLines, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.ToggleSnapToLines },
+					{ DesignerAction.MouseModeSelect, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.MouseModeSelect },
+					{ DesignerAction.MouseModePan, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.MouseModePan },
 					{ DesignerAction.ForeColorDlg, ArDesigner.ReportDesigner.ARMenuCommands.ForeColorDlg },
 					{ DesignerAction.BackColorDlg, ArDesigner.ReportDesigner.ARMenuCommands.BackColorDlg },
-					{ DesignerAction.AddLayer, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.AddLayer },
-					{ DesignerAction.DeleteLayer, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.DeleteLayer },
-					{ DesignerAction.LayerBringToFront, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.LayerBringToFront },
-					{ DesignerAction.LayerSendToBack, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.LayerSendToBack },
-					{ DesignerAction.LayerSetActive, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.LayerSetActive },
-					{ DesignerAction.OpenChartWizard, SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.OpenChartWizard }
+					{ DesignerAction.AddLayer, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.AddLayer },
+					{ DesignerAction.DeleteLayer, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.DeleteLayer },
+					{ DesignerAction.LayerBringToFront, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.LayerBringToFront },
+					{ DesignerAction.LayerSendToBack, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.LayerSendToBack },
+					{ DesignerAction.LayerSetActive, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.LayerSetActive },
+					{ DesignerAction.OpenChartWizard, GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.OpenChartWizard }
 				};
 			}
 
@@ -281,7 +281,7 @@ namespace GrapeCity.ActiveReports.Design
 			/// <summary>
 			/// Create a new designer host and reset the associated <see cref="Loader"/>.
 			/// </summary>
-			private void Load(SOLDENIX.ActiveReports.Design.Win.Internal.ReportLoader loader)
+			private void Load(GrapeCity.ActiveReports.Design.Win.Internal.ReportLoader loader)
 			{
 				// The IsDirtyChanged handler moves from the old loader to the new one before the
 				// host is recreated. Otherwise the old loader would keep raising report-changed
@@ -340,7 +340,7 @@ namespace GrapeCity.ActiveReports.Design
 				Loader.OnSelectedPageChanged();
 			}
 
-			private void TabControl_SelectedTabChanged(object sender, SOLDENIX.ActiveReports.Design.Win.Internal.TabChangedEventArgs e)
+			private void TabControl_SelectedTabChanged(object sender, GrapeCity.ActiveReports.Design.Win.Internal.TabChangedEventArgs e)
 			{
 				// Pending edits are flushed on every tab switch so the target tab sees the current
 				// report. A missing master report is tolerated while designing and reported only
@@ -437,9 +437,9 @@ namespace GrapeCity.ActiveReports.Design
 					return false;
 				}
 
-				if (!SOLDENIX.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(_rootDesigner.PageReport) && !_masterContentService.IsMaster)
+				if (!GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(_rootDesigner.PageReport) && !_masterContentService.IsMaster)
 				{
-					return id.ID == SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.SetMasterReport.ID || string.IsNullOrEmpty(_rootDesigner.PageReport.Report.MasterReport);
+					return id.ID == GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.SetMasterReport.ID || string.IsNullOrEmpty(_rootDesigner.PageReport.Report.MasterReport);
 				}
 
 				return false;
@@ -452,12 +452,12 @@ namespace GrapeCity.ActiveReports.Design
 					return false;
 				}
 
-				bool isFpl = SOLDENIX.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(_rootDesigner.PageReport);
+				bool isFpl = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(_rootDesigner.PageReport);
 				// Conversion to multi-section is offered only from Single mode for non-FPL
 				// reports, and only when multi-section reports are allowed.
 				if (_rootDesigner.Mode == GrapeCity.ActiveReports.Design.DesignMode.Single)
 				{
-					return !isFpl && SOLDENIX.ActiveReports.Design.Win.Internal.DesignerUtilities.IsMultiSectionReportsAllowed(_designer);
+					return !isFpl && GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsMultiSectionReportsAllowed(_designer);
 				}
 
 				return false;
@@ -470,7 +470,7 @@ namespace GrapeCity.ActiveReports.Design
 					return false;
 				}
 
-				if (SOLDENIX.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(_rootDesigner.PageReport))
+				if (GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(_rootDesigner.PageReport))
 				{
 					return false;
 				}
@@ -499,7 +499,7 @@ namespace GrapeCity.ActiveReports.Design
 
 				// The helper reloads through Load. Reload listeners are notified only on success,
 				// but the report is marked dirty either way.
-				SOLDENIX.ActiveReports.Design.Win.Internal.MasterReportHelper.SetMasterReport(_rootDesigner, _designer, Load, out var isSuccess);
+				GrapeCity.ActiveReports.Design.Win.Internal.MasterReportHelper.SetMasterReport(_rootDesigner, _designer, Load, out var isSuccess);
 				if (isSuccess)
 				{
 					reloadReportHandler?.Invoke();
@@ -535,7 +535,7 @@ namespace GrapeCity.ActiveReports.Design
 				{
 					if (value != null)
 					{
-						SOLDENIX.ActiveReports.Design.Win.Internal.DesignSettings.GridMode = (GrapeCity.ActiveReports.Design.GridMode)value;
+						GrapeCity.ActiveReports.Design.Win.Internal.DesignSettings.GridMode = (GrapeCity.ActiveReports.Design.GridMode)value;
 					}
 
 					return;
@@ -585,14 +585,14 @@ namespace GrapeCity.ActiveReports.Design
 
 				// A registered runner is used as is. Otherwise a temporary runner bound to this
 				// designer is created and disposed after the wizard closes.
-				var dataWizardExt = services.GetService(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.DataWizardService)) as SOLDENIX.ActiveReports.Design.Win.Internal.DataWizardRunner;
+				var dataWizardExt = services.GetService(typeof(GrapeCity.ActiveReports.Design.Win.Internal.DataWizardService)) as GrapeCity.ActiveReports.Design.Win.Internal.DataWizardRunner;
 				if (dataWizardExt != null)
 				{
 					dataWizardExt.RunDataWizard();
 					return;
 				}
 
-				using (var dataWizardExtTmp = new SOLDENIX.ActiveReports.Design.Win.Internal.DataWizardRunner())
+				using (var dataWizardExtTmp = new GrapeCity.ActiveReports.Design.Win.Internal.DataWizardRunner())
 				{
 					dataWizardExtTmp.ReportDesigner = _designer;
 					dataWizardExtTmp.RunDataWizard();
@@ -616,7 +616,7 @@ namespace GrapeCity.ActiveReports.Design
 				return _commandProcessor?.GetCommandState(commandID);
 			}
 
-			internal sealed partial class NullCommandTarget : SOLDENIX.ActiveReports.Design.Win.Internal.ICommandTarget
+			internal sealed partial class NullCommandTarget : GrapeCity.ActiveReports.Design.Win.Internal.ICommandTarget
 			{
 				/// <summary>
 				/// The null target rejects every command as unsupported and returns an empty result
@@ -628,7 +628,7 @@ namespace GrapeCity.ActiveReports.Design
 					return DdrDesigner.CommandStatus.UnsupportedCommand;
 				}
 
-				DdrDesigner.CommandStatus SOLDENIX.ActiveReports.Design.Win.Internal.ICommandTarget.QueryStatus(System.ComponentModel.Design.CommandID id)
+				DdrDesigner.CommandStatus GrapeCity.ActiveReports.Design.Win.Internal.ICommandTarget.QueryStatus(System.ComponentModel.Design.CommandID id)
 				{
 					return DdrDesigner.CommandStatus.UnsupportedCommand;
 				}

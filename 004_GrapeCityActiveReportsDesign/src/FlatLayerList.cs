@@ -14,8 +14,8 @@ using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 using GrapeCity.ActiveReports.Viewer.Win.Localization;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
-using LicenseContext = SOLDENIX.ActiveReports.Design.Win.Internal.LicenseContext;
+using GrapeCity.ActiveReports.Design.Win.Internal;
+using LicenseContext = GrapeCity.ActiveReports.Design.Win.Internal.LicenseContext;
 
 namespace GrapeCity.ActiveReports.Design
 {

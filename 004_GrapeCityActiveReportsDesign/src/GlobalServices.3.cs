@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Design
 		{
 			serviceContainer = new System.ComponentModel.Design.ServiceContainer();
 			AddService(typeof(CoreToolboxService), new CoreToolboxService());
-			AddService(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.InternalService), new SOLDENIX.ActiveReports.Design.Win.Internal.InternalService());
+			AddService(typeof(GrapeCity.ActiveReports.Design.Win.Internal.InternalService), new GrapeCity.ActiveReports.Design.Win.Internal.InternalService());
 			AddService(typeof(DesignerCultureService), new DesignerCultureService());
 			AddService(typeof(GrapeCity.ActiveReports.PageReportModel.IComponentSerializationProvider), new GrapeCity.ActiveReports.PageReportModel.DesignerSerializationProvider());
 		}

@@ -9,12 +9,12 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.ArDesigner;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 using GrapeCity.ActiveReports.Viewer.Win.Localization;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
-using LicenseContext = SOLDENIX.ActiveReports.Design.Win.Internal.LicenseContext;
+using LicenseContext = GrapeCity.ActiveReports.Design.Win.Internal.LicenseContext;
 
 namespace GrapeCity.ActiveReports.Design
 {

@@ -101,7 +101,7 @@ namespace GrapeCity.ActiveReports.Design
 
 		static System.IntPtr CreateRectRgn(System.Drawing.Rectangle r)
 		{
-			return SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.CreateRectRgn(r.Left, r.Top, r.Right, r.Bottom);
+			return GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.CreateRectRgn(r.Left, r.Top, r.Right, r.Bottom);
 		}
 
 		/// <summary>
@@ -109,7 +109,7 @@ namespace GrapeCity.ActiveReports.Design
 		/// </summary>
 		void _HandleWindowPosChanged(WindowMessage wm, System.IntPtr wParam, System.IntPtr lParam)
 		{
-			var m = (SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.WindowPosition)System.Runtime.InteropServices.Marshal.PtrToStructure(lParam, typeof(SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.WindowPosition));
+			var m = (GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.WindowPosition)System.Runtime.InteropServices.Marshal.PtrToStructure(lParam, typeof(GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.WindowPosition));
 			if ((m.flags & SWP_NOSIZE) == 0)
 			{
 				_SetRegion(m);
@@ -121,9 +121,9 @@ namespace GrapeCity.ActiveReports.Design
 		/// otherwise sets a region the size of the whole window. Null means read the current window
 		/// rectangle.
 		/// </summary>
-		void _SetRegion(SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.WindowPosition? m)
+		void _SetRegion(GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.WindowPosition? m)
 		{
-			if (SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.GetWindowPlacement(Handle).showCmd == SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.ShowWindowCommand.SHOWMAXIMIZED)
+			if (GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.GetWindowPlacement(Handle).showCmd == GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.ShowWindowCommand.SHOWMAXIMIZED)
 			{
 				int left;
 				int top;
@@ -135,12 +135,12 @@ namespace GrapeCity.ActiveReports.Design
 				}
 				else
 				{
-					var r = SOLDENIX.ActiveReports.Design.Win.Internal.WindowGeometry.GetWindowRectangle(Handle);
+					var r = GrapeCity.ActiveReports.Design.Win.Internal.WindowGeometry.GetWindowRectangle(Handle);
 					left = r.Left;
 					top = r.Top;
 				}
 
-				SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.NativeRect workingAreaRect = SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.GetMonitorInfo(SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.MonitorFromWindow(Handle, 2u)).rcWork;
+				GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.NativeRect workingAreaRect = GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.GetMonitorInfo(GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.MonitorFromWindow(Handle, 2u)).rcWork;
 				// The work area is in screen coordinates; shifting by the window origin turns it
 				// into window-relative coordinates for SetWindowRgn.
 				workingAreaRect.Offset(-left, -top);
@@ -148,15 +148,15 @@ namespace GrapeCity.ActiveReports.Design
 				System.IntPtr r2 = System.IntPtr.Zero;
 				try
 				{
-					r2 = SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.CreateRectRgnIndirect(workingAreaRect);
-					SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.SetWindowRgn(Handle, r2, SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.IsWindowVisible(Handle));
+					r2 = GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.CreateRectRgnIndirect(workingAreaRect);
+					GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.SetWindowRgn(Handle, r2, GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.IsWindowVisible(Handle));
 					// After SetWindowRgn succeeds the system owns the region, so the handle is
 					// cleared to keep the finally block from deleting it.
 					r2 = System.IntPtr.Zero;
 				}
 				finally
 				{
-					SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.SafeDeleteObject(ref r2);
+					GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.SafeDeleteObject(ref r2);
 				}
 				return;
 			}
@@ -176,21 +176,21 @@ namespace GrapeCity.ActiveReports.Design
 					return;
 				}
 
-				windowSize = SOLDENIX.ActiveReports.Design.Win.Internal.WindowGeometry.GetWindowRectangle(Handle).Size;
+				windowSize = GrapeCity.ActiveReports.Design.Win.Internal.WindowGeometry.GetWindowRectangle(Handle).Size;
 			}
 			_lastState = WindowState;
 			System.IntPtr r = System.IntPtr.Zero;
 			try
 			{
 				r = CreateRectRgn(new System.Drawing.Rectangle(0, 0, windowSize.Width, windowSize.Height));
-				SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.SetWindowRgn(Handle, r, SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.IsWindowVisible(Handle));
+				GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.SetWindowRgn(Handle, r, GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.IsWindowVisible(Handle));
 				// Same ownership rule: the region now belongs to the window and must not be
 				// deleted here.
 				r = System.IntPtr.Zero;
 			}
 			finally
 			{
-				SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.SafeDeleteObject(ref r);
+				GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.SafeDeleteObject(ref r);
 			}
 		}
 
@@ -201,7 +201,7 @@ namespace GrapeCity.ActiveReports.Design
 			switch (wm)
 			{
 				case WindowMessage.CREATE:
-					this._shadowForm = new SOLDENIX.ActiveReports.Design.Win.Internal.ShadowWindow { Owner = this, Visible = false };
+					this._shadowForm = new GrapeCity.ActiveReports.Design.Win.Internal.ShadowWindow { Owner = this, Visible = false };
 					break;
 
 				case WindowMessage.PAINT:
@@ -253,7 +253,7 @@ namespace GrapeCity.ActiveReports.Design
 
 				case WindowMessage.WINDOWPOSCHANGING:
 					{
-						var r = (SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.WindowPosition)m.GetLParam(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.WindowPosition));
+						var r = (GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.WindowPosition)m.GetLParam(typeof(GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.WindowPosition));
 						// On a frame or state change to a negative origin or a size within 50
 						// pixels of the screen size, the shadow is hidden.
 						if ((r.flags & SWP_FRAMECHANGED) == SWP_FRAMECHANGED
@@ -289,7 +289,7 @@ namespace GrapeCity.ActiveReports.Design
 				case WindowMessage.NCACTIVATE:
 					// Passing -1 as lParam to DefWindowProc keeps the non-client area from being
 					// repainted over the custom frame.
-					m.Result = SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.DefWindowProc(Handle, WindowMessage.NCACTIVATE, m.WParam, new System.IntPtr(-1));
+					m.Result = GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.DefWindowProc(Handle, WindowMessage.NCACTIVATE, m.WParam, new System.IntPtr(-1));
 					return;
 
 				case WindowMessage.ACTIVATEAPP: //happens when se switch between aplications even if the window is not showing
@@ -323,25 +323,25 @@ namespace GrapeCity.ActiveReports.Design
 					var p = new System.Drawing.Point(pointVal);
 					var cp = this.PointToClient(p);
 
-					var winRect = SOLDENIX.ActiveReports.Design.Win.Internal.WindowGeometry.GetWindowRectangle(Handle);
+					var winRect = GrapeCity.ActiveReports.Design.Win.Internal.WindowGeometry.GetWindowRectangle(Handle);
 
 					// Order sets priority: bottom-right grip, then system menu area, then top
 					// edge, then caption. Anywhere else the result stays zero.
 					if (IsResizable && cp.X >= ClientSize.Width - RESIZE_HANDLE_SIZE && cp.Y >= ClientSize.Height - RESIZE_HANDLE_SIZE)
 					{
-						m.Result = new System.IntPtr((int)SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.HT.BOTTOMRIGHT);
+						m.Result = new System.IntPtr((int)GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.HT.BOTTOMRIGHT);
 					}
 					else if (!SysMenuSize.IsEmpty && p.X >= winRect.Left && p.X < winRect.Left + SysMenuSize.Width && p.Y >= winRect.Top && p.Y < winRect.Top + SysMenuSize.Height)
 					{
-						m.Result = new System.IntPtr((int)SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.HT.SYSMENU);
+						m.Result = new System.IntPtr((int)GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.HT.SYSMENU);
 					}
 					else if (IsResizable && p.Y == Bounds.Top)
 					{
-						m.Result = new System.IntPtr((int)SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.HT.TOP);
+						m.Result = new System.IntPtr((int)GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.HT.TOP);
 					}
 					else if (CaptionHeight > 0 && p.Y >= winRect.Top && p.Y < winRect.Top + CaptionHeight)
 					{
-						m.Result = new System.IntPtr((int)SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2.HT.CAPTION);
+						m.Result = new System.IntPtr((int)GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2.HT.CAPTION);
 					}
 					return;
 			}

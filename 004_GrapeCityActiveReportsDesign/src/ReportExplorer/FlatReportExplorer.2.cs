@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Win.Controls;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Design.Resources;

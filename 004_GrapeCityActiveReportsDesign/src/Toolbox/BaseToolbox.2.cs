@@ -11,7 +11,7 @@ using System.Linq;
 using System.Windows.Forms;
 
 using System.Diagnostics.CodeAnalysis;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Toolbox
 {

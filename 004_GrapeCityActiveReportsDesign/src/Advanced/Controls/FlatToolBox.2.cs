@@ -4,7 +4,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Advanced.Panels;
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Runtime.InteropServices;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;

@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Windows.Forms;
 

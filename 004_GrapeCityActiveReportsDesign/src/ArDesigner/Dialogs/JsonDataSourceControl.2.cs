@@ -8,7 +8,7 @@ using System.Data.Common;
 using System.IO;
 using System.Windows.Forms;
 using static GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor.JsonValidator;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Design.Resources;

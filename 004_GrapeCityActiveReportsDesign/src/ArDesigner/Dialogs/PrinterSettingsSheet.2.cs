@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 	using System.Windows.Forms;
 	using System.ComponentModel;
 	using System.Drawing.Printing;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using GrapeCity.ActiveReports.Design.Resources;
 	using GrapeCity.ActiveReports.Viewer.Win;
 	using GrapeCity.ActiveReports.Win.Printing;

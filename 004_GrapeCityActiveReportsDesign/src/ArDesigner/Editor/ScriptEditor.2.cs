@@ -19,7 +19,7 @@ using VelneNo.Editor;
 using VelneNo.Syntax;
 using VelneNo.Syntax.Parsers;
 using GrapeCity.ActiveReports.Design.Editor;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.ArDesigner.Editor;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor

@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.UITypeEditors.ActionTypeEditor;
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

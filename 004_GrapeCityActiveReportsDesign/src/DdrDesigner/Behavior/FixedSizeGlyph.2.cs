@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using DesignModel = GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using DdrDesigners = GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Collections.Generic;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior

@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using GrapeCity.ActiveReports.PageReportModel;
 using IRootDesigner=System.ComponentModel.Design.IRootDesigner;
 using SizeF = System.Drawing.SizeF;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using CommandStatus = GrapeCity.ActiveReports.Design.DdrDesigner.CommandStatus;
 using StringFormat = System.Drawing.StringFormat;
 using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;

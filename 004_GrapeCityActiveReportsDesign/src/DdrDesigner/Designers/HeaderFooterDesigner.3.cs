@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using CommandID = System.ComponentModel.Design.CommandID;
 using ComponentChangedEventArgs = System.ComponentModel.Design.ComponentChangedEventArgs;
 

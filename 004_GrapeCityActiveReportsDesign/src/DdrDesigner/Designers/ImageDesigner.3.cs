@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 	using GrapeCity.ActiveReports.Design.Resources;
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.Enterprise.Data.Expressions;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using Image = GrapeCity.ActiveReports.PageReportModel.Image;
 	using Rectangle = System.Drawing.Rectangle;
 

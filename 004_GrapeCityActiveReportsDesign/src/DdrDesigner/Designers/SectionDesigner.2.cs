@@ -25,7 +25,7 @@ using GrapeCity.ActiveReports.Serialization;
 using WF = System.Windows.Forms;
 using Unit = GrapeCity.ActiveReports.PageReportModel.Length.Unit;
 using System.Collections;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
 	public abstract partial class SectionDesigner : ReportComponentDesigner, IReportItemContainerDesigner, IReportItemCompositeDesigner, IWizardProvider

@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {

@@ -27,7 +27,7 @@ using DataSetUtils = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSe
 using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
 using System.Text;
 using System.ComponentModel.Design.Serialization;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Globalization;
 using TextBox = System.Windows.Forms.TextBox;
 

@@ -1,4 +1,3 @@
-extern alias ChartCore;
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;
@@ -12,7 +11,7 @@ using GrapeCity.ActiveReports.Rdl.Themes;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
-using ChartPaletteHelper = ChartCore::GrapeCity.ActiveReports.Rendering.Tools.ChartPaletteHelper;
+using ChartPaletteHelper = global::GrapeCity.ActiveReports.Rendering.Tools.ChartPaletteHelper;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {

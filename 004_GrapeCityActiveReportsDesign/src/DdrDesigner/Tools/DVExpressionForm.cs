@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Editors;
 using GrapeCity.ActiveReports.Viewer.Win;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {

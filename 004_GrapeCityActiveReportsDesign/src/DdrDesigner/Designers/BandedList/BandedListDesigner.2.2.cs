@@ -22,7 +22,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportExplorer.Common;
 using GrapeCity.ActiveReports.Design.ReportExplorer;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.PropertyBar;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Utility;
 using Point = System.Drawing.Point;
 

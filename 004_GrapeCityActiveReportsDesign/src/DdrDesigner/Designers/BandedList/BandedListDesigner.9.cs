@@ -3,14 +3,14 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Linq;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 {
 	/// <exclude />
 	[System.Runtime.InteropServices.Guid("4CFF6871-FF22-4a0e-BE20-9C882AFAD2BA")]
 	[System.ComponentModel.ToolboxItem(false)]
-	[global::SOLDENIX.ActiveReports.Design.Win.Internal.DesignerIdentity("BandedList")]
+	[global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerIdentity("BandedList")]
 	[System.Drawing.ToolboxBitmap(typeof(GrapeCity.ActiveReports.Design.Resources.Toolbox.ToolboxResources), "bandedList.bmp")]
 	public sealed partial class BandedListDesigner : GrapeCity.ActiveReports.Design.DdrDesigner.Designers.CompositeReportItemDesignerBase, GrapeCity.ActiveReports.PageReportModel.IValidateable, GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.IComponentUpdateProvider, GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IFixedSizeDesigner, GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.IWizardProvider
 	{

@@ -33,7 +33,7 @@ using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.DataBinding;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.SmartPanelUITypeEditors;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 {
@@ -211,7 +211,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 		private void AddShadowProxies(IComponent component)
 		{
 			// Page-break properties are registered only for reports that are not dashboards.
-			bool hideDashboardProperties = SOLDENIX.ActiveReports.Design.Win.Internal.DesignerUtilities.IsDashboardReport(component);
+			bool hideDashboardProperties = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsDashboardReport(component);
 			var ardlChart = new ArdlChart();
 			// Descriptors are taken from a separate chart instance. Filters starts as a new list
 			// copied from that instance, not from the component.

@@ -4,7 +4,7 @@ using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Linq.Expressions;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Collections.ObjectModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;

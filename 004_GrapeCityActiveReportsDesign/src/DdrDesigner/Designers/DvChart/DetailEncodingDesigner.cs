@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using AggregateType = GrapeCity.ActiveReports.PageReportModel.DV.AggregateType;
 using DetailEncoding = GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding.DetailEncoding;
 using SortType = GrapeCity.ActiveReports.PageReportModel.DV.SortType;

@@ -4,7 +4,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Rendering.Components.DV;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using DataExpression = GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing.Design;
 using System.Windows.Forms.Design;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {

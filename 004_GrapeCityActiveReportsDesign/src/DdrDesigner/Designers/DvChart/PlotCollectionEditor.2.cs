@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
     /// Collection editor for plots that raises static events as plots are added, removed or
     /// selected, so listeners outside the dialog can follow the edit.
     /// </summary>
-    internal sealed class PlotCollectionEditor : SOLDENIX.ActiveReports.Design.Win.Internal.CollectionEditorBase
+    internal sealed class PlotCollectionEditor : GrapeCity.ActiveReports.Design.Win.Internal.CollectionEditorBase
     {
         public PlotCollectionEditor(Type type)
             : base(type)

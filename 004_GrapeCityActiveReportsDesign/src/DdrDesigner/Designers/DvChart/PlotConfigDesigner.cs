@@ -5,7 +5,7 @@ using System.Drawing.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
@@ -44,7 +44,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
                     // The command targets the plot's parent with index 0; suggestions are received
                     // but not used.
                     prv.ExecuteCommand(
-                            SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.Edit,
+                            GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.Edit,
                             (IComponent)designer.Parent, new[] { 0 }, out suggestions);
                 }
                 else

@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 			PropertyItemProvider selection = PropertyItemProvider.Create( ( ActiveReports.PageReportModel.CustomReportItem ) ctx.Instance);
 			System.Collections.ICollection results;
 			results = null;
-			selection.ExecuteCommand(SOLDENIX.ActiveReports.Design.Win.Internal.DataExplorerCommands.EditMailMergeFields, new int[]{0}, out results);
+			selection.ExecuteCommand(GrapeCity.ActiveReports.Design.Win.Internal.DataExplorerCommands.EditMailMergeFields, new int[]{0}, out results);
 			
 			// Null is returned whatever the dialog did, and the results collection is ignored.
 			return null;

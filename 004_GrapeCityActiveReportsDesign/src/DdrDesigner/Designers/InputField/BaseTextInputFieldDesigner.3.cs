@@ -9,8 +9,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using SOLDENIX.ActiveReports.Design.Win;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField

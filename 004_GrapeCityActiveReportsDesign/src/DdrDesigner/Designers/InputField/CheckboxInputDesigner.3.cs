@@ -9,8 +9,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using Styles = GrapeCity.ActiveReports.Design.Styles;
-using SOLDENIX.ActiveReports.Design.Win;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 {

@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
     using Rendering.Components.Map.Data.Sources;
     using Tools;
     using Tools.ComponentUpdate;
-    using SOLDENIX.ActiveReports.Design.Win.Internal;
+    using GrapeCity.ActiveReports.Design.Win.Internal;
     using SpatialElement = PageReportModel.MapSpatialElement;
     using GrapeCity.ActiveReports.Rendering.Components.Map.Data.OSDataSets;
     using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.Enumerators;

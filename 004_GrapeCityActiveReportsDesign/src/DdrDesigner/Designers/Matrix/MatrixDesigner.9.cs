@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Drawing;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.WizardFilter;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel;
 

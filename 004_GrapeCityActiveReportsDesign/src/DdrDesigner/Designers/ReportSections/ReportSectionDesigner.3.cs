@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Drawing.Design;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportSections

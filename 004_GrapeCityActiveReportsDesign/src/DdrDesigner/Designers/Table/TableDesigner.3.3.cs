@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using TextBox = GrapeCity.ActiveReports.PageReportModel.TextBox;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table

@@ -19,8 +19,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Utility;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
-using SOLDENIX.ActiveReports.Design.Win.Internal.Drawing.Gdi;
+using GrapeCity.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal.Drawing.Gdi;
 using GrapeCity.ActiveReports.Resources;
 using ADDRR = GrapeCity.ActiveReports.Design.DdrDesigner.Rendering;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
@@ -32,7 +32,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Processing.Data;
 using GrapeCity.ActiveReports.Rendering.IO;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal.Drawing;
+using GrapeCity.ActiveReports.Design.Win.Internal.Drawing;
 
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table

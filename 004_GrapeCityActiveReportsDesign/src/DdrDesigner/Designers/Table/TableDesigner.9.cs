@@ -5,7 +5,7 @@ using System.ComponentModel.Design;
 using System.Windows.Forms;
 using System.Linq;
 
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.ComponentModel.Design.Serialization;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Commands;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Dialogs;

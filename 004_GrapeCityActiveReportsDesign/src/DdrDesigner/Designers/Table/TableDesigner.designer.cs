@@ -14,7 +14,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using TableColumn = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.TableColumn;
 using TableRow = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.TableRow;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;

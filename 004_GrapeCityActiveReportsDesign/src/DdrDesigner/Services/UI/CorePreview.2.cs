@@ -22,7 +22,7 @@ using GrapeCity.ActiveReports.ReportsCore;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.Documents.Text;
 using GrapeCity.Viewer.Common.Model;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 {

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.DataBinding;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Feature.DesignerActionUI;

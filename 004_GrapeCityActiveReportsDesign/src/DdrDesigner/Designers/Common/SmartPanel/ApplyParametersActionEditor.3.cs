@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Windows.Forms;
 using System;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel.Base;

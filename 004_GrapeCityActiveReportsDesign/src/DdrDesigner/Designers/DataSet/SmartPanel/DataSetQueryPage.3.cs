@@ -24,7 +24,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
@@ -775,7 +775,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             var schema = _schemaProvider.GetSchema(DataSource, dataSet, credentials);
             // A null schema yields an empty field list, and the data set then keeps only its
             // unbound fields.
-            var fields = schema?.Fields ?? Enumerable.Empty<SOLDENIX.ActiveReports.Design.Win.Internal.DataField>();
+            var fields = schema?.Fields ?? Enumerable.Empty<GrapeCity.ActiveReports.Design.Win.Internal.DataField>();
 
             List<GrapeCity.ActiveReports.PageReportModel.Field> dbFields = fields.GetFieldsFromSchema();
             // Fields with no DataField are calculated or user-defined fields that no schema can

@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
     {
       this._isInitialized = false;
       this.SuspendLayout();
-      ComponentProperty componentProperty = ComponentProperty.Create((object) this._dataSource, "DataSourceReference", typeof (SOLDENIX.ActiveReports.Design.Win.Internal.acr));
+      ComponentProperty componentProperty = ComponentProperty.Create((object) this._dataSource, "DataSourceReference", typeof (GrapeCity.ActiveReports.Design.Win.Internal.acr));
       componentProperty.AddComponentUpdateNotification(this.GetReport(), this.DataSourcesDescriptor);
       this._typedValueSharedReference = new TypedValueEditor(this.ServiceProvider, LayoutStyle.LabelAbove, DataSourceSmartPanel.Reference, componentProperty);
       this._typedValueSharedReference.ValueChanged += new EventHandler(this.OnSharedReferenceValueChanged);

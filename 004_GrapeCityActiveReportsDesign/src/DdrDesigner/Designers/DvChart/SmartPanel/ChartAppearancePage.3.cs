@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 	    public override System.Guid UserContext
 	    {
 	        // This page always reports the chart-area context, whatever is selected.
-	        get { return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.DvChartAreaContext; }
+	        get { return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.DvChartAreaContext; }
 	    }
 	    #endregion
     }

@@ -100,7 +100,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 	    {
 	        get
             {
-                return this._isMajor ? SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.DvChartAxisMajorGridlineContext : SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.DvChartAxisMajorGridlineContext;
+                return this._isMajor ? GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.DvChartAxisMajorGridlineContext : GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.DvChartAxisMajorGridlineContext;
 	        }
 	    }
 	    #endregion

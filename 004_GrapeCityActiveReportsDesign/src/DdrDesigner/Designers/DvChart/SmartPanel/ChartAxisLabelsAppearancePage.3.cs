@@ -79,7 +79,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         /// <inheritdoc/>
 	    public override System.Guid UserContext
 	    {
-	        get { return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.DvChartPlotLabelsGeneralContext; }
+	        get { return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.DvChartPlotLabelsGeneralContext; }
 	    }
 	    #endregion
     }

@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Design.DdrDesigner.EventSink;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Dialog;
 using GrapeCity.ActiveReports.Internal;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

@@ -343,7 +343,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
 		public override Guid UserContext
 		{
-			get { return SOLDENIX.ActiveReports.Design.Win.Internal.be.DvChartDataFieldValuesPageContext; }
+			get { return GrapeCity.ActiveReports.Design.Win.Internal.be.DvChartDataFieldValuesPageContext; }
 		}
 
 		#endregion

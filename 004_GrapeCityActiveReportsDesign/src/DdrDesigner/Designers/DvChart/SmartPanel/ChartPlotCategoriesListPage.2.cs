@@ -173,7 +173,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 		}
 		public override Guid UserContext
 		{
-			get { return SOLDENIX.ActiveReports.Design.Win.Internal.be.DvChartPlotCategoriesContext; }
+			get { return GrapeCity.ActiveReports.Design.Win.Internal.be.DvChartPlotCategoriesContext; }
 		}
 
 		#region region IControllableMoveEditor

@@ -168,7 +168,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 		}
 		public override Guid UserContext
 		{
-			get { return SOLDENIX.ActiveReports.Design.Win.Internal.be.DvChartPlotDataFieldsContext; }
+			get { return GrapeCity.ActiveReports.Design.Win.Internal.be.DvChartPlotDataFieldsContext; }
 		}
 
 		#region region IControllableMoveEditor

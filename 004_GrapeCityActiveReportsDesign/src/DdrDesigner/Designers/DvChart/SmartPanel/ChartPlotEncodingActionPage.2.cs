@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 		}
 		public override Guid UserContext
 		{
-			get { return SOLDENIX.ActiveReports.Design.Win.Internal.be.DvChartPlotEncodingActionContext; }
+			get { return GrapeCity.ActiveReports.Design.Win.Internal.be.DvChartPlotEncodingActionContext; }
 		}
 	}
 }

@@ -16,7 +16,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

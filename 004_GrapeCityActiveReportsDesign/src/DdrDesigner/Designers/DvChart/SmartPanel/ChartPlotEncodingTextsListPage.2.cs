@@ -167,7 +167,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         {
             get
             {
-                return SOLDENIX.ActiveReports.Design.Win.Internal.be.DvChartPlotTextFieldsContext;
+                return GrapeCity.ActiveReports.Design.Win.Internal.be.DvChartPlotTextFieldsContext;
             }
         }
 

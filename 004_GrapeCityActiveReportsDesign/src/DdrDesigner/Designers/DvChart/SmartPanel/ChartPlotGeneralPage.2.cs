@@ -296,6 +296,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
 		public event EventHandler<TemplateChangedEventArgs> PlotTemplateChanged;
 
-		public override Guid UserContext => global::SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.DvChartPlotGeneralContext;
+		public override Guid UserContext => global::GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.DvChartPlotGeneralContext;
 	}
 }

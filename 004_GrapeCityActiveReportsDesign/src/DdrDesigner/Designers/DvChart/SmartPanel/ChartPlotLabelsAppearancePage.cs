@@ -40,6 +40,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			}
 		}
 
-		public override Guid UserContext => global::SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.DvChartPlotLabelsAppearanceContext;
+		public override Guid UserContext => global::GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.DvChartPlotLabelsAppearanceContext;
 	}
 }

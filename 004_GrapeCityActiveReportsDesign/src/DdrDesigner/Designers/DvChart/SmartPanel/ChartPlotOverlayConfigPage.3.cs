@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Co
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Services;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using DesignerResources = GrapeCity.ActiveReports.Design.Resources.DvChartSmartPanel;
 using DesignControls = GrapeCity.ActiveReports.Design.Controls;
 

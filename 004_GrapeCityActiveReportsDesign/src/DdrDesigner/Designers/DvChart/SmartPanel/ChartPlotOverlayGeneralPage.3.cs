@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using ChartDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.DvChartDesigner;
 using DesignerResources = GrapeCity.ActiveReports.Design.Resources.DvChartSmartPanel;
 

@@ -143,7 +143,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         {
             get
             {
-                return SOLDENIX.ActiveReports.Design.Win.Internal.be.DvChartPlotRuleListContext;
+                return GrapeCity.ActiveReports.Design.Win.Internal.be.DvChartPlotRuleListContext;
             }
         }
 

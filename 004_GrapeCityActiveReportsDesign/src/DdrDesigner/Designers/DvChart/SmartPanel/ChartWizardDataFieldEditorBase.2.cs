@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

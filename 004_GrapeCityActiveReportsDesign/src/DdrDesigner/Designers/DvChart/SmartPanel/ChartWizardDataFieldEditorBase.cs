@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using DesignExpr = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.DesignExpressionCollection;
 using DesignDict = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.DesignDictionaryCollection;

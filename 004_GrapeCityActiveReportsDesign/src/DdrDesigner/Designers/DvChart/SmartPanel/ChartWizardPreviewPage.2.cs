@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums;
@@ -375,7 +375,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
                             gr.DrawImage(img, sourceRect,
                                 0, 0, img.Width, img.Height,
                                 GraphicsUnit.Pixel, new ImageAttributes());
-                            SOLDENIX.ActiveReports.Design.Win.Internal.jk.RenderBorder(gr, sourceRect, style, width, color);
+                            GrapeCity.ActiveReports.Design.Win.Internal.jk.RenderBorder(gr, sourceRect, style, width, color);
 
                             this._previewBox.Image = image;
                         }

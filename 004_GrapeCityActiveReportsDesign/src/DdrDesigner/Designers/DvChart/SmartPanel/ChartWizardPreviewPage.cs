@@ -14,7 +14,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
     internal partial class ChartWizardPreviewPage : ChartPageBase, IChartWizardPage

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Windows.Forms;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
@@ -44,15 +44,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
         switch (ActiveMenu)
         {
           case PlotGlyphType.Details:
-            return SOLDENIX.ActiveReports.Design.Win.Internal.DvChartUIContexts.DvChartDetailsUIContext;
+            return GrapeCity.ActiveReports.Design.Win.Internal.DvChartUIContexts.DvChartDetailsUIContext;
           case PlotGlyphType.Color:
-            return SOLDENIX.ActiveReports.Design.Win.Internal.DvChartUIContexts.DvChartColorUIContext;
+            return GrapeCity.ActiveReports.Design.Win.Internal.DvChartUIContexts.DvChartColorUIContext;
           case PlotGlyphType.Shape:
-            return SOLDENIX.ActiveReports.Design.Win.Internal.DvChartUIContexts.DvChartShapeUIContext;
+            return GrapeCity.ActiveReports.Design.Win.Internal.DvChartUIContexts.DvChartShapeUIContext;
           case PlotGlyphType.Size:
-            return SOLDENIX.ActiveReports.Design.Win.Internal.DvChartUIContexts.DvChartSizeUIContext;
+            return GrapeCity.ActiveReports.Design.Win.Internal.DvChartUIContexts.DvChartSizeUIContext;
           case PlotGlyphType.Text:
-            return SOLDENIX.ActiveReports.Design.Win.Internal.DvChartUIContexts.DvChartTextUIContext;
+            return GrapeCity.ActiveReports.Design.Win.Internal.DvChartUIContexts.DvChartTextUIContext;
           default:
             throw new ArgumentOutOfRangeException();
         }

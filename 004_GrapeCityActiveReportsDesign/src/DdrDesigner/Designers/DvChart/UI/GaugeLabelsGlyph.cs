@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
       }
     }
 
-    public override Guid UIContext => SOLDENIX.ActiveReports.Design.Win.Internal.DvChartUIContexts.DvChartCustomLabelUIContext;
+    public override Guid UIContext => GrapeCity.ActiveReports.Design.Win.Internal.DvChartUIContexts.DvChartCustomLabelUIContext;
 
     /// <summary>
     /// Recomputes the item rectangles instead of storing them during Paint, so this layout has to

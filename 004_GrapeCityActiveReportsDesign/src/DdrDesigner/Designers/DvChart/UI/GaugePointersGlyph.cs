@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
       }
     }
 
-    public override Guid UIContext => SOLDENIX.ActiveReports.Design.Win.Internal.DvChartUIContexts.DvChartPointerUIContext;
+    public override Guid UIContext => GrapeCity.ActiveReports.Design.Win.Internal.DvChartUIContexts.DvChartPointerUIContext;
 
     /// <summary>
     /// Uses the widths cached by the last Paint; until something has been painted the array is

@@ -1,6 +1,6 @@
 using System;
 using System.Drawing.Drawing2D;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.BaseControl;
 using System.ComponentModel.Design;
 using System.Drawing;
@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Dom;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility.Ddue;
 using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility;
-using SOLDENIX.ActiveReports.Design.Win.UiContext;
+using GrapeCity.ActiveReports.Design.Win.UiContext;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility.NativeUi;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility.Surface;
 using CoreRes =  GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;

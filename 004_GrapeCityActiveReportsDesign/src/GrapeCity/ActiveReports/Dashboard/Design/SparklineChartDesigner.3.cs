@@ -39,7 +39,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Sparkline;
 using GrapeCity.ActiveReports.Rendering.Core;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using ComponentChangedEventArgs = System.ComponentModel.Design.ComponentChangedEventArgs;
 using FillStyle = GrapeCity.ActiveReports.Rendering.Components.Dashboard.FillStyle;
 using LineStyle = GrapeCity.ActiveReports.Rendering.Components.Dashboard.LineStyle;

@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using System.ComponentModel;
 using System.Text;
 using System.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.XmlAndJsonDataProvider
 {

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Win.Managers;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;

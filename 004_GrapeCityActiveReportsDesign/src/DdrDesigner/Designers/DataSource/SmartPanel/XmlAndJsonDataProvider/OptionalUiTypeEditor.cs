@@ -2,8 +2,8 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using TextBoxTypeEditor = SOLDENIX.ActiveReports.Design.Win.Internal.adc;
-using TextBoxTypeEditorUIOostions = SOLDENIX.ActiveReports.Design.Win.Internal.adc.ade;
+using TextBoxTypeEditor = GrapeCity.ActiveReports.Design.Win.Internal.adc;
+using TextBoxTypeEditorUIOostions = GrapeCity.ActiveReports.Design.Win.Internal.adc.ade;
 using ResManager = System.Resources.ResourceManager;
 using DesignResources = GrapeCity.ActiveReports.Design.Resources;
 

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Resources;
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class AdvancedOptionsPanel : Panel
     {

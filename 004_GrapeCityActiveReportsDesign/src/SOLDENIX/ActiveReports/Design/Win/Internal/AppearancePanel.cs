@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Sparkline;
 using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal partial class AppearancePanel : SparklinePanelBase
 	{

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.Views;
 using GrapeCity.ActiveReports.Viewer.Common;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class AssemblySelectionView : BindingPanelBase
     {

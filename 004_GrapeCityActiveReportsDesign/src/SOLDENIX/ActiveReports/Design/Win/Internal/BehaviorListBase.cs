@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Carries no members of its own; it only fixes the element type to GridCell for derived lists.

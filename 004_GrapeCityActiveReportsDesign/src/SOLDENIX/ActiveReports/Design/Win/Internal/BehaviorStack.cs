@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Stack of behaviors kept as a list; the last element is the top, and any entry can be

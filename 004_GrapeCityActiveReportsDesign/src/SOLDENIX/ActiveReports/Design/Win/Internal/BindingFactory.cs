@@ -5,7 +5,7 @@ using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System.Reflection;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial struct BindingFactory
     {

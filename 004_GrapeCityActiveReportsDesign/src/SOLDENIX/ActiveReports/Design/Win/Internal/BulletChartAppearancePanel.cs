@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Bullet;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal sealed partial class BulletChartAppearancePanel : BulletChartPanelBase
     {

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Dashboard.Design;
 using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Settings page for a bullet chart's data: one expression editor each for the value and the

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Dashboard.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal partial class BulletChartPanelBase : DesignerActionPage
 	{

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.Viewer.Common.Model;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// This userControl is used to edit a list of objects.

@@ -11,7 +11,7 @@ using DataBindingResources = GrapeCity.ActiveReports.Design.DataBindingWizard.Da
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using System.Text.RegularExpressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class CsvDataSetEditor : BindingPanelBase
     {

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Data;
 
 #endregion
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Reads the column headers of a CSV data source on a worker thread so the designer can list

@@ -5,7 +5,7 @@ using System.Collections.Specialized;
 using System;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class CustomReportItemCollectionEditor : CollectionEditor
 	{

@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.Viewer.Common;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal partial class DataBindingWizardForm : Form
 	{

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Dashboard.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Side panel for choosing the series value and the category grouping of the item.

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Holds a context that supplies only the instance and property, for converters that need no

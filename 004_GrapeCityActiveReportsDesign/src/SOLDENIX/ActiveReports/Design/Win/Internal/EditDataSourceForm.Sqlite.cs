@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Dialogs;
 using SysControls = System.Windows.Forms.Control;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	partial class SqliteConnectionPage : BindingPanelBase
 	{

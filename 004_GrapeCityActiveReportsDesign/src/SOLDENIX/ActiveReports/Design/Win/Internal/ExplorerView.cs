@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class ExplorerView : UserControl, IObservableColorableControl, IColorableControl, IIconicControl
     {

@@ -8,7 +8,7 @@ using System.Windows.Forms.Layout;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.UITypeEditors.ActionTypeEditor;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class ExpressionTypeEditor : ActionDropDownTypeEditor
 	{

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal partial class FillStyleEditor : DesignerPanelBase
 	{

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Editor to manage the list of filters

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Layout;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed class FilterList : List<FilterItem>
 	{

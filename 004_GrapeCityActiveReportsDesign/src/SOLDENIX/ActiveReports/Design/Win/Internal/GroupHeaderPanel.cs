@@ -3,7 +3,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal {
+namespace GrapeCity.ActiveReports.Design.Win.Internal {
     using Resources = GrapeCity.ActiveReports.Design.Resources;
 
     internal partial class GroupHeaderPanel : UserControl {

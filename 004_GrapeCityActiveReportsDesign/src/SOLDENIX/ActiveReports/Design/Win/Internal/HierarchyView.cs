@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.GroupEditor;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal partial class HierarchyView : Control, IColorableControl
 	{

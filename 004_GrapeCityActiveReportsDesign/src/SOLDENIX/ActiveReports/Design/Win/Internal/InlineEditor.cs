@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using p = global::GrapeCity.ActiveReports.Design.Toolbox;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	// Edit box for toolbox items
 	internal partial class InlineEditor : TextBox

@@ -5,9 +5,9 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Viewer.Common;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class JsonDataSourceView : ViewModelEditorBase<JsonDataSourceViewModel2>
     {

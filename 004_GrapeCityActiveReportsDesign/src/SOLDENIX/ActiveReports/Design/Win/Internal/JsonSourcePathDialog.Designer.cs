@@ -1,8 +1,8 @@
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class JsonSourcePathDialog : BindingPanelBase
     {

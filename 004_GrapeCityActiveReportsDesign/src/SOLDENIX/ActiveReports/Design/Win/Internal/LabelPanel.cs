@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Layout;
 using GrapeCity.ActiveReports.Dashboard.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal partial class LabelPanel : BulletChartPanelBase
 	{

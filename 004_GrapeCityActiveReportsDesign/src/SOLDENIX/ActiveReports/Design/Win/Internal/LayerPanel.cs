@@ -6,7 +6,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal partial class LayerPanel : UserControl, GrapeCity.ActiveReports.Viewer.Win.Theming.IObservableColorableControl, GrapeCity.ActiveReports.Viewer.Win.Theming.IColorableControl
 	{

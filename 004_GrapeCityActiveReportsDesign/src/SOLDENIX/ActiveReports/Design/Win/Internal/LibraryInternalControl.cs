@@ -17,7 +17,7 @@ using GrapeCity.ActiveReports.Design.ReportsLibrary;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     [ToolboxItem(false), EditorBrowsable(EditorBrowsableState.Never)]
     internal partial class LibraryInternalControl : UserControl, IObservableColorableControl, IIconicControl

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Viewer.Common;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	partial class MySqlConnectionView : BindingPanelBase
 	{

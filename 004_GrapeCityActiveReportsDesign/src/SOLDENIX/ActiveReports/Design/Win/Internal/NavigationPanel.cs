@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Dashboard.Design;
 using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Side panel for the document map label and bookmark of the item.

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using System.Data;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class LineStyleEditor2 : DesignerPanelBase
     {

@@ -7,7 +7,7 @@ using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     //------------------------------------------------------------------------------
     internal sealed class StringCollectionEditor : CollectionEditor

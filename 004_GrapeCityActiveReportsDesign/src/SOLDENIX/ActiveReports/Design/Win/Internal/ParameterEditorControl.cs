@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Editor panel for one ParameterItem; each control mirrors one field of the bound model.

@@ -5,7 +5,7 @@ using System.Windows.Forms.Layout;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed class ParameterList : List<ParameterItem2>
 	{

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using DBWizardRes = GrapeCity.ActiveReports.Design.DataBindingWizard.DataBindingWizardResources;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class PathSettingsView : BindingPanelBase
     {

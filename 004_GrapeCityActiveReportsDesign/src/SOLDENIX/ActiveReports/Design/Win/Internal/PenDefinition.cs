@@ -1,6 +1,6 @@
 using svg = System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 
 	/// <summary>

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Dashboard.Design;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed partial class RangePanel : BulletChartPanelBase
 	{

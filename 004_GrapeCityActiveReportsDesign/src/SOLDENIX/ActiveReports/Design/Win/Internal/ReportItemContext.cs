@@ -4,7 +4,7 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class ReportItemContext : ITypeDescriptorContext, IServiceProvider
     {

@@ -18,7 +18,7 @@ using GrapeCity.ActiveReports.Rendering.Image;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed partial class ReportServiceProvider : IServiceProvider
 	{

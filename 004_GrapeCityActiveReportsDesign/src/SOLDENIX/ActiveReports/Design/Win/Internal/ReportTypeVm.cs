@@ -6,7 +6,7 @@ using GrapeCity.Viewer.Common;
 
 using Font = System.Drawing.Font;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	partial class ReportTypeButton : Control
 	{

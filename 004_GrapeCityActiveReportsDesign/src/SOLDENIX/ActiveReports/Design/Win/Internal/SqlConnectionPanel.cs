@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using global::System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class SqlConnectionPanel : BindingPanelBase
     {

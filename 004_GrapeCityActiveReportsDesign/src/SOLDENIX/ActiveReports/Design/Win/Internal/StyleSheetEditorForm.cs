@@ -19,7 +19,7 @@ using GrapeCity.ActiveReports.Core.Rendering;
 using System.Text;
 using GrapeCity.ActiveReports.Viewer.Win;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	partial class StyleSheetEditorForm : Form
 	{

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal sealed partial class TreeViewClassAdapter : ControlAdapter<List<string>>
     {

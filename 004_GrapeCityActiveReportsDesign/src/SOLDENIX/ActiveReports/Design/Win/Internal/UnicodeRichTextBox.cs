@@ -1,8 +1,8 @@
 using System.Windows.Forms;
 using System.Text;
-using u = SOLDENIX.ActiveReports.Design.Win.Internal.NativeMethods2;
+using u = GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Reads text and selection length through Win32 messages with UTF-16 (codepage 1200) so counts

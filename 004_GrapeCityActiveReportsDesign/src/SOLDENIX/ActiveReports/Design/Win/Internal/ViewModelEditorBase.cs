@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Reactive;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal abstract partial class ViewModelEditorBase<T> : BindingPanelBase
         where T : ActiveModel

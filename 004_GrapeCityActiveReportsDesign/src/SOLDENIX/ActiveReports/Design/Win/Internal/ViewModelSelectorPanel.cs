@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Reactive;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Represents the control for editing list properties.

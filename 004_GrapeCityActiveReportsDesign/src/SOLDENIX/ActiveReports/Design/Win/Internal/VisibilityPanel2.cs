@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal sealed partial class VisibilityPanel2 : DesignerPanelBase
     {

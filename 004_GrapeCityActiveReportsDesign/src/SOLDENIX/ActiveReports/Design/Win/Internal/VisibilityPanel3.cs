@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Dashboard.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class VisibilityPanel3 : BulletChartPanelBase
 	{

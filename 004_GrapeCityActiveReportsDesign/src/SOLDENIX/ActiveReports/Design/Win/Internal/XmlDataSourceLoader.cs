@@ -6,7 +6,7 @@ using System.Xml;
 using GrapeCity.ActiveReports;
 using NativeResources = GrapeCity.ActiveReports.Design.Resources.CommonResources;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class XmlDataSourceLoader : WorkerBase
     {

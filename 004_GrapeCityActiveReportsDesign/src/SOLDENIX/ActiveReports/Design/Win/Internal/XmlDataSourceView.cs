@@ -3,9 +3,9 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Viewer.Common;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class XmlDataSourceView : BindingPanelBase
     {
