@@ -1,15 +1,7 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.Chart.ChartFactory;
-using static GrapeCity.DataVisualization.Chart.DefinitionTypes;
-using static GrapeCity.DataVisualization.Chart.Constants;
-using static GrapeCity.DataVisualization.Chart.ShapeType;
-using static GrapeCity.DataVisualization.Chart.ActionType;
-using static GrapeCity.DataVisualization.Chart.Functions;
-using GrapeCity.DataVisualization.Chart.Infrastructure;
 using ElementType = GrapeCity.DataVisualization.Options.ElementType;
-using Colors = GrapeCity.DataVisualization.Drawing.Colors;
 
 
 /// <summary>

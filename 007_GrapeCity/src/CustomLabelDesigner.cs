@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Rendering.Components.DV;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace
     GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart

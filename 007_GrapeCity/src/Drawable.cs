@@ -1,4 +1,4 @@
-using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics; namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {internal abstract class Drawable{private IMouseHandler2 owner;protected abstract void RenderContent(
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics; namespace GrapeCity.ActiveReports.Core.Rendering.Internal {internal abstract class Drawable{private IMouseHandler2 owner;protected abstract void RenderContent(
 Viewport3D canvas);internal virtual void Render(Viewport3D canvas){if(Owner!=null)
 {canvas.RefreshState();}RenderContent(canvas);if(Owner!=null
 ){canvas.DrawShapeItem(Owner,ZOrder);}}private int zOrder=-1;internal int ZOrder{get{return zOrder;}

@@ -2,7 +2,7 @@ using System.ComponentModel.Design;
 using Legend = GrapeCity.ActiveReports.PageReportModel.DV.LegendOption;
 using System.Collections.ObjectModel;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Rendering.Components.DV;
 
 namespace

@@ -1,21 +1,13 @@
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.Chart.ChartFactory;
-using static GrapeCity.DataVisualization.Chart.DefinitionTypes;
-using static GrapeCity.DataVisualization.Chart.Constants;
-using static GrapeCity.DataVisualization.Chart.ShapeType;
-using static GrapeCity.DataVisualization.Chart.ActionType;
-using static GrapeCity.DataVisualization.Chart.Functions;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Infrastructure;
 using ElementType = GrapeCity.DataVisualization.Options.ElementType;
-using Colors = GrapeCity.DataVisualization.Drawing.Colors;
 
 /// <summary>
 /// Legend symbol that reports itself as a hit-test target and exposes its shape through interface
 /// lookups.
 /// </summary>
-internal class LegendItemSymbolModel : _BorderedRectangleView<_LegendItemView>, ILegendItemSymbolModel, IShapeModel
+internal class LegendItemSymbolModel : _BorderedRectangleView<_LegendItemView>, ILegendItemSymbolModel, IShapeModel, IViewModel
 {
   public LegendItemSymbolModel(_LegendItemView _legendItemView) : base(_legendItemView)
   {

@@ -1,20 +1,10 @@
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.Chart.ChartFactory;
-using static GrapeCity.DataVisualization.Chart.DefinitionTypes;
-using static GrapeCity.DataVisualization.Chart.Constants;
-using static GrapeCity.DataVisualization.Chart.ShapeType;
-using static GrapeCity.DataVisualization.Chart.ActionType;
 using System;
-using static GrapeCity.DataVisualization.Chart.Functions;
 using System.Linq;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Infrastructure;
-using static GrapeCity.DataVisualization.Chart.DefinitionJsFunctions;
 
-using static GrapeCity.DataVisualization.Chart.ChartJs;
 using ElementType = GrapeCity.DataVisualization.Options.ElementType;
-using Colors = GrapeCity.DataVisualization.Drawing.Colors;
 
 /// <summary>
 /// Element-wise list equality that treats NaN entries as equal to each other.

@@ -1,4 +1,4 @@
-using System.Drawing;namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {internal struct PointVector
+using System.Drawing;namespace GrapeCity.ActiveReports.Core.Rendering.Internal {internal struct PointVector
 {private float x;private float y;public float X {get {return x;}
 set {x=value;}}public float Y {get {return y;}set {y=value;}}
 /// <summary>

@@ -2,7 +2,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.Rdl;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.
+namespace GrapeCity.ActiveReports.
 Core.Rdl.Serialization
 {
 	internal static class RdlVersionExtensions

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.Enterprise.Data.Expressions;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.
+namespace GrapeCity.ActiveReports.
 Core.Rdl.Serialization
 {
 	/// <summary>

@@ -1,5 +1,5 @@
 using System.Drawing; using GrapeCity.ActiveReports.Drawing; using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics
-;namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {internal sealed class TextFont:
+;namespace GrapeCity.ActiveReports.Core.Rendering.Internal {internal sealed class TextFont:
 System.ICloneable {private bool isVertical;private bool? verticalLabelAxis;private string direction;private string
 writingMode;private TextAnchor anchor=TextAnchor.TopLeft;private Color color=Color.Black;
 /// <summary>

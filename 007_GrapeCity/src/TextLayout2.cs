@@ -1,4 +1,4 @@
-using System.Drawing;namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {internal struct
+using System.Drawing;namespace GrapeCity.ActiveReports.Core.Rendering.Internal {internal struct
 TextLayout2{private PointF[]textBounds;private RectangleF textRectangle;public PointF[]TextBounds {
 get {return textBounds;}}public RectangleF TextRectangle {
 // Keeps the given array reference. A default instance has a null TextBounds.

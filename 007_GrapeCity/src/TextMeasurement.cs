@@ -1,4 +1,4 @@
-using System.Drawing;namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {internal sealed class
+using System.Drawing;namespace GrapeCity.ActiveReports.Core.Rendering.Internal {internal sealed class
 TextMeasurement{private RectangleF _bounds;private RectangleF _norRotatedBounds;private TextMeasurement
 (){}
 /// <summary>

@@ -34,7 +34,7 @@ internal class LegendLayout2
                 {
                     legendViewImpl._defaultItemizedLegendContentView()._init(availableSize);
                 }
-                ISize curMeasuredLegendSize = legendView._measure(_context2d, new Size(availableSize.width, availableSize.height))._size;
+                ISize curMeasuredLegendSize = legendView._measure(_context2d, new Size(availableSize.width, availableSize.height)).Size;
                 neededHeight += curMeasuredLegendSize.height;
             }
 
@@ -101,7 +101,7 @@ internal class LegendLayout2
             {
                 legendViewImpl._defaultItemizedLegendContentView()._init(availableSize);
             }
-            ISize curMeasuredLegendSize = legendView._measure(_context2d, new Size(availableSize.width, availableSize.height))._size;
+            ISize curMeasuredLegendSize = legendView._measure(_context2d, new Size(availableSize.width, availableSize.height)).Size;
             neededWidth += curMeasuredLegendSize.width;
         }
 

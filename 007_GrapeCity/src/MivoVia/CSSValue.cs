@@ -10,7 +10,7 @@ namespace MivoVia
 		/// The Value Unit
 		/// </summary>
 		internal eCSSUnit m_unit;
-		private SOLDENIX.ActiveReports.Internal.ValueUnion m_value;
+		private GrapeCity.ActiveReports.Internal.ValueUnion m_value;
 
 		/// <summary>
 		/// Class Constructor taking no values.
@@ -18,7 +18,7 @@ namespace MivoVia
 		public CSSValue(eCSSUnit aUnit)
 		{
 			m_unit = aUnit;
-            m_value = new SOLDENIX.ActiveReports.Internal.ValueUnion();
+            m_value = new GrapeCity.ActiveReports.Internal.ValueUnion();
         }
 
 		/// <summary>
@@ -27,7 +27,7 @@ namespace MivoVia
 		public CSSValue(int aValue, eCSSUnit aUnit)
 		{
 			m_unit = aUnit;
-            m_value = new SOLDENIX.ActiveReports.Internal.ValueUnion();
+            m_value = new GrapeCity.ActiveReports.Internal.ValueUnion();
 
             // Only Integer and Enumerated carry an int. Any other unit gives a Null value, so a
             // mismatched unit never keeps stale data.
@@ -48,7 +48,7 @@ namespace MivoVia
 		public CSSValue(float aValue, eCSSUnit aUnit)
 		{
 			m_unit = aUnit;
-            m_value = new SOLDENIX.ActiveReports.Internal.ValueUnion();
+            m_value = new GrapeCity.ActiveReports.Internal.ValueUnion();
 
             // Only units at or above Percent in the enum order keep the float. Any other unit
             // turns the value into Null with zero data.
@@ -69,7 +69,7 @@ namespace MivoVia
 		public CSSValue(string aValue, eCSSUnit aUnit)
 		{
 			m_unit = aUnit;
-            m_value = new SOLDENIX.ActiveReports.Internal.ValueUnion();
+            m_value = new GrapeCity.ActiveReports.Internal.ValueUnion();
 
             // The string is kept only for units in the Ident..URL range. Other units are turned
             // into Null rather than storing text under a non-text unit.
@@ -92,7 +92,7 @@ namespace MivoVia
         public CSSValue(eCSSUnit eColorUnit, Color aValue, string sOriginalSyntax)
         {
             m_unit = eColorUnit;
-            m_value = new SOLDENIX.ActiveReports.Internal.ValueUnion();
+            m_value = new GrapeCity.ActiveReports.Internal.ValueUnion();
 
             m_value.ColorValue = aValue;
             m_value.StringValue = sOriginalSyntax;
@@ -235,42 +235,42 @@ namespace MivoVia
 				switch (m_unit)
 				{
 				case eCSSUnit.Inch:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.InchesToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.InchesToTwips(m_value.FloatValue);
 					break;
 				case eCSSUnit.Foot:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.FeetToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.FeetToTwips(m_value.FloatValue);
 					break;
 				case eCSSUnit.Mile:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.MilesToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.MilesToTwips(m_value.FloatValue);
 					break;
 				case eCSSUnit.Millimeter:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.MillimetersToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.MillimetersToTwips(m_value.FloatValue);
 					break;
 				case eCSSUnit.Centimeter:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.CentimetersToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.CentimetersToTwips(m_value.FloatValue);
 					break;
 				case eCSSUnit.Meter:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.MetersToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.MetersToTwips(m_value.FloatValue);
 					break;
 				case eCSSUnit.Kilometer:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.KilometersToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.KilometersToTwips(m_value.FloatValue);
 					break;
 				case eCSSUnit.Point:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.FloatPointsToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.FloatPointsToTwips(m_value.FloatValue);
 					break;
 				case eCSSUnit.Pica:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.PicasToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.PicasToTwips(m_value.FloatValue);
 					break;
 				case eCSSUnit.Didot:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.DidotsToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.DidotsToTwips(m_value.FloatValue);
 					break;
 				case eCSSUnit.Cicero:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.CicerosToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.CicerosToTwips(m_value.FloatValue);
 					break;
 				case eCSSUnit.Pixel:
 					// Only pixels depend on the device ratio. The other units use fixed
 					// conversions.
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.PixelsToTwips(m_value.FloatValue, aTwipsPerPixel);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.PixelsToTwips(m_value.FloatValue, aTwipsPerPixel);
 					break;
 				}
 			}
@@ -291,48 +291,48 @@ namespace MivoVia
 				switch (m_unit)
 				{
 				case eCSSUnit.Inch:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.InchesToTwips(m_value.FloatValue);
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.InchesToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
 					break;
 				case eCSSUnit.Foot:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.FeetToTwips(m_value.FloatValue);
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.FeetToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
 					break;
 				case eCSSUnit.Mile:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.MilesToTwips(m_value.FloatValue);
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.MilesToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
 					break;
 				case eCSSUnit.Millimeter:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.MillimetersToTwips(m_value.FloatValue);
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.MillimetersToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
 					break;
 				case eCSSUnit.Centimeter:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.CentimetersToTwips(m_value.FloatValue);
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.CentimetersToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
 					break;
 				case eCSSUnit.Meter:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.MetersToTwips(m_value.FloatValue);
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.MetersToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
 					break;
 				case eCSSUnit.Kilometer:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.KilometersToTwips(m_value.FloatValue);
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.KilometersToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
 					break;
 				case eCSSUnit.Point:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.FloatPointsToTwips(m_value.FloatValue);
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.FloatPointsToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
 					break;
 				case eCSSUnit.Pica:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.PicasToTwips(m_value.FloatValue);
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.PicasToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
 					break;
 				case eCSSUnit.Didot:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.DidotsToTwips(m_value.FloatValue);
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.DidotsToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
 					break;
 				case eCSSUnit.Cicero:
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.CicerosToTwips(m_value.FloatValue);
-					twips = SOLDENIX.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.CicerosToTwips(m_value.FloatValue);
+					twips = GrapeCity.ActiveReports.Internal.UnitConverter.TwipsToPixels(twips, aPixelsPerTwip);
 					break;
 				case eCSSUnit.Pixel:
 					// Already in pixels, so no conversion round trip is done.
@@ -382,7 +382,7 @@ namespace MivoVia
 		public void Reset()
 		{
 			m_unit = eCSSUnit.Null;
-			m_value = new SOLDENIX.ActiveReports.Internal.ValueUnion();
+			m_value = new GrapeCity.ActiveReports.Internal.ValueUnion();
 		}
 
 

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Globalization;
 
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using GrapeCity.ActiveReports.AR.CSS;
 using GrapeCity.ActiveReports.Rendering.Tools;
 

@@ -7,7 +7,7 @@ using System.Text;
 using System.Xml;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Core.Document.Utility;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 using GrapeCity.ActiveReports.Document.Drawing.Drawing2D;
 
 namespace GrapeCity.ActiveReports
@@ -950,7 +950,7 @@ namespace GrapeCity.ActiveReports
 		}
 	}
 }
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	internal static class RectangleExtensions
 	{

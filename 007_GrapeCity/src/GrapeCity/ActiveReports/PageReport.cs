@@ -19,7 +19,7 @@ using GrapeCity.ActiveReports.Rdl.Themes;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.ReportsCore.AssemblyResources;
 using GrapeCity.ActiveReports.Rendering.Text;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports
 {

@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Diagnostics.CodeAnalysis;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Printing;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports
 {

@@ -11,7 +11,6 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Win.Printing;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.Model.PageSetup;
 using GrapeCity.ActiveReports.Rendering.RdlxDocumentModel;
 using GrapeCity.ActiveReports.Rendering.Core;

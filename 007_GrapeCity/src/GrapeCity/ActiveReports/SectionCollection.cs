@@ -8,7 +8,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Serialization;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports
 {

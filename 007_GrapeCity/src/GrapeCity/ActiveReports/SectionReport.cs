@@ -21,7 +21,7 @@ using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Tools;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 
 namespace GrapeCity.ActiveReports

@@ -1,18 +1,18 @@
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Collections.Generic;
 
 namespace VelneNo.Editor
 {
 	/// <summary>
 	///             <para>
-	///                 Collection of individual <see cref="T:SOLDENIX.ActiveReports.Design.Win.Internal.ScrollingButton" /> objects inside the <see cref="T:VelneNo.Editor.ScrollingButtons" /> class.
+	///                 Collection of individual <see cref="T:GrapeCity.ActiveReports.Design.Win.Internal.ScrollingButton" /> objects inside the <see cref="T:VelneNo.Editor.ScrollingButtons" /> class.
 	///             </para>
 	///         </summary>
 	internal interface IScrollingButtons : IList<ScrollingButton>, ICollection<ScrollingButton>, IEnumerable<ScrollingButton>, System.Collections.IEnumerable
 	{
 		/// <summary>
 		///             <para>
-		///                 Sets collection of <see cref="T:SOLDENIX.ActiveReports.Design.Win.Internal.ScrollingButton" /> objects to be the same as specified.
+		///                 Sets collection of <see cref="T:GrapeCity.ActiveReports.Design.Win.Internal.ScrollingButton" /> objects to be the same as specified.
 		///             </para>
 		///         </summary>
 		/// <param name="ScrollingButtons"><see cref="T:VelneNo.Editor.IScrollingButtons" /> value to be used as source.</param>
@@ -20,7 +20,7 @@ namespace VelneNo.Editor
 
 		/// <summary>
 		///             <para>
-		///                 Adds new <see cref="T:SOLDENIX.ActiveReports.Design.Win.Internal.ScrollingButton" /> object to the collection.
+		///                 Adds new <see cref="T:GrapeCity.ActiveReports.Design.Win.Internal.ScrollingButton" /> object to the collection.
 		///             </para>
 		///         </summary>
 		/// <returns>Zero-based index indicated to the new object.</returns>
@@ -35,7 +35,7 @@ namespace VelneNo.Editor
 
 		/// <summary>
 		///             <para>
-		///                 Adds the specified <see cref="T:SOLDENIX.ActiveReports.Design.Win.Internal.ScrollingButton" /> object to the collection.
+		///                 Adds the specified <see cref="T:GrapeCity.ActiveReports.Design.Win.Internal.ScrollingButton" /> object to the collection.
 		///             </para>
 		///         </summary>
 		/// <param name="value">Object to be added.</param>

@@ -4,7 +4,7 @@ using  System.ComponentModel;
 using  System.Data;
 using  System.Text;
 using  System.Xml;
-using  SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using  GrapeCity.ActiveReports.Core.Rendering.Internal;
 using  GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils;
 using  System.Runtime.Serialization;
 namespace  GrapeCity.ActiveReports.BarCodes

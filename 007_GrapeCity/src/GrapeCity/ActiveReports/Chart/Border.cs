@@ -10,7 +10,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.Chart.Globalization;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Styling;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Chart
 {

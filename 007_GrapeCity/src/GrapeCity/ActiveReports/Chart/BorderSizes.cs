@@ -1,5 +1,5 @@
 using System.Linq;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 namespace GrapeCity.ActiveReports.Chart
 {
 	/// <summary>

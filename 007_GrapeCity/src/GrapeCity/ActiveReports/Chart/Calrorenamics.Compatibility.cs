@@ -10,7 +10,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using System.Reflection;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Chart
 {

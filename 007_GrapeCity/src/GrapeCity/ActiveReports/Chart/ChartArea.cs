@@ -7,7 +7,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.Chart.Core;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Core.Objects;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 using System.Reflection;
 
 namespace GrapeCity.ActiveReports.Chart

@@ -73,12 +73,12 @@ namespace GrapeCity.ActiveReports.Chart
 					{
 						string assemblyName = typeof(PaletteManager).Namespace;
 						Assembly asm = Assembly.GetExecutingAssembly();
-						rm = new ResourceManager(assemblyName + SOLDENIX.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21098), asm);
+						rm = new ResourceManager(assemblyName + GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21098), asm);
 					}
 					// The value is ';'-separated "r,g,b" triples parsed with the invariant
 					// culture. For example, "255,0,0;0,128,0" gives two opaque colours. A
 					// malformed entry throws, and nothing is cached.
-					string[] colorsString = rm.GetString(SOLDENIX.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21110) + colorPalette.ToString(), CultureInfo.CurrentCulture).Split(new char[]{';'});
+					string[] colorsString = rm.GetString(GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21110) + colorPalette.ToString(), CultureInfo.CurrentCulture).Split(new char[]{';'});
 					Color[] colors = new Color[colorsString.Length];
 					for (int k = 0; k < colorsString.Length; k++)
 					{

@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.Chart {
     /// Defines axis for a chart graph.
     /// </summary>
     [Serializable]
-    [System.ComponentModel.TypeConverterAttribute(typeof(SOLDENIX.ActiveReports.Chart.Internal.AxisReferenceConverter))]
+    [System.ComponentModel.TypeConverterAttribute(typeof(GrapeCity.ActiveReports.Chart.Internal.AxisReferenceConverter))]
     [System.ComponentModel.Design.Serialization.DesignerSerializerAttribute("GrapeCity.ActiveReports.Chart.Win.Serialization.NodeSerializer, SOLDENIX.ActiveReports.Chart.Win, Version=18.0.5.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     public sealed class Axis : GrapeCity.ActiveReports.Chart.AxisBase, GrapeCity.ActiveReports.Chart.IComparableByProperties {
 
@@ -82,7 +82,7 @@ namespace GrapeCity.ActiveReports.Chart {
             set {
                 // Standard axes are named only by the collection, through SetNameRaw, so public
                 // assignment always throws.
-                throw new System.InvalidOperationException(SOLDENIX.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21534));
+                throw new System.InvalidOperationException(GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21534));
             }
         }
 
@@ -122,7 +122,7 @@ namespace GrapeCity.ActiveReports.Chart {
         /// <summary>
         /// Creates the render axis for the given pane or returns the cached one.
         /// </summary>
-        internal override SOLDENIX.ActiveReports.Chart.Internal.ElementBase CreateDrawElement(int pane) {
+        internal override GrapeCity.ActiveReports.Chart.Internal.ElementBase CreateDrawElement(int pane) {
             // The render axis is rebuilt when this axis is dirty, when nothing is cached yet, or
             // when a pane other than 0 is requested and differs from the cached pane. A request
             // for pane 0 never forces a rebuild by itself, so it returns whatever axis was cached
@@ -253,7 +253,7 @@ namespace GrapeCity.ActiveReports.Chart {
     /// Defines a custom axis for a Graph object.
     /// </summary>
     [Serializable]
-    [System.ComponentModel.TypeConverterAttribute(typeof(SOLDENIX.ActiveReports.Chart.Internal.CustomAxisReferenceConverter))]
+    [System.ComponentModel.TypeConverterAttribute(typeof(GrapeCity.ActiveReports.Chart.Internal.CustomAxisReferenceConverter))]
     [System.ComponentModel.Design.Serialization.DesignerSerializerAttribute("GrapeCity.ActiveReports.Chart.Win.Serialization.NodeSerializer, SOLDENIX.ActiveReports.Chart.Win, Version=18.0.5.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     public sealed class CustomAxis : GrapeCity.ActiveReports.Chart.AxisBase {
 
@@ -396,7 +396,7 @@ namespace GrapeCity.ActiveReports.Chart {
                 // NaN compares false with 0, so NaN passes this check and means automatic. Any
                 // negative value, negative infinity included, is rejected.
                 if ((value < 0d)) {
-                    throw new System.ArgumentException(string.Format(GrapeCity.ActiveReports.Chart.Globalization.strings.bodu, value, SOLDENIX.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21464)), SOLDENIX.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21464));
+                    throw new System.ArgumentException(string.Format(GrapeCity.ActiveReports.Chart.Globalization.strings.bodu, value, GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21464)), GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21464));
                 }
                 // NaN never equals NaN, so assigning NaN when the value is already NaN still
                 // raises a change notification.
@@ -453,7 +453,7 @@ namespace GrapeCity.ActiveReports.Chart {
         /// Creates the render axis for the given pane, based on the parent's render axis, or returns the cached one.
         /// </summary>
         /// <returns>The render axis, or <c>null</c> if no parent axis is set.</returns>
-        internal override SOLDENIX.ActiveReports.Chart.Internal.ElementBase CreateDrawElement(int pane) {
+        internal override GrapeCity.ActiveReports.Chart.Internal.ElementBase CreateDrawElement(int pane) {
             // Same cache rule as Axis.CreateDrawElement: a request for pane 0 reuses the cached
             // axis whatever pane it was built for.
             if ((((GrapeCity.ActiveReports.Chart.IGraphItem)(this)).IsDirty || ((this.Renderer == null) || ((pane != 0) && (pane != this.paneHC))))) {
@@ -465,7 +465,7 @@ namespace GrapeCity.ActiveReports.Chart {
                 // The parent's render axis for the same pane is fetched first because the custom
                 // render axis is created on top of it. This can itself rebuild the parent's cached
                 // axis.
-                SOLDENIX.ActiveReports.Chart.Internal.Axis2 parentAxis = ((SOLDENIX.ActiveReports.Chart.Internal.Axis2)(Parent.GetDrawElement(pane)));
+                GrapeCity.ActiveReports.Chart.Internal.Axis2 parentAxis = ((GrapeCity.ActiveReports.Chart.Internal.Axis2)(Parent.GetDrawElement(pane)));
                 this.Renderer = this.CreateRenderAxis(parentAxis, pane);
                 this.Renderer.HasMaximumOverride = this.maxDerived;
                 this.Renderer.HasMinimumOverride = this.minDerived;
@@ -620,7 +620,7 @@ namespace GrapeCity.ActiveReports.Chart {
                 return;
             }
             if ((currentName != name)) {
-                throw new System.InvalidOperationException(SOLDENIX.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21402));
+                throw new System.InvalidOperationException(GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21402));
             }
         }
 
@@ -639,7 +639,7 @@ namespace GrapeCity.ActiveReports.Chart {
                     // The limit is checked before the counter is incremented, so a rejected sixth
                     // standard axis leaves the count at 5.
                     if ((this.curStdAxesCount >= 5)) {
-                        throw new System.InvalidOperationException(string.Format(System.Globalization.CultureInfo.CurrentCulture, SOLDENIX.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21336), 5));
+                        throw new System.InvalidOperationException(string.Format(System.Globalization.CultureInfo.CurrentCulture, GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21336), 5));
                     }
                     this.curStdAxesCount = (this.curStdAxesCount + 1);
                     GrapeCity.ActiveReports.Chart.Axis axis = ((GrapeCity.ActiveReports.Chart.Axis)(value));
@@ -648,23 +648,23 @@ namespace GrapeCity.ActiveReports.Chart {
                     // with a different name than its slot gets is rejected by SetName.
                     switch (this.curStdAxesCount) {
                         case 1:
-                            this.SetName(axis, SOLDENIX.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21255));
+                            this.SetName(axis, GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21255));
                             axis.Direction = GrapeCity.ActiveReports.Chart.Core.Objects.AxisDirection.X;
                             break;
                         case 2:
-                            this.SetName(axis, SOLDENIX.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21273));
+                            this.SetName(axis, GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21273));
                             axis.Direction = GrapeCity.ActiveReports.Chart.Core.Objects.AxisDirection.X;
                             break;
                         case 3:
-                            this.SetName(axis, SOLDENIX.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21264));
+                            this.SetName(axis, GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21264));
                             axis.Direction = GrapeCity.ActiveReports.Chart.Core.Objects.AxisDirection.Y;
                             break;
                         case 4:
-                            this.SetName(axis, SOLDENIX.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21290));
+                            this.SetName(axis, GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21290));
                             axis.Direction = GrapeCity.ActiveReports.Chart.Core.Objects.AxisDirection.Y;
                             break;
                         case 5:
-                            this.SetName(axis, SOLDENIX.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21293));
+                            this.SetName(axis, GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21293));
                             axis.Direction = GrapeCity.ActiveReports.Chart.Core.Objects.AxisDirection.Z;
                             break;
                         default:
@@ -677,13 +677,13 @@ namespace GrapeCity.ActiveReports.Chart {
                         // ensures that index 0 holds a standard axis when VerifyCustomAxis picks
                         // the default parent.
                         if ((this.curStdAxesCount != 5)) {
-                            throw new System.InvalidOperationException(string.Format(System.Globalization.CultureInfo.CurrentCulture, SOLDENIX.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21287), 5));
+                            throw new System.InvalidOperationException(string.Format(System.Globalization.CultureInfo.CurrentCulture, GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21287), 5));
                         }
                         GrapeCity.ActiveReports.Chart.CustomAxis customAxis = ((GrapeCity.ActiveReports.Chart.CustomAxis)(value));
                         this.VerifyCustomAxis(customAxis);
                     }
                     else {
-                        throw new System.ArgumentException(SOLDENIX.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21242));
+                        throw new System.ArgumentException(GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21242));
                     }
                 }
             }
@@ -1017,12 +1017,12 @@ namespace GrapeCity.ActiveReports.Chart {
         /// Looks through the collection of axes, collecting the render axis of each one for the given pane.
         /// </summary>
         /// <returns>A collection of the render axes.</returns>
-        internal SOLDENIX.ActiveReports.Chart.Internal.AxisCollection2 GetAxisItems(int pane) {
-            SOLDENIX.ActiveReports.Chart.Internal.AxisCollection2 axs = new SOLDENIX.ActiveReports.Chart.Internal.AxisCollection2();
+        internal GrapeCity.ActiveReports.Chart.Internal.AxisCollection2 GetAxisItems(int pane) {
+            GrapeCity.ActiveReports.Chart.Internal.AxisCollection2 axs = new GrapeCity.ActiveReports.Chart.Internal.AxisCollection2();
             foreach (GrapeCity.ActiveReports.Chart.AxisBase axis in this) {
                 // A custom axis without a parent yields null, so the returned collection can
                 // contain null entries.
-                axs.Add(((SOLDENIX.ActiveReports.Chart.Internal.Axis2)(axis.GetDrawElement(pane))));
+                axs.Add(((GrapeCity.ActiveReports.Chart.Internal.Axis2)(axis.GetDrawElement(pane))));
             }
             return axs;
         }

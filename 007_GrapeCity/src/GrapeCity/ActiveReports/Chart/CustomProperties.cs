@@ -5,7 +5,7 @@ using System.ComponentModel.Design.Serialization;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Chart
 {

@@ -4,7 +4,7 @@ namespace GrapeCity.ActiveReports.Chart
 	using System.Collections;
 	using System.ComponentModel;
 
-	using SOLDENIX.ActiveReports.Chart.Internal;
+	using GrapeCity.ActiveReports.Chart.Internal;
 	using System.Globalization;
 
 

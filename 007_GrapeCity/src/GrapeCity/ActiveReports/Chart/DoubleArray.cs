@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Chart
 	using System.ComponentModel;
 	using System.Reflection;
 	using System.Linq;
-	using SOLDENIX.ActiveReports.Chart.Internal;
+	using GrapeCity.ActiveReports.Chart.Internal;
 
 	/// <summary>
 	/// Double values array.

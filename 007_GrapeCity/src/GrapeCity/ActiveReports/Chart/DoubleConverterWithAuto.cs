@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Collections;
 using System.Drawing.Design;
 
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 using GrapeCity.ActiveReports.Chart;
 
 namespace GrapeCity.ActiveReports.Chart

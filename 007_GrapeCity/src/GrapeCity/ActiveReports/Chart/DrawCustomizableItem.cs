@@ -4,7 +4,7 @@ using System.ComponentModel;
 using GrapeCity.ActiveReports.Chart.Drawing;
 using GrapeCity.ActiveReports.Chart.Graphics;
 
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Chart
 {

@@ -13,7 +13,7 @@ using System.IO;
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.Chart.Drawing;
 using GrapeCity.ActiveReports.Chart.Styling;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 using Font = GrapeCity.ActiveReports.Chart.Drawing.Font;
 
 namespace GrapeCity.ActiveReports.Chart

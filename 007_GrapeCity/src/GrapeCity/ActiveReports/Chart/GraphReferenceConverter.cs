@@ -4,8 +4,8 @@ using System.Collections;
 using System.Globalization;
 using System.ComponentModel.Design.Serialization;
 using System.Reflection;
-using SOLDENIX.ActiveReports.Chart.Internal;
-using SOLDENIX.ActiveReports.Chart.Language;
+using GrapeCity.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Language;
 
 namespace GrapeCity.ActiveReports.Chart
 {

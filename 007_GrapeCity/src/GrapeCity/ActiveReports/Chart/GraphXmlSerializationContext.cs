@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Chart.Drawing;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 using System.Collections;
 using System.Collections.Generic;

@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Threading;
 using System.Xml;
 
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Chart
 {

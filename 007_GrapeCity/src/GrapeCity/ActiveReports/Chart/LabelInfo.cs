@@ -6,7 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Xml;
 using GrapeCity.ActiveReports.Chart.Styling;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Chart
 {

@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 using System;
 using System.ComponentModel;
 using Imaging = System.Drawing.Imaging;

@@ -7,7 +7,7 @@ using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Globalization;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 using Line = GrapeCity.ActiveReports.Chart.Graphics.Line;
 
 namespace GrapeCity.ActiveReports.Chart

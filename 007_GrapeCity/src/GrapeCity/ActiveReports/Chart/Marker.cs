@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using GrapeCity.ActiveReports.Chart.Annotations;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 using GrapeCity.ActiveReports.Chart.Poly;
 using GrapeCity.ActiveReports.Chart.Styling;
 using System.Reflection;

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 namespace GrapeCity.ActiveReports.Chart
 {
     /// <summary>

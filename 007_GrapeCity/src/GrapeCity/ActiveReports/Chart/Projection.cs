@@ -3,7 +3,7 @@ using System.Linq;
 using System.Reflection;
 using System.Xml.Serialization;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Chart;
 

@@ -8,7 +8,7 @@ using System.Globalization;
 using System.IO;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Annotations;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 using System.Linq;
 using System.Reflection;
 using GrapeCity.ActiveReports.Chart.Graphics;
@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Chart
 	/// on one or more chart areas in the chart using the same chart type, 
 	/// axes, and style, depending on the chart type applied.
 	/// </summary>
-	[System.ComponentModel.TypeConverter(typeof(SOLDENIX.ActiveReports.Chart.Internal.SeriesConverter))]
+	[System.ComponentModel.TypeConverter(typeof(GrapeCity.ActiveReports.Chart.Internal.SeriesConverter))]
 	[System.ComponentModel.Design.Serialization.DesignerSerializer("GrapeCity.ActiveReports.Chart.Win.Serialization.NodeSerializer, SOLDENIX.ActiveReports.Chart.Win, Version=18.0.5.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
 	[System.Serializable]
 	public sealed class Series : MouseEnabledComponent, GrapeCity.ActiveReports.Chart.StandardProperties

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using EditorAttribute = System.ComponentModel.EditorAttribute;
 using TypeConverterAttribute = System.ComponentModel.TypeConverterAttribute;
 
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Chart
 {

@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Chart {
 	using System.IO;
 	using System.Xml;
 	using System.Globalization;
-	using SOLDENIX.ActiveReports.Chart.Internal;
+	using GrapeCity.ActiveReports.Chart.Internal;
 	using GrapeCity.ActiveReports.Chart.Graphics;
 	using GrapeCity.ActiveReports.Chart.Exchange;
 	using GrapeCity.ActiveReports.Chart.Core;

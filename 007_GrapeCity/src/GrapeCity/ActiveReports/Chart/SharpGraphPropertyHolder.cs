@@ -4,9 +4,9 @@ using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Annotations;
 using System.Drawing.Drawing2D;
 using System.Xml.Serialization;
-using SOLDENIX.ActiveReports.Chart.Internal;
-using SOLDENIX.ActiveReports.Chart.Language;
-using SOLDENIX.ActiveReports.Chart;
+using GrapeCity.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Language;
+using GrapeCity.ActiveReports.Chart;
 
 namespace GrapeCity.ActiveReports.Chart
 {

@@ -3,7 +3,7 @@ namespace GrapeCity.ActiveReports.Chart
 	using System;
 	using GrapeCity.ActiveReports.Chart.InternalC;
 	using GrapeCity.ActiveReports.Chart.Graphics;
-	using SOLDENIX.ActiveReports.Chart.Internal;
+	using GrapeCity.ActiveReports.Chart.Internal;
 	using System.ComponentModel;
 	using System.ComponentModel.Design.Serialization;
 	using System.Drawing;
@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.Chart
 	///    Represents Chart title.
 	/// </summary>
 	[Serializable()]
-	[TypeConverter(typeof(SOLDENIX.ActiveReports.Chart.Internal.TitleConverter))]
+	[TypeConverter(typeof(GrapeCity.ActiveReports.Chart.Internal.TitleConverter))]
 	[DesignerSerializer("GrapeCity.ActiveReports.Chart.Win.Serialization.NodeSerializer, SOLDENIX.ActiveReports.Chart.Win, Version=18.0.5.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
 	public sealed class Title : MouseEnabledComponent, IDockable
 	{

@@ -3,7 +3,7 @@ namespace GrapeCity.ActiveReports.Chart
 	using System;
 	using System.Collections;
 	using GrapeCity.ActiveReports.Chart.InternalC;
-	using SOLDENIX.ActiveReports.Chart.Internal;
+	using GrapeCity.ActiveReports.Chart.Internal;
 	using System.ComponentModel;
 	using System.ComponentModel.Design;
 	using System.Drawing.Design;

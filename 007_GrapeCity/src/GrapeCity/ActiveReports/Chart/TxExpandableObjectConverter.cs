@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Chart
 {

@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Chart
     /// Defines a shaded range drawn on the chart walls between a start and an end value.
     /// </summary>
     [Serializable]
-    [System.ComponentModel.TypeConverter(typeof(SOLDENIX.ActiveReports.Chart.Internal.WallRangeConverter))]
+    [System.ComponentModel.TypeConverter(typeof(GrapeCity.ActiveReports.Chart.Internal.WallRangeConverter))]
     public sealed class WallRange : MouseEnabledComponent, IComparableByProperties
     {
         #region Members
@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.Chart
         /// serialization and reset by Clone.
         /// </summary>
         [NonSerialized]
-        private SOLDENIX.ActiveReports.Chart.Internal.PlaneWall cachedElement;
+        private GrapeCity.ActiveReports.Chart.Internal.PlaneWall cachedElement;
         [NonSerialized]
         private int cachedRenderId;
         #endregion
@@ -112,8 +112,8 @@ namespace GrapeCity.ActiveReports.Chart
         /// <summary>
         /// Specifies the axes associated to create the Wall range.
         /// </summary>
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_AdjacentAxes")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_AdjacentAxes")]
         [System.ComponentModel.DesignerSerializationVisibility(System.ComponentModel.DesignerSerializationVisibility.Content)]
         [System.ComponentModel.Editor("GrapeCity.ActiveReports.Chart.Win.Editors.AxesSelectEditor, SOLDENIX.ActiveReports.Chart.Win, Version=18.0.5.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", typeof(System.Drawing.Design.UITypeEditor))]
         public AxesCollection AdjacentAxes
@@ -124,8 +124,8 @@ namespace GrapeCity.ActiveReports.Chart
         /// <summary>
         /// Specifies the Primary axis.
         /// </summary>
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_PrimaryAxis")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_PrimaryAxis")]
         [System.ComponentModel.DefaultValue(null)]
         public AxisBase PrimaryAxis
         {
@@ -138,8 +138,8 @@ namespace GrapeCity.ActiveReports.Chart
         /// <summary>
         /// Specifies if the WallRange will be draw on top of Gridlines. 
         /// </summary>
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_DrawOnTopOfGridLines")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_DrawOnTopOfGridLines")]
         [System.ComponentModel.DefaultValue(false)]
         public bool DrawOnTopOfGridLines
         {
@@ -150,8 +150,8 @@ namespace GrapeCity.ActiveReports.Chart
         /// <summary>
         /// Specifies the lower bound of the WallRange.
         /// </summary>
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_StartValue")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_StartValue")]
         [System.ComponentModel.DefaultValue(0.0)]
         [System.ComponentModel.TypeConverter(typeof(DoubleConverter))]
         public double StartValue
@@ -165,8 +165,8 @@ namespace GrapeCity.ActiveReports.Chart
         /// <summary>
         /// Specifies the upper bound of the WallRange.
         /// </summary>
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_EndValue")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_EndValue")]
         [System.ComponentModel.DefaultValue(0.0)]
         [System.ComponentModel.TypeConverter(typeof(DoubleConverter))]
         public double EndValue
@@ -178,8 +178,8 @@ namespace GrapeCity.ActiveReports.Chart
         /// <summary>
         /// Backdrop for the WallRange.
         /// </summary>
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_Backdrop")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_Backdrop")]
         [System.ComponentModel.RefreshProperties(System.ComponentModel.RefreshProperties.All)]
         [System.ComponentModel.DefaultValue(typeof(GrapeCity.ActiveReports.Chart.Graphics.Backdrop), "(Default)")]
         public GrapeCity.ActiveReports.Chart.Graphics.Backdrop Backdrop
@@ -188,8 +188,8 @@ namespace GrapeCity.ActiveReports.Chart
             set { if (backdrop != value) { backdrop = value; this.NotifyOnAnyPropertyChange(value); } }
         }
 
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_Visible")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_Visible")]
         [System.ComponentModel.RefreshProperties(System.ComponentModel.RefreshProperties.All)]
         [System.ComponentModel.DefaultValue(true)]
         public bool Visible
@@ -201,8 +201,8 @@ namespace GrapeCity.ActiveReports.Chart
         /// <summary>
         /// Border for the WallRange.
         /// </summary>
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
-        [SOLDENIX.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_Border")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
+        [GrapeCity.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_Border")]
         [System.ComponentModel.RefreshProperties(System.ComponentModel.RefreshProperties.All)]
         [System.ComponentModel.DefaultValue(typeof(Border), "(Default)")]
         public Border Border
@@ -212,7 +212,7 @@ namespace GrapeCity.ActiveReports.Chart
         }
         #region Accessibility
 
-        internal override SOLDENIX.ActiveReports.Chart.Internal.ElementBase CreateDrawElement(int renderId)
+        internal override GrapeCity.ActiveReports.Chart.Internal.ElementBase CreateDrawElement(int renderId)
         {
             // The element is rebuilt when a property changed, when nothing is cached yet, or when
             // a nonzero render id differs from the cached one. Render id 0 reuses whatever is
@@ -221,15 +221,15 @@ namespace GrapeCity.ActiveReports.Chart
             {
                 // A new element is created rather than updated in place, so an element returned
                 // earlier keeps its old settings.
-                this.cachedElement = new SOLDENIX.ActiveReports.Chart.Internal.PlaneWall();
+                this.cachedElement = new GrapeCity.ActiveReports.Chart.Internal.PlaneWall();
                 this.cachedElement.Container = this.Border.BuildSnapshot(renderId);
-                this.cachedElement.Outline = (SOLDENIX.ActiveReports.Chart.Internal.BackdropElement)this.Backdrop.__nbc07fdc0d074166add6118ab(renderId);
+                this.cachedElement.Outline = (GrapeCity.ActiveReports.Chart.Internal.BackdropElement)this.Backdrop.__nbc07fdc0d074166add6118ab(renderId);
                 this.cachedElement.Enabled = this.Visible;
                 this.cachedElement.Axes = this.AdjacentAxes.GetAxisItems(renderId);
                 this.cachedElement.IsFront = this.DrawOnTopOfGridLines;
                 this.cachedElement.MaxValue = this.EndValue;
                 // A null PrimaryAxis is passed as a null axis rather than raising an error.
-                this.cachedElement.Axis = (SOLDENIX.ActiveReports.Chart.Internal.Axis2)(this.PrimaryAxis == null ? null : this.PrimaryAxis.__nbc07fdc0d074166add6118ab(renderId));
+                this.cachedElement.Axis = (GrapeCity.ActiveReports.Chart.Internal.Axis2)(this.PrimaryAxis == null ? null : this.PrimaryAxis.__nbc07fdc0d074166add6118ab(renderId));
                 this.cachedElement.MinValue = this.StartValue;
                 if (((IMouseEnabled)this).NeedMouseHandling())
                     this.cachedElement.MouseHandler = this;

@@ -1,6 +1,6 @@
 using System;
 using System.Collections;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 namespace GrapeCity.ActiveReports.Chart
 {
     /// <summary>

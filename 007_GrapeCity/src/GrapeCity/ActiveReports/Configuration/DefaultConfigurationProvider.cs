@@ -4,7 +4,7 @@ using System.Security;
 using System.Reflection;
 using System.Security.AccessControl;
 using System.Security.Permissions;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.Configuration
 {

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Globalization;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.Controls
 {

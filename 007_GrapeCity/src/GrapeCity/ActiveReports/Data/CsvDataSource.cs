@@ -1,7 +1,7 @@
 using System;
 using System.Data;
 using System.Collections.Generic;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using GrapeCity.ActiveReports.Properties;
 using System.ComponentModel;
 using System.Linq;

@@ -6,7 +6,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.ReportsCore.AssemblyResources;
 using GrapeCity.ActiveReports.ReportsCore.Data.DataProviders;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.Data
 {

@@ -3,8 +3,8 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Globalization;
 using System.Xml;
-using SOLDENIX.ActiveReports;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.Data
 {

@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 using System.Xml;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.BI.Data.DataProviders.Json;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.Data
 {

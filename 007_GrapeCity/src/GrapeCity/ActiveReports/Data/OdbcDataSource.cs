@@ -4,7 +4,7 @@ using System.Data;
 using System.Data.Common;
 using System.Data.Odbc;
 using GrapeCity.ActiveReports.Configuration;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.Data
 {

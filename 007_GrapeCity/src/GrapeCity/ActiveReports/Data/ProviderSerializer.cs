@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Configuration;
-using SOLDENIX.ActiveReports;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Internal;
 using System;
 using System.IO;
 using System.Xml;
@@ -56,14 +56,14 @@ namespace GrapeCity.ActiveReports.Data
 				attr = node.Attributes["ConnectF"];
 				if(attr != null)
 				{
-					provider.ConnectionString = SOLDENIX.ActiveReports.Internal.CryptoHelper.Decrypt(CryptoMode.TripleDes, attr.Value);
+					provider.ConnectionString = GrapeCity.ActiveReports.Internal.CryptoHelper.Decrypt(CryptoMode.TripleDes, attr.Value);
 				}
 				else
 				{
 					attr = node.Attributes["ConnectE"];
 					if(attr != null)
 					{
-						provider.ConnectionString = SOLDENIX.ActiveReports.Internal.CryptoHelper.Decrypt(CryptoMode.Rijndael, attr.Value);
+						provider.ConnectionString = GrapeCity.ActiveReports.Internal.CryptoHelper.Decrypt(CryptoMode.Rijndael, attr.Value);
 					}
 				}
 			}
@@ -96,7 +96,7 @@ namespace GrapeCity.ActiveReports.Data
 			// which Deserialize reads back first.
 			try
 			{
-				string ec = SOLDENIX.ActiveReports.Internal.CryptoHelper.Encrypt(CryptoMode.TripleDes, provider.ConnectionString);
+				string ec = GrapeCity.ActiveReports.Internal.CryptoHelper.Encrypt(CryptoMode.TripleDes, provider.ConnectionString);
 				attr = doc.CreateAttribute("ConnectF");
 				attr.Value = ec;
 			}

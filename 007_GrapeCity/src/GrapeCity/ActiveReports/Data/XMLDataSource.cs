@@ -6,7 +6,7 @@ using System.IO;
 using GrapeCity.ActiveReports.Properties;
 using Res = GrapeCity.ActiveReports.Properties.Resources;
 using System.Globalization;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.Data
 {

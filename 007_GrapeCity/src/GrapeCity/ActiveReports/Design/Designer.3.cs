@@ -20,7 +20,7 @@ using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Design.Tools.Events;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Configuration;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.ReportsCore.Configuration;

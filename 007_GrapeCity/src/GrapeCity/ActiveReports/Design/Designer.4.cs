@@ -12,12 +12,12 @@ using System.ComponentModel.Design;
 using System.ComponentModel.Design.Serialization;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Xml;
 using GrapeCity.ActiveReports.Design.Localization;
 using Microsoft.Win32;
 using System.Linq;
-using SOLDENIX.ActiveReports.Common;
+using GrapeCity.ActiveReports.Common;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors;
 using GrapeCity.ActiveReports.Design.ArDesigner.Diagram;
@@ -93,7 +93,7 @@ namespace GrapeCity.ActiveReports.Design
 		{
 			#region Fields
 
-			private readonly SOLDENIX.ActiveReports.Design.Win.Internal.IDesignSurfaceOptions _designerSettings;
+			private readonly GrapeCity.ActiveReports.Design.Win.Internal.IDesignSurfaceOptions _designerSettings;
 			private readonly Designer _designer;
 			private System.Action _unsubscribeSelTab;
 			private SectionReport _report;
@@ -250,7 +250,7 @@ namespace GrapeCity.ActiveReports.Design
 				main.SelectedTabChanged += TabControl_SelectedTabChanged;
 				_unsubscribeSelTab = () => main.SelectedTabChanged -= TabControl_SelectedTabChanged;
 				_report = (SectionReport)_designer._host.RootComponent;
-				HostingServiceContainer.AddService(typeof(IDesignerSerializationService), new SOLDENIX.ActiveReports.Design.Win.Internal.DesignerSerializationService(_designer._host));
+				HostingServiceContainer.AddService(typeof(IDesignerSerializationService), new GrapeCity.ActiveReports.Design.Win.Internal.DesignerSerializationService(_designer._host));
 				main.LocateCredentials += _designer.OnLocateCredentialsSection;
 
 				IMenuCommandService menuCmd = _report.Site.GetService(typeof(IMenuCommandService)) as IMenuCommandService;
@@ -907,8 +907,8 @@ namespace GrapeCity.ActiveReports.Design
 						{
 							// Opens the key for writing, or creates it if it is absent. The value
 							// is stored as 1 or 0.
-							using (var key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\" + SOLDENIX.ActiveReports.Design.Win.Internal.ProductVersion.ActiveReportsKey + @"\Windows", true)
-								?? Registry.CurrentUser.CreateSubKey(@"SOFTWARE\" + SOLDENIX.ActiveReports.Design.Win.Internal.ProductVersion.ActiveReportsKey + @"\Windows"))
+							using (var key = Registry.CurrentUser.OpenSubKey(@"SOFTWARE\" + GrapeCity.ActiveReports.Design.Win.Internal.ProductVersion.ActiveReportsKey + @"\Windows", true)
+								?? Registry.CurrentUser.CreateSubKey(@"SOFTWARE\" + GrapeCity.ActiveReports.Design.Win.Internal.ProductVersion.ActiveReportsKey + @"\Windows"))
 							{
 								key.SetValue("AutoRunWizard", value ? 1 : 0);
 							}

@@ -13,7 +13,7 @@ using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.Controls;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.ArDesigner.DocumentPanels;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Controls;

@@ -14,7 +14,7 @@ using GrapeCity.ActiveReports.Design.Win;
 using GrapeCity.ActiveReports.Toolbar;
 using GrapeCity.ActiveReports.Tools;
 using GrapeCity.Viewer.Common.Model;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design;
 

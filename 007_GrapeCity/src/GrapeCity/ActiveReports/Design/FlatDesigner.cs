@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Reflection;
 using System.ComponentModel.Design;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Configuration;

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Design.Properties;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.Resources;

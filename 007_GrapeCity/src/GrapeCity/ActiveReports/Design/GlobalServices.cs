@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Design
             AddService(typeof(CoreToolboxService), new CoreToolboxService());
             // Keyed by the concrete toolbox provider type, so lookups must ask for that exact
             // type.
-            AddService(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.ReportItemToolboxProvider2), new SOLDENIX.ActiveReports.Design.Win.Internal.ReportItemToolboxProvider2());
+            AddService(typeof(GrapeCity.ActiveReports.Design.Win.Internal.ReportItemToolboxProvider2), new GrapeCity.ActiveReports.Design.Win.Internal.ReportItemToolboxProvider2());
             AddService(typeof(DesignerCultureService), new DesignerCultureService());
             // Registered under the interface type, so callers ask for
             // IComponentSerializationProvider rather than the concrete class.

@@ -1,6 +1,6 @@
 using Microsoft.Win32;
 using System.ComponentModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design
 {

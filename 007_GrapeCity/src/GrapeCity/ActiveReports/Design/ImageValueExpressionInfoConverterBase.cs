@@ -13,7 +13,7 @@ using GrapeCity.ActiveReports.Rdl.Themes.Serialization;
 using GrapeCity.ActiveReports.Rdl.Themes.Serialization.Json;
 using GrapeCity.ActiveReports.Rdl.Themes.Serialization.Xml;
 using Font = GrapeCity.ActiveReports.Rdl.Themes.Font;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Windows.Forms;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design;

@@ -18,7 +18,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Extensibility.Rendering.IO;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using GrapeCity.ActiveReports.JpCalendar;
 using GrapeCity.ActiveReports.Printing;
 using GrapeCity.ActiveReports.Rdl.Validation;

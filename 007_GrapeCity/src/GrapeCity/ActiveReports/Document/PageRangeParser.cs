@@ -1,9 +1,9 @@
 using System.Collections.Generic;
 using System.Linq;
-using SOLDENIX.ActiveReports;
+using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Document.Section;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.Document
 {

@@ -177,7 +177,7 @@ namespace GrapeCity.ActiveReports.Document
 
 				// Outside Windows the mode is left unchanged; only an exact match with 257 selects
 				// GDI, so any extra bit means cross-platform.
-				if (SOLDENIX.ActiveReports.Internal.ReportUtilities.IsWindows)
+				if (GrapeCity.ActiveReports.Internal.ReportUtilities.IsWindows)
 				{
 					CompatibilityMode = value == (int) RenderingModes.Default
 						? CompatibilityModes.GDI
@@ -208,7 +208,7 @@ namespace GrapeCity.ActiveReports.Document
 		{
 			// GDI services are built only on Windows; if either factory throws or returns null,
 			// the document falls back to cross-platform mode.
-			if (SOLDENIX.ActiveReports.Internal.ReportUtilities.IsWindows && _compatibilityMode == 0)
+			if (GrapeCity.ActiveReports.Internal.ReportUtilities.IsWindows && _compatibilityMode == 0)
 			{
 				try
 				{
@@ -231,7 +231,7 @@ namespace GrapeCity.ActiveReports.Document
 					? new GrapeCity.ActiveReports.FontResolver.CustomDocumentFontsFactory(FontResolver)
 					: new GrapeCity.ActiveReports.FontResolver.CustomDocumentFontsFactory(() => GlobalFonts.Fonts);
 				TextLayoutService = new Core.Document.Drawing.Gc.GcTextLayoutService(fontFactory, new Core.Document.Drawing.Gc.GcTextLayoutService.TextSettings { LineBreaking = LineBreaking });
-				if (SOLDENIX.ActiveReports.Internal.ReportUtilities.IsWindows)
+				if (GrapeCity.ActiveReports.Internal.ReportUtilities.IsWindows)
 				{
 					try
 					{
@@ -248,7 +248,7 @@ namespace GrapeCity.ActiveReports.Document
 				if (ImageConverterService == null)
 				{
 					Core.Document.IImageConverterService imageSvc = null;
-					if (SOLDENIX.ActiveReports.Internal.ReportUtilities.IsWindows)
+					if (GrapeCity.ActiveReports.Internal.ReportUtilities.IsWindows)
 					{
 						try
 						{
@@ -458,7 +458,7 @@ namespace GrapeCity.ActiveReports.Document
 
 			// A native printer is used only on Windows with full trust; otherwise SetPrinter gets
 			// null.
-			if (SOLDENIX.ActiveReports.Internal.ReportUtilities.IsWindows && AppDomain.CurrentDomain.IsFullyTrusted)
+			if (GrapeCity.ActiveReports.Internal.ReportUtilities.IsWindows && AppDomain.CurrentDomain.IsFullyTrusted)
 				winPrinter = Tools.WinCoreTools.GetWinPrinter(printProgress, printAborted, printingThreadError);
 			if (_printer == null)
 				_printer = new Printing.Printer();
@@ -498,7 +498,7 @@ namespace GrapeCity.ActiveReports.Document
 			var renderingMode = this.PagesInternal.FileVersion;
 			if(renderingMode == null) return;
 
-			if(SOLDENIX.ActiveReports.Internal.ReportUtilities.IsWindows) // On other operating system compatibility mode is always CrossPlatform
+			if(GrapeCity.ActiveReports.Internal.ReportUtilities.IsWindows) // On other operating system compatibility mode is always CrossPlatform
 			{
 				var version = this.PagesInternal.FileVersion;
 				// File versions of 12 or lower are treated as GDI documents.

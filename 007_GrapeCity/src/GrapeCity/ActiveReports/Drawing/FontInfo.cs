@@ -104,9 +104,9 @@ namespace GrapeCity.ActiveReports.Drawing
 		{
 			// Parsing of the style strings is left to StyleParser. Family and Size have already
 			// been set by the chained constructor.
-			this.Style = SOLDENIX.ActiveReports.Core.Rendering.Internal.StyleParser.ParseFontStyle(style);
-			this.Weight = SOLDENIX.ActiveReports.Core.Rendering.Internal.StyleParser.ParseFontWeight(weight);
-			this.Decoration = SOLDENIX.ActiveReports.Core.Rendering.Internal.StyleParser.ParseFontDecoration(decoration);
+			this.Style = GrapeCity.ActiveReports.Core.Rendering.Internal.StyleParser.ParseFontStyle(style);
+			this.Weight = GrapeCity.ActiveReports.Core.Rendering.Internal.StyleParser.ParseFontWeight(weight);
+			this.Decoration = GrapeCity.ActiveReports.Core.Rendering.Internal.StyleParser.ParseFontDecoration(decoration);
 		}
 		#endregion
 

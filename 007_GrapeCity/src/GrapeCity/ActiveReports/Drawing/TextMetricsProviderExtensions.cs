@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Rendering.Core;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Rendering.IO.Svg.Tools;
 using GrapeCity.ActiveReports.Rendering.Text;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Drawing
 {

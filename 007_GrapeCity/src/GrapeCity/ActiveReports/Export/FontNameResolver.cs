@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Export
         {
             // GDI compatibility on Windows uses the native text metrics provider; every other case
             // uses the managed provider.
-            if (SOLDENIX.ActiveReports.Internal.ReportUtilities.IsWindows && compatibilityMode == CompatibilityModes.GDI)
+            if (GrapeCity.ActiveReports.Internal.ReportUtilities.IsWindows && compatibilityMode == CompatibilityModes.GDI)
             {
                 // If no metrics factory is available or its provider lacks name resolution, the
                 // field stays null and names pass through unchanged.
@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Export
             {
                 // Without a resolver the global font collection is searched; otherwise the
                 // resolver is wrapped so it can act as a fonts factory.
-                IFontsFactory fonts = fontResolver == null ? GlobalFonts.Fonts : (IFontsFactory)new SOLDENIX.ActiveReports.Internal.FontResolverAdapter(fontResolver);
+                IFontsFactory fonts = fontResolver == null ? GlobalFonts.Fonts : (IFontsFactory)new GrapeCity.ActiveReports.Internal.FontResolverAdapter(fontResolver);
                 fontNameResolver = new Drawing.Core.TextMetricsProvider(fonts, new Drawing.Core.TextMetricsProvider.TextSettings());
             }
         }

@@ -13,10 +13,10 @@ using GrapeCity.ActiveReports.Extensibility;
 using GrapeCity.ActiveReports.FormattedText;
 
 namespace GrapeCity.ActiveReports.FormattedText {
-	[LayoutManager(typeof(SOLDENIX.ActiveReports.Core.Rendering.Internal.FormattedTextLayoutManager))]
+	[LayoutManager(typeof(GrapeCity.ActiveReports.Core.Rendering.Internal.FormattedTextLayoutManager))]
 	[ToolboxItem(true)]
 	[Guid("6506BA6D-292E-40cc-945E-FDED21347890")]
-	internal sealed class FormattedTextReportItem : SOLDENIX.ActiveReports.Core.Rendering.Internal.ReportItemProgramBase, IFormattedText, ICustomReportItem, IReportItem, IRenderComponent, IServiceProvider, IDocumentMapItem, IHasActionsMap, SOLDENIX.ActiveReports.Core.Rendering.Internal.IBlockBox, IAccessibleItem {
+	internal sealed class FormattedTextReportItem : GrapeCity.ActiveReports.Core.Rendering.Internal.ReportItemProgramBase, IFormattedText, ICustomReportItem, IReportItem, IRenderComponent, IServiceProvider, IDocumentMapItem, IHasActionsMap, GrapeCity.ActiveReports.Core.Rendering.Internal.IBlockBox, IAccessibleItem {
 		/// <summary>
 		/// Fields are written as "&lt;%name/%&gt;" in the markup.
 		/// </summary>
@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.FormattedText {
 
 		private const string EmbeddedFieldEnd = "/%>";
 
-		private SOLDENIX.ActiveReports.Core.Rendering.Internal.HtmlDocument _parsedHtml;
+		private GrapeCity.ActiveReports.Core.Rendering.Internal.HtmlDocument _parsedHtml;
 
 		private bool _wasParsed;
 
@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.FormattedText {
 		public Dictionary<string, IAction> Actions { get; } = new Dictionary<string, IAction>();
 
 		public FormattedTextReportItem(IReportItemProgram<GrapeCity.ActiveReports.PageReportModel.ReportItem> definition, IDataScopeInternal dataScope) : base(definition, dataScope) {
-			SOLDENIX.ActiveReports.Core.Rendering.Internal.ReportItemPropertyBag source = new SOLDENIX.ActiveReports.Core.Rendering.Internal.ReportItemPropertyBag(ReportItemDefinition, RenderingContext, dataScope, definition);
+			GrapeCity.ActiveReports.Core.Rendering.Internal.ReportItemPropertyBag source = new GrapeCity.ActiveReports.Core.Rendering.Internal.ReportItemPropertyBag(ReportItemDefinition, RenderingContext, dataScope, definition);
 			string str = Convert.ToString(source.GetValue("Html")).Trim();
 			bool encodeFieldValues = true;
 			object encodeMailMergeFields = source.GetValue("EncodeMailMergeFields");
@@ -71,7 +71,7 @@ namespace GrapeCity.ActiveReports.FormattedText {
 					}
 					else {
 						if (encodeFieldValues) {
-							valueStr = SOLDENIX.ActiveReports.Core.Rendering.Internal.HtmlEncoding.HtmlEncode(valueStr);
+							valueStr = GrapeCity.ActiveReports.Core.Rendering.Internal.HtmlEncoding.HtmlEncode(valueStr);
 						}
 						// Replace swaps every occurrence of this exact field text, so a field used
 						// more than once is filled from one lookup.
@@ -98,7 +98,7 @@ namespace GrapeCity.ActiveReports.FormattedText {
 				// that null into the error message.
 				if (!_wasParsed) {
 					try {
-						_parsedHtml = SOLDENIX.ActiveReports.Core.Rendering.Internal.HtmlParser.FromString(Html);
+						_parsedHtml = GrapeCity.ActiveReports.Core.Rendering.Internal.HtmlParser.FromString(Html);
 						var locator = (GetService(typeof(ResourceLocator)) as ResourceLocator);
 						_parsedHtml.ResourceLocator = locator;
 					}
@@ -113,7 +113,7 @@ namespace GrapeCity.ActiveReports.FormattedText {
 			}
 		}
 
-		public SOLDENIX.ActiveReports.Core.Rendering.Internal.HtmlBox ContainingBlock { get; set; }
+		public GrapeCity.ActiveReports.Core.Rendering.Internal.HtmlBox ContainingBlock { get; set; }
 
 		public override ChangeResult OnClick(IReportItem owner, int x, int y, string id, MouseButton button) {
 			if (Actions.TryGetValue(id, out IAction action)) {
@@ -129,6 +129,6 @@ namespace GrapeCity.ActiveReports.FormattedText {
 		/// <summary>
 		/// The whole markup is exported encoded, so the markup tags appear as text.
 		/// </summary>
-		public string DataElementValue => SOLDENIX.ActiveReports.Core.Rendering.Internal.HtmlEncoding.HtmlEncode(Html);
+		public string DataElementValue => GrapeCity.ActiveReports.Core.Rendering.Internal.HtmlEncoding.HtmlEncode(Html);
 	}
 }

@@ -459,7 +459,7 @@ namespace GrapeCity.ActiveReports.General
 				// not itself start with this. or Me.; dotted paths and other expressions are
 				// rejected by the identifier check and left unchanged.
 				if (fieldGroup != null && !string.IsNullOrEmpty(fieldGroup.Value) &&
-					!fieldGroup.Value.StartsWith("this.") && !fieldGroup.Value.StartsWith("Me.", StringComparison.CurrentCultureIgnoreCase) && SOLDENIX.ActiveReports.Internal.IdentifierValidator.IsValidLanguageIndependentIdentifier(fieldGroup.Value))
+					!fieldGroup.Value.StartsWith("this.") && !fieldGroup.Value.StartsWith("Me.", StringComparison.CurrentCultureIgnoreCase) && GrapeCity.ActiveReports.Internal.IdentifierValidator.IsValidLanguageIndependentIdentifier(fieldGroup.Value))
 				{
 					return true;
 				}

@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.JpCalendar
     {
         static CultureInfoExtension()
         {
-            var rule = new SOLDENIX.ActiveReports.Internal.EraSettingsReader();
+            var rule = new GrapeCity.ActiveReports.Internal.EraSettingsReader();
             if(!rule.TryReadingCommonEraSettings(out var ex) || !rule.IsValid)
             {
                 if (ex != null)
@@ -22,7 +22,7 @@ namespace GrapeCity.ActiveReports.JpCalendar
                     DateTimeFormat.CustomJpCalendar = new JapaneseCalendarEx(ex);
                 }
             }
-            DateTimeFormat.CustomJpCalendar = (rule.IsValid) ? SOLDENIX.ActiveReports.Internal.JapaneseCalendarExtensions.ConfigureJpCalendar(rule) : null;
+            DateTimeFormat.CustomJpCalendar = (rule.IsValid) ? GrapeCity.ActiveReports.Internal.JapaneseCalendarExtensions.ConfigureJpCalendar(rule) : null;
         }
 
         /// <summary>

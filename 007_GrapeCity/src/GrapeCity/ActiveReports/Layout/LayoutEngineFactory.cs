@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Extensibility.Layout;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Layout
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using GrapeCity.ActiveReports.Core.Rdl.ObjectModel;
 using GrapeCity.ActiveReports.Rdl.Validation;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.PageReportModel

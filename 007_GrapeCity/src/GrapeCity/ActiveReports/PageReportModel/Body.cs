@@ -3,7 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Xml.Serialization;
 using GrapeCity.ActiveReports.Core.Rdl;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {

@@ -3,7 +3,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
     using GrapeCity.ActiveReports.Rdl;
     using GrapeCity.ActiveReports.Rdl.Validation;
     using GrapeCity.Enterprise.Data.Expressions;
-    using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+    using GrapeCity.ActiveReports.Core.Rdl.Serialization;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel;

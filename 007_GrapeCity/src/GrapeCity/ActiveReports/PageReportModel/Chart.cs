@@ -1,5 +1,5 @@
-using SOLDENIX.ActiveReports.Core.Rdl;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using GrapeCity.ActiveReports.Rdl;
 using System;
 using System.Collections;

@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.Rdl.Validation;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using Action = GrapeCity.ActiveReports.PageReportModel.Action;
 
 namespace GrapeCity.ActiveReports.PageReportModel

@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Rdl;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 
 namespace GrapeCity.ActiveReports.PageReportModel

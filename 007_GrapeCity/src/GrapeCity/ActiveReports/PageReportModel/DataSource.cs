@@ -204,7 +204,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
                 }
             // The expression check runs even when the errors above were added, so one connect
             // string can produce both an error and a warning.
-            SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportComponentValidation.AddExpressionWarning(ConnectString, validationEntries, context, "InvalidConnectStringExpression", new object[] { "ConnectionProperties", "ConnectionString", ConnectString }, this);
+            GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportComponentValidation.AddExpressionWarning(ConnectString, validationEntries, context, "InvalidConnectStringExpression", new object[] { "ConnectionProperties", "ConnectionString", ConnectString }, this);
             return (ValidationEntry[])validationEntries.ToArray(typeof(ValidationEntry));
         }
         private bool ConnectStringEmptyError

@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
     }
 }
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     internal sealed class DataSourcePromptCollection : Collection<GrapeCity.ActiveReports.PageReportModel.DataSourcePrompt>
     {

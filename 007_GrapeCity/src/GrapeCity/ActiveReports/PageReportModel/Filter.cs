@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Rdl.AssemblyResources;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Rdl.Validation;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {

@@ -2,7 +2,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Linq;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.PageReportModel

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
@@ -150,7 +150,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
     }
 }
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     internal sealed class ItemChangeEventArgs<T>
     {

@@ -1,8 +1,8 @@
 using System;
 using GrapeCity.ActiveReports.Rdl.Validation;
 using System.Collections;
-using SOLDENIX.ActiveReports.Core.Rdl;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.PageReportModel

@@ -3,7 +3,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.ActiveReports.Rdl.Definition;
 using GrapeCity.ActiveReports.Rdl.Validation;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Rdl.Definition;
 using System.Collections;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Rdl.Xml;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;   
 
 namespace GrapeCity.ActiveReports.PageReportModel

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Globalization;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {

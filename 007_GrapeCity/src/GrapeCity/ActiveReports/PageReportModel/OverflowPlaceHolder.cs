@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 
 namespace GrapeCity.ActiveReports.PageReportModel

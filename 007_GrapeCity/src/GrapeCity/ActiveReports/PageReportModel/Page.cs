@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Drawing.Design;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using System.Collections.Generic;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.ActiveReports.Rdl.Validation;
 using GrapeCity.Enterprise.Data.Expressions;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Rdl.Validation;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {

@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using GrapeCity.ActiveReports.Rdl.AssemblyResources;
 using GrapeCity.ActiveReports.Rdl.Validation;
-using SOLDENIX.ActiveReports;
+using GrapeCity.ActiveReports;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
@@ -589,7 +589,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 	}
 }
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	internal class ReportItemPositionComparer : System.Collections.Generic.IComparer<GrapeCity.ActiveReports.PageReportModel.ReportItem>
 	{

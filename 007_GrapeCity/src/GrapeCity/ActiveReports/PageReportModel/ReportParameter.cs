@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Rdl.AssemblyResources;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using GrapeCity.ActiveReports.Rdl.Validation;
 using GrapeCity.ActiveReports.Rdl.Tools;
 

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Rdl.Validation;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using GrapeCity.Enterprise.Data.Expressions;
 using ValidationContext=GrapeCity.ActiveReports.Rdl.Validation.ValidationContext;
 

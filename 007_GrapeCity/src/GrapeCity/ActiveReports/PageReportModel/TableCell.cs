@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.ActiveReports.Rdl.Validation;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {

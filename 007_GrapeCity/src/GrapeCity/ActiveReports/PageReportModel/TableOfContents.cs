@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using GrapeCity.ActiveReports.Rdl.AssemblyResources;
 using GrapeCity.ActiveReports.Rdl.Validation;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {

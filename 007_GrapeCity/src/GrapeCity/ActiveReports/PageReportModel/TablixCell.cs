@@ -154,7 +154,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
             {
                 // The name must pass the CLR identifier check; null or empty names go to that
                 // check as well.
-                if (!SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportComponentValidation.IsValidCLRIdentifier(_dataElementName))
+                if (!GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportComponentValidation.IsValidCLRIdentifier(_dataElementName))
                 {
                     string msg = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources.bppp;
                     arrayList.Add(new ValidationEntry(Severity.Error, msg, this));

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Rdl.AssemblyResources;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {

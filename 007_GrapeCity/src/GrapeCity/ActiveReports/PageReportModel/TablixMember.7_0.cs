@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using GrapeCity.ActiveReports.Rdl.AssemblyResources;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 // Suppress warnings about missing xml comments
 #pragma warning disable 1591

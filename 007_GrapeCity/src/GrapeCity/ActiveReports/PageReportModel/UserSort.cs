@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using GrapeCity.ActiveReports.Rdl.Validation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Rdl.Tools;

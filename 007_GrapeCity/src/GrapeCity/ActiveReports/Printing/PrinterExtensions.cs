@@ -1,5 +1,5 @@
 using System.Drawing.Printing;
-using SOLDENIX.ActiveReports.Win.Internal;
+using GrapeCity.ActiveReports.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Printing
 {

@@ -22,7 +22,7 @@ using GrapeCity.ActiveReports.Core.Rendering.Data;
 using GrapeCity.ActiveReports.Core.Rendering.ReportParameters;
 using GrapeCity.ActiveReports.Rendering.RenderingTree;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using DefinitionReport = GrapeCity.Enterprise.Data.DataEngine.Definitions.Report;
 
 namespace GrapeCity.ActiveReports.Rendering

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering
 {
@@ -22,7 +22,7 @@ namespace GrapeCity.ActiveReports.Rendering
 			_graphicsFactory = GrapeCity.ActiveReports.Rendering.Tools.RenderersFactory.Instance;
 			var imageRenderer = ReportUtilities.IsWindows ? GrapeCity.ActiveReports.Tools.WinCoreTools.GetGdiImageRenderer(_graphicsFactory, fonts) : null;
 
-			_imageRenderer = imageRenderer ?? new SOLDENIX.ActiveReports.Internal.ImageRenderer(_graphicsFactory, fonts);
+			_imageRenderer = imageRenderer ?? new GrapeCity.ActiveReports.Internal.ImageRenderer(_graphicsFactory, fonts);
 		}
 
 		public TRenderer GetRenderer<TRenderer>(IReportItem reportItem) where TRenderer : class, IRenderer

@@ -17,7 +17,7 @@ using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.ActiveReports.Rendering.Data;
 using GrapeCity.ActiveReports.Rendering.Properties;
 using GrapeCity.ActiveReports.Rdl.Tools;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
 using Report = GrapeCity.Enterprise.Data.DataEngine.Definitions.Report;
 using IEvaluationContext = GrapeCity.ActiveReports.Core.Rendering.IEvaluationContext;

@@ -18,7 +18,7 @@ using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using DVChart = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IChart;
 using Style = GrapeCity.ActiveReports.Extensibility.Rendering.Components.IStyle;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering
 {

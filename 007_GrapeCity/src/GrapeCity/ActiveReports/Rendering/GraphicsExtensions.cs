@@ -1,5 +1,5 @@
 using System.Drawing;
-using SOLDENIX.ActiveReports.Core.Drawing.Gdi.Internal;
+using GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering
 {

@@ -15,7 +15,7 @@ using GrapeCity.ActiveReports.Rendering.RenderingTree.Parameters;
 using GrapeCity.ActiveReports.Rendering.RenderingTree.Tools;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering
 {

@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.Rendering
     {
         private GrapeCity.ActiveReports.Extensibility.Rendering.Components.LicenseLevel? _licenseLevel = null;
         private System.Func<bool, string> _evalMessageGetter = null;
-        internal SOLDENIX.ActiveReports.Core.Rendering.Internal.RenderingContext2 _renderingContext;
+        internal GrapeCity.ActiveReports.Core.Rendering.Internal.RenderingContext2 _renderingContext;
         private GrapeCity.Enterprise.Data.DataEngine.Definitions.Report _dataDef = null;
         private GrapeCity.ActiveReports.Rendering.ResourceLocator _resourceLocator;
         private readonly System.IServiceProvider _services;
@@ -114,7 +114,7 @@ namespace GrapeCity.ActiveReports.Rendering
                 this.Data = null;
             }
 
-            SOLDENIX.ActiveReports.Core.Rendering.Internal.RenderedReport result = ProcessReport(skipValidation, token, interactiveActions);
+            GrapeCity.ActiveReports.Core.Rendering.Internal.RenderedReport result = ProcessReport(skipValidation, token, interactiveActions);
             if ((_evalMessageGetter != null))
             {
                 result.SetEvaluationMessageProvider(_evalMessageGetter);
@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Rendering
             return result;
         }
 
-        private SOLDENIX.ActiveReports.Core.Rendering.Internal.RenderedReport ProcessReport(bool skipValidation, System.Threading.CancellationToken token, GrapeCity.ActiveReports.Core.Rendering.Interactivity.ActionKey[] interactiveActions)
+        private GrapeCity.ActiveReports.Core.Rendering.Internal.RenderedReport ProcessReport(bool skipValidation, System.Threading.CancellationToken token, GrapeCity.ActiveReports.Core.Rendering.Interactivity.ActionKey[] interactiveActions)
         {
             GrapeCity.ActiveReports.Core.Rendering.Data.ReportSnapshot snapshot = this.Data;
             // A subreport snapshot carries data built by the parent, so this processor never
@@ -157,7 +157,7 @@ namespace GrapeCity.ActiveReports.Rendering
                 _renderingContext = _renderingContext.aucr();
             }
 
-            SOLDENIX.ActiveReports.Core.Rendering.Internal.RenderingContext2 schemaContext = _renderingContext;
+            GrapeCity.ActiveReports.Core.Rendering.Internal.RenderingContext2 schemaContext = _renderingContext;
             // Current parameter values are captured by name, with label and value, so the next run
             // can tell whether the stored snapshot still matches.
             System.Collections.Generic.Dictionary<string, System.Collections.Generic.List<GrapeCity.ActiveReports.Core.Rendering.Data.ReportParameterInfo<object>>> parameterInfos = Parameters?.ToDictionary(parameter => parameter.Name, parameter => parameter.Values.OfType<GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValue>().Select(value => new GrapeCity.ActiveReports.Core.Rendering.Data.ReportParameterInfo<object>(value.Label, value.Value)).ToList());
@@ -238,11 +238,11 @@ namespace GrapeCity.ActiveReports.Rendering
             // parameters used, which the reuse check compares on the next run.
             this.Data = new GrapeCity.ActiveReports.Core.Rendering.Data.ReportSnapshot(dataSnapshot, null, subreportsInfo, evalMessage: this.Data?.EvaluationMessage, signature: this.Data?.Signature, parameters: parameterInfos);
             GrapeCity.Enterprise.Data.DataEngine.Definitions.Report dataDefinition = this.Data.Data.ReportDataDefinition;
-            SOLDENIX.ActiveReports.Core.Rendering.Internal.GroupMemberScope rootScope = new SOLDENIX.ActiveReports.Core.Rendering.Internal.GroupMemberScope(dataDefinition.Name, dataDefinition.Content, resultTree.Data, this.EvaluationContext);
+            GrapeCity.ActiveReports.Core.Rendering.Internal.GroupMemberScope rootScope = new GrapeCity.ActiveReports.Core.Rendering.Internal.GroupMemberScope(dataDefinition.Name, dataDefinition.Content, resultTree.Data, this.EvaluationContext);
             schemaContext.aucl = rootScope;
             schemaContext.CreateReportItems(_report.Body.ReportItems, rootScope);
-            SOLDENIX.ActiveReports.Core.Rendering.Internal.ReportServiceContainer serviceContainer = CreateServiceContainer();
-            SOLDENIX.ActiveReports.Core.Rendering.Internal.RenderedReport renderedReport = new SOLDENIX.ActiveReports.Core.Rendering.Internal.RenderedReport(schemaContext, _report, serviceContainer, rootScope);
+            GrapeCity.ActiveReports.Core.Rendering.Internal.ReportServiceContainer serviceContainer = CreateServiceContainer();
+            GrapeCity.ActiveReports.Core.Rendering.Internal.RenderedReport renderedReport = new GrapeCity.ActiveReports.Core.Rendering.Internal.RenderedReport(schemaContext, _report, serviceContainer, rootScope);
             // The container and context receive the rendered report only after it exists, because
             // its constructor needs the container first.
             serviceContainer.SetReport(renderedReport);
@@ -250,9 +250,9 @@ namespace GrapeCity.ActiveReports.Rendering
             return renderedReport;
         }
 
-        private SOLDENIX.ActiveReports.Core.Rendering.Internal.ReportServiceContainer CreateServiceContainer()
+        private GrapeCity.ActiveReports.Core.Rendering.Internal.ReportServiceContainer CreateServiceContainer()
         {
-            SOLDENIX.ActiveReports.Core.Rendering.Internal.ReportServiceContainer ret = new SOLDENIX.ActiveReports.Core.Rendering.Internal.ReportServiceContainer(_services);
+            GrapeCity.ActiveReports.Core.Rendering.Internal.ReportServiceContainer ret = new GrapeCity.ActiveReports.Core.Rendering.Internal.ReportServiceContainer(_services);
             // Execution time is stamped each time a report is produced, not when the processor is
             // created.
             _reportInformationService.ExecutionTime = System.DateTime.Now;
@@ -268,7 +268,7 @@ namespace GrapeCity.ActiveReports.Rendering
             return ret;
         }
 
-        private void ApplyInteractivity(SOLDENIX.ActiveReports.Core.Rendering.Internal.RenderingContext2 context, GrapeCity.ActiveReports.Core.Rendering.Interactivity.ActionKey[] actions)
+        private void ApplyInteractivity(GrapeCity.ActiveReports.Core.Rendering.Internal.RenderingContext2 context, GrapeCity.ActiveReports.Core.Rendering.Interactivity.ActionKey[] actions)
         {
             if ((actions == null))
             {
@@ -316,7 +316,7 @@ namespace GrapeCity.ActiveReports.Rendering
             return false;
         }
 
-        private void ValidateSnapshot(SOLDENIX.ActiveReports.Core.Rendering.Internal.RenderingContext2 context, GrapeCity.ActiveReports.Core.Rendering.Data.ReportDataSnapshot snapshotData)
+        private void ValidateSnapshot(GrapeCity.ActiveReports.Core.Rendering.Internal.RenderingContext2 context, GrapeCity.ActiveReports.Core.Rendering.Data.ReportDataSnapshot snapshotData)
         {
             GrapeCity.ActiveReports.Rendering.Subreports.SubreportService subreportService = new GrapeCity.ActiveReports.Rendering.Subreports.SubreportService(_report, context.ReportStore, this.Data?.Subreports);
             // The snapshot must fit the data definition built from this report; if it does not
@@ -327,9 +327,9 @@ namespace GrapeCity.ActiveReports.Rendering
             }
         }
 
-        internal SOLDENIX.ActiveReports.Core.Rendering.Internal.RenderingContext2 CreateRenderingContext(GrapeCity.ActiveReports.PageReportModel.Report report)
+        internal GrapeCity.ActiveReports.Core.Rendering.Internal.RenderingContext2 CreateRenderingContext(GrapeCity.ActiveReports.PageReportModel.Report report)
         {
-            return new SOLDENIX.ActiveReports.Core.Rendering.Internal.RenderingContext2(new GrapeCity.ActiveReports.Rendering.ReportStore(report, _resourceLocator), GrapeCity.ActiveReports.Core.Rendering.ReportEval.MakeEvaluator(this.EvaluationContext), this.ReportItemFactory, CreateSubreport, this.Data?.Subreports, _interactiveStateStore);
+            return new GrapeCity.ActiveReports.Core.Rendering.Internal.RenderingContext2(new GrapeCity.ActiveReports.Rendering.ReportStore(report, _resourceLocator), GrapeCity.ActiveReports.Core.Rendering.ReportEval.MakeEvaluator(this.EvaluationContext), this.ReportItemFactory, CreateSubreport, this.Data?.Subreports, _interactiveStateStore);
         }
 
         public void SetEvaluationMessage(System.Func<bool, string> evalMessageGetter)
@@ -357,7 +357,7 @@ namespace GrapeCity.ActiveReports.Rendering
         /// config, custom context, services, item factory and validation setting; its data comes
         /// from the parent as a subreport snapshot.
         /// </summary>
-        private GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport CreateSubreport(SOLDENIX.ActiveReports.Core.Rendering.Internal.RenderingContext2 context, GrapeCity.ActiveReports.PageReportModel.Report report, System.Collections.Generic.IEnumerable<GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataParameter> parameters, GrapeCity.ActiveReports.Core.Rendering.Data.ReportDataSnapshot data)
+        private GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport CreateSubreport(GrapeCity.ActiveReports.Core.Rendering.Internal.RenderingContext2 context, GrapeCity.ActiveReports.PageReportModel.Report report, System.Collections.Generic.IEnumerable<GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataParameter> parameters, GrapeCity.ActiveReports.Core.Rendering.Data.ReportDataSnapshot data)
         {
             if ((report == null))
             {
@@ -373,7 +373,7 @@ namespace GrapeCity.ActiveReports.Rendering
             };
             // Parameter values from the parent are applied before Process, so validation and the
             // render see them.
-            SOLDENIX.ActiveReports.Core.Rendering.Internal.ParameterValueHelpers.SetParametersValues(ret.Parameters, parameterValues);
+            GrapeCity.ActiveReports.Core.Rendering.Internal.ParameterValueHelpers.SetParametersValues(ret.Parameters, parameterValues);
             return ret.Process(false, false);
         }
     }

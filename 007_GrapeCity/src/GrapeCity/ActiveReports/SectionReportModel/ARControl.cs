@@ -21,7 +21,7 @@ using System.Reflection;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gc;
 using GrapeCity.ActiveReports.FontResolver;
 using GrapeCity.ActiveReports.Configuration;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.SectionReportModel
 {
@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 	[Designer("GrapeCity.ActiveReports.Design.ArDesigner.Designers.ReportControlDesigner, SOLDENIX.ActiveReports.Design.Win, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", typeof(IDesigner))]
 	[DesignerSerializer("GrapeCity.ActiveReports.Serializer.ControlCodeDomSerializer, SOLDENIX.ActiveReports.Serializer, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
 	[TypeConverter(typeof(ExpandableObjectConverter))]
-    [SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl")]
+    [GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl")]
     [ToolboxItem(false)]
 	[ToolboxItemFilter("GrapeCity.ActiveReports.SectionReportModel.ARControl", ToolboxItemFilterType.Require)]
 	public class ARControl : IComponent, GrapeCity.ActiveReports.Controls.Design.IPersistControl, IRenderableItem
@@ -320,7 +320,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				return false;
 			}
 			// Null or empty is rejected first; anything else must also pass the identifier rule.
-			return SOLDENIX.ActiveReports.Internal.IdentifierValidator.IsValidLanguageIndependentIdentifier(name);
+			return GrapeCity.ActiveReports.Internal.IdentifierValidator.IsValidLanguageIndependentIdentifier(name);
 		} // method IsNameValid
 
 		/// <summary>
@@ -396,7 +396,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Invalid name.
 		/// <exception cref="T:System.InvalidOperationException"><b>Name</b> in use.</exception>
 		[ParenthesizePropertyName(true)]
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Name")]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Name")]
 		[Category("Design")]
 		[Browsable(false)]
 		public string Name
@@ -460,7 +460,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Determines whether the control is visible when printed and found in the exported document.
 		/// </summary>
 		[DefaultValue(true)]
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Visible")]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Visible")]
 		[Category("Behavior")]
 		public bool Visible
 		{ // property Visible
@@ -473,7 +473,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// </summary>
 		[Browsable(false)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[TypeConverter(typeof(SOLDENIX.ActiveReports.Internal.RectangleFConverter))] 
+		[TypeConverter(typeof(GrapeCity.ActiveReports.Internal.RectangleFConverter))] 
 		public RectangleF Bounds
 		{
 			get
@@ -492,9 +492,9 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			/// <summary>
 			/// Gets or sets the location of the upper-left corner of the <see cref="ARControl"/>.
 		/// </summary>
-		[TypeConverter(typeof(SOLDENIX.ActiveReports.Internal.PointFConverter))]
+		[TypeConverter(typeof(GrapeCity.ActiveReports.Internal.PointFConverter))]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Location")]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Location")]
 		[Category("Layout")]
 		public virtual PointF Location
 		{ // property Location
@@ -527,7 +527,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// </exception>
 		[TypeConverter(typeof(GrapeCity.ActiveReports.AR.TypeConverters.SizeFConverter))]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Size")]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Size")]
 		[Category("Layout")]
 		public virtual SizeF Size
 		{ // property Size
@@ -572,7 +572,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
             /// Gets or sets the x-coordinate of the left edge of this <see cref="ARControl"/> in an inch point.
         /// </summary>
 		[Browsable(false)]
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Left")]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Left")]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)] 
 		[Localizable(true)]
 		[Category("Layout")]
@@ -588,7 +588,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets the y-coordinate of the top edge of this <see cref="ARControl"/> in an inch point.
 		/// </summary>
 		[Browsable(false)]
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Top")]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Top")]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		[Localizable(true)]
 		[Category("Layout")]
@@ -602,7 +602,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets the width of this <see cref="ARControl"/> in an inch point.
 		/// </summary>
 		[Browsable(false)]
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Width")]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Width")]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		[Localizable(true)]
 		[Category("Layout")]
@@ -616,7 +616,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets the height of this <see cref="ARControl"/> in an inch point.
 		/// </summary>
 		[Browsable(false)]
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Height")]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Height")]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		[Localizable(true)]
 		[Category("Layout")]
@@ -637,8 +637,8 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// <exception cref="T:System.ArgumentException"> Data field must be the name of a field in <see cref="SectionReport.DataSource"/>.</exception>
 		/// <exception cref="T:System.ArgumentNullException"> Data field cannot be empty.</exception>
 		[DefaultValue(null)]
-		[TypeConverter(typeof(SOLDENIX.ActiveReports.Internal.DataFieldConverter))]
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_DataField")]
+		[TypeConverter(typeof(GrapeCity.ActiveReports.Internal.DataFieldConverter))]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_DataField")]
 		[Category("Data")]
 		public virtual string DataField
 		{ // property DataField
@@ -660,7 +660,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets the appearance of the <see cref="Border"/> for the control.
 		/// </summary>
 		[Browsable(false)]
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Border")]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Border")]
 		[Category("Appearance")]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public virtual Border Border
@@ -684,7 +684,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// </summary>
 		[DefaultValue(null)]
 		[TypeConverter(typeof(StringConverter))]
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Tag")]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_Tag")]
 		[Category("Data")]
 		public object Tag
 		{
@@ -834,12 +834,12 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		{
 		}
 
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_GetBounds")]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_GetBounds")]
 		public RectangleF GetBounds()
 		{
 		    return new RectangleF(m_location, m_size);
 		}
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_SetBounds")]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_SetBounds")]
 		public void SetBounds(RectangleF bounds)
 		{
 			Location = bounds.Location;
@@ -1509,7 +1509,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Brings the <see cref="ARControl"/> object to the front of
 		/// the z-order of controls.
 		/// </summary>
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_BringToFront")]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_BringToFront")]
 		public void BringToFront()
 		{
 			// A control not yet in a collection has no z-order, so the call does nothing.
@@ -1524,7 +1524,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Sends the <see cref="ARControl"/> object to the rear of
 		/// the z-order of controls.
 		/// </summary>
-		[SOLDENIX.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_SendToBack")]
+		[GrapeCity.ActiveReports.Internal.LocalizedDescription("Desc_ARControl_SendToBack")]
 		public void SendToBack()
 		{
 			if (m_parentControls == null)

@@ -14,9 +14,9 @@ using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Tools;
 using GrapeCity.ActiveReports.Xml;
 using System.Drawing.Design;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using GrapeCity.ActiveReports.Document.Section;
-using SOLDENIX.DrawingCore.Imaging;
+using GrapeCity.DrawingCore.Imaging;
 using MivoVia;
 using JetBrains.Annotations;
 using GrapeCity.ActiveReports.Core.Document;
@@ -256,7 +256,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// <summary>
 		/// Gets or sets the foreground color of this control.
 		/// </summary>
-		[TypeConverter(typeof(SOLDENIX.ActiveReports.Internal.ColorConverter))]
+		[TypeConverter(typeof(GrapeCity.ActiveReports.Internal.ColorConverter))]
 		[Editor("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditor, SOLDENIX.ActiveReports.Design.Win, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", typeof(UITypeEditor))]
 		[DefaultValue(typeof(Color), "Black")]
 		[LocalizedDescription("Desc_Barcode_ForeColor")]

@@ -11,14 +11,14 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 	/// Referencing an expression returns a Boolean value based on a condition.
 	/// </summary>
 	[global::GrapeCity.ActiveReports.Controls.Design.DefaultSize(1, 0.2f)]
-	[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox))]
+	[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox))]
 	[ToolboxItem(false)]
 	[ToolboxBitmap(typeof(Resources), "Resources.CheckBox.bmp")]
 	[DefaultProperty("Text")]
 	[Designer("GrapeCity.ActiveReports.Design.ArDesigner.Designers.TextEditDesignerWithStyle, SOLDENIX.ActiveReports.Design.Win, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff")]
-	[global::SOLDENIX.ActiveReports.Internal.LocalizedDisplayNameAttribute(nameof(global::GrapeCity.ActiveReports.Messages.CheckBoxDisplayName))]
+	[global::GrapeCity.ActiveReports.Internal.LocalizedDisplayNameAttribute(nameof(global::GrapeCity.ActiveReports.Messages.CheckBoxDisplayName))]
 	public sealed class
-		CheckBox : ARControl, global::SOLDENIX.ActiveReports.Internal.IRenderableItem, ISupportInitialize
+		CheckBox : ARControl, global::GrapeCity.ActiveReports.Internal.IRenderableItem, ISupportInitialize
 	{
 		/// <summary>
 		/// These bit values are stored in QuickSave data. Changing them or reusing a bit makes
@@ -33,12 +33,12 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		}
 
 		private bool initialized;
-		private readonly global::SOLDENIX.ActiveReports.Internal.CssStyle m_style;
+		private readonly global::GrapeCity.ActiveReports.Internal.CssStyle m_style;
 
 		/// <summary>Create a new instance of the CheckBox class</summary>
 		public CheckBox()
 		{
-			m_style = new global::SOLDENIX.ActiveReports.Internal.CssStyle();
+			m_style = new global::GrapeCity.ActiveReports.Internal.CssStyle();
 			// The global style sheet is attached before any class name is applied.
 			m_style.SetStyleSheet(SectionReport.GlobalStyleSheet);
 			m_size = new SizeF(1f, 0.2f);
@@ -51,7 +51,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		private string _className = "Normal";
 		private PaddingEx _padding = PaddingEx.Empty;
 		/// <inheritdoc/>
-		[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_Padding))]
+		[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_Padding))]
 		[Category("Layout")]
 		[DefaultValue(typeof(PaddingEx), "0, 0, 0, 0")]
 		[TypeConverter(typeof(PaddingEx.PaddingExConverter))]
@@ -63,7 +63,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				// The comparison is made before clamping. Any negative side is stored as zero.
 				if (_padding != value)
 				{
-					_padding = global::SOLDENIX.ActiveReports.Internal.PaddingHelpers.ClampNegativePaddingToZero(value);
+					_padding = global::GrapeCity.ActiveReports.Internal.PaddingHelpers.ClampNegativePaddingToZero(value);
 				}
 			}
 		}
@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// <summary>
 		/// The text associated with the control.
 		/// </summary>
-		[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_Text))]
+		[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_Text))]
 		[Category("Data")]
 		[Localizable(true)]
 		[Editor("System.ComponentModel.Design.MultilineStringEditor, System.Design, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets a value indicating the on-off state of the check box.
 		/// </summary>
 		[DefaultValue(false)]
-		[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_Checked))]
+		[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_Checked))]
 		[Category("Behavior")]
 		public bool Checked
 		{
@@ -101,7 +101,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// cannot be converted throws, and that exception is swallowed, so Checked keeps its
 		/// previous value.
 		/// </summary>
-		void global::SOLDENIX.ActiveReports.Internal.IRenderableItem.SetDefaultBoundValue(object value)
+		void global::GrapeCity.ActiveReports.Internal.IRenderableItem.SetDefaultBoundValue(object value)
 		{
 			if (value is bool)
 			{
@@ -122,7 +122,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// </summary>
 		[DefaultValue("Normal")]
 		[TypeConverter(typeof(global::GrapeCity.ActiveReports.AR.TypeConverters.ReportClassNameConverter))]
-		[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_ClassName))]
+		[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_ClassName))]
 		[Category("Appearance")]
 		[Localizable(true)]
 		public string ClassName
@@ -152,7 +152,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// <summary>
 		/// Gets or sets the content of the STYLE element in textual form.
 		/// </summary>
-		[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_Style))]
+		[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_Style))]
 		[Category("Appearance")]
 		[RefreshProperties(RefreshProperties.All)]
 		[Localizable(true)]
@@ -181,11 +181,11 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// <summary>
 		/// Gets or sets the foreground color of the check box.
 		/// </summary>
-		[TypeConverter(typeof(global::SOLDENIX.ActiveReports.Internal.ColorConverter))]
+		[TypeConverter(typeof(global::GrapeCity.ActiveReports.Internal.ColorConverter))]
 		[Editor("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditor, SOLDENIX.ActiveReports.Design.Win, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", typeof(UITypeEditor))]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[DefaultValue(typeof(Color), "Black")]
-		[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_ForeColor))]
+		[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_ForeColor))]
 		[Category("Appearance")]
 		public Color ForeColor
 		{
@@ -207,11 +207,11 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// <summary>
 		/// Gets or sets the background color of the check box.
 		/// </summary>
-		[TypeConverter(typeof(global::SOLDENIX.ActiveReports.Internal.TransparentColorConverter))]
+		[TypeConverter(typeof(global::GrapeCity.ActiveReports.Internal.TransparentColorConverter))]
 		[Editor("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditorWithTransparent, SOLDENIX.ActiveReports.Design.Win, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", typeof(UITypeEditor))]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[DefaultValue(typeof(Color), "Transparent")]
-		[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_BackColor))]
+		[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_BackColor))]
 		[Category("Appearance")]
 		public Color BackColor
 		{
@@ -236,7 +236,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// <value>A font to apply to the text for the control.</value>
 		[Editor("GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors.FontTypeEditor, SOLDENIX.ActiveReports.Design.Win, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", typeof(UITypeEditor))]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_Font))]
+		[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_Font))]
 		[Category("Appearance")]
 		[NotifyParentProperty(true)]
 		[Browsable(true)]
@@ -272,7 +272,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[DefaultValue(WrapMode.WordWrap)]
-		[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_WrapMode))]
+		[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_WrapMode))]
 		[Category("Appearance")]
 		public WrapMode WrapMode
 		{
@@ -332,14 +332,14 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets the alignment of the flag and the select box.
 		/// </summary>
 		[DefaultValue(typeof(ContentAlignment), "MiddleLeft")]
-		[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_CheckAlignment))]
+		[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute(nameof(global::GrapeCity.ActiveReports.Messages.Desc_CheckBox_CheckAlignment))]
 		[Category("Behavior")]
 		public ContentAlignment CheckAlignment
 		{
 			get { return m_checkAlign; }
 			set { m_checkAlign = value; }
 		}
-		void global::SOLDENIX.ActiveReports.Internal.IRenderableItem.SetStyleSheet(global::MivoVia.StyleSheet styleSheet)
+		void global::GrapeCity.ActiveReports.Internal.IRenderableItem.SetStyleSheet(global::MivoVia.StyleSheet styleSheet)
 		{
 			m_style.SetStyleSheet(styleSheet);
 			// The stored class name is applied again so it resolves against the new style sheet.
@@ -354,7 +354,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		#region IRenderable メンバ
 		private const float CHECKBOX_SIZE = 0.125f;
 
-		void global::SOLDENIX.ActiveReports.Internal.IRenderableItem.Render(global::GrapeCity.ActiveReports.Document.Section.DrawCanvas canvas, PointF parentLocation, float yClipBegin, float yClipEnd)
+		void global::GrapeCity.ActiveReports.Internal.IRenderableItem.Render(global::GrapeCity.ActiveReports.Document.Section.DrawCanvas canvas, PointF parentLocation, float yClipBegin, float yClipEnd)
 		{
 			RectangleF borderRect = new RectangleF(m_location.X + parentLocation.X, m_location.Y + parentLocation.Y, m_size.Width, Height);
 			// 背景色の描画
@@ -553,34 +553,34 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// <inheritdoc/>
 		protected override bool WriteXml(XmlElement controlNode)
 		{
-			global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteStringAttr(controlNode, "Type", "AR.CheckBox");
+			global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteStringAttr(controlNode, "Type", "AR.CheckBox");
 			// The Type attribute is written before the base attributes. When the base write fails,
 			// no CheckBox attributes are added.
 			if (!base.WriteXml(controlNode))
 				return false;
 
 			if (m_text != null)
-				global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteStringAttr(controlNode, "Caption", m_text);
+				global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteStringAttr(controlNode, "Caption", m_text);
 			if (m_bChecked)
-				global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteBoolAttr(controlNode, "Value", true);
+				global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteBoolAttr(controlNode, "Value", true);
 			if (ClassName != "Normal")
-				global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteStringAttr(controlNode, "ClassName", this.ClassName);
+				global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteStringAttr(controlNode, "ClassName", this.ClassName);
 			string style = m_style.CSSText;
 			if (style != null && style.Length != 0)
-				global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteStringAttr(controlNode, "Style", style);
+				global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteStringAttr(controlNode, "Style", style);
 
 			// BackStyle 1 marks an opaque background. ReadXml treats its absence as Transparent.
 			if (BackColor != Color.Transparent && BackColor != Color.Empty)
 			{
-				global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteI4Attr(controlNode, "BackStyle", 1);
+				global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteI4Attr(controlNode, "BackStyle", 1);
 			}
 
 			if (m_checkAlign != ContentAlignment.MiddleLeft)
 			{
-				global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteI4Attr(controlNode, "ContentAlign", (int)m_checkAlign);
+				global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteI4Attr(controlNode, "ContentAlign", (int)m_checkAlign);
 			}
 
-			global::SOLDENIX.ActiveReports.Internal.LayoutHelper2.WritePaddingXml(controlNode, Padding);
+			global::GrapeCity.ActiveReports.Internal.LayoutHelper2.WritePaddingXml(controlNode, Padding);
 
 			return true;
 		}
@@ -597,13 +597,13 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			// Each field is reset to its default before reading, because WriteXml leaves out
 			// attributes that hold default values.
 			m_text = null;
-			global::SOLDENIX.ActiveReports.Internal.PropertyNames2.ReadString(controlNode, "Caption", ref m_text);
+			global::GrapeCity.ActiveReports.Internal.PropertyNames2.ReadString(controlNode, "Caption", ref m_text);
 			m_bChecked = false;
-			global::SOLDENIX.ActiveReports.Internal.PropertyNames2.ReadBool(controlNode, "Value", ref m_bChecked);
+			global::GrapeCity.ActiveReports.Internal.PropertyNames2.ReadBool(controlNode, "Value", ref m_bChecked);
 			string className = null;
-			global::SOLDENIX.ActiveReports.Internal.PropertyNames2.ReadString(controlNode, "ClassName", ref className);
+			global::GrapeCity.ActiveReports.Internal.PropertyNames2.ReadString(controlNode, "ClassName", ref className);
 			string style = null;
-			global::SOLDENIX.ActiveReports.Internal.PropertyNames2.ReadString(controlNode, "Style", ref style);
+			global::GrapeCity.ActiveReports.Internal.PropertyNames2.ReadString(controlNode, "Style", ref style);
 			// A null class name becomes "Normal" through the ClassName setter. The CSS text is
 			// applied after the class is set.
 			ClassName = className;
@@ -612,18 +612,18 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			int i32 = 0;
 			// Without BackStyle equal to 1, the back color is forced to Transparent after the CSS
 			// text is applied. This overrides any background that the style set.
-			if (!global::SOLDENIX.ActiveReports.Internal.PropertyNames2.ReadInt32(controlNode, "BackStyle", ref i32) || i32 != 1)
+			if (!global::GrapeCity.ActiveReports.Internal.PropertyNames2.ReadInt32(controlNode, "BackStyle", ref i32) || i32 != 1)
 			{
 				this.BackColor = Color.Transparent;
 			}
 
 			m_checkAlign = ContentAlignment.MiddleLeft;
-			if (global::SOLDENIX.ActiveReports.Internal.PropertyNames2.ReadInt32(controlNode, "ContentAlign", ref i32))
+			if (global::GrapeCity.ActiveReports.Internal.PropertyNames2.ReadInt32(controlNode, "ContentAlign", ref i32))
 			{
 				m_checkAlign = (ContentAlignment)i32;
 			}
 
-			Padding = global::SOLDENIX.ActiveReports.Internal.LayoutHelper2.ReadPadding(controlNode);
+			Padding = global::GrapeCity.ActiveReports.Internal.LayoutHelper2.ReadPadding(controlNode);
 
 			RaiseOnComponentChanged();
 			return true;
@@ -667,7 +667,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			}
 			if ((nFlag & (uint)QuickSaveFlags.PADDING) != 0)
 			{
-				global::SOLDENIX.ActiveReports.Internal.LayoutHelper2.WritePaddingBinary(binWriter, Padding);
+				global::GrapeCity.ActiveReports.Internal.LayoutHelper2.WritePaddingBinary(binWriter, Padding);
 			}
 		}
 		/// <inheritdoc/>
@@ -703,7 +703,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				ForeColor = Color.Black;
 			}
 			Padding = (nFlag & (uint)QuickSaveFlags.PADDING) != 0 ?
-				global::SOLDENIX.ActiveReports.Internal.LayoutHelper2.ReadPadding(binReader) : PaddingEx.Empty;
+				global::GrapeCity.ActiveReports.Internal.LayoutHelper2.ReadPadding(binReader) : PaddingEx.Empty;
 		}
 
 		[EditorBrowsable(EditorBrowsableState.Never)]

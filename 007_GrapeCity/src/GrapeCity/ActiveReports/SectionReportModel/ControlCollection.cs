@@ -7,7 +7,7 @@ using System.Drawing.Design;
 using System.Globalization;
 using GrapeCity.ActiveReports.Data;
 using GrapeCity.ActiveReports.Document;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.SectionReportModel
 {

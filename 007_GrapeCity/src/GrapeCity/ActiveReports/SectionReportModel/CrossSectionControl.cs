@@ -1,5 +1,5 @@
 using System.Xml;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -245,7 +245,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		[DefaultValue(typeof(Color), "Black")]
 		[LocalizedDescription("Desc_Line_LineColor")]
 		[Category("Appearance")]
-		[TypeConverter(typeof(SOLDENIX.ActiveReports.Internal.ColorConverter))]
+		[TypeConverter(typeof(GrapeCity.ActiveReports.Internal.ColorConverter))]
 		[Editor("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditor, SOLDENIX.ActiveReports.Design.Win, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", typeof(System.Drawing.Design.UITypeEditor))]
 		public Color LineColor
 		{

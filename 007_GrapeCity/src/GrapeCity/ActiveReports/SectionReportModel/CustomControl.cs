@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Controls.Design;
 using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Document.Section;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.SectionReportModel
 {

@@ -4,7 +4,7 @@ using System.Drawing.Design;
 using GrapeCity.ActiveReports.Controls.Design;
 using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.Document.Drawing;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using GrapeCity.ActiveReports.Document.Section;
 
 namespace GrapeCity.ActiveReports.SectionReportModel
@@ -190,7 +190,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets the text color of the control.
 		/// </summary>
 		/// <value>The foreground color.</value>
-		[TypeConverter(typeof(SOLDENIX.ActiveReports.Internal.ColorConverter))]
+		[TypeConverter(typeof(GrapeCity.ActiveReports.Internal.ColorConverter))]
 		[Editor("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditor, SOLDENIX.ActiveReports.Design.Win, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", typeof(UITypeEditor))]
 		[DefaultValue(typeof(Color), "Black")]
 		[LocalizedDescription("Desc_Label_ForeColor")]
@@ -218,7 +218,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets the control border color .
 		/// </summary>
 		/// <value>The border color.</value>
-		[TypeConverter(typeof(SOLDENIX.ActiveReports.Internal.ColorConverter))]
+		[TypeConverter(typeof(GrapeCity.ActiveReports.Internal.ColorConverter))]
 		[Editor("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditor, SOLDENIX.ActiveReports.Design.Win, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", typeof(UITypeEditor))]
 		[DefaultValue(typeof(Color), "Black")]
 		[LocalizedDescription("Desc_InputField_BorderColor")]

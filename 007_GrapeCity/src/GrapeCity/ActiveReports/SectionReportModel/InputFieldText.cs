@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Controls.Design;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Document.Section;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -9,9 +9,9 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.IO;
 using System.Xml;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using DocumentMath = System.Math;
-using ColorConverter = SOLDENIX.ActiveReports.Internal.ColorConverter;
+using ColorConverter = GrapeCity.ActiveReports.Internal.ColorConverter;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 
 namespace GrapeCity.ActiveReports.SectionReportModel

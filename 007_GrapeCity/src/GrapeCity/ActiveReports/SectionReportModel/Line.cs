@@ -7,7 +7,7 @@ using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Controls.Design;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Document.Section;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.SectionReportModel
 {
@@ -111,7 +111,7 @@ public sealed class Line : ARControl, IRenderableItem
 		}
 	}
 
-	[TypeConverter(typeof(SOLDENIX.ActiveReports.Internal.ColorConverter))]
+	[TypeConverter(typeof(GrapeCity.ActiveReports.Internal.ColorConverter))]
 	[Editor("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditor, " + AssemblyRef.Design, typeof(System.Drawing.Design.UITypeEditor))]
 	[DefaultValue(typeof(Color), "Black")]
 	[LocalizedDescription("Desc_Line_LineColor")]

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Xml;
 using System.Drawing.Design;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using GrapeCity.ActiveReports.Controls.Design;
 
 namespace GrapeCity.ActiveReports.SectionReportModel

@@ -13,7 +13,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Image;
 using GrapeCity.ActiveReports.Rendering.Image;
 using GrapeCity.ActiveReports.Rendering.Image.Format;
 using GrapeCity.ActiveReports.Toolbox;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 using Image = GrapeCity.ActiveReports.Controls.Image;
 using ImageFormat = GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat;

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Document;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.SectionReportModel
 {

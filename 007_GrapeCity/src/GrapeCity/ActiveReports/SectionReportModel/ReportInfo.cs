@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Controls.Design;
 using GrapeCity.ActiveReports.AR.TypeConverters;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Document.Section;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using GrapeCity.ActiveReports.LayoutEngine;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 
@@ -742,7 +742,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// The <see cref="ReportInfo"/> control foreground color with its own backgroung to write text.
 		/// The default is black.
 		/// </summary>
-		[TypeConverter(typeof(SOLDENIX.ActiveReports.Internal.ColorConverter))]
+		[TypeConverter(typeof(GrapeCity.ActiveReports.Internal.ColorConverter))]
 		[Editor("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditor, SOLDENIX.ActiveReports.Design.Win, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", typeof(UITypeEditor))]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		[DefaultValue(typeof(Color), "Black")]

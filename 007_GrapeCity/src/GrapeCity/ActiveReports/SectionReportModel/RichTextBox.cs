@@ -17,8 +17,8 @@ using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
 using GrapeCity.ActiveReports.Rendering.Image;
 using GrapeCity.ActiveReports.Rendering.Tools;
-using SOLDENIX.ActiveReports;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Internal;
 using Color = System.Drawing.Color;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 using Image = GrapeCity.ActiveReports.Document.Drawing.Image;
@@ -1266,7 +1266,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets the text color for the control.
 		/// </summary>
 		[Browsable(false)]
-		[TypeConverter(typeof(SOLDENIX.ActiveReports.Internal.ColorConverter))]
+		[TypeConverter(typeof(GrapeCity.ActiveReports.Internal.ColorConverter))]
 		[Editor("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditor, SOLDENIX.ActiveReports.Design.Win, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		[LocalizedDescription("Desc_RichTextBox_ForeColor")]
 		[DefaultValue(typeof(System.Drawing.Color), "Black"), Category("Appearance")]

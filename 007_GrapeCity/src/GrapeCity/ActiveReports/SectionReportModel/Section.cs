@@ -4,8 +4,8 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using System.Xml;
-using SOLDENIX.ActiveReports;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Internal;
 using ComponentModel = System.ComponentModel;
 using Drawing = System.Drawing;
 

@@ -23,7 +23,7 @@ using GrapeCity.ActiveReports.SectionReportModel.ChartInternal;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Svg;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using ChartDataSourceConverter = GrapeCity.ActiveReports.Chart.SharpGraphCore.DataSourceConverter;
 using ReportImage = GrapeCity.ActiveReports.Document.Drawing.Image;
 using RenderImage = GrapeCity.ActiveReports.Chart.Drawing.Image;
@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		{
 			var configuration = new ReportingConfiguration(new DefaultConfigurationProvider());
 			_factory = new CustomDataProvidersFactory(configuration.DataProviders, null);
-			GrapeCity.ActiveReports.Chart.Drawing.ImageConverterFactory.RegisterImageConverter(SOLDENIX.ActiveReports.Internal.ImageConverter.ConvertImage);
+			GrapeCity.ActiveReports.Chart.Drawing.ImageConverterFactory.RegisterImageConverter(GrapeCity.ActiveReports.Internal.ImageConverter.ConvertImage);
 		}
 
 		private bool _initialized = true;

@@ -8,10 +8,10 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 [global::System.ComponentModel.ToolboxItem( false )]
 [global::System.Drawing.ToolboxBitmap( typeof( global::GrapeCity.ActiveReports.SectionReportModel.Resources ),
                                        "Resources.OleObject.bmp" )]
-[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject" )]
-[global::SOLDENIX.ActiveReports.Internal.LocalizedDisplayNameAttribute( "OleObjectDisplayName" )]
+[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject" )]
+[global::GrapeCity.ActiveReports.Internal.LocalizedDisplayNameAttribute( "OleObjectDisplayName" )]
 public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportModel.ARControl,
-                                global::SOLDENIX.ActiveReports.Internal.IRenderableItem
+                                global::GrapeCity.ActiveReports.Internal.IRenderableItem
 {
 	#region QuickSave
 
@@ -85,7 +85,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 	/// Hyperlink that will appear when user click on object.
 	/// </summary>
 	[global::System.ComponentModel.DefaultValue( "" )]
-	[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_HyperLink" )]
+	[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_HyperLink" )]
 	[global::System.ComponentModel.Category( "Data" )]
 	[global::System.ComponentModel.Localizable( true )]
 	public string HyperLink
@@ -117,7 +117,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 	///    Excel.Sheet.8
 	/// </remarks>
 	[global::System.ComponentModel.DefaultValue( "" )]
-	[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_Class" )]
+	[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_Class" )]
 	[global::System.ComponentModel.Category( "Data" )]
 	public string Class
 	{
@@ -137,7 +137,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 	/// Gets or sets the value that contains binary representation of Ole object.
 	/// </summary>
 	[global::System.ComponentModel.Browsable( false )]
-	[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_Value" )]
+	[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_Value" )]
 	[global::System.ComponentModel.Category( "Data" )]
 	[global::System.ComponentModel.DesignerSerializationVisibility
 			( global::System.ComponentModel.DesignerSerializationVisibility.Hidden )]
@@ -258,7 +258,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 	/// Gets or sets the background color.
 	/// </summary>
 	[global::System.ComponentModel.DefaultValue( typeof( global::System.Drawing.Color ), "Transparent" )]
-	[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_BackColor" )]
+	[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_BackColor" )]
 	[global::System.ComponentModel.Category( "Appearance" )]
 	public global::System.Drawing.Color BackColor
 	{
@@ -280,7 +280,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 
 	#region IRenderableItem Members
 
-	void global::SOLDENIX.ActiveReports.Internal.IRenderableItem.SetDefaultBoundValue( object v )
+	void global::GrapeCity.ActiveReports.Internal.IRenderableItem.SetDefaultBoundValue( object v )
 	{
 		// A bound data value is treated exactly like assigning Value. Null therefore clears the
 		// object.
@@ -299,36 +299,36 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 		// The Type attribute is written before the base attributes, and ReadXml relies on it. Only
 		// the value "AR.OLE" selects the length-prefixed hex format on load, and this writer emits
 		// plain hex.
-		global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteStringAttr( controlNode, "Type", "AR.OleObject" ) ;
+		global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteStringAttr( controlNode, "Type", "AR.OleObject" ) ;
 		if( ! base.WriteXml( controlNode ) )
 			return false ;
 
-		global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteStringAttr( controlNode, "Class", _class ) ;
+		global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteStringAttr( controlNode, "Class", _class ) ;
 
 		// Transparent and Empty are both saved as BackStyle 0 with no BackColor attribute. On
 		// load, anything other than BackStyle 1 becomes Transparent.
 		if( _backColor == global::System.Drawing.Color.Transparent || _backColor == global::System.Drawing.Color.Empty )
-			global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "BackStyle", 0 ) ;
+			global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "BackStyle", 0 ) ;
 		else
 		{
-			global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "BackStyle", 1 ) ;
-			global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "BackColor", global::SOLDENIX.ActiveReports.Internal.ReportUtilities.ColorToRGBInt( _backColor ) ) ;
+			global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "BackStyle", 1 ) ;
+			global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "BackColor", global::GrapeCity.ActiveReports.Internal.ReportUtilities.ColorToRGBInt( _backColor ) ) ;
 		}
 
 		// Clip and TopLeft are the defaults on load, so they are omitted to keep the XML small.
 		if( SizeModes.Clip != _sizeMode )
-			global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "SizeMode", ( int ) _sizeMode ) ;
+			global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "SizeMode", ( int ) _sizeMode ) ;
 
 		if( global::GrapeCity.ActiveReports.SectionReportModel.PictureAlignment.TopLeft != m_pictAlign )
-			global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "PictureAlignment", ( int ) m_pictAlign ) ;
+			global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "PictureAlignment", ( int ) m_pictAlign ) ;
 
 		if( _hyperLink != null && _hyperLink.Length != 0 )
-			global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteStringAttr( controlNode, "HyperLink", _hyperLink ) ;
+			global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteStringAttr( controlNode, "HyperLink", _hyperLink ) ;
 
 		// Only a byte-array payload is saved. Any other value type from the handler is dropped.
 		byte[] binData = Value as byte[] ;
 		if( binData != null )
-			controlNode.InnerText = global::SOLDENIX.ActiveReports.Internal.ReportUtilities.HexCodec.Encode( binData ) ;
+			controlNode.InnerText = global::GrapeCity.ActiveReports.Internal.ReportUtilities.HexCodec.Encode( binData ) ;
 
 		return true ;
 	}
@@ -347,7 +347,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 		// Every property is reset to its default before reading, so attributes absent from the
 		// node do not leave stale values from an earlier load.
 		_class = "" ;
-		global::SOLDENIX.ActiveReports.Internal.PropertyNames2.ReadString( controlNode, "Class", ref _class ) ;
+		global::GrapeCity.ActiveReports.Internal.PropertyNames2.ReadString( controlNode, "Class", ref _class ) ;
 		// The object is created from its class name before the data is applied. Assigning Value
 		// later reuses this handler.
 		if( _class.Length != 0 )
@@ -357,11 +357,11 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 		int i4 = 0 ;
 		// BackColor is read first and then overridden by BackStyle. A color is kept only when
 		// BackStyle is present and equal to 1.
-		if( global::SOLDENIX.ActiveReports.Internal.PropertyNames2.ReadInt32( controlNode, "BackColor", ref i4 ) )
+		if( global::GrapeCity.ActiveReports.Internal.PropertyNames2.ReadInt32( controlNode, "BackColor", ref i4 ) )
 		{
-			_backColor = global::SOLDENIX.ActiveReports.Internal.ReportUtilities.RGBIntToColor( i4 ) ;
+			_backColor = global::GrapeCity.ActiveReports.Internal.ReportUtilities.RGBIntToColor( i4 ) ;
 		}
-		if( global::SOLDENIX.ActiveReports.Internal.PropertyNames2.ReadInt32( controlNode, "BackStyle", ref i4 ) )
+		if( global::GrapeCity.ActiveReports.Internal.PropertyNames2.ReadInt32( controlNode, "BackStyle", ref i4 ) )
 		{
 			if( i4 != 1 )
 			{
@@ -374,18 +374,18 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 		}
 
 		_sizeMode = SizeModes.Clip ;
-		if( global::SOLDENIX.ActiveReports.Internal.PropertyNames2.ReadInt32( controlNode, "SizeMode", ref i4 ) )
+		if( global::GrapeCity.ActiveReports.Internal.PropertyNames2.ReadInt32( controlNode, "SizeMode", ref i4 ) )
 		{
 			_sizeMode = ( SizeModes ) i4 ;
 		}
 
 		m_pictAlign = GrapeCity.ActiveReports.SectionReportModel.PictureAlignment.TopLeft ;
-		if( global::SOLDENIX.ActiveReports.Internal.PropertyNames2.ReadInt32( controlNode, "PictureAlignment", ref i4 ) )
+		if( global::GrapeCity.ActiveReports.Internal.PropertyNames2.ReadInt32( controlNode, "PictureAlignment", ref i4 ) )
 		{
 			m_pictAlign = ( PictureAlignment ) i4 ;
 		}
 		_hyperLink = "" ;
-		global::SOLDENIX.ActiveReports.Internal.PropertyNames2.ReadString( controlNode, "HyperLink", ref _hyperLink ) ;
+		global::GrapeCity.ActiveReports.Internal.PropertyNames2.ReadString( controlNode, "HyperLink", ref _hyperLink ) ;
 
 		string binData = controlNode.InnerText ;
 		if( binData != null && binData.Length > 0 )
@@ -400,7 +400,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 					// length of zero or less leaves Value unset.
 					if( "ar.ole" == typeNode.Value.ToLower( global::System.Globalization.CultureInfo.InvariantCulture ) )
 					{
-						using( global::System.IO.MemoryStream ms = global::SOLDENIX.ActiveReports.Internal.ReportUtilities.HexCodec.ConvertToStream( binData, 0 ) )
+						using( global::System.IO.MemoryStream ms = global::GrapeCity.ActiveReports.Internal.ReportUtilities.HexCodec.ConvertToStream( binData, 0 ) )
 						{
 							using ( global::System.IO.BinaryReader tmpVal = new global::System.IO.BinaryReader( ms ) )
 							{
@@ -415,7 +415,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 						}
 					}
 					else
-						Value = global::SOLDENIX.ActiveReports.Internal.ReportUtilities.HexCodec.ConvertToBytes( binData ) ;
+						Value = global::GrapeCity.ActiveReports.Internal.ReportUtilities.HexCodec.ConvertToBytes( binData ) ;
 				}
 				catch( global::System.Exception )
 				{
@@ -474,7 +474,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 	/// Embeds an OLE object created from the specified file.
 	/// </summary>
 	/// <param name="fileName">Path of the file to create the object from.</param>
-	[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_CreateFrom" )]
+	[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_CreateFrom" )]
 	public void CreateFrom( string fileName )
 	{
 		CreateOleHandler() ;
@@ -512,7 +512,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 	/// <summary>
 	/// Checks whether the OLE object exists and can be edited.
 	/// </summary>
-	[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_CanEdit" )]
+	[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_CanEdit" )]
 	[global::System.ComponentModel.Browsable( false )]
 	public bool CanEdit
 	{
@@ -533,7 +533,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 	/// Opens edit visually feature for the OLE object.
 	/// </summary>
 	/// <param name="parentWindow">Parent window for edit visual feature.</param>
-	[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_Edit" )]
+	[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_Edit" )]
 	public void Edit( object parentWindow )
 	{
 		if( _oleHandler == null )
@@ -582,7 +582,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 	/// <summary>
 	/// Gets the OLE object size.
 	/// </summary>
-	[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_ContentSize" )]
+	[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_ContentSize" )]
 	[global::System.ComponentModel.Category( "Layout" )]
 	[global::System.ComponentModel.Browsable( false )]
 	public global::System.Drawing.SizeF ContentSize
@@ -618,7 +618,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 	/// Gets or sets the alignment of the OLE object picture.
 	/// </summary>
 	[global::System.ComponentModel.DefaultValue( typeof( global::GrapeCity.ActiveReports.SectionReportModel.PictureAlignment ), "TopLeft" )]
-	[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_PictureAlignment" )]
+	[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject_PictureAlignment" )]
 	[global::System.ComponentModel.Category( "Appearance" )]
 	public global::GrapeCity.ActiveReports.SectionReportModel.PictureAlignment PictureAlignment
 	{
@@ -676,7 +676,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 	/// <param name="pageOffset">Offset on the page.</param>
 	/// <param name="startPos">Render start position.</param>
 	/// <param name="endPos">Render end position.</param>
-	void global::SOLDENIX.ActiveReports.Internal.IRenderableItem.Render
+	void global::GrapeCity.ActiveReports.Internal.IRenderableItem.Render
 	( global::GrapeCity.ActiveReports.Document.Section.DrawCanvas page,
 		global::System.Drawing.PointF pageOffset,
 		float  startPos,
@@ -697,7 +697,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 		global::GrapeCity.ActiveReports.Document.Drawing.Image objectImage =
 		SectionReportModel.SectionReport.OleRenderer.Render( this, pageOffset,
 		startPos,
-		endPos,  global::SOLDENIX.ActiveReports.Internal.ReportUtilities.IsFullTrust);
+		endPos,  global::GrapeCity.ActiveReports.Internal.ReportUtilities.IsFullTrust);
 		// The fill covers the full control size at its location, while the image is drawn over the
 		// same rectangle afterwards.
 		if( _backColor != global::System.Drawing.Color.Empty )

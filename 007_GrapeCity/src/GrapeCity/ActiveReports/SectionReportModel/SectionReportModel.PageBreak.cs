@@ -4,13 +4,13 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 /// This class describes PageBreak control that keep PageBreak.
 /// </summary>
 [global::System.ComponentModel.DefaultProperty( "Enabled" )]
-[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_PageBreak" )]
+[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_PageBreak" )]
 [global::System.ComponentModel.ToolboxItem( false )]
 [global::System.Drawing.ToolboxBitmap( typeof( global::GrapeCity.ActiveReports.SectionReportModel.Resources ), "Resources.PageBreak.bmp" )]
 [global::System.ComponentModel.Designer( "GrapeCity.ActiveReports.Design.ArDesigner.Designers.ReportPageBreakDesigner, SOLDENIX.ActiveReports.Design.Win, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", typeof( global::System.ComponentModel.Design.IDesigner ) )]
-[global::SOLDENIX.ActiveReports.Internal.LocalizedDisplayNameAttribute( "PageBreakDisplayName" )]
+[global::GrapeCity.ActiveReports.Internal.LocalizedDisplayNameAttribute( "PageBreakDisplayName" )]
 public sealed class PageBreak : global::GrapeCity.ActiveReports.SectionReportModel.ARControl,
-								global::SOLDENIX.ActiveReports.Internal.IRenderableItem
+								global::GrapeCity.ActiveReports.Internal.IRenderableItem
 {
 	#region Properties
 	private bool m_bEnabled = true ;
@@ -20,7 +20,7 @@ public sealed class PageBreak : global::GrapeCity.ActiveReports.SectionReportMod
 	/// </summary>
 	/// <value>true if the page break is enabled. The default is true.</value>
 	[global::System.ComponentModel.DefaultValue( true )]
-	[global::SOLDENIX.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_PageBreak_Enabled" )]
+	[global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_PageBreak_Enabled" )]
 	[global::System.ComponentModel.Category( "Behavior" )]
 	public bool Enabled
 	{
@@ -45,10 +45,10 @@ public sealed class PageBreak : global::GrapeCity.ActiveReports.SectionReportMod
 		// Location.Y is in inches and is written as twips, at 1440 per inch. For example, 0.5
 		// inches becomes 720. Left, Width and Height are always written as 0 because the break
 		// spans the full width.
-		global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "Top", ( int )( Location.Y * 1440d ) ) ;
-		global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "Left", 0 ) ;
-		global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "Width", 0 ) ;
-		global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "Height", 0 ) ;
+		global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "Top", ( int )( Location.Y * 1440d ) ) ;
+		global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "Left", 0 ) ;
+		global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "Width", 0 ) ;
+		global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteI4Attr( controlNode, "Height", 0 ) ;
 	}
 
 	/// <summary>
@@ -75,14 +75,14 @@ public sealed class PageBreak : global::GrapeCity.ActiveReports.SectionReportMod
 	/// </summary>
 	protected override bool WriteXml( global::System.Xml.XmlElement controlNode )
 	{
-		global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteStringAttr( controlNode, "Type", "AR.PageBreak" ) ;
+		global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteStringAttr( controlNode, "Type", "AR.PageBreak" ) ;
 		if( ! base.WriteXml( controlNode ) )
 			return false ;
 
 		// Enabled is written only when it is false, and ReadXml resets it to true first, so an
 		// absent attribute means enabled.
 		if( ! ( m_bEnabled ) )
-			global::SOLDENIX.ActiveReports.Internal.ReportUtilities.WriteBoolAttr( controlNode, "Enabled", false ) ;
+			global::GrapeCity.ActiveReports.Internal.ReportUtilities.WriteBoolAttr( controlNode, "Enabled", false ) ;
 
 		return true ;
 	}
@@ -99,7 +99,7 @@ public sealed class PageBreak : global::GrapeCity.ActiveReports.SectionReportMod
 		}
 
 		m_bEnabled = true ;	// reset default value
-		global::SOLDENIX.ActiveReports.Internal.PropertyNames2.ReadBool ( controlNode, "Enabled", ref m_bEnabled ) ;
+		global::GrapeCity.ActiveReports.Internal.PropertyNames2.ReadBool ( controlNode, "Enabled", ref m_bEnabled ) ;
 
 		RaiseOnComponentChanged() ;
 		return true ;
@@ -178,16 +178,16 @@ public sealed class PageBreak : global::GrapeCity.ActiveReports.SectionReportMod
 	}
 	#endregion // Non browsable properties
 	#region IRenderableItem
-	void global::SOLDENIX.ActiveReports.Internal.IRenderableItem.SetStyleSheet( MivoVia.StyleSheet ss )
+	void global::GrapeCity.ActiveReports.Internal.IRenderableItem.SetStyleSheet( MivoVia.StyleSheet ss )
 	{
 	}
 
-	bool global::SOLDENIX.ActiveReports.Internal.IRenderableItem.SupportsFlexSize()
+	bool global::GrapeCity.ActiveReports.Internal.IRenderableItem.SupportsFlexSize()
 	{
 		return false ;
 	}
 
-	bool global::SOLDENIX.ActiveReports.Internal.IRenderableItem.FlexSize( ref global::System.Drawing.SizeF size )
+	bool global::GrapeCity.ActiveReports.Internal.IRenderableItem.FlexSize( ref global::System.Drawing.SizeF size )
 	{
 		return false ;
 	}
@@ -195,12 +195,12 @@ public sealed class PageBreak : global::GrapeCity.ActiveReports.SectionReportMod
 	/// <summary>
 	/// The break cannot be split or flex-sized, so it occupies a single position in the section.
 	/// </summary>
-	bool global::SOLDENIX.ActiveReports.Internal.IRenderableItem.CalcCut( ref float offset )
+	bool global::GrapeCity.ActiveReports.Internal.IRenderableItem.CalcCut( ref float offset )
 	{
 		return false ;
 	}
 
-	bool global::SOLDENIX.ActiveReports.Internal.IRenderableItem.CanCut( float offset )
+	bool global::GrapeCity.ActiveReports.Internal.IRenderableItem.CanCut( float offset )
 	{
 		return false ;
 	}
@@ -216,31 +216,31 @@ public sealed class PageBreak : global::GrapeCity.ActiveReports.SectionReportMod
 		}
 	}
 
-	void global::SOLDENIX.ActiveReports.Internal.IRenderableItem.Render( global::GrapeCity.ActiveReports.Document.Section.DrawCanvas page, global::System.Drawing.PointF pageOffset, float startPos, float endPos )
+	void global::GrapeCity.ActiveReports.Internal.IRenderableItem.Render( global::GrapeCity.ActiveReports.Document.Section.DrawCanvas page, global::System.Drawing.PointF pageOffset, float startPos, float endPos )
 	{
 	}
 
-	void global::SOLDENIX.ActiveReports.Internal.IRenderableItem.QuickSave( global::System.IO.BinaryWriter binWriter)
+	void global::GrapeCity.ActiveReports.Internal.IRenderableItem.QuickSave( global::System.IO.BinaryWriter binWriter)
 	{
 	}
 
-	void global::SOLDENIX.ActiveReports.Internal.IRenderableItem.QuickLoad( global::System.IO.BinaryReader binReader )
+	void global::GrapeCity.ActiveReports.Internal.IRenderableItem.QuickLoad( global::System.IO.BinaryReader binReader )
 	{
 	}
 
-	void global::SOLDENIX.ActiveReports.Internal.IRenderableItem.NewIdentity( int identity )
+	void global::GrapeCity.ActiveReports.Internal.IRenderableItem.NewIdentity( int identity )
 	{
 	}
 
-	void global::SOLDENIX.ActiveReports.Internal.IRenderableItem.DisposeIdentity( int identity )
+	void global::GrapeCity.ActiveReports.Internal.IRenderableItem.DisposeIdentity( int identity )
 	{
 	}
 
-	void global::SOLDENIX.ActiveReports.Internal.IRenderableItem.SetDefaultBoundValue( object v )
+	void global::GrapeCity.ActiveReports.Internal.IRenderableItem.SetDefaultBoundValue( object v )
 	{
 	}
 
-	void global::SOLDENIX.ActiveReports.Internal.IRenderableItem.SetSecondaryBoundValue( object v )
+	void global::GrapeCity.ActiveReports.Internal.IRenderableItem.SetSecondaryBoundValue( object v )
 	{
 	}
 

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Data;
 using GrapeCity.ActiveReports.Document.Section;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using System;
 using System.ComponentModel;
 using System.Drawing;

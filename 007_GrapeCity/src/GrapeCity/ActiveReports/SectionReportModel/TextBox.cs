@@ -13,7 +13,7 @@ using System.IO;
 using System.Globalization;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using MivoVia;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 
 namespace GrapeCity.ActiveReports.SectionReportModel
@@ -402,7 +402,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
         /// <summary>
         /// Gets or sets the foreground color of the selected control.
         /// </summary>
-        [TypeConverter(typeof(SOLDENIX.ActiveReports.Internal.ColorConverter))]
+        [TypeConverter(typeof(GrapeCity.ActiveReports.Internal.ColorConverter))]
         [Editor("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditor, "
                 + "SOLDENIX.ActiveReports.Design.Win, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.Drawing.Design.UITypeEditor, System.Drawing, "
                 + "Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]

@@ -2,7 +2,7 @@ using System.CodeDom;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using GrapeCity.ActiveReports;
-using SOLDENIX.ActiveReports.Serializer.Internal;
+using GrapeCity.ActiveReports.Serializer.Internal;
 
 namespace GrapeCity.ActiveReports.Serializer
 {

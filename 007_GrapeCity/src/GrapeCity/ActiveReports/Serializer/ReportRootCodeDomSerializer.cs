@@ -9,7 +9,7 @@ using System.Text;
 using System.Xml;
 using EnvDTE;
 using GrapeCity.ActiveReports.Design.ArDesigner;
-using SOLDENIX.ActiveReports.Serializer.Internal;
+using GrapeCity.ActiveReports.Serializer.Internal;
 
 namespace GrapeCity.ActiveReports.Serializer
 {

@@ -105,6 +105,14 @@ namespace GrapeCity.DataVisualization.Chart
 
 	public class _TreeMapPlotDefinition : _HierarchicalPlotDefinition
 	{
+		/// <summary>
+		/// A null view builder takes the tree map one.
+		/// </summary>
+		public _TreeMapPlotDefinition(ILayoutDefinition layoutDefinition, IDataSchema schema, GrapeCity.DataVisualization.Options.IPlotOption option, IPlotViewBuilder plotViewBuilder = null)
+			: base(layoutDefinition, schema, option, plotViewBuilder ?? new TreeMapPlotViewBuilder())
+		{
+		}
+
 		public override string _getType()
 		{
 			return "TreeMap";

@@ -4,7 +4,6 @@ using System.Diagnostics.Contracts;
 using System.Drawing.Drawing2D;
 using System.Runtime.CompilerServices;
 using System.Text.RegularExpressions;
-using GrapeCity.DataVisualization.ExcelChart;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 

@@ -7,36 +7,36 @@ namespace GrapeCity.DataVisualization.Chart
     /// RuntimeError(InvalidArgument) when the kind does not match instead of letting
     /// System.Text.Json throw.
     /// </summary>
-    public class _JsonElementUtility
+    public static class _JsonElementUtility
     {
-        public static bool _isBoolean(System.Text.Json.JsonElement json)
+        public static bool _isBoolean(this System.Text.Json.JsonElement json)
         {
             return json.ValueKind == System.Text.Json.JsonValueKind.True || json.ValueKind == System.Text.Json.JsonValueKind.False;
         }
 
-        public static bool _isNumber(System.Text.Json.JsonElement json)
+        public static bool _isNumber(this System.Text.Json.JsonElement json)
         {
             return json.ValueKind == System.Text.Json.JsonValueKind.Number;
         }
 
-        public static bool _isString(System.Text.Json.JsonElement json)
+        public static bool _isString(this System.Text.Json.JsonElement json)
         {
 
             return json.ValueKind == System.Text.Json.JsonValueKind.String;
         }
 
-        public static bool _isDate(System.Text.Json.JsonElement json)
+        public static bool _isDate(this System.Text.Json.JsonElement json)
         {
 
             return false;
         }
 
-        public static bool _isObject(System.Text.Json.JsonElement json)
+        public static bool _isObject(this System.Text.Json.JsonElement json)
         {
             return json.ValueKind == System.Text.Json.JsonValueKind.Object;
         }
 
-        public static bool _isArray(System.Text.Json.JsonElement json)
+        public static bool _isArray(this System.Text.Json.JsonElement json)
         {
             return json.ValueKind == System.Text.Json.JsonValueKind.Array;
         }
@@ -48,7 +48,7 @@ namespace GrapeCity.DataVisualization.Chart
             return json == null || json.Value.ValueKind == System.Text.Json.JsonValueKind.Null;
         }
 
-        public static bool _isEmpty(System.Text.Json.JsonElement json)
+        public static bool _isEmpty(this System.Text.Json.JsonElement json)
         {
             // 任意のオブジェクト・配列は json == null になることはないので、ドット参照にしている
             // nullの判定は事前に判定しておく
@@ -74,7 +74,7 @@ namespace GrapeCity.DataVisualization.Chart
             return false;
         }
 
-        public static double _getAsDouble(System.Text.Json.JsonElement json)
+        public static double _getAsDouble(this System.Text.Json.JsonElement json)
         {
             if (!_isNumber(json))
             {
@@ -84,7 +84,7 @@ namespace GrapeCity.DataVisualization.Chart
             return json.GetDouble();
         }
 
-        public static int _getAsInt(System.Text.Json.JsonElement json)
+        public static int _getAsInt(this System.Text.Json.JsonElement json)
         {
             if (!_isNumber(json))
             {
@@ -95,7 +95,7 @@ namespace GrapeCity.DataVisualization.Chart
             return json.GetInt32();
         }
 
-        public static string _getAsString(System.Text.Json.JsonElement json)
+        public static string _getAsString(this System.Text.Json.JsonElement json)
         {
             if (!_isString(json))
             {
@@ -104,7 +104,7 @@ namespace GrapeCity.DataVisualization.Chart
             return json.GetString();
         }
 
-        public static bool _getAsBoolean(System.Text.Json.JsonElement json)
+        public static bool _getAsBoolean(this System.Text.Json.JsonElement json)
         {
             if (!_isBoolean(json))
             {
@@ -113,13 +113,13 @@ namespace GrapeCity.DataVisualization.Chart
             return json.GetBoolean();
         }
 
-        public static TypeScript.Date _getAsDate(System.Text.Json.JsonElement json)
+        public static TypeScript.Date _getAsDate(this System.Text.Json.JsonElement json)
         {
 
             return null;
         }
 
-        public static System.Collections.Generic.List<System.Text.Json.JsonElement> _getAsArray(System.Text.Json.JsonElement json)
+        public static System.Collections.Generic.List<System.Text.Json.JsonElement> _getAsArray(this System.Text.Json.JsonElement json)
         {
             if (!_isArray(json))
             {
@@ -136,7 +136,7 @@ namespace GrapeCity.DataVisualization.Chart
             return ret;
         }
 
-        public static int _getLength(System.Text.Json.JsonElement json)
+        public static int _getLength(this System.Text.Json.JsonElement json)
         {
             if (!_isArray(json))
             {
@@ -145,7 +145,7 @@ namespace GrapeCity.DataVisualization.Chart
             return json.GetArrayLength();
         }
 
-        public static System.Text.Json.JsonElement _getAt(System.Text.Json.JsonElement json, int index)
+        public static System.Text.Json.JsonElement _getAt(this System.Text.Json.JsonElement json, int index)
         {
             if (!_isArray(json))
             {
@@ -156,7 +156,7 @@ namespace GrapeCity.DataVisualization.Chart
             return json[index];
         }
 
-        public static System.Text.Json.JsonElement _getProperty(System.Text.Json.JsonElement json, string propName)
+        public static System.Text.Json.JsonElement _getProperty(this System.Text.Json.JsonElement json, string propName)
         {
             // A non-object and an object lacking the name are rejected alike, since _hasProperty
             // returns false for both.
@@ -167,7 +167,7 @@ namespace GrapeCity.DataVisualization.Chart
             return json.GetProperty(propName);
         }
 
-        public static bool _hasProperty(System.Text.Json.JsonElement json, string propName)
+        public static bool _hasProperty(this System.Text.Json.JsonElement json, string propName)
         {
             if (!_isObject(json))
             {
@@ -178,7 +178,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
 
-        public static void _enumerateArray(System.Text.Json.JsonElement json, GrapeCity.DataVisualization.Chart.EnumerateArrayCallback<System.Text.Json.JsonElement> callback)
+        public static void _enumerateArray(this System.Text.Json.JsonElement json, GrapeCity.DataVisualization.Chart.EnumerateArrayCallback<System.Text.Json.JsonElement> callback)
         {
             if (!_isArray(json))
             {
@@ -200,7 +200,7 @@ namespace GrapeCity.DataVisualization.Chart
                 callback(item, i++);
             }
         }
-        public static void _enumerateObject(System.Text.Json.JsonElement json, EnumerateObjectCallback<System.Text.Json.JsonElement> callback)
+        public static void _enumerateObject(this System.Text.Json.JsonElement json, EnumerateObjectCallback<System.Text.Json.JsonElement> callback)
         {
             if (!_isObject(json))
             {

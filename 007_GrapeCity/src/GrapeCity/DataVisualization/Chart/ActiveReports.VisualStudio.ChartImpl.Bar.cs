@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Chart.Render;
     using GrapeCity.DataVisualization.Options;
     using GrapeCity.DataVisualization.TypeScript;
     using System.Collections.Generic;
@@ -21,7 +20,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
     }
 
-    public class _BarCartesianPlotDefinitionPlugin : IPlotDefinitionBuilder
+    public class _BarCartesianPlotDefinitionPlugin : IPlotDefinitionBuilder, IPlugin
     {
         private string _name;
         private string _type;

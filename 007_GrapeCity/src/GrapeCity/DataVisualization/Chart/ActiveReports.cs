@@ -348,7 +348,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// <summary>
         /// Maps data keys to the point views that carry them, so one key can cover several points.
         /// </summary>
-        PathCommandWeightMap<DataValueType, List<IPointView>> _dataPointKeysMap { get; }
+        _Map<DataValueType, List<IPointView>> _dataPointKeysMap { get; }
     }
 
     /// <summary>

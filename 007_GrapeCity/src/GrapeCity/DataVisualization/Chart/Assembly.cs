@@ -1,5 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Excel;
-using GrapeCity.DataVisualization.Chart.Internal.View.Excel;
 using System.Collections.Generic;
 using System.Security;
 using System.Xml.Serialization;

@@ -152,7 +152,7 @@ namespace GrapeCity.DataVisualization.Chart
 		/// </summary>
 		private static List<List<ICartesianPointView>> _similarXValueClassification(ICartesianPlotView plotView)
 		{
-			var map = new ClusterGroupMap<double?, List<ICartesianPointView>>();
+			var map = new _Map<double?, List<ICartesianPointView>>();
 
 			var xValueIndexList = new List<double?>();
 

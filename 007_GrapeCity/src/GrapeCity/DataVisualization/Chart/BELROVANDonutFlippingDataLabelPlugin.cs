@@ -1,8 +1,6 @@
 using System.Text.Json;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Layout;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.Widgets.CrossPlatform.Brush;
 using static GrapeCity.DataVisualization.Chart.AnnotationLib;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -6,7 +6,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// <summary>
     /// Class for ces swapped bar alignment plugin.
     /// </summary>
-    public class BELROVANSwappedBarAlignmentDataLabelPlugin : IDataLabelDefinitionBuilder
+    public class BELROVANSwappedBarAlignmentDataLabelPlugin : IDataLabelDefinitionBuilder, IPlugin
     {
         /// <summary>
         /// Default swapped bar alignment plugin.

@@ -1,12 +1,7 @@
 using System.Text.Json;
 
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Bar;
-using GrapeCity.DataVisualization.Chart.Canvas;
 using GrapeCity.DataVisualization.Chart.Components;
-using GrapeCity.DataVisualization.Chart.Components.Layout;
-using GrapeCity.DataVisualization.Chart.Foundation;
-using GrapeCity.DataVisualization.Chart.XY.Scatter;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
@@ -14,7 +9,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// <summary>
     /// BELROVANSwappedBarFloatingDataLabelPlugin类
     /// </summary>
-    public class BELROVANSwappedBarFloatingDataLabelPlugin : IDataLabelDefinitionBuilder
+    public class BELROVANSwappedBarFloatingDataLabelPlugin : IDataLabelDefinitionBuilder, IPlugin
     {
         /// <summary>
         /// 默认插件

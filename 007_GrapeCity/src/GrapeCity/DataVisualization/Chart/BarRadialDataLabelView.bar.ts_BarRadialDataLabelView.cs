@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
 
@@ -353,7 +352,7 @@ namespace GrapeCity.DataVisualization.Chart
             var barRadialPointView = this._getPointView() as IBarRadialCartesianPointView;
             var groupView = barRadialPointView._getCartesianSeriesView()._getCartesianGroupView();
             rectangle = barRadialPointView._rectangle();
-            var labelSize = this._measure(render, new Size(this.maxWidth, double.MaxValue))._size;
+            var labelSize = this._measure(render, new Size(this.maxWidth, double.MaxValue)).Size;
             double? offset = this.__option.offset;
             IPoint startPoint = null;
             IPoint endPoint = null;

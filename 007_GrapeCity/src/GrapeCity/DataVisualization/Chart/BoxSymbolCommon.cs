@@ -55,7 +55,7 @@ namespace GrapeCity.DataVisualization.Chart
         private string _type;
     }
 
-    public class BoxSymbolDefinitionBuilder : ISymbolDefinitionBuilder
+    public class BoxSymbolDefinitionBuilder : ISymbolDefinitionBuilder, IPlugin
     {
         private string _name;
 

@@ -1,9 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using GrapeCity.DataVisualization.Core;
-using GrapeCity.DataVisualization.Components.Data;
-using GrapeCity.DataVisualization.Components.Renderers;
-using GrapeCity.DataVisualization.Chart.Graph;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Linq;
@@ -23,7 +22,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
     }
 
-    public class _ScatterCartesianPlotDefinitionPlugin : IPlotDefinitionBuilder
+    public class _ScatterCartesianPlotDefinitionPlugin : IPlotDefinitionBuilder, IPlugin
     {
         /// <summary>
         /// Shared instance used where no custom configuration is needed.
@@ -187,13 +186,13 @@ namespace GrapeCity.DataVisualization.Chart
             switch (_getAxisMode())
             {
                 case AxisMode.Cartesian:
-                    return new _XySymbolCartesianPointView(seriesView, data, seriesView._getPointViews().Count);
+                    return new _XySymbolCartesianPointView(seriesView, data, seriesView._getPointViews().Count, null);
                 case AxisMode.Radial:
-                    return new _RadialSymbolCartesianPointView(seriesView, data, seriesView._getPointViews().Count);
+                    return new _RadialSymbolCartesianPointView(seriesView, data, seriesView._getPointViews().Count, null);
             }
 
             // Any axis mode other than Cartesian or Radial gets the polygonal point view.
-            return new _PolygonalSymbolCartesianPointView(seriesView, data, seriesView._getPointViews().Count);
+            return new _PolygonalSymbolCartesianPointView(seriesView, data, seriesView._getPointViews().Count, null);
         }
     }
 

@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.CoreChart.Behaviors;
 using GrapeCity.DataVisualization.TypeScript;
 using System;
 using System.Collections.Generic;

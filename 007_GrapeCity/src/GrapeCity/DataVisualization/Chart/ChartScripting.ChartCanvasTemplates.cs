@@ -11,8 +11,8 @@ namespace GrapeCity.DataVisualization.Chart
 		/// </summary>
 		protected override void _stack(List<ICartesianSeriesView> seriesViews, string stack, string previous)
 		{
-			var maxPositiveValues = new PathCommandWeightMap<double?, double?>();
-			var minNegativeValues = new PathCommandWeightMap<double?, double?>();
+			var maxPositiveValues = new _Map<double?, double?>();
+			var minNegativeValues = new _Map<double?, double?>();
 			foreach (var seriesView in seriesViews)
 			{
 				foreach (var pv in seriesView._filterPointViews())
@@ -61,8 +61,8 @@ namespace GrapeCity.DataVisualization.Chart
 		/// </summary>
 		protected override void _percentage(List<ICartesianSeriesView> seriesViews, string percentage, string previous)
 		{
-			var maxPvValues = new PathCommandWeightMap<double?, double?>();
-			var minPvValues = new PathCommandWeightMap<double?, double?>();
+			var maxPvValues = new _Map<double?, double?>();
+			var minPvValues = new _Map<double?, double?>();
 			foreach (var seriesView in seriesViews)
 			{
 				foreach (var pv in seriesView._filterPointViews())

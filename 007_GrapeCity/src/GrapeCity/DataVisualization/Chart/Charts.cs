@@ -227,7 +227,7 @@ namespace GrapeCity.DataVisualization.Chart
 			this._adopterApply(this._plotAreaView);
 		}
 	}
-	 public class _LightnessLegendInitializerBuilder : GrapeCity.DataVisualization.Chart.ILegendInitializerBuilder
+	 public class _LightnessLegendInitializerBuilder : GrapeCity.DataVisualization.Chart.ILegendInitializerBuilder, IPlugin
 	{
 		/// <summary>
 		/// A shared instance is offered to the chart as the plugin.

@@ -290,6 +290,14 @@ namespace GrapeCity.DataVisualization.Chart {
 
     public partial class _DefaultDvDefinition : _BaseDvDefinition<IDvDefinition> {
         private static readonly IDvViewBuilderCallback<IDvDefinition> _defaultViewBuilderCallback;
+
+        /// <summary>
+        /// Without a callback of its own the definition builds a plain DvView.
+        /// </summary>
+        public _DefaultDvDefinition(IDvOption dvOption, IDataSourceDictionary dataSources, PluginCollection pluginCollection, IImageInfoBuilder imageInfoBuilder, IDvViewBuilderCallback<IDvDefinition> dvViewBuilderCallback = null)
+            : base(dvOption, dataSources, pluginCollection, imageInfoBuilder, dvViewBuilderCallback ?? _defaultViewBuilderCallback)
+        {
+        }
         /// <summary>
         /// The view is built by the callback passed to the constructor, so a null callback makes
         /// this throw.

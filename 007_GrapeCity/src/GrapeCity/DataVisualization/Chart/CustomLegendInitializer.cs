@@ -193,7 +193,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
         private IColor _getNextColor(IPlotAreaView plotAreaView)
         {
-            return this._getColorIterator(plotAreaView)._next(true);
+            return this._getColorIterator(plotAreaView).NextColor(true);
         }
     }
 }

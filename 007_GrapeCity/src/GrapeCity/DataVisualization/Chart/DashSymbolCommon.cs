@@ -59,7 +59,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
     }
 
-    public class DashSymbolDefinitionBuilder : ISymbolDefinitionBuilder
+    public class DashSymbolDefinitionBuilder : ISymbolDefinitionBuilder, IPlugin
     {
         private string _name;
         public string PluginName

@@ -65,7 +65,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var resultSize =
                     verticalAxisView._measure(render, new Size(coordinateSystemRect.width,
                         coordinateSystemRect.height));
-                var z = resultSize._size;
+                var z = resultSize.Size;
 
                 axisHeightCountArray[index] += (z.height);
                 // Title height is found as the measured height minus the label height and the axis

@@ -52,7 +52,7 @@ namespace GrapeCity.DataVisualization.Chart
 		{
 		}
 	}
-	public class _AnyTypeExtension
+	public static class _AnyTypeExtension
 	{
 		public static bool _isBoolean(object value)
 		{
@@ -108,7 +108,7 @@ namespace GrapeCity.DataVisualization.Chart
 			}
 			return GrapeCity.DataVisualization.TypeScript.ObjectUtil.ToDate(value);
 		}
-		public static int? _toEnumValueOrNull(System.Text.Json.JsonElement value, System.Type enumType)
+		public static int? _toEnumValueOrNull(this System.Text.Json.JsonElement value, System.Type enumType)
 		{
 			// A string that names no member falls through to the number check, which fails on
 			// kind, so the result is null.

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.TypeScript.Global;
 
 namespace GrapeCity.DataVisualization.Chart
 {

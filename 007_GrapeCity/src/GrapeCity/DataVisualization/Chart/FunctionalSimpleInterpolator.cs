@@ -1,8 +1,5 @@
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Canvas3d;
-using GrapeCity.DataVisualization.Chart.Style;
-using GrapeCity.DataVisualization.Chart.CellRange;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -104,7 +101,7 @@ namespace GrapeCity.DataVisualization.Chart
 					// spaced on a log axis.
 					if (logBase != null) x = Math.pow(logBase, x);
 					xs2.push(x);
-					ys2.push(fun.y(x).Value);
+					ys2.push(fun.Evaluate(x).Value);
 					cur++;
 				}
 			}

@@ -1,15 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Components.Geometries;
-using GrapeCity.DataVisualization.Infrastructure;
-using GrapeCity.DataVisualization.Chart.Canvas;
-using GrapeCity.DataVisualization.Chart.Styles;
-using GrapeCity.DataVisualization.Chart.Components.Paths;
-using static GrapeCity.DataVisualization.SvgPath;
-using GrapeCity.DataVisualization.Chart.Base;
-using GrapeCity.DataVisualization.Chart.Components.Passives;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Chart.Options;
 namespace GrapeCity.DataVisualization.Chart
 {
     public class _Path : IPath

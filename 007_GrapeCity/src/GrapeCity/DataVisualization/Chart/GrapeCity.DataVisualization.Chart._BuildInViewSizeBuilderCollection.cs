@@ -61,7 +61,7 @@ namespace GrapeCity.DataVisualization.Chart
         public IViewSizePolicy build(ILayoutView layoutView)
         {
             // Other element types get null so later builders or the fallback decide.
-            if (layoutView.type == GrapeCity.DataVisualization.Options.ElementType.PlotsPane)
+            if (layoutView.ElementKind == GrapeCity.DataVisualization.Options.ElementType.PlotsPane)
             {
                 return this;
             }

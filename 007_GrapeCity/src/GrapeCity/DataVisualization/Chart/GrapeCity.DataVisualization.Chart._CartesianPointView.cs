@@ -32,8 +32,6 @@ namespace GrapeCity.DataVisualization.Chart
         IIdentifierProxy,
         ITextFormatProxy
     {
-        public int index { get; }
-
         public virtual IValue getTokenValue(string token, string path, double? index)
         {
             // A null token yields null rather than an exception, the same as an unknown token.

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Internal;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart

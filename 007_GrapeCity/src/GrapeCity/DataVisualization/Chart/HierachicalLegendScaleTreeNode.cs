@@ -3,17 +3,7 @@ using System.Collections.Generic;
 using GrapeCity.DataVisualization;
 using GrapeCity;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Chart.Series;
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Chart.Styling;
-using GrapeCity.DataVisualization.Chart.Legend.ItemizedLegend;
-using GrapeCity.DataVisualization.Chart.Layout.AutoLayout;
-using GrapeCity.DataVisualization.Chart.Labels.PointLabel;
-using GrapeCity.DataVisualization.Util;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Interfaces.Components;
-using GrapeCity.DataVisualization.Chart.Plugin.ScaleTypes;
 namespace GrapeCity.DataVisualization.Chart
 {
     public class HierachicalLegendScaleTreeNode

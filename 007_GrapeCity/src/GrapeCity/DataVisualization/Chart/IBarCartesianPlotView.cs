@@ -24,8 +24,8 @@ namespace GrapeCity.DataVisualization.Chart
 		/// Cluster groups are keyed first by one string key and then by a second one, holding
 		/// numeric values.
 		/// </summary>
-		void _resetClusterGroups(ClusterGroupMap<string, ClusterGroupMap<string, double>> clusterGroups);
-		void _analysisClusterGroups(ClusterGroupMap<string, ClusterGroupMap<string, double>> clusterGroups);
+		void _resetClusterGroups(_Map<string, _Map<string, double>> clusterGroups);
+		void _analysisClusterGroups(_Map<string, _Map<string, double>> clusterGroups);
 		List<double?> _getStackedValueByPoint(IBarCartesianPointView pointView);
 		IViewRender _getBarPointViewRender();
 		IPointSpacePolicy _getPointSpacePolicy();

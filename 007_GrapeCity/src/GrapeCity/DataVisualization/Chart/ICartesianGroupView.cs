@@ -40,5 +40,7 @@ namespace GrapeCity.DataVisualization.Chart
 		void _clippingPointViews(double? xMin, double? xMax, double? yMin, double? yMax);
 		IAxisView _horizontalAxisView();
 		IAxisView _verticalAxisView();
+		void _apply(IConditionalFormattingRule rule);
+		void _internalAfterApplyConditionFormattingRules();
 	}
 }

@@ -13,5 +13,6 @@ namespace GrapeCity.DataVisualization.Chart
 		bool contains(IPoint point);
 		void _layout(_BaseShape region);
 		double _getTick();
+		void _setTick(double value);
 	}
 }

@@ -6,7 +6,7 @@ namespace GrapeCity.DataVisualization.Chart
 	/// <summary>
 	/// Runtime view of one plot: its point views, overlays, labels and layout.
 	/// </summary>
-	public interface IPlotView : IView, IQueryInterface
+	public interface IPlotView : IView, IQueryInterface, IIdentityView, IViewModel
 	{
 		IColorIterator _colorIterator { get; }
 

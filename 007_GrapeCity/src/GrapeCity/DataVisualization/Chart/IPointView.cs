@@ -7,7 +7,7 @@ namespace GrapeCity.DataVisualization.Chart
 	/// Full view of one data point: layout, styling, legend state, labels, tooltips and hit
 	/// testing.
 	/// </summary>
-	public interface IPointView : IView, IHoverView, IAdornerSelectingView, ISelectingView, IIdentityView, ISupportConditionalFormattingRuleView, IBoundRectangle, IAnimationView
+	public interface IPointView : IView, IViewModel, IHoverView, IAdornerSelectingView, ISelectingView, IIdentityView, ISupportConditionalFormattingRuleView, IBoundRectangle, IAnimationView
 	{
 		IPlotView _getPlotView();
 		void _layout(IRender render, IRectangle rectangle, IRenderContext context);

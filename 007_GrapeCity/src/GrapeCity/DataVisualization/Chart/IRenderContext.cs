@@ -181,5 +181,14 @@ namespace GrapeCity.DataVisualization.Chart
             get;
             set;
         }
+
+        /// <summary>
+        /// The kind of image being rendered; null when no kind is set.
+        /// </summary>
+        RenderImageType? _imageType
+        {
+            get;
+            set;
+        }
     }
 }

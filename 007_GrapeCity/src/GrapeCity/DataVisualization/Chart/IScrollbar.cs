@@ -1,3 +1,5 @@
+using GrapeCity.DataVisualization.Chart.Components;
+
 namespace GrapeCity.DataVisualization.Chart
 {
     /// <summary>

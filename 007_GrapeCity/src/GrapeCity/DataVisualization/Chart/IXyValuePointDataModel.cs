@@ -1,5 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Cartesian.Xy;
-using GrapeCity.DataVisualization.Chart.PropertySections.Encodings;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart {

@@ -1,7 +1,5 @@
 using GrapeCity.DataVisualization;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Infrastructure;
 using System;
 
 namespace GrapeCity.DataVisualization.Chart {

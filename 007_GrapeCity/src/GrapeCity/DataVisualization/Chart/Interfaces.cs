@@ -920,7 +920,7 @@ namespace GrapeCity.DataVisualization.Chart
   {
     ILegendSymbolView _buildLegendSymbolView(IPlotDefinition plotDefinition);
 
-    System.Collections.Generic.IEqualityComparer<GrapeCity.DataVisualization.Options.IPlotConfigOption> _plotConfigOptionUsageEqualityComparer{get;}
+    IEqualityComparer<GrapeCity.DataVisualization.Options.IPlotConfigOption> _plotConfigOptionUsageEqualityComparer{get;}
   }
 }
 namespace GrapeCity.DataVisualization.Chart

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Extenstions;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Visuals2D;
-using GrapeCity.DataVisualization.Toolkit;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

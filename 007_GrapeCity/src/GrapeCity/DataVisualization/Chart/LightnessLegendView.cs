@@ -1,7 +1,4 @@
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Infrastructure;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,6 +1,4 @@
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Options;
 namespace GrapeCity.DataVisualization.Chart
 {
     /// <summary>

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Basic;
 using GrapeCity.DataVisualization.TypeScript;
 
 using PluginTypeWithOptions = System.String;

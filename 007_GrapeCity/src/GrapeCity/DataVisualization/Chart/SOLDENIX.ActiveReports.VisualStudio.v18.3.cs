@@ -4,6 +4,28 @@ namespace GrapeCity.DataVisualization.Chart
 	{
 		private readonly GrapeCity.DataVisualization.Options.ISjsLegendViewManagerOption sjsOption;
 		private readonly ILegendListView legendListView = default;
+
+		/// <summary>
+		/// The four side builders go to the fixed layer; a list builder, when given, builds one
+		/// more legend list that is laid out inside what the fixed legends leave.
+		/// </summary>
+		public _SjsFixedLegendLayerView(
+			IPlotAreaView plotAreaView,
+			GrapeCity.DataVisualization.Options.ISjsLegendViewManagerOption option,
+			System.Collections.Generic.List<ILegendView> legendViews,
+			ILegendListViewBuilder leftLegendListViewBuilder = null,
+			ILegendListViewBuilder rightLegendListViewBuilder = null,
+			ILegendListViewBuilder topLegendListViewBuilder = null,
+			ILegendListViewBuilder bottomLegendListViewBuilder = null,
+			ILegendListViewBuilder legendListViewBuilder = null)
+			: base(plotAreaView, legendViews, leftLegendListViewBuilder, rightLegendListViewBuilder, topLegendListViewBuilder, bottomLegendListViewBuilder)
+		{
+			this.sjsOption = option;
+			if (legendListViewBuilder != null)
+			{
+				this.legendListView = legendListViewBuilder._buildLegendListView(this, legendViews);
+			}
+		}
 		public GrapeCity.DataVisualization.Options.ISjsLegendViewManagerOption _option()
 		{
 			return this.sjsOption;

@@ -432,6 +432,8 @@ namespace GrapeCity.DataVisualization.Chart
         IStyle _externalStyle { get; set; }
 
         IRectangleViewMetricsResult _getMeasureInfo();
+
+        void _updateHover(bool value);
     }
 
     public interface ITextXyCoordinateValueCartesianAnnotationOverlayItemView: IXyCoordinateValueCartesianAnnotationOverlayItemView

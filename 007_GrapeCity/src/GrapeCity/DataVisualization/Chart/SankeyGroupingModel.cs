@@ -105,8 +105,8 @@ namespace GrapeCity.DataVisualization.Chart
 			{
 				items = dataSlices._items;
 			}
-			var from = from_field._toItem(items);
-			var to = to_field._toItem(items);
+			var from = _DataItemExtension._toItem(from_field, items);
+			var to = _DataItemExtension._toItem(to_field, items);
 			var key = new _SankeyGroupingKey(from,to);
 			return key;
 		}

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.DataVisualization.Chart.Options;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 
@@ -48,11 +47,6 @@ namespace GrapeCity.DataVisualization.Chart
 			// field would throw here, though the field builder never produces one.
 			return this._dataField.equalsWith(means._dataField);
 		}
-	}
-
-	public interface ISortDefinitionGenerator
-	{
-		ISortDefinition _buildSortDefinition(ISortEncodingOption sortOption, IDataSchema dataSchema, string baseField, Aggregate? baseAggregate);
 	}
 
 	public class _SortDefinitionBuilder : ISortDefinitionGenerator

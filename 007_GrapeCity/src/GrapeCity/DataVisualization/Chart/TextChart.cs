@@ -24,6 +24,15 @@ namespace GrapeCity.DataVisualization.Chart
 
     public partial class _TextCartesianPlotDefinition : _BaseCartesianPlotDefinition
     {
+        /// <summary>
+        /// Builders left null take the text plot's own: its view builder, the cartesian data
+        /// builder and the text encodings.
+        /// </summary>
+        public _TextCartesianPlotDefinition(ILayoutDefinition layoutDefinition, IDataSchema schema, IPlotOption option, IPlotViewBuilder plotViewBuilder = null, IPlotDataBuilder plotDataBuilder = null, IEncodingsDefinitionBuilder<ICartesianEncodingsDefinition> encodingsDefinitionBuilder = null)
+            : base(layoutDefinition, schema, option, plotViewBuilder ?? new TextPlotViewBuilder(), plotDataBuilder ?? new _CartesianPlotDataBuilder(), encodingsDefinitionBuilder ?? new _TextEncodingsDefinitionBuilder(), new _TextLegendSymbolViewBuilder(), new _CartesianLegendAdopter())
+        {
+        }
+
 		public override string _getCoordinateSystemType()
 		{
             if (_isMirror())

@@ -1,15 +1,10 @@
 using static GrapeCity.DataVisualization.TypeScript.ArrayExtension;
-using static GrapeCity.DataVisualization.TypeScript.JsonHelpers;
 using static GrapeCity.DataVisualization.TypeScript.StringExtension;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Linq.Expressions;
 using System.Text.Json;
 using TypeOptions = GrapeCity.DataVisualization.Options;
 using TypeChart = GrapeCity.DataVisualization.Chart;
-using TypeChart2D = GrapeCity.DataVisualization.Chart._2D;
-using TypeChartCoordinate = GrapeCity.DataVisualization.Chart._Coordinate;
-using TypeExpression = GrapeCity.DataVisualization.Chart.Expressions;
-using TypeStyle = GrapeCity.DataVisualization.Chart.Style;
 using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports;
 

@@ -3,13 +3,6 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    interface ITreeMapPlotView : IHierarchicalPlotView
-    {
-        ITreeMapPointView _getRootTreeMapPointView();
-        IPointSpacePolicy _getPointSpacePolicy();
-        IPointVisibilityPolicy _getPointVisibilityPolicy();
-    }
-
     public class _TreeMapPlotView<TOwnerView> : _BaseHierarchicalPlotView<TOwnerView, ITreeMapPointView>, ITreeMapPlotView where TOwnerView : IPlotListLayoutView
     {
         private readonly IPointSpacePolicy _pointSpacePolicy;

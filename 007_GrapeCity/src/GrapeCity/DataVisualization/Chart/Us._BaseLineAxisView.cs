@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.DataVisualization.Common;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 
@@ -164,7 +162,7 @@ namespace GrapeCity.DataVisualization.Chart
             // Overflow labels get no fitted size, so the result is null.
             if (labelView._textOverflow() == TextOverflow.Overflow)
                 return tmp;
-            textMeasureSize = labelView._measure(render, null)._size;
+            textMeasureSize = labelView._measure(render, null).Size;
             // Vertical axes swap width and height, so that height is always the size across the
             // axis. Example: a 40x200 vertical base with 5 padding on the left and right becomes
             // 200x30.

@@ -1,15 +1,10 @@
 using static GrapeCity.DataVisualization.TypeScript.ArrayExtension;
-using static GrapeCity.DataVisualization.TypeScript.JsonHelpers;
 using static GrapeCity.DataVisualization.TypeScript.StringExtension;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Linq.Expressions;
 using System.Text.Json;
 using TypeOptions = GrapeCity.DataVisualization.Options;
 using TypeChart = GrapeCity.DataVisualization.Chart;
-using TypeChart2D = GrapeCity.DataVisualization.Chart._2D;
-using TypeChartCoordinate = GrapeCity.DataVisualization.Chart._Coordinate;
-using TypeExpression = GrapeCity.DataVisualization.Chart.Expressions;
-using TypeStyle = GrapeCity.DataVisualization.Chart.Style;
 using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports;
 
@@ -17,7 +12,7 @@ namespace GrapeCity.DataVisualization.Chart  {
   /// <summary>
   /// Factory and parsing helpers for sized values in pixels, percentages or available-space units.
   /// </summary>
-  public class _ValueOptionExtension {
+  public static class _ValueOptionExtension {
     public static TypeOptions.IValueOption _starValueOption(double value) {
       return new TypeOptions._ValueOption(default, false) {
         type = TypeOptions.ValueOptionType.Available,
@@ -39,7 +34,7 @@ namespace GrapeCity.DataVisualization.Chart  {
       };
     }
 
-    public static double _parseValueWithUnit(string str, string unit) {
+    public static double _parseValueWithUnit(this string str, string unit) {
       str = str.trim().toLowerCase();
 
       // Matches the first number in the text, with optional sign, fraction and exponent, such as

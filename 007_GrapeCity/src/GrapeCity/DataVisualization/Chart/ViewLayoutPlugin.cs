@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-	using GrapeCity.DataVisualization.Drawing;
 	using GrapeCity.DataVisualization.Options;
 
 	#region Class _ShowZeroValueBarRectangleDataPointViewLayoutPlugin

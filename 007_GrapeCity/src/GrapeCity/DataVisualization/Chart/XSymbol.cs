@@ -2,7 +2,7 @@ namespace GrapeCity.DataVisualization.Chart
 {
     using GrapeCity.DataVisualization.TypeScript;
 
-    using module = GrapeCity.DataVisualization.Drawing;
+    using module = GrapeCity.DataVisualization.Chart;
 
     /// <summary>
     /// Marker drawn as two separate straight segments that cross at the centre of the symbol's

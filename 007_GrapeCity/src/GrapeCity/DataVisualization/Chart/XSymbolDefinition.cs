@@ -3,7 +3,7 @@ namespace GrapeCity.DataVisualization.Chart
     using System.Collections.Generic;
     using GrapeCity.DataVisualization.TypeScript;
 
-    using module_Drawing = GrapeCity.DataVisualization.Drawing;
+    using module_Drawing = GrapeCity.DataVisualization.Chart;
 
     public class XSymbolDefinition : ISymbolDefinition
     {

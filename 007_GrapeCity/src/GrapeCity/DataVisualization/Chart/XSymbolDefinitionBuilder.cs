@@ -5,7 +5,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// <summary>
     /// Plugin entry that supplies the "X" symbol definition under the "Symbol" plugin type.
     /// </summary>
-    public class XSymbolDefinitionBuilder : ISymbolDefinitionBuilder
+    public class XSymbolDefinitionBuilder : ISymbolDefinitionBuilder, IPlugin
     {
         public XSymbolDefinitionBuilder()
         {

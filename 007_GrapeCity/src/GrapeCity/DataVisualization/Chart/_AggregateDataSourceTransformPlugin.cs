@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-  public class _AggregateDataSourceTransformPlugin : IDataSourceTransform
+  public class _AggregateDataSourceTransformPlugin : IDataSourceTransform, IPlugin
   {
     /// <summary>
     /// Shared instance; the constructor is private so callers use this one.

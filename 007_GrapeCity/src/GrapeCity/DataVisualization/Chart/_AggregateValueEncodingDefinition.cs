@@ -1,8 +1,3 @@
-using GrapeCity.DataVisualization.Charting;
-using GrapeCity.DataVisualization.Charting.Forming;
-using GrapeCity.DataVisualization.Common;
-using GrapeCity.DataVisualization.Components;
-using GrapeCity.DataVisualization.JsonConverter;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart;

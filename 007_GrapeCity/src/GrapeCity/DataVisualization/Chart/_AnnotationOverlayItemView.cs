@@ -1,6 +1,4 @@
 using System;
-using GrapeCity.DataVisualization.Chart.Styles;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

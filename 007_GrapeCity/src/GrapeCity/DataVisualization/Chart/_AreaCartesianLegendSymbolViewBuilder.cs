@@ -1,7 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Chart.Cartesian;
-    using GrapeCity.DataVisualization.Chart.Styles;
 
     public class _AreaCartesianLegendSymbolViewBuilder : _LegendSymbolViewBuilder
     {

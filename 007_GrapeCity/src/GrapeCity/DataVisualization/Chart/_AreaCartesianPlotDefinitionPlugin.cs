@@ -1,16 +1,12 @@
 namespace GrapeCity.DataVisualization.Chart
 {
     using GrapeCity.DataVisualization.Options;
-    using GrapeCity.DataVisualization.Options.Encodings;
-    using GrapeCity.DataVisualization.Chart.Cartesian;
     using GrapeCity.DataVisualization.TypeScript;
-    using GrapeCity.DataVisualization.Data;
-    using GrapeCity.DataVisualization.Chart.Base;
 
     /// <summary>
     /// Builds area plot definitions; plots of other types are left to other builders.
     /// </summary>
-    public class _AreaCartesianPlotDefinitionPlugin : IPlotDefinitionBuilder
+    public class _AreaCartesianPlotDefinitionPlugin : IPlotDefinitionBuilder, IPlugin
     {
         public static readonly _AreaCartesianPlotDefinitionPlugin _defaultPlugin = new _AreaCartesianPlotDefinitionPlugin();
 

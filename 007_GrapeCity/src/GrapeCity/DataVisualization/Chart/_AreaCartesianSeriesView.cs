@@ -694,7 +694,7 @@ namespace GrapeCity.DataVisualization.Chart
             a = a.slice();
             // On a non-Cartesian axis with categories and no stacking, the first point is added
             // again at the end, so the area closes around the circle.
-            if (axisMode != GrapeCity.DataVisualization.Options.AxisMode.Cartesian && this._dataModel._group()._x() is ICategoryDimension && !plotView._isStack() && this._canAppendPointView())
+            if (axisMode != GrapeCity.DataVisualization.Options.AxisMode.Cartesian && this._dataModel._group().X() is ICategoryDimension && !plotView._isStack() && this._canAppendPointView())
             {
                 a.push(a.get(0));
             }
@@ -770,7 +770,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             var cartesianGroupView = this._ownerView;
             var mode = this._getAxisMode();
-            var hasData = a._group()._x() is ICategoryDimension;
+            var hasData = a._group().X() is ICategoryDimension;
             var xAxisView = cartesianGroupView._xAxisView();
             var yAxisView = cartesianGroupView._yAxisView();
             var lineAspect = this.lineAspect;

@@ -4,7 +4,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// Registers the "Area" plot type with priority 2 and builds radial parallel area plot
     /// definitions.
     /// </summary>
-    public class _AreaRadialParallelPlotPlugin : IPlotDefinitionBuilder
+    public class _AreaRadialParallelPlotPlugin : IPlotDefinitionBuilder, IPlugin
     {
         public static readonly _AreaRadialParallelPlotPlugin _defaultPlugin = new _AreaRadialParallelPlotPlugin();
         public _AreaRadialParallelPlotPlugin()

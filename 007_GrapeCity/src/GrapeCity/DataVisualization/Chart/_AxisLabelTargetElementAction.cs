@@ -1,4 +1,3 @@
-using GrapeCity.Drawing;
 using DC = GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

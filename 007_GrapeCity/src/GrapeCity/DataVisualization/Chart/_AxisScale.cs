@@ -1,10 +1,8 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Infographics;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.ChartExpression;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -9,6 +9,16 @@ namespace GrapeCity.DataVisualization.Chart
     {
         private string _image = null;
         private readonly IPlotView plotview;
+
+        /// <summary>
+        /// A cluster label belongs to the plot and shows the given text.
+        /// </summary>
+        public _BELROVANClusterLabelFrame(IPlotView plotView, string text, IGCESDataLabelOption option)
+            : base(plotView, () => text, option.connectingLine)
+        {
+            this.plotview = plotView;
+            this._option = option;
+        }
         public IGCESDataLabelOption option
         {
             get

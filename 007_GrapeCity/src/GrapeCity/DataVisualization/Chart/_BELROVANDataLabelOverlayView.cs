@@ -1,18 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Chart.CSharp;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Chart.Components;
-using GrapeCity.DataVisualization.Chart.Indicators;
-using GrapeCity.DataVisualization.Chart.Geometries.Overlay;
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Chart.Attachments;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Geometries.Point;
-using GrapeCity.DataVisualization.Chart.Collections;
-using GrapeCity.DataVisualization.Chart.Helpers;
-using GrapeCity.DataVisualization.Chart.Background;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,7 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Chart.Shapes;
-using GrapeCity.DataVisualization.Chart.Utilities;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

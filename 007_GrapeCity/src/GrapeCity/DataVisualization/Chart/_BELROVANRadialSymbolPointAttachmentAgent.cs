@@ -1,14 +1,5 @@
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Infrastructure;
-using GrapeCity.DataVisualization.Chart.Primitives.Label.LabelRepresentations;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Utilities;
-using GrapeCity.DataVisualization.Chart.Style.Primitives;
-using GrapeCity.DataVisualization.Chart.Drawing;
-using GrapeCity.DataVisualization.Chart.Shapes;
-using GrapeCity.DataVisualization.Chart.Chart.Chart.Element;
-using GrapeCity.DataVisualization.Drawing;
 
 namespace GrapeCity.DataVisualization.Chart
 {

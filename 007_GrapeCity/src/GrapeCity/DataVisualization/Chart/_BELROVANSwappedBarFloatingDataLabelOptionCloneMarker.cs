@@ -1,8 +1,6 @@
 using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Bar;
 using GrapeCity.DataVisualization.Chart.Components;
-using GrapeCity.DataVisualization.Chart.Components.Layout;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

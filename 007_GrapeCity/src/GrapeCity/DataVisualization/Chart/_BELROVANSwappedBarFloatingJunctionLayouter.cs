@@ -1,7 +1,5 @@
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Chart.Components;
-using GrapeCity.DataVisualization.Chart.Components.Layout;
-using GrapeCity.DataVisualization.Chart.XY.Scatter;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -4,7 +4,7 @@ namespace GrapeCity.DataVisualization.Chart {
         private double? cachedBarBottom;
         private double? cachedBarTop;
         private double? cachedBarOverlap;
-        private ClusterGroupMap<double, ClusterGroupMap<double, global::System.Collections.Generic.List<double?>>> stackedValues;
+        private _Map<double, _Map<double, global::System.Collections.Generic.List<double?>>> stackedValues;
         private IViewRender barPointViewRender;
         private IPointSpacePolicy pointSpacePolicy;
         public _BarCartesianPlotView(TOwnerView layoutView, ICartesianPlotDefinition definition, ICartesianPlotDataModel plotData) : base(layoutView, definition, plotData) {
@@ -153,14 +153,14 @@ namespace GrapeCity.DataVisualization.Chart {
             }
             return (double) cachedBarOverlap;
         }
-        public void _resetClusterGroups(ClusterGroupMap<string, ClusterGroupMap<string, double>> clusterGroups) {
+        public void _resetClusterGroups(_Map<string, _Map<string, double>> clusterGroups) {
             _analysisClusterGroups(clusterGroups);
         }
         /// <summary>
         /// Gives each series a cluster name and a stable index inside that cluster. Series with the
         /// same key share an index, so they stack in one bar slot.
         /// </summary>
-        public void _analysisClusterGroups(ClusterGroupMap<string, ClusterGroupMap<string, double>> clusterGroups) {
+        public void _analysisClusterGroups(_Map<string, _Map<string, double>> clusterGroups) {
             ClusterKeyProvider provider = new ClusterKeyProvider();
             provider.owner = this;
             provider.clusterKeyBuilders = _BuildInClusterKeyBuilderCollection._defaultBuildInClusterKeyBuilders()._clusterKeyBuilders(_definition._plotConfigOption.plugins, _definition._pluginCollection);
@@ -178,11 +178,11 @@ namespace GrapeCity.DataVisualization.Chart {
                         continue;
                     }
                     string cluster = _getGroupCluster(seriesData);
-                    ClusterGroupMap<string, double> clusterMap;
+                    _Map<string, double> clusterMap;
                     if (clusterGroups._has(cluster)) {
                         clusterMap = clusterGroups._get(cluster);
                     } else {
-                        clusterMap = new ClusterGroupMap<string, double>();
+                        clusterMap = new _Map<string, double>();
                         // The cluster entry is created before the key check. A cluster can
                         // therefore exist with no indexed series when every key is null.
                         clusterGroups._set(cluster, clusterMap);
@@ -526,14 +526,14 @@ namespace GrapeCity.DataVisualization.Chart {
         public global::System.Collections.Generic.List<double?> _getStackedValueByPoint(IBarCartesianPointView pointView) {
             // Stacked values are collected once, on first use, and stay cached afterward.
             if (this.stackedValues == null) {
-                this.stackedValues = new ClusterGroupMap<double, ClusterGroupMap<double, global::System.Collections.Generic.List<double?>>>();
+                this.stackedValues = new _Map<double, _Map<double, global::System.Collections.Generic.List<double?>>>();
                 this._traverseCartesianGroupView<ITraverseContext>(new ITraverseViewCallBack<ICartesianGroupView, ITraverseContext>(this._collectStackedValues), null);
             }
             double barIndex = (pointView._getCartesianSeriesView() as IBarCartesianSeriesView)._getBarIndexInCluster();
             double? xValue = pointView._getXValueIndex();
             // The map is keyed by bar index and then by x value index. Each list holds display
             // values in traversal order.
-            ClusterGroupMap<double, global::System.Collections.Generic.List<double?>> map = this.stackedValues._get(barIndex);
+            _Map<double, global::System.Collections.Generic.List<double?>> map = this.stackedValues._get(barIndex);
             if (map == null) {
                 return null;
             }
@@ -556,9 +556,9 @@ namespace GrapeCity.DataVisualization.Chart {
                     continue;
                 }
                 double number = (barCartesianSeriesView as IBarCartesianSeriesView)._getBarIndexInCluster();
-                ClusterGroupMap<double, global::System.Collections.Generic.List<double?>> map = this.stackedValues._get(number);
+                _Map<double, global::System.Collections.Generic.List<double?>> map = this.stackedValues._get(number);
                 if (map == null) {
-                    map = new ClusterGroupMap<double, global::System.Collections.Generic.List<double?>>();
+                    map = new _Map<double, global::System.Collections.Generic.List<double?>>();
                     this.stackedValues._set(number, map);
                 }
                 foreach (ICartesianPointView cartesianPointView in barCartesianSeriesView._getCartesianPointViews()) {

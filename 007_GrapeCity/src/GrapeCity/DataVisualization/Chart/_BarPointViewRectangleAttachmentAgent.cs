@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Data;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

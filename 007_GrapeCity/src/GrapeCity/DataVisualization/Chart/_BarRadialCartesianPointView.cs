@@ -609,16 +609,16 @@ namespace GrapeCity.DataVisualization.Chart
             return _Util.createPtsFromRadialBar(startAngleValue, sweepAngleValue + startAngleValue, this.radiusValue, this.innerRadiusValue, centerPoint, 200);
         }
 
-        private PathCommandWeightMap<PathCommandType, double> CreateCommandWeights()
+        private _Map<PathCommandType, double> CreateCommandWeights()
         {
-            PathCommandWeightMap<PathCommandType, double> commandWeights = new PathCommandWeightMap<PathCommandType, double>();
+            _Map<PathCommandType, double> commandWeights = new _Map<PathCommandType, double>();
 
-            commandWeights.SetValue(PathCommandType.MoveTo, 0);
-            commandWeights.SetValue(PathCommandType.LineTo, 1);
-            commandWeights.SetValue(PathCommandType.CurveTo, 1);
-            commandWeights.SetValue(PathCommandType.QuadraticCurveTo, 5);
-            commandWeights.SetValue(PathCommandType.Arc, 1);
-            commandWeights.SetValue(PathCommandType.Close, 0);
+            commandWeights._set(PathCommandType.MoveTo, 0);
+            commandWeights._set(PathCommandType.LineTo, 1);
+            commandWeights._set(PathCommandType.CurveTo, 1);
+            commandWeights._set(PathCommandType.QuadraticCurveTo, 5);
+            commandWeights._set(PathCommandType.Arc, 1);
+            commandWeights._set(PathCommandType.Close, 0);
 
             return commandWeights;
         }

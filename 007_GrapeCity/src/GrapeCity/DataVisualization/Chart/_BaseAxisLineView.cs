@@ -1,4 +1,3 @@
-using soldenix.dvkit.graphics;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -27,8 +26,8 @@ namespace GrapeCity.DataVisualization.Chart
 				// width to each side. Start (10,40), end (10,0), width 4 gives x 8, y 0, width 4,
 				// height 40.
 				return new Rect(
-					x: _startPoint.x - this._getWidth() * 0.5,
-					y: TypeScript.Math.Min(_startPoint.y, _endPoint.y),
+					left: _startPoint.x - this._getWidth() * 0.5,
+					top: TypeScript.Math.Min(_startPoint.y, _endPoint.y),
 					width: this._getWidth(),
 					height: TypeScript.Math.abs(_endPoint.y - _startPoint.y))
 					;
@@ -36,8 +35,8 @@ namespace GrapeCity.DataVisualization.Chart
 			else if (_startPoint.y == _endPoint.y)
 			{
 				return new Rect(
-					x: TypeScript.Math.Min(_startPoint.x, _endPoint.x),
-					y: _startPoint.y - this._getWidth() * 0.5,
+					left: TypeScript.Math.Min(_startPoint.x, _endPoint.x),
+					top: _startPoint.y - this._getWidth() * 0.5,
 					width: TypeScript.Math.abs(_startPoint.x - _endPoint.x),
 					height: this._getWidth())
 					;

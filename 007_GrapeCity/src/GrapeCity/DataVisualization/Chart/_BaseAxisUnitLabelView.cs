@@ -3,7 +3,7 @@ using System;
 namespace GrapeCity.DataVisualization.Chart
 {
 
-    public class _BaseAxisUnitLabelView : _BorderedRectangleView<IAxisView>, IAxisUnitLabelView
+    public class _BaseAxisUnitLabelView : _BorderedRectangleView<IAxisView>, IAxisUnitLabelView, IViewModel
     {
         private readonly GrapeCity.DataVisualization.Options.IUnitLabelOption unitLabelOption;
 

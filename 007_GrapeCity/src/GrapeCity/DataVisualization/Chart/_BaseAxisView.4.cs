@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using System;
@@ -122,7 +121,7 @@ namespace GrapeCity.DataVisualization.Chart {
                     case RenderImageType.pdf:
                         break;
                     default:
-                        _renderTitleView(groupRender, this, context);
+                        _renderTitleView(groupRender, context);
                         break;
                 }
             });
@@ -144,7 +143,7 @@ namespace GrapeCity.DataVisualization.Chart {
             var ticks = new System.Collections.Generic.List<double>();
 
             ArrayExtension.forEach<IGridLineView>(this._majorGridLineViews(), (gridLineView) => {
-                ArrayExtension.push<double>(ticks, gridLineView._value);
+                ArrayExtension.push<double>(ticks, gridLineView._tick);
                 render.drawGroup("gcdv-gridline-major", null, null, (groupRender) => {
                     gridLineView._render(groupRender, context);
                 });
@@ -153,7 +152,7 @@ namespace GrapeCity.DataVisualization.Chart {
                 // Minor grid lines that fall on a major grid line value are skipped, so the same
                 // line is not drawn twice. The major pass must run first, because it fills the
                 // tick list that this check reads.
-                if (this.ContainsValue(ticks, gridLineView._value)) {
+                if (this.ContainsValue(ticks, gridLineView._tick)) {
                     return;
                 }
 

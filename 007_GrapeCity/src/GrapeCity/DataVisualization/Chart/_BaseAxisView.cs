@@ -1,11 +1,8 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Drawing;
 using System;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.Chart.Components;
-using GrapeCity.DataVisualization.Chart.Components.Cartesian;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -6,6 +6,15 @@ namespace GrapeCity.DataVisualization.Chart
     public class _BaseBarCartesianPointView : _CartesianPointView, IDisplayable, IBarCartesianPointView, ICartesianPointView, IPointView, IView, IQueryInterface, IHoverView, IAdornerSelectingView, ISelectingView, IIdentityView, ISupportConditionalFormattingRuleView, IBoundRectangle, IAnimationView, IViewModel, IModel
     {
         private readonly DisplayablePipeLine _displayablePipeLine;
+
+        /// <summary>
+        /// Creates the view of a bar; the bar itself is the first step of its drawing pipeline.
+        /// </summary>
+        public _BaseBarCartesianPointView(ICartesianSeriesView ownerView, ICartesianPointDataModel data, int index, IPointStyleBuilder pointStyleBuilder)
+            : base(ownerView, data, index, pointStyleBuilder)
+        {
+            this._displayablePipeLine = new DisplayablePipeLine(this);
+        }
         /// <summary>
         /// Uses altStyle only for alternate bars, and only when altStyle is set. Otherwise the
         /// normal style applies.
@@ -78,7 +87,7 @@ namespace GrapeCity.DataVisualization.Chart
         protected virtual List<ITracker> _getTrackersWithOption(ITrackerOption option)
         {
             var rect = this._rectangle();
-            if (option.type == TrackerType.auto)
+            if (option.type == TrackerType.Auto)
             {
                 var axisView = this._getCartesianGroupView()._xAxisView();
                 if (axisView is ILineAxisView)

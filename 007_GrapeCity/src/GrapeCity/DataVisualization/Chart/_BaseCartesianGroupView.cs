@@ -613,6 +613,28 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         /// <summary>
+        /// Applies a group rule to each series view of the group.
+        /// </summary>
+        public void _apply(IConditionalFormattingRule rule)
+        {
+            foreach (var seriesView in this._getCartesianSeriesViews())
+            {
+                seriesView._applyConditionFormattingRule(rule);
+            }
+        }
+
+        /// <summary>
+        /// Lets each series view finish its rules.
+        /// </summary>
+        public void _internalAfterApplyConditionFormattingRules()
+        {
+            foreach (var seriesView in this._getCartesianSeriesViews())
+            {
+                seriesView._afterApplyConditionFormattingRules();
+            }
+        }
+
+        /// <summary>
         /// Gets the data point axis value.
         /// </summary>
         /// <param name="dataPointXValue">The data point x value.</param>

@@ -3,12 +3,8 @@ namespace GrapeCity.DataVisualization.Chart
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using GrapeCity.DataVisualization.Chart.Cartesian;
     using GrapeCity.DataVisualization.Options;
-    using GrapeCity.DataVisualization.Options.Encodings;
     using GrapeCity.DataVisualization.TypeScript;
-    using GrapeCity.DataVisualization.Util;
-    using GrapeCity.DataVisualization.Chart.Base;
 
     /// <summary>
     /// Base for cartesian plots; _buildEncodings must run before _valueDefinitions,
@@ -16,6 +12,17 @@ namespace GrapeCity.DataVisualization.Chart
     /// </summary>
     public abstract class _BaseCartesianPlotDefinition : _BasePlotDefinition<ICartesianEncodingsDefinition>, ICartesianPlotDefinition
     {
+        /// <summary>
+        /// The encodings are read into the caches as soon as the base has built them, and the view
+        /// order comparer is built last because it reads the stacking state.
+        /// </summary>
+        public _BaseCartesianPlotDefinition(ILayoutDefinition layoutDefinition, IDataSchema schema, IPlotOption option, IPlotViewBuilder plotViewBuilder, IPlotDataBuilder plotDataBuilder, IEncodingsDefinitionBuilder<ICartesianEncodingsDefinition> encodingsDefinitionBuilder, ILegendSymbolViewBuilder legendSymbolViewBuilder = null, ILegendAdopter legendAdopter = null)
+            : base(layoutDefinition, schema, option, plotViewBuilder, plotDataBuilder, encodingsDefinitionBuilder, legendSymbolViewBuilder, legendAdopter)
+        {
+            _buildEncodings();
+            _visualViewOrderComparer = new CompositeViewComparer3(this);
+        }
+
         /// <summary>
         /// Only the first filtered detail encoding decides stacking; a stack-group detail listed
         /// later does not count.

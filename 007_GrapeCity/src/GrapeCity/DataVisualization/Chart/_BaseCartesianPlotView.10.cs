@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Cartesian;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
@@ -11,17 +10,6 @@ namespace GrapeCity.DataVisualization.Chart
 	{
 
 		#region ICartesianPlotModel
-
-		private void _applyConditionFormattingRule(IConditionalFormattingRule rule)
-		{
-			_traverseCartesianGroupView<ITraverseContext>((groupView, groupContext) =>
-			{
-				groupView._traverseCartesianSeriesView<ITraverseContext>((seriesView, seriesContext) =>
-				{
-					seriesView._applyConditionFormattingRule(rule);
-				}, null);
-			}, null);
-		}
 
 		public virtual void _applyConditionFormattingRules()
 		{

@@ -174,7 +174,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var model = groupView._getCartesianGroupDataModel();
                 // Ordinal x dimensions are skipped, so only groups with numeric x positions add
                 // values.
-                if (model._x() is IOrdinalDimension)
+                if (model.X() is IOrdinalDimension)
                 {
                     continue;
                 }

@@ -1,12 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Infra;
-using GrapeCity.DataVisualization.Model;
-using GrapeCity.DataVisualization.Model.Extensions;
-using GrapeCity.DataVisualization.Model.Layout.PlotList.Plot.Axis;
-using GrapeCity.DataVisualization.Model.Plot;
-using GrapeCity.DataVisualization.Model.Rendering;
-using GrapeCity.DataVisualization.Model.Rendering.CartesianPlot;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 

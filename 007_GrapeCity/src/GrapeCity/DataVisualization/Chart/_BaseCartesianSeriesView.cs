@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Core;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart {
@@ -24,6 +23,16 @@ namespace GrapeCity.DataVisualization.Chart {
 			: base(ownerView, data) {
 			this._identityContent = null;
 			this._createCartesianPointViews();
+		}
+
+		/// <summary>
+		/// Builds one point view per data point of the series, in data order; the index each
+		/// point view gets is the count of point views built before it.
+		/// </summary>
+		protected virtual void _createCartesianPointViews() {
+			foreach (var point in this._getCartesianSeriesDataModel().points()) {
+				this._pointViews.push(this._createCartesianPointView(this, point));
+			}
 		}
 
 		protected ICartesianPlotView _getCartesianPlotView() {
@@ -67,7 +76,7 @@ namespace GrapeCity.DataVisualization.Chart {
 			}
 
 			content += data._detail();
-			var x = data._group()._x();
+			var x = data._group().X();
 			if (x != null && x is IDataFieldDimension) {
 				var groupDefinition = data._group()._xValueDefinition();
 				if (groupDefinition is ICartesianCategoryEncodingDefinition) {

@@ -7,7 +7,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// Base view for one gridline at a single tick of its owning axis; subclasses supply the drawn
     /// shape, the hit-test shape and how the line is hidden.
     /// </summary>
-    public abstract class _BaseGridLineView : _BaseView<IAxisView>, IGridLineView
+    public abstract class _BaseGridLineView : _BaseView<IAxisView>, IGridLineView, IViewModel
     {
         /// <summary>
         /// Extra hit-test margin for gridlines, in the same units as the line width.

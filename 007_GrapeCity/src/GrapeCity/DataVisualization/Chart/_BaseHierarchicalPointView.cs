@@ -10,7 +10,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// </summary>
     public abstract class _BaseHierarchicalPointView<TOwnerView, TParentView> :
         _BasePointView<TOwnerView>,
-        IHierarchicalPointView
+        IHierarchicalPointView, ITemplateProxy, ITokenProxy, IIdentifierProxy, ITextFormatProxy
         where TOwnerView : IHierarchicalPlotView
         where TParentView : IHierarchicalPointView
     {

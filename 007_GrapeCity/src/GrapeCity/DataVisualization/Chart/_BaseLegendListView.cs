@@ -378,7 +378,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var view = legendViews[i];
                 // Each legend is measured with unlimited space, so originalSizes holds the natural
                 // size before the group width or height is applied.
-                var originalSize = view._measure(render, new Size(double.MaxValue, double.MaxValue))._size;
+                var originalSize = view._measure(render, new Size(double.MaxValue, double.MaxValue)).Size;
                 originalSizes.push(originalSize);                        
 
                 var realSize = this._inflateLegendSize(originalSize, view._option);

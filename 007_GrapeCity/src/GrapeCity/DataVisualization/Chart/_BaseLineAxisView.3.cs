@@ -4,7 +4,6 @@ namespace GrapeCity.DataVisualization.Chart
 {
     using GrapeCity.DataVisualization.Chart;
     using GrapeCity.DataVisualization.Options;
-    using GrapeCity.DataVisualization.Chart.Rendering;
     using GrapeCity.DataVisualization.TypeScript;
 
 

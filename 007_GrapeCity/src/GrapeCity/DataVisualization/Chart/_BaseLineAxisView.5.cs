@@ -2,8 +2,6 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public abstract partial class _BaseLineAxisView<TCoordinateSystemView> : _BaseAxisView<IAxisDefinition, ICoordinateSystemView>, ILineAxisView, IAxisView, IView, IQueryInterface, IIdentityView, IAxisModel, IViewModel, IModel, ITickValueModelBuilder where TCoordinateSystemView : ICoordinateSystemView
     {
-        protected IRectangle _plotRectangle;
-
         /// <summary>
         /// Lays out grouped category labels in rows, one row per group level, starting at the axis
         /// edge and moving outward. Each row is pushed past the widest label of the row before it,
@@ -73,7 +71,7 @@ namespace GrapeCity.DataVisualization.Chart
                     // Measuring is bounded by the space left after earlier rows, which shrinks as
                     // rows are placed.
                     var overflowSize = _labelsOverflowSize(render, availableSize, label, labels.Count, angle);
-                    var size = label._measure(render, overflowSize)._size;
+                    var size = label._measure(render, overflowSize).Size;
                     if (isHorizontal)
                     {
                         // This is the height a rotated box takes up across a horizontal axis:
@@ -93,7 +91,7 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     // The size cached by the measure pass above is reused here, so that pass must
                     // run first.
-                    var labelSize = label._textView()._getMeasureInfo()._size;
+                    var labelSize = label._textView()._getMeasureInfo().Size;
                     var value = (double)label.value;
                     if (isHorizontal)
                     {

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Models;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -3,8 +3,8 @@ namespace GrapeCity.DataVisualization.Chart
     using System;
 
     using GrapeCity.DataVisualization;
-
     using Microsoft.VisualBasic.CompilerServices;
+
 
 
     using Microsoft.VisualBasic;

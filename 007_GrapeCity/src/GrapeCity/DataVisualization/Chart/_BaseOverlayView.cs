@@ -134,7 +134,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
         }
 
-        public ElementType type
+        public ElementType ElementKind
         {
             get
             {

@@ -17,6 +17,16 @@ namespace GrapeCity.DataVisualization.Chart
         private readonly IStringFormatting strFmt;
         private IDataLabelOption _text;
 
+        /// <summary>
+        /// Creates the view of a point of a parallel series; the formatter is built from the
+        /// plot's plugins.
+        /// </summary>
+        protected _BaseParallelPointView(TOwnerView seriesView, TPointDataModel model, IPointStyleBuilder pointStyleBuilder)
+            : base(seriesView, model, pointStyleBuilder)
+        {
+            this.strFmt = _BuildInStringFormatBuilderCollection._defaultBuildInstringFormatBuilders()._stringFormating(null, seriesView._getParallelPlotView()._getDefinition()._pluginCollection);
+        }
+
         protected IParallelPointDataModel _getParallelPointDataModel()
         {
             return _data() as IParallelPointDataModel;

@@ -1,6 +1,3 @@
-using GrapeCity.DataVisualization.Chart.CommonApi;
-using GrapeCity.DataVisualization.ComponentModel;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.ComponentModel;
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
@@ -12,7 +11,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// conditional formatting rules, and gives point queries over the views a subclass returns from
     /// _getPointViews.
     /// </summary>
-    public abstract class _BasePlotView<TOwnerView, TDefinition, TPlotDataModel, TPointView> : _BaseView<TOwnerView>, IPlotView
+    public abstract class _BasePlotView<TOwnerView, TDefinition, TPlotDataModel, TPointView> : _BaseView<TOwnerView>, IPlotView, IDisplayable
         where TOwnerView : IPlotListLayoutView
         where TDefinition : IPlotDefinition
         where TPlotDataModel : IPlotDataModel
@@ -339,7 +338,7 @@ namespace GrapeCity.DataVisualization.Chart
             return result;
         }
 
-        public GrapeCity.DataVisualization.Options.ElementType type
+        public GrapeCity.DataVisualization.Options.ElementType ElementKind
         {
             get
             {

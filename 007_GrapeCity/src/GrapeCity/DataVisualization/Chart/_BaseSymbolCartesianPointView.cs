@@ -12,6 +12,17 @@ namespace GrapeCity.DataVisualization.Chart
         IPoint point;
         IStyle _style;
 
+        /// <summary>
+        /// Creates the view of a symbol point; the symbol is the first step of its drawing
+        /// pipeline and the default shape is "Dot", as the legend assumes.
+        /// </summary>
+        public _BaseSymbolCartesianPointView(ICartesianSeriesView ownerView, ICartesianPointDataModel data, int index, IPointStyleBuilder pointStyleBuilder)
+            : base(ownerView, data, index, pointStyleBuilder)
+        {
+            this.pipeLine = new DisplayablePipeLine(this);
+            this._defaultShape = "Dot";
+        }
+
         public string defaultShape
         {
             get

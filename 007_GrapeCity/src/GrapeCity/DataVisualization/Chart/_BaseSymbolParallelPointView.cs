@@ -15,6 +15,11 @@ namespace GrapeCity.DataVisualization.Chart
         private IStyle _style;
         private IPoint _location;
 
+        protected _BaseSymbolParallelPointView(TOwnerView seriesView, TPointDataModel model, IPointStyleBuilder pointStyleBuilder)
+            : base(seriesView, model, pointStyleBuilder)
+        {
+        }
+
         // 由子类重写
         protected abstract IPoint _calculateLocation();
 

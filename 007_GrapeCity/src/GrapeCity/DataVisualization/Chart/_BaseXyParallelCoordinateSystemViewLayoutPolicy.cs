@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.TypeScript;
 using System;
 using Options = GrapeCity.DataVisualization.Options;

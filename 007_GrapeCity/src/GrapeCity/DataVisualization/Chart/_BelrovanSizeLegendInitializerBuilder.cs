@@ -72,7 +72,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// <summary>
     /// Class for builder of Legend initializer for size legend.
     /// </summary>
-    public class _BelrovanSizeLegendInitializerBuilder : ILegendInitializerBuilder
+    public class _BelrovanSizeLegendInitializerBuilder : ILegendInitializerBuilder, IPlugin
     {
         public static readonly _BelrovanSizeLegendInitializerBuilder _defaultPlugin = new _BelrovanSizeLegendInitializerBuilder();
 

@@ -1,9 +1,7 @@
-using GrapeCity.DataVisualization.Chart.Bar;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Chart.XY.Scatter;
 
     /// <summary>
     /// _BelrovanSwappedBarFloatingDataLabelDefinition类

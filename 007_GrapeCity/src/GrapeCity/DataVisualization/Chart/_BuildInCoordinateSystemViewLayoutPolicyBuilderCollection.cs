@@ -31,7 +31,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// Plugins that do not implement the builder interface become null here, which the base
         /// collection is expected to skip.
         /// </summary>
-        protected override ICoordinateSystemViewLayoutPolicyBuilder _convert(PluginType plugin)
+        protected override ICoordinateSystemViewLayoutPolicyBuilder _convert(IPlugin plugin)
         {
             if (plugin is ICoordinateSystemViewLayoutPolicyBuilder)
             {

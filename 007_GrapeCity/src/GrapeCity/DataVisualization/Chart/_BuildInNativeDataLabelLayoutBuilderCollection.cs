@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GrapeCity.DataVisualization.Options;
 using System.Runtime.CompilerServices;
 
 namespace GrapeCity.DataVisualization.Chart 

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
-using GrapeCity.DataVisualization.Plugin;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

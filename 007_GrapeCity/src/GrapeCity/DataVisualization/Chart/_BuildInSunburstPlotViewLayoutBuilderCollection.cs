@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Chart.Options;
 using GrapeCity.DataVisualization.Options;
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -254,7 +254,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             // Width is capped by maxWidth while height is unbounded, so long text wraps rather
             // than being cut.
-            ISize size = _measure(render, new Size(maxWidth, double.MaxValue))._size;
+            ISize size = _measure(render, new Size(maxWidth, double.MaxValue)).Size;
             double distance = __option.offset;
             TextPosition textPosition = _position();
             Placement placement = __option.placement;

@@ -4,7 +4,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart {
 #region _CandlestickPointView
-public class _CandlestickPointView : _StockPointView, ICandlestickPointView, IHoverView, IAdornerSelectingView, ISelectingView, IIdentityView, IAnimationView {
+public class _CandlestickPointView : _StockPointView, ICandlestickPointView, IHoverView, IAdornerSelectingView, ISelectingView, IIdentityView, IAnimationView, IDisplayable {
 	private IPoint _topStart;
 	private IPoint _topEnd;
 	private IPoint _bottomStart;

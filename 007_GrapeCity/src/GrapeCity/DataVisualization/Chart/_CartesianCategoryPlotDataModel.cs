@@ -164,7 +164,7 @@ namespace GrapeCity.DataVisualization.Chart {
             }, 0);
             var points = new List<ICartesianPointDataModel>();
             foreach (var group in groups) {
-                var yDimension = group._y();
+                var yDimension = group.Y();
                 var isMirrorGroup = group is ICartesianMirrorGroupDataModel;
                 var yValueDefinition = group._yValueDefinition();
                 var yDimensionValueBuilder = _BuildInDimensionValueBuilderCollection._buildInDimensionValueBuilders()._dimensionValueBuilder(yValueDefinition, null, null);

@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Infrastructure;
     using GrapeCity.DataVisualization.TypeScript;
     using System.Collections.Generic;
 

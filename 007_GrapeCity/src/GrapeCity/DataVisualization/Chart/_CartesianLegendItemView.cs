@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

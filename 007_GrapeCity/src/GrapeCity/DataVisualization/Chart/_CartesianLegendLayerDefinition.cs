@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Infrastructure;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -7,7 +6,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// Built-in legend layer plugin for Cartesian charts; it supplies the Cartesian legend view
     /// builder.
     /// </summary>
-    public class _CartesianLegendLayerDefinition : _BuildInLegendLayerDefinition, ILegendLayerDefinitionBuilder
+    public class _CartesianLegendLayerDefinition : _BuildInLegendLayerDefinition, ILegendLayerDefinitionBuilder, IPlugin
     {
         /// <summary>
         /// Shared instance created once by the static constructor.

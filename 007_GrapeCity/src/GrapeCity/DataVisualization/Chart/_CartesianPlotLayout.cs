@@ -177,7 +177,7 @@ namespace GrapeCity.DataVisualization.Chart
         )
         {
             System.Collections.Generic.List<ICartesianPointView>.Enumerator pointEnumerator;
-            ClusterGroupMap<double?, double?> totals = new ClusterGroupMap<double?, double?>();
+            _Map<double?, double?> totals = new _Map<double?, double?>();
 
             System.Collections.Generic.List<ICartesianSeriesView>.Enumerator seriesEnumerator = seriesViews.GetEnumerator();
 
@@ -283,7 +283,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             System.Collections.Generic.List<ICartesianPointView>.Enumerator pointEnumerator;
             System.Collections.Generic.List<ICartesianPointView>.Enumerator pointEnumerator2;
-            ClusterGroupMap<double?, double?> totals = new ClusterGroupMap<double?, double?>();
+            _Map<double?, double?> totals = new _Map<double?, double?>();
 
             System.Collections.Generic.List<ICartesianSeriesView>.Enumerator seriesEnumerator = seriesViews.GetEnumerator();
 

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Visualization;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
@@ -9,6 +8,11 @@ namespace GrapeCity.DataVisualization.Chart
     /// <typeparam name="TPointView"></typeparam>
     public partial class _CartesianPointStyleBuilder<TPointView> : _PointStyleBuilder<TPointView> where TPointView : ICartesianPointView
     {
+        public _CartesianPointStyleBuilder(bool useSymbolStyle = false, IPointColorBuilder pointColorBuilder = null)
+            : base(useSymbolStyle, pointColorBuilder)
+        {
+        }
+
         /// <summary>
         /// _toPointView
         /// </summary>

@@ -73,8 +73,8 @@ namespace GrapeCity.DataVisualization.Chart
 		protected override void _onFilteredChanged(bool filtered)
 		{
 			ICartesianPointDataModel m = _getCartesianPointDataModel();
-			IDimension x = _getCartesianGroupView()._getCartesianGroupDataModel()._x();
-			IDimension y = _getCartesianGroupView()._getCartesianGroupDataModel()._y();
+			IDimension x = _getCartesianGroupView()._getCartesianGroupDataModel().X();
+			IDimension y = _getCartesianGroupView()._getCartesianGroupDataModel().Y();
 			if (m != null)
 			{
 				UpdateDimension(x, m._xValue(), filtered);

@@ -178,7 +178,7 @@ namespace GrapeCity.DataVisualization.Chart
         private IValue ResolveDataFieldValue(List<string> path, double? index)
         {
             string part = ArrayExtension.shift<string>(path);
-            if (!(_getCartesianSeriesView()._getCartesianGroupView()._getCartesianGroupDataModel()._x() is ICategoryDimension))
+            if (!(_getCartesianSeriesView()._getCartesianGroupView()._getCartesianGroupDataModel().X() is ICategoryDimension))
             {
                 return null;
             }

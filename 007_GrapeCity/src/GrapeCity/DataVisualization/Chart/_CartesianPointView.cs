@@ -1,12 +1,8 @@
-using GrapeCity.DataVisualization.Common;
 using GrapeCity.DataVisualization.TypeScript;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TS = GrapeCity.DataVisualization.TypeScript;
-using Json = GrapeCity.DataVisualization.Common.SimpleJson.JsonUtility;
-using GrapeCity.DataVisualization.Basic;
-using GrapeCity.DataVisualization.Common.Proxies;
 using Options = GrapeCity.DataVisualization.Options;
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -28,6 +24,17 @@ namespace GrapeCity.DataVisualization.Chart
         ICartesianSeriesView seriesView;
         bool hasXPosOverride;
         _DataScaleFilteredType? dataScaleFilter;
+
+        /// <summary>
+        /// Creates the view of the point at the given index of its series view.
+        /// </summary>
+        protected _CartesianPointView(ICartesianSeriesView ownerView, ICartesianPointDataModel data, int index, IPointStyleBuilder pointStyleBuilder)
+            : base(ownerView, data, pointStyleBuilder)
+        {
+            this.OverlayItems = new List<IOverlayItemView>();
+            this.pointIndex = index;
+            this.seriesView = ownerView;
+        }
 
 void AddDimensionValue(IDimension dimension, IDimensionValue value)
 {

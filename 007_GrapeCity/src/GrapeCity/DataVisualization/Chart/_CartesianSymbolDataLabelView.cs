@@ -1,6 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Common;
-using GrapeCity.DataVisualization.Common.Diagnostics;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,11 +1,5 @@
 using System;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Chart.Mappings;
-using GrapeCity.DataVisualization.Chart.Style;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Chart.CellRange;
-using GrapeCity.DataVisualization.Chart.Canvas3d;
-using GrapeCity.DataVisualization.Chart.Trend;
 namespace GrapeCity.DataVisualization.Chart
 {
     /// <summary>

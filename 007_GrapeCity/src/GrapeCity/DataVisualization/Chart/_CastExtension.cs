@@ -3,9 +3,9 @@ using System.Text.Json;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _CastExtension
+    public static class _CastExtension
     {
-        static public string toAggregateString(Aggregate value)
+        static public string toAggregateString(this Aggregate value)
         {
             return value.ToString();
         }

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Chart.Decorator;
-using GrapeCity.DataVisualization.Scriptable.Builders.Charts2D.Chart;
 
 namespace GrapeCity.DataVisualization.Chart
 {

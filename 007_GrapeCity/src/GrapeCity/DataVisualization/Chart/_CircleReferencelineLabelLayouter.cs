@@ -32,7 +32,7 @@ namespace GrapeCity.DataVisualization.Chart
             // Stays zero for the centre positions, so top and bottom labels are drawn unrotated.
             double textAngle = default(double);
             var labelMeasure = labelView._measure(render, null);
-            IRectangle labelRect = new Rect(0, 0, labelMeasure._size.width, labelMeasure._size.height);
+            IRectangle labelRect = new Rect(0, 0, labelMeasure.Size.width, labelMeasure.Size.height);
             var plotView = this.referenceLine._getCartesianGroupView()._getCartesianPlotView();
             var plotCx = plotView._cx();
             var plotCy = plotView.GetCenterY();

@@ -1,3 +1,4 @@
+using Extensions = GrapeCity.DataVisualization.TypeScript.Extensions;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 

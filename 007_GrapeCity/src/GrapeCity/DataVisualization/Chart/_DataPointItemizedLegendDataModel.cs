@@ -5,8 +5,8 @@ public abstract class _DataPointItemizedLegendDataModel :
         IDataPointItemizedLegendDataModel,
         IColorLegend
 {
-    private PathCommandWeightMap<GrapeCity.DataVisualization.Options.DataValueType, System.Collections.Generic.List<IPointView>> _dataPointKeys;
-    public PathCommandWeightMap<GrapeCity.DataVisualization.Options.DataValueType, System.Collections.Generic.List<IPointView>> _dataPointKeysMap
+    private _Map<GrapeCity.DataVisualization.Options.DataValueType, System.Collections.Generic.List<IPointView>> _dataPointKeys;
+    public _Map<GrapeCity.DataVisualization.Options.DataValueType, System.Collections.Generic.List<IPointView>> _dataPointKeysMap
     {
         get
         {

@@ -34,6 +34,34 @@ namespace GrapeCity.DataVisualization.Chart
         #region option model
 
         /// <summary>
+        /// Copies the style values of the given option into the fields, so no notification is
+        /// raised and the model starts unchanged. A null option leaves every value unset.
+        /// </summary>
+        public _DataPointStyleOptionModel(IDataPointStyleOption option = null)
+        {
+            if (option == null)
+            {
+                return;
+            }
+            this._opacity = option.opacity;
+            this._strokeOpacity = option.strokeOpacity;
+            this._fill = option.fill;
+            this._backgroundColor = option.backgroundColor;
+            this._stroke = option.stroke;
+            this._strokeWidth = option.strokeWidth;
+            this._strokeDasharray = option.strokeDasharray;
+            this._symbolShape = option.symbolShape;
+            this._symbolOpacity = option.symbolOpacity;
+            this._symbolStrokeOpacity = option.symbolStrokeOpacity;
+            this._symbolFill = option.symbolFill;
+            this._symbolStroke = option.symbolStroke;
+            this._symbolStrokeWidth = option.symbolStrokeWidth;
+            this._symbolStrokeDasharray = option.symbolStrokeDasharray;
+            this._symbolSize = option.symbolSize;
+            this._borderRadius = option.borderRadius;
+        }
+
+        /// <summary>
         /// Builds a model with every style property unset and the changed flag false, because the
         /// constructor receives null and no setter runs.
         /// </summary>

@@ -1,6 +1,4 @@
 using GrapeCity.DataVisualization;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Infrastructure;
 
 namespace GrapeCity.DataVisualization.Chart {
     /// <summary>

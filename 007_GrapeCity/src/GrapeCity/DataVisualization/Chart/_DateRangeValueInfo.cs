@@ -1,3 +1,4 @@
+using Extensions = GrapeCity.DataVisualization.TypeScript.Extensions;
 namespace GrapeCity.DataVisualization.Chart {
     using GrapeCity.DataVisualization.Options;
     using GrapeCity.DataVisualization.TypeScript;

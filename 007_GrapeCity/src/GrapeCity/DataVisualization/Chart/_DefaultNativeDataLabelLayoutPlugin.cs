@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-  public class _DefaultNativeDataLabelLayoutPlugin : INativeDataLabelLayoutBuilder
+  public class _DefaultNativeDataLabelLayoutPlugin : INativeDataLabelLayoutBuilder, IPlugin
   {
     public _DefaultNativeDataLabelLayoutPlugin()
     {

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
@@ -43,7 +42,7 @@ namespace GrapeCity.DataVisualization.Chart
                         labelMaxSuggestedSize.height -= actualPaddingLengthForLabelSize;
                     }
                 }
-                ISize measuredSize = label._measure(render, labelMaxSuggestedSize)._size;
+                ISize measuredSize = label._measure(render, labelMaxSuggestedSize).Size;
                 if (actualSize.width < measuredSize.width) {
                     actualSize.width = measuredSize.width;
                 }
@@ -75,7 +74,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 labelMaxSuggestedSize = _labelsOverflowSize(axis, axisLabelLayoutPolicy, render, suggestedSize, label, labels.Count, labelAngle);
             }
-            var measuredSize = label._measure(render, labelMaxSuggestedSize)._size;
+            var measuredSize = label._measure(render, labelMaxSuggestedSize).Size;
             render.restoreTransform();
             return measuredSize;
         }
@@ -136,7 +135,7 @@ namespace GrapeCity.DataVisualization.Chart
                 label._measure(render, labelMaxSuggestedSize);
                 // The measured size is read back from the text view rather than from _measure's
                 // return value. The second loop reads the same stored size as each label's bounds.
-                var measuredSize = label._textView()._getMeasureInfo()._size;
+                var measuredSize = label._textView()._getMeasureInfo().Size;
                 maxWidth = Math.Max(measuredSize.width, maxWidth);
                 maxHeight = Math.Max(measuredSize.height, maxHeight);
             }
@@ -155,7 +154,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
                 else
                 {
-                    bounds = label._textView()._getMeasureInfo()._size;
+                    bounds = label._textView()._getMeasureInfo().Size;
                 }
                 if (isHorizontal)
                 {
@@ -468,7 +467,7 @@ namespace GrapeCity.DataVisualization.Chart
                 return whNegative;
             }
             // This unbounded measure gives the label's natural size before any limit is applied.
-            ISize labelSize = labelView._measure(render, null)._size;
+            ISize labelSize = labelView._measure(render, null).Size;
             ISize maxSize;
             if (isHorizontal)
             {

@@ -1,22 +1,6 @@
-using GrapeCity.DataVisualization.Model;
-using GrapeCity.DataVisualization.Layout;
-using GrapeCity.DataVisualization.Chart.Cartesian.CategoricalChart;
-using GrapeCity.DataVisualization.Interaction;
-using GrapeCity.DataVisualization.Chart.Component.MainElement.PlotArea;
-using GrapeCity.DataVisualization.Chart.CommonEditor.Helper;
-using GrapeCity.DataVisualization.Chart.Cartesian.GeoChart.GeoMapUtility;
-using GrapeCity.DataVisualization.Chart.CommonEditor.Data;
-using GrapeCity.DataVisualization.DecisionTables;
-using GrapeCity.DataVisualization.Chart.CommonEditor;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Cartesian;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Highlighting;
-using GrapeCity.DataVisualization.Chart.Cartesian.GeoChart.Modules;
-using GrapeCity.DataVisualization.Chart.Cartesian.GeoChart.Modules.Utility;
-using GrapeCity.DataVisualization.Chart.Cartesian.GeoChart;
 using GrapeCity.DataVisualization.Chart;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -5,6 +5,11 @@ namespace GrapeCity.DataVisualization.Chart{
 public partial class _CategoryDataFieldDimension:_OrdinalDataFieldDimension,ICategoryDimension,IMultiDataFieldsDimension {
 private readonly List<IDimensionValueGroup> dimensionValueGroups;
 private readonly IDataFieldDefinition[] dataFieldDefinitions;
+/// <summary>
+/// A category dimension over several data fields: the first field stands for the dimension, the
+/// groups hold the category tree and the values are its ordinal leaves.
+/// </summary>
+public _CategoryDataFieldDimension(IDataFieldDefinition[] dataFieldDefinitions, List<IDimensionValueGroup> dimensionValueGroups, IDimensionValue[] dimensionValues):base(dataFieldDefinitions.Length > 0 ? dataFieldDefinitions[0] : null, dimensionValues){ this.dataFieldDefinitions = dataFieldDefinitions; this.dimensionValueGroups = dimensionValueGroups;}
 public List<IDimensionValueGroup> _dimensionValueGroups(){ return dimensionValueGroups;}
 public IDataFieldDefinition[] _getDataFieldDefinitions(){ return dataFieldDefinitions;}
 }
@@ -87,6 +92,10 @@ namespace GrapeCity.DataVisualization.Chart{
 public partial class _LinearMultiDataFieldsDimension:_LinearDataFieldDimension,IMultiDataFieldsDimension {
 public IDataFieldDefinition[] _getDataFieldDefinitions(){ return dataFieldDefinitions;}
 private readonly IDataFieldDefinition[] dataFieldDefinitions;
+/// <summary>
+/// A linear dimension over several data fields; the first field stands for the dimension.
+/// </summary>
+public _LinearMultiDataFieldsDimension(IDataFieldDefinition[] dataFieldDefinitions, ValueScaleType scaleType):base(dataFieldDefinitions.Length > 0 ? dataFieldDefinitions[0] : null, scaleType){ this.dataFieldDefinitions = dataFieldDefinitions;}
 }
 }
 namespace GrapeCity.DataVisualization.Chart{

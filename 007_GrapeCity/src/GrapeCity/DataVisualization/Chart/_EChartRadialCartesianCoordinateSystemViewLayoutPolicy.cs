@@ -49,7 +49,7 @@ namespace GrapeCity.DataVisualization.Chart
 				}
 
 				var preferredSize = new Size(cvRectangle.width, cvRectangle.height);
-				var measureSize = axisView._measure(render, preferredSize)._size;
+				var measureSize = axisView._measure(render, preferredSize).Size;
 
 				verticalAxisHeight2[innerVerticalAxisViewLevel] = verticalAxisHeight2[innerVerticalAxisViewLevel] + measureSize.height;
 				// Title height is what the axis measured beyond its labels and line. For example,

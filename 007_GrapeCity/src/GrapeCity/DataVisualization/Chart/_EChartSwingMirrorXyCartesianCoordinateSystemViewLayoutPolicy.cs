@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
 using static GrapeCity.DataVisualization.TypeScript.Functions;
-using static GrapeCity.DataVisualization.TypeScript.JSTypes;
-using static GrapeCity.DataVisualization.TypeScript.HelperFunctions;
 
 namespace GrapeCity.DataVisualization.Chart
 {

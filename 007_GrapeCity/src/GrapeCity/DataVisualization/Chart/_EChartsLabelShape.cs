@@ -2,9 +2,6 @@ using GrapeCity.DataVisualization.Options;
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Infrastructure.Reflection;
-using GrapeCity.DataVisualization.Infrastructure.Interface;
-using GrapeCity.DataVisualization.Infrastructure;
 using System.Text.Json;
 using static System.Math;
 

@@ -1,6 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Geo;
-using GrapeCity.DataVisualization.Chart.Thematic;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -30,10 +30,29 @@ namespace GrapeCity.DataVisualization.Chart
             IPlotEncodingsOption option)
         {
             var context = _createEncodingsDefinitionContext();
-            // _buildEncodingDefinitions is declared in another part of this partial class; it
-            // writes the legend, text and tooltip definitions into the context.
+            // _buildEncodingDefinitions writes the legend, text and tooltip definitions (and, in
+            // subclasses, the category, detail and value ones) into the context.
             _buildEncodingDefinitions(plotDefinition, option, context);
             return _createEncodingsDefinition(context);
+        }
+
+        /// <summary>
+        /// Fills the shared part of the context: the five legends, then the text and tooltip
+        /// contents. Subclasses put their category, detail and value encodings into the context
+        /// first, since legend builders read them.
+        /// </summary>
+        protected virtual void _buildEncodingDefinitions(
+            IPlotDefinition plotDefinition,
+            IPlotEncodingsOption option,
+            TEncodingsDefinitionContext context)
+        {
+            context._colorEncodingDefinition = _createColorLegendEncodingDefinition(plotDefinition, option.color, context);
+            context._shapeEncodingDefinition = _createShapeLegendEncodingDefinition(plotDefinition, option.shape, context);
+            context._sizeEncodingDefinition = _createSizeLegendEncodingDefinition(plotDefinition, option.size, context);
+            context._backgroundColorEncodingDefinition = _createBackgroundColorLegendEncodingDefinition(plotDefinition, option.backgroundColor, context);
+            context._lightnessEncodingDefinition = _createLightnessLegendEncodingDefinition(plotDefinition, option.lightness, context);
+            context._textEncodingDefinitions = _createTextContentEncodingDefinitions(plotDefinition, option.text, context);
+            context._tooltipEncodingDefinitions = _createTooltipContentEncodingDefinitions(plotDefinition, option.tooltip, context);
         }
 
         /// <summary>

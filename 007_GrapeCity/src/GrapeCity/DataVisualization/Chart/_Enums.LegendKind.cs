@@ -1,8 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Graphics2D;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Infrastructure;
-using DrawStyle = GrapeCity.DataVisualization.Chart.Graphics2D.Style;
-using Font = GrapeCity.DataVisualization.Drawing.Font;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart {

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Common;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

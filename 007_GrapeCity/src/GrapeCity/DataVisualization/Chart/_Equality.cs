@@ -2,7 +2,6 @@ namespace GrapeCity.DataVisualization.Chart
 {
     using System.Collections.Generic;
     using GrapeCity.DataVisualization.Chart;
-    using GrapeCity.DataVisualization.Drawing;
     using global::System;
 
     /// <summary>

@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Option;
     using GrapeCity.DataVisualization.Options;
     using GrapeCity.DataVisualization.TypeScript;
     public class _ErrorBarOverlayDefinition : _BaseOverlayDefinition<IErrorBarOption>, IErrorBarOverlayDefinition, IOverlayDefinition, IQueryInterface

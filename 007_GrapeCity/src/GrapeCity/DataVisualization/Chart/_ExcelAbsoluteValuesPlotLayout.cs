@@ -10,9 +10,9 @@ namespace GrapeCity.DataVisualization.Chart
     /// </summary>
     public class _ExcelAbsoluteValuesPlotLayout : _BarPlotLayout
     {
-        protected override void _stack(List<ICartesianSeriesView> seriesViews, String stack, String previous)
+        protected override void _stack(List<ICartesianSeriesView> seriesViews, string stack, string previous)
         {
-            var stacks = new ClusterGroupMap<double?, double?>();
+            var stacks = new _Map<double?, double?>();
 
             foreach (var seriesView in seriesViews)
             {

@@ -3,7 +3,7 @@ namespace GrapeCity.DataVisualization.Chart
     using GrapeCity.DataVisualization.Options;
 #if MobileUWP || MinimumChart3DSupport || MobileChart3D
 #else
-    public class _ExponentialMovingAverageStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _ExponentialMovingAverageStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public _ExponentialMovingAverageStockTrendlineOverlayPlugin()
         {

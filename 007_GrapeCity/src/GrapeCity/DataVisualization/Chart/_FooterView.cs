@@ -2,13 +2,12 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
-using Size = GrapeCity.DataVisualization.TypeScript.Size;
 
 namespace GrapeCity.DataVisualization.Chart
 {
     public class _FooterView :
     _BorderedRectangleView<IDvView>
-        , IFooterView
+        , IFooterView, IViewModel
     {
         protected readonly IFooterOption _option;
 
@@ -23,7 +22,7 @@ namespace GrapeCity.DataVisualization.Chart
             return this._ownerView._getDefinition()._dvConfigOption;
         }
 
-        private String _getTitle()
+        private string _getTitle()
         {
             return _option.title;
         }
@@ -33,7 +32,7 @@ namespace GrapeCity.DataVisualization.Chart
             return new _RectangleShape(_getRectangle().center.x, _getRectangle().center.y, _getRectangle().width, _getRectangle().height, (double)0);
         }
 
-        protected override String _getClassName()
+        protected override string _getClassName()
         {
             return "gcdv-footer";
         }
@@ -223,7 +222,7 @@ namespace GrapeCity.DataVisualization.Chart
             return null;
         }
 
-        public String title
+        public string title
         {
             get
             {
@@ -251,7 +250,7 @@ namespace GrapeCity.DataVisualization.Chart
                 return _ownerView;
             } }
 
-        public override IQueryInterface queryInterface(String name)
+        public override IQueryInterface queryInterface(string name)
         {
             // Answers for the footer, header/footer model and shape model interfaces; any other
             // name yields null.

@@ -8,7 +8,7 @@ namespace GrapeCity.DataVisualization.Chart
 
     #endregion
 
-    public class _HeaderView : _BorderedRectangleView<IDvView>, IHeaderView
+    public class _HeaderView : _BorderedRectangleView<IDvView>, IHeaderView, IViewModel
     {
         /// <summary>
         /// The cached TextView object.

@@ -1,7 +1,6 @@
 using System.Runtime.CompilerServices;
 using GrapeCity.DataVisualization;
 using GrapeCity;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
 namespace GrapeCity.DataVisualization.Chart

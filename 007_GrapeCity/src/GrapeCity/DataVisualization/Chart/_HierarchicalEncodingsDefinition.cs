@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Chart.Options.Definition;
-using GrapeCity.DataVisualization.Extensions;
 
 namespace GrapeCity.DataVisualization.Chart
 {

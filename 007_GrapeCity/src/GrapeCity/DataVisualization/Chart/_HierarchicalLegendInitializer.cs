@@ -337,7 +337,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         private IColor _nextColor(IPlotAreaView plotAreaView, bool nextIfExist)
         {
-            return _getColorIterator(plotAreaView)._next(nextIfExist);
+            return _getColorIterator(plotAreaView).NextColor(nextIfExist);
         }
 
         /// <summary>

@@ -2,9 +2,6 @@ using System.Runtime.CompilerServices;
 using GrapeCity;
 using GrapeCity.DataVisualization;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Chart.Legend;
-using GrapeCity.DataVisualization.Chart.Definition;
 namespace GrapeCity.DataVisualization.Chart
 {
     public class _HierarchicalLegendInitializerBuilder : ILegendInitializerBuilder, IQueryInterface, IPlugin

@@ -2,12 +2,7 @@ using System;
 using _Array = System.Array;
 using _String = System.String;
 using _Function = System.Func<object[], object>;
-using _JSON = GrapeCity.DataVisualization.Chart.JSON;
 using _Error = System.Exception;
-using _RegExp = GrapeCity.DataVisualization.TypeScript.RegExpModule.RegExp;
-using _JSX = GrapeCity.DataVisualization.TypeScript.JSXModule.JSX;
-using _Element = GrapeCity.DataVisualization.TypeScript.JSXModule.Element;
-using _ElementClass = GrapeCity.DataVisualization.TypeScript.JSXModule.ElementClass;
 using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart
 {

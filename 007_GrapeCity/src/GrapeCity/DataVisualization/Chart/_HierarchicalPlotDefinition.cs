@@ -3,12 +3,7 @@ using System.Collections.Generic;
 using _Array = System.Array;
 using _String = System.String;
 using _Function = System.Func<object[], object>;
-using _JSON = GrapeCity.DataVisualization.Chart.JSON;
 using _Error = System.Exception;
-using _RegExp = GrapeCity.DataVisualization.TypeScript.RegExpModule.RegExp;
-using _JSX = GrapeCity.DataVisualization.TypeScript.JSXModule.JSX;
-using _Element = GrapeCity.DataVisualization.TypeScript.JSXModule.Element;
-using _ElementClass = GrapeCity.DataVisualization.TypeScript.JSXModule.ElementClass;
 using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -18,6 +13,17 @@ namespace GrapeCity.DataVisualization.Chart
     /// </summary>
     public abstract class _HierarchicalPlotDefinition : _BasePlotDefinition<IHierarchicalEncodingsDefinition>, IHierarchicalPlotDefinition
     {
+        /// <summary>
+        /// Hierarchical plots share the hierarchical data builder, encodings and legend symbol;
+        /// each kind brings its own view builder. The first detail and value encodings are read
+        /// as soon as the base has built the encodings.
+        /// </summary>
+        public _HierarchicalPlotDefinition(ILayoutDefinition layoutDefinition, IDataSchema schema, GrapeCity.DataVisualization.Options.IPlotOption option, IPlotViewBuilder plotViewBuilder)
+            : base(layoutDefinition, schema, option, plotViewBuilder, new _HierarchicalPlotDataBuilder(), new _HierarchicalEncodingsDefinitionBuilder(), new _HierarchicalLegendSymbolViewBuilder())
+        {
+            _buildEncodings();
+        }
+
         private IAggregateValueEncodingDefinition __valueDefinition;
         public IAggregateValueEncodingDefinition _valueDefinition()
         {

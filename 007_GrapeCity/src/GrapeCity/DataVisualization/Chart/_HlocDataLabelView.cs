@@ -214,7 +214,7 @@ namespace GrapeCity.DataVisualization.Chart
 			var plotView = _hlocPointView()._getPlotView() as ICartesianPlotView;
 			rectangle = _hlocPointView()._rectangle();
 			var parent_reactangle = plotView._getLayoutView()._dataLabelsRectangle();
-			var size = _measure(render, new Size(maxWidth, Double.MaxValue))._size;
+			var size = _measure(render, new Size(maxWidth, Double.MaxValue)).Size;
 			var offset = __option.offset;
 			var pos = _position();
 			var placement = __option.placement;

@@ -1,3 +1,4 @@
+using Extensions = GrapeCity.DataVisualization.TypeScript.Extensions;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
@@ -95,7 +96,7 @@ if((Extensions.Equals(labels, GrapeCity.DataVisualization.Options.AxisPosition.F
 isInversed=false;
 }
 var actualRect = rectangle.clone();
-var unitLabelSize = unitLabelView._measure(render,actualRect.size)._size;
+var unitLabelSize = unitLabelView._measure(render,actualRect.size).Size;
 // Without inversion the unit label is pinned to the bottom of the remaining band; otherwise it
 // keeps the band's top.
 if(!isInversed){

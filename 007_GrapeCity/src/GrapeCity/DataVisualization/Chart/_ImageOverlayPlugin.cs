@@ -1,12 +1,5 @@
-using GrapeCity.DataVisualization.Design;
-using GrapeCity.DataVisualization.Chart.Drawing;
-using GrapeCity.DataVisualization.Chart.Drawing.OutputElements;
-using GrapeCity.DataVisualization.Chart.OverlayRenders;
-using GrapeCity.DataVisualization.Chart.RenderProtocol.Helpers;
-using GrapeCity.DataVisualization.Design.Customization;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Scripting;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -5,19 +5,7 @@ using System.Resources;
 using System.Dynamic;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Chart.CoordinateTransform;
-using GrapeCity.DataVisualization.Chart.Style;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Geographies;
-using GrapeCity.DataVisualization.Chart.Cartesian;
-using GrapeCity.DataVisualization.Chart.Cartesian.Encodings;
-using GrapeCity.DataVisualization.Drawing.Path;
-using GrapeCity.DataVisualization.Drawing.Brush;
-using GrapeCity.DataVisualization.Drawing.Shapes;
-using static GrapeCity.DataVisualization.Chart.ChartElementProperties;
-using GrapeCity.DataVisualization.Resources;
-using PluginHandlerDictionary = GrapeCity.DataVisualization.TypeScript.Dictionary<GrapeCity.DataVisualization.Chart.IPlugin, System.Action<object>>;
 
 
 namespace GrapeCity.DataVisualization.Chart

@@ -1,10 +1,7 @@
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using static GrapeCity.DataVisualization.Chart._Constants;
-using static GrapeCity.DataVisualization.TypeScript._Globals;
-using static GrapeCity.DataVisualization.Chart._ContextUtility;
 using System.Diagnostics.CodeAnalysis;
-using Orientation = GrapeCity.DataVisualization.Options.Orientation;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -63,7 +60,7 @@ namespace GrapeCity.DataVisualization.Chart
 			{
 				case LegendType.Shape:
 					return _LegendKind.PlotShape;
-				case LegendType.PlotColor:
+				case LegendType.Color:
 					return _LegendKind.PlotColor;
 				case LegendType.BackgroundColor:
 					return _LegendKind.BackgroundColor;
@@ -76,6 +73,15 @@ namespace GrapeCity.DataVisualization.Chart
 				default:
 					throw new RuntimeError(ErrorCode.UnexpectedValue);
 			}
+		}
+
+		/// <summary>
+		/// Whether the legend covers the given type; a merged legend covers every type of the
+		/// legends merged into it.
+		/// </summary>
+		public static bool _isType(ILegendDataModel legend, LegendType legendType)
+		{
+			return (legend._kind() & (int)_typeToKind(legendType)) != 0;
 		}
 
 		/// <summary>

@@ -1,15 +1,5 @@
-using GrapeCity.DataVisualization.Chart.Drawing;
-using GrapeCity.DataVisualization.Chart.RenderProtocol.Details;
-using GrapeCity.DataVisualization.Chart.Drawing.OutputElements;
-using GrapeCity.DataVisualization.Chart.RenderProtocol.Helpers;
-using GrapeCity.DataVisualization.Design.Customization;
-using GrapeCity.DataVisualization.Design;
-using GrapeCity.DataVisualization.Chart.OverlayRenders;
 
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Design.Services.TypeDescriptorServices;
-using GrapeCity.DataVisualization.Chart.Annotations;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -2,27 +2,18 @@ namespace GrapeCity.DataVisualization.Chart
 {
     using System;
     using System.Collections.Generic;
-    using GrapeCity.DataVisualization.Infrastructure;
     using GrapeCity.DataVisualization.Options;
     using GrapeCity.DataVisualization.TypeScript;
-    using GrapeCity.Enterprise.Data.Olap.Base;
 
     /// <ignore>true</ignore>
     public class _LineAxisGroupLabelView : _BaseAxisLabelView, IAxisGroupLabelView
     {
         /// <summary>
-        /// Label shown on the axis is the group's display value; appending an empty string turns a
-        /// null display into an empty label rather than null.
+        /// The axis view gives the label text and value; the group node is kept for the identity
+        /// and the related points.
         /// </summary>
-        public _LineAxisGroupLabelView(
-            ISeriesView seriesView,
-            PlotView plotView,
-            IAxisView axisView,
-            IDimensionValueGroup group,
-            CallbackLabelClipping callbackclipping,
-            CallbackHitTest<IAxisLabelView> callbackHitTest1 = null,
-            CallbackHitTest<IAxisNameBlockView> callbackHitTest2 = null) :
-            base(seriesView, plotView, axisView, group.display + "", callbackclipping, callbackHitTest1, callbackHitTest2)
+        public _LineAxisGroupLabelView(IAxisView axisView, string label, DataValueType value, IDimensionValueGroup group) :
+            base(axisView, label, value)
         {
             this.groupValue = group;
         }

@@ -70,8 +70,8 @@ namespace GrapeCity.DataVisualization.Chart
             // before any text location or base layout is set.
             var isHorizontal = this._axisView()._getDefinition()._orientation == Orientation.Horizontal;
             var isNear = this._axisView().position == AxisPosition.Near;
-            var measureResult = this._textView()._getMeasureInfo()._size;
-            var sizeResult = this._cachedMetricsResultWithSuggestedSize._size;
+            var measureResult = this._textView()._getMeasureInfo().Size;
+            var sizeResult = this._cachedMetricsResultWithSuggestedSize.Size;
             if (isHorizontal) {
                 var size = new Size(
                   sizeResult.width,

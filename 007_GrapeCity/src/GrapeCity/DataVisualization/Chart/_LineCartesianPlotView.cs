@@ -1,8 +1,4 @@
 using GrapeCity.DataVisualization;
-using GrapeCity.DataVisualization.Infrastructure;
-using GrapeCity.DataVisualization.Chart.Cartesian;
-using GrapeCity.DataVisualization.Chart.Cartesian.Views;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 

@@ -5,11 +5,8 @@ namespace GrapeCity.DataVisualization.Chart
     using System;
     using System.Collections.Generic;
     using System.Linq;
-    using GrapeCity.DataVisualization.Drawing;
     using GrapeCity.DataVisualization.TypeScript;
-    using GrapeCity.DataVisualization.Chart.Components.Core;
     using GrapeCity.DataVisualization.Chart;
-    using GrapeCity.DataVisualization.Chart.Utilities;
     using GrapeCity.DataVisualization.Options;
 
     public abstract class _LineParalleSeriesView<TOwnerView, TPointView, TSeriesDataModel> : _BaseParallelSeriesView<TOwnerView, TPointView, TSeriesDataModel>, ILineParalleSeriesView where TOwnerView : IParallelPlotView where TPointView : ISymbolParallelPointView where TSeriesDataModel : IParallelSeriesDataModel

@@ -4,7 +4,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// <summary>
     /// 默认平行坐标轴的定义创建器
     /// </summary>
-    public class _LineParallelAxisDefinitionBuilder : IAxisDefinitionBuilder
+    public class _LineParallelAxisDefinitionBuilder : IAxisDefinitionBuilder, IPlugin
 	{
         /// <summary>
         /// Shared instance; the builder keeps no per-call state, so one instance can serve every

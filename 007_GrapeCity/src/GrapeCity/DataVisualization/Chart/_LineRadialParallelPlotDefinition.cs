@@ -2,18 +2,24 @@ namespace GrapeCity.DataVisualization.Chart
 {
 	using System.Collections.Generic;
 	using GrapeCity.DataVisualization.TypeScript;
-	using GrapeCity.DataVisualization.Common;
 	using GrapeCity.DataVisualization.Chart.Components;
 	using GrapeCity.DataVisualization.Options;
-	using GrapeCity.DataVisualization.Chart.Options;
 	using GrapeCity.DataVisualization.Chart;
-	using GrapeCity.DataVisualization.Chart.Utilities;
 
 	/// <summary>
 	/// Plot definition for line plots drawn on parallel axes.
 	/// </summary>
 	public class _LineRadialParallelPlotDefinition : _BaseParallelPlotDefinition<IParallelEncodingsDefinition>
 	{
+
+		/// <summary>
+		/// Parallel plots read their encodings with the parallel encodings builder; without a given
+		/// legend adopter the parallel one applies the legends to the plot's points.
+		/// </summary>
+		public _LineRadialParallelPlotDefinition(ILayoutDefinition layoutDefinition, IDataSchema schema, GrapeCity.DataVisualization.Options.IPlotOption option, string coordianteSystemType, IPlotViewBuilder plotViewBuilder, IPlotDataBuilder plotDataBuilder, ILegendSymbolViewBuilder legendSymbolViewBuilder, ILegendAdopter legendAdopter)
+		    : base(layoutDefinition, schema, option, coordianteSystemType, plotViewBuilder, plotDataBuilder, new _ParallelEncodingsDefinitionBuilder(), legendSymbolViewBuilder, legendAdopter ?? new _ParallelLegendAdopter())
+		{
+		}
 
 		/// <summary>
 		/// Empty encodings use empty lists for details, values and content rather than null, so

@@ -1,12 +1,9 @@
 namespace GrapeCity.DataVisualization.Chart
 {
 	using GrapeCity.DataVisualization.TypeScript;
-	using GrapeCity.DataVisualization.Common;
 	using GrapeCity.DataVisualization.Chart.Components;
 	using GrapeCity.DataVisualization.Options;
-	using GrapeCity.DataVisualization.Chart.Options;
 	using GrapeCity.DataVisualization.Chart;
-	using GrapeCity.DataVisualization.Chart.Utilities;
 
 	/// <summary>
 	/// Builds line plot definitions for parallel data, registered with priority 2.

@@ -25,7 +25,7 @@ namespace GrapeCity.DataVisualization.Chart
             var axis = referenceLine._cartesianReferenceLineOverlayView()._referenceLineOverlayDefinition()._option.axis;
             var swapAxes = referenceLine._getCartesianGroupView()._getCartesianPlotView()._swapAxes();
             var labelView = referenceLine._labelView();
-            var labelSize = labelView._measure(render, null)._size;
+            var labelSize = labelView._measure(render, null).Size;
             var r = new Rect(0, 0, labelSize.width, labelSize.height);
             var hor = axis == AxisType.Y;
             var position = option.position;

@@ -7,6 +7,15 @@ namespace GrapeCity.DataVisualization.Chart
     /// </summary>
     public class _LineXyParallelPlotDefinition : _BaseParallelPlotDefinition<IParallelEncodingsDefinition>
     {
+        /// <summary>
+        /// Parallel plots read their encodings with the parallel encodings builder; without a given
+        /// legend adopter the parallel one applies the legends to the plot's points.
+        /// </summary>
+        public _LineXyParallelPlotDefinition(ILayoutDefinition layoutDefinition, IDataSchema schema, GrapeCity.DataVisualization.Options.IPlotOption option, string coordianteSystemType, IPlotViewBuilder plotViewBuilder, IPlotDataBuilder plotDataBuilder, ILegendSymbolViewBuilder legendSymbolViewBuilder, ILegendAdopter legendAdopter)
+            : base(layoutDefinition, schema, option, coordianteSystemType, plotViewBuilder, plotDataBuilder, new _ParallelEncodingsDefinitionBuilder(), legendSymbolViewBuilder, legendAdopter ?? new _ParallelLegendAdopter())
+        {
+        }
+
         protected override IParallelEncodingsDefinition _createEmptyEncodingsDefinition()
         {
             // Starts from empty encodings, with empty lists for the details, values and contents.

@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Basic;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
 

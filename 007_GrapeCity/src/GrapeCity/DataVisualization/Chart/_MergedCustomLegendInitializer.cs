@@ -1,7 +1,6 @@
 using GrapeCity.DataVisualization.Options;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Chart.Clip;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -160,7 +159,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         private IColor nextColor(IPlotAreaView plotAreaView)
         {
-            return _getColorIterator(plotAreaView)._next(true);
+            return _getColorIterator(plotAreaView).NextColor(true);
         }
     }
 }

@@ -24,7 +24,7 @@ namespace GrapeCity.DataVisualization.Chart
     public abstract class _MergedItemizedLegendDataModel<T> : _MergedLegendDataModel, IDataPointItemizedLegendDataModel where T : _ItemizedLegendItemDataModel
     {
         public List<T> __items { get; set; }
-        public PathCommandWeightMap<DataValueType, List<IPointView>> _dataPointKeysMap { get; private set; }
+        public _Map<DataValueType, List<IPointView>> _dataPointKeysMap { get; private set; }
 
         public _MergedItemizedLegendDataModel(ILegendDataModel first, ILegendDataModel second) :
             base(first, second)
@@ -32,7 +32,7 @@ namespace GrapeCity.DataVisualization.Chart
             // Both collections start empty rather than null, so callers can add entries or look up
             // keys straight after construction.
             __items = new List<T>();
-            _dataPointKeysMap = new PathCommandWeightMap<DataValueType, List<IPointView>>();
+            _dataPointKeysMap = new _Map<DataValueType, List<IPointView>>();
         }
 
         public List<_ItemizedLegendItemDataModel> _items()

@@ -1,7 +1,6 @@
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Clip;
 
 namespace GrapeCity.DataVisualization.Chart
 {

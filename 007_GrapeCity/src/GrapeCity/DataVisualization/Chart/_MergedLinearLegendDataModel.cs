@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-using GrapeCity.DataVisualization.Components.Common;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.TypeScript;
 using TS = GrapeCity.DataVisualization.TypeScript;
 

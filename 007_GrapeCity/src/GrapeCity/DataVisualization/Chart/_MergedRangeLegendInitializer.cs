@@ -297,7 +297,7 @@ namespace GrapeCity.DataVisualization.Chart
 		}
 		IColor _getColor(IPlotAreaView plotAreaView)
 		{
-			return _getColorIterator(plotAreaView)._next(true);
+			return _getColorIterator(plotAreaView).NextColor(true);
 		}
 	}
 }

@@ -213,7 +213,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         IColor _nextColor(IPlotAreaView plotAreaView)
         {
-            return _getColorIterator(plotAreaView)._next(true);
+            return _getColorIterator(plotAreaView).NextColor(true);
         }
 
         void _resetSymbolIterator()

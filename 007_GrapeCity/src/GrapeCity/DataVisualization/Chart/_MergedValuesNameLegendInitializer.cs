@@ -210,7 +210,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         private IColor _getBaseColor(IPlotAreaView plotAreaView)
         {
-            return _getColorIterator(plotAreaView)._next(true);
+            return _getColorIterator(plotAreaView).NextColor(true);
         }
     }
 }

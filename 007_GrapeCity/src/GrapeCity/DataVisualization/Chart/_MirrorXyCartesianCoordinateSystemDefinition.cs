@@ -12,6 +12,14 @@ namespace GrapeCity.DataVisualization.Chart
         /// </summary>
         public const string _type = "MirrorCartesianXy";
 
+        /// <summary>
+        /// A null view builder takes the mirrored x-y cartesian one.
+        /// </summary>
+        public _MirrorXyCartesianCoordinateSystemDefinition(IPlotListLayoutDefinition layoutDefinition, HAlign? hAlign, VAlign? vAlign, ICoordinateSystemViewBuilder coordinateSystemViewBuilder = null)
+            : base(layoutDefinition, _type, hAlign, vAlign, coordinateSystemViewBuilder ?? _MirrorXyCartesianCoordinateSystemViewBuilder._viewBuilder)
+        {
+        }
+
     }
 
 }

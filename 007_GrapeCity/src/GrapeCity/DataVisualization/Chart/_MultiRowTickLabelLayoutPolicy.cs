@@ -179,7 +179,7 @@ namespace GrapeCity.DataVisualization.Chart
                         var suggestedSizeForLabel1 = this._labelsOverflowSize(axis, axisLabelLayoutPolicy, render, targetRect.size, label, labelsInLayout.Count, angle);
                         label._measure(render, suggestedSizeForLabel1);
 
-                        var measureResult = label._textView()._getMeasureInfo()._size;
+                        var measureResult = label._textView()._getMeasureInfo().Size;
                         maxHeight = Math.Max(measureResult.height, maxHeight);
                         maxWidth = Math.Max(measureResult.width, maxWidth);
                     }
@@ -200,7 +200,7 @@ namespace GrapeCity.DataVisualization.Chart
                     }
                     else
                     {
-                        suggestedSizeForLabel = label._textView()._getMeasureInfo()._size;
+                        suggestedSizeForLabel = label._textView()._getMeasureInfo().Size;
                     }
 
                     var value = axis._scaleModel._value(label.tick);

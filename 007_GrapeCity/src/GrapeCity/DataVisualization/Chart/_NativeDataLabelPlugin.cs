@@ -1,12 +1,10 @@
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
 	/// <summary> Default implement of native data label plugin, with name "Default". </summary>
 	public class _NativeDataLabelPlugin :
-		IDataLabelDefinitionBuilder
+		IDataLabelDefinitionBuilder, IPlugin
 	{
 		public static readonly _NativeDataLabelPlugin _defaultPlugin = new _NativeDataLabelPlugin();
 

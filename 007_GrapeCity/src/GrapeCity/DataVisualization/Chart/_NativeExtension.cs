@@ -9,7 +9,7 @@ using System.Globalization;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _NativeExtension
+    public static class _NativeExtension
     {
         public static readonly object? Undefined = null;
 
@@ -95,7 +95,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// Round-trips through the value's text, so a numeric value with no enum name still parses
         /// back to the same value.
         /// </summary>
-        public static T _toNonNullEnum<T>(T? value, T defaultValue) where T : struct, System.IConvertible
+        public static T _toNonNullEnum<T>(this T? value, T defaultValue) where T : struct, System.IConvertible
         {
             if (value == null)
             {
@@ -128,7 +128,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
                 finally
                 {
-                    (enumerator as IDisposable)?.Dispose();
+                    (enumerator as System.IDisposable)?.Dispose();
                 }
 
                 return ret;

@@ -17,7 +17,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// "current.x" evaluates "x" against it. Anything else, or a null item with a path, gives
         /// null. A null identifier throws at the Length check.
         /// </summary>
-        public object getIdentifierValue(String identifier)
+        public object getIdentifierValue(string identifier)
         {
             StringComparison comparisonType = StringComparison.Ordinal;
             if (string.Equals(identifier, "current", comparisonType))

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Options.Border;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -35,9 +35,9 @@ namespace GrapeCity.DataVisualization.Chart
 
                 switch (item.type)
                 {
-                    case PaletteItemType.@default:
+                    case PaletteItemType.Data:
                         continue;
-                    case PaletteItemType.color:
+                    case PaletteItemType.Index:
                         colors.push(item.color);
                         continue;
 

@@ -2,7 +2,6 @@ using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.DataVisualization.Common;
 namespace GrapeCity.DataVisualization.Chart
 {
     /// <summary>

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Common;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 namespace GrapeCity.DataVisualization.Chart {
-    using GrapeCity.DataVisualization.Mosaic;
     using GrapeCity.DataVisualization.TypeScript;
     using System.CodeDom;
     using System.Collections.Generic;

@@ -1,14 +1,9 @@
 using System.Collections.Generic;
 using ts=GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.CSharp;
-using GrapeCity.DataVisualization.Interaction;
-using GrapeCity.DataVisualization.Chart.Style;
 using GrapeCity.DataVisualization.Options;
 using SubChartCells=System.Collections.Generic.IEnumerable<System.Collections.Generic.IEnumerable<GrapeCity.DataVisualization.Chart.IPlotView>>;
-using AjaxStringArray=GrapeCity.DataVisualization.TypeScript.AjaxStringArray;
 namespace GrapeCity.DataVisualization.Chart
 {
     /// <summary>

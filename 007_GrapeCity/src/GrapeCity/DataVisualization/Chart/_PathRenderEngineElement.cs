@@ -1,9 +1,5 @@
 using GrapeCity.DataVisualization;
-using GrapeCity.DataVisualization.Common;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Common.Geom;
-using GrapeCity.DataVisualization.Chart.Styling;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

@@ -289,7 +289,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// This builds a polyline from a path by sampling each segment in order. The total of about
         /// size points is shared out by the weight of each segment.
         /// </summary>
-        public static IPolyline _createPtsFromPath(IPath path, int size, PathCommandWeightMap<PathCommandType, double> pathCommandTypeWeights)
+        public static IPolyline _createPtsFromPath(IPath path, int size, _Map<PathCommandType, double> pathCommandTypeWeights)
         {
             List<double> xsr = new List<double>();
             List<double> ysr = new List<double>();
@@ -417,13 +417,13 @@ namespace GrapeCity.DataVisualization.Chart
         }
 
         // Different path commands have different chop sizes.
-        static List<double> _getChopSizes(List<IPathCommand> cmds, int size, PathCommandWeightMap<PathCommandType, double> pathCommandTypeWeights)
+        static List<double> _getChopSizes(List<IPathCommand> cmds, int size, _Map<PathCommandType, double> pathCommandTypeWeights)
         {
             List<double> weights = _getWeights(cmds, pathCommandTypeWeights);
             return _CurveLerp._getAppropriateLerpSizes(size, weights);
         }
 
-        static List<double> _getWeights(List<IPathCommand> commands, PathCommandWeightMap<PathCommandType, double> pathCommandTypeWeights)
+        static List<double> _getWeights(List<IPathCommand> commands, _Map<PathCommandType, double> pathCommandTypeWeights)
         {
             List<double> weights = new List<double>();
             int size = commands.Count;

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.TypescriptJsonConverter;
 
 namespace GrapeCity.DataVisualization.Chart
 {

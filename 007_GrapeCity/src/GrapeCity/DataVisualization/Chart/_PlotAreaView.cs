@@ -5,29 +5,6 @@ using System.Runtime.CompilerServices;
 using GrapeCity.DataVisualization.Options;
 using System.Dynamic;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Bubble;
-using GrapeCity.DataVisualization.Chart.Bar;
-using GrapeCity.DataVisualization.Chart.Line;
-using GrapeCity.DataVisualization.Chart.Area;
-using GrapeCity.DataVisualization.Chart.Scatter;
-using GrapeCity.DataVisualization.Chart.Pie;
-using GrapeCity.DataVisualization.Chart.Candlestick;
-using GrapeCity.DataVisualization.Chart.HighLowBar;
-using GrapeCity.DataVisualization.Chart.Range;
-using GrapeCity.DataVisualization.Chart.ErrorBar;
-using GrapeCity.DataVisualization.Chart.CartesianSeries;
-using GrapeCity.DataVisualization.Chart.Trendline;
-using GrapeCity.DataVisualization.Chart.Sankey;
-using GrapeCity.DataVisualization.Chart.TreeMap;
-using GrapeCity.DataVisualization.Chart.Funnel;
-using GrapeCity.DataVisualization.Chart.Pyramid;
-using GrapeCity.DataVisualization.Chart.BulletGraph;
-using GrapeCity.DataVisualization.Chart.Clustering;
-using GrapeCity.DataVisualization.Chart.CandlePie;
-using GrapeCity.DataVisualization.Chart.Gantt;
-using GrapeCity.DataVisualization.Chart.Polar;
-using GrapeCity.DataVisualization.Chart.Radar;
-using GrapeCity.DataVisualization.Chart.Components.Models;
 
 
 

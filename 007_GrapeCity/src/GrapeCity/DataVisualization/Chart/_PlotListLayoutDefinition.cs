@@ -29,6 +29,18 @@ public class _PlotListLayoutDefinition : _BaseLayoutDefinition , IPlotListLayout
 	public List<IAxisOption> _axisOptions { get; private set; }
 
 	/// <summary>
+	/// Lays out the given plots with the given axes. Without a callback of its own the definition
+	/// builds a plot-list view. Plots that name no X or Y axis get a default axis of that type.
+	/// </summary>
+	public _PlotListLayoutDefinition(IDefinition definition, List<IPlotOption> plotOptions, List<IAxisOption> axisOptions, ILayoutViewBuilderCallback callback)
+		: base(definition, plotOptions, callback ?? layoutViewBuilderCallback)
+	{
+		this._axisOptions = axisOptions;
+		this.xAxisOption = new _AxisOption { type = AxisType.X };
+		this.yAxisOption = new _AxisOption { type = AxisType.Y };
+	}
+
+	/// <summary>
 	/// Built lazily on first access and cached; later changes to the plot or axis options are not
 	/// reflected.
 	/// </summary>

@@ -10,6 +10,15 @@ namespace GrapeCity.DataVisualization.Chart
 
         protected IPointView ___pointView;
 
+        /// <summary>
+        /// The label shows the text of the point's data label content.
+        /// </summary>
+        protected _PointDataLabelFrame(IPointView pointView, GrapeCity.DataVisualization.Options.ILineStyleOption lineOption)
+            : base(pointView, () => pointView._dataLabel()?.text, lineOption)
+        {
+            this.___pointView = pointView;
+        }
+
         public string _id()
         {
             // The id is built once and cached, so it keeps the point's id as it was on first call

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart {
@@ -11,6 +10,14 @@ namespace GrapeCity.DataVisualization.Chart {
         /// @internal
         /// </summary>
         public const string _type = "Polar";
+
+        /// <summary>
+        /// Polar systems pass their own type and view builder through.
+        /// </summary>
+        public _PolarCoordinateSystemDefinition(IPlotListLayoutDefinition layoutDefinition, string type, HAlign? hAlign, VAlign? vAlign, ICoordinateSystemViewBuilder coordinateSystemViewBuilder)
+            : base(layoutDefinition, type, hAlign, vAlign, coordinateSystemViewBuilder)
+        {
+        }
 
     }
 

@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _PolynomialStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _PolynomialStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public static readonly _PolynomialStockTrendlineOverlayPlugin _defaultPlugin = new _PolynomialStockTrendlineOverlayPlugin();
 

@@ -1,7 +1,3 @@
-using GrapeCity.DataVisualization.Chart.Drawing;
-using GrapeCity.DataVisualization.Design;
-using GrapeCity.DataVisualization.Chart.Drawing.OutputElements;
-using GrapeCity.DataVisualization.Chart.RenderProtocol.Helpers;
 namespace GrapeCity.DataVisualization.Chart
 {
     public class _PositionImageAnnotation : _PositionRectangleAnnotation

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Basic;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _PowerStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _PowerStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public static readonly _PowerStockTrendlineOverlayPlugin _defaultPlugin = new _PowerStockTrendlineOverlayPlugin();
 

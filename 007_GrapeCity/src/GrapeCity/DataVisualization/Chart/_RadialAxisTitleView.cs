@@ -100,7 +100,7 @@ namespace GrapeCity.DataVisualization.Chart
             // Near places the title on one side of the axis line and any other position mirrors
             // it, through the sign factor below.
             var horizontal = _axisView().position == AxisPosition.Near;
-            var size = _textView()._getMeasureInfo()._size;
+            var size = _textView()._getMeasureInfo().Size;
 
             switch (_axisView()._getDefinition()._orientation)
             {

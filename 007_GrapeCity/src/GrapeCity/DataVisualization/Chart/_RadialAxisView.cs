@@ -3,11 +3,9 @@ using System;
 namespace GrapeCity.DataVisualization.Chart {
     using System.Collections.Generic;
 
-    using GrapeCity.DataVisualization.Chart.ChartBase;
     using GrapeCity.DataVisualization.Options;
     using GrapeCity.DataVisualization.TypeScript;
 
-    using Rect = GrapeCity.DataVisualization.Chart.ChartBase.Rect;
 
 	/// <internalapi/>
 	public class _RadialAxisView : _BaseAxisView<IAxisDefinition, ICoordinateSystemView>, IRadialAxisView {

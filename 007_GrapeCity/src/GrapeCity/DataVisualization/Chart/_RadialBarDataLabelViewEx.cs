@@ -166,7 +166,7 @@ namespace GrapeCity.DataVisualization.Chart {
             var radialBarDataLabelViewEx = this;
             var labelView = radialBarDataLabelViewEx._dataLabelView();
             var pointView = labelView._getPointView() as IBarRadialCartesianPointView;
-            var size = labelView._measure(render, new Size(Double.MaxValue, Double.MaxValue))._size;
+            var size = labelView._measure(render, new Size(Double.MaxValue, Double.MaxValue)).Size;
             double offset = labelView.__option.offset;
             var position = labelView._position();
             var radius = pointView._getRadius();

@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-  public class _RadialCartesianCoordinateSystemDefinitionPlugin : ICoordinateSystemDefinitionBuilder
+  public class _RadialCartesianCoordinateSystemDefinitionPlugin : ICoordinateSystemDefinitionBuilder, IPlugin
   {
     /// <summary>
     /// Shared default instance with the same plugin name, type and priority as the flat plugin.

@@ -1,6 +1,5 @@
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.Helper;
 
 namespace GrapeCity.DataVisualization.Chart
 {

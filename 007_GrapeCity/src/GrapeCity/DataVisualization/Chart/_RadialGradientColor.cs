@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Chart._Utilities;
 
 namespace GrapeCity.DataVisualization.Chart
 {

@@ -20,7 +20,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             ICartesianGroupView cartesianGroupView = this._referenceLine._getCartesianGroupView();
             _ReferenceLineLabelView labelView = this._referenceLine._labelView();
-            ISize size = labelView._measure(render, null)._size;
+            ISize size = labelView._measure(render, null).Size;
             IRectangle labelRect = new Rect(0, 0, size.width, size.height);
             OverlayLabelPosition position = this._labelOption.position;
     

@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Chart.Drawing;
     using GrapeCity.DataVisualization.Options;
     using System;
     using TS = GrapeCity.DataVisualization.TypeScript;
@@ -26,7 +25,7 @@ namespace GrapeCity.DataVisualization.Chart
                 rectangle = this._cartesianPointView()._rectangle();
                 var plotAreaRectangle = cartesianGroupView._getCartesianPlotView()._getLayoutView()._dataLabelsRectangle();
                 // Height is unbounded so only maxWidth constrains wrapping.
-                var size = this._measure(render, new Size(this.maxWidth, double.MaxValue))._size;
+                var size = this._measure(render, new Size(this.maxWidth, double.MaxValue)).Size;
 
                 var offset = this.__option.offset;
                 var startPoint = rectangle.center.clone();

@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.TypeScript;
-using System2;
 using System;
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
@@ -355,7 +354,7 @@ namespace GrapeCity.DataVisualization.Chart
         private IColor _iteratorColor(IPlotAreaView plotAreaView)
         {
             var colorIterator = _getColorIterator(plotAreaView);
-            return colorIterator._next(true);
+            return colorIterator.NextColor(true);
         }
     }
 }

@@ -2,7 +2,7 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public class _RectangularReplaceJoinErrorBarPointAttachmentAgent : _RectangularErrorBarPointAttachmentAgent
     {
-        public override bool _filter(GrapeCity.DataVisualization.TypeScript.IQueryInterface obj)
+        public override bool _filter(GrapeCity.DataVisualization.Chart.IQueryInterface obj)
         {
             // Only active when the calculator asks for join replacement; FixedVariability returns
             // false, so this agent never applies to it.

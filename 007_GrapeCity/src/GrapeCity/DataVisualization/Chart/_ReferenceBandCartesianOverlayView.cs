@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 
@@ -126,7 +125,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             return new _CartesianReferenceBandOverlayRangePolicy(this);
         }
-        public override IQueryInterface queryInterface(String name)
+        public override IQueryInterface queryInterface(string name)
         {
             // The queryInterface lookup matches the name string exactly. Any other name is passed
             // on to the base class.

@@ -44,10 +44,10 @@ namespace GrapeCity.DataVisualization.Chart
                     // form, with k passed unchanged.
                     if (option.arguments.percentileType == PercentileType.Inclusive)
                     {
-                        return Statics.PercentileINC(values, option.arguments.k);
+                        return Statics.PercentileINC(values, option.arguments.Percentile);
                     }
 
-                    return Statics.PercentileEXC(values, option.arguments.k);
+                    return Statics.PercentileEXC(values, option.arguments.Percentile);
             }
 
             return null;

@@ -1,7 +1,3 @@
-using GrapeCity.DataVisualization.Template.Options;
-using GrapeCity.DataVisualization.Plugin;
-using GrapeCity.DataVisualization.Core;
-using GrapeCity.DataVisualization.Component;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 

@@ -1,6 +1,5 @@
 #nullable disable
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 
@@ -58,6 +57,7 @@ namespace GrapeCity.DataVisualization.Chart
         public double _scrollableViewZIndex { get; set; } = 0;
         public int _currentZLevel { get; set; } = 0;
         public List<int> _zLevels { get; set; } = new List<int>();
+        public RenderImageType? _imageType { get; set; }
         /// <summary>
         /// Returns the first stacked context whose own queryInterface gives a non-null result for
         /// the name. It returns that context itself, not the object its queryInterface produced.

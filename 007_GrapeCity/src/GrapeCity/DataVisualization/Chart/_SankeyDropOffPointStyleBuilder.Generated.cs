@@ -16,6 +16,11 @@ namespace GrapeCity.DataVisualization.Chart
 	/// </summary>
 	public class _SankeyDropOffPointStyleBuilder : _SankeyFlowPointStyleBuilder
 	{
+		public _SankeyDropOffPointStyleBuilder(bool useSymbolStyle = false, IPointColorBuilder pointColorBuilder = null)
+			: base(useSymbolStyle, pointColorBuilder)
+		{
+		}
+
 		protected override void _applyNodeInternalColor(IStyle style, ISankeyFlowView pointView, GrapeCity.DataVisualization.Options.SankeyColorMode colorMode, GrapeCity.DataVisualization.Options.IDataPointStyleOption nodeStyleOption)
 		{
 			// Source and Gradient both use the source node's style; other modes leave the style

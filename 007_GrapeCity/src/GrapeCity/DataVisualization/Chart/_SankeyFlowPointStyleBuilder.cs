@@ -8,6 +8,11 @@ namespace GrapeCity.DataVisualization.Chart
     /// </summary>
     public class _SankeyFlowPointStyleBuilder : _PointStyleBuilder<ISankeyFlowView>
     {
+        public _SankeyFlowPointStyleBuilder(bool useSymbolStyle = false, IPointColorBuilder pointColorBuilder = null)
+            : base(useSymbolStyle, pointColorBuilder)
+        {
+        }
+
         /// <summary>
         /// Layers are applied from the whole chart, then the plot, then the flow option, so a later
         /// layer overrides any property an earlier one set.

@@ -12,6 +12,20 @@ namespace GrapeCity.DataVisualization.Chart
 		private double _showWeight;
 
 		/// <summary>
+		/// Creates the view of one flow. The weight comes from the flow data; the tooltip option is
+		/// a clone of the plot's flow tooltip option, and the formatter is built from the plot's
+		/// plugins.
+		/// </summary>
+		protected _SankeyFlowView(ISankeyPlotView plotView, ISankeyFlowDataModel data, IPointStyleBuilder pointStyleBuilder)
+			: base(plotView, data, pointStyleBuilder)
+		{
+			this._weight = data._weight;
+			this._showWeight = data._weight ?? 0d;
+			this._flowTooltipOption = this._cloneFlowTooltipOption(plotView._getSankeyPlotDefinition());
+			this._stringFormatting = _BuildInStringFormatBuilderCollection._defaultBuildInstringFormatBuilders()._stringFormating(null, plotView._getDefinition()._pluginCollection);
+		}
+
+		/// <summary>
 		/// 值。
 		/// </summary>
 		public double? value

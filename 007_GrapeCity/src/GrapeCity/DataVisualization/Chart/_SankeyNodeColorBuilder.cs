@@ -1,6 +1,3 @@
-using GrapeCity.DataVisualization.Chart.CSharp;
-using GrapeCity.DataVisualization.Option.Services;
-using GrapeCity.DataVisualization.UI;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

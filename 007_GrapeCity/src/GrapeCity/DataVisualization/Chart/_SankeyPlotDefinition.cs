@@ -101,7 +101,7 @@ namespace GrapeCity.DataVisualization.Chart
             _flowTooltipOption = _resolveFlowTooltipOption(option);
             // Created last, after the other fields are set, since the comparer is given this
             // instance.
-            _visualViewOrderComparerApply = new ViewOrderComparer(this);
+            _visualViewOrderComparerApply = new CompositeViewComparer2(this);
         }
 
         protected override ISankeyEncodingsDefinition _createEmptyEncodingsDefinition()

@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart {
@@ -11,6 +10,14 @@ namespace GrapeCity.DataVisualization.Chart {
         /// @internal
         /// </summary>
         public new const string _type = "SankeyRadial";
+
+        /// <summary>
+        /// Views are built by the radial Sankey view builder.
+        /// </summary>
+        public _SankeyRadialCoordinateSystemDefinition(IPlotListLayoutDefinition layoutDefinition, string type, HAlign? hAlign, VAlign? vAlign)
+            : base(layoutDefinition, type, hAlign, vAlign, _SankeyRadialCoordinateSystemViewBuilder._defaultBuilder)
+        {
+        }
 
     }
 

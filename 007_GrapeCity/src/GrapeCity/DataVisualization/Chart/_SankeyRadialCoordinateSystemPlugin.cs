@@ -1,12 +1,9 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    using GrapeCity.DataVisualization.Common.Utilities._Serializations;
-    using GrapeCity.DataVisualization.Translation;
-    using GrapeCity.DataVisualization.TypeScript.IO;
     using System.Runtime.CompilerServices;
     using GrapeCity.DataVisualization.TypeScript;
 
-    public class _SankeyRadialCoordinateSystemPlugin : ICoordinateSystemDefinitionBuilder
+    public class _SankeyRadialCoordinateSystemPlugin : ICoordinateSystemDefinitionBuilder, IPlugin
     {
         public static readonly _SankeyRadialCoordinateSystemPlugin _defaultPlugin = new _SankeyRadialCoordinateSystemPlugin();
 

@@ -79,7 +79,7 @@ namespace GrapeCity.DataVisualization.Chart {
 
             // A band whose ends coincide overlaps itself. Even-odd fill is used for it; every
             // other flow uses non-zero.
-            render.drawPath(this._flowPath, isReverseFlow ? PathFillType.EvenOdd : PathFillType.NonZero, LineCap.Butt, LineJoin.Miter, null, null);
+            render.drawPath(this._flowPath, isReverseFlow ? PathFillType.Evenodd : PathFillType.Nonzero, LineCap.Butt, LineJoin.Miter, null, null);
 
             render.restoreTransform();
         }

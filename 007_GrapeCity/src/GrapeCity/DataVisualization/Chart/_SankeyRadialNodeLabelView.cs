@@ -25,7 +25,7 @@ namespace GrapeCity.DataVisualization.Chart
             var _textPosition = this._getTextPosition(this._textOption);
             var _maxWidth = this._getMaxWidth(this._textOption);
             var _offset = this._textOption.offset;
-            var _textSize = this._measureLabelSize(render, new Size(_maxWidth, double.MaxValue))._size;
+            var _textSize = this._measureLabelSize(render, new Size(_maxWidth, double.MaxValue)).Size;
             var _nodeView = this._getNodeView();
             var _coordSystemView = _nodeView._sankeyPlotView()._sankeyCoordinateSystemView();
             // The node's radian is normalized before building polar points, so both label cases

@@ -2,7 +2,7 @@ namespace GrapeCity.DataVisualization.Chart
 {
     using GrapeCity.DataVisualization.Options;
 
-    public class _SankeyRadialPlotPlugin : IPlotDefinitionBuilder
+    public class _SankeyRadialPlotPlugin : IPlotDefinitionBuilder, IPlugin
     {
         public static readonly _SankeyRadialPlotPlugin _defaultPlugin = new _SankeyRadialPlotPlugin();
 

@@ -1,10 +1,5 @@
 using GrapeCity.DataVisualization.TypeScript;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart.Common;
-using GrapeCity.DataVisualization.Chart.Core;
-using GrapeCity.DataVisualization.Chart.Expression;
-using GrapeCity.DataVisualization.Chart.Themes.v2;
-using GrapeCity.DataVisualization.Chart.Modeling;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

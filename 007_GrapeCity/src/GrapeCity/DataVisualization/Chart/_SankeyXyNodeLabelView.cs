@@ -1,9 +1,4 @@
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Chart.Common;
-using GrapeCity.DataVisualization.Chart.Core;
-using GrapeCity.DataVisualization.Chart.Expression;
-using GrapeCity.DataVisualization.Chart.Themes.v2;
-using GrapeCity.DataVisualization.Chart.Modeling;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
@@ -31,7 +26,7 @@ namespace GrapeCity.DataVisualization.Chart
             var maxWidth = this._getMaxWidth(_textOption);
             var offset = _textOption.offset;
             // Height is unbounded so only the configured maximum width limits wrapping.
-            var size = this._measureLabelSize(render, new Size(maxWidth, double.MaxValue))._size;
+            var size = this._measureLabelSize(render, new Size(maxWidth, double.MaxValue)).Size;
             var left = rectangle.left;
             var top = rectangle.top;
             // Center ignores both placement and offset.

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
 using DataValueType = GrapeCity.DataVisualization.Options.DataValueType;
 using ISankeyNodeOption = GrapeCity.DataVisualization.Options.ISankeyNodeOption;
-using ISankeyPlotOption = GrapeCity.DataVisualization.Options.ISankeyPlotOption;
 using IBorderRadiusOption = GrapeCity.DataVisualization.Options.IBorderRadiusOption;
 
 using PathFillType = GrapeCity.DataVisualization.Options.PathFillType;

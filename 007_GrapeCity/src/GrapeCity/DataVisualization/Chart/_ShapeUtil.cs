@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using System.Linq;
 
-using GrapeCity.DataVisualization.Chart.Geometries;
 
 using GrapeCity.DataVisualization.TypeScript;
 

@@ -2,7 +2,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _SimpleMovingAverageStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder
+    public class _SimpleMovingAverageStockTrendlineOverlayPlugin : IOverlayDefinitionBuilder, IPlugin
     {
         public static readonly _SimpleMovingAverageStockTrendlineOverlayPlugin _defaultPlugin = new _SimpleMovingAverageStockTrendlineOverlayPlugin();
 

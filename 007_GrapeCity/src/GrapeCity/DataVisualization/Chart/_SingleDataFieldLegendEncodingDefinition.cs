@@ -1,10 +1,4 @@
-using GrapeCity.DataVisualization.Charting;
-using GrapeCity.DataVisualization.Charting.Optimizing;
-using GrapeCity.DataVisualization.Common;
-using GrapeCity.DataVisualization.Components;
-using GrapeCity.DataVisualization.JsonConverter;
 using GrapeCity.DataVisualization.Options;
-using Size = GrapeCity.DataVisualization.Interactions.Size;
 
 namespace GrapeCity.DataVisualization.Chart;
 

@@ -7,6 +7,11 @@ namespace GrapeCity.DataVisualization.Chart
 {
     public class _StockPointView : _CartesianPointView, IStockPointView
     {
+        public _StockPointView(ICartesianSeriesView ownerView, ICartesianPointDataModel data, int index, IPointStyleBuilder pointStyleBuilder)
+            : base(ownerView, data, index, pointStyleBuilder)
+        {
+        }
+
         protected IStockValuePointDataModel _getStockValuePointDataModel()
         {
             return _data() as IStockValuePointDataModel;

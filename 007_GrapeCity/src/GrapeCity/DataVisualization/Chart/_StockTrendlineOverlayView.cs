@@ -1,11 +1,6 @@
 using System;
-using GrapeCity.DataVisualization.Chart.Style;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Chart.Overlays.Trendline;
-using GrapeCity.DataVisualization.Infrastructure;
-using GrapeCity.DataVisualization.Chart.Overlays.Text;
-using GrapeCity.DataVisualization.Infrastructure.Compatibility;
 
 namespace GrapeCity.DataVisualization.Chart
 {

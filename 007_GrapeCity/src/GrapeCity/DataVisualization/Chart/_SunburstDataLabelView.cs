@@ -81,7 +81,7 @@ namespace GrapeCity.DataVisualization.Chart
             var textSize = this._measure(
                 render,
                 new Size(maxWidth, double.MaxValue)
-            )._size;
+            ).Size;
 
             var padding = this.__option.offset;
             IPoint anglePoint = null, textPoint = null;

@@ -4,17 +4,7 @@ namespace GrapeCity.DataVisualization.Chart
     using GrapeCity.DataVisualization.TypeScript;
     using GrapeCity.Common;
     using GrapeCity.DataVisualization.Options;
-    using static GrapeCity._Internal;
 
-    #region interfaces
-    public interface ISunburstPlotView : IHierarchicalPlotView
-    {
-        ISunburstPointView _getRootSunburstPointView();
-        IPointVisibilityPolicy _getPointVisibilityPolicy();
-        void _traverseVisualPointView<TContext>(ITraverseViewCallBack<ISunburstPointView, TContext> callback, bool reserve, TContext context)
-            ;
-    }
-    #endregion
 
     // A visual sunburst plot is a form of visualizing the point views in a hierarchical plot data model.
     // It creates a set of visual sunburst point views as the member of its view data model.

@@ -4,7 +4,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-	public class _SunburstPointView : _BaseHierarchicalPointView<ISunburstPlotView, ISunburstPointView>, ISunburstPointView
+	public class _SunburstPointView : _BaseHierarchicalPointView<ISunburstPlotView, ISunburstPointView>, ISunburstPointView, IDisplayable
 	{
 		IPoint _center;
 		double _radius;

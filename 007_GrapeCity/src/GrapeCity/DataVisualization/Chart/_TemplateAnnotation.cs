@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Drawing;
 namespace GrapeCity.DataVisualization.Chart {
     /// <summary>
     /// A base class for annotations that show shape content

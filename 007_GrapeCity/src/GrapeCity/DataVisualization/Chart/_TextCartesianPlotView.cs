@@ -1,7 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
     using System.Collections.Generic;
-    using GrapeCity.DataVisualization.Drawing;
     using GrapeCity.DataVisualization.Options;
     using GrapeCity.DataVisualization.TypeScript;
 
@@ -184,7 +183,7 @@ namespace GrapeCity.DataVisualization.Chart
                                 {
                                     // Measured with an unbounded size, so a label is never wrapped
                                     // or clipped by the plot area.
-                                    ISize size = textPointViewsEnumerator.Current._measure(render, new Size(double.MaxValue, double.MaxValue))._size;
+                                    ISize size = textPointViewsEnumerator.Current._measure(render, new Size(double.MaxValue, double.MaxValue)).Size;
                                     // Stacked labels add their heights; clustered labels sit on
                                     // one row, so the tallest one sets the row height. For
                                     // example, heights 12 and 18 give 30 when stacked and 18 when

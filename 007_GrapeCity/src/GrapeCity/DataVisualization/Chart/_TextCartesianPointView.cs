@@ -1,11 +1,7 @@
 using System;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Models;
-using GrapeCity.DataVisualization.Chart.Options;
 using System.Linq;
-using GrapeCity.DataVisualization.Drawing.Indicator;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -21,6 +17,11 @@ namespace GrapeCity.DataVisualization.Chart
         private ITextNumberContent _textNumberContent;
         private const double _symbolTextSpacing = 5d;
         private readonly string _defaultShape = "circle";
+
+        public _TextCartesianPointView(ICartesianSeriesView ownerView, ICartesianPointDataModel data, int index, IPointStyleBuilder pointStyleBuilder)
+            : base(ownerView, data, index, pointStyleBuilder)
+        {
+        }
 
         #region getter/setter
         public string defaultShape

@@ -1,7 +1,6 @@
 using System;
 
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Drawing;
 
 using GrapeCity.DataVisualization.Options;
 

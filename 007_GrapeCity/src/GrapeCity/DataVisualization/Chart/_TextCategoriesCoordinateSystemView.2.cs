@@ -1,15 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _TextCategoriesCoordinateSystemViewBuilder : ICoordinateSystemViewBuilder
-    {
-        public static readonly _TextCategoriesCoordinateSystemViewBuilder _viewBuilder = new _TextCategoriesCoordinateSystemViewBuilder();
-        public ICoordinateSystemView _buildCoordinateSystemView(
-            ILayoutView layoutView, ICoordinateSystemDefinition definition)
-        {
-            return new _TextCategoriesCoordinateSystemView(layoutView, definition);
-        }
-    }
-
     public class _TextCategoriesPlotListView : _PlotListView<ITextCategoriesCoordinateSystemView>, ITextCategoriesPlotListView
     {
         public _TextCategoriesPlotListView(ITextCategoriesCoordinateSystemView ownerView) : base(ownerView)

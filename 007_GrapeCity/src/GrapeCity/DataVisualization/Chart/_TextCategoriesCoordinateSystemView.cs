@@ -271,7 +271,7 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     // The axis is measured against the plot's width and the full content height;
                     // only the measured height is used, and the width comes from the plots' union.
-                    var axisSize = axisView._measure(render, new Size(space.width, rectangle.height))._size;
+                    var axisSize = axisView._measure(render, new Size(space.width, rectangle.height)).Size;
                     var rect = plotsRectangle.clone();
                     rect.height = axisSize.height;
                     switch (axisView.position)

@@ -6,10 +6,7 @@ namespace GrapeCity.DataVisualization.Chart
     using System.Linq;
     using GrapeCity.DataVisualization.TypeScript;
     using GrapeCity.DataVisualization.Chart;
-    using GrapeCity.DataVisualization.Chart.Legend;
-    using GrapeCity.DataVisualization.Chart.Style;
     using GrapeCity.DataVisualization.Options;
-    using GrapeCity.DataVisualization.TypeScript.Linq;
 
     public class _TimeAxisScale : _PaddingAxisScale, ITimeAxisScale, GrapeCity.DataVisualization.Chart.IAxisScale
     {

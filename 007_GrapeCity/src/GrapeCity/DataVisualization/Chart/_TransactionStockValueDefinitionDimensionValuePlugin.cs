@@ -7,7 +7,7 @@ namespace GrapeCity.DataVisualization.Chart
 #if MobileUWP || MinimumChart3DSupport || MobileChart3D
 #else
 
-    public class _TransactionStockValueDefinitionDimensionValuePlugin : IDimensionValueBuilder
+    public class _TransactionStockValueDefinitionDimensionValuePlugin : IDimensionValueBuilder, IPlugin
     {
         public _TransactionStockValueDefinitionDimensionValuePlugin()
         {

@@ -7,7 +7,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// <summary>
     /// tree map 的 point view
     /// </summary>
-    public class _TreeMapPointView : _BaseHierarchicalPointView<ITreeMapPlotView, ITreeMapPointView>, ITreeMapPointView
+    public class _TreeMapPointView : _BaseHierarchicalPointView<ITreeMapPlotView, ITreeMapPointView>, ITreeMapPointView, IDisplayable
     {
         private readonly DisplayablePipeLine _displayablePipeLine;
 

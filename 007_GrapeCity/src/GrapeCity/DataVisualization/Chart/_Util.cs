@@ -7,7 +7,7 @@ using System.Linq;
 using System.Text.Json;
 
 namespace GrapeCity.DataVisualization.Chart {
-    public class _Util {
+    public static class _Util {
         public static bool isNil( IRectangle rect) {
             if (!((rect.right - rect.left) <= 0))
             {
@@ -406,7 +406,7 @@ namespace GrapeCity.DataVisualization.Chart {
             return rad * 180 / GrapeCity.DataVisualization.TypeScript.Math.PI;
         }
 
-        public static double degree2Rad( double angle) {
+        public static double degree2Rad(this double angle) {
             return angle * GrapeCity.DataVisualization.TypeScript.Math.PI / 180;
         }
 

@@ -185,7 +185,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
         private IColor NextColor(IPlotAreaView plotAreaView)
         {
-            return this._getColorIterator(plotAreaView)._next(true);
+            return this._getColorIterator(plotAreaView).NextColor(true);
         }
         private void UpdateItemShapes()
         {

@@ -4,12 +4,6 @@ using System.Linq;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Geometry;
-using GrapeCity.DataVisualization.Chart._3d;
-using GrapeCity.DataVisualization.Drawing;
-using GrapeCity.DataVisualization.Chart.Styling;
-using GrapeCity.DataVisualization.Services.Charting.Data;
-using GrapeCity.DataVisualization.Chart.Map;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -253,7 +247,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         private IColor colorIterator(IPlotAreaView plotAreaView)
         {
-            return this._getColorIterator(plotAreaView)._next(true);
+            return this._getColorIterator(plotAreaView).NextColor(true);
         }
 
         private IColor colorByIndex(IColor startColor,int index,int count)

@@ -101,7 +101,7 @@ namespace GrapeCity.DataVisualization.Chart {
                 rightAlign = false;
             }
             var rectUnit = rectangle.clone();
-            var unitSize = unitLabelView._measure(render, rectUnit.size)._size;
+            var unitSize = unitLabelView._measure(render, rectUnit.size).Size;
             if (rightAlign) {
                 rectUnit.left = rectUnit.right - unitSize.width;
             }

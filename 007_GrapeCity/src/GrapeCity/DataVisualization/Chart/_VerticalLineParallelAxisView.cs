@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Infrastructure;
 using Options = GrapeCity.DataVisualization.Options;
 namespace GrapeCity.DataVisualization.Chart {
 public class _VerticalLineParallelAxisView : _VerticalLineAxisView<IParallelCoordinateSystemView>, ILineParallelAxisView, IParallelAxisView {

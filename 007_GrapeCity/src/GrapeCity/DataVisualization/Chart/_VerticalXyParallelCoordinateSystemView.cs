@@ -2,12 +2,9 @@ namespace GrapeCity.DataVisualization.Chart
 {
 	using System.Collections.Generic;
 	using GrapeCity.DataVisualization.TypeScript;
-	using GrapeCity.DataVisualization.Common;
 	using GrapeCity.DataVisualization.Chart.Components;
 	using GrapeCity.DataVisualization.Options;
-	using GrapeCity.DataVisualization.Chart.Options;
 	using GrapeCity.DataVisualization.Chart;
-	using GrapeCity.DataVisualization.Chart.Utilities;
 
 	/// <summary>
 	/// Vertical variant of the parallel XY coordinate system view; it keeps only value axes that

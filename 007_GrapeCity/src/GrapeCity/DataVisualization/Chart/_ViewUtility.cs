@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Basic;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.TypeScript;
 

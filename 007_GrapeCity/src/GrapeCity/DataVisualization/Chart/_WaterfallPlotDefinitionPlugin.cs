@@ -6,7 +6,7 @@ using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-    public class _WaterfallPlotDefinitionPlugin : IPlotDefinitionBuilder
+    public class _WaterfallPlotDefinitionPlugin : IPlotDefinitionBuilder, IPlugin
     {
         public static readonly _WaterfallPlotDefinitionPlugin _defaultPlugin;
 

@@ -50,7 +50,7 @@ namespace GrapeCity.DataVisualization.Chart
             var previousMap = new List<double?>().initialize(seriesViews.Count);
 
             // Keyed by category index, holding the running stack height summed across series.
-            var previouses = new PathCommandWeightMap<double?, double?>();
+            var previouses = new _Map<double?, double?>();
 
             seriesViews.forEach((seriesView, index) =>
             {

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Diagnostics.Contracts;
 using System.Drawing.Drawing2D;
 using System.Runtime.CompilerServices;
-using GrapeCity.DataVisualization.ExcelChart;
 using GrapeCity.DataVisualization.Options;
 using Debug = System.Diagnostics.Debug;
 

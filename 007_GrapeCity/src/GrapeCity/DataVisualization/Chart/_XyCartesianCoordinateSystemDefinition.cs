@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
@@ -12,6 +11,14 @@ namespace GrapeCity.DataVisualization.Chart
         /// @internal
         /// </summary>
         public const string _type = "CartesianXy";
+
+        /// <summary>
+        /// A null view builder takes the x-y cartesian one.
+        /// </summary>
+        public _XyCartesianCoordinateSystemDefinition(IPlotListLayoutDefinition layoutDefinition, HAlign? hAlign, VAlign? vAlign, ICoordinateSystemViewBuilder coordinateSystemViewBuilder = null)
+            : base(layoutDefinition, _type, hAlign, vAlign, coordinateSystemViewBuilder ?? _XyCartesianCoordinateSystemViewBuilder._viewBuilder)
+        {
+        }
 
     }
 

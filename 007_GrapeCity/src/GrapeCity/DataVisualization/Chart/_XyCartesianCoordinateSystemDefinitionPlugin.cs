@@ -1,6 +1,6 @@
 namespace GrapeCity.DataVisualization.Chart
 {
-  public class _XyCartesianCoordinateSystemDefinitionPlugin : ICoordinateSystemDefinitionBuilder
+  public class _XyCartesianCoordinateSystemDefinitionPlugin : ICoordinateSystemDefinitionBuilder, IPlugin
   {
     /// <summary>
     /// Shared default instance with the same plugin name, type and priority as the radial plugin.

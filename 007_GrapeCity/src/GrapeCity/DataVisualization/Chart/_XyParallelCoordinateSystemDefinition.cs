@@ -1,4 +1,3 @@
-using GrapeCity.DataVisualization.Drawing;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart {
@@ -16,6 +15,14 @@ namespace GrapeCity.DataVisualization.Chart {
         /// @internal
         /// </summary>
         public const string _verticalType = "VerticalParallelXy";
+
+        /// <summary>
+        /// The type tells the horizontal layout from the vertical one; a null view builder takes the x-y parallel one.
+        /// </summary>
+        public _XyParallelCoordinateSystemDefinition(IPlotListLayoutDefinition layoutDefinition, string type, HAlign? hAlign, VAlign? vAlign, ICoordinateSystemViewBuilder coordinateSystemViewBuilder = null)
+            : base(layoutDefinition, type, hAlign, vAlign, coordinateSystemViewBuilder ?? _XyParallelCoordinateSystemViewBuilder._viewBuilder)
+        {
+        }
 
     }
 

@@ -2,12 +2,9 @@ namespace GrapeCity.DataVisualization.Chart
 {
 	using System;
 	using GrapeCity.DataVisualization.TypeScript;
-	using GrapeCity.DataVisualization.Common;
 	using GrapeCity.DataVisualization.Chart.Components;
 	using GrapeCity.DataVisualization.Options;
-	using GrapeCity.DataVisualization.Chart.Options;
 	using GrapeCity.DataVisualization.Chart;
-	using GrapeCity.DataVisualization.Chart.Utilities;
 
 	/// <summary>
 	/// Registers the horizontal and vertical parallel XY coordinate systems with the plugin

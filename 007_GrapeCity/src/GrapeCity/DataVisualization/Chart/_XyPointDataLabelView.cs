@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Util;
 
 namespace GrapeCity.DataVisualization.Chart
 {
@@ -106,7 +105,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             // Width is bounded by maxWidth while height is unbounded, so wrapped text determines
             // the height.
-            var labelSize = _measure(render, new Size(maxWidth, double.MaxValue))._size;
+            var labelSize = _measure(render, new Size(maxWidth, double.MaxValue)).Size;
 
             var offset = __option.offset;
 

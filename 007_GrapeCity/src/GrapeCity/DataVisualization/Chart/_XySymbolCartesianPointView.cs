@@ -1,7 +1,5 @@
 namespace GrapeCity.DataVisualization.Chart;
 
-using GrapeCity.DataVisualization.Components;
-using GrapeCity.DataVisualization.Infographics;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 

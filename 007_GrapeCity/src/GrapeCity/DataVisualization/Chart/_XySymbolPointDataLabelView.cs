@@ -1,5 +1,3 @@
-using GrapeCity.DataVisualization.Common;
-using GrapeCity.DataVisualization.Common.Diagnostics;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
@@ -31,7 +29,7 @@ namespace GrapeCity.DataVisualization.Chart
             Position renderPosition = _calculatePosition(textPosition, placement);
             rectangle = pointView._rectangle();
             IRectangle boundary = layoutView._getLayoutView()._dataLabelsRectangle();
-            ISize textSize = _measure(render, new Size(maxWidth, double.MaxValue))._size;
+            ISize textSize = _measure(render, new Size(maxWidth, double.MaxValue)).Size;
             double offset = __option.offset;
             IPoint base_ = rectangle.center.clone();
             IPoint location = null;

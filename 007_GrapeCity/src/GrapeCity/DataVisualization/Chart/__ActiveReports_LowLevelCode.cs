@@ -4,7 +4,6 @@ namespace GrapeCity.DataVisualization.Chart
     using System.Runtime.CompilerServices;
     using GrapeCity.DataVisualization.Options;
     using System.Text.Json;
-    using GrapeCity.DataVisualization.JSON;
     
     public class _MultiFunctionalDataLabelOptionCloneMarker
         : ICloneMaker<IDataLabelOption>
@@ -53,7 +52,6 @@ namespace GrapeCity.DataVisualization.Chart
     using System.Runtime.CompilerServices;
     using GrapeCity.DataVisualization.Options;
     using System.Text.Json;
-    using GrapeCity.DataVisualization.JSON;
     
     public class _MultiFunctionalDataLabelOverlayView
         : _BaseDataLabelOverlayView<IPlotView, IDataLabelDefinition>

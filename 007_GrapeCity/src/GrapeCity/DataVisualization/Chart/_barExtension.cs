@@ -5,7 +5,7 @@ namespace GrapeCity.DataVisualization.Chart
     public class _BarExtension
     {
         readonly ICartesianCoordinateSystemView _ownerView;
-        private PathCommandWeightMap<string, PathCommandWeightMap<string, double>> _clusterGroups;
+        private _Map<string, _Map<string, double>> _clusterGroups;
 
         /// <summary>
         /// Returns the one extension cached on the view, creating and storing it on first use, so
@@ -66,7 +66,7 @@ namespace GrapeCity.DataVisualization.Chart
         )
         {
             this._ownerView = ownerView;
-            this._clusterGroups = new PathCommandWeightMap<string, PathCommandWeightMap<string, double>>();
+            this._clusterGroups = new _Map<string, _Map<string, double>>();
         }
 
         /// <summary>

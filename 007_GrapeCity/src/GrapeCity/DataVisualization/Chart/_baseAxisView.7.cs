@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.Chart._Impl;
 using GrapeCity.DataVisualization.TypeScript;
-using GrapeCity.DataVisualization.Chart.CoreLayout;
-using GrapeCity.DataVisualization.Chart.Style;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart
@@ -290,7 +287,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 if (gridLine != null && gridLine._isVisible())
                 {
-                    Ticks.push(gridLine.Tick);
+                    Ticks.push(gridLine._tick);
                     gridLine._render(Render, RenderContext);
                 }
             }
@@ -300,7 +297,7 @@ namespace GrapeCity.DataVisualization.Chart
                 // Skips lines whose tick was already drawn in an earlier pass, so a line is not
                 // drawn twice where two sets share a tick. The check uses exact double equality.
                 if (gridLine != null && gridLine._isVisible() &&
-                    Ticks.indexOf(gridLine.Tick) < 0)
+                    Ticks.indexOf(gridLine._tick) < 0)
                 {
                     gridLine._render(Render, RenderContext);
                 }

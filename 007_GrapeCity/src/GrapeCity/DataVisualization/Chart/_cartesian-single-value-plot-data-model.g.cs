@@ -90,7 +90,7 @@ namespace GrapeCity.DataVisualization.Chart
             var points = new List<ICartesianPointDataModel>();
             foreach(var group in groups)
             {
-                var groupY = group._y();
+                var groupY = group.Y();
                 var seriesList = group._filteredSeriesList();
 
                 var yValueDefinition = group._yValueDefinition();

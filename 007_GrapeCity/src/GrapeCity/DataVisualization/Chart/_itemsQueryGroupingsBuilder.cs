@@ -66,7 +66,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             // Maps each key to its position in the group list, so groups keep the order in which
             // their key was first seen until sorting.
-            var groupMap = new PathCommandWeightMap<TKey, Int32?>();
+            var groupMap = new _Map<TKey, Int32?>();
             var groups = new List<DataSliceGroup<TKey>>();
 
             dataSlices.forEach(slices =>

@@ -2,10 +2,8 @@ namespace GrapeCity.DataVisualization.Chart
 {
     using System;
     using System.Collections.Generic;
-    using GrapeCity.DataVisualization.Infrastructure;
     using GrapeCity.DataVisualization.Options;
     using GrapeCity.DataVisualization.TypeScript;
-    using GrapeCity.Enterprise.Data.Olap.Base;
 
     /// <ignore>true</ignore>
     public class _LineAxisLabelView : _CartesianAxisLabelView, ILineAxisLabelView

@@ -449,7 +449,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             // The path is closed only when the axis mode is not Cartesian, x is a category
             // dimension, the plot is not stacked, and _canAppendPointView allows it.
-            if (!(this._dataModel._group()._x() is GrapeCity.DataVisualization.Chart.ICategoryDimension))
+            if (!(this._dataModel._group().X() is GrapeCity.DataVisualization.Chart.ICategoryDimension))
             {
                 return false;
             }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Options;
-using GrapeCity.DataVisualization.Chart.Charts;
-using GrapeCity.DataVisualization.Chart.Annotations;
 
 namespace GrapeCity.DataVisualization.Chart
 {

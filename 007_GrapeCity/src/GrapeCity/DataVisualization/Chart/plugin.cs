@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.DataVisualization.ComponentModel;
-using GrapeCity.DataVisualization.Core;
-using GrapeCity.DataVisualization.TypeDescriptor;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart

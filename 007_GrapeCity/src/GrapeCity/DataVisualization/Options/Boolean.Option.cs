@@ -2,7 +2,6 @@ namespace GrapeCity.DataVisualization.Options
 {
     using System.Text.Json;
     using GrapeCity.DataVisualization.Chart;
-    using GrapeCity.DataVisualization.TypeScript.JSConverter;
 
     /** @public */
 #nullable enable

@@ -3,7 +3,6 @@ namespace GrapeCity.DataVisualization.Options
     using GrapeCity.DataVisualization.Chart;
     using GrapeCity.DataVisualization.TypeScript;
     using System.Text.Json;
-    using GrapeCity.DataVisualization.TypeScript.JSConverter;
     
 #nullable enable
     /** @hidden */

@@ -2,7 +2,6 @@ namespace GrapeCity.DataVisualization.Options
 {
     using GrapeCity.DataVisualization.Chart;
     using System.Text.Json;
-    using GrapeCity.DataVisualization.TypeScript.JSConverter;
     
 #nullable enable
     /** @hidden */

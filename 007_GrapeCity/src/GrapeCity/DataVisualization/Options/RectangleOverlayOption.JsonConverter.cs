@@ -34,7 +34,7 @@ namespace GrapeCity.DataVisualization.Options
                 return true;
             }
         }
-        public override GrapeCity.DataVisualization.Chart.IOverlayOption fromJson(System.Text.Json.JsonElement json, GrapeCity.DataVisualization.Chart.JsonSerializerSettings settings)
+        public override GrapeCity.DataVisualization.Options.IOverlayOption fromJson(System.Text.Json.JsonElement json, GrapeCity.DataVisualization.Chart.JsonSerializerSettings settings)
         {
             switch(true)
             {
@@ -48,7 +48,7 @@ namespace GrapeCity.DataVisualization.Options
                     return null;
                 }
                 // A new empty option is filled from the JSON by OptionSerializer.
-                return GrapeCity.DataVisualization.Chart.OptionSerializer.deserialize(new GrapeCity.DataVisualization.Options._RectangleOverlayOption(null, false), json, settings);
+                return GrapeCity.DataVisualization.Options.OptionSerializer.deserialize(new GrapeCity.DataVisualization.Options._RectangleOverlayOption(null, false), json, settings);
             }
         }
     }

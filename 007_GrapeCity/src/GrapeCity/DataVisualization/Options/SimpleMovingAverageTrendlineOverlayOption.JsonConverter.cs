@@ -32,7 +32,7 @@ namespace GrapeCity.DataVisualization.Options
                 return true;
             }
         }
-        public override GrapeCity.DataVisualization.Chart.IOverlayOption fromJson(System.Text.Json.JsonElement json, GrapeCity.DataVisualization.Chart.JsonSerializerSettings settings)
+        public override GrapeCity.DataVisualization.Options.IOverlayOption fromJson(System.Text.Json.JsonElement json, GrapeCity.DataVisualization.Chart.JsonSerializerSettings settings)
         {
             switch(true)
             {
@@ -45,7 +45,7 @@ namespace GrapeCity.DataVisualization.Options
                     _processError(json, GrapeCity.DataVisualization.Chart.ErrorCode.UnexpectedValue);
                     return null;
                 }
-                return GrapeCity.DataVisualization.Chart.OptionSerializer.deserialize(new GrapeCity.DataVisualization.Options._SimpleMovingAverageTrendlineOverlayOption(null, false), json, settings);
+                return GrapeCity.DataVisualization.Options.OptionSerializer.deserialize(new GrapeCity.DataVisualization.Options._SimpleMovingAverageTrendlineOverlayOption(null, false), json, settings);
             }
         }
     }

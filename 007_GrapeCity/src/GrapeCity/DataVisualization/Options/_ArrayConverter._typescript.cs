@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.TypeScript.JSON;
 using GrapeCity.DataVisualization.Chart;
 
 namespace GrapeCity.DataVisualization.Options

@@ -2,17 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Text.Json;
 using GrapeCity.DataVisualization.TypeScript;
-using static GrapeCity.DataVisualization.TypeScript.JSON;
 using GrapeCity.DataVisualization.Chart;
 
 namespace GrapeCity.DataVisualization.Options
 {
 	public class _ArrayOptionConverter : _BaseOptionConverter<List<IOption>>
 	{
-		private String optionType;
+		private string optionType;
 		private bool castAsArray;
 
-		public _ArrayOptionConverter(bool strictMode, String optionType, bool castAsArray = true) : base(strictMode)
+		public _ArrayOptionConverter(bool strictMode, string optionType, bool castAsArray = true) : base(strictMode)
 		{
 			this.optionType = optionType;
 			this.castAsArray = castAsArray;

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Options;
-using GrapeCity.DataVisualization.Chart.Style;
-using GrapeCity.DataVisualization.Chart.Text;
 using System.Text.Json;
 
 namespace GrapeCity.DataVisualization.Options

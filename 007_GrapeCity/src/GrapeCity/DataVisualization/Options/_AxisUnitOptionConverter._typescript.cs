@@ -1,7 +1,6 @@
 using System.Text.Json;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.DataVisualization.Chart;
-using static GrapeCity.DataVisualization.TypeScript.JSON;
 
 namespace GrapeCity.DataVisualization.Options
 {

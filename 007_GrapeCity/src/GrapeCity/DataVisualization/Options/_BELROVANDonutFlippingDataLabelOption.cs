@@ -2,35 +2,25 @@ using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
 
 namespace GrapeCity.DataVisualization.Options {
-public interface IGCESDonutFlippingDataLabelOption : IDataLabelOption {
-    string offset {get; set;}
-    Placement placement {get; set;}
-    DataLabelShapeType? shape {get; set;}
-    double? relativeAngle {get; set;}
-    double? angle {get; set;}
-    AnnotationPosition position {get; set;}
-    ILineStyleOption connectingLine {get; set;}
-}
-
 /// <summary>
 /// Donut data-label option that adds placement, shape, angles and a connecting line to the base
 /// label settings, each read from JSON through its own converter.
 /// </summary>
 public class _BELROVANDonutFlippingDataLabelOption : _DataLabelOption, IGCESDonutFlippingDataLabelOption {
-    private string @offset;
+    private string _offset;
     [JsonConverter(typeof(_StringConverter), new object[] { false })]
     public string offset {
         get {
-            return this.@offset;
+            return this._offset;
         }
         set {
-            if (this.@offset != value) {
-                this.@offset = value;
+            if (this._offset != value) {
+                this._offset = value;
             }
         }
     }
 
-    private Placement @placement;
+    private Placement _placement;
     /// <summary>
     /// Placement.Auto is passed to the converter as well as set in the constructor, so the
     /// converter and the object start from the same default.
@@ -38,55 +28,55 @@ public class _BELROVANDonutFlippingDataLabelOption : _DataLabelOption, IGCESDonu
     [JsonConverter(typeof(_EnumConverter), new object[] { true, typeof(Placement), Placement.Auto })]
     public Placement placement {
         get {
-            return this.@placement;
+            return this._placement;
         }
         set {
-            if (this.@placement != value) {
-                this.@placement = value;
+            if (this._placement != value) {
+                this._placement = value;
             }
         }
     }
 
-    private DataLabelShapeType? @shape;
+    private DataLabelShapeType? _shape;
     [JsonConverter(typeof(_EnumConverter), new object[] { true, typeof(DataLabelShapeType) })]
     public DataLabelShapeType? shape {
         get {
-            return this.@shape;
+            return this._shape;
         }
         set {
-            if (this.@shape != value) {
-                this.@shape = value;
+            if (this._shape != value) {
+                this._shape = value;
             }
         }
     }
 
-    private double? @relativeAngle;
+    private double? _relativeAngle;
     [JsonConverter(typeof(_NumberConverter), new object[] { true })]
     public double? relativeAngle {
         get {
-            return this.@relativeAngle;
+            return this._relativeAngle;
         }
         set {
-            if (this.@relativeAngle != value) {
-                this.@relativeAngle = value;
+            if (this._relativeAngle != value) {
+                this._relativeAngle = value;
             }
         }
     }
 
-    private double? @angle;
+    private double? _angle;
     [JsonConverter(typeof(_NumberConverter), new object[] { true })]
     public double? angle {
         get {
-            return this.@angle;
+            return this._angle;
         }
         set {
-            if (this.@angle != value) {
-                this.@angle = value;
+            if (this._angle != value) {
+                this._angle = value;
             }
         }
     }
 
-    private AnnotationPosition @position;
+    private AnnotationPosition _position;
     /// <summary>
     /// AnnotationPosition.Outside is passed to the converter as well as set in the constructor, so
     /// the converter and the object start from the same default.
@@ -94,24 +84,24 @@ public class _BELROVANDonutFlippingDataLabelOption : _DataLabelOption, IGCESDonu
     [JsonConverter(typeof(_EnumConverter), new object[] { true, typeof(AnnotationPosition), AnnotationPosition.Outside })]
     public AnnotationPosition position {
         get {
-            return this.@position;
+            return this._position;
         }
         set {
-            if (this.@position != value) {
-                this.@position = value;
+            if (this._position != value) {
+                this._position = value;
             }
         }
     }
 
-    private ILineStyleOption @connectingLine;
+    private ILineStyleOption _connectingLine;
     [JsonConverter(typeof(_LineStyleOptionConverter), new object[] { true })]
     public ILineStyleOption connectingLine {
         get {
-            return this.@connectingLine;
+            return this._connectingLine;
         }
         set {
-            if (this.@connectingLine != value) {
-                this.@connectingLine = value;
+            if (this._connectingLine != value) {
+                this._connectingLine = value;
             }
         }
     }
@@ -130,13 +120,13 @@ public class _BELROVANDonutFlippingDataLabelOption : _DataLabelOption, IGCESDonu
         // Defaults must be assigned before deserializing. Assigned afterwards, they would
         // overwrite values read from JSON. Fields the JSON omits keep these values: Auto
         // placement, Outside position, and null for everything else.
-        this.@offset = null;
-        this.@placement = Placement.Auto;
-        this.@shape = null;
-        this.@relativeAngle = null;
-        this.@angle = null;
-        this.@position = AnnotationPosition.Outside;
-        this.@connectingLine = null;
+        this._offset = null;
+        this._placement = Placement.Auto;
+        this._shape = null;
+        this._relativeAngle = null;
+        this._angle = null;
+        this._position = AnnotationPosition.Outside;
+        this._connectingLine = null;
         if (option != null) {
             OptionSerializer.deserialize(this, option, (JsonSerializerSettings)null);
         }

@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Options
 {
-    using Chart.Styles;
     using Chart;
     /// <summary>
     /// Bar-group options: the data field, key, width and cluster for a group of bars, filled from

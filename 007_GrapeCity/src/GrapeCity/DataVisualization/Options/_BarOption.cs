@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Options
 {
-    using Chart.Styles;
     using Chart;
     /// <summary>
     /// Bar and funnel options: widths, neck height, overlap, corner radius and funnel shape, filled

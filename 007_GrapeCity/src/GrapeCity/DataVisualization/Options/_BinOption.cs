@@ -1,6 +1,5 @@
 namespace GrapeCity.DataVisualization.Options
 {
-    using Chart.Styles;
     using Chart;
     using System.Collections.Generic;
     /// <summary>

@@ -1,5 +1,4 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Chart.Options;
 using System;
 using System.Collections.Generic;
 using System.Text.Json;

@@ -1,8 +1,6 @@
 using GrapeCity.DataVisualization.Chart;
 using System;
 using System.Text.Json;
-using GrapeCity.DataVisualization.Core;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Options

@@ -1,6 +1,4 @@
 using GrapeCity.DataVisualization.Chart;
-using GrapeCity.DataVisualization.Core;
-using GrapeCity.DataVisualization.Infrastructure;
 using GrapeCity.DataVisualization.TypeScript;
 using System.Text.Json;
 

@@ -1,15 +1,7 @@
 namespace GrapeCity.DataVisualization.Options {
-	using GrapeCity.DataVisualization.Chart.Utils;
-	using GrapeCity.DataVisualization.Chart.Models;
-	using GrapeCity.DataVisualization.Chart.Element;
 	using GrapeCity.DataVisualization.Chart;
-	using GrapeCity.DataVisualization.Chart.Core;
-	using _ClosedInterval = GrapeCity.DataVisualization.Chart.Plugins.Utils._ClosedInterval;
-	using TestSuite.TypeScript;
     using System.Text.Json;
 
-	using IMultiRowTickLabelLayoutPluginOption = GrapeCity.DataVisualization.Chart.Options.IMultiRowTickLabelLayoutPluginOption;
-	using _JsonReader = GrapeCity.DataVisualization.Chart._JsonReader;
 
 	public class _MultiRowTickLabelLayoutPluginOption: _Option, IMultiRowTickLabelLayoutPluginOption {
 		private int _row;

@@ -1,16 +1,7 @@
 namespace GrapeCity.DataVisualization.Options {
-	using GrapeCity.DataVisualization.Chart.Utils;
-	using GrapeCity.DataVisualization.Chart.Models;
-	using GrapeCity.DataVisualization.Chart.Element;
 	using GrapeCity.DataVisualization.Chart;
-	using GrapeCity.DataVisualization.Chart.Core;
-	using _ClosedInterval = GrapeCity.DataVisualization.Chart.Plugins.Utils._ClosedInterval;
-	using TestSuite.TypeScript;
     using System.Text.Json;
 
-	using ILineOverlayOption = GrapeCity.DataVisualization.Chart.Options.ILineOverlayOption;
-	using INeedleOverlayOption = GrapeCity.DataVisualization.Chart.Options.INeedleOverlayOption;
-	using _JsonReader = GrapeCity.DataVisualization.Chart._JsonReader;
 
 	public class _NeedleOverlayOption: _AnnotationOverlayOption, INeedleOverlayOption {
 		private string _start;

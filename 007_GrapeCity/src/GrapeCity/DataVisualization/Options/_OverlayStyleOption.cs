@@ -1,6 +1,5 @@
 using System.Text.Json;
 using GrapeCity.DataVisualization.Chart;
-using static GrapeCity.DataVisualization.Chart._ArgChecker;
 using static GrapeCity.DataVisualization.Chart._JsonElementUtility;
 
 namespace GrapeCity.DataVisualization.Options

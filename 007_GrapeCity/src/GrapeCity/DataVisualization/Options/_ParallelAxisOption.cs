@@ -1,16 +1,7 @@
 namespace GrapeCity.DataVisualization.Options {
-	using GrapeCity.DataVisualization.Chart.Utils;
-	using GrapeCity.DataVisualization.Chart.Models;
-	using GrapeCity.DataVisualization.Chart.Element;
 	using GrapeCity.DataVisualization.Chart;
-	using GrapeCity.DataVisualization.Chart.Core;
-	using _ClosedInterval = GrapeCity.DataVisualization.Chart.Plugins.Utils._ClosedInterval;
-	using TestSuite.TypeScript;
     using System.Text.Json;
 
-	using IAxisOption = GrapeCity.DataVisualization.Chart.Options.IAxisOption;
-	using IParallelAxisOption = GrapeCity.DataVisualization.Chart.Options.IParallelAxisOption;
-	using _JsonReader = GrapeCity.DataVisualization.Chart._JsonReader;
 
 	public class _ParallelAxisOption: _AxisOption, IParallelAxisOption {
 		private double? _xDirectionViewSize;

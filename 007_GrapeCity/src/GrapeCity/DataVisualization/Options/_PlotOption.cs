@@ -2,7 +2,6 @@ namespace GrapeCity.DataVisualization.Options
 {
   using GrapeCity.DataVisualization.Chart;
   using System.Text.Json;
-  using GrapeCity.DataVisualization.Expressions;
 
   /// <summary>
   /// Chart plot options; every field gets its default before optional JSON deserialization

@@ -3,7 +3,6 @@ namespace GrapeCity.DataVisualization.Options
   using System.Collections.Generic;
   using GrapeCity.DataVisualization.Chart;
   using System.Text.Json;
-  using GrapeCity.DataVisualization.Expressions;
 
   /// <summary>
   /// Settings for point-level sub-plots, which currently hold only the axis list.

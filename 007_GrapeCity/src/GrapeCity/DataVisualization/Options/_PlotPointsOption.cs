@@ -3,7 +3,6 @@ namespace GrapeCity.DataVisualization.Options
   using System.Collections.Generic;
   using GrapeCity.DataVisualization.Chart;
   using System.Text.Json;
-  using GrapeCity.DataVisualization.Expressions;
 
   /// <summary>
   /// Point-level sub-plots: each entry is a full plot option, so plots can nest through their own

@@ -2,7 +2,6 @@ namespace GrapeCity.DataVisualization.Options
 {
   using GrapeCity.DataVisualization.Chart;
   using System.Text.Json;
-  using GrapeCity.DataVisualization.Expressions;
 
   /// <summary>
   /// Polynomial trendline overlay whose type is fixed in the constructor and cannot be changed.

@@ -9,7 +9,7 @@ namespace GrapeCity.DataVisualization.Options
 	{
 		private System.String a;
 
-		private GrapeCity.DataVisualization.Chart.DataValueType b;
+		private GrapeCity.DataVisualization.Options.DataValueType b;
 
 		private System.Nullable<System.Boolean> c;
 
@@ -76,12 +76,12 @@ namespace GrapeCity.DataVisualization.Options
 			this.a = value;
 		}
 
-		public GrapeCity.DataVisualization.Chart.DataValueType _getKey()
+		public GrapeCity.DataVisualization.Options.DataValueType _getKey()
 		{
 			return this.b;
 		}
 
-		public void _setKey(GrapeCity.DataVisualization.Chart.DataValueType value)
+		public void _setKey(GrapeCity.DataVisualization.Options.DataValueType value)
 		{
 			this.b = value;
 		}

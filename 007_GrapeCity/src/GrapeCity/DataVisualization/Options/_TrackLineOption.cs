@@ -1,7 +1,6 @@
 using System;
 using GrapeCity.DataVisualization.Chart;
 using System.Text.Json;
-using GrapeCity.DataVisualization.Common;
 
 namespace GrapeCity.DataVisualization.Options
 {

@@ -55,7 +55,7 @@ namespace GrapeCity.DataVisualization.Options
         /// <summary>
 		/// textStyle of text for numbers corresponding to a unit shown on the axis.
 		/// </summary>
-        [JsonConverter(typeof(_OptionConverter), false, typeof(_LabelStyleOption).Name)]
+        [JsonConverter(typeof(_OptionConverter), false, nameof(_LabelStyleOption))]
         public ILabelStyleOption textStyle
         {
             get
@@ -80,7 +80,7 @@ namespace GrapeCity.DataVisualization.Options
 
         private IStyleOption _style;
 
-        [JsonConverter(typeof(_OptionConverter), false, typeof(_StyleOption).Name)]
+        [JsonConverter(typeof(_OptionConverter), false, nameof(_StyleOption))]
         public IStyleOption style
         {
             get

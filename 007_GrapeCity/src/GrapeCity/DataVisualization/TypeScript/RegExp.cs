@@ -4,8 +4,8 @@ using System.Text.RegularExpressions;
 namespace GrapeCity.DataVisualization.TypeScript
 {
     /// <summary>
-    /// Regex subclass that keeps JavaScript-style state; the flag properties have private setters,
-    /// and nothing shown ever assigns them.
+    /// Regex subclass that keeps JavaScript-style state; the flag properties are set from the
+    /// flags string given to the constructor ("g" global, "i" ignore case, "m" multiline).
     /// </summary>
     public class RegExp : Regex
     {
@@ -14,6 +14,29 @@ namespace GrapeCity.DataVisualization.TypeScript
         private bool multilineValue;
         private bool globalValue;
         private int lastIndexValue;
+        public RegExp(string pattern, string flags = null)
+            : base(pattern, _toOptions(flags))
+        {
+            this.flags = flags ?? "";
+            this.global = this.flags.Contains("g");
+            this.ignoreCase = this.flags.Contains("i");
+            this.multiline = this.flags.Contains("m");
+        }
+
+        private static RegexOptions _toOptions(string flags)
+        {
+            var options = RegexOptions.None;
+            if (flags != null && flags.Contains("i"))
+            {
+                options |= RegexOptions.IgnoreCase;
+            }
+            if (flags != null && flags.Contains("m"))
+            {
+                options |= RegexOptions.Multiline;
+            }
+            return options;
+        }
+
         public string flags
         {
             get

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Licensing.Resources;
 using GrapeCity.Licenses;
-using SOLDENIX.ActiveReports.Win.Internal;
+using GrapeCity.ActiveReports.Win.Internal;
 
 namespace GrapeCity.Licenses.Web
 {

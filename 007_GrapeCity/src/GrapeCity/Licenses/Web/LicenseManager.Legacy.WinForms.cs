@@ -1,6 +1,6 @@
 namespace GrapeCity.Licenses.Web
 {
-  using SOLDENIX.ActiveReports.Design.Win.Internal;
+  using GrapeCity.ActiveReports.Design.Win.Internal;
   using System;
   using System.ComponentModel;
 

@@ -24,7 +24,7 @@ namespace GrapeCity.Viewer.Common
 	}
 }
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
   internal static class DesignToolState
   {

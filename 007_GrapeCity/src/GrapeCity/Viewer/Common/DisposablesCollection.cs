@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.Viewer.Common
 {

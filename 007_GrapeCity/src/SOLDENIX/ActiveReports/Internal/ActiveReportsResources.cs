@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	//ActiveReports 18 VisualStudio
 	internal class ActiveReportsResources : GrapeCity.ActiveReports.Resources

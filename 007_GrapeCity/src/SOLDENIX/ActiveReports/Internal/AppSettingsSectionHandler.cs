@@ -1,6 +1,6 @@
 using System.Configuration;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Handles xml data in "appSettings" section of configuration file.

@@ -2,7 +2,7 @@ using System;
 using System.Security;
 using ReflectionAssembly = System.Reflection.Assembly;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal
 	static class AssemblyExtensions

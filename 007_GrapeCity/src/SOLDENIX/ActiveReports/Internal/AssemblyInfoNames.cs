@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Same names and key as AssemblyNames2 in another namespace. Keep both classes identical,

@@ -2,7 +2,7 @@ using System.IO;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Imaging.Exif;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     static class BitmapRotationHelper
     {

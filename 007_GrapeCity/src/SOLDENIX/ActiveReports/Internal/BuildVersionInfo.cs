@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// One more copy of the version constants. It must match the others and the Version inside

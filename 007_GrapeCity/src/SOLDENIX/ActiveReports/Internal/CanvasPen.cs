@@ -2,7 +2,7 @@ using System.ComponentModel;
 using D = System.Drawing;
 using pen = GrapeCity.ActiveReports.Drawing.PenEx;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// Plain pen state holder; Apply maps only color, dash style and width onto a DrawCanvas.

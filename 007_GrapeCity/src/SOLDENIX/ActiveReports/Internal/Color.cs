@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Reflection;
 using GrapeCity.ActiveReports.Rendering.Tools;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Variant whose drop-down list also offers Color.Transparent.

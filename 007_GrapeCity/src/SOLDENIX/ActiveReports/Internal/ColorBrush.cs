@@ -3,7 +3,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Drawing;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     [Browsable(false)]
     [EditorBrowsable(EditorBrowsableState.Never)]

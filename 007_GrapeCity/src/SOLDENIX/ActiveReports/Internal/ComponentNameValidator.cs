@@ -2,7 +2,7 @@ using System.Xml;
 using System.Collections;
 using GrapeCity.ActiveReports.SectionReportModel;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     class ComponentNameValidator
     {

@@ -9,7 +9,7 @@ using System.Linq.Expressions;
 using System.Reflection;
 using GrapeCity.ActiveReports.Controls;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Percent variant: a blank or unparsable Default entry becomes 10.

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Linq;
 using GrapeCity.ActiveReports.SectionReportModel;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Hides CloseBorder for boxes in report and page headers. Elsewhere, or when the value is not

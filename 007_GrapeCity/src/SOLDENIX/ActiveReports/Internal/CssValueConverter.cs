@@ -6,7 +6,7 @@ using MivoVia;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 using GraphicsUnit = GrapeCity.ActiveReports.Document.Drawing.GraphicsUnit;
 
-namespace SOLDENIX.ActiveReports.Internal {
+namespace GrapeCity.ActiveReports.Internal {
 	internal class CssValueConverter {
 		/// <summary>
 		/// Non-color values, including Inherit, become Transparent, so inheritance cannot be told

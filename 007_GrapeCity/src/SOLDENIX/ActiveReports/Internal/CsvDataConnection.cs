@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Data;
 using System;
 using System.Data;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// A stub connection that is always Open; only CreateCommand and Database use the source.

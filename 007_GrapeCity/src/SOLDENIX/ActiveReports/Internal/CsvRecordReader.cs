@@ -5,7 +5,7 @@ using System;
 using System.Data;
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Typed getters throw NotSupportedException, so callers read values through GetValue or

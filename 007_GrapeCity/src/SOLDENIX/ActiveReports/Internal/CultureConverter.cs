@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Globalization;
 using GrapeCity.ActiveReports.AR;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Offers specific framework cultures by English name, plus a "(default, inherit)" entry that

@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.FormattedText;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     // Specify the default IReportItemFactory
     internal class CustomReportItemFactory : RenderReportItemFactory

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Data;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     // It holds all the minimum needed information for a specific connection 
     internal sealed class DataConnectionProperties : System.MarshalByRefObject, IDbConnectionProperties

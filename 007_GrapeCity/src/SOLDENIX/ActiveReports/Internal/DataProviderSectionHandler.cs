@@ -13,7 +13,7 @@ using GrapeCity.BI.Data.DataProviders.ObjectDataSource;
 using GrapeCity.BI.Data.DataProviders.Testing;
 using GrapeCity.BI.Data.DataProviders.Xml;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal sealed partial class DataProviderSectionHandler : IConfigurationSectionHandler
 	{

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Data;
 using GrapeCity.ActiveReports.SectionReportModel;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// A data source setting that expands in the grid and can also be shown as text or serialized

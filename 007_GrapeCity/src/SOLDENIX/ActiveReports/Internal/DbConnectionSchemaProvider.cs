@@ -6,7 +6,7 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// This schema provider will fill schema of database.

@@ -1,13 +1,13 @@
 using System;
 using System.Data.Common;
 using System.Windows.Forms;
-using SOLDENIX.ActiveReports.Common;
-using SOLDENIX.ActiveReports.Common.VS;
+using GrapeCity.ActiveReports.Common;
+using GrapeCity.ActiveReports.Common.VS;
 
 /// <summary>
 /// Constants used through out ActiveReports Designer
 /// </summary>
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     // ReSharper disable once InconsistentNaming
     internal static class DesignAssemblyConstants

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Document.Section;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// 各セクションに対するDrawContext(List)を保持するクラスです

@@ -4,7 +4,7 @@ using System.Configuration;
 using System.Text.RegularExpressions;
 using GrapeCity.ActiveReports.Rendering;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// Reads era definitions from the "GrapeCityEra" config section; each key is a start date "yyyy

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.Text;
 using static GrapeCity.ActiveReports.Resources;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal class ExpressionLexer
 	{

@@ -3,7 +3,7 @@ using System.Collections;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Data;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     // After analyzing different ways of retrieving field values from report data source,
     // it was decided to cache field values before report layout execution

@@ -8,7 +8,7 @@ using FontFallbackScope = GrapeCity.Documents.Text.FontFallbackScope;
 using IFontResolver = GrapeCity.ActiveReports.IFontResolver;
 using GlobalFonts = GrapeCity.ActiveReports.GlobalFonts;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal sealed class FontResolverAdapter : IFontsFactory, IFontScope, IGlobalFontsProvider
 	{

@@ -9,7 +9,7 @@ using System.Collections;
 using System.Security.Policy;
 
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Handles xml data in "Extensions/FontFactory" section of configuration file.

@@ -1,7 +1,7 @@
 using GrapeCity.Enterprise.Data.Expressions;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     internal static class FunctionExpressionExtensions
     {

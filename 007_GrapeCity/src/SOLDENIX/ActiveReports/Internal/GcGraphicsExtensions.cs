@@ -5,7 +5,7 @@ using System;
 using System.Drawing;
 using Document = GrapeCity.Documents.Drawing;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     internal static class GcGraphicsExtensions
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal class MimeHeader
 	{

@@ -1,6 +1,6 @@
 using System.Data;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Interface to be used by all the query classes to create connection used 

@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Class for specifying a common interface between custom sources in a those report 

@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// This is a compatible implementation of AR.System.ComponentModel.FieldData members 

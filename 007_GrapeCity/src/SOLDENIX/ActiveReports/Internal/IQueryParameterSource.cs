@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Interface to be used for all queries. This will be used to get query from 

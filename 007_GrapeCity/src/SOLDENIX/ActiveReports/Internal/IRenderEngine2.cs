@@ -1,13 +1,13 @@
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Layout;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 
 /// <summary>
 /// Engine Interface Definition for the new layout engine
 /// </summary>
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// The main Engine inteface. The GenericEngine for the RTF like SectionsLayoutEngine

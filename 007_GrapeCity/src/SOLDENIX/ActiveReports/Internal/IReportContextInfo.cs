@@ -2,7 +2,7 @@
 /// Services a CustomReportItem developer could create (and register with the framework) 
 /// for extending designer capabilities.
 /// </summary>
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Allows access to the properties of  CustomReportItem, 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using GrapeCity.ActiveReports.Core.Scripting;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     internal interface IScriptCompiler
     {

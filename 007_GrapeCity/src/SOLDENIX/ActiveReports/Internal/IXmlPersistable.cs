@@ -1,6 +1,6 @@
 using System.Xml;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// Interface to be used for saving and restoring query 

@@ -1,6 +1,6 @@
 using System.Globalization;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal static class IdentifierValidator
   {

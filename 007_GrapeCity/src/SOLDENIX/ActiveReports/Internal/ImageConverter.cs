@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal static class ImageConverter
   {

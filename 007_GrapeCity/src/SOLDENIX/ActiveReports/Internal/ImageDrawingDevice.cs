@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.BarCodes;
 using GrapeCity.ActiveReports.BarCodes.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// Renders shapes into an off-screen 192 dpi bitmap and places it on the page when disposed;

@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.ReportsCore.Tools;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.ActiveReports.Configuration;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Renders a layout area to a transparent PNG, at 96 DPI for any axis whose DPI is zero or
@@ -122,7 +122,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Map.TileProvi
     using GrapeCity.ActiveReports.Rendering.Components.Map.TileProviders;
     using GrapeCity.ActiveReports.Rendering.GraphicalRenderers.Map.TileProviders;
     using GrapeCity.ActiveReports.ReportsCore.Configuration;
-    using SOLDENIX.ActiveReports.Internal;
+    using GrapeCity.ActiveReports.Internal;
     using System.Linq;
 
     /// <summary>

@@ -2,7 +2,7 @@ using System;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.JpCalendar;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal static class JapaneseCalendarExtensions
 	{

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Core.Document;
 using DI = GrapeCity.ActiveReports.Document;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal static class LayoutHelper2
 	{

@@ -3,7 +3,7 @@ using System.Text;
 using System;
 using System.Security.Cryptography.X509Certificates;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal static class LicenseCrypto
 	{

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal static class LicenseExtensions
 	{

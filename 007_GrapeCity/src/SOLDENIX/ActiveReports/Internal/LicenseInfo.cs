@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.License;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     internal static class LicenseInfo
 	{

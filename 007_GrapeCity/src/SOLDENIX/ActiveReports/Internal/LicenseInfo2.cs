@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal sealed class LicenseInfo2
 	{

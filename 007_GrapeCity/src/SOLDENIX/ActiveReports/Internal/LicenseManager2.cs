@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using GCC = GrapeCity.Common.ActivationState3;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// Reads a signed license string and reports its state; every property reparses and reverifies

@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Resources;
 using System.Threading;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// Replaces a generated resource class's manager so Chinese and Japanese resources embedded in

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     using GrapeCity.ActiveReports.Extensibility.Rendering;
     using GrapeCity.ActiveReports.ReportsCore.AssemblyResources;

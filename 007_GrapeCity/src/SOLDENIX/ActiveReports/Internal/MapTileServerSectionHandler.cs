@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.ReportsCore.Configuration;
 using System.Configuration;
 using System.Xml;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal sealed class MapTileServerSectionHandler : IConfigurationSectionHandler
 	{

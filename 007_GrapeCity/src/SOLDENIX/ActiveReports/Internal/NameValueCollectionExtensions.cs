@@ -1,6 +1,6 @@
 using System.Collections.Specialized;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     static class NameValueCollectionExtensions
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// Helper methods for padding values

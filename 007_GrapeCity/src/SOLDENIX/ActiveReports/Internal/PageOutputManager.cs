@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.LayoutEngine.VisualTreeDrawing;
 using Page = GrapeCity.ActiveReports.Document.Section.Page;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// 出力するページの順序を保証するために使用するクラスです。

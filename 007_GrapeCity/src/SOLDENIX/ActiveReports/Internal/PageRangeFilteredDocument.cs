@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using GrapeCity.ActiveReports.Document.Section.Document.Filters;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     internal class PageRangeFilteredDocument : IFilteredDocument
     {

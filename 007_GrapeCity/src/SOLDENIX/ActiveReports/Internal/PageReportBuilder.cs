@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Rendering.Subreports;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.ActiveReports.ReportsCore.DataBuilder;
 
-namespace SOLDENIX.ActiveReports.Internal;
+namespace GrapeCity.ActiveReports.Internal;
 
 internal static class PageReportBuilder
 {

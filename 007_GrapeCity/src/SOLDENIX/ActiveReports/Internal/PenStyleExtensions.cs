@@ -1,7 +1,7 @@
 using System;
 using GC = GrapeCity.Documents.Drawing;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     internal static class PenStyleExtensions
     {

@@ -2,7 +2,7 @@ using System.Reflection;
 using System.Diagnostics;
 using GrapeCity.Common;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal
 	static class ProductInfo

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal class ProductLicenseBase : ProductLicenseProvider
 	{

@@ -1,6 +1,6 @@
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// Binds the shared provider logic to ActiveReportsProduct.

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Structure to contains the list of properties and corresponding values.

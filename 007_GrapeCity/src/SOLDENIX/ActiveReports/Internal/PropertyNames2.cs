@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using GrapeCity.ActiveReports;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// Attribute and element names used when reading the report layout XML; the values must match

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Internal {
+namespace GrapeCity.ActiveReports.Internal {
 	using GrapeCity.ActiveReports;
 	using GrapeCity.ActiveReports.AR.Data;
 	using GrapeCity.ActiveReports.Core.Rendering;

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     // ReSharper disable once InconsistentNaming
     internal static class ReleaseVersionInfo

@@ -7,7 +7,7 @@ using System.Linq;
 using System.Xml;
 using GrapeCity.ActiveReports.Configuration;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Handles xml data in "Extensions/Render" configuration file section.

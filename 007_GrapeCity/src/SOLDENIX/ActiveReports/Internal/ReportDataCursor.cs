@@ -14,7 +14,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using CustomDataProvidersFactory = GrapeCity.ActiveReports.ReportsCore.Data.CustomDataProvidersFactory;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
   internal sealed class ReportDataCursor : IDisposable
   {

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering;
 using D = System.Drawing;
 using image = GrapeCity.ActiveReports.Drawing.ImageEx;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// Wraps an ImageInfo so the report engine can size and draw it; the stream is shared, so every

@@ -4,7 +4,7 @@ using System.Configuration;
 using System.Xml;
 using GrapeCity.ActiveReports.Configuration;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Handles xml data in "Extensions/ReportItems" section of configuration file.

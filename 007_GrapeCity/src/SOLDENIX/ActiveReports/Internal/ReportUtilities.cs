@@ -10,7 +10,7 @@ using System.Collections;
 using System.Drawing;
 using System.Xml;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// Static helpers for the report designer: XML attribute read/write, colour packing, page-list

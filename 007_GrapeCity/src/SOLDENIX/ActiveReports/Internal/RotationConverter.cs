@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using GrapeCity.ActiveReports.SectionReportModel;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     internal sealed class RotationConverter : EnumConverter
     {

@@ -1,7 +1,7 @@
 using System.Linq;
 using GrapeCity.ActiveReports.Core.Rendering.Data;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     static class ReportDataExtensions
     {

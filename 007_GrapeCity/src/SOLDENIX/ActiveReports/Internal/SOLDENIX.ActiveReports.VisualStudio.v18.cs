@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Internal {
+namespace GrapeCity.ActiveReports.Internal {
     using GrapeCity.ActiveReports;
     using GrapeCity.ActiveReports.Rendering;
     using GrapeCity.ActiveReports.Core.Rendering.Data;
@@ -11,15 +11,12 @@ namespace SOLDENIX.ActiveReports.Internal {
     using System.Threading;
     using GrapeCity.ActiveReports.Rendering.Common;
     using GrapeCity.ActiveReports.Rendering.RenderTask;
-    using System.Collections.Generic;
     using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
     using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
-    using System.Threading;
     using GrapeCity.ActiveReports.ReportsCore.DataBuilder;
     using GrapeCity.ActiveReports.Rendering.Subreports;
     using GrapeCity.ActiveReports.Rendering.Utilities;
     using GrapeCity.BI.Data.DataProviders;
-    using System.Linq;
     using GrapeCity.ARJSON;
     using GrapeCity.ActiveReports.Expressions.Remote.GlobalDataTypes;
     using GrapeCity.Rdl.EngineDataProcessor;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.ActiveReports.Document.Section;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	/// <summary>
 	/// Provides information about the rendered section and its positions in the page.

@@ -5,7 +5,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Document.Section;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Wraps either a page given directly or one fetched lazily by identifier from a pages

@@ -4,7 +4,7 @@ using System.IO;
 using System.Text;
 using GrapeCity.ActiveReports.Document.Section;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     internal static class ShapeRenderer
     {

@@ -4,7 +4,7 @@ using GrapeCity.Documents.Svg;
 using System.Drawing;
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     internal class SvgImageConverter
     {

@@ -5,7 +5,7 @@ using System.Configuration;
 using System.Xml;
 using GrapeCity.ActiveReports.Rendering.Components.Map.TileProviders;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
 	internal sealed class TileProviderSectionHandler : IConfigurationSectionHandler
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     internal static class TypeStaticValueExtensions
     {

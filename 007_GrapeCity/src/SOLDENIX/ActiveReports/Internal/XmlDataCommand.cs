@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Data;
 using System;
 using System.Data;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
     /// Only ExecuteReader does work; the other command members are fixed defaults or ignored.

@@ -6,7 +6,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports.Data;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     internal class XmlDataReader : IDataReader, IChartMemberNameProvider
     {

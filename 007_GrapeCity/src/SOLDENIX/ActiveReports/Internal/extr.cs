@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Rendering.Tools;
 
-namespace SOLDENIX.ActiveReports.Internal {
+namespace GrapeCity.ActiveReports.Internal {
     /// <summary>
     /// Holds one style rule's own settings in a table indexed by CSS property number; any property
     /// left unset falls back to the parent rule, and then to a fixed default.

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Internal {
+namespace GrapeCity.ActiveReports.Internal {
     /// <summary>
     /// Helper class for converting between different unit types.
     /// </summary>

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using GrapeCity.ActiveReports;
 using System.Drawing.Design;
 
-namespace SOLDENIX.ActiveReports.Internal
+namespace GrapeCity.ActiveReports.Internal
 {
     [AttributeUsage(AttributeTargets.All)]
     internal sealed class LocalizedCategoryAttribute : CategoryAttribute

@@ -1,6 +1,6 @@
 using System;
 using System.Drawing.Design;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using VelneNo.Common.TextUtils;
 using Geometry= System.Drawing;
 //---

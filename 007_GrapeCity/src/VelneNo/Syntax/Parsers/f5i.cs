@@ -1,7 +1,7 @@
 using System;
 using System.Drawing.Design;
 using System.Text.RegularExpressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using VelneNo.Common.TextUtils;
 using Geometry= System.Drawing;
 //---

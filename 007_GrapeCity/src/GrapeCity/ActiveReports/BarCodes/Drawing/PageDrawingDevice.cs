@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
+using TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment;
 
 namespace GrapeCity.ActiveReports.BarCodes.Drawing
 {

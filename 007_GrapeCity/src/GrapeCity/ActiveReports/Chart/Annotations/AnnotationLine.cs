@@ -4,7 +4,7 @@ using System.Linq;
 using System.Xml;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Globalization;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 using System.Reflection;
 
 namespace GrapeCity.ActiveReports.Chart.Annotations

@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Xml;
 using GrapeCity.ActiveReports.Chart.Core.Objects.Annotations;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Chart.Annotations
 {

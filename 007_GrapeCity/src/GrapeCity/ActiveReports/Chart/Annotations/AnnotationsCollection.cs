@@ -3,7 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Xml;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Chart.Annotations
 {

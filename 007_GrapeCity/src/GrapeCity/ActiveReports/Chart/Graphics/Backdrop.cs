@@ -10,7 +10,7 @@ using System.Xml.XPath;
 using System.Runtime.Serialization;
 using System.Linq;
 using System.IO;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 using GrapeCity.ActiveReports.Chart.Drawing.Drawing2D;
 using GrapeCity.ActiveReports.Chart.Styling;
 using GrapeCity.ActiveReports.Chart.Drawing;

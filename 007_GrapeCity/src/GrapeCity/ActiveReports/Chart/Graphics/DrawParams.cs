@@ -1,6 +1,6 @@
 namespace GrapeCity.ActiveReports.Chart.Graphics
 {
-	using SOLDENIX.ActiveReports.Chart.Internal;
+	using GrapeCity.ActiveReports.Chart.Internal;
 
 	/// <summary>
 	/// Passed along with a mouse handler: the index of the item drawn and the context used to map

@@ -8,7 +8,7 @@ using System.Xml;
 using System.Xml.Serialization;
 using GrapeCity.ActiveReports.Chart.Globalization;
 using GrapeCity.ActiveReports.Chart.Styling;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Chart.Graphics
 {

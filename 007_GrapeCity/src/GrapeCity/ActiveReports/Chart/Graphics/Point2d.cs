@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Chart.Graphics
 	using System.Linq;
 	using System.Linq.Expressions;
 	using System.Reflection;
-	using SOLDENIX.ActiveReports.Chart.Internal;
+	using GrapeCity.ActiveReports.Chart.Internal;
 	using System.Xml;
 
 	/// <summary>

@@ -2,7 +2,7 @@ namespace GrapeCity.ActiveReports.Chart.Graphics
 {
 	using System;
 	using System.Drawing;
-	using SOLDENIX.ActiveReports.Chart.Internal;
+	using GrapeCity.ActiveReports.Chart.Internal;
 	using Font = GrapeCity.ActiveReports.Chart.Drawing.Font;
 
 	/// <summary>

@@ -5,7 +5,7 @@ using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Xml;
 using GrapeCity.ActiveReports.Chart.Globalization;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Chart.Styling
 {

@@ -1,5 +1,5 @@
 namespace GrapeCity.ActiveReports.Chart.Win {
-    using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+    using GrapeCity.ActiveReports.Chart.Win.Dpi;
     /// <summary>
     ///   A strongly-typed resource class, for looking up localized strings, etc.
     /// </summary>

@@ -12,7 +12,7 @@ using System.Windows.Forms;
 using System.Xml;
 using GrapeCity.ActiveReports.Chart.Exchange;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 using GrapeCity.ActiveReports.Chart.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Chart.Win

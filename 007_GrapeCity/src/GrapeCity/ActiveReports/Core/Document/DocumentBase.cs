@@ -11,7 +11,7 @@ using System.Xml.Serialization;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Core.Document.ResourceStorage;
 using GrapeCity.ActiveReports.Document.Section;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 
 namespace GrapeCity.ActiveReports.Core.Document
 {

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Core.Document.ResourceStorage;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Document.Section.Annotations;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 using System;
 using System.Collections;
 using System.Collections.Generic;

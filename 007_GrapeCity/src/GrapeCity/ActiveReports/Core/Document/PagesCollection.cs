@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Core.Document.ResourceStorage;
 using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Document.Section;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 using Page = GrapeCity.ActiveReports.Core.Document.Page;
 
 namespace GrapeCity.ActiveReports.Core.Document

@@ -19,7 +19,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData;
 using GrapeCity.ActiveReports.Core.Rendering.ReportParameters;
 using GrapeCity.ActiveReports.Rendering.RenderingTree.Tools;
 using GrapeCity.ActiveReports.Rendering;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using IExpressionContext = global::GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.IExpressionContext;
 using ExpressionEvaluator = global::GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.ExpressionEvaluator;
 

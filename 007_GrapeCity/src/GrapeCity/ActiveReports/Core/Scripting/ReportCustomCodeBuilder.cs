@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Core.Scripting
                 ClassInstances = report.Classes.Select(t => new CodeClassInstance(t.ClassName, t.InstanceName))
                     .Concat(new []{ new CodeClassInstance(typeof(ReportProxy).AssemblyQualifiedName, "Report") }).ToArray()
             };
-            return SOLDENIX.ActiveReports.Core.Scripting.Bridge.CustomCodeBootstrap.Build(assemblyLoader, m, parameters == null ? instanceFactory : new ReportProxyInstanceFactory(instanceFactory, parameters));
+            return GrapeCity.ActiveReports.Core.Scripting.Bridge.CustomCodeBootstrap.Build(assemblyLoader, m, parameters == null ? instanceFactory : new ReportProxyInstanceFactory(instanceFactory, parameters));
         }
 
         private sealed class ReportProxyInstanceFactory : MarshalByRefObject, IInstanceFactory

@@ -35,7 +35,7 @@ using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Drawing.Gdi;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design
 {

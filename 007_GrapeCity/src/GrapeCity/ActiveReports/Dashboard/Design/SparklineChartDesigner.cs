@@ -35,7 +35,7 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Tools;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using ComponentChangedEventArgs = System.ComponentModel.Design.ComponentChangedEventArgs;
 using ValidationContext = GrapeCity.ActiveReports.PageReportModel.ValidationContext;
 using Series = GrapeCity.ActiveReports.Rendering.Components.Sparkline.Series;

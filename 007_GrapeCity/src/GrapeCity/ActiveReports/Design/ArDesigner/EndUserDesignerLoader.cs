@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.SectionReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Collections;
 using System.ComponentModel.Design;
@@ -59,7 +59,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner
 
             // These services are added before any component is created so that creation and naming
             // can use them.
-            host.AddService(typeof(IDesignerSerializationManager), new SOLDENIX.ActiveReports.Design.Win.Internal.DesignerSerializationManager(this));
+            host.AddService(typeof(IDesignerSerializationManager), new GrapeCity.ActiveReports.Design.Win.Internal.DesignerSerializationManager(this));
             host.AddService(typeof(ITypeResolutionService), new TypeResolutionService());
             host.AddService(typeof(IResourceService), new DesignerResourceService(host));
 

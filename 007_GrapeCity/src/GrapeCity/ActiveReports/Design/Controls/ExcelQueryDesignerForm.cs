@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Controls
 {

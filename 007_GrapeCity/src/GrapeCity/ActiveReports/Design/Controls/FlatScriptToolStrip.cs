@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.ArDesigner.Editor;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Editors;
 using GrapeCity.ActiveReports.SectionReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Controls
 {

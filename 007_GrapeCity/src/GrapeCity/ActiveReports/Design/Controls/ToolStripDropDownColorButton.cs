@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 			this._value = System.Drawing.Color.FromKnownColor(System.Drawing.KnownColor.ControlDark);
 			// A colour editor supplied by the host is preferred. A plain ColorEditor is used only
 			// when the service provider has none.
-			var clrSelector = serviceProvider.GetService(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.IColorEditorProvider)) as SOLDENIX.ActiveReports.Design.Win.Internal.IColorEditorProvider;
+			var clrSelector = serviceProvider.GetService(typeof(GrapeCity.ActiveReports.Design.Win.Internal.IColorEditorProvider)) as GrapeCity.ActiveReports.Design.Win.Internal.IColorEditorProvider;
 			if (clrSelector == null)
 			{
 				this._colorEditor = new System.Drawing.Design.ColorEditor();
@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 		/// <summary>
 		/// Returns the default size for edit tool strip items.
 		/// </summary>
-		protected override System.Drawing.Size DefaultSize => SOLDENIX.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi(new System.Drawing.Size(20, 22));
+		protected override System.Drawing.Size DefaultSize => GrapeCity.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi(new System.Drawing.Size(20, 22));
 
 		/// <summary>
 		/// Selects the new value,

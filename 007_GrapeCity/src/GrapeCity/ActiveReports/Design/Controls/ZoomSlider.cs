@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 			this.InitializeComponent();
 			imageList.Images.Add("Minus", CommonResources.Minus);
 			imageList.Images.Add("Plus", CommonResources.Plus);
-			imageList.ImageSize = SOLDENIX.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi(this.imageList.ImageSize);
+			imageList.ImageSize = GrapeCity.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi(this.imageList.ImageSize);
 		}
 
 		/// <summary>

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.VisualStudio;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;

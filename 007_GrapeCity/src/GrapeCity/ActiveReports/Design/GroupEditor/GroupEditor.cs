@@ -6,7 +6,7 @@ using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 

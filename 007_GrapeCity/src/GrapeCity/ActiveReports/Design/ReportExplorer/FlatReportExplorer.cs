@@ -13,7 +13,6 @@ using GrapeCity.ActiveReports.Design.Shared;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
 using PopUpForms = GrapeCity.ActiveReports.Viewer.Win.Controls;
 
 namespace GrapeCity.ActiveReports.Design.ReportExplorer

@@ -6,7 +6,7 @@ using System.Linq;
 using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
@@ -73,13 +73,13 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
       tsddbAdd.ToolTipText = CommonResources.DataExplorerAdd;
       tsddbAdd.Tag = null;
 
-      addDataSetToolStripMenuItem.Image = SOLDENIX.ActiveReports.Design.Win.Internal.ImageHelper2.MakeTransparentCopy(CommonResources.dataSet);
+      addDataSetToolStripMenuItem.Image = GrapeCity.ActiveReports.Design.Win.Internal.ImageHelper2.MakeTransparentCopy(CommonResources.dataSet);
       addDataSetToolStripMenuItem.ToolTipText = CommonResources.DataExplorerAddDataSet;
       addDataSetToolStripMenuItem.Text = CommonResources.DataExplorerAddDataSet;
       addDataSetToolStripMenuItem.Tag = ReportDesignerCommands.DataExplorerAddDataSet;
       this.addDataSetToolStripMenuItem.Click += (a, b) => { this.ExecuteCommand((CommandID)this.addDataSetToolStripMenuItem.Tag); };
 
-      addDataSourceToolStripMenuItem.Image = SOLDENIX.ActiveReports.Design.Win.Internal.ImageHelper2.MakeTransparentCopy(CommonResources.CoreDataExplorerDataSource);
+      addDataSourceToolStripMenuItem.Image = GrapeCity.ActiveReports.Design.Win.Internal.ImageHelper2.MakeTransparentCopy(CommonResources.CoreDataExplorerDataSource);
       addDataSourceToolStripMenuItem.ToolTipText = CommonResources.DataExplorerAddDataSource;
       addDataSourceToolStripMenuItem.Text = CommonResources.DataExplorerAddDataSource;
       addDataSourceToolStripMenuItem.Tag = ReportDesignerCommands.DataExplorerAddDataSource;

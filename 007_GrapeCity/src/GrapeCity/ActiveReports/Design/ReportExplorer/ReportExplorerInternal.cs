@@ -8,7 +8,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Win;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ReportExplorer
 {

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ReportsLibrary
 {

@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Design.ReportsLibrary
 		/// Every public member forwards to this control. It is created in InitializeComponent,
 		/// which the constructor always calls, so it is non-null once construction finishes.
 		/// </summary>
-		private global::SOLDENIX.ActiveReports.Design.Win.Internal.ReportsLibraryControl libraryInternal;
+		private global::GrapeCity.ActiveReports.Design.Win.Internal.ReportsLibraryControl libraryInternal;
 		#endregion
 
 		#region Constructors
@@ -164,7 +164,7 @@ namespace GrapeCity.ActiveReports.Design.ReportsLibrary
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
-			this.libraryInternal = new global::SOLDENIX.ActiveReports.Design.Win.Internal.ReportsLibraryControl();
+			this.libraryInternal = new global::GrapeCity.ActiveReports.Design.Win.Internal.ReportsLibraryControl();
 			this.libraryInternal.SuspendLayout();
 			this.SuspendLayout();
 			// 

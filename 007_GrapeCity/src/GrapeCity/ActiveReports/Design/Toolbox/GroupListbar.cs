@@ -15,11 +15,11 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
     using System.Text;
     using System.Threading;
     using System.Windows.Forms;
-    using SOLDENIX.ActiveReports.Design.Win.Internal;
+    using GrapeCity.ActiveReports.Design.Win.Internal;
     using GrapeCity.ActiveReports.Viewer.Win;
     using Timer = System.Windows.Forms.Timer;
-    using ScrollButton = SOLDENIX.ActiveReports.Design.Win.Internal.ScrollButton;
-    using ButtonRenderer = SOLDENIX.ActiveReports.Design.Win.Internal.ButtonRenderer;
+    using ScrollButton = GrapeCity.ActiveReports.Design.Win.Internal.ScrollButton;
+    using ButtonRenderer = GrapeCity.ActiveReports.Design.Win.Internal.ButtonRenderer;
 
     /// <summary>
     /// Structure to contain all the Groups of Tools

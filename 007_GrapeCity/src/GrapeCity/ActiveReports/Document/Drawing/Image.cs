@@ -5,7 +5,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Core.Document.Utility;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 using DrawingDocument = System.Drawing;
 using DrawingImaging = GrapeCity.ActiveReports.Document.Drawing.Imaging;
 using System.Linq;

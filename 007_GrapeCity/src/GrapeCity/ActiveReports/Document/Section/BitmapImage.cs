@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 using GrapeCity.ActiveReports.Core.Document;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 
 namespace GrapeCity.ActiveReports.Document.Section
 {

@@ -3,7 +3,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.IO;
 using GrapeCity.ActiveReports.Core.Document;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 
 namespace GrapeCity.ActiveReports.Document.Section
 {

@@ -189,7 +189,7 @@ namespace GrapeCity.ActiveReports.Document.Section
     }
 }
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	/// <summary>
 	/// This is a placeholder for Extensions type CanvasItems (we have no knowledge of what the Extension is).

@@ -1,6 +1,6 @@
 using System.IO;
 using System.Globalization;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 using GrapeCity.ActiveReports.Core.Document;
 using System.ComponentModel;
 

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.IO;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 using GrapeCity.ActiveReports.Core.Document;
 
 namespace GrapeCity.ActiveReports.Document.Section

@@ -261,7 +261,7 @@ namespace GrapeCity.ActiveReports.Document.Section
 			get
 			{
 				// The raw link is passed through LinkProcessor on every read of this property.
-				return SOLDENIX.ActiveReports.Core.Document.Support.LinkProcessor.ProcessLink( _link );
+				return GrapeCity.ActiveReports.Core.Document.Support.LinkProcessor.ProcessLink( _link );
 			}
 		}
 

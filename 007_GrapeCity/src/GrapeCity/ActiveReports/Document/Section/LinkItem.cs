@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Document.Section
 			{
 				// Returns processed link text, while StrLink keeps the stored form that is
 				// serialized.
-				return global::SOLDENIX.ActiveReports.Core.Document.Support.LinkProcessor.ProcessLink(StrLink);
+				return global::GrapeCity.ActiveReports.Core.Document.Support.LinkProcessor.ProcessLink(StrLink);
 			}
 		}
 

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.IO;
 using System.Xml;
 
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 namespace GrapeCity.ActiveReports.Document.Section
 {
 	/// <summary>

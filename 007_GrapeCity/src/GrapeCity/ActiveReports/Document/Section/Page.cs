@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Core.Document.Drawing.Gc;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.FontResolver;
 using GrapeCity.ActiveReports.Tools;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 using Image = GrapeCity.ActiveReports.Document.Drawing.Image;
 

@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi;
 using GrapeCity.ActiveReports.Document.Section.Annotations;
 
-using SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
+using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
 
 namespace GrapeCity.ActiveReports.Document.Section;
 

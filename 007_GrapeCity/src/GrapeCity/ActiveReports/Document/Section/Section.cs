@@ -6,7 +6,7 @@ using System.Drawing;
 using System.IO;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Core.Document.JaldaFen.Table;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 
 namespace GrapeCity.ActiveReports.Document.Section
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using SOLDENIX.ActiveReports.Core.Document;
+using GrapeCity.ActiveReports.Core.Document;
 
 namespace GrapeCity.ActiveReports.Document.Section
 {

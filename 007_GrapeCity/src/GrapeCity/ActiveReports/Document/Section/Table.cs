@@ -7,7 +7,7 @@ using System.Text;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Core.Document.JaldaFen.Table;
 using GrapeCity.ActiveReports.Core.Document.Utility;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 
 namespace GrapeCity.ActiveReports.Document.Section
 {

@@ -10,7 +10,7 @@ using System.Security.Permissions;
 using System.Text.RegularExpressions;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Documents.Text;
-using SOLDENIX.ActiveReports.Core.Drawing.Gc.Internal;
+using GrapeCity.ActiveReports.Core.Drawing.Gc.Internal;
 
 namespace GrapeCity.ActiveReports.Drawing.Core
 {

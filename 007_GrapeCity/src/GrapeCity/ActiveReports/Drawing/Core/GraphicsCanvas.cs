@@ -8,7 +8,7 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Svg;
 using GrapeCity.Documents.Text;
-using SOLDENIX.ActiveReports.Core.Drawing.Gc.Internal;
+using GrapeCity.ActiveReports.Core.Drawing.Gc.Internal;
 
 namespace GrapeCity.ActiveReports.Drawing.Core
 {

@@ -6,7 +6,7 @@ using System.Numerics;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Text;
-using SOLDENIX.ActiveReports.Core.Drawing.Gc.Internal;
+using GrapeCity.ActiveReports.Core.Drawing.Gc.Internal;
 using Matrix = System.Drawing.Drawing2D.Matrix;
 using PointF = System.Drawing.PointF;
 using RectangleF = System.Drawing.RectangleF;

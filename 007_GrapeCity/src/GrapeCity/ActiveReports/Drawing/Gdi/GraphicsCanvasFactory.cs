@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Rendering.Image;
-using SOLDENIX.ActiveReports.Core.Drawing.Gdi.Internal;
+using GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal;
 
 namespace GrapeCity.ActiveReports.Drawing.Gdi;
 

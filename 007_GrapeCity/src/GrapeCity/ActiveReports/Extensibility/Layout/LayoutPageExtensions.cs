@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Extensibility.Layout
         {
             // This method only works for pages of the concrete internal LayoutPage type. Any other
             // ILayoutPage throws InvalidCastException.
-            var currentPage = (SOLDENIX.ActiveReports.Core.Rendering.Internal.LayoutPage)page;
+            var currentPage = (GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutPage)page;
             // The lengths here are constants in the same units as the page size. Bottom evaluation
             // starts 1440 above the page height, while top evaluation starts at 360 plus rowIndex.
             var y = evalPosition == EvalPosition.Bottom

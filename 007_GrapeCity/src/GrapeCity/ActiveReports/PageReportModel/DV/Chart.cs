@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Linq;

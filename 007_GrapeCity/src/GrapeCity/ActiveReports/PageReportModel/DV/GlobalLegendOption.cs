@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using System.Collections.ObjectModel;
 
 namespace GrapeCity.ActiveReports.PageReportModel.DV

@@ -1,5 +1,5 @@
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;

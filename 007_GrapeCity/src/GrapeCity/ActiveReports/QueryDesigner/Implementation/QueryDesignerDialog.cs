@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Resources;
-using SOLDENIX.ActiveReports.QueryDesigner.Expressions;
+using GrapeCity.ActiveReports.QueryDesigner.Expressions;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Implementation
 {

@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28055), typeof(VQDResources).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28055), typeof(VQDResources).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string AliasIsBusy {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27911), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27911), resourceCulture);
             }
         }
         
@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string AliasIsInvalid {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27880), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27880), resourceCulture);
             }
         }
         
@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string DataSchemaIsEmptyError {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27870), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27870), resourceCulture);
             }
         }
         
@@ -82,7 +82,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string EditJoinFields {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27828), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27828), resourceCulture);
             }
         }
         
@@ -91,7 +91,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string ErrorPane_ErrorOccurred {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27798), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27798), resourceCulture);
             }
         }
         
@@ -100,7 +100,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string ExpressionIsEmpty {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27714), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27714), resourceCulture);
             }
         }
         
@@ -109,7 +109,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string HeaderColumns {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27683), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27683), resourceCulture);
             }
         }
         
@@ -118,7 +118,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string HeaderQueryTools {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28643), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28643), resourceCulture);
             }
         }
         
@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string HeaderTables {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28608), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28608), resourceCulture);
             }
         }
         
@@ -136,7 +136,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string JoinEdit_AddRelation {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28556), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28556), resourceCulture);
             }
         }
         
@@ -145,7 +145,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string JoinEdit_Cancel {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28525), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28525), resourceCulture);
             }
         }
         
@@ -154,7 +154,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string JoinEdit_Field {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28460), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28460), resourceCulture);
             }
         }
         
@@ -163,7 +163,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string JoinEdit_HelpAfterTableName {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28471), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28471), resourceCulture);
             }
         }
         
@@ -172,7 +172,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string JoinEdit_HelpBeforeTableName {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28354), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28354), resourceCulture);
             }
         }
         
@@ -181,7 +181,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string JoinEdit_JoinType {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28346), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28346), resourceCulture);
             }
         }
         
@@ -190,7 +190,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string JoinEdit_JoinType_Inner {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28282), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28282), resourceCulture);
             }
         }
         
@@ -199,7 +199,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string JoinEdit_JoinType_OuterLeft {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28253), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28253), resourceCulture);
             }
         }
         
@@ -208,7 +208,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string JoinEdit_JoinType_OuterRight {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28215), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(28215), resourceCulture);
             }
         }
         
@@ -217,7 +217,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string JoinEdit_OK {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27104), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27104), resourceCulture);
             }
         }
         
@@ -226,7 +226,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string JoinEdit_RelatedTable {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27081), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27081), resourceCulture);
             }
         }
         
@@ -235,7 +235,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string JoinEdit_RelatedTablesField {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27049), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27049), resourceCulture);
             }
         }
         
@@ -244,7 +244,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string JoinEdit_Relations {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27008), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27008), resourceCulture);
             }
         }
         
@@ -253,7 +253,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string JoinEdit_Title {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26989), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26989), resourceCulture);
             }
         }
         
@@ -262,7 +262,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string LabelOrFilter {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26919), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26919), resourceCulture);
             }
         }
         
@@ -271,7 +271,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string LabelWhereFilter {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26883), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26883), resourceCulture);
             }
         }
         
@@ -280,7 +280,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string Parameters_Cancel {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26900), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26900), resourceCulture);
             }
         }
         
@@ -289,7 +289,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string Parameters_Name {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26854), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26854), resourceCulture);
             }
         }
         
@@ -298,7 +298,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string Parameters_OK {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26870), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26870), resourceCulture);
             }
         }
         
@@ -307,7 +307,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string Parameters_Title {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26840), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26840), resourceCulture);
             }
         }
         
@@ -316,7 +316,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string Parameters_Value {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26799), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26799), resourceCulture);
             }
         }
         
@@ -325,7 +325,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string Preview_Title {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26807), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26807), resourceCulture);
             }
         }
         
@@ -334,7 +334,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string PreviewBinary {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26757), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26757), resourceCulture);
             }
         }
         
@@ -343,7 +343,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string PreviewEmpty {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26729), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26729), resourceCulture);
             }
         }
         
@@ -352,7 +352,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string PreviewNull {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26726), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26726), resourceCulture);
             }
         }
         
@@ -361,7 +361,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryColumn_Alias {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26738), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26738), resourceCulture);
             }
         }
         
@@ -370,7 +370,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryColumn_Delete {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26713), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26713), resourceCulture);
             }
         }
         
@@ -379,7 +379,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryColumn_Table {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26662), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26662), resourceCulture);
             }
         }
         
@@ -388,7 +388,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryDublicateNames {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26632), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26632), resourceCulture);
             }
         }
         
@@ -397,7 +397,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryField_Aggregate {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26652), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26652), resourceCulture);
             }
         }
         
@@ -406,7 +406,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryField_Alias {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27617), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27617), resourceCulture);
             }
         }
         
@@ -415,7 +415,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryField_Delete {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27634), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27634), resourceCulture);
             }
         }
         
@@ -424,7 +424,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryField_Distinct {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27588), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27588), resourceCulture);
             }
         }
         
@@ -433,7 +433,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryField_Expression {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27560), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27560), resourceCulture);
             }
         }
         
@@ -442,7 +442,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryField_Filter {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27582), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27582), resourceCulture);
             }
         }
         
@@ -451,7 +451,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryField_FilterTooltip {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27520), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27520), resourceCulture);
             }
         }
         
@@ -460,7 +460,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryField_Output {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27497), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27497), resourceCulture);
             }
         }
         
@@ -469,7 +469,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryField_Sort {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27515), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27515), resourceCulture);
             }
         }
         
@@ -478,7 +478,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryField_SortAsc {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27467), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27467), resourceCulture);
             }
         }
         
@@ -487,7 +487,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryField_SortDesc {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27486), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27486), resourceCulture);
             }
         }
         
@@ -496,7 +496,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryField_SortOrder {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27426), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27426), resourceCulture);
             }
         }
         
@@ -505,7 +505,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryField_SortUnsorted {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27447), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27447), resourceCulture);
             }
         }
         
@@ -514,7 +514,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryField_Table {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27413), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27413), resourceCulture);
             }
         }
         
@@ -523,7 +523,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryView_DesignTab {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27366), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27366), resourceCulture);
             }
         }
         
@@ -532,7 +532,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string QueryView_SQLTab {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27338), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27338), resourceCulture);
             }
         }
         
@@ -541,7 +541,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string RelationDel_Caption {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27346), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27346), resourceCulture);
             }
         }
         
@@ -550,7 +550,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string RelationDel_Message {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27302), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27302), resourceCulture);
             }
         }
         
@@ -559,7 +559,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string RelationDel_No {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27269), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27269), resourceCulture);
             }
         }
         
@@ -568,7 +568,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string RelationDel_Yes {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27284), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27284), resourceCulture);
             }
         }
         
@@ -577,7 +577,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string SchemaHint {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27248), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27248), resourceCulture);
             }
         }
         
@@ -586,7 +586,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string SchemaView_DatabaseView {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27161), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(27161), resourceCulture);
             }
         }
         
@@ -595,7 +595,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string ShowHints {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26081), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26081), resourceCulture);
             }
         }
         
@@ -604,7 +604,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string TogglePanels {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26096), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26096), resourceCulture);
             }
         }
         
@@ -613,7 +613,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string Toolbar_ClearQuery {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26048), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26048), resourceCulture);
             }
         }
         
@@ -622,7 +622,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string Toolbar_ClearTooltip {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26067), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26067), resourceCulture);
             }
         }
         
@@ -631,7 +631,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string Toolbar_Execute {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26040), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(26040), resourceCulture);
             }
         }
         
@@ -640,7 +640,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Resources {
         /// </summary>
         internal static string Toolbar_SaveQuery {
             get {
-                return ResourceManager.GetString(SOLDENIX.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(25992), resourceCulture);
+                return ResourceManager.GetString(GrapeCity.ActiveReports.QueryDesigner.Expressions.StringResolver.GetString(25992), resourceCulture);
             }
         }
     }

@@ -6,7 +6,7 @@ using System.Text.Json.Serialization;
 using System.Threading.Tasks;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Persistence;
-using Asp = SOLDENIX.ActiveReports.Core.Rdl;
+using Asp = GrapeCity.ActiveReports.Core.Rdl;
 using GrapeCity.ActiveReports.Rdl.Themes;
 
 namespace GrapeCity.ActiveReports.Rdl.Json

@@ -6,7 +6,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using GrapeCity.ActiveReports.Rdl.Json;
 using GrapeCity.ActiveReports.PageReportModel;
-using Asp=SOLDENIX.ActiveReports.Core.Rdl;
+using Asp=GrapeCity.ActiveReports.Core.Rdl;
 
 namespace GrapeCity.ActiveReports.Rdl.Json
 {

@@ -7,7 +7,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.Rdl.Persistence;
 using System.Xml.Schema;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.Rdl.Tools
 {

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Def;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using Action = GrapeCity.ActiveReports.PageReportModel.Action;
 
 namespace GrapeCity.ActiveReports.Rendering.Components

@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using ICheckBoxModel = GrapeCity.ActiveReports.PageReportModel.CheckBox;
 
 namespace GrapeCity.ActiveReports.Rendering.Components

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using GrapeCity.ActiveReports.Rendering.IDOM;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.Components
 {

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Core.Rendering.Channel;
 using GrapeCity.ActiveReports.Core.Rendering.Interactivity;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.Components
 {

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.Components
 {

@@ -2,7 +2,7 @@ using System;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 

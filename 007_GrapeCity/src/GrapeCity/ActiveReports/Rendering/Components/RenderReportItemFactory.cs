@@ -17,7 +17,7 @@ using GrapeCity.ActiveReports.Rendering.Properties;
 using GrapeCity.ActiveReports.Rendering.Tools.Image;
 using GrapeCity.ActiveReports.Rendering.Tools.PageReportModelUtility;
 using GrapeCity.ActiveReports.ReportsCore.DataBuilder;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.Components
 {

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Def;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using IStyle = GrapeCity.ActiveReports.Extensibility.Rendering.Components.IStyle;
 
 namespace GrapeCity.ActiveReports.Rendering.Components

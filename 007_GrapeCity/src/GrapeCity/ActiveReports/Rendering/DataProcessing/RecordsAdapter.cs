@@ -13,7 +13,7 @@ using System.Data;
 using System.Linq;
 using System.Threading;
 using GrapeCity.ActiveReports.Rdl.Tools;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.DataProcessing
 {

@@ -9,7 +9,7 @@ using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.DataProcessing
 {

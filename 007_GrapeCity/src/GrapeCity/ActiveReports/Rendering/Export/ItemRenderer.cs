@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Export;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.Export
 {

@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Localization;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.Rendering.Tools;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 
 

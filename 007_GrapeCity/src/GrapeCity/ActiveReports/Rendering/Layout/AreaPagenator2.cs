@@ -68,7 +68,7 @@ namespace GrapeCity.ActiveReports.Rendering.Layout
         { }
     }
 }
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 /// <summary>
 /// Fork returns a copy of the section bound to the given context for the known section kinds. Any
 /// other section is returned unchanged.
@@ -90,7 +90,7 @@ static class ReportSectionExtensions {
     }
 }
 }
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
     static class LayoutAreaExtensions2
     {
         /// <summary>
@@ -335,7 +335,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
         {
             // A rendered report reports its own flag. For any other report, the body is checked
             // for a fixed-page item.
-            if (report is SOLDENIX.ActiveReports.Core.Rendering.Internal.RenderedReport traits)
+            if (report is GrapeCity.ActiveReports.Core.Rendering.Internal.RenderedReport traits)
                 return traits.IsFpl;
 
             return report?.Body?.ReportItems.FirstOrDefault(a => a is IFixedPage) is not null;
@@ -382,14 +382,14 @@ namespace GrapeCity.ActiveReports.Rendering.Components
                 return null;
             if (area.ContentRange?.Owner is ITocItem tocItem && tocItem.Style is not null)
                 return tocItem.Style;
-            else if (area.ContentRange is SOLDENIX.ActiveReports.Core.Rendering.Internal.IFixedPageRange row)
+            else if (area.ContentRange is GrapeCity.ActiveReports.Core.Rendering.Internal.IFixedPageRange row)
             {
                 if (area.ContentRange.Owner is FixedPage fp && fp.DataScope is not null)
                     return row.Page?.GetStyleForDataScope(fp.DataScope);
 
                 return row.Page?.Style;
             }
-            else if (area is SOLDENIX.ActiveReports.Core.Rendering.Internal.ISectionArea secion)
+            else if (area is GrapeCity.ActiveReports.Core.Rendering.Internal.ISectionArea secion)
             {
                 switch (secion.SectionType)
                 {
@@ -477,7 +477,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
         }
     }
 }
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// The report body for rendering. Report items are re-created on every access, and the style is

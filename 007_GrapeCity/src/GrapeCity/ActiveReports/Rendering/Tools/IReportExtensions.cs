@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.Tools
 {

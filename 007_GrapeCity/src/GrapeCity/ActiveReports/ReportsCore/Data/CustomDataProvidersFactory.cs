@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data
 	using GrapeCity.ActiveReports.Rendering.Data;
 	using GrapeCity.ActiveReports.Rendering.Tools;
 	using GrapeCity.BI.Data.DataProviders;
-	using SOLDENIX.ActiveReports.Internal;
+	using GrapeCity.ActiveReports.Internal;
 
 	/// <summary>
 	/// Resolves provider factories and connection adapters from configuration and falls back to the

@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
   using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
   using GrapeCity.Enterprise.Data.DataEngine.Expressions;
   using GrapeCity.ActiveReports.Rendering;
-  using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+  using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
   public static partial class ReportBuilder
   {

@@ -292,7 +292,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 			}
 			// The expression itself is emitted along with each distinct sub-expression from its
 			// tree, so the field list holds both the whole and its parts.
-			var vs = SOLDENIX.ActiveReports.Core.Rendering.Internal.ExpressionTreeExtensions.Flatten(exp).Distinct();
+			var vs = GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionTreeExtensions.Flatten(exp).Distinct();
 			return Exprs(exp).Concat(vs);
 		}
 

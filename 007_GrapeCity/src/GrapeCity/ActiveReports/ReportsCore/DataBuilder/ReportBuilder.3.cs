@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Rendering;
 
 using Action = GrapeCity.ActiveReports.PageReportModel.Action;
-using Internal = SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using Internal = GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {

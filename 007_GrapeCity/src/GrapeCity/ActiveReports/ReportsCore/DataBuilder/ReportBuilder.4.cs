@@ -10,7 +10,7 @@ using GrapeCity.Data.DataEngine.CommandProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.Commands;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using DataEngine = GrapeCity.Enterprise.Data.DataEngine;
 using ExpressionParseException = GrapeCity.Enterprise.Data.Expressions.ExpressionParseException;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Rdl.Model;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using static GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using Tablix = GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix;
 using TablixMember = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember;

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.PageReportModel.Fx;
 using GrapeCity.Enterprise.Data.DataEngine.Def;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.Rendering.Components.DV;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder

@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 
 	using GrapeCity.Enterprise.Data.Expressions;
 
-	using LinqExtensions = SOLDENIX.ActiveReports.Core.Rendering.Internal.EnumerableExtensions2;
+	using LinqExtensions = GrapeCity.ActiveReports.Core.Rendering.Internal.EnumerableExtensions2;
 
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	public static partial class ReportBuilder

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.Def;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using List = GrapeCity.Enterprise.Data.DataEngine.Def.List;
 using Tablix = GrapeCity.Enterprise.Data.DataEngine.Def.Tablix;
 using TablixMember = GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember;

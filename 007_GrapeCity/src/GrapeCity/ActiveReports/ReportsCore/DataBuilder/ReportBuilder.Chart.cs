@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using Tablix = GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix;
 using TablixMember = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember;
 using TablixRow = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow;

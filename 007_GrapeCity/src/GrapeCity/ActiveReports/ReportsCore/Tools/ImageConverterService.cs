@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Rendering.Image;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.ReportsCore.Tools
 {

@@ -15,7 +15,7 @@ using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Text;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using DashStyle = GrapeCity.Documents.Drawing.DashStyle;
 using FillMode = GrapeCity.Documents.Drawing.FillMode;
 using HatchBrush = GrapeCity.Documents.Drawing.HatchBrush;

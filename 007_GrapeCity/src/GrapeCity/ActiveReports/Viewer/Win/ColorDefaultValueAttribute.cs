@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
 using System.Drawing;
 using GcColor = GrapeCity.Viewer.Common.Color;
 

@@ -24,7 +24,6 @@ using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
 using GrapeCity.Viewer.WinformsSpecific;
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
 using Color = System.Drawing.Color;
 using Point = System.Drawing.Point;
 

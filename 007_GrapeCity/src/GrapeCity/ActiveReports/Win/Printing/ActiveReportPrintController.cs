@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
     /// </example>
     [Obsolete("This class is obsolete. All needed functionality can be found in Document class")]
     [SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "<Pending>")]
-    public class ActiveReportPrintController : StandardPrintController, IDisposable, SOLDENIX.ActiveReports.Win.Internal.IDelegateSource
+    public class ActiveReportPrintController : StandardPrintController, IDisposable, GrapeCity.ActiveReports.Win.Internal.IDelegateSource
     {
         private int pageNumber;
         private PrintProgressEventHandler _printingProgress;
@@ -69,7 +69,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
         {
         }
 
-        Delegate[] SOLDENIX.ActiveReports.Win.Internal.IDelegateSource.GetDelegates()
+        Delegate[] GrapeCity.ActiveReports.Win.Internal.IDelegateSource.GetDelegates()
         {
             return _printingProgress == null ? new Delegate[0] : _printingProgress.GetInvocationList();
         }

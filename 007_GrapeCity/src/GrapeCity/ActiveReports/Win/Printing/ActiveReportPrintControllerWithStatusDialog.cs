@@ -7,7 +7,7 @@ using System.Threading;
 using System.Security.Permissions;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Printing;
-using SOLDENIX.ActiveReports.Win.Internal;
+using GrapeCity.ActiveReports.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Win.Printing
 {
@@ -426,7 +426,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 
 	}
 }
-namespace SOLDENIX.ActiveReports.Win.Internal {
+namespace GrapeCity.ActiveReports.Win.Internal {
     using System;
     using System.Linq;
     using System.Drawing;

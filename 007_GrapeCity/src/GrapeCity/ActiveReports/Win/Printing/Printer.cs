@@ -3,7 +3,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 	[System.ComponentModel.ToolboxItem(false)]
 	public class Printer : System.Drawing.Printing.PrintDocument, IWinPrinter
 	{
-		private SOLDENIX.ActiveReports.Win.Internal.PrinterBackend PrinterImpl
+		private GrapeCity.ActiveReports.Win.Internal.PrinterBackend PrinterImpl
 		{
 			get
 			{
@@ -28,7 +28,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 		
 		public Printer(System.Func<System.Drawing.Printing.PrintController> printControllerInitializer, GrapeCity.ActiveReports.Printing.PrintProgressEventHandler printProgress, GrapeCity.ActiveReports.Printing.PrintAbortedEventHandler printAborted, System.Action<System.Exception> printingThreadErrorEventHandler)
 		{
-			this.PrintControllerEventsProvider = new SOLDENIX.ActiveReports.Win.Internal.PrintEventForwarder(printProgress, printAborted);
+			this.PrintControllerEventsProvider = new GrapeCity.ActiveReports.Win.Internal.PrintEventForwarder(printProgress, printAborted);
 			// The constructor argument is the one action that does not depend on the reading of
 			// the virtual printer's paper size. DefaultPageSettings is assigned before the
 			// controller initializer is stored.
@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 			{
 				// Without full trust the name becomes empty. That makes the printer virtual and
 				// keeps PrinterSettings from being read.
-				return this._printerName ?? (this._printerName = (SOLDENIX.ActiveReports.Win.Internal.TrustChecker.IsFullTrust ? this.PrinterSettings.PrinterName : ""));
+				return this._printerName ?? (this._printerName = (GrapeCity.ActiveReports.Win.Internal.TrustChecker.IsFullTrust ? this.PrinterSettings.PrinterName : ""));
 			}
 			set
 			{
@@ -132,13 +132,13 @@ namespace GrapeCity.ActiveReports.Win.Printing
 			}
 		}
 		
-		private SOLDENIX.ActiveReports.Win.Internal.PrinterBackend CreatePrinterImpl()
+		private GrapeCity.ActiveReports.Win.Internal.PrinterBackend CreatePrinterImpl()
 		{
 			if (this.IsVirtual)
 			{
-				return new SOLDENIX.ActiveReports.Win.Internal.VirtualPaperSizeProvider();
+				return new GrapeCity.ActiveReports.Win.Internal.VirtualPaperSizeProvider();
 			}
-			return new SOLDENIX.ActiveReports.Win.Internal.PrintDocumentPaperSizeProvider(this);
+			return new GrapeCity.ActiveReports.Win.Internal.PrintDocumentPaperSizeProvider(this);
 		}
 		
 		public float PaperWidth
@@ -202,13 +202,13 @@ namespace GrapeCity.ActiveReports.Win.Printing
 		{
 			get
 			{
-				return this._printerSettings ?? (this._printerSettings = new SOLDENIX.ActiveReports.Win.Internal.PrinterSettingsWrapper(base.PrinterSettings));
+				return this._printerSettings ?? (this._printerSettings = new GrapeCity.ActiveReports.Win.Internal.PrinterSettingsWrapper(base.PrinterSettings));
 			}
 			set
 			{
 				// Only the internal wrapper can be applied. Any other implementation, including
 				// null, is ignored without an error.
-				SOLDENIX.ActiveReports.Win.Internal.PrinterSettingsWrapper settingsWrapper = value as SOLDENIX.ActiveReports.Win.Internal.PrinterSettingsWrapper;
+				GrapeCity.ActiveReports.Win.Internal.PrinterSettingsWrapper settingsWrapper = value as GrapeCity.ActiveReports.Win.Internal.PrinterSettingsWrapper;
 				if (settingsWrapper == null)
 				{
 					return;
@@ -222,7 +222,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 		{
 			get
 			{
-				return this._pageSettings ?? (this._pageSettings = new SOLDENIX.ActiveReports.Win.Internal.PageSettingsWrapper(this.DefaultPageSettings));
+				return this._pageSettings ?? (this._pageSettings = new GrapeCity.ActiveReports.Win.Internal.PageSettingsWrapper(this.DefaultPageSettings));
 			}
 		}
  		
@@ -405,17 +405,17 @@ namespace GrapeCity.ActiveReports.Win.Printing
 			return new ActiveReportPrintController();
 		}
 		
-		internal SOLDENIX.ActiveReports.Win.Internal.PrintEventForwarder PrintControllerEventsProvider { get; private set; }
+		internal GrapeCity.ActiveReports.Win.Internal.PrintEventForwarder PrintControllerEventsProvider { get; private set; }
  		
 		public GrapeCity.ActiveReports.Printing.PaperSize CommonPaperSize
 		{
 			get
 			{
-				return SOLDENIX.ActiveReports.Win.Internal.PrinterConversions.ToCommon(this.PaperSize);
+				return GrapeCity.ActiveReports.Win.Internal.PrinterConversions.ToCommon(this.PaperSize);
 			}
 			set
 			{
-				this.PaperSize = SOLDENIX.ActiveReports.Win.Internal.PrinterConversions.ToGdi(value);
+				this.PaperSize = GrapeCity.ActiveReports.Win.Internal.PrinterConversions.ToGdi(value);
 			}
 		}
 		
@@ -423,11 +423,11 @@ namespace GrapeCity.ActiveReports.Win.Printing
 		{
 			get
 			{
-				return SOLDENIX.ActiveReports.Win.Internal.PrinterConversions.ToCommon(this.PaperKind);
+				return GrapeCity.ActiveReports.Win.Internal.PrinterConversions.ToCommon(this.PaperKind);
 			}
 			set
 			{
-				this.PaperKind = SOLDENIX.ActiveReports.Win.Internal.PrinterConversions.ToGdi(value);
+				this.PaperKind = GrapeCity.ActiveReports.Win.Internal.PrinterConversions.ToGdi(value);
 			}
 		}
 		
@@ -541,7 +541,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 			}
 		}
 		
-		private SOLDENIX.ActiveReports.Win.Internal.PrinterBackend _printerImpl;
+		private GrapeCity.ActiveReports.Win.Internal.PrinterBackend _printerImpl;
 		
 		private bool _landscape;
 		
@@ -565,9 +565,9 @@ namespace GrapeCity.ActiveReports.Win.Printing
 		
 		private System.Action<System.Exception> _asyncPrintingErrorHandler;
 		
-		private SOLDENIX.ActiveReports.Win.Internal.PrinterSettingsWrapper _printerSettings;
+		private GrapeCity.ActiveReports.Win.Internal.PrinterSettingsWrapper _printerSettings;
 		
-		private SOLDENIX.ActiveReports.Win.Internal.PageSettingsWrapper _pageSettings;
+		private GrapeCity.ActiveReports.Win.Internal.PageSettingsWrapper _pageSettings;
 		
 		/// <summary>
 		/// Bit values are stored in saved streams and must stay stable.

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.Text;
-using SOLDENIX.ActiveReports.Win.Internal;
+using GrapeCity.ActiveReports.Win.Internal;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 

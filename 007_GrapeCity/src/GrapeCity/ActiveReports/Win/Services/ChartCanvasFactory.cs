@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 		{
 			if (!crossPlatForm)
 				return new GrapeCity.ActiveReports.Chart.Graphics.Devices.CanvasGdi(graphics);
-			return new SOLDENIX.ActiveReports.Win.Internal.RegionTrackingCanvas(graphics, fonts);
+			return new GrapeCity.ActiveReports.Win.Internal.RegionTrackingCanvas(graphics, fonts);
 		}
 	}
 }

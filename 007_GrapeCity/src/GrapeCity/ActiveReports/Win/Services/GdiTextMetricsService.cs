@@ -4,7 +4,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Text;
 using gdi = System.Drawing;
 using GrapeCity.ActiveReports.Document.Drawing;
-using SOLDENIX.ActiveReports.Win.Internal;
+using GrapeCity.ActiveReports.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Win.Services
 {

@@ -5,7 +5,7 @@ using System.Drawing.Printing;
 using System.Globalization;
 using GrapeCity.ActiveReports.Tools;
 using PaperSourceKind = GrapeCity.ActiveReports.Printing.PaperSourceKind;
-using SOLDENIX.ActiveReports.Win.Internal;
+using GrapeCity.ActiveReports.Win.Internal;
 using GrapeCity.ActiveReports.Win.Printing;
 using GrapeCity.ActiveReports.Document.Section;
 using IWinPrinter = GrapeCity.ActiveReports.Printing.IWinPrinter;

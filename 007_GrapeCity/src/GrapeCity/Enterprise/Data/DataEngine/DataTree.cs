@@ -1,5 +1,5 @@
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
-using SOLDENIX.Data.DataEngine.Functions2;
+using GrapeCity.Data.DataEngine.Functions2;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -4,16 +4,13 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.Serialization;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.Data.DataEngine.Functions2;
+using GrapeCity.Data.DataEngine.Functions2;
 
-namespace GrapeCity.Enterprise.Data.DataEngine;
+namespace GrapeCity.Enterprise.Data.DataEngine.Definitions;
 
-/// <summary>
-/// Immutable descriptions of report data regions with value equality, so the data engine can
-/// compare definitions and reuse queries built for an equal or applicable one.
-/// </summary>
-public static class Definitions
-{
+// Immutable descriptions of report data regions with value equality, so the data engine can
+// compare definitions and reuse queries built for an equal or applicable one.
+
     /// <summary>
     /// A filter condition: an expression compared by an operator against one or more value
     /// expressions.
@@ -843,4 +840,3 @@ public static class Definitions
         Ascending = 0,
         Descending = 1
     }
-}

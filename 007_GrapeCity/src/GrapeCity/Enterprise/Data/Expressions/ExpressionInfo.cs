@@ -9,7 +9,7 @@ namespace GrapeCity.Enterprise.Data.Expressions {
     using GrapeCity.Enterprise.Data.Expressions.Parser;
     using GrapeCity.Enterprise.Data.Expressions.Parser.Trees;
     using GrapeCity.Enterprise.Data.Expressions.Parser.Trees.Expressions;
-    using SOLDENIX.Data.ExpressionInfo.Compilation;
+    using GrapeCity.Data.ExpressionInfo.Compilation;
 
     /// <summary>
     /// Serves as the abstract base class from which all expressions like parsed expressions, constant expressions etc.,

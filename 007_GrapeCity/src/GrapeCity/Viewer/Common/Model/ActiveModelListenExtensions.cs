@@ -6,7 +6,7 @@ using System.Linq.Expressions;
 using System.Collections;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.Implementation;
 
 namespace GrapeCity.Viewer.Common.Model

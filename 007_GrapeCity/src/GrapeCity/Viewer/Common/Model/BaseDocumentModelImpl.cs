@@ -1,5 +1,5 @@
 using GrapeCity.Viewer.Common.Model.Annotations;
-using SOLDENIX.ActiveReports.Rendering.SpreadsheetIterator;
+using GrapeCity.ActiveReports.Rendering.SpreadsheetIterator;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,6 +1,6 @@
 using GrapeCity.Viewer.Common.Implementation;
 using GrapeCity.Viewer.Common.Internal;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using System;
 using System.Collections.Generic;
 

@@ -2,8 +2,8 @@ using GrapeCity.ActiveReports.Rendering.Components.ToC;
 using GrapeCity.ActiveReports.Rendering.IO.Resources;
 using GrapeCity.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.Model.Annotations;
-using SOLDENIX.ActiveReports.Rendering.DirectolyRenderer;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Rendering.DirectolyRenderer;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using System;
 using System.Collections.Generic;
 

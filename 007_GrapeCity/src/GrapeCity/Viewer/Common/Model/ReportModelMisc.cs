@@ -3,7 +3,7 @@ using GrapeCity.Viewer.Common;
 using GrapeCity.ActiveReports.Viewer.Common.Annotations;
 using GrapeCity.Viewer.Common.Implementation;
 using GrapeCity.ActiveReports.Viewer.Common.Properties;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using System;
 using System.Linq;
 using System.ComponentModel;

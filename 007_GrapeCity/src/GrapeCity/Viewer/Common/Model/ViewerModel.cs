@@ -10,7 +10,6 @@ namespace GrapeCity.Viewer.Common.Model
 	using System.Windows.Input;
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.ActiveReports.Rendering.Tools;
-	using SOLDENIX.ActiveReports.Viewer.Common.Internal;
 
 	/// <summary>
 	/// View model for the report viewer. Report and Document never hold null: they start as the

@@ -21,7 +21,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 			var paintBoundsPropertyName = item.GetPropertyName(i => i.PaintBounds);
 			// Outside a design tool only; in a designer no listener is attached, so the bound
 			// values never refresh.
-			if (SOLDENIX.ActiveReports.Viewer.Common.Internal.DesignToolState.NotInDesignTool)
+			if (GrapeCity.ActiveReports.Viewer.Common.Internal.DesignToolState.NotInDesignTool)
 			{
 				_dispose.Add(item.Listen(s =>
 				{

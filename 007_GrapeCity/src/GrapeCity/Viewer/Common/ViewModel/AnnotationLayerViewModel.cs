@@ -50,7 +50,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 		{
 			_page = book.Pages[pageIndex];
 			Func<bool> isViewActive = () => reportPaneModel == null || reportPaneModel.IsActive;
-			if (SOLDENIX.ActiveReports.Viewer.Common.Internal.DesignToolState.NotInDesignTool)
+			if (GrapeCity.ActiveReports.Viewer.Common.Internal.DesignToolState.NotInDesignTool)
 			{
 				_disposables.Add(
 					book.Listen(b => b.Selection, () => CreateAdorners(book, pageIndex, isViewActive())),

@@ -36,7 +36,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 				UpdateHandles();
 				RaisePropertyChanged(() => Handles);
 			};
-			if (SOLDENIX.ActiveReports.Viewer.Common.Internal.DesignToolState.NotInDesignTool)
+			if (GrapeCity.ActiveReports.Viewer.Common.Internal.DesignToolState.NotInDesignTool)
 			{
 				_disposables.Add(
 					anno.Listen(a => a.Bounds, () =>

@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 using GrapeCity.Viewer.Common.Model;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using System.Security;
 using System.Text;
 

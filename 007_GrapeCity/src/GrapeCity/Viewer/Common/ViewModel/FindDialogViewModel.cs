@@ -6,7 +6,7 @@ using System.Runtime.CompilerServices;
 #if NET462
 #endif
 using GrapeCity.Viewer.Common.Model;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.Viewer.Common.ViewModel
 {

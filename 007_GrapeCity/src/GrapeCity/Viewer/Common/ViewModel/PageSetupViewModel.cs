@@ -58,7 +58,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
             // Preview rendering and page-count tracking are wired only outside the design tool.
             // Inside it, the commands still exist, but nothing refreshes their state or the
             // preview.
-            if (SOLDENIX.ActiveReports.Viewer.Common.Internal.DesignToolState.NotInDesignTool)
+            if (GrapeCity.ActiveReports.Viewer.Common.Internal.DesignToolState.NotInDesignTool)
             {
                 _model.Listen(m => m.CurrentPageIndex, () =>
                 {

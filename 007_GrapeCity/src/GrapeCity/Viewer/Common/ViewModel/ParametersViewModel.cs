@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.Viewer.Common.Model;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.Model.Interactivity;
 
 namespace GrapeCity.Viewer.Common.ViewModel {

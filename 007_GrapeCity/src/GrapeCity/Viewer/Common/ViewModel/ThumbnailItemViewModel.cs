@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using GrapeCity.Viewer.Common.Model;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.Viewer.Common.ViewModel
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Drawing;
 using GrapeCity.Viewer.Common.Model;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.Viewer.Common.ViewModel
 {

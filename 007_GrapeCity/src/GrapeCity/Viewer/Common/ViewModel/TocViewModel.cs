@@ -4,7 +4,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 	using System.ComponentModel;
 	using GrapeCity.ActiveReports.Rendering.Components.ToC;
 	using GrapeCity.Viewer.Common.Model;
-	using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+	using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 	/// <summary>
 	/// The toc view model.

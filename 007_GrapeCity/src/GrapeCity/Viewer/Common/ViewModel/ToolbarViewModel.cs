@@ -31,7 +31,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
       InitCommands(context, Model);
 
       // Model change listeners are attached only at runtime, not inside the design tool.
-      if (SOLDENIX.ActiveReports.Viewer.Common.Internal.DesignToolState.NotInDesignTool)
+      if (GrapeCity.ActiveReports.Viewer.Common.Internal.DesignToolState.NotInDesignTool)
         SubscribeToModelChanges();
     }
 

@@ -2,7 +2,7 @@ using System;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Annotations;
 using GrapeCity.Viewer.Common.Model.Interactivity;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace  GrapeCity.Viewer.Common.ViewModel
 {

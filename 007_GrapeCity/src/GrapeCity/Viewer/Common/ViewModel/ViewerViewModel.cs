@@ -2,10 +2,9 @@ using Common.Core.Services.ComponentModel;
 using System;
 using System.Linq.Expressions;
 using GrapeCity.Viewer.Common.Model;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Common;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.Viewer.Common.ViewModel
 {
@@ -65,7 +64,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
       ErrorPane = new ErrorPaneViewModel(model, applicationContext);
 
       Model = model;
-      if (SOLDENIX.ActiveReports.Viewer.Common.Internal.DesignToolState.NotInDesignTool)
+      if (GrapeCity.ActiveReports.Viewer.Common.Internal.DesignToolState.NotInDesignTool)
         SubscribeToModelChanges();
       CreateToolbar(applicationContext, model);
       Sidebar = new SidebarViewModel(applicationContext, model);

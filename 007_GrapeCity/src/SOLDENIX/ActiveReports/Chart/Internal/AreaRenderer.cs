@@ -3,7 +3,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Core.Objects;
 using GrapeCity.ActiveReports.Chart.Graphics;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	internal class AreaRenderer : ValueSeriesRenderer
 	{

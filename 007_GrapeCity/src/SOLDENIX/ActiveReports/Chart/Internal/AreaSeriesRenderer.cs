@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Chart.Core.Objects;
 using GrapeCity.ActiveReports.Chart.Core.Draw;
 using GrapeCity.ActiveReports.Chart.Drawing.Advanced.Drawing2D_Internal;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// Provides glyph for area 2D chart.

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Chart.Core.Objects;
 
 using Font = GrapeCity.ActiveReports.Chart.Drawing.Font;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Base for a chart axis that maps data values to screen positions along one direction, owns

@@ -4,7 +4,7 @@ using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using GrapeCity.ActiveReports.Chart;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     [Browsable(false)]
     [EditorBrowsable(EditorBrowsableState.Never)]

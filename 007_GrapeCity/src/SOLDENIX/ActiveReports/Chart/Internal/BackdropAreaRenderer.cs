@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Chart.Drawing.Drawing2D;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Core.Objects;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// Provides glyph for cubic area 2D chart.

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Chart.Core.Objects;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Graphics.Shapes;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	#region Funnel (3D)
 	internal sealed class BarLayout : BarSeriesRoot

@@ -1,6 +1,6 @@
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart;
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	internal class BorderDrawerAdapter : IRegionLayout
 	{

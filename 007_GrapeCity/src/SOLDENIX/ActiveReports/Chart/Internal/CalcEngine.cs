@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Evaluates composite expressions row by row; sources register with it, Complete is then

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Graphics;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	internal sealed class CalloutLayout
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
   /// <summary>
   /// Represents a collection of <see cref="PlotElement"/>.

@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports.Chart.Annotations;
 using System;
@@ -9,7 +9,7 @@ using System.ComponentModel.Design.Serialization;
 using System.Drawing.Design;
 using System.Reflection;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
   [Browsable(false)]
   [EditorBrowsable(EditorBrowsableState.Never)]

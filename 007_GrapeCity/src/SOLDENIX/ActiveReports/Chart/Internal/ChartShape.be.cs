@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Chart.Internal {
+namespace GrapeCity.ActiveReports.Chart.Internal {
 	internal abstract class PointSeriesRenderer : BoundedLegendRenderer {
 		protected abstract void OnBeginSeries(GraphicsStateBase graphics, SeriesDescriptor series);
 		protected abstract void OnEndSeries(GraphicsStateBase graphics, SeriesDescriptor series);

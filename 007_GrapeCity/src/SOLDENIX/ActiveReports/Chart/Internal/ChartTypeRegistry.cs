@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports.Chart.Core.Objects;
 using GrapeCity.ActiveReports.Chart.Graphics;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
   /// <summary>
   /// Maps each ChartType to its ChartTypeConfig, and each CustomPropertyType to the string key that

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Chart;
 using System.Collections.Generic;
 using System.ComponentModel.Design.Serialization;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	internal sealed class ChartUtilities
 	{

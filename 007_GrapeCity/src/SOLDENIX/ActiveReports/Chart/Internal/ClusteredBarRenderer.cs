@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Chart.Core.Draw;
 using GrapeCity.ActiveReports.Chart.Drawing.Advanced.Drawing2D_Internal;
 using System;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// Define base class for all 2D bar glyphs.

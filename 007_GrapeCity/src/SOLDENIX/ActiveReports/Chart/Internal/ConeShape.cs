@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Graphics.Shapes;
 using System;
 using System.Drawing;
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Draws a cone or frustum standing on Bounds.Y and centred on the middle of Bounds. Its height

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// A pair of integers with no fixed meaning for either field.

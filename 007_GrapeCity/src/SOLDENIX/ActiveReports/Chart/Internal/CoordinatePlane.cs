@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Plane spanned by the first two root axes; draws the backdrop, optional depth wall and grid

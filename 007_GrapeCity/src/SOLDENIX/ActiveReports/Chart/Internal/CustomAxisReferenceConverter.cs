@@ -4,7 +4,7 @@ using System.Collections;
 using System.ComponentModel;
 using System.Drawing.Design;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
   /// <summary>
   /// Lists only entries of type Axis from the nearest enclosing AxesCollection; a subclass such as

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Globalization;
 using GrapeCity.ActiveReports.Chart;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// Each descriptor stores the value of its own property; the component argument of GetValue and

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Series of points whose targets come from the axes unless an annotation has taken them.

@@ -6,7 +6,7 @@ using System.Linq;
 
 #region BeveledLine
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Summary description for BeveledLine.
@@ -427,7 +427,7 @@ namespace SOLDENIX.ActiveReports.Chart.Internal
 
 #region PlainLine
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	internal sealed class PlainLine : StrokeBase
 	{
@@ -457,7 +457,7 @@ namespace SOLDENIX.ActiveReports.Chart.Internal
 
 #region LinePath
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	internal class LinePath : ShapeBase2
 	{
@@ -539,7 +539,7 @@ namespace SOLDENIX.ActiveReports.Chart.Internal
 #endregion
 
 #region SpikeMarker
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Summary description for SpikeMarker.
@@ -872,7 +872,7 @@ namespace SOLDENIX.ActiveReports.Chart.Internal
 #endregion
 
 #region RectanglePath
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Summary description for RectanglePath.

@@ -2,7 +2,7 @@ using System.Collections;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Core.Objects;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Either a flow slot aligned across the flow axis or a docked slot; docked margins are clamped

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Chart.Core.Objects;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Legend uses per-point entries with no marker symbol.

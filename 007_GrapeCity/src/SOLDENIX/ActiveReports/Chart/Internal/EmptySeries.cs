@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// Shared empty source: no columns, every index reads 0.0 and reports hidden.

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
   /// <summary>
   /// Simple lexer that splits an expression string into tokens.

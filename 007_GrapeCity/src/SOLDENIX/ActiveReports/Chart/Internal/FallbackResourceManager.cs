@@ -6,7 +6,7 @@ using System.Reflection;
 using System.Resources;
 using System.Threading;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// Resource manager that, when the main library has no satellite assembly for a culture, reads

@@ -2,7 +2,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Core.Objects;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// Provides glyph for area 2D chart.

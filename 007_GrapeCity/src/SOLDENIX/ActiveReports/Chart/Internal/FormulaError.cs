@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Chart.Internal {
+namespace GrapeCity.ActiveReports.Chart.Internal {
     /// <summary>
     /// Carries the message and, when known, the token to the exception; the token is null when
     /// input ended early.

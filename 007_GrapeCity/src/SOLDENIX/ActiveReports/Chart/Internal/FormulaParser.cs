@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal {
+namespace GrapeCity.ActiveReports.Chart.Internal {
     /// <summary>
     /// Recursive-descent parser: each Parse method reads the current token, consumes what it
     /// recognizes through Expect, and appends one node to the parent it is given. Any mismatch

@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Chart.Core;
 using GrapeCity.ActiveReports.Chart.Core.Objects;
 using GrapeCity.ActiveReports.Chart.Util;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// A renderable graphical object.

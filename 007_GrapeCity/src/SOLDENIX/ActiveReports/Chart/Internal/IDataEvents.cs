@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Raised when chart data changes or is reset.

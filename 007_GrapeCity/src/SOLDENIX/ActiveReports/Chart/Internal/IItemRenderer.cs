@@ -1,7 +1,7 @@
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Core.Objects;
 using GrapeCity.ActiveReports.Chart.Graphics;
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// Holds the settings for data-point labels (style, format, alignment, leader line, backdrop,

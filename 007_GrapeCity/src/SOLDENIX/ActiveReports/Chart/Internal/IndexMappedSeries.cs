@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// Base for series derived from a source row, where each derived point keeps the source column

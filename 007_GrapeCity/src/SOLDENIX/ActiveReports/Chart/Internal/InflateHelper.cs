@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 
 #pragma warning disable 0219

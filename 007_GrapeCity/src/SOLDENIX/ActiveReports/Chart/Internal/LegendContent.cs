@@ -1,5 +1,5 @@
 using System.Collections;
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Legend body: gathers markers from series and custom entries, then arranges them into

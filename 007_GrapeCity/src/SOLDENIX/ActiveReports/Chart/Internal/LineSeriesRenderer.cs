@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Chart.Core.Objects;
 using GrapeCity.ActiveReports.Chart.Drawing.Advanced.Drawing2D_Internal;
 using System;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// Provides glyph for line 2D chart.

@@ -1,11 +1,11 @@
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
-using SOLDENIX.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Internal;
 using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports.Chart.Graphics;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// Holds the grid and tick lines together with tolerance, width and visibility settings;

@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Chart.Graphics;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Draws a polyline through Points, curved by Tension.

@@ -3,7 +3,7 @@ using System.ComponentModel;
 
 #nullable disable
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	[AttributeUsage(AttributeTargets.All)]
 	internal class LocalizedDescriptionAttribute : System.ComponentModel.DescriptionAttribute

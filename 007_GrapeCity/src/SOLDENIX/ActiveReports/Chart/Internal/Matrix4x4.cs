@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// A row-major 4x4 float matrix. The builders below put offsets in the bottom row, which

@@ -3,7 +3,7 @@ using System.Collections;
 using System.Text;
 using GrapeCity.ActiveReports.Chart.Drawing;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// A tree of named markup pieces whose text is either stored directly or built from its

@@ -1,6 +1,6 @@
 using System.Collections;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Typed list of walls; the plane reads Count and enumerates it, painting in insertion order.

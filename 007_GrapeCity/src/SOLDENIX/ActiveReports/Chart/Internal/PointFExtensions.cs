@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Numerics;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal;
+namespace GrapeCity.ActiveReports.Chart.Internal;
 
 internal static class PointFExtensions
 {

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Chart.Graphics;
 using GraphicsPath = GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.GraphicsPath;
 using LineJoin = GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     internal sealed class ProjectedCanvasRenderer : GraphicsStateBase
     {

@@ -3,7 +3,7 @@ using System.Linq.Expressions;
 using System.Reflection;
 using System.Xml.Serialization;
 using GrapeCity.ActiveReports.Chart.Styling;
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     internal abstract class PropertyExpressionHelper
     {

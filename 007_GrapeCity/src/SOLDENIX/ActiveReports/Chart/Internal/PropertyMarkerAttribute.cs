@@ -3,7 +3,7 @@ using System.Linq.Expressions;
 using System.Xml.Serialization;
 using GrapeCity.ActiveReports.Chart.Styling;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// Marks a property; it has no members or state.

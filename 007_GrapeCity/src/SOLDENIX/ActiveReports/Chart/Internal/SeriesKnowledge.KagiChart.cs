@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Globalization;
 using StdLegendMarkers = GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	internal sealed class UpDownBarRenderer : UpDownRendererBase
 	{

@@ -1,6 +1,6 @@
 using System.Collections;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Base for chart series renderers; subclasses draw a series and say which series indexes it

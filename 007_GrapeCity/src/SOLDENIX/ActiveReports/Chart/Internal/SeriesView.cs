@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// Wraps another grid source and adds min, max and sum over the points that are not hidden.

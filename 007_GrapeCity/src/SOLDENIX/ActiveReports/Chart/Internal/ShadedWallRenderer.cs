@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Chart.Graphics;
 using System.Drawing;
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Draws a box whose front face is Bounds in the current plane, shifted by Depth along Z and

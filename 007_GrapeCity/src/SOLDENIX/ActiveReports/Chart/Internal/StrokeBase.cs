@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Chart.Graphics;
 using System.Drawing;
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// Shared state for thick strokes. Points holds the caller's array, not a copy, so later

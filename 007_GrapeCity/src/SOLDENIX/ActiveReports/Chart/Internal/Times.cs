@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Chart.Core.Draw;
 using GrapeCity.ActiveReports.Chart.Core.Objects;
 using GrapeCity.ActiveReports.Chart.Graphics;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
   internal sealed class AreaSeries2 : BarSeriesBase2
   {

@@ -6,7 +6,7 @@ using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using System.Reflection;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
   [Browsable(false)]
   [EditorBrowsable(EditorBrowsableState.Never)]

@@ -1,6 +1,6 @@
 using System.Globalization;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal {
+namespace GrapeCity.ActiveReports.Chart.Internal {
     /// <summary>
     /// Lexer token: the grammar name the parser compares against, the source text, and the
     /// position.

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal {
+namespace GrapeCity.ActiveReports.Chart.Internal {
     /// <summary>
     /// Character reader over a formula string. Each Read method either consumes a whole item and
     /// returns true, or tries to restore the position and returns false.

@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     /// <summary>
     /// Evenly spaced values from start toward end, stepping by step, exposed as a grid source whose

@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
 	/// A mutable struct, so assignments copy it. Changing a copy leaves the original unchanged.

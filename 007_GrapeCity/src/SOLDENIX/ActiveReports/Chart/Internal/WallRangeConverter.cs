@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Chart;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     [Browsable(false)]
     [EditorBrowsable(EditorBrowsableState.Never)]

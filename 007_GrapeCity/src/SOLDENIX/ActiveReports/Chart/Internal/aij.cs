@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Chart.Core;
 using GrapeCity.ActiveReports.Chart.Core.Draw;
 using GrapeCity.ActiveReports.Chart.Drawing;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
     // Represents a chart layer
     internal class LabelLayer : RenderElementBase

@@ -1,5 +1,5 @@
 using System;
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
   /// <summary>
   /// Represents a point of a chart item that keeps its original and its target location.

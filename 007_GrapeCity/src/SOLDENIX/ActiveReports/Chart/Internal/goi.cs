@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Chart.Graphics;
 using System;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Chart.Internal
+namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	internal sealed class BackdropCircle : ShapeBase2
 	{

@@ -1,6 +1,6 @@
 using System.Reflection;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
     /// Defines methods that extend <see cref="IRequestContext"/>.

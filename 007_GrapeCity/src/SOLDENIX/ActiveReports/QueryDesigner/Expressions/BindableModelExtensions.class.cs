@@ -2,7 +2,7 @@ using System;
 using System.Linq.Expressions;
 
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     internal static class ModelExtensions
     {

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
     /// Carries the previous and new values so listeners need not keep their own copy of prior

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using SqlDialect = GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser.SqlDialect;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	/// <summary>
 	/// Base of the expression tree. Equality and hashing here work on the text rendered in the

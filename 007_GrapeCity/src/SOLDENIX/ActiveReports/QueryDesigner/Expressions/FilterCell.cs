@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.ViewModels;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     internal sealed class FilterCell : ObservableBase, IDisposable
     {

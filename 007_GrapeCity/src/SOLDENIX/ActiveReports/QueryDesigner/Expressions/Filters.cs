@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
 using GrapeCity.ActiveReports.QueryDesigner.Resources;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	internal sealed class FilterRow: ObservableBase, IDisposable
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Specialized;
 using System.Net;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     internal static class HeaderExtensions
     {

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 
 #nullable disable
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     internal class HtmlViewerForm : Form
     {

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
     /// Request and response share one channel; the response is buffered and goes out through the

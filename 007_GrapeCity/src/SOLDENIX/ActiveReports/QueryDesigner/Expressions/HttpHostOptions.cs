@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     internal sealed class HttpHostOptions
     {

@@ -6,7 +6,7 @@ using System.Globalization;
 using System.Collections.Specialized;
 using System.Net;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
     /// Buffers the whole response in memory; End sends the status line, headers and body together

@@ -2,7 +2,7 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Text;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     internal interface IHttpMessage
     {

@@ -1,6 +1,6 @@
 using System.Collections;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     internal interface IParseNodeInfo
     {

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
     /// Contract between a query editor view and its dialog host.

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     internal interface IRelationInfo
     {

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
     /// Passed to every handler; RouteData holds the match that selected it.

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	/// <summary>
 	/// A join is itself a relation, so either side may be a table, a query or a nested join.

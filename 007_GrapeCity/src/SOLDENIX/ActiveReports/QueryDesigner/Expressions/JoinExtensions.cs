@@ -4,7 +4,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
   /// <summary>
   /// Helpers that derive join equalities from foreign keys and name tables by alias or qualified

@@ -5,7 +5,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
   /// <summary>
   /// Mirrors the AND-ed equalities of one join's condition as a list of field pairs, and rewrites

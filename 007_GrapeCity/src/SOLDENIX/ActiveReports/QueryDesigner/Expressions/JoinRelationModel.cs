@@ -4,7 +4,7 @@ using System.Linq.Expressions;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel;
 using GrapeCity.ActiveReports.QueryDesigner.Resources;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	internal sealed class JoinRelationModel : ObservableModel, IModelNotifier, IDisposable
 	{

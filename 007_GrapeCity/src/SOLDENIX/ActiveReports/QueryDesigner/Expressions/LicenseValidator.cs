@@ -3,7 +3,7 @@ using System.Linq;
 using System.Reflection;
 using GrapeCity.ActiveReports.QueryDesigner.Licensing;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     internal static class LicenseValidator
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     static class ListExtensions
     {

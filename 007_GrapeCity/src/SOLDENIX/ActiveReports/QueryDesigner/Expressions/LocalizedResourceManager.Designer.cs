@@ -5,7 +5,7 @@ using System.Linq;
 using System.Resources;
 using System.Threading;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions {
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions {
 
     internal sealed class LocalizedResourceManager : System.Resources.ResourceManager {
         private static readonly bool IsWindows = Environment.OSVersion.Platform == PlatformID.Win32NT;

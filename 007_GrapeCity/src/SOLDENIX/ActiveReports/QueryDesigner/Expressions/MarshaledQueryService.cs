@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
     /// Wraps an IQueryDialog so each call runs on the thread that owns the control, with a wait

@@ -5,7 +5,7 @@ using System.Collections.Specialized;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	/// <summary>
 	/// List that raises a collection-changed notification after each insert, replace, remove or

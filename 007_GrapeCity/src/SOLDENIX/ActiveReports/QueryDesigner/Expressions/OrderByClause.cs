@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	/// <summary>
 	/// One sort key of the ORDER BY list with its direction.

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     sealed class ProjectionList : IItemCollection<QueryFieldViewModel>
     {

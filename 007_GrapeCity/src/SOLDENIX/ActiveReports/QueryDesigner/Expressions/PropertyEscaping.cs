@@ -2,7 +2,7 @@ using System.Globalization;
 using System.Text;
 
 #nullable disable
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     internal static class PropertyEscaping
     {

@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 
 #nullable disable
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     internal sealed class QueryDefinition
     {

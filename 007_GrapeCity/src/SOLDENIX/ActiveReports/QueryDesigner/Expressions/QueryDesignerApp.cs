@@ -15,7 +15,7 @@ using GrapeCity.ActiveReports.QueryDesigner.Resources;
 
 #endregion
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	/// <summary>Controller of the Query Designer dialog.</summary>
 	internal sealed class QueryDesignerApp : IQueryDialog

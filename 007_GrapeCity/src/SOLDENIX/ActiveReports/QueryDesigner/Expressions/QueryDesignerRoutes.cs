@@ -7,7 +7,7 @@ using System.Text;
 using System.Threading;
 using Message = GrapeCity.ActiveReports.Licensing.Message;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	internal class QueryDesignerRoutes : RouteModuleBase
 	{

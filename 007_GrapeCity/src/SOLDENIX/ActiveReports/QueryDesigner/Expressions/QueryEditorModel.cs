@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.ViewModels;
 using GrapeCity.ActiveReports.QueryDesigner.Resources;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	internal sealed class QueryEditorModel : ObservableBase, IModelNotifier
 	{

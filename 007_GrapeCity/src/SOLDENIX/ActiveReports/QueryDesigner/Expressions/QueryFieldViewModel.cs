@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.ViewModels;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	/// <summary>
 	/// QueryFieldViewModel

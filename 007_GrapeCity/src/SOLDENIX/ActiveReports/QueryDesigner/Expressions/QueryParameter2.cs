@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
   /// <summary>
   /// Holds one query parameter for display; a missing type defaults to string.

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
   /// <summary>
   /// A read-only snapshot of the query's parameters; it does not track later query edits by itself.

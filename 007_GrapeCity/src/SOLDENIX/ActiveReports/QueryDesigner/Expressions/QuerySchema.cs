@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	/// <summary>
 	/// Resolves the query's tables against the schema; tables not found in the schema are dropped,

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	/// <summary>
 	/// Same shape as Stream.Read: it fills buffer starting at offset with at most count bytes and

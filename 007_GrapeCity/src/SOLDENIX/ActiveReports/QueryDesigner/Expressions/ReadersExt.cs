@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	/// <summary>
 	/// Byte offset and length of one line inside a buffer; the length never includes the line

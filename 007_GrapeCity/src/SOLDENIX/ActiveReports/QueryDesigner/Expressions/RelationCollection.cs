@@ -5,7 +5,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	internal sealed class RelationCollection : IItemCollection<JoinRelationModel>, IReadOnlyList<JoinRelationModel>, IReadOnlyCollection<JoinRelationModel>, IEnumerable<JoinRelationModel>, IEnumerable
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	internal static class RequestExtensions
 	{

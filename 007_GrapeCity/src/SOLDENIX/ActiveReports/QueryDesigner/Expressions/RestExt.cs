@@ -6,7 +6,7 @@ using System.Linq;
 using System.Net;
 using System.Reflection;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	internal static class ControllerExtensions
 	{

@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
     /// Path is split on '/' when matching, and segments in braces capture values.

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	internal static class SchemaExtensions
 	{

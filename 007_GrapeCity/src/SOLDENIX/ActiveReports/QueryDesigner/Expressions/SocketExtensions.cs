@@ -1,6 +1,6 @@
 using System.Net.Sockets;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
     /// Helpers that turn socket errors and idle connections into a zero byte count, so callers see

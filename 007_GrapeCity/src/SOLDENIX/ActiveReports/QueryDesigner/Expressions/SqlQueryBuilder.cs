@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
 using ExpressionType = GrapeCity.ActiveReports.QueryDesigner.Implementation.ExpressionType;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
     /// Builds a SelectQuery model from a parse tree of a single SELECT statement, one clause at a

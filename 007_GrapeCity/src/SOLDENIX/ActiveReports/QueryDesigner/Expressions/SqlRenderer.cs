@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
     /// Renders a parsed SelectQuery back into SQL text. The dialect supplies the parameter symbol,

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
     /// All fields overlap one 32-bit int. On little-endian hosts TerminalIndex=5, TokenSubType=2,

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Linq.Expressions;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
     /// Extension helpers that subscribe to property and collection changes and return one

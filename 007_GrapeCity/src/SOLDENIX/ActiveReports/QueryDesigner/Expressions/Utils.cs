@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
 	internal static class SequenceExtensions
 	{

@@ -1,7 +1,7 @@
 using System;
 using System.Security.Cryptography;
 
-namespace SOLDENIX.ActiveReports.QueryDesigner.Expressions
+namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
     /// Provides a simple XOR-based symmetric transform with 128-bit key and block sizes.

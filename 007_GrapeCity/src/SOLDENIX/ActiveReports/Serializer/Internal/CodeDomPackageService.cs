@@ -12,7 +12,7 @@ using Microsoft.VisualStudio.Utilities;
 
 using VSLangProj;
 
-namespace SOLDENIX.ActiveReports.Serializer.Internal
+namespace GrapeCity.ActiveReports.Serializer.Internal
 {
 	internal sealed class CodeDomPackageService : ICodeDomPackageService
 	{

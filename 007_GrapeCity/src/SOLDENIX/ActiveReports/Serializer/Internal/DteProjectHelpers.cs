@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using EnvDTE;
 using EnvDTE80;
-namespace SOLDENIX.ActiveReports.Serializer.Internal
+namespace GrapeCity.ActiveReports.Serializer.Internal
 {
 	internal static class DteProjectHelpers
 	{

@@ -1,6 +1,6 @@
 using System.Reflection;
 
-namespace SOLDENIX.ActiveReports.Serializer.Internal
+namespace GrapeCity.ActiveReports.Serializer.Internal
 {
     /// <summary>
     /// Wraps any report object by reflection, so report types with no shared base can be handled

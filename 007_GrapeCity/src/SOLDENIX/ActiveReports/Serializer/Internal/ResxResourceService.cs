@@ -3,7 +3,7 @@ using System.ComponentModel.Design;
 using EnvDTE;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 
-namespace SOLDENIX.ActiveReports.Serializer.Internal
+namespace GrapeCity.ActiveReports.Serializer.Internal
 {
 	/// <summary>
 	/// Replace ResourceService object.

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Serializer.Internal
+namespace GrapeCity.ActiveReports.Serializer.Internal
 {
     /// <summary>
     /// Serializer copy of the version constants. Keep it equal to the rest.

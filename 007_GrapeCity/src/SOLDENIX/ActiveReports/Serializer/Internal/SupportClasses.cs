@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Serializer.Internal
+namespace GrapeCity.ActiveReports.Serializer.Internal
 {
 	#region Version specific
 

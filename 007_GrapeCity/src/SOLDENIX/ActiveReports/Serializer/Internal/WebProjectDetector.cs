@@ -1,6 +1,6 @@
 using System;
 using EnvDTE;
-namespace SOLDENIX.ActiveReports.Serializer.Internal
+namespace GrapeCity.ActiveReports.Serializer.Internal
 {
 	internal static class WebProjectDetector
 	{

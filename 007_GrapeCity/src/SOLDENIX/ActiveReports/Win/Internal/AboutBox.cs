@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.Reflection;
 
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	internal sealed class AboutBox : Form
 	{

@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Licensing.Resources;
 using System;
 using System.Runtime.CompilerServices;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
     internal abstract class AboutBoxHostBase : LicenseProviderBase
     {

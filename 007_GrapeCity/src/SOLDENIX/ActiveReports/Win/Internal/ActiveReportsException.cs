@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 using GrapeCity.ActiveReports.Win.DDWord;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	internal class ActiveReportsException : Exception
 	{

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	internal class ActiveReportsProduct : LicenseProduct
 	{

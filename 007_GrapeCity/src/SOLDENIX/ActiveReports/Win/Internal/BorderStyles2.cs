@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Integer codes for border line styles. Values run contiguously from 0 to 24, so code that

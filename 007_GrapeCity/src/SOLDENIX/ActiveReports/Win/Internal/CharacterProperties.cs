@@ -1,5 +1,5 @@
 using System;
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Character formatting run. By default, text is 20 half-points in size and has no hyperlink

@@ -1,6 +1,6 @@
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	internal sealed class EditorPaneLicense : WinLicenseBase
 	{

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// In app-tools licensing mode, errors and end-of-application handling are suppressed, and

@@ -1,7 +1,7 @@
 using GrapeCity.Licenses;
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Requires the Export feature, in place of the base provider's requirement.

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Tolerance for comparing float values, such as margins or positions, that should count as

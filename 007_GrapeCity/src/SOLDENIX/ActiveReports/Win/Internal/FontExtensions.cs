@@ -1,7 +1,7 @@
 using System.Drawing;
 using GrapeCity.ActiveReports.Document.Drawing.Drawing2D;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
     internal static class FontExtensions
   {

@@ -1,5 +1,5 @@
 using System;
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Font table entry. MemberwiseClone gives a shallow copy, with the face-name string shared.

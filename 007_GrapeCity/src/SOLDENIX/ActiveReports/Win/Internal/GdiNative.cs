@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 
 #nullable disable
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
   internal static class GdiNative
   {

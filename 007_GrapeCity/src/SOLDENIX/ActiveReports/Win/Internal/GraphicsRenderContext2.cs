@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
   [EditorBrowsable(EditorBrowsableState.Never)]
   internal sealed class GraphicsRenderContext2 : GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.IRenderContext

@@ -5,7 +5,7 @@ using System.Drawing.Printing;
 using System.Runtime.InteropServices;
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
     #region " WmfConverter "
 

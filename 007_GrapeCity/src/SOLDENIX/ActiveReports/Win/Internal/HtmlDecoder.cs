@@ -17,7 +17,7 @@ using BorderLineStyle = GrapeCity.ActiveReports.BorderLineStyle;
 using Padding = GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.Padding;
 using Spacing = GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.Spacing;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Class for processing a Html-Subset string, loaded into an XML Document and parsing it according to RTF Rules.

@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Printing;
 using System;
 
 #nullable disable
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
   /// <summary>
   /// The two events use different handler types.

@@ -2,7 +2,7 @@ using VelneNo.Editor;
 using System.Drawing;
 
 #nullable disable
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
   internal interface IRtfBuilder
   {

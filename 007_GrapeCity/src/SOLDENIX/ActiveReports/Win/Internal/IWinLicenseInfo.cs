@@ -2,7 +2,7 @@ using GrapeCity.Common;
 using System;
 
 #nullable disable
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
   /// <summary>
   /// Covariant in T, so an instance for a derived product can be used as one for its base. T needs

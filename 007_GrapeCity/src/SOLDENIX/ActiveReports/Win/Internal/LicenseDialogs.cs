@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Licensing.Resources;
 using System;
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
     internal static class LicenseDialogs
     {

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Snapshot of one license check, built either empty (usage mode only) or from a loaded product

@@ -5,7 +5,7 @@ using System.IO;
 using System.Reflection;
 using System.Globalization;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Resolves and caches the design-time and run-time licenses for one product type. Both caches

@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Licensing;
 using GrapeCity.Common;
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Base license provider for one product type. Subclasses supply the dialogs and the required

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Line spacing. For multiples, dyaLine is lines times 240, so 1.5 lines gives 360. Exact

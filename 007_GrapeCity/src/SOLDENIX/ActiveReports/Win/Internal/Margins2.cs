@@ -1,6 +1,6 @@
 using System.Globalization;
 using GrapeCity.ActiveReports.Border;
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Margins in a float unit. Every side starts at -0.001, just below zero, so an unset side can

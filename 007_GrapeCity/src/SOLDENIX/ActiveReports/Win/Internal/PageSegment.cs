@@ -2,7 +2,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Core.Document.JaldaFen.Table;
 using GrapeCity.ActiveReports.Document.Section;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Being a struct with public fields, each copy holds its own values, so changing a copy leaves

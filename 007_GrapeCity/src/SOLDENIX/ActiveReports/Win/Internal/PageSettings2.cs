@@ -1,5 +1,5 @@
 using System;
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Page layout values. The defaults of 12240 by 15480 with a default tab of 720 are in the same

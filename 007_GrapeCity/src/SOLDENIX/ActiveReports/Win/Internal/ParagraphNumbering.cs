@@ -1,6 +1,6 @@
 using System;
 using GrapeCity.ActiveReports.Win.DDWord;
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Paragraph numbering or bullet settings. Its font size of 0 differs from the character

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Paragraph formatting. Distances appear to be in units where 1440 equals one inch, as

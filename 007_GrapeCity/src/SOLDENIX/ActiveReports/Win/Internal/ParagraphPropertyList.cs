@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	internal sealed class ParagraphPropertyList : System.ICloneable
 	{
@@ -24,9 +24,9 @@ namespace SOLDENIX.ActiveReports.Win.Internal
 		{
 			_list.Clear();
 		}
-		public SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry GetPap(int position)
+		public GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry GetPap(int position)
 		{
-			SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry;
+			GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry;
 			int count = Count;
 			if (count == 0)
 			{
@@ -73,7 +73,7 @@ namespace SOLDENIX.ActiveReports.Win.Internal
 		/// </summary>
 		public int GetPapIndex(int position)
 		{
-			SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry;
+			GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry;
 			int count = Count;
 			if (count == 0)
 			{
@@ -112,10 +112,10 @@ namespace SOLDENIX.ActiveReports.Win.Internal
 			}
 			return middle;
 		}
-		private void Format(int position, int length, SOLDENIX.ActiveReports.Win.Internal.SprmBuffer sprms)
+		private void Format(int position, int length, GrapeCity.ActiveReports.Win.Internal.SprmBuffer sprms)
 		{
 			int index;
-			SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry;
+			GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry;
 			int count = Count;
 			for (index = 0; index < count; index++)
 			{
@@ -138,9 +138,9 @@ namespace SOLDENIX.ActiveReports.Win.Internal
 				index++;
 			}
 		}
-		public void SetFormat(int position, int length, SOLDENIX.ActiveReports.Win.Internal.SprmBuffer sprms)
+		public void SetFormat(int position, int length, GrapeCity.ActiveReports.Win.Internal.SprmBuffer sprms)
 		{
-			SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry;
+			GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry;
 			int count = Count;
 			int index = GetPapIndex(position);
 			while (index < count)
@@ -148,7 +148,7 @@ namespace SOLDENIX.ActiveReports.Win.Internal
 				entry = _list[index];
 				if (entry.m_papmod == null)
 				{
-					entry.m_papmod = new SOLDENIX.ActiveReports.Win.Internal.SprmBuffer();
+					entry.m_papmod = new GrapeCity.ActiveReports.Win.Internal.SprmBuffer();
 				}
 				// Replaces the modifier contents of every paragraph from the one found at position
 				// through the first one starting after position + length.
@@ -160,17 +160,17 @@ namespace SOLDENIX.ActiveReports.Win.Internal
 				index++;
 			}
 		}
-		public void MergeFormat(int position, int length, SOLDENIX.ActiveReports.Win.Internal.SprmBuffer sprms)
+		public void MergeFormat(int position, int length, GrapeCity.ActiveReports.Win.Internal.SprmBuffer sprms)
 		{
 			int index = GetPapIndex(position);
 			while (index < Count)
 			{
-				SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry = _list[index];
+				GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry = _list[index];
 				// A paragraph with no modifier takes a copy of sprms, so the caller's buffer never
 				// becomes shared.
 				if (entry.m_papmod == null)
 				{
-					entry.m_papmod = new SOLDENIX.ActiveReports.Win.Internal.SprmBuffer();
+					entry.m_papmod = new GrapeCity.ActiveReports.Win.Internal.SprmBuffer();
 					entry.m_papmod.CopyFrom(sprms);
 				}
 				else
@@ -185,9 +185,9 @@ namespace SOLDENIX.ActiveReports.Win.Internal
 				break;
 			}
 		}
-		public void InsertParagraph(int position, int styleIndex, SOLDENIX.ActiveReports.Win.Internal.SprmBuffer sprms)
+		public void InsertParagraph(int position, int styleIndex, GrapeCity.ActiveReports.Win.Internal.SprmBuffer sprms)
 		{
-			SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry = new SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry(position, styleIndex, sprms);
+			GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry = new GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry(position, styleIndex, sprms);
 			int index = GetPapIndex(position);
 			_list.Insert(index, entry);
 		}
@@ -250,12 +250,12 @@ namespace SOLDENIX.ActiveReports.Win.Internal
 				index++;
 			}
 		}
-		public void SetTabChange(SOLDENIX.ActiveReports.Win.Internal.ParagraphProperties props, int position, System.Collections.Generic.IList<int> tabPositions, System.Collections.Generic.IList<byte> tabTypes)
+		public void SetTabChange(GrapeCity.ActiveReports.Win.Internal.ParagraphProperties props, int position, System.Collections.Generic.IList<int> tabPositions, System.Collections.Generic.IList<byte> tabTypes)
 		{
 			// GetPap returns null on an empty list, and the entry's m_papmod may be null, so the
 			// final SetTabChanges call needs a paragraph at this position that already has a
 			// modifier buffer.
-			SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry = GetPap(position);
+			GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry = GetPap(position);
 			int i;
 			int j;
 			byte deleteCount = 0;
@@ -356,11 +356,11 @@ namespace SOLDENIX.ActiveReports.Win.Internal
 		{
 			return _list.Count;
 		}
-		public SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry GetParagraphEntry(int index)
+		public GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry GetParagraphEntry(int index)
 		{
 			return _list[index];
 		}
-		private SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry GetItem(int index)
+		private GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry GetItem(int index)
 		{
 			return _list[index];
 		}
@@ -371,18 +371,18 @@ namespace SOLDENIX.ActiveReports.Win.Internal
 		public object Clone()
 		{
 			System.Collections.Generic.List<ParagraphEntry> entries = new System.Collections.Generic.List<ParagraphEntry>();
-			foreach (SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry in _list)
+			foreach (GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry entry in _list)
 			{
-				entries.Add((SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry)entry.Clone());
+				entries.Add((GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry)entry.Clone());
 			}
-			return new SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList(entries);
+			return new GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList(entries);
 		}
 		internal sealed class ParagraphEntry : System.ICloneable
 		{
 			public int CharPosition;
-			public SOLDENIX.ActiveReports.Win.Internal.SprmBuffer m_papmod;
+			public GrapeCity.ActiveReports.Win.Internal.SprmBuffer m_papmod;
 			public int m_styleIndex;
-			internal ParagraphEntry(int position, int styleIndex, SOLDENIX.ActiveReports.Win.Internal.SprmBuffer sprms)
+			internal ParagraphEntry(int position, int styleIndex, GrapeCity.ActiveReports.Win.Internal.SprmBuffer sprms)
 			{
 				CharPosition = position;
 				m_styleIndex = styleIndex;
@@ -390,12 +390,12 @@ namespace SOLDENIX.ActiveReports.Win.Internal
 				// need it.
 				if (sprms != null)
 				{
-					m_papmod = (SOLDENIX.ActiveReports.Win.Internal.SprmBuffer)sprms.Clone();
+					m_papmod = (GrapeCity.ActiveReports.Win.Internal.SprmBuffer)sprms.Clone();
 				}
 			}
 			public object Clone()
 			{
-				return new SOLDENIX.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry(CharPosition, m_styleIndex, m_papmod);
+				return new GrapeCity.ActiveReports.Win.Internal.ParagraphPropertyList.ParagraphEntry(CharPosition, m_styleIndex, m_papmod);
 			}
 		}
 	}

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Picture marker carried by CharacterProperties. It has no members.

@@ -1,7 +1,7 @@
 using System.Drawing;
 using System.Drawing.Printing;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Reads paper sizes from the printer behind a PrintDocument. The printer's validity is checked

@@ -1,6 +1,6 @@
 using System.Drawing.Printing;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Provides the paper size queries either from a real printer or from the virtual fallback.

@@ -1,6 +1,6 @@
 using System.Drawing.Printing;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Converts between GDI+ printing types and the common printing types. The enum casts rely on

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using System.Text;
 using GrapeCity.ActiveReports.Win.Printing;
 
-namespace SOLDENIX.ActiveReports.Win.Internal {
+namespace GrapeCity.ActiveReports.Win.Internal {
     internal class PrintStatusForm : System.Windows.Forms.Form {
         private ActiveReportPrintControllerWithStatusDialog.PrintBackgroundThread backgroundThread;
         private System.Windows.Forms.Button m_bnCancel;

@@ -4,7 +4,7 @@ using GrapeCity.Common;
 using System.Globalization;
 using System.Reflection;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// A license built from a "text;signature" string. Every property re-parses and re-verifies the

@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Class contains utility methods for the <see cref="RegionTrackingCanvas"/>.

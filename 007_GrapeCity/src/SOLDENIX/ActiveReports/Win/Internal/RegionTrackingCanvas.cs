@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Numerics;
 using GrapeCity.Documents.Imaging;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	using ArDrawing = GrapeCity.ActiveReports.Drawing;
 	using Chart = GrapeCity.ActiveReports.Chart;

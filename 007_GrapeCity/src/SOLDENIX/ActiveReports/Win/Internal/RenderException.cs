@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	internal class RenderException : Exception
 	{

@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Document.Section;
 using System.Globalization;
 using System.Text;
 
-namespace SOLDENIX.ActiveReports.Win.Internal 
+namespace GrapeCity.ActiveReports.Win.Internal 
 {
 	internal class ReportTable:BaseTable, ICloneable
     {

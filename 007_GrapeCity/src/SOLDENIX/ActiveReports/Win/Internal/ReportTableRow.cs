@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Table row that carries its own cell padding, spacing, border widths and row format, and

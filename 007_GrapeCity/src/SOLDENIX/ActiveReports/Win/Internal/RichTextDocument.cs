@@ -9,7 +9,7 @@ using SectionApis = GrapeCity.ActiveReports.Document.Drawing;
 using SectionRichTextBox = GrapeCity.ActiveReports.SectionReportModel.RichTextBox;
 using Section = GrapeCity.ActiveReports.Document.Section;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	internal class RichTextDocument : IRichTextTarget, GrapeCity.ActiveReports.IRichText, IDisposable, GrapeCity.ActiveReports.Win.IRichTextRenderer
 	{

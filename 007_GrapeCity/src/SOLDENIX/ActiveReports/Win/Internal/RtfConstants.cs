@@ -1,5 +1,5 @@
 #nullable disable
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
   internal static class RtfConstants
   {

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Win.Internal {
+namespace GrapeCity.ActiveReports.Win.Internal {
   using RTFResCode = RtfDecoder.RTFResCode;
   using SBK = GrapeCity.ActiveReports.Win.DDWord.SBK;
   using PGN = GrapeCity.ActiveReports.Win.DDWord.PGN;

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// License handed back to the component model. It exposes the license text as its key and keeps

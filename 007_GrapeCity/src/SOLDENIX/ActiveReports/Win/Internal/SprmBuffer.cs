@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 using GrapeCity.ActiveReports.Win.DDWord;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 
     #region class SprmBuffer

@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Core.Document.JaldaFen.Table;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi;
 using GrapeCity.ActiveReports.Document.Section;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Summary description for HtmlTableCell.

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Core.Document.JaldaFen.Table;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi;
 using GrapeCity.ActiveReports.Document.Section;
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Renders a table either into a page (PageSegment) or directly onto a Graphics

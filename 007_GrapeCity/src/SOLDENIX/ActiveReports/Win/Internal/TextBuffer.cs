@@ -1,6 +1,6 @@
 using System;
 using GrapeCity.ActiveReports.SectionReportModel.RichTextBox;
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Growable char buffer. _dataSize counts the characters in use, and _buffer.Length is the

@@ -9,7 +9,7 @@ using UnitType = GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.UnitType;
 using DrawCanvas = GrapeCity.ActiveReports.Document.Section.DrawCanvas;
 using TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
     internal sealed class TextFlowLayout : ICloneable
     {

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Document;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
     internal static class TrustChecker
     {

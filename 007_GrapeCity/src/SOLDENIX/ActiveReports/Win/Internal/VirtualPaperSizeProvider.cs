@@ -1,6 +1,6 @@
 using System.Drawing.Printing;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
 	/// Supplies a fixed list of standard paper sizes so the designer can lay out pages when no

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	internal class WebLicense : AboutBoxHostBase
 	{

@@ -1,5 +1,5 @@
 #nullable disable
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
   /// <summary>
   /// A copy of AssemblyConstants in the Win.Internal namespace, value for value. An edit made to

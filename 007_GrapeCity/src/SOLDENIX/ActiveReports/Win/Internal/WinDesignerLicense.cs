@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	internal class WinDesignerLicense : WinLicenseBase
 	{

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Reflection;
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Win.Internal
+namespace GrapeCity.ActiveReports.Win.Internal
 {
 	internal abstract class WinLicenseBase : AboutBoxHostBase
 	{

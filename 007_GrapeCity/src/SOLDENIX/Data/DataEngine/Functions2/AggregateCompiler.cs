@@ -6,7 +6,8 @@ using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-namespace SOLDENIX.Data.DataEngine.Functions2;
+namespace GrapeCity.Data.DataEngine.Functions2;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 /// <summary>
 /// Compiles field expressions into a function that computes one aggregate result per field that
 /// resolves to an aggregate for a query's records.

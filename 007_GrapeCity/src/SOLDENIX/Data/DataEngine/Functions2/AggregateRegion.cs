@@ -4,11 +4,11 @@ using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
-using GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
+	using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
     internal sealed class AggregateRegion : IAggregateDataProvider
     {
         public readonly List<AggregateRegion> Regions = new List<AggregateRegion>();
@@ -21,7 +21,7 @@ namespace SOLDENIX.Data.DataEngine.Functions2
         public readonly Group Group;
         public readonly TablixPosition TablixPosition;
         public readonly int MemberIndex;
-        public readonly npz CrossScope;
+        public readonly CrossJoinScope CrossScope;
         public readonly bool SkipInResult;
 
         readonly List<AggregateInfo> _aggregates = new List<AggregateInfo>();
@@ -57,7 +57,7 @@ namespace SOLDENIX.Data.DataEngine.Functions2
             MemberIndex = memberIndex;
         }
 
-        public AggregateRegion(Group grp, AggregateRegion parent = null, npz crossScope = null, bool skipInResult = false, TablixPosition position = TablixPosition.None, int memberIndex = -1)
+        public AggregateRegion(Group grp, AggregateRegion parent = null, CrossJoinScope crossScope = null, bool skipInResult = false, TablixPosition position = TablixPosition.None, int memberIndex = -1)
             : this(grp?.Name ?? String.Empty, parent, null, position, memberIndex)
         {
             Group = grp;

@@ -5,7 +5,7 @@ using System.Linq;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
 	internal abstract class AggregateStrategy
 	{
@@ -1115,7 +1115,7 @@ namespace SOLDENIX.Data.DataEngine.Functions2
 				}
 				Aggregate aggregate = (Aggregate)agg1.VariantData.ToObject();
 				Aggregate agg3 = (Aggregate)agg2.VariantData.ToObject();
-				aggregate.Combine(ref agg3);
+				aggregate = aggregate.Combine(ref agg3);
 				return new Aggregate(AggregateFunction.AggregateIf, Variant.FromObject(aggregate), 0);
 			}
 

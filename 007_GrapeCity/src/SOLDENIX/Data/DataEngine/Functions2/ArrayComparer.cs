@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace SOLDENIX.Data.DataEngine.Functions2;
+namespace GrapeCity.Data.DataEngine.Functions2;
 
 /// <summary>
 /// Element-wise comparison helpers shared by the definition classes. Two null arrays match, and a

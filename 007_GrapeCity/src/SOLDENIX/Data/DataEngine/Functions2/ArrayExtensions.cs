@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
     internal static class ArrayExtensions
     {

@@ -1,7 +1,8 @@
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.Expressions;
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
+	using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 	/// <summary>
 	/// Bundles the record sets and compiled expression lookup that evaluation reads; both are
 	/// stored as passed, without checks.

@@ -2,7 +2,7 @@ using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
 	internal struct ExpressionPath
 	{

@@ -6,11 +6,11 @@ using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using GrapeCity.Enterprise.Data.Expressions.Services;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
+	using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 	/// <summary>
 	/// Decides whether a filter may be applied at region or group level. A filter is invalid if its
 	/// expression or any of its values uses a blocked function or refers to ReportItems.

@@ -2,7 +2,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using System;
 
 #nullable enable
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
   internal partial class FunctionLookup
   {

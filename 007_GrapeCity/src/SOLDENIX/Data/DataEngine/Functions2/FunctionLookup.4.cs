@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using Misc = GrapeCity.Enterprise.Data.VisualBasicReplacement.Conversion;
-namespace SOLDENIX.Data.DataEngine.Functions2 {
+namespace GrapeCity.Data.DataEngine.Functions2 {
     internal partial class FunctionLookup {
         /// <summary>
         /// Maps a function name to its multi-argument implementation, or returns null when the name

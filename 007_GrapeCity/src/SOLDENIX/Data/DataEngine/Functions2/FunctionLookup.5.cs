@@ -1,7 +1,7 @@
 using Enterprise = GrapeCity.Enterprise;
 using VisualBasicReplacement = GrapeCity.Enterprise.Data.VisualBasicReplacement;
 
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
     internal partial class FunctionLookup
     {

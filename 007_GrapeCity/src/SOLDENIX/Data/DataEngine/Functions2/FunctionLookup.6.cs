@@ -1,8 +1,9 @@
 using System;
 using GrapeCity.Enterprise.Data;
+using VisualBasicReplacement = GrapeCity.Enterprise.Data.VisualBasicReplacement;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
     partial class FunctionLookup
     {

@@ -1,4 +1,4 @@
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
     using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
     using GrapeCity.Enterprise.Data.Expressions.Evaluation;

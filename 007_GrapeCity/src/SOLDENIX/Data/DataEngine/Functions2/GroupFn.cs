@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 #nullable disable
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
   /// <summary>
   /// Expands a single query context into a sequence of query contexts.

@@ -9,8 +9,9 @@ using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using Def = GrapeCity.Enterprise.Data.DataEngine.Definitions;
 
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
+	using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 	/// <summary>
 	/// Provides optimized calculation strategy for recursive groups
 	/// </summary>

@@ -1,8 +1,8 @@
-using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
+using static GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 #nullable disable
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
   /// <summary>
   /// Each context links to a Parent and a Previous of the same type. Lookups can therefore walk up

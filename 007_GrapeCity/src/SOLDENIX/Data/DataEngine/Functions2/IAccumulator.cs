@@ -2,7 +2,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 #nullable disable
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
   internal interface IAccumulator
   {

@@ -1,5 +1,5 @@
 #nullable disable
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
   /// <summary>
   /// Tests this instance against another value of type T and returns the answer as a bool.

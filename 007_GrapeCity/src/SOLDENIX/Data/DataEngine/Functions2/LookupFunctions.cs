@@ -2,7 +2,8 @@ using System;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.Data.DataEngine.Functions2;
+namespace GrapeCity.Data.DataEngine.Functions2;
+using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 
 internal static class LookupFunctions
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 #nullable disable
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
   /// <summary>
   /// Maps one sequence of members to another sequence with the same element type.

@@ -1,7 +1,7 @@
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
 	internal sealed class RecordFieldAccessor
 	{

@@ -12,8 +12,9 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
+	using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
     using GrapeCity.Enterprise.Data.DataEngine.Collections;
 
     internal sealed partial class RegionCompiler

@@ -1,15 +1,15 @@
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
-using GrapeCity.Enterprise.Data.DataEngine.DataProcessing.Preprocessing;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
+	using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 	internal static class ReportProcessor2
 	{
 		public static Pair<Report> Process(Report report, RecordSetProvider rsp = null)
@@ -274,7 +274,7 @@ namespace SOLDENIX.Data.DataEngine.Functions2
 
 			private readonly List<TablixRowEntry> rows = new List<TablixRowEntry>();
 
-			private readonly Dictionary<string, npz> crossMembers = new Dictionary<string, npz>();
+			private readonly Dictionary<string, CrossJoinScope> crossMembers = new Dictionary<string, CrossJoinScope>();
 
 			public TablixBuilder(Tablix tablix)
 			{
@@ -372,24 +372,24 @@ namespace SOLDENIX.Data.DataEngine.Functions2
 					if (!this.crossMembers.ContainsKey(rowScopeName))
 					{
 						if (rowMember.IsLeaf())
-							this.crossMembers.Add(rowScopeName, new npz { Member = rowMember });
+							this.crossMembers.Add(rowScopeName, new CrossJoinScope { Member = rowMember });
 						else
 						{
 							// A non-leaf scope gets a synthetic leaf holding one empty field,
 							// appended after its real children. Index records that position, which
 							// is rowMember.Members.Length.
 							var member = new TablixMember(null, null, new Content(new[] { ExpressionInfo.EmptyString }, null), System.Linq.Enumerable.Empty<TablixMember>());
-							this.crossMembers.Add(rowScopeName, new npz { Member = member, Index = rowMember.Members.Length });
+							this.crossMembers.Add(rowScopeName, new CrossJoinScope { Member = member, Index = rowMember.Members.Length });
 						}
 					}
 					if (!this.crossMembers.ContainsKey(columnScopeName))
 					{
 						if (columnMember.IsLeaf())
-							this.crossMembers.Add(columnScopeName, new npz { Member = columnMember });
+							this.crossMembers.Add(columnScopeName, new CrossJoinScope { Member = columnMember });
 						else
 						{
 							var member = new TablixMember(null, null, new Content(new[] { ExpressionInfo.EmptyString }, null), System.Linq.Enumerable.Empty<TablixMember>());
-							this.crossMembers.Add(columnScopeName, new npz { Member = member, Index = columnMember.Members.Length });
+							this.crossMembers.Add(columnScopeName, new CrossJoinScope { Member = member, Index = columnMember.Members.Length });
 						}
 					}
 				}
@@ -416,7 +416,7 @@ namespace SOLDENIX.Data.DataEngine.Functions2
 				var scope = new AggregateRegion(member.Group, parent, this.GetCrossMember(member), skipInResult, TablixPosition.ColumnHeader, index);
 				var header = RenderContent(scope, member.Header);
 				var children = member.Members.Select((m, i) => this.BuildColumnMember(scope, m, i)).ToList();
-				npz crossMember;
+				CrossJoinScope crossMember;
 				// The synthetic cross column is built with skipInResult set, so it exists only in
 				// the aggregate tablix. The check against crossMember.Member avoids re-adding a
 				// leaf member as a child of itself.
@@ -433,7 +433,7 @@ namespace SOLDENIX.Data.DataEngine.Functions2
 				return new TablixMemberEntry(scope, member, header, children.ToArray());
 			}
 
-			private npz GetCrossMember(TablixMember member)
+			private CrossJoinScope GetCrossMember(TablixMember member)
 			{
 				// A cross scope exists only for members whose group name was collected by
 				// CollectCrossAggregates; members with no group or an empty name get null.

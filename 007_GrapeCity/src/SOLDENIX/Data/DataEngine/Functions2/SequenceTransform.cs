@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 
 #nullable disable
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
   /// <summary>
   /// Same shape as MemberSelector, but the two delegate types cannot be assigned to each other

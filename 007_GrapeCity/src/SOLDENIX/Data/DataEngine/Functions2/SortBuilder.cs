@@ -9,7 +9,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using Record = GrapeCity.Enterprise.Data.DataEngine.Record;
 
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
     internal static class SortBuilder
     {

@@ -8,7 +8,7 @@ using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using Expr = GrapeCity.Enterprise.Data.Expressions;
 using Def = GrapeCity.Enterprise.Data.DataEngine.Definitions;
 
-namespace SOLDENIX.Data.DataEngine.Functions2
+namespace GrapeCity.Data.DataEngine.Functions2
 {
 	/// <summary>
 	/// Applies data sets sorting.

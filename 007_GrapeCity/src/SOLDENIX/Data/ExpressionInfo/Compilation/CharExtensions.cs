@@ -1,6 +1,6 @@
 using System.Globalization;
 
-namespace SOLDENIX.Data.ExpressionInfo.Compilation
+namespace GrapeCity.Data.ExpressionInfo.Compilation
 {
   internal static class CharExtensions
   {

@@ -1,4 +1,4 @@
-namespace SOLDENIX.Data.ExpressionInfo.Compilation
+namespace GrapeCity.Data.ExpressionInfo.Compilation
 {
     using GrapeCity.Enterprise.Data.Expressions;
     using GrapeCity.Enterprise.Data.Expressions.Evaluation;

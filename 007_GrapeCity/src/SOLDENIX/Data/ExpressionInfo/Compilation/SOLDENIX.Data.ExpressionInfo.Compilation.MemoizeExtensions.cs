@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace SOLDENIX.Data.ExpressionInfo.Compilation
+namespace GrapeCity.Data.ExpressionInfo.Compilation
 {
     static class MemoizeExtensions
     {

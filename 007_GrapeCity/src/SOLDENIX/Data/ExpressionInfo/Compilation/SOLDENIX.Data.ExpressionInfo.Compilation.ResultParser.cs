@@ -3,7 +3,7 @@ using System;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
-namespace SOLDENIX.Data.ExpressionInfo.Compilation
+namespace GrapeCity.Data.ExpressionInfo.Compilation
 {
     static class ResultParser
     {

@@ -1,5 +1,5 @@
 using GrapeCity.Enterprise.Data.Expressions.Tools;
-namespace SOLDENIX.Data.ExpressionInfo.Compilation
+namespace GrapeCity.Data.ExpressionInfo.Compilation
 {
     /// <summary>
     /// トークンの範囲情報をあらわします。

@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Chart.Core.Objects;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Chart.Win.Designer.Pages;
 using GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns;
 using GrapeCity.ActiveReports.Chart.Win.Designer.UI;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 using System;
 using System.Collections;
 using System.ComponentModel;

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer
 {

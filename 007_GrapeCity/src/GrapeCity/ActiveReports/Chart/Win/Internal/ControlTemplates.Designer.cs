@@ -1,5 +1,5 @@
 using System.Globalization;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Internal {
     /// <summary>

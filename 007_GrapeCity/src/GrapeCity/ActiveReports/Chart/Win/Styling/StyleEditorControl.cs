@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 using GrapeCity.ActiveReports.Chart.Styling;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Styling
 {

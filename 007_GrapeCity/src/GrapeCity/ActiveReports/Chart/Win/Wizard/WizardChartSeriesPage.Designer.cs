@@ -4,7 +4,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 	using System.Drawing;
 	using System.Windows.Forms;
 
-	using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+	using GrapeCity.ActiveReports.Chart.Win.Dpi;
 	
     partial class WizardChartSeriesPage
 	{

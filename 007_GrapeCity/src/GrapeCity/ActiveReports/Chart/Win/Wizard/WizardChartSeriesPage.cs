@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 	using System.ComponentModel;
 	using System.Windows.Forms;
 
-	using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+	using GrapeCity.ActiveReports.Chart.Win.Dpi;
 	using GrapeCity.ActiveReports.Chart.Win.Globalization;
 	
     /// <summary>

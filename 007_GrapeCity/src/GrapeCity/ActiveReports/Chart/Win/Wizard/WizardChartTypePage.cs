@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 	using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
     using GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars;
     using GrapeCity.ActiveReports.Chart.Win.Globalization;
-    using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+    using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
     /// <summary>
     /// Wizard step for choosing the chart type, with one list for flat types and one for 3D types.

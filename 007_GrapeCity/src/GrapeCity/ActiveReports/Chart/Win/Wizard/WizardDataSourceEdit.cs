@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 using System.Data;

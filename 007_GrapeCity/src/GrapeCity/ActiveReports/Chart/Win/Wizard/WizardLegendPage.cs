@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Editors;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 {

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Chart.Win.Designer;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 using GrapeCity.ActiveReports.Chart.Win.Wizard;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Wizard

@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using SOLDENIX.ActiveReports.Core.Document.Support;
-using SOLDENIX.ActiveReports.Core.Document.ResourceStorage;
+using GrapeCity.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.ResourceStorage;
 
 namespace GrapeCity.ActiveReports.Core.Document.ResourceStorage
 {

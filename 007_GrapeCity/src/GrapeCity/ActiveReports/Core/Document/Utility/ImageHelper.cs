@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Document.Drawing.Imaging;
 using System;
 using System.Collections.Generic;
 using System.IO;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 using System.Reflection;
 
 namespace GrapeCity.ActiveReports.Core.Document.Utility

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Persistence;
 using GrapeCity.ActiveReports.Rendering.DataProcessing.Persistence;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 // ReSharper disable once CheckNamespace
 namespace GrapeCity.ActiveReports.Core.Rendering.Data

@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using System;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.ReportParameters

@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using System;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.ReportParameters
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.Enterprise.Data.DataEngine;
 	using GrapeCity.Enterprise.Data.Expressions;
-	using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+	using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 	/// <summary>
 	/// Extension methods for ReportParametersManager

@@ -8,8 +8,8 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
-using SOLDENIX.ActiveReports.Design.Win;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {

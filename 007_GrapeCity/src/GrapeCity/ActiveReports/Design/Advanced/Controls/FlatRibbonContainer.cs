@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Design.Controls;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.Win;
 using System;
 using System.Collections.Generic;

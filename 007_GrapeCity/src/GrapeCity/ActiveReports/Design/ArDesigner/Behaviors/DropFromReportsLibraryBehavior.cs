@@ -79,7 +79,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 		{
 			if (_captured)
 			{
-				var item = (SOLDENIX.ActiveReports.Design.Win.Internal.SerializedDataEntry)e.Data.GetData(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.SerializedDataEntry));
+				var item = (GrapeCity.ActiveReports.Design.Win.Internal.SerializedDataEntry)e.Data.GetData(typeof(GrapeCity.ActiveReports.Design.Win.Internal.SerializedDataEntry));
 
 				var sectionSurface = (SectionSurface)SurfaceItem;
 
@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 				// library part import is a single undo step.
 				BehaviorsImpl.DoTransaction(DesignerHost, $"Importing '{item.Name}' from library", _ =>
 				{
-					newControl = SOLDENIX.ActiveReports.Design.Win.Internal.ReportPartExtensions.AddToReport(item, DesignerHost, sectionSurface, _targetPoint);
+					newControl = GrapeCity.ActiveReports.Design.Win.Internal.ReportPartExtensions.AddToReport(item, DesignerHost, sectionSurface, _targetPoint);
 				}, (_) =>
 				{
 					var selService = DesignerHost.GetService(typeof(ISelectionService)) as ISelectionService;

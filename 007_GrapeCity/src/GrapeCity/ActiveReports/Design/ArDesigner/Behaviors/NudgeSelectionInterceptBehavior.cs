@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.ArDesigner.DecorationLayer;
 using GrapeCity.ActiveReports.Design.ArDesigner.DesignerSurface;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;

@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 {

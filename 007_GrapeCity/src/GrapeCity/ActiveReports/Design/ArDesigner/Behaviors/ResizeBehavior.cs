@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Drawing;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.ArDesigner.DecorationLayer;
 using GrapeCity.ActiveReports.Design.ArDesigner.DesignerSurface;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.SectionReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Collections;
 using System.Collections.Generic;

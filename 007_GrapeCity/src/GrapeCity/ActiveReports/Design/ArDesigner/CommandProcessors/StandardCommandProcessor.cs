@@ -122,7 +122,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 					{Keys.ShiftKey | Keys.Space | Keys.Control, ARMenuCommands.ZoomActual},
 					{Keys.NumPad0 | Keys.Control, ARMenuCommands.ZoomActual},
 
-					{Keys.F11 | Keys.Shift, SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignerCommands.InsertFixedPage}
+					{Keys.F11 | Keys.Shift, GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerCommands.InsertFixedPage}
 				};
 		}
 

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
 using GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
 using GrapeCity.ActiveReports.SectionReportModel;
-using SOLDENIX.ActiveReports.Design.Internal.Designers;
+using GrapeCity.ActiveReports.Design.Internal.Designers;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ControlItems
 {

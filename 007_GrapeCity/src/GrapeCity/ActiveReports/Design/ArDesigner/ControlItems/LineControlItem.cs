@@ -5,7 +5,7 @@ using System.Diagnostics.CodeAnalysis;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
 using GrapeCity.ActiveReports.Design.ArDesigner.Properties;
 using GrapeCity.ActiveReports.SectionReportModel;
-using SOLDENIX.ActiveReports.Design.Internal.Designers;
+using GrapeCity.ActiveReports.Design.Internal.Designers;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ControlItems
 {

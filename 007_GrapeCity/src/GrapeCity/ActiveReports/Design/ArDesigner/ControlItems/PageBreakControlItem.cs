@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
 using GrapeCity.ActiveReports.Design.ArDesigner.Properties;
 using GrapeCity.ActiveReports.SectionReportModel;
-using SOLDENIX.ActiveReports.Design.Internal.Designers;
+using GrapeCity.ActiveReports.Design.Internal.Designers;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ControlItems
 {

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.ArDesigner.ControlItems;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.DesignerSurface
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.DesignerSurface
 {

@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner.SnapLines;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
 using GrapeCity.ActiveReports.SectionReportModel;
 using SnapLine = GrapeCity.ActiveReports.Design.ArDesigner.DecorationLayer.SnapLine;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.DesignerSurface
 {

@@ -13,7 +13,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.SectionReportModel.Types;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using BarCodeStyle = GrapeCity.ActiveReports.SectionReportModel.BarCodeStyle;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers

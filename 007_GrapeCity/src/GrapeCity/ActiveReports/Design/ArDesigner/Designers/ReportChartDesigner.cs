@@ -9,7 +9,7 @@ using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner.Dialogs;
 using GrapeCity.ActiveReports.Data;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.SectionReportModel;
 using Design = System.Drawing.Design;

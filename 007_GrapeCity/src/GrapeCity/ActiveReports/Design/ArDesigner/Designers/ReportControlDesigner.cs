@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog;
 using GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using Attribute = System.Attribute;
 using ARControl = GrapeCity.ActiveReports.SectionReportModel.ARControl;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;

@@ -10,7 +10,7 @@ using System.Collections;
 using System.Drawing.Imaging;
 using System.CodeDom;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {

@@ -14,13 +14,12 @@ using GrapeCity.ActiveReports.SectionReportModel.Domain;
 using GrapeCity.ActiveReports.Design.ArDesigner.Commands;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog;
-using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
 using GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors;
 using System.IO;
 using Data = GrapeCity.ActiveReports.Extensibility.Data;
 using CompatibilityModes = GrapeCity.ActiveReports.Document.CompatibilityModes;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {

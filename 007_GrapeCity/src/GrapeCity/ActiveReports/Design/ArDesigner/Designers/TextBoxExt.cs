@@ -104,8 +104,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 
 		public Document.Drawing.Font Font
 		{
-			get => SOLDENIX.ActiveReports.Design.Win.Internal.FontConverter3.ToSection(_editor.Font);
-			set => _editor.Font = SOLDENIX.ActiveReports.Design.Win.Internal.FontConverter3.ToGdi(value);
+			get => GrapeCity.ActiveReports.Design.Win.Internal.FontConverter3.ToSection(_editor.Font);
+			set => _editor.Font = GrapeCity.ActiveReports.Design.Win.Internal.FontConverter3.ToGdi(value);
 		}
 
 		public Color ForeColor

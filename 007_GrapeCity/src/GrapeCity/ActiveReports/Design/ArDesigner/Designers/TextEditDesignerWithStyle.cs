@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 	{
 		protected override bool RequiredFontInternalStyle => false;
 
-		[SOLDENIX.ActiveReports.Design.Win.Internal.LocalizedDescriptionAttribute2("PropertyStyleDescription")]
+		[GrapeCity.ActiveReports.Design.Win.Internal.LocalizedDescriptionAttribute2("PropertyStyleDescription")]
 		[Category("Appearance")]
 		[RefreshProperties(RefreshProperties.Repaint)]
 		[NotifyParentProperty(true)]
@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 
 		[DefaultValue("Normal")]
 		[TypeConverter(typeof(AR.TypeConverters.ReportClassNameConverter))]
-		[SOLDENIX.ActiveReports.Design.Win.Internal.LocalizedDescriptionAttribute2("PropertyDescriptionClassName")]
+		[GrapeCity.ActiveReports.Design.Win.Internal.LocalizedDescriptionAttribute2("PropertyDescriptionClassName")]
 		[Category("Appearance")]
 		[Localizable(true)]
 		[NotifyParentProperty(true)]

@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Viewer.Win;
-using VSDesignerInternal = SOLDENIX.ActiveReports.Design.Win.Internal;
+using VSDesignerInternal = GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 {

@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.BI.Data.DataProviders.Json;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs;
 

@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor;
 using GrapeCity.BI.Data.DataProviders.Json;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs;
 

@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 		private System.Windows.Forms.NumericUpDown spinGutter;
 		private System.Windows.Forms.CheckBox checkMirror;
 		private System.Windows.Forms.GroupBox m_gbPreview;
-		private SOLDENIX.ActiveReports.Design.Win.Internal.MiniPagePreview m_pagePreview;
+		private GrapeCity.ActiveReports.Design.Win.Internal.MiniPagePreview m_pagePreview;
 
 		/// <summary> 
 		/// Required designer variable.
@@ -45,18 +45,18 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			InitializeComponent();
 			this.Font = Viewer.Win.DefaultFontFactory.ApplicationDefaultFont;
 			LocalizeComponent();
-			m_pagePreview = new SOLDENIX.ActiveReports.Design.Win.Internal.MiniPagePreview();
+			m_pagePreview = new GrapeCity.ActiveReports.Design.Win.Internal.MiniPagePreview();
 			m_pagePreview.TabStop = false;
 			m_gbPreview.Controls.AddRange( new System.Windows.Forms.Control[ ] { m_pagePreview } );
 			m_pagePreview.Gutter = 0;
 			m_pagePreview.Landscape = false;
 			// Location and size are given at a fixed base scale and scaled to the current DPI.
-			m_pagePreview.Location = SOLDENIX.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi( new Point(8, 16) );
+			m_pagePreview.Location = GrapeCity.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi( new Point(8, 16) );
 			m_pagePreview.MirrorMargins = false;
 			m_pagePreview.Name = "m_pagePreview";
 			m_pagePreview.PageHeight = report.PageSettings.PaperHeight;
 			m_pagePreview.PageWidth = report.PageSettings.PaperWidth;
-			m_pagePreview.Size = SOLDENIX.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi( new Size(144, 138) );
+			m_pagePreview.Size = GrapeCity.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi( new Size(144, 138) );
 			m_pagePreview.TabIndex = 12;
 			m_pagePreview.Margins.Top = report.PageSettings.Margins.Top;
 			m_pagePreview.Margins.Bottom = report.PageSettings.Margins.Bottom;
@@ -75,28 +75,28 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			// The preview always holds margins and gutter in the non-metric unit. Metric display
 			// multiplies by CmToInch and every edit handler divides by it, so both directions must
 			// use the same factor.
-			bool bMetric = SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.DesignUnits == MeasurementUnits.Metric;
+			bool bMetric = GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.DesignUnits == MeasurementUnits.Metric;
 			float v = m_pagePreview.Margins.Top;
 			if(bMetric)
-				v *= SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
+				v *= GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
 			// Setting Value outside the control's Minimum or Maximum throws, and nothing here
 			// catches it.
 			spinTopMargin.Value = (decimal)v;
 			v = m_pagePreview.Margins.Bottom;
 			if(bMetric)
-				v *= SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
+				v *= GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
 			spinBottomMargin.Value = (decimal)v;
 			v = m_pagePreview.Margins.Left;
 			if(bMetric)
-				v *= SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
+				v *= GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
 			spinLeftMargin.Value = (decimal)v;
 			v = m_pagePreview.Margins.Right;
 			if(bMetric)
-				v *= SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
+				v *= GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
 			spinRightMargin.Value = (decimal)v;
 			v = m_pagePreview.Gutter;
 			if(bMetric)
-				v *= SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
+				v *= GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
 			spinGutter.Value = (decimal)v;
 			checkMirror.Checked = m_pagePreview.MirrorMargins;
 
@@ -116,7 +116,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			m_gbPreview.Text = Resources.PageSettingsSheet_m_gbPreviewText;
 		}
 
-		internal SOLDENIX.ActiveReports.Design.Win.Internal.MiniPagePreview PagePreview
+		internal GrapeCity.ActiveReports.Design.Win.Internal.MiniPagePreview PagePreview
 		{
 			get { return m_pagePreview; }
 		}
@@ -312,8 +312,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			// update pageSettingsSheet's management of PageSettings
 			try
 			{
-				if(SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.DesignUnits == MeasurementUnits.Metric)
-					m_pagePreview.Margins.Top = (float)spinTopMargin.Value / SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
+				if(GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.DesignUnits == MeasurementUnits.Metric)
+					m_pagePreview.Margins.Top = (float)spinTopMargin.Value / GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
 				else
 					m_pagePreview.Margins.Top = (float)spinTopMargin.Value;
 				m_pagePreview.Invalidate();
@@ -330,8 +330,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			// update pageSettingsSheet's management of PageSettings
 			try
 			{
-				if( SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.DesignUnits == MeasurementUnits.Metric )
-					m_pagePreview.Margins.Bottom = (float)spinBottomMargin.Value / SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
+				if( GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.DesignUnits == MeasurementUnits.Metric )
+					m_pagePreview.Margins.Bottom = (float)spinBottomMargin.Value / GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
 				else
 					m_pagePreview.Margins.Bottom = (float)spinBottomMargin.Value;
 				m_pagePreview.Invalidate();
@@ -348,8 +348,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			// update pageSettingsSheet's management of PageSettings
 			try
 			{
-				if( SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.DesignUnits == MeasurementUnits.Metric )
-					m_pagePreview.Margins.Left = (float)spinLeftMargin.Value / SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
+				if( GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.DesignUnits == MeasurementUnits.Metric )
+					m_pagePreview.Margins.Left = (float)spinLeftMargin.Value / GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
 				else
 					m_pagePreview.Margins.Left = (float)spinLeftMargin.Value;
 				m_pagePreview.Invalidate();
@@ -366,8 +366,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			// update pageSettingsSheet's management of PageSettings
 			try
 			{
-				if( SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.DesignUnits == MeasurementUnits.Metric )
-					m_pagePreview.Margins.Right = (float)spinRightMargin.Value / SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
+				if( GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.DesignUnits == MeasurementUnits.Metric )
+					m_pagePreview.Margins.Right = (float)spinRightMargin.Value / GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
 				else
 					m_pagePreview.Margins.Right = (float)spinRightMargin.Value;
 				m_pagePreview.Invalidate();
@@ -388,15 +388,15 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			// update pageSettingsSheet's management of PageSettings
 			try
 			{
-				if( SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.DesignUnits == MeasurementUnits.Metric )
-					m_pagePreview.Gutter = (float)spinGutter.Value / SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
+				if( GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.DesignUnits == MeasurementUnits.Metric )
+					m_pagePreview.Gutter = (float)spinGutter.Value / GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch;
 				else
 					m_pagePreview.Gutter = (float)spinGutter.Value;
 			}
 			catch(Exception )
 			{
-				if (SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.DesignUnits == MeasurementUnits.Metric)
-					spinGutter.Value = (decimal)(m_pagePreview.Gutter * SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch);
+				if (GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.DesignUnits == MeasurementUnits.Metric)
+					spinGutter.Value = (decimal)(m_pagePreview.Gutter * GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.CmToInch);
 				else
 					spinGutter.Value = (decimal)m_pagePreview.Gutter;
 			}

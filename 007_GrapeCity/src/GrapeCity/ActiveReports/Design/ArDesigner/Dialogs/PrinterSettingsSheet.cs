@@ -4,8 +4,8 @@ using System.Drawing;
 
 using GrapeCity.ActiveReports.Design.ArDesigner.Resources;
 using GrapeCity.ActiveReports.Document.Section;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
-using SOLDENIX.ActiveReports.Document;
+using GrapeCity.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Document;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 {

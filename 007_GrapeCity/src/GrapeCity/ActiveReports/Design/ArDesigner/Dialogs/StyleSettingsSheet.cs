@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Design.ArDesigner.Dialogs;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.SectionReportModel;
 using Microsoft.VisualStudio.Shell;

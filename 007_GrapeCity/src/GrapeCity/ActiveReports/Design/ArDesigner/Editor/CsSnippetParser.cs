@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 using System.Drawing;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using VelneNo.Syntax;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor
 {
-	internal sealed class CsSnippetParser : SOLDENIX.ActiveReports.Design.Win.Internal.SourceDocument, IReportScriptParser
+	internal sealed class CsSnippetParser : GrapeCity.ActiveReports.Design.Win.Internal.SourceDocument, IReportScriptParser
 	{
 		private const int CodeRootNodeType = 1;
 		private const int CodeClassNodeType = 7;

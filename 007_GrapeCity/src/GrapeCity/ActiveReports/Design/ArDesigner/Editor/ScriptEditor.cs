@@ -14,7 +14,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.ActiveReports.Design.ArDesigner.Dialogs;
 using VelneNo.Editor.TextSource;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor
 {
@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor
         private ComboBox cmbObject;
         private Label lblEvent;
         private ComboBox cmbEvent;
-        private SOLDENIX.ActiveReports.Design.Win.Internal.EditorTextSource tsScript;
+        private GrapeCity.ActiveReports.Design.Win.Internal.EditorTextSource tsScript;
         private TableLayoutPanel tableLayoutPanel1;
 
         private const VelneNo.Syntax.SyntaxOptions PARSER_OPTIONS = VelneNo.Syntax.SyntaxOptions.Outline |
@@ -666,7 +666,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor
             this.components = new System.ComponentModel.Container();
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ScriptEditor));
             this.seScript = new VelneNo.Editor.SyntaxEdit(this.components);
-            this.tsScript = new SOLDENIX.ActiveReports.Design.Win.Internal.EditorTextSource(this.components);
+            this.tsScript = new GrapeCity.ActiveReports.Design.Win.Internal.EditorTextSource(this.components);
             this.lblObject = new System.Windows.Forms.Label();
             this.cmbObject = new System.Windows.Forms.ComboBox();
             this.lblEvent = new System.Windows.Forms.Label();

@@ -6,11 +6,11 @@ using System.Drawing;
 using System.IO;
 using System.Text;
 using GrapeCity.ActiveReports.SectionReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using Microsoft.CSharp;
 using VelneNo.Syntax;
 using VelneNo.Syntax.Parsers;
-using SyntaxNode = SOLDENIX.ActiveReports.Design.Win.Internal.SyntaxNode;
+using SyntaxNode = GrapeCity.ActiveReports.Design.Win.Internal.SyntaxNode;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor
 {

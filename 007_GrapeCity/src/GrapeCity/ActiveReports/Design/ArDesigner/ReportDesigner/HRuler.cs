@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors;
 using GrapeCity.ActiveReports.Design.Shared;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {

@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 	using GrapeCity.ActiveReports.Design.VSHost;
 	using GrapeCity.ActiveReports.Document.Section;
 	using GrapeCity.ActiveReports.SectionReportModel;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using Label = GrapeCity.ActiveReports.SectionReportModel.Label;
 	using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
 	using CheckBox = GrapeCity.ActiveReports.SectionReportModel.CheckBox;

@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Toolbar;
 using GrapeCity.ActiveReports.Viewer.Common.Tools;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner {

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using BarCodeStyle = GrapeCity.ActiveReports.SectionReportModel.BarCodeStyle;
 using System.ComponentModel.Design;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Editor;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode.SmartPanel;

@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Document.Drawing;
 using DesignerLayout = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.LayoutStyle;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 {

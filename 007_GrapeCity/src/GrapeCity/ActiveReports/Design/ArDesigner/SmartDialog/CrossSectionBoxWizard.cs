@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Rectangle;
 using ARSecRep = GrapeCity.ActiveReports.SectionReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 {
   internal static class CrossSectionBoxWizard

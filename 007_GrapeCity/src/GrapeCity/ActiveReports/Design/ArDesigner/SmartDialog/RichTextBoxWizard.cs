@@ -7,7 +7,7 @@ using DdrDesigner.Services.UI.DesignerActionUI;
 using DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using DdrDesigner.ReportViewerWinForms.UI.Controls;
 using Drawing = System.Drawing;
-using Win = SOLDENIX.ActiveReports.Design.Win;
+using Win = GrapeCity.ActiveReports.Design.Win;
 using IServiceProvider = System.IServiceProvider;
 using SectionReportModel;
 using Editor;

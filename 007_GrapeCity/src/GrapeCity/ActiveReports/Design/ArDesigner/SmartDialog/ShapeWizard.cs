@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 
 	using Design.Controls;
 
-	using Win = SOLDENIX.ActiveReports.Design.Win;
+	using Win = GrapeCity.ActiveReports.Design.Win;
 
 	using IServiceProvider = System.IServiceProvider;
 

@@ -11,9 +11,9 @@ using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Editor;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Rectangle;
 using GrapeCity.ActiveReports.Design.Resources;
-using WinDesigner = SOLDENIX.ActiveReports.Design.Win;
+using WinDesigner = GrapeCity.ActiveReports.Design.Win;
 using ReportControlDesigner = GrapeCity.ActiveReports.Design.ArDesigner.Designers.ReportControlDesigner;
-using SmartPanelContexts = SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts;
+using SmartPanelContexts = GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts;
 using GrapeCity.ActiveReports.Tools;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog;

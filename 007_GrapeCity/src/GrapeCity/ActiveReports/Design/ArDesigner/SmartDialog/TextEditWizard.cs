@@ -24,7 +24,7 @@ using Label = GrapeCity.ActiveReports.SectionReportModel.Label;
 using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 {

@@ -1,6 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 {
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;

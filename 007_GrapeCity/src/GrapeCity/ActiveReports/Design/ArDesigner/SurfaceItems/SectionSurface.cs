@@ -11,8 +11,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 	using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
 	using CheckBox = GrapeCity.ActiveReports.SectionReportModel.CheckBox;
 	using RichTextBox = GrapeCity.ActiveReports.SectionReportModel.RichTextBox;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
-	using SOLDENIX.ActiveReports;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports;
 	using System;
 	using System.Collections;
 	using System.ComponentModel;
@@ -602,7 +602,7 @@ internal sealed partial class SectionSurface : SurfaceItemBase, Controls.Design.
 				{
 					if (component is OleObject oleObject)
 					{
-						SOLDENIX.ActiveReports.Design.Win.Internal.OleInsertObjectDialog DialogMakerTable = new SOLDENIX.ActiveReports.Design.Win.Internal.OleInsertObjectDialog();
+						GrapeCity.ActiveReports.Design.Win.Internal.OleInsertObjectDialog DialogMakerTable = new GrapeCity.ActiveReports.Design.Win.Internal.OleInsertObjectDialog();
 						// Canceling the dialog still adds the OLE object, only without a class.
 						if (DialogMakerTable.Show(Resources.CommonResources.Caption_InsertOleObjectDialog, surface.DesignSurfaceView.Handle))
 						{

@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 
 	using GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
 	using GrapeCity.ActiveReports.SectionReportModel;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 
 	using PointF = System.Drawing.PointF;
 	using Rectangle = System.Drawing.Rectangle;

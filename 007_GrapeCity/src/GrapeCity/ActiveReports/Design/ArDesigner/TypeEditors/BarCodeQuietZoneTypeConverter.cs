@@ -8,9 +8,9 @@ using GrapeCity.ActiveReports.Design.ArDesigner.Designers.BarcodeDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design;
-using SOLDENIX.ActiveReports.Design.UI.Editors;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design;
+using GrapeCity.ActiveReports.Design.UI.Editors;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Toolbox;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors

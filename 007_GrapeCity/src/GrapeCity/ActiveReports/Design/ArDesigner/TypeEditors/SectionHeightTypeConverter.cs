@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner.Model;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.SectionReportModel;
 using Section = GrapeCity.ActiveReports.SectionReportModel.Section;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 {

@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 			})
 			{
 				// A corner with no radius of its own falls back to the Default radius.
-				SOLDENIX.ActiveReports.Design.Win.Internal.GraphicsUnitConverter.DrawRoundWithDoubleLine(context.Graphics, bounds, pen, (int)box.LineStyle,
+				GrapeCity.ActiveReports.Design.Win.Internal.GraphicsUnitConverter.DrawRoundWithDoubleLine(context.Graphics, bounds, pen, (int)box.LineStyle,
 					ToPixels(radius.TopLeft ?? radius.Default, context.Graphics.DpiX),
 					ToPixels(radius.TopRight ?? radius.Default, context.Graphics.DpiX),
 					ToPixels(radius.BottomRight ?? radius.Default, context.Graphics.DpiX),
@@ -285,7 +285,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 			// preview then matches where the box will land.
 			yield return new BoundsRectangle(Surface.ToDesigner(bounds));
 
-			if (SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.ShowDimensionLines)
+			if (GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.ShowDimensionLines)
 				foreach (var element in GetDimensionHelperDecorations(HitTestPoints.HitLowerRight, bounds))
 					yield return element;
 		}

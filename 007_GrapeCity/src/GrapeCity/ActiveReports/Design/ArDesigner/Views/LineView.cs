@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.ArDesigner.DecorationLayer;
 using GrapeCity.ActiveReports.Design.ArDesigner.SnapLines;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Views

@@ -17,7 +17,7 @@ using GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Tools;
 using GrapeCity.BI.Data.DataProviders.Csv;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor
 {

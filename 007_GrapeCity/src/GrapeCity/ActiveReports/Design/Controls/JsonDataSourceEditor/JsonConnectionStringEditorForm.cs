@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.BI.Data.DataProviders.Json;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using Res = GrapeCity.ActiveReports.Design.ArDesigner.Dialogs.Resources;
 
 namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor

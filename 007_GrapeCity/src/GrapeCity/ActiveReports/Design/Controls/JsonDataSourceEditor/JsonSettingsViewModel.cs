@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.Json;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.BI.Data.DataProviders.Json;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
 {

@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
     }
 }
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Represents the base view model that can select a reference.

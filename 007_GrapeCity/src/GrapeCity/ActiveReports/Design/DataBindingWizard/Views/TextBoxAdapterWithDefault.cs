@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {

@@ -30,7 +30,7 @@ using GrapeCity.ActiveReports.Design.Generics;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using PageReportModelBody = GrapeCity.ActiveReports.PageReportModel.Body;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior

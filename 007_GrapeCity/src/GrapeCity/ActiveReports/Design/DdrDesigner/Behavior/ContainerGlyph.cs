@@ -7,7 +7,7 @@ using System.Drawing.Design;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using Cursor = System.Windows.Forms.Cursor;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior

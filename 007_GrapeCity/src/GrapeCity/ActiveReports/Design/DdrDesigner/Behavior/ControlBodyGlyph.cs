@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Drawing.Drawing2D;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using Image = System.Drawing.Image;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using System.Windows.Forms;

@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 				throw new InvalidOperationException("Invalid IDesignerHost");
 			}
 
-			ReportItem item = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.CreateReportItem(Host, reportItemType);
+			ReportItem item = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.CreateReportItem(Host, reportItemType);
 			if (item == null) return null;
 			if (Add(item, location, size, true))
 				return item;
@@ -227,7 +227,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			ReportItem selectedItem = _itemCollection.Count > 0 ? _itemCollection[index] : null;
 
 			if (SelectionService != null && selectedItem != null
-				&& SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsActiveItem(selectedItem))
+				&& GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsActiveItem(selectedItem))
 				SelectionService.SetSelectedComponents(new object[] { selectedItem }, SelectionTypes.Replace);
 
 			return true;
@@ -259,7 +259,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			if (size == DesignSize.Empty)
 			{
 				size = itemDesigner.GetPreferableComponentSize();
-				size = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.RestrictAtMaxSize(size, _designer.MaximalSize);
+				size = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.RestrictAtMaxSize(size, _designer.MaximalSize);
 			}
 
 			FixLocationAndSize(ref position, ref size, item);
@@ -362,8 +362,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 				{
 					foreach (ReportItem item in _itemCollection)
 					{
-						SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.DestroyRecursively(Host, item,
-							SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetFplDesigner(_designer), true);
+						GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.DestroyRecursively(Host, item,
+							GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetFplDesigner(_designer), true);
 					}
 				}
 			}

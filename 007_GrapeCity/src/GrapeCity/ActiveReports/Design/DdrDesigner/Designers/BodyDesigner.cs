@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using CommonResources = GrapeCity.ActiveReports.Design.Resources.CommonResources;
 using DdrResources = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;

@@ -13,7 +13,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using IDesignerHost = System.ComponentModel.Design.IDesignerHost;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers

@@ -20,7 +20,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Utility;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions.Items;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {

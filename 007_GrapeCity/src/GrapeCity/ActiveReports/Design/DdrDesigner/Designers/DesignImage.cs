@@ -15,7 +15,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Svg;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using DrawingGdiGraphicsCanvasFactory = GrapeCity.ActiveReports.Drawing.Gdi.GraphicsCanvasFactory;
 using Rectangle = System.Drawing.Rectangle;
 

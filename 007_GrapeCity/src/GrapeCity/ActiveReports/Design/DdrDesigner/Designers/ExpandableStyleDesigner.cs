@@ -2,7 +2,7 @@ using System;
 using SL=System.Linq.Expressions;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Controls;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.BuildInterop;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;

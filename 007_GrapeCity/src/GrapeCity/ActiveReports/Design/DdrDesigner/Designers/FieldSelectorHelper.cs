@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using System;
 using System.Collections.Generic;

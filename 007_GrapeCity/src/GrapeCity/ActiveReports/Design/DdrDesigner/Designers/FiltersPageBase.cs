@@ -15,7 +15,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Tools;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers

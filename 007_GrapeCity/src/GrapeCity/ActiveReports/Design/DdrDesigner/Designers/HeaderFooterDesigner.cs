@@ -11,7 +11,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 using System.ComponentModel.Design;
 using System;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
 using Component = System.ComponentModel.Component;
 using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 using DesignerActionHeaderItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionHeaderItem;

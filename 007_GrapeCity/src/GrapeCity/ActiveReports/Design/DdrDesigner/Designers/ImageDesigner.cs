@@ -21,7 +21,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 	using Services.UI;
 	using Services.UI.DesignerActionUI;
 	using Tools;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using Image = PageReportModel.Image;
 	using DesignerActionList = Actions.DesignerActionList;
 	using DesignerActionItemCollection = Actions.DesignerActionItemCollection;

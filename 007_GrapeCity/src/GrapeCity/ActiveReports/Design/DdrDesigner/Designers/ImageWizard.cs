@@ -82,7 +82,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             /// Each page returns its own context Guid so the panel can tell the General, Visibility
             /// and Navigation pages apart.
             /// </summary>
-            public override Guid UserContext { get { return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ImageSPGeneralContext; } }
+            public override Guid UserContext { get { return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ImageSPGeneralContext; } }
         }
 
         private sealed class VisibilityPage : ImagePageBase
@@ -103,7 +103,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                     Controls.Add(_visibilityEditor);
                 }
             }
-            public override Guid UserContext { get { return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ImageSPVisibilityContext; } }
+            public override Guid UserContext { get { return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ImageSPVisibilityContext; } }
         }
 
         /// <summary>
@@ -126,7 +126,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                     Controls.Add(_documentMapLabelBookmarkIdAction);
                 }
             }
-            public override Guid UserContext { get { return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ImageSPNavigationContext; } }
+            public override Guid UserContext { get { return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ImageSPNavigationContext; } }
         }
 
         /// <summary>

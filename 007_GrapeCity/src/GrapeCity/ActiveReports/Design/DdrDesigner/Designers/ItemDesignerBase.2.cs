@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 	using System.Reflection;
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 
 	internal abstract partial class ItemDesignerBase<TItem> : ItemDesignerBase, IItemDesigner<TItem>
 	{

@@ -9,7 +9,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using GrapeCity.Enterprise.Data.Common;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SnapLines;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;

@@ -3,7 +3,7 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.Enterprise.Data.Expressions;
 

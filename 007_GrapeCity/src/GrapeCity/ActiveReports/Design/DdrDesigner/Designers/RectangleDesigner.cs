@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 using Container = GrapeCity.ActiveReports.PageReportModel.Container;
 using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;

@@ -24,7 +24,7 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
 using Microsoft.VisualStudio.Shell;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -138,7 +138,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 		public override Guid UserContext
 		{
-			get {return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ReportPropertiesSPDataOutputContext;}
+			get {return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ReportPropertiesSPDataOutputContext;}
 		}
 	}
 }

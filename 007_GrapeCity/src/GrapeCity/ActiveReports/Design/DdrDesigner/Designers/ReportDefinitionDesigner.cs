@@ -36,7 +36,7 @@ using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Map.TileProviders
 using GrapeCity.ActiveReports.Tools;
 using GrapeCity.ActiveReports.Viewer.Common.Tools;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using DesignSize = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignSize;
 using Glyphs = GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 

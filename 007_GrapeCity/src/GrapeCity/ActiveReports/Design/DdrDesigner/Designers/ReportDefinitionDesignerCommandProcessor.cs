@@ -14,7 +14,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design;

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.Resources;

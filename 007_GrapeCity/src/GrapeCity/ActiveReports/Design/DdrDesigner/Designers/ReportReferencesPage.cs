@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 		public override Guid UserContext
 		{
-			get {return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ReportPropertiesSPReferencesContext;}
+			get {return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ReportPropertiesSPReferencesContext;}
 		}
 
 		#region Classes editor

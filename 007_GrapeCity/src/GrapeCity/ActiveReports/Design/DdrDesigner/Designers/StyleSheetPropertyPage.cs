@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms;

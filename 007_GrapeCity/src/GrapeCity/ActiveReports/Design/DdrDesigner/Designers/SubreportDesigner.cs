@@ -17,7 +17,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 using ControlBodyGlyph = GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.ControlBodyGlyph;
 using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
@@ -305,7 +305,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			}
 		}
 
-		private sealed class SubreportActionList : SOLDENIX.ActiveReports.Design.Win.Internal.TextFormattingDesigner
+		private sealed class SubreportActionList : GrapeCity.ActiveReports.Design.Win.Internal.TextFormattingDesigner
 		{
 			private GrapeCity.ActiveReports.PageReportModel.Subreport subreport;
 			private readonly SubreportDesigner designer;

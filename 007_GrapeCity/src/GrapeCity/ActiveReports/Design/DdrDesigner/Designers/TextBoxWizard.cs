@@ -3,7 +3,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 	using System.ComponentModel.Design;
 	using System.Drawing;
 	using System.Windows.Forms;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using GrapeCity.ActiveReports.Design;
 	using GrapeCity.ActiveReports.Design.Controls;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;

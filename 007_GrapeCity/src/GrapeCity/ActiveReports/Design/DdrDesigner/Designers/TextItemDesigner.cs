@@ -22,7 +22,7 @@ using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Drawing.Gdi;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using CommandID = System.ComponentModel.Design.CommandID;
 using ComponentChangedEventArgs = System.ComponentModel.Design.ComponentChangedEventArgs;
 using WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode;

@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.Utils;
 using GrapeCity.ActiveReports.Design.Editor;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using VelneNo.Common;
 using VelneNo.Editor;
 using VelneNo.Editor.TextSource;
@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors
         protected override void OnCreateControl()
         {
             base.OnCreateControl();
-            SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.UpdateThemeSettings(this);
+            GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.UpdateThemeSettings(this);
         }
 
         public CodeEditor(IServiceProvider serviceProvider)
@@ -148,7 +148,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors
         {
             this.components = new System.ComponentModel.Container();
             this._syntaxEditor = new VelneNo.Editor.SyntaxEdit(this.components);
-            this._textSource = new SOLDENIX.ActiveReports.Design.Win.Internal.EditorTextSource(this.components);
+            this._textSource = new GrapeCity.ActiveReports.Design.Win.Internal.EditorTextSource(this.components);
             this.SuspendLayout();
             // 
             // syntaxEditor
@@ -312,7 +312,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors
                 return string.Empty;
 
             var code = _designer.ShadowProperties["Code"].GetValue(_report.Report) as string;
-            code = SOLDENIX.ActiveReports.Design.Win.Internal.ScriptFormatter.FixScript(code);
+            code = GrapeCity.ActiveReports.Design.Win.Internal.ScriptFormatter.FixScript(code);
 
             if (_masterContentService == null)
                 return code;
@@ -328,7 +328,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors
                 return string.Empty;
 
             var code = _designer.ShadowProperties["Code"].GetValue(_report.Report) as string;
-            code = SOLDENIX.ActiveReports.Design.Win.Internal.ScriptFormatter.FixScript(code);
+            code = GrapeCity.ActiveReports.Design.Win.Internal.ScriptFormatter.FixScript(code);
 
             return _masterContentService.GetCode(code).MasterCode;
         }

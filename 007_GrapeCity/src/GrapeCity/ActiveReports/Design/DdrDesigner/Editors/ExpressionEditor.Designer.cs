@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors
     using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportExplorer;
     using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
     using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
-    using SOLDENIX.ActiveReports.Design.Win.Internal;
+    using GrapeCity.ActiveReports.Design.Win.Internal;
     using System;
     using System.Collections;
     using System.Collections.Generic;

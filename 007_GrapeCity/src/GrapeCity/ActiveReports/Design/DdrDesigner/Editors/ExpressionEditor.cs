@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 

@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
             System.Collections.ICollection components;
             // The new int[1] argument passes one zero as the command argument.
-            selection.ExecuteCommand(SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignerCommands.Edit, new int[1], out components);
+            selection.ExecuteCommand(GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerCommands.Edit, new int[1], out components);
             var reportItem = context.Instance as GrapeCity.ActiveReports.PageReportModel.ReportItem;
             // The item's Action is read after the command runs so the grid gets the edited value;
             // if the instance is not a ReportItem, the incoming value comes back unchanged.

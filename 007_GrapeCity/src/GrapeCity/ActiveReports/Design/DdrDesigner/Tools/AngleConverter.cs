@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools {
     /// <summary>

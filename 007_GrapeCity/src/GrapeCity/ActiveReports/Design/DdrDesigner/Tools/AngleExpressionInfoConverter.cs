@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using GrapeCity.ActiveReports.Core.Rendering;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.Enterprise.Data.Expressions;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 

@@ -119,12 +119,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             if (_supportsTheme)
                 _themeColorsListBox = new ColorListBox(_serviceProvider, _themeManager);
 
-            this._webColorButton.Image = global::SOLDENIX.ActiveReports.Design.Win.Internal.ImageHelper2.MakeTransparentCopy(CommonResources.Web_Colors);
+            this._webColorButton.Image = global::GrapeCity.ActiveReports.Design.Win.Internal.ImageHelper2.MakeTransparentCopy(CommonResources.Web_Colors);
             this._webColorButton.Text = _headings[1];
             this._webColorButton.Selected = true;
-            this._themeColorButton.Image = global::SOLDENIX.ActiveReports.Design.Win.Internal.ImageHelper2.MakeTransparentCopy(CommonResources.Theme_Colors);
+            this._themeColorButton.Image = global::GrapeCity.ActiveReports.Design.Win.Internal.ImageHelper2.MakeTransparentCopy(CommonResources.Theme_Colors);
             this._themeColorButton.Text = _headings[2];
-            this._customColorButton.Image = global::SOLDENIX.ActiveReports.Design.Win.Internal.ImageHelper2.MakeTransparentCopy(CommonResources.Custom_Colors);
+            this._customColorButton.Image = global::GrapeCity.ActiveReports.Design.Win.Internal.ImageHelper2.MakeTransparentCopy(CommonResources.Custom_Colors);
             this._customColorButton.Text = _headings[0];
             this._toolbar.Items.Add(_customColorButton);
             this._toolbar.Items.Add(_webColorButton);
@@ -457,7 +457,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
             // A theme manager is passed only when the host is the system property grid view.
             // Otherwise the controls get null and skip theme registration.
-            IThemeManager themeManager = global::SOLDENIX.ActiveReports.Design.Win.Internal.DesignerServiceHelper.IsSystemPropertyGridView(winFormsEditService) ? (serviceProvider.GetService(typeof(ArDesigner.IPackageService)) as ArDesigner.IPackageService)?.ThemeManager : null;
+            IThemeManager themeManager = global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerServiceHelper.IsSystemPropertyGridView(winFormsEditService) ? (serviceProvider.GetService(typeof(ArDesigner.IPackageService)) as ArDesigner.IPackageService)?.ThemeManager : null;
             // drop down color selector control
             ColorDropDown colorControl =
                 new ColorDropDown(winFormsEditService, theme, selectedColor, serviceProvider,

@@ -59,9 +59,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
 				if (query != null)
 				{					
-                    IDesignerHost host = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(IDesignerHost), context) as IDesignerHost;
+                    IDesignerHost host = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(IDesignerHost), context) as IDesignerHost;
 
-					PageReport report = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetReportFromServiceProvider( host );
+					PageReport report = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetReportFromServiceProvider( host );
 					foreach (PageReportModel.DataSource source in report.DataSources)
 					{
 						// Data source names match case-insensitively.
@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			{
                 string connString;
 
-                PageReportModel.DataSource ds = SOLDENIX.ActiveReports.Design.Win.Internal.ReportExplorerTree.LoadSharedDataSource( sp, source.DataSourceReference, out connString );
+                PageReportModel.DataSource ds = GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorerTree.LoadSharedDataSource( sp, source.DataSourceReference, out connString );
 
 				if (ds == null)
 				{

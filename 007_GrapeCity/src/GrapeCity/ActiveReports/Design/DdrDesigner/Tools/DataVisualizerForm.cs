@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
     using System.ComponentModel.Design;
     using System.Windows.Forms;
     using System.Drawing;
-    using SOLDENIX.ActiveReports.Design.Win.Internal;
+    using GrapeCity.ActiveReports.Design.Win.Internal;
     using GrapeCity.ActiveReports.Core.Rendering;
     using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DataVisualizers;
     using GrapeCity.ActiveReports.Design.Resources;

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Globalization;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {

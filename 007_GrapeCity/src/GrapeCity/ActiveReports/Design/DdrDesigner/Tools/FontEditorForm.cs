@@ -73,8 +73,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			this.Font = GrapeCity.ActiveReports.Viewer.Win.DefaultFontFactory.ApplicationDefaultFont;
 
 			this._editedItem = item;
-			this._host = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.ComponentModel.Design.IDesignerHost), context) as System.ComponentModel.Design.IDesignerHost;
-			this._expressionEvaluator = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService), context) as GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService;
+			this._host = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.ComponentModel.Design.IDesignerHost), context) as System.ComponentModel.Design.IDesignerHost;
+			this._expressionEvaluator = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService), context) as GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService;
 			// When a required service is missing, the constructor returns before Initialize. The
 			// form is then left without its InitializeComponent controls.
 			if (this._host == null)
@@ -82,13 +82,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				return;
 			}
 
-			this._themeService = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Rdl.Themes.ITheme), context) as GrapeCity.ActiveReports.Rdl.Themes.ITheme;
+			this._themeService = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Rdl.Themes.ITheme), context) as GrapeCity.ActiveReports.Rdl.Themes.ITheme;
 			if (this._themeService == null)
 			{
 				return;
 			}
 
-			this._uiService = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.Windows.Forms.Design.IUIService), context) as System.Windows.Forms.Design.IUIService;
+			this._uiService = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.Windows.Forms.Design.IUIService), context) as System.Windows.Forms.Design.IUIService;
 
 			// Lists and controls are built only when a starting font could be resolved.
 			if (this.InitStyle())
@@ -105,20 +105,20 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 		{
 			this.Font = GrapeCity.ActiveReports.Viewer.Win.DefaultFontFactory.ApplicationDefaultFont;
 
-			this._host = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.ComponentModel.Design.IDesignerHost), context) as System.ComponentModel.Design.IDesignerHost;
-			this._expressionEvaluator = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService), context) as GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService;
+			this._host = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.ComponentModel.Design.IDesignerHost), context) as System.ComponentModel.Design.IDesignerHost;
+			this._expressionEvaluator = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService), context) as GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService;
 			if (this._host == null)
 			{
 				return;
 			}
 
-			this._themeService = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Rdl.Themes.ITheme), context) as GrapeCity.ActiveReports.Rdl.Themes.ITheme;
+			this._themeService = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Rdl.Themes.ITheme), context) as GrapeCity.ActiveReports.Rdl.Themes.ITheme;
 			if (this._themeService == null)
 			{
 				return;
 			}
 
-			this._selectionService = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.ComponentModel.Design.ISelectionService), context) as System.ComponentModel.Design.ISelectionService;
+			this._selectionService = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.ComponentModel.Design.ISelectionService), context) as System.ComponentModel.Design.ISelectionService;
 			if (this._selectionService == null)
 			{
 				return;
@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			// current selection, which InitStyle and ApplyChangesToSelection read later.
 			this._selectionService.SetSelectedComponents((System.Collections.ICollection)context.Instance);
 
-			this._uiService = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.Windows.Forms.Design.IUIService), context) as System.Windows.Forms.Design.IUIService;
+			this._uiService = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.Windows.Forms.Design.IUIService), context) as System.Windows.Forms.Design.IUIService;
 
 			if (this.InitStyle())
 			{
@@ -262,7 +262,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				// dialog is open; nothing is written back until OK. For a ReportItem or
 				// IReportItemChild the property holds a Style itself; otherwise it holds a
 				// StyleDesigner and its Style is used.
-				var localSD = new GrapeCity.ActiveReports.Design.DdrDesigner.Designers.StyleDesigner((GrapeCity.ActiveReports.PageReportModel.Style)SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Clone(selectedItem is GrapeCity.ActiveReports.PageReportModel.ReportItem || selectedItem is GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IReportItemChild
+				var localSD = new GrapeCity.ActiveReports.Design.DdrDesigner.Designers.StyleDesigner((GrapeCity.ActiveReports.PageReportModel.Style)GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Clone(selectedItem is GrapeCity.ActiveReports.PageReportModel.ReportItem || selectedItem is GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IReportItemChild
 #pragma warning disable format
                                                       ? propDescriptor.GetValue(item)
                                                       : ((GrapeCity.ActiveReports.Design.DdrDesigner.Designers.StyleDesigner)propDescriptor.GetValue(item)).Style), new Styles[0], false);
@@ -563,7 +563,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
 			// Families that are not installed, including expressions that do not evaluate to a
 			// font name, clear the preview text instead of building a GDI+ Font.
-			if (!SOLDENIX.ActiveReports.Design.Win.Internal.SystemFonts2.IsSystemFont(family))
+			if (!GrapeCity.ActiveReports.Design.Win.Internal.SystemFonts2.IsSystemFont(family))
 			{
 				this.lblFontPreview.Text = string.Empty;
 				return;
@@ -574,7 +574,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
 			// ValidateStyle is applied before the Font is built, because a family may not support
 			// the requested style combination.
-			style = SOLDENIX.ActiveReports.Design.Win.Internal.SystemFonts2.ValidateStyle(family, style);
+			style = GrapeCity.ActiveReports.Design.Win.Internal.SystemFonts2.ValidateStyle(family, style);
 			this.lblFontPreview.Font = new System.Drawing.Font(family, size, style);
 		}
 
@@ -774,7 +774,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				}
 			}
 
-			foreach (var ffsize in SOLDENIX.ActiveReports.Design.Win.Internal.SystemFonts2.SizeList)
+			foreach (var ffsize in GrapeCity.ActiveReports.Design.Win.Internal.SystemFonts2.SizeList)
 			{
 				_ = this.listFontSizes.Items.Add(ffsize + "pt");
 			}
@@ -803,7 +803,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				}
 			}
 
-			foreach (var item in SOLDENIX.ActiveReports.Design.Win.Internal.SystemFonts2.NameList)
+			foreach (var item in GrapeCity.ActiveReports.Design.Win.Internal.SystemFonts2.NameList)
 			{
 				_ = this.listFontFamilies.Items.Add(item);
 			}
@@ -893,7 +893,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 					format.FormatFlags |= System.Drawing.StringFormatFlags.DirectionRightToLeft;
 				}
 
-				var fStyle = SOLDENIX.ActiveReports.Design.Win.Internal.SystemFonts2.ValidateStyle(fontName, System.Drawing.FontStyle.Regular);
+				var fStyle = GrapeCity.ActiveReports.Design.Win.Internal.SystemFonts2.ValidateStyle(fontName, System.Drawing.FontStyle.Regular);
 #pragma warning disable format
                 // Sample size is AbTextWidth / 3 = 10, in the font's default unit, so that it fits
                 // the 30-px sample column.
@@ -1053,7 +1053,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 							// through the property descriptor. Setting the property, rather than
 							// changing the live object, is what lets the designer record the
 							// change.
-							var style = (GrapeCity.ActiveReports.PageReportModel.Style)SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Clone(propDescriptor.GetValue(item));
+							var style = (GrapeCity.ActiveReports.PageReportModel.Style)GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Clone(propDescriptor.GetValue(item));
 
 							var styleDesigner1 = new GrapeCity.ActiveReports.Design.DdrDesigner.Designers.StyleDesigner(style, new Styles[] { Styles.Font }, false)
 							{
@@ -1109,12 +1109,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
 		private int ScaleX(int value)
 		{
-			return this.MulDiv(value, SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.dpiX, FontEditorForm.DefaultDpi);
+			return this.MulDiv(value, GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.dpiX, FontEditorForm.DefaultDpi);
 		}
 
 		private int ScaleY(int value)
 		{
-			return this.MulDiv(value, SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.dpiY, FontEditorForm.DefaultDpi);
+			return this.MulDiv(value, GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.dpiY, FontEditorForm.DefaultDpi);
 		}
 
 		/// <summary>

@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			if( _standardValues == null )
 			{
 
-				System.Collections.ICollection values = SOLDENIX.ActiveReports.Design.Win.Internal.SystemFonts2.SizeList;
+				System.Collections.ICollection values = GrapeCity.ActiveReports.Design.Win.Internal.SystemFonts2.SizeList;
 				object[] unitValues = new object[values.Count + 2];
 				// The two theme font entries always take slots 0 and 1, ahead of the fixed sizes;
 				// each listed size gets "pt" appended, so "10" becomes "10pt".

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {

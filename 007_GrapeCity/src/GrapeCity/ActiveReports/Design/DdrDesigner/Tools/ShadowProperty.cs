@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 	using System.Linq;
 	using GrapeCity.ActiveReports.Core.Rendering.Tools;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 
 	/// <summary>
 	/// Wraps another descriptor so the grid shows its own display name, merged attributes, default

@@ -4,7 +4,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
     using System.Collections.Specialized;
     using System.ComponentModel;
     using System.ComponentModel.Design;
-    using SOLDENIX.ActiveReports.Design.Win.Internal;
+    using GrapeCity.ActiveReports.Design.Win.Internal;
     using GrapeCity.ActiveReports.PageReportModel;
     using System.Collections.Generic;
 

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;
 using System.Linq.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.Expressions.Controls;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
             // The selection service is used instead of context.Instance, so the list is always
             // built for the primary selection.
-            ISelectionService iSelectionService = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(ISelectionService), context) as ISelectionService;
+            ISelectionService iSelectionService = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(ISelectionService), context) as ISelectionService;
             if (iSelectionService == null)
                 return new StandardValuesCollection(list);
             object selectedObject = iSelectionService.PrimarySelection;
@@ -50,8 +50,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             if (!(instance is TextBox))
                 return new StandardValuesCollection(list);
 
-            IDesignerHost host = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(IDesignerHost), context) as IDesignerHost;
-            Report report = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetReportFromServiceProvider(host);
+            IDesignerHost host = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(IDesignerHost), context) as IDesignerHost;
+            Report report = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetReportFromServiceProvider(host);
             // Dataset names are copied in report order, so HasSingleDataSet can later fall back to
             // index 0.
             string[] dataSetNames = new string[report.DataSets.Count];
@@ -71,7 +71,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                 isInsideCustomReportItem = (container as CustomReportItem).IsDataRegion;
             }
 
-            var startingWith = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetParentDataRegion(textBoxInstance);
+            var startingWith = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetParentDataRegion(textBoxInstance);
             // Outside any data region the only valid targets are datasets, so every dataset name
             // is offered.
             if (startingWith == null && !isInsideCustomReportItem)
@@ -121,7 +121,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             // next data region from it.
             if (!(container is DataRegion))
             {
-                parent = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetParentDataRegion(container);
+                parent = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetParentDataRegion(container);
                 if (parent == null)
                 {
                     // With no enclosing data region, a custom report item data region further up
@@ -157,7 +157,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
                     if (!(container is DataRegion))
                     {
-                        parent = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetParentDataRegion(container);
+                        parent = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetParentDataRegion(container);
                     }
                     else
                     {
@@ -198,7 +198,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             // their data from the parent scope.
             if (startingWith.Parent is Body)
             {
-                string boundDataSetName = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetBoundDataSetName(startingWith as IReportComponentContainer);
+                string boundDataSetName = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetBoundDataSetName(startingWith as IReportComponentContainer);
                 if (string.IsNullOrEmpty(boundDataSetName))
                 {
                     // An unbound region in a report with exactly one dataset is taken to use that
@@ -492,7 +492,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                 parent = criContainer as DataRegion;
                 if (parent == null)
                 {
-                    parent = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetParentDataRegion(criContainer);
+                    parent = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetParentDataRegion(criContainer);
                 }
                 if (parent != null)
                 {

@@ -4,7 +4,7 @@ using System.Drawing.Design;
 using System.Globalization;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using Style = GrapeCity.ActiveReports.PageReportModel.Style;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools

@@ -4,7 +4,7 @@ using System.Drawing.Design;
 using System.ComponentModel.Design;
 using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {

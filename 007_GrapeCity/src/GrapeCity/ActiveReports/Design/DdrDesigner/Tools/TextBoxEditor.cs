@@ -21,9 +21,9 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Rdl.Themes;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
-using SOLDENIX.ActiveReports.Design.Win.Internal.Constants;
-using SOLDENIX.ActiveReports.Design.Win.Internal.Serialization;
+using GrapeCity.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal.Constants;
+using GrapeCity.ActiveReports.Design.Win.Internal.Serialization;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {

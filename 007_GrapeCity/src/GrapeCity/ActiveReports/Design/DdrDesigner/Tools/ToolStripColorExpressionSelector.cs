@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DropDown;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Rdl.Themes;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Linq;
 using System.Windows.Forms.Design;
 

@@ -5,7 +5,7 @@ using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using WrappedAction = GrapeCity.ActiveReports.PageReportModel.Action;
 using WrappedApplyParametersAction = GrapeCity.ActiveReports.PageReportModel.ApplyParametersAction;
 using WrappedSliceAction = GrapeCity.ActiveReports.PageReportModel.SliceAction;

@@ -30,7 +30,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.FormatWizards;
 using GrapeCity.ActiveReports.Design.Win.Common;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ChartEditor;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Proxies;
-using SOLDENIX.ActiveReports.Serialization;
+using GrapeCity.ActiveReports.Serialization;
 using Markers = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Markers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Trees.Markers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Proxies.Docking;

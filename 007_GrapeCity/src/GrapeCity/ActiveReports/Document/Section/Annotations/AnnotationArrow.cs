@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.IO;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Document.Drawing;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 
 namespace GrapeCity.ActiveReports.Document.Section.Annotations
 {

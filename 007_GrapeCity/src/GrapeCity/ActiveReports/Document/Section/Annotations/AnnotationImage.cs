@@ -3,7 +3,7 @@ using System.Drawing;
 using System.IO;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Document.Drawing;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 using Image = GrapeCity.ActiveReports.Document.Drawing.Image;
 
 namespace GrapeCity.ActiveReports.Document.Section.Annotations

@@ -4,7 +4,7 @@ using System.IO;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Document.Drawing.Drawing2D;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 using StringFormat = GrapeCity.ActiveReports.Document.Drawing.StringFormat;
 using StringAlignment = GrapeCity.ActiveReports.Document.Drawing.StringAlignment;

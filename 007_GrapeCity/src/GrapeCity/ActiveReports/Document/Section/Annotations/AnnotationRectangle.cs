@@ -1,5 +1,5 @@
 using System.ComponentModel;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 
 namespace GrapeCity.ActiveReports.Document.Section.Annotations
 {

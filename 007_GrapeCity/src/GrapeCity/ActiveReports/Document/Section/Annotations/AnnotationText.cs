@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 
 namespace GrapeCity.ActiveReports.Document.Section.Annotations;
 

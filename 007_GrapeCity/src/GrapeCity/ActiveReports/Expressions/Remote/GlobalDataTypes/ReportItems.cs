@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table;

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 using GrapeCity.ActiveReports.Core.Rendering.Interactivity;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components
 {

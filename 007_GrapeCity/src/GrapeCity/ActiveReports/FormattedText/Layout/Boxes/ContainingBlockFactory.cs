@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.FormattedText.Layout.Boxes {
   ///<summary>Represents factory of <see cref="IContainingBlock"/> instances</summary>

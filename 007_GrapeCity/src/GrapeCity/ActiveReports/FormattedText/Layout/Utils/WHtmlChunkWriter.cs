@@ -4,7 +4,7 @@ using System.Linq;
 using System.Xml;
 using System.Xml.Schema;
 using System.Globalization;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.Rendering.Formatters;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;

@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Rdl.AssemblyResources;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.Expressions.Services;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using DV = GrapeCity.ActiveReports.PageReportModel.DV;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 

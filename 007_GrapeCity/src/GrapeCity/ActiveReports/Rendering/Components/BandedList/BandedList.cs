@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.BandedList;
 using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.RenderingTree.Tools;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.BandedList
 {

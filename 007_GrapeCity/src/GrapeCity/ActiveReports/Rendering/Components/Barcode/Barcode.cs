@@ -16,7 +16,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Barcode
 {
-	internal sealed class Barcode : SOLDENIX.ActiveReports.Core.Rendering.Internal.ReportItemProgramBase, IBarcodeReportItem, IAztecBarcode
+	internal sealed class Barcode : GrapeCity.ActiveReports.Core.Rendering.Internal.ReportItemProgramBase, IBarcodeReportItem, IAztecBarcode
 		, ICustomReportItem, IDocumentMapItem, IBarcodeRdfRenderer
 		, IStaticItem, IAccessibleItem
 	{

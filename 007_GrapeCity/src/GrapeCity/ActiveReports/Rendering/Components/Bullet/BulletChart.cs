@@ -5,8 +5,8 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Rendering.Components.Dashboard;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
-using gcaacore = SOLDENIX.ActiveReports.Core;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
+using gcaacore = GrapeCity.ActiveReports.Core;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Bullet
 {

@@ -9,7 +9,7 @@ using System.IO.Compression;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Expressions;
 using GrapeCity.ActiveReports.Extensibility.Rendering;

@@ -118,7 +118,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.DV
           return PageReportModel.DV.LegendType.Size;
       }
 
-      SOLDENIX.ActiveReports.Core.Rendering.Internal.ThrowHelper.ThrowInvalidOperation();
+      GrapeCity.ActiveReports.Core.Rendering.Internal.ThrowHelper.ThrowInvalidOperation();
       // Needed only so the method compiles, since the compiler cannot see that the throw helper
       // never returns.
       return default(PageReportModel.DV.LegendType);

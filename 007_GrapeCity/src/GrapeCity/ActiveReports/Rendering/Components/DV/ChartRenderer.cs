@@ -22,7 +22,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.DV
     using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
     using GrapeCity.ActiveReports.Rendering.Text;
     using GrapeCity.ActiveReports.Core.Rendering.Components;
-    using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+    using GrapeCity.ActiveReports.Core.Rendering.Internal;
     using AggregateType = GrapeCity.ActiveReports.PageReportModel.DV.AggregateType;
 
     /// <summary>

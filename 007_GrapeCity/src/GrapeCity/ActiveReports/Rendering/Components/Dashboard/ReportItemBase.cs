@@ -5,9 +5,9 @@ using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Tools;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
-using gcaacore = SOLDENIX.ActiveReports.Core;
+using gcaacore = GrapeCity.ActiveReports.Core;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Dashboard
 {

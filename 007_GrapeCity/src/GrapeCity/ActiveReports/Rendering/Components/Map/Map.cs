@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
 	using GrapeCity.ActiveReports.Core.Rendering.Document;
 	using GrapeCity.ActiveReports.Core.Rendering.Expressions;
 	using GrapeCity.ActiveReports.Core.Rendering.Tools;
-	using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+	using GrapeCity.ActiveReports.Core.Rendering.Internal;
 	using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 	using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 	using GrapeCity.ActiveReports.Extensibility.Rendering.Trace;

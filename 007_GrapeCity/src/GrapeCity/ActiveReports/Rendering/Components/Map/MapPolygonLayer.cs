@@ -20,10 +20,10 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
         private readonly IExpressionEvaluatorService _layerScope;
         private readonly IMapImageLocator _imageLocator;
 
-        private readonly Lazy<SOLDENIX.ActiveReports.Core.Rendering.Internal.MapColorScaleBase> _colorRule;
-        private readonly Lazy<SOLDENIX.ActiveReports.Core.Rendering.Internal.MapColorScaleBase> _centerColorRule;
-        private readonly Lazy<SOLDENIX.ActiveReports.Core.Rendering.Internal.MapSizeSteps> _centerSizeRule;
-        private readonly Lazy<SOLDENIX.ActiveReports.Core.Rendering.Internal.MapMarkerScale> _centerMarkerRule;
+        private readonly Lazy<GrapeCity.ActiveReports.Core.Rendering.Internal.MapColorScaleBase> _colorRule;
+        private readonly Lazy<GrapeCity.ActiveReports.Core.Rendering.Internal.MapColorScaleBase> _centerColorRule;
+        private readonly Lazy<GrapeCity.ActiveReports.Core.Rendering.Internal.MapSizeSteps> _centerSizeRule;
+        private readonly Lazy<GrapeCity.ActiveReports.Core.Rendering.Internal.MapMarkerScale> _centerMarkerRule;
 
         public MapPolygonLayer(GrapeCity.ActiveReports.PageReportModel.MapPolygonLayer layer, IExpressionEvaluatorService layerScope, ISpatialDataProvider dataProvider,
             IStyleFactory styleFactory, IMapImageLocator imageLocator, IActionFactory actionFactory, Lazy<double> shadowIntensity)
@@ -35,43 +35,43 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
 
             // Each rule is built once on first use; a missing rules block yields null, and every
             // consumer null-checks the result.
-            _colorRule = new Lazy<SOLDENIX.ActiveReports.Core.Rendering.Internal.MapColorScaleBase>(() =>
+            _colorRule = new Lazy<GrapeCity.ActiveReports.Core.Rendering.Internal.MapColorScaleBase>(() =>
             {
                 if (_layer.MapPolygonRules == null) return null;
                 return CreateRule(_layer.MapPolygonRules.MapColorRule, layerScope);
             });
-            _centerColorRule = new Lazy<SOLDENIX.ActiveReports.Core.Rendering.Internal.MapColorScaleBase>(() =>
+            _centerColorRule = new Lazy<GrapeCity.ActiveReports.Core.Rendering.Internal.MapColorScaleBase>(() =>
             {
                 if (_layer.MapCenterPointRules == null) return null;
                 return CreateRule(_layer.MapCenterPointRules.MapColorRule, layerScope);
             });
-            _centerSizeRule = new Lazy<SOLDENIX.ActiveReports.Core.Rendering.Internal.MapSizeSteps>(() =>
+            _centerSizeRule = new Lazy<GrapeCity.ActiveReports.Core.Rendering.Internal.MapSizeSteps>(() =>
             {
                 if (_layer.MapCenterPointRules == null) return null;
                 return CreateRule(_layer.MapCenterPointRules.MapSizeRule, layerScope);
             });
-            _centerMarkerRule = new Lazy<SOLDENIX.ActiveReports.Core.Rendering.Internal.MapMarkerScale>(() =>
+            _centerMarkerRule = new Lazy<GrapeCity.ActiveReports.Core.Rendering.Internal.MapMarkerScale>(() =>
             {
                 if (_layer.MapCenterPointRules == null) return null;
                 return CreateRule(_layer.MapCenterPointRules.MapMarkerRule, layerScope);
             });
         }
 
-        private SOLDENIX.ActiveReports.Core.Rendering.Internal.MapColorScaleBase ColorRule => _colorRule.Value;
+        private GrapeCity.ActiveReports.Core.Rendering.Internal.MapColorScaleBase ColorRule => _colorRule.Value;
 
-        private SOLDENIX.ActiveReports.Core.Rendering.Internal.MapColorScaleBase CenterColorRule => _centerColorRule.Value;
+        private GrapeCity.ActiveReports.Core.Rendering.Internal.MapColorScaleBase CenterColorRule => _centerColorRule.Value;
 
-        private SOLDENIX.ActiveReports.Core.Rendering.Internal.MapSizeSteps CenterSizeRule => _centerSizeRule.Value;
+        private GrapeCity.ActiveReports.Core.Rendering.Internal.MapSizeSteps CenterSizeRule => _centerSizeRule.Value;
 
-        private SOLDENIX.ActiveReports.Core.Rendering.Internal.MapMarkerScale CenterMarkerRule => _centerMarkerRule.Value;
+        private GrapeCity.ActiveReports.Core.Rendering.Internal.MapMarkerScale CenterMarkerRule => _centerMarkerRule.Value;
 
         protected override IMapSpatialElement CreateElement(SpatialData data, int index)
         {
             var scope = data.Scope;
             // A per-shape template from the data overrides the layer template, and such a shape
             // then ignores the layer color rule entirely.
-            var template = data is SOLDENIX.ActiveReports.Core.Rendering.Internal.IMapSpatialTemplates f && f.Template is MapPolygonTemplate newTemplate ? newTemplate : _layer.MapPolygonTemplate;
-            var skipRules = data is SOLDENIX.ActiveReports.Core.Rendering.Internal.IMapSpatialTemplates t && t.Template is MapPolygonTemplate;
+            var template = data is GrapeCity.ActiveReports.Core.Rendering.Internal.IMapSpatialTemplates f && f.Template is MapPolygonTemplate newTemplate ? newTemplate : _layer.MapPolygonTemplate;
+            var skipRules = data is GrapeCity.ActiveReports.Core.Rendering.Internal.IMapSpatialTemplates t && t.Template is MapPolygonTemplate;
             var colorRule = skipRules ? null : ColorRule;
 
             // The style is deferred until drawn; without a template style it is null, otherwise
@@ -80,7 +80,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
             { 
                 var st = StyleFactory.Create(template.Style, scope);
                 return template.Style != null
-                    ? new SOLDENIX.ActiveReports.Core.Rendering.Internal.StyleOverride(st, LookupRuleValue(colorRule, scope, st.BackgroundColor))
+                    ? new GrapeCity.ActiveReports.Core.Rendering.Internal.StyleOverride(st, LookupRuleValue(colorRule, scope, st.BackgroundColor))
                     : null;
             });
             var hidden = new Lazy<bool>(() => scope.Evaluate<bool>(template.Hidden));
@@ -98,8 +98,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
 
             // The center marker follows the same rule as the polygon: a per-shape marker template
             // disables the center color, size and marker rules.
-            var marker = data is SOLDENIX.ActiveReports.Core.Rendering.Internal.IMapSpatialTemplates z && z.MarkerTemplate is MapMarkerTemplate markerTemplate ? markerTemplate : _layer.MapCenterPointTemplate;
-            var markerSkipRules = data is SOLDENIX.ActiveReports.Core.Rendering.Internal.IMapSpatialTemplates y && y.MarkerTemplate is MapMarkerTemplate;
+            var marker = data is GrapeCity.ActiveReports.Core.Rendering.Internal.IMapSpatialTemplates z && z.MarkerTemplate is MapMarkerTemplate markerTemplate ? markerTemplate : _layer.MapCenterPointTemplate;
+            var markerSkipRules = data is GrapeCity.ActiveReports.Core.Rendering.Internal.IMapSpatialTemplates y && y.MarkerTemplate is MapMarkerTemplate;
             var markerColorRule = markerSkipRules ? null : CenterColorRule;
             var markerSizeRule = markerSkipRules ? null : CenterSizeRule;
             var markerMarkerRule = markerSkipRules ? null : CenterMarkerRule;
@@ -108,7 +108,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
             var mark = CreateMarker($"PolygonMarker{index}", marker, scope, markerColorRule, markerSizeRule, markerMarkerRule);
             mark.Action = CreateAction(marker, scope);
             
-            var element = new SOLDENIX.ActiveReports.Core.Rendering.Internal.MapPolygonElement(
+            var element = new GrapeCity.ActiveReports.Core.Rendering.Internal.MapPolygonElement(
                 $"Polygon{index}", data.Shape, style, hidden, offsetX, offsetY, scale, labelVisibility, label, labelPlacement, toolTip, centerOffsetX, centerOffsetY, mark, Transparency, ShadowIntensity)
             {
                 Action = CreateAction(template, scope),
@@ -181,13 +181,13 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
                 var mi = markerTemplate.MapMarker.MapMarkerImage;
                 if (mi != null)
                 {
-                    image = new SOLDENIX.ActiveReports.Core.Rendering.Internal.MapMarkerImageSource(_imageLocator, _layerScope.Evaluate(mi.Source, ImageSource.External),
+                    image = new GrapeCity.ActiveReports.Core.Rendering.Internal.MapMarkerImageSource(_imageLocator, _layerScope.Evaluate(mi.Source, ImageSource.External),
                         _layerScope.Evaluate<string>(mi.MIMEType), _layerScope.Evaluate(mi.Value),
                         _layerScope.Evaluate(mi.TransparentColor, "Transparent"), _layerScope.Evaluate(mi.ResizeMode, MapImageResizeMode.AutoFit));
                 }
             }
 
-            var markStyle = SOLDENIX.ActiveReports.Core.Rendering.Internal.EnumConverter2.Convert(legendStyle);
+            var markStyle = GrapeCity.ActiveReports.Core.Rendering.Internal.EnumConverter2.Convert(legendStyle);
             // Polygon color entries use a rectangle swatch with no image or size; center-point
             // entries share the marker's style, image and size.
             var colors = ProcessRule(legend.Name, ColorRule, polygonMarker, null, (string)null, polygonStyle);

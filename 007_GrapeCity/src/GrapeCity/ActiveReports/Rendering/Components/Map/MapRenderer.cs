@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
     using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
     using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
     using GrapeCity.ActiveReports.Rendering.Text;
-    using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+    using GrapeCity.ActiveReports.Core.Rendering.Internal;
     using System;
     using System.ComponentModel;
     using System.Linq;

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using System.ComponentModel;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.Core.Rendering.Expressions;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 using GrapeCity.ActiveReports.PageReportModel;

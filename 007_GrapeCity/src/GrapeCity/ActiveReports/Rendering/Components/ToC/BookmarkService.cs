@@ -2,8 +2,8 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 
-using SOLDENIX.ActiveReports.Core.Rendering.Caching;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Caching;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using System.Linq;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.ToC

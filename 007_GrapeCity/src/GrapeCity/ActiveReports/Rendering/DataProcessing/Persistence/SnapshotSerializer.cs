@@ -4,7 +4,7 @@ using System.Text.Encodings.Web;
 using System.Text.Json;
 using System.Threading;
 using System.Threading.Tasks;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.DataProcessing.Persistence
 {

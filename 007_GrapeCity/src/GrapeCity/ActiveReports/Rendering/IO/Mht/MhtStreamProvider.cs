@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 using GrapeCity.ActiveReports.Extensibility.Rendering.IO;
 using GrapeCity.ActiveReports.ReportsCore.AssemblyResources;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.IO.Mht {
 	/// <summary>

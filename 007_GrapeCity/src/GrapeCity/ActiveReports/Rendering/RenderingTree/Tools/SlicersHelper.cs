@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Rendering.RenderingTree.Tools
         /// <returns>Slicers initial states</returns>
         public static Enterprise.Data.DataEngine.DataProcessing.SlicerState[] EvaluateInitialState(Report report, ResourceLocator resourceLocator, DataTreeBuilderConfig dataConfig)
         {
-            var getDataSetFn = SOLDENIX.ActiveReports.Core.Rendering.Internal.DataSetProvider.CreateGetDataSetFn(report, resourceLocator);
+            var getDataSetFn = GrapeCity.ActiveReports.Core.Rendering.Internal.DataSetProvider.CreateGetDataSetFn(report, resourceLocator);
             var getRecordSetFn = EngineDataProcessor.CreateGetRecordSetFn(report, resourceLocator, dataConfig);
             var evalFn = DataTreeBuilder.EvalExpressionsInDataSetFn(getDataSetFn, getRecordSetFn);
             // The result has one state per slicer, in the report's slicer order.
@@ -63,7 +63,7 @@ namespace GrapeCity.ActiveReports.Rendering.RenderingTree.Tools
             if (!string.IsNullOrEmpty(dataSetRef?.DataSetName))
             {
                 var dataSetName = dataSetRef.DataSetName;
-                var exprList = new[] { SOLDENIX.ActiveReports.Core.Rendering.Internal.ExpressionTreeExtensions.ToFieldExpression(dataSetRef.ValueField) };
+                var exprList = new[] { GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionTreeExtensions.ToFieldExpression(dataSetRef.ValueField) };
                 return evalFn.Invoke(dataSetName, exprList).Select(item => item[0]);
             }
             var valuesCollections = defValue.Values;

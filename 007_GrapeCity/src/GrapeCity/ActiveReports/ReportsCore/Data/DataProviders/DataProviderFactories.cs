@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Configuration;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using System;
 using System.Collections.Generic;
 using System.Data.Common;

@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Linq;
 using GrapeCity.ActiveReports.Extensibility.Data;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 
 #pragma warning disable 1591
 namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders

@@ -4,7 +4,7 @@ using System.Data.Common;
 using System.Linq;
 using GrapeCity.ActiveReports.Extensibility.Data;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
-using SOLDENIX.ActiveReports.Internal;
+using GrapeCity.ActiveReports.Internal;
 using static System.String;
 
 namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders

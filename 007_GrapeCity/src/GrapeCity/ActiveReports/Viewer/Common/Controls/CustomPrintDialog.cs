@@ -9,8 +9,7 @@ using GrapeCity.ActiveReports.Tools;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Viewer.Common.Properties;
 using GrapeCity.Viewer.Common;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
-using static SOLDENIX.ActiveReports.Viewer.Common.Internal.emc;
+using static GrapeCity.ActiveReports.Viewer.Common.Internal.emc;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Controls
 {

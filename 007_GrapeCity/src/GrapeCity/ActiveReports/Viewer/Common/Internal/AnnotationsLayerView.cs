@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Viewer.Common.Properties;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Implementation;

@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Implementation;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

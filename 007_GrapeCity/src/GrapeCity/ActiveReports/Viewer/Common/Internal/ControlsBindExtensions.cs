@@ -1,6 +1,6 @@
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
-	using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+	using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 	using System;
 	using System.ComponentModel;

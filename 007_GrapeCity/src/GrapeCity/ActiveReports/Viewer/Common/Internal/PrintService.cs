@@ -27,11 +27,11 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 		/// <param name="usePrintingThread">If set to <c>true</c> use separate thread for rendering.</param>
 		public bool Print(DocumentModel documentModel, ReportModelBase reportModel, IApplicationContext context, bool showPrintDialog, bool showPrintProgressDialog, bool usePrintingThread)
 		{
-			return SOLDENIX.ActiveReports.Viewer.Common.Internal.ReportPrintHelpers.Print(documentModel, reportModel, context, showPrintDialog, showPrintProgressDialog, usePrintingThread);
+			return GrapeCity.ActiveReports.Viewer.Common.Internal.ReportPrintHelpers.Print(documentModel, reportModel, context, showPrintDialog, showPrintProgressDialog, usePrintingThread);
 		}
         public bool Print(DocumentModel documentModel, ReportModelBase reportModel, IApplicationContext context, PrintingSettings settings)
         {
-            return SOLDENIX.ActiveReports.Viewer.Common.Internal.ReportPrintHelpers.Print(documentModel, reportModel, context, settings);
+            return GrapeCity.ActiveReports.Viewer.Common.Internal.ReportPrintHelpers.Print(documentModel, reportModel, context, settings);
         }
 
         /// <summary>

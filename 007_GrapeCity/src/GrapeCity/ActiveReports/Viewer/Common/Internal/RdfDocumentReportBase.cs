@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Rendering.Components.ToC;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

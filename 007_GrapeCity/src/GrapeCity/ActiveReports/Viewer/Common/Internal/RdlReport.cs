@@ -21,7 +21,6 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.PageSetup;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
 using Size = GrapeCity.Viewer.Common.Size;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal

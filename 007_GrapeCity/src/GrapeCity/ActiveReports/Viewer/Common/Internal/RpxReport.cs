@@ -15,7 +15,7 @@ using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.DocumentFormat;
 using GrapeCity.Viewer.Common.Model.PageSetup;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 using IReportParameter = GrapeCity.Viewer.Common.Model.IReportParameter;
 

@@ -14,7 +14,7 @@ using GrapeCity.ActiveReports.Rendering.IO;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Drawing.Core;
 using System.IO.Compression;
 using GrapeCity.ActiveReports.Chart.Designer;

@@ -2,7 +2,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
   using GrapeCity.Viewer.Common;
   using GrapeCity.Viewer.Common.Model;
-  using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+  using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
   public sealed class WindowsApplicationContext : BaseApplicationContext
   {

@@ -11,7 +11,6 @@ using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Interactivity;
 using GrapeCity.Viewer.Common.Model.PageSetup;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
 
 using JetBrains.Annotations;
 

@@ -2,7 +2,7 @@ using System;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Rdf
 {

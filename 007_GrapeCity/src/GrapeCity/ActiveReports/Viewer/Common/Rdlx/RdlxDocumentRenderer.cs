@@ -1,6 +1,6 @@
 using System;
 using GrapeCity.Viewer.Common;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Rdlx

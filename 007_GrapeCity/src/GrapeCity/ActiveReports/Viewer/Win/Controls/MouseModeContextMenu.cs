@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Globalization;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using System.Collections.Generic;
 using System.Linq;

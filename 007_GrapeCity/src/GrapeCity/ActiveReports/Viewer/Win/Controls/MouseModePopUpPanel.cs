@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Windows.Forms;
  
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
  
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {

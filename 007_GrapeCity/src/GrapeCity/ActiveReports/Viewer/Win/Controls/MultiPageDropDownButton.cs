@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Viewer.Win.Behaviors;
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
  
 using System;
 using System.Drawing;

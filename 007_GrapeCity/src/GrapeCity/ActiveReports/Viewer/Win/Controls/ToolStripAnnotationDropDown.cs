@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Properties;
 using GrapeCity.ActiveReports.Viewer.Win.Views;
 using GrapeCity.Viewer.Common;

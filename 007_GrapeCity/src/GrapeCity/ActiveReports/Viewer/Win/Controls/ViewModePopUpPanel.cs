@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Views.Internal.ViewModePopUp;
 using GrapeCity.ActiveReports.Viewer.Win.Internal.Controls;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Views;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Linq;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.Model;
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {

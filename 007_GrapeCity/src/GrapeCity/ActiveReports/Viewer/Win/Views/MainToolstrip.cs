@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 using GrapeCity.ActiveReports.Viewer.Win.Globalization;
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;

@@ -11,7 +11,7 @@ using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Annotations;
 using GrapeCity.Viewer.Common.ViewModel;
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using Matrix = System.Drawing.Drawing2D.Matrix;
 using Point = System.Drawing.Point;

@@ -14,7 +14,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
 using GrapeCity.ActiveReports.Viewer.Win.Properties;
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Viewer.Win.Behaviors;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;

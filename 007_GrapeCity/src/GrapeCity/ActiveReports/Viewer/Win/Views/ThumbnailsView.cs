@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
 using Size = GrapeCity.Viewer.Common.Size;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views

@@ -5,7 +5,7 @@ using System.IO;
 using System.Text;
 using GrapeCity.ActiveReports.Core.DataProviders;
 using GrapeCity.BI.Data.DataProviders.DataProviders;
-using SOLDENIX.ActiveReports.Core.DataProviders.Internal;
+using GrapeCity.ActiveReports.Core.DataProviders.Internal;
 
 namespace GrapeCity.BI.Data.DataProviders.Csv
 {

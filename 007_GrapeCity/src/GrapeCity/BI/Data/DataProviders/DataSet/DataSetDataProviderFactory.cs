@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Core.DataProviders.Internal;
+using GrapeCity.ActiveReports.Core.DataProviders.Internal;
 using System.Data;
 using System.Data.Common;
 

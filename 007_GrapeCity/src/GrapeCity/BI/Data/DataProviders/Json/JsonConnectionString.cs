@@ -3,7 +3,7 @@ using System.Linq;
 using System.Text;
 using System.IO;
 using GrapeCity.BI.Data.DataProviders.Json;
-using SOLDENIX.ActiveReports.Core.DataProviders.Internal;
+using GrapeCity.ActiveReports.Core.DataProviders.Internal;
 namespace GrapeCity.BI.Data.DataProviders.Json
 {
     /// <summary>

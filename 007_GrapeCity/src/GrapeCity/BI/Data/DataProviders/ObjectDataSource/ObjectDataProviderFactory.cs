@@ -15,7 +15,7 @@ namespace GrapeCity.BI.Data.DataProviders.ObjectDataSource
 
         public override DbConnection CreateConnection()
         {
-            return new SOLDENIX.ActiveReports.Core.DataProviders.Internal.ObjectDbConnection();
+            return new GrapeCity.ActiveReports.Core.DataProviders.Internal.ObjectDbConnection();
         }
 
         public static ObjectDataProviderFactory Instance { get; } = new ObjectDataProviderFactory();

@@ -1,6 +1,6 @@
 using System.Data.Common;
 using GrapeCity.BI.Data.DataProviders.TextProvidersBase;
-using SOLDENIX.ActiveReports.Core.DataProviders.Internal;
+using GrapeCity.ActiveReports.Core.DataProviders.Internal;
 
 namespace GrapeCity.BI.Data.DataProviders.Testing
 {

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Text;
-using SOLDENIX.ActiveReports.Core.DataProviders.Internal;
+using GrapeCity.ActiveReports.Core.DataProviders.Internal;
 
 namespace GrapeCity.BI.Data.DataProviders.Xml
 {

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Data;
 using System.Runtime.Serialization;
 using GrapeCity.BI.Data.DataProviders.DataProviders;
-using SOLDENIX.ActiveReports.Core.DataProviders;
+using GrapeCity.ActiveReports.Core.DataProviders;
 
 namespace GrapeCity.BI.Data.DataProviders.Xml
 {

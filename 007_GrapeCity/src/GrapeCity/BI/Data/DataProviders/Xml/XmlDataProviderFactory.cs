@@ -1,5 +1,5 @@
 using System.Data.Common;
-using SOLDENIX.ActiveReports.Core.DataProviders.Internal;
+using GrapeCity.ActiveReports.Core.DataProviders.Internal;
 
 namespace GrapeCity.BI.Data.DataProviders.Xml
 {

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using TelveVan.Geometry;
-using GrapeCity.Enterprise.Data.Common;
-using GrapeCity.Enterprise.Data.DataEngine.Evaluators;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
-using GrapeCity.Enterprise.Data.Expressions.Inputs;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.Aggregates
 {

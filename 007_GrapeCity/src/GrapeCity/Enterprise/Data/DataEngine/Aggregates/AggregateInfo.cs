@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
-using SOLDENIX.Data.DataEngine.Functions2;
+using GrapeCity.Data.DataEngine.Functions2;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.Aggregates
 {

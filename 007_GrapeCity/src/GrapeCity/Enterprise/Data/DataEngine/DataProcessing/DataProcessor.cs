@@ -8,7 +8,7 @@ using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using static GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
-using SOLDENIX.Data.DataEngine.Functions2;
+using GrapeCity.Data.DataEngine.Functions2;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing;

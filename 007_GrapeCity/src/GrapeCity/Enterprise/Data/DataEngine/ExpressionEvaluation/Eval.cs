@@ -15,7 +15,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.Expressions.Parser.Trees;
 using GrapeCity.Enterprise.Data.Expressions.Parser.Trees.Expressions;
 using GrapeCity.Enterprise.Data.VisualBasicReplacement;
-using SOLDENIX.Data.DataEngine.Functions2;
+using GrapeCity.Data.DataEngine.Functions2;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
 {

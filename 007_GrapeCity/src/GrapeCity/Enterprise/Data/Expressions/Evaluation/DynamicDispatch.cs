@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
-using SOLDENIX.Data.ExpressionInfo.Compilation;
+using GrapeCity.Data.ExpressionInfo.Compilation;
 
 namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 {
@@ -625,7 +625,7 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 }
 
 
-namespace SOLDENIX.Data.ExpressionInfo.Compilation
+namespace GrapeCity.Data.ExpressionInfo.Compilation
 {
 	internal static class ExpressionCompiler
 	{

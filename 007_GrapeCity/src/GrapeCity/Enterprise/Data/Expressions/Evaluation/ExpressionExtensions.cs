@@ -1,6 +1,6 @@
 using System;
 using GrapeCity.ActiveReports.Expressions;
-using SOLDENIX.Data;
+using GrapeCity.Data;
 
 namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 {
@@ -13,7 +13,7 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 		/// Adapts an IDynamicObject to the compiler's context interface so a compiled expression
 		/// can resolve names through App.
 		/// </summary>
-		private class Context : SOLDENIX.Data.ExpressionInfo.Compilation.ExpressionCompiler2.IContext
+		private class Context : GrapeCity.Data.ExpressionInfo.Compilation.ExpressionCompiler2.IContext
 		{
 			public Context(IDynamicObject externalContext)
 			{
@@ -38,9 +38,9 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 				// use the type the expression carries.
 				if (!takeTypeFromExpression)
 				{
-					return SOLDENIX.Data.ExpressionInfo.Compilation.ResultParser.Parse(expression.Expression);
+					return GrapeCity.Data.ExpressionInfo.Compilation.ResultParser.Parse(expression.Expression);
 				}
-				return SOLDENIX.Data.ExpressionInfo.Compilation.ResultParser.Parse(expression);
+				return GrapeCity.Data.ExpressionInfo.Compilation.ResultParser.Parse(expression);
 			}
 			if (expression is ConstantExpressionInfo constantExpressionInfo)
 			{
@@ -52,7 +52,7 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 			}
 			// Anything left is compiled with no context and run against the global scope, so it
 			// can only use names resolvable there.
-			return SOLDENIX.Data.ExpressionInfo.Compilation.ExpressionCompiler2.Compile(expression, null).Invoke(SOLDENIX.Data.ExpressionInfo.Compilation.ExpressionCompiler2.ncv.Global).ToObject();
+			return GrapeCity.Data.ExpressionInfo.Compilation.ExpressionCompiler2.Compile(expression, null).Invoke(GrapeCity.Data.ExpressionInfo.Compilation.ExpressionCompiler2.EvaluationContext2.Global).ToObject();
 		}
 
 		public static string EvalConstString(this ExpressionInfo expression)
@@ -79,7 +79,7 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 			}
 			if (!expression.IsExpression)
 			{
-				return Variant.FromObject(SOLDENIX.Data.ExpressionInfo.Compilation.ResultParser.Parse(expression.Expression));
+				return Variant.FromObject(GrapeCity.Data.ExpressionInfo.Compilation.ResultParser.Parse(expression.Expression));
 			}
 			if (expression is ConstantExpressionInfo constantExpressionInfo)
 			{
@@ -90,7 +90,7 @@ namespace GrapeCity.Enterprise.Data.Expressions.Evaluation
 				return Variant.Null;
 			}
 			// The expression is compiled again on every call and the result is not cached.
-			var compiledExpression = SOLDENIX.Data.ExpressionInfo.Compilation.ExpressionCompiler2.Compile(expression, null);
+			var compiledExpression = GrapeCity.Data.ExpressionInfo.Compilation.ExpressionCompiler2.Compile(expression, null);
 			Context externalContext = new Context(context);
 			return compiledExpression.Invoke(externalContext);
 		}

@@ -21,7 +21,7 @@ namespace GrapeCity.Viewer.Common.Model.PageSetup
         /// Initialize new page setup model
         /// </summary>
         public PageSetupModel()
-            : this(printerSettings: new SOLDENIX.ActiveReports.Viewer.Common.Internal.VirtualPrinterSettings(),
+            : this(printerSettings: new GrapeCity.ActiveReports.Viewer.Common.Internal.VirtualPrinterSettings(),
                    pageSettings: new PageSettingsModel(), 
                    layoutSettings: new LayoutSettingsModel(),
                    watermarkSettings: new WatermarkSettingsModel())
@@ -34,7 +34,7 @@ namespace GrapeCity.Viewer.Common.Model.PageSetup
         public static PageSetupModel CreateDefault()
         {
             return new PageSetupModel(
-                printerSettings: new SOLDENIX.ActiveReports.Viewer.Common.Internal.VirtualPrinterSettings(),
+                printerSettings: new GrapeCity.ActiveReports.Viewer.Common.Internal.VirtualPrinterSettings(),
                 pageSettings: PageSettingsModel.CreateDefault(),
                 layoutSettings: LayoutSettingsModel.CreateDefault(),
                 watermarkSettings: WatermarkSettingsModel.CreateDefault());

@@ -222,7 +222,7 @@ namespace GrapeCity.Viewer.Common.Model.PageSetup
     }
 }
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Represents undefined printer, supports metric paper sizes

@@ -1,5 +1,5 @@
 using System.Drawing;
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
 	/// <summary>
 	/// reserved color definitions for chart designer.

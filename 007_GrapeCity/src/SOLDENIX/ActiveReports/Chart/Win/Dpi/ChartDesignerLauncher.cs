@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Chart.Win;
 using GrapeCity.ActiveReports.Chart.Win.Designer;
 using GrapeCity.ActiveReports.Chart.Win.Wizard;
 
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
 
     /// <summary>

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi;
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 /// <summary>
 /// Pairs a list entry with its icon index. It displays as the entry's text, or as empty when the

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
 	/// <summary>
 	/// Signing identity constants for the chart Windows assembly.

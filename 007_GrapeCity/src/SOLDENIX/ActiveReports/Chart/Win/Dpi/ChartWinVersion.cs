@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
 	/// <summary>
 	/// Must stay in step with the chart assembly version.

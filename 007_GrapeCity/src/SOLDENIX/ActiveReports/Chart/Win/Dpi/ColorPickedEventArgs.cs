@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
 	/// <summary>
 	/// Carries the colour chosen in a ColorPicker to Picked handlers; the value is fixed at

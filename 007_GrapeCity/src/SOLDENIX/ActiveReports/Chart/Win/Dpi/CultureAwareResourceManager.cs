@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Resources;
 using System.Threading;
 
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
 	internal sealed class CultureAwareResourceManager : ResourceManager
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi {
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi {
     /// <summary>
     /// Provides utility for DPI awareness and scaling.
     /// </summary>

@@ -5,7 +5,7 @@ using ChartFont = GrapeCity.ActiveReports.Chart.Drawing.Font;
 using Image = GrapeCity.ActiveReports.Chart.Drawing.Image;
 using Drawing2DGraphicsPath = GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.GraphicsPath;
 
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi; 
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi; 
 
 internal static class GdiConversions {
 	public static Font ToGdiFont(this ChartFont font) {

@@ -16,7 +16,7 @@ using GrapeCity.ActiveReports.Chart.Win;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 using GrapeCity.ActiveReports.Chart.Win.Designer;
 
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
     /// <summary>
     /// Static helpers for the chart designer UI. The private constructor keeps the class from being

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
 	/// <summary>
 	/// Automatically accesses embedded localized strings.

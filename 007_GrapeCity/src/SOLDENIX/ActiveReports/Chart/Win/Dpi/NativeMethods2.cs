@@ -1,7 +1,7 @@
 ///<summary>
 /// Imports from user32.dll
 ///</summary>
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
 	/// <summary>
 	/// Window-message numbers and user32 imports used for custom painting.

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
 
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
     /// <summary>
     /// Event data for PanelStateChanged, holding the panel that raised it.

@@ -4,7 +4,7 @@ using System.Linq.Expressions;
 using System.Reflection;
 using System.Resources;
 
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
 	internal static class ProductInfo
 	{

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
 	/// <summary>
 	/// A pair of integers with no fixed meaning for either field.

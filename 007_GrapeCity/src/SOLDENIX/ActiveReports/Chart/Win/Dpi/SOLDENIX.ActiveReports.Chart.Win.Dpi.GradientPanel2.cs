@@ -2,7 +2,7 @@
 /// This class inherits Panel and provides the ability to define 
 /// a background gradient and also give rounded corners to the panel.
 /// </summary>
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
 
 	internal class GradientPanel2 : System.Windows.Forms.Panel

@@ -6,7 +6,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using System.Runtime.CompilerServices;
 
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi {
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi {
 	internal class ToolBarRenderer : ToolStripProfessionalRenderer {
 		/// <summary>
 		/// This is the pixel width of the drop-down arrow strip, shared by the selected border and

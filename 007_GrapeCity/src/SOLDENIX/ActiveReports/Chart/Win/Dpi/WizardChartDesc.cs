@@ -5,7 +5,7 @@ using System.Collections;
 using System.Globalization;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Win.Wizard;
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
 	internal struct WizardChartDesc
 	{

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Chart.Win.Dpi
+namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
 	/// <summary>
 	/// Holds one wizard step's button, page type, optional flag and name; the page control is

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal {
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal {
 	internal static class CollectionExtensions2 {
 		public static TCollection AddItems<TCollection, TItem>(this TCollection collection, IEnumerable<TItem> items)
 			where TCollection : ICollection<TItem> {

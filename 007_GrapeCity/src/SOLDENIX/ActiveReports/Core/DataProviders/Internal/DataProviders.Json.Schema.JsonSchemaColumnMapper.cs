@@ -4,7 +4,7 @@ using System.Linq;
 using GrapeCity.BI.Data.DataProviders.Json;
 using GrapeCity.BI.Data.DataProviders.Json.Schema;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	/// <summary>
 	/// Gives each non-object field a column number, starting at 0 with no gaps, so the data source

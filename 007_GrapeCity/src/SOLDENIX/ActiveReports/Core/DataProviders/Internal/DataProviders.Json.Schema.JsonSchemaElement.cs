@@ -5,7 +5,7 @@ using System.Text;
 using System.Text.Json;
 using System.Text.Json.Serialization;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	/// <summary>
 	/// Converts one schema element to and from a JSON object with name, type, properties and items

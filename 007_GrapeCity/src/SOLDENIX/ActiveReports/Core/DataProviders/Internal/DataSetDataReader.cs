@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	/// <summary>
 	/// 名前と型の組を表します.

@@ -4,7 +4,7 @@ using System;
 using System.Data.Common;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
     /// <summary>
     /// Provides methods for schema discovery.

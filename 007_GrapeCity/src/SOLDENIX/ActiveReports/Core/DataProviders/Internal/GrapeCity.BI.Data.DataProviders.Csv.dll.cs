@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
    static internal  class ColumnNames
    {
@@ -83,7 +83,7 @@ namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
 
 }
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
    sealed internal  class CsvDbCommand : GrapeCity.BI.Data.DataProviders.TextProvidersBase.TextDbCommand, GrapeCity.BI.Data.DataProviders.IExDbCommand
    {
@@ -220,7 +220,7 @@ namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
 
 }
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
    sealed internal  class CsvDbConnection : GrapeCity.BI.Data.DataProviders.TextProvidersBase.TextDbConnection, GrapeCity.BI.Data.DataProviders.IResourceLocatorEnabled
    {
@@ -557,7 +557,7 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
          /// The backslash again comes first, for the same reason as in EscapeMap.
          /// </summary>
          static private readonly string[][] ColumnNameEscapeMap = new string[][]{ new string[]{"\\" , @"\\"}, new string[]{"[" , @"\["}, new string[]{"]" , @"\]"
-         }, new string[]{ SOLDENIX.ActiveReports.Core.DataProviders.Internal.ResourceLookup.LookupString( 17512 ) , SOLDENIX.ActiveReports.Core.DataProviders.Internal.ResourceLookup.LookupString( 17457 ) }} ;
+         }, new string[]{ GrapeCity.ActiveReports.Core.DataProviders.Internal.ResourceLookup.LookupString( 17512 ) , GrapeCity.ActiveReports.Core.DataProviders.Internal.ResourceLookup.LookupString( 17457 ) }} ;
          const string ParsingExpressionStr = @"^(?<Name>(?(?<=\\).|[^\(\[])+)?(\(\s*(?<Type>[\w]*)\s*)?(\[\s*(?<Width>[\d]+)\s*\])?\s*(?(Type)\))";
 
          /// <summary>
@@ -650,7 +650,7 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
 
 }
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
    static internal  class ColumnTypeExtensions
    {
@@ -687,7 +687,7 @@ namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
 
 }
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
     internal  class DataErrors
    {
@@ -721,7 +721,7 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
 
       public override System.Data.Common.DbConnection CreateConnection()
       {
-         return new SOLDENIX.ActiveReports.Core.DataProviders.Internal.CsvDbConnection();
+         return new GrapeCity.ActiveReports.Core.DataProviders.Internal.CsvDbConnection();
       }
 
       /// <summary>

@@ -9,7 +9,7 @@ using System.Threading.Tasks;
 using System.Net.Http;
 using System.Data;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	internal static class HttpStreamLoader
 	{

@@ -13,7 +13,7 @@ using GrapeCity.BI.Data.DataProviders.Json.JsonPath;
 using GrapeCity.BI.Data.DataProviders.Json.Schema;
 using GrapeCity.BI.Utils.Extensions.Annotations;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	[NotNull]
 	internal sealed class JsonDataReader : TextDbDataReader

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	using System.Collections.Generic;
 	using GrapeCity.BI.Data.DataProviders.Json;

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal {
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal {
 	internal class IndexedList {
 		private readonly List<XmlFieldInfo> columns = new List<XmlFieldInfo>();
 		private readonly Dictionary<string, int> nameToOrdinal = new Dictionary<string, int>();

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	internal sealed class Inflater
 	{

@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	internal class JsonDataSource2
 	{

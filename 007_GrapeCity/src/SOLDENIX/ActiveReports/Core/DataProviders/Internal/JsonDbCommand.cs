@@ -2,9 +2,9 @@ using System;
 using System.IO;
 using GrapeCity.BI.Data.DataProviders.Json;
 using GrapeCity.BI.Data.DataProviders.TextProvidersBase;
-using SOLDENIX.ActiveReports.Core.DataProviders.Internal;
+using GrapeCity.ActiveReports.Core.DataProviders.Internal;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
     /// <summary>
     /// A command over one data source and an optional schema source; the schema source is null when

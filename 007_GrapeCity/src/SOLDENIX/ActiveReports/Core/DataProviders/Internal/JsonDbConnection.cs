@@ -5,7 +5,7 @@ using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.BI.Data.DataProviders.Json;
 using GrapeCity.BI.Data.DataProviders.TextProvidersBase;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
     /// <summary>
     /// Represents an open connection to a json data source.

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Text.Json;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	/// <summary>
 	/// 指定した名前を持つ子要素の値を列挙する JsonFilterBase オブジェクトを表します。

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	/// <summary>
 	/// A pair of integers with no fixed meaning for either field.

@@ -8,7 +8,7 @@ using System.Data.Common;
 using System.Reflection;
 using GrapeCity.BI.Data.DataProviders.ObjectDataSource;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	/// <summary>
 	/// Forward-only reader over an IEnumerable. Column metadata comes from the runtime type of the

@@ -8,7 +8,7 @@ using GrapeCity.BI.Data.DataProviders.ObjectDataSource;
 using System.Data.Common;
 using ArgumentNullException = System.ArgumentNullException;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	internal sealed class ObjectDbCommand : TextDbCommand, IExDbCommand
     {

@@ -1,6 +1,6 @@
 using System.Reflection;
-using SOLDENIX.ActiveReports.Core.DataProviders.Internal;
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+using GrapeCity.ActiveReports.Core.DataProviders.Internal;
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
     /// <summary>
     /// Describes how one reader ordinal maps onto an object: the kind, the final property, the

@@ -2,7 +2,7 @@ using GrapeCity.BI.Data.DataProviders.DataSet;
 using System;
 using System.Data;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	/// <summary>
 	/// 順序値に対応付けられたフィールドの情報を表します.

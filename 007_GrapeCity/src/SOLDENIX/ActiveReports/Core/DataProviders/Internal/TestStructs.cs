@@ -4,7 +4,7 @@ using System.Data.Common;
 using System.IO;
 using GrapeCity.BI.Data.DataProviders.TextProvidersBase;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	/// <summary>
 	/// Pairs a field name with its type; both must be non-null.

@@ -4,7 +4,7 @@ using System.Data.Common;
 using System.Globalization;
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	/// <summary>
 	/// DataSet または DataView に対する接続を表します。

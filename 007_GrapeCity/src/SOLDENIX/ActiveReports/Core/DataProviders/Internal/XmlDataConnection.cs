@@ -6,7 +6,7 @@ using System.Data;
 using System.Data.Common;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
     internal sealed class XmlDataConnection : TextDbConnection, IResourceLocatorEnabled
     {

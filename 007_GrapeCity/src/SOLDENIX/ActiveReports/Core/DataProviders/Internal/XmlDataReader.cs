@@ -6,7 +6,7 @@ using System.Xml.XPath;
 using GrapeCity.BI.Data.DataProviders.DataProviders;
 using GrapeCity.BI.Data.DataProviders.Xml;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	/// <summary>
 	/// Forward-only reader over the nodes of an XPath iterator; each row is one node and each

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Xml;
 using GrapeCity.BI.Data.DataProviders.Xml;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
     internal static class XmlNodeBuilder
     {

@@ -5,7 +5,7 @@ using System.Xml;
 using System.Xml.XPath;
 using GrapeCity.BI.Data.DataProviders.Xml;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
 	/// <summary>
 	/// Describes one column: its kind, compiled expression, type and name, plus the child columns

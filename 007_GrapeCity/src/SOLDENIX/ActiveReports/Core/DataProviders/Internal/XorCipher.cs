@@ -1,7 +1,7 @@
 using System;
 using System.Security.Cryptography;
 
-namespace SOLDENIX.ActiveReports.Core.DataProviders.Internal
+namespace GrapeCity.ActiveReports.Core.DataProviders.Internal
 {
   internal sealed class XorCipher : SymmetricAlgorithm, ICryptoTransform, IDisposable
   {

@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
   /// <summary>
   /// Runs the given action with its stored argument on every Dispose call. It has no guard, so

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	internal static class BinaryStreamExtensions
 	{

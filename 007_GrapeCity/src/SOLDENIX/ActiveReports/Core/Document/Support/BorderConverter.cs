@@ -4,7 +4,7 @@ using System;
 using System.Drawing;
 using System.Globalization;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	/// <summary>
 	/// Lets a property grid show a Border as one line of text and expand it into its sides.

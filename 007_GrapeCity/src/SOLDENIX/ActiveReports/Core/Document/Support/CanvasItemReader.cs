@@ -4,7 +4,7 @@ using System.IO;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Core.Document;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
   /// <summary>
   /// Provides methods to implement <see cref="CanvasItemCollection"/> serialization/deserialization.

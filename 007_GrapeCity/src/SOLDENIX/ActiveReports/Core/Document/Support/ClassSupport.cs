@@ -4,7 +4,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Core.Document.JaldaFen.Table;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
     static class ColorHelper2
     {

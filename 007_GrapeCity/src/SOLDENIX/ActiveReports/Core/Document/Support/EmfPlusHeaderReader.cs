@@ -1,7 +1,7 @@
 using System.Runtime.InteropServices;
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	/// <summary>
 	/// Reads the fixed EMF header record and the five values that follow it. Values are returned as

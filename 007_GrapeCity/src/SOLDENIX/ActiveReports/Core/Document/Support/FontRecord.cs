@@ -3,7 +3,7 @@ using System.IO;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 using GrapeCity.ActiveReports.Document.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	/// <summary>
 	/// Binary layout of one font in the font table. The field order in Load and Save is the file

@@ -1,7 +1,7 @@
 using System.IO;
 using GrapeCity.ActiveReports.Document.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
     internal static class FontSerializer
     {

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	internal class GuidSerializer
 	{

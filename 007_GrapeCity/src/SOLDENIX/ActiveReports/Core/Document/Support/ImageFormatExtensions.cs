@@ -7,7 +7,7 @@ using System.Security.Permissions;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
   [EditorBrowsable(EditorBrowsableState.Never)]
   internal static class ImageFormatExtensions

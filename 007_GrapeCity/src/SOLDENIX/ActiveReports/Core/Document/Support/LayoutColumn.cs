@@ -1,7 +1,7 @@
 using System.Collections;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
     /// <summary>
     /// Layout data for one table column: width limits, the computed width and its bounds, with the

@@ -1,6 +1,6 @@
 using System.Collections;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
     /// <summary>
     /// Holds LayoutColumn entries; the typed indexer casts and throws if another type was added.

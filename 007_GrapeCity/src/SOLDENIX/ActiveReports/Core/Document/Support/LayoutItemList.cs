@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
     /// <summary>
     /// A list of horizontal lines whose ToString prints the line count followed by each line's own

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Core.Document.ResourceStorage;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	/// <summary>
 	/// Page cache that, once its in-memory limit is exceeded, moves purged pages to the disk cache

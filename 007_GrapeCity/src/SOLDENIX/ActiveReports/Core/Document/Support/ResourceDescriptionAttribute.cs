@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	[System.AttributeUsage(System.AttributeTargets.All)]
 	internal class ResourceDescriptionAttribute : DescriptionAttribute

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	/// <summary>
 	/// Private constructor prevents instances.

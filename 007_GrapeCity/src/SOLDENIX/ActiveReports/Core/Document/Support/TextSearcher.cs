@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	/// <summary>
 	/// Plain ordinal matching in which line feeds in the source are skipped, so a match may span a

@@ -4,7 +4,7 @@ using System.Net;
 using System.Threading;
 using GrapeCity.ActiveReports.Document.Section;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	internal class UrlDownloader
 	{

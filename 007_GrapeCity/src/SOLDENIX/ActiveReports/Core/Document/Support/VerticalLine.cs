@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
     using System.Drawing;
     using System.Text;

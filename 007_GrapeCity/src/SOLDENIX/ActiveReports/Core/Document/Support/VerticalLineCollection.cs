@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
     /// <summary>
     /// The capacity is passed to the base list unchanged.

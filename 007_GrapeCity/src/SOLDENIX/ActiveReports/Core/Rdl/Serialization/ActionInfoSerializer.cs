@@ -1,10 +1,10 @@
 using System;
-using SOLDENIX.ActiveReports.Core.Rdl;
+using GrapeCity.ActiveReports.Core.Rdl;
 using GrapeCity.ActiveReports.PageReportModel;
 using System.Xml;
 using Action = GrapeCity.ActiveReports.PageReportModel.Action;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
   /// <inheritdoc />
   internal class ActionInfoSerializer : ReportElementSerializer<ActionInfo>

@@ -12,7 +12,7 @@ using CheckAlignment = GrapeCity.ActiveReports.PageReportModel.CheckAlignment;
 using CheckBox = GrapeCity.ActiveReports.PageReportModel.CheckBox;
 using DataElementStyle = GrapeCity.ActiveReports.PageReportModel.DataElementStyle;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     internal sealed class CheckBoxSerializer : ReportItemSerializerBase<CheckBox>
     {

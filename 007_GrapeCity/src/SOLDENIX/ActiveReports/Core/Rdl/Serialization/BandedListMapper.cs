@@ -13,7 +13,7 @@ using Filter = GrapeCity.ActiveReports.Rdl.Json.Design.Filter;
 using Parameter = GrapeCity.ActiveReports.Rdl.Json.Design.Parameter;
 using ReportItem = GrapeCity.ActiveReports.PageReportModel.ReportItem;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	internal static class BandedListMapper
 	{

@@ -6,7 +6,7 @@ using System.Linq;
 using System;
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     internal class BarcodeMapper
     {

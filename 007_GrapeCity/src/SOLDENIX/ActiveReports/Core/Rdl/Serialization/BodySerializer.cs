@@ -2,7 +2,7 @@ using System.Linq;
 using System.Xml;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	/// <summary>
 	/// Maps the report body to and from its "Body" element: columns, column spacing, height, report

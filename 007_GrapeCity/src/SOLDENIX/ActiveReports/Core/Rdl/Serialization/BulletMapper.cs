@@ -4,7 +4,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using System;
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Maps a bullet graph between the JSON designer model and a stored custom report item whose

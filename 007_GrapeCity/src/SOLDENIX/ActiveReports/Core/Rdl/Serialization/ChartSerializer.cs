@@ -5,10 +5,10 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Core.Rdl;
+using GrapeCity.ActiveReports.Core.Rdl;
 using System.Xml;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
   internal sealed class ChartSerializer : DataRegionSerializer<Chart>
   {

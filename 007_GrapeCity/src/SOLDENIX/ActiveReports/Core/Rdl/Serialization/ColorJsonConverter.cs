@@ -5,7 +5,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization {
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization {
   /// <summary>
   /// Converts Length values to and from the designer JSON, which may hold either a length string or
   /// an object with "_value" and "_unit" fields.

@@ -2,7 +2,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.PageReportModel;
 using static GrapeCity.ActiveReports.Rdl.Json.Mapper.CustomReportItemMappersExt;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Maps a content placeholder, carrying its text and whitespace flag as custom properties and

@@ -2,9 +2,9 @@ using System.Xml;
 
 using GrapeCity.ActiveReports.PageReportModel;
 
-using SOLDENIX.ActiveReports.Core.Rdl;
+using GrapeCity.ActiveReports.Core.Rdl;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     internal sealed class CoverFlowSurrogate : ReportElementSerializer<CoverFlow>
     {

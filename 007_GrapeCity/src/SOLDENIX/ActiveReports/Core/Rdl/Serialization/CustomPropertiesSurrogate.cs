@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Reads and writes the CustomProperties list of name and expression pairs.

@@ -6,7 +6,7 @@ using System;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	/// <summary>
 	/// Provides serialization functionality for the RDL element CustomReportItem.

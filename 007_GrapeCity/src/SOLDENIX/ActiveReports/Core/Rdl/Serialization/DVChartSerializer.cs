@@ -14,7 +14,7 @@ using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 using StartNewPage = GrapeCity.ActiveReports.PageReportModel.StartNewPage;
 using Style = GrapeCity.ActiveReports.PageReportModel.Style;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     internal sealed class DVChartSerializer : DataRegionSerializer<Chart>
     {

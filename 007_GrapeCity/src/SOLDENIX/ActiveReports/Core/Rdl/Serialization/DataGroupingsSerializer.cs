@@ -2,7 +2,7 @@ using System.Xml;
 using System.Collections;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	/// <summary>
 	/// Provides serialization functionality for the RDL element DataGroupings.

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Rdl.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     internal static class DataSetConverter
     {

@@ -3,7 +3,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Maps dataset parameters as a DatasetParameters collection of Parameter children.

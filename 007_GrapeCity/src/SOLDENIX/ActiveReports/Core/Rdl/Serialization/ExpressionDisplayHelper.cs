@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Builds readable names for data expressions, used for field captions and internal names.

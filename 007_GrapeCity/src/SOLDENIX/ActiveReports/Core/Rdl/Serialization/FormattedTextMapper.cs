@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Rdl.Json.Mapper;
 using static GrapeCity.ActiveReports.Rdl.Json.Mapper.CustomReportItemMappersExt;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Maps formatted text; besides its two fixed keys, every other custom property is treated as a

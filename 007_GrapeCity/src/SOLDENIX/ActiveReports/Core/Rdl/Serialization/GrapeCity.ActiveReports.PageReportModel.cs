@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Rdl.AssemblyResources;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     internal static class ReportItemExtensions2
     {

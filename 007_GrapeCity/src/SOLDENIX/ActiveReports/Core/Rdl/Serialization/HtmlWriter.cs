@@ -4,7 +4,7 @@ using System.Linq;
 using System.Text;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
   /// <summary>
   /// Builds the HTML for a formatted-text item; the stack holds one entry per open list element,

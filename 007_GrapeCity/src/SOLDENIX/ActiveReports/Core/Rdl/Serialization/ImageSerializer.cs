@@ -2,7 +2,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	internal sealed class ImageSerializer
 		: ReportItemSerializerBase<Image>

@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using static GrapeCity.ActiveReports.Rdl.Json.Mapper.CustomReportItemMappersExt;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// RDL Mapper for Input CustomReportItem

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using GrapeCity.ActiveReports.Rdl.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 readonly record struct JsonVariantString(string Value) : Value2;
 readonly record struct PropertyBag2(IReadOnlyList<PropertyItem> Properties) : Value2;

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	internal sealed class LabelDataSerializer : ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.LabelData>
 	{

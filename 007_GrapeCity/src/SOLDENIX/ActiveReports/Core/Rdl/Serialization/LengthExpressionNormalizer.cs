@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Rdl.Json.Design;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     static class LengthExpressionNormalizer
     {

@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     internal static class LineEndings
 	{

@@ -2,7 +2,7 @@ using System.Linq;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 internal static class MapFieldExtensions 
 {

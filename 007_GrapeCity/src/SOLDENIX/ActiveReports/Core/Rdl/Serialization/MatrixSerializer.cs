@@ -1,18 +1,18 @@
 using GrapeCity.ActiveReports.Rdl.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
-    internal sealed class MatrixSerializer : SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportItemSerializerBase<global::GrapeCity.ActiveReports.PageReportModel.Matrix>
+    internal sealed class MatrixSerializer : GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportItemSerializerBase<global::GrapeCity.ActiveReports.PageReportModel.Matrix>
     {
-        public MatrixSerializer(SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlSerializationContext manager)
+        public MatrixSerializer(GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlSerializationContext manager)
             : base(manager, "Matrix")
         {
         }
-        protected override void ReadProperties2(SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader xtr, global::GrapeCity.ActiveReports.PageReportModel.Matrix owner)
+        protected override void ReadProperties2(GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader xtr, global::GrapeCity.ActiveReports.PageReportModel.Matrix owner)
         {
             this.ReadItemProperties(xtr, owner, ReadMatrixElement, (matrix, reader) => matrix.Name = reader.GetAttribute("Name"));
         }
-        private static bool ReadMatrixElement(global::GrapeCity.ActiveReports.PageReportModel.Matrix matrix, SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
+        private static bool ReadMatrixElement(global::GrapeCity.ActiveReports.PageReportModel.Matrix matrix, GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
         {
             if (ReadReportItemAttribute(reader, matrix, serializer))
             {
@@ -21,7 +21,7 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
             switch (reader.LocalName)
             {
                 case "KeepTogether":
-                    matrix.KeepTogether = SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.Read(reader, matrix.KeepTogether);
+                    matrix.KeepTogether = GrapeCity.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.Read(reader, matrix.KeepTogether);
                     return true;
                 case "DataSetName":
                     matrix.DataSetName = reader.ReadString();
@@ -42,10 +42,10 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
                     matrix.LinkToChild = reader.ReadString();
                     return true;
                 case "Corner":
-                    matrix.Corner = ((SOLDENIX.ActiveReports.Core.Rdl.Serialization.MatrixSerializer)(serializer)).ReadCorner(reader);
+                    matrix.Corner = ((GrapeCity.ActiveReports.Core.Rdl.Serialization.MatrixSerializer)(serializer)).ReadCorner(reader);
                     return true;
                 case "ColumnGroupings":
-                    matrix.ColumnGroupings.AddRange(((SOLDENIX.ActiveReports.Core.Rdl.Serialization.MatrixSerializer)(serializer)).ReadColumnGroupings(reader));
+                    matrix.ColumnGroupings.AddRange(((GrapeCity.ActiveReports.Core.Rdl.Serialization.MatrixSerializer)(serializer)).ReadColumnGroupings(reader));
                     return true;
                 case "MatrixColumns":
                     matrix.MatrixColumns.AddRange(serializer.ReadNewItemCollection(reader, new GrapeCity.ActiveReports.PageReportModel.MatrixColumnCollection(), "MatrixColumn", ReadMatrixColumnElement, null, false));
@@ -57,34 +57,34 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
                     matrix.RowGroupings.AddRange(serializer.ReadNewItemCollection(reader, new GrapeCity.ActiveReports.PageReportModel.RowGroupingCollection(), "RowGrouping", ReadRowGroupingElement, null, false));
                     return true;
                 case "LayoutDirection":
-                    matrix.LayoutDirection = SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.ReadEnum<global::GrapeCity.ActiveReports.PageReportModel.LayoutDirection>(reader, matrix.LayoutDirection, true);
+                    matrix.LayoutDirection = GrapeCity.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.ReadEnum<global::GrapeCity.ActiveReports.PageReportModel.LayoutDirection>(reader, matrix.LayoutDirection, true);
                     return true;
                 case "FixedWidth":
-                    matrix.FixedWidth = SOLDENIX.ActiveReports.Core.Rdl.Serialization.ValueValidator.ValidateLength(reader.ReadString(), "FixedWidth", 0f, 160f);
+                    matrix.FixedWidth = GrapeCity.ActiveReports.Core.Rdl.Serialization.ValueValidator.ValidateLength(reader.ReadString(), "FixedWidth", 0f, 160f);
                     return true;
                 case "FixedHeight":
-                    matrix.FixedHeight = SOLDENIX.ActiveReports.Core.Rdl.Serialization.ValueValidator.ValidateLength(reader.ReadString(), "FixedHeight", 0f, 160f);
+                    matrix.FixedHeight = GrapeCity.ActiveReports.Core.Rdl.Serialization.ValueValidator.ValidateLength(reader.ReadString(), "FixedHeight", 0f, 160f);
                     return true;
                 case "LayerName":
                     matrix.LayerName = reader.ReadString();
                     return true;
                 case "CellDataElementOutput":
-                    matrix.CellDataElementOutput = SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.ReadEnum<global::GrapeCity.ActiveReports.PageReportModel.DataElementOutput>(reader, matrix.CellDataElementOutput, false);
+                    matrix.CellDataElementOutput = GrapeCity.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.ReadEnum<global::GrapeCity.ActiveReports.PageReportModel.DataElementOutput>(reader, matrix.CellDataElementOutput, false);
                     return true;
                 case "CellDataElementName":
                     matrix.CellDataElementName = reader.ReadString();
                     return true;
                 case "NewSection":
-                    matrix.NewSection = SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.Read(reader, matrix.NewSection);
+                    matrix.NewSection = GrapeCity.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.Read(reader, matrix.NewSection);
                     return true;
                 case "OverflowName":
                     matrix.OverflowName = reader.ReadString();
                     return true;
                 case "PageBreakAtStart":
-                    matrix.PageBreakAtStart = SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.Read(reader, matrix.PageBreakAtStart);
+                    matrix.PageBreakAtStart = GrapeCity.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.Read(reader, matrix.PageBreakAtStart);
                     return true;
                 case "PageBreakAtEnd":
-                    matrix.PageBreakAtEnd = SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.Read(reader, matrix.PageBreakAtEnd);
+                    matrix.PageBreakAtEnd = GrapeCity.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.Read(reader, matrix.PageBreakAtEnd);
                     return true;
                 case "Action":
                     matrix.Action = serializer.ReadSurrogate<global::GrapeCity.ActiveReports.PageReportModel.Action>(reader);
@@ -92,34 +92,34 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
             }
             return false;
         }
-        private global::System.Collections.Generic.ICollection<global::GrapeCity.ActiveReports.PageReportModel.ColumnGrouping> ReadColumnGroupings(SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader)
+        private global::System.Collections.Generic.ICollection<global::GrapeCity.ActiveReports.PageReportModel.ColumnGrouping> ReadColumnGroupings(GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader)
         {
             return this.ReadNewItemCollection(reader, new GrapeCity.ActiveReports.PageReportModel.ColumnGroupingCollection(), "ColumnGrouping", ReadColumnGroupingElement, null, false);
         }
-        private static bool ReadColumnGroupingElement(global::GrapeCity.ActiveReports.PageReportModel.ColumnGrouping grouping, SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
+        private static bool ReadColumnGroupingElement(global::GrapeCity.ActiveReports.PageReportModel.ColumnGrouping grouping, GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
         {
             switch (reader.LocalName)
             {
                 case "FixedHeader":
-                    grouping.FixedHeader = SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.Read(reader, grouping.FixedHeader);
+                    grouping.FixedHeader = GrapeCity.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.Read(reader, grouping.FixedHeader);
                     return true;
                 case "Height":
                     grouping.Height = ReadLength(reader, 0, 160);
                     return true;
                 case "DynamicColumns":
-                    grouping.DynamicColumns = ((SOLDENIX.ActiveReports.Core.Rdl.Serialization.MatrixSerializer)(serializer)).ReadDynamicColumnsRows(reader);
+                    grouping.DynamicColumns = ((GrapeCity.ActiveReports.Core.Rdl.Serialization.MatrixSerializer)(serializer)).ReadDynamicColumnsRows(reader);
                     return true;
                 case "StaticColumns":
-                    grouping.StaticColumns.AddRange(((SOLDENIX.ActiveReports.Core.Rdl.Serialization.MatrixSerializer)(serializer)).ReadStaticRowColumns(reader, "StaticColumn"));
+                    grouping.StaticColumns.AddRange(((GrapeCity.ActiveReports.Core.Rdl.Serialization.MatrixSerializer)(serializer)).ReadStaticRowColumns(reader, "StaticColumn"));
                     return true;
             }
             return false;
         }
-        private global::GrapeCity.ActiveReports.PageReportModel.DynamicColumnsRows ReadDynamicColumnsRows(SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader)
+        private global::GrapeCity.ActiveReports.PageReportModel.DynamicColumnsRows ReadDynamicColumnsRows(GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader)
         {
             return this.ReadItemProperties(reader, new GrapeCity.ActiveReports.PageReportModel.DynamicColumnsRows(), ReadDynamicColumnsRowsElement, null);
         }
-        private static bool ReadDynamicColumnsRowsElement(global::GrapeCity.ActiveReports.PageReportModel.DynamicColumnsRows dynamicItems, SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
+        private static bool ReadDynamicColumnsRowsElement(global::GrapeCity.ActiveReports.PageReportModel.DynamicColumnsRows dynamicItems, GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
         {
             switch (reader.LocalName)
             {
@@ -131,7 +131,7 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
                     dynamicItems.Sorting.AddRange(serializer.ReadSurrogateNamed<global::GrapeCity.ActiveReports.PageReportModel.SortByCollection>("Sorting", reader) ?? global::System.Linq.Enumerable.Empty<global::GrapeCity.ActiveReports.PageReportModel.SortBy>());
                     return true;
                 case "Subtotal":
-                    dynamicItems.Subtotal = ((SOLDENIX.ActiveReports.Core.Rdl.Serialization.MatrixSerializer)(serializer)).ReadSubtotal(reader);
+                    dynamicItems.Subtotal = ((GrapeCity.ActiveReports.Core.Rdl.Serialization.MatrixSerializer)(serializer)).ReadSubtotal(reader);
                     return true;
                 case "ReportItems":
                     dynamicItems.ReportItems.AddRange(serializer.ReadSurrogateNamed<global::GrapeCity.ActiveReports.PageReportModel.ReportItemCollection>("ReportItems", reader) ?? global::System.Linq.Enumerable.Empty<global::GrapeCity.ActiveReports.PageReportModel.ReportItem>());
@@ -140,7 +140,7 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
                         throw new global::GrapeCity.ActiveReports.PageReportModel.ReportDefinitionException("The matrix DynamicRow or DynamicColumn contains multiple controls.  The matrix DynamicRow and DynamicColum must contain only one control.");
                     }
 
-                    SOLDENIX.ActiveReports.Core.Rdl.Serialization.ObjectSerializer.ResetGeometry(dynamicItems.ReportItems[0]);
+                    GrapeCity.ActiveReports.Core.Rdl.Serialization.ObjectSerializer.ResetGeometry(dynamicItems.ReportItems[0]);
                     return true;
                 case "Visibility":
                     dynamicItems.Visibility = serializer.ReadSurrogate<global::GrapeCity.ActiveReports.PageReportModel.Visibility>(reader);
@@ -148,11 +148,11 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
             }
             return false;
         }
-        private global::System.Collections.Generic.ICollection<global::GrapeCity.ActiveReports.PageReportModel.StaticRowColumn> ReadStaticRowColumns(SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, string elementName)
+        private global::System.Collections.Generic.ICollection<global::GrapeCity.ActiveReports.PageReportModel.StaticRowColumn> ReadStaticRowColumns(GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, string elementName)
         {
             return this.ReadCollectionItems(reader, new GrapeCity.ActiveReports.PageReportModel.StaticRowColumnCollection(), elementName, this.ReadStaticRowColumn, false);
         }
-        private bool ReadStaticRowColumnElement(global::GrapeCity.ActiveReports.PageReportModel.StaticRowColumn staticItem, SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
+        private bool ReadStaticRowColumnElement(global::GrapeCity.ActiveReports.PageReportModel.StaticRowColumn staticItem, GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
         {
             switch (reader.LocalName)
             {
@@ -163,16 +163,16 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
                         throw new global::GrapeCity.ActiveReports.PageReportModel.ReportDefinitionException("The matrix StaticRow or StaticColumn contains multiple controls.  The matrix StaticRow or StaticColum must contain only one control.");
                     }
 
-                    SOLDENIX.ActiveReports.Core.Rdl.Serialization.ObjectSerializer.ResetGeometry(staticItem.ReportItems[0]);
+                    GrapeCity.ActiveReports.Core.Rdl.Serialization.ObjectSerializer.ResetGeometry(staticItem.ReportItems[0]);
                     return true;
             }
             return false;
         }
-        private GrapeCity.ActiveReports.PageReportModel.Corner ReadCorner(SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader)
+        private GrapeCity.ActiveReports.PageReportModel.Corner ReadCorner(GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader)
         {
             return this.ReadItemProperties(reader, new GrapeCity.ActiveReports.PageReportModel.Corner(), ReadCornerElement, null);
         }
-        private static bool ReadCornerElement(global::GrapeCity.ActiveReports.PageReportModel.Corner corner, SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
+        private static bool ReadCornerElement(global::GrapeCity.ActiveReports.PageReportModel.Corner corner, GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
         {
             switch (reader.LocalName)
             {
@@ -183,12 +183,12 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
                         throw new global::GrapeCity.ActiveReports.PageReportModel.ReportDefinitionException("The matrix Corner contains multiple controls.  The matrix Corner must contain only one control.");
                     }
 
-                    SOLDENIX.ActiveReports.Core.Rdl.Serialization.ObjectSerializer.ResetGeometry(corner.ReportItems[0]);
+                    GrapeCity.ActiveReports.Core.Rdl.Serialization.ObjectSerializer.ResetGeometry(corner.ReportItems[0]);
                     return true;
             }
             return false;
         }
-        private static bool ReadMatrixColumnElement(global::GrapeCity.ActiveReports.PageReportModel.MatrixColumn column, SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
+        private static bool ReadMatrixColumnElement(global::GrapeCity.ActiveReports.PageReportModel.MatrixColumn column, GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
         {
             switch (reader.LocalName)
             {
@@ -198,7 +198,7 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
             }
             return false;
         }
-        private static bool ReadMatrixRowElement(global::GrapeCity.ActiveReports.PageReportModel.MatrixRow row, SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
+        private static bool ReadMatrixRowElement(global::GrapeCity.ActiveReports.PageReportModel.MatrixRow row, GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
         {
             switch (reader.LocalName)
             {
@@ -211,7 +211,7 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
             }
             return false;
         }
-        private static bool ReadMatrixCellElement(global::GrapeCity.ActiveReports.PageReportModel.MatrixCell cell, SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
+        private static bool ReadMatrixCellElement(global::GrapeCity.ActiveReports.PageReportModel.MatrixCell cell, GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
         {
             switch (reader.LocalName)
             {
@@ -222,46 +222,46 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
                         throw new global::GrapeCity.ActiveReports.PageReportModel.ReportDefinitionException("The matrix MatrixCell contains multiple controls.  The matrix MatrixCell must contain only one control.");
                     }
 
-                    SOLDENIX.ActiveReports.Core.Rdl.Serialization.ObjectSerializer.ResetGeometry(cell.ReportItems[0]);
+                    GrapeCity.ActiveReports.Core.Rdl.Serialization.ObjectSerializer.ResetGeometry(cell.ReportItems[0]);
                     return true;
             }
             return false;
         }
-        private static bool ReadRowGroupingElement(global::GrapeCity.ActiveReports.PageReportModel.RowGrouping grouping, SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
+        private static bool ReadRowGroupingElement(global::GrapeCity.ActiveReports.PageReportModel.RowGrouping grouping, GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
         {
             switch (reader.LocalName)
             {
                 case "FixedHeader":
-                    grouping.FixedHeader = SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.Read(reader, grouping.FixedHeader);
+                    grouping.FixedHeader = GrapeCity.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.Read(reader, grouping.FixedHeader);
                     return true;
                 case "Width":
                     grouping.Width = ReadLength(reader, 0, 160);
                     return true;
                 case "DynamicRows":
-                    grouping.DynamicRows = ((SOLDENIX.ActiveReports.Core.Rdl.Serialization.MatrixSerializer)(serializer)).ReadDynamicColumnsRows(reader);
+                    grouping.DynamicRows = ((GrapeCity.ActiveReports.Core.Rdl.Serialization.MatrixSerializer)(serializer)).ReadDynamicColumnsRows(reader);
                     return true;
                 case "StaticRows":
-                    grouping.StaticRows.AddRange(((SOLDENIX.ActiveReports.Core.Rdl.Serialization.MatrixSerializer)(serializer)).ReadStaticRowColumns(reader, "StaticRow"));
+                    grouping.StaticRows.AddRange(((GrapeCity.ActiveReports.Core.Rdl.Serialization.MatrixSerializer)(serializer)).ReadStaticRowColumns(reader, "StaticRow"));
                     return true;
             }
             return false;
         }
-        private GrapeCity.ActiveReports.PageReportModel.Subtotal ReadSubtotal(SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader)
+        private GrapeCity.ActiveReports.PageReportModel.Subtotal ReadSubtotal(GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader)
         {
             return this.ReadItemProperties(reader, new GrapeCity.ActiveReports.PageReportModel.Subtotal(), ReadSubtotalElement, null);
         }
-        private static bool ReadSubtotalElement(global::GrapeCity.ActiveReports.PageReportModel.Subtotal subtotal, SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
+        private static bool ReadSubtotalElement(global::GrapeCity.ActiveReports.PageReportModel.Subtotal subtotal, GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
         {
             switch (reader.LocalName)
             {
                 case "Position":
-                    subtotal.Position = SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.ReadEnum<global::GrapeCity.ActiveReports.PageReportModel.SubtotalPosition>(reader, subtotal.Position, false);
+                    subtotal.Position = GrapeCity.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.ReadEnum<global::GrapeCity.ActiveReports.PageReportModel.SubtotalPosition>(reader, subtotal.Position, false);
                     return true;
                 case "DataElementName":
                     subtotal.DataElementName = reader.ReadString();
                     return true;
                 case "DataElementOutput":
-                    subtotal.DataElementOutput = SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.ReadEnum<global::GrapeCity.ActiveReports.PageReportModel.DataElementOutput>(reader, subtotal.DataElementOutput, false);
+                    subtotal.DataElementOutput = GrapeCity.ActiveReports.Core.Rdl.Serialization.ReaderExtensions.ReadEnum<global::GrapeCity.ActiveReports.PageReportModel.DataElementOutput>(reader, subtotal.DataElementOutput, false);
                     return true;
                 case "Style":
                     subtotal.Style = serializer.ReadSurrogate<global::GrapeCity.ActiveReports.PageReportModel.Style>(reader);
@@ -273,7 +273,7 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
                         throw new global::GrapeCity.ActiveReports.PageReportModel.ReportDefinitionException("The matrix Subtotal contains an invalid report item.  The matrix Subtotal must contain only one textbox.");
                     }
 
-                    SOLDENIX.ActiveReports.Core.Rdl.Serialization.ObjectSerializer.ResetGeometry(subtotal.ReportItems[0]);
+                    GrapeCity.ActiveReports.Core.Rdl.Serialization.ObjectSerializer.ResetGeometry(subtotal.ReportItems[0]);
                     return true;
             }
             return false;
@@ -284,13 +284,13 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
             writer.WriteAttributeString("Name", matrix.Name);
             this.WriteReportItemAttributes(writer, matrix);
             this.WriteSurrogateNamed(matrix.Action, "Action", writer);
-            SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "CellDataElementName", matrix.CellDataElementName, new global::System.Predicate<string>[] {
+            GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "CellDataElementName", matrix.CellDataElementName, new global::System.Predicate<string>[] {
 
-        SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.NotDefault(GrapeCity.ActiveReports.PageReportModel.Matrix.CellDataElementNameDefault)
+        GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.NotDefault(GrapeCity.ActiveReports.PageReportModel.Matrix.CellDataElementNameDefault)
         });
-            SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "CellDataElementOutput", matrix.CellDataElementOutput, new global::System.Predicate<global::GrapeCity.ActiveReports.PageReportModel.DataElementOutput>[] {
+            GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "CellDataElementOutput", matrix.CellDataElementOutput, new global::System.Predicate<global::GrapeCity.ActiveReports.PageReportModel.DataElementOutput>[] {
 
-        SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.NotDefault(global::GrapeCity.ActiveReports.PageReportModel.DataElementOutput.Output)
+        GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.NotDefault(global::GrapeCity.ActiveReports.PageReportModel.DataElementOutput.Output)
         });
             this.WriteColumnGroupings(matrix.ColumnGroupings, writer);
             this.WriteCorner(matrix.Corner, writer);
@@ -309,12 +309,12 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
                 writer.WriteElementString("DataElementOutput", matrix.DataElementOutput.ToString());
             }
 
-            SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "DataSetName", matrix.DataSetName, new global::System.Predicate<string>[] {
-         SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.HasText
+            GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "DataSetName", matrix.DataSetName, new global::System.Predicate<string>[] {
+         GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.HasText
         });
-            SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "PageName", matrix.PageName, new global::System.Predicate<global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo>[] {
+            GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "PageName", matrix.PageName, new global::System.Predicate<global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo>[] {
 
-        SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.IsNotNullOrEmptyExpression
+        GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.IsNotNullOrEmptyExpression
         });
             if (matrix.Filters != null && matrix.Filters.Count > 0)
             {
@@ -341,47 +341,47 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
                 writer.WriteElementString("LayoutDirection", matrix.LayoutDirection.ToString().ToUpper(global::System.Globalization.CultureInfo.InvariantCulture));
             }
 
-            SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "LinkToChild", matrix.LinkToChild, new global::System.Predicate<string>[] {
-         SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.HasText
+            GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "LinkToChild", matrix.LinkToChild, new global::System.Predicate<string>[] {
+         GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.HasText
         });
             this.WriteMatrixColumns(matrix.MatrixColumns, writer);
             this.WriteMatrixRows(matrix.MatrixRows, writer);
-            SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "NoRows", matrix.NoRows, new global::System.Predicate<global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo>[] {
+            GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "NoRows", matrix.NoRows, new global::System.Predicate<global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo>[] {
 
-        SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.IsNotNullOrEmptyExpression
+        GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.IsNotNullOrEmptyExpression
         });
-            SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "PageBreakAtEnd", matrix.PageBreakAtEnd, new global::System.Predicate<bool>[] {
+            GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "PageBreakAtEnd", matrix.PageBreakAtEnd, new global::System.Predicate<bool>[] {
 
-        SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.NotDefault(this.Manager2.Defaults.PageBreakAtEndDefault)
+        GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.NotDefault(this.Manager2.Defaults.PageBreakAtEndDefault)
         });
-            SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "PageBreakAtStart", matrix.PageBreakAtStart, new global::System.Predicate<bool>[] {
+            GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "PageBreakAtStart", matrix.PageBreakAtStart, new global::System.Predicate<bool>[] {
 
-        SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.NotDefault(this.Manager2.Defaults.PageBreakAtStartDefault)
+        GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.NotDefault(this.Manager2.Defaults.PageBreakAtStartDefault)
         });
             if (matrix.NewSection != this.Manager2.Defaults.NewSectionDefault)
             {
-                SOLDENIX.ActiveReports.Core.Rdl.Serialization.WriterExtensions.WriteDDElementString(writer, "NewSection", global::System.Xml.XmlConvert.ToString(matrix.NewSection), this.Manager2);
+                GrapeCity.ActiveReports.Core.Rdl.Serialization.WriterExtensions.WriteDDElementString(writer, "NewSection", global::System.Xml.XmlConvert.ToString(matrix.NewSection), this.Manager2);
             }
 
             if (!matrix.FixedHeight.IsUndefined && matrix.FixedHeight.IsValid)
             {
-                SOLDENIX.ActiveReports.Core.Rdl.Serialization.WriterExtensions.WriteDDElementString(writer, "FixedHeight", (string)matrix.FixedHeight, this.Manager2);
+                GrapeCity.ActiveReports.Core.Rdl.Serialization.WriterExtensions.WriteDDElementString(writer, "FixedHeight", (string)matrix.FixedHeight, this.Manager2);
             }
 
             if (!matrix.FixedWidth.IsUndefined && matrix.FixedWidth.IsValid)
             {
-                SOLDENIX.ActiveReports.Core.Rdl.Serialization.WriterExtensions.WriteDDElementString(writer, "FixedWidth", (string)matrix.FixedWidth, this.Manager2);
+                GrapeCity.ActiveReports.Core.Rdl.Serialization.WriterExtensions.WriteDDElementString(writer, "FixedWidth", (string)matrix.FixedWidth, this.Manager2);
             }
 
             if (!string.IsNullOrEmpty(matrix.OverflowName))
             {
-                SOLDENIX.ActiveReports.Core.Rdl.Serialization.WriterExtensions.WriteDDElementString(writer, "OverflowName", matrix.OverflowName, this.Manager2);
+                GrapeCity.ActiveReports.Core.Rdl.Serialization.WriterExtensions.WriteDDElementString(writer, "OverflowName", matrix.OverflowName, this.Manager2);
             }
 
             this.WriteRowGroupings(matrix.RowGroupings, writer);
-            SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "ToolTip", matrix.ToolTip, new global::System.Predicate<global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo>[] {
+            GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "ToolTip", matrix.ToolTip, new global::System.Predicate<global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo>[] {
 
-        SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.IsNotNullOrEmptyExpression
+        GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.IsNotNullOrEmptyExpression
         });
             writer.WriteEndElement();
         }
@@ -458,17 +458,17 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
             }
 
             writer.WriteStartElement("Subtotal");
-            SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "Position", subtotal.Position, new global::System.Predicate<global::GrapeCity.ActiveReports.PageReportModel.SubtotalPosition>[] {
+            GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "Position", subtotal.Position, new global::System.Predicate<global::GrapeCity.ActiveReports.PageReportModel.SubtotalPosition>[] {
 
-        SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.NotDefault(global::GrapeCity.ActiveReports.PageReportModel.SubtotalPosition.After)
+        GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.NotDefault(global::GrapeCity.ActiveReports.PageReportModel.SubtotalPosition.After)
         });
-            SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "DataElementName", subtotal.DataElementName, new global::System.Predicate<string>[] {
+            GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "DataElementName", subtotal.DataElementName, new global::System.Predicate<string>[] {
 
-        SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.NotDefault("Total")
+        GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.NotDefault("Total")
         });
-            SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "DataElementOutput", subtotal.DataElementOutput, new global::System.Predicate<global::GrapeCity.ActiveReports.PageReportModel.DataElementOutput>[] {
+            GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.WriteValue(writer, "DataElementOutput", subtotal.DataElementOutput, new global::System.Predicate<global::GrapeCity.ActiveReports.PageReportModel.DataElementOutput>[] {
 
-        SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.NotDefault(global::GrapeCity.ActiveReports.PageReportModel.DataElementOutput.NoOutput)
+        GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix>.NotDefault(global::GrapeCity.ActiveReports.PageReportModel.DataElementOutput.NoOutput)
         });
             this.WriteSurrogateNamed(subtotal.Style, "Style", writer);
             this.WriteSurrogateNamed(subtotal.ReportItems, "ReportItems", writer);
@@ -555,7 +555,7 @@ namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
             }
             writer.WriteEndElement();
         }
-        private global::GrapeCity.ActiveReports.PageReportModel.StaticRowColumn ReadStaticRowColumn(SOLDENIX.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, SOLDENIX.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
+        private global::GrapeCity.ActiveReports.PageReportModel.StaticRowColumn ReadStaticRowColumn(GrapeCity.ActiveReports.Core.Rdl.Serialization.RdlXmlReader reader, GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportElementSerializer<global::GrapeCity.ActiveReports.PageReportModel.Matrix> serializer)
         {
             return serializer.ReadItemProperties(reader, new GrapeCity.ActiveReports.PageReportModel.StaticRowColumn(), this.ReadStaticRowColumnElement, null);
         }

@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.PageReportModel;
 using System.Xml;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	/// <summary>
 	/// Maps a NavigationItem to and from its XML element; the target can be an inline report item,

@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Builds a coder for T0 from a list of named property descriptors; encoding and decoding visit

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Xml;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	[SuppressMessage("Microsoft.Design", "CA1021:AvoidOutParameters", Justification = "reviewed")]
 	[SuppressMessage(

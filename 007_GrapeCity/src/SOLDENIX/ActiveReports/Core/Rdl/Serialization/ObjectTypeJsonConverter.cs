@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Json.Converters;
 using GrapeCity.ActiveReports.Rdl.Json.Mapper;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization {
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization {
   /// <summary>
   /// Converts ReportItem values using the "Type" discriminator in the JSON. Names are matched
   /// ignoring case, and types not in the table are mapped through ReportItemStub.

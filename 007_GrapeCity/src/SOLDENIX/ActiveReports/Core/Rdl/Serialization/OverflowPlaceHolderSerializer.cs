@@ -2,7 +2,7 @@ using System;
 using System.Xml;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	/// <summary>
 	/// Maps an overflow placeholder, whose Name travels as an attribute and whose geometry and

@@ -2,7 +2,7 @@ using System.Globalization;
 using System.Xml;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Maps a page break; a break whose location is None produces no XML at all.

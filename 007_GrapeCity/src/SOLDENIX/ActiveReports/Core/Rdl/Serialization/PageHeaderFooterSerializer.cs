@@ -2,7 +2,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.PageReportModel;
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	/// <summary>
 	/// Maps a page header or footer; the same serializer writes both, so the element name can come

@@ -5,7 +5,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	/// <summary>
 	/// Maps page size, margins, orientation and content of a page.

@@ -1,7 +1,7 @@
 using System;
 using System.Linq.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     internal static class PropertyExpressionExtensions
     {

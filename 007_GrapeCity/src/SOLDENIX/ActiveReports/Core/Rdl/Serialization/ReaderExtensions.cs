@@ -3,9 +3,9 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Xml;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	/// <summary>Provides extension methods for reading and validating values of report objects.</summary>
 	[SuppressMessage("Microsoft.Globalization", "CA1303:DoNotPassLiteralsAsLocalizedParameters", Justification = "reviewed")]

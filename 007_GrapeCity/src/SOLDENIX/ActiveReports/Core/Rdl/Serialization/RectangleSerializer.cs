@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	/// <summary>
 	/// Serializes a Container as a Rectangle element, adding page break, overflow and child item

@@ -7,7 +7,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using Json = GrapeCity.ActiveReports.Rdl.Json;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	internal static class ReportConverter2
 	{

@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Globalization;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	internal abstract class ReportElementSerializer<T0> : ObjectSerializer where T0 : new()
 	{

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.PageReportModel;
 using Action = GrapeCity.ActiveReports.PageReportModel.Action;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	/// <summary>
 	/// Serializes a shape-based report item as one XML element, adding corner rounding, layer,

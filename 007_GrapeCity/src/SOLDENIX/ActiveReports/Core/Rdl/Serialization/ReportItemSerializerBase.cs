@@ -6,9 +6,9 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 using GrapeCity.Enterprise.Data.Expressions;
 
-using SOLDENIX.ActiveReports.Core.Rdl;
+using GrapeCity.ActiveReports.Core.Rdl;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Base for serializers of report items; reads and writes the attributes every report item

@@ -14,7 +14,7 @@ using Table = GrapeCity.ActiveReports.PageReportModel.Table;
 using TableOfContents = GrapeCity.ActiveReports.PageReportModel.TableOfContents;
 using TextBox = GrapeCity.ActiveReports.PageReportModel.TextBox;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	using Design = GrapeCity.ActiveReports.Rdl.Json.Design;
 	using PageReportModel = GrapeCity.ActiveReports.PageReportModel;

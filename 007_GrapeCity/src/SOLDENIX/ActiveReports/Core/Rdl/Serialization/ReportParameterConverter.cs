@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Rdl.Json.Design;
 using GrapeCity.Enterprise.Data.Expressions;
 using ReportParameter = GrapeCity.ActiveReports.Rdl.Json.Design.ReportParameter;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Converts report parameters in both directions between the JSON design model and the page

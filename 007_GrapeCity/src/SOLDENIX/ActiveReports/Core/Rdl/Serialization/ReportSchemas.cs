@@ -5,7 +5,7 @@ using System.IO;
 using System.Xml.Schema;
 using GrapeCity.ActiveReports.Rdl;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// ReportDefinition schema processing functions

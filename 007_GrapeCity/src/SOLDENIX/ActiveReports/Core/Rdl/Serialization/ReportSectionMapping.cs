@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     using GrapeCity.ActiveReports.PageReportModel;
     using GrapeCity.Enterprise.Data.Expressions;

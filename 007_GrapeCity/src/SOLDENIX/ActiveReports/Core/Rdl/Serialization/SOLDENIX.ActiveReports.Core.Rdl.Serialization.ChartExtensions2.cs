@@ -6,7 +6,7 @@ using Report = GrapeCity.ActiveReports.PageReportModel.Report;
 using ChartType = GrapeCity.ActiveReports.PageReportModel.ChartType;
 using GrapeCity.ActiveReports.Rdl;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	internal static class ChartExtensions2
 	{

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     using System.Linq.Expressions;
     using GrapeCity.ActiveReports.PageReportModel;

@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Rdl.AssemblyResources;
 using GrapeCity.ActiveReports.PageReportModel;
 using System.Globalization;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	internal sealed class RdlSerializer
 	{

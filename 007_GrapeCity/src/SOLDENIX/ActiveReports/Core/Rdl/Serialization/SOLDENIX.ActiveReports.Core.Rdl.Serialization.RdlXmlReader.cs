@@ -3,7 +3,7 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Diagnostics;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	/// <summary>
 	/// Supports reading RDL files while validating.  Implementation is

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	using System;
 	using System.Collections;
@@ -391,7 +391,7 @@ namespace GrapeCity.ActiveReports.Rdl.Persistence
 	using System.Text.RegularExpressions;
 	using System.Xml;
 	using GrapeCity.ActiveReports.PageReportModel;
-	using SOLDENIX.ActiveReports.Core.Rdl.Serialization;
+	using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 	/// <summary>
 	/// Exception class.

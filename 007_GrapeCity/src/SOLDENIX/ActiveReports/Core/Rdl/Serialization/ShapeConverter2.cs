@@ -4,7 +4,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using ReportItem = GrapeCity.ActiveReports.Rdl.Json.Design.ReportItem;
 using Shape = GrapeCity.ActiveReports.Rdl.Json.Design.Shape;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Converts shapes between the JSON design model and the page report model.

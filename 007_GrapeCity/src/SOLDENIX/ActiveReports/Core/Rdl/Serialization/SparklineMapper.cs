@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Rdl.Json.Mapper;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Converts sparklines between a stored custom report item, whose settings live in

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using ReportItem = GrapeCity.ActiveReports.Rdl.Json.Design.ReportItem;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Converts subreports between the page report model and the JSON design model.

@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Maps serializers both by element name with namespace and by the object type they handle.

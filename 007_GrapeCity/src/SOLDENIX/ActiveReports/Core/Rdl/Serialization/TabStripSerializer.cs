@@ -1,6 +1,6 @@
 using System.Xml;
 using GrapeCity.ActiveReports.PageReportModel;
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
   internal sealed class TabStripSerializer : ReportElementSerializer<GrapeCity.ActiveReports.PageReportModel.TabStrip>
   {

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 using RdlDesign = GrapeCity.ActiveReports.Rdl.Json.Design;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     internal class TableConverter
     {

@@ -2,7 +2,7 @@ using DT = GrapeCity.ActiveReports.PageReportModel;
 using DJ = GrapeCity.ActiveReports.Rdl.Json.Design;
 using GrapeCity.ActiveReports.Rdl.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
   internal static class TableOfContentsConverter
   {

@@ -12,7 +12,7 @@ using TablixMember = GrapeCity.ActiveReports.Rdl.Json.Design.TablixMember;
 using TablixHeader = GrapeCity.ActiveReports.Rdl.Json.Design.TablixHeader;
 using SortExpression = GrapeCity.ActiveReports.Rdl.Json.Design.SortExpression;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Maps a tablix between the page report model and the JSON design model in both directions.

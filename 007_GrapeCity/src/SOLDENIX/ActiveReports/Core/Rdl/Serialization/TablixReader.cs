@@ -7,7 +7,7 @@ using System.Linq;
 using System.Xml;
 using GrapeCity.ActiveReports.Rdl.Import;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	/// <summary>
 	/// Reads and writes a Tablix element. Under smart conversion the read Tablix may be replaced by

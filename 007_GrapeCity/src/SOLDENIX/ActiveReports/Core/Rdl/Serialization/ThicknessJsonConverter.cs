@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization {
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization {
   /// <summary>
   /// Reflective Style converter. Type and the three border properties are left out of the JSON.
   /// </summary>

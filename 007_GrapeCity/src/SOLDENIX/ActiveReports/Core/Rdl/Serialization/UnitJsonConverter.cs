@@ -4,7 +4,7 @@ using System.Text.Json.Serialization;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization {
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization {
   /// <summary>
   /// Converts Visibility. Hidden is written as a JSON boolean when it parses as one, and otherwise
   /// as an expression string.

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization {
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization {
   /// <summary>
   /// Shared value instances. None of the fields are assigned here, so each holds null unless it is
   /// set elsewhere.

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
-namespace SOLDENIX.ActiveReports.Core.Rdl.Serialization
+namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     /// <summary>
     /// Checks raw XML text during loading and throws with the element name, and with the line and

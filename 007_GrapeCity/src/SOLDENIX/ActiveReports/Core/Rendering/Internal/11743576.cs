@@ -6,7 +6,7 @@ using SizeF = System.Drawing.SizeF;
 using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal sealed class ReferenceLinePart : LayoutElement
 	{

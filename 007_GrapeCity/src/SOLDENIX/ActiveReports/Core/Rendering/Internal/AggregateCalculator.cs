@@ -10,7 +10,7 @@ using ActiveReportsRdlTools = GrapeCity.ActiveReports.Rdl.Tools;
 using EnterpriseDataEngine = GrapeCity.Enterprise.Data.DataEngine;
 using EnterpriseExpressions = GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Computes cumulative page aggregates by summing matching text box values page by page,

@@ -6,7 +6,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 #nullable enable
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// A null token or a bare value is read as a Count aggregate, holding no state or that single

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Layout;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Converts between the one-axis Arrangement flags and the two-axis Arrangement2 flags that

@@ -1,8 +1,8 @@
-using  SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using  GrapeCity.ActiveReports.Core.Rendering.Internal;
 using  GrapeCity.ActiveReports.BarCodes;
 using  System.Text;
 
-namespace  SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace  GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>Code93構成メソッドクラス</summary>
     internal class AsciiBarcodeRenderer : BarcodeElementBase

@@ -6,7 +6,7 @@ using System;
 using System.Globalization;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
     using Components = GrapeCity.ActiveReports.Extensibility.Rendering.Components;

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components.Chart;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal sealed class AxisTitleImpl : TitleImpl, GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.IAxisTitle, GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.ITitle
 	{

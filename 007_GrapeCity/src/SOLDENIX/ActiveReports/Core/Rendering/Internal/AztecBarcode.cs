@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 using ZXing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal class AztecBarcode : BarcodeBase
     {

@@ -3,7 +3,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Fill settings for a backdrop. The Color and Color2 getters lazily fold Alpha into the stored

@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using CssPrimitiveType = GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssPrimitiveType;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal static class BackgroundParser
     {

@@ -3,7 +3,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.BandedList;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// A banded list shows its header band, then groups or detail bands, then its footer band, each

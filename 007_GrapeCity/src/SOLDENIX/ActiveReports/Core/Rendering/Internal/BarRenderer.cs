@@ -5,7 +5,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Funnel-style renderer that stacks each positive value from top to bottom as a trapezoid

@@ -3,9 +3,9 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
-using static SOLDENIX.ActiveReports.Core.Rendering.Internal.GeometryHelper;
+using static GrapeCity.ActiveReports.Core.Rendering.Internal.GeometryHelper;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Draws each point as a 3D box, an n-sided prism or a cylinder, depending on the bar type of

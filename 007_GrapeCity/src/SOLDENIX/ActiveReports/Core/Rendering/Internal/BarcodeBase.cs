@@ -4,7 +4,7 @@ using System;
 using System.Drawing;
 using System.Numerics;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal abstract class BarcodeBase
 	{

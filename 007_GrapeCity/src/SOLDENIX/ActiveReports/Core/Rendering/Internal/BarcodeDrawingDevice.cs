@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.BarCodes;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// This only forwards the direction and bounds to the base device.

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using GrapeCity.ActiveReports.Rendering.Components.Chart;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Wraps a value series, with an empty series standing in for null so reads never meet a null

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
 using System; 
 using System.Collections.Generic; 
 using System.Drawing; 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal 
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal 
 { 
  /// <summary>
  /// Stacks its children vertically in document order and paints its background; reads the same

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic; 
 using System.Drawing; 
 using System.Linq; 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal 
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal 
 { 
  /// <summary>
  /// Table row box: its children are TableCell2 boxes, and it reads the CSS orphans, widows and

@@ -6,7 +6,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
 using GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Places line boxes inside one block, flowing them around left and right floats, and records

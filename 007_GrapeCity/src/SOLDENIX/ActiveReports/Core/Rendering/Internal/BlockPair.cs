@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
     
     /// <summary>
     /// Keeps a block of data bytes alongside its error-correction bytes; both are fixed at

@@ -9,7 +9,7 @@ using IShape = GrapeCity.ActiveReports.Extensibility.Rendering.Components.IShape
 using IStyle = GrapeCity.ActiveReports.Extensibility.Rendering.Components.IStyle;
 using EndSection = GrapeCity.ActiveReports.Layout.EndSection;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Stands in for the report body as a region: style, items and services come from the body,

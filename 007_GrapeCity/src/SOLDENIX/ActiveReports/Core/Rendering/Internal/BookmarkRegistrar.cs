@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using GrapeCity.ActiveReports.Rendering.Components.ToC;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Assigns bookmark names to laid-out areas so the table of contents and document map can link

@@ -5,7 +5,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     ///  Class responsible for drawing borders based on Borders advanced type

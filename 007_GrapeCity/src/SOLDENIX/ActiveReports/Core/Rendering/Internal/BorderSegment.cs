@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Ranks two cell border edges so the one that wins where they meet compares greater; CompareTo

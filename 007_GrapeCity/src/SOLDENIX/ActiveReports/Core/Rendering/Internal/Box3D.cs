@@ -1,7 +1,7 @@
 using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal sealed class Box3D : Drawable
 	{

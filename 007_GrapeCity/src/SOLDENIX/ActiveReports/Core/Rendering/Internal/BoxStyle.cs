@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
 using GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Box measurements for one styled element, each side stored as a four-entry array in the order

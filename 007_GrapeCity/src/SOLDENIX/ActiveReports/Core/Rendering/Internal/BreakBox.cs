@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 	/// <summary>
 	/// A line break takes up no space and draws nothing. The line layout reacts to the box type.
 	/// </summary>

@@ -16,7 +16,7 @@ using System;
 
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   /// <summary>
   /// Renders a bullet chart into a rectangle. State lives in fields set by Render, so one instance

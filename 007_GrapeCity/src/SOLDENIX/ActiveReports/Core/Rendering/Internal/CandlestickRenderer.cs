@@ -6,9 +6,9 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
-using static SOLDENIX.ActiveReports.Core.Rendering.Internal.GeometryHelper;
+using static GrapeCity.ActiveReports.Core.Rendering.Internal.GeometryHelper;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Reversal chart: consecutive values are joined, and a new segment starts whenever a value

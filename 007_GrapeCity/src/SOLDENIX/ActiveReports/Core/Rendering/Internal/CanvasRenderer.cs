@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Drawing;
 using TextAnchor = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.TextAnchor;
 using AntiAliasMode = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal sealed class CanvasRenderer : Canvas2
     {

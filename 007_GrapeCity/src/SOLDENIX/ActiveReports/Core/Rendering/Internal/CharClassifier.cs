@@ -3,7 +3,7 @@ using System.Globalization;
 using System.Text;
 using GrapeCity.ActiveReports.BarCodes.GC;
 using GrapeCity.ActiveReports.BarCodes;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Maps a char to CharType flags from its Unicode category, its block, and for some cultures

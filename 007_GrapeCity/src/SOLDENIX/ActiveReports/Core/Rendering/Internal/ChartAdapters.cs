@@ -15,7 +15,7 @@ using _Size = GrapeCity.DataVisualization.Chart.Size;
 using _Date = GrapeCity.DataVisualization.TypeScript.Date;
 using StyleInterface = GrapeCity.ActiveReports.Extensibility.Rendering.Components.IStyle;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	sealed class ChartRenderEngine : IRenderEngine, GrapeCity.DataVisualization.Chart.IStyle
 	{

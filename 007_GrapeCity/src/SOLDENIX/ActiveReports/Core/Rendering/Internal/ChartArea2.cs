@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Chart.Graphics;
 // ReSharper disable PossibleMultipleEnumeration
 // ReSharper disable LoopCanBeConvertedToQuery
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal sealed class ChartArea2 : LayoutElement2
 	{

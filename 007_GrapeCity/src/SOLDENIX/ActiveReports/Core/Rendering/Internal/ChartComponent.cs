@@ -17,7 +17,7 @@ using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
 using DvModel = GrapeCity.ActiveReports.PageReportModel.DV;
 using DvComponents = GrapeCity.ActiveReports.Rendering.Components.DV;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal sealed class ChartComponent :
 		DataRegionBase2,

@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using Chart = GrapeCity.ActiveReports.Rendering.Components.Chart.Chart;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Holds the chart's data points as a series-by-category grid and creates a wrapper only the

@@ -17,7 +17,7 @@ using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Compon
 using MarkerType = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.MarkerType;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Adapts one DataPoint definition to IChartDataPoint, evaluating its expressions in the scope

@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 using GrapeCity.ActiveReports.Rendering.Components.Chart;
 using GrapeCity.ActiveReports.Rendering.Text;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal static class ChartExtensions2
 	{

@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart;
 using System.Drawing;
 using System.Globalization;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	#region HighLowBarLayer
 

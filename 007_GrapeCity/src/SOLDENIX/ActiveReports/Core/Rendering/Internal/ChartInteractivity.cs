@@ -16,7 +16,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal static class ChartInteractivity
     {
@@ -545,7 +545,7 @@ namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
         }
     }
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal class BorderSpec
     {

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal class ChartLabel : LayoutElement2
     {

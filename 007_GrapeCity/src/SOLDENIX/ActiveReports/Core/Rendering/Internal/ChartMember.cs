@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart;
 using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 using SortOrder = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.SortOrder;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// A series or category member of a chart hierarchy. Children are built once, in the

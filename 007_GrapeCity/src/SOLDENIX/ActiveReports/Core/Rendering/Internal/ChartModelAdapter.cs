@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Read-only view of an IChart for the chart data source. Counts are read fresh from the chart

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>Contains the names of custom chart properties that are supported by default.</summary>
 	/// <remarks>Property names are case-insensitive.</remarks>

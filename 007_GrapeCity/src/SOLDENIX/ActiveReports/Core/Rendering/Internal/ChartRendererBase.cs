@@ -11,7 +11,7 @@ using kp = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using ks = GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using lk = GrapeCity.ActiveReports.Rendering.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal abstract class ChartRendererBase
 	{

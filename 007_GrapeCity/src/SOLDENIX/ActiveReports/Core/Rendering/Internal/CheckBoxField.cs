@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal sealed class CheckBoxField : InputFieldBase, IInputCheckBoxField, IInputField, IReportItem, IRenderComponent, IServiceProvider, IDocumentMapItem
     {

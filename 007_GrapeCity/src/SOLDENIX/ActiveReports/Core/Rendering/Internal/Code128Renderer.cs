@@ -1,8 +1,8 @@
 using System.Text;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.BarCodes.GC;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>Code128構成メソッドクラス</summary>
     /// <summary>この形式の変換時に固有のオプションを設定できるようにオーバーライド</summary>

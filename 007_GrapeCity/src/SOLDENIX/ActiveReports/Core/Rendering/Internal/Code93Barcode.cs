@@ -2,7 +2,7 @@ using System;
 using GrapeCity.ActiveReports.BarCodes;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Four-state barcode. Each code value maps to three bars from BarPattern, and the encoded

@@ -3,7 +3,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using FColor = System.Drawing.Color;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Maps a value to a color string by blending linearly between the colors set at two or three

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Contains helper methods for laying out content in columns.

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal sealed class Cone3D : Drawable
 	{

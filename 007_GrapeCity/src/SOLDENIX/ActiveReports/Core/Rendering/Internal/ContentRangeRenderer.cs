@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Rendering.RenderingTree.Components.FormattedText;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 	internal sealed class ContentRangeRenderer : IGraphicsRenderer, IRenderer {
 		public static readonly ContentRangeRenderer Instance = new ContentRangeRenderer();
 

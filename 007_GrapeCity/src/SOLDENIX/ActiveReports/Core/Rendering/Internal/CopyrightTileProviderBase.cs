@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Rendering.Properties;
 using System;
 using Resources = GrapeCity.ActiveReports.Rendering.Properties.Resources;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Defines copyright data for GeoMap tile providers.

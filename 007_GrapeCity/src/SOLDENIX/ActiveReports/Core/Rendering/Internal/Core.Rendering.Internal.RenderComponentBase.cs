@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal;
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 internal abstract class RenderComponentBase : IRenderComponent, IServiceProvider
 {

@@ -6,7 +6,7 @@ using System.Text.RegularExpressions;
 using GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css;
 using GrapeCity.ActiveReports.Rendering;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Represents the actual set of properties supported by the rendering engine.

@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using INavigationItem = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix.INavigationItem;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   /// <summary>
   /// Defines settings to display images as part of transforming a Tablix item to a CoverFlow.

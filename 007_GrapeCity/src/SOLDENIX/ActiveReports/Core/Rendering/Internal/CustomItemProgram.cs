@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components;
 using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
     /// <summary>
     /// Compiles each custom property expression of a custom report item once, keyed by property
     /// name, so rendering evaluates the compiled delegates.

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Forwards every report item member to the wrapped custom item, while carrying the rendering

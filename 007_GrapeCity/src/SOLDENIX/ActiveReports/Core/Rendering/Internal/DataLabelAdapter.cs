@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.Enterprise.Data.Expressions;
 using Position = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Position;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Exposes a data label definition with its value and style evaluated lazily in the given

@@ -3,7 +3,7 @@
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.BarCodes;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal partial class DataMatrixEncoder
     {

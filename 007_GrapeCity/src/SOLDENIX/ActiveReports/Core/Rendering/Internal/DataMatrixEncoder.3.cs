@@ -1,6 +1,6 @@
 #pragma warning disable CS1591
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal partial class DataMatrixEncoder
     {

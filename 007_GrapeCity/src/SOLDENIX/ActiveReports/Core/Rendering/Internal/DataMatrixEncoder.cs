@@ -4,7 +4,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.BarCodes;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal partial class DataMatrixEncoder : DataMatrixBase
     {

@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Raised for unreadable or malformed data files; read failures are attached as the inner

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.RenderingTree.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal abstract class DataRegionBase2: ReportItemProgramBase, IDataRegion, IPageNameProvider
 	{

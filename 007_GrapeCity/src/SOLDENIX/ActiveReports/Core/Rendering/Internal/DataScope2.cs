@@ -13,7 +13,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal class DataScope2 : IDataScopeInternal, IDataScope, IExpressionEvaluatorService
 	{

@@ -12,7 +12,7 @@ using GrapeCity.Enterprise.Data.Expressions.Tools;
 
 #endregion
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal static class DataScopeExtensions2
 	{

@@ -5,7 +5,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Maps each member of a data region to the key formed by evaluating the binding expressions

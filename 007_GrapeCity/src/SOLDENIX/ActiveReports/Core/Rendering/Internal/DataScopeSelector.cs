@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Rendering;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal delegate T DataScopeSelector<T>(IDataScopeInternal scope);
 }

@@ -2,7 +2,7 @@ using System.Data;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// DataSource and parameters are optional and default to null, so implementations must handle

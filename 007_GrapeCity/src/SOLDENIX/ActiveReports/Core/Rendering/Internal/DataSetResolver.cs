@@ -15,7 +15,7 @@ using System.Collections.Generic;
 using System.Linq;
 
 #nullable enable
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal class DataSetResolver
 	{

@@ -13,7 +13,7 @@ using GrapeCity.Rdl.Utility;
 
 #endregion
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal sealed class StandardDbConnectionAdapter : DbConnectionAdapter
 	{

@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   /// <summary>
   /// This wrapper forwards every call to the inner stream but never closes it, so the caller still

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Layout;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Holds child items stacked along one Direction inside a fixed width and height; the

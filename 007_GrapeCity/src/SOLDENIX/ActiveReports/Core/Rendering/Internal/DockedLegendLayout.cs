@@ -3,7 +3,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Chooses between the column and flow legend layouts and forwards Measure and Arrange to the

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal;
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 internal static class DocumentMapBuilder
 {

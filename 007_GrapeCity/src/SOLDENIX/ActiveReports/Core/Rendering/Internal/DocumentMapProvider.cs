@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Keeps a map from report items to document map nodes that fills up as the tree is built or

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 	internal class DocumentPaths {
 		/// <summary>
 		/// This depends on the process's current directory at the moment it is read.

@@ -2,7 +2,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Class responsible for drawing dotted borders

@@ -2,7 +2,7 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.CodeDom.Compiler;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Only text measurement reaches the wrapped device; all drawing calls are swallowed, so this

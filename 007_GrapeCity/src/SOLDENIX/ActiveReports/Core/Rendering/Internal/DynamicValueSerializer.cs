@@ -3,7 +3,7 @@ using System.Text.Json;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal static class DynamicValueSerializer
     {

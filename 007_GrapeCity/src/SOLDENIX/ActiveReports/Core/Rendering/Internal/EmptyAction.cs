@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Shared do-nothing action: no links, no drillthrough, ActionType.None.

@@ -1,7 +1,7 @@
 using System.Xml;
 using GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Inline text box for an XML entity reference: it lays out the expanded text and keeps the

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal;
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 /// <summary>
 /// Creates evaluators either from a fixed value, which ignores the scope, or from a selector that

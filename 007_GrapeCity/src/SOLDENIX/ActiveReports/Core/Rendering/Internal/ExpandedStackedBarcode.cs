@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.ActiveReports.Rendering.Core;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Lays out the expanded GS1 segments in stacked rows; aogd holds element widths, 21 per

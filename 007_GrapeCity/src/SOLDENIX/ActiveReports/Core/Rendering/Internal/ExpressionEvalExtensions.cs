@@ -4,7 +4,7 @@ using GrapeCity.Enterprise;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Expression Extension methods

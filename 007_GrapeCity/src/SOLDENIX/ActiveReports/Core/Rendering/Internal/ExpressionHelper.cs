@@ -2,7 +2,7 @@ using System.Text.RegularExpressions;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal static class ExpressionHelper
     {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     static class ExpressionTreeExtensions
     {

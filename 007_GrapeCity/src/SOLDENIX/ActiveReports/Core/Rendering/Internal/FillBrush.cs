@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using System.Drawing;
 using System.Numerics;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// An immutable fill description whose constructor decides which fields matter, as recorded in

@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using BreakLocation = GrapeCity.ActiveReports.PageReportModel.BreakLocation;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
     static class FixedPageLayouts {
         /// <summary>
         /// Stretch flags used for every positioned group built here.

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Root container with a fixed limit and no parent. It ends the MaxSize lookups that

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css;
 using System.Collections.Generic;
 using System.Xml;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Caches one FontInfo per styled element and pseudo selector, so a style change on an element

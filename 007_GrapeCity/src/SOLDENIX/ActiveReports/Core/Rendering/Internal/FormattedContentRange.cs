@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.FormattedText;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 	/// <summary>
 	/// Tracks which part of one formatted-text item has been placed so far, so layout can resume
 	/// from there on the next page or column.

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.FormattedText;
 using GrapeCity.ActiveReports.Rendering.Properties;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 	internal class FormattedTextLayoutManager : ILayoutManager {
 		private IBlockBox _item;
 

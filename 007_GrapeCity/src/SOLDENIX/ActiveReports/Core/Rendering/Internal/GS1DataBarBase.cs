@@ -4,7 +4,7 @@ using System.Text.RegularExpressions;
 using GrapeCity.ActiveReports.BarCodes;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Base for the GS1 DataBar forms. ValidateInput fills altBinaryData with 42 element widths:

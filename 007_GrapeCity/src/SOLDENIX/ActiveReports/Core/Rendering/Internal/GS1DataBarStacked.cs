@@ -2,7 +2,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.BarCodes;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Two-row form. Widths 0 to 20 go in the top row and 21 to 41 in the bottom row, with a

@@ -2,7 +2,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.BarCodes;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Two full-height rows with a three-module separator. Each row gets its own separator line of

@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.BarCodes;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Same 14-digit encoding as the base. The height is fixed at a minimum of 13 modules, plus one

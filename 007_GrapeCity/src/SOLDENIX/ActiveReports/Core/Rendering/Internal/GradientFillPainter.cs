@@ -6,7 +6,7 @@ using FPoint = System.Drawing.PointF;
 using FRectF = System.Drawing.RectangleF;
 using FSizeF = System.Drawing.SizeF;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal static class GradientFillPainter
 	{

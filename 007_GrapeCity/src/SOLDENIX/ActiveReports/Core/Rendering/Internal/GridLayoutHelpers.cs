@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Layout.GridStructs;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	using ISectionRegion = GrapeCity.ActiveReports.Extensibility.Rendering.Components.ISectionRegion;
 	static class GridLayoutHelpers

@@ -1,6 +1,6 @@
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Common base for group items shown in a document map. Subclasses supply the label and the

@@ -4,7 +4,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Def;
 using GrapeCity.Enterprise.Data.DataEngine;
 using IDataScopeInternal = GrapeCity.ActiveReports.Rendering.IDataScopeInternal;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal sealed class GroupMemberScope : DataScopeBase
     {

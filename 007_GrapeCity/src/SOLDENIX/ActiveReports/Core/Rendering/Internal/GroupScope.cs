@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using IDataScopeInternal = GrapeCity.ActiveReports.Rendering.IDataScopeInternal;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Scope for a grouped list; hands out one member scope per group in the region, either flat or

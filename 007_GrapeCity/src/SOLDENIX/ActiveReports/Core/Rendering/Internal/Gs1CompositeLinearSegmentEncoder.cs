@@ -1,7 +1,7 @@
 using System.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Draws the composite component as a stacked grid of modules; the bit packing and row/column

@@ -1,8 +1,8 @@
 using System.Text;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.BarCodes.GC;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>GS1 DataBar - Omnidirectional構成メソッドクラス</summary>
 	internal class Gs1CompositeStackedRenderer : BarcodeElementBase

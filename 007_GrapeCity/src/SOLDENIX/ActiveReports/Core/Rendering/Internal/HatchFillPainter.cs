@@ -6,7 +6,7 @@ using FRectangleF = System.Drawing.RectangleF;
 using FSizeF = System.Drawing.SizeF;
 using FHatchStyle = GrapeCity.ActiveReports.Drawing.HatchStyleEx;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal static class HatchFillPainter
 	{

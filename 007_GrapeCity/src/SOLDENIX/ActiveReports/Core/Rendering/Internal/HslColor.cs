@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Provides helper methods darkening and lightning colors

@@ -12,17 +12,9 @@ using System;
 using System.Xml;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using System.Linq;
-using System.Collections.Generic;
-using System.Drawing;
-using GrapeCity.ActiveReports.Drawing;
-using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
-using GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css;
-using GrapeCity.ActiveReports.Rendering.Tools;
-using GrapeCity.ActiveReports.FormattedText.Layout;
-using GrapeCity.ActiveReports.Rendering.Bidi;
 using GrapeCity.ActiveReports.FormattedText;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Represents an inline or block container box.

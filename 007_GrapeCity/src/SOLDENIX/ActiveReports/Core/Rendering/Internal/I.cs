@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     static class DoubleComparisonExtensions
     {
@@ -39,7 +39,7 @@ namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
 
     }
 }
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     using GrapeCity.ActiveReports.PageReportModel;
     using GrapeCity.Enterprise.Data.DataEngine;
@@ -163,7 +163,7 @@ namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Rendering.Tools
 {
-    using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+    using GrapeCity.ActiveReports.Core.Rendering.Internal;
     using GrapeCity.ActiveReports.Drawing;
     using GrapeCity.ActiveReports.Extensibility.Rendering;
     using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
@@ -280,7 +280,7 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
         }
     }
 }
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     using GrapeCity.ActiveReports.PageReportModel;
     using Report = GrapeCity.ActiveReports.PageReportModel.Report;
@@ -371,7 +371,7 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
 namespace GrapeCity.ActiveReports.Rendering.Tools
 {
     using System.IO;
-    using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+    using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
     public static class StreamExtension
     {

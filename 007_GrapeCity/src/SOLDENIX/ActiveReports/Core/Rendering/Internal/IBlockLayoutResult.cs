@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Layout;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Outcome of laying out one block: Body is the part that fit, and Tail is the remaining

@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal interface IChartMeasureContext
 	{

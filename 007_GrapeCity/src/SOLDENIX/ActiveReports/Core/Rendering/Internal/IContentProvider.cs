@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Resolves a content URI to a source that can be opened as a stream.

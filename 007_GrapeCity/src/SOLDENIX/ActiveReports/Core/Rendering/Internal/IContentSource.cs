@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Text;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal interface IContentSource
 	{

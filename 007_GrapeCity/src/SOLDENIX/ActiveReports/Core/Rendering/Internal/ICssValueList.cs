@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// List of values, using the same ulong indexing as the other lists.

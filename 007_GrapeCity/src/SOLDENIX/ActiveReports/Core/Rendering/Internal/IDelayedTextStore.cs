@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Drawing.Serialization;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal interface IDelayedTextStore : IDelayedContentStore
 	{

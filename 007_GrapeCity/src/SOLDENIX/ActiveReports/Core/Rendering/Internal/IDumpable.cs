@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal interface IDumpable
 	{

@@ -26,7 +26,7 @@ using LoggerLocalizer =
 
 #endregion
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Maps each field expression of a content definition to its position in Fields, built on first

@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Layout;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal interface ILayoutItem
 	{

@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Numerics;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Gathers interactive regions per page; FinishLinks closes collection once every page has been

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Rendering.Components.Map;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal interface IMapLayerRenderer
 	{

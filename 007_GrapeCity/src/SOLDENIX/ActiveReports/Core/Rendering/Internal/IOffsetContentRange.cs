@@ -1,7 +1,7 @@
 using System.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Content range positioned by Offset; CurrentPageNumber is settable so the range can be

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	using System.Collections.Generic;
 	using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal interface IRenderedPage : IPage, IRenderComponent, IServiceProvider, IReportItemContainer, IToggleReceiver
 	{

@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal interface IRenderedTableGroup : ITableGroup, IToggleReceiver, IDocumentMapItem, ISectionRegion
 	{

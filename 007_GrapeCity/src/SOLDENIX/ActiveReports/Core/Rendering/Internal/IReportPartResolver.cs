@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal interface IReportPartResolver
 	{

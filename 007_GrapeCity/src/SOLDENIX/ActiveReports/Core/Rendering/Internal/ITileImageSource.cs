@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal interface ITileImageSource
 	{

@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
 using GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   /// <summary>
   /// The list item box covers both the item contents and the marker box for that item.

@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.Rendering.Text;
 using TextboxProxy = GrapeCity.ActiveReports.Rendering.Components.TextboxProxy;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Stands for an empty text range. It has no characters (start 0, end -1, empty text), is
@@ -96,7 +96,7 @@ namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
 		}
 	}
 }
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal struct InteractivityCaps
 	{
@@ -775,7 +775,7 @@ namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
 		}
 	}
 }
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// The query runs when enumerated, not when called. It keeps items that are not toggle

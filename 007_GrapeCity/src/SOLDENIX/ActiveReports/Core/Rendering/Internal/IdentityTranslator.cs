@@ -1,5 +1,5 @@
 using System; using System.Collections.Generic; using System.Text;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {internal sealed class IdentityTranslator:IChartTranslator{IdentityTranslator(){}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {internal sealed class IdentityTranslator:IChartTranslator{IdentityTranslator(){}
 /// <summary>
 /// Returns each argument itself, ignoring relative, so changes to the result also change the input.
 /// </summary>

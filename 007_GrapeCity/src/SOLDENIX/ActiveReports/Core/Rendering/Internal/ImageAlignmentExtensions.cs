@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.ResourceManagement;
 using GrapeCity.ActiveReports.Serialization;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Maps the image's alignment style strings to the rendering ImageAlignment enum through

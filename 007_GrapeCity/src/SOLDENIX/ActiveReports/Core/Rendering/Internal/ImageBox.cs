@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Rendering.RenderingTree.Components.FormattedText;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Inline image box, sized once from its computed CSS box model and drawn inside its own

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     // Defines an image request
     internal class ImageContentRange : IBoxContent

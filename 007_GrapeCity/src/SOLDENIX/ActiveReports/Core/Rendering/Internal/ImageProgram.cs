@@ -6,7 +6,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using static GrapeCity.ActiveReports.PageReportModel.RomUtils;
 using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
     /// <summary>
     /// Evaluation program for an image; localized values override Value, MIMEType and Source before
     /// compiling.

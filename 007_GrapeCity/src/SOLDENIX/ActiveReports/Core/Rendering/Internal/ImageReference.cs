@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using StyleConsts = GrapeCity.ActiveReports.Rendering.Tools.StyleSheetProperties;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Plain value holder for an image source; the key is derived from the value at construction.

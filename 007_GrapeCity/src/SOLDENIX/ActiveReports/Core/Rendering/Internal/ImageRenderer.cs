@@ -23,7 +23,7 @@ using GrapeCity.ActiveReports.ResourceManagement;
 using ContentAlignment = GrapeCity.ActiveReports.Rendering.ContentAlignment;
 using ImageAlignment = GrapeCity.ActiveReports.Rendering.ImageAlignment;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Draws one image area: registers its action, clips to the visible slice, draws the picture or

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using System;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Draws a bar between a low and a high bound inside a cell, with an optional detail marker.

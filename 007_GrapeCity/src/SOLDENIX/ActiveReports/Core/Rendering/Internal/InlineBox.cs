@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 	internal class InlineBox : LayoutBox2 {
 		public InlineBox(IBoxContent content, ILayoutBox container, RenderContext environment) : base(content, container, GrapeCity.ActiveReports.FormattedText.Layout.Boxes.BoxType.Inline, environment) { }
 

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css;
 using System; 
 using System.Collections.Generic; 
 using System.Drawing; 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal 
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal 
 { 
  /// <summary>
  /// Inline box used as a table column or row-group holder: its children are read as TableCell2 when

@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Drawing; 
 using GrapeCity.ActiveReports.FormattedText.Layout.Boxes; 
 using System.Collections.Generic; 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal 
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal 
 { 
  /// <summary>
  /// Builds its children lazily from the element's child nodes, with the container, not this box, as

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Drawing; 
 using GrapeCity.ActiveReports.FormattedText.Layout.Boxes; 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal 
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal 
 { 
  /// <summary>
  /// Inline element laid out as a BlockBox.

@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Represents a piece of inline text.

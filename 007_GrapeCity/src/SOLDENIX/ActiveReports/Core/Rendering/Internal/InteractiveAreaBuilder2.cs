@@ -19,7 +19,7 @@ using GrapeCity.DataVisualization.Options;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using Action = GrapeCity.ActiveReports.PageReportModel.Action;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal class InteractiveAreaBuilder2
     {

@@ -7,7 +7,7 @@ using System.Drawing;
 using System.Linq;
 using System.Numerics;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Collects interactive elements for one export, maps each logical page to its output page

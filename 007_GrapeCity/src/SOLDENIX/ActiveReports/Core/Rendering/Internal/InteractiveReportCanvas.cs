@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using GrapeCity.ActiveReports.Rendering.Export;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Wraps a canvas and, during PostRender, passes bookmarks, links, toggles, sorting and chart

@@ -4,7 +4,7 @@ using Ex = GrapeCity.Enterprise.Data.Expressions;
 using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using System;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal static class InteractiveSortExtensions
     {

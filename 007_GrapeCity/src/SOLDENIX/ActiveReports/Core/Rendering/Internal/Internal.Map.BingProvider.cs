@@ -11,7 +11,7 @@ using System.Collections.Specialized;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal class BingTileProvider : CopyrightTileProviderBase, IMapTileProvider
     {

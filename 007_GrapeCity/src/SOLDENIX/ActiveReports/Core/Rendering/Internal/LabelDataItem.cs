@@ -1,6 +1,6 @@
 using ILabelData = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix.ILabelData;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   /// <summary>
   /// Represents the settings to display a Label in a Slider.

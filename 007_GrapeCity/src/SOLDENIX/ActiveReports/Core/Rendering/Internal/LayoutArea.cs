@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.Rendering.Components;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal;
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 internal abstract class LayoutArea : ILayoutAreaCollapsible, ILayoutArea, IBoundedContent, ISpannedContent, ILayoutItem
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.FormattedText;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 	/// <summary>
 	/// Records per nested box which children have already been laid out, so a later page can skip
 	/// them.

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
   /// <summary>
   /// Base of every layout box. Sorting compares position only, top to bottom and then left to
   /// right, so two boxes at the same point compare equal.

@@ -9,7 +9,7 @@ using EndSection = GrapeCity.ActiveReports.Layout.EndSection;
 using GrowDirection = GrapeCity.ActiveReports.PageReportModel.GrowDirection;
 using IList = GrapeCity.ActiveReports.Extensibility.Rendering.Components.IList;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal static class LayoutExtensions2
 	{

@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
 using GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal class LayoutEngine2
     {

@@ -10,7 +10,7 @@ using ITextContentRange = GrapeCity.ActiveReports.Extensibility.Layout.ITextCont
 using ITextItem = GrapeCity.ActiveReports.Extensibility.Rendering.Components.ITextItem;
 using LayoutException = GrapeCity.ActiveReports.Rendering.Layout.LayoutException;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   internal static class LayoutExtensions3
   {

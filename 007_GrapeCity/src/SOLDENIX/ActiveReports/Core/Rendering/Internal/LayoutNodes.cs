@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Extensibility.Layout.Areas;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Layout;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Base for layout nodes that have fixed bounds and no report item; each one acts as its own

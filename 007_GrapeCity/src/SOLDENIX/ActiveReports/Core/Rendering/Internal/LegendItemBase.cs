@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Chart.Graphics;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// <para>

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 using System.Linq;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal abstract class LegendLayoutBase : IMeasurableArrangeable
 	{

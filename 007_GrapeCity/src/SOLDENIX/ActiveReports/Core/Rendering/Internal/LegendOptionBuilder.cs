@@ -5,7 +5,7 @@ using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Builds the chart-wide legend and the per-plot legends.

@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Rendering.Properties;
 using System.Runtime.CompilerServices;
 using System.Resources;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Works out the product license level once per process and holds the evaluation notices to

@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Rendering.RenderingTree.Components.FormattedText;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// One text line: places boxes left to right, aligns them vertically on a shared baseline and

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Serves as the base class for layers of the area chart types.

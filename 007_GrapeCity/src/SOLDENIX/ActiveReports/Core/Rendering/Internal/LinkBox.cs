@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
 using GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css;
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Box for a hyperlink element; it keeps its href and pushes a link pseudo-class state to every

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components;
 using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
     /// <summary>
     /// Data region program for a list that lazily builds a separate program for the list's inner
     /// content.

@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using Components = GrapeCity.ActiveReports.Rendering.Components;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 internal sealed class MapAreaRenderer : IGraphicsRenderer, IRenderer
 {

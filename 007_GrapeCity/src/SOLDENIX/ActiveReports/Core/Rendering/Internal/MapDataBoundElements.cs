@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Rendering.Components.Map.Data;
 using GrapeCity.ActiveReports.Rendering.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Yields only the spatial elements whose matching data entry is data-bound, taken from visible

@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Items;
 using GrapeCity.ActiveReports.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Rendering.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal class MapDistanceScaleItem : MapDockableSubItem, IMapDistanceScale
     {

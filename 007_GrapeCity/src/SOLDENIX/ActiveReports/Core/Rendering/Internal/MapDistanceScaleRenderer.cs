@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using System;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Represents a distance scale in a map.

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Map.Data;
 using GrapeCity.Enterprise.Data.Expressions;
 using static GrapeCity.ActiveReports.PageReportModel.MapElementView;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal class MapElementRenderView : MapViewBase<GrapeCity.ActiveReports.PageReportModel.MapElementView>
 	{

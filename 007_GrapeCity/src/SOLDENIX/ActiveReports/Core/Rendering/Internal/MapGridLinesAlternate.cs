@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Adds nothing to the base class; it gives this grid-line set its own concrete type.

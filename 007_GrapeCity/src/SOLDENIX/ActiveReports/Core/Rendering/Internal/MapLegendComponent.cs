@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.Rendering.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     sealed internal class MapLegendComponent : IMapMeasurableElement
     {

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Represents the color, size, shape, and/or image for a data element in a rendered map layer.

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.Rendering.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 internal sealed class MapLineRenderer : IMapLayerRenderer
 {

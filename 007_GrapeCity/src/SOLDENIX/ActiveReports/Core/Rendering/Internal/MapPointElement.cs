@@ -2,7 +2,7 @@ using System;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// This type represents a simple point element within an individual MapPointLayer. It

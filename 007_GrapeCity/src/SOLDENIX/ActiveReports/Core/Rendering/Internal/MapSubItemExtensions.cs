@@ -3,7 +3,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal static class MapSubItemExtensions
     {

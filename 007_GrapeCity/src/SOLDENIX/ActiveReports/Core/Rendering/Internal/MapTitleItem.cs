@@ -2,7 +2,7 @@ using System;
 
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Core.Rendering.Expressions;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal class MapTitleItem : GrapeCity.ActiveReports.Rendering.Components.Map.MapDockableSubItem, IMapTitle
 	{

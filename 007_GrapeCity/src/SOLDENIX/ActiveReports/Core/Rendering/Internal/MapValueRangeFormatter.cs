@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Map.Data.WellKnown;
 using System;
 using System.Text.RegularExpressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 #pragma warning disable CA1812
 	/// <summary>

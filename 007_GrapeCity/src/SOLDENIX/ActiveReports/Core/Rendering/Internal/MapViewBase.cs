@@ -7,7 +7,7 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal abstract partial class MapViewBase<T> : MapViewBase2, IMapView where T : GrapeCity.ActiveReports.PageReportModel.MapView
 	{

@@ -5,7 +5,7 @@ using System;
 using System.Drawing;
 using System.Numerics;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Builds marker outlines as paths centred on a point, with size as the full width and height

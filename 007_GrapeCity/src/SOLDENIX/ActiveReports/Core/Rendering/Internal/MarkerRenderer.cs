@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using System;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Extension methods that draw one map marker, its optional shadow and its text label on a map

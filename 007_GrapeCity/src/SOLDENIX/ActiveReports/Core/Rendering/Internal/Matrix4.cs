@@ -1,6 +1,6 @@
 using System;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 /// <summary>
 /// Immutable 4×4 matrix stored row-major as m11..m44. The builders below use the row-vector
 /// convention: a point multiplies from the left and translation sits in the fourth row.

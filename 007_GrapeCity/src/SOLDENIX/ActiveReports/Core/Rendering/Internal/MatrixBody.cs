@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	// Creates a list of Columns and MatrixRows from a Matrix and a list of Grouping (Row/Column Hierarchy).
 	// Builds subtotals/last grouping label from all available items.

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components.Matrix;
 using Matrix = GrapeCity.ActiveReports.Rendering.Components.Matrix.Matrix;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// A view over the matrix cell grid. Cells are built on demand and never stored.

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using System;
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	// Generates additional data structures needed by MatrixBody to create correct report structure.
 	internal sealed class MatrixLayout

@@ -8,7 +8,7 @@ using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 using LayoutDirection = GrapeCity.ActiveReports.PageReportModel.LayoutDirection;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     using CellLayout = ILayoutGroup<ILayoutItem>;
     using GridCell = IGridCell2<ILayoutGroup<ILayoutItem>>;

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.SharedProperties;
 using GrapeCity.ActiveReports.Rendering.Core;
 using GrapeCity.ActiveReports.Rendering.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal static class MatrixLayoutExtensions
     {

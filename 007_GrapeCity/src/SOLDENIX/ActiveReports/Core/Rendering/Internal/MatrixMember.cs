@@ -14,7 +14,7 @@ using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Compon
 using Grouping = GrapeCity.ActiveReports.PageReportModel.Grouping;
 using Matrix = GrapeCity.ActiveReports.Rendering.Components.Matrix.Matrix;
 using MatrixMatrixDefinition = GrapeCity.ActiveReports.Rendering.Components.Matrix.MatrixDefinition;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Header of one row or column member in a matrix. It owns its child members and sizes, spans,

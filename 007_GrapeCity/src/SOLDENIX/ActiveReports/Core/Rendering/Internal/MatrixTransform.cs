@@ -4,7 +4,7 @@ using System.Linq;
 using System.Numerics;
 using GrapeCity.ActiveReports.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Applies a fixed affine matrix to each point; used for plain offsets through Offset.

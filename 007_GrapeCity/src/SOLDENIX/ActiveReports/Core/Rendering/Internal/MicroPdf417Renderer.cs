@@ -1,9 +1,9 @@
 using System;
 using System.Text;
-using  SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using  GrapeCity.ActiveReports.Core.Rendering.Internal;
 using  GrapeCity.ActiveReports.BarCodes.GC;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>MicroPDF417構成メソッドクラス</summary>
     internal class MicroPdf417Renderer : BarcodeElementBase

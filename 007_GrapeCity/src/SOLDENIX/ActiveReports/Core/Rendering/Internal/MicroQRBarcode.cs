@@ -5,7 +5,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.BarCodes;
 using System.Text;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
     internal class MicroQRBarcode : BarcodeBase {
 		#region Constants
 		/// <summary>

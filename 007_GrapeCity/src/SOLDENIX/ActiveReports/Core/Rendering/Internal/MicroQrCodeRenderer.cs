@@ -1,8 +1,8 @@
 using System;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.BarCodes.GC;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>MicroQRCode構成メソッドクラス</summary>
 	internal class MicroQrCodeRenderer : BarcodeElementBase

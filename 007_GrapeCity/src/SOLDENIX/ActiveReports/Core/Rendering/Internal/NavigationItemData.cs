@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using IReportItem = GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReportItem;
 using INavigationItem = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix.INavigationItem;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   /// <summary>Represents an Image that navigates to another item.</summary>
   internal class NavigationItemData : INavigationItem

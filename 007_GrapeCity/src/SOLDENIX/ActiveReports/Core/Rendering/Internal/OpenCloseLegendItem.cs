@@ -3,7 +3,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 	/// <summary>
 	/// Legend item for candle stick view.
 	/// </summary>

@@ -4,7 +4,7 @@ using System.Globalization;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.DataVisualization.Options;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	static class OptionValueConverter
 	{

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using SizeF = System.Drawing.SizeF;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   internal sealed class PageBuilder
   {

@@ -3,7 +3,7 @@ using GrapeCity.Enterprise.Data.Expressions.Tools;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal static class PageExtensions2
     {

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.Rendering.Components;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal;
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 /// <summary>
 /// Answers page-number and page-count queries for one page and section. Fork gives each page and

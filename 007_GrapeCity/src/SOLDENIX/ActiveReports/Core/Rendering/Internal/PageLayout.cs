@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.ImageRenderers.PageControl;
 using GrapeCity.ActiveReports.Rendering.Export;
 using SizeF = System.Drawing.SizeF;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal abstract class PageLayout
 	{

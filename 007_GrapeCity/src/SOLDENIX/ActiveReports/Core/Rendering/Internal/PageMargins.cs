@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal;
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 /// <summary>
 /// Per-edge page margins. GetPageOffset reads only Left and Top and converts them to twips.

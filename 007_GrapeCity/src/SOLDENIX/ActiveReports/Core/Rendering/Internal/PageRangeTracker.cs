@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal;
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 /// <summary>
 /// Records the first and last page on which each section appeared.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Rendering.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal static class PageSlicing
 	{

@@ -5,7 +5,7 @@ using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Turns a chart palette choice into the engine's list of palette colours.

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Rendering.Properties;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	static class ParameterDependencies
 	{

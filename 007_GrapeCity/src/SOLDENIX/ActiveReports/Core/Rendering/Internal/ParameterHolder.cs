@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Core.Rendering.ReportParameters;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Holds one Parameter instance.

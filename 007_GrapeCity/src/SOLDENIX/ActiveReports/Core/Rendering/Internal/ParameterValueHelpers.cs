@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Core.Rendering.ReportParameters;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     static class ParameterValueHelpers
     {

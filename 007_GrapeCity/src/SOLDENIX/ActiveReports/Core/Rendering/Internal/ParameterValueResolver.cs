@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Core.Rendering.ReportParameters;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Builds the per-parameter loader that fills in default values, valid values and the initial

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Drawing;
 using System.Linq;
 using System.Numerics;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal static class PathGeometryExtensions
     {

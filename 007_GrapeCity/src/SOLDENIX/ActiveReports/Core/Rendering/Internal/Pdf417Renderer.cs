@@ -1,8 +1,8 @@
 using System;
 using System.Text;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.BarCodes.GC;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>PDF417構成メソッドクラス</summary>
 	internal class Pdf417Renderer : BarcodeElementBase

@@ -1,6 +1,6 @@
 using PlayAxis = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix.IPlayAxis;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   /// <summary>
   /// Represents the settings to display a timeline ribbon on the right side of the cover flow display.

@@ -4,7 +4,7 @@ using System.Linq;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.ActiveReports.Rendering.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal;
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal;
 /// <summary>
 /// Maps a report plot and its config onto engine option objects. It only reads the plot and builds
 /// new option objects.

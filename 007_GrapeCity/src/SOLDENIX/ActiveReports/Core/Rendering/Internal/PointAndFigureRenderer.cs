@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Renders point-and-figure columns, which are computed from a single value series in

@@ -5,7 +5,7 @@ using System;
 using System.Drawing;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Draws a point or multipoint element in two passes, markers first and labels later, so labels

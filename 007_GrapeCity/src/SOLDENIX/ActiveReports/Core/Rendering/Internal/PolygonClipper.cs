@@ -4,7 +4,7 @@ using System.Linq;
 using System.Numerics;
 using TelveVan.Geometry;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Clips one polygon against another and yields each resulting path as an array of points.

@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData;
 using GrapeCity.ActiveReports.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using ColorExtension = GrapeCity.ActiveReports.Rendering.Tools.ColorExtension;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal sealed class PolygonElementRenderer : IMapLayerRenderer
 	{

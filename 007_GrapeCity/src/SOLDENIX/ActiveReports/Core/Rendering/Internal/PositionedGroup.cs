@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Layout;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// A group whose children each carry their own position inside the group's fixed size.

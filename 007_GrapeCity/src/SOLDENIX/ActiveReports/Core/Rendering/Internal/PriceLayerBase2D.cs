@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// A 3D point-and-figure variant whose cubic boxes are depth-sorted along X before drawing.

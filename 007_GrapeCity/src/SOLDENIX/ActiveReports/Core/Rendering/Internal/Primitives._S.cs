@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 	sealed class PyramidShape: Drawable {
 		public PyramidShape(Pen2 lineStyle, BackdropFill fillStyle, RectangleF bounds) {
 			this.lineStyle = lineStyle;

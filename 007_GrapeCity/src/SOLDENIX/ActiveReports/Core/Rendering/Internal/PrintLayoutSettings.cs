@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.ImageRenderers.PageControl;
 using GrapeCity.ActiveReports.Rendering.Export;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Page size and margins in integer units; StartPage and EndPage bound the range of pages to

@@ -3,7 +3,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using FColor = System.Drawing.Color;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal static class ProgressBarPainter
 	{

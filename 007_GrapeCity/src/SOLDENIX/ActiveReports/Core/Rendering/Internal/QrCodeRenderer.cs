@@ -1,9 +1,9 @@
 using System;
 using System.Text;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.BarCodes.GC;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>QRCode構成メソッドクラス</summary>
 	internal class QrCodeRenderer : BarcodeElementBase

@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.BarCodes.GC;
 using GrapeCity.ActiveReports.BarCodes;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal class QrCodeSettings
     {

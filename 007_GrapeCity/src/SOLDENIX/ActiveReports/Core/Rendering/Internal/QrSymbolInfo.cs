@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.BarCodes;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// All counts start at zero, which QrCodeSettings.IsDefault reads as "not set".

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Draws a bar between two values, with series 0 as the bottom and series 1 as the top, and no

@@ -3,7 +3,7 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using GrapeCity.Enterprise.Data.DataEngine.Collections;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal class ReadOnlyListConverterFactory : JsonConverterFactory
     {

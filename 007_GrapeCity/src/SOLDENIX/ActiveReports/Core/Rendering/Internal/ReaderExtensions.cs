@@ -3,7 +3,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using System;
 using System.Data;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal static class ReaderExtensions
 	{

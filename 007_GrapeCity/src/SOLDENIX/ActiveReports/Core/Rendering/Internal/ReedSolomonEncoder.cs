@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
     /// <summary>
     /// This works over GF(2^m). InitGF must be called before InitCode, and InitCode before Encode.
     /// </summary>

@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using System.Runtime.Serialization;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal static class ReflectionTypeRegistry
     {

@@ -14,7 +14,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using FontStyle = GrapeCity.ActiveReports.Drawing.FontStyle;
 using Image = GrapeCity.ActiveReports.PageReportModel.Image;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal static class RenderHelpers
 	{

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components.BandedList;
 using GrapeCity.ActiveReports.Rendering.RenderingTree.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// One rendered group instance for a data member, holding its header, footer and either

@@ -9,7 +9,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Rendering.Components.Matrix;
 using Matrix = GrapeCity.ActiveReports.Rendering.Components.Matrix.Matrix;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// A single matrix body cell, with its size, content and data scope fixed at construction.

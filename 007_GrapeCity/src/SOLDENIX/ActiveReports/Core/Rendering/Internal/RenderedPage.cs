@@ -9,7 +9,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal static class LayoutExtensions4
 	{

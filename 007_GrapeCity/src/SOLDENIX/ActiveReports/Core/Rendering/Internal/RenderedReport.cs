@@ -14,7 +14,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 using ReportItem = GrapeCity.ActiveReports.PageReportModel.ReportItem;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Runtime form of a page report during layout: exposes the definition's sections, page

@@ -37,7 +37,7 @@ using GrapeCity.ActiveReports.Rendering.Components.CustomReportItem;
 using GrapeCity.ActiveReports.Rendering.Components.DataVisualization;
 using System.Globalization;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Holds report rendering context

@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Thrown when rendering fails, optionally wrapping the underlying cause.

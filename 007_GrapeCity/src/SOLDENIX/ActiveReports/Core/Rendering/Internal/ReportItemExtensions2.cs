@@ -15,7 +15,7 @@ using EndSection = GrapeCity.ActiveReports.Layout.EndSection;
 using BreakLocation = GrapeCity.ActiveReports.PageReportModel.BreakLocation;
 using PageBreakLocation = GrapeCity.ActiveReports.Extensibility.Rendering.Components.PageBreakLocation;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal static class ReportItemExtensions2
     {

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Layout.Internal;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Layout;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Builds page layouts for custom report items by asking the layout manager named on the item's

@@ -6,9 +6,9 @@ using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
-using SOLDENIX.ActiveReports.Core;
+using GrapeCity.ActiveReports.Core;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Represents the report item program.

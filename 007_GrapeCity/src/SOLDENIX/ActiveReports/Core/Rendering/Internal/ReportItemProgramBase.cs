@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using ReportItem = GrapeCity.ActiveReports.PageReportModel.ReportItem;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Base for renderers of report items driven by a report item program, binding the generic

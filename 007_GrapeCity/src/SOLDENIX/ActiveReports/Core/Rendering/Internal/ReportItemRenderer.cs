@@ -17,7 +17,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using RdlDataElementOutput = GrapeCity.ActiveReports.PageReportModel.DataElementOutput;
 using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Base renderer for a report item: binds a compiled program to the data scope it renders in,

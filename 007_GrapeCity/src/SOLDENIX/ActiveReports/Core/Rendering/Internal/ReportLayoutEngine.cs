@@ -14,7 +14,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 
 using ReportBase = GrapeCity.ActiveReports.Extensibility.Rendering.Components.ReportBase;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal;
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 internal sealed class ReportLayoutEngine : ILayoutEngine
 {

@@ -9,7 +9,7 @@ using ActiveReportsPageParameterCollection = GrapeCity.ActiveReports.Core.Render
 using Parameter = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.Parameter;
 using ParameterValue = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValue;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal sealed class ReportParameterManager : IReportParametersManager
     {

@@ -13,7 +13,7 @@ using GrapeCity.ActiveReports.Rendering.Text;
 using System;
 
 #nullable enable
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	sealed class ReportServiceContainer : IServiceContainer
 	{

@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Collections;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal sealed class Ribbon3D : RibbonBase
 	{

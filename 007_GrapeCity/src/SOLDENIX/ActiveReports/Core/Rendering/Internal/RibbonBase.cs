@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Shared state for ribbons built from a point series: the points, the depth width extruded

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	static class RuleOptionBuilder
 	{

@@ -7,7 +7,7 @@ using System.Numerics;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal sealed class Projected3dRenderer : Viewport3D
     {

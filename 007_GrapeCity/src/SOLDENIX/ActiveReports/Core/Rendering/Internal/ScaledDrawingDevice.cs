@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Represents text measurer for MicroQR code

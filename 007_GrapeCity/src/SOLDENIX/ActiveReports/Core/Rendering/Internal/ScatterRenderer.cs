@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// XY line renderer: series 0 gives X and series 1 gives Y, and nulls split the line.

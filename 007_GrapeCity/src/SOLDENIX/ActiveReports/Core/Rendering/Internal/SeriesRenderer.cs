@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using Extensibility = GrapeCity.ActiveReports.Extensibility;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal abstract class SeriesRenderer : IChartPointStyleProvider
 	{

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Drawing;
 using System.Drawing;
 using System.Numerics;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// A recorded hit area for a drawn shape; InvertedTransform, when present, maps points back

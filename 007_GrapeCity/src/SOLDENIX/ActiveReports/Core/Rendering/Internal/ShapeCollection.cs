@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Hit areas in drawing order; the list is pre-sized to 1024 entries, and Clear keeps that

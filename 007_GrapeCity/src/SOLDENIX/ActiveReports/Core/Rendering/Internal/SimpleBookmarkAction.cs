@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Bookmark action for the IAction interface; only BookmarkLink carries the link, the hyperlink

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// A mutable value type; copies returned from properties must be reassigned for changes to

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Layout;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Base for fixed-size layout items; the size and arrangement are set once in the constructor

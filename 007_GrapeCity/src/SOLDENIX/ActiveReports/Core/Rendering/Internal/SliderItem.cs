@@ -1,6 +1,6 @@
 using Slider = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix.ISlider;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   /// <summary>
   /// Defines a Slider in a CoverFlow. A Slider is a control

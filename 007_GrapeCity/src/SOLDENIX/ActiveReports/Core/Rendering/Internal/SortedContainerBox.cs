@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 	/// <summary>
 	/// Container whose children are given in position order, which FindFloatBottom relies on.
 	/// </summary>

@@ -3,7 +3,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Dashboard;
 using GrapeCity.ActiveReports.Rendering.Components.Sparkline;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Read-only view over a sparkline chart for drawing, with the column width converted to twips.

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Extent of the shapes with each element's offset added, computed once on first access.

@@ -14,7 +14,7 @@ using GrapeCity.Rdl.Utility;
 
 #endregion
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// SQL Server adapter: multi-value parameters become comma-separated N'...' Unicode literals,

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Drawing;
 using BackgroundRepeatOption = GrapeCity.ActiveReports.Rendering.GraphicalRenderers.BackgroundRepeatOption;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal static class StandardImageRenderer
 	{

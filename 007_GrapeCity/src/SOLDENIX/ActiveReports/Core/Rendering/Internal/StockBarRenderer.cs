@@ -2,7 +2,7 @@ using System.Collections;
 using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Draws a two-series trend chart where each data point becomes a column of boxes, crossed for

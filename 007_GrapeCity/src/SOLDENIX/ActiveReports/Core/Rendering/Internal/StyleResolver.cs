@@ -3,7 +3,7 @@ using System;
 using System.Globalization;
 using System.Xml;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal class StyleResolver
     {

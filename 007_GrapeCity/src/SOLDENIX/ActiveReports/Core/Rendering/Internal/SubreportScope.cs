@@ -8,7 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using IDataScopeInternal = GrapeCity.ActiveReports.Rendering.IDataScopeInternal;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Scope for a subreport, tied to its list region in the data tree.

@@ -11,7 +11,7 @@ using System.Numerics;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Rendering.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     // Draws the shapes (paths and circles) described by SVG markup received as input param.
     internal class SvgDrawing {

@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.FormattedText.Layout.Boxes.Tables;
 using GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css;
 using GrapeCity.ActiveReports.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal class TableCell2 : HtmlBox
 	{

@@ -22,7 +22,7 @@ using GrapeCity.ActiveReports.Rendering.Core.Imaging;
 using GrapeCity.ActiveReports.Rendering.IO;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// TableCell class is representing table cell. It has row as a parent.

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Table children are ordered header rows, then groups or detail rows, then footer rows.

@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components.Core;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Represents PageReport table column.

@@ -16,7 +16,7 @@ using Table = GrapeCity.ActiveReports.Rendering.Components.Table.Table;
 using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 using PageBreakLocation = GrapeCity.ActiveReports.Extensibility.Rendering.Components.PageBreakLocation;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   /// <summary>
   /// Rendered form of one level in the table's group list. The level is fixed by groupIndex into

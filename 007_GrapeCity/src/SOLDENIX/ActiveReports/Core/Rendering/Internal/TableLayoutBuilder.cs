@@ -8,7 +8,7 @@ using PageTable = GrapeCity.ActiveReports.Rendering.Components.Table.Table;
 using MergePolicy = GrapeCity.ActiveReports.PageReportModel.MergePolicy;
 using AutoWidth = GrapeCity.ActiveReports.PageReportModel.AutoWidth;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     using ItemLayout = ILayoutGroup<ILayoutItem>;
     using CellContentLayout = ILayoutGroup<ILayoutGroup<ILayoutItem>>;

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   internal static class TableLayoutExtensions
   {

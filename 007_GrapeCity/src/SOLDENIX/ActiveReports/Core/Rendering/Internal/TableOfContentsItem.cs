@@ -13,7 +13,7 @@ using StyleProgram = GrapeCity.ActiveReports.Rendering.Components.StyleProgram;
 using TableOfContents = GrapeCity.ActiveReports.PageReportModel.TableOfContents;
 using TableOfContentsLevel = GrapeCity.ActiveReports.PageReportModel.TableOfContentsLevel;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   /// <summary>
   /// A table-of-contents data region whose entries come from the document map rather than a data

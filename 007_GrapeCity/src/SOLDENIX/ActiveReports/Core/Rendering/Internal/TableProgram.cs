@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components;
 using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
     /// <summary>
     /// Data region program for a table; Columns is set only when every column's visibility can be
     /// decided without data.

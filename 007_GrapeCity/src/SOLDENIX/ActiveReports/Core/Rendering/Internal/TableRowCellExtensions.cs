@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table;
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal static class TableRowCellExtensions
 	{

@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal sealed class TableRowComponent : ITableRow, IToggleReceiver, IDocumentMapItem, IActionableItem, IRenderComponent, IServiceProvider
 	{

@@ -1,6 +1,6 @@
 using IBandLayoutOptions = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix.IBandLayoutOptions;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   /// <summary>
   /// Read-only band layout settings copied from a model options object at construction.

@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using ICellContents = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix.ICellContents;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
   /// <summary>Represents the cell contents of tablix cell.</summary>
   internal sealed class TablixCellContents : ICellContents

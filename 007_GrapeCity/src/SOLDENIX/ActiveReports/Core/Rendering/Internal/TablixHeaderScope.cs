@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.Enterprise.Data.DataEngine;
 using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Scope for a member's header cell; its parent array holds the owning member scope so

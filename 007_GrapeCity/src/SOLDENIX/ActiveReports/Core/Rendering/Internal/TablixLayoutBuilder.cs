@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix;
 using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.Rendering;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
     using ExpressionTools = GrapeCity.Enterprise.Data.Expressions.Tools;

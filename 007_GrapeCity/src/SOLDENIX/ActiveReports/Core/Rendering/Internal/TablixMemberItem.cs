@@ -15,7 +15,7 @@ using KeepWithGroup = GrapeCity.ActiveReports.Extensibility.Rendering.Components
 using RdlDataElementOutput = GrapeCity.ActiveReports.PageReportModel.DataElementOutput;
 using Visibility = GrapeCity.ActiveReports.PageReportModel.Visibility;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal sealed partial class TablixMemberItem : ITablixMember, IToggleReceiver, ISectionRegion, IDocumentMapItem
     {

@@ -6,7 +6,7 @@ using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using System;
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal sealed class TablixMemberScope : DataScopeBase
     {

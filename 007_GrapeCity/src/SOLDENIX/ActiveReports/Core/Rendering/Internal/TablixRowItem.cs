@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Tablix;
 using Tablix = GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Tablix.Tablix;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal sealed class TablixRowItem : RenderComponentBase, ITablixRow
     {

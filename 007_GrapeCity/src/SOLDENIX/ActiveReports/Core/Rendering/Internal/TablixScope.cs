@@ -11,7 +11,7 @@ using System.Collections.Generic;
 using System.Linq;
 using IDataScopeInternal = GrapeCity.ActiveReports.Rendering.IDataScopeInternal;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Scope for a cross-tab table. Row and column members are built lazily, and each body cell is

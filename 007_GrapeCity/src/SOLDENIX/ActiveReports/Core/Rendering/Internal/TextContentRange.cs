@@ -1,6 +1,6 @@
 using System.Xml;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// A slice of a node's text given by start index and length.

@@ -7,7 +7,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using static GrapeCity.ActiveReports.PageReportModel.RomUtils;
 using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal {
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
     /// <summary>
     /// IReportItemProgram for any text item. This class examines the ReportItem and sets
     /// up the Characteristics according to the expressions encountered.

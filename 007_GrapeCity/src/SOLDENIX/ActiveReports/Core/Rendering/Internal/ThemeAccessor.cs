@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Rdl.Themes;
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal class ThemeAccessor
     {

@@ -2,7 +2,7 @@ using System;
 using GrapeCity.ActiveReports.Rdl.Themes;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Derives lighter (tint) and darker (shade) variants of a theme's base colors.

@@ -1,6 +1,6 @@
 using System.Xml;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// A range over a free string rather than node text; the node only supplies the styling

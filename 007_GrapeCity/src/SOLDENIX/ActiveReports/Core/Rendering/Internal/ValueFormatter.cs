@@ -4,7 +4,7 @@ using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 using GrapeCity.ActiveReports.Core.Rendering.JpCalendar;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal;
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 using System;
 using System.Runtime.CompilerServices;

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Numerics;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// A projected viewport whose settings live in one value-type ViewState so the whole view can

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// Draws one chart wall spanned by two primary axes: the backdrop or depth box, then the ranges

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// A typed list of wall ranges; duplicates are allowed and Remove deletes only the first match.

@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using System.Net;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Asynchronous download of web resources.

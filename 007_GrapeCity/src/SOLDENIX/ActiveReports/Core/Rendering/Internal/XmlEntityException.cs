@@ -1,6 +1,6 @@
 using System.Xml;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
     /// An XML error that can also carry a text context taken from the entity source.

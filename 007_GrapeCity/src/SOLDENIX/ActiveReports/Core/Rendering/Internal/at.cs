@@ -5,7 +5,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Core.Rendering.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal static class LevelExtensions
     {

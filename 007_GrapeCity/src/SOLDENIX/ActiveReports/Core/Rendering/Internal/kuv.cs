@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 
-namespace SOLDENIX.ActiveReports.Core.Rendering.Internal
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal class LogarithmicAxis : Axis2
 	{

@@ -9,7 +9,7 @@ using System.Xml.Serialization;
 #pragma warning disable 1591
 #region Designer generated code
 
-namespace SOLDENIX.ActiveReports.Core.Scripting.Bridge
+namespace GrapeCity.ActiveReports.Core.Scripting.Bridge
 {
     internal static class CustomCodeBootstrap
     {
@@ -53,15 +53,15 @@ namespace SOLDENIX.ActiveReports.Core.Scripting.Bridge
             }
         }
 
-        private static SOLDENIX.ActiveReports.Core.Scripting.Bridge.RemoteCodeHost CreateProxy(GrapeCity.ActiveReports.Core.Scripting.IAssemblyLoader assemblyLoader, GrapeCity.ActiveReports.Core.Rendering.Remote.IInstanceFactory instanceFactory)
+        private static GrapeCity.ActiveReports.Core.Scripting.Bridge.RemoteCodeHost CreateProxy(GrapeCity.ActiveReports.Core.Scripting.IAssemblyLoader assemblyLoader, GrapeCity.ActiveReports.Core.Rendering.Remote.IInstanceFactory instanceFactory)
         {
-            SOLDENIX.ActiveReports.Core.Scripting.Bridge.RemoteCodeHost proxy = null;
+            GrapeCity.ActiveReports.Core.Scripting.Bridge.RemoteCodeHost proxy = null;
             AssertHelper.ExecuteWithMemberAccessAssert(_ =>
                                                   {
                                                       // create the remote object instance
-                                                      proxy = (SOLDENIX.ActiveReports.Core.Scripting.Bridge.RemoteCodeHost)assemblyLoader.CreateInstanceAndUnwrap(
-                                                          typeof(SOLDENIX.ActiveReports.Core.Scripting.Bridge.RemoteCodeHost).Assembly.FullName,
-                                                          typeof(SOLDENIX.ActiveReports.Core.Scripting.Bridge.RemoteCodeHost).FullName,
+                                                      proxy = (GrapeCity.ActiveReports.Core.Scripting.Bridge.RemoteCodeHost)assemblyLoader.CreateInstanceAndUnwrap(
+                                                          typeof(GrapeCity.ActiveReports.Core.Scripting.Bridge.RemoteCodeHost).Assembly.FullName,
+                                                          typeof(GrapeCity.ActiveReports.Core.Scripting.Bridge.RemoteCodeHost).FullName,
                                                           new object[]
                                                               {
                                                                   assemblyLoader,

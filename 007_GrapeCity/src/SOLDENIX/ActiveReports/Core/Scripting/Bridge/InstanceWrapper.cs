@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
-namespace SOLDENIX.ActiveReports.Core.Scripting.Bridge;
+namespace GrapeCity.ActiveReports.Core.Scripting.Bridge;
 
 /// <summary>
 /// Exposes an arbitrary object to expressions by name, returning results wrapped so they can cross

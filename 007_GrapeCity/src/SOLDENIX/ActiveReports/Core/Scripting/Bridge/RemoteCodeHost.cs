@@ -22,7 +22,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 #pragma warning disable 1591
 #region Designer generated code
 
-namespace SOLDENIX.ActiveReports.Core.Scripting.Bridge
+namespace GrapeCity.ActiveReports.Core.Scripting.Bridge
 {
     internal sealed class RemoteCodeHost : MarshalByRefObject
     {

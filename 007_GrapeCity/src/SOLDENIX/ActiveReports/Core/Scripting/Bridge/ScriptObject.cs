@@ -4,7 +4,7 @@ using System.Linq;
 using System.Reflection;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
-namespace SOLDENIX.ActiveReports.Core.Scripting.Bridge;
+namespace GrapeCity.ActiveReports.Core.Scripting.Bridge;
 
 /// <summary>
 /// Resolves expression names in a fixed order: named objects first, then the report instance, then

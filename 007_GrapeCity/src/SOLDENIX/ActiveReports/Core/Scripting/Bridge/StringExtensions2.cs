@@ -1,6 +1,6 @@
 using System.Text.RegularExpressions;
 
-namespace SOLDENIX.ActiveReports.Core.Scripting.Bridge
+namespace GrapeCity.ActiveReports.Core.Scripting.Bridge
 {
     internal static class StringExtensions2
     {

@@ -8,7 +8,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Licensing.Resources;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed class AboutForm : Form
 	{

@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Runs the action once with the stored value on the first Dispose; later calls do nothing. The

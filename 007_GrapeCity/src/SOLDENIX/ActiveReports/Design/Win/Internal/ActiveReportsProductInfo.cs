@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Product identity for licensing. The version keeps only major.minor, so build and revision

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Represents advanced options grid.

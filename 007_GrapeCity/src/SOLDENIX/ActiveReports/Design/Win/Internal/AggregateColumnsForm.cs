@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.DataExplorer;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Header text and header alignment for one column; the grid applies them when a column whose

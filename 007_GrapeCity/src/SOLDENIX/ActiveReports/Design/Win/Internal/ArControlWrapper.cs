@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 using GrapeCity.ActiveReports.Design.Win;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// A wrapper around a report control component.

@@ -12,7 +12,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.StyleDesigner;
 using System.Threading;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed class BackgroundImageValueEditor : ImageValueTypeEditorBase
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal;
+namespace GrapeCity.ActiveReports.Design.Win.Internal;
 
 /// <summary>
 /// Base for work run off the interface thread whose result is raised back on the owner control's

@@ -26,7 +26,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Contains the business logic of the helper class used by the Report Designer.
@@ -39,7 +39,7 @@ namespace SOLDENIX.ActiveReports.Design.Win.Internal
 		private readonly IExpressionEvaluatorService _expressionContext;
 
 		/// <summary>
-		/// Initializes a new instance of the <see cref="T:SOLDENIX.ActiveReports.Design.Win.Internal.BarcodeDesignHelper" /> class.
+		/// Initializes a new instance of the <see cref="T:GrapeCity.ActiveReports.Design.Win.Internal.BarcodeDesignHelper" /> class.
 		/// </summary>
 		/// <param name="reportItemDefinition">The report item definition.</param>
 		/// <param name="expressionContext">The expression context.</param>

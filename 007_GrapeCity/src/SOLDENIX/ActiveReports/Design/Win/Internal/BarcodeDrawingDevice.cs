@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.SectionReportModel;
 using DrawingGraphicsState = System.Drawing.Drawing2D.GraphicsState;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Draws barcode shapes and text given in twips onto GDI+ graphics, converting to pixels with

@@ -1,6 +1,6 @@
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Holds pen settings so each drawing call can create and dispose its own Pen.

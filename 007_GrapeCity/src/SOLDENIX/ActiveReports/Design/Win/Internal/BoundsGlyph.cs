@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.LineDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Snapshot of a component's bounds in report twips, so snap points can be computed without the

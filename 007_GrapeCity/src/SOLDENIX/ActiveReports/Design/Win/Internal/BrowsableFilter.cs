@@ -6,7 +6,7 @@ using System.ComponentModel;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Filters property descriptors for the property grid by the report layout kind. Properties

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components.Bullet;
 using ReportItemDataElementOutput = GrapeCity.ActiveReports.PageReportModel.DataElementOutput;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed class BulletChartAppearancePanel : BulletChartPanelBase
 	{

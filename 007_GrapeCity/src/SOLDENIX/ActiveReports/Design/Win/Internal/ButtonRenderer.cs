@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Toolbox;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal static class ButtonRenderer
 	{

@@ -27,7 +27,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Rendering Model of the Chart Definition embedded in the Report.

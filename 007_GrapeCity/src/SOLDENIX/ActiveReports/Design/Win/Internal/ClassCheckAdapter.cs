@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Maps the ticked children of the root to a list of their texts, in tree order.

@@ -8,7 +8,7 @@ using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 #pragma warning restore CS8632
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class CollectionEditorBase<T>: ActiveModel where T : ActiveModel
 	{

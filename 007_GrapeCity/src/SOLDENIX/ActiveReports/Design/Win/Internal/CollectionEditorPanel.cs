@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Container for collection editor.

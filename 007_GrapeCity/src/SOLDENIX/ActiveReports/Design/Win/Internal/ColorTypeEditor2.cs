@@ -14,7 +14,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using static GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ColorDropDown;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// A drop-down color editor that also offers expressions, themes and data visualizers.

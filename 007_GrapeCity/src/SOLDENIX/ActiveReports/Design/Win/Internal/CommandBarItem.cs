@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.ComponentModel.Design;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Entries sort by GroupPriority first, then Priority, both in ascending order.

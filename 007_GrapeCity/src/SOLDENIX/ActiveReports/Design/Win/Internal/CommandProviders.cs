@@ -3,7 +3,7 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Reports the status of a command and runs it against the current selection.

@@ -1,7 +1,7 @@
 using VelneNo.Syntax;
 using System;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Raised to ask for completion data for a member; a handler fills in Result and Scope.

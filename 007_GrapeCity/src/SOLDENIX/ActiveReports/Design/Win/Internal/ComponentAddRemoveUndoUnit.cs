@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.UndoService;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	[SuppressMessage("Microsoft.Maintainability", "CA1501")]
 	internal sealed class ComponentAddRemoveUndoUnit : UndoUnit

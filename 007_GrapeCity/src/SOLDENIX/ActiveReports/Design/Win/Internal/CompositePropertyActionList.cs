@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal sealed class CompositePropertyActionList : DesignerActionList
     {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Groups several changes into one undo step; undoing runs them in reverse order and redoing

@@ -11,7 +11,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class ConnectionKeyEditor : DisposableViewModel
 	{

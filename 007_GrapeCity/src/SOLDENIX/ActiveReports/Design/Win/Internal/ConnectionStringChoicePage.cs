@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.Model;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class ConnectionStringChoicePage<T> : WizardPageBase where T : DataSourceModelBase
 	{

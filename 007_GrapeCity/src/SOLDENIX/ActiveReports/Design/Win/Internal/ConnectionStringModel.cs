@@ -1,6 +1,6 @@
 using GrapeCity.Viewer.Common.Model;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// The model of connection string editor.

@@ -4,7 +4,7 @@ using GrapeCity.Viewer.Common.Model;
 using System.Collections.Generic;
 using System.Configuration;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class ConnectionStringModel2<T> : ActiveModel where T : DataSourceModelBase
 	{

@@ -14,7 +14,7 @@ using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Document;
 using GrapeCity.ActiveReports.Win.Services;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	using GrapeCity.ActiveReports.Data;
 	using GrapeCity.ActiveReports.Drawing;

@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.BI.Data.DataProviders.Csv;
 using GrapeCity.ActiveReports.Design.Resources;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     using ColumnType = CsvConnectionString.ColumnType;
 

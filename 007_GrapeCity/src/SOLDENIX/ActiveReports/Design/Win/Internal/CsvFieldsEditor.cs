@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class CsvFieldsEditor : WizardPageBase
 	{

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Data;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal;
+namespace GrapeCity.ActiveReports.Design.Win.Internal;
 
 /// <summary>
 /// Reads the column headers of a CSV data source away from the interface thread.

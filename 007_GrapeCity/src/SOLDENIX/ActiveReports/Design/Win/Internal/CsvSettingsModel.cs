@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels;
 using GrapeCity.BI.Data.DataProviders.Csv;
 using GrapeCity.Viewer.Common.Model;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// The model of CSV settings.

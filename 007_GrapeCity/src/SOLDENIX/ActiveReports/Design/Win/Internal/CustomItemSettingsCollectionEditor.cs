@@ -5,7 +5,7 @@ using System.ComponentModel.Design;
 using System.Collections.Specialized;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// The editor must run with a CustomReportItem as the context instance. It edits the

@@ -25,7 +25,7 @@ using GrapeCity.ActiveReports.ReportsCore.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Design.Resources;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class DataConnectionTester : ProviderFactoryHost
 	{

@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Creates and reads DataObjectNavigator wrappers around WinForms IDataObject data.

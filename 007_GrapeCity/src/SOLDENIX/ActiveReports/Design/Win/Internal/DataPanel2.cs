@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Dashboard.Design;
 using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class DataPanel2 : BulletChartPanelBase
 	{

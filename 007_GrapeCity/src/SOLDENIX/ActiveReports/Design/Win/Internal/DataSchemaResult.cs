@@ -1,6 +1,6 @@
 using System.Collections.ObjectModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal interface DataSchemaResult
     {

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Bundles a caller-supplied state object with the data source and data set an operation works

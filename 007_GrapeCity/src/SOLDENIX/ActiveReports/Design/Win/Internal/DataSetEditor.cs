@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Viewer.Win;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Edits one dataset's name and query. The view model can be swapped at runtime or set to null.

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Keeps a data set's query parameters in line with the parameters found in its query text,

@@ -12,7 +12,7 @@ using GrapeCity.Viewer.Common.Model;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class DataSetDefinition
 	{

@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.ReportsCore.Configuration;
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Carries the data source, the connection and the datasets that ReportBinder adds to a report.

@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.ReportsCore.Configuration;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// One immutable catalogue entry pairing a wizard category and source kind with a provider key

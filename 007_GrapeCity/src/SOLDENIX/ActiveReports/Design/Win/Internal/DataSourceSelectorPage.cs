@@ -2,7 +2,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   internal class DataSourceSelectorPage : WizardPageBase
   {

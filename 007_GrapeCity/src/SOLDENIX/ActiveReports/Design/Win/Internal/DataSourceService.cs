@@ -29,7 +29,7 @@ using DataRow = GrapeCity.ActiveReports.Extensibility.Data.DataRow;
 using DataTable = GrapeCity.ActiveReports.Extensibility.Data.DataTable;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Designer-side data access: evaluates connection and query expressions, runs preview queries,

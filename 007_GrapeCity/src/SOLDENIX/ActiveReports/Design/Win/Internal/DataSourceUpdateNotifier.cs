@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.PageReportModel;
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Turns overlapping schema, parameter and query-validation runs on a dataset into one start

@@ -19,7 +19,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	///   Represents a Wizard ViewModel.

@@ -20,7 +20,7 @@ using GrapeCity.ActiveReports.Tools;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using Image = System.Drawing.Image;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class DdrMenuCommandService : IMenuCommandService, IDisposable
 	{

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.ArDesigner.DecorationLayer;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Keeps an ordered list of temporary decorations and paints them through a single adorner

@@ -1,7 +1,7 @@
 using VelneNo.Syntax;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class Defaults
 	{

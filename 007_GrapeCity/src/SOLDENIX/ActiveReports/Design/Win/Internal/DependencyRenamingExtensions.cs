@@ -7,7 +7,7 @@ using System.Linq;
 using PageReport = GrapeCity.ActiveReports.PageReport;
 using ReportsLibraryItemDependencyType = GrapeCity.ActiveReports.Design.ReportsLibrary.ReportsLibraryItemDependencyType;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Copies a library entry's dependencies into the target report, renaming clashing names and

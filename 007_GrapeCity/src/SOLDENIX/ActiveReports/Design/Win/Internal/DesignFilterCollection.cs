@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// DesignFilterCollection is a wrapper for the wrapped IList of <see cref="Filter"/>

@@ -1,7 +1,7 @@
 using System.Collections;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// The number of ranges is stored as a "Count" custom property on the report item. The list is

@@ -17,7 +17,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal {
+namespace GrapeCity.ActiveReports.Design.Win.Internal {
 	/// <summary>
 	/// Selection service for the designer host. Change notifications are queued while a
 	/// transaction, undo or initial load is running, and raised once it ends.

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// DesignSortByCollection is a wrapper for the wrapped IList of <see cref="SortBy"/>

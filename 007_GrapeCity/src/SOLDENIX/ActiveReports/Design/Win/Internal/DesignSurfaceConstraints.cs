@@ -18,7 +18,7 @@ using PageReport=GrapeCity.ActiveReports.PageReport;
 using Point=System.Drawing.Point;
 using Type=System.Type;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Supplies the snapping rules for moving, resizing and toolbox drags. It owns one

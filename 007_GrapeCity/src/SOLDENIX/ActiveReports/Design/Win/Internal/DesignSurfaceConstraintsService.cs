@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner.DecorationLayer;
 using Point = System.Drawing.Point;
 
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Outline drawn around an item being moved or resized. The rubber-band form uses RubberPen.

@@ -9,7 +9,7 @@ using System.IO;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Internal helper

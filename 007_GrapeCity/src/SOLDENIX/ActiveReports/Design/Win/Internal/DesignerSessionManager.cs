@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Advanced;
 using GrapeCity.ActiveReports.Design.Advanced.Controls;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 
 	internal class DesignerSessionManager

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 #endregion
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Manages transactions for the designer and provides event notifications for when they close.

@@ -4,7 +4,7 @@ using System.ComponentModel.Design;
 using System;
 using Microsoft.VisualStudio;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed class DesignerUIService : IDialogHost
 	{

@@ -1,7 +1,7 @@
 using System;
 using VelneNo.Editor;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Event data saying why the editor text changed and how far positions shifted horizontally and

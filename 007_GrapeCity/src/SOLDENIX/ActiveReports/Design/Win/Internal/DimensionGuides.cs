@@ -12,7 +12,7 @@ using System.ComponentModel.Design;
 using ReportElementCollection = GrapeCity.ActiveReports.PageReportModel.ReportElementCollection;
 using GrapeCity.ActiveReports.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal {
+namespace GrapeCity.ActiveReports.Design.Win.Internal {
     internal sealed partial class DimensionGuides {
         public DimensionGuides(IServiceProvider a) {
             ServiceProvider = a;

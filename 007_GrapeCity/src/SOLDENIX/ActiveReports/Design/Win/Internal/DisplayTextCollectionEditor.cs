@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Legacy;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Represents the collection editor for PropertyList and ParamDefList

@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// A document's text, with change, load and save notifications. It is disposable, so its owner

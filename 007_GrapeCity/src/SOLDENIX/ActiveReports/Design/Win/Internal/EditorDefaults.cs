@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using VelneNo.Common;
 using VelneNo.Editor;
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   /// <summary>
   /// Holds the state of one line while it is painted or printed. Every numeric field starts at -1

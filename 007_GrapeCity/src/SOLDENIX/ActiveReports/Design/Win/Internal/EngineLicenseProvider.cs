@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// License provider for the engine. In App Tools licensing mode, end and error handling are

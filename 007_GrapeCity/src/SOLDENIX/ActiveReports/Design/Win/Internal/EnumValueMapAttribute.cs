@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Enum Value Map Attribute Class.

@@ -5,7 +5,7 @@ using System.Linq;
 
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   internal static class EnumerableExtensions2
   {

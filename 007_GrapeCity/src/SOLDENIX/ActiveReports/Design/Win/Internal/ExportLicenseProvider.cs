@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Same as the engine provider but requires the Export feature.

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Utility class for accessing the <see cref="GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService"/> API.

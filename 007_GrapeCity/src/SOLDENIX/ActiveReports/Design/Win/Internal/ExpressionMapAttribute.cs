@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Expression Map Attribute Class.

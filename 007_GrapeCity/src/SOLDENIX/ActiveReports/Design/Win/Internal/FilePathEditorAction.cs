@@ -4,7 +4,7 @@ using System.Threading;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.UITypeEditors.ActionTypeEditor;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// OpenFileDialog <see cref="TypeEditorAction"/>

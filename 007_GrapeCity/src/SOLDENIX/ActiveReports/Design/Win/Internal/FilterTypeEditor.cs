@@ -5,7 +5,7 @@ using System.ComponentModel.Design;
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Provides a UI editor for data filters

@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.Views;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Viewer.Win;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Final wizard page that lists, top to bottom, the report's location, data source and

@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Popup listing the explorer's add actions, shown or hidden according to the current explorer

@@ -5,7 +5,7 @@ using System.Drawing;
 
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Static holder for the font names and standard sizes shown in font pickers; the private

@@ -1,7 +1,7 @@
 using System.IO;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Binary font format. Load must read the fields in exactly the order and types that Save

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.UITypeEditors.ActionTypeEditor;
 using GrapeCity.ActiveReports.Design.Resources;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// A drop-down UITypeEditor that offers picking a shared data source reference file.

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using Point=System.Drawing.Point;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   /// <summary>
   /// Provides base tree view control for explorers (page/report). 

@@ -25,7 +25,7 @@ using GrapeCity.ActiveReports.Layout;
 using GrapeCity.Documents.Common;
 using Parameters = GrapeCity.ActiveReports.Expressions.Remote.GlobalDataTypes.Parameters;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal static class PictureRenderer
     {

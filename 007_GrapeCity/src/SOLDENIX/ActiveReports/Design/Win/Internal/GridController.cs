@@ -25,7 +25,7 @@ using Rectangle = System.Drawing.Rectangle;
 using LayoutChangeType = GrapeCity.ActiveReports.Design.LayoutChangeType;
 using HitTestPoints = GrapeCity.ActiveReports.Design.HitTestPoints;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Drives the design-time UI of a grid-like report item. It owns a header adorner for the

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal {
+namespace GrapeCity.ActiveReports.Design.Win.Internal {
     /// <summary>
     /// Snapshot of a grid selection. The inputs are copied into new arrays, so later changes to the
     /// caller's collections don't affect it; the arrays returned by the properties can still be

@@ -6,7 +6,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.Resources;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// One row of the group editor for a single table group: it shows the group's label, takes its
@@ -237,9 +237,9 @@ namespace SOLDENIX.ActiveReports.Design.Win.Internal
 		private void InitializeComponent()
 		{
 			this.components = new System.ComponentModel.Container();
-			this.DeleteButton = new SOLDENIX.ActiveReports.Design.Win.Internal.HoverColorBox();
-			this.AddButton = new SOLDENIX.ActiveReports.Design.Win.Internal.HoverColorBox();
-			this.EditButton = new SOLDENIX.ActiveReports.Design.Win.Internal.HoverColorBox();
+			this.DeleteButton = new GrapeCity.ActiveReports.Design.Win.Internal.HoverColorBox();
+			this.AddButton = new GrapeCity.ActiveReports.Design.Win.Internal.HoverColorBox();
+			this.EditButton = new GrapeCity.ActiveReports.Design.Win.Internal.HoverColorBox();
 			this.GroupNameLabel = new System.Windows.Forms.Label();
 			this.AddContextMenu = new System.Windows.Forms.ContextMenuStrip(this.components);
 			this.groupToolStripMenuItem = new System.Windows.Forms.ToolStripMenuItem();

@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal class HierarchyItem
     {

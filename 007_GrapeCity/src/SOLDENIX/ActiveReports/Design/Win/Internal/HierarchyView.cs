@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Design.GroupEditor;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Draws the groups of one row or column hierarchy as indented boxes into an off-screen bitmap,

@@ -1,6 +1,6 @@
 using System.Drawing.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal interface IColorEditorProvider
 	{

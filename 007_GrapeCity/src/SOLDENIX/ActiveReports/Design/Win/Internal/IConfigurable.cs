@@ -1,6 +1,6 @@
 using VelneNo.Syntax;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal interface IConfigurable : IImport, IExport
 	{

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.ReportsCore.Configuration;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal interface IDataSourceTypeProvider
 	{

@@ -1,7 +1,7 @@
 using System.Windows.Forms;
 using VelneNo.Editor.Dialogs;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal interface IEditorSettingsDialog
 	{

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Enumerator over storage elements; the interface GUID and member order must match the native

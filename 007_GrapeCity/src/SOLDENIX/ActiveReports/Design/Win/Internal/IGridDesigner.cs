@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Designer view of a table grid: row and column sizes, cells, selection, resizing and drop

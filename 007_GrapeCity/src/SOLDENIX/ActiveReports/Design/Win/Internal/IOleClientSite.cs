@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// COM client-site contract; the interface GUID and the member order must match the native

@@ -1,6 +1,6 @@
 using System.Runtime.InteropServices;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Stream contract whose vtable order must match the native interface; failures are thrown as

@@ -1,6 +1,6 @@
 using System.Collections;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Preferences keyed by name with untyped values, so callers cast what GetPreference returns.

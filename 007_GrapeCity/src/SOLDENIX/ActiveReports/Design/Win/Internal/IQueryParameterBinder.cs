@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal interface IQueryParameterBinder
 	{

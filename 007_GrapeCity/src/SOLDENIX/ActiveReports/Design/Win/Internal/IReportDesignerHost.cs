@@ -5,7 +5,7 @@ using System.Xml;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// AttachHost must be called before the designer is used and DetachHost when it is released.

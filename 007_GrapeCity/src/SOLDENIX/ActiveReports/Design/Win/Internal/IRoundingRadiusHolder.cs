@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal interface IRoundingRadiusHolder
 	{

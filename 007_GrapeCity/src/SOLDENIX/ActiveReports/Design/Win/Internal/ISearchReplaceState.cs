@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using VelneNo.Syntax;
 using VelneNo.Editor.TextSource;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal interface ISearchReplaceState : IConfigurable, IImport, IExport
 	{

@@ -2,7 +2,7 @@ using System.Drawing;
 using VelneNo.Common;
 using VelneNo.Editor.TextSource;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal interface IUndoEntry
 	{

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.TaskList;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// One entry in a task list.

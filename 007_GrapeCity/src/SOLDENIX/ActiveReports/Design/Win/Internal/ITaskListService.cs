@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.TaskList;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Task providers are registered here; the int returned by RegisterTaskProvider is the cookie

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Source of task items; as an IDisposable, it has resources to release when dropped.

@@ -4,7 +4,7 @@ using System.Drawing;
 using VelneNo.Common;
 using VelneNo.Syntax.Lexer;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// It is disposable and holds a Font, so whoever holds the theme should dispose it when done.

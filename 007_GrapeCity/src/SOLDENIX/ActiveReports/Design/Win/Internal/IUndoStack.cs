@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Indices for GetUndoName run from 0 up to UndoCount - 1, and for GetRedoName up to RedoCount

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Data sets and parameters known to the wizard, exposed as read-only sequences.

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Shows success and error messages for the wizard; HideInfo clears what is shown.

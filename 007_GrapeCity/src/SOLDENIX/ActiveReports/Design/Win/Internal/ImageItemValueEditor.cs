@@ -8,7 +8,7 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Provides the UI editor for the image value with providing the button and the drop document rendering.

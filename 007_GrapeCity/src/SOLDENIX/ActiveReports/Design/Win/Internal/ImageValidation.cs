@@ -3,7 +3,7 @@ using System.IO;
 using ARClass2 = GrapeCity.ActiveReports.Design.Resources.CommonResources;
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal static class ImageValidation
 	{

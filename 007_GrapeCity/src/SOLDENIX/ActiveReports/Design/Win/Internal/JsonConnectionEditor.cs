@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using System;
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Wizard page that sets the path of a JSON file, either picked from disk or linked to a report

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Swaps parameter references in report expressions for their test values so a preview can be

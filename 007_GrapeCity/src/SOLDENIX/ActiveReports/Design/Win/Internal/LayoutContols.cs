@@ -7,7 +7,7 @@ using Label = GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI
 using System.Linq;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Lays visible children out left to right in a single row, each getting an equal share of the

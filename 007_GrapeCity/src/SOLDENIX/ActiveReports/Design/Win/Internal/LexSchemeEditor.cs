@@ -8,7 +8,7 @@ using System.Windows.Forms.Design;
 using VelneNo.Syntax.Lexer;
 using VelneNo.Editor;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   /// <summary>
   /// Modal property editor that opens SyntaxSchemeEditorForm through the designer's editor service.

@@ -5,7 +5,7 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using VelneNo.Syntax.Lexer;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   /// <summary>
   /// Lets the designer serializer write a scheme into designer code as a call to the parameterless

@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using GrapeCity.Licenses;
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal static class LicenseExtensions
     {

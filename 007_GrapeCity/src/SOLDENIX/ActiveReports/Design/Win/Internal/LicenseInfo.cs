@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Diagnostics;
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Immutable license state. The one-argument constructor leaves every flag false, DaysLeft at 0

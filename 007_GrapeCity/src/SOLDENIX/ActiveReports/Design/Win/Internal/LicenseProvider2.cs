@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Text;
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Finds and caches the design-time and run-time license data for one product type.

@@ -1,7 +1,7 @@
 using VelneNo.Common;
 using System;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Link details for a source position. With an owner attached, reads come from the owner;

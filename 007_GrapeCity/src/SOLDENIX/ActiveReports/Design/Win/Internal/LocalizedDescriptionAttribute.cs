@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Text;
 using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Specifies a description for a property or event.

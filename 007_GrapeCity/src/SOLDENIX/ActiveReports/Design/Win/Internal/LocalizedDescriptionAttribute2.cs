@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.Resources;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	[AttributeUsage(AttributeTargets.All)]
 	internal class LocalizedDescriptionAttribute2 : System.ComponentModel.DescriptionAttribute

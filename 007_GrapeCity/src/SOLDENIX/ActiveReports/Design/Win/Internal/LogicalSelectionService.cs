@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 
 #endregion
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     // ISelectionService manages selected components in the designer.
     internal sealed class LogicalSelectionService : ICoreSelectionTrackService, ISelectionService, IDisposable

@@ -5,7 +5,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using System;
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed class MapMarkerImageValueEditor : ImageValueTypeEditorBase
 	{

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Mapped Enum Converter Class.

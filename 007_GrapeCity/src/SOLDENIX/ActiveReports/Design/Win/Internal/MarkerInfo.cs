@@ -1,7 +1,7 @@
 using VelneNo.Common;
 using System;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Marker details for a text marker. Reads come from the marker while one is attached.

@@ -18,7 +18,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using System.Text;
 using GrapeCity.ActiveReports;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	///  helper class for report master change

@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Named marker at a text position whose width is the length of its value's text.

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Interface to query for the moving points of an object on a resolution of SnapLine.

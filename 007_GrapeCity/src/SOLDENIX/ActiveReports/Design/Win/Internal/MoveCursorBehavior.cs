@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Shows the move cursor only for a movable item on the active layer; otherwise the base cursor
@@ -23,7 +23,7 @@ namespace SOLDENIX.ActiveReports.Design.Win.Internal
 			get
 			{
 				return (CanMoveGlyph(_designer.ControlGlyph)
-					&& SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsActiveLayerItem(_designer.ControlGlyph))
+					&& GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsActiveLayerItem(_designer.ControlGlyph))
 					? Cursors.SizeAll : base.Cursor;
 			}
 		}

@@ -11,7 +11,7 @@ using System.ComponentModel.Design;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal {
+namespace GrapeCity.ActiveReports.Design.Win.Internal {
     /// <summary>
     /// Snaps the moving point of the first dragged control to a grid whose step is the report grid
     /// spacing in twips.

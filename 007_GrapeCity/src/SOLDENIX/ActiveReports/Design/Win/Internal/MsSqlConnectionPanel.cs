@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   /// <summary>
   /// MsSqlConnectionPanel represents general MS SQL connection panel

@@ -4,7 +4,7 @@ using System.Data.Common;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.Viewer.Common;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// ViewModel for MySQL connection string builder.

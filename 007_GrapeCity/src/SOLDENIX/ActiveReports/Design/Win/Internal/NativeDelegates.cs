@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Instances passed to native code must stay referenced, or garbage collection may reclaim

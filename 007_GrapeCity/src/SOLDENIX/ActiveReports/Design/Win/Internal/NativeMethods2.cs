@@ -3,7 +3,7 @@ using System.Security;
 using System.Runtime.InteropServices;
 
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal { 
+namespace GrapeCity.ActiveReports.Design.Win.Internal { 
 	
 	
 	internal sealed class NativeMethods2

@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Event data that hands any single object to listeners; the value may be null and is passed as

@@ -2,7 +2,7 @@ using System;
 using System.Runtime.InteropServices;
 using System.Security;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal 
+namespace GrapeCity.ActiveReports.Design.Win.Internal 
 {
   internal class OleInsertObjectDialog : System.Windows.Forms.CommonDialog 
 	{

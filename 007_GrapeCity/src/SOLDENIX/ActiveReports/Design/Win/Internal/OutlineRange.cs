@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Outline region with a nesting level and visibility; setters raise their hooks only on a real

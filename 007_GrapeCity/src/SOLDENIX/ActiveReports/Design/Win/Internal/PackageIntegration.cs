@@ -3,7 +3,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Rendering;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed class PackageIntegration : IVsPackageIntegration
 	{

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Design.ReportsLibrary;
 using GrapeCity.ActiveReports.Design.Win.Services.Library;
 using System.ComponentModel.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed class PageReportPartImporter : IReportPartHost
 	{

@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Grid wrapper for a data set Parameter; Context is the report component that

@@ -4,7 +4,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Common;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Prepares Expression Value

@@ -5,7 +5,7 @@ using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class ParameterViewModel2 : ActiveModel, IParameterViewModel
 	{

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Licensing;
 using GrapeCity.Licenses;
 using System.Reflection;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Shared base for the designer, viewer and editor pane licenses.

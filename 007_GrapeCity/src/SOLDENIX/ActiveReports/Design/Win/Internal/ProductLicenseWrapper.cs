@@ -1,6 +1,6 @@
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Exposes LicenseInfo through the System.ComponentModel License type.

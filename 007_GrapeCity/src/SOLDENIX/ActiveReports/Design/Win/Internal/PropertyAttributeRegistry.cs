@@ -35,7 +35,7 @@ using TableColumn = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.T
 using MatrixRow = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.MatrixRow;
 using MatrixColumn = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.MatrixColumn;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed class PropertyAttributeRegistry
 	{

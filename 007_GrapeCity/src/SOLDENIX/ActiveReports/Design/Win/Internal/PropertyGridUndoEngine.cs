@@ -5,7 +5,7 @@ using System.Runtime.CompilerServices;
 using System.Security.Permissions;
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Undo engine that keeps its own undo history and refreshes the property grid after undo and redo.

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Host services for the data wizard: provider factories, connection tests, query validation

@@ -12,7 +12,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using System.Threading.Tasks;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class QueryModel : DataSetViewModel
 	{

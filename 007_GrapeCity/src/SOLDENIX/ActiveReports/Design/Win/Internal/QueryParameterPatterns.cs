@@ -2,7 +2,7 @@ using SectionReport = GrapeCity.ActiveReports.SectionReport;
 using Parameter = GrapeCity.ActiveReports.SectionReportModel.Parameter;
 using Params = GrapeCity.ActiveReports.SectionReportModel.Parameters;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal class QueryParameterPatterns : SqlParameterConverterBase
     {

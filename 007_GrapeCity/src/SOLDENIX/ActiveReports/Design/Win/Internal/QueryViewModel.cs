@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel;
 using GrapeCity.Viewer.Common;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Represents view model for query editor.

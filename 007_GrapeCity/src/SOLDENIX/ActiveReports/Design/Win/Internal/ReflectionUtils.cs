@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using Window = EnvDTE.Window;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Helpers that reach members by reflection, so callers compile without referencing the

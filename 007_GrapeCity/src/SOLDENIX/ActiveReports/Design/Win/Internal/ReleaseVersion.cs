@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Duplicate of the version constants. A bump must touch every such class, or assemblies will

@@ -16,7 +16,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using Ddr = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
 using GrapeCity.ActiveReports.Viewer.Win;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Our own collection editor for the report elements collection.

@@ -14,7 +14,7 @@ using System.Drawing.Drawing2D;
 using System.Globalization;
 using BorderStyle = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BorderStyle;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {    
     /// <summary>
     /// All common utility functions.

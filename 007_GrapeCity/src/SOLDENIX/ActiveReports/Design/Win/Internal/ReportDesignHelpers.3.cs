@@ -19,7 +19,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal static partial class ReportDesignHelpers
 	{

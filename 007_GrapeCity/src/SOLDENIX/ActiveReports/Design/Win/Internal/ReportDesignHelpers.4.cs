@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Design.Win.Internal {
+namespace GrapeCity.ActiveReports.Design.Win.Internal {
     /// <summary>
     /// Provides a set of utility methods for the package.
     /// </summary>

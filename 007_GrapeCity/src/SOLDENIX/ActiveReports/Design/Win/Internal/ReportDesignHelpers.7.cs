@@ -42,7 +42,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.MultiSection;
 using System.Runtime;
 using Container = GrapeCity.ActiveReports.PageReportModel.Container;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal static partial class ReportDesignHelpers
     {

@@ -20,7 +20,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using Matrix = GrapeCity.ActiveReports.PageReportModel.Matrix;
 using Rectangle = System.Drawing.Rectangle;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal static partial class ReportDesignHelpers
     {

@@ -25,7 +25,7 @@ using Graphics=GrapeCity.ActiveReports.Drawing.Graphics;
 using Image=GrapeCity.ActiveReports.PageReportModel.Image;
 using Tablix=GrapeCity.ActiveReports.PageReportModel.Tablix;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   internal static partial class ReportDesignHelpers
   {

@@ -1,6 +1,6 @@
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// This Class contains some specific static and extensions methods operating with components and GDI.

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     [EditorBrowsable(EditorBrowsableState.Never)]
     [Browsable(false)]

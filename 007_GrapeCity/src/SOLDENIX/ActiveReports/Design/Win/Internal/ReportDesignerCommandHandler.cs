@@ -23,7 +23,7 @@ using DesignerActionService = GrapeCity.ActiveReports.Design.DdrDesigner.Actions
 using DesignerActionListCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionListCollection;
 using LayerDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner.LayerDesigner;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed class ReportDesignerCommandHandler : ICommandTarget, IDisposable
 	{

@@ -1,7 +1,7 @@
 using System.ComponentModel.Design;
-using static SOLDENIX.ActiveReports.Design.Win.Internal.UIContexts;
+using static GrapeCity.ActiveReports.Design.Win.Internal.UIContexts;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Fixed menu and toolbar command identifiers for the report designer, so command handlers and

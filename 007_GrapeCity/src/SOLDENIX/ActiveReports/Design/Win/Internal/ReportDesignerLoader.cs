@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   using System;
   using System.Collections;
@@ -870,7 +870,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
   using GrapeCity.ActiveReports.PageReportModel;
   using GrapeCity.ActiveReports.Design.ArDesigner;
   using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-  using ReportDesignHelpers = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers;
+  using ReportDesignHelpers = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers;
 
   [Serializable]
   internal sealed class SerializedReportItem

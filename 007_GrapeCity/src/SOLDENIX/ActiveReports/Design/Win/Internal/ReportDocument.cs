@@ -14,7 +14,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using DesignerCultureService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.DesignerCultureService;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Designer loader that holds the report definition in an in-memory stream and saves it to a

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal;
+namespace GrapeCity.ActiveReports.Design.Win.Internal;
 
 /// <summary>
 /// Explorer tree that swaps the base class node images for the flat image set and adds parameter,

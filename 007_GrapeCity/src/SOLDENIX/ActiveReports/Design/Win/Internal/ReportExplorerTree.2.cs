@@ -14,7 +14,7 @@ using System.IO;
 using System.Linq;
 using System.Xml;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class ReportExplorerTree : ExplorerModelBase
     {

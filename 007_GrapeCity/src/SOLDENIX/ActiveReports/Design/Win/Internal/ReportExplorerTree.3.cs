@@ -17,7 +17,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using DataSetExtensions = GrapeCity.ActiveReports.Rdl.Model.DataSetExtensions;
 using ReportItem = GrapeCity.ActiveReports.PageReportModel.ReportItem;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal partial class ReportExplorerTree : ExplorerModelBase
 	{

@@ -13,7 +13,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.PageReportModel;
 using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class ReportExplorerTree : ExplorerModelBase
     {

@@ -23,7 +23,7 @@ using ComponentUpdate = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Compone
 using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
 using IDataSet = GrapeCity.ActiveReports.PageReportModel.IDataSet;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal partial class ReportExplorerTree : ExplorerModelBase
     {

@@ -47,7 +47,7 @@ using DataSetCollection = GrapeCity.ActiveReports.PageReportModel.DataSetCollect
 using GrapeCity.ActiveReports.Design.XmlEditor.Forms;
 using Path = System.IO.Path;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal partial class ReportExplorerTree : ExplorerModelBase
 	{

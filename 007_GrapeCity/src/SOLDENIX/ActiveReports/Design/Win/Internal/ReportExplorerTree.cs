@@ -22,7 +22,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 
 // ReSharper disable once CheckNamespace
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	using PageReport = GrapeCity.ActiveReports.PageReport;
 	using Resources = GrapeCity.ActiveReports.Design.Resources;

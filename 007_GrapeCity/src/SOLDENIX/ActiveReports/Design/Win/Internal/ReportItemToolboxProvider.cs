@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.Resources.FlatExplorerImages;
 using GrapeCity.ActiveReports.PageReportModel;
 using Image = System.Drawing.Image;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class ReportItemToolboxProvider : ReportItemToolboxProvider2
 	{

@@ -15,7 +15,7 @@ using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 using DesignerAttribute = System.ComponentModel.DesignerAttribute;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Builds and caches the toolbox list once per instance; both caches are filled on first use

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.ReportsLibrary;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class ReportLibrary
 	{

@@ -18,7 +18,7 @@ using ProviderSerializer = GrapeCity.ActiveReports.Data.ProviderSerializer;
 using GrapeCity.ActiveReports.Design.Win.Services.Library;
 using GrapeCity.ActiveReports.Design.ReportsLibrary;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal static class ReportPartExtensions
     {

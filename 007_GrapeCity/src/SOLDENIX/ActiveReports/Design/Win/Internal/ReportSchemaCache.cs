@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.PageReportModel;
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Keeps one field list per dataset of the report open in the designer, filled lazily from the
@@ -14,20 +14,20 @@ namespace SOLDENIX.ActiveReports.Design.Win.Internal
 	{
 		private sealed class DataSetSchema : DataSchemaResult
 		{
-			private readonly ReadOnlyCollection<global::SOLDENIX.ActiveReports.Design.Win.Internal.SchemaField> _fields;
-			public ReadOnlyCollection<global::SOLDENIX.ActiveReports.Design.Win.Internal.SchemaField> Fields
+			private readonly ReadOnlyCollection<global::GrapeCity.ActiveReports.Design.Win.Internal.SchemaField> _fields;
+			public ReadOnlyCollection<global::GrapeCity.ActiveReports.Design.Win.Internal.SchemaField> Fields
 			{
 				get
 				{
 					return _fields;
 				}
 			}
-			public DataSetSchema(global::SOLDENIX.ActiveReports.Design.Win.Internal.SchemaField[] fields)
+			public DataSetSchema(global::GrapeCity.ActiveReports.Design.Win.Internal.SchemaField[] fields)
 			{
-				_fields = new ReadOnlyCollection<global::SOLDENIX.ActiveReports.Design.Win.Internal.SchemaField>(fields);
+				_fields = new ReadOnlyCollection<global::GrapeCity.ActiveReports.Design.Win.Internal.SchemaField>(fields);
 			}
 		}
-		private sealed class SchemaField : global::SOLDENIX.ActiveReports.Design.Win.Internal.SchemaField
+		private sealed class SchemaField : global::GrapeCity.ActiveReports.Design.Win.Internal.SchemaField
 		{
 			private readonly string _name;
 			private readonly Type _dataType;
@@ -73,7 +73,7 @@ namespace SOLDENIX.ActiveReports.Design.Win.Internal
 			}
 			foreach (IDataSet current in report.DataSets)
 			{
-				List<global::SOLDENIX.ActiveReports.Design.Win.Internal.SchemaField> list = new List<global::SOLDENIX.ActiveReports.Design.Win.Internal.SchemaField>();
+				List<global::GrapeCity.ActiveReports.Design.Win.Internal.SchemaField> list = new List<global::GrapeCity.ActiveReports.Design.Win.Internal.SchemaField>();
 				foreach (Field current2 in current.Fields)
 				{
 					// Field types are not known from the report definition, so every field is

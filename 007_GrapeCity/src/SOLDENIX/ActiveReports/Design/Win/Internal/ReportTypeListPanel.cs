@@ -3,7 +3,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   /// <summary>
   /// ReportTypeListPanel represent general report type selection panel

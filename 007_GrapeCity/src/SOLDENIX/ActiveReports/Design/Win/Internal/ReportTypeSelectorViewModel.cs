@@ -3,7 +3,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.ReportsCore.Configuration;
 using GrapeCity.Viewer.Common.Model;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Represents the base view model for the report type selector dialog.

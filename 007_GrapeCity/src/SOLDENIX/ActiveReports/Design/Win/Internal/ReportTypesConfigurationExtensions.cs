@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.ReportsCore.Configuration;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Chooses which report kinds the designer offers, from the design configuration when it lists

@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.Views;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common;
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Modal wizard host that swaps one page per wizard step into the main panel and drives its

@@ -14,7 +14,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     [EditorBrowsable(EditorBrowsableState.Never)]
     [ToolboxItem(false)]

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Same shape as ICommandTarget.Execute without the command identifier. The out selection must

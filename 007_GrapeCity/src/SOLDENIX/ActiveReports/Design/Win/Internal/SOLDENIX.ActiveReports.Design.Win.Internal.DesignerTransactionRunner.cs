@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Runs an action inside a designer transaction that is committed on success and cancelled on

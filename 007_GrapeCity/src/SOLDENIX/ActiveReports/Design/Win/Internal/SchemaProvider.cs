@@ -6,7 +6,7 @@ using DataSchema = GrapeCity.ActiveReports.Extensibility.Data.SchemaModel.DataSc
 using DataTable = GrapeCity.ActiveReports.Extensibility.Data.DataTable;
 using IDataParameter = GrapeCity.ActiveReports.Extensibility.Data.IDataParameter;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Operations come in synchronous forms and in void Async forms for data sets. The Async forms

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal static class ScriptFormatter
 	{

@@ -4,10 +4,10 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-using SOLDENIX.ActiveReports.Design.Win.Internal;
-using SOLDENIX.ActiveReports.Design;
+using GrapeCity.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Arrow button that raises ButtonClick on press and again on every ScrollTimer tick until

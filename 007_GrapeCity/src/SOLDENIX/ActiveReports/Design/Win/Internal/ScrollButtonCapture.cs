@@ -7,10 +7,10 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Windows.Forms.Design;
 
-using SOLDENIX.ActiveReports.Design.Win.Internal;
-using SOLDENIX.ActiveReports.Design;
+using GrapeCity.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Capture control for a ScrollButton. It raises one click on press, lets the button's timer

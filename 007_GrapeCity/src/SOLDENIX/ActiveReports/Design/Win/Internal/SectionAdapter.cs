@@ -7,7 +7,7 @@ using System.Collections;
 using System.ComponentModel.Design;
 using System.Linq.Expressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Designer-side view of a section held only as IComponent; every section property is reached

@@ -3,7 +3,7 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Bold caption with a bottom border, used to head a group of editors; colour comes from the

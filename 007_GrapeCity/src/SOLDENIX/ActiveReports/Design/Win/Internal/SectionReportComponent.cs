@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Data;
 using GrapeCity.ActiveReports.SectionReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Wraps a section report reached only through reflection, so it works whichever report

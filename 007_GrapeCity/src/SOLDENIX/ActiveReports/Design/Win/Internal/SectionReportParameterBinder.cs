@@ -9,7 +9,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Extends the dataset synchronizer so that every query parameter also exists as a section

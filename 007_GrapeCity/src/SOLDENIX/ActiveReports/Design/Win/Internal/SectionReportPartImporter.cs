@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Design.ReportsLibrary;
 using GrapeCity.ActiveReports.Design.Win.Services.Library;
 using GrapeCity.ActiveReports.SectionReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed class SectionReportPartImporter : IReportPartHost
 	{

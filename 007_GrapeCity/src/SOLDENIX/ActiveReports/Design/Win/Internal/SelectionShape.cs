@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.LineDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Holds, for each grid row, the sorted column indexes selected in that row; a null entry means

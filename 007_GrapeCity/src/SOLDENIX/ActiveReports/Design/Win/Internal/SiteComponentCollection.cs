@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class SiteComponentCollection : ComponentCollection
 	{

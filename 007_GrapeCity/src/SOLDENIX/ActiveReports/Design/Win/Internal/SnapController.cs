@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SnapLines;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Snaps the edges of moving report controls to the edges of fixed controls and of the design

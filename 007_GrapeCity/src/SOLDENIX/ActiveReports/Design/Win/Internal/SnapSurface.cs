@@ -3,7 +3,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SnapLines;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Moves the selected controls with snapping. Each move is bracketed by BeginMove and EndMove.

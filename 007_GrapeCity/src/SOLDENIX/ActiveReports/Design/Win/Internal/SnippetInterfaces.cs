@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using VelneNo.Common;
 using VelneNo.Syntax;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Items are IComparable so that collections can order them, and each carries its own

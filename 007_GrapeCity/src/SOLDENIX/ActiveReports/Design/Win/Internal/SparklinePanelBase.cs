@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Dashboard.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Common base for sparkline wizard pages; binds the page to the report item's site and lets

@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Dashboard.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Builds the wizard navigators for the sparkline smart panel; step order here is the order the

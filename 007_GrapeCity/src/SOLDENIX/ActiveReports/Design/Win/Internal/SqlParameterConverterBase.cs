@@ -7,7 +7,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Parameter = GrapeCity.ActiveReports.SectionReportModel.Parameter;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Translates between the report's parameter placeholders and a SQL dialect's parameter

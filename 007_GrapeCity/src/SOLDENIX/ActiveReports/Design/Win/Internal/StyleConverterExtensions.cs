@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal static class StyleConverterExtensions
     {

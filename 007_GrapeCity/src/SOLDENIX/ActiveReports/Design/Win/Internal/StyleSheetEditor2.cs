@@ -23,7 +23,7 @@ using GrapeCity.ActiveReports.Tools;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class StyleSheetEditor2 : Form
 	{

@@ -5,7 +5,7 @@ using GrapeCity.Documents.Svg;
 using System.IO;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal static class SvgImageConverter
 	{

@@ -1,6 +1,6 @@
 using VelneNo.Syntax.Lexer;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   /// <summary>
   /// Holds the syntax blocks of one lexer state; blocks created through AddLexSyntaxBlock are bound

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   /// <summary>
   /// Captions and messages for the scheme builder dialog. The fields are writable statics, so any

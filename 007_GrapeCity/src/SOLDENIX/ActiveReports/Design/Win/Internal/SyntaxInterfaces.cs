@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using VelneNo.Syntax;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// An outline entry: a text range with display text, visibility and a nesting level. It can be

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Documents.Text;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Provides the available font names and sizes and validates font styles and sizes.

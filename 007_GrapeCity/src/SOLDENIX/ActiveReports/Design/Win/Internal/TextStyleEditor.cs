@@ -16,7 +16,7 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using Strings = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Shows a font family picker plus size, style and color editors for one text style property of

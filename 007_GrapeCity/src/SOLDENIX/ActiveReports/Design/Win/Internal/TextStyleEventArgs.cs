@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// No constructor: colours start as Color.Empty and FontStyle as Regular until the raiser or a

@@ -3,7 +3,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
 #pragma warning disable SA1101 // Prefix local calls with this
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Static lookup from a control kind and one of its parts to a paint colour. Each control kind

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor;
 using GrapeCity.ActiveReports.Rdl.Themes;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Modal dialog that hosts the theme editor control; the caller reads Theme and IsDirty after

@@ -5,7 +5,7 @@ using System.Xml;
 using System.Xml.Schema;
 using Path = System.IO.Path;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Validates theme documents against the themes schema.

@@ -8,10 +8,10 @@ using System.Drawing.Text;
 using System.Windows.Forms.Design;
 using System.Diagnostics;
 
-using SOLDENIX.ActiveReports.Design.Win.Internal;
-using SOLDENIX.ActiveReports.Design;
+using GrapeCity.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Invisible control that holds mouse capture while a tool is pressed. On release it toggles

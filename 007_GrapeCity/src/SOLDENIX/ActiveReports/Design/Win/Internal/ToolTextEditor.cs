@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Toolbox;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Hidden text box for renaming a tool or group in place; it edits whichever was set last,

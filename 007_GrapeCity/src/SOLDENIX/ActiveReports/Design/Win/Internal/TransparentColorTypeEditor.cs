@@ -1,11 +1,11 @@
 using GrapeCity.Enterprise.Data.Expressions;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// A custom <see cref="System.Drawing.Design.UITypeEditor" /> that provides color choices that support additional editor choices such as theme and transparent.
     /// </summary>
-    /// <seealso cref="SOLDENIX.ActiveReports.Design.Win.Internal.ColorTypeEditor2" />
+    /// <seealso cref="GrapeCity.ActiveReports.Design.Win.Internal.ColorTypeEditor2" />
     internal sealed class TransparentColorTypeEditor : ColorTypeEditor2
     {
         /// <summary>

@@ -5,7 +5,7 @@ using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.General;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal {
+namespace GrapeCity.ActiveReports.Design.Win.Internal {
 	/// <summary>
 	/// Resolves type names against this assembly's references plus three product assemblies and
 	/// their references, caching hits and misses.

@@ -1,7 +1,7 @@
 using VelneNo.Editor.TextSource;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// One recorded edit. The stack counts it as an undo step unless it is a Navigate entry with

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed class UndoServiceProvider : IUndoStack, IDisposable
 	{

@@ -2,7 +2,7 @@ using VelneNo.Common;
 using VelneNo.Editor.TextSource;
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Keeps undoCount in step with the list. Clear, Add and RemoveAt hide the List methods rather

@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// Value Validator Attribute Class.

@@ -4,7 +4,7 @@ using System.ComponentModel;
 using System.Reflection;
 using VelneNo.Common;
 using VelneNo.Editor;
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class TreeLineEventArgs : EventArgs
 	{

@@ -1,9 +1,9 @@
 using GrapeCity.Viewer.Common.Model;
-using SOLDENIX.ActiveReports.Design.Win;
+using GrapeCity.ActiveReports.Design.Win;
 using System.Linq.Expressions;
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Base for editors of one view model. A new model drops the previous bindings before

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using GrapeCity.ActiveReports.Licensing;
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class ViewerLicense : ProductLicenseBase2
 	{

@@ -7,7 +7,7 @@ using GrapeCity.BI.Data.DataProviders.Json;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// View model for a web service JSON connection: address, HTTP method, headers and request

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using GrapeCity.Licenses;
 using GrapeCity.ActiveReports.Licensing;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>
 	/// License provider for web parts; the required feature is chosen by the caller.

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using System;
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Wizard page for an XML source: a data file path and an optional XSLT transformation path,

@@ -4,7 +4,7 @@ using System.Xml;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Data;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   internal class XmlDataSetLoader : BackgroundTaskBase
   {

@@ -3,7 +3,7 @@ using System.Linq.Expressions;
 using GrapeCity.BI.Data.DataProviders.Xml;
 using GrapeCity.Viewer.Common.Model;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Model for an XML source: a required file path plus an optional transformation path, combined

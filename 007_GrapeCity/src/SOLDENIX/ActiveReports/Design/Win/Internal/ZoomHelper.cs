@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.Resources;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal static class ZoomHelper
     {

@@ -8,7 +8,7 @@ using VelneNo.Syntax.CodeCompletion;
 using GrapeCity.ActiveReports.Design.CodeCompletion;
 using GrapeCity.ActiveReports.Design;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class CompletionListItem : MemberListItemBase
 	{

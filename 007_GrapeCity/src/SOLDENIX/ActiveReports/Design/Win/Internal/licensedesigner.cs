@@ -16,7 +16,7 @@ using LicenseManager = System.ComponentModel.LicenseManager;
 using Strings = GrapeCity.ActiveReports.Licensing.Resources.LicenseResource;
 using AppResource = GrapeCity.ActiveReports.Licensing.Strings;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   /// <summary> 许可证管理器基类 </summary>
   /// <typeparam name="T"> 指代具体的许可证对象类型 </typeparam>

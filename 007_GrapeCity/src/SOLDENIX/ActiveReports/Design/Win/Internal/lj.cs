@@ -3,7 +3,7 @@ using System;
 using System.Security;
 
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal {
+namespace GrapeCity.ActiveReports.Design.Win.Internal {
 
 
 	internal sealed class OleCommandInfo {

@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Design.Win.Internal
+namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Forwards the value related methods to a wrapped PropertyDescriptor

@@ -4,7 +4,7 @@ using System.Linq;
 using System.Drawing;
 #nullable enable
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	/// <summary>
 	/// Keeps every recorded interactive entry until Reset, in the order it was added.

@@ -1,6 +1,6 @@
 using System;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	internal sealed class ActionDisposable<TResource> : IDisposable
 	{

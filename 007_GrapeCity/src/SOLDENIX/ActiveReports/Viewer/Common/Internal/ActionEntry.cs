@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using GrapeCity.ActiveReports.Rendering.Components;
 using System.Drawing;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	/// <summary>
 	/// Groups the interactive areas of one layout area with the rectangle used for the coarse hit

@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
   /// <summary>
   /// Holds assembly identity strings shared across the product; every full name here is bound to

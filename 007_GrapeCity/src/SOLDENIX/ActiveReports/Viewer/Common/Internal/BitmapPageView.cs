@@ -5,7 +5,7 @@ using GrapeCity.Viewer.Common.Implementation;
 using GrapeCity.Viewer.Common.Model.PageSetup;
 using Size = GrapeCity.Viewer.Common.Size;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Caches the source page as a bitmap at a fixed resolution, rendering it only once and reusing

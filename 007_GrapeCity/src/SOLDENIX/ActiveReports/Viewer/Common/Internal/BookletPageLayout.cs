@@ -6,7 +6,7 @@ using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.PageSetup;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Arranges source pages into booklet sheets; each sheet side holds two page slots, with -1

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Rendering.Components.ToC;
 using GrapeCity.Viewer.Common;
 using System;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	internal static class BookmarkExtractor
 	{

@@ -1,7 +1,7 @@
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Implementation;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	/// <summary>
 	/// Renders pages by reading the shared bitmap cache, which fetches missing pages on demand.

@@ -10,7 +10,7 @@ using Size = GrapeCity.Viewer.Common.Size;
 using Rect = GrapeCity.Viewer.Common.Rect;
 using Point = System.Drawing.Point;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     internal class CanvasImageItem : DocumentModel.IImageItem, DocumentModel.IPageItem
     {

@@ -3,7 +3,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.Viewer.Common;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Base for adapters that expose one canvas item type as a selectable, searchable text item.

@@ -3,7 +3,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Core.Rendering.ReportParameters;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Extension helpers that let ParameterValueCollection pipelines branch or sort without

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Document.Section;
 using System;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     internal sealed class DocumentAdapter : IDisposable
     {

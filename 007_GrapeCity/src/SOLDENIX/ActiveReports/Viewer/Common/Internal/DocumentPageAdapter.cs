@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.Viewer.Common.Model.DocumentModel;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Wraps one section page so the viewer can read its canvas items as text or image items for

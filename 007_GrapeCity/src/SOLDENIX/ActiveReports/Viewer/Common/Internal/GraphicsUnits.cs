@@ -1,7 +1,7 @@
 using System.Drawing;
 using GrapeCity.ActiveReports.Drawing;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	internal static class GraphicsUnits
 	{

@@ -3,7 +3,7 @@ using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Implementation;
 using GrapeCity.Viewer.Common.Model;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	/// <summary>
 	/// Adapts the viewer model to IHistoryApi by always acting on the history of whichever pane is

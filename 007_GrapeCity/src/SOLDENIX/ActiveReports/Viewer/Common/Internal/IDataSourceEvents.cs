@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     internal interface IDataSourceEvents
     {

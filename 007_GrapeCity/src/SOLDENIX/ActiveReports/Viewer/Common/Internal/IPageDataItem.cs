@@ -2,7 +2,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Viewer.Common.Rdlx;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     internal interface IPageDataItem
     {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model.PageSetup;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     internal interface IPageLayoutMapper
     {

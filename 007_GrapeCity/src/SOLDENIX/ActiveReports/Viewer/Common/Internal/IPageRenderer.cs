@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.PageReportModel;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     internal interface IPageRenderer
     {

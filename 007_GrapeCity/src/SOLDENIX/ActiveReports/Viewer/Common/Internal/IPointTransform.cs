@@ -1,6 +1,6 @@
 using GrapeCity.Viewer.Common;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     internal interface IPointTransform
     {

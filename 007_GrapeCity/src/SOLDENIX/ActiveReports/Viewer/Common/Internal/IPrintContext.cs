@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Printing;
 using GrapeCity.ActiveReports.Win.Printing;
 using GrapeCity.Viewer.Common.Model;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 #pragma warning disable SA1129
     /// <summary>

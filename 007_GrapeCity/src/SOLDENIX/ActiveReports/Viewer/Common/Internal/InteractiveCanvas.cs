@@ -12,7 +12,7 @@ using System.Numerics;
 
 #nullable enable
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	/// <summary>
 	/// Drawing surface that passes every drawing call to an inner surface and records the links and

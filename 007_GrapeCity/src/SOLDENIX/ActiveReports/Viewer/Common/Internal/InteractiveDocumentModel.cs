@@ -19,14 +19,14 @@ using IAction = GrapeCity.ActiveReports.Extensibility.Rendering.Components.IActi
 using ReportParameter = GrapeCity.ActiveReports.Viewer.Win.ReportParameter;
 using Size = GrapeCity.Viewer.Common.Size;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Document model.
     /// </summary>
     /// <seealso cref="T:GrapeCity.Viewer.Common.Model.BaseDocumentModelImpl" />
     /// <seealso cref="T:GrapeCity.Viewer.Common.Model.Interactivity.IInteractiveDocument" />
-    /// <seealso cref="T:SOLDENIX.ActiveReports.Viewer.Common.Internal.IRendererHost" />
+    /// <seealso cref="T:GrapeCity.ActiveReports.Viewer.Common.Internal.IRendererHost" />
     [DocumentRenderer(typeof(GrapeCity.ActiveReports.Viewer.Common.Rdlx.RdlxDocumentRenderer.Factory))]
     internal class InteractiveDocumentModel : BaseDocumentModelImpl, IInteractiveDocument, IDisposable, IRendererHost
     {
@@ -36,7 +36,7 @@ namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
         private bool _isInteractiveOn;
 
         /// <summary>
-        /// Initializes a new instance of the <see cref="T:SOLDENIX.ActiveReports.Viewer.Common.Internal.InteractiveDocumentModel" /> class.
+        /// Initializes a new instance of the <see cref="T:GrapeCity.ActiveReports.Viewer.Common.Internal.InteractiveDocumentModel" /> class.
         /// </summary>
         /// <param name="document">The document.</param>
         /// <exception cref="System.ArgumentNullException">document</exception>

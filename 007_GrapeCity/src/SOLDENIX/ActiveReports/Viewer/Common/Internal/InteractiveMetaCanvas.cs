@@ -15,7 +15,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using Drawing = System.Drawing;
 #nullable enable
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	/// <summary>
 	/// Recording canvas that writes drawing calls to a stream and, in the same way as the

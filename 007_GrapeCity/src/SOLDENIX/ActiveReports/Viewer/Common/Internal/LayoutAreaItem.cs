@@ -17,7 +17,7 @@ using IImage = GrapeCity.ActiveReports.Extensibility.Rendering.Components.IImage
 using System.Collections.Generic;
 using System.Numerics;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	internal sealed class LayoutAreaItem : IImageItem
 	{

@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Default page dimensions taken from the paper size in the current user's locale settings.

@@ -9,7 +9,7 @@ using GrapeCity.Viewer.Common.Model.PageSetup;
 using Point = System.Drawing.Point;
 using Size = GrapeCity.Viewer.Common.Size;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Caches the source page as an EMF+ metafile built once on first render and replayed on later

@@ -12,7 +12,7 @@ using Size = GrapeCity.Viewer.Common.Size;
 using Point = GrapeCity.Viewer.Common.Point;
 using Orientation = GrapeCity.Viewer.Common.Model.PageSetup.Orientation;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Maps source report pages onto printed sheets, placing one or more pages on each sheet and

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model.DocumentModel;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Exposes a rendered page's items, paper and background, with positions given in inches.

@@ -3,7 +3,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Viewer.Common.Rdlx;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Text or image item read from a rendered page. Text comes either fixed or from a delegate run

@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.Viewer.Common;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Places one source page on an output sheet. Rotate is kept in 0..3, one step per quarter turn

@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Printing;
 using GrapeCity.Viewer.Common.Model.DocumentModel;
 using System;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Picks the page layout mapper from the print options. The public fields must be set before

@@ -2,7 +2,7 @@ using System;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model.DocumentModel;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Text item whose text is read once at construction; later changes to the canvas item are not

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.Viewer.Common;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	internal sealed class PolygonShape
 	{

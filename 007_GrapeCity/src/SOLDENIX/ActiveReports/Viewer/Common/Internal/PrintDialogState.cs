@@ -3,10 +3,10 @@ using System.Collections.Concurrent;
 using System.Drawing.Printing;
 using System.Linq;
 using System.Threading.Tasks;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
-using static SOLDENIX.ActiveReports.Viewer.Common.Internal.emc;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
+using static GrapeCity.ActiveReports.Viewer.Common.Internal.emc;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	/// <summary>
 	/// Settings fed to and read back from PrintDlg. PrinterSettingsTemp is a copy edited while the

@@ -6,7 +6,7 @@ using Color = GrapeCity.Viewer.Common.Color;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 using Margin = GrapeCity.Viewer.Common.Margin;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Converts print settings both ways between report print options and the viewer's page-setup

@@ -5,7 +5,7 @@ using ArPrinting = GrapeCity.ActiveReports.Printing;
 using Gdi = System.Drawing.Printing;
 using WinPrinting = GrapeCity.ActiveReports.Win.Printing;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Builds a Windows printer for a document and copies its print, page and paper settings onto

@@ -3,7 +3,7 @@ using System.Linq;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model.PageSetup;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	internal sealed class PrinterSettingsAdapter : GrapeCity.Viewer.Common.Model.PageSetup.PrinterSettings
 	{

@@ -20,7 +20,7 @@ using AnnotationText = GrapeCity.ActiveReports.Document.Section.Annotations.Anno
 using AnnotationCircle = GrapeCity.ActiveReports.Document.Section.Annotations.AnnotationCircle;
 using AnnotationBalloon = GrapeCity.ActiveReports.Document.Section.Annotations.AnnotationBalloon;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     internal sealed class RdfAnnotationBook : AnnotationBook
     {

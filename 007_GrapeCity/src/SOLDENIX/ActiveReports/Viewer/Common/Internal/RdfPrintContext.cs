@@ -5,7 +5,7 @@ using GrapeCity.Viewer.Common.Model.PageSetup;
 using GrapeCity.Viewer.Common.Model.Resources;
 using Size = GrapeCity.Viewer.Common.Size;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Print context for a section report document; printer and options both come from that

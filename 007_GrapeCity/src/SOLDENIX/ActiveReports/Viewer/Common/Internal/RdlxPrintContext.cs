@@ -5,7 +5,7 @@ using GrapeCity.Viewer.Common.Model.PageSetup;
 using GrapeCity.Viewer.Common.Model.Resources;
 using Size = GrapeCity.Viewer.Common.Size;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Print context for a page report, either taking printer and options from the report's

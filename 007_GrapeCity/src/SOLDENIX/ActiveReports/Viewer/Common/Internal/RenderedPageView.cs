@@ -7,7 +7,7 @@ using GrapeCity.Viewer.Common.Model.PageSetup;
 using Orientation=GrapeCity.Viewer.Common.Model.PageSetup.Orientation;
 using Size=GrapeCity.Viewer.Common.Size;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     internal sealed class RenderedPageView : GraphicsPageView, IOrientedPageView
     {

@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	/// <summary>
 	/// <para>

@@ -6,7 +6,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Core.Rendering.ReportParameters;
 using GrapeCity.ActiveReports.Viewer.Common.Properties;
 using GrapeCity.Viewer.Common.Model;
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	/// <summary>
 	/// View model for one report parameter in the parameter panel. It wraps the engine parameter

@@ -22,7 +22,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Views;
 using GrapeCity.Viewer.Common.ViewModel;
 using System.Globalization;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	internal static class ReportPrintHelpers
 	{

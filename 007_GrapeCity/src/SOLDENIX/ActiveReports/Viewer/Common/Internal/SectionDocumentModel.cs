@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     using System.Collections.Generic;
     using System.Linq;

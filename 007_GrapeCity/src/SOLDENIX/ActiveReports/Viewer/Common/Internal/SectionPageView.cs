@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model.PageSetup;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     /// <summary>
     /// Screen view of a section page that draws either through the cross-platform renderer or

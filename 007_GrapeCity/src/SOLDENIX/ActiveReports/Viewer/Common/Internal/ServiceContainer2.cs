@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.Viewer.Common;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	sealed internal class ServiceContainer2 : GrapeCity.Viewer.Common.IServiceContainer
 	{

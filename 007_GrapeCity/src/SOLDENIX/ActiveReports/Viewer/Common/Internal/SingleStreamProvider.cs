@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using GrapeCity.ActiveReports.Extensibility.Rendering.IO;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	/// <summary>
 	/// Sends all rendered output into one caller-owned stream; secondary streams are not supported.

@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 
-namespace SOLDENIX.ActiveReports.Viewer.Common.Internal
+namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
 	internal class ViewerService : IPrintDialogOwner
 	{

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Licensing.Resources;
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
     /// <summary>
     /// Modal About window whose designer-time texts are all replaced by localized and computed

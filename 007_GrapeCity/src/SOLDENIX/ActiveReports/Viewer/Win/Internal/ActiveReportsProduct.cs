@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
 	/// <summary>
 	/// The version keeps only major.minor, so builds and revisions share one licence identity.

@@ -1,5 +1,5 @@
 #nullable disable
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
   /// <summary>
   /// Product assembly names and strong-name strings, held as constants. Each value equals the

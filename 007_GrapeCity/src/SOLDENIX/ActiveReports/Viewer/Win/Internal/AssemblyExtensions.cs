@@ -3,7 +3,7 @@ using System.Reflection;
 using System.Security;
 using System.Text;
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
     internal static class AssemblyExtensions
     {

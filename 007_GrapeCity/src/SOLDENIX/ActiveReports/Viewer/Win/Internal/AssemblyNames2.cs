@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
 	/// <summary>
 	/// Central table of assembly identities and type names, used where a name must be given as a

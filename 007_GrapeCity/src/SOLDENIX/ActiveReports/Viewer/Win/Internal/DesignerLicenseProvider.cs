@@ -1,7 +1,7 @@
 using GrapeCity.Licenses;
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
     /// <summary>
     /// 設計情報では対象パッケージの購入情報の有無よりも、ライセンスの有無を重視して表示制御をする。

@@ -1,7 +1,7 @@
 using GrapeCity.Licenses;
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
     /// <summary>
     /// Licensing for the EditorPane feature only. Unlike the designer, there is no App Tools

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
 	/// <summary>
 	/// In AppTools licensing mode, errors and end-of-application handling are suppressed, and

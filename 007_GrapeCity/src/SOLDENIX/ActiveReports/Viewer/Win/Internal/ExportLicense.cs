@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
 	/// <summary>
 	/// Requires the Export feature. Trial detection matches EngineLicense, where a licence that is

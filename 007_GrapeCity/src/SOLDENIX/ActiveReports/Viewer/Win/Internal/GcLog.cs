@@ -2,7 +2,7 @@ using System;
 using System.Reflection;
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
 	/// <summary>
 	/// Optional diagnostic log. It is enabled only when the folder GCFolder/gclm/log exists.

@@ -7,7 +7,7 @@ using DRFont = GrapeCity.ActiveReports.Document.Drawing.Font;
 using DRFontStyle = GrapeCity.ActiveReports.Document.Drawing.FontStyle;
 using DRGraphicsUnit = GrapeCity.ActiveReports.Document.Drawing.GraphicsUnit;
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
 	/// <summary>
 	/// Converts between the viewer's own geometry, colour and font types and the System.Drawing

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
 	using System;
 	using System.Windows.Forms;

@@ -2,7 +2,7 @@ using GrapeCity.Common;
 using System;
 
 #nullable disable
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
   /// <summary>
   /// With "out T", a LicenseCore of a derived product can stand in for one of its base type. The

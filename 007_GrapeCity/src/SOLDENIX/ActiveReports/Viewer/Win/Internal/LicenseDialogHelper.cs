@@ -1,6 +1,6 @@
 using GrapeCity.Licenses;
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
 	using System;
 	using System.ComponentModel;

@@ -6,7 +6,7 @@ using System.IO;
 using System.Reflection;
 using System.Globalization;
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
 	/// <summary>
 	/// Locates and caches design-time and runtime licences for product T0. The caches are per

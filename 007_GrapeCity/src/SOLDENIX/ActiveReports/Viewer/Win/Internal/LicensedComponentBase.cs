@@ -2,7 +2,7 @@ using System;
 using Microsoft.Win32;
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
     /// <summary>
     /// Product identity is the Guid alone, so Equals and GetHashCode ignore Name and Version.

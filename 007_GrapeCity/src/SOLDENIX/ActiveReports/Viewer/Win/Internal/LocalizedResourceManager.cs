@@ -8,7 +8,7 @@ using System.Resources;
 using System.Threading;
 
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
     /// <summary>
     /// Resource manager that finds zh-CN and ja resources embedded in the main assembly, falling

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using GrapeCity.Common;
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
 	/// <summary>
 	/// Holds one signed licence string and derives state, text and remaining days from it. Every

@@ -1,5 +1,5 @@
 #nullable disable
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
   internal static class ViewerVersionInfo
   {

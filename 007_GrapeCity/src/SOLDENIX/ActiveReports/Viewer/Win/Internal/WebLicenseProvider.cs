@@ -3,7 +3,7 @@ using GrapeCity.Licenses;
 using System;
 using System.ComponentModel;
 
-namespace SOLDENIX.ActiveReports.Viewer.Win.Internal
+namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
     /// <summary>
     /// Licensing for the web edition. The feature to check is supplied per instance instead of

@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;

@@ -5,7 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Data;
 using System.Windows.Forms;
 using System.Reflection;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls

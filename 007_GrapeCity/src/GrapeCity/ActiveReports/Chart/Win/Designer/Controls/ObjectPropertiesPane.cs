@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Win.Designer.PropertyEditors;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 using DefaultFontFactory = GrapeCity.ActiveReports.Chart.Win.Designer.DefaultFontFactory;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls

@@ -1,5 +1,5 @@
 using System;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Drawing2D;

@@ -3,8 +3,8 @@ using System.Collections;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
-using SOLDENIX.ActiveReports.Chart.Win;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 {

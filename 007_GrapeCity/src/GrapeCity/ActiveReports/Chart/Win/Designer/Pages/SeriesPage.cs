@@ -1,9 +1,9 @@
 using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports.Chart.Annotations;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
-using SOLDENIX.ActiveReports.Chart.Win.Util;
-using SOLDENIX.ActiveReports.Chart.Win.Util.UITypeEditors;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Util;
+using GrapeCity.ActiveReports.Chart.Win.Util.UITypeEditors;
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -15,10 +15,10 @@ using GrapeCity.ActiveReports.Chart.Win.Globalization;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 {
-	internal class SeriesPage : System.Windows.Forms.UserControl, SOLDENIX.ActiveReports.Chart.Win.Dpi.IDesignerHost2
+	internal class SeriesPage : System.Windows.Forms.UserControl, GrapeCity.ActiveReports.Chart.Win.Dpi.IDesignerHost2
 	{
-		private static string AxisXPropertyName = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51141);
-		private static string AxisYPropertyName = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(50211);
+		private static string AxisXPropertyName = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51141);
+		private static string AxisYPropertyName = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(50211);
 
 		#region Designer generated code
 		
@@ -162,16 +162,16 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 			// tabControlProperties
 			// 
 			this.tabControlProperties.ActiveFrameColor = System.Drawing.Color.AliceBlue;
-			resources.ApplyResources(this.tabControlProperties, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61602));
+			resources.ApplyResources(this.tabControlProperties, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61602));
 			this.tabControlProperties.Controls.Add(this.tabPageGeneral);
 			this.tabControlProperties.Controls.Add(this.tabPagePoints);
 			this.tabControlProperties.Controls.Add(this.tabPageAnno);
 			this.tabControlProperties.InactiveColor = System.Drawing.Color.FromArgb(125, 165, 224);
 			this.tabControlProperties.InactiveFrameColor = System.Drawing.Color.FromArgb(202, 225, 252);
-			this.tabControlProperties.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61602);
+			this.tabControlProperties.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61602);
 			this.tabControlProperties.OutlineColor = System.Drawing.Color.FromArgb(0, 45, 150);
 			this.tabControlProperties.SelectedIndex = 0;
-			this.tabControlProperties.TabFont = new System.Drawing.Font(SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61686), 8F);
+			this.tabControlProperties.TabFont = new System.Drawing.Font(GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61686), 8F);
 			this.tabControlProperties.TextColor = System.Drawing.Color.Black;
 			// 
 			// tabPageGeneral
@@ -193,18 +193,18 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 			this.tabPageGeneral.Controls.Add(this.comboBoxAxisY);
 			this.tabPageGeneral.Controls.Add(this.checkBoxVisible);
 			this.tabPageGeneral.Controls.Add(this.buttonCustomProps);
-			resources.ApplyResources(this.tabPageGeneral, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61655));
-			this.tabPageGeneral.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61655);
+			resources.ApplyResources(this.tabPageGeneral, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61655));
+			this.tabPageGeneral.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61655);
 			// 
 			// objectPropertiesPane
 			// 
-			resources.ApplyResources(this.objectPropertiesPane, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61749));
-			this.objectPropertiesPane.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61749);
+			resources.ApplyResources(this.objectPropertiesPane, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61749));
+			this.objectPropertiesPane.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61749);
 			this.objectPropertiesPane.SelectedObject = null;
 			// 
 			// yaPanelDataBinding
 			// 
-			resources.ApplyResources(this.yaPanelDataBinding, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61701));
+			resources.ApplyResources(this.yaPanelDataBinding, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61701));
 			this.yaPanelDataBinding.BorderColor = System.Drawing.Color.FromArgb(0, 45, 150);
 			this.yaPanelDataBinding.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			this.yaPanelDataBinding.BorderWidth = 1;
@@ -216,195 +216,195 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 			this.yaPanelDataBinding.EndColor = System.Drawing.Color.FromArgb(3, 56, 147);
 			this.yaPanelDataBinding.Expandable = false;
 			this.yaPanelDataBinding.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
-			this.yaPanelDataBinding.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61701);
+			this.yaPanelDataBinding.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61701);
 			this.yaPanelDataBinding.PanelState = GrapeCity.ActiveReports.Chart.Win.Designer.Controls.PanelState.Expanded;
 			this.yaPanelDataBinding.StartColor = System.Drawing.Color.FromArgb(89, 135, 214);
 			this.yaPanelDataBinding.TabStop = false;
 			this.yaPanelDataBinding.TitleColor = System.Drawing.Color.White;
-			this.yaPanelDataBinding.TitleFont = new System.Drawing.Font(SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61686), 9F);
+			this.yaPanelDataBinding.TitleFont = new System.Drawing.Font(GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61686), 9F);
 			// 
 			// panelBind1
 			// 
-			resources.ApplyResources(this.panelBind1, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61764));
+			resources.ApplyResources(this.panelBind1, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61764));
 			this.panelBind1.Controls.Add(this.comboBoxBind1);
 			this.panelBind1.Controls.Add(this.labelBindValue1);
-			this.panelBind1.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61764);
+			this.panelBind1.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61764);
 			// 
 			// comboBoxBind1
 			// 
-			resources.ApplyResources(this.comboBoxBind1, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61883));
-			this.comboBoxBind1.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61883);
+			resources.ApplyResources(this.comboBoxBind1, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61883));
+			this.comboBoxBind1.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61883);
 			this.comboBoxBind1.SelectedIndexChanged += new System.EventHandler(this.comboBoxBind_Validated);
 			this.comboBoxBind1.Validating += new System.ComponentModel.CancelEventHandler(this.comboBoxBind_Validating);
 			this.comboBoxBind1.Validated += new System.EventHandler(this.comboBoxBind_Validated);
 			// 
 			// labelBindValue1
 			// 
-			resources.ApplyResources(this.labelBindValue1, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61836));
-			this.labelBindValue1.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61836);
+			resources.ApplyResources(this.labelBindValue1, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61836));
+			this.labelBindValue1.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61836);
 			// 
 			// panelBind4
 			// 
-			resources.ApplyResources(this.panelBind4, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61931));
+			resources.ApplyResources(this.panelBind4, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61931));
 			this.panelBind4.Controls.Add(this.comboBoxBind4);
 			this.panelBind4.Controls.Add(this.labelBindValue4);
-			this.panelBind4.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61931);
+			this.panelBind4.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61931);
 			// 
 			// comboBoxBind4
 			// 
-			resources.ApplyResources(this.comboBoxBind4, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52797));
-			this.comboBoxBind4.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52797);
+			resources.ApplyResources(this.comboBoxBind4, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52797));
+			this.comboBoxBind4.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52797);
 			this.comboBoxBind4.SelectedIndexChanged += new System.EventHandler(this.comboBoxBind_Validated);
 			this.comboBoxBind4.Validating += new System.ComponentModel.CancelEventHandler(this.comboBoxBind_Validating);
 			this.comboBoxBind4.Validated += new System.EventHandler(this.comboBoxBind_Validated);
 			// 
 			// labelBindValue4
 			// 
-			resources.ApplyResources(this.labelBindValue4, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52763));
-			this.labelBindValue4.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52763);
+			resources.ApplyResources(this.labelBindValue4, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52763));
+			this.labelBindValue4.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52763);
 			// 
 			// panelBind3
 			// 
-			resources.ApplyResources(this.panelBind3, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52859));
+			resources.ApplyResources(this.panelBind3, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52859));
 			this.panelBind3.Controls.Add(this.comboBoxBind3);
 			this.panelBind3.Controls.Add(this.labelBindValue3);
-			this.panelBind3.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52859);
+			this.panelBind3.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52859);
 			// 
 			// comboBoxBind3
 			// 
-			resources.ApplyResources(this.comboBoxBind3, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52924));
-			this.comboBoxBind3.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52924);
+			resources.ApplyResources(this.comboBoxBind3, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52924));
+			this.comboBoxBind3.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52924);
 			this.comboBoxBind3.SelectedIndexChanged += new System.EventHandler(this.comboBoxBind_Validated);
 			this.comboBoxBind3.Validating += new System.ComponentModel.CancelEventHandler(this.comboBoxBind_Validating);
 			this.comboBoxBind3.Validated += new System.EventHandler(this.comboBoxBind_Validated);
 			// 
 			// labelBindValue3
 			// 
-			resources.ApplyResources(this.labelBindValue3, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52898));
-			this.labelBindValue3.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52898);
+			resources.ApplyResources(this.labelBindValue3, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52898));
+			this.labelBindValue3.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52898);
 			// 
 			// panelBind2
 			// 
-			resources.ApplyResources(this.panelBind2, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52981));
+			resources.ApplyResources(this.panelBind2, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52981));
 			this.panelBind2.Controls.Add(this.comboBoxBind2);
 			this.panelBind2.Controls.Add(this.labelBindValue2);
-			this.panelBind2.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52981);
+			this.panelBind2.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52981);
 			// 
 			// comboBoxBind2
 			// 
-			resources.ApplyResources(this.comboBoxBind2, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52945));
-			this.comboBoxBind2.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52945);
+			resources.ApplyResources(this.comboBoxBind2, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52945));
+			this.comboBoxBind2.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52945);
 			this.comboBoxBind2.SelectedIndexChanged += new System.EventHandler(this.comboBoxBind_Validated);
 			this.comboBoxBind2.Validating += new System.ComponentModel.CancelEventHandler(this.comboBoxBind_Validating);
 			this.comboBoxBind2.Validated += new System.EventHandler(this.comboBoxBind_Validated);
 			// 
 			// labelBindValue2
 			// 
-			resources.ApplyResources(this.labelBindValue2, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53045));
-			this.labelBindValue2.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53045);
+			resources.ApplyResources(this.labelBindValue2, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53045));
+			this.labelBindValue2.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53045);
 			// 
 			// panelBind5
 			// 
-			resources.ApplyResources(this.panelBind5, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53014));
+			resources.ApplyResources(this.panelBind5, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53014));
 			this.panelBind5.Controls.Add(this.comboBoxBind5);
 			this.panelBind5.Controls.Add(this.labelBindValue5);
-			this.panelBind5.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53014);
+			this.panelBind5.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53014);
 			// 
 			// comboBoxBind5
 			// 
-			resources.ApplyResources(this.comboBoxBind5, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53112));
-			this.comboBoxBind5.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53112);
+			resources.ApplyResources(this.comboBoxBind5, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53112));
+			this.comboBoxBind5.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53112);
 			// 
 			// labelBindValue5
 			// 
-			resources.ApplyResources(this.labelBindValue5, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53080));
-			this.labelBindValue5.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53080);
+			resources.ApplyResources(this.labelBindValue5, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53080));
+			this.labelBindValue5.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53080);
 			// 
 			// comboBoxChartType
 			// 
-			resources.ApplyResources(this.comboBoxChartType, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53166));
+			resources.ApplyResources(this.comboBoxChartType, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53166));
 			this.comboBoxChartType.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-			this.comboBoxChartType.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53166);
+			this.comboBoxChartType.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53166);
 			this.comboBoxChartType.SelectedIndexChanged += new System.EventHandler(this.comboBoxChartType_SelectedIndexChanged);
 			this.comboBoxChartType.Validating += new System.ComponentModel.CancelEventHandler(this.comboBoxChartType_Validating);
 			// 
 			// textBoxSeriesName
 			// 
-			resources.ApplyResources(this.textBoxSeriesName, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53240));
-			this.textBoxSeriesName.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53240);
+			resources.ApplyResources(this.textBoxSeriesName, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53240));
+			this.textBoxSeriesName.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53240);
 			this.textBoxSeriesName.Validating += new System.ComponentModel.CancelEventHandler(this.textBoxSeriesName_Validating);
 			// 
 			// labelSeriesName
 			// 
-			resources.ApplyResources(this.labelSeriesName, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53193));
-			this.labelSeriesName.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53193);
+			resources.ApplyResources(this.labelSeriesName, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53193));
+			this.labelSeriesName.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(53193);
 			// 
 			// label1
 			// 
-			resources.ApplyResources(this.label1, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52227));
-			this.label1.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52227);
+			resources.ApplyResources(this.label1, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52227));
+			this.label1.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52227);
 			// 
 			// label2
 			// 
-			resources.ApplyResources(this.label2, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52296));
-			this.label2.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52296);
+			resources.ApplyResources(this.label2, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52296));
+			this.label2.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52296);
 			// 
 			// label4
 			// 
-			resources.ApplyResources(this.label4, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52371));
-			this.label4.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52371);
+			resources.ApplyResources(this.label4, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52371));
+			this.label4.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52371);
 			// 
 			// label5
 			// 
-			resources.ApplyResources(this.label5, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52435));
-			this.label5.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52435);
+			resources.ApplyResources(this.label5, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52435));
+			this.label5.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52435);
 			// 
 			// label6
 			// 
-			resources.ApplyResources(this.label6, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52503));
-			this.label6.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52503);
+			resources.ApplyResources(this.label6, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52503));
+			this.label6.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52503);
 			// 
 			// comboBoxArea
 			// 
-			resources.ApplyResources(this.comboBoxArea, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52547));
+			resources.ApplyResources(this.comboBoxArea, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52547));
 			this.comboBoxArea.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-			this.comboBoxArea.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52547);
+			this.comboBoxArea.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52547);
 			this.comboBoxArea.SelectedIndexChanged += new System.EventHandler(this.comboBoxArea_SelectedIndexChanged);
 			this.comboBoxArea.Validating += new System.ComponentModel.CancelEventHandler(this.comboBoxArea_Validating);
 			// 
 			// comboBoxLegend
 			// 
-			resources.ApplyResources(this.comboBoxLegend, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52628));
+			resources.ApplyResources(this.comboBoxLegend, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52628));
 			this.comboBoxLegend.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-			this.comboBoxLegend.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52628);
+			this.comboBoxLegend.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52628);
 			this.comboBoxLegend.SelectedIndexChanged += new System.EventHandler(this.comboBoxLegend_SelectedIndexChanged);
 			// 
 			// comboBoxAxisX
 			// 
-			resources.ApplyResources(this.comboBoxAxisX, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52677));
+			resources.ApplyResources(this.comboBoxAxisX, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52677));
 			this.comboBoxAxisX.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-			this.comboBoxAxisX.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52677);
+			this.comboBoxAxisX.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52677);
 			this.comboBoxAxisX.SelectedIndexChanged += new System.EventHandler(this.comboBoxAxisX_SelectedIndexChanged);
 			this.comboBoxAxisX.Validating += new System.ComponentModel.CancelEventHandler(this.comboBoxAxis_Validating);
 			// 
 			// comboBoxAxisY
 			// 
-			resources.ApplyResources(this.comboBoxAxisY, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51752));
+			resources.ApplyResources(this.comboBoxAxisY, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51752));
 			this.comboBoxAxisY.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-			this.comboBoxAxisY.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51752);
+			this.comboBoxAxisY.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51752);
 			this.comboBoxAxisY.SelectedIndexChanged += new System.EventHandler(this.comboBoxAxisY_SelectedIndexChanged);
 			this.comboBoxAxisY.Validating += new System.ComponentModel.CancelEventHandler(this.comboBoxAxis_Validating);
 			// 
 			// checkBoxVisible
 			// 
-			resources.ApplyResources(this.checkBoxVisible, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51818));
-			this.checkBoxVisible.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51818);
+			resources.ApplyResources(this.checkBoxVisible, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51818));
+			this.checkBoxVisible.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51818);
 			this.checkBoxVisible.CheckedChanged += new System.EventHandler(this.checkBoxVisible_CheckedChanged);
 			// 
 			// buttonCustomProps
 			// 
-			resources.ApplyResources(this.buttonCustomProps, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51874));
-			this.buttonCustomProps.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51874);
+			resources.ApplyResources(this.buttonCustomProps, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51874));
+			this.buttonCustomProps.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51874);
 			this.buttonCustomProps.Click += new System.EventHandler(this.buttonCustomProps_Click);
 			// 
 			// tabPagePoints
@@ -412,12 +412,12 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 			this.tabPagePoints.BackColor = System.Drawing.Color.AliceBlue;
 			this.tabPagePoints.Controls.Add(this.panelPointProperties);
 			this.tabPagePoints.Controls.Add(this.yaPanel1);
-			resources.ApplyResources(this.tabPagePoints, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51946));
-			this.tabPagePoints.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51946);
+			resources.ApplyResources(this.tabPagePoints, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51946));
+			this.tabPagePoints.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51946);
 			// 
 			// panelPointProperties
 			// 
-			resources.ApplyResources(this.panelPointProperties, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51972));
+			resources.ApplyResources(this.panelPointProperties, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51972));
 			this.panelPointProperties.BorderColor = System.Drawing.Color.FromArgb(0, 45, 150);
 			this.panelPointProperties.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			this.panelPointProperties.BorderWidth = 1;
@@ -425,25 +425,25 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 			this.panelPointProperties.EndColor = System.Drawing.Color.FromArgb(3, 56, 147);
 			this.panelPointProperties.Expandable = false;
 			this.panelPointProperties.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
-			this.panelPointProperties.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51972);
+			this.panelPointProperties.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51972);
 			this.panelPointProperties.PanelState = GrapeCity.ActiveReports.Chart.Win.Designer.Controls.PanelState.Expanded;
 			this.panelPointProperties.StartColor = System.Drawing.Color.FromArgb(89, 135, 214);
 			this.panelPointProperties.TabStop = false;
 			this.panelPointProperties.TitleColor = System.Drawing.Color.White;
-			this.panelPointProperties.TitleFont = new System.Drawing.Font(SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61686), 9F);
+			this.panelPointProperties.TitleFont = new System.Drawing.Font(GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61686), 9F);
 			// 
 			// propertyGridPointProperties
 			// 
-			resources.ApplyResources(this.propertyGridPointProperties, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52043));
+			resources.ApplyResources(this.propertyGridPointProperties, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52043));
 			this.propertyGridPointProperties.CommandsBackColor = System.Drawing.Color.AliceBlue;
 			this.propertyGridPointProperties.LineColor = System.Drawing.SystemColors.ScrollBar;
-			this.propertyGridPointProperties.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52043);
+			this.propertyGridPointProperties.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52043);
 			this.propertyGridPointProperties.ToolbarVisible = false;
 			this.propertyGridPointProperties.PropertyValueChanged += new System.Windows.Forms.PropertyValueChangedEventHandler(this.propertyGridPointProperties_PropertyValueChanged);
 			// 
 			// yaPanel1
 			// 
-			resources.ApplyResources(this.yaPanel1, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52207));
+			resources.ApplyResources(this.yaPanel1, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52207));
 			this.yaPanel1.BorderColor = System.Drawing.Color.FromArgb(0, 45, 150);
 			this.yaPanel1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			this.yaPanel1.BorderWidth = 1;
@@ -451,19 +451,19 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 			this.yaPanel1.EndColor = System.Drawing.Color.FromArgb(3, 56, 147);
 			this.yaPanel1.Expandable = false;
 			this.yaPanel1.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
-			this.yaPanel1.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52207);
+			this.yaPanel1.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(52207);
 			this.yaPanel1.PanelState = GrapeCity.ActiveReports.Chart.Win.Designer.Controls.PanelState.Expanded;
 			this.yaPanel1.StartColor = System.Drawing.Color.FromArgb(89, 135, 214);
 			this.yaPanel1.TabStop = false;
 			this.yaPanel1.TitleColor = System.Drawing.Color.White;
-			this.yaPanel1.TitleFont = new System.Drawing.Font(SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61686), 9F);
+			this.yaPanel1.TitleFont = new System.Drawing.Font(GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61686), 9F);
 			// 
 			// collEditorPoints
 			// 
-			resources.ApplyResources(this.collEditorPoints, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51230));
+			resources.ApplyResources(this.collEditorPoints, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51230));
 			this.collEditorPoints.BackColor = System.Drawing.SystemColors.ControlDark;
 			this.collEditorPoints.ItemList = null;
-			this.collEditorPoints.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51230);
+			this.collEditorPoints.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51230);
 			this.collEditorPoints.SelectedItem = null;
 			// 
 			// tabPageAnno
@@ -471,12 +471,12 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 			this.tabPageAnno.BackColor = System.Drawing.Color.AliceBlue;
 			this.tabPageAnno.Controls.Add(this.yaPanel2);
 			this.tabPageAnno.Controls.Add(this.panelAnnoProperties);
-			resources.ApplyResources(this.tabPageAnno, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51288));
-			this.tabPageAnno.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51288);
+			resources.ApplyResources(this.tabPageAnno, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51288));
+			this.tabPageAnno.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51288);
 			// 
 			// yaPanel2
 			// 
-			resources.ApplyResources(this.yaPanel2, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51355));
+			resources.ApplyResources(this.yaPanel2, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51355));
 			this.yaPanel2.BackColor = System.Drawing.Color.AliceBlue;
 			this.yaPanel2.BorderColor = System.Drawing.Color.FromArgb(0, 45, 150);
 			this.yaPanel2.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
@@ -485,24 +485,24 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 			this.yaPanel2.EndColor = System.Drawing.Color.FromArgb(3, 56, 147);
 			this.yaPanel2.Expandable = false;
 			this.yaPanel2.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
-			this.yaPanel2.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51355);
+			this.yaPanel2.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51355);
 			this.yaPanel2.PanelState = GrapeCity.ActiveReports.Chart.Win.Designer.Controls.PanelState.Expanded;
 			this.yaPanel2.StartColor = System.Drawing.Color.FromArgb(89, 135, 214);
 			this.yaPanel2.TabStop = false;
 			this.yaPanel2.TitleColor = System.Drawing.Color.White;
-			this.yaPanel2.TitleFont = new System.Drawing.Font(SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61686), 9F);
+			this.yaPanel2.TitleFont = new System.Drawing.Font(GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61686), 9F);
 			// 
 			// collectionEditorAnnotations
 			// 
-			resources.ApplyResources(this.collectionEditorAnnotations, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51409));
+			resources.ApplyResources(this.collectionEditorAnnotations, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51409));
 			this.collectionEditorAnnotations.BackColor = System.Drawing.SystemColors.ControlDark;
 			this.collectionEditorAnnotations.ItemList = null;
-			this.collectionEditorAnnotations.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51409);
+			this.collectionEditorAnnotations.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51409);
 			this.collectionEditorAnnotations.SelectedItem = null;
 			// 
 			// panelAnnoProperties
 			// 
-			resources.ApplyResources(this.panelAnnoProperties, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51458));
+			resources.ApplyResources(this.panelAnnoProperties, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51458));
 			this.panelAnnoProperties.BorderColor = System.Drawing.Color.FromArgb(0, 45, 150);
 			this.panelAnnoProperties.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			this.panelAnnoProperties.BorderWidth = 1;
@@ -510,33 +510,33 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 			this.panelAnnoProperties.EndColor = System.Drawing.Color.FromArgb(3, 56, 147);
 			this.panelAnnoProperties.Expandable = false;
 			this.panelAnnoProperties.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
-			this.panelAnnoProperties.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51458);
+			this.panelAnnoProperties.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51458);
 			this.panelAnnoProperties.PanelState = GrapeCity.ActiveReports.Chart.Win.Designer.Controls.PanelState.Expanded;
 			this.panelAnnoProperties.StartColor = System.Drawing.Color.FromArgb(89, 135, 214);
 			this.panelAnnoProperties.TabStop = false;
 			this.panelAnnoProperties.TitleColor = System.Drawing.Color.White;
-			this.panelAnnoProperties.TitleFont = new System.Drawing.Font(SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61686), 9F);
+			this.panelAnnoProperties.TitleFont = new System.Drawing.Font(GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(61686), 9F);
 			// 
 			// propertyGridAnnotation
 			// 
-			resources.ApplyResources(this.propertyGridAnnotation, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51528));
+			resources.ApplyResources(this.propertyGridAnnotation, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51528));
 			this.propertyGridAnnotation.CommandsBackColor = System.Drawing.Color.AliceBlue;
 			this.propertyGridAnnotation.LineColor = System.Drawing.SystemColors.ScrollBar;
-			this.propertyGridAnnotation.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51528);
+			this.propertyGridAnnotation.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51528);
 			this.propertyGridAnnotation.ToolbarVisible = false;
 			// 
 			// errorProvider
 			// 
 			this.errorProvider.ContainerControl = this;
-			resources.ApplyResources(this.errorProvider, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51711));
+			resources.ApplyResources(this.errorProvider, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51711));
 			// 
 			// SeriesPage
 			// 
-			resources.ApplyResources(this, SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(50736));
+			resources.ApplyResources(this, GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(50736));
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Dpi;
 			this.BackColor = System.Drawing.Color.AliceBlue;
 			this.Controls.Add(this.tabControlProperties);
-			this.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(50714);
+			this.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(50714);
 			this.tabControlProperties.ResumeLayout(false);
 			this.tabPageGeneral.ResumeLayout(false);
 			this.tabPageGeneral.PerformLayout();
@@ -582,19 +582,19 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 			comboBoxChartType.Items.Clear ();
 			foreach(ChartType chartType in Enum.GetValues(typeof(ChartType)))
 			{
-				comboBoxChartType.Items.Add (new SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem (chartType, typeof(ChartType)));
+				comboBoxChartType.Items.Add (new GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem (chartType, typeof(ChartType)));
 			}
 
 			// Five binding rows, hidden at first.
-			this.bindPanels = new SOLDENIX.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow[]
+			this.bindPanels = new GrapeCity.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow[]
 				{
-					new SOLDENIX.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow (panelBind1, labelBindValue1, comboBoxBind1), 
-					new SOLDENIX.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow (panelBind2, labelBindValue2, comboBoxBind2), 
-					new SOLDENIX.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow (panelBind3, labelBindValue3, comboBoxBind3),
-					new SOLDENIX.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow (panelBind4, labelBindValue4, comboBoxBind4),
-					new SOLDENIX.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow (panelBind5, labelBindValue5, comboBoxBind5)
+					new GrapeCity.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow (panelBind1, labelBindValue1, comboBoxBind1), 
+					new GrapeCity.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow (panelBind2, labelBindValue2, comboBoxBind2), 
+					new GrapeCity.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow (panelBind3, labelBindValue3, comboBoxBind3),
+					new GrapeCity.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow (panelBind4, labelBindValue4, comboBoxBind4),
+					new GrapeCity.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow (panelBind5, labelBindValue5, comboBoxBind5)
 				};
-			foreach (SOLDENIX.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow bp in bindPanels)
+			foreach (GrapeCity.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow bp in bindPanels)
 			{
 				bp.Panel.Visible = false;
 			} // foreach
@@ -652,8 +652,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 			set
 			{
 				graphControl = value;
-				SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.FillComboBox (graphControl.ChartAreas, comboBoxArea, true);
-				SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.FillComboBox (graphControl.Legends, comboBoxLegend, true);
+				GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.FillComboBox (graphControl.ChartAreas, comboBoxArea, true);
+				GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.FillComboBox (graphControl.Legends, comboBoxLegend, true);
 			}
 		}
 
@@ -667,10 +667,10 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 			switch (type)
 			{
 				case CollectionType.Areas:
-					SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.FillComboBox (graphControl.ChartAreas, comboBoxArea, true);
+					GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.FillComboBox (graphControl.ChartAreas, comboBoxArea, true);
 					break;
 				case CollectionType.Legends:
-					SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.FillComboBox (graphControl.Legends, comboBoxLegend, true);
+					GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.FillComboBox (graphControl.Legends, comboBoxLegend, true);
 					break;
 			}
 		}
@@ -697,7 +697,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 
 				checkBoxVisible.Checked = currentItem.Visible;
 
-				comboBoxChartType.SelectedItem = new SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem (currentItem.Type, typeof(ChartType));
+				comboBoxChartType.SelectedItem = new GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem (currentItem.Type, typeof(ChartType));
 
 				// Axis lists depend on the series' chart area, so they are rebuilt only when the
 				// series has one; otherwise the axis combo boxes keep their previous contents.
@@ -721,7 +721,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
                             xAxisList.Remove(xAxisList[i]);
                         }
                     }
-					SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.FillComboBox (xAxisList, comboBoxAxisX, false);
+					GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.FillComboBox (xAxisList, comboBoxAxisX, false);
 					if (currentItem.AxisX != null)
 					{
 						comboBoxAxisX.SelectedItem = currentItem.AxisX;
@@ -741,7 +741,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 							yAxisList.Remove(yAxisList[i]);
 						}
 					}
-					SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.FillComboBox (yAxisList, comboBoxAxisY, false);
+					GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.FillComboBox (yAxisList, comboBoxAxisY, false);
 					if (currentItem.AxisY != null)
 					{
 						comboBoxAxisY.SelectedItem = currentItem.AxisY;
@@ -776,11 +776,11 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 				// first selection always fills them.
 				if (membersChartType != currentItem.Type)
 				{
-					SOLDENIX.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.PopulateFieldComboBoxes(graphControl, currentChartConfig, bindPanels);
+					GrapeCity.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.PopulateFieldComboBoxes(graphControl, currentChartConfig, bindPanels);
 
 					membersChartType = currentItem.Type;
 				}
-				SOLDENIX.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.ApplySeriesLabels(currentChartConfig, currentItem, bindPanels);
+				GrapeCity.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.ApplySeriesLabels(currentChartConfig, currentItem, bindPanels);
 
 				objectPropertiesPane.SelectedObject = currentItem;
 				
@@ -834,7 +834,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 		public void OnItemAddEvent (out object newItem)
 		{	
 			Series item = new Series ();
-			item.Name = SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.MakeUniqueNameFromEditor(SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51053), collMgr);
+			item.Name = GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.MakeUniqueNameFromEditor(GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51053), collMgr);
 			item.Visible = true;
 
 			if (graphControl.ChartAreas.Count > 0 && graphControl.ChartAreas[0].Axes.Count > 0)
@@ -919,7 +919,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 					// to a chart area, the area is cleared and the assignment tried once more; a
 					// second failure shows the error and keeps focus on the combo box.
 					again = false;
-					SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem item = (SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)comboBoxChartType.SelectedItem;					
+					GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem item = (GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)comboBoxChartType.SelectedItem;					
 					currentItem.Type = (ChartType)item.Value;
 				}
 				catch(Exception ex)
@@ -954,7 +954,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 			try
 			{
 				currentChartConfig = currentItem.ChartConfig;
-				SOLDENIX.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.ApplySeriesLabels(currentChartConfig, currentItem, bindPanels);
+				GrapeCity.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.ApplySeriesLabels(currentChartConfig, currentItem, bindPanels);
 				objectPropertiesPane.SelectedObject = currentItem;
 			}
 			catch(Exception ex)
@@ -1134,7 +1134,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 
 			try
 			{
-                SOLDENIX.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.ComposeValueMembersY(currentItem, currentChartConfig, bindPanels);
+                GrapeCity.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.ComposeValueMembersY(currentItem, currentChartConfig, bindPanels);
 			}
 			catch(Exception ex)
 			{
@@ -1209,7 +1209,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 		{
 			// Only a change to a property whose label contains this text updates the point's name
 			// in the points list.
-			int index = e.ChangedItem.Label.IndexOf (SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51194));
+			int index = e.ChangedItem.Label.IndexOf (GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51194));
 			if (index >= 0 && currentPoint != null)
 			{
 				collEditorPoints.UpdateItemName (currentPoint);
@@ -1280,7 +1280,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 		private CollectionEditor collMgr;
 		private Series currentItem;
 		private ChartTypeConfig currentChartConfig;
-		private SOLDENIX.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow[] bindPanels;
+		private GrapeCity.ActiveReports.Chart.Win.Dpi.SeriesBindingHelper.SeriesRow[] bindPanels;
 		private bool _isSelectionChanging;
 		System.Windows.Forms.ContextMenuStrip addAnnoMenu = null;
 		System.Collections.Hashtable annotationTypes = null;

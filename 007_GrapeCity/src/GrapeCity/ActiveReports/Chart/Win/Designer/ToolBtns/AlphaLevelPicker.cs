@@ -6,7 +6,7 @@ using System.Windows.Forms;
 
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 {

@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 	/// <summary>
 	/// Tool button for dropdown selection of fill style
 	/// </summary>
-	internal class ChooseFillStyleToolBtn : ToolStripDropDown, SOLDENIX.ActiveReports.Chart.Win.Dpi.IPainter, SOLDENIX.ActiveReports.Chart.Win.Dpi.IDrawableItem
+	internal class ChooseFillStyleToolBtn : ToolStripDropDown, GrapeCity.ActiveReports.Chart.Win.Dpi.IPainter, GrapeCity.ActiveReports.Chart.Win.Dpi.IDrawableItem
 	{
 		private DropDownListBox control;
 		private GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle fillStyle;
@@ -26,10 +26,10 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			control.DrawMode = DrawMode.OwnerDrawFixed;
 			control.ItemHeight = SystemInformation.MenuFont.Height + 2;
 
-			var w = SOLDENIX.ActiveReports.Chart.Win.Dpi.DpiHelper.ScaleXFromBase(75);
+			var w = GrapeCity.ActiveReports.Chart.Win.Dpi.DpiHelper.ScaleXFromBase(75);
 			control.Items.Clear();
 			foreach (GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle t in System.Enum.GetValues(typeof(GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle)))
-				control.Items.Add(new SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem(t, typeof(GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle)));
+				control.Items.Add(new GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem(t, typeof(GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle)));
 
 			this.Items.Add(new ToolStripControlHost(control) { AutoSize = false, Size = new Size(w, control.Items.Count * control.ItemHeight + 4) });
 		}
@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 		/// vertically centred, 12 pixels short of the right edge. Disabled text is drawn greyed
 		/// with no frame.
 		/// </summary>
-		void SOLDENIX.ActiveReports.Chart.Win.Dpi.IPainter.Draw(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, bool enabled, bool pressed, bool hot)
+		void GrapeCity.ActiveReports.Chart.Win.Dpi.IPainter.Draw(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, bool enabled, bool pressed, bool hot)
 		{
 			bounds = new Rectangle(bounds.X, bounds.Y, bounds.Width - 12, bounds.Height);
 			StringFormat sf = new StringFormat();
@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 				break;
 			}
 
-			string s = SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem.FormatItemName(FillStyle, typeof(GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle));
+			string s = GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem.FormatItemName(FillStyle, typeof(GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle));
 			if (!enabled)
 			{
 				ControlPaint.DrawStringDisabled(g, s, this.Font, SystemColors.GrayText, bounds, sf);
@@ -100,7 +100,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 		/// <summary>
 		/// Paints one list row with a swatch and the style name; a negative index paints nothing.
 		/// </summary>
-		void SOLDENIX.ActiveReports.Chart.Win.Dpi.IDrawableItem.DrawItem(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, int index, bool selected)
+		void GrapeCity.ActiveReports.Chart.Win.Dpi.IDrawableItem.DrawItem(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, int index, bool selected)
 		{
 			var n = index;
 			while (n >= 0)
@@ -128,8 +128,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 						}
 					}
 				}
-				SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem item;
-				item = (SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)control.Items[index];
+				GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem item;
+				item = (GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)control.Items[index];
 
 				GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle fs = (GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle)item.Value;
 
@@ -201,7 +201,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			}
 		}
 
-		void SOLDENIX.ActiveReports.Chart.Win.Dpi.IDrawableItem.Picked()
+		void GrapeCity.ActiveReports.Chart.Win.Dpi.IDrawableItem.Picked()
 		{
 			if (control != null)
 				fillStyle = fillStyleFromIndex(control.SelectedIndex);
@@ -217,7 +217,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 				if (index >= 0)
 				{
 					if (index <= control.Items.Count)
-						return (GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle)((SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)control.Items[index]).Value;
+						return (GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle)((GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)control.Items[index]).Value;
 				}
 
 				break;

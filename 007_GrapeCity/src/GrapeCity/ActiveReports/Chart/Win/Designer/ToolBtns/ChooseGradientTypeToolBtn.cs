@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 	/// <summary>
 	/// Tool button for dropdown selection of gradient style
 	/// </summary>
-	internal class ChooseGradientTypeToolBtn : ToolStripDropDown, SOLDENIX.ActiveReports.Chart.Win.Dpi.IPainter, SOLDENIX.ActiveReports.Chart.Win.Dpi.IDrawableItem
+	internal class ChooseGradientTypeToolBtn : ToolStripDropDown, GrapeCity.ActiveReports.Chart.Win.Dpi.IPainter, GrapeCity.ActiveReports.Chart.Win.Dpi.IDrawableItem
 	{
 		private DropDownListBox control;
 		private GrapeCity.ActiveReports.Chart.Graphics.GradientType gradientType = GrapeCity.ActiveReports.Chart.Graphics.GradientType.Vertical;
@@ -27,12 +27,12 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			// host height depends on this value.
 			control.ItemHeight = SystemInformation.MenuFont.Height + 2;
 
-			var w = SOLDENIX.ActiveReports.Chart.Win.Dpi.DpiHelper.ScaleXFromBase(95);
+			var w = GrapeCity.ActiveReports.Chart.Win.Dpi.DpiHelper.ScaleXFromBase(95);
 			control.Items.Clear();
 			// One row per enum value, in enum order, so a row index maps straight back to a
 			// gradient type.
 			foreach (GrapeCity.ActiveReports.Chart.Graphics.GradientType t in System.Enum.GetValues(typeof(GrapeCity.ActiveReports.Chart.Graphics.GradientType)))
-				control.Items.Add(new SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem(t, typeof(GrapeCity.ActiveReports.Chart.Graphics.GradientType)));
+				control.Items.Add(new GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem(t, typeof(GrapeCity.ActiveReports.Chart.Graphics.GradientType)));
 
 			this.Items.Add(new ToolStripControlHost(control) { AutoSize = false, Size = new Size(w, control.Items.Count * control.ItemHeight + 4) });
 		}
@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 		/// Paints the toolbar face: a swatch of the current gradient, leaving 12 pixels on the
 		/// right and a 3-pixel inset all round. A disabled button gets a hatch over the whole face.
 		/// </summary>
-		void SOLDENIX.ActiveReports.Chart.Win.Dpi.IPainter.Draw(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, bool enabled, bool pressed, bool hot)
+		void GrapeCity.ActiveReports.Chart.Win.Dpi.IPainter.Draw(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, bool enabled, bool pressed, bool hot)
 		{
 			int left = bounds.X, 
 				top = bounds.Y, 
@@ -81,14 +81,14 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			}
 
 			if (!enabled)
-				SOLDENIX.ActiveReports.Chart.Win.Dpi.HatchPainter.FillHatchBackground(g, bounds);
+				GrapeCity.ActiveReports.Chart.Win.Dpi.HatchPainter.FillHatchBackground(g, bounds);
 		}
 
 		/// <summary>
 		/// Paints one list row: background, a swatch one and a half times as wide as it is high,
 		/// then the item text. A negative index paints nothing.
 		/// </summary>
-		void SOLDENIX.ActiveReports.Chart.Win.Dpi.IDrawableItem.DrawItem(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, int index, bool selected)
+		void GrapeCity.ActiveReports.Chart.Win.Dpi.IDrawableItem.DrawItem(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, int index, bool selected)
 		{
 			int n = index;
 			while (n >= 0)
@@ -109,8 +109,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 					}
 				}
 
-				SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem item;
-				item = (SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)control.Items[index];
+				GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem item;
+				item = (GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)control.Items[index];
 				GrapeCity.ActiveReports.Chart.Graphics.GradientType dt = (GrapeCity.ActiveReports.Chart.Graphics.GradientType)item.Value;
 
 				Rectangle brect = bounds;
@@ -136,7 +136,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 		/// <summary>
 		/// Copies the list selection into the current gradient type when the user picks a row.
 		/// </summary>
-		void SOLDENIX.ActiveReports.Chart.Win.Dpi.IDrawableItem.Picked()
+		void GrapeCity.ActiveReports.Chart.Win.Dpi.IDrawableItem.Picked()
 		{
 			if (control != null)
 				gradientType = gradientTypeFromIndex(control.SelectedIndex);
@@ -152,7 +152,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 				if (index >= 0)
 				{
 					if (index <= control.Items.Count)
-						return (GrapeCity.ActiveReports.Chart.Graphics.GradientType)((SOLDENIX.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)control.Items[index]).Value;
+						return (GrapeCity.ActiveReports.Chart.Graphics.GradientType)((GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)control.Items[index]).Value;
 				}
 
 				break;

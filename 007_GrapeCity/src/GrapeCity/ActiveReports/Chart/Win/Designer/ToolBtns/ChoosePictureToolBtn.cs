@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 	/// <summary>
 	/// Tool button for picture selection with preview
 	/// </summary>
-	internal class ChoosePictureToolBtn : ToolStripDropDown, SOLDENIX.ActiveReports.Chart.Win.Dpi.IPainter
+	internal class ChoosePictureToolBtn : ToolStripDropDown, GrapeCity.ActiveReports.Chart.Win.Dpi.IPainter
 	{
 		private Image image;
 		private PicturePicker control = new PicturePicker();
@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 		/// Shows a text label when there is no image, otherwise a thumbnail inset 2 pixels. The
 		/// thumbnail is made fresh on each paint and disposed after drawing.
 		/// </summary>
-		void SOLDENIX.ActiveReports.Chart.Win.Dpi.IPainter.Draw(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, bool enabled, bool pressed, bool hot)
+		void GrapeCity.ActiveReports.Chart.Win.Dpi.IPainter.Draw(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, bool enabled, bool pressed, bool hot)
 		{
 			Image tmp = Image;
 			if (tmp == null)
@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 				StringFormat sf1 = new StringFormat();
 				sf1.Alignment = StringAlignment.Near;
 				sf1.LineAlignment = StringAlignment.Center;
-				g.DrawString(SOLDENIX.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(41595), this.Font, SystemBrushes.ControlText, bounds, sf1);
+				g.DrawString(GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(41595), this.Font, SystemBrushes.ControlText, bounds, sf1);
 			}
 			else
 			{
@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			}
 
 			if (!enabled)
-				SOLDENIX.ActiveReports.Chart.Win.Dpi.HatchPainter.FillHatchBackground(g, bounds);
+				GrapeCity.ActiveReports.Chart.Win.Dpi.HatchPainter.FillHatchBackground(g, bounds);
 		}
 	}
 }

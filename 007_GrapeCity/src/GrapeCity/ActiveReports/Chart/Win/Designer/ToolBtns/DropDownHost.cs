@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 	/// <summary>
 	/// Container for drop down content
 	/// </summary>
-	internal class DropDownHost : Form, SOLDENIX.ActiveReports.Chart.Win.Dpi.IClosable
+	internal class DropDownHost : Form, GrapeCity.ActiveReports.Chart.Win.Dpi.IClosable
 	{
 		private System.ComponentModel.Container components;
 		private System.Windows.Forms.Panel panelCmds;
@@ -21,7 +21,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 		{
 			InitializeComponent();
 
-			this.BackColor = SOLDENIX.ActiveReports.Chart.Win.Dpi.ChartColors.BackColor;
+			this.BackColor = GrapeCity.ActiveReports.Chart.Win.Dpi.ChartColors.BackColor;
 		}
 
 		public System.Windows.Forms.IWin32Window HostOwner
@@ -71,7 +71,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			ClientSize = control.Size;
 			control.Dock = DockStyle.Fill;
 			control.Visible = true;
-			control.BackColor = SOLDENIX.ActiveReports.Chart.Win.Dpi.ChartColors.BackColor;
+			control.BackColor = GrapeCity.ActiveReports.Chart.Win.Dpi.ChartColors.BackColor;
 			this.ResumeLayout(true);
 
 			hostedControl = control;
@@ -142,7 +142,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 
 		}
 
-		void SOLDENIX.ActiveReports.Chart.Win.Dpi.IClosable.OnClose()
+		void GrapeCity.ActiveReports.Chart.Win.Dpi.IClosable.OnClose()
 		{
 			Close();
 		}

@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Forms;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 using System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns

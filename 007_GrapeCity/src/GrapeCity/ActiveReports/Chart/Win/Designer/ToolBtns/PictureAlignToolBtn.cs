@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 	/// <summary>
 	/// Tool button for picture align selecting
 	/// </summary>
-	internal class PictureAlignToolBtn : ToolStripDropDown, SOLDENIX.ActiveReports.Chart.Win.Dpi.IPainter
+	internal class PictureAlignToolBtn : ToolStripDropDown, GrapeCity.ActiveReports.Chart.Win.Dpi.IPainter
 	{
 		PicturePutPicker control = new PicturePutPicker();
 
@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 		/// Draws a small diagram of the placement: the outer frame stands for the area and a
 		/// half-size box shows where the picture goes.
 		/// </summary>
-		void SOLDENIX.ActiveReports.Chart.Win.Dpi.IPainter.Draw(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, bool enabled, bool pressed, bool hot)
+		void GrapeCity.ActiveReports.Chart.Win.Dpi.IPainter.Draw(System.Drawing.Graphics g, System.Drawing.Rectangle bounds, bool enabled, bool pressed, bool hot)
 		{
 			int left = bounds.X,
 				top = bounds.Y,
@@ -90,7 +90,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			}
 
 			if (!enabled)
-				SOLDENIX.ActiveReports.Chart.Win.Dpi.HatchPainter.FillHatchBackground(g, bounds);
+				GrapeCity.ActiveReports.Chart.Win.Dpi.HatchPainter.FillHatchBackground(g, bounds);
 		}
 	}
 }

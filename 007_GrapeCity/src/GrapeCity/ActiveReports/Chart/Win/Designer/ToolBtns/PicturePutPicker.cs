@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 {

@@ -10,13 +10,13 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
     /// Drop-down that hosts a StyleEditorControl and paints the current style name onto its owning
     /// toolbar button through IPainter.
     /// </summary>
-    internal sealed class StylePickerToolBtn : ToolStripDropDown, SOLDENIX.ActiveReports.Chart.Win.Dpi.IPainter
+    internal sealed class StylePickerToolBtn : ToolStripDropDown, GrapeCity.ActiveReports.Chart.Win.Dpi.IPainter
     {
         StyleEditorControl control = new StyleEditorControl();
         string styleName = string.Empty;
         Type objectType;
         object objectValue;
-        public SOLDENIX.ActiveReports.Chart.Win.Dpi.ObjectEventHandler StyleChanged;
+        public GrapeCity.ActiveReports.Chart.Win.Dpi.ObjectEventHandler StyleChanged;
 
         public StylePickerToolBtn()
         {
@@ -72,7 +72,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             styleName = StyleManager.GetName(objectValue, null);
         }
 
-        void SOLDENIX.ActiveReports.Chart.Win.Dpi.IPainter.Draw(Graphics g, Rectangle bounds, bool enabled, bool pressed, bool hot)
+        void GrapeCity.ActiveReports.Chart.Win.Dpi.IPainter.Draw(Graphics g, Rectangle bounds, bool enabled, bool pressed, bool hot)
         {
             // Trims one pixel top and bottom and widens the box three pixels leftward; the outline
             // then extends twelve pixels right to cover the arrow area.
@@ -91,7 +91,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             // Hatching is drawn last so it lies over both the text and the outline.
             if (!enabled)
             {
-                SOLDENIX.ActiveReports.Chart.Win.Dpi.HatchPainter.FillHatchBackground(g, bounds);
+                GrapeCity.ActiveReports.Chart.Win.Dpi.HatchPainter.FillHatchBackground(g, bounds);
             }
         }
 

@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Chart.Win.Designer;
 using GrapeCity.ActiveReports.Chart.Win.Designer.DockPanes;
 using GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns;
 using GrapeCity.ActiveReports.Chart.Win.RTChart.Chart3D;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 using System.ComponentModel.Design;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns

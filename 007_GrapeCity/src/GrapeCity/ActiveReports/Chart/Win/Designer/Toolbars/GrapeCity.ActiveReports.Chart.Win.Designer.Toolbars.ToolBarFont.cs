@@ -9,8 +9,8 @@ using GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Editors;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 
-using SOLDENIX.ActiveReports.Chart.Win;
-using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+using GrapeCity.ActiveReports.Chart.Win;
+using GrapeCity.ActiveReports.Chart.Win.Dpi;
 using System.Reflection;
 
 using Font = GrapeCity.ActiveReports.Chart.Drawing.Font;

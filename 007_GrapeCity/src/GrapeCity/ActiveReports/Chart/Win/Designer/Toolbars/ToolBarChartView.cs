@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars {
     using GrapeCity.ActiveReports.Chart.Graphics;
     using GrapeCity.ActiveReports.Chart.Win.Globalization;
     using GrapeCity.ActiveReports.Chart.Win.Util;
-    using SOLDENIX.ActiveReports.Chart.Win.Dpi;
+    using GrapeCity.ActiveReports.Chart.Win.Dpi;
     using System;
     using System.ComponentModel;
     using System.Drawing;

@@ -15,7 +15,7 @@ using GrapeCity.Documents.Text;
 using ScriptObject = GrapeCity.Documents.Text.ScriptObject;
 using StyleVariation = GrapeCity.Documents.Text.StyleVariation;
 using GrapeCity.Documents.Svg;
-using SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records;
+using GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records;
 using FontStyle = GrapeCity.ActiveReports.Document.Drawing.FontStyle;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 using Pen = GrapeCity.Documents.Drawing.Pen;

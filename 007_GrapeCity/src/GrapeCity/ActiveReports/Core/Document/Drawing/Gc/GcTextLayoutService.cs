@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Document.Section.TabStopsItem;
 using GrapeCity.Documents.Text;
 using TextFormat = GrapeCity.Documents.Text.TextFormat;
 using TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment;
-using GcDocConversions = SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records.GcDocConversions;
+using GcDocConversions = GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records.GcDocConversions;
 
 namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gc
 {

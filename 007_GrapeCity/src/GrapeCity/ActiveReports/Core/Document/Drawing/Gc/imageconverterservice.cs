@@ -7,7 +7,7 @@ using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Text;
 using GrapeCity.ActiveReports.Document.Drawing.Imaging;
 using GrapeCity.ActiveReports.Core.Document.Utility;
-using SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records;
+using GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records;
 using FontStyle = GrapeCity.ActiveReports.Document.Drawing.FontStyle;
 
 
@@ -124,7 +124,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gc
     }
 }
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
     internal sealed class DocumentFontsAdapter : IFontProvider
     {

@@ -1,5 +1,5 @@
 using System;
-using SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
+using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using System.Drawing.Imaging;

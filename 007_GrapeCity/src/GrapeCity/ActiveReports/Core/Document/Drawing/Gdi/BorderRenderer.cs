@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using GrapeCity.ActiveReports.Document.Drawing.Drawing2D;
-using SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
+using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
 
 namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi
 {

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Document;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Svg;
-using SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
+using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
 
 using System.Collections;
 using System.Collections.Generic;

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Document;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Document.Section;
-using SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
+using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
 
 namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi
 {

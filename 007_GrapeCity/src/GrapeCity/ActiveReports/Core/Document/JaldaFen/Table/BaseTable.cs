@@ -6,7 +6,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using GrapeCity.ActiveReports.Core.Document.Utility;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 {
 	/// <summary>

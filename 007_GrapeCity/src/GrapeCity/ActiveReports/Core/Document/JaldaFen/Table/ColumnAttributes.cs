@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Document.Section;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 using System;
 using System.Collections;
 using System.ComponentModel;
@@ -746,7 +746,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 	#endregion
 }
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	internal class StartingRowComparer : System.Collections.IComparer
 	{

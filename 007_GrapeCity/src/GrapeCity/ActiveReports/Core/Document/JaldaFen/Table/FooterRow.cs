@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 using System.ComponentModel;
 using System.IO;
 
@@ -263,7 +263,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 	#endregion
 }
 
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	internal class HorizontalLine : System.IDisposable
 	{

@@ -7,7 +7,7 @@ using System.Reflection;
 using System.Threading;
 using System.Xml;
 
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 
 namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 {
@@ -758,7 +758,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
     }
     #endregion 
 }
-namespace SOLDENIX.ActiveReports.Core.Document.Support
+namespace GrapeCity.ActiveReports.Core.Document.Support
 {
 	internal class CellSite : GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.ICellSite, IDisposable
 	{

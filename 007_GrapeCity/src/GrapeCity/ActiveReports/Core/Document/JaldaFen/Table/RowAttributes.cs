@@ -5,7 +5,7 @@ using System.IO;
 using System.Xml;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Document.Section;
-using SOLDENIX.ActiveReports.Core.Document.Support;
+using GrapeCity.ActiveReports.Core.Document.Support;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 
 namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table

@@ -3,7 +3,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
     /// <summary>
     /// Stores the rows of a table.
     /// </summary>
-    [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)] public class RowCollection : System.Collections.CollectionBase, SOLDENIX.ActiveReports.Core.Document.Support.IQuickSerializable, System.IDisposable
+    [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)] public class RowCollection : System.Collections.CollectionBase, GrapeCity.ActiveReports.Core.Document.Support.IQuickSerializable, System.IDisposable
     {
         protected bool disposed = false;
 
@@ -144,7 +144,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
             }
         }
 
-        void SOLDENIX.ActiveReports.Core.Document.Support.IQuickSerializable.QuickSave(System.IO.BinaryWriter writer)
+        void GrapeCity.ActiveReports.Core.Document.Support.IQuickSerializable.QuickSave(System.IO.BinaryWriter writer)
         {
             int c = List.Count;
             writer.Write(c);
@@ -153,7 +153,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
             {
                 row = List[i] as Row;
                 writer.Write(GetTypeToSave(row));
-                ((SOLDENIX.ActiveReports.Core.Document.Support.IQuickSerializable)row).QuickSave(writer);
+                ((GrapeCity.ActiveReports.Core.Document.Support.IQuickSerializable)row).QuickSave(writer);
             }
         }
 
@@ -163,7 +163,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
         /// QuickLoad mirrors QuickSave: an Int32 count, then a type name and the row's own quick
         /// data for each row. Unlike Load, it raises no final change notice.
         /// </summary>
-        void SOLDENIX.ActiveReports.Core.Document.Support.IQuickSerializable.QuickLoad(DeviceInfo deviceInfo,
+        void GrapeCity.ActiveReports.Core.Document.Support.IQuickSerializable.QuickLoad(DeviceInfo deviceInfo,
             System.IO.BinaryReader reader)
         {
             this.List.Clear();
@@ -185,7 +185,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
                 }
                 row = asm.CreateInstance(type) as Row ?? new Row();
                 row.Table = this.Table;
-                ((SOLDENIX.ActiveReports.Core.Document.Support.IQuickSerializable)row).QuickLoad(deviceInfo, reader);
+                ((GrapeCity.ActiveReports.Core.Document.Support.IQuickSerializable)row).QuickLoad(deviceInfo, reader);
                 this.List.Add(row);
             }
         }
@@ -194,7 +194,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
         {
             System.Xml.XmlElement rowNode;
             int cnt = List.Count;
-            SOLDENIX.ActiveReports.Core.Document.Support.AttributeHelper.WriteInt32Attr(rowsNode, "RowCount", cnt);
+            GrapeCity.ActiveReports.Core.Document.Support.AttributeHelper.WriteInt32Attr(rowsNode, "RowCount", cnt);
 
             for (int i = 0; i < cnt; i++)
             {
@@ -203,7 +203,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
                 rowNode = rowsNode.OwnerDocument.CreateElement("Row" + i.ToString());
                 rowsNode.AppendChild(rowNode);
                 Row row = List[i] as Row;
-                SOLDENIX.ActiveReports.Core.Document.Support.AttributeHelper.WriteStringAttr(rowNode, "RowType", GetTypeToSave(row));
+                GrapeCity.ActiveReports.Core.Document.Support.AttributeHelper.WriteStringAttr(rowNode, "RowType", GetTypeToSave(row));
                 row.WriteXml(rowNode);
             }
             return true;
@@ -214,7 +214,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
             string type = string.Empty;
             this.List.Clear();
             int cnt = 0;
-            SOLDENIX.ActiveReports.Core.Document.Support.AttributeHelper.ReadInt32(rowsNode, "RowCount", ref cnt);
+            GrapeCity.ActiveReports.Core.Document.Support.AttributeHelper.ReadInt32(rowsNode, "RowCount", ref cnt);
             if (asm == null)
                 asm = System.Reflection.Assembly.GetExecutingAssembly();
             // Rows are read from consecutive child nodes starting at the first child, and RowCount
@@ -226,7 +226,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
             {
                 // The type variable keeps its last value, so a row node without a RowType
                 // attribute reuses the previous row's type.
-                SOLDENIX.ActiveReports.Core.Document.Support.AttributeHelper.ReadString(rowNode, "RowType", ref type);
+                GrapeCity.ActiveReports.Core.Document.Support.AttributeHelper.ReadString(rowNode, "RowType", ref type);
                 var str = type;
                 var hpos = type.LastIndexOf('.');
                 if (hpos > 0)
@@ -997,7 +997,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 
 		internal bool WriteXml(System.Xml.XmlElement controlNode)
 		{
-			SOLDENIX.ActiveReports.Core.Document.Support.AttributeHelper.WriteStringAttr(controlNode, "Summary", summary);
+			GrapeCity.ActiveReports.Core.Document.Support.AttributeHelper.WriteStringAttr(controlNode, "Summary", summary);
 			cellSpacing.WriteXml(controlNode);
 			cellPadding.WriteXml(controlNode);
 			// Border is not written to XML, only Rules, so a table border does not survive an XML
@@ -1012,7 +1012,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 
 		internal bool ReadXml(System.Xml.XmlNode controlNode)
 		{
-			SOLDENIX.ActiveReports.Core.Document.Support.AttributeHelper.ReadString(controlNode, "Summary", ref summary);
+			GrapeCity.ActiveReports.Core.Document.Support.AttributeHelper.ReadString(controlNode, "Summary", ref summary);
 			cellSpacing.ReadXml(controlNode);
 			cellPadding.ReadXml(controlNode);
 			// Rules are read from the first child node, so this relies on the Rules element being

@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Core.Document.JaldaFen.Table
 	using System.Drawing;
 	using GrapeCity.ActiveReports.Document.Section;
 	using GrapeCity.ActiveReports.Document.Drawing;
-	using SOLDENIX.ActiveReports.Core.Document.Support;
+	using GrapeCity.ActiveReports.Core.Document.Support;
 	using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 
 	/// <summary>

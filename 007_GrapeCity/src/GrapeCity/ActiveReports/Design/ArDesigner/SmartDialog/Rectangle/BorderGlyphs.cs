@@ -25,7 +25,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.TableGrid;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Extensibility;
 
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Rectangle
 {

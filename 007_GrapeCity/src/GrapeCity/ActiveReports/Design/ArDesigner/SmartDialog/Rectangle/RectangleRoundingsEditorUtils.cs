@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Rectangle
 	using System.Drawing;
 	using System.Drawing.Drawing2D;
 	using System.Linq.Expressions;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using GrapeCity.ActiveReports.Controls;
 	using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;

@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels
     /// Wraps one column definition so edits to name, width and type raise change notifications
     /// while writing straight into the wrapped column.
     /// </summary>
-    internal class CsvColumnViewModel : SOLDENIX.ActiveReports.Design.Win.Internal.ViewModelBase
+    internal class CsvColumnViewModel : GrapeCity.ActiveReports.Design.Win.Internal.ViewModelBase
     {
 
         [global::System.ComponentModel.Browsable(false)]

@@ -11,9 +11,9 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels
     using BI.Data.DataProviders.Csv;
     using Core;
     using GrapeCity.ActiveReports.Design.Resources;
-    using SOLDENIX.ActiveReports.Design.Win.Internal;
+    using GrapeCity.ActiveReports.Design.Win.Internal;
 
-    internal class CsvSettingsViewModel : SOLDENIX.ActiveReports.Design.Win.Internal.ViewModelBase
+    internal class CsvSettingsViewModel : GrapeCity.ActiveReports.Design.Win.Internal.ViewModelBase
     {
         public static class PredefinedValues
         {

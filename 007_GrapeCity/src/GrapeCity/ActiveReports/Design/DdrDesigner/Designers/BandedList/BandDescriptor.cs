@@ -84,7 +84,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
         }
 
         [ShadowProperty("PropertyAction", "PropertyActionDescription"), LocalizedCategory("Misc")]
-        [Editor(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.ReportItemChildEditor<BandDescriptor>), typeof(System.Drawing.Design.UITypeEditor))]
+        [Editor(typeof(GrapeCity.ActiveReports.Design.Win.Internal.ReportItemChildEditor<BandDescriptor>), typeof(System.Drawing.Design.UITypeEditor))]
         [TypeConverter(typeof(ActionRootConverter))]
         public PageReportModel.Action Action
         {
@@ -190,7 +190,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
                   , Resources.CommonResources.PropertyBandRepeatOnNewPage, false);
                 // Page breaks at the start and end of a header or footer are offered only when the
                 // owning component is not a dashboard report.
-                if(!SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsDashboardReport(component))
+                if(!GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsDashboardReport(component))
                 {
                     ShadowProperties["PageBreakAtStart"] = new ShadowProperty(
                     TypeDescriptor.CreateProperty(typeof(HeaderFooterBand), "PageBreakAtStart", typeof(bool)

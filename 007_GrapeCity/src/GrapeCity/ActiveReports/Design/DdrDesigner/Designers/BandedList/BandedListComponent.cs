@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.Enterprise.Data.Expressions;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 
 	/// <summary>
 	/// Implements a banded list component.

@@ -21,7 +21,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using CommandID = System.ComponentModel.Design.CommandID;
 using ComponentChangingEventArgs = System.ComponentModel.Design.ComponentChangingEventArgs;
 using DesignerTransaction = System.ComponentModel.Design.DesignerTransaction;

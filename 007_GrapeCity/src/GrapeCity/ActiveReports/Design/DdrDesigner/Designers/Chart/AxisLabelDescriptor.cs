@@ -24,14 +24,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 		/// <param name="designer">ChartDesigner comtain RptChart.</param>
 		/// <param name="partType">Current edit part's type.</param>
 		/// <param name="index">Current part's index in Axis(used for Y axis).</param>		
-		internal override void Initialize(ChartDesigner designer, SOLDENIX.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts partType, int index)
+		internal override void Initialize(ChartDesigner designer, GrapeCity.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts partType, int index)
 		{
 			base.Initialize(designer, partType, index);
 			// Only AxisXLabel and AxisYLabel set _realAxis; any other part type leaves it null and
 			// the assignment below leaves _realPart null.
-			if (partType == SOLDENIX.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts.AxisXLabel)
+			if (partType == GrapeCity.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts.AxisXLabel)
 				_realAxis = Chart.CategoryAxis.Axis;
-			else if (partType == SOLDENIX.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts.AxisYLabel)
+			else if (partType == GrapeCity.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts.AxisYLabel)
 				_realAxis = Chart.ChartValueAxes[index].Axis;
 			// The style target is the whole axis, unlike the title descriptor, which targets the
 			// axis Title.

@@ -21,14 +21,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 		/// <param name="designer">ChartDesigner comtain RptChart.</param>
 		/// <param name="partType">Current edit part's type.</param>
 		/// <param name="index">Current part's index in Axis(used for Y axis).</param>		
-		internal override void Initialize(ChartDesigner designer, SOLDENIX.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts partType, int index)
+		internal override void Initialize(ChartDesigner designer, GrapeCity.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts partType, int index)
 		{
 			base.Initialize(designer, partType, index);
 			// Only AxisXTitle and AxisYTitle set _realAxis; any other part type leaves it null and
 			// the Title lookup below throws.
-			if (partType == SOLDENIX.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts.AxisXTitle)
+			if (partType == GrapeCity.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts.AxisXTitle)
 				_realAxis = Chart.CategoryAxis.Axis;
-			else if (partType == SOLDENIX.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts.AxisYTitle)
+			else if (partType == GrapeCity.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts.AxisYTitle)
 				_realAxis = Chart.ChartValueAxes[index].Axis;
 			_realPart = _realAxis.Title;
 		}

@@ -4,7 +4,7 @@ using System.ComponentModel.Design;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using ChartParts = SOLDENIX.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts;
+using ChartParts = GrapeCity.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 {
@@ -364,7 +364,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 				if (Chart.Subtype == PageReportModel.ChartSubtype.Plain || Chart.Subtype == PageReportModel.ChartSubtype.PercentStacked)
 					return baseProperties;
 			return
-				SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ExcludeByName(baseProperties, new[]
+				GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ExcludeByName(baseProperties, new[]
 				{
 					"SeriesLineColor", "SeriesLineWidth", "SeriesLineStyle"
 				});

@@ -1,7 +1,7 @@
 using System.ComponentModel;
 using System.Reflection;
 using GrapeCity.ActiveReports.Design.Application;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart

@@ -1,5 +1,5 @@
 using System;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 {

@@ -3,10 +3,10 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;
 using System.Reflection;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Application;
-using SOLDENIX.ActiveReports.Design.Win;
+using GrapeCity.ActiveReports.Design.Win;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 {

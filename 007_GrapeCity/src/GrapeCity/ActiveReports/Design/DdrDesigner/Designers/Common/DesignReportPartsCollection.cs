@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Reporting;
 using GrapeCity.ActiveReports.PageReportModel;
 using System;
 using System.Linq;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using PropertySite = GrapeCity.ActiveReports.Design.Services.PropertySite;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common

@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Tools;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using static GrapeCity.ActiveReports.Rdl.Model.DataSetExtensions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet

@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 				);
 			AddProperty(this, x => x.LabelStyle, Categories.Labels);
 			ComponentProperty(x => x.LabelRowCount, Categories.Labels, new TypeConverterAttribute(typeof(LabelRowCountConverter)));
-			Format = ComponentProperty(x => x.Format, Categories.Labels, Attributes.Get<TypeConverterAttribute>(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.BaseStyleConverter<Tools.FormatExpressionInfoConverter>)), Attributes.Get<EditorAttribute>(typeof(Tools.FormatUITypeEditor)));
+			Format = ComponentProperty(x => x.Format, Categories.Labels, Attributes.Get<TypeConverterAttribute>(typeof(GrapeCity.ActiveReports.Design.Win.Internal.BaseStyleConverter<Tools.FormatExpressionInfoConverter>)), Attributes.Get<EditorAttribute>(typeof(Tools.FormatUITypeEditor)));
 			ComponentProperty(x => x.LabelAngle, Categories.Labels, new TypeConverterAttribute(typeof(LabelAngleConverter)));
 			ComponentProperty(x => x.LogBase, Categories.Scale);
 			ComponentProperty(x => x.Max, Categories.Scale, new TypeConverterAttribute(typeof(MaxConverter)));

@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 	/// Glyph behavior for the chart designer: picks a template while the type selector is shown,
 	/// otherwise routes field drops to the data adorner areas.
 	/// </summary>
-	class ChartBehavior : SOLDENIX.ActiveReports.Design.Win.Internal.NonSurfaceDropBehavior
+	class ChartBehavior : GrapeCity.ActiveReports.Design.Win.Internal.NonSurfaceDropBehavior
 	{
 
 		 private DvChartDesigner _designer;

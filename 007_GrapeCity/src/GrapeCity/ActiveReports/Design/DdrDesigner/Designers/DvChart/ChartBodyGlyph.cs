@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.Rendering.Components.DV;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.ActiveReports.Rendering.Tools;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;

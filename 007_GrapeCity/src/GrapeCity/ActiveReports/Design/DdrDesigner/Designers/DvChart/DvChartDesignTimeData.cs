@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Rendering.Components.DV;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using IPlot = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IPlot;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart

@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 	using GrapeCity.ActiveReports.Design.Resources;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 
 	[Guid("1891AF09-E7AA-4D69-8225-77CA14F9A635"), ToolboxItem(false), DisplayName("Chart")]
 	public sealed class DvChartDesigner : ReportItemDesigner, IWizardProvider, IWizardProviderEx

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
@@ -17,6 +17,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Rendering.Components.DV;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.Enterprise.Data.Expressions;
+using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {

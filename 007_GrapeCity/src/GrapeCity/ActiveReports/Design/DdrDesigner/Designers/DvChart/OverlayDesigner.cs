@@ -5,7 +5,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Design.DdrDesigner.DataModeling.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
     /// <summary>
@@ -256,7 +256,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
         private string _overlayName = "Overlay"; 
     }
 
-    internal sealed class OverlayCollectionEditor : SOLDENIX.ActiveReports.Design.Win.Internal.ReportCollectionEditor
+    internal sealed class OverlayCollectionEditor : GrapeCity.ActiveReports.Design.Win.Internal.ReportCollectionEditor
     {
         public OverlayCollectionEditor(Type type)
             : base(type)

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Linq;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Linq.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;

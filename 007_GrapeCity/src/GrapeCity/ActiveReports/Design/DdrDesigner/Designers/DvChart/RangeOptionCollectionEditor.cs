@@ -2,7 +2,7 @@ using System;
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart

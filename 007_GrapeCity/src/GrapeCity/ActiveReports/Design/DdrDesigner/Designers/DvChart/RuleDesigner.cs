@@ -102,7 +102,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		}
 	}
 
-	internal sealed class RuleCollectionEditor : SOLDENIX.ActiveReports.Design.Win.Internal.ReportCollectionEditor
+	internal sealed class RuleCollectionEditor : GrapeCity.ActiveReports.Design.Win.Internal.ReportCollectionEditor
 	{
 		public RuleCollectionEditor(Type type) :
 			base(type)

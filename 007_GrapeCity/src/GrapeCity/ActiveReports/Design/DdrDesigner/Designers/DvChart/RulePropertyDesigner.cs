@@ -70,8 +70,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 					AddProperty(this, x => x.Value, Categories.Misc,
 						Attributes.Get<object, DefaultValueAttribute>(Color.Transparent),
 						Attributes.Get<ExpressionBaseTypeAttribute>(typeof(Color)),
-						Attributes.Get<TypeConverterAttribute>(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.BaseStyleConverter<SOLDENIX.ActiveReports.Design.Win.Internal.NoneAwareColorConverter>)),
-						Attributes.Get<EditorAttribute>(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.TransparentColorTypeEditor)),
+						Attributes.Get<TypeConverterAttribute>(typeof(GrapeCity.ActiveReports.Design.Win.Internal.BaseStyleConverter<GrapeCity.ActiveReports.Design.Win.Internal.NoneAwareColorConverter>)),
+						Attributes.Get<EditorAttribute>(typeof(GrapeCity.ActiveReports.Design.Win.Internal.TransparentColorTypeEditor)),
 						new DescriptionAttribute(Resources.Ddr.Resources.PropertyBackgroundColorDescription),
 						new DisplayNameAttribute("Value")
 						);
@@ -81,8 +81,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 					AddProperty(this, x => x.Value, Categories.Misc,
 						Attributes.Get<object, DefaultValueAttribute>(Color.Black),
 						Attributes.Get<ExpressionBaseTypeAttribute>(typeof(Color)),
-						Attributes.Get<TypeConverterAttribute>(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.BaseStyleConverter<SOLDENIX.ActiveReports.Design.Win.Internal.ColorStandardValuesConverter>)),
-						Attributes.Get<EditorAttribute>(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.ColorTypeEditor2)),
+						Attributes.Get<TypeConverterAttribute>(typeof(GrapeCity.ActiveReports.Design.Win.Internal.BaseStyleConverter<GrapeCity.ActiveReports.Design.Win.Internal.ColorStandardValuesConverter>)),
+						Attributes.Get<EditorAttribute>(typeof(GrapeCity.ActiveReports.Design.Win.Internal.ColorTypeEditor2)),
 						new DescriptionAttribute(Resources.Ddr.Resources.PropertyLineColorDescription),
 						new DisplayNameAttribute("Value")
 						);
@@ -111,8 +111,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 					AddProperty(this, x => x.Value, Categories.Misc,
 						Attributes.Get<object, DefaultValueAttribute>(BorderDrawingStyle.None),
 						Attributes.Get<ExpressionBaseTypeAttribute>(typeof(BorderDrawingStyle)),
-						Attributes.Get<TypeConverterAttribute>(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.BaseStyleConverter<EnumExpressionInfoConverter>)),
-						Attributes.Get<EditorAttribute>(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.ExpressionInfoTypeEditor)),
+						Attributes.Get<TypeConverterAttribute>(typeof(GrapeCity.ActiveReports.Design.Win.Internal.BaseStyleConverter<EnumExpressionInfoConverter>)),
+						Attributes.Get<EditorAttribute>(typeof(GrapeCity.ActiveReports.Design.Win.Internal.ExpressionInfoTypeEditor)),
 						new DescriptionAttribute(Resources.Ddr.Resources.PropertyLineStyleDescription),
 						new DisplayNameAttribute("Value")
 						);
@@ -122,9 +122,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 					// A bare number typed here is read in points, matching the "1pt" default.
 					AddProperty(this, x => x.Value, Categories.Misc,
 						Attributes.Get<object, DefaultValueAttribute>("1pt"),
-						Attributes.Get<TypeConverterAttribute>(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.BaseStyleConverter<LengthExpressionInfoConverter>)),
+						Attributes.Get<TypeConverterAttribute>(typeof(GrapeCity.ActiveReports.Design.Win.Internal.BaseStyleConverter<LengthExpressionInfoConverter>)),
 						Attributes.Get<string, DefaultLengthUnitAttribute>("pt"),
-						Attributes.Get<EditorAttribute>(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.ExpressionInfoTypeEditor)),
+						Attributes.Get<EditorAttribute>(typeof(GrapeCity.ActiveReports.Design.Win.Internal.ExpressionInfoTypeEditor)),
 						new DescriptionAttribute(Resources.Ddr.Resources.PropertyLineWidthDescription),
 						new DisplayNameAttribute("Value")
 						);
@@ -155,7 +155,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		}
 	}
 
-	internal sealed class RulePropertyCollectionEditor : SOLDENIX.ActiveReports.Design.Win.Internal.ReportCollectionEditor
+	internal sealed class RulePropertyCollectionEditor : GrapeCity.ActiveReports.Design.Win.Internal.ReportCollectionEditor
 	{
 		public RulePropertyCollectionEditor(Type type) :
 			base(type)
@@ -167,7 +167,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 			// Assumes the collection is being edited from a RuleDesigner; any other context
 			// instance makes this cast throw.
 			var collection = ((RuleDesigner)Context.Instance).RuleProperties;
-			return string.Format("RuleProperty{0}", SOLDENIX.ActiveReports.Design.Win.Internal.EnumerableExtensions3.IndexOf<object>(collection, value) + 1);
+			return string.Format("RuleProperty{0}", GrapeCity.ActiveReports.Design.Win.Internal.EnumerableExtensions3.IndexOf<object>(collection, value) + 1);
 		}
 	}
 }

@@ -32,9 +32,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 				new DescriptionAttribute(Resources.Ddr.Resources.PropertyDvChartDataFieldsAggregateDescription));
 			AddProperty(this, x =>this.Type,
 				new DescriptionAttribute(Resources.Ddr.Resources.PropertyDvChartDataFieldsTypeDescription));
-			AddProperty(this, x => x.Subfields, new EditorAttribute(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.DisplayTextCollectionEditor), typeof(UITypeEditor)),
+			AddProperty(this, x => x.Subfields, new EditorAttribute(typeof(GrapeCity.ActiveReports.Design.Win.Internal.DisplayTextCollectionEditor), typeof(UITypeEditor)),
 					 new DescriptionAttribute(Resources.Ddr.Resources.PropertyDvChartDataFieldsValuesDescription));
-			AddProperty(this, x => x.Value, new EditorAttribute(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.DisplayTextCollectionEditor), typeof(UITypeEditor)),
+			AddProperty(this, x => x.Value, new EditorAttribute(typeof(GrapeCity.ActiveReports.Design.Win.Internal.DisplayTextCollectionEditor), typeof(UITypeEditor)),
 					 new DescriptionAttribute(Resources.Ddr.Resources.PropertyDvChartDataFieldsValuesDescription));
 			// Set through the property so the value or subfield row that matches the loaded field
 			// is added.
@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 							((SimpleField)Component.Field).Items = subfields;
 						}
 						Value = new DesignExpressionCollection(((SimpleField)Component.Field).Items, Parent, "Value", true);
-						AddProperty(this, x=> x.Value, new EditorAttribute(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.DisplayTextCollectionEditor), typeof(UITypeEditor)),
+						AddProperty(this, x=> x.Value, new EditorAttribute(typeof(GrapeCity.ActiveReports.Design.Win.Internal.DisplayTextCollectionEditor), typeof(UITypeEditor)),
 								 new DescriptionAttribute(Resources.Ddr.Resources.PropertyDvChartDataFieldsValuesDescription));
 						break;
 					case EncodingField.FieldType.Complex:
@@ -87,7 +87,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 							plotChartType = plot.PlotChartType;
 						// The last argument is true only for Gantt plots.
 						Subfields = new DesignDictionaryCollection(((ComplexField)Component.Field).Items, Parent, plotChartType == PlotChartType.Gantt);
-						AddProperty(this, x => x.Subfields, new EditorAttribute(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.DisplayTextCollectionEditor), typeof(UITypeEditor)),
+						AddProperty(this, x => x.Subfields, new EditorAttribute(typeof(GrapeCity.ActiveReports.Design.Win.Internal.DisplayTextCollectionEditor), typeof(UITypeEditor)),
 								 new DescriptionAttribute(Resources.Ddr.Resources.PropertyDvChartDataFieldsValuesDescription));
 						break;
 				}
@@ -97,7 +97,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		private Collection<FieldItem> SubFieldsToValues(Dictionary<string, FieldItem> fields)
 		{
 			var result = new Collection<FieldItem>();
-			SOLDENIX.ActiveReports.Design.Win.Internal.EnumerableExtensions3.ForEach(fields, a=> result.Add(new FieldItem(a.Value.Value) { Caption = a.Value.Caption }));
+			GrapeCity.ActiveReports.Design.Win.Internal.EnumerableExtensions3.ForEach(fields, a=> result.Add(new FieldItem(a.Value.Value) { Caption = a.Value.Caption }));
 			return result;
 		}
 

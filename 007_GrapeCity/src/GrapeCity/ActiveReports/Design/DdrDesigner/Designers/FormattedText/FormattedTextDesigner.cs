@@ -18,7 +18,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.FormattedText;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Rendering;

@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.ActiveReports.RdlDesign.Text;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;

@@ -3,7 +3,7 @@ using System.Linq;
 using DAL = GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid.Operations;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 {

@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 	using DataSourceDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ObjectsProperties.DataSourceDesigner;
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.Enterprise.Data.Expressions;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentEditor;
 	internal class GridViewModel : IDisposable

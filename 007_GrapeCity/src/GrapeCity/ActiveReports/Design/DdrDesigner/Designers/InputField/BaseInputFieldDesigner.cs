@@ -124,7 +124,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
           // The location is read before Delete, because the old item leaves its parent here.
           parentDesigner.Delete(ReportItem);
 
-          SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.DestroyRecursively(Host, ReportItem, SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetFplDesigner(this), true);
+          GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.DestroyRecursively(Host, ReportItem, GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetFplDesigner(this), true);
 
           var newDesigner = CreateNewDesigner(newType);
           // The site name is set to match the item name, so the designer host and the report refer
@@ -173,7 +173,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
       reportItem.Style = ReportItem.Style;
       reportItem.Width = ReportItem.Width;
       reportItem.Height = ReportItem.Height;
-      ((SOLDENIX.ActiveReports.Design.Win.Internal.DesignerHost2)Host).Add(reportItem);
+      ((GrapeCity.ActiveReports.Design.Win.Internal.DesignerHost2)Host).Add(reportItem);
 
       ReportItemDesigner designer = Host.GetDesigner(reportItem) as ReportItemDesigner;
       designer?.InitializeComponentDefaults();
@@ -286,7 +286,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
       // it is stored with its spaces.
       set
       {
-        var host = Host as SOLDENIX.ActiveReports.Design.Win.Internal.DesignerHost2;
+        var host = Host as GrapeCity.ActiveReports.Design.Win.Internal.DesignerHost2;
         if (ExistsFieldName(host, ReportItem, value.Trim()))
         {
           // Throwing here lets the property grid reject the entry and show the message.
@@ -301,7 +301,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
     /// Find duplicate FieldName among the input fields
     /// except for the current item (to allow the change in the property window)
     /// </summary>
-    private static bool ExistsFieldName(SOLDENIX.ActiveReports.Design.Win.Internal.DesignerHost2 host, CustomReportItem currentItem, string newFieldName)
+    private static bool ExistsFieldName(GrapeCity.ActiveReports.Design.Win.Internal.DesignerHost2 host, CustomReportItem currentItem, string newFieldName)
     {
       // Only items of type "InputField" are compared, and the item being edited is skipped. Items
       // with an empty field name never count as duplicates.

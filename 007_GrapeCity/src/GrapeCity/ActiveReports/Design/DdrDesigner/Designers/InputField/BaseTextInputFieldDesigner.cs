@@ -13,8 +13,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
   internal abstract class BaseTextInputFieldDesigner : BaseInputFieldDesigner, IFieldSelectorDesigner, ITextEditorDesigner, IFontStyleDesigner
   {
 
-    private SOLDENIX.ActiveReports.Design.Win.Internal.DataObjectNavigatorService2 _dataObjectService;
-    private SOLDENIX.ActiveReports.Design.Win.Internal.DataSourceSchemaCache _dataSourceSchemaCacheService;
+    private GrapeCity.ActiveReports.Design.Win.Internal.DataObjectNavigatorService2 _dataObjectService;
+    private GrapeCity.ActiveReports.Design.Win.Internal.DataSourceSchemaCache _dataSourceSchemaCacheService;
     private bool _showFieldSelector;
     private TextEditorController _editor;
 
@@ -83,26 +83,26 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
         // selector is allowed without report data, provided the item is not protected and the data
         // field glyph is visible.
         return (HasReportData || !ParentSectionIsBody)
-            && !SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsItemProtected(this)
-            && SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetDesignerDataFieldVisible(ControlGlyph, GetReportDefinition());
+            && !GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsItemProtected(this)
+            && GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetDesignerDataFieldVisible(ControlGlyph, GetReportDefinition());
       }
     }
 
-    public SOLDENIX.ActiveReports.Design.Win.Internal.DataSourceSchemaCache DataSourceSchemaCacheService
+    public GrapeCity.ActiveReports.Design.Win.Internal.DataSourceSchemaCache DataSourceSchemaCacheService
     {
       get
       {
         // Looked up once and cached. A failed lookup stays null and is tried again on the next
         // access.
-        return _dataSourceSchemaCacheService ?? (_dataSourceSchemaCacheService = GetService(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.DataSourceSchemaCache)) as SOLDENIX.ActiveReports.Design.Win.Internal.DataSourceSchemaCache);
+        return _dataSourceSchemaCacheService ?? (_dataSourceSchemaCacheService = GetService(typeof(GrapeCity.ActiveReports.Design.Win.Internal.DataSourceSchemaCache)) as GrapeCity.ActiveReports.Design.Win.Internal.DataSourceSchemaCache);
       }
     }
 
-    public SOLDENIX.ActiveReports.Design.Win.Internal.DataObjectNavigatorService2 DataObjectService
+    public GrapeCity.ActiveReports.Design.Win.Internal.DataObjectNavigatorService2 DataObjectService
     {
       get
       {
-        return _dataObjectService ?? (_dataObjectService = GetService(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.DataObjectNavigatorService2)) as SOLDENIX.ActiveReports.Design.Win.Internal.DataObjectNavigatorService2);
+        return _dataObjectService ?? (_dataObjectService = GetService(typeof(GrapeCity.ActiveReports.Design.Win.Internal.DataObjectNavigatorService2)) as GrapeCity.ActiveReports.Design.Win.Internal.DataObjectNavigatorService2);
       }
     }
 
@@ -115,9 +115,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
     /// Numeric and date fields are accepted, plus fields of type Object, Boolean or String. Any
     /// other type, such as char, is refused.
     /// </summary>
-    public bool IsFieldTypeAllowed(SOLDENIX.ActiveReports.Design.Win.Internal.SchemaField field)
+    public bool IsFieldTypeAllowed(GrapeCity.ActiveReports.Design.Win.Internal.SchemaField field)
     {
-      if (SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsNumericOrDateField(field))
+      if (GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsNumericOrDateField(field))
         return true;
 
       var typeCode = Type.GetTypeCode(field.DataType);
@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
       return false;
     }
 
-    public void OnFieldSelectorSetValue(SOLDENIX.ActiveReports.Design.Win.Internal.SchemaField field, ExpressionInfo newValue)
+    public void OnFieldSelectorSetValue(GrapeCity.ActiveReports.Design.Win.Internal.SchemaField field, ExpressionInfo newValue)
     {
       // The chosen schema field is ignored; only the expression is applied.
       SetValue(newValue);

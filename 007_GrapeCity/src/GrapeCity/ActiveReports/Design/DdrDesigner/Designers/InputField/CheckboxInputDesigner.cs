@@ -18,7 +18,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 {
-	internal class CheckBoxActionList : SOLDENIX.ActiveReports.Design.Win.Internal.ColorActionListBase
+	internal class CheckBoxActionList : GrapeCity.ActiveReports.Design.Win.Internal.ColorActionListBase
 	{
 		private readonly CheckboxInputDesigner _designer;
 
@@ -134,7 +134,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 	}
 
 	[ToolboxItem(false)]
-	[SOLDENIX.ActiveReports.Design.Win.Internal.ControlNameAttribute("InputField")]
+	[GrapeCity.ActiveReports.Design.Win.Internal.ControlNameAttribute("InputField")]
 	internal class CheckboxInputDesigner : BaseInputFieldDesigner
 	{
 		/// <summary>
@@ -199,8 +199,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 		}
 
 		[GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ShadowPropertyAttribute("PropertyInputCheckSize", "PropertyInputCheckSizeDescription")]
-		[TypeConverter(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.BaseStyleConverter<FontSizeExpressionInfoConverter>))]
-		[Editor(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.ExpressionInfoTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
+		[TypeConverter(typeof(GrapeCity.ActiveReports.Design.Win.Internal.BaseStyleConverter<FontSizeExpressionInfoConverter>))]
+		[Editor(typeof(GrapeCity.ActiveReports.Design.Win.Internal.ExpressionInfoTypeEditor), typeof(System.Drawing.Design.UITypeEditor))]
 		[Category("Appearance")]
 		[DefaultValue("10pt")]
 		public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo FontSize
@@ -274,7 +274,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 		}
 	}
 
-	internal class TextActionList : SOLDENIX.ActiveReports.Design.Win.Internal.TextFormattingDesigner
+	internal class TextActionList : GrapeCity.ActiveReports.Design.Win.Internal.TextFormattingDesigner
 	{
 		/// <summary>
 		/// These command IDs are compared with the ID passed to JustifyCommandStatusCheck, so they
@@ -520,7 +520,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 					{
 						((IFieldSelectorDesigner)_designer).ShowFieldSelector = false;
 						TextEditor.ActivateEditor(false);
-						SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ReSendInput(button, mouseLoc);
+						GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ReSendInput(button, mouseLoc);
 					}
 				}
 			}
@@ -546,7 +546,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 				// Return and F2 only open the editor. Every other key is replayed so that the
 				// typed character goes into the text.
 				if (e.KeyCode != Keys.Return && e.KeyCode != Keys.F2)
-				  SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ReSendInput(e);
+				  GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ReSendInput(e);
 				e.Handled = true;
 			}
 		}
@@ -557,7 +557,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 			base.OnBeginDrag(g, e);
 		}
 
-		internal override void OnMouseSizeCapture(Glyph g, SOLDENIX.ActiveReports.Design.Win.Internal.SizeMoveEventArgs pea)
+		internal override void OnMouseSizeCapture(Glyph g, GrapeCity.ActiveReports.Design.Win.Internal.SizeMoveEventArgs pea)
 		{
 			GrabFocus();
 			base.OnMouseSizeCapture(g, pea);
@@ -613,7 +613,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 				// the parent's commands stay in effect.
 				if (ControlIsBound && ComponentDesigner != null && ComponentDesigner.Parent?.ControlGlyph != null)
 					return ComponentDesigner.Parent.ControlGlyph.UIContext;
-				return SOLDENIX.ActiveReports.Design.Win.Internal.UIContexts.InputFieldTextUIContext;
+				return GrapeCity.ActiveReports.Design.Win.Internal.UIContexts.InputFieldTextUIContext;
 			}
 		}
 
@@ -653,8 +653,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 			// an empty result draws only the background.
 			var valueStr = (ComponentDesigner.GetShadowProperty("Value") as object)?.ToString() ?? string.Empty;
 			var cleanStr =
-				SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ShortenDisplayText(
-				  SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsEmptyExpression((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)valueStr)
+				GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ShortenDisplayText(
+				  GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsEmptyExpression((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)valueStr)
 				  ? string.Empty
 				  : valueStr);
 
@@ -675,7 +675,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 				Height = ComponentDesigner.ConversionService.VerticalLengthToFloatDisplayUnits(ComponentDesigner.ReportItem.Height),
 				Width = ComponentDesigner.ConversionService.HorizontalLengthToFloatDisplayUnits(ComponentDesigner.ReportItem.Width),
 				ForeColor = GrapeCity.ActiveReports.Rendering.Tools.ColorExtension.ToColor(style.Color),
-				FontInfo = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.CreateFontFrodalteVikStyles(ComponentDesigner),
+				FontInfo = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.CreateFontFrodalteVikStyles(ComponentDesigner),
 				HorizontalAlignment = (GrapeCity.ActiveReports.Design.DdrDesigner.Actions.ComponentAlignment)Enum.Parse(typeof(GrapeCity.ActiveReports.Design.DdrDesigner.Actions.ComponentAlignment), style.TextAlign, true),
 				VerticalAlignment = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.ComponentVerticalAlignment.Middle,
 				PaddingBottom = bottomPadding,

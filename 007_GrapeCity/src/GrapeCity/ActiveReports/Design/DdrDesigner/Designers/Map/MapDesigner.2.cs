@@ -37,7 +37,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Map.Data.WellKnown;
 using GrapeCity.ActiveReports.Rendering.Tools.Image;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using DesignResources = GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map

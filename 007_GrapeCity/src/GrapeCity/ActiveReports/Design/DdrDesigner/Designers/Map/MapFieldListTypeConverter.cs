@@ -4,7 +4,7 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Rendering.Components.Map;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Tools;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 using Image = System.Drawing.Image;
 using PointF = System.Drawing.PointF;

@@ -109,7 +109,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 			TransparentColorProperty = this.AddProperty(markerImage, m => m.TransparentColor);
 			ValueProperty = this.AddProperty(markerImage, m => m.Value,
 				Attributes.Get<TypeConverterAttribute>(typeof(MarkerImageValueExpressionInfoConverter)),
-				Attributes.Get<EditorAttribute>(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.MapMarkerImageValueEditor)));
+				Attributes.Get<EditorAttribute>(typeof(GrapeCity.ActiveReports.Design.Win.Internal.MapMarkerImageValueEditor)));
 		}
 	}
 }

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Map.TileProviders;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers.Map.TileProviders;
 using GrapeCity.Enterprise.Data.Expressions;
 using ServiceProviderExtension = GrapeCity.ActiveReports.Core.Rendering.Tools.ServiceProviderExtension;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {

@@ -136,7 +136,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 
 			// All changes run inside one designer transaction, so switching the type, replacing
 			// the fields and embedding the elements undo as a single step.
-			SOLDENIX.ActiveReports.Design.Win.Internal.DesignerTransactionRunner.Invoke(Site, new Action(() =>
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignerTransactionRunner.Invoke(Site, new Action(() =>
 			{
 				// Switching the type to Embedded comes first so the embedded collections are in
 				// use; only after that are the fields and elements replaced.
@@ -1630,7 +1630,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 							var spatialField = designer.EvaluateAsString(dataSet.SpatialField);
 							if (designer.Site != null)
 							{
-								var report = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetReportFromServiceProvider(designer.Site);
+								var report = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetReportFromServiceProvider(designer.Site);
 								if (report != null)
 								{
 									// Only the first data set with a matching name is used,
@@ -1709,7 +1709,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 
 				private IEnumerable<ExpressionInfo> SupportedValues { get; set; }
 
-				internal class EsriFieldEditor : SOLDENIX.ActiveReports.Design.Win.Internal.ReportCollectionEditor
+				internal class EsriFieldEditor : GrapeCity.ActiveReports.Design.Win.Internal.ReportCollectionEditor
 				{
 					private System.ComponentModel.Design.CollectionEditor.CollectionForm _form;
 

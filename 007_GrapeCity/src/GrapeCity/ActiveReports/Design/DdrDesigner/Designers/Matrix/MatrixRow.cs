@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using Control = System.Windows.Forms.Control;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix

@@ -25,7 +25,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using DataSet = System.Data.DataSet;
 using DialogResult = System.Windows.Forms.DialogResult;
 using Image = System.Drawing.Image;

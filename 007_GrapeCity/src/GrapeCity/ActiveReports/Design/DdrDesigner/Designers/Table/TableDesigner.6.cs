@@ -17,7 +17,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Extensibility.Expressions;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using DataBinding = GrapeCity.ActiveReports.PageReportModel.DataBinding;
 using TableExtension = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.TableExtension;
 using DataBindingExtension = GrapeCity.ActiveReports.Design.DdrDesigner.Internal.Utilities.Extensions.DataBindingExtension;

@@ -25,7 +25,7 @@ using GrapeCity.ActiveReports.Design.Interfaces;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using IContainer = GrapeCity.ActiveReports.PageReportModel.IContainer;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table

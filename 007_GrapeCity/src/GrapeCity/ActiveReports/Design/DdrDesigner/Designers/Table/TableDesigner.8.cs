@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Commands;

@@ -15,7 +15,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Extensions.Design;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 using RepeatBlankRows = GrapeCity.ActiveReports.PageReportModel.RepeatBlankRows;
 using Styles = GrapeCity.ActiveReports.PageReportModel.Styles;

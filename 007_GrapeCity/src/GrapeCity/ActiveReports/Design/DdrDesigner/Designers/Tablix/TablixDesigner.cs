@@ -139,7 +139,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
         }
     }
 
-    sealed class FilterValuesCollectionEditor : SOLDENIX.ActiveReports.Design.Win.Internal.ReportCollectionEditor
+    sealed class FilterValuesCollectionEditor : GrapeCity.ActiveReports.Design.Win.Internal.ReportCollectionEditor
     {
         public FilterValuesCollectionEditor(Type type) : base(type)
         {
@@ -292,7 +292,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
         public FilterCollection Filters { get; private set; }
     }
 
-    sealed class GroupCollectionEditor : SOLDENIX.ActiveReports.Design.Win.Internal.ReportCollectionEditor
+    sealed class GroupCollectionEditor : GrapeCity.ActiveReports.Design.Win.Internal.ReportCollectionEditor
     {
         public GroupCollectionEditor(Type type) : base(type)
         {
@@ -434,7 +434,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
         }
     }
 
-    sealed class SortExpressionsCollectionEditor : SOLDENIX.ActiveReports.Design.Win.Internal.ReportCollectionEditor
+    sealed class SortExpressionsCollectionEditor : GrapeCity.ActiveReports.Design.Win.Internal.ReportCollectionEditor
     {
         public SortExpressionsCollectionEditor(Type type) : base(type)
         {

@@ -15,11 +15,9 @@ using GrapeCity.ActiveReports.Expressions;
 using GrapeCity.ActiveReports.Expressions.TypeConverter;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.GcReportExplorer;
-using SOLDENIX.ActiveReports.Design;
-using SOLDENIX.ActiveReports.Design.Editors;
-using SOLDENIX.ActiveReports.Design.Ids;
-using SOLDENIX.ActiveReports.Design.Win.Editors;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Editors;
+using GrapeCity.ActiveReports.Design.Ids;
+using GrapeCity.ActiveReports.Design.Win.Editors;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 {
 	// Provides a tablix designer.

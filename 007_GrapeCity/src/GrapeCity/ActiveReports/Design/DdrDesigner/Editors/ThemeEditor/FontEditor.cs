@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Themes;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using Font = GrapeCity.ActiveReports.Rdl.Themes.Font;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor

@@ -118,7 +118,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
             // Falls back to the shared provider instance when there is no service provider or it
             // offers no IFontsFactory.
             IFontsFactory fontFactory = _serviceProvider?.GetService(typeof(IFontsFactory)) as IFontsFactory 
-                                        ?? SOLDENIX.ActiveReports.Design.Win.Internal.FontsFactoryProvider.Instance;
+                                        ?? GrapeCity.ActiveReports.Design.Win.Internal.FontsFactoryProvider.Instance;
             foreach (Rdl.Themes.Image image in theme.Images)
             {
                 DesignImage designImage = DesignImage.FromStream(new MemoryStream(image.ImageData), image.MIMEType, fontFactory);

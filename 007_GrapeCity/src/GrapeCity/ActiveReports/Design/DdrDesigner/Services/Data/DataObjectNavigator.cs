@@ -174,7 +174,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
             if (this.ObjectCategory != Category.ReportData)
                 throw new InvalidOperationException();
 
-            ExpressionInfo expInfo = SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetFieldValueForCustomReportItem(targetItem,
+            ExpressionInfo expInfo = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetFieldValueForCustomReportItem(targetItem,
                 this, resolveAggregates, resolveScopeAggregates, out errorStatus, out var scope);
             return expInfo;
         }
@@ -198,7 +198,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
             ReportItem = 2,
 
             /// <summary>
-            /// <see cref="SOLDENIX.ActiveReports.Design.Win.Internal.ReportItemEntry"/> object.
+            /// <see cref="GrapeCity.ActiveReports.Design.Win.Internal.ReportItemEntry"/> object.
             /// </summary>
             ReportsLibraryReportItem = 3,
 

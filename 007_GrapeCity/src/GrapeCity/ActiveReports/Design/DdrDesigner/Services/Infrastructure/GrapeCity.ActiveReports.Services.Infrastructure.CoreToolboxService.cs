@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.Extensibility.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.PageBuilder;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Tools;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 {

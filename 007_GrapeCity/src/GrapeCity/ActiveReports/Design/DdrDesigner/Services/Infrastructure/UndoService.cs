@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using System.IO;
 using System.Linq;
 
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using ComponentChangedEventArgs = System.ComponentModel.Design.ComponentChangedEventArgs;
 using ComponentChangingEventArgs = System.ComponentModel.Design.ComponentChangingEventArgs;
 

@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.Editors;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Editors;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 {

@@ -8,7 +8,7 @@ using CommandID = System.ComponentModel.Design.CommandID;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 {
-	internal class ImageResolver : SOLDENIX.ActiveReports.Design.Win.Internal.IImageResolver, IDisposable
+	internal class ImageResolver : GrapeCity.ActiveReports.Design.Win.Internal.IImageResolver, IDisposable
 	{
 		private ImageList reportsStandardImages;
 		private ImageList reportsMenuImages;
@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 		{
 			// Standard menu commands map to a position in a 16 by 16 icon strip through the index
 			// list; a command absent from the list yields null.
-			if (commandId.Guid == SOLDENIX.ActiveReports.Design.Win.Internal.UIContexts.VSStandardMenuGroup)
+			if (commandId.Guid == GrapeCity.ActiveReports.Design.Win.Internal.UIContexts.VSStandardMenuGroup)
 			{
 				if (VsStandardMenuImageIndicies == null)
 				{
@@ -68,7 +68,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 					}
 				}
 			}
-			else if (commandId.Guid == SOLDENIX.ActiveReports.Design.Win.Internal.UIContexts.ReportsUICommandsGroup)
+			else if (commandId.Guid == GrapeCity.ActiveReports.Design.Win.Internal.UIContexts.ReportsUICommandsGroup)
 			{
 				// These report command IDs all reuse the image of one command in another group,
 				// resolved by a recursive call.

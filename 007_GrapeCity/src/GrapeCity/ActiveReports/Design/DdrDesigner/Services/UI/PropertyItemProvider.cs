@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using PropertyComponent = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Selection.PropertyComponent;
 using DesignerActionList = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
 using DesignerActionPropertyItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionPropertyItem;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 {

@@ -1,5 +1,5 @@
 using System;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using ComponentCommandDataGuid = System.Guid;
 using CommandID = System.ComponentModel.Design.CommandID;
 using GrapeCity.ActiveReports.Tools;
@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Design.Resources.Ddr;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 {
-	internal sealed class StringResolver : SOLDENIX.ActiveReports.Design.Win.Internal.IStringResolver
+	internal sealed class StringResolver : GrapeCity.ActiveReports.Design.Win.Internal.IStringResolver
 	{
 		/// <summary>
 		/// Runs once before first use, so the Ddr resources are ready before any string is looked

@@ -1,7 +1,7 @@
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.SmartPanelUITypeEditors

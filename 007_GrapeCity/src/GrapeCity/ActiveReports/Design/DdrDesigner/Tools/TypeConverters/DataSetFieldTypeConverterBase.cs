@@ -1,6 +1,6 @@
 using System.ComponentModel;
 using System.Linq;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Rdl.Model;
 using GrapeCity.Enterprise.Data.Expressions;
 

@@ -7,7 +7,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters

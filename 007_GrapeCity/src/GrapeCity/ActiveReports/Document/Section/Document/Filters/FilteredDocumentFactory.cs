@@ -19,18 +19,18 @@ namespace GrapeCity.ActiveReports.Document.Section.Document.Filters
         public static IFilteredDocument FilterByPageRange(this IFilteredDocument document, string range,
             IDictionary<int, int> pagesMap)
         {
-            return new SOLDENIX.ActiveReports.Internal.PageRangeFilteredDocument(document, range, pagesMap);
+            return new GrapeCity.ActiveReports.Internal.PageRangeFilteredDocument(document, range, pagesMap);
         }
 
         public static IFilteredDocument ConvertToFilteredDocument(this SectionDocument document)
         {
-            return new SOLDENIX.ActiveReports.Internal.SectionFilteredDocument(document);
+            return new GrapeCity.ActiveReports.Internal.SectionFilteredDocument(document);
         }
 
         public static IFilteredPage ConvertToFilteredPage(this GrapeCity.ActiveReports.Core.Document.Page page)
         {
             // A page wrapped this way has an empty identifier.
-            return new SOLDENIX.ActiveReports.Internal.SectionFilteredPage(page, System.Guid.Empty);
+            return new GrapeCity.ActiveReports.Internal.SectionFilteredPage(page, System.Guid.Empty);
         }
     }
 }

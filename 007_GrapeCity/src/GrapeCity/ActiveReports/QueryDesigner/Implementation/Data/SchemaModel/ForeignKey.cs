@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using SOLDENIX.ActiveReports.QueryDesigner.Expressions;
+using GrapeCity.ActiveReports.QueryDesigner.Expressions;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel
 {

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Rendering.Components.Map.TileProviders;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.GraphicalRenderers.Map.TileProviders
 {

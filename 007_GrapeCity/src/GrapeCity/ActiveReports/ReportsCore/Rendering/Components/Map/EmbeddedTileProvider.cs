@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.ComponentModel;

@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers.Map.TileProviders;
 using GrapeCity.ActiveReports.Rendering.Tools;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;

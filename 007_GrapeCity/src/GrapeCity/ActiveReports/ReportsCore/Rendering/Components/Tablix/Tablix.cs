@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using ITablixMember = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix.ITablixMember;
 using ITablix = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix.ITablix;
 using TablixLayoutDirection = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix.TablixLayoutDirection;

@@ -1,5 +1,5 @@
 using System.Reflection;
-using SOLDENIX.ActiveReports.Viewer.Win.Internal;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
 {

@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
 				// disables this export.
 				Assembly assembly = Assembly.LoadWithPartialName("SOLDENIX.ActiveReports.Export.Rdf");
 				if (assembly == null)
-					assembly = Assembly.Load(SOLDENIX.ActiveReports.Viewer.Win.Internal.AssemblyNames2.GetAssemblyFullName("SOLDENIX.ActiveReports.Export.Rdf"));
+					assembly = Assembly.Load(GrapeCity.ActiveReports.Viewer.Win.Internal.AssemblyNames2.GetAssemblyFullName("SOLDENIX.ActiveReports.Export.Rdf"));
 
 				Type renderingExtensionType = assembly.GetType("GrapeCity.ActiveReports.Export.Rdf.RdfRenderingExtension", true, true);
 				_export = (GrapeCity.ActiveReports.Extensibility.Rendering.IRenderingExtension)Activator.CreateInstance(renderingExtensionType);

@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
 			try
 			{
 				var assembly = Assembly.LoadWithPartialName("SOLDENIX.ActiveReports.Export.Rdf") ??
-							   Assembly.Load(SOLDENIX.ActiveReports.Viewer.Win.Internal.AssemblyNames2.GetAssemblyFullName("SOLDENIX.ActiveReports.Export.Rdf"));
+							   Assembly.Load(GrapeCity.ActiveReports.Viewer.Win.Internal.AssemblyNames2.GetAssemblyFullName("SOLDENIX.ActiveReports.Export.Rdf"));
 				return assembly != null;
 			}
 			catch (Exception)

@@ -46,12 +46,12 @@ namespace GrapeCity.BI.Data.DataProviders.Json.Schema
 				PropertyNameCaseInsensitive = false,
 				PropertyNamingPolicy = JsonNamingPolicy.CamelCase
 			};
-			settings.Converters.Add(new SOLDENIX.ActiveReports.Core.DataProviders.Internal.JsonSchemaElementTypeConverter());
+			settings.Converters.Add(new GrapeCity.ActiveReports.Core.DataProviders.Internal.JsonSchemaElementTypeConverter());
 			// System.Text.Json uses the first converter that can handle a type, so the custom type
 			// converter, added first, takes precedence over this enum converter for
 			// JsonSchemaElementType.
 			settings.Converters.Add(new JsonStringEnumConverter(JsonNamingPolicy.CamelCase, true));
-			settings.Converters.Add(new SOLDENIX.ActiveReports.Core.DataProviders.Internal.JsonSchemaElementConverter());
+			settings.Converters.Add(new GrapeCity.ActiveReports.Core.DataProviders.Internal.JsonSchemaElementConverter());
 
 			return JsonSerializer.Serialize(schema, settings);
 		}

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using System.Text.Json.Serialization;
-using SOLDENIX.ActiveReports.Core.DataProviders.Internal;
+using GrapeCity.ActiveReports.Core.DataProviders.Internal;
 namespace GrapeCity.BI.Data.DataProviders.Json.Schema
 {
 	/// <summary>

@@ -7,7 +7,7 @@ using DC = GrapeCity.Documents.Text;
 using Microsoft.Win32;
 using GrapeCity.Documents.Text;
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gc.Internal;
+namespace GrapeCity.ActiveReports.Core.Drawing.Gc.Internal;
 
 /// <summary>
 /// Loads the per-user end-user-defined-character fonts for the current ANSI code page once per

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.Documents.Drawing;
 using Brush = GrapeCity.Documents.Drawing.Brush;
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gc.Internal
+namespace GrapeCity.ActiveReports.Core.Drawing.Gc.Internal
 {
     /// <summary>
     /// Brush description that produces a drawing-library brush for a given target rectangle.

@@ -4,7 +4,7 @@ using PenEx = GrapeCity.ActiveReports.Drawing.PenEx;
 
 #nullable enable
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gc.Internal
+namespace GrapeCity.ActiveReports.Core.Drawing.Gc.Internal
 {
     /// <summary>
     /// A pen whose every setting can be written after it is built, unlike a fixed pen.

@@ -2,7 +2,7 @@ using System.Drawing;
 using GrapeCity.Documents.Drawing;
 using Brush = GrapeCity.Documents.Drawing.Brush;
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gc.Internal
+namespace GrapeCity.ActiveReports.Core.Drawing.Gc.Internal
 {
     internal sealed class HatchBrushSpec : BrushSpec
     {

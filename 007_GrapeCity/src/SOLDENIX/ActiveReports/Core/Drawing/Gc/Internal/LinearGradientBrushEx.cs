@@ -7,7 +7,7 @@ using GcSolidBrush = GrapeCity.Documents.Drawing.SolidBrush;
 
 #nullable enable
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gc.Internal
+namespace GrapeCity.ActiveReports.Core.Drawing.Gc.Internal
 {
     internal sealed class LinearGradientBrushEx : BrushSpec
     {

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Drawing.Core.Canvas;
 using GrapeCity.Documents.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gc.Internal
+namespace GrapeCity.ActiveReports.Core.Drawing.Gc.Internal
 {
     /// <summary>
     /// Turns PathEx segments into library paths, keeping the fill mode and ending every figure

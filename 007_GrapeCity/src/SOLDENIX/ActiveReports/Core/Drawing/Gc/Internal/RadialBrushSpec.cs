@@ -4,7 +4,7 @@ using System.Numerics;
 using GrapeCity.Documents.Drawing;
 using Brush = GrapeCity.Documents.Drawing.Brush;
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gc.Internal
+namespace GrapeCity.ActiveReports.Core.Drawing.Gc.Internal
 {
     internal sealed class RadialBrushSpec : BrushSpec
     {

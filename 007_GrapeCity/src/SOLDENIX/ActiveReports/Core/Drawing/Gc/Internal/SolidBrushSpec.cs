@@ -3,7 +3,7 @@ using GrapeCity.Documents.Drawing;
 using Brush = GrapeCity.Documents.Drawing.Brush;
 using SolidBrush = GrapeCity.Documents.Drawing.SolidBrush;
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gc.Internal
+namespace GrapeCity.ActiveReports.Core.Drawing.Gc.Internal
 {
     internal sealed class SolidBrushSpec : BrushSpec
     {

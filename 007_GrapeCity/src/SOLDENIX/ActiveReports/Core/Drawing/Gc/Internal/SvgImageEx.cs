@@ -8,7 +8,7 @@ using GImageEx = GrapeCity.ActiveReports.Drawing.ImageEx;
 
 #nullable enable
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gc.Internal
+namespace GrapeCity.ActiveReports.Core.Drawing.Gc.Internal
 {
     internal sealed class SvgImageEx : GImageEx
     {

@@ -12,7 +12,7 @@ using FontStyle = GrapeCity.ActiveReports.Drawing.FontStyle;
 using TabStop = GrapeCity.Documents.Text.TabStop;
 using WrapMode = GrapeCity.Documents.Text.WrapMode;
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gc.Internal;
+namespace GrapeCity.ActiveReports.Core.Drawing.Gc.Internal;
 
 internal sealed class TextLayoutBuilder {
 

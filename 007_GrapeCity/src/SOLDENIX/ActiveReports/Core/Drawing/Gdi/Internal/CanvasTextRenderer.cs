@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.Documents.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gdi.Internal
+namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal
 {
     /// <summary>
     /// Draws text straight onto the target graphics through a canvas, without an intermediate

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Svg;
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gdi.Internal
+namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal
 {
     internal class GdiDrawingCanvas : IDrawingCanvas
     {

@@ -13,7 +13,7 @@ using FillMode = GrapeCity.Documents.Drawing.FillMode;
 using Pen = GrapeCity.Documents.Drawing.Pen;
 using SolidBrush = System.Drawing.SolidBrush;
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gdi.Internal
+namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal
 {
 	internal sealed class GdiGraphics : GcGraphics
 	{

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.Documents.Imaging;
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gdi.Internal
+namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal
 {
     /// <summary>
     /// Draws text by rendering it into a bitmap at device resolution and then placing that bitmap

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gdi.Internal
+namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal
 {
 	using System.Drawing;
 	using GrapeCity.ActiveReports.Drawing;

@@ -6,7 +6,7 @@ using GrapeCity.Documents.Drawing;
 using GdiFigureEnd = GrapeCity.Documents.Drawing.FigureEnd;
 using GdiFillMode = GrapeCity.Documents.Drawing.FillMode;
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gdi.Internal
+namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal
 {
     /// <summary>
     /// Builds a GDI+ GraphicsPath from figure and segment calls; once closed or disposed, every

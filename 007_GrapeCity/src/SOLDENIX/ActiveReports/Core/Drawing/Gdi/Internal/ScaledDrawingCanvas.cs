@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 
-namespace SOLDENIX.ActiveReports.Core.Drawing.Gdi.Internal;
+namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal;
 
 /// <summary>
 /// Wraps a GDI canvas drawn in pixels and multiplies incoming page-unit coordinates by a

@@ -7,7 +7,7 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Text;
-using SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
+using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Utility;
 using GrapeCity.ActiveReports.Document.Section;
 

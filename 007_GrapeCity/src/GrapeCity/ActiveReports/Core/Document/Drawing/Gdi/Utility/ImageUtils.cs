@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 using System.Security;
 using System.Security.Permissions;
 using GrapeCity.ActiveReports.Document.Section;
-using SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
+using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
 
 namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Utility
 {

@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
         {
         }
 
-        public override Guid UserContext => SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.BandedListSPFiltersContext;
+        public override Guid UserContext => GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.BandedListSPFiltersContext;
 
         /// <summary>
         /// Exposes the CustomData filters and their property descriptor to the filters page base.

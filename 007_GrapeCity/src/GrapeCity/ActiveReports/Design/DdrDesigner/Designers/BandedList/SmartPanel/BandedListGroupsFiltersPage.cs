@@ -4,7 +4,7 @@ using System.ComponentModel;
 using GrapeCity.ActiveReports.Aggregates;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartPanel
 {

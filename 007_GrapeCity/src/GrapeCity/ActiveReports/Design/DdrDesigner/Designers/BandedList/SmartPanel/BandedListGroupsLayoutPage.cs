@@ -4,7 +4,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
 	using System.Windows.Forms;
 	using Services.UI.DesignerActionUI.Controls;
 	using ReportViewerWinForms.UI.Controls;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using Resources;
 	using Controls;
 	using Tools;

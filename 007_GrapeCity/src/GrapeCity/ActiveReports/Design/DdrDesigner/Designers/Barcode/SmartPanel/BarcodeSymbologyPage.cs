@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.ActiveReports.Design.Resources;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.Controls;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using Size = System.Drawing.Size;
 

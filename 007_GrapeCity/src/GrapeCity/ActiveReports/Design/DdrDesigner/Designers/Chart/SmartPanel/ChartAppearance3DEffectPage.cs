@@ -268,6 +268,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
       svc.OnComponentChanged(Chart, null, null, null);
     }
 
-    public override Guid UserContext => SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartAppearanceSP3DEffectContext;
+    public override Guid UserContext => GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartAppearanceSP3DEffectContext;
   }
 }

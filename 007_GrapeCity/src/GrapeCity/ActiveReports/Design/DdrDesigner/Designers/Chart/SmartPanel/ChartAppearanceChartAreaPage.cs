@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
         Controls.Add(_styleFillEditor);
       }
     }
-    public override Guid UserContext => SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartAppearanceSPChartAreaContext;
+    public override Guid UserContext => GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartAppearanceSPChartAreaContext;
     
   }
 }

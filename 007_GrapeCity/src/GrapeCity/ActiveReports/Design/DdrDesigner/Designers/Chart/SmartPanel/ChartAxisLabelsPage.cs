@@ -103,8 +103,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
     /// Separate contexts for the X and Y axis variants of the same page.
     /// </summary>
     public override Guid UserContext => IsXAxis
-      ? SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartXAxisSPLabelsContext
-      : SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartYAxisSPLabelsContext;
+      ? GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartXAxisSPLabelsContext
+      : GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartYAxisSPLabelsContext;
     #endregion
 
     #region SelectedAxisChange

@@ -82,8 +82,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 
     #region ISmartPanel contract
     public override Guid UserContext => IsXAxis
-      ? SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartXAxisSPMajorGridLinesContext
-      : SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartYAxisSPMajorGridLinesContext;
+      ? GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartXAxisSPMajorGridLinesContext
+      : GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartYAxisSPMajorGridLinesContext;
     #endregion
 
     #region SelectedAxisChange

@@ -82,8 +82,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 
     #region ISmartPanel contract
     public override Guid UserContext => IsXAxis
-      ? SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartXAxisSPMinorGridLinesContext
-      : SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartYAxisSPMinorGridLinesContext;
+      ? GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartXAxisSPMinorGridLinesContext
+      : GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartYAxisSPMinorGridLinesContext;
     #endregion
 
     #region SelectedAxisChange

@@ -61,8 +61,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 
     #region ISmartPanel contract
     public override Guid UserContext => IsXAxis
-      ? SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartXAxisSPOtherContext
-      : SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartYAxisSPOtherContext;
+      ? GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartXAxisSPOtherContext
+      : GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartYAxisSPOtherContext;
     #endregion
 
     #region SelectedAxisChange

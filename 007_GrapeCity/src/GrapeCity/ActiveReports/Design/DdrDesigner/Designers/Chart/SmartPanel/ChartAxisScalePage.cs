@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using Res = GrapeCity.ActiveReports.Design.Resources.ChartAxesSmartPanel;
 

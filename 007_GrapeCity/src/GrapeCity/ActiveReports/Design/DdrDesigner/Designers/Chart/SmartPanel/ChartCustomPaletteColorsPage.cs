@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Controls;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 {

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Controls;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 {

@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.PageDesigner;
 using GrapeCity.ActiveReports.Design.Resources;
 using System;
 using System.Windows.Forms;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 {

@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 			this.UpdateUI();
 		}
 
-		public override Guid UserContext => SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartDataValuesSPSeriesStyleContext;
+		public override Guid UserContext => GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartDataValuesSPSeriesStyleContext;
 
 		/// <summary>
 		/// Exposes the first data point's style as a component so a property editor can show and

@@ -219,7 +219,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 
 		public override Guid UserContext
 		{
-			get { return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartSPGalleryContext; }
+			get { return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartSPGalleryContext; }
 		}
 	}
 }

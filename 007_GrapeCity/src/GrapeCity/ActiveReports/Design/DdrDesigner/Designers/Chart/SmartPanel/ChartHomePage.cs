@@ -106,7 +106,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 
 		#region ILayoutElement implementation
 
-		public override Guid UserContext =>SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartSPHomeContext;
+		public override Guid UserContext =>GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartSPHomeContext;
 
 		protected override void OnLayout(LayoutEventArgs e)
 		{

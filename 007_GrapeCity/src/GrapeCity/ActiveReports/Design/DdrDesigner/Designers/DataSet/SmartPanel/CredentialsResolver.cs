@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
     using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
     using GrapeCity.ActiveReports.PageReportModel;
     using GrapeCity.Enterprise.Data.DataEngine;
-    using global::SOLDENIX.ActiveReports.Design.Win.Internal;
+    using global::GrapeCity.ActiveReports.Design.Win.Internal;
     using GrapeCity.ActiveReports.Design.Resources;
     using global::System.Linq;
 

@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
     using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
     using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
     using GrapeCity.ActiveReports.PageReportModel;
-    using global::SOLDENIX.ActiveReports.Design.Win.Internal;
+    using global::GrapeCity.ActiveReports.Design.Win.Internal;
 
     /// <summary>
     /// Common base for data set wizard pages. It requires a data set and a resolvable designer, and

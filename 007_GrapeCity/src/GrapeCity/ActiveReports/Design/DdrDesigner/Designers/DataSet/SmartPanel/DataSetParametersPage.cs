@@ -14,7 +14,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Co
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Interfaces;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.Controls.Shared;
 using GrapeCity.ActiveReports.Design.DataProvider.DataDesigning;

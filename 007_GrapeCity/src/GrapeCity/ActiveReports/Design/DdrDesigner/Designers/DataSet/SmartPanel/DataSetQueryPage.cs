@@ -13,7 +13,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {

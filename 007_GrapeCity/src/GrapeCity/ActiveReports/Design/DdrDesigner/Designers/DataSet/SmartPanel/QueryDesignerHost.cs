@@ -8,7 +8,7 @@ using CoreData = GrapeCity.ActiveReports.QueryDesigner.Implementation.Data;
 using SchemaModel = GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel;
 using ExtensibilityData = GrapeCity.ActiveReports.Extensibility.Data;
 using ExtensibilitySchemaModel = GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using DataSchemaMapper = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.DataSchemaMapper;

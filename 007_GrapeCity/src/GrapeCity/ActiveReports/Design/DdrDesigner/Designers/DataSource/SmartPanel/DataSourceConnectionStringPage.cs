@@ -20,7 +20,7 @@ using GrapeCity.ActiveReports.Extensibility.Data;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using Action=System.Action;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel

@@ -16,7 +16,7 @@ using GrapeCity.ActiveReports.ReportsCore;
 using GrapeCity.ActiveReports.ReportsCore.Data;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Tools;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using Clipboard = GrapeCity.ActiveReports.Design.Controls.Clipboard;
 using Padding = System.Windows.Forms.Padding;
 using Task = System.Threading.Tasks.Task;

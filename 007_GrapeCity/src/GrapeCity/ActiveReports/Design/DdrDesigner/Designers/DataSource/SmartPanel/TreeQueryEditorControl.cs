@@ -6,7 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Viewer.Win;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.ActiveReports.Design.Resources;
 

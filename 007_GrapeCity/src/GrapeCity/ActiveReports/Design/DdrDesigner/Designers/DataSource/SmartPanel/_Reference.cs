@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
     using System.Threading.Tasks;
     using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
     using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
-    using SOLDENIX.ActiveReports.Design.Win.Internal;
+    using GrapeCity.ActiveReports.Design.Win.Internal;
     
     
     internal class SchemaItemViewModel {
@@ -51,7 +51,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
     using System.IO;
     using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
     using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-    using SOLDENIX.ActiveReports.Design.Win.Internal;
+    using GrapeCity.ActiveReports.Design.Win.Internal;
     
     
     internal class TreeQueryEditorViewModel : ViewModelBase {

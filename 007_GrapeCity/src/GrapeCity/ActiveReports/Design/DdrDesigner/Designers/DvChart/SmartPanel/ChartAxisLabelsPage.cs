@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
   using GrapeCity.ActiveReports.Design.Resources;
   using GrapeCity.ActiveReports.Design.Controls;
   using GrapeCity.ActiveReports.PageReportModel;
-  using SOLDENIX.ActiveReports.Design.Win.Internal;
+  using GrapeCity.ActiveReports.Design.Win.Internal;
   using GrapeCity.ActiveReports.ComponentModel;
   #endregion Namespace Directives
 

@@ -1,6 +1,6 @@
 using ISite = System.ComponentModel.ISite;
-using SOLDENIX.ActiveReports.Design.Win.Wizards;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Wizards;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Windows.Forms;
 using System.ComponentModel;

@@ -4,7 +4,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using static GrapeCity.ActiveReports.Design.DdrDesigner.Controls.FormStyle;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 

@@ -5,7 +5,7 @@ using GrapeCity.Design.Common.VisualDesign.Wizard.Common;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.WizardUI;
 using GrapeCity.Design.Common.VisualDesign.Wizard;
 using GrapeCity.ActiveReports.Design.Controls;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

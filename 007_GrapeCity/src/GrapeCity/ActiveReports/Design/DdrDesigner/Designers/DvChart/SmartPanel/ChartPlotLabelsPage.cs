@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

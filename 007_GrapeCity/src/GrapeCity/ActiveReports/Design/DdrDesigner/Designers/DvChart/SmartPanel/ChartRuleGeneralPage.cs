@@ -8,7 +8,7 @@ using System;
 using System.Windows.Forms;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.Controls;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

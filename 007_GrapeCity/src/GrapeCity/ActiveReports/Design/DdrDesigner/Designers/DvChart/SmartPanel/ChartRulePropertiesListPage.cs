@@ -231,7 +231,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
         #region ISortableCollectionWithAddEditor
 
-        public override Guid UserContext => SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.DvChartPlotRulePropertiesContext;
+        public override Guid UserContext => GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.DvChartPlotRulePropertiesContext;
 
         #region ISortableCollectionEditor
 

@@ -264,7 +264,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             return _cachedSize;
         }
 
-        public override Guid UserContext => SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartWizardDataFieldsContext;
+        public override Guid UserContext => GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.ChartWizardDataFieldsContext;
 
         protected override void Dispose(bool disposing)
         {

@@ -4,7 +4,7 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
@@ -104,7 +104,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 		}
 
 		/// <inheritdoc />
-		public override System.Guid UIContext => SOLDENIX.ActiveReports.Design.Win.Internal.UIContexts.DvChartUIContext;
+		public override System.Guid UIContext => GrapeCity.ActiveReports.Design.Win.Internal.UIContexts.DvChartUIContext;
 
 		/// <inheritdoc />
 		public override Control ComponentDesigner => _designer;

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Tools;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using ConversionService = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ConversionService;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI

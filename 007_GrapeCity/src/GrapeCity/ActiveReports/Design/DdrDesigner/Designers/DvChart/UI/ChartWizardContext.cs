@@ -4,7 +4,8 @@ using System.Data;
 using System.Linq;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
+using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {

@@ -2,7 +2,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using ResourcesDdr = GrapeCity.ActiveReports.Design.Resources.Ddr;
 using ChartResourcesDdr = GrapeCity.ActiveReports.Design.Resources.ChartHomeSmartPanel;
 

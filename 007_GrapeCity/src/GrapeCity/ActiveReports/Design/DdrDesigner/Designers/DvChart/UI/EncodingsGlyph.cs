@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
@@ -88,15 +88,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 				switch (ActiveMenu)
 				{
 					case PlotGlyphType.Details:
-						return SOLDENIX.ActiveReports.Design.Win.Internal.UIContexts.DvChartDetailsUIContext;
+						return GrapeCity.ActiveReports.Design.Win.Internal.UIContexts.DvChartDetailsUIContext;
 					case PlotGlyphType.Color:
-						return SOLDENIX.ActiveReports.Design.Win.Internal.UIContexts.DvChartColorUIContext;
+						return GrapeCity.ActiveReports.Design.Win.Internal.UIContexts.DvChartColorUIContext;
 					case PlotGlyphType.Shape:
-						return SOLDENIX.ActiveReports.Design.Win.Internal.UIContexts.DvChartShapeUIContext;
+						return GrapeCity.ActiveReports.Design.Win.Internal.UIContexts.DvChartShapeUIContext;
 					case PlotGlyphType.Size:
-						return SOLDENIX.ActiveReports.Design.Win.Internal.UIContexts.DvChartSizeUIContext;
+						return GrapeCity.ActiveReports.Design.Win.Internal.UIContexts.DvChartSizeUIContext;
 					case PlotGlyphType.Text:
-						return SOLDENIX.ActiveReports.Design.Win.Internal.UIContexts.DvChartTextUIContext;
+						return GrapeCity.ActiveReports.Design.Win.Internal.UIContexts.DvChartTextUIContext;
 					default:
 						throw new ArgumentOutOfRangeException();
 				}

@@ -2,7 +2,7 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 		{
 			get
 			{
-				return SOLDENIX.ActiveReports.Design.Win.Internal.UIContexts.DvChartCustomLabelUIContext;
+				return GrapeCity.ActiveReports.Design.Win.Internal.UIContexts.DvChartCustomLabelUIContext;
 			}
 		}
 

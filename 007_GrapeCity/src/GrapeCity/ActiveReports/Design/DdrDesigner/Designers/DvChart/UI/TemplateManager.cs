@@ -5,8 +5,9 @@ using System;
 using GrapeCity.ActiveReports.Design.DV;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Rdl.Tools;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.Enterprise.Data.Expressions;
+using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {

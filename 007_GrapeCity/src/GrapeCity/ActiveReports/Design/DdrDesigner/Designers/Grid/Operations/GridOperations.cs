@@ -5,7 +5,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid.Models;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Extensions;
 using GrapeCity.ActiveReports.PageReportModel;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid.Operations
 {

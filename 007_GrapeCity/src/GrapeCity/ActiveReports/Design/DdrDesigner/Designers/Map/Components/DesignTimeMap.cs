@@ -21,7 +21,7 @@ using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Map.TileProviders
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers.Map.TileProviders;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using DesignMessages = GrapeCity.ActiveReports.Design.Resources.CommonResources;
 using GraphicsCanvasFactory = GrapeCity.ActiveReports.Drawing.Gdi.GraphicsCanvasFactory;
 using IDrawingCanvas = GrapeCity.ActiveReports.Drawing.IDrawingCanvas;

@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
 	using Services.UI.DesignerActionUI.Controls;
 	using Services.UI.DataWindowControls.Toolbar;
 	using Controls;
-	using SOLDENIX.ActiveReports.Design.Win.Internal;
+	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using Tools;
 	using Core.Rendering;
 	using PageReportModel;

@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
     using System.Collections;
     using System.Drawing;
     using System.Windows.Forms;
-    using SOLDENIX.ActiveReports.Design.Win.Internal;
+    using GrapeCity.ActiveReports.Design.Win.Internal;
 
     /// <summary>
     /// Side-panel page listing the matrix column groups; the toolbar drives add, delete and

@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
     using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
     using Resources;
     using System.Windows.Forms;
-    using SOLDENIX.ActiveReports.Design.Win.Internal;
+    using GrapeCity.ActiveReports.Design.Win.Internal;
 
     /// <summary>
     /// Page for the matrix element name and output settings and the cell data output settings.

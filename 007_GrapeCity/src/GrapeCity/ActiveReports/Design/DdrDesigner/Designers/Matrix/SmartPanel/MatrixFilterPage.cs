@@ -2,7 +2,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
 {
     using System;
     using Services.UI.DesignerActionUI;
-    using SOLDENIX.ActiveReports.Design.Win.Internal;
+    using GrapeCity.ActiveReports.Design.Win.Internal;
     /// <summary>
     /// Filter page that edits the matrix report item's filters through the default property
     /// provider.

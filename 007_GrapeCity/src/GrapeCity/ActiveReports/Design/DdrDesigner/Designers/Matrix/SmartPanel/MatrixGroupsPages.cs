@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility.Shapes;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.ComponentModel;
 using System.Windows.Forms;

@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using ML = SOLDENIX.ActiveReports.Design.Win.Internal;
+using ML = GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
 {

@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel.Tools;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using System;
 using System.Windows.Forms;

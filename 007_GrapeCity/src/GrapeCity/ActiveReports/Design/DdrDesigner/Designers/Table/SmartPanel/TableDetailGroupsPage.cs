@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Resources;

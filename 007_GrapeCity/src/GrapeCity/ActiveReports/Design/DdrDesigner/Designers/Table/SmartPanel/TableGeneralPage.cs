@@ -39,7 +39,7 @@ this.ServiceProvider, GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Des
 				TableName,
 				dataSource
 			};
-			if (!SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsFplReport(this.Table) && !SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsDashboardReport(this.Table))
+			if (!GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsFplReport(this.Table) && !GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsDashboardReport(this.Table))
 			{
 				PageBreaksEditor pageBreaks = new PageBreaksEditor(
 					this.ServiceProvider, this.Table,
@@ -65,7 +65,7 @@ this.ServiceProvider, GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Des
 		/// </summary>
 		public override System.Guid UserContext
 		{
-			get { return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableSPGeneralContext; }
+			get { return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableSPGeneralContext; }
 		}
 		/// <summary>
 		/// Editor for the table-level header and footer options. Any value change raises a

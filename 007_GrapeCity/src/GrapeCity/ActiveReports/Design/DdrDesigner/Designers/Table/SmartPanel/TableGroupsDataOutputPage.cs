@@ -73,11 +73,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel
             {
                 if (_owner is TableDetailGroupsPage)
                 {
-                    return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableDetailGroupingSPDataOutputContext;
+                    return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableDetailGroupingSPDataOutputContext;
                 }
                 else
                 {
-                    return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableGroupsSPDataOutputContext;
+                    return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableGroupsSPDataOutputContext;
                 }
             }
         }

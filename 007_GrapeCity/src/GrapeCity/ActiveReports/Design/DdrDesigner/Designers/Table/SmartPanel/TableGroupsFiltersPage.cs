@@ -48,11 +48,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel
             {
                 if (_owner is TableDetailGroupsPage)
                 {
-                    return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableDetailGroupingSPFiltersContext;
+                    return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableDetailGroupingSPFiltersContext;
                 }
                 else
                 {
-                    return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableGroupsSPFiltersContext;
+                    return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableGroupsSPFiltersContext;
                 }
             }
         }

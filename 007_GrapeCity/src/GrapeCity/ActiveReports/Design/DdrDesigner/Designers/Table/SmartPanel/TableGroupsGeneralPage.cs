@@ -195,11 +195,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel
             {
                 if (_owner is TableDetailGroupsPage)
                 {
-                    return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableDetailGroupingSPGeneralContext;
+                    return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableDetailGroupingSPGeneralContext;
                 }
                 else
                 {
-                    return SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableGroupsSPGeneralContext;
+                    return GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableGroupsSPGeneralContext;
                 }
             }
         }

@@ -32,6 +32,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel
 			}
 		}
 
-		public override Guid UserContext => SOLDENIX.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableSPVisibilityContext;
+		public override Guid UserContext => GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts.TableSPVisibilityContext;
 	}
 }

@@ -65,7 +65,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
         /// Design DPI captured per instance. InchesToPixels scales by it, e.g. at 96 dpi 4 x 5
         /// inches becomes 384 x 480 pixels.
         /// </summary>
-        private PointF _dpi = new PointF(SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.dpiX, SOLDENIX.ActiveReports.Design.Win.Internal.GridSettings2.dpiY);
+        private PointF _dpi = new PointF(GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.dpiX, GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2.dpiY);
         private readonly ICoreSelectionTrackService _selectionService;
         private readonly IServiceProvider _serviceProvider;
         private ButtonEx _backButton;

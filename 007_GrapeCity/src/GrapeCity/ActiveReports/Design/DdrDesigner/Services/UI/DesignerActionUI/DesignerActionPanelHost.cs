@@ -714,7 +714,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 				    _componentUpdate = GetComponentUpdate();
 				    if(_componentUpdate == null)
 				    {
-					    var transactionManager = _serviceProvider.GetService(typeof(SOLDENIX.ActiveReports.Design.Win.Internal.DesignerTransactionService)) as SOLDENIX.ActiveReports.Design.Win.Internal.DesignerTransactionService;
+					    var transactionManager = _serviceProvider.GetService(typeof(GrapeCity.ActiveReports.Design.Win.Internal.DesignerTransactionService)) as GrapeCity.ActiveReports.Design.Win.Internal.DesignerTransactionService;
 					    if(transactionManager == null)
 					    {
                             var designerHost = _serviceProvider.GetService(typeof(IDesignerHost)) as IDesignerHost;

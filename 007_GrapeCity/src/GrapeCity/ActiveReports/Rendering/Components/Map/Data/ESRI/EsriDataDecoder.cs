@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData;
 using GrapeCity.ActiveReports.Rendering.Components.Map.Data.Dbf;
 using System;

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.Model.PageSetup;
 using GrapeCity.Viewer.Common.ViewModel;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Views.PageSetupViews.LayoutControls
 {

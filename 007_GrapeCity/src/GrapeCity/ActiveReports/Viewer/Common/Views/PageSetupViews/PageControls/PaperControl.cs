@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.ViewModel;
-using SOLDENIX.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Views.PageSetupViews.PageControls
 {

@@ -2,7 +2,7 @@ using GrapeCity.Documents.Metafile.Emf.EmfPlus;
 using System;
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	internal sealed class BitmapImageData : ImageDataBase
 	{

@@ -5,7 +5,7 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Metafile.Emf;
 using Color = System.Drawing.Color;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	internal sealed class CreateBrushIndirectRecord : EmfRecord
 	{

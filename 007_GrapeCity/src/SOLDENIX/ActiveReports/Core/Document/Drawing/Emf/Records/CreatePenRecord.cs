@@ -3,7 +3,7 @@ using System.IO;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Metafile.Emf;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	internal sealed class CreatePenRecord : EmfRecord
 	{

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using GrapeCity.Documents.Metafile.Emf.EmfPlus;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	internal abstract class EmfPlusObjectBase
 	{

@@ -3,7 +3,7 @@ using System.IO;
 using System;
 using System.Collections.Generic;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
     /// <summary>
     /// Replays an enhanced metafile stream record by record onto a graphics context; WMF and EMF+

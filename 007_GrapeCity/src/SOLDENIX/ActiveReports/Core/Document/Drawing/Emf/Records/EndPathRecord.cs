@@ -2,7 +2,7 @@ using System;
 using System.IO;
 using GrapeCity.Documents.Metafile.Emf;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	internal sealed class EndPathRecord : EmfRecord
 	{

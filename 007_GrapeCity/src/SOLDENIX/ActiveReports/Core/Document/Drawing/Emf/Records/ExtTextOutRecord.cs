@@ -3,7 +3,7 @@ using System.IO;
 using System.Text;
 using GrapeCity.Documents.Metafile.Emf;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	// Draws formatted text in the specified region by using the currently selected font.
 	internal sealed class ExtTextOutRecord : EmfRecord

@@ -5,7 +5,7 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Metafile.Emf;
 using Rectangle = System.Drawing.Rectangle;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	internal sealed class FillRegionRecord : EmfRecord
 	{

@@ -1,6 +1,6 @@
 using GrapeCity.Documents.Text;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
     /// <summary>
     /// Plain value type carrying the font settings read from a font record; copies are independent,

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	/// <summary>
 	/// Public key of the signing key pair. Must match the signed assemblies.

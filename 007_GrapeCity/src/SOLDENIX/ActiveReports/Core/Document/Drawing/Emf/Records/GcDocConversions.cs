@@ -6,7 +6,7 @@ using DashStyle = GrapeCity.Documents.Drawing.DashStyle;
 using TextAlignment = GrapeCity.Documents.Text.TextAlignment;
 using WrapMode = GrapeCity.Documents.Text.WrapMode;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
     internal static class GcDocConversions
     {

@@ -10,7 +10,7 @@ using Brush = GrapeCity.Documents.Drawing.Brush;
 using FontStyle = GrapeCity.Documents.Text.FontStyle;
 using Pen = GrapeCity.Documents.Drawing.Pen;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	/// <summary>
 	/// Represents the GDI/GDI+ drawing surface used for rendering metafiles.

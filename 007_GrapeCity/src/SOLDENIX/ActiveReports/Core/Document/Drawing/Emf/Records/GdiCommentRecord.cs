@@ -11,7 +11,7 @@ using GrapeCity.Documents.Metafile.Tools;
 using Brush = GrapeCity.Documents.Drawing.Brush;
 using Pen = GrapeCity.Documents.Drawing.Pen;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
     //Emr_Comment
     internal sealed class GdiCommentRecord : EmfRecord

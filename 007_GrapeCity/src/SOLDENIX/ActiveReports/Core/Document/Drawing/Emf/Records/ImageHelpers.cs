@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Document.Drawing.Imaging;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Imaging.Exif;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	internal static class ImageHelpers

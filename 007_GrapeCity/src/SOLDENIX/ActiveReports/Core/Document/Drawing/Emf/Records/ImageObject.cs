@@ -3,7 +3,7 @@ using System.Globalization;
 using System.IO;
 using GrapeCity.Documents.Metafile.Emf.EmfPlus;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	internal sealed class ImageObject : EmfPlusObjectBase
 	{

@@ -13,7 +13,7 @@ using Pen = GrapeCity.Documents.Drawing.Pen;
 using Brush = GrapeCity.Documents.Drawing.Brush;
 
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
     internal static class MetafileImageExtensions
     {

@@ -13,7 +13,7 @@ using FontStyle = GrapeCity.Documents.Text.FontStyle;
 using Pen = GrapeCity.Documents.Drawing.Pen;
 using SolidBrush = GrapeCity.Documents.Drawing.SolidBrush;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	/// <summary>
 	/// Holds the drawing state for replaying metafile records. Save and Restore keep a stack of

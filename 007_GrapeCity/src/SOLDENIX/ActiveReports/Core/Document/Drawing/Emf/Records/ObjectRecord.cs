@@ -4,7 +4,7 @@ using System.IO;
 using GrapeCity.Documents.Metafile.Emf;
 using GrapeCity.Documents.Metafile.Emf.EmfPlus;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	internal sealed class ObjectRecord : EmfPlusRecordBase
 	{

@@ -1,6 +1,6 @@
 using System.IO;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
    /// <summary>
    /// It is prepended to a regular WMF and in effect turns it into a WMF

@@ -3,7 +3,7 @@ using System.IO;
 using System.Drawing;
 using GrapeCity.Documents.Metafile.Emf;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	internal sealed class SelectClipRegionRecord : EmfRecord
 	{

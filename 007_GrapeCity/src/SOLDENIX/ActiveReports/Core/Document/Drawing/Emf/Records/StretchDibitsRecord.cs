@@ -7,7 +7,7 @@ using GrapeCity.Documents.Metafile;
 using GrapeCity.Documents.Metafile.Emf;
 using GrapeCity.Documents.Metafile.Tools;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
     internal class StretchDibitsRecord : EmfRecord
     {

@@ -4,7 +4,7 @@ using System.Globalization;
 using System.IO;
 using GrapeCity.Documents.Metafile.Emf;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	internal sealed class TextColorRecord : EmfRecord
 	{

@@ -4,7 +4,7 @@ using System.IO;
 using System.Numerics;
 using GrapeCity.Documents.Metafile.Emf;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Emf.Records
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
 	/// <summary>
 	/// Set world transform

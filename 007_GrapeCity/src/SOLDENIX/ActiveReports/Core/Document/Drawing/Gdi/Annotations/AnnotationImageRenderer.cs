@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 {
 	using System;
 	using System.Diagnostics.CodeAnalysis;

@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 {
 	using System.Diagnostics.CodeAnalysis;
 	using System.Drawing;

@@ -2,7 +2,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 {
 	using GrapeCity.ActiveReports.Document.Section.Annotations;
 

@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Utility;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 {
     /// <summary>
     /// This is a bit more convenient, stateful interface to the Bidi Engine.

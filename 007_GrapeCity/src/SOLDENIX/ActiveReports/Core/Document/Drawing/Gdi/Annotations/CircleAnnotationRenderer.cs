@@ -1,7 +1,7 @@
 using System.Drawing;
 using GrapeCity.ActiveReports.Document.Section.Annotations;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 {
 	internal sealed class CircleAnnotationRenderer : AnnotationRenderer<AnnotationCircle>
 	{

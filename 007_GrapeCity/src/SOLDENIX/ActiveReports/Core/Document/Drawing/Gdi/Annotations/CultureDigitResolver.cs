@@ -1,6 +1,6 @@
 using System.Globalization;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 {
 	internal class CultureDigitResolver
 	{

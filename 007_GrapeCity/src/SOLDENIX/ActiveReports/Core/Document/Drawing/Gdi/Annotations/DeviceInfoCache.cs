@@ -1,7 +1,7 @@
 using System.Drawing;
 using GrapeCity.ActiveReports.Core.Document;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 {
     /// <summary>
     /// Holds the resolution and page scale of a default GDI+ Graphics, read once and reused for the

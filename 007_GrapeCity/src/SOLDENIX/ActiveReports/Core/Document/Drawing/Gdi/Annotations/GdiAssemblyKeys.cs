@@ -1,4 +1,4 @@
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 {
 	/// <summary>
 	/// Public key of the signing key pair. Must match the signed assemblies.

@@ -4,7 +4,7 @@ using DashStyle = GrapeCity.ActiveReports.Document.Drawing.Drawing2D.DashStyle;
 using DashCap = GrapeCity.ActiveReports.Document.Drawing.Drawing2D.DashCap;
 using System.Drawing.Drawing2D;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 {
     internal static class GdiExtensions
     {

@@ -6,7 +6,7 @@ using System.Numerics;
 
 using GD = GrapeCity.Documents.Drawing;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 {
     /// <summary>
     /// Adapts the imaging library's path-building calls onto a GDI+ GraphicsPath, tracking the

@@ -7,7 +7,7 @@ using Image = System.Drawing.Image;
 using InterpolationMode = System.Drawing.Drawing2D.InterpolationMode;
 using PixelOffsetMode = System.Drawing.Drawing2D.PixelOffsetMode;
 
-namespace SOLDENIX.ActiveReports.Core.Document.Drawing.Gdi.Annotations
+namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 {
     /// <summary>
     /// Text rendering in bitmap layout using GcBitmap

@@ -296,7 +296,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                     // file URIs use their local path.
                     var filename = uri != null
                         ? new FileInfo(uri.LocalPath)
-                        : new FileInfo(SOLDENIX.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetAbsolutePath(ServiceProvider, value));
+                        : new FileInfo(GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetAbsolutePath(ServiceProvider, value));
 
                     // This compares the file size in bytes, not the character count, with the
                     // 65536 limit; larger files keep their full text in the buffer and only a
@@ -365,7 +365,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
     /// The file dialog's title, filter and extension come from the provider type of the
     /// EmbeddedEditor being edited, using resource keys built from the provider name.
     /// </summary>
-    internal sealed class EmbedUiTypeEditor : SOLDENIX.ActiveReports.Design.Win.Internal.FileTypeEditorBase
+    internal sealed class EmbedUiTypeEditor : GrapeCity.ActiveReports.Design.Win.Internal.FileTypeEditorBase
     {
         protected override FileEditorOptions GetOptions(ITypeDescriptorContext context)
         {

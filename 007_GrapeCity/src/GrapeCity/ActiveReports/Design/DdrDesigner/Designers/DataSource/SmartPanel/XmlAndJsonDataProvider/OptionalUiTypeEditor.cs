@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Design.Resources;
-using SOLDENIX.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.ComponentModel;
 using System.Linq;
 using System.Resources;

@@ -1,0 +1,9 @@
+namespace GrapeCity.DataVisualization.Chart
+{
+    /// <summary>
+    /// Chart interface, written from its callers.
+    /// </summary>
+    public interface IClusterGroupDetailEncodingDefintion : IDetailEncodingDefinition
+    {
+    }
+}

@@ -1,0 +1,21 @@
+using GrapeCity.DataVisualization.Chart;
+
+namespace GrapeCity.DataVisualization.Options
+{
+    /// <summary>
+    /// Option interface read through by the chart; _TextStyleOption implements it.
+    /// </summary>
+    public interface ITextStyleOption : IOption
+    {
+        string color { get; set; }
+        double? opacity { get; set; }
+        string fontSize { get; set; }
+        string fontFamily { get; set; }
+        string fontWeight { get; set; }
+        FontStyle? fontStyle { get; set; }
+        ITextDecorationOption textDecoration { get; set; }
+        TextOverflow? overflow { get; set; }
+        TextWritingMode? writingMode { get; set; }
+        HAlign? alignment { get; set; }
+    }
+}

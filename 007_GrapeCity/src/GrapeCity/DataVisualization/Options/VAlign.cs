@@ -1,0 +1,12 @@
+namespace GrapeCity.DataVisualization.Options
+{
+    /// <summary>
+    /// Vertical alignment of a header, footer or zoom button.
+    /// </summary>
+    public enum VAlign
+    {
+        Top,
+        Middle,
+        Bottom
+    }
+}

@@ -1,0 +1,21 @@
+namespace GrapeCity.Data.DataEngine.Functions2
+{
+	/// <summary>
+	/// An item and the group key computed from it, as GroupFactory groups them. Written from its
+	/// callers, under the name they use.
+	/// </summary>
+	internal struct nfo<TItem, TKey>
+	{
+		public readonly TItem item;
+
+		public readonly TKey key;
+
+		public nfo(TItem item, TKey key)
+		{
+			this.item = item;
+			this.key = key;
+		}
+
+		public TItem bkbf() => item;
+	}
+}
