@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Threading;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Internal;
+using Lexer = GrapeCity.ActiveReports.Internal.ExpressionLexer;
 
 
 namespace CalroRenamics.JaldaFen.DDExpression
@@ -124,7 +125,7 @@ namespace CalroRenamics.JaldaFen.DDExpression
 				return false;
 
 			Lexer.TokType next = m_lexer.Peek();
-			if ( next == Lexer.TokType.QuestionMark )
+			if ( next == Lexer.TokType.Question )
 			{
 				m_lexer.GetToken();
 
