@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.PageReportModel.Length;
 using GrapeCity.ActiveReports.Rdl.Json;
 using Microsoft.Extensions.DependencyInjection;
 
-namespace SOLDENIX.ActiveReports.AI.Assistance;
+namespace GrapeCity.ActiveReports.AI.Assistance;
 
 internal static class ElectronAIReportingExtensions
 {
