@@ -3,9 +3,6 @@ using GrapeCity.ActiveReports.QueryDesigner.Joins;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
-using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser.Irony;
-using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser.Irony.Parsing.Parser;
-using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser.Irony.Parsing.Terminals;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Implementation
 {

@@ -4,6 +4,8 @@ using System.Collections.Specialized;
 using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
+using Irony.Ast;
+using Irony.Parsing;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 {
@@ -26,7 +28,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
         public const string ARPublicKey = "0024000004800000940000000602000000240000525341310004000001000100BB67C7E8F5D1E82A067C1ECB6FFB56ACED7EAC9802B3C54F60BF49E73D0FB7ADF624EABFF0E6F68EA80A7D8B4E17D2855A7F5001CB4E178CA972C23E406E1B657581067C3E16EE6A9C34F065531B0778F15391F77A0207CA2532E484BFDED7002CE3BEF524C1721187CBFFDADD863860C455CE675679164F313329A8B96E0DB5";
     }
 
-    internal delegate Token TokenFactory(TokenKind kind, ParserContext context, ISourceScanner scanner);
+    internal delegate Token TokenFactory(Terminal kind, ParsingContext context, ISourceScanner scanner);
 
     internal interface ISourceScanner
     {
@@ -36,8 +38,8 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
         int PreviewPosition { get; set; }
         char PreviewChar { get; }
         char NextPreviewChar { get; }
-        Token CreateToken(TokenKind kind);
-        Token CreateToken(TokenKind kind, object value);
+        Token CreateToken(Terminal kind);
+        Token CreateToken(Terminal kind, object value);
         bool MatchSymbol(string symbol);
         bool EOF();
     }
@@ -63,7 +65,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 
     internal delegate void ParseNodeAction(ParseTreeNode node);
 
-    internal delegate void ParseEventHandler(ParserContext context, ParseTreeNode node);
+    internal delegate void ParseEventHandler(ParsingContext context, ParseTreeNode node);
 
     internal interface ISampleRunner
     {
@@ -78,10 +80,10 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 
     internal interface IInitializable
     {
-        void Init(ParseSession session, ParseNode node);
+        void Init(AstContext session, ParseTreeNode node);
     }
 
-    internal delegate void InitAction(ParseSession session, ParseNode node);
+    internal delegate void InitAction(AstContext session, ParseTreeNode node);
 
     internal delegate object ObjectFactory();
 

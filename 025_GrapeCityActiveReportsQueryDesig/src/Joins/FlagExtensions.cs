@@ -1,7 +1,5 @@
-using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser.Irony.Parsing.Grammar;
-using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser.Irony.Parsing.Parser;
-using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser.Irony.Parsing.Data;
-using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser.Irony.Utilities;
+using Irony;
+using Irony.Parsing;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 {

@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 	/// One equality (or other binary) condition of a join, seen from the joined table: one side
 	/// names a column of JoinTable, the other a column of some other table in the query.
 	/// </summary>
-	internal sealed class JoinRelation : ObservableObject, IQueryDesignerView
+	internal sealed class JoinRelation : ObservableObject, IModelNotifier
 	{
 		readonly SelectQuery query;
 

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Text;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
+using Irony.Parsing;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 {
@@ -15,7 +16,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
   /// </summary>
   internal class QueryBuilder
   {
-    internal SelectQuery BuildSelect(ParsedStatement tree)
+    internal SelectQuery BuildSelect(ParseTree tree)
     {
       // Starts from an empty MsSql query and fills in every clause below. Only the clauses whose
       // optional node has children are set.
@@ -76,7 +77,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       }
     }
 
-    private void ParseTop(ParseNode topOptNode, SelectQuery statement)
+    private void ParseTop(ParseTreeNode topOptNode, SelectQuery statement)
     {
       // Reset first so that a missing TOP clause never leaves a stale value behind.
       statement.HasTop = false;
@@ -93,7 +94,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       }
     }
 
-    private void ParseDistinct(ParseNode selRestrOptNode, SelectQuery statement)
+    private void ParseDistinct(ParseTreeNode selRestrOptNode, SelectQuery statement)
     {
       if (selRestrOptNode.ChildNodes.Count == 0)
       {
@@ -104,7 +105,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       statement.IsDistinct = selRestrOptNode.ChildNodes[0].Term.Name == "DISTINCT";
     }
 
-    private void ParseHaving(ParseNode havingClauseOptNode, SelectQuery statement)
+    private void ParseHaving(ParseTreeNode havingClauseOptNode, SelectQuery statement)
     {
       if (havingClauseOptNode.ChildNodes.Count == 0)
       {
@@ -116,7 +117,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       statement.Having = ConvertExpression(binExprNode);
     }
 
-    private void ParseGroupBy(ParseNode groupClauseOptNode, SelectQuery statement)
+    private void ParseGroupBy(ParseTreeNode groupClauseOptNode, SelectQuery statement)
     {
       if (groupClauseOptNode.ChildNodes.Count == 0)
       {
@@ -128,7 +129,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       statement.GroupBy = groupClauseOptNode.ChildNodes[2].ChildNodes.Select(ConvertGroupByNode).ToList();
     }
 
-    private void ParseOrderBy(ParseNode orderClauseOptNode, SelectQuery statement)
+    private void ParseOrderBy(ParseTreeNode orderClauseOptNode, SelectQuery statement)
     {
       if (orderClauseOptNode.ChildNodes.Count == 0)
       {
@@ -143,7 +144,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       }
     }
 
-    private OrderByItem ParseOrderByItem(ParseNode orderByExpNode)
+    private OrderByItem ParseOrderByItem(ParseTreeNode orderByExpNode)
     {
       var expr = ConvertExpression(orderByExpNode.ChildNodes[0]);
       var dir = OrderByDirection.None;
@@ -156,7 +157,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       return new OrderByItem(expr, dir);
     }
 
-    private OrderByDirection ParseOrderByDirection(ParseNode orderByDirectionNode)
+    private OrderByDirection ParseOrderByDirection(ParseTreeNode orderByDirectionNode)
     {
       // ToUpper uses the current culture. Only the exact results "ASC" and "DESC" are accepted,
       // and anything else throws.
@@ -172,7 +173,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       throw new ArgumentException(string.Format("No such OrderByDirectionp:{0}", direction));
     }
 
-    private void ParseWhere(ParseNode whereClauseOptNode, SelectQuery statement)
+    private void ParseWhere(ParseTreeNode whereClauseOptNode, SelectQuery statement)
     {
       if (whereClauseOptNode.ChildNodes.Count == 0)
       {
@@ -188,7 +189,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
     /// "parTerm" brackets) unwrap to their first child. Any term not listed here throws
     /// ArgumentException, so a new grammar term needs a case here.
     /// </summary>
-    internal SqlExpression ConvertExpression(ParseNode expressionNode)
+    internal SqlExpression ConvertExpression(ParseTreeNode expressionNode)
     {
       if (expressionNode.Term.Name == "binExpr")
       {
@@ -266,7 +267,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       throw new ArgumentException(string.Format("No such expression type:{0}", expressionNode.Term.Name));
     }
 
-    private SqlExpression ConvertBracketed(ParseNode parTermNode)
+    private SqlExpression ConvertBracketed(ParseTreeNode parTermNode)
     {
       var expr = ConvertExpression(parTermNode.ChildNodes[0]);
       // Brackets are not kept as a separate node; they only set a flag on the inner expression so
@@ -275,31 +276,31 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       return expr;
     }
 
-    private SqlExpression ConvertWildcard(ParseNode columnItemNode)
+    private SqlExpression ConvertWildcard(ParseTreeNode columnItemNode)
     {
       // With no qualifier child, the wildcard gets an empty owner array. QualifySingleWildcard
       // relies on that empty owner to fill in the table name.
       return new WildcardExpression(columnItemNode.ChildNodes.Any() ? GetIdentifierParts(columnItemNode.ChildNodes[0]) : new string[0]);
     }
 
-    private SqlExpression ConvertString(ParseNode stringNode)
+    private SqlExpression ConvertString(ParseTreeNode stringNode)
     {
       return new LiteralExpression(stringNode.FindTokenAndGetText());
     }
 
-    private SqlExpression ConvertNumber(ParseNode numberNode)
+    private SqlExpression ConvertNumber(ParseTreeNode numberNode)
     {
       // The invariant culture makes "1.5" parse the same way on machines whose locale uses a comma
       // as the decimal separator. Every number literal is stored as a double.
       return new LiteralExpression(double.Parse(numberNode.FindTokenAndGetText(), CultureInfo.InvariantCulture));
     }
 
-    private SqlExpression ConvertBetweenTerm(ParseNode betTermNode)
+    private SqlExpression ConvertBetweenTerm(ParseTreeNode betTermNode)
     {
       return ConvertExpression(betTermNode.ChildNodes[0]);
     }
 
-    private SqlExpression ConvertUnary(ParseNode unExprNode)
+    private SqlExpression ConvertUnary(ParseTreeNode unExprNode)
     {
       // The operator is taken from the first token of the node, so the operator must come before
       // the operand, as child 1.
@@ -309,7 +310,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       return new UnaryExpression(op, expression);
     }
 
-    private SqlExpression ConvertNullCheck(ParseNode nullExprNode)
+    private SqlExpression ConvertNullCheck(ParseTreeNode nullExprNode)
     {
       // Child 1 holds the IS [NOT] NULL tokens and child 0 holds the tested expression.
       var dbOp = nullExprNode.ChildNodes[1].FindTokenAndGetText().ToUpper();
@@ -318,7 +319,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       return new UnaryExpression(op, expression);
     }
 
-    private SqlExpression ConvertBinary(ParseNode binExprNode)
+    private SqlExpression ConvertBinary(ParseTreeNode binExprNode)
     {
       var leftExprNode = binExprNode.ChildNodes[0];
       var rightExprNode = binExprNode.ChildNodes[2];
@@ -331,7 +332,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       return new BinaryExpression(op, leftExpr, rightExpr);
     }
 
-    private SqlExpression ConvertBetween(ParseNode betweenExprNode)
+    private SqlExpression ConvertBetween(ParseTreeNode betweenExprNode)
     {
       var judgementExprNode = betweenExprNode.ChildNodes[0];
       var lowBoundaryNode = betweenExprNode.ChildNodes[2];
@@ -347,7 +348,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
         highBoundary);
     }
 
-    private SqlExpression ConvertIn(ParseNode inStmtNode)
+    private SqlExpression ConvertIn(ParseTreeNode inStmtNode)
     {
       var judgementExprNode = inStmtNode.ChildNodes[0];
       // With NOT present, the list shifts one position to the right, from child 2 to child 3.
@@ -360,13 +361,13 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       return new BinaryExpression(ExpressionType.In, ConvertExpression(judgementExprNode), ConvertExpression(inStmtNode.ChildNodes[2]));
     }
 
-    private SqlExpression ConvertParameter(ParseNode parTermNode)
+    private SqlExpression ConvertParameter(ParseTreeNode parTermNode)
     {
       // A parameter node with only the marker token gets an empty name.
       return new ParameterExpression2(parTermNode.ChildNodes.Count > 1 ? parTermNode.ChildNodes[1].FindTokenAndGetText() : "");
     }
 
-    private SqlExpression ConvertFunctionCall(ParseNode funCallNode)
+    private SqlExpression ConvertFunctionCall(ParseTreeNode funCallNode)
     {
       var udfName = funCallNode.ChildNodes[0].FindTokenAndGetText();
       // A call with no argument list still gets a one-item tuple holding an empty-string literal,
@@ -375,7 +376,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       return new FunctionExpression(udfName, parameter);
     }
 
-    private SqlExpression ConvertAggregate(ParseNode aggregateNode)
+    private SqlExpression ConvertAggregate(ParseTreeNode aggregateNode)
     {
       var functionName = aggregateNode.ChildNodes[0].FindTokenAndGetText();
       // Child 1 wraps the aggregate's argument, and only its first child is converted. Any further
@@ -384,12 +385,12 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       return new FunctionExpression(functionName, new TupleExpression(expressionNode));
     }
 
-    private SqlExpression ConvertIdentifier(ParseNode idNode)
+    private SqlExpression ConvertIdentifier(ParseTreeNode idNode)
     {
       return new QualifiedNameExpression(GetIdentifierParts(idNode));
     }
 
-    private SqlExpression ConvertExpressionList(ParseNode exprListNode)
+    private SqlExpression ConvertExpressionList(ParseTreeNode exprListNode)
     {
       return new TupleExpression(exprListNode.ChildNodes.Select(ConvertListItem));
     }
@@ -500,7 +501,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       throw new ArgumentException($"Unknown BinaryOpeartionType:'{binaryOperator}'");
     }
 
-    private static string GetOperatorText(ParseNode binaryOperatorNode)
+    private static string GetOperatorText(ParseTreeNode binaryOperatorNode)
     {
       // For example, the tokens "not" and "like" become "NOT LIKE", which matches
       // GetBinaryOperator's keys.
@@ -518,7 +519,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
     /// This assumes a FROM clause is present: children 1 and 2 are read without any check. Child 1
     /// is the base table and child 2 is an optional join list.
     /// </summary>
-    private void ParseFrom(ParseNode fromClauseOptNode, SelectQuery statement)
+    private void ParseFrom(ParseTreeNode fromClauseOptNode, SelectQuery statement)
     {
       statement.From = new FromClause();
       var tableListNode = fromClauseOptNode.ChildNodes[1];
@@ -539,7 +540,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       }
     }
 
-    private JoinClause ParseJoin(ParseNode joinNode, QueryElement left)
+    private JoinClause ParseJoin(ParseTreeNode joinNode, QueryElement left)
     {
       var joinTypeNode = joinNode.ChildNodes[0];
       var joinType = GetJoinType(joinTypeNode);
@@ -556,7 +557,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       return new JoinClause(left, right, joinType, judge);
     }
 
-    private JoinClause ParseCrossJoin(ParseNode joinNode, QueryElement left)
+    private JoinClause ParseCrossJoin(ParseTreeNode joinNode, QueryElement left)
     {
       var rightNode = joinNode.ChildNodes[1];
       //Cross joins may have some condition even in scope of SQL-92
@@ -573,7 +574,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       return new JoinClause(left, right, JoinType.Cross, judge);
     }
 
-    private static JoinType GetJoinType(ParseNode joinTypeNode)
+    private static JoinType GetJoinType(ParseTreeNode joinTypeNode)
     {
       var joinTypeName = joinTypeNode.FindTokenAndGetText().ToUpper();
       switch (joinTypeName)
@@ -596,7 +597,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       }
     }
 
-    private static TableReference ParseTableReference(ParseNode tableRefNode)
+    private static TableReference ParseTableReference(ParseTreeNode tableRefNode)
     {
       var ids = GetIdentifierParts(tableRefNode.ChildNodes[0]);
       // Child 1, when present, is the alias. A table without an alias gets null, which Unquote
@@ -606,7 +607,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       return new TableReference(ids, alias);
     }
 
-    private void ParseSelectList(ParseNode selListNode, SelectQuery statement)
+    private void ParseSelectList(ParseTreeNode selListNode, SelectQuery statement)
     {
       var columnItemListNode = selListNode.ChildNodes[0];
       if (columnItemListNode.ChildNodes.Count == 0)
@@ -625,7 +626,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       statement.Columns = columnItemListNode.ChildNodes.Select(ConvertColumnNode).ToList();
     }
 
-    private SelectColumn ParseColumn(ParseNode columnItemNode)
+    private SelectColumn ParseColumn(ParseTreeNode columnItemNode)
     {
       var expressionNode = columnItemNode.ChildNodes[0];
       // Only the first part of the alias identifier is used as the column alias. A column with no
@@ -635,7 +636,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       return new SelectColumn(ConvertExpression(expressionNode.ChildNodes[0]), alias.Length != 0 ? alias[0] : null);
     }
 
-    private static string[] GetIdentifierParts(ParseNode idNode)
+    private static string[] GetIdentifierParts(ParseTreeNode idNode)
     {
       // A null node (no alias) yields an empty array, which callers test by Length.
       if (idNode == null)
@@ -672,17 +673,17 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       return aliasString;
     }
 
-    private SqlExpression ConvertGroupByNode(ParseNode node)
+    private SqlExpression ConvertGroupByNode(ParseTreeNode node)
     {
       return ConvertExpression(node);
     }
 
-    private SqlExpression ConvertListItem(ParseNode node)
+    private SqlExpression ConvertListItem(ParseTreeNode node)
     {
       return ConvertExpression(node);
     }
 
-    private SelectColumn ConvertColumnNode(ParseNode node)
+    private SelectColumn ConvertColumnNode(ParseTreeNode node)
     {
       return ParseColumn(node);
     }

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.QueryDesigner.Implementation.ViewModels;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 {
-    internal sealed class QueryDesignerViewModel : ObservableObject, IQueryDesignerView
+    internal sealed class QueryDesignerViewModel : ObservableObject, IModelNotifier
     {
         private SelectQuery selectQuery;
         private readonly DataSchema dataSchema;

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.QueryDesigner.Resources;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 {
-	internal sealed class QueryField : ObservableObject, IQueryDesignerView
+	internal sealed class QueryField : ObservableObject, IModelNotifier
 	{
 		private readonly QueryDesignerViewModel relationsViewModel;
 		private SelectColumn selectedColumnViewModel;

@@ -1,5 +1,6 @@
 using System;
 using GrapeCity.ActiveReports.QueryDesigner.Resources;
+using Irony.Parsing;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins;
 
@@ -9,23 +10,23 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins;
 /// </summary>
 internal class QueryParser
 {
-	private ParserOptions _options;
+	private Grammar _options;
 
-	private ParseContext _context;
+	private LanguageData _context;
 
-	private LanguageParser _parser;
+	private Parser _parser;
 
-	public QueryParser(ParserOptions options)
+	public QueryParser(Grammar options)
 	{
 		_options = options;
-		_context = new ParseContext(_options);
-		_parser = new LanguageParser(_context);
+		_context = new LanguageData(_options);
+		_parser = new Parser(_context);
 	}
 
-	public ParsedStatement Parse(string query)
+	public ParseTree Parse(string query)
 	{
 		_parser.Parse(query, "<source>");
-		ParsedStatement parseTree = _parser.Context.CurrentParseTree;
+		ParseTree parseTree = _parser.Context.CurrentParseTree;
 		if (parseTree.HasErrors())
 		{
 			// Only the first parser message is reported, formatted with its line and column.
@@ -35,7 +36,7 @@ internal class QueryParser
 		return parseTree;
 	}
 
-	private string FindFirstError(ParsedStatement currentParseTree)
+	private string FindFirstError(ParseTree currentParseTree)
 	{
 		ParserMessage parserMessage = currentParseTree.ParserMessages[0];
 

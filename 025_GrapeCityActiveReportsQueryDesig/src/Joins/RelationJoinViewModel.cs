@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins;
 /// Edits one table's join: its alias, join type and condition rows, and raises ModelChanged
 /// whenever any of them changes.
 /// </summary>
-internal sealed class RelationJoinViewModel : ObservableModel, IQueryDesignerView, IDisposable
+internal sealed class RelationJoinViewModel : ObservableModel, IModelNotifier, IDisposable
 {
 	private readonly IDisposable _joinFieldsHandler;
 	private SelectQuery _query;

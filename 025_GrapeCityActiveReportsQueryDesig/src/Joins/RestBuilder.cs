@@ -172,12 +172,12 @@ internal static class RestBuilder
     /// <summary>
     /// Subscribes to ModelChanged now; the returned function unsubscribes and reports whether any
     /// change fired. It must be called exactly once, or the handler stays attached. Models that are
-    /// not IQueryDesignerView always report false.
+    /// not IModelNotifier always report false.
     /// </summary>
     private static Func<bool> TrackChanges(RequestContext context, Func<RequestContext, object> getModel)
     {
         object obj = getModel(context);
-        IQueryDesignerView model = obj as IQueryDesignerView;
+        IModelNotifier model = obj as IModelNotifier;
         if (model == null)
         {
             return () => false;

@@ -1,3 +1,5 @@
+using Irony.Parsing;
+
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 {
     /// <summary>
@@ -193,7 +195,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
             SqlDialectAdapter grammar = new SqlDialectAdapter(dialect);
             grammar.Root = grammar.ExpressionRoot;
             QueryParser parser = new QueryParser(grammar);
-            ParsedStatement tree = parser.Parse(s);
+            ParseTree tree = parser.Parse(s);
             QueryBuilder builder = new QueryBuilder();
             return builder.ConvertExpression(tree.Root.ChildNodes[0]);
         }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
 using GrapeCity.ActiveReports.QueryDesigner.Joins;
+using Irony.Parsing;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser
 {
@@ -72,7 +73,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser
         /// <summary>
         /// Gets the SELECT grammar rule generating.
         /// </summary>
-        internal Func<SqlDialectAdapter, ISelectRule> SelectStatementRule
+        internal Func<SqlDialectAdapter, BnfExpression> SelectStatementRule
         {
             get;
             private set;
@@ -288,7 +289,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser
         /// Clause order sets the order the parser accepts: DISTINCT/ALL, columns, INTO, FROM,
         /// WHERE, GROUP BY, HAVING, ORDER BY.
         /// </summary>
-        internal static Func<SqlDialectAdapter, ISelectRule> GeneralSelectStatementRule()
+        internal static Func<SqlDialectAdapter, BnfExpression> GeneralSelectStatementRule()
         {
             return g =>
                g.bay("SELECT") +
@@ -306,7 +307,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser
         /// Same as the general rule, with selTopOpt right after the restriction option, so "SELECT
         /// DISTINCT TOP 5 ..." parses.
         /// </summary>
-        internal static Func<SqlDialectAdapter, ISelectRule> MsSqlSelectStatementRule()
+        internal static Func<SqlDialectAdapter, BnfExpression> MsSqlSelectStatementRule()
         {
             return g =>
                 g.bay("SELECT") +
