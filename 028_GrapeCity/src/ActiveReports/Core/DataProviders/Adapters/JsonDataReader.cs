@@ -136,7 +136,7 @@ namespace GrapeCity.ActiveReports.Core.DataProviders.Adapters
         }
         void GetEnumeratorAndFieldsCollector(string dataString)
         {
-            _schema = JsonSchemaReader.ReadJsonSchema(JsonSchemaGenerator.GenerateSchema(dataString, Formatting.Indented));
+            _schema = JsonSchemaParser.ReadJsonSchema(JsonSchemaGenerator.GenerateSchema(dataString, Formatting.Indented));
 
             var filteredSchema = new JsonDataReaderSchema(_schema.Select(_queryString).DeepClone());
             _recordsInformationCollector = new JsonFieldMap(filteredSchema);

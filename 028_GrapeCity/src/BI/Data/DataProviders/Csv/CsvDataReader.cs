@@ -108,7 +108,7 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
 				// With no configured columns, a header cell may carry a name and type description
 				// that Column.FromString parses; a cell it cannot parse keeps its raw text as the
 				// name.
-				var correctedColumnNames = HeaderNameResolver.CorrectColumnNames(headerColumnNames, null);
+				var correctedColumnNames = HeaderNameResolver.ResolveNames(headerColumnNames, null);
 				_columns = correctedColumnNames.Select(c =>
 				{
 					var column = CsvConnectionString.Column.FromString(c);
@@ -116,7 +116,7 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
 					{
 						column.Name = c;
 					}
-					return new FieldSignature(column.Name, DataTypeResolver.ToType(column.Type));
+					return new FieldSignature(column.Name, DataTypeResolver.ToClrType(column.Type));
 				}).ToArray();
 			}
 			else
@@ -145,14 +145,14 @@ namespace GrapeCity.BI.Data.DataProviders.Csv
 		private FieldSignature[] GetColumnsFromConnectionString(CsvConnectionString connectionString, IList<string> headerColumnNames)
 		{
 			var connectionCsvColumnNames = connectionString.Columns.Select(x => x.Name).ToArray();
-			var correctedHeaderColumnNames = HeaderNameResolver.CorrectColumnNames(headerColumnNames, connectionCsvColumnNames);
+			var correctedHeaderColumnNames = HeaderNameResolver.ResolveNames(headerColumnNames, connectionCsvColumnNames);
 			var columns = new List<FieldSignature>();
 			for (int index = 0; index < connectionString.Columns.Count; index++)
 			{
 				// Indexed by configured column count, so the corrected name list must have at
 				// least that many entries.
 				var columnName = correctedHeaderColumnNames[index];
-				var type = DataTypeResolver.ToType(connectionString.Columns[index].Type);
+				var type = DataTypeResolver.ToClrType(connectionString.Columns[index].Type);
 				columns.Add(new FieldSignature(columnName, type));
 			}
 			return columns.ToArray();

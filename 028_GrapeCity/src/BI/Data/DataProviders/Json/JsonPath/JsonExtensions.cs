@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports.Core.DataProviders.I;
+using GrapeCity.ActiveReports.Core.DataProviders.I;
 using System.Collections.Generic;
 using System.Text.Json;
 
