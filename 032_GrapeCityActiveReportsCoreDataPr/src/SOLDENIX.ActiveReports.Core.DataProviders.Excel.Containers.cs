@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using SOLDENIX.ActiveReports.Core.DataProviders.Excel.I;
+using GrapeCity.ActiveReports.Core.DataProviders.Excel.I;
 
 namespace GrapeCity.ActiveReports.Core.DataProviders.Excel
 {
