@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Rendering.Export;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using CoreRenderMode = GrapeCity.ActiveReports.Core.Export.Html.Page.RenderMode;
 using CoreRenderingEngine = GrapeCity.ActiveReports.Core.Export.Html.Page.RenderingEngine;
+using LocalizedDisplayNameAttribute = GrapeCity.ActiveReports.Export.Html.Internal.LocalizedDisplayNameAttribute;
 
 namespace GrapeCity.ActiveReports.Export.Html.Page
 {
