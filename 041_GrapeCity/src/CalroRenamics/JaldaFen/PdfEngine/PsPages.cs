@@ -8,7 +8,7 @@ using System.IO;
 using System.IO.IsolatedStorage;
 using System.Threading;
 using GrapeCity.ActiveReports.Export.Pdf.Win.AR.PDFRender;
-using SOLDENIX.ActiveReports;
+using GrapeCity.ActiveReports;
 
 namespace CalroRenamics.JaldaFen.PdfEngine
 {
