@@ -40,7 +40,6 @@ using GrapeCity.ActiveReports.Design.Services;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Rendering;
 using Microsoft.VisualStudio;
-using Microsoft.VisualStudio.Validation;
 using Project = EnvDTE.Project;
 using INugetInstallerService = GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner.INugetInstallerService;
 using SNugetInstallerService = GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner.SNugetInstallerService;
