@@ -1,13 +1,13 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
-using SOLDENIX.ActiveReports;
+using GrapeCity.ActiveReports;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis;
-using SOLDENIX.Serialization;
+using GrapeCity.Serialization;
 using System.ComponentModel.Design.Serialization;
 using System.Collections.Immutable;
-using SOLDENIX.Common;
+using GrapeCity.Common;
 using GrapeCity.ActiveReports.RoslynSerializer.Roslyn.Common.SerializationContext;
 
 namespace GrapeCity.ActiveReports.RoslynSerializer.Common

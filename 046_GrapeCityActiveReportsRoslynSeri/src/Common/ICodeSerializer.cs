@@ -1,4 +1,4 @@
-using SOLDENIX.Serialization;
+using GrapeCity.Serialization;
 using System.ComponentModel.Design.Serialization;
 
 namespace GrapeCity.ActiveReports.RoslynSerializer.Common

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.RoslynSerializer.Common.TypeDescriptors;
-using SOLDENIX.ActiveReports;
-using SOLDENIX.Serialization;
+using GrapeCity.ActiveReports;
+using GrapeCity.Serialization;
 using System.ComponentModel.Design;
 
 namespace GrapeCity.ActiveReports.RoslynSerializer.Common

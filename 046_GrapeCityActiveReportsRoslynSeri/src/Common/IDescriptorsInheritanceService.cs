@@ -1,5 +1,5 @@
-using SOLDENIX.ActiveReports;
-using SOLDENIX.ActiveReports.Expressions;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Expressions;
 using System.ComponentModel;
 using System.Windows.Forms;
 

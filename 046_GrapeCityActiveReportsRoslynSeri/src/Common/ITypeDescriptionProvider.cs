@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports;
+using GrapeCity.ActiveReports;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,4 +1,4 @@
-using SOLDENIX.ActiveReports;
+using GrapeCity.ActiveReports;
 
 namespace GrapeCity.ActiveReports.RoslynSerializer.Common.TypeDescriptors
 {
