@@ -1,9 +1,9 @@
-using SOLDENIX.Data;
+using GrapeCity.Data;
 using System.Collections.Generic;
 using System.Numerics;
 using GrapeCity.DataVisualization;
 using GrapeCity.DataVisualization.Layout;
-using SOLDENIX.Data.Internal.Compat;
+using GrapeCity.Data.Internal.Compat;
 using ArrayExtension = GrapeCity.DataVisualization.TypeScript.ArrayExtension;
 using ObjectExtension = GrapeCity.DataVisualization.TypeScript.ObjectExtension;
 using GrapeCity.DataVisualization.Expressions;

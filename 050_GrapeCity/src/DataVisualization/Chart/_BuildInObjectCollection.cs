@@ -65,7 +65,7 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         // Only the first option with a matching name is paired with the plugin;
                         // later options of the same name are ignored.
-                        if (newOptions.get(j).name == plugin.name)
+                        if (newOptions.get(j).name == plugin.PluginName)
                         {
                             descTypes.Add(new _BuildInObjectInfo<T>(baseObject, i, priority, j, newOptions.get(j)));
                             found = true;
@@ -113,7 +113,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 // A plugin model is taken when it needs no option, or when an option of this type
                 // names its plugin; all others are skipped.
-                if (pluginModel._withoutOption || withoutPlugins.indexOf(pluginModel._plugin.name) >= 0)
+                if (pluginModel._withoutOption || withoutPlugins.indexOf(pluginModel._plugin.PluginName) >= 0)
                 {
                     T tsobj = _convert(pluginModel._plugin);
                     if (tsobj != null)

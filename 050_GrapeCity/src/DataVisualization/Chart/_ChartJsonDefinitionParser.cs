@@ -3,9 +3,7 @@ namespace GrapeCity.DataVisualization.Chart
     using System.Collections.Generic;
     using System.Text.Json;
     using System.Text.Json.Serialization;
-    using GrapeCity.DataVisualization.Chart.Options;
     using GrapeCity.DataVisualization.TypeScript;
-    using SimpleJSON;
 
     public static partial class _ChartJsonDefinitionParser
     {

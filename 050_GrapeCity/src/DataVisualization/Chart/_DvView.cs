@@ -702,7 +702,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
         }
 
-        public ElementType type
+        public ElementType ElementKind
         {
             get
             {

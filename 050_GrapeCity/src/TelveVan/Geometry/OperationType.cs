@@ -5,9 +5,9 @@ namespace TelveVan.Geometry
     /// </summary>
     internal enum OperationType
     {
-        INTERSECTION,
-        UNION,
-        DIFFERENCE,
-        XOR
+        Intersection,
+        Union,
+        Difference,
+        Xor
     }
 }

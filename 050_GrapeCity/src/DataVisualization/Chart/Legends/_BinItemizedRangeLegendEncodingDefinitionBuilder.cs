@@ -1,6 +1,5 @@
  using GrapeCity;
 
-using GrapeCity.DataVisualization.Chart.Expressions;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart.Legends

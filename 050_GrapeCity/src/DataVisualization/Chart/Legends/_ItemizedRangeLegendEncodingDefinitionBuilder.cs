@@ -1,7 +1,6 @@
 using System.Collections.Generic;
  using GrapeCity;
 
-using GrapeCity.DataVisualization.Chart.Expressions;
 using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.DataVisualization.Chart.Legends
