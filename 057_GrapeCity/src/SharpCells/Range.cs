@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.SharpCells.MSApi;
 using GrapeCity.SharpCells.Implementation;
-using SOLDENIX.ActiveReports.Core.Export.Excel.Page.I;
+using GrapeCity.ActiveReports.Core.Export.Excel.Page.I;
 using System.ComponentModel;
 
 namespace GrapeCity.SharpCells

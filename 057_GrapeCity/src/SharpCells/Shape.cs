@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using GrapeCity.SharpCells.Implementation;
-using SOLDENIX.ActiveReports.Core.Export.Excel.Page.I;
+using GrapeCity.ActiveReports.Core.Export.Excel.Page.I;
 using GrapeCity.SharpCells.MSApi;
 using System.ComponentModel;
 

@@ -1,6 +1,6 @@
 using System;
 using GrapeCity.SharpCells.Implementation;
-using SOLDENIX.ActiveReports.Core.Export.Excel.Page.I;
+using GrapeCity.ActiveReports.Core.Export.Excel.Page.I;
 using GrapeCity.SharpCells.MSApi;
 using System.ComponentModel;
 

@@ -3,7 +3,7 @@ using System.Text;
 using GrapeCity.SharpCells.Implementation;
 using System.ComponentModel;
 using System.Globalization;
-using SOLDENIX.ActiveReports.Core.Export.Excel.Page.I;
+using GrapeCity.ActiveReports.Core.Export.Excel.Page.I;
 
 namespace GrapeCity.SharpCells
 {

@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.SharpCells.Implementation;
 using GrapeCity.SharpCells.MSApi;
-using SOLDENIX.ActiveReports.Core.Export.Excel.Page.I;
+using GrapeCity.ActiveReports.Core.Export.Excel.Page.I;
 using System.ComponentModel;
 
 namespace GrapeCity.SharpCells

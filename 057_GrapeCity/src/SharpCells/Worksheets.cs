@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.SharpCells.Implementation;
-using SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal;
+using GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal;
 
 namespace GrapeCity.SharpCells
 {

@@ -13,27 +13,27 @@ namespace GrapeCity.SharpCells.Implementation
     public sealed class Cell
     {
         private bool parseFormulas;
-        private SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.CellValueBase _impl;
+        private GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.CellValueBase _impl;
         private CellType _cellType;
         private int row;
         private int column;
-        private SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.XfRecord cellXf;
+        private GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.XfRecord cellXf;
         private WorksheetData worksheet;
 
-        internal Cell(WorksheetData worksheet, int row, int column, SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.XfRecord cellXf)
+        internal Cell(WorksheetData worksheet, int row, int column, GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.XfRecord cellXf)
         {
             this.worksheet = worksheet;
             this.row = row;
             this.column = column;
             this.cellXf = cellXf;
-            this.impl = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.BlankCellValue();
+            this.impl = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.BlankCellValue();
         }
 
         public Cell Clone()
         {
             // The clone gets its own XfRecord built from the same format data, so formatting
             // changes on the clone do not touch this cell's record.
-            SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.XfRecord xf = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.XfRecord(this.worksheet.Workbook.XfTable, this.cellXf.XfData);
+            GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.XfRecord xf = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.XfRecord(this.worksheet.Workbook.XfTable, this.cellXf.XfData);
             return new Cell(this.worksheet, this.row, this.column, xf) { 
                 Value = this.Value
              };
@@ -70,7 +70,7 @@ namespace GrapeCity.SharpCells.Implementation
         /// </summary>
         internal void Merge(Cell cell)
         {
-            this.impl = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.MergedCellValue(cell);
+            this.impl = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.MergedCellValue(cell);
         }
 
         internal void Unmerge()
@@ -78,13 +78,13 @@ namespace GrapeCity.SharpCells.Implementation
             // Only merged placeholders are cleared; any other value is kept.
             if (this.impl.CellType == CellType.Merged)
             {
-                this.impl = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.BlankCellValue();
+                this.impl = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.BlankCellValue();
             }
         }
 
         private void SetBlankValue()
         {
-            this.impl = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.BlankCellValue();
+            this.impl = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.BlankCellValue();
         }
 
         private void SetErrorValue(BoolErr value)
@@ -93,7 +93,7 @@ namespace GrapeCity.SharpCells.Implementation
             // is created. The other setters follow the same rule.
             if (this.impl.CellType != CellType.Error)
             {
-                this.impl = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.ErrorCellValue(value);
+                this.impl = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.ErrorCellValue(value);
             }
             else
             {
@@ -101,9 +101,9 @@ namespace GrapeCity.SharpCells.Implementation
             }
         }
 
-        private void SetFormulaValue(SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression formula)
+        private void SetFormulaValue(GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression formula)
         {
-            this.impl = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue(formula, this.BaseCell);
+            this.impl = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue(formula, this.BaseCell);
         }
 
         private void SetStringValue(string value)
@@ -129,7 +129,7 @@ namespace GrapeCity.SharpCells.Implementation
             }
             if (this.impl.CellType != CellType.Label)
             {
-                this.impl = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.LabelCellValue(value);
+                this.impl = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.LabelCellValue(value);
             }
             else
             {
@@ -167,9 +167,9 @@ namespace GrapeCity.SharpCells.Implementation
                         // Numbers go through their string form before conversion to double.
                         this.SetNumberValue(Convert.ToDouble(value.ToString()));
                     }
-                    else if (type == typeof(SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression))
+                    else if (type == typeof(GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression))
                     {
-                        this.SetFormulaValue((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression) value);
+                        this.SetFormulaValue((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression) value);
                     }
                     else if (type == typeof(DateTime))
                     {
@@ -199,7 +199,7 @@ namespace GrapeCity.SharpCells.Implementation
         {
             if (this.impl.CellType != CellType.Boolean)
             {
-                this.impl = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.BooleanCellValue(value);
+                this.impl = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.BooleanCellValue(value);
             }
             else
             {
@@ -211,7 +211,7 @@ namespace GrapeCity.SharpCells.Implementation
         {
             if (this.impl.CellType != CellType.Number)
             {
-                this.impl = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.NumberCellValue(value);
+                this.impl = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.NumberCellValue(value);
             }
             else
             {
@@ -227,7 +227,7 @@ namespace GrapeCity.SharpCells.Implementation
             }
         }
 
-        internal SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.XfRecord CellXf
+        internal GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.XfRecord CellXf
         {
             get
             {
@@ -239,7 +239,7 @@ namespace GrapeCity.SharpCells.Implementation
             }
         }
 
-        private SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.CellValueBase impl
+        private GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.CellValueBase impl
         {
             get
             {
@@ -249,11 +249,11 @@ namespace GrapeCity.SharpCells.Implementation
             {
                 // Keeps worksheet.FormulaCells matching the cells that hold a formula value; this
                 // must run before _impl is replaced so the old kind is still visible.
-                if ((this._impl is SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue) && !(value is SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue))
+                if ((this._impl is GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue) && !(value is GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue))
                 {
                     this.worksheet.FormulaCells.Remove(this);
                 }
-                else if (value is SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue)
+                else if (value is GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue)
                 {
                     this.worksheet.FormulaCells.Add(this);
                 }
@@ -264,12 +264,12 @@ namespace GrapeCity.SharpCells.Implementation
             }
         }
 
-        private SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.ReferenceTypes.Cell BaseCell
+        private GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.ReferenceTypes.Cell BaseCell
         {
             get
             {
                 // Argument order is column first, then row.
-                return new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.ReferenceTypes.Cell(this.column, this.row);
+                return new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.ReferenceTypes.Cell(this.column, this.row);
             }
         }
 
@@ -285,29 +285,29 @@ namespace GrapeCity.SharpCells.Implementation
                 // SetStringValue caller catches only FormatException.
                 if (value.Length != 0)
                 {
-                    SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression expression = SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression.Parse(value, this.worksheet.Workbook, this.worksheet, ReferenceStyle.A1, this.row, this.column);
+                    GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression expression = GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression.Parse(value, this.worksheet.Workbook, this.worksheet, ReferenceStyle.A1, this.row, this.column);
                     try
                     {
                         // A parsed expression with no tokens gives a blank cell.
                         if (expression.Data.FormulaLength > 0)
                         {
-                            this.impl = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue(expression, this.BaseCell);
+                            this.impl = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue(expression, this.BaseCell);
                         }
                         else
                         {
-                            this.impl = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.BlankCellValue();
+                            this.impl = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.BlankCellValue();
                         }
                     }
                     catch (NotSupportedException)
                     {
                         // A formula that cannot be represented is kept as its source text in a
                         // label.
-                        this.impl = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.LabelCellValue(value);
+                        this.impl = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.LabelCellValue(value);
                     }
                 }
                 else
                 {
-                    this.impl = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.BlankCellValue();
+                    this.impl = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.BlankCellValue();
                 }
             }
         }
@@ -322,8 +322,8 @@ namespace GrapeCity.SharpCells.Implementation
             {
                 // No empty check and no fallback here: the text is always parsed as R1C1 and
                 // stored as a formula.
-                SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression expression = SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression.Parse(value, this.worksheet.Workbook, this.worksheet, ReferenceStyle.R1C1, this.row, this.column);
-                this.impl = new SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue(expression, this.BaseCell);
+                GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression expression = GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression.Parse(value, this.worksheet.Workbook, this.worksheet, ReferenceStyle.R1C1, this.row, this.column);
+                this.impl = new GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue(expression, this.BaseCell);
             }
         }
 
@@ -339,20 +339,20 @@ namespace GrapeCity.SharpCells.Implementation
         {
             get
             {
-                return (this.impl is SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue);
+                return (this.impl is GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue);
             }
         }
 
-        internal SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression FormulaInternal
+        internal GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaExpression FormulaInternal
         {
             get
             {
                 if (this.impl.CellType == CellType.Formula)
                 {
-                    return ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue) this.impl).Expression;
+                    return ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.FormulaCellValue) this.impl).Expression;
                 }
                 // Reading this on a cell without a formula throws.
-                throw new ApplicationException(string.Format(CultureInfo.InvariantCulture, SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.StringResources.GetString("InvalidGet"), new object[] { "cell contains formula" }));
+                throw new ApplicationException(string.Format(CultureInfo.InvariantCulture, GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.StringResources.GetString("InvalidGet"), new object[] { "cell contains formula" }));
             }
         }
 

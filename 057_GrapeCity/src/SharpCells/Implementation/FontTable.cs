@@ -4,7 +4,7 @@ namespace GrapeCity.SharpCells.Implementation
     using System.Collections.Generic;
     using System.ComponentModel;
     using System.Drawing;
-    using Internal = SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal;
+    using Internal = GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal;
 
     /// <summary>
     /// Deduplicated font table: equal FontData entries are shared and reference counted, and each

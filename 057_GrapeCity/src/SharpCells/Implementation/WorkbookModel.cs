@@ -1,5 +1,5 @@
 using GrapeCity.CompoundDocument;
-using SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal;
+using GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -7,7 +7,7 @@ using ELEXCEL = DocumentFormat.OpenXml.Office2010.Excel;
 
 using Debug = System.Diagnostics.Debug;
 using GrapeCity.SharpCells.Implementation;
-using SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal;
+using GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal;
 
 namespace GrapeCity.SharpCells.MSApi
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using Debug = System.Diagnostics.Debug;
 using GrapeCity.SharpCells.Implementation;
-using SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal;
+using GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal;
 
 namespace GrapeCity.SharpCells.MSApi
 {

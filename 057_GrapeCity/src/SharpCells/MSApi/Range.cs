@@ -3,8 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using GrapeCity.SharpCells.Implementation;
-using SOLDENIX.ActiveReports.Core.Export.Excel.Page;
-using SOLDENIX.ActiveReports.Core.Export.Excel.Page.I;
+using GrapeCity.ActiveReports.Core.Export.Excel.Page;
+using GrapeCity.ActiveReports.Core.Export.Excel.Page.I;
 
 namespace GrapeCity.SharpCells.MSApi
 {

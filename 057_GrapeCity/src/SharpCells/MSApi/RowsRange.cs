@@ -6,7 +6,7 @@ namespace GrapeCity.SharpCells.MSApi
 	using System.ComponentModel;
 	using System.Diagnostics.CodeAnalysis;
 	using GrapeCity.SharpCells.Implementation;
-	using SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal;
+	using GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal;
 	
 	
 	/// <summary>
@@ -59,7 +59,7 @@ namespace GrapeCity.SharpCells.MSApi
 			string top = Range.GetRange(this.Worksheet,  this.top,  0, this.top, 0).Address(rowAbsolute, columnAbsolute, ReferenceStyle, false, RelativeTo) ;
 			// The end of the address is the last column of the bottom row, so the result reads as
 			// the full-width span start:end.
-			string bottom = Range.GetRange(this.Worksheet, this.bottom, SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.ExcelIO.MaxColumnNumber, this.bottom, SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.ExcelIO.MaxColumnNumber) .Address(rowAbsolute, columnAbsolute, ReferenceStyle, false, RelativeTo) ;
+			string bottom = Range.GetRange(this.Worksheet, this.bottom, GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.ExcelIO.MaxColumnNumber, this.bottom, GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.ExcelIO.MaxColumnNumber) .Address(rowAbsolute, columnAbsolute, ReferenceStyle, false, RelativeTo) ;
 			string rangeName = top + ":" + bottom;
 			
 			if (External)
@@ -78,7 +78,7 @@ namespace GrapeCity.SharpCells.MSApi
 		{
 			get
 			{
-				return SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.ExcelIO.MaxColumnNumber;
+				return GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.ExcelIO.MaxColumnNumber;
 			}
 		}
 		
@@ -126,7 +126,7 @@ namespace GrapeCity.SharpCells.MSApi
 		{
 			get
 			{
-				return SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.ExcelIO.MaxColumnsCount;
+				return GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.ExcelIO.MaxColumnsCount;
 			}
 		}
 		
@@ -314,7 +314,7 @@ namespace GrapeCity.SharpCells.MSApi
 				// Only a single row can be a summary row.
 				if (Height > 1)
 				{
-					throw new System.NotSupportedException(SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.ExcelResources.GetString("NotSummary"));
+					throw new System.NotSupportedException(GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.ExcelResources.GetString("NotSummary"));
 				}
 				
 				bool bBelow = false;
@@ -329,7 +329,7 @@ namespace GrapeCity.SharpCells.MSApi
 				// row is not a summary.
 				if (this[bBelow ? 1 : - 1, 0].EntireRow.OutlineLevel != OutlineLevel + 1)
 				{
-					throw new System.NotSupportedException(SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.ExcelResources.GetString("NotSummary"));
+					throw new System.NotSupportedException(GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.ExcelResources.GetString("NotSummary"));
 				}
 				return !Worksheet.RowInfos[Row].Collapsed;
 			}
@@ -337,7 +337,7 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				if (Height > 1)
 				{
-					throw new System.NotSupportedException(SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.ExcelResources.GetString("NotSummary"));
+					throw new System.NotSupportedException(GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.ExcelResources.GetString("NotSummary"));
 				}
 				
 				bool bBelow = false;
@@ -348,7 +348,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				if (this[bBelow ? 1 : - 1, 0].EntireRow.OutlineLevel != OutlineLevel + 1)
 				{
-					throw new System.NotSupportedException(SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.ExcelResources.GetString("NotSummary"));
+					throw new System.NotSupportedException(GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.ExcelResources.GetString("NotSummary"));
 				}
 				// ShowDetail is the inverse of the row's Collapsed flag.
 				Worksheet.RowInfos[Row].Collapsed = (!value);
@@ -485,7 +485,7 @@ namespace GrapeCity.SharpCells.MSApi
 					}
 					// Past the last column the walk is finished. c = -1 marks the end and stops
 					// the loop.
-					if (c > SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.ExcelIO.MaxColumnNumber)
+					if (c > GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.ExcelIO.MaxColumnNumber)
 					{
 						c = -1;
 						break;
@@ -573,10 +573,10 @@ namespace GrapeCity.SharpCells.MSApi
 				{
 					// All entries must agree. Any difference gives -1, which Color turns into
 					// Color.Empty.
-					int index = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Interior.ColorIndex;
+					int index = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Interior.ColorIndex;
 					for (int i = 0; (i < xfs.Count); i++)
 					{
-						if (index != ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[i])).Interior.ColorIndex)
+						if (index != ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[i])).Interior.ColorIndex)
 						{
 							return -1;
 						}
@@ -587,7 +587,7 @@ namespace GrapeCity.SharpCells.MSApi
 				{
 					foreach (object xf in xfs)
 					{
-						((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xf)).Interior.ColorIndex = value;
+						((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xf)).Interior.ColorIndex = value;
 					}
 				}
 			}
@@ -596,10 +596,10 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper b = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Interior.InvertIfNegative;
+					BooleanWrapper b = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Interior.InvertIfNegative;
 					for (int i = 0; (i < xfs.Count); i++)
 					{
-						if (b != ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[i])).Interior.InvertIfNegative)
+						if (b != ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[i])).Interior.InvertIfNegative)
 						{
 							return BooleanWrapper.Undefined;
 						}
@@ -610,7 +610,7 @@ namespace GrapeCity.SharpCells.MSApi
 				{
 					foreach (object xf in xfs)
 					{
-						((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xf)).Interior.InvertIfNegative = value;
+						((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xf)).Interior.InvertIfNegative = value;
 					}
 				}
 			}
@@ -619,8 +619,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					Pattern p = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Interior.Pattern;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					Pattern p = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Interior.Pattern;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (p != xf.Interior.Pattern)
 						{
@@ -631,7 +631,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Interior.Pattern = value;
 					}
@@ -655,8 +655,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					int index = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Interior.PatternColorIndex;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					int index = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Interior.PatternColorIndex;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (index != xf.Interior.PatternColorIndex)
 						{
@@ -667,7 +667,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Interior.PatternColorIndex = value;
 					}
@@ -702,8 +702,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					Background b = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Background;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					Background b = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Background;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (b != xf.Font.Background)
 						{
@@ -714,7 +714,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Font.Background = value;
 					}
@@ -725,8 +725,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper b = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Bold;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					BooleanWrapper b = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Bold;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (b != xf.Font.Bold)
 						{
@@ -737,7 +737,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Font.Bold = value;
 					}
@@ -761,8 +761,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					int i = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.ColorIndex;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					int i = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.ColorIndex;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (i != xf.Font.ColorIndex)
 						{
@@ -773,7 +773,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Font.ColorIndex = value;
 					}
@@ -784,8 +784,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					string s = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.FontStyle;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					string s = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.FontStyle;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (s != xf.Font.FontStyle)
 						{
@@ -796,7 +796,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Font.FontStyle = value;
 					}
@@ -807,8 +807,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper b = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Italic;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					BooleanWrapper b = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Italic;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (b != xf.Font.Italic)
 						{
@@ -819,7 +819,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Font.Italic = value;
 					}
@@ -830,8 +830,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper b = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.OutlineFont;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					BooleanWrapper b = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.OutlineFont;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (b != xf.Font.OutlineFont)
 						{
@@ -842,7 +842,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Font.OutlineFont = value;
 					}
@@ -853,8 +853,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper b = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Shadow;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					BooleanWrapper b = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Shadow;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (b != xf.Font.Shadow)
 						{
@@ -865,7 +865,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Font.Shadow = value;
 					}
@@ -876,8 +876,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					double s = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Size;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					double s = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Size;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (s != xf.Font.Size)
 						{
@@ -888,7 +888,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Font.Size = value;
 					}
@@ -899,8 +899,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper b = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Strikethrough;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					BooleanWrapper b = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Strikethrough;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (b != xf.Font.Strikethrough)
 						{
@@ -911,7 +911,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Font.Strikethrough = value;
 					}
@@ -922,8 +922,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper b = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Subscript;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					BooleanWrapper b = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Subscript;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (b != xf.Font.Subscript)
 						{
@@ -934,7 +934,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Font.Subscript = value;
 					}
@@ -945,8 +945,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BooleanWrapper b = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Superscript;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					BooleanWrapper b = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Superscript;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (b != xf.Font.Superscript)
 						{
@@ -957,7 +957,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Font.Superscript = value;
 					}
@@ -968,8 +968,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					UnderlineStyle u = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Underline;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					UnderlineStyle u = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Underline;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (u != xf.Font.Underline)
 						{
@@ -980,7 +980,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Font.Underline = value;
 					}
@@ -991,8 +991,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					int i = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Index;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					int i = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Font.Index;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (i != xf.Font.Index)
 						{
@@ -1007,7 +1007,7 @@ namespace GrapeCity.SharpCells.MSApi
 			public void Rebind(int index)
 			{
 				// Enumerates the range itself rather than the stored formats.
-				foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in range)
+				foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in range)
 				{
 					xf.Font.Rebind(index);
 				}
@@ -1061,7 +1061,7 @@ namespace GrapeCity.SharpCells.MSApi
 		public override void Merge(bool across)
 		{
 			// Merges the full width of every row, from column 0 through the last column.
-			new MergeRange(Worksheet, top, 0, bottom, SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.ExcelIO.MaxColumnNumber).Merge(across);
+			new MergeRange(Worksheet, top, 0, bottom, GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.ExcelIO.MaxColumnNumber).Merge(across);
 		}
 		
 		class BordersImpl : GrapeCity.SharpCells.Implementation.IBorders
@@ -1100,8 +1100,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					int i = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Borders.ColorIndex;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					int i = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Borders.ColorIndex;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (i != xf.Borders.ColorIndex)
 						{
@@ -1112,7 +1112,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Borders.ColorIndex = value;
 					}
@@ -1124,8 +1124,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BorderLineStyle ls = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Borders.LineStyle;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					BorderLineStyle ls = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Borders.LineStyle;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (ls != xf.Borders.LineStyle)
 						{
@@ -1136,7 +1136,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Borders.LineStyle = value;
 					}
@@ -1148,8 +1148,8 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				get
 				{
-					BorderWeight w = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Borders.Weight;
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					BorderWeight w = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Borders.Weight;
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						if (w != xf.Borders.Weight)
 						{
@@ -1160,7 +1160,7 @@ namespace GrapeCity.SharpCells.MSApi
 				}
 				set
 				{
-					foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+					foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 					{
 						xf.Borders.Weight = value;
 					}
@@ -1171,7 +1171,7 @@ namespace GrapeCity.SharpCells.MSApi
 			{
 				int colorIndex = GetColorIndex(index);
 				// When all entries agree, the color is taken from the first format.
-				return colorIndex == -1 ? System.Drawing.Color.Empty : ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Borders.GetColor(index);
+				return colorIndex == -1 ? System.Drawing.Color.Empty : ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Borders.GetColor(index);
 			}
 			
 			public void SetColor(BordersIndex index, System.Drawing.Color color)
@@ -1181,8 +1181,8 @@ namespace GrapeCity.SharpCells.MSApi
 			
 			public int GetColorIndex(BordersIndex index)
 			{
-				int i = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Borders.GetColorIndex(index);
-				foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+				int i = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Borders.GetColorIndex(index);
+				foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 				{
 					if (i != xf.Borders.GetColorIndex(index))
 					{
@@ -1194,7 +1194,7 @@ namespace GrapeCity.SharpCells.MSApi
 			
 			public void SetColorIndex(BordersIndex index, int colorIndex)
 			{
-				foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+				foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 				{
 					xf.Borders.SetColorIndex(index, colorIndex);
 				}
@@ -1202,8 +1202,8 @@ namespace GrapeCity.SharpCells.MSApi
 			
 			public BorderLineStyle GetLineStyle(BordersIndex index)
 			{
-				BorderLineStyle ls = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Borders.GetLineStyle(index);
-				foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+				BorderLineStyle ls = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Borders.GetLineStyle(index);
+				foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 				{
 					if (ls != xf.Borders.GetLineStyle(index))
 					{
@@ -1215,15 +1215,15 @@ namespace GrapeCity.SharpCells.MSApi
 			
 			public void SetLineStyle(BordersIndex index, BorderLineStyle lineStyle)
 			{
-				foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+				foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 				{
 					xf.Borders.SetLineStyle(index, lineStyle);
 				}
 			}
 			public BorderWeight GetWeight(BordersIndex index)
 			{
-				BorderWeight w = ((SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Borders.GetWeight(index);
-				foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+				BorderWeight w = ((GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf) (xfs[0])).Borders.GetWeight(index);
+				foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 				{
 					if (w != xf.Borders.GetWeight(index))
 					{
@@ -1235,7 +1235,7 @@ namespace GrapeCity.SharpCells.MSApi
 			
 			public void SetWeight(BordersIndex index, BorderWeight borderWeight)
 			{
-				foreach (SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
+				foreach (GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal.Xf xf in xfs)
 				{
 					xf.Borders.SetWeight(index, borderWeight);
 				}

@@ -5,7 +5,7 @@ namespace GrapeCity.SharpCells.MSApi
     using System.Collections;
     using System.Collections.Generic;
     using System.ComponentModel;
-    using Internal = SOLDENIX.ActiveReports.Core.Export.Excel.Page.Internal;
+    using Internal = GrapeCity.ActiveReports.Core.Export.Excel.Page.Internal;
 
     /// <summary>
     /// Range that stands for the whole worksheet; members report sheet limits, while enumeration
