@@ -1,4 +1,4 @@
-using SOLDENIX.Data.Core;
+using GrapeCity.Data.Core;
 using System.Linq;
 using GrapeCity.ActiveReports.Core.Expressions;
 using GrapeCity.ActiveReports.Core.Rdl.R;
