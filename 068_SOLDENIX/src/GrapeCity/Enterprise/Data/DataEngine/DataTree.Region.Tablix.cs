@@ -4,7 +4,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Collections;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using ComponentModel = System.ComponentModel;
 using Serialization = System.Runtime.Serialization;
-using SOLDENIX.Data.DataEngine.Functions;
+using GrapeCity.Data.DataEngine.Functions;
 
 namespace GrapeCity.Enterprise.Data.DataEngine
 {

@@ -4,7 +4,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using ComponentModel = System.ComponentModel;
 using DiagnosticsDebug = System.Diagnostics.DebuggerDisplayAttribute;
 using Serialization = System.Runtime.Serialization;
-using SOLDENIX.Data.DataEngine.Functions;
+using GrapeCity.Data.DataEngine.Functions;
 using System.Diagnostics;
 
 namespace GrapeCity.Enterprise.Data.DataEngine

@@ -8,7 +8,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Def;
 using GrapeCity.Enterprise.Data.Expressions;
 using Def = GrapeCity.Enterprise.Data.DataEngine.Def;
 
-namespace SOLDENIX.Data.DataEngine.Functions
+namespace GrapeCity.Data.DataEngine.Functions
 {
     sealed class AggregateRegion : IAggregateDataProvider
     {

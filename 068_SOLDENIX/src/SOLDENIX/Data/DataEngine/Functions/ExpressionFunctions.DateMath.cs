@@ -3,7 +3,7 @@ using System.Data;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.VisualBasicReplacement;
 
-namespace SOLDENIX.Data.DataEngine.Functions
+namespace GrapeCity.Data.DataEngine.Functions
 {
     internal partial class ExpressionFunctions
     {

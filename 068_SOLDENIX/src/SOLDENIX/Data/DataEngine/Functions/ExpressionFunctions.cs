@@ -3,7 +3,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.VisualBasicReplacement;
 using System;
 
-namespace SOLDENIX.Data.DataEngine.Functions
+namespace GrapeCity.Data.DataEngine.Functions
 {
     internal partial class ExpressionFunctions
     {

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-namespace SOLDENIX.Data.DataEngine.Functions
+namespace GrapeCity.Data.DataEngine.Functions
 {
     internal partial class ExpressionFunctions
     {

@@ -7,7 +7,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Def;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
-namespace SOLDENIX.Data.DataEngine.Functions
+namespace GrapeCity.Data.DataEngine.Functions
 {
     static class GroupFunctionFactory
     {

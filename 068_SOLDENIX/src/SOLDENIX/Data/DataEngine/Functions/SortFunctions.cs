@@ -12,7 +12,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using Def = GrapeCity.Enterprise.Data.DataEngine.Def;
 using Var = GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant;
 
-namespace SOLDENIX.Data.DataEngine.Functions
+namespace GrapeCity.Data.DataEngine.Functions
 {
     static class SortFunctions
     {

@@ -8,7 +8,7 @@ using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
-using SOLDENIX.Data.DataEngine.Functions;
+using GrapeCity.Data.DataEngine.Functions;
 using static GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Eval;
 
 namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
