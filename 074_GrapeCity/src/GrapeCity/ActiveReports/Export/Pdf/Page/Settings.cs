@@ -23,6 +23,8 @@ using GrapeCity.ActiveReports.Document.Drawing.Internal;
 using DateTime = System.DateTime;
 using Color = System.Drawing.Color;
 using FontStyle = GrapeCity.ActiveReports.Drawing.FontStyle;
+using LocalizedDescriptionAttribute = GrapeCity.ActiveReports.Export.Pdf.Internal.LocalizedDescriptionAttribute;
+using DisplayNameResourceAttribute = GrapeCity.ActiveReports.Export.Pdf.Internal.DisplayNameResourceAttribute;
 
 namespace GrapeCity.ActiveReports.Export.Pdf.Page
 {
