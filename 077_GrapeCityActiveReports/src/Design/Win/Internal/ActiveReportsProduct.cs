@@ -1,5 +1,6 @@
 using System;
 using GrapeCity.ActiveReports.Design.Win.Internal;
+using GARRITO;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class ActiveReportsProduct : ProductDescriptor

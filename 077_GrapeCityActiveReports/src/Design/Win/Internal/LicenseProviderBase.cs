@@ -9,6 +9,7 @@ using System.Security.Permissions;
 using GrapeCity.Common;
 using GrapeCity.Licenses;
 using Strings = GrapeCity.ActiveReports.Licensing.Strings;
+using GARRITO;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
