@@ -72,11 +72,11 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       {
         // The alias is matched as the second-to-last name part, so "dbo.t.col" with oldAlias "t"
         // keeps its other parts and only that segment is swapped; the comparison ignores case.
-        if (identifier.Name.Length > 1 && string.Equals(identifier.Name[^2], oldAlias, StringComparison.InvariantCultureIgnoreCase))
+        if (identifier.Name.Length > 1 && string.Equals(identifier.Name[identifier.Name.Length - 2], oldAlias, StringComparison.InvariantCultureIgnoreCase))
         {
           var fields = new string[identifier.Name.Length];
           identifier.Name.CopyTo(fields, 0);
-          fields[^2] = newAlias;
+          fields[fields.Length - 2] = newAlias;
           return new QualifiedNameExpression(fields, source.IsBracketed);
         }
 
@@ -89,7 +89,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
           // the result's name parts come from the parser, not from a direct array edit.
           var sqlDialect = new SqlQueryRenderer(SqlDialect.MsSql);
           newAlias = sqlDialect.EscapeIdentifier(newAlias);
-          return SqlExpression.Parse(newAlias + "." + sqlDialect.EscapeIdentifier(identifier.Name[^1]), SqlDialect.MsSql);
+          return SqlExpression.Parse(newAlias + "." + sqlDialect.EscapeIdentifier(identifier.Name[identifier.Name.Length - 1]), SqlDialect.MsSql);
         }
 
         return source;
@@ -99,11 +99,11 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
       {
         // Unlike a column name, the whole Owner array is the qualifier, so the alias is its last
         // part; an unqualified "*" (empty Owner) is skipped here.
-        if (qualifier.Owner.Length != 0 && string.Equals(qualifier.Owner[^1], oldAlias, StringComparison.InvariantCultureIgnoreCase))
+        if (qualifier.Owner.Length != 0 && string.Equals(qualifier.Owner[qualifier.Owner.Length - 1], oldAlias, StringComparison.InvariantCultureIgnoreCase))
         {
           var fields = new string[qualifier.Owner.Length];
           qualifier.Owner.CopyTo(fields, 0);
-          fields[^1] = newAlias;
+          fields[fields.Length - 1] = newAlias;
           return new WildcardExpression(fields, source.IsBracketed);
         }
 

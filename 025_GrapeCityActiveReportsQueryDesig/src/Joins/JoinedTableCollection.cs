@@ -118,7 +118,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
                 var condition = JoinExtensions.BuildJoinCondition(_schema, leftRel, tableRelation);
                 // Without a foreign-key condition the join falls back to a cross join. The
                 // requested join type is then set on the view model.
-                var join = new JoinClause(leftRel, tableRelation, condition == null ? JoinType.CrossJoin : JoinType.InnerJoin, condition);
+                var join = new JoinClause(leftRel, tableRelation, condition == null ? JoinType.Cross : JoinType.Inner, condition);
                 _query.From.Joins.Add(join);
                 relation = new RelationJoinViewModel(_query, _schema, join) { JoinType = joinType };
             }

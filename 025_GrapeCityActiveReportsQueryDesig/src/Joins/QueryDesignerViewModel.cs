@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using GrapeCity.ActiveReports.QueryDesigner.Resources;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.SchemaModel;
-using GrapeCity.ActiveReports.QueryDesigner.Implementation.Expressions;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.ViewModels;
 
@@ -300,7 +299,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
                 IsValid = false;
         }
 
-        private bool HasNoCommonColumns(RelationJoinViewModel rel) => !SchemaTableExtensions.GetTable(dataSchema, rel.TableRelation).Columns.Select(x => x.Name).ToList().Intersect(Columns.GetColumnNames()).Any();
+        private bool HasNoCommonColumns(RelationJoinViewModel rel) => !SchemaTableExtensions.GetTable(dataSchema, rel.TableRelation).Columns.Select(x => x.Name).ToList().Intersect(Columns.GetOutputNames()).Any();
 
         private void AddTableColumns(RelationJoinViewModel rel)
         {
@@ -363,7 +362,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
         {
             // Names are compared upper-cased, so "Id" and "ID" count as duplicates and are
             // reported upper-cased.
-            return from x in Columns.GetColumnNames().Select(x => x.ToUpper()).GroupBy(x => x)
+            return from x in Columns.GetOutputNames().Select(x => x.ToUpper()).GroupBy(x => x)
                    where x.Count() > 1
                    select x.Key;
         }

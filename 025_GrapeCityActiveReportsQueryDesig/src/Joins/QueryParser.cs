@@ -1,5 +1,6 @@
 using System;
 using GrapeCity.ActiveReports.QueryDesigner.Resources;
+using Irony;
 using Irony.Parsing;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins;
@@ -38,7 +39,7 @@ internal class QueryParser
 
 	private string FindFirstError(ParseTree currentParseTree)
 	{
-		ParserMessage parserMessage = currentParseTree.ParserMessages[0];
+		LogMessage parserMessage = currentParseTree.ParserMessages[0];
 
 		return string.Format(ParserResources.ErrAtLineColumn, parserMessage.Location.Line, parserMessage.Location.Column, parserMessage);
 	}

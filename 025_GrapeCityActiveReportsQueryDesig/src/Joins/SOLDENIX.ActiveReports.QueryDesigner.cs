@@ -946,7 +946,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
                 return defaultValue;
             }
 
-            return pf.ConvertTo(value, type);
+            return ValueConverter.ConvertTo(value, type);
         }
     }
 
