@@ -245,7 +245,7 @@ namespace Teltavik.Slp.AppLogic
             ArrayList aScaleList = new ArrayList();
 
             if (m_ImportSettings == null) return SlpErrCode.NoSetupData;
-            if (!m_SlpClient.IsOperationSupported(SlpOperationId.PLU_IMPORT)) return SlpErrCode.OperationNotSupported;
+            if (!m_SlpClient.IsOperationSupported(SlpOperationId.HostImport)) return SlpErrCode.OperationNotSupported;
 
             try
             {
@@ -583,7 +583,7 @@ namespace Teltavik.Slp.AppLogic
                 if (SlpApp.theApp.theSetup.m_CustLog.m_bPluImport && aChangedPlus.Count > 0)
                 {
                     ArrayList aPluList = m_SlpClient.GetLogData(aChangedPlus, strDbName, m_ImportSettings.m_sFilePath);
-                    m_SlpClient.WriteImportLog(SlpCustLogType.PLU, aPluList, null);
+                    m_SlpClient.WriteImportLog(SlpCustLogType.PLU_IMPORT, aPluList, null);
                 }
                 //PLU取込送信ログ
                 if (SlpApp.theApp.theSetup.m_CustLog.m_bTextImportSend && aChangedPlus.Count > 0)
@@ -592,7 +592,7 @@ namespace Teltavik.Slp.AppLogic
                     m_SlpClient.WriteImportLog(SlpCustLogType.PLU_SEND, aPluList, aScaleStatusList);
                 }
                 //取込結果ログ
-                m_SlpClient.WriteImportLog(SlpCustLogType.EXEC_RESULT, null, aScaleStatusList);
+                m_SlpClient.WriteImportLog(SlpCustLogType.SCALE_STATUS, null, aScaleStatusList);
                 Utils.SlpUtils.RewriteCustomLogLastWriteTime(progress);
 
                 if (err == SlpErrCode.OK)

@@ -79,7 +79,7 @@ namespace Teltavik.Slp.AppLogic
                 return SlpErrCode.SetupLoadError;
             }
 
-            if (!m_SlpClient.IsOperationSupported(SlpOperationId.OP_IMPORT))
+            if (!m_SlpClient.IsOperationSupported(SlpOperationId.HostImport))
             {
                 return SlpErrCode.OperationNotSupported;
             }
@@ -306,16 +306,16 @@ namespace Teltavik.Slp.AppLogic
                 if (SlpApp.theApp.theSetup.m_CustLog.m_bTextImportSend == true && aMsgModified.Count > 0)
                 {
                     ArrayList aLogData = m_SlpClient.GetLogData(aMsgModified, sDbName, m_ImportSettings.m_sFilePath);
-                    m_SlpClient.WriteImportLog(SlpCustLogType.PUT, aLogData, aScales);
+                    m_SlpClient.WriteImportLog(SlpCustLogType.TEXT_IMPORT_SEND, aLogData, aScales);
                 }
 
                 if (SlpApp.theApp.theSetup.m_CustLog.m_bTextImportSend == true && aPluModified.Count > 0)
                 {
                     ArrayList aLogData = m_SlpClient.GetLogData(aPluModified, sDbName, m_ImportSettings.m_sFilePath);
-                    m_SlpClient.WriteImportLog(SlpCustLogType.PUT, aLogData, aScales);
+                    m_SlpClient.WriteImportLog(SlpCustLogType.TEXT_IMPORT_SEND, aLogData, aScales);
                 }
 
-                m_SlpClient.WriteImportLog(SlpCustLogType.END, null, aScales);
+                m_SlpClient.WriteImportLog(SlpCustLogType.SCALE_STATUS, null, aScales);
 
                 SlpUtils.RewriteCustomLogLastWriteTime(progress);
 

@@ -82,7 +82,7 @@ namespace Teltavik.Slp.AppLogic
 
             if (m_ImportSettings == null)
                 return SlpErrCode.NoSetupData;
-            if (m_SlpClient.IsOperationSupported(SlpOperationId.SLP_IMPORT) == false)
+            if (m_SlpClient.IsOperationSupported(SlpOperationId.HostImport) == false)
                 return SlpErrCode.OperationNotSupported;
 
             try
@@ -360,9 +360,9 @@ namespace Teltavik.Slp.AppLogic
                 if ((SlpApp.theApp.theSetup.m_CustLog.m_bTextImportSend == true) && (aModifiedRecords.Count > 0))
                 {
                     ArrayList aTxtLog = m_SlpClient.GetLogData(aModifiedRecords, sDb, m_ImportSettings.m_sFilePath);
-                    m_SlpClient.WriteImportLog(SlpCustLogType.TEXT_SEND, aTxtLog, aStatus);
+                    m_SlpClient.WriteImportLog(SlpCustLogType.TEXT_IMPORT_SEND, aTxtLog, aStatus);
                 }
-                m_SlpClient.WriteImportLog(SlpCustLogType.SCALE_UPDATE, null, aStatus);
+                m_SlpClient.WriteImportLog(SlpCustLogType.SCALE_STATUS, null, aStatus);
                 SlpUtils.RewriteCustomLogLastWriteTime(progress);
 
                 if (nError == SlpErrCode.OK)

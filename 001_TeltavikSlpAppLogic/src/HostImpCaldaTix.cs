@@ -118,7 +118,7 @@ namespace Teltavik.Slp.AppLogic
 				return SlpErrCode.InternalSoftError;
 			}
 
-			if (!m_SlpClient.IsOperationSupported(SlpOperationId.OPERATION_TYPE_UPDATE))
+			if (!m_SlpClient.IsOperationSupported(SlpOperationId.HostImport))
 			{
 				// Permission denied.
 				return SlpErrCode.OperationNotAllowed;
@@ -293,19 +293,19 @@ namespace Teltavik.Slp.AppLogic
                 if (SlpApp.theApp.theSetup.m_CustLog.m_bPluImport && aModifiedRecords.Count > 0)
                 {
                     ArrayList aLog = m_SlpClient.GetLogData(aModifiedRecords, dbName, m_ImportSettings.m_sFilePath);
-                    m_SlpClient.WriteImportLog(SlpCustLogType.LOG_TYPE_PLU_IMPORT, aLog, null);
+                    m_SlpClient.WriteImportLog(SlpCustLogType.PLU_IMPORT, aLog, null);
                 }
 
                 //如果開啟 Scale Import Send Log
                 if (SlpApp.theApp.theSetup.m_CustLog.m_bTextImportSend && aModifiedRecords.Count > 0)
                 {
                     ArrayList aLog = m_SlpClient.GetLogData(aModifiedRecords, dbName, m_ImportSettings.m_sFilePath);
-                    m_SlpClient.WriteImportLog(SlpCustLogType.LOG_TYPE_SCALE_IMPORT_SEND,  aLog, statusList);
+                    m_SlpClient.WriteImportLog(SlpCustLogType.TEXT_IMPORT_SEND,  aLog, statusList);
                 }
 
                 // The result log is written on every pass through here, even when nothing was
                 // modified.
-                m_SlpClient.WriteImportLog(SlpCustLogType.LOG_TYPE_SCALE_IMPORT_RESULT,  null, statusList);
+                m_SlpClient.WriteImportLog(SlpCustLogType.SCALE_STATUS,  null, statusList);
 				SlpUtils.RewriteCustomLogLastWriteTime(progress);
 				if (errCode == SlpErrCode.OK)
 				{

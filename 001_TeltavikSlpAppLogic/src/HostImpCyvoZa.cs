@@ -192,7 +192,7 @@ namespace Teltavik.Slp.AppLogic
                 return SlpErrCode.UserCancel;
             }
 
-            if (!m_SlpClient.IsOperationSupported(SlpOperationId.PLU_IMPORT))
+            if (!m_SlpClient.IsOperationSupported(SlpOperationId.HostImport))
             {
                 return SlpErrCode.OperationNotSupported;
             }
@@ -491,15 +491,15 @@ namespace Teltavik.Slp.AppLogic
                 if (SlpApp.theApp.theSetup.m_CustLog.m_bPluImport && aPluChangedRecords.Count > 0)
                 {
                     ArrayList logData = m_SlpClient.GetLogData(aPluChangedRecords, sDatabasePath, m_ImportSettings.m_sFilePath);
-                    m_SlpClient.WriteImportLog(SlpCustLogType.SLPLOG_PLUIMPORT, logData, null);
+                    m_SlpClient.WriteImportLog(SlpCustLogType.PLU_IMPORT, logData, null);
                 }
 
                 if (SlpApp.theApp.theSetup.m_CustLog.m_bTextImportSend && aPluChangedRecords.Count > 0)
                 {
                     ArrayList logData = m_SlpClient.GetLogData(aPluChangedRecords, sDatabasePath, m_ImportSettings.m_sFilePath);
-                    m_SlpClient.WriteImportLog(SlpCustLogType.SLPLOG_PLUIMPORTSEND, logData, aScaleStatusList);
+                    m_SlpClient.WriteImportLog(SlpCustLogType.TEXT_IMPORT_SEND, logData, aScaleStatusList);
                 }
-                m_SlpClient.WriteImportLog(SlpCustLogType.SLPLOG_PLUIMPORTV2, null, aScaleStatusList);
+                m_SlpClient.WriteImportLog(SlpCustLogType.SCALE_STATUS, null, aScaleStatusList);
 
                 SlpUtils.RewriteCustomLogLastWriteTime(progress);
 

@@ -82,7 +82,7 @@ namespace Teltavik.Slp.AppLogic
                 return SlpErrCode.NoSetupData;
             }
 
-            if (m_SlpClient.IsOperationSupported(SlpOperationId.IMPORT) == false)
+            if (m_SlpClient.IsOperationSupported(SlpOperationId.HostImport) == false)
             {
                 return SlpErrCode.OperationNotAllowed;
             }
@@ -223,14 +223,14 @@ namespace Teltavik.Slp.AppLogic
                 if (SlpApp.theApp.theSetup.m_CustLog.m_bPluImport && aModifiedRecords.Count > 0)
                 {
                     ArrayList aLogData = m_SlpClient.GetLogData(aModifiedRecords, sDbName, m_ImportSettings.m_sFilePath);
-                    m_SlpClient.WriteImportLog(SlpCustLogType.LG_PLU_IMPORT, aLogData, null);
+                    m_SlpClient.WriteImportLog(SlpCustLogType.PLU_IMPORT, aLogData, null);
                 }
                 if (SlpApp.theApp.theSetup.m_CustLog.m_bTextImportSend && aModifiedRecords.Count > 0)
                 {
                     ArrayList aLogData = m_SlpClient.GetLogData(aModifiedRecords, sDbName, m_ImportSettings.m_sFilePath);
-                    m_SlpClient.WriteImportLog(SlpCustLogType.LG_TEXT_IMPORT_SEND, aLogData, aScaleStatusList);
+                    m_SlpClient.WriteImportLog(SlpCustLogType.TEXT_IMPORT_SEND, aLogData, aScaleStatusList);
                 }
-                m_SlpClient.WriteImportLog(SlpCustLogType.LG_TEXT_IMPORT_LOAD, null, aScaleStatusList);
+                m_SlpClient.WriteImportLog(SlpCustLogType.SCALE_STATUS, null, aScaleStatusList);
 
                 // Rewrite custom log last write time. Host import may cause real write time changing.
                 SlpUtils.RewriteCustomLogLastWriteTime(progress);

@@ -139,7 +139,7 @@ namespace Teltavik.Slp.AppLogic {
             SlpErrCode nErr = SlpErrCode.OK;
             if ( nTableId == SlpDataTableId.PLU ) {
                 object generalSetup;
-                this.m_SlpClient.GetSetupObject( SlpSetupType.SLP_SETUP_GENERAL, false, out generalSetup );
+                this.m_SlpClient.GetSetupObject( SlpSetupType.GeneralSettings, false, out generalSetup );
                 if ( !((SlpGeneralSetup)generalSetup).m_aSettings.GetSetting( 1 ) ) {
                     for ( int nTable = 501; nTable <= 504; nTable++ ) {
                         nErr = this.m_SlpClient.GetTable( (SlpDataTableId)nTable ).Delete( nPluNo, nPluNo );
@@ -206,7 +206,7 @@ namespace Teltavik.Slp.AppLogic {
             InitPluFields();
             InitPromotionFields();
 
-            if ( !this.m_SlpClient.IsOperationSupported( SlpOperationId.OPER_PLU_IMPORT ) ) {
+            if ( !this.m_SlpClient.IsOperationSupported( SlpOperationId.HostImport ) ) {
                 return SlpErrCode.OperationNotSupported;
             }
 
@@ -377,13 +377,13 @@ namespace Teltavik.Slp.AppLogic {
 
                 if ( SlpApp.theApp.theSetup.m_CustLog.m_bPluImport && aAddedRecordIdValues.Count > 0 ) {
                     ArrayList aLogData = this.m_SlpClient.GetLogData( aAddedRecordIdValues, sSource, m_ImportSettings.m_sFilePath );
-                    this.m_SlpClient.WriteImportLog( SlpCustLogType.SLP_LOG_F_P_DATA, aLogData, null );
+                    this.m_SlpClient.WriteImportLog( SlpCustLogType.PLU_IMPORT, aLogData, null );
                 }
                 if ( SlpApp.theApp.theSetup.m_CustLog.m_bTextImportSend && aAddedRecordIdValues.Count > 0 ) {
                     ArrayList aLogData = this.m_SlpClient.GetLogData( aAddedRecordIdValues, sSource, m_ImportSettings.m_sFilePath );
-                    this.m_SlpClient.WriteImportLog( SlpCustLogType.SLP_LOG_PBS_DATA, aLogData, aStatusList );
+                    this.m_SlpClient.WriteImportLog( SlpCustLogType.TEXT_IMPORT_SEND, aLogData, aStatusList );
                 }
-                this.m_SlpClient.WriteImportLog( SlpCustLogType.SLP_LOG_IMPORT, null, aStatusList );
+                this.m_SlpClient.WriteImportLog( SlpCustLogType.SCALE_STATUS, null, aStatusList );
                 SlpUtils.RewriteCustomLogLastWriteTime( progress );
 
                 // Promotions are skipped in stand-alone mode. They produce no scale commands;
@@ -633,7 +633,7 @@ namespace Teltavik.Slp.AppLogic {
 
         private DataOpType GetOperation( string[] aItem ) {
             if ( Convert.ToInt32( aItem[4] ) == 0 ) {
-                return DataOpType.ANY;
+                return DataOpType.Update;
             }
             return DataOpType.Delete;
         }
@@ -846,7 +846,7 @@ namespace Teltavik.Slp.AppLogic {
 			m_aPluFieldIds.Add( 4 );
             m_aPluFieldIds.Add(73);
 
-			if ( !this.m_SlpClient.IsOperationSupported( SlpOperationId.OPER_MESSAGE_IMPORT ) ) {
+			if ( !this.m_SlpClient.IsOperationSupported( SlpOperationId.HostImport ) ) {
 				return SlpErrCode.OperationNotSupported;
 			}
 
@@ -1018,13 +1018,13 @@ namespace Teltavik.Slp.AppLogic {
 
 				if ( SlpApp.theApp.theSetup.m_CustLog.m_bPluImport && aAddedRecordIdValues.Count > 0 ) {
 					ArrayList aLogData = this.m_SlpClient.GetLogData( aAddedRecordIdValues, sSource, m_ImportSettings.m_sFilePath );
-					this.m_SlpClient.WriteImportLog( SlpCustLogType.SLP_LOG_F_P_DATA, aLogData, null );
+					this.m_SlpClient.WriteImportLog( SlpCustLogType.PLU_IMPORT, aLogData, null );
 				}
 				if ( SlpApp.theApp.theSetup.m_CustLog.m_bTextImportSend && aAddedRecordIdValues.Count > 0 ) {
 					ArrayList aLogData = this.m_SlpClient.GetLogData( aAddedRecordIdValues, sSource, m_ImportSettings.m_sFilePath );
-					this.m_SlpClient.WriteImportLog( SlpCustLogType.SLP_LOG_PBS_DATA, aLogData, aStatusList );
+					this.m_SlpClient.WriteImportLog( SlpCustLogType.TEXT_IMPORT_SEND, aLogData, aStatusList );
 				}
-				this.m_SlpClient.WriteImportLog( SlpCustLogType.SLP_LOG_IMPORT, null, aStatusList );
+				this.m_SlpClient.WriteImportLog( SlpCustLogType.SCALE_STATUS, null, aStatusList );
 				SlpUtils.RewriteCustomLogLastWriteTime( progress );
 
 			} catch ( Exception ex ) {
@@ -1072,7 +1072,7 @@ namespace Teltavik.Slp.AppLogic {
 		/// linking step depends on that pairing.
 		/// </summary>
 		private SlpErrCode DealWithItemIngred( StreamReader streamReader, ArrayList aDateList ) {
-			MsgTextTable aTable = new MsgTextTable( MsgTextType.DESC_INGREDIENTS );
+			MsgTextTable aTable = new MsgTextTable( MsgTextType.Ingredients );
 			ArrayList aValues = null;
 			string[] aItem;
 			SlpDbField aField;
@@ -1111,7 +1111,7 @@ namespace Teltavik.Slp.AppLogic {
 						this.AddFieldValue( aField, sFieldValue, ref aValues );
 					}
 					this.m_aMsgRecords.Add( aValues );
-					this.m_aMsgOps.Add( DataOpType.ANY );
+					this.m_aMsgOps.Add( DataOpType.Update );
 				}
 				return SlpErrCode.OK;
 			} catch {

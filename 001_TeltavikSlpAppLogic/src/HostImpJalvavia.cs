@@ -67,7 +67,7 @@ namespace Teltavik.Slp.AppLogic
                 return SlpErrCode.TextFormatError;
             }
 
-            if (!m_SlpClient.IsOperationSupported(SlpOperationId.SLP_OP_SCLIMPORT_BEGIN))
+            if (!m_SlpClient.IsOperationSupported(SlpOperationId.HostImport))
             {
                 return SlpErrCode.InternalSoftError;
             }
@@ -236,14 +236,14 @@ namespace Teltavik.Slp.AppLogic
                 if (SlpApp.theApp.theSetup.m_CustLog.m_bPluImport && aModifiedRecords.Count > 0)
                 {
                     ArrayList logData = m_SlpClient.GetLogData(aModifiedRecords, dbName, m_ImportSettings.m_sFilePath);
-                    m_SlpClient.WriteImportLog(SlpCustLogType.SLPLOG_PLU_IMPORT, logData, null);
+                    m_SlpClient.WriteImportLog(SlpCustLogType.PLU_IMPORT, logData, null);
                 }
                 if (SlpApp.theApp.theSetup.m_CustLog.m_bTextImportSend && aModifiedRecords.Count > 0)
                 {
                     ArrayList logData = m_SlpClient.GetLogData(aModifiedRecords, dbName, m_ImportSettings.m_sFilePath);
-                    m_SlpClient.WriteImportLog(SlpCustLogType.SLPLOG_TEXT_SEND, logData, scaleList);
+                    m_SlpClient.WriteImportLog(SlpCustLogType.TEXT_IMPORT_SEND, logData, scaleList);
                 }
-                m_SlpClient.WriteImportLog(SlpCustLogType.SLPLOG_TEXT, null, scaleList);
+                m_SlpClient.WriteImportLog(SlpCustLogType.SCALE_STATUS, null, scaleList);
                 SlpUtils.RewriteCustomLogLastWriteTime(progress);
             }
             catch (Exception e)

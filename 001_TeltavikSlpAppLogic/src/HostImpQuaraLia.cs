@@ -133,7 +133,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 return SlpErrCode.InvalidParameter;
             }
-            if (!m_SlpClient.IsOperationSupported(SlpOperationId.SLP_OP_SET_FILE))
+            if (!m_SlpClient.IsOperationSupported(SlpOperationId.HostImport))
             {
                 return SlpErrCode.OperationNotSupported;
             }
@@ -404,20 +404,20 @@ namespace Teltavik.Slp.AppLogic
                         ArrayList oData = this.m_SlpClient.GetLogData(aModifiedRecords, sDbName, this.m_ImportSettings.m_sFilePath);
 
                         //Output Custom Log
-                        this.m_SlpClient.WriteImportLog(SlpCustLogType.SLP_LOG_TYPE_PLU_IMPORT, oData, null);
+                        this.m_SlpClient.WriteImportLog(SlpCustLogType.PLU_IMPORT, oData, null);
                     }
                     if (SlpApp.theApp.theSetup.m_CustLog.m_bTextImportSend && aModifiedRecords.Count > 0)
                     {
                         ArrayList oData = this.m_SlpClient.GetLogData(aModifiedRecords, sDbName, this.m_ImportSettings.m_sFilePath);
 
                         //Output Custom Log
-                        this.m_SlpClient.WriteImportLog(SlpCustLogType.SLP_LOG_TYPE_TEXT_IMPORT_SEND, oData, sysDt);
+                        this.m_SlpClient.WriteImportLog(SlpCustLogType.TEXT_IMPORT_SEND, oData, sysDt);
                     }
 
                     
                     // The day-update log is written for every file, even when nothing was
                     // modified.
-                    this.m_SlpClient.WriteImportLog(SlpCustLogType.SLP_LOG_TYPE_DAY_UPDATE, null, sysDt);
+                    this.m_SlpClient.WriteImportLog(SlpCustLogType.SCALE_STATUS, null, sysDt);
                     SlpUtils.RewriteCustomLogLastWriteTime(progress);
 
                     if (nErrCode == SlpErrCode.OK)

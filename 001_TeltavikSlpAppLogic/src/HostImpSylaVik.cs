@@ -278,7 +278,7 @@ public class HostImpSylaVik
 		{
 			if ( ! bIsQuoteField && IsDelim( aChars, nIdx, cDelim ) )
 				return true;
-			if ( bIsQuoteField && m_ImportSettings.m_TextFormat != TextFormat.CSV )
+			if ( bIsQuoteField && m_ImportSettings.m_TextFormat != TextFormat.comma )
 				return false;
 			// A closing quote counts only when followed by a delimiter or line end, so an embedded
 			// quote does not end the field.
@@ -505,7 +505,7 @@ public class HostImpSylaVik
 							else if ( (int)(aTextFieldIds[nColNum] ) == (int)SylaVikFieldId.HostFlag )
 							{
 								bool increment = sValue == "1";
-								nFlag = SlpApp.PluTable.ChangeControlFlag(nFlag, SlpApp.PluCtrlFlagIdx.Active, increment);
+								nFlag = SlpApp.PluTable.ChangeControlFlag(nFlag, SlpApp.PluCtrlFlagIdx.IsHostSupported, increment);
 							}
 							else if ( (int)(aTextFieldIds[nColNum] ) == (int)SylaVikFieldId.HostCtrlFlag )
 							{
@@ -672,10 +672,10 @@ public class HostImpSylaVik
 			// Bad item numbers are collected per import; ProcDataLines adds to this list, so it
 			// must be emptied before parsing.
 			m_aBadPlus.Clear();
-			if ( ! m_SlpClient.IsOperationSupported( SlpOperationId.HostSend ) )
+			if ( ! m_SlpClient.IsOperationSupported( SlpOperationId.HostImport ) )
 				return SlpErrCode.OperationNotSupported;
 
-			if ( m_ImportSettings.m_TextFormat == TextFormat.TAB )
+			if ( m_ImportSettings.m_TextFormat == TextFormat.tab )
 				cDelim = '\t';
 
 			SlpDbTable slpTable = m_SlpClient.GetTable( (SlpDataTableId)m_ImportSettings.m_nImportData );

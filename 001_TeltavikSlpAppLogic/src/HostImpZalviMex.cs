@@ -1211,7 +1211,7 @@ namespace Teltavik.Slp.AppLogic
             if (m_ImportSettings == null)
                 return SlpErrCode.InternalSoftError;
 
-            if (!m_SlpClient.IsOperationSupported(SlpOperationId.SLP_OPERATION_DOWNLOAD_DATA))
+            if (!m_SlpClient.IsOperationSupported(SlpOperationId.HostImport))
                 return SlpErrCode.OperationNotAllowed;
             try
             {
@@ -1521,7 +1521,7 @@ namespace Teltavik.Slp.AppLogic
             if (m_ImportSettings == null)
                 return SlpErrCode.InternalSoftError;
 
-            if (!m_SlpClient.IsOperationSupported(SlpOperationId.SLP_OPERATION_DOWNLOAD_DATA))
+            if (!m_SlpClient.IsOperationSupported(SlpOperationId.HostImport))
                 return SlpErrCode.OperationNotAllowed;
 
             try

@@ -55,7 +55,7 @@ namespace Teltavik.Slp.AppLogic
 				return SlpErrCode.NoSetupData;
 			}
 
-			if (!m_SlpClient.IsOperationSupported(SlpOperationId.SLPOP_IMPORT))
+			if (!m_SlpClient.IsOperationSupported(SlpOperationId.HostImport))
 			{
 				// Feature not supported
 				return SlpErrCode.OperationNotSupported;
@@ -200,7 +200,7 @@ namespace Teltavik.Slp.AppLogic
 				return SlpErrCode.NoSetupData;
 			}
 
-			if (!m_SlpClient.IsOperationSupported(SlpOperationId.SLPOP_IMPORT))
+			if (!m_SlpClient.IsOperationSupported(SlpOperationId.HostImport))
 			{
 				// Feature not supported
 				return SlpErrCode.OperationNotSupported;
@@ -343,7 +343,7 @@ namespace Teltavik.Slp.AppLogic
 				return SlpErrCode.NoSetupData;
 			}
 
-			if (!m_SlpClient.IsOperationSupported(SlpOperationId.SLPOP_IMPORT))
+			if (!m_SlpClient.IsOperationSupported(SlpOperationId.HostImport))
 			{
 				// Feature not supported
 				return SlpErrCode.OperationNotSupported;

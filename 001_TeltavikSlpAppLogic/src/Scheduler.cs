@@ -123,25 +123,25 @@ namespace Teltavik.Slp.AppLogic
 		/// <summary>
 		/// Scheduler operations
 		/// </summary>
-		static public SlpOperationId [] aSlpOpIds = {	SlpOperationId.None,
-												 SlpOperationId.DbRemoveBackups,
-												 SlpOperationId.DbBackup,
-												 SlpOperationId.DbLoadBatches,
-												 SlpOperationId.None,
-												 SlpOperationId.None,
-												 SlpOperationId.None,
-												 SlpOperationId.None,
-												 SlpOperationId.None,
-												 SlpOperationId.None,
-												 SlpOperationId.TxtExport,
-												 SlpOperationId.None,
-												 SlpOperationId.None,
-												 SlpOperationId.None,
-												 SlpOperationId.None,
-												 SlpOperationId.None,
-												 SlpOperationId.TxtExport,
-												 SlpOperationId.None,
-												 SlpOperationId.None};
+		static public SlpOperationId [] aSlpOpIds = {	SlpOperationId.none,
+												 SlpOperationId.BackupRestore,
+												 SlpOperationId.BackupRestore,
+												 SlpOperationId.BatchMode,
+												 SlpOperationId.none,
+												 SlpOperationId.none,
+												 SlpOperationId.none,
+												 SlpOperationId.none,
+												 SlpOperationId.none,
+												 SlpOperationId.none,
+												 SlpOperationId.TextExport,
+												 SlpOperationId.none,
+												 SlpOperationId.none,
+												 SlpOperationId.none,
+												 SlpOperationId.none,
+												 SlpOperationId.none,
+												 SlpOperationId.TextExport,
+												 SlpOperationId.none,
+												 SlpOperationId.none};
 
 
 		/// <summary>
@@ -155,8 +155,8 @@ namespace Teltavik.Slp.AppLogic
 				ScheduleOpType nScheduleOpType = 0;
 
 				// One entry is made per op type from Export through ExportPluProd. Types beyond
-				// aSlpOpIds get SlpOperationId.None.
-				for (nScheduleOpType = ScheduleOpType.Export; nScheduleOpType <= ScheduleOpType.ExportPluProd; ++nScheduleOpType)
+				// aSlpOpIds get SlpOperationId.none.
+				for (nScheduleOpType = ScheduleOpType.TextExport; nScheduleOpType <= ScheduleOpType.ExportPluTotal; ++nScheduleOpType)
 				{
 					ScheduleOpDef ScheduleOp;
 					if ((int)nScheduleOpType < aSlpOpIds.Length)
@@ -165,7 +165,7 @@ namespace Teltavik.Slp.AppLogic
 					}
 					else
 					{
-						ScheduleOp = new ScheduleOpDef(nScheduleOpType, SlpOperationId.None);
+						ScheduleOp = new ScheduleOpDef(nScheduleOpType, SlpOperationId.none);
 					}
 
 					OpList.Add(ScheduleOp);
@@ -460,7 +460,7 @@ namespace Teltavik.Slp.AppLogic
 					}
 
 					object dbSettings;
-					slpClient.GetSetupObject(SlpSetupType.DbInfo, true, out dbSettings);
+					slpClient.GetSetupObject(SlpSetupType.dbSettings, true, out dbSettings);
 					SlpDbDef defDatabase = ((SlpDbSettings)dbSettings).GetSingleFileDbDef();
 					if (defDatabase.m_nDbEngine == SlpDbEngine.Firebird) {
 						//If the path does not exist, then create one.
@@ -470,16 +470,16 @@ namespace Teltavik.Slp.AppLogic
 							Directory.CreateDirectory(Path.GetDirectoryName(defDatabase.m_sDbName));
 						}
 
-						slpClient.PutSetupObject(SlpSetupType.DbInfo, dbSettings);
+						slpClient.PutSetupObject(SlpSetupType.dbSettings, dbSettings);
 					}
 					// LockSetupObject(.., false) releases the DbInfo lock, which
 					// GetSetupObject(.., true) presumably took.
-					slpClient.LockSetupObject(SlpSetupType.DbInfo, false);
+					slpClient.LockSetupObject(SlpSetupType.dbSettings, false);
 				}
 			}
 			catch (Exception e) {
 				theApp.m_EventLog.LogException(e);
-				slpClient.LockSetupObject(SlpSetupType.DbInfo, false);
+				slpClient.LockSetupObject(SlpSetupType.dbSettings, false);
 			}
 		}
 
@@ -490,8 +490,8 @@ namespace Teltavik.Slp.AppLogic
 		{
 			// Start does nothing unless scheduled ops, meat cut receive or promotions are
 			// supported.
-			if (!theApp.theSetup.IsOperationSupported(SlpOperationId.SchedOps) && 
-				!theApp.theSetup.IsOperationSupported(SlpOperationId.AlrezaMeatCutReceive) 
+			if (!theApp.theSetup.IsOperationSupported(SlpOperationId.Scheduler) && 
+				!theApp.theSetup.IsOperationSupported(SlpOperationId.MeatCutTestBuyItem) 
 				&& !theApp.theSetup.IsDataSupported(SlpDataTableId.Promotion))
 			{
 				//	Exit if no scheduled operations are supported
@@ -613,7 +613,7 @@ namespace Teltavik.Slp.AppLogic
 						setupLock.RefreshLock(true);
 
 						//	Delete item if required & finished
-						if (item.m_bDeleteWhenFinished && item.m_nRepeatType <= ScheduleRepeatType.Once && item.m_nLastResult == SlpErrCode.OK)
+						if (item.m_bDeleteWhenFinished && item.m_nRepeatType <= ScheduleRepeatType.OnceOnly && item.m_nLastResult == SlpErrCode.OK)
 						{
 							((ArrayList)theApp.theSetup.m_ScheduledOps.m_aOps).Remove(item);
 							--i;
@@ -638,7 +638,7 @@ namespace Teltavik.Slp.AppLogic
 		{
 			// Only DbBackup skips OpenDbForOp, because BackupDatabase works from the db id by
 			// itself.
-			if (item.m_nScheduleOpType == ScheduleOpType.DbBackup)
+			if (item.m_nScheduleOpType == ScheduleOpType.BackupDb)
 			{
                 return false;
 			}
@@ -656,7 +656,7 @@ namespace Teltavik.Slp.AppLogic
 		{
 			SlpErrCode error = SlpErrCode.OK;
 			SlpErrCode scaleError = SlpErrCode.OK;
-			var status = SlpScaleCmdStatus.Scanning;
+			var status = SlpScaleCmdStatus.Waiting;
 
 			int scaleErrorCode = 0;
 			Hashtable scalesSucceeded = new Hashtable();
@@ -668,7 +668,7 @@ namespace Teltavik.Slp.AppLogic
 			// poll returned.
 			SlpTimer slpTimer = new SlpTimer(300000L);
 			while(error == SlpErrCode.OK && !slpTimer.IsTimedOut() &&
-				(status == SlpScaleCmdStatus.Scanning || status == SlpScaleCmdStatus.Processing))
+				(status == SlpScaleCmdStatus.Waiting || status == SlpScaleCmdStatus.Executing))
 			{
 				if ((error = slpClient.GetScaleOpStatus(nReqId, 
 					out status, out scaleError, out scaleErrorCode, out scalesSucceeded, 
@@ -737,7 +737,7 @@ namespace Teltavik.Slp.AppLogic
 					{
 						switch(item.m_nScheduleOpType)
 						{
-							case ScheduleOpType.ProdReceive:
+							case ScheduleOpType.ReadTotalsFromScales:
 								if (slpClient.ReceiveProdFromScale((ArrayList)item.m_aRetryScaleIds, out reqId) == SlpErrCode.OK &&
 									reqId >= 0)
 								{
@@ -745,7 +745,7 @@ namespace Teltavik.Slp.AppLogic
 									break;
 								}
 								break;
-							case ScheduleOpType.AlrezaMeatCutReceive:
+							case ScheduleOpType.TransactionData:
 								if (slpClient.ReceiveTransactionFromScale(out reqId) == SlpErrCode.OK
 									&& reqId >= 0)
 								{
@@ -780,7 +780,7 @@ namespace Teltavik.Slp.AppLogic
 		private bool IsNeedReReceive(ScheduleItem item, int nScaleErrorCode)
 		{
 			ScheduleOpType nOptype = item.m_nScheduleOpType;
-			bool bRet = (nOptype == ScheduleOpType.ProdReceive|| nOptype== ScheduleOpType.AlrezaMeatCutReceive) && 
+			bool bRet = (nOptype == ScheduleOpType.ReadTotalsFromScales|| nOptype== ScheduleOpType.TransactionData) && 
 				(nScaleErrorCode == (int)SlpAppErrCode.ERR_RETRY);
 			return bRet;
 		}
@@ -797,7 +797,7 @@ namespace Teltavik.Slp.AppLogic
 		{
 			SlpErrCode error = SlpErrCode.OK;
 			SlpErrCode scaleError = SlpErrCode.OK;
-			var status = SlpScaleCmdStatus.Scanning;
+			var status = SlpScaleCmdStatus.Waiting;
 
 			int scaleErrorCode = 0;
 			Hashtable scalesSucceeded = new Hashtable();
@@ -807,7 +807,7 @@ namespace Teltavik.Slp.AppLogic
 
 			SlpTimer slpTimer = new SlpTimer(300000L);
 			while(error == SlpErrCode.OK && !slpTimer.IsTimedOut() &&
-				(status == SlpScaleCmdStatus.Scanning || status == SlpScaleCmdStatus.Processing))
+				(status == SlpScaleCmdStatus.Waiting || status == SlpScaleCmdStatus.Executing))
 			{
 				if ((error = slpClient.GetScaleOpStatus(nReqId, 
 					out status, out scaleError, out scaleErrorCode, out scalesSucceeded, 
@@ -897,15 +897,15 @@ namespace Teltavik.Slp.AppLogic
 
 			switch(theApp.theSetup.m_dbSettings.m_nMode)
 			{
-				case SlpDbMode.Network:
+				case SlpDbMode.slpDbModeSingleDb:
 					error = slpClient.OpenDb(0);
 					break;
 
-				case SlpDbMode.MultiDb:
+				case SlpDbMode.slpDbModeDepartment:
 					error = slpClient.OpenDb(item.m_nDbId);
 					break;
 
-				case SlpDbMode.SingleFile:
+				case SlpDbMode.slpDbModeFileBased:
 					error = slpClient.OpenDb(item.m_sDbFileName);
 					break;
 			}
@@ -923,7 +923,7 @@ namespace Teltavik.Slp.AppLogic
 
 			switch (item.m_nScheduleOpType)
 			{
-				case ScheduleOpType.ProdReceive:
+				case ScheduleOpType.ReadTotalsFromScales:
 					bool bIsStockServerSupported = false;
 					int reqId;
 					error = slpClient.ReceiveProdFromScale(out reqId, out bIsStockServerSupported);
@@ -951,7 +951,7 @@ namespace Teltavik.Slp.AppLogic
 						string body = "Time:\t\t" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "\r\n" +
 							" Error:\tRead Production Totals from Scale";
 
-						string strMailSendResult = theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.ReadProductionFailed, subject, body);
+						string strMailSendResult = theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.ReadProdTotals, subject, body);
 						// SendNotifyMail returns "" for sent, "1" for nothing sent, and any other
 						// text is an error message to log. The same handling is repeated after
 						// every mail below.
@@ -970,12 +970,12 @@ namespace Teltavik.Slp.AppLogic
 					}
 					break;
 
-				case ScheduleOpType.Export:
+				case ScheduleOpType.TextExport:
 					TextExport textExporter = new TextExport(slpClient, (SlpSetupExport)item.m_Operation);
 					error = textExporter.DoExport(null);
 					break;
 
-				case ScheduleOpType.Import:
+				case ScheduleOpType.TextImport:
 					TextImport textImporter = new TextImport(slpClient, (SlpSetupImport)item.m_Operation);
 					int nRequestId;
 					ArrayList aReceiveScaleIds;
@@ -987,7 +987,7 @@ namespace Teltavik.Slp.AppLogic
 					}
 					break;
 
-				case ScheduleOpType.DbCompact:
+				case ScheduleOpType.CompactDb:
 					SlpAppDb slpDb = theApp.GetDbById(item.m_nDbId);
 					if (slpDb != null)
 					{
@@ -1002,7 +1002,7 @@ namespace Teltavik.Slp.AppLogic
 					}
 					break;
 
-				case ScheduleOpType.DbBackup:
+				case ScheduleOpType.BackupDb:
 					error = theApp.BackupDatabase(item.m_nDbId);
 					if (error != SlpErrCode.OK)
 					{
@@ -1010,7 +1010,7 @@ namespace Teltavik.Slp.AppLogic
 						string body = "Time:\t\t" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "\r\n" +
 							" Error:\tBackup Database";
 
-						string strMailSendResult = theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.DbBackupFailed, subject, body);
+						string strMailSendResult = theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.BackupDatabase, subject, body);
 						if (strMailSendResult == "")
 						{
 							slpClient.WriteServerLog(ResourceManage.GetString("Mail Sent OK"));
@@ -1030,13 +1030,13 @@ namespace Teltavik.Slp.AppLogic
 				case ScheduleOpType.EmailScaleStatus:
 					SlpArrayList aScaleStatusList;
 					error = slpClient.GetScaleStatusList(out aScaleStatusList);
-					slpClient.WriteImportLog(SlpCustLogType.Import, null, aScaleStatusList);
+					slpClient.WriteImportLog(SlpCustLogType.SCALE_STATUS, null, aScaleStatusList);
 
 					string subject2 = "";
 					string body2 = "";
 					GetEmailText(aScaleStatusList, ref subject2, ref body2);
 
-					string strMailSendResult2 = theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.ScaleOfflineEnabled,
+					string strMailSendResult2 = theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.OfflineScaleCheck,
 						subject2, body2);
 					if (strMailSendResult2 == "")
 					{
@@ -1051,18 +1051,18 @@ namespace Teltavik.Slp.AppLogic
 						slpClient.WriteServerLog(strMailSendResult2);
 					}
 					break;
-				case ScheduleOpType.HostBatchImport:
+				case ScheduleOpType.HostImport:
 					string sCustCode = theApp.theSetup.m_GeneralSettings.m_sCustomerCode.ToUpper().Trim();
 					error = DoHostImport(slpClient, item, sCustCode);
 					break;
-				case ScheduleOpType.HostBatchImportInViet:
+				case ScheduleOpType.HostImportIngredients:
 					error = DoHostImportIngred(slpClient, item);
 					break;
-				case ScheduleOpType.ScaleStatus:
+				case ScheduleOpType.LogScaleStatus:
 					error = slpClient.GetScaleStatusList(out aScaleStatusList);
-					slpClient.WriteImportLog(SlpCustLogType.Import, null, aScaleStatusList);
+					slpClient.WriteImportLog(SlpCustLogType.SCALE_STATUS, null, aScaleStatusList);
 					break;
-				case ScheduleOpType.BackupLog:
+				case ScheduleOpType.BackupAndClearLog:
 					slpClient.BackupAllLog();
 					break;
 				case ScheduleOpType.DeleteAllPlu:
@@ -1081,7 +1081,7 @@ namespace Teltavik.Slp.AppLogic
 				case ScheduleOpType.CurrencyConvert:
 					error = DoCurrenyConvert(slpClient, item.m_nDbId);
 					break;
-				case ScheduleOpType.AlrezaMeatCutReceive:
+				case ScheduleOpType.TransactionData:
 					error = slpClient.ReceiveTransactionFromScale(out reqId);
 					SlpErrCode errorReceive = error;
 					if (error == SlpErrCode.OK && reqId >= 0)
@@ -1105,7 +1105,7 @@ namespace Teltavik.Slp.AppLogic
 						string body = "Time:\t\t" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "\r\n" +
 							" Error:\tRead Transaction Data from Scale";
 
-						string strMailSendResult = theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.ReadTransactionFailed, subject, body);
+						string strMailSendResult = theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.ReadTransTotals, subject, body);
 						if (strMailSendResult == "")
 						{
 							slpClient.WriteServerLog(ResourceManage.GetString("Mail Sent OK"));
@@ -1120,10 +1120,10 @@ namespace Teltavik.Slp.AppLogic
 						}
 					}
 					break;
-                case ScheduleOpType.SendDateTimeToScales:
+                case ScheduleOpType.DateTime:
                     error = slpClient.SendDateTimeToScale(null, out reqId);
                     break;
-                case ScheduleOpType.EventLogScan:
+                case ScheduleOpType.ScaleOperationError:
                     ArrayList aEnabledScaleIdList = new ArrayList();
                     ArrayList aCmdList = new ArrayList();
                     error = slpClient.GetScaleStatusList(out aScaleStatusList);
@@ -1206,10 +1206,10 @@ namespace Teltavik.Slp.AppLogic
 
                     DoDeleteAllItem(slpClient);
                     break;
-                case ScheduleOpType.CompareAndSync:
+                case ScheduleOpType.CompareAndSyncPlu:
                     DoCompareAndSync(slpClient);
                     break;
-                case ScheduleOpType.ScaleReceiveData:
+                case ScheduleOpType.ReceiveScaleData:
                     if (item.m_Operation is SlpSetupReceiveData)
                     {
                         error = DoReceiveScaleData(slpClient,item, out reqId);
@@ -1219,7 +1219,7 @@ namespace Teltavik.Slp.AppLogic
                         }
                     }
                     break;
-                case ScheduleOpType.ExportPluProd:
+                case ScheduleOpType.ExportPluTotal:
                     error = new TextExportPluProd { m_SlpClient = slpClient, m_scheduleItem = item }.DoExportPluProd(null);
                     break;
             }
@@ -1238,7 +1238,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 string subject = @" Error on Scale Operation ";
                 string body = sbody;
-                string strMailSendResult = theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.ScaleOperation, subject, body);
+                string strMailSendResult = theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.ErrorOnScaleOperation, subject, body);
                 if (strMailSendResult == "")
                 {
                     slpclient.WriteServerLog(ResourceManage.GetString("Mail Sent OK"));
@@ -1620,7 +1620,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     string subject = "Host Batch Import Error";
                     string body = "Time:" + DateTime.Now.ToString() + "\r\nFile Name:" + hostImp.m_ImportSettings.m_sFilePath + "\r\n" + errDesc;
-                    theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.HostImportFailed, subject, body);
+                    theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.TextImportError, subject, body);
                 }
 
             }
@@ -1847,9 +1847,9 @@ namespace Teltavik.Slp.AppLogic
 		{
             // A promo message that has just begun stays Idle. DoSendPromoMsg has moved its exec
             // time to the end time, so it runs again at the end.
-            if (item.m_nLastResult == SlpErrCode.OK && item.m_Operation is SlpPromoMsg && ((SlpPromoMsg)item.m_Operation).m_PromoMsgStatus == SlpPromoMsgStatus.Begin)
+            if (item.m_nLastResult == SlpErrCode.OK && item.m_Operation is SlpPromoMsg && ((SlpPromoMsg)item.m_Operation).m_PromoMsgStatus == SlpPromoMsgStatus.Started)
             {//メッセージが掲示開始の場合
-                item.m_nStatus = ScheduleItemSts.Idle;
+                item.m_nStatus = ScheduleItemSts.Waiting;
                 return;
             }
 
@@ -1859,12 +1859,12 @@ namespace Teltavik.Slp.AppLogic
 					//Do nothing
 					break;
 
-				case ScheduleRepeatType.Once:
+				case ScheduleRepeatType.OnceOnly:
 					// A Once item that fails becomes Retry. DoScheduleOps still picks it up as
 					// long as NextExecTime has passed.
 					if (item.m_nLastResult == SlpErrCode.OK)
 					{
-						item.m_nStatus = ScheduleItemSts.Finished;
+						item.m_nStatus = ScheduleItemSts.Ended;
 					}
 					else
 					{
@@ -1874,17 +1874,17 @@ namespace Teltavik.Slp.AppLogic
 
 				case ScheduleRepeatType.Daily:
 					item.ResetSchedTime();
-					item.m_nStatus = ScheduleItemSts.Idle;
+					item.m_nStatus = ScheduleItemSts.Waiting;
 					break;
 
 				case ScheduleRepeatType.Weekly:
 					item.ResetSchedTime();
-					item.m_nStatus = ScheduleItemSts.Idle;
+					item.m_nStatus = ScheduleItemSts.Waiting;
 					break;
 
 				case ScheduleRepeatType.Monthly:
 					item.ResetSchedTime();
-					item.m_nStatus = ScheduleItemSts.Idle;
+					item.m_nStatus = ScheduleItemSts.Waiting;
 					break;
 			}
 		}
@@ -1956,7 +1956,7 @@ namespace Teltavik.Slp.AppLogic
                 errorMsg = SlpUtils.GetErrorMessage(error);
             }
 
-			if (item.m_nStatus == ScheduleItemSts.Idle)
+			if (item.m_nStatus == ScheduleItemSts.Waiting)
 			{
 				sLog2 = String.Format(str, item.m_sName, errorMsg,
                     dt.ToShortDateString() + " " + dt.ToShortTimeString());
@@ -2017,7 +2017,7 @@ namespace Teltavik.Slp.AppLogic
 					ScheduleItem item = new ScheduleItem();
 					item.m_dtExecTime = dt;
 					item.m_nDbId = nDbId;
-					item.m_nStatus = ScheduleItemSts.Idle;
+					item.m_nStatus = ScheduleItemSts.Waiting;
 					aBatchPriceChanges.Add(item);
 				}
 			}
@@ -2042,7 +2042,7 @@ namespace Teltavik.Slp.AppLogic
 					ScheduleItem item = new ScheduleItem();
 					item.m_dtExecTime = dt;
 					item.m_nDbId = nDbId;
-					item.m_nStatus = ScheduleItemSts.Idle;
+					item.m_nStatus = ScheduleItemSts.Waiting;
 					aPromotion.Add(item);
 				}
 			}
@@ -2060,7 +2060,7 @@ namespace Teltavik.Slp.AppLogic
 			try
 			{
 				//	No batches if in single db mode
-				if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.SingleFile)
+				if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeFileBased)
 				{
 					m_aBatchPriceChanges = null;
 					return;
@@ -2078,7 +2078,7 @@ namespace Teltavik.Slp.AppLogic
 
 				switch(theApp.theSetup.m_dbSettings.m_nMode)
 				{
-					case SlpDbMode.MultiDb:
+					case SlpDbMode.slpDbModeDepartment:
 					{
 						foreach(SlpDbDef dbDef in (ArrayList)theApp.theSetup.m_dbSettings.m_aDbDefs)
 						{
@@ -2116,7 +2116,7 @@ namespace Teltavik.Slp.AppLogic
 						}
 					}
 						break;
-					case SlpDbMode.Network:
+					case SlpDbMode.slpDbModeSingleDb:
 						if (!bOpenDbsOnly || theApp.IsDbOpen(0))
 						{
 							if (slpClient.OpenDb(0) == SlpErrCode.OK)
@@ -2164,7 +2164,7 @@ namespace Teltavik.Slp.AppLogic
 			try
 			{
 				//	No promotions if in single db mode
-				if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.SingleFile)
+				if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeFileBased)
 				{
 					m_aPromotion = null;
 					return;
@@ -2182,7 +2182,7 @@ namespace Teltavik.Slp.AppLogic
 
 				switch (theApp.theSetup.m_dbSettings.m_nMode)
 				{
-					case SlpDbMode.MultiDb:
+					case SlpDbMode.slpDbModeDepartment:
 						{
 							foreach (SlpDbDef dbDef in (ArrayList)theApp.theSetup.m_dbSettings.m_aDbDefs)
 							{
@@ -2211,7 +2211,7 @@ namespace Teltavik.Slp.AppLogic
 							}
 						}
 						break;
-					case SlpDbMode.Network:
+					case SlpDbMode.slpDbModeSingleDb:
 						if (!bOpenDbsOnly || theApp.IsDbOpen(0))
 						{
 							if (slpClient.OpenDb(0) == SlpErrCode.OK)
@@ -2269,7 +2269,7 @@ namespace Teltavik.Slp.AppLogic
 
 				switch(theApp.theSetup.m_dbSettings.m_nMode)
 				{
-					case SlpDbMode.MultiDb:
+					case SlpDbMode.slpDbModeDepartment:
 					{
 						//	New list of schedule items
 						ArrayList aBatchPriceChanges = new ArrayList((ICollection)m_aBatchPriceChanges);
@@ -2331,7 +2331,7 @@ namespace Teltavik.Slp.AppLogic
 					}
 						break;
 
-					case SlpDbMode.Network:
+					case SlpDbMode.slpDbModeSingleDb:
 					{
 						// Find out if any batch price changes need doing
 						bExec = false;
@@ -2402,7 +2402,7 @@ namespace Teltavik.Slp.AppLogic
 
 				switch (theApp.theSetup.m_dbSettings.m_nMode)
 				{
-					case SlpDbMode.MultiDb:
+					case SlpDbMode.slpDbModeDepartment:
 						{
 							//	New list of schedule items
 							ArrayList aPromotionData = new ArrayList((ICollection)m_aPromotion);
@@ -2461,7 +2461,7 @@ namespace Teltavik.Slp.AppLogic
 						}
 						break;
 
-					case SlpDbMode.Network:
+					case SlpDbMode.slpDbModeSingleDb:
 						{
 							// Find out if any promotions need doing
 							bExec = false;
@@ -2560,7 +2560,7 @@ namespace Teltavik.Slp.AppLogic
 							string body = "Time:\t\t" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "\r\n" +
 								@"Price Change Batch Error: " + mainRow.ItemArray[1].ToString();
 
-							string strMailSendResult = theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.PriceChangeFailed, subject, body);
+							string strMailSendResult = theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.PriceChangeBatch, subject, body);
 							if (strMailSendResult == "")
 							{
 								slpClient.WriteServerLog(ResourceManage.GetString("Mail Sent OK"));
@@ -2647,7 +2647,7 @@ namespace Teltavik.Slp.AppLogic
 			SlpErrCode error = SlpErrCode.OK;
 			bool bSaveIndex = false;
 
-			if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.SingleFile)
+			if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeFileBased)
 			{
 				return;
 			}
@@ -2677,7 +2677,7 @@ namespace Teltavik.Slp.AppLogic
 							}
 
 							int nDbId = 0;
-							if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.MultiDb)
+							if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment)
 							{
 								nDbId = batchDef.m_nDbId;
 							}
@@ -2701,7 +2701,7 @@ namespace Teltavik.Slp.AppLogic
 								string body = "Time:\t\t" + DateTime.Now.ToString("yyyy/MM/dd HH:mm:ss") + "\r\n" +
 									@"General Batch Error: " + batchDef.m_sName;
 
-								string strMailSendResult = theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.GeneralBatchFailed, subject, body);
+								string strMailSendResult = theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.GeneralBatch, subject, body);
 								if (strMailSendResult == "")
 								{
 									slpClient.WriteServerLog(ResourceManage.GetString("Mail Sent OK"));
@@ -2768,7 +2768,7 @@ namespace Teltavik.Slp.AppLogic
 
 				// A message that is enabled but whose end has already passed is just marked
 				// Finished, and nothing is sent.
-				if (promoMsg.m_PromoMsgStatus == SlpPromoMsgStatus.Enabled &&
+				if (promoMsg.m_PromoMsgStatus == SlpPromoMsgStatus.Waiting &&
 					promoMsg.m_dtEndTime <= item.m_dtExecTime)
 				{
 					// プラグラムアップで無効と判断している場合
@@ -2784,11 +2784,11 @@ namespace Teltavik.Slp.AppLogic
 				int msgNo = promoMsg.m_nMsgNo;
 				// The first run sets the message number and reschedules the item for its end time.
 				// The run after that, at the end, sends message number 0 to clear it.
-				if (promoMsg.m_PromoMsgStatus != SlpPromoMsgStatus.Begin)
+				if (promoMsg.m_PromoMsgStatus != SlpPromoMsgStatus.Started)
 				{
 					item.m_sName = "[End:] " + item.m_sName;
 					item.m_dtExecTime = promoMsg.m_dtEndTime;
-					promoMsg.m_PromoMsgStatus = SlpPromoMsgStatus.Begin;
+					promoMsg.m_PromoMsgStatus = SlpPromoMsgStatus.Started;
 				}
 				else
 				{
@@ -2894,12 +2894,12 @@ namespace Teltavik.Slp.AppLogic
 				{
                     if (slpClient.ServerSideLogin("Scheduler", null) == SlpErrCode.OK)
                     {
-                        if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.Network)
+                        if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeSingleDb)
                         {
                             slpClient.OpenDb(0);
                             SlpUtils.DoKeepSalesTransDatas();
                         }
-                        if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.MultiDb)
+                        if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment)
                         {
                             SlpUtils.DoKeepSalesTransDatas();
                             Thread.Sleep(100);
@@ -2943,7 +2943,7 @@ namespace Teltavik.Slp.AppLogic
 				{
 					if (slpClient.ServerSideLogin("Scheduler", null) == SlpErrCode.OK)
 					{
-						if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.Network)
+						if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeSingleDb)
 						{
 							slpClient.OpenDb(0);
 							slpClient.ConvertSTrans();
@@ -2954,7 +2954,7 @@ namespace Teltavik.Slp.AppLogic
 							SlpUtils.DoKeepSalesTransDatas();
 							slpClient.CloseDb();
 						}
-						if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.MultiDb)
+						if (theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment)
 						{
 							//For database mode, need to convert every DB.
 							for (int nDbIndex = 0; nDbIndex < ((ArrayList)(theApp.theSetup.m_dbSettings.m_aDbDefs)).Count; nDbIndex++)
@@ -3821,7 +3821,7 @@ namespace Teltavik.Slp.AppLogic
 									{
 										switch (theApp.theSetup.m_dbSettings.m_nMode)
 										{
-											case SlpDbMode.Network:
+											case SlpDbMode.slpDbModeSingleDb:
 												// Open db & do import
 												if (slpClient.OpenDb(0) == SlpErrCode.OK)
 												{
@@ -3836,7 +3836,7 @@ namespace Teltavik.Slp.AppLogic
 													}
 												}
 												break;
-											case SlpDbMode.MultiDb:
+											case SlpDbMode.slpDbModeDepartment:
 												foreach (SlpDbDef dbDef in (ArrayList)theApp.theSetup.m_dbSettings.m_aDbDefs)
 												{
 													// Open db & do import
@@ -3900,7 +3900,7 @@ namespace Teltavik.Slp.AppLogic
 
 									switch (theApp.theSetup.m_dbSettings.m_nMode)
 									{
-										case SlpDbMode.Network:
+										case SlpDbMode.slpDbModeSingleDb:
 											// Open db & do import
 											if (slpClient.OpenDb(0) == SlpErrCode.OK)
 											{
@@ -3915,7 +3915,7 @@ namespace Teltavik.Slp.AppLogic
 												}
 											}
 											break;
-										case SlpDbMode.MultiDb:
+										case SlpDbMode.slpDbModeDepartment:
 											foreach (SlpDbDef dbDef in (ArrayList)theApp.theSetup.m_dbSettings.m_aDbDefs)
 											{
 												// Open db & do import
@@ -4019,9 +4019,9 @@ namespace Teltavik.Slp.AppLogic
 			SlpSetupImport importSetup = new SlpSetupImport();
 			importSetup.m_sFilePath = sFilePath;
 			importSetup.m_bSendToScales = true;
-			importSetup.m_DescTextFormat = DescTextFormat.Teltavik;
+			importSetup.m_DescTextFormat = DescTextFormat.TeltavikXML;
 			importSetup.m_nImportData = (int)TextImportDataId.Plu;
-			importSetup.m_TextFormat = TextFormat.CSV;
+			importSetup.m_TextFormat = TextFormat.comma;
 			importSetup.m_bIsHoPlusImportFile = true;
 
 			TextImport textImporter = new TextImport(slpClient, importSetup);

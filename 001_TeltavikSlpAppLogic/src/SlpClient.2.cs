@@ -70,7 +70,7 @@ namespace Teltavik.Slp.AppLogic
             try
             {
                 //テーブルのインスタンスを取得
-                SlpDbTable table = GetSTranTable(SlpSTranTableId.Slp5000Trans);
+                SlpDbTable table = GetSTranTable(SlpSTranTableId.SalesTransactionData);
 
                 LoadSTranDb(0, "", "");
 
@@ -148,7 +148,7 @@ namespace Teltavik.Slp.AppLogic
             }
             if (sTranMgmtTable.Rows.Count > 0)
             {
-                SlpDbTable sTranTable = GetSTranTable(SlpSTranTableId.Slp5000Trans);
+                SlpDbTable sTranTable = GetSTranTable(SlpSTranTableId.SalesTransactionData);
 
                 LoadSTranDb(0, "", "");
 
@@ -278,10 +278,10 @@ namespace Teltavik.Slp.AppLogic
             {
                 switch (DbMode)
                 {
-                    case SlpDbMode.DbFromFile:
+                    case SlpDbMode.slpDbModeFileBased:
                         return IsLocalHost;
 
-                    case SlpDbMode.DbOnServer:
+                    case SlpDbMode.slpDbModeDepartment:
                         return true;
 
                     default:
@@ -306,7 +306,7 @@ namespace Teltavik.Slp.AppLogic
                 }
                 else
                 {
-                    return SlpDbMode.DbNone;
+                    return SlpDbMode.slpDbModeNone;
                 }
             }
         }
@@ -319,17 +319,17 @@ namespace Teltavik.Slp.AppLogic
 
                 if (m_dbSettings != null)
                 {
-                    if (m_dbSettings.m_nMode == SlpDbMode.DbSingleFile)
+                    if (m_dbSettings.m_nMode == SlpDbMode.slpDbModeSingleDb)
                     {
                         sDbName = Path.GetFileName(m_DbDef.m_sDbName);
                     }
 
-                    if (m_dbSettings.m_nMode == SlpDbMode.DbOnServer)
+                    if (m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment)
                     {
                         sDbName = m_DbDef.m_sName;
                     }
 
-                    if (m_dbSettings.m_nMode == SlpDbMode.DbFromFile && m_dbSettings.m_aDbDefs != null)
+                    if (m_dbSettings.m_nMode == SlpDbMode.slpDbModeFileBased && m_dbSettings.m_aDbDefs != null)
                     {
                         sDbName = Path.GetFileName(m_sLastDb);
                     }
@@ -616,7 +616,7 @@ namespace Teltavik.Slp.AppLogic
 
                 if (bSetupUserObject == true)
                 {
-                    if (m_Setup.m_dbSettings.m_nMode == SlpDbMode.DbOnServer)
+                    if (m_Setup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment)
                     {
                         foreach (SlpDbDef dbDef in m_Setup.m_dbSettings.m_aDbDefs)
                         {
@@ -894,14 +894,14 @@ namespace Teltavik.Slp.AppLogic
                         }
 
                         object dbDefs;
-                        nErrCode = GetSetupObject(SlpSetupType.Database, false, out dbDefs);
+                        nErrCode = GetSetupObject(SlpSetupType.dbSettings, false, out dbDefs);
                         if (nErrCode != SlpErrCode.OK)
                         {
                             return nErrCode;
                         }
                         m_dbSettings = (SlpDbSettings)dbDefs;
                         // Check that the last database is still allowed
-                        if ((m_dbSettings.m_nMode == SlpDbMode.DbOnServer) && (m_UserSettings != null))
+                        if ((m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment) && (m_UserSettings != null))
                         {
                             if (m_nLastDbIdx >= 0)
                             {
@@ -1174,15 +1174,15 @@ namespace Teltavik.Slp.AppLogic
                     // 現在のデータベースフォルダー名を取得
                     string Net4ImageSqlDir = String.Empty;
                     SlpDbDef dbDef = null;
-                    if (SlpApp.theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.DbSingleFile)
+                    if (SlpApp.theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeSingleDb)
                     {
                         dbDef = SlpApp.theApp.theSetup.m_dbSettings.GetSingleFileDbDef();
                     }
-                    else if (SlpApp.theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.DbOnServer)
+                    else if (SlpApp.theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment)
                     {
                         dbDef = SlpApp.theApp.theSetup.m_dbSettings.GetDbDef(nDbId);
                     }
-                    if (dbDef.m_nDbEngine == SlpDbEngine.DbMdbFile)
+                    if (dbDef.m_nDbEngine == SlpDbEngine.Jet)
                     {
                         Net4ImageSqlDir = Path.Combine(Path.GetDirectoryName(dbDef.m_sDbName), imgDir + Path.GetFileNameWithoutExtension(dbDef.m_sDbName));
                     }
@@ -1267,15 +1267,15 @@ namespace Teltavik.Slp.AppLogic
                     // 現在のデータベースフォルダー名を取得
                     string ImageSqlDir = String.Empty;
                     SlpDbDef dbDef = null;
-                    if (SlpApp.theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.DbSingleFile)
+                    if (SlpApp.theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeSingleDb)
                     {
                         dbDef = SlpApp.theApp.theSetup.m_dbSettings.GetSingleFileDbDef();
                     }
-                    else if (SlpApp.theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.DbOnServer)
+                    else if (SlpApp.theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment)
                     {
                         dbDef = SlpApp.theApp.theSetup.m_dbSettings.GetDbDef(nDbId);
                     }
-                    if (dbDef.m_nDbEngine == SlpDbEngine.DbMdbFile)
+                    if (dbDef.m_nDbEngine == SlpDbEngine.Jet)
                     {
                         ImageSqlDir = Path.Combine(Path.GetDirectoryName(dbDef.m_sDbName), imgDir + Path.GetFileNameWithoutExtension(dbDef.m_sDbName));
                     }
@@ -1360,15 +1360,15 @@ namespace Teltavik.Slp.AppLogic
                     // 現在のデータベースフォルダー名を取得
                     string ImageSqlDir = String.Empty;
                     SlpDbDef dbDef = null;
-                    if (SlpApp.theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.DbSingleFile)
+                    if (SlpApp.theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeSingleDb)
                     {
                         dbDef = SlpApp.theApp.theSetup.m_dbSettings.GetSingleFileDbDef();
                     }
-                    else if (SlpApp.theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.DbOnServer)
+                    else if (SlpApp.theApp.theSetup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment)
                     {
                         dbDef = SlpApp.theApp.theSetup.m_dbSettings.GetDbDef(nDbId);
                     }
-                    if (dbDef.m_nDbEngine == SlpDbEngine.DbMdbFile)
+                    if (dbDef.m_nDbEngine == SlpDbEngine.Jet)
                     {
                         ImageSqlDir = Path.Combine(Path.GetDirectoryName(dbDef.m_sDbName), imgDir + Path.GetFileNameWithoutExtension(dbDef.m_sDbName));
                     }
@@ -1492,13 +1492,13 @@ namespace Teltavik.Slp.AppLogic
                     m_DbServer.CloseDb(m_nSessionId);
                 }
 
-                if ((m_dbSettings.m_nMode == SlpDbMode.DbFromFile) &&
+                if ((m_dbSettings.m_nMode == SlpDbMode.slpDbModeFileBased) &&
                     (sFileName == ""))
                 {
                     return SlpErrCode.InvalidParameter;
                 }
 
-                if ((m_dbSettings.m_nMode == SlpDbMode.DbOnServer) &&
+                if ((m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment) &&
                     (nDbId < 0))
                 {
                     return SlpErrCode.InvalidParameter;
@@ -1506,12 +1506,12 @@ namespace Teltavik.Slp.AppLogic
 
                 switch (m_dbSettings.m_nMode)
                 {
-                    case SlpDbMode.DbSingleFile:
+                    case SlpDbMode.slpDbModeSingleDb:
                         nErrCode = m_DbServer.OpenDb(m_nSessionId);
                         m_DbDef = m_dbSettings.GetSingleFileDbDef();
                         break;
 
-                    case SlpDbMode.DbFromFile:
+                    case SlpDbMode.slpDbModeFileBased:
                         nErrCode = m_DbServer.OpenDb(m_nSessionId, sFileName);
 
                         if (nErrCode == SlpErrCode.OK)
@@ -1521,7 +1521,7 @@ namespace Teltavik.Slp.AppLogic
                         m_DbDef = null;
                         break;
 
-                    case SlpDbMode.DbOnServer:
+                    case SlpDbMode.slpDbModeDepartment:
                         // Check that the database is allowed for this user
                         if ((m_UserSettings != null) && !m_UserSettings.IsDbAllowed(nDbId))
                         {
@@ -1572,12 +1572,12 @@ namespace Teltavik.Slp.AppLogic
         {
             try
             {
-                if (m_dbSettings.m_nMode == SlpDbMode.DbFromFile)
+                if (m_dbSettings.m_nMode == SlpDbMode.slpDbModeFileBased)
                 {
                     return OpenDb(sDbName, 0);
                 }
 
-                if (m_dbSettings.m_nMode == SlpDbMode.DbOnServer)
+                if (m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment)
                 {
                     foreach (SlpDbDef dbDef in m_dbSettings.m_aDbDefs)
                     {
@@ -1626,7 +1626,7 @@ namespace Teltavik.Slp.AppLogic
 
             try
             {
-                if ((m_dbSettings != null) && (m_dbSettings.m_nMode == SlpDbMode.DbOnServer))
+                if ((m_dbSettings != null) && (m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment))
                 {
                     if (m_UserSettings != null)
                     {
@@ -1667,13 +1667,13 @@ namespace Teltavik.Slp.AppLogic
 
                 switch (m_dbSettings.m_nMode)
                 {
-                    case SlpDbMode.DbSingleFile:
+                    case SlpDbMode.slpDbModeSingleDb:
                         return false;
 
-                    case SlpDbMode.DbFromFile:
+                    case SlpDbMode.slpDbModeFileBased:
                         return true;
 
-                    case SlpDbMode.DbOnServer:
+                    case SlpDbMode.slpDbModeDepartment:
                         if (m_UserSettings == null)
                         {
                             return true;
@@ -2706,7 +2706,7 @@ namespace Teltavik.Slp.AppLogic
             out Hashtable aScaleErrorCodes)
         {
             SlpErrCode nErrCode = SlpErrCode.OK;
-            nStatus = SlpScaleCmdStatus.SCALE_CMD_COMPLETED;
+            nStatus = SlpScaleCmdStatus.Finished;
             nErrorCode = SlpErrCode.OK;
             nScaleErrorCode = 0;
 
@@ -2729,7 +2729,7 @@ namespace Teltavik.Slp.AppLogic
         {
             SlpErrCode nErrCode = SlpErrCode.OK;
             SlpErrCode nStatCode = SlpErrCode.OK;
-            SlpScaleCmdStatus nStatus = SlpScaleCmdStatus.SCALE_CMD_INPROGRESS;
+            SlpScaleCmdStatus nStatus = SlpScaleCmdStatus.Executing;
             int nScaleErrorCode = 0;
             Hashtable aNumSendRecs = new Hashtable();
             Hashtable aNumReceiveRecs = new Hashtable();
@@ -2739,19 +2739,19 @@ namespace Teltavik.Slp.AppLogic
 
             while (nErrCode == SlpErrCode.OK &&
                 !timer.IsTimedOut() &&
-                (nStatus == SlpScaleCmdStatus.SCALE_CMD_INPROGRESS || nStatus == SlpScaleCmdStatus.SCALE_CMD_WAITING))
+                (nStatus == SlpScaleCmdStatus.Executing || nStatus == SlpScaleCmdStatus.Waiting))
             {
                 nErrCode = GetScaleOpStatus(nReqId, out nStatus, out nStatCode,
                     out nScaleErrorCode, out aNumSendRecs, out aNumReceiveRecs, out aNumSendTotal);
                 Thread.Sleep(1000);
             }
 
-            if (nStatus == SlpScaleCmdStatus.SCALE_CMD_INPROGRESS || nStatus == SlpScaleCmdStatus.SCALE_CMD_WAITING)
+            if (nStatus == SlpScaleCmdStatus.Executing || nStatus == SlpScaleCmdStatus.Waiting)
             {
                 nErrCode = SlpErrCode.CommsTimeout;
             }
 
-            if (nErrCode == SlpErrCode.OK && nStatus == SlpScaleCmdStatus.SCALE_CMD_CANCELLED)
+            if (nErrCode == SlpErrCode.OK && nStatus == SlpScaleCmdStatus.Cancelled)
             {
                 nErrCode = SlpErrCode.UserCancel;
             }
@@ -2845,7 +2845,7 @@ namespace Teltavik.Slp.AppLogic
             try
             {
                 if ((m_DbDef != null) && (m_DbDef.m_aScales != null) &&
-                    (m_dbSettings.m_nMode == SlpDbMode.DbOnServer))
+                    (m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment))
                 {
                     nErrCode = m_ScaleServer.GetScaleStatusList(m_nSessionId, m_DbDef.m_aScales, out scaleStsList);
                 }
@@ -2868,7 +2868,7 @@ namespace Teltavik.Slp.AppLogic
             try
             {
                 if ((m_DbDef != null) && (m_DbDef.m_aScales != null) &&
-                    (m_dbSettings.m_nMode == SlpDbMode.DbOnServer))
+                    (m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment))
                 {
                     nErrCode = m_ScaleServer.GetScaleStatusList(m_nSessionId, (int)nModel, m_DbDef.m_aScales, out scaleStsList);
                 }
@@ -2967,7 +2967,7 @@ namespace Teltavik.Slp.AppLogic
                 return nErrCode;
             }
             object aScaleDefs;
-            nErrCode = GetSetupObject(SlpSetupType.Scales, true, out aScaleDefs);
+            nErrCode = GetSetupObject(SlpSetupType.ScaleSettings, true, out aScaleDefs);
             if (nErrCode != SlpErrCode.OK)
             {
                 return nErrCode;
@@ -2988,8 +2988,8 @@ namespace Teltavik.Slp.AppLogic
                     }
                 }
             }
-            nErrCode = PutSetupObject(SlpSetupType.Scales, scaleSettings);
-            LockSetupObject(SlpSetupType.Scales, false);
+            nErrCode = PutSetupObject(SlpSetupType.ScaleSettings, scaleSettings);
+            LockSetupObject(SlpSetupType.ScaleSettings, false);
             return nErrCode;
         }
 
@@ -3003,10 +3003,10 @@ namespace Teltavik.Slp.AppLogic
 
             try
             {
-                aFields.Add(SCALE_CONFIG_FIELDS.SCALE_CONFIG_READ_KEY);
-                aFields.Add(SCALE_CONFIG_FIELDS.SCALE_CONFIG_SCALE_MODEL);
-                aFields.Add(SCALE_CONFIG_FIELDS.SCALE_CONFIG_DATA_SET_ID);
-                aFields.Add(SCALE_CONFIG_FIELDS.SCALE_CONFIG_ALL_DATA);
+                aFields.Add(SCALE_CONFIG_FIELDS.CONFIG_NO);
+                aFields.Add(SCALE_CONFIG_FIELDS.NAME);
+                aFields.Add(SCALE_CONFIG_FIELDS.DATASET);
+                aFields.Add(SCALE_CONFIG_FIELDS.CONFIG_DATA);
 
                 aRecord.Add(1);
                 aRecord.Add(scaleConfig.m_ScaleConfigSetup.m_nModel.ToString());
@@ -3042,10 +3042,10 @@ namespace Teltavik.Slp.AppLogic
 
             try
             {
-                aFields.Add(SCALE_CONFIG_FIELDS.SCALE_CONFIG_READ_KEY);
-                aFields.Add(SCALE_CONFIG_FIELDS.SCALE_CONFIG_SCALE_MODEL);
-                aFields.Add(SCALE_CONFIG_FIELDS.SCALE_CONFIG_DATA_SET_ID);
-                aFields.Add(SCALE_CONFIG_FIELDS.SCALE_CONFIG_ALL_DATA);
+                aFields.Add(SCALE_CONFIG_FIELDS.CONFIG_NO);
+                aFields.Add(SCALE_CONFIG_FIELDS.NAME);
+                aFields.Add(SCALE_CONFIG_FIELDS.DATASET);
+                aFields.Add(SCALE_CONFIG_FIELDS.CONFIG_DATA);
 
                 aRecord.Add(1);
                 aRecord.Add(scaleConfig.m_ScaleConfigSetup.m_nModel.ToString());
@@ -3082,10 +3082,10 @@ namespace Teltavik.Slp.AppLogic
 
             try
             {
-                aFields.Add(SCALE_CONFIG_FIELDS.SCALE_CONFIG_READ_KEY);
-                aFields.Add(SCALE_CONFIG_FIELDS.SCALE_CONFIG_SCALE_MODEL);
-                aFields.Add(SCALE_CONFIG_FIELDS.SCALE_CONFIG_DATA_SET_ID);
-                aFields.Add(SCALE_CONFIG_FIELDS.SCALE_CONFIG_ALL_DATA);
+                aFields.Add(SCALE_CONFIG_FIELDS.CONFIG_NO);
+                aFields.Add(SCALE_CONFIG_FIELDS.NAME);
+                aFields.Add(SCALE_CONFIG_FIELDS.DATASET);
+                aFields.Add(SCALE_CONFIG_FIELDS.CONFIG_DATA);
 
                 aRecord.Add(1);
                 aRecord.Add(scaleConfig.m_ScaleConfigSetup.m_nModel.ToString());
@@ -3100,8 +3100,8 @@ namespace Teltavik.Slp.AppLogic
                 aRecord.Clear();
                 aRecords.Clear();
 
-                aFields.Add(SCALE_CONFIG_ADJUST_FIELDS.SCALE_CONFIG_ADJUST_READ_KEY);
-                aFields.Add(SCALE_CONFIG_ADJUST_FIELDS.SCALE_CONFIG_ADJUST_ALL_DATA);
+                aFields.Add(SCALE_CONFIG_ADJUST_FIELDS.CONFIG_NO);
+                aFields.Add(SCALE_CONFIG_ADJUST_FIELDS.CONFIG_DATA);
 
                 aRecord.Add(nScaleId);
                 aRecord.Add(scaleConfig.m_aAllDataCache_Adjust);
@@ -3283,7 +3283,7 @@ namespace Teltavik.Slp.AppLogic
         {
             try
             {
-                if (m_dbSettings.m_nMode != SlpDbMode.DbOnServer)
+                if (m_dbSettings.m_nMode != SlpDbMode.slpDbModeDepartment)
                 {
                     return true;
                 }
@@ -3520,7 +3520,7 @@ namespace Teltavik.Slp.AppLogic
             for (i = 0; i < SlpApp.theApp.theSetup.m_ScaleSettings.m_aScaleDefs.Count; i++)
             {
                 SlpScaleDef scaleDef = (SlpScaleDef)SlpApp.theApp.theSetup.m_ScaleSettings.m_aScaleDefs[i];
-                if (scaleDef.m_nModel == SlpScaleModel.SLP_NET4 || scaleDef.m_nModel == SlpScaleModel.UNI7 || scaleDef.m_nModel == SlpScaleModel.UNI8 || scaleDef.m_nModel == SlpScaleModel.UNI10 || scaleDef.m_nModel == SlpScaleModel.UNI9)
+                if (scaleDef.m_nModel == SlpScaleModel.SpectrumNet4 || scaleDef.m_nModel == SlpScaleModel.UNI7 || scaleDef.m_nModel == SlpScaleModel.UNI8 || scaleDef.m_nModel == SlpScaleModel.UNI10 || scaleDef.m_nModel == SlpScaleModel.UNI9)
                 {
                     aApoScales.Add(scaleDef.m_nId);
                 }
@@ -5020,7 +5020,7 @@ namespace Teltavik.Slp.AppLogic
             sDestDesc = sSrcDesc;
             try
             {
-                if (!IsOperationSupported(SlpOperationId.SlpOpAllergiesSetup))
+                if (!IsOperationSupported(SlpOperationId.EUAllergenSettings))
                     return nErrCode;
 
                 SlpDbTable sdt = GetTable(SlpDataTableId.AllergenItems);

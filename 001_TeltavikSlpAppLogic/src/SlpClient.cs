@@ -45,7 +45,7 @@ namespace Teltavik.Slp.AppLogic
 
         public void OnSetupEvent(SlpSetupEventId nEventId)
         {
-            if (nEventId == SlpSetupEventId.RefreshSetup)
+            if (nEventId == SlpSetupEventId.Refresh)
             {
                 // When set, refresh events are dropped without reloading settings or logging.
                 if (this.m_bIgnoreSetupRefresh)

@@ -98,7 +98,7 @@ namespace Teltavik.Slp.AppLogic
                 if (m_SlpClient.ServerSideLogin("Administrator", null) != SlpErrCode.OK)
                 {
                     SendNG(state, 99);
-                    LogErrEvent( SlpScaleLog.LOG_FATALERROR, "SlpScaleServer Failed to login." );
+                    LogErrEvent( SlpScaleLog.LogError, "SlpScaleServer Failed to login." );
                     return SlpTcpSvrErrCode.NG;
                 }
             }
@@ -129,11 +129,11 @@ namespace Teltavik.Slp.AppLogic
             if (GetScaleId(state, sIpAddress) == -1)
             {
                 SendNG(state, 99);
-                LogErrEvent(SlpScaleLog.LOG_FATALERROR, string.Format("Received data from unexpected scale {0} by SlpScaleServer.", sIpAddress));
+                LogErrEvent(SlpScaleLog.LogError, string.Format("Received data from unexpected scale {0} by SlpScaleServer.", sIpAddress));
                 return SlpTcpSvrErrCode.NG;
             }
             
-            LogEvent(state.sLogFileName, SlpScaleLog.LOG_COMMS, state.header, nRcvAllBytes);
+            LogEvent(state.sLogFileName, SlpScaleLog.LogReceive, state.header, nRcvAllBytes);
 
             // A zero size gets NG without a reply. A negative size, or a command type other than 2
             // or 3, closes the connection.
@@ -174,7 +174,7 @@ namespace Teltavik.Slp.AppLogic
                         // reads another sub header.
                         if( nRemainBytes > 0 )
                         {
-                            LogEvent(state.sLogFileName, SlpScaleLog.LOG_COMMS, pBuffer, nRemainBytes);
+                            LogEvent(state.sLogFileName, SlpScaleLog.LogReceive, pBuffer, nRemainBytes);
                             nBlkCount += nRemainBytes;
                             aRcvBufferList.Add(pBuffer);
                             nRetVal = SlpTcpSvrErrCode.OK;
@@ -463,7 +463,7 @@ namespace Teltavik.Slp.AppLogic
 
                 if (nRcvAllSize > 0)
                 {
-                    LogEvent(state.sLogFileName, SlpScaleLog.LOG_COMMS, byteSubHeader, nRcvAllSize);
+                    LogEvent(state.sLogFileName, SlpScaleLog.LogReceive, byteSubHeader, nRcvAllSize);
                 }
 
                 if (nRcvAllSize == nSizeSubHeader)
@@ -719,7 +719,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 SendNG(state, 99);
                 string sErrMsg = string.Format("[Receive SalesTransactionData] {0} (Scale ID = {1})", SlpUtils.GetErrorMessage(SlpErrCode.DbNotOpen), state.nScaleId);
-                LogErrEvent(SlpScaleLog.LOG_FATALERROR, sErrMsg);
+                LogErrEvent(SlpScaleLog.LogError, sErrMsg);
                 return bRetVal;
             }
             try
@@ -732,7 +732,7 @@ namespace Teltavik.Slp.AppLogic
                 if(pRetrievedDb == null)
                 {
                     SendNG(state, 99);
-                    LogErrEvent( SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError) );
+                    LogErrEvent( SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError) );
                     return bRetVal;
                 }
                 if (state.nMsgNo == 49)  //2742
@@ -752,7 +752,7 @@ namespace Teltavik.Slp.AppLogic
                     if(pServerTable == null)
                     {
                         SendNG(state, 99);
-                        LogErrEvent( SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError) );
+                        LogErrEvent( SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError) );
                         return bRetVal;
                     }
                     if (state.nMsgNo == 49)  //2742
@@ -763,7 +763,7 @@ namespace Teltavik.Slp.AppLogic
 					if(pDataTable == null)
                     {
                         SendNG(state, 99);
-                        LogErrEvent( SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError) );
+                        LogErrEvent( SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError) );
                         return bRetVal;
                     }
                     SlpScale pScale = new SlpNet4Scale((SlpNet4ScaleDef)SlpApp.theApp.theSetup.m_ScaleSettings.GetScaleDef(state.nScaleId), "", SlpApp.theApp.theSetup.m_GeneralSettings.m_nMaxCommsLogSize);
@@ -817,7 +817,7 @@ namespace Teltavik.Slp.AppLogic
                                 else
                                 {
                                     SendNG(state, 3);
-                                    LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(nErr));
+                                    LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(nErr));
                                     return false;
                                 }
 
@@ -829,13 +829,13 @@ namespace Teltavik.Slp.AppLogic
                                     // Here the error code sent to the scale is 16, the value of
                                     // nSizeHeader.
                                     SendNG(state, nSizeHeader);
-                                    LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(nErr));
+                                    LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(nErr));
                                     return false;
                                 }
                                 else
                                 {
                                     SendNG(state, 3);
-                                    LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(nErr));
+                                    LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(nErr));
                                     return false;
                                 }
                             }
@@ -846,7 +846,7 @@ namespace Teltavik.Slp.AppLogic
                     if (pServerTable.UpdateChanges(sIpAddress, state.nMsgNo) != SlpErrCode.OK)
                     {
                         SendNG(state, 99);
-                        LogErrEvent(SlpScaleLog.LOG_FATALERROR, "Failed to update database by SlpScaleTcpServer.");
+                        LogErrEvent(SlpScaleLog.LogError, "Failed to update database by SlpScaleTcpServer.");
                         return false;
                     }
                     bRetVal = true;
@@ -904,7 +904,7 @@ namespace Teltavik.Slp.AppLogic
                         SlpDb pRetrievedDb = this.GetDatabase(1, nDbIndex);      //2691 tran
                         if (pRetrievedDb == null)
                         {
-                            LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
+                            LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                             CloseDataBase(1, nDbIndex);
                             return nErr;
                         }
@@ -913,7 +913,7 @@ namespace Teltavik.Slp.AppLogic
                             SlpDbServerTable pDbSrvTable = pRetrievedDb.GetServerTable(1);
                             if (pDbSrvTable == null)
                             {
-                                LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
+                                LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                                 CloseDataBase(1, nDbIndex);
                                 return nErr;
                             }
@@ -944,7 +944,7 @@ namespace Teltavik.Slp.AppLogic
                         SlpDb pRetrievedDb = this.GetDatabase(1, nDbIndex);      //2691 tran
                         if (pRetrievedDb == null)
                         {
-                            LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
+                            LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                             CloseDataBase(1, nDbIndex);
                             return nErr;
                         }
@@ -958,7 +958,7 @@ namespace Teltavik.Slp.AppLogic
                             // nothing is exported and ERR_OK is still returned.
                             if (pDbSrvTopTable == null || pDbSrvTable == null)
                             {
-                                LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
+                                LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                                 CloseDataBase(1, nDbIndex);
                                 return nErr;
                             }
@@ -1065,7 +1065,7 @@ namespace Teltavik.Slp.AppLogic
             int nDbIndex = OpenDataBase(state, 3, true);
             if (nDbIndex == -1)
             {
-                LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
+                LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                 return nErr;
             }
             try
@@ -1073,7 +1073,7 @@ namespace Teltavik.Slp.AppLogic
                 SlpDb pRetrievedDb = GetDatabase(3, nDbIndex);      //2691 tran
                 if (pRetrievedDb == null)
                 {
-                    LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
+                    LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                     CloseDataBase(3, nDbIndex);
                     return nErr;
                 }
@@ -1082,7 +1082,7 @@ namespace Teltavik.Slp.AppLogic
                     SlpDbServerTable pDbSrvTable = pRetrievedDb.GetServerTable(1);
                     if (pDbSrvTable == null)
                     {
-                        LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
+                        LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                         CloseDataBase(3, nDbIndex);
                         return nErr;
                     }
@@ -1092,20 +1092,20 @@ namespace Teltavik.Slp.AppLogic
                     int nDbIndex2 = OpenDataBase(state, 1, false);
                     if (nDbIndex2 == -1)
                     {
-                        LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
+                        LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                         return nErr;
                     }
                     SlpDb pRetrievedDb2 = GetDatabase(1, nDbIndex2);      //2691 tran
                     if (pRetrievedDb2 == null)
                     {
-                        LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
+                        LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                         CloseDataBase(1, nDbIndex2);
                         return nErr;
                     }
                     SlpDbServerTable pDbSrvTable2 = pRetrievedDb2.GetServerTable(1);
                     if (pDbSrvTable2 == null)
                     {
-                        LogErrEvent(SlpScaleLog.LOG_FATALERROR, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
+                        LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbOpenError));
                         CloseDataBase(1, nDbIndex2);
                         return nErr;
                     }
@@ -1350,7 +1350,7 @@ namespace Teltavik.Slp.AppLogic
                 nErr = m_SlpClient.OpenDb(0);
                 if (nErr != SlpErrCode.OK)
                 {
-                    LogErrEvent(SlpScaleLog.LOG_FATALERROR, "Failed to open DB.");
+                    LogErrEvent(SlpScaleLog.LogError, "Failed to open DB.");
                     return nErr;
                 }
             }
@@ -1418,7 +1418,7 @@ namespace Teltavik.Slp.AppLogic
                     pSndBuffer[i] = (byte)' ';
                 }
                 Send(state.workSocket, pSndBuffer);
-                LogEvent(state.sLogFileName, SlpScaleLog.LOG_COMMS_SEND, pSndBuffer, pSndBuffer.Length);
+                LogEvent(state.sLogFileName, SlpScaleLog.LogSend, pSndBuffer, pSndBuffer.Length);
             }
             catch (Exception ex)
             {
@@ -1479,7 +1479,7 @@ namespace Teltavik.Slp.AppLogic
                     state.nSequenceNo = state.nRcvSequenceNo;
                 }
                 pScaleDef.SetNet4SequenseNo(state.nRcvSequenceNo);
-                LogEvent(state.sLogFileName, SlpScaleLog.LOG_COMMS_SEND, pSndBuffer, pSndBuffer.Length);
+                LogEvent(state.sLogFileName, SlpScaleLog.LogSend, pSndBuffer, pSndBuffer.Length);
             }
             catch (Exception ex)
             {
@@ -1543,7 +1543,7 @@ namespace Teltavik.Slp.AppLogic
                 /* Sequence No */
                 pScaleDef.SetNet4SequenseNo(0);
                 Send(state.workSocket, pSndBuffer);
-                LogEvent( state.sLogFileName, SlpScaleLog.LOG_COMMS_SEND, pSndBuffer, pSndBuffer.Length );
+                LogEvent( state.sLogFileName, SlpScaleLog.LogSend, pSndBuffer, pSndBuffer.Length );
             }
             catch (Exception ex)
             {
@@ -1604,7 +1604,7 @@ namespace Teltavik.Slp.AppLogic
             int nWhere = -1;
             object RetVal;
 
-            if (m_SlpClient.GetSetupObject(SlpSetupType.SETUP_SCALE, true, out RetVal) == SlpErrCode.OK)
+            if (m_SlpClient.GetSetupObject(SlpSetupType.ScaleSettings, true, out RetVal) == SlpErrCode.OK)
             {
             }
             else
@@ -1619,11 +1619,11 @@ namespace Teltavik.Slp.AppLogic
             pScaleDef.m_sName = sHostName;
             pScaleDef.m_bIsEnabled = true;
             nWhere = pScaleSettings.AddScaleDef(pScaleDef);
-            m_SlpClient.PutSetupObject(SlpSetupType.SETUP_SCALE, pScaleSettings);
+            m_SlpClient.PutSetupObject(SlpSetupType.ScaleSettings, pScaleSettings);
             m_SlpClient.ApplySetupToScales();
             // LockSetupObject is called with false after the settings are stored and applied to
             // the scales.
-            m_SlpClient.LockSetupObject(SlpSetupType.SETUP_SCALE, false);
+            m_SlpClient.LockSetupObject(SlpSetupType.ScaleSettings, false);
 
             return nWhere;
         }

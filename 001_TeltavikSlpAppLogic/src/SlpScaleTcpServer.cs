@@ -49,7 +49,7 @@ namespace Teltavik.Slp.AppLogic
                 if (this.m_SlpClient.ServerSideLogin("Administrator", null) != SlpErrCode.OK)
                 {
                     SendNG(state);
-                    LogErrEvent(SlpScaleLog.ERR, "SlpScaleServer Failed to login.");
+                    LogErrEvent(SlpScaleLog.LogError, "SlpScaleServer Failed to login.");
                     return SlpTcpSvrErrCode.NG;
                 }
             }
@@ -77,11 +77,11 @@ namespace Teltavik.Slp.AppLogic
             if (this.GetScaleId(state, sIpAddress) == -1)
             {
                 SendNG(state);
-                LogErrEvent(SlpScaleLog.ERR, string.Format("Received data from unexpected scale {0} by SlpScaleServer.", sIpAddress));
+                LogErrEvent(SlpScaleLog.LogError, string.Format("Received data from unexpected scale {0} by SlpScaleServer.", sIpAddress));
                 return SlpTcpSvrErrCode.NG;
             }
 
-            LogEvent(state.sLogFileName, SlpScaleLog.ALL, state.header, nBytesRcvd);
+            LogEvent(state.sLogFileName, SlpScaleLog.LogReceive, state.header, nBytesRcvd);
 
             // Messages 80, 81 and 91 are acknowledged as soon as the header arrives, before any
             // body is read; other messages must declare a positive size.
@@ -134,7 +134,7 @@ namespace Teltavik.Slp.AppLogic
                         int nBytesRead = this.Read(ref state, aRcvBuffer, nSubNext, timerMultiBlocks);
                         if (nBytesRead > 0)
                         {
-                            LogEvent(state.sLogFileName, SlpScaleLog.ALL, aRcvBuffer, nBytesRead);
+                            LogEvent(state.sLogFileName, SlpScaleLog.LogReceive, aRcvBuffer, nBytesRead);
                             nReceived += nBytesRead;
 
                             arrRecordList.Add(aRcvBuffer);
@@ -205,7 +205,7 @@ namespace Teltavik.Slp.AppLogic
                 // Read fills state.header, which SendOK and SendNG later echo back, so it must
                 // hold this message's header.
                 n = this.Read(ref state, state.header, nSizeHeader, nReceiveTimeOut);
-                LogEvent(state.sLogFileName, SlpScaleLog.ALL, state.header, n);
+                LogEvent(state.sLogFileName, SlpScaleLog.LogReceive, state.header, n);
             }
             catch (Exception e)
             {
@@ -225,7 +225,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 n = this.Read(ref state, header, nSizeSubHeader, nReceiveTimeOut);
                 if (n > 0)
-                    LogEvent(state.sLogFileName, SlpScaleLog.ALL, header, n);
+                    LogEvent(state.sLogFileName, SlpScaleLog.LogReceive, header, n);
 
                 if (n == nSizeSubHeader)
                 {
@@ -343,7 +343,7 @@ namespace Teltavik.Slp.AppLogic
             if ( nWhichDb == -1)
             {
                 SendNG(state);
-                LogErrEvent(SlpScaleLog.ERR, SlpUtils.GetErrorMessage(SlpErrCode.DbNotOpen));
+                LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbNotOpen));
                 return bRet;
             }
 
@@ -353,7 +353,7 @@ namespace Teltavik.Slp.AppLogic
                 if (db == null)
                 {
                     SendNG(state);
-                    LogErrEvent(SlpScaleLog.ERR, SlpUtils.GetErrorMessage(SlpErrCode.DbNotOpen));
+                    LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbNotOpen));
                     return bRet;
                 }
 
@@ -364,7 +364,7 @@ namespace Teltavik.Slp.AppLogic
                     if (table == null)
                     {
                         SendNG(state);
-                        LogErrEvent(SlpScaleLog.ERR, SlpUtils.GetErrorMessage(SlpErrCode.DbNotOpen));
+                        LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbNotOpen));
                         return bRet;
                     }
 
@@ -372,7 +372,7 @@ namespace Teltavik.Slp.AppLogic
                     if (deleteDataTable == null)
                     {
                         SendNG(state);
-                        LogErrEvent(SlpScaleLog.ERR, SlpUtils.GetErrorMessage(SlpErrCode.DbNotOpen));
+                        LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(SlpErrCode.DbNotOpen));
                         return bRet;
                     }
 
@@ -423,7 +423,7 @@ namespace Teltavik.Slp.AppLogic
                         else if (err == SlpErrCode.DbTableFull)
                         {
                             SendNG(state);
-                            LogErrEvent(SlpScaleLog.ERR, SlpUtils.GetErrorMessage(err));
+                            LogErrEvent(SlpScaleLog.LogError, SlpUtils.GetErrorMessage(err));
                             return false;
                         }
 
@@ -435,7 +435,7 @@ namespace Teltavik.Slp.AppLogic
                     // locked; on failure no response is sent from here.
                     if (table.UpdateChanges("", 0) != SlpErrCode.OK)
                     {
-                        LogErrEvent(SlpScaleLog.ERR, "Failed to update database by SclpScaleTcpServer.");
+                        LogErrEvent(SlpScaleLog.LogError, "Failed to update database by SclpScaleTcpServer.");
                         return false;
                     }
 
@@ -467,7 +467,7 @@ namespace Teltavik.Slp.AppLogic
                 err = m_SlpClient.OpenDb(0);
                 if (err != SlpErrCode.OK)
                 {
-                    LogErrEvent(SlpScaleLog.ERR, "Failed to open DB.");
+                    LogErrEvent(SlpScaleLog.LogError, "Failed to open DB.");
                     return err;
                 }
             }
@@ -501,7 +501,7 @@ namespace Teltavik.Slp.AppLogic
 
                 Send(state.workSocket, aSendBuffer);
 
-                LogEvent(state.sLogFileName, SlpScaleLog.SEND, aSendBuffer, aSendBuffer.Length);
+                LogEvent(state.sLogFileName, SlpScaleLog.LogSend, aSendBuffer, aSendBuffer.Length);
             }
             catch (Exception e)
             {
@@ -526,7 +526,7 @@ namespace Teltavik.Slp.AppLogic
 
                 Send(state.workSocket, aSendBuffer);
 
-                LogEvent(state.sLogFileName, SlpScaleLog.SEND, aSendBuffer, aSendBuffer.Length);
+                LogEvent(state.sLogFileName, SlpScaleLog.LogSend, aSendBuffer, aSendBuffer.Length);
             }
             catch (Exception e)
             {
@@ -588,7 +588,7 @@ namespace Teltavik.Slp.AppLogic
             int nWhichId = -1;
             object scaleSettingsObj;
 
-            if (m_SlpClient.GetSetupObject(SlpSetupType.SCALE, true, out scaleSettingsObj) != SlpErrCode.OK)
+            if (m_SlpClient.GetSetupObject(SlpSetupType.ScaleSettings, true, out scaleSettingsObj) != SlpErrCode.OK)
                 return nWhichId;
 
             SlpScaleSettings scaleSettings = (SlpScaleSettings)scaleSettingsObj;
@@ -604,9 +604,9 @@ namespace Teltavik.Slp.AppLogic
 
             // The setup object is written back, pushed to the scales, then unlocked, releasing the
             // lock taken when it was fetched for editing.
-            m_SlpClient.PutSetupObject(SlpSetupType.SCALE, scaleSettings);
+            m_SlpClient.PutSetupObject(SlpSetupType.ScaleSettings, scaleSettings);
             m_SlpClient.ApplySetupToScales();
-            m_SlpClient.LockSetupObject(SlpSetupType.SCALE, false);
+            m_SlpClient.LockSetupObject(SlpSetupType.ScaleSettings, false);
 
             return nWhichId;
         }

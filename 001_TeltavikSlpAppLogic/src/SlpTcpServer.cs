@@ -160,7 +160,7 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception exn)
             {
-                LogErrEvent(SlpScaleLog.LOG_ERROR, "CheckSockets error : " + exn.Message);
+                LogErrEvent(SlpScaleLog.LogError, "CheckSockets error : " + exn.Message);
             }
             finally
             {
@@ -247,7 +247,7 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception e)
             {
-                LogErrEvent(SlpScaleLog.LOG_ERROR, "StartListening error : " + e.Message);
+                LogErrEvent(SlpScaleLog.LogError, "StartListening error : " + e.Message);
                 threadEnd[0].Set();
             }
         }
@@ -289,7 +289,7 @@ namespace Teltavik.Slp.AppLogic
                     return;
                 }
 
-                LogEvent(m_sSesLogFilePath, SlpScaleLog.LOG_DEBUG
+                LogEvent(m_sSesLogFilePath, SlpScaleLog.LogNotify
               , "Connected from IP : " + ((IPEndPoint)(aState.workSocket.RemoteEndPoint)).Address.ToString());
 
                 bool Continue = true;
@@ -331,7 +331,7 @@ namespace Teltavik.Slp.AppLogic
                     exc.ErrorCode != (int)WinsockError.WSAECONNRESET &&
                     exc.ErrorCode != (int)WinsockError.WSAECONNABORTED)
                 {
-                    LogErrEvent(SlpScaleLog.LOG_ERROR
+                    LogErrEvent(SlpScaleLog.LogError
                         , String.Format("AcceptCallback error: {0} code: {1}"
                             , exc.Message, exc.ErrorCode.ToString()));
                 }
@@ -339,7 +339,7 @@ namespace Teltavik.Slp.AppLogic
             }
             catch (Exception exc)
             {
-                LogErrEvent(SlpScaleLog.LOG_ERROR, "AcceptCallback error: " + exc.Message);
+                LogErrEvent(SlpScaleLog.LogError, "AcceptCallback error: " + exc.Message);
                 RemoveSocket(aState);
             }
         }
@@ -390,14 +390,14 @@ namespace Teltavik.Slp.AppLogic
                             if (result.IsCompleted == true && nRet != 0)
                                 continue;
 
-                                LogEvent(SlpScaleLog.LOG_ERROR, "Unexpected error receiving from scale.");
+                                LogEvent(SlpScaleLog.LogError, "Unexpected error receiving from scale.");
                                 return 0;
                         }
                         else
                         {
                             if (timer.IsTimedOut())
                             {
-                                LogEvent(SlpScaleLog.LOG_ERROR, "Timer out during Receiving data from scale.");
+                                LogEvent(SlpScaleLog.LogError, "Timer out during Receiving data from scale.");
                                 return 0;
                             }
                         }
@@ -497,7 +497,7 @@ namespace Teltavik.Slp.AppLogic
         private int GetDbId(StateObject state, int nDb)
         {
             Int32 nDbId = 0;
-            if (SlpApp.theApp.theSetup.m_dbSettings.m_nMode == Setup.SlpDbMode.DIST)
+            if (SlpApp.theApp.theSetup.m_dbSettings.m_nMode == Setup.SlpDbMode.slpDbModeDepartment)
             {
                 Setup.SlpDbDef dbDef = SlpApp.theApp.theSetup.m_dbSettings.GetDbDefForScale(state.nScaleId);
                 if (dbDef != null)
@@ -571,7 +571,7 @@ namespace Teltavik.Slp.AppLogic
 
 				if (nSent <= 0)
                 {
-					LogErrEvent(SlpScaleLog.LOG_ERROR, String.Format("SendCallback : Send {0} bytes ",Convert.ToString(nSent)));
+					LogErrEvent(SlpScaleLog.LogError, String.Format("SendCallback : Send {0} bytes ",Convert.ToString(nSent)));
                 }
             }
             catch (System.Net.Sockets.SocketException senderr)
@@ -614,7 +614,7 @@ namespace Teltavik.Slp.AppLogic
                 Monitor.Enter(connectedSocks);
                 if (connectedSocks.Contains(state))
                 {
-                    LogEvent(m_sSesLogFilePath, SlpScaleLog.LOG_DEBUG
+                    LogEvent(m_sSesLogFilePath, SlpScaleLog.LogNotify
                     , "Disconnected from IP : " + ((IPEndPoint)(state.workSocket.RemoteEndPoint)).Address.ToString());
 
                     connectedSocks.Remove(state);
@@ -667,10 +667,10 @@ namespace Teltavik.Slp.AppLogic
 
             switch (nEventId)
             {
-                case SlpScaleLog.LOG_SENT:
+                case SlpScaleLog.LogSend:
                     disp = String.Format("  Sent {0} bytes", nLen);
                     break;
-                case SlpScaleLog.LOG_RECV:
+                case SlpScaleLog.LogReceive:
                     disp = String.Format("  Received {0} bytes", nLen);
                     break;
                 default:
@@ -762,10 +762,10 @@ namespace Teltavik.Slp.AppLogic
                 String disp;
                 switch (nEventId)
                 {
-                    case SlpScaleLog.LOG_ERROR:
+                    case SlpScaleLog.LogError:
                         disp = "  Error : ";
                         break;
-                    case SlpScaleLog.LOG_DEBUG:
+                    case SlpScaleLog.LogNotify:
                         disp = "  ";
                         break;
                     default:
@@ -810,10 +810,10 @@ namespace Teltavik.Slp.AppLogic
             String disp;
             switch (nEventId)
             {
-                case SlpScaleLog.LOG_ERROR:
+                case SlpScaleLog.LogError:
                     disp = "  Error : ";
                     break;
-                case SlpScaleLog.LOG_DEBUG:
+                case SlpScaleLog.LogNotify:
                     disp = "  ";
                     break;
                 default:
@@ -856,10 +856,10 @@ namespace Teltavik.Slp.AppLogic
              String disp;
             switch (nEventId)
             {
-                case SlpScaleLog.LOG_ERROR:
+                case SlpScaleLog.LogError:
                     disp = "  Error : ";
                     break;
-                case SlpScaleLog.LOG_DEBUG:
+                case SlpScaleLog.LogNotify:
                     disp = "  ";
                     break;
                 default:

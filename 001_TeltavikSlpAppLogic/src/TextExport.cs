@@ -477,7 +477,7 @@ namespace Teltavik.Slp.AppLogic
 			{
 				return DoExportAllBatchPrices();
 			}
-			else if(m_ExportSettings.m_TextFormat == TextFormat.ForSeAsia)
+			else if(m_ExportSettings.m_TextFormat == TextFormat.SeAsia)
 			{
 				return DoExportSeAsia(progress);
 			}
@@ -489,13 +489,13 @@ namespace Teltavik.Slp.AppLogic
 
 				switch (m_ExportSettings.m_TextFormat)
 				{
-					case TextFormat.Csv:
+					case TextFormat.comma:
 						sDelim = ",";
 						break;
-					case TextFormat.Tab:
+					case TextFormat.tab:
 						sDelim = "\t";
 						break;
-					case TextFormat.VerticalBar:
+					case TextFormat.VertLine:
 						sDelim = "|";
 						break;
 					default:
@@ -702,7 +702,7 @@ namespace Teltavik.Slp.AppLogic
 						// even when the export id differs.
 						if (bIsSalesTranExport || m_ExportSettings.m_nExportData == (int)SlpDataTableId.SalesTransactionData)
 						{
-							slpTable = m_SlpClient.GetSTranTable(SlpSTranTableId.STran_Sales);
+							slpTable = m_SlpClient.GetSTranTable(SlpSTranTableId.SalesTransactionData);
 						}
 						else
 						{
@@ -1284,7 +1284,7 @@ namespace Teltavik.Slp.AppLogic
 				// The first test is redundant with the equality but keeps the same range guard as
 				// the prod-table branch above; ITRAN rows get their own comparer, every other
 				// table falls back to a key-based sort.
-				if (1000 < m_ExportSettings.m_nExportData && m_ExportSettings.m_nExportData == 1000 + (int)SlpProdTableId.ITRANTABLE)
+				if (1000 < m_ExportSettings.m_nExportData && m_ExportSettings.m_nExportData == 1000 + (int)SlpProdTableId.IzTransaction)
 				{
 					aux.Sort(new DataIzTranRowComparer());
 				}
@@ -1477,7 +1477,7 @@ namespace Teltavik.Slp.AppLogic
 					+ "Time:" + DateTime.Now.ToString("yyyy/MM/dd hh:mm:ss")
 					+ "\r\nText Export Error / File Name:" + m_ExportSettings.m_sFilePath;
 				// A failure mail is attempted for every exception, after the error is logged.
-				string sSendResult = SlpApp.theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.ScaleNonresponse5, sSubject, sMainMessage);
+				string sSendResult = SlpApp.theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.OfflineScaleCheck, sSubject, sMainMessage);
 				// An empty result means sent, "1" means nothing was sent, any other text is the
 				// error to log.
 				if (sSendResult == "") // Sent Successfully

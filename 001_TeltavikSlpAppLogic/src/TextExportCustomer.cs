@@ -80,7 +80,7 @@ namespace Teltavik.Slp.AppLogic
 				bool EOR = true;
 				string strTemp = string.Empty;
 				// ヘッダー書き込み
-				for (int i = 0; i < (int)CUSTOMER_FIELDS.QTY_CUSTOMER_FIELDS; i++)
+				for (int i = 0; i < (int)CUSTOMER_FIELDS.CUSTOMER_FIELDS_END; i++)
 				{
 					strTemp = ((CUSTOMER_FIELDS)i).ToString();
 					if (EOR)
@@ -95,7 +95,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 				for (int i = 1; i <= (int)50; i++)
 				{
-					for (int j = (int)CUSTOMER_ITEMS_FIELDS.status; j < (int)CUSTOMER_ITEMS_FIELDS.QTY_CUSTOMER_ITEMS_FIELDS; j++)
+					for (int j = (int)CUSTOMER_ITEMS_FIELDS.SEQNO; j < (int)CUSTOMER_ITEMS_FIELDS.CUSTOMER_ITEMS_FIELDS_END; j++)
 					{
 						strTemp = ((CUSTOMER_ITEMS_FIELDS)j).ToString() + i.ToString().PadLeft(2, '0');
 						stFSW.Write(m_sDelim + strTemp);
@@ -166,7 +166,7 @@ namespace Teltavik.Slp.AppLogic
 				key = customerTable.GetRecordNo(r);
 				customerItemsTable.Get(key, out dtCustomerItems);
 
-				for (int i = 0; i < (int)CUSTOMER_FIELDS.QTY_CUSTOMER_FIELDS; i++)
+				for (int i = 0; i < (int)CUSTOMER_FIELDS.CUSTOMER_FIELDS_END; i++)
 				{
 					//データを編集してファイルに書き込む
 					// ヘッダー情報
@@ -195,7 +195,7 @@ namespace Teltavik.Slp.AppLogic
 				// アイテム情報書き込み
 				for (int i = 0; i < 50; i++)
 				{
-					for (int j = (int)CUSTOMER_ITEMS_FIELDS.status; j < (int)CUSTOMER_ITEMS_FIELDS.QTY_CUSTOMER_ITEMS_FIELDS; j++)
+					for (int j = (int)CUSTOMER_ITEMS_FIELDS.SEQNO; j < (int)CUSTOMER_ITEMS_FIELDS.CUSTOMER_ITEMS_FIELDS_END; j++)
 					{
 						formatOutputString = m_sDelim;
 						// Slots past the customer's item count write only the delimiter, so every

@@ -205,247 +205,247 @@ namespace Teltavik.Slp.AppLogic
 							streamWriter.Write(strDeliminator + customTextTable.GetNumericValue(dataRow, (int)Utils.GFields.GF_TEX_NR).ToString());
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.NutritionText1:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_TEX_C_L1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_NO1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.NutritionText2:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_TEX_C_L2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_NO2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.NutritionText3:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_TEX_C_L3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_NO3)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_0:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_0_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_A4)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_0:
 							// Content columns 1, 2 and 3 of a nutrient are all cut from the same
 							// stored value field, so each row reads every value field three times.
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_0_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B4, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_0:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_0_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B4, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_0:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_0_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B4, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_1:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_1_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_A5)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_1:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_1_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B5, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_1:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_1_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B5, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_1:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_1_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B5, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_2:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_2_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_A6)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_2:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_2_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B6, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_2:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_2_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B6, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_2:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_2_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B6, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_3:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_3_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_A7)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_3:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_3_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B7, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_3:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_3_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B7, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_3:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_3_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B7, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_4:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_4_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_A8)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_4:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_4_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B8, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_4:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_4_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B8, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_4:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_4_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B8, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_5:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_5_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_A9)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_5:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_5_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B9, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_5:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_5_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B9, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_5:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_5_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B9, 3)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_6:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_6_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_C4)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_6:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_6_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D4, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_6:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_6_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D4, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_6:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_6_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D4, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_7:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_7_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_C5)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_7:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_7_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D5, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_7:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_7_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D5, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_7:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_7_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D5, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_8:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_8_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_C6)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_8:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_8_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D6, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_8:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_8_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D6, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_8:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_8_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D6, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_9:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_9_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_C7)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_9:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_9_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D7, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_9:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_9_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D7, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_9:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_9_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D7, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_10:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_10_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_C8)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_10:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_10_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D8, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_10:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_10_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D8, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_10:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_10_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D8, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_11:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_11_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_C9)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_11:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_11_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D9, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_11:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_11_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D9, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_11:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_11_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D9, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_12:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_12_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_E4)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_12:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_12_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F4, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_12:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_12_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F4, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_12:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_12_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F4, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_13:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_13_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_E5)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_13:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_13_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F5, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_13:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_13_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F5, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_13:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_13_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F5, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_14:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_14_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_E6)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_14:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_14_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F6, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_14:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_14_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F6, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_14:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_14_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F6, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_15:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_15_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_E7)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_15:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_15_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F7, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_15:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_15_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F7, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_15:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_15_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F7, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_16:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_16_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_E8)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_16:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_16_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F8, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_16:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_16_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F8, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_16:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_16_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F8, 3)+"\"");
 							break;
 
 						case (int)TextImportEuNutrition.EuNutritionFields.Title_17:
-							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_17_NAME)+"\"");
+							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_E9)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content1_17:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_17_VALUE, 1)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F9, 1)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content2_17:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_17_VALUE, 2)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F9, 2)+"\"");
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.Content3_17:
-							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_WRAP_17_VALUE, 3)+"\"");
+							streamWriter.Write(strDeliminator + "\""+GetContentValue(customTextTable, dataRow, SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F9, 3)+"\"");
 							break;
 
 						// Indices without a case write nothing, not even the delimiter, yet

@@ -73,7 +73,7 @@ namespace Teltavik.Slp.AppLogic
 				String	value = String.Empty;
 
 				// table header
-				value = SlpApp.EXCHANGERATE_FIELDS.EXCHANGERATE_FAY_RATE.ToString();
+				value = SlpApp.EXCHANGERATE_FIELDS.EXCHANGERATE.ToString();
 				// The header holds just the rate field name, matching the single value written per
 				// row.
 				streamWriter.Write(value);
@@ -134,8 +134,8 @@ namespace Teltavik.Slp.AppLogic
 			{
 				// The unboxing casts throw InvalidCastException unless both columns hold Int32.
 				// The catch block then maps that to the general export error.
-				iExchangeRate			= (int)dataRow.ItemArray[(int)SlpApp.EXCHANGERATE_FIELDS.EXCHANGERATE_FAY_RATE];
-				iExchangeRateDecimals	= (int)dataRow.ItemArray[(int)SlpApp.EXCHANGERATE_FIELDS.EXCHANGERATE_FAY_RATE_DECIMALS];
+				iExchangeRate			= (int)dataRow.ItemArray[(int)SlpApp.EXCHANGERATE_FIELDS.EXCHANGERATE];
+				iExchangeRateDecimals	= (int)dataRow.ItemArray[(int)SlpApp.EXCHANGERATE_FIELDS.DECIMALPOSITION];
 
 				// The rate is stored as a scaled integer. For example, 12345 with 3 decimals gives
 				// 12345 * 10^-3 = 12.345.

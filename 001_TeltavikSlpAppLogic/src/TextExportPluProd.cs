@@ -162,7 +162,7 @@ namespace Teltavik.Slp.AppLogic
             // The top/lowest branch runs only when the client reports support for that report.
             // Otherwise the request falls through to GenerateReportXml, which returns early for
             // this mode and leaves aTotalRecords null.
-            if (m_SlpClient.IsReportSupported(SlpReportId.TopLowestPluSales) && bRadioPluTopLowestSaleTotals)
+            if (m_SlpClient.IsReportSupported(SlpReportId.PluTopLowest10ScaleTotals) && bRadioPluTopLowestSaleTotals)
             {
                 // The window is the last m_nExportDays days up to the next execution time. For
                 // example, 7 export days gives NextExecTime minus 7 days through NextExecTime.
@@ -172,7 +172,7 @@ namespace Teltavik.Slp.AppLogic
                 // A monthly schedule with 31 days on both settings means a whole calendar month.
                 // The window then becomes day 1 through the last day of NextExecTime's month, for
                 // example 1 to 30 in a 30-day month.
-                if (m_scheduleItem.m_PluProd.m_nRepeatTypeforPluProd == (int)ScheduleItem.RepeatType.Monthly &&
+                if (m_scheduleItem.m_PluProd.m_nRepeatTypeforPluProd == (int)ScheduleRepeatType.Monthly &&
                     m_scheduleItem.m_PluProd.m_nExportDays == 31 && m_scheduleItem.m_PluProd.m_nExportMonthlyDays == 31)
                 {
                     StartDate = new DateTime(m_scheduleItem.NextExecTime.Year, m_scheduleItem.NextExecTime.Month, 1);
@@ -429,7 +429,7 @@ namespace Teltavik.Slp.AppLogic
                 ArrayList records;
                 // The bounds are widened to the start of the first day and the end of the last
                 // day, so the end date is included in full.
-                m_SlpClient.GetSelSTranRecords(SlpSTranTableId.VERIFIED_COUNTING_SALES, names, dtStartDate.ToString("yyyy-MM-dd 0:00:00"), dtEndDate.ToString("yyyy-MM-dd 23:59:59"), out records);
+                m_SlpClient.GetSelSTranRecords(SlpSTranTableId.SalesTransactionData, names, dtStartDate.ToString("yyyy-MM-dd 0:00:00"), dtEndDate.ToString("yyyy-MM-dd 23:59:59"), out records);
 
                 // Sorting on the PLU number puts each item's rows next to each other. The single
                 // pass below depends on that, and a new entry starts only when the number changes.
@@ -594,7 +594,7 @@ namespace Teltavik.Slp.AppLogic
 
                 StartDate = m_scheduleItem.NextExecTime.AddDays(-m_scheduleItem.m_PluProd.m_nExportDays);
                 EndDate = m_scheduleItem.NextExecTime;
-                if (m_scheduleItem.m_PluProd.m_nRepeatTypeforPluProd == (int)ScheduleItem.RepeatType.Monthly &&
+                if (m_scheduleItem.m_PluProd.m_nRepeatTypeforPluProd == (int)ScheduleRepeatType.Monthly &&
                     m_scheduleItem.m_PluProd.m_nExportDays == 31 && m_scheduleItem.m_PluProd.m_nExportMonthlyDays == 31)
                 {
                     StartDate = new DateTime(m_scheduleItem.NextExecTime.Year, m_scheduleItem.NextExecTime.Month, 1);
@@ -678,7 +678,7 @@ namespace Teltavik.Slp.AppLogic
 
                 StartDate = m_scheduleItem.NextExecTime.AddDays(-m_scheduleItem.m_PluProd.m_nExportDays);
                 EndDate = m_scheduleItem.NextExecTime;
-                if (m_scheduleItem.m_PluProd.m_nRepeatTypeforPluProd == (int)ScheduleItem.RepeatType.Monthly &&
+                if (m_scheduleItem.m_PluProd.m_nRepeatTypeforPluProd == (int)ScheduleRepeatType.Monthly &&
                     m_scheduleItem.m_PluProd.m_nExportDays == 31 && m_scheduleItem.m_PluProd.m_nExportMonthlyDays == 31)
                 {
                     StartDate = new DateTime(m_scheduleItem.NextExecTime.Year, m_scheduleItem.NextExecTime.Month, 1);
@@ -805,7 +805,7 @@ namespace Teltavik.Slp.AppLogic
         {
             object setupObject;
 
-            SlpErrCode error = m_SlpClient.GetSetupObject(SlpSetupType.GENERAL, true, out setupObject);
+            SlpErrCode error = m_SlpClient.GetSetupObject(SlpSetupType.GeneralSettings, true, out setupObject);
             if (error != SlpErrCode.OK)
             {
                 SlpClient.m_EventLog.LogMessage(error);
@@ -814,8 +814,8 @@ namespace Teltavik.Slp.AppLogic
 
             ((SlpGeneralSetup)setupObject).m_bFirstRow = bRadioFirstLine;
 
-            m_SlpClient.PutSetupObject(SlpSetupType.GENERAL, setupObject);
-            m_SlpClient.LockSetupObject(SlpSetupType.GENERAL, false);
+            m_SlpClient.PutSetupObject(SlpSetupType.GeneralSettings, setupObject);
+            m_SlpClient.LockSetupObject(SlpSetupType.GeneralSettings, false);
         }
 
         /// <summary>
@@ -982,20 +982,20 @@ namespace Teltavik.Slp.AppLogic
                 pluColId = (int)enProdTransactionField.PluNum;
                 scaleColId = (int)enProdTransactionField.ScaleID;
                 dateSpeColId = (int)enProdTransactionField.Selling_Date;
-                m_SlpClient.GetSelectProdRecords(SlpProdTableId.PROD_TRANSACTION_REPORT, null, StartDate.ToShortDateString(), EndDate.ToShortDateString(), out allList);
+                m_SlpClient.GetSelectProdRecords(SlpProdTableId.TransactionProd, null, StartDate.ToShortDateString(), EndDate.ToShortDateString(), out allList);
             }
             else
             {
                 pluColId = (int)enProdReportField.ProdDataPluNum;
                 scaleColId = (int)enProdReportField.ProdDataScale;
-                m_SlpClient.GetSelectProdRecords(SlpProdTableId.BASIC_PROD_REPORT, null, StartDate.ToString("yyyy-MM-dd 0:00:00"), EndDate.ToString("yyyy-MM-dd 23:59:59"), out allList);
+                m_SlpClient.GetSelectProdRecords(SlpProdTableId.PluProd, null, StartDate.ToString("yyyy-MM-dd 0:00:00"), EndDate.ToString("yyyy-MM-dd 23:59:59"), out allList);
             }
         }
         private void GetSourceListMinusReport()
         {
             pluColId = (int)enProdReportField.ProdDataPluNum;
             scaleColId = (int)enProdReportField.ProdDataScale;
-            m_SlpClient.GetSelectProdRecords(SlpProdTableId.MINUS_PLU_PROD_REPORT, null, StartDate.ToString("yyyy-MM-dd 0:00:00"), EndDate.ToString("yyyy-MM-dd 23:59:59"), out allList);
+            m_SlpClient.GetSelectProdRecords(SlpProdTableId.MinusPlu, null, StartDate.ToString("yyyy-MM-dd 0:00:00"), EndDate.ToString("yyyy-MM-dd 23:59:59"), out allList);
         }
 
         /// <summary>

@@ -580,7 +580,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 nSts = DoImportCustomItem(progress, out nReqId, out aModifiedRecords, out aDeletedRecords);
             }
-            else if (m_ImportSettings.m_TextFormat == TextFormat.TEXT_SE_ASIA)
+            else if (m_ImportSettings.m_TextFormat == TextFormat.SeAsia)
             {
                 m_nImportData = (SlpDataTableId)m_ImportSettings.m_nImportData;
                 ImportSeAsia seAsia = new ImportSeAsia(m_SlpClient, m_ImportSettings);
@@ -680,7 +680,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     mailBody += "Error Line:" + m_sErrorMsg;
                 }
-                string errMail = SlpApp.theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.SLPEMAIL_TRG_FILEIMP, mailSubject, mailBody);
+                string errMail = SlpApp.theApp.theSetup.m_Emails.SendNotifyMail(SlpEmailTrigger.TextImportError, mailSubject, mailBody);
                 // SendNotifyMail returns an empty string when the mail was sent, "1" when nothing
                 // was sent, and otherwise the error text, which is written to the server log.
                 if (errMail == "")
@@ -743,7 +743,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 ArrayList adds = m_SlpClient.GetLogData(aModifiedRecords, sDbName, m_ImportSettings.m_sFilePath);
 
-                m_SlpClient.WriteImportLog(SlpCustLogType.SLPLOG_PLU_IMPORT, adds, null);
+                m_SlpClient.WriteImportLog(SlpCustLogType.PLU_IMPORT, adds, null);
             }
 
             if (m_ImportSettings.m_nImportData == (int)SlpDataTableId.SLP_ITEM &&
@@ -751,7 +751,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 ArrayList adds = m_SlpClient.GetItemLogData(aModifiedRecords, sDbName, m_ImportSettings.m_sFilePath);
 
-                m_SlpClient.WriteImportLog(SlpCustLogType.SLPLOG_ITEM_IMPORT, adds, null);
+                m_SlpClient.WriteImportLog(SlpCustLogType.ITEM_IMPORT, adds, null);
             }
 
             if (m_ImportSettings.m_nImportData == (int)SlpDataTableId.PLU &&
@@ -759,12 +759,12 @@ namespace Teltavik.Slp.AppLogic
             {
                 ArrayList adds = m_SlpClient.GetLogData(aModifiedRecords, sDbName, m_ImportSettings.m_sFilePath);
 
-                m_SlpClient.WriteImportLog(SlpCustLogType.SlPLOG_TEXTIMPSEND, adds, scalestslist);
+                m_SlpClient.WriteImportLog(SlpCustLogType.TEXT_IMPORT_SEND, adds, scalestslist);
             }
 
             // The end marker is written after every successful import, even when no per-record log
             // was written.
-            m_SlpClient.WriteImportLog(SlpCustLogType.SlPLOG_TEXT_IMPORT_END, null, scalestslist);
+            m_SlpClient.WriteImportLog(SlpCustLogType.SCALE_STATUS, null, scalestslist);
 
             // Rewrite lastWriteTime
             SlpUtils.RewriteCustomLogLastWriteTime(progress);

@@ -371,7 +371,7 @@ namespace Teltavik.Slp.AppLogic
 			{
 				// Get the scale list
 				object oScales;
-				m_SlpClient.GetSetupObject(SlpSetupType.SLP_SETUP_SCALE, false, out oScales);
+				m_SlpClient.GetSetupObject(SlpSetupType.ScaleSettings, false, out oScales);
 				foreach (KeyValuePair<int, int> KeyInfo in aKeyInfo2Send)
 				{
 					int nKeyboardNo = KeyInfo.Key;

@@ -55,7 +55,7 @@ namespace Teltavik.Slp.AppLogic
 		protected bool IsPriceImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.IzPluPrice); } }			// PLU Price [m] 501
 		protected bool IsMkdPriceImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.ProdPriceMarkdown); } }	// Mark Down Price [m] 502
 		protected bool IsIzTransactionImport { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.IzTransaction); } }
-		protected bool IsEUNutrition { get { return ((Utils.SlpUtils.IsEUComms() || SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.EU) && m_ImportSettings.m_nImportData == (int)SlpDataTableId.EuNutritionTable); } }
+		protected bool IsEUNutrition { get { return ((Utils.SlpUtils.IsEUComms() || SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.EU) && m_ImportSettings.m_nImportData == (int)SlpDataTableId.CustomText); } }
 		protected bool IsCustomer { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.Customer); } }
 		protected bool IsExchangeRate { get { return (m_ImportSettings.m_nImportData == (int)SlpDataTableId.ExchangeRate); } }
 
@@ -399,14 +399,14 @@ namespace Teltavik.Slp.AppLogic
 			// Unknown formats fall back to comma.
 			switch (m_ImportSettings.m_TextFormat)
 			{
-				case TextFormat.FORMAT_CSV:
+				case TextFormat.comma:
 				default:
 					return ',';
 
-				case TextFormat.FORMAT_TSV:
+				case TextFormat.tab:
 					return (char)0x09;
 
-				case TextFormat.FORMAT_PSV:
+				case TextFormat.VertLine:
 					return '|';
 			}
 		}
@@ -490,7 +490,7 @@ namespace Teltavik.Slp.AppLogic
 			// after the last field used here.
 			while (nFieldIdx < aFieldIdxs.Count)
 			{
-				if (m_ImportSettings.m_DescTextFormat == DescTextFormat.MULTIPLE_LINE_AND_FONT || m_ImportSettings.m_DescTextFormat == DescTextFormat.MULTIPLE_LINE_FONT_AND_BOLD)
+				if (m_ImportSettings.m_DescTextFormat == DescTextFormat.LineByLineWithFont || m_ImportSettings.m_DescTextFormat == DescTextFormat.LineByLineWithFontAndType)
 				{
 					// Convert font values
 					if (Int32.TryParse(new string(aChars, (int)aFieldIdxs[nFieldIdx], (int)aFieldLengths[nFieldIdx]), out nFont) == false)
@@ -505,7 +505,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 
 				// Convert bold values
-				if (m_ImportSettings.m_DescTextFormat == DescTextFormat.MULTIPLE_LINE_FONT_AND_BOLD && nFieldIdx < aFieldIdxs.Count)
+				if (m_ImportSettings.m_DescTextFormat == DescTextFormat.LineByLineWithFontAndType && nFieldIdx < aFieldIdxs.Count)
 				{
 					string sBold = new string(aChars, (int)aFieldIdxs[nFieldIdx], (int)aFieldLengths[nFieldIdx]);
 					char[] aSubChars = sBold.ToCharArray();
@@ -549,9 +549,9 @@ namespace Teltavik.Slp.AppLogic
 					// code "CHINESE", scale comms on and the multi-line-and-font format. Every
 					// other case goes through SlpDescTextUtils.AppendDescLine with the label
 					// width.
-					bool bChineseDesc = (SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.TAIWAN_EPRINT1 || SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.TAIWAN)	// Taiwan new EPrint1 Taiwan
+					bool bChineseDesc = (SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.TAIWAN_EPRINT1 || SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion == SlpCountryVersion.Taiwan)	// Taiwan new EPrint1 Taiwan
 						&& SlpApp.theApp.theSetup.m_GeneralSettings.m_sCustomerCode.ToUpper() == "CHINESE"
-						&& SlpUtils.GetSetting(SlpSettingId.SCALE_COMMS) && m_ImportSettings.m_DescTextFormat == DescTextFormat.MULTIPLE_LINE_AND_FONT;
+						&& SlpUtils.GetSetting(SlpSettingId.SCALE_COMMS) && m_ImportSettings.m_DescTextFormat == DescTextFormat.LineByLineWithFont;
 					if (bChineseDesc)
 					{
 						sDescText = AppendDescLine(sDescText, aChars, (int)aFieldIdxs[nFieldIdx], (int)aFieldLengths[nFieldIdx], nFont);
@@ -779,7 +779,7 @@ namespace Teltavik.Slp.AppLogic
 				string result = string.Empty;
 				if (m_ImportSettings.IsLineByLine) { result = GetLineByLineDescText(ref nFieldIdx, aChars, aFieldIdxs, aFieldLengths, aRecordValues); }	// In SLP3 (3.3), text can either be single-line, or this multi-line field per text file row.
 				else if (m_ImportSettings.IsTeltavikIdEnq) { result = GetTeltavikIdEnqDescText(ref nFieldIdx, aChars, aFieldIdxs, aFieldLengths, aRecordValues); }
-				else if (m_ImportSettings.m_TextFormat != TextFormat.FORMAT_CSV || aChars[(int)aFieldIdxs[nFieldIdx]] != '\"') { result = new string(aChars, (int)aFieldIdxs[nFieldIdx], (int)aFieldLengths[nFieldIdx]); }
+				else if (m_ImportSettings.m_TextFormat != TextFormat.comma || aChars[(int)aFieldIdxs[nFieldIdx]] != '\"') { result = new string(aChars, (int)aFieldIdxs[nFieldIdx], (int)aFieldLengths[nFieldIdx]); }
 				else if ((int)aFieldLengths[nFieldIdx] >= 2) { result = new string(aChars, (int)aFieldIdxs[nFieldIdx] + 1, (int)aFieldLengths[nFieldIdx] - 2); }
 
 				if (result != string.Empty) { m_SlpClient.DecorateDescriptionForAllergen(m_nImportData, result, out string ingredient); return ingredient; }
@@ -787,7 +787,7 @@ namespace Teltavik.Slp.AppLogic
 			}
 			else
 			{
-				if (m_ImportSettings.m_TextFormat != TextFormat.FORMAT_CSV || aChars[(int)aFieldIdxs[nFieldIdx]] != '\"') { return new string(aChars, (int)aFieldIdxs[nFieldIdx], (int)aFieldLengths[nFieldIdx]); }
+				if (m_ImportSettings.m_TextFormat != TextFormat.comma || aChars[(int)aFieldIdxs[nFieldIdx]] != '\"') { return new string(aChars, (int)aFieldIdxs[nFieldIdx], (int)aFieldLengths[nFieldIdx]); }
 				else if ((int)aFieldLengths[nFieldIdx] >= 2) { return new string(aChars, (int)aFieldIdxs[nFieldIdx] + 1, (int)aFieldLengths[nFieldIdx] - 2); }
 			}
 			return "";

@@ -556,7 +556,7 @@ namespace Teltavik.Slp.AppLogic
                                 sValue = sValue.Substring(1, sValue.Length - 2);
                             }
 
-                            if (m_ImportSettings.m_TextFormat == TextFormat.TEXTCSV)
+                            if (m_ImportSettings.m_TextFormat == TextFormat.comma)
                             {
                                 // CSV quoting: escaped "" turns into ", and otherwise any stray
                                 // quotes are removed.

@@ -379,7 +379,7 @@ namespace Teltavik.Slp.AppLogic
                     // Titles are matched against enum names from SERVICE_MSG to BATCH_QTY after
                     // upper-casing the title. The enum value also indexes slpTable.m_aFields, so
                     // the enum order must match the table's field order.
-                    for (j = (int)SlpApp.CUSTOMER_FIELDS.SERVICE_MSG; !bFound && j <= (int)SlpApp.CUSTOMER_FIELDS.BATCH_QTY; j++)
+                    for (j = (int)SlpApp.CUSTOMER_FIELDS.CUSTOMER_NO; !bFound && j <= (int)SlpApp.CUSTOMER_FIELDS.DEPOSIT; j++)
                     {
                         if (((SlpApp.CUSTOMER_FIELDS)j).ToString() == str.ToUpper())
                         {
@@ -414,7 +414,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 // Without titles, the columns are expected in enum order from SERVICE_MSG to
                 // BATCH_QTY.
-                for (i = (int)SlpApp.CUSTOMER_FIELDS.SERVICE_MSG; i <= (int)SlpApp.CUSTOMER_FIELDS.BATCH_QTY; i++)
+                for (i = (int)SlpApp.CUSTOMER_FIELDS.CUSTOMER_NO; i <= (int)SlpApp.CUSTOMER_FIELDS.DEPOSIT; i++)
                 {
                     m_aImpFields.Add(slpTable.m_aFields[i]);
                 }

@@ -61,7 +61,7 @@ namespace Teltavik.Slp.AppLogic
             // Lists every custom text field index, so the submit covers every field of each record
             // in the order that ConvToCustomText builds.
             ArrayList aFieldIdxs = new ArrayList();
-            for (int i = 0; i < (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_FIELD_END; i++)
+            for (int i = 0; i < (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_FIELDS_END; i++)
             {
                 aFieldIdxs.Add(i);
             }
@@ -504,7 +504,7 @@ namespace Teltavik.Slp.AppLogic
                             }
                             // In CSV, a doubled quote becomes one quote. If there is no doubled
                             // quote, any stray single quotes are deleted.
-                            if (this.m_ImportSettings.m_TextFormat == TextFormat.CSV)
+                            if (this.m_ImportSettings.m_TextFormat == TextFormat.comma)
                             {
                                 if (itemval.Contains("\"\""))
                                 {
@@ -568,7 +568,7 @@ namespace Teltavik.Slp.AppLogic
         {
             if (nFieldIdx >= nImpFieldIdList.Count || nImpFieldIdList[nFieldIdx] < 0)
                 return "";
-            else if (this.m_ImportSettings.m_TextFormat == TextFormat.TAB && aChars[(int)aFieldIdxs[nFieldIdx]] == '"')
+            else if (this.m_ImportSettings.m_TextFormat == TextFormat.tab && aChars[(int)aFieldIdxs[nFieldIdx]] == '"')
             {
                 if ((int)aFieldLengths[nFieldIdx] >= 2)
                 {
@@ -599,47 +599,47 @@ namespace Teltavik.Slp.AppLogic
             ArrayList aRec = new ArrayList();
             // Any CUSTOMTEXT_FIELDS value that has no case below falls to default and adds
             // nothing. That would shift every later value out of line with its field index.
-            for (int j = 0; j < (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_FIELD_END; j++)
+            for (int j = 0; j < (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_FIELDS_END; j++)
             {
                 switch ((SlpApp.CUSTOMTEXT_FIELDS)j)
                 {
-                    case SlpApp.CUSTOMTEXT_FIELDS.CMD_TYPE:
+                    case SlpApp.CUSTOMTEXT_FIELDS.TEXT_NO:
                         // TextNo already holds an integer string here, because ReadImportLines
                         // stores it through String2Int. Convert.ToInt32 would throw on a
                         // non-numeric value.
                         aRec.Add(Convert.ToInt32(dicRecordValues[(int)EuNutritionFields.TextNo]));
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TEXT_1:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_NO1:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.NutritionText1]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TEXT_2:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_NO2:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.NutritionText2]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TEXT_3:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_NO3:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.NutritionText3]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_COND_1:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_A4:
                         // Title_0 to Title_5 go to CT_COND_1 to 6, Title_6 to 11 go to CT_TITLE_1
                         // to 6, and Title_12 to 17 go to CT_TITLE_7 to 12. The PROD fields take
                         // the same row numbers.
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_0]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_COND_2:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_A5:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_1]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_COND_3:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_A6:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_2]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_COND_4:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_A7:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_3]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_COND_5:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_A8:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_4]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_COND_6:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_A9:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_5]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_1:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B4:
                         // Each content cell is right-aligned in 9 characters and the three cells
                         // are joined into one 27-character line. For example "12.5g" becomes "
                         // 12.5g". A value longer than 9 characters keeps only its last 9
@@ -649,139 +649,139 @@ namespace Teltavik.Slp.AppLogic
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_0].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_2:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B5:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_1].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_1].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_1].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_3:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B6:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_2].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_2].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_2].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_4:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B7:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_3].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_3].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_3].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_5:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B8:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_4].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_4].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_4].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_6:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_B9:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_5].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_5].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_5].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TITLE_1:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_C4:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_6]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TITLE_2:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_C5:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_7]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TITLE_3:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_C6:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_8]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TITLE_4:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_C7:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_9]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TITLE_5:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_C8:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_10]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TITLE_6:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_C9:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_11]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_7:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D4:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_6].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_6].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_6].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_8:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D5:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_7].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_7].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_7].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_9:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D6:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_8].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_8].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_8].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_10:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D7:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_9].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_9].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_9].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_11:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D8:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_10].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_10].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_10].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_12:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_D9:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_11].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_11].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_11].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TITLE_7:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_E4:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_12]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TITLE_8:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_E5:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_13]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TITLE_9:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_E6:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_14]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TITLE_10:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_E7:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_15]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TITLE_11:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_E8:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_16]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_TITLE_12:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_E9:
                         aRec.Add(dicRecordValues[(int)EuNutritionFields.Title_17]);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_13:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F4:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_12].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_12].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_12].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_14:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F5:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_13].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_13].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_13].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_15:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F6:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_14].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_14].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_14].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_16:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F7:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_15].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_15].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_15].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_17:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F8:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_16].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_16].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_16].PadLeft(9, ' '), 9);
                         aRec.Add(sAddValue);
                         break;
-                    case SlpApp.CUSTOMTEXT_FIELDS.CT_PROD_18:
+                    case SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_F9:
                         sAddValue = Strings.Right(dicRecordValues[(int)EuNutritionFields.Content1_17].PadLeft(9, ' '), 9)
                             + Strings.Right(dicRecordValues[(int)EuNutritionFields.Content2_17].PadLeft(9, ' '), 9) +
                             Strings.Right(dicRecordValues[(int)EuNutritionFields.Content3_17].PadLeft(9, ' '), 9);

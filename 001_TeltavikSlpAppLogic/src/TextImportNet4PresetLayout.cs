@@ -281,7 +281,7 @@ namespace Teltavik.Slp.AppLogic
                     // ID and every member declared after it are never submitted.
                     foreach (int field in Enum.GetValues(typeof(NET4_PRESETS_DEF_LAYOUT_FIELDS)))
                     {
-                        if (field == (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.ID)
+                        if (field == (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.NET4_PRESETS_DEF_LAYOUT_FIELDS_END)
                             break;
                         aFieldIds.Add(field);
                     }
@@ -594,7 +594,7 @@ namespace Teltavik.Slp.AppLogic
                     case (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.KEYBOARD_NO:
                         keybNoColIdx = i;
                         break;
-                    case (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.KEY_LOCATION:
+                    case (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.KEYAREA_TYPE:
                         keyLocationColIdx = i;
                         break;
                     case (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.GROUP_NO:
@@ -606,7 +606,7 @@ namespace Teltavik.Slp.AppLogic
                     case (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.KEY_NO:
                         keyNoColIdx = i;
                         break;
-                    case (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.ITEM_VISUAL_NO:
+                    case (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.KEY_ID:
                         itemVisualNoColIdx = i;
                         break;
                     
@@ -669,14 +669,14 @@ namespace Teltavik.Slp.AppLogic
                     List<List<int>> aPresetReNumbers = new List<List<int>>();
                     for (int j = 0; j < row.Length; j++)
                     {
-                        int nKeyLocation = net4PresetLayoutTable.GetNumericValue(row[j], (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.KEY_LOCATION);
+                        int nKeyLocation = net4PresetLayoutTable.GetNumericValue(row[j], (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.KEYAREA_TYPE);
                         int nGroupNo = net4PresetLayoutTable.GetNumericValue(row[j], (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.GROUP_NO);
                         // Surviving rows are numbered 1 to n. Imported records continue from n+1
                         // below. For example, 5 kept rows get 1 to 5, and imported keys get 6, 7
                         // and so on.
                         itemNo++;
 
-                        net4PresetLayoutTable.SetValue(row[j], (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.ITEM_VISUAL_NO, itemNo);
+                        net4PresetLayoutTable.SetValue(row[j], (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.KEY_ID, itemNo);
 
                         // Determine whether we need to renumber any preset labels
                         if (net4PresetLayoutTable.GetNumericValue(row[j], (int)NET4_PRESETS_DEF_LAYOUT_FIELDS.LABEL_ENABLED) == 1)

@@ -37,7 +37,7 @@ namespace Teltavik.Slp.AppLogic
             object obj;
 
             // Get the import settings first and add fixed fields, if possible
-            m_SlpClient.GetSetupObject( SlpSetupType.SLP_SETUP_ITEM_IMPORT, false, out obj );
+            m_SlpClient.GetSetupObject( SlpSetupType.ItemTextImport, false, out obj );
             m_ImportSettings = (SlpSetupItemImport)obj;
             slpField = m_ImportSettings.GetCmdField();
             // The command field goes first so that, when present, its op is read before the other
@@ -293,16 +293,16 @@ namespace Teltavik.Slp.AppLogic
                 //ITEM
 				if ( SlpApp.theApp.theSetup.m_CustLog.m_bItemImport == true && aModifiedRecords.Count > 0 ) {
                     ArrayList importItemDatas = m_SlpClient.GetItemLogData( aModifiedRecords, dbName, m_sFilePath);
-                    m_SlpClient.WriteImportLog( SlpCustLogType.SLP_CLOGTYPE_ITEM, importItemDatas, null);
+                    m_SlpClient.WriteImportLog( SlpCustLogType.ITEM_IMPORT, importItemDatas, null);
                 }
 
                 //SEND
 				if ( SlpApp.theApp.theSetup.m_CustLog.m_bTextImportSend == true && aModifiedRecords.Count > 0 ) {
                     ArrayList importSendDatas = m_SlpClient.GetLogData( aModifiedRecords, dbName, m_sFilePath);
-                    m_SlpClient.WriteImportLog( SlpCustLogType.SLP_CLOGTYPE_SEND, importSendDatas, aScaleStatusList);
+                    m_SlpClient.WriteImportLog( SlpCustLogType.ITEM_SEND, importSendDatas, aScaleStatusList);
                 }
                 // close all customlog
-                m_SlpClient.WriteImportLog( SlpCustLogType.SLP_CLOGTYPE_CLOSE, null, aScaleStatusList);
+                m_SlpClient.WriteImportLog( SlpCustLogType.SCALE_STATUS, null, aScaleStatusList);
 
                 SlpUtils.RewriteCustomLogLastWriteTime( progress );
             }

@@ -36,7 +36,7 @@ namespace Teltavik.Slp.AppLogic
 			m_nPluImportDefNo = nPluImportDefNo;
 
 			object Obj;
-			m_SlpClient.GetSetupObject(SlpSetupType.SETUP_PLUIMPORT, false, out Obj);
+			m_SlpClient.GetSetupObject(SlpSetupType.PluTextImport, false, out Obj);
 			m_ImportSettings = ((SlpSetupPluImportList)Obj).GetPluImportDef(m_nPluImportDefNo);
 
 			//No settings
@@ -334,15 +334,15 @@ namespace Teltavik.Slp.AppLogic
 				if (SlpApp.theApp.theSetup.m_CustLog.m_bPluImport && aModifiedRecords.Count > 0)
 				{
 					ArrayList logData = m_SlpClient.GetLogData(aModifiedRecords, sDbName, m_sFilePath);
-					m_SlpClient.WriteImportLog(SlpCustLogType.SHORTDATA_IMPORTED_LOG, logData, null);
+					m_SlpClient.WriteImportLog(SlpCustLogType.PLU_IMPORT, logData, null);
 				}
 
 				if (SlpApp.theApp.theSetup.m_CustLog.m_bTextImportSend && aModifiedRecords.Count > 0)
 				{
 					ArrayList logData = m_SlpClient.GetLogData(aModifiedRecords, sDbName, m_sFilePath);
-					m_SlpClient.WriteImportLog(SlpCustLogType.SHORTDATA_IMPORTED_SEND, logData, aScaleStatusList);
+					m_SlpClient.WriteImportLog(SlpCustLogType.TEXT_IMPORT_SEND, logData, aScaleStatusList);
 				}
-				m_SlpClient.WriteImportLog(SlpCustLogType.SHORTDATA_IMPORTED_END, null, aScaleStatusList);
+				m_SlpClient.WriteImportLog(SlpCustLogType.SCALE_STATUS, null, aScaleStatusList);
 
 				// Rewrites the last write time if any custom log file is written
 				SlpUtils.RewriteCustomLogLastWriteTime(progress);
