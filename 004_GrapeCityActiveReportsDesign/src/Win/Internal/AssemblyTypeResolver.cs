@@ -51,7 +51,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			RegisterAssembly(typeof(GrapeCity.ActiveReports.Core.Document.Page).Assembly);
 			RegisterAssembly(typeof(Report).Assembly);
 			RegisterAssembly(typeof(Variant).Assembly);
-			RegisterAssembly(typeof(GrapeCity.Enterprise.Data.DataEngine.Def.List).Assembly);
+			RegisterAssembly(typeof(GrapeCity.Enterprise.Data.DataEngine.Definitions.List).Assembly);
 			RegisterAssembly(typeof(GrapeCity.ActiveReports.Drawing.Core.FontsFactory).Assembly);
 
 			var assemblyNames = Assembly.GetExecutingAssembly().GetReferencedAssemblies()
