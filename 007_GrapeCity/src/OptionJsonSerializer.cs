@@ -152,7 +152,7 @@ class OptionJsonSerializer
                         // JSON object names must be text, so a non-string key raises RuntimeError.
                         // Pairs written before it stay in the writer, and Serialize then returns
                         // nothing.
-                        if (key is String keyString)
+                        if (key is string keyString)
                         {
                             writer.WritePropertyName(keyString);
                             WriteValue(writer, dict[key]);

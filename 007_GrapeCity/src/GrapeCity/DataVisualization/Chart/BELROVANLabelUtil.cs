@@ -91,7 +91,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// </summary>
         public static bool pointContains(IPointView pointview, IPoint pt)
         {
-            return pointview._hitTest(pt, 0, (IPlotInfo) null) != null;
+            return pointview._hitTest(pt, 0, (IPrediction<HitTestResult>) null) != null;
         }
     }
 }

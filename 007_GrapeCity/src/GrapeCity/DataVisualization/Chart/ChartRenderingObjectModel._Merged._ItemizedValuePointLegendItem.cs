@@ -75,7 +75,7 @@ namespace GrapeCity.DataVisualization.Chart
             var plugins = model._legend._getDefinition()._plotDefinition._pluginCollection;
             // The text proxy is passed as both the data and the second proxy, so tokens resolve
             // against this item.
-            var evaluatedText = syntaxEngine.evaluate(syntaxTree, new _TemplateProxyAgent(textProxy, default(_SimpleTokenProxy), textProxy), context, plugins);
+            var evaluatedText = syntaxEngine.evaluate(syntaxTree, new _TemplateProxyAgent(textProxy, default(IIdentifierProxy), textProxy), context, plugins);
             if (evaluatedText != null)
             {
                 return _parseText(evaluatedText);

@@ -219,7 +219,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         // value 값을 지정한 index 위치로 옮겨 준다
         // ex) array[2] = value  --> _assignValueToArray(array, 2, value)
-        public static void _assignValueToArray<T>(List<T> array, double index, T value, T defaultValue)
+        public static void _assignValueToArray<T>(List<T> array, double index, T value, T defaultValue = default)
         {
             // The list grows as needed, so any non-negative index can be written.
             var length = array.Count;

@@ -53,11 +53,11 @@ namespace GrapeCity.DataVisualization.Chart
             for (var index = 0; index < verticalAxisViews.Count; ++index)
             {
                 var verticalAxisView = verticalAxisViews[index];
-                // Both lists get one entry per angle axis, including left-positioned ones that
+                // Both lists get one entry per angle axis, including hidden ones (position None) that
                 // stay at zero. This keeps their indexes aligned with verticalAxisViews.
                 titleHeightCountArray.push(0);
                 axisHeightCountArray.push(0);
-                if (verticalAxisView.position == Position.Left)
+                if (verticalAxisView.position == GrapeCity.DataVisualization.Options.AxisPosition.None)
                 {
                     continue;
                 }
@@ -419,9 +419,9 @@ namespace GrapeCity.DataVisualization.Chart
                     verticalAxisView._scaleModel._setTickNumber(verticalAxisView._getAnnoNumber(true, availableSize.height, maxLabelSize));
                 }
 
-                // Only the last non-left angle axis's label height is kept. This value is used by
+                // Only the last shown angle axis's label height is kept. This value is used by
                 // the radius axes below.
-                if (verticalAxisView.position != Position.Left)
+                if (verticalAxisView.position != GrapeCity.DataVisualization.Options.AxisPosition.None)
                 {
                     axisLabelHeight = verticalAxisView._axisLabelHeight;
                 }
@@ -429,7 +429,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             foreach (var horizontalAxisView in horizontalAxisViews)
             {
-                if (horizontalAxisView.position != Position.Left)
+                if (horizontalAxisView.position != GrapeCity.DataVisualization.Options.AxisPosition.None)
                 {
                     horizontalAxisView._measure(render, new Size(rectangle.width, rectangle.height - axisLabelHeight));
                 }

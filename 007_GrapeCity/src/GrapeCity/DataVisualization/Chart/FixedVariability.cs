@@ -68,7 +68,7 @@ namespace GrapeCity.DataVisualization.Chart
                     continue;
                 }
 
-                result.push(Variability.FromValues(this.__offset, this.__offset, value.Value));
+                result.push(Variability._from(this.__offset, this.__offset, value.Value));
             }
 
             return result;

@@ -87,7 +87,7 @@ return;
 }
  // A null result means the proxy has no opinion on the symbol, so the current one stays. A result
  // whose value is null removes the symbol on purpose.
- PropertyValueResult  result=this._proxy().get("symbol", true);
+ PropertyValueResult  result=this._proxy().GetValue("symbol", true);
 if (result==null){
 return;
 }

@@ -97,7 +97,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             // With excludeNulls the built-in category filter is created with no option and applied
             // to every level; otherwise no filter is used.
-            IFilter filter = excludeNulls ? _BuildInCategoryFilterBuilderCollection._defaultBuildInFilterBuilders()._filter((IDimensionValueFilterOption)null, plotDefinition._pluginCollection) : null;
+            IFilter filter = excludeNulls ? _BuildInCategoryFilterBuilderCollection._defaultBuildInFilterBuilders()._filter((List<IConfigPluginOption>)null, plotDefinition._pluginCollection) : null;
             // One sorter instance is shared by all grouping levels.
             var sorter = new _DefaultGroupingsSorter<DataValueType, IDimensionValueGroup>(sortDefinition);
             var groupDefinitions = new List<IDataFieldGroupingDefinition>();

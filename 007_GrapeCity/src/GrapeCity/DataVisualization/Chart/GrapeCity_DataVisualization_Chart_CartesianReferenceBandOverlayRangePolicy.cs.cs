@@ -19,7 +19,7 @@ namespace GrapeCity.DataVisualization.Chart
             var max = Math.Max((this._overlayView)._start(), (this._overlayView)._end());
             var min = Math.Min((this._overlayView)._start(), (this._overlayView)._end());
             // Only the chosen axis is filled in; the other axis stays unset in the range.
-            if (option.axis == ReferenceBandAxis.XAxis)
+            if (option.axis == AxisType.X)
             {
                 if (this.isValidValueRange(max, startX, endX))
                 {

@@ -3,7 +3,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// <summary>
     /// Chart interface, written from its callers.
     /// </summary>
-    public interface ICartesianCategoryEncodingDefinition : ICategoryEncodingDefinition
+    public interface ICartesianCategoryEncodingDefinition : ICategoryEncodingDefinition, IHierarchicalCategoryEncodingDefinition, IValueEncodingDefinition
     {
     }
 }

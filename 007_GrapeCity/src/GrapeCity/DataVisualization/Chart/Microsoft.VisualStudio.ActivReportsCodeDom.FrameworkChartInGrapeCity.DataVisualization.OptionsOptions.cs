@@ -112,20 +112,20 @@ namespace GrapeCity.DataVisualization.Chart
 				// without them X is horizontal and the rest vertical.
 				if (plotDefinition._plotConfigOption.swapAxes == true)
 				{
-					if (axisOption.type == ChartAxisType.X)    // x axis
+					if (axisOption.type == AxisType.X)    // x axis
 						orientation = Orientation.Vertical;
 					else
 						orientation = Orientation.Horizontal;
 				}
 				else
 				{
-					if (axisOption.type == ChartAxisType.X)    // x axis
+					if (axisOption.type == AxisType.X)    // x axis
 						orientation = Orientation.Horizontal;
 					else
 						orientation = Orientation.Vertical;
 				}
-				// The view builder is passed as null, so queryInterface on this definition answers
-				// null for "IAxisViewBuilder".
+				// No view builder is passed, so the definition builds its view with its default
+				// line axis view builder.
 				return new _LineAxisDefinition(coordinateSystemDefinition, axisOption, orientation, null);
 			}
 			return null;

@@ -51,7 +51,7 @@ namespace GrapeCity.DataVisualization.Chart
                 }
                 // A negative value gives a negative delta, e.g. -20 at 0.05 gives -1.
                 double delta = value.Value * this._percentage;
-                ArrayExtension.push(composeds, Variability.FromValues(delta, delta, value.Value));
+                ArrayExtension.push(composeds, Variability._from(delta, delta, value.Value));
             }
             return composeds;
         }

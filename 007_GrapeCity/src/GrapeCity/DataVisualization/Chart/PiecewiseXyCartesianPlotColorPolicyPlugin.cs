@@ -57,7 +57,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             // Only plots in normal axis mode are supported; other modes get no policy.
             if (((ICartesianPlotView)plotView)._getCartesianPlotDefinition()._getAxisMode() !=
-                AxisMode.Normal)
+                AxisMode.Cartesian)
             {
                 return null;
             }

@@ -40,6 +40,22 @@ namespace GrapeCity.DataVisualization.Chart
         private double? rSquareValue;
         private bool isRegressed;
 
+        /// <summary>
+        /// Fits the equation to the points at once. When the regression gives no coefficients, or
+        /// the equation refuses them, the regression stays unfitted and equation and rSquare
+        /// return nothing.
+        /// </summary>
+        protected _AbstractLinearRegression(T equation, List<double?> xs, List<double?> ys)
+        {
+            this._equation = equation;
+            List<double> coefficients = this._regress(xs, ys);
+            if (coefficients != null && equation.setCoefficients(coefficients))
+            {
+                this.isRegressed = true;
+                this.rSquareValue = this.CalculateRSquare(xs, ys);
+            }
+        }
+
         public T equation()
         {
             if (this.isRegressed)

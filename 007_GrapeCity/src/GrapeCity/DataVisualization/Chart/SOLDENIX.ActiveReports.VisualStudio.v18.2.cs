@@ -51,7 +51,7 @@ namespace GrapeCity.DataVisualization.Chart {
         /// The title goes to the bottom unless the parallel axis option exists and asks for a
         /// position other than Lower.
         /// </summary>
-        protected override VAlign _vAlign () { unchecked { var option = ( this . _axisView() . _getCoordinateSystemView() . _getDefinition() as IParallelCoordinateSystemDefinition ) . _getParallelAxisOption(); return ( option == null || option . titlePosition == ParallelAxisTitlePosition . Lower ) ? VAlign . Bottom : VAlign . Top; } }
+        protected override VAlign _vAlign () { unchecked { var option = ( this . _axisView() . _getCoordinateSystemView() . _getDefinition() as IParallelCoordinateSystemDefinition ) . _getParallelAxisOption(); return ( option == null || option . titlePosition == TitlePosition . Start ) ? VAlign . Bottom : VAlign . Top; } }
         /// <summary>
         /// The measured title width is centred horizontally in the given rectangle, keeping the
         /// full height.

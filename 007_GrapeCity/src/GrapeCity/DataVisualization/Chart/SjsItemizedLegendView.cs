@@ -234,7 +234,7 @@ namespace GrapeCity.DataVisualization.Chart
                     f.top -= f.bottom - c.bottom;
                 }
 
-                context._originalLegendSize = new GrapeCity.DataVisualization.Drawing.Size(f.width, f.height);
+                context._originalLegendSize = new GrapeCity.DataVisualization.Chart.Size(f.width, f.height);
 
                 base._layout(render, f, context);
             }

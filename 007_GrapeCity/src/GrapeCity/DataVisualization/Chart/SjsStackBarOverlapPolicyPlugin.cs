@@ -21,7 +21,7 @@ namespace GrapeCity.DataVisualization.Chart
             string mirrorKey;
             // Only mirrored series on a non-primary axis in a swapped-axes plot get the mirror
             // dimension key appended, splitting the two mirror halves into separate stacks.
-            if ((dataSeries._group() is ICartesianMirrorGroupDataModel cartesianMirrorGroup) && (axisMode != AxisMode.primary) && plot._swapAxes())
+            if ((dataSeries._group() is ICartesianMirrorGroupDataModel cartesianMirrorGroup) && (axisMode != AxisMode.Cartesian) && plot._swapAxes())
             {
                 mirrorKey = cartesianMirrorGroup._mirrorDimension()._key() == null ? "null" : cartesianMirrorGroup._mirrorDimension()._key().toString();
                 clusterKey = clusterKey + "_" + mirrorKey;

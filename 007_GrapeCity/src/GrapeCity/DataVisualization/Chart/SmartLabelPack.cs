@@ -46,7 +46,7 @@ namespace GrapeCity.DataVisualization.Chart {
                 this.shape_ = rectangleShape.clone() as _RectangleShape;
             else
                 this.shape_ = null;
-            this.box_ = this.label.box();
+            this.box_ = this.label.CloneRectangle();
             this.offset = new List<double> { 0d, 0d };
             this.velocity = new Vector(0d, 0d);
         }

@@ -74,7 +74,7 @@ namespace GrapeCity.DataVisualization.Chart
                     ArrayExtension.push(composeds, Variability._illegal());
                     continue;
                 }
-                ArrayExtension.push(composeds, Variability.FromValues(variability, variability, x));
+                ArrayExtension.push(composeds, Variability._from(variability, variability, x));
             }
             return composeds;
         }

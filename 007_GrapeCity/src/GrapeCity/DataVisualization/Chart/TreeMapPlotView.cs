@@ -58,7 +58,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             // With no root point view there is nothing to lay out, and the base layout is skipped
             // as well.
-            switch (GrapeCity.DataVisualization.TypeScript.TsOps.Bool(_rootPointView))
+            switch (_rootPointView != null)
             {
                 case bool value when value == true:
                     // The plot-wide data point and text styles are applied inside a transform
@@ -89,7 +89,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         public override void _draw(IRender render, IRenderContext context)
         {
-            switch (GrapeCity.DataVisualization.TypeScript.TsOps.Bool(_rootPointView))
+            switch (_rootPointView != null)
             {
                 case bool value when value == true:
                     {

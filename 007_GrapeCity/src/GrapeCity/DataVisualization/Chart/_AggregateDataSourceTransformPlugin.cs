@@ -125,7 +125,7 @@ namespace GrapeCity.DataVisualization.Chart
             this.InsertAggregateItem(values, t, aggMetaDic, concat.type, customObj);
           }
           // Re-indexing comes after all inserts, because inserted rows change item positions.
-          ds._reIndexes();
+          ds._reIndexes(null);
           this.UpdateSchema(ds);
         }
       }
@@ -144,9 +144,9 @@ namespace GrapeCity.DataVisualization.Chart
         {
           // Only fields the item has take part in its group key, so items lacking a field can form
           // their own group.
-          if (item.hasProperty(f, true))
+          if (_NativeExtension.hasProperty(item, f, true))
           {
-            metaData.set(f, item.getPropertyValue(dataSource._schema._fields.get(f)._name)._toDataValueType());
+            metaData.set(f, _NativeExtension.getPropertyValue(item, dataSource._schema._fields.get(f)._name)._toDataValueType());
           }
         }
 
@@ -200,7 +200,7 @@ namespace GrapeCity.DataVisualization.Chart
           index = customItem == null ? items.Count : items.indexOf(customItem);
           break;
       }
-      items.splice(index, 0, new object[] { aggregateValues._toObjectItem() });
+      items.splice(index, 0, new object[] { _DataValueTypeExtension._toObjectItem(aggregateValues) });
     }
 
     private List<object> PickCustomItems(List<object> items, List<int> indexes)
@@ -232,7 +232,7 @@ namespace GrapeCity.DataVisualization.Chart
 
       foreach (var item in values)
       {
-        foreach (var f in item.properties(true))
+        foreach (var f in _NativeExtension.properties(item, true))
         {
           var field = schema.get(f);
           if (field == null)
@@ -244,7 +244,7 @@ namespace GrapeCity.DataVisualization.Chart
           // typed field is never replaced.
           if (field is _NullDataField)
           {
-            var value = item.getPropertyValue(f);
+            var value = _NativeExtension.getPropertyValue(item, f);
             if (Functions.TypeOf(value) == "number")
             {
               schema.set(f, new _NumberDataField(f, dsName));

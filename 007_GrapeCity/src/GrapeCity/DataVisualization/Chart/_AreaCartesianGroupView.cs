@@ -29,8 +29,8 @@ namespace GrapeCity.DataVisualization.Chart {
         protected override void _layoutSeriesViews(IRender render, IRectangle rectangle, IRenderContext context) {
             double _valueMin;
             var _valueRange = this._yAxisView()._scaleModel._scale._valueRange();
-            if (this._getAxisMode() == GrapeCity.DataVisualization.Chart._AxisModes.None) {
-                // With no axis mode, the baseline is never below the scale's range minimum.
+            if (this._getAxisMode() == GrapeCity.DataVisualization.Options.AxisMode.Cartesian) {
+                // In Cartesian axis mode, the baseline is never below the scale's range minimum.
                 _valueMin = GrapeCity.DataVisualization.TypeScript.Math.max(_valueRange._min, this._yOrigin());
             } else {
                 _valueMin = (double)_valueRange._min;

@@ -73,7 +73,7 @@ namespace GrapeCity.DataVisualization.Chart
                     // The fill is drawn with no stroke. Borders are drawn afterwards by
                     // DrawBorders, so per-side widths can be applied.
                     render.strokeWidth = (System.Nullable<double>)(0);
-                    render.drawPolygon(elem._xs(), elem._ys(), default(System.Collections.Generic.List<string>), default(GrapeCity.DataVisualization.Options.IPathOption));
+                    render.drawPolygon(elem._xs(), elem._ys(), null, null);
                     render.restoreTransform();
                     this.DrawBorders(render, elem);
                     continue;
@@ -96,7 +96,7 @@ namespace GrapeCity.DataVisualization.Chart
                     _applyStyle(render, context);
                     context._altStyle = false;
                     render.strokeWidth = (System.Nullable<double>)(0);
-                    render.drawPolygon(vs[i].points.map(_AreaCartesianSeriesView.PointMappers.PointX ?? (_AreaCartesianSeriesView.PointMappers.PointX = new System.Func<GrapeCity.DataVisualization.Chart.IPoint, double>(_AreaCartesianSeriesView.PointMappers.Instance.ReadX))), vs[i].points.map(_AreaCartesianSeriesView.PointMappers.PointY ?? (_AreaCartesianSeriesView.PointMappers.PointY = new System.Func<GrapeCity.DataVisualization.Chart.IPoint, double>(_AreaCartesianSeriesView.PointMappers.Instance.ReadY))), default(System.Collections.Generic.List<string>), default(GrapeCity.DataVisualization.Options.IPathOption));
+                    render.drawPolygon(vs[i].points.map(_AreaCartesianSeriesView.PointMappers.PointX ?? (_AreaCartesianSeriesView.PointMappers.PointX = new System.Func<GrapeCity.DataVisualization.Chart.IPoint, double>(_AreaCartesianSeriesView.PointMappers.Instance.ReadX))), vs[i].points.map(_AreaCartesianSeriesView.PointMappers.PointY ?? (_AreaCartesianSeriesView.PointMappers.PointY = new System.Func<GrapeCity.DataVisualization.Chart.IPoint, double>(_AreaCartesianSeriesView.PointMappers.Instance.ReadY))), null, null);
                     render.restoreTransform();
                 }
 
@@ -565,7 +565,7 @@ namespace GrapeCity.DataVisualization.Chart
                 // The fill is set to none so that drawing the outline does not paint over the area
                 // again.
                 a.fill = _CssColor.NoneColor();
-                a.drawPolygon(b._xs(), b._ys(), default(System.Collections.Generic.List<string>), default(GrapeCity.DataVisualization.Options.IPathOption));
+                a.drawPolygon(b._xs(), b._ys(), null, null);
                 a.restoreTransform();
                 return;
             }
@@ -573,13 +573,13 @@ namespace GrapeCity.DataVisualization.Chart
             if (style.top > 0)
             {
                 a.strokeWidth = (System.Nullable<double>)(style.top);
-                a.drawLines(b.upperXs(), b.upperYs(), default(System.Collections.Generic.List<string>), default(GrapeCity.DataVisualization.Options.IPathOption));
+                a.drawLines(b.upperXs(), b.upperYs(), null, null);
             }
 
             if (style.bottom > 0)
             {
                 a.strokeWidth = (System.Nullable<double>)(style.bottom);
-                a.drawLines(b.lowerXs(), b.lowerYs(), default(System.Collections.Generic.List<string>), default(GrapeCity.DataVisualization.Options.IPathOption));
+                a.drawLines(b.lowerXs(), b.lowerYs(), null, null);
             }
 
             if (style.left > 0)
@@ -601,7 +601,7 @@ namespace GrapeCity.DataVisualization.Chart
 
                 if (x1s.Count > 0 && y1s.Count > 0)
                 {
-                    a.drawLines(x1s, y1s, default(System.Collections.Generic.List<string>), default(GrapeCity.DataVisualization.Options.IPathOption));
+                    a.drawLines(x1s, y1s, null, null);
                 }
             }
 
@@ -624,7 +624,7 @@ namespace GrapeCity.DataVisualization.Chart
 
                 if (x2s.Count > 0 && y2s.Count > 0)
                 {
-                    a.drawLines(x2s, y2s, default(System.Collections.Generic.List<string>), default(GrapeCity.DataVisualization.Options.IPathOption));
+                    a.drawLines(x2s, y2s, null, null);
                 }
             }
         }

@@ -59,7 +59,7 @@ namespace GrapeCity.DataVisualization.Chart
             labelFrame._setContent(baseLableShape);
             // The frame's x and y offsets are set only when the offset option parses to a
             // coordinate; otherwise the frame keeps its own values.
-            var offsetXY = Components.AnnotationLib._parseCoordinateValue(lableOption.offset);
+            var offsetXY = AnnotationLib._parseCoordinateValue(lableOption.offset);
             if (offsetXY != null)
             {
                 labelFrame.xOffset = offsetXY.x;

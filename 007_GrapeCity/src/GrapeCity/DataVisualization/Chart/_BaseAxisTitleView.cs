@@ -198,7 +198,7 @@ namespace GrapeCity.DataVisualization.Chart
 		public override bool _isVisible()
 		{
 			// A title is never drawn for an axis whose position is Auto.
-			return this._ownerView.position != AxisPosition.Auto && base._isVisible();
+			return this._ownerView.position != AxisPosition.None && base._isVisible();
 		}
 
 		public IRectangleViewMetricsResult _measure(IRender render, ISize suggestedSize)

@@ -251,7 +251,7 @@ namespace GrapeCity.DataVisualization.Chart
                     // In Normal axis mode a mirror group shares its horizontal axis with its
                     // mirror group. Both groups' dimensions are applied to one axis, and the
                     // direction flag is set between the two calls.
-                    if (this._dataModel is ICartesianMirrorGroupDataModel && this._getAxisMode() == AxisMode.Normal)
+                    if (this._dataModel is ICartesianMirrorGroupDataModel && this._getAxisMode() == AxisMode.Cartesian)
                     {
                         var i = (this._dataModel as ICartesianMirrorGroupDataModel);
 
@@ -275,7 +275,7 @@ namespace GrapeCity.DataVisualization.Chart
                 // The vertical axis is shared with the mirror group only when the axis mode is not
                 // Normal and axes are not swapped, so the mirror's Y dimension is always the one
                 // applied here.
-                if (this._dataModel is ICartesianMirrorGroupDataModel && this._getAxisMode() != AxisMode.Normal && !swapAxes)
+                if (this._dataModel is ICartesianMirrorGroupDataModel && this._getAxisMode() != AxisMode.Cartesian && !swapAxes)
                 {
                     var m = (this._dataModel as ICartesianMirrorGroupDataModel);
 

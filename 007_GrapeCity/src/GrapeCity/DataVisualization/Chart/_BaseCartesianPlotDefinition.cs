@@ -150,7 +150,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// </summary>
         protected bool _isMirror()
         {
-            if (this._plotConfigOption.axisMode != AxisMode.Xy && this._plotConfigOption.swapAxes)
+            if (this._plotConfigOption.axisMode != AxisMode.Cartesian && this._plotConfigOption.swapAxes)
             {
                 return false;
             }
@@ -181,7 +181,7 @@ namespace GrapeCity.DataVisualization.Chart
                     return _isMirror() ? "MirrorCartesianPolygonal" : "CartesianPolygonal";
                 case AxisMode.Radial:
                     return _isMirror() ? "MirrorCartesianRadial" : "CartesianRadial";
-                case AxisMode.Xy:
+                case AxisMode.Cartesian:
                 default:
                     return _isMirror() ? "MirrorCartesianXy" : "CartesianXy";
             }

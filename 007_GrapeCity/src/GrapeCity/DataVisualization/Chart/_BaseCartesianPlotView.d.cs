@@ -202,6 +202,8 @@ namespace GrapeCity.DataVisualization.Chart
         private sealed partial class CachedDelegates
         {
             public static readonly CachedDelegates Instance = new CachedDelegates();
+            public bool IsXAxis(IAxisOption option) { return option.type == AxisType.X; }
+            public bool IsYAxis(IAxisOption option) { return option.type == AxisType.Y; }
             public static ITraverseViewCallBack<ICartesianSeriesView, ITraverseContext> SeriesCallback;
             public static ITraverseViewCallBack<ICartesianGroupView, ITraverseContext> TraverseGroupViewCallback;
             public static Predicate<IAxisOption> AxisOptionPredicate;

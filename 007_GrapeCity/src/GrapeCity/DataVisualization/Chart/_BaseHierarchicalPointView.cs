@@ -217,7 +217,7 @@ namespace GrapeCity.DataVisualization.Chart
         protected override string _defaultDataLabelTemplate(System.Collections.Generic.List<IContentEncodingDefinition> contentDefinitions)
         {
             var contents = new List<string>();
-            var encodings = new List<String>();
+            var encodings = new List<string>();
             var hierarchicalDetail = this._ownerView._getHierarchicalPlotDefinition()._detailDefinition();
             if (hierarchicalDetail != null)
             {

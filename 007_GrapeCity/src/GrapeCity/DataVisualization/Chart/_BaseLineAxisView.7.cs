@@ -39,7 +39,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             var rectangleShapes = new List<_RectangleShape>();
             // A hidden axis reports no line shapes.
-            if (_position() != GrapeCity.DataVisualization.Options.Position.None)
+            if (_position() != GrapeCity.DataVisualization.Options.AxisPosition.None)
             {
                 rectangleShapes.push(new[]
                 {
@@ -282,7 +282,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             ISize originSize;
             // A hidden axis still measures its parts but reserves no space in layout.
-            if (_position() == GrapeCity.DataVisualization.Options.Position.None)
+            if (_position() == GrapeCity.DataVisualization.Options.AxisPosition.None)
             {
                 originSize = new Size(0, 0);
             }

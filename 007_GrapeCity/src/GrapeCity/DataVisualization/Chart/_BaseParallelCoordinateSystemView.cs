@@ -337,7 +337,7 @@ namespace GrapeCity.DataVisualization.Chart
                 a.drawRect(b.left, b.top, b.width, b.height);
             }
 
-            _StyleUtility._applyFill(a, _CssColor._none());
+            _StyleUtility._applyFill(a, _CssColor.NoneColor());
 
             this._applyInnerBorderStyle(a);
 

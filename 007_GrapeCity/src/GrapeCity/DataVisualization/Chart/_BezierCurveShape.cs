@@ -15,7 +15,7 @@ namespace GrapeCity.DataVisualization.Chart
 		private List<IPoint> cachedPoints;
 		private double? strokeWidthValue;
 
-		public _BezierCurveShape(List<double> originXs, List<double> originYs, List<List<double>> controlPoints, double? strokeWidth)
+		public _BezierCurveShape(List<double> originXs, List<double> originYs, List<List<double>> controlPoints, double? strokeWidth = null)
 		{
 			_setStrokeWidth(strokeWidth);
 			_originXs = originXs;

@@ -94,28 +94,28 @@ namespace GrapeCity.DataVisualization.Chart
             switch (scaleType)
             {
                 case ValueScaleType.Ordinal:
-                    if (owner.axisType == _AxisType.XAxis)
+                    if (owner.axisType == AxisType.X)
                     {
                         return _OrdinalAxisScalePolicy._ordinalAxisScalePolicy;
                     }
 
                     return _OrdinalAxisScalePolicy._ordinalAxisScalePolicy;
                 case ValueScaleType.Date:
-                    if (owner.axisType == _AxisType.XAxis)
+                    if (owner.axisType == AxisType.X)
                     {
                         return _TimeAxisScalePolicy._timeAxisScalePolicy;
                     }
 
                     return _TimeAxisScalePolicy._timeAxisScalePolicy;
                 case ValueScaleType.Linear:
-                    if (owner.axisType == _AxisType.XAxis)
+                    if (owner.axisType == AxisType.X)
                     {
                         return _XLinearAxisScalePolicy._xLinearAxisScalePolicy;
                     }
 
                     return _YLinearAxisScalePolicy._yLinearAxisScalePolicy;
                 case ValueScaleType.Logarithmic:
-                    if (owner.axisType == _AxisType.XAxis)
+                    if (owner.axisType == AxisType.X)
                     {
                         return _ExcelLogAxisScalePolicy._excelLogAxisScalePolicy;
                     }

@@ -54,7 +54,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var b = this._getAxisView();
                 // Templates apply only on ordinal scales, and only when some dimension value
                 // equals this tick exactly.
-                if (b._getScaleType() == ScaleType.Ordinal && this.hasDimensionValue(this.tick, b))
+                if (b._getScaleType() == ValueScaleType.Ordinal && this.hasDimensionValue(this.tick, b))
                 {
                     var c = b._getDefinition()._option.labelTemplate;
                     // The template is evaluated once and cached in templateLabel, so later reads
@@ -128,7 +128,7 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     // Category dimensions are walked as a tree and only leaf groups are kept;
                     // ordinal dimensions use their groups as they are.
-                    _TreeNodeUtility._traverseDFS<IDimensionValueGroup>((dimension as ICategoryDimension)._dimensionValueGroups(), collector.CollectGroup, (int)_TreeNodeSearch._bfs);
+                    _TreeNodeUtility._traverseDFS<IDimensionValueGroup>((dimension as ICategoryDimension)._dimensionValueGroups(), collector.CollectGroup);
                 }
                 else if (dimension is IOrdinalDimension)
                 {

@@ -125,7 +125,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// </summary>
     private double? convert(IAxisView axisView, double? radius)
     {
-      if (axisView is IRadialAxisView radialAxisView && radialAxisView._getDefinition()._orientation == Orientation.Radius)
+      if (axisView is IRadialAxisView radialAxisView && radialAxisView._getDefinition()._orientation == Orientation.Vertical)
       {
         IAxisScaleModel scaleModel = radialAxisView._scaleModel;
         double offset = radius.HasValue ? radius.Value : 0.0;

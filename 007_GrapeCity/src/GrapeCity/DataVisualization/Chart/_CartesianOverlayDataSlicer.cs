@@ -16,7 +16,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             var valueEncodingDefinition = groupView._getCartesianGroupDataModel()._yValueDefinition();
             var cartesianOverlayDataSliceList = new System.Collections.Generic.List<_CartesianOverlayDataSlice>();
-            if (detailLevel == GrapeCity.DataVisualization.Options.DetailLevel.Point)
+            if (detailLevel == GrapeCity.DataVisualization.Options.DetailLevel.Total)
             {
                 var pointViews = new System.Collections.Generic.List<ICartesianPointView>();
                 foreach (var seriesView in groupView._getCartesianSeriesViews())

@@ -182,7 +182,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// </summary>
         double? _getAxisValue(IAxisView axis, double value)
         {
-            if (axis is IRadialAxisView radialAxisView && radialAxisView._getDefinition()._orientation == YOrientation.Cartesian)
+            if (axis is IRadialAxisView radialAxisView && radialAxisView._getDefinition()._orientation == Orientation.Vertical)
                 return radialAxisView._scaleModel._value(value + radialAxisView._getRadiusOffset());
 
             return axis._scaleModel._value(value);

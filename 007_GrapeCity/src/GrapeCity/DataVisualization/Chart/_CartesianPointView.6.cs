@@ -86,7 +86,7 @@ namespace GrapeCity.DataVisualization.Chart
                 if (_isFiltered())
                     return false;
                 // A missing value is compared as 0.
-                search.bbse = _value() ?? 0;
+                search.Limit = _value() ?? 0;
                 // The point is the maximum when no point in its series matches the search against
                 // its value.
                 return !_getCartesianSeriesView()._getCartesianPointViews().some(search.Matches);

@@ -38,7 +38,7 @@ namespace GrapeCity.DataVisualization.Chart
 			double? axisMaximum;
 			// The band runs along the vertical (angular) axis when its axis option matches the
 			// swap flag; otherwise the horizontal values become radii.
-			bool bandOnVerticalAxis = (option.axis == ReferenceBandAxis.horizontal) == _swapAxes();
+			bool bandOnVerticalAxis = (option.axis == AxisType.X) == _swapAxes();
 			if (bandOnVerticalAxis)
 			{
 				startPixel = verticalAxisView._scaleModel._value(cartesianMinimum);

@@ -45,7 +45,7 @@ namespace GrapeCity.DataVisualization.Chart
             // With the default band axis, the band spans the value axis and covers the full range
             // of the other axis. Otherwise it spans the chosen axis and is drawn as a full 360°
             // ring.
-            if (option.axis == default(Options.ReferenceBandAxis))
+            if (option.axis == default(Options.AxisType))
             {
                 // With axes swapped, the vertical scale gives the band's angles and the horizontal
                 // scale gives its radii. The radii are stored in reverse order, and the draw step

@@ -34,7 +34,7 @@ namespace GrapeCity.DataVisualization.Chart
             // Any other type that is neither a colour option nor JSON raises an error.
             if (value is JsonElement)
             {
-                return new _ColorOptionConverter(true).fromJson((JsonElement)value);
+                return new _ColorOptionConverter(true).fromJson((JsonElement)value, null);
             }
             else
             {

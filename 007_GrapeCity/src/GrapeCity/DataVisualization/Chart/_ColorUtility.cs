@@ -69,7 +69,7 @@ namespace GrapeCity.DataVisualization.Chart
             // Orientation.New maps to a 90 degree gradient. Every other orientation maps to 360.
             switch (true)
             {
-                case true when Orientation.New == orientation:
+                case true when Orientation.Vertical == orientation:
                     return _LinearGradientColor._fromDegree(90, colorStops);
                 default:
                     return _LinearGradientColor._fromDegree(360, colorStops);

@@ -112,7 +112,7 @@ namespace GrapeCity.DataVisualization.Chart
                     double? value1 = this._getErrorBarValue(pointView, plotView, true);
                     double? value2 = this._getErrorBarValue(pointView, plotView, false);
 
-                    variability = Variability.FromValues(value1, value2, value.Value);
+                    variability = Variability._from(value1, value2, value.Value);
                 }
                 else
                 {

@@ -1,3 +1,4 @@
+using GrapeCity.DataVisualization.TypeScript;
 namespace GrapeCity.DataVisualization.Chart {
     /// <summary>
     /// Lays out visible legend items as one cached set of rows (horizontal orientation) or columns
@@ -55,7 +56,7 @@ namespace GrapeCity.DataVisualization.Chart {
             // vertical orientation; otherwise the symbol width is taken out of the cell and
             // handled by the column.
             bool firstSymbolColumn;
-            if (this._orientation() == GrapeCity.DataVisualization.Options.Layout.Horizontal) {
+            if (this._orientation() == GrapeCity.DataVisualization.Chart.Orientation.Horizontal) {
                 firstSymbolColumn = false;
             } else if (this._itemizedLegendView()._labelPosition() == GrapeCity.DataVisualization.Options.Position.Top) {
                 firstSymbolColumn = true;
@@ -99,7 +100,7 @@ namespace GrapeCity.DataVisualization.Chart {
             // The symbol height stays in the cell only for labels left or right of it in
             // horizontal orientation; otherwise it is subtracted.
             bool firstSymbolRow;
-            if (this._orientation() != GrapeCity.DataVisualization.Options.Layout.Horizontal) {
+            if (this._orientation() != GrapeCity.DataVisualization.Chart.Orientation.Horizontal) {
                 firstSymbolRow = false;
             } else if (this._itemizedLegendView()._labelPosition() == GrapeCity.DataVisualization.Options.Position.Right) {
                 firstSymbolRow = true;
@@ -139,7 +140,7 @@ namespace GrapeCity.DataVisualization.Chart {
                 return base._enlarge();
             }
             if (this._itemizedLegendView()._isVertical()) {
-                if (this._orientation() == GrapeCity.DataVisualization.Options.Layout.Horizontal) {
+                if (this._orientation() == GrapeCity.DataVisualization.Chart.Orientation.Horizontal) {
                     return null;
                 }
                 // A vertical legend wraps columns: it trades height for width.
@@ -147,7 +148,7 @@ namespace GrapeCity.DataVisualization.Chart {
                 double width = this._generatedColumns.width;
                 // The snapshot must be taken before enlarge() mutates the list, or _restore would
                 // return to the grown state.
-                this.legendItemLayoutContext.cols = this._generatedColumns.copy(this._generatedColumns.list);
+                this.legendItemLayoutContext.cols = this._generatedColumns.copy(this._generatedColumns.Columns);
                 this._generatedColumns.enlarge();
                 // Freed height, e.g. 200 before and 120 after gives 80.
                 double rtn = tmp - this._generatedColumns.height;
@@ -163,14 +164,14 @@ namespace GrapeCity.DataVisualization.Chart {
                 }
                 return new Size(this._itemizedLegendView().size.width, rtn);
             } else {
-                if (this._orientation() != GrapeCity.DataVisualization.Options.Layout.Horizontal) {
+                if (this._orientation() != GrapeCity.DataVisualization.Chart.Orientation.Horizontal) {
                     return null;
                 }
                 // A horizontal legend wraps rows: it trades width for height.
                 double height = this._generatedRows.height;
                 double tmp = this._generatedRows.width;
                 // Snapshot before enlarge(), for the same reason as the column branch.
-                this.legendItemLayoutContext.rows = this._generatedRows.copy(this._generatedRows.list);
+                this.legendItemLayoutContext.rows = this._generatedRows.copy(this._generatedRows.Rows);
                 this._generatedRows.enlarge();
                 double rtn = tmp - this._generatedRows.width;
                 // A top or bottom title wider than the rows keeps that width, so only the shrink
@@ -193,9 +194,9 @@ namespace GrapeCity.DataVisualization.Chart {
         /// </summary>
         public override void _restore() {
             if (this._itemizedLegendView()._isVertical()) {
-                if (this._orientation() != GrapeCity.DataVisualization.Options.Layout.Horizontal && this.legendItemLayoutContext.cols != default) {
+                if (this._orientation() != GrapeCity.DataVisualization.Chart.Orientation.Horizontal && this.legendItemLayoutContext.cols != default) {
                     double rtn = this._generatedColumns.width;
-                    this._generatedColumns.list = this.legendItemLayoutContext.cols;
+                    this._generatedColumns.Columns = this.legendItemLayoutContext.cols;
                     // Recomputes the panel's width and height from the restored list before the
                     // difference is applied.
                     this._generatedColumns.onColumChange();
@@ -203,9 +204,9 @@ namespace GrapeCity.DataVisualization.Chart {
                     this._itemizedLegendView().size.width += this._generatedColumns.width - rtn;
                 }
             } else {
-                if (this._orientation() == GrapeCity.DataVisualization.Options.Layout.Horizontal && this.legendItemLayoutContext.rows != default) {
+                if (this._orientation() == GrapeCity.DataVisualization.Chart.Orientation.Horizontal && this.legendItemLayoutContext.rows != default) {
                     double tmp = this._generatedRows.height;
-                    this._generatedRows.list = this.legendItemLayoutContext.rows;
+                    this._generatedRows.Rows = this.legendItemLayoutContext.rows;
                     this._generatedRows.onRowChange();
                     this._itemizedLegendView().size.height += this._generatedRows.height - tmp;
                 }
@@ -215,7 +216,7 @@ namespace GrapeCity.DataVisualization.Chart {
         public override ISize calcInnerContentSize() {
             ISize size = default;
             switch (this._orientation()) {
-                case GrapeCity.DataVisualization.Options.Layout.Horizontal:
+                case GrapeCity.DataVisualization.Chart.Orientation.Horizontal:
                     size = new Size(this._generatedRows.width, this._generatedRows.height);
                     break;
                 default:
@@ -275,7 +276,7 @@ namespace GrapeCity.DataVisualization.Chart {
             // rebuilt only after _init.
             this._layoutedItemViews = legendItemViews;
             switch (this._orientation()) {
-                case GrapeCity.DataVisualization.Options.Layout.Horizontal:
+                case GrapeCity.DataVisualization.Chart.Orientation.Horizontal:
                     if (this._generatedRows == default) {
                         this._generatedRows = this._generateSymbolRow(legendItemViews);
                     }
@@ -301,10 +302,10 @@ namespace GrapeCity.DataVisualization.Chart {
             double left = rectangle.left;
             double top = rectangle.top;
             switch (this._orientation()) {
-                case GrapeCity.DataVisualization.Options.Layout.Horizontal:
+                case GrapeCity.DataVisualization.Chart.Orientation.Horizontal:
                     if (this._generatedRows != default) {
                         {
-                            System.Collections.Generic.List<LegendItemLayoutRow>.Enumerator rowEnumerator = this._generatedRows.list.GetEnumerator();
+                            System.Collections.Generic.List<LegendItemLayoutRow>.Enumerator rowEnumerator = this._generatedRows.Rows.GetEnumerator();
                             try {
                                 while (rowEnumerator.MoveNext()) {
                                     LegendItemLayoutRow row = rowEnumerator.Current;
@@ -341,7 +342,7 @@ namespace GrapeCity.DataVisualization.Chart {
                 default:
                     if (this._generatedColumns != default) {
                         {
-                            System.Collections.Generic.List<LegendItemLayoutColumn>.Enumerator columnEnumerator = this._generatedColumns.list.GetEnumerator();
+                            System.Collections.Generic.List<LegendItemLayoutColumn>.Enumerator columnEnumerator = this._generatedColumns.Columns.GetEnumerator();
                             try {
                                 while (columnEnumerator.MoveNext()) {
                                     LegendItemLayoutColumn column = columnEnumerator.Current;

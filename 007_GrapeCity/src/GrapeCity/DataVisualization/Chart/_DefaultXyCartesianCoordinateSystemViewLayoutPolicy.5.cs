@@ -274,12 +274,12 @@ namespace GrapeCity.DataVisualization.Chart
             return bounds;
         }
         /// <summary>
-        /// Returns null for an axis whose definition option position is Left, so that axis adds
+        /// Returns null for an axis whose definition option position is None, so that axis adds
         /// nothing to the merged bounds in LayoutHorizontalAxes.
         /// </summary>
         IRectangle LayoutAxisView(ILineAxisView axis, double size)
         {
-            if (axis._getDefinition()._option.position == GrapeCity.DataVisualization.Options.Position.Left)
+            if (axis._getDefinition()._option.position == GrapeCity.DataVisualization.Options.AxisPosition.None)
             {
                 return null;
             }

@@ -43,7 +43,7 @@ namespace GrapeCity.DataVisualization.Chart
 				verticalAxisTitleHeight2.push(0);
 				verticalAxisHeight2.push(0);
 
-				if (axisView.position == AxisPosition.None)
+				if (axisView.position == GrapeCity.DataVisualization.Options.AxisPosition.None)
 				{
 					continue;
 				}
@@ -137,7 +137,7 @@ namespace GrapeCity.DataVisualization.Chart
 
 			foreach (var axisView in cvHorizontalAxisViews)
 			{
-				if (axisView.position != AxisPosition.None)
+				if (axisView.position != GrapeCity.DataVisualization.Options.AxisPosition.None)
 				{
 					var preferredSize = new Size(topRectangle.height * 0.5 + axisRadius * 0.5, topRectangle.width * 0.5);
 					axisView._measure(render, preferredSize);

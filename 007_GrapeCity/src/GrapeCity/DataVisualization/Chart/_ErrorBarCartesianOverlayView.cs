@@ -39,7 +39,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             // With Default orientation the bars follow the value axis, so they are vertical unless
             // the owner plot swaps its axes.
-            if (this._erroBarDefinition()._option.orientation == ErrorBarOrientation.Default) { return !this._ownerView._swapAxes(); }
+            if (this._erroBarDefinition()._option.orientation == ErrorBarOrientation.Auto) { return !this._ownerView._swapAxes(); }
             return this._erroBarDefinition()._option.orientation == ErrorBarOrientation.Vertical;
         }
 

@@ -102,7 +102,7 @@ namespace GrapeCity.DataVisualization.Chart {
         }
         
         private bool _isExcelAutoSortRequired(IPlotDefinition plotDefinition, LegendPosition legendPosition) {
-            if(plotDefinition._plotConfigOption.axisMode != AxisMode.Category) {
+            if(plotDefinition._plotConfigOption.axisMode != AxisMode.Cartesian) {
                 return false;
             }
             bool swapAxes = plotDefinition._plotConfigOption.swapAxes;

@@ -26,7 +26,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             // Top aligns the title right; every other position, including values added later,
             // aligns it left.
-            if (axisTitlePosition == HorizontalParallelTitlePosition.Top)
+            if (axisTitlePosition == TitlePosition.End)
             {
                 return HAlign.Right;
             }

@@ -7,6 +7,17 @@ namespace GrapeCity.DataVisualization.Chart
         private readonly string key;
         private readonly string valuesName;
 
+        /// <summary>
+        /// An item for the points of one value series and key; its data point key is built from
+        /// both by _generateKey.
+        /// </summary>
+        public _ItemizedValuesNameLegendItem(ILegendDataModel legend, string valuesName, string key, string title, IStringFormatting stringFormatting)
+            : base(legend, title, stringFormatting)
+        {
+            this.valuesName = valuesName;
+            this.key = key;
+        }
+
         public string _valuesName()
         {
             return this.valuesName;

@@ -66,7 +66,7 @@ namespace GrapeCity.DataVisualization.Chart
                         result.info.aggregateFields.push(nodeFieldName);
                         // Every group node at every depth gets its own aggregates, computed over
                         // that node's slices.
-                        node.item.setPropertyValue(result.info.aggregateFields.get(n), _aggregate(nodeAggregate, node._dataSlices as _DataSlices));
+                        _NativeExtension.setPropertyValue(node.item, result.info.aggregateFields.get(n), _aggregate(nodeAggregate, node._dataSlices as _DataSlices));
                     }
                 });
 
@@ -84,7 +84,7 @@ namespace GrapeCity.DataVisualization.Chart
                 int j = 0;
                 foreach (QueryAggregateOption qao in _aggregateOptions)
                 {
-                    g.item.setPropertyValue(result.info.aggregateFields.get(j), _aggregate(qao, dataSlices));
+                    _NativeExtension.setPropertyValue(g.item, result.info.aggregateFields.get(j), _aggregate(qao, dataSlices));
                     j++;
                 }
 

@@ -579,7 +579,7 @@ namespace GrapeCity.DataVisualization.Chart
                     // In a horizontal legend the line takes the full row height, so entries in a
                     // row share a centre line. Otherwise the shared symbol width from the context,
                     // when set, keeps symbols aligned.
-                    if (this._ownerView._orientation() == GrapeCity.DataVisualization.Options.Orientation.Horizontal)
+                    if (this._ownerView._orientation() == GrapeCity.DataVisualization.Chart.Orientation.Horizontal)
                     {
                         lineHeight = plotRectangle.height;
                     }
@@ -595,7 +595,7 @@ namespace GrapeCity.DataVisualization.Chart
                     break;
                 case Position.Right:
                     lineHeight = GrapeCity.DataVisualization.TypeScript.Math.Max(textSize.height, itemSymbolSize.height);
-                    if (this._ownerView._orientation() == GrapeCity.DataVisualization.Options.Orientation.Horizontal)
+                    if (this._ownerView._orientation() == GrapeCity.DataVisualization.Chart.Orientation.Horizontal)
                     {
                         lineHeight = plotRectangle.height;
                     }
@@ -613,7 +613,7 @@ namespace GrapeCity.DataVisualization.Chart
                     columnWidth = GrapeCity.DataVisualization.TypeScript.Math.Max(textSize.width, itemSymbolSize.width);
                     // Unlike Left and Right, a horizontal legend here takes the shared symbol
                     // height, and a vertical legend stretches the column to the full width.
-                    if (this._ownerView._orientation() == GrapeCity.DataVisualization.Options.Orientation.Horizontal)
+                    if (this._ownerView._orientation() == GrapeCity.DataVisualization.Chart.Orientation.Horizontal)
                     {
                         if (legendSymbolSize != null)
                         {
@@ -631,7 +631,7 @@ namespace GrapeCity.DataVisualization.Chart
                     break;
                 case Position.Bottom:
                     columnWidth = GrapeCity.DataVisualization.TypeScript.Math.Max(textSize.width, itemSymbolSize.width);
-                    if (this._ownerView._orientation() == GrapeCity.DataVisualization.Options.Orientation.Horizontal)
+                    if (this._ownerView._orientation() == GrapeCity.DataVisualization.Chart.Orientation.Horizontal)
                     {
                         if (legendSymbolSize != null)
                         {

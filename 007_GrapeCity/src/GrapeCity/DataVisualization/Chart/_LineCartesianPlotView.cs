@@ -86,7 +86,7 @@ _BaseCartesianPlotView<TOwnerView, ICartesianGroupView, ICartesianSeriesView, IC
 		protected override double _xPadding()
 		{
 			if (this._dataModel is ICartesianCategoryPlotDataModel
-				&& (_getAxisMode() == AxisMode.XCategory || !this._swapAxes()))
+				&& (_getAxisMode() == AxisMode.Cartesian || !this._swapAxes()))
 			{
 				return 0.5;
 			}

@@ -247,8 +247,8 @@ namespace GrapeCity.DataVisualization.Chart
                     // Points that could not be converted (null or NaN coordinates) are dropped, so
                     // a shape may end up with fewer points than its segment had.
                     List<IPoint> points = shapePoints.filter(point => !(point == null));
-                    List<double> x = points.map<double>(point => point.x);
-                    List<double> y = points.map<double>(point => point.y);
+                    List<double> x = points.map(point => point.x);
+                    List<double> y = points.map(point => point.y);
                     // A run with zero or one usable point has nothing to stroke; the inner
                     // transform is still restored so begin/restore calls stay paired.
                     if (points.Count <= 1)

@@ -55,7 +55,7 @@ namespace GrapeCity.DataVisualization.Chart
             // limited by dates. Any other option type leaves that bound unset.
             switch (option.min.type)
             {
-                case ValueOptionType.Value:
+                case ValueOptionType.Number:
                 case ValueOptionType.Date:
                     return new double?(option.min.value);
                 default:
@@ -75,7 +75,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             switch (option.max.type)
             {
-                case ValueOptionType.Value:
+                case ValueOptionType.Number:
                 case ValueOptionType.Date:
                     return new double?(option.max.value);
                 default:

@@ -352,7 +352,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             // Each view keeps at most one entry. Applying a dimension again for the same view
             // replaces that entry in place and keeps its position.
-            int index = this.viewDimensions._findIndex(a => a._view == view);
+            int index = _NativeExtension._findIndex(this.viewDimensions, a => a._view == view);
             if (index != -1)
             {
                 this.viewDimensions[index] = new _ViewDimension(view, dimension);
@@ -373,7 +373,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             // The view and the dimension must both match. A stale dimension for a view leaves the
             // list and caches unchanged.
-            int index = this.viewDimensions._findIndex(a => a._view == view && a._dimension == dimension);
+            int index = _NativeExtension._findIndex(this.viewDimensions, a => a._view == view && a._dimension == dimension);
             if (index >= 0)
             {
                 this.viewDimensions.splice(index, 1);

@@ -81,7 +81,7 @@ namespace GrapeCity.DataVisualization.Chart
             return (bool)value;
         }
 
-        public static double _toNonNullNumber(double? value, double defaultValue)
+        public static double _toNonNullNumber(double? value, double defaultValue = 0)
         {
             if (value == null)
             {

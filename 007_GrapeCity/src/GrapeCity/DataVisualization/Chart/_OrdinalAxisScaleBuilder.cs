@@ -56,7 +56,7 @@ namespace GrapeCity.DataVisualization.Chart
             // Any type other than Value leaves the minimum unset.
             switch (option.min.type)
             {
-                case ValueOptionType.Value:
+                case ValueOptionType.Number:
                     return new double?(option.min.value);
                 default:
                     return null;
@@ -73,7 +73,7 @@ namespace GrapeCity.DataVisualization.Chart
             // Mirrors _optionMin for the upper bound.
             switch (option.max.type)
             {
-                case ValueOptionType.Value:
+                case ValueOptionType.Number:
                     return new double?(option.max.value);
                 default:
                     return null;

@@ -67,12 +67,12 @@ namespace GrapeCity.DataVisualization.Chart
                 max=linearDimension._max();
             }
             var option_min=this._option().min;
-            if (option_min!=null && option_min.type == DataValueType.Double)
+            if (option_min!=null && option_min.type == ValueOptionType.Number)
             {
                 min=(double?)option_min.value;
             }
             var option_max=this._option().max;
-            if (option_max!=null && option_max.type == DataValueType.Double)
+            if (option_max!=null && option_max.type == ValueOptionType.Number)
             {
                 max=(double?)option_max.value;
             }

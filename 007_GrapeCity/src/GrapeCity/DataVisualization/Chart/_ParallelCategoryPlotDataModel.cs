@@ -133,7 +133,7 @@ namespace GrapeCity.DataVisualization.Chart
             // keeps every key.
             var filter = excludeNulls ? _BuildInCategoryFilterBuilderCollection._defaultBuildInFilterBuilders()._filter(null, _definition()._pluginCollection) : null;
 
-            var query = _BuildInQueryBuilderCollection._defaultBuildInQueryBuilders()._dataSlicesQuery(sorter._sort(_dataSlices));
+            var query = _BuildInQueryBuilderCollection._defaultBuildInQueryBuilders()._dataSlicesQuery(sorter._sort(_dataSlices), null, null);
 
             var groupby = new List<QueryGroupByOption>();
             groupby.push(new QueryGroupByOption(new _GroupingDefinition(dataFieldDef, def._sortDefinition, filter)));
@@ -187,7 +187,7 @@ namespace GrapeCity.DataVisualization.Chart
             }
             else
             {
-                var query = _BuildInQueryBuilderCollection._defaultBuildInQueryBuilders()._dataSlicesQuery(dataSlices);
+                var query = _BuildInQueryBuilderCollection._defaultBuildInQueryBuilders()._dataSlicesQuery(dataSlices, null, null);
                 List<QueryGroupByOption> groupby = new List<QueryGroupByOption>();
                 groupby.push(new QueryGroupByOption(new _GroupingDefinition(detailDefinition._dataFieldDefinition, detailDefinition._sortDefinition, null)));
                 _TreeNodeUtility._traverseDFS( query.groupBy(groupby).query().groups,

@@ -38,7 +38,7 @@ namespace GrapeCity.DataVisualization.Chart
                 var patternDefinition = _ExcelNamedPatternList.defaultExcelPattern.pattern.get(content);
                 if(patternDefinition != null)
                 {
-                    return "path:" + String.Join(" ", patternDefinition);
+                    return "path:" + string.Join(" ", patternDefinition);
                 }
             }
             

@@ -318,7 +318,7 @@ public class _PlotListLayoutDefinition : _BaseLayoutDefinition , IPlotListLayout
 	{
 		// Orientation follows the axis type, flipped when the plot swaps axes: an X axis is
 		// horizontal normally and vertical under swapAxes, and a Y axis the reverse.
-		var orientation = plotDefinition._plotConfigOption.swapAxes ? axisOption.type == AxisType.X ? Orientation.vertical : Orientation.horizonal : axisOption.type == AxisType.X ? Orientation.horizonal : Orientation.vertical;
+		var orientation = plotDefinition._plotConfigOption.swapAxes ? axisOption.type == AxisType.X ? Orientation.Vertical : Orientation.Horizontal : axisOption.type == AxisType.X ? Orientation.Horizontal : Orientation.Vertical;
 		foreach (var axisDefinition in coordinateSystemDefinition._axisDefinitions)
 		{
 			// An existing axis definition is reused only when both the option instance and the

@@ -68,11 +68,11 @@ namespace GrapeCity.DataVisualization.Chart
             // axes always take the opposite orientation to the category axis.
             if (plotDefinition._plotConfigOption.swapAxes)
             {
-                orientation = axisOption.type == AxisType.category ? Orientation.Vertical : Orientation.Horizontal;
+                orientation = axisOption.type == AxisType.X ? Orientation.Vertical : Orientation.Horizontal;
             }
             else
             {
-                orientation = axisOption.type == AxisType.category ? Orientation.Horizontal : Orientation.Vertical;
+                orientation = axisOption.type == AxisType.X ? Orientation.Horizontal : Orientation.Vertical;
             }
 
             return new _PolygonalAxisDefinition(coordinateSystemDefinition, axisOption, orientation, null);

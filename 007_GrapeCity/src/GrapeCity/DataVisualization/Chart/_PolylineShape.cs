@@ -11,7 +11,7 @@ namespace GrapeCity.DataVisualization.Chart
         protected List<List<double>> _segmentXs;
         protected List<List<double>> _segmentYs;
 
-        public _PolylineShape(List<IPoint> points, double? strokeWidth)
+        public _PolylineShape(List<IPoint> points, double? strokeWidth = null)
         {
             // The incoming list is copied so later changes to the caller's list do not alter this
             // shape; the point objects themselves are shared.

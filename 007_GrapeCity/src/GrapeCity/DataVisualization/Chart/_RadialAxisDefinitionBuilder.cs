@@ -66,11 +66,11 @@ namespace GrapeCity.DataVisualization.Chart
             // axes are swapped. Keep the two in step if either changes.
             if (plotDefinition._plotConfigOption.swapAxes)
             {
-                orientation = axisOption.type == AxisType.category ? Orientation.Vertical : Orientation.Horizontal;
+                orientation = axisOption.type == AxisType.X ? Orientation.Vertical : Orientation.Horizontal;
             }
             else
             {
-                orientation = axisOption.type == AxisType.category ? Orientation.Horizontal : Orientation.Vertical;
+                orientation = axisOption.type == AxisType.X ? Orientation.Horizontal : Orientation.Vertical;
             }
 
             return new _RadialAxisDefinition(coordinateSystemDefinition, axisOption, orientation, null);

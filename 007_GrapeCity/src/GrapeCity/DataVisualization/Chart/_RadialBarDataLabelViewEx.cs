@@ -515,7 +515,7 @@ namespace GrapeCity.DataVisualization.Chart {
 				linePoints = (List<IPoint>)GrapeCity.DataVisualization.TypeScript.ArrayExtension.get(temp, 1);
 			} else {
 				// Without lines, the label rectangle is placed directly at the connection point.
-				rectangle = info._getOutsideLabelRectangleByPoint(connectionPoint, pieCenter, pieInfo.size);
+				rectangle = info._getOutsideLabelRectangleByPoint(connectionPoint, pieCenter, pieInfo.size, true);
 			}
 
 			var result = new _LabelPositionInformation {

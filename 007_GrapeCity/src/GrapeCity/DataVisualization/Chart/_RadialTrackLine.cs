@@ -32,7 +32,7 @@ namespace GrapeCity.DataVisualization.Chart {
             var r = this._radius;
             render.beginTransform();
 
-            render.fill = _CssColor._none();
+            render.fill = _CssColor.NoneColor();
             _OptionUtility._applyTrackLineStyleOption(render, trackLineOption);
 
 

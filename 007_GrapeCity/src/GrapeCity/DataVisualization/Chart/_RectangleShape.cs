@@ -136,7 +136,7 @@ namespace GrapeCity.DataVisualization.Chart {
         /**
          *@hidden
          */
-        public _RectangleShape(double centerx, double centery, double width, double height, double angle) {
+        public _RectangleShape(double centerx, double centery, double width, double height, double angle = 0) {
             // Starts dirty so the corners are computed on first read, not here.
             this._dirty = true;
             this._center = new Point(centerx, centery);

@@ -57,7 +57,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         protected virtual List<_CartesianOverlayDataSlice> _getDataSlices(ICartesianOverlayGroupView overlayGroupView)
         {
-            var detailLevel = this._isGroup() ? DetailLevel.Group : DetailLevel.Points;
+            var detailLevel = this._isGroup() ? DetailLevel.Group : DetailLevel.Total;
             // The last argument asks the slicer for data-backed slices only when the value comes
             // from data.
             return new _CartesianOverlayDataSlicer()._slice(overlayGroupView._getCartesianGroupView(), detailLevel, this._referenceLineOverlayDefinition()._option.value == null);

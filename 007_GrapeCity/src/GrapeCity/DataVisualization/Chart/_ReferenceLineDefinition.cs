@@ -170,7 +170,7 @@ namespace GrapeCity.DataVisualization.Chart
                 return new List<_ItemizedLegendItemDataModel>();
 
             var result = new List<_ItemizedLegendItemDataModel>();
-            var ol = asArray<IReferenceLineCartesianOverlayItemView>(((object)overlayView as _ReferenceLineCartesianOverlayView)._itemViews());
+            var ol = ArrayExtension.asArray<IReferenceLineCartesianOverlayItemView>(((object)overlayView as _ReferenceLineCartesianOverlayView)._itemViews());
 
             // One formatter is built per call and shared by every legend item produced here.
             var formatter = _BuildInStringFormatBuilderCollection._defaultBuildInstringFormatBuilders()._stringFormating(null

@@ -98,7 +98,7 @@ namespace GrapeCity.DataVisualization.Chart {
             // The snapshot is a clone of this object's current style as seen through the property
             // getters. With no engine attached those getters return defaults, so a push still
             // happens and the stack stays balanced with restoreTransform.
-            push(this.styleStack, _StyleCloneMaker._styleCloneMaker._cloneOf(this));
+            GrapeCity.DataVisualization.TypeScript.ArrayExtension.push(this.styleStack, _StyleCloneMaker._styleCloneMaker._cloneOf(this));
         }
 
         public void restoreTransform() {
@@ -108,7 +108,7 @@ namespace GrapeCity.DataVisualization.Chart {
                 throw new AssertError(ErrorCode.UnexpectedEmptyArray, this.styleStack);
             }
 
-            var style = pop(this.styleStack);
+            var style = GrapeCity.DataVisualization.TypeScript.ArrayExtension.pop(this.styleStack);
             // Writes every saved style value back through this object's setters, which forward to
             // the engine when one is attached.
             _StyleUtility._copyAllStyle(this, style);

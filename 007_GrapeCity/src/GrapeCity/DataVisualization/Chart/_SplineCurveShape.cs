@@ -12,7 +12,7 @@ namespace GrapeCity.DataVisualization.Chart
 		private List<IPoint> secondControlPointsValue;
 		private List<IPoint> thirdControlPointsValue;
 		private List<IPoint> fourthControlPointsValue;
-		public _SplineCurveShape(List<double> originXs, List<double> originYs, List<IPoint> a, List<IPoint> b, List<IPoint> c, List<IPoint> d, double? strokeWidth)
+		public _SplineCurveShape(List<double> originXs, List<double> originYs, List<IPoint> a, List<IPoint> b, List<IPoint> c, List<IPoint> d, double? strokeWidth = null)
 		{
 			SetStrokeWidth(strokeWidth);
 			this._originXs = originXs;

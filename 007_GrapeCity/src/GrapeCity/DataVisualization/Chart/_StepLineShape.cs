@@ -7,7 +7,7 @@ namespace GrapeCity.DataVisualization.Chart
 	{
 		private readonly List<List<IPoint>> segmentPoints;
 
-		public _StepLineShape(List<IPoint> points, List<List<IPoint>> segmentPoints, double? strokeWidth)
+		public _StepLineShape(List<IPoint> points, List<List<IPoint>> segmentPoints, double? strokeWidth = null)
 			: base(points, strokeWidth)
 		{
 			this.segmentPoints = segmentPoints;

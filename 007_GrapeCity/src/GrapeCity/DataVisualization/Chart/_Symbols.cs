@@ -16,7 +16,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
         public ISymbol createSymbol(IRectangle rectangle, IStyle style, double? angle = null, SymbolLayout? symbolLayout = null)
         {
-            IRectangle imageRectangle = new Rect();
+            IRectangle imageRectangle = new Rect(0, 0, 0, 0);
             IMatrix matrix = null;
             IStyle symbolStyle = _StyleUtility._buildStyle(null, null, null, null, 1);
             _StyleUtility._applyAllStyle(symbolStyle, style);

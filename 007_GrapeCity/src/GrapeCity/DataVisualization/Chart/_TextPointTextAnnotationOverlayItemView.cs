@@ -137,7 +137,7 @@ namespace GrapeCity.DataVisualization.Chart
 			if (this._proxy() != null)
 			{
 				//局部属性的临时结果，相当于函数体里面的局部变量
-				var result5 = this._proxy().get("symbol", true);
+				var result5 = this._proxy().GetValue("symbol", true);
 				if (result5 != null)
 				{
 					if (result5.value != null)

@@ -27,7 +27,7 @@ namespace GrapeCity.DataVisualization.Chart {
 
             render.beginTransform();
             // No fill; only the track-line stroke applied next shows.
-            render.fill = _CssColor._none();
+            render.fill = _CssColor.NoneColor();
             _OptionUtility._applyTrackLineStyleOption(render, trackLineOption);
 
             render.drawLine(p1.x, p1.y, p2.x, p2.y, null, null);

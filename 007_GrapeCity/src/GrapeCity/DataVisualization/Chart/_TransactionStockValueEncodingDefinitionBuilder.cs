@@ -23,7 +23,7 @@ namespace GrapeCity.DataVisualization.Chart
 			{
 				if (dateFieldDefinition == null)
 				{
-					var dataField = _DateDataFieldDefinitionBuilder._dateDataFieldDefinitionBuilder._buildDataFieldDefinition(item, plotDefinition._dataSchema);
+					var dataField = _DateDataFieldDefinitionBuilder._dateDataFieldDefinitionBuilder._buildDataFieldDefinition(item, plotDefinition._dataSchema, null);
 					if (dataField != null)
 					{
 						dateFieldDefinition = dataField;
@@ -34,7 +34,7 @@ namespace GrapeCity.DataVisualization.Chart
 				// ignored, so "date,volume,other" uses volume.
 				if (numberFieldDefinition == null)
 				{
-					numberFieldDefinition = _NumberDataFieldDefinitionBuilder._numberDataFieldDefinitionBuilder._buildDataFieldDefinition(item, plotDefinition._dataSchema);
+					numberFieldDefinition = _NumberDataFieldDefinitionBuilder._numberDataFieldDefinitionBuilder._buildDataFieldDefinition(item, plotDefinition._dataSchema, null);
 				}
 			}
 			// Both a date field and a number field are required; otherwise there is no definition.

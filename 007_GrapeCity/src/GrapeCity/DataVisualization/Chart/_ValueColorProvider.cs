@@ -36,8 +36,8 @@ namespace GrapeCity.DataVisualization.Chart
 			var result = new List<IPaletteItemOption>();
 			foreach (var option in colorWithValueOptions)
 			{
-				// Title entries without data are dropped from both own and inherited options.
-				if (option.type == DataValueType.Title &&
+				// Data entries without data are dropped from both own and inherited options.
+				if (option.type == PaletteItemType.Data &&
 					option.data == null)
 				{
 					continue;
@@ -50,7 +50,7 @@ namespace GrapeCity.DataVisualization.Chart
 			}
 			foreach (var option in parentColorWithValueProvider._colorWithValueOptions)
 			{
-				if (option.type == DataValueType.Title &&
+				if (option.type == PaletteItemType.Data &&
 					option.data == null)
 				{
 					continue;

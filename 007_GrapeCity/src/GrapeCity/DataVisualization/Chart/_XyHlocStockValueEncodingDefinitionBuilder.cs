@@ -29,9 +29,9 @@ namespace GrapeCity.DataVisualization.Chart
 				{
 					if (dateFieldDefinition == null)
 					{
-						dateFieldDefinition = _StockXDataFieldDefinitionBuilder._stockXDataFieldDefinitionBuilder._buildDataFieldDefinition(item, plotDefinition._dataSchema);
+						dateFieldDefinition = _StockXDataFieldDefinitionBuilder._stockXDataFieldDefinitionBuilder._buildDataFieldDefinition(item, plotDefinition._dataSchema, null);
 					}
-					IDataFieldDefinition dataField = _NumberDataFieldDefinitionBuilder._numberDataFieldDefinitionBuilder._buildDataFieldDefinition(item, plotDefinition._dataSchema);
+					IDataFieldDefinition dataField = _NumberDataFieldDefinitionBuilder._numberDataFieldDefinitionBuilder._buildDataFieldDefinition(item, plotDefinition._dataSchema, null);
 					// Numbers are assigned in list order high, low, open, close; "date,h,l,o,c"
 					// fills all four, and a fifth number is dropped.
 					if (dataField != null)
@@ -77,11 +77,11 @@ namespace GrapeCity.DataVisualization.Chart
 			{
 				var valueEncodingOption = (IStockFieldValueEncodingOption)option;
 				// In this shape only x is checked; unresolved price fields are passed on as null.
-				var highFieldDefinition = _NumberDataFieldDefinitionBuilder._numberDataFieldDefinitionBuilder._buildDataFieldDefinition(valueEncodingOption.field.high, plotDefinition._dataSchema);
-				var lowFieldDefinition = _NumberDataFieldDefinitionBuilder._numberDataFieldDefinitionBuilder._buildDataFieldDefinition(valueEncodingOption.field.low, plotDefinition._dataSchema);
-				var openFieldDefine = _NumberDataFieldDefinitionBuilder._numberDataFieldDefinitionBuilder._buildDataFieldDefinition(valueEncodingOption.field.open, plotDefinition._dataSchema);
-				var closeFieldDefine = _NumberDataFieldDefinitionBuilder._numberDataFieldDefinitionBuilder._buildDataFieldDefinition(valueEncodingOption.field.close, plotDefinition._dataSchema);
-				var dateFieldDefinition = _StockXDataFieldDefinitionBuilder._stockXDataFieldDefinitionBuilder._buildDataFieldDefinition(valueEncodingOption.field.x, plotDefinition._dataSchema);
+				var highFieldDefinition = _NumberDataFieldDefinitionBuilder._numberDataFieldDefinitionBuilder._buildDataFieldDefinition(valueEncodingOption.field.high, plotDefinition._dataSchema, null);
+				var lowFieldDefinition = _NumberDataFieldDefinitionBuilder._numberDataFieldDefinitionBuilder._buildDataFieldDefinition(valueEncodingOption.field.low, plotDefinition._dataSchema, null);
+				var openFieldDefine = _NumberDataFieldDefinitionBuilder._numberDataFieldDefinitionBuilder._buildDataFieldDefinition(valueEncodingOption.field.open, plotDefinition._dataSchema, null);
+				var closeFieldDefine = _NumberDataFieldDefinitionBuilder._numberDataFieldDefinitionBuilder._buildDataFieldDefinition(valueEncodingOption.field.close, plotDefinition._dataSchema, null);
+				var dateFieldDefinition = _StockXDataFieldDefinitionBuilder._stockXDataFieldDefinitionBuilder._buildDataFieldDefinition(valueEncodingOption.field.x, plotDefinition._dataSchema, null);
 				if (dateFieldDefinition == null)
 				{
 					return null;

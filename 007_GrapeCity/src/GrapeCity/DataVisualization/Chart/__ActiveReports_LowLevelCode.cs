@@ -84,7 +84,7 @@ namespace GrapeCity.DataVisualization.Chart
             // Only axes oriented to the top get a multi-row policy; every other orientation
             // returns null so that a different layout applies. The orientation check runs before
             // the type check, so an axis that is not a line axis is still rejected here.
-            if (axis._getDefinition()._orientation != Orientation.top)
+            if (axis._getDefinition()._orientation != Orientation.Horizontal)
             {
                 return null;
             }

@@ -60,7 +60,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             // Rows are filtered before grouping, so a filtered-out row never creates or joins a
             // group.
-            var filter = new _ItemsDataSlicesFilter(groupByOption.groupingDefinition._filter, new List<String> { groupByOption.groupingDefinition._groupingFieldDefinition._dataField._name });
+            var filter = new _ItemsDataSlicesFilter(groupByOption.groupingDefinition._filter, new List<string> { groupByOption.groupingDefinition._groupingFieldDefinition._dataField._name });
 
             dataSlices = filter._filter(dataSlices);
 

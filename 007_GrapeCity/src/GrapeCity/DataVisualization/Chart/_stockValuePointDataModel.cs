@@ -101,7 +101,7 @@ namespace GrapeCity.DataVisualization.Chart {
         /// </summary>
         protected override void _generateItem() {
             base._generateItem();
-            Dictionary<string, DataValueType> item = this._item();
+            Dictionary<string, DataValueType> item = this.GetDataValueTypes();
             item.set("high", (DataValueType)this._getHigh());
             item.set("low", (DataValueType)this._getLow());
             item.set("open", (DataValueType)this._getOpen());

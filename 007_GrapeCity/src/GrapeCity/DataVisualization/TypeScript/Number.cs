@@ -27,7 +27,7 @@ namespace GrapeCity.DataVisualization.TypeScript
         /// <summary>
         /// Never throws: unparseable input, null and out-of-range values all end up as NaN instead.
         /// </summary>
-        public static double parseInt(String value, int fromBase = 10)
+        public static double parseInt(string value, int fromBase = 10)
         {
             try
             {
@@ -53,7 +53,7 @@ namespace GrapeCity.DataVisualization.TypeScript
             return Number.NaN;
         }
 
-        public static double parseFloat(String value)
+        public static double parseFloat(string value)
         {
             double result;
             if (!Functions.TryParse(value, out result))
@@ -66,23 +66,23 @@ namespace GrapeCity.DataVisualization.TypeScript
 
 	public static class NumberExtension
 	{
-        public static String toFixed(this double num, double? digits = null)
+        public static string toFixed(this double num, double? digits = null)
         {
             if (!digits.HasValue) digits = 0;
             int digitsValue = Convert.ToInt32(digits);
-            String format = "f" + digitsValue;
+            string format = "f" + digitsValue;
             // Rounds away from zero before formatting, so 2.5 with no digits gives "3" rather than
             // banker's "2".
-            double roundedValue = Math.Round(num, digitsValue, MidpointRounding.AwayFromZero);
+            double roundedValue = System.Math.Round(num, digitsValue, MidpointRounding.AwayFromZero);
             return roundedValue.ToString(format, CultureInfo.InvariantCulture);
         }
 
-        public static String toString(this double num)
+        public static string toString(this double num)
         {
             return num.ToString(CultureInfo.InvariantCulture);
         }
 
-        public static String toString(this double? num)
+        public static string toString(this double? num)
         {
             if(!num.HasValue) throw new System.ArgumentNullException();
             return toString(num.Value);
@@ -92,7 +92,7 @@ namespace GrapeCity.DataVisualization.TypeScript
         /// With a base other than 10 this overload is used; NaN is handled first because casting
         /// NaN to long gives no meaningful value, and the cast drops any fraction.
         /// </summary>
-        public static String toString(this double num, int toBase = 10)
+        public static string toString(this double num, int toBase = 10)
         {
             if (double.IsNaN(num))
             {

@@ -421,8 +421,8 @@ namespace GrapeCity.DataVisualization.TypeScript
             var e = (int)end;
             s = (s < 0) ? text.Length + s : s;
             e = (e < 0) ? text.Length + e : e;
-            s = Math.Max(0, s);
-            e = Math.Min(len, e);
+            s = System.Math.Max(0, s);
+            e = System.Math.Min(len, e);
             if (e <= s) return "";
             return text.Substring(s, e - s);
         }
@@ -451,7 +451,7 @@ namespace GrapeCity.DataVisualization.TypeScript
                             string[] s = new string[] { text };
                             var sl = new System.Collections.Generic.List<string>();
                             var li = (int)limit;
-                            li = Math.Min(li, s.Length);
+                            li = System.Math.Min(li, s.Length);
                             for (int i = 0; i < li; i++)
                             {
                                 sl.Add(s[i]);
@@ -476,7 +476,7 @@ namespace GrapeCity.DataVisualization.TypeScript
                                 default:
                                     var sl = new System.Collections.Generic.List<string>();
                                     var li = (int)limit;
-                                    li = Math.Min(li, s.Length);
+                                    li = System.Math.Min(li, s.Length);
                                     for (int i = 0; i < li; i++)
                                     {
                                         sl.Add(s[i]);
@@ -524,7 +524,7 @@ namespace GrapeCity.DataVisualization.TypeScript
             switch (s < 0)
             {
                 case true:
-                    s = Math.Max(0, s + l);
+                    s = System.Math.Max(0, s + l);
                     break;
             }
 
@@ -537,7 +537,7 @@ namespace GrapeCity.DataVisualization.TypeScript
             switch (c > 0)
             {
                 case true:
-                    c = Math.Min(c, l - s);
+                    c = System.Math.Min(c, l - s);
                     return text.Substring(s, c);
             }
             return "";
@@ -557,8 +557,8 @@ namespace GrapeCity.DataVisualization.TypeScript
             var l = text.Length;
             var s = (int)start;
             var e = (int)end;
-            s = Math.Min(s, l);
-            e = Math.Min(e, l);
+            s = System.Math.Min(s, l);
+            e = System.Math.Min(e, l);
             switch (s > e)
             {
                 case true:
@@ -609,7 +609,7 @@ namespace GrapeCity.DataVisualization.TypeScript
         /// </summary>
         public static int localeCompare(this string text, string compareString)
         {
-            return String.Compare(text, compareString);
+            return string.Compare(text, compareString);
         }
 
         public static string trim(this string text)

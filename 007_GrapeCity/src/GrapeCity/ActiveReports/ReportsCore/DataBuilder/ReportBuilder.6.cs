@@ -5,7 +5,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.PageReportModel.Fx;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.Rendering.Components.DV;
@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
                 // inner content holds the per-row expressions, and the outer content holds
                 // encoding values, actions, template expressions and axis label fields. Each set
                 // is deduplicated before it becomes an array.
-                return new GrapeCity.Enterprise.Data.DataEngine.Def.List
+                return new GrapeCity.Enterprise.Data.DataEngine.Definitions.List
                 (
                     rdlChart.Name,
                     new Content
@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
                 // which puts every row into one group. The XML path gets an empty Grouping. Page
                 // style expressions go into the inner content and the page, grouping and item
                 // expressions into the outer content.
-                return new GrapeCity.Enterprise.Data.DataEngine.Def.List
+                return new GrapeCity.Enterprise.Data.DataEngine.Definitions.List
                 (
                     rdlFixedPage.Name ?? "$fixedPage",
                     new Content
@@ -186,7 +186,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
                     ),
                     grouping == null ?
 
-                    Empty<GrapeCity.Enterprise.Data.DataEngine.Def.Filter>() :
+                    Empty<GrapeCity.Enterprise.Data.DataEngine.Definitions.Filter>() :
 
                     Filters(rdlFixedPage.Filters),
                     Group(grouping ??

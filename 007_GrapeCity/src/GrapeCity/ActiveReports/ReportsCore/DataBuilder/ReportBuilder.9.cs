@@ -2,14 +2,14 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
-using List = GrapeCity.Enterprise.Data.DataEngine.Def.List;
-using Tablix = GrapeCity.Enterprise.Data.DataEngine.Def.Tablix;
-using TablixMember = GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember;
-using TablixRow = GrapeCity.Enterprise.Data.DataEngine.Def.TablixRow;
+using List = GrapeCity.Enterprise.Data.DataEngine.Definitions.List;
+using Tablix = GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix;
+using TablixMember = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember;
+using TablixRow = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {

@@ -14,7 +14,7 @@ namespace GrapeCity.Enterprise.Data.Expressions
         private static readonly Regex SimpleNameRegex = new Regex(@"^[a-zA-Z]+[\w]*$");
 
         public FunctionExpressionInfo(string expression, ExpressionResultType resultType, 
-            ExpressionInfo qualifier, string method, ExpressionInfo[] arguments)
+            ExpressionInfo qualifier, string method, params ExpressionInfo[] arguments)
             : base(expression, resultType)
         {
             Arguments = arguments;

@@ -122,7 +122,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
             // levels (0, 2) with no recursion give "=GetAggregate(slot,0,2)", while (0, 0, 0)
             // gives "=GetAggregate(slot)". A zero in front of a non-zero value is kept, because
             // the position of each argument matters.
-            var args = new[] { regionLevel, groupLevel, autoRecursive }.Reverse().SkipWhile(i => i == 0).Reverse()
+            var args = new[] { regionLevel, groupLevel, autoRecursive }.AsEnumerable().Reverse().SkipWhile(i => i == 0).Reverse()
                 .Select(i => i.ToString(CultureInfo.InvariantCulture)).ToArray();
             var spec = (args.Length > 0) ? "," + string.Join(",", args) : "";
             return string.Format("=GetAggregate({0}{1})", slot, spec);
@@ -503,7 +503,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
                     prevSpec = "T;" + (prevSpec ?? string.Empty);
 
                 // use the constant expression since the parsing does not allow for a constant string argument
-                var specExpr = new ConstantExpressionInfo(string.Empty, prevSpec, ExpressionResultType.String);
+                var specExpr = new ConstantExpressionInfo(string.Empty, prevSpec, ExpressionResultType.String, true);
                 return new FunctionExpressionInfo(string.Empty, ExpressionResultType.Variant, null, fn.MethodName, requestExpr, specExpr);
             }
 

@@ -10,6 +10,8 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.Data.DataEngine.Functions2
 {
+	using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
+
 	internal static class GroupFactory
 	{
 		public static GroupFn MakeFn(DataSet dataSet, Group def, bool handleEmptyGroups = false)

@@ -39,7 +39,7 @@ internal static class LookupFunctions
     /// <summary>
     /// Returns null unless expr is a function call named Lookup, matched without regard to case.
     /// </summary>
-    public static Lookup AsLookup(ExpressionInfo expr)
+    public static Lookup AsLookup(this ExpressionInfo expr)
     {
         if (!(expr is FunctionExpressionInfo functionExpressionInfo) || !string.Equals(functionExpressionInfo.MethodName, "Lookup", StringComparison.OrdinalIgnoreCase))
         {

@@ -218,7 +218,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
             // When there are no filters, one shared no-op filter delegate is reused.
             if (group == null || group.Filters.Length == 0)
                 return RegionCompiler.EmptyFnCache.emptyFilter ?? (RegionCompiler.EmptyFnCache.emptyFilter = new RowFilterFn<RegionCompiler.EvalScope>(FilterBuilder.Empty<RegionCompiler.EvalScope>));
-            return FilterBuilder.Make<RegionCompiler.EvalScope>(group.Filters, new Func<ExpressionInfo[], FilterBuilder.EvalFn<RegionCompiler.EvalScope>>(factory.CompileFilterFn), (FilterBuilder.EvalFn<RegionCompiler.EvalScope>)null);
+            return FilterBuilder.Make<RegionCompiler.EvalScope>(group.Filters, new Func<ExpressionInfo[], FilterBuilder.EvalFn<RegionCompiler.EvalScope>>(factory.CompileFilterFn), null);
         }
 
         private SortFn<RegionCompiler.EvalScope> CompileSort(RegionCompiler.CompileContext2 context, Sort[] sorts)
@@ -1173,7 +1173,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
 
         private static partial class PathResolver
         {
-            private enum ScopePathItemType
+            internal enum ScopePathItemType
             {
                 Values,
                 Index,
@@ -1409,6 +1409,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
 
             internal partial class ScopePathItem
             {
+                public RegionCompiler.PathResolver.ScopePathItemType Type;
                 public int Index;
                 public Variant[] ScopeValues;
 

@@ -328,7 +328,7 @@ namespace GrapeCity.Data.DataEngine.Functions2
 			private IEnumerable<ExpressionInfo> EnumerateSubExpressions(ExpressionInfo expression)
 			{
 				yield return expression;
-				switch (expression)
+				switch ((object)expression)
 				{
 					case CompoundExpressionInfo compound:
 						foreach (var item in EnumerateSubExpressions(compound.InfoLeft))

@@ -19,7 +19,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Aggregates
             if (provider == null)
                 return NoAggregate;
 
-            var fName = ExpressionExtensions.GetFieldName(expr);
+            var fName = expr.GetFieldName();
             return fName != null ? provider.GetAggregateFunction(fName) : NoAggregate;
         }
     }

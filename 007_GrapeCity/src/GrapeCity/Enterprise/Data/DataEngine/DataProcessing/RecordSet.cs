@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
 
@@ -6,10 +7,10 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
 {
     /// <summary>
     /// The records a scope holds, with the aggregate data provider of the command that read them,
-    /// if it can compute aggregates itself. The provider is asked for on first use. Written from
-    /// its callers.
+    /// if it can compute aggregates itself. The provider is asked for on first use; the set
+    /// enumerates its records. Written from its callers.
     /// </summary>
-    public sealed class RecordSet
+    public sealed class RecordSet : IEnumerable<Record>
     {
         public static readonly RecordSet Empty = new RecordSet(Array.Empty<Record>());
 
@@ -31,5 +32,9 @@ namespace GrapeCity.Enterprise.Data.DataEngine.DataProcessing
         /// A set of the one record, or <see cref="Empty"/> when the record is null.
         /// </summary>
         public static RecordSet SingleRowOrEmpty(Record record) => record == null ? Empty : SingleRow(record);
+
+        public IEnumerator<Record> GetEnumerator() => Records.GetEnumerator();
+
+        IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
     }
 }

@@ -389,7 +389,7 @@ namespace GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation
                 return CompileField(cc, exprRef);
             }
 
-            switch (expression)
+            switch ((object)expression)
             {
                 case IdentifierExpressionInfo id:
                     return CompileId(cc, id, scalar);

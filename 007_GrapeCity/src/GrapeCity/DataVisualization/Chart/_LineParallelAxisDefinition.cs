@@ -1,0 +1,16 @@
+using GrapeCity.DataVisualization.Options;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    /// <summary>
+    /// Definition of a line axis of a parallel coordinate system (written from its callers, which pass no view builder of their own):
+    /// its view is built by _LineParallelAxisViewBuilder unless another builder is given.
+    /// </summary>
+    public class _LineParallelAxisDefinition : _AxisDefinition
+    {
+        public _LineParallelAxisDefinition(ICoordinateSystemDefinition coordinateSystemDefinition, IAxisOption option, Orientation orientation, IAxisViewBuilder axisViewBuilder)
+            : base(coordinateSystemDefinition, option, orientation, axisViewBuilder ?? new _LineParallelAxisViewBuilder())
+        {
+        }
+    }
+}

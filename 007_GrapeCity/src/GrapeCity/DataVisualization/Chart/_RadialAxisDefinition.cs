@@ -1,0 +1,16 @@
+using GrapeCity.DataVisualization.Options;
+
+namespace GrapeCity.DataVisualization.Chart
+{
+    /// <summary>
+    /// Definition of a axis of a radial coordinate system (written from its callers, which pass no view builder of their own):
+    /// its view is built by _RadialAxisViewBuilder unless another builder is given.
+    /// </summary>
+    public class _RadialAxisDefinition : _AxisDefinition
+    {
+        public _RadialAxisDefinition(ICoordinateSystemDefinition coordinateSystemDefinition, IAxisOption option, Orientation orientation, IAxisViewBuilder axisViewBuilder)
+            : base(coordinateSystemDefinition, option, orientation, axisViewBuilder ?? new _RadialAxisViewBuilder())
+        {
+        }
+    }
+}
