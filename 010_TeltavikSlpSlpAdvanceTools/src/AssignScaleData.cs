@@ -129,7 +129,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			// selectionListScaleData
 			// 
 			this.selectionListScaleData.BackColor = System.Drawing.Color.WhiteSmoke;
-			this.selectionListScaleData.DataTableId = Teltavik.Slp.Setup.SlpDataTableId.DB_SCALECONFIGDATA;
+			this.selectionListScaleData.DataTableId = Teltavik.Slp.Setup.SlpDataTableId.ScaleConfig;
 			this.selectionListScaleData.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F);
 			this.selectionListScaleData.Location = new System.Drawing.Point(6, 6);
 			this.selectionListScaleData.Name = "selectionListScaleData";
@@ -248,14 +248,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			for (i = 0; i < m_aConfigSetRows.Count; i++)
 			{
 				DataRow row = m_aConfigSetRows[i] as DataRow;
-				if ((int)scale.m_nModel == m_table.GetNumericValue(row, (int)SlpColId.CONFIGSET_FIELD_CONFIGDATAMODEL) && m_table.GetNumericValue(row, (int)SlpColId.CONFIGSET_FIELD_DBCOUNTRYVERSION) == (int)SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion)
+				if ((int)scale.m_nModel == m_table.GetNumericValue(row, (int)Teltavik.Slp.SlpApp.ConfigDataSetTable.DataFields.Model) && m_table.GetNumericValue(row, (int)Teltavik.Slp.SlpApp.ConfigDataSetTable.DataFields.CountryVersion) == (int)SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion)
 				{					
 					SlpFieldValue field = new SlpFieldValue();
-					field.m_nValue = m_table.GetNumericValue(row, (int)SlpColId.CONFIGSET_FIELD_CONFIGDATASETID);
-					field.m_sName = m_table.GetStringValue(row, (int)SlpColId.CONFIGSET_FIELD_DBCONFIGDATASETNAME) + "-" + 
-						Enum.GetName(typeof(SlpCountryVersion), m_table.GetNumericValue(row, (int)SlpColId.CONFIGSET_FIELD_DBCOUNTRYVERSION));
+					field.m_nValue = m_table.GetNumericValue(row, (int)Teltavik.Slp.SlpApp.ConfigDataSetTable.DataFields.DataSet_No);
+					field.m_sName = m_table.GetStringValue(row, (int)Teltavik.Slp.SlpApp.ConfigDataSetTable.DataFields.Name) + "-" + 
+						Enum.GetName(typeof(SlpCountryVersion), m_table.GetNumericValue(row, (int)Teltavik.Slp.SlpApp.ConfigDataSetTable.DataFields.CountryVersion));
 					comboBox.Items.Add(field.m_sName);
-					if (scale.m_nConfigDataSetId == m_table.GetNumericValue(row, (int)SlpColId.CONFIGSET_FIELD_CONFIGDATASETID))
+					if (scale.m_nConfigDataSetId == m_table.GetNumericValue(row, (int)Teltavik.Slp.SlpApp.ConfigDataSetTable.DataFields.DataSet_No))
 					{
 						comboBox.SelectedIndex = n;
 					}
@@ -337,7 +337,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			object oObject = null;
 			SlpErrCode nErrCode;
 
-			nErrCode = m_SlpClient.GetSetupObject(SlpSetupType.SCALE, false, out oObject);
+			nErrCode = m_SlpClient.GetSetupObject(SlpSetupType.ScaleSettings, false, out oObject);
 			
 			m_aScales.Clear();
 			foreach (SlpScaleDef scaleDef in ((SlpScaleSettings)oObject).m_aScaleDefs)
@@ -373,13 +373,13 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			// display name
 			//
 			DataRow row = (DataRow)(m_aConfigSetRows[nIdx]);
-			aStrings[0] = m_table.GetStringValue(row, (int)SlpColId.CONFIGSET_FIELD_DBCONFIGDATASETNAME) + "-" + 
-				Enum.GetName(typeof(SlpCountryVersion), m_table.GetNumericValue(row, (int)SlpColId.CONFIGSET_FIELD_DBCOUNTRYVERSION));
+			aStrings[0] = m_table.GetStringValue(row, (int)Teltavik.Slp.SlpApp.ConfigDataSetTable.DataFields.Name) + "-" + 
+				Enum.GetName(typeof(SlpCountryVersion), m_table.GetNumericValue(row, (int)Teltavik.Slp.SlpApp.ConfigDataSetTable.DataFields.CountryVersion));
 
 			//
 			// display model
 			//
-			int nModel = m_table.GetNumericValue(row, (int)SlpColId.CONFIGSET_FIELD_CONFIGDATAMODEL);
+			int nModel = m_table.GetNumericValue(row, (int)Teltavik.Slp.SlpApp.ConfigDataSetTable.DataFields.Model);
 			if (nModel >= 0 && nModel < 17)
 			{
 				aStrings[1] = Enum.GetName(typeof(SlpScaleModel), nModel);
@@ -389,7 +389,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				aStrings[1] = "";
 			}
 
-			int nDataSetId = m_table.GetNumericValue(row, (int)SlpColId.CONFIGSET_FIELD_CONFIGDATASETID);
+			int nDataSetId = m_table.GetNumericValue(row, (int)Teltavik.Slp.SlpApp.ConfigDataSetTable.DataFields.DataSet_No);
 			aStrings[2] = ResourceManage.GetString("TitleNoConfigDataAssigned");
 			foreach(SlpScaleDef def in m_aScales)
 			{
@@ -479,7 +479,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					int nSetupObjectIndex = 0;
 					object oObject = null;
 
-					m_SlpClient.GetSetupObject(SlpSetupType.SCALE, true, out oObject);
+					m_SlpClient.GetSetupObject(SlpSetupType.ScaleSettings, true, out oObject);
 
 					//
 					// search the right setup item index
@@ -501,12 +501,12 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					//
 					// put the updated data
 					//
-					m_SlpClient.PutSetupObject(SlpSetupType.SCALE, oObject);
+					m_SlpClient.PutSetupObject(SlpSetupType.ScaleSettings, oObject);
 
 					//
 					// unlock the sysrtem
 					//
-					m_SlpClient.LockSetupObject(SlpSetupType.SCALE, false);
+					m_SlpClient.LockSetupObject(SlpSetupType.ScaleSettings, false);
 				}
 			}
 		
@@ -545,11 +545,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					
 					GetTableRecCount(tableId, m, ref nStartRecNo, ref nEndRecNo);
 
-					aCmds.Add(new SlpScaleCmd(SlpScaleOp.PUTDATARANGE, (int)tableId, nStartRecNo, nEndRecNo));
+					aCmds.Add(new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)tableId, nStartRecNo, nEndRecNo));
 				}
 			}
 			SlpErrCode nErrCode = m_SlpClient.RequestScaleOp(aMachineIds, aCmds, out nRequestId);
-			if (nErrCode == SlpErrCode.ERR_OK)
+			if (nErrCode == SlpErrCode.OK)
 			{
 				using (ScaleCommsProgress progress = new ScaleCommsProgress())
 				{
@@ -609,14 +609,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		{
 			int nDataSetId = -1;
 			ArrayList aRecords;
-			if (m_SlpClient.GetAllRecords(SlpDataTableId.DB_CONFIGDATASET, null, out aRecords) == SlpErrCode.ERR_OK)
+			if (m_SlpClient.GetAllRecords(SlpDataTableId.ConfigDataSet, null, out aRecords) == SlpErrCode.OK)
 			{
 				foreach(ArrayList aRecord in aRecords)
 				{
-					if( Convert.ToInt32(aRecord[(int)SlpColId.CONFIGSET_FIELD_DBCOUNTRYVERSION]) == (int)SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion &&
-						slpModel == (SlpScaleModel)aRecord[(int)SlpColId.CONFIGSET_FIELD_CONFIGDATAMODEL])
+					if( Convert.ToInt32(aRecord[(int)Teltavik.Slp.SlpApp.ConfigDataSetTable.DataFields.CountryVersion]) == (int)SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion &&
+						slpModel == (SlpScaleModel)aRecord[(int)Teltavik.Slp.SlpApp.ConfigDataSetTable.DataFields.Model])
 					{
-						return Convert.ToInt32(aRecord[(int)SlpColId.CONFIGSET_FIELD_CONFIGDATASETID]);
+						return Convert.ToInt32(aRecord[(int)Teltavik.Slp.SlpApp.ConfigDataSetTable.DataFields.DataSet_No]);
 					}
 				}
 			}

@@ -451,7 +451,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                      DlgCommsProgress.IsVisbleProgress = false;
                      DlgCommsProgress.ShowDialog();
 
-                     if (DlgCommsProgress.m_Result == SlpScaleCmdStatus.Success)
+                     if (DlgCommsProgress.m_Result == SlpScaleCmdStatus.Finished)
                      {
                         // Only move the file if the command has finished successfully (otherwise the
                         // server task will not get to delete it!)
@@ -495,7 +495,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                         
                         //PUtting into log
                         str = string.Format(ResourceManage.GetString("BackupMessage"), scaleSts.m_sAddress,scaleSts.m_nId,txtFold1.Text);
-                        SlpClient.m_EventLog.LogAppEvent(SlpAppLogEvent.UserAction, str);
+                        SlpClient.m_EventLog.LogAppEvent((int)SlpIViewEvent.Backup, str);
                         
                         // These values are saved per scale in memory. They reach the remote setup
                         // only when the form closes, through UpdateSetupBackupRestore, and
@@ -533,7 +533,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (System.Exception ex)
 			{
 				SlpClient.m_EventLog.LogException( ex );
-				ClientUtils.ShowErrorMessage( SlpErrCode.ERR_APPLICATION, ex.Message );
+				ClientUtils.ShowErrorMessage( SlpErrCode.InternalSoftError, ex.Message );
 			}
 		}
 
@@ -635,7 +635,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
                            // On failure this returns before the log entry is written and before
                            // RemoveWorkFile. The using block still disposes the dialog.
-                           if (DlgCommsProgress.m_Result != SlpScaleCmdStatus.Success)
+                           if (DlgCommsProgress.m_Result != SlpScaleCmdStatus.Finished)
                               return;
                         }
 
@@ -643,7 +643,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                            MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 
                         str = string.Format(ResourceManage.GetString("RestoreMessage"), scaleSts.m_sAddress, scaleSts.m_nId, txtFold2.Text);
-                        SlpClient.m_EventLog.LogAppEvent(SlpAppLogEvent.UserAction, str);
+                        SlpClient.m_EventLog.LogAppEvent((int)SlpIViewEvent.Backup, str);
                      }
 
                      m_SlpClient.RemoveWorkFile(nWorkFileId1);
@@ -669,7 +669,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
          catch (System.Exception ex)
          {
             SlpClient.m_EventLog.LogException(ex);
-            ClientUtils.ShowErrorMessage(SlpErrCode.ERR_APPLICATION, ex.Message);
+            ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, ex.Message);
          }
       }
 
@@ -757,7 +757,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (System.Exception ex)
 			{
 				SlpClient.m_EventLog.LogException( ex );
-				ClientUtils.ShowErrorMessage( SlpErrCode.ERR_APPLICATION, ex.Message );
+				ClientUtils.ShowErrorMessage( SlpErrCode.InternalSoftError, ex.Message );
 			}
 		}
 
@@ -810,7 +810,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
          catch (System.Exception ex)
          {
             SlpClient.m_EventLog.LogException(ex);
-            ClientUtils.ShowErrorMessage(SlpErrCode.ERR_APPLICATION, ex.Message);
+            ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, ex.Message);
          }
       }
 
@@ -890,7 +890,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
          catch (System.Exception ex)
          {
             SlpClient.m_EventLog.LogException(ex);
-            ClientUtils.ShowErrorMessage(SlpErrCode.ERR_APPLICATION, ex.Message);
+            ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, ex.Message);
          }
       }
 
@@ -972,7 +972,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
          catch (System.Exception ex)
          {
-            ClientUtils.ShowErrorMessage(SlpErrCode.ERR_APPLICATION, ex.Message);
+            ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, ex.Message);
             SlpClient.m_EventLog.LogException(ex);
          }
       }
@@ -1099,7 +1099,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
          }
          catch (System.Exception ex)
          {
-            ClientUtils.ShowErrorMessage(SlpErrCode.ERR_APPLICATION, ex.Message);
+            ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, ex.Message);
             SlpClient.m_EventLog.LogException(ex);
          }
       }
@@ -1160,7 +1160,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                   DlgCommsProgress.m_SlpClient = m_SlpClient;
                   DlgCommsProgress.ShowDialog();
 
-                  if (DlgCommsProgress.m_Result != SlpScaleCmdStatus.Success)
+                  if (DlgCommsProgress.m_Result != SlpScaleCmdStatus.Finished)
                      return;
                }
 
@@ -1178,7 +1178,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
          catch (System.Exception ex)
          {
             SlpClient.m_EventLog.LogException(ex);
-            ClientUtils.ShowErrorMessage(SlpErrCode.ERR_APPLICATION, ex.Message);
+            ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, ex.Message);
          }
       }
 
@@ -1216,7 +1216,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             if (m_bModified && m_SlpClient.m_bIsRemoteServer)
             {
                object oSetupObject;
-               SlpErrCode nErrCode = m_SlpClient.GetSetupObject(SlpSetupType.Scale, true, out oSetupObject);
+               SlpErrCode nErrCode = m_SlpClient.GetSetupObject(SlpSetupType.ScaleSettings, true, out oSetupObject);
                if (nErrCode != SlpErrCode.ERR_NONE)
                {
                   ClientUtils.ShowErrorMessage(nErrCode);
@@ -1256,15 +1256,15 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
                }
 
-               m_SlpClient.PutSetupObject(SlpSetupType.Scale, scaleSettings);
-               m_SlpClient.LockSetupObject(SlpSetupType.Scale, false);
+               m_SlpClient.PutSetupObject(SlpSetupType.ScaleSettings, scaleSettings);
+               m_SlpClient.LockSetupObject(SlpSetupType.ScaleSettings, false);
 
             }
          }
          catch (System.Exception ex)
          {
             SlpClient.m_EventLog.LogException(ex);
-            ClientUtils.ShowErrorMessage(SlpErrCode.ERR_APPLICATION, ex.Message);
+            ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, ex.Message);
          }
       }
 

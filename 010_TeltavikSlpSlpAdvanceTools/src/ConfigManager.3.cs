@@ -133,7 +133,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 		private void RefreshEnable()
 		{
-			this.menuCassettes.Visible = m_SlpClient.IsDataViewSupported(SlpDataTableId.MM500_SCALE_RT_CASSETTE);
+			this.menuCassettes.Visible = m_SlpClient.IsDataViewSupported(SlpDataTableId.CassetteSettings);
 			this.menuLabelSpec.Visible = m_SlpClient.IsDataViewSupported(SlpDataTableId.MM599_SYSCODE_FAMILY);
 		}
 
@@ -256,7 +256,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -287,7 +287,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 
 		}
@@ -305,7 +305,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -330,7 +330,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -370,7 +370,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -392,7 +392,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -414,7 +414,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -432,7 +432,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -450,7 +450,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -472,7 +472,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -485,7 +485,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				SlpLabelFormat selLabelFormat = null;
 				int nFormatNo = -1;
-				SlpErrCode errSts = SlpErrCode.NO_ERROR;
+				SlpErrCode errSts = SlpErrCode.OK;
 				ArrayList aFormatNo = new ArrayList();
 
 				// An open label editor sends just its own format, through the master library
@@ -511,7 +511,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				// Only the result of the last UpdateLabelFormatTable call is checked; an earlier
 				// failure in a multi-selection is overwritten by a later success. Nothing is sent
 				// when no label format was selected.
-				if(selLabelFormat == null || errSts != SlpErrCode.NO_ERROR)return;
+				if(selLabelFormat == null || errSts != SlpErrCode.OK)return;
 				SendCmdToScale(SlpScaleOp.SCALE_CMD_DOWNLOAD, SlpDataTableId.MM040_SCALE_USER_REPORT, aFormatNo, selLabelFormat.m_nModel);
 			}
 			catch(Exception err)
@@ -529,7 +529,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				SlpLogo selLogo = null;
 				int nLogoNo = -1;
-				SlpErrCode errSts = SlpErrCode.NO_ERROR;
+				SlpErrCode errSts = SlpErrCode.OK;
 				ArrayList aLogoNo = new ArrayList();
 
 				if(this.ActiveMdiChild is LibraryManager){
@@ -545,8 +545,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				}
 				// As with labels, only the last UpdateLogoTable result decides whether the
 				// download runs.
-				if(selLogo == null || errSts != SlpErrCode.NO_ERROR)return;
-				SendCmdToScale(SlpScaleOp.SCALE_CMD_DOWNLOAD, SlpDataTableId.MM050_SCALE_USER_LOGO, aLogoNo, selLogo.m_nModel);
+				if(selLogo == null || errSts != SlpErrCode.OK)return;
+				SendCmdToScale(SlpScaleOp.SCALE_CMD_DOWNLOAD, SlpDataTableId.Logos, aLogoNo, selLogo.m_nModel);
 			}
 			catch(Exception err)
 			{
@@ -563,7 +563,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				SlpFieldTitle selTitle = null;
 				int nTitleNo = -1;
-				SlpErrCode errSts = SlpErrCode.NO_ERROR;
+				SlpErrCode errSts = SlpErrCode.OK;
 				ArrayList aTitleNo = new ArrayList();
 
 				if(this.ActiveMdiChild is LibraryManager){
@@ -581,8 +581,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					}
 				}
 				// Only the last UpdateFieldTitleTable result decides whether the download runs.
-				if(selTitle == null || errSts != SlpErrCode.NO_ERROR)return;
-				SendCmdToScale(SlpScaleOp.SCALE_CMD_DOWNLOAD, SlpDataTableId.MM630_SCALE_USER_TITLE, aTitleNo, selTitle.m_nModel);
+				if(selTitle == null || errSts != SlpErrCode.OK)return;
+				SendCmdToScale(SlpScaleOp.SCALE_CMD_DOWNLOAD, SlpDataTableId.FieldTitles, aTitleNo, selTitle.m_nModel);
 			}
 			catch(Exception err)
 			{
@@ -609,7 +609,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -626,7 +626,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 
 		}
@@ -644,7 +644,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -661,7 +661,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -678,7 +678,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -703,7 +703,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				catch(Exception err)
 				{
 					SlpClient.m_EventLog.LogException(err);
-					ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+					ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 				}
 			}
 		}
@@ -751,7 +751,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -776,7 +776,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -848,7 +848,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 
 		}
@@ -887,7 +887,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 
@@ -925,7 +925,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception err)
 			{
 				SlpClient.m_EventLog.LogException(err);
-				ClientUtils.ShowErrorMessage(SlpErrCode.APP_ERROR, err.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, err.Message);
 			}
 		}
 

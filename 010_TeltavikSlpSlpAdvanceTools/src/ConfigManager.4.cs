@@ -209,7 +209,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNDEFINED,
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError,
 					ex.Message);
 			}
 		}
@@ -266,7 +266,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNDEFINED,
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError,
 					ex.Message);
 			}
 		}	
@@ -345,8 +345,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			// Save is offered only for a LibraryManager child, and only when the client supports
 			// updating or adding label formats.
 			menuSaveAsLib.Enabled = manager != null
-				&& (m_SlpClient.IsDataUpdateSupported(SlpDataTableId.SLPDATA_LABELFORMAT_DB)
-				|| m_SlpClient.IsDataAddSupported(SlpDataTableId.SLPDATA_LABELFORMAT_DB));
+				&& (m_SlpClient.IsDataUpdateSupported(SlpDataTableId.LabelFormat)
+				|| m_SlpClient.IsDataAddSupported(SlpDataTableId.LabelFormat));
 			menuSaveLib.Enabled = menuSaveAsLib.Enabled;
 			// Copy-to-master needs the save items enabled and a non-master library. The &&
 			// short-circuits, so manager is never read when it is null.
@@ -452,7 +452,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNDEFINED,
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError,
 					ex.Message);
 			}
 		}
@@ -537,7 +537,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNDEFINED,
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError,
 					ex.Message);
 			}
 		}
@@ -570,7 +570,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNDEFINED,
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError,
 					ex.Message);
 			}
 		}
@@ -611,8 +611,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			// not disabled by that menu's popup logic.
 			if (this.ActiveMdiChild != null
 				&& this.ActiveMdiChild is LibraryManager
-				&& (m_SlpClient.IsDataUpdateSupported(SlpDataTableId.SLPDATA_LABELFORMAT_DB)
-				|| m_SlpClient.IsDataAddSupported(SlpDataTableId.SLPDATA_LABELFORMAT_DB)))
+				&& (m_SlpClient.IsDataUpdateSupported(SlpDataTableId.LabelFormat)
+				|| m_SlpClient.IsDataAddSupported(SlpDataTableId.LabelFormat)))
 			{
 				DoMenuSaveLibrary();
 			}
@@ -636,7 +636,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNDEFINED,
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError,
 					ex.Message);
 			}
 		}
@@ -700,7 +700,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNDEFINED,
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError,
 					ex.Message);
 			}
 		}
@@ -755,7 +755,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNDEFINED,
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError,
 					ex.Message);
 			}
 		}
@@ -818,7 +818,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNDEFINED,
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError,
 					ex.Message);
 			}
 		}
@@ -948,7 +948,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				form.m_bIsDelMode = true;
 				form.m_bIsDelAll = true;
 				form.m_aScales = arrScales;
-				form.m_nTableId = SlpDataTableId.SLPDATA_LABELFORMAT_DB;
+				form.m_nTableId = SlpDataTableId.LabelFormat;
 				form.TitleText = "Specify Label Format Number";
 				form.LabelText = "Format No.";
 				form.ShowDialog();
@@ -972,7 +972,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				form.m_bIsDelMode = true;
 				form.m_bIsDelAll = true;
 				form.m_aScales = arrScales;
-				form.m_nTableId = SlpDataTableId.SLPDATA_FIELDTITLE_DB;
+				form.m_nTableId = SlpDataTableId.FieldTitles;
 				form.TitleText = "Specify Field Titel Number";
 				form.LabelText = "Field Titel No.";
 				form.ShowDialog();
@@ -1080,7 +1080,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNDEFINED,
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError,
 					ex.Message);
 			}
 		}
@@ -1134,7 +1134,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNDEFINED,
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError,
 					ex.Message);
 			}
 		}
@@ -1172,7 +1172,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (Exception ex)
 			{
 				SlpClient.m_EventLog.LogException(ex);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNDEFINED,
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError,
 					ex.Message);
 			}
 		}

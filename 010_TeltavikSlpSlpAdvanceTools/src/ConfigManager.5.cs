@@ -269,14 +269,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
             // shows the next time the menu opens.
             if (IsValidEditNode())
             {
-                bShowLabelSts = (m_SlpClient.IsOperationSupported(SlpOperationId.LABEL_REGISTRATION) && m_SlpClient.IsDataViewSupported(SlpDataTableId.LABEL_FORMAT_TBL));
-                bEditLabelSts = (m_SlpClient.IsOperationSupported(SlpOperationId.LABEL_REGISTRATION) && m_SlpClient.IsDataUpdateSupported(SlpDataTableId.LABEL_FORMAT_TBL));
-                bDelLabelSts = (m_SlpClient.IsOperationSupported(SlpOperationId.LABEL_REGISTRATION) && m_SlpClient.IsDataDeleteSupported(SlpDataTableId.LABEL_FORMAT_TBL));
-                bShowLogoSts = (m_SlpClient.IsOperationSupported(SlpOperationId.LOGO_REGISTRATION) && m_SlpClient.IsDataViewSupported(SlpDataTableId.LOGO_TBL));
-                bEditLogoSts = (m_SlpClient.IsOperationSupported(SlpOperationId.LOGO_REGISTRATION) && m_SlpClient.IsDataUpdateSupported(SlpDataTableId.LOGO_TBL));
-                bDelLogoSts = (m_SlpClient.IsOperationSupported(SlpOperationId.LOGO_REGISTRATION) && m_SlpClient.IsDataDeleteSupported(SlpDataTableId.LOGO_TBL));
-                bEditTitleSts = (m_SlpClient.IsOperationSupported(SlpOperationId.FIELD_TITLE_REGISTRATION) && m_SlpClient.IsDataUpdateSupported(SlpDataTableId.FIELD_TITLE_TBL));
-                bDelTitleSts = (m_SlpClient.IsOperationSupported(SlpOperationId.FIELD_TITLE_REGISTRATION) && m_SlpClient.IsDataDeleteSupported(SlpDataTableId.FIELD_TITLE_TBL));
+                bShowLabelSts = (m_SlpClient.IsOperationSupported(SlpOperationId.LABEL_REGISTRATION) && m_SlpClient.IsDataViewSupported(SlpDataTableId.LabelFormat));
+                bEditLabelSts = (m_SlpClient.IsOperationSupported(SlpOperationId.LABEL_REGISTRATION) && m_SlpClient.IsDataUpdateSupported(SlpDataTableId.LabelFormat));
+                bDelLabelSts = (m_SlpClient.IsOperationSupported(SlpOperationId.LABEL_REGISTRATION) && m_SlpClient.IsDataDeleteSupported(SlpDataTableId.LabelFormat));
+                bShowLogoSts = (m_SlpClient.IsOperationSupported(SlpOperationId.LOGO_REGISTRATION) && m_SlpClient.IsDataViewSupported(SlpDataTableId.Logos));
+                bEditLogoSts = (m_SlpClient.IsOperationSupported(SlpOperationId.LOGO_REGISTRATION) && m_SlpClient.IsDataUpdateSupported(SlpDataTableId.Logos));
+                bDelLogoSts = (m_SlpClient.IsOperationSupported(SlpOperationId.LOGO_REGISTRATION) && m_SlpClient.IsDataDeleteSupported(SlpDataTableId.Logos));
+                bEditTitleSts = (m_SlpClient.IsOperationSupported(SlpOperationId.FIELD_TITLE_REGISTRATION) && m_SlpClient.IsDataUpdateSupported(SlpDataTableId.FieldTitles));
+                bDelTitleSts = (m_SlpClient.IsOperationSupported(SlpOperationId.FIELD_TITLE_REGISTRATION) && m_SlpClient.IsDataDeleteSupported(SlpDataTableId.FieldTitles));
 
                 // The library manager gets the tree-node menu items, and the label-design items
                 // are hidden.
@@ -285,13 +285,13 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     this.ShowLabelEditMenuVisual(false);
                     ShowLibEditMenuEnable();
                 }
-                else if (this.ActiveMdiChild != null && (this.ActiveMdiChild is EditLabel) && m_SlpClient.IsDataUpdateSupported(SlpDataTableId.LABEL_FORMAT_TBL))
+                else if (this.ActiveMdiChild != null && (this.ActiveMdiChild is EditLabel) && m_SlpClient.IsDataUpdateSupported(SlpDataTableId.LabelFormat))
                 {
                     ShowLabelEditMenuVisual(true);
                     ShowLabelEditMenuEnable();
 
                 }
-                else if (this.ActiveMdiChild != null && (this.ActiveMdiChild is EditLabelUnitList) && m_SlpClient.IsDataUpdateSupported(SlpDataTableId.LABEL_FORMAT_TBL))
+                else if (this.ActiveMdiChild != null && (this.ActiveMdiChild is EditLabelUnitList) && m_SlpClient.IsDataUpdateSupported(SlpDataTableId.LabelFormat))
                 {
                     // The unit list window disables every Edit item, including ones this method
                     // does not otherwise touch.
@@ -615,7 +615,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
         {
             // Saving a bitmap also needs the logo update right on top of the edit button being
             // enabled.
-            bool bUpdateState = m_SlpClient.IsOperationSupported(SlpOperationId.LOGO_REGISTRATION) && m_SlpClient.IsDataUpdateSupported(SlpDataTableId.LOGO_TBL);
+            bool bUpdateState = m_SlpClient.IsOperationSupported(SlpOperationId.LOGO_REGISTRATION) && m_SlpClient.IsDataUpdateSupported(SlpDataTableId.Logos);
             this.menuNewLogo.Enabled = this.toolBarNewLogo.Enabled;
             this.menuEditLogo.Enabled = this.toolBarEditLogo.Enabled;
             this.menuSaveBMP.Enabled = this.toolBarEditLogo.Enabled && bUpdateState;
@@ -625,7 +625,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
         private void menuItemTitles_Popup(object sender, System.EventArgs e)
         {
             // Deleting a title checks the delete right, not the update right.
-            bool bUpdateState = m_SlpClient.IsOperationSupported(SlpOperationId.FIELD_TITLE_REGISTRATION) && m_SlpClient.IsDataDeleteSupported(SlpDataTableId.FIELD_TITLE_TBL);
+            bool bUpdateState = m_SlpClient.IsOperationSupported(SlpOperationId.FIELD_TITLE_REGISTRATION) && m_SlpClient.IsDataDeleteSupported(SlpDataTableId.FieldTitles);
             this.menuNewTitle.Enabled = this.toolBarNewTitle.Enabled;
             this.menuEditTitle.Enabled = this.toolBarEditTitle.Enabled;
             this.menuDeleteTitle.Enabled = this.toolBarEditTitle.Enabled && bUpdateState;
@@ -659,7 +659,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             // Deleting on a scale needs the library manager to be active, the label delete right,
             // and the send button enabled.
             bool bUpdateState = this.ActiveMdiChild != null && (this.ActiveMdiChild is LibraryManager);
-            bool bDeleteState = m_SlpClient.IsOperationSupported(SlpOperationId.LABEL_REGISTRATION) && m_SlpClient.IsDataDeleteSupported(SlpDataTableId.LABEL_FORMAT_TBL);
+            bool bDeleteState = m_SlpClient.IsOperationSupported(SlpOperationId.LABEL_REGISTRATION) && m_SlpClient.IsDataDeleteSupported(SlpDataTableId.LabelFormat);
 
             this.menuSendToScale.Enabled = this.toolBarSend.Enabled;
             this.menuRecFromScale.Enabled = this.toolBarReceive.Enabled;

@@ -50,8 +50,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
             object setupObject;
             // ERR_NULL is the success code throughout. Any other value is shown to the user and
             // the grid is not saved.
-            SlpErrCode nError = m_SlpClient.GetSetupObject(SlpSetupType.LABEL_FORMAT_SETUP, false, out setupObject);
-            if (nError != SlpErrCode.ERR_NULL)
+            SlpErrCode nError = m_SlpClient.GetSetupObject(SlpSetupType.LabelFormat, false, out setupObject);
+            if (nError != SlpErrCode.OK)
             {
                 ClientUtils.ShowErrorMessage(nError);
                 return;
@@ -61,7 +61,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             // throws and the caller's catch reports it.
             SlpSetupLabel LabelSetup1 = ((SlpSetupLabelList)setupObject).GetSetupForScale(nModel);
             LabelSetup1.m_Grid = grid;
-            m_SlpClient.PutSetupObject(SlpSetupType.LABEL_FORMAT_SETUP, (SlpSetupLabelList)setupObject);
+            m_SlpClient.PutSetupObject(SlpSetupType.LabelFormat, (SlpSetupLabelList)setupObject);
             return;
         }
 
@@ -105,7 +105,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     {
                         return;
                     }
-                    if (dlgReceiveData.CommsRetSts != SlpErrCode.ERR_NULL)
+                    if (dlgReceiveData.CommsRetSts != SlpErrCode.OK)
                     {
                         return;
                     }
@@ -119,7 +119,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                             frmLib = (LibraryManager)child;
                             // get master list
                             ArrayList array;
-                            SlpErrCode ret = m_SlpClient.GetAllRecords(SlpDataTableId.SLP_TBLID_DBSET, null, out array);
+                            SlpErrCode ret = m_SlpClient.GetAllRecords(SlpDataTableId.ConfigDataSet, null, out array);
                             // Only the first selected model is used. Multi-select is turned off
                             // above, so the dialog yields a single scale.
                             SlpScaleModel curModel = (SlpScaleModel)dlgReceiveData.ScalesModel[0];
@@ -160,15 +160,15 @@ namespace Teltavik.Slp.SlpAdvanceTools
                                     // node is found.
                                     if (dlgReceiveData.LabelChecked)
                                     {
-                                        frmLib.RefreshTreeNode(node, SlpDataTableId.SLP_TBLID_LABEL);
+                                        frmLib.RefreshTreeNode(node, SlpDataTableId.LabelFormat);
                                     }
                                     if (dlgReceiveData.LogoChecked)
                                     {
-                                        frmLib.RefreshTreeNode(node, SlpDataTableId.SLP_TBLID_LOGO);
+                                        frmLib.RefreshTreeNode(node, SlpDataTableId.Logos);
                                     }
                                     if (dlgReceiveData.TitleChecked)
                                     {
-                                        frmLib.RefreshTreeNode(node, SlpDataTableId.SLP_TBLID_FIELD_TITLE);
+                                        frmLib.RefreshTreeNode(node, SlpDataTableId.FieldTitles);
                                     }
                                     frmLib.m_bIsModified = true;
                                     break;
@@ -206,7 +206,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 bLibActived = true;
             }
             if (m_SlpClient.IsOperationSupported(SlpOperationId.SLP_OPER_LABEL_UPDATE)
-                && m_SlpClient.IsDataUpdateSupported(SlpDataTableId.SLP_TBLID_LABEL))
+                && m_SlpClient.IsDataUpdateSupported(SlpDataTableId.LabelFormat))
             {
                 bSupport = true;
             }
@@ -260,7 +260,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 TreeNode node = null;
                 SlpLabelFormat label = null;
                 int nLabelNo = -1;
-                SlpErrCode nError = SlpErrCode.ERR_NULL;
+                SlpErrCode nError = SlpErrCode.OK;
                 if (ActiveMdiChild is EditLabel)
                 {
                     label = ((EditLabel)ActiveMdiChild).panelDesign.LabelFormat;
@@ -290,12 +290,12 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 }
                 // The label is sent only when one was found and the table update returned
                 // ERR_NULL.
-                if (label == null || nError != SlpErrCode.ERR_NULL)
+                if (label == null || nError != SlpErrCode.OK)
                 {
                     return;
                 }
                 // Send Current Label to All Active Scales
-                SendCmdToScale(SlpScaleOp.SCALEOP_dn, SlpDataTableId.SLP_TBLID_LABEL, nLabelNo, nLabelNo, label.m_nModel);
+                SendCmdToScale(SlpScaleOp.SCALEOP_dn, SlpDataTableId.LabelFormat, nLabelNo, nLabelNo, label.m_nModel);
             }
             catch (Exception ex)
             {
@@ -351,7 +351,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 if (node.ImageIndex == 3)
                 {
                     ArrayList tables = new ArrayList();
-                    tables.Add(SlpDataTableId.SLP_TBLID_LABEL);
+                    tables.Add(SlpDataTableId.LabelFormat);
                     // Send All Labels to Scale
                     DoSendDataToScale(tables, model);
                 }
@@ -401,7 +401,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 if (node.ImageIndex == 4)
                 {
                     ArrayList tables = new ArrayList();
-                    tables.Add(SlpDataTableId.SLP_TBLID_LOGO);
+                    tables.Add(SlpDataTableId.Logos);
                     // Send All Logos to Scale
                     DoSendDataToScale(tables, model);
                 }
@@ -455,7 +455,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 if (node.ImageIndex == 6)
                 {
                     ArrayList tables = new ArrayList();
-                    tables.Add(SlpDataTableId.SLP_TBLID_FIELD_TITLE);
+                    tables.Add(SlpDataTableId.FieldTitles);
                     // Send All Titles to Scale
                     DoSendDataToScale(tables, model);
                 }
@@ -501,9 +501,9 @@ namespace Teltavik.Slp.SlpAdvanceTools
                         info.UpdateFieldTitleTable(model, 0, LabelSetup.m_nMaxTitleNo);
                     }
                     ArrayList tables = new ArrayList();
-                    tables.Add(SlpDataTableId.SLP_TBLID_LABEL);
-                    tables.Add(SlpDataTableId.SLP_TBLID_LOGO);
-                    tables.Add(SlpDataTableId.SLP_TBLID_FIELD_TITLE);
+                    tables.Add(SlpDataTableId.LabelFormat);
+                    tables.Add(SlpDataTableId.Logos);
+                    tables.Add(SlpDataTableId.FieldTitles);
                     // Send All Data to Scale
                     DoSendDataToScale(tables, (SlpScaleModel)node.Tag);
                 }
@@ -518,7 +518,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
         {
             int nRequestID;    // Request ID by user
             ArrayList SelectedScales;  // Selected Scale List
-            SlpErrCode nRetCode = SlpErrCode.ERR_NULL;
+            SlpErrCode nRetCode = SlpErrCode.OK;
 
             // Scale selection
             SelectedScales = ClientUtils.SelectScales(m_SlpClient, nModel, true);
@@ -530,7 +530,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             }
 
             nRetCode = m_SlpClient.SendCmdToScale(SelectedScales, scaleOpCmd, nTableId, nStartRec, nEndRec, out nRequestID);
-            if (nRetCode == SlpErrCode.ERR_NULL)
+            if (nRetCode == SlpErrCode.OK)
             {
                 // The progress dialog is modal and bound to the request id, so this method returns
                 // only after the dialog closes.
@@ -553,7 +553,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
         {
             int nRequestID;    // Request ID by user
             ArrayList SelectedScales;  // Selected Scale List
-            SlpErrCode nRetCode = SlpErrCode.ERR_NULL;
+            SlpErrCode nRetCode = SlpErrCode.OK;
 
             // Scale selection
             SelectedScales = ClientUtils.SelectScales(m_SlpClient, nModel, true);
@@ -570,7 +570,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 cmd.Add(scaleOp);
             }
             nRetCode = m_SlpClient.RequestScaleOp(SelectedScales, cmd, out nRequestID);
-            if (nRetCode == SlpErrCode.ERR_NULL)
+            if (nRetCode == SlpErrCode.OK)
             {
                 using (ScaleCommsProgress dlg = new ScaleCommsProgress())
                 {
@@ -596,7 +596,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
         {
             int nDataSetNo = -1;
             ArrayList arDataset;
-            if (m_SlpClient.GetAllRecords(SlpDataTableId.SLP_TBLID_DBSET, null, out arDataset) != SlpErrCode.ERR_NULL)
+            if (m_SlpClient.GetAllRecords(SlpDataTableId.ConfigDataSet, null, out arDataset) != SlpErrCode.OK)
             {
                 return nDataSetNo;
             }
@@ -629,13 +629,13 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 case SlpDataTableId.SLP_TBLID_LGI:
                     nIndex = 2;
                     break;
-                case SlpDataTableId.SLP_TBLID_LABEL:
+                case SlpDataTableId.LabelFormat:
                     nIndex = 2;
                     break;
-                case SlpDataTableId.SLP_TBLID_LOGO:
+                case SlpDataTableId.Logos:
                     nIndex = 2;
                     break;
-                case SlpDataTableId.SLP_TBLID_FIELD_TITLE:
+                case SlpDataTableId.FieldTitles:
                     nIndex = 1;
                     break;
                 default:
@@ -679,7 +679,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
             // Request to SVAS Server
             SlpErrCode nRetCode = m_SlpClient.RequestScaleOp(SelectedScales, aScaleCmd, out nRequestID);
-            if (nRetCode == SlpErrCode.ERR_NULL)
+            if (nRetCode == SlpErrCode.OK)
             {
                 using (ScaleCommsProgress dlg = new ScaleCommsProgress())
                 {

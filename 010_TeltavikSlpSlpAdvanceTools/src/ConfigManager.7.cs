@@ -93,7 +93,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNKNOWN_ERROR, e.Message);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, e.Message);
             }	
         }
 
@@ -130,7 +130,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception exp)
             {
                 SlpClient.m_EventLog.LogException(exp);
-                ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNKNOWN_ERROR, exp.Message);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, exp.Message);
             }
         }
 
@@ -161,7 +161,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception exp)
             {
                 SlpClient.m_EventLog.LogException(exp);
-                ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNKNOWN_ERROR, exp.Message);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, exp.Message);
             }
         }
 
@@ -307,10 +307,10 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 if (m_bModified && m_SlpClient.m_bIsRemoteServer)
                 {
                     object oo;
-                    SlpErrCode nErrCode = m_SlpClient.GetSetupObject(SlpSetupType.SLPSETUP_GENERAL, true, out oo);
+                    SlpErrCode nErrCode = m_SlpClient.GetSetupObject(SlpSetupType.GeneralSettings, true, out oo);
                     // If the setup cannot be fetched, an error is shown and none of the states are
                     // saved.
-                    if (nErrCode != SlpErrCode.SLPERR_OK)
+                    if (nErrCode != SlpErrCode.OK)
                     {
                         ClientUtils.ShowErrorMessage(nErrCode);
                         return;
@@ -320,8 +320,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     theGeneralSettings.m_bToolBarSubLblChkSts = menuToolbarSubLabel.Checked;
                     theGeneralSettings.m_bStatusBarChkSts = menuStatusBar.Checked;
                     theGeneralSettings.m_bAllTitleSts = menuAllTitle.Checked;
-                    m_SlpClient.PutSetupObject(SlpSetupType.SLPSETUP_GENERAL, theGeneralSettings);
-                    m_SlpClient.LockSetupObject(SlpSetupType.SLPSETUP_GENERAL, false);
+                    m_SlpClient.PutSetupObject(SlpSetupType.GeneralSettings, theGeneralSettings);
+                    m_SlpClient.LockSetupObject(SlpSetupType.GeneralSettings, false);
                 }
                 else if (m_bModified && !m_SlpClient.m_bIsRemoteServer)
                 {
@@ -334,7 +334,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNKNOWN_ERROR, e.Message);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, e.Message);
             }
         }
 
@@ -396,8 +396,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 using (CassetteListForm f = new CassetteListForm())
                 {
                     f.m_SlpClient = m_SlpClient;
-                    f.m_tableCassettesGroup = m_SlpClient.GetTable(SlpDataTableId.SLP_CASSETTESGROUP);
-                    if (f.m_tableCassettesGroup.Get(out dataTable) == SlpErrCode.SLPERR_OK)
+                    f.m_tableCassettesGroup = m_SlpClient.GetTable(SlpDataTableId.CassetteSettings);
+                    if (f.m_tableCassettesGroup.Get(out dataTable) == SlpErrCode.OK)
                     {
                         f.m_datatableCassetteGroup = dataTable;
                         f.ShowDialog();
@@ -407,7 +407,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception exp)
             {
                 SlpClient.m_EventLog.LogException(exp);
-                ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNKNOWN_ERROR, exp.Message);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, exp.Message);
             }
         }
 
@@ -419,14 +419,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 {
                     // instanciate a table object with the appropriate table ID
                     f.m_SlpClient = m_SlpClient;
-                    f.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_LABELSPECIFICATION);
+                    f.m_table = m_SlpClient.GetTable(SlpDataTableId.LabelSpecificationSettings);
 
                     // retrieve the list of label specifications from the database server
                     // and store it in a DataTable object
                     DataTable dataTable;
                     // If the list cannot be loaded, the method returns silently without opening
                     // the form.
-                    if (f.m_table.Get(out dataTable) != SlpErrCode.SLPERR_OK)
+                    if (f.m_table.Get(out dataTable) != SlpErrCode.OK)
                         return;
                     f.m_dataTable = dataTable;
 
@@ -437,7 +437,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception exp)
             {
                 SlpClient.m_EventLog.LogException(exp);
-                ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_UNKNOWN_ERROR, exp.Message);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, exp.Message);
             }
         }
 
@@ -461,7 +461,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 case SlpErrCode.SLPERR_INVALID_DATABASE:
                     ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_CHANGEDB_FAILED);
                     break;
-                case SlpErrCode.SLPERR_OK:
+                case SlpErrCode.OK:
                     break;
                 case SlpErrCode.SLPERR_NO_CHANGE_DATABASE:
                     break;
@@ -469,7 +469,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     if (m_SlpClient.m_sLastError != "")
                         MessageBox.Show(m_SlpClient.m_sLastError, SlpApp.theApp.sSoftName);
                     else
-                        ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_CONNECT2DBFAILED);
+                        ClientUtils.ShowErrorMessage(SlpErrCode.DbOpenError);
                     break;
             }
         }
@@ -487,7 +487,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 case SlpErrCode.SLPERR_INVALID_DATABASE:
                     ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_CHANGEDB_FAILED);
                     break;
-                case SlpErrCode.SLPERR_OK:
+                case SlpErrCode.OK:
                     break;
                 case SlpErrCode.SLPERR_NO_CHANGE_DATABASE:
                     break;
@@ -495,7 +495,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     if (m_SlpClient.m_sLastError != "")
                         MessageBox.Show(m_SlpClient.m_sLastError, SlpApp.theApp.sSoftName);
                     else
-                        ClientUtils.ShowErrorMessage(SlpErrCode.SLPERR_CONNECT2DBFAILED);
+                        ClientUtils.ShowErrorMessage(SlpErrCode.DbOpenError);
                     break;
             }
             return nErrCode;

@@ -249,14 +249,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
             }
 
 
-            SlpErrCode nErrCode = SlpErrCode.SLPERR_OK;
+            SlpErrCode nErrCode = SlpErrCode.OK;
             int nReqId;
 
-            nErrCode = m_SlpClient.SendCmdToScale(m_aScales, SlpScaleOp.SLP_OP_DELETE, m_nTableId, m_nStartRecNo, m_nEndRecNo, out nReqId);
+            nErrCode = m_SlpClient.SendCmdToScale(m_aScales, SlpScaleOp.slpScaleOpDelete, m_nTableId, m_nStartRecNo, m_nEndRecNo, out nReqId);
 
             // The progress window appears only when the command was accepted; it tracks the
             // request through nReqId.
-            if (nErrCode == SlpErrCode.SLPERR_OK)
+            if (nErrCode == SlpErrCode.OK)
             {
                 using (ScaleCommsProgress f = new ScaleCommsProgress())
                 {

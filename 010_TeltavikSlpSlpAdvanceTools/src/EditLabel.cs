@@ -895,13 +895,13 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 		private void radioText_Click(object sender, System.EventArgs e)
 		{
-			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_FIXED_TEXT);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.FixedText);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 	
 		private void radioNumeric_Click(object sender, System.EventArgs e)
 		{
-			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_NUMERIC);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.Numeric);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 
@@ -919,7 +919,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 		private void radioBarCode_Click(object sender, System.EventArgs e)
 		{
-			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_BAR_CODE);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.Barcode);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 
@@ -931,19 +931,19 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 		private void radioLineBox_Click(object sender, System.EventArgs e)
 		{
-			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_LINE_BOX);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.Line);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 
 		private void radioTime_Click(object sender, System.EventArgs e)
 		{
-			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_TIME);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.Time);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 
 		private void radioUserDefined_Click(object sender, System.EventArgs e)
 		{
-			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_USERDEFINED);
+			BaseFactory factory = new FactoryText(panelDesign, SlpItemType.UserDefined);
 			panelDesign.CurrentFactoryShape = factory;
 		}
 
@@ -1067,12 +1067,12 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				// mapping to an item type.
 				if(btnEx.Name == this.buttonText.Name)
 				{
-					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_FIXED_TEXT);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.FixedText);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonNumeric.Name)
 				{
-					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_NUMERIC);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.Numeric);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonDate.Name)
@@ -1084,7 +1084,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				}
 				else if(btnEx.Name == this.buttonBarCode.Name)
 				{
-					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_BAR_CODE);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.Barcode);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonTitle.Name)
@@ -1099,17 +1099,17 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				}
 				else if(btnEx.Name == this.buttonLineBox.Name)
 				{
-					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_LINE_BOX);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.Line);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonTime.Name)
 				{
-					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_TIME);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.Time);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonUserDefined.Name)
 				{
-					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.ITEM_TYPE_USERDEFINED);
+					BaseFactory factory = new FactoryText(panelDesign, SlpItemType.UserDefined);
 					panelDesign.CurrentFactoryShape = factory;
 				}
 				else if(btnEx.Name == this.buttonLabelCombine.Name)

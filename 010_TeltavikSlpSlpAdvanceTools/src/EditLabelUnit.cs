@@ -33,7 +33,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
         private bool m_bIsInit = true;
         private byte m_nFlg;
 
-        private Orientation m_Orientation = Orientation.Landscape;
+        private Orientation m_Orientation = Orientation.OrientNormal;
         public ButtonEx buttonEditFieldTitle;
         private FieldEditPanel editPanel;
         private ButtonEx buttonOK;
@@ -1127,7 +1127,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             RefreshUnit(this.m_bIsInit);
             // Without update permission on the label table, or when the client does not support
             // advanced label editing, the dialog stays read-only.
-            if (!m_SlpClient.m_UserSettings.m_aDbTablePermissionsUpdate.GetSetting((int)SlpDbTableId.LabelsMain) 
+            if (!m_SlpClient.m_UserSettings.m_aDbTablePermissionsUpdate.GetSetting((int)SlpDataTableId.LabelFormat) 
                 || !m_SlpClient.IsOperationSupported(SlpOperationId.LabelEditAdvanced))
             {
                 editPanel.Enabled = false;
@@ -1277,7 +1277,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             string s = "";
             // For rotated units the usable width and height swap. A 600 by 400 label then allows
             // width 400 and height 600.
-            if (m_Orientation == Orientation.RotateRight || m_Orientation == Orientation.RotateLeft)
+            if (m_Orientation == Orientation.Orient90 || m_Orientation == Orientation.Orient270)
             {
                 nHeight = m_LabelFormat.m_Header.m_nWidth;
                 nWidth = m_LabelFormat.m_Header.m_nHeight;
@@ -1301,18 +1301,18 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 // Positions are checked against the unrotated label header. Extents are checked
                 // against the rotated and capped size.
                 case SlpLabelProp.BarWidthUnits:
-                case SlpLabelProp.Xcoordinate:
+                case SlpLabelProp.X:
                     return CheckPosition(prop, 0, m_LabelFormat.m_Header.m_nWidth, nValue);
-                case SlpLabelProp.Ycoordinate:
+                case SlpLabelProp.Y:
                 case SlpLabelProp.LineY1:
                     return CheckPosition(prop, 0, m_LabelFormat.m_Header.m_nHeight, nValue);
                 case SlpLabelProp.BarHeight:
-                case SlpLabelProp.RectHeight:
-                case SlpLabelProp.LineY2:
+                case SlpLabelProp.Height:
+                case SlpLabelProp.YendPos:
                     return CheckPosition(prop, 0, nHeight, nValue);
                 case SlpLabelProp.LineX1: 
-                case SlpLabelProp.RectWidth:
-                case SlpLabelProp.LineX2:
+                case SlpLabelProp.Width:
+                case SlpLabelProp.XendPos:
                     return CheckPosition(prop, 0, nWidth, nValue);
                 case SlpLabelProp.ItemCodeLabelNo2:
                     // Bounded below by 0 rather than by the field minimum. When the max is below
@@ -1393,7 +1393,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
         /// </summary>
         private bool editPanel_OnNumericValueChanged(FieldEditPanel panel,SlpField field, ref int nValue)
         {
-            if (m_Unit.m_LabelSetup.GetFieldPropId(field) == (int)SlpLabelProp.OrientationId && field.HasValueList)
+            if (m_Unit.m_LabelSetup.GetFieldPropId(field) == (int)SlpLabelProp.Orientation && field.HasValueList)
             {
                 SlpFieldValue v = field.GetValue(nValue);
                 if (v is SlpOrientValue)
@@ -1448,7 +1448,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 list.m_SlpClient = this.m_SlpClient;
                 list.m_aFieldTitle = this.m_LabelFormat.m_aTitles;
                 list.ShowDialog();
-                SlpErrCode r = SlpErrCode.CommsEOK;
+                SlpErrCode r = SlpErrCode.OK;
                 SlpLabelFormat lf = m_LabelFormat.Clone();
                 SlpCommsSerialize s = null;
                 byte[] buf = new byte[(lf.m_LabelSetup.m_nUnitPerLabel+1)*lf.m_LabelSetup.m_nUnitPacketSize];

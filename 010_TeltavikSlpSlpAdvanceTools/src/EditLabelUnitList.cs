@@ -269,7 +269,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 			// Deleting is allowed only when the user holds update permission on the label-format
 			// table. Editing is not restricted here.
-			buttonDelete.Enabled = m_SlpClient.m_UserSettings.m_aDbTablePermissionsUpdate.GetSetting((int)SlpDataTableId.ST_LABEL_FORMAT);
+			buttonDelete.Enabled = m_SlpClient.m_UserSettings.m_aDbTablePermissionsUpdate.GetSetting((int)SlpDataTableId.LabelFormat);
 
 			this.Text = this.Text + " - " + m_labelFormat.m_sLabelName;
 			InitUnitList();
@@ -504,12 +504,12 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		
 				SlpUnitType unitType = m_labelFormat.m_LabelSetup.GetUnitType(unit.m_nUnitType);
 				int x=0,t1=0, w=0,t2=0, h=0,t3=0, p=0,t4=0, txtid=0,t6=0, fontid=0,t5=0;
-				t1 = m_labelFormat.m_LabelSetup.GetProperty(SlpLabelProp.SLP_LABEL_UNIT_X).GetFlag(1);
-				t2 = m_labelFormat.m_LabelSetup.GetProperty(SlpLabelProp.SLP_LABEL_UNIT_Y).GetFlag(1);
-				t3 = m_labelFormat.m_LabelSetup.GetProperty(SlpLabelProp.SLP_LABEL_UNIT_WIDTH).GetFlag(1);
-				t4 = m_labelFormat.m_LabelSetup.GetProperty(SlpLabelProp.SLP_LABEL_UNIT_HEIGHT).GetFlag(1);
+				t1 = m_labelFormat.m_LabelSetup.GetProperty(SlpLabelProp.X).GetFlag(1);
+				t2 = m_labelFormat.m_LabelSetup.GetProperty(SlpLabelProp.Y).GetFlag(1);
+				t3 = m_labelFormat.m_LabelSetup.GetProperty(SlpLabelProp.Width).GetFlag(1);
+				t4 = m_labelFormat.m_LabelSetup.GetProperty(SlpLabelProp.Height).GetFlag(1);
 				t5 = m_labelFormat.m_LabelSetup.GetProperty(SlpLabelProp.SLP_LABEL_UNIT_FONT_ID).GetFlag(1);
-				t6 = m_labelFormat.m_LabelSetup.GetProperty( SlpLabelProp.SLP_LABEL_UNIT_TEXT_ID).GetFlag( 1);
+				t6 = m_labelFormat.m_LabelSetup.GetProperty( SlpLabelProp.TextId).GetFlag( 1);
 				foreach (int nFlag in unitType.m_aProperties)
 				{
 					// The Y value goes into h and the height into p. The names do not match what
@@ -576,7 +576,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
         // Numeric units, except counters, show the first item code that differs from their own
         // item type. All other units show the code equal to their stored linked type. If nothing
         // matches, nLinkedType stays 0.
-        if (unitType.m_nItemType == SlpItemType.SLP_UNIT_TYPE_NUMERIC &&
+        if (unitType.m_nItemType == SlpItemType.Numeric &&
           nMeaning !=(int)SpecialMeaningCode.SLP_SPECIAL_COUNTER)
         {
           foreach (SlpFieldValue fieldValue in unitType.m_aItemCodes)
@@ -968,13 +968,13 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 			formSpecs.m_SlpClient = m_SlpClient;
 			formSpecs.m_table     = m_SlpClient.GetTable(SlpDataTableId.ST_SCALE_DETAIL);
-			formSpecs.m_tableLabelFormat = m_SlpClient.GetTable(SlpDataTableId.ST_LABEL_FORMAT);
+			formSpecs.m_tableLabelFormat = m_SlpClient.GetTable(SlpDataTableId.LabelFormat);
 
 			DataTable                  dataTable = null;
 			SlpErrCode                 errCode;
 
 			errCode = formSpecs.m_table.Get(out dataTable);
-			if (errCode != SlpErrCode.SLP_ERRCODE_OK)
+			if (errCode != SlpErrCode.OK)
 			{
 				ClientUtils.ShowErrorMessage(errCode);
 				return;

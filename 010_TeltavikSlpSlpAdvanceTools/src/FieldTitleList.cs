@@ -171,12 +171,12 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			this.lblNum.Text = ResourceManage.GetString("lblNum");
 			this.lblText.Text = ResourceManage.GetString("lblText");
 
-			if (m_SlpClient.GetAllRecords(SlpDataTableId.T_FIELD_TITLE, null, out this.aFieldTitles) != SlpErrCode.ERR_OK)
+			if (m_SlpClient.GetAllRecords(SlpDataTableId.FieldTitles, null, out this.aFieldTitles) != SlpErrCode.OK)
 				return;
 
-			if (m_titlesType == FieldTitle.eEditTitles)
+			if (m_titlesType == FieldTitle.EditFieldTitle)
 				InitEditTitles();
-			if(m_titlesType == FieldTitle.eNewTitles)
+			if(m_titlesType == FieldTitle.NewFieldTitle)
 				InitNewTitles();
 			
 			// Taken after the edit text is filled in, so the pre-filled title does not count as a

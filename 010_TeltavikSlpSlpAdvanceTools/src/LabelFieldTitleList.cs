@@ -75,7 +75,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		// selectionList
 		// 
 		this.selectionList.BackColor = System.Drawing.Color.WhiteSmoke;
-		this.selectionList.DataTableId = SlpDataTableId.T_TITLE;
+		this.selectionList.DataTableId = SlpDataTableId.FieldTitles;
 		this.selectionList.Font = new System.Drawing.Font("Microsoft Sans Serif", 9F);
 		this.selectionList.Location = new System.Drawing.Point(-1, 0);
 		this.selectionList.Name = "selectionList";
@@ -128,7 +128,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			using (FieldTitleList dlg = new FieldTitleList())
 			{
 				dlg.m_SlpClient	= m_SlpClient;
-				dlg.m_titlesType = FieldTitle.eNewTitles;
+				dlg.m_titlesType = FieldTitle.NewFieldTitle;
 				dlg.m_nTitleNo = (this.selectionList.listItem.Items.Count + 1);
 
 				if (dlg.ShowDialog() != System.Windows.Forms.DialogResult.OK)
@@ -151,7 +151,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			using (FieldTitleList dlg = new FieldTitleList())
 			{
 				dlg.m_SlpClient	= m_SlpClient;
-				dlg.m_titlesType = FieldTitle.eEditTitles;
+				dlg.m_titlesType = FieldTitle.EditFieldTitle;
 				dlg.m_strTitleText = this.m_aFieldTitle[nIdx].ToString();
 				dlg.m_nTitleNo = (nIdx + 1);
 

@@ -364,7 +364,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			SlpPrintIdMeaning nSpec = printID.m_nSpecialMeaning;
 			switch (nSpec)
 			{
-				case SlpPrintIdMeaning.ProdName:
+				case SlpPrintIdMeaning.ProductName:
 					if (itemType == SlpItemType.TextType)
 					{
 						// Only one text field may carry the product-name or store-name meaning.
@@ -375,7 +375,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 							{
 								SlpUnitType unitType = setupLabel.GetUnitType(unit.m_nUnitType);
 								SlpPrintID id = setupLabel.GetPrintId(unit.m_nPrintId);
-								if (id.m_nSpecialMeaning == SlpPrintIdMeaning.ProdName
+								if (id.m_nSpecialMeaning == SlpPrintIdMeaning.ProductName
 									&& unitType.m_nItemType == itemType)
 								{
 									MessageBox.Show(ResourceManage.GetString("MsgOnlyOneProdName"), SlpApp.theApp.sSoftName);

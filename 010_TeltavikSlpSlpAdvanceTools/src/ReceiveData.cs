@@ -490,7 +490,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			sPath = (( SlpFileScaleDef ) SlpClient.m_Setup.m_ScaleSettings.GetScaleDef((int)aScales[0]) ).m_sReceiveFolderPath;
 			switch(nTableId)
 			{
-				case SlpDataTableId.DT_LABEL_FORMAT:
+				case SlpDataTableId.LabelFormat:
 					{
 						//EMZ and EMX have different formats
 						SlpSetupLabel pSetupLabel = SlpApp.theApp.theSetup.m_LabelFormatSetup.GetSetupForScale( SlpScaleModel.SLP_EMZ );
@@ -539,7 +539,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 						nTotalRecNo = FileEntries.Length;
 						break;
 					}
-				case SlpDataTableId.DT_LOGO:
+				case SlpDataTableId.Logos:
 					{
 						FileEntries = System.IO.Directory.GetFiles(sPath,"01IM1*.BMP");
 						if(FileEntries.Length == 0)
@@ -584,10 +584,10 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				if((SlpScaleModel)aScalesModel[0] == SlpScaleModel.SLP_EMZ )
 				{
 					//Need to know which kinds of format they belong to, EMZ(<100) or EMX(up to 32000)
-					nRecNo = GetFilesRecNo(SlpDataTableId.DT_LABEL_FORMAT,aScales,ref nStartRecNo, ref nEndRecNo);
+					nRecNo = GetFilesRecNo(SlpDataTableId.LabelFormat,aScales,ref nStartRecNo, ref nEndRecNo);
 				}
 				SlpScaleCmd pScaleCmd = null;
-				pScaleCmd = new SlpScaleCmd(SlpScaleOp.COMMAND_READ, (int)SlpDataTableId.DT_LABEL_FORMAT,(long)nStartRecNo,(long)nEndRecNo);
+				pScaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, (int)SlpDataTableId.LabelFormat,(long)nStartRecNo,(long)nEndRecNo);
 				aScaleCmds.Add(pScaleCmd);
 				m_bLabelFormat = true;
 				nTotalRecNo += nRecNo;
@@ -604,11 +604,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 				if((SlpScaleModel)aScalesModel[0] == SlpScaleModel.SLP_EMZ )
 				{
-					nRecNo = GetFilesRecNo(SlpDataTableId.DT_LOGO,aScales, 
+					nRecNo = GetFilesRecNo(SlpDataTableId.Logos,aScales, 
 						ref nStartRecNo, ref nEndRecNo);
 				}
 				SlpScaleCmd pScaleCmd = null;
-				pScaleCmd = new SlpScaleCmd(SlpScaleOp.COMMAND_READ, (int)SlpDataTableId.DT_LOGO,(long)nStartRecNo,(long)nEndRecNo);
+				pScaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, (int)SlpDataTableId.Logos,(long)nStartRecNo,(long)nEndRecNo);
 				aScaleCmds.Add(pScaleCmd);
 				m_bLogo = true;
 				nTotalRecNo += nRecNo;
@@ -626,7 +626,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				nEndRecNo = nStartRecNo;
 
 				SlpScaleCmd pScaleCmd = null;
-				pScaleCmd = new SlpScaleCmd(SlpScaleOp.COMMAND_READ, (int)SlpDataTableId.DT_TITLE,(long)nStartRecNo,(long)nEndRecNo);
+				pScaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, (int)SlpDataTableId.FieldTitles,(long)nStartRecNo,(long)nEndRecNo);
 				aScaleCmds.Add(pScaleCmd);
 				m_bFieldTitle = true;
 			}
@@ -656,7 +656,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				pScaleCommsProgress.m_SlpClient = m_SlpClient;
 				pScaleCommsProgress.IsVisbleProgress = false;
 				pScaleCommsProgress.ShowDialog();
-				if(pScaleCommsProgress.m_Result == SlpScaleCmdStatus.COMMAND_COMPLETED)
+				if(pScaleCommsProgress.m_Result == SlpScaleCmdStatus.Finished)
 					m_bOK = true;
 			}
 

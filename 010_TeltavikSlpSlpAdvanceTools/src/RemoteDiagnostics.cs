@@ -2456,14 +2456,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			SlpScaleCmd cmd = null;
 
 			//save to flash command
-			cmd = new SlpScaleCmd(SlpScaleOp.SCALE_WRITE, (int)SlpScaleDataId.THERMAL_CONFIG, 0, 0);
+			cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpScaleDataId.THERMAL_CONFIG, 0, 0);
 			// The write command carries the edited scaleInfo as its tag. Writing the status
 			// afterwards makes the scales report the new state.
 			cmd.m_Tag = scaleInfo;
 			arrayScaleCmd.Add(cmd);
 
 			//refresh status
-			cmd = new SlpScaleCmd(SlpScaleOp.SCALE_WRITE, (int)SlpScaleDataId.SCALES_STATUS, 0, 0);
+			cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpScaleDataId.SCALES_STATUS, 0, 0);
 			arrayScaleCmd.Add(cmd);
 
 			// The request goes to the scales chosen in the selection, not to aScales.
@@ -2477,11 +2477,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					frm.ShowDialog();
 					// If the progress dialog does not end with COMPLETED, the method returns
 					// without a message.
-					if (frm.m_Result != SlpScaleCmdStatus.COMPLETED)
+					if (frm.m_Result != SlpScaleCmdStatus.Finished)
 						return;
 				}
 				string sErrMsg = string.Format(ResourceManage.GetString("ThermalHeadMessage"), scaleSts.m_sAddress, scaleSts.m_nId);
-				SlpClient.m_EventLog.LogAppEvent((int)SlpEvent.SYSTEM_EVENT_OPERATION_FAILED,sErrMsg);
+				SlpClient.m_EventLog.LogAppEvent((int)SlpIViewEvent.General,sErrMsg);
 				MessageBox.Show(sTemp2, SlpApp.theApp.sSoftName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 			}
 		}
@@ -2570,29 +2570,29 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			try
 			{
 				//ID information command
-				cmd = new SlpScaleCmd(SlpScaleOp.SCALE_READ, (int)SlpScaleDataId.ID_INFO, 0, 0);
+				cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, (int)SlpScaleDataId.ID_INFO, 0, 0);
 				arrayScaleCmd.Add(cmd);
 
 				//scales Information command
-				cmd = new SlpScaleCmd(SlpScaleOp.SCALE_READ, (int)SlpScaleDataId.SCALE_INFO, 0, 0);
+				cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, (int)SlpScaleDataId.SCALE_INFO, 0, 0);
 				arrayScaleCmd.Add(cmd);
 
-				cmd = new SlpScaleCmd(SlpScaleOp.SCALE_READ, (int)SlpScaleDataId.HEAD_STATUS, 0, 0);
+				cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, (int)SlpScaleDataId.HEAD_STATUS, 0, 0);
 				arrayScaleCmd.Add(cmd);
 
-				cmd = new SlpScaleCmd(SlpScaleOp.SCALE_READ, (int)SlpScaleDataId.MEMORY_INFO, 0, 0);
+				cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, (int)SlpScaleDataId.MEMORY_INFO, 0, 0);
 				arrayScaleCmd.Add(cmd);
 
-				cmd = new SlpScaleCmd(SlpScaleOp.SCALE_READ, (int)SlpScaleDataId.PROGRAM_INFO, 0, 0);
+				cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, (int)SlpScaleDataId.PROGRAM_INFO, 0, 0);
 				arrayScaleCmd.Add(cmd);
 
 				//Thermal configger command
-				cmd = new SlpScaleCmd(SlpScaleOp.SCALE_READ, (int)SlpScaleDataId.THERMAL_CONFIG, 0, 0);
+				cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, (int)SlpScaleDataId.THERMAL_CONFIG, 0, 0);
 				arrayScaleCmd.Add(cmd);
 
 				// Blocks the UI thread for 3 seconds before sending the request, for these two
 				// models only.
-				if (scaleSts.m_nModel == SlpScaleModel.MODEL_UNI || scaleSts.m_nModel == SlpScaleModel.MODEL_UNI_7)
+				if (scaleSts.m_nModel == SlpScaleModel.MODEL_UNI || scaleSts.m_nModel == SlpScaleModel.UNI7)
 				{
 					Thread.Sleep(3 * 1000);
 				}

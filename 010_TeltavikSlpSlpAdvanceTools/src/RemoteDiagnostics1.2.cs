@@ -630,7 +630,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
                     // When the comms result is not OK, there is no event log entry and no success
                     // message.
-                    if (frmComm.m_Result != SlpScaleCmdStatus.OK)
+                    if (frmComm.m_Result != SlpScaleCmdStatus.Finished)
                     {
                         return;
                     }

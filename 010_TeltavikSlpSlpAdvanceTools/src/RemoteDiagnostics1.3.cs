@@ -175,7 +175,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 				// The progress dialog is shown only when the server accepts the request. Otherwise
 				// nothing is shown, and the caller goes on to read whatever is cached.
-				if (m_SlpClient.RequestScaleOp(aScales, rgRequest, out nRequestId) ==SlpErrCode.ERR_SLPSVR_OK)
+				if (m_SlpClient.RequestScaleOp(aScales, rgRequest, out nRequestId) ==SlpErrCode.OK)
 				{
 					using (ScaleCommsProgress progress = new ScaleCommsProgress())
 					{
@@ -248,7 +248,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception ex)
             {
                 SlpClient.m_EventLog.LogException(ex);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_OPERATION_FAIL, ResourceManage.GetString("MsgValNotNum"));
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, ResourceManage.GetString("MsgValNotNum"));
                 this.txtLabelLen.Text = "";
             }
         }
@@ -292,7 +292,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception ex)
             {
                 SlpClient.m_EventLog.LogException(ex);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_OPERATION_FAIL, ResourceManage.GetString("MsgValNotNum"));
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, ResourceManage.GetString("MsgValNotNum"));
                 this.txtLableSensor.Text = "";
             }
         }
@@ -363,7 +363,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception ex)
             {
                 SlpClient.m_EventLog.LogException(ex);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_OPERATION_FAIL, ResourceManage.GetString("MsgValNotNum"));
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, ResourceManage.GetString("MsgValNotNum"));
                 this.txtPeerSensor.Text = "";
             }
         }
@@ -394,7 +394,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception ex)
             {
                 SlpClient.m_EventLog.LogException(ex);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_OPERATION_FAIL, ResourceManage.GetString("MsgValNotNum"));
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, ResourceManage.GetString("MsgValNotNum"));
                 this.txtHeadR.Text = "";
             }
         }
@@ -466,7 +466,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception ex)
             {
                 SlpClient.m_EventLog.LogException(ex);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_OPERATION_FAIL, ResourceManage.GetString("MsgValNotNum"));
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, ResourceManage.GetString("MsgValNotNum"));
                 this.txtPrintDistance.Text = "";
             }
         }
@@ -511,7 +511,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception ex)
             {
                 SlpClient.m_EventLog.LogException(ex);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_SLP_OPERATION_FAIL, ResourceManage.GetString("MsgValNotNum"));
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, ResourceManage.GetString("MsgValNotNum"));
                 this.txtPrintDensity.Text = "";
             }
         }

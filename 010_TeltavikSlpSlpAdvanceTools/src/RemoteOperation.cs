@@ -245,7 +245,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
             //Request apply (sync)
             SlpErrCode ret = m_SlpClient.RequestScaleOp(m_arrScaleIds, aScaleCmds, out nRequestId);
-            if (ret == SlpErrCode.ERR_OK)
+            if (ret == SlpErrCode.OK)
             {
                 //open progress
                 using (ScaleCommsProgress progress = new ScaleCommsProgress())

@@ -2823,7 +2823,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				InitialSR2000();//SR2000
 			}
-			else if(m_nModel == SlpScaleModel.ASTRAXT)
+			else if(m_nModel == SlpScaleModel.AstraXT)
 			{
 				InitialAstraXT();//AstraXT
 			}
@@ -2859,7 +2859,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				DoSR2000Mode1();//SR2000
 			}
-			else if(m_nModel == SlpScaleModel.ASTRAXT)
+			else if(m_nModel == SlpScaleModel.AstraXT)
 			{
 				DoAstraXTMode1();//AstraXT
 			}
@@ -2895,7 +2895,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				DoSR2000Mode2();//SR2000
 			}
-			else if(m_nModel == SlpScaleModel.ASTRAXT)
+			else if(m_nModel == SlpScaleModel.AstraXT)
 			{
 				DoAstraXTMode2();//AstraXT
 			}
@@ -2931,7 +2931,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				IsCheckedSR2000();//SR2000
 			}
-			else if(m_nModel == SlpScaleModel.ASTRAXT)
+			else if(m_nModel == SlpScaleModel.AstraXT)
 			{
 				IsCheckedAstraXT();//AstraXT
 			}
@@ -2963,7 +2963,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				SelectAllSR2000();//SR2000
 			}
-			else if(m_nModel == SlpScaleModel.ASTRAXT)
+			else if(m_nModel == SlpScaleModel.AstraXT)
 			{
 				SelectAllAstraXT();//AstraXT
 			}
@@ -2991,7 +2991,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				ClearAllSR2000();//SR2000
 			}
-			else if(m_nModel == SlpScaleModel.ASTRAXT)
+			else if(m_nModel == SlpScaleModel.AstraXT)
 			{
 				ClearAllAstraXT();//AstraXT
 			}

@@ -300,7 +300,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		
 		private void ScaleConfigDialog_Load(object sender, System.EventArgs e)
 		{
-			m_bIsModifyData = (bool)m_SlpClient.m_UserSettings.m_aDbTablePermissionsUpdate.GetSetting((int)SlpDataTableId.SCALECONFIG);
+			m_bIsModifyData = (bool)m_SlpClient.m_UserSettings.m_aDbTablePermissionsUpdate.GetSetting((int)SlpDataTableId.ScaleConfig);
 			StartPosition = FormStartPosition.CenterParent;
 			MaximizeBox = false;
 			MinimizeBox = false;
@@ -896,11 +896,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					SlpSetupScaleConfigList dataList = new SlpSetupScaleConfigList();
 					if(nTemp <= m_SlpSetupScaleConfig.m_nPluFileSize / 2)
 					{
-						dataList.AddPluFileField(this.m_aPluFielSelect, sValue, ConfigUiPage.PAGE_PLUFILE);
+						dataList.AddPluFileField(this.m_aPluFielSelect, sValue, ConfigUiPage.PLUFileSelection);
 					}
 					else
 					{
-						dataList.AddPluFileField(this.m_aPluFielSelect01, sValue, ConfigUiPage.PAGE_PLUFILE);
+						dataList.AddPluFileField(this.m_aPluFielSelect01, sValue, ConfigUiPage.PLUFileSelection);
 					}
 
 					nTemp ++;
@@ -911,7 +911,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				foreach(SlpFieldValue sValue in m_SlpSetupScaleConfig.m_aPluFileFields)
 				{
 					SlpSetupScaleConfigList dataList = new SlpSetupScaleConfigList();
-					dataList.AddPluFileField(this.m_aPluFielSelect, sValue, ConfigUiPage.PAGE_PLUFILE);
+					dataList.AddPluFileField(this.m_aPluFielSelect, sValue, ConfigUiPage.PLUFileSelection);
 				}
 			}
 		}
@@ -1089,22 +1089,22 @@ namespace Teltavik.Slp.SlpAdvanceTools
 								}							
 							}
 							
-							if(nPageFlag == (int)ConfigUiPage.PAGE_TCPIP)
+							if(nPageFlag == (int)ConfigUiPage.TcpIpSet)
 							{
 								m_aTcpIpSettings.m_aFields.Add(field); 
 							}
 
-							else if(nPageFlag == (int)ConfigUiPage.PAGE_MISC)
+							else if(nPageFlag == (int)ConfigUiPage.MiscPage)
 							{
 								m_aMiscSettings.m_aFields.Add(field);
 							}
 
-							else if(nPageFlag == (int)ConfigUiPage.PAGE_SETUP)
+							else if(nPageFlag == (int)ConfigUiPage.SetupPage)
 							{
 								m_aSetupModeSettings.m_aFields.Add(field);
 							}
 
-							else if(nPageFlag == (int)ConfigUiPage.PAGE_PROGRAMSELECT)
+							else if(nPageFlag == (int)ConfigUiPage.ProgramSelect)
 							{
 								m_aProgSelect.m_aFields.Add(field);
 							}
@@ -1205,22 +1205,22 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				sFiledValue2.m_sName = "Enable";
 				newField.m_aValues.Add(sFiledValue2);
 
-				if(nPageNo == (int)ConfigUiPage.PAGE_TCPIP)
+				if(nPageNo == (int)ConfigUiPage.TcpIpSet)
 				{
 					m_aTcpIpSettings.m_aFields.Add(newField); 
 				}
 
-				else if(nPageNo == (int)ConfigUiPage.PAGE_MISC)
+				else if(nPageNo == (int)ConfigUiPage.MiscPage)
 				{
 					m_aMiscSettings.m_aFields.Add(newField);
 				}
 
-				else if(nPageNo == (int)ConfigUiPage.PAGE_SETUP)
+				else if(nPageNo == (int)ConfigUiPage.SetupPage)
 				{
 					m_aSetupModeSettings.m_aFields.Add(newField);
 				}
 
-				else if(nPageNo == (int)ConfigUiPage.PAGE_PROGRAMSELECT)
+				else if(nPageNo == (int)ConfigUiPage.ProgramSelect)
 				{
 					m_aProgSelect.m_aFields.Add(newField);
 				}
@@ -1273,7 +1273,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			int nPageFlag = field.GetFlag(0);
 			try
 			{
-				if(nPageFlag == (int)ConfigUiPage.PAGE_ROMSWITCH)
+				if(nPageFlag == (int)ConfigUiPage.RomSwitchSet)
 				{
 					nValue = this.m_ScaleConfig.m_aRomSwitches[field.m_nId];
 					if(field.GetFlag(1) == 1 && field.m_aValues.Count == 0)
@@ -1287,14 +1287,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 					return nValue;
 				}
-				else if(nPageFlag == (int)ConfigUiPage.PAGE_PLUFILE)
+				else if(nPageFlag == (int)ConfigUiPage.PLUFileSelection)
 				{
 					nValue = this.m_ScaleConfig.m_aPluFile[field.m_nId];
 					return nValue;
 				}
 				else if(nPageFlag != (int)ConfigUiPage.PAGE_PALLETWT)
 				{
-					if(nPageFlag == (int)ConfigUiPage.PAGE_SETUP)
+					if(nPageFlag == (int)ConfigUiPage.SetupPage)
 					{
 						// PLU Date code
 						if(field.m_nId == (int)CONFIG_FIELDS.PLUR_FIXED_YR || field.m_nId == (int)CONFIG_FIELDS.KG_PLUR_FIXED_YR )
@@ -1591,7 +1591,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					byteTmp[field.m_nSeqNo - m_nFuncKeyFlagsSeqNo] = (byte)nValue;
 					m_ScaleConfig.m_Data.SetValue(field.m_nId, byteTmp);
 				}
-				else if(nPageFlag == (int)ConfigUiPage.PAGE_ROMSWITCH)
+				else if(nPageFlag == (int)ConfigUiPage.RomSwitchSet)
 				{
 					if(field.GetFlag(1) == 1 && field.m_aValues.Count == 0)
 					{
@@ -1601,7 +1601,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					}
 					m_ScaleConfig.m_aRomSwitches[field.m_nId] = (byte)nValue;
 				}
-				else if(nPageFlag == (int)ConfigUiPage.PAGE_PLUFILE)
+				else if(nPageFlag == (int)ConfigUiPage.PLUFileSelection)
 				{
 					m_ScaleConfig.m_aPluFile[field.m_nId] = (byte)nValue;
 				}
@@ -1751,15 +1751,15 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 			try
 			{
-				if(SlpClient.m_Setup.m_ScaleSettings.IsScaleOpSupported(SlpScaleOp.STORE, SlpDataTableId.SCALECONFIG, aScales) == false ||
+				if(SlpClient.m_Setup.m_ScaleSettings.IsScaleOpSupported(SlpScaleOp.slpScaleOpSend, SlpDataTableId.ScaleConfig, aScales) == false ||
 					m_SlpClient.IsOperationSupported(SlpOperationId.DIRECT_STORE) == false)
 				{
-					return SlpErrCode.ERR_NOT_SUPPORTED;
+					return SlpErrCode.OperationNotSupported;
 				}
 
 				if(MessageBox.Show(ResourceManage.GetString("MsgSendConfigDataConfirm"), SlpApp.theApp.sSoftName, MessageBoxButtons.OKCancel) != DialogResult.OK)
 				{
-					return SlpErrCode.ERR_OPERATION_CANCELLED;
+					return SlpErrCode.UserCancel;
 				}
 
 				if(SlpUtils.IsChinaBc4000(this.m_ScaleConfig.m_ScaleConfigSetup.m_nModel) == true)
@@ -1783,16 +1783,16 @@ namespace Teltavik.Slp.SlpAdvanceTools
 						return sts;
 				}
 			
-				sts = m_SlpClient.SendToScale(aScales, SlpDataTableId.SCALECONFIG, 1, 1, out nDataTable);
+				sts = m_SlpClient.SendToScale(aScales, SlpDataTableId.ScaleConfig, 1, 1, out nDataTable);
 				if(sts == SlpErrCode.ERR_NONE)
 				{
 					ScaleCommsProgress commsProgressDialog = new ScaleCommsProgress();
 					commsProgressDialog.m_nRequestId = nDataTable;
 					commsProgressDialog.m_SlpClient = this.m_SlpClient;
 					commsProgressDialog.ShowDialog();
-					if(commsProgressDialog.m_Result != SlpScaleCmdStatus.COMPLETE)
+					if(commsProgressDialog.m_Result != SlpScaleCmdStatus.Finished)
 					{
-						return SlpErrCode.ERR_COMMS;
+						return SlpErrCode.ScaleCommsError;
 					}
 				}
 				else
@@ -1813,8 +1813,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch(Exception e)
 			{
 				SlpClient.m_EventLog.LogException(e);
-				ClientUtils.ShowErrorMessage(SlpErrCode.ERR_UNEXPECTED_EXCEPT, e.Message);
-				return SlpErrCode.ERR_UNEXPECTED_EXCEPT;
+				ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, e.Message);
+				return SlpErrCode.InternalSoftError;
 			}		
 			return sts;
 		}

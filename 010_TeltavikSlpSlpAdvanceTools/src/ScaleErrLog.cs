@@ -498,7 +498,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				catch(Exception ex)
 				{
 					SlpClient.m_EventLog.LogException(ex);
-					ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXCEPTION);
+					ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 				}
 			}
 			else
@@ -562,7 +562,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				catch(Exception ex)
 				{
 					SlpClient.m_EventLog.LogException(ex);
-					ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXCEPTION);
+					ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 				}
 			}
 		}
@@ -658,7 +658,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				catch(Exception ex)
 				{
 					SlpClient.m_EventLog.LogException(ex);
-					ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXCEPTION);
+					ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 				}
 			}
 			else
@@ -734,7 +734,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				catch(Exception ex)
 				{
 					SlpClient.m_EventLog.LogException(ex);
-					ClientUtils.ShowErrorMessage(SlpErrCode.ERR_EXCEPTION);
+					ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError);
 				}
 			}
 		}
@@ -903,7 +903,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			foreach(SlpScaleSts aScaleSts in m_scaleStsList)
 			{
 				// Support for new models
-				if(aScaleSts.m_bIsEnabled && ScaleErrorLog.IsScaleSupportsElog(aScaleSts.m_nModel))
+				if(aScaleSts.m_bIsEnabled && ScaleErrLog.IsScaleSupportsElog(aScaleSts.m_nModel))
 				{
 					aIds.Add(aScaleSts.m_nId);
 				}
@@ -914,7 +914,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			if(aIds.Count>0)
 			{
 				// Get current scale error count
-				aCmds.Add(new SlpScaleCmd(SlpScaleOp.GET_DATA, 2, 0L, 0L));
+				aCmds.Add(new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 2, 0L, 0L));
 
 				int nRequestId;
 				m_SlpClient.RequestScaleOp(aIds, aCmds, out nRequestId);

@@ -364,7 +364,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				// reads as 0.
 				myTempField.SetFlag(0, 6);
 				myTempField.m_bIsDisplay = true;
-				myTempField.m_nType = dbType.enumTypeBool;
+				myTempField.m_nType = dbType.dbByte;
 				myTempField.m_nConfigFieldId = m_ScaleConfig.m_ScaleConfigSetup.m_nPluID;
 
 				SlpFieldValue tempValueOff = new SlpFieldValue();
@@ -399,7 +399,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				myTempField.m_nSeqNo = pluField.m_nValue;
 				myTempField.SetFlag(0, 3);
 				myTempField.m_bIsDisplay = true;
-				myTempField.m_nType = dbType.enumTypeBool;
+				myTempField.m_nType = dbType.dbByte;
 				myTempField.m_nConfigFieldId = m_ScaleConfig.m_ScaleConfigSetup.m_nKeyLockDisplayID;
 
 				SlpFieldValue tempValueOff = new SlpFieldValue();
@@ -431,7 +431,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				myTempField.m_nSeqNo = pluField.m_nValue;
 				myTempField.SetFlag(0, 4);
 				myTempField.m_bIsDisplay = true;
-				myTempField.m_nType = dbType.enumTypeBool;
+				myTempField.m_nType = dbType.dbByte;
 				myTempField.m_nConfigFieldId = m_ScaleConfig.m_ScaleConfigSetup.m_nKeyLockFunctionID;
 
 				SlpFieldValue tempValueOff = new SlpFieldValue();
@@ -463,7 +463,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				myTempField.m_nSeqNo = pluField.m_nValue;
 				myTempField.SetFlag(0, 5);
 				myTempField.m_bIsDisplay = true;
-				myTempField.m_nType = dbType.enumTypeBool;
+				myTempField.m_nType = dbType.dbByte;
 				myTempField.m_nConfigFieldId = m_ScaleConfig.m_ScaleConfigSetup.m_nKeyLockStrokeID;
 
 				SlpFieldValue tempValueOff = new SlpFieldValue();
@@ -495,7 +495,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				myTempField.m_nSeqNo = pluField.m_nValue;
 				myTempField.SetFlag(0, 7);
 				myTempField.m_bIsDisplay = true;
-				myTempField.m_nType = dbType.enumTypeBool;
+				myTempField.m_nType = dbType.dbByte;
 				myTempField.m_nConfigFieldId = m_ScaleConfig.m_ScaleConfigSetup.m_nDataDisDataID;
 
 				SlpFieldValue tempValueOff = new SlpFieldValue();
@@ -528,7 +528,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				myTempField.m_nSeqNo = pluField.m_nValue;
 				myTempField.SetFlag(0, 9);
 				myTempField.m_bIsDisplay = true;
-				myTempField.m_nType = dbType.enumTypeBool;
+				myTempField.m_nType = dbType.dbByte;
 				myTempField.m_nConfigFieldId = m_ScaleConfig.m_ScaleConfigSetup.m_nPresetReportCumuID;
 
 				SlpFieldValue tempValueOff = new SlpFieldValue();
@@ -561,7 +561,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				myTempField.m_nSeqNo = pluField.m_nValue;
 				myTempField.SetFlag(0, 10);
 				myTempField.m_bIsDisplay = true;
-				myTempField.m_nType = dbType.enumTypeBool;
+				myTempField.m_nType = dbType.dbByte;
 				myTempField.m_nConfigFieldId = m_ScaleConfig.m_ScaleConfigSetup.m_nPresetReportDailyID;
 
 				SlpFieldValue tempValueOff = new SlpFieldValue();
@@ -595,7 +595,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				myTempField.m_nSeqNo = pluField.m_nValue;
 				myTempField.SetFlag(0, 11);
 				myTempField.m_bIsDisplay = true;
-				myTempField.m_nType = dbType.enumTypeBool;
+				myTempField.m_nType = dbType.dbByte;
 				myTempField.m_nConfigFieldId = m_ScaleConfig.m_ScaleConfigSetup.m_nPresetReportWeeklyID;
 
 				SlpFieldValue tempValueOff = new SlpFieldValue();
@@ -628,7 +628,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				myTempField.m_nSeqNo = pluField.m_nValue;
 				myTempField.SetFlag(0, 12);
 				myTempField.m_bIsDisplay = true;
-				myTempField.m_nType = dbType.enumTypeBool;
+				myTempField.m_nType = dbType.dbByte;
 				myTempField.m_nConfigFieldId = m_ScaleConfig.m_ScaleConfigSetup.m_nDataStorageTotalID;
 
 				SlpFieldValue tempValueOff = new SlpFieldValue();
@@ -661,7 +661,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				myTempField.m_nSeqNo = pluField.m_nValue;
 				myTempField.SetFlag(0, 13);
 				myTempField.m_bIsDisplay = true;
-				myTempField.m_nType = dbType.enumTypeBool;
+				myTempField.m_nType = dbType.dbByte;
 				myTempField.m_nConfigFieldId = m_ScaleConfig.m_ScaleConfigSetup.m_nTotalPrintSettingID;
 
 				SlpFieldValue tempValueOff = new SlpFieldValue();
@@ -730,7 +730,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				{
 					// Integer-typed values are converted to int for the panel. Any other type is
 					// handed back as stored.
-					if (field.m_nType == dbType.enumTypeByte || field.m_nType == dbType.enumTypeInt || field.m_nType == dbType.enumTypeWord)
+					if (field.m_nType == dbType.dbByte || field.m_nType == dbType.dbInteger || field.m_nType == dbType.dbShortInt)
 					{
 						tempValue = Convert.ToInt32(((ArrayList)m_ScaleConfig.m_aValueListAdjust[0])[i]);
 						break;
@@ -756,7 +756,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					{
 						case 1:
 						case 2:
-							if (field.m_nType == dbType.enumTypeByte || field.m_nType == dbType.enumTypeInt || field.m_nType == dbType.enumTypeWord)
+							if (field.m_nType == dbType.dbByte || field.m_nType == dbType.dbInteger || field.m_nType == dbType.dbShortInt)
 							{
 								tempValue = Convert.ToInt32(((ArrayList)m_ScaleConfig.m_aValueList[0])[i]);
 							}
@@ -1728,7 +1728,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				if (field.m_nConfigFieldId.ToString() == m_ScaleConfig.m_aFieldList[i].ToString())
 				{
-					return field.m_nType == dbType.enumTypeWord || field.m_nType == dbType.enumTypeByte
+					return field.m_nType == dbType.dbShortInt || field.m_nType == dbType.dbByte
 						? Convert.ToInt32(((ArrayList)m_ScaleConfig.m_aValueList[0])[i])
 						: (object)((ArrayList)m_ScaleConfig.m_aValueList[0])[i].ToString();
 				}
@@ -2581,11 +2581,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			if (!SlpClient.m_Setup.m_ScaleSettings.IsScaleOpSupported(SlpScaleOp.Upload, SlpDataTableId.slpScaleCfgNet4_TmpTable, aScales)
 				|| !m_SlpClient.IsOperationSupported(SlpOperationId.slpScaleOp))
 			{
-				return SlpErrCode.SLPERR_OPERATION_NOT_SUPPORT;
+				return SlpErrCode.OperationNotSupported;
 			}
 			// ask for continue confirmation
 			if (MessageBox.Show(ResourceManage.GetString("MsgSendConfigDataConfirm"), SlpApp.theApp.sSoftName, MessageBoxButtons.OKCancel) != DialogResult.OK)
-				return SlpErrCode.SLPERR_OPERATION_CANCELLED;
+				return SlpErrCode.UserCancel;
 
 			// The conversion must run before the per-scale update so the stored table carries the
 			// current edits.
@@ -2631,8 +2631,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					myScaleCommsProgress.ShowDialog();
 					// Any outcome other than Completed, including closing the progress dialog
 					// early, is reported as a failure.
-					if (myScaleCommsProgress.m_Result != SlpScaleCmdStatus.Completed)
-						return SlpErrCode.SLPERR_OPERATION_FAILED;
+					if (myScaleCommsProgress.m_Result != SlpScaleCmdStatus.Finished)
+						return SlpErrCode.InternalSoftError;
 				}
 			}
 			else

@@ -433,12 +433,12 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					File.Create(wrkFile).Close();
 					// Upload dummy file without data
 					err = m_SlpClient.SendFileToServer(wrkFile, out uploadFileId);
-					if (err == SlpErrCode.NO_ERROR)
+					if (err == SlpErrCode.OK)
 					{
 						SlpScaleCmd p2 = new SlpScaleCmd(SlpScaleOp.GET_FILE_FROM_SCALE, (int)SlpScaleFileType.GENERAL_FILE, uploadFileId, uploadFileId);
 						aCmdsToSend.Add(p2);
 					
-						if (m_SlpClient.RequestScaleOp(aSelectedScales, aCmdsToSend, out requestId) == SlpErrCode.NO_ERROR)
+						if (m_SlpClient.RequestScaleOp(aSelectedScales, aCmdsToSend, out requestId) == SlpErrCode.OK)
 						{
 							ScaleCommsProgress progDlg = new ScaleCommsProgress();
 							progDlg.m_nRequestId = requestId;
@@ -449,7 +449,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 							progDlg.ShowDialog();
 							
 							// Download file from server if success
-							if (progDlg.m_Result == SlpScaleCmdStatus.SUCCESS)
+							if (progDlg.m_Result == SlpScaleCmdStatus.Finished)
 							{
 								m_SlpClient.GetFileFromServer(uploadFileId, fd.FileName);
 								ShowMessage(Resource.ResourceManage.GetString("MsgReceiveOK"), MessageBoxIcon.Information);
@@ -479,7 +479,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				catch (Exception exc)
 				{
 					SlpClient.m_EventLog.LogException(exc);
-					ClientUtils.ShowErrorMessage(SlpErrCode.SCALE_CONNECTION_FAILED, exc.Message);
+					ClientUtils.ShowErrorMessage(SlpErrCode.ScaleConnectError, exc.Message);
 				}
 			}
 			else
@@ -516,12 +516,12 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					File.Create(wrkFile).Close();
 					// Upload dummy file without data
 					err = m_SlpClient.SendFileToServer(wrkFile, out uploadFileId);
-					if (err == SlpErrCode.NO_ERROR)
+					if (err == SlpErrCode.OK)
 					{
 						SlpScaleCmd p2 = new SlpScaleCmd(SlpScaleOp.GET_FILE_FROM_SCALE, (int)SlpScaleFileType.GENERAL_FILE, uploadFileId, uploadFileId);
 						aCmdsToSend.Add(p2);
 					
-						if (m_SlpClient.RequestScaleOp(aSelectedScales, aCmdsToSend, out requestId) == SlpErrCode.NO_ERROR)
+						if (m_SlpClient.RequestScaleOp(aSelectedScales, aCmdsToSend, out requestId) == SlpErrCode.OK)
 						{
 							ScaleCommsProgress progDlg = new ScaleCommsProgress();
 							progDlg.m_nRequestId = requestId;
@@ -529,7 +529,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 							progDlg.ShowDialog();
 							
 							// Download file from server if success
-							if (progDlg.m_Result == SlpScaleCmdStatus.SUCCESS)
+							if (progDlg.m_Result == SlpScaleCmdStatus.Finished)
 							{
 								m_SlpClient.GetFileFromServer(uploadFileId, fd.FileName);
 								ShowMessage(Resource.ResourceManage.GetString("MsgReceiveOK"), MessageBoxIcon.Information);
@@ -555,7 +555,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				catch (Exception exc)
 				{
 					SlpClient.m_EventLog.LogException(exc);
-					ClientUtils.ShowErrorMessage(SlpErrCode.SCALE_CONNECTION_FAILED, exc.Message);
+					ClientUtils.ShowErrorMessage(SlpErrCode.ScaleConnectError, exc.Message);
 				}
 			}
 		}
@@ -657,7 +657,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			fd.Title = Resource.ResourceManage.GetString("MsgSelFirmwareFolder");
 			fd.Filter = "Program files (*.*)|*.*";
 			if (fd.ShowDialog() != DialogResult.OK)
-				return SlpErrCode.CLIENT_OPERATION_ABORTED_BY_USER;
+				return SlpErrCode.UserCancel;
 			
 			// Only the folder of the chosen file matters; the FTP dialog sends that folder's
 			// contents.
@@ -684,7 +684,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			sFolder = "";
 
 			int nRequestId = 0;
-			SlpErrCode err = SlpErrCode.NO_ERROR;
+			SlpErrCode err = SlpErrCode.OK;
 
 			ArrayList aCmdsToSend = new ArrayList();
 
@@ -696,14 +696,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			aCmdsToSend.Add(cmd);
 
 			err = m_SlpClient.RequestScaleOp(aScales, aCmdsToSend, out nRequestId);
-			if (err == SlpErrCode.NO_ERROR)
+			if (err == SlpErrCode.OK)
 			{
 				ScaleCommsProgress progDlg = new ScaleCommsProgress();
 				progDlg.m_nRequestId = nRequestId;
 				progDlg.m_SlpClient = m_SlpClient;
 				progDlg.ShowDialog();
 
-				if (progDlg.m_Result != SlpScaleCmdStatus.SUCCESS)
+				if (progDlg.m_Result != SlpScaleCmdStatus.Finished)
 				{
 					return SlpErrCode.UNI_CHANGE_OP_MODE_FAILED;
 				}
@@ -716,7 +716,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				aCmdsToSend.Add(cmd2);
 
 				err = m_SlpClient.RequestScaleOp(aScales, aCmdsToSend, out nRequestId);
-				if (err == SlpErrCode.NO_ERROR)
+				if (err == SlpErrCode.OK)
 				{
 					ScaleCommsProgress progDlg2 = new ScaleCommsProgress();
 					progDlg2.m_nRequestId = nRequestId;
@@ -724,11 +724,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					progDlg2.m_bFtpComms = true;
 					progDlg2.ShowDialog();
 
-					if (progDlg2.m_Result != SlpScaleCmdStatus.SUCCESS)
+					if (progDlg2.m_Result != SlpScaleCmdStatus.Finished)
 					{
 						// A connection still in process when the dialog closes is reported as FTP
 						// busy rather than as a mode-change failure.
-						if (progDlg2.m_Result == SlpScaleCmdStatus.INPROCESS)
+						if (progDlg2.m_Result == SlpScaleCmdStatus.Executing)
 						{
 							return SlpErrCode.UNI_FTP_BUSY;
 						}
@@ -750,7 +750,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					progDlg3.m_SlpClient = m_SlpClient;
 					progDlg3.ShowDialog();
 
-					if (progDlg3.m_Result != SlpScaleCmdStatus.SUCCESS)
+					if (progDlg3.m_Result != SlpScaleCmdStatus.Finished)
 					{
 						return SlpErrCode.UNI_CHANGE_OP_MODE_FAILED;
 					}
@@ -763,7 +763,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		
 		private SlpErrCode DoFwUpdateNet4(ArrayList aScales, SlpScaleModel nModel, out string sZipFile)
 		{
-			SlpErrCode err = SlpErrCode.NO_ERROR;
+			SlpErrCode err = SlpErrCode.OK;
 			sZipFile = "";
 			
 			ArrayList bytelist = new ArrayList();
@@ -778,7 +778,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				fd.Filter = "Program files (*.zip)|*.zip";
 			}
 			if (fd.ShowDialog() != DialogResult.OK)
-				return SlpErrCode.CLIENT_OPERATION_ABORTED_BY_USER;
+				return SlpErrCode.UserCancel;
 			
 			long length = 0;
 			try 
@@ -799,7 +799,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				string sCaption = Resource.ResourceManage.GetString("MsgCaption");
 				MessageBoxButtons buttons = MessageBoxButtons.OK;
 				MessageBox.Show(sMsg, sCaption, buttons, MessageBoxIcon.Warning);
-				return SlpErrCode.CLIENT_OPERATION_ABORTED_BY_USER;
+				return SlpErrCode.UserCancel;
 			}
 
 			sZipFile = fd.FileName;
@@ -925,7 +925,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				}
 				catch
 				{
-					return SlpErrCode.SCALE_CONNECTION_FAILED;
+					return SlpErrCode.ScaleConnectError;
 				}
 				finally
 				{
@@ -964,7 +964,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				
 				// Nothing above sets err, so the command is always built once this point is
 				// reached.
-				if (err == SlpErrCode.NO_ERROR)
+				if (err == SlpErrCode.OK)
 				{
 					SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.FIRMWARE_UPDATE, (int)SlpDataGrpId.UNSPECIFIED_DATA, 0, 0);
 					// The whole package travels as the command tag: one byte array per file, with
@@ -974,7 +974,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					err = m_SlpClient.RequestScaleOp(aScales, aCmdsToSend, out requestId);
 				}
 				
-				if (err == SlpErrCode.NO_ERROR)
+				if (err == SlpErrCode.OK)
 				{
 					using (ScaleCommsProgress progDlg = new ScaleCommsProgress())
 					{
@@ -984,11 +984,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			
 						switch (progDlg.m_Result)
 						{
-							case SlpScaleCmdStatus.SUCCESS:
-								err = SlpErrCode.NO_ERROR;
+							case SlpScaleCmdStatus.Finished:
+								err = SlpErrCode.OK;
 								break;
-							case SlpScaleCmdStatus.CANCELED:
-								err = SlpErrCode.CLIENT_OPERATION_ABORTED_BY_USER;
+							case SlpScaleCmdStatus.Cancelled:
+								err = SlpErrCode.UserCancel;
 								break;
 							default:
 								err = SlpErrCode.SCALE_ERROR;
@@ -1000,7 +1000,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			}
 			catch (Exception exc)
 			{
-				err = SlpErrCode.SCALE_CONNECTION_FAILED;
+				err = SlpErrCode.ScaleConnectError;
 				SlpClient.m_EventLog.LogException(exc);
 			}
 			finally
@@ -1041,14 +1041,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		
 		private SlpErrCode DoFwUpdateSocket(ArrayList aScales, out string sFwFile)
 		{
-			SlpErrCode err = SlpErrCode.NO_ERROR;
+			SlpErrCode err = SlpErrCode.OK;
 			sFwFile = "";
 			// Popup file dialog box to select firmware update file
 			OpenFileDialog fd = new OpenFileDialog();
 			fd.FileName = "Appl.bin";
 			fd.Filter = "Program files (*.bin)|*.bin|All files (*.*)|*.*";
 			if (fd.ShowDialog() != DialogResult.OK)
-				return SlpErrCode.CLIENT_OPERATION_ABORTED_BY_USER;
+				return SlpErrCode.UserCancel;
 			
 			long length = 0;
 			try 
@@ -1067,7 +1067,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				string sCaption = Resource.ResourceManage.GetString("MsgCaption");
 				MessageBoxButtons buttons = MessageBoxButtons.OK;
 				MessageBox.Show(sMsg, sCaption, buttons, MessageBoxIcon.Warning);
-				return SlpErrCode.CLIENT_OPERATION_ABORTED_BY_USER;
+				return SlpErrCode.UserCancel;
 			}
 
 			sFwFile = fd.FileName;
@@ -1080,14 +1080,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				// Upload firmware update file from Client to the SLP Server temporary file
 				err = m_SlpClient.SendFileToServer(fd.FileName, out uploadFileId);
 				// Update firmware using the update file 
-				if (err == SlpErrCode.NO_ERROR)
+				if (err == SlpErrCode.OK)
 				{
 					SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.FIRMWARE_UPDATE, (int)SlpDataGrpId.UNSPECIFIED_DATA, uploadFileId, uploadFileId);
 					aCmdsToSend.Add(cmd);
 					err = m_SlpClient.RequestScaleOp(aScales, aCmdsToSend, out requestId);
 				}
 				
-				if (err == SlpErrCode.NO_ERROR)
+				if (err == SlpErrCode.OK)
 				{
 					ScaleCommsProgress progDlg = new ScaleCommsProgress();
 					progDlg.m_nRequestId = requestId;
@@ -1096,11 +1096,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		
 					switch (progDlg.m_Result)
 					{
-						case SlpScaleCmdStatus.SUCCESS:
-							err = SlpErrCode.NO_ERROR;
+						case SlpScaleCmdStatus.Finished:
+							err = SlpErrCode.OK;
 							break;
-						case SlpScaleCmdStatus.CANCELED:
-							err = SlpErrCode.CLIENT_OPERATION_ABORTED_BY_USER;
+						case SlpScaleCmdStatus.Cancelled:
+							err = SlpErrCode.UserCancel;
 							break;
 						default:
 							err = SlpErrCode.SCALE_ERROR;
@@ -1113,7 +1113,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			}
 			catch (Exception exc)
 			{
-				err = SlpErrCode.SCALE_CONNECTION_FAILED;
+				err = SlpErrCode.ScaleConnectError;
 				SlpClient.m_EventLog.LogException(exc);
 			}
 
@@ -1126,7 +1126,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		/// </summary>
 		private void DoFwUpdate(System.Collections.ArrayList aScaleSts)
 		{
-			SlpErrCode err = SlpErrCode.NO_ERROR;
+			SlpErrCode err = SlpErrCode.OK;
 			string sFwFile = "";
 			ArrayList aSelectedScales = new ArrayList(); // by Scale ID list
 			ArrayList aSelectedModel = new ArrayList();
@@ -1186,7 +1186,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					{
 						bIsUni7 = true;
 					}
-					else if (sts.m_nModel == SlpScaleModel.UNI7NANO || sts.m_nModel == SlpScaleModel.WM_AI
+					else if (sts.m_nModel == SlpScaleModel.UNI7NANO || sts.m_nModel == SlpScaleModel.WMAI
 								|| sts.m_nModel == SlpScaleModel.NANOAI || sts.m_nModel == SlpScaleModel.WM_AI_NAO
 								|| sts.m_nModel == SlpScaleModel.MICRO2)
 					{
@@ -1230,11 +1230,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				}
 				
 				// A user cancel returns quietly, without the error box below.
-				if (err == SlpErrCode.CLIENT_OPERATION_ABORTED_BY_USER)
+				if (err == SlpErrCode.UserCancel)
 				{
 					return;
 				}
-				else if (err == SlpErrCode.NO_ERROR)
+				else if (err == SlpErrCode.OK)
 				{
 					if (bIsSr2000)
 					{
@@ -1341,11 +1341,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (Exception exc)
 			{
 				SlpClient.m_EventLog.LogException(exc);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SCALE_CONNECTION_FAILED, exc.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.ScaleConnectError, exc.Message);
 			}
 
 			// Show the error messege
-			if (err != SlpErrCode.NO_ERROR)
+			if (err != SlpErrCode.OK)
 			{
 				ClientUtils.ShowErrorMessage(err);
 			}
@@ -1523,7 +1523,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				labelDisplay.Visible = true;
 				labelDisplay.Text = Resource.ResourceManage.GetString("lblDisplay");
 			}
-			else if (sts.m_nModel == SlpScaleModel.UNI7NANO || sts.m_nModel == SlpScaleModel.WM_AI || sts.m_nModel == SlpScaleModel.NANOAI || sts.m_nModel == SlpScaleModel.WM_AI_NAO || sts.m_nModel == SlpScaleModel.MICRO2)
+			else if (sts.m_nModel == SlpScaleModel.UNI7NANO || sts.m_nModel == SlpScaleModel.WMAI || sts.m_nModel == SlpScaleModel.NANOAI || sts.m_nModel == SlpScaleModel.WM_AI_NAO || sts.m_nModel == SlpScaleModel.MICRO2)
 			{
 				panelButton.Visible = true;
 				labelDisplay.Visible = false;
@@ -1626,9 +1626,9 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			ArrayList aCmdsToSend = new ArrayList(); // SlpScaleCmd list to request
 
 			SlpScaleCmd cmd = null;
-			SlpErrCode err = SlpErrCode.NO_ERROR;
-			SlpErrCode complete_err = SlpErrCode.NO_ERROR;
-			SlpScaleCmdStatus status = SlpScaleCmdStatus.INPROCESS;
+			SlpErrCode err = SlpErrCode.OK;
+			SlpErrCode complete_err = SlpErrCode.OK;
+			SlpScaleCmdStatus status = SlpScaleCmdStatus.Executing;
 			int stepsCompleted = 0;
 			Hashtable htParams = new Hashtable();
 			Hashtable htMessages = new Hashtable();
@@ -1641,14 +1641,14 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				cmd = new SlpScaleCmd(SlpScaleOp.GET_FILE_FROM_SCALE, (int)SlpDataGrpId.SR2000_STATUS, 0, 0);
 				aCmdsToSend.Add(cmd);
 
-				if (m_SlpClient.RequestScaleOp(aScales, aCmdsToSend, out reqId) == SlpErrCode.NO_ERROR)
+				if (m_SlpClient.RequestScaleOp(aScales, aCmdsToSend, out reqId) == SlpErrCode.OK)
 				{
 					// Wait for response
 					System.Threading.Thread.Sleep(4 * 1000);
 					SlpTimer timerGetStatus = new SlpTimer(7 * 1000);
 					// UNSPECIFIED is treated like INPROCESS, because the server may not have
 					// recorded the request yet.
-					while (!timerGetStatus.IsTimedOut() && (status == SlpScaleCmdStatus.INPROCESS || status == SlpScaleCmdStatus.UNSPECIFIED))
+					while (!timerGetStatus.IsTimedOut() && (status == SlpScaleCmdStatus.Executing || status == SlpScaleCmdStatus.None))
 					{
 						nSleep++;
 						err = m_SlpClient.GetScaleOpStatus(reqId, out status, out complete_err, out stepsCompleted, out htParams, out htMessages, out htResponse);
@@ -1660,7 +1660,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				// server.
 				RefreshScale();
 
-				if (err == SlpErrCode.NO_ERROR && status == SlpScaleCmdStatus.SUCCESS)
+				if (err == SlpErrCode.OK && status == SlpScaleCmdStatus.Finished)
 					return 0;
 				else
 					return -1;
@@ -1712,8 +1712,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					// Fresh scale settings are fetched so that only the journals are replaced and
 					// other settings made meanwhile are kept. The lock taken by this call is
 					// released after the put below.
-					SlpErrCode err = m_SlpClient.GetSetupObject(SlpSetupType.SCALE_SETTINGS, true, out oRec);
-					if (err != SlpErrCode.NO_ERROR)
+					SlpErrCode err = m_SlpClient.GetSetupObject(SlpSetupType.ScaleSettings, true, out oRec);
+					if (err != SlpErrCode.OK)
 					{
 						ClientUtils.ShowErrorMessage(err);
 						return;
@@ -1739,15 +1739,15 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					}
 
 					// Upate service journal to server
-					m_SlpClient.PutSetupObject(SlpSetupType.SCALE_SETTINGS, scaleSettings);
+					m_SlpClient.PutSetupObject(SlpSetupType.ScaleSettings, scaleSettings);
 					// Release lock
-					m_SlpClient.LockSetupObject(SlpSetupType.SCALE_SETTINGS, false);
+					m_SlpClient.LockSetupObject(SlpSetupType.ScaleSettings, false);
 				}
 			}
 			catch (Exception exc)
 			{
 				SlpClient.m_EventLog.LogException(exc);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SCALE_CONNECTION_FAILED, exc.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.ScaleConnectError, exc.Message);
 			}
 		}
 
@@ -1774,7 +1774,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				aScaleIDs.Add(sts.m_nId);
 
 				List<string> appList;
-				if (DoAppsUpdate(aScaleIDs, out appList) == SlpErrCode.NO_ERROR)
+				if (DoAppsUpdate(aScaleIDs, out appList) == SlpErrCode.OK)
 				{
 					ShowMessage(Resource.ResourceManage.GetString("MsgUpdateAppSuccess"), MessageBoxIcon.Information);
 					UpdateServiceJournalForUpdateApps(aSelectedScales, appList);
@@ -1808,7 +1808,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			if (aSelectedScales.Count > 0)
 			{
 				List<string> appList;
-				if (DoAppsUpdate(aScaleMacs, out appList) == SlpErrCode.NO_ERROR)
+				if (DoAppsUpdate(aScaleMacs, out appList) == SlpErrCode.OK)
 				{
 					ShowMessage(Resource.ResourceManage.GetString("MsgUpdateAppSuccess"), MessageBoxIcon.Information);
 					UpdateServiceJournalForUpdateApps(aSelectedScales, appList);
@@ -1834,7 +1834,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			catch (Exception exc)
 			{
 				SlpClient.m_EventLog.LogException(exc);
-				ClientUtils.ShowErrorMessage(SlpErrCode.SCALE_CONNECTION_FAILED, exc.Message);
+				ClientUtils.ShowErrorMessage(SlpErrCode.ScaleConnectError, exc.Message);
 			}
 			finally
 			{
@@ -1846,7 +1846,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 		private SlpErrCode DoAppsUpdate(ArrayList aScaleIds, out List<string> sAppList)
 		{
-			SlpErrCode err = SlpErrCode.NO_ERROR;
+			SlpErrCode err = SlpErrCode.OK;
 			sAppList = new List<string>();
 
 			// Cancelling the selection dialog leaves an empty list, which is reported as aborted
@@ -1894,7 +1894,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					aCmdsToSend.Add(cmd);
 					err = m_SlpClient.RequestScaleOp(aScaleIds, aCmdsToSend, out requestId);
 
-					if (err == SlpErrCode.NO_ERROR)
+					if (err == SlpErrCode.OK)
 					{
 						using (ScaleCommsProgress progDlg = new ScaleCommsProgress())
 						{
@@ -1905,11 +1905,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 							switch (progDlg.m_Result)
 							{
-								case SlpScaleCmdStatus.SUCCESS:
-									err = SlpErrCode.NO_ERROR;
+								case SlpScaleCmdStatus.Finished:
+									err = SlpErrCode.OK;
 									break;
-								case SlpScaleCmdStatus.CANCELED:
-									err = SlpErrCode.CLIENT_OPERATION_ABORTED_BY_USER;
+								case SlpScaleCmdStatus.Cancelled:
+									err = SlpErrCode.UserCancel;
 									break;
 								default:
 									err = SlpErrCode.SCALE_ERROR;
@@ -1920,13 +1920,13 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				}
 				catch (Exception exc)
 				{
-					err = SlpErrCode.SCALE_CONNECTION_FAILED;
+					err = SlpErrCode.ScaleConnectError;
 					SlpClient.m_EventLog.LogException(exc);
 				}
 			}
 			else
 			{
-				err = SlpErrCode.CLIENT_OPERATION_ABORTED_BY_USER;
+				err = SlpErrCode.UserCancel;
 			}
 
 			return err;

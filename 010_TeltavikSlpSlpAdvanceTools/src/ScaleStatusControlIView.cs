@@ -511,7 +511,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch(Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_PC_UNEXPECTED_ERROR, e.Message);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, e.Message);
             }
             // EndUpdate sits after the try/catch so the list repaints even after a logged error.
             listScaleIcon.EndUpdate();
@@ -1101,7 +1101,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch(Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_PC_UNEXPECTED_ERROR, e.Message);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, e.Message);
             }
             // EnsureVisible must run before EndUpdate so the restored selection is scrolled into
             // view.
@@ -1120,7 +1120,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
         public void GetScaleList(out SlpArrayList tempScaleStsList)
         {
             // Get the list of scale staus information
-            if(m_SlpClient.GetScaleStatusList(out scaleStsList) != SlpErrCode.ERR_OK)
+            if(m_SlpClient.GetScaleStatusList(out scaleStsList) != SlpErrCode.OK)
             {
                 scaleStsList = new SlpArrayList();
                 tempScaleStsList = new SlpArrayList();
@@ -1171,7 +1171,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             }
 
             // Get the list of scale staus information
-            if (errCode != SlpErrCode.ERR_OK)
+            if (errCode != SlpErrCode.OK)
             {
                 scaleStsList = new SlpArrayList();
                 tempScaleStsList = new SlpArrayList();
@@ -1225,7 +1225,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             }
 
             // Get the list of scale staus information
-            if (errCode != SlpErrCode.ERR_OK)
+            if (errCode != SlpErrCode.OK)
             {
                 scaleStsList = new SlpArrayList();
                 tempScaleStsList = new SlpArrayList();
@@ -1383,7 +1383,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             return( m_SysType == SlpScaleModel.MODEL_VARITYGX560CH
                 || m_SysType == SlpScaleModel.MODEL_VARITYGX560MG
                 || m_SysType == SlpScaleModel.MODEL_VARITYGX560ME
-                || m_SysType == SlpScaleModel.MODEL_WPL5000
+                || m_SysType == SlpScaleModel.WPL5000
 				|| m_SysType == SlpScaleModel.MODEL_WC5
                 || m_SysType == SlpScaleModel.MODEL_VARITYGXST
                 || m_SysType == SlpScaleModel.MODEL_8BE4MZ
@@ -1392,7 +1392,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
         private bool IsSrWmEmz(SlpScaleModel m_SysType)
         {
-            return( m_SysType == SlpScaleModel.MODEL_WPL5000
+            return( m_SysType == SlpScaleModel.WPL5000
                     || m_SysType == SlpScaleModel.MODEL_WC5 );
         }
 

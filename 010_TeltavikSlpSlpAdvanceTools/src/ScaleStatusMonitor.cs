@@ -542,7 +542,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     SlpErrCode res;
                     res = m_SlpClient.EnableScales(aScales, bEnable);
                     ((ConfigManager)(ParentForm)).m_bIsTestLink = false;
-                    if (res == SlpErrCode.ERR_NOERROR)
+                    if (res == SlpErrCode.OK)
                     {
                         string sCONLOG = string.Empty;
                         foreach (SlpScaleSts Scale in enabledScaleList)
@@ -572,7 +572,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception error)
             {
                 SlpClient.m_EventLog.LogException(error);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_APPLICATION, error.Message);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, error.Message);
             }
         }
 
@@ -591,7 +591,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception error)
             {
                 SlpClient.m_EventLog.LogException(error);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_APPLICATION, error.Message);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, error.Message);
             }
         }
 
@@ -631,7 +631,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception error)
             {
                 SlpClient.m_EventLog.LogException(error);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_APPLICATION, error.Message);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, error.Message);
             }
 
             // During the first-run phase polling always continues. After it, the setup setting
@@ -663,7 +663,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 // only in that mode as well.
                 SlpApp.theApp.theSetup.m_GeneralSettings.m_brefScaleStatu = checkBox.Checked;
                 SlpApp.theApp.theSetup.m_GeneralSettings.m_nNumRef = (int)numericUpDown.Value;
-                SlpApp.theApp.theSetup.UpdateSetupObject(SlpSetupType.General, SlpApp.theApp.theSetup);
+                SlpApp.theApp.theSetup.UpdateSetupObject(SlpSetupType.GeneralSettings, SlpApp.theApp.theSetup);
             }
 
             m_SlpClient.ClearScaleElog(-1, true, false, true);
@@ -743,7 +743,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception error)
             {
                 SlpClient.m_EventLog.LogException(error);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_APPLICATION, error.Message);
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, error.Message);
             }
         }
 
@@ -828,7 +828,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     // The whole error log list is fetched again for every scale. If the fetch
                     // fails, the columns "# Errors", "Last Error" and error text stay null for
                     // that scale.
-                    if (m_SlpClient.GetScaleElogList(out aScaleElog) == SlpErrCode.ERR_NOERROR)
+                    if (m_SlpClient.GetScaleElogList(out aScaleElog) == SlpErrCode.OK)
                     {
                         SlpScaleElog scaleElog = GetScaleErrorLog(aScaleElog, scaleSts.m_nId);
                         if (scaleElog != null)
@@ -845,9 +845,9 @@ namespace Teltavik.Slp.SlpAdvanceTools
                                 lvItem[i, 6] = lastScaleElogEntry.m_dtLastEvent.ToShortDateString();
                                 // These models report their error text themselves. For other
                                 // models the text is looked up from the numeric error id.
-                                if ((scaleSts.m_nModel == SlpScaleModel.Uni_7) || (scaleSts.m_nModel == SlpScaleModel.Uni_9) ||
-                                    (scaleSts.m_nModel == SlpScaleModel.WM_AI) || (scaleSts.m_nModel == SlpScaleModel.Uni_7_Elite) ||
-                                    (scaleSts.m_nModel == SlpScaleModel.Uni_10) || (scaleSts.m_nModel == SlpScaleModel.WM_Micro))
+                                if ((scaleSts.m_nModel == SlpScaleModel.UNI7) || (scaleSts.m_nModel == SlpScaleModel.UNI9) ||
+                                    (scaleSts.m_nModel == SlpScaleModel.WMAI) || (scaleSts.m_nModel == SlpScaleModel.Uni_7_Elite) ||
+                                    (scaleSts.m_nModel == SlpScaleModel.UNI10) || (scaleSts.m_nModel == SlpScaleModel.WMMICRO))
                                 {
                                     lvItem[i, 7] = lastScaleElogEntry.m_sErrorMsg;
                                 }
@@ -1090,7 +1090,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                             sOldSts = scaleStatusControlIView.GetScaleStatusStr(oldStsId);
                             sSts = scaleStatusControlIView.GetScaleStatusStr(stsId);
                             sWhole = string.Format(ResourceManage.GetString("stringFormat"), scaleSts.m_sAddress, scaleSts.m_nId, sOldSts, sSts);
-                            SlpClient.m_EventLog.LogAppEvent((int)SlpOperatorMessageId.NetworkStatusChanged, sWhole);
+                            SlpClient.m_EventLog.LogAppEvent((int)SlpIViewEvent.StatusChange, sWhole);
                         }
                     }
 
@@ -1103,7 +1103,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                         stsId = scaleStatusControlIView.GetScaleStatusId(scaleSts);
                         sSts = scaleStatusControlIView.GetScaleStatusStr(stsId);
                         sWhole = string.Format(ResourceManage.GetString("stringFormat"), scaleSts.m_sAddress, scaleSts.m_nId, sOldSts, sSts);
-                        SlpClient.m_EventLog.LogAppEvent((int)SlpOperatorMessageId.NetworkStatusChanged, sWhole);
+                        SlpClient.m_EventLog.LogAppEvent((int)SlpIViewEvent.StatusChange, sWhole);
                     }
                 }
 
@@ -1164,15 +1164,15 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
                 // final thing to do - get the scale data!
                 ArrayList aCmds = new ArrayList();
-                SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.DataGet, (int)SlpDataTableId.ScaleConfigData, 0, 0);
+                SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, (int)SlpDataTableId.ScaleConfig, 0, 0);
                 aCmds.Add(cmd);
                 // These models keep part of their configuration in a second table. Both tables are
                 // requested in one command batch, so one progress dialog covers them.
-                if ((scaleSts.m_nModel == SlpScaleModel.Uni_9) || (scaleSts.m_nModel == SlpScaleModel.WM_AI) ||
-                   (scaleSts.m_nModel == SlpScaleModel.Uni_7_Elite) || (scaleSts.m_nModel == SlpScaleModel.Uni_10) ||
-                   (scaleSts.m_nModel == SlpScaleModel.WM_Micro))
+                if ((scaleSts.m_nModel == SlpScaleModel.UNI9) || (scaleSts.m_nModel == SlpScaleModel.WMAI) ||
+                   (scaleSts.m_nModel == SlpScaleModel.Uni_7_Elite) || (scaleSts.m_nModel == SlpScaleModel.UNI10) ||
+                   (scaleSts.m_nModel == SlpScaleModel.WMMICRO))
                 {
-                    cmd = new SlpScaleCmd(SlpScaleOp.DataGet, (int)SlpDataTableId.ScaleConfigData2, 0, 0);
+                    cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, (int)SlpDataTableId.ScaleConfigData2, 0, 0);
                     aCmds.Add(cmd);
                 }
 
@@ -1180,7 +1180,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 int cmdId;
                 SlpErrCode res = m_SlpClient.RequestScaleOp(aScales, aCmds, out cmdId);
 
-                if (res == SlpErrCode.ERR_NOERROR)
+                if (res == SlpErrCode.OK)
                 {
                     // show progress bar
                     using (ScaleCommsProgress progress = new ScaleCommsProgress())
@@ -1190,7 +1190,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                         progress.ShowDialog();
                         // Anything other than CS_DATA_READY, including a cancel, ends the click
                         // without a message, so no dialog is built from stale data.
-                        if (progress.m_Result != SlpScaleCmdStatus.CS_DATA_READY)
+                        if (progress.m_Result != SlpScaleCmdStatus.Finished)
                         {
                             return;
                         }
@@ -1203,7 +1203,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 }
 
                 // get the setup returned
-                if (scaleSts.m_nModel == SlpScaleModel.Uni_7)  // Uni7
+                if (scaleSts.m_nModel == SlpScaleModel.UNI7)  // Uni7
                 {
                     // The two branches differ only in the flag passed through. That flag picks the
                     // Uni3 setup instead of the Uni7 setup.
@@ -1211,7 +1211,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     {
                         res = GetUni7ScaleConfigData(scaleSts, true);
 
-                        if (res == SlpErrCode.ERR_NOERROR)
+                        if (res == SlpErrCode.OK)
                         {
                             using (ScaleUni7ConfigDialog scaleConfigDlg = new ScaleUni7ConfigDialog())
                             {
@@ -1225,7 +1225,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     {
                         res = GetUni7ScaleConfigData(scaleSts, false);
 
-                        if (res == SlpErrCode.ERR_NOERROR)
+                        if (res == SlpErrCode.OK)
                         {
                             using (ScaleUni7ConfigDialog scaleConfigDlg = new ScaleUni7ConfigDialog())
                             {
@@ -1237,20 +1237,20 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     }
 
                 }
-                else if ((scaleSts.m_nModel == SlpScaleModel.Uni_9) || (scaleSts.m_nModel == SlpScaleModel.WM_AI) ||
-                     (scaleSts.m_nModel == SlpScaleModel.Uni_7_Elite) || (scaleSts.m_nModel == SlpScaleModel.Uni_10) ||
-                     (scaleSts.m_nModel == SlpScaleModel.WM_Micro))
+                else if ((scaleSts.m_nModel == SlpScaleModel.UNI9) || (scaleSts.m_nModel == SlpScaleModel.WMAI) ||
+                     (scaleSts.m_nModel == SlpScaleModel.Uni_7_Elite) || (scaleSts.m_nModel == SlpScaleModel.UNI10) ||
+                     (scaleSts.m_nModel == SlpScaleModel.WMMICRO))
                 {
                     // This order matters, because the adjust step reads into m_ScaleNet4Config,
                     // which only GetNet4ScaleConfigData sets. A failure in the first step skips
                     // the adjust step and the dialog.
                     res = GetNet4ScaleConfigData(scaleSts, false);
-                    if (res == SlpErrCode.ERR_NOERROR)
+                    if (res == SlpErrCode.OK)
                     {
                         res = GetNet4ScaleConfigDataAdjust(scaleSts);
                     }
 
-                    if (res == SlpErrCode.ERR_NOERROR)
+                    if (res == SlpErrCode.OK)
                     {
                         using (ScaleNet4ConfigDialog scaleConfigDlg = new ScaleNet4ConfigDialog())
                         {
@@ -1266,7 +1266,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 {
                     res = GetScaleConfigData(scaleSts);
 
-                    if (res == SlpErrCode.ERR_NOERROR)
+                    if (res == SlpErrCode.OK)
                     {
                         using (ScaleConfigDialog scaleConfigDlg = new ScaleConfigDialog())
                         {
@@ -1347,10 +1347,10 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     ArrayList aScales = new ArrayList();
                     aScales.Add(scaleSts.m_nId);
 
-                    if ((SlpClient.m_Setup.m_ScaleSettings.IsScaleOpSupported(SlpScaleOp.DataGet, SlpDataTableId.ScaleConfigData, aScales)) &&
+                    if ((SlpClient.m_Setup.m_ScaleSettings.IsScaleOpSupported(SlpScaleOp.slpScaleOpReceive, SlpDataTableId.ScaleConfig, aScales)) &&
                         (m_SlpClient.IsOperationSupported(SlpOperationId.GetSetupDataset)) &&
-                        SlpApp.theApp.theSetup.IsDataSupported(SlpDataTableId.ScaleConfigData) &&
-                        m_SlpClient.m_UserSettings.m_aDbTablePermissionsView.GetSetting((int)SlpDataTableId.ScaleConfigData))
+                        SlpApp.theApp.theSetup.IsDataSupported(SlpDataTableId.ScaleConfig) &&
+                        m_SlpClient.m_UserSettings.m_aDbTablePermissionsView.GetSetting((int)SlpDataTableId.ScaleConfig))
                     {
                         return true;
                     }
@@ -1443,7 +1443,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
         private SlpErrCode GetUni7ScaleConfigData(SlpScaleSts scaleSts, bool m_bIsUni3)
         {
-            SlpErrCode res = SlpErrCode.ERR_NOERROR;
+            SlpErrCode res = SlpErrCode.OK;
 
             if (scaleSts == null)
             {
@@ -1455,13 +1455,13 @@ namespace Teltavik.Slp.SlpAdvanceTools
             // The scale id is mapped to its configuration data set id, and that id is what
             // identifies the record in ScaleConfigData.
             res = m_SlpClient.GetDataSetId(scaleSts.m_nId, true, out scaleCfgId);
-            if (res != SlpErrCode.ERR_NOERROR)
+            if (res != SlpErrCode.OK)
             {
                 return res;
             }
 
-            res = m_SlpClient.GetAllRecords(SlpDataTableId.ScaleConfigData, null, out aRec);
-            if ((res != SlpErrCode.ERR_NOERROR) || (aRec == null))
+            res = m_SlpClient.GetAllRecords(SlpDataTableId.ScaleConfig, null, out aRec);
+            if ((res != SlpErrCode.OK) || (aRec == null))
             {
                 return res;
             }
@@ -1490,7 +1490,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
                     res = scaleConfig.ConvertFromScale(blobData, blobData.Length, scaleSts.m_nModel);
 
-                    if (res != SlpErrCode.ERR_NOERROR)
+                    if (res != SlpErrCode.OK)
                     {
                         return res;
                     }
@@ -1506,7 +1506,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
         private SlpErrCode GetNet4ScaleConfigDataAdjust(SlpScaleSts scaleSts)
         {
-            SlpErrCode res = SlpErrCode.ERR_NOERROR;
+            SlpErrCode res = SlpErrCode.OK;
 
             if (scaleSts == null)
             {
@@ -1516,7 +1516,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             ArrayList aRec;
 
             res = m_SlpClient.GetAllRecords(SlpDataTableId.ScaleConfigData2, null, out aRec);
-            if ((res != SlpErrCode.ERR_NOERROR) || (aRec == null))
+            if ((res != SlpErrCode.OK) || (aRec == null))
             {
                 return res;
             }
@@ -1543,7 +1543,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
         private SlpErrCode GetNet4ScaleConfigData(SlpScaleSts scaleSts, bool m_bIsUni3)
         {
-            SlpErrCode res = SlpErrCode.ERR_NOERROR;
+            SlpErrCode res = SlpErrCode.OK;
             if (scaleSts == null)
             {
                 return SlpErrCode.ERR_SCALE_CONFIG_DATA_UNSUPPORTED;
@@ -1552,13 +1552,13 @@ namespace Teltavik.Slp.SlpAdvanceTools
             ArrayList aRec;
             int scaleCfgId;
             res = m_SlpClient.GetDataSetId(scaleSts.m_nId, true, out scaleCfgId);
-            if (res != SlpErrCode.ERR_NOERROR)
+            if (res != SlpErrCode.OK)
             {
                 return res;
             }
 
-            res = m_SlpClient.GetAllRecords(SlpDataTableId.ScaleConfigData, null, out aRec);
-            if ((res != SlpErrCode.ERR_NOERROR) || (aRec == null))
+            res = m_SlpClient.GetAllRecords(SlpDataTableId.ScaleConfig, null, out aRec);
+            if ((res != SlpErrCode.OK) || (aRec == null))
             {
                 return res;
             }
@@ -1571,11 +1571,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     byte[] blobData = (byte[])rec[(int)ScaleConfigFieldPosition.ConfigData];
                     // A model that is not listed here keeps the setup from an earlier call,
                     // because the field is not reset.
-                    if (scaleSts.m_nModel == SlpScaleModel.WM_AI)
+                    if (scaleSts.m_nModel == SlpScaleModel.WMAI)
                     {
                         m_ScaleNet4ConfigSetup = SlpApp.theApp.theSetup.m_ScaleConfigWmaiSetup.GetSetupForScale(scaleSts.m_nModel);
                     }
-                    else if (scaleSts.m_nModel == SlpScaleModel.Uni_9)
+                    else if (scaleSts.m_nModel == SlpScaleModel.UNI9)
                     {
                         m_ScaleNet4ConfigSetup = SlpApp.theApp.theSetup.m_ScaleConfigUni9Setup.GetSetupForScale(scaleSts.m_nModel);
 
@@ -1584,11 +1584,11 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     {
                         m_ScaleNet4ConfigSetup = SlpApp.theApp.theSetup.m_ScaleConfigUni8Setup.GetSetupForScale(scaleSts.m_nModel);
                     }
-                    else if (scaleSts.m_nModel == SlpScaleModel.Uni_10)
+                    else if (scaleSts.m_nModel == SlpScaleModel.UNI10)
                     {
                         m_ScaleNet4ConfigSetup = SlpApp.theApp.theSetup.m_ScaleConfigUni10Setup.GetSetupForScale(scaleSts.m_nModel);
                     }
-                    else if (scaleSts.m_nModel == SlpScaleModel.WM_Micro)
+                    else if (scaleSts.m_nModel == SlpScaleModel.WMMICRO)
                     {
                         m_ScaleNet4ConfigSetup = SlpApp.theApp.theSetup.m_ScaleConfigWmMicroSetup.GetSetupForScale(scaleSts.m_nModel);
                     }
@@ -1602,7 +1602,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
                     res = scaleConfig.ConvertFromScale(blobData, blobData.Length, scaleSts.m_nModel);
 
-                    if (res != SlpErrCode.ERR_NOERROR)
+                    if (res != SlpErrCode.OK)
                     {
                         return res;
                     }
@@ -1616,7 +1616,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
         private SlpErrCode GetScaleConfigData(SlpScaleSts scaleSts)
         {
-            SlpErrCode res = SlpErrCode.ERR_NOERROR;
+            SlpErrCode res = SlpErrCode.OK;
 
             // Unlike the Uni7 and Net4 readers, this one reports its own exceptions and returns
             // ERR_APPLICATION. The caller then shows that code as an error too.
@@ -1631,13 +1631,13 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 int scaleCfgId;
 
                 res = m_SlpClient.GetDataSetId(scaleSts.m_nId, true, out scaleCfgId);
-                if (res != SlpErrCode.ERR_NOERROR)
+                if (res != SlpErrCode.OK)
                 {
                     return res;
                 }
 
-                res = m_SlpClient.GetAllRecords(SlpDataTableId.ScaleConfigData, null, out aRec);
-                if ((res != SlpErrCode.ERR_NOERROR) || (aRec == null))
+                res = m_SlpClient.GetAllRecords(SlpDataTableId.ScaleConfig, null, out aRec);
+                if ((res != SlpErrCode.OK) || (aRec == null))
                 {
                     return res;
                 }
@@ -1661,7 +1661,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
                         res = scaleConfig.ConvertFromScale(blobData, blobData.Length, scaleSts.m_nModel);
 
-                        if (res != SlpErrCode.ERR_NOERROR)
+                        if (res != SlpErrCode.OK)
                         {
                             return res;
                         }
@@ -1675,8 +1675,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception error)
             {
                 SlpClient.m_EventLog.LogException(error);
-                ClientUtils.ShowErrorMessage(SlpErrCode.ERR_APPLICATION, error.Message);
-                return SlpErrCode.ERR_APPLICATION;
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, error.Message);
+                return SlpErrCode.InternalSoftError;
             }
         }
 

@@ -450,7 +450,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 // handlers switch on this flag to pick the array to use.
                 field.SetFlag(0, 11);
                 field.m_bIsDisplay = true;
-                field.m_nType = dbType.SMALLINT;
+                field.m_nType = dbType.dbShortInt;
                 SlpFieldValue value1 = new SlpFieldValue();
                 value1.m_nValue = 0;
                 value1.m_sName = "NO PRINT";
@@ -476,7 +476,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				field.m_nSeqNo   = fieldValue.m_nValue;
 				field.SetFlag(0, (int)FieldFlags.FLAGDAILYPRT);
 				field.m_bIsDisplay = true;
-				field.m_nType    = dbType.SMALLINT;
+				field.m_nType    = dbType.dbShortInt;
 				SlpFieldValue value1=new SlpFieldValue();
 				value1.m_nValue = 0;
 				value1.m_sName  = "NO PRINT";
@@ -501,7 +501,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				field.m_nSeqNo   = fieldValue.m_nValue;
 				field.SetFlag(0, (int)FieldFlags.FLAGCUMPRT);
                 field.m_bIsDisplay = true;
-				field.m_nType    = dbType.SMALLINT;
+				field.m_nType    = dbType.dbShortInt;
 				SlpFieldValue value1=new SlpFieldValue();
 				value1.m_nValue = 0;
 				value1.m_sName  = "NO PRINT";
@@ -526,7 +526,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				field.m_nSeqNo   = fieldValue.m_nValue;
 				field.SetFlag(0, (int)FieldFlags.FLAGDATADISTIBUTION);
 				field.m_bIsDisplay = true;
-				field.m_nType    = dbType.SMALLINT;
+				field.m_nType    = dbType.dbShortInt;
 				SlpFieldValue value1=new SlpFieldValue();
 				value1.m_nValue = 0;
 				value1.m_sName  = "NO";
@@ -551,7 +551,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				field.m_nSeqNo   = fieldValue.m_nValue;
 				field.SetFlag(0, (int)FieldFlags.FLAGKEYLOCKSTROKE);
 				field.m_bIsDisplay = true;
-				field.m_nType    = dbType.SMALLINT;
+				field.m_nType    = dbType.dbShortInt;
 				SlpFieldValue value1=new SlpFieldValue();
 				value1.m_nValue = 0;
 				value1.m_sName  = "OFF";
@@ -576,7 +576,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				field.m_nSeqNo   = fieldValue.m_nValue;
 				field.SetFlag(0, (int)FieldFlags.FLAGKEYLOCKFUNC);
 				field.m_bIsDisplay = true;
-				field.m_nType    = dbType.SMALLINT;
+				field.m_nType    = dbType.dbShortInt;
 				SlpFieldValue value1=new SlpFieldValue();
 				value1.m_nValue = 0;
 				value1.m_sName  = "OFF";
@@ -601,7 +601,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				field.m_nSeqNo   = fieldValue.m_nValue;
 				field.SetFlag(0, (int)FieldFlags.FLAGKEYLOCKDISPLAY);
 				field.m_bIsDisplay = true;
-				field.m_nType    = dbType.SMALLINT;
+				field.m_nType    = dbType.dbShortInt;
 				SlpFieldValue value1=new SlpFieldValue();
 				value1.m_nValue = 0;
 				value1.m_sName  = "OFF";
@@ -626,7 +626,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 field.m_nSeqNo = fieldValue.m_nValue;
                 field.SetFlag(0, (int)FieldFlags.FLAGPLUOVERWRITE);
                 field.m_bIsDisplay = true;
-                field.m_nType = dbType.SMALLINT;
+                field.m_nType = dbType.dbShortInt;
                 SlpFieldValue value1 = new SlpFieldValue();
                 value1.m_nValue = 0;
                 value1.m_sName = "NO";
@@ -1547,7 +1547,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
             SlpErrCode err = DoSendToScale(SelScaleDlg.m_SelectScales);
             // Success is logged once for each selected scale that has a matching status entry.
-            if (err == SlpErrCode.RES_OK)
+            if (err == SlpErrCode.OK)
             {
                 string sMessage = ResourceManage.GetString("Uni7ConfigSendCompleted");
                 if (m_ScaleConfig.m_ScaleConfigSetup.m_bIsUserForUni3)
@@ -1567,17 +1567,17 @@ namespace Teltavik.Slp.SlpAdvanceTools
             int iRequestId;
             int iData;
 
-            SlpErrCode err = SlpErrCode.RES_OK;
+            SlpErrCode err = SlpErrCode.OK;
             try
             {
                 // Nothing is sent unless every selected scale supports the send for this table and
                 // the client supports the operation.
-                if (!SlpClient.m_Setup.m_ScaleSettings.IsScaleOpSupported(SlpScaleOp.SND, SlpDataTableId.ScaleConfigUni7, aScales)
+                if (!SlpClient.m_Setup.m_ScaleSettings.IsScaleOpSupported(SlpScaleOp.slpScaleOpSend, SlpDataTableId.ScaleConfigUni7, aScales)
                     || !m_SlpClient.IsOperationSupported(SlpOperationId.CFGUNI7))
-                    return SlpErrCode.RES_NOT_ALLOWED;
+                    return SlpErrCode.OperationNotAllowed;
 
                 if (MessageBox.Show(ResourceManage.GetString("MsgSendConfigDataConfirm"), SlpApp.theApp.sSoftName, MessageBoxButtons.OKCancel) != DialogResult.OK)
-                    return SlpErrCode.RES_CANCELLED;
+                    return SlpErrCode.UserCancel;
 
                 // The config is written to each scale's data set before the send. The first
                 // failure stops the loop and returns that error, so scales later in the list are
@@ -1585,16 +1585,16 @@ namespace Teltavik.Slp.SlpAdvanceTools
                 foreach (int Id in aScales)
                 {
                     err = m_SlpClient.GetDataSetId(Id, true, out iData);
-                    if (err != SlpErrCode.RES_OK)
+                    if (err != SlpErrCode.OK)
                         return err;
 
                     err = m_SlpClient.UpdateUni7ScaleConfigTable(iData, m_ScaleConfig);
-                    if (err != SlpErrCode.RES_OK)
+                    if (err != SlpErrCode.OK)
                         return err;
                 }
 
                 err = m_SlpClient.SendToScale(aScales, SlpDataTableId.ScaleConfigUni7, 1L, 1L, out iRequestId);
-                if (err == SlpErrCode.RES_OK)
+                if (err == SlpErrCode.OK)
                 {
                     ScaleCommsProgress ScaleProgressDlg = new ScaleCommsProgress();
                     ScaleProgressDlg.m_nRequestId = iRequestId;
@@ -1628,8 +1628,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
             catch (Exception e)
             {
                 SlpClient.m_EventLog.LogException(e);
-                ClientUtils.ShowErrorMessage(SlpErrCode.RES_EXCEPTION_ERR, e.Message);
-                err = SlpErrCode.RES_EXCEPTION_ERR;
+                ClientUtils.ShowErrorMessage(SlpErrCode.InternalSoftError, e.Message);
+                err = SlpErrCode.InternalSoftError;
             }
 
             return err;
@@ -1639,7 +1639,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
         {
             SlpArrayList m_ScalesSts;
             SlpErrCode err = m_SlpClient.GetScaleStatusList(out m_ScalesSts);
-            if (err != SlpErrCode.RES_OK)
+            if (err != SlpErrCode.OK)
                 return;
 
             foreach (int id in sScales)

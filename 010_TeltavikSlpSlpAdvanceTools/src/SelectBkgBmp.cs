@@ -327,7 +327,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		private void SelectBkgBmp_Load( object sender, System.EventArgs e )
 		{
 			// Overrides the table ID set in the designer, once the caller has supplied the client.
-			this.selectionList.DataTableId = SlpDataTableId.LOGO;
+			this.selectionList.DataTableId = SlpDataTableId.Logos;
 			this.selectionList.m_SlpClient = m_SlpClient;
 
 			//Init

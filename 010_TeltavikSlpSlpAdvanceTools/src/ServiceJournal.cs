@@ -1357,7 +1357,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			if (m_bModified)
 			{
 				SlpErrCode err = m_SlpClient.UpdateServiceJournal();
-				if (err != SlpErrCode.ERR_OK)
+				if (err != SlpErrCode.OK)
 				{
 					ClientUtils.ShowErrorMessage(err);
 				}

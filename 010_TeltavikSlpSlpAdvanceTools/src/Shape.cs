@@ -555,13 +555,13 @@ namespace Teltavik.Slp.SlpAdvanceTools
 						{
 							switch (labelUnit.m_nOrientation)
 							{
-								case Orientation.Orientation0 :
-								case Orientation.Orientation180 :
+								case Orientation.OrientNormal :
+								case Orientation.Orient180 :
 									g.FillEllipse(Brushes.Black, Width/2, 0, MIN_X, MIN_Y);
 									g.FillEllipse(Brushes.Black, Width/2, Height-MIN_Y, MIN_X, MIN_Y);
 									break;
-								case Orientation.Orientation90 :
-								case Orientation.Orientation270 :
+								case Orientation.Orient90 :
+								case Orientation.Orient270 :
 									g.FillEllipse(Brushes.Black, 0, Height/2, MIN_X, MIN_Y);
 									g.FillEllipse(Brushes.Black, Width-MIN_X, Height/2, MIN_X, MIN_Y);
 									break;
@@ -1062,13 +1062,13 @@ namespace Teltavik.Slp.SlpAdvanceTools
 				{
 					switch (labelUnit.m_nOrientation)
 					{
-						case Orientation.Orientation0 :
-						case Orientation.Orientation180 :
+						case Orientation.OrientNormal :
+						case Orientation.Orient180 :
 							if (Cursor == Cursors.SizeNS)
 								return true;
 							break;
-						case Orientation.Orientation90 :
-						case Orientation.Orientation270 :
+						case Orientation.Orient90 :
+						case Orientation.Orient270 :
 							if (Cursor == Cursors.SizeWE)
 								return true;
 							break;
@@ -1102,16 +1102,16 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			{
 				switch (labelUnit.m_nOrientation)
 				{
-					case Orientation.Orientation0 :
-					case Orientation.Orientation180 :
+					case Orientation.OrientNormal :
+					case Orientation.Orient180 :
 						if (Math.Abs((int)Width/2 - e.X) < MIN_X && Math.Abs(e.Y) < MIN_Y
 							|| Math.Abs((int)Width/2 - e.X) < MIN_X && Math.Abs((int)Height - e.Y) < MIN_Y)
 						{
 							cursor = Cursors.SizeNS;
 						}
 						break;
-					case Orientation.Orientation90 :
-					case Orientation.Orientation270 :
+					case Orientation.Orient90 :
+					case Orientation.Orient270 :
 						if (Math.Abs((int)e.X) < MIN_X && Math.Abs((int)Height/2 - e.Y) < MIN_Y
 							|| Math.Abs((int)Width - e.X) < MIN_X && Math.Abs((int)Height/2 - e.Y) < MIN_Y)
 						{
@@ -1357,8 +1357,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 					{
 						switch (shape.LabelUnit.m_nOrientation)
 						{
-							case Orientation.Orientation0 :
-							case Orientation.Orientation180 :
+							case Orientation.OrientNormal :
+							case Orientation.Orient180 :
 								if (e.KeyCode == Keys.Up && rectMin.Height > MIN_Y)
 								{
 									shape.LabelUnit.m_Rect.Size	=new Size(shape.LabelUnit.m_Rect.Size.Width, shape.LabelUnit.m_Rect.Size.Height + 1);
@@ -1368,8 +1368,8 @@ namespace Teltavik.Slp.SlpAdvanceTools
 									shape.LabelUnit.m_Rect.Size	=new Size(shape.LabelUnit.m_Rect.Size.Width, shape.LabelUnit.m_Rect.Size.Height - 1);
 								}
 								break;
-							case Orientation.Orientation90 :
-							case Orientation.Orientation270 :
+							case Orientation.Orient90 :
+							case Orientation.Orient270 :
 								if (e.KeyCode == Keys.Left && rectMin.Width > nMinHeight*(panelDesign.LabelFormat.m_Grid.m_nZoomY / 100f))
 								{
 									shape.LabelUnit.m_Rect.Size	=new Size(shape.LabelUnit.m_Rect.Size.Width - 1, shape.LabelUnit.m_Rect.Size.Height);

@@ -1,0 +1,8 @@
+// Written for the build: the FTP connect mode ScaleProgramUpdate tags an update command with, named from its callers in 010; the value goes to the scale server with the command.
+namespace Teltavik.Slp.SlpAdvanceTools
+{
+	public enum SlpScaleFtpConnectMode
+	{
+		SLP = 0,
+	}
+}
