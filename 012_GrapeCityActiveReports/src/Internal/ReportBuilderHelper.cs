@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Internal
 		/// The report must not be null; only the subreport info tolerates missing parts, and the
 		/// other accesses throw.
 		/// </summary>
-		public static GrapeCity.Enterprise.Data.DataEngine.Def.Report BuildReport(PageReport report, ReportStore reportStore = null)
+		public static GrapeCity.Enterprise.Data.DataEngine.Definitions.Report BuildReport(PageReport report, ReportStore reportStore = null)
 		{
 			SubreportsInfo subreportsInfo = report?.Document?.Data?.Subreports;
 			// A store is created from the report itself when the caller passes none.

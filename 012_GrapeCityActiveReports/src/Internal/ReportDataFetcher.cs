@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Rendering.Subreports;
 using GrapeCity.ActiveReports.ReportsCore.DataBuilder;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using Report = GrapeCity.ActiveReports.PageReportModel.Report;
 
 namespace GrapeCity.ActiveReports.Internal

@@ -1,4 +1,4 @@
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.DataEngine.Exceptions;
 using GrapeCity.ActiveReports.Core.Rendering.Data;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
@@ -15,7 +15,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
     /// Builds the data-engine report definition for a page report, creating a report store from the
     /// report's own locator when none is passed.
     /// </summary>
-    public static GrapeCity.Enterprise.Data.DataEngine.Def.Report Of(PageReport report, ReportStore reportStore = null)
+    public static GrapeCity.Enterprise.Data.DataEngine.Definitions.Report Of(PageReport report, ReportStore reportStore = null)
     {
       var subreportsInfo = report?.Document?.Data?.Subreports;
       // Unlike the subreport lookup above, this dereferences report directly, so a null report
