@@ -599,7 +599,7 @@ namespace SlpServerHost
 				{
 					int nRequestId;
 					ArrayList aCmd = new ArrayList();
-					SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.op_Ping,0,0,0);
+					SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSendNonDb,0,0,0);
 					aCmd.Add(cmd);
 					m_SlpClient.RequestScaleOp(aScale,aCmd,out  nRequestId);
 				}
