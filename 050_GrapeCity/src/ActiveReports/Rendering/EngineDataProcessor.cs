@@ -15,7 +15,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
-using Report = GrapeCity.Enterprise.Data.DataEngine.Def.Report;
+using Report = GrapeCity.Enterprise.Data.DataEngine.Definitions.Report;
 using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
 
 namespace GrapeCity.ActiveReports.Rendering

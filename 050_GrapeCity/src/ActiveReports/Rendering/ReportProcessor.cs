@@ -18,7 +18,7 @@ using GrapeCity.ActiveReports.Rendering.Tree.Aggregates;
 using GrapeCity.ActiveReports.ReportsCore.DataBuilder;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing.RecordsTree;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using System;
 using System.Collections;
@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Rendering
         private ReportRenderingContext _parentRenderingContext;
         private ReportStore _reportStore;
         private SubreportService _subreportService;
-        private GrapeCity.Enterprise.Data.DataEngine.Def.Report _dataDef;
+        private GrapeCity.Enterprise.Data.DataEngine.Definitions.Report _dataDef;
         private ResourceLocator _resourceLocator;
         private readonly IServiceProvider _services;
         private readonly DataTreeBuilderConfig _dataTreeBuilderConfig;

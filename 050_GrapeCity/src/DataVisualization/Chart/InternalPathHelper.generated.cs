@@ -64,8 +64,8 @@ namespace GrapeCity.DataVisualization.Chart
                 if (command is IMoveToPathCommand)
                 {
                     var moveTo = command as IMoveToPathCommand;
-                    x0 = moveTo.x;
-                    y0 = moveTo.y;
+                    x0 = moveTo.TargetX;
+                    y0 = moveTo.TargetY;
                     xi = x0;
                     yi = y0;
                 }
@@ -74,19 +74,19 @@ namespace GrapeCity.DataVisualization.Chart
                     var lineTo = command as ILineToPathCommand;
                     if (isStroke)
                     {
-                        if (this.containLineStroke(xi, yi, lineTo.x, lineTo.y, lineWidth, x, y))
+                        if (this.containLineStroke(xi, yi, lineTo.TargetX, lineTo.TargetY, lineWidth, x, y))
                         {
                             return true;
                         }
                     }
                     else
                     {
-                        var lineWinding = this.windingLine(xi, yi, lineTo.x, lineTo.y, x, y);
+                        var lineWinding = this.windingLine(xi, yi, lineTo.TargetX, lineTo.TargetY, x, y);
                         // NaN windings are dropped, while the on-edge infinity passes.
                         winding += Functions.isNaN(lineWinding) ? 0 : lineWinding;
                     }
-                    xi = lineTo.x;
-                    yi = lineTo.y;
+                    xi = lineTo.TargetX;
+                    yi = lineTo.TargetY;
                 }
                 else if (command is ICurveToPathCommand)
                 {
@@ -111,18 +111,18 @@ namespace GrapeCity.DataVisualization.Chart
                     var quadraticTo = command as IQuadraticCurveToPathCommand;
                     if (isStroke)
                     {
-                        if (this.containQuadraticStroke(xi, yi, quadraticTo.cpx, quadraticTo.cpy, quadraticTo.x, quadraticTo.y, lineWidth, x, y))
+                        if (this.containQuadraticStroke(xi, yi, quadraticTo.ControlPointX, quadraticTo.ControlPointY, quadraticTo.EndPointX, quadraticTo.EndPointY, lineWidth, x, y))
                         {
                             return true;
                         }
                     }
                     else
                     {
-                        var quadraticWinding = this.windingQuadratic(xi, yi, quadraticTo.cpx, quadraticTo.cpy, quadraticTo.x, quadraticTo.y, x, y);
+                        var quadraticWinding = this.windingQuadratic(xi, yi, quadraticTo.ControlPointX, quadraticTo.ControlPointY, quadraticTo.EndPointX, quadraticTo.EndPointY, x, y);
                         winding += Functions.isNaN(quadraticWinding) ? 0 : quadraticWinding;
                     }
-                    xi = quadraticTo.x;
-                    yi = quadraticTo.y;
+                    xi = quadraticTo.EndPointX;
+                    yi = quadraticTo.EndPointY;
                 }
                 else if (command is ISvgArcPathCommand)
                 {

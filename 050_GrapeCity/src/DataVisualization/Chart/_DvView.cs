@@ -159,10 +159,10 @@ namespace GrapeCity.DataVisualization.Chart
                 var pair = _headerView._measure(render, new Size(rectangle.width, rectangle.height));
 
                 var bounds = new Rect(
-                            restRect.left + (restRect.width - pair._size.width) / 2,
+                            restRect.left + (restRect.width - pair.Size.width) / 2,
                             restRect.top,
-                            pair._size.width,
-                            pair._size.height);
+                            pair.Size.width,
+                            pair.Size.height);
 
                 _headerView._layout(render, bounds, context);
 
@@ -187,7 +187,7 @@ namespace GrapeCity.DataVisualization.Chart
                         // on 400px gives 200px.
                         if (_NativeExtension._equalWithEnum(footerWidth.value, HeaderFooterWidthOptionType.Auto))
                         {
-                            footerMaxWidth = pair._size.width;
+                            footerMaxWidth = pair.Size.width;
                         }
                     }
                     else if (footerWidth.type == ValueOptionType.Pixel)
@@ -226,35 +226,35 @@ namespace GrapeCity.DataVisualization.Chart
                     {
                         maxHeight = footerMaxHeight.value;
                     }
-                    if (pair._size.height > maxHeight)
+                    if (pair.Size.height > maxHeight)
                     {
-                        pair._size.height = maxHeight;
+                        pair.Size.height = maxHeight;
                     }
                 }
                 else if (footerHeight != null)
                 {
                     if (footerHeight.type == ValueOptionType.Percentage)
                     {
-                        pair._size.height = footerHeight.value * rectangle.height;
+                        pair.Size.height = footerHeight.value * rectangle.height;
                     }
                     else if (footerHeight.type == ValueOptionType.Pixel)
                     {
-                        pair._size.height = footerHeight.value;
+                        pair.Size.height = footerHeight.value;
                     }
                 }
 
                 // Final clamp so the footer never overlaps the header area, even when a fixed
                 // pixel height exceeds what is left.
-                if (pair._size.height > restRect.height)
+                if (pair.Size.height > restRect.height)
                 {
-                    pair._size.height = restRect.height;
+                    pair.Size.height = restRect.height;
                 }
 
                 // The footer sits at the bottom of the remaining area, and only its height is
                 // taken from the space passed to the plot areas.
-                _footerView._layout(render, new Rect(footerRect.left, restRect.bottom - pair._size.height, footerRect.width, pair._size.height), context);
+                _footerView._layout(render, new Rect(footerRect.left, restRect.bottom - pair.Size.height, footerRect.width, pair.Size.height), context);
 
-                restRect.height -= pair._size.height;
+                restRect.height -= pair.Size.height;
             }
 
             {
@@ -337,7 +337,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             // Fill starts as none so a view with no background configured draws no fill; the
             // dedicated backgroundColor option overrides the style's background.
-            _StyleUtility._applyFill(render, _CssColor._none());
+            _StyleUtility._applyFill(render, _CssColor.NoneColor());
             _OptionUtility._applyFillOption(render, _definition._dvConfigOption.style.backgroundColor);
             _OptionUtility._applyFillOption(render, _definition._dvConfigOption.backgroundColor);
         }

@@ -218,7 +218,7 @@ namespace GrapeCity.DataVisualization.TypeScript
      */
     public static int indexOf<T>(this T[] array, T item, int index)
     {
-      return Array.IndexOf<T>(array, item, index);
+      return System.Array.IndexOf<T>(array, item, index);
     }
 
     /**
@@ -606,17 +606,17 @@ namespace GrapeCity.DataVisualization.TypeScript
       {
         // A negative begin counts back from the end; on a list of 5, begin -2 becomes 3 and begin
         // -9 clamps to 0.
-        begin = Math.Max(0, arr.Count + begin);
+        begin = System.Math.Max(0, arr.Count + begin);
       }
-      begin = Math.Min(begin, arr.Count);
+      begin = System.Math.Min(begin, arr.Count);
       if (end < 0)
       {
-        end = Math.Max(0, arr.Count + end);
+        end = System.Math.Max(0, arr.Count + end);
       }
-      end = Math.Min(end, arr.Count);
+      end = System.Math.Min(end, arr.Count);
       // The Math.Max guard turns a crossed range into an empty list instead of letting GetRange
       // throw; for example, begin 3 and end 1 on a list of 5 yields zero items.
-      return arr.GetRange(begin, Math.Max(0, end - begin));
+      return arr.GetRange(begin, System.Math.Max(0, end - begin));
     }
 
     /**
@@ -692,6 +692,50 @@ namespace GrapeCity.DataVisualization.TypeScript
       return list;
     }
 
+    /// <summary>
+    /// Orders two elements by the sign of a JavaScript style compare function; NaN counts as
+    /// equal.
+    /// </summary>
+    private sealed class SortComparer<T> : IComparer<T>
+    {
+      private readonly Func<T, T, double> fn;
+
+      public SortComparer(Func<T, T, double> fn)
+      {
+        this.fn = fn;
+      }
+
+      public SortComparer(Comparison<T> comparison)
+      {
+        this.fn = (a, b) => comparison(a, b);
+      }
+
+      public int Compare(T x, T y)
+      {
+        var r = this.fn(x, y);
+        return r < 0 ? -1 : (r > 0 ? 1 : 0);
+      }
+    }
+
+    /// <summary>
+    /// Text of each element as Array::join writes it: null gives an empty string, booleans are
+    /// lower case and numbers use the invariant culture.
+    /// </summary>
+    private static IEnumerable<string> ToStrings<T>(List<T> list)
+    {
+      foreach (var item in list)
+      {
+        if (item == null)
+          yield return "";
+        else if (item is bool b)
+          yield return b ? "true" : "false";
+        else if (item is IFormattable f)
+          yield return f.ToString(null, System.Globalization.CultureInfo.InvariantCulture);
+        else
+          yield return item.ToString();
+      }
+    }
+
     /**
      * Mimics Array::sort.
      */
@@ -730,9 +774,9 @@ namespace GrapeCity.DataVisualization.TypeScript
       }
       if (index < 0)
       {
-        index = Math.Max(0, arr.Count + index);
+        index = System.Math.Max(0, arr.Count + index);
       }
-      index = Math.Min(index, arr.Count);
+      index = System.Math.Min(index, arr.Count);
       if (deleteCount.HasValue)
       {
         n = deleteCount.Value;
@@ -743,7 +787,7 @@ namespace GrapeCity.DataVisualization.TypeScript
       }
       // The delete count is clamped to what remains after index, so a missing or oversized count
       // removes the whole tail; for example, start 2 with count 10 on 5 items removes 3.
-      n = Math.Max(0, Math.Min(n, arr.Count - index));
+      n = System.Math.Max(0, System.Math.Min(n, arr.Count - index));
 
       // The removed range is copied before RemoveRange, and the new items are inserted at the same
       // clamped index, so the returned list holds exactly the deleted items.

@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 	using GrapeCity.ActiveReports.Core.Rendering;
 	using GrapeCity.ActiveReports.Core.Rendering.Expressions;
 	using GrapeCity.ActiveReports.Core.Rendering.Internal;
-	using GrapeCity.Enterprise.Data.DataEngine.Def;
+	using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 	using GrapeCity.Enterprise.Data.Expressions;
 	using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 	using Action = GrapeCity.ActiveReports.PageReportModel.Action;

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using GrapeCity.ActiveReports.Rendering.RenderingTree;
 using GrapeCity.ActiveReports.Rendering.RenderingTree.Programs;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.DataEngine.Graph.Lazy;
 using System;
 using System.Collections.Generic;

@@ -1,4 +1,4 @@
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.DataEngine.Graph.Lazy;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.Extensibility.Rendering;

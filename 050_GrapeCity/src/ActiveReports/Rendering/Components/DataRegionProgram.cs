@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
-using Content = GrapeCity.Enterprise.Data.DataEngine.Def.Content;
+using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
 
 namespace GrapeCity.ActiveReports.Rendering.Components
 {

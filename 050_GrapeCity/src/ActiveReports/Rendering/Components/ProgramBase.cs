@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.Expressions;
 using GrapeCity.ActiveReports.Annotations;
-using Content = GrapeCity.Enterprise.Data.DataEngine.Def.Content;
+using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;

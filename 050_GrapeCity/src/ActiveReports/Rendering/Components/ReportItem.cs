@@ -336,7 +336,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 		/// Without a data scope the null scope is returned, so callers need no null check.
 		/// </summary>
 		DataTree<object>.Scope IDataScopeInternal.Scope => DataScope == null ? DataTree<object>.Scope.Null : DataScope.Scope;
-		GrapeCity.Enterprise.Data.DataEngine.Def.Content IDataScopeInternal.DataContent => DataScope == null ? GrapeCity.Enterprise.Data.DataEngine.Def.Content.Empty : DataScope.DataContent;
+		GrapeCity.Enterprise.Data.DataEngine.Definitions.Content IDataScopeInternal.DataContent => DataScope == null ? GrapeCity.Enterprise.Data.DataEngine.Definitions.Content.Empty : DataScope.DataContent;
 		/// <summary>
 		/// These members forward to DataScope directly and need a non-null data scope.
 		/// </summary>

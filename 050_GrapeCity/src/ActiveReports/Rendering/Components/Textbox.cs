@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using GrapeCity.ActiveReports.Rendering.Data;
 using GrapeCity.ActiveReports.Rendering.RenderingTree.Components.Interfaces;
 using GrapeCity.Enterprise.Data.DataEngine;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
@@ -392,7 +392,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 
             public DataTree<object>.Scope Scope => ((IDataScopeInternal)_tb).Scope;
 
-            public GrapeCity.Enterprise.Data.DataEngine.Def.Content DataContent => ((IDataScopeInternal)_tb).DataContent;
+            public GrapeCity.Enterprise.Data.DataEngine.Definitions.Content DataContent => ((IDataScopeInternal)_tb).DataContent;
 
             public object GetFieldValue(int index) => ((IDataScopeInternal)_tb).GetFieldValue(index);
 

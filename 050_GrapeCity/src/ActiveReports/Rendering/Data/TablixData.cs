@@ -18,9 +18,9 @@ namespace GrapeCity.ActiveReports.Rendering.Data;
 /// </summary>
 public sealed class TablixData : DataScopeBase, GrapeCity.ActiveReports.Core.Rendering.Internal.IDataScopeEvaluator, IDataScopeInternal, IDataScope, GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService
 {
-	private delegate int IndexFn(GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember member);
+	private delegate int IndexFn(GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember member);
 
-	public GrapeCity.Enterprise.Data.DataEngine.Def.Tablix Definition { get; private set; }
+	public GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix Definition { get; private set; }
 
 	public GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Tablix Data { get; private set; }
 
@@ -46,13 +46,13 @@ public sealed class TablixData : DataScopeBase, GrapeCity.ActiveReports.Core.Ren
 		}
 	}
 
-	public TablixData(GrapeCity.Enterprise.Data.DataEngine.Def.Tablix def, GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Tablix data, GrapeCity.ActiveReports.Core.Rendering.IEvaluationContext evaluationContext, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope parent)
+	public TablixData(GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix def, GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Tablix data, GrapeCity.ActiveReports.Core.Rendering.IEvaluationContext evaluationContext, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope parent)
 		: this(def, data, evaluationContext, parent, null)
 	{
 	}
 
-	public TablixData(GrapeCity.Enterprise.Data.DataEngine.Def.Tablix def, GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Tablix data, GrapeCity.ActiveReports.Core.Rendering.IEvaluationContext evaluationContext, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope parent, ScopeKey? scopeKey)
-		: base(((GrapeCity.Enterprise.Data.DataEngine.Def.Region)def).Content, ((GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.DataRegion)data).Scope, evaluationContext, new GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope[1] { parent }, null, scopeKey)
+	public TablixData(GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix def, GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Tablix data, GrapeCity.ActiveReports.Core.Rendering.IEvaluationContext evaluationContext, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope parent, ScopeKey? scopeKey)
+		: base(((GrapeCity.Enterprise.Data.DataEngine.Definitions.Region)def).Content, ((GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.DataRegion)data).Scope, evaluationContext, new GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope[1] { parent }, null, scopeKey)
 	{
 		Definition = def;
 		Data = data;
@@ -62,7 +62,7 @@ public sealed class TablixData : DataScopeBase, GrapeCity.ActiveReports.Core.Ren
 		ColumnMembers = CreateMembers(Definition.ColumnMembers, Data.ColumnMembers, MakeIndexFn(Definition.ColumnMembers)).ToLazyItemCollection();
 		// The corner uses the region's own content and scope with this tablix as parent. Unlike
 		// the body cells, it is not tied to any member.
-		Corner = new GrapeCity.ActiveReports.Core.Rendering.Internal.RegionScope(((GrapeCity.Enterprise.Data.DataEngine.Def.Region)Definition).Content, ((GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.DataRegion)data).Scope, evaluationContext, new GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope[1] { this });
+		Corner = new GrapeCity.ActiveReports.Core.Rendering.Internal.RegionScope(((GrapeCity.Enterprise.Data.DataEngine.Definitions.Region)Definition).Content, ((GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.DataRegion)data).Scope, evaluationContext, new GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope[1] { this });
 	}
 
 	/// <summary>
@@ -94,7 +94,7 @@ public sealed class TablixData : DataScopeBase, GrapeCity.ActiveReports.Core.Ren
 		// Definition cells are indexed by leaf position in the definition tree, while data cells
 		// are indexed by the data member Id. The two can differ once groups expand into several
 		// instances.
-		GrapeCity.Enterprise.Data.DataEngine.Def.Content content = Definition.Body[rowMember.DefIndex].Cells[columnMember.DefIndex];
+		GrapeCity.Enterprise.Data.DataEngine.Definitions.Content content = Definition.Body[rowMember.DefIndex].Cells[columnMember.DefIndex];
 		GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Scope scope = Data.Body[rowMember.Data.Id].Cells[columnMember.Data.Id];
 		// The cell has two parents, row then column, but it evaluates with the row member's
 		// context.
@@ -102,37 +102,37 @@ public sealed class TablixData : DataScopeBase, GrapeCity.ActiveReports.Core.Ren
 		return new GrapeCity.ActiveReports.Core.Rendering.Internal.RegionScope(content, scope, rowMember.EvaluationContext, parents);
 	}
 
-	private IEnumerable<TablixDataMember> CreateMembers(IEnumerable<GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember> defs, IEnumerable<TablixMember> members, IndexFn idx)
+	private IEnumerable<TablixDataMember> CreateMembers(IEnumerable<GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember> defs, IEnumerable<TablixMember> members, IndexFn idx)
 	{
 		// Pairs definition members with data members in order. Each child receives a factory so
 		// that its own children are created lazily from it.
-		return defs.ZipEx(members, (GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember t, TablixMember m) => new TablixDataMember(t, m, idx(t), this, base.EvaluationContext, (TablixDataMember p) => CreateMembers(p, idx)));
+		return defs.ZipEx(members, (GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember t, TablixMember m) => new TablixDataMember(t, m, idx(t), this, base.EvaluationContext, (TablixDataMember p) => CreateMembers(p, idx)));
 	}
 
 	private IEnumerable<TablixDataMember> CreateMembers(TablixDataMember parent, IndexFn leafIdx)
 	{
-		GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember memberDef = parent.Definition;
+		GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember memberDef = parent.Definition;
 		// A collection member's data instances all share the parent's definition and leaf index,
 		// so each instance reuses them.
 		if (parent.IsCollection)
 		{
 			return parent.Data.Members.Select((TablixMember m) => new TablixDataMember(memberDef, m, parent.DefIndex, parent, base.EvaluationContext, (TablixDataMember p) => CreateMembers(p, leafIdx)));
 		}
-		return memberDef.Members.ZipEx(parent.Data.Members, (GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember t, TablixMember m) => new TablixDataMember(t, m, leafIdx(t), parent, base.EvaluationContext, (TablixDataMember p) => CreateMembers(p, leafIdx)));
+		return memberDef.Members.ZipEx(parent.Data.Members, (GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember t, TablixMember m) => new TablixDataMember(t, m, leafIdx(t), parent, base.EvaluationContext, (TablixDataMember p) => CreateMembers(p, leafIdx)));
 	}
 
-	private static IndexFn MakeIndexFn(GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember[] members)
+	private static IndexFn MakeIndexFn(GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember[] members)
 	{
 		// Numbers leaf members in depth-first order. For example, leaves A, B1, B2 under a header
 		// map to 0, 1 and 2. Lookup goes by reference, so two equal but distinct definitions keep
 		// separate indexes.
-		Dictionary<GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember, int> map = members.CollectLeafNodes((GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember member) => TablixExtensions2.IsLeaf(member), (GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember member) => member.Members, false).Select((GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember member, int i) => new
+		Dictionary<GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember, int> map = members.CollectLeafNodes((GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember member) => TablixExtensions2.IsLeaf(member), (GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember member) => member.Members, false).Select((GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember member, int i) => new
 			{
 				member,
 				i
-			}).ToDictionary(x => x.member, x => x.i, new ObjectRefComparer<GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember>());
+			}).ToDictionary(x => x.member, x => x.i, new ObjectRefComparer<GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember>());
 		// Non-leaf members get -1. Such an index must never reach GetCell, because body arrays
 		// cannot take it.
-		return (GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember member) => (!TablixExtensions2.IsLeaf(member)) ? (-1) : map[member];
+		return (GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember member) => (!TablixExtensions2.IsLeaf(member)) ? (-1) : map[member];
 	}
 }

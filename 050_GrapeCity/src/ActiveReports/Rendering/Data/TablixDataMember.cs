@@ -32,7 +32,7 @@ public sealed class TablixDataMember : DataScopeBase
 
 	public int DefIndex { get; private set; }
 
-	public GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember Definition { get; private set; }
+	public GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember Definition { get; private set; }
 
 	public GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.TablixMember Data { get; private set; }
 
@@ -44,8 +44,8 @@ public sealed class TablixDataMember : DataScopeBase
 
 	public GrapeCity.ActiveReports.Extensibility.Rendering.Components.IItemCollection<TablixDataMember> Members { get; private set; }
 
-	public TablixDataMember(GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember def, TablixMember data, int defIndex, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope parent, GrapeCity.ActiveReports.Core.Rendering.IEvaluationContext evalContext, Func<TablixDataMember, IEnumerable<TablixDataMember>> createChildren)
-		: base(def.Header ?? GrapeCity.Enterprise.Data.DataEngine.Def.Content.Empty, data.Header ?? GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Scope.Null, evalContext, new GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope[1] { parent })
+	public TablixDataMember(GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember def, TablixMember data, int defIndex, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope parent, GrapeCity.ActiveReports.Core.Rendering.IEvaluationContext evalContext, Func<TablixDataMember, IEnumerable<TablixDataMember>> createChildren)
+		: base(def.Header ?? GrapeCity.Enterprise.Data.DataEngine.Definitions.Content.Empty, data.Header ?? GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Scope.Null, evalContext, new GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope[1] { parent })
 	{
 		Definition = def;
 		Data = data;

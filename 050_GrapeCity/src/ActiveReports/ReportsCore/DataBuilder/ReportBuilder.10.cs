@@ -1,12 +1,12 @@
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using TablixMember = GrapeCity.ActiveReports.PageReportModel.TablixMember;
-using DataTablixMember = GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember;
+using DataTablixMember = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {

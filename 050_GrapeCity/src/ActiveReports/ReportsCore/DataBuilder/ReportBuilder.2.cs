@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
@@ -117,20 +117,20 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 		{
 			switch (op)
 			{
-				case AR.FilterOperator.Equal: return GrapeCity.Enterprise.Data.DataEngine.Def.FilterOperator.Equal;
-				case AR.FilterOperator.Like: return GrapeCity.Enterprise.Data.DataEngine.Def.FilterOperator.Like;
-				case AR.FilterOperator.NotEqual: return GrapeCity.Enterprise.Data.DataEngine.Def.FilterOperator.NotEqual;
-				case AR.FilterOperator.GreaterThan: return GrapeCity.Enterprise.Data.DataEngine.Def.FilterOperator.GreaterThan;
+				case AR.FilterOperator.Equal: return GrapeCity.Enterprise.Data.DataEngine.Definitions.FilterOperator.Equal;
+				case AR.FilterOperator.Like: return GrapeCity.Enterprise.Data.DataEngine.Definitions.FilterOperator.Like;
+				case AR.FilterOperator.NotEqual: return GrapeCity.Enterprise.Data.DataEngine.Definitions.FilterOperator.NotEqual;
+				case AR.FilterOperator.GreaterThan: return GrapeCity.Enterprise.Data.DataEngine.Definitions.FilterOperator.GreaterThan;
 				case AR.FilterOperator.GreaterThanOrEqual:
-					return GrapeCity.Enterprise.Data.DataEngine.Def.FilterOperator.GreaterThanOrEqual;
-				case AR.FilterOperator.LessThan: return GrapeCity.Enterprise.Data.DataEngine.Def.FilterOperator.LessThan;
-				case AR.FilterOperator.LessThanOrEqual: return GrapeCity.Enterprise.Data.DataEngine.Def.FilterOperator.LessThanOrEqual;
-				case AR.FilterOperator.TopN: return GrapeCity.Enterprise.Data.DataEngine.Def.FilterOperator.TopN;
-				case AR.FilterOperator.BottomN: return GrapeCity.Enterprise.Data.DataEngine.Def.FilterOperator.BottomN;
-				case AR.FilterOperator.TopPercent: return GrapeCity.Enterprise.Data.DataEngine.Def.FilterOperator.TopPercent;
-				case AR.FilterOperator.BottomPercent: return GrapeCity.Enterprise.Data.DataEngine.Def.FilterOperator.BottomPercent;
-				case AR.FilterOperator.In: return GrapeCity.Enterprise.Data.DataEngine.Def.FilterOperator.In;
-				case AR.FilterOperator.Between: return GrapeCity.Enterprise.Data.DataEngine.Def.FilterOperator.Between;
+					return GrapeCity.Enterprise.Data.DataEngine.Definitions.FilterOperator.GreaterThanOrEqual;
+				case AR.FilterOperator.LessThan: return GrapeCity.Enterprise.Data.DataEngine.Definitions.FilterOperator.LessThan;
+				case AR.FilterOperator.LessThanOrEqual: return GrapeCity.Enterprise.Data.DataEngine.Definitions.FilterOperator.LessThanOrEqual;
+				case AR.FilterOperator.TopN: return GrapeCity.Enterprise.Data.DataEngine.Definitions.FilterOperator.TopN;
+				case AR.FilterOperator.BottomN: return GrapeCity.Enterprise.Data.DataEngine.Definitions.FilterOperator.BottomN;
+				case AR.FilterOperator.TopPercent: return GrapeCity.Enterprise.Data.DataEngine.Definitions.FilterOperator.TopPercent;
+				case AR.FilterOperator.BottomPercent: return GrapeCity.Enterprise.Data.DataEngine.Definitions.FilterOperator.BottomPercent;
+				case AR.FilterOperator.In: return GrapeCity.Enterprise.Data.DataEngine.Definitions.FilterOperator.In;
+				case AR.FilterOperator.Between: return GrapeCity.Enterprise.Data.DataEngine.Definitions.FilterOperator.Between;
 				// Any operator not listed throws, so adding an operator to the model requires a
 				// case here.
 				default: throw new ArgumentOutOfRangeException("op");

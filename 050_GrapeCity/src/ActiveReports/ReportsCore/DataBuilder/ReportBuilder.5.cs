@@ -7,11 +7,11 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Expressions;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
-using Def = GrapeCity.Enterprise.Data.DataEngine.Def;
-using TablixMember = GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember;
-using TablixRow = GrapeCity.Enterprise.Data.DataEngine.Def.TablixRow;
+using Def = GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using TablixMember = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember;
+using TablixRow = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {

@@ -8,13 +8,13 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Subreports;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
-using Content = GrapeCity.Enterprise.Data.DataEngine.Def.Content;
+using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using IExpressionEvaluatorService = GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService;
-using Region = GrapeCity.Enterprise.Data.DataEngine.Def.Region;
-using Tablix = GrapeCity.Enterprise.Data.DataEngine.Def.Tablix;
-using TablixMember = GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember;
-using TablixRow = GrapeCity.Enterprise.Data.DataEngine.Def.TablixRow;
+using Region = GrapeCity.Enterprise.Data.DataEngine.Definitions.Region;
+using Tablix = GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix;
+using TablixMember = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember;
+using TablixRow = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {

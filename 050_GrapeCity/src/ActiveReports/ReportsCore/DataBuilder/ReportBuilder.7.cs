@@ -2,15 +2,15 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
-using Content = GrapeCity.Enterprise.Data.DataEngine.Def.Content;
+using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
 using Filter = GrapeCity.ActiveReports.PageReportModel.Filter;
-using List = GrapeCity.Enterprise.Data.DataEngine.Def.List;
-using Region = GrapeCity.Enterprise.Data.DataEngine.Def.Region;
-using Tablix = GrapeCity.Enterprise.Data.DataEngine.Def.Tablix;
-using TablixRow = GrapeCity.Enterprise.Data.DataEngine.Def.TablixRow;
+using List = GrapeCity.Enterprise.Data.DataEngine.Definitions.List;
+using Region = GrapeCity.Enterprise.Data.DataEngine.Definitions.Region;
+using Tablix = GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix;
+using TablixRow = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow;
 using static GrapeCity.ActiveReports.Core.Rendering.Internal.EnumerableExtensions2;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder

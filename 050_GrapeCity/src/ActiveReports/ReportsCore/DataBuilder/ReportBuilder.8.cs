@@ -10,11 +10,11 @@ using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.Enterprise.Data.DataEngine;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 using Container = GrapeCity.ActiveReports.PageReportModel.Container;
-using Timer = GrapeCity.Enterprise.Data.DataEngine.Def.Timer;
+using Timer = GrapeCity.Enterprise.Data.DataEngine.Definitions.Timer;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {

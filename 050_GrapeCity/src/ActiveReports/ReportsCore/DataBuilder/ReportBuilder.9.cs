@@ -3,10 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
-using Def = GrapeCity.Enterprise.Data.DataEngine.Def;
+using Def = GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using TablixMember = GrapeCity.ActiveReports.PageReportModel.TablixMember;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder

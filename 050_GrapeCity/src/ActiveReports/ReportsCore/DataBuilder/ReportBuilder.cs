@@ -1,4 +1,4 @@
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using System;
 using System.Collections.Generic;
@@ -10,12 +10,12 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
-using Content = GrapeCity.Enterprise.Data.DataEngine.Def.Content;
-using DataSet = GrapeCity.Enterprise.Data.DataEngine.Def.DataSet;
+using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
+using DataSet = GrapeCity.Enterprise.Data.DataEngine.Definitions.DataSet;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
-using Parameter = GrapeCity.Enterprise.Data.DataEngine.Def.Parameter;
-using Region = GrapeCity.Enterprise.Data.DataEngine.Def.Region;
-using Report = GrapeCity.Enterprise.Data.DataEngine.Def.Report;
+using Parameter = GrapeCity.Enterprise.Data.DataEngine.Definitions.Parameter;
+using Region = GrapeCity.Enterprise.Data.DataEngine.Definitions.Region;
+using Report = GrapeCity.Enterprise.Data.DataEngine.Definitions.Report;
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {
     /// <summary>

@@ -4,7 +4,7 @@ using System.IO;
 using GrapeCity.ActiveReports.Rendering.DataProcessing.Persistence;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing.RecordsTree;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Data

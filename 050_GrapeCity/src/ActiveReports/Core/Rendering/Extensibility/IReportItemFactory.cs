@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using GrapeCity.ActiveReports.ReportsCore.DataBuilder;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using PageReportReportItem = GrapeCity.ActiveReports.PageReportModel.ReportItem;
 

@@ -1,4 +1,4 @@
-using Content = GrapeCity.Enterprise.Data.DataEngine.Def.Content;
+using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -8,11 +8,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     using System.Collections.Generic;
     using System.Linq;
     using GrapeCity.Enterprise.Data.DataEngine;
-    using GrapeCity.Enterprise.Data.DataEngine.Def;
+    using GrapeCity.Enterprise.Data.DataEngine.Definitions;
     using GrapeCity.Enterprise.Data.Expressions;
 
-    using Def = GrapeCity.Enterprise.Data.DataEngine.Def;
-    using Report = GrapeCity.Enterprise.Data.DataEngine.Def.Report;
+    using Def = GrapeCity.Enterprise.Data.DataEngine.Definitions;
+    using Report = GrapeCity.Enterprise.Data.DataEngine.Definitions.Report;
 
     #endregion
 

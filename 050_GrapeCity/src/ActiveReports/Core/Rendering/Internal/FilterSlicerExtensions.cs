@@ -8,7 +8,7 @@ using Internal = GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Enterprise.Data.DataEngine;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -16,7 +16,7 @@ using GrapeCity.ActiveReports.Rendering.DataProcessing;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
@@ -28,7 +28,7 @@ using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using Field = GrapeCity.ActiveReports.PageReportModel.Field;
 using LocateDataSourceArgs = GrapeCity.ActiveReports.Rendering.LocateDataSourceArgs;
 using LoginPasswordCredentials = GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials;
-using Report = GrapeCity.Enterprise.Data.DataEngine.Def.Report;
+using Report = GrapeCity.Enterprise.Data.DataEngine.Definitions.Report;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

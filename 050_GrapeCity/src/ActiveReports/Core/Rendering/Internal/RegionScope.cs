@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal;
 /// </summary>
 internal sealed class RegionScope : GrapeCity.ActiveReports.Rendering.Data.DataScopeBase
 {
-	public RegionScope(GrapeCity.Enterprise.Data.DataEngine.Def.Content def, GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Scope scope, IEvaluationContext evaluationContext, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope[] parents)
+	public RegionScope(GrapeCity.Enterprise.Data.DataEngine.Definitions.Content def, GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Scope scope, IEvaluationContext evaluationContext, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope[] parents)
 		: base(def, scope, evaluationContext, parents)
 	{
 	}

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 using DrillthroughAction = GrapeCity.ActiveReports.Actions.DrillthroughAction;
 using PageModel = GrapeCity.ActiveReports.PageReportModel.Page;

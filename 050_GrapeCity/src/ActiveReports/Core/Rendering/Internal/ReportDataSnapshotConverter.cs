@@ -15,7 +15,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		public override ReportDataSnapshot Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
 		{
 			int version = 0;
-			GrapeCity.Enterprise.Data.DataEngine.Def.Report definition = null;
+			GrapeCity.Enterprise.Data.DataEngine.Definitions.Report definition = null;
 			GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Snapshot resultTree = null;
 			GrapeCity.Enterprise.Data.DataEngine.DataTree<GrapeCity.Enterprise.Data.DataEngine.Aggregates.Aggregate>.Snapshot aggregateTree = null;
 			GrapeCity.Enterprise.Data.DataEngine.DataTree<GrapeCity.Enterprise.Data.DataEngine.DataProcessing.RecordsTree.RecordNode>.Snapshot recordTree = null;
@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							version = reader.GetInt32();
 							break;
 						case nameof(ReportDataSnapshot.ReportDataDefinition):
-							definition = JsonSerializer.Deserialize<GrapeCity.Enterprise.Data.DataEngine.Def.Report>(ref reader, options);
+							definition = JsonSerializer.Deserialize<GrapeCity.Enterprise.Data.DataEngine.Definitions.Report>(ref reader, options);
 							break;
 						case nameof(ReportDataSnapshot.AggregateTree):
 							aggregateTree = JsonSerializer.Deserialize<GrapeCity.Enterprise.Data.DataEngine.DataTree<GrapeCity.Enterprise.Data.DataEngine.Aggregates.Aggregate>.Snapshot>(ref reader, options);

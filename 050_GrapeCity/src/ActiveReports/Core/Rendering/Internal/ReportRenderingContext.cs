@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Interactivity;
 using GrapeCity.ActiveReports.Rendering.Image;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using IExpressionEvaluatorService = GrapeCity.ActiveReports.Rendering.IExpressionEvaluatorService;

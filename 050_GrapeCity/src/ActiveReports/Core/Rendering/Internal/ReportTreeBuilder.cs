@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.RenderingTree.Tools;
 using GrapeCity.Enterprise.Data.DataEngine;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using System.Linq;
 using System.Collections.Generic;
@@ -52,7 +52,7 @@ private readonly GrapeCity.ActiveReports.Rendering.RenderingOptions options;
 
                 // Data is built without cancellation, so a slow data source blocks this call until
                 // loading finishes.
-                data = DataTreeBuilder.BuildData(reportStore, CancellationToken.None, (GrapeCity.Enterprise.Data.DataEngine.Def.Report)null, (GrapeCity.ActiveReports.Rendering.DataTreeBuilderConfig)null, parameters, new InteractiveState() { Slicers = slicerStore.Slicers.ToArray() }, (GrapeCity.ActiveReports.Extensibility.Rendering.IReportInformationService)null, customContext);
+                data = DataTreeBuilder.BuildData(reportStore, CancellationToken.None, (GrapeCity.Enterprise.Data.DataEngine.Definitions.Report)null, (GrapeCity.ActiveReports.Rendering.DataTreeBuilderConfig)null, parameters, new InteractiveState() { Slicers = slicerStore.Slicers.ToArray() }, (GrapeCity.ActiveReports.Extensibility.Rendering.IReportInformationService)null, customContext);
             }
             // The public entry always builds the root report: no owner context and no root scope,
             // so subreport handling below takes the top-level path.

@@ -1,6 +1,6 @@
 using System;
 using GrapeCity.Enterprise.Data.DataEngine;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 

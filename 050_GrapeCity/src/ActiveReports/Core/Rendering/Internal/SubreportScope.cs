@@ -12,11 +12,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal;
 /// </summary>
 internal sealed class SubreportScope : GrapeCity.ActiveReports.Rendering.Data.DataScopeBase
 {
-	private GrapeCity.Enterprise.Data.DataEngine.Def.Subreport definition;
+	private GrapeCity.Enterprise.Data.DataEngine.Definitions.Subreport definition;
 
 	private GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.List region;
 
-	public GrapeCity.Enterprise.Data.DataEngine.Def.Subreport Definition
+	public GrapeCity.Enterprise.Data.DataEngine.Definitions.Subreport Definition
 	{
 		get
 		{
@@ -46,8 +46,8 @@ internal sealed class SubreportScope : GrapeCity.ActiveReports.Rendering.Data.Da
 	/// </summary>
 	public GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Scope ReportData => Region.Groups.FirstOrDefault();
 
-	public SubreportScope(GrapeCity.Enterprise.Data.DataEngine.Def.Subreport def, GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.List region, IEvaluationContext evaluationContext, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope parent)
-		: base(((GrapeCity.Enterprise.Data.DataEngine.Def.Region)def).Content, ((GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.DataRegion)region).Scope, evaluationContext, new GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope[1] { parent })
+	public SubreportScope(GrapeCity.Enterprise.Data.DataEngine.Definitions.Subreport def, GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.List region, IEvaluationContext evaluationContext, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope parent)
+		: base(((GrapeCity.Enterprise.Data.DataEngine.Definitions.Region)def).Content, ((GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.DataRegion)region).Scope, evaluationContext, new GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDataScope[1] { parent })
 	{
 		Definition = def;
 		Region = region;

@@ -7,13 +7,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal static class TablixExtensions2
 	{
-		public static bool IsLeaf(this GrapeCity.Enterprise.Data.DataEngine.Def.TablixMember member)
+		public static bool IsLeaf(this GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember member)
 		{
 			// A member is a leaf when it has no child members, whether the array is null or empty.
 			return member.Members == null || member.Members.Length == 0;
 		}
 
-		public static int IndexOfField(this GrapeCity.Enterprise.Data.DataEngine.Def.Content content, ExpressionInfo field)
+		public static int IndexOfField(this GrapeCity.Enterprise.Data.DataEngine.Definitions.Content content, ExpressionInfo field)
 		{
 			// This returns -1 both when the content is null and when no field matches. Matching
 			// uses object.Equals, so the ExpressionInfo equality override decides.

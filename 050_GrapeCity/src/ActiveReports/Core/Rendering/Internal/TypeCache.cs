@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 	using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 	using GrapeCity.Enterprise.Data.DataEngine;
 	using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
-	using GrapeCity.Enterprise.Data.DataEngine.Def;
+	using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 	/// <summary>
 	/// Caches constructors, short type names and public serializable members for reflection-based
 	/// serialization; all lookups are static and shared across threads.
