@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.IO;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Export.Text.Page
 		/// </summary>
 		private Core.Rendering.Data.ReportDataSnapshot GetSnapshotForExport(IReport report,
 			PageReportModel.Report fixedReport,
-			ReportStore reportDef, GrapeCity.Enterprise.Data.DataEngine.Def.Report query, CancellationToken cancel)
+			ReportStore reportDef, GrapeCity.Enterprise.Data.DataEngine.Definitions.Report query, CancellationToken cancel)
 		{
 			var dataProvidersGiven = report.GetService(typeof(Core.Rendering.Data.IDataProvidersFactory))
 				as Core.Rendering.Data.IDataProvidersFactory;
