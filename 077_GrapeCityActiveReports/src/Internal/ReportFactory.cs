@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.ReportsCore.DataBuilder;
-using GrapeCity.Enterprise.Data.DataEngine.Def;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Subreports;
 using GrapeCity.ActiveReports.Core.Rendering.Data;
@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Internal
 {
 	internal static class ReportFactory
 	{
-		public static GrapeCity.Enterprise.Data.DataEngine.Def.Report Of(PageReport report, ReportStore store = null)
+		public static GrapeCity.Enterprise.Data.DataEngine.Definitions.Report Of(PageReport report, ReportStore store = null)
 		{
 			// Only the subreport lookup tolerates a null report. A null report still throws on the
 			// lines that follow.

@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Rendering.DataProcessing
 			// The result tree is rebuilt only when an aggregate tree exists and at least one sort
 			// or slicer is active; otherwise the captured result tree is reused unchanged, which
 			// avoids re-evaluating expressions.
-			DataTree<object>.Snapshot snapshot2 = (result.AggregateTree is null || !interactiveState.Sorting.Any<KeyValuePair<int, InteractiveSort[]>>() && !interactiveState.Slicers.Any<SlicerState>()) ? result.ResultTree : DataTreeBuilder.RebuildResultTree(result, (GrapeCity.Enterprise.Data.DataEngine.Def.Report reportDef, DataParameter[] dataParams) => DataTreeBuilder.CreateSnapshotEvaluationContext(reportStore.GetReport(reportDef.Name), dataParams, reportStore.ResourceLocator, null, customContext), interactiveState);
+			DataTree<object>.Snapshot snapshot2 = (result.AggregateTree is null || !interactiveState.Sorting.Any<KeyValuePair<int, InteractiveSort[]>>() && !interactiveState.Slicers.Any<SlicerState>()) ? result.ResultTree : DataTreeBuilder.RebuildResultTree(result, (GrapeCity.Enterprise.Data.DataEngine.Definitions.Report reportDef, DataParameter[] dataParams) => DataTreeBuilder.CreateSnapshotEvaluationContext(reportStore.GetReport(reportDef.Name), dataParams, reportStore.ResourceLocator, null, customContext), interactiveState);
 			// The returned snapshot keeps the original definition and aggregate tree, so only the
 			// result tree reflects the viewer's actions.
 			return new ReportDataSnapshot(result.ReportDataDefinition, result.AggregateTree, snapshot2, null, 1);

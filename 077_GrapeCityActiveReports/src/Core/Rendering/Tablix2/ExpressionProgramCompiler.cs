@@ -22,7 +22,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2
 
 		private readonly bool _isThemed;
 
-		private readonly GrapeCity.Enterprise.Data.DataEngine.Def.Content _dataContent;
+		private readonly GrapeCity.Enterprise.Data.DataEngine.Definitions.Content _dataContent;
 
 		private readonly bool _isRenderTimeItem;
 
@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2
 
 		private bool _isStatic = true;
 
-		public ExpressionProgramCompiler(IExpressionEvaluatorService constEvaluator, bool isThemed, GrapeCity.Enterprise.Data.DataEngine.Def.Content dataContent, bool isRenderTimeItem = false)
+		public ExpressionProgramCompiler(IExpressionEvaluatorService constEvaluator, bool isThemed, GrapeCity.Enterprise.Data.DataEngine.Definitions.Content dataContent, bool isRenderTimeItem = false)
 		{
 			_constEvaluator = constEvaluator;
 			_isThemed = isThemed;

@@ -1,7 +1,7 @@
 namespace GrapeCity.ActiveReports.Core.Data.DataEngine.Functions
 {
 	using System;
-	using GrapeCity.Enterprise.Data.DataEngine.Def;
+	using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 
 	/// <summary>
 	/// Builds, per data set and cell, a selector that returns the cell values for a context node.

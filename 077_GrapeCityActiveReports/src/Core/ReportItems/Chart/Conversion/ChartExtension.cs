@@ -237,7 +237,7 @@ namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Conversion
             {
                 var r = data.DataContent.Regions[i];
                 var t = data.Scope.Regions[i];
-                var td = new TablixData((GrapeCity.Enterprise.Data.DataEngine.Def.Tablix)(object)r, (DataTree<object>.Tablix)(object)t, data.EvaluationContext, data);
+                var td = new TablixData((GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix)(object)r, (DataTree<object>.Tablix)(object)t, data.EvaluationContext, data);
 
                 // XY plots replace this default definition with a grouped or ungrouped form,
                 // depending on whether series groupings exist.
