@@ -198,10 +198,10 @@ namespace Teltavik.Slp.SlpScaleDriver
                                 formObj.m_nImportData = (int)SlpDataTableId.Keyboard;
                                 break;
                             case "uni3prst_bench":
-                                formObj.m_nImportData = (int)SlpDataTableId.Uni3PrstBench;
+                                formObj.m_nImportData = (int)SlpDataTableId.Uni3SelfPresets;
                                 break;
                             case "uni3prst_hang":
-                                formObj.m_nImportData = (int)SlpDataTableId.Uni3PrstHang;
+                                formObj.m_nImportData = (int)SlpDataTableId.Uni3Presets;
                                 break;
                             case "scroll":
                                 formObj.m_nImportData = (int)SlpDataTableId.ScrollMsg;
