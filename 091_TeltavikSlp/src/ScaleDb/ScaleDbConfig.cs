@@ -158,7 +158,29 @@ namespace Teltavik.Slp.ScaleDb
         /// UserDefined is pinned at 2000, leaving room for regular fields to grow without the two
         /// ranges meeting.
         /// </summary>
-        UserDefined = 2000
+        UserDefined = 2000,
+        // Named by Teltavik.Slp.SlpAdvanceTools (010)
+        AD_KEY_RANGES,
+        BEST_BEFORE_DAY1,
+        BEST_BEFORE_DAY2,
+        BEST_BEFORE_MTH1,
+        BEST_BEFORE_MTH2,
+        BEST_BEFORE_TIME1,
+        BEST_BEFORE_TIME1_MIN,
+        BEST_BEFORE_TIME2,
+        BEST_BEFORE_TIME2_MIN,
+        BEST_BEFORE_YR1,
+        BEST_BEFORE_YR2,
+        FUNC_KEY_1,
+        KG_PLUR_FIXED_TIME,
+        KG_PLUR_FIXED_YR,
+        LABEL_NO,
+        NON_YARGE_MODEL,
+        NON_YARGE_MODEL_2,
+        NON_YARGE_MODEL_3,
+        PLUR_FIXED_TIME,
+        PLUR_FIXED_YR,
+        SELECTED_CASSETTE,
     };
 
     /// <summary>
@@ -241,7 +263,9 @@ namespace Teltavik.Slp.ScaleDb
         RomSwitchSet,
         ProgramSelect,
         Cassette,
-        ConfigUiPage_End
+        ConfigUiPage_End,
+        // Named by Teltavik.Slp.SlpAdvanceTools (010)
+        PAGE_PALLETWT,
     }
 
     /// <summary>

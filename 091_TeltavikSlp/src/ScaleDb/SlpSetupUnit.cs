@@ -29,12 +29,32 @@ namespace Teltavik.Slp.ScaleDb
 			RSS14_Limited = '=',	// RSS-14 Limited
 			RSS14_Expanded = '>',	// RSS-14 Expanded
 			DataMatrix = 'r',	// Data Matrix
+			// Named by Teltavik.Slp.SlpAdvanceTools (010)
+			BarcodeTypeEAN13,
+			BarcodeTypeJAN13,
+			Bleeding,
+			CodeAustralia,
+			ESL_SigBar,
+			One_D_39,
+			One_D_EAN13,
+			One_D_ITF,
+			One_D_UPC_A,
+			One_D_UPC_E,
+			PDF417,
+			QRCode,
+			RSS,
+			Two_D_PDF,
+			Two_D_RSS,
+			Two_D_VATY,
+			UserDefine,
 		}
 		public enum QRCodeModel
 		{
 			Model1 = 0,
 			Model2 = 1,
 			Micro = 2,
+			// Named by Teltavik.Slp.SlpAdvanceTools (010)
+			Automatic,
 		}
 		public BarcodeType m_BarcodeType = BarcodeType.JAN;
 		public int m_nBarCodeUnit;

@@ -101,7 +101,13 @@ namespace Teltavik.Slp.Setup
         tab,
         SeAsia,	   // treat space as delimiter
         VertLine,  //Vertical line delimiter
-        TextFormat_end
+        TextFormat_end,
+        // Named by Teltavik.Slp.AppLogic (001)
+        CsvWordPad,
+        Custom_QuoteString,
+        Normal,
+        Presentation,
+        TA_NetShopper_Plu_QuotedString,
     }
     public enum SlpUni3Type
     {

@@ -12,7 +12,9 @@ namespace Teltavik.Slp.Setup
         None        = 0,
         Jet,
         SqlServer,
-        SlpDbEngine_End
+        SlpDbEngine_End,
+        // Named by Teltavik.Slp.AppLogic (001)
+        Firebird,
     };
     #endregion
 }

@@ -15,7 +15,7 @@ namespace Teltavik.Slp.Setup
 	[Serializable]
 	public class SlpGeneralSetup : ISlpSetupItem
 	{
-		private const int nCurrentVersion = 100;
+		private const int nCurrentVersion = 101;
 
 		/// <summary>
 		/// Which data table operation each scale model can do by comms, indexed [table id, model];
@@ -49,6 +49,8 @@ namespace Teltavik.Slp.Setup
 		public int					m_nScaleReplyTimeout = 10;
 		public int					m_nAnswerFileCheckTimeout = 30;
 		public int					m_nLinkCheckInterval = 60;
+		public bool					m_bCheckScaleStatus = false;		// the server host pings the scales every m_nCheckScaleTime minutes
+		public int					m_nCheckScaleTime = 5;
 		public int					m_nScaleListRefreshInterval = 0;	// seconds; 0 = the scale list does not refresh itself
 		public int					m_nStartDayOfWeek = 0;				// first day of the week (DayOfWeek, 0 = Sunday)
 		public int					m_nAutoBackupDays = 0;
@@ -96,10 +98,42 @@ namespace Teltavik.Slp.Setup
 		public SlpArrayList			m_aZoneNames = new SlpArrayList();
 		public SlpArrayList			m_aZoneGroups = new SlpArrayList();
 
+		// Read by SlpMain (092): the menu item selected at the start, the logo file shown beside the
+		// menu, and the day the transaction data was last zipped ("yyyy-MM-dd").
+		public string				m_sDefaultDispMenu = "";
+		public string				m_sLogoIconPath = "";
+		public string				m_sRunTranDate = "";
+
 		public SlpSettingItemList	m_aSettings = new SlpSettingItemList("Setting", 84, false);
 		public SlpSettingItemList	m_aOperationPermissions = new SlpSettingItemList("Operation", 43, true);
 		public SlpSettingItemList	m_aDataPermissions = new SlpSettingItemList("DataTable", 177, true);
 		public SlpSettingItemList	m_aReportPermissions = new SlpSettingItemList("Report", 41, true);
+		public SlpSettingItemList	m_aScaleStatusPermissions = new SlpSettingItemList("ScaleStatus", (int)ScaleStatusButtons.ScaleStatusFunctions_End, true);
+
+		// Settings the text and host imports of Teltavik.Slp.AppLogic read (not stored in the archive):
+		public string				m_sImportCmdAdd = "";				// command tag of an added record (beside m_sImportCmdUpd, m_sImportCmdDel)
+		public string				m_sCoolDeptNo = "";					// departments (comma list) the COOL host import takes
+		public bool					m_bCoolSkipTare = false;
+		public bool					m_bCoolImpExtraMsgNo = false;
+		public int					m_nCoolFmtNo = 0;					// second label format of a COOL PLU
+		public string				m_nChangeBefore = "1";				// currency conversion: rate of the old currency
+		public string				m_sChangeLater = "1";				// rate of the new currency
+		public string				m_nDigitNumber = "0";				// decimal places after the conversion
+		public int					m_nBackup = 0;						// rounding: 0 normal, 1 down, 2 up, 3 to 0/3/5/8
+		public string				m_sCurrency = "";					// currency unit of the exported sales totals
+		public bool					m_bFirstRow = false;				// the exported sales totals file starts with a title line
+
+		/// <summary>True when price zone fields are set up.</summary>
+		public bool IsPriceZonesEnabled
+		{
+			get { return m_aZoneFields.Count > 0; }
+		}
+
+		/// <summary>True when the price zone groups setting is on.</summary>
+		public bool IsPriceZoneGroupEnabled
+		{
+			get { return m_aSettings.GetSetting((int)SlpSettingId.EnablePriceZoneGroup); }
+		}
 
 		private static char[,] MakeMatrix(int nRows, int nCols)
 		{
@@ -189,7 +223,7 @@ namespace Teltavik.Slp.Setup
 
 		public void SlpSerialize(SlpArchive ar)
 		{
-			ar.CheckVersion(nCurrentVersion);
+			int nVersion = ar.CheckVersion(nCurrentVersion);
 			int n = (int)m_nCountryVersion;		ar.SerializeInt32(ref n);	m_nCountryVersion = (SlpCountryVersion)n;
 			n = (int)m_nDefaultScaleModel;		ar.SerializeInt32(ref n);	m_nDefaultScaleModel = (SlpScaleModel)n;
 			n = (int)m_nEventLogLevel;			ar.SerializeInt32(ref n);	m_nEventLogLevel = (EventLogLevel)n;
@@ -257,6 +291,11 @@ namespace Teltavik.Slp.Setup
 			m_aOperationPermissions.SlpSerialize(ar);
 			m_aDataPermissions.SlpSerialize(ar);
 			m_aReportPermissions.SlpSerialize(ar);
+			if (nVersion >= 101)
+			{
+				ar.SerializeBoolean(ref m_bCheckScaleStatus);
+				ar.SerializeInt32(ref m_nCheckScaleTime);
+			}
 		}
 	}
 }

@@ -13,11 +13,31 @@ namespace Teltavik.Slp.Setup
 	public class SlpScaleSettings : ISlpSetupItem
 	{
 		public SlpArrayList m_aScaleDefs = new SlpArrayList();
+		public SlpArrayList m_aScaleGroupDefs = new SlpArrayList();		// SlpScaleGroupDef
 
 		public void SlpSerialize(SlpArchive ar)
 		{
-			ar.CheckVersion(100);
+			int nVersion = ar.CheckVersion(101);
 			m_aScaleDefs.SlpSerialize(ar);
+			if (nVersion >= 101)
+				m_aScaleGroupDefs.SlpSerialize(ar);
+		}
+
+		/// <summary>
+		/// Adds a scale definition under the next free id (one above the highest) and returns
+		/// that id.
+		/// </summary>
+		public int AddScaleDef(SlpScaleDef scaleDef)
+		{
+			int nId = 0;
+			foreach (SlpScaleDef def in m_aScaleDefs)
+			{
+				if (def.m_nId >= nId)
+					nId = def.m_nId + 1;
+			}
+			scaleDef.m_nId = nId;
+			m_aScaleDefs.Add(scaleDef);
+			return nId;
 		}
 
 		/// <summary>The definition of the scale with this id, or null.</summary>

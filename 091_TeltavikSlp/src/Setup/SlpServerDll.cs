@@ -225,7 +225,39 @@ namespace Teltavik.Slp.Setup
         /// With the last id at 87 this comes out at 88, one past the highest; a new setting takes
         /// 88 and moves this bound up.
         /// </summary>
-        SlpSettingId_End
+        SlpSettingId_End,
+        // Named by Teltavik.Slp.SlpAdvanceTools (010)
+        Encrypt,
+        // Named by Teltavik.Slp.AppLogic (001)
+        AUTOMATIC_FUNCTION,
+        AUTO_PRESET_REFLECT,
+        DATA_PLUID_CHANGE_NG,
+        DATA_SCLUPD_HOPLUS_ADD,
+        DB_MASTER_3600SCALE,
+        EXPORT_2742_DATA_TO_TEXT_FILE,
+        EXPORT_2742_DATA_TO_TEXT_FILE_NET4,
+        ID_EX_AREA_NO,
+        ID_PLU_TARE,
+        ID_RECEIPT_PRINT,
+        IN_BATCH_NET4_SAME_NET3_SALES,
+        MLT_AV_LABEL_FORMAT,
+        MLT_IS_CONFIGURABLE,
+        PRICE_ZONE_FIELD,
+        SCALE_COMMS,
+        SELLBY_LABEL,
+        SET_DATABASE_PLU_LABELLFNO,
+        SET_DATABASE_PLU_PRINTLABELLFORMAT,
+        SET_DATABASE_PRICEZONES_ENABLE,
+        SI_INPUT_UNIT_PRICE_MIN_UNIT,
+        SI_USE_SIZE_FORMAT_NO,
+        SI_USE_TOLABEL_CONV,
+        SLP_SETTING_AUTOMATIC_PRESET_KEYLAYOUT,
+        SlpBulkTrsMeatcutAutoReceive,
+        SlpOldVisibleSetting,
+        SlpTotalDataLog,
+        TYPE_LABEL,
+        // Named by SlpMain (092)
+        SlpSettings_PerformanceSetting,
     }
     #endregion
 
@@ -326,7 +358,11 @@ namespace Teltavik.Slp.Setup
         /// This differs from Update in the name only; the enum does not spell out how they differ.
         /// </summary>
         UpdateOnlyExisting,
-        DataOpType_end
+        DataOpType_end,
+        REPLACE,
+        // Named by Teltavik.Slp.AppLogic (001)
+        NONE,
+        Reset,
     }
     #endregion
 
@@ -339,7 +375,23 @@ namespace Teltavik.Slp.Setup
         LineByLineWithFont,
         LineByLineWithFontAndType,   // only works for LAB_FONT_1
         TeltavikIdEnq,
-        DescTextFormat_end
+        DescTextFormat_end,
+        Unicode,
+        CommaPrefix,
+        QuotationMark,
+        // Named by Teltavik.Slp.AppLogic (001)
+        Desc1and2and3,
+        Desc3,
+        DescTraceText,
+        FontDesc1and2,
+        LineByLineSize,
+        PluDescFontLine1,
+        PluDescFontLine1SepDesc,
+        PluDescFontLine1SepLine,
+        PluDescFontLine1SepLine2TypeFontSep,
+        PluDescSepText,
+        SINGLE_LINE_AND_BOLD,
+        Text,
     };
     #endregion
 
@@ -450,6 +502,16 @@ namespace Teltavik.Slp.Setup
         British,
         JapanOsaka,
         Netherlands_Mall,
+        // Named by Teltavik.Slp.SlpAdvanceTools (010)
+        FarEast,
+        eCountryVersion_UK,
+        // Named by Teltavik.Slp.AppLogic (001)
+        Bulgaria,
+        CANADA_NO_LANGUAGE,
+        CountryLIT,
+        EU,
+        TAIWAN_EPRINT1,
+        USA_NO_LANGUAGE_2,
     }
     #endregion
     #endregion
@@ -498,6 +560,12 @@ namespace Teltavik.Slp.Setup
         WrapperStatus,
         LabelerOperatingStatus,
         LabelRemain,
+        // Named by Teltavik.Slp.SlpAdvanceTools (010)
+        AppStatus,
+        GetAppScaleCommsPcTime,
+        GetAppScaleConfigTime,
+        GetAppScaleInfoTime,
+        NoOp,
     };
     #endregion
     #region enum SlpAc3000CommsError
@@ -520,7 +588,9 @@ namespace Teltavik.Slp.Setup
     public enum SlpLogKeepType
     {
         KeepDays = 0,
-        MaxSize
+        MaxSize,
+        // Named by Teltavik.Slp.AppLogic (001)
+        KEEP_ONE_FILE,
     }
     #endregion
     #region enum SlpEmailTrigger
@@ -612,6 +682,37 @@ namespace Teltavik.Slp.Setup
         slpOperationTransferPluInfo,
         slpOperationConsolidateOffers,
         slpOperationProgramScaling,
+        // Named by Teltavik.Slp.SlpAdvanceTools (010)
+        CFGUNI7,
+        CLEAR_ELOG,
+        DIRECT_STORE,
+        FIELD_TITLE_REGISTRATION,
+        GET_FORMAT,
+        GET_LOGO,
+        GET_TITLE,
+        GetScaleInfoInstant,
+        GetSetupDataset,
+        IL_SR_SCALE_FW_UPDATE,
+        LABEL_REGISTRATION,
+        LOGO_REGISTRATION,
+        LabelEditAdvanced,
+        OPID_SEND_THERM_CONFIG_DATA,
+        OPR_SERVICE_JOURNAL,
+        REMOTE_UPDATE,
+        RequestRemoteScaleStatus,
+        RequestScaleOp,
+        RestoreEnabled,
+        SCALE_APP_FILE_OPERATION,
+        SLPOPER_SCALEOPENCNFGFILE,
+        SLP_OPER_LABEL_UPDATE,
+        SLP_RECEIVE_DATA,
+        SUPPORT_THERMALHEADDATA,
+        SUP_OPERATION_SEND,
+        slpScaleOp,
+        // Named by Teltavik.Slp.AppLogic (001)
+        SlpOpSendTransactions,
+        // Named by SlpMain (092)
+        SLPV_MenuProtect,
     };
     #endregion
 
@@ -723,6 +824,9 @@ namespace Teltavik.Slp.Setup
         slpReportScaleMemoryUtilization,
         slpReportPluMenuPieceWt,
         slpReportMenuUsageNutritional,
+        // Named by SlpMain (092)
+        PLU_SALES,
+        PRODUCTION_TOTAL_ON_SCALE,
     };
     #endregion
     
@@ -858,7 +962,35 @@ namespace Teltavik.Slp.ScaleDb
         BarcodeType         = 74,
         SubLabelCode        = 75,
         IndirectFormat      = 76,
-        SlpLabelProp_End    = 77
+        SlpLabelProp_End    = 77,
+        // Named by Teltavik.Slp.SlpAdvanceTools (010)
+        BarNoOfDigits,
+        BarWidthUnits,
+        BwaOffsetForMetIC,
+        DescTableId,
+        DestDept,
+        FontId,
+        ItemCodeLabelNo1,
+        ItemCodeLabelNo2,
+        LIF_RIB_NO,
+        LP_QUANTITYORDER,
+        LabelFormatOffset,
+        LineX1,
+        LineY1,
+        Logo,
+        PrinterDetect,
+        PrinterDetectThreshold,
+        RetailPriceColspan,
+        RetailPriceIndicator,
+        RetailPriceRowspan,
+        RetailPriceSelect,
+        SLP_LABEL_UNIT_FONT_ID,
+        ShroudSelect,
+        ShroudValue,
+        TextData,
+        TimeDigits,
+        UnitPackFormat,
+        WPriceMontaSelect,
     };
     #endregion
 
@@ -907,7 +1039,11 @@ namespace Teltavik.Slp.ScaleDb
         Pop,
         Decimal,
         ExtraMessage,
-        SlpPrintIdMeaning_End
+        SlpPrintIdMeaning_End,
+        // Named by Teltavik.Slp.SlpAdvanceTools (010)
+        Filler,
+        GraphicInset,
+        LogoMap,
     };
     #endregion
 }

@@ -143,5 +143,93 @@ namespace Teltavik.Slp.Setup
 			nStartRecNo = nBestStart;
 			nEndRecNo = nBestEnd;
 		}
+
+		/// <summary>True when the user may open the database with this id (it is in m_aDbIds).</summary>
+		public bool IsDbAllowed(int nDbId)
+		{
+			return m_aDbIds.Contains(nDbId);
+		}
+
+		// The user holds one permission per data table (m_aDataPermissions): it covers viewing,
+		// adding, deleting and sending/receiving the table as well as updating it.
+		public bool IsDataViewSupported(SlpDataTableId nTableId)
+		{
+			return m_aDataPermissions.GetSetting((int)nTableId);
+		}
+
+		public bool IsDataAddSupported(SlpDataTableId nTableId)
+		{
+			return m_aDataPermissions.GetSetting((int)nTableId);
+		}
+
+		public bool IsDataDeleteSupported(SlpDataTableId nTableId)
+		{
+			return m_aDataPermissions.GetSetting((int)nTableId);
+		}
+
+		public bool IsDataSendReceiveSupported(SlpDataTableId nTableId)
+		{
+			return m_aDataPermissions.GetSetting((int)nTableId);
+		}
+
+		// The user holds no list of reports, fields or scale status buttons: those are limited
+		// by the general setup alone (SlpClient checks it first), so the user adds no limit.
+		public bool IsReportSupported(SlpReportId nReportId)
+		{
+			return true;
+		}
+
+		public bool IsDisplayPluField(int nFieldId)
+		{
+			return true;
+		}
+
+		public bool IsDisplayItemField(int nFieldId)
+		{
+			return true;
+		}
+
+		public bool IsDisplayPriceZones(int nFieldId)
+		{
+			return true;
+		}
+
+		public bool IsScaleStatusButtonSupported(ScaleStatusButtons nScaleStatusButton)
+		{
+			return true;
+		}
+
+		/// <summary>
+		/// As GetNextPermittedRecRange, for the item ranges of the profile (those whose filter is
+		/// a category number, IsPermittedByProfileItem).
+		/// </summary>
+		public void GetNextPermittedRecRangeItem(ref long nStartRecNo, ref long nEndRecNo)
+		{
+			bool bHasRange = false;
+			long nBestStart = long.MaxValue;
+			long nBestEnd = 0;
+			foreach (SlpRecordRange range in m_aPluProfile)
+			{
+				if (range.m_nFilterType == 0 || range.m_nFilterType == SlpRecordRange.PluDeptFilter)
+					continue;
+				bHasRange = true;
+				long nStart = Math.Max(nStartRecNo, range.m_nStartRecNo);
+				long nEnd = Math.Min(nEndRecNo, range.m_nEndRecNo);
+				if (nStart <= nEnd && nStart < nBestStart)
+				{
+					nBestStart = nStart;
+					nBestEnd = nEnd;
+				}
+			}
+			if (!bHasRange)
+				return;
+			if (nBestStart == long.MaxValue)
+			{
+				nStartRecNo = nEndRecNo + 1;
+				return;
+			}
+			nStartRecNo = nBestStart;
+			nEndRecNo = nBestEnd;
+		}
 	}
 }

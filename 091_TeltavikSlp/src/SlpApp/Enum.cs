@@ -537,7 +537,10 @@ namespace Teltavik.Slp.SlpApp
         LAYOUT_KEY_ID,
         MAX_LINES,
         AUTOMATED_KEY_LAYOUT_FLAG,
-        NET4_PRESETS_DEF_LAYOUT_FIELDS_END
+        NET4_PRESETS_DEF_LAYOUT_FIELDS_END,
+        // Named by Teltavik.Slp.AppLogic (001)
+        LABEL_ENABLED,
+        PRESET_LABEL,
     };
     // END of NET4_PRESETS_DEF_LAYOUT_FIELDS enum
 	

@@ -216,5 +216,8 @@ namespace Teltavik.Slp.SlpApp
         Status = IsDisabled,
         Inactive = IsDisabled,
         Host = IsHostSupported,
+        // Named by Teltavik.Slp.AppLogic (001)
+        CF_IDX_USE_TARE_FILE,
+        CF_IDX_USE_THRESHOLDS,
     }
 }

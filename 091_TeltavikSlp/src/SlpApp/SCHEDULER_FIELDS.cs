@@ -102,6 +102,8 @@ namespace Teltavik.Slp.SlpApp
         Ended,
         EndedWithError,
         ScheduleItemSts_End,
+        // Named by Teltavik.Slp.AppLogic (001)
+        Retry,
     }
 
     /// <summary>
