@@ -9,6 +9,7 @@ using Teltavik.Slp.UI;
 using Teltavik.Slp.UI.WinControls;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.Utils;
+using SlpApp = Teltavik.Slp.SlpApp;
 
 namespace SlpMain
 {
@@ -32,76 +33,76 @@ namespace SlpMain
             {
                 #region Products
                 case "Add/Modify/Delete PLUs":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.PLU_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.PLU);
                     break;
                 case "Price Changes":
                     bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.PriceChanges);
                     break;
                 case "Campaigns":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.PRC_SETUP_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Campaigns);
                     break;
                 case "Batch Price Changes":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.BatchPriceChange_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.PriceChanges);
                     break;
                 case "Batch Mode":
                     bIsSupported = m_SlpClient.IsOperationSupported(SlpOperationId.BatchMode);
                     break;
                 case "Keyboard Presets":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.UFD_10KEY_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Keyboard);
                     break;
                 case "Memo Presets":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.MEMO_TABLE_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.MemoPresets);
                     break;
                 case "WMAI Memo Presets":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Memo_WMAITABLE_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.WMAIMemoPresets);
                     break;
                 case "Category Presets":
                     // Either the scheme-based or the generic category table is enough to show the
                     // node.
-                    bool bSchemeControl = m_SlpClient.IsDataViewSupported(SlpDataTableId.CAT_SETUP_DB_ID);
-                    bool bGenControl = m_SlpClient.IsDataViewSupported(SlpDataTableId.GEN_CATEGORY_DB_ID);
+                    bool bSchemeControl = m_SlpClient.IsDataViewSupported(SlpDataTableId.CategoryPresets);
+                    bool bGenControl = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndexPresets);
                     bIsSupported = bSchemeControl || bGenControl;
                     break;
                 case "SR Presets":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.SR_TABLE_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.SrPresets);
                     break;
                 case "SR Images":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.SR_IMAGES_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.SrKeyImage);
                     break;
                 case "UNI-7 Presets":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.UNI7_TABLE_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Uni7Presets);
                     break;
                 case "UNI-3 Presets":
-                    bIsSupported =m_SlpClient.IsDataViewSupported(SlpDataTableId.UNI3_TABLE_DB_ID);
+                    bIsSupported =m_SlpClient.IsDataViewSupported(SlpDataTableId.Uni3Presets);
                     // The table alone is not enough. A UNI scale defined as UNI-3 must also exist,
                     // which IsUni3Exist checks.
                     bIsSupported = bIsSupported && IsUni3Exist();
                     break;
                 case "NET4 Presets":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.NET4_TABLE_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Net4Presets);
                     // The data view alone is not enough. If none of these five scale models is
                     // configured, the node is hidden even when the table is supported.
-                    if(false == SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.AW)
+                    if(false == SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.WMAI)
                         && false == SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.IP)
                         && false == SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.AW_JP)
                         && false == SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.IP_US)
-                        && false == SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.IP_JP))
+                        && false == SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.WMMICRO))
                         bIsSupported = false;
                     break;
                 case "UNI-7 Images":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.UNI7_IMAGES_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Uni7KeyImage);
                     break;
                 case "Label Batch Printing":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.LBLBATCHPRT_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.LabelBatch);
                     break;
                 case "Net4 Images":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.NET4_IMAGES_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Net4Image);
                     break;
                 case "UNI-8 Images":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.UNI8_IMAGES_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Uni8Image);
                     break;
                 case "UNI-10 Images":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.UNI10_IMAGES_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Uni10Image);
                     break;
               
                     #endregion
@@ -110,112 +111,112 @@ namespace SlpMain
                 case "Extra Message1":
                     // Message nodes go through IsBuildMessageMenu instead of a direct data view
                     // check.
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.ExMsg1_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.ExtraMsg1);
                     break;
                 case "Extra Message2":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.ExMsg2_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.ExtraMsg2);
                     break;
                 case "Extra Message3":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.ExMsg3_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.ExtraMsg3);
                     break;
                 case "Coupon":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.COUPON_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.Coupon);
                     break;
                 case "Comment":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.COMMENT_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.Comment);
                     break;
                 case "Free Message1":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg1_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg1);
                     break;
                 case "Free Message2":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg2_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg2);
                     break;
                 case "Free Message3":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg3_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg3);
                     break;
                 case "Free Message4":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg4_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg4);
                     break;
                 case "Free Message5":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg5_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg5);
                     break;
                 case "Free Message6":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg6_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg6);
                     break;
                 case "Free Message7":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg7_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg7);
                     break;
                 case "Free Message8":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg8_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg8);
                     break;
                 case "Free Message9":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg9_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg9);
                     break;
                 case "Free Message10":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg10_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg10);
                     break;
                 case "Free Message11":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg11_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg11);
                     break;
                 case "Free Message12":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg12_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg12);
                     break;
                 case "Free Message13":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg13_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg13);
                     break;
                 case "Free Message14":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg14_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg14);
                     break;
                 case "Free Message15":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg15_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsg15);
                     break;
                 case "Ingredients":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.NUTRIENT_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.Ingredients);
                     break;
                 case "Free Message Name":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FREEMSG_NAME_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.FreeMsgName);
                     break;
                 case "Storage Temperature":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.STRG_TEMP_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.StoreTemp);
                     break;
                 case "Storage Instructions":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.STRG_INST_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.StoreInstruct);
                     break;
                 case "POP Message":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.POP_MSG_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.PopMsg);
                     break;
                 case "Origin":
-                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.ORIGIN_DB_ID);
+                    bIsSupported = IsBuildMessageMenu(SlpDataTableId.Origin);
                     break;
                 case "Advertisement Messages":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.ADVERTISE_MSG_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.ScrollMsg);
                     break;
                 case "Planner(Scheduler)":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Planner);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Scheduler);
                     break;
                 #endregion
 
                 #region Setup
                 case "Operators":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.OPERATOR_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Operators);
                     break;
                 case "Store Setting":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.STORE_SETTING_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.StoreSettings);
                     break;
                 case "Department Names":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.DEPT_NAME_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.DeptName);
                     // SysTypeOnlyExist hides the node only when AP is the sole configured model. A
                     // mix of AP with other models keeps it available.
                     if (SlpApp.theApp.theSetup.SysTypeOnlyExist(SlpScaleModel.AP))
                         bIsSupported = false;
                     break;
                 case "Group Names":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.GROUP_NAME_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.GroupName);
                     if (SlpApp.theApp.theSetup.SysTypeOnlyExist(SlpScaleModel.AP))
                         bIsSupported = false;
                     break;
                 case "WM4000 Trays":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.WM4000_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Tray);
                     // The tray table also needs an LP or AP scale in the setup. Without either
                     // model the node stays hidden.
                     if(!(SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.LP) 
@@ -227,19 +228,19 @@ namespace SlpMain
                     bIsSupported = bExistWMNANO();
                     break;
                 case "WM-AI Trays":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.WMAI_DB_ID);
-                    // The WM-AI tray table is shown only when an AW scale is configured.
-                    if (!SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.AW))
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.WMAITray);
+                    // The WM-AI tray table is shown only when a WMAI scale is configured.
+                    if (!SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.WMAI))
                         bIsSupported = false;
                     break;
                 case "WM-MICRO Trays":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.WM_MICRO_DB_ID);
-                    // The WM-MICRO tray table is shown only when an IP_JP scale is configured.
-                    if (!SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.IP_JP))
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.WMMICROTray);
+                    // The WM-MICRO tray table is shown only when a WMMICRO scale is configured.
+                    if (!SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.WMMICRO))
                         bIsSupported = false;                       
                     break;
                 case "RankMaster":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.RankMaster_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.RankMaster);
                     // The RankMaster table is hidden unless SlpUtils.EnableSlpVFunc is set, even
                     // when the data view is supported.
                     if (false == SlpUtils.EnableSlpVFunc)
@@ -247,7 +248,7 @@ namespace SlpMain
                     break;
 
                 case "CustomerAccount":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Customer_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Customer);
                     // The customer table is shown only when at least one IP_US, IP or AW_JP scale
                     // is configured.
                     if (!SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.IP_US)
@@ -257,7 +258,7 @@ namespace SlpMain
                     break;
 
                 case "Traceability Data":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.INGREDIENT_DATA_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Traceability);
                     break;
                 #endregion
 
@@ -371,8 +372,8 @@ namespace SlpMain
                 case "Receive Transaction Data":
                     // Either transaction table is enough, but the IsIPEMZHK configuration hides
                     // the entry regardless.
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.TRANSACTION_SALES_DATA)
-                                || m_SlpClient.IsDataViewSupported(SlpDataTableId.TRANSACTION_PRODUCTION_DATA);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.SalesTransactionData)
+                                || m_SlpClient.IsDataViewSupported(SlpDataTableId.TransactionData);
                     if(SlpUtils.IsIPEMZHK)
                         bIsSupported = false;
                     break;
@@ -430,41 +431,41 @@ namespace SlpMain
 
                 #region SetUp
                 case "Unit Type":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.UNIT_TYPE_DB);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.UnitType);
                     break;
                 case "Menu Protect":
                     // Menu protection needs both the data table and the operation.
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.MENU_PROTECT_DB) &&
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.MenuProtect) &&
                                     m_SlpClient.IsOperationSupported(SlpOperationId.SLPV_MenuProtect)
                                     ;
                     break;
                 case "Currency":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.CURRENCY_DB);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Currency);
                     break;
                 case "Tax":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.TAX_DB);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Tax);
                     break;
                 case "Scheme Table":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.SCHEME_TABLE_DB);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Scheme);
                     break;
 
                 case "Gen Table":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.GEN_TABLE_DB);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Gen);
                     break;
                 case "Lookup Table":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.LOOK_TABLE_DB);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.Lookup);
                     break;
                 case "Cooking Time":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.COOKING_TIME_DB);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.CookingTime);
                     break;
                 case "Stamp Price":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.STAMP_PRICE_DB);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.CouponPrice);
                     break;
                 case "Mince Traceability Data":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.MEAT_INGREDIENT_DATA_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.MinceTraceabilityData);
                     break;
                 case "Receipt Description":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.RECEIPT_DESC_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.ReceiptDescription);
                     break;
                 case "Server Settings":
                     // m_bIsRemoteServer is checked first, so the operation support is only queried
@@ -481,7 +482,7 @@ namespace SlpMain
                     break;
 
                 case "Exchange Rate":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.EXCHANGE_RATE_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.ExchangeRate);
                     break;
                 case "Change Database":
                     bIsSupported = m_SlpClient.AllowChangeDb;
@@ -526,47 +527,47 @@ namespace SlpMain
                 #region Indicator
 
                 case "IndicatorItem":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorItemTable_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IzItem);
                     break;
                 case "IndicatorBlend":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorBlendTable_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IzBlend);
                     // The blend table needs at least one configured scale with the multi-weighing
                     // specification.
                     if(false == SlpApp.theApp.theSetup.SysTypeIzScaleSpecificationExist(
-                        ScaleSpecification.IzMultiWeighing))
+                        ScaleSpecification.Blend))
                         bIsSupported = false;
                     break;
                 case "IndicatorManufacturer":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorManufacturer_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IzManufacturer);
                     break;
                 case "IndicatorTare":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorTare_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IzTare);
                     break;
                 case "IndicatorFree1":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorFreeMsg1_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IzFreeMsg1);
                     break;
                 case "IndicatorFree2":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorFreeMsg2_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IzFreeMsg2);
                     break;
                 case "IndicatorFree3":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorFreeMsg3_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IzFreeMsg3);
                     break;
                 case "IndicatorFree4":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorFreeMsg4_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IzFreeMsg4);
                     break;
                 case "IndicatorFree5":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorFreeMsg5_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IzFreeMsg5);
                     break;
                 case "IndicatorInstruction":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorInstruction_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IzInstruction);
                     // Instructions are hidden when multi-weighing is the only scale specification
                     // present. This is the opposite sense of the blend check above.
                     if(SlpApp.theApp.theSetup.SysTypeIzScaleSpecificationOnlyExist(
-                        ScaleSpecification.IzMultiWeighing))
+                        ScaleSpecification.Blend))
                         bIsSupported = false;
                     break;
                 case "IndicatorOperator":
-                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IndicatorOperator_DB_ID);
+                    bIsSupported = m_SlpClient.IsDataViewSupported(SlpDataTableId.IzOperator);
                     break;
                 case "IndicatorProductionTotals":
                     bIsSupported = m_SlpClient.IsReportSupported(SlpReportId.IzProductionTotals);
@@ -611,7 +612,7 @@ namespace SlpMain
             {
                 // The model check and the flag must both hold. The UNI-3 flag on a scale of
                 // another model does not count.
-                if (def.m_nModel == SlpScaleModel.UNI && def.m_bUNI_3)
+                if (def.m_nModel == SlpScaleModel.UNI7 && def.m_bUNI_3)
                     return true;
             }
             return false;

@@ -15,6 +15,7 @@ using Teltavik.Slp.UI.Behavior;
 using Teltavik.Slp.SlpClientTools;
 using Teltavik.Slp.SlpClientTools.Indicator;
 using Teltavik.Slp.Resource;
+using SlpApp = Teltavik.Slp.SlpApp;
 
 
 namespace SlpMain
@@ -126,7 +127,7 @@ namespace SlpMain
 							break;
 
 						case "SR Images":				// SR Images
-							DoImage(SlpDataTableId.TABLEID_SR_IMAGE);
+							DoImage(SlpDataTableId.SrKeyImage);
 							break;
 							
 						case "UNI-7 Presets":			// Uni7 Presets
@@ -142,7 +143,7 @@ namespace SlpMain
 							break;
 
 						case "UNI-7 Images":					// Uni7 Images
-							DoImage(SlpDataTableId.TABLEID_UNI7_IMAGE);
+							DoImage(SlpDataTableId.Uni7KeyImage);
 							break;
 								
 						case "Label Batch Printing":			// Label Batch Printing
@@ -150,94 +151,94 @@ namespace SlpMain
 							break;
 
 						case "Net4 Images":			// Net4 Images
-							DoNet4Image(SlpDataTableId.TABLEID_NET4_IMAGE);
+							DoNet4Image(SlpDataTableId.Net4Image);
 							break;
 
 						case "UNI-8 Images":			// UNI-8 Images
-							DoUni8Image(SlpDataTableId.TABLEID_UNI8_IMAGE);
+							DoUni8Image(SlpDataTableId.Uni8Image);
 							break;
 
 						case "UNI-10 Images":			// UNI-10 Images
-							DoUni10Image(SlpDataTableId.TABLEID_UNI10_IMAGE);
+							DoUni10Image(SlpDataTableId.Uni10Image);
 							break;
 									
 						case "Extra Message1":			// Extra Message1
-							EditMessages(SlpDataTableId.TABLEID_MSG_0020);
+							EditMessages(SlpDataTableId.ExtraMsg1);
 							break;
 						case "Extra Message2":			// Extra Message2
-							EditMessages(SlpDataTableId.TABLEID_MSG_0030);
+							EditMessages(SlpDataTableId.ExtraMsg2);
 							break;
 						case "Extra Message3":			// Extra Message3
-							EditMessages(SlpDataTableId.TABLEID_MSG_0040);
+							EditMessages(SlpDataTableId.ExtraMsg3);
 							break;
 						case "Coupon":				// Coupon
-							EditMessages(SlpDataTableId.TABLEID_MSG_0050);
+							EditMessages(SlpDataTableId.Coupon);
 							break;
 						case "Comment":				// Comment
-							EditMessages(SlpDataTableId.TABLEID_MSG_0060);
+							EditMessages(SlpDataTableId.Comment);
 							break;
 						case "Free Message1":			// Free Message1
-							EditMessages(SlpDataTableId.TABLEID_MSG_0070);
+							EditMessages(SlpDataTableId.FreeMsg1);
 							break;
 						case "Free Message2":			// Free Message2
-							EditMessages(SlpDataTableId.TABLEID_MSG_0080);
+							EditMessages(SlpDataTableId.FreeMsg2);
 							break;
 						case "Free Message3":			// Free Message3
-							EditMessages(SlpDataTableId.TABLEID_MSG_0090);
+							EditMessages(SlpDataTableId.FreeMsg3);
 							break;
 						case "Free Message4":			// Free Message4
-							EditMessages(SlpDataTableId.TABLEID_MSG_0100);
+							EditMessages(SlpDataTableId.FreeMsg4);
 							break;
                         case "Free Message5":			// Free Message5
-                            EditMessages(SlpDataTableId.TABLEID_MSG_0110);
+                            EditMessages(SlpDataTableId.FreeMsg5);
                             break;
 						case "Free Message6":			// Free Message6
-							EditMessages(SlpDataTableId.TABLEID_MSG_0120);
+							EditMessages(SlpDataTableId.FreeMsg6);
 							break;							
 						case "Free Message7":			// Free Message7
-							EditMessages(SlpDataTableId.TABLEID_MSG_0130);
+							EditMessages(SlpDataTableId.FreeMsg7);
 							break;
 						case "Free Message8":			// Free Message8
-							EditMessages(SlpDataTableId.TABLEID_MSG_0140);
+							EditMessages(SlpDataTableId.FreeMsg8);
 							break;
 						case "Free Message9":			// Free Message9
-							EditMessages(SlpDataTableId.TABLEID_MSG_0150);
+							EditMessages(SlpDataTableId.FreeMsg9);
 							break;
 						case "Free Message10":				// Free Message10
-							EditMessages(SlpDataTableId.TABLEID_MSG_0460);
+							EditMessages(SlpDataTableId.FreeMsg10);
 							break;
 						case "Free Message11":				// Free Message11
-							EditMessages(SlpDataTableId.TABLEID_MSG_0470);
+							EditMessages(SlpDataTableId.FreeMsg11);
 							break;
 						case "Free Message12":				// Free Message12
-							EditMessages(SlpDataTableId.TABLEID_MSG_0480);
+							EditMessages(SlpDataTableId.FreeMsg12);
 							break;
 						case "Free Message13":				// Free Message13
-							EditMessages(SlpDataTableId.TABLEID_MSG_0560);
+							EditMessages(SlpDataTableId.FreeMsg13);
 							break;
 						case "Free Message14":				// Free Message14
-							EditMessages(SlpDataTableId.TABLEID_MSG_0570);
+							EditMessages(SlpDataTableId.FreeMsg14);
 							break;
 						case "Free Message15":				// Free Message15
-							EditMessages(SlpDataTableId.TABLEID_MSG_0580);
+							EditMessages(SlpDataTableId.FreeMsg15);
 							break;
 						case "Ingredients":			// Ingredients
-							EditMessages(SlpDataTableId.TABLEID_MSG_0160);
+							EditMessages(SlpDataTableId.Ingredients);
 							break;
 						case "Free Message Name":		// Free Message Name
-							EditMessages(SlpDataTableId.TABLEID_MSG_0500);
+							EditMessages(SlpDataTableId.FreeMsgName);
 							break;
 						case "Storage Temperature":			// Storage Temperature
-							EditMessages(SlpDataTableId.TABLEID_MSG_0170);
+							EditMessages(SlpDataTableId.StoreTemp);
 							break;
 						case "Storage Instructions":			// Storage Instructions
-							EditMessages(SlpDataTableId.TABLEID_MSG_0180);
+							EditMessages(SlpDataTableId.StoreInstruct);
 							break;
 						case "POP Message":				// POP Message
-							EditMessages(SlpDataTableId.TABLEID_MSG_0190);
+							EditMessages(SlpDataTableId.PopMsg);
 							break;
 						case "Origin":					// Origin		
-							EditMessages(SlpDataTableId.TABLEID_MSG_0200);
+							EditMessages(SlpDataTableId.Origin);
 							break;
 						case "Advertisement Messages":	// Advertisement Messages
 							DoAdvertisementMessages();
@@ -252,10 +253,10 @@ namespace SlpMain
 							DoStore();
 							break;
 						case "Department Names":		// Department Names
-							EditMessages(SlpDataTableId.TABLEID_MSG_0490);
+							EditMessages(SlpDataTableId.DeptName);
 							break;
 						case "Group Names":	// Group Names
-							EditMessages(SlpDataTableId.TABLEID_MSG_0510);
+							EditMessages(SlpDataTableId.GroupName);
 							break;
 						
 						case "WM4000 Trays":	// WM4000 Trays
@@ -582,23 +583,23 @@ namespace SlpMain
 							break;
 
 						case "IndicatorFree1":		// Indicator Free Message1
-							DoIndicatorMessages(SlpDataTableId.TABLEID_IZ_MSG_TABLE1);
+							DoIndicatorMessages(SlpDataTableId.IzFreeMsg1);
 							break;
 
 						case "IndicatorFree2":		// Indicator Free Message2
-							DoIndicatorMessages(SlpDataTableId.TABLEID_IZ_MSG_TABLE2);
+							DoIndicatorMessages(SlpDataTableId.IzFreeMsg2);
 							break;
 
 						case "IndicatorFree3":		// Indicator Free Message3
-							DoIndicatorMessages(SlpDataTableId.TABLEID_IZ_MSG_TABLE3);
+							DoIndicatorMessages(SlpDataTableId.IzFreeMsg3);
 							break;
 
 						case "IndicatorFree4":		// Indicator Free Message4
-							DoIndicatorMessages(SlpDataTableId.TABLEID_IZ_MSG_TABLE4);
+							DoIndicatorMessages(SlpDataTableId.IzFreeMsg4);
 							break;
 
 						case "IndicatorFree5":		// Indicator Free Message5
-							DoIndicatorMessages(SlpDataTableId.TABLEID_IZ_MSG_TABLE5);
+							DoIndicatorMessages(SlpDataTableId.IzFreeMsg5);
 							break;
 
 						case "IndicatorInstruction":	// Indicator Instruction
@@ -840,7 +841,7 @@ namespace SlpMain
 							theDlg.m_SlpClient = slpClient;
 							// The table always comes from the form's own m_SlpClient, while the
 							// dialog is given the slpClient argument; the two can differ.
-							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_BLEND);
+							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.IzBlend);
 							if(theDlg.m_table.Get(out dt) != SlpErrCode.OK) 
 							{
 								return false;
@@ -862,7 +863,7 @@ namespace SlpMain
 						{
 							theDlg.m_nSelectMode = SelectionListMode.INITIAL;
 							theDlg.m_SlpClient = slpClient;
-							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_MANUFACTURER);
+							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.IzManufacturer);
 							if(theDlg.m_table.Get(out dt) != SlpErrCode.OK) 
 							{
 								return false;
@@ -892,23 +893,23 @@ namespace SlpMain
 							theDlg.m_SlpClient = m_SlpClient;
 							if(nTableId == SlpIzTableId.MESSAGE1_IZ_ID)
 							{
-								theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_MSG_TABLE1);
+								theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.IzFreeMsg1);
 							}
 							else if(nTableId == SlpIzTableId.MESSAGE2_IZ_ID)
 							{
-								theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_MSG_TABLE2);
+								theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.IzFreeMsg2);
 							}
 							else if(nTableId == SlpIzTableId.MESSAGE3_IZ_ID)
 							{
-								theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_MSG_TABLE3);
+								theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.IzFreeMsg3);
 							}
 							else if(nTableId == SlpIzTableId.MESSAGE4_IZ_ID)
 							{
-								theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_MSG_TABLE4);
+								theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.IzFreeMsg4);
 							}
 							else
 							{
-								theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_MSG_TABLE5);
+								theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.IzFreeMsg5);
 							}
 							if(theDlg.m_table.Get(out dt) != SlpErrCode.OK) 
 							{
@@ -931,7 +932,7 @@ namespace SlpMain
 						{
 							theDlg.m_nSelectMode = SelectionListMode.INITIAL;
 							theDlg.m_SlpClient = slpClient;
-							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_TARE);
+							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.IzTare);
 							if(theDlg.m_table.Get(out dt) != SlpErrCode.OK) 
 							{
 								return false;
@@ -953,7 +954,7 @@ namespace SlpMain
 						{
 							theDlg.m_nSelectMode = SelectionListMode.INITIAL;
 							theDlg.m_SlpClient = slpClient;
-							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_OPERATORS);
+							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.IzOperator);
 							if(theDlg.m_table.Get(out dt) != SlpErrCode.OK) 
 							{
 								return false;
@@ -975,7 +976,7 @@ namespace SlpMain
 						{
 							theDlg.m_nSelectMode = SelectionListMode.INITIAL;
 							theDlg.m_SlpClient = slpClient;
-							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.TABLEID_IZ_INSTRUCTION);
+							theDlg.m_table = m_SlpClient.GetTable(SlpDataTableId.IzInstruction);
 							if(theDlg.m_table.Get(out dt) != SlpErrCode.OK) 
 							{
 								return false;

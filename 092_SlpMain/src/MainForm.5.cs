@@ -14,6 +14,7 @@ using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
+using SlpApp = Teltavik.Slp.SlpApp;
 
 namespace SlpMain
 {
@@ -299,17 +300,17 @@ namespace SlpMain
 
         /// <summary>
         /// Rebuilds the list of message tables shown to the user: every supported table from
-        /// PLU_MESSAGES through SCALE_MESSAGES in enum order, leaving out GROUP_MESSAGE when
+        /// ExtraMsg1 through GroupName in enum order, leaving out GroupName when
         /// IsNzAust is set. The loop relies on those ids being contiguous in the enum.
         /// </summary>
         private void RefreshMessageEnabledCount()
         {
             m_aEnabledMessages.Clear();
-            for (SlpDataTableId nSlpDataTableId = SlpDataTableId.PLU_MESSAGES; nSlpDataTableId <= SlpDataTableId.SCALE_MESSAGES; nSlpDataTableId++)
+            for (SlpDataTableId nSlpDataTableId = SlpDataTableId.ExtraMsg1; nSlpDataTableId <= SlpDataTableId.GroupName; nSlpDataTableId++)
             {
                 if (m_SlpClient.IsDataViewSupported(nSlpDataTableId) == true)
                 {
-                    if (SlpUtils.IsNzAust == false || nSlpDataTableId != SlpDataTableId.GROUP_MESSAGE)
+                    if (SlpUtils.IsNzAust == false || nSlpDataTableId != SlpDataTableId.GroupName)
                     {
                         m_aEnabledMessages.Add(nSlpDataTableId);
                     }
@@ -425,10 +426,10 @@ namespace SlpMain
                 PluListForm dlgPlu = new PluListForm();
                 dlgPlu.m_SlpClient = m_SlpClient;
                 dlgPlu.m_tablePlus = m_SlpClient.GetTable(SlpDataTableId.PLU);
-                dlgPlu.m_tablePresetConfig = m_SlpClient.GetTable(SlpDataTableId.PRESET_CONFIGURATION);
-                dlgPlu.m_tablePresetKey = m_SlpClient.GetTable(SlpDataTableId.PRESET_KEY_DEFINITION);
-                dlgPlu.m_tablePresetDefLayout = m_SlpClient.GetTable(SlpDataTableId.PRESET_DEFAULT_LAYOUT);	// CHG NAV
-                dlgPlu.m_tableDefLayoutAssign = m_SlpClient.GetTable(SlpDataTableId.DEFAULT_LAYOUT_ASSIGN);	// CHG NAV
+                dlgPlu.m_tablePresetConfig = m_SlpClient.GetTable(SlpDataTableId.Net4PresetKeyConfig);
+                dlgPlu.m_tablePresetKey = m_SlpClient.GetTable(SlpDataTableId.Net4PresetKeys);
+                dlgPlu.m_tablePresetDefLayout = m_SlpClient.GetTable(SlpDataTableId.Net4PresetDefLayout);	// CHG NAV
+                dlgPlu.m_tableDefLayoutAssign = m_SlpClient.GetTable(SlpDataTableId.Net4DefLayoutAssign);	// CHG NAV
 
                 ShowForm(dlgPlu);
             }
@@ -450,7 +451,7 @@ namespace SlpMain
                 // WMAi systems use the Emz editor unless general setting 1 is on. Otherwise a
                 // price zone editor is used when zones are enabled and field 62 is a zone field,
                 // and the single-price editor covers everything else.
-                if (SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.WMAi_SERIES)
+                if (SlpApp.theApp.theSetup.SysTypeExist(SlpScaleModel.WMAI)
                     && !SlpApp.theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting(1))
                 {
                     PriceChangeEmz frmPrice = new PriceChangeEmz();
@@ -465,9 +466,9 @@ namespace SlpMain
 
                     frmPrice.m_tablePlus = m_SlpClient.GetTable(SlpDataTableId.PLU);
                     // Loads the four price master tables, which must be consecutive ids starting
-                    // at PRICE_MASTER_1.
+                    // at PriceMaster2.
                     for (int nCnt = 0; nCnt < 4; nCnt++)
-                        frmPrice.m_aTablePriceMaster[nCnt] = m_SlpClient.GetTable((SlpDataTableId)((int)SlpDataTableId.PRICE_MASTER_1 + nCnt));
+                        frmPrice.m_aTablePriceMaster[nCnt] = m_SlpClient.GetTable((SlpDataTableId)((int)SlpDataTableId.PriceMaster2 + nCnt));
                     frmPrice.m_SlpClient = m_SlpClient;
 
                     // An empty PLU list means no editor is opened; the navigation selection is
@@ -482,7 +483,7 @@ namespace SlpMain
                     ShowForm(frmPrice);
                 }
                 else if (SlpApp.theApp.theSetup.m_GeneralSettings.IsPriceZonesEnabled &&
-                    SlpApp.theApp.theSetup.m_GeneralSettings.m_aPriceZoneFields.Contains(62))
+                    SlpApp.theApp.theSetup.m_GeneralSettings.m_aZoneFields.Contains(62))
                 {
 					// メモ欄1が、プライスゾーンに含まれる設定のとき、プライスゾーン対応のプライスチェンジリストを開く
                     PriceChangeZone dlgPrice = new PriceChangeZone();
@@ -493,7 +494,7 @@ namespace SlpMain
 
                     dlgPrice.m_nCurrentIdx = 0;
                     dlgPrice.m_tablePlus = m_SlpClient.GetTable(SlpDataTableId.PLU);
-                    dlgPrice.m_tablePriceZone = m_SlpClient.GetTable(SlpDataTableId.PRICE_ZONE);
+                    dlgPrice.m_tablePriceZone = m_SlpClient.GetTable(SlpDataTableId.PriceZone);
                     dlgPrice.m_SlpClient = m_SlpClient;
 
                     if (dlgPrice.m_aPluSummary.Count <= 0)
@@ -557,7 +558,7 @@ namespace SlpMain
                 Cursor.Current = Cursors.Default;
 
                 dlgCampaigns.m_SlpClient = m_SlpClient;
-                dlgCampaigns.m_table = m_SlpClient.GetTable(SlpDataTableId.CAMPAIGN_LIST);
+                dlgCampaigns.m_table = m_SlpClient.GetTable(SlpDataTableId.Campaigns);
                 DataTable dataCampaign;
                 // A failed table read shows the error and opens nothing.
                 SlpErrCode nResult = dlgCampaigns.m_table.Get(out dataCampaign);
@@ -630,8 +631,8 @@ namespace SlpMain
                 Cursor.Current = Cursors.Default;
 
                 dlgKeyboards.m_SlpClient = m_SlpClient;
-                dlgKeyboards.m_table = m_SlpClient.GetTable(SlpDataTableId.KEYBOARD_ASSIGN);
-                dlgKeyboards.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.KEYBOARD_KEYS);
+                dlgKeyboards.m_table = m_SlpClient.GetTable(SlpDataTableId.Keyboard);
+                dlgKeyboards.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.KeyboardKeys);
                 DataTable dataKybo;
                 SlpErrCode nResult = dlgKeyboards.m_table.Get(out dataKybo);
                 if (nResult != SlpErrCode.OK)
@@ -669,7 +670,7 @@ namespace SlpMain
                 Cursor.Current = Cursors.Default;
 
                 dlgMemoPresets.m_SlpClient = m_SlpClient;
-                dlgMemoPresets.m_table = m_SlpClient.GetTable(SlpDataTableId.MEMO_PRESETS);
+                dlgMemoPresets.m_table = m_SlpClient.GetTable(SlpDataTableId.MemoPresets);
                 DataTable dataTable;
                 SlpErrCode nResult = dlgMemoPresets.m_table.Get(out dataTable);
                 if (nResult != SlpErrCode.OK)
@@ -704,7 +705,7 @@ namespace SlpMain
                 Cursor.Current = Cursors.Default;
 
                 dlgMemoPresets.m_SlpClient = m_SlpClient;
-                dlgMemoPresets.m_table = m_SlpClient.GetTable(SlpDataTableId.PRESET_WEIGHING_MODE);
+                dlgMemoPresets.m_table = m_SlpClient.GetTable(SlpDataTableId.WMAIMemoPresets);
                 DataTable dataTable;
                 SlpErrCode nResult = dlgMemoPresets.m_table.Get(out dataTable);
                 if (nResult != SlpErrCode.OK)
@@ -743,13 +744,13 @@ namespace SlpMain
                 // use; both the key table and the keyboard key table switch together.
                 if (SlpUtils.IsUseCategoryKeys == true)
                 {
-                    dlgIndexPresets.m_table = m_SlpClient.GetTable(SlpDataTableId.CATEGORY_KEYS);
-                    dlgIndexPresets.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.CATEGORY_KEYBOARD_KEYS);
+                    dlgIndexPresets.m_table = m_SlpClient.GetTable(SlpDataTableId.CategoryPresets);
+                    dlgIndexPresets.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.CategoryPresetKeys);
                 }
                 else
                 {
-                    dlgIndexPresets.m_table = m_SlpClient.GetTable(SlpDataTableId.INDEX_PRESET);
-                    dlgIndexPresets.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.INDEX_KEYBOARD_KEYS);
+                    dlgIndexPresets.m_table = m_SlpClient.GetTable(SlpDataTableId.IndexPresets);
+                    dlgIndexPresets.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.IndexPresetKeys);
                 }
                 DataTable dataIndex;
                 SlpErrCode nResult = dlgIndexPresets.m_table.Get(out dataIndex);
@@ -786,8 +787,8 @@ namespace SlpMain
                 Cursor.Current = Cursors.Default;
 
                 dlgSrPresets.m_SlpClient = m_SlpClient;
-                dlgSrPresets.m_table = m_SlpClient.GetTable(SlpDataTableId.PRESET_SR);
-                dlgSrPresets.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.PRESET_SR_KEYBOARD_KEYS);
+                dlgSrPresets.m_table = m_SlpClient.GetTable(SlpDataTableId.SrPresets);
+                dlgSrPresets.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.SrPresetKeys);
                 DataTable dataSr;
                 SlpErrCode nResult = dlgSrPresets.m_table.Get(out dataSr);
                 if (nResult != SlpErrCode.OK)

@@ -9,6 +9,7 @@ using Teltavik.Slp.Resource;
 using Teltavik.Slp.UI;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.SlpClientTools;
+using SlpApp = Teltavik.Slp.SlpApp;
 
 namespace SlpMain
 {
@@ -63,7 +64,7 @@ namespace SlpMain
                 SelectTableTray DlgForm = new SelectTableTray();
 
 				DlgForm.m_SlpClient = m_SlpClient;
-                DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_TAYARE_SLOT_WM4000);
+                DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.Tray);
 
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
@@ -134,10 +135,10 @@ namespace SlpMain
 
                 DlgForm.m_SlpClient = m_SlpClient;
 
-                DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_PLU_KEYBOARD);
-                DlgForm.m_tableSelf = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_SELF_UNI7_KEYBOARD);
-                DlgForm.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_PLU_KEYBOARD_KEYS);
-                DlgForm.m_tableUni7SelfKeys = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_UNI7_SELF_KEYS);
+                DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.Uni7Presets);
+                DlgForm.m_tableSelf = m_SlpClient.GetTable(SlpDataTableId.Uni7SelfPresets);
+                DlgForm.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.Uni7PresetKeys);
+                DlgForm.m_tableUni7SelfKeys = m_SlpClient.GetTable(SlpDataTableId.Uni7SelfServicePresetKeys);
                 DataTable dataTable;
                 // The keyboard table is loaded before the self table. If the first load fails, the
                 // second is never tried, and only the first error is shown to the user.
@@ -191,10 +192,10 @@ namespace SlpMain
 
 				DlgForm.m_SlpClient = m_SlpClient;
 
-				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_UNI3PLU_KEYBOARD);
-				DlgForm.m_tableSelf = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_UNI3SELF_KeyBOARD);
-				DlgForm.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_UNI3PLU_KEYBOARD_KEYS);
-				DlgForm.m_tableUni3SelfKeys = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_UNI3SELF_KEYBOARD_KEYS);
+				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.Uni3Presets);
+				DlgForm.m_tableSelf = m_SlpClient.GetTable(SlpDataTableId.Uni3SelfPresets);
+				DlgForm.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.Uni3PresetKeys);
+				DlgForm.m_tableUni3SelfKeys = m_SlpClient.GetTable(SlpDataTableId.Uni3SelfServicePresetKeys);
 
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
@@ -245,10 +246,10 @@ namespace SlpMain
 
                 DlgForm.m_SlpClient = m_SlpClient;
 
-                DlgForm.m_tablePreset = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_NET4PLU_KEYBOARD);
-                DlgForm.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_NET4PLU_KEYBOARD_KEYS);
-                DlgForm.m_tablePresetDefLayout = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_NET4PLU_KEYBOARD_DEFLAYOUT );
-                DlgForm.m_tableDefLayoutAssign = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_NET4PLU_KEYBOARD_DEFLAYOUT_ASSIGN);
+                DlgForm.m_tablePreset = m_SlpClient.GetTable(SlpDataTableId.Net4Presets);
+                DlgForm.m_tableKeyboardKeys = m_SlpClient.GetTable(SlpDataTableId.Net4PresetKeys);
+                DlgForm.m_tablePresetDefLayout = m_SlpClient.GetTable(SlpDataTableId.Net4PresetDefLayout );
+                DlgForm.m_tableDefLayoutAssign = m_SlpClient.GetTable(SlpDataTableId.Net4DefLayoutAssign);
 
                 DataTable dataTable;
                 SlpErrCode nErrCode = DlgForm.m_tablePreset.Get(out dataTable);
@@ -330,7 +331,7 @@ namespace SlpMain
 				SelectTableScrollMsg DlgForm = new SelectTableScrollMsg();
 
 				DlgForm.m_SlpClient = m_SlpClient;
-				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_SCROLL_MSG);
+				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.ScrollMsg);
 
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
@@ -359,7 +360,7 @@ namespace SlpMain
 				SelectTablePlanner DlgForm = new SelectTablePlanner();
 
 				DlgForm.m_SlpClient = m_SlpClient;
-				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_PLAN_CALENDAR);
+				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.Scheduler);
 
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
@@ -389,7 +390,7 @@ namespace SlpMain
 				AssignScroll DlgForm = new AssignScroll();
 
 				DlgForm.m_SlpClient = m_SlpClient;
-				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_SCROLL_MSG);
+				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.ScrollMsg);
 
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
@@ -417,7 +418,7 @@ namespace SlpMain
 				SelectTableOperators DlgForm = new SelectTableOperators();
 
 				DlgForm.m_SlpClient = m_SlpClient;
-				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_OPERATOR);
+				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.Operators);
 
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
@@ -446,7 +447,7 @@ namespace SlpMain
 				SelectTableStore DlgForm = new SelectTableStore();
 
 				DlgForm.m_SlpClient = m_SlpClient;
-				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_STORE);
+				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.StoreSettings);
 
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
@@ -475,7 +476,7 @@ namespace SlpMain
 				SelectTableRankMaster DlgForm = new SelectTableRankMaster();
 
 				DlgForm.m_SlpClient = m_SlpClient;
-				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_RANK_MASTER);
+				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.RankMaster);
 
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
@@ -504,10 +505,10 @@ namespace SlpMain
 				SelectTableCustomer DlgForm = new SelectTableCustomer();
 
 				DlgForm.m_SlpClient = m_SlpClient;
-				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_CUSTOMER);
+				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.Customer);
 				// The item table is attached to the form but not loaded here. Only the customer
 				// table's load result decides whether the form opens.
-				DlgForm.m_tableItems = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_SYSTEM_PLUDB_ITEM);
+				DlgForm.m_tableItems = m_SlpClient.GetTable(SlpDataTableId.CustomerItems);
 
                 DataTable dataTable;
                 SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);
@@ -536,10 +537,10 @@ namespace SlpMain
 				SelectTableTraceability DlgForm = new SelectTableTraceability();
 
 				DlgForm.m_SlpClient = m_SlpClient;
-				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_TRACEABILITY);
+				DlgForm.m_table = m_SlpClient.GetTable(SlpDataTableId.Traceability);
 				// The child table is attached to the form without being loaded. Only a failure
 				// loading the parent table stops the form from opening.
-				DlgForm.m_tableChild = m_SlpClient.GetTable(SlpDataTableId.SLP_DATA_TRACEABILITY_CHILD);
+				DlgForm.m_tableChild = m_SlpClient.GetTable(SlpDataTableId.TraceabilityData);
 
 				DataTable dataTable;
 				SlpErrCode nErrCode = DlgForm.m_table.Get(out dataTable);

@@ -20,6 +20,7 @@ using Teltavik.Slp.UI.WinControls;
 
 using Teltavik.Slp.Resource;
 using Teltavik.Slp.SlpClientTools;
+using SlpApp = Teltavik.Slp;
 
 
 
@@ -209,7 +210,7 @@ namespace SlpMain
 			{
 				DeleteRange frm = new DeleteRange();
 				frm.m_SlpClient = m_SlpClient;
-				frm.m_nTableId = SlpDataTableId.SLP_TBL_PLU;
+				frm.m_nTableId = SlpDataTableId.PLU;
 				ShowForm(frm);
 			}
 			catch(Exception ex)
@@ -270,7 +271,7 @@ namespace SlpMain
 				SlpErrCode eErrCode = m_SlpClient.GetSetupObject(SlpSetupType.ScheduledOps, true, out obj);
 				if(eErrCode != SlpErrCode.OK)
 				{
-					if(eErrCode == SlpErrCode.ERR_SRPBUSY)
+					if(eErrCode == SlpErrCode.DataIsLocked)
 					{
 						ClientUtils.ShowErrorMessage(eErrCode, ResourceManage.GetString("MsgSchedulerBusy"));
                         ResetSelectedNode();
@@ -336,7 +337,7 @@ namespace SlpMain
 				frm.m_SlpClient = m_SlpClient;
 				// The table is read before the form opens; on a read error the form is never
 				// shown.
-				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_UTYPE);
+				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.UnitType);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
 				if(eErrCode != SlpErrCode.OK)
@@ -360,7 +361,7 @@ namespace SlpMain
             {
                 EditMenuProtectSetting frm = new EditMenuProtectSetting();
                 frm.m_SlpClient = m_SlpClient;
-                frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_MENUPTCT);
+                frm.m_table = m_SlpClient.GetTable(SlpDataTableId.MenuProtect);
                 DataTable dt;
                 SlpErrCode eErrCode = frm.m_table.Get(out dt);
                 if (eErrCode != SlpErrCode.OK)
@@ -384,7 +385,7 @@ namespace SlpMain
 			{
 				SelectTableCurrency frm = new SelectTableCurrency();
 				frm.m_SlpClient = m_SlpClient;
-				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_CURR);
+				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.Currency);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
 				if(eErrCode != SlpErrCode.OK)
@@ -408,7 +409,7 @@ namespace SlpMain
 			{
 				SelectTableTax frm = new SelectTableTax();
 				frm.m_SlpClient = m_SlpClient;
-				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_TAXRATE);
+				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.Tax);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
 				if(eErrCode != SlpErrCode.OK)
@@ -432,10 +433,10 @@ namespace SlpMain
 			{
 				SelectScheme frm = new SelectScheme();
 				frm.m_SlpClient = m_SlpClient;
-				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_COLORSCHME);
+				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.Scheme);
 				// Only the colour scheme table is read here; the scheme text table is handed over
 				// unread.
-				frm.m_tableSchemeText = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_SCHMETXT);
+				frm.m_tableSchemeText = m_SlpClient.GetTable(SlpDataTableId.SchemeText);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
 				if(eErrCode != SlpErrCode.OK)
@@ -459,7 +460,7 @@ namespace SlpMain
 			{
 				SelectGen frm = new SelectGen();
 				frm.m_SlpClient = m_SlpClient;
-				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_GEN);
+				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.Gen);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
 				if(eErrCode != SlpErrCode.OK)
@@ -483,7 +484,7 @@ namespace SlpMain
 			{
 				SelectTableLabelBatch frm = new SelectTableLabelBatch();
 				frm.m_SlpClient = m_SlpClient;
-				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_LABELBAT);
+				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.LabelBatch);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
 				if(eErrCode != SlpErrCode.OK)
@@ -507,7 +508,7 @@ namespace SlpMain
 			{
 				SelectLookup frm = new SelectLookup();
 				frm.m_SlpClient = m_SlpClient;
-				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_LOOKUP);
+				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.Lookup);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
 				if(eErrCode != SlpErrCode.OK)
@@ -531,7 +532,7 @@ namespace SlpMain
 			{
 				SelectCookingTime frm = new SelectCookingTime();
 				frm.m_SlpClient = m_SlpClient;
-				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_CKTIME);
+				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.CookingTime);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
 				if(eErrCode != SlpErrCode.OK)
@@ -555,7 +556,7 @@ namespace SlpMain
 			{
 				EditCouponPrice frm = new EditCouponPrice();
 				frm.m_SlpClient = m_SlpClient;
-				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_CPNPRICE);
+				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.CouponPrice);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
 				if(eErrCode != SlpErrCode.OK)
@@ -579,7 +580,7 @@ namespace SlpMain
 			{
 				EditReceiptDescriptions frm = new EditReceiptDescriptions();
 				frm.m_SlpClient = m_SlpClient;
-				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_RECEIPTDESCR);
+				frm.m_table = m_SlpClient.GetTable(SlpDataTableId.ReceiptDescription);
 				DataTable dt;
 				SlpErrCode eErrCode = frm.m_table.Get(out dt);
 				if(eErrCode != SlpErrCode.OK)
@@ -611,7 +612,7 @@ namespace SlpMain
 			{
 				SelectMinceTraceabilityData frm = new SelectMinceTraceabilityData();
                 frm.m_SlpClient = m_SlpClient;
-                frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_TRACEDATA);
+                frm.m_table = m_SlpClient.GetTable(SlpDataTableId.MinceTraceabilityData);
                 DataTable dt;
                 SlpErrCode eErrCode = frm.m_table.Get(out dt);
                 if (eErrCode != SlpErrCode.OK)
@@ -642,7 +643,7 @@ namespace SlpMain
             {
                 ExchangeRate frm = new ExchangeRate();
                 frm.m_SlpClient = m_SlpClient;
-                frm.m_table = m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_EXCRATE);
+                frm.m_table = m_SlpClient.GetTable(SlpDataTableId.ExchangeRate);
                 DataTable dt;
                 SlpErrCode eErrCode = frm.m_table.Get(out dt);
                 if (eErrCode != SlpErrCode.OK)
@@ -693,7 +694,7 @@ namespace SlpMain
 						}
 						else
 						{
-							ClientUtils.ShowErrorMessage(SlpErrCode.ERR_OPDBF);
+							ClientUtils.ShowErrorMessage(SlpErrCode.DbOpenError);
 						}
 						return;
 				}
@@ -740,7 +741,7 @@ namespace SlpMain
 					dlg.FileName += ".mdb";
 				}
 
-				if (SlpDbMode.SLP_DBM_SINGLE == dbsetting.m_nMode || SlpDbMode.SLP_DBM_REMOTE == dbsetting.m_nMode)
+				if (SlpDbMode.slpDbModeSingleDb == dbsetting.m_nMode || SlpDbMode.SLP_DBM_REMOTE == dbsetting.m_nMode)
 				{
 					// The database is closed before copying so the file is not held open while
 					// File.Copy reads it; it is reopened only after the new path has been saved in
@@ -763,7 +764,7 @@ namespace SlpMain
 					m_SlpClient.PutSetupObject(SlpSetupType.dbSettings, dbsetting);
 					m_SlpClient.OpenDb(0);
 				}
-				if (SlpDbMode.SLP_DBM_MULTIPLE == dbsetting.m_nMode)
+				if (SlpDbMode.slpDbModeDepartment == dbsetting.m_nMode)
 				{
 					m_SlpClient.CloseDb();
 
@@ -799,7 +800,7 @@ namespace SlpMain
 				DataTable dt;
 				// Only a missing-keyboard result stops the refresh; any other error from reading
 				// the keyboard table is ignored and the refresh goes on.
-				SlpErrCode eErrCode =  m_SlpClient.GetTable(SlpDataTableId.SLP_TBL_KEYBOARD).Get(out dt);
+				SlpErrCode eErrCode =  m_SlpClient.GetTable(SlpDataTableId.Keyboard).Get(out dt);
 				if(eErrCode == SlpErrCode.ERR_NO_KEYBOARDS)
 				{
 					ClientUtils.ShowErrorMessage(eErrCode);

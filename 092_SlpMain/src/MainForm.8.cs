@@ -9,6 +9,7 @@ using Teltavik.Slp.SlpClientTools.Indicator;
 using Teltavik.Slp.UI;
 using Teltavik.Slp.UI.Behavior;
 using Teltavik.Slp.UI.WinControls;
+using SlpApp = Teltavik.Slp.SlpApp;
 
 namespace SlpMain
 {
@@ -74,7 +75,7 @@ namespace SlpMain
 				SelectTableIzBlend form = new SelectTableIzBlend
 				{
 					m_SlpClient = m_SlpClient,
-					m_table = m_SlpClient.GetTable(SlpDataTableId.TABLE_IZ_BLENDS)
+					m_table = m_SlpClient.GetTable(SlpDataTableId.IzBlend)
 				};
 				// A nonzero code from Get aborts the open and shows the error; the form receives
 				// the table only on success.
@@ -103,7 +104,7 @@ namespace SlpMain
 				SelectTableIzManufacturer form = new SelectTableIzManufacturer
 				{
 					m_SlpClient = m_SlpClient,
-					m_table = m_SlpClient.GetTable(SlpDataTableId.TABLE_IZ_MANUFACTURERS)
+					m_table = m_SlpClient.GetTable(SlpDataTableId.IzManufacturer)
 				};
 				SlpErrCode err = form.m_table.Get(out var table);
 				if (err != 0)
@@ -130,7 +131,7 @@ namespace SlpMain
 				SelectTableIzTare form = new SelectTableIzTare
 				{
 					m_SlpClient = m_SlpClient,
-					m_table = m_SlpClient.GetTable(SlpDataTableId.TABLE_IZ_TARES)
+					m_table = m_SlpClient.GetTable(SlpDataTableId.IzTare)
 				};
 				SlpErrCode err = form.m_table.Get(out var table);
 				if (err != 0)
@@ -184,7 +185,7 @@ namespace SlpMain
 				SelectTableIzInstruction form = new SelectTableIzInstruction
 				{
 					m_SlpClient = m_SlpClient,
-					m_table = m_SlpClient.GetTable(SlpDataTableId.TABLE_IZ_INSTRUCTIONS)
+					m_table = m_SlpClient.GetTable(SlpDataTableId.IzInstruction)
 				};
 				SlpErrCode err = form.m_table.Get(out var table);
 				if (err != 0)
@@ -211,7 +212,7 @@ namespace SlpMain
 				SelectTableIzOperators form = new SelectTableIzOperators
 				{
 					m_SlpClient = m_SlpClient,
-					m_table = m_SlpClient.GetTable(SlpDataTableId.TABLE_IZ_OPERATORS)
+					m_table = m_SlpClient.GetTable(SlpDataTableId.IzOperator)
 				};
 				SlpErrCode err = form.m_table.Get(out var table);
 				if (err != 0)
@@ -310,7 +311,7 @@ namespace SlpMain
 				SetupAllergenSetting form = new SetupAllergenSetting
 				{
 					m_SlpClient = m_SlpClient,
-					m_tableAllergen = m_SlpClient.GetTable(SlpDataTableId.TABLE_ALLERGEN)
+					m_tableAllergen = m_SlpClient.GetTable(SlpDataTableId.Allergen)
 				};
 				// Both allergen tables must load before the form is shown; a failure on either
 				// shows that error and opens nothing.
@@ -322,7 +323,7 @@ namespace SlpMain
 				else
 				{
 					form.m_dataTableAllergen = table;
-					form.m_tableAllergenItems = m_SlpClient.GetTable(SlpDataTableId.TABLE_ALLERGEN_ITEM);
+					form.m_tableAllergenItems = m_SlpClient.GetTable(SlpDataTableId.AllergenItems);
 					err = form.m_tableAllergenItems.Get(out table);
 					if (err != 0)
 					{

@@ -618,8 +618,8 @@ namespace SlpMain
         {
             if (!xmlNodeParent.HasChildNodes) return;
             this.SuspendLayout();
-            // IZ-only mode applies when the only system type present is STD4000InfraRed.
-            bool bIZOnly = Teltavik.Slp.SlpApp.theApp.theSetup.SysTypeOnlyExist(SlpScaleModel.STD4000InfraRed);
+            // IZ-only mode applies when the only system type present is IZ7000.
+            bool bIZOnly = Teltavik.Slp.SlpApp.theApp.theSetup.SysTypeOnlyExist(SlpScaleModel.IZ7000);
             // With no scale definitions at all, IZ-only mode is forced off, so an empty setup
             // shows the normal filtered menu.
             if (Teltavik.Slp.SlpApp.theApp.theSetup.m_ScaleSettings.m_aScaleDefs.Count == 0)
@@ -756,7 +756,7 @@ namespace SlpMain
             this.ResumeLayout(true);
         }
         /// <summary>
-        /// Returns true when at least one Slp4000ScaleDef has model WIFIAndSDPlus4000 with
+        /// Returns true when at least one Slp4000ScaleDef has model UNI7 with
         /// m_bWM_NANO set, and the server also supports the PluInfoWMNANO data view. With no scale
         /// definitions, the result is false.
         /// </summary>
@@ -768,7 +768,7 @@ namespace SlpMain
                 if (Teltavik.Slp.SlpApp.theApp.theSetup.m_ScaleSettings.m_aScaleDefs[i] is Slp4000ScaleDef)
                 {
                     Slp4000ScaleDef Def = (Slp4000ScaleDef)Teltavik.Slp.SlpApp.theApp.theSetup.m_ScaleSettings.m_aScaleDefs[i];
-                    if (Def.m_nModel == SlpScaleModel.WIFIAndSDPlus4000 && Def.m_bWM_NANO)
+                    if (Def.m_nModel == SlpScaleModel.UNI7 && Def.m_bWM_NANO)
                     {
                         bResult = true;
                     }
@@ -778,7 +778,7 @@ namespace SlpMain
             {
                 // The server is asked only when a matching scale exists, which avoids a call to
                 // the client otherwise. m_SlpClient must be set by this point.
-                bResult = m_SlpClient.IsDataViewSupported(Teltavik.Slp.Setup.SlpDataTableId.PluInfoWMNANO);
+                bResult = m_SlpClient.IsDataViewSupported(Teltavik.Slp.Setup.SlpDataTableId.WMNANOTray);
 
             }
             return bResult;
