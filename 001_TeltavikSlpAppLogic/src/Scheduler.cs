@@ -390,7 +390,7 @@ namespace Teltavik.Slp.AppLogic
 					DoLoadBatches();
 					
 					//	Try to get setup lock
-					SlpLock lockSetup = (SlpLock)theApp.theSetup.m_aSetupLocks[(int)SlpSetupLockType.Scheduler];
+					SlpLock lockSetup = (SlpLock)theApp.theSetup.m_aSetupLocks[(int)SlpSetupType.ScheduledOps];
 					// Scheduled ops run only while holding the Scheduler setup lock. Batch price
 					// changes, promotions and batch loads above run without it.
 					if (lockSetup.SetLock(true))
@@ -527,8 +527,8 @@ namespace Teltavik.Slp.AppLogic
 			}
 
 			//	Install events
-			theApp.ScheduleSetupEvent += new SlpApp.ScheduleSetupEventDelegte(OnSetupEvent);
-			theApp.GeneralSetupEvent += new SlpApp.GeneralSetupEventDelegate(OnGeneralSetupEvent);
+			theApp.ScheduleSetupEvent += new theApp.ScheduleSetupEventDelegte(OnSetupEvent);
+			theApp.GeneralSetupEvent += new theApp.GeneralSetupEventDelegate(OnGeneralSetupEvent);
 		}
 
 		/// <summary>
@@ -4020,7 +4020,7 @@ namespace Teltavik.Slp.AppLogic
 			importSetup.m_sFilePath = sFilePath;
 			importSetup.m_bSendToScales = true;
 			importSetup.m_DescTextFormat = DescTextFormat.TeltavikXML;
-			importSetup.m_nImportData = (int)TextImportDataId.Plu;
+			importSetup.m_nImportData = (int)SlpDataTableId.PLU;
 			importSetup.m_TextFormat = TextFormat.comma;
 			importSetup.m_bIsHoPlusImportFile = true;
 

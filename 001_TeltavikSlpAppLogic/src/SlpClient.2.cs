@@ -1060,14 +1060,14 @@ namespace Teltavik.Slp.AppLogic
         #region 商品DB
         public bool IsPermittedByProfile(long nRecNo, long nDeptNo)
         {
-            return m_UserSettings == null ? true : m_UserSettings.IsPermittedByProfile(nRecNo, nDeptNo);
+            return m_UserSettings == null ? true : m_UserSettings.IsPermittedByProfile(nRecNo, (int)nDeptNo);
         }
         #endregion 商品DB
 
         #region 商品DB
         public bool IsPermittedByProfileItem(long nRecNo, long nDeptNo)
         {
-            return m_UserSettings == null ? true : m_UserSettings.IsPermittedByProfileItem(nRecNo, nDeptNo);
+            return m_UserSettings == null ? true : m_UserSettings.IsPermittedByProfileItem(nRecNo, (int)nDeptNo);
         }
         #endregion 商品DB
 
@@ -1875,7 +1875,7 @@ namespace Teltavik.Slp.AppLogic
                 ArrayList aRecords = new ArrayList();
                 ArrayList aRecord = new ArrayList();
 
-                aRecordFieldIds.Add((int)SlpDbRecordKey.SlpKeyRead);
+                aRecordFieldIds.Add((int)0);
                 aRecordFieldIds.Add(nFieldId);
 
                 aRecords.Add(aRecord);
@@ -2098,11 +2098,11 @@ namespace Teltavik.Slp.AppLogic
             try
             {
                 DataTable imageTable;
-                GetTable(SlpDataTableId.SlpUni7ImageData).Get(nImageNo, nImageNo, out imageTable);
+                GetTable(SlpDataTableId.Uni7KeyImage).Get(nImageNo, nImageNo, out imageTable);
 
                 if (imageTable.Rows.Count > 0)
                 {
-                    bitmapImage = SlpUtils.GetImageFromBytes((byte[])imageTable.Rows[0][(int)SCALE_UNI7_IMAGE_DATA_FIELDS.SLP_UNI7_IMG_EXIST_DATA]);
+                    bitmapImage = SlpUtils.GetImageFromBytes((byte[])imageTable.Rows[0][(int)UNI8IMAGE_FIELDS.IMAGEDATA]);
                 }
             }
             catch (Exception e)
@@ -2499,8 +2499,8 @@ namespace Teltavik.Slp.AppLogic
             {
                 AddReceiveProdPair(theCommands, 4);
             }
-            if (m_Setup.m_GeneralSettings.m_aReportPermissions.GetSetting((int)ScaleReportButtons.GroupReport) &&
-                m_Setup.m_aReportPermissions.GetSetting((int)ReportAvailableButtons.GroupReport))
+            if (m_Setup.m_GeneralSettings.m_aReportPermissions.GetSetting((int)SlpReportId.DeptGroupProduct) &&
+                m_Setup.m_aReportPermissions.GetSetting((int)SlpReportId.DeptGroupProduct))
             {
                 AddReceiveProdPair(theCommands, 5);
             }
@@ -2512,13 +2512,13 @@ namespace Teltavik.Slp.AppLogic
             AddReceiveProdPair(theCommands, 8);
             AddReceiveProdPair(theCommands, 9);
             AddReceiveProdPair(theCommands, 10);
-            if (m_Setup.m_GeneralSettings.m_aReportPermissions.GetSetting((int)ScaleReportButtons.NutritionReport) &&
-                m_Setup.m_aReportPermissions.GetSetting((int)ReportAvailableButtons.NutritionReport))
+            if (m_Setup.m_GeneralSettings.m_aReportPermissions.GetSetting((int)SlpReportId.NutritionReport) &&
+                m_Setup.m_aReportPermissions.GetSetting((int)SlpReportId.NutritionReport))
             {
                 AddReceiveProdPair(theCommands, 12);
             }
-            if (m_Setup.m_GeneralSettings.m_aReportPermissions.GetSetting((int)ScaleReportButtons.IngredientSequenceReport) &&
-                m_Setup.m_aReportPermissions.GetSetting((int)ReportAvailableButtons.IngredientSequenceReport))
+            if (m_Setup.m_GeneralSettings.m_aReportPermissions.GetSetting((int)SlpReportId.IngredientSequenceReport) &&
+                m_Setup.m_aReportPermissions.GetSetting((int)SlpReportId.IngredientSequenceReport))
             {
                 AddReceiveProdPair(theCommands, 13);
             }
@@ -2639,8 +2639,8 @@ namespace Teltavik.Slp.AppLogic
                 theCommands.Add(slpCmd);
                 slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 2, 0, 0);
                 theCommands.Add(slpCmd);
-                if (m_Setup.m_GeneralSettings.m_aReportPermissions.GetSetting((int)ScaleReportButtons.GroupReport) &&
-                    m_Setup.m_aReportPermissions.GetSetting((int)ReportAvailableButtons.GroupReport))
+                if (m_Setup.m_GeneralSettings.m_aReportPermissions.GetSetting((int)SlpReportId.DeptGroupProduct) &&
+                    m_Setup.m_aReportPermissions.GetSetting((int)SlpReportId.DeptGroupProduct))
                 {
                     slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 5, 0, 0);
                     theCommands.Add(slpCmd);
@@ -4465,7 +4465,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 return SlpErrCode.MissingRow;
             }
-            long nImage = tablePlus.GetNumericValue(rowPlus.Rows[0], (int)PluField.PluFieldImageRecNo);
+            long nImage = tablePlus.GetNumericValue(rowPlus.Rows[0], (int)PLU_FIELDS.IMAGE_NO);
             tableNet4Images.Get(nImage, out rowNet4Images);
 
             return m_ScaleServer.ExportPlusToServer(tablePlus, tableNet4Images, rowPlus, rowNet4Images, nRecNo, m_Setup.m_aPluFields, bDelFlag);

@@ -638,7 +638,7 @@ namespace Teltavik.Slp.AppLogic
 
         public bool IsAstraComms(int nModel)
         {
-            return ((nModel == (int)ScaleModel.Model_Astra) || (nModel == (int)ScaleModel.Model_BWB) ||
+            return ((nModel == (int)SlpScaleModel.AstraXT) || (nModel == (int)SlpScaleModel.BWB) ||
                 SlpUtils.IsChinaBc4000(nModel));
         }
 

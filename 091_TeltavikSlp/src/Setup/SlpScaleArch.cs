@@ -363,7 +363,6 @@ namespace Teltavik.Slp.Setup
         SlpDiscountCodeTable,
         SlpLegend,
         SlpLogTable,
-        SlpUni7ImageData,
         T0608_PrcZneEmzPlu1,
         T17704_PrcMstPrcChgEMZ,
         T17710_LabPrcChgEMZ,
@@ -704,6 +703,8 @@ namespace Teltavik.Slp.Setup
         IP,
         IP_US,
         AW_JP,
+        // Named by Teltavik.Slp.AppLogic (001): SlpTcpServer.IsAstraComms
+        BWB,
     };
     #endregion
 

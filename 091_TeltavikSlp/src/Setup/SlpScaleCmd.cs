@@ -12,6 +12,19 @@ namespace Teltavik.Slp.Setup
     public class SlpScaleCmd : ISlpSetupItem
     {
         /// <summary>
+        /// The sub-command of a ScaleMiscCmd operation, passed as its table id (named by 010).
+        /// </summary>
+        public enum SlpScaleMiscCmd
+        {
+            Backup = 1,
+            Restore,
+            Print,
+            ClearRam0,
+            ClearRam1,
+            ClearRam2,
+        }
+
+        /// <summary>
         /// Operation for scale.
         /// </summary>
         public SlpScaleOp m_nOp;

@@ -827,6 +827,9 @@ namespace Teltavik.Slp.Setup
         // Named by SlpMain (092)
         PLU_SALES,
         PRODUCTION_TOTAL_ON_SCALE,
+        // Named by Teltavik.Slp.AppLogic (001): scale report buttons
+        NutritionReport,
+        IngredientSequenceReport,
     };
     #endregion
     
