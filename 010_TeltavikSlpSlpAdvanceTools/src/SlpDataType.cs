@@ -3,6 +3,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
 {
 	public enum SlpDataType
 	{
-		dataItemBarcodeAngle = (int)Teltavik.Slp.Setup.SlpLabelProp.Orientation,
+		dataItemBarcodeAngle = (int)Teltavik.Slp.ScaleDb.SlpLabelProp.Orientation,
 	}
 }
