@@ -10,6 +10,7 @@ using Teltavik.Slp.UI;
 using Teltavik.Slp.UI.WinControls;
 using Teltavik.Slp.Resource;
 using Teltavik.Slp.SlpClientTools;
+using Teltavik.Slp.SlpAdvanceTools;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;

@@ -20,6 +20,7 @@ using Teltavik.Slp.UI.WinControls;
 
 using Teltavik.Slp.Resource;
 using Teltavik.Slp.SlpClientTools;
+using Teltavik.Slp.SlpAdvanceTools;
 using SlpApp = Teltavik.Slp;
 
 

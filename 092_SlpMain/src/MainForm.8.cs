@@ -273,10 +273,10 @@ namespace SlpMain
 			{
 				// The full license is checked first; on failure nothing is sent and no message is
 				// shown here.
-				SlpErrCode slpErrCode = m_SlpClient.CheckPricerEslLicense(isLightLic: false);
+				SlpErrCode slpErrCode = m_SlpClient.CheckPricerEslLicense(false);
 				if (slpErrCode == SlpErrCode.OK)
 				{
-					slpErrCode = m_SlpClient.SendToPricerEslAllPlus(isLightLic: false);
+					slpErrCode = m_SlpClient.SendToPricerEslAllPlus(false);
 					if (slpErrCode == SlpErrCode.OK)
 					{
 						MessageBox.Show(ResourceManage.GetString("Process Completed."), SlpApp.theApp.sSoftName);
@@ -551,14 +551,14 @@ namespace SlpMain
 				// pushes all items, otherwise the connection is disabled.
 				if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting(60))
 				{
-					if (m_SlpClient.CheckPricerEslLicense(isLightLic: true) == SlpErrCode.OK)
+					if (m_SlpClient.CheckPricerEslLicense(true) == SlpErrCode.OK)
 					{
-						m_SlpClient.SetConnectToEslLicense(enable: true);
-						m_SlpClient.SendToPricerEslAllPlus(isLightLic: true);
+						m_SlpClient.SetConnectToEslLicense(true);
+						m_SlpClient.SendToPricerEslAllPlus(true);
 					}
 					else
 					{
-						m_SlpClient.SetConnectToEslLicense(enable: false);
+						m_SlpClient.SetConnectToEslLicense(false);
 					}
 				}
 			}

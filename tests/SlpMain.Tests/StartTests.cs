@@ -1,34 +1,53 @@
+using System;
 using System.IO;
-using Teltavik.Slp.AppLogic;
-using Teltavik.Slp.Setup;
-using Teltavik.Slp.SlpClientTools;
+using System.Threading;
+using System.Windows.Forms;
+using Teltavik.Slp.SlpApp;
 using Xunit;
 
 namespace SlpMain.Tests
 {
 	/// <summary>
-	/// The start of SlpMain as MainForm_Load joins it, with the client setup (SlpMain.cfg) that ships
-	/// beside the program.
+	/// The start of SlpMain as Program.Main joins it: Application.Run of the MainForm, whose Load
+	/// checks the client setup (SlpMain.cfg beside the program) and then the licence.
 	/// </summary>
 	public class StartTests
 	{
 		[Fact]
-		public void StartChecksTheSetupThenRefusesWithoutLicence()
+		public void StartEndsAtTheLicenceCheckAndClosesItsWindow()
 		{
-			SlpClient client = new SlpClient();
-			client.EnableDbSupport = true;
-			string sSetupPath = Path.Combine(Path.GetDirectoryName(typeof(StartTests).Assembly.Location), "SlpMain.cfg");
+			// The client setup ships beside the program.
+			Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SlpMain.cfg")));
 
-			// The setup ships beside the program and passes the client setup check.
-			Assert.True(File.Exists(sSetupPath));
-			Assert.Equal(SlpErrCode.OK, ClientUtils.CheckClientSetup(client, sSetupPath));
+			MainForm form = null;
+			Exception error = null;
+			Thread thread = new Thread(() =>
+			{
+				try
+				{
+					form = new MainForm();
+					Application.Run(form);
+				}
+				catch (Exception e)
+				{
+					error = e;
+				}
+			});
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.IsBackground = true;
+			thread.Start();
 
-			// Without a licence the check refuses: MainForm_Load takes neither the granted nor the
-			// skipped branch, so the start ends before the setup, the login and the menu.
-			int nNumLicenses;
-			SlpErrCode nLicenseResult = ClientUtils.CheckNewLicense(client, out nNumLicenses);
-			Assert.Equal(SlpErrCode.OperationNotAllowed, nLicenseResult);
-			Assert.Equal(0, nNumLicenses);
+			// A message box (a failed setup check, an error) or the login dialog would hold the
+			// start: only the refused licence ends it by itself.
+			Assert.True(thread.Join(TimeSpan.FromSeconds(60)), "the start waits on a window");
+			Assert.Null(error);
+
+			// The client setup check ran on SlpMain.cfg; the licence refused, so the program closed
+			// its window and ended, and the setup it loads after the licence (the standalone
+			// server's) was never read.
+			Assert.EndsWith("SlpMain.cfg", form.m_SlpClient.m_sSetupFile);
+			Assert.False(form.Visible);
+			Assert.Null(theApp.theSetup);
 		}
 	}
 }

@@ -33,6 +33,15 @@ namespace Teltavik.Slp.ScaleDb
 		/// <summary>The logos an image unit can name; set by the caller that draws it.</summary>
 		[NonSerialized]
 		public ArrayList		m_aLogoList;
+		/// <summary>Set by the designer while it writes back the rectangle of a newly drawn unit:
+		/// ResetRect then lays a line (not a box) along the longer side of the drawn rectangle.</summary>
+		[NonSerialized]
+		public bool				m_bInitLine;
+		/// <summary>Follows the selection of the unit's shape in the designer.</summary>
+		[NonSerialized]
+		public bool				m_bSelected;
+		/// <summary>The print id the unit editor last linked the unit to.</summary>
+		public int				m_nLinkedId;
 
 		public SlpLabelUnit()
 		{
@@ -61,6 +70,167 @@ namespace Teltavik.Slp.ScaleDb
 		public void SetPropByType(SlpLabelProp nPropId, int nValue)
 		{
 			m_UnitData.SetValue((int)nPropId, nValue);
+		}
+
+		/// <summary>Reads back what SetPropByType stored: the value, also handed out in nValue.</summary>
+		public int GetPropByType(SlpLabelProp nPropId, out int nValue)
+		{
+			nValue = m_UnitData.GetNumericValue((int)nPropId);
+			return nValue;
+		}
+
+		/// <summary>
+		/// The key in m_UnitData of the unit type's property with this id (and the property), or
+		/// -1 when the unit type has no such property.
+		/// </summary>
+		private int FindProperty(SlpLabelProp nPropId, out SlpField field)
+		{
+			field = null;
+			SlpUnitType unitType = m_LabelSetup == null ? null : m_LabelSetup.GetUnitType(m_nUnitType);
+			if (unitType == null)
+				return -1;
+			foreach (int nId in unitType.m_aProperties)
+			{
+				SlpField prop = m_LabelSetup.GetProperty(nId);
+				if (prop != null && prop.m_nId == (int)nPropId)
+				{
+					field = prop;
+					return nId;
+				}
+			}
+			return -1;
+		}
+
+		private bool HasProperty(SlpLabelProp nPropId)
+		{
+			SlpField field;
+			return FindProperty(nPropId, out field) >= 0;
+		}
+
+		/// <summary>The item type (SlpItemType) of a unit type code of the setup, or -1.</summary>
+		public int GetSlpItemType(int nUnitType)
+		{
+			SlpUnitType unitType = m_LabelSetup == null ? null : m_LabelSetup.GetUnitType(nUnitType);
+			return unitType == null ? -1 : (int)unitType.m_nItemType;
+		}
+
+		/// <summary>The orientation that the unit's Orientation property selects; OrientNormal without one.</summary>
+		public Orientation m_nOrientation
+		{
+			get
+			{
+				SlpField field;
+				int nKey = FindProperty(SlpLabelProp.Orientation, out field);
+				if (nKey >= 0)
+				{
+					SlpOrientValue value = field.GetValue(m_UnitData.GetNumericValue(nKey)) as SlpOrientValue;
+					if (value != null)
+						return value.m_nOrientation;
+				}
+				return Orientation.OrientNormal;
+			}
+		}
+
+		/// <summary>A line unit whose LineBox property is set draws a box; without the property it is a line.</summary>
+		private bool IsBox
+		{
+			get
+			{
+				SlpField field;
+				int nKey = FindProperty(SlpLabelProp.LineBox, out field);
+				return nKey >= 0 && m_UnitData.GetNumericValue(nKey) != 0;
+			}
+		}
+
+		/// <summary>A line unit of no height: a horizontal line.</summary>
+		public bool IsHorizLine
+		{
+			get { return this is SlpLineUnit && m_Rect.Height == 0; }
+		}
+
+		/// <summary>A line unit of no width (and some height): a vertical line.</summary>
+		public bool IsVertLine
+		{
+			get { return this is SlpLineUnit && m_Rect.Width == 0 && m_Rect.Height != 0; }
+		}
+
+		/// <summary>The thickness of a line (its LineWidth property in dots) in tenths of a millimetre, at least 1.</summary>
+		public int GetLineWidth()
+		{
+			SlpField field;
+			int nKey = FindProperty(SlpLabelProp.LineWidth, out field);
+			int nDots = nKey >= 0 ? m_UnitData.GetNumericValue(nKey) : 1;
+			float fMmPerDot = m_LabelSetup == null ? 0.1f : m_LabelSetup.YmmPerDot;
+			return Math.Max(1, (int)Math.Ceiling(nDots * fMmPerDot * 10.0f));
+		}
+
+		/// <summary>
+		/// True when the unit can be sized freely on both axes: it has Width and Height properties
+		/// and is no barcode (a barcode sizes only along its bar height).
+		/// </summary>
+		public bool IsResizable()
+		{
+			if (this is SlpBarcodeUnit)
+				return false;
+			return HasProperty(SlpLabelProp.Width) && HasProperty(SlpLabelProp.Height);
+		}
+
+		/// <summary>Works out the minimum size of the unit and grows the rectangle to it.</summary>
+		public void SizeToFit(SlpUnitType unitType)
+		{
+			SetMinSize(unitType);
+			if (m_Rect.Width < m_MinSize.Width)
+				m_Rect.Width = m_MinSize.Width;
+			if (m_Rect.Height < m_MinSize.Height)
+				m_Rect.Height = m_MinSize.Height;
+		}
+
+		/// <summary>
+		/// What the unit editor adds to the stored bar height to show it: a JAN/EAN barcode that
+		/// prints its digits (OCR) shows them under the bars, the 24 (0.1 mm) that SetMinSize also
+		/// allows for them; other barcodes add nothing.
+		/// </summary>
+		public int GetAdjustBarHeightValue(SlpBarcodeUnit.BarcodeType nType)
+		{
+			switch (nType)
+			{
+				case SlpBarcodeUnit.BarcodeType.JAN:
+				case SlpBarcodeUnit.BarcodeType.BarcodeTypeEAN13:
+				case SlpBarcodeUnit.BarcodeType.BarcodeTypeJAN13:
+					SlpField field;
+					int nKey = FindProperty(SlpLabelProp.OCR, out field);
+					return nKey >= 0 && m_UnitData.GetNumericValue(nKey) == 1 ? 24 : 0;
+			}
+			return 0;
+		}
+
+		/// <summary>The logos an image unit can name (m_aLogoList), or null.</summary>
+		public ArrayList GetActiveLogoList()
+		{
+			return m_aLogoList;
+		}
+
+		/// <summary>The titles a text unit can name (m_aEmzTitles), or null when there are none.</summary>
+		public ArrayList GetActiveTextIdList()
+		{
+			return m_aEmzTitles != null && m_aEmzTitles.Count > 0 ? m_aEmzTitles : null;
+		}
+
+		/// <summary>
+		/// A copy of the unit (of the same kind) with its own properties, rectangle and sub-label
+		/// flags; the setup and the title and logo lists stay shared.
+		/// </summary>
+		public SlpLabelUnit Clone()
+		{
+			SlpLabelUnit unit = (SlpLabelUnit)MemberwiseClone();
+			unit.m_UnitData = new SlpDataBlock();
+			foreach (DictionaryEntry entry in m_UnitData.m_aData)
+			{
+				byte[] aBytes = entry.Value as byte[];
+				unit.m_UnitData.m_aData[entry.Key] = aBytes != null ? aBytes.Clone() : entry.Value;
+			}
+			unit.m_aDispSubLabels = (bool[])m_aDispSubLabels.Clone();
+			return unit;
 		}
 
 		/// <summary>The font that the unit's FontSize property selects, or null.</summary>
@@ -97,6 +267,13 @@ namespace Teltavik.Slp.ScaleDb
 			float fY = m_LabelSetup.YmmPerDot * 10.0f;
 			if (fX <= 0 || fY <= 0)
 				return;
+			if (m_bInitLine && this is SlpLineUnit && !IsBox)
+			{
+				if (m_Rect.Width >= m_Rect.Height)
+					m_Rect.Height = 0;
+				else
+					m_Rect.Width = 0;
+			}
 			m_UnitData.SetValue((int)SlpLabelProp.X, (int)Math.Round(m_Rect.X / fX));
 			m_UnitData.SetValue((int)SlpLabelProp.Y, (int)Math.Round(m_Rect.Y / fY));
 			m_UnitData.SetValue((int)SlpLabelProp.Width, (int)Math.Round(m_Rect.Width / fX));

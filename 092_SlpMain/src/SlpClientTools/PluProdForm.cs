@@ -1,5 +1,5 @@
 // Written for the build: the screen of the PLU totals that SlpMain's menu opens. Its own screen is
-// not in this tree: this one holds the members MainForm sets and shows the records it is handed.
+// not in this tree: this one holds the members MainForm sets.
 using System.Windows.Forms;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.Setup;
