@@ -59,7 +59,7 @@ namespace Teltavik.Slp.SlpClientTools
 		}
 
 		/// <summary>
-		/// Points the client at its setup file, writing one with the client defaults when there is
+		/// Points the client at its setup file and reads it, or writes one with the client defaults when there is
 		/// none yet, so that LoadSetup can read it.
 		/// </summary>
 		public static SlpErrCode CheckClientSetup(SlpClient slpClient, string sSetupFile)
@@ -69,7 +69,11 @@ namespace Teltavik.Slp.SlpClientTools
 				return SlpErrCode.InvalidParameter;
 			}
 			slpClient.m_sSetupFile = sSetupFile;
-			if (!File.Exists(sSetupFile) && !slpClient.Save())
+			if (File.Exists(sSetupFile))
+			{
+				return slpClient.Load(sSetupFile) ? SlpErrCode.OK : SlpErrCode.SetupLoadError;
+			}
+			if (!slpClient.Save())
 			{
 				return SlpErrCode.SetupSaveError;
 			}
