@@ -51,7 +51,7 @@ namespace GrapeCity.DataVisualization.Chart {
         protected override List<_CartesianOverlayDataSlice> _getDataSlices(ICartesianOverlayGroupView overlayGroupView) {
             // The last argument is true when the option has no value, which changes how the stock
             // slicer splits the group data.
-            return new _StockOverlayDataSlicer()._slice(overlayGroupView._getCartesianGroupView(), DetailLevel.Group, this._referenceLineOverlayDefinition()._option.value == null).asArray();
+            return new _StockOverlayDataSlicer()._slice(overlayGroupView._getCartesianGroupView(), DetailLevel.Group, this._referenceLineOverlayDefinition()._option.value == null).asArray<_CartesianOverlayDataSlice>();
         }
 
         protected override IXyPoints _extractData(_CartesianOverlayDataSlice slice) {

@@ -1,4 +1,4 @@
-﻿using GrapeCity.DataVisualization.Options;
+using GrapeCity.DataVisualization.Options;
 namespace GrapeCity.DataVisualization.Chart
 {
 	/// <summary>
@@ -7,7 +7,6 @@ namespace GrapeCity.DataVisualization.Chart
 	public interface IAxisLabelView : ILabelView, IView, IQueryInterface, IHoverView, IIdentityView, ISupportConditionalFormattingRuleView, IAxisLabelModel, IViewModel, IModel
 	{
 		IAxisView _getAxisView();
-		IAxisOption _getOption();
 		DataValueType _value { get; }
 		string label { get; }
 		/// <summary>

@@ -3,7 +3,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// <summary>
     /// Chart interface, written from its callers.
     /// </summary>
-    public interface IRadialAxisLabelView : IAxisLabelView
+    public interface IRadialAxisLabelView : IAxisTickLabelView
     {
     }
 }

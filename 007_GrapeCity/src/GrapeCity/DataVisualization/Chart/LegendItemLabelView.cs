@@ -139,11 +139,11 @@ namespace GrapeCity.DataVisualization.Chart {
 			// Records the laid-out rectangle in the context's legend label list. The render pass
 			// below pushes the same rectangle again, so this list can hold one entry per pass for
 			// each label.
-			ArrayExtension.push(ArrayExtension.asArray(context._legendsLabels), new IRectangle[] { rectangle });
+			ArrayExtension.push(ArrayExtension.asArray<IRectangle>(context._legendsLabels), new IRectangle[] { rectangle });
 		}
 		protected override void _renderInnerContent(IRender render, IRectangle rectangle, IRenderContext context) {
 			this._textView()._render(render, context);
-			ArrayExtension.push(ArrayExtension.asArray(context._legendsLabels), new IRectangle[] { rectangle });
+			ArrayExtension.push(ArrayExtension.asArray<IRectangle>(context._legendsLabels), new IRectangle[] { rectangle });
 		}
 
 		public override HitTestResult _hitTest(IPoint point, int currentZLevel, IPrediction<HitTestResult> prediction) {

@@ -33,7 +33,7 @@ namespace GrapeCity.DataVisualization.Chart
                 // definition held by the merged model, not just the one from _getDefinition.
                 if(definition is _CustomLegendEncodingDefinition && legend is _MergedCustomLegendDataModel)
                 {
-                    var definitions = (legend as _MergedCustomLegendDataModel)._definitions.asArray();
+                    var definitions = (legend as _MergedCustomLegendDataModel)._definitions.asArray<_CustomLegendEncodingDefinition>();
                     return new _MergedCustomLegendInitializer(plotAreaView, (legend as _MergedCustomLegendDataModel), definitions);
                 }
             }

@@ -355,7 +355,7 @@ namespace GrapeCity.DataVisualization.Chart
 		protected override _ItemizedLegendView _createItemizedLegendView(IPlotAreaView plotAreaView, IItemizedLegendDataModel legendModel)
 		{
 			// Size legends get no itemized view here; null means no view for that model.
-			if (_LegendUtility._isType(legendModel, new System.Nullable<GrapeCity.DataVisualization.Options.LegendType>(GrapeCity.DataVisualization.Options.LegendType.Size)))
+			if (_LegendUtility._isType(legendModel, GrapeCity.DataVisualization.Options.LegendType.Size))
 			{
 				return null;
 			}

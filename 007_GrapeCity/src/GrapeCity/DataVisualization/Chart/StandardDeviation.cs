@@ -56,7 +56,7 @@ namespace GrapeCity.DataVisualization.Chart
             };
 
             // Mean of the valid samples, e.g. 2, 4, 6 give 4.
-            double x = ArrayExtension.reduce(arr, average, 0).Value / valuesLength;
+            double x = ArrayExtension.reduce<double?>(arr, average, 0).Value / valuesLength;
             double? sum = ArrayExtension.reduce(arr, (a, b) =>
             {
                 double? m = (b - x);

@@ -77,7 +77,7 @@ namespace GrapeCity.DataVisualization.Chart
                 return 0;
             // Seeding the reduce with null makes any addition null, so callers should not rely on
             // this value.
-            return ((values.filter(delegate (double? value) { return value != null && !Functions.isNaN(value); })).reduce(delegate (double? a, double? b) { return a + b; }, null)).Value;
+            return ((values.filter(delegate (double? value) { return value != null && !Functions.isNaN(value); })).reduce<double?>(delegate (double? a, double? b) { return a + b; }, null)).Value;
         }
         public static double Average(List<double?> values)
         {

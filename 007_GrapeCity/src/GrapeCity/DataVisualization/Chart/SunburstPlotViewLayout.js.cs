@@ -165,7 +165,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         public void _layout(IRender render, IRectangle rectangle, IRenderContext context, IHierarchicalPointView rootPointView, double startAngle, double sweep, double innerRadius, double? offset)
         {
-            var center = new Point(rectangle.left + rectangle.width / 2, rectangle.top + rectangle.height / 2);
+            IPoint center = new Point(rectangle.left + rectangle.width / 2, rectangle.top + rectangle.height / 2);
             // A fixed probe radius of 1000 gives a full-size reference box; the rectangle-to-box
             // ratio times 1000 is the largest scale for the bare ring. For a 400x300 rectangle and
             // a 2000x2000 full circle this is 150.

@@ -55,7 +55,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             // Plain definitions are searched before data-keyed ones, so a type name found in both
             // resolves to the plain one.
-            var currentSymbolDefinitions = symbolDefinitions.concat(symbolWithDataDefinitions.asArray());
+            var currentSymbolDefinitions = symbolDefinitions.concat(symbolWithDataDefinitions.asArray<ISymbolDefinition>());
             return _getSymbolDefinitionWithName(currentSymbolDefinitions, name);
 
         }

@@ -31,7 +31,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             _MergedValuesNameLegendDataModel merged = legend as _MergedValuesNameLegendDataModel;
             if(merged != null){
-                List<_ValuesNameLegendEncodingDefinition> _definitions = merged._definitions.asArray();
+                List<_ValuesNameLegendEncodingDefinition> _definitions = merged._definitions.asArray<_ValuesNameLegendEncodingDefinition>();
                 return new _MergedValuesNameLegendInitializer(plotAreaView,merged,_definitions);
             }
 

@@ -146,7 +146,7 @@ namespace GrapeCity.DataVisualization.Chart
           // their own group.
           if (_NativeExtension.hasProperty(item, f, true))
           {
-            metaData.set(f, _NativeExtension.getPropertyValue(item, dataSource._schema._fields.get(f)._name)._toDataValueType());
+            metaData.set(f, _DataValueTypeExtension._toDataValueType(_NativeExtension.getPropertyValue(item, dataSource._schema._fields.get(f)._name)));
           }
         }
 

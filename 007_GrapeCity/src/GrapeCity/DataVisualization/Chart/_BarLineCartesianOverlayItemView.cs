@@ -76,7 +76,7 @@ namespace GrapeCity.DataVisualization.Chart
                     end = new Point(horizontalReversed ? endBar._rectangle().right : endBar._rectangle().left, y);
                 }
             } else if (startView is IBarRadialCartesianPointView && endView is IBarRadialCartesianPointView) {
-                var startRadial = startView as IBarRadialCartesianPointView, endRadial = endView as IBarRadialCartesianPointView;
+                var startRadial = startView as IBarRadialCartesianPointView; var endRadial = endView as IBarRadialCartesianPointView;
                 double angle;
                 if (_swapAxes()) {
                     // The angular end of the arc stands for the value end: the start angle when

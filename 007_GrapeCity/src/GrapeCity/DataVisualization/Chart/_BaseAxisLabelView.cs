@@ -1,4 +1,4 @@
-﻿using System.Collections.Generic;
+using System.Collections.Generic;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.DataVisualization.TypeScript;
 
@@ -382,14 +382,6 @@ namespace GrapeCity.DataVisualization.Chart
         {
             var me = this;
             return me._ownerView;
-        }
-
-        /// <summary>
-        /// The option of the owning axis, which holds the label text style.
-        /// </summary>
-        public GrapeCity.DataVisualization.Options.IAxisOption _getOption()
-        {
-            return this._getAxisView()._getDefinition()._option;
         }
 
         public bool _isHover()

@@ -174,7 +174,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         public List<IDimension> _getDimensions()
         {
-            return this.mergedDimension._getMergedDimensions().asArray();
+            return new List<IDimension>(this.mergedDimension._getMergedDimensions());
         }
 
         public IViewDimension[] _getViewDimensions()

@@ -46,7 +46,7 @@ namespace GrapeCity.DataVisualization.Chart
             List<_RectangleShape> shapes = new List<_RectangleShape>();
             this._labelViews().forEach(labelView =>
             {
-                var padding = labelView._getOption().textStyle.padding;
+                var padding = this._getDefinition()._option.labelStyle.padding;
 
                 var rect = labelView._getRotatedRectangle();
                 // The rotated label's four corners are reduced to their axis-aligned bounding box;

@@ -134,7 +134,7 @@ namespace GrapeCity.DataVisualization.Chart
             // hit.
             if (ts == null || !_ShapeUtil._shapeContainsPoint(ts, point))
                 return base._hitTest(point, currentZLevel, prediction);
-            HitTestResult hitTestResult = new HitTestResult(point, (IView)this, (IViewModel)this, GrapeCity.DataVisualization.Options.ElementType.GridLine, null);
+            HitTestResult hitTestResult = new HitTestResult(point, (IViewModel)this, (IView)this, GrapeCity.DataVisualization.Options.ElementType.GridLine, null);
             // A prediction can veto the hit; a rejected hit returns null rather than falling back
             // to the base view.
             if (prediction == null || prediction.predicate(hitTestResult))

@@ -41,7 +41,7 @@ namespace GrapeCity.DataVisualization.Chart
         protected string _createIdentityContent()
         {
             var option = _getDefinition()._getOption() as IOverlayOption;
-            object combinOption = null;
+            System.Text.Json.JsonElement? combinOption = null;
             if (option is _Option)
             {
                 combinOption = (option as _Option).option();

@@ -114,7 +114,7 @@ namespace GrapeCity.DataVisualization.Chart
                 return _defaultSymbolDefinitionProvider;
             var plugins = new List<IConfigPluginOption>() { };
             var symbolDefinitions = _BuildinSymbolDefinitionBuilderCollection._defaultBuildinSymbolDefinitionBuilders()._symbolDefinitions(plugins, _pluginCollection);
-            var allSymbolDefinitions = _layoutDefinition._symbolDefinitionProvider.symbolDefinitions.concat(_layoutDefinition._symbolDefinitionProvider.symbolWithDataDefinitions.asArray()).concat(symbolDefinitions);
+            var allSymbolDefinitions = _layoutDefinition._symbolDefinitionProvider.symbolDefinitions.concat(_layoutDefinition._symbolDefinitionProvider.symbolWithDataDefinitions.asArray<ISymbolDefinition>()).concat(symbolDefinitions);
             _defaultSymbolDefinitionProvider = new SymbolDefinitionProvider(_plotConfigOption.shapes, allSymbolDefinitions, _imageProvider);
             return _defaultSymbolDefinitionProvider;
         }

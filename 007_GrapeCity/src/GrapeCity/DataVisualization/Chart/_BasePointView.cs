@@ -552,7 +552,7 @@ namespace GrapeCity.DataVisualization.Chart
 		/// </summary>
 		protected IStyle _tooltipStyle()
 		{
-			var tooltipStyle = _StyleCloneMaker._styleCloneMaker._cloneOf<IStyle>(_ViewUtility._defaultTextStyle());
+			var tooltipStyle = _StyleCloneMaker._styleCloneMaker._cloneOf(_ViewUtility._defaultTextStyle());
 
 			var plotDefinition = this._getDefinition();
 

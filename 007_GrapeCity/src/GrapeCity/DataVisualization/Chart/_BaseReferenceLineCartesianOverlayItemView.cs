@@ -7,7 +7,7 @@ using __ArrayExtension = GrapeCity.DataVisualization.TypeScript.ArrayExtension;
 using __StringExtension = GrapeCity.DataVisualization.TypeScript.StringExtension;
 namespace GrapeCity.DataVisualization.Chart
 {
-    public abstract class _BaseReferenceLineCartesianOverlayItemView : _CartesianOverlayItemView<IReferenceLineCartesianOverlayView>, IReferenceLineCartesianOverlayItemView
+    public abstract class _BaseReferenceLineCartesianOverlayItemView : _CartesianOverlayItemView<IReferenceLineCartesianOverlayView>, IReferenceLineCartesianOverlayItemView, ITemplateProxy, ITokenProxy, IIdentifierProxy, ITextFormatProxy
     {
         private string labelText;
 

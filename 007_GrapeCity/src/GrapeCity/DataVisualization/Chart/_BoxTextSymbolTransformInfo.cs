@@ -53,7 +53,7 @@ namespace GrapeCity.DataVisualization.Chart
 		public override void lerp(ITransformInfo start, ITransformInfo end, double t)
 		{
 			base.lerp(start, end, t);
-			var from = start as _BoxTextSymbolTransformInfo, to = end as _BoxTextSymbolTransformInfo;
+			var from = start as _BoxTextSymbolTransformInfo; var to = end as _BoxTextSymbolTransformInfo;
 			// Size is blended only when both ends have one; otherwise the current size is left
 			// unchanged.
 			if (from.symbolSize != null && to.symbolSize != null)

@@ -86,9 +86,9 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     var info = e.Current;
                     // The first builder returning a non-null definition wins, so the enumeration
-                    // order of the builders decides the result. A new coordinate system set is
+                    // order of the builders decides the result. A new build context is
                     // wrapped for each attempt.
-                    plotDef = info.item._buildPlotDefinition(layoutDefinition, option, new CoordinateSystemDefinitionSet(coordinateSystemDefinitions));
+                    plotDef = info.item._buildPlotDefinition(layoutDefinition, option, new PlotDefinitionBuildContext(coordinateSystemDefinitions));
                     if (plotDef != null)
                         return plotDef;
                 }

@@ -29,7 +29,7 @@ namespace GrapeCity.DataVisualization.Chart
         {
             // Returns a copy, so callers that add to or remove from the result leave the stored
             // group list unchanged.
-            return this._cartesianOverlayGroupViews.asArray();
+            return this._cartesianOverlayGroupViews.asArray<ICartesianOverlayGroupView>();
         }
         //IAnnotationOverlayView
         public override List<IAnnotationOverlayItemView> _getAnnotationOverlayItemViews()

@@ -4,7 +4,7 @@ using System;
 using System.Collections.Generic;
 namespace GrapeCity.DataVisualization.Chart
 {
-    public abstract class _CartesianCoordinateSystemView : _ScrollableCoordinateSystemView<ILayoutView, ICoordinateSystemDefinition, ICartesianPlotListView>, ICartesianCoordinateSystemView
+    public abstract class _CartesianCoordinateSystemView : _ScrollableCoordinateSystemView<ILayoutView, ICoordinateSystemDefinition, ICartesianPlotListView>, ICartesianCoordinateSystemView, IScrollableContainerOwner
     {
         private IScrollableContainer _scrollableContainer;
         public _BarExtension _barExtension { get; set; }

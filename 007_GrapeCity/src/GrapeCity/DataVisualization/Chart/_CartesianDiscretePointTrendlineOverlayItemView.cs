@@ -41,7 +41,7 @@ namespace GrapeCity.DataVisualization.Chart
             if (points == null)
                 return;
 
-            var result = trendLine._calc(points.xs.asArray(), points.ys.asArray());
+            var result = trendLine._calc(points.xs.asArray<double>(), points.ys.asArray<double>());
 
             // A result missing either interpolated array leaves the previous XValues/YValues in
             // place.

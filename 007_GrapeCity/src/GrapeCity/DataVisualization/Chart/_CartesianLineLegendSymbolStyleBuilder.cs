@@ -23,7 +23,7 @@ namespace GrapeCity.DataVisualization.Chart
         }
         public IStyle _buildLegendSymbolLineStyle(ILegendSymbolView legendSymbolView, IRenderContext context)
         {
-            IStyle symbolStyle = _StyleUtility._buildStyle(centerX: null, centerY: null, cornerRadius: null, dashArray: null, opacity: null, size: null, visibility: null);
+            IStyle symbolStyle = _StyleUtility._buildStyle();
             IColor symbolColor = _DefaultLegendSymbolColorBuilder._defaultLegendSymbolColorBuilder()._buildLegendSymbolColor(legendSymbolView);
             IColor seriesViewColor = _LegendUtility._getRelatedSeriesViewColor(legendSymbolView);
 

@@ -23,7 +23,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             bool first = true;
 
-            List<ITrendlineCartesianOverlayItemView> itemViews = this._overlayView._itemViews().asArray();
+            List<ITrendlineCartesianOverlayItemView> itemViews = this._overlayView._itemViews().asArray<ITrendlineCartesianOverlayItemView>();
             for (int i = 0; i < itemViews.Count; i++)
             {
                 ITrendlineCartesianOverlayItemView itemView = itemViews.get(i);

@@ -279,7 +279,7 @@ namespace GrapeCity.DataVisualization.Chart
                 case true when color is ILinearGradientColor:
                 {
                     linearColor = ((ILinearGradientColor) color);
-                    if (GradientUnits.ObjectBoundingBox != linearColor.gradientUnits)
+                    if (GrapeCity.DataVisualization.Options.GradientUnits.ObjectBoundingBox != linearColor.gradientUnits)
                     {
                         return null;
                     }

@@ -77,7 +77,7 @@ namespace GrapeCity.DataVisualization.Chart
 				// An item whose rule type the built-in builders cannot resolve to a rule is
 				// dropped. Such a type is never recorded, so a later item with that type is tried
 				// again.
-				IRuleDefinition itemRule =
+				ICustomLegendItemRule itemRule =
 _BuildInCustomLegendItemRuleBuilderCollection._defaultBuildInCustomLegendItemRuleBuilders()._rule(plotDefinition, itemRuleType, pluginConfigs, plotDefinition._pluginCollection)
 					;
 				if((itemRule == null))

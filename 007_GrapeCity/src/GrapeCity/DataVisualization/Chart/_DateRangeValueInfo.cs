@@ -53,8 +53,8 @@ namespace GrapeCity.DataVisualization.Chart {
             }
             // Without a formatter a null bound becomes empty text, so a range with only a lower
             // bound prints as "lower, ".
-            var lowerText = this._lower != null ? Extensions.toString(this._lower) : "";
-            var upperText = this._upper != null ? Extensions.toString(this._upper) : "";
+            var lowerText = this._lower != null ? GrapeCity.DataVisualization.TypeScript.Extensions.toString(this._lower) : "";
+            var upperText = this._upper != null ? GrapeCity.DataVisualization.TypeScript.Extensions.toString(this._upper) : "";
             return lowerText + ", " + upperText;
         }
 

@@ -27,7 +27,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// </summary>
         public IStyle _buildLegendSymbolStyle(ILegendSymbolView legendSymbolView, IRenderContext context, bool isSymbol)
         {
-            IStyle symbolStyle = _StyleUtility._buildStyle(centerX: null, centerY: null, cornerRadius: null, dashArray: null, opacity: null, size: null, visibility: null);
+            IStyle symbolStyle = _StyleUtility._buildStyle();
             IColor symbolColor = legendSymbolView._colorBuilder._buildLegendSymbolColor(legendSymbolView);
 
             if (symbolColor != null)

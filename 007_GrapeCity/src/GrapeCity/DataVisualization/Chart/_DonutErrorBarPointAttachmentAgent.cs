@@ -40,7 +40,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         private void AdjustAttachInfo(PointAttachInfo info)
         {
-            GrapeCity.DataVisualization.TypeScript.IShapePrototype plus, minus;
+            GrapeCity.DataVisualization.Chart.IShapePrototype plus, minus;
             IRadialAxisView radialAxis;
             double angle, radius;
 

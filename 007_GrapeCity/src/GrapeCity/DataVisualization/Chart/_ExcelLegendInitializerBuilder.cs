@@ -54,7 +54,7 @@ namespace GrapeCity.DataVisualization.Chart
             {
                 if (legend is _MergedValueLegendDataModel)
                 {
-                    var definition = (legend as _MergedValueLegendDataModel)._definitions.asArray();
+                    var definition = (legend as _MergedValueLegendDataModel)._definitions.asArray<_SingleDataFieldLegendEncodingDefinition>();
                     return new _ExcelMergedValueLegendInitializer(plotAreaView, legend as _MergedValueLegendDataModel, definition);
                 }
                 return null;

@@ -23,11 +23,11 @@ namespace GrapeCity.DataVisualization.Chart
                     // of groups times legends.
                     var option = _Util.find(legendOptionsViews, (group) =>
                     {
-                        return _LegendsOptionEqualityComparer._legendsOptionEqualityComparer._equalsWith(group.Options(), view._legendsOption());
+                        return _LegendsOptionEqualityComparer._legendsOptionEqualityComparer._equalsWith(group.Options, view._legendsOption());
                     });
                     if (option != null)
                     {
-                        option.LegendViews().push(view);
+                        option.LegendViews.push(view);
                     }
                     else
                     {
@@ -44,7 +44,7 @@ namespace GrapeCity.DataVisualization.Chart
             var result = new List<_FloatLegendListView>();
             foreach (var legendOptionsView in legendOptionsViews)
             {
-                result.push(new _FloatLegendListView(this, legendOptionsView.LegendViews(), legendOptionsView.Options()));
+                result.push(new _FloatLegendListView(this, legendOptionsView.LegendViews, legendOptionsView.Options));
             }
             _legendLayerViews = result;
         }

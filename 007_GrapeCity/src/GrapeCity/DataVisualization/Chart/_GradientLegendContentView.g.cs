@@ -72,7 +72,7 @@ namespace GrapeCity.DataVisualization.Chart
             double angle;
             switch (_orientation())
             {
-                case LegendBoxOrientation.TopToBottom:
+                case Orientation.Vertical:
                     angle = 90d;
                     break;
                 default:

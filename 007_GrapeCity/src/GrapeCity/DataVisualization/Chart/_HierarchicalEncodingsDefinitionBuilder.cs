@@ -17,7 +17,7 @@ namespace GrapeCity.DataVisualization.Chart
         protected readonly IDetailEncodingDefinitionListBuilder _detailEncodingDefinitionListBuilder;
         public _HierarchicalEncodingsDefinitionBuilder()
         {
-            _detailEncodingDefinitionListBuilder = new _DetailEncodingDefinitionListBuilder(new List<IDetailEncodingDefinitionBuilder> { _HierarchicalDetailEncodingDefinitionBuilder._detailEncodingDefinitionBuilder }, isForHierarchyChart: true);
+            _detailEncodingDefinitionListBuilder = new _DetailEncodingDefinitionListBuilder(new List<IDetailEncodingDefinitionBuilder> { _HierarchicalDetailEncodingDefinitionBuilder._detailEncodingDefinitionBuilder }, onlyChooseFirstDefinition: true);
         }
         protected override void _buildEncodingDefinitions(IPlotDefinition plotDefinition, GrapeCity.DataVisualization.Options.IPlotEncodingsOption option, IHierarchicalEncodingsDefinitionContext context)
         {

@@ -29,7 +29,7 @@ namespace GrapeCity.DataVisualization.Chart
         /// The title is fixed as "Default" with an empty subtitle, and showSymbols is null, so
         /// those settings come from elsewhere.
         /// </summary>
-        public _HierarchicalLegendEncodingDefinition(IPlotDefinition plotDefinition, GrapeCity.DataVisualization.Options.LegendType type, List<IDataFieldDefinition> dataFieldDefinitions, ILegendDataModelBuilder legendDataModelBuilder) : base(plotDefinition: plotDefinition, type: type, title: "Default", subtitle: "", legendDataModelBuilder: legendDataModelBuilder, showSymbols: null)
+        public _HierarchicalLegendEncodingDefinition(IPlotDefinition plotDefinition, GrapeCity.DataVisualization.Options.LegendType type, List<IDataFieldDefinition> dataFieldDefinitions, ILegendDataModelBuilder legendDataModelBuilder) : base(plotDefinition, type, "Default", "", legendDataModelBuilder, null)
         {
             _dataFieldDefinitions = dataFieldDefinitions;
         }

@@ -228,7 +228,7 @@ namespace GrapeCity.DataVisualization.Chart
 
             double distanceInValuesNotNull = distanceInValues ?? 0;
 
-            var xAxisView = plotView._xAxisView(), yAxisView = plotView._yAxisView();
+            var xAxisView = plotView._xAxisView(); var yAxisView = plotView._yAxisView();
 
             var groupXValue = _getCartesianGroupView()._getXScaleValue(this);
 

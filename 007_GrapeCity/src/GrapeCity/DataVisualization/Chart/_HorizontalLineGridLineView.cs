@@ -17,7 +17,7 @@ namespace GrapeCity.DataVisualization.Chart {
         /// </summary>
         public override void _unvisualizeGridline(List<double> otherAxisLinePositions) {
             // For a horizontal axis the tick position is the start x, otherwise the start y.
-            double tick = (this.orientation == _Orientation._HORIZONTAL) ? this.startPoint.x : this.startPoint.y;
+            double tick = (this.orientation == Orientation.Horizontal) ? this.startPoint.x : this.startPoint.y;
             // Equality is exact, so positions that differ only by rounding still count as
             // different and the gridline stays visible.
             if (ArrayExtension.indexOf<double>(otherAxisLinePositions, tick) != -1) {

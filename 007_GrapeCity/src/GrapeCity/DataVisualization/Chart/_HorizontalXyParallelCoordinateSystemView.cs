@@ -30,9 +30,9 @@ namespace GrapeCity.DataVisualization.Chart
 
             var axisView = axisViewBuilder.buildAxisView(coordinateSystemView, axisDefinition) as ILineParallelAxisView;
             if (axisView == null) return null;
-            // Only axes with angle orientation are kept; other axes, and builders that cannot
-            // produce a line parallel axis, give null.
-            if (axisView._getDefinition()._orientation != AxisOrientation.angle)
+            // Only horizontal axes are kept; other axes, and builders that cannot produce a line
+            // parallel axis, give null.
+            if (axisView._getDefinition()._orientation != Orientation.Horizontal)
                 return null;
             return axisView as ILineParallelAxisView;
         }

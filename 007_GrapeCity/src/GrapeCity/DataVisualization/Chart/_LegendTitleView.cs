@@ -142,13 +142,13 @@ _textOverflow()
             _textView()._layout(render, rectangle, context);
             // Both layout and render record the content rectangle in _legendsLabels, so each pass
             // adds an entry.
-            context._legendsLabels.asArray().push(rectangle);
+            context._legendsLabels.asArray<IRectangle>().push(rectangle);
         }
 
         protected override void _renderInnerContent(IRender render, IRectangle rectangle, IRenderContext context)
         {
             _textView()._render(render, context);
-            context._legendsLabels.asArray().push(rectangle);
+            context._legendsLabels.asArray<IRectangle>().push(rectangle);
         }
 
         /// <summary>

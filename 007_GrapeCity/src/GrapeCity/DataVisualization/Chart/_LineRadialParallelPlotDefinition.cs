@@ -26,7 +26,7 @@ namespace GrapeCity.DataVisualization.Chart
 		/// callers can iterate them without null checks; the other parts stay null.
 		/// </summary>
 		protected override IParallelEncodingsDefinition _createEmptyEncodingsDefinition(){
-			return (IParallelEncodingsDefinition)(new _ParallelEncodingsDefinition((IParallelDataOption)null, (List<IDetailEncodingDefinition>)(new List<IDetailEncodingDefinition>()), (List<IValueEncodingDefinition>)(new List<IValueEncodingDefinition>()), (IPlotItemLabelDefinition)null, (IPlotMarkerDefinition)null, (IAxisDefinition)null, (IAxisDefinition)null, (IPieceDefinition)null, (List<IContentEncodingDefinition>)(new List<IContentEncodingDefinition>()), (List<IContentEncodingDefinition>)(new List<IContentEncodingDefinition>())));
+			return new _ParallelEncodingsDefinition(null, new List<IDetailEncodingDefinition>(), new List<IValueEncodingDefinition>(), null, null, null, null, null, new List<IContentEncodingDefinition>(), new List<IContentEncodingDefinition>());
 		}
 	}
 }

@@ -32,8 +32,8 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     // A null bound is seeded with the opposite extreme, so the first valid value
                     // becomes both maximum and minimum.
-                    _legend.__maximum = Math.Max(this._legend.__maximum ?? Double.MinValue, newValue.Value);
-                    _legend.__minimum = Math.Min(this._legend.__minimum ?? Double.MaxValue, newValue.Value);
+                    _legend.__maximum = System.Math.Max(this._legend.__maximum ?? Double.MinValue, newValue.Value);
+                    _legend.__minimum = System.Math.Min(this._legend.__minimum ?? Double.MaxValue, newValue.Value);
                 }
             }
         }

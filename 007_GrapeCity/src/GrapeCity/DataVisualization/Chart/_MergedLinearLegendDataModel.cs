@@ -77,7 +77,7 @@ namespace GrapeCity.DataVisualization.Chart
 				var value = pointView._getAggregateValue(definition._fieldDefinition()._dataField, definition._aggregate());
 				if (value != null)
 				{
-					return new _CssColor(_linearScale()._scaleValue(value.Value).color);
+					return new _CssColor(_linearScale()._scaleValue((double)value).color);
 				}
 			}
 			return null;

@@ -21,7 +21,7 @@ namespace GrapeCity.DataVisualization.Chart
             // With no handler set, a change notice is dropped silently.
             if (_propertyChangedEventHandler != null)
             {
-                _propertyChangedEventHandler(this as object, propertyName);
+                _propertyChangedEventHandler(this, propertyName);
             }
         }
     }

@@ -43,7 +43,7 @@ namespace GrapeCity.DataVisualization.Chart
                 // Only the first single legend matching both plot name and type is taken per merge
                 // entry, so duplicate entries in option.merge can pick up a second matching legend
                 // once the first is spliced out.
-                var index = _NativeExtension._findIndex(result, legend => legend is ISingleLegendDataModel && legend._getDefinition()._plotDefinition._plotOption.name == typeOption.plotName && _LegendUtility._isType(legend, typeOption.type));
+                var index = _NativeExtension._findIndex(result, legend => legend is ISingleLegendDataModel && legend._getDefinition()._plotDefinition._plotOption.name == typeOption.plotName && typeOption.type != null && _LegendUtility._isType(legend, typeOption.type.Value));
                 if (index == -1)
                 {
                     continue;

@@ -21,8 +21,8 @@ namespace GrapeCity.DataVisualization.Chart {
 		/// null dataValue skips parsing, and the comparer gets the raw values.
 		/// </summary>
 		public static bool _isDataEqualsConfigData(DataValueType dataValue, DataValueType configValue) {
-			if (dataValue != null && dataValue._isDate() && configValue._isString()) {
-				configValue = _DateStringParser._dateStringParser._parseDate(configValue._toString())._toDataValueType();
+			if (dataValue != null && _DataValueTypeExtension._isDate(dataValue) && _DataValueTypeExtension._isString(configValue)) {
+				configValue = _DataValueTypeExtension._toDataValueType(_DateStringParser._dateStringParser._parseDate(_DataValueTypeExtension._toString(configValue)));
 			}
 			return _DataValueTypeEqualityComparer._dataValueTypeEqualityComparer._equalsWith(dataValue, configValue);
 		}

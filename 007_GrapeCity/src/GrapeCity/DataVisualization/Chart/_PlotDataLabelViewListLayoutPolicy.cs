@@ -34,7 +34,7 @@ namespace GrapeCity.DataVisualization.Chart
 		/// </summary>
 		protected virtual void _layoutDataLabel(IRender render, IDataLabelView label, IRenderContext context)
 		{
-			(label as IPointDataLabelView)._layout(render, default(IRenderSize), context);
+			(label as IPointDataLabelView)._layout(render, default(IRectangle), context);
 		}
 	}
 }

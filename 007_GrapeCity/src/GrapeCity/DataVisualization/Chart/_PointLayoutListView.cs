@@ -45,7 +45,7 @@ namespace GrapeCity.DataVisualization.Chart
                     var current = enumerator.Current;
                     // Views are kept in definition order, and that order decides drawing order; a
                     // definition that yields no view is skipped rather than stored as null.
-                    layoutView = _PointLayoutListView._createLayoutView(this, current);
+                    layoutView = this._createLayoutView(this, current);
                     if (layoutView != null)
                         ArrayExtension.push<ILayoutView>(layoutViewList, new ILayoutView[] { layoutView });
                 }

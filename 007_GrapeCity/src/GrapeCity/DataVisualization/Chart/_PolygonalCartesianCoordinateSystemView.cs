@@ -21,7 +21,7 @@ namespace GrapeCity.DataVisualization.Chart
 			// sets a positive width.
 			render.strokeWidth = 0;
 			_applyBackgroundStyle(render);
-			var axisViews = _getVerticalAxisViews().asArray();
+			var axisViews = _getVerticalAxisViews().asArray<IPolygonalAxisView>();
 			// The fill pass is skipped when the background is transparent.
 			if (!_ColorUtility._isTransparent(render.fill))
 				foreach (var axisView in axisViews)

@@ -28,7 +28,7 @@ namespace GrapeCity.DataVisualization.Chart
 
         protected override void _layoutContent(IRender render, IRectangle rectangle, IRenderContext context)
         {
-            var axisViews = _axisViews().asArray();
+            var axisViews = _axisViews().asArray<IRadialParallelAxisView>();
             // With no axes there is nothing to place around a centre, so only the standard content
             // layout runs.
             if ((axisViews.Count < 1))

@@ -78,15 +78,13 @@ namespace GrapeCity.DataVisualization.Chart
 
                 _StyleUtility._applyAllStyle(textStyle, defaultStyle);
                 _textViewCache = new _TextView(
-                      parentView: this,
+                      ownerView: this,
                       text: _label,
                       textOverflow: _textOverflow(),
-                      width: null,
                       hAlign: HAlign.Left,
                       vAlign: VAlign.Middle,
-                      textStyle: textStyle,
-                      textwrap: null,
-                      lineHAlign: HAlign.Left,
+                      style: textStyle,
+                      textAlignment: HAlign.Left,
                       textPadding: null);
             }
             return _textViewCache;

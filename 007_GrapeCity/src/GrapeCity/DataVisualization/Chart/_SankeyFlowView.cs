@@ -4,7 +4,7 @@ using GrapeCity.DataVisualization.TypeScript;
 
 namespace GrapeCity.DataVisualization.Chart
 {
-	public abstract class _SankeyFlowView : _BasePointView<ISankeyPlotView>, ISankeyFlowView
+	public abstract class _SankeyFlowView : _BasePointView<ISankeyPlotView>, ISankeyFlowView, ISankeyFlowModel, ITemplateProxy, ITokenProxy, IIdentifierProxy, ITextFormatProxy
 	{
 		private readonly IPlotConfigTooltipOption _flowTooltipOption;
 		private readonly IStringFormatting _stringFormatting;

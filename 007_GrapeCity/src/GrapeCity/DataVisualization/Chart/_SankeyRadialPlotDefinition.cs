@@ -22,7 +22,7 @@ namespace GrapeCity.DataVisualization.Chart
             _nodeHeightInPercentageOfRadius = (1 - (sankeyOption.innerRadius ?? 0.85));
             // Pad angle is configured in degrees and converted to radians. It falls back to 1
             // degree only when no node option exists.
-            _nodeGapInRadian = (sankeyOption.node?.padAngle.degree2Rad() ?? 1.degree2Rad());
+            _nodeGapInRadian = (sankeyOption.node?.padAngle.degree2Rad() ?? 1d.degree2Rad());
         }
 
         #region interface ISankeyRadialPlotDefinition

@@ -183,7 +183,7 @@ base._prepareDataLabelOverlay();
 var _nodeLabelOverlayDefinition = this._getSankeyPlotDefinition()._nodeLabelOverlayDefinition;
 if (_nodeLabelOverlayDefinition != null)
 {
-this._getOverlayViews().push(new _SankeyNodeLabelOverlayView<ISankeyRadialPlotView>(this, _nodeLabelOverlayDefinition, new SankeyNodeLabelStyle()));
+this._getOverlayViews().push(new _SankeyNodeLabelOverlayView<ISankeyRadialPlotView>(this, _nodeLabelOverlayDefinition, new SankeyRadialNodeLabelViewBuilder()));
 }
 
 }

@@ -21,7 +21,7 @@ public class _SingleDataFieldLegendEncodingDefinition : _LegendEncodingDefinitio
         ISortDefinition sortDefinition,
         ILegendDataModelBuilder legendDataModelBuilder)
         : base(plotDefinition, legendType, legendVisualType, fieldDefinition._label, legendDataModelBuilder,
-            DataFieldFormatter.FieldKeyBuilder.IsCategorical(fieldDefinition))
+            fieldDefinition._format)
     {
         if (fieldDefinition == null)
             throw new AssertError(ErrorCode.UnexpectedNullValue);

@@ -86,11 +86,11 @@ namespace GrapeCity.DataVisualization.Chart
                     pointRadius = 0.001;
                     break;
             }
-            // With MultiSpace the point is placed on a plain circle around the cluster center;
+            // With no point space policy the point is placed on a plain circle around the cluster center;
             // otherwise it is placed on the donut shape of the bar whose angular range holds the
             // angle, and the result is null if no bar holds it.
             switch ((this._plotView() as IBarCartesianPlotView)._getPointSpacePolicy() ==
-                    Options.PointSpacePolicy.MultiSpace)
+                    null)
             {
                 case true:
                     IPoint wcenter = this._center();

@@ -26,12 +26,12 @@ namespace GrapeCity.DataVisualization.Chart
                     // width equal to the measured width, or Clip mode, where the stored result is
                     // reused whatever the width.
                     if (
-                        cachedValue.Overflow() == overflow &&
-                        (cachedValue.Width() == width ||
-                        width == cachedValue.Metrics().size.width ||
+                        cachedValue.Overflow == overflow &&
+                        (cachedValue.Width == width ||
+                        width == cachedValue.Metrics.size.width ||
                         overflow == TextOverflow.Clip)
                     ) {
-                        return cachedValue.Metrics();
+                        return cachedValue.Metrics;
                     }
                 }
             }

@@ -185,7 +185,7 @@ namespace GrapeCity.DataVisualization.Chart
 			#endregion
 
 			// Cloned so the per-item overrides below never change the cached base style.
-			var style = _StyleCloneMaker._styleCloneMaker._cloneOf<IStyle>(
+			var style = _StyleCloneMaker._styleCloneMaker._cloneOf(
 				this._buildStyle()//Style
 			);
 

@@ -23,7 +23,7 @@ namespace GrapeCity.DataVisualization.Chart
                 return new List<_ItemizedLegendItemDataModel>();
             }
 
-            List<ITrendlineCartesianOverlayItemView> itemViews = ((_CartesianTrendlineOverlayView)overlayView)._itemViews().asArray();
+            List<ITrendlineCartesianOverlayItemView> itemViews = ((_CartesianTrendlineOverlayView)overlayView)._itemViews().asArray<ITrendlineCartesianOverlayItemView>();
 
             // One formatter is built per call and shared by every legend item.
             IStringFormatting ruleStringFormatting = _BuildInStringFormatBuilderCollection._defaultBuildInstringFormatBuilders()._stringFormating(null, legend._definition._plotDefinition._pluginCollection);

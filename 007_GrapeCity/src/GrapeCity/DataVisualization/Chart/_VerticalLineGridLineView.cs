@@ -16,7 +16,7 @@ namespace GrapeCity.DataVisualization.Chart {
         /// compare the start x, others the start y.
         /// </summary>
         public override void _unvisualizeGridline(List<double> otherAxisLinePositions) {
-            double tick = (this.orientation == _Orientation._HORIZONTAL) ? this.startPoint.x : this.startPoint.y;
+            double tick = (this.orientation == Orientation.Horizontal) ? this.startPoint.x : this.startPoint.y;
             if (ArrayExtension.indexOf<double>(otherAxisLinePositions, tick) != -1) {
                 this._visible = false;
             }

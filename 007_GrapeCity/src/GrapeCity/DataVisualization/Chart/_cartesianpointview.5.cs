@@ -256,11 +256,11 @@ namespace GrapeCity.DataVisualization.Chart
         }
         public void _setWaterfallPointType(string type)
         {
-            bbsa = type;
+            cachedString = type;
         }
         public string _getWaterfallPointType()
         {
-            return bbsa;
+            return cachedString;
         }
     }
 }

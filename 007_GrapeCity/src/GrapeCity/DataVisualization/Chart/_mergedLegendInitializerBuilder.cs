@@ -17,15 +17,15 @@ namespace GrapeCity.DataVisualization.Chart
                 {
                     // Each initializer receives the model's definitions as an array so it can work
                     // with all merged definitions together.
-                    return new _MergedRangeLegendInitializer(plotAreaView, legend as _MergedRangeLegendDataModel, (legend as _MergedRangeLegendDataModel)._definitions.asArray());
+                    return new _MergedRangeLegendInitializer(plotAreaView, legend as _MergedRangeLegendDataModel, (legend as _MergedRangeLegendDataModel)._definitions.asArray<_NumbericBaseLegendEncodingDefinition>());
                 }
                 if (legend is _MergedValueLegendDataModel)
                 {
-                    return new _MergedValueLegendInitializer(plotAreaView, legend as _MergedValueLegendDataModel, (legend as _MergedValueLegendDataModel)._definitions.asArray());
+                    return new _MergedValueLegendInitializer(plotAreaView, legend as _MergedValueLegendDataModel, (legend as _MergedValueLegendDataModel)._definitions.asArray<_SingleDataFieldLegendEncodingDefinition>());
                 }
                 if (legend is _MergedLinearLegendDataModel)
                 {
-                    return new _MergedLinearLegendInitializer(plotAreaView, legend as _MergedLinearLegendDataModel, (legend as _MergedLinearLegendDataModel)._definitions.asArray());
+                    return new _MergedLinearLegendInitializer(plotAreaView, legend as _MergedLinearLegendDataModel, (legend as _MergedLinearLegendDataModel)._definitions.asArray<_NumbericBaseLegendEncodingDefinition>());
                 }
             }
             return null;

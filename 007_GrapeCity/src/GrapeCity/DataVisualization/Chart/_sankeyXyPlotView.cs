@@ -173,8 +173,8 @@ namespace GrapeCity.DataVisualization.Chart
 
             // Flows are pushed before nodes, so node visuals come after flow visuals in the visual
             // list.
-            _visualViews.push(_flowViews.asArray().toArray());
-            _visualViews.push(_nodeViews.asArray().toArray());
+            _visualViews.push(_flowViews.asArray<IView>().toArray());
+            _visualViews.push(_nodeViews.asArray<IView>().toArray());
         }
 
         /// <summary>

@@ -93,7 +93,7 @@ namespace GrapeCity.DataVisualization.Options
             {
                 // Input is applied through the property setters, so a JSON null for field or
                 // outputAs raises OptionError here.
-                OptionSerializer.deserialize<_BinTransformOption>((IOption)this, option, (JsonSerializerSettings)null);
+                OptionSerializer.deserialize<_BinTransformOption>(this, option, (JsonSerializerSettings)null);
             }
         }
     }

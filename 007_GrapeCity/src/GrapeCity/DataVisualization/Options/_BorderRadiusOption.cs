@@ -72,7 +72,7 @@ namespace GrapeCity.DataVisualization.Options
             {
                 // Deserialization runs after the defaults so that only keys present in the input
                 // replace them.
-                OptionSerializer.deserialize<_BorderRadiusOption>((IOption)this, option, (JsonSerializerSettings)null);
+                OptionSerializer.deserialize<_BorderRadiusOption>(this, option, (JsonSerializerSettings)null);
             }
         }
     }

@@ -42,7 +42,7 @@ namespace GrapeCity.DataVisualization.Options
                         this._topLeft = new _ValueOption(null, false)
                         {
                             type = ValueOptionType.Pixel,
-                            value = (Double?)0.0
+                            value = 0.0
                         };
                         return;
                 }
@@ -73,7 +73,7 @@ namespace GrapeCity.DataVisualization.Options
                         this._topRight = new _ValueOption(null, false)
                         {
                             type = ValueOptionType.Pixel,
-                            value = (Double?)0.0
+                            value = 0.0
                         };
                         return;
                 }
@@ -104,7 +104,7 @@ namespace GrapeCity.DataVisualization.Options
                         this._bottomRight = new _ValueOption(null, false)
                         {
                             type = ValueOptionType.Pixel,
-                            value = (Double?)0.0
+                            value = 0.0
                         };
                         return;
                 }
@@ -135,7 +135,7 @@ namespace GrapeCity.DataVisualization.Options
                         this._bottomLeft = new _ValueOption(null, false)
                         {
                             type = ValueOptionType.Pixel,
-                            value = (Double?)0.0
+                            value = 0.0
                         };
                         return;
                 }
@@ -155,27 +155,27 @@ namespace GrapeCity.DataVisualization.Options
             this._topLeft = (IValueOption)new _ValueOption(null, false)
             {
                 type = ValueOptionType.Pixel,
-                value = (Double?)0.0
+                value = 0.0
             };
             this._topRight = (IValueOption)new _ValueOption(null, false)
             {
                 type = ValueOptionType.Pixel,
-                value = (Double?)0.0
+                value = 0.0
             };
             this._bottomRight = (IValueOption)new _ValueOption(null, false)
             {
                 type = ValueOptionType.Pixel,
-                value = (Double?)0.0
+                value = 0.0
             };
             this._bottomLeft = (IValueOption)new _ValueOption(null, false)
             {
                 type = ValueOptionType.Pixel,
-                value = (Double?)0.0
+                value = 0.0
             };
             if (option != null)
             {
                 // Only corners named in the input are overwritten; the others stay at 0 pixels.
-                OptionSerializer.deserialize<_BorderRadiusValueOption>((IOption)this, option, (JsonSerializerSettings)null);
+                OptionSerializer.deserialize<_BorderRadiusValueOption>(this, option, (JsonSerializerSettings)null);
             }
         }
     }

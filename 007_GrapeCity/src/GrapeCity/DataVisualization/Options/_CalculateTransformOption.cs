@@ -64,7 +64,7 @@ namespace GrapeCity.DataVisualization.Options
             {
                 // Deserialization goes through the validating setters, so invalid expression or
                 // output names fail here.
-                OptionSerializer.deserialize<_CalculateTransformOption>((IOption)this, option, (JsonSerializerSettings)null);
+                OptionSerializer.deserialize<_CalculateTransformOption>(this, option, (JsonSerializerSettings)null);
             }
         }
     }

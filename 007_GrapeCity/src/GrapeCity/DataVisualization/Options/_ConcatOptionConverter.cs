@@ -29,7 +29,7 @@ namespace GrapeCity.DataVisualization.Options
                     return null;
                 }
 
-                converted = _NativeExtension._enumValueToEnum<ConcatType>(enumValue:enumValue.Value, enumType: typeof(ConcatType));
+                converted = _NativeExtension._enumValueToEnum<ConcatType>(value: enumValue.Value, enumType: typeof(ConcatType));
                 return new _ConcatOption(null, settings.strictMode == true) { type = converted };
             }
 

@@ -68,7 +68,7 @@ public string strokeDasharray { get { return g; } set { if (g == value) return; 
     public override void _setOption(JsonElement? option)
     {
       var o = this.option();
-      if (o.HasValue && !_isObject(this.option().Value)) throw new OptionError(ErrorCode.OverlayStyleRequired, this.option());
+      if (o.HasValue && !this.option().Value._isObject()) throw new OptionError(ErrorCode.OverlayStyleRequired, this.option());
       base._setOption(option);
     }
     

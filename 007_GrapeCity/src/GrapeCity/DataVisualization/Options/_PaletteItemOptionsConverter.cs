@@ -31,7 +31,7 @@ public class _PaletteItemOptionsConverter: JsonConverter<List<IPaletteItemOption
     {
         // Each color of the named palette becomes an Index item, keeping the palette's color
         // order.
-        return PaletteColorUtility.getPaletteColors(jsonPalette.Value._enumValueToString(typeof(Palette))).map<IPaletteItemOption, string>(item =>
+        return PaletteColorUtility.getPaletteColors(_NativeExtension._enumValueToString(jsonPalette.Value, typeof(Palette))).map<IPaletteItemOption, string>(item =>
         {
             JsonElement? jsonOption = null;
             return new _PaletteItemOption(jsonOption, settings.strictMode == true){type = PaletteItemType.Index, color = _CssColorOption._buildColorOption(item)};
@@ -83,7 +83,7 @@ public class _PaletteItemOptionsConverter: JsonConverter<List<IPaletteItemOption
                 
             if (jsonTypeAsEnumValue != null)
             {
-                jsonType = jsonTypeAsEnumValue.Value._enumValueToEnum<PaletteItemType> (typeof(PaletteItemType));
+                jsonType = _NativeExtension._enumValueToEnum<PaletteItemType>(jsonTypeAsEnumValue.Value, typeof(PaletteItemType));
             }
             else
             {

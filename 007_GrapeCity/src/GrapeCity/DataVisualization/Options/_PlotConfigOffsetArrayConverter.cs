@@ -44,7 +44,7 @@ namespace GrapeCity.DataVisualization.Options
             if (json._isNumber())
             {
                 // A bare number gives only the X offset, as a percentage; no Y entry is added.
-                var ce = json._getAsDouble()._percentageValueOption();
+                var ce = _ValueOptionExtension._percentageValueOption(json._getAsDouble());
                 if (ce == null)
                 {
                     return by;
@@ -86,9 +86,9 @@ namespace GrapeCity.DataVisualization.Options
                 {
                     return null;
                 }
-                return by._percentageValueOption();
+                return _ValueOptionExtension._percentageValueOption(by);
             }
-            return by._percentageValueOption();
+            return _ValueOptionExtension._percentageValueOption(by);
         }
 
         private IValueOption _fromStringY(string a)
@@ -103,9 +103,9 @@ namespace GrapeCity.DataVisualization.Options
                 {
                     return null;
                 }
-                return by._pixelValueOption();
+                return _ValueOptionExtension._pixelValueOption(by);
             }
-            return by._pixelValueOption();
+            return _ValueOptionExtension._pixelValueOption(by);
         }
 
         /// <summary>
@@ -132,7 +132,7 @@ namespace GrapeCity.DataVisualization.Options
                 {
                     return null;
                 }
-                var cc = by.Value._enumValueToEnum<ValueOptionType>(typeof(ValueOptionType));
+                var cc = _NativeExtension._enumValueToEnum<ValueOptionType>(by.Value, typeof(ValueOptionType));
                 if (c == 0 && cc == ValueOptionType.Percentage)
                 {
                     return new _ValueOption(null, b.strictMode != null && b.strictMode != false)

@@ -53,7 +53,7 @@ public class _PowerTrendlineOverlayOption : _TrendlineOverlayOption, IPowerTrend
 		_forecast = new _TrendlineForecastOption((JsonElement?)null, false);
 		if (option.HasValue)
 		{
-			OptionSerializer.deserialize<_PowerTrendlineOverlayOption>((_Option)this, option, (JsonSerializerSettings)null);
+			OptionSerializer.deserialize<_PowerTrendlineOverlayOption>(this, option, (JsonSerializerSettings)null);
 		}
 	}
 }

@@ -35,7 +35,7 @@ public class _RadialCartesianCoordinateSystemLayoutPluginArgumentsOption : _Opti
 		_radius = 0.75;
 		if (option.HasValue)
 		{
-			OptionSerializer.deserialize<_RadialCartesianCoordinateSystemLayoutPluginArgumentsOption>((_Option)this, option, (JsonSerializerSettings)null);
+			OptionSerializer.deserialize<_RadialCartesianCoordinateSystemLayoutPluginArgumentsOption>(this, option, (JsonSerializerSettings)null);
 		}
 	}
 }

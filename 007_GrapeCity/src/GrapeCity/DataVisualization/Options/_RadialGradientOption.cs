@@ -90,7 +90,7 @@ public class _RadialGradientOption : _Option, IRadialGradientOption, IColorOptio
 		_position = new List<IGradientPositionOption>();
 		if (option.HasValue)
 		{
-			OptionSerializer.deserialize<_RadialGradientOption>((_Option)this, option, (JsonSerializerSettings)null);
+			OptionSerializer.deserialize<_RadialGradientOption>(this, option, (JsonSerializerSettings)null);
 		}
 	}
 }

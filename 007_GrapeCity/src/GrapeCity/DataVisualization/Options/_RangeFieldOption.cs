@@ -52,7 +52,7 @@ public class _RangeFieldOption : _Option, IRangeFieldOption, IOption
 		_upper = null;
 		if (option.HasValue)
 		{
-			OptionSerializer.deserialize<_RangeFieldOption>((_Option)this, option, (JsonSerializerSettings)null);
+			OptionSerializer.deserialize<_RangeFieldOption>(this, option, (JsonSerializerSettings)null);
 		}
 	}
 }

@@ -107,7 +107,7 @@ public class _RangeFieldValueEncodingOption : _ValueEncodingOption, IRangeFieldV
 		_excludeNulls = false;
 		if (option.HasValue)
 		{
-			OptionSerializer.deserialize<_RangeFieldValueEncodingOption>((_Option)this, option, (JsonSerializerSettings)null);
+			OptionSerializer.deserialize<_RangeFieldValueEncodingOption>(this, option, (JsonSerializerSettings)null);
 		}
 	}
 }

@@ -184,7 +184,7 @@ namespace GrapeCity.DataVisualization.Options
         {
             // Checks the option already stored, not the incoming one: a stored option that is not
             // a JSON object is rejected with StyleRequired before the base replaces it.
-            if (this.option() != null && !_isObject(this.option().Value))
+            if (this.option() != null && !this.option().Value._isObject())
                 throw new OptionError(ErrorCode.StyleRequired, this.option());
             base._setOption(option);
         }
