@@ -1040,7 +1040,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
          scaleStatusControlIView.GetScaleList(out m_ScaleStsList, aModels);
 
-         int Result;
          // Column headers are appended on every call and aColHead is never cleared, so repeated
          // refreshes pass a growing list while nColNum stays at 2.
          int nColNum = aHead.Length;
@@ -1091,7 +1090,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             }
 
 
-            Result = scaleStatusControlIView.RefreshScaleStatusLst(nColNum, aColHead, saRows, 0, 0);
+            scaleStatusControlIView.RefreshScaleStatusLst(nColNum, aColHead, saRows, 0, 0);
 
             if (scaleStatusControlIView.IconItems.Count > 0)
                scaleStatusControlIView.IconItems[0].Focused = true;

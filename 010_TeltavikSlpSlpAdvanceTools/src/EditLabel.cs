@@ -753,7 +753,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 			RefreshMenuToolbar();
 			// Without update permission on the menu text table, the field palette is disabled and
 			// the design panel is made read-only, though the window still opens for viewing.
-			if(!m_SlpClient.m_UserSettings.m_aDbTablePermissionsUpdate.GetSetting((int)SlpDataTableId.SUP_MENU_MENU_TXT))
+			if(!m_SlpClient.m_UserSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.SUP_MENU_MENU_TXT))
 			{
 				this.panelControl.Enabled = false;
 				this.panelDesign.m_bCanUpdate = false;

@@ -1127,7 +1127,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
             RefreshUnit(this.m_bIsInit);
             // Without update permission on the label table, or when the client does not support
             // advanced label editing, the dialog stays read-only.
-            if (!m_SlpClient.m_UserSettings.m_aDbTablePermissionsUpdate.GetSetting((int)SlpDataTableId.LabelFormat) 
+            if (!m_SlpClient.m_UserSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.LabelFormat) 
                 || !m_SlpClient.IsOperationSupported(SlpOperationId.LabelEditAdvanced))
             {
                 editPanel.Enabled = false;

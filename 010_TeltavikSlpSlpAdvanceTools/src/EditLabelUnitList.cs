@@ -269,7 +269,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 			// Deleting is allowed only when the user holds update permission on the label-format
 			// table. Editing is not restricted here.
-			buttonDelete.Enabled = m_SlpClient.m_UserSettings.m_aDbTablePermissionsUpdate.GetSetting((int)SlpDataTableId.LabelFormat);
+			buttonDelete.Enabled = m_SlpClient.m_UserSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.LabelFormat);
 
 			this.Text = this.Text + " - " + m_labelFormat.m_sLabelName;
 			InitUnitList();

@@ -300,7 +300,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
 		
 		private void ScaleConfigDialog_Load(object sender, System.EventArgs e)
 		{
-			m_bIsModifyData = (bool)m_SlpClient.m_UserSettings.m_aDbTablePermissionsUpdate.GetSetting((int)SlpDataTableId.ScaleConfig);
+			m_bIsModifyData = (bool)m_SlpClient.m_UserSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ScaleConfig);
 			StartPosition = FormStartPosition.CenterParent;
 			MaximizeBox = false;
 			MinimizeBox = false;

@@ -1350,7 +1350,7 @@ namespace Teltavik.Slp.SlpAdvanceTools
                     if ((SlpClient.m_Setup.m_ScaleSettings.IsScaleOpSupported(SlpScaleOp.slpScaleOpReceive, SlpDataTableId.ScaleConfig, aScales)) &&
                         (m_SlpClient.IsOperationSupported(SlpOperationId.GetSetupDataset)) &&
                         SlpApp.theApp.theSetup.IsDataSupported(SlpDataTableId.ScaleConfig) &&
-                        m_SlpClient.m_UserSettings.m_aDbTablePermissionsView.GetSetting((int)SlpDataTableId.ScaleConfig))
+                        m_SlpClient.m_UserSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ScaleConfig))
                     {
                         return true;
                     }

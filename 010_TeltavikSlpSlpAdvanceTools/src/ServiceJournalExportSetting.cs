@@ -3,7 +3,6 @@ namespace Teltavik.Slp.SlpAdvanceTools
 	using System;
 	using System.Drawing;
 	using System.Windows.Forms;
-	using Teltavik.Slp.AppLogic.Services;
 	using Teltavik.Slp.UI.WinControls;
 	using Teltavik.Slp.Resource;
 

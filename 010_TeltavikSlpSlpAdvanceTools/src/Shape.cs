@@ -482,14 +482,13 @@ namespace Teltavik.Slp.SlpAdvanceTools
 
 		private void SetMenuIcon()
 		{
-            menuCopy.Icon = imageList.Images[0];
-            menuCut.Icon = imageList.Images[1];
-            menuPaste.Icon = imageList.Images[2];
-			menuBringFront.Icon=imageList.Images[3];
-			menuSendBack.Icon=imageList.Images[4];
-			menuEdit.Icon=imageList.Images[5];
-            menuDelete.Icon = imageList.Images[6];
-			menuDisableField.Icon=imageList.Images[7];
+			// MenuItemEx draws ImageList[ImageIndex], leaving out IconTransparentColor.
+			MenuItemEx[] aMenus = { menuCopy, menuCut, menuPaste, menuBringFront, menuSendBack, menuEdit, menuDelete, menuDisableField };
+			for (int i = 0; i < aMenus.Length; i++)
+			{
+				aMenus[i].ImageList = imageList;
+				aMenus[i].ImageIndex = i;
+			}
 		}
 
 		/// <summary>

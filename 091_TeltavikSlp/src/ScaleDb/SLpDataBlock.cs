@@ -639,6 +639,17 @@ namespace Teltavik.Slp.ScaleDb
     [Serializable]
     public class SlpFontValue : SlpFieldValue
     {
+        /// <summary>
+        /// Fonts that a print id with a special meaning (filler, logo map) may use, by their value
+        /// (m_nValue) in the font list of the label setup. The values are this build's own: no
+        /// setup file in the tree names them.
+        /// </summary>
+        public enum FontId
+        {
+            Alphanumeric = 0,
+            Mixed = 1,
+        }
+
         // Specifies the Height in Dots for the Font type
         public int m_nHeight;
 
@@ -811,6 +822,9 @@ namespace Teltavik.Slp.ScaleDb
     [Serializable]
     public class SlpUnitType : ISlpSetupItem
     {
+        /// <summary>The item type of barcode units, as the label designer compares it.</summary>
+        public const int unitTypeBarcode = (int)SlpItemType.Barcode;
+
         public string       m_sName;
         public string       m_sChildName = string.Empty; // Handles backwards compatibility with copy of Setup file for SlpManipulation
         public SlpItemType  m_nItemType;

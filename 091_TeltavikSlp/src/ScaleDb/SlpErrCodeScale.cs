@@ -5,5 +5,7 @@ namespace Teltavik.Slp.ScaleDb
 	public enum SlpErrCodeScale
 	{
 		CompareDiff = 99,
+		// WPL-5000 busy (Slp4000Scale): the scale asks for the request to be made again later.
+		Retry = 40000,
 	}
 }

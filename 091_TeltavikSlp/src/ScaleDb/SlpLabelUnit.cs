@@ -83,9 +83,9 @@ namespace Teltavik.Slp.ScaleDb
 		/// The key in m_UnitData of the unit type's property with this id (and the property), or
 		/// -1 when the unit type has no such property.
 		/// </summary>
-		private int FindProperty(SlpLabelProp nPropId, out SlpField field)
+		private int FindProperty(SlpLabelProp nPropId, out SlpField propField)
 		{
-			field = null;
+			propField = null;
 			SlpUnitType unitType = m_LabelSetup == null ? null : m_LabelSetup.GetUnitType(m_nUnitType);
 			if (unitType == null)
 				return -1;
@@ -94,7 +94,7 @@ namespace Teltavik.Slp.ScaleDb
 				SlpField prop = m_LabelSetup.GetProperty(nId);
 				if (prop != null && prop.m_nId == (int)nPropId)
 				{
-					field = prop;
+					propField = prop;
 					return nId;
 				}
 			}
@@ -103,8 +103,8 @@ namespace Teltavik.Slp.ScaleDb
 
 		private bool HasProperty(SlpLabelProp nPropId)
 		{
-			SlpField field;
-			return FindProperty(nPropId, out field) >= 0;
+			SlpField propField;
+			return FindProperty(nPropId, out propField) >= 0;
 		}
 
 		/// <summary>The item type (SlpItemType) of a unit type code of the setup, or -1.</summary>
@@ -119,11 +119,11 @@ namespace Teltavik.Slp.ScaleDb
 		{
 			get
 			{
-				SlpField field;
-				int nKey = FindProperty(SlpLabelProp.Orientation, out field);
+				SlpField propField;
+				int nKey = FindProperty(SlpLabelProp.Orientation, out propField);
 				if (nKey >= 0)
 				{
-					SlpOrientValue value = field.GetValue(m_UnitData.GetNumericValue(nKey)) as SlpOrientValue;
+					SlpOrientValue value = propField.GetValue(m_UnitData.GetNumericValue(nKey)) as SlpOrientValue;
 					if (value != null)
 						return value.m_nOrientation;
 				}
@@ -136,8 +136,8 @@ namespace Teltavik.Slp.ScaleDb
 		{
 			get
 			{
-				SlpField field;
-				int nKey = FindProperty(SlpLabelProp.LineBox, out field);
+				SlpField propField;
+				int nKey = FindProperty(SlpLabelProp.LineBox, out propField);
 				return nKey >= 0 && m_UnitData.GetNumericValue(nKey) != 0;
 			}
 		}
@@ -157,8 +157,8 @@ namespace Teltavik.Slp.ScaleDb
 		/// <summary>The thickness of a line (its LineWidth property in dots) in tenths of a millimetre, at least 1.</summary>
 		public int GetLineWidth()
 		{
-			SlpField field;
-			int nKey = FindProperty(SlpLabelProp.LineWidth, out field);
+			SlpField propField;
+			int nKey = FindProperty(SlpLabelProp.LineWidth, out propField);
 			int nDots = nKey >= 0 ? m_UnitData.GetNumericValue(nKey) : 1;
 			float fMmPerDot = m_LabelSetup == null ? 0.1f : m_LabelSetup.YmmPerDot;
 			return Math.Max(1, (int)Math.Ceiling(nDots * fMmPerDot * 10.0f));
@@ -197,8 +197,8 @@ namespace Teltavik.Slp.ScaleDb
 				case SlpBarcodeUnit.BarcodeType.JAN:
 				case SlpBarcodeUnit.BarcodeType.BarcodeTypeEAN13:
 				case SlpBarcodeUnit.BarcodeType.BarcodeTypeJAN13:
-					SlpField field;
-					int nKey = FindProperty(SlpLabelProp.OCR, out field);
+					SlpField propField;
+					int nKey = FindProperty(SlpLabelProp.OCR, out propField);
 					return nKey >= 0 && m_UnitData.GetNumericValue(nKey) == 1 ? 24 : 0;
 			}
 			return 0;
@@ -260,7 +260,10 @@ namespace Teltavik.Slp.ScaleDb
 				(int)(m_UnitData.GetNumericValue((int)SlpLabelProp.Height) * fY));
 		}
 
-		/// <summary>Writes the rectangle back into the X, Y, Width and Height properties (0.1 mm to dots).</summary>
+		/// <summary>
+		/// Writes the rectangle back into the X, Y, Width and Height properties (0.1 mm to dots);
+		/// with m_bInitLine set, a line unit first gives up its shorter side.
+		/// </summary>
 		public void ResetRect()
 		{
 			float fX = m_LabelSetup.XmmPerDot * 10.0f;

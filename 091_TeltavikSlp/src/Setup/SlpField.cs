@@ -60,6 +60,19 @@ namespace Teltavik.Slp.Setup {
         public bool m_bSkipSendUNI7 = false;
         public bool m_bSkipSendNANO = false;
         public bool m_bSkipSendAI = false;
+        /// <summary>Flag slots (GetFlag) of a scale config field: slot 0 is its page (ConfigUiPage).</summary>
+        public enum MEMBER
+        {
+            CONTROL_TYPE = 1,
+        }
+        /// <summary>
+        /// The editor that flag slot CONTROL_TYPE names; 0 (a field with no such flag, as the cassette
+        /// fields are made) is the numeric box, 1 the hex box of the ROM switch page.
+        /// </summary>
+        public enum CONTROL_TYPE
+        {
+            MASKEDIT_NUMERIC = 0,
+        }
         public enum DisplayCharStringFlag
         {
             Initial = -1,

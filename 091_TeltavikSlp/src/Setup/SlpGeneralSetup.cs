@@ -15,7 +15,7 @@ namespace Teltavik.Slp.Setup
 	[Serializable]
 	public class SlpGeneralSetup : ISlpSetupItem
 	{
-		private const int nCurrentVersion = 101;
+		private const int nCurrentVersion = 102;
 
 		/// <summary>
 		/// Which data table operation each scale model can do by comms, indexed [table id, model];
@@ -122,6 +122,14 @@ namespace Teltavik.Slp.Setup
 		public int					m_nBackup = 0;						// rounding: 0 normal, 1 down, 2 up, 3 to 0/3/5/8
 		public string				m_sCurrency = "";					// currency unit of the exported sales totals
 		public bool					m_bFirstRow = false;				// the exported sales totals file starts with a title line
+
+		// Window settings of the label and configuration tool (stored from version 102):
+		public bool					m_bToolBarChkSts = true;			// main toolbar shown
+		public bool					m_bToolBarSubLblChkSts = true;		// sub-label toolbar shown
+		public bool					m_bStatusBarChkSts = true;			// status bar shown
+		public bool					m_bAllTitleSts = false;				// library shows all titles, not only the product titles
+		public bool					m_brefScaleStatu = false;			// scale status monitor refreshes itself
+		public int					m_nNumRef = 10;						// its refresh interval (10 to 200)
 
 		/// <summary>True when price zone fields are set up.</summary>
 		public bool IsPriceZonesEnabled
@@ -295,6 +303,15 @@ namespace Teltavik.Slp.Setup
 			{
 				ar.SerializeBoolean(ref m_bCheckScaleStatus);
 				ar.SerializeInt32(ref m_nCheckScaleTime);
+			}
+			if (nVersion >= 102)
+			{
+				ar.SerializeBoolean(ref m_bToolBarChkSts);
+				ar.SerializeBoolean(ref m_bToolBarSubLblChkSts);
+				ar.SerializeBoolean(ref m_bStatusBarChkSts);
+				ar.SerializeBoolean(ref m_bAllTitleSts);
+				ar.SerializeBoolean(ref m_brefScaleStatu);
+				ar.SerializeInt32(ref m_nNumRef);
 			}
 		}
 	}

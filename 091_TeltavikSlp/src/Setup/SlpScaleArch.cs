@@ -614,7 +614,7 @@ namespace Teltavik.Slp.Setup
         eUni3SSPlus3_Enhanced,
         AstraXt = AstraXT,
         // Named by Teltavik.Slp.AppLogic (001)
-        AWS,
+        AWS = eUni3SSPlus3_Enhanced + 1,
         AWS2,
         Avery,
         CL7200S,

@@ -51,6 +51,21 @@ namespace Teltavik.Slp.Setup
 			return null;
 		}
 
+		/// <summary>
+		/// True when every scale of aScales (scale ids) is defined and supports the operation on
+		/// the table.
+		/// </summary>
+		public bool IsScaleOpSupported(SlpScaleOp nScaleOp, SlpDataTableId nTableId, ArrayList aScales)
+		{
+			foreach (int nScaleId in aScales)
+			{
+				SlpScaleDef scaleDef = GetScaleDef(nScaleId);
+				if (scaleDef == null || !scaleDef.IsScaleOpSupported(nScaleOp, nTableId))
+					return false;
+			}
+			return true;
+		}
+
 		/// <summary>True when at least one scale of this model is defined.</summary>
 		public bool SysTypeExist(SlpScaleModel nModel)
 		{

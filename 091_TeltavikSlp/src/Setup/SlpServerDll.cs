@@ -258,6 +258,8 @@ namespace Teltavik.Slp.Setup
         TYPE_LABEL,
         // Named by SlpMain (092)
         SlpSettings_PerformanceSetting,
+        // Named by Teltavik.Slp.AppLogic (001)
+        StoreReceiveOK,
     }
     #endregion
 
@@ -310,7 +312,9 @@ namespace Teltavik.Slp.Setup
         shadow,
         outline,
         capital,
-        SlpFontAttribute_End
+        SlpFontAttribute_End,
+        // Named by the line-by-line text export of Teltavik.Slp.AppLogic (001): the style slot it leaves out; no mask has it
+        Unknown,
     };
     #endregion
 

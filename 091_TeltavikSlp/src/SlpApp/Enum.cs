@@ -687,7 +687,18 @@ namespace Teltavik.Slp.SlpApp
         /// </summary>
         TOTAL_SUGAR_PER,
         TOTAL_SUGAR_2_PER,
-        NUTRITIONUSA_FIELDS_END
+        NUTRITIONUSA_FIELDS_END,
+        // Named by the UNI-3 nutrition export of Teltavik.Slp.AppLogic (001); the table has no column for them, so they read empty
+        TITLE,
+        PAGE_SETTING,
+        CALORIES_FROM_FAT,
+        TOTAL_FAT_SETTING,
+        SATURATED_FAT_SETTING,
+        CHOLESTEROL_SETTING,
+        SODIUM_SETTING,
+        TOTAL_CARBOHYDRATE_SETTING,
+        DIETARY_FIBER_SETTING,
+        TOTAL_SUGAR_SETTING,
     }
     // END of NUTRITIONUSA_FIELDS enum
 	
@@ -1101,6 +1112,9 @@ namespace Teltavik.Slp.SlpApp
         RESEND_CNT,
         FLAG,
         COUNT,
+        // Named by the PLU production export of Teltavik.Slp.AppLogic (001): its department and group sort options; the table has no column for them
+        DEPT_NO,
+        GROUP_NO,
     }
     // END of PLUPROD_FIELDS enum
 	

@@ -797,6 +797,66 @@ namespace Teltavik.Slp.Utils
 			}
 		}
 
+		/// <summary>
+		/// Deletes the sales transactions older than the transaction keep days from every loaded
+		/// sales-transaction database, as SlpDbServer.CompactSalesTransData does for a stand-alone db.
+		/// </summary>
+		public static void DoKeepSalesTransDatas()
+		{
+			try
+			{
+				DateTime limit = DateTime.Now.Date - new TimeSpan(General.m_nTransactionDataKeepDays, 0, 0, 0);
+				lock (SlpApp.theApp.theSTranDbs)
+				{
+					foreach (SlpApp.SlpSTranDb db in SlpApp.theApp.theSTranDbs)
+					{
+						if (db == null || db.m_tableTableSalesTransactionData == null)
+							continue;
+						SlpDbServerTable table = (SlpDbServerTable)db.m_aTables[db.m_tableTableSalesTransactionData.m_nTableIdx];
+						SlpDbField field = db.m_tableTableSalesTransactionData.GetField(SlpFieldID.SALES_DATE_TIME);
+						System.Data.DataRow[] rows = table.GetDataTable().Select(
+							String.Format("{0} < '{1}'", field.m_sName, limit.ToShortDateString()));
+						if (rows.Length == 0)
+							continue;
+						foreach (System.Data.DataRow row in rows)
+							row.Delete();
+						table.UpdateChanges(false, "", 0);
+					}
+				}
+			}
+			catch (Exception e)
+			{
+				SlpApp.theApp.m_EventLog.LogException(e);
+			}
+		}
+
+		/// <summary>
+		/// Sets the last write time of each custom log file to now once an import has written its
+		/// entries, so the files show the import's end. The progress window of the import, when one
+		/// is shown, handles its pending messages first.
+		/// </summary>
+		public static void RewriteCustomLogLastWriteTime(Form progress)
+		{
+			if (progress != null)
+				Application.DoEvents();
+			try
+			{
+				SlpSetupCustLog log = SlpApp.theApp.theSetup.m_CustLog;
+				DateTime now = DateTime.Now;
+				foreach (string sPath in new string[] { log.m_sPluUpdatePath, log.m_sPluImportPath, log.m_sPluSendPath,
+					log.m_sItemUpdatePath, log.m_sItemImportPath, log.m_sItemSendPath, log.m_sTextImportSummaryPath,
+					log.m_sTextImportSendPath, log.m_sScaleStatusPath })
+				{
+					if (!String.IsNullOrEmpty(sPath) && File.Exists(sPath))
+						File.SetLastWriteTime(sPath, now);
+				}
+			}
+			catch (Exception e)
+			{
+				SlpApp.theApp.m_EventLog.LogException(e);
+			}
+		}
+
 		#endregion
 
 		#region windows and fonts

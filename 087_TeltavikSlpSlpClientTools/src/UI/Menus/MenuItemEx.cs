@@ -26,6 +26,15 @@ namespace Teltavik.Slp.UI.Menus
 		private string sOperation;
 		private string sShortcutText = "";
 
+		public MenuItemEx()
+		{
+		}
+
+		public MenuItemEx(string text, EventHandler onClick)
+			: base(text, onClick)
+		{
+		}
+
 		public EventHandler ClickHandler
 		{
 			get { return clickHandler; }
