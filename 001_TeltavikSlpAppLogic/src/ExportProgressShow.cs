@@ -223,7 +223,7 @@ namespace Teltavik.Slp.AppLogic
       }
       else
       {
-          aDataTable.Sort(new DataRowComparer());
+          aDataTable.Sort(new Utils.DataRowComparer());
       }
 
       SlpDbTable tb = null; ;                     //価格ゾーンデーターテーブル #3942
@@ -304,7 +304,7 @@ namespace Teltavik.Slp.AppLogic
                   }
 
                   // The zone number column is taken from the loop, not from the row.
-                  if (field.m_nFieldId == TextExport.FIELD_PRIZEZONE_NO)//#3942
+                  if (field.m_nFieldId == TextExport.nZoneFieldIdx)//#3942
                   {
                       this.m_StreamWriter.Write(delim + nPriceZone.ToString() + perig);
                       bIsFirstColumn = false;
@@ -438,7 +438,7 @@ namespace Teltavik.Slp.AppLogic
 
             // In multi-zone mode only rows whose third column is the area zone are written.
             // Without zones, every row is written.
-            if ((!m_ExportSettings.m_bPriceZone) || (Convert.ToInt32(sourceRow.ItemArray[2]) == (int)SlpClient.ZoneKind.AreaNo))
+            if ((!m_ExportSettings.m_bPriceZone) || (Convert.ToInt32(sourceRow.ItemArray[2]) == (int)SlpApp.PLU_FIELDS.UNITPRICE))
             {         //マルチゾーンの場合、地域ゾーンのみ出力する。
               foreach (SlpDbFieldExtend field in m_aDbFieldList)
               {
@@ -559,13 +559,13 @@ namespace Teltavik.Slp.AppLogic
             //価格ゾーン対応の場合は、総行数を計算し直す。
             foreach (DataRow row in foundRows)
             {
-              long lPluId = Convert.ToInt64(row.ItemArray[(int)SlpClient.FIELD_PLU_NO]);
+              long lPluId = Convert.ToInt64(row.ItemArray[(int)SlpApp.PLU_FIELDS.PLUNO]);
               if (tb != null)
                 tb.GetChildRows(lPluId, out childtable);
 
               foreach (DataRow row2 in childtable.Rows)
               {
-                if (Convert.ToInt32(row2.ItemArray[(int)SlpClient.FIELD_PLUPRICEZONE_NO]) == (int)SlpClient.ZoneKind.AreaNo)
+                if (Convert.ToInt32(row2.ItemArray[(int)SlpApp.PRICEZONE_FIELDS.FIELD_ID]) == (int)SlpApp.PLU_FIELDS.UNITPRICE)
                 {
                   rowcount++;
                 }
@@ -588,14 +588,14 @@ namespace Teltavik.Slp.AppLogic
             aPriceZoneRow = new ArrayList();
             if (m_ExportSettings.m_bPriceZone)
             {          //価格ゾーンの場合は
-              long lPluId = Convert.ToInt64(sourceRow.ItemArray[(int)SlpClient.FIELD_PLU_NO]);
+              long lPluId = Convert.ToInt64(sourceRow.ItemArray[(int)SlpApp.PLU_FIELDS.PLUNO]);
               if (tb != null)
                 tb.GetChildRows(lPluId, out childtable);
               if (childtable != null)
               {
                 foreach (DataRow row2 in childtable.Rows)
                 {
-                  if (Convert.ToInt32(row2.ItemArray[(int)SlpClient.FIELD_PLUPRICEZONE_NO]) == (int)SlpClient.ZoneKind.AreaNo)
+                  if (Convert.ToInt32(row2.ItemArray[(int)SlpApp.PRICEZONE_FIELDS.FIELD_ID]) == (int)SlpApp.PLU_FIELDS.UNITPRICE)
                   {
                     aPriceZoneRow.Add(row2);        //地域ゾーンを格納
                   }
@@ -613,7 +613,7 @@ namespace Teltavik.Slp.AppLogic
                   data = sourceRow.ItemArray[field.m_nColumnIdx];
                   string strdata = "";
 
-                  if (field.m_nFieldId == (int)SlpClient.FIELD_PLU_NO)
+                  if (field.m_nFieldId == (int)SlpApp.PLU_FIELDS.PLUNO)
                   {
                     // The PLU number is written as 6 digits followed by three zeros, for example
                     // 123 becomes "000123000". Zone lines put the zone sequence number in the last
@@ -736,7 +736,7 @@ namespace Teltavik.Slp.AppLogic
                   data = sourceRow.ItemArray[field.m_nColumnIdx];
                   string strdata = "";
 
-                  if (field.m_nFieldId == (int)SlpClient.FIELD_PLU_NO)
+                  if (field.m_nFieldId == (int)SlpApp.PLU_FIELDS.PLUNO)
                   {
                     strdata = data.ToString().PadLeft(6, '0').PadRight(9, '0');
                   }
@@ -845,11 +845,11 @@ namespace Teltavik.Slp.AppLogic
                     data = sourceRow.ItemArray[field.m_nColumnIdx];
                     string strdata = "";
 
-                    if (field.m_nFieldId == (int)SlpClient.FIELD_PLU_NO)
+                    if (field.m_nFieldId == (int)SlpApp.PLU_FIELDS.PLUNO)
                     {
                       // Zone line key: 6-digit PLU plus 3-digit zone sequence, for example PLU 123
                       // with sequence 5 becomes "000123005".
-                      strdata = data.ToString().PadLeft(6, '0') + row2.ItemArray[(int)SlpClient.FIELD_PLUPRICEZONE_SEQNO].ToString().PadLeft(3, '0');
+                      strdata = data.ToString().PadLeft(6, '0') + row2.ItemArray[(int)SlpApp.PRICEZONE_FIELDS.ZONE].ToString().PadLeft(3, '0');
                     }
                     if ((field.m_nFieldId == 64) ||
                       (field.m_nFieldId == 65) ||
@@ -863,7 +863,7 @@ namespace Teltavik.Slp.AppLogic
                     {
                       // On zone lines, the tare code for fields 62 and 63 comes from the zone row,
                       // not from the PLU row.
-                      strdata = row2.ItemArray[(int)SlpClient.FIELD_PLUPRICEZONE_TARECODE].ToString().PadLeft(6, '0');
+                      strdata = row2.ItemArray[(int)SlpApp.PRICEZONE_FIELDS.VALUE].ToString().PadLeft(6, '0');
                     }
 
                     if ((field.m_nFieldId == 2) ||
@@ -891,7 +891,7 @@ namespace Teltavik.Slp.AppLogic
 
                     if (field.m_nFieldId == 63)
                     {
-                      strdata = row2.ItemArray[(int)SlpClient.FIELD_PLUPRICEZONE_TARECODE].ToString().PadLeft(8, '0');
+                      strdata = row2.ItemArray[(int)SlpApp.PRICEZONE_FIELDS.VALUE].ToString().PadLeft(8, '0');
                     }
 
                     if (field.m_nFieldId == 92)
@@ -960,7 +960,7 @@ namespace Teltavik.Slp.AppLogic
                 data = sourceRow.ItemArray[field.m_nColumnIdx];
                 string strdata = "";
 
-                if (field.m_nFieldId == (int)SlpClient.FIELD_PLU_NO)
+                if (field.m_nFieldId == (int)SlpApp.PLU_FIELDS.PLUNO)
                 {
                   strdata = data.ToString().PadLeft(6, '0');
                 }

@@ -101,14 +101,14 @@ namespace Teltavik.Slp.AppLogic
                 SlpClient.m_EventLog.LogMessage(sMsg);
                 m_SlpClient.WriteServerLog(sMsg);
 
-                m_aPluFieldIds.Add((Int32)SlpPluField.PLUF_PLU_ID);
-                m_aPluFieldIds.Add((Int32)SlpPluField.PLUF_BARCODE_FLAG);
-                m_aPluFieldIds.Add((Int32)SlpPluField.PLUF_PLU_NO);
-                m_aPluFieldIds.Add((Int32)SlpPluField.PLUF_DESCRIPTION);
-                m_aPluFieldIds.Add((Int32)SlpPluField.PLUF_LABEL_ID);
-                m_aPluFieldIds.Add((Int32)SlpPluField.PLUF_MSG_ID);
-                m_aMsgFieldIds.Add((Int32)SlpMsgField.MSGF_PLU_ID);
-                m_aMsgFieldIds.Add((Int32)SlpMsgField.MSGF_MSG_LINE);
+                m_aPluFieldIds.Add((Int32)SlpApp.PLU_FIELDS.PLUNO);
+                m_aPluFieldIds.Add((Int32)SlpApp.PLU_FIELDS.POSFLAGCD);
+                m_aPluFieldIds.Add((Int32)SlpApp.PLU_FIELDS.POSCODE);
+                m_aPluFieldIds.Add((Int32)SlpApp.PLU_FIELDS.DESCRIPTION);
+                m_aPluFieldIds.Add((Int32)SlpApp.PLU_FIELDS.LABFMT1);
+                m_aPluFieldIds.Add((Int32)SlpApp.PLU_FIELDS.EXTRAMSG1);
+                m_aMsgFieldIds.Add((Int32)SlpApp.MSG_FIELDS.MESSAGE_NO);
+                m_aMsgFieldIds.Add((Int32)SlpApp.MSG_FIELDS.DESCRIPTION);
                 ArrayList updateRecord;
                 ArrayList updateRecord2;
 
@@ -175,7 +175,7 @@ namespace Teltavik.Slp.AppLogic
                             updateRecord2.Add(Convert.ToInt32(rows[0][0].ToString()));
                             // The message line is stored with the default message font prefix in
                             // front of the trimmed host text.
-                            updateRecord2.Add(SlpUtils.GetDefaultMsgFont(SlpDataTableId.DT_MSG) + arrValue[3].Trim());
+                            updateRecord2.Add(SlpUtils.GetDefaultMsgFont(SlpDataTableId.ExtraMsg1) + arrValue[3].Trim());
                             m_aMsgRecords.Add(updateRecord2);
                         }
                         // Exactly one op type is added per PLU record, because SubmitRecordUpdates
@@ -190,14 +190,14 @@ namespace Teltavik.Slp.AppLogic
                 // run.
                 if (m_aMsgRecords.Count > 0)
                 {
-                    err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.DT_MSG, m_aMsgFieldIds, m_aMsgRecords, null, null, progress, out aMsgModified, out aMsgDeleted);
-                    AddScaleCmds(SlpDataTableId.DT_MSG, aMsgModified, aMsgDeleted, ref aUpLoadDelatailList);
+                    err = m_SlpClient.SubmitRecordUpdates(SlpDataTableId.ExtraMsg1, m_aMsgFieldIds, m_aMsgRecords, null, null, progress, out aMsgModified, out aMsgDeleted);
+                    AddScaleCmds(SlpDataTableId.ExtraMsg1, aMsgModified, aMsgDeleted, ref aUpLoadDelatailList);
                     if (aMsgModified.Count > 0)
                     {
                         // Bulk commands for net-capable scales use range 1..1 as a placeholder and
                         // carry the sorted record ids in m_Tag. Non-serial mode lets the ids be
                         // sent as one list.
-                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.DT_MSG, 1, 1);
+                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.ExtraMsg1, 1, 1);
                         cmd.m_bIsSerial = false;
                         aMsgModified.Sort();
                         cmd.m_Tag = aMsgModified;
@@ -206,7 +206,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                     if (aMsgDeleted.Count > 0)
                     {
-                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.DT_MSG, 1, 1);
+                        SlpScaleCmd cmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, (int)SlpDataTableId.ExtraMsg1, 1, 1);
                         cmd.m_bIsSerial = false;
                         aMsgDeleted.Sort();
                         cmd.m_Tag = aMsgDeleted;

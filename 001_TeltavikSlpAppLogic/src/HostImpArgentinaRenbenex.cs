@@ -101,12 +101,12 @@ namespace Teltavik.Slp.AppLogic
 
                 if (Path.GetExtension(m_ImportSettings.m_sFilePath).ToUpper() == ".DBF")
                 {
-                    m_aPluFieldIds.Add(SlpPluField.PLU_NUMBER);
-                    m_aPluFieldIds.Add(SlpPluField.PLU_PRICE);
-                    m_aPluFieldIds.Add(SlpPluField.PLU_LEGAL_FOR_TRADE);
-                    m_aPluFieldIds.Add(SlpPluField.PLU_DESCRIPT);
-                    m_aPluFieldIds.Add(SlpPluField.PLU_ITEM_CODE_ADDITIONAL);
-                    m_aPluFieldIds.Add(SlpPluField.PLU_SHELF_LIFE);
+                    m_aPluFieldIds.Add((int)SlpApp.PLU_FIELDS.PLUNO);
+                    m_aPluFieldIds.Add((int)SlpApp.PLU_FIELDS.FIXPRICE);
+                    m_aPluFieldIds.Add((int)SlpApp.PLU_FIELDS.GROUP);
+                    m_aPluFieldIds.Add((int)SlpApp.PLU_FIELDS.DESCRIPTION);
+                    m_aPluFieldIds.Add((int)SlpApp.PLU_FIELDS.FREEMSG15);
+                    m_aPluFieldIds.Add((int)SlpApp.PLU_FIELDS.SHELFLIFE);
 
                     string sDataSource = Path.GetDirectoryName(m_ImportSettings.m_sFilePath);
                     string sFileName = Path.GetFileName(m_ImportSettings.m_sFilePath);
@@ -172,7 +172,7 @@ namespace Teltavik.Slp.AppLogic
                                 aPluData.Add(Convert.ToInt32(drPlu[0].ToString()));
                                 aPluData.Add(Convert.ToInt32(aHostdata[0]));
                                 aPluData.Add(Convert.ToInt32(aHostdata[1]));
-                                string sDesc = GetNewDesc(drPlu[(int)SlpPluField.PLU_DESCRIPT].ToString(), aHostdata[2].ToString(), aHostdata[3].ToString(), aHostdata[4].ToString());
+                                string sDesc = GetNewDesc(drPlu[(int)SlpApp.PLU_FIELDS.DESCRIPTION].ToString(), aHostdata[2].ToString(), aHostdata[3].ToString(), aHostdata[4].ToString());
                                 aPluData.Add(sDesc);
                                 aPluData.Add(Convert.ToInt32(aHostdata[5]));
                                 aPluData.Add(Convert.ToInt32(aHostdata[6]));
@@ -188,12 +188,12 @@ namespace Teltavik.Slp.AppLogic
                 {
                     if (Path.GetFileName(m_ImportSettings.m_sFilePath).ToUpper().StartsWith("ALTA"))
                     {
-                        m_aPluFieldIds.Add(SlpPluField.PLU_NUMBER);
-                        m_aPluFieldIds.Add(SlpPluField.PLU_PRICE);
-                        m_aPluFieldIds.Add(SlpPluField.PLU_ITEM_CODE);
-                        m_aPluFieldIds.Add(SlpPluField.PLU_DESCRIPT);
-                        m_aPluFieldIds.Add(SlpPluField.PLU_PRICE_TYPE);
-                        m_aPluFieldIds.Add(SlpPluField.PLU_UNIT_PRICE);
+                        m_aPluFieldIds.Add((int)SlpApp.PLU_FIELDS.PLUNO);
+                        m_aPluFieldIds.Add((int)SlpApp.PLU_FIELDS.FIXPRICE);
+                        m_aPluFieldIds.Add((int)SlpApp.PLU_FIELDS.ITEM);
+                        m_aPluFieldIds.Add((int)SlpApp.PLU_FIELDS.DESCRIPTION);
+                        m_aPluFieldIds.Add((int)SlpApp.PLU_FIELDS.USEPRICE);
+                        m_aPluFieldIds.Add((int)SlpApp.PLU_FIELDS.UNITPRICE);
 
                         fstream = new FileStream(m_ImportSettings.m_sFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
@@ -248,7 +248,7 @@ namespace Teltavik.Slp.AppLogic
                     }
                     else
                     {
-                        m_aPluFieldIds.Add(SlpPluField.PLU_NUMBER);
+                        m_aPluFieldIds.Add((int)SlpApp.PLU_FIELDS.PLUNO);
                         fstream = new FileStream(m_ImportSettings.m_sFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
 
                         Encoding enCode = SlpDescTextUtils.GetEncoding(SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion);

@@ -392,7 +392,7 @@ namespace Teltavik.Slp.AppLogic
 				if (oImpField != null && oImpField.IsDataField)
 				{
 					aRecordFieldIds.Add(oImpField.m_DbField.m_nFieldId);
-					if (oImpField.m_DbField.m_nFieldId == (int)SlpPluFieldId.SLP_PLU_DBFIELD_RECNO)
+					if (oImpField.m_DbField.m_nFieldId == (int)SlpApp.PLU_FIELDS.PLUNO)
 					{
 						// m_nRecNoIdx counts only data columns, because the per-line record values
 						// hold only those. GetLabelWidth indexes the values with it.
@@ -617,24 +617,24 @@ namespace Teltavik.Slp.AppLogic
 				ImportField oImpField = (ImportField)m_aImpFields[i];
 				if (oImpField != null && oImpField.m_DbField != null)
 				{
-					if (oImpField.m_DbField.m_nFieldId == (int)SlpPluFieldId.SLP_PLU_DBFIELD_RECNO)
+					if (oImpField.m_DbField.m_nFieldId == (int)SlpApp.PLU_FIELDS.PLUNO)
 					{
 						nRecNoIdx = i;
 					}
 					// Find the Size No.
 					if (SlpUtils.GetSetting(SlpSettingId.SI_USE_SIZE_FORMAT_NO))
 					{
-						if (oImpField.m_DbField.m_nFieldId == (int)SlpPluFieldId.SLP_PLU_DBFIELD_SIZE_FORMAT_NO)
+						if (oImpField.m_DbField.m_nFieldId == (int)SlpApp.PLU_FIELDS.LABELWIDTH)
 						{
 							m_nLabelWidthIdx = i;
 						}
 					}
-					else if (oImpField.m_DbField.m_nFieldId == (int)SlpPluFieldId.SLP_PLU_DBFIELD_LABEL_FORMAT_NO)
+					else if (oImpField.m_DbField.m_nFieldId == (int)SlpApp.PLU_FIELDS.LABFMT1)
 					{
 						m_nLabelWidthIdx = i;
 					}
 					// Find the Dept No.
-					if (oImpField.m_DbField.m_nFieldId == (int)SlpPluFieldId.SLP_PLU_DBFIELD_DEPT_NO)
+					if (oImpField.m_DbField.m_nFieldId == (int)SlpApp.PLU_FIELDS.DEPT)
 					{
 						m_nDeptIdx = i;
 					}
@@ -729,7 +729,7 @@ namespace Teltavik.Slp.AppLogic
 							}
 							if (SlpUtils.GetSetting(SlpSettingId.SI_USE_TOLABEL_CONV) && SlpUtils.GetSetting(SlpSettingId.SI_USE_SIZE_FORMAT_NO))
 							{
-								if (oImpField.m_DbField != null && oImpField.m_DbField.m_nFieldId == (int)SlpPluFieldId.SLP_PLU_DBFIELD_SIZE_FORMAT_NO)
+								if (oImpField.m_DbField != null && oImpField.m_DbField.m_nFieldId == (int)SlpApp.PLU_FIELDS.LABELWIDTH)
 								{
 									// With label conversion and size format numbers both on, the
 									// file's size format value is replaced by the database's label
@@ -742,7 +742,7 @@ namespace Teltavik.Slp.AppLogic
 							{
 								switch (oImpField.m_DbField.m_nFieldId)
 								{
-									case (int)SlpPluFieldId.SLP_PLU_DBFIELD_UNIT_PRICE:
+									case (int)SlpApp.PLU_FIELDS.UNITPRICE:
 										int nTestValue;
                                         // A unit price that parses as exactly the integer 4 is
                                         // stored as 0.
@@ -752,7 +752,7 @@ namespace Teltavik.Slp.AppLogic
                                         }
                                         break;
 
-                                    case (int)SlpPluFieldId.SLP_PLU_DBFIELD_UNIT_PRICE_DIV:
+                                    case (int)SlpApp.PLU_FIELDS.UNIT:
 					          			// Find the "." then string.substring(0, ),
                                 		int nIdxOfIgnoredChar = sValue.IndexOf(".");
                                     	if (nIdxOfIgnoredChar > 0)
@@ -768,9 +768,9 @@ namespace Teltavik.Slp.AppLogic
 							if (oImpField.IsDataField)
 							{
 								AddToRecordValues(oImpField, sValue, ref aRecordValues);
-								if (oImpField.m_DbField.m_nFieldId != (int)SlpPluFieldId.SLP_PLU_DBFIELD_RECNO)
+								if (oImpField.m_DbField.m_nFieldId != (int)SlpApp.PLU_FIELDS.PLUNO)
 								{
-									if (oImpField.m_DbField.m_nFieldId == (int)SlpPluFieldId.SLP_PLU_DBFIELD_UNIT_PRICE)
+									if (oImpField.m_DbField.m_nFieldId == (int)SlpApp.PLU_FIELDS.UNITPRICE)
 									{
 										// Price and divisor may come in either order. Whichever
 										// comes second checks the other. When the price value is 0
@@ -783,7 +783,7 @@ namespace Teltavik.Slp.AppLogic
 											aRecordValues[nPrevDec] = (int)aRecordValues[nPrevDec]*10;
 										}
 									}
-									else if (oImpField.m_DbField.m_nFieldId == (int)SlpPluFieldId.SLP_PLU_DBFIELD_UNIT_PRICE_DIV)
+									else if (oImpField.m_DbField.m_nFieldId == (int)SlpApp.PLU_FIELDS.UNIT)
 									{
 										nPrevDec = aRecordValues.Count - 1;
 										if ((nPrevLen > 0) && ((int)aRecordValues[nPrevLen]) == 0 && SlpUtils.GetSetting(SlpSettingId.SI_INPUT_UNIT_PRICE_MIN_UNIT))

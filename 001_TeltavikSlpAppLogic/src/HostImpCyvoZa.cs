@@ -598,35 +598,35 @@ namespace Teltavik.Slp.AppLogic
                 aPluFiledIds.Add(0);
             }
 
-            aPluFiledIds[(int)PLU_COL.PLU_NO      ] = (int)SlpPluField.Number;          //  0  PLU NO
-            aPluFiledIds[(int)PLU_COL.GROUP       ] = (int)SlpPluField.Group;        //  1  GROUP No
-            aPluFiledIds[(int)PLU_COL.DEPT        ] = (int)SlpPluField.Department;          //  2  DEPT
-            aPluFiledIds[(int)PLU_COL.POS_CODE    ] = (int)SlpPluField.PosCode;          //  3  POS CODE
-            aPluFiledIds[(int)PLU_COL.UNIT_PRICE  ] = (int)SlpPluField.UnitPrice;       //  4  UNIT PRICE
-            aPluFiledIds[(int)PLU_COL.SALES_MODE  ] = (int)SlpPluField.SalesMode;          //  5  SALES MODE
-            aPluFiledIds[(int)PLU_COL.MARK_PRICE  ] = (int)SlpPluField.MarkPrice;     //  6  MARK PRICE
-            aPluFiledIds[(int)PLU_COL.MARK_FLAG   ] = (int)SlpPluField.MarkFlag;      //  7  MARK FLAG
-            aPluFiledIds[(int)PLU_COL.TARE        ] = (int)SlpPluField.Tare;          //  8  TARE
-            aPluFiledIds[(int)PLU_COL.SHELF_LIFE  ] = (int)SlpPluField.ShelfLife;         //  9  SHELF LIFE
-            aPluFiledIds[(int)PLU_COL.BEST_BEFORE ] = (int)SlpPluField.BestBefore;         // 10  BEST BEFORE
-            aPluFiledIds[(int)PLU_COL.PACK_QUANT  ] = (int)SlpPluField.PackQuant;        // 11  PAC QUANT
-            aPluFiledIds[(int)PLU_COL.DATE_FLAG   ] = (int)SlpPluField.DateFlag;     // 12  DATE FLAG
-            aPluFiledIds[(int)PLU_COL.BEST_BEFORE_FLAG] = (int)SlpPluField.BestBeforeFlag; // 13  BEST BEFORE FLAG
-            aPluFiledIds[(int)PLU_COL.LOGO1       ] = (int)SlpPluField.Logo;       // 14  LOGO1
-            aPluFiledIds[(int)PLU_COL.EX_MESSAGE1 ] = (int)SlpPluField.ExtraMsg1;  // 15  EX MESSAGE1
-            aPluFiledIds[(int)PLU_COL.FREE_MSG1   ] = (int)SlpPluField.FreeMsg1;       // 16  FREE MSG1
-            aPluFiledIds[(int)PLU_COL.DESC_TEXT   ] = (int)SlpPluField.Desc;       // 17  DESCRIPTION TEXT
+            aPluFiledIds[(int)PLU_COL.PLU_NO      ] = (int)SlpApp.PLU_FIELDS.PLUNO;          //  0  PLU NO
+            aPluFiledIds[(int)PLU_COL.GROUP       ] = (int)SlpApp.PLU_FIELDS.GROUP;        //  1  GROUP No
+            aPluFiledIds[(int)PLU_COL.DEPT        ] = (int)SlpApp.PLU_FIELDS.DEPT;          //  2  DEPT
+            aPluFiledIds[(int)PLU_COL.POS_CODE    ] = (int)SlpApp.PLU_FIELDS.POSCODE;          //  3  POS CODE
+            aPluFiledIds[(int)PLU_COL.UNIT_PRICE  ] = (int)SlpApp.PLU_FIELDS.UNITPRICE;       //  4  UNIT PRICE
+            aPluFiledIds[(int)PLU_COL.SALES_MODE  ] = (int)SlpApp.PLU_FIELDS.SALEMODE;          //  5  SALES MODE
+            aPluFiledIds[(int)PLU_COL.MARK_PRICE  ] = (int)SlpApp.PLU_FIELDS.MKDPRICE;     //  6  MARK PRICE
+            aPluFiledIds[(int)PLU_COL.MARK_FLAG   ] = (int)SlpApp.PLU_FIELDS.MKDFLAG;      //  7  MARK FLAG
+            aPluFiledIds[(int)PLU_COL.TARE        ] = (int)SlpApp.PLU_FIELDS.TARE;          //  8  TARE
+            aPluFiledIds[(int)PLU_COL.SHELF_LIFE  ] = (int)SlpApp.PLU_FIELDS.SHELFLIFE;         //  9  SHELF LIFE
+            aPluFiledIds[(int)PLU_COL.BEST_BEFORE ] = (int)SlpApp.PLU_FIELDS.BESTBEFORE;         // 10  BEST BEFORE
+            aPluFiledIds[(int)PLU_COL.PACK_QUANT  ] = (int)SlpApp.PLU_FIELDS.PACKQUANT;        // 11  PAC QUANT
+            aPluFiledIds[(int)PLU_COL.DATE_FLAG   ] = (int)SlpApp.PLU_FIELDS.DATEFLG;     // 12  DATE FLAG
+            aPluFiledIds[(int)PLU_COL.BEST_BEFORE_FLAG] = (int)SlpApp.PLU_FIELDS.BESTBEFOREFLAG; // 13  BEST BEFORE FLAG
+            aPluFiledIds[(int)PLU_COL.LOGO1       ] = (int)SlpApp.PLU_FIELDS.LOGO1;       // 14  LOGO1
+            aPluFiledIds[(int)PLU_COL.EX_MESSAGE1 ] = (int)SlpApp.PLU_FIELDS.EXTRAMSG1;  // 15  EX MESSAGE1
+            aPluFiledIds[(int)PLU_COL.FREE_MSG1   ] = (int)SlpApp.PLU_FIELDS.FREEMSG1;       // 16  FREE MSG1
+            aPluFiledIds[(int)PLU_COL.DESC_TEXT   ] = (int)SlpApp.PLU_FIELDS.DESCRIPTION;       // 17  DESCRIPTION TEXT
 
             // Message records are laid out as [number, text], matching these two field ids.
             // GetMsgDesc builds its records in the same layout.
             aExtraMsg1FieldIds.Add(0);
-            aExtraMsg1FieldIds.Add((int)SlpExtraMsg1Field.Text);
+            aExtraMsg1FieldIds.Add((int)SlpApp.MSG_FIELDS.DESCRIPTION);
 
             aExtraMsg2FieldIds.Add(0);
-            aExtraMsg2FieldIds.Add((int)SlpMessageField.Text);
+            aExtraMsg2FieldIds.Add((int)SlpApp.MSG_FIELDS.DESCRIPTION);
 
             aFreeMsg1FieldIds.Add(0);
-            aFreeMsg1FieldIds.Add((int)SlpFreeMsg1Field.Text);
+            aFreeMsg1FieldIds.Add((int)SlpApp.MSG_FIELDS.DESCRIPTION);
         }
 
         private void GetPluRecord(
@@ -878,7 +878,7 @@ namespace Teltavik.Slp.AppLogic
         {
             foreach (int nFieldId in m_aPluFieldIds)
             {
-                if (nFieldId == (int)SlpPluField.PosCode || nFieldId == (int)SlpPluField.Desc)
+                if (nFieldId == (int)SlpApp.PLU_FIELDS.POSCODE || nFieldId == (int)SlpApp.PLU_FIELDS.DESCRIPTION)
                 {
                     aPluRecord.Add(m_PluTable.GetStringValue(m_defDataRow, nFieldId).Trim());
                 }

@@ -65,8 +65,8 @@ namespace Teltavik.Slp.AppLogic
 
             scalelist = new ArrayList();
             cmdlist = new ArrayList();
-            m_aMsgFieldIds.Add((int)SlpMsgFieldId.MSG_NUMBER);
-            m_aMsgFieldIds.Add((int)SlpMsgFieldId.MSG_TEXT);
+            m_aMsgFieldIds.Add((int)SlpApp.MSG_FIELDS.MESSAGE_NO);
+            m_aMsgFieldIds.Add((int)SlpApp.MSG_FIELDS.DESCRIPTION);
 
             ArrayList aModifiedRecords = new ArrayList();
             ArrayList aDeletedRecords = new ArrayList();

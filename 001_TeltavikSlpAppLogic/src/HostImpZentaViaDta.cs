@@ -98,14 +98,14 @@ namespace Teltavik.Slp.AppLogic
 
                 // The field order here must match the order of values added to each updateRecord
                 // below.
-                m_aPluFieldIds.Add((Int32)SlpPluField.PLUF_PLU_ID);
-                m_aPluFieldIds.Add((Int32)SlpPluField.PLUF_PLU_NO);
-                m_aPluFieldIds.Add((Int32)SlpPluField.PLUF_BARCODE_FLAG);
-                m_aPluFieldIds.Add((Int32)SlpPluField.PLUF_PLU_TYPE);
-                m_aPluFieldIds.Add((Int32)SlpPluField.PLUF_STATUS);
-                m_aPluFieldIds.Add((Int32)SlpPluField.PLUF_UNIT_PRICE);
-                m_aPluFieldIds.Add((Int32)SlpPluField.PLUF_DESCRIPTION);
-                m_aPluFieldIds.Add((Int32)SlpPluField.PLUF_LABEL_ID);
+                m_aPluFieldIds.Add((Int32)SlpApp.PLU_FIELDS.PLUNO);
+                m_aPluFieldIds.Add((Int32)SlpApp.PLU_FIELDS.POSCODE);
+                m_aPluFieldIds.Add((Int32)SlpApp.PLU_FIELDS.POSFLAGCD);
+                m_aPluFieldIds.Add((Int32)SlpApp.PLU_FIELDS.USEPRICE);
+                m_aPluFieldIds.Add((Int32)SlpApp.PLU_FIELDS.LOCKFLAG);
+                m_aPluFieldIds.Add((Int32)SlpApp.PLU_FIELDS.UNITPRICE);
+                m_aPluFieldIds.Add((Int32)SlpApp.PLU_FIELDS.DESCRIPTION);
+                m_aPluFieldIds.Add((Int32)SlpApp.PLU_FIELDS.LABFMT1);
 
                 sLine = reader.ReadLine();
 

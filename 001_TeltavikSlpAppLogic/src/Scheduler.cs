@@ -781,7 +781,7 @@ namespace Teltavik.Slp.AppLogic
 		{
 			ScheduleOpType nOptype = item.m_nScheduleOpType;
 			bool bRet = (nOptype == ScheduleOpType.ReadTotalsFromScales|| nOptype== ScheduleOpType.TransactionData) && 
-				(nScaleErrorCode == (int)SlpAppErrCode.ERR_RETRY);
+				(nScaleErrorCode == (int)SlpErrCodeScale.Retry);
 			return bRet;
 		}
 
@@ -1537,6 +1537,15 @@ namespace Teltavik.Slp.AppLogic
             }
 
             #endregion
+        }
+
+        /// <summary>
+        /// Receives the step's data type from the step's scale.
+        /// </summary>
+        private SlpErrCode DoReceiveScaleData(SlpClient slpClient, ScheduleItem item, out int reqId)
+        {
+            SlpSetupReceiveData receiveData = (SlpSetupReceiveData)item.m_Operation;
+            return slpClient.ReceiveFromScale(receiveData.m_nScaleId, (SlpDataTableId)receiveData.m_nDataType, out reqId);
         }
 
         private SlpErrCode DoHostImport(SlpClient slpClient, ScheduleItem item,string sCustCode)
@@ -2859,7 +2868,7 @@ namespace Teltavik.Slp.AppLogic
 
 			if ((int)dtNow.DayOfWeek == theApp.theSetup.m_GeneralSettings.m_nStartDayOfWeek)
 			{
-                if(theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataUsagePermission.TransactionProductMonitoring))
+                if(theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.TransactionData))
                 {
                     // The zip step fires within the first 3 minutes after midnight. Housekeeping
                     // runs at most every 2 minutes, so one of the checks falls in that window.
@@ -3741,7 +3750,7 @@ namespace Teltavik.Slp.AppLogic
 							}
 
 							// Okボタンが押された場合
-							if (theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting((int)SlpGeneralSetting.StoreReceiveOK))
+							if (theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting((int)SlpSettingId.StoreReceiveOK))
 							{
 								//watch directoryが存在しない場合
 								if (!Directory.Exists(sCurWatchDir))
@@ -4037,7 +4046,7 @@ namespace Teltavik.Slp.AppLogic
         {
             SlpErrCode error = SlpErrCode.DbOpenError;
 
-            SlpDbTable table = slpClient.GetTable(SlpDataTableId.BMS);
+            SlpDbTable table = slpClient.GetTable(SlpDataTableId.Net4Image);
 
             DataTable ds = null;
             table.Get(out ds);
@@ -4078,11 +4087,11 @@ namespace Teltavik.Slp.AppLogic
             string imagerUrl = imageNo.ToString() + ":" + Path.GetFileName(sFilePath).Substring(sPrefix.Length);
 
             byte[] imageFile = SlpUtils.CreateThumbnailDataNet4(sFilePath);
-            table.SetValue(oneRow, (int)SlpBMSFields.ImageType, imageType);            
+            table.SetValue(oneRow, 3 /* ImageType */, imageType);            
 
-            table.SetValue(oneRow, (int)SlpBMSFields.cmnt, imagerUrl);
+            table.SetValue(oneRow, 1 /* ImageName */, imagerUrl);
 
-            table.SetValue(oneRow, (int)SlpBMSFields.ImageBinary, imageFile);
+            table.SetValue(oneRow, 4 /* ImageData */, imageFile);
 
             if (selectRow.Length != 1)
             {
@@ -4132,7 +4141,7 @@ namespace Teltavik.Slp.AppLogic
                 if (actSacleIDList.Count > 0)
                 {
                     int reqId = 0;
-                    slpClient.SendToScale(actSacleIDList, SlpDataTableId.BMS, imageNo, imageNo, out reqId);
+                    slpClient.SendToScale(actSacleIDList, SlpDataTableId.Net4Image, imageNo, imageNo, out reqId);
                 }
             }
 

@@ -8,6 +8,7 @@ using System.Collections;
 using System.Threading;
 
 using Teltavik.Slp.ScaleDb;
+using Teltavik.Slp.Setup;
 using Teltavik.Slp.Utils;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.Resource;

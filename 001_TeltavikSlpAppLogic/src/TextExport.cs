@@ -115,7 +115,7 @@ namespace Teltavik.Slp.AppLogic
 				htZoneIDs = new Hashtable();
 				foreach(DataRow row in ZoneData.Rows)
 				{
-					long lPLUNo = slpTable.GetNumericValue(row, PLUZoneFields.PLUNO);
+					long lPLUNo = slpTable.GetNumericValue(row, (int)SlpApp.PRICEZONE_FIELDS.PLUNO);
 					if (htZoneData.ContainsKey(lPLUNo))
 					{
 						zoneDatas = (ArrayList)htZoneData[lPLUNo];
@@ -135,9 +135,9 @@ namespace Teltavik.Slp.AppLogic
 					
 					SlpApp.PriceZoneValue zoneValues = new SlpApp.PriceZoneValue();
 					zoneValues.nPluNo = lPLUNo;
-					zoneValues.nZone = slpTable.GetNumericValue(row, PLUZoneFields.ZONENO);
-					zoneValues.nFieldId = slpTable.GetNumericValue(row, PLUZoneFields.FIELDID);
-					zoneValues.nValue = slpTable.GetNumericValue(row, PLUZoneFields.VALUE);
+					zoneValues.nZone = slpTable.GetNumericValue(row, (int)SlpApp.PRICEZONE_FIELDS.ZONE);
+					zoneValues.nFieldId = slpTable.GetNumericValue(row, (int)SlpApp.PRICEZONE_FIELDS.FIELD_ID);
+					zoneValues.nValue = slpTable.GetNumericValue(row, (int)SlpApp.PRICEZONE_FIELDS.VALUE);
 					zoneDatas.Add(zoneValues);
 					// Contains keeps each zone once per PLU even when several field rows share
 					// that zone.
@@ -248,7 +248,7 @@ namespace Teltavik.Slp.AppLogic
 						sLine = sDelim;
 						for (j=0; j < aFontStyleMask.Length; j++)
 						{
-							if (j != (int)LineByLineFontStyleType.Unknown)
+							if (j != (int)SlpFontAttribute.Unknown)
 							{
 								if (aFontStyleMask[j]) sLine = sLine + "Y";
 								else  sLine = sLine + "N";
@@ -432,7 +432,7 @@ namespace Teltavik.Slp.AppLogic
 		{
 			SlpErrCode nErrCode = SlpErrCode.OK;
 			ExportSeAsia expSeAsia = new ExportSeAsia(m_SlpClient, m_ExportSettings);
-			if (m_ExportSettings.m_nExportData == SlpPriceChangeTranIndex.GPortal_POSPriceChange)
+			if (m_ExportSettings.m_nExportData == (int)SlpDataTableId.PriceChanges)
 			{
 				nErrCode = expSeAsia.DoExportPriceChange(progress);
 			}
@@ -1091,7 +1091,7 @@ namespace Teltavik.Slp.AppLogic
 										// excluded; each gives four header names with suffixes _2
 										// to _5, one per extra table read by
 										// PriceMasterDataTableSet.
-										if (!dbField.IsInPriceMaster() || dbField.m_nId == PLUFields.NOKEY)
+										if (!dbField.IsInPriceMaster() || dbField.m_nId == (int)SlpApp.PLU_FIELDS.PLUNO)
 										{
 											break;
 										}
@@ -1234,7 +1234,7 @@ namespace Teltavik.Slp.AppLogic
 							// This renames the shared field object, so the new name lasts beyond
 							// this export.
 							if (SlpUtils.IsQuaraLia 
-								&& m_ExportSettings.m_nExportData == (int) SlpCustomerCodeIndex.GPortal_POSSTranSales 
+								&& m_ExportSettings.m_nExportData == (int) (1000 + SlpProdTableId.TransactionProd)
 								&& entry.m_sName == "ReadDate")
 								entry.m_sName = "Day";
 							
@@ -1256,7 +1256,7 @@ namespace Teltavik.Slp.AppLogic
 						}
 						// Add TimeHour column for the sales transaction export
 						if (SlpUtils.IsQuaraLia 
-							&& m_ExportSettings.m_nExportData == (int) SlpCustomerCodeIndex.GPortal_POSSTranSales 
+							&& m_ExportSettings.m_nExportData == (int) (1000 + SlpProdTableId.TransactionProd)
 							&& entry.m_sName == "Day")
 						{
 							streamWriter.Write(sDelim + "TimeHour");
@@ -1302,7 +1302,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 				else
 				{
-					aux.Sort(new DataRowComparer());
+					aux.Sort(new Utils.DataRowComparer());
 				}
 
 				// DataBody
@@ -1415,7 +1415,7 @@ namespace Teltavik.Slp.AppLogic
 											DateTime dateTime;
 											if (SlpUtils.IsQuaraLia 
 												&& m_ExportSettings.m_nExportData 
-												== (int) SlpCustomerCodeIndex.GPortal_POSSTranSales 
+												== (int) (1000 + SlpProdTableId.TransactionProd)
 												&& DateTime.TryParse(val.ToString(), out dateTime))
 											{
 												string sTDate = dateTime.ToString("yyyy/MM/dd");

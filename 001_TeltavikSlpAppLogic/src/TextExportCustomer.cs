@@ -70,7 +70,7 @@ namespace Teltavik.Slp.AppLogic
 				}
 				else
 				{
-					encoding = SlpDescTextUtils.GetEncoding(SlpApp.SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion);
+					encoding = SlpDescTextUtils.GetEncoding(SlpApp.theApp.theSetup.m_GeneralSettings.m_nCountryVersion);
 				}
 				//StreamWriterオブジェクトの作成
 				stFSW = new StreamWriter(fs, encoding);

@@ -202,7 +202,7 @@ namespace Teltavik.Slp.AppLogic
 					switch (i)
 					{
 						case (int)TextImportEuNutrition.EuNutritionFields.TextNo:
-							streamWriter.Write(strDeliminator + customTextTable.GetNumericValue(dataRow, (int)Utils.GFields.GF_TEX_NR).ToString());
+							streamWriter.Write(strDeliminator + customTextTable.GetNumericValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.TEXT_NO).ToString());
 							break;
 						case (int)TextImportEuNutrition.EuNutritionFields.NutritionText1:
 							streamWriter.Write(strDeliminator + "\""+customTextTable.GetStringValue(dataRow, (int)SlpApp.CUSTOMTEXT_FIELDS.CUSTOMTEXT_NO1)+"\"");

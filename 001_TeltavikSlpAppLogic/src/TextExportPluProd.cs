@@ -451,8 +451,8 @@ namespace Teltavik.Slp.AppLogic
                             prevPluNo = Convert.ToInt32(rec[0]);
                             topLowestPluSales = new TopLowestPluSalesDataForScheduler();
                             topLowestPluSales.CurrencyUnit = SlpApp.theApp.theSetup.m_GeneralSettings.m_sCurrency;
-                            topLowestPluSales.DecPtDigitsWeight = SlpClient.m_Setup.m_aPluFields.GetSlpField((int)PluField.PluWeight).m_nDecPtDigits;
-                            topLowestPluSales.DecPtDigitsPrice = SlpClient.m_Setup.m_aPluFields.GetSlpField((int)PluField.PluWeight1).m_nDecPtDigits;
+                            topLowestPluSales.DecPtDigitsWeight = SlpClient.m_Setup.m_aPluFields.GetSlpField((int)PLU_FIELDS.FIXWGHT).m_nDecPtDigits;
+                            topLowestPluSales.DecPtDigitsPrice = SlpClient.m_Setup.m_aPluFields.GetSlpField((int)PLU_FIELDS.UNITPRICE).m_nDecPtDigits;
                             topLowestPluSales.Group = TopLowestPluSalesDataForScheduler.GroupType.Top;
                             topLowestPluSales.PluNo = prevPluNo;
 
@@ -537,30 +537,30 @@ namespace Teltavik.Slp.AppLogic
                 switch (nComboSortBy)
                 {
                     case (int)enSeqOrderNo.PluNoOrder:
-                        return (int)enProdTransactionField.PluNum;
+                        return (int)TRANPROD_FIELDS.PLUNO;
                     case (int)enSeqOrderNo.DescOrder:
-                        return (int)enProdTransactionField.Weight1;
+                        return (int)TRANPROD_FIELDS.WEIGHT;
                     case (int)enSeqOrderNo.DeptOrder:
-                        return (int)enProdTransactionField.Weight2;
+                        return (int)TRANPROD_FIELDS.PRICE;
                     case (int)enSeqOrderNo.GroupOrder:
-                        return (int)enProdTransactionField.Weight3;
+                        return (int)TRANPROD_FIELDS.MARKPRICE;
                     default:
-                        return (int)enProdTransactionField.PluNum;
+                        return (int)TRANPROD_FIELDS.PLUNO;
                 }
             }
 
             switch (nComboSortBy)
             {
                 case (int)enSeqOrderNo.PluNoOrder:
-                    return (int)enProdReportField.ProdDataPluNum;
+                    return (int)PLUPROD_FIELDS.PLUNO;
                 case (int)enSeqOrderNo.DescOrder:
-                    return (int)enProdReportField.ProdDataDesc;
+                    return (int)PLUPROD_FIELDS.SHORTNAME;
                 case (int)enSeqOrderNo.DeptOrder:
-                    return (int)enProdReportField.ProdDataDept;
+                    return (int)PLUPROD_FIELDS.DEPT_NO;
                 case (int)enSeqOrderNo.GroupOrder:
-                    return (int)enProdReportField.ProdDataGroup;
+                    return (int)PLUPROD_FIELDS.GROUP_NO;
                 default:
-                    return (int)enProdReportField.ProdDataPluNum;
+                    return (int)PLUPROD_FIELDS.PLUNO;
             }
         }
 
@@ -861,13 +861,13 @@ namespace Teltavik.Slp.AppLogic
                         // The transaction layout leaves out the scale, selling date, lot number,
                         // ids 18 and 19, and the time columns. The basic layout leaves out the
                         // scale and date.
-                        if (sf.m_nId == (int)enProdTransactionField.ScaleID || sf.m_nId == (int)enProdTransactionField.Selling_Date || sf.m_nId == (int)enProdReportField.ProdDataLotNo || sf.m_nId == 18 || sf.m_nId == 19)
+                        if (sf.m_nId == (int)TRANPROD_FIELDS.SCALE_ID || sf.m_nId == (int)TRANPROD_FIELDS.CREATEDATA || sf.m_nId == (int)TRANPROD_FIELDS.LOTNO || sf.m_nId == 18 || sf.m_nId == 19)
                             continue;
-                        else if (sf.m_nId == (int)enProdReportField.ProdDataTime)
+                        else if (sf.m_nId == (int)TRANPROD_FIELDS.CREATTIME)
                             continue;
                     }
                     else {
-                        if (sf.m_nId == (int)enProdReportField.ProdDataScale || sf.m_nId == (int)enProdReportField.ProdDataDate)
+                        if (sf.m_nId == (int)PLUPROD_FIELDS.SCALE_ID || sf.m_nId == (int)PLUPROD_FIELDS.DATE)
                             continue;
                     }
                     if (sf.m_bIsPrint)
@@ -894,7 +894,7 @@ namespace Teltavik.Slp.AppLogic
 
                 foreach (SlpField sf in aReportFileds)
                 {
-                    if (sf.m_nId != (int)enProdReportField.ProdDataScale && sf.m_nId != (int)enProdReportField.ProdDataDate && sf.m_bIsPrint)
+                    if (sf.m_nId != (int)PLUPROD_FIELDS.SCALE_ID && sf.m_nId != (int)PLUPROD_FIELDS.DATE && sf.m_bIsPrint)
                     {
                         m_aFields.Add(sf);
                     }
@@ -928,7 +928,7 @@ namespace Teltavik.Slp.AppLogic
                     int i = 0;
                     foreach (object sf in m_aFields)
                     {
-                        if (((SlpField)sf).m_nId == (int)enProdReportField.ProdDataPluNum)
+                        if (((SlpField)sf).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                         {
                             string sDesc = ar[i + 1].ToString();
                             int p = sDesc.IndexOf("\r\n");
@@ -952,7 +952,7 @@ namespace Teltavik.Slp.AppLogic
                     int i = 0;
                     foreach (object sf in m_aFields)
                     {
-                        if (((SlpField)sf).m_nId == (int)enProdReportField.ProdDataDesc)
+                        if (((SlpField)sf).m_nId == (int)PLUPROD_FIELDS.SHORTNAME)
                         {
                             string sDesc = ar[i + 1].ToString();
                             int p = sDesc.IndexOf("\r\n");
@@ -979,22 +979,22 @@ namespace Teltavik.Slp.AppLogic
         {
             if (IsTranProd)
             {
-                pluColId = (int)enProdTransactionField.PluNum;
-                scaleColId = (int)enProdTransactionField.ScaleID;
-                dateSpeColId = (int)enProdTransactionField.Selling_Date;
+                pluColId = (int)TRANPROD_FIELDS.PLUNO;
+                scaleColId = (int)TRANPROD_FIELDS.SCALE_ID;
+                dateSpeColId = (int)TRANPROD_FIELDS.CREATEDATA;
                 m_SlpClient.GetSelectProdRecords(SlpProdTableId.TransactionProd, null, StartDate.ToShortDateString(), EndDate.ToShortDateString(), out allList);
             }
             else
             {
-                pluColId = (int)enProdReportField.ProdDataPluNum;
-                scaleColId = (int)enProdReportField.ProdDataScale;
+                pluColId = (int)PLUPROD_FIELDS.PLUNO;
+                scaleColId = (int)PLUPROD_FIELDS.SCALE_ID;
                 m_SlpClient.GetSelectProdRecords(SlpProdTableId.PluProd, null, StartDate.ToString("yyyy-MM-dd 0:00:00"), EndDate.ToString("yyyy-MM-dd 23:59:59"), out allList);
             }
         }
         private void GetSourceListMinusReport()
         {
-            pluColId = (int)enProdReportField.ProdDataPluNum;
-            scaleColId = (int)enProdReportField.ProdDataScale;
+            pluColId = (int)PLUPROD_FIELDS.PLUNO;
+            scaleColId = (int)PLUPROD_FIELDS.SCALE_ID;
             m_SlpClient.GetSelectProdRecords(SlpProdTableId.MinusPlu, null, StartDate.ToString("yyyy-MM-dd 0:00:00"), EndDate.ToString("yyyy-MM-dd 23:59:59"), out allList);
         }
 
@@ -1032,10 +1032,10 @@ namespace Teltavik.Slp.AppLogic
             // Department and group are matched through the item master. This uses the PLU column,
             // so it assumes pluColId is set.
             if (StartDeptNo > 0)
-                allList = GetMsgNoRangeRecords(m_SlpClient, allList, pluColId, (int)enPluField.PluMsg1, StartDeptNo, EndDeptNo);
+                allList = GetMsgNoRangeRecords(m_SlpClient, allList, pluColId, (int)PLU_FIELDS.DEPT, StartDeptNo, EndDeptNo);
 
             if (StartGroupNo > 0)
-                allList = GetMsgNoRangeRecords(m_SlpClient, allList, pluColId, (int)enPluField.PluMsg2, StartGroupNo, EndGroupNo);
+                allList = GetMsgNoRangeRecords(m_SlpClient, allList, pluColId, (int)PLU_FIELDS.GROUP, StartGroupNo, EndGroupNo);
 
             if (bRadioMinusPluTotals)
             {
@@ -1070,11 +1070,11 @@ namespace Teltavik.Slp.AppLogic
             foreach (SlpField sf in m_aFields)
             {
                 fieldNames.Add(sf.m_sName);
-                if (!IsTranProd && sf.m_nId == (int)enProdReportField.ProdDataPluNum)
+                if (!IsTranProd && sf.m_nId == (int)PLUPROD_FIELDS.PLUNO)
                 {
                     fieldNames.Add(ResourceManage.GetString("Description"));
                 }
-                else if (IsTranProd && sf.m_nId == (int)enProdTransactionField.PluNum)
+                else if (IsTranProd && sf.m_nId == (int)TRANPROD_FIELDS.PLUNO)
                 {
                     fieldNames.Add(ResourceManage.GetString("Description"));
                 }
@@ -1092,7 +1092,7 @@ namespace Teltavik.Slp.AppLogic
             foreach (SlpField sf in m_aFields)
             {
                 fieldNames.Add(sf.m_sName);
-                if (sf.m_nId == (int)enProdReportField.ProdDataPluNum)
+                if (sf.m_nId == (int)PLUPROD_FIELDS.PLUNO)
                 {
                     fieldNames.Add(ResourceManage.GetString("Description"));
                 }
@@ -1341,27 +1341,27 @@ namespace Teltavik.Slp.AppLogic
                 //bRadioSaleProdRad nProdorSales == 0, bRadioProdRad nProdorSales == 1, bRadioSaleRad nProdorSales == 2,
                 if (nProdorSales == 0)
                 {
-                    rec[(int)enProdReportField.ProdDataWeight1] = Convert.ToInt32(rec[(int)enProdReportField.ProdDataWeight1])
-                        + Convert.ToInt32(rec[(int)enProdReportField.ProdDataSalesWeight1]);
-                    rec[(int)enProdReportField.ProdDataWeight2] = Convert.ToInt32(rec[(int)enProdReportField.ProdDataWeight2])
-                        + Convert.ToInt32(rec[(int)enProdReportField.ProdDataSalesWeight2]);
-                    rec[(int)enProdReportField.ProdDataWeight3] = Convert.ToInt32(rec[(int)enProdReportField.ProdDataWeight3])
-                        + Convert.ToInt32(rec[(int)enProdReportField.ProdDataSalesWeight3]);
+                    rec[(int)PLUPROD_FIELDS.QUANTITY] = Convert.ToInt32(rec[(int)PLUPROD_FIELDS.QUANTITY])
+                        + Convert.ToInt32(rec[(int)PLUPROD_FIELDS.QUANTITY_SALES]);
+                    rec[(int)PLUPROD_FIELDS.WEIGHT] = Convert.ToInt32(rec[(int)PLUPROD_FIELDS.WEIGHT])
+                        + Convert.ToInt32(rec[(int)PLUPROD_FIELDS.WEIGHT_SALES]);
+                    rec[(int)PLUPROD_FIELDS.PRICE] = Convert.ToInt32(rec[(int)PLUPROD_FIELDS.PRICE])
+                        + Convert.ToInt32(rec[(int)PLUPROD_FIELDS.PRICE_SALES]);
                 }
                 else if (nProdorSales == 1)
                 {
-                    if (Convert.ToInt32(rec[(int)enProdReportField.ProdDataWeight1]) == 0 && Convert.ToInt32(rec[(int)enProdReportField.ProdDataWeight2]) == 0
-                        && Convert.ToInt32(rec[(int)enProdReportField.ProdDataWeight3]) == 0)
+                    if (Convert.ToInt32(rec[(int)PLUPROD_FIELDS.QUANTITY]) == 0 && Convert.ToInt32(rec[(int)PLUPROD_FIELDS.WEIGHT]) == 0
+                        && Convert.ToInt32(rec[(int)PLUPROD_FIELDS.PRICE]) == 0)
                         continue;
                 }
                 else if(nProdorSales == 2)
                 {
-                    if (Convert.ToInt32(rec[(int)enProdReportField.ProdDataSalesWeight1]) == 0 && Convert.ToInt32(rec[(int)enProdReportField.ProdDataSalesWeight2]) == 0
-                        && Convert.ToInt32(rec[(int)enProdReportField.ProdDataSalesWeight3]) == 0)
+                    if (Convert.ToInt32(rec[(int)PLUPROD_FIELDS.QUANTITY_SALES]) == 0 && Convert.ToInt32(rec[(int)PLUPROD_FIELDS.WEIGHT_SALES]) == 0
+                        && Convert.ToInt32(rec[(int)PLUPROD_FIELDS.PRICE_SALES]) == 0)
                         continue;
-                    rec[(int)enProdReportField.ProdDataWeight1] = rec[(int)enProdReportField.ProdDataSalesWeight1];
-                    rec[(int)enProdReportField.ProdDataWeight2] = rec[(int)enProdReportField.ProdDataSalesWeight2];
-                    rec[(int)enProdReportField.ProdDataWeight3] = rec[(int)enProdReportField.ProdDataSalesWeight3];
+                    rec[(int)PLUPROD_FIELDS.QUANTITY] = rec[(int)PLUPROD_FIELDS.QUANTITY_SALES];
+                    rec[(int)PLUPROD_FIELDS.WEIGHT] = rec[(int)PLUPROD_FIELDS.WEIGHT_SALES];
+                    rec[(int)PLUPROD_FIELDS.PRICE] = rec[(int)PLUPROD_FIELDS.PRICE_SALES];
                 }
                 retList.Add(rec);
             }
@@ -1379,11 +1379,11 @@ namespace Teltavik.Slp.AppLogic
             ArrayList resultList = new ArrayList();
             ArrayList displayFields;
             SlpApp.PluSummary pluSummary = null;
-            int colPlu =(int) enProdReportField.ProdDataPluNum;
+            int colPlu =(int) PLUPROD_FIELDS.PLUNO;
             if (IsTranProd)
             {
                 array_list = GetTranProdRecords(array_list);
-                colPlu = (int)enProdTransactionField.PluNum;
+                colPlu = (int)TRANPROD_FIELDS.PLUNO;
             }
             foreach (ArrayList array in array_list)
             {
@@ -1403,7 +1403,7 @@ namespace Teltavik.Slp.AppLogic
                         SlpDbTable tempTable = null;
                         if (int.TryParse(array[colPlu].ToString(), out iValue))
                         {
-                            if (sf.m_nId == (int)enProdReportField.EXT1)
+                            if (sf.m_nId == (int)PLUPROD_EXTENSION_REPORT_FIELDS.PRICEMASTER1)
                             {
                                 pluSummary = m_SlpClient.GetPluSummary(iValue);
                                 if (pluSummary != null)
@@ -1417,16 +1417,16 @@ namespace Teltavik.Slp.AppLogic
                                 DataTable tView;
                                 switch (sf.m_nId)
                                 {
-                                    case (int)enProdReportField.EXT2:
+                                    case (int)PLUPROD_EXTENSION_REPORT_FIELDS.PRICEMASTER2:
                                         tempTable = m_PriceMasterTableList[0];
                                         break;
-                                    case (int)enProdReportField.EXT3:
+                                    case (int)PLUPROD_EXTENSION_REPORT_FIELDS.PRICEMASTER3:
                                         tempTable = m_PriceMasterTableList[1];
                                         break;
-                                    case (int)enProdReportField.EXT4:
+                                    case (int)PLUPROD_EXTENSION_REPORT_FIELDS.PRICEMASTER4:
                                         tempTable = m_PriceMasterTableList[2];
                                         break;
-                                    case (int)enProdReportField.EXT5:
+                                    case (int)PLUPROD_EXTENSION_REPORT_FIELDS.PRICEMASTER5:
                                         tempTable = m_PriceMasterTableList[3];
                                         break;
                                 }
@@ -1438,7 +1438,7 @@ namespace Teltavik.Slp.AppLogic
 
                                     if (tView != null && tView.Rows.Count > 0)
                                     {
-                                        int tempPrice = tempTable.GetNumericValue(tView.Rows[0], (int)PriceMasterField.Price);
+                                        int tempPrice = tempTable.GetNumericValue(tView.Rows[0], (int)PLU_FIELDS.UNITPRICE);
                                         pricevalue = tempPrice.ToString();
                                     }
                                 }
@@ -1500,56 +1500,56 @@ namespace Teltavik.Slp.AppLogic
                 DateTime date;
                 if (count == 1)
                 {
-                    date = Convert.ToDateTime(evArray[(int)enProdTransactionField.Time]);
-                    evArray[(int)enProdTransactionField.Time] = date.Date.ToString();
-                    DateTime dT = Convert.ToDateTime(evArray[(int)enProdTransactionField.Selling_Time]);
-                    evArray[(int)enProdTransactionField.Time] = dT.Hour.ToString() + dT.Minute.ToString();
-                    if (Convert.ToInt32(evArray[(int)enProdTransactionField.Item_type]) == TRAN_ITEM_TYPE_CORRECTION)
+                    date = Convert.ToDateTime(evArray[(int)TRANPROD_FIELDS.DATE]);
+                    evArray[(int)TRANPROD_FIELDS.DATE] = date.Date.ToString();
+                    DateTime dT = Convert.ToDateTime(evArray[(int)TRANPROD_FIELDS.CREATTIME]);
+                    evArray[(int)TRANPROD_FIELDS.DATE] = dT.Hour.ToString() + dT.Minute.ToString();
+                    if (Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.DATATYPE]) == TRAN_ITEM_TYPE_CORRECTION)
                     {
-                        evArray[(int)enProdTransactionField.Weight1] = 0 - Convert.ToInt32(evArray[(int)enProdTransactionField.Weight1]);
-                        evArray[(int)enProdTransactionField.Weight2] = 0 - Convert.ToInt32(evArray[(int)enProdTransactionField.Weight2]);
-                        evArray[(int)enProdTransactionField.Weight3] = 0 - Convert.ToInt32(evArray[(int)enProdTransactionField.Weight3]);
-                        evArray[(int)enProdTransactionField.Quantity] = 0 - Convert.ToInt32(evArray[(int)enProdTransactionField.Quantity]);
+                        evArray[(int)TRANPROD_FIELDS.WEIGHT] = 0 - Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.WEIGHT]);
+                        evArray[(int)TRANPROD_FIELDS.PRICE] = 0 - Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.PRICE]);
+                        evArray[(int)TRANPROD_FIELDS.MARKPRICE] = 0 - Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.MARKPRICE]);
+                        evArray[(int)TRANPROD_FIELDS.PACKQUANT] = 0 - Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.PACKQUANT]);
                     }
                     resultList.Add(evArray);
                 }
                 else
                 {
-                    int value = Convert.ToInt32(evArray[(int)enProdTransactionField.PluNum]);
+                    int value = Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.PLUNO]);
                     bool adds = false;
                     foreach (ArrayList resultarr in resultList)
                     {
-                        if (value == Convert.ToInt32(resultarr[(int)enProdTransactionField.PluNum]))
+                        if (value == Convert.ToInt32(resultarr[(int)TRANPROD_FIELDS.PLUNO]))
                         {
-                            if (Convert.ToInt32(evArray[(int)enProdTransactionField.Item_type]) == TRAN_ITEM_TYPE_CORRECTION)
+                            if (Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.DATATYPE]) == TRAN_ITEM_TYPE_CORRECTION)
                             {
-                                resultarr[(int)enProdTransactionField.Weight1] = Convert.ToInt32(resultarr[(int)enProdTransactionField.Weight1]) - Convert.ToInt32(evArray[(int)enProdTransactionField.Weight1]);
-                                resultarr[(int)enProdTransactionField.Weight2] = Convert.ToInt32(resultarr[(int)enProdTransactionField.Weight2]) - Convert.ToInt32(evArray[(int)enProdTransactionField.Weight2]);
-                                resultarr[(int)enProdTransactionField.Weight3] = Convert.ToInt32(resultarr[(int)enProdTransactionField.Weight3]) - Convert.ToInt32(evArray[(int)enProdTransactionField.Weight3]);
-                                resultarr[(int)enProdTransactionField.Quantity] = Convert.ToInt32(resultarr[(int)enProdTransactionField.Quantity]) - Convert.ToInt32(evArray[(int)enProdTransactionField.Quantity]);
+                                resultarr[(int)TRANPROD_FIELDS.WEIGHT] = Convert.ToInt32(resultarr[(int)TRANPROD_FIELDS.WEIGHT]) - Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.WEIGHT]);
+                                resultarr[(int)TRANPROD_FIELDS.PRICE] = Convert.ToInt32(resultarr[(int)TRANPROD_FIELDS.PRICE]) - Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.PRICE]);
+                                resultarr[(int)TRANPROD_FIELDS.MARKPRICE] = Convert.ToInt32(resultarr[(int)TRANPROD_FIELDS.MARKPRICE]) - Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.MARKPRICE]);
+                                resultarr[(int)TRANPROD_FIELDS.PACKQUANT] = Convert.ToInt32(resultarr[(int)TRANPROD_FIELDS.PACKQUANT]) - Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.PACKQUANT]);
                             }
                             else
                             {
-                                resultarr[(int)enProdTransactionField.Weight1] = Convert.ToInt32(resultarr[(int)enProdTransactionField.Weight1]) + Convert.ToInt32(evArray[(int)enProdTransactionField.Weight1]);
-                                resultarr[(int)enProdTransactionField.Weight2] = Convert.ToInt32(resultarr[(int)enProdTransactionField.Weight2]) + Convert.ToInt32(evArray[(int)enProdTransactionField.Weight2]);
-                                resultarr[(int)enProdTransactionField.Weight3] = Convert.ToInt32(resultarr[(int)enProdTransactionField.Weight3]) + Convert.ToInt32(evArray[(int)enProdTransactionField.Weight3]);
-                                resultarr[(int)enProdTransactionField.Quantity] = Convert.ToInt32(resultarr[(int)enProdTransactionField.Quantity]) + Convert.ToInt32(evArray[(int)enProdTransactionField.Quantity]);
+                                resultarr[(int)TRANPROD_FIELDS.WEIGHT] = Convert.ToInt32(resultarr[(int)TRANPROD_FIELDS.WEIGHT]) + Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.WEIGHT]);
+                                resultarr[(int)TRANPROD_FIELDS.PRICE] = Convert.ToInt32(resultarr[(int)TRANPROD_FIELDS.PRICE]) + Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.PRICE]);
+                                resultarr[(int)TRANPROD_FIELDS.MARKPRICE] = Convert.ToInt32(resultarr[(int)TRANPROD_FIELDS.MARKPRICE]) + Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.MARKPRICE]);
+                                resultarr[(int)TRANPROD_FIELDS.PACKQUANT] = Convert.ToInt32(resultarr[(int)TRANPROD_FIELDS.PACKQUANT]) + Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.PACKQUANT]);
                             }
                             adds = true;
                         }
                     }
                     if (!adds)
                     {
-                        date = Convert.ToDateTime(evArray[(int)enProdTransactionField.Time]);
-                        evArray[(int)enProdTransactionField.Time] = date.Date.ToString();
-                        DateTime dT = Convert.ToDateTime(evArray[(int)enProdTransactionField.Selling_Time]);
-                        evArray[(int)enProdTransactionField.Time] = dT.Hour.ToString() + dT.Minute.ToString();
-                        if (Convert.ToInt32(evArray[(int)enProdTransactionField.Item_type]) == TRAN_ITEM_TYPE_CORRECTION)
+                        date = Convert.ToDateTime(evArray[(int)TRANPROD_FIELDS.DATE]);
+                        evArray[(int)TRANPROD_FIELDS.DATE] = date.Date.ToString();
+                        DateTime dT = Convert.ToDateTime(evArray[(int)TRANPROD_FIELDS.CREATTIME]);
+                        evArray[(int)TRANPROD_FIELDS.DATE] = dT.Hour.ToString() + dT.Minute.ToString();
+                        if (Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.DATATYPE]) == TRAN_ITEM_TYPE_CORRECTION)
                         {
-                            evArray[(int)enProdTransactionField.Weight1] = 0 - Convert.ToInt32(evArray[(int)enProdTransactionField.Weight1]);
-                            evArray[(int)enProdTransactionField.Weight2] = 0 - Convert.ToInt32(evArray[(int)enProdTransactionField.Weight2]);
-                            evArray[(int)enProdTransactionField.Weight3] = 0 - Convert.ToInt32(evArray[(int)enProdTransactionField.Weight3]);
-                            evArray[(int)enProdTransactionField.Quantity] = 0 - Convert.ToInt32(evArray[(int)enProdTransactionField.Quantity]);
+                            evArray[(int)TRANPROD_FIELDS.WEIGHT] = 0 - Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.WEIGHT]);
+                            evArray[(int)TRANPROD_FIELDS.PRICE] = 0 - Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.PRICE]);
+                            evArray[(int)TRANPROD_FIELDS.MARKPRICE] = 0 - Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.MARKPRICE]);
+                            evArray[(int)TRANPROD_FIELDS.PACKQUANT] = 0 - Convert.ToInt32(evArray[(int)TRANPROD_FIELDS.PACKQUANT]);
                         }
                         resultList.Add(evArray);
                     }
@@ -1629,11 +1629,11 @@ namespace Teltavik.Slp.AppLogic
                                         ar[m + 1] = sId;
                                     }
                                 }
-                                else if (IsTranProd && ((SlpField)m_aFields[i]).m_nId == (int)enProdTransactionField.PluNum)
+                                else if (IsTranProd && ((SlpField)m_aFields[i]).m_nId == (int)TRANPROD_FIELDS.PLUNO)
                                 {
                                     m++;
                                 }
-                                else if (((SlpField)m_aFields[i]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                                else if (((SlpField)m_aFields[i]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                                 {
                                     m++;
                                 }
@@ -1642,7 +1642,7 @@ namespace Teltavik.Slp.AppLogic
                             {
                                 if (IsTranProd)
                                 {
-                                    if (((SlpField)m_aFields[i]).m_nId == (int)enProdTransactionField.PluNum)
+                                    if (((SlpField)m_aFields[i]).m_nId == (int)TRANPROD_FIELDS.PLUNO)
                                     {
                                         m++;
                                     }
@@ -1663,7 +1663,7 @@ namespace Teltavik.Slp.AppLogic
                                 }
                                 else
                                 {
-                                    if (((SlpField)m_aFields[i]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                                    if (((SlpField)m_aFields[i]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                                     {
                                         m++;
                                     }
@@ -1721,7 +1721,7 @@ namespace Teltavik.Slp.AppLogic
                             {
                                 calList.Add(Convert.ToInt32(ar[i]));
                             }
-                            else if (((SlpField)m_aFields[m]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                            else if (((SlpField)m_aFields[m]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                             {
                                 calList.Add(""); calList.Add(""); i++;//Description
                             }
@@ -1730,7 +1730,7 @@ namespace Teltavik.Slp.AppLogic
                         }
                         else
                         {
-                            if (((SlpField)m_aFields[m]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                            if (((SlpField)m_aFields[m]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                             {
                                 calList.Add("");
                                 i++;//Description
@@ -1739,7 +1739,7 @@ namespace Teltavik.Slp.AppLogic
                             {
                                 calList.Add(Convert.ToInt32(ar[i]));
                             }
-                            else if (((SlpField)m_aFields[m + 1]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                            else if (((SlpField)m_aFields[m + 1]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                             {
                                 calList.Add(""); calList.Add(""); i++;//Description
                             }
@@ -1755,14 +1755,14 @@ namespace Teltavik.Slp.AppLogic
                             {
                                 calList[i - 1] = Convert.ToInt32(calList[i - 1]) + Convert.ToInt32(ar[i]);
                             }
-                            else if (((SlpField)m_aFields[m]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                            else if (((SlpField)m_aFields[m]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                             {
                                 i++;//Description
                             }
                         }
                         else
                         {
-                            if (((SlpField)m_aFields[m]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                            if (((SlpField)m_aFields[m]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                             {
                                 i++;//Description
                             }
@@ -1770,7 +1770,7 @@ namespace Teltavik.Slp.AppLogic
                             {
                                 calList[i - 1] = Convert.ToInt32(calList[i - 1]) + Convert.ToInt32(ar[i]);
                             }
-                            else if (((SlpField)m_aFields[m + 1]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                            else if (((SlpField)m_aFields[m + 1]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                             {
                                 i++;//Description
                             }
@@ -1795,7 +1795,7 @@ namespace Teltavik.Slp.AppLogic
         private ArrayList GetMinusTotalRecords(ArrayList array_list)
         {
 
-            IComparer compare = new ArrayComparerByNumeric((int)enProdReportField.ProdDataPluNum);
+            IComparer compare = new ArrayComparerByNumeric((int)PLUPROD_FIELDS.PLUNO);
             array_list.Sort(compare);
 
             int lastPluNo = Int32.MinValue, tmpValue = 0;
@@ -1803,9 +1803,9 @@ namespace Teltavik.Slp.AppLogic
             ArrayList resultList = new ArrayList();
             foreach (ArrayList objarray in array_list)
             {
-                if ((int)objarray[(int)enProdReportField.ProdDataPluNum] != lastPluNo)
+                if ((int)objarray[(int)PLUPROD_FIELDS.PLUNO] != lastPluNo)
                 {
-                    lastPluNo = (int)objarray[(int)enProdReportField.ProdDataPluNum];
+                    lastPluNo = (int)objarray[(int)PLUPROD_FIELDS.PLUNO];
                     resultList.Add(objarray);
                 }
                 else//Calculate
@@ -1842,10 +1842,10 @@ namespace Teltavik.Slp.AppLogic
 
                 foreach (SlpField sf in m_aFields)
                 {
-                    if (sf.m_nId == (int)enProdReportField.ProdDataPluNum)
+                    if (sf.m_nId == (int)PLUPROD_FIELDS.PLUNO)
                     {
                         displayFields.Add(array[sf.m_nId]);
-                        int pluIdIndex = (int)enProdReportField.ProdDataPluNum;
+                        int pluIdIndex = (int)PLUPROD_FIELDS.PLUNO;
                         int pluId = 0;
                         try
                         {
@@ -1921,7 +1921,7 @@ namespace Teltavik.Slp.AppLogic
                             {
                                 calList.Add(Convert.ToInt32(ar[i]));
                             }
-                            else if (((SlpField)m_aFields[m]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                            else if (((SlpField)m_aFields[m]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                             {
                                 calList.Add(""); calList.Add(""); i++;//Description
                             }
@@ -1930,7 +1930,7 @@ namespace Teltavik.Slp.AppLogic
                         }
                         else
                         {
-                            if (m == 0 && ((SlpField)m_aFields[m]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                            if (m == 0 && ((SlpField)m_aFields[m]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                             {
                                 calList.Add("");
                                 i++;//Description
@@ -1939,7 +1939,7 @@ namespace Teltavik.Slp.AppLogic
                             {
                                 calList.Add(Convert.ToInt32(ar[i]));
                             }
-                            else if (m > 0 && ((SlpField)m_aFields[m + 1]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                            else if (m > 0 && ((SlpField)m_aFields[m + 1]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                             {
                                 calList.Add(""); calList.Add(""); i++;//Description
                             }
@@ -1955,14 +1955,14 @@ namespace Teltavik.Slp.AppLogic
                             {
                                 calList[i - 1] = Convert.ToInt32(calList[i - 1]) + Convert.ToInt32(ar[i]);
                             }
-                            else if (((SlpField)m_aFields[m]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                            else if (((SlpField)m_aFields[m]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                             {
                                 i++;//Description
                             }
                         }
                         else
                         {
-                            if (m == 0 && ((SlpField)m_aFields[m]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                            if (m == 0 && ((SlpField)m_aFields[m]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                             {
                                 i++;//Description
                             }
@@ -1970,7 +1970,7 @@ namespace Teltavik.Slp.AppLogic
                             {
                                 calList[i - 1] = Convert.ToInt32(calList[i - 1]) + Convert.ToInt32(ar[i]);
                             }
-                            else if (m>0 && ((SlpField)m_aFields[m + 1]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                            else if (m>0 && ((SlpField)m_aFields[m + 1]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                             {
                                 i++;//Description
                             }
@@ -2013,14 +2013,14 @@ namespace Teltavik.Slp.AppLogic
                                     sId = sf.FormatValue(Convert.ToInt32(ar[m + 1]));
                                     ar[m + 1] = sId;
                                 }
-                                else if (((SlpField)m_aFields[i]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                                else if (((SlpField)m_aFields[i]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                                 {
                                     m++;
                                 }
                             }
                             else
                             {
-                                if (((SlpField)m_aFields[i]).m_nId == (int)enProdReportField.ProdDataPluNum)
+                                if (((SlpField)m_aFields[i]).m_nId == (int)PLUPROD_FIELDS.PLUNO)
                                 {
                                     m++;
                                 }

@@ -53,7 +53,7 @@ namespace Teltavik.Slp.AppLogic
 
             //Export Keyboard
             //
-            if (!m_SlpClient.IsDataUpdateSupported(m_ExportSettings.m_nExportData))
+            if (!m_SlpClient.IsDataUpdateSupported((SlpDataTableId)m_ExportSettings.m_nExportData))
             {
                 // Returns before any log entry is written or any file is created.
                 return SlpErrCode.OperationNotSupported;
@@ -82,7 +82,7 @@ namespace Teltavik.Slp.AppLogic
                 strWrite = ResourceManage.GetString("LogTextExport");
                 strWrite = String.Format(strWrite,
                                   m_SlpClient.m_sUserName,
-                                  SlpUtils.GetSlpDataTableName(m_ExportSettings.m_nExportData),
+                                  SlpUtils.GetSlpDataTableName((SlpDataTableId)m_ExportSettings.m_nExportData),
                                   m_ExportSettings.m_sFilePath);
                 SlpClient.m_EventLog.LogMessage(strWrite);
                 m_SlpClient.WriteServerLog(strWrite);

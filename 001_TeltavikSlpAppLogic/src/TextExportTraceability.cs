@@ -43,7 +43,7 @@ namespace Teltavik.Slp.AppLogic
             SlpDbTable childTable = null;
             ArrayList aDbFieldList = null;
 
-            if (!m_SlpClient.IsDataUpdateSupported(m_ExportSettings.m_nExportData))
+            if (!m_SlpClient.IsDataUpdateSupported((SlpDataTableId)m_ExportSettings.m_nExportData))
             {
                 return SlpErrCode.OperationNotSupported;
             }
@@ -68,7 +68,7 @@ namespace Teltavik.Slp.AppLogic
                 strWrite = ResourceManage.GetString("LogTextExport");
                 strWrite = String.Format(strWrite, 
                                   m_SlpClient.m_sUserName,
-                                  SlpUtils.GetSlpDataTableName(m_ExportSettings.m_nExportData),
+                                  SlpUtils.GetSlpDataTableName((SlpDataTableId)m_ExportSettings.m_nExportData),
                                   m_ExportSettings.m_sFilePath);
                 SlpClient.m_EventLog.LogMessage(strWrite);
                 m_SlpClient.WriteServerLog(strWrite);
@@ -178,33 +178,33 @@ namespace Teltavik.Slp.AppLogic
 			SlpDbFieldExtend tmpField = null;
 
 			tmpField = new SlpDbFieldExtend(SlpDataTableId.Traceability, 
-											table.GetField((int)SlpDbPartsStd.SLP_DBPARTSSTD_NAME));
+											table.GetField((int)SlpApp.TRACEABILITY_FIELDS.LOTNO));
 			aDbFieldList.Add(tmpField);
 
 			tmpField = new SlpDbFieldExtend(SlpDataTableId.Traceability, 
-											table.GetField((int)SlpDbPartsStd.SLP_DBPARTSSTD_DESCRIPTION));
+											table.GetField((int)SlpApp.TRACEABILITY_FIELDS.GTIN));
 			aDbFieldList.Add(tmpField);
 
 			tmpField = new SlpDbFieldExtend(SlpDataTableId.Traceability, 
-											table.GetField((int)SlpDbPartsStd.SLP_DBPARTSSTD_ITEMCODE));
+											table.GetField((int)SlpApp.TRACEABILITY_FIELDS.SCHEMENO));
 			aDbFieldList.Add(tmpField);
 
 			tmpField = new SlpDbFieldExtend(SlpDataTableId.TraceabilityData, 
-											childTable.GetField((int)SlpDbScalePartsStd.SLP_DBSCALEPARTSSTD_TARGETTYPE));
+											childTable.GetField((int)SlpApp.TRACEABILITYDATA_FIELDS.UNITNO));
 			aDbFieldList.Add(tmpField);
 
 			// The upper bound is exclusive, so the MAX members only mark the end of the range and
 			// are not written as columns.
-			for (int i = (int)SlpDbPartsStd.SLP_DBPARTSSTD_PRODUCTIONDATE; 
-				i < (int)SlpDbPartsStd.SLP_DBPARTSSTD_MAX; i++)
+			for (int i = (int)SlpApp.TRACEABILITY_FIELDS.CARCASSWEIGHT; 
+				i < (int)SlpApp.TRACEABILITY_FIELDS.TRACEABILITY_FIELDS_END; i++)
 			{
 				tmpField = new SlpDbFieldExtend(SlpDataTableId.Traceability, 
 												table.GetField(i));
 				aDbFieldList.Add(tmpField);
 			}
 
-			for (int i = (int)SlpDbScalePartsStd.SLP_DBSCALEPARTSSTD_TARGETVALUE; 
-				 i < (int)SlpDbScalePartsStd.SLP_DBSCALEPARTSSTD_MAX; i++)
+			for (int i = (int)SlpApp.TRACEABILITYDATA_FIELDS.ENABLEFLAG; 
+				 i < (int)SlpApp.TRACEABILITYDATA_FIELDS.TRACEABILITYDATA_FIELDS_END; i++)
 			{
 				tmpField = new SlpDbFieldExtend(SlpDataTableId.TraceabilityData, 
 												childTable.GetField(i));
@@ -241,9 +241,9 @@ namespace Teltavik.Slp.AppLogic
 				// The child rows are keyed by name, description and numeric item code, matching
 				// the first three exported columns.
 				aKeyData = new ArrayList();
-				aKeyData.Add(table.GetStringValue(rowData, (int)SlpDbPartsStd.SLP_DBPARTSSTD_NAME));
-				aKeyData.Add(table.GetStringValue(rowData, (int)SlpDbPartsStd.SLP_DBPARTSSTD_DESCRIPTION));
-				aKeyData.Add(table.GetNumericValue(rowData, (int)SlpDbPartsStd.SLP_DBPARTSSTD_ITEMCODE));
+				aKeyData.Add(table.GetStringValue(rowData, (int)SlpApp.TRACEABILITY_FIELDS.LOTNO));
+				aKeyData.Add(table.GetStringValue(rowData, (int)SlpApp.TRACEABILITY_FIELDS.GTIN));
+				aKeyData.Add(table.GetNumericValue(rowData, (int)SlpApp.TRACEABILITY_FIELDS.SCHEMENO));
 
 				childTable.Get(aKeyData, out tableDataChild);
 
@@ -303,7 +303,7 @@ namespace Teltavik.Slp.AppLogic
 							sLine = sLine + GetValue(rowData, tmpField);
 						}
 						else if (tmpField.m_nDataTableId == SlpDataTableId.TraceabilityData 
-							&& tmpField.m_nFieldId == (int)SlpDbScalePartsStd.SLP_DBSCALEPARTSSTD_TARGETTYPE)
+							&& tmpField.m_nFieldId == (int)SlpApp.TRACEABILITYDATA_FIELDS.UNITNO)
 						{
 							sLine = sLine + "1";
 						}

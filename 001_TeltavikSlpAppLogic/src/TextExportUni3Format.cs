@@ -194,7 +194,7 @@ namespace Teltavik.Slp.AppLogic
                     case UNI3_CSVEXPORT_NUM.EXPORT_NUTRITION:
                         // Nutrition data is stored in the EXFLASH table, so that permission
                         // governs this export.
-                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.ID_TABLE_EXFLASH))
+                        if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aDataPermissions.GetSetting((int)SlpDataTableId.NutritionUSA))
                         {
                             // Only these two country versions have a nutrition layout; for any
                             // other version nothing is written and bIgnore stays true.
@@ -1018,7 +1018,7 @@ namespace Teltavik.Slp.AppLogic
 
             foreach (DataRow oRow in rowlist)
             {
-                long lnRecNo = tablePlu.GetNumericValue(oRow, (int)PluFieldId.A_PLU);
+                long lnRecNo = tablePlu.GetNumericValue(oRow, (int)PLU_FIELDS.PLUNO);
                 long lnValue;
                 // Zone taken from the scale status; 0 means no zone override (GetZoneRows returns
                 // null), and the base item values are used.
@@ -1049,7 +1049,7 @@ namespace Teltavik.Slp.AppLogic
                 objStr.Append(DELIM);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                long lnDepartment = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.DEPARTMENT, nPriceZone);
+                long lnDepartment = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.ITEM, nPriceZone);
                 objStr.Append(lnDepartment.ToString());
                 objStr.Append(DELIM);
                 objStr.Append(nUnitPriceFlag.ToString());
@@ -1081,7 +1081,7 @@ namespace Teltavik.Slp.AppLogic
                 // Fixed 0 in the pack time select column.
                 objStr.Append("0");
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.SELLBY,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.PACKTIME,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
                 objStr.Append(nIsPluPriceFlag.ToString());
@@ -1109,7 +1109,7 @@ namespace Teltavik.Slp.AppLogic
                 }
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus,(int)PluFieldId.RECEIPT_MSG,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus,(int)PLU_FIELDS.SHELFLIFE,nPriceZone);
                 // With the item tare setting on, the receipt message number is shifted up by one.
                 // 0 and values of 999 or more stay as they are, e.g. 5 becomes 6 and 999 stays
                 // 999.
@@ -1131,12 +1131,12 @@ namespace Teltavik.Slp.AppLogic
                 }
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.FIXED_PRICE,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.EXPTIME,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
                 objStr.Append(nMPriceConditionFlag.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.M_PRICE,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.BESTBEFORE,nPriceZone);
                 // Same shift for M price, but with no upper bound: any nonzero value goes up by
                 // one, e.g. 999 becomes 1000.
                 if (bTare)
@@ -1157,66 +1157,66 @@ namespace Teltavik.Slp.AppLogic
                 }
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.MULTIMESSAGE1,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.PRINTFLAG,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
                 // Fixed 0 column in the item row.
                 objStr.Append("0");
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.LOWER_LIMIT,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.LABFMT1,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.UPPER_LIMIT,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.LABFMT2,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
                 objStr.Append("0");
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.MESSAGE2,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG1,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.SELLBY_T1,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG2,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.SELLBY_T2,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG3,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PACK_FREE,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG4,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PACK_ADDITION1,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG5,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PLU_FREETEXT1,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG6,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PLU_FREETEXT2,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG7,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PLU_FREETEXT3,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG8,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PLU_FREETEXT4,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG9,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PLU_FREETEXT5,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG10,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PLU_FREETEXT6,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG11,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PLU_FREETEXT7,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG12,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PLU_FREETEXT8,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG13,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PLU_FREETEXT9,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG14,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PLU_FREETEXT10,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FREEMSG15,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.TAX,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.TAX,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
                 // The next three fixed values (0, 0, 1) fill the results flag and front barcode
@@ -1238,69 +1238,69 @@ namespace Teltavik.Slp.AppLogic
                 objStr.Append(DELIM);
                 objStr.Append(nMPriceMode.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.HundredW_PRICE,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.SAFEHANDLING_FLAG,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.KILO_PRICE,nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.SAFEHANDLING_NO,nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.CAMPAIGN_MODE, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.DEPT, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.CAMPAIGN_PRICE, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.GROUP, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM); 
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.TARGET1_PRICE, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.TARGETFLAG, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.TARGET2_PRICE, nPriceZone);
-                objStr.Append(lnValue.ToString());
-                objStr.Append(DELIM);
-                objStr.Append("0");
-                objStr.Append(DELIM);
-                objStr.Append("0");
-                objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.COOK_NO, nPriceZone);
-                objStr.Append(lnValue.ToString());
-                objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.TRACE_ENABLE, nPriceZone);
-                objStr.Append(lnValue.ToString());
-                objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.TRACE_SCHEME_NO, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.TARGETLMT, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
                 objStr.Append("0");
                 objStr.Append(DELIM);
                 objStr.Append("0");
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.DISPLAY_IMAGE_NO, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.COOKINGNO, nPriceZone);
+                objStr.Append(lnValue.ToString());
+                objStr.Append(DELIM);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.TRACEFLAG, nPriceZone);
+                objStr.Append(lnValue.ToString());
+                objStr.Append(DELIM);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.SCHEMENO, nPriceZone);
+                objStr.Append(lnValue.ToString());
+                objStr.Append(DELIM);
+                objStr.Append("0");
+                objStr.Append(DELIM);
+                objStr.Append("0");
+                objStr.Append(DELIM);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.IMAGE_NO, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
                 // The item name is converted by WriteNet4Description and wrapped in double quotes
                 // so embedded commas stay inside one field. Quotes inside the text are not escaped
                 // here.
-                string strByte = tablePlu.GetStringValue(oRow, (int)PluFieldId.FoodDescription);
+                string strByte = tablePlu.GetStringValue(oRow, (int)PLU_FIELDS.DESCRIPTION);
                 string strValue = "\"" + SlpConvert.WriteNet4Description(strByte, -1) + "\"";
                 objStr.Append(strValue);
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.POINT_FLAG, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.POINTFLAG, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.POINT_TYPE, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.POINTTYPE, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.POINT_SEL, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.POINTS, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.LINK_PLU_NO, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.LINKPLUNO, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.DEPOSIT_FLAG, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.DEPOSITFLAG, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
                 objStr.Append("0");
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.FRONT_FORMAT_B, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.LABFMT3, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
 
@@ -1323,7 +1323,7 @@ namespace Teltavik.Slp.AppLogic
                 // limit columns gets the tolerance weight.
                 objStr.Append("1");
                 objStr.Append(DELIM);
-                int nTargetIdx = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.TARGET_QTY_PRICE, nPriceZone); // Target Index
+                int nTargetIdx = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.SALEMODE, nPriceZone); // Target Index
                 objStr.Append(nTargetIdx.ToString());
                 objStr.Append(DELIM);
                 // Index 0, 3 or 4 puts the tolerance weight in the first limit column; any other
@@ -1333,7 +1333,7 @@ namespace Teltavik.Slp.AppLogic
                     case 0:
                     case 3:
                     case 4:
-                        lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.TOLERANCE_WEIGHT, nPriceZone);
+                        lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.UNITPRICE, nPriceZone);
                         objStr.Append(lnValue.ToString());
                         break;
                     default:
@@ -1345,7 +1345,7 @@ namespace Teltavik.Slp.AppLogic
                 // index outside 0–5 writes 0 in both columns.
                 if ((nTargetIdx == 1) || (nTargetIdx == 2) || (nTargetIdx == 5))
                 {
-                    lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.TOLERANCE_WEIGHT, nPriceZone);
+                    lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.UNITPRICE, nPriceZone);
                     objStr.Append(lnValue.ToString());
                 }
                 else
@@ -1354,31 +1354,31 @@ namespace Teltavik.Slp.AppLogic
                 }
                 objStr.Append(DELIM);
                 //Copy over
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.DECIMAL_DIG_SW, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.MKDFLAG, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.ORIGIN_PLU_NUM, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.MKDPRICE, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.SAFE_HANDLE_FLAG, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.PACKQUANT, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PLU_PRODUCER_CODE_ADDITIONRELATION, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.UNIT, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PLU_PRODUCER_CODE_COSTCOMPOSE, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.FIXWGHT, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
 
                 // ADD_PLU_2 is written before ADD_PLU_1; the column order follows the scale
                 // layout, not the field numbering.
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.ADD_PLU_2, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.UPPERLIMIT, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.ADD_PLU_1, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.LOWERLIMIT, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.SERVICE_FEE_FLAG, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.TARE, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
                 objStr.Append("0");
@@ -1389,76 +1389,76 @@ namespace Teltavik.Slp.AppLogic
                 objStr.Append(DELIM);
                 objStr.Append("0");
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.CODE_CATEGORY, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.POSCDSEL, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.POS_KIND, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.BCODENUM, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.FLAG_REFERENCE, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.POSFLAGSEL, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
 
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.FOOD_ITF_NUM, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.POSFLAGCD, nPriceZone);
                 // The ITF type is left-padded to two digits and quoted, e.g. 7 is written as "07".
                 // Values of two digits or more are written unchanged.
                 objStr.Append("\"" + lnValue.ToString().PadLeft(2, '0') + "\"");
                 objStr.Append(DELIM);
-                strByte = tablePlu.GetStringValue(oRow, (int)PluFieldId.FOOD_ITF_CODE);
+                strByte = tablePlu.GetStringValue(oRow, (int)PLU_FIELDS.POSCODE);
                 // The ITF code is left-padded with zeros to 14 characters and quoted, e.g. "12345"
                 // becomes "00000000012345". Longer codes are not truncated.
                 objStr.Append("\"" + strByte.ToString().PadLeft(14, '0') + "\"");
                 objStr.Append(DELIM);
 
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PLU_SHAPELEVEL, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.REGCODE, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PRODUCER_PLU_NUM, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.POPMSG, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.JAN_ADD_1, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.COUPON, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.HASHCODE, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.EXTRAMSG1, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.PRINT_SERIAL, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.EXTRAMSG2, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.DECIMAL_DIG_UNIT, nPriceZone);
-                objStr.Append(lnValue.ToString());
-                objStr.Append(DELIM);
-
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.FACE_PLU_SHAPELEVEL, nPriceZone);
-                objStr.Append(lnValue.ToString());
-                objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.FACE_IMAGE_NO, nPriceZone);
-                objStr.Append(lnValue.ToString());
-                objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.FACE_IMAGE_NO_2, nPriceZone);
-                objStr.Append(lnValue.ToString());
-                objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.FACE_IMAGE_NO_3, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.EXTRAMSG3, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
 
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.TARE_2, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.LOGO1, nPriceZone);
+                objStr.Append(lnValue.ToString());
+                objStr.Append(DELIM);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.LOGO2, nPriceZone);
+                objStr.Append(lnValue.ToString());
+                objStr.Append(DELIM);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.LOGO3, nPriceZone);
+                objStr.Append(lnValue.ToString());
+                objStr.Append(DELIM);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.PROPTARE, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
 
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.UNITPRICE_GRP_0, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.SECONDTARE, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.UNITPRICE_GRP_1, nPriceZone);
+
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.PRICEGROUP1, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.UNITPRICE_GRP_2, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.PRICEGROUP2, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.UNITPRICE_GRP_3, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.PRICEGROUP3, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 objStr.Append(DELIM);
-                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PluFieldId.UNITPRICE_GRP_4, nPriceZone);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.PRICEGROUP4, nPriceZone);
+                objStr.Append(lnValue.ToString());
+                objStr.Append(DELIM);
+                lnValue = tablePlu.GetNumericZoneValue(oRow, rowPlus, (int)PLU_FIELDS.PRICEGROUP5, nPriceZone);
                 objStr.Append(lnValue.ToString());
                 // The last column ends the row with NEWLINE instead of a delimiter.
                 objStr.Append(NEWLINE);
@@ -1496,14 +1496,14 @@ namespace Teltavik.Slp.AppLogic
             {
                 objStr.Append("1");
                 objStr.Append(DELIM);
-                long lnRecNo = ((StoreTable)slpDBtableStore).GetNumericValue(oRow, (int)StoreFieldId.A_STORE_INDEX);
+                long lnRecNo = ((StoreTable)slpDBtableStore).GetNumericValue(oRow, (int)STORE_FIELDS.STORE_NO);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                string sValue = ((StoreTable)slpDBtableStore).GetStringValue(oRow, (int)StoreFieldId.STORE_NAME);
+                string sValue = ((StoreTable)slpDBtableStore).GetStringValue(oRow, (int)STORE_FIELDS.STORE_NAME);
                 string strValue = "\"" + SlpConvert.WriteNet4Description(sValue, -1) + "\"";
                 objStr.Append(strValue.ToString());
                 objStr.Append(DELIM);
-                sValue = ((StoreTable)slpDBtableStore).GetStringValue(oRow, (int)StoreFieldId.STORE_ADDRESS);
+                sValue = ((StoreTable)slpDBtableStore).GetStringValue(oRow, (int)STORE_FIELDS.STORE_ADDR);
                 strValue = "\"" + SlpConvert.WriteNet4Description(sValue, -1) + "\"";
                 objStr.Append(strValue.ToString());
                 objStr.Append(NEWLINE);
@@ -1541,10 +1541,10 @@ namespace Teltavik.Slp.AppLogic
             {
                 objStr.Append("1");
                 objStr.Append(DELIM);
-                long lnRecNo = slpDBtableMsg.GetNumericValue(oRow, (int)MsgLineFieldId.MSG_NO);
+                long lnRecNo = slpDBtableMsg.GetNumericValue(oRow, (int)MSG_FIELDS.MESSAGE_NO);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                string sValue = slpDBtableMsg.GetStringValue(oRow, (int)MsgLineFieldId.MSG_DATA1);
+                string sValue = slpDBtableMsg.GetStringValue(oRow, (int)MSG_FIELDS.DESCRIPTION);
                 string strValue = "\"" + SlpConvert.WriteNet4Description(sValue, -1) + "\"";
                 objStr.Append(strValue.ToString());
                 objStr.Append(NEWLINE);
@@ -1582,7 +1582,7 @@ namespace Teltavik.Slp.AppLogic
             {
                 objStr.Append("1");
                 objStr.Append(DELIM);
-                long lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)ScrollMsgFieldId.SCROLLMSG_NO);
+                long lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)SCROLLMSG_FIELDS.SCROLLMSG_NO);
                 // With the area-number setting on, every advert is written as number 1, so all
                 // rows carry the same number whatever their stored number.
                 if (SlpApp.theApp.theSetup.m_GeneralSettings.m_aSettings.GetSetting((int)SlpSettingId.ID_EX_AREA_NO))
@@ -1593,37 +1593,37 @@ namespace Teltavik.Slp.AppLogic
                 objStr.Append(DELIM);
                 // lnRecNo is reused here for the remaining numeric values, not only for the record
                 // number.
-                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)ScrollMsgFieldId.SCROLLMSG_SPEED);
+                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)SCROLLMSG_FIELDS.TEXT_MOVING_SPEED);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)ScrollMsgFieldId.SCROLLMSG_TYPE);
+                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)SCROLLMSG_FIELDS.TEXT_DISPLAY_TYPE);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)ScrollMsgFieldId.SCROLLMSG_LOOP);
+                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)SCROLLMSG_FIELDS.TEXT_WAITING_TIME);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)ScrollMsgFieldId.SCROLLMSG_ImageChgCOUNT);    /* Uni3 Enhanced-ITC*/
+                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)SCROLLMSG_FIELDS.IMAGE_CHANGE_SPEED);    /* Uni3 Enhanced-ITC*/
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)ScrollMsgFieldId.SCROLLMSG_IMAGE_NO1);  /* Uni3 Enhanced- 20 Images*/
+                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)SCROLLMSG_FIELDS.IMAGE1);  /* Uni3 Enhanced- 20 Images*/
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)ScrollMsgFieldId.SCROLLMSG_IMAGE_NO2);  /* Uni3 Enhanced- 20 Images*/
+                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)SCROLLMSG_FIELDS.IMAGE2);  /* Uni3 Enhanced- 20 Images*/
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)ScrollMsgFieldId.SCROLLMSG_IMAGE_NO3);  /* Uni3 Enhanced- 20 Images*/
+                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)SCROLLMSG_FIELDS.IMAGE3);  /* Uni3 Enhanced- 20 Images*/
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)ScrollMsgFieldId.SCROLLMSG_IMAGE_NO4);  /* Uni3 Enhanced- 20 Images*/
+                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)SCROLLMSG_FIELDS.IMAGE4);  /* Uni3 Enhanced- 20 Images*/
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)ScrollMsgFieldId.SCROLLMSG_IMAGE_NO5);  /* Uni3 Enhanced- 20 Images*/
+                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)SCROLLMSG_FIELDS.IMAGE5);  /* Uni3 Enhanced- 20 Images*/
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)ScrollMsgFieldId.SCROLLMSG_IMAGE_NO6);  /* Uni3 Enhanced- 20 Images*/
+                lnRecNo = slpDBtableScroll.GetNumericValue(oRow, (int)SCROLLMSG_FIELDS.IMAGE6);  /* Uni3 Enhanced- 20 Images*/
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                string sValue = "\"" + slpDBtableScroll.GetStringValue(oRow, (int)ScrollMsgFieldId.SCROLLMSG_TEXT) + "\"";
+                string sValue = "\"" + slpDBtableScroll.GetStringValue(oRow, (int)SCROLLMSG_FIELDS.MESSAGE_TEXT) + "\"";
                 objStr.Append(sValue.ToString());
                 objStr.Append(NEWLINE);
                 Application.DoEvents(); // to support DDE message
@@ -1661,10 +1661,10 @@ namespace Teltavik.Slp.AppLogic
             {
                 objStr.Append("1");
                 objStr.Append(DELIM);
-                long lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CampaignFieldId.A_CAMPAIGN_NUM);
+                long lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CAMP_FIELDS.CAMP_NO);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                DateTime dtValue = slpDBtableCampaign.GetDateValue(oRow, (int)CampaignFieldId.STARTDATE);
+                DateTime dtValue = slpDBtableCampaign.GetDateValue(oRow, (int)CAMP_FIELDS.START_TIME);
                 string strValue = dtValue.ToString("yyyyMMdd");
                 objStr.Append(strValue.ToString());
                 objStr.Append(DELIM);
@@ -1673,7 +1673,7 @@ namespace Teltavik.Slp.AppLogic
                 strValue = dtValue.ToString("HHmm");
                 objStr.Append(strValue.ToString() + "00");
                 objStr.Append(DELIM);
-                dtValue = slpDBtableCampaign.GetDateValue(oRow, (int)CampaignFieldId.ENDDATE);
+                dtValue = slpDBtableCampaign.GetDateValue(oRow, (int)CAMP_FIELDS.END_TIME);
                 strValue = dtValue.ToString("yyyyMMdd");
                 objStr.Append(strValue.ToString());
                 objStr.Append(DELIM);
@@ -1714,34 +1714,34 @@ namespace Teltavik.Slp.AppLogic
                 }
                 
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CampaignFieldId.MODE);
+                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CAMP_FIELDS.GROUPPRICE);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CampaignFieldId.CAMPAIGN_PRICE);
+                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CAMP_FIELDS.PRICEKIND);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CampaignFieldId.condition_count1);
+                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CAMP_FIELDS.SUNDAY);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CampaignFieldId.condition_num1);
+                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CAMP_FIELDS.MONDAY);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CampaignFieldId.free_weight1);
+                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CAMP_FIELDS.TUESDAY);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CampaignFieldId.free_num1);
+                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CAMP_FIELDS.WEDNESDAY);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CampaignFieldId.condition1_tolerance1);
+                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CAMP_FIELDS.THURSDAY);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CampaignFieldId.condition1_tolerance2);
+                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CAMP_FIELDS.FRIDAY);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CampaignFieldId.tolerance);
+                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CAMP_FIELDS.SATURDAY);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
-                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CampaignFieldId.SCHEDULE_TYPE);
+                lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CAMP_FIELDS.SCHEDULETYPE);
                 objStr.Append(lnRecNo.ToString());
                 objStr.Append(DELIM);
 
@@ -1785,7 +1785,7 @@ namespace Teltavik.Slp.AppLogic
             rowlist.Sort(new DbRowComparer(slpDBtableCampaign));
             foreach (DataRow oRow in rowlist)
             {
-                long lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CampaignFieldId.A_CAMPAIGN_NUM);
+                long lnRecNo = slpDBtableCampaign.GetNumericValue(oRow, (int)CAMP_FIELDS.CAMP_NO);
                 SlpDbTable slpDBtablePLU_CAMPAIGN;
                 DataTable aDataTablPLU_CAMPAIGN;
                 GetTable(SlpDataTableId.CampaignPlus, lnRecNo, out slpDBtablePLU_CAMPAIGN, out aDataTablPLU_CAMPAIGN);
@@ -1806,11 +1806,11 @@ namespace Teltavik.Slp.AppLogic
                         objStr.Append(DELIM);
 
                         long lnValue;
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.A_ITEM_NUM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.PLUNO);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
 
-                        int nCampaignIdx = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.CAMPAIGN_INDEX);
+                        int nCampaignIdx = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.SALEMODE);
                         objStr.Append(nCampaignIdx.ToString());                 //CAMPAIGN_INDEX
                         objStr.Append(DELIM);
                         // The sale mode is derived from the item's campaign index for the CL7200S
@@ -1822,7 +1822,7 @@ namespace Teltavik.Slp.AppLogic
                         // than "0".
                         if (((CampaignTable)slpDBtableCampaign).IsCampainFlag2(nSaleMode))  //CAMPAIGN_PRICE is Times
                         {
-                            long lnButtonIndex = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.CAMPAIGN_PRICE);
+                            long lnButtonIndex = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.PRICE);
                             if (lnButtonIndex == 0)
                             {
                                 objStr.Append("000");
@@ -1834,144 +1834,144 @@ namespace Teltavik.Slp.AppLogic
                         }
                         else
                         {
-                            int nValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.CAMPAIGN_PRICE);
+                            int nValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.PRICE);
                             objStr.Append(nValue.ToString());
                         }
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FROMWEIGHT1);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition1Weight);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FROMNUM1);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition1PCSNo);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FREEWEIGHT1);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition1FreeWeight);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FREENUM1);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition1FreePCS);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PROMPT_TOLERANCE1WEIGHT1);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition1PromptTolWeight);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PROMPT_TOLERANCE1NUM1);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition1PromptTolPCS);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.TOLERANCE1_WEIGHT);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition1ToleranceWeight);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PRICE1);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FROMWEIGHT2);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FROMNUM2);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FREEWEIGHT2);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FREENUM2);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PROMPT_TOLERANCE1WEIGHT2);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PROMPT_TOLERANCE1NUM2);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.TOLERANCE2_WEIGHT);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PRICE2);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition1Price);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
 
-
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FROMWEIGHT3);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition2Weight);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FROMNUM3);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition2PCSNo);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FREEWEIGHT3);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition2FreeWeight);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FREENUM3);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition2FreePCS);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PROMPT_TOLERANCE2WEIGHT1);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition2PromptTolWeight);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PROMPT_TOLERANCE2NUM1);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition2PromptTolPCS);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.TOLERANCE3_WEIGHT);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition2ToleranceWeight);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PRICE3);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FROMWEIGHT4);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FROMNUM4);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FREEWEIGHT4);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FREENUM4);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PROMPT_TOLERANCE2WEIGHT2);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PROMPT_TOLERANCE2NUM2);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.TOLERANCE4_WEIGHT);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PRICE4);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FROMWEIGHT5);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FROMNUM5);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FREEWEIGHT5);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.FREENUM5);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PROMPT_TOLERANCE2WEIGHT3);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PROMPT_TOLERANCE2NUM3);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.TOLERANCE5_WEIGHT);
-                        objStr.Append(lnValue.ToString());
-                        objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.PRICE5);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition2Price);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
 
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.MESSAGE);
+
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition3Weight);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
-                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)Campaign_ItemFieldId.TEXT_POSITION);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition3PCSNo);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition3FreeWeight);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition3FreePCS);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition3PromptTolWeight);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition3PromptTolPCS);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition3ToleranceWeight);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition3Price);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition4Weight);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition4PCSNo);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition4FreeWeight);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition4FreePCS);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition4PromptTolWeight);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition4PromptTolPCS);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition4ToleranceWeight);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition4Price);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition5Weight);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition5PCSNo);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition5FreeWeight);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition5FreePCS);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition5PromptTolWeight);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition5PromptTolPCS);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition5ToleranceWeight);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.Condition5Price);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.MsgIndication);
+                        objStr.Append(lnValue.ToString());
+                        objStr.Append(DELIM);
+                        lnValue = slpDBtablePLU_CAMPAIGN.GetNumericValue(PLUCRow, (int)CAMP_PLU_FIELDS.MsgLocation);
                         objStr.Append(lnValue.ToString());
                         objStr.Append(DELIM);
                         // The message text is written unquoted, so a comma inside it splits the
                         // field on the reading side.
-                        string strValue = slpDBtablePLU_CAMPAIGN.GetStringValue(PLUCRow, (int)Campaign_ItemFieldId.MESSAGE_TEXT);
+                        string strValue = slpDBtablePLU_CAMPAIGN.GetStringValue(PLUCRow, (int)CAMP_PLU_FIELDS.MsgText);
                         objStr.Append(strValue);
                         objStr.Append(NEWLINE);
                         Application.DoEvents(); // to support DDE message
@@ -1996,7 +1996,7 @@ namespace Teltavik.Slp.AppLogic
             string sJunk = string.Empty;
             SlpDbTable slpDBtableNutrition;
             DataTable aDataTablNutrition;
-            if (GetTable(SlpDataTableId.ID_TABLE_EXFLASH, -1, out slpDBtableNutrition, out aDataTablNutrition) != SlpErrCode.OK)
+            if (GetTable(SlpDataTableId.NutritionUSA, -1, out slpDBtableNutrition, out aDataTablNutrition) != SlpErrCode.OK)
             {
                 return null;
             }
@@ -2015,7 +2015,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     objStr.Append("1");
                     objStr.Append(DELIM);
-                    int snutritionno = slpDBtableNutrition.GetNumericValue(oRow, (int)ExflashFieldId.A_NUTRITION_NUM);
+                    int snutritionno = slpDBtableNutrition.GetNumericValue(oRow, (int)NUTRITIONUSA_FIELDS.NUTRITION_NO);
                     objStr.Append(snutritionno.ToString());
                     objStr.Append(DELIM);
                     // sJunk is not reset per row. If the country version is neither of the two
@@ -2055,83 +2055,83 @@ namespace Teltavik.Slp.AppLogic
                 objStr.Append("0");    //student-t reserved field
                 objStr.Append(DELIM);
             }
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.TITLE); //nutritionname
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TITLE); //nutritionname
             objStr.Append(sValue);
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.PAGESETTING);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.PAGE_SETTING);
             objStr.Append(sValue); //pageB_setting
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SERVINGPER);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SERVING_PER_CONTAINER);
             objStr.Append(sValue); //Servings Per Container
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SERVINGSIZE);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SERVING_SIZE);
             objStr.Append(sValue); //Serving Size
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SERVINGCALORIE);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.CALORIES);
             objStr.Append(sValue); //Calories
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SERVINGCALORIEFAT);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.CALORIES_FROM_FAT);
             objStr.Append(sValue); //Calories from Fat
             objStr.Append(DELIM);
 
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.TOTALFATSETTING);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_FAT_SETTING);
             objStr.Append(sValue); //Totalfat_setting
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.TOTALFAT);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_FAT);
             objStr.Append(sValue);//Totalfat
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.TOTALFATDV);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_FAT_PER);
             objStr.Append(sValue);//Totalfat_DV
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SATURATEDFATSETTING);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SATURATED_FAT_SETTING);
             objStr.Append(sValue);//Saturated fat_setting
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SATURATEDFAT);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SATURATED_FAT);
             objStr.Append(sValue); //Saturated fat
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SATURATEDFATDV);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SATURATED_FAT_PER);
             objStr.Append(sValue);//Saturated fat_DV
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.CHOLESTROLSETTING);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.CHOLESTEROL_SETTING);
             objStr.Append(sValue);//Cholesterol_setting
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.CHOLESTROL);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.CHOLESTEROL);
             objStr.Append(sValue);//Cholesterol
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.CHOLESTROLDV);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.CHOLESTEROL_PER);
             objStr.Append(sValue);//Cholesterol_DV
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SODIUMSETTING);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SODIUM_SETTING);
             objStr.Append(sValue);//Sodium_setting
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SODIUM);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SODIUM);
             objStr.Append(sValue);
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SODIUMDV);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SODIUM_PER);
             objStr.Append(sValue);//Sodium_DV
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.TOTALCARBSETTING);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_CARBOHYDRATE_SETTING);
             objStr.Append(sValue);//Total Carb_setting
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.TOTALCARBS);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_CARBOHYDRATE);
             objStr.Append(sValue);//Total Carb
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.TOTALCARBSDV);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_CARBOHYDRATE_PER);
             objStr.Append(sValue);//Total Carb_DV
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.FIBERSETTING);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.DIETARY_FIBER_SETTING);
             objStr.Append(sValue);//Dietary Fiber_setting
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.FIBER);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.DIETARY_FIBER);
             objStr.Append(sValue);//Dietary Fiber
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.FIBERDV);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.DIETARY_FIBER_PER);
             objStr.Append(sValue);//Dietary Fiber_DV
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SUGARSETTING);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_SUGAR_SETTING);
             objStr.Append(sValue);//Sugars_setting
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SUGARS);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_SUGAR);
             objStr.Append(sValue);
             return objStr.ToString();
         }
@@ -2144,7 +2144,7 @@ namespace Teltavik.Slp.AppLogic
             string sValue;
             int nValue;
             StringBuilder objStr = new StringBuilder();
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SERVINGPER);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SERVING_PER_CONTAINER);
             // Decimal points are removed, not rounded, e.g. "2.5" becomes "25" and "10" stays
             // "10". A blank value becomes "0".
             sValue = sValue.Replace("." , "");
@@ -2154,77 +2154,77 @@ namespace Teltavik.Slp.AppLogic
             objStr.Append(DELIM);
             // Serving size, calories, fiber and sugar setting are read as numbers here, where the
             // Canadian layout reads them as text.
-            nValue = slpDBtableNutrition.GetNumericValue(Nurow, (int)ExflashFieldId.SERVINGSIZE);
+            nValue = slpDBtableNutrition.GetNumericValue(Nurow, (int)NUTRITIONUSA_FIELDS.SERVING_SIZE);
             objStr.Append(nValue.ToString());
             objStr.Append(DELIM);
-            nValue = slpDBtableNutrition.GetNumericValue(Nurow, (int)ExflashFieldId.SERVINGCALORIE);
+            nValue = slpDBtableNutrition.GetNumericValue(Nurow, (int)NUTRITIONUSA_FIELDS.CALORIES);
             objStr.Append(nValue.ToString());
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SERVINGCALORIEFAT);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.CALORIES_FROM_FAT);
             objStr.Append(sValue); //Calories from Fat
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.TOTALFATSETTING);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_FAT_SETTING);
             objStr.Append(sValue); //Totalfat_setting
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.TOTALFAT);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_FAT);
             objStr.Append(sValue);//Totalfat
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.TOTALFATDV);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_FAT_PER);
             objStr.Append(sValue);//Totalfat_DV
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SATURATEDFATSETTING);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SATURATED_FAT_SETTING);
             objStr.Append(sValue);//Saturated fat_setting
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SATURATEDFAT);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SATURATED_FAT);
             objStr.Append(sValue); //Saturated fat
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SATURATEDFATDV);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SATURATED_FAT_PER);
             objStr.Append(sValue);//Saturated fat_DV
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.CHOLESTROLSETTING);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.CHOLESTEROL_SETTING);
             objStr.Append(sValue);//Cholesterol_setting
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.CHOLESTROL);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.CHOLESTEROL);
             objStr.Append(sValue);//Cholesterol
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.CHOLESTROLDV);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.CHOLESTEROL_PER);
             objStr.Append(sValue);//Cholesterol_DV
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SODIUMSETTING);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SODIUM_SETTING);
             objStr.Append(sValue);//Sodium_setting
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SODIUM);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SODIUM);
             objStr.Append(sValue);
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SODIUMDV);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.SODIUM_PER);
             objStr.Append(sValue);//Sodium_DV
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.TOTALCARBSETTING);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_CARBOHYDRATE_SETTING);
             objStr.Append(sValue);//Total Carb_setting
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.TOTALCARBS);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_CARBOHYDRATE);
             objStr.Append(sValue);//Total Carb
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.TOTALCARBSDV);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_CARBOHYDRATE_PER);
             objStr.Append(sValue);//Total Carb_DV
             objStr.Append(DELIM);
-            nValue = slpDBtableNutrition.GetNumericValue(Nurow, (int)ExflashFieldId.FIBERSETTING);
+            nValue = slpDBtableNutrition.GetNumericValue(Nurow, (int)NUTRITIONUSA_FIELDS.DIETARY_FIBER_SETTING);
             objStr.Append(nValue.ToString());//Dietary Fiber_setting
             objStr.Append(DELIM);
-            nValue = slpDBtableNutrition.GetNumericValue(Nurow, (int)ExflashFieldId.FIBER);
+            nValue = slpDBtableNutrition.GetNumericValue(Nurow, (int)NUTRITIONUSA_FIELDS.DIETARY_FIBER);
             objStr.Append(nValue.ToString());//Dietary Fiber
             objStr.Append(DELIM);
-            nValue = slpDBtableNutrition.GetNumericValue(Nurow, (int)ExflashFieldId.FIBERDV);
+            nValue = slpDBtableNutrition.GetNumericValue(Nurow, (int)NUTRITIONUSA_FIELDS.DIETARY_FIBER_PER);
             objStr.Append(nValue.ToString());//Dietary Fiber_DV
             objStr.Append(DELIM);
-            nValue = slpDBtableNutrition.GetNumericValue(Nurow, (int)ExflashFieldId.SUGARSETTING);
+            nValue = slpDBtableNutrition.GetNumericValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_SUGAR_SETTING);
             objStr.Append(nValue.ToString());//Sugars_setting
             objStr.Append(DELIM);
-            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.SUGARS);
+            sValue = slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TOTAL_SUGAR);
             objStr.Append(sValue);
             objStr.Append(DELIM);
 
-            sValue = "\"" + slpDBtableNutrition.GetStringValue(Nurow, (int)ExflashFieldId.TITLE) + "\""; //nutritionname
+            sValue = "\"" + slpDBtableNutrition.GetStringValue(Nurow, (int)NUTRITIONUSA_FIELDS.TITLE) + "\""; //nutritionname
             objStr.Append(sValue);
             objStr.Append(DELIM);
             // 24 empty quoted fields with commas plus one without, 25 in total, so the row ends
@@ -2257,8 +2257,8 @@ namespace Teltavik.Slp.AppLogic
             bool bsearch = false;
             foreach (DataRow oRow in aDataTable.Rows)
             {
-                int nKeyboardId = slpDBtable.GetNumericValue(oRow, (int)Uni3PresetsFieldId.KEYBOARD_ID);
-                int nKeyboardType = slpDBtable.GetNumericValue(oRow, (int)Uni3PresetsFieldId.KEYBOARD_TYPE);
+                int nKeyboardId = slpDBtable.GetNumericValue(oRow, (int)UNI3_PRESETS_FIELDS.KEYBOARD_NO);
+                int nKeyboardType = slpDBtable.GetNumericValue(oRow, (int)UNI3_PRESETS_FIELDS.KEYBOARD_TYPE);
                 if ((m_MyScaleSts.m_nKeyboardId == nKeyboardId)&&
                 (m_MyScaleSts.nKeyboardType == nKeyboardType))
                 {
@@ -2416,7 +2416,7 @@ namespace Teltavik.Slp.AppLogic
                 rowlist = new ArrayList();
                 foreach (DataRow oRow in aDataTablPriceZone.Rows)
                 {
-                    if (tablePriceZone.GetNumericValue(oRow, (int)PriceZonesFieldId.PRICE_ZONE_ID) == nPriceZone)
+                    if (tablePriceZone.GetNumericValue(oRow, (int)PRICEZONE_FIELDS.ZONE) == nPriceZone)
                     {
                         PriceZoneValue rowData = new PriceZoneValue();
                         // Item number and zone are copied from the arguments, not read from the
@@ -2424,8 +2424,8 @@ namespace Teltavik.Slp.AppLogic
                         // does with GetDBtable.
                         rowData.nPluNo = nRecNo;
                         rowData.nZone = nPriceZone;
-                        rowData.nFieldId = tablePriceZone.GetNumericValue(oRow, (int)PriceZonesFieldId.FIELD_ID);
-                        rowData.nValue = tablePriceZone.GetNumericValue(oRow, (int)PriceZonesFieldId.FIELD_VALUE);
+                        rowData.nFieldId = tablePriceZone.GetNumericValue(oRow, (int)PRICEZONE_FIELDS.FIELD_ID);
+                        rowData.nValue = tablePriceZone.GetNumericValue(oRow, (int)PRICEZONE_FIELDS.VALUE);
                         rowlist.Add(rowData);
                     }
                 }

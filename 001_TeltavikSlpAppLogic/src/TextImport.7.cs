@@ -24,7 +24,7 @@ namespace Teltavik.Slp.AppLogic
 		/// Returns SLP_OK or the first error code. Records are submitted table by table, and only
 		/// the records of the main import table go to the scales.
 		/// </summary>
-		private SlpErrCode DoImportMultiTable(Dictionary<SlpDataTableId, List<int>> nTableToKeysDict, SlpTableRelation relation, ImportProgressShow progress, out int nReqId, out ArrayList aModifiedRecords, out ArrayList aDeletedRecords)
+		protected SlpErrCode DoImportMultiTable(Dictionary<SlpDataTableId, List<int>> nTableToKeysDict, SlpTableRelation relation, ImportProgressShow progress, out int nReqId, out ArrayList aModifiedRecords, out ArrayList aDeletedRecords)
 		{
 			aModifiedRecords = null;
 			aDeletedRecords = null;

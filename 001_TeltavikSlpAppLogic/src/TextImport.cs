@@ -69,16 +69,16 @@ namespace Teltavik.Slp.AppLogic
 			if (IsPriceImport)
 			{
 				if (m_ImportSettings.m_aFieldIds == null) { m_ImportSettings.m_aFieldIds = new SlpArrayList(); }
-				m_ImportSettings.m_aFieldIds.Add((int)(PluFieldId.PluNo));
-				m_ImportSettings.m_aFieldIds.Add((int)(PluFieldId.Price1));
+				m_ImportSettings.m_aFieldIds.Add((int)(SlpApp.PLU_FIELDS.PLUNO));
+				m_ImportSettings.m_aFieldIds.Add((int)(SlpApp.PLU_FIELDS.UNITPRICE));
 			}
 			// Use "Product ID or PLU No.,Mark Down Price" for Mark Down Price Import
 			if (IsMkdPriceImport)
 			{
 				if (m_ImportSettings.m_aFieldIds == null) { m_ImportSettings.m_aFieldIds = new SlpArrayList(); }
-				m_ImportSettings.m_aFieldIds.Add((int)(PluFieldId.PluNo));
-				m_ImportSettings.m_aFieldIds.Add((int)(PluFieldId.Product_ID));
-				m_ImportSettings.m_aFieldIds.Add((int)(PluFieldId.MarkDownPrice));
+				m_ImportSettings.m_aFieldIds.Add((int)(SlpApp.PLU_FIELDS.PLUNO));
+				m_ImportSettings.m_aFieldIds.Add((int)(SlpApp.PLU_FIELDS.ITEM));
+				m_ImportSettings.m_aFieldIds.Add((int)(SlpApp.PLU_FIELDS.MKDPRICE));
 			}
 		}
 
@@ -91,16 +91,16 @@ namespace Teltavik.Slp.AppLogic
 			aImpFields.Clear();
 
 			// Predefined column/field headings
-			aImpFields.Add(new ImportField(priceChangeTable.GetField((int)PriceChangeFieldId.PriceChangeNo), priceChangeTable));
-			aImpFields.Add(new ImportField(priceChangeTable.GetField((int)PriceChangeFieldId.Title), priceChangeTable));
-			aImpFields.Add(new ImportField(priceChangePluTable.GetField((int)PriceChangePluFieldId.PluNo), priceChangePluTable));
-			aImpFields.Add(new ImportField(priceChangePluTable.GetField((int)PriceChangePluFieldId.Price), priceChangePluTable));
-			aImpFields.Add(new ImportField(priceChangeTable.GetField((int)PriceChangeFieldId.StartDate), priceChangeTable));
-			aImpFields.Add(new ImportField(priceChangeTable.GetField((int)PriceChangeFieldId.EndDate), priceChangeTable));
-			aImpFields.Add(new ImportField(priceChangePluTable.GetField((int)PriceChangePluFieldId.PriceZone), priceChangePluTable));
-			aImpFields.Add(new ImportField(priceChangeTable.GetField((int)PriceChangeFieldId.RepeatType), priceChangeTable));
-			aImpFields.Add(new ImportField(priceChangeTable.GetField((int)PriceChangeFieldId.StartDayOfWeek), priceChangeTable));
-			aImpFields.Add(new ImportField(priceChangeTable.GetField((int)PriceChangeFieldId.EndDayOfWeek), priceChangeTable));
+			aImpFields.Add(new ImportField(priceChangeTable.GetField((int)SlpApp.PRICECHANGE_FIELDS.PRICECHANGE_NO), priceChangeTable));
+			aImpFields.Add(new ImportField(priceChangeTable.GetField((int)SlpApp.PRICECHANGE_FIELDS.PRICECHANGE_NAME), priceChangeTable));
+			aImpFields.Add(new ImportField(priceChangePluTable.GetField((int)SlpApp.PRICECHANGE_PLU_FIELDS.PLUNO), priceChangePluTable));
+			aImpFields.Add(new ImportField(priceChangePluTable.GetField((int)SlpApp.PRICECHANGE_PLU_FIELDS.PRICE), priceChangePluTable));
+			aImpFields.Add(new ImportField(priceChangeTable.GetField((int)SlpApp.PRICECHANGE_FIELDS.START_TIME), priceChangeTable));
+			aImpFields.Add(new ImportField(priceChangeTable.GetField((int)SlpApp.PRICECHANGE_FIELDS.END_TIME), priceChangeTable));
+			aImpFields.Add(new ImportField(priceChangePluTable.GetField((int)SlpApp.PRICECHANGE_PLU_FIELDS.PRICEZONE), priceChangePluTable));
+			aImpFields.Add(new ImportField(priceChangeTable.GetField((int)SlpApp.PRICECHANGE_FIELDS.REPEAT_TYPE), priceChangeTable));
+			aImpFields.Add(new ImportField(priceChangeTable.GetField((int)SlpApp.PRICECHANGE_FIELDS.START_DAYS), priceChangeTable));
+			aImpFields.Add(new ImportField(priceChangeTable.GetField((int)SlpApp.PRICECHANGE_FIELDS.END_DAYS), priceChangeTable));
 		}
 
 		/// <summary>
@@ -222,7 +222,7 @@ namespace Teltavik.Slp.AppLogic
 					if (field == null || !field.IsDataField) { continue; }
 					aDataColumns.Add(field);
 
-					if (field.m_Table == priceChangeTable && field.m_DbField.m_nFieldId == (int)PriceChangeFieldId.PriceChangeNo)
+					if (field.m_Table == priceChangeTable && field.m_DbField.m_nFieldId == (int)SlpApp.PRICECHANGE_FIELDS.PRICECHANGE_NO)
 					{
 						nPriceChangeNoIdx = aDataColumns.Count - 1;
 					}
@@ -239,7 +239,7 @@ namespace Teltavik.Slp.AppLogic
 
 				// Each PLU record starts with its change number, so that id goes first in the PLU
 				// id list.
-				aPriceCngPluFieldIds.Add((int)PriceChangePluFieldId.PriceChangeNo);
+				aPriceCngPluFieldIds.Add((int)SlpApp.PRICECHANGE_PLU_FIELDS.PRICECHANGE_NO);
 
 				foreach (ImportField field in aDataColumns)
 				{
@@ -259,26 +259,26 @@ namespace Teltavik.Slp.AppLogic
 				// TimeType is added only when no column supplies it. Its value is TimeAndDate when
 				// a StartDate column exists, otherwise Immediate, and the same value applies to
 				// every header record.
-				if (!aPriceCngFieldIds.Contains((int)PriceChangeFieldId.TimeType))
+				if (!aPriceCngFieldIds.Contains((int)SlpApp.PRICECHANGE_FIELDS.REPEAT_TYPE))
 				{
-					aPriceCngFieldIds.Add((int)PriceChangeFieldId.TimeType);
+					aPriceCngFieldIds.Add((int)SlpApp.PRICECHANGE_FIELDS.REPEAT_TYPE);
 					bAddTimeType = true;
 				}
 
 				int nCopySdowIdx = -1;		// Location of StartDate, copied as EndDate when no EndDate is given
 				int nTimeType = 0;
-				if (aPriceCngFieldIds.Contains((int)PriceChangeFieldId.StartDate))
+				if (aPriceCngFieldIds.Contains((int)SlpApp.PRICECHANGE_FIELDS.START_TIME))
 				{
-					nTimeType = (int)PriceChangeTimeType.TimeAndDate;
-					if (!aPriceCngFieldIds.Contains((int)PriceChangeFieldId.EndDate))
+					nTimeType = (int)SlpApp.ScheduleRepeatType.OnceOnly;
+					if (!aPriceCngFieldIds.Contains((int)SlpApp.PRICECHANGE_FIELDS.END_TIME))
 					{
-						nCopySdowIdx = aPriceCngFieldIds.IndexOf((int)PriceChangeFieldId.StartDate);
-						aPriceCngFieldIds.Add((int)PriceChangeFieldId.EndDate);
+						nCopySdowIdx = aPriceCngFieldIds.IndexOf((int)SlpApp.PRICECHANGE_FIELDS.START_TIME);
+						aPriceCngFieldIds.Add((int)SlpApp.PRICECHANGE_FIELDS.END_TIME);
 					}
 				}
 				else
 				{
-					nTimeType = (int)PriceChangeTimeType.Immediate;
+					nTimeType = (int)SlpApp.ScheduleRepeatType.None;
 				}
 
 				// --------------------------------------------------------
@@ -369,12 +369,12 @@ namespace Teltavik.Slp.AppLogic
 				if (field == null || !field.IsDataField) { continue; }
 				if (field.m_Table == priceChangeTable)
 				{
-					bPosFound[0] |= (field.m_DbField.m_nFieldId == (int)PriceChangeFieldId.PriceChangeNo);
+					bPosFound[0] |= (field.m_DbField.m_nFieldId == (int)SlpApp.PRICECHANGE_FIELDS.PRICECHANGE_NO);
 				}
 				else if (field.m_Table == priceChangePluTable)
 				{
-					bPosFound[1] |= (field.m_DbField.m_nFieldId == (int)PriceChangePluFieldId.PluNo);
-					bPosFound[2] |= (field.m_DbField.m_nFieldId == (int)PriceChangePluFieldId.Price);
+					bPosFound[1] |= (field.m_DbField.m_nFieldId == (int)SlpApp.PRICECHANGE_PLU_FIELDS.PLUNO);
+					bPosFound[2] |= (field.m_DbField.m_nFieldId == (int)SlpApp.PRICECHANGE_PLU_FIELDS.PRICE);
 				}
 			}
 

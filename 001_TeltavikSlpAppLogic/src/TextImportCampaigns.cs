@@ -712,7 +712,7 @@ namespace Teltavik.Slp.AppLogic
                                                     // DISPLAY_PRICE is registered before the PLU field
                                                     // itself, matching the order of the values added:
                                                     // price first, then the PLU number.
-                                                    aCampPluFieldIds.Add((int)Records_Campaign_Data_Common_Plu.DISPLAY_PRICE);
+                                                    aCampPluFieldIds.Add((int)SlpApp.CAMP_PLU_FIELDS.OLDPRICE);
                                                 }
                                             }
                                         }
@@ -787,9 +787,9 @@ namespace Teltavik.Slp.AppLogic
                     }
 
                     aRecordValues.Add(entrycount);
-                    if (!aCampFieldIds.Contains((int)Records_Campaign_Data_Common.DATA_SYNC))
+                    if (!aCampFieldIds.Contains((int)SlpApp.CAMP_FIELDS.DAY_OF_WEEK))
                     {
-                        aCampFieldIds.Add((int)Records_Campaign_Data_Common.DATA_SYNC);
+                        aCampFieldIds.Add((int)SlpApp.CAMP_FIELDS.DAY_OF_WEEK);
                     }
 
                     // A DELETE line that names an existing PLU removes only that link; the
@@ -807,9 +807,9 @@ namespace Teltavik.Slp.AppLogic
                         // The campaign number goes last, after the PLU values, matching the
                         // CAMPAIGN_NO field id added next.
                         aPluValues.Add(campaignNo);
-                        if (!aCampPluFieldIds.Contains((int)Records_Campaign_Data_Common_Plu.CAMPAIGN_NO))
+                        if (!aCampPluFieldIds.Contains((int)SlpApp.CAMP_PLU_FIELDS.CAMP_NO))
                         {
-                            aCampPluFieldIds.Add((int)Records_Campaign_Data_Common_Plu.CAMPAIGN_NO);
+                            aCampPluFieldIds.Add((int)SlpApp.CAMP_PLU_FIELDS.CAMP_NO);
                         }
                         // Re-linking a PLU that is already linked is always allowed; only new
                         // links count against the limit of 200 PLUs per campaign. Over the limit,

@@ -220,7 +220,7 @@ namespace Teltavik.Slp.AppLogic
                         // Tell it to go reload its setups
                         SlpScaleCmd tmpScaleCmd = new SlpScaleCmd(
                             SlpScaleOp.SCALE_COMMAND,
-                            (long)SlpDataTableId.CassetteSettings,
+                            (int)SlpDataTableId.CassetteSettings,
                             (long)SlpCmdCode.SetLinkDataChanged,
                             (long)SlpSecKey.CurrentPriceZone);
 

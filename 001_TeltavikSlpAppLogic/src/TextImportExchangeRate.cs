@@ -203,7 +203,7 @@ namespace Teltavik.Slp.AppLogic
                         if ((nRet == SlpErrCode.OK) && m_ImportSettings.m_bSendToScales && (aModifiedRecords.Count > 0))
                         {
                             ArrayList aScaleCommands = new ArrayList();
-                            SlpScaleCmd ScaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (long)SlpDataTableId.ExchangeRate, 1, 99);
+                            SlpScaleCmd ScaleCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpSend, (int)SlpDataTableId.ExchangeRate, 1, 99);
                             aScaleCommands.Add(ScaleCmd);
                             nRet = m_SlpClient.RequestScaleOp(null, aScaleCommands, out nReqId);
                         }
@@ -293,9 +293,9 @@ namespace Teltavik.Slp.AppLogic
             ArrayList fieldIdList = new ArrayList();
             if (nTableId == SlpDataTableId.ExchangeRate)
             {
-                fieldIdList.Add(SlpDbExchangeRateTableFieldIndex.DB_EXCHANGERATE_EXCHANGERATENAME);
-                fieldIdList.Add(SlpDbExchangeRateTableFieldIndex.DB_EXCHANGERATE_EXCHANGERATE);
-                fieldIdList.Add(SlpDbExchangeRateTableFieldIndex.DB_EXCHANGERATE_DECIMALPLACES);
+                fieldIdList.Add((int)SlpApp.EXCHANGERATE_FIELDS.REC_NO);
+                fieldIdList.Add((int)SlpApp.EXCHANGERATE_FIELDS.EXCHANGERATE);
+                fieldIdList.Add((int)SlpApp.EXCHANGERATE_FIELDS.DECIMALPOSITION);
             }
             else
             {

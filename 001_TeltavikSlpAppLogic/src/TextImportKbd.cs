@@ -149,7 +149,7 @@ namespace Teltavik.Slp.AppLogic
             m_aImpFields.Clear();
 
             // Init keyboardKeys fields.
-            m_aImpFields.Add(new ImportField(kbdKeysTable.GetField((int)KBDKEY_FIELDS.KbdType), kbdKeysTable));
+            m_aImpFields.Add(new ImportField(kbdKeysTable.GetField((int)SlpApp.KBDKEY_FIELDS.KEY_NO), kbdKeysTable));
 
             // Init Keyboard fields.
             m_aImpFields.Add(new ImportField(keyboardTable.GetField((int)KEYBOARD_FIELDS.KeyboardType), keyboardTable));
@@ -400,7 +400,7 @@ namespace Teltavik.Slp.AppLogic
                     impField = (ImportField)m_aImpFields[i];
                     if (impField != null)
                     {
-                        if (impField.m_Table == keyboardTable && impField.m_DbField.m_nFieldId == (int)KBDKEY_FIELDS.KbdKeyId)
+                        if (impField.m_Table == keyboardTable && impField.m_DbField.m_nFieldId == (int)SlpApp.KBDKEY_FIELDS.KEYBOARD_NO)
                         {
                             nKbdNoFieldIdx = i; // for "Keyboard No.
                         }
@@ -425,9 +425,9 @@ namespace Teltavik.Slp.AppLogic
 
                 // Positions 0 and 1 of every keyboard record are the keyboard number and the
                 // model, in the same order as these first two field ids.
-                aKeyboardFieldIds.Add((int)KEYBOARD_FIELDS.BarChartRecId); // = KbdKeyId
+                aKeyboardFieldIds.Add((int)KEYBOARD_FIELDS.KeyboardNo); // = KbdKeyId
                 aKeyboardFieldIds.Add((int)KEYBOARD_FIELDS.KeyboardType);
-                aKbdKeyFieldIds.Add((int)KBDKEY_FIELDS.KbdKeyId);
+                aKbdKeyFieldIds.Add((int)SlpApp.KBDKEY_FIELDS.KEYBOARD_NO);
 
                 foreach (ImportField field in m_aImpFields)
                 {
@@ -435,7 +435,7 @@ namespace Teltavik.Slp.AppLogic
                     {
                         // The keyboard-number column is left out here because position 0 already
                         // carries the number.
-                        if (field.m_Table == keyboardTable && field.m_DbField.m_nFieldId != (int)KBDKEY_FIELDS.KbdKeyId) // != KbdKeyId 
+                        if (field.m_Table == keyboardTable && field.m_DbField.m_nFieldId != (int)SlpApp.KBDKEY_FIELDS.KEYBOARD_NO) // != KbdKeyId 
                         {
                             aKeyboardFieldIds.Add(field.m_DbField.m_nFieldId);
                         }
@@ -485,7 +485,7 @@ namespace Teltavik.Slp.AppLogic
                             if (impField != null)
                             {
                                 if (impField.m_Table == keyboardTable &&
-                                    impField.m_DbField.m_nFieldId != (int)KBDKEY_FIELDS.KbdKeyId) // != KbdKeyId
+                                    impField.m_DbField.m_nFieldId != (int)SlpApp.KBDKEY_FIELDS.KEYBOARD_NO) // != KbdKeyId
                                 {
                                     // All keyboard field ids from BackgroundColour to
                                     // PageTextColour are treated as colours and byte-swapped.
@@ -547,7 +547,7 @@ namespace Teltavik.Slp.AppLogic
                         {
                             if (impField.m_Table == kbdKeysTable)
                             {
-                                if (impField.m_DbField.m_nFieldId == (int)KBDKEY_FIELDS.KbdType)
+                                if (impField.m_DbField.m_nFieldId == (int)SlpApp.KBDKEY_FIELDS.KEY_NO)
                                 {
                                     // KeyType(KbdType-field-id == 1) 241==>240, 240==>0 
                                     int nVal = (int)aRecordValues[z];
@@ -567,13 +567,13 @@ namespace Teltavik.Slp.AppLogic
 
                                     aKbdKeyRecord.Add(nVal);
                                 }
-                                else if ((impField.m_DbField.m_nFieldId == (int)KBDKEY_FIELDS.KeyColour) ||
-                                         (impField.m_DbField.m_nFieldId == (int)KBDKEY_FIELDS.TextColour))
+                                else if ((impField.m_DbField.m_nFieldId == (int)SlpApp.KBDKEY_FIELDS.BKGCOLOR) ||
+                                         (impField.m_DbField.m_nFieldId == (int)SlpApp.KBDKEY_FIELDS.CHARCOLOR))
                                 {
                                     // text color
                                     aKbdKeyRecord.Add(ConvertColor((int)aRecordValues[z]));
                                 }
-                                else if (impField.m_DbField.m_nFieldId == (int)KBDKEY_FIELDS.IsStretched) // 13 fieldId = isStreched
+                                else if (impField.m_DbField.m_nFieldId == (int)SlpApp.KBDKEY_FIELDS.IS_BOLD) // 13 fieldId = isStreched
                                 {
                                     int nVal = 0;
                                     // Values above 500 mean stretched. For example, 501 gives 1,
@@ -585,14 +585,14 @@ namespace Teltavik.Slp.AppLogic
 
                                     aKbdKeyRecord.Add(nVal);
                                 }
-                                else if (impField.m_DbField.m_nFieldId == (int)KBDKEY_FIELDS.PortionWeight) // 12
+                                else if (impField.m_DbField.m_nFieldId == (int)SlpApp.KBDKEY_FIELDS.FONTSIZE) // 12
                                 {
                                     int nVal = (int)aRecordValues[z];
                                     // Portion weights are scaled by ten, so 25 is stored as 250.
                                     nVal *= 10;
                                     aKbdKeyRecord.Add(nVal);
                                 }
-                                else if (impField.m_DbField.m_nFieldId == (int)KBDKEY_FIELDS.KeyTexts)
+                                else if (impField.m_DbField.m_nFieldId == (int)SlpApp.KBDKEY_FIELDS.KEYTEXT)
                                 {
                                     string text = (string)aRecordValues[z];
                                     // An empty key text column becomes "" so that Replace does not
@@ -715,8 +715,8 @@ namespace Teltavik.Slp.AppLogic
                 aKeyboardFieldIds = new ArrayList();
                 aKbdKeyFieldIds = new ArrayList();
 
-                aKeyboardFieldIds.Add((int)KEYBOARD_FIELDS.BarChartRecId); // = KbdKeyId
-                aKbdKeyFieldIds.Add((int)KBDKEY_FIELDS.KbdKeyId); // = KbdKeyId
+                aKeyboardFieldIds.Add((int)KEYBOARD_FIELDS.KeyboardNo); // = KbdKeyId
+                aKbdKeyFieldIds.Add((int)SlpApp.KBDKEY_FIELDS.KEYBOARD_NO); // = KbdKeyId
 
                 foreach (ImportField impField in m_aImpFields)
                 {
@@ -813,7 +813,7 @@ namespace Teltavik.Slp.AppLogic
                             // reaching Replace with null.
                             if (aRecordValue[i] != null)
                             {
-                                if (impField.m_DbField.m_nFieldId == (int)KBDKEY_FIELDS.KbdType)
+                                if (impField.m_DbField.m_nFieldId == (int)SlpApp.KBDKEY_FIELDS.KEY_NO)
                                 {
                                     // KeyType(KbdType-field-id == 1) 241 ==> 240, 240 ==> 0 
                                     int nVal = (int)aRecordValue[i];
@@ -832,13 +832,13 @@ namespace Teltavik.Slp.AppLogic
 
                                     aKbdKeyRecord.Add(nVal);
                                 }
-                                else if ((impField.m_DbField.m_nFieldId == (int)KBDKEY_FIELDS.KeyColour) ||
-                                         (impField.m_DbField.m_nFieldId == (int)KBDKEY_FIELDS.TextColour))
+                                else if ((impField.m_DbField.m_nFieldId == (int)SlpApp.KBDKEY_FIELDS.BKGCOLOR) ||
+                                         (impField.m_DbField.m_nFieldId == (int)SlpApp.KBDKEY_FIELDS.CHARCOLOR))
                                 {
                                     // edit color setting
                                     aKbdKeyRecord.Add(ConvertColor((int)aRecordValue[i]));
                                 }
-                                else if (impField.m_DbField.m_nFieldId == (int)KBDKEY_FIELDS.IsStretched)
+                                else if (impField.m_DbField.m_nFieldId == (int)SlpApp.KBDKEY_FIELDS.IS_BOLD)
                                 {
                                     // is Stretched
                                     int nVal = 0;
@@ -849,13 +849,13 @@ namespace Teltavik.Slp.AppLogic
 
                                     aKbdKeyRecord.Add(nVal);
                                 }
-                                else if (impField.m_DbField.m_nFieldId == (int)KBDKEY_FIELDS.PortionWeight)
+                                else if (impField.m_DbField.m_nFieldId == (int)SlpApp.KBDKEY_FIELDS.FONTSIZE)
                                 {
                                     int nVal = (int)aRecordValue[i];
                                     nVal *= 10;
                                     aKbdKeyRecord.Add(nVal);
                                 }
-                                else if (impField.m_DbField.m_nFieldId == (int)KBDKEY_FIELDS.KeyTexts)
+                                else if (impField.m_DbField.m_nFieldId == (int)SlpApp.KBDKEY_FIELDS.KEYTEXT)
                                 {
                                     string text = (string)aRecordValue[i];
                                     text = text.Replace("~~", "\n");

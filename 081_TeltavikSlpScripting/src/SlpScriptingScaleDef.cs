@@ -107,7 +107,7 @@ namespace Teltavik.Slp.Scripting
             {
                 // The default model is applied before the send-folder branch below, so an unset
                 // model takes the SLP4000 path.
-                nScaleModel = (int)SlpScaleModel.SLP4000;
+                nScaleModel = (int)SlpScaleModel.UNI7;
             }
             if (sScaleName == null)
             {
@@ -160,7 +160,7 @@ namespace Teltavik.Slp.Scripting
                 }
                 else
                 {
-                    if (nScaleModel == (int)SlpScaleModel.SLP4000)
+                    if (nScaleModel == (int)SlpScaleModel.UNI7)
                     {
                         // GetInstallPath is concatenated directly, so it must already end with a
                         // path separator.
@@ -236,14 +236,14 @@ namespace Teltavik.Slp.Scripting
                 //create new;
                 switch (aScale.nScaleModel)
                 {
-                    case (int)SlpScaleModel.SLP4000:
+                    case (int)SlpScaleModel.UNI7:
                         m_Scale = new Slp4000ScaleDef((SlpScaleModel)aScale.nScaleModel);
                         break;
-                    case (int)SlpScaleModel.SLP4600:
-                    case (int)SlpScaleModel.FLI4800:
-                    case (int)SlpScaleModel.SLP4700:
-                    case (int)SlpScaleModel.SLP5000:
-                    case (int)SlpScaleModel.SLP5400:
+                    case (int)SlpScaleModel.UNI9:
+                    case (int)SlpScaleModel.WMAI:
+                    case (int)SlpScaleModel.UNI8:
+                    case (int)SlpScaleModel.UNI10:
+                    case (int)SlpScaleModel.WMMICRO:
                         m_Scale = new SlpNet4ScaleDef((SlpScaleModel)aScale.nScaleModel);
                         break;
                     default:
@@ -287,7 +287,7 @@ namespace Teltavik.Slp.Scripting
             SetIntField(ref m_Scale.m_nMachineNo, aScale.nMachineNo, (int)-1);
 
             // Set SLP4000 series parameter
-            if (m_Scale.m_nModel == SlpScaleModel.SLP4000)
+            if (m_Scale.m_nModel == SlpScaleModel.UNI7)
             {
                 SetStringField(ref m_Scale.m_sUserName, aScale.sUserName, null);
                 SetStringField(ref m_Scale.m_sPassword, aScale.sPassword, null);
@@ -333,11 +333,11 @@ namespace Teltavik.Slp.Scripting
                 CreateFtpDir(m_Scale.m_sFtpSendFolder);
             }
             // Set Specific Network parameter
-            if (m_Scale.m_nModel == SlpScaleModel.SLP5400 ||
-                m_Scale.m_nModel == SlpScaleModel.SLP4600 ||
-                m_Scale.m_nModel == SlpScaleModel.SLP4700 ||
-                m_Scale.m_nModel == SlpScaleModel.SLP5000 ||
-                m_Scale.m_nModel == SlpScaleModel.FLI4800)
+            if (m_Scale.m_nModel == SlpScaleModel.WMMICRO ||
+                m_Scale.m_nModel == SlpScaleModel.UNI9 ||
+                m_Scale.m_nModel == SlpScaleModel.UNI8 ||
+                m_Scale.m_nModel == SlpScaleModel.UNI10 ||
+                m_Scale.m_nModel == SlpScaleModel.WMAI)
             {
                 SetIntField(ref m_Scale.m_nDept, aScale.nNetworkNo, (int)-1);
             }
@@ -465,7 +465,7 @@ namespace Teltavik.Slp.Scripting
                     {
                         DupObj = Scale;
                         SlpDbSettings localDbSettings = null;
-                        if (SlpClient.m_Setup.m_dbSettings.m_nMode == SlpDbMode.DBMODE_MULTIPLE)
+                        if (SlpClient.m_Setup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment)
                         {
                             localDbSettings = SlpClient.m_Setup.m_dbSettings;
                         }
@@ -495,12 +495,12 @@ namespace Teltavik.Slp.Scripting
                 {
                     if (ScaleModel == -1)
                     {
-                        if (DupObj.m_nModel != SlpScaleModel.SLP4000 &&
-                            DupObj.m_nModel != SlpScaleModel.SLP5400 &&
-                            DupObj.m_nModel != SlpScaleModel.SLP4600 &&
-                            DupObj.m_nModel != SlpScaleModel.SLP4700 &&
-                            DupObj.m_nModel != SlpScaleModel.FLI4800 &&
-                            DupObj.m_nModel != SlpScaleModel.SLP5000)
+                        if (DupObj.m_nModel != SlpScaleModel.UNI7 &&
+                            DupObj.m_nModel != SlpScaleModel.WMMICRO &&
+                            DupObj.m_nModel != SlpScaleModel.UNI9 &&
+                            DupObj.m_nModel != SlpScaleModel.UNI8 &&
+                            DupObj.m_nModel != SlpScaleModel.WMAI &&
+                            DupObj.m_nModel != SlpScaleModel.UNI10)
                         {
                             return false;
                         }
@@ -573,7 +573,7 @@ namespace Teltavik.Slp.Scripting
                 m_ScaleDef.nEnabled = 0;
             }
             m_ScaleDef.nMachineNo = Scale.m_nMachineNo;
-            if (Scale.m_nModel == SlpScaleModel.SLP4000)
+            if (Scale.m_nModel == SlpScaleModel.UNI7)
             {
                 m_ScaleDef.sUserName = Scale.m_sUserName;
                 m_ScaleDef.sPassword = Scale.m_sPassword;
@@ -600,7 +600,7 @@ namespace Teltavik.Slp.Scripting
                 m_ScaleDef.nNetworkNo = Scale.m_nDept;
             }
             m_ScaleDef.nPriceZone = Scale.m_nPriceZone;
-            if (SlpClient.m_Setup.m_dbSettings.m_nMode == SlpDbMode.DBMODE_MULTIPLE)
+            if (SlpClient.m_Setup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment)
             {
                 SlpDbDef localSlpDbDef = SlpClient.m_Setup.m_dbSettings.GetDbDefForScale(Scale.m_nId);
                 if (localSlpDbDef != null)
@@ -653,7 +653,7 @@ namespace Teltavik.Slp.Scripting
         private static int GetUseDBId(string sInputDBName)
         {
             SlpDbSettings localDbSettings = null;
-            if (SlpClient.m_Setup.m_dbSettings.m_nMode == SlpDbMode.DBMODE_MULTIPLE)
+            if (SlpClient.m_Setup.m_dbSettings.m_nMode == SlpDbMode.slpDbModeDepartment)
             {
                 localDbSettings = SlpClient.m_Setup.m_dbSettings;
             }
@@ -820,12 +820,12 @@ namespace Teltavik.Slp.Scripting
             bool bCheck = false;
             sErrorlog = "";
 
-            if (ScaleDef.nScaleModel != (int)SlpScaleModel.SLP4000 &&
-                ScaleDef.nScaleModel != (int)SlpScaleModel.SLP5400 &&
-                ScaleDef.nScaleModel != (int)SlpScaleModel.SLP4600 &&
-                ScaleDef.nScaleModel != (int)SlpScaleModel.FLI4800 &&
-                ScaleDef.nScaleModel != (int)SlpScaleModel.SLP4700 &&
-                ScaleDef.nScaleModel != (int)SlpScaleModel.SLP5000 &&
+            if (ScaleDef.nScaleModel != (int)SlpScaleModel.UNI7 &&
+                ScaleDef.nScaleModel != (int)SlpScaleModel.WMMICRO &&
+                ScaleDef.nScaleModel != (int)SlpScaleModel.UNI9 &&
+                ScaleDef.nScaleModel != (int)SlpScaleModel.WMAI &&
+                ScaleDef.nScaleModel != (int)SlpScaleModel.UNI8 &&
+                ScaleDef.nScaleModel != (int)SlpScaleModel.UNI10 &&
                 ScaleDef.nScaleModel != (int)-1)
             {
                 sErrorlog = "ScaleMode";
@@ -937,7 +937,7 @@ namespace Teltavik.Slp.Scripting
                         continue;
                     // The cast assumes every scale in the list is a stream scale; any other type
                     // would throw here.
-                    if (((SlpStreamScaleDef)tmpScaleDef).m_sFtpSendFolder == "" && tmpScaleDef.m_nModel == SlpScaleModel.SLP4000)
+                    if (((SlpStreamScaleDef)tmpScaleDef).m_sFtpSendFolder == "" && tmpScaleDef.m_nModel == SlpScaleModel.UNI7)
                     {
                         ((SlpStreamScaleDef)tmpScaleDef).m_sFtpSendFolder = aScale.sSendFolderPath;
                     }
@@ -949,7 +949,7 @@ namespace Teltavik.Slp.Scripting
                     if (tmpScaleDef.m_nModel == ((SlpScaleDef)m_Scale).m_nModel &&
                         tmpScaleDef.m_nId < ((SlpScaleDef)m_Scale).m_nId)
                     {
-                        if (((SlpStreamScaleDef)tmpScaleDef).m_sFtpSendFolder == "" && tmpScaleDef.m_nModel == SlpScaleModel.SLP4000)
+                        if (((SlpStreamScaleDef)tmpScaleDef).m_sFtpSendFolder == "" && tmpScaleDef.m_nModel == SlpScaleModel.UNI7)
                         {
                             ((SlpStreamScaleDef)tmpScaleDef).m_sFtpSendFolder = aScale.sSendFolderPath;
                         }

@@ -210,6 +210,18 @@ namespace Teltavik.Slp.Setup
 			return string.Format("Zone {0}", nZone);
 		}
 
+		/// <summary>The configured price zones, 1 to the number of zone names, with their names.</summary>
+		public ArrayList m_aPriceZones
+		{
+			get
+			{
+				ArrayList aZones = new ArrayList();
+				for (int nZone = 1; nZone <= m_aZoneNames.Count; nZone++)
+					aZones.Add(new SlpFieldValue(nZone, GetZoneName(nZone)));
+				return aZones;
+			}
+		}
+
 		/// <summary>The price zones of the zone group with this id; empty when there is none.</summary>
 		public ArrayList GetZoneIDListByGroup(int nZoneGroupID)
 		{
