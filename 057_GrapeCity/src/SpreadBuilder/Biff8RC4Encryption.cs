@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.ComponentModel;
+using GrapeCity.ActiveReports.SpreadBuilder.Internal;
 
 namespace GrapeCity.SpreadBuilder
 {
@@ -10,7 +11,7 @@ namespace GrapeCity.SpreadBuilder
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	public sealed class Biff8RC4Encryption
 	{
-		private RC4 _rc4;
+		private Rc4Cipher _rc4;
 		private BinaryWriter _bw;
 		private BinaryReader _br;
 		/// <summary>
@@ -37,10 +38,10 @@ namespace GrapeCity.SpreadBuilder
 			// The writer and the reader share one base stream, so moving either one moves both.
 			_bw.Seek(0, SeekOrigin.Begin);
 			_br = new BinaryReader(bw.BaseStream);
-			_rc4 = new RC4();
+			_rc4 = new Rc4Cipher();
 			//get rc4 key
 			byte[] rc4Key = EncryptionTools.GetRC4Key(_salt, _password, _block);
-			_rc4.PrepareKey(rc4Key);
+			_rc4.InitializeKey(rc4Key);
 		}
 
 		/// <summary>
@@ -115,10 +116,10 @@ namespace GrapeCity.SpreadBuilder
 				// With _block 1, the next rekey happens at offset 2048.
 				_nextBlockNum = (_block + 1) * 1024;
 				byte[] rc4Key = EncryptionTools.GetRC4Key(_salt, _password, _block);
-				_rc4.PrepareKey(rc4Key);
+				_rc4.InitializeKey(rc4Key);
 			}
 			origin = _br.ReadByte();
-			rc4Byte = _rc4.Encrypt(origin);
+			rc4Byte = _rc4.ProcessByte(origin);
 			_streamPos++;
 		}
 

@@ -1,6 +1,7 @@
 using GrapeCity.ActiveReports.Rendering.Tools;
 using System;
 using System.ComponentModel;
+using GrapeCity.ActiveReports.SpreadBuilder.Internal;
 
 namespace GrapeCity.SpreadBuilder
 {
@@ -34,15 +35,15 @@ namespace GrapeCity.SpreadBuilder
 		{
 			// The random verifier has the same length as the key, so a 16-byte key gives a 16-byte
 			// verifier.
-			verifier = RandomGenerator.GetRandomValues(key.Length);
+			verifier = PasswordEncryptor.GenerateRandomBytes(key.Length);
 			verifierHash = MD5Hash(verifier);
 			// One RC4 state encrypts the verifier and then its hash, so the hash is encrypted with
 			// the keystream that follows the verifier's bytes; swapping the two calls changes both
 			// outputs.
-			RC4 rc4 = new RC4();
-			rc4.PrepareKey(key);
-			verifier = rc4.Encrypt(verifier);
-			verifierHash = rc4.Encrypt(verifierHash);
+			Rc4Cipher rc4 = new Rc4Cipher();
+			rc4.InitializeKey(key);
+			verifier = rc4.ProcessBytes(verifier);
+			verifierHash = rc4.ProcessBytes(verifierHash);
 		}
 
 		/// <summary>

@@ -1,35 +1,35 @@
 using System;
 using System.Drawing;
 
-namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
+namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
     /// <summary>
     /// Holds red in bits 0-7, green in 8-15 and blue in 16-23. Equality compares the whole uint,
     /// including any higher bits.
     /// </summary>
-    internal struct BiffColor
+    internal struct PaletteColor
     {
         public uint val;
 
-        public BiffColor(uint colorInt)
+        public PaletteColor(uint colorInt)
         {
             this.val = colorInt;
         }
 
-        public static implicit operator uint(BiffColor cRef)
+        public static implicit operator uint(PaletteColor cRef)
         {
             return cRef.val;
         }
 
-        public static implicit operator BiffColor(uint iColor)
+        public static implicit operator PaletteColor(uint iColor)
         {
-            return new BiffColor(iColor);
+            return new PaletteColor(iColor);
         }
 
         /// <summary>
         /// Alpha is dropped: R 1, G 2, B 3 becomes 0x030201.
         /// </summary>
-        public static implicit operator BiffColor(Color oColor)
+        public static implicit operator PaletteColor(Color oColor)
         {
             int returnValue = 0;
             uint num = 0U;
@@ -39,36 +39,36 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
             returnValue |= (int)num << 8;
             num = (uint)oColor.R;
             returnValue |= (int)num;
-            return new BiffColor((uint)returnValue);
+            return new PaletteColor((uint)returnValue);
         }
 
         /// <summary>
         /// Color.FromArgb with three channels sets alpha to 255, so a translucent Color comes back
         /// opaque after a round trip.
         /// </summary>
-        public static implicit operator Color(BiffColor cRef)
+        public static implicit operator Color(PaletteColor cRef)
         {
-            int tempBlue = ColorUtils.GetBValue(cRef);
-            int green = ColorUtils.GetGValue(cRef);
-            return Color.FromArgb(ColorUtils.GetRValue(cRef), green, tempBlue);
+            int tempBlue = ColorChannels.GetBValue(cRef);
+            int green = ColorChannels.GetGValue(cRef);
+            return Color.FromArgb(ColorChannels.GetRValue(cRef), green, tempBlue);
         }
 
-        public static bool operator ==(BiffColor colA, BiffColor colB)
+        public static bool operator ==(PaletteColor colA, PaletteColor colB)
         {
             return colA.Equals(colB);
         }
 
-        public static bool operator !=(BiffColor colA, BiffColor colB)
+        public static bool operator !=(PaletteColor colA, PaletteColor colB)
         {
             return !colA.Equals(colB);
         }
 
         public override bool Equals(Object obj)
         {
-            return obj is BiffColor && Equals((BiffColor)obj);
+            return obj is PaletteColor && Equals((PaletteColor)obj);
         }
 
-        public bool Equals(BiffColor other)
+        public bool Equals(PaletteColor other)
         {
             return other.val.Equals(this.val);
         }

@@ -1,6 +1,6 @@
 using System;
 
-namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
+namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
     internal class BitUtils
     {

@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.SpreadBuilder.Style;
 
-namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
+namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
     /// <summary>
     /// Equal when Color and Style match. Both fields feed the hash, so changing them on an edge

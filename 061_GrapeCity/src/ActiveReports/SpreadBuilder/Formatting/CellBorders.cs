@@ -1,12 +1,12 @@
 using System;
 
-namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
+namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
     /// <summary>
     /// Five edges plus two diagonal flags, compared by value so that equal border sets are
     /// recognised as one.
     /// </summary>
-    internal sealed class CellBorders
+    internal sealed class BorderRecord
     {
         private bool diagonalDown;
         private bool diagonalUp;
@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
         /// Every edge is created here and has no setter, so Equals and GetHashCode never meet a
         /// null edge.
         /// </summary>
-        public CellBorders()
+        public BorderRecord()
         {
             left = new BorderEdge();
             top = new BorderEdge();
@@ -97,7 +97,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
 
         public override bool Equals(Object obj)
         {
-            var border = obj as CellBorders;
+            var border = obj as BorderRecord;
             if (border == null) return false;
             if (left.Equals(border.Left))
                 if (top.Equals(border.Top) && right.Equals(border.Right) && bottom.Equals(border.Bottom) &&

@@ -1,12 +1,12 @@
 using GrapeCity.SpreadBuilder.Style;
 
-namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
+namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
     /// <summary>
     /// Compared by value on back colour, fore colour and pattern, so identical fills match.
     /// GetHashCode uses the same three fields.
     /// </summary>
-    internal sealed class CellFill : FillBase
+    internal sealed class PatternFill : FillRecord
     {
         private ushort backColor;
         private ushort foreColor;
@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
 
         public override bool Equals(object obj)
         {
-            var pattern = obj as CellFill;
+            var pattern = obj as PatternFill;
             if (pattern == null) return false;
             if (backColor == pattern.BackColor)
                 if (foreColor == pattern.ForeColor)

@@ -1,23 +1,23 @@
 using System;
 
-namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
+namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
-    internal class ColorUtils
+    internal class ColorChannels
     {
         /// <summary>
         /// Matches the length of biff8ColorPalette, which has 56 entries.
         /// </summary>
         public const int STDCOLOR_COUNT = 56;
 
-        public static readonly BiffColor BIFFCOLOR_BLACK = (uint)0;
+        public static readonly PaletteColor BIFFCOLOR_BLACK = (uint)0;
 
-        public static readonly BiffColor BIFFCOLOR_WHITE = (uint)16777215;
+        public static readonly PaletteColor BIFFCOLOR_WHITE = (uint)16777215;
 
         /// <summary>
         /// Each entry holds red in bits 0-7, green in 8-15 and blue in 16-23, as the Get*Value
         /// helpers read them. Some values appear twice.
         /// </summary>
-        public static readonly BiffColor[] biff8ColorPalette = new BiffColor[]
+        public static readonly PaletteColor[] biff8ColorPalette = new PaletteColor[]
         {
             (uint)0,
             (uint)16777215,
@@ -77,19 +77,19 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
             (uint)3355443
         };
 
-        public static byte GetRValue(BiffColor rgb)
+        public static byte GetRValue(PaletteColor rgb)
         {
             return (byte)(rgb.val);
         }
 
-        public static byte GetGValue(BiffColor rgb)
+        public static byte GetGValue(PaletteColor rgb)
         {
             // The short cast keeps the low 16 bits and the shift then leaves green, e.g.
             // 0x00FF8000 gives 0x80.
             return (byte)(((short)rgb.val) >> 8);
         }
 
-        public static byte GetBValue(BiffColor rgb)
+        public static byte GetBValue(PaletteColor rgb)
         {
             // The byte cast drops any bits above 23.
             return (byte)(rgb.val >> 16);
@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
         /// Hue, lightness and saturation on a 0-240 scale. Pure red (255, 0, 0) gives H 0, L 120, S
         /// 240.
         /// </summary>
-        public static void GetHLSFromRGB(BiffColor color, ref byte H, ref byte L, ref byte S)
+        public static void GetHLSFromRGB(PaletteColor color, ref byte H, ref byte L, ref byte S)
         {
             short R, G, B;                  //Declare variables for color values
             byte cMax, cMin;                //Max and Min RGB values
@@ -179,7 +179,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
             }
         }
 
-        public static void GetLabFromRGB(BiffColor color, ref double L, ref double A, ref double B)
+        public static void GetLabFromRGB(PaletteColor color, ref double L, ref double A, ref double B)
         {
             /*
             ' Convert RGB to Lab
@@ -244,7 +244,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
         /// Euclidean distance between the given Lab values and those of color1; it is 0 when they
         /// match. The target comes in already converted, so it is not recomputed on each call.
         /// </summary>
-        public static double ColorDifference(double lab_L, double lab_A, double lab_B, BiffColor color1)
+        public static double ColorDifference(double lab_L, double lab_A, double lab_B, PaletteColor color1)
         {
             double L1 = 0, A1 = 0, B1 = 0;
             GetLabFromRGB(color1, ref L1, ref A1, ref B1);

@@ -1,11 +1,11 @@
-namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
+namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
     /// <summary>
     /// Holds no state; it only gives fill kinds a shared base type.
     /// </summary>
-    internal abstract class FillBase
+    internal abstract class FillRecord
     {
-        protected FillBase()
+        protected FillRecord()
         {
         }
     }

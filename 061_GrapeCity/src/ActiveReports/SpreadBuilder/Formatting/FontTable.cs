@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.SpreadBuilder.Style;
 
-namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
+namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
     /// <summary>
     /// Font records addressed by index. After Init, entries are only appended, so a handed-out
@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
         /// <summary>
         /// Capacity 6 matches the six defaults Init creates.
         /// </summary>
-        private List<FontRecord> fonts = new List<FontRecord>(6);
+        private List<FontDefinition> fonts = new List<FontDefinition>(6);
 
         public FontTable()
         {
@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
             // Twentieths of a point, as GetHeight reads it: 200 is 10 points.
             ushort defaultFontSize = 200;
 
-            FontRecord fontRecord = new FontRecord
+            FontDefinition fontRecord = new FontDefinition
             {
                 underlineStyle = (byte)FontUnderlineStyles.Underline_None,
                 bShadow = false,
@@ -52,7 +52,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
 
             // Entries 1-3 and 5 equal entry 0, and FindFont stops at the first match, so a lookup
             // of this font always yields 0.
-            fontRecord = new FontRecord
+            fontRecord = new FontDefinition
             {
                 underlineStyle = (byte)FontUnderlineStyles.Underline_None,
                 bShadow = false,
@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
 
             fonts.Insert(1, fontRecord);
 
-            fontRecord = new FontRecord
+            fontRecord = new FontDefinition
             {
                 underlineStyle = (byte)FontUnderlineStyles.Underline_None,
                 bShadow = false,
@@ -80,7 +80,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
 
             fonts.Insert(2, fontRecord);
 
-            fontRecord = new FontRecord
+            fontRecord = new FontDefinition
             {
                 underlineStyle = (byte)FontUnderlineStyles.Underline_None,
                 bShadow = false,
@@ -95,7 +95,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
             fonts.Insert(3, fontRecord);
 
             //Create an empty font just so that the font index bump up by one.
-            fontRecord = new FontRecord
+            fontRecord = new FontDefinition
             {
                 underlineStyle = (byte)FontUnderlineStyles.Underline_None,
                 bShadow = false,
@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
             // font with exactly that name.
             fonts.Insert(4, fontRecord);
 
-            fontRecord = new FontRecord
+            fontRecord = new FontDefinition
             {
                 underlineStyle = (byte)FontUnderlineStyles.Underline_None,
                 bShadow = false,
@@ -129,7 +129,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
         /// <summary>
         /// Returns the live list, not a copy. Entries added through it bypass the duplicate check.
         /// </summary>
-        internal List<FontRecord> Fonts
+        internal List<FontDefinition> Fonts
         {
             get
             {
@@ -186,7 +186,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
         /// <summary>
         /// The stored record is a clone, so later changes to fontToFind do not alter the table.
         /// </summary>
-        private ushort FindOrAddFont(FontRecord fontToFind)
+        private ushort FindOrAddFont(FontDefinition fontToFind)
         {
             var tempIndex = FindFont(fontToFind);
             if (tempIndex != -1)
@@ -282,7 +282,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
         /// </summary>
         internal ushort WithHeight(ushort fontIndex, double size)
         {
-            FontRecord fontToFind;
+            FontDefinition fontToFind;
             int tempSize = (int)(size / 0.05);
 
             fontToFind = fonts[fontIndex];
@@ -327,7 +327,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
         /// <summary>
         /// A linear scan that returns the first equal entry, or -1 when none matches.
         /// </summary>
-        private int FindFont(FontRecord tempFont)
+        private int FindFont(FontDefinition tempFont)
         {
             ushort i;
 
@@ -353,7 +353,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
     /// <summary>
     /// lfFaceName must not be null, because Equals and GetHashCode both call methods on it.
     /// </summary>
-    internal class FontRecord
+    internal class FontDefinition
     {
         public byte underlineStyle;
         public bool bShadow, bOutline;
@@ -370,9 +370,9 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
         /// Copies every field. Strings cannot change, so sharing the face name needs no deeper
         /// copy.
         /// </summary>
-        public FontRecord Clone()
+        public FontDefinition Clone()
         {
-            FontRecord cloneFont = new FontRecord
+            FontDefinition cloneFont = new FontDefinition
             {
                 underlineStyle = this.underlineStyle,
                 bShadow = this.bShadow,
@@ -392,14 +392,14 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
 
         public override bool Equals(Object obj)
         {
-            return this.Equals(obj as FontRecord);
+            return this.Equals(obj as FontDefinition);
         }
 
         /// <summary>
         /// Uses "is object" instead of == null so the check does not call this operator again. Two
         /// nulls are equal.
         /// </summary>
-        public static bool operator ==(FontRecord valA, FontRecord valB)
+        public static bool operator ==(FontDefinition valA, FontDefinition valB)
         {
             if (valA is object)
                 return valA.Equals(valB);
@@ -408,7 +408,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
             return true;
         }
 
-        public static bool operator !=(FontRecord valA, FontRecord valB)
+        public static bool operator !=(FontDefinition valA, FontDefinition valB)
         {
             return !(valA == valB);
         }
@@ -427,7 +427,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
                    lfStrikeOut.GetHashCode();
         }
 
-        public bool Equals(FontRecord other)
+        public bool Equals(FontDefinition other)
         {
             // other == null goes through the overloaded operator, which yields true for a null
             // other.

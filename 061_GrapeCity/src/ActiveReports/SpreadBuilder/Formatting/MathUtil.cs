@@ -1,7 +1,7 @@
 using System;
 
 
-namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
+namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
     internal class MathUtil
     {

@@ -1,11 +1,11 @@
 using System.Collections.Generic;
 
-namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
+namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
     /// <summary>
     /// Parallel lists: formatStrings[i] has the id ids[i], so both must always change together.
     /// </summary>
-    internal class NumberFormatTable
+    internal class FormatRecordCollection
     {
         /// <summary>
         /// Must equal the number of formats Init seeds, because Add derives new ids from it.
@@ -15,7 +15,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Formatting
         private List<string> formatStrings = new List<string>(10);
         private List<ushort> ids = new List<ushort>(10);
 
-        public NumberFormatTable()
+        public FormatRecordCollection()
         {
         }
 

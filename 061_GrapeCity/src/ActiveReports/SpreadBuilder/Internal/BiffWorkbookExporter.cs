@@ -912,8 +912,8 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                 qr.grbit |= 0x20;
             }
             qr.cch = (byte) src.lfFaceName.Length;
-            qr.sss = (Style.BiffFont_ScriptStyles) src.superSubscript;
-            qr.uls = (Style.BiffFont_UnderlineStyles) src.underlineStyle;
+            qr.sss = (GrapeCity.SpreadBuilder.Style.BiffFont_ScriptStyles) src.superSubscript;
+            qr.uls = (GrapeCity.SpreadBuilder.Style.BiffFont_UnderlineStyles) src.underlineStyle;
             qr.rgch_FontName = src.lfFaceName;
             qr.bls = src.lfWeight;
             qr.reserved = 0;
@@ -1034,13 +1034,13 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             WindowRecord pWnd2 = curSheet.Window2;
             if (curSheet.DisplayGridLines)
             {
-                pWnd2.flags |= Window2Flags.DisplayGrid;
+                pWnd2.options |= Window2Flags.DisplayGrid;
             }
             else
             {
                 // Clearing the gridline flag is done by masking with every other flag, which
                 // leaves only DisplayGrid off.
-                pWnd2.flags &= 
+                pWnd2.options &= 
                     Window2Flags.DisplayFormula | 
                     Window2Flags.DisplayRowColHeaders | 
                     Window2Flags.FreezePanes | 
@@ -1056,12 +1056,12 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             // The flags are saved back, so the sheet's Window2 keeps the gridline state that was
             // written.
             curSheet.Window2 = pWnd2;
-            writer.Write((ushort) pWnd2.flags);
-            writer.Write(pWnd2.topRow);
-            writer.Write(pWnd2.leftColumn);
-            writer.Write((uint) pWnd2.headerColor);
-            writer.Write(pWnd2.pageBreakZoom);
-            writer.Write(pWnd2.normalZoom);
+            writer.Write((ushort) pWnd2.options);
+            writer.Write(pWnd2.rwTop);
+            writer.Write(pWnd2.colLeft);
+            writer.Write((uint) pWnd2.rgbHdr);
+            writer.Write(pWnd2.wScaleSLV);
+            writer.Write(pWnd2.wScaleNormal);
             writer.Write((uint) pWnd2.reserved);
             this.RSwriteBiff8Hyperlinks(writer, curSheet);
             if ((curSheet.FixedMergedCells != null) && (curSheet.FixedMergedCells.Count > 0))
@@ -2536,39 +2536,39 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             msofbh.fbt = 0xf00b;
             this.RSwriteMsofbh(optWriter, msofbh);
             OptProperty option = new OptProperty();
-            if (image.cropTop != 0f)
+            if (image.cropFromTop != 0f)
             {
                 option.pid = 0x100;
                 option.fBid = false;
                 option.fComplex = false;
-                option.op = BitConverter.ToUInt32(SheetConversions.ToFixedPointBytes(image.cropTop), 0);
+                option.op = BitConverter.ToUInt32(SheetConversions.ToFixedPointBytes(image.cropFromTop), 0);
                 this.write_sp_opts_to(optWriter, option);
                 propertyCount++;
             }
-            if (image.cropBottom != 0f)
+            if (image.cropFromBottom != 0f)
             {
                 option.pid = 0x101;
                 option.fBid = false;
                 option.fComplex = false;
-                option.op = BitConverter.ToUInt32(SheetConversions.ToFixedPointBytes(image.cropBottom), 0);
+                option.op = BitConverter.ToUInt32(SheetConversions.ToFixedPointBytes(image.cropFromBottom), 0);
                 this.write_sp_opts_to(optWriter, option);
                 propertyCount++;
             }
-            if (image.cropLeft != 0f)
+            if (image.cropFromLeft != 0f)
             {
                 option.pid = 0x102;
                 option.fBid = false;
                 option.fComplex = false;
-                option.op = BitConverter.ToUInt32(SheetConversions.ToFixedPointBytes(image.cropLeft), 0);
+                option.op = BitConverter.ToUInt32(SheetConversions.ToFixedPointBytes(image.cropFromLeft), 0);
                 this.write_sp_opts_to(optWriter, option);
                 propertyCount++;
             }
-            if (image.cropRight != 0f)
+            if (image.cropFromRight != 0f)
             {
                 option.pid = 0x103;
                 option.fBid = false;
                 option.fComplex = false;
-                option.op = BitConverter.ToUInt32(SheetConversions.ToFixedPointBytes(image.cropRight), 0);
+                option.op = BitConverter.ToUInt32(SheetConversions.ToFixedPointBytes(image.cropFromRight), 0);
                 this.write_sp_opts_to(optWriter, option);
                 propertyCount++;
             }
@@ -2608,7 +2608,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                 this.write_sp_opts_to(optWriter, option);
                 propertyCount++;
             }
-            if (image.lineWeight > 0)
+            if (image.lineWidth > 0)
             {
                 option.pid = 0x1c0;
                 option.fBid = false;
@@ -2627,7 +2627,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                 option.fComplex = false;
                 // The line width in pixels at 96 per inch becomes EMUs at 914400 per inch: 1px is
                 // 9525.
-                option.op = (uint) ((image.lineWeight / 96f) * 914400f);
+                option.op = (uint) ((image.lineWidth / 96f) * 914400f);
                 this.write_sp_opts_to(optWriter, option);
                 propertyCount++;
                 option.pid = 0x1ce;

@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
         uint s2 = 0;
         var buf = new byte[BuffSize];
 
-        var bytesRead = inStream.Read(buffer: buf, offset: 0, count: buf.Length);
+        var bytesRead = inStream.Read(buf, 0, buf.Length);
 
         while (bytesRead != 0)
         {
@@ -56,9 +56,9 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             s2 = (s1 + s2)%ModAdler;
           }
 
-          zippedStream.Write(buffer: buf, offset: 0, count: bytesRead);
+          zippedStream.Write(buf, 0, bytesRead);
 
-          bytesRead = inStream.Read(buffer: buf, offset: 0, count: buf.Length);
+          bytesRead = inStream.Read(buf, 0, buf.Length);
         }
 
         adler32 = (s2 << 16) + s1;
@@ -86,12 +86,12 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
       {
         var buf = new byte[BuffSize];
 
-        var bytesRead = deCompressionStream.Read(buffer: buf, offset: 0, count: buf.Length);
+        var bytesRead = deCompressionStream.Read(buf, 0, buf.Length);
 
         while (bytesRead != 0)
         {
-          outStream.Write(buffer: buf, offset: 0, count: bytesRead);
-          bytesRead = deCompressionStream.Read(buffer: buf, offset: 0, count: buf.Length);
+          outStream.Write(buf, 0, bytesRead);
+          bytesRead = deCompressionStream.Read(buf, 0, buf.Length);
         }
       }
 

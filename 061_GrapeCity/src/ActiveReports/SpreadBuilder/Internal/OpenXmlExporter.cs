@@ -500,7 +500,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 		private void WriteFonts(Stylesheet styleSheet, FontTable fc)
 		{
 
-			var ic = fc.bbo.Count;
+			var ic = fc.Fonts.Count;
 			Fonts fonts = new Fonts();
 			styleSheet.Fonts = fonts;
 			// The fonts list must have at least one entry, so an empty table writes one empty
@@ -513,7 +513,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 			}
 			fonts.Count = new UInt32Value((uint)ic);
 			var font = fonts.AppendChild<Font>(new Font());
-			FontDefinition fr = fc.bbo[0];
+			FontDefinition fr = fc.Fonts[0];
 			// A weight of 700 is written as bold. Any other weight on the base font writes no bold
 			// element.
 			if (fr.lfWeight.Equals(((ushort)(700))))
@@ -559,7 +559,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 			for (var i = 1; i < ic; i++)
 			{
 				Font r = fonts.AppendChild<Font>(new Font());
-				FontDefinition cfr = fc.bbo[i];
+				FontDefinition cfr = fc.Fonts[i];
 				if (!cfr.lfWeight.Equals(fr.lfWeight))
 				{
 					r.Bold = new Bold();
@@ -1426,8 +1426,8 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 				FromMarker = GetFromMarker(sheet, image),
 				Extent = new DocumentFormat.OpenXml.Drawing.Spreadsheet.Extent()
 				{
-					Cx = (long)SheetConversions.PixelsIntToEmus(image.auh),
-					Cy = (long)SheetConversions.PixelsIntToEmus(image.aui)
+					Cx = (long)SheetConversions.PixelsIntToEmus(image.displayWidth),
+					Cy = (long)SheetConversions.PixelsIntToEmus(image.displayHeight)
 				}
 			};
 		}
@@ -1476,7 +1476,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
         private void WriteLineColor(DocumentFormat.OpenXml.Drawing.Spreadsheet.ShapeProperties shapeProperties, ObjectImage image)
         {
             // A line width of zero or less means the image has no outline.
-            if (image.aug <= 0)
+            if (image.lineWidth <= 0)
             {
                 return;
             }
@@ -1484,7 +1484,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             var lineColor = GetColor(image.linecolorindex);
 
             var outline1 = new DocumentFormat.OpenXml.Drawing.Outline();
-            outline1.Width = (int)SheetConversions.PixelsIntToEmus(image.aug);
+            outline1.Width = (int)SheetConversions.PixelsIntToEmus(image.lineWidth);
             var outline = outline1;
             var solidFill = new DocumentFormat.OpenXml.Drawing.SolidFill();
             var rgbColorModelHex = new DocumentFormat.OpenXml.Drawing.RgbColorModelHex
@@ -1532,26 +1532,26 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 		/// <param name="image">image to crop</param>
 		private void WriteCropRectangle(DocumentFormat.OpenXml.Drawing.Spreadsheet.BlipFill blipFill, ObjectImage image)
 		{
-			if (image.auc != 0 || image.auf != 0 || image.aud != 0 || image.aue != 0)
+			if (image.cropFromTop != 0 || image.cropFromBottom != 0 || image.cropFromLeft != 0 || image.cropFromRight != 0)
 			{
 				var sourceRectangle = new DocumentFormat.OpenXml.Drawing.SourceRectangle();
-				if (image.auc != 0)
+				if (image.cropFromTop != 0)
 				{
 					// The crop fractions become thousandths of a percent. For example, 0.25 gives
 					// 25000.
-					sourceRectangle.Top = (int)(image.auc * 100000);
+					sourceRectangle.Top = (int)(image.cropFromTop * 100000);
 				}
-				if (image.auf != 0)
+				if (image.cropFromBottom != 0)
 				{
-					sourceRectangle.Bottom = (int)(image.auf * 100000);
+					sourceRectangle.Bottom = (int)(image.cropFromBottom * 100000);
 				}
-				if (image.aud != 0)
+				if (image.cropFromLeft != 0)
 				{
-					sourceRectangle.Left = (int)(image.aud * 100000);
+					sourceRectangle.Left = (int)(image.cropFromLeft * 100000);
 				}
-				if (image.aue != 0)
+				if (image.cropFromRight != 0)
 				{
-					sourceRectangle.Right = (int)(image.aue * 100000);
+					sourceRectangle.Right = (int)(image.cropFromRight * 100000);
 				}
 				blipFill.SourceRectangle = sourceRectangle;
 			}

@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
       input1.CopyTo(array: mergedSaltAndPassword, index: 0);
       input2.CopyTo(array: mergedSaltAndPassword, index: input1.Length);
 
-      return sha.ComputeHash(buffer: mergedSaltAndPassword);
+      return sha.ComputeHash(mergedSaltAndPassword);
     }
 
     #endregion
@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
       for (var i = 0; i < buffer1.Length; i++) buffer1[i] = 0x36;
 
       for (var i = 0; i < h.Length; i++) buffer1[i] = (byte) (buffer1[i] ^ h[i]);
-      h = sha.ComputeHash(buffer: buffer1);
+      h = sha.ComputeHash(buffer1);
 
       var encryptionKey = new byte[16];
       Array.Copy(sourceArray: h, destinationArray: encryptionKey, length: 16);
@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
         var encryptor = Cryptor.CreateEncryptor();
 
         var verifier = GenerateRandomBytes(length: 16);
-        var hashOfVerifier = sha.ComputeHash(buffer: verifier);
+        var hashOfVerifier = sha.ComputeHash(verifier);
         var encryptedVerifierHashBuffer = new byte[32];
         Array.Copy(sourceArray: hashOfVerifier, destinationArray: encryptedVerifierHashBuffer, length: 20);
         encryptedVerifier = encryptor.TransformFinalBlock(inputBuffer: verifier, inputOffset: 0, inputCount: verifier.Length);

@@ -84,7 +84,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                 foreach (StreamEntry item in streams)
                 {
                     item.Value.Position = 0;
-                    directory.CreateDocument(item.Key, int.MaxValue);
+                    directory.CreateDocument(item.Key, item.Value);
                 }
                 streams.Clear();
             }

@@ -1,0 +1,13 @@
+namespace GrapeCity.SpreadBuilder.Cells
+{
+    /// <summary>
+    /// Kind of BIFF cell record a cell is written as.
+    /// </summary>
+    public enum CellTypes
+    {
+        Blank,
+        Number,
+        Label,
+        BoolErr
+    }
+}

@@ -1,0 +1,28 @@
+namespace GrapeCity.SpreadBuilder.Style
+{
+    /// <summary>
+    /// Cell fill pattern; the values are the BIFF8 XF fill pattern codes (0 to 18).
+    /// </summary>
+    public enum PatternType : byte
+    {
+        None = 0,
+        Solid = 1,
+        MediumGray = 2,
+        DarkGray = 3,
+        LightGray = 4,
+        DarkHorizontal = 5,
+        DarkVertical = 6,
+        DarkDown = 7,
+        DarkUp = 8,
+        DarkGrid = 9,
+        DarkTrellis = 10,
+        LightHorizontal = 11,
+        LightVertical = 12,
+        LightDown = 13,
+        LightUp = 14,
+        LightGrid = 15,
+        LightTrellis = 16,
+        Gray125 = 17,
+        Gray0625 = 18
+    }
+}

@@ -1,0 +1,14 @@
+namespace GrapeCity.SpreadBuilder
+{
+    /// <summary>
+    /// One border of a cell.
+    /// </summary>
+    internal enum WhichBorder
+    {
+        Left,
+        Right,
+        Top,
+        Bottom,
+        Diagonal
+    }
+}
