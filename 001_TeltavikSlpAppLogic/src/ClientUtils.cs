@@ -200,6 +200,31 @@ namespace Teltavik.Slp.SlpClientTools
 		}
 
 		/// <summary>
+		/// The menu's host import: asks for the host file and runs the customer's host importer on
+		/// it, as the scheduled host import does, with the record updates shown on progress.
+		/// </summary>
+		public static void DoHostImport(SlpClient slpClient, ImportProgressShow progress)
+		{
+			string sFilePath;
+			using (OpenFileDialog openFileDialog = new OpenFileDialog())
+			{
+				if (openFileDialog.ShowDialog() != DialogResult.OK)
+				{
+					return;
+				}
+				sFilePath = openFileDialog.FileName;
+			}
+			string sCustCode = theApp.theSetup.m_GeneralSettings.m_sCustomerCode.ToUpper().Trim();
+			SlpErrCode nErrCode = Scheduler.RunHostImport(slpClient, sCustCode, sFilePath, progress);
+			if (nErrCode != SlpErrCode.OK)
+			{
+				ShowErrorMessage(nErrCode, sFilePath);
+				return;
+			}
+			MessageBox.Show(ResourceManage.GetString("Process Completed."), theApp.sSoftName);
+		}
+
+		/// <summary>
 		/// Reads a file of the server's folders into memory; null when it is missing or unreadable.
 		/// </summary>
 		public static MemoryStream GetStreamDataInServer(string sFilePath)

@@ -1633,15 +1633,44 @@ namespace Teltavik.Slp.AppLogic
                 }
 
             }
+            else
+            {
+                return RunHostImport(slpClient, sCustCode, ((SlpSetupHostImport)item.m_Operation).m_sFilePath, null);
+            }
+
+            return nErrCode;
+
+        }
+
+        /// <summary>
+        /// Runs the host importer of a customer code on one file, showing the record updates on
+        /// progress when it is given (the menu's Import Host Data) or none (the schedule). An
+        /// unknown customer code is not supported. ZALVIMEX imports the file as it is: the schedule
+        /// handles its daily file and batch itself.
+        /// </summary>
+        internal static SlpErrCode RunHostImport(SlpClient slpClient, string sCustCode, string sFilePath, ImportProgressShow progress)
+        {
+            SlpErrCode nErrCode;
+            int reqId = 0;
+            if (sCustCode == "ZALVIMEX")
+            {
+                HostImpZalviMex hostImp = new HostImpZalviMex();
+                hostImp.m_SlpClient = slpClient;
+                hostImp.m_ImportSettings = new SlpSetupImport();
+                hostImp.m_ImportSettings.m_sFilePath = sFilePath;
+                ArrayList aReceiveScaleIds;
+                ArrayList aSendScaleIds;
+                nErrCode = hostImp.DoImport(out reqId, progress, false, out aReceiveScaleIds, out aSendScaleIds);
+            }
             else if (sCustCode == "JALVAVIA")
             {
                 HostImpJalvavia hostImp = new HostImpJalvavia();
                 hostImp.m_SlpClient = slpClient;
                 hostImp.m_ImportSettings = new SlpSetupImport();
-                hostImp.m_ImportSettings.m_sFilePath = ((SlpSetupHostImport)item.m_Operation).m_sFilePath;
+                hostImp.m_ImportSettings.m_sFilePath = sFilePath;
                 ArrayList aReceiveScaleIds;
                 ArrayList aSendScaleIds;
-                nErrCode = hostImp.DoImport(out reqId, null, false, out aReceiveScaleIds, out aSendScaleIds);
+                nErrCode = hostImp.DoImport(out reqId, progress, false, out aReceiveScaleIds, out aSendScaleIds);
 
             }
             else if (sCustCode == "GALVENEX")
@@ -1649,10 +1678,10 @@ namespace Teltavik.Slp.AppLogic
                 HostImpGalveNex hostImp = new HostImpGalveNex();
                 hostImp.m_SlpClient = slpClient;
                 hostImp.m_ImportSettings = new SlpSetupImport();
-                hostImp.m_ImportSettings.m_sFilePath = ((SlpSetupHostImport)item.m_Operation).m_sFilePath;
+                hostImp.m_ImportSettings.m_sFilePath = sFilePath;
                 ArrayList aReceiveScaleIds;
                 ArrayList aSendScaleIds;
-                nErrCode = hostImp.DoImport(out reqId, null, false, out aReceiveScaleIds, out aSendScaleIds);
+                nErrCode = hostImp.DoImport(out reqId, progress, false, out aReceiveScaleIds, out aSendScaleIds);
 
             }
             else if(sCustCode=="CARREASIAGOLD")
@@ -1661,10 +1690,10 @@ namespace Teltavik.Slp.AppLogic
                     HostImpGold hostImp = new HostImpGold();
                     hostImp.m_SlpClient = slpClient;
                     hostImp.m_ImportSettings = new SlpSetupImport();
-                    hostImp.m_ImportSettings.m_sFilePath = ((SlpSetupHostImport)item.m_Operation).m_sFilePath;
+                    hostImp.m_ImportSettings.m_sFilePath = sFilePath;
                     ArrayList aReceiveScaleIds;
                     ArrayList aSendScaleIds;
-                    nErrCode = hostImp.DoImport(out reqId, null, false, out aReceiveScaleIds, out aSendScaleIds);
+                    nErrCode = hostImp.DoImport(out reqId, progress, false, out aReceiveScaleIds, out aSendScaleIds);
                 
             }
             else if (sCustCode == "JMBDCAR")
@@ -1673,10 +1702,10 @@ namespace Teltavik.Slp.AppLogic
                 HostImpArgentinaRenbenex hostImp = new HostImpArgentinaRenbenex();
                 hostImp.m_SlpClient = slpClient;
                 hostImp.m_ImportSettings = new SlpSetupImport();
-                hostImp.m_ImportSettings.m_sFilePath = ((SlpSetupHostImport)item.m_Operation).m_sFilePath;
+                hostImp.m_ImportSettings.m_sFilePath = sFilePath;
                 ArrayList aReceiveScaleIds;
                 ArrayList aSendScaleIds;
-                nErrCode = hostImp.DoImport(out reqId, null, false, out aReceiveScaleIds, out aSendScaleIds);
+                nErrCode = hostImp.DoImport(out reqId, progress, false, out aReceiveScaleIds, out aSendScaleIds);
 
             }
             else if (sCustCode == "CRRFRAR")
@@ -1685,30 +1714,30 @@ namespace Teltavik.Slp.AppLogic
                 HostImpArgentinaPelsanix hostImp = new HostImpArgentinaPelsanix();
                 hostImp.m_SlpClient = slpClient;
                 hostImp.m_ImportSettings = new SlpSetupImport();
-                hostImp.m_ImportSettings.m_sFilePath = ((SlpSetupHostImport)item.m_Operation).m_sFilePath;
+                hostImp.m_ImportSettings.m_sFilePath = sFilePath;
                 ArrayList aReceiveScaleIds;
                 ArrayList aSendScaleIds;
-                nErrCode = hostImp.DoImport(out reqId, null, false, out aReceiveScaleIds, out aSendScaleIds);
+                nErrCode = hostImp.DoImport(out reqId, progress, false, out aReceiveScaleIds, out aSendScaleIds);
             }
             else if (sCustCode == "SCALEDTA")
             {
                 HostImpZentaViaDta hostImp = new HostImpZentaViaDta();
                 hostImp.m_SlpClient = slpClient;
                 hostImp.m_ImportSettings = new SlpSetupImport();
-                hostImp.m_ImportSettings.m_sFilePath = ((SlpSetupHostImport)item.m_Operation).m_sFilePath;
+                hostImp.m_ImportSettings.m_sFilePath = sFilePath;
                 ArrayList aReceiveScaleIds;
                 ArrayList aSendScaleIds;
-                nErrCode = hostImp.DoImport(out reqId, null, false, out aReceiveScaleIds, out aSendScaleIds);
+                nErrCode = hostImp.DoImport(out reqId, progress, false, out aReceiveScaleIds, out aSendScaleIds);
             }
             else if (sCustCode == "SCALEDTA_LATVIA")
             {
                 HostImpZentaViaDtaLatvia hostImp = new HostImpZentaViaDtaLatvia();
                 hostImp.m_SlpClient = slpClient;
                 hostImp.m_ImportSettings = new SlpSetupImport();
-                hostImp.m_ImportSettings.m_sFilePath = ((SlpSetupHostImport)item.m_Operation).m_sFilePath;
+                hostImp.m_ImportSettings.m_sFilePath = sFilePath;
                 ArrayList aReceiveScaleIds;
                 ArrayList aSendScaleIds;
-                nErrCode = hostImp.DoImport(out reqId, null, false, out aReceiveScaleIds, out aSendScaleIds);
+                nErrCode = hostImp.DoImport(out reqId, progress, false, out aReceiveScaleIds, out aSendScaleIds);
             }
             else if (sCustCode == "PNGDCPT")
             {
@@ -1716,10 +1745,10 @@ namespace Teltavik.Slp.AppLogic
                 HostImpAltaRel hostImp = new HostImpAltaRel();
                 hostImp.m_SlpClient = slpClient;
                 hostImp.m_ImportSettings = new SlpSetupImport();
-                hostImp.m_ImportSettings.m_sFilePath = ((SlpSetupHostImport)item.m_Operation).m_sFilePath;
+                hostImp.m_ImportSettings.m_sFilePath = sFilePath;
                 ArrayList aReceiveScaleIds;
                 ArrayList aSendScaleIds;
-                nErrCode = hostImp.DoImport(out reqId, null, false, out aReceiveScaleIds, out aSendScaleIds);
+                nErrCode = hostImp.DoImport(out reqId, progress, false, out aReceiveScaleIds, out aSendScaleIds);
 
 
             }
@@ -1729,10 +1758,10 @@ namespace Teltavik.Slp.AppLogic
                 HostImpSurefire hostImp = new HostImpSurefire();
                 hostImp.m_SlpClient = slpClient;
                 hostImp.m_ImportSettings = new SlpSetupImport();
-                hostImp.m_ImportSettings.m_sFilePath = ((SlpSetupHostImport)item.m_Operation).m_sFilePath;
+                hostImp.m_ImportSettings.m_sFilePath = sFilePath;
                 ArrayList aReceiveScaleIds;
                 ArrayList aSendScaleIds;
-                nErrCode = hostImp.DoImport(out reqId, null, false, out aReceiveScaleIds, out aSendScaleIds);
+                nErrCode = hostImp.DoImport(out reqId, progress, false, out aReceiveScaleIds, out aSendScaleIds);
 
             }
             else if (sCustCode == "CYVOZA")
@@ -1741,10 +1770,10 @@ namespace Teltavik.Slp.AppLogic
                 HostImpCyvoZa hostImp = new HostImpCyvoZa();
                 hostImp.m_SlpClient = slpClient;
                 hostImp.m_ImportSettings = new SlpSetupImport();
-                hostImp.m_ImportSettings.m_sFilePath = ((SlpSetupHostImport)item.m_Operation).m_sFilePath;
+                hostImp.m_ImportSettings.m_sFilePath = sFilePath;
                 ArrayList aReceiveScaleIds;
                 ArrayList aSendScaleIds;
-                nErrCode = hostImp.DoImport(out reqId, null, false, out aReceiveScaleIds, out aSendScaleIds);
+                nErrCode = hostImp.DoImport(out reqId, progress, false, out aReceiveScaleIds, out aSendScaleIds);
             }
             else if (sCustCode == "CALDATIX")
             {
@@ -1752,10 +1781,10 @@ namespace Teltavik.Slp.AppLogic
                 HostImpCaldaTix hostImp = new HostImpCaldaTix();
                 hostImp.m_SlpClient = slpClient;
                 hostImp.m_ImportSettings = new SlpSetupImport();
-                hostImp.m_ImportSettings.m_sFilePath = ((SlpSetupHostImport)item.m_Operation).m_sFilePath;
+                hostImp.m_ImportSettings.m_sFilePath = sFilePath;
                 ArrayList aReceiveScaleIds;
                 ArrayList aSendScaleIds;
-                nErrCode = hostImp.DoImport(out reqId, null, false, out aReceiveScaleIds, out aSendScaleIds);
+                nErrCode = hostImp.DoImport(out reqId, progress, false, out aReceiveScaleIds, out aSendScaleIds);
             }
             else if (sCustCode == "AVEIOENT")
             {
@@ -1763,10 +1792,10 @@ namespace Teltavik.Slp.AppLogic
                 HostImpQuaraLia hostImp = new HostImpQuaraLia();
                 hostImp.m_SlpClient = slpClient;
                 hostImp.m_ImportSettings = new SlpSetupImport();
-                hostImp.m_ImportSettings.m_sFilePath = ((SlpSetupHostImport)item.m_Operation).m_sFilePath;
+                hostImp.m_ImportSettings.m_sFilePath = sFilePath;
                 ArrayList aReceiveScaleIds;
                 ArrayList aSendScaleIds;
-                nErrCode = hostImp.DoImport(out reqId, null, false, out aReceiveScaleIds, out aSendScaleIds);
+                nErrCode = hostImp.DoImport(out reqId, progress, false, out aReceiveScaleIds, out aSendScaleIds);
 
             }
 

@@ -16,8 +16,11 @@ namespace SlpMain.Tests
 		[Fact]
 		public void StartEndsAtTheLicenceCheckAndClosesItsWindow()
 		{
-			// The client setup ships beside the program.
-			Assert.True(File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SlpMain.cfg")));
+			// The client setup ships beside the program. The start reads it at StartupPath, which in a
+			// test is the test host's: the shipped bytes are put there first.
+			byte[] shipped = File.ReadAllBytes(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SlpMain.cfg"));
+			string sSetupPath = Application.StartupPath + "\\" + "SlpMain.cfg";
+			File.WriteAllBytes(sSetupPath, shipped);
 
 			MainForm form = null;
 			Exception error = null;
@@ -45,7 +48,9 @@ namespace SlpMain.Tests
 			// The client setup check ran on SlpMain.cfg; the licence refused, so the program closed
 			// its window and ended, and the setup it loads after the licence (the standalone
 			// server's) was never read.
-			Assert.EndsWith("SlpMain.cfg", form.m_SlpClient.m_sSetupFile);
+			// The close saves the setup the check loaded, not the client defaults.
+			Assert.Equal(sSetupPath, form.m_SlpClient.m_sSetupFile);
+			Assert.Equal(shipped, File.ReadAllBytes(sSetupPath));
 			Assert.False(form.Visible);
 			Assert.Null(theApp.theSetup);
 		}
