@@ -88,7 +88,7 @@ namespace Teltavik.Slp.Utils
 
 		public static bool IsZalviMex
 		{
-			get { return Country == SlpCountryVersion.Mexico && IsCustomer("ZALVI"); }
+			get { return IsCustomer("ZALVIMEX"); }
 		}
 
 		public static bool IsSurefire
@@ -98,7 +98,7 @@ namespace Teltavik.Slp.Utils
 
 		public static bool IsCyvoZa
 		{
-			get { return Country == SlpCountryVersion.SouthAfrica && IsCustomer("CYVO"); }
+			get { return IsCustomer("CYVOZA"); }
 		}
 
 		public static bool IsIndonesiaRaltetro
@@ -118,33 +118,33 @@ namespace Teltavik.Slp.Utils
 
 		public static bool IsArPelsanix
 		{
-			get { return Country == SlpCountryVersion.Argentina && IsCustomer("PELSANIX"); }
+			get { return IsCustomer("CRRFRAR"); }
 		}
 
 		public static bool IsArRenbenex
 		{
-			get { return Country == SlpCountryVersion.Argentina && IsCustomer("RENBENEX"); }
+			get { return IsCustomer("JMBDCAR"); }
 		}
 
 		public static bool IsAltaRel
 		{
-			get { return IsCustomer("ALTAREL"); }
+			get { return IsCustomer("PNGDCPT"); }
 		}
 
 		public static bool IsQuaraLia
 		{
-			get { return IsCustomer("QUARALIA"); }
+			get { return IsCustomer("AVEIOENT"); }
 		}
 
 		public static bool IsZentaViaDta
 		{
-			get { return IsCustomer("ZENTAVIA"); }
+			get { return IsCustomer("SCALEDTA"); }
 		}
 
 		/// <summary>The ZentaVia customer in the Baltic version (Latvia).</summary>
 		public static bool IsZentaViaDtaLatvia
 		{
-			get { return Country == SlpCountryVersion.Baltic && IsCustomer("ZENTAVIA"); }
+			get { return IsCustomer("SCALEDTA_LATVIA"); }
 		}
 
 		public static bool IsCPSWHO
