@@ -82,7 +82,8 @@ namespace Teltavik.Slp.SlpClientTools
 
 		/// <summary>
 		/// Licence check. The licence server answers with the number of licences; every answer
-		/// other than a granted licence refuses the start.
+		/// other than a granted licence refuses the start, and the refusal is shown here: the
+		/// callers end the program without a message of their own.
 		/// </summary>
 		public static SlpErrCode CheckNewLicense(SlpClient slpClient, out int nNumLicenses)
 		{
@@ -94,6 +95,7 @@ namespace Teltavik.Slp.SlpClientTools
 			if (!SlpLicenseStore.RequestLicense(theApp.sSoftName, out nNumLicenses) || nNumLicenses <= 0)
 			{
 				nNumLicenses = 0;
+				ShowErrorMessage(SlpErrCode.OperationNotAllowed, ResourceManage.GetString("No license was granted for this program."));
 				return SlpErrCode.OperationNotAllowed;
 			}
 			return SlpErrCode.OK;

@@ -1,8 +1,13 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Teltavik.Slp.SlpApp;
+using Teltavik.Slp.Setup;
+using Teltavik.Slp.Utils;
 using Xunit;
 
 namespace SlpMain.Tests
@@ -24,12 +29,20 @@ namespace SlpMain.Tests
 
 			MainForm form = null;
 			Exception error = null;
+			List<string> shown = new List<string>();
 			Thread thread = new Thread(() =>
 			{
 				try
 				{
 					form = new MainForm();
-					Application.Run(form);
+					// The message boxes run their own loop on this thread; a timer of the thread
+					// records each one's text and closes it, as a user pressing OK would.
+					using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+					{
+						timer.Tick += (s, e) => CloseMessageBoxes(form, shown);
+						timer.Start();
+						Application.Run(form);
+					}
 				}
 				catch (Exception e)
 				{
@@ -40,10 +53,13 @@ namespace SlpMain.Tests
 			thread.IsBackground = true;
 			thread.Start();
 
-			// A message box (a failed setup check, an error) or the login dialog would hold the
-			// start: only the refused licence ends it by itself.
+			// The login dialog would hold the start: only the refused licence ends it by itself.
 			Assert.True(thread.Join(TimeSpan.FromSeconds(60)), "the start waits on a window");
 			Assert.Null(error);
+
+			// The licence check told the user of its refusal, once, and nothing else was shown.
+			string text = Assert.Single(shown);
+			Assert.StartsWith(SlpUtils.GetErrorMessage(SlpErrCode.OperationNotAllowed), text);
 
 			// The client setup check ran on SlpMain.cfg; the licence refused, so the program closed
 			// its window and ended, and the setup it loads after the licence (the standalone
@@ -53,6 +69,21 @@ namespace SlpMain.Tests
 			Assert.Equal(shipped, File.ReadAllBytes(sSetupPath));
 			Assert.False(form.Visible);
 			Assert.Null(theApp.theSetup);
+		}
+
+		// The program's message boxes are forms of Mono's WinForms, which keeps the text in the
+		// field msgbox_text.
+		private static void CloseMessageBoxes(Form main, List<string> shown)
+		{
+			foreach (Form f in new List<Form>(Application.OpenForms.Cast<Form>()))
+			{
+				FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
+				if (f != main && text != null && f.Visible)
+				{
+					shown.Add((string)text.GetValue(f));
+					f.Close();
+				}
+			}
 		}
 	}
 }
