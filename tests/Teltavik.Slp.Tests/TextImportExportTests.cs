@@ -1,0 +1,74 @@
+using System;
+using System.Collections;
+using System.IO;
+using Teltavik.Slp.AppLogic;
+using Teltavik.Slp.ScaleDb;
+using Teltavik.Slp.Setup;
+using Teltavik.Slp.SlpApp;
+using Xunit;
+
+// theApp is one server per process: its test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace Teltavik.Slp.Tests
+{
+	/// <summary>
+	/// A scheduled text import and export of PLUs as the server's Scheduler runs them: the server
+	/// started standalone on the shipped setup (its database on the SQL Server stand-in), a
+	/// server-side login, the database opened, TextImport.DoImport then TextExport.DoExport.
+	/// </summary>
+	public class TextImportExportTests : IClassFixture<SqlServerStandIn>, IDisposable
+	{
+		private readonly SqlServerStandIn m_server;
+
+		public TextImportExportTests(SqlServerStandIn server)
+		{
+			m_server = server;
+			theApp.m_sWorkDirectory = server.m_sWorkDirectory;
+			theApp.m_EventLog = new SlpEventLog();
+			SlpSetup setup = new SlpSetup();
+			Assert.True(setup.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Setup.ser")));
+			SlpDbDef dbDef = setup.m_dbSettings.GetSingleFileDbDef();
+			dbDef.m_sDataSource = server.m_sDataSource;
+			dbDef.m_sDbName = "SlpTextImport";
+			Assert.True(setup.Save(Path.Combine(server.m_sWorkDirectory, "Setup.ser")));
+			Assert.True(theApp.StartStandalone());
+			Assert.Equal(SlpErrCode.OK, theApp.theSetup.m_dbSettings.CreateDatabases());
+
+			// the data a setup offers follows its scales: one scale, added as the setup server
+			// does; and one price per PLU
+			theApp.theSetup.m_ScaleSettings.m_aScaleDefs.Add(new SlpScaleDef { m_nId = 1, m_sName = "Scale1", m_nModel = SlpScaleModel.UNI7, m_bIsEnabled = false });
+			theApp.theSetup.UpdateSupportedFunctions();
+			theApp.theSetup.m_GeneralSettings.m_aSettings.SetSetting((int)SlpSettingId.slpSinglePriceMaster, true);
+		}
+
+		public void Dispose()
+		{
+			theApp.Stop();
+		}
+
+		[Fact]
+		public void ImportedPlusExportAsTheyCameIn()
+		{
+			SlpClient client = new SlpClient();
+			Assert.Equal(SlpErrCode.OK, client.ServerSideLogin("Scheduler", null));
+			Assert.Equal(SlpErrCode.OK, client.OpenDb(0));
+
+			SlpSetupImport import = new SlpSetupImport();
+			import.m_sFilePath = Path.Combine(m_server.m_sWorkDirectory, "PluIn.csv");
+			import.m_nImportData = (int)SlpDataTableId.PLU;
+			import.m_bSendToScales = false;
+			File.WriteAllLines(import.m_sFilePath, new[] { "Plu_No,UnitPrice,Tare", "1,199,5", "2,299,0" });
+			int nReqId;
+			ArrayList aScaleIds, aCmds;
+			Assert.Equal(SlpErrCode.OK, new TextImport(client, import).DoImport(out nReqId, null, false, out aScaleIds, out aCmds));
+
+			SlpSetupExport export = new SlpSetupExport();
+			export.m_sFilePath = Path.Combine(m_server.m_sWorkDirectory, "PluOut.csv");
+			export.m_nExportData = (int)SlpDataTableId.PLU;
+			export.m_aFieldIds = new SlpArrayList { (int)PLU_FIELDS.PLUNO, (int)PLU_FIELDS.UNITPRICE, (int)PLU_FIELDS.TARE };
+			Assert.Equal(SlpErrCode.OK, new TextExport(client, export).DoExport(null));
+			Assert.Equal(File.ReadAllLines(import.m_sFilePath), File.ReadAllLines(export.m_sFilePath));
+		}
+	}
+}
