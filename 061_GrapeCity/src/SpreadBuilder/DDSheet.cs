@@ -310,7 +310,7 @@ namespace GrapeCity.SpreadBuilder {
         /// <param name="dblValue">The value to store in the cell</param>
         internal void SetCellValue(int iRow, int iColumn, double dblValue) 
         { 			
-            BiffRows[iRow, true].BiffCells.SetValue(iColumn, dblValue); 
+            BiffRows[iRow, true].BiffCells.SetNumberCell(iColumn, dblValue); 
         }
 
         /// <summary>
@@ -321,7 +321,7 @@ namespace GrapeCity.SpreadBuilder {
         /// <param name="sValue">The string value to store in the cell</param>
         internal void SetCellValue(int iRow, int iColumn, string sValue)
         {			
-            BiffRows[iRow, true].BiffCells.SetValue(iColumn, sValue); 
+            BiffRows[iRow, true].BiffCells.SetTextCell(iColumn, sValue); 
         }
 
         /// <summary>
@@ -334,11 +334,11 @@ namespace GrapeCity.SpreadBuilder {
         {
             SheetRow row = BiffRows[iRow, true];
             if (sValue == GrapeCity.SpreadBuilder.Cells.BiffCellBoolErrValues.False)
-                row.BiffCells.SetValue(iColumn, false);
+                row.BiffCells.SetBoolCell(iColumn, false);
             else if (sValue == GrapeCity.SpreadBuilder.Cells.BiffCellBoolErrValues.True)
-                row.BiffCells.SetValue(iColumn, true);
+                row.BiffCells.SetBoolCell(iColumn, true);
             else
-                row.BiffCells.SetValue(iColumn, sValue); 
+                row.BiffCells.SetErrorCell(iColumn, sValue); 
         }
 
         /// <summary>
@@ -348,7 +348,7 @@ namespace GrapeCity.SpreadBuilder {
         /// <param name="iColumn">The 0-based number of the columm of the cell</param>
         internal void SetCellValueBlank(int iRow, int iColumn) 
         { 			
-            BiffRows[iRow, true].BiffCells.SetValueBlank(iColumn); 
+            BiffRows[iRow, true].BiffCells.GetOrCreateBlank(iColumn); 
         }
 
         internal BiffCellBase GetBiffCell (int iRow, int iColumn, bool bCreateIfNeeded) 
@@ -582,32 +582,32 @@ namespace GrapeCity.SpreadBuilder {
 		internal XfRecord GetCellXF(int iRow, int iCol)
 		{
 			ushort iXFIndex = GetXFIndex(iRow, iCol);
-			return ParentSheets.OwnerBook.XFRecords.GetXF(iXFIndex);
+			return ParentSheets.OwnerBook.XFRecords.GetRecord(iXFIndex);
 		}
 
         internal void SetBorderColor(int row, int col, PaletteColor color, WhichBorder theBorder)
         {
 			BiffCellBase cell = GetBiffCell(row, col, true);
 			ushort iXFIndex = (ushort)cell.XFIndex;
-			XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetXF(iXFIndex);
+			XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetRecord(iXFIndex);
 
             PaletteColor curCol;
             switch (theBorder) 
             {
 				case WhichBorder.Bottom:
-					curCol = ParentSheets.OwnerBook.GetColor(XF.Bottom_Color); 
+					curCol = ParentSheets.OwnerBook.GetColor(XF.BottomBorderColor); 
 					break;
 				case WhichBorder.Diagonal: 
-					curCol = ParentSheets.OwnerBook.GetColor(XF.Diagonal_Color);  
+					curCol = ParentSheets.OwnerBook.GetColor(XF.DiagonalBorderColor);  
 					break;
 				case WhichBorder.Left:
-					curCol = ParentSheets.OwnerBook.GetColor(XF.Left_Color); 
+					curCol = ParentSheets.OwnerBook.GetColor(XF.LeftBorderColor); 
 					break;
 				case WhichBorder.Right:
-					curCol = ParentSheets.OwnerBook.GetColor(XF.Right_Color); 
+					curCol = ParentSheets.OwnerBook.GetColor(XF.RightBorderColor); 
 					break;
 				case WhichBorder.Top: 
-					curCol  = ParentSheets.OwnerBook.GetColor(XF.Top_Color); 
+					curCol  = ParentSheets.OwnerBook.GetColor(XF.TopBorderColor); 
 					break;
 				default: 	
 					// For any other border value the current color is treated as palette value 0.
@@ -624,50 +624,50 @@ namespace GrapeCity.SpreadBuilder {
 			// Format records are shared by index, so the current record is cloned instead of
 			// edited. The cell then points to the appended copy, and other cells keep the old
 			// look.
-			XfRecord newXF = XF.CloneCellXF();
+			XfRecord newXF = XF.Clone();
             switch (theBorder) 
             {
 				case WhichBorder.Bottom:
-					newXF.Bottom_Color = colIndex; 
+					newXF.BottomBorderColor = colIndex; 
 					break;
 				case WhichBorder.Diagonal: 
-					newXF.Diagonal_Color = colIndex; 
+					newXF.DiagonalBorderColor = colIndex; 
 					break;
 				case WhichBorder.Left:
-					newXF.Left_Color = colIndex; 
+					newXF.LeftBorderColor = colIndex; 
 					break;
 				case WhichBorder.Right:
-					newXF.Right_Color = colIndex; 
+					newXF.RightBorderColor = colIndex; 
 					break;
 				case WhichBorder.Top: 
-					newXF.Top_Color = colIndex; 
+					newXF.TopBorderColor = colIndex; 
 					break;
             }
-            cell.XFIndex = ParentSheets.OwnerBook.XFRecords.AppendXF(newXF);
+            cell.XFIndex = ParentSheets.OwnerBook.XFRecords.AddCellFormat(newXF);
         }
 
         internal PaletteColor GetBorderColor(int row, int col, WhichBorder theBorder)
         {
 			ushort iXFIndex = GetXFIndex(row, col);
-			XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetXF(iXFIndex);
+			XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetRecord(iXFIndex);
 
 			ushort c;
 			switch (theBorder) 
 			{
 				case WhichBorder.Bottom:
-					c = XF.Bottom_Color; 
+					c = XF.BottomBorderColor; 
 					break;
 				case WhichBorder.Diagonal: 
-					c = XF.Diagonal_Color;  
+					c = XF.DiagonalBorderColor;  
 					break;
 				case WhichBorder.Left:
-					c = XF.Left_Color; 
+					c = XF.LeftBorderColor; 
 					break;
 				case WhichBorder.Right:
-					c = XF.Right_Color; 
+					c = XF.RightBorderColor; 
 					break;
 				case WhichBorder.Top: 
-					c = XF.Top_Color; 
+					c = XF.TopBorderColor; 
 					break;
                 default:
                     c = 0;
@@ -684,22 +684,22 @@ namespace GrapeCity.SpreadBuilder {
 
 			BiffCellBase cell = GetBiffCell(row, col, true);
 			ushort iXFIndex = (ushort)cell.XFIndex;
-			XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetXF(iXFIndex);
+			XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetRecord(iXFIndex);
 
 			// Setting the style the cell already has returns early and appends no new format
 			// record.
-			if ((byte) val == XF.Diagonal_Style)
+			if ((byte) val == XF.DiagonalFlags)
 				return;
-			XfRecord newXF = XF.CloneCellXF();
-			newXF.Diagonal_Style = (byte) val;
-            cell.XFIndex = ParentSheets.OwnerBook.XFRecords.AppendXF(newXF);		
+			XfRecord newXF = XF.Clone();
+			newXF.DiagonalFlags = (byte) val;
+            cell.XFIndex = ParentSheets.OwnerBook.XFRecords.AddCellFormat(newXF);		
         }
 
         internal GrapeCity.SpreadBuilder.Style.BorderDiagonalStyles GetBorderDiagonalEnum(int row, int col)
         {
             ushort iXFIndex = GetXFIndex(row, col);
-			XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetXF(iXFIndex);
-			return (GrapeCity.SpreadBuilder.Style.BorderDiagonalStyles) XF.Diagonal_Style;
+			XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetRecord(iXFIndex);
+			return (GrapeCity.SpreadBuilder.Style.BorderDiagonalStyles) XF.DiagonalFlags;
         }
 
         internal void SetFillColor(int row, int col, System.Drawing.Color netColor)
@@ -835,7 +835,7 @@ namespace GrapeCity.SpreadBuilder {
             BiffCellBase cell = GetBiffCell(row, col, true);
             ushort iXFIndex = (ushort)cell.XFIndex;
 
-            XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetXF(iXFIndex);
+            XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetRecord(iXFIndex);
             string currentFormat = ParentSheets.OwnerBook.m_formats.GetFormatById(XF.FormatIndex);
 
             // An identical format returns early, so that no redundant format record is appended.
@@ -843,10 +843,10 @@ namespace GrapeCity.SpreadBuilder {
                 return;
 
             ushort iFormatID = ParentSheets.OwnerBook.m_formats.GetIdFromFormat(sFormat);
-            XfRecord newXF = XF.CloneCellXF();
+            XfRecord newXF = XF.Clone();
             newXF.FormatIndex = iFormatID;
 
-            cell.XFIndex = ParentSheets.OwnerBook.XFRecords.AppendXF(newXF);
+            cell.XFIndex = ParentSheets.OwnerBook.XFRecords.AddCellFormat(newXF);
         }
 
         /// <summary>
@@ -857,7 +857,7 @@ namespace GrapeCity.SpreadBuilder {
         /// <returns>The number format for the specified cell</returns>
         internal string GetFormat(int row, int col)
         {
-            XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetXF(GetXFIndex(row, col)); 
+            XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetRecord(GetXFIndex(row, col)); 
             return ParentSheets.OwnerBook.m_formats.GetFormatById(XF.FormatIndex);
         }
 
@@ -865,14 +865,14 @@ namespace GrapeCity.SpreadBuilder {
         {
             BiffCellBase cell = GetBiffCell(row, col, true);
             ushort iXFIndex = (ushort)cell.XFIndex;
-            XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetXF(iXFIndex);
+            XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetRecord(iXFIndex);
             // The wrap flag is compared first, so a new format record is appended only when the
             // value actually changes.
             if (val == XF.WrapText)
                 return;
-            XfRecord newXF = XF.CloneCellXF();
+            XfRecord newXF = XF.Clone();
             newXF.WrapText = val;
-            cell.XFIndex = ParentSheets.OwnerBook.XFRecords.AppendXF(newXF);
+            cell.XFIndex = ParentSheets.OwnerBook.XFRecords.AddCellFormat(newXF);
         }
 
         internal IEnumerable<SheetLink> GetAllHyperlinks()
@@ -955,7 +955,7 @@ namespace GrapeCity.SpreadBuilder {
         internal bool GetWrapText(int row, int col)
         {
             ushort iXFIndex = GetXFIndex(row, col);
-            XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetXF(iXFIndex);
+            XfRecord XF = ParentSheets.OwnerBook.XFRecords.GetRecord(iXFIndex);
             return XF.WrapText;
         }
         #endregion

@@ -191,7 +191,7 @@ namespace GrapeCity.SpreadBuilder
             r_dictionary=new Dictionary<XfRecord, int>();
             m_fonts.Init();
             m_formats.Init();
-            m_xfRecords.EnsureDefaults(); // add XF's if empty
+            m_xfRecords.InitializeDefaults(); // add XF's if empty
             // Built In Styles
             m_builtInStyles.AddDefaults();
             m_customColors.Add(ColorChannels.BIFFCOLOR_BLACK);
@@ -410,7 +410,7 @@ namespace GrapeCity.SpreadBuilder
 
             try
             {
-                m_xfRecords.CompactAndPatch(_uniqueXFIndexList, _fileFormat);
+                m_xfRecords.BuildIndexMap(_uniqueXFIndexList, _fileFormat);
             }
             catch (Exception ex)
             {
@@ -577,7 +577,7 @@ namespace GrapeCity.SpreadBuilder
                                   _maxColumnCount.ToString()));
             }
 
-            if (sheet.BiffRows.GetMaxRowIndex() >= _maxRowCount)
+            if (sheet.BiffRows.GetLastRowIndex() >= _maxRowCount)
             {
                 throw new RowCountOutOfRangeException(
                     string.Format(Resources.ExceptionRowCountLimit, SheetConversions.FileFormatString(_fileFormat),
@@ -1174,7 +1174,7 @@ namespace GrapeCity.SpreadBuilder
 
         /// <summary>
         /// Returns a new or reused XF index with one alignment-group property changed. The base
-        /// record is never modified; AddRecord receives a clone.
+        /// record is never modified; AddCellFormat receives a clone.
         /// </summary>
         internal ushort XFTrans_SetProperty(ushort baseXF, GrapeCity.SpreadBuilder.Style.XFPropID propid, Int16 val)
         {
@@ -1182,55 +1182,55 @@ namespace GrapeCity.SpreadBuilder
             XfRecord prevFormat = baseFormat.Clone();
             XfRecord newFormat = baseFormat.Clone();
 
-            // A parentIndex of 0xFFF means no parent, so the default record at index 0 is used
+            // A ParentIndex of 0xFFF means no parent, so the default record at index 0 is used
             // instead.
-            XfRecord defaultFormat = m_xfRecords.GetRecord((ushort)((baseFormat.parentIndex != 0xFFF) ? baseFormat.parentIndex : 0));
+            XfRecord defaultFormat = m_xfRecords.GetRecord((ushort)((baseFormat.ParentIndex != 0xFFF) ? baseFormat.ParentIndex : 0));
 
             // check for it being parent style
 
-            if (newFormat.fontIndex == defaultFormat.fontIndex)
+            if (newFormat.FontIndex == defaultFormat.FontIndex)
             {
-                newFormat.useOwnFont = false; // uses parent font
+                newFormat.UsesFont = false; // uses parent font
             }
             else
             {
-                newFormat.useOwnFont = true;
+                newFormat.UsesFont = true;
             }
 
-            newFormat.isStyle = false;
+            newFormat.IsStyle = false;
 
             // If the base inherits its alignment, copy the parent's alignment fields first, so
             // setting one field does not lose the inherited others.
-            if (GrapeCity.SpreadBuilder.Style.XFPropID.ALIGNMENT <= propid && propid <= GrapeCity.SpreadBuilder.Style.XFPropID.TEXTROTATION && !baseFormat.useOwnAlignment)
+            if (GrapeCity.SpreadBuilder.Style.XFPropID.ALIGNMENT <= propid && propid <= GrapeCity.SpreadBuilder.Style.XFPropID.TEXTROTATION && !baseFormat.UsesAlignment)
             {
                 // take the previous XF and flatten it down.
                 // backcolor and border color propids aren't flattened since they use color indices which are
                 // xf record specific and therefore error-prone to copy
-                prevFormat = m_xfRecords.GetRecord((ushort)((baseFormat.parentIndex != 0xFFF) ? baseFormat.parentIndex : 0));
-                newFormat.hAlign = prevFormat.hAlign;
-                newFormat.vAlign = prevFormat.vAlign;
-                newFormat.fWrap = prevFormat.fWrap;
-                newFormat.indent = prevFormat.indent;
+                prevFormat = m_xfRecords.GetRecord((ushort)((baseFormat.ParentIndex != 0xFFF) ? baseFormat.ParentIndex : 0));
+                newFormat.HorizontalAlignment = prevFormat.HorizontalAlignment;
+                newFormat.VerticalAlignment = prevFormat.VerticalAlignment;
+                newFormat.WrapText = prevFormat.WrapText;
+                newFormat.IndentLevel = prevFormat.IndentLevel;
 
-                newFormat.trot = prevFormat.trot;
-                newFormat.justLast = prevFormat.justLast;
-                newFormat.readingOrder = prevFormat.readingOrder;
-                newFormat.tshrinkToFit = prevFormat.tshrinkToFit;
+                newFormat.Rotation = prevFormat.Rotation;
+                newFormat.JustifyLastLine = prevFormat.JustifyLastLine;
+                newFormat.ReadingOrder = prevFormat.ReadingOrder;
+                newFormat.ShrinkToFit = prevFormat.ShrinkToFit;
             }
 
             // skip changes that wouldn't affect the base style
             switch (propid)
             {
                 case GrapeCity.SpreadBuilder.Style.XFPropID.ALIGNMENT:
-                    if (prevFormat.hAlign == ((GrapeCity.SpreadBuilder.Style.XFRecord8_hAlignments)(ushort)val))
+                    if (prevFormat.HorizontalAlignment == ((GrapeCity.SpreadBuilder.Style.XFRecord8_hAlignments)(ushort)val))
                         return baseXF;
                     break;
                 case GrapeCity.SpreadBuilder.Style.XFPropID.VERTALIGNMENT:
-                    if (prevFormat.vAlign == ((GrapeCity.SpreadBuilder.Style.XFRecord8_vAlignments)(ushort)val))
+                    if (prevFormat.VerticalAlignment == ((GrapeCity.SpreadBuilder.Style.XFRecord8_vAlignments)(ushort)val))
                         return baseXF;
                     break;
                 case GrapeCity.SpreadBuilder.Style.XFPropID.TEXTROTATION:
-                    if (prevFormat.trot == val)
+                    if (prevFormat.Rotation == val)
                         return baseXF;
                     break;
             }
@@ -1239,21 +1239,21 @@ namespace GrapeCity.SpreadBuilder
             switch (propid)
             {
                 case GrapeCity.SpreadBuilder.Style.XFPropID.ALIGNMENT:
-                    newFormat.useOwnAlignment = true; // not use parent format for alignment
-                    newFormat.hAlign = (GrapeCity.SpreadBuilder.Style.XFRecord8_hAlignments)(ushort)val;
+                    newFormat.UsesAlignment = true; // not use parent format for alignment
+                    newFormat.HorizontalAlignment = (GrapeCity.SpreadBuilder.Style.XFRecord8_hAlignments)(ushort)val;
                     break;
                 case GrapeCity.SpreadBuilder.Style.XFPropID.VERTALIGNMENT:
-                    newFormat.useOwnAlignment = true; // not use parent format for alignment
-                    newFormat.vAlign = (GrapeCity.SpreadBuilder.Style.XFRecord8_vAlignments)(ushort)val;
+                    newFormat.UsesAlignment = true; // not use parent format for alignment
+                    newFormat.VerticalAlignment = (GrapeCity.SpreadBuilder.Style.XFRecord8_vAlignments)(ushort)val;
                     break;
                 case GrapeCity.SpreadBuilder.Style.XFPropID.TEXTROTATION:
-                    newFormat.useOwnAlignment = true; // not use parent format for alignment
-                    newFormat.trot = (ushort)val;
+                    newFormat.UsesAlignment = true; // not use parent format for alignment
+                    newFormat.Rotation = (ushort)val;
                     break;
             }
 
-            // AddRecord returns the index of the resulting record.
-            return m_xfRecords.AddRecord(newFormat);
+            // AddCellFormat returns the index of the resulting record.
+            return m_xfRecords.AddCellFormat(newFormat);
         }
 
         internal Int16 XF_GetProperty(ushort xfIndex, GrapeCity.SpreadBuilder.Style.XFPropID propid)
@@ -1263,11 +1263,11 @@ namespace GrapeCity.SpreadBuilder
             switch (propid)
             {
                 case GrapeCity.SpreadBuilder.Style.XFPropID.ALIGNMENT:
-                    return (Int16)(ushort)format.hAlign;
+                    return (Int16)(ushort)format.HorizontalAlignment;
                 case GrapeCity.SpreadBuilder.Style.XFPropID.VERTALIGNMENT:
-                    return (Int16)(ushort)format.vAlign;
+                    return (Int16)(ushort)format.VerticalAlignment;
                 case GrapeCity.SpreadBuilder.Style.XFPropID.TEXTROTATION:
-                    return (Int16)format.trot;
+                    return (Int16)format.Rotation;
                 default:
                     throw new ArgumentOutOfRangeException("propid", propid, Resources.UnknownPropertyId);
             }
@@ -1347,47 +1347,46 @@ namespace GrapeCity.SpreadBuilder
 
             ushort colorIndex = GetColorIndexFromColor7Bit((PaletteColor)color);
 
-            XfRecord defaultFormat = XFRecords.GetRecord((ushort)((baseFormat.parentIndex != 0xFFF) ? baseFormat.parentIndex : 0));
+            XfRecord defaultFormat = XFRecords.GetRecord((ushort)((baseFormat.ParentIndex != 0xFFF) ? baseFormat.ParentIndex : 0));
 
             XfRecord newFormat = baseFormat.Clone();
             // The clone is detached from its parent and marked as a cell format, since it now
             // carries its own values.
-            newFormat.parentIndex = 0x0;  // any flattening of xf's invalidate this field
-            newFormat.isStyle = false;
+            newFormat.ParentIndex = 0x0;  // any flattening of xf's invalidate this field
+            newFormat.IsStyle = false;
 
             // check for it being parent style
 
-            if (newFormat.fontIndex == defaultFormat.fontIndex)
+            if (newFormat.FontIndex == defaultFormat.FontIndex)
             {
-                newFormat.useOwnFont = false; // uses parent font
+                newFormat.UsesFont = false; // uses parent font
             }
             else
             {
-                newFormat.useOwnFont = true;
+                newFormat.UsesFont = true;
             }
 
-            newFormat.useOwnPattern = true; // not use parent format for brush
+            newFormat.UsesPattern = true; // not use parent format for brush
 
             // A transparent or empty colour clears the pattern instead of storing a colour;
-            // fillPattern 0 reads back as Color.Empty.
+            // FillPattern 0 reads back as Color.Empty.
             if (Color.Transparent.Equals(color) || color.IsEmpty)
             {
-                newFormat.fillPattern = 0;
+                newFormat.FillPattern = 0;
             }
 
             else
             {
-                newFormat.foreColorIndex = colorIndex;
-                newFormat.fillPattern = 1;
+                newFormat.PatternForeColor = colorIndex;
+                newFormat.FillPattern = 1;
             }
 
-            newFormat.backColorIndex = 0;
-            newFormat.backColorAuto = false;
-            newFormat.foreColorAuto = false;
+            newFormat.PatternBackColor = 0;
+            newFormat.HasDefaultPattern = false;
 
-            XFRecords.PrepareRecord(newFormat);
+            XFRecords.UpdateUsedAttributes(newFormat);
 
-            return XFRecords.AddRecord(newFormat);
+            return XFRecords.AddCellFormat(newFormat);
         }
 
         internal Color XF_GetFillColor(ushort xfIndex)
@@ -1395,16 +1394,16 @@ namespace GrapeCity.SpreadBuilder
             ushort colorIndex;
             XfRecord format = XFRecords.GetRecord(xfIndex);
 
-            if (format.fillPattern == 0)
+            if (format.FillPattern == 0)
             {
                 // invisible
                 return Color.Empty;
             }
             else
             {
-                colorIndex = format.foreColorIndex;
+                colorIndex = format.PatternForeColor;
                 // An automatic fore colour reads back as white, whatever index is stored.
-                if (format.foreColorAuto)
+                if (format.HasDefaultPattern)
                 {
                     return (Color)ColorChannels.BIFFCOLOR_WHITE;
                 }
@@ -1425,7 +1424,7 @@ namespace GrapeCity.SpreadBuilder
             prevFontIndex = XFTrans_GetFontIndexByXFIndex(baseXF);
             currentFontIndex = GetColorIndexFromColor(color);
 
-            ushort newFontId = m_fonts.SetColor(prevFontIndex, currentFontIndex);
+            ushort newFontId = m_fonts.WithColorIndex(prevFontIndex, currentFontIndex);
 
             // If the font table returns the same font, the colour is already set and the XF is
             // left as it is.
@@ -1435,26 +1434,26 @@ namespace GrapeCity.SpreadBuilder
             }
 
             XfRecord newFormat = XFRecord.Clone();
-            newFormat.parentIndex = 0x0; // any flattening of xf's invalidate this field
-            newFormat.isStyle = false;
-            newFormat.useOwnFont = true;
-            newFormat.fontIndex = newFontId;
+            newFormat.ParentIndex = 0x0; // any flattening of xf's invalidate this field
+            newFormat.IsStyle = false;
+            newFormat.UsesFont = true;
+            newFormat.FontIndex = newFontId;
 
-            newFormat.textColorAuto = false;
+            newFormat.TextColorAuto = false;
 
-            return XFRecords.AddRecord(newFormat);
+            return XFRecords.AddCellFormat(newFormat);
         }
 
         internal Color XF_GetTextColor(ushort xfIndex)
         {
             ushort fontIndex = XFTrans_GetFontIndexByXFIndex(xfIndex);
 
-            ushort colorIndex = m_fonts.GetColor(fontIndex);
+            ushort colorIndex = m_fonts.GetColorIndex(fontIndex);
 
             XfRecord formatRef = XFRecords.GetRecord(xfIndex);
 
             // An automatic text colour reads back as black, whatever colour the font holds.
-            if (formatRef.textColorAuto.Equals(true))
+            if (formatRef.TextColorAuto.Equals(true))
                 return (Color)ColorChannels.BIFFCOLOR_BLACK;
 
             return (Color)GetColor(colorIndex);
@@ -1467,12 +1466,12 @@ namespace GrapeCity.SpreadBuilder
         internal ushort XFTrans_GetFontIndexByXFIndex(ushort baseXF)
         {
             XfRecord info = XFRecords.GetRecord(baseXF);
-            if (info.useOwnFont.Equals(false))
+            if (info.UsesFont.Equals(false))
             {
-                return XFRecords.GetRecord((ushort)((info.parentIndex != 0xFFF) ? info.parentIndex : 0)).fontIndex;
+                return XFRecords.GetRecord((ushort)((info.ParentIndex != 0xFFF) ? info.ParentIndex : 0)).FontIndex;
             }
 
-            return info.fontIndex;
+            return info.FontIndex;
         }
 
         internal ushort XFTrans_SetFontName(ushort baseXF, string val)
@@ -1480,15 +1479,15 @@ namespace GrapeCity.SpreadBuilder
             XfRecord XFRecord = XFRecords.GetRecord(baseXF);
             ushort XFFontIndex = XFTrans_GetFontIndexByXFIndex(baseXF);
 
-            XFFontIndex = m_fonts.SetName(XFFontIndex, val);
+            XFFontIndex = m_fonts.WithFaceName(XFFontIndex, val);
 
             XfRecord newXF = XFRecord.Clone();
-            newXF.parentIndex = 0x0; // any flattening of xf's invalidate this field
-            newXF.isStyle = false;
-            newXF.useOwnFont = true;
-            newXF.fontIndex = XFFontIndex;
+            newXF.ParentIndex = 0x0; // any flattening of xf's invalidate this field
+            newXF.IsStyle = false;
+            newXF.UsesFont = true;
+            newXF.FontIndex = XFFontIndex;
 
-            return XFRecords.AddRecord(newXF);
+            return XFRecords.AddCellFormat(newXF);
         }
 
         internal string XF_GetFontName(ushort baseXF)
@@ -1496,7 +1495,7 @@ namespace GrapeCity.SpreadBuilder
             ushort XFFontIndex = XFTrans_GetFontIndexByXFIndex(baseXF);
             XfRecord info = XFRecords.GetRecord(baseXF);
 
-            return m_fonts.GetName(XFFontIndex);
+            return m_fonts.GetFaceName(XFFontIndex);
         }
 
         internal ushort XFTrans_SetFontBold(ushort baseXF, bool flag)
@@ -1504,7 +1503,7 @@ namespace GrapeCity.SpreadBuilder
             ushort fontIndex = XFTrans_GetFontIndexByXFIndex(baseXF);
             XfRecord prevFormat = XFRecords.GetRecord(baseXF);
 
-            fontIndex = m_fonts.SetBold(fontIndex, flag);
+            fontIndex = m_fonts.WithBold(fontIndex, flag);
 
             return XF_MapFontXF(prevFormat, fontIndex);
         }
@@ -1517,26 +1516,26 @@ namespace GrapeCity.SpreadBuilder
         {
 
             XfRecord newXF = prevXF.Clone();
-            newXF.parentIndex = 0x0; // any flattening of xf's invalidate this field
-            newXF.isStyle = false;
-            newXF.useOwnFont = true;
-            newXF.fontIndex = newFontIndex;
+            newXF.ParentIndex = 0x0; // any flattening of xf's invalidate this field
+            newXF.IsStyle = false;
+            newXF.UsesFont = true;
+            newXF.FontIndex = newFontIndex;
 
-            return XFRecords.AddRecord(newXF);
+            return XFRecords.AddCellFormat(newXF);
         }
 
         internal bool XF_GetFontBold(ushort baseXF)
         {
             ushort fontIndex = XFTrans_GetFontIndexByXFIndex(baseXF);
 
-            return m_fonts.GetBold(fontIndex);
+            return m_fonts.IsBold(fontIndex);
         }
 
         internal ushort XFTrans_SetFontItalic(ushort baseXF, bool flag)
         {
             XfRecord prevXF = XFRecords.GetRecord(baseXF);
             ushort fontIndex = XFTrans_GetFontIndexByXFIndex(baseXF);
-            fontIndex = m_fonts.SetItalic(fontIndex, flag);
+            fontIndex = m_fonts.WithItalic(fontIndex, flag);
 
             return XF_MapFontXF(prevXF, fontIndex);
         }
@@ -1546,7 +1545,7 @@ namespace GrapeCity.SpreadBuilder
             ushort fontIndex = XFTrans_GetFontIndexByXFIndex(baseXF);
             XfRecord info = XFRecords.GetRecord(baseXF);
 
-            return m_fonts.GetItalic(fontIndex);
+            return m_fonts.IsItalic(fontIndex);
         }
 
         internal ushort XFTrans_SetFontSize(ushort baseXF, double val)
@@ -1554,7 +1553,7 @@ namespace GrapeCity.SpreadBuilder
             XfRecord prevXF = XFRecords.GetRecord(baseXF);
             ushort fontIndex = XFTrans_GetFontIndexByXFIndex(baseXF);
 
-            fontIndex = m_fonts.SetSize(fontIndex, val);
+            fontIndex = m_fonts.WithHeight(fontIndex, val);
 
             return XF_MapFontXF(prevXF, fontIndex);
         }
@@ -1563,7 +1562,7 @@ namespace GrapeCity.SpreadBuilder
         {
             ushort fontIndex = XFTrans_GetFontIndexByXFIndex(baseXF);
 
-            return m_fonts.GetSize(fontIndex);
+            return m_fonts.GetHeight(fontIndex);
         }
 
         internal ushort XFTrans_SetFontUnderlineStyle(ushort baseXF, GrapeCity.SpreadBuilder.Style.FontUnderlineStyles style)
@@ -1571,7 +1570,7 @@ namespace GrapeCity.SpreadBuilder
             XfRecord prevXF = XFRecords.GetRecord(baseXF);
             ushort fontIndex = XFTrans_GetFontIndexByXFIndex(baseXF);
 
-            fontIndex = m_fonts.SetUnderline(fontIndex, style);
+            fontIndex = m_fonts.WithUnderline(fontIndex, style);
 
             return XF_MapFontXF(prevXF, fontIndex);
         }
@@ -1589,7 +1588,7 @@ namespace GrapeCity.SpreadBuilder
             XfRecord prevXF = XFRecords.GetRecord(baseXF);
             ushort fontIndex = XFTrans_GetFontIndexByXFIndex(baseXF);
 
-            fontIndex = m_fonts.SetStrikeOut(fontIndex, flag);
+            fontIndex = m_fonts.WithStrikeOut(fontIndex, flag);
 
             return XF_MapFontXF(prevXF, fontIndex);
         }
@@ -1599,7 +1598,7 @@ namespace GrapeCity.SpreadBuilder
             ushort fontIndex = XFTrans_GetFontIndexByXFIndex(baseXF);
             XfRecord info = XFRecords.GetRecord(baseXF);
 
-            return m_fonts.GetStrikeOut(fontIndex);
+            return m_fonts.IsStrikeOut(fontIndex);
         }
 
         private static readonly BooleanSwitch tracingSwitch =

@@ -572,8 +572,8 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
         }
 
         /// <summary>
-        /// The author text is padded with spaces to at least 0x70 bytes, and exactly 0x70 bytes are
-        /// written. Longer names are therefore cut to 0x70 bytes.
+        /// The author text is padded with spaces to 54 characters, or cut to 54, so that the record
+        /// holds exactly 0x70 bytes.
         /// </summary>
         private void RSwriteAuthorRecord(BinaryWriter writer, string author)
         {
@@ -584,18 +584,18 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
                 {
                     ushort num = 0x5c;
                     ushort num2 = 0x70;
-                    // The capacity argument does not limit the length of the text. The padding and
-                    // the fixed-count write below are what set the size.
+                    // The string is written in UTF-16, so its character count must stay within the
+                    // record: 54 characters take 3 + 108 bytes, and one space byte makes 0x70.
                     StringBuilder builder = new StringBuilder(author, 0x70);
-                    int count = UnicodeStringWriter.GetStringSize(builder.ToString());
-                    if (count < 0x70)
+                    if (builder.Length > 54)
                     {
-                        string str2 = new string(' ', 0x70 - count);
-                        builder.Append(str2);
+                        builder.Length = 54;
                     }
+                    builder.Append(' ', 54 - builder.Length);
                     writer.Write(num);
                     writer.Write(num2);
-                    writer.Write(UnicodeStringWriter.GetStringBytes(builder.ToString()), 0, 0x70);
+                    writer.Write(UnicodeStringWriter.GetStringBytes(builder.ToString()));
+                    writer.Write((byte) 0x20);
                 }
                 catch (Exception exception)
                 {
@@ -782,15 +782,15 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             {
                 writer.Write((ushort) 0x10);
             }
-            writer.Write(xf.fontIndex);
-            writer.Write(xf.formatIndex);
-            writer.Write(xf.protectionFlags);
-            writer.Write(xf.alignmentFlags);
-            writer.Write(xf.textOptions);
-            writer.Write(xf.usedAttributes);
-            writer.Write(xf.borderStyles);
-            writer.Write(xf.borderColors);
-            writer.Write(xf.fillColors);
+            writer.Write(xf.FontIndex);
+            writer.Write(xf.FormatIndex);
+            writer.Write(xf.TypeFlags);
+            writer.Write(xf.AlignmentFlags);
+            writer.Write(xf.AttributeFlags);
+            writer.Write(xf.BorderStyles);
+            writer.Write(xf.LeftRightBorderColors);
+            writer.Write(xf.TopBottomBorderColors);
+            writer.Write(xf.PatternColors);
         }
 
         /// <summary>
@@ -800,30 +800,30 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
         /// </summary>
         private void RSwriteExtendedFormatCellStyleTable(BinaryWriter bw, XfRecordCollection exf)
         {
-            foreach (XfRecord fn in exf.Records)
+            foreach (XfRecord fn in exf.WrittenRecords)
             {
-                ushort byte_50 = fn.leftBorderColor;
-                ushort num2 = fn.rightBorderColor;
-                ushort num3 = fn.topBorderColor;
-                ushort num4 = fn.bottomBorderColor;
-                ushort num5 = fn.patternForeColor;
-                ushort num6 = fn.patternBackColor;
-                ushort num7 = fn.diagonalBorderColor;
-                fn.leftBorderColor = (ushort) (8 + this.colorMap[fn.leftBorderColor]);
-                fn.rightBorderColor = (ushort) (8 + this.colorMap[fn.rightBorderColor]);
-                fn.topBorderColor = (ushort) (8 + this.colorMap[fn.topBorderColor]);
-                fn.bottomBorderColor = (ushort) (8 + this.colorMap[fn.bottomBorderColor]);
-                fn.diagonalBorderColor = (ushort) (8 + this.colorMap[fn.diagonalBorderColor]);
-                fn.patternForeColor = (ushort) (8 + this.colorMap[fn.patternForeColor]);
-                fn.patternBackColor = (ushort) (8 + this.colorMap[fn.patternBackColor]);
+                ushort byte_50 = fn.LeftBorderColor;
+                ushort num2 = fn.RightBorderColor;
+                ushort num3 = fn.TopBorderColor;
+                ushort num4 = fn.BottomBorderColor;
+                ushort num5 = fn.PatternForeColor;
+                ushort num6 = fn.PatternBackColor;
+                ushort num7 = fn.DiagonalBorderColor;
+                fn.LeftBorderColor = (ushort) (8 + this.colorMap[fn.LeftBorderColor]);
+                fn.RightBorderColor = (ushort) (8 + this.colorMap[fn.RightBorderColor]);
+                fn.TopBorderColor = (ushort) (8 + this.colorMap[fn.TopBorderColor]);
+                fn.BottomBorderColor = (ushort) (8 + this.colorMap[fn.BottomBorderColor]);
+                fn.DiagonalBorderColor = (ushort) (8 + this.colorMap[fn.DiagonalBorderColor]);
+                fn.PatternForeColor = (ushort) (8 + this.colorMap[fn.PatternForeColor]);
+                fn.PatternBackColor = (ushort) (8 + this.colorMap[fn.PatternBackColor]);
                 this.RSwriteStyleXFTable(bw, fn);
-                fn.leftBorderColor = byte_50;
-                fn.rightBorderColor = num2;
-                fn.topBorderColor = num3;
-                fn.bottomBorderColor = num4;
-                fn.patternForeColor = num5;
-                fn.patternBackColor = num6;
-                fn.diagonalBorderColor = num7;
+                fn.LeftBorderColor = byte_50;
+                fn.RightBorderColor = num2;
+                fn.TopBorderColor = num3;
+                fn.BottomBorderColor = num4;
+                fn.PatternForeColor = num5;
+                fn.PatternBackColor = num6;
+                fn.DiagonalBorderColor = num7;
             }
         }
 

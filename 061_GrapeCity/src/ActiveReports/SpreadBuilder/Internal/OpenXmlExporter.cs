@@ -423,7 +423,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 		}
 
 		private void WriteXlsCellXF(Stylesheet styleSheet, XfRecordCollection styleRecords) {
-			List<XfRecord> items = styleRecords.bdb;
+			List<XfRecord> items = styleRecords.WrittenRecords;
 			int count = items.Count;
 			CellFormats cellFormats = new CellFormats();
 			styleSheet.CellFormats = cellFormats;
@@ -458,41 +458,41 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 				return;
 			}
 
-			cell.BorderId = (uint)xf.apq;
-			cell.FillId = (uint)xf.app;
-			cell.FontId = (uint)xf.apn;
-			cell.NumberFormatId = (uint)xf.apo;
-			// xfId points into cellStyleXfs. Only one entry is written there, so this value is
-			// expected to be 0.
-			cell.FormatId = (uint)xf.bbt;
-			if (xf.bbu != 0)
+			cell.BorderId = (uint)xf.BorderIndex;
+			cell.FillId = (uint)xf.FillIndex;
+			cell.FontId = (uint)xf.FontIndex;
+			cell.NumberFormatId = (uint)xf.FormatIndex;
+			// xfId points into cellStyleXfs. Only one entry is written there, so a cell format
+			// (parent 0) and a style record (4095, no parent) both point at entry 0.
+			cell.FormatId = (uint)(xf.ParentIndex == 4095 ? 0 : xf.ParentIndex);
+			if (xf.HorizontalAlignment != 0)
 			{
 				cell.Alignment = new Alignment() {
-					Horizontal = (EnumValue<HorizontalAlignmentValues>)StyleValueConverters.ToHorizontalAlignmentValues(xf.bbu)
+					Horizontal = (EnumValue<HorizontalAlignmentValues>)StyleValueConverters.ToHorizontalAlignmentValues(xf.HorizontalAlignment)
 				};
 			}
 
 			// Bottom is the default vertical alignment, so the Alignment element is created only
 			// when some attribute differs from the default.
-			if (xf.bbw != XFRecord8_vAlignments.Bottom)
+			if (xf.VerticalAlignment != XFRecord8_vAlignments.Bottom)
 			{
 				if (cell.Alignment == null)
 					cell.Alignment = new Alignment();
-				cell.Alignment.Vertical = (EnumValue<VerticalAlignmentValues>)StyleValueConverters.ToVerticalAlignmentValues(xf.bbw);
+				cell.Alignment.Vertical = (EnumValue<VerticalAlignmentValues>)StyleValueConverters.ToVerticalAlignmentValues(xf.VerticalAlignment);
 			}
 
-			if (xf.bby != 0)
+			if (xf.Rotation != 0)
 			{
 				if (cell.Alignment == null)
 					cell.Alignment = new Alignment();
-				cell.Alignment.TextRotation = (uint)xf.bby;
+				cell.Alignment.TextRotation = (uint)xf.Rotation;
 			}
 
-			if (xf.bbv)
+			if (xf.WrapText)
 			{
 				if (cell.Alignment == null)
 					cell.Alignment = new Alignment();
-				cell.Alignment.WrapText = xf.bbv;
+				cell.Alignment.WrapText = xf.WrapText;
 			}
 
 		}

@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
          int lowestColNum = -1;
          foreach ( object row in Rows.Values )
          {
-            int thisnum = ( ( SheetRow ) row ).BiffCells.yd ( );
+            int thisnum = ( ( SheetRow ) row ).BiffCells.FirstColumn ( );
             // -1 marks "nothing seen yet", so the first row's value is always taken.
             lowestColNum = thisnum < lowestColNum || lowestColNum == -1 ? thisnum : lowestColNum;
          }
@@ -71,7 +71,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
          int highestColNum = -1;
          foreach ( object row in Rows.Values )
          {
-            int thisnum = ( ( SheetRow ) row ).BiffCells.ye ( );
+            int thisnum = ( ( SheetRow ) row ).BiffCells.LastColumn ( );
             if ( thisnum > highestColNum )
                highestColNum = thisnum;
          }

@@ -278,7 +278,7 @@ namespace GrapeCity.SpreadBuilder.Cells {
         /// Each SetValue overload passes true when indexing BiffRows.
         /// </summary>
         public void SetValue(double dblValue) {
-            ParentSheet.BiffRows[m_row, true].BiffCells.xz(m_column, dblValue);
+            ParentSheet.BiffRows[m_row, true].BiffCells.SetNumberCell(m_column, dblValue);
         }
         /// <summary>
         /// A null or empty string stores a blank cell instead of adding an empty entry to the
@@ -286,10 +286,10 @@ namespace GrapeCity.SpreadBuilder.Cells {
         /// </summary>
         public void SetValue(string sValue) {
             if (sValue == null || sValue.Length < 1) {
-                ParentSheet.BiffRows[m_row, true].BiffCells.xy(m_column);
+                ParentSheet.BiffRows[m_row, true].BiffCells.GetOrCreateBlank(m_column);
                 return;
             }
-            ParentSheet.BiffRows[m_row, true].BiffCells.ya(m_column, sValue);
+            ParentSheet.BiffRows[m_row, true].BiffCells.SetTextCell(m_column, sValue);
         }
         /// <summary>
         /// True and False go to a boolean cell and every other value goes to an error cell. The
@@ -299,17 +299,17 @@ namespace GrapeCity.SpreadBuilder.Cells {
         public void SetValue(BiffCellBoolErrValues boolerrValue) {
             if (boolerrValue != BiffCellBoolErrValues.False) {
                 if (boolerrValue == BiffCellBoolErrValues.True) {
-                    ParentSheet.BiffRows[m_row, true].BiffCells.yb(m_column, true);
+                    ParentSheet.BiffRows[m_row, true].BiffCells.SetBoolCell(m_column, true);
                     return;
                 }
             } else {
-                ParentSheet.BiffRows[m_row, true].BiffCells.yb(m_column, false);
+                ParentSheet.BiffRows[m_row, true].BiffCells.SetBoolCell(m_column, false);
                 return;
             }
-            ParentSheet.BiffRows[m_row, true].BiffCells.yc(m_column, boolerrValue);
+            ParentSheet.BiffRows[m_row, true].BiffCells.SetErrorCell(m_column, boolerrValue);
         }
         public void SetValueBlank() {
-            ParentSheet.BiffRows[m_row, true].BiffCells.xy(m_column);
+            ParentSheet.BiffRows[m_row, true].BiffCells.GetOrCreateBlank(m_column);
         }
         /// <summary>
         /// The returned object's type depends on the stored cell: null for blank, the enum for
@@ -378,7 +378,7 @@ namespace GrapeCity.SpreadBuilder.Cells {
         /// </summary>
         public GrapeCity.SpreadBuilder.Style.BorderLineStyle BorderBottomStyle {
             get {
-                return ParentSheet.GetCellXF(m_row, m_column).bcn;
+                return ParentSheet.GetCellXF(m_row, m_column).BottomBorderStyle;
             }
             set {
                 if ((ushort)(short)value < 0 || (ushort)(short)value > 13) {
@@ -386,22 +386,22 @@ namespace GrapeCity.SpreadBuilder.Cells {
                 }
                 GrapeCity.ActiveReports.SpreadBuilder.Internal.BiffCellBase cell = ParentSheet.GetBiffCell(m_row, m_column, true);
                 ushort xfIndex = (ushort)cell.XFIndex;
-                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord currentXf = ParentSheet.ParentSheets.OwnerBook.XFRecords.atg(xfIndex);
-                if (value == currentXf.bcn) {
+                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord currentXf = ParentSheet.ParentSheets.OwnerBook.XFRecords.GetRecord(xfIndex);
+                if (value == currentXf.BottomBorderStyle) {
                     return;
                 }
-                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord newXf = currentXf.apy();
-                newXf.bcn = value;
+                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord newXf = currentXf.Clone();
+                newXf.BottomBorderStyle = value;
                 // The cell now refers to whatever index is returned here, which may differ from
                 // its previous index.
-                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.atl(newXf);
+                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.AddCellFormat(newXf);
             }
         }
         public GrapeCity.SpreadBuilder.Style.BorderLineStyle BorderDiagonalStyle {
             get {
                 // The diagonal style is held as a ushort in the record and converted back to the
                 // enum when read.
-                return (GrapeCity.SpreadBuilder.Style.BorderLineStyle)(short)ParentSheet.GetCellXF(m_row, m_column).bcu;
+                return (GrapeCity.SpreadBuilder.Style.BorderLineStyle)(short)ParentSheet.GetCellXF(m_row, m_column).DiagonalBorderStyle;
             }
             set {
                 if ((ushort)(short)value < 0 || (ushort)(short)value > 13) {
@@ -409,15 +409,15 @@ namespace GrapeCity.SpreadBuilder.Cells {
                 }
                 GrapeCity.ActiveReports.SpreadBuilder.Internal.BiffCellBase cell = ParentSheet.GetBiffCell(m_row, m_column, true);
                 ushort xfIndex = (ushort)cell.XFIndex;
-                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord currentXf = ParentSheet.ParentSheets.OwnerBook.XFRecords.atg(xfIndex);
+                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord currentXf = ParentSheet.ParentSheets.OwnerBook.XFRecords.GetRecord(xfIndex);
                 // The comparison happens in ushort form, since that is how the record stores the
                 // diagonal style.
-                if ((ushort)(short)value == currentXf.bcu) {
+                if ((ushort)(short)value == currentXf.DiagonalBorderStyle) {
                     return;
                 }
-                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord newXf = currentXf.apy();
-                newXf.bcu = (ushort)(short)value;
-                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.atl(newXf);
+                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord newXf = currentXf.Clone();
+                newXf.DiagonalBorderStyle = (ushort)(short)value;
+                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.AddCellFormat(newXf);
             }
         }
         public GrapeCity.SpreadBuilder.Style.BorderDiagonalStyles BorderDiagonalEnum {
@@ -430,7 +430,7 @@ namespace GrapeCity.SpreadBuilder.Cells {
         }
         public GrapeCity.SpreadBuilder.Style.BorderLineStyle BorderLeftStyle {
             get {
-                return ParentSheet.GetCellXF(m_row, m_column).bck;
+                return ParentSheet.GetCellXF(m_row, m_column).LeftBorderStyle;
             }
             set {
                 if ((ushort)(short)value < 0 || (ushort)(short)value > 13) {
@@ -438,18 +438,18 @@ namespace GrapeCity.SpreadBuilder.Cells {
                 }
                 GrapeCity.ActiveReports.SpreadBuilder.Internal.BiffCellBase cell = ParentSheet.GetBiffCell(m_row, m_column, true);
                 ushort xfIndex = (ushort)cell.XFIndex;
-                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord currentXf = ParentSheet.ParentSheets.OwnerBook.XFRecords.atg(xfIndex);
-                if (value == currentXf.bck) {
+                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord currentXf = ParentSheet.ParentSheets.OwnerBook.XFRecords.GetRecord(xfIndex);
+                if (value == currentXf.LeftBorderStyle) {
                     return;
                 }
-                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord newXf = currentXf.apy();
-                newXf.bck = value;
-                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.atl(newXf);
+                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord newXf = currentXf.Clone();
+                newXf.LeftBorderStyle = value;
+                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.AddCellFormat(newXf);
             }
         }
         public GrapeCity.SpreadBuilder.Style.BorderLineStyle BorderRightStyle {
             get {
-                return ParentSheet.GetCellXF(m_row, m_column).bcl;
+                return ParentSheet.GetCellXF(m_row, m_column).RightBorderStyle;
             }
             set {
                 if ((ushort)(short)value < 0 || (ushort)(short)value > 13) {
@@ -457,18 +457,18 @@ namespace GrapeCity.SpreadBuilder.Cells {
                 }
                 GrapeCity.ActiveReports.SpreadBuilder.Internal.BiffCellBase cell = ParentSheet.GetBiffCell(m_row, m_column, true);
                 ushort xfIndex = (ushort)cell.XFIndex;
-                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord currentXf = ParentSheet.ParentSheets.OwnerBook.XFRecords.atg(xfIndex);
-                if (value == currentXf.bcl) {
+                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord currentXf = ParentSheet.ParentSheets.OwnerBook.XFRecords.GetRecord(xfIndex);
+                if (value == currentXf.RightBorderStyle) {
                     return;
                 }
-                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord newXf = currentXf.apy();
-                newXf.bcl = value;
-                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.atl(newXf);
+                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord newXf = currentXf.Clone();
+                newXf.RightBorderStyle = value;
+                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.AddCellFormat(newXf);
             }
         }
         public GrapeCity.SpreadBuilder.Style.BorderLineStyle BorderTopStyle {
             get {
-                return ParentSheet.GetCellXF(m_row, m_column).bcm;
+                return ParentSheet.GetCellXF(m_row, m_column).TopBorderStyle;
             }
             set {
                 if ((ushort)(short)value < 0 || (ushort)(short)value > 13) {
@@ -476,13 +476,13 @@ namespace GrapeCity.SpreadBuilder.Cells {
                 }
                 GrapeCity.ActiveReports.SpreadBuilder.Internal.BiffCellBase cell = ParentSheet.GetBiffCell(m_row, m_column, true);
                 ushort xfIndex = (ushort)cell.XFIndex;
-                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord currentXf = ParentSheet.ParentSheets.OwnerBook.XFRecords.atg(xfIndex);
-                if (value == currentXf.bcm) {
+                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord currentXf = ParentSheet.ParentSheets.OwnerBook.XFRecords.GetRecord(xfIndex);
+                if (value == currentXf.TopBorderStyle) {
                     return;
                 }
-                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord newXf = currentXf.apy();
-                newXf.bcm = value;
-                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.atl(newXf);
+                GrapeCity.ActiveReports.SpreadBuilder.Internal.XfRecord newXf = currentXf.Clone();
+                newXf.TopBorderStyle = value;
+                cell.XFIndex = ParentSheet.ParentSheets.OwnerBook.XFRecords.AddCellFormat(newXf);
             }
         }
         public System.Drawing.Color BorderBottomColor {
@@ -584,7 +584,7 @@ namespace GrapeCity.SpreadBuilder.Cells {
                 return ParentSheet.GetFontSize(m_row, m_column);
             }
             set {
-                // The size must be greater than 0 and at most 1.728e+08. After NumberRounder.aog
+                // The size must be greater than 0 and at most 1.728e+08. After MathUtil.RoundToMultiple
                 // with 0.5, any result below 1 is raised to 1. For example, an input of 0.2 is
                 // accepted but ends up as 1.
                 if (value <= 0d) {
@@ -593,7 +593,7 @@ namespace GrapeCity.SpreadBuilder.Cells {
                 if (value > 1.728e+08) {
                     throw new System.ArgumentOutOfRangeException("FontSize", (object)value, Resources.FontSizeTooLarge);
                 }
-                value = GrapeCity.ActiveReports.SpreadBuilder.Internal.NumberRounder.aog(value, 0.5);
+                value = GrapeCity.ActiveReports.SpreadBuilder.Internal.MathUtil.RoundToMultiple(value, 0.5);
                 value = System.Math.Max(1d, value);
                 ParentSheet.SetFontSize(m_row, m_column, value, true);
             }

@@ -30,6 +30,12 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
             return code;
         }
 
+        /// <summary>The string a cell's code stands for.</summary>
+        public string this[int code]
+        {
+            get { return strings[code]; }
+        }
+
         public void Release(int code)
         {
             if (code < 0 || code >= users.Count || users[code] == 0)

@@ -32,6 +32,12 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 
 		internal ushort PatternColors;
 
+		/// <summary>
+		/// Set when the text takes the automatic colour instead of its font's; the workbook then
+		/// reads the text colour as black. Not part of the written record.
+		/// </summary>
+		internal bool TextColorAuto;
+
 		internal XfRecord Clone()
 		{
 			// FillIndex and BorderIndex are not copied, so a clone starts with both at zero until
@@ -46,7 +52,8 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 				BorderStyles = BorderStyles,
 				LeftRightBorderColors = LeftRightBorderColors,
 				TopBottomBorderColors = TopBottomBorderColors,
-				PatternColors = PatternColors
+				PatternColors = PatternColors,
+				TextColorAuto = TextColorAuto
 			};
 		}
 
@@ -275,8 +282,8 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 				{
 					throw new ArgumentOutOfRangeException("value", Resources.ValueMustFit3);
 				}
-				// Only ORs the new value in without clearing bits 0-2 first, so it gives the
-				// stated value only when those bits are still zero.
+				// 65528 is 0xFFF8, which clears bits 0-2 before the new value is put in.
+				AlignmentFlags &= 65528;
 				AlignmentFlags |= (ushort)value;
 			}
 		}
@@ -694,7 +701,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 					throw new ArgumentOutOfRangeException("value", Resources.ValueMustFit2);
 				}
 				var shifted = (ushort)(value << 14);
-				// ORs the value in without clearing bits 14-15 first.
+				LeftRightBorderColors &= 16383;
 				LeftRightBorderColors |= shifted;
 			}
 		}
@@ -767,7 +774,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 					throw new ArgumentOutOfRangeException("value", Resources.ValueMustFit7);
 				}
 				var shifted = (uint)value << 21;
-				// ORs the value in without clearing bits 21-24 first.
+				TopBottomBorderColors &= 4263510015u;
 				TopBottomBorderColors |= shifted;
 			}
 		}
@@ -804,7 +811,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 					throw new ArgumentOutOfRangeException("value", Resources.ValueMustFit6);
 				}
 				var shifted = (uint)value << 26;
-				// ORs the value in without clearing bits 26-31 first.
+				TopBottomBorderColors &= 67108863u;
 				TopBottomBorderColors |= shifted;
 			}
 		}
@@ -841,7 +848,7 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 					throw new ArgumentOutOfRangeException("value", Resources.ValueMustFit7);
 				}
 				var shifted = (ushort)(value << 7);
-				// ORs the value in without clearing bits 7-13 first.
+				PatternColors &= 49279;
 				PatternColors |= shifted;
 			}
 		}

@@ -18,9 +18,13 @@ using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.Internal;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.ActiveReports.Rendering.Helper;
+using GrapeCity.SpreadBuilder;
 
 namespace GrapeCity.ActiveReports.Export.Excel.Section
 {
+	// SpreadBuilder.Workbook and the like name GrapeCity.SpreadBuilder, not GrapeCity.ActiveReports.SpreadBuilder.
+	using SpreadBuilder = GrapeCity.SpreadBuilder;
+
 	[LocalizedDescription("Description_XlsExport")]
 	[ToolboxItem(false)]
 	public sealed class XlsExport : Component, IDocumentExport
