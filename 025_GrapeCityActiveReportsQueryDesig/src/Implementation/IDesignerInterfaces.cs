@@ -62,21 +62,6 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
         RelationType RelationType { get; }
     }
 
-    internal interface IQueryService
-    {
-        object GetSchema();
-        QueryDesignerViewModel GetViewModel();
-        int SaveQuery();
-        DataTable Execute();
-        string Validate();
-        QueryDesignerViewModel Cancel();
-        QueryDesignerViewModel Clear();
-        /// <summary>
-        /// Raised to ask the owner to close the dialog with the given result.
-        /// </summary>
-        event Action<DialogResult> CloseDialogRequested;
-    }
-
     internal interface IModelNotifier
     {
         event Action ModelChanged;

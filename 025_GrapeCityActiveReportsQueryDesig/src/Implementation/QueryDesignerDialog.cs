@@ -3,7 +3,9 @@ using System.Net.NetworkInformation;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using GrapeCity.ActiveReports.QueryDesigner.Expressions;
 using GrapeCity.ActiveReports.QueryDesigner.Internal;
+using GrapeCity.ActiveReports.QueryDesigner.Joins;
 using GrapeCity.ActiveReports.QueryDesigner.Resources;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Implementation
@@ -37,10 +39,10 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Implementation
             set { _queryInfo.Parameters = value; }
         }
 
-        private readonly QueryInfo _queryInfo = new QueryInfo();
+        private readonly QueryDefinition _queryInfo = new QueryDefinition();
         private readonly Assembly _queryDesignerAssembly = typeof(QueryDesignerDialog).Assembly;
         private readonly IQueryDesignerHost _host;
-        private QueryDesignerForm _form;
+        private HtmlViewerForm _form;
 
         /// <summary>
         ///     Initializes a new instance of the <see cref="QueryDesignerDialog" /> class.
@@ -66,20 +68,20 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Implementation
             // Form.ActiveForm may also be null.
             if (owner == null)
                 owner = Form.ActiveForm;
-            QueryDesignerSite queryDesignerSite = new HostQueryDesignerSite(_host, _queryInfo);
+            IQueryService queryDesignerSite = new QueryDesignerController(_host, _queryInfo);
             if (!allowBackgoundThread)
-                queryDesignerSite = new QueryDesignerSiteWrapper(queryDesignerSite, owner);
+                queryDesignerSite = new MarshaledQueryService(queryDesignerSite, owner);
             int port = GetFreePort();
             var uri = string.Format("http://localhost:{0}/vqd/index.full.html", port);
             // The server is disposed only after the modal form returns, so it serves the page for
             // the dialog's whole lifetime.
-            using (WebServer.Start(queryDesignerSite, port, _queryDesignerAssembly))
+            using (QueryDesignerLauncher.Start(queryDesignerSite, port, _queryDesignerAssembly))
             {
                 return OpenInternetExplorer(owner, uri, queryDesignerSite);
             }
         }
 
-        private DialogResult OpenInternetExplorer(IWin32Window owner, string url, QueryDesignerSite queryDesignerSite)
+        private DialogResult OpenInternetExplorer(IWin32Window owner, string url, IQueryService queryDesignerSite)
         {
             // The form is created once per instance and reused by later calls. Only the Url
             // changes per call.
@@ -98,7 +100,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Implementation
                 // All lookups can fail, and then the form keeps its default icon.
                 if (ownerForm == null)
                     ownerForm = Form.ActiveForm;
-                _form = new QueryDesignerForm
+                _form = new HtmlViewerForm
                 {
                     Width = 1200,
                     Height = 700,

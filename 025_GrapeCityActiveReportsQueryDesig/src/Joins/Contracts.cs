@@ -6,6 +6,7 @@ using System.Runtime.InteropServices;
 using System.Text;
 using Irony.Ast;
 using Irony.Parsing;
+using GrapeCity.ActiveReports.QueryDesigner.Expressions;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 {
@@ -89,7 +90,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 
     internal interface IRequestHandler
     {
-        bool ProcessRequest(RequestContext context);
+        bool ProcessRequest(IRequestContext context);
     }
 
     /// <summary>
@@ -138,7 +139,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 
     internal interface IMessageChannel
     {
-        Message Receive();
+        InputStream Receive();
         void Send(byte[] data);
     }
 }

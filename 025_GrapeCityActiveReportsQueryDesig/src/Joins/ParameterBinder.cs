@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
+using GrapeCity.ActiveReports.QueryDesigner.Expressions;
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins;
 
 internal static class ParameterBinder
@@ -8,7 +9,7 @@ internal static class ParameterBinder
     /// Binds JSON body fields to parameters by name. Missing fields, or a null body, leave null in
     /// that slot.
     /// </summary>
-    public static object[] ParseArgs(this RequestContext context, ParameterInfo[] parameters)
+    public static object[] ParseArgs(this IRequestContext context, ParameterInfo[] parameters)
     {
         IDictionary<string, object> dictionary = context.ParseJson();
         object[] array = new object[parameters.Length];

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
+using GrapeCity.ActiveReports.QueryDesigner.Expressions;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.DataProviders;
@@ -12,13 +13,13 @@ using GrapeCity.ActiveReports.QueryDesigner.Resources;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 {
-	internal sealed class QueryDesignerController : QueryDesignerBase
+	internal sealed class QueryDesignerController : IQueryService
 	{
 		internal const int PreviewLimit = 10;
 
 		private readonly IQueryDesignerHost host;
 
-		private readonly QueryInfo queryInfo;
+		private readonly QueryDefinition queryInfo;
 
 		private readonly Func<DataSchema> schemaProvider;
 
@@ -30,7 +31,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 
 		public event Action<DialogResult> CloseDialogRequested;
 
-		public QueryDesignerController(IQueryDesignerHost host, QueryInfo queryInfo)
+		public QueryDesignerController(IQueryDesignerHost host, QueryDefinition queryInfo)
 		{
 			if (host == null)
 			{

@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Resources;
 using System.Text;
 using System.Threading;
+using GrapeCity.ActiveReports.QueryDesigner.Expressions;
 using GrapeCity.ActiveReports.QueryDesigner.Resources;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins
@@ -23,9 +24,9 @@ internal class QueryDesignerHost : RouteHost
 
 	private static readonly HashSet<string> ProviderNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase) { "sql", "oledb", "oracle" };
 
-	private readonly Func<RequestContext, IQueryService> serviceFactory;
+	private readonly Func<IRequestContext, IQueryService> serviceFactory;
 
-	internal QueryDesignerHost(Func<RequestContext, IQueryService> getService, Assembly action)
+	internal QueryDesignerHost(Func<IRequestContext, IQueryService> getService, Assembly action)
 	{
 		if (getService == null)
 		{
@@ -55,7 +56,7 @@ internal class QueryDesignerHost : RouteHost
 			new string[2] { "vqd/", "GrapeCity.ActiveReports.QueryDesigner." }
 		});
 		Get("vqd/schema", HandleSchema);
-		Get("vqd/resources", delegate(RequestContext context)
+		Get("vqd/resources", delegate(IRequestContext context)
 		{
 			RequestExtensions.Text(context, BuildResourceText(VQDResources.ResourceManager));
 		});
@@ -89,14 +90,14 @@ internal class QueryDesignerHost : RouteHost
 			string value = resourceManager.GetString(key) ?? key;
 			stringBuilder.Append(key);
 			stringBuilder.Append('=');
-			PropertiesWriter.AppendPropertiesEscapedString(stringBuilder, value);
+			PropertyEscaping.AppendPropertiesEscapedString(stringBuilder, value);
 			stringBuilder.Append('\r');
 			stringBuilder.Append('\n');
 		}
 		return stringBuilder.ToString();
 	}
 
-	private IQueryService GetService(RequestContext context)
+	private IQueryService GetService(IRequestContext context)
 	{
 		lock (Lock)
 		{
@@ -104,50 +105,50 @@ internal class QueryDesignerHost : RouteHost
 		}
 	}
 
-	private void HandleSchema(RequestContext context)
+	private void HandleSchema(IRequestContext context)
 	{
 		var schema = GetService(context).GetSchema();
 		RequestExtensions.Json(context, schema);
 	}
 
-	private void HandleExecute(RequestContext context)
+	private void HandleExecute(IRequestContext context)
 	{
 		var result = GetService(context).Execute();
 		RequestExtensions.Json(context, result);
 	}
 
-	private void HandleValidate(RequestContext context)
+	private void HandleValidate(IRequestContext context)
 	{
 		var validate = GetService(context).Validate();
 		RequestExtensions.Json(context, validate);
 	}
 
-	private void HandleQuery(RequestContext context)
+	private void HandleQuery(IRequestContext context)
 	{
 		object savedQuery = GetService(context).SaveQuery();
 		RequestExtensions.Json(context, savedQuery);
 	}
 
-	private void HandleCancel(RequestContext context)
+	private void HandleCancel(IRequestContext context)
 	{
 		var cancel = GetService(context).Cancel();
 		RequestExtensions.Json(context, cancel);
 	}
 
-	private void HandleClear(RequestContext context)
+	private void HandleClear(IRequestContext context)
 	{
 		var clear = GetService(context).Clear();
 		RequestExtensions.Json(context, clear);
 	}
 
-	private void HandleReferencingTables(RequestContext context)
+	private void HandleReferencingTables(IRequestContext context)
 	{
 		var referencingTables = GetService(context).GetViewModel().Relations
 			.GetReferencingTables(int.Parse((string)context.RouteData.Values["index"]));
 		RequestExtensions.Json(context, referencingTables);
 	}
 
-	private QueryDesignerViewModel GetViewModel(RequestContext context)
+	private QueryDesignerViewModel GetViewModel(IRequestContext context)
 	{
 		return GetService(context).GetViewModel();
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.Reflection;
+using GrapeCity.ActiveReports.QueryDesigner.Expressions;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins
 {
@@ -11,7 +12,7 @@ internal static class QueryDesignerLauncher
 		Assembly resourceAssembly)
 	{
 		// Every request gets the same service instance; disposing the result stops the server.
-		return new SocketServer(new QueryDesignerHost(context => service, resourceAssembly), new ServerOptions
+		return new SocketServer(new QueryDesignerHost(context => service, resourceAssembly), new HttpHostOptions
 		{
 			Port = port
 		});

@@ -1,30 +1,31 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using GrapeCity.ActiveReports.QueryDesigner.Expressions;
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins;
 
 internal static class RequestExtensions
 {
-    private static readonly JsonWriter Serializer = new JsonWriter();
+    private static readonly JsonSerializer2 Serializer = new JsonSerializer2();
 
     /// <summary>
     /// Reads a route value such as "{i0}" and converts it to T; the route values hold only the
     /// names the matched template declares.
     /// </summary>
-    public static T Param<T>(this RequestContext context, string name)
+    public static T Param<T>(this IRequestContext context, string name)
     {
         object value = context.RouteData.Values[name];
         return (T)ValueConverter.ConvertTo(value, typeof(T));
     }
 
-    public static void Text(this RequestContext context, string text)
+    public static void Text(this IRequestContext context, string text)
     {
         context.Text(text, HttpStatusCode.OK);
     }
 
-    public static void Text(this RequestContext context, string text, HttpStatusCode statusCode)
+    public static void Text(this IRequestContext context, string text, HttpStatusCode statusCode)
     {
-        HttpServerContext httpContext = context.HttpContext;
+        HttpContextAdapter httpContext = context.HttpContext;
         httpContext.Response.StatusCode = (int)statusCode;
         httpContext.Response.ContentType = "text/plain";
         httpContext.Response.Write(text);
@@ -33,9 +34,9 @@ internal static class RequestExtensions
     /// <summary>
     /// Every JSON reply is wrapped in a JsonEnvelope and sent with status 200.
     /// </summary>
-    public static void Json(this RequestContext context, object value)
+    public static void Json(this IRequestContext context, object value)
     {
-        HttpServerContext httpContext = context.HttpContext;
+        HttpContextAdapter httpContext = context.HttpContext;
         httpContext.Response.StatusCode = 200;
         httpContext.Response.ContentType = "application/json";
         Serializer.Serialize(httpContext.Response.Output, new JsonEnvelope<object>(value));
@@ -44,9 +45,9 @@ internal static class RequestExtensions
     /// <summary>
     /// The request body must be a JSON object; anything else makes the cast throw.
     /// </summary>
-    public static IDictionary<string, object> ParseJson(this RequestContext context)
+    public static IDictionary<string, object> ParseJson(this IRequestContext context)
     {
         using TextReader tr = new StreamReader(context.HttpContext.Request.InputStream);
-        return (IDictionary<string, object>)JsonReader.Deserialize(tr);
+        return (IDictionary<string, object>)JsonDeserializer.Deserialize(tr);
     }
 }

@@ -1,4 +1,5 @@
 using System;
+using GrapeCity.ActiveReports.QueryDesigner.Expressions;
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins;
 
 internal static class ResponseExtensions
@@ -7,10 +8,10 @@ internal static class ResponseExtensions
     /// Routes one request and writes a 404 text reply when no route matches; the output stream is
     /// disposed on every path.
     /// </summary>
-    public static void ProcessRequest(this IClientConnection connection, RequestRouter router, ServerOptions options)
+    public static void ProcessRequest(this IPacketChannel connection, Expressions.IRequestHandler router, HttpHostOptions options)
     {
-        HttpServerContext context = new HttpServerContext(connection, options);
-        HttpServerResponse response = context.Response;
+        HttpContextAdapter context = new HttpContextAdapter(connection, options);
+        IHttpResponse response = context.Response;
         using (response.OutputStream)
         {
             try

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using GrapeCity.ActiveReports.QueryDesigner.Expressions;
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins;
 
 internal static class RestBuilder
@@ -11,7 +12,7 @@ internal static class RestBuilder
     /// Builds the whole route tree for T by reflection. The shared counter gives each collection
     /// level its own index parameter name (i0, i1, ...), so nested item URLs never reuse a name.
     /// </summary>
-    public static RouteHost Rest<T>(this RouteHost host, string url, Func<RequestContext, T> getModel)
+    public static RouteHost Rest<T>(this RouteHost host, string url, Func<IRequestContext, T> getModel)
     {
         int index = 0;
         return host.MapResource(url, typeof(T), 
@@ -19,11 +20,11 @@ internal static class RestBuilder
             {
                 return index++;
             }, 
-            (RequestContext context) => getModel(context), 
-            (RequestContext context) => getModel(context));
+            (IRequestContext context) => getModel(context), 
+            (IRequestContext context) => getModel(context));
     }
 
-    private static object WrapModel(RequestContext context, Func<RequestContext, object> getModel)
+    private static object WrapModel(IRequestContext context, Func<IRequestContext, object> getModel)
     {
         return new ModelEnvelope<object>(getModel(context));
     }
@@ -33,9 +34,9 @@ internal static class RestBuilder
     /// sub-routes for collection and object types, then a POST for each marked method. Recursion
     /// follows the declared types only, so a type that contains itself would never end.
     /// </summary>
-    private static RouteHost MapResource(this RouteHost host, string url, Type type, Func<int> nextIndex, Func<RequestContext, object> getInstance, Func<RequestContext, object> getModel)
+    private static RouteHost MapResource(this RouteHost host, string url, Type type, Func<int> nextIndex, Func<IRequestContext, object> getInstance, Func<IRequestContext, object> getModel)
     {
-        host.Get(url, delegate(RequestContext context)
+        host.Get(url, delegate(IRequestContext context)
         {
             context.Json(getInstance(context));
         });
@@ -48,14 +49,14 @@ internal static class RestBuilder
             Action<object, object> setter = MemberCompiler.CompileSetter(type, prop);
             // The owner instance is resolved again on every request, so routes always see the
             // current model rather than one captured at startup.
-            Func<RequestContext, object> propertyInstance = (RequestContext context) => getter(getInstance(context));
-            host.Get(text, delegate(RequestContext context)
+            Func<IRequestContext, object> propertyInstance = (IRequestContext context) => getter(getInstance(context));
+            host.Get(text, delegate(IRequestContext context)
             {
                 context.Json(propertyInstance(context));
             });
             if (setter != null)
             {
-                host.Update(text, delegate(RequestContext context)
+                host.Update(text, delegate(IRequestContext context)
                 {
                     IDictionary<string, object> newValue = context.ParseJson();
                     // Change tracking starts before the setter runs, so a ModelChanged event
@@ -83,12 +84,12 @@ internal static class RestBuilder
             }
         });
         (from m in type.GetMethods(BindingFlags.Instance | BindingFlags.Public)
-            where AttributeExtensions.GetAttribute<RestMethodAttribute>(m, true) != null
+            where NameValueExtensions.GetAttribute<RestMethodAttribute>(m, true) != null
             select m).ToList().ForEach(delegate(MethodInfo method)
         {
             Func<object, object[], object> call = MemberCompiler.CompileMethod(type, method);
             // Every marked method on a type posts to the same url.
-            host.Post(url, delegate(RequestContext context)
+            host.Post(url, delegate(IRequestContext context)
             {
                 Func<bool> func = TrackChanges(context, getModel);
                 object[] args = context.ParseArgs(method.GetParameters());
@@ -107,13 +108,13 @@ internal static class RestBuilder
     /// it, then recurses into the item type. Example: url "a/Items" with counter 0 gives item url
     /// "a/Items/{i0}".
     /// </summary>
-    private static void MapCollection(this RouteHost host, string url, Type type, Func<int> nextIndex, Func<RequestContext, object> getInstance, Func<RequestContext, object> getModel)
+    private static void MapCollection(this RouteHost host, string url, Type type, Func<int> nextIndex, Func<IRequestContext, object> getInstance, Func<IRequestContext, object> getModel)
     {
         Func<object, int, object> indexer = MemberCompiler.CompileIndexer(type);
         // The index is drawn once, when routes are built, not per request.
         string indexName = "i" + nextIndex().ToString();
         string itemUrl = CombineUrl(url, string.Format("{{{0}}}", indexName));
-        Func<RequestContext, object> getItem = delegate(RequestContext context)
+        Func<IRequestContext, object> getItem = delegate(IRequestContext context)
         {
             int integer = context.Param<int>(indexName);
             object instance = getInstance(context);
@@ -121,7 +122,7 @@ internal static class RestBuilder
         };
         if (indexer != null)
         {
-            host.Get(itemUrl, delegate(RequestContext context)
+            host.Get(itemUrl, delegate(IRequestContext context)
             {
                 context.Json(getItem(context));
             });
@@ -130,7 +131,7 @@ internal static class RestBuilder
         if (addMethod != null)
         {
             Func<object, object[], object> add = MemberCompiler.CompileMethod(type, addMethod);
-            host.Put(url, delegate(RequestContext context)
+            host.Put(url, delegate(IRequestContext context)
             {
                 Func<bool> func = TrackChanges(context, getModel);
                 object[] args = context.ParseArgs(addMethod.GetParameters());
@@ -142,7 +143,7 @@ internal static class RestBuilder
         Func<object, int, object> remove = MemberCompiler.CompileRemoveAt(type);
         if (remove != null)
         {
-            host.Delete(itemUrl, delegate(RequestContext context)
+            host.Delete(itemUrl, delegate(IRequestContext context)
             {
                 Func<bool> func = TrackChanges(context, getModel);
                 int integer = context.Param<int>(indexName);
@@ -156,7 +157,7 @@ internal static class RestBuilder
         if (property != null && property.GetIndexParameters().Length == 0)
         {
             Func<object, object> count = MemberCompiler.CompileGetter(type, property);
-            host.Get(CombineUrl(url, "Count"), delegate(RequestContext context)
+            host.Get(CombineUrl(url, "Count"), delegate(IRequestContext context)
             {
                 object instance = getInstance(context);
                 context.Json(count(instance));
@@ -174,7 +175,7 @@ internal static class RestBuilder
     /// change fired. It must be called exactly once, or the handler stays attached. Models that are
     /// not IModelNotifier always report false.
     /// </summary>
-    private static Func<bool> TrackChanges(RequestContext context, Func<RequestContext, object> getModel)
+    private static Func<bool> TrackChanges(IRequestContext context, Func<IRequestContext, object> getModel)
     {
         object obj = getModel(context);
         IModelNotifier model = obj as IModelNotifier;
@@ -202,11 +203,11 @@ internal static class RestBuilder
         {
             return false;
         }
-        if (AttributeExtensions.GetAttribute<RestIgnoreAttribute>(property, true) != null)
+        if (NameValueExtensions.GetAttribute<RestIgnoreAttribute>(property, true) != null)
         {
             return false;
         }
-        if (AttributeExtensions.GetAttribute<SerializationIgnoreAttribute>(property, true) != null)
+        if (NameValueExtensions.GetAttribute<SerializationIgnoreAttribute>(property, true) != null)
         {
             return false;
         }

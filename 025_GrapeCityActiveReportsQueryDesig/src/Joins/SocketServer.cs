@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
+using GrapeCity.ActiveReports.QueryDesigner.Expressions;
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins;
 
 /// <summary>
@@ -14,8 +15,8 @@ internal sealed class SocketServer : IDisposable
     private readonly Socket listener;
     private readonly Thread acceptThread;
     private readonly ManualResetEvent stopEvent = new ManualResetEvent(initialState: false);
-    private readonly RequestRouter router;
-    private readonly ServerOptions options;
+    private readonly Expressions.IRequestHandler router;
+    private readonly HttpHostOptions options;
     private bool running;
 
     private bool IsRunning
@@ -30,7 +31,7 @@ internal sealed class SocketServer : IDisposable
         }
     }
 
-    public SocketServer(RequestRouter handler, ServerOptions settings)
+    public SocketServer(Expressions.IRequestHandler handler, HttpHostOptions settings)
     {
         router = handler ?? throw new ArgumentNullException("handler");
         options = settings ?? throw new ArgumentNullException("settings");
@@ -120,10 +121,10 @@ internal sealed class SocketServer : IDisposable
         }
     }
 
-    private class SocketRequestContext : IClientConnection
+    private class SocketRequestContext : IPacketChannel
     {
         private readonly Socket socket;
-        private readonly RequestStreamReader reader;
+        private readonly InputStream reader;
 
         /// <summary>
         /// Reads go through SocketExtensions.Read, which returns 0 on timeout or error.
@@ -131,13 +132,13 @@ internal sealed class SocketServer : IDisposable
         public SocketRequestContext(Socket socket)
         {
             this.socket = socket;
-            reader = new RequestStreamReader(new ReadBytesCallback(delegate(byte[] buffer, int offset, int size)
+            reader = new InputStream(new ReadDelegate(delegate(byte[] buffer, int offset, int size)
             {
                 return socket.Read(buffer, offset, size);
             }));
         }
 
-        public RequestStreamReader Receive()
+        public InputStream Receive()
         {
             return reader;
         }

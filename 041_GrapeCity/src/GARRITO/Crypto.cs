@@ -4,6 +4,7 @@ using System.Text;
 using System.Resources;
 using System.Security.Cryptography;
 using System.Linq;
+using Sha256 = GrapeCity.ActiveReports.Web.Viewer.Internal.Sha256Hash;
 
 namespace GARRITO
 {
@@ -128,7 +129,7 @@ namespace GARRITO
         {
             using (var ecdsa = CreateEcdsa())
             {
-                return ecdsa.VerifyData(data, sign, HashAlgorithmName.SHA256);
+                return ecdsa.VerifyData(data, sign, System.Security.Cryptography.HashAlgorithmName.SHA256);
             }
         }
 

@@ -258,7 +258,7 @@ namespace GARRITO
             try
             {
                 LocalActivationPackage package;
-                if ((LicenseResult.Okay != LocalActivationPackage.ReadPackedLicense("L2", part1, part2, instanceId, instanceName, out package)) || package == null)
+                if ((ActivationResult.OK != LocalActivationPackage.ReadPackedLicense("L2", part1, part2, instanceId, instanceName, out package)) || package == null)
                 {
                     license = null;
                     return;

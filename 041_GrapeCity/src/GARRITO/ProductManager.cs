@@ -212,7 +212,7 @@ namespace GARRITO
             {
                 name = license.MaskedSerialKey;
             }
-            SerialKeyHelper.TryFormatSerialKey(ref name, validate: false);
+            SerialKeyHelper.TryFormatSerialKey(ref name, false, true, "");
             name = name.Replace('*', '0');
             if (string.Compare(filename, name, StringComparison.OrdinalIgnoreCase) != 0)
             {

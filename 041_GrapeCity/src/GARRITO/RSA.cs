@@ -1,6 +1,7 @@
 using System;
 using System.Security.Cryptography;
 using System.Numerics;
+using Sha256 = GrapeCity.ActiveReports.Web.Viewer.Internal.Sha256Hash;
 
 namespace GARRITO
 {

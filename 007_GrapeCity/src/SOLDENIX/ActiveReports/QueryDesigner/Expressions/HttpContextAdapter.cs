@@ -1,3 +1,5 @@
+using GrapeCity.ActiveReports.QueryDesigner.Joins;
+
 namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
@@ -17,7 +19,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             _response = new HttpResponse(channel);
         }
 
-        public HttpResponseBase Response
+        public IHttpResponse Response
         {
             get { return _response; }
         }

@@ -5,6 +5,7 @@ using System.Text;
 using System.Globalization;
 using System.Collections.Specialized;
 using System.Net;
+using GrapeCity.ActiveReports.QueryDesigner.Joins;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
@@ -12,7 +13,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
     /// Buffers the whole response in memory; End sends the status line, headers and body together
     /// in one channel call.
     /// </summary>
-    internal sealed class HttpResponse : HttpResponseBase, IHttpMessage
+    internal sealed class HttpResponse : IHttpResponse
     {
         private readonly IPacketChannel _channel;
         /// <summary>

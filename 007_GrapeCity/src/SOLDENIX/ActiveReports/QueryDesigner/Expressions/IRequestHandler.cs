@@ -5,6 +5,6 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
         /// <summary>
         /// Returns true if this handler handled the request.
         /// </summary>
-        bool ProcessRequest(RequestContext context);
+        bool ProcessRequest(HttpContextAdapter context);
     }
 }

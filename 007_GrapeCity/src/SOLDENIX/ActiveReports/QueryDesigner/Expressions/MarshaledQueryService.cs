@@ -1,19 +1,20 @@
 using System;
 using System.Windows.Forms;
+using GrapeCity.ActiveReports.QueryDesigner.Joins;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
     /// <summary>
-    /// Wraps an IQueryDialog so each call runs on the thread that owns the control, with a wait
+    /// Wraps an IQueryService so each call runs on the thread that owns the control, with a wait
     /// cursor shown while a call from another thread is marshaled across.
     /// </summary>
-    internal sealed class MarshaledQueryService : IQueryDialog
+    internal sealed class MarshaledQueryService : IQueryService
     {
-        private readonly IQueryDialog _service;
+        private readonly IQueryService _service;
 
         private readonly Control _control;
 
-        object IQueryDialog.GetSchema()
+        object IQueryService.GetSchema()
         {
             object result = null;
             // Only calls from a non-interface thread are marshaled; calls already on the owning
@@ -35,9 +36,9 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             return _service.GetSchema();
         }
 
-        QueryEditorModel IQueryDialog.GetViewModel()
+        QueryDesignerViewModel IQueryService.GetViewModel()
         {
-            QueryEditorModel result = null;
+            QueryDesignerViewModel result = null;
             if (_control.InvokeRequired)
             {
                 _control.Cursor = Cursors.WaitCursor;
@@ -51,7 +52,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             return _service.GetViewModel();
         }
 
-        int IQueryDialog.SaveQuery()
+        int IQueryService.SaveQuery()
         {
             int result = 0;
             if (_control.InvokeRequired)
@@ -67,7 +68,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             return _service.SaveQuery();
         }
 
-        GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.DataTable IQueryDialog.Execute()
+        GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.DataTable IQueryService.Execute()
         {
             GrapeCity.ActiveReports.QueryDesigner.Implementation.Data.DataTable result = null;
             if (_control.InvokeRequired)
@@ -83,7 +84,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             return _service.Execute();
         }
 
-        string IQueryDialog.Validate()
+        string IQueryService.Validate()
         {
             string result = null;
             if (_control.InvokeRequired)
@@ -99,9 +100,9 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             return _service.Validate();
         }
 
-        QueryEditorModel IQueryDialog.Cancel()
+        QueryDesignerViewModel IQueryService.Cancel()
         {
-            QueryEditorModel result = null;
+            QueryDesignerViewModel result = null;
             if (_control.InvokeRequired)
             {
                 _control.Cursor = Cursors.WaitCursor;
@@ -115,9 +116,9 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
             return _service.Cancel();
         }
 
-        QueryEditorModel IQueryDialog.Clear()
+        QueryDesignerViewModel IQueryService.Clear()
         {
-            QueryEditorModel result = null;
+            QueryDesignerViewModel result = null;
             if (_control.InvokeRequired)
             {
                 _control.Cursor = Cursors.WaitCursor;
@@ -135,7 +136,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
         /// Handlers attach directly to the wrapped service, so the event is raised on whatever
         /// thread the service raises it, not marshaled.
         /// </summary>
-        event Action<DialogResult> IQueryDialog.CloseDialogRequested
+        event Action<DialogResult> IQueryService.CloseDialogRequested
         {
             add
             {
@@ -150,7 +151,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
         /// <summary>
         /// Neither argument is checked for null; a null control fails on the first call, not here.
         /// </summary>
-        public MarshaledQueryService(IQueryDialog service, Control control)
+        public MarshaledQueryService(IQueryService service, Control control)
         {
             _service = service;
             _control = control;

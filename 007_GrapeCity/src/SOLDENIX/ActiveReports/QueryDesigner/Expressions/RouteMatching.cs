@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using GrapeCity.ActiveReports.QueryDesigner.Joins;
 
 namespace GrapeCity.ActiveReports.QueryDesigner.Expressions
 {
