@@ -1,0 +1,151 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Text;
+using GrapeCity.BI.Data.DataProviders.Csv;
+using GrapeCity.BI.Data.DataProviders.Json;
+using Xunit;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// The CSV and JSON data providers, opened as the report's data sources open them.
+    /// </summary>
+    public class DataProviderTests
+    {
+        private static object[][] ReadCsv(string connectionString, string data, out string[] names)
+        {
+            using (var reader = new CsvDataReader(connectionString, path => new MemoryStream(Encoding.UTF8.GetBytes(data))))
+                return ReadAll(reader, out names);
+        }
+
+        private static object[][] ReadJson(string data, string path, out string[] names)
+        {
+            using (var connection = JsonDataProviderFactory.Instance.CreateConnection())
+            {
+                connection.ConnectionString = "jsondata=" + data;
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText = path;
+                using (var reader = command.ExecuteReader())
+                    return ReadAll(reader, out names);
+            }
+        }
+
+        private static object[][] ReadAll(IDataReader reader, out string[] names)
+        {
+            names = Enumerable.Range(0, reader.FieldCount).Select(reader.GetName).ToArray();
+            var rows = new System.Collections.Generic.List<object[]>();
+            while (reader.Read())
+                rows.Add(Enumerable.Range(0, reader.FieldCount).Select(reader.GetValue).ToArray());
+            return rows.ToArray();
+        }
+
+        [Fact]
+        public void CsvReaderReadsTypedColumnsFromTheHeader()
+        {
+            var rows = ReadCsv("columnsseparator=,;hasheaders=True",
+                "Name,Qty(Integer),Price(Double),Ok(Boolean)\n\"Pear, green\",2,0.25,False\nApple,3,1.5,true\n", out var names);
+
+            Assert.Equal(new[] { "Name", "Qty", "Price", "Ok" }, names);
+            Assert.Equal(new object[] { "Pear, green", 2, 0.25, false }, rows[0]);
+            Assert.Equal(new object[] { "Apple", 3, 1.5, true }, rows[1]);
+        }
+
+        [Fact]
+        public void CsvCellsThatDoNotFitTheirColumnBecomeNull()
+        {
+            var rows = ReadCsv("columnsseparator=,;hasheaders=True", "A(Integer),B\nabc,\n4\n", out _);
+
+            Assert.Equal(new object[] { DBNull.Value, DBNull.Value }, rows[0]); // not a number; empty
+            Assert.Equal(new object[] { 4, null }, rows[1]);                   // short row
+        }
+
+        [Theory]
+        [InlineData("columnsseparator=\\;;hasheaders=True", "A;B\n\"x;y\";2\n", "A,B", "x;y|2")]
+        [InlineData("columnsseparator=,;hasheaders=True;datastartline=1", "skipped\nA,B\n1,2\n", "A,B", "1|2")]
+        [InlineData("columnsseparator= ;joincolumnsseparators=True;hasheaders=True", "A B\n1    2\n", "A,B", "1|2")]
+        [InlineData("columnsseparator=,;rowsseparator=|;joinrowsseparators=True;hasheaders=True", "A,B|1,2||3,4|", "A,B", "1|2", "3|4")]
+        [InlineData("hasheaders=False;columns=A[2],B[3]", "12345\n67890\n", "A,B", "12|345", "67|890")]
+        [InlineData("columnsseparator=,;hasheaders=True", "A,A,\n1,2,3\n", "A,A1,Column1", "1|2|3")]
+        [InlineData("columnsseparator=,;hasheaders=True", "A,B\n\"a\"\"b\",2\n", "A,B", "a\"b|2")]
+        public void CsvSettingsShapeTheRows(string connectionString, string data, string expectedNames, params string[] expectedRows)
+        {
+            var rows = ReadCsv(connectionString, data, out var names);
+
+            Assert.Equal(expectedNames, string.Join(",", names));
+            Assert.Equal(expectedRows, rows.Select(r => string.Join("|", r)).ToArray());
+        }
+
+        [Fact]
+        public void CsvLocaleReadsNumbersAndDates()
+        {
+            var rows = ReadCsv("columnsseparator=\\;;hasheaders=True;locale=de-DE", "A(Double);B(DateTime)\n1,5;01.02.2024\n", out _);
+
+            Assert.Equal(new object[] { 1.5, new DateTime(2024, 2, 1) }, rows[0]);
+        }
+
+        [Fact]
+        public void CsvConnectionStringSurvivesARoundTrip()
+        {
+            var original = new CsvConnectionString("path=c:\\a\\;b.csv;HasHeaders=true;columns=A\\,B(Integer),C[5];rowsseparator=\\r\\n");
+
+            var copy = new CsvConnectionString(original.ToString());
+
+            Assert.Equal("c:\\a;b.csv", copy.Path);
+            Assert.True(copy.HasHeaders);
+            Assert.Equal("\r\n", copy.RowsSeparator);
+            Assert.Equal(new[] { "A,B/Integer/0", "C/String/5" }, copy.Columns.Select(c => c.Name + "/" + c.Type + "/" + c.Width).ToArray());
+        }
+
+        private const string Orders = "{\"orders\":[" +
+            "{\"id\":1,\"name\":\"a;}\",\"items\":[{\"q\":1},{\"q\":2}]}," +
+            "{\"id\":2,\"name\":\"b\",\"items\":[]}," +
+            "{\"id\":3,\"name\":\"c\",\"items\":[{\"q\":7}]}]}";
+
+        [Fact]
+        public void JsonProviderReadsRecordsAndTheirNestedTables()
+        {
+            using (var connection = JsonDataProviderFactory.Instance.CreateConnection())
+            {
+                // The inline JSON holds ';' and '}' inside a string: the value still ends at its own closing brace.
+                connection.ConnectionString = "jsondata=" + Orders + ";";
+                connection.Open();
+                var command = connection.CreateCommand();
+                command.CommandText = "$.orders[*]";
+                using (var reader = command.ExecuteReader())
+                {
+                    Assert.Equal(new[] { "id", "name", "items" }, Enumerable.Range(0, reader.FieldCount).Select(reader.GetName));
+                    Assert.Equal(typeof(IDataReader), reader.GetFieldType(2));
+                    Assert.True(reader.Read());
+                    Assert.Equal("a;}", reader.GetValue(1));
+                    var items = ReadAll(reader.GetData(2), out var itemNames);
+                    Assert.Equal(new[] { "q" }, itemNames);
+                    Assert.Equal(new object[] { 1, 2 }, items.Select(r => r[0]));
+                }
+            }
+        }
+
+        [Theory]
+        [InlineData("$.orders[0,2]", "1,3")]
+        [InlineData("$.orders[-1]", "3")]
+        [InlineData("$.orders[*].items[*]", "1,2,7")]
+        [InlineData("$.missing[*]", "")]
+        public void JsonPathSelectsTheRecords(string path, string expected)
+        {
+            var rows = ReadJson(Orders, path, out _);
+
+            Assert.Equal(expected, string.Join(",", rows.Select(r => r[0])));
+        }
+
+        [Fact]
+        public void JsonFieldsComeFromTheFirstRecordAndMissingValuesAreNull()
+        {
+            var rows = ReadJson("[{\"a\":1},{\"a\":\"x\"},{\"b\":2}]", "$[*]", out var names);
+
+            Assert.Equal(new[] { "a" }, names);
+            Assert.Equal(new object[] { 1, "x", DBNull.Value }, rows.Select(r => r[0]));
+        }
+    }
+}

@@ -1,0 +1,111 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using GrapeCity.Enterprise.Data.DataEngine;
+using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
+using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.Expressions.Evaluation;
+using GrapeCity.Enterprise.Data.Expressions.Parser;
+using Xunit;
+using Record = GrapeCity.Enterprise.Data.DataEngine.Record;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// The report expression engine: text is parsed into an ExpressionInfo, compiled with
+    /// Eval.Compile and run against a record, as the data engine does for each row.
+    /// </summary>
+    public class ExpressionTests
+    {
+        private static object Evaluate(string text, Record record = null)
+        {
+            var context = record == null ? Eval.CreateContext(null) : Eval.CreateContext(record, null);
+            return Eval.Compile(ExpressionInfo.FromString(text))(context).ToObject();
+        }
+
+        private static string Invariant(object value) => Convert.ToString(value, CultureInfo.InvariantCulture);
+
+        [Fact]
+        public void EvaluatesAnExpressionOverTheFieldsOfARecord()
+        {
+            var names = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase) { { "Name", 0 }, { "Qty", 1 }, { "Price", 2 } };
+            var record = new Record(0, names, new[] { new Variant("widget"), new Variant(3), new Variant(2.5) });
+
+            var result = Evaluate("=IIf(Fields!Qty.Value * Fields!Price.Value > 5, UCase(Left(Fields!Name.Value, 3)), \"cheap\") & \"!\"", record);
+
+            Assert.Equal("WID!", result);
+        }
+
+        [Theory]
+        [InlineData("=1 + 2 * 3", "7")]
+        [InlineData("=2 * 3 ^ 2", "18")]            // an Integer times the Float that ^ gives
+        [InlineData("=2 ^ 3 ^ 2", "64")]            // ^ groups from the left
+        [InlineData("=-2 ^ 2", "-4")]               // ^ binds tighter than negation
+        [InlineData("=10 \\ 3 Mod 2", "1")]         // \ binds tighter than Mod
+        [InlineData("=1 + 2 & \"x\"", "3x")]        // + before &
+        [InlineData("=True Or False And False", "True")]
+        [InlineData("=Not 1 = 2", "True")]          // comparison before Not
+        public void OperatorsBindAsInVisualBasic(string text, string expected)
+        {
+            Assert.Equal(expected, Invariant(Evaluate(text)));
+        }
+
+        [Theory]
+        [InlineData("=1 +")]
+        [InlineData("=Left(\"abc\"")]
+        [InlineData("=a b")]                        // text left over after the expression
+        [InlineData("=#2024-01-01# - 1")]           // operator not defined for a date
+        public void InvalidExpressionsAreReportedAndEvaluateToNull(string text)
+        {
+            var expression = ExpressionInfo.FromString(text);
+
+            Assert.False(expression.IsValid());
+            Assert.Null(Eval.Compile(expression)(Eval.CreateContext(null)).ToObject());
+        }
+
+        [Fact]
+        public void OnlyOrElseSkipsItsRightOperand()
+        {
+            Assert.Equal(true, Evaluate("=True OrElse CInt(\"x\") = 1"));
+            // Or evaluates both sides; the failed conversion makes the result null, not an error.
+            Assert.Null(Evaluate("=True Or CInt(\"x\") = 1"));
+        }
+
+        [Theory]
+        [InlineData("TRUE", true)]
+        [InlineData("abc", "abc")]
+        [InlineData("  =\"a\" & \"b\"", "ab")]
+        public void TextWithoutALeadingEqualsSignIsALiteral(string text, object expected)
+        {
+            Assert.Equal(expected, Evaluate(text));
+        }
+
+        [Theory]
+        [InlineData("a +", "Expression expected.")]
+        [InlineData("(1 + 2", "')' expected.")]
+        [InlineData("\"abc", "Missing closing quotation mark.")]
+        [InlineData("#2024-13-45#", "Invalid date #2024-13-45#.")]
+        public void ParserReportsWhatIncompleteInputLacks(string text, string issue)
+        {
+            var issues = new ArrayList();
+
+            new ExpressionParser().ParseExpression(new StringReader(text), issues);
+
+            Assert.Equal(issue, issues[0]);
+        }
+
+        [Fact]
+        public void ParserStopsBeforeATokenThatCannotContinueTheExpression()
+        {
+            var issues = new ArrayList();
+
+            var node = new ExpressionParser().ParseExpression(new StringReader("a b"), issues);
+
+            Assert.False(node.IsBad);
+            Assert.Equal(1, node.Span.Finish.Index);
+            Assert.Empty(issues);
+        }
+    }
+}
