@@ -7,7 +7,6 @@ using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Tools;
-using GrapeCity.ActiveReports.Globalization;
 using GrapeCity.ActiveReports.PageReportModel;
 using CalroRenamics.Globalization;
 using MeasurementUnits = GrapeCity.ActiveReports.Design.MeasurementUnits;
