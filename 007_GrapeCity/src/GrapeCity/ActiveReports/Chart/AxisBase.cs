@@ -4,7 +4,7 @@ using System.Drawing.Design;
 using System.IO;
 using System.Reflection;
 using System.Xml;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.InternalC;
 using GrapeCity.ActiveReports.Chart.Internal;
@@ -696,7 +696,7 @@ namespace GrapeCity.ActiveReports.Chart
 			axis.MinorTicks.Step = MinorTick.Step;
 
 			axis.AxisLine = Line;
-			axis.ArrowStyle = (Core.Objects.ArrowType) Arrow; 
+			axis.ArrowStyle = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.ArrowType) Arrow; 
 
 			axis.LabelFormat = LabelFont.BuildSnapshot(renderSteps);
 			// Hidden labels turn into an interval of 0. Visible labels with a gap of 0 still get

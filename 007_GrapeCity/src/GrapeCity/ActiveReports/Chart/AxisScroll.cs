@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Chart
 				.ToArray();
 		}
 
-		internal override PropertyInfo[] PropertiesToCompare(GraphXmlSerializationContext context)
+		internal override PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext context)
 		{
 			return AllProperties;
 		}

@@ -73,7 +73,7 @@ clone._elementKey = 0;
 				.ToArray();
 		}
 
-		internal override PropertyInfo[] GetSerializableProperties(GraphXmlSerializationContext context)
+		internal override PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext context)
 		{
 			return AllProperties;
 		}

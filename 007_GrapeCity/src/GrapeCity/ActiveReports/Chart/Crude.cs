@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Chart {
         /// <summary>
         /// Returns the Axis properties that are serialized to XML.
         /// </summary>
-        internal override System.Reflection.PropertyInfo[] GetProperties(GrapeCity.ActiveReports.Chart.GraphXmlSerializationContext context) {
+        internal override System.Reflection.PropertyInfo[] GetPropertiesForXmlSerialization(GrapeCity.ActiveReports.Chart.GraphXmlSerializationContext context) {
             return allProperties;
         }
 
@@ -142,7 +142,7 @@ namespace GrapeCity.ActiveReports.Chart {
         /// Compares property by property. A non-Axis argument falls back to the base class Equals.
         /// Name and Direction are not part of the comparison.
         /// </summary>
-        bool GrapeCity.ActiveReports.Chart.IComparableByProperties._isEqual(object other) {
+        bool GrapeCity.ActiveReports.Chart.IComparableByProperties.EqualsByProperties(object other) {
             GrapeCity.ActiveReports.Chart.Axis axis2 = (other as GrapeCity.ActiveReports.Chart.Axis);
             if ((axis2 == null)) {
                 return base.Equals(other);
@@ -293,7 +293,7 @@ namespace GrapeCity.ActiveReports.Chart {
         /// <summary>
         /// Returns the CustomAxis properties that are serialized to XML.
         /// </summary>
-        internal override System.Reflection.PropertyInfo[] GetProperties(GrapeCity.ActiveReports.Chart.GraphXmlSerializationContext context) {
+        internal override System.Reflection.PropertyInfo[] GetPropertiesForXmlSerialization(GrapeCity.ActiveReports.Chart.GraphXmlSerializationContext context) {
             return allProperties;
         }
 
@@ -649,23 +649,23 @@ namespace GrapeCity.ActiveReports.Chart {
                     switch (this.curStdAxesCount) {
                         case 1:
                             this.SetName(axis, GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21255));
-                            axis.Direction = GrapeCity.ActiveReports.Chart.Core.Objects.AxisDirection.X;
+                            axis.Direction = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.AxisDirection.X;
                             break;
                         case 2:
                             this.SetName(axis, GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21273));
-                            axis.Direction = GrapeCity.ActiveReports.Chart.Core.Objects.AxisDirection.X;
+                            axis.Direction = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.AxisDirection.X;
                             break;
                         case 3:
                             this.SetName(axis, GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21264));
-                            axis.Direction = GrapeCity.ActiveReports.Chart.Core.Objects.AxisDirection.Y;
+                            axis.Direction = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.AxisDirection.Y;
                             break;
                         case 4:
                             this.SetName(axis, GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21290));
-                            axis.Direction = GrapeCity.ActiveReports.Chart.Core.Objects.AxisDirection.Y;
+                            axis.Direction = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.AxisDirection.Y;
                             break;
                         case 5:
                             this.SetName(axis, GrapeCity.ActiveReports.Chart.Internal.ResourceStringTable.GetResourceString(21293));
-                            axis.Direction = GrapeCity.ActiveReports.Chart.Core.Objects.AxisDirection.Z;
+                            axis.Direction = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.AxisDirection.Z;
                             break;
                         default:
                             break;

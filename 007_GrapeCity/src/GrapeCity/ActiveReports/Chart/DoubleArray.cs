@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Chart
 		/// The context is ignored, so every caller gets the same cached array whatever direction it
 		/// serializes in.
 		/// </summary>
-		internal override PropertyInfo[] AllNotifyProperties(GraphXmlSerializationContext context)
+		internal override PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext context)
 		{
 			return AllProperties;
 		}

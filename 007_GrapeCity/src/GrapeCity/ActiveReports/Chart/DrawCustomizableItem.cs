@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Chart.Drawing;
 using GrapeCity.ActiveReports.Chart.Graphics;
 
 using GrapeCity.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart
 {

@@ -5,7 +5,6 @@ using System.Globalization;
 using System.ComponentModel.Design.Serialization;
 using System.Reflection;
 using GrapeCity.ActiveReports.Chart.Internal;
-using GrapeCity.ActiveReports.Chart.Language;
 
 namespace GrapeCity.ActiveReports.Chart
 {

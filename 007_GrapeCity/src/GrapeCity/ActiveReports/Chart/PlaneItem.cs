@@ -5,6 +5,7 @@ using System.Xml.Serialization;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Styling;
 using GrapeCity.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart;
 
@@ -105,7 +106,7 @@ public sealed class PlaneItem : MouseEnabledItem
     /// The same cached property list is returned whatever the context, so every serialization
     /// direction sees identical properties.
     /// </summary>
-    internal override PropertyInfo[] GetSerializableProperties(GraphXmlSerializationContext context)
+    internal override PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext context)
     {
         return AllProperties;
     }
@@ -320,7 +321,7 @@ public sealed class PlaneItem : MouseEnabledItem
             // the rebuild conditions hold.
             renderItem = new CoordinatePlane(firstAxis, secondAxis);
             renderItem.Enabled = Visible;
-            renderItem.Backdrop = (BackdropElement) Backdrop.CreateStyleElement(styleResolveGeneration);
+            renderItem.Backdrop = (BackdropElement) Backdrop.CreateDrawElement(styleResolveGeneration);
             renderItem.DepthOffset = Width;
             if (((IMouseEnabled)this).NeedMouseHandling())
                 ((InteractiveElementBase)renderItem).MouseHandler = this;
@@ -357,14 +358,9 @@ public sealed class PlaneItem : MouseEnabledItem
     }
 
     /// <summary>
-    /// A plane is only drawn through GetRenderItem with two axes; these generic factory paths
-    /// always throw.
+    /// A plane is only drawn through GetRenderItem with two axes; the generic factory path
+    /// always throws.
     /// </summary>
-    internal override ElementBase CreateStyleElement(int styleResolveGeneration)
-    {
-        throw new InvalidOperationException("This method does not apply");
-    }
-
     internal override ElementBase CreateDrawElement(int styleResolveGeneration)
     {
         throw new InvalidOperationException("This method does not apply");

@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Xml.Serialization;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart;
 
@@ -101,7 +102,7 @@ public sealed class Projection : Item
         .Where(p => p.GetCustomAttribute(typeof(GraphXmlNonSerializableAttribute)) == null)
         .ToArray();
 
-    internal override PropertyInfo[] GetSerializableProperties(GraphXmlSerializationContext context)
+    internal override PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext context)
     {
         return AllProperties;
     }

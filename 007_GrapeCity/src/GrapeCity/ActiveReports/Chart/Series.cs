@@ -714,7 +714,7 @@ namespace GrapeCity.ActiveReports.Chart
             return chartArea.Axes.Contains(axis);
         }
 
-        internal override PropertyInfo[] __n7251274eafa01bbf49e54d46(GraphXmlSerializationContext context)
+        internal override PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext context)
         {
             PropertyInfo[] properties = AllProperties;
             bool excludeData;
@@ -1041,7 +1041,7 @@ namespace GrapeCity.ActiveReports.Chart
                 }
                 if (PopulateProperties(resultProperties, CustomPropertyType.LineJoin))
                 {
-                    lineStyle.Join = (GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin)resultProperties[GetPropertyKey(CustomPropertyType.LineJoin)];
+                    lineStyle.Join = (GrapeCity.ActiveReports.Drawing.LineJoin)resultProperties[GetPropertyKey(CustomPropertyType.LineJoin)];
                 }
                 if (PopulateProperties(resultProperties, CustomPropertyType.Line))
                 {
@@ -1085,7 +1085,7 @@ namespace GrapeCity.ActiveReports.Chart
                 }
                 if (PopulateProperties(resultProperties, CustomPropertyType.BarType))
                 {
-                    barStyle.Shape = (GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle)((int)resultProperties[GetPropertyKey(CustomPropertyType.BarType)]);
+                    barStyle.Shape = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle)((int)resultProperties[GetPropertyKey(CustomPropertyType.BarType)]);
                 }
                 if (PopulateProperties(resultProperties, CustomPropertyType.BarTopPercent))
                 {
@@ -1326,15 +1326,15 @@ namespace GrapeCity.ActiveReports.Chart
                 }
                 if (PopulateProperties(resultProperties, CustomPropertyType.BaseStyle))
                 {
-                    funnelStyle.BaseShape = (GrapeCity.ActiveReports.Chart.Core.Objects.BaseStyle)((int)resultProperties[GetPropertyKey(CustomPropertyType.BaseStyle)]);
+                    funnelStyle.BaseShape = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BaseStyle)((int)resultProperties[GetPropertyKey(CustomPropertyType.BaseStyle)]);
                 }
                 if (PopulateProperties(resultProperties, CustomPropertyType.OutsideLabelsPlacement))
                 {
-                    funnelStyle.LabelPlacement = (GrapeCity.ActiveReports.Chart.Core.Objects.LabelsPlacement)((int)resultProperties[GetPropertyKey(CustomPropertyType.OutsideLabelsPlacement)]);
+                    funnelStyle.LabelPlacement = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.LabelsPlacement)((int)resultProperties[GetPropertyKey(CustomPropertyType.OutsideLabelsPlacement)]);
                 }
                 if (PopulateProperties(resultProperties, CustomPropertyType.FunnelStyle))
                 {
-                    funnelStyle.Style = (GrapeCity.ActiveReports.Chart.Core.Objects.FunnelStyle)((int)resultProperties[GetPropertyKey(CustomPropertyType.FunnelStyle)]);
+                    funnelStyle.Style = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.FunnelStyle)((int)resultProperties[GetPropertyKey(CustomPropertyType.FunnelStyle)]);
                 }
                 if (PopulateProperties(resultProperties, CustomPropertyType.NeckHeight))
                 {

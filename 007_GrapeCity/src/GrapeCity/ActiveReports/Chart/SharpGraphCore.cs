@@ -12,8 +12,8 @@ namespace GrapeCity.ActiveReports.Chart {
 	using System.Globalization;
 	using GrapeCity.ActiveReports.Chart.Internal;
 	using GrapeCity.ActiveReports.Chart.Graphics;
-	using GrapeCity.ActiveReports.Chart.Exchange;
 	using GrapeCity.ActiveReports.Chart.Core;
+	using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 	/// <summary>
 	/// <para>This control is used to display value-oriented data in a graphical chart.
@@ -256,7 +256,7 @@ namespace GrapeCity.ActiveReports.Chart {
 				textLabel.Text = GrapeCity.ActiveReports.Chart.Globalization.strings.dummy_text_to_use_as_fake_chart_area;
 				textLabel.Vertical = false;
 				textLabel.Enabled = true;
-				textLabel.Alignment = Core.Objects.Alignment.Center;
+				textLabel.Alignment = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Center;
 				titleContainer.Group.Add(new ScaledElement(),
 					ElementGroup.Alignment.Near
 					);
@@ -412,7 +412,7 @@ namespace GrapeCity.ActiveReports.Chart {
 				cell = CreateLegendItem(lg, cell as LayoutElement, (dockable.Docking == DockType.Top || dockable.Docking == DockType.Bottom));
 
 				target.Group.Add(cell as LayoutElement,
-					new LegendPlacement((Core.Objects.Alignment)lg.Alignment, lg.MarginX, lg.MarginY)
+					new LegendPlacement((GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment)lg.Alignment, lg.MarginX, lg.MarginY)
 					);
 			}
 		}

@@ -5,7 +5,6 @@ using GrapeCity.ActiveReports.Chart.Annotations;
 using System.Drawing.Drawing2D;
 using System.Xml.Serialization;
 using GrapeCity.ActiveReports.Chart.Internal;
-using GrapeCity.ActiveReports.Chart.Language;
 using GrapeCity.ActiveReports.Chart;
 
 namespace GrapeCity.ActiveReports.Chart

@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.Chart
         static readonly System.Reflection.PropertyInfo[] AllProperties = typeof(WallRange).GetProperties(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public)
             .Where(property => System.Attribute.GetCustomAttribute(property, typeof(GraphXmlNonSerializableAttribute)) == null).ToArray();
 
-        internal override System.Reflection.PropertyInfo[] __n7251274eafa01bbf49e54d46(GraphXmlSerializationContext context)
+        internal override System.Reflection.PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext context)
         {
             // We need to serialize all the properties of this object
             return AllProperties;
@@ -153,7 +153,7 @@ namespace GrapeCity.ActiveReports.Chart
         [GrapeCity.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
         [GrapeCity.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_StartValue")]
         [System.ComponentModel.DefaultValue(0.0)]
-        [System.ComponentModel.TypeConverter(typeof(DoubleConverter))]
+        [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.DoubleConverter))]
         public double StartValue
         {
             get { return this.startValue; }
@@ -168,7 +168,7 @@ namespace GrapeCity.ActiveReports.Chart
         [GrapeCity.ActiveReports.Chart.Internal.LocalizedCategory("Category_WallRange")]
         [GrapeCity.ActiveReports.Chart.Internal.LocalizedDescription("Description_WallRange_EndValue")]
         [System.ComponentModel.DefaultValue(0.0)]
-        [System.ComponentModel.TypeConverter(typeof(DoubleConverter))]
+        [System.ComponentModel.TypeConverter(typeof(System.ComponentModel.DoubleConverter))]
         public double EndValue
         {
             get { return this.endValue; }
@@ -244,7 +244,7 @@ namespace GrapeCity.ActiveReports.Chart
         #endregion
 
         #region IComparableByProperties implementation
-        bool IComparableByProperties.__n9c9f2ae96c0bbc0f4f78bd46(object value)
+        bool IComparableByProperties.EqualsByProperties(object value)
         {
             // Anything that is not a WallRange falls back to reference equality from the base
             // class.

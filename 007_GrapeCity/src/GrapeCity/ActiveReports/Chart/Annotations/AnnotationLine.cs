@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Chart.Annotations
         .ToArray();
     }
 
-    internal override PropertyInfo[] GetProperties(GraphXmlSerializationContext context)
+    internal override PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext context)
     {
       return AllProperties;
     }

@@ -4,7 +4,7 @@ using System.ComponentModel.Design.Serialization;
 using System.Linq;
 using System.Reflection;
 using System.Xml;
-using GrapeCity.ActiveReports.Chart.Core.Objects.Annotations;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Annotations;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Internal;
 
@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Chart.Annotations
 		private static readonly PropertyInfo[] AllProperties = typeof(AnnotationTextBar)
 				.GetProperties(BindingFlags.Instance | BindingFlags.Public)
 				.Where(p => Attribute.GetCustomAttribute(p, typeof(GraphXmlNonSerializableAttribute)) == null).ToArray();
-		internal override PropertyInfo[] _GetAllProperties(GraphXmlSerializationContext context)
+		internal override PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext context)
 		{
 			return AllProperties;
 		}
@@ -267,7 +267,7 @@ namespace GrapeCity.ActiveReports.Chart.Annotations
 			{
 				this._serializationInfo = new LabelBox
 				{
-					AnchorPlacement = (GrapeCity.ActiveReports.Chart.Core.Objects.Annotations.AnchorPlacementType)this.AnchorPlacement,
+					AnchorPlacement = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Annotations.AnchorPlacementType)this.AnchorPlacement,
 					X = this.AnchorPoint.X,
 					Y = this.AnchorPoint.Y,
 					Backdrop = (BackdropElement)(object)this.Backdrop._impl(version),

@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Chart.Internal;
 using GrapeCity.ActiveReports.Chart.Drawing.Drawing2D;
 using GrapeCity.ActiveReports.Chart.Styling;
 using GrapeCity.ActiveReports.Chart.Drawing;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 
 using expr = GrapeCity.ActiveReports.Chart.Drawing;
@@ -62,7 +63,7 @@ namespace GrapeCity.ActiveReports.Chart.Graphics
 				).ToArray();
 		}
 
-		internal override PropertyInfo[] GetXmlProperties(GraphXmlSerializationContext by)
+		internal override PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext by)
 		{
 			return AllProperties;
 		}

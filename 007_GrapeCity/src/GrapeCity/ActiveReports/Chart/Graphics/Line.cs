@@ -9,6 +9,7 @@ using System.Xml.Serialization;
 using GrapeCity.ActiveReports.Chart.Globalization;
 using GrapeCity.ActiveReports.Chart.Styling;
 using GrapeCity.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Graphics
 {
@@ -39,7 +40,7 @@ namespace GrapeCity.ActiveReports.Chart.Graphics
 		/// <summary>
 		/// Returns the same cached list whatever context is passed in.
 		/// </summary>
-		internal override PropertyInfo[] __n7251274eafa01bbf49e54d46(GraphXmlSerializationContext by) => AllProperties;
+		internal override PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext by) => AllProperties;
 
 		/// <summary>
 		/// Gets or sets the color.

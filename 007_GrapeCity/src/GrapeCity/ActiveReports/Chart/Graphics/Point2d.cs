@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Chart.Graphics
 		  Where(property => Attribute.GetCustomAttribute(property,
 			typeof(GraphXmlNonSerializableAttribute)) == null).ToArray();
 
-		internal override PropertyInfo[] GetProperties(GraphXmlSerializationContext context)
+		internal override PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext context)
 		{
 			return AllProperties;
 		}

@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 		private bool vertical;
 
-		private GrapeCity.ActiveReports.Chart.Core.Objects.Alignment alignment;
+		private GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment alignment;
 
 		public AlignedTextLabel()
 		{
@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 		}
 
-		public GrapeCity.ActiveReports.Chart.Core.Objects.Alignment Alignment
+		public GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment Alignment
 		{
 			get
 			{
@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 		}
 
-		private static bool IsAnyOf(GrapeCity.ActiveReports.Chart.Core.Objects.Alignment value, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment first, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment second, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment third)
+		private static bool IsAnyOf(GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment value, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment first, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment second, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment third)
 		{
 			return value == first || value == second || value == third;
 		}
@@ -119,19 +119,19 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				float offsetY = (float)System.Math.Ceiling(bounds.Height / 2f - textBounds.Height / 2f);
 				// Alignments not listed on an axis, such as Center, leave that coordinate
 				// centered.
-				if (IsAnyOf(Alignment, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Left, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.BottomLeft, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.TopLeft))
+				if (IsAnyOf(Alignment, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Left, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.BottomLeft, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.TopLeft))
 				{
 					location.X -= offsetX;
 				}
-				else if (IsAnyOf(Alignment, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Right, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.TopRight, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.BottomRight))
+				else if (IsAnyOf(Alignment, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Right, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.TopRight, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.BottomRight))
 				{
 					location.X += offsetX;
 				}
-				if (IsAnyOf(Alignment, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Top, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.TopLeft, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.TopRight))
+				if (IsAnyOf(Alignment, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Top, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.TopLeft, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.TopRight))
 				{
 					location.Y -= offsetY;
 				}
-				else if (IsAnyOf(Alignment, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Bottom, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.BottomLeft, GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.BottomRight))
+				else if (IsAnyOf(Alignment, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Bottom, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.BottomLeft, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.BottomRight))
 				{
 					location.Y += offsetY;
 				}

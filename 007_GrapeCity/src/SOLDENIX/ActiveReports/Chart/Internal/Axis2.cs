@@ -1,5 +1,7 @@
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using TextAnchor = GrapeCity.ActiveReports.Chart.Graphics.TextAnchor;
 
 using Font = GrapeCity.ActiveReports.Chart.Drawing.Font;
 

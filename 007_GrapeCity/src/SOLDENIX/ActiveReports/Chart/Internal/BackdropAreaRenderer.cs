@@ -1,10 +1,10 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Drawing.Advanced;
 using GrapeCity.ActiveReports.Chart.Drawing.Drawing2D;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	#region Bar
@@ -313,7 +313,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			/// <summary>
 			/// See the base class for more details.
 			/// </summary>
-			protected override void Arrange(GraphicsStateBase by)
+			protected override void ProcessRender(GraphicsStateBase by)
 			{
 				ShadedWallRenderer pa = new ShadedWallRenderer(Line, Backdrop, bounds)
 				{

@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Core;
-using GrapeCity.ActiveReports.Chart.Core.Draw;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Graphics.Shapes;
 
@@ -92,7 +92,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			/// <summary>
 			/// draw
 			/// </summary>
-			protected override void Draw(GraphicsStateBase g)
+			protected override void ProcessRender(GraphicsStateBase g)
 			{
 				float topWidth = topFactor * bounds.Width;
 				float bottomWidth = bottomFactor * bounds.Width;
@@ -303,7 +303,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				neckWidth = width;
 				neckHeight = height;
 			}
-			protected override void Draw(GraphicsStateBase g)
+			protected override void ProcessRender(GraphicsStateBase g)
 			{
 				const int faces = 4;
 				using (new GraphicsStateBase.RenderScope(g))
@@ -582,7 +582,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		#endregion
 
 		#region Protected
-		protected override bool __n5f4ccc7f5a249fe3e80d6add(SeriesDescriptor series, int seriesIndex, int pointIndex, ref RectangleF rect, ref PointF center)
+		protected override bool ComputeBarBounds(SeriesDescriptor series, int seriesIndex, int pointIndex, ref RectangleF rect, ref PointF center)
 		{
 			SeriesView firstEntry = series.Entries[0];
 			var secondEntry = series.Entries[1];
@@ -604,7 +604,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			return !(Math.Abs(rect.Height) < 4f || ajur < 4f);
 		}
         
-		protected override void __n1ffad09302ebe76872c58430(
+		protected override void GetBarShape(
 			SeriesDescriptor series,
 			int seriesIndex,
 			int pointIndex,
@@ -650,7 +650,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 	internal sealed class BarStyleLayout : ValueBarLayout
 	{
 		public BarStyleLayout(LabelLayer model) : base(model) { }
-		protected override void __n1ffad09302ebe76872c58430(
+		protected override void GetBarShape(
 			SeriesDescriptor series,
 			int seriesIndex,
 			int pointIndex,

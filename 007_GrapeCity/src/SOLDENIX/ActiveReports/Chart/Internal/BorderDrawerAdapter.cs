@@ -20,7 +20,13 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 		public void Layout(RectangleF bounds, GraphicsStateBase state)
 		{
-			_drawer.DrawBorder(bounds, state);
+			// The drawer gets the canvas the chart is drawn on; a state that draws on no canvas
+			// has nothing to give it.
+			ProjectedCanvasRenderer renderer = state as ProjectedCanvasRenderer;
+			if (renderer != null)
+			{
+				_drawer.DrawBorder(bounds, renderer.Canvas);
+			}
 		}
 
 		public PlotInsets CreateContext()

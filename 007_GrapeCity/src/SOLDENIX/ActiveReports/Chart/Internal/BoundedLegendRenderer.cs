@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         {
         }
 
-        protected abstract void __nf581dfef8831c1633ffe6f53(GraphicsStateBase graphics, ref SeriesData data);
+        protected abstract void DrawSeriesCore(GraphicsStateBase graphics, ref SeriesData data);
 
         public override void DrawSeries(GraphicsStateBase graphics, ref SeriesData data)
         {
@@ -49,17 +49,17 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 return;
             }
 
-            __nf581dfef8831c1633ffe6f53(graphics, ref data);
+            DrawSeriesCore(graphics, ref data);
         }
 
-        public override int GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes index)
+        public override int GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes index)
         {
             switch (index)
             {
-                case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count:
                     return 1;
-                case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Value:
-                case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.YValue:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Value:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.YValue:
                     return 0;
                 default:
                     break;

@@ -1,11 +1,8 @@
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
     using GrapeCity.ActiveReports.Chart.Core;
-    using GrapeCity.ActiveReports.Chart.Core.Data;
-    using GrapeCity.ActiveReports.Chart.Core.Draw;
-    using GrapeCity.ActiveReports.Chart.Core.Graphics;
-    using GrapeCity.ActiveReports.Chart.Core.Objects;
-    using GrapeCity.ActiveReports.Chart.Core.Utilities;
+    using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
+    using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
     using System;
     using System.Drawing;
 
@@ -68,9 +65,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             position = new System.Drawing.PointF(x, (float)first);
         }
 
-        public override int GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes index)
+        public override int GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes index)
         {
-            if (index == GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count)
+            if (index == GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count)
             {
                 // Four value columns are required; every other index comes from the base renderer.
                 return 4;

@@ -1,8 +1,8 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Draw;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
@@ -262,7 +262,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         anchor = new PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f);
       }
 
-      protected override void Draw(GraphicsStateBase c)
+      protected override void ProcessRender(GraphicsStateBase c)
       {
         c.DrawObject(shape);
       }

@@ -202,7 +202,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 style.Font = new GrapeCity.ActiveReports.Chart.Drawing.Font(DefaultFontNames.GenericSansSerif, 8.0f, GrapeCity.ActiveReports.Chart.Drawing.FontStyle.Regular);
                 style.Color = Color.Black;
                 style.Anchor = GrapeCity.ActiveReports.Chart.Graphics.TextAnchor.Center;
-                style.Align = GrapeCity.ActiveReports.Chart.Graphics.TextAlign.Center;
+                style.Align = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.TextAlign.Center;
                 style.MaxWidth = (int)bounds.Width;
                 style.MaxHeight = (int)bounds.Height;
 
@@ -224,14 +224,14 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                         center.Y += 2;
                         labels.Add(new TextLabel2(style, center, text));
 
-                        graphics.ApplyAntiAliasMode(GrapeCity.ActiveReports.Chart.Graphics.AntiAliasMode.Text);
+                        graphics.ApplyAntiAliasMode(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode.Text);
                         graphics.DrawCollection(labels);
 
                         // Returns to the exact center for the white text on top.
                         center.Y -= 1;
                         style.Color = Color.White;
                         graphics.DrawObject(new TextLabel2(style, center, text));
-                        graphics.RestoreAntiAliasMode(GrapeCity.ActiveReports.Chart.Graphics.AntiAliasMode.None);
+                        graphics.RestoreAntiAliasMode(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode.None);
                     }
                 }
                 catch

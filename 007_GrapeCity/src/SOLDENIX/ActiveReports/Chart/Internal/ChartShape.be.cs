@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 			}
 			return visible;
 		}
-		protected sealed override void RenderSeries(GraphicsStateBase graphics, ref SeriesData data){
+		protected sealed override void DrawSeriesCore(GraphicsStateBase graphics, ref SeriesData data){
 			foreach (SeriesDescriptor series in GetVisibleSeries()){
 				if (series == null)
 					return;
@@ -27,8 +27,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 				System.Drawing.PointF[] points=new System.Drawing.PointF[series.View.Count];
 				// A series needs at least as many entries as the renderer's value count, for
 				// example the separate values a financial point uses.
-				if (series.Entries.Count < GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count))
-					throw new System.InvalidOperationException(string.Format(System.Globalization.CultureInfo.CurrentCulture, ResourceStringTable.GetResourceString(7853), GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count)));
+				if (series.Entries.Count < GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count))
+					throw new System.InvalidOperationException(string.Format(System.Globalization.CultureInfo.CurrentCulture, ResourceStringTable.GetResourceString(7853), GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count)));
 				OnBeginSeries(graphics, series);
 				SeriesView view=series.View;
 				int index,count;
@@ -52,11 +52,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 		/// <summary>
 		/// For ByHeight and ByArea, the indexes are simply 0 to count-1 in order.
 		/// </summary>
-		public override int[] GetSeriesIndexes(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes kind){
-			int seriesCount=GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count);
+		public override int[] GetSeriesIndexes(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes kind){
+			int seriesCount=GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count);
 			switch (kind){
-				case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.ByHeight:
-				case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.ByArea:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.ByHeight:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.ByArea:
 					int length=seriesCount, i;
 					int[] indexes=new int[length];
 					for (i=0; i < length; i++){
@@ -86,7 +86,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 			open=(float)openValue;
 			close=(float)closeValue;
 		}
-		protected override void Paint(GraphicsStateBase graphics){
+		protected override void ProcessRender(GraphicsStateBase graphics){
 			if (style == null)
 				return;
 			if (style.Leader != null){
@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 			open=(float)openValue;
 			close=(float)closeValue;
 		}
-		protected override void Paint(GraphicsStateBase graphics){
+		protected override void ProcessRender(GraphicsStateBase graphics){
 			if (style == null || style.FirstLine == null)
 				return;
 			// The open tick is drawn to the left of x and the close tick to the right, each Length
@@ -165,7 +165,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 		protected float TopShrink{get{return topShrink;}}
 		protected float BottomShrink{get{return bottomShrink;}}
 		protected override void DrawLabel(GraphicsStateBase graphics,LabelLayer layer,System.Drawing.PointF origin,float width,float height,SeriesDescriptor series){
-			if ((series.Style as FunnelSeriesStyle).Style == GrapeCity.ActiveReports.Chart.Core.Objects.FunnelStyle.YIsHeight){
+			if ((series.Style as FunnelSeriesStyle).Style == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.FunnelStyle.YIsHeight){
 				DrawByHeight(graphics, layer, origin, width, height, series);
 				return;
 			}
@@ -173,11 +173,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 		}
 		public override LegendMarker[] GetLegendItems(SeriesDescriptor series){
 			switch ((series.Style as FunnelSeriesStyle).Style){
-				case GrapeCity.ActiveReports.Chart.Core.Objects.FunnelStyle.YIsHeight:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.FunnelStyle.YIsHeight:
 					series.Selected=false;
 					break;
 			}
-			return CollectLegendItems(series, GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.Bar);
+			return CollectLegendItems(series, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Bar);
 		}
 		/// <summary>
 		/// Lays out a funnel whose segment heights are proportional to the values. Segments are
@@ -346,7 +346,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 			System.Drawing.PointF location;
 			if (style.Outlined){
 				System.Drawing.PointF[] points=new System.Drawing.PointF[2];
-				if (style.LabelPlacement == GrapeCity.ActiveReports.Chart.Core.Objects.LabelsPlacement.Right){
+				if (style.LabelPlacement == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.LabelsPlacement.Right){
 					// (3 + ratio) / 4 places the start of the leader between the bottom edge width
 					// and the top edge width. The added 3 keeps the line off the outline.
 					points[0]=new System.Drawing.PointF(bounds.X + bounds.Width * (3f + ratio) / 4f + 3, bounds.Y + bounds.Height / 2f);
@@ -391,7 +391,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 			System.Drawing.PointF location;
 			if (style.Outlined){
 				System.Drawing.PointF[] points=new System.Drawing.PointF[2];
-				if (style.LabelPlacement == GrapeCity.ActiveReports.Chart.Core.Objects.LabelsPlacement.Right){
+				if (style.LabelPlacement == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.LabelsPlacement.Right){
 					points[0]=new System.Drawing.PointF(origin.X + bounds.Width * ratio / 2f + 3, bounds.Y + offsetY);
 					points[1]=new System.Drawing.PointF(origin.X + width / 2f, points[0].Y);
 					anchor=GrapeCity.ActiveReports.Chart.Graphics.TextAnchor.MiddleLeft;
@@ -451,7 +451,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 			/// Otherwise the segment is a straight neck part and then a flare out to the full width
 			/// at the bottom.
 			/// </summary>
-			protected override void Paint(GraphicsStateBase graphics){
+			protected override void ProcessRender(GraphicsStateBase graphics){
 				float x=bounds.X;
 				float y=bounds.Y;
 				float width=bounds.Width;

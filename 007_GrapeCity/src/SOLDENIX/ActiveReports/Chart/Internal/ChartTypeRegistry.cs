@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
@@ -599,7 +599,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       /// is already set is never replaced, and calling this twice with different colors keeps the
       /// first one.
       /// </summary>
-      public override void __n5af0acca57065538ce20fc86(CustomProperties properties, Color color)
+      public override void ApplyColor(CustomProperties properties, Color color)
       {
         if ( properties[this.propName] != null )
           return ;
@@ -617,7 +617,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       /// <summary>
       /// Fills Line only when it is null, so an existing Line keeps its color.
       /// </summary>
-      public override void __n5af0acca57065538ce20fc86(CustomProperties properties, Color color)
+      public override void ApplyColor(CustomProperties properties, Color color)
       {
         if ( properties[ChartTypeRegistry.GetPropertyName(CustomPropertyType.Line)] != null )
           return ;
@@ -631,7 +631,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
     [System.Serializable]
     internal sealed class MarkerPaletteHandler : ColorPaletteHandler
     {
-      public override void __n5af0acca57065538ce20fc86(CustomProperties properties, Color color)
+      public override void ApplyColor(CustomProperties properties, Color color)
       {
         // Returns early when a Marker is already set. Color equality in System.Drawing compares
         // the name and known-color state as well as the ARGB value. So only Color.Transparent
@@ -657,7 +657,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       /// <summary>
       /// Leaves the properties unchanged for every color.
       /// </summary>
-      public override void __n5af0acca57065538ce20fc86(CustomProperties properties, Color color) { }
+      public override void ApplyColor(CustomProperties properties, Color color) { }
     }
   }
 }

@@ -1,12 +1,10 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Drawing.Advanced;
 using GrapeCity.ActiveReports.Chart.Drawing.Drawing2D;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
-using GrapeCity.ActiveReports.Chart.Core.Draw;
-using GrapeCity.ActiveReports.Chart.Drawing.Advanced.Drawing2D_Internal;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using System;
 
 namespace GrapeCity.ActiveReports.Chart.Internal

@@ -132,7 +132,7 @@ public override void SetCount(int key) {
 	this.functionTable.Remove(key);
 }
 
-public override void Evaluate(int key, object[] args, out object result) {
+public override void PerformEvaluate(int key, object[] args, out object result) {
 	CodeCalcEngine.CompiledFunction info = this.functionTable[key] as CodeCalcEngine.CompiledFunction;
 	if (info != null && info.method != null) {
 		try {
@@ -148,7 +148,7 @@ public override void Evaluate(int key, object[] args, out object result) {
 	}
 }
 
-public override void SetExpression(int key, string exp) {
+public override void ReplaceInternalExpression(int key, string exp) {
 	(this.functionTable[key] as CodeCalcEngine.CompiledFunction).expression = exp;
 	this.needsCompile = true;
 }

@@ -1,8 +1,7 @@
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
     using GrapeCity.ActiveReports.Chart.Core;
-    using GrapeCity.ActiveReports.Chart.Core.Data;
-    using GrapeCity.ActiveReports.Chart.Core.Draw;
+    using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
     using System;
 
     /// <summary>
@@ -19,9 +18,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         protected override void GetValueSeries(SeriesDescriptor series, out SeriesView xValues, out SeriesView yValues, out SeriesView sizes)
         {
             int count = series.Entries.Count;
-            if (count < this.GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count))
+            if (count < this.GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count))
             {
-                throw new System.InvalidOperationException(string.Format(System.Globalization.CultureInfo.CurrentCulture, ResourceStringTable.GetResourceString(7891), this.GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count)));
+                throw new System.InvalidOperationException(string.Format(System.Globalization.CultureInfo.CurrentCulture, ResourceStringTable.GetResourceString(7891), this.GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count)));
             }
 
             // Generated X values put each point at its slot centre; for example, the point at
@@ -44,15 +43,15 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         /// Y and size both resolve to column 1, so the automatic size bounds in DrawSeries are
         /// taken from the Y column.
         /// </summary>
-        public override int GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes index)
+        public override int GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes index)
         {
             switch (index)
             {
-                case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count:
                     return 2;
-                case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Value:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Value:
                     return 1;
-                case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.YValue:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.YValue:
                     return 1;
                 default:
                     break;

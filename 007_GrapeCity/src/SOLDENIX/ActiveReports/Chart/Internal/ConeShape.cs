@@ -2,6 +2,7 @@ using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Graphics.Shapes;
 using System;
 using System.Drawing;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>
@@ -195,7 +196,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 			return backdrop;
 		}
-		public override float GetHitTolerance()
+		public override float GetBottom()
 		{
 			return bounds.Bottom;
 		}

@@ -139,7 +139,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 			// A plane seen edge-on in a default projection is treated as invisible, so only its
 			// depth parts are drawn.
-			bool visible = normal.bnnv != 0f || graphics.Projection != default(GrapeCity.ActiveReports.Chart.Graphics.ProjectionType);
+			bool visible = normal.bnnv != 0f || graphics.Projection != default(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType);
 			using (new ChartHelpers.MouseHandlerScope((InteractiveElementBase)this, graphics))
 			{
 				if (backdrop != null)
@@ -160,12 +160,12 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					ShapeBase2 shape = null;
 					// With a depth offset in a non-default projection the backdrop is drawn as a
 					// shaded wall of that thickness instead of a flat rectangle.
-					if (depthOffset > 0f && graphics.Projection != default(GrapeCity.ActiveReports.Chart.Graphics.ProjectionType))
+					if (depthOffset > 0f && graphics.Projection != default(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType))
 					{
 						ShadedWallRenderer renderer = new ShadedWallRenderer((GrapeCity.ActiveReports.Chart.Graphics.Backdrop)null, obj, rectFace);
 						depth = depthOffset;
 						bool notFlat = !((firstAxis.Orientation ^ secondAxis.Orientation) * Vector3.OrtZ == 0f);
-						if (graphics.Projection == GrapeCity.ActiveReports.Chart.Graphics.ProjectionType.Orthogonal & notFlat)
+						if (graphics.Projection == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType.Orthogonal & notFlat)
 						{
 							// For an orthogonal projection of a plane not lying flat in Z, depth
 							// shrinks with roll and zoom; for example roll 3 and zoom 4 give 10 /
@@ -186,7 +186,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				}
 				// Depth is nonzero only when the shaded wall was drawn, so the side grid lines
 				// follow only that wall.
-				if (depth > 0f && graphics.Projection != default(GrapeCity.ActiveReports.Chart.Graphics.ProjectionType))
+				if (depth > 0f && graphics.Projection != default(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType))
 				{
 					Vector3 depthNormal = secondAxis.Orientation ^ firstAxis.Orientation;
 					if (graphics.IsReversed)
@@ -276,7 +276,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				{
 					foreach (Axis2 wallAxis in wall.Axes)
 					{
-						GrapeCity.ActiveReports.Chart.Core.Objects.AxisDirection direction = wallAxis.Direction;
+						GrapeCity.ActiveReports.Rendering.Components.Chart.Items.AxisDirection direction = wallAxis.Direction;
 						foreach (Axis2 crossAxis in crossAxes)
 						{
 							if (crossAxis.Direction == direction)

@@ -1,10 +1,8 @@
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
     using GrapeCity.ActiveReports.Chart.Core;
-    using GrapeCity.ActiveReports.Chart.Core.Data;
-    using GrapeCity.ActiveReports.Chart.Core.Draw;
-    using GrapeCity.ActiveReports.Chart.Core.Objects;
-    using GrapeCity.ActiveReports.Chart.Core.Utilities;
+    using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
+    using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
     using System;
     using System.Collections;
     using System.Drawing;
@@ -39,7 +37,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         protected override void RenderPieSlices(GraphicsStateBase graphics, System.Drawing.PointF center, float radius, SeriesDescriptor series, int seriesIndex, ref PointLayout layout)
         {
             int pointCount = series.boro.Count;
-            double total = series.boro.Aggregate(GrapeCity.ActiveReports.Chart.Core.AggregateFunc.PosSum);
+            double total = series.boro.Aggregate(GrapeCity.ActiveReports.Rendering.Components.Chart.AggregateFunc.PosSum);
             if (pointCount <= 0)
             {
                 return;

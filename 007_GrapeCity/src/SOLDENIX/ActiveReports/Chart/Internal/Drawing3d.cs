@@ -36,7 +36,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 		#region Overrides
 
-		protected override void Render(GraphicsStateBase cg)
+		protected override void ProcessRender(GraphicsStateBase cg)
 		{
 			PointF[] innerPolygon = InnerPolygon;
 			int sidesNum = innerPolygon.Length;
@@ -279,7 +279,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			var res = backdrop;
 			while (true)
 			{
-				if (backdrop != null && backdrop.GraphicsStyle == GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle.Gradient)
+				if (backdrop != null && backdrop.GraphicsStyle == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient)
 				{
 					res = new GrapeCity.ActiveReports.Chart.Graphics.Backdrop(backdrop.GraphicsColor1);
 					break;
@@ -446,7 +446,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			this.depth = depth;
 		}
 
-		protected override void Render(GraphicsStateBase cg)
+		protected override void ProcessRender(GraphicsStateBase cg)
 		{
 			cg.DrawBackdropPathFill(BorderLine, Backdrop, Thickness, Depth, InnerPolygon);
 		}
@@ -462,7 +462,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 	internal class LinePath : ShapeBase2
 	{
 		private GrapeCity.ActiveReports.Chart.Graphics.Line line;
-		private GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin lineJoin;
+		private GrapeCity.ActiveReports.Drawing.LineJoin lineJoin;
 		private PointF[] points;
 		private GrapeCity.ActiveReports.Chart.Graphics.Backdrop backdrop;
 		private bool closed;
@@ -472,11 +472,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		}
 
 		public LinePath(GrapeCity.ActiveReports.Chart.Graphics.Line line, PointF[] points)
-			: this(line, points, GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin.Round)
+			: this(line, points, GrapeCity.ActiveReports.Drawing.LineJoin.Round)
 		{
 		}
 
-		public LinePath(GrapeCity.ActiveReports.Chart.Graphics.Line line, PointF[] points, GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin lineJoin)
+		public LinePath(GrapeCity.ActiveReports.Chart.Graphics.Line line, PointF[] points, GrapeCity.ActiveReports.Drawing.LineJoin lineJoin)
 		{
 			this.line = line;
 			this.points = points;
@@ -517,13 +517,13 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			set { closed = value; }
 		}
 
-		public GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin LineJoin
+		public GrapeCity.ActiveReports.Drawing.LineJoin LineJoin
 		{
 			get { return lineJoin; }
 			set { lineJoin = value; }
 		}
 
-		protected override void Render(GraphicsStateBase cg)
+		protected override void ProcessRender(GraphicsStateBase cg)
 		{
 			// A fill is drawn only for a closed path with a backdrop; an open path draws just its
 			// line.
@@ -652,7 +652,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 		#region Overrides
 
-		protected override void Render(GraphicsStateBase cg)
+		protected override void ProcessRender(GraphicsStateBase cg)
 		{
 			localCG = cg;
 
@@ -801,7 +801,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			if (backdrop == null)
 				return;
 
-			GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle st = backdrop.Style;
+			GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle st = backdrop.Style;
 			// Style value 2 is the only one that gets per-cap colours; any other style keeps the
 			// backdrop already set.
 			if ((int)st != 2)
@@ -929,7 +929,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			Bounds = bounds;
 		}
 
-		protected override void Render(GraphicsStateBase cg)
+		protected override void ProcessRender(GraphicsStateBase cg)
 		{
 			// Any repeated corner, as with zero width or depth, means a collapsed rectangle, which
 			// is skipped without drawing.

@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		public bool IsDocked;
 
 		public ElementGroup.Alignment FlowAlignment;
-		public GrapeCity.ActiveReports.Chart.Core.Objects.Alignment DockAlignment;
+		public GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment DockAlignment;
 		public int MarginX;
 		public int MarginY;
 
@@ -21,11 +21,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		{
 			IsDocked = false;
 			FlowAlignment = alignment;
-			DockAlignment = GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Auto;
+			DockAlignment = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Auto;
 			MarginY = MarginX = 0;
 		}
 
-		public LegendPlacement( GrapeCity.ActiveReports.Chart.Core.Objects.Alignment alignment, int marginX, int marginY )
+		public LegendPlacement( GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment alignment, int marginX, int marginY )
 		{
 			IsDocked = true;
 			DockAlignment = alignment;
@@ -150,30 +150,30 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					// The default alignment value is treated like top-left. The horizontal pass
 					// runs first, then the vertical one; Center and the side alignments add
 					// centering below.
-					if( placement.DockAlignment == default( GrapeCity.ActiveReports.Chart.Core.Objects.Alignment ) || placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Left || placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.BottomLeft || placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.TopLeft )
+					if( placement.DockAlignment == default( GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment ) || placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Left || placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.BottomLeft || placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.TopLeft )
 					{
 						dockBounds.Offset( placement.MarginX, 0 );
 					}
-					else if( placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Right || placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.BottomRight || placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.TopRight )
+					else if( placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Right || placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.BottomRight || placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.TopRight )
 					{
 						dockBounds.Offset( area.Width - dockBounds.Width - placement.MarginX, 0 );
 					}
 					
-					if( placement.DockAlignment == default( GrapeCity.ActiveReports.Chart.Core.Objects.Alignment ) || placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Top || placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.TopLeft || placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.TopRight )
+					if( placement.DockAlignment == default( GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment ) || placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Top || placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.TopLeft || placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.TopRight )
 					{
 						dockBounds.Offset( 0, placement.MarginY );
 					}
-					else if( placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Bottom || placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.BottomRight || placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.BottomLeft )
+					else if( placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Bottom || placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.BottomRight || placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.BottomLeft )
 					{
 						dockBounds.Offset( 0, area.Height - dockBounds.Height - placement.MarginY );
 					}
 
-					if( placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Left || placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Right || placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Center )
+					if( placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Left || placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Right || placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Center )
 					{
 						dockBounds.Offset( 0, ( area.Height - dockBounds.Height ) / 2 );
 					}
 
-					if( placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Top || placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Bottom || placement.DockAlignment == GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Center )
+					if( placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Top || placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Bottom || placement.DockAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Center )
 					{
 						dockBounds.Offset( ( area.Width - dockBounds.Width ) / 2, 0 );
 					}

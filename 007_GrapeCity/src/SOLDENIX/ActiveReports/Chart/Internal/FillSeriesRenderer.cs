@@ -1,6 +1,7 @@
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

@@ -5,8 +5,8 @@ using System.Text.RegularExpressions;
 using System.Collections;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Core;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
-using GrapeCity.ActiveReports.Chart.Util;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -914,9 +914,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         private float gap;
         private float offset;
         private bool outlined = true;
-        private GrapeCity.ActiveReports.Chart.Core.Objects.BaseStyle baseShape = GrapeCity.ActiveReports.Chart.Core.Objects.BaseStyle.SquareBase;
-        private GrapeCity.ActiveReports.Chart.Core.Objects.LabelsPlacement labelPlacement = GrapeCity.ActiveReports.Chart.Core.Objects.LabelsPlacement.Right;
-        private GrapeCity.ActiveReports.Chart.Core.Objects.FunnelStyle style = GrapeCity.ActiveReports.Chart.Core.Objects.FunnelStyle.YIsHeight;
+        private GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BaseStyle baseShape = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BaseStyle.SquareBase;
+        private GrapeCity.ActiveReports.Rendering.Components.Chart.Items.LabelsPlacement labelPlacement = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.LabelsPlacement.Right;
+        private GrapeCity.ActiveReports.Rendering.Components.Chart.Items.FunnelStyle style = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.FunnelStyle.YIsHeight;
         private float width = 5f, height = 5f;
         private GrapeCity.ActiveReports.Chart.Graphics.Line border;
         private float rotation;

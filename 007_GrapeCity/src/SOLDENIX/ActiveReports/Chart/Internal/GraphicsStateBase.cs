@@ -5,6 +5,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 	using System.Drawing;
 
 	using GrapeCity.ActiveReports.Chart.Graphics;
+	using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 	/// <summary>
 	/// Holds the 2D/3D view state in one value-type record, commits it to the concrete renderer
@@ -40,7 +41,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 		#region Abstract members
 
-		protected abstract void ApplyAntiAlias(GrapeCity.ActiveReports.Chart.Graphics.AntiAliasMode p0);
+		protected abstract void ApplyAntiAlias(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode p0);
 
 		protected abstract void ClearAntiAlias();
 
@@ -60,7 +61,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 		protected abstract void RenderCollection(System.Collections.ICollection p0);
 
-		protected abstract void DrawPolyline(GrapeCity.ActiveReports.Chart.Graphics.Line p0, System.Drawing.PointF[] p1, bool p2, bool p3, GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin p4, bool p5);
+		protected abstract void DrawPolyline(GrapeCity.ActiveReports.Chart.Graphics.Line p0, System.Drawing.PointF[] p1, bool p2, bool p3, GrapeCity.ActiveReports.Drawing.LineJoin p4, bool p5);
 
 		protected abstract void DrawMarker(GrapeCity.ActiveReports.Chart.Graphics.Line p0, System.Drawing.PointF p1, float p2, float p3);
 
@@ -173,15 +174,15 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		/// None never reaches ApplyAntiAlias, and RestoreAntiAliasMode skips ClearAntiAlias for it,
 		/// so a matched pair of calls stays balanced.
 		/// </summary>
-		internal void ApplyAntiAliasMode(GrapeCity.ActiveReports.Chart.Graphics.AntiAliasMode by)
+		internal void ApplyAntiAliasMode(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode by)
 		{
-			if (by != GrapeCity.ActiveReports.Chart.Graphics.AntiAliasMode.None)
+			if (by != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode.None)
 				ApplyAntiAlias(by);
 		}
 
-		internal void RestoreAntiAliasMode(GrapeCity.ActiveReports.Chart.Graphics.AntiAliasMode by)
+		internal void RestoreAntiAliasMode(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode by)
 		{
-			if (by != GrapeCity.ActiveReports.Chart.Graphics.AntiAliasMode.None)
+			if (by != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode.None)
 				ClearAntiAlias();
 		}
 
@@ -251,7 +252,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 		internal void DrawLineWithJoin(
 			GrapeCity.ActiveReports.Chart.Graphics.Line by, System.Drawing.PointF[] cb, bool cc,
-			GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin cd) => DrawLineJoin(by, cb, cc, true, cd);
+			GrapeCity.ActiveReports.Drawing.LineJoin cd) => DrawLineJoin(by, cb, cc, true, cd);
 
 		internal void DrawRoundedLine(
 			GrapeCity.ActiveReports.Chart.Graphics.Line by, System.Drawing.PointF[] cb, bool cc,
@@ -260,14 +261,14 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			this.DrawPolyline(
 				styleApplier.ApplyStyle(by, this.UseMapper),
 				cb, cc, cd,
-				GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin.Round,
+				GrapeCity.ActiveReports.Drawing.LineJoin.Round,
 				true);
 		}
 
 		internal void DrawLineJoin(
 			GrapeCity.ActiveReports.Chart.Graphics.Line by, System.Drawing.PointF[] cb, bool cc,
 			bool cd,
-			GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin ce,
+			GrapeCity.ActiveReports.Drawing.LineJoin ce,
 			bool cg = true)
 		{
 			this.DrawPolyline(
@@ -310,7 +311,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			// A gradient backdrop is swapped for a solid fill in its first color, fitted to the
 			// original picture bounds; other styles and null pass through unchanged.
 			var cp = cb;
-			if (cb is not null && cb.GraphicsStyle == GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle.Gradient)
+			if (cb is not null && cb.GraphicsStyle == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient)
 			{
 				cp = new GrapeCity.ActiveReports.Chart.Graphics.Backdrop(cb.GraphicsColor1);
 				cp.FitToRectangle(cb.PictureBounds);
@@ -479,7 +480,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 			public float Distance;
 
-			public GrapeCity.ActiveReports.Chart.Graphics.ProjectionType Projection;
+			public GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType Projection;
 
 			public bool HasVectors;
 
@@ -507,7 +508,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			/// </summary>
 			internal void Initialize()
 			{
-				this.Projection = default(GrapeCity.ActiveReports.Chart.Graphics.ProjectionType);
+				this.Projection = default(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType);
 				this.Distance = 50;
 				this.ShowFaces = true;
 				this.Direction = new Vector3(0, 0, 1000);

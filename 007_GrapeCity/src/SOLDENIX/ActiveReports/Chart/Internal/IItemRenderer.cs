@@ -1,5 +1,5 @@
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 	{
         private Line leaderLine;
         private BackdropElement backdrop;
-        private GrapeCity.ActiveReports.Chart.Core.Objects.Alignment alignment;
+        private GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment alignment;
         private LabelStyle2 style = new LabelStyle2();
         private string format = string.Empty;
         private RectangleF bounds = RectangleF.Empty;
@@ -28,7 +28,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			set{ backdrop = value; }
 		}
 
-		public GrapeCity.ActiveReports.Chart.Core.Objects.Alignment Alignment
+		public GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment Alignment
 		{
 			get{ return alignment; }
 			set{ alignment = value; }
@@ -166,21 +166,21 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		/// Maps an alignment to the anchor on the label's opposite side and to unit push directions
 		/// of -1, 0 or 1. Center and Auto get no push; any other value throws.
 		/// </summary>
-		private static void GetAnchor( GrapeCity.ActiveReports.Chart.Core.Objects.Alignment alignment, out TextAnchor anchor, out int directionX, out int directionY )
+		private static void GetAnchor( GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment alignment, out TextAnchor anchor, out int directionX, out int directionY )
 		{
 			directionX = directionY = 0;
 			switch( alignment )
 			{
-				case GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Top:{ anchor = TextAnchor.BottomMiddle; directionY = 1; break; }
-				case GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.TopRight:{ anchor = TextAnchor.BottomLeft; directionX = 1; directionY = 1; break; }
-				case GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.TopLeft:{ anchor = TextAnchor.BottomRight; directionX = -1; directionY = 1; break; }
-				case GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Center:{ anchor = TextAnchor.Center; break; }
-				case GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Right:{ anchor = TextAnchor.MiddleLeft; directionX = 1; break; }
-				case GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Left:{ anchor = TextAnchor.MiddleRight; directionX = -1; break; }
-				case GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Bottom:{ anchor = TextAnchor.TopMiddle; directionY = -1; break; }
-				case GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.BottomRight:{ anchor = TextAnchor.TopLeft; directionX = 1; directionY = -1; break; }
-				case GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.BottomLeft:{ anchor = TextAnchor.TopRight; directionX = -1; directionY = -1; break; }
-				case GrapeCity.ActiveReports.Chart.Core.Objects.Alignment.Auto:{ anchor = TextAnchor.BottomMiddle; break; }
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Top:{ anchor = TextAnchor.BottomMiddle; directionY = 1; break; }
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.TopRight:{ anchor = TextAnchor.BottomLeft; directionX = 1; directionY = 1; break; }
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.TopLeft:{ anchor = TextAnchor.BottomRight; directionX = -1; directionY = 1; break; }
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Center:{ anchor = TextAnchor.Center; break; }
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Right:{ anchor = TextAnchor.MiddleLeft; directionX = 1; break; }
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Left:{ anchor = TextAnchor.MiddleRight; directionX = -1; break; }
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Bottom:{ anchor = TextAnchor.TopMiddle; directionY = -1; break; }
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.BottomRight:{ anchor = TextAnchor.TopLeft; directionX = 1; directionY = -1; break; }
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.BottomLeft:{ anchor = TextAnchor.TopRight; directionX = -1; directionY = -1; break; }
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Auto:{ anchor = TextAnchor.BottomMiddle; break; }
 				default:{ throw new System.InvalidOperationException( ResourceStringTable.GetResourceString(28323) ); }
 			}
 		}

@@ -4,8 +4,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
   using System.Drawing;
   using GrapeCity.ActiveReports.Chart;
   using GrapeCity.ActiveReports.Chart.Core;
-  using GrapeCity.ActiveReports.Chart.Core.Objects;
-  using GrapeCity.ActiveReports.Chart.Core.Styles;
+  using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
   using Drawing = GrapeCity.ActiveReports.Chart.Drawing;
   using Graphics = GrapeCity.ActiveReports.Chart.Graphics;
   #region Internal Helper Classes
@@ -556,7 +555,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       set { outline = value; }
     } // Outline
 
-    protected override void DrawShape( GraphicsStateBase gr)
+    protected override void ProcessRender( GraphicsStateBase gr)
     {
       float scSize = Size;
 

@@ -4,6 +4,7 @@ using System;
 using System.Drawing;
 
 using GrapeCity.ActiveReports.Chart.Graphics;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 /// <summary>
 /// Element that draws a border line and, when a margin is set, a shadow along its right and bottom edges.

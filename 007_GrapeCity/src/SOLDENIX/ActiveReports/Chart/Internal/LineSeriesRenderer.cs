@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Drawing.Drawing2D;
-using GrapeCity.ActiveReports.Chart.Drawing.Internal;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
-using GrapeCity.ActiveReports.Chart.Drawing.Advanced.Drawing2D_Internal;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using System;
 
 namespace GrapeCity.ActiveReports.Chart.Internal

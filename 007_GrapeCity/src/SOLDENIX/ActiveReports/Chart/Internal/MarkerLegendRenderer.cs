@@ -1,12 +1,8 @@
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
     using GrapeCity.ActiveReports.Chart.Core;
-    using GrapeCity.ActiveReports.Chart.Core.Data;
-    using GrapeCity.ActiveReports.Chart.Core.Draw;
-    using GrapeCity.ActiveReports.Chart.Core.Graphics;
-    using GrapeCity.ActiveReports.Chart.Core.Objects;
-    using GrapeCity.ActiveReports.Chart.Core.ScaleInfos;
-    using GrapeCity.ActiveReports.Chart.Core.Utilities;
+    using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
+    using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
     using System;
     using System.Collections;
     using System.Drawing;
@@ -66,7 +62,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 if (double.IsNaN(maxValue) || double.IsNaN(minValue))
                 {
                     double min, max;
-                    series.Entries[this.GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Value)].GetMinMax(out min, out max);
+                    series.Entries[this.GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Value)].GetMinMax(out min, out max);
                     if (double.IsNaN(maxValue))
                     {
                         maxValue = max;
@@ -185,17 +181,17 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         /// Column layout for this renderer: 0 holds X, 1 holds Y, 2 holds size, and at least 3
         /// columns are required.
         /// </summary>
-        public override int GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes index)
+        public override int GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes index)
         {
             switch (index)
             {
-                case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count:
                     return 3;
-                case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Value:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Value:
                     return 2;
-                case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.XValue:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.XValue:
                     return 0;
-                case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.YValue:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.YValue:
                     return 1;
                 default:
                     break;
@@ -208,14 +204,14 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         {
             int count = series.Entries.Count;
             // Series with too few columns fail here instead of indexing out of range below.
-            if (count < GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count))
+            if (count < GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count))
             {
-                throw new System.InvalidOperationException(string.Format(System.Globalization.CultureInfo.CurrentCulture, ResourceStringTable.GetResourceString(7937), GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count)));
+                throw new System.InvalidOperationException(string.Format(System.Globalization.CultureInfo.CurrentCulture, ResourceStringTable.GetResourceString(7937), GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count)));
             }
 
-            xValues = series.Entries[GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.XValue)];
-            yValues = series.Entries[GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.YValue)];
-            sizes = series.Entries[GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Value)];
+            xValues = series.Entries[GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.XValue)];
+            yValues = series.Entries[GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.YValue)];
+            sizes = series.Entries[GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Value)];
         }
 
         protected virtual void GetPointRange(SeriesDescriptor series, out int first, out int last)
@@ -227,7 +223,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
         public override LegendMarker[] GetLegendItems(SeriesDescriptor series)
         {
-            return this.BuildLegendItems(series, GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.Bar);
+            return this.BuildLegendItems(series, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Bar);
         }
     }
 }

@@ -2,7 +2,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal;
 
 using System;
 
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
 internal sealed class NumericAxis: Axis2
 {

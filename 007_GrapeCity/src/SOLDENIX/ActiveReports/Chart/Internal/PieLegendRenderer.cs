@@ -1,11 +1,8 @@
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
     using GrapeCity.ActiveReports.Chart.Core;
-    using GrapeCity.ActiveReports.Chart.Core.Data;
-    using GrapeCity.ActiveReports.Chart.Core.Draw;
-    using GrapeCity.ActiveReports.Chart.Core.Graphics;
-    using GrapeCity.ActiveReports.Chart.Core.Objects;
-    using GrapeCity.ActiveReports.Chart.Core.Utilities;
+    using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
+    using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
     using GrapeCity.ActiveReports.Chart.Graphics;
     using System;
     using System.Collections;
@@ -79,13 +76,13 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             data.Items.Add(layout);
         }
 
-        public override int GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes index)
+        public override int GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes index)
         {
             switch (index)
             {
-                case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count:
                     return 1;
-                case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Value:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Value:
                     return 0;
                 default:
                     break;
@@ -96,7 +93,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
         public override LegendMarker[] GetLegendItems(SeriesDescriptor series)
         {
-            return this.CollectLegendItems(series, GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.Bar);
+            return this.CollectLegendItems(series, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Bar);
         }
 
         /// <summary>
@@ -163,7 +160,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             int pointCount = series.boro.Count;
             // Only positive values add to the total, which matches the skip of slices with a value
             // of 0 or less further on.
-            double total = series.boro.Aggregate(GrapeCity.ActiveReports.Chart.Core.AggregateFunc.PosSum);
+            double total = series.boro.Aggregate(GrapeCity.ActiveReports.Rendering.Components.Chart.AggregateFunc.PosSum);
             if (pointCount <= 0)
             {
                 return;

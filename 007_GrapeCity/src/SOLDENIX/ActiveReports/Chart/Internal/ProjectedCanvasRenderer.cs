@@ -3,8 +3,9 @@ using System.Collections;
 using System.Drawing;
 using System.Numerics;
 using GrapeCity.ActiveReports.Chart.Graphics;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using GraphicsPath = GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.GraphicsPath;
-using LineJoin = GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin;
+using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -24,6 +25,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         #endregion
 
         #region Properties
+
+        internal Canvas Canvas
+        {
+            get { return canvas; }
+        }
 
         internal ImageMap HitMap
         {
@@ -796,7 +802,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         /// Sectors are held back and drawn together after all other shapes, so they can be
         /// depth-sorted against each other.
         /// </summary>
-        protected override void DrawShapes(ICollection shapes)
+        protected override void RenderCollection(ICollection shapes)
         {
             var others = new ArrayList();
 
@@ -914,7 +920,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
         }
 
-        protected override void DrawSlice(Line line, Backdrop backdrop, PointF center, float innerRadiusX, float innerRadiusY, float radiusX, float radiusY, float startAngle, float sweepAngle)
+        protected override void DrawBackdropRadial(Line line, Backdrop backdrop, PointF center, float innerRadiusX, float innerRadiusY, float radiusX, float radiusY, float startAngle, float sweepAngle)
         {
             // Returns early only when the slice has neither a visible fill nor a visible line.
             if ((backdrop == null || backdrop.GraphicsStyle == BackdropStyle.Transparent) &&

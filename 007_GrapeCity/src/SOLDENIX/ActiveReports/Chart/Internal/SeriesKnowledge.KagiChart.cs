@@ -2,10 +2,11 @@ using System;
 using System.Drawing;
 using System.Collections;
 using System.Collections.Generic;
-using GrapeCity.ActiveReports.Chart.Core.Draw;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Globalization;
-using StdLegendMarkers = GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using StdLegendMarkers = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -213,7 +214,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			/// filling 90% of the step, which leaves a 5% gap at each end. A stepCount of zero
 			/// gives an infinite step and draws nothing, because the loop does not run.
 			/// </summary>
-			protected override void Paint(GraphicsStateBase graphics)
+			protected override void ProcessRender(GraphicsStateBase graphics)
 			{
 				float x = bounds.X;
 				float y = bounds.Y;
@@ -297,7 +298,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		/// Only the first visible series is drawn, and only when it has at least two entries.
 		/// Otherwise nothing is added to data.Items.
 		/// </summary>
-		protected sealed override void __nf581dfef8831c1633ffe6f53(GraphicsStateBase graphics, ref SeriesData data)
+		protected sealed override void DrawSeriesCore(GraphicsStateBase graphics, ref SeriesData data)
 		{
 			SeriesDescriptor series = null;
 			foreach (SeriesDescriptor item in GetVisibleSeries())
@@ -411,7 +412,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				this.bottomRatio = bottomRatio;
 			}
 
-			protected override void Paint(GraphicsStateBase graphics)
+			protected override void ProcessRender(GraphicsStateBase graphics)
 			{
 				float x = bounds.X;
 				float y = bounds.Y;
@@ -523,7 +524,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			if (style.Outlined)
 			{
 				PointF[] array = new PointF[2];
-				if (style.LabelPlacement == GrapeCity.ActiveReports.Chart.Core.Objects.LabelsPlacement.Right)
+				if (style.LabelPlacement == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.LabelsPlacement.Right)
 				{
 					array[0] = new PointF(bounds.X + bounds.Width * (3f + bottomRatio) / 4f + 3f, bounds.Y + bounds.Height / 2f);
 					array[1] = new PointF(center.X + width / 2f, array[0].Y);
@@ -633,7 +634,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				set { backdrop = value; }
 			}
 
-			private GrapeCity.ActiveReports.Chart.Core.Objects.BaseStyle baseStyle = GrapeCity.ActiveReports.Chart.Core.Objects.BaseStyle.SquareBase;
+			private GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BaseStyle baseStyle = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BaseStyle.SquareBase;
 
 			public SortedBarShape(RectangleF bounds, float bottomRatio, int index, SeriesDescriptor series)
 				: base(index, series.MouseHandler)
@@ -648,14 +649,14 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				}
 			}
 
-			protected override void Paint(GraphicsStateBase graphics)
+			protected override void ProcessRender(GraphicsStateBase graphics)
 			{
 				ShapeBase2 shape;
 				switch (baseStyle)
 				{
 				// Square bases are drawn as a four-sided spike marker that tapers by bottomRatio.
 				// Every other base style is drawn as a cone.
-				case GrapeCity.ActiveReports.Chart.Core.Objects.BaseStyle.SquareBase:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BaseStyle.SquareBase:
 					shape = new SpikeMarker(BorderLine, Backdrop, bounds)
 					{
 						SpikeLength = bottomRatio,

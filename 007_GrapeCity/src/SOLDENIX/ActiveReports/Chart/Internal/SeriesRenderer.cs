@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 	{
 		public abstract void DrawSeries(GraphicsStateBase graphics, ref SeriesData data);
 
-		public abstract int GetSeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes  indexes);
+		public abstract int GetSeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes  indexes);
 
 		protected SeriesRenderer(LabelLayer model)
 		{
@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			return null;
 		}
 
-		public virtual LegendMarker CreateLegendItem(GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers kind, ElementStyle style, string text, SeriesMarker marker)
+		public virtual LegendMarker CreateLegendItem(GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers kind, ElementStyle style, string text, SeriesMarker marker)
 		{
 			return new LegendMarker2(kind, style as LineStyle2, text, marker);
 		}
@@ -51,7 +51,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		/// <summary>
 		/// Returns null rather than an empty array when the series has no index.
 		/// </summary>
-		public virtual int[] GetSeriesIndexes(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes indexes)
+		public virtual int[] GetSeriesIndexes(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes indexes)
 		{
 			int index = this.GetSeriesIndex(indexes);
 			if (index >= 0)
@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			return null;
 		}
 
-		protected LegendMarker[] BuildLegendItems(SeriesDescriptor series, GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers kind)
+		protected LegendMarker[] BuildLegendItems(SeriesDescriptor series, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers kind)
 		{
 			return this.CollectLegendItems(series, kind);
 		}
@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		/// own marker is hidden; otherwise only points with their own visible LineStyle2 style get
 		/// entries, and if none qualify a single series-wide entry is returned.
 		/// </summary>
-		protected LegendMarker[] CollectLegendItems(SeriesDescriptor series, GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers kind)
+		protected LegendMarker[] CollectLegendItems(SeriesDescriptor series, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers kind)
 		{
 			System.Collections.ArrayList items = new System.Collections.ArrayList();
 			if (series.Selected)

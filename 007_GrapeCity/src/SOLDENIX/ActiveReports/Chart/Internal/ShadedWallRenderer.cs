@@ -1,5 +1,6 @@
 using GrapeCity.ActiveReports.Chart.Graphics;
 using System.Drawing;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	/// <summary>

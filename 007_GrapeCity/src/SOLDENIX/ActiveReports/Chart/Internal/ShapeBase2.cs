@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 		}
 
-		public virtual float GetHitTolerance()
+		public virtual float GetBottom()
 		{
 			return 0.0f;
 		}

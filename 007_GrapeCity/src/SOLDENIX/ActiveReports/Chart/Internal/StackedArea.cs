@@ -626,7 +626,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 bar.Offset(gap + barWidth, 0f);
             }
 
-            bool vertical = !(xAxis.Direction == GrapeCity.ActiveReports.Chart.Core.Objects.AxisDirection.X);
+            bool vertical = !(xAxis.Direction == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.AxisDirection.X);
             // The shapes are sorted by nearness to the camera along the category direction, so
             // overlapping 3D bars are drawn in depth order.
             markers.Sort(new PositionedMarker.ProximityComparer(state.GetTransformMatrix(), vertical));
@@ -669,7 +669,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
         public override LegendMarker[] GetLegendItems(SeriesDescriptor descriptor)
         {
-            return BuildLegendItems(descriptor, GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.Bar);
+            return BuildLegendItems(descriptor, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Bar);
         }
 
         public float BarWidthPercent
@@ -727,14 +727,14 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
             // Bars, pyramids and custom shapes are drawn as prisms with a spike. Plain bars and
             // pyramids use 4 sides starting at 45 degrees.
-            if (barStyle.Shape == GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle.Bar
-                || barStyle.Shape == GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle.Pyramid
-                || barStyle.Shape == GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle.Custom)
+            if (barStyle.Shape == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Bar
+                || barStyle.Shape == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Pyramid
+                || barStyle.Shape == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Custom)
             {
                 int sides;
                 float angle;
 
-                if (barStyle.Shape == GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle.Custom)
+                if (barStyle.Shape == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Custom)
                 {
                     sides = barStyle.Depth;
                     angle = barStyle.Tilt;
@@ -774,11 +774,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             // a full top.
             switch (style.Shape)
             {
-                case GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle.Pyramid:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Pyramid:
                     percent = 0;
                     break;
-                case GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle.Cone:
-                case GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle.Custom:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Cone:
+                case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Custom:
                     percent = style.Opacity;
                     break;
                 default:
@@ -817,7 +817,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             get { return isStacked; }
         }
 
-        protected override void LayoutSeries(GraphicsStateBase state, ref SeriesData data)
+        protected override void DrawSeriesCore(GraphicsStateBase state, ref SeriesData data)
         {
             LogarithmicScale scale = Model.VerticalAxis as LogarithmicScale;
 

@@ -1,5 +1,5 @@
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				}
 			}
 
-			protected override void DrawShape(GraphicsStateBase graphics)
+			protected override void ProcessRender(GraphicsStateBase graphics)
 			{
 				graphics.DrawObject(this.shape);
 			}

@@ -7,7 +7,6 @@ using System.Xml;
 using Drawing = GrapeCity.ActiveReports.Chart.Drawing;
 using System.IO;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Primitives;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Core;
-using GrapeCity.ActiveReports.Chart.Core.Draw;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Chart.Drawing;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
@@ -584,7 +584,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         }
 
         //Returns anti aliasing mode
-        public GrapeCity.ActiveReports.Chart.Graphics.AntiAliasMode AntiAlias
+        public GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode AntiAlias
         {
             get
             {
@@ -601,7 +601,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         {
             // The anti-alias mode is applied before handlers run, so handlers draw with it.
             GraphicsStateBase target = graphics;
-            GrapeCity.ActiveReports.Chart.Graphics.AntiAliasMode mode = AntiAliasSetting;
+            GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode mode = AntiAliasSetting;
             target.ApplyAntiAliasMode(mode);
             if (beforeRender != null)
                 beforeRender(this, graphics);
@@ -623,7 +623,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
         private ItemEventHandler beforeRender;
         private ItemEventHandler afterRender; // Render checkpoints serve to globally set chart antialiasing modes
-        protected GrapeCity.ActiveReports.Chart.Graphics.AntiAliasMode AntiAliasSetting;
+        protected GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode AntiAliasSetting;
     }
 
     // Base interractive rendering object
@@ -788,7 +788,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         }
 
         // Returns standard legend markers
-        public GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers Markers
+        public GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers Markers
         {
             get
             {
@@ -853,7 +853,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         }
 
         private string text = string.Empty;
-        private GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers markers;
+        private GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers markers;
         private GrapeCity.ActiveReports.Chart.Graphics.Line line;
         private BackdropElement symbol;
         private LineBorderElement fill;

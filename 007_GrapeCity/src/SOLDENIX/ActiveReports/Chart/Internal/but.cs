@@ -93,7 +93,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
     /// Returns the segment point at the specified index.
     /// </summary>
     /// <param name="index">Point index, 0 for the start point and 1 for the end point.</param>
-    internal override SelectablePoint __n3114c4ff5dc468eb97abec67(int index)
+    internal override SelectablePoint GetItem(int index)
     {
       switch (index)
       {
@@ -249,7 +249,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       path.Backdrop = ((PlotElement)this).Backdrop.BackdropSource;
       graphics.DrawObject(path);
       GrapeCity.ActiveReports.Chart.Graphics.TextStyle style = this.LabelStyle.ToTextStyle();
-      style.Align = GrapeCity.ActiveReports.Chart.Graphics.TextAlign.Center;
+      style.Align = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.TextAlign.Center;
       style.Anchor = GrapeCity.ActiveReports.Chart.Graphics.TextAnchor.Center;
       // Centre alignment and anchor put the middle of the text at the box centre, the same point
       // as GetPoint(4).
@@ -288,7 +288,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
     /// </summary>
     public override LegendMarker[] GetLegendItems(SeriesDescriptor series)
     {
-      return this.BuildLegendItems(series, GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.Area);
+      return this.BuildLegendItems(series, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Area);
     }
 
     /// <summary>
@@ -473,7 +473,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         GrapeCity.ActiveReports.Chart.Graphics.Backdrop backdrop = style.Fill.BackdropSource;
         // A gradient with Gradient == 0 is replaced by a solid backdrop in its second colour
         // instead of being fitted to the wall.
-        if (backdrop.GraphicsStyle == GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle.Gradient && backdrop.Gradient == 0)
+        if (backdrop.GraphicsStyle == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient && backdrop.Gradient == 0)
         {
           backdrop = new GrapeCity.ActiveReports.Chart.Graphics.Backdrop(backdrop.GraphicsColor2);
         }
@@ -504,7 +504,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         float height = this.BarWidth * style.Gap;
         System.Drawing.RectangleF bounds = new System.Drawing.RectangleF(x, y, width, height);
         GrapeCity.ActiveReports.Chart.Graphics.Backdrop backdrop = style.Fill.BackdropSource;
-        if (backdrop.GraphicsStyle == GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle.Gradient && backdrop.Gradient == 0)
+        if (backdrop.GraphicsStyle == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient && backdrop.Gradient == 0)
         {
           backdrop = new GrapeCity.ActiveReports.Chart.Graphics.Backdrop(backdrop.GraphicsColor2);
         }
@@ -522,7 +522,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
     /// </summary>
     public override LegendMarker[] GetLegendItems(SeriesDescriptor series)
     {
-      return this.BuildLegendItems(series, GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.Area);
+      return this.BuildLegendItems(series, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Area);
     }
   }
 
@@ -538,7 +538,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
     public LineSeries(LabelLayer layer)
       : base(layer) { }
 
-    protected override void __n1ffad09302ebe76872c58430(SeriesDescriptor series, int lineIndex, int pointIndex, out ShapeBase2 shape, out System.Drawing.PointF location, PointLayout layout)
+    protected override void GetBarShape(SeriesDescriptor series, int lineIndex, int pointIndex, out ShapeBase2 shape, out System.Drawing.PointF location, PointLayout layout)
     {
       LineStyle2 style = series.Options[pointIndex].bols as LineStyle2;
       System.Drawing.RectangleF bounds = System.Drawing.RectangleF.Empty;
@@ -585,7 +585,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
     /// Returns the shape drawn for the point indexed by <paramref name="pointIndex"/> of the line indexed by <paramref name="lineIndex"/>
     /// and its location, taking into account the bar style. Returns null when nothing is to be drawn.
     /// </summary>
-    protected override void __n1ffad09302ebe76872c58430(SeriesDescriptor series, int lineIndex, int pointIndex, out ShapeBase2 shape, out System.Drawing.PointF location, PointLayout layout)
+    protected override void GetBarShape(SeriesDescriptor series, int lineIndex, int pointIndex, out ShapeBase2 shape, out System.Drawing.PointF location, PointLayout layout)
     {
       LineStyle2 style = series.Options[pointIndex].bols as LineStyle2;
       System.Drawing.RectangleF bounds = System.Drawing.RectangleF.Empty;
@@ -628,7 +628,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         bar.bnob = bar.bnoa / 2f;
         shape = bar;
       }
-      else if (barStyle.Shape == 0 || barStyle.Shape == GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle.Pyramid || barStyle.Shape == GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle.Custom)
+      else if (barStyle.Shape == 0 || barStyle.Shape == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Pyramid || barStyle.Shape == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Custom)
       {
         shape = CreatePolygonBar(barStyle, bounds, fill, outline, direction);
       }
@@ -647,7 +647,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       SpikeMarker marker = new SpikeMarker(outline, fill, bounds);
       int sides;
       float angle;
-      if (style.Shape == GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle.Custom)
+      if (style.Shape == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Custom)
       {
         // Custom bars take their side count from Depth and their start angle from Tilt; the other
         // shapes use 4 sides at 45 degrees.
@@ -682,16 +682,16 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
     private static float GetTopRatio(BarElementStyle style)
     {
-      GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle shape = style.Shape;
+      GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle shape = style.Shape;
       int percent;
       switch (shape)
       {
-        case GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle.Pyramid:
+        case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Pyramid:
           percent = 0;
           break;
 
-        case GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle.Cone:
-        case GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle.Custom:
+        case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Cone:
+        case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Custom:
           // Cone and Custom read the percentage from Opacity, so a value of 30 gives 0.3. Pyramid
           // gives 0 and every other shape gives 1.
           percent = style.Opacity;
@@ -707,7 +707,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
     private static bool IsPlainBar(BarElementStyle style)
     {
       // A null style counts as a plain bar, so the caller never reads Shape from a null style.
-      return style == null || style.Shape == GrapeCity.ActiveReports.Chart.Core.Objects.BarStyle.Bar;
+      return style == null || style.Shape == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Bar;
     }
   }
 }

@@ -155,7 +155,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			this.Line = line;
 		}
 
-		protected override void Render(GraphicsStateBase graphics)
+		protected override void ProcessRender(GraphicsStateBase graphics)
 		{
 			// The backdrop is fitted to the box around the whole ellipse, not just the arc. Center
 			// (50,50) with radii 10 gives the box (40,40,20,20). The backdrop is dereferenced
@@ -303,7 +303,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			this.thickness = thickness;
 		}
 
-		protected override void Render(GraphicsStateBase graphics)
+		protected override void ProcessRender(GraphicsStateBase graphics)
 		{
 			// The ellipse is drawn by passing itself as a one-item collection.
 			graphics.DrawCollection(new ShapeBase2[] { this });
@@ -382,7 +382,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 		}
 
-		protected override void Render(GraphicsStateBase graphics)
+		protected override void ProcessRender(GraphicsStateBase graphics)
 		{
 			// The label is drawn at Location with its style, and the line and backdrop are drawn
 			// only when they are set.

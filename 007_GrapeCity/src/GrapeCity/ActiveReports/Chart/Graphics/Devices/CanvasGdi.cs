@@ -1,4 +1,4 @@
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Win.Dpi;
 using System;
 using System.Collections.Generic;
@@ -9,6 +9,7 @@ using System.Drawing.Imaging;
 using System.Drawing.Text;
 using System.Linq;
 using System.Numerics;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Graphics.Devices
 {
@@ -69,7 +70,7 @@ namespace GrapeCity.ActiveReports.Chart.Graphics.Devices
       LineStyle style,
       bool isClosed,
       bool isCentered,
-      GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin lineJoin)
+      GrapeCity.ActiveReports.Drawing.LineJoin lineJoin)
     {
       // CreatePen returns null for no style, zero width or fully transparent color, so nothing is
       // drawn and nothing is added to the region.
@@ -139,17 +140,17 @@ namespace GrapeCity.ActiveReports.Chart.Graphics.Devices
     /// Any value not listed, including an unknown one, maps to Round.
     /// </summary>
     private static System.Drawing.Drawing2D.LineJoin ToGdiLineJoin(
-      GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin lineJoin)
+      GrapeCity.ActiveReports.Drawing.LineJoin lineJoin)
     {
       switch (lineJoin)
       {
-        case GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin.Bevel:
+        case GrapeCity.ActiveReports.Drawing.LineJoin.Bevel:
           return System.Drawing.Drawing2D.LineJoin.Bevel;
-        case GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin.Miter:
+        case GrapeCity.ActiveReports.Drawing.LineJoin.Miter:
           return System.Drawing.Drawing2D.LineJoin.Miter;
-        case GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin.MiterClipped:
+        case GrapeCity.ActiveReports.Drawing.LineJoin.MiterClipped:
           return System.Drawing.Drawing2D.LineJoin.MiterClipped;
-        case GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin.Round:
+        case GrapeCity.ActiveReports.Drawing.LineJoin.Round:
           return System.Drawing.Drawing2D.LineJoin.Round;
         default:
           return System.Drawing.Drawing2D.LineJoin.Round;

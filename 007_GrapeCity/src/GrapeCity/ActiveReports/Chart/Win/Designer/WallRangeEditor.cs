@@ -36,7 +36,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 
 		private GrapeCity.ActiveReports.Chart.Win.SharpGraph graphControl;
 		private GrapeCity.ActiveReports.Chart.Win.Designer.CollectionEditor collMgr;
-		private GrapeCity.ActiveReports.Chart.Win.WallRange currentItem;
+		private GrapeCity.ActiveReports.Chart.WallRange currentItem;
 
 		public WallRangeEditor() : base()
 		{
@@ -265,7 +265,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 		/// </summary>
 		public void OnSelectionChange(object selectedItem)
 		{
-			currentItem = selectedItem as GrapeCity.ActiveReports.Chart.Win.WallRange;
+			currentItem = selectedItem as GrapeCity.ActiveReports.Chart.WallRange;
 			this.Enabled = currentItem != null;
 
 			if(currentItem != null)

@@ -9,6 +9,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
     using GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars;
     using GrapeCity.ActiveReports.Chart.Win.Globalization;
     using GrapeCity.ActiveReports.Chart.Win.Dpi;
+    using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
     /// <summary>
     /// Wizard step for choosing the chart type, with one list for flat types and one for 3D types.

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Win.Designer.Editors;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
 using GrapeCity.ActiveReports.Chart.Win.Dpi;
 

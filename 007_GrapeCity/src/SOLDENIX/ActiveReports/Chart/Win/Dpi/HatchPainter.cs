@@ -3,6 +3,7 @@ using System.Drawing.Drawing2D;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
+	using Graphics = System.Drawing.Graphics;
 	internal static class HatchPainter
 	{
 		/// <summary>

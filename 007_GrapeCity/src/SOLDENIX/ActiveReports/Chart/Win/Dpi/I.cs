@@ -11,7 +11,6 @@ using System.Windows.Forms;
 using System.Xml;
 
 using GrapeCity.ActiveReports.Chart;
-using GrapeCity.ActiveReports.Chart.Exchange;
 using GrapeCity.ActiveReports.Chart.Win;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 using GrapeCity.ActiveReports.Chart.Win.Designer;

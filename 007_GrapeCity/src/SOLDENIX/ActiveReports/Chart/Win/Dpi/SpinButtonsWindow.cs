@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 {
+	using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// Subclasses the native spin-button window: the buttons are repainted after the default paint,
 	/// and hover is tracked for each half.

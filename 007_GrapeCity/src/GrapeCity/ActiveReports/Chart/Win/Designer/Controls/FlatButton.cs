@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 {
+	using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// Button drawn entirely in OnPaint; UserPaint and AllPaintingInWmPaint stop the system from
 	/// painting it, and ResizeRedraw repaints it on every resize.

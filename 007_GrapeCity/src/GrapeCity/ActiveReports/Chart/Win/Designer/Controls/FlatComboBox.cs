@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 {
+	using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// Combo box that paints its own flat border and drop-down button over the native control;
 	/// Simple style is left to the base painting.

@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 {
+	using Graphics = System.Drawing.Graphics;
 	[ToolboxBitmap(typeof(NumericUpDown))]
 	internal class FlatNumericUpDown : NumericUpDown
 	{

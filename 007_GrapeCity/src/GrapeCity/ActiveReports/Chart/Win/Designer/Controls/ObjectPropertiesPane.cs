@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Chart.Win.Designer.PropertyEditors;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 using GrapeCity.ActiveReports.Chart.Win.Dpi;
-using DefaultFontFactory = GrapeCity.ActiveReports.Chart.Win.Designer.DefaultFontFactory;
+using DefaultFontFactory = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 {
@@ -237,7 +237,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
                         series.Type == ChartType.Doughnut || series.Type == ChartType.Doughnut3D);
                     if (propertyEditor != null)
                     {
-                        Designer.CustomPropertyPane propertyPane = new Designer.CustomPropertyPane();
+                        CustomPropertyPane propertyPane = new CustomPropertyPane();
                         propertyPane.Dock = DockStyle.Top;
                         if (isComplexProperty(t))
                         {
@@ -272,7 +272,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
                         Control propertyEditor = createPropertyEditor(pi.PropertyType, true);
                         if (propertyEditor != null)
                         {
-                            Designer.CustomPropertyPane propertyPane = new Designer.CustomPropertyPane();
+                            CustomPropertyPane propertyPane = new CustomPropertyPane();
                             propertyPane.Dock = DockStyle.Top;
                             if (isComplexProperty(pi.PropertyType))
                             {
@@ -307,7 +307,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
         }
 
         #region Property Drilldown
-        private void property_DrillDown(Designer.CustomPropertyPane sender)
+        private void property_DrillDown(CustomPropertyPane sender)
         {
             object prop = sender.DisplayedObjectValue;
             if (prop != null)

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
+using Graphics = System.Drawing.Graphics;
 
 /// <summary>
 /// Tab strip that paints its own tabs and frame. Each colour and font setter invalidates the

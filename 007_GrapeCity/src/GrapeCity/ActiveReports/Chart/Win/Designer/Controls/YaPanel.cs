@@ -8,6 +8,7 @@ using System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 {
+	using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// YaPanel implementation.
 	/// </summary>

@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 {
+	using Graphics = System.Drawing.Graphics;
 
     /// <summary>
     /// Property page for one ChartArea: name, view options, and visibility and width of the XY, XZ

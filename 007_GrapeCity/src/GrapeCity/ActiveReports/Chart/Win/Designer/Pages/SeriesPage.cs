@@ -2,8 +2,6 @@ using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports.Chart.Annotations;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
 using GrapeCity.ActiveReports.Chart.Win.Dpi;
-using GrapeCity.ActiveReports.Chart.Win.Util;
-using GrapeCity.ActiveReports.Chart.Win.Util.UITypeEditors;
 using System;
 using System.Collections;
 using System.ComponentModel;

@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 {
+	using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// Drop-down that hosts the alpha picker and also paints the button face through IPainter.
 	/// </summary>

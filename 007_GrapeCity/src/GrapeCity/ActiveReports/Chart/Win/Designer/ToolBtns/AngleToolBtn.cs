@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 {
+	using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// Dial for a text angle between -180 and 180 degrees, set by dragging on the panel or typing
 	/// in the numeric box; it previews the rotated sample text.
@@ -85,7 +86,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			panel1.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			panel1.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject(ResourceLoader.LookupData(45321))));
 			panel1.Enabled = ((bool)(resources.GetObject(ResourceLoader.LookupData(45397))));
-			panel1.Font = GrapeCity.ActiveReports.Chart.Win.Designer.DefaultFontFactory.DefaultWinFormsFont;
+			panel1.Font = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.DefaultWinFormsFont;
 			panel1.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject(ResourceLoader.LookupData(45501))));
 			panel1.Location = ((System.Drawing.Point)(resources.GetObject(ResourceLoader.LookupData(45468))));
 			panel1.Name = ResourceLoader.LookupData(45536);
@@ -105,7 +106,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			label1.AutoSize = ((bool)(resources.GetObject(ResourceLoader.LookupData(36727))));
 			label1.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject(ResourceLoader.LookupData(36699))));
 			label1.Enabled = ((bool)(resources.GetObject(ResourceLoader.LookupData(36792))));
-			label1.Font = GrapeCity.ActiveReports.Chart.Win.Designer.DefaultFontFactory.DefaultWinFormsFont;
+			label1.Font = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.DefaultWinFormsFont;
 			label1.Image = ((System.Drawing.Image)(resources.GetObject(ResourceLoader.LookupData(36763))));
 			label1.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject(ResourceLoader.LookupData(36838))));
 			label1.ImageIndex = ((int)(resources.GetObject(ResourceLoader.LookupData(36802))));
@@ -124,7 +125,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			nudAngle.Anchor = ((System.Windows.Forms.AnchorStyles)(resources.GetObject(ResourceLoader.LookupData(36228))));
 			nudAngle.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject(ResourceLoader.LookupData(36305))));
 			nudAngle.Enabled = ((bool)(resources.GetObject(ResourceLoader.LookupData(35365))));
-			nudAngle.Font = GrapeCity.ActiveReports.Chart.Win.Designer.DefaultFontFactory.DefaultWinFormsFont;
+			nudAngle.Font = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.DefaultWinFormsFont;
 			nudAngle.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject(ResourceLoader.LookupData(35340))));
 			nudAngle.Location = ((System.Drawing.Point)(resources.GetObject(ResourceLoader.LookupData(35420))));
 			nudAngle.Maximum = new decimal(new int[] {

@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 	internal class ChooseFillStyleToolBtn : ToolStripDropDown, GrapeCity.ActiveReports.Chart.Win.Dpi.IPainter, GrapeCity.ActiveReports.Chart.Win.Dpi.IDrawableItem
 	{
 		private DropDownListBox control;
-		private GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle fillStyle;
+		private GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle fillStyle;
 		private Color sampleColor1 = Color.DarkBlue;
 		private Color sampleColor2 = Color.White;
 
@@ -28,8 +28,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 
 			var w = GrapeCity.ActiveReports.Chart.Win.Dpi.DpiHelper.ScaleXFromBase(75);
 			control.Items.Clear();
-			foreach (GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle t in System.Enum.GetValues(typeof(GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle)))
-				control.Items.Add(new GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem(t, typeof(GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle)));
+			foreach (GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle t in System.Enum.GetValues(typeof(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle)))
+				control.Items.Add(new GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem(t, typeof(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle)));
 
 			this.Items.Add(new ToolStripControlHost(control) { AutoSize = false, Size = new Size(w, control.Items.Count * control.ItemHeight + 4) });
 		}
@@ -44,7 +44,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			set { sampleColor2 = value; }
 		}
 
-		public GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle FillStyle
+		public GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle FillStyle
 		{
 			get { return fillStyle; }
 			set { fillStyle = value; }
@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 				break;
 			}
 
-			string s = GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem.FormatItemName(FillStyle, typeof(GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle));
+			string s = GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem.FormatItemName(FillStyle, typeof(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle));
 			if (!enabled)
 			{
 				ControlPaint.DrawStringDisabled(g, s, this.Font, SystemColors.GrayText, bounds, sf);
@@ -131,7 +131,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 				GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem item;
 				item = (GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)control.Items[index];
 
-				GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle fs = (GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle)item.Value;
+				GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle fs = (GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle)item.Value;
 
 				Rectangle brect = bounds;
 				brect.Width = brect.Height * 3 / 2;
@@ -140,7 +140,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 				{
 					// Picture has no brush, so it gets a small fixed icon: a red rectangle
 					// overlapped by a blue ellipse inside the swatch frame.
-					if (fs != GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle.Picture)
+					if (fs != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Picture)
 					{
 						using (Brush tmp = createBrush(brect, fs))
 						{
@@ -210,39 +210,39 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 		/// <summary>
 		/// Maps a row index to its fill style; a negative index or no list gives Transparent.
 		/// </summary>
-		private GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle fillStyleFromIndex(int index)
+		private GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle fillStyleFromIndex(int index)
 		{
 			while (control != null)
 			{
 				if (index >= 0)
 				{
 					if (index <= control.Items.Count)
-						return (GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle)((GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)control.Items[index]).Value;
+						return (GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle)((GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)control.Items[index]).Value;
 				}
 
 				break;
 			}
 
-			return GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle.Transparent;
+			return GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Transparent;
 		}
 
 		/// <summary>
 		/// Returns null for styles other than Solid, Gradient and Pattern. The caller disposes the
 		/// brush.
 		/// </summary>
-		private Brush createBrush(Rectangle rect, GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle fs)
+		private Brush createBrush(Rectangle rect, GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle fs)
 		{
 			Brush br = null;
 			switch (fs)
 			{
 
-				case GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle.Solid:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Solid:
 					br = new SolidBrush(sampleColor1);
 					break;
-				case GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle.Gradient:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient:
 					br = new LinearGradientBrush(rect, sampleColor1, sampleColor2, LinearGradientMode.Horizontal);
 					break;
-				case GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle.Pattern:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Pattern:
 					// The hatch uses sampleColor2 for the lines and sampleColor1 for the
 					// background, the reverse order of the other brushes.
 					br = new HatchBrush(HatchStyle.SmallGrid, sampleColor2, sampleColor1);

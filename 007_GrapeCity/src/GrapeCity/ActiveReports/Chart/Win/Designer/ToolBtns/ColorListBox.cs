@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 {
+	using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// Owner-drawn list of colour swatches. Every item must be a Color, or the cast in
 	/// DrawListBoxItem throws.

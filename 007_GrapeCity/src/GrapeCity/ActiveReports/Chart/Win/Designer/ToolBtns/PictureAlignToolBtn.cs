@@ -13,11 +13,11 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 		public PictureAlignToolBtn()
 		{
 			// The picker starts at Top, and its host item has a fixed size of 208 by 200 pixels.
-			control.PictureAlign = GrapeCity.ActiveReports.Chart.Graphics.PicturePutStyle.Top;
+			control.PictureAlign = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Top;
 			this.Items.Add(new ToolStripControlHost(control) { AutoSize = false, Size = new Size(208, 200) });
 		}
 
-		public GrapeCity.ActiveReports.Chart.Graphics.PicturePutStyle PictureAlign
+		public GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle PictureAlign
 		{
 			get { return control.PictureAlign; }
 			set { control.PictureAlign = value; }
@@ -45,29 +45,29 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			int dy = rect.Height / 4;
 			switch (control.PictureAlign)
 			{
-				case GrapeCity.ActiveReports.Chart.Graphics.PicturePutStyle.Bottom:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Bottom:
 					rctPatt.Offset(dx, rect.Height - rctPatt.Height);
 					break;
-				case GrapeCity.ActiveReports.Chart.Graphics.PicturePutStyle.Top:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Top:
 					rctPatt.Offset(dx, 0);
 					break;
-				case GrapeCity.ActiveReports.Chart.Graphics.PicturePutStyle.Left:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Left:
 					rctPatt.Offset(0, dy);
 					break;
-				case GrapeCity.ActiveReports.Chart.Graphics.PicturePutStyle.Right:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Right:
 					rctPatt.Offset(rect.Width - rctPatt.Width, dy);
 					break;
-				case GrapeCity.ActiveReports.Chart.Graphics.PicturePutStyle.Centered:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Centered:
 					rctPatt.Offset(dx, dy);
 					break;
-				case GrapeCity.ActiveReports.Chart.Graphics.PicturePutStyle.Stretched:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Stretched:
 					rctPatt = rect;
 					break;
-				case GrapeCity.ActiveReports.Chart.Graphics.PicturePutStyle.Tiled:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Tiled:
 					break;
 			}
 
-			if (GrapeCity.ActiveReports.Chart.Graphics.PicturePutStyle.Tiled == control.PictureAlign)
+			if (GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Tiled == control.PictureAlign)
 			{
 				g.FillRectangle(SystemBrushes.ControlLightLight, rect);
 				g.DrawRectangle(SystemPens.ControlText, rect);

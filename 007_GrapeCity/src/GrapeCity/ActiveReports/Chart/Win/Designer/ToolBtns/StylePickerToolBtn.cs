@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Chart.Styling;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 {
+	using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Drop-down that hosts a StyleEditorControl and paints the current style name onto its owning
     /// toolbar button through IPainter.

@@ -4,19 +4,15 @@ using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
-using GrapeCity.ActiveReports.Chart.Win.Design;
-using GrapeCity.ActiveReports.Chart.Win.Designer.Dialogs;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
-using GrapeCity.ActiveReports.Chart.Win.OBChart.Chart2D;
 using GrapeCity.ActiveReports.Chart.Win.Designer;
-using GrapeCity.ActiveReports.Chart.Win.Designer.DockPanes;
 using GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns;
-using GrapeCity.ActiveReports.Chart.Win.RTChart.Chart3D;
 using GrapeCity.ActiveReports.Chart.Win.Dpi;
 using System.ComponentModel.Design;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 {
+	using Graphics = System.Drawing.Graphics;
 	#region GridLayoutToolBtn
 	internal class GridLayoutToolBtn : ToolStripButton, IPainter
 	{

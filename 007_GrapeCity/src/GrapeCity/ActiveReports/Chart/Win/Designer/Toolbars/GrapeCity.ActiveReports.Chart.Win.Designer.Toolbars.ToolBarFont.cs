@@ -4,9 +4,7 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using System.Drawing;
 
-using GrapeCity.ActiveReports.Chart.Win.Designer.Converters;
 using GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns;
-using GrapeCity.ActiveReports.Chart.Win.Designer.Editors;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 
 using GrapeCity.ActiveReports.Chart.Win;

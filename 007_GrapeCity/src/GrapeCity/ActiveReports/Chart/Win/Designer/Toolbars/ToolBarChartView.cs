@@ -4,12 +4,12 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars {
     using Controls;
     using GrapeCity.ActiveReports.Chart.Graphics;
     using GrapeCity.ActiveReports.Chart.Win.Globalization;
-    using GrapeCity.ActiveReports.Chart.Win.Util;
     using GrapeCity.ActiveReports.Chart.Win.Dpi;
     using System;
     using System.ComponentModel;
     using System.Drawing;
     using System.Windows.Forms;
+    using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
     #endregion
 
