@@ -9,13 +9,13 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using GrapeCity.ActiveReports.Chart.Core;
-using GrapeCity.ActiveReports.Chart.Exchange;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Win.GridSelection;
 using GrapeCity.ActiveReports.Chart.Win.Internal;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
+using LocalizedCategoryAttribute = GrapeCity.ActiveReports.Chart.Win.Dpi.LocalizedCategoryAttribute;
+using LocalizedDescriptionAttribute = GrapeCity.ActiveReports.Chart.Win.Dpi.LocalizedDescriptionAttribute;
 using Microsoft.Win32;
-using GrapeCity.ActiveReports.Chart.Utilities;
 
 namespace GrapeCity.ActiveReports.Chart.Win
 {

@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Chart.Win.GridSelection
 {
+	using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// To be implemented by modeless forms that have a private
 	/// propagation mechanism between themselves and their owning

@@ -7,6 +7,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 	using GrapeCity.ActiveReports.Chart.Graphics;
 	using GrapeCity.ActiveReports.Chart.Win.Globalization;
 	using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
+	using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 	/// <summary>
 	/// WizardAxisEditorControl 的摘要说明。

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using System.IO;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Exchange;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 {
 	/// <summary>

@@ -7,7 +7,6 @@ using GrapeCity.ActiveReports.Chart.Axis;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 using GrapeCity.ActiveReports.Chart.Win.GridSelection;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
-using GrapeCity.ActiveReports.Chart.Win.Designer.Forms;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 {

@@ -3,7 +3,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars;
-using GrapeCity.ActiveReports.Chart.Win.Designer.Util;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 using GrapeCity.ActiveReports.Chart.Win.GridSelection;
 using static GrapeCity.ActiveReports.Chart.Win.GridSelection.CollectionHelper;

@@ -5,7 +5,7 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
 
-using GrapeCity.ActiveReports.Chart.Win.Designer.Skins;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 {
     internal class PicturePutPicker : UserControl
