@@ -3,9 +3,10 @@ using System.Drawing;
 namespace GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics
 {
     /// <summary>
-    /// Values are implicit from zero, so reordering members changes them.
+    /// Values are implicit from zero, so reordering members changes them. Public, as the older
+    /// chart's public Backdrop uses it; None (no backdrop set) comes last and draws as Transparent.
     /// </summary>
-    internal enum BackdropStyle {	Transparent, Solid, Gradient, Pattern, Picture};
-    internal enum AntiAliasMode {	Auto, None, Graphics, Text, Both };
+    public enum BackdropStyle {	Transparent, Solid, Gradient, Pattern, Picture, None};
+    public enum AntiAliasMode {	Auto, None, Graphics, Text, Both };
     internal enum FillStyleType {	FromFillStyle, LinearBrush, PathGradientBrush };
 }

@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics
 	/// <summary>
 	/// None is -1, so default(LineStyle) and an unset field read as Solid, not None.
 	/// </summary>
-	internal enum LineStyle
+	public enum LineStyle
 	{
 		None = -1,
 		Solid = 0,
@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics
 	/// <summary>
 	/// Stretched is 0, so an unset value stretches the picture to fill the area.
 	/// </summary>
-	internal enum PicturePutStyle
+	public enum PicturePutStyle
 	{
 		Stretched = 0,
 		Tiled = 1,
@@ -29,14 +29,14 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics
 		Right = 6
 	}
 
-	internal enum ProjectionType
+	public enum ProjectionType
 	{
 		Identical = 0,
 		Orthogonal = 1,
 		Perspective = 2
 	}
 
-	internal enum TextAlign
+	public enum TextAlign
 	{
 		Left = 0,
 		Center = 1,

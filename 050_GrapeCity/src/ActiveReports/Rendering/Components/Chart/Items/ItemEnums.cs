@@ -17,7 +17,10 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Chart.Items
 		BottomRight = 9
 	}
 
-	internal enum ArrowType
+	/// <summary>
+	/// Public, as the older chart's public AxisBase.Arrow uses it.
+	/// </summary>
+	public enum ArrowType
 	{
 		None = 0,
 		Triangle = 1,
