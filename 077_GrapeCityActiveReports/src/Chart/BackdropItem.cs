@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Chart.Drawing.Drawing2D;
 using GrapeCity.ActiveReports.Chart.Internal;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Styling;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using Color = System.Drawing.Color;
 using Image = GrapeCity.ActiveReports.Chart.Drawing.Image;
 
@@ -583,9 +584,9 @@ namespace GrapeCity.ActiveReports.Chart
 		/// when it actually needs mouse input, so backdrops without handlers add no hit-testing
 		/// work.
 		/// </summary>
-		internal override ElementBase ToCoreObject(int generation)
+		internal override ElementBase CreateDrawElement(int generation)
 		{
-			BackdropElement coreBackdrop = (BackdropElement)base.ToCoreObject(generation);
+			BackdropElement coreBackdrop = (BackdropElement)base.CreateDrawElement(generation);
 			if (coreBackdrop.ControlMouseHandler == null && ((IMouseEnabled)this).NeedMouseHandling())
 			{
 				coreBackdrop.ControlMouseHandler = this;

@@ -9,10 +9,11 @@ using System.Reflection;
 using System.Security.Permissions;
 using System.Xml;
 using GrapeCity.ActiveReports.Chart.Internal;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Globalization;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.InternalC;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart
 {
@@ -549,7 +550,7 @@ namespace GrapeCity.ActiveReports.Chart
         /// Rebuilds the rendering object only when this item is dirty, nothing is cached yet, or a
         /// nonzero generation differs from the one last built; generation 0 reuses the cache.
         /// </summary>
-        internal override ElementBase ToCoreObject(int generation)
+        internal override ElementBase CreateDrawElement(int generation)
         {
             if (((IGraphItem)this).IsDirty || this.coreChartArea == null || (generation != 0 && generation != this.curGeneration))
             {

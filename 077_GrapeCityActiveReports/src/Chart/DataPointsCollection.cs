@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
 using GrapeCity.ActiveReports.Chart.Internal;
-using GrapeCity.ActiveReports.Chart.Utilities;
 
 namespace GrapeCity.ActiveReports.Chart
 {

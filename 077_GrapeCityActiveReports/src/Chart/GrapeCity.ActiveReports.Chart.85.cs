@@ -487,7 +487,7 @@ namespace GrapeCity.ActiveReports.Chart
         /// </summary>
         /// <param name="generation">"Generation" number which is used to check if this object is up to date.</param>
         /// <returns>Core object.</returns>
-        internal override GrapeCity.ActiveReports.Chart.Internal.ElementBase ToCoreObject(int generation)
+        internal override GrapeCity.ActiveReports.Chart.Internal.ElementBase CreateDrawElement(int generation)
         {
             // Rebuild when the title is dirty, when nothing has been built yet, or when a nonzero
             // generation differs from the one last built for. Generation 0 reuses the cache as
@@ -538,7 +538,7 @@ namespace GrapeCity.ActiveReports.Chart
             coreTitle.Font = this.Font.getCoreFont(generation);
             coreTitle.Text = this.Text;
             coreTitle.Visible = this.Visible;
-            coreTitle.Alignment = (GrapeCity.ActiveReports.Chart.Core.Objects.Alignment)this.Alignment;
+            coreTitle.Alignment = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment)this.Alignment;
             // The title registers as the mouse handler only when its mouse handling reports it is
             // needed.
             if (((IMouseEnabled)this).NeedMouseHandling())

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Reflection;
 using GrapeCity.ActiveReports.Chart.Globalization;
 using GrapeCity.ActiveReports.Chart.Internal;
-using GrapeCity.ActiveReports.Chart.Utilities;
 
 namespace GrapeCity.ActiveReports.Chart
 {

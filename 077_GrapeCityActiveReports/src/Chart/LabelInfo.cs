@@ -3,9 +3,10 @@ using System.Linq;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using System.Reflection;
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using System.Globalization;
 using System.ComponentModel.Design.Serialization;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart
 {
@@ -324,7 +325,7 @@ namespace GrapeCity.ActiveReports.Chart
         #endregion
 
         #region ToCoreObject
-        internal override Internal.ElementBase ToCoreObject(int generation)
+        internal override Internal.ElementBase CreateDrawElement(int generation)
         {
             // Rebuilds when the label is dirty, nothing is cached yet, or a nonzero generation
             // differs from the cached one. With generation 0 the cache is reused even if it was
@@ -349,7 +350,7 @@ namespace GrapeCity.ActiveReports.Chart
 
                 // Cast between the two alignment enums by underlying value, so their members must
                 // stay in the same numeric order.
-                coreLabel.Placement = (Chart.Core.Objects.Alignment)alignment;
+                coreLabel.Placement = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment)alignment;
 
                 ((IGraphItem)this).IsDirty = false;
                 curGeneration = generation;

@@ -238,7 +238,7 @@ namespace GrapeCity.ActiveReports.Chart
                 this.coreItem.Text = this.Text;
                 // Direct enum cast: StdLegendMarker values must match the core StdLegendMarkers
                 // values one for one.
-                this.coreItem.Style = (Core.Objects.StdLegendMarkers)this.Style;
+                this.coreItem.Style = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers)this.Style;
                 this.coreItem.Marker = (Internal.SeriesMarker)(object)this.Marker.GetCoreObject(generation);
                 this.coreItem.Border = this.Border.getCoreBorder(generation);
                 // The Line object is passed by reference without conversion, so later edits to it

@@ -5,6 +5,7 @@ using System.Reflection;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Globalization;
 using GrapeCity.ActiveReports.Chart.Styling;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart
 {
@@ -274,7 +275,7 @@ namespace GrapeCity.ActiveReports.Chart
         /// The core marker is rebuilt when dirty, when none is cached, or when a nonzero generation
         /// differs from the cached one; generation 0 reuses the cache.
         /// </summary>
-        internal override Internal.ElementBase ToCoreObject(int generation)
+        internal override Internal.ElementBase CreateDrawElement(int generation)
         {
             if (((IGraphItem)this).IsDirty || coreMarker == null || (generation != 0 && generation != curGeneration))
             {
@@ -285,7 +286,7 @@ namespace GrapeCity.ActiveReports.Chart
                 // the Line object is handed over as it is.
                 coreMarker.Backdrop = (GrapeCity.ActiveReports.Chart.Internal.BackdropElement)backdrop.GetCoreObject(generation);
                 coreMarker.Line = line;
-                coreMarker.Label = (GrapeCity.ActiveReports.Chart.Internal.DataLabel2)label.ToCoreObject(generation);
+                coreMarker.Label = (GrapeCity.ActiveReports.Chart.Internal.DataLabel2)label.CreateDrawElement(generation);
                 coreMarker.LabelDistanceFactor = LabelDistanceFactor;
                 coreMarker.Visible = true;
 

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Internal;
-using GrapeCity.ActiveReports.Chart.Drawing.Imaging;
+using GrapeCity.ActiveReports.Document.Drawing.Imaging;
 
 namespace GrapeCity.ActiveReports.Chart.Drawing
 {

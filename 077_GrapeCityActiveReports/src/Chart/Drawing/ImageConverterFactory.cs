@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.IO;
-using GrapeCity.ActiveReports.Chart.Drawing.Imaging;
+using GrapeCity.ActiveReports.Document.Drawing.Imaging;
 
 namespace GrapeCity.ActiveReports.Chart.Drawing
 {

@@ -1,11 +1,12 @@
 using System.Drawing;
 using System.Numerics;
 
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Drawing;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Drawing.Drawing2D;
-using LineJoin = GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
 using Region = GrapeCity.ActiveReports.Chart.Drawing.Region;
 
 namespace GrapeCity.ActiveReports.Chart.Graphics

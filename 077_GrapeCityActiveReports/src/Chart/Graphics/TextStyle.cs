@@ -1,6 +1,7 @@
 using System;
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.Chart.Drawing;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Graphics
 {

@@ -12,9 +12,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		}
 		public override LegendItemBase[] CreateLegendItems(ChartSeries2 seriesView)
 		{
-			return this.CreateLegendItemsWithMarker(seriesView, Core.Objects.StdLegendMarkers.Area);
+			return this.CreateLegendItemsWithMarker(seriesView, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Area);
 		}
-		public override LegendItemBase CreateLegendItem(Core.Objects.StdLegendMarkers markerStyle, StyleBase seriesStyle, string text, SeriesMarker marker)
+		public override LegendItemBase CreateLegendItem(GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers markerStyle, StyleBase seriesStyle, string text, SeriesMarker marker)
 		{
 			LegendItem2 attr = new LegendItem2();
 			attr.Style = markerStyle;

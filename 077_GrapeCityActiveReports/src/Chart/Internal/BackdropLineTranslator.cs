@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using Color= System.Drawing.Color;
 using GrapeCity.ActiveReports.Chart.Graphics;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

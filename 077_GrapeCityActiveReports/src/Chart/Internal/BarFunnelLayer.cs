@@ -1,5 +1,6 @@
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using GraphicsBackdrop = GrapeCity.ActiveReports.Chart.Graphics.Backdrop;
 using GraphicsLine = GrapeCity.ActiveReports.Chart.Graphics.Line;
 using GraphicsTextStyle = GrapeCity.ActiveReports.Chart.Graphics.TextStyle;

@@ -3,8 +3,9 @@ using System.Collections;
 using System.Drawing;
 
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Core.Draw;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Draw;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					grIndex++;
 				}
 			}
-			bool swapXY = Layer.AxisX.AxisDirection == Core.Objects.AxisDirection.Y;
+			bool swapXY = Layer.AxisX.AxisDirection == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.AxisDirection.Y;
 			// The list is sorted by distance from the observer, far to near, so nearer bars paint
 			// over farther ones.
 			beams.Sort(new ShapeItem.ObserverDistanceComparer(device.GetObserverPoint(), swapXY));
@@ -83,7 +83,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		}
 		public override LegendItemBase[] CreateLegendItems(ChartSeries2 seriesView)
 		{
-			return this.CreateLegendItemsWithMarker(seriesView, Core.Objects.StdLegendMarkers.Bar);
+			return this.CreateLegendItemsWithMarker(seriesView, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Bar);
 		}
 		public override int SeriesIndex(SeriesIndexes idx)
 		{

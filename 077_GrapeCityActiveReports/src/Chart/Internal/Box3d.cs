@@ -1,5 +1,6 @@
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Graphics;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -118,7 +119,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         fillStyle.FitToRectangle(rectangle);
         // With transparency under perspective, the faces turned away are drawn first so they show
         // through the front faces drawn after.
-        if (hasTransparency && renderer.Projection != GrapeCity.ActiveReports.Chart.Graphics.ProjectionType.Parallel)
+        if (hasTransparency && renderer.Projection != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType.Parallel)
         {
           for (int index = 0; index < faces.Length; ++index)
           {
@@ -149,7 +150,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       int faceIndex)
     {
       // Only gradient fills change per face; other styles reuse the fill as is.
-      if (fillStyle.Style != GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle.Gradient)
+      if (fillStyle.Style != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient)
         return;
       // For the face at the start of the gradient direction a solid fill of Color is used, and for
       // the face at the end Color2, so the gradient runs across the side faces.

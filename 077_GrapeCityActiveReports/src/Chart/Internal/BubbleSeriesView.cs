@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Draw;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -168,7 +168,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		}
 		public override LegendItemBase[] CreateLegendItems(ChartSeries2 seriesView)
 		{
-			return this.CreateLegendItemsWithMarker(seriesView, Core.Objects.StdLegendMarkers.Bar);
+			return this.CreateLegendItemsWithMarker(seriesView, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Bar);
 		}
 	}
 }

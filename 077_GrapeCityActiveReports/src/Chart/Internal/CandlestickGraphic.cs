@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Core.Draw;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 
 namespace GrapeCity.ActiveReports.Chart.Internal {
   internal sealed class CandlestickGraphic : SceneItem {

@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		private ChartSeries2 seriesView;
 
 		public CandlestickLegendItem(ChartSeries2 seriesView, string legendText) : 
-			base(GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.None, seriesView, legendText) {
+			base(GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.None, seriesView, legendText) {
 			this.seriesView = seriesView;
 		}
 

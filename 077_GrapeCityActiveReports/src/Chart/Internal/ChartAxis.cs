@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using TextAnchor = GrapeCity.ActiveReports.Chart.Graphics.TextAnchor;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

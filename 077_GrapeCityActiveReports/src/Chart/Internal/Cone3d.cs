@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Graphics.Shapes;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -200,7 +201,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
     /// </summary>
     private Backdrop GetElementFill(Cone3d.ConeElements element)
     {
-      if (fillStyle.Style == GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle.Gradient)
+      if (fillStyle.Style == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient)
       {
         if (element == Cone3d.ConeElements.Top && fillStyle.Gradient == GrapeCity.ActiveReports.Chart.Graphics.GradientType.Vertical)
           return new Backdrop(fillStyle.Color2, fillStyle.Alpha);

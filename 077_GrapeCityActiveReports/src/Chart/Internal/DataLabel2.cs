@@ -1,7 +1,7 @@
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Drawing;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -96,7 +96,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			SizeF sd = MinDockSize;
 
 			if(Single.IsNaN(sd.Width) || Single.IsNaN(sd.Height) )
-				throw new Core.Objects.NotEnoughSpaceException("NaN value in min size");
+				throw new GrapeCity.ActiveReports.Rendering.Components.Chart.Items.NotEnoughSpaceException("NaN value in min size");
 
 			float wcoef = 1;
 			float hcoef = 1;
@@ -166,50 +166,50 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                     RectangleF compRect = new RectangleF(layoutRect.Location,sizeClient);
                         
                     // Set horizontal position:
-                    if (layoutParams.FloatingAlignment == Core.Objects.Alignment.Auto || 
-						layoutParams.FloatingAlignment == Core.Objects.Alignment.Left ||
-						layoutParams.FloatingAlignment == Core.Objects.Alignment.BottomLeft ||
-						layoutParams.FloatingAlignment == Core.Objects.Alignment.TopLeft )
+                    if (layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Auto || 
+						layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Left ||
+						layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.BottomLeft ||
+						layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.TopLeft )
                     {
                         // Auto or Left
                         compRect.Offset(layoutParams.MarginX, 0);                        
                     }
-					else if (layoutParams.FloatingAlignment == Core.Objects.Alignment.Right ||
-						layoutParams.FloatingAlignment == Core.Objects.Alignment.BottomRight ||
-						layoutParams.FloatingAlignment == Core.Objects.Alignment.TopRight )
+					else if (layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Right ||
+						layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.BottomRight ||
+						layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.TopRight )
                     {
                         // Right
                         compRect.Offset(layoutRect.Width - compRect.Width - layoutParams.MarginX, 0);
                     }
 
                     // Set vertical position:
-					if (layoutParams.FloatingAlignment == Core.Objects.Alignment.Auto || 
-						layoutParams.FloatingAlignment == Core.Objects.Alignment.Top ||
-						layoutParams.FloatingAlignment == Core.Objects.Alignment.TopLeft ||
-						layoutParams.FloatingAlignment == Core.Objects.Alignment.TopRight)
+					if (layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Auto || 
+						layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Top ||
+						layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.TopLeft ||
+						layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.TopRight)
                     {
 						// Auto or Top
                         compRect.Offset(0, layoutParams.MarginY);
                     }
-                    else if (layoutParams.FloatingAlignment == Core.Objects.Alignment.Bottom ||
-						layoutParams.FloatingAlignment == Core.Objects.Alignment.BottomRight ||
-						layoutParams.FloatingAlignment == Core.Objects.Alignment.BottomLeft )
+                    else if (layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Bottom ||
+						layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.BottomRight ||
+						layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.BottomLeft )
                     {
                         // Bottom
                         compRect.Offset(0, layoutRect.Height - compRect.Height - layoutParams.MarginY);
                     }
 
                     // Align offset:
-					if (layoutParams.FloatingAlignment == Core.Objects.Alignment.Left ||
-						layoutParams.FloatingAlignment == Core.Objects.Alignment.Right ||
-						layoutParams.FloatingAlignment == Core.Objects.Alignment.Center)
+					if (layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Left ||
+						layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Right ||
+						layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Center)
                     {
                         compRect.Offset(0, (layoutRect.Height - compRect.Height) / 2);
                     }
 
-					if (layoutParams.FloatingAlignment == Core.Objects.Alignment.Top ||
-						layoutParams.FloatingAlignment == Core.Objects.Alignment.Bottom ||
-						layoutParams.FloatingAlignment == Core.Objects.Alignment.Center)
+					if (layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Top ||
+						layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Bottom ||
+						layoutParams.FloatingAlignment == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Center)
 					{
                         compRect.Offset((layoutRect.Width - compRect.Width) / 2, 0);
 					}

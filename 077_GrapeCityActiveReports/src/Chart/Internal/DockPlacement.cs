@@ -1,4 +1,4 @@
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		{
 			IsFloating = false;
 			Alignment = alignment;
-			FloatingAlignment = Core.Objects.Alignment.Auto;
+			FloatingAlignment = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Auto;
             MarginX = MarginY = 0;
 		}
 

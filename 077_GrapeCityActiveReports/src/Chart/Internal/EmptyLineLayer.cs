@@ -1,6 +1,6 @@
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
-using LineJoin = GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

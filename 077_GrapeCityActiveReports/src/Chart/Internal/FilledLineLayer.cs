@@ -1,5 +1,5 @@
 using System.Drawing;
-using LineJoin = GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin;
+using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

@@ -1,5 +1,5 @@
 using System.Collections;
-using ChartAggregateFunc = GrapeCity.ActiveReports.Chart.Core.AggregateFunc;
+using ChartAggregateFunc = GrapeCity.ActiveReports.Rendering.Components.Chart.AggregateFunc;
 using DrawingSize = System.Drawing.SizeF;
 using DrawingPointF = System.Drawing.PointF;
 using GrapeCity.ActiveReports.Chart.Graphics;
@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         (this.Layer.AxisX.WorldWidth - textSize.Width) / 2f,
         textSize.Height / 2f);
       FunnelSeriesStyle style = seriesView.Style as FunnelSeriesStyle;
-      if (style != null && style.OutsideLabelsPlacement == GrapeCity.ActiveReports.Chart.Core.Objects.LabelsPlacement.Left)
+      if (style != null && style.OutsideLabelsPlacement == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.LabelsPlacement.Left)
       {
         // Left-placed labels need the space on the left, so the funnel moves right by the label
         // width.
@@ -142,7 +142,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
     public override LegendItemBase[] CreateLegendItems(ChartSeries2 seriesView)
     {
-      return this.BuildLegendItems(seriesView, GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.Bar);
+      return this.BuildLegendItems(seriesView, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Bar);
     }
 
     public override IEnumerable GetFilteredSeriesColl()
@@ -161,15 +161,15 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       return arrayList;
     }
 
-    public override int SeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes idx)
+    public override int SeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes idx)
     {
       int num = -1;
       switch (idx)
       {
-        case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count:
+        case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count:
           num = 1;
           break;
-        case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Value:
+        case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Value:
           num = 0;
           break;
       }

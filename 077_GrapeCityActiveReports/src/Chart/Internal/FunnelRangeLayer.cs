@@ -15,18 +15,18 @@ namespace GrapeCity.ActiveReports.Chart.Internal
     }
 
     public override int SeriesIndex(
-      GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes idx)
+      GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes idx)
     {
       int num =
         -1;
       switch (idx)
       {
-        case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count:
+        case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count:
           // Two value sets per point, the low and high ends.
           num = 2;
           break;
-        case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Value:
-        case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.YValue:
+        case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Value:
+        case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.YValue:
           num = 0;
           break;
       }
@@ -35,12 +35,12 @@ namespace GrapeCity.ActiveReports.Chart.Internal
     }
 
     public override int[] SeriesIndexA(
-      GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes idx)
+      GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes idx)
     {
       int num =
-        this.SeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count);
-      if (idx == GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Value ||
-          idx == GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.YValue)
+        this.SeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count);
+      if (idx == GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Value ||
+          idx == GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.YValue)
       {
         int[] numArray = new int[num];
         for (int index = 0; index < num; ++index)

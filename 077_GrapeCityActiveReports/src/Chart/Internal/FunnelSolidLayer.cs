@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using GraphicsBackdrop = GrapeCity.ActiveReports.Chart.Graphics.Backdrop;
 using GraphicsLine = GrapeCity.ActiveReports.Chart.Graphics.Line;
 

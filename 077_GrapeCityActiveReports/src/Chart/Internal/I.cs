@@ -1,8 +1,9 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
+using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	internal class LayoutElement : TextElement, ILayoutConstraints, ICustomBorderHost

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using GrapeCity.ActiveReports.Chart.Drawing.Imaging;
+using GrapeCity.ActiveReports.Document.Drawing.Imaging;
 using Math = System.Math;
 
 namespace GrapeCity.ActiveReports.Chart.Internal

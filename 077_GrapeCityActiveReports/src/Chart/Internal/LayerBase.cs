@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Draw;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 
 namespace GrapeCity.ActiveReports.Chart.Internal {
   internal abstract class LayerBase : ChartSeriesRenderer {
@@ -38,10 +38,10 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
       // The series view must hold at least as many series as this chart type reports in its Count
       // index, or drawing stops with an exception.
       if (seriesView.SeriesSet.Count <
-          SeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count)) {
+          SeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count)) {
         throw new InvalidOperationException(string.Format(System.Globalization.CultureInfo.CurrentCulture,
                                                            "You should specify at least {0} series in the series view for this chart type",
-                                                           SeriesIndex(GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes
+                                                           SeriesIndex(GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes
                                                                                       .Count)));
       }
 

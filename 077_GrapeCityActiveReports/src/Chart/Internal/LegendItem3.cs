@@ -1,5 +1,5 @@
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		/// Takes fill, border and line from the series style when it is a LineStyle2, plus the
 		/// series marker.
 		/// </summary>
-		public LegendItem3(GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers markerStyle, 
+		public LegendItem3(GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers markerStyle, 
 			ChartSeries2 seriesView, string text
 			) :
 			this(markerStyle, seriesView.Style as LineStyle2, text, seriesView.Marker) {
@@ -21,7 +21,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		private LegendItem2 legendItem;
 		protected System.Drawing.Size MarkerSize = System.Drawing.Size.Empty;
 
-		public LegendItem3(GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers markerStyle, 
+		public LegendItem3(GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers markerStyle, 
 			LineStyle2 seriesStyle, string text, SeriesMarker marker
 			){
 			this.legendItem = new LegendItem2();
@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 			// Bar markers in an extended style take the line's backdrop, overriding the one copied
 			// above.
-			if(seriesStyle is ExtendedLineStyle && markerStyle == GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.Bar){
+			if(seriesStyle is ExtendedLineStyle && markerStyle == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Bar){
 				this.legendItem.Backdrop = (seriesStyle as ExtendedLineStyle).LineBackdrop;
 			}
 		}
@@ -158,12 +158,12 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 		protected virtual SceneItem CreateMarkerGraphic(LegendItem2 item, System.Drawing.RectangleF bounds){
 			SceneItem result = null;
-			if(item.Style == GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.Line && item.Line != null) {
+			if(item.Style == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Line && item.Line != null) {
 				// A line marker is drawn across the vertical middle of its box.
 				bounds.Offset(0, this.MarkerSize.Height / 2);
 				result = new Polyline(item.Line, bounds.Location, new PointF(bounds.Right, bounds.Top));
 			}
-			else if(item.Style == GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.Area || item.Style == GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.Bar) {
+			else if(item.Style == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Area || item.Style == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Bar) {
 				GrapeCity.ActiveReports.Chart.Graphics.Line line = ((item.Border != null && item.Border.Line != null) ? (item.Border.Line.Clone() as GrapeCity.ActiveReports.Chart.Graphics.Line) : new GrapeCity.ActiveReports.Chart.Graphics.Line());
 				// Border weight is capped at 4 and the rectangle is shrunk by half the weight so
 				// the border stays inside the bounds.
@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					item.Backdrop.GraphicsBackdrop.FitToRectangle(bounds);
 					r.FillStyle = item.Backdrop.GraphicsBackdrop;
 				}
-				if(item.Style == GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.Area) {
+				if(item.Style == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Area) {
 					// Raising the bottom-left corner to mid-height gives the area marker a sloped
 					// edge.
 					r.BottomLeft = new System.Drawing.PointF(bounds.X, bounds.Y + bounds.Height / 2);

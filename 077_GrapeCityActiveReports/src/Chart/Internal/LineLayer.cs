@@ -1,9 +1,9 @@
 using System;
 using System.Collections;
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Draw;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
-using LineJoin = GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		}
 		public override LegendItemBase[] CreateLegendItems(ChartSeries2 seriesView)
 		{
-			return this.CreateLegendItemsWithMarker(seriesView, Core.Objects.StdLegendMarkers.Line);
+			return this.CreateLegendItemsWithMarker(seriesView, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Line);
 		}
 		protected override void DrawArea(ProjectionRenderer device, ArrayList points, ChartSeries2 seriesView)
 		{

@@ -1,5 +1,5 @@
 using System;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

@@ -1,6 +1,5 @@
 using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Primitive;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

@@ -1,5 +1,5 @@
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		private bool fullHloc;
 
 		public OhlcLegendItem(ChartSeries2 seriesView, string legendText, bool fullHLOC) : 
-			base(GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.None, seriesView, legendText) {
+			base(GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.None, seriesView, legendText) {
 			this.seriesView = seriesView;
 			this.fullHloc = fullHLOC;
 		}

@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Globalization;
 
@@ -24,20 +24,20 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		/// Reports three data slots: two value indexes (0 and 1, high and low) and the data point
 		/// index at 2.
 		/// </summary>
-		public override int SeriesIndex( GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes idx )
+		public override int SeriesIndex( GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes idx )
 		{
 			int index = -1;
 
 			switch( idx )
 			{
-				case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count:
 					index = 2;
 					break;
-				case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Value:
-				case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.YValue:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Value:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.YValue:
 					index = 0;
 					break;
-				case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.DataPointIndex:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.DataPointIndex:
 					index = 2;
 					break;				
 			}
@@ -48,12 +48,12 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		/// Value and YValue map to every slot below Count, here {0, 1}, so both the high and the
 		/// low series are treated as values.
 		/// </summary>
-		public override int[] SeriesIndexA( GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes idx )
+		public override int[] SeriesIndexA( GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes idx )
 		{
-			int count = SeriesIndex( GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count );
+			int count = SeriesIndex( GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count );
 
-			if( idx == GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Value || 
-				idx == GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.YValue )
+			if( idx == GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Value || 
+				idx == GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.YValue )
 			{
 				int[] indexA = new int[ count ];
 			
@@ -194,7 +194,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			string legendText =  serName == string.Empty ? title: serName + ": " + title;
 
 			BackdropElement upSwingBF = new BackdropElement(new GrapeCity.ActiveReports.Chart.Graphics.Backdrop());
-			upSwingBF.GraphicsBackdrop.Style = GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle.Transparent;
+			upSwingBF.GraphicsBackdrop.Style = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Transparent;
 			SeriesMarker af = new SeriesMarker();
 			af.Line = stockStyle.UptrendLine == null? GetDefaultLineStyle(Direction.Upswing):stockStyle.UptrendLine;
 			af.Backdrop = upSwingBF;

@@ -4,8 +4,9 @@ using System.Drawing;
 using System.Text;
 
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Core.Draw;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal {
 	internal sealed class PlotArea3D : LayoutElement {

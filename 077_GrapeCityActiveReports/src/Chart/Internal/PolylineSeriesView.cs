@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 			return spline;
 		}
-		protected override void DrawPolyline(ProjectionRenderer device, SceneItem shape, PointF[] data, Core.Objects.LineJoin linejoin)
+		protected override void DrawPolyline(ProjectionRenderer device, SceneItem shape, PointF[] data, GrapeCity.ActiveReports.Drawing.LineJoin linejoin)
 		{
 			SplineItem spline = shape as SplineItem;
 			// At least 2 points are needed, and a shape with no line is not added.

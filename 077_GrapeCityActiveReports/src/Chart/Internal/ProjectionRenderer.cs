@@ -2,8 +2,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -624,7 +626,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 		    internal void ResetDefaults()
 		    {
-				Projection = GrapeCity.ActiveReports.Chart.Graphics.ProjectionType.Identical;
+				Projection = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType.Identical;
 				// PerspectiveRatio is a percentage from 0 to 100, and 50 places the observer
 				// halfway between the two.
 				PerspectiveRatio = 50;

@@ -4,6 +4,7 @@ using System;
 using System.Data;
 using System.Drawing;
 using System.Linq;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -330,7 +331,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		/// was given in CreateCap.
 		/// </summary>
 		private void ApplyCapFill(Polyline cap, int planeIndex) {
-			if (  fillStyle.Style == GrapeCity.ActiveReports.Chart.Graphics.BackdropStyle.Gradient ) {
+			if (  fillStyle.Style == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient ) {
 				if (planeIndex == TopPlaneIdx &&  fillStyle.Gradient == GrapeCity.ActiveReports.Chart.Graphics.GradientType.Vertical )	{
 					cap.FillStyle = new Backdrop (
 						fillStyle.Color,  fillStyle.Alpha);

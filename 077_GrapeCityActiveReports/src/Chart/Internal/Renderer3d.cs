@@ -3,14 +3,15 @@ using System.Collections;
 using System.Drawing;
 using System.Numerics;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 using DrawingPointF = System.Drawing.PointF;
 using DrawingLine = GrapeCity.ActiveReports.Chart.Graphics.Line;
 using Color = System.Drawing.Color;
 using GraphicsPath = GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.GraphicsPath;
 using Region = GrapeCity.ActiveReports.Chart.Drawing.Region;
-using LineJoin = GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin;
+using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 		}
 		public override LegendItemBase[] CreateLegendItems(ChartSeries2 seriesView) {
-			return this.CreateLegendItemsWithMarker(seriesView, Core.Objects.StdLegendMarkers.Area);
+			return this.CreateLegendItemsWithMarker(seriesView, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Area);
 		}
 	}
 }

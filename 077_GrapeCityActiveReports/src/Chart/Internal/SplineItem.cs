@@ -1,5 +1,6 @@
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Graphics;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 			return segment;
 		}
-		protected override void DrawPolyline(ProjectionRenderer device, SceneItem shape, PointF[] data, Core.Objects.LineJoin linejoin)
+		protected override void DrawPolyline(ProjectionRenderer device, SceneItem shape, PointF[] data, GrapeCity.ActiveReports.Drawing.LineJoin linejoin)
 		{
 			TensionCurve3D segment = shape as TensionCurve3D;
 			// Single-point segments are skipped.

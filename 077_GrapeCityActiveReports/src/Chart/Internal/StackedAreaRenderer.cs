@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Chart.Core;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal

@@ -1,12 +1,8 @@
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Core;
-using GrapeCity.ActiveReports.Chart.Core.Configuration;
-using GrapeCity.ActiveReports.Chart.Core.Instrumentation;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Collections;
-using GrapeCity.ActiveReports.Chart.Design;
-using GrapeCity.ActiveReports.Chart.Fonts;
 using System.Drawing;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

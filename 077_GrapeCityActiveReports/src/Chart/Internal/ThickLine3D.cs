@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Chart.Fonts;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Graphics.Shapes;
 using System;
@@ -7,6 +6,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Drawing.Drawing2D;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

@@ -3,9 +3,8 @@ using System.Collections;
 using System.Linq;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Core;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Styles;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

@@ -9,6 +9,7 @@ using System.Drawing.Drawing2D;
 using System.Xml.Serialization;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Chart.Graphics;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -167,7 +168,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             // treated this way.
             bool isInterwall = worldNormal.Z != 0.0f ||
                 // must always render the back face in report because of the lack of depth buffer
-                device.Projection != GrapeCity.ActiveReports.Chart.Graphics.ProjectionType.Identical;
+                device.Projection != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType.Identical;
             using (new ChartUtilities.MouseHandlerScope(this, device))
             {
                 if (backdrop != null)
@@ -194,7 +195,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                         backdrop.GraphicsBackdrop.Clone();
                     fitBackdrop.FitToRectangle(rect);
                     SceneItem primRen = null;
-                    if (depth > 0 && device.Projection != GrapeCity.ActiveReports.Chart.Graphics.ProjectionType.Identical)
+                    if (depth > 0 && device.Projection != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType.Identical)
                     {
                         Box3d r = new Box3d(null, fitBackdrop, rect);
                         adepth = depth;
@@ -218,7 +219,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                         primRen.Draw2(device);
                     }
                 }
-                if (adepth > 0.0f && device.Projection != GrapeCity.ActiveReports.Chart.Graphics.ProjectionType.Identical)
+                if (adepth > 0.0f && device.Projection != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType.Identical)
                 {
                     // Operands are swapped against the normal above, so this points the opposite
                     // way, toward where the box depth extrudes.
@@ -336,7 +337,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 {
                     foreach (ChartAxis axis1 in region.AdjacentAxes)
                     {
-                        GrapeCity.ActiveReports.Chart.Core.Objects.AxisDirection direction1 = axis1.AxisDirection;
+                        GrapeCity.ActiveReports.Rendering.Components.Chart.Items.AxisDirection direction1 = axis1.AxisDirection;
                         foreach (object o in axesToDraw)
                         {
                             ChartAxis axis2 = (ChartAxis)o;
@@ -421,7 +422,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             {
                 return;
             }
-            if (info.GridLine == null || info.GridLine.Weight <= 0 || info.GridLine.Style == GrapeCity.ActiveReports.Chart.Graphics.LineStyle.None || info.GridLine.Color == Color.Transparent)
+            if (info.GridLine == null || info.GridLine.Weight <= 0 || info.GridLine.Style == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.None || info.GridLine.Color == Color.Transparent)
             {
                 return;
             }

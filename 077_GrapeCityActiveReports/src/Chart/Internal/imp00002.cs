@@ -4,8 +4,9 @@ using System;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
-using GrapeCity.ActiveReports.Chart.Core.Objects.Annotations;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Annotations;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using S = System;
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -76,7 +77,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
         private float rotationAngle;
 
-        private GrapeCity.ActiveReports.Chart.Core.Objects.Annotations.AnchorPlacementType anchorPlacement;
+        private GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Annotations.AnchorPlacementType anchorPlacement;
 
         /// <summary>
         /// Starts at 1 with rotationSin 0, the identity rotation, matching a zero angle before the

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 
-namespace GrapeCity.ActiveReports.Chart.Core.Objects
+namespace GrapeCity.ActiveReports.Rendering.Components.Chart.Items
 {
 	/// <summary>
 	/// Keeps the serialization constructor so the exception can cross serialization boundaries.

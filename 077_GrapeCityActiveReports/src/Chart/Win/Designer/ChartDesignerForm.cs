@@ -1163,7 +1163,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 				// fill in the details
 				wallRange.Visible = true;
 				wallRange.Border.Line = new GrapeCity.ActiveReports.Chart.Graphics.Line(
-					Color.Black, GrapeCity.ActiveReports.Chart.Graphics.LineStyle.None);
+					Color.Black, GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.None);
 				wallRange.Backdrop = new GrapeCity.ActiveReports.Chart.Graphics.Backdrop(Color.LightGray);
 				// The wall range links to the area selected in the main editor. With no area
 				// selected, PrimaryAxis is left unset.

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Internal2
 {
+	using Graphics = System.Drawing.Graphics;
     /// <summary>
     /// Subclasses the native window of the up-down buttons control so flat buttons can be drawn
     /// over the default ones. It also tracks which button the mouse is over.

@@ -6,14 +6,13 @@ using System.Reflection;
 using System.Text;
 using System.Windows.Forms;
 using System.Xml;
-using GrapeCity.ActiveReports.Chart.Exchange;
 using GrapeCity.ActiveReports.Chart.Win.Designer;
 
-namespace GrapeCity.ActiveReports.Chart.Win.Internal2
+namespace GrapeCity.ActiveReports.Chart.Win.GridSelection
 {
 	[SuppressMessage("Microsoft.Performance", "CA1812")]
 	[SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
-    internal sealed class ChartCollectionHelper
+    internal sealed class CollectionHelper
     {
 		public class LocalizableListItem
 		{
@@ -79,7 +78,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
 		
 		}
 
-        private ChartCollectionHelper()
+        private CollectionHelper()
         {
         }
 
@@ -164,7 +163,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
         public static SharpGraph CloneControl(SharpGraph source)
         {
             SharpGraph dest = new SharpGraph(null);
-            ChartCollectionHelper.CopyControl(source, dest);
+            CollectionHelper.CopyControl(source, dest);
 
             return dest;
         }
@@ -226,7 +225,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
             {
                 if (collectionEditor.ItemList != null)
                 {
-                    return ChartCollectionHelper.GenerateUniqCollectionItemName(namePrefix, collectionEditor.ItemList);
+                    return CollectionHelper.GenerateUniqCollectionItemName(namePrefix, collectionEditor.ItemList);
                 }
             }
 

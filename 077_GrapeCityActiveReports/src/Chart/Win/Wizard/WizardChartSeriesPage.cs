@@ -896,7 +896,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 				{
 					Graphics.Line lin = new GrapeCity.ActiveReports.Chart.Graphics.Line();
 					lin.Color = this.getNextColor();
-					lin.Style = global::GrapeCity.ActiveReports.Chart.Graphics.LineStyle.Solid;
+					lin.Style = global::GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.Solid;
 					lin.Weight = 2;
 					sl.Properties[kv.Key] = lin;
 				}

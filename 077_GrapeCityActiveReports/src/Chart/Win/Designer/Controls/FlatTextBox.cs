@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Chart.Win.Internal2;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 {
+	using Graphics = System.Drawing.Graphics;
 	/// <summary>
 	/// Textbox with flat embossment.
 	/// </summary>

@@ -3,15 +3,12 @@ using System.Drawing;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml;
-using GrapeCity.ActiveReports.Chart.Exchange;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 using GrapeCity.ActiveReports.Chart.Win.Internal2;
 using System.Resources;
 using System.IO;
 using GrapeCity.ActiveReports.Chart;
-using GrapeCity.ActiveReports.Chart.Nodes;
-using GrapeCity.ActiveReports.Chart.Rendering;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 {

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Drawing.Drawing2D;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 {

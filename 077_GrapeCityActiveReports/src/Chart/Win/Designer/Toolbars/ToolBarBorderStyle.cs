@@ -327,7 +327,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars {
             resources.ApplyResources( this.chooseLineStyle, "chooseLineStyle" );
             this.chooseLineStyle.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.chooseLineStyle.DropDownWidth = 90;
-            this.chooseLineStyle.LineStyle = GrapeCity.ActiveReports.Chart.Graphics.LineStyle.None;
+            this.chooseLineStyle.LineStyle = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.None;
             this.chooseLineStyle.Name = "chooseLineStyle";
             this.chooseLineStyle.SelectedIndexChanged += new System.EventHandler( this.chooseLineStyle_SelectedIndexChanged );
             this.chooseLineStyle.Size = DpiScaler.ScaleToCurrentDpi( this.chooseLineStyle.Size );
@@ -452,8 +452,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars {
         /// <param name="e"></param>
         private void chooseLineStyle_SelectedIndexChanged( object sender, EventArgs e ) {
             // With no line, weight and colour mean nothing, so both buttons are disabled.
-            this.chooseLineWeight.Enabled = chooseLineStyle.LineStyle != GrapeCity.ActiveReports.Chart.Graphics.LineStyle.None;
-            this.chooseColorDropDownButton.Enabled = chooseLineStyle.LineStyle != GrapeCity.ActiveReports.Chart.Graphics.LineStyle.None;
+            this.chooseLineWeight.Enabled = chooseLineStyle.LineStyle != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.None;
+            this.chooseColorDropDownButton.Enabled = chooseLineStyle.LineStyle != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.None;
             // The weight samples are drawn in the current dash style.
             this.chooseLineWeight.GdiDashStyle = chooseLineStyle.GdiDashStyle;
 

@@ -7,11 +7,11 @@ using System.Drawing.Design;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Utilities;
 using GrapeCity.ActiveReports.Chart.Win.Designer;
 using GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 using GrapeCity.ActiveReports.Chart.Win.Internal2;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 {
@@ -223,7 +223,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 			resources.ApplyResources(tb1Sep1, "tb1Sep1");
 			tb1Sep1.Name = "tb1Sep1";
 			dropDownLineStyle.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
-			dropDownLineStyle.LineStyle = GrapeCity.ActiveReports.Chart.Graphics.LineStyle.None;
+			dropDownLineStyle.LineStyle = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.None;
 			dropDownLineStyle.Name = "dropDownLineStyle";
 			resources.ApplyResources(dropDownLineStyle, "dropDownLineStyle");
 			dropDownLineStyle.SelectedIndexChanged += new System.EventHandler(dropDownLineStyle_SelectedIndexChanged);
