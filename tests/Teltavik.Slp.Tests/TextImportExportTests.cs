@@ -36,10 +36,9 @@ namespace Teltavik.Slp.Tests
 			Assert.Equal(SlpErrCode.OK, theApp.theSetup.m_dbSettings.CreateDatabases());
 
 			// the data a setup offers follows its scales: one scale, added as the setup server
-			// does; and one price per PLU
+			// does
 			theApp.theSetup.m_ScaleSettings.m_aScaleDefs.Add(new SlpScaleDef { m_nId = 1, m_sName = "Scale1", m_nModel = SlpScaleModel.UNI7, m_bIsEnabled = false });
 			theApp.theSetup.UpdateSupportedFunctions();
-			theApp.theSetup.m_GeneralSettings.m_aSettings.SetSetting((int)SlpSettingId.slpSinglePriceMaster, true);
 		}
 
 		public void Dispose()

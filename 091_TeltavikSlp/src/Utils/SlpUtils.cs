@@ -236,10 +236,11 @@ namespace Teltavik.Slp.Utils
 			return General.m_nScaleListRefreshInterval > 0;
 		}
 
-		/// <summary>PLU exports carry the price master columns unless the setup keeps a single price master.</summary>
+		/// <summary>PLU exports carry the price master columns, read from the IZ price master tables, when an IZ7000
+		/// scale is configured and the setup does not keep a single price master.</summary>
 		public static bool EnabledPriceMaster()
 		{
-			return !GetSetting(SlpSettingId.IsSinglePriceMaster);
+			return IsFTPComms() && !GetSetting(SlpSettingId.IsSinglePriceMaster);
 		}
 
 		/// <summary>True when a scale of the setup is sent its files by FTP (IZ7000).</summary>
