@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Xml;
 using GrapeCity.ActiveReports.Chart.Core;
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Internal;
 using System.Reflection;
 
@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Chart
 		/// </summary>
 		private static readonly PropertyInfo[] AllProperties = typeof(ChartArea).GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(p => Attribute.GetCustomAttribute(p, typeof(GraphXmlNonSerializableAttribute)) == null).ToArray();
 
-		internal override PropertyInfo[] __n7251274eafa01bbf49e54d46(GraphXmlSerializationContext context)
+		internal override PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext context)
 		{
 			return AllProperties;
 		}

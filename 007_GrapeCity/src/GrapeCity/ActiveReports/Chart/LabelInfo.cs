@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Chart
 		/// Инициализирует новый экземпляр класса <see cref="LabelInfo"/>.
 		/// </summary>
 		/// <param name="antiAliasMode">Режим сглаживания.</param>
-		public LabelInfo(GrapeCity.ActiveReports.Chart.Graphics.AntiAliasMode antiAliasMode)
+		public LabelInfo(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode antiAliasMode)
 			:
 			this(new GrapeCity.ActiveReports.Chart.Graphics.Line(),
 			 new GrapeCity.ActiveReports.Chart.Graphics.Backdrop(),
@@ -98,7 +98,7 @@ namespace GrapeCity.ActiveReports.Chart
 			FontInfo font,
 			string format,
 			Alignment alignment,
-			GrapeCity.ActiveReports.Chart.Graphics.AntiAliasMode antiAliasMode
+			GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode antiAliasMode
 			)
 			:
 			base(antiAliasMode)
@@ -337,7 +337,7 @@ namespace GrapeCity.ActiveReports.Chart
 				^ this.format.GetHashCode() ^ this.alignment.GetHashCode();
 		}
 
-		internal override PropertyInfo[] GetProperties(
+		internal override PropertyInfo[] GetPropertiesForXmlSerialization(
 			GraphXmlSerializationContext context)
 		{
 			return AllProperties;

@@ -104,7 +104,7 @@ namespace GrapeCity.ActiveReports.Chart
 		#endregion
 
 
-		internal override PropertyInfo[] GetProperties(GraphXmlSerializationContext context)
+		internal override PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext context)
 		{
 			return AllProperties;
 		}

@@ -4,8 +4,8 @@ using System.Linq;
 using GrapeCity.ActiveReports.Chart.Annotations;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Internal;
-using GrapeCity.ActiveReports.Chart.Poly;
 using GrapeCity.ActiveReports.Chart.Styling;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using System.Reflection;
 using System.Xml;
 using System.IO;
@@ -468,7 +468,7 @@ namespace GrapeCity.ActiveReports.Chart
 			FromXml(document.FirstChild, context ?? new GraphXmlSerializationContext(GraphXmlSerializationContext.DirectionType.FromXml, document, true, false));
 		}
 
-		internal override PropertyInfo[] GetThisAndOwnProperties(GraphXmlSerializationContext context)
+		internal override PropertyInfo[] GetPropertiesForXmlSerialization(GraphXmlSerializationContext context)
 		{
 			return allProperties;
 		}

@@ -82,15 +82,15 @@ namespace GrapeCity.ActiveReports.Chart
 			{
 				get
 				{
-					// Reading PointCount goes through BoundData, which rebuilds a stale cache
+					// Reading Count goes through BoundData, which rebuilds a stale cache
 					// first. The generation returned below is therefore the one that matches the
 					// data the caller will read.
-					_ = PointCount;
+					_ = Count;
 					return _series._cachedDataGeneration;
 				}
 			}
 
-			public int PointCount
+			public int Count
 			{
 				get
 				{
@@ -194,14 +194,14 @@ namespace GrapeCity.ActiveReports.Chart
 			{
 				get
 				{
-					// Reading PointCount refreshes BoundData first, so _cachedDataGeneration is
+					// Reading Count refreshes BoundData first, so _cachedDataGeneration is
 					// current before it is returned.
-					_ = PointCount;
+					_ = Count;
 					return _series._cachedDataGeneration;
 				}
 			}
 
-			public int PointCount
+			public int Count
 			{
 				get
 				{
@@ -2609,7 +2609,7 @@ namespace GrapeCity.ActiveReports.Chart
                 }
 
                 [Browsable(false)]
-                public int PointCount
+                public int Count
                 {
                     get
                     {

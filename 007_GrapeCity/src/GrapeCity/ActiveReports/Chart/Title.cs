@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Chart
 		/// </summary>
 		/// <param name="context">Context</param>
 		/// <returns>Returns all XML serializable properties of the class</returns>
-		internal override PropertyInfo[] GetAvailableProperties(
+		internal override PropertyInfo[] GetPropertiesForXmlSerialization(
 			GraphXmlSerializationContext context)
 		{
 			return allProperties;
@@ -503,7 +503,7 @@ namespace GrapeCity.ActiveReports.Chart
 			o.Text = this.Text;
 			o.Enabled = this.Visible;
 			// Cast by numeric value, so both Alignment enums must keep the same member values.
-			o.Alignment = (GrapeCity.ActiveReports.Chart.Core.Objects.Alignment)(this.Alignment);
+			o.Alignment = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment)(this.Alignment);
 			
 			// The title is attached as the mouse handler only when it needs mouse handling;
 			// otherwise the element keeps no reference back to the title.

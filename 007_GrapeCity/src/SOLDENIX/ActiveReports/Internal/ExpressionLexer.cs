@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Text;
-using static GrapeCity.ActiveReports.Resources;
+using static GrapeCity.ActiveReports.Internal.ExpressionResources;
 
 namespace GrapeCity.ActiveReports.Internal
 {

@@ -1,3 +1,5 @@
+using ExpressionEvaluator2 = CalroRenamics.JaldaFen.DDExpression.Evaluator;
+
 namespace GrapeCity.ActiveReports.Internal
 {
     /// <summary>
@@ -90,7 +92,7 @@ namespace GrapeCity.ActiveReports.Internal
             if (GetNamedValue != null)
                 GetNamedValue(name, out value);
             else
-                throw new System.Exception(GrapeCity.ActiveReports.Resources.DDExpressionException1);
+                throw new System.Exception(ExpressionResources.DDExpressionException1);
         }
         /// <summary>
         /// Lowest precedence level. For cond ? a : b, all three operands are pushed in order and
@@ -103,7 +105,7 @@ namespace GrapeCity.ActiveReports.Internal
 
             ExpressionLexer.TokType token = m_lexer.Peek();
 
-            if (token == ExpressionLexer.TokType.TernaryCondition)
+            if (token == ExpressionLexer.TokType.Question)
             {
                 m_lexer.GetToken();
                 if (!ParseConditionalOrExpression())
@@ -895,7 +897,7 @@ namespace GrapeCity.ActiveReports.Internal
             // With DontThrowExceptionInResolveIDStack set, unresolved identifiers are dropped
             // silently instead of raising an error.
             if (succesCount == 0 && !DontThrowExceptionInResolveIDStack)
-                throw new System.Exception(GrapeCity.ActiveReports.Resources.DDExpressionException1);
+                throw new System.Exception(ExpressionResources.DDExpressionException1);
             else
                 m_idStack.Clear();
         }
@@ -970,7 +972,7 @@ namespace GrapeCity.ActiveReports.Internal
                 AddSyntaxError("Expecting ) in sizeof expression");
                 return false;
             }
-            throw new System.Exception(GrapeCity.ActiveReports.Resources.DDExpressionException2);
+            throw new System.Exception(ExpressionResources.DDExpressionException2);
         }
 
         bool ParseTypeOf()
@@ -1007,7 +1009,7 @@ namespace GrapeCity.ActiveReports.Internal
                 return false;
             }
             if (type == null)
-                throw new System.Exception(GrapeCity.ActiveReports.Resources.DDExpressionException3);
+                throw new System.Exception(ExpressionResources.DDExpressionException3);
             else
                 m_eval.PushTypeOf(type);
             return true;
@@ -1172,7 +1174,7 @@ namespace GrapeCity.ActiveReports.Internal
             }
             if (m_lexer.Peek() == ExpressionLexer.TokType.OpenBracket)
             {
-                throw new System.Exception(GrapeCity.ActiveReports.Resources.DDExpressionException4);
+                throw new System.Exception(ExpressionResources.DDExpressionException4);
             }
             return true;
         }

@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 		public AlignedTextLabel()
 		{
-			label = new TextLabel2(new GrapeCity.ActiveReports.Chart.Graphics.TextStyle(), aiwe.Location, string.Empty);
+			label = new TextLabel2(new GrapeCity.ActiveReports.Chart.Graphics.TextStyle(), clientBounds.Location, string.Empty);
 		}
 
 		public bool Vertical
@@ -79,7 +79,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					base.Container.__n505f9f60e0b29eaa1a7c9e1d(ref requiredBounds, true);
 				}
 				// The 3-pixel slack keeps rounding differences from triggering a font shrink.
-				if (requiredBounds.Width > aiwe.Width + 3f || requiredBounds.Height > aiwe.Height + 3f)
+				if (requiredBounds.Width > clientBounds.Width + 3f || requiredBounds.Height > clientBounds.Height + 3f)
 				{
 					// A fresh style copies only angle, color and font, so the element's own
 					// LabelStyle is never changed by shrinking.
@@ -89,7 +89,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					style.Font = ((StyledElementBase)this).LabelStyle.Font;
 					// The +1 keeps the ratio finite for an empty required size; for example a
 					// 50x20 box against 99x19 gives min(0.5, 1.0) = 0.5.
-					float scale = System.Math.Min(aiwe.Width / (requiredBounds.Width + 1f), aiwe.Height / (requiredBounds.Height + 1f));
+					float scale = System.Math.Min(clientBounds.Width / (requiredBounds.Width + 1f), clientBounds.Height / (requiredBounds.Height + 1f));
 					GrapeCity.ActiveReports.Chart.Drawing.Font font = style.Font;
 					if (scale < 1f)
 					{

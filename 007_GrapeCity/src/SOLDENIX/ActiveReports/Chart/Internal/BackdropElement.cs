@@ -66,7 +66,7 @@ internal sealed class BackdropElement: PaintableElementBase, ICloneable
 					graphics.EndDrawing();
 				}
 
-				graphics.DrawObject(new RectanglePath(null, backdrop, aiwe.X, aiwe.Y, aiwe.Width, aiwe.Height));
+				graphics.DrawObject(new RectanglePath(null, backdrop, clientBounds.X, clientBounds.Y, clientBounds.Width, clientBounds.Height));
 				if (base.MouseHandler != null)
 				{
 					graphics.DrawMouseHandler(base.MouseHandler);
@@ -82,7 +82,7 @@ internal sealed class BackdropElement: PaintableElementBase, ICloneable
 	{
 		base.SetBounds(graphics, bounds);
 		// Throws if no backdrop was set; DrawContent tolerates null but this method does not.
-		backdrop.FitToRectangle(aiwe);
+		backdrop.FitToRectangle(clientBounds);
 	}
 
 	public object Clone()

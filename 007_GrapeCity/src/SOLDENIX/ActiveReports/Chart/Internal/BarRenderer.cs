@@ -44,7 +44,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		/// </summary>
 		protected override void DrawSeries(GraphicsStateBase g, SeriesDescriptor series, int seriesIndex, ref PointLayout markerLocations)
 		{
-			int xCount = series.Data.ColumnCount;
+			int xCount = series.Data.Count;
 			ArrayList items = new ArrayList();
 			int i1;
 			int i2;
@@ -558,7 +558,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			
 			// This stops at whichever runs out first, the slots or the remaining points. For
 			// example, 8 slots, 10 points and start 4 give 6 markers.
-			int count = Math.Min(markerPoints.Length, series.Data.PointCount - start);
+			int count = Math.Min(markerPoints.Length, series.Data.Count - start);
 			
 			for (int i = 0; i < count; ++i)
 			{

@@ -118,7 +118,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         sz += first;
         first = 0;
       }
-      sz = Math.Min(sz, data.ColumnCount - first);
+      sz = Math.Min(sz, data.Count - first);
       // At least two points are needed, since the initial direction compares the first two values.
       if (sz < 2)
         return;

@@ -132,7 +132,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             if (Group != null)
             {
                 ArrayList postponed = new ArrayList();
-                foreach (StyledElementBase series in Group.bomg)
+                foreach (StyledElementBase series in Group.Items)
                 {
                     // Children that are disabled or have zero or negative width or height are
                     // skipped entirely, including postponed ones.
@@ -140,7 +140,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                     {
                         // Children the group marks are collected and painted after all the others,
                         // so they appear on top, in their original order.
-                        if (Group.aizq(series))
+                        if (Group.IsDocked(series))
                         {
                             postponed.Add(series);
                         }
@@ -185,12 +185,12 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 this.Outline.SetBounds(graphics, bounds);
             // The bounds are stored before the group is laid out, because the group is given this
             // stored rectangle.
-            this.aiwe = bounds;
+            this.clientBounds = bounds;
 
             // 3. setup the group
 
             if (Group != null)
-                Group.aizn(graphics, aiwe);
+                Group.Layout(graphics, clientBounds);
         }
 
         /// <summary>
@@ -209,8 +209,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             // The group's size can only enlarge the default size, never shrink it.
             if (Group != null)
             {
-                Group.aizo(graphics);
-                SizeF groupSize = this.Group.bomh;
+                Group.Measure(graphics);
+                SizeF groupSize = this.Group.TotalSize;
                 size.Width = Math.Max(size.Width, groupSize.Width);
                 size.Height = Math.Max(size.Height, groupSize.Height);
             }
@@ -244,7 +244,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             get
             {
                 // Without a group the scale is 0.
-                return Group != null ? this.Group.bomj : 0;
+                return Group != null ? this.Group.TotalOffsetX : 0;
             }
         }
 
@@ -252,7 +252,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         {
             get
             {
-                return Group != null ? this.Group.bomk : 0;
+                return Group != null ? this.Group.TotalOffsetY : 0;
             }
         }
 

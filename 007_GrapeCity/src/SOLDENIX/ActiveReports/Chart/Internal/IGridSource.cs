@@ -5,8 +5,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 	/// </summary>
 	internal interface IGridSource
 	{
-		int RowCount { get; }
-		int ColumnCount { get; }
+		int Offset { get; }
+		int Count { get; }
 		/// <summary>
 		/// Uses one flat index, so callers must map row and column onto it themselves.
 		/// </summary>
@@ -16,6 +16,6 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		/// </summary>
 		bool IsRowHidden(int row);
 		bool IsColumnHidden(int column);
-		bool IsValid2 { get; }
+		bool IsReadOnly { get; }
 	}
 }

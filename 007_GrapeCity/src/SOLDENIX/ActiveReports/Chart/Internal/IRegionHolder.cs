@@ -5,6 +5,6 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 	/// </summary>
 	internal interface IRegionHolder
 	{
-		IRegionLayout Region { get; set; }
+		IRegionLayout Source { get; set; }
 	}
 }

@@ -244,15 +244,15 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         {
             // Needs at least two columns because the starting direction comes from the first two
             // values.
-            if (sourceView.ColumnCount < 2)
+            if (sourceView.Count < 2)
             {
                 values = new double[0];
                 indices = new int[0];
                 return;
             }
 
-            var points = new ArrayList(sourceView.ColumnCount);
-            var pointIndices = new ArrayList(sourceView.ColumnCount);
+            var points = new ArrayList(sourceView.Count);
+            var pointIndices = new ArrayList(sourceView.Count);
 
             double first = sourceView[0];
             points.Add(first);
@@ -263,7 +263,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             var lows = new SlidingWindow(windowSize, first);
             var highs = new SlidingWindow(windowSize, first);
 
-            for (int i = 1; i < sourceView.ColumnCount; i++)
+            for (int i = 1; i < sourceView.Count; i++)
             {
                 double value = sourceView[i];
 
@@ -412,7 +412,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
         protected override void ComputeSeries(out double[] values, out int[] indices)
         {
-            if (sourceView.ColumnCount < 2)
+            if (sourceView.Count < 2)
             {
                 values = new double[0];
                 indices = new int[0];
@@ -440,7 +440,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
             int lastIndex = 0;
 
-            for (int i = 1; i < sourceView.ColumnCount; i++)
+            for (int i = 1; i < sourceView.Count; i++)
             {
                 double value = sourceView[i];
 
@@ -513,7 +513,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             bool found = false;
             IGridSource source = sourceView;
 
-            if (source.ColumnCount < 2)
+            if (source.Count < 2)
             {
                 return found;
             }
@@ -526,7 +526,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 amount = first * style.Factor / 100.0;
             }
 
-            for (int i = 0; i < source.ColumnCount; i++)
+            for (int i = 0; i < source.Count; i++)
             {
                 double value = source[i];
 
@@ -577,7 +577,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             IGridSource highs = highValues;
             IGridSource lows = sourceView;
 
-            if (highs.ColumnCount < 2 || lows.ColumnCount < 2)
+            if (highs.Count < 2 || lows.Count < 2)
             {
                 values = new double[0];
                 indices = new int[0];
@@ -614,7 +614,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
             initialRising = rising;
 
-            for (int i = 1; i < highs.ColumnCount; i++)
+            for (int i = 1; i < highs.Count; i++)
             {
                 double high = highs[i];
                 double low = lows[i];
@@ -791,7 +791,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
         protected override void ComputeSeries(out double[] values, out int[] indices)
         {
-            if (sourceView.ColumnCount < 2)
+            if (sourceView.Count < 2)
             {
                 values = new double[0];
                 indices = new int[0];
@@ -808,7 +808,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             double low = first;
             double high = first;
 
-            for (int i = 1; i < sourceView.ColumnCount; i++)
+            for (int i = 1; i < sourceView.Count; i++)
             {
                 double value = sourceView[i];
 

@@ -149,7 +149,7 @@ internal class LineBorderElement: BoundsElement
 		if (border != null && BorderLine.Style != LineStyle.None && BorderLine.Weight > 0)
 		{
 			Backdrop fill = new Backdrop(Color.Transparent);
-			RectangleF rect = aiwe;
+			RectangleF rect = clientBounds;
 			// Pulls the outline in by half its weight so the stroke, centred on the path, stays
 			// inside the bounds.
 			float inset = -0.5f * BorderLine.Weight;
@@ -185,7 +185,7 @@ internal class LineBorderElement: BoundsElement
 		}
 
 		var shadowLine = new Line(FillColor, Margin);
-		RectangleF shadow = aiwe;
+		RectangleF shadow = clientBounds;
 		shadow.Offset(Margin, Margin);
 		// Offset by the margin then shortened by 1.5 margins, so the shadow ends half a margin
 		// short of the far edges.

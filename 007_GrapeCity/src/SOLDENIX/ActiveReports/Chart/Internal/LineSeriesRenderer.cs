@@ -52,7 +52,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         /// </summary>
         internal static void GetCurveBounds(IGridSource src, out double from, out double to) {
             using (GraphicsPath path = new GraphicsPath()) {
-                PointF[] pt = new PointF[src.ColumnCount];
+                PointF[] pt = new PointF[src.Count];
                 int count = 0;
                 for (int j = 0; j < pt.Length; j ++) {
                     // Hidden rows stay at (0,0) in the array and still enter the curve.

@@ -78,7 +78,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 			// Never draw past the shorter of the two series. When nothing is visible the method
 			// returns before any layout points are set.
-			count = Math.Min(count, Math.Min(first.ColumnCount, second.ColumnCount) - start);
+			count = Math.Min(count, Math.Min(first.Count, second.Count) - start);
 			if (count < 1)
 			{
 				return;

@@ -64,18 +64,18 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
         }
 
-        public double Aggregate(GrapeCity.ActiveReports.Chart.Core.AggregateFunc func)
+        public double Aggregate(GrapeCity.ActiveReports.Rendering.Components.Chart.AggregateFunc func)
         {
             return AggregateRange(func, 0, Count);
         }
 
-        public double AggregateRange(GrapeCity.ActiveReports.Chart.Core.AggregateFunc func, int startIndex, int length)
+        public double AggregateRange(GrapeCity.ActiveReports.Rendering.Components.Chart.AggregateFunc func, int startIndex, int length)
         {
             double result = 0;
 
             // The default function value returns the full point count, ignoring the range and
             // hidden points.
-            if (func == default(GrapeCity.ActiveReports.Chart.Core.AggregateFunc))
+            if (func == default(GrapeCity.ActiveReports.Rendering.Components.Chart.AggregateFunc))
             {
                 return Count;
             }
@@ -94,7 +94,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
             switch (func)
             {
-                case (GrapeCity.ActiveReports.Chart.Core.AggregateFunc.Min):
+                case (GrapeCity.ActiveReports.Rendering.Components.Chart.AggregateFunc.Min):
                     // If every point in the range is hidden, Min returns double.MaxValue and Max
                     // returns double.MinValue.
                     result = double.MaxValue;
@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                     }
 
                     break;
-                case (GrapeCity.ActiveReports.Chart.Core.AggregateFunc.Max):
+                case (GrapeCity.ActiveReports.Rendering.Components.Chart.AggregateFunc.Max):
                     result = double.MinValue;
 
                     for (int i = length - 1; i >= 0; --i)
@@ -124,7 +124,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                     }
 
                     break;
-                case (GrapeCity.ActiveReports.Chart.Core.AggregateFunc.Sum):
+                case (GrapeCity.ActiveReports.Rendering.Components.Chart.AggregateFunc.Sum):
                     result = 0;
 
                     for (int i = length - 1; i >= 0; --i)
@@ -138,7 +138,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                     }
 
                     break;
-                case (GrapeCity.ActiveReports.Chart.Core.AggregateFunc.PosSum):
+                case (GrapeCity.ActiveReports.Rendering.Components.Chart.AggregateFunc.PosSum):
                     result = 0;
 
                     for (int i = length - 1; i >= 0; --i)
@@ -165,7 +165,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         {
             get
             {
-                return source.ColumnCount;
+                return source.Count;
             }
         }
 
@@ -177,11 +177,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
         }
 
-        public int StartIndex
+        public int Offset
         {
             get
             {
-                return source.RowCount;
+                return source.Offset;
             }
         }
 
@@ -201,11 +201,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             return IsRowHidden(index) || source.IsColumnHidden(index);
         }
 
-        public bool IsFiltered
+        public bool IsReadOnly
         {
             get
             {
-                return source.IsValid2;
+                return source.IsReadOnly;
             }
         }
     }

@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				count += start;
 				start = 0;
 			}
-			count = Math.Min(count, source.ColumnCount - start);
+			count = Math.Min(count, source.Count - start);
 			if (count < 2)
 			{
 				return;

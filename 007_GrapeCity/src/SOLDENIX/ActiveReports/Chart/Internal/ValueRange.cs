@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
         }
 
-        public int StartIndex
+        public int Offset
         {
             get
             {

@@ -5,7 +5,6 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Globalization;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
-using GrapeCity.ActiveReports.Rendering.Formatters;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
 using GrapeCity.ActiveReports.Rendering.Bidi;

@@ -22,7 +22,6 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
 using IServiceProvider = System.IServiceProvider;
 using IWin32Window = System.Windows.Forms.IWin32Window;
-using IResourceLocatorProvider = GrapeCity.ActiveReports.Extensibility.Rendering.IResourceLocatorProvider;
 using Style = GrapeCity.ActiveReports.PageReportModel.Style;
 using GrapeCity.ActiveReports.Design.Resources;
 using IFontsFactory = GrapeCity.ActiveReports.Drawing.Core.IFontsFactory;
