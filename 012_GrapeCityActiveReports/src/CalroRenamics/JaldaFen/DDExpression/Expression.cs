@@ -5,6 +5,7 @@ using System.Threading;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Internal;
 using Lexer = GrapeCity.ActiveReports.Internal.ExpressionLexer;
+using Resources = GrapeCity.ActiveReports.Internal.ExpressionResources;
 
 
 namespace CalroRenamics.JaldaFen.DDExpression
