@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using Opcodes = CalroRenamics.JaldaFen.DDExpression.Opcodes;
+using ExpressionEvaluator2 = CalroRenamics.JaldaFen.DDExpression.Evaluator;
 using System.Reflection;
 using System.Text;
 
@@ -78,7 +79,7 @@ namespace GrapeCity.ActiveReports.Internal
 		public bool Parse()
 		{
 			m_eval = new ExpressionEvaluator2() ;
-			m_eval.GetNamedValue += new ExpressionEvaluator2.EvaluatorValueHandler (OnFetchValue);
+			m_eval.GetNamedValue += new ExpressionEvaluator2.NamedValueHandler (OnFetchValue);
 			return ParseExpression() ;
 		}
 
@@ -92,7 +93,7 @@ namespace GrapeCity.ActiveReports.Internal
 
 			// if the control has not handler for GetNamedValue then do not allow
 			// the expression to proceed further.
-			throw new Exception(Resources.DDExpressionException1);
+			throw new Exception(ExpressionResources.DDExpressionException1);
 			
 		}
 
@@ -102,7 +103,7 @@ namespace GrapeCity.ActiveReports.Internal
 				return false ;
 
 			ExpressionLexer.TokType tok = m_lexer.Peek() ;
-			if( tok == ExpressionLexer.TokType.QuestionMark)
+			if( tok == ExpressionLexer.TokType.Question)
 			{
 				//			ConditionalOrExpression ? Expression : Expression
 				m_lexer.GetToken();
@@ -948,7 +949,7 @@ namespace GrapeCity.ActiveReports.Internal
 			if(numSubExp == 0)
 			{
 				if(this.DontThrowExceptionInResolveIDStack == false)
-					throw new Exception(Resources.DDExpressionException1);
+					throw new Exception(ExpressionResources.DDExpressionException1);
 			}
 
 			m_idStack.Clear() ;
@@ -1014,7 +1015,7 @@ namespace GrapeCity.ActiveReports.Internal
 				AddSyntaxError("Expecting ) in sizeof expression");
 				return false ;
 			}
-			throw new Exception(Resources.DDExpressionException2);
+			throw new Exception(ExpressionResources.DDExpressionException2);
 		}
 			
 		private bool ParseTypeOf()
@@ -1047,7 +1048,7 @@ namespace GrapeCity.ActiveReports.Internal
 			}
 			
 			if(tp == null)
-				throw new Exception(Resources.DDExpressionException3); 
+				throw new Exception(ExpressionResources.DDExpressionException3); 
 			
 			m_eval.PushTypeOf( tp );
 			return true ;
@@ -1205,7 +1206,7 @@ namespace GrapeCity.ActiveReports.Internal
 			tokType = m_lexer.Peek() ;
 			if(tokType == ExpressionLexer.TokType.OpenBracket)
 			{
-				throw new Exception(Resources.DDExpressionException4) ;
+				throw new Exception(ExpressionResources.DDExpressionException4) ;
 			}
 			return true ;
 		}

@@ -13,29 +13,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 	/// Manager class for the chart
 	/// to allow custom graph serialization and custom persistence of graph parameters
 	/// </summary>
-	internal sealed class ChartSerializer
+	internal sealed partial class ChartSerializer
 	{
 		private ChartSerializer()
 		{}
 			
-		/// <summary>
-		/// Render to custom region with SGD.
-		/// </summary>
-		public static void Render(ISharpGraph sharpGraphControl,
-			ProjectionRenderer sgd, int width, int height)
-		{
-			ChartPainter aggg = new ChartPainter();
-
-			aggg.Canvas = sgd;
-
-			sgd.InputRegion = new GrapeCity.ActiveReports.Chart.Graphics.Bar(width, height, 100);
-			sgd.OutputRegion = new System.Drawing.Rectangle(0, 0, width, height);
-
-			sharpGraphControl.TransferToCore(aggg);
-			aggg.Draw(new System.Drawing.RectangleF(0, 0, width, height));
-
-		}
-
 		/// <summary>
 		/// Writes obj as an element named nodeName. An INamedComponent already written in this
 		/// context becomes an empty element with only a reference-id attribute, so shared
