@@ -16,7 +16,7 @@ namespace GrapeCity.SharpCells.Implementation
 	{
 		protected WorkbookData wb;
 		private StorageOfUnrecognizedRecords storage = null;
-		internal SheetType type = SheetType.WorkSheet;
+		internal SheetType type = SheetType.Worksheet;
 		internal int index = 0;
 		private string name = null;
 		internal string codeName = null;
@@ -132,7 +132,7 @@ namespace GrapeCity.SharpCells.Implementation
 				if (pageSetup == null)
 				{
 					pageSetup = new PageSetupRecord(this);
-					if (type == SheetType.WorkSheet)
+					if (type == SheetType.Worksheet)
 					{
 						pageSetup.PageOrientation = PageOrientation.Landscape;
 						pageSetup.PaperSize = PaperSize.A4;
