@@ -182,8 +182,9 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 				itemsList,
 				data);
 
-			// Write dir stream
-			this.WriteRemainingDirectoryEntries(
+			// Write dir stream (only when the entries do not fit in the first directory sector)
+			if (itemsList.Count > data.SectorSize / 128)
+				this.WriteRemainingDirectoryEntries(
 				bw,
 				itemsList,
 				data);
@@ -313,6 +314,11 @@ namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 			byte[] stream,
 			CompoundFile data)
 		{
+			// An empty stream (the root when there are no mini streams) takes no sector and no FAT
+			// entry, so it starts at ENDOFCHAIN.
+			if (stream.Length == 0)
+				return -2;
+
 			bw.Seek(0, SeekOrigin.End);
 
 			int endPosition =
