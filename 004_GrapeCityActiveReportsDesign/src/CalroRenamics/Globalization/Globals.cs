@@ -56,7 +56,7 @@ namespace CalroRenamics.Globalization
 				_dpiY = graphics.DpiY;
 			}
 			_drawGrid = GlobalUserSettings.GetBool("DrawGrid", true);
-			_gridMode = (GrapeCity.ActiveReports.Design.GridMode)GlobalUserSettings.GetInt32("GridMode", (int)GridMode.Line);
+			_gridMode = (GrapeCity.ActiveReports.Design.GridMode)GlobalUserSettings.GetInt32("GridMode", (int)GridMode.Lines);
 			_gridStepX = GlobalUserSettings.GetInt32("GridX", 16);
 			_gridStepY = GlobalUserSettings.GetInt32("GridY", 16);
 			_layoutMode = GlobalUserSettings.GetInt32("LayoutMode", (int)LayoutMode.SnapGrid);

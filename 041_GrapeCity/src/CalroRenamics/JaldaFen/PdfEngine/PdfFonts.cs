@@ -569,6 +569,14 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 			}
 		}
 
+		/// <summary>
+		/// The base fonts in use, each once; PsPage lists them in the page resources.
+		/// </summary>
+		public IEnumerable<BaseFontId> BaseFontIds
+		{
+			get { return _fontManager.FontsIds; }
+		}
+
 		public int[] GetAddFontIDs()
 		{
 			return _addFonts.ToArray();
@@ -2178,7 +2186,7 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 				{
 					// Multi-byte only when the text does not survive a Windows-1252 round trip, so
 					// accented Latin text stays single byte.
-					_containsMultiChar = (PdfUtil.Win1252.GetString(PdfUtil.Win1252.GetBytes(outputString)) != outputString);
+					_containsMultiChar = (Win1252.GetString(Win1252.GetBytes(outputString)) != outputString);
 				}
 			}
 

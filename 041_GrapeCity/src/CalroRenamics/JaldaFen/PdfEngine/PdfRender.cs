@@ -59,7 +59,7 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 			// Runs while the header is still at its default version, so the list set here is the
 			// plain, empty never-embed list. Save applies the list again once the final version is
 			// known.
-			_fonts.SetNeverEmbedList(Version == PdfVersion.Version1_0 ? "*" : _neverEmbedFontList);
+			_fonts.SetNeverEmbedList(Version == PdfVersion.Pdf11 ? "*" : _neverEmbedFontList);
 			_documentOptions = new PdfDocumentOptions();
 			_isProFeaturesEnabled = enableProFeatures; 
 			
@@ -215,7 +215,7 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 
 				_imageCache.Resolution = _resolution;
 			    _imageCache.IsPdfA1 = _isPdfA1;
-                _imageCache.IsTransparencySupported = Version > PdfVersion.Version1_3;
+                _imageCache.IsTransparencySupported = Version > PdfVersion.Pdf13;
 						    
 				return _imageCache;
 			}
@@ -231,8 +231,8 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 			PdfStreamWriter writer = new PdfStreamWriter(stream, Version);
 
 			// This is applied again at save time because Version may have changed after
-			// construction. Version 1.0 forces "*" so that no font is embedded.
-			_fonts.SetNeverEmbedList(Version == PdfVersion.Version1_0 ? "*" : _neverEmbedFontList);
+			// construction. The oldest version (1.1) forces "*" so that no font is embedded.
+			_fonts.SetNeverEmbedList(Version == PdfVersion.Pdf11 ? "*" : _neverEmbedFontList);
 
 			// The order matters. The header must be written first, because its byte size is passed
 			// on for offset bookkeeping. Bookmarks are prepared before pages write the outline
@@ -353,13 +353,13 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 					PrintPresets prPresets = _documentOptions.PrintPresets;
 					// PrintScaling is written only for 1.5 or later, and only when it differs from
 					// AppDefault.
-					if (Version >= PdfVersion.Version1_5 && prPresets.PageScaling != PageScaling.AppDefault)
+					if (Version >= PdfVersion.Pdf15 && prPresets.PageScaling != PageScaling.AppDefault)
 					{
 						writer.WriteLine("/PrintScaling {0}", GetPageScalingPdfValue(prPresets.PageScaling));
 					}
 					// The duplex, tray, page range and copy count entries are written only for 1.6
 					// or later, and each one only when it differs from its default.
-					if (Version >= PdfVersion.Version1_6)
+					if (Version >= PdfVersion.Pdf16)
 					{
 						if (prPresets.DuplexMode != DuplexMode.Simplex) 
 						{
@@ -373,7 +373,7 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 						{
 							writer.WriteLine("/PrintPageRange {0}", GetPrintPageRangePdfValue(prPresets.PrintPageRange));
 						}
-						if (prPresets.NumberOfCopies != NumberOfCopies.Copies_1)
+						if (prPresets.NumberOfCopies != NumberOfCopies.Default)
 						{
 							writer.WriteLine("/NumCopies {0}", (int)prPresets.NumberOfCopies);
 						}

@@ -97,8 +97,8 @@ namespace CalroRenamics.JaldaFen.PdfEngine
 
 		public bool Compress
 		{
-			// Compression is always off for version 1.0, whatever the Compress setting is.
-			get { return _render.Version != PdfVersion.Version1_0 && _render.Compress; }
+			// Compression is always off for the oldest version (1.1, which has no flate filter), whatever the Compress setting is.
+			get { return _render.Version != PdfVersion.Pdf11 && _render.Compress; }
 		}
 
 		public bool WithCIDset

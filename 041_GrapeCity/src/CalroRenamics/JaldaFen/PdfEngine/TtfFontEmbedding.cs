@@ -699,7 +699,7 @@ namespace CalroRenamics.JaldaFen.PdfEngine
             // counted elsewhere. This gives 20 + 256 + the format 4 length, which runs to the end
             // of the format 4 data.
             var length = 20 + newCMapEncoding.length + 0x100;
-            directoryBuilder.Add(entry.Tag, entry.Checksum, position, length);
+            directoryBuilder.Add(entry.Tag, entry.Checksum, position, (uint)length);
             ttfStream.WriteByte( 0);
             ttfStream.WriteByte( 0);
             ttfStream.WriteByte( 0);
