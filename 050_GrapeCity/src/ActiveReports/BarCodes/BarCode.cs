@@ -247,13 +247,13 @@ namespace GrapeCity.ActiveReports.BarCodes
         /// <summary>
         /// Optional listener; options created on their own have none, and changes then go nowhere.
         /// </summary>
-        private Core.Rendering.Internal.IValueChangeListener m_Notify;
+        private Core.Rendering.Internal.IValueChangeable m_Notify;
 
         /// <summary>
         /// Engines call this right after creating their options so every setter change marks the
         /// engine dirty.
         /// </summary>
-        internal void SetNotify(Core.Rendering.Internal.IValueChangeListener notify)
+        internal void SetNotify(Core.Rendering.Internal.IValueChangeable notify)
         {
             m_Notify = notify;
         }
