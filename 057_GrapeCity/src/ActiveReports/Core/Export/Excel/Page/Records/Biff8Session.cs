@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
         internal override FormulaSerializer CreateSheetReader()
         {
-            return new FormulaCodec();
+            return new FormulaSerializer();
         }
 
         internal override LinkTableBase CreateExternalBookWriter()

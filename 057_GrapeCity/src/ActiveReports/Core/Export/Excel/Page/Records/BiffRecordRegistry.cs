@@ -7,42 +7,40 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     {
         public BiffRecordRegistry()
         {
-            dzz(new all());
-            dzz(new WriteAccessRecord());
-            dzz(new aek(RecordId.Xl9File));
-            dzz(new SheetTabIdRecord());
-            dzz(new XfRecord());
-            dzz(new alm());
-            dzz(new alq());
-            dzz(new alr());
-            dzz(new SheetViewRecord());
-            dzz(new SharedStringTableRecord());
-            dzz(new alu());
-            dzz(new IndexRecord());
-            dzz(new ExternalBookRecord());
-            dzz(new LabelSstRecord());
-            dzz(new alw());
-            dzz(new alx());
-            dzz(new PaletteRecord());
-            dzz(new HorizontalPageBreaksRecord());
-            dzz(new VerticalPageBreaksRecord());
-            dzz(new HyperlinkRecord());
-            dzz(new alr());
-            dzz(new ObjectRecord());
-            dzz(new alt());
-            dzz(new MergedCellsRecord());
-            dzz(new DrawingGroupRecord());
-            dzz(new DrawingRecord());
-            dzz(new alp());
-            dzz(new aln());
-            dzz(new HyperlinkRecord2());
-            dzz(new SheetProtectionFeatRecord());
-            dzz(new DrawingDisplayRecord());
-            dzz(new NameRecord());
-            dzz(new als());
-            dzz(new alo());
-            dzz(new WriteProtectRecord());
-            dzz(new alv());
+            // The BIFF8 (Unicode) FONT and FORMAT records and the BOF, DIMENSIONS, DBCELL, EXTSST,
+            // FILESHARING, EXTERNSHEET and EXTERNNAME serializers the writers need (this list named
+            // them by unreadable names only).
+            Register(new UnicodeFontRecord());
+            Register(new UnicodeNumberFormatRecord());
+            Register(new BofRecord());
+            Register(new SheetDimensionsRecord());
+            Register(new DBCellRecord());
+            Register(new SstIndexRecord());
+            Register(new FileSharingRecord());
+            Register(new ExternSheetListRecord());
+            Register(new ExternNameRecord());
+            Register(new WriteAccessRecord());
+            Register(new EmptyRecord(RecordId.Xl9File));
+            Register(new SheetTabIdRecord());
+            Register(new XfRecord());
+            Register(new SheetViewRecord());
+            Register(new SharedStringTableRecord());
+            Register(new IndexRecord());
+            Register(new ExternalBookRecord());
+            Register(new LabelSstRecord());
+            Register(new PaletteRecord());
+            Register(new HorizontalPageBreaksRecord());
+            Register(new VerticalPageBreaksRecord());
+            Register(new HyperlinkRecord());
+            Register(new ObjectRecord());
+            Register(new MergedCellsRecord());
+            Register(new DrawingGroupRecord());
+            Register(new DrawingRecord());
+            Register(new HyperlinkRecord2());
+            Register(new SheetProtectionFeatRecord());
+            Register(new DrawingDisplayRecord());
+            Register(new NameRecord());
+            Register(new WriteProtectRecord());
         }
     }
 }

@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     {
         public override void WriteBOF(RecordManager manager, WorkbookContext context)
         {
-            manager.ear(RecordId.BofBiff8, context);
+            manager.WriteRecord(RecordId.BofBiff8, context);
         }
         public override void WriteSecurity(RecordManager manager, WorkbookContext context, out byte[] salt)
         {
@@ -35,42 +35,42 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
             var data3 = (ushort)1;
             binaryWriter.Write(data2);
             binaryWriter.Write(data3);
-            salt = da.avd(16);
+            salt = Rc4Encryption.GenerateSalt(16);
             binaryWriter.Write(salt);
             byte[] encrVerifier;
             byte[] encrVerifierHash;
-            cw.GenerateVerifier(cw.GetRC4Key(salt, password, 0u), out encrVerifier, out encrVerifierHash);
+            Rc4Encryption.GenerateVerifier(Rc4Encryption.GetRC4Key(salt, password, 0u), out encrVerifier, out encrVerifierHash);
             binaryWriter.Write(encrVerifier);
             binaryWriter.Write(encrVerifierHash);
         }
         private void WriteWriteAccess(RecordManager manager, WorkbookContext context)
         {
-            manager.ear(RecordId.WriteAccess, context);
+            manager.WriteRecord(RecordId.WriteAccess, context);
         }
         private void WriteFileSharing(RecordManager manager, WorkbookContext context)
         {
-            manager.ear(RecordId.FileSharing, context);
+            manager.WriteRecord(RecordId.FileSharing, context);
         }
         public override void WriteExternalData(RecordManager manager, WorkbookContext context)
         {
-            if (context.Workbook.SupBookStorage != null)
+            if (context.Workbook.Context != null)
             {
-                var ExternSheet = ExternalBookTable.FromExternalDataBlock(context.Workbook.SupBookStorage);
+                var ExternSheet = ExternalBookTable.FromExternalDataBlock(context.Workbook.Context);
                 context.ExternalData = ExternSheet;
 
                 var wrec = new IndexedWorkbookContext(context);
                 for (var i = 0; i < ExternSheet.SupBooks.Count; i++)
                 {
                     wrec.Index = i;
-                    manager.ear(RecordId.SupBook, wrec);
+                    manager.WriteRecord(RecordId.SupBook, wrec);
                     var externSupBook = (ExternalBookTable.ExternalBook)(ExternSheet.SupBooks[i]);
                     for (var j = 0; j < externSupBook.ExternNames.Count; j++)
                     {
                         wrec.Index2 = j;
-                        manager.ear(RecordId.ExternName, wrec);
+                        manager.WriteRecord(RecordId.ExternName, wrec);
                     }
                 }
-                manager.ear(RecordId.ExternSheet, wrec);
+                manager.WriteRecord(RecordId.ExternSheet, wrec);
             }
         }
     }

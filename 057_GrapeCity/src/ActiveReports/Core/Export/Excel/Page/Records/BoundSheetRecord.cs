@@ -3,9 +3,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     using System.IO;
     using GrapeCity.SharpCells.Implementation.Biff;
 
-    internal class BoundSheetRecord : BiffRecordProcessor
+    internal class TemplateBoundSheetRecord : BiffRecordProcessor
     {
-        public BoundSheetRecord() : base(RecordId.BoundSheet)
+        public TemplateBoundSheetRecord() : base(RecordId.BoundSheet)
         {
         }
 
@@ -28,7 +28,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
             WorksheetBase sheet = null;
             if (sheetType == BiffSheetType.Chart)
             {
-                sheet = new ChartSheet(context);
+                sheet = new TemplateChartSheet(context);
             }
             else
             {

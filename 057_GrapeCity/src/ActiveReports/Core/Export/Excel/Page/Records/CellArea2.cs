@@ -151,8 +151,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
             /// </summary>
             public SystemDrawingColor Color
             {
-                get { return _parent._ws.Workbook.Palette[ColorIndex]; }
-                set { ColorIndex = _parent._ws.Workbook.Palette.GetColorIndex(value); }
+                get { return _parent._ws.Workbook.Pictures[ColorIndex]; }
+                set { ColorIndex = _parent._ws.Workbook.Pictures.GetColorIndex(value); }
             }
 
             public int ColorIndex
@@ -214,8 +214,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
             public SystemDrawingColor PatternColor
             {
-                get { return _parent._ws.Workbook.Palette[PatternColorIndex]; }
-                set { PatternColorIndex = _parent._ws.Workbook.Palette.GetColorIndex(value); }
+                get { return _parent._ws.Workbook.Pictures[PatternColorIndex]; }
+                set { PatternColorIndex = _parent._ws.Workbook.Pictures.GetColorIndex(value); }
             }
 
             public int PatternColorIndex
@@ -267,9 +267,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
                     // looked up in the palette.
                     if (colorIndex == -1)
                         return SystemDrawingColor.Empty;
-                    return _parent._ws.Workbook.Palette[colorIndex];
+                    return _parent._ws.Workbook.Pictures[colorIndex];
                 }
-                set { this.ColorIndex = _parent._ws.Workbook.Palette.GetColorIndex(value); }
+                set { this.ColorIndex = _parent._ws.Workbook.Pictures.GetColorIndex(value); }
             }
 
             public int ColorIndex
@@ -343,7 +343,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
                 // Both cases map to Color.Empty.
                 if (colorIndex == -1)
                     return SystemDrawingColor.Empty;
-                return _parent._ws.Workbook.Palette[colorIndex];
+                return _parent._ws.Workbook.Pictures[colorIndex];
             }
 
             /// <summary>
@@ -352,7 +352,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
             /// </summary>
             public void SetColor(SharpCells.BordersIndex index, SystemDrawingColor color)
             {
-                SetColorIndex(index, _parent._ws.Workbook.Palette.GetColorIndex(color));
+                SetColorIndex(index, _parent._ws.Workbook.Pictures.GetColorIndex(color));
             }
 
             public int GetColorIndex(SharpCells.BordersIndex index)
@@ -789,8 +789,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
             public SystemDrawingColor Color
             {
                 // A "mixed" -4142 index goes to the palette unchanged.
-                get { return _parent._ws.Workbook.Palette[ColorIndex]; }
-                set { ColorIndex = _parent._ws.Workbook.Palette.GetColorIndex(value); }
+                get { return _parent._ws.Workbook.Pictures[ColorIndex]; }
+                set { ColorIndex = _parent._ws.Workbook.Pictures.GetColorIndex(value); }
             }
 
             public int ColorIndex

@@ -28,13 +28,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					// result is Color.Empty instead of a palette lookup.
 					if (colorIndex != -1)
 					{
-						return owner.table.Workbook.Palette[colorIndex];
+						return owner.table.Workbook.Pictures[colorIndex];
 					}
 					return System.Drawing.Color.Empty;
 				}
 				set
 				{
-					ColorIndex = owner.table.Workbook.Palette.GetColorIndex(value);
+					ColorIndex = owner.table.Workbook.Pictures.GetColorIndex(value);
 				}
 			}
 
@@ -124,12 +124,12 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			{
 				// If the color index is out of the palette's range, the palette lookup decides
 				// what happens.
-				return owner.table.Workbook.Palette[GetColorIndex(index)];
+				return owner.table.Workbook.Pictures[GetColorIndex(index)];
 			}
 
 			public void SetColor(GrapeCity.SharpCells.BordersIndex index, System.Drawing.Color color)
 			{
-				SetColorIndex(index, owner.table.Workbook.Palette.GetColorIndex(color));
+				SetColorIndex(index, owner.table.Workbook.Pictures.GetColorIndex(color));
 			}
 
 			public int GetColorIndex(GrapeCity.SharpCells.BordersIndex index)
@@ -171,11 +171,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			{
 				get
 				{
-					return owner.table.Workbook.Palette[owner.impl.PatternBgColorIndex];
+					return owner.table.Workbook.Pictures[owner.impl.PatternBgColorIndex];
 				}
 				set
 				{
-					owner.impl = owner.table.WithPatternBackColor(owner.impl, owner.table.Workbook.Palette.GetColorIndex(value));
+					owner.impl = owner.table.WithPatternBackColor(owner.impl, owner.table.Workbook.Pictures.GetColorIndex(value));
 				}
 			}
 
@@ -223,11 +223,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			{
 				get
 				{
-					return owner.table.Workbook.Palette[owner.impl.PatternFgColorIndex];
+					return owner.table.Workbook.Pictures[owner.impl.PatternFgColorIndex];
 				}
 				set
 				{
-					owner.impl = owner.table.WithPatternForeColor(owner.impl, owner.table.Workbook.Palette.GetColorIndex(value));
+					owner.impl = owner.table.WithPatternForeColor(owner.impl, owner.table.Workbook.Pictures.GetColorIndex(value));
 				}
 			}
 
@@ -791,7 +791,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			// does nothing.
 			if (impl.Index != index)
 			{
-				impl = table.ReplaceFormat(impl, table.GetFormat(index));
+				impl = table.ReplaceFormat(impl, (StyleTable.CellFormat)table.GetFormat(index));
 			}
 		}
 	}

@@ -46,7 +46,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
             long stringLen = bw.BaseStream.Position;
             bw.Write((short)0);
 
-            manager.FormulaSerializer.Write(manager, c.ParsedFormula);
+            manager.Formulas.Write(manager, c.ParsedFormula);
 
             long endPos = bw.BaseStream.Position;
 
@@ -93,7 +93,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
             int ostLen = (int)(length - (afterPos - pos));
 
 			// Passing false keeps the formula unparsed, so it is written back byte for byte.
-			Formula2 f = manager.FormulaSerializer.Read(manager, cif.Workbook, formulaSize, ostLen, false);
+			Formula2 f = manager.Formulas.Read(manager, cif.Workbook, formulaSize, ostLen, false);
 			
             cell.Value = f;
         }

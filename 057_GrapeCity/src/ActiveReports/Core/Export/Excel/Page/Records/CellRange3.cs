@@ -477,7 +477,7 @@ set
 // Only a string is acted on: it selects a named style from the workbook and sets it as parent. Any
 // other type is ignored, and a null value throws.
 if(value.GetType()==typeof(string))
-range.SetStyleParent(range.Worksheet.Workbook.eys[(string)value].StyleXf);
+range.SetStyleParent(range.Worksheet.Workbook.SharedStrings[(string)value].StyleXf);
 }
 }
 internal NullableBool Summary

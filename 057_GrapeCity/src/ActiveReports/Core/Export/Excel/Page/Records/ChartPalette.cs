@@ -1,4 +1,5 @@
 using GrapeCity.SharpCells;
+using GrapeCity.SharpCells.Implementation.Biff;
 using System.Drawing;
 
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records 

@@ -4,13 +4,13 @@ using GrapeCity.SharpCells.Implementation.Biff;
 
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 {
-	internal class ChartSeries: ICloneable
+	internal class TemplateChartSeries: ICloneable
 	{
 		public string Name = string.Empty;
 
 		private BiffRecordCollection aiRecords;
 
-		public ChartSeries()
+		public TemplateChartSeries()
 		{
 
 		}
@@ -78,7 +78,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		/// </summary>
 		public object Clone()
 		{
-			ChartSeries result = new ChartSeries();
+			TemplateChartSeries result = new TemplateChartSeries();
 			result.aiRecords = (BiffRecordCollection)this.AiRecords.Clone();
 			result.Name = this.Name;
 			result.additionalRecords = (BiffRecordCollection)this.AdditionalRecords.Clone();

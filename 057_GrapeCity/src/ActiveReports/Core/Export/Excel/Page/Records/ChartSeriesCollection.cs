@@ -6,42 +6,42 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 	/// <summary>
 	/// Series are written in the order they were added.
 	/// </summary>
-	internal class ChartSeriesCollection : ICloneable, IEnumerable
+	internal class TemplateChartSeriesCollection : ICloneable, IEnumerable
 	{
 		private ArrayList List = new ArrayList();
 
-		public ChartSheet Chart;
+		public TemplateChartSheet Chart;
 
-		public ChartSeriesCollection(ChartSheet chart)
+		public TemplateChartSeriesCollection(TemplateChartSheet chart)
 		{
 			this.Chart = chart;
 		}
 		#region ICloneable Members
 
-		public ChartSeries Add(ChartSeries series)
+		public TemplateChartSeries Add(TemplateChartSeries series)
 		{
 			List.Add(series);
 			return series;
 		}
 
-		public ChartSeries this[int index]
+		public TemplateChartSeries this[int index]
 		{
 			// An index out of range throws ArgumentOutOfRangeException.
-			get { return List[index] as ChartSeries; }
+			get { return List[index] as TemplateChartSeries; }
 		}
 
 		public void Write(BiffWriteContext context)
 		{
-			foreach(ChartSeries i in List)
+			foreach(TemplateChartSeries i in List)
 				i.Write(context);
 		}
 
 		public object Clone()
 		{
 			// The clone keeps the same Chart reference but gets copies of every series.
-			ChartSeriesCollection result = new ChartSeriesCollection(this.Chart);
-			foreach(ChartSeries i in List)
-				result.Add((ChartSeries)i.Clone());
+			TemplateChartSeriesCollection result = new TemplateChartSeriesCollection(this.Chart);
+			foreach(TemplateChartSeries i in List)
+				result.Add((TemplateChartSeries)i.Clone());
 			return result;
 		}
 

@@ -6,18 +6,18 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     /// <summary>
     /// Represents a chart sheet in BIFF format.
     /// </summary>
-    internal class ChartSheet : WorksheetBase
+    internal class TemplateChartSheet : WorksheetBase
     {
         private WorksheetBase parent; // Chart Parent
         private ArrayList records;
-        private ChartSeriesCollection seriesCollection;
+        private TemplateChartSeriesCollection seriesCollection;
 
-        public ChartSheet(BiffContext context)
+        public TemplateChartSheet(BiffContext context)
             : base(context)
         {
         }
 
-        public ChartSheet(ChartSheet anotherChart)
+        public TemplateChartSheet(TemplateChartSheet anotherChart)
             : base(anotherChart.egj)
         {
             this.Name = anotherChart.Name;
@@ -34,13 +34,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
                 }
             }
 
-            this.seriesCollection = (ChartSeriesCollection) anotherChart.seriesCollection.Clone();
+            this.seriesCollection = (TemplateChartSeriesCollection) anotherChart.seriesCollection.Clone();
             this.seriesCollection.Chart = this;
         }
 
         public override object Clone()
         {
-            return new ChartSheet(this);
+            return new TemplateChartSheet(this);
         }
 
         public override void WriteContents(BiffContext context)
@@ -92,13 +92,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
             }
         }
 
-        public ChartSeriesCollection SeriesCollection
+        public TemplateChartSeriesCollection SeriesCollection
         {
             get
             {
                 if (this.seriesCollection == null)
                 {
-                    this.seriesCollection = new ChartSeriesCollection(this);
+                    this.seriesCollection = new TemplateChartSeriesCollection(this);
                 }
 
                 return this.seriesCollection;

@@ -106,7 +106,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		{
             // The output storage is opened before the template; if the template cannot be read,
             // the output storage is left unclosed.
-            CompoundStorage output = CompoundFile.CreateStorage(OutputFilename);
+            GrapeCity.CompoundDocument.IStorage output = GrapeCity.CompoundDocument.Storage.CreateStorage(OutputFilename);
 			Stream contentStream = null;
 			try
 			{
@@ -128,7 +128,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
                 }
 			}
 
-            Stream templateStream = CompoundFile.OpenStorage(TemplateFilename, true).OpenStream("Workbook");
+            Stream templateStream = GrapeCity.CompoundDocument.Storage.OpenStorage(TemplateFilename, true).OpenStream("Workbook");
 			WorkbookWriter xlsHandler = new WorkbookWriter(templateStream, contentStream, DataSources);
 			xlsHandler.Process(this);
 			// Closing the output storage happens only on success; an exception from the writer

@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		{
 			// The workbook starts from an embedded blank binary template whose "Workbook" stream
 			// is read to get default tables and settings.
-			CompoundStorage doc = CompoundFile.OpenStorage(GetType().Assembly.GetManifestResourceStream("Empty.xls"));
+			GrapeCity.CompoundDocument.IStorage doc = GrapeCity.CompoundDocument.Storage.OpenStorage(GetType().Assembly.GetManifestResourceStream("Empty.xls"));
 			try
 			{
 				using (var st = doc.OpenStream("Workbook"))

@@ -284,6 +284,59 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			return s;
 		}
 
+		/// <summary>
+		/// Reads an external reference such as [Book.xls]Sheet1:Sheet3, Sheet1 or 'My Sheet', the
+		/// reverse of ToString. Anything from the first '!' outside quotes on (a cell or name part)
+		/// is ignored. Without a [book] part the reference is into this book; a single sheet gets
+		/// Sheet2 equal to Sheet1.
+		/// </summary>
+		public static ExternalReference Parse(string reference)
+		{
+			string s = reference ?? string.Empty;
+			if (s.StartsWith("'", StringComparison.Ordinal))
+			{
+				int close = 1;
+				while (close < s.Length)
+				{
+					if (s[close] == '\'')
+					{
+						if (close + 1 < s.Length && s[close + 1] == '\'')
+						{
+							close += 2;
+							continue;
+						}
+						break;
+					}
+					close++;
+				}
+				s = XmlDecode(s.Substring(0, Math.Min(close + 1, s.Length)));
+			}
+			else
+			{
+				int bang = s.IndexOf('!');
+				if (bang >= 0)
+				{
+					s = s.Substring(0, bang);
+				}
+			}
+
+			ExternalReference result = new ExternalReference();
+			result.Workbook = "[" + ThisBook + "]";
+			if (s.StartsWith("[", StringComparison.Ordinal))
+			{
+				int end = s.IndexOf(']');
+				if (end >= 0)
+				{
+					result.Workbook = s.Substring(0, end + 1);
+					s = s.Substring(end + 1);
+				}
+			}
+			int colon = s.IndexOf(':');
+			result.Sheet1 = colon >= 0 ? s.Substring(0, colon) : s;
+			result.Sheet2 = colon >= 0 ? s.Substring(colon + 1) : s;
+			return result;
+		}
+
 		private static string XmlEncode(string s)
 		{
 			// Apostrophes are doubled before the outer quotes are added, so a single quote inside
@@ -742,7 +795,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			get
 			{
 				if (font == null)
-					font = m_Workbook.FontTable.GetUnusedFont();
+					font = m_Workbook.FontTable.GetDefault();
 				return font;
 			}
 		}
@@ -899,7 +952,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			get
 			{
 				if (m_Font == null)
-					m_Font = m_Workbook.FontTable.GetUnusedFont();
+					m_Font = m_Workbook.FontTable.GetDefault();
 				return m_Font;
 			}
 		}

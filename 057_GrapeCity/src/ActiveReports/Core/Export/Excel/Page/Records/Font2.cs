@@ -44,11 +44,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		{
 			get
 			{
-				return cache.Workbook.Palette[impl.ColorIndex];
+				return cache.Workbook.Pictures[impl.ColorIndex];
 			}
 			set
 			{
-				ColorIndex = cache.Workbook.Palette.GetColorIndex(value);
+				ColorIndex = cache.Workbook.Pictures.GetColorIndex(value);
 			}
 		}
 

@@ -3,6 +3,7 @@ using System.Collections;
 using System.Globalization;
 using System.IO;
 using Cells = GrapeCity.SharpCells;
+using GrapeCity.SharpCells.Implementation.Formulas;
 
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 {
@@ -165,7 +166,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		{
 			MemoryStream ms = new MemoryStream(data.Data);
 			RecordManager binaryManager = RecordManager.GetManager(data.BiffVersion, ms);
-			Formula2 fc = binaryManager.FormulaSerializer.Read(binaryManager, book, data.FormulaLength, data.Data.Length, true);
+			Formula2 fc = binaryManager.Formulas.Read(binaryManager, book, data.FormulaLength, data.Data.Length, true);
 			ms.Close();
 			return fc.formula;
 		}
@@ -183,7 +184,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			RecordManager manager = RecordManager.GetManager(biffVersion, stream);
 			long pos = manager.BinaryWriter.BaseStream.Position;
 
-			manager.FormulaSerializer.Write(manager, this);
+			manager.Formulas.Write(manager, this);
 
 			// The length counts only the bytes written for this formula, measured from the stream
 			// position before writing.

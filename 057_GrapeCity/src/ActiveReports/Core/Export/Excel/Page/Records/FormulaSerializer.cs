@@ -27,6 +27,12 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
                 WriteRaw(manager, formula);
         }
 
+        /// <summary>Writes a token list; ParsedFormula.Data encodes itself through it.</summary>
+        internal void Write(RecordManager manager, IList tokens)
+        {
+            this.WriteTokens(manager, new FormulaWriteContext(), tokens);
+        }
+
         private void WriteParsed(RecordManager context, Formula2 formula)
         {
             FormulaWriteContext info = new FormulaWriteContext();
@@ -61,7 +67,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
                     continue;
                 }
 
-                writer = context.GetTokenSerializer(token.Id);
+                writer = context.GetFormulaTokenSerializer(token.Id);
                 if(writer != null)
                 {
                     WriteSpaces(context, token);
@@ -325,7 +331,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
         private FormulaToken ReadToken(RecordManager context, FormulaWriteContext info)
         {
             FormulaTokenId id = (FormulaTokenId)context.BinaryReader.ReadByte();
-            FormulaTokenSerializer reader = context.GetTokenSerializer(id);
+            FormulaTokenSerializer reader = context.GetFormulaTokenSerializer(id);
             if (reader == null)
                 throw new ApplicationException(string.Format(System.Globalization.CultureInfo.InvariantCulture, ResourceStrings.GetString("FormulaReadError"), id.ToString(), "Can't find record serializer for this token."));
             

@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			writer.Write((byte) 0x01);
 			BiffStringHelper.WriteUnicodeStringChars(writer, refer);
 			
-			FormulaCodec formulaContext = new FormulaCodec();
+			FormulaSerializer formulaContext = new FormulaSerializer();
 			tmpSize.CountPosition = writer.BaseStream.Position;
 			
 			formulaContext.Write(manager, name.Formula);
@@ -85,7 +85,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 				name = BiffStringHelper.ReadUnicodeStringChars(reader, nameLenght, reader.ReadByte());
 			}
 			
-			FormulaCodec formulaContext = new FormulaCodec();
+			FormulaSerializer formulaContext = new FormulaSerializer();
 			Formula2 range;
 			range = formulaContext.Read(manager, workbookContext.Workbook, formulaLength, formulaLength, false);
 			if (formulaLen > 0)

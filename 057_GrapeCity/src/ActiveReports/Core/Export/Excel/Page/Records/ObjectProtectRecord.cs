@@ -21,7 +21,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		/// </summary>
 		public override void Write(RecordManager manager, RecordContext context)
 		{
-			flag = true;
+			booleanValue = true;
 			base.Write(manager, context);
 		}
 		#endregion

@@ -15,8 +15,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
         /// </summary>
         public override void Write(RecordManager manager, RecordContext context)
         {
-            int a = this.GetMaxColumnOutlineLevel((WorksheetContext)context);
-            int b = this.GetMaxRowOutlineLevel((WorksheetContext)context);
+            int a = GetMaxColumnOutlineLevel((WorksheetContext)context);
+            int b = GetMaxRowOutlineLevel((WorksheetContext)context);
 			
             manager.BinaryWriter.Write(this.Id);
             manager.BinaryWriter.Write((short) 8);

@@ -250,7 +250,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			}
 			set
 			{
-				TargetCell.Format.cty = Worksheet.Workbook.XfTable.dlb(TargetCell.Format.cty, value);
+				TargetCell.Format.impl = Worksheet.Workbook.XfTable.WithFormatCode(TargetCell.Format.impl, value);
 			}
 		}
 		public override int Row
@@ -809,11 +809,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					{
 						return System.Drawing.Color.Empty;
 					}
-					return owner.Worksheet.Workbook.eyy[ColorIndex];
+					return owner.Worksheet.Workbook.Pictures[ColorIndex];
 				}
 				set
 				{
-					ColorIndex = owner.Worksheet.Workbook.eyy.GetColorIndex(value);
+					ColorIndex = owner.Worksheet.Workbook.Pictures.GetColorIndex(value);
 				}
 			}
 			public int ColorIndex
@@ -892,11 +892,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					{
 						return System.Drawing.Color.Empty;
 					}
-					return owner.Worksheet.Workbook.eyy[PatternColorIndex];
+					return owner.Worksheet.Workbook.Pictures[PatternColorIndex];
 				}
 				set
 				{
-					PatternColorIndex = owner.Worksheet.Workbook.eyy.GetColorIndex(value);
+					PatternColorIndex = owner.Worksheet.Workbook.Pictures.GetColorIndex(value);
 				}
 			}
 			public int PatternColorIndex
@@ -992,11 +992,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					{
 						return System.Drawing.Color.Empty;
 					}
-					return owner.Worksheet.Workbook.eyy[colorIndex];
+					return owner.Worksheet.Workbook.Pictures[colorIndex];
 				}
 				set
 				{
-					ColorIndex = owner.Worksheet.Workbook.eyy.GetColorIndex(value);
+					ColorIndex = owner.Worksheet.Workbook.Pictures.GetColorIndex(value);
 				}
 			}
 			public int ColorIndex
@@ -1351,11 +1351,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					{
 						return System.Drawing.Color.Empty;
 					}
-					return owner.Worksheet.Workbook.eyy[colorIndex];
+					return owner.Worksheet.Workbook.Pictures[colorIndex];
 				}
 				set
 				{
-					ColorIndex = owner.Worksheet.Workbook.eyy.GetColorIndex(value);
+					ColorIndex = owner.Worksheet.Workbook.Pictures.GetColorIndex(value);
 				}
 			}
 			public int ColorIndex
@@ -1436,7 +1436,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			}
 			public void SetColor(GrapeCity.SharpCells.BordersIndex index, System.Drawing.Color color)
 			{
-				SetColorIndex(index, owner.Worksheet.Workbook.eyy.GetColorIndex(color));
+				SetColorIndex(index, owner.Worksheet.Workbook.Pictures.GetColorIndex(color));
 			}
 			public int GetColorIndex(GrapeCity.SharpCells.BordersIndex index)
 			{

@@ -18,13 +18,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
             base.Read(manager, context);
 
             SheetContext xlsheet = (SheetContext)context;
-            xlsheet.Sheet.PageSetup.PrintGridlines = this.flag;
+            xlsheet.Sheet.PageSetup.PrintGridlines = this.booleanValue;
         }
 
         public override void Write(RecordManager manager, RecordContext context)
         {
             // The flag is taken from the page setup just before the base class writes it.
-            this.flag = ((SheetContext)context).Sheet.PageSetup.PrintGridlines;
+            this.booleanValue = ((SheetContext)context).Sheet.PageSetup.PrintGridlines;
 
             base.Write(manager, context);
         }

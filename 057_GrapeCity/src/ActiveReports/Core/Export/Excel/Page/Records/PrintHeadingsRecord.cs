@@ -19,13 +19,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
             SheetContext xlsheet = (SheetContext)context;
 
-            xlsheet.Sheet.PageSetup.PrintHeadings = this.flag;
+            xlsheet.Sheet.PageSetup.PrintHeadings = this.booleanValue;
         }
 
         public override void Write(RecordManager manager, RecordContext context)
         {
             // The flag is taken from the page setup just before the base class writes it.
-            this.flag = ((SheetContext)context).Sheet.PageSetup.PrintHeadings; 
+            this.booleanValue = ((SheetContext)context).Sheet.PageSetup.PrintHeadings; 
             base.Write(manager, context);
         }
 

@@ -13,9 +13,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		{
 			base.Read(manager, context);
 			if(context is WorksheetContext)
-				((WorksheetContext)context).Worksheet.IsProtected = this.Value;
+				((WorksheetContext)context).Worksheet.IsProtected = this.booleanValue;
 			else
-				((WorkbookContext)context).Workbook.Protect = this.Value;
+				((WorkbookContext)context).Workbook.Protect = this.booleanValue;
 		}
 		/// <summary>
 		/// Any context that is neither worksheet nor workbook writes the record as unprotected.
@@ -23,11 +23,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		public override void Write(RecordManager manager, RecordContext context)
 		{
 			if(context is WorksheetContext)
-				this.Value = ((WorksheetContext)context).Worksheet.IsProtected;
+				this.booleanValue = ((WorksheetContext)context).Worksheet.IsProtected;
 			else if(context is WorkbookContext)
-				this.Value = ((WorkbookContext)context).Workbook.Protect;
+				this.booleanValue = ((WorkbookContext)context).Workbook.Protect;
 			else 
-				this.Value = false;
+				this.booleanValue = false;
 			base.Write(manager, context);
 		}
 	}

@@ -811,7 +811,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records {
                     for (int column = area.Column; (column < (area.Column + area.Width)); column++) {
                         WorksheetCell cell = sheet.GetOrCreateCell(row, column);
                         if (cell != null) {
-                            cell.Format = area.Worksheet.Workbook.XfTable.CreateDefault();
+                            cell.Format = area.Worksheet.Workbook.XfTable.GetDefaultCellFormat();
                             cell.Value = null;
                         }
                     }
@@ -829,7 +829,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records {
                         if ((row != area.Row) || (column != area.Column)) {
                             WorksheetCell cell = sheet.GetOrCreateCell(row, column);
                             if (cell != null) {
-                                cell.Format = area.Worksheet.Workbook.XfTable.CreateDefault();
+                                cell.Format = area.Worksheet.Workbook.XfTable.GetDefaultCellFormat();
                             }
                         }
                     }
@@ -1342,7 +1342,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records {
             }
             set {
                 foreach (WorksheetCell cell in this) {
-                    cell.Format.Xf = Worksheet.Workbook.XfTable.WithNumberFormat(cell.Format.Xf,
+                    cell.Format.impl = Worksheet.Workbook.XfTable.WithFormatCode(cell.Format.impl,
                         value);
                 }
             }

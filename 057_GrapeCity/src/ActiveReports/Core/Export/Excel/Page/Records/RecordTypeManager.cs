@@ -5,6 +5,7 @@ using System.Text;
 using System.Diagnostics.CodeAnalysis;
 using System.IO;
 using Biff = GrapeCity.SharpCells.Implementation.Biff;
+using GrapeCity.SharpCells.Implementation.Formulas;
 using System.Globalization;
 using CellsFileFormat = GrapeCity.SharpCells.FileFormat;
 
@@ -496,9 +497,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			if(cells != null)
 			{
 				// Assumes a non-null row list is non-empty and sorted by column, so the first and
-				// last values bound the span.
+				// last values bound the span; ROW stores one past the last column.
 				firstColumn = (ushort)cells.Values[0].Column;
-				lastColumn =(ushort)cells.Values[cells.Count - 1].Column;
+				lastColumn =(ushort)(cells.Values[cells.Count - 1].Column + 1);
 			}
 			/////////////////////////////////////////
 			int rowNumber = src.Row;
@@ -529,7 +530,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		public override void Write(RecordManager manager, RecordContext context)
 		{
 			// Always written as protected, whatever value was read.
-			base.Value = true;
+			base.booleanValue = true;
 			base.Write (manager, context);
 		}
 	}
@@ -832,7 +833,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		}
 		internal virtual SheetRecordWriterHost CreateSheetWriter()
 		{
-			return new SheetRecordWriterHost(new SheetRecordWriter());
+			return new SheetRecordWriterHost(new WorksheetSerializer());
 		}
 
 		internal virtual ChartComposer CreateChartComposer()

@@ -523,11 +523,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					int back = ColorIndex;
 					if (back == -1)
 						return Color.Empty;
-					return _rowRange.Worksheet.Workbook.ColorPalette[back];
+					return _rowRange.Worksheet.Workbook.Pictures[back];
 				}
 				set
 				{
-					ColorIndex = _rowRange.Worksheet.Workbook.ColorPalette.GetColorIndex(value);
+					ColorIndex = _rowRange.Worksheet.Workbook.Pictures.GetColorIndex(value);
 				}
 			}
 
@@ -798,11 +798,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					int back = ColorIndex;
 					if (back == -1)
 						return Color.Empty;
-					return _rowRange.Worksheet.Workbook.ColorPalette[back];
+					return _rowRange.Worksheet.Workbook.Pictures[back];
 				}
 				set
 				{
-					ColorIndex = _rowRange.Worksheet.Workbook.ColorPalette.GetColorIndex(value);
+					ColorIndex = _rowRange.Worksheet.Workbook.Pictures.GetColorIndex(value);
 				}
 			}
 
@@ -878,7 +878,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
 			public void SetColor(BordersIndex index, Color color)
 			{
-				SetColorIndex(index, _rowRange.Worksheet.Workbook.ColorPalette.GetColorIndex(color));
+				SetColorIndex(index, _rowRange.Worksheet.Workbook.Pictures.GetColorIndex(color));
 			}
 
 			public int GetColorIndex(BordersIndex index)
@@ -979,11 +979,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					// -1 from ColorIndex means the formats disagree, which maps to Color.Empty.
 					if (ColorIndex == -1)
 						return Color.Empty;
-					return _rowRange.Worksheet.Workbook.ColorPalette[ColorIndex];
+					return _rowRange.Worksheet.Workbook.Pictures[ColorIndex];
 				}
 				set
 				{
-					ColorIndex = _rowRange.Worksheet.Workbook.ColorPalette.GetColorIndex(value);
+					ColorIndex = _rowRange.Worksheet.Workbook.Pictures.GetColorIndex(value);
 				}
 			}
 
@@ -1072,11 +1072,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 				{
 					if (PatternColorIndex == -1)
 						return Color.Empty;
-					return _rowRange.Worksheet.Workbook.ColorPalette[PatternColorIndex];
+					return _rowRange.Worksheet.Workbook.Pictures[PatternColorIndex];
 				}
 				set
 				{
-					PatternColorIndex = _rowRange.Worksheet.Workbook.ColorPalette.GetColorIndex(value);
+					PatternColorIndex = _rowRange.Worksheet.Workbook.Pictures.GetColorIndex(value);
 				}
 			}
 

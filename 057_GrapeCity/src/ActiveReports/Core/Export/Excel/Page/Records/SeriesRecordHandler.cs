@@ -17,13 +17,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
         /// </summary>
         public override void Process(BiffWriteContext context)
 		{
-			ChartSheet chartSheet = (ChartSheet)context.CurrentSheet;
+			TemplateChartSheet chartSheet = (TemplateChartSheet)context.CurrentSheet;
 			
 			// Skips the Series payload plus the four bytes after it, where Write puts the Begin
 			// record header.
 			skipSeriesData(context.Input);
 
-			ChartSeries series = chartSheet.SeriesCollection.Add(new ChartSeries());
+			TemplateChartSeries series = chartSheet.SeriesCollection.Add(new TemplateChartSeries());
 			// Names default to Series1, Series2 and so on from the count after Add; a SeriesText
 			// record overrides this.
 			series.Name = string.Format(System.Globalization.CultureInfo.InvariantCulture, "Series{0}", chartSheet.SeriesCollection.Count);
@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			reader.ReadBytes(4);
 		}
 
-		private void readSeriesRecords(BinaryReader reader, ChartSeries series, BiffWriteContext context)
+		private void readSeriesRecords(BinaryReader reader, TemplateChartSeries series, BiffWriteContext context)
 		{
 			RecordId id = (RecordId)reader.ReadUInt16();
 			while (id != RecordId.End)
@@ -71,7 +71,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			reader.ReadUInt16();
 		}
 
-		private static void readAiRecord(BinaryReader reader, ChartSeries series, BiffWriteContext context)
+		private static void readAiRecord(BinaryReader reader, TemplateChartSeries series, BiffWriteContext context)
 		{
 			// The Ai length is read as a signed 16-bit value.
 			ChartAiRecord record = new ChartAiRecord(0x1051, reader.ReadBytes(reader.ReadInt16()), context.ExternalData);

@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 	/// Names are looked up linearly with case-sensitive comparison, and the first match wins.
 	/// SheetNameChanged passes (null, name) on add, (name, null) on remove, (old, new) on rename.
 	/// </summary>
-	internal class SheetCollection: IEnumerable, ISheetNameProvider
+	internal class TemplateSheetCollection: IEnumerable, ISheetNameProvider
 	{
 		public WorksheetBase Add(WorksheetBase newSheet)
 		{

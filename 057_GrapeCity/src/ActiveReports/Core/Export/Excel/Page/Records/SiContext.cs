@@ -271,14 +271,14 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			// Outline styles take the 1-based level as suffix, so level byte 0 yields RowLevel_1.
 			if(type == 1 || type == 2) name += (level + 1).ToString(manager.Workbook.CultureInfo);
 			// An existing style with the same name is kept and the record is ignored.
-			if(manager.Workbook.Styles.Contains(name) == false)
-				manager.Workbook.Styles.CreateBuiltInStyle(name, (CellFormat2)manager.Workbook.XfTable[num]);
+			if(manager.Workbook.SharedStrings.Contains(name) == false)
+				manager.Workbook.SharedStrings.CreateBuiltInStyle(name, (CellFormat2)manager.Workbook.XfTable[num]);
 		}
 		private void ReadUserStyle(BinaryReader br, WorkbookContext manager, ushort num)
 		{
 			string name = BiffStringHelper.ReadN2UnicodeString(br);
-			manager.Workbook.Styles.Create(name);
-            manager.Workbook.Styles[name].StyleXf = (CellFormat2)manager.Workbook.XfTable[num];
+			manager.Workbook.SharedStrings.Create(name);
+            manager.Workbook.SharedStrings[name].StyleXf = (CellFormat2)manager.Workbook.XfTable[num];
 		}
 		public override void Read(RecordManager manager, RecordContext context)
 		{
@@ -308,7 +308,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			 * 1 	7 	0: Currency [0]
 			 */
 			IndexedWorkbookContext hi = (IndexedWorkbookContext)context;
-			StyleBase s = hi.Workbook.Styles[hi.Index];
+			StyleBase s = hi.Workbook.SharedStrings[hi.Index];
 			switch(s)
 			{
 				case BuiltInCellStyle bSid:

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Globalization;
 using GrapeCity.SharpCells;
 using GrapeCity.SharpCells.Implementation;
+using GrapeCity.SharpCells.Implementation.Biff;
 
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 {
@@ -372,7 +373,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			if (followedHyperlinkStyle == null)
 			{
 				NamedStyle style = new NamedStyle();
-				style.Font = workbook.FontTable.cvh();
+				style.Font = workbook.FontTable.GetDefault();
 				style.NumberFormat = workbook.NumberFormatTable[1];
 				style.Font.Underline = UnderlineStyle.Single;
 				style.Font.ColorIndex = 29;
@@ -393,7 +394,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			if (hyperlinkStyle == null)
 			{
 				NamedStyle style = new NamedStyle();
-				style.Font = Workbook.FontTable.cvh();
+				style.Font = Workbook.FontTable.GetDefault();
 				style.Font.Underline = UnderlineStyle.Single;
 				style.Font.ColorIndex = BiffIndexMapper.TransformIndexFromBiff(12);
 				style.NumberFormat = workbook.NumberFormatTable[1];
@@ -643,7 +644,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		{
 			CellFormat copy = new CellFormat();
 			copy.Parent = style;
-			copy.Font = workbook.FontTable.cvh();
+			copy.Font = workbook.FontTable.GetDefault();
 			copy.NumberFormat = (NumberFormatItem)(format.NumberFormat.Clone());
 			if (style.IncludeAlignment)
 			{

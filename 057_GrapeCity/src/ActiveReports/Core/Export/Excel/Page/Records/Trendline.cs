@@ -278,7 +278,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		}
 	}
 
-	internal class BlankCell : CellBase
+	internal class BlankCellValue : CellValueBase
 	{
 		public override CellType CellType
 		{
@@ -292,16 +292,16 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			set { throw new NotSupportedException( string.Format( CultureInfo.InvariantCulture, ResourceStrings.GetString( "InvalidSet" ), "Value", GetType().FullName ) ); }
 		}
 
-		public BlankCell()
+		public BlankCellValue()
 		{
 		}
 	}
 
-	internal class BooleanCell : CellBase
+	internal class BooleanCellValue : CellValueBase
 	{
 		private bool booleanValue;
 
-		public BooleanCell( bool value )
+		public BooleanCellValue( bool value )
 		{
 			booleanValue = value;
 		}
@@ -318,7 +318,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		}
 	}
 
-	internal abstract class CellBase
+	internal abstract class CellValueBase
 	{
 		public abstract CellType CellType { get; }
 
@@ -342,16 +342,16 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			set { throw new NotSupportedException( string.Format( CultureInfo.InvariantCulture, ResourceStrings.GetString( "InvalidSet" ), "FormulaR1C1", GetType().FullName ) ); }
 		}
 
-		protected CellBase()
+		protected CellValueBase()
 		{
 		}
 	}
 
-	internal class ErrorCell : CellBase
+	internal class ErrorCellValue : CellValueBase
 	{
 		private BoolErr errorValue;
 
-		public ErrorCell( BoolErr value )
+		public ErrorCellValue( BoolErr value )
 		{
 			errorValue = value;
 		}
@@ -368,12 +368,12 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		}
 	}
 
-	internal class FormulaCell : CellBase
+	internal class FormulaCellValue : CellValueBase
 	{
 		internal Formula2         formula;
 		internal CellRange4.Cell  baseCell;
 
-		public FormulaCell( Formula2 value, CellRange4.Cell baseCell )
+		public FormulaCellValue( Formula2 value, CellRange4.Cell baseCell )
 		{
 			formula = value;
 			this.baseCell = baseCell;
@@ -397,11 +397,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		}
 	}
 
-	internal class LabelCell : CellBase
+	internal class LabelCellValue : CellValueBase
 	{
 		private string text;
 
-		public LabelCell( string value )
+		public LabelCellValue( string value )
 		{
 			// A label must have text; null is rejected here and is not turned into an empty
 			// string.
@@ -424,11 +424,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		}
 	}
 
-	internal class MergedCell : CellBase
+	internal class MergedCellValue : CellValueBase
 	{
 		private WorksheetCell impl;
 
-		public MergedCell( WorksheetCell impl )
+		public MergedCellValue( WorksheetCell impl )
 		{
 			this.impl = impl;
 		}
@@ -454,11 +454,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		}
 	}
 
-	internal class NumberCell : CellBase
+	internal class NumberCellValue : CellValueBase
 	{
 		private double number;
 
-		public NumberCell( double value )
+		public NumberCellValue( double value )
 		{
 			number = value;
 		}
@@ -767,10 +767,10 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			IndexedWorkbookContext workbookContext = (IndexedWorkbookContext)context;
 			Worksheet3 sheet = workbookContext.Workbook.Sheets[workbookContext.Index];
 			manager.BinaryWriter.Write( Id );
-			// The length is 7 bytes (the four-byte placeholder, two type bytes and the string
-			// header) plus one byte per character of the code name. This only matches what
-			// WriteN1UnicodeString writes if that string is written one byte per character.
-			manager.BinaryWriter.Write( (short)(7 + sheet.CodeName.Length) );
+			// The length is 8 bytes (the four-byte placeholder, the visibility and type bytes and
+			// the two-byte string header) plus two bytes per character of the code name, as
+			// WriteN1UnicodeString writes it.
+			manager.BinaryWriter.Write( (short)(8 + 2 * sheet.CodeName.Length) );
 			// Records where the four-byte placeholder written next begins, per sheet index, so the
 			// real value can be filled in once it is known.
 			workbookContext.BoundSheetPositions.Add( workbookContext.Index, manager.BinaryWriter.BaseStream.Position );
@@ -791,7 +791,6 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			{
 				sheetType ^= 2;
 			}
-			manager.BinaryWriter.Write( sheetType );
 			visibility = 0;
 			// Visible sheets and any unlisted visibility write 0.
 			switch ( sheet.Visibility )
@@ -803,7 +802,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					visibility = 2;
 					break;
 			}
+			// BOUNDSHEET keeps the visibility byte before the sheet type byte.
 			manager.BinaryWriter.Write( visibility );
+			manager.BinaryWriter.Write( sheetType );
 			BiffStringHelper.WriteN1UnicodeString( manager.BinaryWriter, sheet.CodeName );
 		}
 	}
@@ -1049,7 +1050,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 				{
 					ChartShapesSerializer.Read( context.Chart.Shapes2, manager.BinaryReader );
 				}
-				else if ( (record = manager.GetRecord( recordId )) != null )
+				else if ( (record = manager.GetSerializer( recordId )) != null )
 				{
 					record.Read( manager, seriesContext );
 					// Only records the manager knows move this anchor, so each run of unknown
@@ -1085,7 +1086,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		public virtual void ReadHeader( RecordManager manager, ChartContext context )
 		{
 			short recordId = manager.BinaryReader.ReadInt16();
-			BiffRecord2 record = manager.GetRecord( recordId );
+			BiffRecord2 record = manager.GetSerializer( recordId );
 			// Id 4098 is not read here, so its body is still in the stream for whatever reads
 			// next. Ids the manager does not know are also left unread.
 			if ( recordId != 4098 )
@@ -1355,7 +1356,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 				attributes |= FontAttributes.Strikeout;
 			}
 			writer.Write( (short)attributes );
-			writer.Write( BiffIndexMapper.TransformIndexToBiff( font.ColorIndex ) );
+			writer.Write( (short)BiffIndexMapper.TransformIndexToBiff( font.ColorIndex ) );
 			if ( (bool)font.Bold )
 			{
 				writer.Write( boldnessBold );

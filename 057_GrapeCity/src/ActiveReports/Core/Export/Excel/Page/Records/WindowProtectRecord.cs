@@ -13,13 +13,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     public override void Read(RecordManager manager, RecordContext context)
     {
       base.Read(manager, context);
-      ((WorkbookContext) context).Workbook.WindowProtect = this.dyh;
+      ((WorkbookContext) context).Workbook.WindowProtect = this.booleanValue;
     }
 
     public override void Write(RecordManager manager, RecordContext context)
     {
       // The flag must be set before base.Write serialises it.
-      this.dyh = ((WorkbookContext) context).Workbook.WindowProtect;
+      this.booleanValue = ((WorkbookContext) context).Workbook.WindowProtect;
       base.Write(manager, context);
     }
   }

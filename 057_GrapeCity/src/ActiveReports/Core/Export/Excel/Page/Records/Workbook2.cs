@@ -395,7 +395,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     {
       get
       {
-        return new PageBreaks((Worksheet3) this.wsImpl);
+        return new PageBreaks(this.wsImpl);
       }
     }
 
@@ -574,7 +574,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
      
     public void CopyColumnInfos(int from, int to, int count)
     {
-      this.wsImpl.ColumnInfos.div(from, to, count);
+      this.wsImpl.ColumnInfos.CopyRange(from, to, count);
     }
 
     
@@ -592,7 +592,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     
     public void CopyRowInfos(int from, int to, int count)
     {
-      this.wsImpl.RowInfos.div(from, to, count);
+      this.wsImpl.RowInfos.CopyRange(from, to, count);
     }
 
     
@@ -910,7 +910,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
       target.Borders[BordersIndex.EdgeTop].Weight = source.Borders[BordersIndex.EdgeTop].Weight;
       target.Borders[BordersIndex.EdgeTop].LineStyle = source.Borders[BordersIndex.EdgeTop].LineStyle;
       target.Interior.ColorIndex = source.Interior.ColorIndex;
-      target.Interior.evr = source.Interior.evr;
+      target.Interior.Pattern = source.Interior.Pattern;
       target.Interior.PatternColorIndex = source.Interior.PatternColorIndex;
     }
 

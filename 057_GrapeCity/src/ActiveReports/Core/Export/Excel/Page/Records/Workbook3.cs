@@ -7,6 +7,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.ComponentModel;
 using GrapeCity.SharpCells;
+using GrapeCity.SharpCells.Implementation.Biff;
 
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 {
@@ -108,7 +109,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     {
       // A full collection runs before a large workbook is written out.
       GC.Collect(GC.MaxGeneration);
-      CompoundStorage store = CompoundFile.CreateStorage();
+      GrapeCity.CompoundDocument.IStorage store = GrapeCity.CompoundDocument.Storage.CreateStorage();
       Stream workbookStream = null;
 
       // For an absolute URI the escaped path is decoded, so "%20" becomes a space. A relative URI
@@ -157,7 +158,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
       this.Name = System.IO.Path.GetFileNameWithoutExtension(filename);
       this.Path = System.IO.Path.GetDirectoryName(filename);
 
-      CompoundStorage store = CompoundFile.CreateStorage(filename);
+      GrapeCity.CompoundDocument.IStorage store = GrapeCity.CompoundDocument.Storage.CreateStorage(filename);
       Stream workbookStream = null;
 
       try
@@ -196,7 +197,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     /// </summary>
     public static Workbook3 Open(string filename, bool readOnly)
     {
-      CompoundStorage store = CompoundFile.OpenStorage(filename, readOnly);
+      GrapeCity.CompoundDocument.IStorage store = GrapeCity.CompoundDocument.Storage.OpenStorage(filename, readOnly);
       Stream stream = store.OpenStream("Workbook");
       WorkbookReader reader = new WorkbookReader(new WorkbookLoaderBase());
       WorkbookContext context = new WorkbookContext(null);

@@ -18,16 +18,16 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
     public virtual void WriteInterface(RecordManager manager, WorkbookContext context)
     {
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.WriteProt, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.InterfaceHdr, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Mms, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.InterfaceEnd, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.WriteProt, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.InterfaceHdr, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Mms, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.InterfaceEnd, context);
     }
 
     public virtual void WriteWorkbookOptions1(RecordManager manager, WorkbookContext context)
     {
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.CodePage, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Dsf, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.CodePage, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Dsf, context);
     }
 
     public virtual void WriteWorkbook2000Options(RecordManager manager, WorkbookContext context)
@@ -36,26 +36,26 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
     public virtual void WriteWorkbookOptions2(RecordManager manager, WorkbookContext context)
     {
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.TabId, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.FNGroupCount, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.WindowProtect, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Protect, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.PassWord, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Prot4Rev, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Prot4RevPass, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.TabId, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.FNGroupCount, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.WindowProtect, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Protect, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.PassWord, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Prot4Rev, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Prot4RevPass, context);
       // One Window1 record is written per workbook window, each with its own index.
       IndexedWorkbookContext context1 = new IndexedWorkbookContext(context);
       for (int index = 0; index < context.Workbook.Windows.Count; ++index)
       {
         context1.Index = index;
-        manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Window1, context1);
+        manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Window1, context1);
       }
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Backup, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.HideObj, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.DateSystem1904, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Precision, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.RefreshAll, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.BookBool, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Backup, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.HideObj, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.DateSystem1904, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Precision, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.RefreshAll, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.BookBool, context);
     }
 
     public virtual void WriteFonts(RecordManager manager, WorkbookContext context)
@@ -65,7 +65,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
       for (int index = 1; index < context.Workbook.FontTable.Count; ++index)
       {
         context1.Index = index;
-        manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Font, context1);
+        manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Font, context1);
       }
     }
 
@@ -73,12 +73,12 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
     {
       NumberFormatTable numberFormatTable = context.Workbook.NumberFormatTable;
       IndexedWorkbookContext context1 = new IndexedWorkbookContext(context);
-      // Only formats from eyj onward are written, and entries with a null Format are skipped.
-      for (int index = numberFormatTable.eyj; index < numberFormatTable.Count; ++index)
+      // Only formats from FirstCustomIndex onward are written, and entries with a null Format are skipped.
+      for (int index = NumberFormatTable.FirstCustomIndex; index < numberFormatTable.Count; ++index)
       {
         context1.Index = index;
         if (context.Workbook.NumberFormatTable[index].Format != null)
-          manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Format, context1);
+          manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Format, context1);
       }
     }
 
@@ -91,9 +91,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
         context1.Index = index;
         // Writes XF records directly through eaq for each index, then hands off to eas for any
         // remaining XF records.
-        manager.eaq(224).Write(manager, context1);
+        manager.GetSerializer(224).Write(manager, context1);
       }
-      manager.eas(GrapeCity.SharpCells.Implementation.Biff.RecordId.XF, context1);
+      manager.WriteStoredRecords(GrapeCity.SharpCells.Implementation.Biff.RecordId.XF, context1);
     }
 
     public virtual void WriteStyles(RecordManager manager, WorkbookContext context)
@@ -103,19 +103,19 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
       for (int index = 0; index < context.Workbook.SharedStrings.Count; ++index)
       {
         context1.Index = index;
-        manager.eaq(659).Write(manager, context1);
+        manager.GetSerializer(659).Write(manager, context1);
       }
-      manager.eas(GrapeCity.SharpCells.Implementation.Biff.RecordId.Style, context1);
+      manager.WriteStoredRecords(GrapeCity.SharpCells.Implementation.Biff.RecordId.Style, context1);
     }
 
     public virtual void WritePalette(RecordManager manager, WorkbookContext context)
     {
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Palette, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Palette, context);
     }
 
     public virtual void WriteUsesElfs(RecordManager manager, WorkbookContext context)
     {
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.UsesElfs, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.UsesElfs, context);
     }
 
     public virtual void WriteBoundSheets(RecordManager manager, WorkbookContext context)
@@ -127,10 +127,10 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
         switch (context.Workbook.Sheets[index])
         {
           case ChartSheet _:
-            manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.BoundSheet, indexedContext);
+            manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.BoundSheet, indexedContext);
             break;
           default:
-            manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.BoundSheet, indexedContext);
+            manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.BoundSheet, indexedContext);
             break;
         }
       }
@@ -138,7 +138,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
     public virtual void WriteWorkbookOptions3(RecordManager manager, WorkbookContext context)
     {
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Country, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Country, context);
       bool flag = false;
       // The drawing group record is written only when some worksheet has shapes.
       foreach (Worksheet4 worksheet in context.Workbook.Worksheets)
@@ -148,7 +148,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
       }
       if (!flag)
         return;
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.MsoDrawingGroup, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.MsoDrawingGroup, context);
     }
 
     public virtual void WriteWorkbookOptions4(RecordManager manager, WorkbookContext context)
@@ -157,8 +157,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
     public virtual void WriteSst(RecordManager manager, WorkbookContext context)
     {
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Sst, context);
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.ExtSst, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Sst, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.ExtSst, context);
     }
 
     public virtual void WriteNames(RecordManager manager, WorkbookContext context)
@@ -167,13 +167,13 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
       for (int index = 0; index < context1.Workbook.Names.Count; ++index)
       {
         context1.Index = index;
-        manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Name, context1);
+        manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Name, context1);
       }
     }
 
     public virtual void WriteEof(RecordManager manager, WorkbookContext context)
     {
-      manager.ear(GrapeCity.SharpCells.Implementation.Biff.RecordId.Eof, context);
+      manager.WriteRecord(GrapeCity.SharpCells.Implementation.Biff.RecordId.Eof, context);
     }
   }
 }

@@ -78,7 +78,7 @@ internal class Worksheet4 : Worksheet3 {
 			} else if (colInfo != null) {
 				xf = new CellFormat(colInfo.Xf);
 			} else {
-				xf = this.workbook.XfTable.dkz();
+				xf = this.workbook.XfTable.GetDefaultCellFormat();
 			}
 			localCell = new WorksheetCell(this, row, column, xf);
 			this.AddCell(localCell);
@@ -442,7 +442,7 @@ internal class Worksheet4 : Worksheet3 {
 		public bool Hidden;
 
 		public RowInfo(Worksheet4 worksheet) {
-			this.Xf = worksheet.Workbook.XfTable.dkz();
+			this.Xf = worksheet.Workbook.XfTable.GetDefaultCellFormat();
 		}
 
 		public object Clone() {
@@ -463,7 +463,7 @@ internal class Worksheet4 : Worksheet3 {
 		public bool Collapsed;
 
 		public ColumnInfo(Worksheet4 worksheet) {
-			this.Xf = worksheet.Workbook.XfTable.dkz();
+			this.Xf = worksheet.Workbook.XfTable.GetDefaultCellFormat();
 		}
 
 		public object Clone() {

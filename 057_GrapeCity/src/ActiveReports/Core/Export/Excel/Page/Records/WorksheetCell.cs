@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
 	/// <summary>
 	/// One cell of a Worksheet4. Its content object decides the cell type, and the sheet's CellList
-	/// holds exactly the cells whose content is a FormulaCell.
+	/// holds exactly the cells whose content is a FormulaCellValue.
 	/// </summary>
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	internal sealed class WorksheetCell
@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			this.xfRef = xfRef;
 			// Setting Content here, and not the field, keeps the CellList rule in force from the
 			// start.
-			Content = new BlankCell();
+			Content = new BlankCellValue();
 		}
 		#endregion
 
@@ -46,7 +46,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					SetEmpty();
 					return;
 				}
-				// A merged cell keeps its MergedCell content and only forwards the value to it.
+				// A merged cell keeps its MergedCellValue content and only forwards the value to it.
 				if (CellType == CellType.Merged)
 				{
 					Content.Value = value;
@@ -115,22 +115,22 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		}
 		internal void SetMerged(WorksheetCell cell)
 		{
-			Content = new MergedCell(cell);
+			Content = new MergedCellValue(cell);
 		}
 
 		internal void ClearMerged()
 		{
 			if (Content.CellType == CellType.Merged)
-				Content = new BlankCell();
+				Content = new BlankCellValue();
 		}
 
 		void SetEmpty()
 		{
-			Content = new BlankCell();
+			Content = new BlankCellValue();
 		}
 		void SetFormula(Formula2 formula)
 		{
-			Content = new FormulaCell(formula, Position);
+			Content = new FormulaCellValue(formula, Position);
 		}
 		void SetString(string s)
 		{
@@ -144,7 +144,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 				// When the content type is already the right one, it is reused and only its value
 				// changes.
 				if (Content.CellType != CellType.Label)
-					Content = new LabelCell(s);
+					Content = new LabelCellValue(s);
 				else
 					Content.Value = s;
 			}
@@ -152,21 +152,21 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		void SetNumber(double d)
 		{
 			if (Content.CellType != CellType.Number)
-				Content = new NumberCell(d);
+				Content = new NumberCellValue(d);
 			else
 				Content.Value = d;
 		}
 		void SetBool(bool b)
 		{
 			if (Content.CellType != CellType.Boolean)
-				Content = new BooleanCell(b);
+				Content = new BooleanCellValue(b);
 			else
 				Content.Value = b;
 		}
 		void SetBoolErr(GrapeCity.SharpCells.BoolErr errCode)
 		{
 			if (Content.CellType != CellType.Error)
-				Content = new ErrorCell(errCode);
+				Content = new ErrorCellValue(errCode);
 			else
 				Content.Value = errCode;
 		}
@@ -227,7 +227,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					{
 						// When NotSupportedException comes from setting the formula, the raw text
 						// is stored as a label.
-						Content = new LabelCell(value);
+						Content = new LabelCellValue(value);
 					}
 				}
 				else
@@ -260,7 +260,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		{
 			get
 			{
-				return Content is FormulaCell;
+				return Content is FormulaCellValue;
 			}
 		}
 
@@ -269,7 +269,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			get
 			{
 				if (Content.CellType == CellType.Formula)
-					return ((FormulaCell)Content).formula;
+					return ((FormulaCellValue)Content).formula;
 				else
 					throw new ApplicationException(
 						string.Format(System.Globalization.CultureInfo.InvariantCulture,
@@ -283,14 +283,14 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		#region Private members and properties
 		CellFormat xfRef;
 		#region Content impl
-		CellBase content;
+		CellValueBase content;
 
 		/// <summary>
 		/// Every change of content goes through this setter so that CellList stays in step. Formula
 		/// to non-formula removes the cell, and any formula content adds it, including one formula
 		/// replaced by another.
 		/// </summary>
-		CellBase Content
+		CellValueBase Content
 		{
 			get
 			{
@@ -298,9 +298,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			}
 			set
 			{
-				if (content is FormulaCell && !(value is FormulaCell))
+				if (content is FormulaCellValue && !(value is FormulaCellValue))
 					sheet.CellList.Remove(this);
-				else if (value is FormulaCell)
+				else if (value is FormulaCellValue)
 					sheet.CellList.Add(this);
 				content = value;
 				// The type is cached so CellType can be read without going through the content.
@@ -351,9 +351,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		{
 			// The clone gets its own CellFormat over the same XF index, so the two cells do not
 			// share one format object.
-			CellFormat xf = new CellFormat(sheet.Workbook.XfTable, xfRef.Index);
+			CellFormat xf = new CellFormat(sheet.Workbook.XfTable, (StyleTable.CellFormat)sheet.Workbook.XfTable.GetFormat(xfRef.Index));
 			WorksheetCell cell = new WorksheetCell(sheet, rowIndex, colIndex, xf);
-			// Going through Value rebuilds the content by type. A formula clone gets a FormulaCell
+			// Going through Value rebuilds the content by type. A formula clone gets a FormulaCellValue
 			// at the same position and joins CellList.
 			cell.Value = Value;
 			return cell;

@@ -168,11 +168,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					{
 						return System.Drawing.Color.Empty;
 					}
-					return range.Worksheet.Workbook.ColorPalette[colorIndex];
+					return range.Worksheet.Workbook.Pictures[colorIndex];
 				}
 				set
 				{
-					ColorIndex = range.Worksheet.Workbook.ColorPalette.GetColorIndex(value);
+					ColorIndex = range.Worksheet.Workbook.Pictures.GetColorIndex(value);
 				}
 			}
 
@@ -278,12 +278,12 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 				{
 					return System.Drawing.Color.Empty;
 				}
-				return range.Worksheet.Workbook.ColorPalette[colorIndex];
+				return range.Worksheet.Workbook.Pictures[colorIndex];
 			}
 
 			public void SetColor(BordersIndex index, System.Drawing.Color color)
 			{
-				SetColorIndex(index, range.Worksheet.Workbook.ColorPalette.GetColorIndex(color));
+				SetColorIndex(index, range.Worksheet.Workbook.Pictures.GetColorIndex(color));
 			}
 
 			/// <summary>

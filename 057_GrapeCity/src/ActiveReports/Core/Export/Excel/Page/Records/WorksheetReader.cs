@@ -5,6 +5,20 @@ using GrapeCity.SharpCells.Implementation.Biff;
 
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 {
+    #region WorksheetReader
+    /// <summary>
+    /// Written from its caller WorksheetReaderHost: reads one worksheet substream, BOF to EOF, into
+    /// the context's worksheet (see WorkbookLoaderBase.ReadSubstream for how records are handled).
+    /// </summary>
+    internal class WorksheetReader
+    {
+        public virtual void ReadWorksheet(RecordManager manager, WorksheetContext context)
+        {
+            WorkbookLoaderBase.ReadSubstream(manager, context);
+        }
+    }
+    #endregion WorksheetReader
+
     #region WorksheetReaderHost
     internal class WorksheetReaderHost
     {

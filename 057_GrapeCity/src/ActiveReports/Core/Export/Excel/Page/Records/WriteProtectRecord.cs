@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
         public override void Write(RecordManager manager, RecordContext context)
         {
-            if (((WorkbookContext)context).Workbook.Epoc == 0)
+            if (((WorkbookContext)context).Workbook.CodePage == 0)
             {
                 return;
             }

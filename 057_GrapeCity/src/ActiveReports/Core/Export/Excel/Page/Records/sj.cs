@@ -22,6 +22,12 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		internal PageSetup(Worksheet3 worksheet) { this.worksheet = worksheet; }
         internal bool IsModified;
 
+		/// <summary>
+		/// The print area as an A1 address. It is kept with the page setup; no Print_Area name is
+		/// written for it.
+		/// </summary>
+		public string PrintArea { get; set; }
+
 		private bool blackAndWhite = false;
 		private Worksheet3 worksheet;
 		private double bottomMargin = 1.5;
@@ -1475,7 +1481,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 
             // A fresh style starts from the workbook font and the "General" number format. The
             // format is registered with the format table before the style that wraps it is built.
-            xf.Font = workbook.FontTable.cvh();
+            xf.Font = workbook.FontTable.GetDefault();
             xf.NumberFormat = workbook.NumberFormatTable["General"];
             Workbook.XfTable.GetOrAddFormat(xf);
 

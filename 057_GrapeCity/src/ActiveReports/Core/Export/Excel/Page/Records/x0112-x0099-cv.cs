@@ -858,7 +858,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			{
 				if (FontValue == null)
 				{
-					FontValue = workbook.FontTable.cvh();
+					FontValue = workbook.FontTable.GetDefault();
 				}
 				return FontValue;
 			}
@@ -1297,7 +1297,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 			{
 				if (FontValue == null)
 				{
-					FontValue = workbook.FontTable.cvh();
+					FontValue = workbook.FontTable.GetDefault();
 				}
 				return FontValue;
 			}
