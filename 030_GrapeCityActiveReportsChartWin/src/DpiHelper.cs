@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Chart.Win
             // The 1x1 bitmap exists only to obtain a Graphics whose DpiX and DpiY can be read.
             // Both are disposed as soon as the values are copied.
             using (var image = new Bitmap(1, 1))
-            using (var graphics = Graphics.FromImage(image))
+            using (var graphics = System.Drawing.Graphics.FromImage(image))
             {
                 _dpi = new PointF(graphics.DpiX, graphics.DpiY);
             }

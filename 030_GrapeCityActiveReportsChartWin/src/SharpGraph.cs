@@ -9,11 +9,12 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using GrapeCity.ActiveReports.Chart.Core;
+using GrapeCity.ActiveReports.Chart.Exchange;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Win.GridSelection;
 using GrapeCity.ActiveReports.Chart.Win.Internal;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
-using LocalizedCategoryAttribute = GrapeCity.ActiveReports.Chart.Win.Dpi.LocalizedCategoryAttribute;
+using LocalizedCategoryAttribute = GrapeCity.ActiveReports.Chart.Win.Internal2.LocalizedCategoryAttribute;
 using LocalizedDescriptionAttribute = GrapeCity.ActiveReports.Chart.Win.Dpi.LocalizedDescriptionAttribute;
 using Microsoft.Win32;
 
@@ -566,7 +567,7 @@ namespace GrapeCity.ActiveReports.Chart.Win
       if (_imageMap != null)
       {
         ShapeArea sa = _imageMap.FindArea(p.X, p.Y);
-        ChartCommandHandler mc = new ChartCommandHandler(this, null);
+        Internal2.DesignerLauncher mc = new Internal2.DesignerLauncher(this, null);
         if (sa != null)
         {
           IMouseEnabled handler = sa.Handler as IMouseEnabled;
@@ -656,7 +657,7 @@ namespace GrapeCity.ActiveReports.Chart.Win
               };
               // Loads the built-in template with DTD processing prohibited and no resolver, then
               // clears current content before applying it.
-              using (var reader = XmlReader.Create(new StringReader(ControlTemplates.Doh), xmlReaderSettings))
+              using (var reader = XmlReader.Create(new StringReader(ControlTemplates.DefaultTemplate), xmlReaderSettings))
               {
                 doc.Load(reader);
               }
@@ -666,7 +667,7 @@ namespace GrapeCity.ActiveReports.Chart.Win
               // setting turns it off.
               if (isWizardAutoStart())
               {
-                ChartCommandHandler mc = new ChartCommandHandler(this, null);
+                Internal2.DesignerLauncher mc = new Internal2.DesignerLauncher(this, null);
                 mc.DisplayWizardForm(parameters);
               }
               break;
@@ -678,7 +679,7 @@ namespace GrapeCity.ActiveReports.Chart.Win
                 CurrentDesigner.RaiseChanging();
                 dirty = true;
               }
-              OpenFileDialog openf = new OpenFileDialog();
+              System.Windows.Forms.OpenFileDialog openf = new System.Windows.Forms.OpenFileDialog();
               openf.Filter = string.Format(ResourceStrings.Filter, Array.Empty<object>());
               if (openf.ShowDialog(this) == DialogResult.OK)
               {
@@ -693,7 +694,7 @@ namespace GrapeCity.ActiveReports.Chart.Win
             }
           case UICommand.Save:
             {
-              SaveFileDialog savef = new SaveFileDialog();
+              System.Windows.Forms.SaveFileDialog savef = new System.Windows.Forms.SaveFileDialog();
               savef.Filter = string.Format(ResourceStrings.Filter, Array.Empty<object>());
               if (savef.ShowDialog(this) == DialogResult.OK)
               {
@@ -709,7 +710,7 @@ namespace GrapeCity.ActiveReports.Chart.Win
               dirty = true;
             }
             {
-              ChartCommandHandler mc = new ChartCommandHandler(this, null);
+              Internal2.DesignerLauncher mc = new Internal2.DesignerLauncher(this, null);
               mc.DisplayCustomizeForm(parameters);
             }
             break;
@@ -720,7 +721,7 @@ namespace GrapeCity.ActiveReports.Chart.Win
               dirty = true;
             }
             {
-              ChartCommandHandler mc = new ChartCommandHandler(this, null);
+              Internal2.DesignerLauncher mc = new Internal2.DesignerLauncher(this, null);
               mc.DisplayWizardForm(parameters);
             }
             break;
@@ -878,7 +879,7 @@ namespace GrapeCity.ActiveReports.Chart.Win
 
       var menu = new ContextMenuStrip { Font = DefaultFontFactory.DefaultWinFormsFont};
       var typeName = GetLocalizedTypeName(item.GetType().Name);
-      var mouseCommand = new ChartCommandHandler(control, item);
+      var mouseCommand = new Internal2.DesignerLauncher(control, item);
       menu.Items.Add(string.Format(ResourceStrings.Customize_Item, typeName), null, mouseCommand.GetHandler());
       return menu;
     }

@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars;
+using ArrowType = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.ArrowType;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer
 {
@@ -16,7 +17,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 
 	internal class AxisEditor	:
 		UserControl ,
-		IDesignerPane
+		Internal2.IDesignerItemHost
 	{
 		private const int MAX_SCALE_POW = 12;
 
@@ -200,10 +201,10 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 					n = sb.ToString();
 				}
 				// Puts the exponent form in front of the plain number. For pow = -2 this gives
-				// "1e-02   0.01". ScaleItem keeps pow, and the scale is always recomputed as
+				// "1e-02   0.01". EnumValueInfo keeps pow, and the scale is always recomputed as
 				// 10^pow, so the text is only for display.
 				n = Math.Pow( 10, pow ).ToString( "0.#e+00" ) + "   " + n;
-				cmbScale.Items.Add( new ScaleItem( n, pow ) );
+				cmbScale.Items.Add( new EnumValueInfo( n, pow ) );
 			}
 
 			//the parent axis combobox
@@ -213,9 +214,9 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			//the arrow style combobox
 
 			comboBoxArrowStyle.Items.Clear();
-			ArrowType[] values = new ArrowType[]{ ArrowType.NoArrow, ArrowType.SolidBrown, ArrowType.SolidOrange };
+			ArrowType[] values = new ArrowType[]{ ArrowType.None, ArrowType.Triangle, ArrowType.Lines };
 			foreach( ArrowType value in values )
-				comboBoxArrowStyle.Items.Add( new CollectionHelper.LocalizableListItem( value, typeof( ArrowType ) ) );
+				comboBoxArrowStyle.Items.Add( new GridSelection.ChartCollectionHelper.LocalizableListItem( value, typeof( ArrowType ) ) );
 		}
 
 		#endregion Ctor
@@ -327,13 +328,13 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			if( axis == null )
 			{
 				tbarAxisLine.AttachObject( null );
-				tbarLabelsFont.InitFrom( null );
+				tbarLabelsFont.InitFrom( (FontInfo)null );
 				return;
 			}
 
 			cbVisible.Checked    = axis.Visible;
-			( axis.AxisType == AxisType.Category ? rbCategories : ( axis.AxisType == AxisType.Numeric ? rbNumeric : rbLogarithmic ) ).Checked = true;
-			this.comboBoxArrowStyle.SelectedItem = new CollectionHelper.LocalizableListItem( axis.Arrow, typeof( ArrowType ) );
+			( axis.AxisType == AxisType.Categorical ? rbCategories : ( axis.AxisType == AxisType.Numerical ? rbNumeric : rbLogarithmic ) ).Checked = true;
+			this.comboBoxArrowStyle.SelectedItem = new GridSelection.ChartCollectionHelper.LocalizableListItem( axis.Arrow, typeof( ArrowType ) );
 			this.cbDrawAxisInside.Checked = axis.LabelsInside;
 			this.cbLabelsAtBottom.Checked = axis.LabelsAtBottom;
 			this.cbDisplayScaleInTitle.Checked = axis.DisplayScale;
@@ -361,8 +362,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			// selectedIndex at -1.
 			for( int i = cmbScale.Items.Count; ( --i ) >= 0 && selectedIndex < 0; )
 			{
-				ScaleItem item = cmbScale.Items[ i ] as ScaleItem;
-				if( axis.Scale == Math.Pow( 10, item.i ) )
+				EnumValueInfo item = cmbScale.Items[ i ] as EnumValueInfo;
+				if( axis.Scale == Math.Pow( 10, item.Value ) )
 				{
 					selectedIndex = i;
 				}
@@ -1075,8 +1076,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			{
 				// A selected item gives 10^pow. Otherwise typed text is parsed, and an empty box
 				// falls back to a scale of 1.
-				ScaleItem pair = cmbScale.Items[ cmbScale.SelectedIndex ] as ScaleItem;
-				scale = Math.Pow( 10, pair.i );
+				EnumValueInfo pair = cmbScale.Items[ cmbScale.SelectedIndex ] as EnumValueInfo;
+				scale = Math.Pow( 10, pair.Value );
 			}
 			else if( cmbScale.Text.Trim() != string.Empty ) scale = double.Parse( cmbScale.Text );
 			_currentAxis.Scale = scale;
@@ -1096,7 +1097,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			this.errorProvider1.SetError( this.rbLogarithmic, string.Empty );
 			// Maps the radio button that raised the event to an axis type. Any sender other than
 			// the category or numeric button means logarithmic.
-			AxisType t = sender == this.rbCategories ? AxisType.Category : ( sender == this.rbNumeric ? AxisType.Numeric : AxisType.Log );
+			AxisType t = sender == this.rbCategories ? AxisType.Categorical : ( sender == this.rbNumeric ? AxisType.Numerical : AxisType.Logarithmic );
 			try
 			{
 				this._currentAxis.AxisType = t;
@@ -1133,7 +1134,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 		{
 			// Unlike the other handlers, this one also returns when no axis is attached.
 			if( this._isSelectionChanging || this._currentAxis == null ) return;
-			CollectionHelper.LocalizableListItem item = ( CollectionHelper.LocalizableListItem ) this.comboBoxArrowStyle.SelectedItem;
+			GridSelection.ChartCollectionHelper.LocalizableListItem item = ( GridSelection.ChartCollectionHelper.LocalizableListItem ) this.comboBoxArrowStyle.SelectedItem;
 			this._currentAxis.Arrow = ( ArrowType ) item.Item;
 		}
 		#endregion

@@ -186,14 +186,14 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
             // toolStripAddButton
             // 
             resources.ApplyResources(this.toolStripAddButton, "toolStripAddButton");
-            this.toolStripAddButton.Image = global::GrapeCity.ActiveReports.Chart.Win.Designer.Resources.Add;
+            this.toolStripAddButton.Image = global::GrapeCity.ActiveReports.Chart.Win.Resources.Add;
             this.toolStripAddButton.Name = "toolStripAddButton";
             this.toolStripAddButton.Click += new System.EventHandler(this.toolStripAddButton_Click);
             // 
             // toolStripDeleteButton
             // 
             resources.ApplyResources(this.toolStripDeleteButton, "toolStripDeleteButton");
-            this.toolStripDeleteButton.Image = global::GrapeCity.ActiveReports.Chart.Win.Designer.Resources.Remove;
+            this.toolStripDeleteButton.Image = global::GrapeCity.ActiveReports.Chart.Win.Resources.Remove;
             this.toolStripDeleteButton.Name = "toolStripDeleteButton";
             this.toolStripDeleteButton.Click += new System.EventHandler(this.toolStripDeleteButton_Click);
             // 
@@ -201,14 +201,14 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
             // 
             this.toolStripOrderUpButton.DoubleClickEnabled = true;
             resources.ApplyResources(this.toolStripOrderUpButton, "toolStripOrderUpButton");
-            this.toolStripOrderUpButton.Image = global::GrapeCity.ActiveReports.Chart.Win.Designer.Resources.MoveUp;
+            this.toolStripOrderUpButton.Image = global::GrapeCity.ActiveReports.Chart.Win.Resources.MoveUp;
             this.toolStripOrderUpButton.Name = "toolStripOrderUpButton";
             this.toolStripOrderUpButton.Click += new System.EventHandler(this.toolStripOrderUpButton_Click);
             // 
             // toolStripOrderDownButton
             // 
             resources.ApplyResources(this.toolStripOrderDownButton, "toolStripOrderDownButton");
-            this.toolStripOrderDownButton.Image = global::GrapeCity.ActiveReports.Chart.Win.Designer.Resources.MoveDown;
+            this.toolStripOrderDownButton.Image = global::GrapeCity.ActiveReports.Chart.Win.Resources.MoveDown;
             this.toolStripOrderDownButton.Name = "toolStripOrderDownButton";
             this.toolStripOrderDownButton.Click += new System.EventHandler(this.toolStripOrderDownButton_Click);
             // 

@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.GridSelection
 		/// grids acting as editors for different properties (of the same type). They need to
 		/// have access to the other editors in order to be able to work together in modeless environment.
 		/// </summary>
-		CollectionEditor CollMgr
+		Designer.CollectionEditor CollMgr
 		{
 			set;
 		}

@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.GridSelection
         public static Font ToGdi(this Drawing.Font font)
         {
             // Returns a new GDI font that the caller must dispose.
-            return new Font(font.Name, font.Size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
+            return new Font(font.Name, font.Size, (System.Drawing.FontStyle)font.Style, (System.Drawing.GraphicsUnit)font.Unit, font.GdiCharSet, font.GdiVerticalFont);
         }
 
         public static Image ToGdi(this Drawing.Image image)

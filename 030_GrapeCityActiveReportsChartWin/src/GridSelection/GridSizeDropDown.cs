@@ -450,9 +450,9 @@ namespace GrapeCity.ActiveReports.Chart.Win.GridSelection
 				SolidBrush selectedBrush = new SolidBrush( this.SelectedRectColor );
 				SolidBrush textBrush = new SolidBrush( this.textColor );
 
-				Graphics graphics = e.Graphics;
+				System.Drawing.Graphics graphics = e.Graphics;
 				Bitmap bitmap = new Bitmap( this.ClientRectangle.Width , this.ClientRectangle.Height );
-				Graphics imageGraphics = Graphics.FromImage( bitmap );
+				System.Drawing.Graphics imageGraphics = System.Drawing.Graphics.FromImage( bitmap );
 				imageGraphics.Clear( this.BackColor );
 
 				// Draw the border around the dialog.

@@ -7,9 +7,9 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 	/// <summary>
 	/// WizardAppearancePage
 	/// </summary>
-	internal class WizardAppearancePage : AppearancePage, GrapeCity.ActiveReports.Chart.Win.GridSelection.IDatasourceChangeListener
+	internal class WizardAppearancePage : AppearancePage, GrapeCity.ActiveReports.Chart.Win.Internal2.IWizardDatasourceListener
 	{
-		WizardForm GrapeCity.ActiveReports.Chart.Win.GridSelection.IDatasourceChangeListener.WizardForm
+		WizardForm GrapeCity.ActiveReports.Chart.Win.Internal2.IWizardDatasourceListener.WizardForm
 		{
 			set
 			{
@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 		/// <summary>
 		/// A datasource change needs no action here.
 		/// </summary>
-		void GrapeCity.ActiveReports.Chart.Win.GridSelection.IDatasourceChangeListener.OnDatasourceChanged()
+		void GrapeCity.ActiveReports.Chart.Win.Internal2.IWizardDatasourceListener.OnDatasourceChanged()
 		{
 		}
 	}

@@ -247,7 +247,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 			// back to the bound source.
 			isSelectionChanging = true;
 			attachedControl = control;
-			panelControl.Text = CollectionHelper.GetTitleFromName(propertyName);
+			panelControl.Text = GridSelection.ChartCollectionHelper.GetTitleFromName(propertyName);
 			bool showCheckBox = false;
 			IDisplayHost displayed = control as IDisplayHost;
 			if (displayed != null)

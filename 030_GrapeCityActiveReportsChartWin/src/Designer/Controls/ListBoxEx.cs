@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 		{
 			// Handle the WM_PAINT because it must be handled differently, depending on whether the ListBox is empty.
 			var windowDC = NativeMethods.GetWindowDC(Handle);
-			var g = Graphics.FromHdc(windowDC);
+			var g = System.Drawing.Graphics.FromHdc(windowDC);
 			if(m.Msg == WM_PAINT)
 			{
 				// when the control is empty

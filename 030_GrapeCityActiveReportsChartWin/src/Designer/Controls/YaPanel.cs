@@ -376,7 +376,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 				this.panelTitleHeight = 0;
 			else
 			{
-				using (Graphics g = Graphics.FromHwnd(IntPtr.Zero))
+				using (System.Drawing.Graphics g = System.Drawing.Graphics.FromHwnd(IntPtr.Zero))
 				{
 					Size textSize = g.MeasureString(this.Text, this.TitleFont).ToSize();
 					// Four pixels of padding above and below; e.g. a 15-pixel text gives 23,
@@ -521,7 +521,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 		/// <summary>
 		/// Draw panel caption.
 		/// </summary>
-		private void drawCaption(Graphics g, Rectangle rect)
+		private void drawCaption(System.Drawing.Graphics g, Rectangle rect)
 		{
 			//label title height must be right
 			rect.Height = this.panelTitleHeight;

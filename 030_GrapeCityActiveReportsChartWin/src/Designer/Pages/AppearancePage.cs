@@ -3,14 +3,13 @@ using System.Drawing;
 using System.Collections;
 using System.Windows.Forms;
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Chart.Axis;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 using GrapeCity.ActiveReports.Chart.Win.GridSelection;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 {
-	internal class AppearancePage : UserControl, IDesignerPane
+	internal class AppearancePage : UserControl, Internal2.IDesignerItemHost
 	{
 		private System.ComponentModel.Container components = null;
 		private System.Windows.Forms.Panel panelPreview;
@@ -333,7 +332,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 				// preview stays empty.
 				if ( panelPreview.Visible )
 				{
-					CollectionHelper.AttachControl(panelPreview, graphControl);
+					GridSelection.ChartCollectionHelper.AttachControl(panelPreview, graphControl);
 				}
 
 				if( null != graphControl )

@@ -5,14 +5,14 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 using GrapeCity.ActiveReports.Chart.Win.GridSelection;
-using static GrapeCity.ActiveReports.Chart.Win.GridSelection.CollectionHelper;
+using static GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper;
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 {
 	/// <summary>
 	/// Property page for one Title at a time. It stays disabled until OnSelectionChange receives a
 	/// Title, so the edit handlers only run with currentTitle set.
 	/// </summary>
-	internal class TitlesPage : System.Windows.Forms.UserControl, IDesignerPane
+	internal class TitlesPage : System.Windows.Forms.UserControl, Internal2.IDesignerItemHost
 	{
 		/// <summary>
 		/// Placeholder kept at index 0 of comboBoxDockTo. It is not a ChartArea, so selecting it
@@ -285,8 +285,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 		{
 			switch( type )
 			{
-				// Only Edited rebuilds the area list; every other change type is ignored.
-				case CollectionType.Edited:
+				// Only a change of the chart areas rebuilds the area list; every other change type is ignored.
+				case CollectionType.ChartAreas:
 					ReloadAreaList();
 					break;
 				default:
@@ -328,7 +328,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 
 			// The name is unique within the collection, and Text copies it so a new title shows a
 			// caption from the start.
-			title.Name = CollectionHelper.GenerateUniqCollectionItemName( "Title", collMgr );
+			title.Name = GridSelection.ChartCollectionHelper.GenerateUniqCollectionItemName( "Title", collMgr );
 			title.Text = title.Name;
 			title.Visible = true;
 

@@ -78,7 +78,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			// Required for Windows Form Designer support
 			//
 			InitializeComponent();
-			this.Font = GrapeCity.ActiveReports.DefaultFontFactory.DefaultWinFormsFont;
+			this.Font = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.DefaultWinFormsFont;
 			LocalizeComponent();
 
 			//
@@ -372,7 +372,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			this.panelStepPage.StartColor = System.Drawing.Color.FromArgb(((int)(((byte)(202)))), ((int)(((byte)(225)))), ((int)(((byte)(252)))));
 			this.panelStepPage.TabStop = false;
 			this.panelStepPage.TitleColor = System.Drawing.Color.White;
-			this.panelStepPage.TitleFont = GrapeCity.ActiveReports.DefaultFontFactory.GetDefaultWinFormsFont(11F, System.Drawing.FontStyle.Bold);
+			this.panelStepPage.TitleFont = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.GetDefaultWinFormsFont(11F, System.Drawing.FontStyle.Bold);
 			this.panelStepPage.TitleHeight = 23;
 			// 
 			// panelCollEditor
@@ -416,8 +416,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			this.panelSubCol1.StartColor = System.Drawing.Color.FromArgb(((int)(((byte)(202)))), ((int)(((byte)(225)))), ((int)(((byte)(252)))));
 			this.panelSubCol1.TabStop = false;
 			this.panelSubCol1.TitleColor = System.Drawing.SystemColors.ActiveCaptionText;
-			this.panelSubCol1.TitleFont = GrapeCity.ActiveReports.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Bold);
-			this.panelSubCol1.PanelStateChanged += new PaneEventHandler(this.panelSubCol1_PanelStateChanged);
+			this.panelSubCol1.TitleFont = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Bold);
+			this.panelSubCol1.PanelStateChanged += new GridSelection.NodeEventHandler(this.panelSubCol1_PanelStateChanged);
 			// 
 			// subCollectionEditor1
 			// 
@@ -449,8 +449,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			this.panelSubCol2.StartColor = System.Drawing.Color.FromArgb(((int)(((byte)(202)))), ((int)(((byte)(225)))), ((int)(((byte)(252)))));
 			this.panelSubCol2.TabStop = false;
 			this.panelSubCol2.TitleColor = System.Drawing.SystemColors.ActiveCaptionText;
-			this.panelSubCol2.TitleFont = GrapeCity.ActiveReports.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Bold);
-			this.panelSubCol2.PanelStateChanged += new PaneEventHandler(this.panelSubCol2_PanelStateChanged);
+			this.panelSubCol2.TitleFont = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Bold);
+			this.panelSubCol2.PanelStateChanged += new GridSelection.NodeEventHandler(this.panelSubCol2_PanelStateChanged);
 			// 
 			// subCollectionEditor2
 			// 
@@ -494,7 +494,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			this.yaPanelNavigator.StartColor = System.Drawing.Color.FromArgb(((int)(((byte)(202)))), ((int)(((byte)(225)))), ((int)(((byte)(252)))));
 			this.yaPanelNavigator.TabStop = false;
 			this.yaPanelNavigator.TitleColor = System.Drawing.SystemColors.ActiveCaptionText;
-			this.yaPanelNavigator.TitleFont = GrapeCity.ActiveReports.DefaultFontFactory.GetDefaultWinFormsFont(11F, System.Drawing.FontStyle.Bold);
+			this.yaPanelNavigator.TitleFont = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.GetDefaultWinFormsFont(11F, System.Drawing.FontStyle.Bold);
 			this.yaPanelNavigator.TitleHeight = 23;
 			// 
 			// stepTitleAreas
@@ -508,8 +508,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			this.stepTitleAreas.ForeColor = System.Drawing.Color.Black;
 			this.stepTitleAreas.Image = ((System.Drawing.Image)(resources.GetObject("stepTitleAreas.Image")));
 			this.stepTitleAreas.Name = "stepTitleAreas";
-			this.stepTitleAreas.SubTitle = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("", System.Drawing.Color.Black, GrapeCity.ActiveReports.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Regular));
-			this.stepTitleAreas.Title = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("Chart Areas", System.Drawing.Color.Black, GrapeCity.ActiveReports.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Bold));
+			this.stepTitleAreas.SubTitle = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("", System.Drawing.Color.Black, GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Regular));
+			this.stepTitleAreas.Title = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("Chart Areas", System.Drawing.Color.Black, GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Bold));
 			this.stepTitleAreas.Click += new System.EventHandler(this.stepTitle_Click);
 			// 
 			// stepTitleTitles
@@ -523,8 +523,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			this.stepTitleTitles.ForeColor = System.Drawing.Color.Black;
 			this.stepTitleTitles.Image = ((System.Drawing.Image)(resources.GetObject("stepTitleTitles.Image")));
 			this.stepTitleTitles.Name = "stepTitleTitles";
-			this.stepTitleTitles.SubTitle = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("", System.Drawing.Color.Black, GrapeCity.ActiveReports.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Regular));
-			this.stepTitleTitles.Title = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("Titles", System.Drawing.Color.Black, GrapeCity.ActiveReports.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Bold));
+			this.stepTitleTitles.SubTitle = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("", System.Drawing.Color.Black, GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Regular));
+			this.stepTitleTitles.Title = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("Titles", System.Drawing.Color.Black, GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Bold));
 			this.stepTitleTitles.Click += new System.EventHandler(this.stepTitle_Click);
 			// 
 			// stepTitleSeries
@@ -538,8 +538,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			this.stepTitleSeries.ForeColor = System.Drawing.Color.Black;
 			this.stepTitleSeries.Image = ((System.Drawing.Image)(resources.GetObject("stepTitleSeries.Image")));
 			this.stepTitleSeries.Name = "stepTitleSeries";
-			this.stepTitleSeries.SubTitle = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("", System.Drawing.Color.Black, GrapeCity.ActiveReports.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Regular));
-			this.stepTitleSeries.Title = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("Series", System.Drawing.Color.Black, GrapeCity.ActiveReports.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Bold));
+			this.stepTitleSeries.SubTitle = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("", System.Drawing.Color.Black, GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Regular));
+			this.stepTitleSeries.Title = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("Series", System.Drawing.Color.Black, GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Bold));
 			this.stepTitleSeries.Click += new System.EventHandler(this.stepTitle_Click);
 			// 
 			// stepTitleLegends
@@ -553,8 +553,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			this.stepTitleLegends.ForeColor = System.Drawing.Color.Black;
 			this.stepTitleLegends.Image = ((System.Drawing.Image)(resources.GetObject("stepTitleLegends.Image")));
 			this.stepTitleLegends.Name = "stepTitleLegends";
-			this.stepTitleLegends.SubTitle = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("", System.Drawing.Color.Black, GrapeCity.ActiveReports.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Regular));
-			this.stepTitleLegends.Title = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("Legend", System.Drawing.Color.Black, GrapeCity.ActiveReports.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Bold));
+			this.stepTitleLegends.SubTitle = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("", System.Drawing.Color.Black, GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Regular));
+			this.stepTitleLegends.Title = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("Legend", System.Drawing.Color.Black, GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Bold));
 			this.stepTitleLegends.Click += new System.EventHandler(this.stepTitle_Click);
 			// 
 			// stepTitleAppearance
@@ -568,8 +568,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			this.stepTitleAppearance.ForeColor = System.Drawing.Color.Black;
 			this.stepTitleAppearance.Image = ((System.Drawing.Image)(resources.GetObject("stepTitleAppearance.Image")));
 			this.stepTitleAppearance.Name = "stepTitleAppearance";
-			this.stepTitleAppearance.SubTitle = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("", System.Drawing.Color.Black, GrapeCity.ActiveReports.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Regular));
-			this.stepTitleAppearance.Title = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("Appearance", System.Drawing.Color.Black, GrapeCity.ActiveReports.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Bold));
+			this.stepTitleAppearance.SubTitle = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("", System.Drawing.Color.Black, GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Regular));
+			this.stepTitleAppearance.Title = new GrapeCity.ActiveReports.Chart.Win.Designer.Controls.StepTitle("Appearance", System.Drawing.Color.Black, GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.GetDefaultWinFormsFont(9F, System.Drawing.FontStyle.Bold));
 			this.stepTitleAppearance.Click += new System.EventHandler(this.stepTitle_Click);
 			// 
 			// ChartDesignerForm
@@ -663,7 +663,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			//
 			// done with design, close the designer
 			//
-			ChartCollectionHelper.CopyControl(this.graphControl, this.originalControl);
+			GridSelection.ChartCollectionHelper.CopyControl(this.graphControl, this.originalControl);
 			this.Close();
 		}
 
@@ -673,13 +673,13 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			// copy changes to original control
 			// change made here will be permanent even if user cancels it this dialog later
 			//
-			ChartCollectionHelper.CopyControl(this.graphControl, this.originalControl);
+			GridSelection.ChartCollectionHelper.CopyControl(this.graphControl, this.originalControl);
 		}
 
 		#endregion
 		#region Secondary Panel State Change Implementation
 
-		private void panelSubCol1_PanelStateChanged(object sender, PaneEventArgs e)
+		private void panelSubCol1_PanelStateChanged(object sender, GridSelection.PanelStateEventArgs e)
 		{
 			this.splitterSubCol1.Visible = e.PanelState == PanelState.Expanded;
 
@@ -701,7 +701,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			}
 		}
 
-		private void panelSubCol2_PanelStateChanged(object sender, PaneEventArgs e)
+		private void panelSubCol2_PanelStateChanged(object sender, GridSelection.PanelStateEventArgs e)
 		{
 			// This panel is visible only on the Areas step, so the wall range editor is the only
 			// page it can need.
@@ -731,7 +731,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 				if (this.panelStepPage.Controls.Count > 0 && this.panelStepPage.Controls[0].GetType() !=
 					typeof(GrapeCity.ActiveReports.Chart.Win.Designer.Pages.ChartAreasPage))
 				{
-					ChartCollectionHelper.AttachControl(this.panelStepPage, this.stepData[this.currentStep].Form);
+					GridSelection.ChartCollectionHelper.AttachControl(this.panelStepPage, this.stepData[this.currentStep].Form);
 					this.displaySectionTitle(this.stepData[this.currentStep].FormType);
 				}
 				// Axes and wall ranges can only be edited while an area is selected.
@@ -745,7 +745,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 				if (this.panelStepPage.Controls.Count > 0 && this.panelStepPage.Controls[0].GetType() !=
 					typeof(GrapeCity.ActiveReports.Chart.Win.Designer.Pages.LegendsPage))
 				{
-					ChartCollectionHelper.AttachControl(this.panelStepPage, this.stepData[this.currentStep].Form);
+					GridSelection.ChartCollectionHelper.AttachControl(this.panelStepPage, this.stepData[this.currentStep].Form);
 					this.displaySectionTitle(this.stepData[this.currentStep].FormType);
 				}
 				this.panelSubCol1.Enabled = legend != null;
@@ -891,7 +891,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			this.collectionEditor.SelectedItem = this.stepData[this.currentStep].CurrentObject;
 
 			// attach to panelStepPage
-			ChartCollectionHelper.AttachControl(this.panelStepPage, this.stepData[this.currentStep].Form);
+			GridSelection.ChartCollectionHelper.AttachControl(this.panelStepPage, this.stepData[this.currentStep].Form);
 			this.displaySectionTitle(this.stepData[this.currentStep].FormType);
 		}
 
@@ -948,7 +948,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 				// now switch
 				if (this.panelStepPage.Controls.Count == 0 || this.panelStepPage.Controls[0].GetType() != formType)
 				{
-					ChartCollectionHelper.AttachControl(this.panelStepPage, pageControl);
+					GridSelection.ChartCollectionHelper.AttachControl(this.panelStepPage, pageControl);
 					this.panelStepPage.Dock = DockStyle.Fill;
 					this.displaySectionTitle(formType);
 				}
@@ -980,7 +980,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			this.originalControl = control;
 			// All edits go to this clone. The original changes only through CopyControl on Apply
 			// or Finish.
-			this.graphControl = ChartCollectionHelper.CloneControl(control);
+			this.graphControl = GridSelection.ChartCollectionHelper.CloneControl(control);
 			// attach chart object change events
 			this.graphControl.ChartAreas.Change += new EventHandler(this.ChartAreas_Changed);
 			this.graphControl.Legends.Change += new EventHandler(this.Legends_Changed);
@@ -1142,7 +1142,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 					LegendItem legItem = new LegendItem();
 					// Name and Text share one generated value that is unique within the list.
 					legItem.Name =
-						legItem.Text = ChartCollectionHelper.GenerateUniqCollectionItemName("item", collEditor);
+						legItem.Text = GridSelection.ChartCollectionHelper.GenerateUniqCollectionItemName("item", collEditor);
 					legItem.Style = StdLegendMarker.Bar;
 
 					newItem = legItem;
@@ -1150,7 +1150,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 				else
 				{
 					CustomAxis customAx = new CustomAxis();
-					customAx.Name = ChartCollectionHelper.GenerateUniqCollectionItemName("customAxis", collEditor);
+					customAx.Name = GridSelection.ChartCollectionHelper.GenerateUniqCollectionItemName("customAxis", collEditor);
 
 					newItem = customAx;
 				}
@@ -1159,7 +1159,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			{
 				// it's Wall Range
 				WallRange wallRange = new WallRange();
-				wallRange.Name = ChartCollectionHelper.GenerateUniqCollectionItemName("range", collEditor);
+				wallRange.Name = GridSelection.ChartCollectionHelper.GenerateUniqCollectionItemName("range", collEditor);
 				// fill in the details
 				wallRange.Visible = true;
 				wallRange.Border.Line = new GrapeCity.ActiveReports.Chart.Graphics.Line(

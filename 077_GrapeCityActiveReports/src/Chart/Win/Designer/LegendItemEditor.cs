@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
             foreach (StdLegendMarker style in new object[] { StdLegendMarker.None, 
                     StdLegendMarker.Area, StdLegendMarker.Bar, StdLegendMarker.Line })
             {
-                comboBoxLegendItemShapeStyle.Items.Add(new ChartCollectionHelper.LocalizableListItem(style, typeof(StdLegendMarker)));
+                comboBoxLegendItemShapeStyle.Items.Add(new GridSelection.ChartCollectionHelper.LocalizableListItem(style, typeof(StdLegendMarker)));
             }
         }
 
@@ -210,7 +210,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
                 // A new LocalizableListItem is used for selection, so the combo has to find it by
                 // value equality with its own entries.
                 this.comboBoxLegendItemShapeStyle.SelectedItem =
-                    new ChartCollectionHelper.LocalizableListItem(_currentItem.Style, typeof(StdLegendMarker));
+                    new GridSelection.ChartCollectionHelper.LocalizableListItem(_currentItem.Style, typeof(StdLegendMarker));
                 this.toolBarFillStyleLegendItem.AttachObject(_currentItem.Backdrop);
                 this.toolBarLineStyleLegendItem.AttachObject(_currentItem.Line);
                 this.toolBarCustomItemBorder.AttachObject(_currentItem.Border.Line);
@@ -249,7 +249,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
                 return;
             }
 
-            ChartCollectionHelper.LocalizableListItem item = (ChartCollectionHelper.LocalizableListItem)this.comboBoxLegendItemShapeStyle.SelectedItem;
+            GridSelection.ChartCollectionHelper.LocalizableListItem item = (GridSelection.ChartCollectionHelper.LocalizableListItem)this.comboBoxLegendItemShapeStyle.SelectedItem;
             _currentItem.Style = (StdLegendMarker)item.Item;
         }
 

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars;
 using GrapeCity.ActiveReports.Chart.Win.Internal2;
-using GrapeCity.ActiveReports.Chart.Win.Runtime.Designer;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer
 {

@@ -4521,5 +4521,125 @@ namespace GrapeCity.ActiveReports.Chart.Win.Globalization {
                 return ResourceManager.GetString("WizardTitlesPage_yaPanelTitlesText", resourceCulture);
             }
         }
+        
+        internal static string displayLegend {
+            get {
+                return ResourceManager.GetString("displayLegend", resourceCulture);
+            }
+        }
+        
+        internal static string columns {
+            get {
+                return ResourceManager.GetString("columns", resourceCulture);
+            }
+        }
+        
+        internal static string rowGridLayout {
+            get {
+                return ResourceManager.GetString("rowGridLayout", resourceCulture);
+            }
+        }
+        
+        internal static string tableGridLayout {
+            get {
+                return ResourceManager.GetString("tableGridLayout", resourceCulture);
+            }
+        }
+        
+        internal static string rows {
+            get {
+                return ResourceManager.GetString("rows", resourceCulture);
+            }
+        }
+        
+        internal static string colGridLayout {
+            get {
+                return ResourceManager.GetString("colGridLayout", resourceCulture);
+            }
+        }
+        
+        internal static string gridLayout {
+            get {
+                return ResourceManager.GetString("gridLayout", resourceCulture);
+            }
+        }
+        
+        internal static string dockInside {
+            get {
+                return ResourceManager.GetString("dockInside", resourceCulture);
+            }
+        }
+        
+        internal static string position {
+            get {
+                return ResourceManager.GetString("position", resourceCulture);
+            }
+        }
+        
+        internal static string titles {
+            get {
+                return ResourceManager.GetString("titles", resourceCulture);
+            }
+        }
+        
+        internal static string font {
+            get {
+                return ResourceManager.GetString("font", resourceCulture);
+            }
+        }
+        
+        internal static string labels {
+            get {
+                return ResourceManager.GetString("labels", resourceCulture);
+            }
+        }
+        
+        internal static string TitlesPage_LabelName {
+            get {
+                return ResourceManager.GetString("TitlesPage_LabelName", resourceCulture);
+            }
+        }
+        
+        internal static string TitlesPage_Name_Watermark {
+            get {
+                return ResourceManager.GetString("TitlesPage_Name_Watermark", resourceCulture);
+            }
+        }
+        
+        internal static string TitlesPage_Visible {
+            get {
+                return ResourceManager.GetString("TitlesPage_Visible", resourceCulture);
+            }
+        }
+        
+        internal static string TitlesPage_LabelDock {
+            get {
+                return ResourceManager.GetString("TitlesPage_LabelDock", resourceCulture);
+            }
+        }
+        
+        internal static string TitlesPage_Collection {
+            get {
+                return ResourceManager.GetString("TitlesPage_Collection", resourceCulture);
+            }
+        }
+        
+        internal static string TitlesPage_Text {
+            get {
+                return ResourceManager.GetString("TitlesPage_Text", resourceCulture);
+            }
+        }
+        
+        internal static string TitlesPage_Appearance {
+            get {
+                return ResourceManager.GetString("TitlesPage_Appearance", resourceCulture);
+            }
+        }
+        
+        internal static string TitlesPage_TitleProperties {
+            get {
+                return ResourceManager.GetString("TitlesPage_TitleProperties", resourceCulture);
+            }
+        }
     }
 }

@@ -93,7 +93,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
 		public ChartTypeDescriptor(WizardChartType type, ChartTypeGroup group, int imageIndex, bool catgAxis, int numSeries, bool is3D)
 		{
 			Type = type;
-			Name = ChartCollectionHelper.LocalizableListItem.GetLocalizedEnumName(type, typeof(WizardChartType));
+			Name = GridSelection.ChartCollectionHelper.LocalizableListItem.GetLocalizedEnumName(type, typeof(WizardChartType));
 			Group = group;
 			ImageIndex = imageIndex;
 			CatgAxis = catgAxis;

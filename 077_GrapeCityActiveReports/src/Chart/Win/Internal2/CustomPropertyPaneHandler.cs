@@ -8,5 +8,5 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
     /// </summary>
     internal delegate void CustomPropertyPaneHandler(CustomPropertyPane sender);
 
-    internal delegate void PaneEventHandler(object sender, PaneEventArgs e);
+    internal delegate void PaneEventHandler(object sender, GrapeCity.ActiveReports.Chart.Win.GridSelection.PanelStateEventArgs e);
 }

@@ -197,11 +197,11 @@ namespace GrapeCity.ActiveReports.Chart.Win.Internal2
       Pen outlineRectColorPen = new Pen(OutlineRectColor);
       SolidBrush selectedRectColorBrush = new SolidBrush(SelectedRectColor);
       SolidBrush textBrush = new SolidBrush(textColor);
-      Graphics graphics1 = e.Graphics;
+      System.Drawing.Graphics graphics1 = e.Graphics;
       // Everything is drawn into an off-screen bitmap first and copied in one call to avoid
       // flicker.
       Bitmap image = new Bitmap(ClientRectangle.Width, ClientRectangle.Height);
-      Graphics graphics2 = Graphics.FromImage((Image) image);
+      System.Drawing.Graphics graphics2 = System.Drawing.Graphics.FromImage((Image) image);
       graphics2.Clear(this.BackColor);
       Rectangle rect1 = this.ClientRectangle;
       Rectangle rect2 = new Rectangle(rect1.X, rect1.Y, this.ClientRectangle.Width - 1, this.ClientRectangle.Height - 1);

@@ -7,12 +7,13 @@ using System.Text;
 using System.Windows.Forms;
 using System.Xml;
 using GrapeCity.ActiveReports.Chart.Win.Designer;
+using GrapeCity.ActiveReports.Chart.Exchange;
 
 namespace GrapeCity.ActiveReports.Chart.Win.GridSelection
 {
 	[SuppressMessage("Microsoft.Performance", "CA1812")]
 	[SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling")]
-    internal sealed class CollectionHelper
+    internal sealed class ChartCollectionHelper
     {
 		public class LocalizableListItem
 		{
@@ -78,7 +79,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.GridSelection
 		
 		}
 
-        private CollectionHelper()
+        private ChartCollectionHelper()
         {
         }
 
@@ -163,7 +164,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.GridSelection
         public static SharpGraph CloneControl(SharpGraph source)
         {
             SharpGraph dest = new SharpGraph(null);
-            CollectionHelper.CopyControl(source, dest);
+            ChartCollectionHelper.CopyControl(source, dest);
 
             return dest;
         }
@@ -225,7 +226,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.GridSelection
             {
                 if (collectionEditor.ItemList != null)
                 {
-                    return CollectionHelper.GenerateUniqCollectionItemName(namePrefix, collectionEditor.ItemList);
+                    return ChartCollectionHelper.GenerateUniqCollectionItemName(namePrefix, collectionEditor.ItemList);
                 }
             }
 

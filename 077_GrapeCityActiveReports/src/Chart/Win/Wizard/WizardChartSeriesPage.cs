@@ -875,7 +875,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 		{
 			SharpGraph igraph = wizardForm.PreviewControl;
 			Series sl = new Series();
-			sl.Name = ChartCollectionHelper.GenerateUniqCollectionItemName("Series",this.seriesColEdit);
+			sl.Name = GridSelection.ChartCollectionHelper.GenerateUniqCollectionItemName("Series",this.seriesColEdit);
 
             sl.Visible = true;
 
@@ -888,7 +888,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 			sl.ColorPalette = (sl.Type == ChartType.Doughnut || sl.Type == ChartType.Doughnut3D) ? 
                 (ColorPalette)(int)igraph.ColorPalette : ColorPalette.Default;
 
-			foreach (KeyValuePair<string, System.Type> kv in sl.ChartConfig.PropertiesTypes)
+			foreach (KeyValuePair kv in sl.ChartConfig.PropertiesTypes)
 			{
 				// The main line property gets a solid 2-weight line in the next cycled color. Any
 				// other Line-typed property gets a thin black line.

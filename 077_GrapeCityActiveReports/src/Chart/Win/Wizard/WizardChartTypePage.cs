@@ -8,6 +8,8 @@ using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Win.Globalization;
 using GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars;
 
+using ProjectionType = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType;
+
 namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 {
 	/// <summary>
@@ -90,7 +92,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 
 			foreach (ChartTypeGroup gp in (ChartTypeGroup[])Enum.GetValues(typeof(ChartTypeGroup)))
 			{
-                comboBoxGroup.Items.Add(new ChartCollectionHelper.LocalizableListItem(gp, typeof(ChartTypeGroup)));
+                comboBoxGroup.Items.Add(new GridSelection.ChartCollectionHelper.LocalizableListItem(gp, typeof(ChartTypeGroup)));
 			}
 
 			// All images share the size of the first one in the shared image list, so the list
@@ -100,7 +102,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 
             // Setting the group fires comboBoxGroup_SelectedIndexChanged, which fills both lists.
             // This must run after the image list is assigned.
-            comboBoxGroup.SelectedItem = new ChartCollectionHelper.LocalizableListItem(ChartTypeGroup.All, typeof(ChartTypeGroup));
+            comboBoxGroup.SelectedItem = new GridSelection.ChartCollectionHelper.LocalizableListItem(ChartTypeGroup.All, typeof(ChartTypeGroup));
             
             listBoxChartType.Select();
 
@@ -294,7 +296,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
                 prev = listBox.SelectedItem.ToString();
             }
 
-            ChartTypeGroup gp = (ChartTypeGroup)((ChartCollectionHelper.LocalizableListItem)comboBoxGroup.SelectedItem).Item;
+            ChartTypeGroup gp = (ChartTypeGroup)((GridSelection.ChartCollectionHelper.LocalizableListItem)comboBoxGroup.SelectedItem).Item;
             listBox.DataSource = ChartTypeDescriptor.GetTypes(gp, is3D);
 
             (listBox as ImageListBox).RecalcItemWidth(true);
@@ -531,7 +533,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
             }
 
             ChartArea area = wizardForm.PreviewControl.ChartAreas[0];
-            area.Projection.ProjectionType = is2D ? ProjectionType.None : ProjectionType.Orthogonal;
+            area.Projection.ProjectionType = is2D ? ProjectionType.Identical : ProjectionType.Orthogonal;
 
             if (!is2D)
             {

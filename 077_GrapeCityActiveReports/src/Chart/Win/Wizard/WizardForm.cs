@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
         private ToolTip toolTip;
         private IContainer components;
         private Panel panelBackground;
-        private GradientPanel2 pnlStep;
+        private Dpi.GradientPanel2 pnlStep;
         private Panel pnlStepTitle;
         private Panel panelSteps;
         private YaPanel panelStepPage;
@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
         private WizardStepButton stepTitleChartType;
         private PictureBox pbSidebar;
         private Panel panelPreviewHost;
-        private GradientPanel2 panelPreview;
+        private Dpi.GradientPanel2 panelPreview;
         private Splitter splitter1;
         private System.ComponentModel.Design.IDesignerHost designerHost;
 
@@ -191,7 +191,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
                 Series series = new Series();
                 // A cartesian projection gets a bar series; any other projection gets a pie
                 // series.
-                series.Type = target.ChartAreas[0].Projection.ProjectionType == ProjectionType.Cartesian ? ChartType.Bar : ChartType.Pie;
+                series.Type = target.ChartAreas[0].Projection.ProjectionType == ProjectionType.Identical ? ChartType.Bar : ChartType.Pie;
                 series.Name = "Series 1";
                 series.Legend = target.Legends[0];
                 target.Series.Add(series);
@@ -226,10 +226,10 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
             this.labelStepDesc = new System.Windows.Forms.Label();
             this.panelStepForm = new System.Windows.Forms.Panel();
             this.panelBackground = new System.Windows.Forms.Panel();
-            this.pnlStep = new GrapeCity.ActiveReports.Chart.Win.Internal2.GradientPanel2();
+            this.pnlStep = new GrapeCity.ActiveReports.Chart.Win.Dpi.GradientPanel2();
             this.splitter1 = new System.Windows.Forms.Splitter();
             this.panelPreviewHost = new System.Windows.Forms.Panel();
-            this.panelPreview = new GrapeCity.ActiveReports.Chart.Win.Internal2.GradientPanel2();
+            this.panelPreview = new GrapeCity.ActiveReports.Chart.Win.Dpi.GradientPanel2();
             this.pnlStepTitle = new System.Windows.Forms.Panel();
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.panelSteps = new System.Windows.Forms.Panel();
@@ -325,13 +325,13 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
             // pnlStep
             // 
             this.pnlStep.BackColor = System.Drawing.Color.FromArgb(((int)(((byte)(212)))), ((int)(((byte)(234)))), ((int)(((byte)(217)))));
-            this.pnlStep.BackColor2 = System.Drawing.Color.FromArgb(((int)(((byte)(212)))), ((int)(((byte)(234)))), ((int)(((byte)(217)))));
+            this.pnlStep.EndColor = System.Drawing.Color.FromArgb(((int)(((byte)(212)))), ((int)(((byte)(234)))), ((int)(((byte)(217)))));
             this.pnlStep.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
             this.pnlStep.Controls.Add(this.splitter1);
             this.pnlStep.Controls.Add(this.panelPreviewHost);
             this.pnlStep.Controls.Add(this.panelStepForm);
             this.pnlStep.Controls.Add(this.pnlStepTitle);
-            this.pnlStep.Curvature = 6;
+            this.pnlStep.CornerRadius = 6;
             resources.ApplyResources(this.pnlStep, "pnlStep");
             this.pnlStep.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
             this.pnlStep.Name = "pnlStep";
@@ -351,10 +351,10 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
             // panelPreview
             // 
             this.panelPreview.BackColor = System.Drawing.Color.White;
-            this.panelPreview.BackColor2 = System.Drawing.Color.White;
+            this.panelPreview.EndColor = System.Drawing.Color.White;
             this.panelPreview.BorderColor = System.Drawing.Color.White;
             this.panelPreview.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
-            this.panelPreview.Curvature = 6;
+            this.panelPreview.CornerRadius = 6;
             resources.ApplyResources(this.panelPreview, "panelPreview");
             this.panelPreview.GradientMode = System.Drawing.Drawing2D.LinearGradientMode.Vertical;
             this.panelPreview.Name = "panelPreview";
@@ -585,7 +585,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
                 }
             }
             labelStepDesc.Text = stepData[currentStep].Description;
-            ChartCollectionHelper.AttachControl(panelStepForm, stepData[currentStep].Form);
+            GridSelection.ChartCollectionHelper.AttachControl(panelStepForm, stepData[currentStep].Form);
             // With a preview the page is docked left and shares the space with the preview;
             // without one it fills the step area.
             panelStepForm.Dock = stepData[currentStep].IsPreviewAvailable ? DockStyle.Left : DockStyle.Fill;
@@ -646,7 +646,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
             {
                 return;
             }
-            ChartCollectionHelper.CopyControl(sharpGraphPreview, originalControl);
+            GridSelection.ChartCollectionHelper.CopyControl(sharpGraphPreview, originalControl);
             DialogResult = DialogResult.OK;
             Close();
         }
@@ -720,7 +720,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
             {
                 this.designerHost = extraParameters[0] as IDesignerHost;
             }
-            ChartCollectionHelper.CopyControl(originalControl, sharpGraphPreview);
+            GridSelection.ChartCollectionHelper.CopyControl(originalControl, sharpGraphPreview);
             validateControl(sharpGraphPreview);
             SwitchStep(0);
         }

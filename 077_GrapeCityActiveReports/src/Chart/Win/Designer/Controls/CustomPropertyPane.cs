@@ -332,7 +332,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 			this.isSelectionChanging = true;
 			this.attachedControl = control;
 
-			this.panelControl.Text = ChartCollectionHelper.GetTitleFromName( propertyName );
+			this.panelControl.Text = GridSelection.ChartCollectionHelper.GetTitleFromName( propertyName );
 
 			// Editor is implementing protocol for correct setting
 			// of value from DisplayingObjectValue property
@@ -378,7 +378,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 
 			// A disabled pane is shrunk and resized to the shrunk panel height, overriding the
 			// height computed above.
-			PanelState expectedState = (this.Enabled ? PanelState.Expanded : PanelState.Shrinked);
+			PanelState expectedState = (this.Enabled ? PanelState.Expanded : PanelState.Collapsed);
 			if( expectedState != panelControl.PanelState )
 			{
 				this.SuspendLayout();

@@ -221,7 +221,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 					{
 						format = "{0}";
 					}
-					title = string.Format(format, new object[] { ChartCollectionHelper.GetTitleFromName(obj.GetType().Name), obj.ToString() });
+					title = string.Format(format, new object[] { GridSelection.ChartCollectionHelper.GetTitleFromName(obj.GetType().Name), obj.ToString() });
 				}
 			}
 			panelPropertiesBox.Text = title;
@@ -261,7 +261,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 				ChartTypeConfig config = serie.ChartConfig;
 				for (int j=0; config != null && j<config.PropertiesTypes.Length; j++)
 				{
-					KeyValuePair<string,ChartPropertyEditorType> data = config.PropertiesTypes[j];
+					KeyValuePair data = config.PropertiesTypes[j];
 					PropertyDescriptor descriptor = serie.Properties.GetProperties().Find(data.Key, false);
 					Type propertyType = descriptor != null ? descriptor.PropertyType : null;
 					// The marker distance factor is offered only for doughnut series.

@@ -1,3 +1,5 @@
+using ProjectionType = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType;
+
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 {
 	using System;

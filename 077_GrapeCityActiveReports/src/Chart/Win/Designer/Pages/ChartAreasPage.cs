@@ -337,9 +337,9 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 				checkBoxWallXZ.Checked = _currentArea.WallXZ.Visible;
 				checkBoxWallYZ.Checked = _currentArea.WallYZ.Visible;
 
-				nudWallWidthXY.Value = _currentArea.WallXY.Width;
-				nudWallWidthXZ.Value = _currentArea.WallXZ.Width;
-				nudWallWidthYZ.Value = _currentArea.WallYZ.Width;
+				nudWallWidthXY.Value = (decimal)_currentArea.WallXY.Width;
+				nudWallWidthXZ.Value = (decimal)_currentArea.WallXZ.Width;
+				nudWallWidthYZ.Value = (decimal)_currentArea.WallYZ.Width;
 			}
 		}
 
@@ -349,7 +349,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 		public void OnItemAddEvent(out object newItem)
 		{
 			ChartArea a = new ChartArea(true);
-			a.Name = ChartCollectionHelper.GenerateUniqCollectionItemName("Area", collMgr);
+			a.Name = GridSelection.ChartCollectionHelper.GenerateUniqCollectionItemName("Area", collMgr);
 			newItem = a;
 		}
 		#endregion

@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
             foreach (Alignment item in new Alignment[] { Alignment.TopLeft, Alignment.Top, Alignment.TopRight,
 				Alignment.Left, Alignment.Center, Alignment.Right, Alignment.BottomLeft, Alignment.Bottom, Alignment.BottomRight })
             {
-                comboBoxAlign.Items.Add(new ChartCollectionHelper.LocalizableListItem(item, typeof(Alignment)));
+                comboBoxAlign.Items.Add(new GridSelection.ChartCollectionHelper.LocalizableListItem(item, typeof(Alignment)));
             }
         }
 
@@ -536,7 +536,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
             {
                 graphControl = value;
                 // Initialize combo boxes
-                ChartCollectionHelper.LoadCollection(graphControl.ChartAreas, comboBoxDockTo, true);
+                GridSelection.ChartCollectionHelper.LoadCollection(graphControl.ChartAreas, comboBoxDockTo, true);
             }
         }
 
@@ -547,7 +547,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
                 if (graphControl != null)
                 {
                     // Initialize combo boxes
-                    ChartCollectionHelper.LoadCollection(graphControl.ChartAreas, comboBoxDockTo, true);
+                    GridSelection.ChartCollectionHelper.LoadCollection(graphControl.ChartAreas, comboBoxDockTo, true);
                 }
             }
         }
@@ -574,7 +574,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 
                 // A new list item is built only to look up the match, so selection depends on how
                 // that item type compares equal.
-                comboBoxAlign.SelectedItem = new ChartCollectionHelper.LocalizableListItem(currentItem.Alignment, typeof(Alignment));
+                comboBoxAlign.SelectedItem = new GridSelection.ChartCollectionHelper.LocalizableListItem(currentItem.Alignment, typeof(Alignment));
                 // A legend with no dock area, or one whose area is not in the list, shows the
                 // first entry instead.
                 if (currentItem.DockArea==null || !comboBoxDockTo.Items.Contains(currentItem.DockArea))
@@ -620,7 +620,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
         public void OnItemAddEvent(out object newItem)
         {
             Legend legend = new Legend();
-            legend.Name = ChartCollectionHelper.GenerateUniqCollectionItemName("Legend", collMgr);
+            legend.Name = GridSelection.ChartCollectionHelper.GenerateUniqCollectionItemName("Legend", collMgr);
             legend.Header.Text = legend.Name;
             legend.Alignment = Alignment.TopRight;
             legend.Visible = true;
@@ -667,7 +667,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
         private void comboBoxAlign_SelectedIndexChanged(object sender,
             System.EventArgs e)
         {
-            ChartCollectionHelper.LocalizableListItem item = (ChartCollectionHelper.LocalizableListItem)comboBoxAlign.SelectedItem;
+            GridSelection.ChartCollectionHelper.LocalizableListItem item = (GridSelection.ChartCollectionHelper.LocalizableListItem)comboBoxAlign.SelectedItem;
             if (currentItem != null)
             {
                 currentItem.Alignment = (Alignment)item.Item;

@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.PropertyEditors
 			comboBoxMarkersShape.Items.Clear();
 			foreach (MarkerStyle item in coll)
 				comboBoxMarkersShape.Items.Add(
-					new GrapeCity.ActiveReports.Chart.Win.Internal2.ChartCollectionHelper.LocalizableListItem(item, typeof(MarkerStyle)));
+					new GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.LocalizableListItem(item, typeof(MarkerStyle)));
 
 			// The alignment list is fixed at nine positions, in grid order from top-left to
 			// bottom-right.
@@ -68,11 +68,11 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.PropertyEditors
 			comboBoxMarkerAlign.Items.Clear();
 			foreach (Alignment item in arr)
 				comboBoxMarkerAlign.Items.Add(
-					   new GrapeCity.ActiveReports.Chart.Win.Internal2.ChartCollectionHelper.LocalizableListItem(item, typeof(Alignment)));
+					   new GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.LocalizableListItem(item, typeof(Alignment)));
 
 			fcbLabelFormat.Items.Clear();
 			fcbLabelFormat.Items.AddRange( 
-				GrapeCity.ActiveReports.Chart.Win.Internal2.ChartCollectionHelper.GetStdLabelFormats() );
+				GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.GetStdLabelFormats() );
 			// The panel stays disabled until a marker is assigned through DisplayedObject.
 			this.Enabled = false;
 
@@ -401,8 +401,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.PropertyEditors
 			if (isSelectionChanging)
 				return;
 
-			GrapeCity.ActiveReports.Chart.Win.Internal2.ChartCollectionHelper.LocalizableListItem item
-				= (GrapeCity.ActiveReports.Chart.Win.Internal2.ChartCollectionHelper.LocalizableListItem)comboBoxMarkerAlign.SelectedItem;
+			GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.LocalizableListItem item
+				= (GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.LocalizableListItem)comboBoxMarkerAlign.SelectedItem;
 			
 			markerData.Label.Alignment = (Alignment)item.Item;
 		}
@@ -424,8 +424,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.PropertyEditors
 			if (isSelectionChanging)
 				return;
 
-			GrapeCity.ActiveReports.Chart.Win.Internal2.ChartCollectionHelper.LocalizableListItem item
-				= (GrapeCity.ActiveReports.Chart.Win.Internal2.ChartCollectionHelper.LocalizableListItem)comboBoxMarkersShape.SelectedItem;
+			GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.LocalizableListItem item
+				= (GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.LocalizableListItem)comboBoxMarkersShape.SelectedItem;
 			
 			markerData.Style = (MarkerStyle)item.Item;
 		}
@@ -444,7 +444,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.PropertyEditors
 				markerData.Label.Format = fcbLabelFormat.SelectedItem.ToString();
                 // Format changes are pushed to the marker explicitly, unlike shape, size and
                 // alignment, so an invalid format surfaces as an exception here.
-                GrapeCity.ActiveReports.Chart.Win.Internal2.ChartCollectionHelper.ForceUpdateMarker(markerData);
+                GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.ForceUpdateMarker(markerData);
             }
 			catch(Exception ex)
 			{
@@ -464,7 +464,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.PropertyEditors
 			try
 			{
 				markerData.Label.Format = fcbLabelFormat.Text;
-				GrapeCity.ActiveReports.Chart.Win.Internal2.ChartCollectionHelper.ForceUpdateMarker(markerData);
+				GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.ForceUpdateMarker(markerData);
 			}
 			catch(Exception ex)
 			{
@@ -509,9 +509,9 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.PropertyEditors
 				// A new list item is assigned rather than one from Items, so the selection only
 				// lands if the combo box matches items by equality on the wrapped enum value.
 				comboBoxMarkerAlign.SelectedItem =
-                    new GrapeCity.ActiveReports.Chart.Win.Internal2.ChartCollectionHelper.LocalizableListItem( this.markerData.Label.Alignment, typeof(Alignment) );
+                    new GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.LocalizableListItem( this.markerData.Label.Alignment, typeof(Alignment) );
 				comboBoxMarkersShape.SelectedItem =
-                    new GrapeCity.ActiveReports.Chart.Win.Internal2.ChartCollectionHelper.LocalizableListItem( this.markerData.Style, typeof(MarkerStyle) );
+                    new GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.LocalizableListItem( this.markerData.Style, typeof(MarkerStyle) );
 
 				nudMarkerShapeSize.Value = this.markerData.Size;
 

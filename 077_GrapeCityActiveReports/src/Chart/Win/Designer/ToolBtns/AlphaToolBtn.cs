@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 
 		private void panelSample_Paint(object sender, System.Windows.Forms.PaintEventArgs e)
 		{
-			Graphics g = e.Graphics;
+			System.Drawing.Graphics g = e.Graphics;
 			// Bounds is in parent coordinates, so the location is reset to paint from the panel's
 			// own origin.
 			Rectangle r = panelSample.Bounds;
@@ -183,7 +183,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			set { control.AlphaLevel = value; }
 		}
 
-		void IButtonPainter.Draw(Graphics g, Rectangle bounds, bool enabled, bool pressed, bool hot)
+		void IButtonPainter.Draw(System.Drawing.Graphics g, Rectangle bounds, bool enabled, bool pressed, bool hot)
 		{
 			Items[0].Visible = true;
 			// Insets the swatch 6 px left, 18 px right and 4 px top and bottom, e.g. 60x24 bounds

@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 	/// Drop-down list of every GradientType; the button and each list item show a sample of the
 	/// gradient between SampleColor1 and SampleColor2.
 	/// </summary>
-	internal class ChooseGradientTypeToolBtn : ToolStripDropDown, IButtonPainter, IItemRenderer
+	internal class ChooseGradientTypeToolBtn : ToolStripDropDown, IButtonPainter, Dpi.IDrawableItem
 	{
 		DropDownListBox control;
 
@@ -31,13 +31,13 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			this.control.IntegralHeight = false;
 			this.control.DrawMode = DrawMode.OwnerDrawFixed;
 			this.control.ItemHeight = System.Windows.Forms.SystemInformation.MenuFont.Height + 2;
-			int cw = Internal2.DpiScaler.ScaleToCurrentDpiX (95);
+			int cw = Dpi.DpiHelper.ScaleXFromBase (95);
 
 			this.control.Items.Clear();
 			// Items follow the enum declaration order, so each list index maps back to the
 			// gradient type through the stored item.
 			foreach (GradientType gt in (GradientType[]) Enum.GetValues (typeof (GradientType)))
-				this.control.Items.Add (new ChartCollectionHelper.LocalizableListItem (gt, typeof (GradientType)));
+				this.control.Items.Add (new GridSelection.ChartCollectionHelper.LocalizableListItem (gt, typeof (GradientType)));
 
 			this.Items.Add (
 				new ToolStripControlHost (this.control) { AutoSize = false, Size = new Size (cw, control.Items.Count * control.ItemHeight + 4) }
@@ -81,9 +81,9 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 
 		#endregion
 
-		#region IItemRenderer Members
+		#region IDrawableItem Members
 
-		void IItemRenderer.DrawItem (System.Drawing.Graphics g, System.Drawing.Rectangle bounds, int index, bool selected)
+		void Dpi.IDrawableItem.DrawItem (System.Drawing.Graphics g, System.Drawing.Rectangle bounds, int index, bool selected)
 		{
 			if (index < 0) return;
 
@@ -92,7 +92,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			using (Brush brush = new SolidBrush (selected ? SystemColors.Highlight : control.BackColor))
 				g.FillRectangle (brush, bounds.Left, bounds.Top, bounds.Width, bounds.Height);
 
-			ChartCollectionHelper.LocalizableListItem item = (ChartCollectionHelper.LocalizableListItem) control.Items[index];
+			GridSelection.ChartCollectionHelper.LocalizableListItem item = (GridSelection.ChartCollectionHelper.LocalizableListItem) control.Items[index];
 
 			GradientType dt = (GradientType) item.Item;
 
@@ -116,7 +116,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 				new Point (bounds.Left + rect.Width + 4, bounds.Top));
 		}
 
-		void IItemRenderer.Picked ()
+		void Dpi.IDrawableItem.Picked ()
 		{
 			if (this.control != null)
 				this.gradientType = this.gradientTypeFromIndex (control.SelectedIndex);
@@ -129,7 +129,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 		GradientType gradientTypeFromIndex (int index)
 		{
 			// An index below 0 falls back to Vertical.
-			return this.control == null || index < 0 || index > control.Items.Count ? GradientType.Vertical : (GradientType) ((ChartCollectionHelper.LocalizableListItem) this.control.Items[index]).Item;
+			return this.control == null || index < 0 || index > control.Items.Count ? GradientType.Vertical : (GradientType) ((GridSelection.ChartCollectionHelper.LocalizableListItem) this.control.Items[index]).Item;
 		}
 
 		Brush createGradientBrush (Rectangle rect, GradientType dt)

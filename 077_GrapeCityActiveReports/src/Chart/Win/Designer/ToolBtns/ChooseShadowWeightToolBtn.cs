@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 	/// Drop-down list of shadow weights 0 to MAX_WEIGHT; the button preview draws ShadowWeight, and
 	/// a negative value draws no preview.
 	/// </summary>
-	internal class ChooseShadowWeightToolBtn : ToolStripDropDown, IItemRenderer, IButtonPainter
+	internal class ChooseShadowWeightToolBtn : ToolStripDropDown, Dpi.IDrawableItem, IButtonPainter
 	{
 		DropDownListBox control;
 
@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			this.control.DrawMode = DrawMode.OwnerDrawFixed;
 			// Two pixels more than the menu font height, matching the labels drawn in DrawItem.
 			this.control.ItemHeight = System.Windows.Forms.SystemInformation.MenuFont.Height + 2;
-			int cw = Internal2.DpiScaler.ScaleToCurrentDpiX (130);
+			int cw = Dpi.DpiHelper.ScaleXFromBase (130);
 
 			this.control.Items.Clear();
 			// This adds eight items, 0 through 7, so the list index equals the weight.
@@ -102,9 +102,9 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 
 		#endregion
 
-		#region IItemRenderer Members
+		#region IDrawableItem Members
 
-		void IItemRenderer.DrawItem (System.Drawing.Graphics g, System.Drawing.Rectangle bounds, int index, bool selected)
+		void Dpi.IDrawableItem.DrawItem (System.Drawing.Graphics g, System.Drawing.Rectangle bounds, int index, bool selected)
 		{
 			if (index == -1) return;
 			if (control == null) return;
@@ -155,7 +155,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			}
 		}
 
-		void IItemRenderer.Picked ()
+		void Dpi.IDrawableItem.Picked ()
 		{
 			if (this.control != null)
 				this.ShadowWeight = Math.Max (0, this.control.SelectedIndex);

@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 
 				// The list is sized to the widest name plus a margin, so no name is clipped in the
 				// open list.
-				int w = (int)Math.Ceiling (fi.Max ((s) => TextRenderer.MeasureText (s ?? string.Empty, Font).Width + extraWidth * GrapeCity.ActiveReports.Chart.Win.Internal2.DpiScaler.DpiX));
+				int w = (int)Math.Ceiling (fi.Max ((s) => TextRenderer.MeasureText (s ?? string.Empty, Font).Width + extraWidth * GrapeCity.ActiveReports.Chart.Win.Dpi.DpiHelper.DpiX));
 				ComboBox.DropDownWidth = w;
 			}
 

@@ -109,7 +109,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             }
             // Parent must be set here. The button's screen rectangle anchors the drop-down form.
             Rectangle rect = Parent.RectangleToScreen(Bounds);
-            GridSizeDropDown = new GridSizeDropDownForm(rect);
+            GridSizeDropDown = new Internal2.GridSizeDropDown(rect);
             GridSizeDropDown.Closed += new EventHandler(gridSizeDropDown_Closed);
             GridSizeDropDown.GridSizeChanged += new ItemPickedHandler(gridSizeDropDown_GridSizeChanged);
             GridSizeDropDown.GridSizeSelectedOK += new ItemActionHandler(gridSizeDropDown_GridSizeSelectedOK);
@@ -165,7 +165,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             OnGridSizeSelectedCancel(e);
         }
 
-        private GridSizeDropDownForm GridSizeDropDown = null;
+        private Internal2.GridSizeDropDown GridSizeDropDown = null;
         /// <summary>
         /// Upper bound for each layout dimension. It matches the 10x10 maxGridSize handed to the
         /// form.

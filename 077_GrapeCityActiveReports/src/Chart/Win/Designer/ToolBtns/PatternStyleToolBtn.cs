@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
     /// Drop-down hosting an owner-drawn list of every System.Drawing hatch style. It also paints
     /// the toolbar button with the chosen pattern.
     /// </summary>
-    internal class PatternStyleToolBtn : System.Windows.Forms.ToolStripDropDown, IButtonPainter, IItemRenderer
+    internal class PatternStyleToolBtn : System.Windows.Forms.ToolStripDropDown, IButtonPainter, Dpi.IDrawableItem
     {
         DropDownListBox control;
         private Color backColor = Color.Transparent;
@@ -28,12 +28,12 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             control = new DropDownListBox(this);
             control.Visible = false;
             control.BorderStyle = BorderStyle.None;
-            int controlWidth = DpiScaler.ScaleToCurrentDpiX(150);
+            int controlWidth = Dpi.DpiHelper.ScaleXFromBase(150);
             control.DrawMode = DrawMode.OwnerDrawFixed;
             // Row height follows the menu font plus 1 pixel, and is never below 5.
             control.ItemHeight = Math.Max(4, SystemInformation.MenuFont.Height) + 1;
             control.Items.Clear();
-            control.Items.AddRange(ChartCollectionHelper.GetEnumConstants(typeof(System.Drawing.Drawing2D.HatchStyle)));
+            control.Items.AddRange(GridSelection.ChartCollectionHelper.GetEnumConstants(typeof(System.Drawing.Drawing2D.HatchStyle)));
 
             // The host is sized to show every item without scrolling: item count times item
             // height, plus 4.
@@ -72,7 +72,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
         /////////////////////////////////////////////////////////////////////////////  
         //// Public methods
         /////////////////////////////////////////////////////////////////////////////
-        void IButtonPainter.Draw(Graphics g, Rectangle bounds, bool enabled, bool pressed, bool hot)
+        void IButtonPainter.Draw(System.Drawing.Graphics g, Rectangle bounds, bool enabled, bool pressed, bool hot)
         {
             // The rightmost 12 pixels are left out of the swatch, and 3 more are trimmed on each
             // side.
@@ -90,7 +90,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             }
         }
 
-        void IItemRenderer.DrawItem(Graphics g, Rectangle bounds, int index, bool selected)
+        void Dpi.IDrawableItem.DrawItem(System.Drawing.Graphics g, Rectangle bounds, int index, bool selected)
         {
             if (control == null)
                 return;
@@ -104,7 +104,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
                     g.FillRectangle(brush, bounds.Left, bounds.Top, bounds.Width, bounds.Height);
                 }
 
-                EnumValueInfo patternStyle = (EnumValueInfo)(control.Items[index]);
+                GridSelection.EnumValueInfo patternStyle = (GridSelection.EnumValueInfo)(control.Items[index]);
                 using (HatchBrush hBrush = new HatchBrush((System.Drawing.Drawing2D.HatchStyle)patternStyle.Value, foreColor, backColor))
                 {
                     Rectangle bounds1 = bounds;
@@ -119,7 +119,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             }
         }
 
-        void IItemRenderer.Picked()
+        void Dpi.IDrawableItem.Picked()
         {
             if (control != null)
             {
@@ -140,7 +140,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
                 return GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.HatchStyle.Cross;
             }
 
-            return (GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.HatchStyle)((EnumValueInfo)control.Items[index]).Value;
+            return (GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.HatchStyle)((GridSelection.EnumValueInfo)control.Items[index]).Value;
         }
     }
 }

@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 
         public event EventHandler Picked;
 
-        public Graphics.PicturePutStyle PictureAlign = Graphics.PicturePutStyle.Centered;
+        public GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle PictureAlign = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Centered;
 		private System.ComponentModel.IContainer components;
 
 		public PicturePutPicker()
@@ -43,13 +43,13 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 
 			// Each button carries its placement in Tag; button_Click reads it back, so a button
 			// without a Tag here would fail the cast.
-			buttonBottom.Tag = Chart.Graphics.PicturePutStyle.Bottom;
-			buttonTop.Tag = Chart.Graphics.PicturePutStyle.Top;
-			buttonLeft.Tag = Chart.Graphics.PicturePutStyle.Left;
-			buttonRight.Tag = Chart.Graphics.PicturePutStyle.Right;
-			buttonCentered.Tag = Chart.Graphics.PicturePutStyle.Centered;
-			buttonStretched.Tag = Chart.Graphics.PicturePutStyle.Stretched;
-			buttonTiled.Tag = Chart.Graphics.PicturePutStyle.Tiled;
+			buttonBottom.Tag = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Bottom;
+			buttonTop.Tag = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Top;
+			buttonLeft.Tag = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Left;
+			buttonRight.Tag = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Right;
+			buttonCentered.Tag = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Centered;
+			buttonStretched.Tag = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Stretched;
+			buttonTiled.Tag = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle.Tiled;
 		}
 
 		/// <summary>
@@ -97,7 +97,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             this.buttonTop.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("buttonTop.Dock")));
             this.buttonTop.Enabled = ((bool)(resources.GetObject("buttonTop.Enabled")));
             this.buttonTop.FlatStyle = ((System.Windows.Forms.FlatStyle)(resources.GetObject("buttonTop.FlatStyle")));
-            this.buttonTop.Font = GrapeCity.ActiveReports.Chart.Win.Designer.DefaultFontFactory.DefaultWinFormsFont;
+            this.buttonTop.Font = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.DefaultWinFormsFont;
             this.buttonTop.Image = ((System.Drawing.Image)(resources.GetObject("buttonTop.Image")));
             this.buttonTop.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("buttonTop.ImageAlign")));
             this.buttonTop.ImageIndex = ((int)(resources.GetObject("buttonTop.ImageIndex")));
@@ -122,7 +122,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             this.buttonBottom.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("buttonBottom.Dock")));
             this.buttonBottom.Enabled = ((bool)(resources.GetObject("buttonBottom.Enabled")));
             this.buttonBottom.FlatStyle = ((System.Windows.Forms.FlatStyle)(resources.GetObject("buttonBottom.FlatStyle")));
-            this.buttonBottom.Font = GrapeCity.ActiveReports.Chart.Win.Designer.DefaultFontFactory.DefaultWinFormsFont;
+            this.buttonBottom.Font = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.DefaultWinFormsFont;
             this.buttonBottom.Image = ((System.Drawing.Image)(resources.GetObject("buttonBottom.Image")));
             this.buttonBottom.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("buttonBottom.ImageAlign")));
             this.buttonBottom.ImageIndex = ((int)(resources.GetObject("buttonBottom.ImageIndex")));
@@ -147,7 +147,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             this.buttonLeft.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("buttonLeft.Dock")));
             this.buttonLeft.Enabled = ((bool)(resources.GetObject("buttonLeft.Enabled")));
             this.buttonLeft.FlatStyle = ((System.Windows.Forms.FlatStyle)(resources.GetObject("buttonLeft.FlatStyle")));
-            this.buttonLeft.Font = GrapeCity.ActiveReports.Chart.Win.Designer.DefaultFontFactory.DefaultWinFormsFont;
+            this.buttonLeft.Font = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.DefaultWinFormsFont;
             this.buttonLeft.Image = ((System.Drawing.Image)(resources.GetObject("buttonLeft.Image")));
             this.buttonLeft.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("buttonLeft.ImageAlign")));
             this.buttonLeft.ImageIndex = ((int)(resources.GetObject("buttonLeft.ImageIndex")));
@@ -172,7 +172,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             this.buttonRight.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("buttonRight.Dock")));
             this.buttonRight.Enabled = ((bool)(resources.GetObject("buttonRight.Enabled")));
             this.buttonRight.FlatStyle = ((System.Windows.Forms.FlatStyle)(resources.GetObject("buttonRight.FlatStyle")));
-            this.buttonRight.Font = GrapeCity.ActiveReports.Chart.Win.Designer.DefaultFontFactory.DefaultWinFormsFont;
+            this.buttonRight.Font = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.DefaultWinFormsFont;
             this.buttonRight.Image = ((System.Drawing.Image)(resources.GetObject("buttonRight.Image")));
             this.buttonRight.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("buttonRight.ImageAlign")));
             this.buttonRight.ImageIndex = ((int)(resources.GetObject("buttonRight.ImageIndex")));
@@ -197,7 +197,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             this.buttonStretched.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("buttonStretched.Dock")));
             this.buttonStretched.Enabled = ((bool)(resources.GetObject("buttonStretched.Enabled")));
             this.buttonStretched.FlatStyle = ((System.Windows.Forms.FlatStyle)(resources.GetObject("buttonStretched.FlatStyle")));
-            this.buttonStretched.Font = GrapeCity.ActiveReports.Chart.Win.Designer.DefaultFontFactory.DefaultWinFormsFont;
+            this.buttonStretched.Font = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.DefaultWinFormsFont;
             this.buttonStretched.Image = ((System.Drawing.Image)(resources.GetObject("buttonStretched.Image")));
             this.buttonStretched.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("buttonStretched.ImageAlign")));
             this.buttonStretched.ImageIndex = ((int)(resources.GetObject("buttonStretched.ImageIndex")));
@@ -222,7 +222,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             this.buttonTiled.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("buttonTiled.Dock")));
             this.buttonTiled.Enabled = ((bool)(resources.GetObject("buttonTiled.Enabled")));
             this.buttonTiled.FlatStyle = ((System.Windows.Forms.FlatStyle)(resources.GetObject("buttonTiled.FlatStyle")));
-            this.buttonTiled.Font = GrapeCity.ActiveReports.Chart.Win.Designer.DefaultFontFactory.DefaultWinFormsFont;
+            this.buttonTiled.Font = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.DefaultWinFormsFont;
             this.buttonTiled.Image = ((System.Drawing.Image)(resources.GetObject("buttonTiled.Image")));
             this.buttonTiled.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("buttonTiled.ImageAlign")));
             this.buttonTiled.ImageIndex = ((int)(resources.GetObject("buttonTiled.ImageIndex")));
@@ -247,7 +247,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             this.buttonCentered.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("buttonCentered.Dock")));
             this.buttonCentered.Enabled = ((bool)(resources.GetObject("buttonCentered.Enabled")));
             this.buttonCentered.FlatStyle = ((System.Windows.Forms.FlatStyle)(resources.GetObject("buttonCentered.FlatStyle")));
-            this.buttonCentered.Font = GrapeCity.ActiveReports.Chart.Win.Designer.DefaultFontFactory.DefaultWinFormsFont;
+            this.buttonCentered.Font = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.DefaultWinFormsFont;
             this.buttonCentered.Image = ((System.Drawing.Image)(resources.GetObject("buttonCentered.Image")));
             this.buttonCentered.ImageAlign = ((System.Drawing.ContentAlignment)(resources.GetObject("buttonCentered.ImageAlign")));
             this.buttonCentered.ImageIndex = ((int)(resources.GetObject("buttonCentered.ImageIndex")));
@@ -279,7 +279,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
             this.panel1.Controls.Add(this.buttonTop);
             this.panel1.Dock = ((System.Windows.Forms.DockStyle)(resources.GetObject("panel1.Dock")));
             this.panel1.Enabled = ((bool)(resources.GetObject("panel1.Enabled")));
-            this.panel1.Font = GrapeCity.ActiveReports.Chart.Win.Designer.DefaultFontFactory.DefaultWinFormsFont;
+            this.panel1.Font = GrapeCity.ActiveReports.Chart.Win.DefaultFontFactory.DefaultWinFormsFont;
             this.panel1.ImeMode = ((System.Windows.Forms.ImeMode)(resources.GetObject("panel1.ImeMode")));
             this.panel1.Location = ((System.Drawing.Point)(resources.GetObject("panel1.Location")));
             this.panel1.Name = "panel1";
@@ -333,7 +333,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 		{
 			Button button = sender as Button;
 			// Unboxing the Tag throws if a clicked button has no PicturePutStyle Tag.
-			PictureAlign = (Chart.Graphics.PicturePutStyle) button.Tag;
+			PictureAlign = (GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.PicturePutStyle) button.Tag;
             // PictureAlign is set before Picked is raised, so handlers read the new choice; the
             // event args are always null.
             if(Picked != null)

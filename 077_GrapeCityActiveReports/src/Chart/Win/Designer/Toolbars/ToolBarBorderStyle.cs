@@ -80,12 +80,12 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars {
 
             this.Font = DefaultFontFactory.DefaultWinFormsFont;
 
-            tbarBorderStyle.Renderer = new FillStyleToolStripRenderer();
+            tbarBorderStyle.Renderer = new Dpi.ToolBarRenderer();
 
             LocalizeComponent();
 
             // Drop down forms.
-            dropDownChooseStyle.StyleChanged += new TemplateSelectedHandler(chooseStyle_StyleChanged);
+            dropDownChooseStyle.StyleChanged += new Dpi.ObjectEventHandler(chooseStyle_StyleChanged);
 
             // Attach forms.
             chooseStyleDropDownButton.DropDown = dropDownChooseStyle;
@@ -314,7 +314,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars {
             // 
             resources.ApplyResources( this.chooseStyleDropDownButton, "chooseStyleDropDownButton" );
             this.chooseStyleDropDownButton.Name = "chooseStyleDropDownButton";
-            this.chooseStyleDropDownButton.Size = DpiScaler.ScaleToCurrentDpi( this.chooseStyleDropDownButton.Size );
+            this.chooseStyleDropDownButton.Size = Dpi.DpiHelper.ScaleSizeToDevice( this.chooseStyleDropDownButton.Size );
             this.chooseStyleDropDownButton.ShowDropDownArrow = false;
             // 
             // tb3Sep1
@@ -330,7 +330,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars {
             this.chooseLineStyle.LineStyle = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.None;
             this.chooseLineStyle.Name = "chooseLineStyle";
             this.chooseLineStyle.SelectedIndexChanged += new System.EventHandler( this.chooseLineStyle_SelectedIndexChanged );
-            this.chooseLineStyle.Size = DpiScaler.ScaleToCurrentDpi( this.chooseLineStyle.Size );
+            this.chooseLineStyle.Size = Dpi.DpiHelper.ScaleSizeToDevice( this.chooseLineStyle.Size );
             // 
             // tb3Sep2
             // 
@@ -346,7 +346,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars {
             this.chooseLineWeight.Name = "chooseLineWeight";
             this.chooseLineWeight.Weight = 1;
             this.chooseLineWeight.SelectedIndexChanged += new System.EventHandler( this.chooseLineWeight_SelectedIndexChanged );
-            this.chooseLineWeight.Size = DpiScaler.ScaleToCurrentDpi( this.chooseLineWeight.Size );
+            this.chooseLineWeight.Size = Dpi.DpiHelper.ScaleSizeToDevice( this.chooseLineWeight.Size );
             // 
             // tb3Sep3
             // 
@@ -357,7 +357,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars {
             // 
             resources.ApplyResources( this.chooseColorDropDownButton, "chooseColorDropDownButton" );
             this.chooseColorDropDownButton.Name = "chooseColorDropDownButton";
-            this.chooseColorDropDownButton.Size = DpiScaler.ScaleToCurrentDpi( this.chooseColorDropDownButton.Size );
+            this.chooseColorDropDownButton.Size = Dpi.DpiHelper.ScaleSizeToDevice( this.chooseColorDropDownButton.Size );
             this.chooseColorDropDownButton.ShowDropDownArrow = false;
             // 
             // tb3Sep4
@@ -369,7 +369,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars {
             // 
             resources.ApplyResources( this.chooseShadowWeightDropDownButton, "chooseShadowWeightDropDownButton" );
             this.chooseShadowWeightDropDownButton.Name = "chooseShadowWeightDropDownButton";
-            this.chooseShadowWeightDropDownButton.Size = DpiScaler.ScaleToCurrentDpi( this.chooseShadowWeightDropDownButton.Size );
+            this.chooseShadowWeightDropDownButton.Size = Dpi.DpiHelper.ScaleSizeToDevice( this.chooseShadowWeightDropDownButton.Size );
             this.chooseShadowWeightDropDownButton.ShowDropDownArrow = false;
             // 
             // tb3Sep5
@@ -381,7 +381,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars {
             // 
             resources.ApplyResources( this.chooseShadowColorDropDownButton, "chooseShadowColorDropDownButton" );
             this.chooseShadowColorDropDownButton.Name = "chooseShadowColorDropDownButton";
-            this.chooseShadowColorDropDownButton.Size = DpiScaler.ScaleToCurrentDpi( this.chooseShadowColorDropDownButton.Size );
+            this.chooseShadowColorDropDownButton.Size = Dpi.DpiHelper.ScaleSizeToDevice( this.chooseShadowColorDropDownButton.Size );
             this.chooseShadowColorDropDownButton.ShowDropDownArrow = false;
             // 
             // tb3Sep6

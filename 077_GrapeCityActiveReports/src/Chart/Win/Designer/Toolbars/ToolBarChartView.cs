@@ -5,6 +5,8 @@ using GrapeCity.ActiveReports.Chart.Win.Designer.Controls;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Win.Internal2;
 
+using ProjectionType = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType;
+
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 {
     #region ToolBarChartView
@@ -59,7 +61,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
             this.Font = DefaultFontFactory.DefaultWinFormsFont;
             LocalizeComponent();
 
-            tbarLightAndViewpoint.Renderer = new FillStyleToolStripRenderer();
+            tbarLightAndViewpoint.Renderer = new Dpi.ToolBarRenderer();
             this.Height = tbarLightAndViewpoint.Height;
 
             System.Windows.Forms.ImageList il = new System.Windows.Forms.ImageList();
@@ -120,9 +122,9 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 
             dropDownLight.Control.InitFrom(ctl.Light);
             dropDownProjection.Control.InitFrom(ctl);
-            // Any projection type other than Default counts as 3D. Setting Checked here raises
+            // Any projection type other than Identical counts as 3D. Setting Checked here raises
             // tb3D_CheckedChanged, which stores straight back into ctl.
-            tb3D.Checked = ctl.Projection.ProjectionType != ProjectionType.Default;
+            tb3D.Checked = ctl.Projection.ProjectionType != ProjectionType.Identical;
             // This enables the drop down form itself, while tb3D_CheckedChanged enables the
             // toolbar button.
             dropDownProjection.Enabled = tb3D.Checked;
@@ -139,13 +141,13 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
         /// <param name="ctl"></param>
         private void storeTo(ChartArea ctl)
         {
-            // Turning 3D on always resets the type to Default_Projection. The projection control's
+            // Turning 3D on always resets the type to Orthogonal. The projection control's
             // StoreTo then runs after it and can replace that type with its own.
-            ctl.Projection.ProjectionType = tb3D.Checked ? ProjectionType.Default_Projection : ProjectionType.Default;
+            ctl.Projection.ProjectionType = tb3D.Checked ? ProjectionType.Orthogonal : ProjectionType.Identical;
             dropDownLight.Control.StoreTo(ctl);
             // The projection settings are kept only while 3D is on, so turning it off leaves the
             // stored view parameters untouched.
-            if (ctl.Projection.ProjectionType != ProjectionType.Default) dropDownProjection.Control.StoreTo(ctl);
+            if (ctl.Projection.ProjectionType != ProjectionType.Identical) dropDownProjection.Control.StoreTo(ctl);
         }
         #endregion
 

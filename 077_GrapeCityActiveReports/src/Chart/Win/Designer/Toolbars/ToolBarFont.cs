@@ -44,11 +44,11 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 			InitializeComponent();
 			Font = DefaultFontFactory.DefaultWinFormsFont;
 			toolBarFontStyle.Font = DefaultFontFactory.DefaultWinFormsFont;
-			toolBarFontStyle.Renderer = new FillStyleToolStripRenderer();
+			toolBarFontStyle.Renderer = new Dpi.ToolBarRenderer();
 			LocalizeComponent();
 
 			dropDownChooseStyle.ObjectType = typeof(FontInfo);
-			dropDownChooseStyle.StyleChanged += new TemplateSelectedHandler(chooseStyle_StyleChanged);		
+			dropDownChooseStyle.StyleChanged += new Dpi.ObjectEventHandler(chooseStyle_StyleChanged);		
 			// The control is only as tall as the tool strip, so the style label must fit within
 			// that strip height.
 			Height = toolBarFontStyle.Height;
@@ -333,7 +333,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 			// 
 			resources.ApplyResources(this.chooseStyleDropDownButton, "chooseStyleDropDownButton");
 			this.chooseStyleDropDownButton.Name = "chooseStyleDropDownButton";
-			this.chooseStyleDropDownButton.Size = DpiScaler.ScaleToCurrentDpi(this.chooseStyleDropDownButton.Size);
+			this.chooseStyleDropDownButton.Size = Dpi.DpiHelper.ScaleSizeToDevice(this.chooseStyleDropDownButton.Size);
 			this.chooseStyleDropDownButton.ShowDropDownArrow = false;
 			// 
 			// tb4Sep1
@@ -395,7 +395,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 			// 
 			resources.ApplyResources(this.textAlignDropDownButton, "textAlignDropDownButton");
 			this.textAlignDropDownButton.Name = "textAlignDropDownButton";
-			this.textAlignDropDownButton.Size = DpiScaler.ScaleToCurrentDpi(this.textAlignDropDownButton.Size);
+			this.textAlignDropDownButton.Size = Dpi.DpiHelper.ScaleSizeToDevice(this.textAlignDropDownButton.Size);
 			this.textAlignDropDownButton.ShowDropDownArrow = false;
 			// 
 			// tb4Sep4
@@ -409,7 +409,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 			// 
 			resources.ApplyResources(this.chooseTextColorDropDownButton, "chooseTextColorDropDownButton");
 			this.chooseTextColorDropDownButton.Name = "chooseTextColorDropDownButton";
-			this.chooseTextColorDropDownButton.Size = DpiScaler.ScaleToCurrentDpi(this.chooseTextColorDropDownButton.Size);
+			this.chooseTextColorDropDownButton.Size = Dpi.DpiHelper.ScaleSizeToDevice(this.chooseTextColorDropDownButton.Size);
 			this.chooseTextColorDropDownButton.ShowDropDownArrow = false;
 			// 
 			// tbSep5
@@ -423,7 +423,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 			// 
 			resources.ApplyResources(this.chooseAngleDropDownButton, "chooseAngleDropDownButton");
 			this.chooseAngleDropDownButton.Name = "chooseAngleDropDownButton";
-			this.chooseAngleDropDownButton.Size = DpiScaler.ScaleToCurrentDpi(this.chooseAngleDropDownButton.Size);
+			this.chooseAngleDropDownButton.Size = Dpi.DpiHelper.ScaleSizeToDevice(this.chooseAngleDropDownButton.Size);
 			this.chooseAngleDropDownButton.ShowDropDownArrow = false;
 			// 
 			// labelStyle

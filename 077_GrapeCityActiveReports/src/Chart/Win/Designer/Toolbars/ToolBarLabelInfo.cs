@@ -33,12 +33,12 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 					Alignment.TopLeft, Alignment.Top, Alignment.TopRight,
 					Alignment.Left, Alignment.Center, Alignment.Right,
 					Alignment.BottomLeft, Alignment.Bottom, Alignment.BottomRight})
-				comboBoxAlignment.Items.Add(new ChartCollectionHelper.LocalizableListItem(alignment, typeof(Alignment)));
+				comboBoxAlignment.Items.Add(new GridSelection.ChartCollectionHelper.LocalizableListItem(alignment, typeof(Alignment)));
 			// set drop-down lists of formats for the following properties
 			fcbLabelFormat.Items.Clear();
 			// The format list is replaced with the standard label formats. Any other text can
 			// still be typed and is checked on validation.
-			fcbLabelFormat.Items.AddRange(ChartCollectionHelper.GetStdLabelFormats());
+			fcbLabelFormat.Items.AddRange(GridSelection.ChartCollectionHelper.GetStdLabelFormats());
 		}
 
 		private void LocalizeComponent()
@@ -197,7 +197,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 			// A new list item is selected only if LocalizableListItem compares equal to an
 			// existing item. Setting it also runs the alignment handler, which writes the same
 			// alignment back.
-			comboBoxAlignment.SelectedItem = new ChartCollectionHelper.LocalizableListItem(currentObject.Alignment, typeof(Alignment));
+			comboBoxAlignment.SelectedItem = new GridSelection.ChartCollectionHelper.LocalizableListItem(currentObject.Alignment, typeof(Alignment));
 			fcbLabelFormat.Text = currentObject.Format;
 			isSelectionChanging = false;
 		}
@@ -208,7 +208,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 		{
 			if (currentObject != null)
 			{
-				ChartCollectionHelper.LocalizableListItem selected = (ChartCollectionHelper.LocalizableListItem)comboBoxAlignment.SelectedItem;
+				GridSelection.ChartCollectionHelper.LocalizableListItem selected = (GridSelection.ChartCollectionHelper.LocalizableListItem)comboBoxAlignment.SelectedItem;
 				currentObject.Alignment = (Alignment)selected.Item;
 			}
 		}

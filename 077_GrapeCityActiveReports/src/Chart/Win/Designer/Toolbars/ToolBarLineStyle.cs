@@ -88,9 +88,12 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 		{
 			InitializeComponent();
 			LocalizeComponent();
-			tbarLineStyle.Renderer = new FillStyleToolStripRenderer();
+			tbarLineStyle.Renderer = new Dpi.ToolBarRenderer();
 			dropDownChooseStyle.StyleChanged += chooseStyle_StyleChanged;
 			chooseStyleDropDownButton.DropDown = dropDownChooseStyle;
+			// The colour button opens the colour picker, and a picked colour is stored like the other values.
+			dropDownLineColor.Control.Picked += new ItemEventHandler(LineColor_Picked);
+			lineColorDropDownButton.DropDown = dropDownLineColor;
 			ImageList imageList = new ImageList();
 			imageList.ImageSize = new Size(1, 16);
 			tbarLineStyle.ImageList = imageList;
@@ -218,7 +221,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 			tbarLineStyle.Name = "tbarLineStyle";
 			resources.ApplyResources(chooseStyleDropDownButton, "chooseStyleDropDownButton");
 			chooseStyleDropDownButton.Name = "chooseStyleDropDownButton";
-			chooseStyleDropDownButton.Size = GrapeCity.ActiveReports.Chart.Win.Internal2.DpiScaler.ScaleToCurrentDpi(chooseStyleDropDownButton.Size);
+			chooseStyleDropDownButton.Size = GrapeCity.ActiveReports.Chart.Win.Dpi.DpiHelper.ScaleSizeToDevice(chooseStyleDropDownButton.Size);
 			chooseStyleDropDownButton.ShowDropDownArrow = false;
 			resources.ApplyResources(tb1Sep1, "tb1Sep1");
 			tb1Sep1.Name = "tb1Sep1";
@@ -227,7 +230,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 			dropDownLineStyle.Name = "dropDownLineStyle";
 			resources.ApplyResources(dropDownLineStyle, "dropDownLineStyle");
 			dropDownLineStyle.SelectedIndexChanged += new System.EventHandler(dropDownLineStyle_SelectedIndexChanged);
-			dropDownLineStyle.Size = GrapeCity.ActiveReports.Chart.Win.Internal2.DpiScaler.ScaleToCurrentDpi(dropDownLineStyle.Size);
+			dropDownLineStyle.Size = GrapeCity.ActiveReports.Chart.Win.Dpi.DpiHelper.ScaleSizeToDevice(dropDownLineStyle.Size);
 			resources.ApplyResources(tb1Sep2, "tb1Sep2");
 			tb1Sep2.Name = "tb1Sep2";
 			resources.ApplyResources(dropDownLineWeight, "dropDownLineWeight");
@@ -236,7 +239,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars
 			dropDownLineWeight.GdiDashStyle = System.Drawing.Drawing2D.DashStyle.Solid;
 			dropDownLineWeight.Name = "dropDownLineWeight";
 			dropDownLineWeight.SelectedIndexChanged += new System.EventHandler(dropDownLineWeight_SelectedIndexChanged);
-			dropDownLineWeight.Size = GrapeCity.ActiveReports.Chart.Win.Internal2.DpiScaler.ScaleToCurrentDpi(dropDownLineWeight.Size);
+			dropDownLineWeight.Size = GrapeCity.ActiveReports.Chart.Win.Dpi.DpiHelper.ScaleSizeToDevice(dropDownLineWeight.Size);
 			tb1Sep3.Name = "tb1Sep3";
 			resources.ApplyResources(tb1Sep3, "tb1Sep3");
 			resources.ApplyResources(lineColorDropDownButton, "lineColorDropDownButton");

@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
     /// <summary>
     /// The editor for a legend item collection.
     /// </summary>
-    internal class LegendItemEditor : UserControl, IDesignerHost2
+    internal class LegendItemEditor : UserControl, Internal2.IDesignerItemHost
     {
         #region Fields
 
@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
             var objs = new object[] { StdLegendMarker.None, StdLegendMarker.Area, StdLegendMarker.Bar, StdLegendMarker.Line };
             foreach (StdLegendMarker lMarker in objs)
             {
-                comboBoxLegendItemShapeStyle.Items.Add(new UiHelpers.TypedItem(lMarker, typeof(StdLegendMarker)));
+                comboBoxLegendItemShapeStyle.Items.Add(new GridSelection.ChartCollectionHelper.LocalizableListItem(lMarker, typeof(StdLegendMarker)));
             }
         }
 
@@ -219,7 +219,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
                 // A new TypedItem is assigned here, so selecting it relies on TypedItem equality
                 // by value rather than by reference.
                 comboBoxLegendItemShapeStyle.SelectedItem =
-                    new UiHelpers.TypedItem(_currentItem.Style, typeof(StdLegendMarker));
+                    new GridSelection.ChartCollectionHelper.LocalizableListItem(_currentItem.Style, typeof(StdLegendMarker));
                 toolBarFillStyleLegendItem.AttachObject(_currentItem.Backdrop);
                 toolBarLineStyleLegendItem.AttachObject(_currentItem.Line);
                 toolBarCustomItemBorder.AttachObject(_currentItem.Border.Line);
@@ -255,8 +255,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
                 return;
             // The combo only ever holds TypedItem entries wrapping StdLegendMarker, as filled in
             // the constructor, so this cast holds.
-            UiHelpers.TypedItem ems = (UiHelpers.TypedItem)comboBoxLegendItemShapeStyle.SelectedItem;
-            _currentItem.Style = (StdLegendMarker)ems.Value;
+            GridSelection.ChartCollectionHelper.LocalizableListItem ems = (GridSelection.ChartCollectionHelper.LocalizableListItem)comboBoxLegendItemShapeStyle.SelectedItem;
+            _currentItem.Style = (StdLegendMarker)ems.Item;
         }
         #endregion private members
 

@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 	/// <summary>
 	/// Wall range editing UI
 	/// </summary>
-	internal class WallRangeEditor : UserControl, IDesignerHost2
+	internal class WallRangeEditor : UserControl, Internal2.IDesignerItemHost
 	{
 		private System.Windows.Forms.CheckedListBox lbAdjacentWallRanges;
 		private GrapeCity.ActiveReports.Chart.Win.Designer.Toolbars.ToolBarFillStyle toolBarFillStyleWallRange;
@@ -238,7 +238,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 		}
 
 		/// <summary>
-		/// The form is not needed; the setter exists only to satisfy IDesignerHost2.
+		/// The form is not needed; the setter exists only to satisfy IDesignerItemHost.
 		/// </summary>
 		public GrapeCity.ActiveReports.Chart.Win.Designer.ChartDesignerForm Form
 		{
@@ -255,7 +255,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer
 			}
 		}
 
-		public void OnCollectionChange(GrapeCity.ActiveReports.Chart.Win.Designer.CollectionEditor.CollectionType type)
+		public void OnCollectionChange(CollectionType type)
 		{
 		}
 

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Chart.Win.Dpi;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 {
-	internal class WizardLegendPage : UserControl, IWizardAware
+	internal class WizardLegendPage : UserControl, Internal2.IWizardDatasourceListener
 	{
 		private CheckBox checkBoxDisplayLegend;
 		private RadioButton rbStyleColumn;
@@ -65,7 +65,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 			// The nine positions are listed row by row, top-left to bottom-right.
 			foreach(var align in aligns)
 			{
-				comboBoxPosition.Items.Add(new UiHelpers.TypedItem(align, typeof(Alignment)));
+				comboBoxPosition.Items.Add(new GridSelection.ChartCollectionHelper.LocalizableListItem(align, typeof(Alignment)));
 			}
 			
 		}
@@ -406,7 +406,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 				textBoxFooter.Text = _legend.Footer.Text;
 
 				checkBoxDisplayLegend.Checked = _legend.Visible;
-				comboBoxPosition.SelectedItem = new UiHelpers.TypedItem(_legend.Alignment, typeof(Alignment));
+				comboBoxPosition.SelectedItem = new GridSelection.ChartCollectionHelper.LocalizableListItem(_legend.Alignment, typeof(Alignment));
 				checkBoxLegendInside.Checked = _legend.DockInsideArea;
 
 				// Setting Value raises ValueChanged, which writes the same count back to the
@@ -447,8 +447,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 
 		private void comboBoxPosition_SelectedIndexChanged(object sender, EventArgs e)
 		{
-			UiHelpers.TypedItem ev = (UiHelpers.TypedItem)comboBoxPosition.SelectedItem;
-			_legend.Alignment = (Alignment)ev.Value;
+			GridSelection.ChartCollectionHelper.LocalizableListItem ev = (GridSelection.ChartCollectionHelper.LocalizableListItem)comboBoxPosition.SelectedItem;
+			_legend.Alignment = (Alignment)ev.Item;
 		}
 
 		/// <summary>

@@ -15,7 +15,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 	/// <summary>
 	/// Summary description for WizardTitlesPage.
 	/// </summary>
-	internal class WizardTitlesPage : System.Windows.Forms.UserControl, IWizardAware
+	internal class WizardTitlesPage : System.Windows.Forms.UserControl, Internal2.IWizardDatasourceListener
 	{
 		/// <summary>
 		/// Required designer variable.
@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 			// One combo item per DockType value, so the combo always covers every docking option.
 			DockType [] dockTypes = ((DockType [] )Enum.GetValues(typeof(DockType)));
 			foreach( DockType dockType in dockTypes )
-				this.comboBoxDockAlign.Items.Add( new UiHelpers.TypedItem(dockType, typeof(DockType)) );
+				this.comboBoxDockAlign.Items.Add( new GridSelection.ChartCollectionHelper.LocalizableListItem(dockType, typeof(DockType)) );
 		}
 
 		private void LocalizeComponent()
@@ -326,7 +326,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 		{
 			Title newTitle = new Title();
 			// Automatically set a valid name
-			newTitle.Name = UiHelpers.MakeUniqueNameFromEditor("Title", this.collectionEditor);
+			newTitle.Name = GridSelection.ChartCollectionHelper.GenerateUniqCollectionItemName("Title", this.collectionEditor);
 			// Automatically set a valid title
 			newTitle.Text = newTitle.Name;
 			newTitle.Visible = true;
@@ -344,14 +344,14 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 				toolBarHeaderBorder.AttachObject(_currentTitle.Border);
 				// A new TypedItem is assigned, so selection relies on TypedItem comparing equal by
 				// value rather than by reference.
-				this.comboBoxDockAlign.SelectedItem = new UiHelpers.TypedItem(_currentTitle.Docking, typeof(DockType));
+				this.comboBoxDockAlign.SelectedItem = new GridSelection.ChartCollectionHelper.LocalizableListItem(_currentTitle.Docking, typeof(DockType));
 				cbVisible.Checked = _currentTitle.Visible;
 				textBoxName.Text = _currentTitle.Name;
 			}
 			else
 			{
 				textBoxTitle.Text = string.Empty;
-				toolBarFontTitle.InitFrom(null);
+				toolBarFontTitle.InitFrom((FontInfo)null);
 				toolBarHeaderBackdrop.AttachObject(null);
 				toolBarHeaderBorder.AttachObject(null);
 				this.comboBoxDockAlign.SelectedItem = null;
@@ -392,8 +392,8 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 
 			// Assumes SelectedItem is a TypedItem; it is only reached with a title selected, where
 			// SelectionChange always sets one.
-			UiHelpers.TypedItem v = (UiHelpers.TypedItem) this.comboBoxDockAlign.SelectedItem;
-			_currentTitle.Docking = (DockType) v.Value;
+			GridSelection.ChartCollectionHelper.LocalizableListItem v = (GridSelection.ChartCollectionHelper.LocalizableListItem) this.comboBoxDockAlign.SelectedItem;
+			_currentTitle.Docking = (DockType) v.Item;
 		}
 
 		private void cbVisible_CheckedChanged(object sender, System.EventArgs e)

@@ -11,9 +11,9 @@ namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 	/// <summary>
 	/// Picked and activated share the same event arguments but are separate steps.
 	/// </summary>
-	internal delegate void ItemPickedHandler(object sender, GridSizeSelectedEventArgs e);
+	internal delegate void ItemPickedHandler(object sender, GrapeCity.ActiveReports.Chart.Win.Internal2.GridSizeEventArgs e);
 
-	internal delegate void ItemActivatedHandler(object sender, GridSizeSelectedEventArgs e);
+	internal delegate void ItemActivatedHandler(object sender, GrapeCity.ActiveReports.Chart.Win.Internal2.GridSizeEventArgs e);
 
 	internal delegate void NotifyEventHandler(object sender, EventArgs e);
 

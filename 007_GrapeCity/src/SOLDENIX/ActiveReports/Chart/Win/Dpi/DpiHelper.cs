@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Dpi {
         /// </summary>
         static DpiHelper() {
             using (Bitmap bmo = new Bitmap(1, 1)) {
-                using (Graphics gra = Graphics.FromImage(bmo)) {
+                using (System.Drawing.Graphics gra = System.Drawing.Graphics.FromImage(bmo)) {
                     _dpi = new PointF(gra.DpiX, gra.DpiY);
                 }
             }

@@ -113,20 +113,20 @@ namespace GrapeCity.ActiveReports.Chart.Win.Dpi
 		/// The parameter named focused holds the hover state and upDown holds the captured flag;
 		/// only the half that is both hovered and captured gets the selected colours.
 		/// </summary>
-		private GradientPalette.GradientColors2 GetColorsFor(bool enabled, bool focused, bool upDown)
+		private Internal2.GradientTypes.GradientColors2 GetColorsFor(bool enabled, bool focused, bool upDown)
 		{
 			if (!enabled)
-				return new GradientPalette.GradientColors2(SystemColors.ControlLight);
+				return new Internal2.GradientTypes.GradientColors2(SystemColors.ControlLight);
 
 			if (upDown && focused)
-				return new GradientPalette.GradientColors2(ChartColors.HotSelectedStartColor, ChartColors.HotSelectedEndColor);
+				return new Internal2.GradientTypes.GradientColors2(ChartColors.HotSelectedStartColor, ChartColors.HotSelectedEndColor);
 			else if (focused)
-				return new GradientPalette.GradientColors2(ChartColors.HotStartColor, ChartColors.HotEndColor);
+				return new Internal2.GradientTypes.GradientColors2(ChartColors.HotStartColor, ChartColors.HotEndColor);
 
-			return new GradientPalette.GradientColors2(ChartColors.NormalStartColor, ChartColors.NormalEndColor);
+			return new Internal2.GradientTypes.GradientColors2(ChartColors.NormalStartColor, ChartColors.NormalEndColor);
 		}
 		
-		private static void DrawBackground(Graphics g, GradientPalette.GradientColors2 colors, Rectangle rect)
+		private static void DrawBackground(Graphics g, Internal2.GradientTypes.GradientColors2 colors, Rectangle rect)
 		{
 			if (rect.Width <= 0 || rect.Height <= 0)
 				return;

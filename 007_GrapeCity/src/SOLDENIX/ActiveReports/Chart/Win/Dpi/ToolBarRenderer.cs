@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Dpi {
 		/// <summary>Raises the <see cref="E:System.Windows.Forms.ToolStripRenderer.RenderToolStripBackground" /> event.</summary>
 		/// <param name="e">A <see cref="T:System.Windows.Forms.ToolStripRenderEventArgs" /> containing event data.</param>
 		protected override void OnRenderToolStripBackground(ToolStripRenderEventArgs e) {
-			Graphics graphics = e.Graphics;
+			System.Drawing.Graphics graphics = e.Graphics;
 			Rectangle bounds = new Rectangle(Point.Empty, e.ToolStrip.Size);
 			using (Brush brush = new LinearGradientBrush(bounds, normalStartColor, normalEndColor, LinearGradientMode.Vertical)) {
 				graphics.FillRectangle(brush, bounds);
@@ -42,18 +42,22 @@ namespace GrapeCity.ActiveReports.Chart.Win.Dpi {
 			// Items that are not buttons, and buttons that do not implement IPainter, keep the
 			// base rendering only.
 			if (button != null && button is IPainter) {
-				Graphics graphics = e.Graphics;
+				System.Drawing.Graphics graphics = e.Graphics;
 				// The item's graphics origin is its own top-left corner, so the bounds start at
 				// (0,0) and not at the item's location.
 				Rectangle bounds = new Rectangle(Point.Empty, button.Size);
 				((IPainter)button).Draw(graphics, bounds, true, false, false);
+			}
+			// The other generation's buttons paint through IButtonPainter (enabled, pressed, hot).
+			else if (button is Internal2.IButtonPainter) {
+				((Internal2.IButtonPainter)button).Draw(e.Graphics, new Rectangle(Point.Empty, button.Size), button.Enabled, button.Pressed, button.Selected);
 			}
 		}
 
 		/// <summary>Raises the <see cref="E:System.Windows.Forms.ToolStripRenderer.RenderDropDownButtonBackground" /> event.</summary>
 		/// <param name="e">A <see cref="T:System.Windows.Forms.ToolStripItemRenderEventArgs" /> that contains event data.</param>
 		protected override void OnRenderDropDownButtonBackground(ToolStripItemRenderEventArgs e) {
-			Graphics graphics = e.Graphics;
+			System.Drawing.Graphics graphics = e.Graphics;
 			Point location = Point.Empty;
 			Size size = e.Item.Size;
 			Rectangle bounds = new Rectangle(location, size);
@@ -82,15 +86,18 @@ namespace GrapeCity.ActiveReports.Chart.Win.Dpi {
 
 				// Every drop-down that implements IPainter draws itself over the background,
 				// whether or not it also gets an arrow.
-				if (dropDownButton.DropDown is IPainter) {
-					((IPainter)dropDownButton.DropDown).Draw(graphics, bounds, true, false, false);
-					if (dropDownButton.DropDown is GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns.AngleToolBtn ||
-						dropDownButton.DropDown is GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns.PatternStyleToolBtn ||
+				// The other generation's pickers paint through IButtonPainter (enabled, pressed, hot).
+				if (dropDownButton.DropDown is Internal2.IButtonPainter) {
+					((Internal2.IButtonPainter)dropDownButton.DropDown).Draw(graphics, bounds, dropDownButton.Enabled, dropDownButton.Pressed, dropDownButton.Selected);
+				}
+				if (dropDownButton.DropDown is IPainter || dropDownButton.DropDown is Internal2.IButtonPainter) {
+					if (dropDownButton.DropDown is IPainter)
+						((IPainter)dropDownButton.DropDown).Draw(graphics, bounds, true, false, false);
+					if (dropDownButton.DropDown is GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns.PatternStyleToolBtn ||
 						dropDownButton.DropDown is GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns.ChooseGradientTypeToolBtn ||
 						dropDownButton.DropDown is GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns.StylePickerToolBtn ||
 						dropDownButton.DropDown is GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns.ChooseFillStyleToolBtn ||
 						dropDownButton.DropDown is GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns.ChooseColorToolBtn ||
-						dropDownButton.DropDown is GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns.ChoosePictureToolBtn ||
 						dropDownButton.DropDown is GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns.PictureAlignToolBtn ||
 						dropDownButton.DropDown is GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns.AlphaToolBtn ||
 						dropDownButton.DropDown is GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns.TextAlignToolBtn ||

@@ -56,10 +56,10 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 			Rectangle rect = new Rectangle(Point.Empty, ctrl.Size);
 			// When disabled, one colour is used for both ends, so DrawBackground fills it solid
 			// instead of with a gradient.
-			DrawBackground(g, ctrl.Enabled ? (isHot ? new GradientPalette.GradientColors2(ChartColors.HotStartColor, ChartColors.HotEndColor) : new GradientPalette.GradientColors2(ChartColors.NormalStartColor, ChartColors.NormalEndColor)) : new GradientPalette.GradientColors2(ChartColors.NormalStartColor), rect);
+			DrawBackground(g, ctrl.Enabled ? (isHot ? new Internal2.GradientTypes.GradientColors2(ChartColors.HotStartColor, ChartColors.HotEndColor) : new Internal2.GradientTypes.GradientColors2(ChartColors.NormalStartColor, ChartColors.NormalEndColor)) : new Internal2.GradientTypes.GradientColors2(ChartColors.NormalStartColor), rect);
 		}
 
-		private static void DrawBackground(Graphics g, GradientPalette.GradientColors2 colors, Rectangle rect)
+		private static void DrawBackground(Graphics g, Internal2.GradientTypes.GradientColors2 colors, Rectangle rect)
 		{
 			if (rect.Width <= 0 || rect.Height <= 0)
 				return;

@@ -101,12 +101,12 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 			}
 
 			Rectangle rect = new Rectangle(ctrl.Width - dropDownWidth, 0, dropDownWidth, ctrl.Height);
-			DrawBackground(g, ctrl.Enabled ? (isHot ? new GradientPalette.GradientColors2(ChartColors.HotStartColor, ChartColors.HotEndColor) : new GradientPalette.GradientColors2(ChartColors.NormalStartColor, ChartColors.NormalEndColor)) : new GradientPalette.GradientColors2(SystemColors.ControlLight), rect);
+			DrawBackground(g, ctrl.Enabled ? (isHot ? new Internal2.GradientTypes.GradientColors2(ChartColors.HotStartColor, ChartColors.HotEndColor) : new Internal2.GradientTypes.GradientColors2(ChartColors.NormalStartColor, ChartColors.NormalEndColor)) : new Internal2.GradientTypes.GradientColors2(SystemColors.ControlLight), rect);
 			Rectangle arrowRect = Rectangle.Inflate(rect, -2, 0);
 			DrawArrow(g, arrowRect, ctrl.Enabled);
 		}
 
-		private static void DrawBackground(Graphics g, GradientPalette.GradientColors2 colors, Rectangle rect)
+		private static void DrawBackground(Graphics g, Internal2.GradientTypes.GradientColors2 colors, Rectangle rect)
 		{
 			if (rect.Width <= 0 || rect.Height <= 0)
 				return;

@@ -147,7 +147,7 @@ internal sealed class ImageListBox : ListBox
                 try
                 {
                     Bitmap bitmap = null;
-                    Graphics graphics = null;
+                    System.Drawing.Graphics graphics = null;
                     try
                     {
                         // CreateGraphics needs a window handle; without one, a 1x1 bitmap supplies
@@ -162,7 +162,7 @@ internal sealed class ImageListBox : ListBox
                     }
                     if (graphics == null)
                     {
-                        graphics = Graphics.FromImage(bitmap = new Bitmap(1, 1));
+                        graphics = System.Drawing.Graphics.FromImage(bitmap = new Bitmap(1, 1));
                     }
                     foreach (object o in base.Items)
                     {

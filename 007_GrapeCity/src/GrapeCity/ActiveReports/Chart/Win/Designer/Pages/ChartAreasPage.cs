@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
     /// Property page for one ChartArea: name, view options, and visibility and width of the XY, XZ
     /// and YZ walls. Edits are written to the area at once.
     /// </summary>
-    internal class ChartAreasPage : System.Windows.Forms.UserControl, IDesignerHost2
+    internal class ChartAreasPage : System.Windows.Forms.UserControl, Internal2.IDesignerItemHost
 	{
 		private GrapeCity.ActiveReports.Chart.Win.Designer.Controls.FlatTextBox textBoxName;
 		private System.Windows.Forms.Label labelName;
@@ -362,7 +362,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
             ChartArea newChartArea = new ChartArea(true);
             // The "Area" prefix is made unique against the items collMgr holds; this relies on
             // CollMgr having been set before the first add.
-            newChartArea.Name = UiHelpers.MakeUniqueNameFromEditor("Area", collMgr);
+            newChartArea.Name = GridSelection.ChartCollectionHelper.GenerateUniqCollectionItemName("Area", collMgr);
             newItem = newChartArea;
         }
 

@@ -13,7 +13,7 @@ using GrapeCity.ActiveReports.Chart.Win.Globalization;
 
 namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 {
-	internal class SeriesPage : System.Windows.Forms.UserControl, GrapeCity.ActiveReports.Chart.Win.Dpi.IDesignerHost2
+	internal class SeriesPage : System.Windows.Forms.UserControl, GrapeCity.ActiveReports.Chart.Win.Internal2.IDesignerItemHost
 	{
 		private static string AxisXPropertyName = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(51141);
 		private static string AxisYPropertyName = GrapeCity.ActiveReports.Chart.Win.Dpi.ResourceLoader.LookupData(50211);
@@ -664,7 +664,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Pages
 
 			switch (type)
 			{
-				case CollectionType.Areas:
+				case CollectionType.ChartAreas:
 					GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.FillComboBox (graphControl.ChartAreas, comboBoxArea, true);
 					break;
 				case CollectionType.Legends:

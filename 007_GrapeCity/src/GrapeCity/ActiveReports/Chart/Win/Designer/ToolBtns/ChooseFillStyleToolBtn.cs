@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 			var w = GrapeCity.ActiveReports.Chart.Win.Dpi.DpiHelper.ScaleXFromBase(75);
 			control.Items.Clear();
 			foreach (GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle t in System.Enum.GetValues(typeof(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle)))
-				control.Items.Add(new GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem(t, typeof(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle)));
+				control.Items.Add(new GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.LocalizableListItem(t, typeof(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle)));
 
 			this.Items.Add(new ToolStripControlHost(control) { AutoSize = false, Size = new Size(w, control.Items.Count * control.ItemHeight + 4) });
 		}
@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 				break;
 			}
 
-			string s = GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem.FormatItemName(FillStyle, typeof(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle));
+			string s = GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.LocalizableListItem.GetLocalizedEnumName(FillStyle, typeof(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle));
 			if (!enabled)
 			{
 				ControlPaint.DrawStringDisabled(g, s, this.Font, SystemColors.GrayText, bounds, sf);
@@ -128,10 +128,10 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 						}
 					}
 				}
-				GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem item;
-				item = (GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)control.Items[index];
+				GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.LocalizableListItem item;
+				item = (GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.LocalizableListItem)control.Items[index];
 
-				GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle fs = (GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle)item.Value;
+				GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle fs = (GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle)item.Item;
 
 				Rectangle brect = bounds;
 				brect.Width = brect.Height * 3 / 2;
@@ -217,7 +217,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 				if (index >= 0)
 				{
 					if (index <= control.Items.Count)
-						return (GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle)((GrapeCity.ActiveReports.Chart.Win.Dpi.UiHelpers.TypedItem)control.Items[index]).Value;
+						return (GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle)((GrapeCity.ActiveReports.Chart.Win.GridSelection.ChartCollectionHelper.LocalizableListItem)control.Items[index]).Item;
 				}
 
 				break;
