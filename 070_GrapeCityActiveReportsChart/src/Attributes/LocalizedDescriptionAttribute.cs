@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using GrapeCity.ActiveReports.Viewer.Wpf.Internal;
 
 namespace GrapeCity.ActiveReports.Chart.Attributes
 {

@@ -203,9 +203,9 @@ namespace GrapeCity.ActiveReports.Chart
             public override PropertyDescriptorCollection GetProperties(ITypeDescriptorContext context, object value, Attribute[] attributes)
             {
                 PropertyDescriptorCollection props = base.GetProperties(context, value, attributes);
-                // For NoLight, Source and DirectionalRatio are hidden in the property grid because
+                // For Ambient light, Source and DirectionalRatio are hidden in the property grid because
                 // they have no effect.
-                if (((Light)value).Type == LightType.NoLight)
+                if (((Light)value).Type == LightType.Ambient)
                     return Internal.ConstructorResolver.excludeProperties(props, "Source", "DirectionalRatio");
                 return props;
             }

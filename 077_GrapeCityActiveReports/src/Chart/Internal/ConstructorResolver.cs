@@ -204,7 +204,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             return pl.ToArray();
         }
 
-        public static PropertyDescriptorCollection excludeProperties(PropertyDescriptorCollection allProperties, string[] propertiesToExclude)
+        public static PropertyDescriptorCollection excludeProperties(PropertyDescriptorCollection allProperties, params string[] propertiesToExclude)
         {
             List<PropertyDescriptor> pl = new List<PropertyDescriptor>();
             // Names are compared exactly and case-sensitively.

@@ -22,11 +22,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 			/// The point data is passed on only to sources that are themselves PointDataProvider
 			/// instances; other collections are skipped.
 			/// </summary>
-			internal override void AttachToPointData(PointData a) {
-				base.AttachToPointData(a);
+			internal override void SetPointData(PointData a) {
+				base.SetPointData(a);
 				foreach (IDataCollection i in internalDataProviders) {
 					PointDataProvider dataProvider = i as PointDataProvider;
-					if (dataProvider != null) dataProvider.AttachToPointData(a);
+					if (dataProvider != null) dataProvider.SetPointData(a);
 				}
 			}
 

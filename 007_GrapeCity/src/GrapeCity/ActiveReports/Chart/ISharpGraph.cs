@@ -8,5 +8,8 @@ namespace GrapeCity.ActiveReports.Chart
 	{
 		/// <summary>Redraws the chart.</summary>
 		void Invalidate();
+
+		/// <summary>Gets the ids the chart gave its named items, so an item keeps its id from one serialization to the next.</summary>
+		System.Collections.Generic.IDictionary<object, string> RegisteredComponents { get; }
 	}
 }

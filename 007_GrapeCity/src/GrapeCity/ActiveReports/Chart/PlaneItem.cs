@@ -263,7 +263,7 @@ public sealed class PlaneItem : MouseEnabledItem
             // if nothing would change.
             if (value < MIN_WIDTH_VALUE || value > MAX_WIDTH_VALUE)
                 throw new ArgumentException(string.Format(
-                    Globalization.strings.OutOfRangeDesc,
+                    Globalization.strings.ExceptionArgumentInvalidRange,
                     value, "Width", MIN_WIDTH_VALUE, MAX_WIDTH_VALUE), "Width");
 
             // Setting the same width again leaves the dirty flag untouched and so does not force a

@@ -236,7 +236,7 @@ public sealed class Projection : Item
             // throws even if it matches the current one.
             if (value < MIN_DXDY_VALUE || value > MAX_DXDY_VALUE)
                 throw new ArgumentException(
-                    string.Format(Globalization.strings.OutOfRangeDesc,
+                    string.Format(Globalization.strings.ExceptionArgumentInvalidRange,
                         value, "ProjectionDX", MIN_DXDY_VALUE, MAX_DXDY_VALUE), "ProjectionDX");
 
             if (projectionDX != value)
@@ -262,7 +262,7 @@ public sealed class Projection : Item
         {
             if (value < MIN_DXDY_VALUE || value > MAX_DXDY_VALUE)
                 throw new ArgumentException(
-                    string.Format(Globalization.strings.OutOfRangeDesc,
+                    string.Format(Globalization.strings.ExceptionArgumentInvalidRange,
                         value, "ProjectionDY", MIN_DXDY_VALUE, MAX_DXDY_VALUE), "ProjectionDY");
 
             if (projectionDY != value)

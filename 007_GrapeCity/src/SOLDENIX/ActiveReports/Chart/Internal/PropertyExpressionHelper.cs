@@ -2,7 +2,6 @@ using System;
 using System.Linq.Expressions;
 using System.Reflection;
 using System.Xml.Serialization;
-using GrapeCity.ActiveReports.Chart.Styling;
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
     internal abstract class PropertyExpressionHelper

@@ -1,7 +1,6 @@
 using System;
 using System.Linq.Expressions;
 using System.Xml.Serialization;
-using GrapeCity.ActiveReports.Chart.Styling;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
