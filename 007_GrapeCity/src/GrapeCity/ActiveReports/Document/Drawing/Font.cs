@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.Document.Drawing
         public Font(Font prototype, FontStyle newStyle)
         {
             if (prototype.Size <= 0)
-                throw new ArgumentException(Resources.bmbt);
+                throw new ArgumentException(Resources.FontSizeExceptionMessage);
             this._originalFontName = prototype.OriginalFontName;
             this._fontSize = prototype.Size;
             this._fontStyle = newStyle;
@@ -72,7 +72,7 @@ namespace GrapeCity.ActiveReports.Document.Drawing
             // Zero or negative sizes are rejected. Every constructor taking a family name chains
             // here and shares this check.
             if (emSize <= 0)
-                throw new ArgumentException(Resources.bmbt);
+                throw new ArgumentException(Resources.FontSizeExceptionMessage);
             this._originalFontName = familyName;
             this._fontSize = emSize;
         }

@@ -563,11 +563,11 @@ namespace GrapeCity.ActiveReports.Core.Document.Utility
             int height = emfPlusHeader.BaseHeader.Bounds.Bottom - emfPlusHeader.BaseHeader.Bounds.Top;
             // Device pixels per millimetre times 25.4. For example, 1920 px over 508 mm = 96 dpi.
             // A size of zero millimetres falls back to 96.
-            float dpix = emfPlusHeader.BaseHeader.Millimeters.cx > float.Epsilon
-                ? emfPlusHeader.BaseHeader.Device.cx * 25.4F / emfPlusHeader.BaseHeader.Millimeters.cx
+            float dpix = emfPlusHeader.BaseHeader.Millimeters.Width > float.Epsilon
+                ? emfPlusHeader.BaseHeader.Device.Width * 25.4F / emfPlusHeader.BaseHeader.Millimeters.Width
                 : (float)DefaultDpi;
-            float dpiy = emfPlusHeader.BaseHeader.Millimeters.cy > float.Epsilon
-                ? emfPlusHeader.BaseHeader.Device.cy * 25.4F / emfPlusHeader.BaseHeader.Millimeters.cy
+            float dpiy = emfPlusHeader.BaseHeader.Millimeters.Height > float.Epsilon
+                ? emfPlusHeader.BaseHeader.Device.Height * 25.4F / emfPlusHeader.BaseHeader.Millimeters.Height
                 : (float)DefaultDpi;
             return new DecodeImageResult(ImageFormat.Emf, width + 1, height + 1, dpix < float.Epsilon ? 96 : dpix,
                 dpiy < float.Epsilon ? 96 : dpiy);

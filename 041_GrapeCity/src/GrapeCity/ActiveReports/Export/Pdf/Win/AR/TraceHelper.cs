@@ -94,6 +94,23 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Win.AR
         }
 
         /// <summary>
+        /// Writes one line under this helper's tag; the callers test the switch level first.
+        /// </summary>
+        [Conditional("TRACE")]
+        public void WriteLine(string message)
+        {
+            Trace.WriteLine(message, _traceTag);
+        }
+
+        /// <summary>
+        /// The items as one comma-separated string, for a trace line.
+        /// </summary>
+        public static string Join(System.Collections.Generic.IEnumerable<string> items)
+        {
+            return items == null ? string.Empty : string.Join(", ", items);
+        }
+
+        /// <summary>
         /// Increase indent level
         /// </summary>
         /// <remarks>Currently not supported</remarks>

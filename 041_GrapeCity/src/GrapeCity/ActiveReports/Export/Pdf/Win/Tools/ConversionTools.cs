@@ -10,12 +10,12 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Win.Tools
         /// </summary>
         public static Font ToGdi(this Document.Drawing.Font font)
         {
-            return new Font(font.Name, font.Size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
+            return new Font(font.Name, font.Size, font.Style.ToGdi(), (GraphicsUnit)font.Unit, font.GdiCharSet, font.GdiVerticalFont);
         }
 
         public static Document.Drawing.Font ToSection(this Font font)
         {
-            return new Document.Drawing.Font(font.Name, font.Size, font.Style, font.Unit,
+            return new Document.Drawing.Font(font.Name, font.Size, font.Style.ToSection(), (Document.Drawing.GraphicsUnit)font.Unit,
                 font.GdiCharSet, font.GdiVerticalFont);
         }
 

@@ -76,7 +76,7 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Win.AR.PDFRender
         /// </summary>
         /// <param name="reader">The file reader interface. Can't be null.</param>
         /// <returns>The list with supported code pages identifiers.</returns>
-        private static IList<int> GetCodePages(ITtfReader reader)
+        internal static IList<int> GetCodePages(ITtfReader reader)
         {
             var ids = new List<int>();
 
@@ -117,7 +117,7 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Win.AR.PDFRender
         /// <summary>
         /// True type font metrics.
         /// </summary>
-        private sealed class TtfOutlineMetric : OutlineMetricBase
+        internal sealed class TtfOutlineMetric : OutlineMetricBase
         {
             public TtfOutlineMetric(ITtfReader reader)
             {

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GrapeCity.ActiveReports.Core.Export.Pdf.Settings;
 
 namespace GrapeCity.ActiveReports.Export.Pdf.Win.AR.PDFRender
 {

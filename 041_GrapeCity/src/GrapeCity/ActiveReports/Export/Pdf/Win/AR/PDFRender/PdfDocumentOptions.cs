@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using GrapeCity.ActiveReports.Core.Export.Pdf.Settings;
 using GrapeCity.ActiveReports.Export.Pdf.Section;
 using GrapeCity.ActiveReports.Export.Pdf.Section.PDFRender;
 

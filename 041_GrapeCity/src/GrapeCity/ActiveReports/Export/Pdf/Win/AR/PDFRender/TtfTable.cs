@@ -25,6 +25,10 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Win.AR.PDFRender
 	/// </summary>
 	internal enum TtfTableId : int
 	{
+		/// <summary>
+		/// No table: GDI's GetFontData reads the font file from its start (offset table and directory).
+		/// </summary>
+		Common = 0,
 		NAME = 1701667182,
 		LOCA = 1633906540,
 		HEAD = 1684104552,
