@@ -39,9 +39,9 @@ namespace wisc_V_convert_lib
         /// <summary>プロセス得点の対比較判定基準での出現率</summary>
         private ConvertComProcAppearRate _oComProcAppearRate = null;
         /// <summary>PAC基準12</summary>
-        private List<ConvertProcAppearRateC12> _oProcAppearRateListC12List = new List<ConvertProcAppearRateC12>();
+        private List<AppearRateAgeGroup> _oProcAppearRateListC12List = new List<AppearRateAgeGroup>();
         /// <summary>PAC基準13</summary>
-        private List<ConvertProcAppearRateC13> _oProcAppearRateListC13List = new List<ConvertProcAppearRateC13>();
+        private List<AppearRateAgeGroupDetailed> _oProcAppearRateListC13List = new List<AppearRateAgeGroupDetailed>();
         /// <summary>FSIQプロポーション</summary>
         private ConvertFSIQProportion _oFSIQProportion = null;
         /// <summary>ディスクレパンシー出現率(規準間の認知)</summary>
@@ -279,6 +279,8 @@ namespace wisc_V_convert_lib
         {
             // フォルダから.objを取り出す
             string[] aryFilePath = System.IO.Directory.GetFiles(sFilePath, "*.obj");
+            // in name order, as Windows lists them: the first table is the whole-sample one
+            Array.Sort(aryFilePath, StringComparer.OrdinalIgnoreCase);
 
             // ファイルごとにオブジェクトの生成を行う
             foreach (string iFilePath in aryFilePath)
@@ -290,6 +292,8 @@ namespace wisc_V_convert_lib
         {
             // フォルダから.objを取り出す
             string[] aryFilePath = System.IO.Directory.GetFiles(sFilePath, "*.obj");
+            // in name order, as Windows lists them: the first table is the whole-sample one
+            Array.Sort(aryFilePath, StringComparer.OrdinalIgnoreCase);
 
             // ファイルごとにオブジェクトの生成を行う
             foreach (string iFilePath in aryFilePath)
@@ -389,7 +393,7 @@ namespace wisc_V_convert_lib
             // ファイルごとにオブジェクトの生成を行う
             foreach (string iFilePath in aryFilePath)
             {
-                _oProcAppearRateListC12List.Add((ConvertProcAppearRateC12)objectRead(iFilePath));
+                _oProcAppearRateListC12List.Add((AppearRateAgeGroup)objectRead(iFilePath));
             }
         }
 
@@ -405,7 +409,7 @@ namespace wisc_V_convert_lib
             // ファイルごとにオブジェクトの生成を行う
             foreach (string iFilePath in aryFilePath)
             {
-                _oProcAppearRateListC13List.Add((ConvertProcAppearRateC13)objectRead(iFilePath));
+                _oProcAppearRateListC13List.Add((AppearRateAgeGroupDetailed)objectRead(iFilePath));
             }
         }
 
@@ -1013,17 +1017,17 @@ namespace wisc_V_convert_lib
                 if (enIndicatorType1 == ConvertDefine.EN_IndicatorType.GAI
                     && enIndicatorType2 == ConvertDefine.EN_IndicatorType.FSIQ)
                 {
-                    dRet = oSubComIndiJudgePart.dGAI_FSIQ;
+                    dRet = oSubComIndiJudgePart.GaiFsiq;
                 }
                 else if (enIndicatorType1 == ConvertDefine.EN_IndicatorType.GAI
                     && enIndicatorType2 == ConvertDefine.EN_IndicatorType.CPI)
                 {
-                    dRet = oSubComIndiJudgePart.dGAI_CPI;
+                    dRet = oSubComIndiJudgePart.GaiCpi;
                 }
                 else if (enIndicatorType1 == ConvertDefine.EN_IndicatorType.WMI
                     && enIndicatorType2 == ConvertDefine.EN_IndicatorType.AWMI)
                 {
-                    dRet = oSubComIndiJudgePart.dWMI_AWMI;
+                    dRet = oSubComIndiJudgePart.WmiAwmi;
                 }
             }
             return dRet;
@@ -1671,7 +1675,7 @@ namespace wisc_V_convert_lib
                 {
                     if (enIndicatorType1 == ConvertDefine.EN_IndicatorType.GAI)
                     {
-                        if (oIndiAppearRate.isAll == true && oIndiAppearRate.isGAI == true)
+                        if (oIndiAppearRate.isAll == true && oIndiAppearRate.IsGeneralAbilityIndex == true)
                         {
                             oListData = oIndiAppearRate.oListData;
                             break;
@@ -1679,7 +1683,7 @@ namespace wisc_V_convert_lib
                     }
                     else
                     {
-                        if (oIndiAppearRate.isAll == true && oIndiAppearRate.isGAI == false)
+                        if (oIndiAppearRate.isAll == true && oIndiAppearRate.IsGeneralAbilityIndex == false)
                         {
                             oListData = oIndiAppearRate.oListData;
                             break;
@@ -1690,7 +1694,7 @@ namespace wisc_V_convert_lib
                 {
                     if (enIndicatorType1 == ConvertDefine.EN_IndicatorType.GAI)
                     {
-                        if (oIndiAppearRate.isAll == false && oIndiAppearRate.isGAI == true)
+                        if (oIndiAppearRate.isAll == false && oIndiAppearRate.IsGeneralAbilityIndex == true)
                         {
                             if (oIndiAppearRate.iLowSynthScore <= iSynthScore
                             && oIndiAppearRate.iHighSynthScore >= iSynthScore)
@@ -1702,7 +1706,7 @@ namespace wisc_V_convert_lib
                     }
                     else
                     {
-                        if (oIndiAppearRate.isAll == false && oIndiAppearRate.isGAI == false)
+                        if (oIndiAppearRate.isAll == false && oIndiAppearRate.IsGeneralAbilityIndex == false)
                         {
                             if (oIndiAppearRate.iLowSynthScore <= iSynthScore
                                 && oIndiAppearRate.iHighSynthScore >= iSynthScore)
@@ -2455,8 +2459,8 @@ namespace wisc_V_convert_lib
         {
             string sRet = string.Empty;
 
-            ConvertProcAppearRateC12 oDataList = null;
-            foreach (ConvertProcAppearRateC12 oList in _oProcAppearRateListC12List)
+            AppearRateAgeGroup oDataList = null;
+            foreach (AppearRateAgeGroup oList in _oProcAppearRateListC12List)
             {
                 if (enStandardType == ConvertDefine.EN_StandardType.All)
                 {
@@ -2478,7 +2482,7 @@ namespace wisc_V_convert_lib
 
             if (oDataList != null)
             {
-                foreach (ConvertProcAppearRatePartC12 oData in oDataList.oListData)
+                foreach (RoughScoreAppearRate oData in oDataList.oListData)
                 {
                     if (oData.isValidity
                         && oData.iRoughScore == iRoughScore
@@ -2507,8 +2511,8 @@ namespace wisc_V_convert_lib
         {
             string sRet = string.Empty;
 
-            List<ConvertProcAppearRatePartC13> oListData = null;
-            foreach (ConvertProcAppearRateC13 oData in _oProcAppearRateListC13List)
+            List<RoughScoreAppearRateDetail> oListData = null;
+            foreach (AppearRateAgeGroupDetailed oData in _oProcAppearRateListC13List)
             {
                 if (oData.iAge == iAge)
                 {
@@ -2525,8 +2529,8 @@ namespace wisc_V_convert_lib
                     if (bFind)
                         break;
 
-                    ConvertProcAppearRatePartC13 oNextData = null;
-                    ConvertProcAppearRatePartC13 oThisData = oListData[i];
+                    RoughScoreAppearRateDetail oNextData = null;
+                    RoughScoreAppearRateDetail oThisData = oListData[i];
 
                     if (i < oListData.Count - 1)
                     {
@@ -2539,28 +2543,28 @@ namespace wisc_V_convert_lib
                     {
                         case ConvertDefine.EN_RoughDataType.BDde:
                             if (oNextData != null)
-                                dCompData = oNextData.dBDde;
-                            bFind = getAppearRate(out sRet, dRoughScore, oThisData.dBDde, dCompData, oThisData);
+                                dCompData = oNextData.BdDeRate;
+                            bFind = getAppearRate(out sRet, dRoughScore, oThisData.BdDeRate, dCompData, oThisData);
                             break;
                         case ConvertDefine.EN_RoughDataType.BDre:
                             if (oNextData != null)
-                                dCompData = oNextData.dBDre;
-                            bFind = getAppearRate(out sRet, dRoughScore, oThisData.dBDre, dCompData, oThisData);
+                                dCompData = oNextData.BdReRate;
+                            bFind = getAppearRate(out sRet, dRoughScore, oThisData.BdReRate, dCompData, oThisData);
                             break;
                         case ConvertDefine.EN_RoughDataType.CDre:
                             if (oNextData != null)
-                                dCompData = oNextData.dCDre;
-                            bFind = getAppearRate(out sRet, dRoughScore, oThisData.dCDre, dCompData, oThisData);
+                                dCompData = oNextData.CdReRate;
+                            bFind = getAppearRate(out sRet, dRoughScore, oThisData.CdReRate, dCompData, oThisData);
                             break;
                         case ConvertDefine.EN_RoughDataType.SSse:
                             if (oNextData != null)
-                                dCompData = oNextData.dSSse;
-                            bFind = getAppearRate(out sRet, dRoughScore, oThisData.dSSse, dCompData, oThisData);
+                                dCompData = oNextData.SsSeRate;
+                            bFind = getAppearRate(out sRet, dRoughScore, oThisData.SsSeRate, dCompData, oThisData);
                             break;
                         case ConvertDefine.EN_RoughDataType.SSre:
                             if (oNextData != null)
-                                dCompData = oNextData.dSSre;
-                            bFind = getAppearRate(out sRet, dRoughScore, oThisData.dSSre, dCompData, oThisData);
+                                dCompData = oNextData.SsReRate;
+                            bFind = getAppearRate(out sRet, dRoughScore, oThisData.SsReRate, dCompData, oThisData);
                             break;
                     }
                 }
