@@ -18,6 +18,11 @@ internal abstract partial class LicenseClient
 	{
 		get
 		{
+			// The address in the program's config (appSettings LicenseServer) comes first.
+			string configured = System.Configuration.ConfigurationManager.AppSettings["LicenseServer"];
+			if (!string.IsNullOrEmpty(configured))
+				return configured;
+
 			// An unknown variant gives an empty base, which turns every request URL into a bare
 			// relative path.
 			switch (LicenseCrypto.Variant)
@@ -368,9 +373,9 @@ internal abstract partial class LicenseClient
 
 		// A wildcard license is accepted if its product is the generic wildcard pattern or '*'
 		// followed by this machine's key hash.
-		if (license.ProductId == LicenseParser.KeyParserOptions.Wildcard)
+		if (license.ProductId == LicenseParser.DefaultKey.InstallId)
 		{
-			if (string.Compare(license.Product, LicenseParser.KeyParserOptions.WildcardPattern,
+			if (string.Compare(license.Product, LicenseParser.DefaultKey.Label,
 				StringComparison.OrdinalIgnoreCase) == 0)
 				return license;
 
@@ -405,7 +410,7 @@ internal abstract partial class LicenseClient
 		if (license.Revision == token)
 			return ActivationResult.OK;
 
-		if (license.ProductId == LicenseParser.KeyParserOptions.Wildcard)
+		if (license.ProductId == LicenseParser.DefaultKey.InstallId)
 		{
 			bool negative = token < 0;
 			// Folds any token into a revision in 1..999: negatives map to 1..499 and others to
@@ -503,7 +508,7 @@ internal abstract partial class LicenseClient
 		if (license == null)
 			throw new InvalidOperationException();
 
-		return license.ProductId == LicenseParser.KeyParserOptions.Wildcard
+		return license.ProductId == LicenseParser.DefaultKey.InstallId
 			&& license.Product.StartsWith(
 				"*", StringComparison.OrdinalIgnoreCase);
 	}
@@ -587,6 +592,21 @@ internal abstract partial class LicenseClient
 	protected LicenseClient()
 	{
 	}
+
+	/// <summary>
+	/// HTTP client that sends the requests.
+	/// </summary>
+	protected abstract NamedHttpClient Http { get; }
+
+	/// <summary>
+	/// Activation record of this machine.
+	/// </summary>
+	public abstract ActivationRecord Record { get; }
+
+	/// <summary>
+	/// Client name sent in every request payload.
+	/// </summary>
+	public abstract string ClientName { get; }
 
 	/// <summary>
 	/// HTTP client which sends the client name with every request.

@@ -46,7 +46,7 @@ internal class LicenseManager {
     }
     public ActivationRecord Machine {
         get {
-            return session.Machine;
+            return session.Record;
         }
     }
     public bool LegacyEnabled {
@@ -59,7 +59,7 @@ internal class LicenseManager {
     }
     public string ActivationKey {
         get {
-            return session.ActivationKey;
+            return session.BaseUrl;
         }
     }
     public System.Threading.Tasks.Task<ActivationInfo> RequestAsync(LicenseStore store) {
@@ -100,7 +100,7 @@ internal class LicenseManager {
     public async System.Threading.Tasks.Task<System.ValueTuple<GARRITO.ActivationResult, ProductEntry>> ActivateKeyAsync(ProductEntry product, string key) {
         // The license is parsed against the product code when a product is given, otherwise
         // without one.
-        ActivationInfo info = LicenseParser.ParseLicense(key, LicenseParser.KeyParserOptions.Wildcard, LicenseParser.KeyParserOptions.WildcardPattern, product?.UpperCode);
+        ActivationInfo info = LicenseParser.ParseLicense(key, LicenseParser.DefaultKey.InstallId, LicenseParser.DefaultKey.Label, product?.UpperCode);
         if (info == null) {
             return new System.ValueTuple<GARRITO.ActivationResult, ProductEntry>(GARRITO.ActivationResult.ResponseInvalidData, null);
         }
@@ -172,7 +172,7 @@ internal class LicenseManager {
         if (product == null || string.IsNullOrEmpty(license)) {
             return null;
         }
-        ActivationInfo info = LicenseParser.ParseLicense(license, LicenseParser.KeyParserOptions.Wildcard, LicenseParser.KeyParserOptions.WildcardPattern, product.UpperCode);
+        ActivationInfo info = LicenseParser.ParseLicense(license, LicenseParser.DefaultKey.InstallId, LicenseParser.DefaultKey.Label, product.UpperCode);
         if (info == null) {
             return null;
         }
@@ -195,17 +195,17 @@ internal class LicenseManager {
         public ActivationSession(ActivationRecord machine) {
             this.machine = machine;
         }
-        protected override LicenseClient.NamedHttpClient Agent {
+        protected override LicenseClient.NamedHttpClient Http {
             get {
                 return agent;
             }
         }
-        public override ActivationRecord Machine {
+        public override ActivationRecord Record {
             get {
                 return this.machine;
             }
         }
-        public override string ProtocolTag {
+        public override string ClientName {
             get {
                 return "A2";
             }

@@ -255,9 +255,9 @@ internal static class ProductManager
         }
 
         // Wildcard device
-        if (membership.ProductId == LicenseParser.KeyParserOptions.Wildcard)
+        if (membership.ProductId == LicenseParser.DefaultKey.InstallId)
         {
-            if (string.Compare(membership.Product, LicenseParser.KeyParserOptions.WildcardPattern, StringComparison.OrdinalIgnoreCase) == 0)
+            if (string.Compare(membership.Product, LicenseParser.DefaultKey.Label, StringComparison.OrdinalIgnoreCase) == 0)
             {
                 return membership.Features.IsEnterprise;
             }

@@ -348,7 +348,7 @@ static class Program
             try
             {
                 var result = await LicenseManager.Instance.FetchRecordAsync(product, licKey);
-                if (result.Result == ActivationResult.Success)
+                if (result.Result == ActivationResult.OK)
                 {
                     Console.WriteLine(StringResources.GetString("Output_ActivateSuccess"));
                     PrintWarnings(result.Warnings);
@@ -397,7 +397,7 @@ static class Program
 
     static void PrintWarnings(ActivationWarnings warnings)
     {
-        if (warnings == ActivationWarnings.Success)
+        if (warnings == ActivationWarnings.None)
         {
             Console.WriteLine(StringResources.GetString("Text_ActivationSuccessTip"));
             return;
@@ -455,7 +455,7 @@ static class Program
                 {
                     var response = await LicenseManager.Instance.LoadAsync(licProd, licInfo);
 
-                    if (response.Result == ActivationResult.Success)
+                    if (response.Result == ActivationResult.OK)
                     {
                         Console.WriteLine(StringResources.GetString("Output_DeactivateSuccess"));
                     }
@@ -532,7 +532,7 @@ static class Program
             }
 
             var result = await LicenseManager.Instance.ValidateAsync(licProd, licInfo);
-            if (result.Result == ActivationResult.Success)
+            if (result.Result == ActivationResult.OK)
             {
                 Console.WriteLine(StringResources.GetString("Output_RefreshSuccess"));
                 if (licProd != null && !string.IsNullOrEmpty(licProd.ProductName))
@@ -582,7 +582,7 @@ static class Program
         var activationResult = importResult.Item1;
         var licProd = importResult.Item2;
 
-        if (activationResult == ActivationResult.Success)
+        if (activationResult == ActivationResult.OK)
         {
             Console.WriteLine(StringResources.GetString("Output_ImportSuccess"));
 
@@ -635,7 +635,7 @@ static class Program
         }
 
         var activationResult = await LicenseManager.Instance.ActivateAsync(activateKey, verb.Password, packageFilename);
-        if (activationResult == ActivationResult.Success)
+        if (activationResult == ActivationResult.OK)
         {
             Console.WriteLine(StringResources.GetString("Output_ActivateSuccess"));
         }
@@ -800,9 +800,9 @@ static class Program
         // An unparsable GUID leaves Guid.Empty as the product id instead of failing.
         Guid.TryParse(verb.ProductGuid, out var licRefProdInfo);
 
-        licProdInfo.Details.Code = licProdInfo.UpperCode;
-        licProdInfo.Details.Name = verb.ProductName;
-        licProdInfo.Details.Id = licRefProdInfo;
+        licProdInfo.Details.ProductCode = licProdInfo.UpperCode;
+        licProdInfo.Details.ProductTitle = verb.ProductName;
+        licProdInfo.Details.ProductGuid = licRefProdInfo;
 
         ActivationInfo trialInfo = null;
 

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using SyneNor.Model;
 
 namespace SyneNor
 {
