@@ -23,6 +23,11 @@ abstract class LicenseClient2
     {
         get
         {
+            // The address in the program's config (appSettings LicenseServer) comes first.
+            string configured = System.Configuration.ConfigurationManager.AppSettings["LicenseServer"];
+            if (!string.IsNullOrEmpty(configured))
+                return configured;
+
             switch (CryptoUtil.KeyVariant)
             {
                 case "PZ":

@@ -24,7 +24,7 @@ namespace SyneNor.UI
             var result = Result;
             // Only a successful result changes the page; on failure or null the text and tips are
             // left as they were.
-            if (result == null || result.Level != ActivationStatus.Success)
+            if (result == null || result.Level != StatusCode.None)
             {
                 return;
             }

@@ -33,7 +33,7 @@ namespace SyneNor.UI
                 var result = await DoDeactivateAsync(viewModel.License);
                 if (result != null)
                 {
-                    if (result.Level == ActivationStatus.Success)
+                    if (result.Level == StatusCode.None)
                     {
                         messagePanel.ShowMessage(StringResources.GetString("Output_RefreshSuccess"), string.Empty, false, MessageIcon.Success);
                     }

@@ -129,10 +129,10 @@ namespace SyneNor.UI
 
         private void MesLink_RequestNavigate(object sender, RoutedEventArgs e)
         {
-            // Languages other than MES_US and MES_JP navigate nowhere.
+            // Languages other than MES_EN and MES_JP navigate nowhere.
             switch (StringResources.Language)
             {
-                case SRLanguage.MES_US:
+                case SRLanguage.MES_EN:
                     NavigationCommands.GoToPage.Execute("https://developer.vendor.example/licensing", this);
                     break;
                 case SRLanguage.MES_JP:

@@ -40,7 +40,7 @@ namespace SyneNor.UI
 				if (ViewModel != null)
 				{
 					ProductCatalog.LoadProducts();
-					ViewModel.Product.Load();
+					ViewModel.Product.RefreshLicenses();
 				}
 				MainWindow.OfflineDeactivateCommand.Execute(deactivationCode, this);
 				return;
@@ -52,7 +52,7 @@ namespace SyneNor.UI
 			// shown.
 			if (message != null)
 			{
-				if (message.Level == ResultCode.Success)
+				if (message.Level == StatusCode.None)
 				{
 					// Show sucessfull message and remove Deactivate button.
 					this.messagePanel.ShowMessage(StringResources.GetString("Output_DeactivateSuccess"), string.Empty, false, MessageIcon.Success);
@@ -112,7 +112,7 @@ namespace SyneNor.UI
 					// Products are reloaded whatever the outcome so the view reflects the server's
 					// current state.
 					ProductCatalog.LoadProducts();
-					ViewModel.Product.Load();
+					ViewModel.Product.RefreshLicenses();
 				}
 			}
 			return null;

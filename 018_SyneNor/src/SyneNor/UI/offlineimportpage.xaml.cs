@@ -63,7 +63,7 @@ namespace SyneNor.UI
 			// Only the first item of the result, the status code, is used.
 			var result = await LicenseClient.Instance.ValidateAsync(null, licenseText.Text);
 			var code = result.Item1;
-			if (code == ResultCode.Success)
+			if (code == StatusCode.None)
 			{
 				ViewModel?.Refresh(null);
 				MainWindow.ShowOperationResultCommand.Execute(new ProductState(code), this);
