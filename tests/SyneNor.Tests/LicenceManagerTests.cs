@@ -62,7 +62,7 @@ namespace SyneNor.Tests
 		[Fact]
 		public void ListOnANewMachineHoldsNoLicence()
 		{
-			Assert.Equal("No product", Run("list").Trim());
+			Assert.EndsWith("\nNo product", Run("list").Trim());
 		}
 
 		[Fact]
@@ -110,7 +110,7 @@ namespace SyneNor.Tests
 		[Fact]
 		public void LogSwitchesTheRuntimeLog()
 		{
-			Assert.Equal("Log is disabled.", Run("log").Trim());
+			Assert.EndsWith("\nLog is disabled.", Run("log").Trim());
 			Assert.Equal("Log is enabled.", Run("log", "--on").Trim());
 			Assert.Contains("Log is recorded at", Run("log"));
 			Assert.Equal("Log is disabled.", Run("log", "--off").Trim());
@@ -121,16 +121,20 @@ namespace SyneNor.Tests
 		[Fact]
 		public void CheckShowsTheAutoUpdateSetting()
 		{
-			Assert.Equal("SyneNor[1.4.1](update)", Run("check").Trim());
+			Assert.EndsWith("\nSyneNor[1.4.1](update)", Run("check").Trim());
 			Assert.Equal("Automatic updates are disabled.", Run("auto-update", "--off").Trim());
 			Assert.Equal("SyneNor[1.4.1]", Run("check").Trim());
 		}
 
 		[Fact]
-		public void LaunchUiOffWindowsPrintsTheMainVerbs()
+		public void LaunchUiInstallsTheWindowAndOffWindowsPrintsTheMainVerbs()
 		{
+			// every start first installs the window the program carries, once
+			Assert.StartsWith("'synenor-ui.exe' is installed at ", Run());
+			Assert.True(File.Exists(Path.Combine(m_sHome, ".local", "share", "GARRITO", "synenor-ui.exe")));
 			string sOutput = Run();
 
+			Assert.DoesNotContain("is installed at", sOutput);
 			Assert.Contains("List all licenses.", sOutput);
 			Assert.Contains("Activate the specified serial key.", sOutput);
 			Assert.DoesNotContain("ERROR", sOutput);
