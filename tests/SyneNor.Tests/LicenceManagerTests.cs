@@ -63,6 +63,21 @@ namespace SyneNor.Tests
 		public void ListOnANewMachineHoldsNoLicence()
 		{
 			Assert.EndsWith("\nNo product", Run("list").Trim());
+			// a product the (hidden) add-product verb registers is listed, without licence
+			Run("add-product", "--code", "ABC", "--guid", "0f8fad5b-d9cb-469f-a165-70867728950e", "--name", "Designer");
+			Assert.Equal("Designer\n    No license", Run("list").Trim());
+		}
+
+		[Fact]
+		public void LicenseCompileWritesNothingWithoutALicence()
+		{
+			Run("add-product", "--code", "ABC", "--guid", "0f8fad5b-d9cb-469f-a165-70867728950e", "--name", "Designer");
+			string sFile = Path.Combine(m_sDir, "licenses.lic");
+
+			string sOutput = Run("license-compile", "-p", "ABC", "-t", "App", "-o", sFile);
+
+			Assert.Contains("error: Compilation failed because the license is missing or invalid.", sOutput);
+			Assert.Equal("", File.ReadAllText(sFile));
 		}
 
 		[Fact]
