@@ -303,6 +303,8 @@ namespace Teltavik.Slp.Setup
 		#region constructor
 		public SlpTypeHashtable() {}
 		public SlpTypeHashtable(Hashtable hashTable) : base(hashTable) {}
+		// remoting hands the table on (a user's properties, a scale's data block)
+		protected SlpTypeHashtable(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) {}
 		#endregion constructor
 		#region method
 		public void SlpSerialize(SlpArchive ar)

@@ -2324,7 +2324,7 @@ namespace Teltavik.Slp.SlpApp
 			try
 			{
 				System.Runtime.Remoting.Channels.BinaryServerFormatterSinkProvider sinkProvider = new System.Runtime.Remoting.Channels.BinaryServerFormatterSinkProvider();
-				sinkProvider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Low;
+				sinkProvider.TypeFilterLevel = System.Runtime.Serialization.Formatters.TypeFilterLevel.Full;
 
 				System.Collections.IDictionary channelData = new System.Collections.Hashtable();
 				channelData["port"] = GetPortNoFromFile();

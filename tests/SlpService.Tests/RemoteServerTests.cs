@@ -1,0 +1,95 @@
+using System;
+using System.Data;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using Teltavik.Slp.AppLogic;
+using Teltavik.Slp.Resource;
+using Teltavik.Slp.Setup;
+using Teltavik.Slp.Utils;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace SlpService.Tests
+{
+	/// <summary>
+	/// The server started as its service, a client in remote mode on it, and the scale driver
+	/// (SlpScaleDriver importtextfile) importing into it through its own remote client.
+	/// </summary>
+	public class RemoteServerTests : IClassFixture<SlpServerProcess>
+	{
+		private readonly SlpServerProcess m_server;
+
+		public RemoteServerTests(SlpServerProcess server)
+		{
+			m_server = server;
+			// the remote client logs in first: it has the server make the databases
+			Assert.NotNull(m_server.Client);
+		}
+
+		private string WriteFile(string sName, params string[] aLines)
+		{
+			string sFile = Path.Combine(m_server.m_sql.m_sWorkDirectory, sName);
+			File.WriteAllLines(sFile, aLines);
+			return sFile;
+		}
+
+		/// <summary>
+		/// Runs the scale driver from its folder, where its client setup names the test's server;
+		/// gives what it wrote to the console and its log.
+		/// </summary>
+		private Tuple<string, string> RunDriver(params string[] aArgs)
+		{
+			string sDir = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SlpScaleDriver");
+			m_server.WriteClientSetup(sDir);
+			string[] aLogs = { Path.Combine(sDir, "SlpCmdLog.txt"), Path.Combine(sDir, "Logs", "SlpCmdLog.txt") };
+			foreach (string sLog in aLogs)
+				File.Delete(sLog);
+			ProcessStartInfo info = new ProcessStartInfo("mono", "\"" + Path.Combine(sDir, "SlpScaleDriver.exe") + "\" " + string.Join(" ", aArgs.Select(s => "\"" + s + "\"")));
+			info.UseShellExecute = false;
+			info.RedirectStandardOutput = true;
+			info.WorkingDirectory = sDir;
+			using (Process driver = Process.Start(info))
+			{
+				string sOutput = driver.StandardOutput.ReadToEnd();
+				Assert.True(driver.WaitForExit(120000), "the driver did not end");
+				return Tuple.Create(sOutput, string.Concat(aLogs.Where(File.Exists).Select(File.ReadAllText)));
+			}
+		}
+
+		private string[] ReadPlus()
+		{
+			DataTable plus;
+			Assert.Equal(SlpErrCode.OK, m_server.Client.GetTable(SlpDataTableId.PLU).Get(out plus));
+			return plus.Rows.Cast<DataRow>().Select(r => r["Plu_No"] + ":" + r["UnitPrice"] + ":" + r["Tare"]).OrderBy(s => s).ToArray();
+		}
+
+		[Fact]
+		public void ScaleDriverImportsIntoTheServerAndARemoteClientReadsTheRows()
+		{
+			string sFile = WriteFile("Plu.csv", "Plu_No,UnitPrice,Tare", "1,199,5", "2,299,0");
+			Tuple<string, string> run = RunDriver("importtextfile", "-u", "-c", "-fPLU", sFile);
+			Assert.Equal("", run.Item1);
+			Assert.Equal(new[] { "1:199:5", "2:299:0" }, ReadPlus());
+		}
+
+		[Fact]
+		public void ScaleDriverLogsAMissingFileOrFieldAsItsOwnErrorAndImportsNothing()
+		{
+			string[] aBefore = ReadPlus();
+
+			Tuple<string, string> run = RunDriver("importtextfile", "-u", "-fPLU", Path.Combine(m_server.m_sql.m_sWorkDirectory, "NoSuchFile.csv"));
+			Assert.Contains(ResourceManage.GetString("FileNotFind"), run.Item2);
+
+			// a PLU file without the PLU number
+			string sFile = WriteFile("NoPluNo.csv", "UnitPrice,Tare", "499,1");
+			run = RunDriver("importtextfile", "-u", "-c", "-fPLU", sFile);
+			Assert.Equal(SlpUtils.GetErrorMessage(SlpErrCode.TextFormatError), run.Item1);
+			Assert.Contains(ResourceManage.GetString("MsgNoRecNoInImport"), run.Item2);
+			Assert.Contains("|E " + ResourceManage.GetString("TextFormatError"), run.Item2);
+
+			Assert.Equal(aBefore, ReadPlus());
+		}
+	}
+}
