@@ -842,7 +842,8 @@ namespace Teltavik.Slp.AppLogic
 
                 IDictionary properties = new Hashtable();
                 properties["port"] = 0;
-                properties["rejectRemoteRequests"] = false;
+                // the server's calls back: under Mono, as the server's channel, from this machine only
+                properties["rejectRemoteRequests"] = Type.GetType("Mono.Runtime") != null;
                 properties["name"] = "SlpTcp";
 
                 TcpChannel channel = new TcpChannel(properties, null, BinarySinkProvider);
