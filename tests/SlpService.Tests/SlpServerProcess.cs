@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Runtime.InteropServices;
 using System.Threading;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.Setup;
@@ -128,15 +129,26 @@ namespace SlpService.Tests
 				throw new InvalidOperationException("the client got " + nErrCode);
 		}
 
-		public void Dispose()
+		private const int SIGTERM = 15;
+
+		[DllImport("libc", SetLastError = true)]
+		private static extern int kill(int pid, int sig);
+
+		/// <summary>
+		/// Stops the service as a service manager does (mono-service ends it on SIGTERM); true once
+		/// the process has ended.
+		/// </summary>
+		public bool Stop()
 		{
 			if (!m_process.HasExited)
-			{
-				using (Process kill = Process.Start("kill", "-TERM " + m_process.Id))
-					kill.WaitForExit();
-				if (!m_process.WaitForExit(30000))
-					m_process.Kill();
-			}
+				kill(m_process.Id, SIGTERM);
+			return m_process.WaitForExit(30000);
+		}
+
+		public void Dispose()
+		{
+			if (!Stop())
+				m_process.Kill();
 			m_process.Dispose();
 			m_sql.Dispose();
 		}
