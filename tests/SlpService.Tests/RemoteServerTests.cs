@@ -3,6 +3,7 @@ using System.Data;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Runtime.Remoting;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.Resource;
 using Teltavik.Slp.Setup;
@@ -71,6 +72,8 @@ namespace SlpService.Tests
 			string sFile = WriteFile("Plu.csv", "Plu_No,UnitPrice,Tare", "1,199,5", "2,299,0");
 			Tuple<string, string> run = RunDriver("importtextfile", "-u", "-c", "-fPLU", sFile);
 			Assert.Equal("", run.Item1);
+			// read through the server: the client's database server is the remote one
+			Assert.True(RemotingServices.IsTransparentProxy(m_server.Client.m_DbServer));
 			Assert.Equal(new[] { "1:199:5", "2:299:0" }, ReadPlus());
 		}
 
