@@ -842,8 +842,7 @@ namespace Teltavik.Slp.AppLogic
 
                 IDictionary properties = new Hashtable();
                 properties["port"] = 0;
-                // the server's calls back: under Mono, as the server's channel, from this machine only
-                properties["rejectRemoteRequests"] = Type.GetType("Mono.Runtime") != null;
+                properties["rejectRemoteRequests"] = false;
                 properties["name"] = "SlpTcp";
 
                 TcpChannel channel = new TcpChannel(properties, null, BinarySinkProvider);

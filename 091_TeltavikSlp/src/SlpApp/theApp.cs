@@ -2329,9 +2329,6 @@ namespace Teltavik.Slp.SlpApp
 				System.Collections.IDictionary channelData = new System.Collections.Hashtable();
 				channelData["port"] = GetPortNoFromFile();
 				channelData["name"] = "SlpTcp";
-				// Under Mono (this tree's run platform) the channel listens on this machine's
-				// loopback address only; on Windows on every address, for the clients of the network.
-				channelData["rejectRemoteRequests"] = Type.GetType("Mono.Runtime") != null;
 
                 m_EventLog.LogMessage(string.Format("Runtime version: {0} {1}", sSoftName, sVersion));
 				m_EventLog.LogMessage(string.Format("Register Remoting setting. [Port]={0}, [Name]={1}", 
