@@ -224,7 +224,12 @@ namespace SlpMain.Tests
 		/// <summary>Clicks the button of a screen that shows the given text.</summary>
 		public void Click(Control form, string sText)
 		{
-			Run(() => Controls(form).OfType<Button>().First(b => b.Text == sText).PerformClick());
+			Run(() =>
+			{
+				Button button = Controls(form).OfType<Button>().FirstOrDefault(b => b.Text == sText);
+				Assert.True(button != null, sText + " not on " + form.GetType().Name + ": " + string.Join(",", Controls(form).OfType<Button>().Select(b => b.Text)));
+				button.PerformClick();
+			});
 		}
 
 		public static IEnumerable<Control> Controls(Control parent)

@@ -1,5 +1,5 @@
 // Written for the build: the screen of the price zone changes that SlpMain's menu opens. Its own screen is
-// not in this tree: this one holds the members MainForm sets.
+// not in this tree: this one is the single price change screen: the zone prices (PriceZone table) are not edited here.
 using System.Windows.Forms;
 using System.Collections;
 using Teltavik.Slp.AppLogic;
@@ -11,13 +11,7 @@ namespace Teltavik.Slp.SlpClientTools
 	/// <summary>
 	/// Screen of the price zone changes.
 	/// </summary>
-	public class PriceChangeZone : FormEx
+	public class PriceChangeZone : PriceChangeSingle
 	{
-		public SlpClient m_SlpClient;
-		public ArrayList m_aPluSummary;
-		public int m_nCurrentIdx;
-		public SlpDbTable m_tablePlus;
-		public SlpDbTable m_tablePriceZone;
-		public bool m_bSetFocusePrice;
 	}
 }
