@@ -2435,17 +2435,17 @@ namespace Teltavik.Slp.AppLogic
             {
                 ArrayList theCommands = new ArrayList();
                 SlpScaleCmd slpCmd;
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 1, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveProd, 1, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 1, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDeleteProd, 1, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 3, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveProd, 3, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 3, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDeleteProd, 3, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 2, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveProd, 2, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 2, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDeleteProd, 2, 0, 0);
                 theCommands.Add(slpCmd);
 
                 AddReceiveProdCommands(theCommands);
@@ -2467,17 +2467,17 @@ namespace Teltavik.Slp.AppLogic
             {
                 ArrayList theCommands = new ArrayList();
                 SlpScaleCmd slpCmd;
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 1, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveProd, 1, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 3, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveProd, 3, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 2, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveProd, 2, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 1, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDeleteProd, 1, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 3, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDeleteProd, 3, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 2, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDeleteProd, 2, 0, 0);
                 theCommands.Add(slpCmd);
 
                 AddReceiveProdCommands(theCommands);
@@ -2530,8 +2530,8 @@ namespace Teltavik.Slp.AppLogic
 
         void AddReceiveProdPair(ArrayList theCommands, int nTable)
         {
-            theCommands.Add(new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, nTable, 0, 0));
-            theCommands.Add(new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, nTable, 0, 0));
+            theCommands.Add(new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveProd, nTable, 0, 0));
+            theCommands.Add(new SlpScaleCmd(SlpScaleOp.slpScaleOpDeleteProd, nTable, 0, 0));
         }
      
         public SlpErrCode ReceiveTransactionFromScale(out int nReqId)
@@ -2555,7 +2555,7 @@ namespace Teltavik.Slp.AppLogic
                 {
                     if (!SlpUtils.GetSetting(SlpSettingId.SlpBulkTrsMeatcutAutoReceive) || SlpUtils.IsTaiwanAlrezaMeatCutTest)
                     {
-                        slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceive, 6, 0, 0);
+                        slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpReceiveProd, 6, 0, 0);
                         theCommands.Add(slpCmd);
                     }
                     else
@@ -2633,16 +2633,16 @@ namespace Teltavik.Slp.AppLogic
             {
                 ArrayList theCommands = new ArrayList();
                 SlpScaleCmd slpCmd;
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 1, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDeleteProd, 1, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 3, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDeleteProd, 3, 0, 0);
                 theCommands.Add(slpCmd);
-                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 2, 0, 0);
+                slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDeleteProd, 2, 0, 0);
                 theCommands.Add(slpCmd);
                 if (m_Setup.m_GeneralSettings.m_aReportPermissions.GetSetting((int)SlpReportId.DeptGroupProduct) &&
                     m_Setup.m_aReportPermissions.GetSetting((int)SlpReportId.DeptGroupProduct))
                 {
-                    slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDelete, 5, 0, 0);
+                    slpCmd = new SlpScaleCmd(SlpScaleOp.slpScaleOpDeleteProd, 5, 0, 0);
                     theCommands.Add(slpCmd);
                 }
                 nErrCode = RequestScaleOp(null, theCommands, out nReqId);
