@@ -11,9 +11,11 @@
 //              N-1000, 2000-2999 asks for table N-2000 from a key (mode 1: after it, 0 the start), 3000
 //              and up are commands whose data is kept as table N (the clock set by 3012)
 //
-// Each table is a file <data folder>/<table>.txt, one record a line, read at the start and
-// written after each change, so a test can give the scale its totals and read what it was sent;
-// messages.log there lists each message number and data length received.
+// A record sent replaces the one of the same key; records of key 0 are kept side by side (not all
+// tables put their record number first). Each table is a file <data folder>/<table>.txt, one
+// record a line, read at the start and written after each change, so a test can give the scale
+// its totals and read what it was sent; messages.log there lists each message number and data
+// length received.
 //
 //   mono ScaleStandIn.exe <port> <data folder> [uni7]
 using System;
@@ -114,21 +116,16 @@ namespace ScaleStandIn
 			if (blocks.Count > 0)
 			{
 				int nTable = nMsgNo < 1000 ? nMsgNo : nMsgNo < 2000 ? nMsgNo - 1000 : nMsgNo;
-				SortedDictionary<int, string> table = Load(nTable);
+				List<KeyValuePair<int, string>> table = Load(nTable);
 				foreach (byte[] block in blocks)
 				{
 					string sRecord = Text(block);
-					if (nMsgNo >= 3000)
-					{
+					if (nMsgNo >= 3000 || nMsgNo < 1000 && Key(sRecord) == 0)
 						table.Clear();
-						table[0] = sRecord;
-					}
-					else if (nMsgNo < 1000 && Key(sRecord) == 0)
-						table.Clear();
-					else if (nMsgNo < 1000)
-						table.Remove(Key(sRecord));
+					if (nMsgNo < 1000)
+						table.RemoveAll(r => r.Key == Key(sRecord));
 					else
-						table[Key(sRecord)] = sRecord;
+						Store(table, sRecord);
 				}
 				Save(nTable, table);
 			}
@@ -192,19 +189,29 @@ namespace ScaleStandIn
 			return int.TryParse(nComma < 0 ? sRecord : sRecord.Substring(0, nComma), out nKey) ? nKey : 0;
 		}
 
-		private static SortedDictionary<int, string> Load(int nTable)
+		/// <summary>A table's records in key order; records of one key other than 0 are one record.</summary>
+		private static List<KeyValuePair<int, string>> Load(int nTable)
 		{
-			SortedDictionary<int, string> table = new SortedDictionary<int, string>();
+			List<KeyValuePair<int, string>> table = new List<KeyValuePair<int, string>>();
 			string sFile = Path.Combine(s_sDataDir, nTable + ".txt");
 			if (File.Exists(sFile))
 				foreach (string sLine in File.ReadAllLines(sFile, Encoding.UTF8))
-					table[Key(sLine)] = sLine;
+					Store(table, sLine);
 			return table;
 		}
 
-		private static void Save(int nTable, SortedDictionary<int, string> table)
+		private static void Store(List<KeyValuePair<int, string>> table, string sRecord)
 		{
-			File.WriteAllLines(Path.Combine(s_sDataDir, nTable + ".txt"), table.Values, new UTF8Encoding(false));
+			int nKey = Key(sRecord);
+			if (nKey != 0)
+				table.RemoveAll(r => r.Key == nKey);
+			int nAt = table.FindIndex(r => r.Key > nKey);
+			table.Insert(nAt < 0 ? table.Count : nAt, new KeyValuePair<int, string>(nKey, sRecord));
+		}
+
+		private static void Save(int nTable, List<KeyValuePair<int, string>> table)
+		{
+			File.WriteAllLines(Path.Combine(s_sDataDir, nTable + ".txt"), table.Select(r => r.Value), new UTF8Encoding(false));
 		}
 
 		private static bool ReadAll(Stream stream, byte[] buffer, int nLen)

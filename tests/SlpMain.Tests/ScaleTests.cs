@@ -12,6 +12,9 @@ using Teltavik.Slp.SlpAdvanceTools;
 using Teltavik.Slp.ScaleDb;
 using Teltavik.Slp.Setup;
 using Teltavik.Slp.SlpApp;
+using Teltavik.Slp.SlpClientTools;
+using Teltavik.Slp.Resource;
+using Teltavik.Slp.Utils;
 using Xunit;
 
 namespace SlpMain.Tests
@@ -161,6 +164,61 @@ namespace SlpMain.Tests
 				Assert.Equal(new object[] { 1, 3, 1500, 897 }, new[] { row["ScaleId"], row["Quantity"], row["Weight"], row["Price"] });
 				Assert.Empty(scale.Table(32));
 			}
+		}
+
+		/// <summary>The rows of the network status list: name, id, status, enabled, connected.</summary>
+		private static string[][] StatusRows(MainWindow main, Form screen)
+		{
+			return main.Run(() => MainWindow.Controls(screen).OfType<ListView>().Where(l => l.Visible)
+				.SelectMany(l => l.Items.Cast<ListViewItem>())
+				.Select(i => i.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(s => s.Text).ToArray()).ToArray());
+		}
+
+		[Fact]
+		public void NetworkStatusShowsTheScaleOnline()
+		{
+			Form screen = Assert.IsType<ScaleCommsMonitor>(main.Open("Scale Network Status"));
+			string[] row = null;
+			for (int i = 0; i < 100 && (row == null || row[4] != SlpUtils.GetYesNoString(true)); i++)
+			{
+				Thread.Sleep(100);
+				row = StatusRows(main, screen).SingleOrDefault();
+			}
+			Assert.Equal(new[] { "Scale1", "1", SlpUtils.GetYesNoString(true), SlpUtils.GetYesNoString(true) },
+				new[] { row[0], row[1], row[3], row[4] });
+		}
+
+		[Fact]
+		public void SendAndReceiveSendsThePlusToTheScale()
+		{
+			main.Run(() =>
+			{
+				SlpDbTable plus = main.Client.GetTable(SlpDataTableId.PLU);
+				DataTable dt;
+				Assert.Equal(SlpErrCode.OK, plus.Get(out dt));
+				foreach (int nPluNo in new[] { 11, 12 })
+				{
+					DataRow row = dt.NewRow();
+					plus.SetDefaults(row, nPluNo);
+					dt.Rows.Add(row);
+				}
+				Assert.Equal(SlpErrCode.OK, plus.Update(dt));
+			});
+			Form screen = Assert.IsType<ScaleCommsMonitor>(main.Open("Send & Receive"));
+			// the progress dialog follows the request by itself
+			main.m_dialog = dlg => dlg is ScaleCommsProgress;
+			main.Run(() =>
+			{
+				ComboBox data = MainWindow.Controls(screen).OfType<ComboBox>().Single();
+				data.SelectedItem = main.Client.GetTable(SlpDataTableId.PLU).m_sName;
+			});
+			main.Click(screen, ResourceManage.GetString("Send"));
+			main.m_dialog = null;
+			// the PLU records as the scale keeps them, each with its PLU number among its fields
+			string[] aRecords = scale.Table(1);
+			Assert.Equal(2, aRecords.Length);
+			Assert.Contains("11", aRecords[0].Split(','));
+			Assert.Contains("12", aRecords[1].Split(','));
 		}
 	}
 }
