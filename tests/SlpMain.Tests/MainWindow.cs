@@ -57,7 +57,6 @@ namespace SlpMain.Tests
 				File.Copy(Path.Combine(sBase, sFile), Path.Combine(Application.StartupPath, sFile), true);
 			// the server setup in the working folder, its database on the stand-in
 			theApp.m_sWorkDirectory = m_server.m_sWorkDirectory;
-			theApp.m_EventLog = new SlpEventLog();
 			SlpSetup setup = new SlpSetup();
 			Assert.True(setup.Load(Path.Combine(sBase, "Setup.ser")), "load");
 			setup.m_dbSettings.GetSingleFileDbDef().m_sDataSource = m_server.m_sDataSource;
@@ -66,24 +65,39 @@ namespace SlpMain.Tests
 			File.Move(sSetup + ".new", sSetup);
 
 			ManualResetEvent shown = new ManualResetEvent(false);
+			Exception error = null;
 			m_thread = new Thread(() =>
 			{
-				m_form = new MainForm();
-				MethodInfo load = typeof(MainForm).GetMethod("MainForm_Load", BindingFlags.NonPublic | BindingFlags.Instance);
-				m_form.Load -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), m_form, load);
-				m_form.Shown += (s, e) => shown.Set();
-				using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+				try
 				{
-					timer.Tick += (s, e) => AnswerDialogs();
-					timer.Start();
-					Application.Run(m_form);
+					Show(shown);
+				}
+				catch (Exception e)
+				{
+					error = e;
+					shown.Set();
 				}
 			});
 			m_thread.SetApartmentState(ApartmentState.STA);
 			m_thread.IsBackground = true;
 			m_thread.Start();
 			Assert.True(shown.WaitOne(TimeSpan.FromSeconds(60)), "shown");
+			Assert.Null(error);
 			Run(StartBehindTheCheck);
+		}
+
+		private void Show(ManualResetEvent shown)
+		{
+			m_form = new MainForm();
+			MethodInfo load = typeof(MainForm).GetMethod("MainForm_Load", BindingFlags.NonPublic | BindingFlags.Instance);
+			m_form.Load -= (EventHandler)Delegate.CreateDelegate(typeof(EventHandler), m_form, load);
+			m_form.Shown += (s, e) => shown.Set();
+			using (System.Windows.Forms.Timer timer = new System.Windows.Forms.Timer { Interval = 100 })
+			{
+				timer.Tick += (s, e) => AnswerDialogs();
+				timer.Start();
+				Application.Run(m_form);
+				}
 		}
 
 		/// <summary>MainForm_Load's steps after the licence check, in its order.</summary>
@@ -107,7 +121,8 @@ namespace SlpMain.Tests
 				dlg.DialogResult = DialogResult.OK;
 				return true;
 			};
-			Assert.Equal(SlpErrCode.OK, Teltavik.Slp.SlpClientTools.ClientUtils.WinFormLogin(client, Teltavik.Slp.SlpClientTools.SlpLoginType.LOGIN_SLP, 1));
+			SlpErrCode nLogin = Teltavik.Slp.SlpClientTools.ClientUtils.WinFormLogin(client, Teltavik.Slp.SlpClientTools.SlpLoginType.LOGIN_SLP, 1);
+			Assert.True(nLogin == SlpErrCode.OK, nLogin + " " + client.m_sLastError);
 			m_dialog = null;
 			Call("RefreshMessageEnabledCount");
 			Call("ImportXml");
@@ -178,6 +193,33 @@ namespace SlpMain.Tests
 			}
 		}
 
+		/// <summary>The screen open now (a sub-screen while one is open).</summary>
+		public Form Active()
+		{
+			return Run(() => Field<Form>("m_ActiveForm"));
+		}
+
+		/// <summary>The value cell of a field in a record sub-screen.</summary>
+		private static DataGridViewCell Cell(Form form, string sField)
+		{
+			DataGridView grid = Controls(form).OfType<DataGridView>().FirstOrDefault();
+			Assert.True(grid != null, "no grid in " + form.GetType().Name + " " + form.IsDisposed + " " + string.Join(",", Controls(form).Select(c => c.GetType().Name)));
+			DataGridViewRow row = grid.Rows.Cast<DataGridViewRow>().FirstOrDefault(r => (string)r.Cells[0].Value == sField);
+			Assert.True(row != null, sField + " not in " + form.GetType().Name + " rows " + grid.Rows.Count + " " + string.Join(",", grid.Rows.Cast<DataGridViewRow>().Take(5).Select(r => r.Cells[0].Value)));
+			return row.Cells[1];
+		}
+
+		public string Value(Form form, string sField)
+		{
+			return Run(() => (string)Cell(form, sField).Value);
+		}
+
+		/// <summary>Types a value into a field of a record sub-screen.</summary>
+		public void Edit(Form form, string sField, string sValue)
+		{
+			Run(() => { Cell(form, sField).Value = sValue; });
+		}
+
 		/// <summary>Clicks the button of a screen that shows the given text.</summary>
 		public void Click(Control form, string sText)
 		{
@@ -230,7 +272,8 @@ namespace SlpMain.Tests
 		{
 			try
 			{
-				Run(() => { m_form.Close(); theApp.Stop(); });
+				// the process's server as the other tests find it: stopped, no setup
+				Run(() => { m_form.Close(); theApp.Stop(); theApp.theSetup = null; });
 			}
 			finally
 			{

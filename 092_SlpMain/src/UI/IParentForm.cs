@@ -1,5 +1,7 @@
 // Written for the build: the interface the main window of the SLP client implements (MainForm).
-// No caller reads it through the interface, so it holds no members.
+// The screens reach their host through it to open and close their sub-screens.
+using System.Windows.Forms;
+
 namespace Teltavik.Slp.UI
 {
 	/// <summary>
@@ -7,5 +9,7 @@ namespace Teltavik.Slp.UI
 	/// </summary>
 	public interface IParentForm
 	{
+		void ShowNextForm(Form frm);
+		void ReturnForm();
 	}
 }
