@@ -57,6 +57,7 @@ namespace SlpMain.Tests
 				File.Copy(Path.Combine(sBase, sFile), Path.Combine(Application.StartupPath, sFile), true);
 			// the server setup in the working folder, its database on the stand-in
 			theApp.m_sWorkDirectory = m_server.m_sWorkDirectory;
+			theApp.m_EventLog = new SlpEventLog(Path.Combine(m_server.m_sWorkDirectory, "SlpMain.log"), 1);
 			SlpSetup setup = new SlpSetup();
 			Assert.True(setup.Load(Path.Combine(sBase, "Setup.ser")), "load");
 			setup.m_dbSettings.GetSingleFileDbDef().m_sDataSource = m_server.m_sDataSource;

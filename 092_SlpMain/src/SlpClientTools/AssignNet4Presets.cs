@@ -1,5 +1,5 @@
 // Written for the build: the screen of the NET4 preset keys that SlpMain's menu opens. Its own screen is
-// not in this tree: this one holds the members MainForm sets and shows the records it is handed.
+// not in this tree: this one lists the records MainForm hands it, with the common table screen's Add, Modify and Delete.
 using System.Windows.Forms;
 using System.Data;
 using Teltavik.Slp.AppLogic;
@@ -12,9 +12,8 @@ namespace Teltavik.Slp.SlpClientTools
 	/// <summary>
 	/// Screen of the NET4 preset keys.
 	/// </summary>
-	public class AssignNet4Presets : FormEx
+	public class AssignNet4Presets : TableEditForm
 	{
-		public SlpClient m_SlpClient;
 		public SlpDbTable m_tablePreset;
 		public DataTable m_dataTablePreset;
 		public SlpDbTable m_tableKeyboardKeys;
@@ -24,8 +23,9 @@ namespace Teltavik.Slp.SlpClientTools
 
 		protected override void OnLoad(System.EventArgs e)
 		{
+			m_table = m_tablePreset;
+			m_dataTable = m_dataTablePreset;
 			base.OnLoad(e);
-			Controls.Add(new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, DataSource = m_dataTablePreset });
 		}
 	}
 }

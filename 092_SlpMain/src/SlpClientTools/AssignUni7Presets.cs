@@ -1,5 +1,5 @@
 // Written for the build: the screen of the UNI-7 preset keys that SlpMain's menu opens. Its own screen is
-// not in this tree: this one holds the members MainForm sets and shows the records it is handed.
+// not in this tree: this one lists the records MainForm hands it, with the common table screen's Add, Modify and Delete.
 using System.Windows.Forms;
 using System.Data;
 using Teltavik.Slp.AppLogic;
@@ -12,21 +12,12 @@ namespace Teltavik.Slp.SlpClientTools
 	/// <summary>
 	/// Screen of the UNI-7 preset keys.
 	/// </summary>
-	public class AssignUni7Presets : FormEx
+	public class AssignUni7Presets : TableEditForm
 	{
-		public SlpClient m_SlpClient;
-		public SlpDbTable m_table;
-		public DataTable m_dataTable;
 		public SlpDbTable m_tableKeyboardKeys;
 		public SlpDbTable m_tableSelf;
 		public SlpDbTable m_tableUni7SelfKeys;
 		public DataTable m_dataTableSelf;
 		public SlpPresetKeySetup m_PresetKeySettings;
-
-		protected override void OnLoad(System.EventArgs e)
-		{
-			base.OnLoad(e);
-			Controls.Add(new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, DataSource = m_dataTable });
-		}
 	}
 }

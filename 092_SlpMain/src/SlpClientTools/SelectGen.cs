@@ -1,5 +1,5 @@
 // Written for the build: the screen of the gen table that SlpMain's menu opens. Its own screen is
-// not in this tree: this one holds the members MainForm sets and shows the records it is handed.
+// not in this tree: this one lists the records MainForm hands it, with the common table screen's Add, Modify and Delete.
 using System.Windows.Forms;
 using System.Data;
 using Teltavik.Slp.AppLogic;
@@ -11,16 +11,7 @@ namespace Teltavik.Slp.SlpClientTools
 	/// <summary>
 	/// Screen of the gen table.
 	/// </summary>
-	public class SelectGen : FormEx
+	public class SelectGen : TableEditForm
 	{
-		public SlpClient m_SlpClient;
-		public SlpDbTable m_table;
-		public DataTable m_dataTable;
-
-		protected override void OnLoad(System.EventArgs e)
-		{
-			base.OnLoad(e);
-			Controls.Add(new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, DataSource = m_dataTable });
-		}
 	}
 }

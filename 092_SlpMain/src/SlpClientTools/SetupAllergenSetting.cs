@@ -1,5 +1,5 @@
 // Written for the build: the screen of the allergen settings that SlpMain's menu opens. Its own screen is
-// not in this tree: this one holds the members MainForm sets and shows the records it is handed.
+// not in this tree: this one lists the records MainForm hands it, with the common table screen's Add, Modify and Delete.
 using System.Windows.Forms;
 using System.Data;
 using Teltavik.Slp.AppLogic;
@@ -11,9 +11,8 @@ namespace Teltavik.Slp.SlpClientTools
 	/// <summary>
 	/// Screen of the allergen settings.
 	/// </summary>
-	public class SetupAllergenSetting : FormEx
+	public class SetupAllergenSetting : TableEditForm
 	{
-		public SlpClient m_SlpClient;
 		public SlpDbTable m_tableAllergen;
 		public DataTable m_dataTableAllergen;
 		public SlpDbTable m_tableAllergenItems;
@@ -21,8 +20,9 @@ namespace Teltavik.Slp.SlpClientTools
 
 		protected override void OnLoad(System.EventArgs e)
 		{
+			m_table = m_tableAllergen;
+			m_dataTable = m_dataTableAllergen;
 			base.OnLoad(e);
-			Controls.Add(new DataGridView { Dock = DockStyle.Fill, ReadOnly = true, DataSource = m_dataTableAllergen });
 		}
 	}
 }
