@@ -20,28 +20,26 @@ using Xunit;
 namespace SlpMain.Tests
 {
 	/// <summary>
-	/// The Operations menu's scale screens against the scale stand-in (stubs/ScaleStandIn): one
-	/// AC4000 scale on 127.0.0.1 at the stand-in's port, set up as the setup utility does (scale
-	/// settings, then applied to the scales).
+	/// The Operations menu's scale screens against the scale stand-in (stubs/ScaleStandIn): an
+	/// AC4000 and a UNI-7 on 127.0.0.1, each at its stand-in's port.
 	/// </summary>
 	public class ScaleTests : IClassFixture<ScaleTests.Setup>
 	{
 		/// <summary>
-		/// The scale stand-in, holding hourly totals (hour, quantity, weight, price), and the main
-		/// window with the scale set up.
+		/// The scale stand-in and the main window with the scale set up.
 		/// </summary>
 		public sealed class Setup : IDisposable
 		{
 			internal readonly Scale m_scale = new Scale();
+			internal readonly Scale m_uni7 = new Scale("uni7");
 			internal readonly MainWindow m_main;
 
 			public Setup()
 			{
-				File.WriteAllLines(Path.Combine(m_scale.m_sDataDir, "32.txt"), new[] { "0,3,1500,897," });
 				try
 				{
 					m_main = new MainWindow();
-					SetUpScale(m_main, m_scale);
+					SetUpScale(m_main, m_scale, m_uni7);
 				}
 				catch
 				{
@@ -55,14 +53,17 @@ namespace SlpMain.Tests
 				if (m_main != null)
 					m_main.Dispose();
 				m_scale.Dispose();
+				m_uni7.Dispose();
 			}
 		}
 
+		private readonly Setup setup;
 		private readonly Scale scale;
 		private readonly MainWindow main;
 
 		public ScaleTests(Setup setup)
 		{
+			this.setup = setup;
 			scale = setup.m_scale;
 			main = setup.m_main;
 		}
@@ -74,7 +75,11 @@ namespace SlpMain.Tests
 			public readonly string m_sDataDir = Path.Combine(Path.GetTempPath(), "ScaleStandIn" + Guid.NewGuid().ToString("N"));
 			private readonly Process m_process;
 
-			public Scale()
+			public Scale() : this("")
+			{
+			}
+
+			public Scale(string sModelArg)
 			{
 				TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
 				probe.Start();
@@ -82,7 +87,7 @@ namespace SlpMain.Tests
 				probe.Stop();
 				Directory.CreateDirectory(m_sDataDir);
 				string sExe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ScaleStandIn", "ScaleStandIn.exe");
-				ProcessStartInfo info = new ProcessStartInfo("mono", string.Format("\"{0}\" {1} \"{2}\"", sExe, m_nPort, m_sDataDir));
+				ProcessStartInfo info = new ProcessStartInfo("mono", string.Format("\"{0}\" {1} \"{2}\" {3}", sExe, m_nPort, m_sDataDir, sModelArg));
 				info.UseShellExecute = false;
 				info.RedirectStandardOutput = true;
 				m_process = Process.Start(info);
@@ -108,8 +113,8 @@ namespace SlpMain.Tests
 			}
 		}
 
-		/// <summary>The scale of the setup: an AC4000 at the stand-in, enabled, as the setup utility saves it.</summary>
-		private static void SetUpScale(MainWindow main, Scale scale)
+		/// <summary>The scales of the setup, as the setup utility saves and applies them: an AC4000 and a UNI-7, each at its stand-in.</summary>
+		private static void SetUpScale(MainWindow main, Scale scale, Scale uni7)
 		{
 			main.Run(() =>
 			{
@@ -122,6 +127,13 @@ namespace SlpMain.Tests
 				def.m_nPortNo = scale.m_nPort;
 				def.m_bIsEnabled = true;
 				settings.m_aScaleDefs.Add(def);
+				Slp4000ScaleDef defUni7 = new Slp4000ScaleDef(SlpScaleModel.UNI7);
+				defUni7.m_nId = 2;
+				defUni7.m_sName = "Scale2";
+				defUni7.m_sHostName = "127.0.0.1";
+				defUni7.m_nPortNo = uni7.m_nPort;
+				defUni7.m_bIsEnabled = true;
+				settings.m_aScaleDefs.Add(defUni7);
 				theApp.theSetup.UpdateSupportedFunctions();
 				Assert.Equal(SlpErrCode.OK, main.Client.ApplySetupToScales());
 			});
@@ -140,30 +152,29 @@ namespace SlpMain.Tests
 		[Fact]
 		public void DateAndTimeReachTheScale()
 		{
-			{
-				string sBefore = DateTime.Now.ToString("yyyyMMddHHmm");
-				RunToEnd(main, "Update Date and Time on Scale");
-				string sClock = Assert.Single(scale.Table(3012));
-				Assert.True(string.CompareOrdinal(sClock, sBefore) >= 0 && string.CompareOrdinal(sClock, DateTime.Now.ToString("yyyyMMddHHmm")) <= 0, sClock);
-			}
+			string sBefore = DateTime.Now.ToString("yyyyMMddHHmm");
+			RunToEnd(main, "Update Date and Time on Scale");
+			// the AC4000's clock command: year, month, day, hour, minute
+			string sClock = Assert.Single(scale.Table(3012));
+			Assert.True(string.CompareOrdinal(sClock, sBefore) >= 0 && string.CompareOrdinal(sClock, DateTime.Now.ToString("yyyyMMddHHmm")) <= 0, sClock);
 		}
 
 		[Fact]
 		public void TotalsComeIntoTheDatabaseAndLeaveTheScale()
 		{
+			// hourly totals the AC4000 holds: hour, quantity, weight, price
+			File.WriteAllLines(Path.Combine(scale.m_sDataDir, "32.txt"), new[] { "0,3,1500,897," });
+			RunToEnd(main, "Receive and Delete Totals From Scales");
+			DataTable hourly = main.Run(() =>
 			{
-				RunToEnd(main, "Receive and Delete Totals From Scales");
-				DataTable hourly = main.Run(() =>
-				{
-					SlpDbTable table;
-					DataTable dt;
-					Assert.Equal(SlpErrCode.OK, main.Client.GetProdDataTable(SlpProdTableId.HourlyProd, out table, out dt));
-					return dt;
-				});
-				DataRow row = Assert.Single(hourly.Rows.Cast<DataRow>());
-				Assert.Equal(new object[] { 1, 3, 1500, 897 }, new[] { row["ScaleId"], row["Quantity"], row["Weight"], row["Price"] });
-				Assert.Empty(scale.Table(32));
-			}
+				SlpDbTable table;
+				DataTable dt;
+				Assert.Equal(SlpErrCode.OK, main.Client.GetProdDataTable(SlpProdTableId.HourlyProd, out table, out dt));
+				return dt;
+			});
+			DataRow row = Assert.Single(hourly.Rows.Cast<DataRow>());
+			Assert.Equal(new object[] { 1, 3, 1500, 897 }, new[] { row["ScaleId"], row["Quantity"], row["Weight"], row["Price"] });
+			Assert.Empty(scale.Table(32));
 		}
 
 		/// <summary>The rows of the network status list: name, id, status, enabled, connected.</summary>
@@ -175,17 +186,18 @@ namespace SlpMain.Tests
 		}
 
 		[Fact]
-		public void NetworkStatusShowsTheScaleOnline()
+		public void NetworkStatusShowsTheScalesOnline()
 		{
 			Form screen = Assert.IsType<ScaleCommsMonitor>(main.Open("Scale Network Status"));
-			string[] row = null;
-			for (int i = 0; i < 100 && (row == null || row[4] != SlpUtils.GetYesNoString(true)); i++)
+			string sYes = SlpUtils.GetYesNoString(true);
+			string[][] rows = null;
+			for (int i = 0; i < 100 && (rows == null || rows.Length < 2 || rows.Any(r => r[4] != sYes)); i++)
 			{
 				Thread.Sleep(100);
-				row = StatusRows(main, screen).SingleOrDefault();
+				rows = StatusRows(main, screen);
 			}
-			Assert.Equal(new[] { "Scale1", "1", SlpUtils.GetYesNoString(true), SlpUtils.GetYesNoString(true) },
-				new[] { row[0], row[1], row[3], row[4] });
+			Assert.Equal(new[] { "Scale1 1 " + sYes + " " + sYes, "Scale2 2 " + sYes + " " + sYes },
+				rows.Select(r => string.Join(" ", r[0], r[1], r[3], r[4])).OrderBy(r => r));
 		}
 
 		[Fact]
@@ -214,11 +226,32 @@ namespace SlpMain.Tests
 			});
 			main.Click(screen, ResourceManage.GetString("Send"));
 			main.m_dialog = null;
-			// the PLU records as the scale keeps them, each with its PLU number among its fields
+			// the PLU records as the AC4000 keeps them, each with its PLU number among its fields
 			string[] aRecords = scale.Table(1);
 			Assert.Equal(2, aRecords.Length);
 			Assert.Contains("11", aRecords[0].Split(','));
 			Assert.Contains("12", aRecords[1].Split(','));
+		}
+
+		[Fact]
+		public void TransactionDataIsAskedOfTheUni7()
+		{
+			RunToEnd(main, "Receive Transaction Data");
+			// the transaction log request (2089), on the UNI-7's 10-byte sub-header
+			Assert.Contains("2089 12", File.ReadAllLines(Path.Combine(setup.m_uni7.m_sDataDir, "messages.log")));
+		}
+
+		[Fact]
+		public void CancelledDeleteLeavesTheTotalsOnTheScale()
+		{
+			File.WriteAllLines(Path.Combine(scale.m_sDataDir, "32.txt"), new[] { "5,1,100,50," });
+			int nShown = main.m_aShown.Count;
+			// the question is answered by closing it, as Cancel does
+			main.Open("Delete Totals on Scale…");
+			Assert.Equal(ResourceManage.GetString("MsgAskDelScaleProd"), Assert.Single(main.m_aShown.Skip(nShown)));
+			Thread.Sleep(1000);
+			Assert.Equal(new[] { "5,1,100,50," }, scale.Table(32));
+			File.Delete(Path.Combine(scale.m_sDataDir, "32.txt"));
 		}
 	}
 }
