@@ -17,7 +17,9 @@
 // its totals and read what it was sent; messages.log there lists each message number and data
 // length received.
 //
-//   mono ScaleStandIn.exe <port> <data folder> [uni7]
+// With "ftp" the port serves the scale's files over FTP instead (FtpScale.cs).
+//
+//   mono ScaleStandIn.exe <port> <data folder> [uni7|ftp]
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,6 +53,8 @@ namespace ScaleStandIn
 			TcpListener listener = new TcpListener(IPAddress.Loopback, nPort);
 			listener.Start();
 			Console.WriteLine("Scale stand-in listening on 127.0.0.1:{0}, data in {1}", nPort, s_sDataDir);
+			if (args.Length > 2 && args[2] == "ftp")
+				FtpScale.Run(listener, s_sDataDir);
 			while (true)
 			{
 				TcpClient client = listener.AcceptTcpClient();

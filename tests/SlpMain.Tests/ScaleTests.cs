@@ -21,7 +21,7 @@ namespace SlpMain.Tests
 {
 	/// <summary>
 	/// The Operations menu's scale screens against the scale stand-in (stubs/ScaleStandIn): an
-	/// AC4000 and a UNI-7 on 127.0.0.1, each at its stand-in's port.
+	/// AC4000, a UNI-7 and an IZ7000 on 127.0.0.1, each at its stand-in's port.
 	/// </summary>
 	public class ScaleTests : IClassFixture<ScaleTests.Setup>
 	{
@@ -32,6 +32,7 @@ namespace SlpMain.Tests
 		{
 			internal readonly Scale m_scale = new Scale();
 			internal readonly Scale m_uni7 = new Scale("uni7");
+			internal readonly Scale m_iz7000 = new Scale("ftp");
 			internal readonly MainWindow m_main;
 
 			public Setup()
@@ -39,7 +40,7 @@ namespace SlpMain.Tests
 				try
 				{
 					m_main = new MainWindow();
-					SetUpScale(m_main, m_scale, m_uni7);
+					SetUpScale(m_main, m_scale, m_uni7, m_iz7000);
 				}
 				catch
 				{
@@ -54,6 +55,7 @@ namespace SlpMain.Tests
 					m_main.Dispose();
 				m_scale.Dispose();
 				m_uni7.Dispose();
+				m_iz7000.Dispose();
 			}
 		}
 
@@ -113,8 +115,8 @@ namespace SlpMain.Tests
 			}
 		}
 
-		/// <summary>The scales of the setup, as the setup utility saves and applies them: an AC4000 and a UNI-7, each at its stand-in.</summary>
-		private static void SetUpScale(MainWindow main, Scale scale, Scale uni7)
+		/// <summary>The scales of the setup, as the setup utility saves and applies them: an AC4000, a UNI-7 and an IZ7000 (its files over FTP), each at its stand-in.</summary>
+		private static void SetUpScale(MainWindow main, Scale scale, Scale uni7, Scale iz7000)
 		{
 			main.Run(() =>
 			{
@@ -134,6 +136,13 @@ namespace SlpMain.Tests
 				defUni7.m_nPortNo = uni7.m_nPort;
 				defUni7.m_bIsEnabled = true;
 				settings.m_aScaleDefs.Add(defUni7);
+				SlpIz7000ScaleDef defIz7000 = new SlpIz7000ScaleDef();
+				defIz7000.m_nId = 3;
+				defIz7000.m_sName = "Scale3";
+				defIz7000.m_sHostName = "127.0.0.1";
+				defIz7000.m_nPortNo = iz7000.m_nPort;
+				defIz7000.m_bIsEnabled = true;
+				settings.m_aScaleDefs.Add(defIz7000);
 				theApp.theSetup.UpdateSupportedFunctions();
 				Assert.Equal(SlpErrCode.OK, main.Client.ApplySetupToScales());
 			});
@@ -191,12 +200,12 @@ namespace SlpMain.Tests
 			Form screen = Assert.IsType<ScaleCommsMonitor>(main.Open("Scale Network Status"));
 			string sYes = SlpUtils.GetYesNoString(true);
 			string[][] rows = null;
-			for (int i = 0; i < 100 && (rows == null || rows.Length < 2 || rows.Any(r => r[4] != sYes)); i++)
+			for (int i = 0; i < 100 && (rows == null || rows.Length < 3 || rows.Any(r => r[4] != sYes)); i++)
 			{
 				Thread.Sleep(100);
 				rows = StatusRows(main, screen);
 			}
-			Assert.Equal(new[] { "Scale1 1 " + sYes + " " + sYes, "Scale2 2 " + sYes + " " + sYes },
+			Assert.Equal(new[] { "Scale1 1 " + sYes + " " + sYes, "Scale2 2 " + sYes + " " + sYes, "Scale3 3 " + sYes + " " + sYes },
 				rows.Select(r => string.Join(" ", r[0], r[1], r[3], r[4])).OrderBy(r => r));
 		}
 

@@ -645,7 +645,7 @@ namespace Teltavik.Slp.ScaleDb
 		private bool IndicatorLink()
 		{
 			// Two-stage check. A failed ping gives ScaleOffline. A host that answers ping but
-			// rejects the FTP PWD request on port 21 gives OperatingOnIndicator. The method
+			// rejects the FTP PWD request on its port (21 by default) gives OperatingOnIndicator. The method
 			// returns true only when both succeed.
 			using (Ping ping = new Ping())
 			{
@@ -661,7 +661,7 @@ namespace Teltavik.Slp.ScaleDb
 						SlpStreamScaleDef def = (SlpStreamScaleDef)m_ScaleDef;
 
                         //FTP Setting included here - May 22,2018.
-                        FtpWebRequest request = (FtpWebRequest)WebRequest.Create("ftp://" + def.m_sHostName + ":21/");
+                        FtpWebRequest request = (FtpWebRequest)WebRequest.Create("ftp://" + def.m_sHostName + ":" + def.m_nPortNo + "/");
 
                         request.Credentials = new NetworkCredential(def.m_sUserName, def.m_sPassword);
 						request.UsePassive = true;
@@ -680,7 +680,7 @@ namespace Teltavik.Slp.ScaleDb
 							}
 						}
 
-                        LogEvent(SlpScaleLog.LogNotify, "Connected to " + m_sHostName + " - Port No 21.");
+                        LogEvent(SlpScaleLog.LogNotify, "Connected to " + m_sHostName + " - Port No " + def.m_nPortNo + ".");
 
                     }
 					catch

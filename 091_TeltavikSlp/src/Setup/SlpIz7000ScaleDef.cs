@@ -13,9 +13,11 @@ namespace Teltavik.Slp.Setup
 	{
 		public ScaleSpecification m_nScaleSpecification = ScaleSpecification.Weight;
 
+		/// <summary>A new IZ7000 is reached on the FTP port, 21, as Slp4000ScaleDef gives the model.</summary>
 		public SlpIz7000ScaleDef()
 		{
 			m_nModel = SlpScaleModel.IZ7000;
+			m_nPortNo = 21;
 		}
 
 		public SlpIz7000ScaleDef(SlpIz7000ScaleDef scaleDef)
