@@ -1,13 +1,16 @@
 // The FTP side of the scale stand-in (see Program.cs): the file server of the scales reached over
 // FTP (the IZ7000's link check and data files, program and master files that SlpFtpScaleComms
 // sends). Passive mode, the commands .NET's FtpWebRequest sends; any user and password are let in.
-// The files are kept in <data folder>/ftp.
+// The files are kept in <data folder>/ftp; messages.log lists the commands. A data file stored as <NAME><number>.<ext> is taken at
+// once, as the scale does, and answered with <NAME>ANS<number>.<ext>: its header line, then one
+// line a record, the record's first field and error 0 ("key,0,0").
 using System;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 
 namespace ScaleStandIn
@@ -27,6 +30,16 @@ namespace ScaleStandIn
 			}
 		}
 
+		private static void Answer(string sPath)
+		{
+			Match name = Regex.Match(Path.GetFileName(sPath), @"^([A-Za-z]+?)(\d+)(\.\w+)$");
+			if (!name.Success || name.Groups[1].Value.ToUpperInvariant().EndsWith("ANS"))
+				return;
+			string[] aLines = File.ReadAllLines(sPath, Encoding.UTF8).Where(l => l.Length > 0).ToArray();
+			File.WriteAllLines(Path.Combine(Path.GetDirectoryName(sPath), name.Groups[1].Value + "ANS" + name.Groups[2].Value + name.Groups[3].Value),
+				aLines.Take(1).Concat(aLines.Skip(1).Select(l => l.Split(',')[0] + ",0,0")));
+		}
+
 		private static void Serve(TcpClient client, string sRoot)
 		{
 			using (client)
@@ -44,6 +57,8 @@ namespace ScaleStandIn
 						string sCmd = (nSpace < 0 ? sLine : sLine.Substring(0, nSpace)).ToUpperInvariant();
 						string sArg = nSpace < 0 ? "" : sLine.Substring(nSpace + 1);
 						string sPath = Path.Combine(sRoot, sArg.Trim('/').Replace('/', Path.DirectorySeparatorChar));
+						if (sCmd != "PASS")
+							File.AppendAllText(Path.Combine(Path.GetDirectoryName(sRoot), "messages.log"), sLine + Environment.NewLine);
 						switch (sCmd)
 						{
 							case "USER": writer.WriteLine("331 password"); break;
@@ -93,6 +108,7 @@ namespace ScaleStandIn
 										Directory.CreateDirectory(Path.GetDirectoryName(sPath));
 										using (FileStream file = File.Create(sPath))
 											stream.CopyTo(file);
+										Answer(sPath);
 									}
 									else if (sCmd == "RETR")
 									{

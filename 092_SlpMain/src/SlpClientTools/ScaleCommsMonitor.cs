@@ -1,11 +1,12 @@
 // Written for the build: the screen of the scale network status and send / receive that SlpMain's
 // menu opens ("Scale Network Status", "Send & Receive"). Its own screen is not in this tree: this
 // one is built from MainForm's members and the scale calls of SlpClient. It lists the scales of the
-// setup with their link status (refreshed every two seconds), and sends a data table to the scales
-// selected (all when none is) or receives it from them, following the request with the scale
-// progress dialog.
+// setup with their link status (refreshed every two seconds), and sends a data table (its records
+// from the first record number to the last) to the scales selected (all when none is) or receives
+// it from them, following the request with the scale progress dialog.
 using System;
 using System.Collections;
+using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
 using Teltavik.Slp.AppLogic;
@@ -74,11 +75,11 @@ namespace Teltavik.Slp.SlpClientTools
 			base.OnLoad(e);
 			Text = ResourceManage.GetString(m_bShowSendReceiveFirst ? "Send & Receive" : "Scale Network Status");
 			scaleStatusView.m_SlpClient = m_SlpClient;
-			// the data tables of the setup that the scales take
+			// the data tables that a scale of the setup is sent or gives
 			foreach (SlpDataTableId nTableId in Enum.GetValues(typeof(SlpDataTableId)))
 			{
 				SlpDbTable table = m_SlpClient.GetTable(nTableId);
-				if (table != null && SlpClient.m_Setup.IsDataSupported(nTableId) && !m_aTableIds.Contains(nTableId))
+				if (table != null && !m_aTableIds.Contains(nTableId) && IsSentOrReceived(nTableId))
 				{
 					m_aTableIds.Add(nTableId);
 					comboData.Items.Add(table.m_sName);
@@ -90,6 +91,17 @@ namespace Teltavik.Slp.SlpClientTools
 			timerRefresh.Start();
 			if (m_bShowSendReceiveFirst)
 				ActiveControl = comboData;
+		}
+
+		private static bool IsSentOrReceived(SlpDataTableId nTableId)
+		{
+			foreach (SlpScaleDef scaleDef in SlpClient.m_Setup.m_ScaleSettings.m_aScaleDefs)
+			{
+				if (scaleDef.IsScaleOpSupported(SlpScaleOp.slpScaleOpSend, nTableId) ||
+					scaleDef.IsScaleOpSupported(SlpScaleOp.slpScaleOpReceive, nTableId))
+					return true;
+			}
+			return false;
 		}
 
 		protected override void OnFormClosed(FormClosedEventArgs e)
@@ -138,8 +150,22 @@ namespace Teltavik.Slp.SlpClientTools
 			if (comboData.SelectedIndex < 0)
 				return;
 			SlpDataTableId nTableId = (SlpDataTableId)m_aTableIds[comboData.SelectedIndex];
-			int nRequestId;
-			SlpErrCode nErrCode = m_SlpClient.SendToScale(SelectedScales(), nTableId, 1, m_SlpClient.GetTable(nTableId).MaxRecNo, out nRequestId);
+			// the records of the table, from its first record number to its last
+			SlpDbTable table = m_SlpClient.GetTable(nTableId);
+			DataTable dt;
+			SlpErrCode nErrCode = table.Get(out dt);
+			int nRequestId = -1;
+			if (nErrCode == SlpErrCode.OK)
+			{
+				long nFirst = long.MaxValue, nLast = 0;
+				foreach (DataRow row in dt.Rows)
+				{
+					long nRecNo = table.GetNumericValue(row, 0);
+					nFirst = Math.Min(nFirst, nRecNo);
+					nLast = Math.Max(nLast, nRecNo);
+				}
+				nErrCode = m_SlpClient.SendToScale(SelectedScales(), nTableId, nFirst, nLast, out nRequestId);
+			}
 			FollowRequest(nErrCode, nRequestId);
 		}
 
