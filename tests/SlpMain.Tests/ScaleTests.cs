@@ -187,7 +187,7 @@ namespace SlpMain.Tests
 		}
 
 		/// <summary>The rows of the network status list: name, id, status, enabled, connected.</summary>
-		private static string[][] StatusRows(MainWindow main, Form screen)
+		internal static string[][] StatusRows(MainWindow main, Form screen)
 		{
 			return main.Run(() => MainWindow.Controls(screen).OfType<ListView>().Where(l => l.Visible)
 				.SelectMany(l => l.Items.Cast<ListViewItem>())
@@ -261,6 +261,57 @@ namespace SlpMain.Tests
 			Thread.Sleep(1000);
 			Assert.Equal(new[] { "5,1,100,50," }, scale.Table(32));
 			File.Delete(Path.Combine(scale.m_sDataDir, "32.txt"));
+		}
+	}
+
+	/// <summary>A scale that does not answer: an AC4000 at a port of 127.0.0.1 where nothing listens.</summary>
+	public class OfflineScaleTests
+	{
+		[Fact]
+		public void AScaleThatDoesNotAnswerIsShownOfflineAndItsUpdateFails()
+		{
+			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+			probe.Start();
+			int nPort = ((IPEndPoint)probe.LocalEndpoint).Port;
+			probe.Stop();
+			using (MainWindow main = new MainWindow())
+			{
+				main.Run(() =>
+				{
+					Slp4000ScaleDef def = new Slp4000ScaleDef(SlpScaleModel.AC4000);
+					def.m_nId = 1;
+					def.m_sName = "Scale1";
+					def.m_sHostName = "127.0.0.1";
+					def.m_nPortNo = nPort;
+					def.m_bIsEnabled = true;
+					theApp.theSetup.m_ScaleSettings.m_aScaleDefs.Clear();
+					theApp.theSetup.m_ScaleSettings.m_aScaleDefs.Add(def);
+					theApp.theSetup.UpdateSupportedFunctions();
+					Assert.Equal(SlpErrCode.OK, main.Client.ApplySetupToScales());
+				});
+				int nShown = main.m_aShown.Count;
+				ScaleCommsProgress progress = Assert.IsType<ScaleCommsProgress>(main.Open("Update Date and Time on Scale"));
+				for (int i = 0; i < 600 && main.Run(() => progress.m_Result) == SlpScaleCmdStatus.None; i++)
+					Thread.Sleep(100);
+				// the request ends in error, and the screen says why (in a message box, closed as OK does)
+				for (int i = 0; i < 100 && main.m_aShown.Count == nShown; i++)
+					Thread.Sleep(100);
+				Assert.Equal(SlpScaleCmdStatus.FinishedWithErrors, main.Run(() => progress.m_Result));
+				Assert.Equal(SlpErrCode.ScaleConnectError, main.Run(() => progress.m_nErrorCode));
+				Assert.StartsWith(SlpUtils.GetErrorMessage(SlpErrCode.ScaleConnectError), Assert.Single(main.m_aShown.Skip(nShown)));
+
+				// the network status shows it enabled, not connected (the list's own words for it)
+				Form screen = Assert.IsType<ScaleCommsMonitor>(main.Open("Scale Network Status"));
+				string[][] rows = ScaleTests.StatusRows(main, screen);
+				for (int i = 0; i < 100 && rows.Length == 0; i++)
+				{
+					Thread.Sleep(100);
+					rows = ScaleTests.StatusRows(main, screen);
+				}
+				string[] row = Assert.Single(rows);
+				Assert.Equal(new[] { "Scale1", ResourceManage.GetString("Not Connected"), ResourceManage.GetString("YES"), ResourceManage.GetString("NO") },
+					new[] { row[0], row[2], row[3], row[4] });
+			}
 		}
 	}
 }
