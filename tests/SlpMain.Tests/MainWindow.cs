@@ -258,7 +258,7 @@ namespace SlpMain.Tests
 		{
 			foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
 			{
-				if (f == m_form || !f.Visible || !f.Modal)
+				if (f == m_form || !f.Visible || f.IsMdiChild)
 					continue;
 				FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
 				if (text != null)

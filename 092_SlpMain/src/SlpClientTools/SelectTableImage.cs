@@ -11,7 +11,7 @@ namespace Teltavik.Slp.SlpClientTools
 	/// <summary>
 	/// Screen of the images.
 	/// </summary>
-	public class SelectTableImage : TableEditForm
+	public class SelectTableImage : ImageTableForm
 	{
 	}
 }

@@ -11,7 +11,7 @@ namespace Teltavik.Slp.SlpClientTools
 	/// <summary>
 	/// Screen of the NET4 images.
 	/// </summary>
-	public class SelectTableNet4Image : TableEditForm
+	public class SelectTableNet4Image : ImageTableForm
 	{
 	}
 }

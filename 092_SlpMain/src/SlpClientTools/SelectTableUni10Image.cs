@@ -11,7 +11,7 @@ namespace Teltavik.Slp.SlpClientTools
 	/// <summary>
 	/// Screen of the UNI-10 images.
 	/// </summary>
-	public class SelectTableUni10Image : TableEditForm
+	public class SelectTableUni10Image : ImageTableForm
 	{
 	}
 }

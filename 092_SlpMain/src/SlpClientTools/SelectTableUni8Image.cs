@@ -11,7 +11,7 @@ namespace Teltavik.Slp.SlpClientTools
 	/// <summary>
 	/// Screen of the UNI-8 images.
 	/// </summary>
-	public class SelectTableUni8Image : TableEditForm
+	public class SelectTableUni8Image : ImageTableForm
 	{
 	}
 }
