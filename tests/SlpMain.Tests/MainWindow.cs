@@ -32,6 +32,8 @@ namespace SlpMain.Tests
 		public SlpClient Client { get { return m_form.m_SlpClient; } }
 		/// <summary>The texts of the message boxes shown, in order; each is closed with its default button.</summary>
 		public readonly List<string> m_aShown = new List<string>();
+		/// <summary>Message boxes are answered with OK (or Yes) when set, else closed.</summary>
+		public bool m_bConfirm;
 		/// <summary>Answers another modal dialog; returns false when it leaves the dialog to be cancelled.</summary>
 		public Func<Form, bool> m_dialog;
 		private Thread m_thread;
@@ -264,7 +266,11 @@ namespace SlpMain.Tests
 				if (text != null)
 				{
 					m_aShown.Add((string)text.GetValue(f));
-					f.Close();
+					Button ok = Controls(f).OfType<Button>().FirstOrDefault(b => b.Text == "OK" || b.Text == "Yes");
+					if (m_bConfirm && ok != null)
+						ok.PerformClick();
+					else
+						f.Close();
 				}
 				else if (m_dialog == null || !m_dialog(f))
 				{

@@ -1,5 +1,5 @@
 // Written for the build: the screen of the PLU totals that SlpMain's menu opens. Its own screen is
-// not in this tree: this one holds the members MainForm sets.
+// not in this tree: this one lists the records of its totals table (ProdTotalsForm).
 using System.Windows.Forms;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.Setup;
@@ -10,9 +10,8 @@ namespace Teltavik.Slp.SlpClientTools
 	/// <summary>
 	/// Screen of the PLU totals.
 	/// </summary>
-	public class PluProdForm : FormEx
+	public class PluProdForm : ProdTotalsForm
 	{
-		public SlpClient m_SlpClient;
 		public SlpGeneralSetup m_GeneralSetup;
 	}
 }

@@ -1,7 +1,8 @@
 // Written for the build: the screen of the returned PLU totals that SlpMain's menu opens. Its own screen is
-// not in this tree: this one holds the members MainForm sets.
+// not in this tree: this one lists the records of its totals table (ProdTotalsForm).
 using System.Windows.Forms;
 using Teltavik.Slp.AppLogic;
+using Teltavik.Slp.Setup;
 using Teltavik.Slp.UI.WinControls;
 
 namespace Teltavik.Slp.SlpClientTools
@@ -9,8 +10,12 @@ namespace Teltavik.Slp.SlpClientTools
 	/// <summary>
 	/// Screen of the returned PLU totals.
 	/// </summary>
-	public class ReturnedPluTotalForm : FormEx
+	public class ReturnedPluTotalForm : ProdTotalsForm
 	{
-		public SlpClient m_SlpClient;
+
+		protected override SlpProdTableId ProdTableId
+		{
+			get { return SlpProdTableId.ReturnedPlu; }
+		}
 	}
 }

@@ -1,7 +1,8 @@
 // Written for the build: the screen of the production transaction data that SlpMain's menu opens. Its own screen is
-// not in this tree: this one holds the members MainForm sets.
+// not in this tree: this one lists the records of its totals table (ProdTotalsForm).
 using System.Windows.Forms;
 using Teltavik.Slp.AppLogic;
+using Teltavik.Slp.Setup;
 using Teltavik.Slp.UI.WinControls;
 
 namespace Teltavik.Slp.SlpClientTools
@@ -9,8 +10,12 @@ namespace Teltavik.Slp.SlpClientTools
 	/// <summary>
 	/// Screen of the production transaction data.
 	/// </summary>
-	public class TranProdForm : FormEx
+	public class TranProdForm : ProdTotalsForm
 	{
-		public SlpClient m_SlpClient;
+
+		protected override SlpProdTableId ProdTableId
+		{
+			get { return SlpProdTableId.TransactionProd; }
+		}
 	}
 }
