@@ -59,7 +59,7 @@ namespace SlpMain.Tests
 				File.Copy(Path.Combine(sBase, sFile), Path.Combine(Application.StartupPath, sFile), true);
 			// the server setup in the working folder, its database on the stand-in
 			theApp.m_sWorkDirectory = m_server.m_sWorkDirectory;
-			theApp.m_EventLog = new SlpEventLog(Path.Combine(m_server.m_sWorkDirectory, "SlpMain.log"), 1);
+			theApp.m_EventLog = new SlpEventLog("SlpMain.log", 1);
 			SlpSetup setup = new SlpSetup();
 			Assert.True(setup.Load(Path.Combine(sBase, "Setup.ser")), "load");
 			setup.m_dbSettings.GetSingleFileDbDef().m_sDataSource = m_server.m_sDataSource;
@@ -194,6 +194,21 @@ namespace SlpMain.Tests
 				foreach (TreeNode child in AllNodes(node.Nodes))
 					yield return child;
 			}
+		}
+
+		/// <summary>Answers the next file dialogs (Mono's) with the file given.</summary>
+		public void AnswerFileDialog(string sFile)
+		{
+			m_dialog = dlg =>
+			{
+				ComboBox name = Controls(dlg).OfType<ComboBox>().LastOrDefault(c => c.GetType() == typeof(ComboBox));
+				Button open = Controls(dlg).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save");
+				if (name == null || open == null || name.Text == sFile)
+					return false;
+				name.Text = sFile;
+				open.PerformClick();
+				return true;
+			};
 		}
 
 		/// <summary>The screen open now (a sub-screen while one is open).</summary>

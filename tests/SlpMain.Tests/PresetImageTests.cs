@@ -33,16 +33,7 @@ namespace SlpMain.Tests
 				string sFile = Path.Combine(main.m_server.m_sWorkDirectory, "Logo.png");
 				using (Bitmap bitmap = new Bitmap(4, 4))
 					bitmap.Save(sFile, ImageFormat.Png);
-				main.m_dialog = dlg =>
-				{
-					ComboBox name = MainWindow.Controls(dlg).OfType<ComboBox>().LastOrDefault(c => c.GetType() == typeof(ComboBox));
-					Button open = MainWindow.Controls(dlg).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Open");
-					if (name == null || open == null || name.Text == sFile)
-						return false;
-					name.Text = sFile;
-					open.PerformClick();
-					return true;
-				};
+				main.AnswerFileDialog(sFile);
 				var images = new[]
 				{
 					("Net4 Images", SlpDataTableId.Net4Image), ("UNI-8 Images", SlpDataTableId.Uni8Image), ("UNI-10 Images", SlpDataTableId.Uni10Image),
