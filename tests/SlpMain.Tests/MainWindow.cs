@@ -196,21 +196,6 @@ namespace SlpMain.Tests
 			}
 		}
 
-		/// <summary>Answers the next file dialogs (Mono's) with the file given.</summary>
-		public void AnswerFileDialog(string sFile)
-		{
-			m_dialog = dlg =>
-			{
-				ComboBox name = Controls(dlg).OfType<ComboBox>().LastOrDefault(c => c.GetType() == typeof(ComboBox));
-				Button open = Controls(dlg).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save");
-				if (name == null || open == null || name.Text == sFile)
-					return false;
-				name.Text = sFile;
-				open.PerformClick();
-				return true;
-			};
-		}
-
 		/// <summary>The screen open now (a sub-screen while one is open).</summary>
 		public Form Active()
 		{
