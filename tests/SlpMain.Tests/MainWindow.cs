@@ -32,6 +32,8 @@ namespace SlpMain.Tests
 		public SlpClient Client { get { return m_form.m_SlpClient; } }
 		/// <summary>The texts of the message boxes shown, in order; each is closed with its default button.</summary>
 		public readonly List<string> m_aShown = new List<string>();
+		/// <summary>Message boxes are answered with OK (or Yes) when set, else closed.</summary>
+		public bool m_bConfirm;
 		/// <summary>Answers another modal dialog; returns false when it leaves the dialog to be cancelled.</summary>
 		public Func<Form, bool> m_dialog;
 		private Thread m_thread;
@@ -57,7 +59,7 @@ namespace SlpMain.Tests
 				File.Copy(Path.Combine(sBase, sFile), Path.Combine(Application.StartupPath, sFile), true);
 			// the server setup in the working folder, its database on the stand-in
 			theApp.m_sWorkDirectory = m_server.m_sWorkDirectory;
-			theApp.m_EventLog = new SlpEventLog(Path.Combine(m_server.m_sWorkDirectory, "SlpMain.log"), 1);
+			theApp.m_EventLog = new SlpEventLog("SlpMain.log", 1);
 			SlpSetup setup = new SlpSetup();
 			Assert.True(setup.Load(Path.Combine(sBase, "Setup.ser")), "load");
 			setup.m_dbSettings.GetSingleFileDbDef().m_sDataSource = m_server.m_sDataSource;
@@ -258,13 +260,17 @@ namespace SlpMain.Tests
 		{
 			foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
 			{
-				if (f == m_form || !f.Visible || !f.Modal)
+				if (f == m_form || !f.Visible || f.IsMdiChild)
 					continue;
 				FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
 				if (text != null)
 				{
 					m_aShown.Add((string)text.GetValue(f));
-					f.Close();
+					Button ok = Controls(f).OfType<Button>().FirstOrDefault(b => b.Text == "OK" || b.Text == "Yes");
+					if (m_bConfirm && ok != null)
+						ok.PerformClick();
+					else
+						f.Close();
 				}
 				else if (m_dialog == null || !m_dialog(f))
 				{
