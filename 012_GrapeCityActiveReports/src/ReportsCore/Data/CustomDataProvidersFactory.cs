@@ -8,6 +8,8 @@ using GrapeCity.ActiveReports.Internal;
 using GrapeCity.ActiveReports.ReportsCore.Data.DataProviders;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.BI.Data.DataProviders;
+using IDataProvidersFactory = GrapeCity.ActiveReports.Core.Rendering.Data.IDataProvidersFactory;
+using IDbConnectionAdapter = GrapeCity.ActiveReports.Core.Rendering.Data.IDbConnectionAdapter;
 
 namespace GrapeCity.ActiveReports.ReportsCore.Data
 {
@@ -62,7 +64,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data
             }
             // A public static Instance property or field is used when present; otherwise a new
             // instance is created, which requires a public parameterless constructor.
-            var adapter = type.GetStaticVal<IDbConnectionAdapter>("Instance") ?? (IDbConnectionAdapter)Activator.CreateInstance(type);
+            var adapter = StaticValueReflection.GetStaticVal<IDbConnectionAdapter>(type, "Instance") ?? (IDbConnectionAdapter)Activator.CreateInstance(type);
             if (adapter != null)
                 return adapter;
             return null;

@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
                 var builder = new CsvConnectionString(connectionString);
 
                 // translate absolute and relative paths to full path
-                if (PathValidator.ValidatePath(basePath, builder.Path, out var fullPath) == PathValidationResult.Relative)
+                if (PathValidator.ValidatePath(basePath, builder.Path, out var fullPath) == PathValidator.ValidationResult.Ok)
                 {
                     builder.Path = fullPath;
                 }

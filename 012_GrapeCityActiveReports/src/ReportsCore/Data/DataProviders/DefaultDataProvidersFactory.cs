@@ -43,10 +43,10 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 #pragma warning restore 0618
 			factory.Register("ODBC", null, OdbcConnectionAdapter.Instance);
 			factory.Register("OLEDB", null, OledbConnectionAdapter.Instance);
-			factory.Register("SQLITE", null, SqliteConnectionAdapter.Instance);
+			factory.Register("SQLITE", null, Internal.OleDbAdapter.Instance);
 			// Shares the SQLite adapter, so connection and parameter handling match SQLITE.
-			factory.Register("MSSQLITE", null, SqliteConnectionAdapter.Instance);
-			factory.Register("ORACLE", null, OracleConnectionAdapter.Instance);
+			factory.Register("MSSQLITE", null, Internal.OleDbAdapter.Instance);
+			factory.Register("ORACLE", null, Internal.OracleDbAdapter.Instance);
 			factory.Register("POSTGRESQL", null, PostgresqlConnectionAdapter.Instance);
 			factory.Register("MYSQL", null, MySqlConnectionAdapter.Instance);
 		}

@@ -1,6 +1,7 @@
 using System.Data.Common;
 using System.Linq;
 using GrapeCity.ActiveReports.Extensibility.Data;
+using SchemaModel = GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 
 namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 {

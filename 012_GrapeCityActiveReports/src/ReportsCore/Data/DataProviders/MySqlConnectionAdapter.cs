@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Rendering.DataProcessing;
 
 namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 {
-	internal sealed class MySqlConnectionAdapter : DbConnectionAdapter
+	internal sealed class MySqlConnectionAdapter : GrapeCity.ActiveReports.Internal.ParameterAdapterBase
 	{
 		/// <summary>
 		/// The base constructor argument differs from OLE DB's 1.

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Rendering.DataProcessing;
 
 namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 {
-	internal sealed class OdbcConnectionAdapter : DbConnectionAdapter
+	internal sealed class OdbcConnectionAdapter : GrapeCity.ActiveReports.Internal.ParameterAdapterBase
 	{
 		/// <summary>
 		/// Matches a driver value wrapped in double quotes, such as driver="{SQL Server}",

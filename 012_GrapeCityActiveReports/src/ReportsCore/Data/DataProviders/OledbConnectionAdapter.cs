@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Rendering.DataProcessing;
 
 namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 {
-	internal class OledbConnectionAdapter : DbConnectionAdapter
+	internal class OledbConnectionAdapter : GrapeCity.ActiveReports.Internal.ParameterAdapterBase
 	{
 		public OledbConnectionAdapter() : base(1) { }
 		static public readonly OledbConnectionAdapter Instance = new OledbConnectionAdapter();

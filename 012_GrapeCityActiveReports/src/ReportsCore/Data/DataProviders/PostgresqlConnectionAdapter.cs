@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Rendering.DataProcessing;
 
 namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 {
-	internal sealed class PostgresqlConnectionAdapter : DbConnectionAdapter
+	internal sealed class PostgresqlConnectionAdapter : GrapeCity.ActiveReports.Internal.ParameterAdapterBase
 	{
 		public PostgresqlConnectionAdapter() : base(-1) { }
 		static public readonly PostgresqlConnectionAdapter Instance = new PostgresqlConnectionAdapter();

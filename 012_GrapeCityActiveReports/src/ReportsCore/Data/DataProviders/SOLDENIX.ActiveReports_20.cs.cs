@@ -7,6 +7,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Extensibility.Data;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 using GrapeCity.ActiveReports.Internal;
+using DataRow = System.Data.DataRow;
 
 namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 {

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Rendering.DataProcessing;
 
 namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 {
-	internal sealed class SqlDbConnectionAdapter : DbConnectionAdapter
+	internal sealed class SqlDbConnectionAdapter : GrapeCity.ActiveReports.Internal.ParameterAdapterBase
 	{
 		static public readonly SqlDbConnectionAdapter Instance = new SqlDbConnectionAdapter();
 

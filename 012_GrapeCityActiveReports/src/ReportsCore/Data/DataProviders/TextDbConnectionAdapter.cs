@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
         public static readonly TextDbConnectionAdapter Instance = new TextDbConnectionAdapter();
 
         /// <inheritdoc />
-        public void SetCredentials(DbConnection connection, Rendering.DataProcessing.LoginPasswordCredentials credentials) =>
+        public void SetCredentials(DbConnection connection, global::GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials credentials) =>
             throw new NotSupportedException();
 
         /// <inheritdoc />
@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
         /// <inheritdoc />
         public bool SetDataSourceLocator(IDbConnection connection, Action<DocumentModel.LocateDataSourceArgs> func)
         {
-            if (connection is DataProviders.IDataSourceLocatorEnabled target && func != null)
+            if (connection is global::GrapeCity.BI.Data.DataProviders.IDataSourceLocatorEnabled target && func != null)
             {
                 target.LocateDataSource = (a) =>
                 {
@@ -55,6 +55,6 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
 
         /// <inheritdoc />
         public bool CanBeCached(IDbCommand command) =>
-            command is DataProviders.IExDbCommand extendedCommand && extendedCommand.CanBeCached;
+            command is global::GrapeCity.BI.Data.DataProviders.IExDbCommand extendedCommand && extendedCommand.CanBeCached;
     }
 }

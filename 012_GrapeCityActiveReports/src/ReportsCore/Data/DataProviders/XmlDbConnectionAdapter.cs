@@ -29,10 +29,10 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
             {
                 var connSettings = DataProvider.Xml.XmlConnectionString.FromString(connectionString);
 
-                if (PathValidator.ValidatePath(baseLocalPath, connSettings.Uri, out string validatedUri) == ResourceStreamValidationResult.Ok)
+                if (PathValidator.ValidatePath(baseLocalPath, connSettings.Uri, out string validatedUri) == PathValidator.ValidationResult.Ok)
                     connSettings.Uri = validatedUri;
 
-                if (PathValidator.ValidatePath(baseLocalPath, connSettings.XsltUri, out string styleSheetUri) == ResourceStreamValidationResult.Ok)
+                if (PathValidator.ValidatePath(baseLocalPath, connSettings.XsltUri, out string styleSheetUri) == PathValidator.ValidationResult.Ok)
                     connSettings.XsltUri = styleSheetUri;
 
                 connectionString = connSettings.ToString();

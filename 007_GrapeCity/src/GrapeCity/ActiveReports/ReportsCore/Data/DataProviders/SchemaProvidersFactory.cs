@@ -15,7 +15,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Data.DataProviders
         /// <param name="config">The data provider collection from application config file.</param>
         /// <returns>The schema provider factory.</returns>
         public static Func<string, Func<System.Data.Common.DbConnection, DataSchema>> CreateSchemaProvidersFactory(
-            Configuration.DataProviderInfoCollection config)
+            ActiveReports.Configuration.DataProviderInfoCollection config)
             => dataProviderName =>
             {
                 // Validation runs only when the returned function is called with a name, not when
