@@ -1,30 +1,35 @@
 namespace GrapeCity.ActiveReports
 {
 	/// <summary>
-	/// Kind of resource asked of a <see cref="ResourceLocator"/> through <see cref="ResourceInfo"/>.
+	/// The kind of resource a <see cref="ResourceLocator"/> is asked for.
 	/// </summary>
 	public enum ResourceType
 	{
 		Other,
+		Report,
+		MasterReport,
+		Subreport,
+		LibraryReport,
+		Image,
 		DataFile,
+		SharedDataSource,
+		SharedDataSet,
+		StyleSheet,
+		Theme,
+		BarcodeFitError,
+		MapLicenseBanner,
+		TocLicenseBanner,
+		// Asked for by the data layer and the section report's data sources.
 		Data,
 		File,
 		Json,
 		Xml,
 		XML = Xml,
 		XmlSchema,
-		Image,
-		Report,
-		Subreport,
-		MasterReport,
 		ReportDefinition,
 		RdlnReport,
 		Library,
-		LibraryReport,
 		DataSource,
-		SharedDataSource,
-		SharedDataSet,
-		StyleSheet,
-		PageReportStylesheet,
+		PageReportStylesheet
 	}
 }
