@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Configuration;
+using GrapeCity.ActiveReports.Data;
 using GrapeCity.ActiveReports.Core.Rendering.Data;
 using GrapeCity.ActiveReports.ReportsCore.Data;
 using GrapeCity.BI.Data.DataProviders.Csv;
@@ -28,7 +29,8 @@ namespace GrapeCity.Tests
         {
             public ReportFolder(string folder) => BaseUri = new Uri(folder + Path.DirectorySeparatorChar);
 
-            public override Resource GetResource(ResourceInfo resourceInfo) => throw new NotSupportedException();
+            public override Resource GetResource(ResourceInfo resourceInfo) =>
+                new Resource(File.OpenRead(Path.Combine(BaseUri.LocalPath, resourceInfo.Name)), BaseUri);
         }
 
         /// <summary>Opens a connection the way the engine's DataProvidersFactoryExtensions.CreateConnection does.</summary>
@@ -111,6 +113,25 @@ namespace GrapeCity.Tests
             using (var connection = Connect("CSV", "path=nothing-here.csv;hasheaders=True"))
                 Assert.Throws<CsvDataProviderException>(() => Query(connection, "", "model"));
             Assert.Null(new CustomDataProvidersFactory(new DataProviderInfo[0]).GetFactory("NO-SUCH-PROVIDER"));
+        }
+
+        [Fact]
+        public void SectionReportDataSourcesReadTheFileThroughTheReportsLocator()
+        {
+            var folder = new ReportFolder(DataFolder);
+            var csv = new CsvDataSource { ConnectionString = "path=cars.csv;hasheaders=True;columnsseparator=," };
+            var json = new JsonDataSource { ConnectionString = "jsondoc=cars.json", JsonPath = "$.cars[*]" };
+            var read = new System.Collections.Generic.List<string>();
+
+            csv.MoveFirst(folder);
+            Assert.Equal(new[] { "model", "type", "seats" }, csv.GetColumns());
+            for (; !csv.EOF; csv.MoveNext())
+                read.Add(csv.Field("model") + "|" + csv.Field("seats") + "|" + csv.Field("missing"));
+            json.MoveFirst(folder);
+            for (; !json.EOF; json.MoveNext())
+                read.Add(json.Field("model") + "|" + json.Field("seats"));
+
+            Assert.Equal(new[] { "A001|5|", "A002|2|", "A001|5", "A002|2" }, read);
         }
     }
 }

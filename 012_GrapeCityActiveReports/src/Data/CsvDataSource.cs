@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Data
     /// <summary>
     /// Provides access to a CSV data source.
     /// </summary>
-    public class CsvDataSource : IDataSource, IParameterizedQuery, IXmlPersistable, IDbDataProvider, IDisposable
+    public class CsvDataSource : IDataSource, IParamQueryProvider, IXmlPersistable, IDbDataSource, IDisposable
     {
         /// <summary>
         /// _reader stays null until Load or MoveFirst runs. MoveNext, Field and GetColumns need one
@@ -153,7 +153,7 @@ namespace GrapeCity.ActiveReports.Data
         /// <summary>
         /// The parameter names found in the connection string, joined by ", ".
         /// </summary>
-        string IParameterizedQuery.ParamQuery => string.Join(", ", GetParameters());
+        string IParamQueryProvider.ParamQuery => string.Join(", ", GetParameters());
 
         private string ApplyParametersToString(string str)
         {
@@ -192,7 +192,7 @@ namespace GrapeCity.ActiveReports.Data
             }
         }
 
-        IDbConnection IDbDataProvider.CreateConnection()
+        IDbConnection IDbDataSource.CreateConnection()
         {
             return CreateConnection();
         }
@@ -207,7 +207,7 @@ namespace GrapeCity.ActiveReports.Data
             return cmd;
         }
 
-        IDbCommand IDbDataProvider.CreateCommand(string commandText, IDbConnection connection)
+        IDbCommand IDbDataSource.CreateCommand(string commandText, IDbConnection connection)
         {
             var cmd = connection.CreateCommand();
             cmd.CommandText = commandText;
@@ -219,13 +219,13 @@ namespace GrapeCity.ActiveReports.Data
         /// </summary>
         public string ConnectionString { get; set; }
 
-        string IDbDataProvider.CommandText
+        string IDbDataSource.CommandText
         {
             get => _commandText;
             set => _commandText = value;
         }
 
-        int IDbDataProvider.CommandTimeout
+        int IDbDataSource.CommandTimeout
         {
             get => _commandTimeout;
             set => _commandTimeout = value;

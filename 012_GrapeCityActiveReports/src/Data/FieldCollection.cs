@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Data
         /// parent with a designer site registers, names and destroys fields as designer components.
         /// </summary>
         private IComponent _parent;
-        private Internal.ReportDataLayer dataLayer;
+        private global::GrapeCity.ActiveReports.Internal.ReportDataLayer dataLayer;
         private bool disposed = false;
         private bool _cloning;
         /// <summary>
@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Data
         #region .ctor
 
         private FieldCollection() { }
-        internal FieldCollection(Internal.ReportDataLayer dataLayer)
+        internal FieldCollection(global::GrapeCity.ActiveReports.Internal.ReportDataLayer dataLayer)
         {
             this.dataLayer = dataLayer;
         }

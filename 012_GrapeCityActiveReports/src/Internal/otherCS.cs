@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Internal
 
             var typeName = dataProvider.AssemblyQualifiedName;
             if (typeName == null &&
-                DataProviderRegistry.GetDefaultAndAdditionalDataProviders().TryGetValue(
+                DataProviderDefaults.GetDefaultAndAdditionalDataProviders().TryGetValue(
                     dataProvider.InvariantName, out var dp))
                 typeName = dp.AssemblyQualifiedName;
             var providerAssembly = System.Type.GetType(typeName, true).Assembly;
