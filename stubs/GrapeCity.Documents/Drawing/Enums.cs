@@ -1,0 +1,22 @@
+// Stand-in for the enumerations of GrapeCity.Documents.Drawing (the maker's document library is not served): the
+// values the report library names.
+namespace GrapeCity.Documents.Drawing
+{
+    public enum FillMode { Alternate, Winding }
+    public enum DashStyle { Solid, Dash, Dot, DashDot, DashDotDot, Custom }
+    public enum PenLineCap { Flat, Square, Round }
+    public enum PenLineJoin { Miter, Bevel, Round }
+    public enum FigureEnd { Open, Closed }
+    public enum InterpolationMode { NearestNeighbor, Linear, Cubic, Downscale }
+    public enum SweepDirection { Counterclockwise, Clockwise }
+    public enum HatchStyle
+    {
+        Horizontal, Vertical, ForwardDiagonal, BackwardDiagonal, Cross, DiagonalCross,
+        Percent05, Percent10, Percent20, Percent25, Percent30, Percent40, Percent50, Percent60, Percent70, Percent75, Percent80, Percent90,
+        LightDownwardDiagonal, LightUpwardDiagonal, DarkDownwardDiagonal, DarkUpwardDiagonal, WideDownwardDiagonal, WideUpwardDiagonal,
+        LightVertical, LightHorizontal, NarrowVertical, NarrowHorizontal, DarkVertical, DarkHorizontal, DashedDownwardDiagonal,
+        DashedUpwardDiagonal, DashedHorizontal, DashedVertical, SmallConfetti, LargeConfetti, ZigZag, Wave, DiagonalBrick,
+        HorizontalBrick, Weave, Plaid, Divot, DottedGrid, DottedDiamond, Shingle, Trellis, Sphere, SmallGrid, SmallCheckerBoard,
+        LargeCheckerBoard, OutlinedDiamond, SolidDiamond
+    }
+}
