@@ -13,6 +13,7 @@ namespace GrapeCity.Documents.Drawing
     {
         public SolidBrush(Color color) { Color = color; }
         public Color Color { get; set; }
+        public bool Visible => Color.A > 0;
     }
 
     public class GradientStop
@@ -24,7 +25,7 @@ namespace GrapeCity.Documents.Drawing
 
     public abstract class GradientBrush : Brush
     {
-        public List<GradientStop> GradientStops { get; set; }
+        public IList<GradientStop> GradientStops { get; set; }
     }
 
     public class LinearGradientBrush : GradientBrush
@@ -48,6 +49,11 @@ namespace GrapeCity.Documents.Drawing
         {
             CenterColor = centerColor; EdgeColor = edgeColor; GradientOrigin = gradientOrigin; CenterOfStartCircle = gradientOrigin;
         }
+        /// <summary>coverRectangle: the gradient fills the filled bounds' corners too (its circle encloses the bounds).</summary>
+        public RadialGradientBrush(Color centerColor, Color edgeColor, PointF gradientOrigin, bool coverRectangle)
+            : this(centerColor, edgeColor, gradientOrigin) { CoverRectangle = coverRectangle; }
+        public bool CoverRectangle { get; set; }
+        public bool AllowEllipticGradients { get; set; } = true;
         public Color CenterColor { get; set; }
         public Color EdgeColor { get; set; }
         public PointF GradientOrigin { get; set; }
@@ -56,6 +62,7 @@ namespace GrapeCity.Documents.Drawing
 
     public class HatchBrush : Brush
     {
+        public HatchBrush(HatchStyle hatchStyle) : this(hatchStyle, Color.Black, Color.Transparent) { }
         public HatchBrush(HatchStyle hatchStyle, Color foreColor, Color backColor) { HatchStyle = hatchStyle; ForeColor = foreColor; BackColor = backColor; }
         public HatchStyle HatchStyle { get; set; }
         public Color ForeColor { get; set; }

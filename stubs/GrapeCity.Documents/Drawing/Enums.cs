@@ -8,6 +8,8 @@ namespace GrapeCity.Documents.Drawing
     public enum PenLineJoin { Miter, Bevel, Round }
     public enum FigureEnd { Open, Closed }
     public enum InterpolationMode { NearestNeighbor, Linear, Cubic, Downscale }
+    public enum ArcSize { Small, Large }
+    public enum ImageAlignKind { Default, StretchImage, ScaleImage }
     public enum SweepDirection { Counterclockwise, Clockwise }
     public enum HatchStyle
     {

@@ -37,6 +37,14 @@ namespace GrapeCity.Documents.Drawing
                 InternalRemoveClip(_clips.Pop());
         }
 
+        /// <summary>Removes a pushed clip (the last one pushed, when it is that one).</summary>
+        public void PopClip(IClipRegion region)
+        {
+            if (_clips.Count > 0 && _clips.Peek() == region)
+                _clips.Pop();
+            InternalRemoveClip(region);
+        }
+
         public void DrawLine(PointF p1, PointF p2, Pen pen) => InternalDrawLine(p1, p2, pen);
         public void DrawLine(float x1, float y1, float x2, float y2, Pen pen) => InternalDrawLine(new PointF(x1, y1), new PointF(x2, y2), pen);
         public void DrawLines(PointF[] points, Pen pen) => InternalDrawLines(points, pen);
@@ -49,6 +57,29 @@ namespace GrapeCity.Documents.Drawing
         public void DrawPath(IPath path, Pen pen) => InternalDrawPath(path, pen);
         public void DrawImage(IImage image, RectangleF bounds, float opacity = 1f) => InternalDrawImage(bounds, image, opacity);
 
+        /// <summary>Draws the image into bounds within clip: stretched, or scaled and centred keeping its aspect ratio.</summary>
+        public void DrawImage(IImage image, RectangleF bounds, RectangleF? clip, ImageAlign align, float opacity = 1f)
+        {
+            var dest = bounds;
+            if (align != null && align.Kind == ImageAlignKind.ScaleImage && image.Width > 0 && image.Height > 0)
+            {
+                float k = Math.Min(bounds.Width / image.Width, bounds.Height / image.Height);
+                var size = new SizeF(image.Width * k, image.Height * k);
+                dest = new RectangleF(bounds.X + (bounds.Width - size.Width) / 2, bounds.Y + (bounds.Height - size.Height) / 2, size.Width, size.Height);
+            }
+            if (clip.HasValue)
+            {
+                using (var region = CreateClipRegion(clip.Value))
+                {
+                    PushClip(region);
+                    InternalDrawImage(dest, image, opacity);
+                    PopClip(region);
+                }
+            }
+            else
+                InternalDrawImage(dest, image, opacity);
+        }
+
         public void FillRectangle(RectangleF rect, Color color) => InternalFillRectangle(rect, color);
         public void FillRectangle(RectangleF rect, Brush brush) => Fill(brush, c => InternalFillRectangle(rect, c), () => InternalFillRectangle(rect, brush, null, null));
         public void FillEllipse(RectangleF rect, Color color) => InternalFillEllipse(rect, color);
@@ -58,7 +89,21 @@ namespace GrapeCity.Documents.Drawing
         public void FillRoundRect(RectangleF rect, float rx, float ry, Color color) => InternalFillRoundRect(rect, rx, ry, color);
         public void FillRoundRect(RectangleF rect, float rx, float ry, Brush brush) => Fill(brush, c => InternalFillRoundRect(rect, rx, ry, c), () => InternalFillRoundRect(rect, rx, ry, brush, null, null));
         public void FillPath(IPath path, Color color) => InternalFillPath(path, color);
+        public void FillRectangle(RectangleF rect, Brush brush, RectangleF? texturePatternSourceRect, Matrix3x2? transform) =>
+            Fill(brush, c => InternalFillRectangle(rect, c), () => InternalFillRectangle(rect, brush, texturePatternSourceRect, transform));
+        public void FillPath(IPath path, Brush brush, RectangleF? texturePatternSourceRect, Matrix3x2? transform) =>
+            Fill(brush, c => InternalFillPath(path, c), () => InternalFillPath(path, brush, texturePatternSourceRect, transform));
         public void FillPath(IPath path, Brush brush) => Fill(brush, c => InternalFillPath(path, c), () => InternalFillPath(path, brush, null, null));
+
+        /// <summary>Draws an SVG document into bounds: the Svg package renders it to a bitmap at this resolution.</summary>
+        public void DrawSvg(Svg.GcSvgDocument svg, RectangleF bounds, float opacity = 1f)
+        {
+            var m = Transform;
+            float scale = (float)Math.Sqrt(Math.Abs(m.M11 * m.M22 - m.M12 * m.M21));
+            if (scale <= 0) scale = 1;
+            using (var bitmap = new Imaging.GcBitmap { Bitmap = svg.Render((int)Math.Ceiling(bounds.Width * scale), (int)Math.Ceiling(bounds.Height * scale)) })
+                InternalDrawImage(bounds, bitmap, opacity);
+        }
 
         private static void Fill(Brush brush, Action<Color> solid, Action other)
         {
@@ -161,7 +206,11 @@ namespace GrapeCity.Documents.Drawing
         protected abstract IClipRegion InternalCreateClipRegion(IPath path);
         protected abstract void InternalSetClip(IClipRegion clipRegion);
         protected abstract void InternalRemoveClip(IClipRegion clipRegion);
-        protected abstract void InternalDrawTextLayout(TextLayout layout, PointF location);
+        protected virtual void InternalDrawTextLayout(TextLayout layout, PointF location)
+        {
+            DrawTextAsPath = true;
+            DrawTextLayout(layout, location);
+        }
         protected abstract void InternalDrawLine(PointF p1, PointF p2, Pen pen);
         protected abstract void InternalDrawLines(PointF[] points, Pen pen);
         protected abstract void InternalDrawRectangle(RectangleF rect, Pen pen);

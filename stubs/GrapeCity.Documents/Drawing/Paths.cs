@@ -11,7 +11,7 @@ namespace GrapeCity.Documents.Drawing
         public PointF Point { get; set; }
         public SizeF Size { get; set; }
         public float RotationAngle { get; set; }
-        public bool IsLargeArc { get; set; }
+        public ArcSize ArcSize { get; set; }
         public SweepDirection SweepDirection { get; set; }
     }
 

@@ -8,6 +8,23 @@ using GrapeCity.Documents.Drawing;
 
 namespace GrapeCity.Documents.Imaging
 {
+    public static class ImageExtensions
+    {
+        /// <summary>The image as a GcBitmap: itself, or a new copy that the caller disposes (isTemporary).</summary>
+        public static GcBitmap ToGcBitmap(this IImage image, out bool isTemporary)
+        {
+            if (image is GcBitmap bitmap)
+            {
+                isTemporary = false;
+                return bitmap;
+            }
+            isTemporary = true;
+            var copy = new GcBitmap();
+            copy.Bitmap = new Bitmap(((Drawing.Image)image).Bitmap);
+            return copy;
+        }
+    }
+
     public class GcBitmap : IImage
     {
         internal Bitmap Bitmap;
@@ -17,8 +34,29 @@ namespace GrapeCity.Documents.Imaging
         public GcBitmap(int width, int height, bool opaque, float dpiX = 96, float dpiY = 96)
         {
             Bitmap = new Bitmap(Math.Max(1, width), Math.Max(1, height), opaque ? PixelFormat.Format24bppRgb : PixelFormat.Format32bppArgb);
+            Opaque = opaque;
             Bitmap.SetResolution(dpiX, dpiY);
         }
+
+        /// <summary>A bitmap over memory the caller owns (32 bits a pixel, premultiplied alpha, rows of width * 4 bytes).</summary>
+        public GcBitmap(IntPtr pixels, int width, int height, bool opaque, bool copyPixels, float dpiX = 96, float dpiY = 96)
+        {
+            var shared = new Bitmap(width, height, width * 4, PixelFormat.Format32bppPArgb, pixels);
+            Bitmap = copyPixels ? new Bitmap(shared) : shared;
+            Bitmap.SetResolution(dpiX, dpiY);
+            Opaque = opaque;
+        }
+
+        public GcBitmap(int width, int height, bool opaque, float dpiX, float dpiY, bool premultiplied)
+            : this(width, height, opaque, dpiX, dpiY)
+        {
+        }
+
+        public bool Opaque { get; private set; }
+
+        /// <summary>The stand-in has no licensing of its own: the key is kept and not checked.</summary>
+        public void ApplyLicenseKey(string key) => LicenseKey = key;
+        public string LicenseKey { get; private set; }
 
         public int PixelWidth => Bitmap.Width;
         public int PixelHeight => Bitmap.Height;
@@ -32,7 +70,7 @@ namespace GrapeCity.Documents.Imaging
         public void Load(Stream stream)
         {
             Bitmap?.Dispose();
-            using (var image = Image.FromStream(stream))
+            using (var image = System.Drawing.Image.FromStream(stream))
                 Bitmap = new Bitmap(image);
         }
 

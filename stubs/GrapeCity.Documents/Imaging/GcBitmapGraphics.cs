@@ -33,6 +33,21 @@ namespace GrapeCity.Documents.Imaging
 
         public override float Resolution { get; set; }
 
+        /// <summary>Drawing options of the bitmap's renderer.</summary>
+        public sealed class BitmapRenderer
+        {
+            private readonly Graphics _g;
+            internal BitmapRenderer(Graphics g) { _g = g; }
+            /// <summary>Whether shapes are drawn without anti-aliasing.</summary>
+            public bool Aliased
+            {
+                get => _g.SmoothingMode != SmoothingMode.AntiAlias;
+                set => _g.SmoothingMode = value ? SmoothingMode.None : SmoothingMode.AntiAlias;
+            }
+        }
+
+        public BitmapRenderer Renderer => new BitmapRenderer(_g);
+
         public override Matrix3x2 Transform
         {
             get => _transform;
@@ -150,19 +165,20 @@ namespace GrapeCity.Documents.Imaging
         protected override void InternalDrawPath(IPath path, Pen pen) { using (var p = GdiPen(pen)) _g.DrawPath(p, ((Path)path).Gdi); }
         protected override void InternalDrawImage(RectangleF bounds, IImage image, float opacity)
         {
-            if (image is GcBitmap bmp && bmp.Bitmap != null)
+            var source = image is GcBitmap gc ? gc.Bitmap : image is Drawing.Image encoded ? encoded.Bitmap : null;
+            if (source != null)
             {
                 if (opacity >= 1f)
                 {
-                    _g.DrawImage(bmp.Bitmap, bounds);
+                    _g.DrawImage(source, bounds);
                     return;
                 }
                 var matrix = new System.Drawing.Imaging.ColorMatrix { Matrix33 = opacity };
                 using (var attributes = new System.Drawing.Imaging.ImageAttributes())
                 {
                     attributes.SetColorMatrix(matrix);
-                    _g.DrawImage(bmp.Bitmap, new[] { bounds.Location, new PointF(bounds.Right, bounds.Top), new PointF(bounds.Left, bounds.Bottom) },
-                        new RectangleF(0, 0, bmp.Width, bmp.Height), GraphicsUnit.Pixel, attributes);
+                    _g.DrawImage(source, new[] { bounds.Location, new PointF(bounds.Right, bounds.Top), new PointF(bounds.Left, bounds.Bottom) },
+                        new RectangleF(0, 0, source.Width, source.Height), GraphicsUnit.Pixel, attributes);
                 }
             }
         }

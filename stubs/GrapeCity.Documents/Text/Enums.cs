@@ -2,7 +2,7 @@
 // values the report library names.
 namespace GrapeCity.Documents.Text
 {
-    public enum FontFallbackScope { FontCollection, Considerable, GlobalFonts, Local, None }
+    public enum FontFallbackScope { FontCollection, Considerable, GlobalFonts, Local, SVG, FontCollectionOnly, CurrentAndFallbackFonts, None }
     public enum TextAlignment { Leading, Trailing, Center, Justified, Distributed }
     public enum ParagraphAlignment { Near, Far, Center, Justified, Distributed }
     public enum WrapMode { NoWrap, CharWrap, WordWrap }
@@ -13,4 +13,9 @@ namespace GrapeCity.Documents.Text
     public enum GlyphWidths { Default, HalfWidths, ThirdWidths, QuarterWidths }
     [System.Flags]
     public enum TextDecorations { None = 0, Underline = 1, Strikethrough = 2, DoubleUnderline = 4 }
+}
+namespace GrapeCity.Documents.Text
+{
+    /// <summary>Whether bold and italic that a font face lacks are imitated.</summary>
+    public enum EmulateFontStyle { Always, Enabled = Always, Never, Disabled = Never, None = Never, SynthesisOnly }
 }

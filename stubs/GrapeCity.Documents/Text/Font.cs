@@ -19,7 +19,11 @@ namespace GrapeCity.Documents.Text
             FontItalic = (description.Style & SF.FontStyle.Italic) != 0;
         }
 
+        private readonly System.Collections.Generic.List<(Font Font, float? Scale)> _linkedFonts = new System.Collections.Generic.List<(Font, float?)>();
+        private readonly System.Collections.Generic.List<Font> _eudcFonts = new System.Collections.Generic.List<Font>();
+
         public string FilePath { get; }
+        public string FontPath => FilePath;
         public string FontFamilyName { get; }
         public string FullFontName { get; }
         public bool FontBold { get; }
@@ -41,11 +45,40 @@ namespace GrapeCity.Documents.Text
         public float Descent => -SixLaborsFont(12).FontMetrics.HorizontalMetrics.Descender;
         public float LineGap => SixLaborsFont(12).FontMetrics.HorizontalMetrics.LineGap;
         public float HorizontalLineSpacing => Ascent + Descent + LineGap;
+        /// <summary>Ascent plus descent, in font units.</summary>
+        public float HorizontalHeight => Ascent + Descent;
+        /// <summary>The baseline's distance from the bottom of HorizontalHeight, in font units.</summary>
+        public float MathBaseline => Descent;
+        public float AscentPdf => Ascent;
 
-        public static Font FromFile(string path)
+        /// <summary>Fonts that give the glyphs this one lacks (the system font links), with their size scale.</summary>
+        public void AddLinkedFont(Font font, float? scale = null) { if (font != null && font != this) _linkedFonts.Add((font, scale)); }
+        public void ClearLinkedFonts() => _linkedFonts.Clear();
+        public Font[] GetLinkedFonts() => _linkedFonts.ConvertAll(l => l.Font).ToArray();
+        /// <summary>End-user-defined character fonts searched for private-use code points.</summary>
+        public void AddEudcFont(Font font) { if (font != null) _eudcFonts.Add(font); }
+        public Font[] GetEudcFonts() => _eudcFonts.ToArray();
+
+        public static Font FromFile(string path) => FromFile(path, false);
+
+        /// <summary>The first face of a font file; its glyph data is read when first measured.</summary>
+        public static Font FromFile(string path, bool loadNow)
         {
             var description = SF.FontDescription.LoadDescription(path);
-            return new Font(path, description);
+            var font = new Font(path, description);
+            if (loadNow)
+                font.SixLaborsFont(12);
+            return font;
+        }
+
+        /// <summary>Adds the faces of a font file (one face for .ttf/.otf) to fonts; gives their number.</summary>
+        public static int CollectionFromFile(string path, System.Collections.Generic.List<Font> fonts, bool loadNow)
+        {
+            var ext = Path.GetExtension(path).ToLowerInvariant();
+            if (ext != ".ttf" && ext != ".otf")
+                return 0;
+            fonts.Add(FromFile(path, loadNow));
+            return 1;
         }
 
         public override string ToString() => FullFontName;

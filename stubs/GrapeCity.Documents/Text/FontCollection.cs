@@ -48,6 +48,7 @@ namespace GrapeCity.Documents.Text
         public bool Contains(Font font) => _fonts.Contains(font);
 
         public void AppendFonts(IEnumerable<Font> fonts) { foreach (var f in fonts) Add(f); }
+        public void AppendFonts(IEnumerable<Font> fonts, bool checkDuplicates) => AppendFonts(fonts);
         public void AppendFallbackFonts(params Font[] fonts) => _fallbackFonts.AddRange(fonts.Where(f => f != null));
         public Font[] GetFallbackFonts() => _fallbackFonts.ToArray();
         public void AppendEudcFonts(params Font[] fonts) => _eudcFonts.AddRange(fonts.Where(f => f != null));
@@ -81,21 +82,39 @@ namespace GrapeCity.Documents.Text
         public Font FindFamilyName(string familyName) => FindFamilyName(familyName, false, false);
 
         /// <summary>The face of the family with the asked style, else the family's closest face, else null.</summary>
-        public Font FindFamilyName(string familyName, bool bold, bool italic)
+        public Font FindFamilyName(string familyName, bool isBold, bool isItalic)
         {
             if (string.IsNullOrEmpty(familyName))
                 return null;
             var family = _fonts.Where(f => string.Equals(f.FontFamilyName, familyName, StringComparison.OrdinalIgnoreCase)).ToList();
             if (family.Count == 0)
                 return null;
-            return family.FirstOrDefault(f => f.FontBold == bold && f.FontItalic == italic)
-                ?? family.FirstOrDefault(f => f.FontBold == bold)
+            return family.FirstOrDefault(f => f.FontBold == isBold && f.FontItalic == isItalic)
+                ?? family.FirstOrDefault(f => f.FontBold == isBold)
                 ?? family.FirstOrDefault(f => !f.FontBold && !f.FontItalic)
                 ?? family[0];
         }
 
         public Font FindFullName(string fullName) =>
             _fonts.FirstOrDefault(f => string.Equals(f.FullFontName, fullName, StringComparison.OrdinalIgnoreCase));
+
+        /// <summary>The face of that full name, preferring the one read from the given file name.</summary>
+        public Font FindFullName(string fullName, string fileName) =>
+            _fonts.FirstOrDefault(f => string.Equals(f.FullFontName, fullName, StringComparison.OrdinalIgnoreCase)
+                && string.Equals(Path.GetFileName(f.FilePath), fileName, StringComparison.OrdinalIgnoreCase))
+            ?? FindFullName(fullName);
+
+        public Font FindFileName(string fileName) =>
+            _fonts.FirstOrDefault(f => string.Equals(Path.GetFileName(f.FilePath), fileName, StringComparison.OrdinalIgnoreCase));
+
+        public Font FindEudcByFontPath(string path) =>
+            _eudcFonts.FirstOrDefault(f => string.Equals(Path.GetFullPath(f.FilePath), Path.GetFullPath(path), StringComparison.OrdinalIgnoreCase));
+
+        public void SelectByFullName(string fullName, List<Font> result) =>
+            result.AddRange(_fonts.Where(f => string.Equals(f.FullFontName, fullName, StringComparison.OrdinalIgnoreCase)));
+
+        public void SelectByFamilyName(string familyName, List<Font> result) =>
+            result.AddRange(_fonts.Where(f => string.Equals(f.FontFamilyName, familyName, StringComparison.OrdinalIgnoreCase)));
 
         public IEnumerator<Font> GetEnumerator() => _fonts.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
