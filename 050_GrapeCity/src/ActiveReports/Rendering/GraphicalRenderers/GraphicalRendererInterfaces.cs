@@ -7,14 +7,6 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 
 namespace GrapeCity.ActiveReports.Rendering.GraphicalRenderers
 {
-	public enum BackgroundRepeatOption
-	{
-		Repeat = 0,
-		NoRepeat = 1,
-		RepeatX = 2,
-		RepeatY = 3
-	}
-
 	internal enum BorderType
 	{
 		Left = 0,
