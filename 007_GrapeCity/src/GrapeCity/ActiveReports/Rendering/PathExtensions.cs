@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Rendering
                 var addBootCapToOpenSubPath = path.Segments.Count > 2;
                 foreach (var segment in path.Segments)
                 {
-                    if (segment.Type == PathEx.SegmentType.Start)
+                    if (segment.Type == PathEx.SegmentType.MoveTo)
                     {
                         points.Add(segment.Point1);
                         types.Add(PointTypeStart);
@@ -72,7 +72,7 @@ namespace GrapeCity.ActiveReports.Rendering
             }
             else
                 return null;
-            var fillMode = path.FillMode == PathEx.FillModeType.Nonzero
+            var fillMode = path.FillMode == FillModeEx.Winding
                     ? FillMode.Winding
                     : FillMode.Alternate;
             // GraphicsPath rejects empty point arrays, so an empty path is created with only the

@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Drawing.Core
 			_textLayoutEngine = new TextLayoutBuilder(graphics.Resolution, fontsFactory ?? FontsFactory.Instance, LineBreakingAlgorithm.Unicode, fontStyleEmulation ? EmulateFontStyle.Enabled : EmulateFontStyle.Disabled, true);
 		}
 
-		public GraphicsCanvas(GcGraphics graphics, IFontsFactory fontsFactory, CanvasSettings settings)
+		public GraphicsCanvas(GcGraphics graphics, IFontsFactory fontsFactory, CanvasSettings settings = default)
 		{
 			_graphics = graphics;
 			_fontsFactory = fontsFactory;
@@ -583,7 +583,7 @@ namespace GrapeCity.ActiveReports.Drawing.Core
 			// for inset strokes do so after this conversion.
 			var result = new GrapeCity.Documents.Drawing.Pen(pen.Color, GrapeCity.ActiveReports.Drawing.Core.Canvas.Converter.ToValue(width, _graphics.Resolution))
 			{
-				DashStyle = pen.DashStyle,
+				DashStyle = (GrapeCity.Documents.Drawing.DashStyle)pen.DashStyle,
 				DashPattern = pen.DashPattern,
 				LineJoin = GetPenLineJoin(pen.LineJoin),
 			};

@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Drawing.Core.Canvas
         /// <param name="p">A point to be converted.</param>
         /// <param name="dpi">The dots per inch value.</param>
         /// <returns>A point converted from twips to points.</returns>
-        public static PointF ToPoint(Vector2 p, float dpi) => new PointF(ToValue(p.X, dpi), ToValue(p.Y, dpi));
+        public static PointF ToPoint(this Vector2 p, float dpi) => new PointF(ToValue(p.X, dpi), ToValue(p.Y, dpi));
 
         /// <summary>
         /// Converts a point from twips to points.

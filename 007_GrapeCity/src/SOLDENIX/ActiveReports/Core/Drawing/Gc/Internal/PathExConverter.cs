@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Core.Drawing.Gc.Internal
                 var s = pathExSegments[i];
                 // A BeginFigure that arrives while a figure is still open ends that figure first,
                 // using the new segment's Closed flag.
-                if (s.Type == PathEx.SegmentType.FigureEnd || !emptyFigure && s.Type == PathEx.SegmentType.BeginFigure)
+                if (s.Type == PathEx.SegmentType.FigureEnd || !emptyFigure && s.Type == PathEx.SegmentType.MoveTo)
                 {
                     //some closed figure, or it's beginning a new one
                     ApplyFigureEnd(path, s);
@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Core.Drawing.Gc.Internal
                 return;
             }
 
-            if (segment.Type == PathEx.SegmentType.BeginFigure)
+            if (segment.Type == PathEx.SegmentType.MoveTo)
             {
                 // Points are converted at the graphics resolution. Segment types not handled here,
                 // such as FigureEnd, add nothing.
@@ -104,7 +104,7 @@ namespace GrapeCity.ActiveReports.Core.Drawing.Gc.Internal
                 return;
             }
 
-            if (segment.Type == PathEx.SegmentType.FigureEnd || segment.Type == PathEx.SegmentType.BeginFigure)
+            if (segment.Type == PathEx.SegmentType.FigureEnd || segment.Type == PathEx.SegmentType.MoveTo)
             {
                 path.EndFigure(segment.Closed ? FigureEnd.Closed : FigureEnd.Open);
             }

@@ -11,6 +11,7 @@ using Alignment = GrapeCity.Documents.Text.TextAlignment;
 using FontStyle = GrapeCity.ActiveReports.Drawing.FontStyle;
 using TabStop = GrapeCity.Documents.Text.TabStop;
 using WrapMode = GrapeCity.Documents.Text.WrapMode;
+using Canvas = GrapeCity.ActiveReports.Drawing.Core.Canvas;
 
 namespace GrapeCity.ActiveReports.Core.Drawing.Gc.Internal;
 
@@ -472,7 +473,7 @@ internal sealed class TextLayoutBuilder {
 		_ => Alignment.Trailing
 	};
 	private static WrapMode GetWrapMode(GrapeCity.ActiveReports.Drawing.WrapMode value) => value switch {
-		GrapeCity.ActiveReports.Drawing.WrapMode.Wrap => WrapMode.WordWrap,
+		GrapeCity.ActiveReports.Drawing.WrapMode.WordWrap => WrapMode.WordWrap,
 		GrapeCity.ActiveReports.Drawing.WrapMode.CharWrap => WrapMode.CharWrap,
 		_ => WrapMode.NoWrap
 	};

@@ -12,6 +12,7 @@ using Brush = GrapeCity.Documents.Drawing.Brush;
 using FillMode = GrapeCity.Documents.Drawing.FillMode;
 using Pen = GrapeCity.Documents.Drawing.Pen;
 using SolidBrush = System.Drawing.SolidBrush;
+using WrapMode = System.Drawing.Drawing2D.WrapMode;
 
 namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal
 {
@@ -354,7 +355,7 @@ namespace GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal
 			var gdiPen = new System.Drawing.Pen(pen.Color, pen.Width)
 			{
 				DashOffset = pen.DashOffset,
-				DashStyle = pen.DashStyle,
+				DashStyle = (System.Drawing.Drawing2D.DashStyle)pen.DashStyle,
 				LineJoin = GetLineJoinStyle(pen.LineJoin)
 			};
 			switch (pen.LineCap)
