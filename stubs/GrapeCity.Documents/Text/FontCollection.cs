@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Text
         private readonly List<string> _fallbackFamilies = new List<string>();
         private static FontCollection _systemFonts;
 
-        /// <summary>The fonts installed on this machine (the usual font folders), read on first use.</summary>
+        /// <summary>The fonts installed on this machine (the usual font folders and their subfolders), read on first use.</summary>
         public static FontCollection SystemFonts
         {
             get
@@ -30,7 +30,8 @@ namespace GrapeCity.Documents.Text
                         var windir = Environment.GetEnvironmentVariable("SystemRoot");
                         foreach (var dir in new[] { "/usr/share/fonts", "/usr/local/share/fonts", home == null ? null : Path.Combine(home, ".fonts"), windir == null ? null : Path.Combine(windir, "Fonts") })
                             if (dir != null && Directory.Exists(dir))
-                                fonts.RegisterDirectory(dir);
+                                foreach (var sub in new[] { dir }.Concat(Directory.GetDirectories(dir, "*", SearchOption.AllDirectories)))
+                                    fonts.RegisterDirectory(sub);
                         fonts.DefaultFont = fonts.FindFamilyName("DejaVu Sans") ?? fonts.FindFamilyName("Arial") ?? fonts._fonts.FirstOrDefault();
                     }
                     _systemFonts = fonts;
@@ -43,7 +44,12 @@ namespace GrapeCity.Documents.Text
         public int Count => _fonts.Count;
         public Font this[int index] => _fonts[index];
 
-        public void Add(Font font) { if (font != null && !_fonts.Contains(font)) _fonts.Add(font); }
+        /// <summary>Adds a face unless the collection holds it already (the same object, or the same face of the same file).</summary>
+        public void Add(Font font)
+        {
+            if (font != null && !_fonts.Any(f => f == font || f.FilePath == font.FilePath && f.FullFontName == font.FullFontName))
+                _fonts.Add(font);
+        }
         public void Clear() => _fonts.Clear();
         public bool Contains(Font font) => _fonts.Contains(font);
 

@@ -1,0 +1,71 @@
+using System.Linq;
+using GrapeCity.ActiveReports.Drawing;
+using GrapeCity.ActiveReports.Drawing.Core;
+using Xunit;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// Fonts resolved from the machine's installed fonts and text measured as the report engine does it
+    /// (FontsFactory, TextMetricsProvider), through the document library stand-in.
+    /// </summary>
+    public class DocumentsDrawingTests
+    {
+        // Installed by the fonts-dejavu-core package.
+        private const string Family = "DejaVu Sans";
+
+        [Fact]
+        public void FontsFactory_ResolvesTheInstalledFaceOfTheAskedWeight()
+        {
+            var regular = FontsFactory.Instance.GetFonts(new FontInfo(Family, 10)).First();
+            var bold = FontsFactory.Instance.GetFonts(new FontInfo(Family, 10, FontStyle.Normal, FontWeight.Bold, FontDecoration.None)).First();
+
+            Assert.Equal(Family, regular.FontFamilyName);
+            Assert.False(regular.FontBold);
+            Assert.Equal(Family, bold.FontFamilyName);
+            Assert.True(bold.FontBold);
+        }
+
+        [Fact]
+        public void FontsFactory_FallsBackToAnInstalledFamilyForAMissingOne()
+        {
+            var fonts = FontsFactory.Instance.GetFonts(new FontInfo("No Such Family", 10));
+
+            Assert.NotEqual(0, fonts.Count);
+            Assert.NotNull(fonts.First().FontFamilyName);
+        }
+
+        [Fact]
+        public void TextMetricsProvider_MeasuresWrapsAndFitsAString()
+        {
+            var font = new FontInfo(Family, 10);
+            var format = new StringFormatEx { WrapMode = WrapMode.WordWrap };
+            var measurer = TextMetricsProvider.Default;
+
+            var oneLine = measurer.MeasureString(font, "Hello world", format, float.MaxValue, float.MaxValue);
+            var wrapped = measurer.MeasureString(font, "Hello world", format, oneLine.Width * 0.7f, float.MaxValue);
+            var cut = measurer.MeasureString(font, "Hello world", format, oneLine.Width * 0.7f, oneLine.Height * 1.5f);
+
+            // 10 pt text in twips: a line is a little taller than the 200-twip em, "Hello world" about five ems wide.
+            Assert.Equal(1, oneLine.LinesFilled);
+            Assert.InRange(oneLine.Height, 200f, 300f);
+            Assert.InRange(oneLine.Width, 800f, 1500f);
+            Assert.True(oneLine.Fitted);
+            Assert.Equal(2, wrapped.LinesFilled);
+            Assert.Equal(2 * oneLine.Height, wrapped.Height, 1);
+            Assert.True(wrapped.Width < oneLine.Width);
+            Assert.Equal(1, cut.LinesFilled);
+            Assert.Equal("Hello ".Length, cut.CharsFitted);
+            Assert.False(cut.Fitted);
+        }
+
+        [Fact]
+        public void TextMetricsProvider_MeasuresBoldWiderThanRegular()
+        {
+            var regular = TextMetricsProvider.Default.MeasureString(new FontInfo(Family, 10), "Hello world", null, float.MaxValue, float.MaxValue);
+            var bold = TextMetricsProvider.Default.MeasureString(new FontInfo(Family, 10, FontStyle.Normal, FontWeight.Bold, FontDecoration.None), "Hello world", null, float.MaxValue, float.MaxValue);
+
+            Assert.True(bold.Width > regular.Width);
+        }
+    }
+}
