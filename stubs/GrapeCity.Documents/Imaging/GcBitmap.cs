@@ -71,13 +71,39 @@ namespace GrapeCity.Documents.Imaging
         {
             Bitmap?.Dispose();
             using (var image = System.Drawing.Image.FromStream(stream))
+            {
                 Bitmap = new Bitmap(image);
+                Bitmap.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+                // EXIF tag 0x0112 is the orientation (a 16-bit value).
+                var item = Array.IndexOf(image.PropertyIdList, 0x0112) >= 0 ? image.GetPropertyItem(0x0112) : null;
+                ExifProfile = item == null || item.Value.Length < 2 ? null
+                    : new Exif.ExifProfile { Orientation = (Exif.ExifOrientation)BitConverter.ToUInt16(item.Value, 0) };
+            }
         }
 
         public void Load(string fileName)
         {
             using (var stream = File.OpenRead(fileName))
                 Load(stream);
+        }
+
+        /// <summary>The EXIF data of the loaded image, null when it had none.</summary>
+        public Exif.ExifProfile ExifProfile { get; set; }
+
+        /// <summary>A flipped and/or rotated copy.</summary>
+        public GcBitmap FlipRotate(FlipRotateAction action)
+        {
+            var copy = new Bitmap(Bitmap);
+            copy.SetResolution(Bitmap.HorizontalResolution, Bitmap.VerticalResolution);
+            copy.RotateFlip((RotateFlipType)action);
+            return new GcBitmap { Bitmap = copy, Opaque = Opaque, ExifProfile = ExifProfile };
+        }
+
+        public GcBitmap Clone()
+        {
+            var copy = new Bitmap(Bitmap);
+            copy.SetResolution(Bitmap.HorizontalResolution, Bitmap.VerticalResolution);
+            return new GcBitmap { Bitmap = copy, Opaque = Opaque, ExifProfile = ExifProfile };
         }
 
         public GcBitmapGraphics CreateGraphics(Color? backColor = null)
