@@ -1,7 +1,10 @@
+using System.Drawing;
 using System.Linq;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Drawing.Core;
+using GrapeCity.Documents.Imaging;
 using Xunit;
+using FontStyle = GrapeCity.ActiveReports.Drawing.FontStyle;
 
 namespace GrapeCity.Tests
 {
@@ -66,6 +69,30 @@ namespace GrapeCity.Tests
             var bold = TextMetricsProvider.Default.MeasureString(new FontInfo(Family, 10, FontStyle.Normal, FontWeight.Bold, FontDecoration.None), "Hello world", null, float.MaxValue, float.MaxValue);
 
             Assert.True(bold.Width > regular.Width);
+        }
+
+        [Theory]
+        [InlineData(StringAlignmentEx.Near)]
+        [InlineData(StringAlignmentEx.Far)]
+        public void GraphicsCanvas_DrawsAStringOnABitmapWhereItsAlignmentPutsIt(StringAlignmentEx alignment)
+        {
+            // 400 x 60 pixels at 96 dpi; the canvas works in twips (15 to a pixel).
+            using (var bitmap = new GcBitmap(400, 60, true, 96, 96))
+            {
+                using (var graphics = bitmap.CreateGraphics(Color.White))
+                {
+                    IDrawingCanvas canvas = new GraphicsCanvas(graphics, FontsFactory.Instance);
+                    canvas.DrawString("Hello", new FontInfo(Family, 20), canvas.CreateSolidBrush(Color.Black),
+                        new RectangleF(0, 0, 400 * 15, 60 * 15), new StringFormatEx { Alignment = alignment });
+                }
+
+                var inked = Enumerable.Range(0, 400).Where(x => Enumerable.Range(0, 60).Any(y => bitmap.GetPixel(x, y).R < 128)).ToList();
+                Assert.NotEmpty(inked);
+                if (alignment == StringAlignmentEx.Near)
+                    Assert.True(inked.Max() < 200);
+                else
+                    Assert.True(inked.Min() > 200);
+            }
         }
     }
 }
