@@ -1,10 +1,6 @@
 // Stand-in for GrapeCity.Documents.Metafile.Emf and .Tools (the maker's document library is not served): the record,
-// object and mode numbers of the EMF and EMF+ formats as the Microsoft [MS-EMF]/[MS-EMFPLUS] specifications number
-// them, and the few record structures the report library's EMF reader reads.
+// object and mode numbers of the EMF and EMF+ formats as the Microsoft [MS-EMF]/[MS-EMFPLUS] specifications number them.
 using System;
-using System.Drawing;
-using System.IO;
-using System.Text;
 
 namespace GrapeCity.Documents.Metafile.Emf
 {
@@ -39,88 +35,6 @@ namespace GrapeCity.Documents.Metafile.Emf
     }
 
     public enum DibColorTableType { DIB_RGB_COLORS = 0, DIB_PAL_COLORS = 1, DIB_PAL_INDICES = 2 }
-
-    /// <summary>An EMF RectL: the inclusive bounds of a shape in logical units.</summary>
-    public struct DrawBox
-    {
-        public int Left, Top, Right, Bottom;
-
-        public static DrawBox Read(BinaryReader reader) =>
-            new DrawBox { Left = reader.ReadInt32(), Top = reader.ReadInt32(), Right = reader.ReadInt32(), Bottom = reader.ReadInt32() };
-
-        public int Width => Right - Left;
-        public int Height => Bottom - Top;
-        public Point Location => new Point(Left, Top);
-        public Rectangle ToRectangle() => Rectangle.FromLTRB(Left, Top, Right, Bottom);
-    }
-
-    /// <summary>An EMF LogPen: style, width (x; y is unused) and COLORREF.</summary>
-    public struct LogPen
-    {
-        public uint Style;
-        public int WidthX;
-        public uint Color;
-
-        public static LogPen Read(BinaryReader reader)
-        {
-            var pen = new LogPen { Style = reader.ReadUInt32(), WidthX = reader.ReadInt32() };
-            reader.ReadInt32();
-            pen.Color = reader.ReadUInt32();
-            return pen;
-        }
-    }
-
-    /// <summary>An EMF LogPenEx: style, width, brush and the user dash pattern.</summary>
-    public struct ExtLogPen
-    {
-        public uint Style;
-        public uint Width;
-        public uint BrushStyle;
-        public uint Color;
-        public uint BrushHatch;
-        public uint[] StyleEntries;
-
-        /// <summary>Reads the pen; size is the bytes left in the record for it (the entries take 4 bytes each).</summary>
-        public static ExtLogPen Read(BinaryReader reader, int size)
-        {
-            var pen = new ExtLogPen
-            {
-                Style = reader.ReadUInt32(), Width = reader.ReadUInt32(), BrushStyle = reader.ReadUInt32(),
-                Color = reader.ReadUInt32(), BrushHatch = reader.ReadUInt32()
-            };
-            int count = (int)reader.ReadUInt32();
-            count = Math.Max(0, Math.Min(count, (size - 24) / 4));
-            pen.StyleEntries = new uint[count];
-            for (int i = 0; i < count; i++)
-                pen.StyleEntries[i] = reader.ReadUInt32();
-            return pen;
-        }
-    }
-
-    /// <summary>An EMF LogFont (92 bytes): the font's size, weight, flags and face name.</summary>
-    public struct LogFont2
-    {
-        public int Height, Width, Escapement, Orientation, Weight;
-        public bool Italic, Underline, StrikeOut;
-        public byte CharSet, OutPrecision, ClipPrecision, Quality, PitchAndFamily;
-        public string FaceName;
-
-        public static LogFont2 Read(BinaryReader reader)
-        {
-            var f = new LogFont2
-            {
-                Height = reader.ReadInt32(), Width = reader.ReadInt32(), Escapement = reader.ReadInt32(),
-                Orientation = reader.ReadInt32(), Weight = reader.ReadInt32(), Italic = reader.ReadByte() != 0,
-                Underline = reader.ReadByte() != 0, StrikeOut = reader.ReadByte() != 0, CharSet = reader.ReadByte(),
-                OutPrecision = reader.ReadByte(), ClipPrecision = reader.ReadByte(), Quality = reader.ReadByte(),
-                PitchAndFamily = reader.ReadByte()
-            };
-            var name = Encoding.Unicode.GetString(reader.ReadBytes(64));
-            int end = name.IndexOf('\0');
-            f.FaceName = end < 0 ? name : name.Substring(0, end);
-            return f;
-        }
-    }
 }
 
 namespace GrapeCity.Documents.Metafile.Emf.EmfPlus
@@ -208,12 +122,5 @@ namespace GrapeCity.Documents.Metafile.Tools
     {
         StyleSolid = 0, StyleDash = 1, StyleDot = 2, StyleDashDot = 3, StyleDashDotDot = 4, StyleNull = 5, StyleInsideFrame = 6,
         StyleUserStyle = 7, StyleAlternate = 8, StyleMask = 0x0000000F, TypeCosmetic = 0, TypeGeometric = 0x00010000
-    }
-
-    /// <summary>One closed polygon of a poly-polygon.</summary>
-    public sealed class PolyPath
-    {
-        public PolyPath(PointF[] points) { Points = points; }
-        public PointF[] Points { get; }
     }
 }

@@ -19,3 +19,14 @@ namespace GrapeCity.Documents.Text
     /// <summary>Whether bold and italic that a font face lacks are imitated.</summary>
     public enum EmulateFontStyle { Always, Enabled = Always, Never, Disabled = Never, None = Never, SynthesisOnly }
 }
+namespace GrapeCity.Documents.Text
+{
+    [System.Flags]
+    public enum FontStyle { Regular = 0, Bold = 1, Italic = 2, BoldItalic = 3, Underline = 4, Strikeout = 8 }
+
+    /// <summary>Named only in a using alias of the report library; it has no values it reads.</summary>
+    public enum StyleVariation { }
+
+    /// <summary>Named only in a using alias of the report library; it has no members it calls.</summary>
+    public sealed class ScriptObject { private ScriptObject() { } }
+}
