@@ -3,6 +3,7 @@ using GrapeCity.ActiveReports.Core.Document.Drawing.Gc;
 using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.Documents.Text;
 using GrapeCity.ActiveReports.Drawing;
+using FontStyle = GrapeCity.ActiveReports.Drawing.FontStyle;
 
 namespace GrapeCity.ActiveReports.FontResolver
 {
