@@ -49,7 +49,11 @@ namespace GrapeCity.Documents.Drawing
         public void DrawLine(float x1, float y1, float x2, float y2, Pen pen) => InternalDrawLine(new PointF(x1, y1), new PointF(x2, y2), pen);
         public void DrawLines(PointF[] points, Pen pen) => InternalDrawLines(points, pen);
         public void DrawRectangle(RectangleF rect, Pen pen) => InternalDrawRectangle(rect, pen);
-        public void DrawRectangle(RectangleF rect, Color color, float width = 1) => InternalDrawRectangle(rect, new Pen(color, width));
+        public void DrawRectangle(RectangleF rect, Color color, float width = 1, DashStyle dashStyle = DashStyle.Solid) => InternalDrawRectangle(rect, new Pen(color, width) { DashStyle = dashStyle });
+        public void DrawEllipse(RectangleF rect, Color color, float width = 1, DashStyle dashStyle = DashStyle.Solid) => InternalDrawEllipse(rect, new Pen(color, width) { DashStyle = dashStyle });
+        public void DrawPath(IPath path, Color color, float width = 1, DashStyle dashStyle = DashStyle.Solid) => InternalDrawPath(path, new Pen(color, width) { DashStyle = dashStyle });
+        public void DrawLine(PointF p1, PointF p2, Color color, float width = 1, DashStyle dashStyle = DashStyle.Solid) => InternalDrawLine(p1, p2, new Pen(color, width) { DashStyle = dashStyle });
+        public void DrawPolygon(PointF[] points, Color color, float width = 1, DashStyle dashStyle = DashStyle.Solid) => InternalDrawPolygon(points, new Pen(color, width) { DashStyle = dashStyle });
         public void DrawEllipse(RectangleF rect, Pen pen) => InternalDrawEllipse(rect, pen);
         public void DrawPolygon(PointF[] points, Pen pen) => InternalDrawPolygon(points, pen);
         public void DrawRoundRect(RectangleF rect, float rx, float ry, Pen pen) => InternalDrawRoundRect(rect, rx, ry, pen);

@@ -39,6 +39,14 @@ namespace GrapeCity.Documents.Text
             return size == 12 ? _sfFont : new SF.Font(_sfFont, size);
         }
 
+        /// <summary>Whether the font has a glyph of its own for the code point.</summary>
+        public bool HasGlyph(int codePoint)
+        {
+            var font = SixLaborsFont(12);
+            return font.TryGetGlyphs(new SixLabors.Fonts.Unicode.CodePoint(codePoint), out var glyphs)
+                && glyphs.Count > 0 && glyphs[0].GlyphMetrics.GlyphId != 0;
+        }
+
         public int UnitsPerEm => SixLaborsFont(12).FontMetrics.UnitsPerEm;
         public float AvgCharWidth => SixLaborsFont(12).FontMetrics.HorizontalMetrics.AdvanceWidthMax / 2f;
         public float Ascent => SixLaborsFont(12).FontMetrics.HorizontalMetrics.Ascender;

@@ -1,7 +1,8 @@
 // Stand-in for GrapeCity.Documents.Text.TextLayout (the maker's document library is not served): runs of formatted
 // text broken into lines within MaxWidth. Glyph advances and font metrics come from SixLabors.Fonts; the line
-// breaking is a plain greedy word (or character) wrap with tab stops, leading/center/trailing alignment and
-// trimming to MaxHeight. Bidi, vertical shaping and justification are not done.
+// breaking is a plain greedy word (or character) wrap with tab stops and leading/center/trailing alignment, and the
+// layout tells whether its content fits MaxWidth/MaxHeight; a glyph the font lacks comes from the first fallback font
+// that has it. Bidi, vertical shaping, justification and ellipsis trimming are not done.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -84,6 +85,10 @@ namespace GrapeCity.Documents.Text
         public float? DefaultTabStops { get; set; }
         public IList<TabStop> TabStops { get; set; }
         public FontCollection FontCollection { get; set; }
+        /// <summary>Scales every run's font size.</summary>
+        public float FontScaleFactor { get; set; } = 1;
+        /// <summary>Scales the distance between lines.</summary>
+        public float LineSpacingScaleFactor { get; set; } = 1;
         public FontFallbackScope FontFallbackScope { get; set; }
         public TextFormat DefaultFormat { get; } = new TextFormat();
         public bool IsVertical => FlowDirection == FlowDirection.TopToBottom || FlowDirection == FlowDirection.BottomToTop;
@@ -127,7 +132,29 @@ namespace GrapeCity.Documents.Text
                 ?? fonts.DefaultFont ?? FontCollection.SystemFonts.DefaultFont;
         }
 
-        public float EmSize(TextFormat format) => format.FontSizeInGraphicUnits ? format.FontSize : format.FontSize * Resolution / 72f;
+        /// <summary>The first font that has the code point's glyph: the layout's other fonts, their fallbacks, the
+        /// font's linked fonts, then (when the format allows) the EUDC fonts; none when FontFallbackScope is None.</summary>
+        private Font FallbackFont(int cp, Font font, TextFormat format)
+        {
+            if (FontFallbackScope == FontFallbackScope.None)
+                return null;
+            var candidates = new List<Font>();
+            if (FontCollection != null)
+            {
+                candidates.AddRange(FontCollection);
+                candidates.AddRange(FontCollection.GetFallbackFonts());
+            }
+            candidates.AddRange(font.GetLinkedFonts());
+            if (format.AllowFallbackToEudcFonts)
+            {
+                candidates.AddRange(font.GetEudcFonts());
+                if (FontCollection != null)
+                    candidates.AddRange(FontCollection.GetEudcFonts());
+            }
+            return candidates.FirstOrDefault(f => f != font && f.HasGlyph(cp));
+        }
+
+        public float EmSize(TextFormat format) => (format.FontSizeInGraphicUnits ? format.FontSize : format.FontSize * Resolution / 72f) * FontScaleFactor;
 
         public bool PerformLayout(bool recalculateGlyphs = true)
         {
@@ -141,7 +168,7 @@ namespace GrapeCity.Documents.Text
                 for (int i = 0; i < text.Length; i++)
                 {
                     int cp = char.IsSurrogatePair(text, i) ? char.ConvertToUtf32(text, i) : text[i];
-                    cps.Add((cp, charPos + i, format, font));
+                    cps.Add((cp, charPos + i, format, cp < 32 || font == null || font.HasGlyph(cp) ? font : FallbackFont(cp, font, format) ?? font));
                     if (cp > 0xFFFF) i++;
                 }
                 charPos += text.Length;
@@ -223,7 +250,7 @@ namespace GrapeCity.Documents.Text
             foreach (var g in glyphs)
             {
                 var c = cps[g.Index];
-                if (run == null || run.Format != c.Format || run.IsTab || g.Tab)
+                if (run == null || run.Format != c.Format || run.Font != c.Font || run.IsTab || g.Tab)
                 {
                     run = new GlyphRun { Format = c.Format, Font = c.Font, IsTab = g.Tab };
                     runs.Add(run);
@@ -241,7 +268,7 @@ namespace GrapeCity.Documents.Text
                 ascent = Math.Max(ascent, font.Ascent * k);
                 height = Math.Max(height, font.HorizontalLineSpacing * k + format.LineGap);
             }
-            return new TextLine { GlyphRuns = runs.ToArray(), Width = width, Height = height, Baseline = ascent };
+            return new TextLine { GlyphRuns = runs.ToArray(), Width = width, Height = height * LineSpacingScaleFactor, Baseline = ascent };
         }
 
         private float NextTabStop(float x)
