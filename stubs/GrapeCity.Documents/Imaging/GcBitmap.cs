@@ -31,7 +31,7 @@ namespace GrapeCity.Documents.Imaging
 
         public GcBitmap() { }
 
-        public GcBitmap(int width, int height, bool opaque, float dpiX = 96, float dpiY = 96)
+        public GcBitmap(int width, int height, bool opaque = false, float dpiX = 96, float dpiY = 96)
         {
             Bitmap = new Bitmap(Math.Max(1, width), Math.Max(1, height), opaque ? PixelFormat.Format24bppRgb : PixelFormat.Format32bppArgb);
             Opaque = opaque;
