@@ -1632,6 +1632,16 @@ namespace Teltavik.Slp.Setup
 			if(SysTypeExist(SlpScaleModel.IZ7000))
 			{
 				m_aOperationPermissions.SetSetting((int)SlpOperationId.slpOperationDelta, true);
+				// the indicator tables the model takes, and their reports
+				for(nPos = 0; nPos < m_aDataPermissions.Count; nPos++)
+				{
+					if(SlpScaleDef.IsScaleOpSupported(SlpScaleModel.IZ7000, SlpScaleOp.slpScaleOpSend, (SlpDataTableId)nPos))
+					{
+						m_aDataPermissions.SetSetting(nPos, true);
+					}
+				}
+				m_aReportPermissions.SetSetting((int)SlpReportId.IzProductionTotals, true);
+				m_aReportPermissions.SetSetting((int)SlpReportId.IzItemList, true);
 			}
 
 			// add for WM-AI

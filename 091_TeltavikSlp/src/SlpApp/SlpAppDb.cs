@@ -80,6 +80,10 @@ namespace Teltavik.Slp.SlpApp
         public IzTableFreeMsg3               m_tableIzFreeMsg3;
         public IzTableFreeMsg4               m_tableIzFreeMsg4;
         public IzTableFreeMsg5               m_tableIzFreeMsg5;
+        public IzTableManufacturer           m_tableIzManufacturer;
+        public IzTableTare                   m_tableIzTare;
+        public IzTableOperator               m_tableIzOperator;
+        public IzTableInstruction            m_tableIzInstruction;
         public ScaleConfigAdjustTable        m_tableScaleConfigAdjust;
         public RankMasterTable               m_tableRankMaster;
         public AllergenTable                 m_tableAllergen;
@@ -356,6 +360,14 @@ namespace Teltavik.Slp.SlpApp
             AddAppTable(m_tableIzFreeMsg4, SlpDataTableId.IzFreeMsg4, m_tableIzFreeMsg4.m_sCallNoColName);
             m_tableIzFreeMsg5 = new IzTableFreeMsg5();
             AddAppTable(m_tableIzFreeMsg5, SlpDataTableId.IzFreeMsg5, m_tableIzFreeMsg5.m_sCallNoColName);
+            m_tableIzManufacturer = new IzTableManufacturer();
+            AddAppTable(m_tableIzManufacturer, SlpDataTableId.IzManufacturer, "ManufacturerNo");
+            m_tableIzTare = new IzTableTare();
+            AddAppTable(m_tableIzTare, SlpDataTableId.IzTare, "TareNo");
+            m_tableIzOperator = new IzTableOperator();
+            AddAppTable(m_tableIzOperator, SlpDataTableId.IzOperator, "OperatorNo");
+            m_tableIzInstruction = new IzTableInstruction();
+            AddAppTable(m_tableIzInstruction, SlpDataTableId.IzInstruction, "No");
 
             m_tableScaleConfigAdjust = new ScaleConfigAdjustTable();
             AddAppTable(m_tableScaleConfigAdjust, SlpDataTableId.ScaleConfigAdjust, "Config_No");

@@ -1,16 +1,21 @@
 // Written for the build: the screen of the indicator items that SlpMain's menu opens. Its own screen is
-// not in this tree: this one holds the members MainForm sets.
-using System.Windows.Forms;
-using Teltavik.Slp.AppLogic;
-using Teltavik.Slp.UI.WinControls;
+// not in this tree: this one reads the items itself and lists them, with the common table screen's Add, Modify and Delete.
+using System;
+using Teltavik.Slp.Setup;
 
 namespace Teltavik.Slp.SlpClientTools.Indicator
 {
 	/// <summary>
 	/// Screen of the indicator items.
 	/// </summary>
-	public class SelectTableIzItemForm : FormEx
+	public class SelectTableIzItemForm : IzTableForm
 	{
-		public SlpClient m_SlpClient;
+		protected override void OnLoad(EventArgs e)
+		{
+			// MainForm hands this screen the client only
+			if (m_table == null)
+				m_table = m_SlpClient.GetTable(SlpDataTableId.IzItem);
+			base.OnLoad(e);
+		}
 	}
 }
