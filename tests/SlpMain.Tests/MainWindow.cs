@@ -32,6 +32,8 @@ namespace SlpMain.Tests
 		public SlpClient Client { get { return m_form.m_SlpClient; } }
 		/// <summary>The texts of the message boxes shown, in order; each is closed with its default button.</summary>
 		public readonly List<string> m_aShown = new List<string>();
+		/// <summary>Answers a message box by its text; unset, or None, closes it as its close box does.</summary>
+		public Func<string, DialogResult> m_answer;
 		/// <summary>Answers another modal dialog; returns false when it leaves the dialog to be cancelled.</summary>
 		public Func<Form, bool> m_dialog;
 		private Thread m_thread;
@@ -259,7 +261,11 @@ namespace SlpMain.Tests
 				if (text != null)
 				{
 					m_aShown.Add((string)text.GetValue(f));
-					f.Close();
+					DialogResult nAnswer = m_answer == null ? DialogResult.None : m_answer(m_aShown.Last());
+					if (nAnswer != DialogResult.None)
+						f.DialogResult = nAnswer;
+					else
+						f.Close();
 				}
 				else if (m_dialog == null || !m_dialog(f))
 				{

@@ -1,17 +1,20 @@
-// Written for the build: the screen of the daily and weekly totals that SlpMain's menu opens. Its own screen is
-// not in this tree: this one holds the members MainForm sets.
-using System.Windows.Forms;
-using Teltavik.Slp.AppLogic;
-using Teltavik.Slp.UI.WinControls;
+// Written for the build: the screen of the daily and weekly totals (of PLUs or of batches) that SlpMain's menu opens.
+// Its own screen is not in this tree: this one lists the totals between two dates (ProdTotalsForm), the batch
+// totals for the batch kinds.
+using Teltavik.Slp.Setup;
 
 namespace Teltavik.Slp.SlpClientTools
 {
 	/// <summary>
 	/// Screen of the daily and weekly totals.
 	/// </summary>
-	public class DailyTotalForm : FormEx
+	public class DailyTotalForm : ProdTotalsForm
 	{
-		public SlpClient m_SlpClient;
 		public RptDateType m_Type;
+
+		public override SlpProdTableId ProdTableId
+		{
+			get { return m_Type == RptDateType.BATCHDAY || m_Type == RptDateType.BATCHWEEK ? SlpProdTableId.BatchProd : SlpProdTableId.PluProd; }
+		}
 	}
 }

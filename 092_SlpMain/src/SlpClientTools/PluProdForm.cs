@@ -1,18 +1,14 @@
 // Written for the build: the screen of the PLU totals that SlpMain's menu opens. Its own screen is
-// not in this tree: this one holds the members MainForm sets.
-using System.Windows.Forms;
-using Teltavik.Slp.AppLogic;
+// not in this tree: this one lists the PLU totals between two dates (ProdTotalsForm).
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.UI.WinControls;
 
 namespace Teltavik.Slp.SlpClientTools
 {
 	/// <summary>
 	/// Screen of the PLU totals.
 	/// </summary>
-	public class PluProdForm : FormEx
+	public class PluProdForm : ProdTotalsForm
 	{
-		public SlpClient m_SlpClient;
 		public SlpGeneralSetup m_GeneralSetup;
 	}
 }

@@ -1,16 +1,17 @@
 // Written for the build: the screen of the PLU void totals that SlpMain's menu opens. Its own screen is
-// not in this tree: this one holds the members MainForm sets.
-using System.Windows.Forms;
-using Teltavik.Slp.AppLogic;
-using Teltavik.Slp.UI.WinControls;
+// not in this tree: this one lists the records of the production table between two dates (ProdTotalsForm).
+using Teltavik.Slp.Setup;
 
 namespace Teltavik.Slp.SlpClientTools
 {
 	/// <summary>
 	/// Screen of the PLU void totals.
 	/// </summary>
-	public class PluVoidTotalForm : FormEx
+	public class PluVoidTotalForm : ProdTotalsForm
 	{
-		public SlpClient m_SlpClient;
+		public override SlpProdTableId ProdTableId
+		{
+			get { return SlpProdTableId.PluVoid; }
+		}
 	}
 }
