@@ -65,5 +65,32 @@ namespace SlpMain.Tests
 				Assert.Equal(0, Totals(main).Rows.Count);
 			}
 		}
+
+		[Fact]
+		public void RecordsDeletedByRange()
+		{
+			using (MainWindow main = new MainWindow())
+			{
+				// three PLUs, imported as the scheduled import does
+				string sFile = System.IO.Path.Combine(main.m_server.m_sWorkDirectory, "Plus.csv");
+				System.IO.File.WriteAllLines(sFile, new[] { "Plu_No,UnitPrice", "1,100", "2,200", "3,300" });
+				main.Run(() =>
+				{
+					SlpSetupImport import = new SlpSetupImport { m_sFilePath = sFile, m_nImportData = (int)SlpDataTableId.PLU, m_bSendToScales = false };
+					int nReqId;
+					System.Collections.ArrayList aScaleIds, aCmds;
+					Assert.Equal(SlpErrCode.OK, new Teltavik.Slp.AppLogic.TextImport(main.Client, import).DoImport(out nReqId, null, false, out aScaleIds, out aCmds));
+				});
+				DeleteRange delete = Assert.IsType<DeleteRange>(main.Open("Delete Records"));
+				// a range that ends before it starts is refused
+				main.Run(() => { delete.m_numStart.Value = 2; delete.m_numEnd.Value = 1; });
+				main.Click(delete, "Delete");
+				Assert.Equal(new[] { "2 to 1 is no valid range." }, main.m_aShown);
+				Assert.Equal(3, main.Read(SlpDataTableId.PLU).Rows.Count);
+				main.Run(() => { delete.m_numStart.Value = 1; delete.m_numEnd.Value = 2; });
+				main.Click(delete, "Delete");
+				Assert.Equal(new object[] { 3 }, main.Read(SlpDataTableId.PLU).Rows.Cast<DataRow>().Select(r => r["Plu_No"]));
+			}
+		}
 	}
 }

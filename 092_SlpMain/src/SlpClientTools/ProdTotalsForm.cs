@@ -32,6 +32,14 @@ namespace Teltavik.Slp.SlpClientTools
 			get { return SlpProdTableId.PluProd; }
 		}
 
+		/// <summary>The table's fields and its records between the two dates.</summary>
+		protected virtual SlpErrCode ReadRecords(string sStart, string sEnd, out SlpDbTable table, out ArrayList aRecords)
+		{
+			aRecords = null;
+			table = m_SlpClient.GetProdTable(ProdTableId);
+			return table == null ? SlpErrCode.DbOpenError : m_SlpClient.GetSelectProdRecords(ProdTableId, null, sStart, sEnd, out aRecords);
+		}
+
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
@@ -48,10 +56,9 @@ namespace Teltavik.Slp.SlpClientTools
 		/// <summary>Reads the records of the dates chosen and lists them.</summary>
 		public void ShowRecords()
 		{
-			SlpDbTable table = m_SlpClient.GetProdTable(ProdTableId);
-			ArrayList aRecords = null;
-			SlpErrCode nErrCode = table == null ? SlpErrCode.DbOpenError : m_SlpClient.GetSelectProdRecords(ProdTableId, null,
-				m_dateFrom.Value.ToString("yyyy-MM-dd 0:00:00"), m_dateTo.Value.ToString("yyyy-MM-dd 23:59:59"), out aRecords);
+			SlpDbTable table;
+			ArrayList aRecords;
+			SlpErrCode nErrCode = ReadRecords(m_dateFrom.Value.ToString("yyyy-MM-dd 0:00:00"), m_dateTo.Value.ToString("yyyy-MM-dd 23:59:59"), out table, out aRecords);
 			if (nErrCode != SlpErrCode.OK)
 			{
 				ClientUtils.ShowErrorMessage(nErrCode);
