@@ -32,8 +32,8 @@ namespace SlpMain.Tests
 		public SlpClient Client { get { return m_form.m_SlpClient; } }
 		/// <summary>The texts of the message boxes shown, in order; each is closed with its default button.</summary>
 		public readonly List<string> m_aShown = new List<string>();
-		/// <summary>Answers a message box by its text; unset, or None, closes it as its close box does.</summary>
-		public Func<string, DialogResult> m_answer;
+		/// <summary>Message boxes are answered with OK (or Yes) when set, else closed.</summary>
+		public bool m_bConfirm;
 		/// <summary>Answers another modal dialog; returns false when it leaves the dialog to be cancelled.</summary>
 		public Func<Form, bool> m_dialog;
 		private Thread m_thread;
@@ -59,7 +59,7 @@ namespace SlpMain.Tests
 				File.Copy(Path.Combine(sBase, sFile), Path.Combine(Application.StartupPath, sFile), true);
 			// the server setup in the working folder, its database on the stand-in
 			theApp.m_sWorkDirectory = m_server.m_sWorkDirectory;
-			theApp.m_EventLog = new SlpEventLog(Path.Combine(m_server.m_sWorkDirectory, "SlpMain.log"), 1);
+			theApp.m_EventLog = new SlpEventLog("SlpMain.log", 1);
 			SlpSetup setup = new SlpSetup();
 			Assert.True(setup.Load(Path.Combine(sBase, "Setup.ser")), "load");
 			setup.m_dbSettings.GetSingleFileDbDef().m_sDataSource = m_server.m_sDataSource;
@@ -196,6 +196,21 @@ namespace SlpMain.Tests
 			}
 		}
 
+		/// <summary>Answers the next file dialogs (Mono's) with the file given.</summary>
+		public void AnswerFileDialog(string sFile)
+		{
+			m_dialog = dlg =>
+			{
+				ComboBox name = Controls(dlg).OfType<ComboBox>().LastOrDefault(c => c.GetType() == typeof(ComboBox));
+				Button open = Controls(dlg).OfType<Button>().FirstOrDefault(b => b.Text.Replace("&", "") == "Open" || b.Text.Replace("&", "") == "Save");
+				if (name == null || open == null || name.Text == sFile)
+					return false;
+				name.Text = sFile;
+				open.PerformClick();
+				return true;
+			};
+		}
+
 		/// <summary>The screen open now (a sub-screen while one is open).</summary>
 		public Form Active()
 		{
@@ -226,7 +241,12 @@ namespace SlpMain.Tests
 		/// <summary>Clicks the button of a screen that shows the given text.</summary>
 		public void Click(Control form, string sText)
 		{
-			Run(() => Controls(form).OfType<Button>().First(b => b.Text == sText).PerformClick());
+			Run(() =>
+			{
+				Button button = Controls(form).OfType<Button>().FirstOrDefault(b => b.Text == sText);
+				Assert.True(button != null, sText + " not on " + form.GetType().Name + ": " + string.Join(",", Controls(form).OfType<Button>().Select(b => b.Text)));
+				button.PerformClick();
+			});
 		}
 
 		public static IEnumerable<Control> Controls(Control parent)
@@ -255,15 +275,15 @@ namespace SlpMain.Tests
 		{
 			foreach (Form f in Application.OpenForms.Cast<Form>().ToList())
 			{
-				if (f == m_form || !f.Visible || !f.Modal)
+				if (f == m_form || !f.Visible || f.IsMdiChild)
 					continue;
 				FieldInfo text = f.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance);
 				if (text != null)
 				{
 					m_aShown.Add((string)text.GetValue(f));
-					DialogResult nAnswer = m_answer == null ? DialogResult.None : m_answer(m_aShown.Last());
-					if (nAnswer != DialogResult.None)
-						f.DialogResult = nAnswer;
+					Button ok = Controls(f).OfType<Button>().FirstOrDefault(b => b.Text == "OK" || b.Text == "Yes");
+					if (m_bConfirm && ok != null)
+						ok.PerformClick();
 					else
 						f.Close();
 				}

@@ -60,7 +60,7 @@ namespace SlpMain.Tests
 				main.Open("Delete Totals From Database");
 				Assert.Equal(new[] { "MsgAskDelDbProd" }, main.m_aShown);
 				Assert.Equal(1, Totals(main).Rows.Count);
-				main.m_answer = sText => DialogResult.OK;
+				main.m_bConfirm = true;
 				main.Open("Delete Totals From Database");
 				Assert.Equal(0, Totals(main).Rows.Count);
 			}
