@@ -1,9 +1,6 @@
 // Written for the build: the screen of the deposit returned totals that SlpMain's menu opens. Its own screen is
-// not in this tree: this one lists the records of its totals table (ProdTotalsForm).
-using System.Windows.Forms;
-using Teltavik.Slp.AppLogic;
+// not in this tree: this one lists the records of the production table between two dates (ProdTotalsForm).
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.UI.WinControls;
 
 namespace Teltavik.Slp.SlpClientTools
 {
@@ -12,8 +9,7 @@ namespace Teltavik.Slp.SlpClientTools
 	/// </summary>
 	public class DepositReturnedTotalForm : ProdTotalsForm
 	{
-
-		protected override SlpProdTableId ProdTableId
+		public override SlpProdTableId ProdTableId
 		{
 			get { return SlpProdTableId.DepositReturned; }
 		}

@@ -1,9 +1,6 @@
 // Written for the build: the screen of the PLU totals that SlpMain's menu opens. Its own screen is
-// not in this tree: this one lists the records of its totals table (ProdTotalsForm).
-using System.Windows.Forms;
-using Teltavik.Slp.AppLogic;
+// not in this tree: this one lists the PLU totals between two dates (ProdTotalsForm).
 using Teltavik.Slp.Setup;
-using Teltavik.Slp.UI.WinControls;
 
 namespace Teltavik.Slp.SlpClientTools
 {

@@ -1,7 +1,10 @@
 // Written for the build: the screen of the import from text file that SlpMain's menu opens. Its own screen is
-// not in this tree: this one chooses the data the file holds and imports it into the database (TextImport).
+// not in this tree: this one chooses the data and the operation of the import settings MainForm hands it and
+// imports the file chosen through the program's TextImport, as the scheduled import does; the settings are
+// kept in the setup for the next import.
 using System;
 using System.Collections;
+using System.Linq;
 using System.Windows.Forms;
 using Teltavik.Slp.AppLogic;
 using Teltavik.Slp.Resource;
@@ -19,70 +22,66 @@ namespace Teltavik.Slp.SlpClientTools
 		public SlpClient m_SlpClient;
 		public SlpSetupImport m_ImportSettings;
 		public string m_sFilePathName;
-		protected ComboBox m_comboData;
+		public ComboBox m_comboData = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 250 };
+		public ComboBox m_comboOp = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 120 };
+		public CheckBox m_checkSend = new CheckBox { AutoSize = true };
+
+		/// <summary>The tables of the database the user may see (or change), each under its name.</summary>
+		public static object[] Tables(SlpClient slpClient, bool bUpdate)
+		{
+			return Enum.GetValues(typeof(SlpDataTableId)).Cast<SlpDataTableId>().Where(n => (int)n < (int)SlpDataTableId.SlpChildTable_End).Distinct()
+				.Where(n => bUpdate ? slpClient.IsDataUpdateSupported(n) : slpClient.IsDataViewSupported(n))
+				.Select(n => (object)new TableItem(n)).ToArray();
+		}
+
+		/// <summary>A table of the list, shown under its name.</summary>
+		public class TableItem
+		{
+			public readonly SlpDataTableId m_nTableId;
+			public TableItem(SlpDataTableId nTableId) { m_nTableId = nTableId; }
+			public override string ToString() { return SlpUtils.GetSlpDataTableName(m_nTableId); }
+		}
 
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
+			m_comboData.Items.AddRange(Tables(m_SlpClient, true));
+			m_comboData.SelectedItem = m_comboData.Items.Cast<TableItem>().FirstOrDefault(k => (int)k.m_nTableId == m_ImportSettings.m_nImportData);
+			m_comboOp.Items.AddRange(new object[] { DataOpType.Update, DataOpType.Add, DataOpType.Delete });
+			m_comboOp.SelectedItem = m_ImportSettings.m_TextImportOpType;
+			m_checkSend.Text = ResourceManage.GetString("Send to scales");
+			m_checkSend.Checked = m_ImportSettings.m_bSendToScales;
+			ButtonEx buttonImport = new ButtonEx { Text = ResourceManage.GetString("Import"), AutoSize = true };
+			buttonImport.Click += buttonImport_Click;
 			FlowLayoutPanel panel = new FlowLayoutPanel { Dock = DockStyle.Fill };
-			m_comboData = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Width = 250 };
-			foreach (SlpDataTableId nTableId in Enum.GetValues(typeof(SlpDataTableId)))
-			{
-				if (m_SlpClient.GetTable(nTableId) != null && m_SlpClient.IsDataViewSupported(nTableId))
-					m_comboData.Items.Add(new DataItem(nTableId));
-			}
-			foreach (DataItem item in m_comboData.Items)
-			{
-				if ((int)item.m_nTableId == DataId)
-					m_comboData.SelectedItem = item;
-			}
-			ButtonEx buttonRun = new ButtonEx { Text = ResourceManage.GetString(RunText), AutoSize = true };
-			buttonRun.Click += delegate { if (m_comboData.SelectedItem != null) Report(Run(((DataItem)m_comboData.SelectedItem).m_nTableId)); };
-			panel.Controls.AddRange(new Control[] { new LabelEx { Text = m_sFilePathName, AutoSize = true }, m_comboData, buttonRun });
+			panel.Controls.AddRange(new Control[] { new Label { Text = m_sFilePathName, AutoSize = true }, m_comboData, m_comboOp, m_checkSend, buttonImport });
 			Controls.Add(panel);
 		}
 
-		protected virtual int DataId
+		private void buttonImport_Click(object sender, EventArgs e)
 		{
-			get { return m_ImportSettings.m_nImportData; }
-		}
-
-		protected virtual string RunText
-		{
-			get { return "Import"; }
-		}
-
-		protected virtual SlpErrCode Run(SlpDataTableId nTableId)
-		{
+			if (m_comboData.SelectedItem == null)
+			{
+				MessageBox.Show(ResourceManage.GetString("Please select the data."), SlpApp.theApp.sSoftName, MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+				return;
+			}
+			m_ImportSettings.m_nImportData = (int)((TableItem)m_comboData.SelectedItem).m_nTableId;
+			m_ImportSettings.m_TextImportOpType = (DataOpType)(m_comboOp.SelectedItem ?? DataOpType.Update);
+			m_ImportSettings.m_bSendToScales = m_checkSend.Checked;
 			m_ImportSettings.m_sFilePath = m_sFilePathName;
-			m_ImportSettings.m_nImportData = (int)nTableId;
+			Cursor.Current = Cursors.WaitCursor;
 			int nReqId;
 			ArrayList aScaleIds, aCmds;
-			return new TextImport(m_SlpClient, m_ImportSettings).DoImport(out nReqId, null, false, out aScaleIds, out aCmds);
-		}
-
-		private void Report(SlpErrCode nErrCode)
-		{
+			TextImport textImport = new TextImport(m_SlpClient, m_ImportSettings);
+			SlpErrCode nErrCode = textImport.DoImport(out nReqId, null, false, out aScaleIds, out aCmds);
+			Cursor.Current = Cursors.Default;
 			if (nErrCode != SlpErrCode.OK)
-				ClientUtils.ShowErrorMessage(nErrCode);
-			else
-				MessageBox.Show(ResourceManage.GetString(RunText + " finished."), SlpApp.theApp.sSoftName);
-		}
-
-		/// <summary>A table of the list, shown by its name.</summary>
-		protected class DataItem
-		{
-			public SlpDataTableId m_nTableId;
-
-			public DataItem(SlpDataTableId nTableId)
 			{
-				m_nTableId = nTableId;
+				ClientUtils.ShowErrorMessage(nErrCode, m_sFilePathName);
+				return;
 			}
-
-			public override string ToString()
-			{
-				return SlpUtils.GetSlpDataTableName(m_nTableId);
-			}
+			m_SlpClient.PutSetupObject(SlpSetupType.TextImport, m_ImportSettings);
+			MessageBox.Show(ResourceManage.GetString("Process Completed."), SlpApp.theApp.sSoftName);
 		}
 	}
 }
