@@ -63,6 +63,19 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void TextMetricsProvider_CountsLineBreaksAndStopsAtAnEmptyLine()
+        {
+            var font = new FontInfo(Family, 10);
+            var format = new StringFormatEx { WrapMode = WrapMode.WordWrap };
+            var all = TextMetricsProvider.Default.MeasureString(font, "Hello\n\nworld", format, float.MaxValue, float.MaxValue);
+            var first = TextMetricsProvider.Default.MeasureString(font, "Hello\n\nworld", format, float.MaxValue, all.Height / 3 * 1.5f);
+
+            Assert.Equal(3, all.LinesFilled);
+            Assert.Equal(1, first.LinesFilled);
+            Assert.Equal("Hello\n".Length, first.CharsFitted);
+        }
+
+        [Fact]
         public void TextMetricsProvider_MeasuresBoldWiderThanRegular()
         {
             var regular = TextMetricsProvider.Default.MeasureString(new FontInfo(Family, 10), "Hello world", null, float.MaxValue, float.MaxValue);

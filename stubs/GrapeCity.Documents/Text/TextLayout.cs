@@ -52,7 +52,9 @@ namespace GrapeCity.Documents.Text
         public float Width { get; internal set; }
         public float Height { get; internal set; }
         public float Baseline { get; internal set; }
-        public GlyphInfo FirstGlyph => GlyphRuns.First(r => r.Length > 0).FirstGlyph;
+        /// <summary>The line's first glyph; for an empty line, the position where it starts.</summary>
+        public GlyphInfo FirstGlyph => GlyphRuns.FirstOrDefault(r => r.Length > 0)?.FirstGlyph ?? new GlyphInfo { CodePointIndex = StartIndex };
+        internal int StartIndex;
     }
 
     public class TextLayout
@@ -268,7 +270,7 @@ namespace GrapeCity.Documents.Text
                 ascent = Math.Max(ascent, font.Ascent * k);
                 height = Math.Max(height, font.HorizontalLineSpacing * k + format.LineGap);
             }
-            return new TextLine { GlyphRuns = runs.ToArray(), Width = width, Height = height * LineSpacingScaleFactor, Baseline = ascent };
+            return new TextLine { GlyphRuns = runs.ToArray(), Width = width, Height = height * LineSpacingScaleFactor, Baseline = ascent, StartIndex = start };
         }
 
         private float NextTabStop(float x)
