@@ -48,7 +48,19 @@ namespace GrapeCity.Documents.Text
         }
 
         public int UnitsPerEm => SixLaborsFont(12).FontMetrics.UnitsPerEm;
-        public float AvgCharWidth => SixLaborsFont(12).FontMetrics.HorizontalMetrics.AdvanceWidthMax / 2f;
+        /// <summary>The mean advance of the lowercase letters and the space, in font units.</summary>
+        public float AvgCharWidth
+        {
+            get
+            {
+                var font = SixLaborsFont(UnitsPerEm);
+                const string sample = "abcdefghijklmnopqrstuvwxyz ";
+                float sum = 0;
+                foreach (var c in sample)
+                    sum += SF.TextMeasurer.MeasureAdvance(c.ToString(), new SF.TextOptions(font) { Dpi = 72 }).Width;
+                return sum / sample.Length;
+            }
+        }
         public float Ascent => SixLaborsFont(12).FontMetrics.HorizontalMetrics.Ascender;
         public float Descent => -SixLaborsFont(12).FontMetrics.HorizontalMetrics.Descender;
         public float LineGap => SixLaborsFont(12).FontMetrics.HorizontalMetrics.LineGap;
