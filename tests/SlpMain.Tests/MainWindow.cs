@@ -55,7 +55,7 @@ namespace SlpMain.Tests
 		{
 			string sBase = AppDomain.CurrentDomain.BaseDirectory;
 			// what the program reads beside itself: in a test that is the test host's folder
-			foreach (string sFile in new[] { "SlpMain.cfg", "Menu.xml" })
+			foreach (string sFile in new[] { "SlpMain.cfg", "Menu.xml", "ReportFormat.xml" })
 				File.Copy(Path.Combine(sBase, sFile), Path.Combine(Application.StartupPath, sFile), true);
 			// the server setup in the working folder, its database on the stand-in
 			theApp.m_sWorkDirectory = m_server.m_sWorkDirectory;
@@ -132,7 +132,7 @@ namespace SlpMain.Tests
 			m_form.ResetSelectedNode(true);
 		}
 
-		private object Call(string sMethod, params object[] args)
+		public object Call(string sMethod, params object[] args)
 		{
 			return typeof(MainForm).GetMethod(sMethod, BindingFlags.NonPublic | BindingFlags.Instance, null,
 				args.Select(a => a.GetType()).ToArray(), null).Invoke(m_form, args);

@@ -1,16 +1,36 @@
 // Written for the build: the screen of the report images that SlpMain's menu opens. Its own screen is
-// not in this tree: this one holds the members MainForm sets.
-using System.Windows.Forms;
+// not in this tree: this one lists the SR and UNI-7 preset images with their pictures and prints them (ListReportForm).
+using System.Collections;
+using System.Data;
 using Teltavik.Slp.AppLogic;
-using Teltavik.Slp.UI.WinControls;
+using Teltavik.Slp.Setup;
 
 namespace Teltavik.Slp.SlpClientTools
 {
 	/// <summary>
 	/// Screen of the report images.
 	/// </summary>
-	public class ImageForm : FormEx
+	public class ImageForm : ListReportForm
 	{
-		public SlpClient m_SlpClient;
+		protected override DataTable ReadList()
+		{
+			m_sTitle = "SR & UNI-7 Preset Image";
+			m_aImages = new ArrayList();
+			DataTable list = null;
+			foreach (SlpDataTableId nTableId in new[] { SlpDataTableId.SrKeyImage, SlpDataTableId.Uni7KeyImage })
+			{
+				if (m_SlpClient.GetTable(nTableId) == null)
+					continue;
+				DataTable images = Read(nTableId);
+				if (images == null)
+					return null;
+				DataTable part = images.DefaultView.ToTable(false, images.Columns[0].ColumnName, "ImageName", "ImageData");
+				if (list == null)
+					list = part;
+				else
+					list.Merge(part);
+			}
+			return list;
+		}
 	}
 }

@@ -1,0 +1,117 @@
+using System;
+using System.Data;
+using System.Drawing;
+using System.Drawing.Printing;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using System.Xml;
+using Teltavik.Slp.Setup;
+using Teltavik.Slp.SlpClientTools;
+using Xunit;
+
+namespace SlpMain.Tests
+{
+	public class ListTests
+	{
+		/// <summary>Clicks Preview on a list screen and prints the preview's document to pages; returns the data PrintControl printed.</summary>
+		private static XmlDocument Preview(MainWindow main, Form list, out PreviewPageInfo[] aPages)
+		{
+			PrintDocument document = null;
+			main.m_dialog = f =>
+			{
+				if (f is PrintPreviewDialog preview)
+					document = preview.Document;
+				return false;
+			};
+			main.Click(list, "Preview");
+			main.m_dialog = null;
+			Assert.True(document != null, "no preview: " + string.Join("|", main.m_aShown));
+			PreviewPageInfo[] aRendered = null;
+			XmlDocument data = main.Run(() =>
+			{
+				PreviewPrintController controller = new PreviewPrintController();
+				document.PrintController = controller;
+				document.Print();
+				aRendered = controller.GetPreviewPageInfo();
+				PrintControl print = MainWindow.Controls(list).OfType<PrintControl>().Single();
+				return (XmlDocument)typeof(PrintControl).GetField("dataXml", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(print);
+			});
+			aPages = aRendered;
+			main.m_aShown.Clear();
+			return data;
+		}
+
+		/// <summary>The texts of the printed table's body rows.</summary>
+		private static string[][] Body(XmlDocument data)
+		{
+			return data["root"]["table"]["tablebody"].ChildNodes.Cast<XmlNode>()
+				.Select(tr => tr.ChildNodes.Cast<XmlNode>().Select(td => td.InnerText).ToArray()).ToArray();
+		}
+
+		/// <summary>Whether the page holds dark pixels in a band of millimetres from its top (a drawn row).</summary>
+		private static bool Drawn(PreviewPageInfo page, int nTopMm, int nBottomMm)
+		{
+			Bitmap bitmap = new Bitmap(page.Image);
+			double dPerMm = bitmap.Height / (page.PhysicalSize.Height / 100.0 * 25.4);
+			for (int y = (int)(nTopMm * dPerMm); y < (int)(nBottomMm * dPerMm); y++)
+				for (int x = 0; x < bitmap.Width; x++)
+					if (bitmap.GetPixel(x, y).GetBrightness() < 0.5)
+						return true;
+			return false;
+		}
+
+		/// <summary>
+		/// No scale model of this setup offers the list reports (UpdateSupportedFunctions enables none of reports 1 to 41):
+		/// the test's setup offers them, and the menu is built again.
+		/// </summary>
+		private static void OfferLists(MainWindow main)
+		{
+			main.Run(() =>
+			{
+				foreach (SlpReportId nReportId in new[] { SlpReportId.PluList, SlpReportId.MessageList, SlpReportId.PluPriceZone,
+					SlpReportId.Profit, SlpReportId.Image, SlpReportId.PricerEANCodeList })
+					Teltavik.Slp.AppLogic.SlpClient.m_Setup.m_aReportPermissions.SetSetting((int)nReportId, true);
+				main.Call("ImportXml");
+			});
+		}
+
+		[Fact]
+		public void PluListsShowAndPrintThePlus()
+		{
+			using (MainWindow main = new MainWindow())
+			{
+				OfferLists(main);
+				// nothing to print yet: refused
+				Form list = main.Open("PLU List");
+				Assert.IsType<PluForm>(list);
+				main.Click(list, "Preview");
+				Assert.Equal(new[] { "There is no data to print." }, main.m_aShown);
+				main.m_aShown.Clear();
+
+				Form plus = main.Open("Add/Modify/Delete PLUs");
+				main.Click(plus, "Add");
+				Form plu = main.Active();
+				main.Edit(plu, "Plu_No", "1234");
+				main.Edit(plu, "UnitPrice", "250");
+				main.Edit(plu, "CostPrice", "100");
+				main.Click(plu, "Save");
+
+				list = main.Open("PLU List");
+				XmlDocument data = Preview(main, list, out PreviewPageInfo[] aPages);
+				Assert.Equal("1234", Body(data).Single()[0]);
+				Assert.Equal("250", Body(data).Single()[1]);
+				Assert.Single(aPages);
+				// title, head row and the PLU's row drawn; nothing below
+				Assert.True(Drawn(aPages[0], 8, 14) && Drawn(aPages[0], 20, 32) && Drawn(aPages[0], 33, 38), "rows not drawn");
+				Assert.False(Drawn(aPages[0], 45, 200), "drawn below the rows");
+
+				Form profit = main.Open("PLU Profit List");
+				Assert.Equal(new[] { "1234", "250", "100", "150" }, Body(Preview(main, profit, out aPages)).Single());
+
+				Form ean = main.Open("Pricer EAN Code List");
+				Assert.Equal("1234", Body(Preview(main, ean, out aPages)).Single()[0]);
+			}
+		}
+	}
+}
