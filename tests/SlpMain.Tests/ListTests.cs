@@ -49,13 +49,12 @@ namespace SlpMain.Tests
 				.Select(tr => tr.ChildNodes.Cast<XmlNode>().Select(td => td.InnerText).ToArray()).ToArray();
 		}
 
-		/// <summary>Whether the page holds dark pixels in a band of millimetres from its top (a drawn row).</summary>
-		private static bool Drawn(PreviewPageInfo page, int nTopMm, int nBottomMm)
+		/// <summary>Whether the page holds anything drawn.</summary>
+		private static bool Drawn(PreviewPageInfo page)
 		{
 			Bitmap bitmap = new Bitmap(page.Image);
-			double dPerMm = bitmap.Height / (page.PhysicalSize.Height / 100.0 * 25.4);
-			for (int y = (int)(nTopMm * dPerMm); y < (int)(nBottomMm * dPerMm); y++)
-				for (int x = 0; x < bitmap.Width; x++)
+			for (int y = 0; y < bitmap.Height; y += 2)
+				for (int x = 0; x < bitmap.Width; x += 2)
 					if (bitmap.GetPixel(x, y).GetBrightness() < 0.5)
 						return true;
 			return false;
@@ -103,10 +102,51 @@ namespace SlpMain.Tests
 				main.Edit(plu, "CostPrice", "100");
 				main.Click(plu, "Save");
 
-				// the lists show the PLU with their kind's columns (printing needs a printer: see the report)
+				// the lists show the PLU with their kind's columns
 				Assert.Equal(new object[] { 1234, 250 }, Grid(main, main.Open("PLU List")).Take(2));
 				Assert.Equal(new object[] { 1234, 250, 100, 150 }, Grid(main, main.Open("PLU Profit List")));
 				Assert.Equal(1234, Grid(main, main.Open("Pricer EAN Code List"))[0]);
+
+				// printed on one page: the list's head and its PLU row
+				XmlDocument data = Preview(main, main.Open("PLU Profit List"), out PreviewPageInfo[] aPages);
+				Assert.Equal(new[] { "Plu_No", "UnitPrice", "CostPrice", "Profit" },
+					data["root"]["table"]["tablehead"].FirstChild.ChildNodes.Cast<XmlNode>().Select(td => td.InnerText));
+				Assert.Equal(new[] { "1234", "250", "100", "150" }, Body(data).Single());
+				Assert.Single(aPages);
+				Assert.True(Drawn(aPages[0]));
+			}
+		}
+
+		[Fact]
+		public void MessageImageAndLabelBatchListsShowTheirRecords()
+		{
+			using (MainWindow main = new MainWindow())
+			{
+				OfferLists(main);
+				Form extra = main.Open("Extra Message1");
+				main.Click(extra, "Add");
+				main.Edit(main.Active(), "Message_No", "7");
+				main.Edit(main.Active(), "DescText", "Fresh today");
+				main.Click(main.Active(), "Save");
+				Form messages = main.Open("Message List");
+				Assert.IsType<MsgListForm>(messages);
+				Assert.Equal(new object[] { "ExtraMsg1", 7, "Fresh today" }, Grid(main, messages));
+
+				// the SR and UNI-7 image tables are not in this tree: the preset image list is empty, its print refused
+				Form imageList = main.Open("SR & UNI-7 Preset Image");
+				Assert.IsType<ImageForm>(imageList);
+				main.Click(imageList, "Preview");
+
+				// the price zone list: none yet, its print refused
+				Form zones = main.Open("PLU by Price Zone");
+				main.Click(zones, "Print");
+				Assert.Equal(new[] { "There is no data to print.", "There is no data to print." }, main.m_aShown);
+
+				// label batch printing: a batch saved
+				Form batch = main.Open("Label Batch Printing");
+				main.Click(batch, "Add");
+				main.Click(main.Active(), "Save");
+				Assert.Equal(1, main.Read(SlpDataTableId.LabelBatch).Rows.Count);
 			}
 		}
 	}

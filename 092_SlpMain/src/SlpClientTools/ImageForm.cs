@@ -16,19 +16,20 @@ namespace Teltavik.Slp.SlpClientTools
 		{
 			m_sTitle = "SR & UNI-7 Preset Image";
 			m_aImages = new ArrayList();
-			DataTable list = null;
+			DataTable list = new DataTable();
+			list.Columns.Add("Image_No", typeof(int));
+			list.Columns.Add("ImageName", typeof(string));
+			list.Columns.Add("ImageData", typeof(byte[]));
 			foreach (SlpDataTableId nTableId in new[] { SlpDataTableId.SrKeyImage, SlpDataTableId.Uni7KeyImage })
 			{
+				// a table the setup's scales do not hold is left out
 				if (m_SlpClient.GetTable(nTableId) == null)
 					continue;
 				DataTable images = Read(nTableId);
 				if (images == null)
 					return null;
-				DataTable part = images.DefaultView.ToTable(false, images.Columns[0].ColumnName, "ImageName", "ImageData");
-				if (list == null)
-					list = part;
-				else
-					list.Merge(part);
+				foreach (DataRow row in images.Rows)
+					list.Rows.Add(row[0], row["ImageName"], row["ImageData"]);
 			}
 			return list;
 		}
