@@ -1,0 +1,13 @@
+namespace GrapeCity.ActiveReports.PageReportModel
+{
+	/// <summary>
+	/// Values of the report definition's Direction (written from its callers).
+	/// </summary>
+	public enum Direction
+	{
+		Backward,
+		Forward,
+		Horizontal,
+		Vertical,
+	}
+}

@@ -1,0 +1,13 @@
+namespace GrapeCity.ActiveReports.PageReportModel
+{
+	/// <summary>
+	/// Values of the report definition's NumberingStyle (written from its callers).
+	/// </summary>
+	public enum NumberingStyle
+	{
+		None,
+		Default,
+		Unspecified,
+		Decimal,
+	}
+}
