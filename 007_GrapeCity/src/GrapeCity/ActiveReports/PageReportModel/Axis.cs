@@ -1,9 +1,9 @@
 using System;
 using System.Collections;
-using GrapeCity.ActiveReports.Core.Rdl.ObjectModel;
 using GrapeCity.ActiveReports.Rdl.Validation;
 using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using GrapeCity.Enterprise.Data.Expressions;
+using TickMark = GrapeCity.DataVisualization.Options.TickMark;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {

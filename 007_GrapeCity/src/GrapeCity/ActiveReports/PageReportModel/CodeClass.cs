@@ -1,7 +1,7 @@
 using System;
 using System.Collections;
 using GrapeCity.ActiveReports.Rdl.Validation;
-using ValidationContext=GrapeCity.ActiveReports.Rdl.Validation.ValidationContext;
+using ValidationContext=GrapeCity.ActiveReports.PageReportModel.ValidationContext;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {

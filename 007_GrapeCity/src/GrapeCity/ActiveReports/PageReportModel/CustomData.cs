@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.ActiveReports.Core.Rdl.ObjectModel;
 using GrapeCity.ActiveReports.Rdl.Validation;
 using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using GrapeCity.Enterprise.Data.Expressions;

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Rdl;
-using GrapeCity.ActiveReports.Rdl.Definition;
 using GrapeCity.ActiveReports.Rdl.Validation;
 using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 

@@ -1,15 +1,12 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using GrapeCity.ActiveReports.ComponentModel;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Rdl.Validation;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.ActiveReports.Rdl.Definition;
 using System.Collections;
 using System.Collections.Generic;
-using GrapeCity.ActiveReports.Rdl.Xml;
 using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;   
 

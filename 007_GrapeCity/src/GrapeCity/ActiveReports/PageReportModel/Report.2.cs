@@ -6,14 +6,12 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using GrapeCity.ActiveReports.Core.Rdl.Serialization;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Spresentation;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Rdl.Validation;
 using GrapeCity.Enterprise.Data.Expressions;
-using ValidationContext=GrapeCity.ActiveReports.Rdl.Validation.ValidationContext;
-using EmbeddedStyleSheet = GrapeCity.ActiveReports.Rdl.EmbeddedStyleSheet;
-using GrapeCity.ActiveReports.Rdl.Builders;
+using ValidationContext=GrapeCity.ActiveReports.PageReportModel.ValidationContext;
+using EmbeddedStyleSheet = GrapeCity.ActiveReports.PageReportModel.EmbeddedStyleSheet;
 
 namespace GrapeCity.ActiveReports.PageReportModel {
 
@@ -664,7 +662,7 @@ namespace GrapeCity.ActiveReports.PageReportModel {
 			return null;
 		}
 
-		string IReportComponentContainer.SerializationName {
+		internal string SerializationName {
 			get { return DataElementNameDefault; }
 		}
 		

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using GrapeCity.ActiveReports.Rdl.Validation;
 using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using GrapeCity.Enterprise.Data.Expressions;
-using ValidationContext=GrapeCity.ActiveReports.Rdl.Validation.ValidationContext;
+using ValidationContext=GrapeCity.ActiveReports.PageReportModel.ValidationContext;
 
 namespace GrapeCity.ActiveReports.PageReportModel {
 	/// <summary>

@@ -7,6 +7,7 @@ using System.Linq;
 using System.Text;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Tools;
+using Container = GrapeCity.ActiveReports.PageReportModel.Container;
 
 namespace GrapeCity.ActiveReports.Rdl
 {

@@ -1,7 +1,7 @@
 using System.ComponentModel;
-using LinePosition = GrapeCity.ActiveReports.PageReportModel.DV.LinePosition;
-using OverlappingLabels = GrapeCity.ActiveReports.PageReportModel.DV.OverlappingLabels;
-using TextPosition = GrapeCity.ActiveReports.PageReportModel.DV.TextPosition;
+using LinePosition = GrapeCity.DataVisualization.Options.LinePosition;
+using OverlappingLabels = GrapeCity.DataVisualization.Options.OverlappingLabels;
+using TextPosition = GrapeCity.DataVisualization.Options.TextPosition;
 
 namespace GrapeCity.ActiveReports.PageReportModel.DV
 {

@@ -11,6 +11,7 @@ using PRMDV = GrapeCity.ActiveReports.PageReportModel.DV;
 
 namespace GrapeCity.ActiveReports.Rdl.Json.Mapper
 {
+    using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
     /// <summary>
     /// Provides methods for converting Chart from Json design part to common chart.
     /// </summary>

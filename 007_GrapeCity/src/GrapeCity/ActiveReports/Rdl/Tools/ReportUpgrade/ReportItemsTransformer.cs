@@ -7,13 +7,13 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.AssemblyResources;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using GrapeCity.Enterprise.Data.Expressions.Services;
 using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using DV = GrapeCity.ActiveReports.PageReportModel.DV;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 
 namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
 {
+    using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
     /// <summary>
     /// Transforms legacy <see cref="ReportItem"/> instances 
     /// (such as Matrix or classic Chart) 

@@ -10,6 +10,7 @@ using System.Xml;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
+    using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
   internal sealed class ChartSerializer : DataRegionSerializer<Chart>
   {
     enum RDL2008_ChartType

@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         /// With Break true, Start becomes StartAndEnd and any other value becomes Between; with
         /// false, StartAndEnd becomes Start and anything else becomes None.
         /// </summary>
-        protected override void SetBreakLocationEnd(Grouping obj, RdlXmlReader node)
+        protected override void ReadPageBreakAtEnd(Grouping obj, RdlXmlReader node)
         {
             if (node.Read(false))
                 obj.PageBreak.BreakLocation = obj.PageBreak.BreakLocation == BreakLocation.Start ? BreakLocation.StartAndEnd : BreakLocation.Between;
@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         /// With Break true, End or Between becomes StartAndEnd and anything else becomes Start;
         /// with false, StartAndEnd becomes End and anything else becomes None.
         /// </summary>
-        protected override void SetBreakLocationStart(Grouping obj, RdlXmlReader node)
+        protected override void ReadPageBreakAtStart(Grouping obj, RdlXmlReader node)
         {
             if (node.Read(false))
                 obj.PageBreak.BreakLocation = obj.PageBreak.BreakLocation == BreakLocation.End || obj.PageBreak.BreakLocation == BreakLocation.Between ? BreakLocation.StartAndEnd : BreakLocation.Start;

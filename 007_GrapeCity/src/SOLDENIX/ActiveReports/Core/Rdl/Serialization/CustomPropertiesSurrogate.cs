@@ -15,7 +15,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
     {
         public CustomPropertiesSurrogate( RdlSerializationContext manager ) : base( manager ) { }
 
-        protected override object __n7251274eafa01bbf49e54d46( RdlXmlReader reader )
+        protected override object ReadCore( RdlXmlReader reader )
         {
             IList properties = null;
 

@@ -16,6 +16,7 @@ using Style = GrapeCity.ActiveReports.PageReportModel.Style;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
+    using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
     internal sealed class DVChartSerializer : DataRegionSerializer<Chart>
     {
         /// <summary>

@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 		{
 		}
 
-		protected override void ReadProperties(RdlXmlReader sourceReader, global::GrapeCity.ActiveReports.PageReportModel.Line target)
+		protected override void ReadProperties2(RdlXmlReader sourceReader, global::GrapeCity.ActiveReports.PageReportModel.Line target)
 		{
 			ReadItemProperties<global::GrapeCity.ActiveReports.PageReportModel.Line>(sourceReader, target, ReadElement, (obj, reader) =>
 			{
@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			return true;
 		}
 
-		protected override void WriteProperties(global::System.Xml.XmlWriter destination, global::GrapeCity.ActiveReports.PageReportModel.Line source)
+		protected override void WriteProperties2(global::System.Xml.XmlWriter destination, global::GrapeCity.ActiveReports.PageReportModel.Line source)
 		{
 			destination.WriteStartElement(@"Line");
 			destination.WriteAttributeString("Name", source.Name);; 

@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 		{
 		}
 
-		protected override void ReadProperties(RdlXmlReader sourceReader, global::GrapeCity.ActiveReports.PageReportModel.List target)
+		protected override void ReadProperties2(RdlXmlReader sourceReader, global::GrapeCity.ActiveReports.PageReportModel.List target)
 		{
 			ReadItemProperties<global::GrapeCity.ActiveReports.PageReportModel.List>(sourceReader, target, ReadElement, (obj, reader) =>
 			{
@@ -120,7 +120,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			return true;
 		}
 
-		protected override void WriteProperties(global::System.Xml.XmlWriter destination, global::GrapeCity.ActiveReports.PageReportModel.List source)
+		protected override void WriteProperties2(global::System.Xml.XmlWriter destination, global::GrapeCity.ActiveReports.PageReportModel.List source)
 		{
 			if(source == null || source.Name.Length == 0) return;
 			destination.WriteStartElement(@"List");

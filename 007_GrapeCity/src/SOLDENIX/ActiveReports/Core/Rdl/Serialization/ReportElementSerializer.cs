@@ -5,9 +5,9 @@ using System.Linq;
 using System.Runtime.Serialization;
 using System.Xml;
 using System.Xml.Linq;
-using GrapeCity.ActiveReports.Globalization;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
+using Action = GrapeCity.ActiveReports.PageReportModel.Action;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

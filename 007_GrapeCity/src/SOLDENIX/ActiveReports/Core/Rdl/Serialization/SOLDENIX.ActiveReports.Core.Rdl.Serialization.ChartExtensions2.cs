@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Rdl;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
+    using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
 	internal static class ChartExtensions2
 	{
 		private static readonly ChartSubtype[] validLineSubtypes = new[] { ChartSubtype.Plain, ChartSubtype.Smooth };

@@ -348,7 +348,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 
 		public Stack Context => this._context;
 
-		public RdlDefaults Defaults => RdlDefaults.Singleton;
+		public Serializers.ReportDefaults Defaults => Serializers.ReportDefaults.Singleton;
 
 		/// <summary>
 		/// Without a factory, the explicit implementation creates the instance by reflection. It

@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 		public override string ElementName => "Style";
 		public override Type ObjectType => typeof(GrapeCity.ActiveReports.PageReportModel.Style);
 
-		protected override object CreateInstance(RdlXmlReader rdl)
+		protected override object ReadCore(RdlXmlReader rdl)
 		{
 			// Reuses the style passed to the constructor so reading fills an existing object;
 			// otherwise a fresh one is built. The border colour flag is reset on every read, so it
