@@ -18,6 +18,18 @@ namespace GrapeCity.ActiveReports
 		Theme,
 		BarcodeFitError,
 		MapLicenseBanner,
-		TocLicenseBanner
+		TocLicenseBanner,
+		// Asked for by the data layer and the section report's data sources.
+		Data,
+		File,
+		Json,
+		Xml,
+		XML = Xml,
+		XmlSchema,
+		ReportDefinition,
+		RdlnReport,
+		Library,
+		DataSource,
+		PageReportStylesheet
 	}
 }
