@@ -1,28 +1,29 @@
 namespace GrapeCity.ActiveReports.PageReportModel
 {
 	/// <summary>
-	/// Values of the report definition's BorderDrawingStyle (written from its callers).
+	/// Line style of a border, as the report's Style expressions name it.
 	/// </summary>
 	public enum BorderDrawingStyle
 	{
 		None,
-		Default,
 		Dotted,
 		Dashed,
-		DotDash,
-		DotDotDash,
-		Double,
 		Solid,
-		DashDotLine,
-		DashDotDotLine,
+		Double,
 		DashDot,
 		DashDotDot,
 		Groove,
-		Inset,
-		Outset,
 		Ridge,
+		Inset,
 		WindowInset,
+		Outset,
 		Transparent,
+		// Other names the model's callers use.
+		Default,
+		DotDash,
+		DotDotDash,
+		DashDotLine,
+		DashDotDotLine,
 		Invalid,
 		Dot,
 		Dash,
