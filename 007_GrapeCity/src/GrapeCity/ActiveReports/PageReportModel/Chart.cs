@@ -11,6 +11,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+    using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
     /// <summary>
     /// Defines the chart data region of the report.
     /// </summary>

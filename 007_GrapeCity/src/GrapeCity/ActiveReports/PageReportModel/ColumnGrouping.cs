@@ -8,6 +8,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+    using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
     /// <summary>
     /// One level of column headers. A column grouping holds either static columns or a dynamic
     /// group; Validate rejects having items in both.

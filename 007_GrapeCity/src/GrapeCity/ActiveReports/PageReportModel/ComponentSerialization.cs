@@ -354,7 +354,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 			}
 		}
 
-		System.Collections.Generic.IEnumerator<System.Collections.Generic.KeyValuePair<string, LocalizationResource>> System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, LocalizationResource>>.GetEnumerator()
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
 		{
 			return _resources.GetEnumerator();
 		}
@@ -363,9 +363,9 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		/// Enumerates LocalizationResources
 		/// </summary>
 		/// <returns>An System.Collections.Generic.IEnumerator of KeyValuePair of culture and LocalizationResource instances</returns>
-		public System.Collections.IEnumerator GetEnumerator()
+		public System.Collections.Generic.IEnumerator<System.Collections.Generic.KeyValuePair<string, LocalizationResource>> GetEnumerator()
 		{
-			return ((System.Collections.Generic.IEnumerable<System.Collections.Generic.KeyValuePair<string, LocalizationResource>>)this).GetEnumerator();
+			return _resources.GetEnumerator();
 		}
 
 		internal void RemoveResource(string key)

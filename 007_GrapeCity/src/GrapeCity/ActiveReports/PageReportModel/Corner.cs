@@ -5,6 +5,7 @@ using System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+    using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
     /// <summary>
     /// Top-left area of the matrix; validation requires it to hold exactly one report item.
     /// </summary>

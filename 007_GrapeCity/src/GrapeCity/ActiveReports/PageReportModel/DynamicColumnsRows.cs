@@ -9,6 +9,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+    using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
     /// <summary>
     /// This class represents the DynamicColumns or DynamicRows grouping in an ActiveReports page report.
     /// </summary>
@@ -136,7 +137,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
             // null check.
             if (Parent is ColumnGrouping)
             {
-                if (Grouping.PageBreak.BreakLocation != PageBreakLocation.None)
+                if (Grouping.PageBreak.BreakLocation != BreakLocation.None)
                 {
                     string str = AssemblyResources.Resources.bptt;
                     vtl.Add(new ValidationEntry(Severity.Warning, str, this));

@@ -161,7 +161,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 			// Only in Final mode. A literal TopN or BottomN value must parse as an int unless its
 			// result type is Integer, while expressions always pass. For example, "10" passes, and
 			// "10.5" is reported unless its result type is Integer.
-			if (context.Mode == Mode.Final && (Operator == FilterOperator.TopN || Operator == FilterOperator.BottomN))
+			if (context.Mode == ValidationMode.Final && (Operator == FilterOperator.TopN || Operator == FilterOperator.BottomN))
 			{
 				foreach (ExpressionInfo expressionInfo2 in FilterValues)
 				{
@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 			// Percent literals are parsed with the invariant culture and NumberStyles.Any. "12.5"
 			// reads as 12.5, but "12,5" reads as 125 because the comma is taken as a thousands
 			// separator, so it passes without an error.
-			if (context.Mode == Mode.Final && (Operator == FilterOperator.TopPercent || Operator == FilterOperator.BottomPercent))
+			if (context.Mode == ValidationMode.Final && (Operator == FilterOperator.TopPercent || Operator == FilterOperator.BottomPercent))
 			{
 				foreach (ExpressionInfo expressionInfo3 in FilterValues)
 				{

@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
 	/// <summary>
 	/// Used to validate a report to insure that it is correct. The most common need for this
 	/// class is during report runtime. During design time all errors that are detected are reported back to the user.

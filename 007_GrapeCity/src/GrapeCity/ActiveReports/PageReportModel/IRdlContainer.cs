@@ -3,7 +3,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 	/// <summary>
 	/// A container whose children are report items.
 	/// </summary>
-	public interface IRdlContainer
+	public interface IRdlContainer : IReportComponentContainer
 	{
 		/// <summary>
 		/// The report items of the container.

@@ -10,6 +10,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+    using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
     /// <summary>
     /// Cross-tab data region whose corner, groupings and rows are all parented to it, so scope
     /// lookups and validation can walk back up from any child.

@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using System.Linq;
 
 namespace GrapeCity.ActiveReports.PageReportModel {
+	using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
 	/// <summary>
 	/// Grouping definition of a dataset.
 	/// </summary>

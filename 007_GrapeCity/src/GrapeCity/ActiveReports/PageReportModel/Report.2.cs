@@ -14,6 +14,7 @@ using ValidationContext=GrapeCity.ActiveReports.PageReportModel.ValidationContex
 using EmbeddedStyleSheet = GrapeCity.ActiveReports.PageReportModel.EmbeddedStyleSheet;
 
 namespace GrapeCity.ActiveReports.PageReportModel {
+using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
 
 	/// <summary>
 	/// Contains all the top level elements of a report definition.
@@ -554,7 +555,7 @@ namespace GrapeCity.ActiveReports.PageReportModel {
 			// Parameters are checked in the order Sort returns. Each one sees the names of itself
 			// and the parameters before it through the "Parameters" entry, so a reference to a
 			// later parameter is not among the known names.
-			IList<ReportParameter> reportParameters = ReportParameters.Sort().Keys;
+			IList<ReportParameter> reportParameters = ReportParameters.Sort().Keys.Cast<ReportParameter>().ToList();
 			foreach(ReportParameter param in reportParameters) {
 				// A repeated name is reported every time it appears again after the first. Empty
 				// names are never recorded, so they are never reported as duplicates.

@@ -62,15 +62,15 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		/// The typed enumerator is available only through the interface, so foreach on the class
 		/// itself uses the non-generic one.
 		/// </summary>
-		IEnumerator<IReportComponent> IEnumerable<IReportComponent>.GetEnumerator() {
-			return ((IEnumerable<IReportComponent>)_components).GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() {
+			return _components.GetEnumerator();
 		}
 		/// <summary>
 		/// Returns an enumerator that can iterate through the collection.
 		/// </summary>
 		/// <returns></returns>
-		public IEnumerator GetEnumerator() {
-			return _components.GetEnumerator();
+		public IEnumerator<IReportComponent> GetEnumerator() {
+			return ((IEnumerable<IReportComponent>)_components).GetEnumerator();
 		}
 	}
 }

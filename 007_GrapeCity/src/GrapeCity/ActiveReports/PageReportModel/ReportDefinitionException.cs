@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Rdl;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+    using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
     /// <summary>
     /// An exception thrown when there is a problem with the report definition.
     /// </summary>

@@ -400,7 +400,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 			return _list.Contains(value);
 		}
 
-		IEnumerator<ReportItem> System.Collections.Generic.IEnumerable<ReportItem>.GetEnumerator()
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator()
 		{
 			return _list.GetEnumerator();
 		}
@@ -408,7 +408,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		/// <summary>
 		/// Returns an enumerator that can iterate through a ReportItemCollection.
 		/// </summary>
-		public System.Collections.IEnumerator GetEnumerator()
+		public IEnumerator<ReportItem> GetEnumerator()
 		{
 			return _list.GetEnumerator();
 		}

@@ -8,6 +8,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+    using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
     /// <summary>
     /// Defines a series grouping inside a chart.
     /// </summary>
@@ -178,7 +179,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
             {
                 // Page breaks on a chart's dynamic grouping are reported as information only, not
                 // as an error.
-                if (this.Grouping.PageBreak.BreakLocation != Rdl.PageBreakLocation.None)
+                if (this.Grouping.PageBreak.BreakLocation != BreakLocation.None)
                 {
                     string message = AssemblyResources.Resources.MDXDynamicSeriesPageBreaksIgnored;
                     entries.Add(new ValidationEntry(Severity.Information, message, this));

@@ -5,6 +5,7 @@ using System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+    using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
     /// <summary>
     /// Static header row or column; it must hold exactly one report item.
     /// </summary>

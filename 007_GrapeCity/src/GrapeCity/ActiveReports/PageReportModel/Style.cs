@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
 	/// <summary>
 	/// Defines Rdl Style.
 	/// </summary>

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
 	/// <summary>
 	/// Represents an RDL Table.
 	/// </summary>
@@ -269,7 +270,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 				var headerFooterOnGroup = false;
 				foreach (TableGroup tableGroup in TableGroups)
 				{
-					if (tableGroup.Grouping.PageBreak.BreakLocation != PageBreakLocation.None)
+					if (tableGroup.Grouping.PageBreak.BreakLocation != BreakLocation.None)
 						pageBreakOnGroup = true;
 					if (tableGroup.Header != null && tableGroup.Header.TableRows.Count > 0
 						|| tableGroup.Footer != null && tableGroup.Footer.TableRows.Count > 0)

@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
 	/// <summary>
 	/// Represents a table cell.
 	/// </summary>

@@ -304,7 +304,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
             {
                 //textbox is validated while not being parented to mySection, get mySection from the stack
                 var myself = context.ComponentStack.Pop();
-                parent = context.ComponentStack.Current;
+                parent = context.ComponentStack.Current as IReportComponentContainer;
                 context.ComponentStack.Push(myself);
                 if (parent == null)
                     return null;

@@ -605,7 +605,7 @@ namespace GrapeCity.ActiveReports.Rdl
                 // Datasets not owned by the master are taken whole. Master datasets keep only the
                 // fields and filters owned by the child, under the same name, and are dropped when
                 // none remain.
-                if (contentService.GetOwner(dataSet) != ItemOwners.Master)
+                if (contentService.GetOwner((IDataSet)dataSet) != ItemOwners.Master)
                 {
                     unmergedReport.DataSets.Add(dataSet);
                 }

@@ -9,6 +9,7 @@ namespace GrapeCity.ActiveReports.Rdl
 		Rdl2003,
 		Snippet,
 		Rdl2005,
+		Rdl2006,
 		Rdl2008,
 		Rdl2010,
 		Rdl2011,

@@ -1317,5 +1317,833 @@ namespace GrapeCity.ActiveReports.Rdl.AssemblyResources {
                 return ResourceManager.GetString("UriSchemeIsNotSupported", resourceCulture);
             }
         }
+        
+        internal static string bpny {
+            get {
+                return ResourceManager.GetString("bpny", resourceCulture);
+            }
+        }
+        
+        internal static string bpnz {
+            get {
+                return ResourceManager.GetString("bpnz", resourceCulture);
+            }
+        }
+        
+        internal static string bpod {
+            get {
+                return ResourceManager.GetString("bpod", resourceCulture);
+            }
+        }
+        
+        internal static string bpok {
+            get {
+                return ResourceManager.GetString("bpok", resourceCulture);
+            }
+        }
+        
+        internal static string bpou {
+            get {
+                return ResourceManager.GetString("bpou", resourceCulture);
+            }
+        }
+        
+        internal static string bppb {
+            get {
+                return ResourceManager.GetString("bppb", resourceCulture);
+            }
+        }
+        
+        internal static string bppp {
+            get {
+                return ResourceManager.GetString("bppp", resourceCulture);
+            }
+        }
+        
+        internal static string bppu {
+            get {
+                return ResourceManager.GetString("bppu", resourceCulture);
+            }
+        }
+        
+        internal static string bppv {
+            get {
+                return ResourceManager.GetString("bppv", resourceCulture);
+            }
+        }
+        
+        internal static string bpqd {
+            get {
+                return ResourceManager.GetString("bpqd", resourceCulture);
+            }
+        }
+        
+        internal static string bpqf {
+            get {
+                return ResourceManager.GetString("bpqf", resourceCulture);
+            }
+        }
+        
+        internal static string bpqi {
+            get {
+                return ResourceManager.GetString("bpqi", resourceCulture);
+            }
+        }
+        
+        internal static string bpql {
+            get {
+                return ResourceManager.GetString("bpql", resourceCulture);
+            }
+        }
+        
+        internal static string bpqm {
+            get {
+                return ResourceManager.GetString("bpqm", resourceCulture);
+            }
+        }
+        
+        internal static string bpqn {
+            get {
+                return ResourceManager.GetString("bpqn", resourceCulture);
+            }
+        }
+        
+        internal static string bpqq {
+            get {
+                return ResourceManager.GetString("bpqq", resourceCulture);
+            }
+        }
+        
+        internal static string bpqv {
+            get {
+                return ResourceManager.GetString("bpqv", resourceCulture);
+            }
+        }
+        
+        internal static string bpqy {
+            get {
+                return ResourceManager.GetString("bpqy", resourceCulture);
+            }
+        }
+        
+        internal static string bpqz {
+            get {
+                return ResourceManager.GetString("bpqz", resourceCulture);
+            }
+        }
+        
+        internal static string bprb {
+            get {
+                return ResourceManager.GetString("bprb", resourceCulture);
+            }
+        }
+        
+        internal static string bprc {
+            get {
+                return ResourceManager.GetString("bprc", resourceCulture);
+            }
+        }
+        
+        internal static string bprd {
+            get {
+                return ResourceManager.GetString("bprd", resourceCulture);
+            }
+        }
+        
+        internal static string bpre {
+            get {
+                return ResourceManager.GetString("bpre", resourceCulture);
+            }
+        }
+        
+        internal static string bprf {
+            get {
+                return ResourceManager.GetString("bprf", resourceCulture);
+            }
+        }
+        
+        internal static string bprg {
+            get {
+                return ResourceManager.GetString("bprg", resourceCulture);
+            }
+        }
+        
+        internal static string bprh {
+            get {
+                return ResourceManager.GetString("bprh", resourceCulture);
+            }
+        }
+        
+        internal static string bpri {
+            get {
+                return ResourceManager.GetString("bpri", resourceCulture);
+            }
+        }
+        
+        internal static string bprj {
+            get {
+                return ResourceManager.GetString("bprj", resourceCulture);
+            }
+        }
+        
+        internal static string bprk {
+            get {
+                return ResourceManager.GetString("bprk", resourceCulture);
+            }
+        }
+        
+        internal static string bprn {
+            get {
+                return ResourceManager.GetString("bprn", resourceCulture);
+            }
+        }
+        
+        internal static string bpru {
+            get {
+                return ResourceManager.GetString("bpru", resourceCulture);
+            }
+        }
+        
+        internal static string bpsz {
+            get {
+                return ResourceManager.GetString("bpsz", resourceCulture);
+            }
+        }
+        
+        internal static string bpta {
+            get {
+                return ResourceManager.GetString("bpta", resourceCulture);
+            }
+        }
+        
+        internal static string bptc {
+            get {
+                return ResourceManager.GetString("bptc", resourceCulture);
+            }
+        }
+        
+        internal static string bptt {
+            get {
+                return ResourceManager.GetString("bptt", resourceCulture);
+            }
+        }
+        
+        internal static string bptu {
+            get {
+                return ResourceManager.GetString("bptu", resourceCulture);
+            }
+        }
+        
+        internal static string bptv {
+            get {
+                return ResourceManager.GetString("bptv", resourceCulture);
+            }
+        }
+        
+        internal static string bpud {
+            get {
+                return ResourceManager.GetString("bpud", resourceCulture);
+            }
+        }
+        
+        internal static string bpuj {
+            get {
+                return ResourceManager.GetString("bpuj", resourceCulture);
+            }
+        }
+        
+        internal static string bput {
+            get {
+                return ResourceManager.GetString("bput", resourceCulture);
+            }
+        }
+        
+        internal static string bpuy {
+            get {
+                return ResourceManager.GetString("bpuy", resourceCulture);
+            }
+        }
+        
+        internal static string bpvq {
+            get {
+                return ResourceManager.GetString("bpvq", resourceCulture);
+            }
+        }
+        
+        internal static string bpvu {
+            get {
+                return ResourceManager.GetString("bpvu", resourceCulture);
+            }
+        }
+        
+        internal static string bpvv {
+            get {
+                return ResourceManager.GetString("bpvv", resourceCulture);
+            }
+        }
+        
+        internal static string ActionElementContainsBothBookmarkAndDrillThroughException {
+            get {
+                return ResourceManager.GetString("ActionElementContainsBothBookmarkAndDrillThroughException", resourceCulture);
+            }
+        }
+        
+        internal static string AutoSize_Not_Supported {
+            get {
+                return ResourceManager.GetString("AutoSize_Not_Supported", resourceCulture);
+            }
+        }
+        
+        internal static string CannotUseBothParameterValuesAndValidValuesDataSetReference {
+            get {
+                return ResourceManager.GetString("CannotUseBothParameterValuesAndValidValuesDataSetReference", resourceCulture);
+            }
+        }
+        
+        internal static string CellsMissingForColumns {
+            get {
+                return ResourceManager.GetString("CellsMissingForColumns", resourceCulture);
+            }
+        }
+        
+        internal static string ContainerReportItemIsUsedForCellReportItem {
+            get {
+                return ResourceManager.GetString("ContainerReportItemIsUsedForCellReportItem", resourceCulture);
+            }
+        }
+        
+        internal static string DataSource_ConnectionProperties_and_DataSourceReference {
+            get {
+                return ResourceManager.GetString("DataSource_ConnectionProperties_and_DataSourceReference", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultExpressionCannotReferenceField {
+            get {
+                return ResourceManager.GetString("DefaultExpressionCannotReferenceField", resourceCulture);
+            }
+        }
+        
+        internal static string EmbeddedImage_InvalidImage {
+            get {
+                return ResourceManager.GetString("EmbeddedImage_InvalidImage", resourceCulture);
+            }
+        }
+        
+        internal static string EmptyDataRegionWithPageBreak {
+            get {
+                return ResourceManager.GetString("EmptyDataRegionWithPageBreak", resourceCulture);
+            }
+        }
+        
+        internal static string EmptyValueDisallowedErrorMessage {
+            get {
+                return ResourceManager.GetString("EmptyValueDisallowedErrorMessage", resourceCulture);
+            }
+        }
+        
+        internal static string ErrDataGroupingCannotBeStatic {
+            get {
+                return ResourceManager.GetString("ErrDataGroupingCannotBeStatic", resourceCulture);
+            }
+        }
+        
+        internal static string ErrDataRegionDataSetNameReference {
+            get {
+                return ResourceManager.GetString("ErrDataRegionDataSetNameReference", resourceCulture);
+            }
+        }
+        
+        internal static string ErrDataRegionMissingDataSetName {
+            get {
+                return ResourceManager.GetString("ErrDataRegionMissingDataSetName", resourceCulture);
+            }
+        }
+        
+        internal static string ErrDataRegionName {
+            get {
+                return ResourceManager.GetString("ErrDataRegionName", resourceCulture);
+            }
+        }
+        
+        internal static string ErrImageHasNewSectionGroup {
+            get {
+                return ResourceManager.GetString("ErrImageHasNewSectionGroup", resourceCulture);
+            }
+        }
+        
+        internal static string ErrInvalidDesignerTransparency {
+            get {
+                return ResourceManager.GetString("ErrInvalidDesignerTransparency", resourceCulture);
+            }
+        }
+        
+        internal static string ErrInvalidDuplicatedLayerName {
+            get {
+                return ResourceManager.GetString("ErrInvalidDuplicatedLayerName", resourceCulture);
+            }
+        }
+        
+        internal static string ErrInvalidLayerUsage {
+            get {
+                return ResourceManager.GetString("ErrInvalidLayerUsage", resourceCulture);
+            }
+        }
+        
+        internal static string ErrLayerNameIsNotSet {
+            get {
+                return ResourceManager.GetString("ErrLayerNameIsNotSet", resourceCulture);
+            }
+        }
+        
+        internal static string ErrMissingDefaultLayer {
+            get {
+                return ResourceManager.GetString("ErrMissingDefaultLayer", resourceCulture);
+            }
+        }
+        
+        internal static string ErrMoreThanOneNewSectionGroupFound {
+            get {
+                return ResourceManager.GetString("ErrMoreThanOneNewSectionGroupFound", resourceCulture);
+            }
+        }
+        
+        internal static string ErrOneOfChildReportItemsInvalid {
+            get {
+                return ResourceManager.GetString("ErrOneOfChildReportItemsInvalid", resourceCulture);
+            }
+        }
+        
+        internal static string ErrOverflowHeightTooSmallNotValid {
+            get {
+                return ResourceManager.GetString("ErrOverflowHeightTooSmallNotValid", resourceCulture);
+            }
+        }
+        
+        internal static string ErrOverflowWidthTooSmallNotValid {
+            get {
+                return ResourceManager.GetString("ErrOverflowWidthTooSmallNotValid", resourceCulture);
+            }
+        }
+        
+        internal static string ErrorMasterNotFound {
+            get {
+                return ResourceManager.GetString("ErrorMasterNotFound", resourceCulture);
+            }
+        }
+        
+        internal static string HirearchyNotOfSameSizeInBranches {
+            get {
+                return ResourceManager.GetString("HirearchyNotOfSameSizeInBranches", resourceCulture);
+            }
+        }
+        
+        internal static string InvalidDefaultValueExpression {
+            get {
+                return ResourceManager.GetString("InvalidDefaultValueExpression", resourceCulture);
+            }
+        }
+        
+        internal static string MemberDataElementNameShouldBeSpecifed {
+            get {
+                return ResourceManager.GetString("MemberDataElementNameShouldBeSpecifed", resourceCulture);
+            }
+        }
+        
+        internal static string NewGroupSectionPropertyCorrespondentCollectionIsPresent {
+            get {
+                return ResourceManager.GetString("NewGroupSectionPropertyCorrespondentCollectionIsPresent", resourceCulture);
+            }
+        }
+        
+        internal static string NewSectionPropertyCorrespondentCollectionIsPresent {
+            get {
+                return ResourceManager.GetString("NewSectionPropertyCorrespondentCollectionIsPresent", resourceCulture);
+            }
+        }
+        
+        internal static string NumberLeafsColumnsMustBeLessOrEqualToRows {
+            get {
+                return ResourceManager.GetString("NumberLeafsColumnsMustBeLessOrEqualToRows", resourceCulture);
+            }
+        }
+        
+        internal static string NumberLeafsRowsMustBeLessOrEqualToColumns {
+            get {
+                return ResourceManager.GetString("NumberLeafsRowsMustBeLessOrEqualToColumns", resourceCulture);
+            }
+        }
+        
+        internal static string ParameterValueCannotContainDataFieldReference {
+            get {
+                return ResourceManager.GetString("ParameterValueCannotContainDataFieldReference", resourceCulture);
+            }
+        }
+        
+        internal static string RdlValidations_KeepWithGroupNoChildMembers {
+            get {
+                return ResourceManager.GetString("RdlValidations_KeepWithGroupNoChildMembers", resourceCulture);
+            }
+        }
+        
+        internal static string RdlValidations_MemberKeepWithGroupParentError {
+            get {
+                return ResourceManager.GetString("RdlValidations_MemberKeepWithGroupParentError", resourceCulture);
+            }
+        }
+        
+        internal static string RdlValidations_MemberSortingWithNullGrouping {
+            get {
+                return ResourceManager.GetString("RdlValidations_MemberSortingWithNullGrouping", resourceCulture);
+            }
+        }
+        
+        internal static string RdlValidations_RepeatOnNewPageParentError {
+            get {
+                return ResourceManager.GetString("RdlValidations_RepeatOnNewPageParentError", resourceCulture);
+            }
+        }
+        
+        internal static string RdlValidations_SubgroupKeepWithGroupParentError {
+            get {
+                return ResourceManager.GetString("RdlValidations_SubgroupKeepWithGroupParentError", resourceCulture);
+            }
+        }
+        
+        internal static string RdlValidations_TablixParentGroupingError_Detail {
+            get {
+                return ResourceManager.GetString("RdlValidations_TablixParentGroupingError_Detail", resourceCulture);
+            }
+        }
+        
+        internal static string ReportItemInVisibilityExpression {
+            get {
+                return ResourceManager.GetString("ReportItemInVisibilityExpression", resourceCulture);
+            }
+        }
+        
+        internal static string ReportItemSizeExceedsDataRegionSize {
+            get {
+                return ResourceManager.GetString("ReportItemSizeExceedsDataRegionSize", resourceCulture);
+            }
+        }
+        
+        internal static string SortWithRunningValue {
+            get {
+                return ResourceManager.GetString("SortWithRunningValue", resourceCulture);
+            }
+        }
+        
+        internal static string SpannedCellHasCellContents {
+            get {
+                return ResourceManager.GetString("SpannedCellHasCellContents", resourceCulture);
+            }
+        }
+        
+        internal static string TablixCornerCellOverlapsOtherCell {
+            get {
+                return ResourceManager.GetString("TablixCornerCellOverlapsOtherCell", resourceCulture);
+            }
+        }
+        
+        internal static string TablixCornerSizeNotMatchHierarchies {
+            get {
+                return ResourceManager.GetString("TablixCornerSizeNotMatchHierarchies", resourceCulture);
+            }
+        }
+        
+        internal static string TablixCornerSizeNotMatchRowHierarchy {
+            get {
+                return ResourceManager.GetString("TablixCornerSizeNotMatchRowHierarchy", resourceCulture);
+            }
+        }
+        
+        internal static string TablixWithGroupLevelInCombinationWithNewSection {
+            get {
+                return ResourceManager.GetString("TablixWithGroupLevelInCombinationWithNewSection", resourceCulture);
+            }
+        }
+        
+        internal static string TablixWithMultipleGroupLevelsInCombinationWithNewSection {
+            get {
+                return ResourceManager.GetString("TablixWithMultipleGroupLevelsInCombinationWithNewSection", resourceCulture);
+            }
+        }
+        
+        internal static string TablixWithNewSectionApplied {
+            get {
+                return ResourceManager.GetString("TablixWithNewSectionApplied", resourceCulture);
+            }
+        }
+        
+        internal static string UndefinedParameter {
+            get {
+                return ResourceManager.GetString("UndefinedParameter", resourceCulture);
+            }
+        }
+        
+        internal static string UnknownParameterNotDeclared {
+            get {
+                return ResourceManager.GetString("UnknownParameterNotDeclared", resourceCulture);
+            }
+        }
+        
+        internal static string ValidationEmptyRectangle {
+            get {
+                return ResourceManager.GetString("ValidationEmptyRectangle", resourceCulture);
+            }
+        }
+        
+        internal static string ValidationInvalidPageHeaderFooter {
+            get {
+                return ResourceManager.GetString("ValidationInvalidPageHeaderFooter", resourceCulture);
+            }
+        }
+        
+        internal static string ValidationMatrixCellMaxNesting {
+            get {
+                return ResourceManager.GetString("ValidationMatrixCellMaxNesting", resourceCulture);
+            }
+        }
+        
+        internal static string ValidationMatrixCellOneItem {
+            get {
+                return ResourceManager.GetString("ValidationMatrixCellOneItem", resourceCulture);
+            }
+        }
+        
+        internal static string ValidationMatrixCellRequired {
+            get {
+                return ResourceManager.GetString("ValidationMatrixCellRequired", resourceCulture);
+            }
+        }
+        
+        internal static string ValidationPageOverflowPlaceholderHeightLessMatrixHeight {
+            get {
+                return ResourceManager.GetString("ValidationPageOverflowPlaceholderHeightLessMatrixHeight", resourceCulture);
+            }
+        }
+        
+        internal static string ValidationPageOverflowPlaceholderWidthLessMatrixWidth {
+            get {
+                return ResourceManager.GetString("ValidationPageOverflowPlaceholderWidthLessMatrixWidth", resourceCulture);
+            }
+        }
+        
+        internal static string ValidationPlusStaticOrDynamic {
+            get {
+                return ResourceManager.GetString("ValidationPlusStaticOrDynamic", resourceCulture);
+            }
+        }
+        
+        internal static string ValidationRectangleHighRadius {
+            get {
+                return ResourceManager.GetString("ValidationRectangleHighRadius", resourceCulture);
+            }
+        }
+        
+        internal static string ValidationSubtotalOneItem {
+            get {
+                return ResourceManager.GetString("ValidationSubtotalOneItem", resourceCulture);
+            }
+        }
+        
+        internal static string ValueForIncorrectDataType {
+            get {
+                return ResourceManager.GetString("ValueForIncorrectDataType", resourceCulture);
+            }
+        }
+        
+        internal static string ValueIsNotCorrectForParameterOfDataType {
+            get {
+                return ResourceManager.GetString("ValueIsNotCorrectForParameterOfDataType", resourceCulture);
+            }
+        }
+        
+        internal static string rsInvalidGroupingName {
+            get {
+                return ResourceManager.GetString("rsInvalidGroupingName", resourceCulture);
+            }
+        }
+        
+        internal static string rsInvalidGroupingParent {
+            get {
+                return ResourceManager.GetString("rsInvalidGroupingParent", resourceCulture);
+            }
+        }
+        
+        internal static string ArgumentOutOfRange {
+            get {
+                return ResourceManager.GetString("ArgumentOutOfRange", resourceCulture);
+            }
+        }
+        
+        internal static string ChartWithGaugesNotSupported_Error {
+            get {
+                return ResourceManager.GetString("ChartWithGaugesNotSupported_Error", resourceCulture);
+            }
+        }
+        
+        internal static string DataSetNameIsNotValid {
+            get {
+                return ResourceManager.GetString("DataSetNameIsNotValid", resourceCulture);
+            }
+        }
+        
+        internal static string DuplicateNameDataSource {
+            get {
+                return ResourceManager.GetString("DuplicateNameDataSource", resourceCulture);
+            }
+        }
+        
+        internal static string DuplicateParameterNameInReport {
+            get {
+                return ResourceManager.GetString("DuplicateParameterNameInReport", resourceCulture);
+            }
+        }
+        
+        internal static string ES0013 {
+            get {
+                return ResourceManager.GetString("ES0013", resourceCulture);
+            }
+        }
+        
+        internal static string ImageSizeInvalid {
+            get {
+                return ResourceManager.GetString("ImageSizeInvalid", resourceCulture);
+            }
+        }
+        
+        internal static string InteractiveSizingPagebreakIsIgnored {
+            get {
+                return ResourceManager.GetString("InteractiveSizingPagebreakIsIgnored", resourceCulture);
+            }
+        }
+        
+        internal static string InvalidNotNegativeValue {
+            get {
+                return ResourceManager.GetString("InvalidNotNegativeValue", resourceCulture);
+            }
+        }
+        
+        internal static string MDXChartCannotHaveMultipleDynamicAndStaticCategoryDefinitions {
+            get {
+                return ResourceManager.GetString("MDXChartCannotHaveMultipleDynamicAndStaticCategoryDefinitions", resourceCulture);
+            }
+        }
+        
+        internal static string MDXChartCannotHaveMultipleDynamicAndStaticSeriesDefinitions {
+            get {
+                return ResourceManager.GetString("MDXChartCannotHaveMultipleDynamicAndStaticSeriesDefinitions", resourceCulture);
+            }
+        }
+        
+        internal static string MDXChartCannotHaveMultipleStaticCategoryDefinitions {
+            get {
+                return ResourceManager.GetString("MDXChartCannotHaveMultipleStaticCategoryDefinitions", resourceCulture);
+            }
+        }
+        
+        internal static string MDXChartCannotHaveMultipleStaticSeriesDefinitions {
+            get {
+                return ResourceManager.GetString("MDXChartCannotHaveMultipleStaticSeriesDefinitions", resourceCulture);
+            }
+        }
+        
+        internal static string MDXChartMustHaveAtLeastOneGrouping {
+            get {
+                return ResourceManager.GetString("MDXChartMustHaveAtLeastOneGrouping", resourceCulture);
+            }
+        }
+        
+        internal static string MDXChartMustHaveTheSameNumberPointsInEachSeries {
+            get {
+                return ResourceManager.GetString("MDXChartMustHaveTheSameNumberPointsInEachSeries", resourceCulture);
+            }
+        }
+        
+        internal static string MDXChartNeedsOneDimensionalDataForScalar {
+            get {
+                return ResourceManager.GetString("MDXChartNeedsOneDimensionalDataForScalar", resourceCulture);
+            }
+        }
+        
+        internal static string MDXChartRequiresMoreDimensionsInTheDataForChartType {
+            get {
+                return ResourceManager.GetString("MDXChartRequiresMoreDimensionsInTheDataForChartType", resourceCulture);
+            }
+        }
+        
+        internal static string MDXDynamicSeriesPageBreaksIgnored {
+            get {
+                return ResourceManager.GetString("MDXDynamicSeriesPageBreaksIgnored", resourceCulture);
+            }
+        }
+        
+        internal static string TableCellContainsMoreThanOneReportItem {
+            get {
+                return ResourceManager.GetString("TableCellContainsMoreThanOneReportItem", resourceCulture);
+            }
+        }
+        
+        internal static string TableHasNoHeaderFooterDetails {
+            get {
+                return ResourceManager.GetString("TableHasNoHeaderFooterDetails", resourceCulture);
+            }
+        }
+        
+        internal static string TableInnermostGroupingInSectionIsIgnored {
+            get {
+                return ResourceManager.GetString("TableInnermostGroupingInSectionIsIgnored", resourceCulture);
+            }
+        }
+        
+        internal static string TablePageBreakWithoutDetailAndHeaderFooterOnTableGroup {
+            get {
+                return ResourceManager.GetString("TablePageBreakWithoutDetailAndHeaderFooterOnTableGroup", resourceCulture);
+            }
+        }
+        
+        internal static string TablePagebreaksAreIgnored {
+            get {
+                return ResourceManager.GetString("TablePagebreaksAreIgnored", resourceCulture);
+            }
+        }
+        
+        internal static string TableSectionGroupingsNotHavingSectionIsIgnored {
+            get {
+                return ResourceManager.GetString("TableSectionGroupingsNotHavingSectionIsIgnored", resourceCulture);
+            }
+        }
+        
+        internal static string TableWithoutDetailsGroupNameAssigned {
+            get {
+                return ResourceManager.GetString("TableWithoutDetailsGroupNameAssigned", resourceCulture);
+            }
+        }
+        
+        internal static string TheGrouping0containsGroupExpression1ThisExpre {
+            get {
+                return ResourceManager.GetString("TheGrouping0containsGroupExpression1ThisExpre", resourceCulture);
+            }
+        }
+        
+        internal static string ValidationOverlappedReportItem {
+            get {
+                return ResourceManager.GetString("ValidationOverlappedReportItem", resourceCulture);
+            }
+        }
+        
+        internal static string ValidationReportItemReferenceNotInScope {
+            get {
+                return ResourceManager.GetString("ValidationReportItemReferenceNotInScope", resourceCulture);
+            }
+        }
+        
+        internal static string ValidationReportItemReferenceWithOtherReferences {
+            get {
+                return ResourceManager.GetString("ValidationReportItemReferenceWithOtherReferences", resourceCulture);
+            }
+        }
     }
 }

@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Rdl.Tools
 		/// Width -40 gives the span 60 to 100. Edges that only touch do not overlap, because the
 		/// comparisons are strict.
 		/// </summary>
-		internal static bool AreItemsOverlapped(ReportItem firstItem, ReportItem secondItem)
+		internal static bool AreItemsOverlapped(this ReportItem firstItem, ReportItem secondItem)
 		{
 			if (firstItem is Line || firstItem is Container || secondItem is Line || secondItem is Container)
 				return false;

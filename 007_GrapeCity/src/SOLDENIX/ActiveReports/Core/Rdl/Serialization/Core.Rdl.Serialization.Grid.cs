@@ -158,7 +158,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             {
                 writer.WriteStartElement("GridRow");
                 // Height and Index are always written for every row.
-                writer.WriteElementString("Height", row.Height);
+                writer.WriteElementString("Height", (string)row.Height);
                 writer.WriteElementString("Index", XmlConvert.ToString(row.Index));
                 writer.WriteEndElement();
             }
@@ -177,7 +177,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             foreach (var col in columns)
             {
                 writer.WriteStartElement("GridColumn");
-                writer.WriteElementString("Width", col.Width);
+                writer.WriteElementString("Width", (string)col.Width);
                 writer.WriteElementString("Index", XmlConvert.ToString(col.Index));
                 writer.WriteEndElement();
             }

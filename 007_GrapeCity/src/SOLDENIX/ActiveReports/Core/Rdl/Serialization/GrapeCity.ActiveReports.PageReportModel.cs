@@ -125,7 +125,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         }
     }
 
-    internal sealed class ReportValidator
+    internal static class ReportValidator
     {
         public static int ValidateInteger(int value, int min, int max)
         {
@@ -168,7 +168,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         /// Only constant, non-empty expressions are checked; expressions evaluated at run time, and
         /// values that do not parse as an int, are skipped without an error.
         /// </summary>
-        public static void ValidateInteger(ExpressionInfo expression, int min, int max)
+        public static void ValidateInteger(this ExpressionInfo expression, int min, int max)
         {
             if (expression == null || !expression.IsConstant || expression.IsEmptyString)
             {
@@ -212,12 +212,12 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
         /// Accepts any finite double; only parsable values outside the double range, such as
         /// infinities, fail.
         /// </summary>
-        internal static void ValidateAnyDouble(ExpressionInfo expression)
+        internal static void ValidateAnyDouble(this ExpressionInfo expression)
         {
             ValidateDouble(expression, double.MinValue, double.MaxValue);
         }
 
-        public static void ValidateDouble(ExpressionInfo expression, double min, double max)
+        public static void ValidateDouble(this ExpressionInfo expression, double min, double max)
         {
             if (expression == null || !expression.IsConstant || expression.IsEmptyString)
             {
@@ -308,7 +308,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             }
         }
 
-        public static void ValidateLength(ExpressionInfo expression, Length min, Length max)
+        public static void ValidateLength(this ExpressionInfo expression, Length min, Length max)
         {
             if (expression != null)
             {
@@ -335,7 +335,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             }
         }
 
-        public static void ValidateLength(ExpressionInfo expression)
+        public static void ValidateLength(this ExpressionInfo expression)
         {
             ValidateLength(expression, lengthMin, lengthMax);
         }
@@ -354,12 +354,12 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             throw new InvalidEnumArgumentException(string.Format(Resources.bpqd, value.ToString(), type.Name)) { Data = { { "Values", Enum.GetNames(type) } } };
         }
 
-        public static void ValidateEnum(ExpressionInfo expression, Type type)
+        public static void ValidateEnum(this ExpressionInfo expression, Type type)
         {
             ValidateEnum(expression, type, (IList<string>)null);
         }
 
-        public static void ValidateEnum(ExpressionInfo expression, Type type, IList<string> additionalValues)
+        public static void ValidateEnum(this ExpressionInfo expression, Type type, IList<string> additionalValues)
         {
             if (expression == null || !expression.IsConstant)
             {
@@ -386,7 +386,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             }
         }
 
-        public static void ValidateBoolean(ExpressionInfo expression)
+        public static void ValidateBoolean(this ExpressionInfo expression)
         {
             if (expression == null || !expression.IsConstant)
             {

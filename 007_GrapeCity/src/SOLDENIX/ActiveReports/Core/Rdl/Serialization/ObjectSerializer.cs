@@ -201,7 +201,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 		internal T ReadSurrogateNamed<T>(string name, RdlXmlReader reader) where T : class
 		{
 			// The lookup is optional, so an unknown element name yields null instead of an error.
-			var serializer = Manager2.Surrogates.GetSurrogate(name, Manager2.NamespaceUri, isOptional: true);
+			var serializer = Manager2.Surrogates.GetSurrogate(name, Manager2.NamespaceUri, useFallback: true);
 			return serializer == null ? null : serializer.Read(reader) as T;
 		}
 
@@ -222,7 +222,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 		internal T ReadSurrogateOrDefault<T>(RdlXmlReader reader, T defaultValue) where T : class
 		{
 			var name = typeof(T).Name;
-			var serializer = Manager2.Surrogates.GetSurrogate(name, Manager2.NamespaceUri, isOptional: true);
+			var serializer = Manager2.Surrogates.GetSurrogate(name, Manager2.NamespaceUri, useFallback: true);
 			if (serializer == null)
 			{
 				return defaultValue;
@@ -239,7 +239,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 		{
 			// Uses the NamespaceURI property, which reads the same manager value as the read
 			// helpers.
-			var serializer = Manager2.Surrogates.GetSurrogate(name, NamespaceURI, isOptional: true);
+			var serializer = Manager2.Surrogates.GetSurrogate(name, NamespaceURI, useFallback: true);
 			if (serializer == null)
 			{
 				return;

@@ -63,7 +63,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 				return true;
 			}
 
-			reader.NamespaceURI.GetNamespaceUriIdentifier();
+			ReportSchemas.GetNamespaceUriIdentifier(reader.NamespaceURI);
 			string localName = reader.LocalName;
 			string text = localName;
 			if (text != null)

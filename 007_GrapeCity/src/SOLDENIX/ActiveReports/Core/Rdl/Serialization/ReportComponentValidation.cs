@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Rdl.Validation;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
+    using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
     /// <summary>
     /// Helpers shared by the report item validators; all walks go over IReportComponent parents or
     /// IReportComponentContainer children.

@@ -7,7 +7,7 @@ using System.Xml;
 using System.Xml.Linq;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
-using Action = GrapeCity.ActiveReports.PageReportModel.Action;
+using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
@@ -76,7 +76,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			/// default. For example, a zero with an explicit unit such as inches is still written.
 			/// </summary>
 			public static Predicate<Length> SkipDefault = (Length len) =>
-				!len.IsZero || len.OriginalUnit != default(LengthUnit);
+				!len.IsZero || len.OriginalUnit != default(Length.Unit);
 		}
 
 		private readonly string elementName;

@@ -113,13 +113,13 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			Surrogates.SetSurrogate(new StyleSerializer(this));
 			Surrogates.SetSurrogate(new ActionSerializer(this));
 			Surrogates.SetSurrogate(new ImageSerializer(this));
-			Surrogates.SetSurrogate(new ReportSurrogate07(this));
+			Surrogates.SetSurrogate(new LineSerializer(this));
 			Surrogates.SetSurrogate(new RectangleSerializer(this));
 			Surrogates.SetSurrogate(new TextBoxSerializer(this));
 			Surrogates.SetSurrogate(new CheckBoxSerializer(this));
 			Surrogates.SetSurrogate(new VisibilitySerializer(this));
 			Surrogates.SetSurrogate(new CustomSerializer(this));
-			Surrogates.SetSurrogate(new ReportSurrogate13(this));
+			Surrogates.SetSurrogate(new ListSerializer(this));
 			Surrogates.SetSurrogate(new FiltersSerializer(this));
 			Surrogates.SetSurrogate(new DatasetParametersSerializer(this));
 			Surrogates.SetSurrogate(new FilterValuesSerializer(this));
@@ -148,7 +148,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			Surrogates.SetSurrogate(new ShapeSerializer(this));
 			Surrogates.SetSurrogate(new TablixReader(this));
 			Surrogates.SetSurrogate(new NavigationItemSerializer(this));
-			Surrogates.SetSurrogate(new ReportSurrogate37(this));
+			Surrogates.SetSurrogate(new LabelDataSerializer(this));
 			Surrogates.SetSurrogate(new SliderSerializer(this));
 			Surrogates.SetSurrogate(new CoverFlowSurrogate(this));
 			Surrogates.SetSurrogate(new PlayAxisSerializer(this));
@@ -156,7 +156,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			Surrogates.SetSurrogate(new BandLayoutOptionsSerializer(this));
 			Surrogates.SetSurrogate(new PageBreakSerializer(this));
 			Surrogates.SetSurrogate(new ActionInfoSerializer(this));
-			Surrogates.SetSurrogate(new ReportSurrogate45(this));
+			Surrogates.SetSurrogate(new LocalizationResourcesSerializer(this));
 			Surrogates.SetSurrogate(new TableOfContentsSerializer(this));
 			Surrogates.SetSurrogate(new StyleSheetSerializer(this));
 			Surrogates.SetSurrogate(new DataSetSerializer(this));
@@ -196,12 +196,12 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			Surrogates.SetSurrogate(new StyleSerializer(this));
 			Surrogates.SetSurrogate(new ActionSerializer(this));
 			Surrogates.SetSurrogate(new ImageSerializer(this));
-			Surrogates.SetSurrogate(new ReportSurrogate07(this));
+			Surrogates.SetSurrogate(new LineSerializer(this));
 			Surrogates.SetSurrogate(new RectangleSerializer(this));
 			Surrogates.SetSurrogate(new CheckBoxSerializer(this));
 			Surrogates.SetSurrogate(new VisibilitySerializer(this));
 			Surrogates.SetSurrogate(new CustomSerializer(this));
-			Surrogates.SetSurrogate(new ReportSurrogate13(this));
+			Surrogates.SetSurrogate(new ListSerializer(this));
 			Surrogates.SetSurrogate(new FiltersSerializer(this));
 			Surrogates.SetSurrogate(new DatasetParametersSerializer(this));
 			Surrogates.SetSurrogate(new FilterValuesSerializer(this));
@@ -229,7 +229,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			Surrogates.SetSurrogate(new ShapeSerializer(this));
 			Surrogates.SetSurrogate(new TablixReader(this));
 			Surrogates.SetSurrogate(new NavigationItemSerializer(this));
-			Surrogates.SetSurrogate(new ReportSurrogate37(this));
+			Surrogates.SetSurrogate(new LabelDataSerializer(this));
 			Surrogates.SetSurrogate(new SliderSerializer(this));
 			Surrogates.SetSurrogate(new CoverFlowSurrogate(this));
 			Surrogates.SetSurrogate(new PlayAxisSerializer(this));
@@ -237,7 +237,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			Surrogates.SetSurrogate(new BandLayoutOptionsSerializer(this));
 			Surrogates.SetSurrogate(new PageBreakSerializer(this));
 			Surrogates.SetSurrogate(new ActionInfoSerializer(this));
-			Surrogates.SetSurrogate(new ReportSurrogate45(this));
+			Surrogates.SetSurrogate(new LocalizationResourcesSerializer(this));
 			Surrogates.SetSurrogate(new TableOfContentsSerializer(this));
 			Surrogates.SetSurrogate(new StyleSheetSerializer(this));
 			Surrogates.SetSurrogate(new DataSetSerializer(this));

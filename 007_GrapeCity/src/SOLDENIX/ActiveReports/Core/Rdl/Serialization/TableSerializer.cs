@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
+	using ReportDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults;
 	using System.Collections.Generic;
 	using System.Linq;
 	using System.Xml;
@@ -334,12 +335,12 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			{
 				writer.WriteElementString("DataElementName", instance.DataElementName);
 			}
-			WriteValue(writer, "DataElementOutput", instance.DataElementOutput, NotDefault(ReportDefaults.Defaults.DataElementOutputDefault));
+			WriteValue(writer, "DataElementOutput", instance.DataElementOutput, NotDefault(ReportDefaults.Singleton.DataElementOutputDefault));
 			WriteDataRegion(writer, instance);
 			WriteValue(writer, "DetailDataCollectionName", instance.DetailDataCollectionName, HasText);
 			WriteValue(writer, "DetailDataElementName", instance.DetailDataElementName, HasText);
 			WriteValue(writer, "DetailDataElementOutput", instance.DetailDataElementOutput, NotDefault(DataElementOutput.Output));
-			if (instance.FillPage != ReportDefaults.Defaults.DefaultFillPage)
+			if (instance.FillPage != ReportDefaults.Singleton.DefaultFillPage)
 			{
 				writer.WriteElementString("FillPage", XmlConvert.ToString(instance.FillPage));
 			}
@@ -361,30 +362,30 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			{
 				WriteSurrogateNamed(instance.Filters, "Filters", writer);
 			}
-			if (instance.KeepTogether != ReportDefaults.Defaults.KeepTogetherDefault)
+			if (instance.KeepTogether != ReportDefaults.Singleton.KeepTogetherDefault)
 			{
 				writer.WriteElementString("KeepTogether", XmlConvert.ToString(instance.KeepTogether));
 			}
 			WriteValue(writer, "Label", instance.Label, IsNotNullOrEmptyExpression);
 			WriteValue(writer, "LinkToChild", instance.LinkToChild, HasText);
 			WriteValue(writer, "NoRows", instance.NoRows, IsNotNullOrEmptyExpression);
-			WriteValue(writer, "PageBreakAtEnd", instance.PageBreakAtEnd, NotDefault(ReportDefaults.Defaults.PageBreakAtEndDefault));
-			WriteValue(writer, "PageBreakAtStart", instance.PageBreakAtStart, NotDefault(ReportDefaults.Defaults.PageBreakAtStartDefault));
+			WriteValue(writer, "PageBreakAtEnd", instance.PageBreakAtEnd, NotDefault(ReportDefaults.Singleton.PageBreakAtEndDefault));
+			WriteValue(writer, "PageBreakAtStart", instance.PageBreakAtStart, NotDefault(ReportDefaults.Singleton.PageBreakAtStartDefault));
 			// The settings from here on are written through WriteDDElementString with Manager2, as
 			// extension elements. The earlier ones are written as plain elements.
 			if (instance.NewPage != StartNewPage.None)
 			{
 				writer.WriteDDElementString("NewPage", instance.NewPage.ToString(), Manager2);
 			}
-			if (instance.PreventOrphanedFooter != ReportDefaults.Defaults.PreventOrphanedFooter)
+			if (instance.PreventOrphanedFooter != ReportDefaults.Singleton.PreventOrphanedFooter)
 			{
 				writer.WriteDDElementString("PreventOrphanedFooter", XmlConvert.ToString(instance.PreventOrphanedFooter), Manager2);
 			}
-			if (instance.PreventOrphanedHeader != ReportDefaults.Defaults.PreventOrphanedHeader)
+			if (instance.PreventOrphanedHeader != ReportDefaults.Singleton.PreventOrphanedHeader)
 			{
 				writer.WriteDDElementString("PreventOrphanedHeader", XmlConvert.ToString(instance.PreventOrphanedHeader), Manager2);
 			}
-			if (instance.NewSection != ReportDefaults.Defaults.NewSectionDefault)
+			if (instance.NewSection != ReportDefaults.Singleton.NewSectionDefault)
 			{
 				writer.WriteDDElementString("NewSection", XmlConvert.ToString(instance.NewSection), Manager2);
 			}
@@ -400,11 +401,11 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			{
 				writer.WriteDDElementString("OverflowName", instance.OverflowName, Manager2);
 			}
-			if (instance.RepeatToFill != ReportDefaults.Defaults.RepeatToFillDefault)
+			if (instance.RepeatToFill != ReportDefaults.Singleton.RepeatToFillDefault)
 			{
 				writer.WriteDDElementString("RepeatToFill", XmlConvert.ToString(instance.RepeatToFill), Manager2);
 			}
-			if (instance.RepeatBlankRows != ReportDefaults.Defaults.RepeatBlankRowsDefault)
+			if (instance.RepeatBlankRows != ReportDefaults.Singleton.RepeatBlankRowsDefault)
 			{
 				writer.WriteDDElementString("RepeatBlankRows", instance.RepeatBlankRows.ToString(), Manager2);
 			}
@@ -414,8 +415,8 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			{
 				writer.WriteElementString("ToolTip", (string)instance.ToolTip);
 			}
-			WriteValue(writer, "FrozenRows", instance.FrozenRows, NotDefault(ReportDefaults.Defaults.FrozenRowsDefault));
-			WriteValue(writer, "FrozenColumns", instance.FrozenColumns, NotDefault(ReportDefaults.Defaults.FrozenColumnsDefault));
+			WriteValue(writer, "FrozenRows", instance.FrozenRows, NotDefault(ReportDefaults.Singleton.FrozenRowsDefault));
+			WriteValue(writer, "FrozenColumns", instance.FrozenColumns, NotDefault(ReportDefaults.Singleton.FrozenColumnsDefault));
 			WriteValue(writer, "MaxDetailsPerPage", instance.MaxDetailsPerPage, IsNotNullOrEmptyExpression);
 			writer.WriteEndElement();
 		}
@@ -440,7 +441,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			// Visibility is always written for Details, columns and groups. When it is null, a new
 			// default Visibility is written in its place.
 			WriteSurrogateNamed(instance.Visibility ?? new Visibility(), "Visibility", writer);
-			WriteValue(writer, "KeepTogether", instance.KeepTogether, NotDefault(ReportDefaults.Defaults.KeepTogetherDefault));
+			WriteValue(writer, "KeepTogether", instance.KeepTogether, NotDefault(ReportDefaults.Singleton.KeepTogetherDefault));
 			writer.WriteEndElement();
 		}
 		private void WriteTableRows(TableRowCollection tableRows, XmlWriter writer)
@@ -488,7 +489,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 		private void WriteHeaderFooter(HeaderFooter instance, XmlWriter writer, string elementName)
 		{
 			writer.WriteStartElement(elementName);
-			if (instance.RepeatOnNewPage != ReportDefaults.Defaults.RepeatOnNewPageDefault)
+			if (instance.RepeatOnNewPage != ReportDefaults.Singleton.RepeatOnNewPageDefault)
 			{
 				writer.WriteElementString("RepeatOnNewPage", XmlConvert.ToString(instance.RepeatOnNewPage));
 			}
@@ -499,11 +500,11 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			// FixedHeader belongs only to Header and PrintAtBottom only to Footer, so the shared
 			// writer checks the runtime type. The order RepeatOnNewPage, TableRows, then the
 			// type-specific flag is what appears in the file.
-			if (instance is Header header && header.FixedHeader != ReportDefaults.Defaults.FixedHeaderDefault)
+			if (instance is Header header && header.FixedHeader != ReportDefaults.Singleton.FixedHeaderDefault)
 			{
 				writer.WriteElementString("FixedHeader", XmlConvert.ToString(header.FixedHeader));
 			}
-			if (instance is Footer footer && footer.PrintAtBottom != ReportDefaults.Defaults.PrintAtBottomDefault)
+			if (instance is Footer footer && footer.PrintAtBottom != ReportDefaults.Singleton.PrintAtBottomDefault)
 			{
 				writer.WriteDDElementString("PrintAtBottom", XmlConvert.ToString(footer.PrintAtBottom), Manager2);
 			}
@@ -514,7 +515,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			WriteCollection(writer, "TableColumns", "TableColumn", tableColumns, delegate(XmlWriter xmlWriter, TableColumn instance)
 			{
 				xmlWriter.WriteElementString("Width", (string)instance.Width);
-				WriteValue(xmlWriter, "FixedHeader", instance.FixedHeader, NotDefault(ReportDefaults.Defaults.FixedHeaderDefault));
+				WriteValue(xmlWriter, "FixedHeader", instance.FixedHeader, NotDefault(ReportDefaults.Singleton.FixedHeaderDefault));
 				WriteValue(xmlWriter, "AutoWidth", instance.AutoWidth, NotDefault(AutoWidth.None));
 				WriteSurrogateNamed(instance.Visibility ?? new Visibility(), "Visibility", xmlWriter);
 			});
@@ -547,15 +548,15 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 				WriteSurrogateNamed(instance.Visibility ?? new Visibility(), "Visibility", itemWriter);
 				// The group KeepTogether is written as an extension element, while the table-level
 				// KeepTogether is written as a plain element.
-				if (instance.KeepTogether != ReportDefaults.Defaults.KeepTogetherDefault)
+				if (instance.KeepTogether != ReportDefaults.Singleton.KeepTogetherDefault)
 				{
 					itemWriter.WriteDDElementString("KeepTogether", XmlConvert.ToString(instance.KeepTogether), Manager2);
 				}
-				if (instance.PreventOrphanedFooter != ReportDefaults.Defaults.PreventOrphanedFooter)
+				if (instance.PreventOrphanedFooter != ReportDefaults.Singleton.PreventOrphanedFooter)
 				{
 					itemWriter.WriteDDElementString("PreventOrphanedFooter", XmlConvert.ToString(instance.PreventOrphanedFooter), Manager2);
 				}
-				if (instance.PreventOrphanedHeader != ReportDefaults.Defaults.PreventOrphanedHeader)
+				if (instance.PreventOrphanedHeader != ReportDefaults.Singleton.PreventOrphanedHeader)
 				{
 					itemWriter.WriteDDElementString("PreventOrphanedHeader", XmlConvert.ToString(instance.PreventOrphanedHeader), Manager2);
 				}

@@ -598,11 +598,11 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			// Fixed sizes are written only when they are defined and valid.
 			if (!tablix.FixedHeight.IsUndefined)
 				if (tablix.FixedHeight.IsValid)
-					WriterExtensions.WriteDDElementString(writer, "FixedHeight", tablix.FixedHeight, Manager2);
+					WriterExtensions.WriteDDElementString(writer, "FixedHeight", (string)tablix.FixedHeight, Manager2);
 
 			if (!tablix.FixedWidth.IsUndefined)
 				if (tablix.FixedWidth.IsValid)
-					WriterExtensions.WriteDDElementString(writer, "FixedWidth", tablix.FixedWidth, Manager2);
+					WriterExtensions.WriteDDElementString(writer, "FixedWidth", (string)tablix.FixedWidth, Manager2);
 
 			if (!string.IsNullOrEmpty(tablix.OverflowName))
 				WriterExtensions.WriteDDElementString(writer, "OverflowName", tablix.OverflowName, Manager2);
@@ -674,7 +674,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 
 			// Size is always written even when it is zero or empty, because the element is
 			// required.
-			writer.WriteElementString("Size", header.Size); // required
+			writer.WriteElementString("Size", (string)header.Size); // required
 
 			WriteTablixCellContentsDefinition(header.CellContents, writer);
 
@@ -726,7 +726,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			{
 				writer.WriteStartElement("TablixColumn");
 				// Width is always written, because the element is required.
-				writer.WriteElementString("Width", tc.Width); // required
+				writer.WriteElementString("Width", (string)tc.Width); // required
 				writer.WriteEndElement();
 			}
 			writer.WriteEndElement();
@@ -741,7 +741,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			{
 				writer.WriteStartElement("TablixRow");
 				// Height is always written even when the row has no cells.
-				writer.WriteElementString("Height", tr.Height); // required
+				writer.WriteElementString("Height", (string)tr.Height); // required
 				WriteTablixRowContents(tr.TablixCells, writer);
 				writer.WriteEndElement();
 			}
