@@ -17,6 +17,16 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		Inset,
 		WindowInset,
 		Outset,
-		Transparent
+		Transparent,
+		// Other names the model's callers use.
+		Default,
+		DotDash,
+		DotDotDash,
+		DashDotLine,
+		DashDotDotLine,
+		Invalid,
+		Dot,
+		Dash,
+		WindowsInset,
 	}
 }

@@ -6,16 +6,15 @@ using System.ComponentModel;
 using System.Diagnostics;
 using System.Linq;
 using GrapeCity.ActiveReports.Core.Rdl.Serialization;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Spresentation;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Rdl.Validation;
 using GrapeCity.Enterprise.Data.Expressions;
-using ValidationContext=GrapeCity.ActiveReports.Rdl.Validation.ValidationContext;
-using EmbeddedStyleSheet = GrapeCity.ActiveReports.Rdl.EmbeddedStyleSheet;
-using GrapeCity.ActiveReports.Rdl.Builders;
+using ValidationContext=GrapeCity.ActiveReports.PageReportModel.ValidationContext;
+using EmbeddedStyleSheet = GrapeCity.ActiveReports.PageReportModel.EmbeddedStyleSheet;
 
 namespace GrapeCity.ActiveReports.PageReportModel {
+using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
 
 	/// <summary>
 	/// Contains all the top level elements of a report definition.
@@ -556,7 +555,7 @@ namespace GrapeCity.ActiveReports.PageReportModel {
 			// Parameters are checked in the order Sort returns. Each one sees the names of itself
 			// and the parameters before it through the "Parameters" entry, so a reference to a
 			// later parameter is not among the known names.
-			IList<ReportParameter> reportParameters = ReportParameters.Sort().Keys;
+			IList<ReportParameter> reportParameters = ReportParameters.Sort().Keys.Cast<ReportParameter>().ToList();
 			foreach(ReportParameter param in reportParameters) {
 				// A repeated name is reported every time it appears again after the first. Empty
 				// names are never recorded, so they are never reported as duplicates.
@@ -664,7 +663,7 @@ namespace GrapeCity.ActiveReports.PageReportModel {
 			return null;
 		}
 
-		string IReportComponentContainer.SerializationName {
+		internal string SerializationName {
 			get { return DataElementNameDefault; }
 		}
 		
