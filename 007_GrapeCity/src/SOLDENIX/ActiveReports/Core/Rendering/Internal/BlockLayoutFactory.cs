@@ -1,7 +1,7 @@
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
-	/// Makes the layout result for the block at index.
+	/// Lays out the block in the given size and makes its result (Body and the remaining Tail).
 	/// </summary>
-	internal delegate IBlockLayoutResult<T> BlockLayoutFactory<out T>(int index);
+	internal delegate IBlockLayoutResult<T> ILayoutGroup<out T>(int size);
 }

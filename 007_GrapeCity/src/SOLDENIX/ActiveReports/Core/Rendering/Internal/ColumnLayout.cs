@@ -36,7 +36,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// <summary>
         /// Returns a new content that displays the given content in columns.
         /// </summary>
-        public static LayoutFunc<LayoutFunc<ILayoutItem>> Cols(LayoutFunc<LayoutFunc<ILayoutItem>> content, int count, int spacing, int screen, object item)
+        public static ILayoutGroup<ILayoutGroup<ILayoutItem>> Cols(ILayoutGroup<ILayoutGroup<ILayoutItem>> content, int count, int spacing, int screen, object item)
         {
             if (content == null)
                 throw new ArgumentNullException(nameof(content));
@@ -47,22 +47,22 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// Each call to the returned function fills at most Count columns and returns a tail built
         /// the same way for the content that is left.
         /// </summary>
-        private static LayoutFunc<LayoutFunc<ILayoutItem>> Cols(LayoutFunc<LayoutFunc<ILayoutItem>> content, ColumnOptions options)
+        private static ILayoutGroup<ILayoutGroup<ILayoutItem>> Cols(ILayoutGroup<ILayoutGroup<ILayoutItem>> content, ColumnOptions options)
         {
-            return new LayoutFunc<LayoutFunc<ILayoutItem>>(Head);
-            IBlockLayoutResult<LayoutFunc<ILayoutItem>> Head(int width)
+            return new ILayoutGroup<ILayoutGroup<ILayoutItem>>(Head);
+            IBlockLayoutResult<ILayoutGroup<ILayoutItem>> Head(int width)
             {
-                IBlockLayoutResult<LayoutFunc<ILayoutItem>> fail = SectionResults.Fail<LayoutFunc<ILayoutItem>>();
+                IBlockLayoutResult<ILayoutGroup<ILayoutItem>> fail = SectionResults.Fail<ILayoutGroup<ILayoutItem>>();
                 // A width of zero or less can hold no columns, so the layout fails straight away.
                 if (width <= 0)
                     return fail;
                 int height = 0;
                 List<IBlockLayoutResult<ILayoutItem>> result = new List<IBlockLayoutResult<ILayoutItem>>();
-                LayoutFunc<ILayoutItem> tail2 = null;
-                LayoutFunc<LayoutFunc<ILayoutItem>> current = content;
+                ILayoutGroup<ILayoutItem> tail2 = null;
+                ILayoutGroup<ILayoutGroup<ILayoutItem>> current = content;
                 while (current != null && result.Count < options.Count)
                 {
-                    IBlockLayoutResult<LayoutFunc<ILayoutItem>> layout = current.Invoke(width);
+                    IBlockLayoutResult<ILayoutGroup<ILayoutItem>> layout = current.Invoke(width);
                     if (layout.IsFailed)
                         break;
                     // Every column in a row takes the height of the tallest one, so placeholders
@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         // to the next page. A break after that leaves the rest of the column empty
                         // and continues in the next column.
                         if (result.Count == 0)
-                            return SectionResults.PageBreak<LayoutFunc<ILayoutItem>>(Cols(layout.Tail, options), EndSection.PageBreak);
+                            return SectionResults.PageBreak<ILayoutGroup<ILayoutItem>>(Cols(layout.Tail, options), EndSection.PageBreak);
                         result.Add(FillHole(options, height));
                         current = layout.Tail;
                         continue;
@@ -90,9 +90,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 // is produced.
                 if (result.Count == 0)
                     return fail;
-                LayoutFunc<ILayoutItem> body = MergeHead(result, tail2, options, height);
-                LayoutFunc<LayoutFunc<ILayoutItem>> tail = ((current != null) ? Cols(current, options) : null);
-                return SectionResults.SplitOrComplete<LayoutFunc<ILayoutItem>>(height, body, tail, EndSection.None);
+                ILayoutGroup<ILayoutItem> body = MergeHead(result, tail2, options, height);
+                ILayoutGroup<ILayoutGroup<ILayoutItem>> tail = ((current != null) ? Cols(current, options) : null);
+                return SectionResults.SplitOrComplete<ILayoutGroup<ILayoutItem>>(height, body, tail, EndSection.None);
             }
         }
 
@@ -105,7 +105,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// Lays out content at column width until the collection holds Count results or the content
         /// is used up or fails. It returns whatever is left to lay out.
         /// </summary>
-        private static LayoutFunc<T> TakeHead<T>(ICollection<IBlockLayoutResult<T>> result, LayoutFunc<T> content, ColumnOptions options)
+        private static ILayoutGroup<T> TakeHead<T>(ICollection<IBlockLayoutResult<T>> result, ILayoutGroup<T> content, ColumnOptions options)
         {
             while (content != null && result.Count < options.Count)
             {
@@ -122,9 +122,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// Places as many finished columns as fit in the width given when the layout runs. Columns
         /// that do not fit are carried into the tail, together with the remaining content.
         /// </summary>
-        private static LayoutFunc<ILayoutItem> MergeHead(IEnumerable<IBlockLayoutResult<ILayoutItem>> head, LayoutFunc<ILayoutItem> content, ColumnOptions options, int height)
+        private static ILayoutGroup<ILayoutItem> MergeHead(IEnumerable<IBlockLayoutResult<ILayoutItem>> head, ILayoutGroup<ILayoutItem> content, ColumnOptions options, int height)
         {
-            return new LayoutFunc<ILayoutItem>(Head);
+            return new ILayoutGroup<ILayoutItem>(Head);
             IBlockLayoutResult<ILayoutItem> Head(int width)
             {
                 int totalWidth = 0;
@@ -158,8 +158,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 // past the width.
                 if (content == null && list.Count == 0)
                     return SectionResults.Complete<ILayoutItem>(body.Width, body, EndSection.None);
-                LayoutFunc<ILayoutItem> rest = TakeHead(list, content, options);
-                LayoutFunc<ILayoutItem> tail = MergeHead(list, rest, options, height);
+                ILayoutGroup<ILayoutItem> rest = TakeHead(list, content, options);
+                ILayoutGroup<ILayoutItem> tail = MergeHead(list, rest, options, height);
                 return SectionResults.Split<ILayoutItem>(body.Width, body, tail, EndSection.None);
             }
         }

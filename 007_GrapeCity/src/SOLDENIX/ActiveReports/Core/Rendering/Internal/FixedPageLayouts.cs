@@ -33,20 +33,20 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
             return size;
         }
 
-        public static LayoutFunc<LayoutFunc<ILayoutItem>> FixedPageLayout(this LayoutContext2 context, IFixedPage fixedPage) {
-            var memo = default(LayoutFunc<LayoutFunc<ILayoutItem>>);
+        public static ILayoutGroup<ILayoutGroup<ILayoutItem>> FixedPageLayout(this LayoutContext2 context, IFixedPage fixedPage) {
+            var memo = default(ILayoutGroup<ILayoutGroup<ILayoutItem>>);
             return height => {
                 var layout = memo ?? CreateLayout(context, fixedPage);
                 // In collated output the layout is rebuilt on every call; otherwise the first one
                 // built is reused.
                 if (memo == null && !context.IsCollated)
                     memo = layout;
-                return LayoutCombinators.Convert<LayoutFunc<ILayoutItem>, LayoutFunc<ILayoutItem>>(
+                return LayoutCombinators.Convert<ILayoutGroup<ILayoutItem>, ILayoutGroup<ILayoutItem>>(
                     layout(height), inner => LayoutCombinators.Convert<ILayoutItem, ILayoutItem>(inner, result => result.Body));
             };
         }
 
-        static LayoutFunc<LayoutFunc<ILayoutItem>> CreateLayout(LayoutContext2 context, IFixedPage fixedPage) {
+        static ILayoutGroup<ILayoutGroup<ILayoutItem>> CreateLayout(LayoutContext2 context, IFixedPage fixedPage) {
             var size = GetSize(context, fixedPage);
             // Empty pages are dropped; when nothing remains the lazy list is null and a single
             // page is synthesised from the fixed page itself.
@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
                 fixedPage);
         }
 
-        static LayoutFunc<LayoutFunc<ILayoutItem>> MakeFragment(
+        static ILayoutGroup<ILayoutGroup<ILayoutItem>> MakeFragment(
             this LayoutContext2 context, IFixedPage fixedPage, int groupIndex, LazyList<IPage> pages, Size<int> size) {
             return Pages(LazyListExtensions.Select(LazyListExtensions.Where(pages, page => !page.Hidden),
                                                    page => MakePage(context, page, fixedPage, groupIndex, size)));
@@ -77,11 +77,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
             return new PageLayout(context, (IReportItemContainer) page, pageSize, range);
         }
 
-        static LayoutFunc<LayoutFunc<ILayoutItem>> Pages(LazyList<PageLayout> pages) {
+        static ILayoutGroup<ILayoutGroup<ILayoutItem>> Pages(LazyList<PageLayout> pages) {
             if (pages == null)
                 return EmptyLayout;
             var page = pages.Head;
-            return MakeSplit<LayoutFunc<ILayoutItem>, LayoutFunc<ILayoutItem>>(
+            return MakeSplit<ILayoutGroup<ILayoutItem>, ILayoutGroup<ILayoutItem>>(
                 page.Size.Height, page.Items.Select(item => ToSlot(item)),
                 (height, rows) => MakeSplit<ILayoutItem, ILayoutItem>(
                     page.Size.Width, rows.Select(row => Transpose(row)),
@@ -95,8 +95,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
                 });
         }
 
-        static LayoutFunc<LayoutFunc<ILayoutItem>> Collect(
-            PageLayout page, LazyList<PageLayout> pages, IEnumerable<LayoutSlot<LayoutFunc<LayoutFunc<ILayoutItem>>>> items) {
+        static ILayoutGroup<ILayoutGroup<ILayoutItem>> Collect(
+            PageLayout page, LazyList<PageLayout> pages, IEnumerable<LayoutSlot<ILayoutGroup<ILayoutGroup<ILayoutItem>>>> items) {
             var array = items.ToArray();
             if (pages.Tail != null) {
                 var next = pages.Tail.Head;
@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
         }
 
         static PageLayout MergePlaceholders(
-            PageLayout current, PageLayout next, IEnumerable<LayoutSlot<LayoutFunc<LayoutFunc<ILayoutItem>>>> items) {
+            PageLayout current, PageLayout next, IEnumerable<LayoutSlot<ILayoutGroup<ILayoutGroup<ILayoutItem>>>> items) {
             // Copied because GetPlaces removes entries as it walks overflow chains, and the next
             // page's own dictionary must stay intact.
             var placeholders = new Dictionary<string, PlacedItem>(next.PlaceHolders);
@@ -135,7 +135,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
             return new PageLayout(next, list);
         }
 
-        static PageLayout BuildPage(PageLayout page, IEnumerable<LayoutSlot<LayoutFunc<LayoutFunc<ILayoutItem>>>> items) {
+        static PageLayout BuildPage(PageLayout page, IEnumerable<LayoutSlot<ILayoutGroup<ILayoutGroup<ILayoutItem>>>> items) {
             var map = items.ToDictionary(it => it.Id, it => it.Body);
             var list = from item in page.Items
                        where !item.IsPlaceHolder
@@ -184,8 +184,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
             return new PositionedItem(slot.Position, slot.Position2, body);
         }
 
-        static LazyList<LayoutFunc<LayoutFunc<ILayoutItem>>> CreateFixedPage(LayoutContext2 context, IFixedPage fixedPage) {
-            return new List<LayoutFunc<LayoutFunc<ILayoutItem>>> {
+        static LazyList<ILayoutGroup<ILayoutGroup<ILayoutItem>>> CreateFixedPage(LayoutContext2 context, IFixedPage fixedPage) {
+            return new List<ILayoutGroup<ILayoutGroup<ILayoutItem>>> {
                 Pages(new List<PageLayout> {CreatePage(context, fixedPage)}.ToLazyList())
             }.ToLazyList();
         }
@@ -200,12 +200,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
             return new PageLayout(context, (IReportItemContainer) item1, GetSize(context, fixedPage), new ContentRange(fixedPage, 0, item1));
         }
 
-        static LayoutSlot<LayoutFunc<LayoutFunc<ILayoutItem>>> ToSlot(PlacedItem item) {
+        static LayoutSlot<ILayoutGroup<ILayoutGroup<ILayoutItem>>> ToSlot(PlacedItem item) {
             return CreateSlot(item.Layout, item.Filler, item.Bounds.Top, item.Bounds.Height,
                               item.Bounds.Left, item.Bounds.Width, item.OverflowName, item.Id, item.IsRepeatable);
         }
 
-        static LayoutSlot<LayoutFunc<ILayoutItem>> Transpose(LayoutSlot<LayoutFunc<ILayoutItem>> slot) {
+        static LayoutSlot<ILayoutGroup<ILayoutItem>> Transpose(LayoutSlot<ILayoutGroup<ILayoutItem>> slot) {
             return CreateSlot(slot.Body, slot.Filler, slot.Position2, slot.Size2, slot.Position, slot.Size,
                               slot.PlaceHolder, slot.Id, slot.IsRepeatable);
         }
@@ -218,18 +218,18 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
             return new LayoutSlot<T1>(body, filler, section.Position, section.Size, section.Position2, section.Size2, section.PlaceHolder, section.Id, section.IsRepeatable);
         }
 
-        static LayoutFunc<T1> MakeSplit<T0, T1>(
-            int canvasSize, IEnumerable<LayoutSlot<LayoutFunc<T0>>> items,
+        static ILayoutGroup<T1> MakeSplit<T0, T1>(
+            int canvasSize, IEnumerable<LayoutSlot<ILayoutGroup<T0>>> items,
             Func<int, IEnumerable<LayoutSlot<T0>>, T1> makeResult,
-            Func<IEnumerable<LayoutSlot<LayoutFunc<T0>>>, LayoutFunc<T1>> makeTail,
-            Func<LayoutFunc<T1>> makeContinuation) {
+            Func<IEnumerable<LayoutSlot<ILayoutGroup<T0>>>, ILayoutGroup<T1>> makeTail,
+            Func<ILayoutGroup<T1>> makeContinuation) {
             return canvas => {
                 // A zero or negative canvas cannot hold anything, so the slice fails rather than
                 // producing an empty page.
                 if (canvas <= 0)
                     return SectionResults.Fail<T1>();
                 var fragment1 = new List<LayoutSlot<T0>>();
-                var fragment2 = new List<LayoutSlot<LayoutFunc<T0>>>();
+                var fragment2 = new List<LayoutSlot<ILayoutGroup<T0>>>();
                 var too = false;
                 var tail = new HashSet<string>();
                 var combine = LayoutCombinators.MakeEndSectionCombiner();
@@ -290,9 +290,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
             };
         }
 
-        static readonly LayoutFunc<LayoutFunc<ILayoutItem>> ZeroLayout = LayoutCombinators.Zero<LayoutFunc<ILayoutItem>>();
-        static readonly LayoutFunc<LayoutFunc<ILayoutItem>> EmptyLayout =
-            LayoutCombinators.Empty<LayoutFunc<ILayoutItem>>(LayoutCombinators.Empty<ILayoutItem>(PlaceholderItem.Instance));
+        static readonly ILayoutGroup<ILayoutGroup<ILayoutItem>> ZeroLayout = LayoutCombinators.Zero<ILayoutGroup<ILayoutItem>>();
+        static readonly ILayoutGroup<ILayoutGroup<ILayoutItem>> EmptyLayout =
+            LayoutCombinators.Empty<ILayoutGroup<ILayoutItem>>(LayoutCombinators.Empty<ILayoutItem>(PlaceholderItem.Instance));
 
         class HierarchyNode {
             public readonly int Id;
@@ -382,7 +382,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
             }
 
             public static IEnumerable<PlacedItem> CreatePageItems(
-                PlacedItem item, LayoutFunc<LayoutFunc<ILayoutItem>> content, LayoutFunc<LayoutFunc<ILayoutItem>> filler, LazyList<PlacedItem> places, bool[] isLastPlace) {
+                PlacedItem item, ILayoutGroup<ILayoutGroup<ILayoutItem>> content, ILayoutGroup<ILayoutGroup<ILayoutItem>> filler, LazyList<PlacedItem> places, bool[] isLastPlace) {
                 var region = new PlacedItem(item, content, filler, places, isLastPlace, false);
                 yield return region;
                 // The region itself comes first, then one entry per placeholder sharing the same
@@ -412,8 +412,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
             public readonly int Id;
             public readonly Rect<int> Bounds;
             public readonly string OverflowName;
-            public readonly LayoutFunc<LayoutFunc<ILayoutItem>> Layout;
-            public readonly LayoutFunc<LayoutFunc<ILayoutItem>> Filler;
+            public readonly ILayoutGroup<ILayoutGroup<ILayoutItem>> Layout;
+            public readonly ILayoutGroup<ILayoutGroup<ILayoutItem>> Filler;
             public readonly LazyList<PlacedItem> PlaceHolders;
             public readonly bool IsRepeatable;
             public bool IsRegion { get; private set; }
@@ -464,7 +464,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
                 IsRepeatable = !(ReportItem is IDataRegion || ReportItem is IBandedList);
             }
 
-            public PlacedItem(PlacedItem item, LayoutFunc<LayoutFunc<ILayoutItem>> layout, LayoutFunc<LayoutFunc<ILayoutItem>> filler, LazyList<PlacedItem> places, bool[] last, bool isPlaceHolder) {
+            public PlacedItem(PlacedItem item, ILayoutGroup<ILayoutGroup<ILayoutItem>> layout, ILayoutGroup<ILayoutGroup<ILayoutItem>> filler, LazyList<PlacedItem> places, bool[] last, bool isPlaceHolder) {
                 Id = item.Id;
                 Bounds = item.Bounds;
                 OverflowName = item.OverflowName;
@@ -502,7 +502,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
                 return rect;
             }
 
-            public static LayoutFunc<LayoutFunc<ILayoutItem>> BuildLayout(LayoutContext2 context, IReportItem item, Size<int> size, bool[] isLastPlace) {
+            public static ILayoutGroup<ILayoutGroup<ILayoutItem>> BuildLayout(LayoutContext2 context, IReportItem item, Size<int> size, bool[] isLastPlace) {
                 if (item is IOverflowPlaceHolder)
                     return ZeroLayout;
                 if (item is IReportItemContainer)
@@ -515,12 +515,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
                 return item.AsOverflowItem() == null ? SkipPageBreaks(layout) : layout;
             }
 
-            public static LayoutFunc<LayoutFunc<ILayoutItem>> BuildFillerLayout(LayoutContext2 context, IRenderedTable item, Size<int> size, bool[] isLastPlace) {
+            public static ILayoutGroup<ILayoutGroup<ILayoutItem>> BuildFillerLayout(LayoutContext2 context, IRenderedTable item, Size<int> size, bool[] isLastPlace) {
                 return ItemLayouts.ComposeLayout(context.EnterFplContext(x => isLastPlace[0], size, true),
                                                  item, size.Width, size.Height, default(Size<int>));
             }
 
-            static LayoutFunc<T0> SkipPageBreaks<T0>(LayoutFunc<T0> layout) {
+            static ILayoutGroup<T0> SkipPageBreaks<T0>(ILayoutGroup<T0> layout) {
                 return height => {
                     var result = layout(height);
                     while (result.IsPageBreak)
@@ -529,7 +529,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
                 };
             }
 
-            static LayoutFunc<T0> Concat<T0, T1>(LayoutFunc<T0> content, LayoutFunc<T0> empty, LazyList<T1> places, bool[] isLastPlace) {
+            static ILayoutGroup<T0> Concat<T0, T1>(ILayoutGroup<T0> content, ILayoutGroup<T0> empty, LazyList<T1> places, bool[] isLastPlace) {
                 if (content == null)
                     throw new ArgumentNullException(nameof(content));
                 if (empty == null)

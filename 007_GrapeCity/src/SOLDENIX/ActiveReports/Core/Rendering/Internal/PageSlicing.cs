@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// <param name="makeResult">Callback also providing current page number within the slice and overall assembly.</param>
 		/// <returns>Enumerable collection of callback invocation results.</returns>
 		public static IEnumerable<TR> Paginate<TI, TR>(
-				this LayoutFunc<LayoutFunc<TI>> body,
+				this ILayoutGroup<ILayoutGroup<TI>> body,
 				int? pageWidth,
 				int? pageHeight,
 				Func<int, int, TI, TR> makeResult,
@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		}
 
 		private static IEnumerable<T1> Paginate<T0, T1>(
-			this LayoutFunc<LayoutFunc<T0>> body,
+			this ILayoutGroup<ILayoutGroup<T0>> body,
 			int? pageWidth,
 			int? pageHeight,
 			int startPageIndex,
@@ -51,7 +51,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		}
 
 		private static IEnumerable<T1> PaginateTransposed<T0, T1>(
-			this LayoutFunc<LayoutFunc<T0>> body,
+			this ILayoutGroup<ILayoutGroup<T0>> body,
 			int? pageWidth,
 			int? pageHeight,
 			int startPageIndex,
@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			return x.Select((s, i) => makeResult(i, 0, s));
 		}
 
-		public static IEnumerable<TI> SliceAll<TI>(this LayoutFunc<TI> layout, int pageSize, int startPageIndex = 0)
+		public static IEnumerable<TI> SliceAll<TI>(this ILayoutGroup<TI> layout, int pageSize, int startPageIndex = 0)
 		{
 			if (layout == null)
 			{
@@ -80,12 +80,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// </summary>
 		private class SliceEnumerator<T0> : IEnumerator<T0>, IEnumerable<T0>
 		{
-			LayoutFunc<T0> _layout;
+			ILayoutGroup<T0> _layout;
 			readonly int _size;
 			private int _pageIndex;
 			private GrapeCity.ActiveReports.Layout.EndSection _layoutEndSection;
 
-			public SliceEnumerator(LayoutFunc<T0> layout, int pageSize, int startPageIndex)
+			public SliceEnumerator(ILayoutGroup<T0> layout, int pageSize, int startPageIndex)
 			{
 				_layout = layout;
 				_size = pageSize;
