@@ -3,9 +3,9 @@ using System.Collections.Generic;
 namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components
 {
 	/// <summary>
-	/// A read-only collection of report items, read by index (below Count) or enumerated.
+	/// A read-only, indexed collection of items (see <see cref="ItemCollectionExtensions"/>).
 	/// </summary>
-	public interface IItemCollection<T> : IReadOnlyList<T>
+	public interface IItemCollection<out T> : IReadOnlyList<T>
 	{
 	}
 }
