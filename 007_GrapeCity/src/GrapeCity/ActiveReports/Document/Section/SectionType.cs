@@ -1,0 +1,18 @@
+namespace GrapeCity.ActiveReports.Document.Section
+{
+	/// <summary>
+	/// The kind of a section of a section report, in the order in which the sections stand in the
+	/// report's section collection (written from its callers: SectionReport, the section classes and
+	/// the layout engine).
+	/// </summary>
+	public enum SectionType
+	{
+		ReportHeader,
+		PageHeader,
+		GroupHeader,
+		Detail,
+		GroupFooter,
+		PageFooter,
+		ReportFooter
+	}
+}
