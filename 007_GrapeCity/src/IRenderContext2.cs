@@ -1,6 +1,6 @@
 using System.Collections.Generic;using System.Drawing;using System.Linq;
 using GrapeCity.ActiveReports.Drawing;using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics
-;using System.Numerics;namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
+;using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;using System.Numerics;namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 /// <summary>
 /// Forwards every projection member to a Projected3dRenderer and measures label text itself through
 /// the metrics provider.

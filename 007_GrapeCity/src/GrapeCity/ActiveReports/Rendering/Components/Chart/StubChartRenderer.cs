@@ -18,6 +18,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Interactivity;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.ActiveReports.Rendering.Tools;
@@ -86,8 +87,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Chart
 			seriesProjection.OutputRegion = new Rectangle(Point.Empty, outputRegion.Size);
 			axisProjection.OutputRegion = outputRegion;
 			seriesProjection.Projection = axisProjection.Projection = ProjectionType.Plane;
-			seriesProjection.SetPlane(new Vector3d(0, outputRegion.Height, 0), Vector3d.OrtX, -Vector3d.OrtY);
-			axisProjection.SetPlane(new Vector3d(0, outputRegion.Height, 0), Vector3d.OrtX, -Vector3d.OrtY);
+			seriesProjection.SetPlane(new Vector3d(0, outputRegion.Height, 0), Vector3d.UnitX, -Vector3d.UnitY);
+			axisProjection.SetPlane(new Vector3d(0, outputRegion.Height, 0), Vector3d.UnitX, -Vector3d.UnitY);
 
 			// Prepare must run before SetBoundRect, and both before Draw, because Draw fills the
 			// measurements returned below.

@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Chart.Graphics;
 
@@ -262,9 +263,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		private IChartLabelProvider labelProvider;
 
-		private Vector3d axisExtentVector = -Vector3d.OrtY;
+		private Vector3d axisExtentVector = -Vector3d.UnitY;
 
-		private Vector3d axisOriginOrt = -Vector3d.OrtY;
+		private Vector3d axisOriginOrt = -Vector3d.UnitY;
 
 		private readonly PointF[] axisLineBounds = new PointF[2];
 
@@ -829,11 +830,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				switch (Direction)
 				{
 				case AxisDirection.X:
-					return Vector3d.OrtX;
+					return Vector3d.UnitX;
 				case AxisDirection.Y:
-					return Vector3d.OrtY;
+					return Vector3d.UnitY;
 				case AxisDirection.Z:
-					return Vector3d.OrtZ;
+					return Vector3d.UnitZ;
 				default:
 					return Vector3d.Zero;
 				}

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Linq;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal

@@ -1,5 +1,6 @@
 using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
@@ -104,7 +105,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				// The box sits on the current drawing plane, shifted along world Z by offsetZ; its
 				// edges are the plane axes scaled by the rectangle size.
-				Vector3d origin = viewport.PlaneOrigin + viewport.PlaneAxisX * bounds.X + viewport.PlaneAxisY * bounds.Y + Vector3d.OrtZ * offsetZ;
+				Vector3d origin = viewport.PlaneOrigin + viewport.PlaneAxisX * bounds.X + viewport.PlaneAxisY * bounds.Y + Vector3d.UnitZ * offsetZ;
 				Vector3d axisX = viewport.PlaneAxisX * bounds.Width;
 				Vector3d axisY = viewport.PlaneAxisY * bounds.Height;
 				// The normal is rescaled to length depth so the box extends that far behind the

@@ -5,6 +5,7 @@ using System.Linq;
 using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using static GrapeCity.ActiveReports.Core.Rendering.Internal.GeometryHelper;
 

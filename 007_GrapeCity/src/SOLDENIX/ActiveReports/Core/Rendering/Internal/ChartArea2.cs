@@ -6,6 +6,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Chart.Graphics;
 // ReSharper disable PossibleMultipleEnumeration
@@ -457,7 +458,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			// The axis origin starts at the far Z plane. A reversed opposite axis moves it to the
 			// other end of that axis, and it flips to the other Z side when that axis points away
 			// from the observer.
-			Vector3d axisOriginOrt = Vector3d.OrtZ;
+			Vector3d axisOriginOrt = Vector3d.UnitZ;
 			if (oppositeAxis.Reversed)
 			{
 				axisOriginOrt.Z = 0;
@@ -473,7 +474,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			}
 			else if (axisOriginOrt.Z == 0)
 			{
-				vectorFromOrigin = -Vector3d.OrtZ;
+				vectorFromOrigin = -Vector3d.UnitZ;
 			}
 			else if (!renderer.IsVectorOrientedToObserver(Vector3d.Zero, oppositeAxis.AxisWorldVector))
 			{
@@ -886,9 +887,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				new PointF(vector3d.X, vector3d.Y + newCube.Height)
 			};
 			PointF[] wpoBack = (PointF[])wpoFront.Clone();
-			renderer.SetPlane(new Vector3d(0f, 0f, vector3d.Z), Vector3d.OrtX, Vector3d.OrtY);
+			renderer.SetPlane(new Vector3d(0f, 0f, vector3d.Z), Vector3d.UnitX, Vector3d.UnitY);
 			wpoFront = renderer.TransformPoints(wpoFront);
-			renderer.SetPlane(new Vector3d(0f, 0f, vector3d.Z + newCube.Depth), Vector3d.OrtX, Vector3d.OrtY);
+			renderer.SetPlane(new Vector3d(0f, 0f, vector3d.Z + newCube.Depth), Vector3d.UnitX, Vector3d.UnitY);
 			wpoBack = renderer.TransformPoints(wpoBack);
 			PointF[] allCorners = new PointF[8];
 			wpoFront.CopyTo(allCorners, 0);
@@ -1018,7 +1019,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// Projects the X axis span from origin to cube width onto screen; its share of the
 				// expanded plot width scales the width available to horizontal labels. Example:
 				// 600 of 800 projected pixels with a 1000 wide box gives 750 for labels.
-				renderer.SetPlane(Vector3d.Zero, Vector3d.OrtX, Vector3d.OrtY);
+				renderer.SetPlane(Vector3d.Zero, Vector3d.UnitX, Vector3d.UnitY);
 				pts = renderer.TransformPoints(pts);
 				float maxExtent = boundRectangle.Width;
 				if (expandedPlotArea.Width > 0f)

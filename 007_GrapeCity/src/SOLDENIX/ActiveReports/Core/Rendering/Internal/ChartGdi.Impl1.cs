@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Collections;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Rendering.Components.Chart;
 using System.Drawing;
@@ -682,7 +683,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// The plane is moved to the pie centre and pushed back by the thickness along the
 				// normal, so cylinder offsets are relative to the centre.
 				origin += axisX * center.X + axisY * center.Y - normal * thickness;
-				viewport.SetPlane(origin, Vector3d.OrtX, Vector3d.OrtY);
+				viewport.SetPlane(origin, Vector3d.UnitX, Vector3d.UnitY);
 				viewport.Draw(slices.Values);
 			}
 			if (labels.Count > 0) {

@@ -6,6 +6,7 @@ using System.Drawing;
 using System.Numerics;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 using DrawingSizeF = System.Drawing.SizeF;
 using DrawingPoint = System.Drawing.Point;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
@@ -44,7 +45,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
                 // The plane origin sits at the bottom edge and the Y axis points up, so chart
                 // coordinates grow upward while canvas coordinates grow downward.
-                renderer.SetPlane(new Vector3d(0, bounds.Height, 0), Vector3d.OrtX, -Vector3d.OrtY);
+                renderer.SetPlane(new Vector3d(0, bounds.Height, 0), Vector3d.UnitX, -Vector3d.UnitY);
                 // The chart is locked while it is prepared, drawn and its areas are read, so that
                 // concurrent renders of one chart do not interleave.
                 lock (chartElement.Chart)
@@ -57,7 +58,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         context.InputRegion = renderer.InputRegion;
                         context.OutputRegion = renderer.OutputRegion;
                         context.Projection = renderer.Projection;
-                        context.SetPlane(new Vector3d(0, bounds.Height, 0), Vector3d.OrtX, -Vector3d.OrtY);
+                        context.SetPlane(new Vector3d(0, bounds.Height, 0), Vector3d.UnitX, -Vector3d.UnitY);
 
                         chartElement.Prepare(context);
                         chartElement.SetBoundRect(context, new RectangleF(0, 0, bounds.Width, bounds.Height));

@@ -523,7 +523,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			else
 			{
 				gridView.DirectionalLightRatio = 0.0f;
-				gridView.LightSource = kp.Vector3d.OrtX; 
+				gridView.LightSource = kp.Vector3d.UnitX; 
 			}
 		}
 

@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

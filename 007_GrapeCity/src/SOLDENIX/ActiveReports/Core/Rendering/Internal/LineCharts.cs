@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
@@ -175,7 +176,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							// end gets the side face, so the far side is drawn first. With 5
 							// points: unswapped, pass 0 uses index 0 and pass 2 uses index 4;
 							// swapped, it is the reverse.
-							bool method3dRound = !graphics.IsVectorOrientedToObserver(Vector3d.OrtX);
+							bool method3dRound = !graphics.IsVectorOrientedToObserver(Vector3d.UnitX);
 							PointF closing2Pt = points[(method3dRound ? (i == 0 ? (count - 1) : 0) : (i == 0 ? 0 : count - 1))];
 							// A side face with no height would be degenerate, so it is skipped.
 							if (closing2Pt.Y != closing1Pt.Y)
@@ -187,8 +188,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						// Pass 3 draws the bottom when -Y faces the viewer and pass -1 draws it
 						// when +Y does, so it is painted exactly once, either before or after the
 						// front.
-						if (i == 3 && graphics.IsVectorOrientedToObserver(-Vector3d.OrtY) ||
-							(i == -1 && graphics.IsVectorOrientedToObserver(Vector3d.OrtY)))
+						if (i == 3 && graphics.IsVectorOrientedToObserver(-Vector3d.UnitY) ||
+							(i == -1 && graphics.IsVectorOrientedToObserver(Vector3d.UnitY)))
 						{
 							PointF closing1Pt = pts[0];
 							PointF closing2Pt = points[count - 1];
@@ -215,7 +216,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// The plane is moved forward by the scaled series width, which is the ribbon's
 				// depth.
 				offset.Z += WidthFactor * sheet.Width;
-				gr.SetPlane(offset, Vector3d.OrtX, Vector3d.OrtY);
+				gr.SetPlane(offset, Vector3d.UnitX, Vector3d.UnitY);
 			}
 		}
 
@@ -260,7 +261,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				// The face lies in the Z/Y plane at the end point's X and starts at the base Y, so
 				// its width is the depth and its height is p2.Y - p1.Y.
-				gr.SetPlane(gr.PlaneOrigin + new Vector3d(p2.X, p1.Y, 0), -Vector3d.OrtZ, Vector3d.OrtY);
+				gr.SetPlane(gr.PlaneOrigin + new Vector3d(p2.X, p1.Y, 0), -Vector3d.UnitZ, Vector3d.UnitY);
 				var bounds = new RectangleF(0, 0, WidthFactor * sheet.Width, p2.Y - p1.Y);
 				BackdropFill fill = sheet.Backdrop.GraphicsBackdrop;
 				// A left-right gradient on a face seen edge-on is replaced by a solid fill of its
@@ -291,7 +292,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			using (new Viewport3D.StateScope(gr))
 			{
 				gr.SetPlane(gr.PlaneOrigin + new Vector3d(p1.X, 0, 0),
-					Vector3d.OrtX, -Vector3d.OrtZ);
+					Vector3d.UnitX, -Vector3d.UnitZ);
 				// The bounds use the absolute length, but the shape below keeps the signed p2.X -
 				// p1.X.
 				var bounds = new RectangleF(0, 0, Math.Abs(p2.X - p1.X), WidthFactor * sheet.Width);

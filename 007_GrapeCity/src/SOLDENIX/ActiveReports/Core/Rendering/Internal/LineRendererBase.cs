@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using static GrapeCity.ActiveReports.Core.Rendering.Internal.GeometryHelper;
 
@@ -240,7 +241,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			planeOrigin = savedOrigin;
 			// Starts at the front of the layer depth; each series view then moves the plane back.
 			planeOrigin.Z -= view.drawHeight * view.drawWidth / 2.0F;
-			graphics.SetPlane(planeOrigin, Vector3d.OrtX, Vector3d.OrtY);
+			graphics.SetPlane(planeOrigin, Vector3d.UnitX, Vector3d.UnitY);
 		}
 
 		/// <summary>
@@ -250,7 +251,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// <param name="view">The series view.</param>
 		protected void EndLayer(Viewport3D graphics, Series2 view)
 		{
-			graphics.SetPlane(savedOrigin, Vector3d.OrtX, Vector3d.OrtY);
+			graphics.SetPlane(savedOrigin, Vector3d.UnitX, Vector3d.UnitY);
 		}
 
 		/// <summary>
@@ -264,7 +265,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		{
 			// Moves the plane by one gap plus the series' own scaled width before each view draws.
 			planeOrigin.Z += seriesSpacing + widthFactor * GetSeriesWidth(view);
-			graphics.SetPlane(planeOrigin, Vector3d.OrtX, Vector3d.OrtY);
+			graphics.SetPlane(planeOrigin, Vector3d.UnitX, Vector3d.UnitY);
 		}
 
 		/// <summary>

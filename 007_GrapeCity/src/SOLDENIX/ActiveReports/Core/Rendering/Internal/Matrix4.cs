@@ -1,5 +1,6 @@
 using System;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 /// <summary>
 /// Immutable 4×4 matrix stored row-major as m11..m44. The builders below use the row-vector

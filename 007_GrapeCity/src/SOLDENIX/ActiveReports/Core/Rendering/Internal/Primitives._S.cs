@@ -1,4 +1,5 @@
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -75,13 +76,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 			using (new Viewport3D.StateScope(output)) {
 				// Base centre sits at the horizontal middle of the bounds on their Y edge; the
 				// apex plane is reached by adding ortVert, which spans the full height.
-				GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.Vector3d ortOrigin = output.PlaneOrigin + output.PlaneAxisX * (this.bounds.X + this.bounds.Width / 2) + output.PlaneAxisY * this.bounds.Y + GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.Vector3d.OrtZ * this.offsetZ;
-				GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.Vector3d ortHorz = output.PlaneAxisX * this.bounds.Width / 2;
-				GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.Vector3d ortVert = output.PlaneAxisY * this.bounds.Height;
+				GrapeCity.ActiveReports.Chart.Internal.Vector3d ortOrigin = output.PlaneOrigin + output.PlaneAxisX * (this.bounds.X + this.bounds.Width / 2) + output.PlaneAxisY * this.bounds.Y + GrapeCity.ActiveReports.Chart.Internal.Vector3d.UnitZ * this.offsetZ;
+				GrapeCity.ActiveReports.Chart.Internal.Vector3d ortHorz = output.PlaneAxisX * this.bounds.Width / 2;
+				GrapeCity.ActiveReports.Chart.Internal.Vector3d ortVert = output.PlaneAxisY * this.bounds.Height;
 				// The depth axis is perpendicular to the drawing plane, then scaled so its length
 				// equals depth times half the width; with depth 1 the base is as deep as it is
 				// wide, e.g. width 40 gives a depth half-axis of 20.
-				GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.Vector3d ortAux = -(ortHorz ^ ortVert);
+				GrapeCity.ActiveReports.Chart.Internal.Vector3d ortAux = -(ortHorz ^ ortVert);
 				ortAux *= this.depth * this.bounds.Width / 2 / ortAux.Length;
 				// Left-handed viewports flip the cross product, so the axis is negated to keep it
 				// pointing the same way in view.

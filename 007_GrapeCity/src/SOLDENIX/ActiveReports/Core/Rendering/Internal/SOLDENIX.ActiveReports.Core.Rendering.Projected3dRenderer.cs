@@ -6,6 +6,7 @@ using System.Linq;
 using System.Numerics;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -2,6 +2,7 @@ using System.Collections;
 using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

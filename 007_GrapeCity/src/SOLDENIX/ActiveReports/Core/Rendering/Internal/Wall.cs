@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
@@ -193,7 +194,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 {
                     var box = new Box3D(line, fill, recInPlane);
                     float depth = Width;
-                    var normalVectorIsOrientedToZ = ((Axis1.AxisWorldVector ^ Axis2.AxisWorldVector) * Vector3d.OrtZ) != 0;
+                    var normalVectorIsOrientedToZ = ((Axis1.AxisWorldVector ^ Axis2.AxisWorldVector) * Vector3d.UnitZ) != 0;
                     // In an orthogonal view with the wall facing Z, the depth is reduced by 1 plus
                     // the length of the projection shift; with DX 3 and DY 4 it is divided by 6.
                     if (viewport.Projection == ProjectionType.Orthogonal && normalVectorIsOrientedToZ)

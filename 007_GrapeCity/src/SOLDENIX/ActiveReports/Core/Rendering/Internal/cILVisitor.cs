@@ -373,7 +373,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 return;
             drawWidth = width;
             drawHeight = height;
-            viewport.SetPlane(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.Vector3d.OrtZ * depth * height, AxisX.AxisWorldVector, AxisY.AxisWorldVector);
+            viewport.SetPlane(GrapeCity.ActiveReports.Chart.Internal.Vector3d.UnitZ * depth * height, AxisX.AxisWorldVector, AxisY.AxisWorldVector);
 
             using(new Viewport3D.StateScope(viewport))
             {
