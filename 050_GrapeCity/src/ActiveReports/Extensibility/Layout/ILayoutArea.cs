@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components.Map;
+using InteractiveArea = GrapeCity.ActiveReports.Rendering.Components.InteractiveArea;
 
 namespace GrapeCity.ActiveReports.Extensibility.Layout
 {
