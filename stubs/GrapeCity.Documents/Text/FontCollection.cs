@@ -16,7 +16,7 @@ namespace GrapeCity.Documents.Text
         private readonly List<string> _fallbackFamilies = new List<string>();
         private static FontCollection _systemFonts;
 
-        /// <summary>The fonts installed on this machine (the usual font folders), read on first use.</summary>
+        /// <summary>The fonts installed on this machine (the usual font folders and their subfolders), read on first use.</summary>
         public static FontCollection SystemFonts
         {
             get
@@ -30,7 +30,8 @@ namespace GrapeCity.Documents.Text
                         var windir = Environment.GetEnvironmentVariable("SystemRoot");
                         foreach (var dir in new[] { "/usr/share/fonts", "/usr/local/share/fonts", home == null ? null : Path.Combine(home, ".fonts"), windir == null ? null : Path.Combine(windir, "Fonts") })
                             if (dir != null && Directory.Exists(dir))
-                                fonts.RegisterDirectory(dir);
+                                foreach (var sub in new[] { dir }.Concat(Directory.GetDirectories(dir, "*", SearchOption.AllDirectories)))
+                                    fonts.RegisterDirectory(sub);
                         fonts.DefaultFont = fonts.FindFamilyName("DejaVu Sans") ?? fonts.FindFamilyName("Arial") ?? fonts._fonts.FirstOrDefault();
                     }
                     _systemFonts = fonts;
@@ -43,11 +44,17 @@ namespace GrapeCity.Documents.Text
         public int Count => _fonts.Count;
         public Font this[int index] => _fonts[index];
 
-        public void Add(Font font) { if (font != null && !_fonts.Contains(font)) _fonts.Add(font); }
+        /// <summary>Adds a face unless the collection holds it already (the same object, or the same face of the same file).</summary>
+        public void Add(Font font)
+        {
+            if (font != null && !_fonts.Any(f => f == font || f.FilePath == font.FilePath && f.FullFontName == font.FullFontName))
+                _fonts.Add(font);
+        }
         public void Clear() => _fonts.Clear();
         public bool Contains(Font font) => _fonts.Contains(font);
 
         public void AppendFonts(IEnumerable<Font> fonts) { foreach (var f in fonts) Add(f); }
+        public void AppendFonts(IEnumerable<Font> fonts, bool checkDuplicates) => AppendFonts(fonts);
         public void AppendFallbackFonts(params Font[] fonts) => _fallbackFonts.AddRange(fonts.Where(f => f != null));
         public Font[] GetFallbackFonts() => _fallbackFonts.ToArray();
         public void AppendEudcFonts(params Font[] fonts) => _eudcFonts.AddRange(fonts.Where(f => f != null));
@@ -81,21 +88,39 @@ namespace GrapeCity.Documents.Text
         public Font FindFamilyName(string familyName) => FindFamilyName(familyName, false, false);
 
         /// <summary>The face of the family with the asked style, else the family's closest face, else null.</summary>
-        public Font FindFamilyName(string familyName, bool bold, bool italic)
+        public Font FindFamilyName(string familyName, bool isBold, bool isItalic)
         {
             if (string.IsNullOrEmpty(familyName))
                 return null;
             var family = _fonts.Where(f => string.Equals(f.FontFamilyName, familyName, StringComparison.OrdinalIgnoreCase)).ToList();
             if (family.Count == 0)
                 return null;
-            return family.FirstOrDefault(f => f.FontBold == bold && f.FontItalic == italic)
-                ?? family.FirstOrDefault(f => f.FontBold == bold)
+            return family.FirstOrDefault(f => f.FontBold == isBold && f.FontItalic == isItalic)
+                ?? family.FirstOrDefault(f => f.FontBold == isBold)
                 ?? family.FirstOrDefault(f => !f.FontBold && !f.FontItalic)
                 ?? family[0];
         }
 
         public Font FindFullName(string fullName) =>
             _fonts.FirstOrDefault(f => string.Equals(f.FullFontName, fullName, StringComparison.OrdinalIgnoreCase));
+
+        /// <summary>The face of that full name, preferring the one read from the given file name.</summary>
+        public Font FindFullName(string fullName, string fileName) =>
+            _fonts.FirstOrDefault(f => string.Equals(f.FullFontName, fullName, StringComparison.OrdinalIgnoreCase)
+                && string.Equals(Path.GetFileName(f.FilePath), fileName, StringComparison.OrdinalIgnoreCase))
+            ?? FindFullName(fullName);
+
+        public Font FindFileName(string fileName) =>
+            _fonts.FirstOrDefault(f => string.Equals(Path.GetFileName(f.FilePath), fileName, StringComparison.OrdinalIgnoreCase));
+
+        public Font FindEudcByFontPath(string path) =>
+            _eudcFonts.FirstOrDefault(f => string.Equals(Path.GetFullPath(f.FilePath), Path.GetFullPath(path), StringComparison.OrdinalIgnoreCase));
+
+        public void SelectByFullName(string fullName, List<Font> result) =>
+            result.AddRange(_fonts.Where(f => string.Equals(f.FullFontName, fullName, StringComparison.OrdinalIgnoreCase)));
+
+        public void SelectByFamilyName(string familyName, List<Font> result) =>
+            result.AddRange(_fonts.Where(f => string.Equals(f.FontFamilyName, familyName, StringComparison.OrdinalIgnoreCase)));
 
         public IEnumerator<Font> GetEnumerator() => _fonts.GetEnumerator();
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
