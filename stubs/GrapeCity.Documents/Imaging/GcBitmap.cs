@@ -1,0 +1,132 @@
+// Stand-in for GrapeCity.Documents.Imaging (the maker's document library is not served): a bitmap held in a
+// System.Drawing.Bitmap (GDI+, libgdiplus under Mono), loaded and saved through it.
+using System;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using GrapeCity.Documents.Drawing;
+
+namespace GrapeCity.Documents.Imaging
+{
+    public static class ImageExtensions
+    {
+        /// <summary>The image as a GcBitmap: itself, or a new copy that the caller disposes (isTemporary).</summary>
+        public static GcBitmap ToGcBitmap(this IImage image, out bool isTemporary)
+        {
+            if (image is GcBitmap bitmap)
+            {
+                isTemporary = false;
+                return bitmap;
+            }
+            isTemporary = true;
+            var copy = new GcBitmap();
+            copy.Bitmap = new Bitmap(((Drawing.Image)image).Bitmap);
+            return copy;
+        }
+    }
+
+    public class GcBitmap : IImage
+    {
+        internal Bitmap Bitmap;
+
+        public GcBitmap() { }
+
+        public GcBitmap(int width, int height, bool opaque, float dpiX = 96, float dpiY = 96)
+        {
+            Bitmap = new Bitmap(Math.Max(1, width), Math.Max(1, height), opaque ? PixelFormat.Format24bppRgb : PixelFormat.Format32bppArgb);
+            Opaque = opaque;
+            Bitmap.SetResolution(dpiX, dpiY);
+        }
+
+        /// <summary>A bitmap over memory the caller owns (32 bits a pixel, premultiplied alpha, rows of width * 4 bytes).</summary>
+        public GcBitmap(IntPtr pixels, int width, int height, bool opaque, bool copyPixels, float dpiX = 96, float dpiY = 96)
+        {
+            var shared = new Bitmap(width, height, width * 4, PixelFormat.Format32bppPArgb, pixels);
+            Bitmap = copyPixels ? new Bitmap(shared) : shared;
+            Bitmap.SetResolution(dpiX, dpiY);
+            Opaque = opaque;
+        }
+
+        public GcBitmap(int width, int height, bool opaque, float dpiX, float dpiY, bool premultiplied)
+            : this(width, height, opaque, dpiX, dpiY)
+        {
+        }
+
+        public bool Opaque { get; private set; }
+
+        /// <summary>The stand-in has no licensing of its own: the key is kept and not checked.</summary>
+        public void ApplyLicenseKey(string key) => LicenseKey = key;
+        public string LicenseKey { get; private set; }
+
+        public int PixelWidth => Bitmap.Width;
+        public int PixelHeight => Bitmap.Height;
+        public int Width => Bitmap.Width;
+        public int Height => Bitmap.Height;
+        public float DpiX => Bitmap.HorizontalResolution;
+        public float DpiY => Bitmap.VerticalResolution;
+        public float HorizontalResolution => Bitmap.HorizontalResolution;
+        public float VerticalResolution => Bitmap.VerticalResolution;
+
+        public void Load(Stream stream)
+        {
+            Bitmap?.Dispose();
+            using (var image = System.Drawing.Image.FromStream(stream))
+            {
+                Bitmap = new Bitmap(image);
+                Bitmap.SetResolution(image.HorizontalResolution, image.VerticalResolution);
+                // EXIF tag 0x0112 is the orientation (a 16-bit value).
+                var item = Array.IndexOf(image.PropertyIdList, 0x0112) >= 0 ? image.GetPropertyItem(0x0112) : null;
+                ExifProfile = item == null || item.Value.Length < 2 ? null
+                    : new Exif.ExifProfile { Orientation = (Exif.ExifOrientation)BitConverter.ToUInt16(item.Value, 0) };
+            }
+        }
+
+        public void Load(string fileName)
+        {
+            using (var stream = File.OpenRead(fileName))
+                Load(stream);
+        }
+
+        /// <summary>The EXIF data of the loaded image, null when it had none.</summary>
+        public Exif.ExifProfile ExifProfile { get; set; }
+
+        /// <summary>A flipped and/or rotated copy.</summary>
+        public GcBitmap FlipRotate(FlipRotateAction action)
+        {
+            var copy = new Bitmap(Bitmap);
+            copy.SetResolution(Bitmap.HorizontalResolution, Bitmap.VerticalResolution);
+            copy.RotateFlip((RotateFlipType)action);
+            return new GcBitmap { Bitmap = copy, Opaque = Opaque, ExifProfile = ExifProfile };
+        }
+
+        public GcBitmap Clone()
+        {
+            var copy = new Bitmap(Bitmap);
+            copy.SetResolution(Bitmap.HorizontalResolution, Bitmap.VerticalResolution);
+            return new GcBitmap { Bitmap = copy, Opaque = Opaque, ExifProfile = ExifProfile };
+        }
+
+        public GcBitmapGraphics CreateGraphics(Color? backColor = null)
+        {
+            var g = new GcBitmapGraphics(this);
+            if (backColor.HasValue)
+                g.Clear(backColor.Value);
+            return g;
+        }
+
+        public void SaveAsPng(Stream stream) => Bitmap.Save(stream, ImageFormat.Png);
+        public void SaveAsJpeg(Stream stream) => Bitmap.Save(stream, ImageFormat.Jpeg);
+        public void SaveAsBmp(Stream stream) => Bitmap.Save(stream, ImageFormat.Bmp);
+        public void SaveAsGif(Stream stream) => Bitmap.Save(stream, ImageFormat.Gif);
+        public void SaveAsTiff(Stream stream) => Bitmap.Save(stream, ImageFormat.Tiff);
+        public void SaveAsPng(string fileName) => Bitmap.Save(fileName, ImageFormat.Png);
+
+        public Color GetPixel(int x, int y) => Bitmap.GetPixel(x, y);
+
+        public void Dispose()
+        {
+            Bitmap?.Dispose();
+            Bitmap = null;
+        }
+    }
+}
