@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
+using FontWeight = GrapeCity.ActiveReports.Drawing.FontWeight;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
