@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+  using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
   using GrapeCity.ActiveReports.Core.Rendering;
   using GrapeCity.ActiveReports.Extensibility.Rendering;
   using GrapeCity.ActiveReports.Extensibility.Rendering.Components;

@@ -1,3 +1,4 @@
+using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 using System;
 using System.Collections;
 using System.Collections.Generic;
