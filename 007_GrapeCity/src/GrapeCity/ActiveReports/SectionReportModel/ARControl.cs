@@ -817,12 +817,12 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 					break;
 			}
 		}
-		internal void SetStyleSheet(StyleSheet styleSheet)
+		internal void SetStyleSheet(MivoVia.StyleSheet styleSheet)
 		{
 			((IRenderableItem)this).SetStyleSheet(styleSheet);
 		}
 
-		void IRenderableItem.SetStyleSheet(StyleSheet styleSheet)
+		void IRenderableItem.SetStyleSheet(MivoVia.StyleSheet styleSheet)
 		{
 		}
 

@@ -1240,7 +1240,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// The line height depends on styles, so the cache is cleared whenever the style sheet
 		/// changes.
 		/// </summary>
-		void IRenderableItem.SetStyleSheet(StyleSheet styleSheet)
+		void IRenderableItem.SetStyleSheet(MivoVia.StyleSheet styleSheet)
 		{
 			// Clearing cache when the style sheet is set
 			_cachedLineHeight = 0f;

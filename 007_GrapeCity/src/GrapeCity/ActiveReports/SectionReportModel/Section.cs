@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		private bool _disposed = false;
 		private ComponentModel.ISite _site = null;
 		private string _name = null;
-		internal SectionReportModel.SectionReport _report;
+		internal SectionReport _report;
 		private readonly ControlCollection m_controls;
 		private readonly ControlCollection _virtualControls;
 		private readonly ControlCollection _cachedControlCollection;
@@ -186,7 +186,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				if (rr.Value == null)
 					return;
 
-				SectionReportModel.SectionReport sr = new SectionReportModel.SectionReport();
+				SectionReport sr = new SectionReport();
 				ArrayList warnings;
 				using (XmlReader xrdr = XmlReader.Create(rr.Value))
 				{
@@ -523,12 +523,12 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets the current location of a section. Can be used in section event handlers.
 		/// </summary>
 		[LocalizedDescription("Desc_Section_CurrentLocation"), ComponentModel.Browsable(false), ComponentModel.Category("Layout")]
-		public Drawing.PointF CurrentLocation
+		public System.Drawing.PointF CurrentLocation
 		{
 			get
 			{
 				// Outside a run, reading this before any location has been set throws.
-				if (_report.State != SectionReportModel.SectionReport.ReportState.InProgress &&
+				if (_report.State != SectionReport.ReportState.InProgress &&
 				   !_currentLocation.HasValue)
 				{
 					throw new InvalidOperationException(Resources.Desc_Section_CurrentLocation_ErrorMessage);
@@ -2808,7 +2808,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 
 			foreach (var control in controls)
 			{
-				var position = new Drawing.PointF(control.Location.X, control.Location.Y);
+				var position = new System.Drawing.PointF(control.Location.X, control.Location.Y);
 				var controlPageContext = new ControlPosition(control.ControlIdentity, position);
 				sectionPageContext.ControlPositions.Add(controlPageContext);
 			}
@@ -2832,7 +2832,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// to the section top, at absolutePosition on the page. A finish of -1 means draw to the
 		/// section bottom.
 		/// </summary>
-		internal void Render(GrapeCity.ActiveReports.Document.Section.Page pg, DrawContextRegistry ds, Drawing.PointF absolutePosition,
+		internal void Render(GrapeCity.ActiveReports.Document.Section.Page pg, DrawContextRegistry ds, System.Drawing.PointF absolutePosition,
 			float sectionWidth, float currActualStartPosY, float currActualFinishPosY)
 		{
 			var sectionDrawContext = this.GetDrawContext(pg, absolutePosition, sectionWidth, currActualStartPosY, currActualFinishPosY);
@@ -2949,7 +2949,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Nothing is filled for an empty or transparent color, or for a zero height, so the page
 		/// color shows through.
 		/// </summary>
-		private void RenderBackground(Drawing.PointF loc, float w, GrapeCity.ActiveReports.Document.Section.DrawCanvas pagedev, float h)
+		private void RenderBackground(System.Drawing.PointF loc, float w, GrapeCity.ActiveReports.Document.Section.DrawCanvas pagedev, float h)
 		{
 			if (!this.BackColor.IsEmpty && this.BackColor != Color.Transparent && h != 0.0)
 			{

@@ -1239,7 +1239,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
         }
         #endregion
 
-        void IRenderableItem.SetStyleSheet(StyleSheet styleSheet)
+        void IRenderableItem.SetStyleSheet(MivoVia.StyleSheet styleSheet)
         {
             _style.SetStyleSheet(styleSheet);
             // Switching sheets drops the style's class, so the locally kept class name is

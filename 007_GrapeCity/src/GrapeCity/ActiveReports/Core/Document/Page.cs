@@ -1,4 +1,4 @@
-using DS.Documents.Imaging;
+using GrapeCity.Documents.Imaging;
 using GrapeCity.ActiveReports.Core.Document.JaldaFen.ZLib;
 using GrapeCity.ActiveReports.Core.Document.ResourceStorage;
 using GrapeCity.ActiveReports.Document.Drawing;
