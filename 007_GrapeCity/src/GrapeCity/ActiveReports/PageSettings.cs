@@ -8,6 +8,7 @@ using System.Diagnostics.CodeAnalysis;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Printing;
 using GrapeCity.ActiveReports.Internal;
+using Margins = GrapeCity.ActiveReports.Document.Section.Margins;
 
 namespace GrapeCity.ActiveReports
 {

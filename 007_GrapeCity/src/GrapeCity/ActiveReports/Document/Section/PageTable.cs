@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Core.Document;
-using GrapeCity.ActiveReports.Core.Document.JaldaFen.Style;
 using T=GrapeCity.ActiveReports.Core.Document.JaldaFen.Table;
 
 namespace GrapeCity.ActiveReports.Document.Section
