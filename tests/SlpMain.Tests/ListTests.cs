@@ -132,7 +132,7 @@ namespace SlpMain.Tests
 				Assert.IsType<MsgListForm>(messages);
 				Assert.Equal(new object[] { "ExtraMsg1", 7, "Fresh today" }, Grid(main, messages));
 
-				// the SR and UNI-7 image tables are not in this tree: the preset image list is empty, its print refused
+				// no SR or UNI-7 image yet: the preset image list is empty, its print refused
 				Form imageList = main.Open("SR & UNI-7 Preset Image");
 				Assert.IsType<ImageForm>(imageList);
 				main.Click(imageList, "Preview");
@@ -141,6 +141,13 @@ namespace SlpMain.Tests
 				Form zones = main.Open("PLU by Price Zone");
 				main.Click(zones, "Print");
 				Assert.Equal(new[] { "There is no data to print.", "There is no data to print." }, main.m_aShown);
+
+				// a UNI-7 image is listed
+				Form images = main.Open("UNI-7 Images");
+				main.Click(images, "Add");
+				main.Edit(main.Active(), "ImageName", "Apple");
+				main.Click(main.Active(), "Save");
+				Assert.Equal(new object[] { 1, "Apple" }, Grid(main, main.Open("SR & UNI-7 Preset Image")).Take(2));
 
 				// label batch printing: a batch saved
 				Form batch = main.Open("Label Batch Printing");

@@ -8,22 +8,23 @@ namespace SlpMain.Tests
 	public class PresetTests
 	{
 		[Fact]
-		public void PresetScreensSaveTheirRecords()
+		public void PresetAndImageScreensSaveTheirRecords()
 		{
 			using (MainWindow main = new MainWindow())
 			{
 				var presets = new[]
 				{
-					("Keyboard Presets", SlpDataTableId.Keyboard), ("Memo Presets", SlpDataTableId.MemoPresets),
-					("SR Presets", SlpDataTableId.SrPresets), ("UNI-7 Presets", SlpDataTableId.Uni7Presets),
+					("Keyboard Presets", SlpDataTableId.Keyboard, "Name"), ("Memo Presets", SlpDataTableId.MemoPresets, "Name"),
+					("SR Presets", SlpDataTableId.SrPresets, "Name"), ("UNI-7 Presets", SlpDataTableId.Uni7Presets, "Name"),
+					("SR Images", SlpDataTableId.SrKeyImage, "ImageName"), ("UNI-7 Images", SlpDataTableId.Uni7KeyImage, "ImageName"),
 				};
-				foreach (var (sFunction, nTableId) in presets)
+				foreach (var (sFunction, nTableId, sName) in presets)
 				{
 					Form list = main.Open(sFunction);
 					main.Click(list, "Add");
-					main.Edit(main.Active(), "Name", sFunction);
+					main.Edit(main.Active(), sName, sFunction);
 					main.Click(main.Active(), "Save");
-					Assert.Equal(sFunction, main.Read(nTableId).Rows[0]["Name"]);
+					Assert.Equal(sFunction, main.Read(nTableId).Rows[0][sName]);
 				}
 				Assert.Empty(main.m_aShown);
 			}

@@ -8,7 +8,7 @@ namespace SlpMain.Tests
 	public class PriceTests
 	{
 		[Fact]
-		public void PriceScreensChangePricesAndBatchPriceChanges()
+		public void PriceScreensChangePricesBatchPriceChangesAndCampaigns()
 		{
 			using (MainWindow main = new MainWindow())
 			{
@@ -40,7 +40,21 @@ namespace SlpMain.Tests
 				main.Click(main.Active(), "Save");
 				Assert.Equal(1, main.Read(SlpDataTableId.PriceChanges).Rows.Count);
 
+				// a campaign is added
+				Form campaigns = main.Open("Campaigns");
+				main.Click(campaigns, "Add");
+				main.Edit(main.Active(), "Camp_Name", "Summer");
+				main.Click(main.Active(), "Save");
+				Assert.Equal("Summer", main.Read(SlpDataTableId.Campaigns).Rows.Find(1)["Camp_Name"]);
+
 				Assert.Single(main.m_aShown);
+
+				// batch mode allowed to the user-less login, as the menu offers it: the server makes a new
+				// batch, whose database is a Jet file, which Mono cannot open
+				Form batchMode = main.Open("Batch Mode");
+				main.Click(batchMode, "Start Batch Mode");
+				Assert.Equal("DbOpenError", main.m_aShown.Last());
+				Assert.False(main.Run(() => main.Client.IsBatchMode));
 			}
 		}
 	}

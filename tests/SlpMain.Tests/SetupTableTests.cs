@@ -35,6 +35,7 @@ namespace SlpMain.Tests
 					("Lookup Table", SlpDataTableId.Lookup), ("Cooking Time", SlpDataTableId.CookingTime),
 					("Stamp Price", SlpDataTableId.CouponPrice),
 					("Exchange Rate", SlpDataTableId.ExchangeRate), ("EU Allergen Settings", SlpDataTableId.Allergen),
+					("Receipt Description", SlpDataTableId.ReceiptDescription),
 				};
 				foreach (var (sFunction, nTableId) in screens)
 				{
@@ -44,6 +45,12 @@ namespace SlpMain.Tests
 					int n = main.Read(nTableId).Rows.Count;
 					Assert.True(n == 1, sFunction + " " + n + " " + string.Join("|", main.m_aShown));
 				}
+				// a traceability lot under the number typed
+				list = main.Open("Traceability Data");
+				main.Click(list, "Add");
+				main.Edit(main.Active(), "LotNo", "L100");
+				main.Click(main.Active(), "Save");
+				Assert.NotNull(main.Read(SlpDataTableId.Traceability).Rows.Find("L100"));
 				Assert.Single(main.m_aShown);
 			}
 		}

@@ -5542,7 +5542,7 @@ abstract public class SlpDbTable
 	    {
 	        if (field != null)
 	        {
-	            if (bIsFirst && field.m_nType == dbType.dbInteger)
+	            if (bIsFirst && (field.m_nType == dbType.dbInteger || field.m_nType == dbType.dbShortInt))
 	            {
 	                SetValue(dataRow, field.m_nFieldId, nRecNo);
 	                bIsFirst = false;

@@ -44,8 +44,9 @@ namespace Teltavik.Slp.Setup
 		{
 			m_sName = src.m_sName;
 			m_sPassword = src.m_sPassword;
-			m_aOperationPermissions = new SlpSettingItemList(src.m_aOperationPermissions);
-			m_aDataPermissions = new SlpSettingItemList(src.m_aDataPermissions);
+			// copied into this user's own lists, which keep their default (a copied list's is false)
+			m_aOperationPermissions.Copy(src.m_aOperationPermissions);
+			m_aDataPermissions.Copy(src.m_aDataPermissions);
 			m_aPluProfile = new SlpArrayList();
 			foreach (SlpRecordRange range in src.m_aPluProfile)
 				m_aPluProfile.Add(new SlpRecordRange(range));

@@ -27,6 +27,7 @@ namespace Teltavik.Slp.SlpApp
         public TrayTable                     m_tableTrays;
         public PriceChangeTable              m_tablePriceChanges;
         public PriceChangePluTable           m_tablePriceChangePlus;
+        public CampaignTable                 m_tableCampaigns;
         public LabelBatchTable               m_tableLabelBatch;
         public PromotionTable                m_tablePromotion;
         public SrPresetsTable                m_tableSrPresets;
@@ -97,6 +98,8 @@ namespace Teltavik.Slp.SlpApp
         public ExchangeRateTable             m_tableExchangeRate;
         public Uni8ImageTable                m_tableUni8Images;
         public Uni10ImageTable               m_tableUni10Images;
+        public SrKeyImageTable               m_tableSrKeyImages;
+        public Uni7KeyImageTable             m_tableUni7KeyImages;
         public WMMICROTrayTable              m_tableWMMICROTray;
         public PriceZoneTable                m_tablePriceZone;
 
@@ -205,6 +208,9 @@ namespace Teltavik.Slp.SlpApp
             m_tablePriceChangePlus = new PriceChangePluTable();
             AddChildAppTable(m_tablePriceChangePlus, SlpDataTableId.PriceChangePlus, SlpDataTableId.PriceChanges, "PriceChangeNo", "PluNo", "PriceZone");
             m_tablePriceChanges.m_tablePriceChangePlus = m_tablePriceChangePlus;
+
+            m_tableCampaigns = new CampaignTable();
+            AddAppTable(m_tableCampaigns, SlpDataTableId.Campaigns, "Camp_No");
 
             m_tableLabelBatch = new LabelBatchTable();
             AddAppTable(m_tableLabelBatch, SlpDataTableId.LabelBatch, "Batch_No");
@@ -406,6 +412,10 @@ namespace Teltavik.Slp.SlpApp
             AddAppTable(m_tableUni8Images, SlpDataTableId.Uni8Image, "ImageNo");
             m_tableUni10Images = new Uni10ImageTable();
             AddAppTable(m_tableUni10Images, SlpDataTableId.Uni10Image, "ImageNo");
+            m_tableSrKeyImages = new SrKeyImageTable();
+            AddAppTable(m_tableSrKeyImages, SlpDataTableId.SrKeyImage, "ImageNo");
+            m_tableUni7KeyImages = new Uni7KeyImageTable();
+            AddAppTable(m_tableUni7KeyImages, SlpDataTableId.Uni7KeyImage, "ImageNo");
 
             m_tableWMMICROTray = new WMMICROTrayTable();
             AddAppTable(m_tableWMMICROTray, SlpDataTableId.WMMICROTray, "TrayNo", "ScaleId");
@@ -435,7 +445,8 @@ namespace Teltavik.Slp.SlpApp
         /// <summary>
         /// Returns the PLUs that have a price change, keyed by PLU number, each with the list of
         /// its price change numbers. A batch's own price change rows are used when a batch is
-        /// given. There is no campaign table in this database, so htCampaignPlus stays empty.
+        /// given. No campaign PLU table (CampaignPlus) is registered in this database, so
+        /// htCampaignPlus stays empty.
         /// </summary>
         public SlpErrCode GetPriceChangePlus(SlpBatch theBatch, out Hashtable htCampaignPlus, out Hashtable htPriceChangePlus)
         {

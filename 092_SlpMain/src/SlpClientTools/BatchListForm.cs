@@ -42,7 +42,7 @@ namespace Teltavik.Slp.SlpClientTools
 			m_panelButtons.Controls.Add(m_labelMode);
 			AddButton("Start Batch Mode", delegate
 			{
-				int nBatchId = 0;
+				int nBatchId = -1;
 				Report(m_SlpClient.StartBatchMode(ref nBatchId, DateTime.Now.ToString("yyyy-MM-dd HH:mm")));
 			});
 			AddButton("End Batch Mode", delegate { Report(m_SlpClient.EndBatchMode()); });
