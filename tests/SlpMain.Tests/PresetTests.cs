@@ -16,6 +16,7 @@ namespace SlpMain.Tests
 				{
 					("Keyboard Presets", SlpDataTableId.Keyboard, "Name"), ("Memo Presets", SlpDataTableId.MemoPresets, "Name"),
 					("SR Presets", SlpDataTableId.SrPresets, "Name"), ("UNI-7 Presets", SlpDataTableId.Uni7Presets, "Name"),
+					("Category Presets", SlpDataTableId.CategoryPresets, "Name"),
 					("SR Images", SlpDataTableId.SrKeyImage, "ImageName"), ("UNI-7 Images", SlpDataTableId.Uni7KeyImage, "ImageName"),
 				};
 				foreach (var (sFunction, nTableId, sName) in presets)

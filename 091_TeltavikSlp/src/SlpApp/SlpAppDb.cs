@@ -30,6 +30,8 @@ namespace Teltavik.Slp.SlpApp
         public CampaignTable                 m_tableCampaigns;
         public LabelBatchTable               m_tableLabelBatch;
         public PromotionTable                m_tablePromotion;
+        public IndexPresetsTable             m_tableIndexPresets;
+        public CategoryPresetsTable          m_tableCategoryPresets;
         public SrPresetsTable                m_tableSrPresets;
         public SrPresetKeyTable              m_tableSrPresetKeys;
         public ConfigDataSetTable            m_tableConfigDataSets;
@@ -217,6 +219,11 @@ namespace Teltavik.Slp.SlpApp
 
             m_tablePromotion = new PromotionTable();
             AddAppTable(m_tablePromotion, SlpDataTableId.Promotion, "PluNo", "StartDate");
+
+            m_tableIndexPresets = new IndexPresetsTable();
+            AddAppTable(m_tableIndexPresets, SlpDataTableId.IndexPresets, "Keyboard_No");
+            m_tableCategoryPresets = new CategoryPresetsTable();
+            AddAppTable(m_tableCategoryPresets, SlpDataTableId.CategoryPresets, "Keyboard_No");
 
             m_tableSrPresets = new SrPresetsTable();
             AddAppTable(m_tableSrPresets, SlpDataTableId.SrPresets, "Keyboard_No");
