@@ -180,5 +180,17 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
 		public int OverlayForecastPeriodDefault => 0;
 
 		public int OverlayStartEndDefault => 0;
+
+		/// <summary>
+		/// The overlay defaults below are the values a new DV Overlay starts with, which the chart
+		/// serializer leaves out.
+		/// </summary>
+		public PageReportModel.DV.DisplayType OverlayDisplayDefault => PageReportModel.DV.DisplayType.Front;
+
+		public DataVisualization.Options.AxisType OverlayAxisDefault => DataVisualization.Options.AxisType.Y;
+
+		public DataVisualization.Options.DetailLevel OverlayDetailLevelDefault => DataVisualization.Options.DetailLevel.Total;
+
+		public PageReportModel.DV.ReferenceLineAggregateType OverlayReferenceLineAggregateTypeDefault => PageReportModel.DV.ReferenceLineAggregateType.Average;
 	}
 }

@@ -1,3 +1,7 @@
+using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+using ValueScaleType = GrapeCity.DataVisualization.Options.ValueScaleType;
+using AxisPosition = GrapeCity.DataVisualization.Options.AxisPosition;
+using TickMark = GrapeCity.DataVisualization.Options.TickMark;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Core.Rdl.Serialization;

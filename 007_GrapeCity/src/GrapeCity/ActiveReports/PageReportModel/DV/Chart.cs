@@ -1,3 +1,5 @@
+using HAlign = GrapeCity.DataVisualization.Options.HAlign;
+using VAlign = GrapeCity.DataVisualization.Options.VAlign;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Core.Rdl.Serialization;

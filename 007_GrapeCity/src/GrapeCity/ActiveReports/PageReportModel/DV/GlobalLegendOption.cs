@@ -1,3 +1,5 @@
+using Orientation = GrapeCity.DataVisualization.Chart.Orientation;
+using LegendType = GrapeCity.DataVisualization.Options.LegendType;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Core.Rdl.Serialization;

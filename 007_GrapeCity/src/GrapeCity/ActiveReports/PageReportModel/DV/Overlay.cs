@@ -1,3 +1,5 @@
+using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+using DetailLevel = GrapeCity.DataVisualization.Options.DetailLevel;
 using GrapeCity.ActiveReports.Rdl.AssemblyResources;
 using GrapeCity.Enterprise.Data.Expressions;
 using System;

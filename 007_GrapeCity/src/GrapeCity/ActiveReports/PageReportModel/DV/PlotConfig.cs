@@ -1,3 +1,7 @@
+using AxisMode = GrapeCity.DataVisualization.Options.AxisMode;
+using ClippingMode = GrapeCity.DataVisualization.Options.ClippingMode;
+using LineAspect = GrapeCity.DataVisualization.Options.LineAspect;
+using ShowNulls = GrapeCity.DataVisualization.Options.ShowNulls;
 using GrapeCity.ActiveReports.Rdl.AssemblyResources;
 using System;
 using System.ComponentModel;

@@ -10,6 +10,8 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 using DV = GrapeCity.ActiveReports.PageReportModel.DV;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
+using LegendType = GrapeCity.DataVisualization.Options.LegendType;
+using AxisPosition = GrapeCity.DataVisualization.Options.AxisPosition;
 
 namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
 {
@@ -33,11 +35,11 @@ namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
 
         #region Lists for charts
 
-        private static readonly Dictionary<DV.LegendType, List<DV.PlotChartType>> supportedPlotTypes = new Dictionary<DV.LegendType, List<DV.PlotChartType>>
+        private static readonly Dictionary<LegendType, List<DV.PlotChartType>> supportedPlotTypes = new Dictionary<LegendType, List<DV.PlotChartType>>
         {
             {
                 // Color Types
-                DV.LegendType.Color, new List<DV.PlotChartType>
+                LegendType.Color, new List<DV.PlotChartType>
                 {
                     DV.PlotChartType.Bar,
                     DV.PlotChartType.Column,
@@ -55,11 +57,11 @@ namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
             },
             {
                 // Shape Types
-                DV.LegendType.Shape, new List<DV.PlotChartType> { DV.PlotChartType.Line, DV.PlotChartType.Scatter }
+                LegendType.Shape, new List<DV.PlotChartType> { DV.PlotChartType.Line, DV.PlotChartType.Scatter }
             },
             {
                 // Size Types
-                DV.LegendType.Size, new List<DV.PlotChartType> { DV.PlotChartType.Line, DV.PlotChartType.Bubble }
+                LegendType.Size, new List<DV.PlotChartType> { DV.PlotChartType.Line, DV.PlotChartType.Bubble }
             }
         };
 
@@ -584,7 +586,7 @@ namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
             dvAxis.Reversed = axis.Reverse;
             if (ChartExtensions2.IsFunnelOrPyramid(chart))
             {
-                dvAxis.Position = DV.AxisPosition.None;
+                dvAxis.Position = AxisPosition.None;
             }
             else if (isAxisX)
             {
@@ -620,26 +622,26 @@ namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
             return dvAxis;
         }
 
-        private DV.AxisPosition GetXAxisPosition(bool isFirstYAxisfromClassicReversed)
+        private AxisPosition GetXAxisPosition(bool isFirstYAxisfromClassicReversed)
         {
             return isFirstYAxisfromClassicReversed
-                ? DV.AxisPosition.Far
-                : DV.AxisPosition.Near;
+                ? AxisPosition.Far
+                : AxisPosition.Near;
         }
 
         /// <summary>
         /// With the category axis reversed, Near and Far are swapped relative to the Opposite
         /// location.
         /// </summary>
-        private DV.AxisPosition GetYAxisPosition(bool XReversed, Axis.AxisLocation YLocation)
+        private AxisPosition GetYAxisPosition(bool XReversed, Axis.AxisLocation YLocation)
         {
             if (XReversed)
             {
-                return YLocation != Axis.AxisLocation.Opposite ? DV.AxisPosition.Near : DV.AxisPosition.Far;
+                return YLocation != Axis.AxisLocation.Opposite ? AxisPosition.Near : AxisPosition.Far;
             }
             else
             {
-                return YLocation != Axis.AxisLocation.Opposite ? DV.AxisPosition.Far : DV.AxisPosition.Near;
+                return YLocation != Axis.AxisLocation.Opposite ? AxisPosition.Far : AxisPosition.Near;
             }
         }
 

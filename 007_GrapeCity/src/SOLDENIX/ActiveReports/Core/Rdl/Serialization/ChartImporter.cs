@@ -48,6 +48,15 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             importOptions = options;
         }
 
+        /// <summary>
+        /// The importer only reads: the chart it reads is converted, and the converted item is
+        /// written by its own serializer.
+        /// </summary>
+        protected override void WriteProperties2(XmlWriter writer, ChartDefinition item)
+        {
+            throw new NotSupportedException("The chart importer does not write charts.");
+        }
+
         protected override void ReadProperties2(RdlXmlReader reader, ChartDefinition item)
         {
             ReadItemProperties(reader, item, (ChartDefinition chart, RdlXmlReader r, ReportElementSerializer<ChartDefinition> b) =>

@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Core.Rdl;
 using System.Xml;
+using TickMark = GrapeCity.DataVisualization.Options.TickMark;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
@@ -1617,7 +1618,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
       {
         if((string)marker.Size != "0in")
         {
-          writer.WriteElementString("Size", marker.Size);
+          writer.WriteElementString("Size", (string)marker.Size);
         }
       }
 

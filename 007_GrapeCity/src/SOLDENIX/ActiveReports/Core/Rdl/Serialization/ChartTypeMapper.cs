@@ -1,5 +1,6 @@
 using System;
 using GrapeCity.ActiveReports.PageReportModel.DV;
+using ChartType = GrapeCity.ActiveReports.PageReportModel.ChartType;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

@@ -7,6 +7,8 @@ using System.Linq.Expressions;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
+using MapCoordinateSystem = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.MapCoordinateSystem;
+using MapProjection = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.MapProjection;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
@@ -2658,6 +2660,15 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
       private void WriteExpressionProperty<T>(XmlWriter writer, T owner, Expression<Func<T, ExpressionInfo>> property, bool writeEmpty = false)
       {
          this.WriteExpressionPropertyCore(writer, owner, property, writeEmpty, null);
+      }
+
+      /// <summary>
+      /// Writes the value unless it equals the default, compared as invariant text ignoring case,
+      /// so 100.0 is "100", NaN is "NaN" and an enum is its name.
+      /// </summary>
+      private void WriteExpressionIfNotDefault<T>(XmlWriter writer, T owner, Expression<Func<T, ExpressionInfo>> property, object defaultValue)
+      {
+         this.WriteExpressionPropertyCore(writer, owner, property, false, Convert.ToString(defaultValue, CultureInfo.InvariantCulture));
       }
 
       private void WriteExpressionPropertyCore<T>(XmlWriter writer, T owner, Expression<Func<T, ExpressionInfo>> property, bool writeEmpty, string defaultValue)

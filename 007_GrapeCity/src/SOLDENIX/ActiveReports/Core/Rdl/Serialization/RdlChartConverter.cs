@@ -6,6 +6,20 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using Axis = GrapeCity.ActiveReports.PageReportModel.DV.Axis;
+using PlotArea = GrapeCity.ActiveReports.PageReportModel.DV.PlotArea;
+using ClippingMode = GrapeCity.DataVisualization.Options.ClippingMode;
+using AxisMode = GrapeCity.DataVisualization.Options.AxisMode;
+using ShowNulls = GrapeCity.DataVisualization.Options.ShowNulls;
+using LineAspect = GrapeCity.DataVisualization.Options.LineAspect;
+using TextPosition = GrapeCity.DataVisualization.Options.TextPosition;
+using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+using TickMark = GrapeCity.DataVisualization.Options.TickMark;
+using AxisPosition = GrapeCity.DataVisualization.Options.AxisPosition;
+using ValueScaleType = GrapeCity.DataVisualization.Options.ValueScaleType;
+using HAlign = GrapeCity.DataVisualization.Options.HAlign;
+using LegendType = GrapeCity.DataVisualization.Options.LegendType;
+using Orientation = GrapeCity.DataVisualization.Chart.Orientation;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

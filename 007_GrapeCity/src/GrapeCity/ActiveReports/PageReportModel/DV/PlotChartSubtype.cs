@@ -1,0 +1,12 @@
+namespace GrapeCity.ActiveReports.PageReportModel.DV
+{
+    /// <summary>
+    /// The subtype of a plot's chart type.
+    /// </summary>
+    public enum PlotChartSubtype
+    {
+        Plain,
+        Clustered,
+        Stacked
+    }
+}
