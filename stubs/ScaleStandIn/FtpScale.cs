@@ -1,7 +1,8 @@
 // The FTP side of the scale stand-in (see Program.cs): the file server of the scales reached over
 // FTP (the IZ7000's link check and data files, program and master files that SlpFtpScaleComms
 // sends). Passive mode, the commands .NET's FtpWebRequest sends; any user and password are let in.
-// The files are kept in <data folder>/ftp; messages.log lists the commands. A data file stored as <NAME><number>.<ext> is taken at
+// The files are kept in <data folder>/ftp; messages.log lists the commands. A data file stored as <NAME><number>.<ext>
+// (the free messages' names FREE1 to FREE5 end in their digit) is taken at
 // once, as the scale does, and answered with <NAME>ANS<number>.<ext>: its header line, then one
 // line a record, the record's first field and error 0 ("key,0,0").
 using System;
@@ -32,7 +33,7 @@ namespace ScaleStandIn
 
 		private static void Answer(string sPath)
 		{
-			Match name = Regex.Match(Path.GetFileName(sPath), @"^([A-Za-z]+?)(\d+)(\.\w+)$");
+			Match name = Regex.Match(Path.GetFileName(sPath), @"^(FREE\d|[A-Za-z]+?)(\d+)(\.\w+)$");
 			if (!name.Success || name.Groups[1].Value.ToUpperInvariant().EndsWith("ANS"))
 				return;
 			string[] aLines = File.ReadAllLines(sPath, Encoding.UTF8).Where(l => l.Length > 0).ToArray();

@@ -142,6 +142,8 @@ namespace SlpMain.Tests
 				defIz7000.m_sHostName = "127.0.0.1";
 				defIz7000.m_nPortNo = iz7000.m_nPort;
 				defIz7000.m_bIsEnabled = true;
+				defIz7000.m_sUserName = "scale";
+				defIz7000.m_sPassword = "scale";
 				settings.m_aScaleDefs.Add(defIz7000);
 				theApp.theSetup.UpdateSupportedFunctions();
 				Assert.Equal(SlpErrCode.OK, main.Client.ApplySetupToScales());
@@ -240,6 +242,51 @@ namespace SlpMain.Tests
 			Assert.Equal(2, aRecords.Length);
 			Assert.Contains("11", aRecords[0].Split(','));
 			Assert.Contains("12", aRecords[1].Split(','));
+		}
+
+		[Fact]
+		public void SendAndReceiveSendsTheFreeMessagesToTheIz7000()
+		{
+			// the FTP driver in the server's Indicator folder, its config's PORT at the IZ7000's stand-in
+			string sIndicator = Path.Combine(theApp.m_sWorkDirectory, "Indicator");
+			foreach (string sName in new[] { "AldeLor.exe", "AldeLor.exe.config" })
+				File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, sName), Path.Combine(sIndicator, sName), true);
+			string sConfig = Path.Combine(sIndicator, "AldeLor.exe.config");
+			File.WriteAllText(sConfig, File.ReadAllText(sConfig).Replace("<value>21</value>", "<value>" + setup.m_iz7000.m_nPort + "</value>"));
+			main.Run(() =>
+			{
+				SlpDbTable messages = main.Client.GetTable(SlpDataTableId.IzFreeMsg1);
+				DataTable dt;
+				Assert.Equal(SlpErrCode.OK, messages.Get(out dt));
+				DataRow row = dt.NewRow();
+				messages.SetDefaults(row, 21);
+				dt.Rows.Add(row);
+				Assert.Equal(SlpErrCode.OK, messages.Update(dt));
+			});
+			Form screen = Assert.IsType<ScaleCommsMonitor>(main.Open("Send & Receive"));
+			ScaleCommsProgress progress = null;
+			main.m_dialog = dlg => (progress = dlg as ScaleCommsProgress) != null;
+			// the IZ7000 chosen in the scale list (the screen stays open for the other tests: their choice is put back after)
+			for (int i = 0; i < 100 && StatusRows(main, screen).Length < 3; i++)
+				Thread.Sleep(100);
+			Func<ListViewItem[]> rows = () => MainWindow.Controls(screen).OfType<ListView>().Where(l => l.Visible).SelectMany(l => l.Items.Cast<ListViewItem>()).ToArray();
+			bool[] aWasSelected = main.Run(() => rows().Select(r => r.Selected).ToArray());
+			main.Run(() =>
+			{
+				MainWindow.Controls(screen).OfType<ComboBox>().Single().SelectedItem = main.Client.GetTable(SlpDataTableId.IzFreeMsg1).m_sName;
+				foreach (ListViewItem item in rows())
+					item.Selected = item.SubItems[1].Text == "3";
+			});
+			main.Click(screen, ResourceManage.GetString("Send"));
+			main.m_dialog = null;
+			main.Run(() => { for (int i = 0; i < aWasSelected.Length; i++) rows()[i].Selected = aWasSelected[i]; });
+			// the driver took the scale's answer: the request is done, not left to be sent again
+			Assert.Equal(SlpScaleCmdStatus.Finished, progress.m_Result);
+			// the free message file as the scale keeps it: its header line, then the message, its number first
+			string sFile = Assert.Single(Directory.GetFiles(Path.Combine(setup.m_iz7000.m_sDataDir, "ftp"), "FREE1*.CSV"));
+			string[] aLines = File.ReadAllLines(sFile).Where(l => l.Length > 0).ToArray();
+			Assert.Equal(2, aLines.Length);
+			Assert.Equal("21", aLines[1].Split(',')[0].Trim('"'));
 		}
 
 		[Fact]

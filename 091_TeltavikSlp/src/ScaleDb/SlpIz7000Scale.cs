@@ -799,9 +799,9 @@ namespace Teltavik.Slp.ScaleDb
                         //Call AldeLor
                         ProcessStartInfo PSInfo = new ProcessStartInfo();
                         PSInfo.FileName = (m_sIndicatorPath + @"\AldeLor.exe");
-                        // Example arguments: <slplink string> -u -fitem "<data path>\<name>". The
+                        // Example arguments: <slplink string> -u -fITEM "<data path>\<name>". The
                         // target path is quoted so spaces in the work directory do not split it.
-                        PSInfo.Arguments = (sDriverArgument + " -" + sOperation + " -f" + sMasterType + " \"" + sTargetFilePath + "\"");
+                        PSInfo.Arguments = (sDriverArgument + " -" + sOperation + " -f" + sMasterType.ToUpperInvariant() + " \"" + sTargetFilePath + "\"");
                         PSInfo.WorkingDirectory = m_sIndicatorPath;
                         PSInfo.WindowStyle = ProcessWindowStyle.Hidden;
 
@@ -1253,15 +1253,15 @@ namespace Teltavik.Slp.ScaleDb
 			sScaleType = ss.ToString();
 
 			sArgument = "-slplink";
-			sArgument += "ScaleName=" + sScaleType + "_" + def.m_nMachineNo.ToString();
-			sArgument += ",ScaleNo=" + def.m_nMachineNo.ToString();
-			sArgument += ",ScaleType=" + sScaleType;
+			sArgument += "SCALENAME=" + sScaleType + "_" + def.m_nMachineNo.ToString();
+			sArgument += ",SCALENO=" + def.m_nMachineNo.ToString();
+			sArgument += ",SCALETYPE=" + sScaleType;
 			sArgument += ",IP=" + def.m_sHostName;
-			sArgument += ",User=" + def.m_sUserName;
-			sArgument += ",Password=" + def.m_sPassword;
-			sArgument += ("\"%LogFile=" + m_sLogFileName + "\"");
-			sArgument += ("%ConnectionTImeout=" + SlpApp.theApp.theSetup.m_GeneralSettings.m_nCommunicationTimeout.ToString());
-			sArgument += ("%AnswerFileCheckTimeout=" + SlpApp.theApp.theSetup.m_GeneralSettings.m_nAnswerFileCheckTimeout.ToString());
+			sArgument += ",USER=" + def.m_sUserName;
+			sArgument += ",PASSWORD=" + def.m_sPassword;
+			sArgument += ("\"%LOGFILE=" + m_sLogFileName + "\"");
+			sArgument += ("%CONNECTION_TIMEOUT=" + SlpApp.theApp.theSetup.m_GeneralSettings.m_nCommunicationTimeout.ToString());
+			sArgument += ("%ANSWERCHECK_TIMEOUT=" + SlpApp.theApp.theSetup.m_GeneralSettings.m_nAnswerFileCheckTimeout.ToString());
 
 			return sArgument;
 		}
