@@ -9,5 +9,8 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		Forward,
 		Horizontal,
 		Vertical,
+		// The text direction of a report item's Style (Style.DirectionDefault is LTR).
+		LTR,
+		RTL,
 	}
 }

@@ -518,7 +518,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 			{
 				if (!value.IsInheritedValue())
 				{
-					value.ValidateEnum(typeof(FontStyle));
+					value.ValidateEnum(typeof(GrapeCity.ActiveReports.Drawing.FontStyle));
 				}
 
 				_fontStyle = value;

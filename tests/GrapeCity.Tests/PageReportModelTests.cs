@@ -1,0 +1,77 @@
+using System;
+using System.IO;
+using System.Linq;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Rdl.Persistence;
+using GrapeCity.ActiveReports.PageReportModel;
+using Xunit;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// The page report model as PageReport.Load reads a definition file: PersistenceFilter, with
+    /// the file's folder as its resource locator's base, hands the file to RdlSerializer, whose
+    /// RdlSerializationContext reads the report and its items through a reader that validates
+    /// against the embedded report schemas (ReportSchemas).
+    /// </summary>
+    public class PageReportModelTests
+    {
+        private static string DataFile(string name) =>
+            Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", name);
+
+        private static PersistenceFilter Filter(string file) =>
+            new PersistenceFilter(ReportComponentFactory.Instance, null,
+                new DefaultResourceLocator(new Uri(Path.GetDirectoryName(file) + Path.DirectorySeparatorChar)));
+
+        private static void CheckCars(Report report)
+        {
+            var source = report.DataSources.Cast<DataSource>().Single();
+            Assert.Equal("Cars", source.Name);
+            Assert.Equal("CSV", source.ConnectionProperties.DataProvider);
+            Assert.Equal("Path=cars.csv", source.ConnectionProperties.ConnectString.ToString());
+
+            var set = report.DataSets.Cast<DataSet>().Single();
+            Assert.Equal("CarList", set.Name);
+            Assert.Equal("Cars", set.Query.DataSourceName);
+            Assert.Equal(new[] { "Make", "Price" }, set.Fields.Cast<Field>().Select(f => f.Name));
+            Assert.Equal("Price", set.Fields.Cast<Field>().Last().DataField);
+
+            var title = Assert.IsType<TextBox>(report.PageHeader.ReportItems.Cast<ReportItem>().Single());
+            Assert.Equal("Title", title.Name);
+            Assert.Equal("Car list", title.Value.ToString());
+
+            var boxes = report.Body.ReportItems.Cast<ReportItem>().ToDictionary(i => i.Name);
+            Assert.Equal("=Fields!Make.Value", ((TextBox)boxes["MakeBox"]).Value.ToString());
+            Assert.Equal("=Fields!Price.Value * 2", ((TextBox)boxes["PriceBox"]).Value.ToString());
+            Assert.Equal("2in", boxes["PriceBox"].Left.ToString());
+            Assert.Equal("6.5in", report.Width.ToString());
+        }
+
+        [Fact]
+        public void LoadsSavesAndLoadsAgain()
+        {
+            var file = DataFile("cars.rdlx");
+            var report = Filter(file).DeserializeRoot(new FileInfo(file));
+            CheckCars(report);
+
+            var copy = Path.Combine(Path.GetTempPath(), "PageReportModelTests-" + Guid.NewGuid().ToString("N") + ".rdlx");
+            try
+            {
+                Filter(file).SerializeRoot(report, new FileInfo(copy));
+                CheckCars(Filter(copy).DeserializeRoot(new FileInfo(copy)));
+            }
+            finally
+            {
+                File.Delete(copy);
+            }
+        }
+
+        [Fact]
+        public void FileThatIsNoReportEndsInPersistenceException()
+        {
+            var file = DataFile("notareport.rdlx");
+            var e = Assert.Throws<PersistenceException>(() => Filter(file).DeserializeRoot(new FileInfo(file)));
+            Assert.Equal(PersistenceException.ErrorCodes.UnrecognizedFileFormat, e.ErrorCode);
+        }
+    }
+}
