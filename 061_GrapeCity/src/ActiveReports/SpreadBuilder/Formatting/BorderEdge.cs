@@ -3,6 +3,7 @@ using GrapeCity.SpreadBuilder.Style;
 
 namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
+    using BorderLineStyle = GrapeCity.SpreadBuilder.Style.BorderLineStyle;
     /// <summary>
     /// Equal when Color and Style match. Both fields feed the hash, so changing them on an edge
     /// already stored in a hashed collection makes it unfindable there.

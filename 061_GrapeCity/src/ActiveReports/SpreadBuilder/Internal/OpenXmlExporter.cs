@@ -23,6 +23,7 @@ using Workbook = GrapeCity.SpreadBuilder.Workbook;
 
 namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
+	using Border = DocumentFormat.OpenXml.Spreadsheet.Border;
 	/// <summary>
 	/// Writes a workbook as an OpenXml spreadsheet package.
 	/// </summary>

@@ -6,6 +6,7 @@ using GrapeCity.SpreadBuilder.Printing;
 
 namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
+    using BorderLineStyle = GrapeCity.SpreadBuilder.Style.BorderLineStyle;
     /// <summary>
     /// Extension methods that map this library's style and print enums onto the Open XML SDK enums.
     /// Each one handles only the listed members and throws for anything else, so a member added to

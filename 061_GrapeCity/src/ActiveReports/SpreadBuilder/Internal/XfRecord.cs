@@ -4,6 +4,7 @@ using GrapeCity.SpreadBuilder.Style;
 
 namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
+	using BorderLineStyle = GrapeCity.SpreadBuilder.Style.BorderLineStyle;
 	/// <summary>
 	/// Cell-format record packed into bit fields; the properties below read and write slices of the
 	/// raw ushort/uint fields, so the raw fields and the properties always describe the same bits.

@@ -6,6 +6,7 @@ using GrapeCity.SpreadBuilder.Style;
 
 namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
+	using BorderLineStyle = GrapeCity.SpreadBuilder.Style.BorderLineStyle;
 	/// <summary>
 	/// Owns the list of format records; lookup of duplicates goes through the workbook's
 	/// r_dictionary, keyed by record value.

@@ -10,6 +10,7 @@ using VAlign=GrapeCity.SharpCells.VAlign;
 
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 {
+    using BorderLineStyle = GrapeCity.SharpCells.BorderLineStyle;
     /// <summary>
     /// Thin wrapper over a StyleTable.NamedStyle record; every property reads or writes that record
     /// directly, so changes made here are visible to anything else holding the same record.

@@ -8,6 +8,7 @@ using GrapeCity.SharpCells;
 
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 {
+	using BorderLineStyle = GrapeCity.SharpCells.BorderLineStyle;
 	/// <summary>
 	/// Handles external references. Manages also uniform formatting/comparing of external references
 	/// </summary>

@@ -3,6 +3,7 @@ using GrapeCity.SharpCells.Implementation;
 
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 {
+	using BorderLineStyle = GrapeCity.SharpCells.BorderLineStyle;
 	/// <summary>
 	/// A single conditional format rule with one or two formulas and the border, fill and font
 	/// settings applied when the rule matches.

@@ -5,6 +5,7 @@ using GrapeCity.SharpCells;
 
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 {
+    using BorderLineStyle = GrapeCity.SharpCells.BorderLineStyle;
     /// <summary>
     /// Wraps one format condition; every setter throws NotSupportedException when the owning
     /// collection was only readable on creation.

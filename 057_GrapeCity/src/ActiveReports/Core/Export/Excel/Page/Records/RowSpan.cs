@@ -8,6 +8,7 @@ using GrapeCity.SharpCells;
 
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 {
+	using BorderLineStyle = GrapeCity.SharpCells.BorderLineStyle;
 	/// <summary>
 	/// Represents a range of rows in a worksheet
 	/// </summary>

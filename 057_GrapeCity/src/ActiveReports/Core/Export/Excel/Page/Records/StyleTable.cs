@@ -9,6 +9,7 @@ using GrapeCity.SharpCells.Implementation.Biff;
 
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 {
+	using BorderLineStyle = GrapeCity.SharpCells.BorderLineStyle;
 	/// <summary>
 	/// This type supports the infrastructure and is not intended to be used directly from your code.
 	/// </summary>

@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 {
+    using BorderLineStyle = GrapeCity.SharpCells.BorderLineStyle;
     using System;
     using System.IO;
     using System.Globalization;

@@ -10,6 +10,7 @@ using GrapeCity.SharpCells.Implementation;
 
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 {
+	using BorderLineStyle = GrapeCity.SharpCells.BorderLineStyle;
 	/// <summary>
 	///  Contains page setup information
 	/// </summary>
