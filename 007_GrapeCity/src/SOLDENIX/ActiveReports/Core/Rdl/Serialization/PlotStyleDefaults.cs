@@ -4,6 +4,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
+	using Border = GrapeCity.ActiveReports.PageReportModel.Border;
 	internal static class PlotStyleDefaults
 	{
 		public static void CorrectPlotDefaults(Plot plot)

@@ -23,6 +23,7 @@ using Orientation = GrapeCity.DataVisualization.Chart.Orientation;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
+	using Border = GrapeCity.ActiveReports.PageReportModel.Border;
     internal static class RdlChartConverter
     {
         public static global::GrapeCity.ActiveReports.PageReportModel.DV.Chart ConvertToDV(ChartDefinition chart)

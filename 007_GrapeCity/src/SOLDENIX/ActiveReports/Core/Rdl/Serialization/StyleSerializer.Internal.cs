@@ -7,6 +7,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
+	using Border = GrapeCity.ActiveReports.PageReportModel.Border;
 	internal sealed class StyleSerializer : ObjectSerializer
 	{
 		private const string NameElementName = "Name";
