@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serializers
     /// with different values (KeepTogether false vs BandKeepTogether true), so pick the member for
     /// the element being handled.
     /// </summary>
-    internal static class ReportDefaults2
+    internal static partial class ReportDefaults2
     {
         #region Common
         /// <summary>

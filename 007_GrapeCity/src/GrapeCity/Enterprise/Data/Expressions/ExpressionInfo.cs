@@ -31,6 +31,10 @@ namespace GrapeCity.Enterprise.Data.Expressions {
 
         internal static readonly ConstantExpressionInfo InheritString = new ConstantExpressionInfo(InheritedValue, InheritedValue, ExpressionResultType.String, false);
         public static readonly ExpressionInfo EmptyString = ConstantExpressionInfo.EmptyString;
+        /// <summary>
+        /// The constant expression "false" (the report defaults' value for flags that are off).
+        /// </summary>
+        public static ExpressionInfo FalseConst => FromString("false");
         #endregion
 
         private string _expression;

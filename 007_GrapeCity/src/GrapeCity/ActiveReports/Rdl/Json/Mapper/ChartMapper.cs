@@ -8,10 +8,12 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using static GrapeCity.ActiveReports.PageReportModel.StyleExpressionExtensions;
 using PRMDV = GrapeCity.ActiveReports.PageReportModel.DV;
+using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 namespace GrapeCity.ActiveReports.Rdl.Json.Mapper
 {
     using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
+    using VAlign = GrapeCity.DataVisualization.Options.VAlign;
     /// <summary>
     /// Provides methods for converting Chart from Json design part to common chart.
     /// </summary>

@@ -12,6 +12,11 @@ using Action = GrapeCity.ActiveReports.Rdl.Json.Design.Action;
 using Filter = GrapeCity.ActiveReports.Rdl.Json.Design.Filter;
 using Parameter = GrapeCity.ActiveReports.Rdl.Json.Design.Parameter;
 using ReportItem = GrapeCity.ActiveReports.PageReportModel.ReportItem;
+using BandedList = GrapeCity.ActiveReports.Rdl.Json.Design.BandedList;
+using BandedListGroup = GrapeCity.ActiveReports.Rdl.Json.Design.BandedListGroup;
+using Drillthrough = GrapeCity.ActiveReports.Rdl.Json.Design.Drillthrough;
+using Visibility = GrapeCity.ActiveReports.PageReportModel.Visibility;
+using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

@@ -5,6 +5,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using System.Linq;
 using System;
 using System.Collections.Generic;
+using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

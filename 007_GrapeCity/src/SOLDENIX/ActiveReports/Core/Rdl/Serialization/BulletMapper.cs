@@ -3,6 +3,7 @@ using GrapeCity.ActiveReports.Rdl.Json.Mapper;
 using GrapeCity.Enterprise.Data.Expressions;
 using System;
 using System.Collections.Generic;
+using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

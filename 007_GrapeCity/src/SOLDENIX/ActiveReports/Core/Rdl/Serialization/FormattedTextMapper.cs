@@ -3,6 +3,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Json.Mapper;
 using static GrapeCity.ActiveReports.Rdl.Json.Mapper.CustomReportItemMappersExt;
 using System.Linq;
+using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

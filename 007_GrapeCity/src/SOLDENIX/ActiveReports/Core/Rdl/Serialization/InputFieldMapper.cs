@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using static GrapeCity.ActiveReports.Rdl.Json.Mapper.CustomReportItemMappersExt;
+using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

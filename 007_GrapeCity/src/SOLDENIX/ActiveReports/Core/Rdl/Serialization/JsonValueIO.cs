@@ -18,12 +18,12 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization {
         Value2 value;
         switch (item.Value.ValueKind) {
           case JsonValueKind.String:
-            value = new JsonString(item.Value.GetString());
+            value = new JsonVariantString(item.Value.GetString());
             break;
           case JsonValueKind.Number:
             // Numbers are read as single precision, so doubles lose precision and values beyond
             // the float range cannot be read.
-            value = new JsonNumber(item.Value.GetSingle());
+            value = new JsonVariantNumber(item.Value.GetSingle());
             break;
           case JsonValueKind.Object:
             value = ParseElement(item.Value);
@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization {
           case JsonValueKind.Array:
             // Each array item goes through ParseElement, so every array element must be an object;
             // strings, numbers or nested arrays inside arrays throw.
-            value = new JsonArray(item.Value.EnumerateArray().Select(ParseElement).ToArray());
+            value = new JsonVariantArray(item.Value.EnumerateArray().Select(ParseElement).ToArray());
             break;
           default:
             throw new ArgumentException("Unknown json value kind: " + item.Value.ValueKind);
@@ -71,7 +71,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization {
       if (variant is PropertyBag2 objVal) {
         writer.WriteStartObject();
         // Properties holding NullValue (Undefined) are left out. A JSON null is written only when
-        // it is a JsonNull.
+        // it is a JsonVariantNull.
         foreach (var property in objVal.Properties.Where(item => !(item.Value is NullValue))) {
           writer.WritePropertyName(property.Name);
           try {
@@ -88,34 +88,34 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization {
         return;
       }
 
-      if (variant is JsonString strVal) {
+      if (variant is JsonVariantString strVal) {
         writer.WriteStringValue(strVal.Value);
         return;
       }
 
-      if (variant is JsonNumber numVal) {
+      if (variant is JsonVariantNumber numVal) {
         writer.WriteNumberValue(numVal.Value);
         return;
       }
 
-      if (variant is JsonTrue) {
+      if (variant is JsonVariantTrue) {
         writer.WriteBooleanValue(true);
         return;
       }
 
-      if (variant is JsonFalse) {
+      if (variant is JsonVariantFalse) {
         writer.WriteBooleanValue(false);
         return;
       }
 
-      if (variant is JsonNull) {
+      if (variant is JsonVariantNull) {
         writer.WriteNullValue();
         return;
       }
 
       // Values of any other type write nothing, which can leave the JSON invalid after a property
       // name.
-      if (variant is JsonArray arrVal) {
+      if (variant is JsonVariantArray arrVal) {
         writer.WriteStartArray();
         foreach (var item in arrVal.Items) {
           item.Write(writer);

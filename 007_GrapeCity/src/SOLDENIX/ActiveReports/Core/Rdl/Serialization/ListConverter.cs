@@ -1,3 +1,5 @@
+using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
+
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
     internal static class ListConverter

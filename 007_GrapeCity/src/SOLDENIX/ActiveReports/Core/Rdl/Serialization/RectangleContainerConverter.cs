@@ -5,6 +5,7 @@ using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Json.Design;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
+using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

@@ -4,11 +4,13 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade;
 using GrapeCity.Enterprise.Data.Expressions;
-using Json = GrapeCity.ActiveReports.Rdl.Json;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
+	using Json = GrapeCity.ActiveReports.Rdl.Json;
+	using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
+
 	internal static class ReportConverter2
 	{
 		/// <summary>

@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                     return BandedListMapper.ParseBandedList(reportItem);
 
                 case "Barcode":
-                    return BarcodeMapper.ToBarcode(reportItem);
+                    return BarcodeMapper.ToJsonDesign(reportItem);
 
                 case "Bullet":
                     return BulletMapper.ToBullet(reportItem);

@@ -13,11 +13,21 @@ using Shape = GrapeCity.ActiveReports.PageReportModel.Shape;
 using Table = GrapeCity.ActiveReports.PageReportModel.Table;
 using TableOfContents = GrapeCity.ActiveReports.PageReportModel.TableOfContents;
 using TextBox = GrapeCity.ActiveReports.PageReportModel.TextBox;
+using CheckBox = GrapeCity.ActiveReports.PageReportModel.CheckBox;
+using Image = GrapeCity.ActiveReports.PageReportModel.Image;
+using Line = GrapeCity.ActiveReports.PageReportModel.Line;
+using OverflowPlaceHolder = GrapeCity.ActiveReports.PageReportModel.OverflowPlaceHolder;
+using Tablix = GrapeCity.ActiveReports.PageReportModel.Tablix;
+using Visibility = GrapeCity.ActiveReports.PageReportModel.Visibility;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
 	using Design = GrapeCity.ActiveReports.Rdl.Json.Design;
 	using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
+	using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
+	using Border = GrapeCity.ActiveReports.PageReportModel.Border;
+	using BorderStyle = GrapeCity.ActiveReports.PageReportModel.BorderDrawingStyle;
+	using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 	internal static class ReportModelConverter
 	{

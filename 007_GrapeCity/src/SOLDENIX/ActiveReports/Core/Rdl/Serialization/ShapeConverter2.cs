@@ -3,6 +3,7 @@ using GrapeCity.ActiveReports.Rdl.Json.Design;
 using GrapeCity.Enterprise.Data.Expressions;
 using ReportItem = GrapeCity.ActiveReports.Rdl.Json.Design.ReportItem;
 using Shape = GrapeCity.ActiveReports.Rdl.Json.Design.Shape;
+using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

@@ -10,6 +10,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Rdl.Json.Mapper;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
+using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

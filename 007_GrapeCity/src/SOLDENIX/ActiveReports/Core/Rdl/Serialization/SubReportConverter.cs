@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Rdl.Json.Design;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using ReportItem = GrapeCity.ActiveReports.Rdl.Json.Design.ReportItem;
+using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

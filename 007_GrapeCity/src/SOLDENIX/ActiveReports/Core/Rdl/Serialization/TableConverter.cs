@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Rdl.Json.Design;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 using RdlDesign = GrapeCity.ActiveReports.Rdl.Json.Design;
+using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

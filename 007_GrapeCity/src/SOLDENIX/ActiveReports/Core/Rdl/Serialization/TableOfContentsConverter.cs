@@ -1,6 +1,7 @@
 using DT = GrapeCity.ActiveReports.PageReportModel;
 using DJ = GrapeCity.ActiveReports.Rdl.Json.Design;
 using GrapeCity.ActiveReports.Rdl.Tools;
+using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

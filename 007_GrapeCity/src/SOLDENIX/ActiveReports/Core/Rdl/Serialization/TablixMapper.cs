@@ -11,6 +11,7 @@ using TablixHierarchy = GrapeCity.ActiveReports.Rdl.Json.Design.TablixHierarchy;
 using TablixMember = GrapeCity.ActiveReports.Rdl.Json.Design.TablixMember;
 using TablixHeader = GrapeCity.ActiveReports.Rdl.Json.Design.TablixHeader;
 using SortExpression = GrapeCity.ActiveReports.Rdl.Json.Design.SortExpression;
+using ChartDefaults = GrapeCity.ActiveReports.Core.Rdl.Serializers.ReportDefaults2;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {

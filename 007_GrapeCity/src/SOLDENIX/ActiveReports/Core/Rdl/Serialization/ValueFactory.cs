@@ -5,12 +5,12 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization {
   /// </summary>
   internal static class ValueFactory {
     public static NullValue Undefined;
-    public static JsonFalse False;
-    public static JsonTrue True;
-    public static JsonNull Null;
+    public static JsonVariantFalse False;
+    public static JsonVariantTrue True;
+    public static JsonVariantNull Null;
 
-    public static JsonString String(string str) {
-      return new JsonString(str);
+    public static JsonVariantString String(string str) {
+      return new JsonVariantString(str);
     }
   }
 }
