@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Rdl.Json;
 using GrapeCity.ActiveReports.Rdl.Persistence;
 using GrapeCity.ActiveReports.PageReportModel;
 using Xunit;
@@ -58,6 +59,24 @@ namespace GrapeCity.Tests
             try
             {
                 Filter(file).SerializeRoot(report, new FileInfo(copy));
+                CheckCars(Filter(copy).DeserializeRoot(new FileInfo(copy)));
+            }
+            finally
+            {
+                File.Delete(copy);
+            }
+        }
+
+        [Fact]
+        public void SavesAsRdlxJsonAndLoadsAgain()
+        {
+            var file = DataFile("cars.rdlx");
+            var report = Filter(file).DeserializeRoot(new FileInfo(file));
+            var copy = Path.Combine(Path.GetTempPath(), "PageReportModelTests-" + Guid.NewGuid().ToString("N") + ".rdlx-json");
+            try
+            {
+                Filter(file).SerializeRoot(report, new FileInfo(copy));
+                Console.WriteLine(File.ReadAllText(copy));
                 CheckCars(Filter(copy).DeserializeRoot(new FileInfo(copy)));
             }
             finally

@@ -11,6 +11,8 @@ using GrapeCity.ActiveReports.Rdl.Themes;
 
 namespace GrapeCity.ActiveReports.Rdl.Json
 {
+	using Border = GrapeCity.ActiveReports.PageReportModel.Border;
+
 	/// <summary>
 	/// Provides a method to serialize and deserialize reports using json.
 	/// </summary>

@@ -13,15 +13,15 @@ namespace GrapeCity.ActiveReports.Rdl.Json.Design
 		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo AccessibleDescription { get; set; }
 		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo BestValue { get; set; }
 		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Interval { get; set; }
-		public object LabelFontColor { get; set; }
-		public object LabelFontFamily { get; set; }
-		public object LabelFontSize { get; set; }
-		public object LabelFontStyle { get; set; }
-		public object LabelFormat { get; set; }
-		public object Orientation { get; set; }
+		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo LabelFontColor { get; set; }
+		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo LabelFontFamily { get; set; }
+		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo LabelFontSize { get; set; }
+		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo LabelFontStyle { get; set; }
+		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo LabelFormat { get; set; }
+		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Orientation { get; set; }
 		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Range1Boundary { get; set; }
 		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Range2Boundary { get; set; }
-		public object ShowLabels { get; set; }
+		public bool ShowLabels { get; set; }
 		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo TargetLineColor { get; set; }
 		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo TargetLineWidth { get; set; }
 		public global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo TargetShape { get; set; }

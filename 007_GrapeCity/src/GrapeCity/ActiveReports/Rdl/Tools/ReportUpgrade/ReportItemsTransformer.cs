@@ -12,10 +12,19 @@ using DV = GrapeCity.ActiveReports.PageReportModel.DV;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 using LegendType = GrapeCity.DataVisualization.Options.LegendType;
 using AxisPosition = GrapeCity.DataVisualization.Options.AxisPosition;
+using ClippingMode = GrapeCity.DataVisualization.Options.ClippingMode;
+using AxisMode = GrapeCity.DataVisualization.Options.AxisMode;
+using ShowNulls = GrapeCity.DataVisualization.Options.ShowNulls;
+using LineAspect = GrapeCity.DataVisualization.Options.LineAspect;
+using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+using TickMark = GrapeCity.DataVisualization.Options.TickMark;
+using ValueScaleType = GrapeCity.DataVisualization.Options.ValueScaleType;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
 {
     using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
+    using Border = GrapeCity.ActiveReports.PageReportModel.Border;
     /// <summary>
     /// Transforms legacy <see cref="ReportItem"/> instances 
     /// (such as Matrix or classic Chart) 
@@ -82,7 +91,7 @@ namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
 
             if (chart.Palette == ChartPalette.Custom)
             {
-                dvChart.Palette = DV.ChartPalette.Custom;
+                dvChart.Palette = ChartPalette.Custom;
                 dvChart.CustomPalette = new ExpressionInfoCollection().AddRange(chart.ChartCustomPaletteColors);
             }
 
@@ -459,11 +468,11 @@ namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
             var sub = ChartExtensions2.HasValidSubtype(chart) ? field.Subtype : ChartSubtype.Plain;
             var dvPlotConfig = new DV.PlotConfig
             {
-                ClippingMode = DV.ClippingMode.Clip,
+                ClippingMode = ClippingMode.Clip,
                 Offset = chart.Subtype == ChartSubtype.Exploded ? 0.2 : 0,
                 InnerRadius = chart.Type == ChartType.Doughnut ? 0.5 : 0,
-                AxisMode = ChartExtensions2.IsPieOrDoughnut(chart) ? DV.AxisMode.Independent : DV.AxisMode.Common,
-                ShowNulls = DV.ShowNulls.Gaps,
+                AxisMode = ChartExtensions2.IsPieOrDoughnut(chart) ? AxisMode.Radial : AxisMode.Cartesian,
+                ShowNulls = ShowNulls.Gaps,
                 StartAngle = 0,
                 SwapAxes = ChartExtensions2.IsBarOrGantt(chart),
                 Sweep = 360,
@@ -491,7 +500,7 @@ namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
 
                 var lineaspect = (sub == ChartSubtype.Smooth || sub == ChartSubtype.SmoothLine) &&
                                  data == ChartType.Line;
-                dvPlotConfig.LineAspect = lineaspect ? DV.LineAspect.Smooth : DV.LineAspect.Linear;
+                dvPlotConfig.LineAspect = lineaspect ? LineAspect.Spline : LineAspect.Line;
 
                 if (field.DataPoints[0].ToolTip != ExpressionInfo.EmptyString)
                 {
@@ -562,7 +571,7 @@ namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
                 : cuttedAxisExpr;
 
             var dvAxis = dvChart.CreateAxis();
-            dvAxis.Type = isAxisX ? DV.AxisType.Category : DV.AxisType.Value;
+            dvAxis.Type = isAxisX ? AxisType.X : AxisType.Y;
             dvAxis.AxisLine = axis.Visible;
             dvAxis.Format = format;
             dvAxis.LabelStyle = new Style();
@@ -602,19 +611,19 @@ namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
             dvAxis.Title = axis.Title.Caption;
             dvAxis.TitleStyle = axis.Title.Style;
             dvAxis.LineStyle.Border = axis.Style.Border;
-            if (Enum.TryParse(axis.MajorTickMarks.ToString(), out DV.TickMark majorTick)) dvAxis.MajorTicks = majorTick;
-            if (Enum.TryParse(axis.MinorTickMarks.ToString(), out DV.TickMark minorTick)) dvAxis.MinorTicks = minorTick;
+            if (Enum.TryParse(axis.MajorTickMarks.ToString(), out TickMark majorTick)) dvAxis.MajorTicks = majorTick;
+            if (Enum.TryParse(axis.MinorTickMarks.ToString(), out TickMark minorTick)) dvAxis.MinorTicks = minorTick;
             if (axis.LogScale)
             {
-                dvAxis.Scale = DV.ValueScaleType.Logarithmic;
+                dvAxis.Scale = ValueScaleType.Logarithmic;
             }
             else if (axis.Scalar && isAxisX)
             {
-                dvAxis.Scale = DV.ValueScaleType.Ordinal;
+                dvAxis.Scale = ValueScaleType.Ordinal;
             }
             else if (!isAxisX && ChartExtensions2.IsPercentStackedOrFunnel(chart))
             {
-                dvAxis.Scale = DV.ValueScaleType.Percentage;
+                dvAxis.Scale = ValueScaleType.Percentage;
             }
             
             CopyTextStyle(dvAxis.TextStyle, axis.Style);
@@ -637,11 +646,11 @@ namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
         {
             if (XReversed)
             {
-                return YLocation != Axis.AxisLocation.Opposite ? AxisPosition.Near : AxisPosition.Far;
+                return YLocation != Axis.AxisLocation.Right ? AxisPosition.Near : AxisPosition.Far;
             }
             else
             {
-                return YLocation != Axis.AxisLocation.Opposite ? AxisPosition.Far : AxisPosition.Near;
+                return YLocation != Axis.AxisLocation.Right ? AxisPosition.Far : AxisPosition.Near;
             }
         }
 

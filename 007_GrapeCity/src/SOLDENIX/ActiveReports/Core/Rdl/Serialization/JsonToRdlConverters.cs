@@ -12,6 +12,8 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
+	using Border = GrapeCity.ActiveReports.PageReportModel.Border;
+
 	/// <summary>
 	/// Reads and writes any object through its public instance properties; on write, members that
 	/// are ignored, obsolete, default or empty are left out.

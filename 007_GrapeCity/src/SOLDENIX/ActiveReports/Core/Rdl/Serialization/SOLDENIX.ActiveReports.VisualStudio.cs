@@ -392,6 +392,7 @@ namespace GrapeCity.ActiveReports.Rdl.Persistence
 	using System.Xml;
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.ActiveReports.Core.Rdl.Serialization;
+	using GrapeCity.ActiveReports.Rdl.Json;
 
 	/// <summary>
 	/// Exception class.
@@ -686,7 +687,10 @@ namespace GrapeCity.ActiveReports.Rdl.Persistence
 			if (!_isSnapShotFilter)
 				report = PreSerialization(report);
 
-			new RdlSerializer(_factory).SerializeRoot(report, file);
+			if (IsJsonReport(file))
+				ReportJsonSerializer.Save(report, file);
+			else
+				new RdlSerializer(_factory).SerializeRoot(report, file);
 		}
 
 		/// <summary>
@@ -766,12 +770,18 @@ namespace GrapeCity.ActiveReports.Rdl.Persistence
 		{
 			// RdlSerializer uses IReportComponentFactory
 			var serialization = new RdlSerializer(_factory);
-			var report = serialization.DeserializeRoot(file);
+			var report = IsJsonReport(file) ? ReportJsonSerializer.Load(file) : serialization.DeserializeRoot(file);
 
 			// Separated as DeserializeRoot relies on IReportComponentFactory, and yet it's effectively a report model-specific persistence filter
 			PostDeserialization(report, _resourceLocator);
 			return report;
 		}
+
+		/// <summary>
+		/// An RDLX-JSON file (.rdlx-json) is read and written by ReportJsonSerializer, any other file as RDL (XML).
+		/// </summary>
+		private static bool IsJsonReport(FileInfo file)
+			=> file != null && string.Equals(file.Extension, ".rdlx-json", StringComparison.OrdinalIgnoreCase);
 
 		/// <summary>
 		/// A report containing ContentPlaceholders is initialized from its master report.
