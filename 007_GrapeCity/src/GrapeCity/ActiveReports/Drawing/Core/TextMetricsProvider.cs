@@ -14,6 +14,7 @@ using FillMode = GrapeCity.Documents.Drawing.FillMode;
 using Brush = GrapeCity.Documents.Drawing.Brush;
 using Pen = GrapeCity.Documents.Drawing.Pen;
 using TabStop = GrapeCity.ActiveReports.Extensibility.Rendering.Components.TabStop;
+using IImage = GrapeCity.Documents.Drawing.IImage;
 
 namespace GrapeCity.ActiveReports.Drawing.Core
 {

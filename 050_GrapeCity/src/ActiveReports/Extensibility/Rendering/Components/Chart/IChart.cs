@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Layout;
 
 namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart
 {

@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Extensibility.Encoding;
 
 namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart
 {
