@@ -373,44 +373,4 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
     using System.IO;
     using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
-    public static class StreamExtension
-    {
-        /// <summary>
-        /// Converts Stream into byte array avoiding redundant copy operation.
-        /// </summary>
-        /// <returns>byte array</returns>
-        public static byte[] ToArray(this Stream stream)
-        {
-            // MemoryStream.ToArray returns the whole contents regardless of Position. Other
-            // streams are copied from their current position to the end.
-            if (stream is MemoryStream memoryStream)
-            {
-                return memoryStream.ToArray();
-            }
-
-            using (memoryStream = new MemoryStream())
-            {
-                stream.CopyTo(memoryStream);
-                return memoryStream.ToArray();
-            }
-        }
-
-        public static string ReadToEnd(this Stream stream)
-        {
-            // Disposing the reader also closes the stream, so the caller cannot use it afterwards.
-            // Wrap it with MakeUndisposable first to keep it open.
-            using (var reader = new StreamReader(stream))
-                return reader.ReadToEnd();
-        }
-
-        /// <summary>
-        /// Gets wrapper that prevents stream from being disposed
-        /// </summary>
-        /// <param name="stream">Stream to prevent from being disposed</param>
-        /// <returns>Wrapper</returns>
-        public static Stream MakeUndisposable(this Stream stream)
-        {
-            return new DelegatingStream(stream);
-        }
-    }
 }
