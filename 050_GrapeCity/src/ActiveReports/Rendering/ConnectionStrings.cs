@@ -1,7 +1,4 @@
-using GrapeCity.ActiveReports.ExpressionParsing;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.PageReportModel.ExpressionInfo;
-using GrapeCity.ActiveReports.PageReportModel.Visitor;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.ActiveReports.Rendering.DataProcessing;
 

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using GrapeCity.ActiveReports.Settings;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Rendering

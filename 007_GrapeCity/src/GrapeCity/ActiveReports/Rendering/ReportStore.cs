@@ -10,6 +10,7 @@ using System.IO;
 using GrapeCity.ActiveReports.Rendering.Components.Interactivity;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Rdl.Tools;
+using Subreport = GrapeCity.ActiveReports.PageReportModel.Subreport;
 
 namespace GrapeCity.ActiveReports.Rendering
 {

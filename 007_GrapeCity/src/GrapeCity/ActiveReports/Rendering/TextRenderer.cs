@@ -1,18 +1,15 @@
 using System;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Layout;
-using GrapeCity.ActiveReports.Extensibility.Layout.Elements;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.ToC;
 using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
-using GrapeCity.ActiveReports.Rendering.Core;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
-using GrapeCity.ActiveReports.ResourceManagement;
 
 namespace GrapeCity.ActiveReports.Rendering
 {

@@ -1,12 +1,10 @@
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
-using GrapeCity.Enterprise.Data.DataEngine.Graph.Lazy;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.RenderingTree.Tools;
-using GrapeCity.ActiveReports.Rendering.RenderingTree.Programs;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using GrapeCity.ActiveReports.Rendering.RenderingTree;
 

@@ -1,14 +1,11 @@
 using System;
 using System.Drawing;
 using System.Globalization;
-using GrapeCity.ActiveReports.Actions;
 using GrapeCity.ActiveReports.Core.Rendering.Components;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Rendering.Components.Linq.Utilities;
-using GrapeCity.ActiveReports.Rendering.Core;
 using DataVisualizerInfo = GrapeCity.ActiveReports.Rendering.GraphicalRenderers.DataVisualizerInfo;
 using IImageLocatorService = GrapeCity.ActiveReports.Extensibility.Rendering.IImageLocatorService;
 using ImageSizing = GrapeCity.ActiveReports.PageReportModel.ImageSizing;

@@ -9,6 +9,7 @@ using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using Action = GrapeCity.ActiveReports.PageReportModel.Action;
+using Parameter = GrapeCity.ActiveReports.PageReportModel.Parameter;
 
 namespace GrapeCity.ActiveReports.Rendering.Components
 {

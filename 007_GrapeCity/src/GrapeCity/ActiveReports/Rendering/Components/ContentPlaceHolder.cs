@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
-using GrapeCity.ActiveReports.Rendering.IDOM;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
+using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 
 namespace GrapeCity.ActiveReports.Rendering.Components
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.ActiveReports.Core.Rendering.Channel;
 using GrapeCity.ActiveReports.Core.Rendering.Interactivity;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;

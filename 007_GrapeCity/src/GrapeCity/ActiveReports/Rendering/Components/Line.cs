@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Core.Rendering.Service;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.ActiveReports.Core.Rendering.Service;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Expressions;
-using GrapeCity.ActiveReports.Core.Rendering.Service;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Layout;
@@ -10,6 +9,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components.BandedList;
 using GrapeCity.ActiveReports.Rendering.RenderingTree.Tools;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
+using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 
 namespace GrapeCity.ActiveReports.Rendering.Components
 {

@@ -15,7 +15,6 @@ using GrapeCity.ActiveReports.Rendering.Components.Sparkline;
 using GrapeCity.ActiveReports.Rendering.Components.Table;
 using GrapeCity.ActiveReports.Rendering.Properties;
 using GrapeCity.ActiveReports.Rendering.Tools.Image;
-using GrapeCity.ActiveReports.Rendering.Tools.PageReportModelUtility;
 using GrapeCity.ActiveReports.ReportsCore.DataBuilder;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 

@@ -1,7 +1,6 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.ActiveReports.Core.Rendering.Common;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using System;
 using System.Linq;

@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
+using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Rendering.GraphicalRenderers
 {

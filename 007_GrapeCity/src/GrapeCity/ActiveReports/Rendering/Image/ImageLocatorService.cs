@@ -7,7 +7,6 @@ using System.Xml;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Layout;
-using GrapeCity.ActiveReports.Localization;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.Rendering.Tools;

@@ -8,8 +8,6 @@ using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.ReportParameters;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Expressions.Remote.GlobalDataTypes;
-using GrapeCity.ActiveReports.Expressions.Remote.GlobalDataTypes.DataSets;
-using GrapeCity.ActiveReports.Expressions.Utility;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;

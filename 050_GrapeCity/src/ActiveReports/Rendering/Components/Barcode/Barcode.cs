@@ -7,7 +7,6 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
-using GrapeCity.ActiveReports.Rendering.Core;
 using GrapeCity.ActiveReports.Rendering.Properties;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.Enterprise.Data.Expressions;

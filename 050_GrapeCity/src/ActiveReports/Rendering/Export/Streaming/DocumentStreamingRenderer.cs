@@ -5,7 +5,6 @@ using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.ImageRenderers.PageControl;
-using GrapeCity.ActiveReports.Rendering.Core;
 using GrapeCity.ActiveReports.Rendering.Export;
 using GrapeCity.ActiveReports.Rendering.Export.Streaming;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;

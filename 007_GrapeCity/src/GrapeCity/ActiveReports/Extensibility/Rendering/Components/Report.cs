@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.ActiveReports.Core.Rendering.Components.Gauge;
-using GrapeCity.ActiveReports.Core.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Matrix;

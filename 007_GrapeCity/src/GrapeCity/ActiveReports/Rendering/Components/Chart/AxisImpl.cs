@@ -4,12 +4,12 @@ using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Rendering.Components.Style;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using AxisLocation = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.AxisLocation;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using ExpressionResultType = GrapeCity.Enterprise.Data.Expressions.ExpressionResultType;
+using AxisLabelOrientation = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.AxisLabelOrientation;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Chart
 {

@@ -5,13 +5,12 @@ using System.Linq;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Rendering.Chart;
-using GrapeCity.ActiveReports.Rendering.Core;
-using GrapeCity.ActiveReports.Rendering.Ximl;
 using GrapeCity.Data;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
+using ChartType = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.ChartType;
+using ChartSubtype = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.ChartSubtype;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Chart
 {

@@ -6,6 +6,9 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Core.Rendering;
+using ThreeDPropertiesDrawingStyle = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.ThreeDPropertiesDrawingStyle;
+using ThreeDPropertiesProjectionMode = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.ThreeDPropertiesProjectionMode;
+using ThreeDPropertiesShading = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.ThreeDPropertiesShading;
 #endregion
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Chart

@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Core.Rendering;
+using TitlePosition = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.TitlePosition;
 #endregion
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Chart

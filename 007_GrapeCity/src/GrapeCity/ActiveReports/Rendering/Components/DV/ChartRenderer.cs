@@ -17,7 +17,6 @@ namespace GrapeCity.ActiveReports.Rendering.Components.DV
     using GrapeCity.Enterprise.Data.Expressions;
     using GrapeCity.DataVisualization.Options;
     using System.Globalization;
-    using GrapeCity.ActiveReports.Core.Rendering.Components.DV;
     using System.Text.RegularExpressions;
     using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
     using GrapeCity.ActiveReports.Rendering.Text;

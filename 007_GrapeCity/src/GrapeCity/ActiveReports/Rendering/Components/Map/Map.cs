@@ -4,19 +4,15 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
 	using System.Collections.Generic;
 	using System.Linq;
 	using GrapeCity.ActiveReports.Core.Rendering;
-	using GrapeCity.ActiveReports.Core.Rendering.Document;
 	using GrapeCity.ActiveReports.Core.Rendering.Expressions;
 	using GrapeCity.ActiveReports.Core.Rendering.Tools;
 	using GrapeCity.ActiveReports.Core.Rendering.Internal;
 	using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 	using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
-	using GrapeCity.ActiveReports.Extensibility.Rendering.Trace;
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 	using GrapeCity.ActiveReports.Rendering.Components.Map.Data;
-	using GrapeCity.ActiveReports.Rendering.Core;
 
-	using GrapeCity.ActiveReports.Rendering.Core.Trace;
 
 	internal class Map : ReportItemProgramBase, IMap
 	{

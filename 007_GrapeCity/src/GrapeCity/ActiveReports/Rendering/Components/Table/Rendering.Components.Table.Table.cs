@@ -15,6 +15,8 @@ using System.Collections.Generic;
 using System.Linq;
 using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
 using ITable = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table.ITable;
+using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
+using DataElementStyle = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementStyle;
 
 #nullable enable
 namespace GrapeCity.ActiveReports.Rendering.Components.Table

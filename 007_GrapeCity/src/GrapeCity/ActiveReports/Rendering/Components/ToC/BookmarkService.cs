@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 
-using GrapeCity.ActiveReports.Core.Rendering.Caching;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using System.Linq;
 

@@ -1,4 +1,6 @@
 using GrapeCity.ActiveReports.PageReportModel.DV;
+using HAlign = GrapeCity.DataVisualization.Options.HAlign;
+using VAlign = GrapeCity.DataVisualization.Options.VAlign;
 
 namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV
 {

@@ -1,4 +1,6 @@
 using GrapeCity.ActiveReports.PageReportModel.DV;
+using Orientation = GrapeCity.DataVisualization.Chart.Orientation;
+using LegendType = GrapeCity.DataVisualization.Options.LegendType;
 
 namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV
 {

@@ -1,4 +1,6 @@
 using GrapeCity.ActiveReports.PageReportModel.DV;
+using DetailLevel = GrapeCity.DataVisualization.Options.DetailLevel;
+using AxisType = GrapeCity.DataVisualization.Options.AxisType;
 
 namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV
 {

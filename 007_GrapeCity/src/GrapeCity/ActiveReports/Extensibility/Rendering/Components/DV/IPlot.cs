@@ -1,4 +1,5 @@
 using GrapeCity.ActiveReports.PageReportModel.DV;
+using ChartType = GrapeCity.ActiveReports.PageReportModel.ChartType;
 
 namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV
 {

@@ -1,4 +1,7 @@
 using GrapeCity.ActiveReports.PageReportModel.DV;
+using LinePosition = GrapeCity.DataVisualization.Options.LinePosition;
+using OverlappingLabels = GrapeCity.DataVisualization.Options.OverlappingLabels;
+using TextPosition = GrapeCity.DataVisualization.Options.TextPosition;
 
 namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV
 {

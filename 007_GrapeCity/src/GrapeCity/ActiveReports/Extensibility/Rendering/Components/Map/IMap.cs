@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.IO;
 using System.Collections.Generic;
 
 namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map
