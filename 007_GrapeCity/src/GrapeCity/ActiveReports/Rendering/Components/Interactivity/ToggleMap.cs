@@ -6,6 +6,8 @@ using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Interactivity
 {
+    using TextBox = GrapeCity.ActiveReports.PageReportModel.TextBox;
+
     /// <summary>
     /// Maps a specific element, e. g. a TablixMember to the
     /// toggle item it belongs to.
