@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Dashboard;
 using GrapeCity.ActiveReports.Rendering.Components.Sparkline;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2 {
+	using Range = GrapeCity.ActiveReports.Rendering.Components.Sparkline.Range;
   /// <summary>
   /// Предоставляет унифицированный доступ к свойствам спарклайна и полям графиков спарклайна.
   /// </summary>

@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.ReportsCore.DataBuilder.ReportBuilder;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Extensibility
 {
+	using DataRegion = GrapeCity.ActiveReports.PageReportModel.DataRegion;
     /// <summary>
     /// Contains ReportItem factories and methods to call them
     /// </summary>

@@ -14,6 +14,8 @@ using GrapeCity.ActiveReports.Extensibility.Rendering;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using CustomData = GrapeCity.ActiveReports.Extensibility.Rendering.CustomData;
+	using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 	/// <summary>
 	/// Turns evaluated expression values into typed settings; null, DBNull and evaluation errors
 	/// fall back to the caller's default.

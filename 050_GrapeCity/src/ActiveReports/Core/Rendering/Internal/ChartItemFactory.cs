@@ -12,6 +12,10 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using MarkerType = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.MarkerType;
+	using Position = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Position;
+	using TitlePosition = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.TitlePosition;
+	using LegendPosition = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.LegendPosition;
     /// <summary>
     /// Rendering utility class.
     /// </summary>

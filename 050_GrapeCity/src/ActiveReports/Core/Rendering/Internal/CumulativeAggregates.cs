@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using TextBox = GrapeCity.ActiveReports.Rendering.Components.TextBox;
 	internal static class CumulativeAggregates
 	{
 		public struct AggregateInfo

@@ -14,6 +14,7 @@ using IMapViewport = GrapeCity.ActiveReports.Extensibility.Rendering.Components.
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using MapDockableSubItem = GrapeCity.ActiveReports.Rendering.Components.Map.MapDockableSubItem;
 	/// <summary>
 	/// A model that encompasses all the properties for rendering
 	/// a Map DistanceScale item.

@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Rendering.Components;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Direction = GrapeCity.ActiveReports.Layout.Direction;
 
 
 	internal static class ArrangementHelper

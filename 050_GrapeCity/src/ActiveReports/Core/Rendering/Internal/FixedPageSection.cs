@@ -13,6 +13,7 @@ using PaperOrientation = GrapeCity.ActiveReports.Extensibility.Rendering.Compone
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using FixedPage = GrapeCity.ActiveReports.Rendering.Components.FixedPage;
 	/// <summary>
 	/// One group's slice of a fixed page: picks which page templates of the parent definition
 	/// appear for the data scope at position _index among Parent.GroupCount groups.

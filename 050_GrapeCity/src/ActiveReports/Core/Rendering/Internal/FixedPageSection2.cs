@@ -12,6 +12,7 @@ using Page = GrapeCity.ActiveReports.Extensibility.Rendering.Components.PageBase
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using FixedPage = GrapeCity.ActiveReports.Rendering.Components.FixedPage;
 	/// <summary>
 	/// Report section for a fixed page layout. A layout with several pages is split so that each
 	/// page becomes its own renderer page with its own size, margins and visibility.

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Direction = GrapeCity.ActiveReports.Layout.Direction;
 	/// <summary>
 	/// Layout for <see cref="IList"/>.
 	/// </summary>

@@ -16,6 +16,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using DataElementStyle = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementStyle;
 	/// <summary>
 	/// One document map entry shown as a growable text box, with a numbered path, a label and tab
 	/// stops that end in the page number.

@@ -8,6 +8,7 @@ using Parameter = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.Parame
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using ParameterCollection = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterCollection;
     /// <summary>
     /// Builds the links between report parameters and detects circular dependencies. A parameter
     /// depends on every parameter referenced by the expressions that produce its default or valid

@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 	using System;
 	using System.Collections.Generic;
 	using System.Linq;

@@ -11,6 +11,7 @@ using System.Collections;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Tablix = GrapeCity.ActiveReports.PageReportModel.Tablix;
     /// <summary>
     /// One row of a rendered tablix, whose cells are created lazily from the row definition and the
     /// column members passed in.

@@ -10,6 +10,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
     /// <summary>
     ///   <cite>Class ReportItedalteVik</cite>
     /// </summary>

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Rendering.Components;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 	internal sealed class ReportListItem : ITocList
 	{
 		private readonly ITocList _originalList;

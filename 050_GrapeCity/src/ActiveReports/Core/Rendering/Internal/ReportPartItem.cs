@@ -15,6 +15,7 @@ using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Compon
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using DataElementStyle = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementStyle;
   /// <summary>
   /// Hosts one report part: the inner item is built lazily from the part library and evaluated in a
   /// scope that exposes the part's property values under the name PartProperties.

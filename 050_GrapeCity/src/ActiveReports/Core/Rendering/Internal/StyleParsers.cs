@@ -6,6 +6,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using FontWeight = GrapeCity.ActiveReports.Drawing.FontWeight;
     /// <summary>
     /// All lookup tables compare keys with culture-invariant, case-insensitive matching, so
     /// "dotted" and "DOTTED" resolve alike.

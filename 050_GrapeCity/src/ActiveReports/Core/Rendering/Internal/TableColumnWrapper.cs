@@ -10,6 +10,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Table = GrapeCity.ActiveReports.PageReportModel.Table;
 	/// <summary>
 	/// Exposes a table column to the renderer; the width is copied from the definition once, at
 	/// construction.

@@ -15,6 +15,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Table = GrapeCity.ActiveReports.PageReportModel.Table;
+	using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 	/// <summary>
 	/// Exposes a table detail section, optionally grouped or recursive, as a group to the renderer.
 	/// </summary>

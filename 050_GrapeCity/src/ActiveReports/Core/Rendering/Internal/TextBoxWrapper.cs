@@ -5,6 +5,8 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using DataElementStyle = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementStyle;
+	using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
     /// <summary>
     /// Presents any report item as a read-only text box: layout and interaction members pass
     /// through to the wrapped item, while text content is empty and cannot grow or shrink.

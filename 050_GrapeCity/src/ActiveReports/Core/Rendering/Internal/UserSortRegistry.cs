@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Rendering.Components;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using TextBox = GrapeCity.ActiveReports.PageReportModel.TextBox;
     /// <summary>
     /// Holds the interactive sort setting of each text box, keyed by report ID and item name, so a
     /// later lookup by ReportItemKey can find it.

@@ -15,6 +15,7 @@ using IReportItemProgram = GrapeCity.ActiveReports.Rendering.Components.IReportI
 // ReSharper disable PossibleMultipleEnumeration
 namespace GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Tablix
 {
+	using DataRegion = GrapeCity.ActiveReports.Rendering.Components.DataRegion;
     internal sealed class Tablix : DataRegion, ITablix
     {
         #region Private Fields

@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using AxisTextOrientation = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.AxisTextOrientation;
 	internal sealed class AxisTitleImpl : TitleImpl, GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.IAxisTitle, GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.ITitle
 	{
 		/// <summary>

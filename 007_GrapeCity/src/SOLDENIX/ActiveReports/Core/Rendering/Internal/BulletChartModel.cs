@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Direction = GrapeCity.ActiveReports.Dashboard.Rendering.Bullet.Direction;
     using System;
     using System.Drawing;
     using GrapeCity.ActiveReports.Dashboard.Rendering.Bullet;

@@ -17,6 +17,8 @@ using StyleInterface = GrapeCity.ActiveReports.Extensibility.Rendering.Component
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using LineCap = GrapeCity.DataVisualization.Options.LineCap;
+	using LineJoin = GrapeCity.DataVisualization.Options.LineJoin;
 	sealed class ChartRenderEngine : IRenderEngine, GrapeCity.DataVisualization.Chart.IStyle
 	{
 		readonly IDrawingCanvas _canvas;

@@ -19,6 +19,7 @@ using DvComponents = GrapeCity.ActiveReports.Rendering.Components.DV;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using SliceAction = GrapeCity.ActiveReports.PageReportModel.SliceAction;
 	internal sealed class ChartComponent :
 		DataRegionBase2,
 		IChart,

@@ -19,6 +19,7 @@ using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using DataValue = GrapeCity.ActiveReports.PageReportModel.DataValue;
 	/// <summary>
 	/// Adapts one DataPoint definition to IChartDataPoint, evaluating its expressions in the scope
 	/// of a single data cell. Each evaluated member is computed on first access and reused

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using CustomData = GrapeCity.ActiveReports.Extensibility.Rendering.CustomData;
 	/// <summary>
 	/// Forwards every report item member to the wrapped custom item, while carrying the rendering
 	/// context, data scope, program and definition that the item itself does not expose.

@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Rendering.RenderingTree.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using DataRegion = GrapeCity.ActiveReports.PageReportModel.DataRegion;
 	internal abstract class DataRegionBase2: ReportItemProgramBase, IDataRegion, IPageNameProvider
 	{
 		protected DataRegionBase2(IReportItemProgram<ReportItem> program, GrapeCity.ActiveReports.Rendering.IDataScopeInternal dataScope) : base(program, dataScope)

@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using ApplyParametersAction = GrapeCity.ActiveReports.Extensibility.Rendering.Components.ApplyParametersAction;
     /// <summary>
     /// Per-row render data built once from a table row. Action and GroupingLabel may be null;
     /// Hidden never is.

@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Rendering.Components;
 using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
+	using List = GrapeCity.ActiveReports.PageReportModel.List;
     /// <summary>
     /// Data region program for a list that lazily builds a separate program for the list's inner
     /// content.

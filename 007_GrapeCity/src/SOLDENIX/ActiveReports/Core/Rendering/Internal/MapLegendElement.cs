@@ -10,6 +10,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using MapDockableSubItem = GrapeCity.ActiveReports.Rendering.Components.Map.MapDockableSubItem;
     /// <summary>
     /// Represents the legend for a map.
     /// </summary>

@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using MapRuleDistributionType = GrapeCity.ActiveReports.Rendering.Components.Map.MapRuleDistributionType;
   using System;
   using System.Collections.Generic;
   using System.Globalization;

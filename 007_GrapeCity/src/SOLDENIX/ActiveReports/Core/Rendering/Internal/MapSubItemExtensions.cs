@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using MapUnit = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.MapUnit;
     internal static class MapSubItemExtensions
     {
         public static bool IsDocked(this IMapSubItem subItem)

@@ -9,6 +9,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Parameter = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.Parameter;
+	using ParameterCollection = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterCollection;
 	static class ParameterDependencies
 	{
 		/// <summary>

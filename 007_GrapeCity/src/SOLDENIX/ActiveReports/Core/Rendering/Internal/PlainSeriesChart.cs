@@ -4,6 +4,8 @@ using GrapeCity.ActiveReports.Rendering.Components.Style;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using ChartType = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.ChartType;
+	using ChartSubtype = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.ChartSubtype;
 	/// <summary>
 	/// Implements a chart component whose series and categories are plain member lists.
 	/// </summary>

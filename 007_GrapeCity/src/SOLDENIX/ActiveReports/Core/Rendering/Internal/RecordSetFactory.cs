@@ -24,6 +24,7 @@ using GrapeCity.ActiveReports.Rdl.Model;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Action = System.Action;
     internal static class RecordSetFactory
     {
         // For this commands we can cache data

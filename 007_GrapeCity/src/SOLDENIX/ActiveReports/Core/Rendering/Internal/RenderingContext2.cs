@@ -39,6 +39,7 @@ using System.Globalization;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Report = GrapeCity.ActiveReports.PageReportModel.Report;
     /// <summary>
     /// Holds report rendering context
     /// </summary>

@@ -11,6 +11,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
     /// <summary>
     /// Presents any report item as a rectangle with zero position and size, no children, no actions
     /// and no page breaks, keeping only style, visibility, shape settings and services from the

@@ -19,6 +19,7 @@ using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Compon
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using ReportItem = GrapeCity.ActiveReports.PageReportModel.ReportItem;
 	/// <summary>
 	/// Base renderer for a report item: binds a compiled program to the data scope it renders in,
 	/// and also acts as its own data scope and expression context so expressions such as Me or

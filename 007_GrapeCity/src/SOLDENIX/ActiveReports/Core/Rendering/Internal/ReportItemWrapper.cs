@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using DataElementStyle = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementStyle;
     /// <summary>
     /// Stands in for a report item as an empty, fixed-size text box. Geometry, visibility, actions
     /// and services come from the original item, while text content is always empty.

@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using DataElementStyle = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementStyle;
     using System;
     using System.Collections.Generic;
     using System.Globalization;

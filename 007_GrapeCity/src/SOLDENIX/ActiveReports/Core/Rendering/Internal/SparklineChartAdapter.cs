@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Sparkline;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Range = GrapeCity.ActiveReports.Rendering.Components.Sparkline.Range;
 	/// <summary>
 	/// Read-only view over a sparkline chart for drawing, with the column width converted to twips.
 	/// </summary>

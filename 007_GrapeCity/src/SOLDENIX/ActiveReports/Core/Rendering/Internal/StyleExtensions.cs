@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
 	internal static class StyleExtensions
 	{
 		/// <summary>

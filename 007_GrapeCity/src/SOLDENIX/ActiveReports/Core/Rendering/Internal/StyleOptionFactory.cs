@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using FontWeight = GrapeCity.DataVisualization.Options.FontWeight;
 	static class StyleOptionFactory
 	{
 		public static _StyleOption GetElementStyle(IStyle s)

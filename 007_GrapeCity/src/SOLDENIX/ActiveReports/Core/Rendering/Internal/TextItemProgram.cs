@@ -8,6 +8,8 @@ using static GrapeCity.ActiveReports.PageReportModel.RomUtils;
 using Content = GrapeCity.Enterprise.Data.DataEngine.Definitions.Content;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
+	using TextBox = GrapeCity.ActiveReports.PageReportModel.TextBox;
+	using CheckBox = GrapeCity.ActiveReports.PageReportModel.CheckBox;
     /// <summary>
     /// IReportItemProgram for any text item. This class examines the ReportItem and sets
     /// up the Characteristics according to the expressions encountered.

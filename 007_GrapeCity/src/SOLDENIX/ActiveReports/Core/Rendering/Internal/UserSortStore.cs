@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Rendering.Components;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using TextBox = GrapeCity.ActiveReports.PageReportModel.TextBox;
 	/// <summary>
 	/// Maps each report and text box name to its UserSort; registering the same pair again replaces
 	/// the earlier entry.
