@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Configuration
 		/// <summary>
 		/// Returns the first attribute whose name matches ignoring case, or null when none does.
 		/// </summary>
-		internal static string FindAttributeIgnoreCase(XmlAttributeCollection attributes, string attributeName)
+		internal static string FindAttributeIgnoreCase(this XmlAttributeCollection attributes, string attributeName)
 		{
 			foreach (XmlAttribute attr in attributes)
 			{

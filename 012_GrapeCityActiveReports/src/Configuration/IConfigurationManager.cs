@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Configuration
     /// A common view over the current and legacy configuration layouts. A member may return null
     /// when its section is absent.
     /// </summary>
-    internal interface IConfigurationManager
+    public interface IConfigurationManager
     {
         ReportItemsConfigurationDictionary ReportItems { get; }
 

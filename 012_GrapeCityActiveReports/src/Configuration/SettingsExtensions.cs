@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Core.AR.Configuration;
 using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;

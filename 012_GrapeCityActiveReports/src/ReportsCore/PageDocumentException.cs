@@ -845,7 +845,7 @@ namespace GrapeCity.ActiveReports.ReportsCore
         /// </summary>
         /// <param name="dataBindingException">DataBindingException.</param>
         /// <returns>Report exception.</returns>
-        internal static Exception DataBindingFailed(Rendering.DataProcessing.DataBindingException dataBindingException)
+        internal static Exception DataBindingFailed(ActiveReports.Rendering.DataProcessing.DataBindingException dataBindingException)
 		{
 			return new ReportException(
 				ReportProcessingError.DataBindingFailed,
@@ -855,7 +855,7 @@ namespace GrapeCity.ActiveReports.ReportsCore
 			);
 		}
 
-		private static string GetDetailsMessage(Rendering.DataProcessing.DataBindingException exception)
+		private static string GetDetailsMessage(ActiveReports.Rendering.DataProcessing.DataBindingException exception)
 		{
             // The provider-specific message is chosen from the inner exception, and each provider
             // helper receives the data set name so the message can name the affected data set;
@@ -883,15 +883,15 @@ namespace GrapeCity.ActiveReports.ReportsCore
 		/// Used only when the inner exception is not a known provider error; unknown codes get the
 		/// generic open-data-source message.
 		/// </summary>
-		private static string GetErrorMessage(Rendering.DataProcessing.DataBindingException exception)
+		private static string GetErrorMessage(ActiveReports.Rendering.DataProcessing.DataBindingException exception)
 		{
             switch (exception.ErrorCode)
             {
-                case Rendering.DataProcessing.DataBindingException.ErrorCodes.OpenDataSourceFailed:
+                case ActiveReports.Rendering.DataProcessing.DataBindingException.ErrorCodes.OpenDataSourceFailed:
                     return string.Format(AssemblyResources.CommonResources.DataBindingException, exception.DataSet);
-                case Rendering.DataProcessing.DataBindingException.ErrorCodes.OpenConnectionFailed:
+                case ActiveReports.Rendering.DataProcessing.DataBindingException.ErrorCodes.OpenConnectionFailed:
                     return string.Format(AssemblyResources.CommonResources.DataBindingException_OpenConnectionFailed, exception.DataSet);
-                case Rendering.DataProcessing.DataBindingException.ErrorCodes.ReadingFirstRecordOfTableFailed:
+                case ActiveReports.Rendering.DataProcessing.DataBindingException.ErrorCodes.ReadingFirstRecordOfTableFailed:
                     // The message names both the data set and the field whose first record could
                     // not be read.
                     return string.Format(AssemblyResources.CommonResources.DataBindingException_FieldDataReadingFailed, exception.DataSet, exception.Field);

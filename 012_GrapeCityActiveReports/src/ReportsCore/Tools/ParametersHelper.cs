@@ -10,6 +10,8 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.ActiveReports.ReportsCore.Tools
 {
+  using Parameter = GrapeCity.ActiveReports.Expressions.Remote.GlobalDataTypes.Parameter;
+
   /// <summary>
   /// Builds runtime parameters from report parameter definitions and evaluates their default values
   /// against the parameters themselves.
