@@ -4,8 +4,6 @@ using System.Drawing.Text;
 using System.IO;
 using System.Linq;
 using System.Numerics;
-using GrapeCity.ActiveReports.Drawing.SkiaSharp;
-using GrapeCity.ActiveReports.Drawing.SvgRT;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 
 namespace GrapeCity.ActiveReports.Drawing.Serialization

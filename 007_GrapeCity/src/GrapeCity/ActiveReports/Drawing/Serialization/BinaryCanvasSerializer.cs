@@ -4,10 +4,8 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
     using System.Drawing;
     using System.IO;
     using System.Linq;
-    using GrapeCity.ActiveReports.ViewerControl.Drawing;
     using System.Drawing.Drawing2D;
-    using GrapeCity.ActiveReports.Design.Expressions;
-    using MetaCanvas;
+    using static MetaCanvas;
     
     /// <summary>
     /// Writes canvas items as a flat stream of records. Each record starts with one CanvasItems
@@ -39,11 +37,11 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
         /// <summary>
         /// Types not handled by this switch are ignored and write nothing.
         /// </summary>
-        public virtual void WriteItem(GrapeCity.ActiveReports.Drawing.MetaCanvas.CanvasItem item)
+        public virtual void WriteItem(MetaCanvas.CanvasItem item)
         {
             switch (item)
             {
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.DrawLineCanvasItem drawLine:
+                case MetaCanvas.DrawLineCanvasItem drawLine:
                 {
                     // Ensure* must run before the command byte is written. It may emit a
                     // definition record first, and that record has to come before the record that
@@ -58,21 +56,21 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                     WritePointF(this.Writer, drawLine.To);
                 }
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.PopStateCanvasItem _:
+                case MetaCanvas.PopStateCanvasItem _:
                     this.Writer.Write((byte) GrapeCity.ActiveReports.Drawing.Serialization.BinaryCanvasSerializer.CanvasItems.PopState);
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.PushStateCanvasItem _:
+                case MetaCanvas.PushStateCanvasItem _:
                     this.Writer.Write((byte) GrapeCity.ActiveReports.Drawing.Serialization.BinaryCanvasSerializer.CanvasItems.PushState);
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.IntersectClipRectCanvasItem clipRect:
+                case MetaCanvas.IntersectClipRectCanvasItem clipRect:
                     this.Writer.Write((byte) GrapeCity.ActiveReports.Drawing.Serialization.BinaryCanvasSerializer.CanvasItems.IntersectClipRect);
                     WriteRectangleF(this.Writer, clipRect.Rect);
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.IntersectClipPathCanvasItem clipPath:
+                case MetaCanvas.IntersectClipPathCanvasItem clipPath:
                     this.Writer.Write((byte) GrapeCity.ActiveReports.Drawing.Serialization.BinaryCanvasSerializer.CanvasItems.IntersectClipPath);
                     WritePath(this.Writer, clipPath.Path);
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.DrawRectangleCanvasItem drawRect:
+                case MetaCanvas.DrawRectangleCanvasItem drawRect:
                 {
                     var penId = (ushort)this.EnsurePen(this.Writer, drawRect.Pen);
                     this.Writer.Write((byte) GrapeCity.ActiveReports.Drawing.Serialization.BinaryCanvasSerializer.CanvasItems.DrawRectangle);
@@ -80,7 +78,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                     WriteRectangleF(this.Writer, drawRect.Rect);
                 }
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.DrawEllipseCanvasItem drawEllipse:
+                case MetaCanvas.DrawEllipseCanvasItem drawEllipse:
                 {
                     var penId = (ushort)this.EnsurePen(this.Writer, drawEllipse.Pen);
                     this.Writer.Write((byte) GrapeCity.ActiveReports.Drawing.Serialization.BinaryCanvasSerializer.CanvasItems.DrawEllipse);
@@ -88,7 +86,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                     WriteRectangleF(this.Writer, drawEllipse.Rect);
                 }
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.DrawStringCanvasItem drawString:
+                case MetaCanvas.DrawStringCanvasItem drawString:
                 {
                     // All three resources are ensured up front so any definition records come
                     // first. The field order below is value, rectangle, font, format, brush. It
@@ -107,7 +105,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                     this.Writer.Write((ushort)brushId);
                 }
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.FillRectangleCanvasItem fillRect:
+                case MetaCanvas.FillRectangleCanvasItem fillRect:
                 {
                     var brushId = this.EnsureBrush(this.Writer, fillRect.Brush);
                     this.Writer.Write((byte) GrapeCity.ActiveReports.Drawing.Serialization.BinaryCanvasSerializer.CanvasItems.FillRectangle);
@@ -115,7 +113,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                     WriteRectangleF(this.Writer, fillRect.Rect);
                 }
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.FillEllipseCanvasItem fillEllipse:
+                case MetaCanvas.FillEllipseCanvasItem fillEllipse:
                 {
                     var brushId = this.EnsureBrush(this.Writer, fillEllipse.Brush);
                     this.Writer.Write((byte) GrapeCity.ActiveReports.Drawing.Serialization.BinaryCanvasSerializer.CanvasItems.FillEllipse);
@@ -123,7 +121,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                     WriteRectangleF(this.Writer, fillEllipse.Rect);
                 }
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.DrawAndFillPathCanvasItem drawAndFillPath:
+                case MetaCanvas.DrawAndFillPathCanvasItem drawAndFillPath:
                 {
                     // This is the only command whose pen or brush can be absent. EnsureResource
                     // returns -1 for null, and writing the index as a signed short keeps that -1.
@@ -136,7 +134,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                     WritePath(this.Writer, drawAndFillPath.Path);
                 }
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.DrawLinesCanvasItem drawLines:
+                case MetaCanvas.DrawLinesCanvasItem drawLines:
                 {
                     var penId = (ushort) this.EnsurePen(this.Writer, drawLines.Pen);
                     this.Writer.Write((byte) GrapeCity.ActiveReports.Drawing.Serialization.BinaryCanvasSerializer.CanvasItems.DrawLines);
@@ -144,7 +142,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                     WritePoints(this.Writer, drawLines.PolyLine);
                 }
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.DrawPolygonCanvasItem drawPolygon:
+                case MetaCanvas.DrawPolygonCanvasItem drawPolygon:
                 {
                     var penId = (ushort) this.EnsurePen(this.Writer, drawPolygon.Pen);
                     this.Writer.Write((byte) GrapeCity.ActiveReports.Drawing.Serialization.BinaryCanvasSerializer.CanvasItems.DrawPolygon);
@@ -152,7 +150,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                     WritePoints(this.Writer, drawPolygon.Points);
                 }
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.FillPolygonCanvasItem fillPolygon:
+                case MetaCanvas.FillPolygonCanvasItem fillPolygon:
                 {
                     var brushId = (ushort) this.EnsureBrush(this.Writer, fillPolygon.Brush);
                     this.Writer.Write((byte) GrapeCity.ActiveReports.Drawing.Serialization.BinaryCanvasSerializer.CanvasItems.FillPolygon);
@@ -160,7 +158,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                     WritePoints(this.Writer, fillPolygon.Points);
                 }
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.SetTransformCanvasItem setTransform:
+                case MetaCanvas.SetTransformCanvasItem setTransform:
                 {
                     // Six floats, in the same layout as WriteMatrix3x2. The reader rebuilds a
                     // Matrix3x2 from them in the order M11, M12, M21, M22, M31, M32.
@@ -173,15 +171,15 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                     this.Writer.Write(setTransform.Matrix.M32);
                 }
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.SetTextRenderingHintCanvasItem setTextRenderingHintCanvasItem:
+                case MetaCanvas.SetTextRenderingHintCanvasItem setTextRenderingHintCanvasItem:
                     this.Writer.Write((byte) GrapeCity.ActiveReports.Drawing.Serialization.BinaryCanvasSerializer.CanvasItems.SetTextRenderingHint);
                     this.Writer.Write((byte)setTextRenderingHintCanvasItem.Hint);
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.SetSmoothingModeCanvasItem setSmoothingModeCanvasItem:
+                case MetaCanvas.SetSmoothingModeCanvasItem setSmoothingModeCanvasItem:
                     this.Writer.Write((byte) GrapeCity.ActiveReports.Drawing.Serialization.BinaryCanvasSerializer.CanvasItems.SetSmoothingMode);
                     this.Writer.Write((byte)setSmoothingModeCanvasItem.Mode);
                     break;
-                case GrapeCity.ActiveReports.Drawing.MetaCanvas.DrawImageCanvasItem drawImage:
+                case MetaCanvas.DrawImageCanvasItem drawImage:
                 {
                     this.Writer.Write((byte) GrapeCity.ActiveReports.Drawing.Serialization.BinaryCanvasSerializer.CanvasItems.DrawImage);
                     WriteRectangleF(this.Writer, drawImage.RectangleF);

@@ -4,8 +4,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Numerics;
-using GrapeCity.ActiveReports.Drawing.Extensibility;
-using GrapeCity.ActiveReports.Drawing.Image;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Rendering.Image;
 using Drawing2d = System.Drawing.Drawing2D;

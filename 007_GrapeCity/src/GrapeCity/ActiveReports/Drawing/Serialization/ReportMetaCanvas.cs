@@ -2,7 +2,6 @@ using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Svg;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using GrapeCity.ActiveReports.Layout.Document;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Layout;

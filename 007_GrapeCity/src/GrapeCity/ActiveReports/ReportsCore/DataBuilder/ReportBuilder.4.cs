@@ -5,14 +5,10 @@ using System.Linq;
 using System.Text.RegularExpressions;
 
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Data.Common;
-using GrapeCity.Data.DataEngine.CommandProcessing;
-using GrapeCity.Enterprise.Data.DataEngine.Commands;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using DataEngine = GrapeCity.Enterprise.Data.DataEngine;
-using ExpressionParseException = GrapeCity.Enterprise.Data.Expressions.ExpressionParseException;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using ExpressionInfoCollection = GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection;
 using Enterprise = GrapeCity.Enterprise.Data.Expressions;
@@ -25,14 +21,10 @@ using TablixMember = GrapeCity.ActiveReports.PageReportModel.TablixMember;
 using TablixHierarchy = GrapeCity.ActiveReports.PageReportModel.TablixHierarchy;
 using TablixBody = GrapeCity.ActiveReports.PageReportModel.TablixBody;
 using Visibility = GrapeCity.ActiveReports.PageReportModel.Visibility;
-using Span = GrapeCity.ActiveReports.SectionReportModel.TextBox.Span;
-using GrapeCity.Drawing;
-using GrapeCity.ActiveReports.Core.Report;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {
 #pragma warning disable 618
-	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
 	public static partial class ReportBuilder
 	{
 		/// <summary>
@@ -102,7 +94,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 		/// Works on a clone, so the source tablix is never changed; columns are handled before
 		/// rows, each against the same cloned body.
 		/// </summary>
-		internal static Tablix AddToggleTotals(Tablix tablix, Report report)
+		internal static PageReportModel.Tablix AddToggleTotals(PageReportModel.Tablix tablix, Report report)
 		{
 			var clone = ReportItemCloner.Clone(tablix, report);
 			AddToggleTotals(clone.TablixColumnHierarchy, clone.TablixBody, true, report);
@@ -128,9 +120,9 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 		/// are copied from the source on every call, so the cached clone follows later changes to
 		/// those two.
 		/// </summary>
-		internal static Tablix GetTablixWithToggleTotals(ReportStore store, Tablix tablix, Report report)
+		internal static PageReportModel.Tablix GetTablixWithToggleTotals(ReportStore store, PageReportModel.Tablix tablix, Report report)
 		{
-			Tablix clone;
+			PageReportModel.Tablix clone;
 			if (!store.TablixClones.TryGetValue(tablix, out clone))
 			{
 				clone = AddToggleTotals(tablix, report);
@@ -157,7 +149,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 			/// <summary>
 			/// Returns null when the item has no custom data; no region is built.
 			/// </summary>
-			public static DataEngine.Definitions.Region Build(Context ctx, CustomReportItem this_, bool importDataSetRequest)
+			public static DataEngine.Definitions.Region Build(Context ctx, PageReportModel.CustomReportItem this_, bool importDataSetRequest)
 			{
 				var customData = this_.CustomData;
 				if(customData == null)

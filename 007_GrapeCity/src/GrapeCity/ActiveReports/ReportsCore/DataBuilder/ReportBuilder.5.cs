@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
-using static GrapeCity.Enterprise.Data.DataEngine.Definitions;
+using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using Tablix = GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix;
 using TablixMember = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixMember;
 using TablixRow = GrapeCity.Enterprise.Data.DataEngine.Definitions.TablixRow;

@@ -10,7 +10,6 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 
 	using LinqExtensions = GrapeCity.ActiveReports.Core.Rendering.Internal.EnumerableExtensions2;
 
-	[EditorBrowsable(EditorBrowsableState.Never)]
 	public static partial class ReportBuilder
 	{
 		private static partial class Map

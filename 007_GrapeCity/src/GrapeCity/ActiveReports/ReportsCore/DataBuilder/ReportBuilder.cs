@@ -9,6 +9,7 @@ using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Rdl.Model;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
+using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {
