@@ -17,8 +17,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
 		/// Gets the <see cref="ImageInfo"/> for the visualizer with specified size.
 		/// </summary>
 		[CLSCompliant(false)]
-		public static Extensibility.Rendering.ImageInfo GetImage(this Rendering.GraphicalRenderers.DataVisualizerInfo buffer,
-			int width, int height, float dpiX, float dpiY, Rendering.GraphicalRenderers.BackgroundRepeatOption? repeatOption = null, Drawing.Core.IFontsFactory fonts = null)
+		public static Extensibility.Rendering.ImageInfo GetImage(this ActiveReports.Rendering.GraphicalRenderers.DataVisualizerInfo buffer,
+			int width, int height, float dpiX, float dpiY, ActiveReports.Rendering.GraphicalRenderers.BackgroundRepeatOption? repeatOption = null, Drawing.Core.IFontsFactory fonts = null)
 		{
 			// A zero or negative size yields an empty image rather than asking for a bitmap with
 			// no pixels.
@@ -47,8 +47,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
 		/// The canvas is disposed before saving, so all drawing reaches the bitmap before it is
 		/// written as PNG.
 		/// </summary>
-		private static Extensibility.Rendering.ImageInfo GetImageWithGcDoc(Rendering.GraphicalRenderers.DataVisualizerInfo buffer,
-			int width, int height, float dpiX, float dpiY, Rendering.GraphicalRenderers.BackgroundRepeatOption? repeatOption = null)
+		private static Extensibility.Rendering.ImageInfo GetImageWithGcDoc(ActiveReports.Rendering.GraphicalRenderers.DataVisualizerInfo buffer,
+			int width, int height, float dpiX, float dpiY, ActiveReports.Rendering.GraphicalRenderers.BackgroundRepeatOption? repeatOption = null)
 		{
 			using (var gcBitmap = new GcBitmap(width, height, false, dpiX, dpiY, false))
 			{
@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
 				using (var imageManager = new ImageManager(ImageConverterService.InstanceExport))
 				using (var canvas = new GraphicsCanvas(graphics, GlobalFonts.Fonts, new GraphicsCanvas.CanvasSettings { ImageManager = imageManager }))
 				{
-					Rendering.GraphicalRenderers.DataVisualizerRenderer.Render(buffer, canvas,
+					ActiveReports.Rendering.GraphicalRenderers.DataVisualizerRenderer.Render(buffer, canvas,
 						new RectangleF(0, 0, width * 1440 / dpiX, height * 1440 / dpiY), null, repeatOption);
 				}
 

@@ -1,5 +1,3 @@
-using GrapeCity.ActiveReports.ReportErrors;
-
 namespace GrapeCity.ActiveReports.Rendering
 {
     /// <summary>

@@ -10,6 +10,9 @@ using static GrapeCity.Enterprise.Data.Expressions.ExpressionExtensions;
 using Action = GrapeCity.ActiveReports.PageReportModel.Action;
 using Filter = GrapeCity.Enterprise.Data.DataEngine.Definitions.Filter;
 using FilterOperator = GrapeCity.Enterprise.Data.DataEngine.Definitions.FilterOperator;
+using List = GrapeCity.ActiveReports.PageReportModel.List;
+using Report = GrapeCity.ActiveReports.PageReportModel.Report;
+using Subreport = GrapeCity.ActiveReports.PageReportModel.Subreport;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {

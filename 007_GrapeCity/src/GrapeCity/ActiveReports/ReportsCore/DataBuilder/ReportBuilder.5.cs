@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Rdl.Model;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using GrapeCity.ActiveReports.PageReportModel.Fx;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;

@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Rendering.Subreports;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 using Tablix = GrapeCity.ActiveReports.PageReportModel.Tablix;
+using Report = GrapeCity.ActiveReports.PageReportModel.Report;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {

@@ -7,7 +7,6 @@ using System.Linq;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.ActiveReports.Rdl.Model;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
 
