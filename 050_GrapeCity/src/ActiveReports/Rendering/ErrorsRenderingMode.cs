@@ -1,3 +1,4 @@
+
 namespace GrapeCity.ActiveReports.Rendering
 {
     /// <summary>
