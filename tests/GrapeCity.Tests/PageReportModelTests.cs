@@ -45,6 +45,15 @@ namespace GrapeCity.Tests
             Assert.Equal("=Fields!Make.Value", ((TextBox)boxes["MakeBox"]).Value.ToString());
             Assert.Equal("=Fields!Price.Value * 2", ((TextBox)boxes["PriceBox"]).Value.ToString());
             Assert.Equal("2in", boxes["PriceBox"].Left.ToString());
+
+            var table = Assert.IsType<Table>(boxes["CarTable"]);
+            Assert.Equal("CarList", table.DataSetName);
+            Assert.Equal(new[] { "2in", "1in" }, table.TableColumns.Cast<TableColumn>().Select(c => c.Width.ToString()));
+            var header = (TextBox)table.Header.TableRows[0].TableCells[0].ReportItems.Cast<ReportItem>().Single();
+            Assert.Equal("Make", header.Value.ToString());
+            var cell = (TextBox)table.Details.TableRows[0].TableCells[1].ReportItems.Cast<ReportItem>().Single();
+            Assert.Equal("PriceCell", cell.Name);
+            Assert.Equal("=Fields!Price.Value", cell.Value.ToString());
             Assert.Equal("6.5in", report.Width.ToString());
         }
 
@@ -76,7 +85,6 @@ namespace GrapeCity.Tests
             try
             {
                 Filter(file).SerializeRoot(report, new FileInfo(copy));
-                Console.WriteLine(File.ReadAllText(copy));
                 CheckCars(Filter(copy).DeserializeRoot(new FileInfo(copy)));
             }
             finally
