@@ -307,7 +307,7 @@ namespace GrapeCity.ActiveReports.Internal
 		/// </summary>
 		/// <param name="section">Section instance.</param>
 		/// <param name="cache">Cache of the field values.</param>
-		public void UpdateBoundFields(Section section, ControlValueCache cache)
+		public void UpdateBoundFields(Section section, FieldValueCache cache)
 		{
 			// Values come from the cache rather than live fields, so the same row's values can be
 			// replayed.
@@ -626,8 +626,8 @@ namespace GrapeCity.ActiveReports.Internal
 		/// Updates totals.
 		/// </summary>
 		/// <param name="section">Section instance.</param>
-		/// <param name="totals">Collection of <see cref="TotalsManager.TotalItem"/>.</param>
-		public void RSUpdateTotals(Section section, List<TotalsManager.TotalItem> totals)
+		/// <param name="totals">Collection of <see cref="SectionTotals.SummaryTotal"/>.</param>
+		public void RSUpdateTotals(Section section, List<SectionTotals.SummaryTotal> totals)
 		{
 			if (totals == null)
 				return;
@@ -637,7 +637,7 @@ namespace GrapeCity.ActiveReports.Internal
 
 			for (int td = 0; td < totalCount; td++)
 			{
-				TotalsManager.TotalItem totalPackage = (TotalsManager.TotalItem)totals[td];
+				SectionTotals.SummaryTotal totalPackage = totals[td];
 
                 ARControl control = totalPackage.Control;
 
@@ -720,7 +720,7 @@ namespace GrapeCity.ActiveReports.Internal
                         object total2;
                         try
                         {
-                            if (control is SectionReportModel.TextBox && (totalPackage.Func == SummaryFunc.Count || totalPackage.Func == SummaryFunc.DCount))
+                            if (control is SectionReportModel.TextBox && (totalPackage.m_pField.SummaryFunc == SummaryFunc.Count || totalPackage.m_pField.SummaryFunc == SummaryFunc.DCount))
                             {
                                 // Count and distinct count on a text box add 1 per row regardless
                                 // of the value.
@@ -752,11 +752,20 @@ namespace GrapeCity.ActiveReports.Internal
                             {
                                 distinctTotal = _report.m_dataLayer.GetFieldValue(totalPackage.m_pField.DistinctField, false);
                             }
-                            totalPackage.AccumulateDistinct(total2, distinctTotal == null ? "" : distinctTotal.ToString());
+                            string distinctKey = distinctTotal == null ? "" : distinctTotal.ToString();
+                            if (totalPackage.m_smType == SummaryType.PageTotal)
+                                totalPackage.DQueueVal(TotalValue(totalPackage, total2), distinctKey);
+                            else
+                                totalPackage.DAddNew(TotalValue(totalPackage, total2), distinctKey);
                         }
                         else
                         {
-                            totalPackage.Accumulate(total2);
+                            // Page totals (a running grand total in a page footer is made one) wait in the
+                            // queue until their page is finished.
+                            if (totalPackage.m_smType == SummaryType.PageTotal)
+                                totalPackage.QueueVal(TotalValue(totalPackage, total2));
+                            else
+                                totalPackage.AddNew(TotalValue(totalPackage, total2));
                         }
 					}
 				}
@@ -764,11 +773,32 @@ namespace GrapeCity.ActiveReports.Internal
 		}
 
 		/// <summary>
+		/// A total's value as the aggregate adds it: a date as an OLE automation date (the total then
+		/// reads as a date), any other value that does not convert as 0.
+		/// </summary>
+		private static double TotalValue(SectionTotals.SummaryTotal total, object value)
+		{
+			if (value is DateTime date)
+			{
+				total.isDate = true;
+				return date.ToOADate();
+			}
+			try
+			{
+				return Convert.ToDouble(value);
+			}
+			catch (Exception e) when (e is FormatException || e is InvalidCastException || e is OverflowException)
+			{
+				return 0.0;
+			}
+		}
+
+		/// <summary>
 		/// Rolls back the updated totals.
 		/// </summary>
 		/// <param name="section">Section instance.</param>
-		/// <param name="totals">Collection of <see cref="TotalsManager.TotalItem"/>.</param>
-		public void RSUndoUpdateTotals(Section section, List<TotalsManager.TotalItem> totals)
+		/// <param name="totals">Collection of <see cref="SectionTotals.SummaryTotal"/>.</param>
+		public void RSUndoUpdateTotals(Section section, List<SectionTotals.SummaryTotal> totals)
 		{
 			BindingInfo barb = _bindingMap[section];
 
@@ -783,7 +813,7 @@ namespace GrapeCity.ActiveReports.Internal
 
 			for (int td = 0; td < totalCount; td++)
 			{
-				TotalsManager.TotalItem totalPackage = (TotalsManager.TotalItem)totals[td];
+				SectionTotals.SummaryTotal totalPackage = totals[td];
 
 				if (totalPackage.m_pField != null) 
 				{
@@ -833,30 +863,30 @@ namespace GrapeCity.ActiveReports.Internal
 
                             // The && binds tighter than ||: page totals always undo the queued
                             // value; grand totals do so only when running and in a detail section.
-                            if (totalPackage.TotalType == SummaryType.PageTotal ||
-                                totalPackage.TotalType == SummaryType.GrandTotal && 
-                                totalPackage.Running != SummaryRunning.None && 
+                            if (totalPackage.m_smType == SummaryType.PageTotal ||
+                                totalPackage.m_smType == SummaryType.GrandTotal && 
+                                totalPackage.m_smRunning != SummaryRunning.None && 
                                 section.Type == Document.Section.SectionType.Detail)
                             {
-                                totalPackage.UndoDQueueVal();
+                                totalPackage.UndoDQueueVal(Convert.ToDouble(total2), distinctTotal.ToString());
                             }
 							else
 							{
-								totalPackage.UndoDAddNew(total2, distinctTotal.ToString());
+								totalPackage.UndoDAddNew(Convert.ToDouble(total2), distinctTotal.ToString());
 							}
 						}
 						else 
 						{
-                            if (totalPackage.TotalType == SummaryType.PageTotal ||
-                                totalPackage.TotalType == SummaryType.GrandTotal &&
-                                totalPackage.Running != SummaryRunning.None && 
+                            if (totalPackage.m_smType == SummaryType.PageTotal ||
+                                totalPackage.m_smType == SummaryType.GrandTotal &&
+                                totalPackage.m_smRunning != SummaryRunning.None && 
                                 section.Type == Document.Section.SectionType.Detail)
 							{
-								totalPackage.UndoQueueVal();
+								totalPackage.UndoQueueVal(Convert.ToDouble(total2));
 							}
 							else
 							{
-								totalPackage.UndoAddNew(total2);
+								totalPackage.UndoAddNew(Convert.ToDouble(total2));
 							}
 						}
 					}

@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Properties;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
 	/// <summary>
 	/// Full-size overlay showing the wait image centred on white; it starts hidden and is shown by
 	/// its owner.

@@ -121,7 +121,7 @@ namespace GrapeCity.ActiveReports
 		private object m_userData;
 		private const string ACTIVEREPORTSSTYLES = "<?xml version=\"1.0\" encoding=\"UTF-8\" ?><ActiveReportsStyles></ActiveReportsStyles>";
 		internal ReportDataCursor m_dataLayer;
-		internal ReportBindingManager m_bindingLayer;
+		internal BindingManager m_bindingLayer;
 		private bool m_bReportOutputReady;
 		internal bool m_bCancelFlag;
 		private Section m_detailSection;
@@ -242,7 +242,7 @@ namespace GrapeCity.ActiveReports
 			m_sections.Changed += OnSectionsChanged;
 			m_maxPages = 0;
 			m_dataLayer = new ReportDataCursor(this);
-			m_bindingLayer = new ReportBindingManager(this);
+			m_bindingLayer = new BindingManager(this);
 			m_pageSettings = new PageSettings();
 			m_printWidth = GetDefaultPrintWidth();
 			m_scriptLang = Resources.DefaultSectionReportScriptLanguage;

@@ -3,6 +3,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.Rendering.Properties;
 
 namespace GrapeCity.ActiveReports.FormattedText;
+using Resources = GrapeCity.ActiveReports.Rendering.Properties.Resources;
 
 [Serializable]
 public class FormattedTextException : XmlException {

@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 	/// <summary>
 	/// Nested data set under a DataSet or another ChildDataSet. It has fields and its own children,
 	/// but no query or filters.

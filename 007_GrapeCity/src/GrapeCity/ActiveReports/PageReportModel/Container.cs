@@ -10,6 +10,7 @@ using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 	/// <summary>
 	/// The container type <see cref="ReportItem"/> within a report definition. A container can be used to group controls. 
 	/// </summary>

@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+  using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
   /// <summary>
   /// Custom item that acts as a data region only while CustomData is set; otherwise it is a plain
   /// container with no scope of its own.

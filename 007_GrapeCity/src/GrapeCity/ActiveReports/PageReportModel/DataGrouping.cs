@@ -8,6 +8,7 @@ using System.Globalization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+  using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
   /// <summary>
   /// Represents Grouping related information for a DataRegion (Table, Matrix, List or CustomReportItem).
   /// </summary>

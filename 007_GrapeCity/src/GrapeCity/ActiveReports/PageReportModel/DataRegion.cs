@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+  using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
   /// <summary>
   /// Base for data-bound report items; each subclass supplies its own child scopes and the items in
   /// its scope.

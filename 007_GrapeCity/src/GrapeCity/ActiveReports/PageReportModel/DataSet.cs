@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 	/// <summary>
 	/// Design-time component for one report data set: its query, fields, filters, collation
 	/// settings and nested child data sets. It is serializable, so its site is replaced before

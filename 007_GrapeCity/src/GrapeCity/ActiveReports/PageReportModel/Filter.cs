@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 	/// <summary>
 	/// One filter condition: an expression, an operator and its values. Checks depend on where the
 	/// filter sits, which may be a data set, a data region or a grouping.

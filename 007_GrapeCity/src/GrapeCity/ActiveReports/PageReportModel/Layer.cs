@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Rdl.AssemblyResources;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+    using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
     /// <summary>
     /// A Layer defines the available layers for designer and target device visibility and behavior.
     /// </summary>

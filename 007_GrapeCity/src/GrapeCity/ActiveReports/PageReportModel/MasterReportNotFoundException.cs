@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Rdl.AssemblyResources;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+    using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
     /// <summary>
     /// The exception that is thrown when the master report can not be found.
     /// </summary>

@@ -6,6 +6,7 @@ using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 	/// <summary>
 	/// A MatrixCell specifies a <see  cref="ReportItem"/> which is to be rendered as a single matrix cell within a matrix.
 	/// </summary>

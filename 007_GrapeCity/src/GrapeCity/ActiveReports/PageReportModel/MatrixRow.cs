@@ -6,6 +6,7 @@ using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 	/// <summary>
 	/// MatrixRow specifies the height of a row in a Matrix and defines a collection of <see cref="MatrixCell"/> objects that make up the row.
 	/// </summary>

@@ -6,6 +6,7 @@ using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 	/// <summary>
 	/// Specifies a placeholder for Matrix overflow on a page.
 	/// </summary>

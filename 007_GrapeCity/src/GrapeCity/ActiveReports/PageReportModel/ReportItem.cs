@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 	/// <summary>
 	/// Represents a report item in a RDL report.
 	/// </summary>

@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 	/// <summary>
 	/// Holds the report parameter definition for a RDL Design.
 	/// </summary>

@@ -9,6 +9,7 @@ using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 	/// <summary>
 	/// RowGrouping defines how data is grouped within a Matrix in the horizontal direction.
 	/// </summary>

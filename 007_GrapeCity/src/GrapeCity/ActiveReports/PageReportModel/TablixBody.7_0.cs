@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+    using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
     /// <summary>
     /// Body portion of the Tablix that contains the rows and columns of data.
     /// </summary>

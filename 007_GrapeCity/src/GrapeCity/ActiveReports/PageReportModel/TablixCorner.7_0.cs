@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Core.Rdl.Serialization;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 	/// <summary>
 	/// Corner portion of the Tablix that is used to describe the region above row headers and to the left of column headers
 	/// </summary>

@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Rdl.Validation;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+	using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 	/// <summary>
 	/// Row in a TablixCorner.
 	/// </summary>

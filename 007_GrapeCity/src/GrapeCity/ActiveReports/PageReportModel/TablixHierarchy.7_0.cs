@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Rdl.AssemblyResources;
 
 namespace GrapeCity.ActiveReports.PageReportModel
 {
+    using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
     /// <summary>
     /// Contains the row or TablixMember definitions for a Tablix.
     /// </summary>

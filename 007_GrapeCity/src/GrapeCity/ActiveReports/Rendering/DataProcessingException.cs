@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Rendering.Properties;
 
 namespace GrapeCity.ActiveReports.Rendering
 {
+	using Resources = GrapeCity.ActiveReports.Rendering.Properties.Resources;
 	[Serializable]
 	public sealed class DataProcessingException : Exception
 	{

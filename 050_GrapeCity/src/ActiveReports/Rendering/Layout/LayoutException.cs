@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Rendering.Properties;
 
 namespace GrapeCity.ActiveReports.Rendering.Layout
 {
+	using Resources = GrapeCity.ActiveReports.Rendering.Properties.Resources;
 	[Serializable]
 	public class LayoutException : Exception
 	{

@@ -3,6 +3,7 @@ using System;
 
 namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
+	using Resources = GrapeCity.SpreadBuilder.Resources;
 	/// <summary>
 	/// Helper methods for ensuring criteria are met.
 	/// </summary>

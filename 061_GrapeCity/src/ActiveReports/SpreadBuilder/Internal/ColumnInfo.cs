@@ -3,6 +3,7 @@ using System;
 
 namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
+	using Resources = GrapeCity.SpreadBuilder.Resources;
 	/// <summary>
 	/// Represents a COLINFO record.
 	/// </summary>

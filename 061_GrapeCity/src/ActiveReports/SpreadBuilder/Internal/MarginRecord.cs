@@ -3,6 +3,7 @@ using GrapeCity.SpreadBuilder;
 
 namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
+	using Resources = GrapeCity.SpreadBuilder.Resources;
 	/// <summary>
 	/// Holds one page-margin value, tagged by which of the four margin record IDs it belongs to.
 	/// </summary>

@@ -10,6 +10,7 @@ using ImageLineStyle = GrapeCity.SpreadBuilder.Imaging.ImageLineStyle;
 using UnderlineValues = DocumentFormat.OpenXml.Spreadsheet.UnderlineValues;
 namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
+	using Resources = GrapeCity.SpreadBuilder.Resources;
 	using BorderLineStyle = GrapeCity.SpreadBuilder.Style.BorderLineStyle;
 	internal static class SheetConversions
 	{

@@ -4,6 +4,7 @@ using GrapeCity.SpreadBuilder.Style;
 
 namespace GrapeCity.ActiveReports.SpreadBuilder.Internal
 {
+	using Resources = GrapeCity.SpreadBuilder.Resources;
 	using BorderLineStyle = GrapeCity.SpreadBuilder.Style.BorderLineStyle;
 	/// <summary>
 	/// Cell-format record packed into bit fields; the properties below read and write slices of the

@@ -6,6 +6,7 @@ using System;
 
 namespace GrapeCity.ActiveReports.PageReportModel.DV
 {
+    using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
     /// <summary>
     /// Specifies overlays that will be displayed on the chart.
     /// </summary>

@@ -8,6 +8,7 @@ using System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.PageReportModel.DV
 {
+    using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
     public class PlotConfig
     {
         /// <summary>

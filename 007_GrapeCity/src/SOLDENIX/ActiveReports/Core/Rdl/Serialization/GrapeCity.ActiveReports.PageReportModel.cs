@@ -9,6 +9,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
+    using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
     internal static class ReportItemExtensions2
     {
         public static IEnumerable<ReportItem> AllReportItems(this Report report)

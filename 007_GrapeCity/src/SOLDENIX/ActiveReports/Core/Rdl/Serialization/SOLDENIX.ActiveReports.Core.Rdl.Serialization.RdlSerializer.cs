@@ -13,6 +13,7 @@ using System.Globalization;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 {
+	using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
 	internal sealed class RdlSerializer
 	{
 		private readonly IReportComponentFactory componentFactory;

@@ -2,6 +2,7 @@ using GrapeCity.ActiveReports.Rendering.Properties;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+    using Resources = GrapeCity.ActiveReports.Rendering.Properties.Resources;
     internal class TileServiceException : MapTileException
     {
         /// <summary>

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI
 {
+    using Resources = GrapeCity.ActiveReports.Rendering.Properties.Resources;
     /// <summary>
     /// Decodes shape geometry and pairs each shape with its attribute row by index.
     /// </summary>
