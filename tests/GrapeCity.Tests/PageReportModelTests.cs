@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Rdl.Json;
 using GrapeCity.ActiveReports.Rdl.Persistence;
 using GrapeCity.ActiveReports.PageReportModel;
 using Xunit;
@@ -44,6 +45,15 @@ namespace GrapeCity.Tests
             Assert.Equal("=Fields!Make.Value", ((TextBox)boxes["MakeBox"]).Value.ToString());
             Assert.Equal("=Fields!Price.Value * 2", ((TextBox)boxes["PriceBox"]).Value.ToString());
             Assert.Equal("2in", boxes["PriceBox"].Left.ToString());
+
+            var table = Assert.IsType<Table>(boxes["CarTable"]);
+            Assert.Equal("CarList", table.DataSetName);
+            Assert.Equal(new[] { "2in", "1in" }, table.TableColumns.Cast<TableColumn>().Select(c => c.Width.ToString()));
+            var header = (TextBox)table.Header.TableRows[0].TableCells[0].ReportItems.Cast<ReportItem>().Single();
+            Assert.Equal("Make", header.Value.ToString());
+            var cell = (TextBox)table.Details.TableRows[0].TableCells[1].ReportItems.Cast<ReportItem>().Single();
+            Assert.Equal("PriceCell", cell.Name);
+            Assert.Equal("=Fields!Price.Value", cell.Value.ToString());
             Assert.Equal("6.5in", report.Width.ToString());
         }
 
@@ -55,6 +65,23 @@ namespace GrapeCity.Tests
             CheckCars(report);
 
             var copy = Path.Combine(Path.GetTempPath(), "PageReportModelTests-" + Guid.NewGuid().ToString("N") + ".rdlx");
+            try
+            {
+                Filter(file).SerializeRoot(report, new FileInfo(copy));
+                CheckCars(Filter(copy).DeserializeRoot(new FileInfo(copy)));
+            }
+            finally
+            {
+                File.Delete(copy);
+            }
+        }
+
+        [Fact]
+        public void SavesAsRdlxJsonAndLoadsAgain()
+        {
+            var file = DataFile("cars.rdlx");
+            var report = Filter(file).DeserializeRoot(new FileInfo(file));
+            var copy = Path.Combine(Path.GetTempPath(), "PageReportModelTests-" + Guid.NewGuid().ToString("N") + ".rdlx-json");
             try
             {
                 Filter(file).SerializeRoot(report, new FileInfo(copy));
