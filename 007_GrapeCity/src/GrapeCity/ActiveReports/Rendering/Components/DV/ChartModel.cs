@@ -104,24 +104,24 @@ namespace GrapeCity.ActiveReports.Rendering.Components.DV
     /// Maps a chart option legend type to the report model legend type; null or any other value
     /// throws through ThrowHelper.
     /// </summary>
-    internal static PageReportModel.DV.LegendType GetLegendType(GrapeCity.DataVisualization.Options.LegendType? type)
+    internal static GrapeCity.DataVisualization.Options.LegendType GetLegendType(GrapeCity.DataVisualization.Options.LegendType? type)
     {
       switch(type)
       {
         case GrapeCity.DataVisualization.Options.LegendType.Color:
-          return PageReportModel.DV.LegendType.Color;
+          return GrapeCity.DataVisualization.Options.LegendType.Color;
 
         case GrapeCity.DataVisualization.Options.LegendType.Shape:
-          return PageReportModel.DV.LegendType.Shape;
+          return GrapeCity.DataVisualization.Options.LegendType.Shape;
 
         case GrapeCity.DataVisualization.Options.LegendType.Size:
-          return PageReportModel.DV.LegendType.Size;
+          return GrapeCity.DataVisualization.Options.LegendType.Size;
       }
 
       GrapeCity.ActiveReports.Core.Rendering.Internal.ThrowHelper.ThrowInvalidOperation();
       // Needed only so the method compiles, since the compiler cannot see that the throw helper
       // never returns.
-      return default(PageReportModel.DV.LegendType);
+      return default(GrapeCity.DataVisualization.Options.LegendType);
     }
   }
 }

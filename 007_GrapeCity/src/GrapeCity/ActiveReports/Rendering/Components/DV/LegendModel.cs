@@ -15,7 +15,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.DV
     /// <summary>
     /// An immutable value holding the title, bounds and type of one legend within a plot area.
     /// </summary>
-    internal LegendModel(string title, RectangleF bounds, PageReportModel.DV.LegendType type)
+    internal LegendModel(string title, RectangleF bounds, GrapeCity.DataVisualization.Options.LegendType type)
     {
       Title = title;
       Bounds = bounds;
@@ -38,6 +38,6 @@ namespace GrapeCity.ActiveReports.Rendering.Components.DV
     /// Defines the legend type.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    public PageReportModel.DV.LegendType Type { get; }
+    public GrapeCity.DataVisualization.Options.LegendType Type { get; }
   }
 }

@@ -1,7 +1,6 @@
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using LineAspect = GrapeCity.DataVisualization.Options.LineAspect;
-using IBarOption = GrapeCity.DataVisualization.Options.IBarOption;
 using ClippingMode = GrapeCity.DataVisualization.Options.ClippingMode;
 using ShowNulls = GrapeCity.DataVisualization.Options.ShowNulls;
 using AxisMode = GrapeCity.DataVisualization.Options.AxisMode;
