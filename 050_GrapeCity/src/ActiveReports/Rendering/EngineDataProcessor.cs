@@ -14,8 +14,11 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
+using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
+using GrapeCity.ActiveReports.ReportsCore.Data.DataProviders;
 using Report = GrapeCity.Enterprise.Data.DataEngine.Definitions.Report;
 using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
+using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Rendering
 {

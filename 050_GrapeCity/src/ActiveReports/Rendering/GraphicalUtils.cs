@@ -14,6 +14,8 @@ using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using Numerics = System.Numerics;
+using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
+using WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode;
 
 namespace GrapeCity.ActiveReports.Rendering
 {

@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Rendering
         private System.Func<bool, string> _evalMessageGetter = null;
         internal GrapeCity.ActiveReports.Core.Rendering.Internal.RenderingContext2 _renderingContext;
         private GrapeCity.Enterprise.Data.DataEngine.Definitions.Report _dataDef = null;
-        private GrapeCity.ActiveReports.Rendering.ResourceLocator _resourceLocator;
+        private GrapeCity.ActiveReports.ResourceLocator _resourceLocator;
         private readonly System.IServiceProvider _services;
         private readonly GrapeCity.ActiveReports.Rendering.DataTreeBuilderConfig _dataTreeBuilderConfig;
         private readonly GrapeCity.ActiveReports.Core.Rendering.ReportParameters.IReportParametersManager _reportParameters;
@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Rendering
         private readonly GrapeCity.ActiveReports.PageReportModel.Report _report;
         public GrapeCity.ActiveReports.Rendering.Components.IRenderReportItemFactory ReportItemFactory = GrapeCity.ActiveReports.Rendering.Components.RenderReportItemFactory.Instance;
         private GrapeCity.ActiveReports.Extensibility.Layout.EvalPosition _evalPosition = GrapeCity.ActiveReports.Extensibility.Layout.EvalPosition.Bottom;
-        public ReportProcessor(GrapeCity.ActiveReports.PageReportModel.Report report, GrapeCity.ActiveReports.Rendering.ResourceLocator resourceLocator = null, GrapeCity.ActiveReports.Rendering.DataTreeBuilderConfig config = null, System.Collections.Generic.IReadOnlyDictionary<string, System.Func<GrapeCity.ActiveReports.Rendering.CustomContextArgs, object>> customContext = null, GrapeCity.ActiveReports.Core.Rendering.Data.ReportSnapshot snapshot = null, System.IServiceProvider services = null)
+        public ReportProcessor(GrapeCity.ActiveReports.PageReportModel.Report report, GrapeCity.ActiveReports.ResourceLocator resourceLocator = null, GrapeCity.ActiveReports.Rendering.DataTreeBuilderConfig config = null, System.Collections.Generic.IReadOnlyDictionary<string, System.Func<GrapeCity.ActiveReports.Rendering.CustomContextArgs, object>> customContext = null, GrapeCity.ActiveReports.Core.Rendering.Data.ReportSnapshot snapshot = null, System.IServiceProvider services = null)
         {
             // The report is required; every other argument may be null and gets a default or is
             // simply left unset.
@@ -52,7 +52,7 @@ namespace GrapeCity.ActiveReports.Rendering
             _interactiveStateStore = new GrapeCity.ActiveReports.Rendering.Components.InteractiveStateStore(initialContext);
         }
 
-        public GrapeCity.ActiveReports.Rendering.ResourceLocator ResourceLocator
+        public GrapeCity.ActiveReports.ResourceLocator ResourceLocator
         {
             get
             {

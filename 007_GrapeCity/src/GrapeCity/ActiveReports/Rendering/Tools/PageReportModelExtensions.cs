@@ -2,6 +2,8 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Rendering.Tools
 {
+	using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
+
 	public static class PageReportModelExtensions
 	{
 	    /// <summary>

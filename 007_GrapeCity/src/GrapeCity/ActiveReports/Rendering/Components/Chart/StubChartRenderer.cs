@@ -33,6 +33,8 @@ using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Compon
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Chart
 {
+	using Rectangle = System.Drawing.Rectangle;
+
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	public static class StubChartRenderer
 	{
