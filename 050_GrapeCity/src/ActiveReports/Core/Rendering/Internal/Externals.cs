@@ -18,18 +18,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     }
 
 }
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
-    /// The hints overload passes ZXing EncodeHintType options through, and each key's value must be
-    /// of the type ZXing defines for that key.
-    /// </summary>
-    interface IBarcodeEncoder
-    {
-        EncodedBarcode encode(string contents);
-        GrapeCity.ActiveReports.Core.Rendering.Internal.EncodedBarcode encode(string contents, System.Collections.Generic.IDictionary<ZXing.EncodeHintType, object> hints);
-    }
-}
+
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     interface IBlockBox
@@ -179,22 +168,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRgbColor GetRgbColorValue();
     }
 }
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface ICssProperty
-    {
-        GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssStyleSheetType Origin { get; }
-        string Name { get; }
-        string Value { get; }
-        GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.PropertyPriority Priority { get; }
-        /// <summary>
-        /// In the CSS cascade, Origin and Priority are compared first. Specificity only decides
-        /// between declarations that tie on both, and source order decides after that.
-        /// </summary>
-        int Specificity { get; }
-        GrapeCity.ActiveReports.Core.Rendering.Internal.CssValue CssValue { get; }
-    }
-}
+
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
@@ -217,17 +191,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule this[ulong Item] { get; }
     }
 }
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface ICssPropertyCollector
-    {
-        /// <summary>
-        /// This takes the same inputs a resolved ICssProperty exposes, one declaration per call.
-        /// Only the parsed CssValue is passed, not the string Value.
-        /// </summary>
-        void CollectProperty(string name, int specificity, GrapeCity.ActiveReports.Core.Rendering.Internal.CssValue cssValue, GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssStyleSheetType origin, GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.PropertyPriority priority);
-    }
-}
+
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
@@ -402,52 +366,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         void ChangeValue(object sender);
     }
 }
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
-    /// The value comes in as text or bytes through the two Init overloads, and Data and BinaryData
-    /// expose those two forms. FixedModuleSize and IsAutoModuleSize are separate settable
-    /// properties, and this interface does not link them.
-    /// </summary>
-    interface IBarCode
-    {
-        void Init(byte[] binaryValue, bool checkDigit);
-        void Init(string value, bool checkDigit);
-        string Data { get; }
-        byte[] BinaryData { get; }
-        string CaptionLabel { get; }
-        bool HasFnc1Support { get; }
-        GrapeCity.ActiveReports.BarCodes.BarCodeOptionsBase Options { get; }
 
-        void Render(GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode.IDrawingDevice dc, System.Drawing.PointF location);
-        System.Drawing.SizeF CalculateSize(System.Drawing.SizeF desiredSize);
-        double FixedModuleSize { get; set; }
-        bool IsAutoModuleSize { get; set; }
-        GrapeCity.ActiveReports.BarCodes.GS1CompositeType GS1CompositeType { get; set; }
-        GrapeCity.ActiveReports.BarCodes.BarEngine.EncodingMode Mode { get; set; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
-    /// Each AppendPattern method returns a bool that callers need to check. Labels are appended one
-    /// char at a time through their own two methods, separate from the patterns.
-    /// </summary>
-    interface IBarPatternWriter
-    {
-        bool AppendPattern505(string data505);
-        bool AppendPattern93(string data93);
-        void GuardBar(bool startEnd);
-        bool AppendPatternS2(string dataS2);
-        bool AppendPatternS(string dataS);
-        bool AppendPatternS4(string dataS4);
-        bool AppendPattern412(string data412);
-        IEnumerable<BarPatternBuffer.BufferItem> Items { get; }
-
-        void AppendLabel(char ch);
-        void AppendChecksumLabel(char ch);
-    }
-}
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
@@ -651,11 +570,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    /// <summary>
-    /// The null defaults for dataSource and parameters are supplied at the call site from the
-    /// delegate type. Methods or lambdas bound to the delegate must still handle null for both.
-    /// </summary>
-    delegate System.Data.IDbCommand DbCommandFactory(GrapeCity.ActiveReports.PageReportModel.IDataSet dataSet, GrapeCity.ActiveReports.PageReportModel.DataSource dataSource = null, GrapeCity.Enterprise.Data.DataEngine.DataParameter[] parameters = null);
     interface ICacheableCommand
     {
         /// <summary>
