@@ -1,11 +1,9 @@
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
-using GrapeCity.Enterprise.Data.DataEngine.Exceptions;
 using GrapeCity.ActiveReports.Core.Rendering.Data;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Subreports;
-using GrapeCity.DataAccess.Connection;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {

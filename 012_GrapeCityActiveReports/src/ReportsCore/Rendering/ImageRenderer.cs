@@ -6,7 +6,6 @@ using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Rendering.GraphicalRendering;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging;
