@@ -24,6 +24,7 @@ using GrapeCity.ActiveReports.Core.Rendering.Internal;
 namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
 {
     using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
+    using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
     using Border = GrapeCity.ActiveReports.PageReportModel.Border;
     /// <summary>
     /// Transforms legacy <see cref="ReportItem"/> instances 
