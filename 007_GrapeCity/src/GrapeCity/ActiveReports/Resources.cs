@@ -33,6 +33,30 @@ namespace GrapeCity.ActiveReports {
             }
         }
         
+        internal static string ReportScriptCompileErrorDetailedFormat {
+            get {
+                return ResourceManager.GetString("ReportScriptCompileErrorDetailedFormat", resourceCulture);
+            }
+        }
+        
+        internal static string ReportScriptCompileErrorFormat {
+            get {
+                return ResourceManager.GetString("ReportScriptCompileErrorFormat", resourceCulture);
+            }
+        }
+        
+        internal static string ScriptCompileErrorInAddedItemFormat {
+            get {
+                return ResourceManager.GetString("ScriptCompileErrorInAddedItemFormat", resourceCulture);
+            }
+        }
+        
+        internal static string ScriptCompileErrorInControlExpressionFormat {
+            get {
+                return ResourceManager.GetString("ScriptCompileErrorInControlExpressionFormat", resourceCulture);
+            }
+        }
+        
         internal static string ShapeDisplayName {
             get {
                 return ResourceManager.GetString("ShapeDisplayName", resourceCulture);

@@ -19,4 +19,19 @@ namespace GrapeCity.ActiveReports.Printing
 	/// Handles the PrintingThreadErrorEvent: the printing thread failed with an exception.
 	/// </summary>
 	public delegate void PrintingThreadErrorEventHandler(object sender, PrintingThreadErrorEventArgs e);
+
+	/// <summary>
+	/// Handles the BeginPrint and EndPrint events of a printer.
+	/// </summary>
+	public delegate void PrintEventHandler(object sender, PrintEventArgs e);
+
+	/// <summary>
+	/// Handles the PrintPage event of a printer: a page is to be printed.
+	/// </summary>
+	public delegate void PrintPageEventHandler(object sender, PrintPageEventArgs e);
+
+	/// <summary>
+	/// Handles the QueryPageSettings event of a printer: the settings of the next page are asked.
+	/// </summary>
+	public delegate void QueryPageSettingsEventHandler(object sender, QueryPageSettingsEventArgs e);
 }
