@@ -7,8 +7,8 @@ using System.Linq;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.ActiveReports.Rdl.Model;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
+using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
 
 namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {
