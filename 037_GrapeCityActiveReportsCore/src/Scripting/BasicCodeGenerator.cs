@@ -9,6 +9,9 @@ namespace GrapeCity.ActiveReports.Core.Scripting
 	{
 		CS,
 		VB,
+		// The section report's engine and code compiler name the two languages in full.
+		CSharp = CS,
+		VisualBasic = VB,
 	}
 
 	[EditorBrowsable(EditorBrowsableState.Never)]

@@ -7,7 +7,6 @@ using System.Drawing.Design;
 using System.Xml;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.Serialization;
 using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports

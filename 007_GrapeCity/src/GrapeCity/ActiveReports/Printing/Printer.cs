@@ -4,7 +4,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Drawing;
 using System.Drawing.Printing;
 using System.IO;
-using GrapeCity.ActiveReports.Extensibility.Printing;
 using GrapeCity.ActiveReports.Printing;
 using WinPrintDocument = System.Drawing.Printing.PrintDocument;
 

@@ -11,7 +11,6 @@ namespace GrapeCity.ActiveReports.Internal
     using GrapeCity.ActiveReports.Document.Drawing;
     using GrapeCity.ActiveReports.Document.Section;
     using GrapeCity.ActiveReports.Export;
-    using GrapeCity.ActiveReports.Extensibility.Document;
     using GrapeCity.ActiveReports.Layout;
     using GrapeCity.ActiveReports.Rendering.IO;
     using GrapeCity.ActiveReports.SectionReportModel;
