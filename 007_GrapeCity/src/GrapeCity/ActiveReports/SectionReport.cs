@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports
 		static readonly object _lock = new object();
 		static HashSet<Assembly> _assembliesFromConfig;
 		static string[] baseStyles = { "font-style", "text-decoration", "font-weight", "font-size", "color", "text-align", "vertical-align", "font-family", "ddo-char-set" };
-		readonly List<CrossSectionLayoutControl> _crossSectionControls = new List<CrossSectionLayoutControl>();
+		readonly List<SectionLineBase> _crossSectionControls = new List<SectionLineBase>();
 		readonly List<Assembly> _externalAssemblyList = new List<Assembly>();
 		private IReportContextInfo _fieldsCache;
 
@@ -362,7 +362,7 @@ namespace GrapeCity.ActiveReports
 		[Browsable(false)]
 		public ScriptReferences ScriptReferences => _scriptReferences;
 
-		internal IList<CrossSectionLayoutControl> CrossSectionControls => _crossSectionControls;
+		internal IList<SectionLineBase> CrossSectionControls => _crossSectionControls;
 
 		internal static MivoVia.StyleSheet GlobalStyleSheet
 		{
@@ -1878,13 +1878,13 @@ namespace GrapeCity.ActiveReports
 						//columnar reports make headers skip columns (as the columnar details too)
 						continue;
 
-					SectionLayoutInfo csdr_s1 = SectionLayoutInfo.From(s);
-					SectionLayoutInfo csdr_s2 = SectionLayoutInfo.From(s2);
-					CrossSectionLayoutControl c;
+					SectionBoundary csdr_s1 = SectionBoundary.From(s);
+					SectionBoundary csdr_s2 = SectionBoundary.From(s2);
+					SectionLineBase c;
 					if (ac is CrossSectionLine)
 					{
 						CrossSectionLine cs = (CrossSectionLine)ac;
-						c = new CrossSectionLineControl(csdr_s1, csdr_s2, cs.LineWeight, cs.LineStyle, cs.LineColor);
+						c = new LineSectionLine(csdr_s1, csdr_s2, cs.LineWeight, cs.LineStyle, cs.LineColor);
 					}
 					else if (ac is CrossSectionBox)
 					{
@@ -1892,7 +1892,7 @@ namespace GrapeCity.ActiveReports
 						cs.VerifyPositions();
 						// The radii are divided by 72 and doubled. For example, a radius of 36
 						// gives 36 / 72 * 2 = 1.0.
-						c = new CrossSectionBoxControl(csdr_s1, csdr_s2,
+						c = new CrossSectionBoxBase(csdr_s1, csdr_s2,
 						   cs.Width,
 						   cs.Radius.Default.GetValueOrDefault() / 72f * 2f,
 						   cs.Radius.TopLeft / 72f * 2f,

@@ -87,7 +87,7 @@ namespace GrapeCity.ActiveReports.Internal
 		/// <summary>
 		/// 指定したセクションのDrawContextリストを取得します。
 		/// </summary>
-		public List<SectionDrawContext> GetDrawContexts(GrapeCity.ActiveReports.Core.Document.Page page, SectionLayoutInfo section)
+		public List<SectionDrawContext> GetDrawContexts(GrapeCity.ActiveReports.Core.Document.Page page, SectionBoundary section)
 		{
 			// Matches on section identity only, so every context with the same identity is
 			// returned, regardless of other fields.

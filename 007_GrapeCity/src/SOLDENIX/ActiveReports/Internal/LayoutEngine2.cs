@@ -305,7 +305,7 @@ namespace GrapeCity.ActiveReports.Internal
     public void RenderCrossSectionControls(Page a)
     {
       List<CanvasItem> items = new List<CanvasItem>();
-      foreach (CrossSectionLayoutControl c in m_process.m_report.CrossSectionControls)
+      foreach (SectionLineBase c in m_process.m_report.CrossSectionControls)
       {
         c.Render(a, m_process.m_report.DeviceInfo, m_process.m_report.TextLayout,
           m_process.m_report.ImageConverterService, DrawingLog, items);
