@@ -26,6 +26,8 @@ using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports
 {
+	// The section report's parameters (the document model holds a ParameterCollection too).
+	using ParameterCollection = GrapeCity.ActiveReports.SectionReportModel.ParameterCollection;
 	/// <summary>
 	/// Defines an ActiveReport Section report.
 	/// </summary>
