@@ -25,9 +25,7 @@ namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
 {
     using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
     using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
-    using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
     using Border = GrapeCity.ActiveReports.PageReportModel.Border;
-    using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
     /// <summary>
     /// Transforms legacy <see cref="ReportItem"/> instances 
     /// (such as Matrix or classic Chart) 
