@@ -23,7 +23,6 @@ using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
 {
-    using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
     using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
     using Border = GrapeCity.ActiveReports.PageReportModel.Border;
     using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
