@@ -10,7 +10,8 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.ActiveReports.ReportsCore.Tools
 {
-  using Parameter = GrapeCity.ActiveReports.Expressions.Remote.GlobalDataTypes.Parameter;
+  using Parameter = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.Parameter;
+  using ParameterCollection = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterCollection;
 
   /// <summary>
   /// Builds runtime parameters from report parameter definitions and evaluates their default values
