@@ -279,7 +279,7 @@ namespace Publics.Share.Util
             string errMessageIdErMsg = "" + errObjectList.errMessageId.ToString() + "：" + errObjectList.errMessage.ToString();
             if (Addmode == false)
             {
-                errMessageBox.Lines = null;             // 0で初期化しないと、１件目が表示されないため
+                errMessageBox.Lines = new string[0];             // 0で初期化しないと、１件目が表示されないため
                 errMessageBox.Text = errMessageIdErMsg;
             }
             else
@@ -379,7 +379,7 @@ namespace Publics.Share.Util
 
         public void resetErrorMsg(RichTextBox errMessageBox)
         {
-            errMessageBox.Lines = null;
+            errMessageBox.Lines = new string[0];
         }
 
         public void resetError(Control form)

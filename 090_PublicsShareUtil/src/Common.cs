@@ -1435,7 +1435,7 @@ namespace Publics.Share.Util
         /// <param name="codeData"></param>
         /// <param name="brankFlg"></param>
         /// <returns></returns>
-        public static void setComboBoxData(ComboBox comboBox, List<codeProparties> codeData, bool brankFlg, string deraultValue = "")
+        public static void setComboBoxData(ComboBox comboBox, List<codeProparties> codeData, bool brankFlg = false, string deraultValue = "")
         {
             // The data source is set before ValueMember and DisplayMember, and SelectedValue is
             // applied last, so the default is matched against the final Value column.
@@ -2715,7 +2715,7 @@ namespace Publics.Share.Util
         {
             bool rtnFlg;
 
-            if (System.IO.File.Exists(FileName))
+            if (System.IO.File.Exists(FileName.Replace('\\', System.IO.Path.DirectorySeparatorChar)))
             {
                 rtnFlg = true;
             }
@@ -2804,7 +2804,7 @@ namespace Publics.Share.Util
                     rtnFlg = true;
                     return rtnFlg;
                 }
-                System.IO.File.Delete(FilePath);
+                System.IO.File.Delete(FilePath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
                 rtnFlg = true;
             }
             catch (Exception ex)
@@ -2910,7 +2910,7 @@ namespace Publics.Share.Util
         {
             bool rtnFlg;
 
-            if (System.IO.Directory.Exists(DirectoryPath))
+            if (System.IO.Directory.Exists(DirectoryPath.Replace('\\', System.IO.Path.DirectorySeparatorChar)))
             {
                 rtnFlg = true;
             }
@@ -2934,13 +2934,13 @@ namespace Publics.Share.Util
 
             try
             {
-                if (System.IO.Directory.Exists(DirectoryPath))
+                if (System.IO.Directory.Exists(DirectoryPath.Replace('\\', System.IO.Path.DirectorySeparatorChar)))
                 {
                     rtnFlg = true;
                     return rtnFlg;
                 }
 
-                System.IO.Directory.CreateDirectory(DirectoryPath);
+                System.IO.Directory.CreateDirectory(DirectoryPath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
 
                 rtnFlg = true;
             }

@@ -27,6 +27,21 @@ namespace Publics.Share.Util
         /// </summary>
         private System.Windows.Forms.Timer UpdateTimer;
 
+        public UserStatusBar()
+        {
+            // ユーザＩＤと現在日時の２つのパネル、時刻を更新するタイマー
+            UserIdPanel = new ColorPanel(this) { AutoSize = StatusBarPanelAutoSize.Spring };
+            CurrentTimePanel = new ColorPanel(this) { AutoSize = StatusBarPanelAutoSize.Contents };
+            base.Panels.AddRange(new StatusBarPanel[] { UserIdPanel, CurrentTimePanel });
+            ShowPanels = true;
+            UpdateTimer = new System.Windows.Forms.Timer { Interval = 3000 };
+            UpdateTimer.Tick += OnTick;
+            // UserStatusBar_Invalidated stays unwired: under Mono a panel's new text invalidates the
+            // bar again, so the handler would call itself without end.
+            DrawItem += UserStatusBar_DrawItem;
+            InitializeComponent();
+        }
+
         //**********************************************************
         //      StatusBarControlのプロパティ＆メソッドを非表示・無効にする
         //**********************************************************

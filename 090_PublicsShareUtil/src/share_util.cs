@@ -182,9 +182,9 @@ namespace Publics.Share.Util
 
             // The month folder is created up front so the appends in Log and the other methods do
             // not fail on a missing folder.
-            if (Directory.Exists(m_logFileDir) == false)
+            if (Directory.Exists(m_logFileDir.Replace('\\', Path.DirectorySeparatorChar)) == false)
             {
-                Directory.CreateDirectory(m_logFileDir);
+                Directory.CreateDirectory(m_logFileDir.Replace('\\', Path.DirectorySeparatorChar));
             }
         }
 
