@@ -304,9 +304,7 @@ namespace Publics.Share.Util
             for (int errObjectNumber = 0, loopTo = errObjectList.errObjectIdList.Count - 1; errObjectNumber <= loopTo; errObjectNumber++)
             {
                 errObject = errObjectList.errObjectIdList[errObjectNumber].ToString();
-                // The cast only works when form.Controls is a Form.ControlCollection, so this
-                // needs a Form, not any container.
-                setErrorBackColor((Form.ControlCollection)form.Controls, errObject);
+                setErrorBackColor((Control.ControlCollection)form.Controls, errObject);
             }
         }
 
@@ -331,7 +329,7 @@ namespace Publics.Share.Util
                 for (int errObjectNumber = 0, loopTo1 = errObjectList[errObjectLiestNumber].errObjectIdList.Count - 1; errObjectNumber <= loopTo1; errObjectNumber++)
                 {
                     errObject = errObjectList[errObjectLiestNumber].errObjectIdList[errObjectNumber].ToString();
-                    setErrorBackColor((Form.ControlCollection)form.Controls, errObject);
+                    setErrorBackColor((Control.ControlCollection)form.Controls, errObject);
                 }
             }
         }
@@ -341,7 +339,7 @@ namespace Publics.Share.Util
         /// GroupBox, and sets it pink. Pink is the marker resetErrorBackColor looks for, so the two
         /// colours must stay equal.
         /// </summary>
-        private void setErrorBackColor(Form.ControlCollection cMenber, string errObjectId)
+        private void setErrorBackColor(Control.ControlCollection cMenber, string errObjectId)
         {
             Control c = new Control();
             string n = "";
@@ -384,7 +382,7 @@ namespace Publics.Share.Util
 
         public void resetError(Control form)
         {
-            Form.ControlCollection c = (Form.ControlCollection)form.Controls;
+            Control.ControlCollection c = form.Controls;
             resetErrorBackColor(c);
         }
 
@@ -393,7 +391,7 @@ namespace Publics.Share.Util
         /// colour, other enabled controls the Window colour. Controls coloured pink for other
         /// reasons will be reset too.
         /// </summary>
-        private void resetErrorBackColor(Form.ControlCollection cMenber)
+        private void resetErrorBackColor(Control.ControlCollection cMenber)
         {
             Control c = new Control();
             for (int i = 0, loopTo = cMenber.Count - 1; i <= loopTo; i++)

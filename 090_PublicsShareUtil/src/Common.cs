@@ -2870,7 +2870,7 @@ namespace Publics.Share.Util
             {
                 bool fileExists = CheckFileExist(writeFileName);
 
-                using (System.IO.StreamWriter swr = new System.IO.StreamWriter(writeFileName, append, encoding))
+                using (System.IO.StreamWriter swr = new System.IO.StreamWriter(writeFileName.Replace('\\', System.IO.Path.DirectorySeparatorChar), append, encoding))
                 {
                     //テンプレートファイルの有無
 

@@ -6,7 +6,7 @@ namespace Publics.Share.Util
 {
     /// <summary>
     /// 1行ずつ読み、項目に分けるファイルリーダ(CSV、または FieldWidth の固定長)。
-    /// Line は今読んだ行の番号(0から)、Count と GetString はその行の項目です。
+    /// Line は今読んだ行の行番号(1から)、Count と GetString はその行の項目です。
     /// </summary>
     public class FileReader
     {
@@ -16,7 +16,6 @@ namespace Publics.Share.Util
         public FileReader(TextReader reader)
         {
             m_Reader = reader;
-            Line = -1;
         }
 
         /// <summary>項目の区切り(空文字のときは FieldWidth の固定長)</summary>
