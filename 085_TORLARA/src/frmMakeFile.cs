@@ -1291,7 +1291,7 @@ namespace TORLARA
 				GetKoukanShikibetsuCd = "7112";
 
 			} else {
-				throw new Exception(Message.GetMessage("MWMA0102E", new[] { "請求データ" }).MsgVal);
+				throw new Exception(Publics.Share.Util.Message.GetMessage("MWMA0102E", new[] { "請求データ" }).MsgVal);
 			}
 
 			return GetKoukanShikibetsuCd;
@@ -1321,7 +1321,7 @@ namespace TORLARA
 				GetKoukanShikibetsuCd = "7122";
 
 			} else {
-				throw new Exception(Message.GetMessage("MWMA0102E", new[] { "請求データ" }).MsgVal);
+				throw new Exception(Publics.Share.Util.Message.GetMessage("MWMA0102E", new[] { "請求データ" }).MsgVal);
 			}
 
 			return GetKoukanShikibetsuCd;

@@ -104,6 +104,9 @@ namespace TORLARA
 				Publics.Share.Util.Common.nengappi_status gengou = new Publics.Share.Util.Common.nengappi_status();
 				//「元号」コンボボックスコントロールに元号を表示
 				Publics.Share.Util.Common.setComboBoxKijyunGengoData(this.cmbSeikyuGengo, false);
+				// Mono's ComboBox raises no TextChanged when the fill sets DisplayMember: the era handler
+				// is called as .NET's event would call it.
+				cmbSeikyuGen_TextChanged(this.cmbSeikyuGengo, EventArgs.Empty);
 				// The era combo is filled just above; the year combo is expected to have been
 				// filled by the era TextChanged handler raised during that fill.
 				gengou.gengo = Conversions.ToString(cmbSeikyuGengo.SelectedValue);
@@ -417,7 +420,7 @@ namespace TORLARA
 			Publics.Share.Util.Common.nengappi_status gengou = new Publics.Share.Util.Common.nengappi_status();
 
 			//エラーメッセージの表示行を削除
-			this.rtbMessage.Lines = null;
+			this.rtbMessage.Lines = new string[0];
 
 			gengou.gengo = Conversions.ToString(this.cmbSeikyuGengo.SelectedValue);
 			gengou.year = Conversions.ToString(this.cmbSeikyuNen.SelectedValue);

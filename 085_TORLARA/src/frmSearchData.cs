@@ -208,7 +208,7 @@ namespace TORLARA
                 err_object objCommErr = default;
 
                 // メッセージ消去
-                this.rtbMessage.Lines = null;
+                this.rtbMessage.Lines = new string[0];
 
                 // Built from the displayed texts. It is reused in the read, rewrite and print
                 // error messages until the next search.
@@ -249,7 +249,7 @@ namespace TORLARA
                 RezeptFilePath = torlaraPath + @"\FWBA001_" + SearchSeikyuNenGetu + "_" + Convert.ToInt32(CommWMInfo.KabetsuCd) + CommWMInfo.IryoKikanCd + "_2.csv";
 
                 //ファイルの存在チェック
-                if (File.Exists(RezeptFilePath) == false)
+                if (File.Exists(RezeptFilePath.Replace('\\', Path.DirectorySeparatorChar)) == false)
                 {
 
                     //ファイルが存在しない場合
@@ -441,7 +441,7 @@ namespace TORLARA
                 // マウスカーソルを砂時計に
                 Cursor = Cursors.WaitCursor;
 
-                this.rtbMessage.Lines = null;
+                this.rtbMessage.Lines = new string[0];
 
                 frmEditData f = new frmEditData();
                 // This is set on the class, not on the instance f.
@@ -517,7 +517,7 @@ namespace TORLARA
             {
 
                 // メッセージ消去
-                this.rtbMessage.Lines = null;
+                this.rtbMessage.Lines = new string[0];
 
                 //テーブルをクリア
                 if (!Information.IsNothing(DtRezeptData))
@@ -565,7 +565,7 @@ namespace TORLARA
             try
             {
                  // メッセージ消去
-                this.rtbMessage.Lines = null;
+                this.rtbMessage.Lines = new string[0];
 
                 rptRezeptList rpt = new rptRezeptList();
                 // The report header comes from searchCondition saved at the last search. These are
@@ -589,7 +589,7 @@ namespace TORLARA
 
                 var outputPath = CommWMInfo.ReportDataDirectory;
                 //フォルダーがなければ作る。あったら作成処理はなにもしない（上書きモード）
-                System.IO.Directory.CreateDirectory(outputPath);
+                System.IO.Directory.CreateDirectory(outputPath.Replace('\\', System.IO.Path.DirectorySeparatorChar));
                 GrapeCity.ActiveReports.Export.Pdf.Section.PdfExport pdf = new GrapeCity.ActiveReports.Export.Pdf.Section.PdfExport();
 
                 //ファイル名
@@ -635,7 +635,7 @@ namespace TORLARA
                 //ダイアログ閉処理
                 rpt = null;
 
-                if (System.IO.File.Exists(pdfFileFullName))
+                if (System.IO.File.Exists(pdfFileFullName.Replace('\\', System.IO.Path.DirectorySeparatorChar)))
                 {
 
                     //オープンファイル
@@ -692,7 +692,7 @@ namespace TORLARA
                 err_check_object objCheck = default;
                 err_object objCommErr = default;
                 // メッセージ消去
-                this.rtbMessage.Lines = null;
+                this.rtbMessage.Lines = new string[0];
 
                 //指定行削除
                 DataGridViewSelectedRowCollection objSelectedRow = dgvKekka.SelectedRows;
@@ -1107,7 +1107,7 @@ namespace TORLARA
                 var cnd = true;
 
                 //メッセージ欄をクリア
-                this.rtbMessage.Lines = null;
+                this.rtbMessage.Lines = new string[0];
 
                 List<string> scales = new List<string>();
                 List<err_object> msgs = new List<err_object>();
@@ -1232,7 +1232,7 @@ namespace TORLARA
 
                 btnPrint.Enabled = false;
 
-                rtbMessage.Lines = null;
+                rtbMessage.Lines = new string[0];
 
                 // [終]ログ出力
                 logs.DebugMsgLog("MWMA0002D", messagearry);
