@@ -245,7 +245,9 @@ namespace TORLARA
 			txtShusanMonth.Text = Conversions.ToString(DispRemoveZeroValue(nengappi_status2.month));
 			txtShusanDay.Text = Conversions.ToString(DispRemoveZeroValue(nengappi_status2.day));
 			cmbSizanUm.SelectedValue = dataRowView["SHIZAN_UM"];
-			cmbShussanVol.SelectedValue = dataRowView["SHUSAN_SU"];
+			// The column is Int32 and the combo's values are text: Mono's ComboBox matches the value
+			// as it is given (.NET's converts it through the bound DataView), so it is given as text.
+			cmbShussanVol.SelectedValue = Conversions.ToString(dataRowView["SHUSAN_SU"]);
 			cmbSankaIryoSeido.SelectedValue = dataRowView["SANKAIRYO_BUNBENKBN"];
 			txtNyuinNisu.Value = Conversions.ToString(dataRowView["NYUIN_NISU"]);
 			if (!Information.IsDBNull(RuntimeHelpers.GetObjectValue(dataRowView["BIKO"])))

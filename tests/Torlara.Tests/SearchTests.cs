@@ -70,5 +70,34 @@ namespace Torlara.Tests
 				Assert.Contains("分の電子レセプトデータが存在しません。", Search(program, search, "", ""));
 			}
 		}
+
+		[Fact]
+		public void ChangedRowIsSavedToTheClaimFile()
+		{
+			using (Program85 program = new Program85())
+			{
+				frmSearchData search = Open(program);
+				Search(program, search, "", "");
+				program.Call(() =>
+				{
+					DataGridView grid = Program85.Get<DataGridView>(search, "dgvKekka");
+					grid.ClearSelection();
+					grid.Rows[1].Selected = true;
+					return 0;
+				});
+				program.Post(() => Program85.Get<Button>(search, "btnChange").PerformClick());
+				frmEditData edit = program.Form<frmEditData>();
+				Assert.Equal("00138016", program.Call(() => Program85.Get<TextBox>(edit, "txtHokenBango").Text.Trim()));
+				program.Call(() => Program85.Get<TextBox>(edit, "txtHiHokensyaBango").Text = "99");
+				program.Post(() => Program85.Get<Button>(edit, "btnUpdate").PerformClick());
+				program.Message("更新します。よろしいですか？");
+				program.Message("更新が完了しました。");
+
+				string[] lines = program.Read(EditTests.RezeptFile);
+				Assert.Equal(MakeFileTests.Records[0], lines[0]);
+				string[] changed = lines[1].Split(',');
+				Assert.Equal(new[] { "00138016", "5", "99", "スズキ　ハナコ" }, new[] { changed[1].Trim(), changed[8], changed[9], changed[10] });
+			}
+		}
 	}
 }
