@@ -20,13 +20,13 @@ namespace Torlara.Tests
 	{
 		public static readonly Encoding SJIS = Encoding.GetEncoding("Shift-Jis");
 		public readonly string Folder;
-		public readonly List<string> Shown = new List<string>();
-		private readonly ConcurrentQueue<Action> m_actions = new ConcurrentQueue<Action>();
+		public List<string> Shown = new List<string>();
+		private ConcurrentQueue<Action> m_actions = new ConcurrentQueue<Action>();
 		private Thread m_thread;
 		private Exception m_error;
 		private Control m_invoker;
 		private bool m_second;
-		private readonly List<TORLARA.frmMenu> m_menus = new List<TORLARA.frmMenu>();
+		private List<TORLARA.frmMenu> m_menus = new List<TORLARA.frmMenu>();
 
 		public Program85(bool medicalInfo = true)
 		{
@@ -60,6 +60,9 @@ namespace Torlara.Tests
 		{
 			Program85 second = (Program85)first.MemberwiseClone();
 			second.m_second = true;
+			second.Shown = new List<string>();
+			second.m_actions = new ConcurrentQueue<Action>();
+			second.m_menus = new List<TORLARA.frmMenu>();
 			second.StartThread(() => Application.Run(new TORLARA.frmMenu()));
 			return second;
 		}
