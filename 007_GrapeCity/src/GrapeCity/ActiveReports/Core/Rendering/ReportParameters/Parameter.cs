@@ -8,9 +8,7 @@ using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using System.Globalization;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Rendering.Utils;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.ActiveReports.Rendering.Core;
 using GrapeCity.ActiveReports.Rendering.Properties;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.ReportParameters
