@@ -9,6 +9,7 @@ using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
+using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
