@@ -118,11 +118,9 @@ namespace MivoVia
     }
     public enum ddVerticalFontStyles
     {
-        /// <summary>
-        /// The value 2 is not used.
-        /// </summary>
         None = 0,
         True = 1,
+        False = 2,
         Inherit = 3
     }
 }

@@ -620,7 +620,7 @@ namespace MivoVia
 			}
 			// Text decoration is a flag set, so line-through and underline are tested
 			// independently and both can apply to one font.
-			if ((int)ddTextDecorationTypes.LineThrough  == (((int)fdeco )& ((int)ddTextDecorationTypes.LineThrough)) )
+			if ((int)ddTextDecorationTypes.Linethrough  == (((int)fdeco )& ((int)ddTextDecorationTypes.Linethrough)) )
 			{
 				font_style = font_style |DrawingFontStyle.Strikeout;
 			}

@@ -62,5 +62,125 @@ namespace GrapeCity.ActiveReports {
                 return ResourceManager.GetString("ShapeDisplayName", resourceCulture);
             }
         }
+        
+        internal static string CSSException1 {
+            get {
+                return ResourceManager.GetString("CSSException1", resourceCulture);
+            }
+        }
+        
+        internal static string CSSException2 {
+            get {
+                return ResourceManager.GetString("CSSException2", resourceCulture);
+            }
+        }
+        
+        internal static string CSSException3 {
+            get {
+                return ResourceManager.GetString("CSSException3", resourceCulture);
+            }
+        }
+        
+        internal static string CSSException5 {
+            get {
+                return ResourceManager.GetString("CSSException5", resourceCulture);
+            }
+        }
+        
+        internal static string CSSException6 {
+            get {
+                return ResourceManager.GetString("CSSException6", resourceCulture);
+            }
+        }
+        
+        internal static string CSSException7 {
+            get {
+                return ResourceManager.GetString("CSSException7", resourceCulture);
+            }
+        }
+        
+        internal static string CSSException8 {
+            get {
+                return ResourceManager.GetString("CSSException8", resourceCulture);
+            }
+        }
+        
+        internal static string CSSException9 {
+            get {
+                return ResourceManager.GetString("CSSException9", resourceCulture);
+            }
+        }
+        
+        internal static string CSSException10 {
+            get {
+                return ResourceManager.GetString("CSSException10", resourceCulture);
+            }
+        }
+        
+        internal static string CSSException11 {
+            get {
+                return ResourceManager.GetString("CSSException11", resourceCulture);
+            }
+        }
+        
+        internal static string CSSException12 {
+            get {
+                return ResourceManager.GetString("CSSException12", resourceCulture);
+            }
+        }
+        
+        internal static string CSSException14 {
+            get {
+                return ResourceManager.GetString("CSSException14", resourceCulture);
+            }
+        }
+        
+        internal static string CSSException15 {
+            get {
+                return ResourceManager.GetString("CSSException15", resourceCulture);
+            }
+        }
+        
+        internal static string StyleException1 {
+            get {
+                return ResourceManager.GetString("StyleException1", resourceCulture);
+            }
+        }
+        
+        internal static string StyleException2 {
+            get {
+                return ResourceManager.GetString("StyleException2", resourceCulture);
+            }
+        }
+        
+        internal static string StyleException3 {
+            get {
+                return ResourceManager.GetString("StyleException3", resourceCulture);
+            }
+        }
+        
+        internal static string StyleException4 {
+            get {
+                return ResourceManager.GetString("StyleException4", resourceCulture);
+            }
+        }
+        
+        internal static string StyleException5 {
+            get {
+                return ResourceManager.GetString("StyleException5", resourceCulture);
+            }
+        }
+        
+        internal static string StyleException6 {
+            get {
+                return ResourceManager.GetString("StyleException6", resourceCulture);
+            }
+        }
+        
+        internal static string StyleException7 {
+            get {
+                return ResourceManager.GetString("StyleException7", resourceCulture);
+            }
+        }
     }
 }
