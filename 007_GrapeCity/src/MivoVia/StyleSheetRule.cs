@@ -38,7 +38,7 @@ namespace MivoVia
 				// reads as unset and falls back to the parent.
 				if (string.Empty != cssText.Trim())
 				{
-					CssDeclarationParser engine = new CssDeclarationParser();
+					CssValueParser engine = new CssValueParser();
 					engine.ParseDeclarationBlock (cssText, m_declaration);
 				}
 			}
@@ -52,7 +52,7 @@ namespace MivoVia
             {
                 if (string.Empty != cssText.Trim())
                 {
-                    CssDeclarationParser engine = new CssDeclarationParser();
+                    CssValueParser engine = new CssValueParser();
                     engine.ParseDeclarationBlock(cssText, m_declaration);
                 }
             }
@@ -67,7 +67,7 @@ namespace MivoVia
 			{
 				if (string.Empty != cssText.Trim())
 				{
-					CssDeclarationParser engine = new CssDeclarationParser();
+					CssValueParser engine = new CssValueParser();
 					engine.ParseDeclarationBlock (cssText, m_declaration);
 				}
 			}
@@ -1099,7 +1099,7 @@ namespace MivoVia
 				m_isFontDirty = true;
 
 				m_declaration.Reset();
-				CssDeclarationParser engine = new CssDeclarationParser();
+				CssValueParser engine = new CssValueParser();
 				engine.ParseDeclarationBlock(value,m_declaration);	}
 		}
 
