@@ -36,5 +36,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         public void DrawString(string text, RectangleF bounds) { }
         #endregion
+
+        /// <summary>
+        /// The inner device is not owned here, so nothing is disposed.
+        /// </summary>
+        public void Dispose() { }
     }
 }

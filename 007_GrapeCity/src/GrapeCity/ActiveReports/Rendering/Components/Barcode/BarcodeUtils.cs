@@ -8,6 +8,10 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using CustomPropertyDefinitionCollection = GrapeCity.ActiveReports.PageReportModel.CustomPropertyDefinitionCollection;
 using Rotation = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode.Rotation;
+using Action = System.Action;
+using DataElementStyle = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementStyle;
+using Direction = GrapeCity.ActiveReports.BarCodes.Direction;
+using WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Barcode
 {
@@ -48,11 +52,11 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Barcode
 		{
 			switch (symbology)
 			{
-				case BarCodeStyle.Ucc12:
-				case BarCodeStyle.Ucc13:
-				case BarCodeStyle.Ean8:
-				case BarCodeStyle.Ean13:
-				case BarCodeStyle.CodeUpc:
+				case BarCodeStyle.UPC_A:
+				case BarCodeStyle.UPC_E0:
+				case BarCodeStyle.UPC_E1:
+				case BarCodeStyle.EAN_8:
+				case BarCodeStyle.EAN_13:
 					return true;
 			}
 			return false;

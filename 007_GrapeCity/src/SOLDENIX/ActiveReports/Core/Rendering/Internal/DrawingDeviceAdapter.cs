@@ -42,5 +42,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		public void DrawString(string str, System.Drawing.RectangleF o)
 		{
 		}
+
+		/// <summary>
+		/// The inner device is not owned here, so nothing is disposed.
+		/// </summary>
+		public void Dispose()
+		{
+		}
 	}
 }

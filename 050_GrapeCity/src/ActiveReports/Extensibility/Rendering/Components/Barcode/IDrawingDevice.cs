@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode
 	/// <summary>
 	/// Describes a drawing device.
 	/// </summary>
-	public interface IDrawingDevice : ITextMeasurer
+	public interface IDrawingDevice : ITextMeasurer, System.IDisposable
 	{
 		/// <summary>
 		/// Fills the rectangle.
