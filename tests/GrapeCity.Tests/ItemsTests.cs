@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using GrapeCity.ActiveReports.BarCodes;
+using GrapeCity.ActiveReports.Drawing;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
+using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.Rendering.Components.Barcode;
+using Xunit;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// The report items' rendering: a page report's barcode item drawn as the item's renderer draws it
+    /// (BarcodeUtils.RenderImpl with the item's settings and a drawing device per symbol).
+    /// </summary>
+    public class ItemsTests
+    {
+        [Fact]
+        public void Barcode_Code39_DrawsTheBarsOfEachCharacterAndTheCaption()
+        {
+            var device = Render(new Item { Style = BarCodeStyle.Code39, Text = "123" });
+
+            // "*123*": five characters of five bars each, all of the item's height.
+            Assert.Equal(25, device.Bars.Count);
+            Assert.All(device.Bars, bar => Assert.True(bar.Left >= 0 && bar.Right <= 2880.5f));
+            Assert.Equal("123", device.Caption);
+            Assert.True(device.Bars.All(bar => bar.Bottom <= 1440 - Device.LineHeight + 0.5f));
+        }
+
+        [Fact]
+        public void Barcode_Ean13_AddsTheCheckDigitAndRefusesLetters()
+        {
+            var device = Render(new Item { Style = BarCodeStyle.EAN_13, Text = "400638133393", CheckDigit = true });
+            Assert.Equal("4006381333931", device.Caption);
+            // 3 guard bars, 2 per digit, 12 digits drawn by the bars
+            Assert.Equal(30, device.Bars.Count);
+
+            var error = Assert.Throws<TargetInvocationException>(() => Render(new Item { Style = BarCodeStyle.EAN_13, Text = "40063813339A" }));
+            Assert.Equal(BarCodeException.ErrorCodes.BadValue, Assert.IsType<BarCodeException>(error.InnerException).ErrorCode);
+        }
+
+        private static Device Render(Item item)
+        {
+            var device = new Device();
+            var render = typeof(BarcodeUtils).GetMethod("RenderImpl", BindingFlags.NonPublic | BindingFlags.Static);
+            render.Invoke(null, new object[] {
+                new Func<RectangleF, IDrawingDevice>(bounds => device), new System.Action(() => device.TooSmall = true),
+                item, new RectangleF(0, 0, 2880, 1440), item.Text, null });
+            return device;
+        }
+
+        private sealed class Device : IDrawingDevice
+        {
+            public const float LineHeight = 200;
+            public readonly List<RectangleF> Bars = new List<RectangleF>();
+            public string Caption;
+            public bool TooSmall;
+            public SizeF MeasureString(string text) => new SizeF(text.Length * 100, LineHeight);
+            public void FillRectangle(RectangleF bounds) => Bars.Add(bounds);
+            public void FillPolygon(PointF[] bounds) => throw new NotSupportedException();
+            public void DrawEllipse(PointF center, float rx, float ry, float width) => throw new NotSupportedException();
+            public void DrawString(string text, RectangleF bounds) => Caption = text;
+            public void Dispose() { }
+        }
+
+        private sealed class Item : IBarcodeReportItem, IAztecBarcode
+        {
+            public BarCodeStyle Style;
+            public string Text;
+            public bool CheckDigit;
+            public Length Left => default;
+            public Length Top => default;
+            public Length Width => default;
+            public Length Height => default;
+            public Length QuietZoneLeft => default;
+            public Length QuietZoneRight => default;
+            public Length QuietZoneTop => default;
+            public Length QuietZoneBottom => default;
+            public Length NarrowBarWidth => default;
+            public Length BarHeight => default;
+            public Length SupplementBarHeight => default;
+            public Length SupplementSpacing => default;
+            public float NWRatio => 2;
+            public object Value => Text;
+            public string FormattedValue => Text;
+            public object SupplementValue => default;
+            public string FormattedSupplementValue => default;
+            public string InvalidBarcodeText => default;
+            public bool CheckSum => CheckDigit;
+            public bool Code49Grouping => default;
+            public bool QRCodeConnection => default;
+            public int RssExpandedStackedRowCount => default;
+            public DataMatrixEcc000_140SymbolSize DataMatrixEcc000_140SymbolSize => default;
+            public DataMatrixEcc200EncodingMode DataMatrixEcc200EncodingMode => default;
+            public DataMatrixEcc200SymbolSize DataMatrixEcc200SymbolSize => default;
+            public DataMatrixEccMode DataMatrixEccMode => default;
+            public byte DataMatrixFileIdentifier => default;
+            public int DataMatrixStructureNumber => default;
+            public bool DataMatrixStructuredAppend => default;
+            public Encoding DataMatrixEncoding => default;
+            public int Ean128Fnc1Dpi => default;
+            public int Pdf417OptionsColumns => default;
+            public int Pdf417OptionsRows => default;
+            public int QRCodeConnectionNumber => default;
+            public int QRCodeVersion => default;
+            public Encoding QRCodeEncoding => default;
+            public int Ean128Fnc1ModuleSize => default;
+            public int Ean128Fnc1BarAdjust => default;
+            public int Code49GroupNumber => default;
+            public bool CaptionGrouping => default;
+            public BarCodeCaptionPosition CaptionLocation => BarCodeCaptionPosition.Below;
+            public BarCodeStyle Symbology => Style;
+            public Rotation Rotation => default;
+            public BarCodeCaptionPosition SupplementCaptionLocation => default;
+            public Pdf417Type Pdf417OptionsType => default;
+            public ErrorCorrectionLevel Pdf417ErrorCorrectionLevel => default;
+            public IStyle StyleEvaluator => default;
+            public StringAlignmentEx CaptionAlignment => default;
+            public FontInfo FontInfo => default;
+            public QRCodeErrorLevel QRCodeErrorLevel => default;
+            public Model QRCodeModel => default;
+            public Mask QRCodeMask => default;
+            public MicroPDF417SymbolCompactionMode MicroPDF417CompactionMode => default;
+            public MicroPDF417SymbolVersion MicroPDF417Version => default;
+            public int MicroPDF417SegmentIndex => default;
+            public int MicroPDF417SegmentCount => default;
+            public int MicroPDF417FileID => default;
+            public GS1CompositeType GS1CompositeType => default;
+            public object GS1CompositeValue => default;
+            public string FormattedGS1CompositeValue => default;
+            public MicroQRCodeErrorLevel MicroQrErrorLevel => default;
+            public MicroQRCodeMask MicroQrMask => default;
+            public MicroQRVersion MicroQrVersion => default;
+            public int MicroQrEncoding => default;
+            public MaxiCodeMode MaxiCodeMode => default;
+            public int AztecErrorCorrection => 0;
+            public int AztecLayers => 0;
+            public Encoding AztecEncoding => null;
+        }
+    }
+}
