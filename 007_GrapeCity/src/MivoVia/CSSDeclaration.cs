@@ -7,6 +7,8 @@ using GrapeCity.ActiveReports.Internal;
 
 namespace MivoVia
 {
+	using CssNameTable = GrapeCity.ActiveReports.Internal.CssPropertyTables;
+
 	/// <summary>
 	/// Summary description for CSSDeclaration: class CSSDeclaration
 	/// </summary>

@@ -581,11 +581,11 @@ namespace GrapeCity.ActiveReports.Internal
 					if(-1<(int)eKeyword)
 					{
 						long nIndex = SearchKeywordTable(eKeyword, CssPropertyTables.kColorKTable);
-						// Index 0 is not accepted as a match, and the entry after the match is
-						// read as the KnownColor.
+						// Index 0 is not accepted as a match, and the keyword's value is read as
+						// the KnownColor.
 						if(0<nIndex)
 						{
-							KnownColor colorID=(KnownColor)CssPropertyTables.kColorKTable[nIndex+1];
+							KnownColor colorID=(KnownColor)CssPropertyTables.kColorKTable[nIndex];
 							aValue.SetColorValue(eCSSUnit.Color_System,
 								Color.FromArgb((int)ColorConversion.KnownColorToArgb(colorID)),
 								m_tCurrentToken.m_sIdent);

@@ -141,6 +141,12 @@ namespace GrapeCity.ActiveReports {
             }
         }
         
+        internal static string pDeclaration_null_Exception {
+            get {
+                return ResourceManager.GetString("pDeclaration_null_Exception", resourceCulture);
+            }
+        }
+        
         internal static string StyleException1 {
             get {
                 return ResourceManager.GetString("StyleException1", resourceCulture);

@@ -7,7 +7,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>
 	/// Reads HTML/CSS colour text: a colour name ("red", "transparent"), "#RGB", "#RRGGBB" or
-	/// "#AARRGGBB" (the form ColorExtension.ToRgbString writes for colours that are not opaque).
+	/// "#AARRGGBB" (the form ColorExtension.ToRgbString writes for colours that are not opaque), or
+	/// the name of a system colour ("WindowText"); other text is refused (ArgumentException), as
+	/// the CSS value parser expects.
 	/// Written from its callers (ColorExtension, the chart adapters).
 	/// </summary>
 	internal static class HtmlColorConverter
@@ -55,7 +57,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					}
 				}
 			}
-			return ColorTranslator.FromHtml(text);
+			KnownColor system;
+			if (Enum.TryParse(text, true, out system) && !char.IsDigit(text[0]))
+				return Color.FromKnownColor(system);
+			throw new ArgumentException(text);
 		}
 	}
 }
