@@ -5,6 +5,7 @@ using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Runtime.Serialization;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.DataVisualization.Chart;
