@@ -450,7 +450,7 @@ namespace GrapeCity.ActiveReports.Rdl.Tools
       new HashSet<string> { "CountRows", "RowNumber", "GroupIndex", "RunningValue", "Level" };
 
     public static ExpressionInfo ReplaceFields(
-    ExpressionInfo expression,
+    this ExpressionInfo expression,
     Func<ExpressionInfo, /* parent expression */
       ExpressionInfo, /* fields expression */
       ExpressionInfo> replaceField)
