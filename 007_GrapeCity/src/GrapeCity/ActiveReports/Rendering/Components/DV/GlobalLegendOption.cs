@@ -3,6 +3,7 @@ using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.PageReportModel.DV;
+using Orientation = GrapeCity.DataVisualization.Chart.Orientation;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.DV
 {

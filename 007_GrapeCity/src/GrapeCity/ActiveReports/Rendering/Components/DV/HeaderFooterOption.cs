@@ -3,6 +3,8 @@ using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.PageReportModel.DV;
+using HAlign = GrapeCity.DataVisualization.Options.HAlign;
+using VAlign = GrapeCity.DataVisualization.Options.VAlign;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.DV
 {

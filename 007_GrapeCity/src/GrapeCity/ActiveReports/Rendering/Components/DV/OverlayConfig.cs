@@ -4,6 +4,8 @@ using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using System;
 using Cfg = GrapeCity.ActiveReports.PageReportModel.DV;
+using DetailLevel = GrapeCity.DataVisualization.Options.DetailLevel;
+using AxisType = GrapeCity.DataVisualization.Options.AxisType;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.DV
 {
@@ -38,7 +40,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.DV
 
         public string Field => _overlay.Field;
 
-        public Cfg.DetailLevel DetailLevel => _overlay.DetailLevel;
+        public DetailLevel DetailLevel => _overlay.DetailLevel;
 
         /// <summary>
         /// Value is returned raw, unlike CustomLabelConfig.Text or PointerConfig.End, which go
@@ -48,7 +50,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.DV
 
         public string LegendLabel => _overlay.LegendLabel;
 
-        public Cfg.AxisType Axis => _overlay.Axis;
+        public AxisType Axis => _overlay.Axis;
 
         public Cfg.ReferenceLineAggregateType AggregateType => _overlay.AggregateType;
 

@@ -2,6 +2,7 @@ using System;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.PageReportModel.DV;
+using ChartType = GrapeCity.ActiveReports.PageReportModel.ChartType;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.DV
 {

@@ -5,6 +5,10 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
+using LineAspect = GrapeCity.DataVisualization.Options.LineAspect;
+using ClippingMode = GrapeCity.DataVisualization.Options.ClippingMode;
+using ShowNulls = GrapeCity.DataVisualization.Options.ShowNulls;
+using AxisMode = GrapeCity.DataVisualization.Options.AxisMode;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.DV

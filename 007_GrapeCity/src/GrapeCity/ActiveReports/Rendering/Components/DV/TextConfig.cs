@@ -3,6 +3,9 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using System;
 using Cfg = GrapeCity.ActiveReports.PageReportModel.DV;
+using LinePosition = GrapeCity.DataVisualization.Options.LinePosition;
+using OverlappingLabels = GrapeCity.DataVisualization.Options.OverlappingLabels;
+using TextPosition = GrapeCity.DataVisualization.Options.TextPosition;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.DV
 {
