@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using Orientation = GrapeCity.DataVisualization.Chart.Orientation;
+using Position = GrapeCity.ActiveReports.PageReportModel.Position;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.DV
 {

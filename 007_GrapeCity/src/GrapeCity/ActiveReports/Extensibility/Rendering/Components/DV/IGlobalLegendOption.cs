@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.PageReportModel;
 using Orientation = GrapeCity.DataVisualization.Chart.Orientation;
 
 namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV
@@ -11,7 +10,7 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV
     {
         bool Hidden { get; }
         Orientation Orientation { get; }
-        Position Position { get; }
+        GrapeCity.ActiveReports.PageReportModel.Position Position { get; }
         IStyle Style { get; }
         IStyle TextStyle { get; }
         IStyle TitleStyle { get; }
