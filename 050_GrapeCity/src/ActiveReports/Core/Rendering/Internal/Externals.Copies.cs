@@ -28,3 +28,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     /// </summary>
     delegate System.Data.IDbCommand DbCommandFactory(GrapeCity.ActiveReports.PageReportModel.IDataSet dataSet, GrapeCity.ActiveReports.PageReportModel.DataSource dataSource = null, GrapeCity.Enterprise.Data.DataEngine.DataParameter[] parameters = null);
 }
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IReportPartResolver
+    {
+        GrapeCity.ActiveReports.PageReportModel.ReportItem GetReportPartItem(GrapeCity.ActiveReports.PageReportModel.PartItem reportPartName);
+        ResourceLocator ResourceLocator { get; }
+        GrapeCity.ActiveReports.PageReportModel.Report Report { get; }
+        GrapeCity.ActiveReports.PageReportModel.ReportPart GetReportPart(string reportPartName);
+    }
+}

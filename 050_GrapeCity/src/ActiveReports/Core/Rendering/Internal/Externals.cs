@@ -560,16 +560,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    interface IReportPartResolver
-    {
-        GrapeCity.ActiveReports.PageReportModel.ReportItem GetReportPartItem(GrapeCity.ActiveReports.PageReportModel.PartItem reportPartName);
-        ResourceLocator ResourceLocator { get; }
-        GrapeCity.ActiveReports.PageReportModel.Report Report { get; }
-        GrapeCity.ActiveReports.PageReportModel.ReportPart GetReportPart(string reportPartName);
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
     interface ICacheableCommand
     {
         /// <summary>
