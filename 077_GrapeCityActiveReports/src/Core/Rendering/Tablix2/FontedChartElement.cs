@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Rendering.Components.Chart.Util;
 
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2

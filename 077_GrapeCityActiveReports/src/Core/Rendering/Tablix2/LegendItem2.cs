@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
-using GrapeCity.ActiveReports.Rendering.Components.Chart.Util;
 
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2

@@ -2,7 +2,6 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Core.Rendering.Tablix2;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
-using GrapeCity.ActiveReports.Rendering.Components.Chart.Util;
 
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2 {

@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
-using GrapeCity.ActiveReports.Rendering.Components.Chart.Util;
 
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Tablix2

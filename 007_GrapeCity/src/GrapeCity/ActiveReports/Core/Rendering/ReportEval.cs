@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
-using GrapeCity.Enterprise.Data.DataEngine.Utilities;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.ActiveReports.Extensibility.Rendering;

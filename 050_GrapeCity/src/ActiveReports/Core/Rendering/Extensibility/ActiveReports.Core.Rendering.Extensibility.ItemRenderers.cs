@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
-using GrapeCity.ActiveReports.ReportsCore.DataBuilder.ReportBuilder;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Extensibility
 {

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
-using GrapeCity.ActiveReports.Rendering.Components.RenderingService;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Rendering.Helpers;
 using System;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal

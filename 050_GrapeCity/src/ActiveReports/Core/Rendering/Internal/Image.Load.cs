@@ -4,10 +4,8 @@ using System.IO;
 using System.Linq;
 using System.Numerics;
 using GrapeCity.ActiveReports.Drawing;
-using GrapeCity.ActiveReports.Expressions.Library.Data;
 using GrapeCity.ActiveReports.Extensibility;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
-using GrapeCity.ActiveReports.Rdl.Tokens;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 

@@ -4,7 +4,6 @@ using System.Linq;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine;
-using GrapeCity.Enterprise.Data.DataEngine.DataProcessing.RecordsTree;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.PageReportModel;

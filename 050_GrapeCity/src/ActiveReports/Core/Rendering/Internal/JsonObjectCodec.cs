@@ -1,4 +1,3 @@
-using GrapeCity.Enterprise.Data.Expressions.Evaluation.Unchecked;
 using System;
 using System.Linq;
 using System.Text.Json;

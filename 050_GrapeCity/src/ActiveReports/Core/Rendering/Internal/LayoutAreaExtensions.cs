@@ -12,7 +12,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
-using GrapeCity.ActiveReports.Rendering.GraphicalUtils;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal

@@ -1,12 +1,8 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using GrapeCity.Enterprise.Data.Common;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.Expressions.Functions;
-using GrapeCity.Enterprise.Data.Expressions.Metadata;
 using GrapeCity.Enterprise.Data.Expressions.Parser;
-using GrapeCity.Enterprise.Data.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal

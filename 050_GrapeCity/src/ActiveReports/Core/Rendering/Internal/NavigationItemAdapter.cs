@@ -4,7 +4,6 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
-using GrapeCity.ActiveReports.Rendering.Components.RenderingService;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

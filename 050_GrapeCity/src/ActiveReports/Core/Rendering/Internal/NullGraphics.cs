@@ -1,9 +1,6 @@
 using GrapeCity.ActiveReports.Drawing;
 using System.Drawing;
-using GrapeCity.ActiveReports.Rendering.Html;
-using GrapeCity.ActiveReports.Rdl.Util;
 using GrapeCity.ActiveReports.Rendering.Components;
-using GrapeCity.ActiveReports.Rendering.PageStructure;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 

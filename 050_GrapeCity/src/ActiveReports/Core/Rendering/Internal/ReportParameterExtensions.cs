@@ -2,7 +2,6 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using GrapeCity.ActiveReports.Rendering.Common;
 using RsCore = GrapeCity.ActiveReports.Rendering.Core;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 

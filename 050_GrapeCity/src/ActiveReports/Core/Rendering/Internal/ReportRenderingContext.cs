@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text.Json;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.PageReportModel.DefinitionPath;
-using GrapeCity.ActiveReports.Rdl.Components;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
@@ -26,7 +24,6 @@ using GrapeCity.ActiveReports.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Rendering.Subreports;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
-using GrapeCity.ActiveReports.Core.Rendering.Data.Utility;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

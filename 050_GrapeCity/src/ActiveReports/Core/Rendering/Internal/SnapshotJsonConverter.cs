@@ -1,6 +1,5 @@
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
-using GrapeCity.Enterprise.Data.DataEngine.DataProcessing.RecordsTree;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using System;
 using System.Collections.Generic;

@@ -6,13 +6,11 @@ using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.Rendering.RenderingTree.Components.FormattedText;
 using System.Drawing;
 using System.Xml;
-using GrapeCity.ActiveReports.FormattedText.Drawing;
 using GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css;
 using StringAlignment = System.Drawing.StringAlignment;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using StringAlignmentEx = GrapeCity.ActiveReports.Drawing.StringAlignmentEx;
-using GrapeCity.ActiveReports.FormattedText.Layout.BoxModel;
 using GrapeCity.ActiveReports.Rendering.RenderingTree;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal

@@ -5,7 +5,6 @@ using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Drawing;
 using System;
 using System.Globalization;
-using GrapeCity.ActiveReports.Rendering.Formatters;
 using GrapeCity.ActiveReports.Rendering.Text;
 using System.Linq;
 using GrapeCity.DataVisualization.Chart;

@@ -1,7 +1,6 @@
 using System.Linq;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Rendering;
-using GrapeCity.ActiveReports.Rendering.Components.Table.Table;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -2,12 +2,10 @@
 
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.ActiveReports.Core.Rendering.Context;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
-using GrapeCity.ActiveReports.Rendering.Interactivity;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 
 #endregion

@@ -5,11 +5,6 @@ using System.Data.Common;
 using System.Globalization;
 using System.Linq;
 using GrapeCity.ActiveReports.Rendering.Data;
-using GrapeCity.Enterprise.Data.DataEngine.Arrays;
-using GrapeCity.Enterprise.Data.DataEngine.Conditions;
-using GrapeCity.Enterprise.Data.Expressions.Util;
-using GrapeCity.Rdl.Expressions;
-using GrapeCity.Rdl.Utility;
 
 #endregion
 

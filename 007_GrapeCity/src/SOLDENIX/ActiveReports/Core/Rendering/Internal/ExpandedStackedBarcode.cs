@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
-using GrapeCity.ActiveReports.Rendering.Core;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	/// <summary>

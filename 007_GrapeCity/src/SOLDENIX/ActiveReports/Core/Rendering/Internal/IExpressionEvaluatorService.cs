@@ -4,23 +4,13 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Core.Rendering.Context;
 using GrapeCity.ActiveReports.Core.Rendering.Expressions;
-using GrapeCity.ActiveReports.Core.Rendering.LocalizableString;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
-using GrapeCity.ActiveReports.Rendering.Interactivity;
 using GrapeCity.Enterprise.Data.DataEngine;
-using GrapeCity.Enterprise.Data.DataEngine.Arrays;
-using GrapeCity.Enterprise.Data.DataEngine.Conditions;
-using GrapeCity.Enterprise.Data.DataEngine.DataSources;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
-using GrapeCity.Enterprise.Data.DataEngine.Utility;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.Expressions.Util;
-using GrapeCity.Rdl.Expressions;
-using GrapeCity.Rdl.Utility.Localization;
 using LoggerLocalizer =
 	GrapeCity.ActiveReports.Rendering.Logging.LoggerLocalizer<GrapeCity.Enterprise.Data.DataEngine.DataSources.EngineMessages>;
 

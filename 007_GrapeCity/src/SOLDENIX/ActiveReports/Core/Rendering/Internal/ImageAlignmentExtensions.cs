@@ -6,8 +6,6 @@ using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
-using GrapeCity.ActiveReports.ResourceManagement;
-using GrapeCity.ActiveReports.Serialization;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

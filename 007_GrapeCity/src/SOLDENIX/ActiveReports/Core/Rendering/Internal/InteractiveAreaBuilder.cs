@@ -5,14 +5,12 @@ using System.Linq;
 using GrapeCity.ActiveReports.Core.Rendering.Interactivity;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Extensibility;
-using GrapeCity.ActiveReports.Extensibility.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
-using GrapeCity.ActiveReports.Rendering.GraphicalRenderers.Text;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal;
 

@@ -1,7 +1,6 @@
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components;
-using GrapeCity.ActiveReports.Rendering.Layout.Rendering;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Linq;
 using System.Reflection;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using GrapeCity.ActiveReports.Rendering.IO.Export;
 using GrapeCity.ActiveReports.Rendering.Properties;
 using System.Runtime.CompilerServices;
 using System.Resources;

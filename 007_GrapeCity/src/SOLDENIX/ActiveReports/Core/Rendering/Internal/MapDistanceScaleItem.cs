@@ -1,10 +1,8 @@
 using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Core.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Core.Rendering.Expressions;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
-using GrapeCity.ActiveReports.Rendering.Components.Items;
 using GrapeCity.ActiveReports.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Rendering.Tools;
 

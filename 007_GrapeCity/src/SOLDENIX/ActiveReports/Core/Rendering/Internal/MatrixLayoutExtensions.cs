@@ -1,10 +1,6 @@
 using System.Linq;
 using System.Runtime.CompilerServices;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Matrix;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Matrix.Implementation;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Elements;
-using GrapeCity.ActiveReports.Extensibility.Rendering.SharedProperties;
-using GrapeCity.ActiveReports.Rendering.Core;
 using GrapeCity.ActiveReports.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal

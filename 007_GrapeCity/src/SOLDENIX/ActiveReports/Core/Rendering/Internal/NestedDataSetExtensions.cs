@@ -3,7 +3,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 	using System;
 	using System.Collections.Generic;
 	using GrapeCity.ActiveReports.PageReportModel;
-	using GrapeCity.ActiveReports.Rdl.Model;
 
 	internal static class NestedDataSetExtensions
 	{

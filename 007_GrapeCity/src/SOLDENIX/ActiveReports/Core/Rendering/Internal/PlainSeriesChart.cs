@@ -1,6 +1,5 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Rendering.Components.Style;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

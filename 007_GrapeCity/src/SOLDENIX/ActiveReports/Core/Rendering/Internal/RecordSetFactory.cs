@@ -20,7 +20,6 @@ using System.Threading.Tasks;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Core.Rendering.Expressions;
-using GrapeCity.ActiveReports.Rdl.Model;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -3,7 +3,6 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Matrix;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
-using GrapeCity.ActiveReports.Rendering.Components.RdlEngine;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Rendering.Components.Matrix;

@@ -1,9 +1,6 @@
 using GrapeCity.ActiveReports.Rendering.Components;
-using GrapeCity.ActiveReports.Rendering.Components.ActionInfo;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using GrapeCity.ActiveReports.Rendering.Components.Map;
-using GrapeCity.ActiveReports.Rendering.Components.Toc;
-using GrapeCity.ActiveReports.Rendering.Core.Toc;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Expressions;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
@@ -18,23 +15,17 @@ using GrapeCity.ActiveReports.Rendering.Subreports;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
-using GrapeCity.Enterprise.Data.DataEngine.Scopes;
-using GrapeCity.ActiveReports.Rendering.Utils;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Rendering.Components.Interactivity;
-using GrapeCity.ActiveReports.Rendering.Components.FixedPage;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.ActiveReports.Rendering.Components.Markup;
 using GrapeCity.ActiveReports.Core.Rendering.Interactivity;
 using System.Drawing;
 using ResourceLocator = GrapeCity.ActiveReports.ResourceLocator;
 using GrapeCity.ActiveReports.Core.Rendering.Data;
-using GrapeCity.ActiveReports.Rendering.Components.CustomReportItem;
-using GrapeCity.ActiveReports.Rendering.Components.DataVisualization;
 using System.Globalization;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal

@@ -7,7 +7,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     using GrapeCity.Enterprise.Data.DataEngine;
     using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
     using GrapeCity.Enterprise.Data.DataEngine.Definitions;
-    using GrapeCity.Enterprise.Data.DataEngine.Results;
 
     /// <summary>
     /// Maps a ReportDataSnapshot to a JSON object with Version, ReportDataDefinition, AggregateTree

@@ -4,7 +4,6 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
-using GrapeCity.ActiveReports.Rendering.Tracing;
 using System;
 using System.Collections.Generic;
 using System.Linq;

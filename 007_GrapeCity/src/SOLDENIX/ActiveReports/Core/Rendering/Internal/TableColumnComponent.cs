@@ -5,11 +5,9 @@ using GrapeCity.ActiveReports.Core.Rendering.Expressions;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table;
-using GrapeCity.ActiveReports.Extensibility.Rendering.SPI;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
-using GrapeCity.ActiveReports.Rendering.Components.Core;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal

@@ -10,7 +10,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
-using GrapeCity.ActiveReports.Rendering.Interactivity;
 using GrapeCity.ActiveReports.Rendering.RenderingTree.Tools;
 using Table = GrapeCity.ActiveReports.Rendering.Components.Table.Table;
 using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;

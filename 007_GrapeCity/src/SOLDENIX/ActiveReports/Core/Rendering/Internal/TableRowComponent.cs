@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Style;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
