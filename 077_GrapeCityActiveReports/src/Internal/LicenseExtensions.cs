@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.Internal
         /// Expired, missing or invalid licenses grant nothing. HasFlag needs every bit of feature,
         /// so a combined flag passes only when all its parts are set.
         /// </summary>
-        public static bool IsLicensed(this System.ComponentModel.License license, GrapeCity.Licenses.Features3 feature)
+        public static bool IsLicensed(this System.ComponentModel.License license, GrapeCity.Licenses.Features feature)
         {
             if (license is LicenseInstance runtimeLicense)
             {

@@ -34,12 +34,12 @@ namespace GrapeCity.ActiveReports.Internal
         /// </summary>
         public static bool IsLicensed(System.ComponentModel.License license)
         {
-            return license.IsLicensed(GrapeCity.Licenses.Features3.Engine);
+            return license.IsLicensed(GrapeCity.Licenses.Features.Engine);
         }
 
         public static bool IsProLicensed(System.ComponentModel.License license)
         {
-            return license.IsLicensed(GrapeCity.Licenses.Features3.EnginePro);
+            return license.IsLicensed(GrapeCity.Licenses.Features.EnginePro);
         }
 
         /// <summary>

@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.Internal
         [System.Diagnostics.DebuggerBrowsable(System.Diagnostics.DebuggerBrowsableState.Never)]
         public bool IsPRO { get; }
 
-        public GrapeCity.Licenses.Features3 Features { get; }
+        public GrapeCity.Licenses.Features Features { get; }
         public readonly string LicenseText;
 
         /// <summary>
@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Internal
             UsageMode = mode;
         }
 
-        internal LicenseInfo(System.ComponentModel.LicenseUsageMode mode, bool exist, bool valid, bool isTrial, bool expired, int daysLeft, System.DateTime compiledDate, string computerName, GrapeCity.Licenses.Features3 features, string licenseText)
+        internal LicenseInfo(System.ComponentModel.LicenseUsageMode mode, bool exist, bool valid, bool isTrial, bool expired, int daysLeft, System.DateTime compiledDate, string computerName, GrapeCity.Licenses.Features features, string licenseText)
         {
             UsageMode = mode;
             Exist = exist;
@@ -69,7 +69,7 @@ namespace GrapeCity.ActiveReports.Internal
             ComputerName = computerName;
             // IsPRO follows the Professional bit(s). ParseFeatures returns Professional only for
             // the "all" token.
-            IsPRO = features.HasFlag(GrapeCity.Licenses.Features3.Professional);
+            IsPRO = features.HasFlag(GrapeCity.Licenses.Features.Professional);
             Features = features;
             LicenseText = licenseText;
         }

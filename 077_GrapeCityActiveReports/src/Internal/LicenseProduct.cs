@@ -9,6 +9,7 @@ using GrapeCity.Common;
 
 namespace GrapeCity.ActiveReports.Internal
 {
+    using RsaPublicKey = GrapeCity.ActiveReports.Web.Viewer.Internal.RsaPublicKey;
     internal abstract class LicenseProduct
     {
         ////////////////////////////////////////////////////////////////////////////////

@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Internal
         static LicenseProviderBase()
         {
             //call string init
-            LocalizedResourceManager.InjectTo(typeof(Strings3));
+            LocalizedResourceManager.InjectTo(typeof(Strings));
         }
 
         /// <summary>
@@ -166,12 +166,12 @@ namespace GrapeCity.ActiveReports.Internal
         /// tokens are split on commas, trimmed and matched case-sensitively, and unknown tokens are
         /// ignored. Example: " designer, export-pro" gives Standard | WinDesigner | ExportPro.
         /// </summary>
-        private Features3 ParseFeatures(string featuresFlags)
+        private Features ParseFeatures(string featuresFlags)
         {
             if (featuresFlags == "all")
-                return Features3.Professional;
+                return Features.Professional;
 
-            Features3 features = Features3.Standard;
+            Features features = Features.Standard;
 
             if (string.IsNullOrEmpty(featuresFlags))
                 return features;
@@ -179,22 +179,22 @@ namespace GrapeCity.ActiveReports.Internal
             var featureArray = featuresFlags.Split(',').Select(c => c.Trim()).ToArray();
 
             if (featureArray.Contains("web-viewer"))
-                features = features | Features3.WebViewer;
+                features = features | Features.WebViewer;
 
             if (featureArray.Contains("web-designer"))
-                features = features | Features3.WebDesigner;
+                features = features | Features.WebDesigner;
 
             if (featureArray.Contains("designer"))
-                features = features | Features3.WinDesigner;
+                features = features | Features.WinDesigner;
 
             if (featureArray.Contains("control-pro"))
-                features = features | Features3.EnginePro;
+                features = features | Features.EnginePro;
 
             if (featureArray.Contains("export-pro"))
-                features = features | Features3.ExportPro;
+                features = features | Features.ExportPro;
 
             if (featureArray.Contains("web-forms-viewer"))
-                features = features | Features3.WebFormsViewer;
+                features = features | Features.WebFormsViewer;
 
             return features;
         }
@@ -203,7 +203,7 @@ namespace GrapeCity.ActiveReports.Internal
         /// None means no extra feature is needed. Then valid non-trial licenses and design-time
         /// trials get no dialog.
         /// </summary>
-        internal virtual Features3 FeatureRequired => Features3.None;
+        internal virtual Features FeatureRequired => Features.None;
 
         /// <summary>
         /// Never inside the "lc" entry assembly. At run time a license that would end the
@@ -242,12 +242,12 @@ namespace GrapeCity.ActiveReports.Internal
             {
                 if (license.IsTrial)
                 {
-                    if ((mode == LicenseUsageMode.Designtime) && (FeatureRequired == Features3.None))
+                    if ((mode == LicenseUsageMode.Designtime) && (FeatureRequired == Features.None))
                         return false;
                 }
                 else
                 {
-                    if (license.IsPRO || FeatureRequired == Features3.None)
+                    if (license.IsPRO || FeatureRequired == Features.None)
                         return false;
 
                     return !license.Features.HasFlag(FeatureRequired);
@@ -333,13 +333,13 @@ namespace GrapeCity.ActiveReports.Internal
             string message = null;
             var componentName = componentType.Name;
             if (license.IsEmpty)
-                message = string.Format(GrapeCity.ActiveReports.Licensing.Strings3.Exception_NoLicense, componentName);
+                message = string.Format(GrapeCity.ActiveReports.Licensing.Strings.Exception_NoLicense, componentName);
             else if (!license.Exist)
-                message = string.Format(Strings3.Exception_LicenseNotExist, componentName);
+                message = string.Format(Strings.Exception_LicenseNotExist, componentName);
             else if (!license.Valid)
-                message = string.Format(Strings3.Exception_LicenseInvalid, componentName);
+                message = string.Format(Strings.Exception_LicenseInvalid, componentName);
             else if (license.Expired)
-                message = GrapeCity.ActiveReports.Licensing.Strings3.Exception_LicenseExpired;
+                message = GrapeCity.ActiveReports.Licensing.Strings.Exception_LicenseExpired;
 
             return message;
         }
@@ -349,7 +349,7 @@ namespace GrapeCity.ActiveReports.Internal
         /// </summary>
         internal virtual void OnError(LicenseUsageMode mode, Type componentType)
         {
-            var message = GrapeCity.ActiveReports.Licensing.Strings3.ErrorCodeMessage;
+            var message = GrapeCity.ActiveReports.Licensing.Strings.ErrorCodeMessage;
             throw new LicenseException(componentType, null, message);
         }
 

@@ -595,6 +595,7 @@ namespace GrapeCity.ActiveReports.Internal
 
 namespace GrapeCity.ActiveReports.Internal
 {
+    using RsaPublicKey = GrapeCity.ActiveReports.Web.Viewer.Internal.RsaPublicKey;
     /// <summary>
     /// This holds only the public modulus and exponent of a 1024-bit RSA key, so it can check
     /// signatures but not make them. ImportParameters must run first, since n and e start at zero.
