@@ -143,7 +143,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering
             // Theme expressions are evaluated with default report and page info, with no data or
             // report instance behind them.
             var context = ReportEval.MakeContext(new ReportInformationService(null),
-                new PageInfoService(null));
+                new PageInfoService((IReport)null));
             var r = ReportEval.Evaluate(expr, context);
             return r?.ToString() ?? string.Empty;
         }
