@@ -9,10 +9,7 @@ using System.Xml;
 using GrapeCity.ActiveReports.Controls;
 using GrapeCity.ActiveReports.Controls.Design;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Image;
 using GrapeCity.ActiveReports.Rendering.Image;
-using GrapeCity.ActiveReports.Rendering.Image.Format;
-using GrapeCity.ActiveReports.Toolbox;
 using GrapeCity.ActiveReports.Internal;
 
 using Image = GrapeCity.ActiveReports.Controls.Image;

@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.AR.TypeConverters;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Internal;
-using GrapeCity.ActiveReports.LayoutEngine;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 
 using ddWrapModeTypes = MivoVia.ddWrapModeTypes;

@@ -4,7 +4,6 @@ using System.Linq;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Document.Section;
-using GrapeCity.ActiveReports.LayoutEngine.VisualTreeDrawing;
 using Page = GrapeCity.ActiveReports.Document.Section.Page;
 
 namespace GrapeCity.ActiveReports.Internal

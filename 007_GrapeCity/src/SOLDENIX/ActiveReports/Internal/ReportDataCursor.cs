@@ -16,6 +16,10 @@ using CustomDataProvidersFactory = GrapeCity.ActiveReports.ReportsCore.Data.Cust
 
 namespace GrapeCity.ActiveReports.Internal
 {
+  // The page report model declares a DataSet, DataRow and FieldCollection of its own.
+  using DataSet = System.Data.DataSet;
+  using DataRow = System.Data.DataRow;
+  using FieldCollection = GrapeCity.ActiveReports.Data.FieldCollection;
   internal sealed class ReportDataCursor : IDisposable
   {
     private readonly object _lockObj = new object();
