@@ -2,7 +2,6 @@ using System;
 using System.Data.Common;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Common;
-using GrapeCity.ActiveReports.Common.VS;
 
 /// <summary>
 /// Constants used through out ActiveReports Designer

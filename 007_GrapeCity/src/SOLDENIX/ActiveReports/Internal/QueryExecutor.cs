@@ -22,7 +22,7 @@ namespace GrapeCity.ActiveReports.Internal {
 
 	internal class QueryExecutor {
 
-		protected sealed class SchemaResult : IQueryParameterSource {
+		protected sealed class SchemaResult : IFieldCollectionProvider {
 			public ReadOnlyCollection<IFieldInfo> Fields { get; private set; }
 
 			public SchemaResult(IFieldInfo[] fields) {
@@ -147,7 +147,7 @@ namespace GrapeCity.ActiveReports.Internal {
 			}
 		}
 
-		public IQueryParameterSource GetQuerySchema(ConnectionProperties connection, Query query, Tuple<string, string> credentials) {
+		public IFieldCollectionProvider GetQuerySchema(ConnectionProperties connection, Query query, Tuple<string, string> credentials) {
 			var evaluatedConnector = EvaluateConnectionProperties(connection);
 			var evaluatedQuery = EvaluateQuery(query);
 			var command = _factory.CreateCommand(evaluatedConnector, evaluatedQuery, ee => _evaluatorService.Evaluate(ee), resourceLocator: _resourceLocator, credentials: credentials);
@@ -194,7 +194,7 @@ namespace GrapeCity.ActiveReports.Internal {
 			};
 		}
 
-		public static IQueryParameterSource GetSchema(IDbCommand command, bool evaluateParameters) {
+		public static IFieldCollectionProvider GetSchema(IDbCommand command, bool evaluateParameters) {
 			// Only the OLE DB path with parameters asks for the full single result; otherwise one
 			// row is enough to learn the column layout.
 			var behavior = evaluateParameters && command.Parameters.Count > 0
