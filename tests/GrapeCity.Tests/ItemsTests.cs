@@ -37,7 +37,7 @@ namespace GrapeCity.Tests
         {
             var device = Render(new Item { Style = BarCodeStyle.EAN_13, Text = "400638133393", CheckDigit = true });
             Assert.Equal("4006381333931", device.Caption);
-            // 3 guard bars, 2 per digit, 12 digits drawn by the bars
+            // Two bars in each of the three guards, two in each of the 12 digits the bars encode.
             Assert.Equal(30, device.Bars.Count);
 
             var error = Assert.Throws<TargetInvocationException>(() => Render(new Item { Style = BarCodeStyle.EAN_13, Text = "40063813339A" }));
