@@ -9,10 +9,13 @@ using System.Runtime.InteropServices;
 using System.Text;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Utility;
+using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Document.Section;
 
 namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
 {
+    using WrapMode = GrapeCity.ActiveReports.Document.Section.WrapMode;
+
     /// <summary>
     /// This class lays out text into Lines of pieces. Positions on a line are in inches, and device
     /// units are obtained by multiplying by the effective DPI. A property that changes layout
@@ -512,7 +515,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
             // This is the top of the first line relative to the visible window, shifted by the
             // vertical alignment when the text overflows the box.
             float y = -trimStart + _padding.Top +
-                      (_vertAlignment == VerticalTextAlignment.Default ? 0
+                      (_vertAlignment == VerticalTextAlignment.Top ? 0
                      : _vertAlignment == VerticalTextAlignment.Middle ? -(m_outputSize.Height - trimHeight) / 2
                      : -(m_outputSize.Height - trimHeight));
             List<Line> trimmedLines = new List<Line>();
@@ -1263,7 +1266,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
             if (m_outputSize.Height > outRect.Height)
             {
                 // only clip when the output is too high AND we do a aligned output (default output cannot align)
-                if (VertAlignment != VerticalTextAlignment.Default || Alignment == TextAlignment.Justify)
+                if (VertAlignment != VerticalTextAlignment.Top || Alignment == TextAlignment.Justify)
                 {
                     if (TextAngle == 0)
                     {
@@ -1319,7 +1322,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
                 dd = drp - new SizeF(rp[1]);
 
                 // alignment
-                if (VertAlignment != VerticalTextAlignment.Default)
+                if (VertAlignment != VerticalTextAlignment.Top)
                 {
                     // align left/top € right/bottom
                     var ca = Math.Cos(TextAngle * Math.PI / 180);
@@ -1367,7 +1370,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
                 g.RotateTransform(-TextAngle, MatrixOrder.Append);
                 g.TranslateTransform(drp.X - dd.X + rpp[0].X, drp.Y - dd.Y, MatrixOrder.Append);
             }
-            else if (VertAlignment != VerticalTextAlignment.Default)
+            else if (VertAlignment != VerticalTextAlignment.Top)
             {
                 // Overflowing text gives a negative offset here, which moves lines up past the
                 // top. The clip set above keeps them inside the box.
@@ -1481,7 +1484,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
                         DrawUsingCustomTabs(cache, r, line, backColorBrush, sf);
                     }
                 }
-                else if (Alignment == TextAlignment.Default || Alignment == TextAlignment.Justify && (isLastLine || TextAngle != 0 && TextAngle != 180))
+                else if (Alignment == TextAlignment.Left || Alignment == TextAlignment.Justify && (isLastLine || TextAngle != 0 && TextAngle != 180))
                 {
                     if (_isRightToLeft)
                     {
@@ -1698,7 +1701,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
             // stands.
             string measurableText = layoutArea.Width < 999999 && noIvsLength > 1 && text[noIvsLength - 1] == '\n' ? text.Substring(0, noIvsLength - 1) : text;
 
-            // Surrogate pairs that IvsDetector flags are removed before GDI+ measures the text,
+            // Surrogate pairs that IsIvs flags are removed before GDI+ measures the text,
             // and charactersFilled is mapped back to the original indexing afterwards.
             var ivsCharpositions = RemoveIvsCharacters(measurableText, out var noIVSText);
 
@@ -1747,7 +1750,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
             {
                 if (Char.IsSurrogatePair(text, i))
                 {
-                    if (IvsDetector.IsIvs(text, i))
+                    if (StringExtensions.IsIvs(text, i))
                     {
                         // The removal index is shifted by the number of positions already
                         // recorded, because each earlier removal shortened noIvs by two

@@ -4,6 +4,8 @@ using GrapeCity.ActiveReports.Document.Section;
 
 namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
 {
+	using Section = GrapeCity.ActiveReports.Document.Section;
+
 	internal class RTextWithAutoFit : RText
 	{
 		public RTextWithAutoFit(string text, Font font, Color textColor) : base(text, font, textColor)
