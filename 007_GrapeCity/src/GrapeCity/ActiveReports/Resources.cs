@@ -147,6 +147,12 @@ namespace GrapeCity.ActiveReports {
             }
         }
         
+        internal static string CSSException_InvalidFontUnits {
+            get {
+                return ResourceManager.GetString("CSSException_InvalidFontUnits", resourceCulture);
+            }
+        }
+        
         internal static string StyleException1 {
             get {
                 return ResourceManager.GetString("StyleException1", resourceCulture);

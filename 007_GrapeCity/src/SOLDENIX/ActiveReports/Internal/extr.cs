@@ -652,7 +652,7 @@ namespace GrapeCity.ActiveReports.Internal {
                 for (var index = 0; index < this.m_modifiersTable.Count; index++) {
                     this.m_modifiersTable[index] = null;
                 }
-                var parser = new CssDeclarationParser();
+                var parser = new CssValueParser();
                 parser.ParseDeclarationBlock(value, this.m_declaration);
                 // The parser's order list holds the properties it found; only the cases below are
                 // copied into slots, anything else stays only in the declaration.
@@ -754,7 +754,7 @@ namespace GrapeCity.ActiveReports.Internal {
             }
 
             // Decoration is a bit set, so underline and line-through can both apply together.
-            if (((int)MivoVia.ddTextDecorationTypes.LineThrough & (int)decoration) != 0) {
+            if (((int)MivoVia.ddTextDecorationTypes.Linethrough & (int)decoration) != 0) {
                 style |= GrapeCity.ActiveReports.Document.Drawing.FontStyle.Strikeout;
             }
 
