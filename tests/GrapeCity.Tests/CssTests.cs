@@ -58,6 +58,15 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void ASystemColourKeywordReadsItsColour()
+        {
+            var rule = new StyleSheetRule("color: threeddarkshadow; background-color: infobackground", "System");
+
+            Assert.Equal(SystemColors.ControlDarkDark.ToArgb(), rule.ForeColor.ToArgb());
+            Assert.Equal(SystemColors.Info.ToArgb(), rule.BackColor.ToArgb());
+        }
+
+        [Fact]
         public void ARuleReadsWhatItLacksFromItsParentInTheDefaultSheet()
         {
             // as a section report starts its style sheet and reads a style with a parent
