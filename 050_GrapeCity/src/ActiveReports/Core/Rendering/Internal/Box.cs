@@ -471,7 +471,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             set { _bidiOverride = value; }
         }
 
-        public abstract void Draw(GraphicsRenderContext context, IBoxStatusTracker content);
+        public abstract void Draw(GraphicsRenderContext context, IBoxStatusHolder content);
 
         public virtual bool ForceToSplit(float maxHeight)
         {
@@ -623,7 +623,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             return SizeF.Empty;
         }
 
-        public override void Draw(GraphicsRenderContext context, IBoxStatusTracker content)
+        public override void Draw(GraphicsRenderContext context, IBoxStatusHolder content)
         {
             using (var brush = context.Canvas.CreateSolidBrush(Color.Blue))
             {
@@ -645,7 +645,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             return SizeF.Empty;
         }
 
-        public override void Draw(GraphicsRenderContext context, IBoxStatusTracker content)
+        public override void Draw(GraphicsRenderContext context, IBoxStatusHolder content)
         {
             // nothing to do!
         }
