@@ -4,7 +4,6 @@ using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Rdl.Evaluators;
 using GrapeCity.ActiveReports.Rdl.Themes;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Rendering.Components;
