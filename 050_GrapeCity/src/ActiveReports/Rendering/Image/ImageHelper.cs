@@ -857,11 +857,11 @@ namespace GrapeCity.ActiveReports.Rendering.Image
             var width = metafile.BaseHeader.Bounds.Right - metafile.BaseHeader.Bounds.Left;
             var height = metafile.BaseHeader.Bounds.Bottom - metafile.BaseHeader.Bounds.Top;
 
-            var horizontalResolution = metafile.BaseHeader.Millimeters.cx > float.Epsilon
-                                                                    ? metafile.BaseHeader.Device.cx * 25.4f / metafile.BaseHeader.Millimeters.cx
+            var horizontalResolution = metafile.BaseHeader.Millimeters.Width > float.Epsilon
+                                                                    ? metafile.BaseHeader.Device.Width * 25.4f / metafile.BaseHeader.Millimeters.Width
                                                                     : DefaultDpi;
-            var verticalResolution = metafile.BaseHeader.Millimeters.cy > float.Epsilon
-                                                                    ? metafile.BaseHeader.Device.cy * 25.4f / metafile.BaseHeader.Millimeters.cy
+            var verticalResolution = metafile.BaseHeader.Millimeters.Height > float.Epsilon
+                                                                    ? metafile.BaseHeader.Device.Height * 25.4f / metafile.BaseHeader.Millimeters.Height
                                                                     : DefaultDpi;
 
             return new DecodeImageResult((width + 2) * TwipsPerInch / horizontalResolution,
