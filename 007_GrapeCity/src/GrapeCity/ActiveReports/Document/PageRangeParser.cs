@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.Document
 {
+	using Page = GrapeCity.ActiveReports.Document.Section.Page;
 	/// <summary>
 	/// Selects pages by a 1-based, comma-delimited range string.
 	/// </summary>
@@ -38,7 +39,7 @@ namespace GrapeCity.ActiveReports.Document
 				{
 					var counter = 0;
 					// Linear scan per requested number, so cost is range size times page count.
-					foreach (var page in pages)
+					foreach (Page page in pages)
 					{
 						if (pageNumber - 1 == counter)
 						{

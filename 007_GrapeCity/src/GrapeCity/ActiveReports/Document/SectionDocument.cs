@@ -173,7 +173,7 @@ namespace GrapeCity.ActiveReports.Document
 				// because that setter rebuilds the services from the current LineBreaking.
 				_lineBreaking = (value & (int)RenderingModes.GcDocsWithLegacyLineBreaking) != 0
 					? Core.Document.Drawing.Gc.LineBreakingAlgorithm.Legacy
-					: Core.Document.Drawing.Gc.LineBreakingAlgorithm.Icu;
+					: Core.Document.Drawing.Gc.LineBreakingAlgorithm.Unicode;
 
 				// Outside Windows the mode is left unchanged; only an exact match with 257 selects
 				// GDI, so any extra bit means cross-platform.

@@ -76,5 +76,16 @@ namespace GrapeCity.ActiveReports.Rendering.GraphicalRenderers
 		bool PreRender(ILayoutArea layoutArea);
 
 		void PostRender(ILayoutArea layoutArea);
+
+		[Obsolete]
+		void DrawStringWithDelayedContent(FontInfo font, BrushEx brush, RectangleF layoutRectangle, StringFormatEx format, ITextItem textBox);
+
+		[Obsolete]
+		void DrawDelayedString(string value, FontInfo font, BrushEx brush, RectangleF layoutRectangle, StringFormatEx format, ITextItem textBox);
+
+		[Obsolete]
+		bool IsDrawStringWithDelayedContentSupported { get; }
+
+		void RenderAction(IAction action, RectangleF area, int pageNumber);
 	}
 }

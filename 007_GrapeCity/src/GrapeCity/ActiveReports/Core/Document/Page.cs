@@ -272,7 +272,7 @@ namespace GrapeCity.ActiveReports.Core.Document
                     }
                     if (_objTag != null)
                     {
-                        _objTag.adfy();
+                        _objTag.ClearTag();
                         _objTag = null;
                     }
                 }
@@ -776,9 +776,9 @@ namespace GrapeCity.ActiveReports.Core.Document
         }
 
         /// <summary>
-        /// Converts a WrapModeItem into the older WordWrap item (Enabled maps to CharacterWrap,
-        /// anything else to NoCharacterWrap) and drops every type ordered after BackgroundImage.
-        /// This depends on CanvasType ordering older types first.
+        /// Converts a WrapModeItem into the older WordWrap item (WordWrap maps to WordWrapOn,
+        /// anything else to WordWrapOff) and drops every type ordered after Table, the last type
+        /// that writes a version 2 form. This depends on CanvasType ordering older types first.
         /// </summary>
         internal IEnumerable<CanvasItem> FilterItemsForRdfFormat20(IEnumerable<CanvasItem> items)
         {
@@ -787,12 +787,12 @@ namespace GrapeCity.ActiveReports.Core.Document
                 if (item.Type == CanvasType.WrapMode)
                 {
                     var wordWrap = (WrapModeItem)item;
-                    var newMode = wordWrap.Mode == WrapMode.Enabled
-                        ? CanvasType.CharacterWrap
-                        : CanvasType.NoCharacterWrap;
+                    var newMode = wordWrap.Mode == WrapMode.WordWrap
+                        ? CanvasType.WordWrapOn
+                        : CanvasType.WordWrapOff;
                     yield return new WordWrap(newMode);
                 }
-                else if (item.Type <= CanvasType.BackgroundImage)
+                else if (item.Type <= CanvasType.Table)
                 {
                     yield return item;
                 }
@@ -1616,7 +1616,7 @@ namespace GrapeCity.ActiveReports.Core.Document
             if (Fonts != null)
                 if (Pages == null)//first canvas normally load Fonts, and Pages is consumed Fonts, so they will be disposed by Pages
                     Fonts.Clear();
-            _objTag?.adfy();
+            _objTag?.ClearTag();
         }
 
         public bool Save(string strFileName)

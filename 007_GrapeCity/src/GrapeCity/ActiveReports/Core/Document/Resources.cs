@@ -162,5 +162,41 @@ namespace GrapeCity.ActiveReports.Core.Document
                 return ResourceManager.GetString("FontSizeExceptionMessage", resourceCulture);
             }
         }
+        
+        internal static string ExceptionWrongPassword {
+            get {
+                return ResourceManager.GetString("ExceptionWrongPassword", resourceCulture);
+            }
+        }
+        
+        internal static string MsgEvaluationStamp {
+            get {
+                return ResourceManager.GetString("MsgEvaluationStamp", resourceCulture);
+            }
+        }
+        
+        internal static string PaddingConverter_ConvertFrom_WrongNumberOfValues {
+            get {
+                return ResourceManager.GetString("PaddingConverter_ConvertFrom_WrongNumberOfValues", resourceCulture);
+            }
+        }
+        
+        internal static string WatermarkEvalEdition {
+            get {
+                return ResourceManager.GetString("WatermarkEvalEdition", resourceCulture);
+            }
+        }
+        
+        internal static string WatermarkFont {
+            get {
+                return ResourceManager.GetString("WatermarkFont", resourceCulture);
+            }
+        }
+        
+        internal static string WatermarkProEdition {
+            get {
+                return ResourceManager.GetString("WatermarkProEdition", resourceCulture);
+            }
+        }
     }
 }

@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Document.Section
 			ReadBounds(reader, fileVersion);
 			if (fileVersion < 4) // load image directly
 			{
-				var image = Document.Drawing.Image.RdfRead(reader, false);
+				var image = GrapeCity.ActiveReports.Document.Drawing.Image.RdfRead(reader, false);
 				Resource = ResourceMgr.Add(image);
 			}
 			else // read the key

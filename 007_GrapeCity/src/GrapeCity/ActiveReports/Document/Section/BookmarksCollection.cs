@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Document.Section
     {
         private short _version;
         private int _current;
-        private readonly IPagesCollection<Page> _pages;
+        private readonly IPagesCollection<Core.Document.Page> _pages;
         private bool _isDirty;
 
         /// <summary>
@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Document.Section
             _isDirty = true;
         }
 
-        internal BookmarksCollection( IPagesCollection<Page> pages ) : this()
+        internal BookmarksCollection( IPagesCollection<Core.Document.Page> pages ) : this()
         {
             if( pages == null )
                 throw new ArgumentNullException( "pages" );
@@ -100,12 +100,12 @@ namespace GrapeCity.ActiveReports.Document.Section
             // Rebuilding from every page in order assigns each bookmark the page number of its
             // current position, which then clears the dirty flag.
             List.Clear();
-            foreach( Page page in _pages )
+            foreach( Core.Document.Page page in _pages )
                 AddBookmarksFromPage( page );
             _isDirty = false;
         }
 
-        private void AddBookmarksFromPage( Page page )
+        private void AddBookmarksFromPage( Core.Document.Page page )
         {
             int index = _pages.IndexOf( page );
             foreach( object bookmark in page.Bookmarks )
@@ -125,7 +125,7 @@ namespace GrapeCity.ActiveReports.Document.Section
         /// Bookmarks are attached to their pages rather than added to this list directly; the list
         /// is filled afterwards through page events or GenerateBookmarks.
         /// </summary>
-        internal bool Load( BinaryReader reader, IPagesCollection<Page> pages )
+        internal bool Load( BinaryReader reader, IPagesCollection<Core.Document.Page> pages )
         {
             Clear();
             _version = reader.ReadInt16();
@@ -141,7 +141,7 @@ namespace GrapeCity.ActiveReports.Document.Section
                         // The stored page number is one-based. Only ApplicationException is
                         // swallowed, so other failures, such as an out-of-range index, still
                         // propagate.
-                        Page p = (Page)pages[bookmark.PageNumber - 1];
+                        Core.Document.Page p = (Core.Document.Page)pages[bookmark.PageNumber - 1];
                         if( p != null )
                             p.AddBookmark( bookmark );
                     }

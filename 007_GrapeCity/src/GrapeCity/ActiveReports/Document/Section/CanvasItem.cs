@@ -82,7 +82,7 @@ namespace GrapeCity.ActiveReports.Document.Section
         /// The page to which the canvas item belongs.
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public Page Page { get; internal set; }
+        public Core.Document.Page Page { get; internal set; }
 
         /// <summary>
         /// Gets the vertical offset of the canvas item.

@@ -10,11 +10,11 @@ namespace GrapeCity.ActiveReports.Document.Section
   /// </summary>
   public sealed class CanvasItemCollection : Collection<CanvasItem>, IDisposable
   {
-    private readonly Page _page;
+    private readonly Core.Document.Page _page;
     private readonly ReadOnlyCollection<CanvasItem> _readonlyList;
     private bool _disposed;
 
-    internal CanvasItemCollection( Page page )
+    internal CanvasItemCollection( Core.Document.Page page )
     {
       // Every item added through the collection is stamped with this page, so the page must be set
       // at construction.
@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Document.Section
     /// <summary>
     /// The page to which the collection belongs.
     /// </summary>
-    public Page Page
+    public Core.Document.Page Page
     {
       get { return _page; }
     }

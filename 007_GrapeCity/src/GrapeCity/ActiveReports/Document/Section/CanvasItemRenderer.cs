@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Document.Section
     /// <summary>
     /// Represents the page containing the canvas items to be rendered.
     /// </summary>
-    protected Page Page;
+    protected GrapeCity.ActiveReports.Core.Document.Page Page;
 
     /// <summary>
     /// Represents the device that's being rendered to.
@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.Document.Section
     /// It sets the current page and clears the rendering state.
     /// </summary>
     /// <param name="page">The page containing canvas items to be rendered.</param>
-    public virtual void BeginPage(Page page)
+    public virtual void BeginPage(GrapeCity.ActiveReports.Core.Document.Page page)
     {
       Page = page;
       // A fresh state for each page means alignment, fonts and pens never carry over from the

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Core.Document.ResourceStorage;
 using GrapeCity.ActiveReports.Document.Drawing;
-using GrapeCity.ActiveReports.Document.Imaging;
 
 namespace GrapeCity.ActiveReports.Document.Section
 {

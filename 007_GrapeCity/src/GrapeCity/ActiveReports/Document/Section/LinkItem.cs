@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.IO;
 using GrapeCity.ActiveReports.Core.Document.ResourceStorage;
-using GrapeCity.ActiveReports.Document.Imaging;
 
 namespace GrapeCity.ActiveReports.Document.Section
 {

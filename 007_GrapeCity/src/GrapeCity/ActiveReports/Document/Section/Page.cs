@@ -81,7 +81,7 @@ public class Page : GrapeCity.ActiveReports.Core.Document.Page
         // Both portable services share one font factory over GlobalFonts.Fonts, so they resolve
         // fonts against the same collection.
         var factory = new CustomDocumentFontsFactory(() => GlobalFonts.Fonts);
-        _textLayoutCached = new GcTextLayoutService(factory);
+        _textLayoutCached = new GcTextLayoutService(factory, new GcTextLayoutService.TextSettings());
         _imageConverterCached = new GcImageConverterService(factory);
     }
 

@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Document.Section
 		/// </summary>
 		internal DeviceInfo DeviceInfo { get; private set; }
 
-		internal PageTable(DeviceInfo deviceInfo, T.Table table)
+		internal PageTable(DeviceInfo deviceInfo, Table table)
 		{
 			DeviceInfo = deviceInfo;
 			this.table = table;
@@ -149,7 +149,7 @@ namespace GrapeCity.ActiveReports.Document.Section
 		/// <summary>
 		/// Wrapped table object.
 		/// </summary>
-		private T.Table table;
+		private Table table;
 		#endregion Private Variables
 
 

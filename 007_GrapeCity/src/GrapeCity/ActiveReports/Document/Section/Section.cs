@@ -693,7 +693,7 @@ namespace GrapeCity.ActiveReports.Document.Section
 			else
 			{
 				for(int i = 0; i< canvasItemsCount; i++)
-					CanvasItemReader.ReadCanvasItem(page.CanvasItemsInternal, reader, fileVersion, page.IsEval, imageConverterService);
+					CanvasItemReader.ReadCanvasItem((CanvasItemCollection)page.CanvasItemsInternal, reader, fileVersion, page.IsEval, imageConverterService);
 			}
 		}
 

@@ -198,7 +198,7 @@ namespace GrapeCity.ActiveReports.Core.Document.ResourceStorage
             // body if the id is in the pool. ReadResourceData expects to start after the index,
             // reading id and count.
             var refCount = GetRefCount(resourceKey);
-            writer.Write((short)RdfIndex.ImageResource);
+            writer.Write((short)GrapeCity.ActiveReports.Document.Section.CanvasType.Resource);
             writer.Write(resourceKey.Id);
             writer.Write(refCount);
             if (_memoryPool.TryGetValue(resourceKey, out var resource))

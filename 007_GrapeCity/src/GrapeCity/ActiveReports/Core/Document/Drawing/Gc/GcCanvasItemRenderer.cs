@@ -7,7 +7,6 @@ using System.Text;
 using GrapeCity.ActiveReports.Core.Document.JaldaFen.Table;
 using GrapeCity.ActiveReports.Document.Drawing.Imaging;
 using GrapeCity.ActiveReports.Document.Section;
-using GrapeCity.ActiveReports.Misc;
 using GrapeCity.ActiveReports.Core.Document.Utility;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging;

@@ -4,7 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Text;
 using GrapeCity.ActiveReports.Document.Section;
-using GrapeCity.ActiveReports.Document.Section.TabStopsItem;
+using static GrapeCity.ActiveReports.Document.Section.TabStopsItem;
 using GrapeCity.Documents.Text;
 using TextFormat = GrapeCity.Documents.Text.TextFormat;
 using TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment;

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.IO;
 using System.Linq;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Utility;
-using GrapeCity.ActiveReports.Core.Document.Interfaces;
 using GrapeCity.ActiveReports.Core.Document.Utility;
 using GrapeCity.ActiveReports.Document.Drawing.Imaging;
 

@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Document.Section;
 
 namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text
 {
+    using WrapMode = GrapeCity.ActiveReports.Document.Section.WrapMode;
     /// <summary>
     /// This class lays out text into Lines of pieces. Positions on a line are in inches, and device
     /// units are obtained by multiplying by the effective DPI. A property that changes layout
