@@ -2,14 +2,14 @@
 // values the report library names.
 namespace GrapeCity.Documents.Text
 {
-    public enum FontFallbackScope { FontCollection, Considerable, GlobalFonts, Local, SVG, FontCollectionOnly, CurrentAndFallbackFonts, None }
+    public enum FontFallbackScope { FontCollection, Considerable, GlobalFonts, Local, SVG, FontCollectionOnly, CurrentAndFallbackFonts, None, Default, Limited }
     public enum TextAlignment { Leading, Trailing, Center, Justified, Distributed }
     public enum ParagraphAlignment { Near, Far, Center, Justified, Distributed }
     public enum WrapMode { NoWrap, CharWrap, WordWrap }
     public enum TrimmingGranularity { None, Character, Word }
     public enum FlowDirection { LeftToRight, RightToLeft, TopToBottom, BottomToTop }
     public enum LineBreakingRules { Unicode, Legacy, Simplified }
-    public enum TabStopAlignment { Leading, Center, Trailing, Separator }
+    public enum TabStopAlignment { Leading, Center, Trailing, Separator, Left = Leading, Right = Trailing }
     public enum GlyphWidths { Default, HalfWidths, ThirdWidths, QuarterWidths }
     [System.Flags]
     public enum TextDecorations { None = 0, Underline = 1, Strikethrough = 2, DoubleUnderline = 4 }

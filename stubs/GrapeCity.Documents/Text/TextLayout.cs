@@ -21,11 +21,15 @@ namespace GrapeCity.Documents.Text
     }
 
     /// <summary>One code point of the laid out text.</summary>
-    public struct GlyphInfo
+    public sealed class GlyphInfo
     {
         public int CodePointIndex { get; internal set; }
         public float X { get; internal set; }
         public float Advance { get; internal set; }
+        /// <summary>The next glyph on the same line, or null at the line's end.</summary>
+        public GlyphInfo NextGlyph { get; internal set; }
+        /// <summary>Whether this glyph starts a glyph run.</summary>
+        public bool RunStart { get; internal set; }
     }
 
     /// <summary>A run of glyphs of one format on a line.</summary>
@@ -36,6 +40,11 @@ namespace GrapeCity.Documents.Text
         public Font Font { get; internal set; }
         public bool IsTab { get; internal set; }
         public int Length => Glyphs.Count;
+        /// <summary>The index of the run's first code point in the layout's CodePoints, or -1 for an empty run.</summary>
+        public int CodePointIndex => Glyphs.Count == 0 ? -1 : Glyphs[0].CodePointIndex;
+        public int CodePointCount => Glyphs.Count;
+        /// <summary>All code points of the layout (index them from CodePointIndex).</summary>
+        public IReadOnlyList<int> CodePoints { get; internal set; }
         public float Offset => Glyphs.Count == 0 ? 0 : Glyphs[0].X;
         public GlyphInfo FirstGlyph => Glyphs[0];
         public GlyphInfo LastGlyph => Glyphs[Glyphs.Count - 1];
@@ -249,15 +258,21 @@ namespace GrapeCity.Documents.Text
 
             var runs = new List<GlyphRun>();
             GlyphRun run = null;
+            GlyphInfo previous = null;
             foreach (var g in glyphs)
             {
                 var c = cps[g.Index];
-                if (run == null || run.Format != c.Format || run.Font != c.Font || run.IsTab || g.Tab)
+                bool runStart = run == null || run.Format != c.Format || run.Font != c.Font || run.IsTab || g.Tab;
+                if (runStart)
                 {
-                    run = new GlyphRun { Format = c.Format, Font = c.Font, IsTab = g.Tab };
+                    run = new GlyphRun { Format = c.Format, Font = c.Font, IsTab = g.Tab, CodePoints = _codePoints };
                     runs.Add(run);
                 }
-                run.Glyphs.Add(new GlyphInfo { CodePointIndex = g.Index, X = g.X, Advance = g.Advance });
+                var glyph = new GlyphInfo { CodePointIndex = g.Index, X = g.X, Advance = g.Advance, RunStart = runStart };
+                if (previous != null)
+                    previous.NextGlyph = glyph;
+                previous = glyph;
+                run.Glyphs.Add(glyph);
             }
             var formats = glyphs.Count > 0 ? glyphs.Select(g => (cps[g.Index].Format, cps[g.Index].Font)).Distinct().ToList()
                 : new List<(TextFormat, Font)> { (start < cps.Count ? cps[Math.Max(0, Math.Min(start, cps.Count - 1))].Format : _runs.Count > 0 ? _runs[_runs.Count - 1].Format : DefaultFormat, null) };

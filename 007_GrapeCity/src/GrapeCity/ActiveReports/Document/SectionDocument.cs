@@ -454,7 +454,7 @@ namespace GrapeCity.ActiveReports.Document
 
 			var settings = ms.ToArray();
 
-			IWinPrinter winPrinter = null;
+			Printing.IWinPrinter winPrinter = null;
 
 			// A native printer is used only on Windows with full trust; otherwise SetPrinter gets
 			// null.
