@@ -37,5 +37,12 @@ namespace GrapeCity.Documents.Drawing
             PointF T(float x, float y) { var v = Vector2.Transform(new Vector2(x, y), m); return new PointF(v.X, v.Y); }
             return new Common.Quadrilateral(T(r.Left, r.Top), T(r.Right, r.Top), T(r.Right, r.Bottom), T(r.Left, r.Bottom));
         }
+
+        /// <summary>The point p transformed by m (a row vector times the matrix).</summary>
+        public static PointF Transform(this Matrix3x2 m, PointF p)
+        {
+            var v = Vector2.Transform(new Vector2(p.X, p.Y), m);
+            return new PointF(v.X, v.Y);
+        }
     }
 }

@@ -10,7 +10,7 @@ namespace GrapeCity.Documents.Drawing
     public enum InterpolationMode { NearestNeighbor, Linear, Cubic, Downscale }
     public enum ArcSize { Small, Large }
     public enum ImageAlignKind { Default, StretchImage, ScaleImage }
-    public enum SweepDirection { Counterclockwise, Clockwise }
+    public enum SweepDirection { Counterclockwise, Clockwise, CounterClockwise = Counterclockwise }
     public enum HatchStyle
     {
         Horizontal, Vertical, ForwardDiagonal, BackwardDiagonal, Cross, DiagonalCross,

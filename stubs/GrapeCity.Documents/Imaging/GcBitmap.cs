@@ -120,6 +120,41 @@ namespace GrapeCity.Documents.Imaging
         public void SaveAsGif(Stream stream) => Bitmap.Save(stream, ImageFormat.Gif);
         public void SaveAsTiff(Stream stream) => Bitmap.Save(stream, ImageFormat.Tiff);
         public void SaveAsPng(string fileName) => Bitmap.Save(fileName, ImageFormat.Png);
+        /// <summary>The callers pass no metadata (null).</summary>
+        public void SaveAsPng(Stream stream, object metadata) => SaveAsPng(stream);
+        public void SaveAsIco(Stream stream) => Bitmap.Save(stream, ImageFormat.Icon);
+
+        /// <summary>Saves as JPEG at the given quality (0-100); the callers pass no metadata (null).</summary>
+        public void SaveAsJpeg(Stream stream, object metadata, int quality)
+        {
+            var codec = Array.Find(ImageCodecInfo.GetImageEncoders(), c => c.FormatID == ImageFormat.Jpeg.Guid);
+            using (var parameters = new EncoderParameters(1))
+            {
+                parameters.Param[0] = new EncoderParameter(Encoder.Quality, (long)quality);
+                Bitmap.Save(stream, codec, parameters);
+            }
+        }
+
+        public void Load(byte[] data) => Load(new MemoryStream(data));
+
+        /// <summary>Makes the pixels transparent where the mask is set (white in a GDI mask bitmap).</summary>
+        public void ApplyTransparencyMask(BilevelBitmap mask)
+        {
+            if (Bitmap.PixelFormat != PixelFormat.Format32bppArgb)
+            {
+                var argb = new Bitmap(Bitmap.Width, Bitmap.Height, PixelFormat.Format32bppArgb);
+                argb.SetResolution(Bitmap.HorizontalResolution, Bitmap.VerticalResolution);
+                using (var g = Graphics.FromImage(argb))
+                    g.DrawImage(Bitmap, 0, 0, Bitmap.Width, Bitmap.Height);
+                Bitmap.Dispose();
+                Bitmap = argb;
+                Opaque = false;
+            }
+            for (int y = 0; y < Bitmap.Height && y < mask.PixelHeight; y++)
+                for (int x = 0; x < Bitmap.Width && x < mask.PixelWidth; x++)
+                    if (mask[x, y])
+                        Bitmap.SetPixel(x, y, Color.Transparent);
+        }
 
         public Color GetPixel(int x, int y) => Bitmap.GetPixel(x, y);
 

@@ -102,7 +102,8 @@ namespace GrapeCity.Documents.Text
         public float LineSpacingScaleFactor { get; set; } = 1;
         public FontFallbackScope FontFallbackScope { get; set; }
         public TextFormat DefaultFormat { get; } = new TextFormat();
-        public bool IsVertical => FlowDirection == FlowDirection.TopToBottom || FlowDirection == FlowDirection.BottomToTop;
+        public bool IsVertical => FlowDirection == FlowDirection.TopToBottom || FlowDirection == FlowDirection.BottomToTop
+            || FlowDirection == FlowDirection.VerticalRightToLeft || FlowDirection == FlowDirection.VerticalLeftToRight;
 
         public List<TextLine> Lines { get; } = new List<TextLine>();
         public float ContentWidth { get; private set; }

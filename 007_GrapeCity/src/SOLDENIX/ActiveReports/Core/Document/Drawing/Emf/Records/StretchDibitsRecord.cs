@@ -9,6 +9,7 @@ using GrapeCity.Documents.Metafile.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Document.Drawing.Emf.Records
 {
+    using SolidBrush = GrapeCity.Documents.Drawing.SolidBrush;
     internal class StretchDibitsRecord : EmfRecord
     {
         #region private fields
