@@ -6,7 +6,7 @@ using System.IO;
 
 namespace GrapeCity.Documents.Imaging
 {
-    public sealed class BilevelBitmap : IDisposable
+    public sealed class BilevelBitmap : Drawing.IImage
     {
         private readonly bool[,] _bits;
 
@@ -30,6 +30,15 @@ namespace GrapeCity.Documents.Imaging
             }
         }
 
+        internal BilevelBitmap(bool[,] bits, float dpiX, float dpiY)
+        {
+            _bits = bits;
+            PixelWidth = bits.GetLength(0);
+            PixelHeight = bits.GetLength(1);
+            DpiX = dpiX;
+            DpiY = dpiY;
+        }
+
         public int PixelWidth { get; }
         public int PixelHeight { get; }
         public float DpiX { get; }
@@ -41,8 +50,33 @@ namespace GrapeCity.Documents.Imaging
         public void ApplyLicenseKey(string key) => LicenseKey = key;
         public string LicenseKey { get; private set; }
 
+        public int Width => PixelWidth;
+        public int Height => PixelHeight;
+        public float HorizontalResolution => DpiX;
+        public float VerticalResolution => DpiY;
+
+        /// <summary>The image drawn: set pixels white, clear ones black.</summary>
+        internal Bitmap Bitmap
+        {
+            get
+            {
+                if (_bitmap == null)
+                {
+                    _bitmap = new Bitmap(PixelWidth, PixelHeight);
+                    _bitmap.SetResolution(DpiX, DpiY);
+                    for (int y = 0; y < PixelHeight; y++)
+                        for (int x = 0; x < PixelWidth; x++)
+                            _bitmap.SetPixel(x, y, _bits[x, y] ? Color.White : Color.Black);
+                }
+                return _bitmap;
+            }
+        }
+        private Bitmap _bitmap;
+
         public void Dispose()
         {
+            _bitmap?.Dispose();
+            _bitmap = null;
         }
     }
 }

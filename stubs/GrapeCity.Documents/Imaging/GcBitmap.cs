@@ -8,6 +8,8 @@ using GrapeCity.Documents.Drawing;
 
 namespace GrapeCity.Documents.Imaging
 {
+    public enum ColorChannel { Red, Green, Blue, Alpha }
+
     public static class ImageExtensions
     {
         /// <summary>The image as a GcBitmap: itself, or a new copy that the caller disposes (isTemporary).</summary>
@@ -136,6 +138,48 @@ namespace GrapeCity.Documents.Imaging
         }
 
         public void Load(byte[] data) => Load(new MemoryStream(data));
+
+        /// <summary>Draws the bitmap over a background colour, leaving it opaque.</summary>
+        public void ConvertToOpaque(Color backColor)
+        {
+            var opaque = new Bitmap(Bitmap.Width, Bitmap.Height, PixelFormat.Format24bppRgb);
+            opaque.SetResolution(Bitmap.HorizontalResolution, Bitmap.VerticalResolution);
+            using (var g = Graphics.FromImage(opaque))
+            {
+                g.Clear(backColor);
+                g.DrawImage(Bitmap, 0, 0, Bitmap.Width, Bitmap.Height);
+            }
+            Bitmap.Dispose();
+            Bitmap = opaque;
+            Opaque = true;
+        }
+
+        /// <summary>Whether every pixel is opaque pure black or pure white.</summary>
+        public bool IsBlackAndWhite()
+        {
+            for (int y = 0; y < Bitmap.Height; y++)
+                for (int x = 0; x < Bitmap.Width; x++)
+                {
+                    var c = Bitmap.GetPixel(x, y);
+                    if (c.A != 255 || c.R != c.G || c.G != c.B || (c.R != 0 && c.R != 255))
+                        return false;
+                }
+            return true;
+        }
+
+        /// <summary>A one bit per pixel copy: a pixel is set where the channel is at least half (inverted: below half).</summary>
+        public BilevelBitmap ToBilevelBitmap(ColorChannel channel, bool inverted, bool dithering)
+        {
+            var bits = new bool[Bitmap.Width, Bitmap.Height];
+            for (int y = 0; y < Bitmap.Height; y++)
+                for (int x = 0; x < Bitmap.Width; x++)
+                {
+                    var c = Bitmap.GetPixel(x, y);
+                    int v = channel == ColorChannel.Red ? c.R : channel == ColorChannel.Green ? c.G : channel == ColorChannel.Blue ? c.B : c.A;
+                    bits[x, y] = (v >= 128) != inverted;
+                }
+            return new BilevelBitmap(bits, Bitmap.HorizontalResolution, Bitmap.VerticalResolution);
+        }
 
         /// <summary>Makes the pixels transparent where the mask is set (white in a GDI mask bitmap).</summary>
         public void ApplyTransparencyMask(BilevelBitmap mask)

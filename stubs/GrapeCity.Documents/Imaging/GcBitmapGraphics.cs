@@ -44,6 +44,29 @@ namespace GrapeCity.Documents.Imaging
                 get => _g.SmoothingMode != SmoothingMode.AntiAlias;
                 set => _g.SmoothingMode = value ? SmoothingMode.None : SmoothingMode.AntiAlias;
             }
+
+            /// <summary>How drawn images are resampled (GDI+'s nearest neighbour, bilinear or bicubic).</summary>
+            public Drawing.InterpolationMode InterpolationMode
+            {
+                get => _g.InterpolationMode == System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor ? Drawing.InterpolationMode.NearestNeighbor
+                    : _g.InterpolationMode == System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic ? Drawing.InterpolationMode.Cubic : Drawing.InterpolationMode.Linear;
+                set => _g.InterpolationMode = value == Drawing.InterpolationMode.NearestNeighbor ? System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor
+                    : value == Drawing.InterpolationMode.Linear ? System.Drawing.Drawing2D.InterpolationMode.Bilinear : System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+            }
+
+            /// <summary>Whether anti-aliasing takes the slower, finer way (GDI+'s high quality smoothing).</summary>
+            public bool SlowAntialiasing
+            {
+                get => _g.SmoothingMode == SmoothingMode.HighQuality;
+                set { if (value) _g.SmoothingMode = SmoothingMode.HighQuality; }
+            }
+
+            /// <summary>Whether text is anti-aliased even where shapes are drawn aliased.</summary>
+            public bool ForceAntialiasingForText
+            {
+                get => _g.TextRenderingHint == System.Drawing.Text.TextRenderingHint.AntiAlias;
+                set => _g.TextRenderingHint = value ? System.Drawing.Text.TextRenderingHint.AntiAlias : System.Drawing.Text.TextRenderingHint.SystemDefault;
+            }
         }
 
         public BitmapRenderer Renderer => new BitmapRenderer(_g);
@@ -165,7 +188,7 @@ namespace GrapeCity.Documents.Imaging
         protected override void InternalDrawPath(IPath path, Pen pen) { using (var p = GdiPen(pen)) _g.DrawPath(p, ((Path)path).Gdi); }
         protected override void InternalDrawImage(RectangleF bounds, IImage image, float opacity)
         {
-            var source = image is GcBitmap gc ? gc.Bitmap : image is Drawing.Image encoded ? encoded.Bitmap : null;
+            var source = image is GcBitmap gc ? gc.Bitmap : image is Drawing.Image encoded ? encoded.Bitmap : image is BilevelBitmap bilevel ? bilevel.Bitmap : null;
             if (source != null)
             {
                 if (opacity >= 1f)

@@ -919,7 +919,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gc
         Graphics.FillRectangle(bounds, State.BackColor);
       }
 
-      if (inputFieldItem.BorderStyle != InputFieldBorderStyle.None)
+      if (inputFieldItem.BorderStyle != InputBorderStyle.None)
       {
         // Border width is in points; for example 2 pt at 96 dpi is 2 / 72 * 96 ≈ 2.67 pixels inset
         // on each side.
@@ -983,7 +983,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gc
 
     private void RenderInputBorder(InputFieldItem inputFieldItem, RectangleF bounds)
     {
-      if (inputFieldItem.BorderStyle != InputFieldBorderStyle.None)
+      if (inputFieldItem.BorderStyle != InputBorderStyle.None)
       {
         if (inputFieldItem.BorderWidth != 0)
         {

@@ -478,7 +478,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi
 			var gpen = new System.Drawing.Pen(pen.Color, pen.Width)
 			{
 				DashOffset = pen.DashOffset,
-				DashStyle = pen.DashStyle,
+				DashStyle = (System.Drawing.Drawing2D.DashStyle)pen.DashStyle,
 				LineJoin = ConvertLineJoin(pen.LineJoin)
 			};
 			switch (pen.LineCap)

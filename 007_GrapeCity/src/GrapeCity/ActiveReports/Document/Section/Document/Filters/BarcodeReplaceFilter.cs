@@ -17,6 +17,7 @@ using FontCollection = GrapeCity.Documents.Text.FontCollection;
 
 namespace GrapeCity.ActiveReports.Document.Section.Document.Filters
 {
+    using WrapMode = GrapeCity.Documents.Text.WrapMode;
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
     public class BarcodeReplaceFilter
     {

@@ -33,16 +33,16 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 			RectangleF bounds;
 			if (graphics == null)
 			{
-				// The resolution used is stored in adui so that Render can tell whether the cached
+				// The resolution used is stored in resolution so that Render can tell whether the cached
 				// path still matches the target graphics.
-				adui.X = DeviceResolution.DotsPerInchX;
-				adui.Y = DeviceResolution.DotsPerInchY;
+				resolution.X = DeviceResolution.DotsPerInchX;
+				resolution.Y = DeviceResolution.DotsPerInchY;
 				bounds = UnitConverter.InchesToDevice(Annotation.Bounds);
 			}
 			else
 			{
-				adui.X = graphics.DpiX;
-				adui.Y = graphics.DpiY;
+				resolution.X = graphics.DpiX;
+				resolution.Y = graphics.DpiY;
 				bounds = UnitConverter.InchesToDevice(graphics, Annotation.Bounds, printing);
 			}
 			SizeF size = bounds.Size;
@@ -164,7 +164,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 		{
 			// Device-unit geometry depends on DPI and on printing, so a cached path from another
 			// device or mode is rebuilt before drawing.
-			if (_arrowPath == null || adui.X != graphics.DpiX || adui.Y != graphics.DpiY || _printing != printing)
+			if (_arrowPath == null || resolution.X != graphics.DpiX || resolution.Y != graphics.DpiY || _printing != printing)
 			{
 				_printing = printing;
 				BuildPath(graphics, printing);

@@ -34,14 +34,14 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 			var lineWidth = 1f;
 			if (graphics == null)
 			{
-				adui.X = DeviceResolution.DotsPerInchX;
-				adui.Y = DeviceResolution.DotsPerInchY;
+				resolution.X = DeviceResolution.DotsPerInchX;
+				resolution.Y = DeviceResolution.DotsPerInchY;
 				bounds = UnitConverter.InchesToDevice(Annotation.Bounds);
 			}
 			else
 			{
-				adui.X = graphics.DpiX;
-				adui.Y = graphics.DpiY;
+				resolution.X = graphics.DpiX;
+				resolution.Y = graphics.DpiY;
 				bounds = UnitConverter.InchesToDevice(graphics, Annotation.Bounds, printing);
 				lineWidth = UnitConverter.InchesToDeviceX(graphics, 0.0069444445f, printing);
 			}
@@ -315,7 +315,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Annotations
 
 		public override void Render(Graphics graphics, PointF location, bool printing, bool evaluation)
 		{
-			if (adui.X != graphics.DpiX || adui.Y != graphics.DpiY || _balloonPath == null || _printing != printing)
+			if (resolution.X != graphics.DpiX || resolution.Y != graphics.DpiY || _balloonPath == null || _printing != printing)
 			{
 				_printing = printing;
 				BuildPath(graphics, printing);
