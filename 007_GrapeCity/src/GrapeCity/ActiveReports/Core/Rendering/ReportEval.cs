@@ -6,7 +6,6 @@ using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
-using GrapeCity.Enterprise.Data.DataEngine.Utilities;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
@@ -21,7 +20,6 @@ using GrapeCity.ActiveReports.Rendering.RenderingTree.Tools;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using IExpressionContext = global::GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.IExpressionContext;
-using ExpressionEvaluator = global::GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.ExpressionEvaluator;
 
 namespace GrapeCity.ActiveReports.Core.Rendering
 {
