@@ -19,6 +19,7 @@ using GrapeCity.ActiveReports.ReportsCore.Data.DataProviders;
 using Report = GrapeCity.Enterprise.Data.DataEngine.Definitions.Report;
 using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
 using Action = System.Action;
+using DataParameter = GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataParameter;
 
 namespace GrapeCity.ActiveReports.Rendering
 {

@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Core.Rendering.Interactivity;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.Enterprise.Data.DataEngine;
+using DataParameter = GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataParameter;
 
 namespace GrapeCity.ActiveReports.Rendering
 {

@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Rendering.Data
         /// <summary>
         /// The data definition.
         /// </summary>
-        public Enterprise.Data.DataEngine.Def.Content DataContent { get; private set; }
+        public Enterprise.Data.DataEngine.Definitions.Content DataContent { get; private set; }
 
         /// <summary>
         /// The data scope.
@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Rendering.Data
         /// Creates an instance of a <see cref="DataScopeBase"/> class.
         /// </summary>
         internal DataScopeBase(
-            Enterprise.Data.DataEngine.Def.Content content,
+            Enterprise.Data.DataEngine.Definitions.Content content,
             Enterprise.Data.DataEngine.DataTree<object>.Scope scope,
             IEvaluationContext evaluationContext,
             IDataScope[] parents,
@@ -146,7 +146,7 @@ namespace GrapeCity.ActiveReports.Rendering.Data
             for (var i = 0; i < DataContent.Regions.Length; i++)
             {
                 var child = DataContent.Regions[i];
-                if (child is Enterprise.Data.DataEngine.Def.DataSet dataSet &&
+                if (child is Enterprise.Data.DataEngine.Definitions.DataSet dataSet &&
                     (dataSet.Name == dataSetName || string.IsNullOrEmpty(dataSetName)))
                 {
                     var sameSubRegions = new List<int>(dataSet.Content.Regions.Length);
@@ -197,10 +197,10 @@ namespace GrapeCity.ActiveReports.Rendering.Data
             return GetRegion(name, null, null);
         }
 
-        private IDataScopeInternal CreateDataScope(Enterprise.Data.DataEngine.Def.Content content, Enterprise.Data.DataEngine.DataTree<object>.Scope scope, int index, ScopeKey? parentScopeKey = null)
+        private IDataScopeInternal CreateDataScope(Enterprise.Data.DataEngine.Definitions.Content content, Enterprise.Data.DataEngine.DataTree<object>.Scope scope, int index, ScopeKey? parentScopeKey = null)
         {
             var childDefinition = content.Regions[index];
-            if (childDefinition is Enterprise.Data.DataEngine.Def.List listDefinition)
+            if (childDefinition is Enterprise.Data.DataEngine.Definitions.List listDefinition)
             {
                 // A null or empty scope has no region entries to index, so the shared empty list
                 // or tablix is used in their place.
@@ -210,14 +210,14 @@ namespace GrapeCity.ActiveReports.Rendering.Data
                 var listScopeKey = parentScopeKey is null ? default(ScopeKey?) : new ScopeKey($"{parentScopeKey}," + region.Scope.Id);
                 return new Core.Rendering.Internal.ListDataScope(listDefinition, region, EvaluationContext, this, listScopeKey);
             }
-            if (childDefinition is Enterprise.Data.DataEngine.Def.Tablix tablixDefinition)
+            if (childDefinition is Enterprise.Data.DataEngine.Definitions.Tablix tablixDefinition)
             {
                 var region = scope.IsNull || scope.IsEmpty ? Enterprise.Data.DataEngine.DataTree<object>.Tablix.Empty : (Enterprise.Data.DataEngine.DataTree<object>.Tablix)scope.Regions[index];
                 var tablixScopeKey = parentScopeKey is null ? default(ScopeKey?) : new ScopeKey($"{parentScopeKey}," + region.Scope.Id);
                 return new TablixData(tablixDefinition, region, EvaluationContext, this, tablixScopeKey);
             }
             var dataRegion = scope.IsNull || scope.IsEmpty ? Enterprise.Data.DataEngine.DataTree<object>.List.Empty : (Enterprise.Data.DataEngine.DataTree<object>.List)scope.Regions[index];
-            if (childDefinition is Enterprise.Data.DataEngine.Def.Subreport subreportDefinition)
+            if (childDefinition is Enterprise.Data.DataEngine.Definitions.Subreport subreportDefinition)
             {
                 // A subreport whose report name starts with "$", and which has data, is unwrapped.
                 // The scope for the first region of its first group is returned in its place.

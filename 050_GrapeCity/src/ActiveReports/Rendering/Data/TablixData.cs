@@ -8,6 +8,7 @@ using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
+using ScopeKey = GrapeCity.ActiveReports.Extensibility.Rendering.Components.ScopeKey;
 using TablixMember = GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.TablixMember;
 
 namespace GrapeCity.ActiveReports.Rendering.Data;

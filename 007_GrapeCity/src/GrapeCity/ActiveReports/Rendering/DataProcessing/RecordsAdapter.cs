@@ -14,6 +14,7 @@ using System.Linq;
 using System.Threading;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
+using GrapeCity.Enterprise.Data.DataEngine.Collections;
 
 namespace GrapeCity.ActiveReports.Rendering.DataProcessing
 {

@@ -1,3 +1,4 @@
+using GrapeCity.ActiveReports.Rdl.Json.Design;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     using System;

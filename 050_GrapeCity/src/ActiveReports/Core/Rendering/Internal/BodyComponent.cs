@@ -3,6 +3,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
+using GrapeCity.ActiveReports.Rendering;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -12,6 +12,7 @@ using D = System.Drawing;
 using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using GrapeCity.ActiveReports.Rendering.Components.DV;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

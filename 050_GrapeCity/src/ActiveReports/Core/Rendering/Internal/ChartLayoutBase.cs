@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>

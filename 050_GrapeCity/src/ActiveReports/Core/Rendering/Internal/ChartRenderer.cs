@@ -1,3 +1,4 @@
+using GrapeCity.ActiveReports.Chart.Internal;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     using System;

@@ -1,4 +1,5 @@
 using System.Linq;
+using GrapeCity.ActiveReports.Rendering.Components.DV;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

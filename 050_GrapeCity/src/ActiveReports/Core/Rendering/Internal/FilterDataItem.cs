@@ -13,10 +13,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		private readonly InteractiveFilterUiType _uiType;
 		private readonly InteractiveFilterValueType _valueType;
 		private readonly string _filterExpression;
-		private readonly ScopeKey? _targetScopeKey;
+		private readonly GrapeCity.ActiveReports.Extensibility.Rendering.Components.ScopeKey? _targetScopeKey;
 
 		public FilterDataItem(string displayName, IEnumerable<object> values, InteractiveFilterUiType uiType,
-			string filterExpression, InteractiveFilterValueType valueType, ScopeKey? targetScopeKey = null)
+			string filterExpression, InteractiveFilterValueType valueType, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ScopeKey? targetScopeKey = null)
 		{
 			_displayName = displayName;
 			_values = values;
@@ -36,6 +36,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		public override string FilterExpression => _filterExpression;
 
-		public override ScopeKey? TargetScopeKey => _targetScopeKey;
+		public override GrapeCity.ActiveReports.Extensibility.Rendering.Components.ScopeKey? TargetScopeKey => _targetScopeKey;
 	}
 }

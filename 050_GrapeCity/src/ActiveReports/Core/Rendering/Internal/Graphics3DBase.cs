@@ -3,6 +3,7 @@ using System.Collections;
 using System.Drawing;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Xml;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal

@@ -5,6 +5,7 @@ using System;
 using System.Drawing;
 using System.Text;
 using System.Xml;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

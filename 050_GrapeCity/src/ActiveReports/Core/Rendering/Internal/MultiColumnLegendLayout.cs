@@ -1,3 +1,4 @@
+using GrapeCity.ActiveReports.Drawing;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	using System;

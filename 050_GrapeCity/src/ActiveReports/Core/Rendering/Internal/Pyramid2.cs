@@ -1,6 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using System.Drawing;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -24,6 +24,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Rendering.Subreports;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
+using DataParameter = GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataParameter;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -14,6 +14,7 @@ using System.Linq;
 using System.Collections.Generic;
 using System;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
+using DataParameter = GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataParameter;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -9,13 +9,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 	internal sealed class ScopedDataNode : InteractiveDataNode
 	{
 		private readonly string _displayName;
-		private readonly ScopeKey _scopeKey;
+		private readonly GrapeCity.ActiveReports.Extensibility.Rendering.Components.ScopeKey _scopeKey;
 		private readonly IEnumerable<InteractiveDataNode> _children;
 		private readonly IEnumerable<InteractiveFilterData> _filters;
 		private readonly InteractiveNodeRegionType _regionType;
 		private readonly string _bookmarkId;
 
-		public ScopedDataNode(string displayName, ScopeKey scopeKey, IReadOnlyList<InteractiveDataNode> children, 
+		public ScopedDataNode(string displayName, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ScopeKey scopeKey, IReadOnlyList<InteractiveDataNode> children, 
 			IReadOnlyList<InteractiveFilterData> filters, InteractiveNodeRegionType regionType)
 		{
 			_displayName = displayName;
@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		public override string DisplayName => _displayName;
 
-		public override ScopeKey ScopeKey => _scopeKey;
+		public override GrapeCity.ActiveReports.Extensibility.Rendering.Components.ScopeKey ScopeKey => _scopeKey;
 
 		public override IEnumerable<InteractiveDataNode> Children => _children;
 

@@ -1,3 +1,4 @@
+using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	using System;

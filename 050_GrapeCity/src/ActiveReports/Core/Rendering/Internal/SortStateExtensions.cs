@@ -3,6 +3,7 @@ using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
+using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Collections;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using System.Collections.Generic;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using System.Collections;
 using System.Drawing;
 using System;
+using GrapeCity.ActiveReports.Chart.Internal;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

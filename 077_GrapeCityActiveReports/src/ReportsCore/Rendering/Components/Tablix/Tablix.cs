@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
 using IReportItemProgram = GrapeCity.ActiveReports.Rendering.Components.IReportItemProgram<GrapeCity.ActiveReports.PageReportModel.ReportItem>;
+using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 
 // ReSharper disable PossibleMultipleEnumeration

@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Rendering.Components;
 using System;
 using System.Globalization;
 using System.Linq;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

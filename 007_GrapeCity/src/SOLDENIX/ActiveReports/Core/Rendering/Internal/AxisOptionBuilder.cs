@@ -5,6 +5,7 @@ using System.Text.Json;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -1,3 +1,4 @@
+using GrapeCity.ActiveReports.Chart.Graphics;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	using Direction = GrapeCity.ActiveReports.Dashboard.Rendering.Bullet.Direction;

@@ -16,6 +16,8 @@ using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
 using DvModel = GrapeCity.ActiveReports.PageReportModel.DV;
 using DvComponents = GrapeCity.ActiveReports.Rendering.Components.DV;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
+using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -11,8 +11,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
-using LoggerLocalizer =
-	GrapeCity.ActiveReports.Rendering.Logging.LoggerLocalizer<GrapeCity.Enterprise.Data.DataEngine.DataSources.EngineMessages>;
+using Definitions = GrapeCity.Enterprise.Data.DataEngine.Definitions;
 
 #endregion
 

@@ -18,6 +18,7 @@ using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using Action = GrapeCity.ActiveReports.PageReportModel.Action;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Rendering.Components;
+using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -20,6 +20,7 @@ using System.Threading.Tasks;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Core.Rendering.Expressions;
+using GrapeCity.Enterprise.Data.DataEngine.Collections;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
