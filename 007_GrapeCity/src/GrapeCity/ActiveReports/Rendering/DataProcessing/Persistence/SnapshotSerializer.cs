@@ -29,8 +29,8 @@ namespace GrapeCity.ActiveReports.Rendering.DataProcessing.Persistence
 		/// </summary>
 		static SnapshotSerializer()
 		{
-			JsonSerializerOptions = JsonReadWrite.GetOptions(false);
-			PrettyJsonSerializerOptions = JsonReadWrite.GetOptions(true);
+			JsonSerializerOptions = JsonOptionsFactory.GetOptions(false);
+			PrettyJsonSerializerOptions = JsonOptionsFactory.GetOptions(true);
 			// The raw reader options copy depth, trailing-comma and comment settings from the
 			// serializer options so that Load from a Stream parses by the same rules as Load from
 			// text.
