@@ -20,7 +20,6 @@ using GrapeCity.ActiveReports.Rendering.RenderingTree.Tools;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using IExpressionContext = global::GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.IExpressionContext;
-using ExpressionEvaluator = global::GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.ExpressionEvaluator;
 
 namespace GrapeCity.ActiveReports.Core.Rendering
 {
