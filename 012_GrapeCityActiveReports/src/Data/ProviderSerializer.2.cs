@@ -78,7 +78,7 @@ namespace GrapeCity.ActiveReports.Data
             // plain "Connect" attribute is written instead, and Deserialize accepts either.
             try
             {
-                var encryptedConnStr = ConnectionStringCrypto.Encrypt(CryptoMode.TripleDes, provider.ConnectionString);
+                var encryptedConnStr = CryptoHelper.Encrypt(CryptoMode.TripleDes, provider.ConnectionString);
                 attr = document.CreateAttribute("ConnectF");
                 attr.Value = encryptedConnStr;
             }
@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Data
                 {
                     try
                     {
-                        provider.ConnectionString = ConnectionStringCrypto.Decrypt(CryptoMode.TripleDes, attr.Value);
+                        provider.ConnectionString = CryptoHelper.Decrypt(CryptoMode.TripleDes, attr.Value);
                     }
                     catch (PlatformNotSupportedException ex)
                     {
@@ -142,7 +142,7 @@ namespace GrapeCity.ActiveReports.Data
                     attr = node.Attributes["ConnectE"];
                     if (attr != null)
                     {
-                        provider.ConnectionString = ConnectionStringCrypto.Decrypt(CryptoMode.Rijndael, attr.Value);
+                        provider.ConnectionString = CryptoHelper.Decrypt(CryptoMode.Rijndael, attr.Value);
                     }
                 }
             }

@@ -746,7 +746,7 @@ namespace GrapeCity.ActiveReports.Data
 
 		IDbConnection IDbDataSource.CreateConnection()
 		{
-			return new XmlDataSourceConnection(this);
+			return new XmlDataConnection(this);
 		}
 
 		[Browsable(false)]

@@ -39,6 +39,30 @@ namespace GrapeCity.ActiveReports {
             }
         }
         
+        internal static string DataSourcesException1 {
+            get {
+                return ResourceManager.GetString("DataSourcesException1", resourceCulture);
+            }
+        }
+        
+        internal static string DataSourcesException2 {
+            get {
+                return ResourceManager.GetString("DataSourcesException2", resourceCulture);
+            }
+        }
+        
+        internal static string DataSourcesException3 {
+            get {
+                return ResourceManager.GetString("DataSourcesException3", resourceCulture);
+            }
+        }
+        
+        internal static string DataSourcesException4 {
+            get {
+                return ResourceManager.GetString("DataSourcesException4", resourceCulture);
+            }
+        }
+        
         internal static string ReportScriptCompileErrorFormat {
             get {
                 return ResourceManager.GetString("ReportScriptCompileErrorFormat", resourceCulture);
