@@ -356,13 +356,13 @@ namespace GrapeCity.ActiveReports.Internal
 					string controlDataField = control.DataField;
 					if (barb.FieldIndex[bc] != -1)
 					{
-						((IRenderableControl)control).SetDefaultBoundValue(cache.GetFieldValue(controlDataField));
+						((IRenderableItem)control).SetDefaultBoundValue(cache.GetFieldValue(controlDataField));
 					}
 					// The secondary value is read from the control's own data field, not from the
 					// distinct field.
 					if (barb.DistinctIndex[bc] != -1)
 					{
-						((IRenderableControl)control).SetSecondaryBoundValue(cache.GetFieldValue(controlDataField));
+						((IRenderableItem)control).SetSecondaryBoundValue(cache.GetFieldValue(controlDataField));
 					}
 				}
 			}
@@ -436,7 +436,7 @@ namespace GrapeCity.ActiveReports.Internal
                             // embedded field values are still updated below.
                             if (control.DataField != null && System.String.Compare(control.DataField, fieldCollection[barb.FieldIndex[bc]].Name, System.StringComparison.OrdinalIgnoreCase) == 0)
                             {
-                                ((IRenderableControl)control).SetDefaultBoundValue(fieldCollection[barb.FieldIndex[bc]].Value);
+                                ((IRenderableItem)control).SetDefaultBoundValue(fieldCollection[barb.FieldIndex[bc]].Value);
                             }
                         }
                         catch (Exception)
@@ -471,10 +471,10 @@ namespace GrapeCity.ActiveReports.Internal
                                 {
                                     field.Value = _report.m_dataLayer.GetListFieldValue(field.Name, field.ordinal);
                                 }
-                                ((IRenderableControl)control).SetDefaultBoundValue(field.Value);
+                                ((IRenderableItem)control).SetDefaultBoundValue(field.Value);
                             }
                             else
-                                ((IRenderableControl)control).SetDefaultBoundValue(field.Value);
+                                ((IRenderableItem)control).SetDefaultBoundValue(field.Value);
                         }
                         else
                         {
@@ -487,7 +487,7 @@ namespace GrapeCity.ActiveReports.Internal
                                 currentField.Value = val;
                                 val = currentField.Value;
                             }
-                            ((IRenderableControl)control).SetDefaultBoundValue(val);
+                            ((IRenderableItem)control).SetDefaultBoundValue(val);
                         }
                     }
                     else if (_report.m_dataLayer.IsFreeForm || csv || json)
@@ -498,13 +498,13 @@ namespace GrapeCity.ActiveReports.Internal
                         // Parameter fields are skipped. For CSV the name comes from the resolved
                         // field, which assumes a valid index at this position.
                         if (!string.IsNullOrEmpty(control.DataField) && !control.DataField.StartsWith(PARAMETER_PREFIX))
-                            ((IRenderableControl)control).SetDefaultBoundValue(_report.m_dataLayer.GetFieldValue(csv ? fieldCollection[barb.FieldIndex[bc]].Name : control.DataField, format));
+                            ((IRenderableItem)control).SetDefaultBoundValue(_report.m_dataLayer.GetFieldValue(csv ? fieldCollection[barb.FieldIndex[bc]].Name : control.DataField, format));
                     }
 
                     // Falls back to reading the distinct field by name only in free-form reports.
                     if (barb.DistinctIndex[bc] != -1)
                     {
-                        ((IRenderableControl)control).SetSecondaryBoundValue(fieldCollection[barb.DistinctIndex[bc]].Value);
+                        ((IRenderableItem)control).SetSecondaryBoundValue(fieldCollection[barb.DistinctIndex[bc]].Value);
                     }
                     else if (_report.m_dataLayer.IsFreeForm)
                     {
@@ -512,7 +512,7 @@ namespace GrapeCity.ActiveReports.Internal
                         if (txtCtl != null && !string.IsNullOrEmpty(txtCtl.DistinctField))
                         {
                             bool format = string.IsNullOrEmpty(txtCtl.OutputFormat);
-                            ((IRenderableControl)control).SetSecondaryBoundValue(_report.m_dataLayer.GetFieldValue(txtCtl.DistinctField, format));
+                            ((IRenderableItem)control).SetSecondaryBoundValue(_report.m_dataLayer.GetFieldValue(txtCtl.DistinctField, format));
                         }
                     }
                 }

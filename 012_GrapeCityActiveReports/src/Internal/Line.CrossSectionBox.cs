@@ -9,12 +9,14 @@ using Math = System.Math;
 
 namespace GrapeCity.ActiveReports.Internal
 {
+    // The section document's page (the core document holds a Page too).
+    using Page = GrapeCity.ActiveReports.Document.Section.Page;
     /// <summary>
     /// An invisible placeholder control whose height is almost zero. It carries an identity so the
     /// position of a cross-section shape can be found among the section's control positions.
     /// Rendering it draws nothing.
     /// </summary>
-    internal class ControlIdentityLine : ARControl, IRenderableControl
+    internal class ControlIdentityLine : ARControl, IRenderableItem
     {
         private readonly int _controlIdentity;
 
@@ -29,7 +31,7 @@ namespace GrapeCity.ActiveReports.Internal
 
         public int ControlIdentity => _controlIdentity;
 
-        void IRenderableControl.Render(DrawCanvas page, PointF pageOffset, float startPos, float endPos)
+        void IRenderableItem.Render(DrawCanvas page, PointF pageOffset, float startPos, float endPos)
         {
         }
     }

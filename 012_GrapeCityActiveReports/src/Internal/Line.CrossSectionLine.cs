@@ -7,6 +7,8 @@ using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Internal
 {
+    // The section document's page (the core document holds a Page too).
+    using Page = GrapeCity.ActiveReports.Document.Section.Page;
     /// <summary>
     /// A vertical line that runs from a start section to an end section and is split into one
     /// segment per page piece.

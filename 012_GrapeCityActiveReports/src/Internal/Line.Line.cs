@@ -7,6 +7,8 @@ using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Internal
 {
+    // The section document's page (the core document holds a Page too).
+    using Page = GrapeCity.ActiveReports.Document.Section.Page;
     /// <summary>
     /// The base for shapes anchored in a start section and an end section. Instances are kept
     /// across pages, so one object must be rendered page by page in order.

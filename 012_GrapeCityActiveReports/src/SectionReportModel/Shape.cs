@@ -19,8 +19,8 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 	/// <code lang="vb" source="..\..\Shared\Examples\SectionReport\vbShape.vb" region="Shape" title="VB" />
 	/// </example>
 	[ToolboxBitmap(typeof(Shape), "GrapeCity.ActiveReports.Assets.VSToolbox.GrapeCity_ActiveReports_SectionReportModel_Shape.bmp")]
-	[DescriptionKey("Desc_Shape")]
-	[DisplayNameKey(nameof(Resources.ShapeDisplayName))]
+	[LocalizedDescription("Desc_Shape")]
+	[LocalizedDisplayName(nameof(Resources.ShapeDisplayName))]
 	[ToolboxItem(false)]
 	[TypeConverter(typeof(ShapeConverter))]
 	[DefaultProperty("Style")]
@@ -63,7 +63,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		[TypeConverter(typeof(ColorWithTransparentTypeConverter))]
 		[Editor("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditorWithTransparent, SOLDENIX.ActiveReports.Design.Win, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		[DefaultValue(typeof(Color), "Transparent")]
-		[DescriptionKey("Desc_Shape_BackColor")]
+		[LocalizedDescription("Desc_Shape_BackColor")]
 		[Category("Appearance")]
 		public Color BackColor { get; set; } = Color.Transparent;
 
@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		[TypeConverter(typeof(ColorWithTransparentTypeConverter))]
 		[Editor("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditorWithTransparent, SOLDENIX.ActiveReports.Design.Win, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		[DefaultValue(typeof(Color), "Black")]
-		[DescriptionKey("Desc_Shape_BackColor")]
+		[LocalizedDescription("Desc_Shape_BackColor")]
 		[Category("Appearance")]
 		public Color BackColor2 { get; set; } = Color.Black;
 
@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets the type of gradient used to apply the background color of the Shape.
 		/// </summary>
 		[DefaultValue(GradientStyle.Vertical)]
-		[DescriptionKey("Desc_Shape_GradientStyle")]
+		[LocalizedDescription("Desc_Shape_GradientStyle")]
 		[Category("Appearance")]
 		[Editor("GrapeCity.ActiveReports.Chart.Win.Editors.GradientEditor, SOLDENIX.ActiveReports.Chart.Win", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		public GradientStyle GradientStyle { get; set; } = GradientStyle.Vertical;
@@ -90,7 +90,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets the pattern used to draw the Shape background.
 		/// </summary>
 		[DefaultValue(HatchStyle.DottedGrid)]
-		[DescriptionKey("Desc_Shape_BackgroundPattern")]
+		[LocalizedDescription("Desc_Shape_BackgroundPattern")]
 		[Category("Appearance")]
 		[Editor("GrapeCity.ActiveReports.Chart.Win.Editors.PatternEditor, SOLDENIX.ActiveReports.Chart.Win", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		public HatchStyle BackgroundPattern { get; set; } = HatchStyle.DottedGrid;
@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets the display of the Shape line.
 		/// </summary>
 		[DefaultValue(LineStyle.Solid)]
-		[DescriptionKey("Desc_Shape_LineStyle")]
+		[LocalizedDescription("Desc_Shape_LineStyle")]
 		[Category("Appearance")]
 		public LineStyle LineStyle { get; set; } = LineStyle.Solid;
 
@@ -109,7 +109,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		[TypeConverter(typeof(ColorTypeConverter))]
 		[Editor("GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditor, SOLDENIX.ActiveReports.Design.Win, Version=20.2.1.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.Drawing.Design.UITypeEditor, System.Drawing, Version=4.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a")]
 		[DefaultValue(typeof(Color), "Black")]
-		[DescriptionKey("Desc_Shape_LineColor")]
+		[LocalizedDescription("Desc_Shape_LineColor")]
 		[Category("Appearance")]
 		public Color LineColor { get; set; } = Color.Black;
 
@@ -117,7 +117,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or set the width of the Shape lines in points.
 		/// </summary>
 		[DefaultValue(1F)]
-		[DescriptionKey("Desc_Shape_LineWeight")]
+		[LocalizedDescription("Desc_Shape_LineWeight")]
 		[Category("Appearance")]
 		public float LineWeight { get; set; } = 1.0F;
 
@@ -125,7 +125,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets the style used to fill the Shape background.
 		/// </summary>
 		[DefaultValue(BackgroundStyle.Solid)]
-		[DescriptionKey("Desc_Shape_BackStyle")]
+		[LocalizedDescription("Desc_Shape_BackStyle")]
 		[Category("Appearance")]
 		[NotifyParentProperty(true)]
 		[RefreshProperties(RefreshProperties.All)]
@@ -135,7 +135,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets the type of the Shape.
 		/// </summary>
 		[DefaultValue(ShapeType.Rectangle)]
-		[DescriptionKey("Desc_Shape_Style")]
+		[LocalizedDescription("Desc_Shape_Style")]
 		[Category("Appearance")]
 		public ShapeType Style { get; set; }
 		#endregion
@@ -183,7 +183,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// Gets or sets the radius of the round edge corners.
 		/// </summary>
 		[TypeConverter(typeof(CornersRadiusConverterPercent))]
-		[DescriptionKey("Desc_Shape_RoundingRadius")]
+		[LocalizedDescription("Desc_Shape_RoundingRadius")]
 		[Category("Layout")]
 		public CornersRadius RoundingRadius
 		{
