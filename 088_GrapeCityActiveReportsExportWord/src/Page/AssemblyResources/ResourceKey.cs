@@ -1,0 +1,53 @@
+namespace GrapeCity.ActiveReports.Export.Word.Page.AssemblyResources
+{
+	/// <summary>
+	/// Keys of the Word export's resource strings (the member name is the resource name, as Resources.GetString reads it).
+	/// </summary>
+	internal enum ResourceKey
+	{
+		AuthorDescription,
+		AuthorName,
+		BaseHrefDescription,
+		BaseUrlName,
+		CategoriesDescription,
+		CategoriesName,
+		CompanyNameDescription,
+		CompanyNameName,
+		DocumentCompatibilityVersionDescription,
+		DocumentCompatibilityVersionName,
+		DpiXDescription,
+		DpiXName,
+		DpiYDescription,
+		DpiYName,
+		FileFormatDescription,
+		FileFormatName,
+		FontEmbeddingMode_Description,
+		FontEmbeddingMode_DisplayName,
+		GeneratorDescription,
+		GeneratorName,
+		LayoutNullMessage,
+		MhtOutputDescription,
+		PageHeightDescription,
+		PageHeightName,
+		PageSettingsDescription,
+		PageSettingsName,
+		PageWidthDescription,
+		PageWidthName,
+		PasswordDescription,
+		PasswordName,
+		PropertyLessThanOrEqual,
+		ReadOnlyRecommendedDescription,
+		ReadOnlyRecommendedName,
+		ReportNullMessage,
+		SecuritySettingsDescription,
+		SecuritySettingsName,
+		StreamsNullMessage,
+		TOCAutoUpdateDescription,
+		TOCAutoUpdateName,
+		TitleDescription,
+		TitleName,
+		UseMhtOutputName,
+		WritePasswordDescription,
+		WritePasswordName,
+	}
+}
