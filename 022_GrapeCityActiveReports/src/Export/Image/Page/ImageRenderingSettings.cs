@@ -1,9 +1,9 @@
-using Drawing = System.Drawing;
 using GrapeCity.ActiveReports.ImageRenderers.PageControl;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Export.Image.Page
 {
+	using Drawing = System.Drawing;
 	/// <summary>
 	/// Settings for rendering image in bitmap images
 	/// </summary>
