@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Rendering.DataProcessing;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
-using DataParameter = GrapeCity.Enterprise.Data.DataEngine.DataParameter;
+using DataParameter = GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataParameter;
 
 namespace GrapeCity.ActiveReports.Rendering
 {
@@ -28,7 +28,7 @@ namespace GrapeCity.ActiveReports.Rendering
 			DataParameter[] dataParams,
 			ResourceLocator resourceLocator,
 			LoginPasswordCredentials credentials, 
-			Func<LocateDataSourceArgs, object> locateDataSource)
+			Func<GrapeCity.ActiveReports.Core.Rendering.Data.LocateDataSourceArgs, object> locateDataSource)
 		{
 			var dataProviderName = connectionProperties.DataProvider;
 			var connection = dbFactories.CreateConnection(connectionProperties, evalFunc, credentials, resourceLocator, locateDataSource);
@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.Rendering
 			DataParameter[] dataParams,
 			ResourceLocator resourceLocator,
 			LoginPasswordCredentials credentials, 
-			Action<LocateDataSourceArgs> locateDataSource)
+			Action<GrapeCity.ActiveReports.Core.Rendering.Data.LocateDataSourceArgs> locateDataSource)
 		{
 			var dataProviderName = connectionProperties.DataProvider;
 			var connection = dbFactories.CreateConnection(connectionProperties, credentials, resourceLocator, locateDataSource);
@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Rendering
 			Func<ExpressionInfo, object> evalFunc,
 			LoginPasswordCredentials credentials,
 			ResourceLocator resourceLocator,
-			Func<LocateDataSourceArgs, object> locateDataSource)
+			Func<GrapeCity.ActiveReports.Core.Rendering.Data.LocateDataSourceArgs, object> locateDataSource)
 		{
 			var dataProviderName = connectionProperties.DataProvider;
 			var dbProviderFactory = dbFactories.GetFactory(dataProviderName);
@@ -149,7 +149,7 @@ namespace GrapeCity.ActiveReports.Rendering
 			ConnectionProperties connectionProperties,
 			LoginPasswordCredentials credentials,
 			ResourceLocator resourceLocator,
-			Action<LocateDataSourceArgs> locateDataSource)
+			Action<GrapeCity.ActiveReports.Core.Rendering.Data.LocateDataSourceArgs> locateDataSource)
 		{
 			var dataProviderName = connectionProperties.DataProvider;
 			var dbProviderFactory = dbFactories.GetFactory(dataProviderName);

@@ -91,10 +91,16 @@ namespace GrapeCity.ActiveReports.Rendering
         public IReadOnlyList<DataParameter> Parameters { get; }
 
         /// <summary>
+        /// Name of the data source the provider asks for (empty when the caller gives none).
+        /// </summary>
+        public string Name { get; }
+
+        /// <summary>
         /// Constructor
         /// </summary>
-        public LocateDataSourceArgs(Report report, IDataSet dataSet, IReadOnlyList<DataParameter> parameters)
+        public LocateDataSourceArgs(Report report, IDataSet dataSet, IReadOnlyList<DataParameter> parameters, string name = "")
         {
+            Name = name;
             // Any argument may be null; building the cache key tolerates a null report, data set,
             // parameters or name.
             DataSet = dataSet;

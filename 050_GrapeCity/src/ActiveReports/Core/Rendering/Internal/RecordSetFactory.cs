@@ -16,12 +16,14 @@ using GrapeCity.ActiveReports.Rendering.DataProcessing;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.DataEngine.Aggregates;
+using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine.Definitions;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
+using Action = System.Action;
 using DataLocateDataSourceArgs = GrapeCity.ActiveReports.Core.Rendering.Data.LocateDataSourceArgs;
 using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
@@ -37,7 +39,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         internal static Func<Report, IExpressionContext, RecordSetProvider> CreateRecordSetProvider(
             Func<Report, IDataSet[]> getDataSets,
             IList<Action> finalizers,
-            Func<string, IExpressionContext, DbCommandFactory> makeCommandBuilder,
+            Func<string, IExpressionContext, DataSetCommandFactory> makeCommandBuilder,
             CancellationToken token,
             bool prefetchData)
         {
@@ -144,7 +146,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         private static Func<GetRecordSetArgs, RecordSet> CreateDbRecordSetFunc(IDictionary<string, IDataSet> dataSets,
             IList<Action> finalizers,
-            DbCommandFactory buildCommandFn,
+            DataSetCommandFactory buildCommandFn,
             IExpressionContext expressionContext,
             CancellationToken token,
             IDictionary<string, IEnumerable<Record>> recordSetsCache)
@@ -203,7 +205,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         private static Func<GetRecordSetArgs, RecordSet> GetDbRecordSetFunc(IDictionary<string, IDataSet> dataSets,
             IList<Action> finalizers,
-            DbCommandFactory buildCommandFn,
+            DataSetCommandFactory buildCommandFn,
             IExpressionContext expressionContext,
             CancellationToken token,
             IDictionary<string, IEnumerable<Record>> recordSetsCache)
@@ -398,7 +400,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         }
 
         internal static RecordSet CreateRecordSet(IList<Action> finalizers,
-            DbCommandFactory buildCommandFn,
+            DataSetCommandFactory buildCommandFn,
             DataParameter[] parameters,
             IDataSet dataSet,
             IExpressionContext ctx,
@@ -458,7 +460,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         }
 
         private static Func<string, IAggregateDataProvider> CreateAggregateProviderFunc(
-            IDictionary<string, IDataSet> dataSets, DbCommandFactory buildCommandFn)
+            IDictionary<string, IDataSet> dataSets, DataSetCommandFactory buildCommandFn)
         {
             return dataSetName =>
             {
@@ -486,7 +488,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             return null;
         }
 
-        internal static DbCommandFactory CreateCommandBuilder(
+        internal static DataSetCommandFactory CreateCommandBuilder(
             DataSource[] dataSources,
             Func<ExpressionInfo, object> evalFunc,
             IDataProvidersFactory dbFactories,
