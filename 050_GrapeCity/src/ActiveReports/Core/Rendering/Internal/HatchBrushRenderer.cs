@@ -68,8 +68,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         private static SizeF GetSizeParam(float clipBoundsWidth, float clipBoundsHeight)
         {
-            SLength height = new SLength((double)(clipBoundsHeight / 20f), SLength.Unit.Point);
-            SLength width = new SLength((double)(clipBoundsWidth / 20f), SLength.Unit.Point);
+            SLength height = new SLength((double)(clipBoundsHeight / 20f), SLength.Unit.Points);
+            SLength width = new SLength((double)(clipBoundsWidth / 20f), SLength.Unit.Points);
             // Returns the clip bounds size unchanged, in twips.
             return new SizeF(width.ToTwips(), height.ToTwips());
         }

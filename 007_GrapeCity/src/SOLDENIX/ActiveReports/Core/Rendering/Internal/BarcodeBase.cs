@@ -548,11 +548,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 	internal class CompositeBarcode : BarcodeBase
 	{
-		private readonly CompositeEncoder encoder;
+		private readonly Gs1CompositeEncoder encoder;
 
 		public CompositeBarcode(int col)
 		{
-			this.encoder = new CompositeEncoder();
+			this.encoder = new Gs1CompositeEncoder();
 			this.encoder.Column = col;
 			// Copied at construction. Later changes reach the encoder through the Encoding
 			// override.

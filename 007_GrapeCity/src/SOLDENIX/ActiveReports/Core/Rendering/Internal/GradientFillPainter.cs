@@ -28,10 +28,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 			case GradientType.DiagonalUp:
 				// Diagonal up runs from bottom-left to top-right.
-				brushEx = g.CreateLinearGradientBrush(new PointF(rect.Left, rect.Bottom), new PointF(rect.Right, rect.Top), start, end, null);
+				brushEx = g.CreateLinearGradientBrush(new PointF(rect.Left, rect.Bottom), new PointF(rect.Right, rect.Top), start, end, (global::GrapeCity.ActiveReports.Drawing.BlendEx)null);
 				break;
 			case GradientType.DiagonalDown:
-				brushEx = g.CreateLinearGradientBrush(new PointF(rect.Left, rect.Top), new PointF(rect.Right, rect.Bottom), start, end, null);
+				brushEx = g.CreateLinearGradientBrush(new PointF(rect.Left, rect.Top), new PointF(rect.Right, rect.Bottom), start, end, (global::GrapeCity.ActiveReports.Drawing.BlendEx)null);
 				break;
 			case GradientType.FromCenter:
 			case GradientType.FromCorner:
@@ -46,10 +46,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				break;
 			}
 			case GradientType.Horizontal:
-				brushEx = g.CreateLinearGradientBrush(new PointF(rect.Left, rect.Top), new PointF(rect.Right, rect.Top), start, end, null);
+				brushEx = g.CreateLinearGradientBrush(new PointF(rect.Left, rect.Top), new PointF(rect.Right, rect.Top), start, end, (global::GrapeCity.ActiveReports.Drawing.BlendEx)null);
 				break;
 			case GradientType.Vertical:
-				brushEx = g.CreateLinearGradientBrush(new PointF(rect.Left, rect.Top), new PointF(rect.Left, rect.Bottom), start, end, null);
+				brushEx = g.CreateLinearGradientBrush(new PointF(rect.Left, rect.Top), new PointF(rect.Left, rect.Bottom), start, end, (global::GrapeCity.ActiveReports.Drawing.BlendEx)null);
 				break;
 			}
 			return brushEx;

@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
       // Weights 3 and 1 alternate, starting with 3 on the rightmost digit of the data.
       bool tripled = true;
       int sum = 0;
-      foreach (char digit in data.ToCharArray().Reverse())
+      foreach (char digit in Enumerable.Reverse(data.ToCharArray()))
       {
         // Assumes only ASCII digits, since other characters give values outside 0 to 9.
         sum += (tripled ? 3 : 1) * (digit - '0');
