@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 {
                     // Bytes are produced with the current Encoding, so Encoding must be set before
                     // the value. Changing Encoding afterwards does not encode the value again.
-                    this.valueBytes = BarcodeBase.EncodeSpecialCharacters(value, Encoding);
+                    this.valueBytes = BarcodeBase.EncodeWithSpecialChars(value, Encoding);
                     this.ccaValue = value;
                 }
                 else
@@ -180,7 +180,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     // With a date but no lot number, an FNC1 is inserted into valueBytes just
                     // after the date, so the general encoder starts with it. str itself is left
                     // unchanged.
-                    this.valueBytes = BarcodeBase.EncodeSpecialCharacters(str.Insert(strIndex, FNC1_char.ToString()), Encoding);
+                    this.valueBytes = BarcodeBase.EncodeWithSpecialChars(str.Insert(strIndex, FNC1_char.ToString()), Encoding);
                 }
             }
 
@@ -278,7 +278,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         str3 += FNC1_char;
                     }
 
-                    var bytes = BarcodeBase.EncodeSpecialCharacters(str3, Encoding);
+                    var bytes = BarcodeBase.EncodeWithSpecialChars(str3, Encoding);
                     int pos = 0;
                     // The last argument is true only when the AI 90 field is the whole value. The
                     // result is true when Numeric mode ended on an FNC1 that was consumed without
@@ -304,7 +304,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     {
                         // In that case an FNC1 is inserted into valueBytes just after the AI 21 or
                         // 8004 digits, so the general encoder starts with it.
-                        this.valueBytes = BarcodeBase.EncodeSpecialCharacters(str.Insert(strIndex, FNC1_char.ToString()), Encoding);
+                        this.valueBytes = BarcodeBase.EncodeWithSpecialChars(str.Insert(strIndex, FNC1_char.ToString()), Encoding);
                     }
                     // The data of AI 21 or 8004 is always encoded starting in Numeric mode.
                     this.encMode = ENC_MODE.Numeric;

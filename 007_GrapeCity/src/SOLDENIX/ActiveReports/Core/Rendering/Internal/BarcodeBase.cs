@@ -35,6 +35,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		protected byte[] altBinaryData;
 
+		protected double barcodeWidth;
+
 		protected double barcodeHeight;
 
 		protected double scaledModuleSize;

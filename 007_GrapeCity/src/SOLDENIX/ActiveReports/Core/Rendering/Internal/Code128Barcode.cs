@@ -356,8 +356,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             var count = altBinaryData.Length; // +start/stop + checksum
             // 11 modules per symbol plus 13 for the stop pattern: 4 symbols at module 15 give 855,
             // and the width adds 300 for 1155.
-            aoge = ((count * 11) * InnerModuleSize) + ((13d) * InnerModuleSize);
-            var width = aoge + (InnerModuleSize * 20); // +2 л/з х 10%
+            barcodeWidth = ((count * 11) * InnerModuleSize) + ((13d) * InnerModuleSize);
+            var width = barcodeWidth + (InnerModuleSize * 20); // +2 л/з х 10%
             scaledModuleSize = InnerModuleSize;
             if (DpiX != -1)
             {

@@ -103,8 +103,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				return base.MeasureSize();
 			}
-			aoge = symbolWidth * InnerModuleSize;
-			double width = aoge;
+			barcodeWidth = symbolWidth * InnerModuleSize;
+			double width = barcodeWidth;
 			aogf = InnerModuleSize;
 			if (DpiX != -1)
 			{

@@ -73,8 +73,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             double height;
             double columns = GetTotalColumns();
-            aoge = (columns - 2.0) * InnerModuleSize;
-            double width = aoge + InnerModuleSize * 2.0;
+            barcodeWidth = (columns - 2.0) * InnerModuleSize;
+            double width = barcodeWidth + InnerModuleSize * 2.0;
             scaledModuleSize = InnerModuleSize;
             if (DpiX != -1)
             {

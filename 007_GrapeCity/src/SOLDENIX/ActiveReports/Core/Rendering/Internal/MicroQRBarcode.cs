@@ -86,9 +86,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 				scaledModuleSize = 1;
 			}
 			// Width uses the unscaled module size and height uses the scaled one. The rounded
-			// width is kept in aoge.
-			aoge = Math.Round(matrixSize * InnerModuleSize);
-			return new SizeF((float)aoge, (float)Math.Round(matrixSize * scaledModuleSize));
+			// width is kept in barcodeWidth.
+			barcodeWidth = Math.Round(matrixSize * InnerModuleSize);
+			return new SizeF((float)barcodeWidth, (float)Math.Round(matrixSize * scaledModuleSize));
 		}
 
 		/// <summary>
