@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 using ZXing;
+using ZXing.Aztec;
+using ZXing.Common;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
@@ -49,7 +51,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
             // Passes Layers, the error-correction percentage and the encoding's body name as ZXing
             // hints.
-            matrix = new AztecWriter().encode(Value, new Dictionary<EncodeHintType, object>
+            matrix = new AztecWriter().encode(Value, BarcodeFormat.AZTEC, 0, 0, new Dictionary<EncodeHintType, object>
             {
                 { EncodeHintType.AZTEC_LAYERS, Layers },
                 { EncodeHintType.ERROR_CORRECTION, ErrorCorrection },
