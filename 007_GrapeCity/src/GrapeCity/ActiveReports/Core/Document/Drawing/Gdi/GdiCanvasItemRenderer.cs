@@ -320,7 +320,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi
 			if (string.IsNullOrEmpty(canvasItem.Text))
 				return;
 
-			if (canvasItem.BorderStyle != ControlPaintEx.BorderStyle.Empty)
+			if (canvasItem.BorderStyle != InputBorderStyle.None)
 			{
 				// Border width is in points, and bounds here are in inches, so dividing by 72
 				// converts it. The rectangle shrinks on every side.
@@ -352,7 +352,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi
 			if (!canvasItem.Checked || bounds.Width < canvasItem.CheckSize || bounds.Height < canvasItem.CheckSize)
 				return;
 
-			if (canvasItem.BorderStyle != ControlPaintEx.BorderStyle.Empty)
+			if (canvasItem.BorderStyle != InputBorderStyle.None)
 			{
 				// Here bounds are already in device units, so the border width is subtracted
 				// without conversion.
@@ -385,7 +385,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi
 
 		private void RenderInputBorder(InputFieldItem inputFieldItem, RectangleF bounds)
 		{
-			if (inputFieldItem.BorderStyle != Drawing.ControlPaintEx.BorderStyle.Empty
+			if (inputFieldItem.BorderStyle != InputBorderStyle.None
 				&& inputFieldItem.BorderWidth != 0
 				&& inputFieldItem.BorderColor != System.Drawing.Color.Transparent
 				&& inputFieldItem.BorderColor != System.Drawing.Color.Empty)
