@@ -103,7 +103,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi
             return new TextLayoutResult(
                 rtext.GetLines(),
                 rtext.GetParagraphSize(gcache, width),
-                descriptor.HorizontalAlignment == TextAlignment.Justify ? rtext.GetLogicalLines() : null!);
+                descriptor.HorizontalAlignment == TextAlignment.Justify ? rtext.GetLogicalLines(0) : null!);
         }
 
         /// <inheritdoc/>
@@ -144,7 +144,7 @@ namespace GrapeCity.ActiveReports.Core.Document.Drawing.Gdi
             return new TextLayoutResult(
                 rtext.GetLines(),
                 rtext.GetParagraphSize(gcache, width),
-                descriptor.HorizontalAlignment == TextAlignment.Justify ? rtext.GetLogicalLines() : null!);
+                descriptor.HorizontalAlignment == TextAlignment.Justify ? rtext.GetLogicalLines(0) : null!);
         }
 
         /// <inheritdoc/>
