@@ -1,6 +1,6 @@
 using GrapeCity.ActiveReports.Rendering.Properties;
 using System;
-using GrapeCity.Enterprise.Data.Expressions.ValidationResults;
+using static GrapeCity.Enterprise.Data.Expressions.ValidationResults;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
@@ -8,6 +8,7 @@ using System.Runtime.Serialization;
 
 namespace GrapeCity.ActiveReports.Rendering
 {
+    using Resources = GrapeCity.ActiveReports.Rendering.Properties.Resources;
     /// <summary>
     /// The exception that is thrown when data processing related error occured.
     /// </summary>
@@ -162,7 +163,7 @@ namespace GrapeCity.ActiveReports.Rendering
             ErrorInformation[] errorDetails)
         {
             DataProcessingException dataProcessingException = new DataProcessingException(ErrorCodes.InvalidConnectionStringExpression, 
-                dataSourceName , Resources.InvalidConnectionStringExpression );
+                dataSourceName , Resources.DataProcessingExceptionInvalidConnectionStringExpression );
 
             // This repeats the value already stored under Argument, under a key named for what it
             // holds. Add would throw if the key existed, but it is not set anywhere else.

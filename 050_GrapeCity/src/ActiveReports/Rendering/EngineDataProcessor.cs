@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Data;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.Rdl.Model;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Rendering.DataProcessing;
 using GrapeCity.ActiveReports.Rendering.Properties;
@@ -23,6 +24,7 @@ using DataParameter = GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataPa
 
 namespace GrapeCity.ActiveReports.Rendering
 {
+	using Resources = GrapeCity.ActiveReports.Rendering.Properties.Resources;
 	/// <summary>
 	/// Provides functionality for fetching report data.
 	/// </summary>
@@ -89,13 +91,11 @@ namespace GrapeCity.ActiveReports.Rendering
 
 			var reportContextFn = MakeReportContextFn(token, finalizers, config);
 
-			// Slicable selects the sliceable run; both paths return the same tree triple for the
-			// snapshot.
-			var result = config.Slicable
-				? DataProcessor.RunSliceable(query, reportContextFn, state)
-				: DataProcessor.Run(query, reportContextFn, state);
+			// This engine's DataProcessor has one run, which gives the aggregate and data trees (no
+			// sliceable run, no records tree).
+			var result = DataProcessor.Run(query, reportContextFn, state);
 
-			return new ReportDataSnapshot(query, result.RecordsTree, result.AggregateTree, result.DataTree, finalizers);
+			return new ReportDataSnapshot(query, result.AggregateTree, result.DataTree, finalizers);
 		}
 
 		private static ReportContextFn MakeReportContextFn(CancellationToken token, List<Action> finalizers,
@@ -146,7 +146,7 @@ namespace GrapeCity.ActiveReports.Rendering
 				// A null data set is rejected with ArgumentOutOfRangeException instead of
 				// ArgumentNullException.
 				if (dataSet == null) throw new ArgumentOutOfRangeException(nameof(dataSet));
-				if (dataSet.IsNested()) throw new NotSupportedException(Resources.ERR_DATASET_NESTED);
+				if (dataSet.IsNested()) throw new NotSupportedException(Resources.ParameterValuesCannotUseNestedDataSets);
 
 				// A new context is built on every call from the report's current data sets, data
 				// sources and parameters, so changes to the report model show up in later calls.

@@ -560,17 +560,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    interface ICacheableCommand
-    {
-        /// <summary>
-        /// This is the property form of IDbCommandAdapterWithCache.CanBeCached, asked of the
-        /// command itself instead of through an adapter.
-        /// </summary>
-        bool CanBeCached { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
     /// <summary>
     /// This combines the internal and public data scope with IExpressionEvaluatorService, so a
     /// scope can evaluate expressions itself.
