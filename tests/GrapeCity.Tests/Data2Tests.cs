@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Core.Rendering.Data;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Persistence;
+using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.DataProcessing;
 using GrapeCity.ActiveReports.ReportsCore.Data;
 using GrapeCity.Enterprise.Data.DataEngine;
@@ -19,27 +20,21 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using Xunit;
 using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
 using Record = GrapeCity.Enterprise.Data.DataEngine.Record;
+using EngineLocateDataSourceArgs = GrapeCity.ActiveReports.Rendering.LocateDataSourceArgs;
 
 namespace GrapeCity.Tests
 {
     /// <summary>
-    /// A page report's data sets run as the engine runs them: the definition is loaded by PersistenceFilter, each
-    /// data set's data source opens its provider's connection (the engine's CreateConnection: factory and adapter
-    /// from the registry, the report's folder, LocateDataSource for a DataTable as program 080 hands it in), and
-    /// the engine's RecordsAdapter reads the rows into records by the data set's fields (data fields renamed,
-    /// calculated fields evaluated, one calculated field inlined into another).
+    /// A page report's data sets run as the engine runs them: the definition is loaded by PersistenceFilter, and the
+    /// engine's data entry (EngineDataProcessor, RecordSetFactory's command builder, the providers factory's
+    /// CreateCommand: factory and adapter from the registry, the report's folder, LocateDataSource for a DataTable as
+    /// program 080 hands it in) opens each data set's data source; the engine's RecordsAdapter reads the rows into
+    /// records by the data set's fields (data fields renamed, calculated fields evaluated, one calculated field
+    /// inlined into another).
     /// </summary>
     public class Data2Tests
     {
         private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
-
-        /// <summary>The engine's expression context, here with no globals: only the record's fields are read.</summary>
-        private sealed class NoGlobals : IExpressionContext
-        {
-            public CultureInfo Culture => CultureInfo.InvariantCulture;
-            public object GetValue(string name) => null;
-            public object Invoke(string name, object[] args) => null;
-        }
 
         private static Report Load()
         {
@@ -48,39 +43,25 @@ namespace GrapeCity.Tests
                 new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar))).DeserializeRoot(new FileInfo(file));
         }
 
-        private static string[] Run(Report report, string dataSetName, Action<LocateDataSourceArgs> locateDataSource = null)
+        /// <summary>
+        /// The engine's data entry (internal) as the parameters manager and the slicers call it: EngineDataProcessor's
+        /// record set function over the report with a DataTreeBuilderConfig as PageDocument makes it (the configured
+        /// providers and LocateDataSource); its command builder opens the data source's provider, and RecordsAdapter
+        /// reads the rows.
+        /// </summary>
+        internal static Func<IDataSet, IEnumerable<Record>> RecordSetFn(Report report, Func<EngineLocateDataSourceArgs, object> locateDataSource = null)
+        {
+            var config = new DataTreeBuilderConfig { DataProviders = new CustomDataProvidersFactory(new DataProviderInfo[0]), LocateDataSource = locateDataSource };
+            var create = typeof(EngineDataProcessor).GetMethod("CreateGetRecordSetFn", BindingFlags.Static | BindingFlags.NonPublic, null,
+                new[] { typeof(Report), typeof(ResourceLocator), typeof(DataTreeBuilderConfig) }, null);
+            return (Func<IDataSet, IEnumerable<Record>>)create.Invoke(null, new object[] { report, new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar)), config });
+        }
+
+        private static string[] Run(Report report, string dataSetName, Func<EngineLocateDataSourceArgs, object> locateDataSource = null)
         {
             var dataSet = report.DataSets.Cast<DataSet>().Single(d => d.Name == dataSetName);
-            var source = report.DataSources.Cast<DataSource>().Single(d => d.Name == dataSet.Query.DataSourceName);
-            var provider = source.ConnectionProperties.DataProvider;
-            IDataProvidersFactory factories = new CustomDataProvidersFactory(new DataProviderInfo[0]);
-            var adapter = factories.GetAdapter(provider);
-            var connection = factories.GetFactory(provider).CreateConnection();
-            var context = (DbConnectionAdapterContext)Activator.CreateInstance(typeof(DbConnectionAdapterContext),
-                BindingFlags.Instance | BindingFlags.NonPublic, null, new object[] { new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar)) }, null);
-            var connectString = source.ConnectionProperties.ConnectString.EvalConstString();
-            if (adapter != null && adapter.IsSetConnectionStringSupported)
-                adapter.SetConnectionString(connection, connectString, context);
-            else
-                connection.ConnectionString = connectString;
-            if (locateDataSource != null)
-                ((IDbConnectionAdapterWithDataSource)adapter).SetDataSourceLocator(connection, locateDataSource);
-            var command = connection.CreateCommand();
-            if (command.Connection == null)
-                command.Connection = connection;
-            command.CommandText = dataSet.Query.CommandText.EvalConstString();
-
-            // RecordsAdapter.GetRecords is the engine's (internal) entry: the record set factory calls it per data set.
-            var getRecords = typeof(RecordsAdapter).GetMethod("GetRecords", BindingFlags.Static | BindingFlags.NonPublic);
-            try
-            {
-                var records = (IEnumerable<Record>)getRecords.Invoke(null, new object[] { command, dataSet, new NoGlobals(), CancellationToken.None, null });
-                return records.Select(r => string.Join("|", dataSet.Fields.Cast<Field>().Select(f => r[f.Name].ToObject()))).ToArray();
-            }
-            catch (TargetInvocationException e)
-            {
-                throw e.InnerException;
-            }
+            var records = RecordSetFn(report, locateDataSource)(dataSet);
+            return records.Select(r => string.Join("|", dataSet.Fields.Cast<Field>().Select(f => r[f.Name].ToObject()))).ToArray();
         }
 
         [Fact]
@@ -96,8 +77,18 @@ namespace GrapeCity.Tests
 
             Assert.Equal(expected, Run(report, "FromCsv"));
             Assert.Equal(expected, Run(report, "FromJson"));
-            Assert.Equal(new[] { "T9|Van|T9 Van|T9 Van!" }, Run(report, "FromTable", args => { asked = args.Name; args.SetData(table); }));
+            Assert.Equal(new[] { "T9|Van|T9 Van|T9 Van!" }, Run(report, "FromTable", args => { asked = args.Name; return table; }));
             Assert.Equal("Cars", asked);
+        }
+
+        [Fact]
+        public void ADataSourceWithAnUnregisteredProviderEndsInTheEnginesError()
+        {
+            var report = Load();
+            report.DataSources.Cast<DataSource>().Single(d => d.Name == "CsvCars").ConnectionProperties.DataProvider = "NOSUCH";
+            var error = Assert.Throws<DataProcessingException>(() => Run(report, "FromCsv"));
+            Assert.Equal(DataProcessingException.ErrorCodes.DataProviderNotFound, error.ErrorCode);
+            Assert.Equal("Data provider 'NOSUCH' not found.", error.Message);
         }
 
         [Fact]
