@@ -25,7 +25,14 @@ using GrapeCity.Documents.Pdf.Structure;
 using GrapeCity.Documents.Text;
 using FontStyle = GrapeCity.ActiveReports.Document.Drawing.FontStyle;
 using ImageFormat = GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat;
+using GrapeCity.ActiveReports.Core.Export.Pdf.Settings;
+using GrapeCity.ActiveReports.Export.Pdf.Enums;
+using GrapeCity.ActiveReports.Export.Pdf.Section.Signing;
+using DisplayMode = GrapeCity.ActiveReports.Export.Pdf.Section.DisplayMode;
+using PdfPermissions = GrapeCity.ActiveReports.Export.Pdf.Section.PdfPermissions;
 using Page = GrapeCity.Documents.Pdf.Page;
+using TextAlignment = GrapeCity.Documents.Text.TextAlignment;
+using WrapMode = GrapeCity.Documents.Text.WrapMode;
 
 namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
 {
@@ -256,7 +263,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
                     // in page coordinates.
                     var renderer = new GcCanvasItemRenderer(gc, Fonts, new GcCanvasItemRenderer.RendererSettings {Resources = resources, OnLink = onLink, LineBreaking = _lineBreaking})
                     {
-                        UseHyperLinkSettings = false, FontStyleEmulation = CompatibilitySettingsImpl.EnableInteractiveInputFields, AllowIvs = CompatibilitySettingsImpl.EnableInteractiveInputFields, WithEudc = CompatibilitySettingsImpl.EnableInteractiveInputFields, ConvertToOpaque = settings.Version == PdfVersion.PDFA1a || settings.Version == PdfVersion.PDFA1b
+                        UseHyperLinkSettings = false, FontStyleEmulation = ExportConstants.AllowInputFields, AllowIvs = ExportConstants.AllowInputFields, WithEudc = ExportConstants.AllowInputFields, ConvertToOpaque = settings.Version == PdfVersion.PDFA1a || settings.Version == PdfVersion.PDFA1b
                     };
                     // Input fields are buffered per tab index and added to the page only after the
                     // whole page is rendered, in ascending tab index order.
@@ -269,7 +276,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
                             AddTags(context, renderer, pdfPage, item, state);
                         }
 
-                        if (CompatibilitySettingsImpl.EnableInteractiveInputFields)
+                        if (ExportConstants.AllowInputFields)
                         {
                             // A tab index item sets the group for all input fields that follow it,
                             // until the next tab index item.
@@ -376,7 +383,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
 
                     // The fixed watermark is drawn only when the interactive-input compatibility
                     // switch is off and HasWatermark reports one of its listed features.
-                    if (watermark && !CompatibilitySettingsImpl.EnableInteractiveInputFields)
+                    if (watermark && !ExportConstants.AllowInputFields)
                     {
                         RenderWatermark(context, pdfPage, pageIndex);
                     }
@@ -412,7 +419,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
         {
             if (item is ClipRect clip)
             {
-                if (CanvasType.Section == clip.Type)
+                if (CanvasType.PushClipRect == clip.Type)
                 {
                     // A section clip records how deep the clip stack is at that point. Any other
                     // ClipRect pops back down to the last recorded depth, discarding the regions
@@ -529,7 +536,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
                 ForeColor = settings.Watermark.Color, FontSize = settings.Watermark.FontSize,
                 FontBold = settings.Watermark.FontStyle.HasFlag(FontStyle.Bold),
                 Underline = settings.Watermark.FontStyle.HasFlag(FontStyle.Underline),
-                Strikethrough = settings.Watermark.FontStyle.HasFlag(FontStyle.Strikethrough),
+                Strikethrough = settings.Watermark.FontStyle.HasFlag(FontStyle.Strikeout),
                 FontItalic = settings.Watermark.FontStyle.HasFlag(FontStyle.Italic)
             };
             var fonts = Fonts.GetFonts(new ActiveReports.Document.Drawing.Font(settings.Watermark.FontName, settings.Watermark.FontSize, settings.Watermark.FontStyle));
@@ -688,7 +695,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
 
         private void ApplyFontsEmbedding(GcPdfDocument pdf, PdfSettings settings)
         {
-            if(!CompatibilitySettingsImpl.EnableInteractiveInputFields || IsPdfAorUA(settings.Version))
+            if(!ExportConstants.AllowInputFields || IsPdfAorUA(settings.Version))
             {
                 return;
             }
@@ -731,14 +738,14 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
                 FontSizeInGraphicUnits = false,
                 ForeColor = Color.Black,
             };
-            var fonts = Fonts?.GetFonts(new ActiveReports.Document.Drawing.Font(CompatibilitySettingsImpl.WatermarkFont, 20f));
+            var fonts = Fonts?.GetFonts(new ActiveReports.Document.Drawing.Font(ExportConstants.WatermarkFont, 20f));
             if (fonts != null && fonts.Count > 0)
             {
                 watermark.Font = fonts[0];
             }
             else
             {
-                watermark.FontName = CompatibilitySettingsImpl.WatermarkFont;
+                watermark.FontName = ExportConstants.WatermarkFont;
             }
             var watermarkLayout = new TextLayout(pdfPage.Graphics.Resolution)
             {
@@ -750,7 +757,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
                 MaxHeight = pdfPage.Size.Height
             };
             if (Fonts != null) watermarkLayout.FontFallbackScope = Fonts.Scope;
-            watermarkLayout.Append(CompatibilitySettingsImpl.WatermarkText, watermark);
+            watermarkLayout.Append(ExportConstants.InnerWatermarkText, watermark);
             pdfPage.Graphics.DrawTextLayout(watermarkLayout, PointF.Empty);
             if(context?.PageStruct != null)
             {
@@ -842,7 +849,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
             (settings.Version == PdfVersion.Pdf16 && settings.PrintPresets.PageScaling != PageScaling.None) ||
             (((settings.Version == PdfVersion.Pdf17 || settings.Version >= PdfVersion.PDFA2a)) &&
             (settings.PrintPresets.PageScaling != PageScaling.None ||
-            settings.PrintPresets.DuplexMode != DuplexMode.Unknown ||
+            settings.PrintPresets.DuplexMode != DuplexMode.Simplex ||
             settings.PrintPresets.NumberOfCopies != NumberOfCopies.Default ||
             settings.PrintPresets.PaperSourceByPageSize ||
             !string.IsNullOrEmpty(settings.PrintPresets.PrintPageRange))
@@ -878,7 +885,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
 
         private static GcPdfDocument CreatePdfDocument(PdfSettings settings, bool isTagged)
         {
-            var neverEmbedFonts = CompatibilitySettingsImpl.EnableInteractiveInputFields && !IsPdfAorUA(settings.Version) ?
+            var neverEmbedFonts = ExportConstants.AllowInputFields && !IsPdfAorUA(settings.Version) ?
                 settings.NeverEmbedFonts.Split(',', ';').ToList() : new List<string>();
             var pdf = new GcPdfDocument(LicenseKey)
             {
@@ -946,7 +953,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
             }
             else if(settings.Version >= PdfVersion.PDFA2a || settings.Version == PdfVersion.Pdf17 || settings.Version == PdfVersion.Pdf20)
             {
-                pdf.ViewerPreferences.Duplex = settings.PrintPresets.DuplexMode == DuplexMode.Unknown
+                pdf.ViewerPreferences.Duplex = settings.PrintPresets.DuplexMode == DuplexMode.Simplex
                     ? Duplex.None
                     : settings.PrintPresets.DuplexMode == DuplexMode.DuplexFlipLongEdge
                         ? Duplex.DuplexFlipLongEdge
@@ -989,7 +996,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
                     // pdfx entries become custom document properties only with the
                     // interactive-input switch on. Otherwise every entry goes to XMP under the
                     // namespace URI of its kind.
-                    if (info.Namespace == AdditionalMetadataNamespace.NsAdobeComPdfx && CompatibilitySettingsImpl.EnableInteractiveInputFields)
+                    if (info.Namespace == AdditionalMetadataNamespace.NsAdobeComPdfx && ExportConstants.AllowInputFields)
                     {
                         pdf.SetCustomProperty(info.Key, info.Value);
                     }
@@ -1006,12 +1013,12 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
                 {
                     var stream = EmbeddedFileStream.FromBytes(pdf, att.Content);
                     // When no MIME type is given, it is derived from the attachment name.
-                    stream.MimeType = string.IsNullOrWhiteSpace(att.MIMEType) ? FileMime.GetMimeType(att.Name) : att.MIMEType;
+                    stream.MimeType = string.IsNullOrWhiteSpace(att.MIMEType) ? att.Name.GetMimeType() : att.MIMEType;
                     stream.CreationDate = att.CreationDate.HasValue ? new PdfDateTime(att.CreationDate.Value) : (PdfDateTime?)null;
                     stream.ModificationDate = att.ModificationDate.HasValue ? new PdfDateTime(att.ModificationDate.Value) : (PdfDateTime?)null;
                     var file = FileSpecification.FromEmbeddedFile(stream, att.Description);
                     // Unspecified leaves the relationship unset.
-                    file.File.Owner.Relationship = att.Relationship == AFRelationship.Unspecified ? null : att.Relationship.ToString();
+                    file.File.Owner.Relationship = att.Relationship == Relationship.Unspecified ? null : att.Relationship.ToString();
                     file.File.FileName = att.Name;
                     // The attachment name is the key. The same name appearing twice depends on how
                     // EmbeddedFiles.Add treats duplicate keys.
@@ -1176,7 +1183,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
             var pageIndex = stamp.PageIndex >= 1 ? stamp.PageIndex - 1 : 0;
             pageIndex = pageIndex > doc.Pages.Count - 1 ? doc.Pages.Count - 1 : pageIndex;
             field.Widget.Page = doc.Pages[pageIndex];
-            if(stamp.VisibilityType == VisibilityType.NoVisual)
+            if(stamp.VisibilityType == VisibilityType.Invisible)
             {
                 // A zero-size widget keeps the signature invisible.
                 field.Widget.Rect = new RectangleF(0, 0, 0, 0);
@@ -1361,7 +1368,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static IPkcs7SignatureGenerator GetSignatureGenerator(Pkcs7SignatureBuilder builder)
         {
-            return new PdfExportPkcs7SignatureGenerator(builder);
+            return new HashGenerator(builder);
         }
 
         private static Documents.Pdf.Security.AccessPermissions? ConvertCertificationLevel(CertificationLevel? permissions)

@@ -10,6 +10,8 @@ namespace GrapeCity.Documents.Drawing
     public enum InterpolationMode { NearestNeighbor, Linear, Cubic, Downscale }
     public enum ArcSize { Small, Large }
     public enum ImageAlignKind { Default, StretchImage, ScaleImage }
+    public enum ImageAlignHorz { Left, Center, Right }
+    public enum ImageAlignVert { Top, Center, Bottom }
     public enum SweepDirection { Counterclockwise, Clockwise, CounterClockwise = Counterclockwise }
     public enum HatchStyle
     {

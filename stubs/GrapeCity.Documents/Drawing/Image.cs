@@ -52,8 +52,14 @@ namespace GrapeCity.Documents.Drawing
     /// <summary>How an image is placed in its bounds: stretched to fill them, or scaled keeping its aspect ratio.</summary>
     public sealed class ImageAlign
     {
-        private ImageAlign(ImageAlignKind kind) { Kind = kind; }
-        public ImageAlignKind Kind { get; }
+        private readonly ImageAlignKind _kind;
+        private ImageAlign(ImageAlignKind kind) { _kind = kind; }
+        /// <summary>A placement by its horizontal and vertical alignment; BestFit scales keeping the aspect ratio.</summary>
+        public ImageAlign() { }
+        public ImageAlignKind Kind => BestFit ? ImageAlignKind.ScaleImage : _kind;
+        public ImageAlignHorz AlignHorz { get; set; }
+        public ImageAlignVert AlignVert { get; set; }
+        public bool BestFit { get; set; }
         public static readonly ImageAlign Default = new ImageAlign(ImageAlignKind.Default);
         public static readonly ImageAlign StretchImage = new ImageAlign(ImageAlignKind.StretchImage);
         public static readonly ImageAlign ScaleImage = new ImageAlign(ImageAlignKind.ScaleImage);

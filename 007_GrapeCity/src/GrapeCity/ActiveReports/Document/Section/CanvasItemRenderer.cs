@@ -221,6 +221,20 @@ namespace GrapeCity.ActiveReports.Document.Section
     }
 
     /// <summary>
+    /// Converts a RectangleF object in inches to device pixels, taking into account the padding of the given state
+    /// (the state an item was rendered with).
+    /// </summary>
+    public RectangleF InchesToDevice(RectangleF value, RenderState state)
+    {
+      RectangleF rectangle = new RectangleF( InchesToDeviceX( value.X ), InchesToDeviceY( value.Y ), InchesToDeviceX( value.Width ), InchesToDeviceY( value.Height ) );
+      rectangle.X += state.Padding.Left * DeviceInfo.DpiX / 72f;
+      rectangle.Y += state.Padding.Top * DeviceInfo.DpiX / 72f;
+      rectangle.Width -= state.Padding.Horizontal * DeviceInfo.DpiX / 72f;
+      rectangle.Height -= state.Padding.Vertical * DeviceInfo.DpiX / 72f;
+      return rectangle;
+    }
+
+    /// <summary>
     /// Converts a RectangleF object in inches to a RectangleF object in device pixels, taking into account the current padding.
     /// </summary>
     /// <param name="value">The value in inches to be converted.</param>
