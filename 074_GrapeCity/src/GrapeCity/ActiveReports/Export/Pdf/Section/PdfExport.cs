@@ -10,12 +10,15 @@ using System.Linq;
 using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Export.Html;
-using Enums = GrapeCity.ActiveReports.Export.Pdf.Section;
+using Enums = GrapeCity.ActiveReports.Export.Pdf.Enums;
 using GrapeCity.ActiveReports.Export.Pdf.Internal;
 using GrapeCity.ActiveReports.Export.Pdf.Section.Internal;
 using GrapeCity.ActiveReports.Export.Pdf.Section.Signing;
 using GrapeCity.ActiveReports.ImageRenderers.PageControl;
 using GrapeCity.ActiveReports.Tools;
+using GrapeCity.ActiveReports.Core.Export.Pdf.Settings;
+using GrapeCity.ActiveReports.Export.Pdf.Win.Signing;
+using PdfLicenseValidator = GrapeCity.Licenses.ActiveReportsPdfExportLicenseProvider;
 
 namespace GrapeCity.ActiveReports.Export.Pdf.Section
 {
@@ -532,7 +535,7 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Section
 
 			foreach (var a in _options.Attachments)
 			{
-				rs.Attachments.Add(new Core.Export.Pdf.Section.AttachmentInfo
+				rs.Attachments.Add(new AttachmentInfo
 				{
 					Name = a.Name,
 					MIMEType = a.MIMEType,
@@ -546,7 +549,7 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Section
 
 			foreach (var dynamicInfo in _options.AdditionalMetadata)
 			{
-				rs.AdditionalMetadata.Add(new Core.Export.Pdf.Section.AdditionalMetadataInfo
+				rs.AdditionalMetadata.Add(new AdditionalMetadataInfo
 				{
 					Value = dynamicInfo.Value,
 					Key = dynamicInfo.Key,
@@ -574,7 +577,7 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Section
 			rs.Signature.Stamp.VisibilityType = _signature.VisibilityType;
 			if (_signature.Stamp != null)
 			{
-				rs.Signature.Stamp.Text = SignatureTextFormatter.PrepareText(_signature);
+				rs.Signature.Stamp.Text = PdfSignatureHelper.PrepareText(_signature);
 				rs.Signature.Stamp.ImageBytes = _signature.Stamp.Image?.Data;
 				rs.Signature.Stamp.Font = _signature.Stamp.Font;
 				rs.Signature.Stamp.Bounds = _signature.Stamp.Bounds;
