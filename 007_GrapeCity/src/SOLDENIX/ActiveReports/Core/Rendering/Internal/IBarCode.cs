@@ -2,7 +2,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	using System.Drawing;
 	using GrapeCity.ActiveReports.BarCodes;
-	using GrapeCity.ActiveReports.BarCodes.BarEngine;
+	using static GrapeCity.ActiveReports.BarCodes.BarEngine;
 	using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 
 	/// <summary>

@@ -2,6 +2,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	using System.Collections.Generic;
 	using ZXing;
+	using ZXing.Common;
 
 	/// <summary>
 	/// Lowercase names follow the ZXing.Net writer style.
