@@ -21,15 +21,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    interface IBlockBox
-    {
-        GrapeCity.ActiveReports.PageReportModel.Length Width { get; }
-        GrapeCity.ActiveReports.PageReportModel.Length Height { get; }
-        GrapeCity.ActiveReports.Core.Rendering.Internal.BlockBox ContainingBlock { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
     interface IBoxStatusTracker
     {
         GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox CurrentBoxStatus { get; set; }
@@ -66,45 +57,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    /// <summary>
-    /// Length and the indexer are ulong, standing for the DOM's unsigned long, and valid indexes
-    /// run from 0 to Length - 1. C# will not compare an int counter with a ulong Length, so loop
-    /// with a ulong. IStyleSheetList, ICssRuleList and ICssValueList follow the same convention.
-    /// </summary>
-    interface IMediaList
-    {
-        ulong Length { get; }
-        string MediaText { get; }
-        string this[ulong index] { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
-    /// ICssStyleSheet extends this interface with CssRules and OwnerRule. Code holding only an
-    /// IStyleSheet must type-test to reach the rules.
-    /// </summary>
-    interface IStyleSheet
-    {
-        GrapeCity.ActiveReports.Core.Rendering.Internal.IMediaList Media { get; }
-        string Title { get; }
-        string Href { get; }
-        GrapeCity.ActiveReports.Core.Rendering.Internal.IStyleSheet ParentStyleSheet { get; }
-        System.Xml.XmlNode OwnerNode { get; }
-        bool Disabled { get; }
-        string Type { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface IStyleSheetList
-    {
-        ulong Length { get; }
-        GrapeCity.ActiveReports.Core.Rendering.Internal.IStyleSheet this[ulong index] { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
     interface ICounter
     {
         string Separator { get; }
@@ -114,152 +66,19 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    interface ICharsetRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
-    {
-        string Encoding { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
     interface IFontFaceRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
     {
         GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration Style { get; }
     }
 }
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface IImportRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
-    {
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleSheet StyleSheet { get; }
-        GrapeCity.ActiveReports.Core.Rendering.Internal.IMediaList Media { get; }
-        string Href { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface IMediaRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
-    {
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRuleList CssRules { get; }
-        GrapeCity.ActiveReports.Core.Rendering.Internal.IMediaList Media { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface IStyleRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
-    {
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration Style { get; }
-        string SelectorText { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
-    /// Check PrimitiveType before picking a getter, since there is one getter per kind of value
-    /// (float, string, counter, rect, colour). GetFloatValue takes the unit the number should be
-    /// returned in.
-    /// </summary>
-    interface ICssPrimitiveValue
-    {
-        GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssPrimitiveType PrimitiveType { get; }
-        double GetFloatValue(GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssPrimitiveType unitType);
-        string GetStringValue();
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICounter GetCounterValue();
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRect GetRectValue();
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRgbColor GetRgbColorValue();
-    }
-}
 
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
-    /// This is the base of the six rule interfaces in this file: IStyleRule, IImportRule,
-    /// IMediaRule, IFontFaceRule, IPageRule and ICharsetRule.
-    /// </summary>
-    interface ICssRule
-    {
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleSheet ParentStyleSheet { get; }
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule ParentRule { get; }
-        GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssRuleType Type { get; }
-        string CssText { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface ICssRuleList
-    {
-        ulong Length { get; }
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule this[ulong Item] { get; }
-    }
-}
 
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
-    /// GetPropertyValue returns text, GetPropertyCssValue returns a parsed value, and GetProperty
-    /// returns the full ICssProperty with its cascade data. ContainsProperty answers presence
-    /// directly, without relying on what those getters return for a missing name.
-    /// </summary>
-    interface ICssStyleDeclaration
-    {
-        GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.PropertyPriority GetPropertyPriority(string propertyName);
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssValueBase GetPropertyCssValue(string propertyName);
-        string GetPropertyValue(string propertyName);
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssProperty GetProperty(string propertyName);
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule ParentRule { get; }
-        string CssText { get; }
-        bool ContainsProperty(string propertyName);
-        GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.PseudoSelectors PseudoContext { get; }
-        System.Collections.Generic.IEnumerable<string> PropertyNames { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface IPageRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
-    {
-        string SelectorText { get; }
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration Style { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface ICssStyleSheet : GrapeCity.ActiveReports.Core.Rendering.Internal.IStyleSheet
-    {
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRuleList CssRules { get; }
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule OwnerRule { get; }
-    }
-}
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     interface ICssValueBase
     {
         string CssText { get; }
         GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssValueType CssValueType { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface ICssValueList : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssValueBase
-    {
-        ulong Length { get; }
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssValueBase this[ulong index] { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
-    /// GetOverrideStyle and IComputedStyleProvider.GetComputedStyle take the same element and
-    /// pseudo-element pair, so both styles are looked up per element and pseudo-element.
-    /// </summary>
-    interface IOverrideStyleProvider : GrapeCity.ActiveReports.Core.Rendering.Internal.IStyleSheetHost
-    {
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration GetOverrideStyle(System.Xml.XmlElement elt, GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.PseudoSelectors pseudoElt);
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface ICssStyleSheetFactory
-    {
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleSheet CreateCssStyleSheet(string title, string media);
     }
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
@@ -295,13 +114,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         GrapeCity.ActiveReports.Core.Rendering.Internal.ICssPrimitiveValue Green { get; }
         GrapeCity.ActiveReports.Core.Rendering.Internal.ICssPrimitiveValue Blue { get; }
         System.Drawing.Color Color { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface IComputedStyleProvider
-    {
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration GetComputedStyle(System.Xml.XmlElement elt, GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.PseudoSelectors pseudoElt);
     }
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
@@ -342,21 +154,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         GrapeCity.ActiveReports.FormattedText.Layout.Boxes.PageBreak PageBreakInside { get; }
         System.Collections.Generic.List<GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2> SortedChildren { get; }
         bool ContentCanOverflow { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
-    /// Parent is an ILayoutBox while Children are LayoutBox2, so walking down yields the concrete
-    /// type but walking up yields only the interface.
-    /// </summary>
-    interface ILayoutBox
-    {
-        System.Drawing.SizeF ChildSize { get; }
-        System.Drawing.SizeF MaxSize { get; }
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ILayoutBox Parent { get; }
-        System.Collections.Generic.IList<GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2> Children { get; }
-        System.Drawing.PointF CurrentOffset { get; }
     }
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
@@ -596,13 +393,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         System.Text.Encoding Encoding { get; }
         string MimeType { get; }
         System.Uri Redirect { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface IBorderRenderer
-    {
-        void DrawBorder(GrapeCity.ActiveReports.Core.Rendering.Internal.BoxStyle boxInfo, System.Drawing.PointF start, System.Drawing.PointF end, GrapeCity.ActiveReports.Drawing.IDrawingCanvas canvas, GrapeCity.ActiveReports.FormattedText.Layout.Boxes.BoxSide boxSide);
     }
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
