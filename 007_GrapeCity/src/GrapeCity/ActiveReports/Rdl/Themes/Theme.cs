@@ -25,9 +25,20 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 		public Colors Colors { get; } = new Colors();
 
 		/// <summary>
+		/// The theme's major and minor fonts.
+		/// </summary>
+		public Fonts Fonts { get; } = new Fonts();
+
+		/// <summary>
+		/// The theme's named constants.
+		/// </summary>
+		public ConstantsCollection Constants { get; } = new ConstantsCollection();
+
+		/// <summary>
 		/// Loads the theme file that the URI names, through the report's resource locator; null when
 		/// the locator finds no such resource. The file is the Theme element with its Colors (Dark1 ...
-		/// HyperlinkFollowed) and Images (Image: Name, ImageData in base64); element names are read
+		/// HyperlinkFollowed), Fonts (MajorFont, MinorFont: Family, Style, Size, Weight), Images (Image: Name,
+		/// ImageData in base64) and Constants (Constant: Key, Value); element names are read
 		/// without their namespace.
 		/// </summary>
 		public static Theme Create(string uri, ResourceLocator resourceLocator)
@@ -46,6 +57,32 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 				{
 					if (Enum.TryParse(color.Name.LocalName, out Colors.BaseColor index))
 						theme.Colors[(int)index] = color.Value.Trim();
+				}
+			}
+			var fonts = root.Elements().FirstOrDefault(e => e.Name.LocalName == "Fonts");
+			if (fonts != null)
+			{
+				foreach (var font in fonts.Elements())
+				{
+					var target = theme.Fonts[font.Name.LocalName];
+					if (target == null)
+						continue;
+					string Child(string name) => font.Elements().FirstOrDefault(e => e.Name.LocalName == name)?.Value.Trim();
+					target.Family = Child("Family");
+					target.Style = Child("Style");
+					target.Size = Child("Size");
+					target.Weight = Child("Weight");
+				}
+			}
+			var constants = root.Elements().FirstOrDefault(e => e.Name.LocalName == "Constants");
+			if (constants != null)
+			{
+				foreach (var constant in constants.Elements().Where(e => e.Name.LocalName == "Constant"))
+				{
+					string Child(string name) => constant.Elements().FirstOrDefault(e => e.Name.LocalName == name)?.Value;
+					var key = Child("Key");
+					if (!string.IsNullOrEmpty(key))
+						theme.Constants[key] = Child("Value");
 				}
 			}
 			var images = root.Elements().FirstOrDefault(e => e.Name.LocalName == "Images");

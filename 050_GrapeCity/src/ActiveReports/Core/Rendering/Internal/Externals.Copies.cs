@@ -38,3 +38,24 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         GrapeCity.ActiveReports.PageReportModel.ReportPart GetReportPart(string reportPartName);
     }
 }
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    /// <summary>
+    /// IsValid, ValidationState and ErrorMessage are read-only, so Validate is the only member of
+    /// this interface that can change them.
+    /// </summary>
+    interface IParameterValidator
+    {
+        void Validate(GrapeCity.ActiveReports.Core.Rendering.Internal.ValidationContext ctx);
+        bool IsValid { get; }
+        GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValidationError ValidationState { get; }
+        string ErrorMessage { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IThemeIndexed
+    {
+        int ThemeIndex { get; }
+    }
+}

@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 return theme.Fonts;
             }
         }
-        public Images Images
+        public ImageCollection Images
         {
             get
             {

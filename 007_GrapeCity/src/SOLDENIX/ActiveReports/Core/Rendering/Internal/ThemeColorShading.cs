@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             if (String.IsNullOrEmpty(htmlColor))
                 return htmlColor;
-            var baseColor = ColorParser.FromHtml(htmlColor);
+            var baseColor = HtmlColorConverter.FromHtml(htmlColor);
             var color = baseColor;
             switch (derivation)
             {
