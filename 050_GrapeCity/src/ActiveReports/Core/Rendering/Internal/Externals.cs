@@ -66,15 +66,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    interface IFontFaceRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
-    {
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration Style { get; }
-    }
-}
-
-
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
     interface ICssValueBase
     {
         string CssText { get; }
@@ -336,27 +327,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    interface IThemeIndexed
-    {
-        int ThemeIndex { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
-    /// IsValid, ValidationState and ErrorMessage are read-only, so Validate is the only member of
-    /// this interface that can change them.
-    /// </summary>
-    interface IParameterValidator
-    {
-        void Validate(GrapeCity.ActiveReports.Core.Rendering.Internal.ValidationContext ctx);
-        bool IsValid { get; }
-        GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValidationError ValidationState { get; }
-        string ErrorMessage { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
     /// <summary>
     /// This combines the internal and public data scope with IExpressionEvaluatorService, so a
     /// scope can evaluate expressions itself.
@@ -534,3 +504,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         System.Collections.Generic.IEnumerable<System.Drawing.PointF> Transform(System.Collections.Generic.IEnumerable<System.Drawing.PointF> points);
     }
 }
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IFontFaceRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration Style { get; }
+    }
+}
+
+
