@@ -258,7 +258,7 @@ namespace GrapeCity.ActiveReports.Rendering
 							// The locator forks from the parent's locator, so relative paths
 							// resolve against the report that holds the subreport.
 							ResourceLocator resourceLocator = ((parentIndex > 0) ? locators[parentIndex - 1] : rootResourceLocator).Fork(subreportData.Key.ReportName);
-							string rdl = subreportData.Value.ToRdlString(resourceLocator, ReportComponentFactory.Instance, showProcessingInstruction: true);
+							string rdl = subreportData.Value.ToRdlString(resourceLocator, ReportComponentFactory.Instance, IsSnapShotFilter: true);
 							// A different Report object with identical RDL reuses the existing
 							// entry instead of being stored again.
 							index = subreports.IndexOf(rdl);

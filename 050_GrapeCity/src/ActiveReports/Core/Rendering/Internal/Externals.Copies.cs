@@ -1,6 +1,27 @@
 using System.Collections.Generic;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+    interface IPageProcessor
+    {
+        void ProcessPage(GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport report, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IMetadataDictionary metadata, GrapeCity.ActiveReports.Extensibility.Layout.ILayoutPage page, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ReportSectionBase reportSection);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface ITreeItem
+    {
+        object Item { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IPartItemContextFactory
+    {
+        GrapeCity.ActiveReports.Rendering.Components.Interfaces.IReportRenderingContext CreatePartItemContext(GrapeCity.ActiveReports.PageReportModel.Report libraryReport, ResourceLocator reportItemResourceLocator);
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
     /// <summary>
     /// Each AppendPattern method returns a bool that callers need to check. Labels are appended one
     /// char at a time through their own two methods, separate from the patterns.

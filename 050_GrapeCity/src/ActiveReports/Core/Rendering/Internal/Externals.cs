@@ -424,13 +424,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    interface IPageProcessor
-    {
-        void ProcessPage(GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport report, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IMetadataDictionary metadata, GrapeCity.ActiveReports.Extensibility.Layout.ILayoutPage page, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ReportSectionBase reportSection);
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
     interface ICumulativeTotalsProvider
     {
         GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant GetCumulativeTotals(GrapeCity.ActiveReports.Core.Rendering.Internal.CumulativeAggregates.AggregateInfo info);
@@ -517,13 +510,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     interface ITableGroupRegion : GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table.ITableGroup, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IToggleReceiver, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDocumentMapItem, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ISectionRegion
     {
         bool PreventOrphanedHeader { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface ITreeItem
-    {
-        object Item { get; }
     }
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
@@ -690,13 +676,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         string Path { get; }
         int Level { get; }
         string Label { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface IPartItemContextFactory
-    {
-        GrapeCity.ActiveReports.Rendering.Components.Interfaces.IReportRenderingContext CreatePartItemContext(GrapeCity.ActiveReports.PageReportModel.Report libraryReport, ResourceLocator reportItemResourceLocator);
     }
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
