@@ -13,7 +13,7 @@ using Tablix = GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Tablix.T
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    internal static class DocumentMapBuilder
+    internal static class DocumentMapBuilder2
     {
         private static readonly object MissingItem = new object();
 
@@ -65,13 +65,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         private class ReportScope
         {
-            public readonly AnchorCollector DocumentMapContext;
+            public readonly DocumentMapProvider DocumentMapContext;
             public readonly DocumentMap DocumentMap;
             private readonly int[] levels;
             private readonly DocumentMapSource documentMapSource;
 
             public ReportScope(
-                AnchorCollector context,
+                DocumentMapProvider context,
                 IReport report,
                 DocumentMap documentMap,
                 DocumentMapSource documentMapSource
@@ -159,7 +159,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             private Dictionary<string, IReportItem> labelsMap;
 
             public DocumentMapState(
-                AnchorCollector context,
+                DocumentMapProvider context,
                 IReport report,
                 DocumentMap documentMap,
                 DocumentMapSource documentMapSource)
@@ -212,7 +212,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             }
         }
 
-        public static DocumentMapNode Build(AnchorCollector context, IReport report)
+        public static DocumentMapNode Build(DocumentMapProvider context, IReport report)
         {
             if (context == null)
                 throw new ArgumentNullException(nameof(context));
@@ -239,13 +239,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         }
 
         private static Func<IEnumerable<DocumentMapNode>> LabelsMapNodes(
-            AnchorCollector context, IReport report, DocumentMap documentMap, DocumentMapSource source)
+            DocumentMapProvider context, IReport report, DocumentMap documentMap, DocumentMapSource source)
         {
             return () => LabelsMapNodesEnum(context, report, documentMap, source);
         }
 
         private static IEnumerable<DocumentMapNode> LabelsMapNodesEnum(
-            AnchorCollector context,
+            DocumentMapProvider context,
             IReport report,
             DocumentMap documentMap,
             DocumentMapSource documentMapSource)
@@ -264,7 +264,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         }
 
         private static Func<IEnumerable<DocumentMapNode>> HeadingsMapNodes(
-            AnchorCollector context, IReport report, DocumentMap documentMap, DocumentMapSource source)
+            DocumentMapProvider context, IReport report, DocumentMap documentMap, DocumentMapSource source)
         {
             return () =>
             {

@@ -1,6 +1,24 @@
 using System.Collections.Generic;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+    /// <summary>
+    /// Items that are not an ITreeNode have no children through these interfaces. A walker has to
+    /// test each ITreeItem for ITreeNode before recursing.
+    /// </summary>
+    interface ITreeNode : GrapeCity.ActiveReports.Core.Rendering.Internal.ITreeItem
+    {
+        System.Collections.Generic.IEnumerable<GrapeCity.ActiveReports.Core.Rendering.Internal.ITreeItem> GetChildren();
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IThemeIndexed
+    {
+        int ThemeIndex { get; }
+    }
+}
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
     interface IPageProcessor
     {
         void ProcessPage(GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport report, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IMetadataDictionary metadata, GrapeCity.ActiveReports.Extensibility.Layout.ILayoutPage page, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ReportSectionBase reportSection);

@@ -515,24 +515,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>
-    /// Items that are not an ITreeNode have no children through these interfaces. A walker has to
-    /// test each ITreeItem for ITreeNode before recursing.
-    /// </summary>
-    interface ITreeNode : GrapeCity.ActiveReports.Core.Rendering.Internal.ITreeItem
-    {
-        System.Collections.Generic.IEnumerable<GrapeCity.ActiveReports.Core.Rendering.Internal.ITreeItem> GetChildren();
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface IThemeIndexed
-    {
-        int ThemeIndex { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
     /// IsValid, ValidationState and ErrorMessage are read-only, so Validate is the only member of
     /// this interface that can change them.
     /// </summary>

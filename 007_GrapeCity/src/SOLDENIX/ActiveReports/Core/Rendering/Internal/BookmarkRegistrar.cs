@@ -140,7 +140,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
             //add bookmark only when explicit (already a bookmark) or when the item has document map text
             return !string.IsNullOrEmpty(bookmark) ? bookmark : (
-                !string.IsNullOrEmpty(DocumentMapBuilder2.GetDocumentMapText(item, documentMapSource))
+                !string.IsNullOrEmpty(DocumentMapBuilder2.GetHeadingText(item, documentMapSource))
                     ? CreateBookmark(item)
                     : null);
         }
