@@ -212,13 +212,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    interface IPageProcessor
-    {
-        void ProcessPage(GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport report, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IMetadataDictionary metadata, GrapeCity.ActiveReports.Extensibility.Layout.ILayoutPage page, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ReportSectionBase reportSection);
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
     interface ICumulativeTotalsProvider
     {
         GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant GetCumulativeTotals(GrapeCity.ActiveReports.Core.Rendering.Internal.CumulativeAggregates.AggregateInfo info);
@@ -305,24 +298,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     interface ITableGroupRegion : GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table.ITableGroup, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IToggleReceiver, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDocumentMapItem, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ISectionRegion
     {
         bool PreventOrphanedHeader { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface ITreeItem
-    {
-        object Item { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
-    /// Items that are not an ITreeNode have no children through these interfaces. A walker has to
-    /// test each ITreeItem for ITreeNode before recursing.
-    /// </summary>
-    interface ITreeNode : GrapeCity.ActiveReports.Core.Rendering.Internal.ITreeItem
-    {
-        System.Collections.Generic.IEnumerable<GrapeCity.ActiveReports.Core.Rendering.Internal.ITreeItem> GetChildren();
     }
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
@@ -439,13 +414,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         string Path { get; }
         int Level { get; }
         string Label { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface IPartItemContextFactory
-    {
-        GrapeCity.ActiveReports.Rendering.Components.Interfaces.IReportRenderingContext CreatePartItemContext(GrapeCity.ActiveReports.PageReportModel.Report libraryReport, ResourceLocator reportItemResourceLocator);
     }
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
