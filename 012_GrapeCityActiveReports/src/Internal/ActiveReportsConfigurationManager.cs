@@ -34,8 +34,8 @@ namespace GrapeCity.ActiveReports.Internal
             {
                 ConfigurationHandlers.Add(DataProvidersSectionName, typeof(DataProvidersSectionHandler2));
                 ConfigurationHandlers.Add(FontSettingsSectionName, typeof(FontSettingsSectionHandler));
-                ConfigurationHandlers.Add(SettingsSectionName, typeof(NameValueSectionHandler2));
-                ConfigurationHandlers.Add(DesktopSettingsSectionName, typeof(NameValueSectionHandler2));
+                ConfigurationHandlers.Add(SettingsSectionName, typeof(ApplicationSettingsConfigurationHandler));
+                ConfigurationHandlers.Add(DesktopSettingsSectionName, typeof(ApplicationSettingsConfigurationHandler));
                 ConfigurationHandlers.Add(CustomReportItemsSectionName, typeof(ReportItemsSectionHandler));
                 ConfigurationHandlers.Add(MapTileProvidersSettingsSectionName, typeof(TileProviderConfigHandler2));
             }

@@ -41,8 +41,8 @@ namespace GrapeCity.ActiveReports.Internal
             try
             {
                 ConfigurationHandlers.Add(AppSettingsSectionName, typeof(AppSettingsSectionHandler));
-                ConfigurationHandlers.Add(ReportItemsSectionName, typeof(ReportItemNodesSectionHandler));
-                ConfigurationHandlers.Add(DataExtensionsSectionName, typeof(DataProvidersSectionHandler));
+                ConfigurationHandlers.Add(ReportItemsSectionName, typeof(ReportItemsConfigurationSectionHandler));
+                ConfigurationHandlers.Add(DataExtensionsSectionName, typeof(DataExtensionsConfigurationHandler));
                 ConfigurationHandlers.Add(MapTileProvidersSectionName, typeof(TileProviderConfigHandler));
                 ConfigurationHandlers.Add(FontFactorySectionName, typeof(LegacyFontFactoryHandler));
             }

@@ -2,6 +2,7 @@ using System.Collections.Specialized;
 using System.Configuration;
 using System.Linq;
 using System.Xml;
+using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Internal;
 using GrapeCity.ActiveReports.Rendering.Components.Map.TileProviders;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers.Map.TileProviders;

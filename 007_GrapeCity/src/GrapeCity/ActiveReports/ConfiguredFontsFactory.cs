@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.Documents.Text;
+using FontStyle = GrapeCity.ActiveReports.Drawing.FontStyle;
 
 namespace GrapeCity.ActiveReports
 {

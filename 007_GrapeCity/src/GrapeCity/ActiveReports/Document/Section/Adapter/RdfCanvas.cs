@@ -174,7 +174,7 @@ namespace GrapeCity.ActiveReports.Document.Section.Adapter
             var alignment = e.Alignment;
 
             // In Rdf mode, justified text is laid out and drawn as left-aligned.
-            if (_compatibilityMode == CompatibilityModes.Rdf && alignment == StringAlignmentEx.Justify)
+            if (_compatibilityMode == CompatibilityModes.GDI && alignment == StringAlignmentEx.Justify)
                 alignment = StringAlignmentEx.Near;
 
             ApplyTransform(ref d);
@@ -417,7 +417,7 @@ namespace GrapeCity.ActiveReports.Document.Section.Adapter
             // Rdf mode rasterizes the path into a PNG at twice the 96-dpi pixel size (192 dpi).
             // For example, a 1500 x 750 twip path becomes a 200 x 100 bitmap, which is then drawn
             // over the path's bounds.
-            if (_compatibilityMode == CompatibilityModes.Rdf)
+            if (_compatibilityMode == CompatibilityModes.GDI)
             {
                 using (var ms = new MemoryStream())
                 using (var gcBitmap = new GcBitmap((int)Math.Ceiling(bounds.Width / TwipsPerDefaultPixel * 2), (int)Math.Ceiling(bounds.Height / TwipsPerDefaultPixel * 2), false, 192, 192, false))
