@@ -49,9 +49,8 @@ namespace GrapeCity.Tests
         /// providers and LocateDataSource); its command builder opens the data source's provider, and RecordsAdapter
         /// reads the rows.
         /// </summary>
-        internal static Func<IDataSet, IEnumerable<Record>> RecordSetFn(Report report, Func<EngineLocateDataSourceArgs, object> locateDataSource = null)
+        internal static Func<IDataSet, IEnumerable<Record>> RecordSetFn(Report report, DataTreeBuilderConfig config)
         {
-            var config = new DataTreeBuilderConfig { DataProviders = new CustomDataProvidersFactory(new DataProviderInfo[0]), LocateDataSource = locateDataSource };
             var create = typeof(EngineDataProcessor).GetMethod("CreateGetRecordSetFn", BindingFlags.Static | BindingFlags.NonPublic, null,
                 new[] { typeof(Report), typeof(ResourceLocator), typeof(DataTreeBuilderConfig) }, null);
             return (Func<IDataSet, IEnumerable<Record>>)create.Invoke(null, new object[] { report, new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar)), config });
@@ -60,7 +59,8 @@ namespace GrapeCity.Tests
         private static string[] Run(Report report, string dataSetName, Func<EngineLocateDataSourceArgs, object> locateDataSource = null)
         {
             var dataSet = report.DataSets.Cast<DataSet>().Single(d => d.Name == dataSetName);
-            var records = RecordSetFn(report, locateDataSource)(dataSet);
+            var config = new DataTreeBuilderConfig { DataProviders = new CustomDataProvidersFactory(new DataProviderInfo[0]), LocateDataSource = locateDataSource };
+            var records = RecordSetFn(report, config)(dataSet);
             return records.Select(r => string.Join("|", dataSet.Fields.Cast<Field>().Select(f => r[f.Name].ToObject()))).ToArray();
         }
 
@@ -79,6 +79,14 @@ namespace GrapeCity.Tests
             Assert.Equal(expected, Run(report, "FromJson"));
             Assert.Equal(new[] { "T9|Van|T9 Van|T9 Van!" }, Run(report, "FromTable", args => { asked = args.Name; return table; }));
             Assert.Equal("Cars", asked);
+        }
+
+        [Fact]
+        public void WithNoProvidersHandedInTheEnginesDefaultRegistryOpensTheDataSource()
+        {
+            var report = Load();
+            var dataSet = report.DataSets.Cast<DataSet>().Single(d => d.Name == "FromCsv");
+            Assert.Equal(new[] { "A001", "A002" }, RecordSetFn(report, new DataTreeBuilderConfig())(dataSet).Select(r => r["Model"].ToObject()));
         }
 
         [Fact]

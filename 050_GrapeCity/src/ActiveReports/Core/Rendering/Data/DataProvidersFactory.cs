@@ -12,9 +12,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Data
     {
         /// <summary>
         /// A shared instance. The dictionary is not synchronized, so registering while lookups run
-        /// needs outside locking.
+        /// needs outside locking. It holds the built-in providers, which DefaultDataProvidersFactory registers.
         /// </summary>
-        public static readonly DataProvidersFactory Default = new DataProvidersFactory();
+        public static readonly DataProvidersFactory Default = new GrapeCity.ActiveReports.ReportsCore.Data.DataProviders.DefaultDataProvidersFactory();
 
         private readonly Dictionary<string, Tuple<DbProviderFactory, IDbConnectionAdapter>> _factories =
             new Dictionary<string, Tuple<DbProviderFactory, IDbConnectionAdapter>>();
