@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     {
         private static readonly object MissingItem = new object();
 
-        private sealed class SectionNode : ITreeNode, ITreeItem
+        private sealed class SectionNode : ITreeNode2, ITreeItem
         {
             private readonly IEnumerable<ITreeItem> items;
             private readonly object item;
@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             public IEnumerable<ITreeItem> GetChildren() => items;
         }
 
-        private class HeadingNode : ITreeNode, ITreeItem
+        private class HeadingNode : ITreeNode2, ITreeItem
         {
             public HeadingNode(object item, int level)
             {
