@@ -90,13 +90,18 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
-        public void ADataSourceWithAnUnregisteredProviderEndsInTheEnginesError()
+        public void DataSourcesThatCannotBeOpenedEndInTheEnginesError()
         {
             var report = Load();
             report.DataSources.Cast<DataSource>().Single(d => d.Name == "CsvCars").ConnectionProperties.DataProvider = "NOSUCH";
             var error = Assert.Throws<DataProcessingException>(() => Run(report, "FromCsv"));
             Assert.Equal(DataProcessingException.ErrorCodes.DataProviderNotFound, error.ErrorCode);
             Assert.Equal("Data provider 'NOSUCH' not found.", error.Message);
+
+            report.DataSources.Cast<DataSource>().Single(d => d.Name == "JsonCars").ConnectionProperties.ConnectString = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.Parse("=\"jsondoc=\" & ");
+            error = Assert.Throws<DataProcessingException>(() => Run(report, "FromJson"));
+            Assert.Equal(DataProcessingException.ErrorCodes.InvalidConnectionStringExpression, error.ErrorCode);
+            Assert.Equal("JsonCars", error.Data["DataSourceName"]);
         }
 
         [Fact]
