@@ -1,10 +1,11 @@
 // Stand-in for GrapeCity.Documents.Pdf.GcPdfDocument and its document model (the maker's document library is not
 // served): pages, annotations, outlines, destinations, document information, viewer preferences and security, kept
 // as the report library sets them and written by PDFsharp on Save. Written: page content (GcPdfGraphics), web and
-// document links, the outline, watermark appearances, the information dictionary and custom properties, the open
-// action, viewer preferences and page mode, password encryption with its permissions. Kept but not written: the
-// structure tree and marked content, XMP metadata, embedded files, form fields, PDF/A conformance and font embedding
-// choices (PDFsharp embeds the fonts it uses). Signing is not done: Sign throws NotSupportedException.
+// document links, the outline, watermark appearances, text and check box form fields (without appearance streams:
+// the viewer makes them), the information dictionary and custom properties, the open action, viewer preferences and
+// page mode, password encryption with its permissions. Kept but not written: the structure tree and marked content,
+// XMP metadata, embedded files, PDF/A conformance and font embedding choices (PDFsharp embeds the fonts it uses).
+// Signing is not done: Sign throws NotSupportedException.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -91,6 +92,7 @@ namespace GrapeCity.Documents.Pdf
             WriteInfo();
             foreach (var node in Outlines)
                 WriteOutline(node, Pdf.Outlines);
+            WriteFields();
             WriteSecurity();
             Pdf.Options.CompressContentStreams = CompressionLevel != CompressionLevel.NoCompression;
             Pdf.Save(stream, false);
@@ -159,6 +161,68 @@ namespace GrapeCity.Documents.Pdf
                 outline.Top = _pages[target.PageIndex].PdfPage.Height.Point - target.Top.Value;
             foreach (var child in node.Children)
                 WriteOutline(child, outline.Outlines);
+        }
+
+        /// <summary>Writes the text and check box fields as widget annotations of their pages, in the AcroForm.</summary>
+        private void WriteFields()
+        {
+            var fields = new PS.PdfArray(Pdf);
+            foreach (var field in AcroForm.Fields)
+            {
+                var page = field.Widget.Page;
+                if (page == null || !(field is TextField || field is CheckBoxField))
+                    continue;
+                var r = field.Widget.Rect;
+                var dict = new PS.PdfDictionary(Pdf);
+                dict.Elements["/Type"] = new PS.PdfName("/Annot");
+                dict.Elements["/Subtype"] = new PS.PdfName("/Widget");
+                dict.Elements["/F"] = new PS.PdfInteger(4);
+                dict.Elements["/Rect"] = new PS.PdfRectangle(new XRect(r.X, page.Size.Height - r.Bottom, r.Width, r.Height));
+                dict.Elements["/P"] = page.PdfPage.Reference;
+                dict.Elements["/T"] = new PS.PdfString(field.Name ?? string.Empty);
+                int flags = (field.ReadOnly ? 1 : 0) | (field.Required ? 2 : 0);
+                if (field is TextField text)
+                {
+                    dict.Elements["/FT"] = new PS.PdfName("/Tx");
+                    dict.Elements["/V"] = new PS.PdfString(text.Value ?? string.Empty, PS.PdfStringEncoding.Unicode);
+                    dict.Elements["/DA"] = new PS.PdfString("/Helv 0 Tf 0 g");
+                    if (text.MaxLen > 0)
+                        dict.Elements["/MaxLen"] = new PS.PdfInteger(text.MaxLen);
+                    flags |= (text.Multiline ? 4096 : 0) | (text.Password ? 8192 : 0);
+                }
+                else
+                {
+                    dict.Elements["/FT"] = new PS.PdfName("/Btn");
+                    var state = new PS.PdfName(((CheckBoxField)field).Value ? "/Yes" : "/Off");
+                    dict.Elements["/V"] = state;
+                    dict.Elements["/AS"] = state;
+                }
+                dict.Elements["/Ff"] = new PS.PdfInteger(flags);
+                Pdf.Internals.AddObject(dict);
+                page.PdfPage.Annotations.Elements.Add(dict.Reference);
+                fields.Elements.Add(dict.Reference);
+            }
+            if (fields.Elements.Count == 0)
+                return;
+            var helv = new PS.PdfDictionary(Pdf);
+            helv.Elements["/Type"] = new PS.PdfName("/Font");
+            helv.Elements["/Subtype"] = new PS.PdfName("/Type1");
+            helv.Elements["/BaseFont"] = new PS.PdfName("/Helvetica");
+            var zadb = new PS.PdfDictionary(Pdf);
+            zadb.Elements["/Type"] = new PS.PdfName("/Font");
+            zadb.Elements["/Subtype"] = new PS.PdfName("/Type1");
+            zadb.Elements["/BaseFont"] = new PS.PdfName("/ZapfDingbats");
+            var fonts = new PS.PdfDictionary(Pdf);
+            fonts.Elements["/Helv"] = helv;
+            fonts.Elements["/ZaDb"] = zadb;
+            var resources = new PS.PdfDictionary(Pdf);
+            resources.Elements["/Font"] = fonts;
+            var form = new PS.PdfDictionary(Pdf);
+            form.Elements["/Fields"] = fields;
+            form.Elements["/NeedAppearances"] = new PS.PdfBoolean(true);
+            form.Elements["/DR"] = resources;
+            form.Elements["/DA"] = new PS.PdfString("/Helv 0 Tf 0 g");
+            Pdf.Internals.Catalog.Elements["/AcroForm"] = form;
         }
 
         private void WriteSecurity()
