@@ -23,5 +23,10 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Localization
 				return resourceMan;
 			}
 		}
+
+		/// <summary>
+		/// The section PdfExport's default font fallback list (names separated by commas or semicolons).
+		/// </summary>
+		internal static string FontFallbackDefault => ResourceManager.GetString("FontFallbackDefault");
 	}
 }

@@ -22,6 +22,8 @@ using PdfLicenseValidator = GrapeCity.Licenses.ActiveReportsPdfExportLicenseProv
 
 namespace GrapeCity.ActiveReports.Export.Pdf.Section
 {
+	using Resources = GrapeCity.ActiveReports.Export.Pdf.Localization.Resources;
+
 	/// <summary>
 	/// The license provider is what LicenseManager.Validate consults when the constructor runs
 	/// ValidateLicense.
