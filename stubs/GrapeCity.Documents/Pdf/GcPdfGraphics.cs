@@ -33,8 +33,20 @@ namespace GrapeCity.Documents.Pdf
             DrawTextAsPath = true;
         }
 
-        /// <summary>The PDFsharp surface, opened on first use (a page's content is written only when drawn on).</summary>
-        internal XGraphics G => _g ?? (_g = _open());
+        /// <summary>The PDFsharp surface, opened on first use and again after Dispose (then it adds to the content).</summary>
+        internal XGraphics G
+        {
+            get
+            {
+                if (_g == null)
+                {
+                    _g = _open();
+                    _applied = Matrix3x2.Identity;
+                    _states.Clear();
+                }
+                return _g;
+            }
+        }
 
         public override float Resolution { get; set; } = 72f;
 
@@ -50,11 +62,12 @@ namespace GrapeCity.Documents.Pdf
         /// <summary>Brings the surface's transform to Transform: multiplies by what the applied one lacks.</summary>
         private void Apply()
         {
+            var g = G;
             if (_transform == _applied)
                 return;
             Matrix3x2.Invert(_applied, out var inverse);
             var d = _transform * inverse;
-            G.MultiplyTransform(new XMatrix(d.M11, d.M12, d.M21, d.M22, d.M31, d.M32), XMatrixOrder.Prepend);
+            g.MultiplyTransform(new XMatrix(d.M11, d.M12, d.M21, d.M22, d.M31, d.M32), XMatrixOrder.Prepend);
             _applied = _transform;
         }
 
@@ -165,7 +178,7 @@ namespace GrapeCity.Documents.Pdf
         private static XPoint[] P(PointF[] points) => Array.ConvertAll(points, p => new XPoint(p.X, p.Y));
         private static XFillMode M(FillMode m) => m == FillMode.Winding ? XFillMode.Winding : XFillMode.Alternate;
 
-        private XGraphics D { get { Apply(); return G; } }
+        private XGraphics D { get { Apply(); return _g; } }
 
         protected override void InternalDrawLine(PointF p1, PointF p2, Pen pen) => D.DrawLine(XP(pen), p1.X, p1.Y, p2.X, p2.Y);
         protected override void InternalDrawLines(PointF[] points, Pen pen) => D.DrawLines(XP(pen), P(points));
@@ -222,7 +235,10 @@ namespace GrapeCity.Documents.Pdf
                 float left = x + run.Offset * k;
                 if (Document != null && !Document.Fonts.ContainsKey(run.Font.FilePath))
                     Document.Fonts[run.Font.FilePath] = new FontHandler { Font = run.Font, EmbedMode = Document.FontEmbedMode };
-                var font = new XFont(FontFiles.Register(run.Font), em, XFontStyleEx.Regular, new XPdfFontOptions(PdfSharp.Pdf.PdfFontEncoding.Unicode));
+                // A bold or italic format on a face that lacks it is simulated, as the layout's style emulation asks.
+                var style = (run.Format.FontBold && !run.Font.FontBold ? XFontStyleEx.Bold : XFontStyleEx.Regular)
+                    | (run.Format.FontItalic && !run.Font.FontItalic ? XFontStyleEx.Italic : XFontStyleEx.Regular);
+                var font = new XFont(FontFiles.Register(run.Font), em, style, new XPdfFontOptions(PdfSharp.Pdf.PdfFontEncoding.Unicode));
                 D.DrawString(text.ToString(), font, new XSolidBrush(C(run.Format.ForeColor)), left, y, XStringFormats.BaseLineLeft);
                 float ascent = run.Font.Ascent * em / run.Font.UnitsPerEm;
                 float width = run.Width * k;
@@ -254,7 +270,7 @@ namespace GrapeCity.Documents.Pdf
         }
 
         public PdfSharp.Fonts.FontResolverInfo ResolveTypeface(string familyName, bool isBold, bool isItalic) =>
-            File.Exists(familyName) ? new PdfSharp.Fonts.FontResolverInfo(familyName) : null;
+            File.Exists(familyName) ? new PdfSharp.Fonts.FontResolverInfo(familyName, isBold, isItalic) : null;
 
         public byte[] GetFont(string faceName) => File.ReadAllBytes(faceName);
     }
