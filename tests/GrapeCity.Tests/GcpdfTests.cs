@@ -1,10 +1,12 @@
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gc;
 using GrapeCity.ActiveReports.Core.Export.Pdf.Section;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.FontResolver;
+using UglyToad.PdfPig.Outline;
 using Xunit;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 
@@ -28,11 +30,13 @@ namespace GrapeCity.Tests
             return page;
         }
 
-        private static string Export(PdfSettings settings, params string[] texts)
+        private static string Export(PdfSettings settings, params string[] texts) => Export(settings, null, texts);
+
+        private static string Export(PdfSettings settings, BookmarksCollection bookmarks, params string[] texts)
         {
             var path = Path.Combine(Path.GetTempPath(), "gcpdf-" + Path.GetRandomFileName() + ".pdf");
             var pages = System.Array.ConvertAll(texts, PageWith);
-            new PdfExport(Fonts, new PdfExport.ExportSettings()).Export(pages, null, null, path, settings);
+            new PdfExport(Fonts, new PdfExport.ExportSettings()).Export(pages, bookmarks, null, path, settings);
             return path;
         }
 
@@ -57,6 +61,28 @@ namespace GrapeCity.Tests
             var second = PdfToText(path, 2).Text;
             Assert.Contains("Second page 42", second);
             Assert.DoesNotContain("Quarterly", second);
+            File.Delete(path);
+        }
+
+        [Fact]
+        public void Export_WritesBookmarkLabelsAsANestedOutlineToTheirPagesAndOffsets()
+        {
+            var bookmarks = new BookmarksCollection();
+            bookmarks.Add(new Bookmark { Label = "Group\\First", PageNumber = 1, Offset = 1f });
+            bookmarks.Add(new Bookmark { Label = "Group\\Second", PageNumber = 2, Offset = 2f });
+            var path = Export(new PdfSettings(), bookmarks, "one", "two");
+
+            using (var pdf = UglyToad.PdfPig.PdfDocument.Open(path))
+            {
+                Assert.True(pdf.TryGetBookmarks(out var outline, false));
+                var group = Assert.Single(outline.Roots);
+                Assert.Equal("Group", group.Title);
+                var leaves = group.Children.Cast<DocumentBookmarkNode>().ToList();
+                Assert.Equal(new[] { "First", "Second" }, leaves.Select(n => n.Title));
+                Assert.Equal(new[] { 1, 2 }, leaves.Select(n => n.PageNumber));
+                // 2 inches below the top of a 792 pt page.
+                Assert.Equal(648, leaves[1].Destination.Coordinates.Top.GetValueOrDefault(), 1);
+            }
             File.Delete(path);
         }
 

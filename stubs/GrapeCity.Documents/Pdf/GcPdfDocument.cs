@@ -158,7 +158,7 @@ namespace GrapeCity.Documents.Pdf
                 ? parent.Add(node.Title, _pages[target.PageIndex].PdfPage, true)
                 : parent.Add(node.Title, null, true);
             if (target?.Top != null)
-                outline.Top = _pages[target.PageIndex].PdfPage.Height.Point - target.Top.Value;
+                outline.Top = target.Top.Value;
             foreach (var child in node.Children)
                 WriteOutline(child, outline.Outlines);
         }
