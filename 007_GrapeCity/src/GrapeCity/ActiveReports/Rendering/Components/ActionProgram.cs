@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
             // Create pairs them by position with Zip.
             if( ActionType == ActionType.Slice )
             {
-                _slicersOrParametersValues = action.Slice.Slicers.Select( slicer => CompileExpression<object>( slicer.Value ) ).ToArray();
+                _slicersOrParametersValues = action.Slice.Slicers.Select( slicer => CompileExpression<object>( slicer.Value, null ) ).ToArray();
             }
             else if( ActionType == ActionType.ApplyParameters )
             {
@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
                 // for toggle values.
                 var reportParameters = services.RenderingContext.ReportStore.RootReport.ReportParameters;
                 _slicersOrParametersValues = action.ApplyParameters.Parameters
-                    .Select( parameter => CompileExpression<object>( parameter.Value, converter: GetApplyActionValueConverter( parameter, reportParameters ) ) ).ToArray();
+                    .Select( parameter => CompileExpression<object>( parameter.Value, null, convert: GetApplyActionValueConverter( parameter, reportParameters ) ) ).ToArray();
             }
         }
 
@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
                     (
                         new DrillthroughInfo
                         (
-                            DrillThroughReportName( scope ),
+                            DrillThroughReportName.Invoke( scope ),
                             Definition.Drillthrough.Parameters
                                .Select(parameter => CreateParam(evaluator ?? scope ?? Services.ConstEvaluator, parameter))
                                .ToArray()
@@ -124,13 +124,13 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 
                 case ActionType.Slice:
                     return new SlicerAction(
-                        Definition.Slice.Slicers.Zip( _slicersOrParametersValues, ( slicer, value ) => new SlicerActionValue( slicer.Name, ConvertType( slicer.Type ), value( scope ) ) )
+                        Definition.Slice.Slicers.Zip( _slicersOrParametersValues, ( slicer, value ) => new SlicerActionValue( slicer.Name, ConvertType( slicer.Type ), value.Invoke( scope ) ) )
                            .ToArray() );
 
                 case ActionType.ApplyParameters:
                     return new ParameterizedAction(
                         Definition.ApplyParameters.Parameters.Zip(_slicersOrParametersValues,
-                                (parameter, value) => new ApplyParametersActionValue(parameter.Name, ConvertType(parameter.Type), value(scope)))
+                                (parameter, value) => new ApplyParametersActionValue(parameter.Name, ConvertType(parameter.Type), value.Invoke(scope)))
                            .ToArray()
                     );
 
@@ -178,9 +178,9 @@ namespace GrapeCity.ActiveReports.Rendering.Components
             // A constant link expression yields the same action for every scope, so the first
             // instance is cached and reused.
             if( init.IsConst )
-                return _action ?? (_action = create( init( scope ) ));
+                return _action ?? (_action = create( init.Invoke( scope ) ));
 
-            return create( init( scope ) );
+            return create( init.Invoke( scope ) );
         }
 
         private static DrillthroughParameter CreateParam(IExpressionEvaluatorService evaluator, Parameter parameter)

@@ -52,6 +52,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         public override ApplyParametersActionValue[] Parameters => this.parameters;
 
+        public override string TargetBookmark => null;
+
         string IAction.BookmarkLink => null;
 
         string IAction.HyperLink => null;
