@@ -3,7 +3,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.Rendering.Tools;
-using StyleConsts = GrapeCity.ActiveReports.Rendering.Tools.StyleSheetProperties;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
