@@ -68,6 +68,8 @@ namespace GrapeCity.ActiveReports.Rendering.Properties
 
 		internal static string EvaluationNoticePro => ResourceManager.GetString("EvaluationNoticePro", resourceCulture);
 
+		internal static string FormattedTextDefaultFontFamily => ResourceManager.GetString("FormattedTextDefaultFontFamily", resourceCulture);
+
 		internal static string FplSubreportInvalidSize => ResourceManager.GetString("FplSubreportInvalidSize", resourceCulture);
 
 		internal static string GoogleMapsTileProviderTileProviderCopyright => ResourceManager.GetString("GoogleMapsTileProvider_TileProviderCopyright", resourceCulture);
