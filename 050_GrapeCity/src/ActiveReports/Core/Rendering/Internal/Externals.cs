@@ -66,15 +66,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    interface IFontFaceRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
-    {
-        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration Style { get; }
-    }
-}
-
-
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
     interface ICssValueBase
     {
         string CssText { get; }
@@ -221,13 +212,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    interface IPageProcessor
-    {
-        void ProcessPage(GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport report, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IMetadataDictionary metadata, GrapeCity.ActiveReports.Extensibility.Layout.ILayoutPage page, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ReportSectionBase reportSection);
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
     interface ICumulativeTotalsProvider
     {
         GrapeCity.Enterprise.Data.Expressions.Evaluation.Variant GetCumulativeTotals(GrapeCity.ActiveReports.Core.Rendering.Internal.CumulativeAggregates.AggregateInfo info);
@@ -314,56 +298,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     interface ITableGroupRegion : GrapeCity.ActiveReports.Extensibility.Rendering.Components.Table.ITableGroup, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IToggleReceiver, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IDocumentMapItem, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ISectionRegion
     {
         bool PreventOrphanedHeader { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface ITreeItem
-    {
-        object Item { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
-    /// Items that are not an ITreeNode have no children through these interfaces. A walker has to
-    /// test each ITreeItem for ITreeNode before recursing.
-    /// </summary>
-    interface ITreeNode : GrapeCity.ActiveReports.Core.Rendering.Internal.ITreeItem
-    {
-        System.Collections.Generic.IEnumerable<GrapeCity.ActiveReports.Core.Rendering.Internal.ITreeItem> GetChildren();
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface IThemeIndexed
-    {
-        int ThemeIndex { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
-    /// IsValid, ValidationState and ErrorMessage are read-only, so Validate is the only member of
-    /// this interface that can change them.
-    /// </summary>
-    interface IParameterValidator
-    {
-        void Validate(GrapeCity.ActiveReports.Core.Rendering.Internal.ValidationContext ctx);
-        bool IsValid { get; }
-        GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValidationError ValidationState { get; }
-        string ErrorMessage { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface ICacheableCommand
-    {
-        /// <summary>
-        /// This is the property form of IDbCommandAdapterWithCache.CanBeCached, asked of the
-        /// command itself instead of through an adapter.
-        /// </summary>
-        bool CanBeCached { get; }
     }
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
@@ -484,13 +418,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    interface IPartItemContextFactory
-    {
-        GrapeCity.ActiveReports.Rendering.Components.Interfaces.IReportRenderingContext CreatePartItemContext(GrapeCity.ActiveReports.PageReportModel.Report libraryReport, ResourceLocator reportItemResourceLocator);
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
     interface IMapComponent
     {
         /// <summary>
@@ -545,3 +472,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         System.Collections.Generic.IEnumerable<System.Drawing.PointF> Transform(System.Collections.Generic.IEnumerable<System.Drawing.PointF> points);
     }
 }
+namespace GrapeCity.ActiveReports.Core.Rendering.Internal
+{
+    interface IFontFaceRule : GrapeCity.ActiveReports.Core.Rendering.Internal.ICssRule
+    {
+        GrapeCity.ActiveReports.Core.Rendering.Internal.ICssStyleDeclaration Style { get; }
+    }
+}
+
+
