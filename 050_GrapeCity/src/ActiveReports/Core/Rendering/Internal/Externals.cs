@@ -109,46 +109,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    interface ILineLayout : GrapeCity.ActiveReports.Core.Rendering.Internal.ILayoutBox, GrapeCity.ActiveReports.Core.Rendering.Internal.IPageBreakSettings
-    {
-        void Reset();
-        GrapeCity.ActiveReports.Core.Rendering.Internal.LineBox RequestLineBox(GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2 box);
-        /// <summary>
-        /// ResizeLineBox returns a LineBox, so continue with the returned box rather than the one
-        /// passed in.
-        /// </summary>
-        GrapeCity.ActiveReports.Core.Rendering.Internal.LineBox ResizeLineBox(GrapeCity.ActiveReports.Core.Rendering.Internal.LineBox linebox, GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2 box, System.Drawing.SizeF size);
-        void CommitLineBox(GrapeCity.ActiveReports.Core.Rendering.Internal.LineBox lineBox, bool isFullLine);
-        System.Collections.Generic.IList<GrapeCity.ActiveReports.Core.Rendering.Internal.LineBox> Lines { get; }
-        void EstablishFloatBox(GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2 box);
-        System.Collections.Generic.IList<GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2> Floats { get; }
-        bool RequestFloatClearance(GrapeCity.ActiveReports.FormattedText.Layout.Clearance clearance);
-        void EstablishPositionedBox(GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2 box);
-        System.Collections.Generic.IList<GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2> PositionedBoxes { get; }
-        System.Drawing.SizeF TopLeftOffset { get; }
-        System.Drawing.SizeF BottomRightOffset { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    /// <summary>
-    /// OrphanMinimum and WidowMinimum follow CSS orphans and widows. They are the fewest lines a
-    /// block may leave at the bottom of a page before a break, and at the top of the next page
-    /// after it.
-    /// </summary>
-    interface IPageBreakSettings
-    {
-        int OrphanMinimum { get; }
-        int WidowMinimum { get; }
-        GrapeCity.ActiveReports.FormattedText.Layout.Boxes.PageBreak PageBreakBefore { get; }
-        GrapeCity.ActiveReports.FormattedText.Layout.Boxes.PageBreak PageBreakAfter { get; }
-        GrapeCity.ActiveReports.FormattedText.Layout.Boxes.PageBreak PageBreakInside { get; }
-        System.Collections.Generic.List<GrapeCity.ActiveReports.Core.Rendering.Internal.LayoutBox2> SortedChildren { get; }
-        bool ContentCanOverflow { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
     interface IValueChangeListener
     {
         void ChangeValue(object sender);
