@@ -23,6 +23,7 @@ using IExpressionContext = global::GrapeCity.Enterprise.Data.DataEngine.Expressi
 
 namespace GrapeCity.ActiveReports.Core.Rendering
 {
+    using ParameterCollection = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterCollection;
     // Static helper methods for evaluation of expressions and report element properties.
     public static class ReportEval
     {
@@ -294,7 +295,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering
                 else if (string.Equals(method, "GetFields", StringComparison.OrdinalIgnoreCase))
                 {
                     return Variant.FromObject(new GlobalDataTypes.Fields() {
-                        AllFields = ((IEnumerable)args).Cast<global::GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation.Field>().Select(ch => new GlobalDataTypes.Field {
+                        AllFields = ((IEnumerable)args).Cast<global::GrapeCity.Data.DataEngine.Functions2.Field>().Select(ch => new GlobalDataTypes.Field {
                             Name = ch.Name,
                             Value = ch.Value
                         } ).ToArray()

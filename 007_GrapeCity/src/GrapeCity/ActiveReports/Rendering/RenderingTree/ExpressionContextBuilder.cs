@@ -17,6 +17,7 @@ using DataParameter = GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataPa
 
 namespace GrapeCity.ActiveReports.Rendering.RenderingTree
 {
+    using Parameter = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.Parameter;
     public static class ExpressionContextBuilder
     {
         public static IExpressionContext Build(string reportName, EngineDataProcessor.DataExecutionContext context, DataParameter[] dataParameters, IReadOnlyDictionary<string, object> customContext = null)
@@ -25,7 +26,7 @@ namespace GrapeCity.ActiveReports.Rendering.RenderingTree
             // evaluated when nothing reads them.
             var parameters = new Lazy<Parameters>(() => CreateParameters(context.ReportParameters, dataParameters));
             var ris = new ReportInformationService("", reportName);
-            return ReportEval.MakeContext(ris, new PageInfoService(null), customContext, parameters);
+            return ReportEval.MakeContext(ris, new PageInfoService((GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport)null), customContext, parameters);
         }
 
         public static IEvaluationContext Build(Report reportDef, Lazy<Parameters> parameters,

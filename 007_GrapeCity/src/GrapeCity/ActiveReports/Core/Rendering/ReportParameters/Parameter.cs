@@ -456,7 +456,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.ReportParameters
 					// collection empty, which clears every value.
 					if (value is object[] values)
 					{
-						valuesCollection.AddRange(values.Select(v => new ParameterValue(this, v)).ToArray());
+						valuesCollection.AddRange(values.Select(v => new ParameterValue(this, v, null)).ToArray());
 					}
 					SetValues(valuesCollection);
 				}
@@ -539,7 +539,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.ReportParameters
 			}
 
 			// Check all values for a valid value
-			foreach (var value in _values)
+			foreach (ParameterValue value in _values)
 			{
 				// The parameter reference is reassigned in case the value was created for a
 				// different Parameter.
@@ -930,7 +930,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.ReportParameters
 			{
 				return string.Empty;
 			}
-			var context = ReportEval.MakeContext(new ReportInformationService(null), new PageInfoService(null), null, null);
+			var context = ReportEval.MakeContext(new ReportInformationService(null), new PageInfoService((GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport)null), null, null);
 			// If evaluation yields null, the text of the expression itself is used as the prompt.
 			return ReportEval.Evaluate(localizedPrompt, context)?.ToString() ?? (string)localizedPrompt;
 		}

@@ -20,7 +20,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.ReportParameters
             NullValueAssignedToNonNullableParameter,
             ParameterValueIsNotValid,
             ParameterNotValidated,
-            CyclicParameter
+            CyclicParameter,
+            UnknownError
         }
 
         /// <summary>

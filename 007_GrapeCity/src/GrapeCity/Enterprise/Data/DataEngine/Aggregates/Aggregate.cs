@@ -30,6 +30,12 @@ namespace GrapeCity.Enterprise.Data.DataEngine.Aggregates
         public Variant[] State => AggregateStrategy.Get(Function).ToValues(ref this);
 
         /// <summary>
+        /// True when the function takes one value a row (its strategy accumulates single values),
+        /// so that values can be fed to it one at a time.
+        /// </summary>
+        public bool IsSingleArgument => AggregateStrategy.Get(Function) is IAccumulator;
+
+        /// <summary>
         /// An aggregate of the function over no rows.
         /// </summary>
         public static Aggregate Create(AggregateFunction function) => AggregateStrategy.Get(function).CreateEmptyAggregate();

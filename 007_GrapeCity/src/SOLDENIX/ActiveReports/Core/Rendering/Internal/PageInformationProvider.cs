@@ -122,9 +122,9 @@ internal sealed class PageInformationProvider : IPageInformationService
 	{
 		lock (syncRoot)
 		{
-			// The count stays Incomplete until the report marks itself completed, because more
+			// The count stays Pending until the report marks itself completed, because more
 			// pages may still be added.
-			return new PageInfoResult(PageNumberOffset + ReportPageCount, IsReportCompleted ? PageInfoStatus.Complete : PageInfoStatus.Incomplete, hasValue: true);
+			return new PageInfoResult(PageNumberOffset + ReportPageCount, IsReportCompleted ? PageInfoStatus.Valid : PageInfoStatus.Pending, hasValue: true);
 		}
 	}
 
@@ -184,7 +184,7 @@ internal sealed class PageInformationProvider : IPageInformationService
 	{
 		lock (syncRoot)
 		{
-			return new PageInfoResult(PageNumberOffset + ReportState.TotalPageCount, IsReportCompleted ? PageInfoStatus.Complete : PageInfoStatus.Incomplete, hasValue: true);
+			return new PageInfoResult(PageNumberOffset + ReportState.TotalPageCount, IsReportCompleted ? PageInfoStatus.Valid : PageInfoStatus.Pending, hasValue: true);
 		}
 	}
 

@@ -9,6 +9,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+    using Resources = GrapeCity.ActiveReports.Rendering.Properties.Resources;
 	using Parameter = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.Parameter;
 	using ParameterCollection = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterCollection;
 	static class ParameterDependencies

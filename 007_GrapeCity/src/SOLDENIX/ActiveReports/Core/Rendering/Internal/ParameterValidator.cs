@@ -7,6 +7,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+    using Resources = GrapeCity.ActiveReports.Rendering.Properties.Resources;
 	/// <summary>
 	/// Checks one parameter's current value, or every value of a multi-value parameter, against its
 	/// valid values; the result is kept in IsValid, ValidationState and ErrorMessage until the next
