@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Rendering.RenderingTree
                 return new Parameters(res0);
             foreach (var reportParameter in reportParameters)
             {
-                var res = Parameter.Create(reportParameter.Name, reportParameter.Prompt, ParameterType.Input, ParameterState.HasOutstandingDependencies, reportParameter.Nullable, reportParameter.AllowBlank, reportParameter.Hidden, reportParameter.MultiValue, false, reportParameter.Multiline, reportParameter.DateOnly, reportParameter.ValidValues?.OrderBy?.Condition ?? default(OrderByCondition), reportParameter.ValidValues?.OrderBy?.Direction ?? default(OrderByDirection), reportParameter.DisplayFormat);
+                var res = Parameter.Create(reportParameter.Name, reportParameter.Prompt, ParameterType.String, ParameterState.HasOutstandingDependencies, reportParameter.Nullable, reportParameter.AllowBlank, reportParameter.Hidden, reportParameter.MultiValue, false, reportParameter.Multiline, reportParameter.DateOnly, reportParameter.ValidValues?.OrderBy?.Condition ?? default(OrderByCondition), reportParameter.ValidValues?.OrderBy?.Direction ?? default(OrderByDirection), reportParameter.DisplayFormat);
                 SetValue(res, reportParameter.DefaultValue, dataParameters, emptyContext);
                 res0.Add(res);
             }
@@ -71,7 +71,7 @@ namespace GrapeCity.ActiveReports.Rendering.RenderingTree
             var va0 = !reportParameter.MultiValue ? new List<object> { val } : new List<object>(val as IEnumerable<object> ?? new[] { val });
             // Without a supplied context a fresh empty one is made on every call, so expression
             // defaults are evaluated without report or page information.
-            var evaluationContext = emptyContext?.Value ?? ReportEval.MakeContext(new ReportInformationService((IReportInformationService)null), new PageInfoService(null), null, null);
+            var evaluationContext = emptyContext?.Value ?? ReportEval.MakeContext(new ReportInformationService((IReportInformationService)null), new PageInfoService((GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport)null), null, null);
             // Only ExpressionInfo values are evaluated; every other value is stored as supplied.
             reportParameter.Values.AddRange(va0.Select(ch => new Core.Rendering.ReportParameters.ParameterValue
                           {

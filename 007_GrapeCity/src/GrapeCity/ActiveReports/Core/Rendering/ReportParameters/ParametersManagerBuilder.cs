@@ -16,6 +16,9 @@ using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.ReportParameters
 {
+    using IDataProvidersFactory = GrapeCity.ActiveReports.Core.Rendering.Data.IDataProvidersFactory;
+    using LocateDataSourceArgs = GrapeCity.ActiveReports.Rendering.LocateDataSourceArgs;
+    using LoginPasswordCredentials = GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials;
     /// <summary>
     /// Parameters manager builder.
     /// </summary>
@@ -63,7 +66,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.ReportParameters
                 dataProviders = dataConfig.DataProviders;
             }
             IDataProvidersFactory dataProvidersFactory = dataProviders;
-            System.Func<IDataSet, System.Collections.Generic.IReadOnlyList<DataParameter>, object> locateConnection;
+            System.Func<LocateDataSourceArgs, object> locateConnection;
             if (dataConfig == null)
             {
                 locateConnection = null;
@@ -72,13 +75,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.ReportParameters
             {
                 System.Func<LocateDataSourceArgs, object> locateDataSource = dataConfig.LocateDataSource;
                 // The caller's locator gets the report as well as the dataset and filters, so it
-                // is wrapped to match the two-argument form the data processor expects.
+                // is wrapped: the data processor's arguments are handed on with the report added.
                 locateConnection = ((locateDataSource == null) ? null : locateDataSource.Convert(delegate (System.Func<LocateDataSourceArgs, object> locateFn)
                 {
                     System.Func<LocateDataSourceArgs, object> locateFn2 = locateFn;
-                    return new System.Func<IDataSet, System.Collections.Generic.IReadOnlyList<DataParameter>, object>(delegate (IDataSet dataSet, System.Collections.Generic.IReadOnlyList<DataParameter> filters)
+                    return new System.Func<LocateDataSourceArgs, object>(delegate (LocateDataSourceArgs args)
                     {
-                        return locateFn2(new LocateDataSourceArgs(report, dataSet, filters));
+                        return locateFn2(new LocateDataSourceArgs(report, args.DataSet, args.Parameters, args.Name));
                     });
                 }));
             }
@@ -132,7 +135,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.ReportParameters
                 }
                 if (val.SharedDataSet != null)
                 {
-                    return val.ResolveSharedDataSet(resourceLocator);
+                    return SharedDataSetResolver.ResolveSharedDataSet(val, resourceLocator);
                 }
                 return val;
             };
