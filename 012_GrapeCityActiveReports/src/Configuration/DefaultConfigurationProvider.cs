@@ -67,7 +67,7 @@ namespace GrapeCity.ActiveReports.Configuration
 			}
 
 			AssertionHelper.ExecuteWithAssert(
-				new FileIOPermission(FileIOPermissionAccess.Read, AccessControlActions.View, configFile),
+				new FileIOPermission(FileIOPermissionAccess.Read, configFile),
 				_ => _reportingConfigurationXml = LoadConfigFile(configFile));
 		}
 

@@ -6,6 +6,8 @@ using System.Xml;
 
 namespace GrapeCity.ActiveReports.Internal
 {
+	using XmlAttributeHelper = GrapeCity.ActiveReports.Configuration.ConfigurationHelper;
+
 	/// <summary>
 	/// Builds the provider list from a config section: built-in entries first, then clear, remove
 	/// and add applied in document order.

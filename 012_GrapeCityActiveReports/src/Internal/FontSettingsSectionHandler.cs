@@ -7,6 +7,8 @@ using System.IO;
 
 namespace GrapeCity.ActiveReports.Internal
 {
+    using XmlAttributeHelper = GrapeCity.ActiveReports.Configuration.ConfigurationHelper;
+
     /// <summary>
     /// Handles the FontSettings section. Each child section may hold only "add" elements, and
     /// attribute names match without regard to case.
