@@ -3,8 +3,16 @@ using System.Collections.Generic;
 using System.Configuration;
 using System.IO;
 using System.Linq;
+using System.Numerics;
 using System.Xml;
 using GrapeCity.ActiveReports.Configuration;
+using GrapeCity.ActiveReports.Core.Document;
+using GrapeCity.ActiveReports.Core.Document.Drawing.Gc;
+using GrapeCity.ActiveReports.Document;
+using GrapeCity.ActiveReports.Document.Section;
+using GrapeCity.ActiveReports.Document.Section.Adapter;
+using GrapeCity.ActiveReports.Drawing;
+using GrapeCity.ActiveReports.FontResolver;
 using Xunit;
 
 namespace GrapeCity.Tests
@@ -30,6 +38,31 @@ namespace GrapeCity.Tests
             var providers = (IList<DataProviderInfo>)Section("DataProvidersSectionHandler2", config.SelectSingleNode("//ActiveReportsConfig/DataProviders"));
             Assert.Equal("Test CSV", providers.Single(p => p.InvariantName == "TESTCSV").HumanReadableName);
             Assert.Contains(providers, p => p.InvariantName == "CSV");
+        }
+
+        /// <summary>
+        /// RdfCanvas, through which the section report's rich text draws on a page: in the cross-platform mode a
+        /// filled path goes to the page as inline SVG (twips to 96-dpi pixels), in the GDI mode as a rasterized image.
+        /// </summary>
+        [Fact]
+        public void RdfCanvas_DrawsAPathAsSvgOrAsAnImageByItsCompatibilityMode()
+        {
+            var fonts = new CustomDocumentFontsFactory(new GrapeCity.ActiveReports.Drawing.Core.FontsFactory());
+            var page = new Page { Units = Units.Inches, Width = 8.5f, Height = 11f };
+            var canvas = new DrawCanvas(DeviceInfo.Default, new GcTextLayoutService(DeviceInfo.Default, fonts), new GcImageConverterService(fonts), page);
+            var path = new PathEx();
+            path.AddPolygon(new[] { new Vector2(1440, 1440), new Vector2(2880, 1440), new Vector2(2880, 2160) });
+
+            IDrawingCanvas rdfx = new RdfCanvas(canvas, CompatibilityModes.CrossPlatform);
+            rdfx.DrawAndFillPath(null, rdfx.CreateSolidBrush(System.Drawing.Color.Red), path);
+            var svg = page.CanvasItems.OfType<SVG>().Single().ToString();
+            Assert.Contains("d='M0,0 L96,0 L96,48 z'", svg);
+            Assert.Contains("fill='#FF0000'", svg);
+
+            IDrawingCanvas rdf = new RdfCanvas(canvas, CompatibilityModes.GDI);
+            rdf.DrawAndFillPath(null, rdf.CreateSolidBrush(System.Drawing.Color.Red), path);
+            Assert.Single(page.CanvasItems.OfType<SVG>());
+            Assert.Contains(page.CanvasItems, i => i is ResourcedCanvasItem);
         }
 
         private static object Section(string handler, XmlNode section)
