@@ -1,7 +1,8 @@
 // Stand-in for GrapeCity.Documents.Pdf.GcPdfGraphics and Graphics.FormXObject (the maker's document library is not
 // served): a GcGraphics that draws on a PDFsharp page or form (XGraphics, points, top-left origin). Text is written
 // as real text (Unicode, the run's font file embedded), so PDF readers find it; marked content is kept as the
-// tagging calls give it but not written.
+// tagging calls give it but not written. Plain approximations: a radial gradient or a hatch fills with one of its
+// colours (edge colour, fore colour), images are drawn opaque.
 using System;
 using System.Collections.Generic;
 using System.Drawing;
