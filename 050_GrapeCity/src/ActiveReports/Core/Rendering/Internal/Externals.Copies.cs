@@ -294,10 +294,3 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         string ErrorMessage { get; }
     }
 }
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
-    interface IThemeIndexed
-    {
-        int ThemeIndex { get; }
-    }
-}
