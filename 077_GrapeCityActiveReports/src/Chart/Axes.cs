@@ -422,23 +422,23 @@ namespace GrapeCity.ActiveReports.Chart
                     {
                         case 1:
                             assureName(axis, "AxisX");
-                            axis.Direction = Core.Objects.AxisDirection.X;
+                            axis.Direction = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.AxisDirection.X;
                             break;
                         case 2:
                             assureName(axis, "AxisX2");
-                            axis.Direction = Core.Objects.AxisDirection.X;
+                            axis.Direction = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.AxisDirection.X;
                             break;
                         case 3:
                             assureName(axis, "AxisY");
-                            axis.Direction = Core.Objects.AxisDirection.Y;
+                            axis.Direction = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.AxisDirection.Y;
                             break;
                         case 4:
                             assureName(axis, "AxisY2");
-                            axis.Direction = Core.Objects.AxisDirection.Y;
+                            axis.Direction = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.AxisDirection.Y;
                             break;
                         case 5:
                             assureName(axis, "AxisZ");
-                            axis.Direction = Core.Objects.AxisDirection.Z;
+                            axis.Direction = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.AxisDirection.Z;
                             break;
                     }
                 }

@@ -584,9 +584,9 @@ namespace GrapeCity.ActiveReports.Chart
 		/// when it actually needs mouse input, so backdrops without handlers add no hit-testing
 		/// work.
 		/// </summary>
-		internal override ElementBase CreateDrawElement(int generation)
+		internal override ElementBase ToCoreObject(int generation)
 		{
-			BackdropElement coreBackdrop = (BackdropElement)base.CreateDrawElement(generation);
+			BackdropElement coreBackdrop = (BackdropElement)base.ToCoreObject(generation);
 			if (coreBackdrop.ControlMouseHandler == null && ((IMouseEnabled)this).NeedMouseHandling())
 			{
 				coreBackdrop.ControlMouseHandler = this;

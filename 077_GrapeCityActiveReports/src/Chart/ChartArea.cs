@@ -550,7 +550,7 @@ namespace GrapeCity.ActiveReports.Chart
         /// Rebuilds the rendering object only when this item is dirty, nothing is cached yet, or a
         /// nonzero generation differs from the one last built; generation 0 reuses the cache.
         /// </summary>
-        internal override ElementBase CreateDrawElement(int generation)
+        internal override ElementBase ToCoreObject(int generation)
         {
             if (((IGraphItem)this).IsDirty || this.coreChartArea == null || (generation != 0 && generation != this.curGeneration))
             {

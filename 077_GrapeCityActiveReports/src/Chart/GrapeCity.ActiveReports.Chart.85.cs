@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Chart
     /// <summary>
     /// Represents title object of the SharpGraph.
     /// </summary>
-    [TypeConverter(typeof(GrapeCity.ActiveReports.Chart.Internal.TitleTypeConverter))]
+    [TypeConverter(typeof(GrapeCity.ActiveReports.Chart.TxExpandableObjectConverter))]
     [Serializable]
     [DesignerSerializer("GrapeCity.ActiveReports.Chart.Win.Serialization.NodeSerializer, SOLDENIX.ActiveReports.Chart.Win, Version=19.0.3.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design")]
     public sealed class Title : MouseEnabledComponent, IDockable
@@ -487,7 +487,7 @@ namespace GrapeCity.ActiveReports.Chart
         /// </summary>
         /// <param name="generation">"Generation" number which is used to check if this object is up to date.</param>
         /// <returns>Core object.</returns>
-        internal override GrapeCity.ActiveReports.Chart.Internal.ElementBase CreateDrawElement(int generation)
+        internal override GrapeCity.ActiveReports.Chart.Internal.ElementBase ToCoreObject(int generation)
         {
             // Rebuild when the title is dirty, when nothing has been built yet, or when a nonzero
             // generation differs from the one last built for. Generation 0 reuses the cache as

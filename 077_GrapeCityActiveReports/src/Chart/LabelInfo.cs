@@ -325,7 +325,7 @@ namespace GrapeCity.ActiveReports.Chart
         #endregion
 
         #region ToCoreObject
-        internal override Internal.ElementBase CreateDrawElement(int generation)
+        internal override Internal.ElementBase ToCoreObject(int generation)
         {
             // Rebuilds when the label is dirty, nothing is cached yet, or a nonzero generation
             // differs from the cached one. With generation 0 the cache is reused even if it was

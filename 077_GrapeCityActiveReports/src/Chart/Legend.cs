@@ -516,7 +516,7 @@ namespace GrapeCity.ActiveReports.Chart
         private Internal.LayoutElement coreLegend;
         [NonSerialized]
         private int curGeneration;
-        internal override Internal.ElementBase CreateDrawElement(int generation)
+        internal override Internal.ElementBase ToCoreObject(int generation)
         {
             // Rebuilds when the legend is dirty, nothing is cached yet, or a non-zero generation
             // differs from the cached one; generation 0 reuses the cache while it is clean.

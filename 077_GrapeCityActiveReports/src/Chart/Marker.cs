@@ -275,7 +275,7 @@ namespace GrapeCity.ActiveReports.Chart
         /// The core marker is rebuilt when dirty, when none is cached, or when a nonzero generation
         /// differs from the cached one; generation 0 reuses the cache.
         /// </summary>
-        internal override Internal.ElementBase CreateDrawElement(int generation)
+        internal override Internal.ElementBase ToCoreObject(int generation)
         {
             if (((IGraphItem)this).IsDirty || coreMarker == null || (generation != 0 && generation != curGeneration))
             {
@@ -286,7 +286,7 @@ namespace GrapeCity.ActiveReports.Chart
                 // the Line object is handed over as it is.
                 coreMarker.Backdrop = (GrapeCity.ActiveReports.Chart.Internal.BackdropElement)backdrop.GetCoreObject(generation);
                 coreMarker.Line = line;
-                coreMarker.Label = (GrapeCity.ActiveReports.Chart.Internal.DataLabel2)label.CreateDrawElement(generation);
+                coreMarker.Label = (GrapeCity.ActiveReports.Chart.Internal.DataLabel2)label.ToCoreObject(generation);
                 coreMarker.LabelDistanceFactor = LabelDistanceFactor;
                 coreMarker.Visible = true;
 

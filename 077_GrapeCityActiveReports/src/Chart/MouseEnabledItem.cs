@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using System.ComponentModel;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart
 {

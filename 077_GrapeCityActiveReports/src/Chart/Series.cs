@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Chart
 	using Graphics;
 	using Annotations;
 	using Globalization;
-	using Core.Objects;
+	using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
     using System.Globalization;
     using System.Drawing;
@@ -1681,7 +1681,7 @@ namespace GrapeCity.ActiveReports.Chart
 				if(isPropertyDefined(styleProps, CustomPropertyType.Backdrop))
 					lineStyle.Backdrop = new BackdropElement(styleProps[pn(CustomPropertyType.Backdrop)] as Backdrop);
 				if(isPropertyDefined(styleProps, CustomPropertyType.LineJoin))
-					lineStyle.LineJoin = (Core.Objects.LineJoin)styleProps[pn(CustomPropertyType.LineJoin)];
+					lineStyle.LineJoin = (GrapeCity.ActiveReports.Drawing.LineJoin)styleProps[pn(CustomPropertyType.LineJoin)];
 				// Line takes precedence over BorderLine for plain line styles.
 				if(isPropertyDefined(styleProps, CustomPropertyType.Line))
 					lineStyle.Line = styleProps[pn(CustomPropertyType.Line)] as Line;
@@ -1710,7 +1710,7 @@ namespace GrapeCity.ActiveReports.Chart
 				if(isPropertyDefined(styleProps, CustomPropertyType.PointBarDepth))
 					barStyle.DepthPct = (float)styleProps[pn(CustomPropertyType.PointBarDepth)];
 				if(isPropertyDefined(styleProps, CustomPropertyType.BarType))
-					barStyle.BarType = (Core.Objects.BarStyle)(int)styleProps[pn(CustomPropertyType.BarType)];
+					barStyle.BarType = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle)(int)styleProps[pn(CustomPropertyType.BarType)];
 				if(isPropertyDefined(styleProps, CustomPropertyType.BarTopPercent))
 					barStyle.BarTopPer = (int)(float)styleProps[pn(CustomPropertyType.BarTopPercent)];
 				if(isPropertyDefined(styleProps, CustomPropertyType.VertexNumber))
@@ -1866,11 +1866,11 @@ namespace GrapeCity.ActiveReports.Chart
 				if(isPropertyDefined(styleProps, CustomPropertyType.PointGapPct))
 					funnelStyle.PointGapPct = (float)styleProps[pn(CustomPropertyType.PointGapPct)];
 				if(isPropertyDefined(styleProps, CustomPropertyType.BaseStyle))
-					funnelStyle.BaseStyle = (Core.Objects.BaseStyle)(int)styleProps[pn(CustomPropertyType.BaseStyle)];
+					funnelStyle.BaseStyle = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BaseStyle)(int)styleProps[pn(CustomPropertyType.BaseStyle)];
 				if(isPropertyDefined(styleProps, CustomPropertyType.OutsideLabelsPlacement))
-					funnelStyle.OutsideLabelsPlacement = (Core.Objects.LabelsPlacement)(int)styleProps[pn(CustomPropertyType.OutsideLabelsPlacement)];
+					funnelStyle.OutsideLabelsPlacement = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.LabelsPlacement)(int)styleProps[pn(CustomPropertyType.OutsideLabelsPlacement)];
 				if(isPropertyDefined(styleProps, CustomPropertyType.FunnelStyle))
-					funnelStyle.FunnelStyle = (Core.Objects.FunnelStyle)(int)styleProps[pn(CustomPropertyType.FunnelStyle)];
+					funnelStyle.FunnelStyle = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.FunnelStyle)(int)styleProps[pn(CustomPropertyType.FunnelStyle)];
 				if(isPropertyDefined(styleProps, CustomPropertyType.NeckHeight))
 					funnelStyle.NeckHeight = (float)styleProps[pn(CustomPropertyType.NeckHeight)];
 				if(isPropertyDefined(styleProps, CustomPropertyType.NeckWidth))

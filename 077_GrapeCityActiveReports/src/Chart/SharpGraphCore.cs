@@ -12,8 +12,7 @@ using System.IO;
 using System.Text;
 using System.Xml;
 using GrapeCity.ActiveReports.Chart.Core;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
-using GrapeCity.ActiveReports.Chart.Exchange;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Globalization;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Internal;
@@ -985,7 +984,7 @@ namespace GrapeCity.ActiveReports.Chart
 				warning.Text = strings.StringNoChartAreas;
 				warning.IsVertical = false;
 				warning.Visible = true;
-				warning.Alignment = Core.Objects.Alignment.Center;
+				warning.Alignment = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment.Center;
 				chartAreasHolder.Layout.AddComponent((LayoutElement)new SpacerElement(), DockPanel.Alignment.Near);
 				chartAreasHolder.Layout.AddComponent(warning, DockPanel.Alignment.Near);
 				chartAreasHolder.Layout.AddComponent((LayoutElement)new SpacerElement(), DockPanel.Alignment.Near);
@@ -1142,7 +1141,7 @@ namespace GrapeCity.ActiveReports.Chart
 					layoutElement = transferLegendSpecificData(l, layoutElement as LayoutElement, orient == DockPanel.Orientation.Vertical);
 					container.Layout.AddComponent(
 						layoutElement as LayoutElement,
-						new DockPlacement((Core.Objects.Alignment)l.Alignment, l.MarginX, l.MarginY));
+						new DockPlacement((GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment)l.Alignment, l.MarginX, l.MarginY));
 				}
 			}
 		}

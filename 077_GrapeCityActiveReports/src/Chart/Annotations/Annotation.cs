@@ -862,7 +862,7 @@ namespace GrapeCity.ActiveReports.Chart.Annotations
                 coreAnnoTextBar = new CoreAnnotationTextBar();
                 // This cast relies on the two AnchorPlacementType enums having matching numeric
                 // values.
-                coreAnnoTextBar.AnchorPlacement = (GrapeCity.ActiveReports.Chart.Core.Objects.Annotations.AnchorPlacementType)this.AnchorPlacement;
+                coreAnnoTextBar.AnchorPlacement = (GrapeCity.ActiveReports.Chart.Annotations.AnchorPlacementType)this.AnchorPlacement;
                 coreAnnoTextBar.AnchorPointX = (double)this.AnchorPoint.X;
                 coreAnnoTextBar.AnchorPointY = (double)this.AnchorPoint.Y;
                 // Backdrop and font use the same generation, so their cached core objects stay in

@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Chart.Drawing.Drawing2D;
 using GrapeCity.ActiveReports.Chart.Internal;
 using GrapeCity.ActiveReports.Chart.Styling;
 using Image = GrapeCity.ActiveReports.Chart.Drawing.Image;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Graphics
 {

@@ -1,4 +1,5 @@
 using System;
+using GrapeCity.ActiveReports.Rendering.Components.Chart;
 using System.Drawing.Drawing2D;
 using System.Drawing.Imaging;
 using System.Drawing.Printing;

@@ -46,7 +46,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				rect.OffsetZ = rect.Depth / 2.0f;
 				outShape = rect;
 			}
-			else if (barStyle.BarType == Core.Objects.BarStyle.Bar || barStyle.BarType == Core.Objects.BarStyle.Pyramid || barStyle.BarType == Core.Objects.BarStyle.Custom) {
+			else if (barStyle.BarType == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Bar || barStyle.BarType == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Pyramid || barStyle.BarType == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Custom) {
 				outShape = CreatePyramid(barStyle, axisBounds, backdrop, border, spikeDirection);
 			}
 			else {
@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			float rotationAngle;
 			// Only Custom takes its own vertex count and angle; Pyramid always gets a square base
 			// turned 45 degrees.
-			if (style.BarType == Core.Objects.BarStyle.Custom) {
+			if (style.BarType == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Custom) {
 				vertexNumber = style.VertexNumber;
 				rotationAngle = style.RotationAngle;
 			}
@@ -84,7 +84,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			};
 		}
 		private static bool IsPlainBar(ThreeDBarStyle style) {
-			return style == null || style.BarType == Core.Objects.BarStyle.Bar;
+			return style == null || style.BarType == GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Bar;
 		}
 		/// <summary>
 		/// The result is a fraction of the base radius: Pyramid 0 gives a point, Cone and Custom
@@ -93,11 +93,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		private static float GetTopRadiusFactor(ThreeDBarStyle style) {
 			int percent;
 			switch (style.BarType) {
-				case Core.Objects.BarStyle.Pyramid:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Pyramid:
 					percent = 0;
 					break;
-				case Core.Objects.BarStyle.Cone:
-				case Core.Objects.BarStyle.Custom:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Cone:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Items.BarStyle.Custom:
 					percent = style.BarTopPer;
 					break;
 				default:

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Chart.Annotations;
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
     [Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
-    internal sealed class AnnotationLineConverter : GraphTypeConverterBase
+    internal sealed class AnnotationLineConverter : InstanceDescriptorConverter
     {
         /// <summary>
         /// Only supplies the target type to the base converter; the type comes from the Annotations

@@ -5,7 +5,7 @@ using System.ComponentModel.Design.Serialization;
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	[Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
-    internal sealed class LegendItemConverter : GraphTypeConverterBase
+    internal sealed class LegendItemConverter : InstanceDescriptorConverter
 	{
         /// <summary>
         /// Only supplies the target type to the base converter.

@@ -5,7 +5,7 @@ using System.ComponentModel.Design.Serialization;
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
     [Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
-    internal sealed class SeriesConverter : GraphTypeConverterBase
+    internal sealed class SeriesConverter : InstanceDescriptorConverter
     {
         internal override Type TargetType => typeof(Series);
 

@@ -5,7 +5,7 @@ using System.ComponentModel.Design.Serialization;
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
 	[Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
-    internal sealed class WallRangeConverter : GraphTypeConverterBase
+    internal sealed class WallRangeConverter : InstanceDescriptorConverter
 	{
         /// <summary>
         /// Only supplies the target type; all conversion behaviour comes from

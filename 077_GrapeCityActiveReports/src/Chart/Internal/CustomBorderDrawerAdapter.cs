@@ -15,7 +15,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			this.borderDrawer = handler;
 		}
 
-		public void DrawBorder(RectangleF drawSpace, DrawDevice device)
+		public void DrawBorder(RectangleF drawSpace, ProjectionRenderer device)
 		{
 			borderDrawer.DrawBorder(drawSpace, device);
 		}

@@ -6,7 +6,6 @@ using System.Linq;
 using System.Drawing;
 using Microsoft.Win32;
 using System.ComponentModel;
-using GrapeCity.Framework.Services;
 using GrapeCity.ActiveReports.Chart.Core;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;

@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       return base.SeriesIndexA(idx);
     }
 
-    protected override bool __n41ada064598cacdc267014e0(ChartSeries2 series, int seriesIndex, int pointIndex,
+    protected override bool GetBarBounds(ChartSeries2 series, int seriesIndex, int pointIndex,
       ref RectangleF bounds, ref PointF center)
     {
       AggregatableSeriesData lowData =

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using PieLabel = GrapeCity.ActiveReports.Chart.Internal.LabelManager.PieLabel;
 
 namespace GrapeCity.ActiveReports.Chart.Internal {
   /// <summary>

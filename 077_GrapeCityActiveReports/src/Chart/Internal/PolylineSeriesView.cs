@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		/// The spline is always returned. Without a SplineStyle it has no line, so DrawPolyline
 		/// skips it.
 		/// </summary>
-		protected override SceneItem CreateShape(StyleBase style)
+		protected override SceneItem CreateLineItem(StyleBase style)
 		{
 			SplineStyle xy = style as SplineStyle;
 			SplineItem spline = new SplineItem();

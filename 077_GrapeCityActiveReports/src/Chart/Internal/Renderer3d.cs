@@ -12,6 +12,7 @@ using Color = System.Drawing.Color;
 using GraphicsPath = GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.GraphicsPath;
 using Region = GrapeCity.ActiveReports.Chart.Drawing.Region;
 using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
+using Matrix4 = GrapeCity.ActiveReports.Core.Rendering.Internal.Matrix4;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -78,7 +79,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
         }
 
-        internal override DrawingPointF[] GetLabelPolygon(TextLabel label, bool transform = false)
+        internal override DrawingPointF[] TransformLabel(TextLabel label, bool transform = false)
         {
             DrawingPointF anchor = label.AnchorPoint;
             if (transform)
@@ -431,7 +432,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
         }
 
-        protected override Vector3d GetObserverCore()
+        protected override Vector3d ComputeObserverPoint()
         {
             return Observer;
         }
@@ -720,7 +721,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
         }
 
-        protected override void RenderEllipse(DrawingLine line, DrawingPointF center, float rx, float ry)
+        protected override void RenderLineSegment(DrawingLine line, DrawingPointF center, float rx, float ry)
         {
             if (line == null)
                 return;

@@ -1,5 +1,5 @@
 using System.Drawing;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal

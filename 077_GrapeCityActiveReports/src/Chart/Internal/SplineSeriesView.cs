@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			SeriesView layer)
 			: base(layer)
 		{ }
-		protected override SceneItem CreateShape(StyleBase style)
+		protected override SceneItem CreateLineItem(StyleBase style)
 		{
 			ExtendedSplineStyle series = style as ExtendedSplineStyle;
 			SceneItem segment = null;

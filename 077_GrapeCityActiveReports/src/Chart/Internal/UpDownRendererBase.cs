@@ -1,8 +1,8 @@
 using System;
 using System.Collections;
 
-using GrapeCity.ActiveReports.Chart.Core.Draw;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
@@ -68,20 +68,20 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 		}
 
-		public override int SeriesIndex( GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes idx )
+		public override int SeriesIndex( GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes idx )
 		{
 			int index = -1;
 
 			switch( idx )
 			{
-				case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Count:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Count:
 					index = 1;
 					break;
-				case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.Value:
-				case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.YValue:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.Value:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.YValue:
 					index = 0;
 					break;
-				case GrapeCity.ActiveReports.Chart.Core.Draw.SeriesIndexes.DataPointIndex:
+				case GrapeCity.ActiveReports.Rendering.Components.Chart.Draw.SeriesIndexes.DataPointIndex:
 					index = 1;
 					break;				
 			}
@@ -123,8 +123,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			return System.Drawing.Color.Blue;
 		}
 		
-		public LegendItemBase[] CreateLegendItemsUpDown(GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers upMarkerType, GrapeCity.ActiveReports.Chart.Graphics.Line upLine, BackdropElement upBackdrop,
-			GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers downMarkerType,  GrapeCity.ActiveReports.Chart.Graphics.Line downLine, BackdropElement downBackdrop, string legendText)
+		public LegendItemBase[] CreateLegendItemsUpDown(GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers upMarkerType, GrapeCity.ActiveReports.Chart.Graphics.Line upLine, BackdropElement upBackdrop,
+			GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers downMarkerType,  GrapeCity.ActiveReports.Chart.Graphics.Line downLine, BackdropElement downBackdrop, string legendText)
 		{
 			System.Collections.ArrayList items = new System.Collections.ArrayList();
 

@@ -330,7 +330,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 			// Build Pie
 			var styles = new List<SceneItem>( count );
-			var layoutManager = LabelLayoutManager.Create( device, markerLayerContext, data, layer, new RectangleF( 0, 0, Layer.AxisX.WorldWidth, Layer.AxisY.WorldWidth ) );
+			var layoutManager = PieLabelArranger.Create( device, markerLayerContext, data, layer, new RectangleF( 0, 0, Layer.AxisX.WorldWidth, Layer.AxisY.WorldWidth ) );
 			for ( int i = 0; i < count; i++ )
 			{
 				float explodeFactor = radius * GetRadius( data, i );
@@ -516,7 +516,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			// Build Pie
 			var explodeVectors = new Hashtable( count );
 			float depthThickness = 0f;
-			var layoutManager = LabelLayoutManager.Create( device, markerLayerContext, data, layer, new RectangleF( 0, 0, Layer.AxisX.WorldWidth, Layer.AxisY.WorldWidth ) );
+			var layoutManager = PieLabelArranger.Create( device, markerLayerContext, data, layer, new RectangleF( 0, 0, Layer.AxisX.WorldWidth, Layer.AxisY.WorldWidth ) );
 			for ( int i = 0; i < count; i++ )
 			{
 				float r = radius * GetRadius( data, i );
@@ -624,7 +624,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
         }
 
-        public void Draw( ChartSeries2 sv, LabelLayoutManager layoutManager )
+        public void Draw( ChartSeries2 sv, PieLabelArranger layoutManager )
         {
 	        if (labels.Count == 0)
 	        {

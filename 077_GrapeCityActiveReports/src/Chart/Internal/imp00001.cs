@@ -455,7 +455,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
         }
 
-        protected override void __n8b9794607bbcacfe485db95b(ProjectionRenderer device)
+        protected override void PreTransform(ProjectionRenderer device)
         {
             device.SetPlane(Vector3d.Zero, primaryAxis1.AxisWorldVector, primaryAxis2.AxisWorldVector);
         }

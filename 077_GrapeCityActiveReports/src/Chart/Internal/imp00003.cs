@@ -7,7 +7,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 
 using GrapeCity.ActiveReports.Chart.Graphics;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
         public override LegendItemBase[] CreateLegendItems(ChartSeries2 seriesView)
         {
-            return CreateLegendItemsWithMarker(seriesView, GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.Area);
+            return CreateLegendItemsWithMarker(seriesView, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Area);
         }
 
         protected override void DrawAreaFill(ProjectionRenderer device, ArrayList pointList, ChartSeries2 series)
@@ -240,7 +240,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
         public override LegendItemBase[] CreateLegendItems(ChartSeries2 seriesView)
         {
-            return CreateLegendItemsWithMarker(seriesView, GrapeCity.ActiveReports.Chart.Core.Objects.StdLegendMarkers.Area);
+            return CreateLegendItemsWithMarker(seriesView, GrapeCity.ActiveReports.Rendering.Components.Chart.Items.StdLegendMarkers.Area);
         }
     }
 }

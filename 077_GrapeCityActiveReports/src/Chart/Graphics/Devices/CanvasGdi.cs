@@ -8,9 +8,10 @@ namespace GrapeCity.ActiveReports.Chart.Graphics.Devices
   using System.Drawing.Text;
   using System.Linq;
   using System.Numerics;
-  using GrapeCity.ActiveReports.Chart.Core.Objects;
+  using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
   using GrapeCity.ActiveReports.Chart.Win.Internal2;
   using GrapeCity.ActiveReports.Chart.Win;
+  using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
   /// <summary>
   /// System.Drawing Render.
@@ -75,7 +76,7 @@ namespace GrapeCity.ActiveReports.Chart.Graphics.Devices
     /// <param name="isClosed">Indicates isClosed polyline.</param>
     /// <param name="isCentered">Is line centered.</param>
     /// <param name="lineJoin">Line join type.</param>
-    public override void DrawPolyline(PointF[] polyline, Color color, int width, LineStyle style, bool isClosed, bool isCentered, GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin lineJoin)
+    public override void DrawPolyline(PointF[] polyline, Color color, int width, LineStyle style, bool isClosed, bool isCentered, GrapeCity.ActiveReports.Drawing.LineJoin lineJoin)
     {
       // PreparePen returns null for an invisible stroke: style None, zero width, or a fully
       // transparent color.
@@ -157,20 +158,20 @@ namespace GrapeCity.ActiveReports.Chart.Graphics.Devices
     /// Maps the chart LineJoin onto the GDI+ LineJoin; any value outside the four listed cases
     /// falls back to Round.
     /// </summary>
-    private static System.Drawing.Drawing2D.LineJoin GetLineJoin(GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin lineJoin)
+    private static System.Drawing.Drawing2D.LineJoin GetLineJoin(GrapeCity.ActiveReports.Drawing.LineJoin lineJoin)
     {
       switch (lineJoin)
       {
-        case GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin.Bevel:
+        case GrapeCity.ActiveReports.Drawing.LineJoin.Bevel:
           return System.Drawing.Drawing2D.LineJoin.Bevel;
 
-        case GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin.Miter:
+        case GrapeCity.ActiveReports.Drawing.LineJoin.Miter:
           return System.Drawing.Drawing2D.LineJoin.Miter;
 
-        case GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin.MiterClipped:
+        case GrapeCity.ActiveReports.Drawing.LineJoin.MiterClipped:
           return System.Drawing.Drawing2D.LineJoin.MiterClipped;
 
-        case GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin.Round:
+        case GrapeCity.ActiveReports.Drawing.LineJoin.Round:
           return System.Drawing.Drawing2D.LineJoin.Round;
       }
 
