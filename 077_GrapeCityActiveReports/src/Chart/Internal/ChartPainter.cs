@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
+	using TextAnchor = GrapeCity.ActiveReports.Chart.Graphics.TextAnchor;
 	/// <summary>
 	/// Draws the engine model onto the ProjectionRenderer. Canvas must be set before any drawing
 	/// call.

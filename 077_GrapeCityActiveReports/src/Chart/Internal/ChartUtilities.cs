@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
     /// <summary>
     ///     Extra helper methods for library code
     /// </summary>
-    internal static class ChartUtilities
+    internal static partial class ChartUtilities
     {
         /// <summary>
         /// Half-open range: min is included and max is excluded, whichever bound is smaller. With

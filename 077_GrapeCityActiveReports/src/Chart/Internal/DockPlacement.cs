@@ -2,6 +2,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
+	using Alignment = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment;
 	/// <summary>
 	/// Layout parameters structure 
 	/// </summary>

@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Chart.Graphics;
 using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
+	using Alignment = GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment;
 	internal class LayoutElement : TextElement, ILayoutConstraints, ICustomBorderHost
 	{
 	    private LineElement border = null;

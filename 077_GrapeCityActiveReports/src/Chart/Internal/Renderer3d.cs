@@ -16,6 +16,7 @@ using Matrix4 = GrapeCity.ActiveReports.Core.Rendering.Internal.Matrix4;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
+	using TextAnchor = GrapeCity.ActiveReports.Chart.Graphics.TextAnchor;
     internal sealed class Renderer3d : ProjectionRenderer
     {
         private const float MAX_COORD_VALUE = 100000.0f; // 10^5

@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
+	using TextAnchor = GrapeCity.ActiveReports.Chart.Graphics.TextAnchor;
 	internal sealed class CandlestickLayer : LayerBase
 	{
 		private SeriesDataCollection seriesSet;

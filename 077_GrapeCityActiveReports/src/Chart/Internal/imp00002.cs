@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using S = System;
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
+	using TextAnchor = GrapeCity.ActiveReports.Chart.Graphics.TextAnchor;
     internal abstract class Annotation2 : InteractiveElement
     {
         #region IAnnotation implementation

@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.InternalC;
 using GrapeCity.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Win.Internal2;
 
 namespace GrapeCity.ActiveReports.Chart
 {
@@ -28,7 +29,7 @@ namespace GrapeCity.ActiveReports.Chart
 	    private Tick _minorTick;
 		private Line _line;
 		[NonSerialized]
-		internal Axis2 Renderer;
+		internal ChartAxis coreAxis;
 		private FontInfo _labelFont;
 	    private int _labelsGap = 1;
 	    private string _labelFormat = "{0}";
@@ -134,7 +135,7 @@ namespace GrapeCity.ActiveReports.Chart
 
 			// Validation is handed to the outermost parent item, which checks its series against
 			// this axis. With no parent there is nothing to check.
-			var item = ParentItems[ParentItems.Length-1] as Item;
+			var item = Parents[Parents.Length-1] as Item;
 			if (item != null)
 				item.CheckPropertiesValidity();
 		}
@@ -666,76 +667,58 @@ namespace GrapeCity.ActiveReports.Chart
 		/// <summary>
 		/// Specify configurable properties of axis and prepare other base parameters.
 		/// </summary>
-		internal Axis2 CreateRenderAxis(Axis2 oldAxis, int renderSteps)
+		internal ChartAxis convertToCore(ChartAxis oldAxis, int renderSteps)
 		{
-			Axis2 axis = null;
-			// The LogarithmicScale renderer is used for every non-categorical type, and also for a
-			// categorical axis that resolves to a main Y axis. Base 2 is set only for Logarithmic;
-			// every other type gets 0.
+			ChartAxis axis = null;
+			// The logarithmic axis is used for every non-categorical type, and also for a
+			// categorical axis that resolves to a main Y axis; only Logarithmic takes a log base.
 			if (AxisType != AxisType.Categorical || IsYMainAxis(this))
-				axis = new LogarithmicScale(oldAxis, Direction, new ChartHelpers.ChartFormatProvider(RootItem as SharpGraphPropertyHolder))
-				{
-					ShowFactor = DisplayScale,
-					Factor = Scale,
-					Base = AxisType == AxisType.Logarithmic ? 2 : 0
-				};
+			{
+				var log = new LogarithmicAxis(oldAxis, Direction, new ChartUtilities.PropertyFormatProvider(Root as SharpGraphPropertyHolder));
+				log.IsDisplayScale = DisplayScale;
+				log.LabelScale = Scale;
+				log.LogBase = AxisType == AxisType.Logarithmic ? 2 : 0;
+				axis = log;
+			}
 			else
-				axis = new NumericAxis(oldAxis, Direction, new ChartHelpers.ChartFormatProvider(RootItem as SharpGraphPropertyHolder));
+				axis = new CategoryAxis(oldAxis, Direction, new ChartUtilities.PropertyFormatProvider(Root as SharpGraphPropertyHolder));
 
-			axis.MinimumValue = Min;
-			axis.MaximumValue = Max;
-
+			axis.ActualMin = Min;
+			axis.ActualMax = Max;
 			axis.Title = Title;
+			axis.TitleFont = TitleFont.getCoreFont(renderSteps);
+			axis.MajorTick = MajorTick.getCoreTick(renderSteps);
+			axis.MinorTick = MinorTick.getCoreTick(renderSteps);
+			axis.Line = Line;
+			axis.ArrowType = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.ArrowType) Arrow;
+			axis.LabelFont = LabelFont.getCoreFont(renderSteps);
+			// Hidden labels turn into a gap of 0; visible labels get at least 1.
+			axis.LabelsGap = LabelsVisible ? Math.Max(LabelsGap, 1) : 0;
+			axis.LabelFormat = LabelFormat;
+			if (Labels != null)
+				axis.Labels.CopyFrom(Labels.GetLabels());
+			axis.IsAxisInside = LabelsInside;
+			axis.LabelsAtBottom = LabelsAtBottom;
+			axis.Visible = Visible;
 
-			axis.TitleFormat = TitleFont.BuildSnapshot(renderSteps);
-
-			axis.MajorTicks = MajorTick.GetGraphData(renderSteps);
-			axis.MajorTicks.Step= MajorTick.Step;
-
-			axis.MinorTicks = MinorTick.GetGraphData(renderSteps);
-			axis.MinorTicks.Step = MinorTick.Step;
-
-			axis.AxisLine = Line;
-			axis.ArrowStyle = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.ArrowType) Arrow; 
-
-			axis.LabelFormat = LabelFont.BuildSnapshot(renderSteps);
-			// Hidden labels turn into an interval of 0. Visible labels with a gap of 0 still get
-			// an interval of 1, so every label is drawn.
-			axis.LabelInterval = LabelsVisible ? Math.Max(LabelsGap, 1) : 0;
-			axis.FallbackText = LabelFormat;
-			if(Labels != null)
-				axis.TickLabels.AddRange(Labels.GetLabels());
-			// LabelsInside feeds IsVisible and LabelsAtBottom feeds LabelsOutside. Keep this
-			// pairing if either side changes, since drawing depends on it.
-			axis.IsVisible = LabelsInside;
-			axis.LabelsOutside = LabelsAtBottom;
-
-			axis.Enabled = Visible;
-
-			// NaN or an infinite Min or Max means the matching end is scaled automatically, so
-			// those values never reach the renderer as real limits.
-			axis.AutoScaleMode = AutoScaleType.None;
+			// NaN or an infinite Min or Max means the matching end is scaled automatically.
+			axis.AutoScale = AutoScaleType.None;
 			if (double.IsNaN(Min) || double.IsInfinity(Min))
-				axis.AutoScaleMode |= AutoScaleType.Min;
+				axis.AutoScale |= AutoScaleType.Min;
 			if (double.IsNaN(Max) || double.IsInfinity(Max))
-				axis.AutoScaleMode |= AutoScaleType.Max;
-            if (SmartLabels)
-                axis.AutoScaleMode |= AutoScaleType.SmartLabels;
+				axis.AutoScale |= AutoScaleType.Max;
+			if (SmartLabels)
+				axis.AutoScale |= AutoScaleType.SmartLabels;
 
-            if(Scroll != null)
-                axis.Layout = Scroll.BuildRenderState(renderSteps);
+			if (Scroll != null)
+				axis.Scroll = Scroll.GetCoreScroll(renderSteps);
 
-            // Position and TickOffset pass through with NaN meaning automatic, matching their
-            // DoubleConverterWithAuto display.
-            axis.Offset = _position;
-            axis.TickOrigin = _tickOffset;
+			axis.Position = _position;
+			axis.TickOffset = _tickOffset;
+			axis.IsStaggerLabels = StaggerLabels;
 
-            axis.WrapLabels = StaggerLabels;
-
-			// The axis registers itself as the renderer's mouse handler only when it reports that
-			// it needs mouse handling.
-			if(((IMouseEnabled)this).NeedMouseHandling())
-				((InteractiveElementBase)axis).MouseHandler = this;
+			if (((IMouseEnabled)this).NeedMouseHandling())
+				axis.ControlMouseHandler = this;
 
 			return axis;
 		}
@@ -791,7 +774,7 @@ namespace GrapeCity.ActiveReports.Chart
 				while (collection != null)
 				{
 					
-					foreach (var item in axis.ParentItems)
+					foreach (var item in axis.Parents)
 					{
 						var series = item as Series;
 

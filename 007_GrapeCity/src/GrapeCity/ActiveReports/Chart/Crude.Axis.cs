@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Chart {
             // The clone must not share this axis's cached render axis or pane. Clearing both makes
             // the clone's first CreateDrawElement build its own.
             axis.paneHC = 0;
-            axis.Renderer = null;
+            axis.coreAxis = null;
             return axis;
         }
         #endregion
@@ -127,15 +127,15 @@ namespace GrapeCity.ActiveReports.Chart {
             // when a pane other than 0 is requested and differs from the cached pane. A request
             // for pane 0 never forces a rebuild by itself, so it returns whatever axis was cached
             // last, even one built for pane 3.
-            if ((((GrapeCity.ActiveReports.Chart.IGraphItem)(this)).IsDirty || ((this.Renderer == null) || ((pane != 0) && (pane != paneHC))))) {
-                this.Renderer = this.CreateRenderAxis(null, pane);
+            if ((((GrapeCity.ActiveReports.Chart.IGraphItem)(this)).IsDirty || ((this.coreAxis == null) || ((pane != 0) && (pane != paneHC))))) {
+                this.coreAxis = this.convertToCore(null, pane);
                 ((GrapeCity.ActiveReports.Chart.IGraphItem)(this)).IsDirty = false;
                 // Records the pane the cached axis was built for; the check above compares against
                 // it on the next call.
                 this.paneHC = pane;
-                this.ApplyAntiAliasMode(this.Renderer);
+                this.ApplyAASettingsToCoreObject(this.coreAxis);
             }
-            return this.Renderer;
+            return this.coreAxis;
         }
 
         /// <summary>

@@ -88,7 +88,7 @@ public sealed class PlaneItem : MouseEnabledItem
     /// deserialized item starts with no cache and rebuilds on first use.
     /// </summary>
     [NonSerialized]
-    private CoordinatePlane renderItem;
+    private Wall renderItem;
     [NonSerialized]
     private int renderGeneration;
 
@@ -308,8 +308,8 @@ public sealed class PlaneItem : MouseEnabledItem
         }
     }
     
-    internal CoordinatePlane GetRenderItem(
-        Axis2 firstAxis, Axis2 secondAxis, int styleResolveGeneration)
+    internal Wall getCoreWall(
+        ChartAxis firstAxis, ChartAxis secondAxis, int styleResolveGeneration)
     {
         // The drawable is rebuilt when properties changed, when none exists yet, or when a nonzero
         // style generation differs from the one cached; generation 0 never forces a rebuild by
@@ -319,20 +319,20 @@ public sealed class PlaneItem : MouseEnabledItem
         {
             // A cached drawable is reused even if different axes are passed, as long as none of
             // the rebuild conditions hold.
-            renderItem = new CoordinatePlane(firstAxis, secondAxis);
-            renderItem.Enabled = Visible;
-            renderItem.Backdrop = (BackdropElement) Backdrop.CreateDrawElement(styleResolveGeneration);
-            renderItem.DepthOffset = Width;
+            renderItem = new Wall(firstAxis, secondAxis);
+            renderItem.Visible = Visible;
+            renderItem.Backdrop = (BackdropElement) Backdrop.GetCoreObject(styleResolveGeneration);
+            renderItem.Width = Width;
             if (((IMouseEnabled)this).NeedMouseHandling())
-                ((InteractiveElementBase)renderItem).MouseHandler = this;
+                renderItem.ControlMouseHandler = this;
             ((IGraphItem)this).IsDirty = false;
             renderGeneration = styleResolveGeneration;
-            SubscribeCustomDraw(renderItem);
+            PrepareCustomDrawings(renderItem);
         }
 
         // Anti-aliasing is reapplied on every call, including cache hits, so a changed mode takes
         // effect without a rebuild.
-        ApplyAntiAliasMode(renderItem);
+        ApplyAASettingsToCoreObject(renderItem);
         return renderItem;
     }
 
@@ -361,7 +361,7 @@ public sealed class PlaneItem : MouseEnabledItem
     /// A plane is only drawn through GetRenderItem with two axes; the generic factory path
     /// always throws.
     /// </summary>
-    internal override ElementBase CreateDrawElement(int styleResolveGeneration)
+    internal override ElementBase ToCoreObject(int styleResolveGeneration)
     {
         throw new InvalidOperationException("This method does not apply");
     }

@@ -8,10 +8,9 @@ using System.ComponentModel.Design.Serialization;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
-	internal sealed class ChartUtilities
+	internal static partial class ChartUtilities
 	{
 		internal const string NameAuto = "Auto";
-		private ChartUtilities() { }
 
 		/**
 		 * Create an InstanceDescriptor for the design time property editor
