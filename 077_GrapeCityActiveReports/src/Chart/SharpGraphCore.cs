@@ -1,4 +1,5 @@
 using System;
+using AntiAliasMode = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode;
 using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;

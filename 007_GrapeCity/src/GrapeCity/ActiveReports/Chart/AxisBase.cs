@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.InternalC;
 using GrapeCity.ActiveReports.Chart.Internal;
-using GrapeCity.ActiveReports.Chart.Win.Internal2;
+using StandardAxis = GrapeCity.ActiveReports.Chart.Win.Internal2.StandardAxis;
 
 namespace GrapeCity.ActiveReports.Chart
 {
