@@ -973,7 +973,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 				ts.Anchor = TextAnchor.Center;
 				TextLabel tobj = new TextLabel(ts, PointF.Empty, title);
-				SizeF size = GeometryHelper.GetBoundingRectangle(device.MeasureItem(tobj, false)).Size;
+				SizeF size = GeometryHelper.GetBoundingRectangle(device.TransformLabel(tobj, false)).Size;
 
 				if (actualDraw)
 				{
@@ -1169,7 +1169,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 							tobj.TextValue = FormatLabel(labelsGapCounter, tval);
 							tobj.AnchorPoint = pt;
 
-							RectangleF rect = GeometryHelper.GetBoundingRectangle(device.MeasureItem(tobj, false));
+							RectangleF rect = GeometryHelper.GetBoundingRectangle(device.TransformLabel(tobj, false));
 							// Despite its name, this returns true when the new label does not
 							// collide with the last kept one, and only then is its index recorded
 							// as visible. The draw pass later shows only these recorded indices,
@@ -1240,7 +1240,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 				bool skip = false;
 				tobj.TextValue = "1";
-				var demoRect = GeometryHelper.GetBoundingRectangle(device.MeasureItem(tobj, false));
+				var demoRect = GeometryHelper.GetBoundingRectangle(device.TransformLabel(tobj, false));
 
 				float height = IsVertical ? demoRect.Width : demoRect.Height;
 
@@ -1263,7 +1263,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 						if (tobj.TextValue.Length != 0)
 						{
-							RectangleF rc = GeometryHelper.GetBoundingRectangle(device.MeasureItem(tobj, false));
+							RectangleF rc = GeometryHelper.GetBoundingRectangle(device.TransformLabel(tobj, false));
 
 							if (IsVertical)
 								rc = new RectangleF(rc.X, rc.Y, rc.Height, rc.Width);

@@ -127,13 +127,13 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				// header
 				TextLabel header = new TextLabel(headerStyle, location, "Failed to draw the chart.\n\nThe reason is:");
 				// Each label is measured through the renderer, so the next one stacks below it.
-				location.Y += GeometryHelper.GetBoundingRectangle(canvas.TransformItem(header, false)).Height;
+				location.Y += GeometryHelper.GetBoundingRectangle(canvas.TransformLabel(header, false)).Height;
 
 				TextLabel message = new TextLabel(messageStyle, location, exception.Message);
-				location.Y += (float)(GeometryHelper.GetBoundingRectangle(canvas.TransformItem(message, false)).Height + 20);
+				location.Y += (float)(GeometryHelper.GetBoundingRectangle(canvas.TransformLabel(message, false)).Height + 20);
 
 				TextLabel traceHeader = new TextLabel(headerStyle, location, "Stack Trace:");
-				location.Y += GeometryHelper.GetBoundingRectangle(canvas.TransformItem(traceHeader, false)).Height;
+				location.Y += GeometryHelper.GetBoundingRectangle(canvas.TransformLabel(traceHeader, false)).Height;
 
 				TextLabel trace = new TextLabel(traceStyle, location, exception.StackTrace);
 

@@ -129,7 +129,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
             TextLabel xText = new TextLabel( xstyle, point, labelText );
 
-            labelRect = GeometryHelper.GetBoundingRectangle(device.MeasureString(xText, false));
+            labelRect = GeometryHelper.GetBoundingRectangle(device.TransformLabel(xText, false));
 
             SizeF textSize = new SizeF(rotatedText ? labelRect.Height : labelRect.Width, rotatedText ? labelRect.Width : labelRect.Height);
             
@@ -174,7 +174,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
             // Unlike Draw, this measures with true, and it returns the bounds after clamping to
             // the external bounds.
-            return GeometryHelper.GetBoundingRectangle(device.MeasureString(textElement, true));
+            return GeometryHelper.GetBoundingRectangle(device.TransformLabel(textElement, true));
         }
 
         private static void GetPlacementLayout(Alignment placement, out TextAnchor anchor, out int offsetX, out int offsetY)

@@ -98,7 +98,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
               this.Layer.GetLabelText(series, index, label.Format));
             System.Drawing.RectangleF boundingRectangle =
               GeometryHelper.GetBoundingRectangle(
-                renderer.__nc52c5cb159fd21bc7eede5ba(textPrimitive, false));
+                renderer.TransformLabel(textPrimitive, false));
             maxWidth =
               System.Math.Max(maxWidth, boundingRectangle.Width + weight * 2);
             maxHeight =

@@ -1390,7 +1390,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 textLabel.Style.Anchor = TextAnchor.Center;
                 RectangleF tBounds;
 
-                tBounds = GeometryHelper.GetBoundingRectangle(device.GetDimensions(textLabel, false));
+                tBounds = GeometryHelper.GetBoundingRectangle(device.TransformLabel(textLabel, false));
                 RectangleF cBounds = BoundRect;
                 // The centre is floored and the offsets ceiled so the text lands on whole units.
                 PointF ce = new PointF((float)Math.Floor(cBounds.Left + cBounds.Width / 2.0f), (float)Math.Floor(cBounds.Top + cBounds.Height/ 2.0f));
@@ -1436,7 +1436,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             if (Text != null && Text.Length > 0)
             {
                 textLabel.Style = Font.ToGraphicsTextStyle();
-                s = GeometryHelper.GetBoundingRectangle(device.GetDimensions(textLabel, false));
+                s = GeometryHelper.GetBoundingRectangle(device.TransformLabel(textLabel, false));
             }
             // Sizes are rounded up so measured text is never clipped by a fraction of a unit;
             // empty text measures 0x0.

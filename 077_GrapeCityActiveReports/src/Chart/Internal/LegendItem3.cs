@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		}
 
 		protected override System.Drawing.SizeF MeasureContent(ProjectionRenderer device){
-			System.Drawing.RectangleF rect = GrapeCity.ActiveReports.Chart.Internal.GeometryHelper.GetBoundingRectangle(device.__nc52c5cb159fd21bc7eede5ba(new TextLabel(this.Font.ToGraphicsTextStyle(), PointF.Empty, this.legendItem.Text), false));
+			System.Drawing.RectangleF rect = GrapeCity.ActiveReports.Chart.Internal.GeometryHelper.GetBoundingRectangle(device.TransformLabel(new TextLabel(this.Font.ToGraphicsTextStyle(), PointF.Empty, this.legendItem.Text), false));
 			// Row height is 1.4 times the text height, rounded; example: 10 px text gives 14.
 			int scale = (int)(rect.Height * 1.4f + 0.5f);
 			this.UpdateMarkerSize(scale);

@@ -275,7 +275,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 						}
 						var textStyle = new TextStyle() { Font = label.Font.SysFont };
 						var labelText = new TextLabel( textStyle, PointF.Empty, Layer.GetLabelText( seriesView, i, label.Format ) );
-						RectangleF labelBounds = GeometryHelper.GetBoundingRectangle( device.GetTextOutline( labelText, false ) );
+						RectangleF labelBounds = GeometryHelper.GetBoundingRectangle( device.TransformLabel( labelText, false ) );
 						titleWidth = Math.Max( titleWidth, labelBounds.Width + labelLineWidth * 2 );
 						titleHeight = Math.Max( titleHeight, labelBounds.Height / 2f + labelLineWidth );
 					}
@@ -716,7 +716,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		        };
 		        label = gs;
 		        line = new Polyline( new Line( pmarker.Label.Font.Color ), juncPoints );
-		        labelBounds = RectangleF.Inflate( GeometryHelper.GetBoundingRectangle( device.GetTextOutline( gs, false ) ), 1, 1 );
+		        labelBounds = RectangleF.Inflate( GeometryHelper.GetBoundingRectangle( device.TransformLabel( gs, false ) ), 1, 1 );
 
                 if ( restrictPosition )
 		        {
