@@ -12,9 +12,11 @@ using Color = System.Drawing.Color;
 using GraphicsPath = GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.GraphicsPath;
 using Region = GrapeCity.ActiveReports.Chart.Drawing.Region;
 using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
+using Matrix4 = GrapeCity.ActiveReports.Core.Rendering.Internal.Matrix4;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
+	using TextAnchor = GrapeCity.ActiveReports.Chart.Graphics.TextAnchor;
     internal sealed class Renderer3d : ProjectionRenderer
     {
         private const float MAX_COORD_VALUE = 100000.0f; // 10^5
@@ -78,7 +80,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
         }
 
-        internal override DrawingPointF[] GetLabelPolygon(TextLabel label, bool transform = false)
+        internal override DrawingPointF[] TransformLabel(TextLabel label, bool transform = false)
         {
             DrawingPointF anchor = label.AnchorPoint;
             if (transform)
@@ -431,7 +433,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
         }
 
-        protected override Vector3d GetObserverCore()
+        protected override Vector3d ComputeObserverPoint()
         {
             return Observer;
         }
@@ -720,7 +722,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
         }
 
-        protected override void RenderEllipse(DrawingLine line, DrawingPointF center, float rx, float ry)
+        protected override void RenderLineSegment(DrawingLine line, DrawingPointF center, float rx, float ry)
         {
             if (line == null)
                 return;

@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
+	using TextAnchor = GrapeCity.ActiveReports.Chart.Graphics.TextAnchor;
 	internal sealed class CandlestickLayer : LayerBase
 	{
 		private SeriesDataCollection seriesSet;
@@ -274,7 +275,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 						}
 						var textStyle = new TextStyle() { Font = label.Font.SysFont };
 						var labelText = new TextLabel( textStyle, PointF.Empty, Layer.GetLabelText( seriesView, i, label.Format ) );
-						RectangleF labelBounds = GeometryHelper.GetBoundingRectangle( device.GetTextOutline( labelText, false ) );
+						RectangleF labelBounds = GeometryHelper.GetBoundingRectangle( device.TransformLabel( labelText, false ) );
 						titleWidth = Math.Max( titleWidth, labelBounds.Width + labelLineWidth * 2 );
 						titleHeight = Math.Max( titleHeight, labelBounds.Height / 2f + labelLineWidth );
 					}
@@ -330,7 +331,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 			// Build Pie
 			var styles = new List<SceneItem>( count );
-			var layoutManager = LabelLayoutManager.Create( device, markerLayerContext, data, layer, new RectangleF( 0, 0, Layer.AxisX.WorldWidth, Layer.AxisY.WorldWidth ) );
+			var layoutManager = PieLabelArranger.Create( device, markerLayerContext, data, layer, new RectangleF( 0, 0, Layer.AxisX.WorldWidth, Layer.AxisY.WorldWidth ) );
 			for ( int i = 0; i < count; i++ )
 			{
 				float explodeFactor = radius * GetRadius( data, i );
@@ -516,7 +517,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			// Build Pie
 			var explodeVectors = new Hashtable( count );
 			float depthThickness = 0f;
-			var layoutManager = LabelLayoutManager.Create( device, markerLayerContext, data, layer, new RectangleF( 0, 0, Layer.AxisX.WorldWidth, Layer.AxisY.WorldWidth ) );
+			var layoutManager = PieLabelArranger.Create( device, markerLayerContext, data, layer, new RectangleF( 0, 0, Layer.AxisX.WorldWidth, Layer.AxisY.WorldWidth ) );
 			for ( int i = 0; i < count; i++ )
 			{
 				float r = radius * GetRadius( data, i );
@@ -624,7 +625,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             }
         }
 
-        public void Draw( ChartSeries2 sv, LabelLayoutManager layoutManager )
+        public void Draw( ChartSeries2 sv, PieLabelArranger layoutManager )
         {
 	        if (labels.Count == 0)
 	        {
@@ -715,7 +716,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		        };
 		        label = gs;
 		        line = new Polyline( new Line( pmarker.Label.Font.Color ), juncPoints );
-		        labelBounds = RectangleF.Inflate( GeometryHelper.GetBoundingRectangle( device.GetTextOutline( gs, false ) ), 1, 1 );
+		        labelBounds = RectangleF.Inflate( GeometryHelper.GetBoundingRectangle( device.TransformLabel( gs, false ) ), 1, 1 );
 
                 if ( restrictPosition )
 		        {
