@@ -91,7 +91,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
         /// <returns>
         /// A delegate.
         /// </returns>
-        public virtual EvalFunc<T> CompileExpression<T>(ExpressionInfo expression, T defval, bool disableCache = false, Func<T, T> convert = null)
+        public virtual EvalFunc<T> CompileExpression<T>(ExpressionInfo expression, T defval = default, bool disableCache = false, Func<T, T> convert = null)
         {
             // disableCache is accepted but not forwarded, so this base version ignores it.
             return _expressionsCompiler.CompileExpression(expression, defval, convert);
@@ -103,7 +103,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
         /// <typeparam name="T">A type of the result.</typeparam>
         /// <param name="expression">An expression.</param>
         /// <param name="defval">A value of the type <typeparamref name="T"/> that will be set if evaluation of an expression fails.</param>
-        protected T EvalConst<T>(ExpressionInfo expression, T defval, Func<T, T> convert = null)
+        protected T EvalConst<T>(ExpressionInfo expression, T defval = default, Func<T, T> convert = null)
         {
             // Evaluated at once with the constant evaluator, without a rendering context.
             var evalResult = Services.ConstEvaluator.Evaluate(expression);

@@ -198,17 +198,17 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 return member.Members;
             }
 
-            internal static MemberIndexPair<TablixMember, int> CreatePair(TablixMember member, int index)
+            internal static (TablixMember member, int i) CreatePair(TablixMember member, int index)
             {
-                return new MemberIndexPair<TablixMember, int>(member, index);
+                return (member, index);
             }
 
-            internal static TablixMember GetPairMember(MemberIndexPair<TablixMember, int> pair)
+            internal static TablixMember GetPairMember((TablixMember member, int i) pair)
             {
                 return pair.member;
             }
 
-            internal static int GetPairIndex(MemberIndexPair<TablixMember, int> pair)
+            internal static int GetPairIndex((TablixMember member, int i) pair)
             {
                 return pair.i;
             }
