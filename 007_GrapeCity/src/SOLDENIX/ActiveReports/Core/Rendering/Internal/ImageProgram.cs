@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
             // to evaluate without a data context.
             if (IsStatic)
             {
-                var src = Source(null);
+                var src = Source.Invoke(null);
                 // Any source other than External or Embedded makes the image dynamic, so IsStatic
                 // turns false and a shared StaticInstance is not used.
                 if(src != ImageSource.External && src != ImageSource.Embedded)

@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
             : base(services, textitem, content, style)
         {
             var value = services.LocalizationResources != null ?
-                GetPropertyValue(services.LocalizationResources, textitem, "Value") :
+                RomUtils.GetPropertyValue(services.LocalizationResources, textitem, "Value") :
                 null;
 
             // ValueExpression keeps the expression actually compiled, localized or not, so later
