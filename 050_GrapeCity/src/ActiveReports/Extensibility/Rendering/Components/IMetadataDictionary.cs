@@ -53,6 +53,11 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components
 	public enum MetadataType
 	{
 		/// <summary>
+		/// Contains nothing
+		/// </summary>
+		None = 0,
+
+		/// <summary>
 		/// Contains text
 		/// </summary>
 		MetaText = 1,
