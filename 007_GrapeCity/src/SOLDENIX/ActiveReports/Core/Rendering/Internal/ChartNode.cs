@@ -7,6 +7,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
 	/// <summary>
 	/// <para>Constructs the full definition of chart grouping based on grouping levels.</para>
 	/// </summary>
