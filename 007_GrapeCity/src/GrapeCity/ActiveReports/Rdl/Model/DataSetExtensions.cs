@@ -34,5 +34,13 @@ namespace GrapeCity.ActiveReports.Rdl.Model
 			var slash = name.IndexOf('/');
 			return slash < 0 ? null : name.Substring(slash + 1);
 		}
+
+		/// <summary>The top data set of a nested data set's parent chain (the data set itself when it is not nested).</summary>
+		public static IDataSet GetRootDataSet(this IDataSet dataSet, Func<string, IDataSet> findDataSet)
+		{
+			for (var i = 0; dataSet != null && dataSet.IsNested() && i < 64; i++)
+				dataSet = findDataSet(dataSet.GetParentDataSetName()) ?? dataSet;
+			return dataSet;
+		}
 	}
 }

@@ -133,7 +133,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
                         if (memberContext != null)
                         {
                             //workaround for self-toggled hierarchies
-                            if (TablixMemberExtensions.IsRecursiveHierarchy(member) && TablixMemberExtensions.IsSelfToggled(member))
+                            if (TablixMemberExtensions2.IsRecursiveHierarchy(member) && TablixMemberExtensions2.IsSelfToggled(member))
                             {
                                 memberContext.RegisterToggleAndSort(headerItem);
                             }

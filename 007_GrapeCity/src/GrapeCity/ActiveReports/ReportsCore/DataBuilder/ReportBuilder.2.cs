@@ -131,7 +131,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 		{
 			return item.Flatten(by =>
 			{
-				var cb = by as CustomReportItem;
+				var cb = by as PageReportModel.CustomReportItem;
 				// A custom item without custom data is treated as a container: its child items are
 				// walked, and its alternate item is added when present.
 				if (cb != null && cb.CustomData == null)
@@ -235,13 +235,13 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 			{
 				// Only custom items without custom data have their children and custom properties
 				// searched, matching how GetScopeItems treats them.
-				case CustomReportItem cri when cri.CustomData == null:
+				case PageReportModel.CustomReportItem cri when cri.CustomData == null:
 					res = Concat(res, CustomPropsFields(cri.CustomProperties), Fields(cri.ReportItems));
 					break;
 				case Container cont:
 					res = Concat(res, Fields(cont.ReportItems));
 					break;
-				case FixedPage fp:
+				case PageReportModel.FixedPage fp:
 					// Fixed pages add each page's hidden expression before the fields of their
 					// items.
 					res = res.Concat(PageFields(fp.Pages)).Concat(Fields(fp.ReportItems));

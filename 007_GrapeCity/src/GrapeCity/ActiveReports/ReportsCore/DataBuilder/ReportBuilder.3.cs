@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
           return Concat(Exprs((ShapeBase)c), new[] { c.PageName });
         case ShapeBase c:
           return Exprs(c);
-        case Chart c:
+        case PageReportModel.Chart c:
           return Exprs(c.ChartCustomPaletteColors);
         case TableOfContents c:
           return Exprs(c.Levels);

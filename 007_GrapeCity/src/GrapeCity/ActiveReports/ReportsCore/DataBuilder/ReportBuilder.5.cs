@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.Rdl.Model;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
@@ -120,9 +121,9 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 				// set.
 				if (string.IsNullOrEmpty(dataSetName))
 				{
-					if (owner is FixedPage)
+					if (owner is PageReportModel.FixedPage)
 					{
-						dataSetName = ReportBuilder.GetScopeItems(this, ((FixedPage)owner).ReportItems)
+						dataSetName = ReportBuilder.GetScopeItems(this, ((PageReportModel.FixedPage)owner).ReportItems)
 							.Select(GetDataSetName)
 							.FirstOrDefault(name => name != null);
 						var dataSet = FindDataSet(dataSetName);
@@ -138,8 +139,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 				}
 				if (string.IsNullOrEmpty(dataSetName))
 				{
-					if (CurrentSection.Body.ReportItems.FirstOrDefault() is FixedPage)
-						dataSetName = ((FixedPage)CurrentSection.Body.ReportItems.FirstOrDefault()).DataSetName;
+					if (CurrentSection.Body.ReportItems.FirstOrDefault() is PageReportModel.FixedPage)
+						dataSetName = ((PageReportModel.FixedPage)CurrentSection.Body.ReportItems.FirstOrDefault()).DataSetName;
 				}
 				if (string.IsNullOrEmpty(dataSetName))
 				{
@@ -233,7 +234,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 																						   ReportBuilder.Fields(value.Value)
 																					   }), (value, expression) => expression)
 												  })), ReportBuilder.Regions(ctx, ReportBuilder.GetScopeItems(ctx, cell.ReportItems), false, true)))));
-				var tablix = new Tablix(item.Name, ReportBuilder.Filters(customData.Filters), columnMembers, rowMembers, content, rows, null);
+				var tablix = new GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix(item.Name, ReportBuilder.Filters(customData.Filters), columnMembers, rowMembers, content, rows, null);
 				// The data set is requested only when asked, so a nested item can share its
 				// container's data set.
 				if (requestDataSet)

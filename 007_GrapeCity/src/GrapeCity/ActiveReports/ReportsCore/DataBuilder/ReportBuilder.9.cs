@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 				var cellCtxs = CreateCellsContexts(rowCtxs, colCtxs, matrix);
 
 				var body = matrix.Body.Rows.Select(row => new TablixRow(row.MatrixCells.Select(cell => Cell(cellCtxs[cell], cell)))).ToArray();
-				return new Tablix(b.Name, Filters(b.Filters), columns, rows, parentContent, body, null);
+				return new GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix(b.Name, Filters(b.Filters), columns, rows, parentContent, body, null);
 			}
 
 			private static IDictionary<ReportComponentContainer, Context> CreateCellsContexts(IDictionary<MatrixNode, Context> rowCtxs, IDictionary<MatrixNode, Context> colCtxs, MatrixLayout def)

@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
         // matching the data rows built above.
         var chart = ChartNode.MakeDefinition(ch);
 
-        return new Tablix(
+        return new GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix(
           ch.Name,
           Filters(ch.Filters),
           Members(chart.CategoryMembers),

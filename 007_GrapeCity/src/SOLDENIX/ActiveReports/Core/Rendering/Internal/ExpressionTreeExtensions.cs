@@ -3,11 +3,13 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+    using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
+
     static class ExpressionTreeExtensions
     {
         internal static IEnumerable<ExpressionInfo> Flatten(this ExpressionInfo e)
         {
-            switch (e)
+            switch ((object)e)
             {
                 // Only unqualified RowNumber calls are returned as results. All other nodes are
                 // just walked, so the sequence lists the RowNumber calls found anywhere in the
