@@ -114,7 +114,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
                     {
                         // Header items get their own unnamed child context, keeping their toggles
                         // scoped apart from the member's body.
-                        memberContext.MakeChildContext("", null).RegisterToggles(headerItem);
+                        memberContext.MakeChildContext("", null).RegisterToggles(new[] { headerItem });
                     }
                 }
                 return new GrapeCity.Enterprise.Data.DataEngine.Definitions.Tablix(toggledTablix.Name, Filters(toggledTablix.Filters), columnMembers, rowMembers, cornerContent, rows, Sort(toggledTablix.Sorting));
@@ -135,7 +135,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
                             //workaround for self-toggled hierarchies
                             if (TablixMemberExtensions2.IsRecursiveHierarchy(member) && TablixMemberExtensions2.IsSelfToggled(member))
                             {
-                                memberContext.RegisterToggleAndSort(headerItem);
+                                memberContext.RegisterToggleAndSort(new[] { headerItem });
                             }
                             else
                             {

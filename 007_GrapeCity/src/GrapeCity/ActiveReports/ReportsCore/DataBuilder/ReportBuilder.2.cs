@@ -18,24 +18,18 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {
 	public static partial class ReportBuilder
 	{
-		private static IEnumerable<Region> MakeSubreportRegion(Context ctx, Subreport sr, bool hasHeader)
+		private static IEnumerable<Region> MakeSubreportRegion(Context ctx, Subreport sr, bool topLevel)
 		{
-			// A subreport with no parent group yields no region at all, so callers can get an
-			// empty sequence.
-			if (sr.ParentGroup == null) yield break;
-			// A null group name becomes an empty string, so the Group never has a null name.
-			var pg = new Group(sr.ParentGroup.Name ?? string.Empty, sr.ParentGroup.GroupExpressions.ToArray(),
-				Filters(sr.ParentGroup.Filters));
-			var full = new Region(MakeContainer(ctx, sr.Report, pg, false),
-				Filters(sr.Filters), null, Sort(sr.SortBy));
-			// Without a header the subreport region is returned alone; with one, it is nested as
-			// the inner region of a wrapper that carries the header container.
-			if (!hasHeader) yield return full;
-			else
-			{
-				var header = new Region(MakeContainer(ctx, sr.Header, null, null), null, null, null);
-				yield return new Region(null, null, header, null, full);
-			}
+			// A subreport's data is the query of its own report (resolved through the subreport
+			// service), run by the data engine for each parent scope with the subreport's
+			// parameters; nesting stops at MaxSubreportsDeep (a subreport that holds itself).
+			var report = ctx.SubreportService?.ResolveSubreport(sr, ctx.ResourceLocator);
+			if (report == null || ctx.SubreportsDeep >= Context.MaxSubreportsDeep)
+				yield break;
+			var subreportContext = new Context(report, ctx.ResourceLocator, ctx.ReportStore, ctx.SubreportService) { SubreportsDeep = ctx.SubreportsDeep + 1 };
+			var parameters = sr.Parameters.Cast<PageReportModel.Parameter>()
+				.Select(p => new GrapeCity.Enterprise.Data.DataEngine.Definitions.Parameter(p.Name, p.Value));
+			yield return new GrapeCity.Enterprise.Data.DataEngine.Definitions.Subreport(sr.Name, Build(subreportContext, report), parameters, Fields(sr).ToArray());
 		}
 
 		private static Group Group(Grouping g)

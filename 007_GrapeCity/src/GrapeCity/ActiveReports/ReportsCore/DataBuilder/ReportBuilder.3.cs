@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
       switch (a)
       {
         case TextBox b:
-          return Concat(b.GetAllLocalizedValues("Value", ExpressionInfo.FromString),
+          return Concat(RomUtils.GetAllLocalizedValues(b, "Value", ExpressionInfo.FromString),
             Exprs(b.Value),
             b.ToggleImage.MapOrDefault(c => new[] { c.InitialState }),
             b.UserSort.MapOrDefault(c => new[] { c.SortExpression })
@@ -48,8 +48,8 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
         case CheckBox c:
           return new[] { c.Text, c.Checked };
         case Image c:
-          return Concat(c.GetAllLocalizedValues("Value", ExpressionInfo.FromString),
-            c.GetAllLocalizedValues("MIMEType", ExpressionInfo.FromString),
+          return Concat(RomUtils.GetAllLocalizedValues(c, "Value", ExpressionInfo.FromString),
+            RomUtils.GetAllLocalizedValues(c, "MIMEType", ExpressionInfo.FromString),
             new ExpressionInfo[] { c.Value, c.MIMEType, c.VerticalAlignment, c.HorizontalAlignment });
         case Subreport c:
           return Concat(
@@ -94,16 +94,10 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 
     static IEnumerable<ExpressionInfo> Exprs(ShapeBase a)
     {
+      // This model's shapes (Shape, Container) hold no point or radius expressions; the path,
+      // circle, line and rectangle shapes of another model version are not in it.
       switch (a)
       {
-        case PathBase b:
-          return Exprs(b.PathPoints);
-        case Circle b:
-          return Concat(Exprs(b.Center), new[] { b.Radius });
-        case Line b:
-          return Concat(Exprs(b.EndPoint), Exprs(b.StartPoint));
-        case Rectangle b:
-          return new[] { b.CornerRadius.BottomLeft, b.CornerRadius.BottomRight, b.CornerRadius.TopLeft, b.CornerRadius.TopRight };
         default: return Enumerable.Empty<ExpressionInfo>();
       }
     }
@@ -234,6 +228,24 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
         .SelectMany(cb => cb, (cc, b) => new { a = cc, b })
         .Where(cd => cd.b != null)
         .Select(ce => ce.b);
+    }
+
+    /// <summary>The sequences of a sequence joined, as the params form joins them (the DV chart's field lists).</summary>
+    static IEnumerable<T> Concat<T>(this IEnumerable<IEnumerable<T>> a) where T : class
+    {
+      return Concat(a.ToArray());
+    }
+
+    static IEnumerable<T> Empty<T>()
+    {
+      return Enumerable.Empty<T>();
+    }
+
+    /// <summary>Applies an initializer to an object and hands the object on (the fixed page's fallback grouping).</summary>
+    static T With<T>(this T a, Action<T> b)
+    {
+      b(a);
+      return a;
     }
 
     static IEnumerable<ReportItem> GetReportItems(Context a, PartItem b)
@@ -370,7 +382,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
     {
       // If the clone is not a ReportItem, an empty text box takes its place so the cell still
       // exists; a cloned item gets an empty label.
-      var by = Internal.lgp.Clone(a.ReportItem, b) as ReportItem;
+      var by = GrapeCity.ActiveReports.Core.Rendering.Internal.ComponentCloner.Clone(a.ReportItem, b) as ReportItem;
       if (by != null)
       {
         by.Label = string.Empty;

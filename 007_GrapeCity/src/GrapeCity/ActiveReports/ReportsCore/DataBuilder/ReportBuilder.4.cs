@@ -96,7 +96,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 		/// </summary>
 		internal static PageReportModel.Tablix AddToggleTotals(PageReportModel.Tablix tablix, Report report)
 		{
-			var clone = ReportItemCloner.Clone(tablix, report);
+			var clone = ComponentCloner.Clone(tablix, report);
 			AddToggleTotals(clone.TablixColumnHierarchy, clone.TablixBody, true, report);
 			AddToggleTotals(clone.TablixRowHierarchy, clone.TablixBody, false, report);
 			return clone;

@@ -118,7 +118,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
                         innerContent().Uniq().ToArray()
                     ),
                     Filters(rdlChart.Filters),
-                    new Group(rdlChart.Name),
+                    new Group(rdlChart.Name, null, null),
                     null,
                     new Content
                     (
@@ -149,7 +149,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 
                 // Visibility toggles are resolved for each page, which is in addition to the
                 // toggles of the report items.
-                foreach (var page in rdlFixedPage.Pages)
+                foreach (PageReportModel.Page page in rdlFixedPage.Pages)
                     ctx.ResolveToggle(page, page.Visibility);
 
                 // Grouping, page and report item expressions are merged and deduplicated once.
@@ -162,7 +162,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
                             .Uniq().ToArray()
                     ;
                 var regionsInner =
-                    Regions(ctx, reportItemTypesScope, useToggleAndSort: true);
+                    Regions(ctx, reportItemTypesScope);
 
 
                 // A grouping that exists but has no group expressions is treated the same as

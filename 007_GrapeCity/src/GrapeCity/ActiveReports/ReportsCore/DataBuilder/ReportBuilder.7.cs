@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 				// gathered per region further down, so the map's own region only carries fields of
 				// unbound layers.
 				IEnumerable<MapLayer> layers = from layer in (IEnumerable<MapLayer>)map.MapLayers
-					select new LayerVectorPair<MapLayer, MapVectorLayer>(layer, layer as MapVectorLayer) into pair
+					select new { layer, vectorLayer = layer as MapVectorLayer } into pair
 					where pair.vectorLayer == null || string.IsNullOrEmpty(pair.vectorLayer.MapDataRegionName)
 					select pair.layer;
 				IEnumerable<MapSubItem> subItems = new MapSubItem[] { map.MapColorScale, map.MapDistanceScale, map.MapViewport }.Concat<MapSubItem>(map.MapTitles.Cast<MapSubItem>()).Concat<MapSubItem>(map.MapLegends.Cast<MapSubItem>());
@@ -37,12 +37,12 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 				var dataRegions = from vectorLayer in map.MapLayers.OfType<MapVectorLayer>()
 					where !string.IsNullOrEmpty(vectorLayer.MapDataRegionName)
 					group vectorLayer by vectorLayer.MapDataRegionName into layerGroup
-					select new RegionFields<MapDataRegion, ExpressionInfo[]>(map.MapDataRegions.FirstOrDefault<MapDataRegion>((Func<MapDataRegion, bool>)((MapDataRegion region) => region.Name == layerGroup.Key)), LayerFields((IEnumerable<MapVectorLayer>)layerGroup));
+					select new { DataRegion = map.MapDataRegions.FirstOrDefault<MapDataRegion>((Func<MapDataRegion, bool>)((MapDataRegion region) => region.Name == layerGroup.Key)), Fields = LayerFields((IEnumerable<MapVectorLayer>)layerGroup) };
 				// One entry per vector layer whose spatial data is a MapSpatialDataSet; other
 				// spatial data kinds yield no query region. Two layers pointing at the same
 				// dataset still give two entries, told apart by layer name.
 				var spatialDataSets = from vectorLayer in map.MapLayers.OfType<MapVectorLayer>()
-					select new NamedSpatialData<string, MapSpatialDataSet>(vectorLayer.Name, vectorLayer.MapSpatialData as MapSpatialDataSet) into item
+					select new { Name = vectorLayer.Name, MapSpatialData = vectorLayer.MapSpatialData as MapSpatialDataSet } into item
 					where item.MapSpatialData != null
 					select item;
 				// The map's own region always comes first, then data regions, then spatial
@@ -51,7 +51,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 				return Concat<Region>(new Region[1]
 				{
 					new SimpleRegion(map.Name, null, new Content(fields, null))
-				}, dataRegions.Select((Func<RegionFields<MapDataRegion, ExpressionInfo[]>, Region>)((RegionFields<MapDataRegion, ExpressionInfo[]> item) => BuildDataRegion(ctx, map, item.DataRegion, item.Fields, topLevel))), spatialDataSets.Select((Func<NamedSpatialData<string, MapSpatialDataSet>, Region>)((NamedSpatialData<string, MapSpatialDataSet> item) => BuildDataSet(ctx, map, item.MapSpatialData, topLevel, item.Name))));
+				}, dataRegions.Select(item => BuildDataRegion(ctx, map, item.DataRegion, item.Fields, topLevel)), spatialDataSets.Select(item => BuildDataSet(ctx, map, item.MapSpatialData, topLevel, item.Name)));
 			}
 
 			/// <summary>
@@ -110,6 +110,20 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 					return null;
 				}
 				return new Group(grouping.Name ?? string.Empty, grouping.GroupExpressions.ToArray(), filters, grouping.Parent);
+			}
+
+			/// <summary>
+			/// The regions of a map data region's member chain: one list a member, grouped by the
+			/// member's grouping (with the data region's filters on the first level), its child
+			/// member nested inside under the same fields.
+			/// </summary>
+			private static IEnumerable<Region> BuildMember(MapMember member, ExpressionInfo[] fields, IEnumerable<PageReportModel.Filter> regionFilters)
+			{
+				if (member == null)
+					yield break;
+				yield return new List(string.Empty, new Content(fields, Enumerable.Empty<Region>()), null,
+					Group(member.Group, regionFilters == null ? null : Filters(regionFilters)), null,
+					new Content(fields, BuildMember(member.ChildMember, fields, null)), false);
 			}
 
 			/// <summary>
