@@ -18,24 +18,18 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 {
 	public static partial class ReportBuilder
 	{
-		private static IEnumerable<Region> MakeSubreportRegion(Context ctx, Subreport sr, bool hasHeader)
+		private static IEnumerable<Region> MakeSubreportRegion(Context ctx, Subreport sr, bool topLevel)
 		{
-			// A subreport with no parent group yields no region at all, so callers can get an
-			// empty sequence.
-			if (sr.ParentGroup == null) yield break;
-			// A null group name becomes an empty string, so the Group never has a null name.
-			var pg = new Group(sr.ParentGroup.Name ?? string.Empty, sr.ParentGroup.GroupExpressions.ToArray(),
-				Filters(sr.ParentGroup.Filters));
-			var full = new Region(MakeContainer(ctx, sr.Report, pg, false),
-				Filters(sr.Filters), null, Sort(sr.SortBy));
-			// Without a header the subreport region is returned alone; with one, it is nested as
-			// the inner region of a wrapper that carries the header container.
-			if (!hasHeader) yield return full;
-			else
-			{
-				var header = new Region(MakeContainer(ctx, sr.Header, null, null), null, null, null);
-				yield return new Region(null, null, header, null, full);
-			}
+			// A subreport's data is the query of its own report (resolved through the subreport
+			// service), run by the data engine for each parent scope with the subreport's
+			// parameters; nesting stops at MaxSubreportsDeep (a subreport that holds itself).
+			var report = ctx.SubreportService?.ResolveSubreport(sr, ctx.ResourceLocator);
+			if (report == null || ctx.SubreportsDeep >= Context.MaxSubreportsDeep)
+				yield break;
+			var subreportContext = new Context(report, ctx.ResourceLocator, ctx.ReportStore, ctx.SubreportService) { SubreportsDeep = ctx.SubreportsDeep + 1 };
+			var parameters = sr.Parameters.Cast<PageReportModel.Parameter>()
+				.Select(p => new GrapeCity.Enterprise.Data.DataEngine.Definitions.Parameter(p.Name, p.Value));
+			yield return new GrapeCity.Enterprise.Data.DataEngine.Definitions.Subreport(sr.Name, Build(subreportContext, report), parameters, Fields(sr).ToArray());
 		}
 
 		private static Group Group(Grouping g)
@@ -131,7 +125,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 		{
 			return item.Flatten(by =>
 			{
-				var cb = by as CustomReportItem;
+				var cb = by as PageReportModel.CustomReportItem;
 				// A custom item without custom data is treated as a container: its child items are
 				// walked, and its alternate item is added when present.
 				if (cb != null && cb.CustomData == null)
@@ -235,13 +229,13 @@ namespace GrapeCity.ActiveReports.ReportsCore.DataBuilder
 			{
 				// Only custom items without custom data have their children and custom properties
 				// searched, matching how GetScopeItems treats them.
-				case CustomReportItem cri when cri.CustomData == null:
+				case PageReportModel.CustomReportItem cri when cri.CustomData == null:
 					res = Concat(res, CustomPropsFields(cri.CustomProperties), Fields(cri.ReportItems));
 					break;
 				case Container cont:
 					res = Concat(res, Fields(cont.ReportItems));
 					break;
-				case FixedPage fp:
+				case PageReportModel.FixedPage fp:
 					// Fixed pages add each page's hidden expression before the fields of their
 					// items.
 					res = res.Concat(PageFields(fp.Pages)).Concat(Fields(fp.ReportItems));
