@@ -129,7 +129,7 @@ namespace GrapeCity.ActiveReports.Internal
            
             // draw border
 
-            page.ControlInfoBegin(ControlType.SimpleText, "CrossSectionBox", RectangleF.FromLTRB(x, y, x + width, y + height));
+            page.ControlInfoBegin(ControlType.CrossSectionBox, "CrossSectionBox", RectangleF.FromLTRB(x, y, x + width, y + height));
             DrawCanvas drawTo = new DrawCanvas(info, textLayout, imageConverterService, page);
             float loperY = 0;
             float loperHeight = 0;
@@ -233,7 +233,7 @@ namespace GrapeCity.ActiveReports.Internal
                     {
                         // The back items are replayed on the page in inches, so the clip rectangle
                         // is converted with the page units and the DPI.
-                        backitems.Add(new ClipRect(CanvasType.RestoreClip));
+                        backitems.Add(new ClipRect(CanvasType.PopClipRect));
 
                         backitems.Add(new IntersectClip(new RectangleF(
                             ConvertUnitsToInches(page.Units, x - ClipDelta, info.DpiX),
@@ -285,7 +285,7 @@ namespace GrapeCity.ActiveReports.Internal
                     if (isWriteClip)
                     {
                         // set out of range clip border
-                        backitems.Add(new ClipRect(CanvasType.SetClip));
+                        backitems.Add(new ClipRect(CanvasType.PushClipRect));
                     }
 
                     backitems.Add(new PenWidth((short)1));
@@ -337,11 +337,11 @@ namespace GrapeCity.ActiveReports.Internal
             {
                 case Units.Centimeters:
                     return value / 2.54f;
-                case Units.Millimeters:
+                case Units.Document:
                     return value / 300f;
                 case Units.Pixels:
                     return value / dpi;
-                case Units.UserInches:
+                case Units.Inches:
                     return value;
                 default:
                     throw new System.ArgumentOutOfRangeException("value");

@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Internal
                 line.LineColor = _color;
                 // The instance coordinates are already page offsets, so the line is rendered with
                 // a zero offset.
-                line.Render(page, new PointF(0, 0), 0, 0, info, textLayout, imageConverterService, null);
+                line.Render(page, new PointF(0, 0), 0, 0, info, textLayout, imageConverterService);
             }
 
             ClearDrawInstances();

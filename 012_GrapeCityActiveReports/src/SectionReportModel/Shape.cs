@@ -1,6 +1,7 @@
 using GrapeCity.ActiveReports.AR.TypeConverters;
 using GrapeCity.ActiveReports.Controls;
 using GrapeCity.ActiveReports.Controls.Design;
+using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Internal;
 using System;
@@ -8,6 +9,8 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Xml;
+using PlatformInfo = GrapeCity.ActiveReports.Internal.ReportUtilities;
+using XmlAttributeReader = GrapeCity.ActiveReports.Internal.PropertyNames2;
 
 namespace GrapeCity.ActiveReports.SectionReportModel
 {
@@ -217,7 +220,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// </summary>
 		void IControlRenderer.Render(DrawCanvas page, PointF pageOffset, float startPos, float endPos, GraphicsCache gcGraphicsCache)
 		{
-			ShapeRenderer.Render(this, page, pageOffset, startPos, endPos, gcGraphicsCache);
+			ShapeRenderer.Render(this, page, pageOffset, 1f, 1f);
 		}
 		#endregion
 

@@ -58,6 +58,7 @@ namespace GrapeCity.Documents.Drawing
         public Color EdgeColor { get; set; }
         public PointF GradientOrigin { get; set; }
         public PointF CenterOfStartCircle { get; set; }
+        public PointF CenterOfEndCircle { get; set; }
     }
 
     public class HatchBrush : Brush

@@ -6,7 +6,7 @@ namespace GrapeCity.Documents.Drawing
     public enum DashStyle { Solid, Dash, Dot, DashDot, DashDotDot, Custom }
     public enum PenLineCap { Flat, Square, Round }
     public enum PenLineJoin { Miter, Bevel, Round }
-    public enum FigureEnd { Open, Closed }
+    public enum FigureEnd { Open, Closed, Close = Closed }
     public enum InterpolationMode { NearestNeighbor, Linear, Cubic, Downscale }
     public enum ArcSize { Small, Large }
     public enum ImageAlignKind { Default, StretchImage, ScaleImage }

@@ -98,7 +98,7 @@ namespace GrapeCity.Documents.Imaging.Exif
     /// <summary>The EXIF orientation tag's values: where the stored image's first row and column lie.</summary>
     public enum ExifOrientation
     {
-        TopLeft = 1, TopRight = 2, BottomRight = 3, BottomLeft = 4, LeftTop = 5, RightTop = 6, RightBottom = 7, LeftBottom = 8
+        Unspecified = 0, TopLeft = 1, TopRight = 2, BottomRight = 3, BottomLeft = 4, LeftTop = 5, RightTop = 6, RightBottom = 7, LeftBottom = 8
     }
 
     /// <summary>The EXIF data of a loaded image; only the orientation is kept.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for GrapeCity.Documents.Svg.GcSvgDocument (the maker's document library is not served): an SVG document
-// parsed, measured and drawn by the Svg package (SVG.NET on System.Drawing).
+// parsed, measured, changed and drawn by the Svg package (SVG.NET on System.Drawing).
 using System;
 using System.Drawing;
 using System.IO;
@@ -30,6 +30,17 @@ namespace GrapeCity.Documents.Svg
         }
 
         public void Save(Stream stream) => Document.Write(stream);
+
+        public void Save(System.Text.StringBuilder text, object settings)
+        {
+            using (var stream = new MemoryStream())
+            {
+                Document.Write(stream);
+                text.Append(System.Text.Encoding.UTF8.GetString(stream.ToArray()));
+            }
+        }
+
+        public SvgSvgElement RootSvg => new SvgSvgElement(Document);
 
         /// <summary>Draws the document scaled into a bitmap of the given pixel size.</summary>
         internal Bitmap Render(int width, int height)

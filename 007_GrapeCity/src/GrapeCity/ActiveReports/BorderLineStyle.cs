@@ -3,7 +3,8 @@ namespace GrapeCity.ActiveReports
 	/// <summary>
 	/// The line style of a section report border side. Written from its callers (Border, RtfWriter,
 	/// HtmlDecoder, BorderRenderer): Border indexes its thickness and pen tables by these values, so
-	/// they stay 0..13 in this order, and readers cast the stored number through byte.
+	/// they stay 0..13 in this order, and readers cast the stored number through byte. The styles after
+	/// 13 are the ones ARControl's border compensation names.
 	/// </summary>
 	public enum BorderLineStyle : byte
 	{
@@ -20,6 +21,14 @@ namespace GrapeCity.ActiveReports
 		ThickDashDot = 10,
 		ThickDashDotDot = 11,
 		ThickDouble = 12,
-		ExtraThickSolid = 13
+		ExtraThickSolid = 13,
+		DotDash,
+		DotDotDash,
+		Hairline,
+		Inset,
+		DashLargeGap,
+		Thick,
+		Banded,
+		Wavy
 	}
 }

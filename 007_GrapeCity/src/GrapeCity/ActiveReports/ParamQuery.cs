@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports
 				ParameterCollection coll = report.Parameters;
 				if (coll != null && coll._userPromptingComplete == false)
 				{
-					if (report.CompatibilityMode == ActiveReports.CompatibilityType.Default)
+					if (report.CompatibilityMode == Document.CompatibilityModes.GDI)
 					{
 						bool bCancelled = false;
 						if (SectionReport.UiService != null)

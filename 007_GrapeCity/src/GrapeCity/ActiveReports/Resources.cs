@@ -218,5 +218,516 @@ namespace GrapeCity.ActiveReports {
                 return ResourceManager.GetString("StyleException7", resourceCulture);
             }
         }
+        
+        internal static string ARException1 {
+            get {
+                return ResourceManager.GetString("ARException1", resourceCulture);
+            }
+        }
+        
+        internal static string ARException2 {
+            get {
+                return ResourceManager.GetString("ARException2", resourceCulture);
+            }
+        }
+        
+        internal static string ARException3 {
+            get {
+                return ResourceManager.GetString("ARException3", resourceCulture);
+            }
+        }
+        
+        internal static string ARException4 {
+            get {
+                return ResourceManager.GetString("ARException4", resourceCulture);
+            }
+        }
+        
+        internal static string ARException5 {
+            get {
+                return ResourceManager.GetString("ARException5", resourceCulture);
+            }
+        }
+        
+        internal static string ARException7 {
+            get {
+                return ResourceManager.GetString("ARException7", resourceCulture);
+            }
+        }
+        
+        internal static string ARException8 {
+            get {
+                return ResourceManager.GetString("ARException8", resourceCulture);
+            }
+        }
+        
+        internal static string ARException9 {
+            get {
+                return ResourceManager.GetString("ARException9", resourceCulture);
+            }
+        }
+        
+        internal static string AggergatorException1 {
+            get {
+                return ResourceManager.GetString("AggergatorException1", resourceCulture);
+            }
+        }
+        
+        internal static string BarCodeErrorInvalidData {
+            get {
+                return ResourceManager.GetString("BarCodeErrorInvalidData", resourceCulture);
+            }
+        }
+        
+        internal static string BarHeightOutOfRange {
+            get {
+                return ResourceManager.GetString("BarHeightOutOfRange", resourceCulture);
+            }
+        }
+        
+        internal static string BarWidthOutOfRange {
+            get {
+                return ResourceManager.GetString("BarWidthOutOfRange", resourceCulture);
+            }
+        }
+        
+        internal static string ControlBoundsException {
+            get {
+                return ResourceManager.GetString("ControlBoundsException", resourceCulture);
+            }
+        }
+        
+        internal static string ControlException1 {
+            get {
+                return ResourceManager.GetString("ControlException1", resourceCulture);
+            }
+        }
+        
+        internal static string ControlMustHaveAName {
+            get {
+                return ResourceManager.GetString("ControlMustHaveAName", resourceCulture);
+            }
+        }
+        
+        internal static string ControlsException1 {
+            get {
+                return ResourceManager.GetString("ControlsException1", resourceCulture);
+            }
+        }
+        
+        internal static string ControlsException2 {
+            get {
+                return ResourceManager.GetString("ControlsException2", resourceCulture);
+            }
+        }
+        
+        internal static string ControlsException3 {
+            get {
+                return ResourceManager.GetString("ControlsException3", resourceCulture);
+            }
+        }
+        
+        internal static string ControlsException4 {
+            get {
+                return ResourceManager.GetString("ControlsException4", resourceCulture);
+            }
+        }
+        
+        internal static string ControlsException5 {
+            get {
+                return ResourceManager.GetString("ControlsException5", resourceCulture);
+            }
+        }
+        
+        internal static string CrossSectionControlRadiusException {
+            get {
+                return ResourceManager.GetString("CrossSectionControlRadiusException", resourceCulture);
+            }
+        }
+        
+        internal static string CrossSectionControlsInsertException {
+            get {
+                return ResourceManager.GetString("CrossSectionControlsInsertException", resourceCulture);
+            }
+        }
+        
+        internal static string DataFieldExecutionError {
+            get {
+                return ResourceManager.GetString("DataFieldExecutionError", resourceCulture);
+            }
+        }
+        
+        internal static string DataLayerException1 {
+            get {
+                return ResourceManager.GetString("DataLayerException1", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultCredentialsPrompt {
+            get {
+                return ResourceManager.GetString("DefaultCredentialsPrompt", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultGroupFooterName {
+            get {
+                return ResourceManager.GetString("DefaultGroupFooterName", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultGroupHeaderFooterHeight {
+            get {
+                return ResourceManager.GetString("DefaultGroupHeaderFooterHeight", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultGroupHeaderName {
+            get {
+                return ResourceManager.GetString("DefaultGroupHeaderName", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultPageFooterName {
+            get {
+                return ResourceManager.GetString("DefaultPageFooterName", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultPageHeaderFooterHeight {
+            get {
+                return ResourceManager.GetString("DefaultPageHeaderFooterHeight", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultPageHeaderName {
+            get {
+                return ResourceManager.GetString("DefaultPageHeaderName", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultReportFooterName {
+            get {
+                return ResourceManager.GetString("DefaultReportFooterName", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultReportHeaderFooterHeight {
+            get {
+                return ResourceManager.GetString("DefaultReportHeaderFooterHeight", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultReportHeaderName {
+            get {
+                return ResourceManager.GetString("DefaultReportHeaderName", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultSectionHeight {
+            get {
+                return ResourceManager.GetString("DefaultSectionHeight", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultSectionReportDocumentName {
+            get {
+                return ResourceManager.GetString("DefaultSectionReportDocumentName", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultSectionReportPrintWidth {
+            get {
+                return ResourceManager.GetString("DefaultSectionReportPrintWidth", resourceCulture);
+            }
+        }
+        
+        internal static string DefaultSectionReportScriptLanguage {
+            get {
+                return ResourceManager.GetString("DefaultSectionReportScriptLanguage", resourceCulture);
+            }
+        }
+        
+        internal static string Desc_ActiveReport_LoadStyleError {
+            get {
+                return ResourceManager.GetString("Desc_ActiveReport_LoadStyleError", resourceCulture);
+            }
+        }
+        
+        internal static string Desc_ActiveReport_StreamIsNull {
+            get {
+                return ResourceManager.GetString("Desc_ActiveReport_StreamIsNull", resourceCulture);
+            }
+        }
+        
+        internal static string Desc_ActiveReport_WriteIsNull {
+            get {
+                return ResourceManager.GetString("Desc_ActiveReport_WriteIsNull", resourceCulture);
+            }
+        }
+        
+        internal static string Desc_Section_CurrentLocation_ErrorMessage {
+            get {
+                return ResourceManager.GetString("Desc_Section_CurrentLocation_ErrorMessage", resourceCulture);
+            }
+        }
+        
+        internal static string DuplicateComponentNameException {
+            get {
+                return ResourceManager.GetString("DuplicateComponentNameException", resourceCulture);
+            }
+        }
+        
+        internal static string ERROR_INVALID_CULTURE {
+            get {
+                return ResourceManager.GetString("ERROR_INVALID_CULTURE", resourceCulture);
+            }
+        }
+        
+        internal static string ErrBarcodeFit {
+            get {
+                return ResourceManager.GetString("ErrBarcodeFit", resourceCulture);
+            }
+        }
+        
+        internal static string Exception_InputField_Invalid_Font {
+            get {
+                return ResourceManager.GetString("Exception_InputField_Invalid_Font", resourceCulture);
+            }
+        }
+        
+        internal static string LineLocationException {
+            get {
+                return ResourceManager.GetString("LineLocationException", resourceCulture);
+            }
+        }
+        
+        internal static string LineWeightException {
+            get {
+                return ResourceManager.GetString("LineWeightException", resourceCulture);
+            }
+        }
+        
+        internal static string MasterReportException {
+            get {
+                return ResourceManager.GetString("MasterReportException", resourceCulture);
+            }
+        }
+        
+        internal static string MinCondenseRate_ValidationError {
+            get {
+                return ResourceManager.GetString("MinCondenseRate_ValidationError", resourceCulture);
+            }
+        }
+        
+        internal static string NWRatioOutOfRange {
+            get {
+                return ResourceManager.GetString("NWRatioOutOfRange", resourceCulture);
+            }
+        }
+        
+        internal static string OleObjectException1 {
+            get {
+                return ResourceManager.GetString("OleObjectException1", resourceCulture);
+            }
+        }
+        
+        internal static string OleObjectException2 {
+            get {
+                return ResourceManager.GetString("OleObjectException2", resourceCulture);
+            }
+        }
+        
+        internal static string PageSettingsException1 {
+            get {
+                return ResourceManager.GetString("PageSettingsException1", resourceCulture);
+            }
+        }
+        
+        internal static string PageSettingsException2 {
+            get {
+                return ResourceManager.GetString("PageSettingsException2", resourceCulture);
+            }
+        }
+        
+        internal static string PageSettingsException3 {
+            get {
+                return ResourceManager.GetString("PageSettingsException3", resourceCulture);
+            }
+        }
+        
+        internal static string PageSettings_DefaultBottomMargin {
+            get {
+                return ResourceManager.GetString("PageSettings_DefaultBottomMargin", resourceCulture);
+            }
+        }
+        
+        internal static string PageSettings_DefaultGutter {
+            get {
+                return ResourceManager.GetString("PageSettings_DefaultGutter", resourceCulture);
+            }
+        }
+        
+        internal static string PageSettings_DefaultLeftMargin {
+            get {
+                return ResourceManager.GetString("PageSettings_DefaultLeftMargin", resourceCulture);
+            }
+        }
+        
+        internal static string PageSettings_DefaultMirrorMargins {
+            get {
+                return ResourceManager.GetString("PageSettings_DefaultMirrorMargins", resourceCulture);
+            }
+        }
+        
+        internal static string PageSettings_DefaultRightMargin {
+            get {
+                return ResourceManager.GetString("PageSettings_DefaultRightMargin", resourceCulture);
+            }
+        }
+        
+        internal static string PageSettings_DefaultTopMargin {
+            get {
+                return ResourceManager.GetString("PageSettings_DefaultTopMargin", resourceCulture);
+            }
+        }
+        
+        internal static string ProcessReportException1 {
+            get {
+                return ResourceManager.GetString("ProcessReportException1", resourceCulture);
+            }
+        }
+        
+        internal static string ProcessReportException2 {
+            get {
+                return ResourceManager.GetString("ProcessReportException2", resourceCulture);
+            }
+        }
+        
+        internal static string QueryCreateParameterCannotRemove {
+            get {
+                return ResourceManager.GetString("QueryCreateParameterCannotRemove", resourceCulture);
+            }
+        }
+        
+        internal static string QuietZoneBottomOutOfRange {
+            get {
+                return ResourceManager.GetString("QuietZoneBottomOutOfRange", resourceCulture);
+            }
+        }
+        
+        internal static string QuietZoneLeftOutOfRange {
+            get {
+                return ResourceManager.GetString("QuietZoneLeftOutOfRange", resourceCulture);
+            }
+        }
+        
+        internal static string QuietZoneRightOutOfRange {
+            get {
+                return ResourceManager.GetString("QuietZoneRightOutOfRange", resourceCulture);
+            }
+        }
+        
+        internal static string QuietZoneTopOutOfRange {
+            get {
+                return ResourceManager.GetString("QuietZoneTopOutOfRange", resourceCulture);
+            }
+        }
+        
+        internal static string RepeatToFill_EnabledPageBreak {
+            get {
+                return ResourceManager.GetString("RepeatToFill_EnabledPageBreak", resourceCulture);
+            }
+        }
+        
+        internal static string RepeatToFill_NewColumn {
+            get {
+                return ResourceManager.GetString("RepeatToFill_NewColumn", resourceCulture);
+            }
+        }
+        
+        internal static string RepeatToFill_Newpage {
+            get {
+                return ResourceManager.GetString("RepeatToFill_Newpage", resourceCulture);
+            }
+        }
+        
+        internal static string RepeatToFill_SubReport {
+            get {
+                return ResourceManager.GetString("RepeatToFill_SubReport", resourceCulture);
+            }
+        }
+        
+        internal static string RoundingRadiusException {
+            get {
+                return ResourceManager.GetString("RoundingRadiusException", resourceCulture);
+            }
+        }
+        
+        internal static string RptFieldsException2 {
+            get {
+                return ResourceManager.GetString("RptFieldsException2", resourceCulture);
+            }
+        }
+        
+        internal static string RptFieldsException3 {
+            get {
+                return ResourceManager.GetString("RptFieldsException3", resourceCulture);
+            }
+        }
+        
+        internal static string SectionException2 {
+            get {
+                return ResourceManager.GetString("SectionException2", resourceCulture);
+            }
+        }
+        
+        internal static string SectionException3 {
+            get {
+                return ResourceManager.GetString("SectionException3", resourceCulture);
+            }
+        }
+        
+        internal static string SectionException4 {
+            get {
+                return ResourceManager.GetString("SectionException4", resourceCulture);
+            }
+        }
+        
+        internal static string SectionException5 {
+            get {
+                return ResourceManager.GetString("SectionException5", resourceCulture);
+            }
+        }
+        
+        internal static string SectionException6 {
+            get {
+                return ResourceManager.GetString("SectionException6", resourceCulture);
+            }
+        }
+        
+        internal static string SectionException8 {
+            get {
+                return ResourceManager.GetString("SectionException8", resourceCulture);
+            }
+        }
+        
+        internal static string SectionException9 {
+            get {
+                return ResourceManager.GetString("SectionException9", resourceCulture);
+            }
+        }
+        
+        internal static string SectionHeightException {
+            get {
+                return ResourceManager.GetString("SectionHeightException", resourceCulture);
+            }
+        }
+        
+        internal static string SectionReportNameIsNotValidFormat {
+            get {
+                return ResourceManager.GetString("SectionReportNameIsNotValidFormat", resourceCulture);
+            }
+        }
     }
+
 }

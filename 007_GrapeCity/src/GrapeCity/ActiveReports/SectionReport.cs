@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports
 	DesignerSerializer("GrapeCity.ActiveReports.Serializer.ReportCodeDomSerializer, SOLDENIX.ActiveReports.Serializer, "
 	+ "Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", "System.ComponentModel.Design.Serialization.CodeDomSerializer, System.Design"),
 	ToolboxItem(false),
-	LicenseProvider(typeof(ProductLicenseBase))
+	LicenseProvider(typeof(LicenseHelper))
 	]
 	public class SectionReport : MarshalByRefObject, IComponent, IDisposable, IStyleSheetProvider, ISupportInitialize, ICloneable
 	{
@@ -561,6 +561,8 @@ namespace GrapeCity.ActiveReports
 			get { return site; }
 			set { site = value; }
 		}
+
+		internal ISite Site => site;
 
 		#region Properties
 
@@ -1907,9 +1909,9 @@ namespace GrapeCity.ActiveReports
 					CrossSectionControls.Add(c);
 					// Both anchors share the identity of the layout control, which is how the
 					// start section and the end section refer to the same drawn shape.
-					CrossSectionAnchor v1 = new CrossSectionAnchor(c.Identity);
+					ControlIdentityLine v1 = new ControlIdentityLine(c.Identity);
 					v1.Location = ((CrossSectionControl)ac).Start;
-					CrossSectionAnchor v2 = new CrossSectionAnchor(c.Identity);
+					ControlIdentityLine v2 = new ControlIdentityLine(c.Identity);
 					v2.Location = ((CrossSectionControl)ac).End;
 					s.AddVirtualControl(v1);
 					s2.AddVirtualControl(v2);
@@ -3971,7 +3973,7 @@ namespace GrapeCity.ActiveReports
 		/// <summary>
 		/// Indicates whether a full, non-trial license is used.
 		/// </summary>
-		private bool IsLicensed => ProductLicenseBase.IsLicensed(_license) && !ProductLicenseBase.IsTrial(_license);
+		private bool IsLicensed => LicenseHelper.IsLicensed(_license) && !LicenseHelper.IsTrial(_license);
 
 		private License GetLicense(object instance)
 		{
@@ -4158,7 +4160,7 @@ namespace GrapeCity.ActiveReports
             {
                 // Custom paper, or a known size that resolves to zero, falls back to the explicit
                 // PaperWidth and PaperHeight.
-                SizeF paperSize = pageSettings.PaperKind == System.Drawing.Printing.PaperKind.Custom
+                SizeF paperSize = pageSettings.PaperKind == GrapeCity.ActiveReports.Printing.PaperKind.Custom
                     ? SizeF.Empty
                     : GrapeCity.ActiveReports.PageSettings.CalcKnownPaperSize(pageSettings.PaperKind);
                 if (paperSize.Width == 0 || paperSize.Height == 0)

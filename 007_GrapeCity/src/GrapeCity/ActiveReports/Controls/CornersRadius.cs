@@ -32,5 +32,16 @@ namespace GrapeCity.ActiveReports.Controls
 		public float? BottomLeft { get; set; }
 
 		public float? BottomRight { get; set; }
+
+		/// <summary>
+		/// Whether every radius that is set lies within min and max (inclusive).
+		/// </summary>
+		internal bool IsInRange(float min, float max)
+		{
+			foreach (var r in new[] { Default, TopLeft, TopRight, BottomLeft, BottomRight })
+				if (r.HasValue && (r.Value < min || r.Value > max))
+					return false;
+			return true;
+		}
 	}
 }

@@ -217,7 +217,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				if (layout == null)
 				{
 					layout = new GcTextLayoutService(new CustomDocumentFontsFactory(()=>GlobalFonts.Fonts), 
-					new GcTextLayoutService.TextSettings() {LineBreaking = (LineBreakingAlgorithm)SettingsExtensions.LineBreaking});
+					new GcTextLayoutService.TextSettings() {LineBreaking = (GrapeCity.ActiveReports.Core.Document.Drawing.Gc.LineBreakingAlgorithm)SettingsExtensions.LineBreaking});
 				}
 				return layout;
 			}
@@ -903,8 +903,11 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			// returns before Begin, so it writes neither.
 			page.ControlInfoBegin(ControlType, Name, GetControlBounds(offset, startPos, endPos));
             ((IRenderableItem)this).CompensateForBorder();
-            var canvas = new DrawCanvas(deviceInfo, textLayout, imageConverter, page);
-		    ((IRenderableItem)this).Render(canvas, offset, startPos, endPos);
+            var canvas = new DrawCanvas(deviceInfo, textLayout, imageConverter, (Document.Section.Page)page);
+		    if (this is IControlRenderer renderer)
+		        renderer.Render(canvas, offset, startPos, endPos, null);
+		    else
+		        ((IRenderableItem)this).Render(canvas, offset, startPos, endPos);
 
 		    // The border is drawn after the control's own content, so it sits on top, and it is
 		    // drawn at the control's stored size no matter what the content did.

@@ -19,6 +19,8 @@ using MivoVia;
 using JetBrains.Annotations;
 using GrapeCity.ActiveReports.Core.Document;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
+using WrapMode = GrapeCity.ActiveReports.Document.Section.WrapMode;
+using VerticalTextAlignment = GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment;
 
 namespace GrapeCity.ActiveReports.SectionReportModel
 {
@@ -923,12 +925,12 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 
 		private bool ShouldSerializeMicroPDF417()
 		{
-			return !(MicroPDF417.CompactionMode == MicroPDF417CompactionMode.Normal
+			return !(MicroPDF417.CompactionMode == MicroPDF417SymbolCompactionMode.Auto
 				&& MicroPDF417.EncodingCodePage == BarCodeOptionsBase.DEFAULT_ENCODING.CodePage
 				&& MicroPDF417.FileID == 0
 				&& MicroPDF417.SegmentCount == 0
 				&& MicroPDF417.SegmentIndex == 0
-				&& MicroPDF417.Version == MicroPDF417Version.MicroAuto);
+				&& MicroPDF417.Version == MicroPDF417SymbolVersion.ColumnPriorAuto);
 		}
 
 		private void ResetMicroPDF417()
@@ -1305,7 +1307,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 					{
 						// MaxiCode in Version1 compatibility mode is drawn through an image
 						// device. Every other case draws directly on the page.
-						if (CompatibilityMode == PageReportProvider.Version1 && Style == BarCodeStyle.MaxiCode)
+						if (CompatibilityMode == CompatibilityModes.CrossPlatform && Style == BarCodeStyle.MaxiCode)
 							return new ImageDrawingDevice(TextLayout, page,
 								ToTextAlign(Alignment), Font, ForeColor, (GrapeCity.ActiveReports.BarCodes.Direction)_barcodeRotation, bnds);
 						return new GrapeCity.ActiveReports.BarCodes.Drawing.PageDrawingDevice(TextLayout, page,

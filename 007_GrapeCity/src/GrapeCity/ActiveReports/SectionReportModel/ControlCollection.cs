@@ -215,7 +215,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 
 			// A control without a site is registered with the report's designer container, which
 			// gives it a site and makes it part of undo and naming.
-			if (b.Site == null && this._parent != null && this._parent._report != null)
+			if (((System.ComponentModel.IComponent)b).Site == null && this._parent != null && this._parent._report != null)
 			{
 				System.ComponentModel.IComponent root = this._parent._report;
 				if (root.Site != null)

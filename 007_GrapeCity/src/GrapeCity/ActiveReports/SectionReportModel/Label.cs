@@ -959,7 +959,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		public bool ShrinkToFit
 		{
 			get { return m_style.ShrinkToFit == MivoVia.ddShrinkToFitTypes.True; }
-			set { m_style.ShrinkToFit = value ? MivoVia.ddShrinkToFitTypes.True : MivoVia.ddShrinkToFitTypes.False; }
+			set { m_style.ShrinkToFit = value ? MivoVia.ddShrinkToFitTypes.True : MivoVia.ddShrinkToFitTypes.None; }
 		}
 
 		/// <summary>

@@ -274,7 +274,7 @@ public sealed class Line : ARControl, IRenderableItem
 	void IRenderableItem.Render(GrapeCity.ActiveReports.Document.Section.DrawCanvas canvas, PointF offset, float parentWidth, float parentHeight)
 	{
 		// NoLine draws nothing at all, not even colour or width changes on the canvas.
-		if (LineStyle == GrapeCity.ActiveReports.SectionReportModel.LineStyle.NoLine)
+		if (LineStyle == GrapeCity.ActiveReports.SectionReportModel.LineStyle.Transparent)
 			return;
 
 		canvas.ForeColor = lineColor;

@@ -458,7 +458,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 
 			// ActiveReports15 compatibility rasterizes the sized SVG to PNG at the bounds size.
 			// Other modes pass the SVG markup to the canvas as text.
-			if (CompatibilityMode == CompatibilityMode.ActiveReports15)
+			if (CompatibilityMode != Document.CompatibilityModes.GDI && CompatibilityMode != Document.CompatibilityModes.CrossPlatform)
 			{
 				var imageStream = SvgImageConverter.ApplyImageSizingToSvg(stream, bounds, PictureAlignment, clipSaved, stretch);
 				imageStream = SvgImageConverter.ConvertToPng(imageStream, bounds.Size);
@@ -836,7 +836,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
                             {
                                 try
                                 {
-                                    img = GrapeCity.ActiveReports.Controls.Image.LoadFrom(sSource, migrateThumbnails: false, ImageConverterService);
+                                    img = GrapeCity.ActiveReports.Controls.Image.LoadFrom(sSource, false, ImageConverterService);
                                 }
                                 catch { }
                             }
@@ -949,7 +949,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
         /// <summary>
         /// Thumbnails are migrated here. The XML path loads with migration off.
         /// </summary>
-        internal void LoadWithMagic(Stream stream) { _image = GrapeCity.ActiveReports.Controls.Image.LoadFrom(stream, migrateThumbnails: true, ImageConverterService); }
+        internal void LoadWithMagic(Stream stream) { _image = GrapeCity.ActiveReports.Controls.Image.LoadFrom(stream, true, ImageConverterService); }
 
         [EditorBrowsable(EditorBrowsableState.Never)]
         [Obsolete("Can be dropped in future versions.")]

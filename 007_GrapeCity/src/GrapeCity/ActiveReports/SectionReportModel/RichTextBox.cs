@@ -22,6 +22,9 @@ using GrapeCity.ActiveReports.Internal;
 using Color = System.Drawing.Color;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 using Image = GrapeCity.ActiveReports.Document.Drawing.Image;
+using TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment;
+using VerticalTextAlignment = GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment;
+using WrapMode = GrapeCity.ActiveReports.Document.Section.WrapMode;
 
 namespace GrapeCity.ActiveReports.SectionReportModel
 {
@@ -830,8 +833,8 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 		/// it is null, the site service is used.
 		/// </summary>
 		private ResourceLocator ResourceLocator => (m_theReport as SectionReport is {Initializing: false} sectionReport)
-			? sectionReport.ResourceLocator ?? (ResourceLocator)Site?.GetService(typeof(ResourceLocator))
-			: (ResourceLocator)Site?.GetService(typeof(ResourceLocator));
+			? sectionReport.ResourceLocator ?? (ResourceLocator)((IComponent)this).Site?.GetService(typeof(ResourceLocator))
+			: (ResourceLocator)((IComponent)this).Site?.GetService(typeof(ResourceLocator));
 
         /// <summary>
         /// Clears the contents from the RTF control. Displays a dialog box during the rendering stage if run in Interactive mode.

@@ -2131,7 +2131,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				}
 				if (!skipHeightLimits)
 				{
-					ARControl c = sp.Control;
+					SubReport c = sp.Control;
 
 					float tmp = c.GetOrigHeight();
 					// A subreport that cannot grow is capped at its design height, shut down and
@@ -2804,7 +2804,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			var renderPosition = new SectionDrawParameters(startPositionAbsolute, sectionWidth, currActualStartPosY,
 				currActualFinishPosY, Height, m_bIsRepeating);
 			var sectionPageContext = new SectionDrawContext(page.Identifier, Type, Identity, renderPosition);
-			var controls = EngineControls.OfType<CrossSectionAnchor>();
+			var controls = EngineControls.OfType<ControlIdentityLine>();
 
 			foreach (var control in controls)
 			{
@@ -3117,7 +3117,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			GrapeCity.ActiveReports.Data.Field f = fc[s];
 			if (f != null)
 			{
-				if (f.type == GrapeCity.ActiveReports.Data.Field.Type.Bound)
+				if (f.type == GrapeCity.ActiveReports.Data.Field.Type.Default)
 				{
 					bFoundItInFields = true;
 					return s;
@@ -3133,7 +3133,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 					GrapeCity.ActiveReports.Data.Field dbField = fc[f.Formula];
 					if (dbField != null)
 					{
-						if (dbField.type == GrapeCity.ActiveReports.Data.Field.Type.Bound)
+						if (dbField.type == GrapeCity.ActiveReports.Data.Field.Type.Default)
 						{
 							bFoundItInFields = true;
 							return dbField.Name;
@@ -3200,7 +3200,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 					GrapeCity.ActiveReports.Data.Field q = fc[str];
 					if (q != null)
 					{
-						if (q.type != GrapeCity.ActiveReports.Data.Field.Type.Bound && q.type != GrapeCity.ActiveReports.Data.Field.Type.List)
+						if (q.type != GrapeCity.ActiveReports.Data.Field.Type.Default && q.type != GrapeCity.ActiveReports.Data.Field.Type.List)
 						{
 							if (q.type == GrapeCity.ActiveReports.Data.Field.Type.Unbound)
 							{

@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 [global::GrapeCity.ActiveReports.Controls.Design.DefaultSize( 1, .5f )]
 [global::System.ComponentModel.DefaultProperty( "Name" )]
 [global::System.ComponentModel.ToolboxItem( false )]
-[global::System.Drawing.ToolboxBitmap( typeof( global::GrapeCity.ActiveReports.SectionReportModel.Resources ),
+[global::System.Drawing.ToolboxBitmap( typeof( global::GrapeCity.ActiveReports.Resources ),
                                        "Resources.OleObject.bmp" )]
 [global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_OleObject" )]
 [global::GrapeCity.ActiveReports.Internal.LocalizedDisplayNameAttribute( "OleObjectDisplayName" )]
@@ -505,8 +505,8 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 		// The failure is reported only after Class has been updated. The handler is kept even when
 		// this exception is thrown.
 		if( ! _isObjectValid )
-			throw new global::System.ArgumentException( global::GrapeCity.ActiveReports.SectionReportModel.Resources.OleObjectException1,
-			                                            global::GrapeCity.ActiveReports.SectionReportModel.Resources.OleObjectException2 ) ;
+			throw new global::System.ArgumentException( global::GrapeCity.ActiveReports.Resources.OleObjectException1,
+			                                            global::GrapeCity.ActiveReports.Resources.OleObjectException2 ) ;
 	}
 
 	/// <summary>
@@ -566,7 +566,7 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 			_oleHandler = null ;
 		}
 
-		_oleHandler = global::GrapeCity.ActiveReports.SectionReportModel.InteropAssembly.Instance.GreateOleHandler() ;
+		_oleHandler = global::GrapeCity.ActiveReports.InteropAssembly.Instance.GreateOleHandler() ;
 		if( _oleHandler == null )
 			return ;
 
@@ -686,16 +686,16 @@ public sealed class OleObject : global::GrapeCity.ActiveReports.SectionReportMod
 			return ;
 		// Drawing goes through the WinForms service, which receives this control and can run the
 		// callback where the OLE object lives. With no service, nothing is drawn.
-		SectionReportModel.SectionReport.WinFormsService?.RenderOleObject
+		global::GrapeCity.ActiveReports.SectionReport.WinFormsService?.RenderOleObject
 		( this, () => RenderImpl( page, pageOffset, startPos, endPos ) ) ;
 	}
 
 	private void RenderImpl( global::GrapeCity.ActiveReports.Document.Section.DrawCanvas page, global::System.Drawing.PointF pageOffset, float startPos, float endPos )
 	{
-		if( SectionReportModel.SectionReport.OleRenderer == null )
+		if( global::GrapeCity.ActiveReports.SectionReport.OleRenderer == null )
 			return ;
 		global::GrapeCity.ActiveReports.Document.Drawing.Image objectImage =
-		SectionReportModel.SectionReport.OleRenderer.Render( this, pageOffset,
+		global::GrapeCity.ActiveReports.SectionReport.OleRenderer.Render( this, pageOffset,
 		startPos,
 		endPos,  global::GrapeCity.ActiveReports.Internal.ReportUtilities.IsFullTrust);
 		// The fill covers the full control size at its location, while the image is drawn over the

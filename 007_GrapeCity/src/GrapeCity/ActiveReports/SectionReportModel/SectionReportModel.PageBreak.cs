@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 [global::System.ComponentModel.DefaultProperty( "Enabled" )]
 [global::GrapeCity.ActiveReports.Internal.LocalizedDescriptionAttribute( "Desc_PageBreak" )]
 [global::System.ComponentModel.ToolboxItem( false )]
-[global::System.Drawing.ToolboxBitmap( typeof( global::GrapeCity.ActiveReports.SectionReportModel.Resources ), "Resources.PageBreak.bmp" )]
+[global::System.Drawing.ToolboxBitmap( typeof( global::GrapeCity.ActiveReports.Resources ), "Resources.PageBreak.bmp" )]
 [global::System.ComponentModel.Designer( "GrapeCity.ActiveReports.Design.ArDesigner.Designers.ReportPageBreakDesigner, SOLDENIX.ActiveReports.Design.Win, Version=18.3.0.0, Culture=neutral, PublicKeyToken=cc4967777c49a3ff", typeof( global::System.ComponentModel.Design.IDesigner ) )]
 [global::GrapeCity.ActiveReports.Internal.LocalizedDisplayNameAttribute( "PageBreakDisplayName" )]
 public sealed class PageBreak : global::GrapeCity.ActiveReports.SectionReportModel.ARControl,
@@ -169,7 +169,7 @@ public sealed class PageBreak : global::GrapeCity.ActiveReports.SectionReportMod
 			( global::System.ComponentModel.DesignerSerializationVisibility.Hidden )]
 	[global::System.ComponentModel.Browsable( false )]
 	[global::System.ComponentModel.EditorBrowsable( global::System.ComponentModel.EditorBrowsableState.Never )]
-	public override global::GrapeCity.ActiveReports.SectionReportModel.Border Border
+	public override global::GrapeCity.ActiveReports.Border Border
 	{
 		get
 		{

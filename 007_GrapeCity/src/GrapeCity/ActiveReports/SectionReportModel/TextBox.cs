@@ -311,7 +311,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
             // ShrinkToFit is stored in the CSS style rather than in a field, so it travels with
             // Style and is saved as part of the CSS text.
             get { return _style.ShrinkToFit == ddShrinkToFitTypes.True; }
-            set { _style.ShrinkToFit = value ? ddShrinkToFitTypes.True : ddShrinkToFitTypes.False; }
+            set { _style.ShrinkToFit = value ? ddShrinkToFitTypes.True : ddShrinkToFitTypes.None; }
         }
 
         /// <summary>

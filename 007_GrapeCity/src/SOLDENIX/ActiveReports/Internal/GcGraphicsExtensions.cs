@@ -3,10 +3,11 @@ using GrapeCity.Documents.Drawing;
 using GrapeCity.Documents.Imaging;
 using System;
 using System.Drawing;
-using Document = GrapeCity.Documents.Drawing;
 
 namespace GrapeCity.ActiveReports.Internal
 {
+    using Document = GrapeCity.Documents.Drawing;
+
     internal static class GcGraphicsExtensions
     {
         /// <summary>

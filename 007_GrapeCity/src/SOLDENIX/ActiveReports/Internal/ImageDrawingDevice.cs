@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Internal
 
 		public SizeF MeasureString(string s)
 		{
-			var layoutResult = _textLayout.Layout(s, _font);
+			var layoutResult = _textLayout.Layout(s, _font, int.MaxValue, new GrapeCity.ActiveReports.Core.Document.TextLayoutParams(GrapeCity.ActiveReports.Document.Section.TextAlignment.Left));
 			var ls = layoutResult.Size;
 			return new SizeF(ls.Width * DrawingDeviceBase.TwipsPerInch, ls.Height * DrawingDeviceBase.TwipsPerInch);
 		}

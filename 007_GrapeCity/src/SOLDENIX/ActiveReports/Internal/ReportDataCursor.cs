@@ -13,6 +13,8 @@ using GrapeCity.ActiveReports.Data;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using CustomDataProvidersFactory = GrapeCity.ActiveReports.ReportsCore.Data.CustomDataProvidersFactory;
+using Field = GrapeCity.ActiveReports.Data.Field;
+using DataRowCollection = System.Data.DataRowCollection;
 
 namespace GrapeCity.ActiveReports.Internal
 {

@@ -39,6 +39,8 @@ namespace GrapeCity.ActiveReports.Internal
 
         public uint m_execID;
 
+        internal LayoutEngine2.SubReportRenderArgs RenderSubReport;
+
         private float _baseWidth;
 
         private readonly Dictionary<ARControl, RectangleF> _controlRectsBackup = new Dictionary<ARControl, RectangleF>();
@@ -510,7 +512,7 @@ namespace GrapeCity.ActiveReports.Internal
 
         private void RestoreRects()
         {
-            foreach (var section in _sections)
+            foreach (GrapeCity.ActiveReports.SectionReportModel.Section section in _sections)
             {
                 RestoreRects(section);
             }
@@ -524,11 +526,11 @@ namespace GrapeCity.ActiveReports.Internal
         {
             _sectionHeightsBackup.Clear();
             _controlRectsBackup.Clear();
-            foreach (var section in _sections)
+            foreach (GrapeCity.ActiveReports.SectionReportModel.Section section in _sections)
             {
                 _sectionHeightsBackup[section] = section.Height;
                 section.m_cachedHeight = section.Height;
-                foreach (var control in section.EngineControls)
+                foreach (ARControl control in section.EngineControls)
                 {
                     BackupControlRect(control);
                 }
@@ -550,7 +552,7 @@ namespace GrapeCity.ActiveReports.Internal
 
                 se.Height = _sectionHeightsBackup[se];
 
-                foreach (var ctrl in se.EngineControls)
+                foreach (ARControl ctrl in se.EngineControls)
                 {
                     RestoreControlRect(ctrl);
                 }
@@ -2105,7 +2107,7 @@ namespace GrapeCity.ActiveReports.Internal
                     throw new Exception(Resources.RepeatToFill_Newpage);
                 }
 
-                if (detail.NewColumn != NewColumnOrNone.None)
+                if (detail.NewColumn != NewColumn.None)
                 {
                     throw new Exception(Resources.RepeatToFill_NewColumn);
                 }

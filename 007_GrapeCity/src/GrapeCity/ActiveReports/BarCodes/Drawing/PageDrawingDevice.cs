@@ -6,6 +6,8 @@ using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 using TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment;
+using WrapMode = GrapeCity.ActiveReports.Document.Section.WrapMode;
+using VerticalTextAlignment = GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment;
 
 namespace GrapeCity.ActiveReports.BarCodes.Drawing
 {
@@ -49,7 +51,7 @@ namespace GrapeCity.ActiveReports.BarCodes.Drawing
 
 		public SizeF MeasureString(string text)
 		{
-			var layoutResult = _textLayout.Layout(text, _font);
+			var layoutResult = _textLayout.Layout(text, _font, int.MaxValue, new GrapeCity.ActiveReports.Core.Document.TextLayoutParams(TextAlignment.Left));
 			var s = layoutResult.Size;
 			// Layout reports inches; multiplying by 1440 returns twips, e.g. 0.5 in becomes 720.
 			return new SizeF(s.Width * DrawingDeviceBase.TwipsPerInch, s.Height * DrawingDeviceBase.TwipsPerInch);
