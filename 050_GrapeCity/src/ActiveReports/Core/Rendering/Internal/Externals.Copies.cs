@@ -12,13 +12,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 }
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    interface IThemeIndexed
-    {
-        int ThemeIndex { get; }
-    }
-}
-namespace GrapeCity.ActiveReports.Core.Rendering.Internal
-{
     interface IPageProcessor
     {
         void ProcessPage(GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport report, GrapeCity.ActiveReports.Extensibility.Rendering.Components.IMetadataDictionary metadata, GrapeCity.ActiveReports.Extensibility.Layout.ILayoutPage page, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ReportSectionBase reportSection);
