@@ -564,6 +564,17 @@ namespace GrapeCity.ActiveReports
 
 		internal ISite Site => site;
 
+		internal static IConfigurationManager ConfigurationManager
+		{
+			get
+			{
+				if (_configurationManager == null)
+					_configurationManager = new ReportingConfiguration(null);
+				return _configurationManager;
+			}
+		}
+		private static volatile IConfigurationManager _configurationManager;
+
 		#region Properties
 
 		/// <summary>
@@ -2379,7 +2390,7 @@ namespace GrapeCity.ActiveReports
 
 			if (node.ChildNodes.Count == 0)
 				return;
-			DataSource = ProviderSerializer.Deserialize(node.ChildNodes[0]);
+			DataSource = ProviderSerializer.Deserialize(node.ChildNodes[0], ConfigurationManager.DataProviders);
 			m_dataLayer.Close();
 		}
 

@@ -17,6 +17,8 @@ namespace GrapeCity.ActiveReports.Internal {
 	using System.Linq;
 	using System.Reflection;
 	using DataColumn = GrapeCity.ActiveReports.Extensibility.Data.DataColumn;
+	using IDataProvidersFactory = GrapeCity.ActiveReports.Core.Rendering.Data.IDataProvidersFactory;
+	using LoginPasswordCredentials = GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials;
 	using DataRow = GrapeCity.ActiveReports.Extensibility.Data.DataRow;
 	using DataTable = GrapeCity.ActiveReports.Extensibility.Data.DataTable;
 
@@ -62,8 +64,11 @@ namespace GrapeCity.ActiveReports.Internal {
 			_factory = factory;
 			// A null evaluator is replaced with a default one, so the null checks in the evaluate
 			// methods do not trigger for instances made here.
-			_evaluatorService = evaluator ?? ReportEval.MakeEvaluator();
+			_evaluatorService = evaluator ?? ReportEval.MakeEvaluator(null);
 		}
+
+		private static LoginPasswordCredentials Credentials(Tuple<string, string> credentials) =>
+			credentials == null ? LoginPasswordCredentials.Empty : new LoginPasswordCredentials(credentials.Item1, credentials.Item2);
 
 		public IDbCommand CreateCommand(DbDataSource dataSource, Tuple<string, string> credentials) {
 			var query = new Query {
@@ -79,7 +84,7 @@ namespace GrapeCity.ActiveReports.Internal {
 		public IDbCommand CreateCommand(ConnectionProperties connection, Query query, Tuple<string, string> credentials) {
 			var evaluatedQuery = EvaluateQuery(query);
 			var evaluatedConnector = EvaluateConnectionProperties(connection);
-			return _factory.CreateCommand(evaluatedConnector, evaluatedQuery, ee => _evaluatorService.Evaluate(ee), resourceLocator: _resourceLocator, credentials: credentials);
+			return _factory.CreateCommand(evaluatedConnector, evaluatedQuery, ee => _evaluatorService.Evaluate(ee), null, _resourceLocator, Credentials(credentials), null);
 		}
 
 		public IDataReader GetReader(ConnectionProperties cn, Query query, Tuple<string, string> credentials) {
@@ -104,7 +109,7 @@ namespace GrapeCity.ActiveReports.Internal {
 		public DataTable ExecuteQuery(ConnectionProperties connection, Query query, Tuple<string, string> credentials, CommandBehavior cmdBehavior, int maxRows, bool suppressErrors = true) {
 			var evaluatedQuery = EvaluateQuery(query);
 			var evaluatedConnector = EvaluateConnectionProperties(connection);
-			var command = _factory.CreateCommand(evaluatedConnector, evaluatedQuery, ee => _evaluatorService.Evaluate(ee), resourceLocator: _resourceLocator, credentials: credentials);
+			var command = _factory.CreateCommand(evaluatedConnector, evaluatedQuery, ee => _evaluatorService.Evaluate(ee), null, _resourceLocator, Credentials(credentials), null);
 			command.Connection.Open();
 			try {
 				var columns = new List<DataColumn>();
@@ -150,7 +155,7 @@ namespace GrapeCity.ActiveReports.Internal {
 		public IFieldCollectionProvider GetQuerySchema(ConnectionProperties connection, Query query, Tuple<string, string> credentials) {
 			var evaluatedConnector = EvaluateConnectionProperties(connection);
 			var evaluatedQuery = EvaluateQuery(query);
-			var command = _factory.CreateCommand(evaluatedConnector, evaluatedQuery, ee => _evaluatorService.Evaluate(ee), resourceLocator: _resourceLocator, credentials: credentials);
+			var command = _factory.CreateCommand(evaluatedConnector, evaluatedQuery, ee => _evaluatorService.Evaluate(ee), null, _resourceLocator, Credentials(credentials), null);
 			command.Connection.Open();
 			try {
 				return GetSchema(command, connection.DataProvider == OleDbProvider);
@@ -206,7 +211,7 @@ namespace GrapeCity.ActiveReports.Internal {
 		}
 
 		public IEnumerable<DbParameter> GetStoredProcedureParameters(ConnectionProperties connectionInfo, string commandText, Tuple<string, string> credentials, int? commandTimeout) {
-			using (var connection = _factory.CreateConnection(connectionInfo, resourceLocator: _resourceLocator, credentials: credentials)) {
+			using (var connection = _factory.CreateConnection(connectionInfo, Credentials(credentials), _resourceLocator, (Action<GrapeCity.ActiveReports.Core.Rendering.Data.LocateDataSourceArgs>)null)) {
 				connection.Open();
 				using (var cmd = connection.CreateCommand()) {
 					cmd.CommandText = commandText;
