@@ -497,9 +497,9 @@ namespace GrapeCity.ActiveReports.Chart
             if (this.Projection == null)
                 this.Projection = new Projection();
 
-            // Both angles go through ConstrainHorizontalRotation here.
-            var newx = this.Projection.ConstrainHorizontalRotation(arx);
-            var newy = this.Projection.ConstrainHorizontalRotation(ary);
+            // Both angles go through ClampHorizontalRotation here.
+            var newx = this.Projection.ClampHorizontalRotation(arx);
+            var newy = this.Projection.ClampHorizontalRotation(ary);
             Projection.HorizontalRotation = newx;
             Projection.VerticalRotation = newy;
         }
@@ -583,7 +583,7 @@ namespace GrapeCity.ActiveReports.Chart
                 this.coreChartArea.Projection = this.Projection.ProjectionType;
                 this.coreChartArea.ZDepthRatio = this.zDepthRatio;
 
-                if (this.coreChartArea.Projection == ProjectionType.Flat)
+                if (this.coreChartArea.Projection == ProjectionType.Identical)
                 {
                     this.coreChartArea.RotationAngleX = 0.0f;
                     this.coreChartArea.RotationAngleY = 0.0f;
@@ -591,8 +591,8 @@ namespace GrapeCity.ActiveReports.Chart
 
                 if (this.coreChartArea.Projection == ProjectionType.Orthogonal)
                 {
-					double angleX = this.Projection.ConstrainVerticalRotation(this.Projection.VerticalRotation) / 180.0 * Math.PI;
-					double angleY = this.Projection.ConstrainHorizontalRotation(this.Projection.HorizontalRotation) / 180.0 * Math.PI;
+					double angleX = this.Projection.ClampVerticalRotation(this.Projection.VerticalRotation) / 180.0 * Math.PI;
+					double angleY = this.Projection.ClampHorizontalRotation(this.Projection.HorizontalRotation) / 180.0 * Math.PI;
 					float dx = this.Projection.ProjectionDX;
 					float dy = this.Projection.ProjectionDY;
 
@@ -600,7 +600,7 @@ namespace GrapeCity.ActiveReports.Chart
 					// 10% reductions of dx and dy, e.g. 10 becomes 9, then 8.1 and so on, and if
 					// none of them works it scales both angles by 0.9 and tries again with the
 					// reduced offsets.
-					while (!Chart.Projection.IsProjectionValid(angleX, angleY, dx, dy))
+					while (!Chart.Projection.IsFrontFacing(angleX, angleY, dx, dy))
 					{
 						bool adjusted = false;
 						for (int i = 0; i < 10; i++)
@@ -608,7 +608,7 @@ namespace GrapeCity.ActiveReports.Chart
 							dx *= 0.9f;
 							dy *= 0.9f;
 
-							if (Chart.Projection.IsProjectionValid(angleX, angleY, dx, dy))
+							if (Chart.Projection.IsFrontFacing(angleX, angleY, dx, dy))
 							{
 								adjusted = true;
 								break;
@@ -678,13 +678,13 @@ namespace GrapeCity.ActiveReports.Chart
         {
             if (inversed)
             {
-                this.coreChartArea.AxisX.AxisDirection = this.coreChartArea.AxisX2.AxisDirection = AxisDirection.Revert;
-                this.coreChartArea.AxisY.AxisDirection = this.coreChartArea.AxisY2.AxisDirection = AxisDirection.Direct;
+                this.coreChartArea.AxisX.AxisDirection = this.coreChartArea.AxisX2.AxisDirection = AxisDirection.Y;
+                this.coreChartArea.AxisY.AxisDirection = this.coreChartArea.AxisY2.AxisDirection = AxisDirection.X;
             }
             else
             {
-                this.coreChartArea.AxisX.AxisDirection = this.coreChartArea.AxisX2.AxisDirection = AxisDirection.Direct;
-                this.coreChartArea.AxisY.AxisDirection = this.coreChartArea.AxisY2.AxisDirection = AxisDirection.Revert;
+                this.coreChartArea.AxisX.AxisDirection = this.coreChartArea.AxisX2.AxisDirection = AxisDirection.X;
+                this.coreChartArea.AxisY.AxisDirection = this.coreChartArea.AxisY2.AxisDirection = AxisDirection.Y;
             }
             this.coreChartArea.IsInvertedXY = inversed;
         }

@@ -291,7 +291,7 @@ namespace GrapeCity.ActiveReports.Chart
 			return ToXml(nodeName, context, null);
 		}
 
-		protected System.Xml.XmlNode ToXml(string nodeName, GraphXmlSerializationContext context, string[] skipped)
+		protected System.Xml.XmlNode ToXml(string nodeName, GraphXmlSerializationContext context, params string[] skipped)
 		{
 			System.Xml.XmlElement xmlElement = context.Doc.CreateElement(nodeName);
 			foreach (PropertyInfo item in GetPropertiesForXmlSerialization(context))

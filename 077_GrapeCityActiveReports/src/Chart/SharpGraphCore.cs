@@ -17,6 +17,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Globalization;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Internal;
+using GrapeCity.ActiveReports.Chart.Exchange;
 
 namespace GrapeCity.ActiveReports.Chart
 {

@@ -54,8 +54,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		{
 			PrepareStacking( device );
 			MarkerLayer markerLayer = new MarkerLayer( this.Layer, layerDrawContext.zPos, layerDrawContext.zScale, reversed );
-			markerLayer.InitMarkerPositions( SeriesCount, PointCount );
-			int seriesViewIndex = reversed ? SeriesCount - 1 : 0;
+			markerLayer.InitMarkerPositions( seriesCount, pointCount );
+			int seriesViewIndex = reversed ? seriesCount - 1 : 0;
 			int viewCount = this.Layer.SeriesViews.Count;
 			double hole = BarSeriesViewBase.getHoleValue( HoleValue, this.Layer.AxisX, this.Layer.AxisY );
 			for( int v = 0; v < viewCount; v++ )
@@ -76,12 +76,12 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					bool newSegment = true;
 					// The loop runs one step past the last point, so the final open segment gets
 					// closed.
-					for( int n = 0; n <= PointCount; n++ )
+					for( int n = 0; n <= pointCount; n++ )
 					{
-						int index = FirstPointIndex + n;
+						int index = startIndex + n;
 						if( !newSegment )
 						{
-							if( n == PointCount || data.IsNull( index ) )
+							if( n == pointCount || data.IsNull( index ) )
 							{
 								// A segment is closed back down to the hole line unless it already
 								// ends on that line.
@@ -101,7 +101,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 								areaPoints.Clear();
 							}
 						}
-						if( n == PointCount )
+						if( n == pointCount )
 							break;
 						if( !data.IsNull( index ) )
 						{

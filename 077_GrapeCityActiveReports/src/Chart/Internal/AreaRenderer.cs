@@ -31,9 +31,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				pointCount;
 			axisX.GetPointsRange(out firstPoint, out pointCount);
 			float baseY = axisY.ToWorldFromValue(0.0);
-			float[] xCenters = new float[VisiblePointCount];
-			double[] totals = new double[VisiblePointCount];
-			for (int pointIndex = 0; pointIndex < VisiblePointCount; pointIndex++)
+			float[] xCenters = new float[pointCount];
+			double[] totals = new double[pointCount];
+			for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
 			{
 				totals[pointIndex] = 0;
 				float left;
@@ -53,30 +53,30 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				}
 				// The first series closes its outline on two baseline points; later series close
 				// it on the previous totals walked right to left, giving 2 points per category.
-				PointF[] outline = new PointF[previous == null ? VisiblePointCount + 2 : VisiblePointCount * 2];
+				PointF[] outline = new PointF[previous == null ? pointCount + 2 : pointCount * 2];
 				int count = 0;
 				if (previous == null)
 				{
 					// Baseline corners go right then left so that, followed by the totals left to
 					// right, the polygon is traced in one direction without crossing.
-					outline[count++] = new PointF(xCenters[VisiblePointCount - 1], baseY);
+					outline[count++] = new PointF(xCenters[pointCount - 1], baseY);
 					outline[count++] = new PointF(xCenters[0], baseY);
 				}
 				else
 				{
-					int reverseIndex = VisiblePointCount;
+					int reverseIndex = pointCount;
 					while ((reverseIndex = reverseIndex - 1) >= 0)
 					{
 						outline[count++] = new PointF(xCenters[reverseIndex], axisY.ToWorldFromValue(totals[reverseIndex]));
 					}
 				}
-				for (int pointIndex = 0; pointIndex < VisiblePointCount; pointIndex++)
+				for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
 				{
 					// Totals are updated here, after the lower edge was captured above, so this
 					// series' top edge is previous totals plus its own values.
 					totals[pointIndex] += values[seriesIndex, pointIndex];
 				}
-				for (int pointIndex = 0; pointIndex < VisiblePointCount; pointIndex++)
+				for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
 				{
 					PointF point = new PointF(xCenters[pointIndex], axisY.ToWorldFromValue(totals[pointIndex]));
 					outline[count++] = point;
@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					}
 					// The backdrop gradient is fitted to the band's extent from the first to the
 					// last category center, not to the whole plot.
-					RectangleF bounds = new RectangleF(xCenters[0], minY, xCenters[VisiblePointCount - 1] - xCenters[0], maxY - minY);
+					RectangleF bounds = new RectangleF(xCenters[0], minY, xCenters[pointCount - 1] - xCenters[0], maxY - minY);
 					style.Backdrop.GraphicsBackdrop.IsInvertedY = true;
 					style.Backdrop.GraphicsBackdrop.FitToRectangle(bounds);
 					Backdrop backdrop = style.Backdrop.GraphicsBackdrop;

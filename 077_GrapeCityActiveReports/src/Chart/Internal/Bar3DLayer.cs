@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			PointF pt = PointF.Empty;
 			// The point is still processed when not visible: only its border line is dropped, and
 			// the fill depends on the rectangle height.
-			bool visible = GetPointRect( seriesView, seriesViewIndex, pointIndex, ref rect, ref pt );
+			bool visible = GetBarBounds( seriesView, seriesViewIndex, pointIndex, ref rect, ref pt );
 			bool drawLines = style != null && style.BorderLine != null && style.BorderLine.Weight > 0;
 			Line boundLine = visible && drawLines
 				? style.BorderLine
@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			if( fillStyle == null && boundLine == null || BarWidth < float.Epsilon )
 			{
 				markerLayer.PutMarkerPosition(
-					seriesViewIndex, pointIndex - FirstBarIndex, PointF.Empty );
+					seriesViewIndex, pointIndex - StartIndex, PointF.Empty );
 				wall = null;
 				texturePosition = PointF.Empty;
 				return;

@@ -43,8 +43,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			bar.X = axisX.ToWorldFromValue(axisX.Min + .5) - barWidth / 2;
 			IEnumerable seriesColl = GetFilteredSeriesColl();
 			List<List<PointF>> seriesTops = new List<List<PointF>>();
-			ArrayList items = new ArrayList(VisiblePointCount * Layer.SeriesViews.Count);
-			for (int pointIndex = 0; pointIndex < VisiblePointCount; pointIndex++)
+			ArrayList items = new ArrayList(pointCount * Layer.SeriesViews.Count);
+			for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
 			{
 				double positiveTotal = 0;
 				double negativeTotal = 0;
@@ -71,7 +71,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 						bar.Height = axisY.ToWorldFromValue(negativeTotal) - bar.Y;
 					}
 
-					int dataIndex = StartPointIndex + pointIndex;
+					int dataIndex = startIndex + pointIndex;
 					float left,
 						right;
 					axisX.GetPointBounds(dataIndex, out left, out right);

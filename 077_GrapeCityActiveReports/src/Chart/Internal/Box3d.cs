@@ -119,7 +119,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         fillStyle.FitToRectangle(rectangle);
         // With transparency under perspective, the faces turned away are drawn first so they show
         // through the front faces drawn after.
-        if (hasTransparency && renderer.Projection != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType.Parallel)
+        if (hasTransparency && renderer.Projection != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType.Orthogonal)
         {
           for (int index = 0; index < faces.Length; ++index)
           {

@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		private bool localized;
 		static LocalizedDescriptionAttribute()
 		{
-			gwg.InjectTo(typeof(GrapeCity.ActiveReports.Chart.Globalization.strings));
+			InjectableResourceManager.InjectTo(typeof(GrapeCity.ActiveReports.Chart.Globalization.strings));
 		}
 
 		public LocalizedDescriptionAttribute(string description)

@@ -262,8 +262,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 					&& this.IsBetween(this.axisY2.Position, this.axisX2.Min, this.axisX2.Max)
 					&& this.axisY2.Position != this.axisX2.Max;
 
-				this.axisX2.isSecondary = true;
-				this.axisY2.isSecondary = true;
+				this.axisX2.flipAnchorOnMeasure = true;
+				this.axisY2.flipAnchorOnMeasure = true;
 
 				this.axisX.Prepare(device);
 				this.axisX2.Prepare(device);
@@ -329,7 +329,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 				}
 
 				foreach (ChartAxis axis in axes) {
-					SeriesIndexes seriesIndex = (axis == layer.AxisX) ? SeriesIndexes.X : SeriesIndexes.Y;
+					SeriesIndexes seriesIndex = (axis == layer.AxisX) ? SeriesIndexes.XValue : SeriesIndexes.YValue;
 					if (!axisData.Contains(axis)) {
 						axisData.Add(axis, new AxisSeriesData());
 					}
@@ -596,7 +596,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 			for (int i = 0; i < 2; ++i) {
 				int width = (int)rect.Width;
 				int height = (int)rect.Height;
-				float depth = this.Projection != ProjectionType.Ortho ? this.ZDepthRatio : 0f;
+				float depth = this.Projection != ProjectionType.Orthogonal ? this.ZDepthRatio : 0f;
 
 				Bar bar = new Bar(width, height, (int)(depth * Math.Min(width, height)));
 				device.InputRegion = bar;
@@ -627,7 +627,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 				return false;
 			}
 
-			float depthRatio = this.Projection != ProjectionType.Ortho ? this.ZDepthRatio : 0f;
+			float depthRatio = this.Projection != ProjectionType.Orthogonal ? this.ZDepthRatio : 0f;
 			float heightRatio = this.CalcHeightRatio(device, bounds);
 
 			// The aspect ratio is clamped to between 0.05 and HeightRatioLimit. This keeps a
@@ -825,8 +825,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 					return;
 				}
 
-				this.axisX2.isSecondary = true;
-				this.axisY2.isSecondary = true;
+				this.axisX2.flipAnchorOnMeasure = true;
+				this.axisY2.flipAnchorOnMeasure = true;
 
 				float old_width = (!this.isInvertedXY) ? this.worldBar.Width : this.worldBar.Height;
 				float old_height = (!this.isInvertedXY) ? this.worldBar.Height : this.worldBar.Width;
@@ -858,26 +858,26 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 				} while (Math.Abs(new_width - old_width) > 1f || Math.Abs(new_height - old_height) > 1f);
 
 				if (this.axisX.hasOuterLabels) {
-					this.axisX.crossPosition = this.axisY.ToWorldFromValue(this.axisX.Position);
+					this.axisX._axisOffset = this.axisY.ToWorldFromValue(this.axisX.Position);
 				}
 
 				if (this.axisY.hasOuterLabels) {
-					this.axisY.crossPosition = this.axisX.ToWorldFromValue(this.axisY.Position);
+					this.axisY._axisOffset = this.axisX.ToWorldFromValue(this.axisY.Position);
 				}
 
 				if (this.axisX2.hasOuterLabels) {
-					this.axisX2.crossPosition = this.axisY2.ToWorldFromValueForSecondAxis(this.axisX2.Position);
+					this.axisX2._axisOffset = this.axisY2.ToWorldFromValueForSecondAxis(this.axisX2.Position);
 				}
 
 				if (this.axisY2.hasOuterLabels) {
-					this.axisY2.crossPosition = this.axisX2.ToWorldFromValueForSecondAxis(this.axisY2.Position);
+					this.axisY2._axisOffset = this.axisX2.ToWorldFromValueForSecondAxis(this.axisY2.Position);
 				}
 
 				device.InputRegion = this.worldBar;
 				device.OutputRegion = Rectangle.Ceiling(this.plotRect);
 
 				if (!this.hideWallsAndAxes) {
-					this.wallYZ.activeRanges = this.wallXY.activeRanges = this.wallZX.activeRanges = this.wallRanges;
+					this.wallYZ.axisRanges = this.wallXY.axisRanges = this.wallZX.axisRanges = this.wallRanges;
 					// Walls that face the viewer are drawn before the series so that the data
 					// covers them. Walls that face away are drawn after the series, further down.
 					// Each wall is drawn exactly once, in one of the two places.
@@ -901,8 +901,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 					AxisRangeCollection noRanges = null;
 					// Active ranges are cleared after the back walls are drawn. As a result, the
 					// second set of wall draws below does not show them.
-					zxWall.activeRanges = null;
-					yzWall.activeRanges = xyWall.activeRanges = noRanges;
+					zxWall.axisRanges = null;
+					yzWall.axisRanges = xyWall.axisRanges = noRanges;
 				}
 
 				device.SetViewport(this.NoFeetWorld ? this.boundRect : pr);
@@ -916,7 +916,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal {
 
 				// Layers are drawn in Z order. Each one gets its Z offset relative to the previous
 				// layer, not an absolute Z.
-				visibleLayers.Sort(new SeriesView.SeriesZComparer(isXY: true));
+				visibleLayers.Sort(new SeriesView.SeriesZComparer(accending: true));
 				float lastZ = 0f;
 				RenderContext context = new RenderContext
 				{

@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			double from = this.Layer.AxisY.ToWorldFromValue( this.SeriesSetValues[ 0 ][ pointIndex ] );
 			double to = this.Layer.AxisY.ToWorldFromValue( this.SeriesSetValues[ 1 ][ pointIndex ] );
 			this.Drawer.SetValues( x, from, to, 0d, 0d );
-			this.Drawer.DrawStyle = this.CurrentSeries.Point[ this.FirstPointIndex + pointIndex ].SeriesStyle as OhlcStyle;
+			this.Drawer.DrawStyle = this.CurrentSeries.Point[ this.startIndex + pointIndex ].SeriesStyle as OhlcStyle;
 			// The open and close ticks are cleared on the point's own style object, so drawing a
 			// range bar alters that style.
 			this.Drawer.DrawStyle.OpenLine = null;

@@ -36,16 +36,16 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 
 			MarkerLayer markers = new MarkerLayer(Layer, context.zPos, context.zScale, false);
-			double[,] values = new double[VisibleSeriesCount, VisiblePointCount];
-			markers.InitMarkerPositions(VisibleSeriesCount, VisiblePointCount);
+			double[,] values = new double[seriesCount, pointCount];
+			markers.InitMarkerPositions(seriesCount, pointCount);
 			int seriesIndex = 0;
 			foreach (ChartSeries2 series in GetFilteredSeriesColl())
 			{
-				int count = System.Math.Min(series.Series.Count - StartPointIndex, VisiblePointCount);
+				int count = System.Math.Min(series.Series.Count - startIndex, pointCount);
 				int pointIndex = 0;
 				for (; pointIndex < count; pointIndex++)
 				{
-					int dataIndex = StartPointIndex + pointIndex;
+					int dataIndex = startIndex + pointIndex;
 					double value;
 					value = series.Series.IsEmpty(dataIndex) ? 0 : series.Series[dataIndex];
 					if (axisY.IsLogarithmic)
@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					values[seriesIndex, pointIndex] = value;
 				}
 
-				for (; pointIndex < VisiblePointCount; values[seriesIndex, pointIndex++] = 0)
+				for (; pointIndex < pointCount; values[seriesIndex, pointIndex++] = 0)
 				{
 				}
 
@@ -68,9 +68,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			{
 				double min = 0;
 				double max = 0;
-				for (int pointIndex = 0; pointIndex < VisiblePointCount; pointIndex++)
+				for (int pointIndex = 0; pointIndex < pointCount; pointIndex++)
 				{
-					int dataIndex = StartPointIndex + pointIndex;
+					int dataIndex = startIndex + pointIndex;
 					double pointMin;
 					double pointMax;
 					CalcPointMinMax(Layer, dataIndex, out pointMin, out pointMax);
@@ -91,11 +91,11 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					limit = System.Math.Max(limit, axisY.Max);
 				}
 
-				for (int pointIndex = 0; pointIndex < VisiblePointCount && limit > 0; pointIndex++)
+				for (int pointIndex = 0; pointIndex < pointCount && limit > 0; pointIndex++)
 				{
 					double negativeSum = 0;
 					double positiveSum = 0;
-					for (int index = VisibleSeriesCount; (index = index - 1) >= 0;)
+					for (int index = seriesCount; (index = index - 1) >= 0;)
 					{
 						if (values[index, pointIndex] > 0)
 						{
@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 						// For example, with a limit of 100 and sums of +30 and -20, the scale is
 						// 100/50 = 2, so values cover 100 units in total.
 						scale = System.Math.Min(scale, limit / (positiveSum - negativeSum));
-						int index2 = VisibleSeriesCount;
+						int index2 = seriesCount;
 						while ((index2 = index2 - 1) >= 0)
 						{
 							ref double cell = ref values[index2, pointIndex];

@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			double Open = AxisY.ToWorldFromValue( this.SeriesSetValues[ 2 ][ pointIndex ] );
 			double Close = AxisY.ToWorldFromValue( this.SeriesSetValues[ 3 ][ pointIndex ] );
 			this.Drawer.SetValues( x, High, Low, Open, Close );
-			this.Drawer.DrawStyle = this.CurrentSeries.Point[ this.FirstPointIndex + pointIndex ].SeriesStyle as OhlcStyle;
+			this.Drawer.DrawStyle = this.CurrentSeries.Point[ this.startIndex + pointIndex ].SeriesStyle as OhlcStyle;
 			this.Drawer.Draw2( device );
 			texturePosition = new PointF( x, (float)High );
 		}

@@ -91,7 +91,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			SortItems(shapes, device);
 			device.AddItems(shapes);
 			float firstLeft, firstRight;
-			Layer.AxisX.GetPointBounds(StartPointIndex, out firstLeft, out firstRight);
+			Layer.AxisX.GetPointBounds(startIndex, out firstLeft, out firstRight);
 			float depth = (firstRight - firstLeft) * barWidthRatio;
 			// The plane is advanced by half the box depth so later drawing in this layer starts in
 			// front of the boxes.

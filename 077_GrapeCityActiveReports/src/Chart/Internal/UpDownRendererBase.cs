@@ -57,9 +57,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			{
 				MarkerLayer markerPositions = new MarkerLayer(Layer, layerDrawContext.zPos,
 					layerDrawContext.zScale, false);
-				// One extra marker sequence slot is reserved beyond MarkerSequenceCount.
-				markerPositions.InitMarkerPositions(MarkerPositionCount, 
-					MarkerSequenceCount + 1);
+				// One extra marker sequence slot is reserved beyond pointCount.
+				markerPositions.InitMarkerPositions(seriesCount, 
+					pointCount + 1);
 
 				DrawSeries(device, sv, 0, ref markerPositions);
 

@@ -16,6 +16,8 @@ namespace GrapeCity.ActiveReports.Chart
 		/// <summary>The chart designer opens from the chart.</summary>
 		Customization = 4,
 		/// <summary>Mouse events pass through the chart to the control under it.</summary>
-		MouseTransparency = 8
+		MouseTransparency = 8,
+		/// <summary>Series tooltips come from the caller (Series.OnMouseMove leaves them to it) instead of the point labels.</summary>
+		UseCustomTooltips = 16
 	}
 }

@@ -155,14 +155,14 @@ namespace GrapeCity.ActiveReports.Chart.Drawing.Drawing2D
                 {
                     case SegmentType.BezierTo:
                         // Curves carry three points, and all of them must move with the matrix.
-                        point.ControlPoint = PointFExtensions.TransformPoint(point.ControlPoint, matrix);
-                        point.EndPoint = PointFExtensions.TransformPoint(point.EndPoint, matrix);
+                        point.ControlPoint = PointFExtensions.Transform(point.ControlPoint, matrix);
+                        point.EndPoint = PointFExtensions.Transform(point.EndPoint, matrix);
                         break;
                     // Figure ends carry no coordinates, so they are left untouched.
                     case SegmentType.FigureEnd:
                         continue;
                 }
-                point.Point = PointFExtensions.TransformPoint(point.Point, matrix);
+                point.Point = PointFExtensions.Transform(point.Point, matrix);
 
                 segments[i] = point;
             }
