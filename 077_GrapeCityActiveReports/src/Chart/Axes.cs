@@ -323,6 +323,29 @@ namespace GrapeCity.ActiveReports.Chart
             get { return parent; }
         }
 
+        private bool markingAxes;
+
+        /// <summary>
+        /// Marks every custom axis in the collection dirty, so each rebuilds its render axis from the
+        /// standard axis it stands on (a standard axis calls this when its flag changes). A custom axis
+        /// marks its main axis dirty in turn, which calls back here: that call returns at once.
+        /// </summary>
+        internal void MarkAxesDirty()
+        {
+            if (markingAxes) return;
+            markingAxes = true;
+            try
+            {
+                foreach (object axis in InnerList)
+                    if (axis is CustomAxis)
+                        ((IGraphItem)axis).IsDirty = true;
+            }
+            finally
+            {
+                markingAxes = false;
+            }
+        }
+
         void IGraphItem.AttachParent(IGraphItem parent)
         {
             if (!isAttachable) return;
@@ -391,7 +414,7 @@ namespace GrapeCity.ActiveReports.Chart
             var n = axis.Name;
             if (n == null)
             {
-                axis.SetName(name);
+                axis.SetNameRaw(name);
             }
             else if (n != name)
             {

@@ -350,7 +350,7 @@ namespace GrapeCity.ActiveReports.Chart
 
                 // Cast between the two alignment enums by underlying value, so their members must
                 // stay in the same numeric order.
-                coreLabel.Placement = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Alignment)alignment;
+                coreLabel.Placement = (GrapeCity.ActiveReports.Chart.Alignment)alignment;
 
                 ((IGraphItem)this).IsDirty = false;
                 curGeneration = generation;

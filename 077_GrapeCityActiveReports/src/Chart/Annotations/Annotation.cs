@@ -862,9 +862,9 @@ namespace GrapeCity.ActiveReports.Chart.Annotations
                 coreAnnoTextBar = new CoreAnnotationTextBar();
                 // This cast relies on the two AnchorPlacementType enums having matching numeric
                 // values.
-                coreAnnoTextBar.AnchorPlacement = (GrapeCity.ActiveReports.Chart.Annotations.AnchorPlacementType)this.AnchorPlacement;
-                coreAnnoTextBar.AnchorPointX = (double)this.AnchorPoint.X;
-                coreAnnoTextBar.AnchorPointY = (double)this.AnchorPoint.Y;
+                coreAnnoTextBar.AnchorPlacement = (GrapeCity.ActiveReports.Rendering.Components.Chart.Items.Annotations.AnchorPlacementType)this.AnchorPlacement;
+                coreAnnoTextBar.AnchorPointX = (float)this.AnchorPoint.X;
+                coreAnnoTextBar.AnchorPointY = (float)this.AnchorPoint.Y;
                 // Backdrop and font use the same generation, so their cached core objects stay in
                 // step with this one.
                 coreAnnoTextBar.Backdrop = (BackdropElement)this.Backdrop.GetCoreObject(generation);

@@ -46,7 +46,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			Backdrop bd = null;
 			// Empty, fully transparent, null and solid black or transparent fills come back
 			// unchanged; only visible colored fills are replaced.
-			if (bk == null || bk.Style == BackdropStyle.Empty || bk.Alpha == 0 ||
+			if (bk == null || bk.Style == BackdropStyle.None || bk.Alpha == 0 ||
 				(bk.Style == BackdropStyle.Solid && (bk.Color == Color.Black || bk.Color == Color.Transparent)))
 			{
 				bd = bk;
@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			Line l = null;
 			// White lines are kept as they are, on the assumption that they draw over a white page
 			// and need no pattern.
-			if (li == null || li.Style == LineStyle.Empty || li.Weight == 0 || li.Color == Color.Transparent || li.Color == Color.White)
+			if (li == null || li.Style == LineStyle.None || li.Weight == 0 || li.Color == Color.Transparent || li.Color == Color.White)
 				l = li;
 			else
 			{

@@ -1,3 +1,4 @@
+using AggregateFunc = GrapeCity.ActiveReports.Rendering.Components.Chart.AggregateFunc;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -659,7 +660,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       // at the right and bottom. Inflate grows it by the same amounts.
       int neg= bDeflate ? -1 : 1;
       
-      if(Line != null && Line.Style != GrapeCity.ActiveReports.Chart.Graphics.Line.LineStyle.None && Line.Weight>0)
+      if(Line != null && Line.Style != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.None && Line.Weight>0)
       {
         float delta= Line.Weight * neg;
         rect.Inflate(delta, delta);
@@ -683,7 +684,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
     protected override void DrawContent(ProjectionRenderer device)
     {
-      if(Line != null && Line.Style != GrapeCity.ActiveReports.Chart.Graphics.Line.LineStyle.None && Line.Weight>0)
+      if(Line != null && Line.Style != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.None && Line.Weight>0)
       {
         GrapeCity.ActiveReports.Chart.Graphics.Line border= Line;
         GrapeCity.ActiveReports.Chart.Graphics.Backdrop fill= new GrapeCity.ActiveReports.Chart.Graphics.Backdrop(Color.Transparent);
@@ -724,10 +725,10 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         shadowRect.Width-=1.5f*ShadowWeight;
         shadowRect.Height-=1.5f*ShadowWeight;
 
-        device.AddItems(new Polyline[] { new Polyline(shadowLine, 
+        device.AddItems(new Polyline[] { new Polyline(shadowLine, new PointF[] {
                                                   new PointF(shadowRect.Right, shadowRect.Top),
                                                   new PointF(shadowRect.Right, shadowRect.Bottom),
-                                                  new PointF(shadowRect.Left, shadowRect.Bottom)) });
+                                                  new PointF(shadowRect.Left, shadowRect.Bottom) }) });
       }
     }
     #endregion
@@ -814,7 +815,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       // Only values at least half a major step before Max get a label, so no label is drawn past
       // the last cell.
       if(Max - value > 0.5*majorTickSettings.Step) {
-        text= labelStrings[lbIndex];
+        text= _labels[lbIndex];
 
         if(text.Length == 0 && DataPointNameProvider != null) {
           object name= DataPointNameProvider.GetPointName((int)value);
@@ -859,7 +860,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         // NaN marks the cached width as stale. ComputeWorldScale resets it, and the width is
         // rebuilt on first use.
         if( float.IsNaN(cellWidth) ) {
-          cellWidth= (float)cellWorldWidth;
+          cellWidth= (float)_coefficientValueToWorld;
         }
 			  return cellWidth;
 			}

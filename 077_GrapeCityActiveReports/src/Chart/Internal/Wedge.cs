@@ -1,3 +1,4 @@
+using AggregateFunc = GrapeCity.ActiveReports.Rendering.Components.Chart.AggregateFunc;
 using System;
 using System.Collections;
 using System.Collections.Generic;

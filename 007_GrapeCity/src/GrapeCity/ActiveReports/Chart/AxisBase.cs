@@ -444,7 +444,7 @@ namespace GrapeCity.ActiveReports.Chart
                 // Zero is allowed here, and the render step raises it to 1.
                 if (value < 0)
                     throw new ArgumentException(
-                        String.Format(Globalization.strings.AxisLabelGapException, value, "LabelsGap"),
+                        String.Format(Globalization.strings.ExceptionArgumentInvalidValueNegative, value, "LabelsGap"),
                         "LabelsGap");
 
                 if (_labelsGap != value)
@@ -548,7 +548,7 @@ namespace GrapeCity.ActiveReports.Chart
                 // -Infinity and negatives give NaN, both leave a non-zero remainder and throw.
                 if(Math.IEEERemainder(Math.Log10(value), 1) != 0)
                     throw new ArgumentException(
-                        String.Format(Globalization.strings.AxisScaleException, value, "Scale"), "Scale");
+                        String.Format(Globalization.strings.ExceptionArgumentInvalidAxisScaleValue, value, "Scale"), "Scale");
 
                 if(_labelScale != value)
                 {
@@ -627,14 +627,14 @@ namespace GrapeCity.ActiveReports.Chart
         }
 
 	    /// <summary>
-	    /// A scroll that IsSameAs reports as matching its defaults is left out of serialization.
+	    /// A scroll that IsDefault reports as matching its defaults is left out of serialization.
 	    /// </summary>
 	    protected virtual bool ShouldSerializeScroll()
 	    {
 	        if (_scroll == null)
 	            return true;
 	        else
-	            return !_scroll.IsSameAs();
+	            return !_scroll.IsDefault();
 	    }
 
 

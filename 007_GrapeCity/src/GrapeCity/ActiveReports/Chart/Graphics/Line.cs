@@ -80,7 +80,7 @@ namespace GrapeCity.ActiveReports.Chart.Graphics
 			{
 				// The range is inclusive: 0 and 20 are accepted, while -1 or 21 throws.
 				if (value < MIN_WEIGHT_VALUE || value > MAX_WEIGHT_VALUE)
-					throw new ArgumentException(string.Format(strings.ArgumentException_ValueShouldBeFromTo, value, "Weight", MIN_WEIGHT_VALUE, MAX_WEIGHT_VALUE), "Weight");
+					throw new ArgumentException(string.Format(strings.ExceptionArgumentInvalidRange, value, "Weight", MIN_WEIGHT_VALUE, MAX_WEIGHT_VALUE), "Weight");
 				if (_weight != value)
 				{
 					_weight = value;

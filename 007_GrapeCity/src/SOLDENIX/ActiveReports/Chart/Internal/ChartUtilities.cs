@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			IComparableByProperties precompare = lft as IComparableByProperties;
 			if (precompare != null)
 			{
-				return precompare.equals(rght);
+				return precompare.EqualsByProperties(rght);
 			}
 			// Without IComparableByProperties this is ordinary Equals, and a null lft throws.
 			return lft.Equals(rght);
