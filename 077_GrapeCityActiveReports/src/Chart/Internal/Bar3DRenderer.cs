@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			SceneItem shape;
 			// Rectangle and Pyramid are 4-sided prisms rotated 45 degrees; Custom uses its own
 			// vertex count and angle.
-			if (barStyle.BarType == BarStyle.Rectangle || barStyle.BarType == BarStyle.Pyramid || barStyle.BarType == BarStyle.Custom)
+			if (barStyle.BarType == BarStyle.Bar || barStyle.BarType == BarStyle.Pyramid || barStyle.BarType == BarStyle.Custom)
 			{
 				Pyramid3D2 pyramid = new Pyramid3D2(border, backdrop, bounds);
 				int vertexCount;

@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 		public void DrawBorder(RectangleF drawSpace, ProjectionRenderer device)
 		{
-			borderDrawer.DrawBorder(drawSpace, device);
+			borderDrawer.DrawBorder(drawSpace, ((Renderer3d)device).Canvas);
 		}
 
 		public Margins2 MeasureBorder()

@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
       bool is3D = this is Column3DRenderer || this is FunnelSolidLayer;
       // Solid funnels in a non-frontal projection are also limited to the depth scale so they stay
       // round.
-      if (device.Projection != gwp.Frontal & is3D)
+      if (device.Projection != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType.Identical & is3D)
       {
         availableWidth = System.Math.Min(this.Layer.layerZScale, availableWidth);
       }
@@ -86,7 +86,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
           {
             DataLabel2 label = marker.Label;
             int weight = 0;
-            if (label.BorderLine != null && label.BorderLine.Style != ChartLineStyle.None)
+            if (label.BorderLine != null && label.BorderLine.Style != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.None)
             {
               weight = label.BorderLine.Weight;
             }

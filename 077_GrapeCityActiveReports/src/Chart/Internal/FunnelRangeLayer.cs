@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
       float left, right;
       this.Layer.AxisX.GetPointBounds(pointIndex, out left, out right);
-      bounds = new RectangleF(left + this.BarWidth * (float) seriesIndex + this.aoot, lowY,
+      bounds = new RectangleF(left + this.BarWidth * (float) seriesIndex + this.GroupOffset, lowY,
         this.BarWidth, highY - lowY);
       center = new PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f);
       // Returns false for bars under 4 pixels in height or width.
@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
         series.Point[pointIndex].SeriesStyle as LineStyle2;
       RectangleF bounds = RectangleF.Empty;
       PointF center = PointF.Empty;
-      this.__n41ada064598cacdc267014e0(series, seriesIndex, pointIndex, ref bounds, ref center);
+      this.GetBarBounds(series, seriesIndex, pointIndex, ref bounds, ref center);
       bool tooSmall = Math.Abs(bounds.Height) < 4f || this.BarWidth < 4f;
       bool hasBorder = style != null && style.BorderLine != null &&
                    style.BorderLine.Weight > 0;

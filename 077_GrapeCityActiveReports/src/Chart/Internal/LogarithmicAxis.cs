@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				double min = System.Math.Max(this.Min, 1);
 				double max = System.Math.Max(this.Max, min);
 				val = System.Math.Log(System.Math.Max(min, System.Math.Min(val, max)), this.LogBase);
-				return (float)((val - this.logMin) * this.aoco) + this.worldStart;
+				return (float)((val - this.logMin) * this._coefficientValueToWorld) + this.worldStart;
 				}
 			return base.ToWorldFromValue (val); 
 		}
@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					logRange = 0;
 				if(logRange != 0)
 					logRange = (this.worldEnd - this.worldStart) / logRange;
-				this.aoco = logRange;
+				this._coefficientValueToWorld = logRange;
 				this.logMin = System.Math.Log(min, LogBase);
 					return;
 				}
@@ -86,7 +86,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 		protected override string FormatLabel(int index, double value) {
 			// Preset label text takes precedence; only empty entries are formatted from the value.
-			string c = aobl[index];
+			string c = _labels[index];
 			if (c.Length == 0)
 				{
 				if (labelScale != 1)

@@ -56,6 +56,20 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 		}
 
+		/// <summary>Drops a put position, so that point's marker and label are not drawn.</summary>
+		public void HideMarker(int seriesIndex, int pointIndex)
+		{
+			if (positions == null || seriesIndex < 0 || seriesIndex >= positions.Length)
+			{
+				return;
+			}
+			PointF?[] row = positions[seriesIndex];
+			if (pointIndex >= 0 && pointIndex < row.Length)
+			{
+				row[pointIndex] = null;
+			}
+		}
+
 		public void AddSeriesView(ChartSeries2 seriesView)
 		{
 			seriesViews.Add(seriesView);

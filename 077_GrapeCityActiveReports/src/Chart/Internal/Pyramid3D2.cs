@@ -106,7 +106,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 					// Pass 0 draws the faces turned away from the viewer, and it runs only for a
 					// transparent fill under a non-orthographic projection. Pass 1 always draws
 					// the faces that face the viewer.
-					if (pass != 0 || hasTransparency && device.Projection != Projections.Orthographic)
+					if (pass != 0 || hasTransparency && device.Projection != ProjectionType.Orthogonal)
 					{
 						var facingObserver = pass > 0;
 
@@ -210,7 +210,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			var planes = new PlaneInfo [vertexCount + 2];
 			
 
-			if (this.SpikeDirection == SpikeDirections.Top)
+			if (this.SpikeDirection == SpikeDirections.Up)
 			{
 				planes[TopPlaneIdx]	= new PlaneInfo(
 					origin + axisY,
@@ -292,7 +292,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 		private Polyline CreateSide() {
 			Polyline side;
 
-			if ( this.SpikeDirection == SpikeDirections.Top ) {
+			if ( this.SpikeDirection == SpikeDirections.Up ) {
 				side = new Polyline( 
 					new PointF[ ] { 
 						              	new PointF(-1f * CoordScale, 0), 

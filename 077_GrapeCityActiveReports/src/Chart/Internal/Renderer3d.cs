@@ -37,6 +37,8 @@ namespace GrapeCity.ActiveReports.Chart.Internal
             set { this.imageMap = value; }
         }
 
+        internal Canvas Canvas => canvas;
+
         public Renderer3d(Canvas canvas)
         {
             this.canvas = canvas;

@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			for (int index = 1; index < source.Count; index++)
 			{
 				double value = source[index];
-				if (style.ReversalType == ReversalType.Percent)
+				if (style.ReversalType == StockStyle.ReversalAmountType.Percentage)
 					reversal = extreme * style.ReversalAmount / 100;
 				if (rising)
 				{
@@ -98,7 +98,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 			double first = source[0];
 			double reversal = style.ReversalAmount;
-			if (style.ReversalType == ReversalType.Percent)
+			if (style.ReversalType == StockStyle.ReversalAmountType.Percentage)
 				reversal = first * style.ReversalAmount / 100;
 			for (int index = 0; index < source.Count; index++)
 			{

@@ -87,9 +87,9 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				RectangleF rc = new RectangleF(
 					0, 0, style.Width, maxY - minY);
 				Graphics.Backdrop back = style.Backdrop.GraphicsBackdrop;
-				// A LeftRight gradient across a wall this thin is replaced by the gradient's
+				// A left-to-right (Horizontal) gradient across a wall this thin is replaced by the gradient's
 				// second colour as a solid fill.
-				if (back.GraphicsBackdropStyle == Graphics.BackdropStyle.Gradient && back.Gradient == Graphics.GradientType.LeftRight) {
+				if (back.GraphicsBackdropStyle == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient && back.Gradient == Graphics.GradientType.Horizontal) {
 					back = new Graphics.Backdrop(back.GraphicsColor2);
 				}
 				else {
@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 				RectangleF rc = new RectangleF(
 					0, 0, Math.Abs(endPoint.X - startPoint.X), style.Width);
 				Graphics.Backdrop back = style.Backdrop.GraphicsBackdrop;
-				if (back.GraphicsBackdropStyle == Graphics.BackdropStyle.Gradient && back.Gradient == Graphics.GradientType.LeftRight) {
+				if (back.GraphicsBackdropStyle == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient && back.Gradient == Graphics.GradientType.Horizontal) {
 					back = new Graphics.Backdrop(back.GraphicsColor2);
 				}
 				else {
@@ -118,7 +118,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 			}
 		}
 		private void FillArea(ProjectionRenderer device, Graphics.Line line, Graphics.Backdrop backdrop, PointF[] points) {
-			using (System.Drawing.Drawing2D.GraphicsPath g = new System.Drawing.Drawing2D.GraphicsPath()) {
+			using (Drawing.Drawing2D.GraphicsPath g = new Drawing.Drawing2D.GraphicsPath()) {
 				PointF start = points[0];
 				// The fill is closed down to Y 0 in plane coordinates at both ends.
 				g.AddLine(start.X, 0, start.X, start.Y);

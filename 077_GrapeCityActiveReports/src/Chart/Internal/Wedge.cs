@@ -63,7 +63,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
 
 		public override int SeriesIndex( SeriesIndexes idx )
 		{
-			if ( idx == SeriesIndexes.Open )
+			if ( idx == SeriesIndexes.Count )
 			{
 				return 4;
 			}

@@ -191,7 +191,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 Backdrop bdr = st.Backdrop.GraphicsBackdrop;
 
                 // adapt to the shifted epipicture shape, it should be shifted with entire backdrop rectangle, not with a shape
-                if (bdr.GraphicsBackdropStyle == BackdropStyle.Gradient && bdr.Gradient == GradientStyle.RightDiagonal)
+                if (bdr.GraphicsBackdropStyle == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient && bdr.Gradient == GradientType.Horizontal)
                 {
                     // no need to create a picture "from scratch", it is the same picture but the color is shifted
                     bdr = new Backdrop(bdr.GraphicsColor2);
@@ -220,7 +220,7 @@ namespace GrapeCity.ActiveReports.Chart.Internal
                 Backdrop bdr = st.Backdrop.GraphicsBackdrop;
 
                 // adapt to the shifted epipicture shape, it should be shifted with entire backdrop rectangle, not with a shape
-                if (bdr.GraphicsBackdropStyle == BackdropStyle.Gradient && bdr.Gradient == GradientStyle.RightDiagonal)
+                if (bdr.GraphicsBackdropStyle == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle.Gradient && bdr.Gradient == GradientType.Horizontal)
                 {
                     // no need to create a picture "from scratch", it is the same picture but the color is shifted
                     bdr = new Backdrop(bdr.GraphicsColor2);

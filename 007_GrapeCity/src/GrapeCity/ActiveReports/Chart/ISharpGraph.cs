@@ -11,5 +11,29 @@ namespace GrapeCity.ActiveReports.Chart
 
 		/// <summary>Gets the ids the chart gave its named items, so an item keeps its id from one serialization to the next.</summary>
 		System.Collections.Generic.IDictionary<object, string> RegisteredComponents { get; }
+
+		ChartAreasCollection ChartAreas { get; }
+
+		LegendsCollection Legends { get; }
+
+		SeriesCollection Series { get; }
+
+		GridLayout GridLayout { get; }
+
+		UIOptions UIOptions { get; }
+
+		object DataSource { get; }
+
+		bool IsDesignMode { get; }
+
+		System.Globalization.CultureInfo GetCultureInfo();
+
+		void FixReferences();
+
+		void SetDirty(bool f);
+
+		void SetTooltipText(string tooltipText);
+
+		void TransferToCore(object engine);
 	}
 }
