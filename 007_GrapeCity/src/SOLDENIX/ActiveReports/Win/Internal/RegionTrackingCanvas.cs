@@ -56,8 +56,8 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			drawer.ResetClip();
 		}
 
-		public override void DrawPolyline(PointF[] points, Color color, int width, Chart.Graphics.LineStyle style,
-			bool closed, bool optimize, Chart.Core.Objects.LineJoin lineJoin)
+		public override void DrawPolyline(PointF[] points, Color color, int width, GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle style,
+			bool closed, bool optimize, ArDrawing.LineJoin lineJoin)
 		{
 			drawer.DrawPolyline(points, color, width, style, closed, optimize, lineJoin);
 
@@ -96,7 +96,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			drawer.DrawLine(pt1, pt2, color);
 		}
 
-		public override void DrawPath(Chart.Drawing.Drawing2D.GraphicsPath path, Color color, int width, Chart.Graphics.LineStyle style)
+		public override void DrawPath(Chart.Drawing.Drawing2D.GraphicsPath path, Color color, int width, GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle style)
 		{
 			drawer.DrawPath(path, color, width, style);
 
@@ -142,7 +142,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			drawingRegion?.Union(path);
 		}
 
-		public override void PushAAMode(Chart.Graphics.AntiAliasMode aaMode)
+		public override void PushAAMode(GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.AntiAliasMode aaMode)
 		{
 			drawer.PushAAMode(aaMode);
 		}

@@ -1,0 +1,54 @@
+using System.Drawing;
+using GrapeCity.ActiveReports.Chart;
+using GrapeCity.ActiveReports.Chart.Graphics.Devices;
+using Xunit;
+using ChartBackdrop = GrapeCity.ActiveReports.Chart.Graphics.Backdrop;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// The section report's chart engine (SharpGraphCore) drawn through its GDI canvas, as the
+    /// chart control's GDI renderer draws it.
+    /// </summary>
+    public class ChartTests
+    {
+        private static int CountPixels(SharpGraphCore chart, Color color)
+        {
+            using (var bitmap = new Bitmap(300, 200))
+            {
+                using (var graphics = System.Drawing.Graphics.FromImage(bitmap))
+                {
+                    graphics.Clear(Color.White);
+                    chart.DrawContent(new CanvasGdi(graphics), new Rectangle(0, 0, 300, 200));
+                }
+                int count = 0;
+                for (int x = 0; x < bitmap.Width; x++)
+                    for (int y = 0; y < bitmap.Height; y++)
+                        if (bitmap.GetPixel(x, y).ToArgb() == color.ToArgb())
+                            count++;
+                return count;
+            }
+        }
+
+        private static SharpGraphCore BarChart(params double[] values)
+        {
+            var chart = new SharpGraphCore();
+            var area = new ChartArea(true);
+            chart.ChartAreas.Add(area);
+            var series = new Series();
+            chart.Series.Add(series);
+            series.ChartArea = area;
+            series.Properties["Backdrop"] = new ChartBackdrop(Color.Red);
+            foreach (var value in values)
+                series.Points.AddY(value);
+            return chart;
+        }
+
+        [Fact]
+        public void BarSeriesDrawsItsBarsInTheSeriesColour()
+        {
+            int bars = CountPixels(BarChart(1, 3, 2), Color.Red);
+            Assert.True(bars > 1000, $"{bars} bar pixels");
+        }
+    }
+}
