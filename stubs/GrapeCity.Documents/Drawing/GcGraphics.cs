@@ -31,6 +31,28 @@ namespace GrapeCity.Documents.Drawing
         public IClipRegion CreateClipRegion(IPath path) => InternalCreateClipRegion(path);
 
         public void PushClip(IClipRegion region) { _clips.Push(region); InternalSetClip(region); }
+        public Clip PushClip(RectangleF rect) => new Clip(this, CreateClipRegion(rect));
+        public Clip PushClip(IPath path) => new Clip(this, CreateClipRegion(path));
+
+        /// <summary>A clip pushed by PushClip(rect) or PushClip(path): disposing it pops it.</summary>
+        public sealed class Clip : IDisposable
+        {
+            private readonly GcGraphics _graphics;
+            private readonly IClipRegion _region;
+
+            internal Clip(GcGraphics graphics, IClipRegion region)
+            {
+                _graphics = graphics;
+                _region = region;
+                graphics.PushClip(region);
+            }
+
+            public void Dispose()
+            {
+                _graphics.PopClip(_region);
+                _region.Dispose();
+            }
+        }
         public void PopClip()
         {
             if (_clips.Count > 0)

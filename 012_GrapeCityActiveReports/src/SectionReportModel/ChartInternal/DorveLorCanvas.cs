@@ -4,10 +4,9 @@ using System.ComponentModel;
 using System.Drawing;
 using System.IO;
 using System.Linq;
-using GrapeCity.ActiveReports.Chart.Core.Objects;
+using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Drawing;
 using GrapeCity.ActiveReports.Chart.Drawing.Drawing2D;
-using GrapeCity.ActiveReports.Chart.Drawing.Imaging;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gc;
 using GrapeCity.ActiveReports.Document.Drawing;
@@ -22,9 +21,9 @@ using FontStyle = GrapeCity.ActiveReports.Document.Drawing.FontStyle;
 using Image = GrapeCity.ActiveReports.Chart.Drawing.Image;
 using Region = GrapeCity.ActiveReports.Chart.Drawing.Region;
 using HatchStyle = GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.HatchStyle;
-using LineJoin = GrapeCity.ActiveReports.Chart.Core.Objects.LineJoin;
-using PathPointType = GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.PathPointType;
-using ImageFormat = GrapeCity.ActiveReports.Chart.Drawing.Imaging.ImageFormat;
+using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
+using PathPointType = System.Drawing.Drawing2D.PathPointType;
+using ImageFormat = GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat;
 using SolidBrush = GrapeCity.Documents.Drawing.SolidBrush;
 using HatchBrush = GrapeCity.Documents.Drawing.HatchBrush;
 using LinearGradientBrush = GrapeCity.Documents.Drawing.LinearGradientBrush;
@@ -34,6 +33,10 @@ using InterpolationMode = GrapeCity.Documents.Drawing.InterpolationMode;
 
 namespace GrapeCity.ActiveReports.SectionReportModel.ChartInternal
 {
+	// Inside the namespace: SectionReportModel's own HatchStyle and LineStyle would hide aliases outside it.
+	using HatchStyle = GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.HatchStyle;
+	using LineStyle = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle;
+
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	[CLSCompliant(false)]
 	public sealed class DorveLorCanvas : Canvas
