@@ -30,6 +30,8 @@ using RenderImage = GrapeCity.ActiveReports.Chart.Drawing.Image;
 
 namespace GrapeCity.ActiveReports.SectionReportModel
 {
+	using Border = GrapeCity.ActiveReports.Chart.Border;
+
 	/// <summary>
 	/// The <see cref="ChartControl"/> control plots data in a chart. It is designed to work with <see cref="DataSource"/>
 	/// that was extracted in the report and loaded to the memory. 
