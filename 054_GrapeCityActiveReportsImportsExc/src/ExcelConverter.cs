@@ -209,7 +209,10 @@ namespace GrapeCity.ActiveReports.Imports.Excel
 
 			private TextBox TextBox(Cell cell)
 			{
-				var textBox = new TextBox { Name = "TextBox" + ++_textBoxCount, Value = ExpressionInfo.FromString(Literal(Text(cell))) };
+				var textBox = new TextBox { Name = "TextBox" + ++_textBoxCount };
+				var text = Text(cell);
+				if (text.Length > 0)
+					textBox.Value = ExpressionInfo.FromString(Literal(text));
 				var cellFormat = cell?.StyleIndex != null ? _styles?.CellFormats?.Elements<CellFormat>().ElementAtOrDefault((int)cell.StyleIndex.Value) : null;
 				if (cellFormat == null)
 					return textBox;
