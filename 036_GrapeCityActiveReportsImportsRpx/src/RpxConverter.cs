@@ -315,25 +315,25 @@ namespace GrapeCity.ActiveReports.Imports.Rpx
 			if (isFpl)
 			{
 				_targetReport.Report.LeftMargin = new GrapeCity.ActiveReports.PageReportModel.Length(
-					_currentArReport.PageSettings.Margins.Left, Length.Unit.Inch);
+					_currentArReport.PageSettings.Margins.Left, Length.Unit.Inches);
 				_targetReport.Report.TopMargin = new GrapeCity.ActiveReports.PageReportModel.Length(
-					_currentArReport.PageSettings.Margins.Top, Length.Unit.Inch);
+					_currentArReport.PageSettings.Margins.Top, Length.Unit.Inches);
 				_targetReport.Report.RightMargin = new GrapeCity.ActiveReports.PageReportModel.Length(
-					_currentArReport.PageSettings.Margins.Right, Length.Unit.Inch);
+					_currentArReport.PageSettings.Margins.Right, Length.Unit.Inches);
 				_targetReport.Report.BottomMargin = new GrapeCity.ActiveReports.PageReportModel.Length(
-					_currentArReport.PageSettings.Margins.Bottom, Length.Unit.Inch);
+					_currentArReport.PageSettings.Margins.Bottom, Length.Unit.Inches);
 				_targetReport.Report.PaperOrientation = orientation;
 			}
 			else
 			{
 				_targetReport.Report.ReportSections[0].Page.LeftMargin = new GrapeCity.ActiveReports.PageReportModel.Length(
-					_currentArReport.PageSettings.Margins.Left, Length.Unit.Inch);
+					_currentArReport.PageSettings.Margins.Left, Length.Unit.Inches);
 				_targetReport.Report.ReportSections[0].Page.TopMargin = new GrapeCity.ActiveReports.PageReportModel.Length(
-					_currentArReport.PageSettings.Margins.Top, Length.Unit.Inch);
+					_currentArReport.PageSettings.Margins.Top, Length.Unit.Inches);
 				_targetReport.Report.ReportSections[0].Page.RightMargin = new GrapeCity.ActiveReports.PageReportModel.Length(
-					_currentArReport.PageSettings.Margins.Right, Length.Unit.Inch);
+					_currentArReport.PageSettings.Margins.Right, Length.Unit.Inches);
 				_targetReport.Report.ReportSections[0].Page.BottomMargin = new GrapeCity.ActiveReports.PageReportModel.Length(
-					_currentArReport.PageSettings.Margins.Bottom, Length.Unit.Inch);
+					_currentArReport.PageSettings.Margins.Bottom, Length.Unit.Inches);
 				_targetReport.Report.ReportSections[0].Page.PaperOrientation = orientation;
 			}
 		}
@@ -362,7 +362,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx
 				cols = detail.ColumnCount;
 				if (detail.ColumnSpacing > 0)
 				{
-					colSpacing = new PageDocument.Length(detail.ColumnSpacing, PageDocument.Length.Unit.Inch);
+					colSpacing = new PageDocument.Length(detail.ColumnSpacing, PageDocument.Length.Unit.Inches);
 				}
 			}
 
@@ -543,11 +543,11 @@ namespace GrapeCity.ActiveReports.Imports.Rpx
 								// If the report item exceeds the size of the band in advance, it will be out of the band at design time, so warning.
 								var bottoms = _currentArReport.Sections
 									.Cast<Section>()
-									.ToDictionary(s => s, s => new PageDocument.Length(s.Height, PageDocument.Length.Unit.Inch))
+									.ToDictionary(s => s, s => new PageDocument.Length(s.Height, PageDocument.Length.Unit.Inches))
 									.TakeWhile(s => s.Key != section)
 									.Select(s => s.Value)
 									.ToList();
-								var top = bottoms.Count > 0 ? bottoms.Aggregate((x, y) => x + y) : new PageDocument.Length(0, PageDocument.Length.Unit.Inch);
+								var top = bottoms.Count > 0 ? bottoms.Aggregate((x, y) => x + y) : new PageDocument.Length(0, PageDocument.Length.Unit.Inches);
 								if (result.Top + result.Height + top > (_targetReport.Report.PageHeight - (_targetReport.Report.TopMargin + _targetReport.Report.BottomMargin)) ||
 									result.Left + result.Width > (_targetReport.Report.PageWidth - (_targetReport.Report.LeftMargin + _targetReport.Report.RightMargin)))
 								{
@@ -571,7 +571,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx
 
 		private void InsertConvertedControlsToPage()
 		{
-			var bottoms = _currentArReport.Sections.Cast<Section>().ToDictionary(section => section, section => new PageDocument.Length(section.Height, PageDocument.Length.Unit.Inch));
+			var bottoms = _currentArReport.Sections.Cast<Section>().ToDictionary(section => section, section => new PageDocument.Length(section.Height, PageDocument.Length.Unit.Inches));
 			// Only a Page report has a FixedPage in its body. When there is none, items are
 			// checked but not placed.
 			var fixedPage = _targetReport.Report.Body.ReportItems.Cast<FixedPage>().FirstOrDefault();
@@ -582,7 +582,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx
 				// offset of that section on the single fixed page. A section with no predecessors
 				// gets an offset of zero.
 				var tops = bottoms.TakeWhile(s => s.Key != section).Select(s => s.Value).ToList();
-				var top = tops.Count > 0 ? tops.Aggregate((x, y) => x + y) : new PageDocument.Length(0, PageDocument.Length.Unit.Inch);
+				var top = tops.Count > 0 ? tops.Aggregate((x, y) => x + y) : new PageDocument.Length(0, PageDocument.Length.Unit.Inches);
 				// The origine of the Page is not same.
 				control.Value.Top += top;
 
@@ -602,7 +602,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx
 		{
 			var sectionLengths = _currentArReport.Sections
 				.Cast<Section>()
-				.ToDictionary(section => section, section => new PageDocument.Length(section.Height, PageDocument.Length.Unit.Inch));
+				.ToDictionary(section => section, section => new PageDocument.Length(section.Height, PageDocument.Length.Unit.Inches));
 			foreach (var c in _convertedControls)
 			{
 				if (c.Key is CrossSectionBox box)
@@ -642,7 +642,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx
 			// The height sums every section from the start section up to, but not including, the
 			// end section.
 			var lengths = sectionLengths.Skip(beginIndex).TakeWhile(s => s.Key != endSection).Select(s => s.Value).ToList();
-			if (lengths.Count <= 0) return new PageDocument.Length(0, PageDocument.Length.Unit.Inch);
+			if (lengths.Count <= 0) return new PageDocument.Length(0, PageDocument.Length.Unit.Inches);
 			return lengths.Aggregate((x, y) => x + y);
 		}
 

@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 
 		public static Length RoundLength(float inches, int precision = 2)
 		{
-			var len = new Length(inches, Length.Unit.Inch);
+			var len = new Length(inches, Length.Unit.Inches);
 			var result = (float)Math.Round(len.ToInches(), precision);
 			// Rounding never lowers the value: 1.234 rounds to 1.23, which is below the input, so
 			// it becomes 1.24. Exact hundredths stay unchanged.

@@ -1,6 +1,5 @@
 using System.Linq.Expressions;
 using GrapeCity.ActiveReports.Drawing;
-using GrapeCity.ActiveReports.ReportModel.Expressions;
 using GrapeCity.ActiveReports.Rdl;
 
 namespace GrapeCity.ActiveReports.Imports.Crystal.Internal

@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
             foreach (Section section in area.Sections)
             {
                 Length lastSectionHeight = bandModel.Height;
-                bandModel.Height += Length.FromTwips(section.Height, Length.Unit.Inch);
+                bandModel.Height += Length.FromTwips(section.Height, Length.Unit.Inches);
                 var reportItems = bandModel.ReportItems;
                 // With several sections each one gets its own container, placed at the running
                 // offset and carrying the section's background colour; a single section puts its
@@ -63,7 +63,7 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
                     PageReportModel.Container container = new PageReportModel.Container();
                     container.Name = section.Name;
                     container.Top = lastSectionHeight;
-                    container.Height = Length.FromTwips(section.Height, Length.Unit.Inch);
+                    container.Height = Length.FromTwips(section.Height, Length.Unit.Inches);
                     container.Style.BackgroundColor = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(ColorTranslator.ToHtml(section.SectionFormat.BackgroundColor));
                     reportItems.Add(container);
                     reportItems = container.ReportItems;

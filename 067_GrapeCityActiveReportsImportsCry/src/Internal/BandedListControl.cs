@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
             get
             {
                 Length totalHeight = "0in";
-                foreach (var group in _groups)
+                foreach (CustomControls.Group group in _groups)
                 {
                     totalHeight += group.Header.Height;
                     totalHeight += group.Footer.Height;
@@ -162,7 +162,7 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
 
             #region Groups
             writer.WriteStartElement("Groups");
-            foreach (var group in _groups)
+            foreach (CustomControls.Group group in _groups)
             {
                 // A null group ends the loop, so groups after it are not written; groups without
                 // an expression are skipped but the loop goes on.

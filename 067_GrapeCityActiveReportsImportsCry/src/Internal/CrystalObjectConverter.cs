@@ -12,6 +12,8 @@ using Image = GrapeCity.ActiveReports.PageReportModel.Image;
 
 namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
 {
+	using Border = CrystalDecisions.CrystalReports.Engine.Border;
+
 	internal sealed class CrystalObjectConverter
 	{
 		private readonly ImportLogger _messageLogger;
@@ -154,8 +156,8 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
             // Each header and the single body cell take half the source box: a 2880 x 1440 twip
             // cross-tab gives 1-inch columns and half-inch rows, so row header width plus body
             // column fill the width and column header height plus body row fill the height.
-            var columnWidth = Length.FromTwips(tablix.Width.ToTwips() / 2f, Length.Unit.Inch);
-            var rowHeight = Length.FromTwips(tablix.Height.ToTwips() / 2f, Length.Unit.Inch);
+            var columnWidth = Length.FromTwips(tablix.Width.ToTwips() / 2f, Length.Unit.Inches);
+            var rowHeight = Length.FromTwips(tablix.Height.ToTwips() / 2f, Length.Unit.Inches);
             var textBoxIndex = 1;
             // The counter is captured by the lambda and bumped on every call, so the four cells
             // come out as TextBox1 to TextBox4 in the order they are created here; reordering the
@@ -205,7 +207,7 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
 
             // Crystal stores thickness in twips (20 per point), so 10 twips becomes 0.5pt before
             // clamping into 0.25pt to 20pt.
-            var lineThickness = Length.FromTwips(lineObject.LineThickness, Length.Unit.Point);
+            var lineThickness = Length.FromTwips(lineObject.LineThickness, Length.Unit.Points);
             // Only one bound can apply: below the minimum it is raised, above the maximum it is
             // lowered, otherwise it is kept as is.
             if (lineThickness.CompareTo(minLineThicknessInPageReport) < 0)
@@ -305,10 +307,10 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
 			// warnings logged afterwards name the object handled most recently; set it before any
 			// call that may log.
 			ReportObjectInstanceName = from.Name;
-			to.Top = Length.FromTwips(from.Top, Length.Unit.Inch);
-			to.Height = Length.FromTwips(from.Height, Length.Unit.Inch);
-			to.Left = Length.FromTwips(from.Left, Length.Unit.Inch);
-			to.Width = Length.FromTwips(from.Width, Length.Unit.Inch);
+			to.Top = Length.FromTwips(from.Top, Length.Unit.Inches);
+			to.Height = Length.FromTwips(from.Height, Length.Unit.Inches);
+			to.Left = Length.FromTwips(from.Left, Length.Unit.Inches);
+			to.Width = Length.FromTwips(from.Width, Length.Unit.Inches);
 			// Suppression becomes a constant hidden flag; only the static switch is read here.
 			if (from.ObjectFormat.EnableSuppress)
 			{

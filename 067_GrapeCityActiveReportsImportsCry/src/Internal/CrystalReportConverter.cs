@@ -274,7 +274,7 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
 						HeaderFooterConverter areaHeaderSection = new HeaderFooterConverter(_fplReport, _crystalReport, _sqlTracer, _fieldMap,
 							isReportFpl);
 						areaHeaderSection.BuildBand(area);
-						report.Header = areaHeaderSection.Band;
+						report.Header = (HeaderFooterBand)areaHeaderSection.Band;
 
 						break;
 					case AreaSectionKind.GroupHeader:
@@ -286,14 +286,14 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
 						HeaderFooterConverter footerBand = new HeaderFooterConverter(_fplReport, _crystalReport, _sqlTracer, _fieldMap,
 							isReportFpl);
 						footerBand.BuildBand(area);
-						report.Groups[groupLevel].Header = footerBand.Band;
+						report.Groups[groupLevel].Header = (HeaderFooterBand)footerBand.Band;
 						groupLevel++;
 						break;
 					}
 					case AreaSectionKind.Detail:
 						PageBodyConverter d = new PageBodyConverter(_fplReport, _crystalReport, _sqlTracer, _fieldMap, isReportFpl);
 						d.BuildBand(area);
-						report.Detail = d.Band;
+						report.Detail = (DetailBand)d.Band;
 						break;
 					case AreaSectionKind.GroupFooter:
 						// A footer closes the innermost open group; when more footers than headers
@@ -308,13 +308,13 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
 						HeaderFooterConverter groupFooter = new HeaderFooterConverter(_fplReport, _crystalReport, _sqlTracer, _fieldMap,
 							isReportFpl);
 						groupFooter.BuildBand(area);
-						report.Groups[groupLevel].Footer = groupFooter.Band;
+						report.Groups[groupLevel].Footer = (HeaderFooterBand)groupFooter.Band;
 						break;
 					case AreaSectionKind.ReportFooter:
 						HeaderFooterConverter reportFooterSection = new HeaderFooterConverter(_fplReport, _crystalReport, _sqlTracer, _fieldMap,
 							isReportFpl);
 						reportFooterSection.BuildBand(area);
-						report.Footer = reportFooterSection.Band;
+						report.Footer = (HeaderFooterBand)reportFooterSection.Band;
 
 						break;
 					case AreaSectionKind.PageFooter:
@@ -428,7 +428,7 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
 				var data = DataSourceBuilder.BuildDataSourceInfo(firstGroup.Key, firstGroup.ToList(), ldReport.Database.Links);
 				// With an unknown provider neither data source nor data set is added, so the
 				// report has no data set named DataSet1.
-				if (data.Provider != DataProvider.Unknown)
+				if (data.Provider != DataProvider.UNKNOWN)
 				{
 					ds.ConnectionProperties.DataProvider = data.Provider.ToString();
 					ds.ConnectionProperties.ConnectString = (ExpressionInfo)data.ConnectionString;

@@ -1,6 +1,4 @@
-using Calc = GrapeCity.ActiveReports.ReportModel.Expressions;
 using rdlm = GrapeCity.ActiveReports.PageReportModel;
-using rdlm2 = GrapeCity.ActiveReports.PageReportModel.Section;
 using CRE = CrystalDecisions.CrystalReports.Engine;
 using GrapeCity.ActiveReports.Imports.Crystal.CustomControls;
 using System.Drawing.Design;
@@ -9,8 +7,6 @@ using CrystalDecisions.CrystalReports.Engine;
 using CRFE = CrystalDecisions.Shared;
 using GrapeCity.ActiveReports.Imports.Crystal.AssemblyResources;
 using CRDBFields = CrystalDecisions.CrystalReports.Engine.FieldDefinitions;
-using GrapeCity.ActiveReports.Rdl.Chart;
-using GrapeCity.ActiveReports.Imports.Crystal.CrystalReports;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl;
 using HeaderFooterBand = GrapeCity.ActiveReports.Imports.Crystal.CustomControls.HeaderFooterBand;

@@ -265,7 +265,7 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
             {
                 return LetterPageSize;
             }
-            return PaperSizesProvider.GetActualPaperSize(paperSize);
+            return PaperSizesProvider.GetActualPaperSize((PaperSizesProvider.PaperSizes)paperSize);
         }
         private static readonly PaperSizesProvider.PaperDescriptor LetterPageSize = new PaperSizesProvider.PaperDescriptor(
             PaperSizesProvider.PaperSizes.Letter, "8.5in", "11in");
@@ -278,7 +278,7 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
             SetConnection(n, connectionInfo);
 
             // With no recognised provider, the result has neither a Query nor a FieldMap.
-            if (n.Provider != DataProvider.None)
+            if (n.Provider != DataProvider.UNKNOWN)
             {
                 if (n.Provider == DataProvider.XML)
                 {

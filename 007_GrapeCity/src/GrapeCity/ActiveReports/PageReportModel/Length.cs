@@ -204,8 +204,8 @@ namespace GrapeCity.ActiveReports.PageReportModel
         /// Converts value in twips to other Unit.
         /// </summary>
         /// <param name="twips">Value to convert from.</param>
-        /// <param name="target">Unit to convert to.</param>
-        public static Length FromTwips(float twips, Unit target)
+        /// <param name="target">Unit to convert to (inches when not given, as the importers call it).</param>
+        public static Length FromTwips(float twips, Unit target = Unit.Inches)
         {
             // Unknown is treated as inches, so every enum value returns from the switch. The final
             // line is reached only for a value cast outside the enum.
