@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using PageDocument = GrapeCity.ActiveReports.PageReportModel;
+using Band = GrapeCity.ActiveReports.Imports.Rpx.Internal.Band;
 
 namespace GrapeCity.ActiveReports.Imports.Rpx
 {

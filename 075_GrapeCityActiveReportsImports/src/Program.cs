@@ -162,19 +162,19 @@ namespace GrapeCity.ActiveReports.Imports
 				switch (_parameters.TextBoxConversionMode?.ToLower())
 				{
 					case "all":
-						options.TextBoxOptions.ConversionType = TextBoxConversionType.AllTextBoxes;
+						options.TextBoxOptions.ConversionType = TextBoxConversionType.ConvertAll;
 						break;
 					case "none":
-						options.TextBoxOptions.ConversionType = TextBoxConversionType.NoTextBoxes;
+						options.TextBoxOptions.ConversionType = TextBoxConversionType.None;
 						break;
 					default:
-						options.TextBoxOptions.ConversionType = TextBoxConversionType.UseTextRunSize;
+						options.TextBoxOptions.ConversionType = TextBoxConversionType.SmartConvert;
 						break;
 				}
 
 				if (_parameters.UseTablixSmartConversion)
 				{
-					options.TablixOptions.ConversionType = TablixConversionType.Smart;
+					options.TablixOptions.ConversionType = TablixConversionType.SmartConvert;
 				}
 
 
@@ -183,7 +183,7 @@ namespace GrapeCity.ActiveReports.Imports
 				var report = new ReportImporter().ImportRdl(new FileInfo(convertionItem.SourceFileName), options);
 				new PersistenceFilter(
 						ReportComponentFactory.Instance,
-						report).SerializeRoot(report, new FileInfo(convertionItem.TargetFileName));
+						report, new DefaultResourceLocator()).SerializeRoot(report, new FileInfo(convertionItem.TargetFileName));
 
 				Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, Resources.ReportConversionSuccess, convertionItem.SourceFileName));
 
