@@ -3,6 +3,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 {
+    using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
     internal static class AxisBuilder
     {
         /// <summary>

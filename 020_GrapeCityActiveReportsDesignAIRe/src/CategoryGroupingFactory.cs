@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 {
+	using CategoryGrouping = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.CategoryGrouping;
 	internal static class CategoryGroupingFactory
 	{
 		/// <summary>

@@ -3,6 +3,7 @@ using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models;
 
 namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 {
+    using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
     internal sealed class ChartElementsFactory : ComponentFactoryBase
     {
         private ConverterSettings _converterSettings;

@@ -13,6 +13,7 @@ using static GrapeCity.ActiveReports.Design.AI.Reporting.Charts.LegendBuilder;
 
 namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 {
+    using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
     internal sealed class ChartReportItemBuilder
     {
         private readonly ConverterSettings _converterSettings;

@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Exceptions;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models;
 using GrapeCity.ActiveReports.Design.AI.Types.DataRegionsBuilder;
 using GrapeCity.ActiveReports.PageReportModel;
+using ChartType = GrapeCity.ActiveReports.Design.AI.Types.DataRegionsBuilder.ChartType;
 using ValueType = GrapeCity.ActiveReports.Design.AI.Types.DataRegionsBuilder.ValueType;
 
 namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts

@@ -1,5 +1,6 @@
 using GrapeCity.ActiveReports.Design.AI.Types.DataRegionsBuilder;
 using GrapeCity.ActiveReports.PageReportModel;
+using TableGroup = GrapeCity.ActiveReports.PageReportModel.TableGroup;
 using System.Collections.Generic;
 
 namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts;

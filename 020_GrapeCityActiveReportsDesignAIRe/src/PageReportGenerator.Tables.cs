@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.ActiveReports.Design.AI.Contracts.Abstractions;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.Types.DataRegionsBuilder;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -2,6 +2,7 @@ using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 
 namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 {
+    using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
     internal static class PlotAreaInitializer
     {
         /// <summary>

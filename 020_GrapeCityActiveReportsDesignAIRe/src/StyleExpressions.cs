@@ -2,6 +2,7 @@ using GrapeCity.ActiveReports.Design.AI.Types;
 
 namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 {
+    using DataRegionsBuilder = GrapeCity.ActiveReports.Design.AI.Types.DataRegionsBuilder;
     internal static class StyleExpressions
     {
         /// <summary>

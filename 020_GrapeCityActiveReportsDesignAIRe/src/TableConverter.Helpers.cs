@@ -4,6 +4,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models;
 using GrapeCity.ActiveReports.Design.AI.Types.DataRegionsBuilder;
 using GrapeCity.ActiveReports.PageReportModel;
+using TableGroup = GrapeCity.ActiveReports.PageReportModel.TableGroup;
 using GrapeCity.Enterprise.Data.Expressions;
 using Footer = GrapeCity.ActiveReports.PageReportModel.Footer;
 using Header = GrapeCity.ActiveReports.PageReportModel.Header;

@@ -4,6 +4,7 @@ using System;
 
 namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 {
+    using DataRegionsBuilder = GrapeCity.ActiveReports.Design.AI.Types.DataRegionsBuilder;
     internal static class TextBoxStyling
     {
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using GrapeCity.ActiveReports.Design.AI.Core.Resources;
 using GrapeCity.ActiveReports.Design.AI.Types.DataRegionsBuilder;
 
 namespace GrapeCity.ActiveReports.Design.AI.Core.Helpers {

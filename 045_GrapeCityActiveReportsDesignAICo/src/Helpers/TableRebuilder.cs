@@ -5,7 +5,6 @@ using System.Text.Json;
 using System.Text.Json.Serialization;
 using System.Threading;
 using System.Threading.Tasks;
-using GrapeCity.ActiveReports.Design.AI.Core.Resources;
 using GrapeCity.ActiveReports.Design.AI.Types.DataRegionsBuilder;
 using Microsoft.SemanticKernel;
 

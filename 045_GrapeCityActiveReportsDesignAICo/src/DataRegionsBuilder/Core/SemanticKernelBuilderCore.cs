@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.AI.Contracts.Core;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Specification.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.Core.Helpers;
