@@ -1,11 +1,11 @@
 using System;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters.Services;
 using GrapeCity.ActiveReports.PageReportModel;
-using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 using Table = GrapeCity.ActiveReports.PageReportModel.Table;
 
 namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 {
+	using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 	/// <summary>
 	/// Creates report items and names each one through the injected service.
 	/// </summary>

@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 			switch(aggregateType)
 			{
 				case AggregateType.Sum: return "Sum";
-				case AggregateType.Avg: return "Avg";
+				case AggregateType.Average: return "Avg";
 				case AggregateType.Min: return "Min";
 				case AggregateType.Max: return "Max";
 				case AggregateType.Count: return "Count";
@@ -95,14 +95,14 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 
 			switch(aggregate)
 			{
-				case ChartAggregateType.Avg:
+				case ChartAggregateType.Average:
 					aggregationMetName = "Avg";
 					break;
 				case ChartAggregateType.Count:
 					aggregationMetName = "Count";
 					break;
 				// CountAll maps to the same function as Count.
-				case ChartAggregateType.CountAll:
+				case ChartAggregateType.CountOfAll:
 					aggregationMetName = "Count";
 					break;
 				case ChartAggregateType.CountDistinct:
@@ -117,19 +117,19 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 				case ChartAggregateType.Min:
 					aggregationMetName = "Min";
 					break;
-				case ChartAggregateType.StDevP:
+				case ChartAggregateType.PopulationStandardDeviation:
 					aggregationMetName = "StDevP";
 					break;
-				case ChartAggregateType.VarP:
+				case ChartAggregateType.PopulationVariance:
 					aggregationMetName = "VarP";
 					break;
-				case ChartAggregateType.StDev:
+				case ChartAggregateType.StandardDeviation:
 					aggregationMetName = "StDev";
 					break;
 				case ChartAggregateType.Sum:
 					aggregationMetName = "Sum";
 					break;
-				case ChartAggregateType.Var:
+				case ChartAggregateType.Variance:
 					aggregationMetName = "Var";
 					break;
 				default:

@@ -41,14 +41,14 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 		/// <summary>
 		/// In inches; CreateTableRow converts it to the report's measurement units.
 		/// </summary>
-		internal static readonly Length RowHeight = new Length(0.25, Length.Unit.inch);
+		internal static readonly Length RowHeight = new Length(0.25, Length.Unit.Inches);
 		/// <summary>
 		/// Every generated table column gets this width, whatever its content.
 		/// </summary>
-		internal static readonly Length ColumnWidth = new Length(0.25, Length.Unit.inch);
+		internal static readonly Length ColumnWidth = new Length(0.25, Length.Unit.Inches);
 
-		internal static readonly Length DefaultChartHeight = new Length(7.4f, Length.Unit.cm);
-		internal static readonly Length DefaultChartWidth = new Length(9.7f, Length.Unit.cm);
+		internal static readonly Length DefaultChartHeight = new Length(7.4f, Length.Unit.Centimeters);
+		internal static readonly Length DefaultChartWidth = new Length(9.7f, Length.Unit.Centimeters);
 
 		internal static readonly bool TextBoxCanGrow = true;
 		internal static readonly string TextBoxPadding = "2pt";

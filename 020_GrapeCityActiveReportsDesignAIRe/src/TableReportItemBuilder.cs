@@ -92,8 +92,8 @@ internal sealed class TableReportItemBuilder
         // Zero columns or rows fall back to defaults, avoiding division by zero.
         if (userSize != null && userSize.IsValid && columnCount > 0 && rowCount > 0)
         {
-            cellWidth = new Length(userSize.Width.ToInches() / columnCount, Length.Unit.Inch);
-            cellHeight = new Length(userSize.Height.ToInches() / rowCount, Length.Unit.Inch);
+            cellWidth = new Length(userSize.Width.ToInches() / columnCount, Length.Unit.Inches);
+            cellHeight = new Length(userSize.Height.ToInches() / rowCount, Length.Unit.Inches);
             return (userSize.Width, userSize.Height, cellWidth, cellHeight);
         }
 
@@ -136,8 +136,8 @@ internal sealed class TableReportItemBuilder
 
     private void SetDefaultLocation(Table table)
     {
-        table.Top = UnitConverter.ConvertToUnit(new Length(0d, Length.Unit.Inch), _converterSettings.MeasurementUnits);
-        table.Left = UnitConverter.ConvertToUnit(new Length(0d, Length.Unit.Inch), _converterSettings.MeasurementUnits);
+        table.Top = UnitConverter.ConvertToUnit(new Length(0d, Length.Unit.Inches), _converterSettings.MeasurementUnits);
+        table.Left = UnitConverter.ConvertToUnit(new Length(0d, Length.Unit.Inches), _converterSettings.MeasurementUnits);
     }
 
     private List<TableRow> CreateSummaryRows()

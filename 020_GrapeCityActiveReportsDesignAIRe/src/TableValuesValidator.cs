@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
                 // A column that includes an average must not use Percentage format, or the whole
                 // table is dropped.
                 if (tableColumnSettingModel.IncludeAverage)
-                    isValid &= (tableColumnSettingModel.FormatType != FormatType.Percentage);  // Exclude Percentage from summary calculation
+                    isValid &= (tableColumnSettingModel.FormatType != FormatType.Percent);  // Exclude Percentage from summary calculation
 
                 if (!isValid)
                     return false;

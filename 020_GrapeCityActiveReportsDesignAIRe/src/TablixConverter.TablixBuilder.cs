@@ -46,17 +46,17 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
             if (componentSize != null && componentSize.IsValid)
             {
                 var computedWidth = totalColumnSlots > 0 ?
-                    new Length(componentSize.Width.ToInches() / totalColumnSlots, Length.Unit.Inch) :
+                    new Length(componentSize.Width.ToInches() / totalColumnSlots, Length.Unit.Inches) :
                     ReportDefaults.ColumnWidth;
                 var computedHeight = (columnGroupsCount + rowsCount) > 0 ?
-                    new Length(componentSize.Height.ToInches() / (columnGroupsCount + rowsCount), Length.Unit.Inch) :
+                    new Length(componentSize.Height.ToInches() / (columnGroupsCount + rowsCount), Length.Unit.Inches) :
                     ReportDefaults.RowHeight;
 
                 return (componentSize.Width, componentSize.Height, computedWidth, computedHeight);
             }
 
             Length columnWidth = ReportDefaults.ColumnWidth;
-            return (columnWidth * totalColumnSlots, ReportDefaults.RowHeight * (columnGroupsCount + rowsCount), columnWidth, ReportDefaults.RowHeight);
+            return (Length.Multiply(columnWidth, totalColumnSlots), Length.Multiply(ReportDefaults.RowHeight, columnGroupsCount + rowsCount), columnWidth, ReportDefaults.RowHeight);
         }
 
         private void SetTablixSize(Tablix tablix, Length tablixWidth, Length tablixHeight)
@@ -67,8 +67,8 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 
         private void SetDefaultLocation(Tablix tablix)
         {
-            tablix.Top = UnitConverter.ConvertToUnit(new Length(0d, Length.Unit.Inch), _converterSettings.MeasurementUnits);
-            tablix.Left = UnitConverter.ConvertToUnit(new Length(0d, Length.Unit.Inch), _converterSettings.MeasurementUnits);
+            tablix.Top = UnitConverter.ConvertToUnit(new Length(0d, Length.Unit.Inches), _converterSettings.MeasurementUnits);
+            tablix.Left = UnitConverter.ConvertToUnit(new Length(0d, Length.Unit.Inches), _converterSettings.MeasurementUnits);
         }
 
         private void SetValues(TablixGroup rowGroupsHierarchy, TablixGroup columnGroupsHierarchy, Tablix tablix, Length rowHeight)

@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
             }
             // Only date-time groups get a format expression. Every other format type is centred
             // with an empty format string.
-            string format = groupValue.FormatType == FormatType.DateTime ? StyleExpressions.CreateFormatExpression(groupValue.FormatType) : string.Empty;
+            string format = groupValue.FormatType == FormatType.Date ? StyleExpressions.CreateFormatExpression(groupValue.FormatType) : string.Empty;
             TextBoxStyling.ApplyStylesToTextBox("Center", format, textBox);
         }
     }

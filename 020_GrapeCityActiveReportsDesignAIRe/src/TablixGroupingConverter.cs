@@ -30,7 +30,7 @@ internal static class TablixGroupingConverter
         return new TablixGroup()
         {
             SourceFieldName = field.FieldName,
-            FormatType = FieldTypeChecks.IsDateFieldType(field.FieldType) ? FormatType.Date : FormatType.Default,
+            FormatType = FieldTypeChecks.IsDateFieldType(field.FieldType) ? FormatType.Date : FormatType.General,
             IncludeTotal = type.IncludeTotal,
         };
     }

@@ -28,7 +28,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
                 // An Average aggregate with Percentage format makes the value, and so the whole
                 // tablix, invalid.
                 if (tablixValueSettingModel.AggregateType == AggregateType.Average)
-                    isValid &= (tablixValueSettingModel.FormatType != FormatType.Percentage);  // Exclude Percentage from summary calculation
+                    isValid &= (tablixValueSettingModel.FormatType != FormatType.Percent);  // Exclude Percentage from summary calculation
 
                 if (!isValid)
                     return false;

@@ -23,16 +23,16 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 
             switch (unit)
             {
-                case Length.Unit.@in:
-                    return new Length(value.ToInches(), Length.Unit.@in);
-                case Length.Unit.pc:
-                    return new Length(value.ToPica(), Length.Unit.pc);
-                case Length.Unit.cm:
-                    return new Length(value.ToCentimeters(), Length.Unit.cm);
-                case Length.Unit.mm:
-                    return new Length(value.ToMillimeters(), Length.Unit.mm);
-                case Length.Unit.pt:
-                    return new Length(value.ToPoints(), Length.Unit.pt);
+                case Length.Unit.Inches:
+                    return new Length(value.ToInches(), Length.Unit.Inches);
+                case Length.Unit.Picas:
+                    return new Length(value.ToPica(), Length.Unit.Picas);
+                case Length.Unit.Centimeters:
+                    return new Length(value.ToCentimeters(), Length.Unit.Centimeters);
+                case Length.Unit.Millimeters:
+                    return new Length(value.ToMillimeters(), Length.Unit.Millimeters);
+                case Length.Unit.Points:
+                    return new Length(value.ToPoints(), Length.Unit.Points);
                 default:
                     return value;
             }

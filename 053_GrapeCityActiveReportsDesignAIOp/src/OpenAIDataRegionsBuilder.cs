@@ -38,9 +38,9 @@ namespace GrapeCity.ActiveReports.Design.AI.OpenAI
         private IDataRegionsBuilderCore CreateBuilderCore()
         {
             return new SemanticKernelBuilderCore(
-                kernelBuilder: KernelFactory.Build(Kernel.CreateBuilder(), _settings),
-                settingsFactory: ExecutionSettingsFactory.Build,
-                templateFactory: PromptFactory.CreatePrompt);
+                kernel: KernelFactory.Build(Kernel.CreateBuilder(), _settings),
+                getPromptExecutionSettings: ExecutionSettingsFactory.Build,
+                getPrompt: PromptFactory.CreatePrompt);
         }
 
         private IDataRegionsBuilderCore _core;

@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Core.DataRegionsBuilder
                 // TaskCanceledException is caught before Exception, so a cancelled run is reported
                 // as Cancelled rather than Failed.
                 var result = DataTransformer.CreateEmptyResultDescriptor(buildSettings.DataRegionBuilderType);
-                return new DataRegionsResult(result, BuilderResult.Cancelled);
+                return new DataRegionsResult(result, BuilderResult.TimedOut);
             }
             catch (Exception ex)
             {

@@ -31,7 +31,9 @@ namespace GrapeCity.ActiveReports.Design.AI.Google.I
                                     apiKey: settings["ApiKey"], 
                                     httpClient: new HttpClient(handler) 
                                     { 
-                                        Timeout = TimeSpan.FromMilliseconds(GetTimeout(settings))
+                                        Timeout = TimeSpan.FromMilliseconds(GetTimeout(settings)),
+                                        // The service's address is a setting; none keeps the public one.
+                                        BaseAddress = string.IsNullOrWhiteSpace(settings["Endpoint"]) ? null : new Uri(settings["Endpoint"])
                                     }).Build();
         }
 

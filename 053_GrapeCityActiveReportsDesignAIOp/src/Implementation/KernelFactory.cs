@@ -30,7 +30,9 @@ namespace GrapeCity.ActiveReports.Design.AI.OpenAI.Implementation
                 apiKey: settings["ApiKey"],
                 httpClient: new System.Net.Http.HttpClient
                 {
-                    Timeout = System.TimeSpan.FromMilliseconds(value: GetTimeout(settings))
+                    Timeout = System.TimeSpan.FromMilliseconds(value: GetTimeout(settings)),
+                    // The service's address is a setting (e.g. a local OpenAI-compatible server); none keeps the public one.
+                    BaseAddress = string.IsNullOrWhiteSpace(settings["Endpoint"]) ? null : new System.Uri(settings["Endpoint"])
                 }).Build();
         }
 

@@ -5,6 +5,9 @@ namespace GrapeCity.ActiveReports.Design.AI.DataRegionsBuilder.ErrorCodes
         /// <summary>
         /// Numbered explicitly from 0, so new codes should be added after it.
         /// </summary>
-        MissingCredentials = 0
+        MissingCredentials = 0,
+        UndefinedProperty,
+        InvalidArgument,
+        OllamaMissingModelSetting
     }
 }

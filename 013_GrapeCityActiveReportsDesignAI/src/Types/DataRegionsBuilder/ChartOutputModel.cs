@@ -137,7 +137,9 @@ namespace GrapeCity.ActiveReports.Design.AI.Types.DataRegionsBuilder
         PopulationVariance,
         StandardDeviation,
         Sum,
-        Variance
+        Variance,
+
+        First
     }
 
     /// <summary>

@@ -32,7 +32,8 @@ namespace GrapeCity.ActiveReports.Design.AI.Types.DataRegionsBuilder
         Left = 0,
         Center = 1,
         Right = 2,
-        Justify = 3
+        Justify = 3,
+        NotSet = -1
     }
 
     public enum FormatType

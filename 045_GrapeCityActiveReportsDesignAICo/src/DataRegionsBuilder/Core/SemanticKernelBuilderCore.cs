@@ -103,7 +103,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Core.DataRegionsBuilder.Core
             {
                 DataRegionBuilderType.Table => await new TableRebuilder(kernel, getPromptExecutionSettings)
                     .ProcessAsync(originalJson, buildSettings),
-                DataRegionBuilderType.TablixNew => await new TablixRepairer(kernel, getPromptExecutionSettings)
+                DataRegionBuilderType.Tablix => await new TablixRepairer(kernel, getPromptExecutionSettings)
                     .ProcessAsync(originalJson, buildSettings),
                 _ => originalJson
             };

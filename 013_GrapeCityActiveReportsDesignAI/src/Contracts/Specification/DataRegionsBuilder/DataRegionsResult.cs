@@ -13,6 +13,10 @@ namespace GrapeCity.ActiveReports.Design.AI.Contracts.Specification.DataRegionsB
             Message = message;
         }
 
+        public DataRegionsResult(BaseResultDescriptor dataRegions) : this(dataRegions, BuilderResult.Success)
+        {
+        }
+
         public DataRegionsResult(BaseResultDescriptor dataRegions, BuilderResult builderResult)
         {
             DataRegions = dataRegions;
