@@ -9,5 +9,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		General,
 		Center,
 		Right,
+		Left,
+		Justify,
 	}
 }
