@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.AI.Contracts.Core;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Specification.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.Core.Helpers;
@@ -104,7 +103,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Core.DataRegionsBuilder.Core
             {
                 DataRegionBuilderType.Table => await new TableRebuilder(kernel, getPromptExecutionSettings)
                     .ProcessAsync(originalJson, buildSettings),
-                DataRegionBuilderType.TablixNew => await new TablixRepairer(kernel, getPromptExecutionSettings)
+                DataRegionBuilderType.Tablix => await new TablixRepairer(kernel, getPromptExecutionSettings)
                     .ProcessAsync(originalJson, buildSettings),
                 _ => originalJson
             };
