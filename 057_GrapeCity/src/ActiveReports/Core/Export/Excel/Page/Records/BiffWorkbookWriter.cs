@@ -57,6 +57,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
             {
                 var ExternSheet = ExternalBookTable.FromExternalDataBlock(context.Workbook.Context);
                 context.ExternalData = ExternSheet;
+                // The link table starts with a SUPBOOK: a workbook with no external books writes no EXTERNSHEET either.
+                if (ExternSheet.SupBooks.Count == 0)
+                    return;
 
                 var wrec = new IndexedWorkbookContext(context);
                 for (var i = 0; i < ExternSheet.SupBooks.Count; i++)

@@ -4,6 +4,7 @@ using GrapeCity.SharpCells;
 
 namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 {
+	using BorderLineStyle = GrapeCity.SharpCells.BorderLineStyle;
 	/// <summary>
 	/// An immutable border value compared by color and converted line style.
 	/// </summary>

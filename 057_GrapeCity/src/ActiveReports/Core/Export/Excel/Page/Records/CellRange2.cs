@@ -446,7 +446,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		{
 			// The "$" signs are stripped, so an absolute address such as $A$1:$B$2 is shown as
 			// A1:B2.
-			return this.pbRangeImpl.range.Address.ToString().Replace("$", "");
+			return this.pbRangeImpl.range.Address(true, true, GrapeCity.SharpCells.ReferenceStyle.A1, false, null).Replace("$", "");
 		}
 
 		public void SetDirection(string direction)

@@ -46,7 +46,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 					var helper2 = new Workbook2(bookr.Workbook);
 					// Row and column limits follow the target format: the legacy format uses the
 					// older, smaller limits.
-					helper2.ApplyLimits(format == GrapeCity.ActiveReports.Export.Excel.Page.FileFormat.Legacy ? SharpCells.Limits.Excel97To2003 : SharpCells.Limits.Excel2007To2010);
+					helper2.ApplyLimits(format == GrapeCity.ActiveReports.Export.Excel.Page.FileFormat.Xls ? SharpCells.Limits.XlsLimits : SharpCells.Limits.XlsxLimits);
 					helper2.Colors.UseCustomPalette = !isDefaultPaletteUsed;
 
 					return helper2;
