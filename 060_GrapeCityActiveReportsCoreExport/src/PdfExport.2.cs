@@ -36,6 +36,8 @@ using WrapMode = GrapeCity.Documents.Text.WrapMode;
 
 namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section
 {
+    // Inside the namespace block: the Core.Export.Pdf.Page namespace would hide the alias above.
+    using Page = GrapeCity.Documents.Pdf.Page;
     /// <summary>
     /// Turns report pages into a PDF document. Page and stamp geometry arrive in inches and are
     /// scaled by 72 to PDF points throughout.

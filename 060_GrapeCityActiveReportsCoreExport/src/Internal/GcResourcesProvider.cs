@@ -6,6 +6,8 @@ using Page = GrapeCity.Documents.Pdf.Page;
 
 namespace GrapeCity.ActiveReports.Core.Export.Pdf.Section.Internal
 {
+	// Inside the namespace block: the Core.Export.Pdf.Page namespace would hide the alias above.
+	using Page = GrapeCity.Documents.Pdf.Page;
 	/// <summary>
 	/// Turns the input field items that the export collected from a page into the document's form fields, placed on
 	/// that page after its content is drawn.
