@@ -26,7 +26,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         #region Constructors and Destructor
 
-        public CssLengthValue(CssPrimitiveValue cssValue, string propertyName, XmlElement element)
+        public CssLengthValue(CssNumericValue cssValue, string propertyName, XmlElement element)
+            : base(cssValue.CssText)
         {
             _styleElement = element;
 
@@ -68,7 +69,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             // so the root uses DefaultFontSize.
                             if (ParentStyleElement != null)
                             {
-                                CssPrimitiveValue parentSizeValue = ((ComputedStyle)MyDefaultView.GetComputedStyle(ParentStyleElement, PseudoSelectors.None)).GetPropertyCssValue("font-size") as CssPrimitiveValue;
+                                CssNumericValue parentSizeValue = (MyDefaultView.GetComputedStyle(ParentStyleElement, PseudoSelectors.None)).GetPropertyCssValue("font-size") as CssNumericValue;
                                 if (parentSizeValue == null)
                                 {
                                     currentFontSize = 14f;
@@ -142,7 +143,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             float currentWeight;
                             if (ParentStyleElement != null)
                             {
-                                CssPrimitiveValue parentWeightValue = ((ComputedStyle)MyDefaultView.GetComputedStyle(ParentStyleElement, PseudoSelectors.None)).GetPropertyCssValue("font-weight") as CssPrimitiveValue;
+                                CssNumericValue parentWeightValue = (MyDefaultView.GetComputedStyle(ParentStyleElement, PseudoSelectors.None)).GetPropertyCssValue("font-weight") as CssNumericValue;
                                 if (parentWeightValue == null)
                                 {
                                     currentWeight = 400;
@@ -210,7 +211,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 // A non-keyword vertical-align is stored as a negated plain number. A length gives
                 // minus its px value, and a percentage gives minus that share of the line height:
                 // 50% of 20 gives −10.
-                double lineHeight = LineBox.DetermineLineHeight((ComputedStyle)MyDefaultView.GetComputedStyle(element, PseudoSelectors.None), element, PseudoSelectors.None) / 20f;
+                double lineHeight = LineBox.DetermineLineHeight(MyDefaultView.GetComputedStyle(element, PseudoSelectors.None), element, PseudoSelectors.None) / 20f;
                 double offset = 0.0;
 
                 if (cssValue.PrimitiveType == CssPrimitiveType.Percentage)
@@ -274,7 +275,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 return DefaultFontSize;
             }
 
-            return LineBox.ElementFontSize((ComputedStyle)MyDefaultView.GetComputedStyle(styleElement, PseudoSelectors.None), styleElement, PseudoSelectors.None);
+            return LineBox.ElementFontSize(MyDefaultView.GetComputedStyle(styleElement, PseudoSelectors.None), styleElement, PseudoSelectors.None);
         }
 
         private double GetCssPixels()

@@ -276,14 +276,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
  private void ReadPageBreakRules(ICssStyleDeclaration declaration) 
  { 
  ICssValue value = declaration.GetPropertyCssValue("orphans"); 
- if (value != null && value is CssLengthValue2) 
+ if (value != null && value is CssLengthValue) 
  { 
- orphanMinimum = (int)((CssLengthValue2)value).GetFloatValue(GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssPrimitiveType.Number); 
+ orphanMinimum = (int)((CssLengthValue)value).GetFloatValue(GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssPrimitiveType.Number); 
  } 
  value = declaration.GetPropertyCssValue("widows"); 
- if (value != null && value is CssLengthValue2) 
+ if (value != null && value is CssLengthValue) 
  { 
- widowMinimum = (int)((CssLengthValue2)value).GetFloatValue(GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssPrimitiveType.Number); 
+ widowMinimum = (int)((CssLengthValue)value).GetFloatValue(GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssPrimitiveType.Number); 
  } 
  string text = declaration.GetPropertyValue("page-break-before"); 
  if (text != null) 

@@ -526,20 +526,20 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
  } 
  } 
  /// <summary>
- /// Orphans and widows are read only from CssLengthValue2 values and truncated to int. Unknown
+ /// Orphans and widows are read only from CssLengthValue values and truncated to int. Unknown
  /// page-break keywords keep the default. Breaks inside accept only auto and avoid.
  /// </summary>
  private void ReadPageBreakRules(ICssStyleDeclaration declaration) 
  { 
  ICssValue value = declaration.GetPropertyCssValue("orphans"); 
- if (value != null && value is CssLengthValue2) 
+ if (value != null && value is CssLengthValue) 
  { 
- orphanMinimum = (int)((CssLengthValue2)value).GetFloatValue(GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssPrimitiveType.Number); 
+ orphanMinimum = (int)((CssLengthValue)value).GetFloatValue(GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssPrimitiveType.Number); 
  } 
  value = declaration.GetPropertyCssValue("widows"); 
- if (value != null && value is CssLengthValue2) 
+ if (value != null && value is CssLengthValue) 
  { 
- widowMinimum = (int)((CssLengthValue2)value).GetFloatValue(GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssPrimitiveType.Number); 
+ widowMinimum = (int)((CssLengthValue)value).GetFloatValue(GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssPrimitiveType.Number); 
  } 
  string text = declaration.GetPropertyValue("page-break-before"); 
  if (text != null) 

@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		private readonly string _string;
 		private readonly Color _color;
 
-		private CssNumericValue(string cssText, CssPrimitiveType primitiveType, double number, string stringValue, Color color)
+		protected CssNumericValue(string cssText, CssPrimitiveType primitiveType, double number, string stringValue, Color color)
 			: base(CssValueType.PrimitiveValue, cssText)
 		{
 			_primitiveType = primitiveType;
@@ -60,13 +60,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			return null;
 		}
 
-		public CssPrimitiveType PrimitiveType => _primitiveType;
+		public virtual CssPrimitiveType PrimitiveType => _primitiveType;
 
 		/// <summary>
 		/// The value in the unit asked for: absolute lengths (px, pt, pc, in, cm, mm) convert into
 		/// each other, any other kind only gives its value in its own unit.
 		/// </summary>
-		public double GetFloatValue(CssPrimitiveType unitType)
+		public virtual double GetFloatValue(CssPrimitiveType unitType)
 		{
 			if (unitType == _primitiveType)
 			{
@@ -83,6 +83,17 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				return 0;
 			}
 			throw new DomException(DomExceptionType.InvalidAccessErr, "The value " + CssText + " is no " + unitType + " value.");
+		}
+
+		/// <summary>The length in twips (20 to the point), as the box layout measures.</summary>
+		public float GetAbsoluteValue()
+		{
+			return (float)(GetFloatValue(CssPrimitiveType.Pt) * 20);
+		}
+
+		public float ToTwips()
+		{
+			return GetAbsoluteValue();
 		}
 
 		public string GetStringValue()

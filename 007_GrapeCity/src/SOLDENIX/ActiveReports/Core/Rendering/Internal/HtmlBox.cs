@@ -185,15 +185,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         private void ReadPaginationRules( ICssStyleDeclaration style )
         {
             ICssValue propertyCssValue = style.GetPropertyCssValue( "orphans" );
-            if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+            if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
             {
-                float floatValue = ( ( CssLengthValue2 ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Number );
+                float floatValue = ( ( CssLengthValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Number );
                 orphans = (int) floatValue;
             }
             propertyCssValue = style.GetPropertyCssValue( "widows" );
-            if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+            if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
             {
-                float floatValue2 = ( ( CssLengthValue2 ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Number );
+                float floatValue2 = ( ( CssLengthValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Number );
                 widows = (int) floatValue2;
             }
             // Unrecognized page-break values leave the field at its current value. Before and
@@ -417,7 +417,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     float num3 = 0f;
                     float num4 = 0f;
                     ICssValue propertyCssValue = style.GetPropertyCssValue( "top" );
-                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
@@ -426,13 +426,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         }
                         else
                         {
-                            num = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                            num = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                         }
                     }
                     // bottom is stored as an edge coordinate, like top. When bottom is missing,
                     // height is added to top instead.
                     propertyCssValue = style.GetPropertyCssValue( "bottom" );
-                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
@@ -441,13 +441,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         }
                         else
                         {
-                            num4 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                            num4 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                         }
                     }
                     else
                     {
                         propertyCssValue = style.GetPropertyCssValue( "height" );
-                        if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+                        if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
                         {
                             if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                             {
@@ -457,12 +457,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             }
                             else
                             {
-                                num4 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) ) + num;
+                                num4 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) ) + num;
                             }
                         }
                     }
                     propertyCssValue = style.GetPropertyCssValue( "left" );
-                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
@@ -471,11 +471,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         }
                         else
                         {
-                            num2 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                            num2 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                         }
                     }
                     propertyCssValue = style.GetPropertyCssValue( "right" );
-                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
@@ -484,13 +484,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         }
                         else
                         {
-                            num3 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                            num3 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                         }
                     }
                     else
                     {
                         propertyCssValue = style.GetPropertyCssValue( "width" );
-                        if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+                        if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
                         {
                             if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                             {
@@ -500,7 +500,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             }
                             else
                             {
-                                num3 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) ) + num2;
+                                num3 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) ) + num2;
                             }
                         }
                     }
@@ -520,7 +520,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     // Width and height are each replaced only when specified as a length. Other
                     // values keep the container's child size.
                     ICssValue propertyCssValue2 = style.GetPropertyCssValue( "width" );
-                    if ( propertyCssValue2 != null && propertyCssValue2 is CssLengthValue2 )
+                    if ( propertyCssValue2 != null && propertyCssValue2 is CssLengthValue )
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue2 ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
@@ -530,14 +530,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         }
                         else
                         {
-                            double floatValue2 = ( (CssLengthValue2) propertyCssValue2 ).GetFloatValue( CssPrimitiveType.Pt );
+                            double floatValue2 = ( (CssLengthValue) propertyCssValue2 ).GetFloatValue( CssPrimitiveType.Pt );
                             result.Width = FloatExtensions.FromPointsToTwips( (float) floatValue2 );
                         }
                         result.Width = result.Width + SumTopLeftSpacing( spacing ).Width;
                         result.Width = result.Width + SumBottomRightSpacing( spacing ).Width;
                     }
                     propertyCssValue2 = style.GetPropertyCssValue( "height" );
-                    if ( propertyCssValue2 != null && propertyCssValue2 is CssLengthValue2 )
+                    if ( propertyCssValue2 != null && propertyCssValue2 is CssLengthValue )
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue2 ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
@@ -547,7 +547,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         }
                         else
                         {
-                            double floatValue4 = ( (CssLengthValue2) propertyCssValue2 ).GetFloatValue( CssPrimitiveType.Pt );
+                            double floatValue4 = ( (CssLengthValue) propertyCssValue2 ).GetFloatValue( CssPrimitiveType.Pt );
                             result.Height = FloatExtensions.FromPointsToTwips( (float) floatValue4 );
                         }
                         result.Height = result.Height + SumTopLeftSpacing( spacing ).Height;
@@ -887,15 +887,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             float left = 0f;
                             float right = 0f;
                             ICssValue offsetValue = ComputedStyle().GetPropertyCssValue( "left" );
-                            if ( offsetValue != null && offsetValue is CssLengthValue2 )
+                            if ( offsetValue != null && offsetValue is CssLengthValue )
                             {
-                                left = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                                left = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                                 hasLeft = true;
                             }
                             offsetValue = ComputedStyle().GetPropertyCssValue( "right" );
-                            if ( offsetValue != null && offsetValue is CssLengthValue2 )
+                            if ( offsetValue != null && offsetValue is CssLengthValue )
                             {
-                                right = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                                right = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                                 hasRight = true;
                             }
                             if ( !Parent.MaxSize.IsEmpty )
@@ -957,7 +957,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             float top = 0f;
                             float bottom = 0f;
                             ICssValue offsetValue = ComputedStyle().GetPropertyCssValue( "top" );
-                            if ( offsetValue != null && offsetValue is CssLengthValue2 )
+                            if ( offsetValue != null && offsetValue is CssLengthValue )
                             {
                                 if ( ( (CssNumericValue) offsetValue ).PrimitiveType == CssPrimitiveType.Percentage )
                                 {
@@ -966,12 +966,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                                 }
                                 else
                                 {
-                                    top = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                                    top = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                                 }
                                 hasTop = true;
                             }
                             offsetValue = ComputedStyle().GetPropertyCssValue( "bottom" );
-                            if ( offsetValue != null && offsetValue is CssLengthValue2 )
+                            if ( offsetValue != null && offsetValue is CssLengthValue )
                             {
                                 if ( ( (CssNumericValue) offsetValue ).PrimitiveType == CssPrimitiveType.Percentage )
                                 {
@@ -980,7 +980,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                                 }
                                 else
                                 {
-                                    bottom = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                                    bottom = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                                 }
                                 hasBottom = true;
                             }

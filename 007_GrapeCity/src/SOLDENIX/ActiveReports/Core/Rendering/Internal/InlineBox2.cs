@@ -48,6 +48,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
  public override void Draw(GraphicsRenderContext context, IBoxStatusHolder holder) 
  { 
  } 
+ /// <summary>
+ /// Takes no room of its own: the table layout sizes what it holds.
+ /// </summary>
+ protected override SizeF MeasureContent(SizeF available) 
+ { 
+ return SizeF.Empty; 
+ } 
  internal BoxStyle Style 
  { 
  get 

@@ -13,6 +13,16 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
  internal InlineContentBox(StyledElement element, ILayoutBox container, RenderContext context) : base(IBoxContent.Create(element), container, GrapeCity.ActiveReports.FormattedText.Layout.Boxes.BoxType.Inline, context) 
  { 
  } 
+ /// <summary>
+ /// Takes no room and draws nothing of its own: its children are laid out and drawn in the container.
+ /// </summary>
+ protected override System.Drawing.SizeF MeasureContent(System.Drawing.SizeF available) 
+ { 
+ return System.Drawing.SizeF.Empty; 
+ } 
+ public override void Draw(GraphicsRenderContext context, IBoxStatusHolder holder) 
+ { 
+ } 
  public override IList<LayoutBox2> Children 
  { 
  get 

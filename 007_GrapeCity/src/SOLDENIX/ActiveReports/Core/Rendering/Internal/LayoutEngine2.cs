@@ -213,13 +213,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             bool hasBottom = TryGetVerticalOffset(style.GetPropertyCssValue("bottom"), box, out bottom);
             bool hasLeft = false;
             bool hasRight = false;
-            CssLengthValue2 leftValue = style.GetPropertyCssValue("left") as CssLengthValue2;
+            CssLengthValue leftValue = style.GetPropertyCssValue("left") as CssLengthValue;
             if (leftValue != null)
             {
                 left = leftValue.ToTwips();
                 hasLeft = true;
             }
-            CssLengthValue2 rightValue = style.GetPropertyCssValue("right") as CssLengthValue2;
+            CssLengthValue rightValue = style.GetPropertyCssValue("right") as CssLengthValue;
             if (rightValue != null)
             {
                 right = rightValue.ToTwips();
@@ -253,7 +253,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         private static bool TryGetVerticalOffset(ICssValue value, HtmlBox box, out float offset)
         {
             offset = 0f;
-            CssLengthValue2 length = value as CssLengthValue2;
+            CssLengthValue length = value as CssLengthValue;
             if (length == null)
             {
                 return false;

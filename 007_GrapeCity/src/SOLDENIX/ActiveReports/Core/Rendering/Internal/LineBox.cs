@@ -138,7 +138,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			float ascent = (font.Size * 20);
 
 			ICssValue verticalAlign = cs.GetPropertyCssValue("vertical-align");
-			if (verticalAlign != null && !(verticalAlign is CssLengthValue2))
+			if (verticalAlign != null && !(verticalAlign is CssLengthValue))
 			{
 				string align = verticalAlign.CssText;
 				if (align == "sub")
@@ -168,17 +168,17 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				float styleRight = 0;
 
 				ICssValue top1 = cs.GetPropertyCssValue("top");
-				if (top1 != null && top1 is CssLengthValue2)
-					styleTop = ((CssLengthValue2)top1).GetAbsoluteValue();
+				if (top1 != null && top1 is CssLengthValue)
+					styleTop = ((CssLengthValue)top1).GetAbsoluteValue();
 				top1 = cs.GetPropertyCssValue("bottom");
-				if (top1 != null && top1 is CssLengthValue2)
-					styleBottom = ((CssLengthValue2)top1).GetAbsoluteValue();
+				if (top1 != null && top1 is CssLengthValue)
+					styleBottom = ((CssLengthValue)top1).GetAbsoluteValue();
 				top1 = cs.GetPropertyCssValue("left");
-				if (top1 != null && top1 is CssLengthValue2)
-					styleLeft = ((CssLengthValue2)top1).GetAbsoluteValue();
+				if (top1 != null && top1 is CssLengthValue)
+					styleLeft = ((CssLengthValue)top1).GetAbsoluteValue();
 				top1 = cs.GetPropertyCssValue("right");
-				if (top1 != null && top1 is CssLengthValue2)
-					styleRight = ((CssLengthValue2)top1).GetAbsoluteValue();
+				if (top1 != null && top1 is CssLengthValue)
+					styleRight = ((CssLengthValue)top1).GetAbsoluteValue();
 
 				// For relative positioning, left wins over right and top over bottom; a zero left
 				// or top lets the opposite side apply.
@@ -205,9 +205,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			float shift = 0f;
 			if (verticalAlign != null)
 			{
-				if (verticalAlign is CssLengthValue2)
+				if (verticalAlign is CssLengthValue)
 				{
-					shift += ((CssLengthValue2)verticalAlign).GetAbsoluteValue();
+					shift += ((CssLengthValue)verticalAlign).GetAbsoluteValue();
 				}
 				else
 				{

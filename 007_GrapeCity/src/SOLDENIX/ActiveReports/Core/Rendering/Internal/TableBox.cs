@@ -82,7 +82,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             ICssValue widthValue = ComputedStyle().GetPropertyCssValue("width");
             if (widthValue != null)
             {
-                CssLengthValue2 lengthValue = widthValue as CssLengthValue2;
+                CssLengthValue lengthValue = widthValue as CssLengthValue;
                 if (lengthValue != null)
                 {
                     float width;
@@ -1188,14 +1188,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         private void ReadPageBreakRules(ICssStyleDeclaration computedStyle)
         {
             ICssValue value = computedStyle.GetPropertyCssValue("orphans");
-            if (value != null && value is CssLengthValue2)
+            if (value != null && value is CssLengthValue)
             {
-                orphanMinimum = (int)((CssLengthValue2)value).GetFloatValue(CssPrimitiveType.Number);
+                orphanMinimum = (int)((CssLengthValue)value).GetFloatValue(CssPrimitiveType.Number);
             }
             value = computedStyle.GetPropertyCssValue("widows");
-            if (value != null && value is CssLengthValue2)
+            if (value != null && value is CssLengthValue)
             {
-                widowMinimum = (int)((CssLengthValue2)value).GetFloatValue(CssPrimitiveType.Number);
+                widowMinimum = (int)((CssLengthValue)value).GetFloatValue(CssPrimitiveType.Number);
             }
             string pageBreak = computedStyle.GetPropertyValue("page-break-before");
             switch (pageBreak)

@@ -24,5 +24,10 @@ namespace GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css
         /// A CSS custom Value (a collection of value-parts).
         /// </summary>
         Custom = 3,
+
+        /// <summary>
+        /// A property's initial value (HtmlCssPropertyResolver lets HTML attributes stand in for it).
+        /// </summary>
+        Default = 4,
     }
 }
