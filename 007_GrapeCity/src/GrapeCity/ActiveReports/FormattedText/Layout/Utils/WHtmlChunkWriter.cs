@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.FormattedText.Layout.Utils
 {
+    using BorderStyle = GrapeCity.ActiveReports.FormattedText.Layout.Boxes.BorderStyle;
     /// <summary>
     /// Static converter from a laid-out formatted-text fragment to an XML-serialized HTML string
     /// that Word can open, with table, border and shape positioning expressed through mso-* and VML

@@ -161,7 +161,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 }
                 else
                 {
-                    result = value.amwq();
+                    result = value.GetAbsoluteValue();
                 }
             }
             return result;

@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
  { 
  ICssStyleDeclaration declaration = ComputedStyle(); 
  style = new BoxStyle(declaration, this); 
- style.anov = new float[4]; 
+ style.borderWidths = new float[4]; 
  ReadPageBreakRules(declaration); 
  } 
  /// <summary>
@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
  ICssValue backgroundValue = ComputedStyle().GetPropertyCssValue("background-color"); 
  if (backgroundValue != null) 
  { 
- background = HtmlBox.annd(backgroundValue); 
+ background = HtmlBox.GetColor(backgroundValue); 
  } 
  // Only the alpha is compared, so any colour that is not fully transparent is filled, in local
  // coordinates.

@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
  style = new BoxStyle(declaration, this); 
  // Only the element constructor replaces the style array; the declaration constructor keeps what
  // BoxStyle sets.
- style.anov = new float[4]; 
+ style.borderWidths = new float[4]; 
  ReadPageBreakRules(declaration); 
  } 
  public BlockContainerBox(ICssStyleDeclaration declaration, ILayoutBox container, RenderContext context) : base(null, container, GrapeCity.ActiveReports.FormattedText.Layout.Boxes.BoxType.Inline, context) 
@@ -147,7 +147,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
  if (heightValue != null && heightValue is CssLengthValue) 
  { 
  // An explicit CSS height can only raise the row height, never lower it.
- float cssHeight = ((CssNumericValue)heightValue).amwq(); 
+ float cssHeight = ((CssNumericValue)heightValue).GetAbsoluteValue(); 
  if (cssHeight > contentHeight) 
  { 
  contentHeight = cssHeight; 

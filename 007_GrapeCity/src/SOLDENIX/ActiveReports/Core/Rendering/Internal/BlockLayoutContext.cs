@@ -740,9 +740,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         // A float narrows the line if it covers the line's top, or if it starts
                         // above the bottom and reaches at least the bottom. A float lying wholly
                         // inside the span is not tested.
-                        if (FloatComparer.LessThan(floatBox.Location.Y - shim.Y, top))
+                        if (FloatComparer.IsLess(floatBox.Location.Y - shim.Y, top))
                         {
-                            if (FloatComparer.GreaterThan(floatBox.Location.Y - shim.Y + floatBox.Size.Height, top))
+                            if (FloatComparer.IsGreater(floatBox.Location.Y - shim.Y + floatBox.Size.Height, top))
                             {
                                 right = Math.Min(floatBox.Location.X - shim.X, right);
                                 continue;
@@ -762,7 +762,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 top += ((LayoutBox2)parentBox).Location.Y;
                 bottom += ((LayoutBox2)parentBox).Location.Y;
 
-                childBox = parentBox.Container as LayoutBox2;
+                childBox = ((LayoutBox2)parentBox).Container as LayoutBox2;
 
                 if (childBox == null || childBox.FloatLocation != FloatLocation.None)
                 {
@@ -808,7 +808,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     {
                         if (floatBox.Location.Y - shim.Y < top)
                         {
-                            if (FloatComparer.GreaterThan((floatBox.Location.Y - shim.Y) + floatBox.Size.Height, top))
+                            if (FloatComparer.IsGreater((floatBox.Location.Y - shim.Y) + floatBox.Size.Height, top))
                             {
                                 left = Math.Max((floatBox.Location.X - shim.X) + floatBox.Size.Width, left);
                                 continue;
@@ -829,7 +829,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 top += ((LayoutBox2)parentBox).Location.Y;
                 bottom += ((LayoutBox2)parentBox).Location.Y;
 
-                childBox = parentBox.Container as LayoutBox2;
+                childBox = ((LayoutBox2)parentBox).Container as LayoutBox2;
 
                 if (childBox == null || childBox.FloatLocation != FloatLocation.None)
                 {

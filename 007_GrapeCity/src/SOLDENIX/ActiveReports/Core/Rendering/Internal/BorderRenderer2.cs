@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             }
 
             // Add borders where needed
-            if (box.BorderWidth[3] > 0)
+            if (box.borderWidths[3] > 0)
             {
                 // Sides are added in the order they are painted, so sides added later paint over
                 // shared corners. A side with zero or negative width is never added.
@@ -92,15 +92,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // ignoreBottom is true. With the default arguments all four sides with a positive
             // width are kept. The single & evaluates both operands, which has no side effects
             // here.
-            if (box.BorderWidth[0] > 0 & ignoreTop)
+            if (box.borderWidths[0] > 0 & ignoreTop)
             {
                 borderActions.Add(DrawTopBorder);
             }
-            if (box.BorderWidth[1] > 0)
+            if (box.borderWidths[1] > 0)
             {
                 borderActions.Add(DrawRightBorder);
             }
-            if (ignoreBottom & box.BorderWidth[2] > 0)
+            if (ignoreBottom & box.borderWidths[2] > 0)
             {
                 borderActions.Add(DrawBottomBorder);
             }
@@ -126,24 +126,24 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // Add borders where needed
             if (ignoreTop && ignoreBottom || (!ignoreTop && keepAllLines))
             {
-                if (box.BorderWidth[3] > 0)
+                if (box.borderWidths[3] > 0)
                 {
                     borderActions.Add(DrawLeftBorder);
                 }
             }
             if (ignoreTop && keepAllLines || (!ignoreTop && ignoreBottom))
             {
-                if (box.BorderWidth[1] > 0)
+                if (box.borderWidths[1] > 0)
                 {
                     borderActions.Add(DrawRightBorder);
                 }
             }
 
-            if (box.BorderWidth[0] > 0)
+            if (box.borderWidths[0] > 0)
             {
                 borderActions.Add(DrawTopBorder);
             }
-            if (box.BorderWidth[2] > 0)
+            if (box.borderWidths[2] > 0)
             {
                 borderActions.Add(DrawBottomBorder);
             }
@@ -157,15 +157,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // The single-rectangle path is taken only when all four sides were registered, all
             // widths and colors are equal and every style is Solid. Any difference, including a
             // skipped side, falls back to drawing each side separately.
-            if ((borderActions.Count == 4) && _box.BorderWidth.All(a => a == _box.BorderWidth[0]) && _box.BorderColor.All(a => a == _box.BorderColor[0]) && _box.borderStyles.All(a => a == BorderStyle.Solid))
+            if ((borderActions.Count == 4) && _box.borderWidths.All(a => a == _box.borderWidths[0]) && _box.borderColors.All(a => a == _box.borderColors[0]) && _box.borderStyles.All(a => a == BorderStyle.Solid))
             {
-                using (var pen = _canvas.CreatePen(_box.BorderColor[0], _box.BorderWidth[0]))
+                using (var pen = _canvas.CreatePen(_box.borderColors[0], _box.borderWidths[0]))
                 {
                     var drawingRectangle = _rectangle;
                     // The stroke is centred on the path, so shrinking by half the width keeps it
                     // inside the rectangle. Example: a 100x50 rectangle with width 2 becomes
                     // 98x48, offset by 1.
-                    drawingRectangle.Inflate(new SizeF(-_box.BorderWidth[0] / 2f, -_box.BorderWidth[0] / 2f));
+                    drawingRectangle.Inflate(new SizeF(-_box.borderWidths[0] / 2f, -_box.borderWidths[0] / 2f));
                     _canvas.DrawRectangle(pen, drawingRectangle);
                 }
             }

@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 } else {
                     // Margins keep negative values, unlike paddings and border widths below, which
                     // are clamped to zero.
-                    f = (((CssNumericValue)v).amwq());
+                    f = (((CssNumericValue)v).GetAbsoluteValue());
                 }
             }
             v = b.GetPropertyCssValue("margin-left");
@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     t = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
                     t /= 100;
                 } else {
-                    t = (((CssNumericValue)v).amwq());
+                    t = (((CssNumericValue)v).GetAbsoluteValue());
                 }
             }
             v = b.GetPropertyCssValue("margin-bottom");
@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     r = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
                     r /= 100;
                 } else {
-                    r = (((CssNumericValue)v).amwq());
+                    r = (((CssNumericValue)v).GetAbsoluteValue());
                 }
             }
             v = b.GetPropertyCssValue("margin-right");
@@ -68,7 +68,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     s = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
                     s /= 100;
                 } else {
-                    s = (((CssNumericValue)v).amwq());
+                    s = (((CssNumericValue)v).GetAbsoluteValue());
                 }
             }
             // Stored as top, right, bottom, left even though the properties are read top, left,
@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     f = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
                     f /= 100;
                 } else {
-                    f = (((CssNumericValue)v).amwq());
+                    f = (((CssNumericValue)v).GetAbsoluteValue());
                 }
                 // Negative padding is clamped to zero; a negative margin is kept.
                 if (f < 0)
@@ -103,7 +103,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     t = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
                     t /= 100;
                 } else {
-                    t = (((CssNumericValue)v).amwq());
+                    t = (((CssNumericValue)v).GetAbsoluteValue());
                 }
                 if (t < 0)
                 {
@@ -117,7 +117,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     r = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
                     r /= 100;
                 } else {
-                    r = (((CssNumericValue)v).amwq());
+                    r = (((CssNumericValue)v).GetAbsoluteValue());
                 }
                 if (r < 0)
                 {
@@ -131,7 +131,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     s = (float)(c.Container.MaxSize.Width * ((CssNumericValue)v).GetFloatValue(CssPrimitiveType.Percentage));
                     s /= 100;
                 } else {
-                    s = (((CssNumericValue)v).amwq());
+                    s = (((CssNumericValue)v).GetAbsoluteValue());
                 }
                 if (s < 0)
                 {
@@ -155,8 +155,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 v = b.GetPropertyCssValue("border-top-width");
                 if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
                 {
-                    // Border widths take no percentage branch; the value always goes through amwq.
-                    f = (((CssNumericValue)v).amwq());
+                    // Border widths take no percentage branch; the value always goes through GetAbsoluteValue.
+                    f = (((CssNumericValue)v).GetAbsoluteValue());
                     // If no width property is found on a styled side, the width stays at the top
                     // padding value from the previous step.
                     if (f < 0)
@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 v = b.GetPropertyCssValue("border-left-width");
                 if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
                 {
-                    t = (((CssNumericValue)v).amwq());
+                    t = (((CssNumericValue)v).GetAbsoluteValue());
                     if (t < 0)
                     {
                         t = 0;
@@ -194,7 +194,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 v = b.GetPropertyCssValue("border-bottom-width");
                 if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
                 {
-                    r = (((CssNumericValue)v).amwq());
+                    r = (((CssNumericValue)v).GetAbsoluteValue());
                     if (r < 0)
                     {
                         r = 0;
@@ -212,7 +212,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 v = b.GetPropertyCssValue("border-right-width");
                 if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
                 {
-                    s = (((CssNumericValue)v).amwq());
+                    s = (((CssNumericValue)v).GetAbsoluteValue());
                     if (s < 0)
                     {
                         s = 0;
@@ -235,7 +235,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             v = b.GetPropertyCssValue("color");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
-                w = HtmlBox.annd(v);
+                w = HtmlBox.GetColor(v);
             }
 
             Color x = w;
@@ -245,7 +245,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             v = b.GetPropertyCssValue("border-top-color");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
-                x = HtmlBox.annd(v);
+                x = HtmlBox.GetColor(v);
                 // A resolved border colour whose alpha equals that of Color.Transparent counts as
                 // unset and falls back to the text colour.
                 if (x.A == Color.Transparent.A)
@@ -256,7 +256,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             v = b.GetPropertyCssValue("border-left-color");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
-                y = HtmlBox.annd(v);
+                y = HtmlBox.GetColor(v);
                 if (y.A == Color.Transparent.A)
                 {
                     y = w;
@@ -265,7 +265,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             v = b.GetPropertyCssValue("border-bottom-color");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
-                m = HtmlBox.annd(v);
+                m = HtmlBox.GetColor(v);
                 if (m.A == Color.Transparent.A)
                 {
                     m = w;
@@ -274,7 +274,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             v = b.GetPropertyCssValue("border-right-color");
             if (v != null && v.CssValueType == CssValueType.PrimitiveValue)
             {
-                n = HtmlBox.annd(v);
+                n = HtmlBox.GetColor(v);
                 if (n.A == Color.Transparent.A)
                 {
                     n = w;

@@ -38,8 +38,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// <param name="boxSide">Side of the box on which to draw</param>
         public virtual void DrawBorder(BoxStyle box, PointF p1, PointF p2, IDrawingCanvas canvas, BoxSide boxSide)
         {
-            var lineWidth = box.BorderWidth[(int)boxSide];
-            var color = box.BorderColor[(int)boxSide];
+            var lineWidth = box.borderWidths[(int)boxSide];
+            var color = box.borderColors[(int)boxSide];
             using (var pen = canvas.CreatePen(color))
             {
                 pen.DashStyle = PenStyleEx.Dash;

@@ -11,8 +11,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     {
         public override void DrawBorder(BoxStyle box, PointF p1, PointF p2, IDrawingCanvas canvas, BoxSide boxSide)
         {
-            var lineWidth = box.BorderWidth[(int)boxSide];
-            var color = box.BorderColor[(int)boxSide];
+            var lineWidth = box.borderWidths[(int)boxSide];
+            var color = box.borderColors[(int)boxSide];
             using (var pen = canvas.CreatePen(color))
             {
                 // Round caps turn each dot into a disc, whose diameter is the line width.

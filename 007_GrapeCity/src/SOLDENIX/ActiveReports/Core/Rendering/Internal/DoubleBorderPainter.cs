@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// <param name="boxSide">Side of the box on which to draw</param>
         public void DrawBorder(BoxStyle box, PointF p1, PointF p2, IDrawingCanvas canvas, BoxSide boxSide)
         {
-            var lineWidth = box.BorderWidth[(int)boxSide];
+            var lineWidth = box.borderWidths[(int)boxSide];
             // Widths below 3 are raised to 3, so each of the two bands and the gap between them
             // stays visible.
             if (lineWidth < 3)
@@ -46,7 +46,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             var vertices = actions[boxSide].Invoke(box, p1, p2, lineWidth, borderLineSize);
 
             // Constructs brush for border drawing
-            using (var brush = canvas.CreateSolidBrush(box.BorderColor[(int)boxSide]))
+            using (var brush = canvas.CreateSolidBrush(box.borderColors[(int)boxSide]))
             {
                 // Both polygons are filled with the same brush, and the gap between them is left
                 // unpainted.
@@ -69,21 +69,21 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             leftBorderTriangle[0].X = p1.X;
             leftBorderTriangle[0].Y = p1.Y;
             leftBorderTriangle[1].X = p1.X + borderLineSize;
-            leftBorderTriangle[1].Y = p1.Y + (float)(box.BorderWidth[0] * 0.35);
+            leftBorderTriangle[1].Y = p1.Y + (float)(box.borderWidths[0] * 0.35);
             leftBorderTriangle[2].X = p2.X + borderLineSize;
-            leftBorderTriangle[2].Y = p2.Y - (float)(box.BorderWidth[2] * 0.35);
+            leftBorderTriangle[2].Y = p2.Y - (float)(box.borderWidths[2] * 0.35);
             leftBorderTriangle[3].X = p2.X;
             leftBorderTriangle[3].Y = p2.Y;
 
             float borderLoggedWidth = (float)(lineWidth * 0.3);
             rightBorderTriangle[0].X = p1.X + borderLineSize + borderLoggedWidth;
-            rightBorderTriangle[0].Y = p1.Y + (float)(box.BorderWidth[0] * 0.65);
+            rightBorderTriangle[0].Y = p1.Y + (float)(box.borderWidths[0] * 0.65);
             rightBorderTriangle[1].X = p1.X + lineWidth;
-            rightBorderTriangle[1].Y = p1.Y + box.BorderWidth[0];
+            rightBorderTriangle[1].Y = p1.Y + box.borderWidths[0];
             rightBorderTriangle[2].X = p2.X + lineWidth;
-            rightBorderTriangle[2].Y = p2.Y - box.BorderWidth[2];
+            rightBorderTriangle[2].Y = p2.Y - box.borderWidths[2];
             rightBorderTriangle[3].X = p2.X + borderLineSize + borderLoggedWidth;
-            rightBorderTriangle[3].Y = p2.Y - (float)(box.BorderWidth[2] * 0.65);
+            rightBorderTriangle[3].Y = p2.Y - (float)(box.borderWidths[2] * 0.65);
             return new Tuple<PointF[], PointF[]>(leftBorderTriangle, rightBorderTriangle);
         }
 
@@ -98,21 +98,21 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             leftBorderTriangle[0].X = p1.X;
             leftBorderTriangle[0].Y = p1.Y;
             leftBorderTriangle[1].X = p1.X - borderLineSize;
-            leftBorderTriangle[1].Y = p1.Y + (float)(box.BorderWidth[0] * 0.35);
+            leftBorderTriangle[1].Y = p1.Y + (float)(box.borderWidths[0] * 0.35);
             leftBorderTriangle[2].X = p2.X - borderLineSize;
-            leftBorderTriangle[2].Y = p2.Y - (float)(box.BorderWidth[2] * 0.35);
+            leftBorderTriangle[2].Y = p2.Y - (float)(box.borderWidths[2] * 0.35);
             leftBorderTriangle[3].X = p2.X;
             leftBorderTriangle[3].Y = p2.Y;
 
             float borderLoggedWidth = (float)(lineWidth * 0.3);
             rightBorderTriangle[0].X = p1.X - borderLineSize - borderLoggedWidth;
-            rightBorderTriangle[0].Y = p1.Y + (float)(box.BorderWidth[0] * 0.65);
+            rightBorderTriangle[0].Y = p1.Y + (float)(box.borderWidths[0] * 0.65);
             rightBorderTriangle[1].X = p1.X - lineWidth;
-            rightBorderTriangle[1].Y = p1.Y + box.BorderWidth[0];
+            rightBorderTriangle[1].Y = p1.Y + box.borderWidths[0];
             rightBorderTriangle[2].X = p2.X - lineWidth;
-            rightBorderTriangle[2].Y = p2.Y - box.BorderWidth[2];
+            rightBorderTriangle[2].Y = p2.Y - box.borderWidths[2];
             rightBorderTriangle[3].X = p2.X - borderLineSize - borderLoggedWidth;
-            rightBorderTriangle[3].Y = p2.Y - (float)(box.BorderWidth[2] * 0.65);
+            rightBorderTriangle[3].Y = p2.Y - (float)(box.borderWidths[2] * 0.65);
             return new Tuple<PointF[], PointF[]>(leftBorderTriangle, rightBorderTriangle);
         }
 
@@ -126,21 +126,21 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             PointF[] rightBorderTriangle = new PointF[4];
             leftBorderTriangle[0].X = p1.X;
             leftBorderTriangle[0].Y = p1.Y;
-            leftBorderTriangle[1].X = p1.X + (float)(box.BorderWidth[3] * 0.35);
+            leftBorderTriangle[1].X = p1.X + (float)(box.borderWidths[3] * 0.35);
             leftBorderTriangle[1].Y = p1.Y + borderLineSize;
-            leftBorderTriangle[2].X = p2.X - (float)(box.BorderWidth[1] * 0.35);
+            leftBorderTriangle[2].X = p2.X - (float)(box.borderWidths[1] * 0.35);
             leftBorderTriangle[2].Y = p2.Y + borderLineSize;
             leftBorderTriangle[3].X = p2.X;
             leftBorderTriangle[3].Y = p2.Y;
 
             float borderLoggedWidth = (float)(lineWidth * 0.3);
-            rightBorderTriangle[0].X = p1.X + (float)(box.BorderWidth[3] * 0.65);
+            rightBorderTriangle[0].X = p1.X + (float)(box.borderWidths[3] * 0.65);
             rightBorderTriangle[0].Y = p1.Y + borderLineSize + borderLoggedWidth;
-            rightBorderTriangle[1].X = p1.X + (float)box.BorderWidth[3];
+            rightBorderTriangle[1].X = p1.X + (float)box.borderWidths[3];
             rightBorderTriangle[1].Y = p1.Y + lineWidth;
-            rightBorderTriangle[2].X = p2.X - box.BorderWidth[1];
+            rightBorderTriangle[2].X = p2.X - box.borderWidths[1];
             rightBorderTriangle[2].Y = p2.Y + lineWidth;
-            rightBorderTriangle[3].X = p2.X - (float)(box.BorderWidth[1] * 0.65);
+            rightBorderTriangle[3].X = p2.X - (float)(box.borderWidths[1] * 0.65);
             rightBorderTriangle[3].Y = p2.Y + borderLineSize + borderLoggedWidth;
             return new Tuple<PointF[], PointF[]>(leftBorderTriangle, rightBorderTriangle);
         }
@@ -155,21 +155,21 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
             leftBorderTriangle[0].X = p1.X;
             leftBorderTriangle[0].Y = p1.Y;
-            leftBorderTriangle[1].X = p1.X + (float)(box.BorderWidth[3] * 0.35);
+            leftBorderTriangle[1].X = p1.X + (float)(box.borderWidths[3] * 0.35);
             leftBorderTriangle[1].Y = p1.Y - borderLineSize;
-            leftBorderTriangle[2].X = p2.X - (float)(box.BorderWidth[1] * 0.35);
+            leftBorderTriangle[2].X = p2.X - (float)(box.borderWidths[1] * 0.35);
             leftBorderTriangle[2].Y = p2.Y - borderLineSize;
             leftBorderTriangle[3].X = p2.X;
             leftBorderTriangle[3].Y = p2.Y;
 
             float borderLoggedWidth = (float)(lineWidth * 0.3);
-            rightBorderTriangle[0].X = p1.X + (float)(box.BorderWidth[3] * 0.65);
+            rightBorderTriangle[0].X = p1.X + (float)(box.borderWidths[3] * 0.65);
             rightBorderTriangle[0].Y = p1.Y - borderLineSize - borderLoggedWidth;
-            rightBorderTriangle[1].X = p1.X + (float)box.BorderWidth[3];
+            rightBorderTriangle[1].X = p1.X + (float)box.borderWidths[3];
             rightBorderTriangle[1].Y = p1.Y - lineWidth;
-            rightBorderTriangle[2].X = p2.X - box.BorderWidth[1];
+            rightBorderTriangle[2].X = p2.X - box.borderWidths[1];
             rightBorderTriangle[2].Y = p2.Y - lineWidth;
-            rightBorderTriangle[3].X = p2.X - (float)(box.BorderWidth[1] * 0.65);
+            rightBorderTriangle[3].X = p2.X - (float)(box.borderWidths[1] * 0.65);
             rightBorderTriangle[3].Y = p2.Y - borderLineSize - borderLoggedWidth;
             return new Tuple<PointF[], PointF[]>(leftBorderTriangle, rightBorderTriangle);
         }

@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 switch ((int)((CssNumericValue)weight).GetFloatValue(CssPrimitiveType.Number))
                 {
                     case 100: fontWeight = FontWeight.Thin; break;
-                    case 0: fontWeight = FontWeight.Lighter; break;
+                    case 0: fontWeight = FontWeight.W0; break;
                     case 200: fontWeight = FontWeight.ExtraLight; break;
                     case 300: fontWeight = FontWeight.Light; break;
                     case 400: break;
@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     case 700: fontWeight = FontWeight.Bold; break;
                     case 800: fontWeight = FontWeight.ExtraBold; break;
                     case 900: fontWeight = FontWeight.Heavy; break;
-                    case 1000: fontWeight = FontWeight.Bolder; break;
+                    case 1000: fontWeight = FontWeight.W1000; break;
                 }
             }
 

@@ -187,13 +187,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             ICssValue propertyCssValue = style.GetPropertyCssValue( "orphans" );
             if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
             {
-                float floatValue = ( ( CssLengthValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Number );
+                float floatValue = (float) ( ( CssLengthValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Number );
                 orphans = (int) floatValue;
             }
             propertyCssValue = style.GetPropertyCssValue( "widows" );
             if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
             {
-                float floatValue2 = ( ( CssLengthValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Number );
+                float floatValue2 = (float) ( ( CssLengthValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Number );
                 widows = (int) floatValue2;
             }
             // Unrecognized page-break values leave the field at its current value. Before and
@@ -704,10 +704,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // where the box starts and ends.
             if ( !spacing.IsEmpty )
             {
-                rect.X += spacing.Margin[3];
-                rect.Y += ( flag ? spacing.Margin[0] : 0f );
-                rect.Width -= spacing.Margin[1] + spacing.Margin[3];
-                rect.Height -= ( flag2 ? spacing.Margin[2] : 0f ) + ( flag ? spacing.Margin[0] : 0f );
+                rect.X += spacing.margins[3];
+                rect.Y += ( flag ? spacing.margins[0] : 0f );
+                rect.Width -= spacing.margins[1] + spacing.margins[3];
+                rect.Height -= ( flag2 ? spacing.margins[2] : 0f ) + ( flag ? spacing.margins[0] : 0f );
             }
             // A background image takes precedence over the background color.
             if ( !string.IsNullOrEmpty( BackgroundImageUrl ) )
@@ -1003,9 +1003,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     }
                     else
                     {
-                        // Fixed heights are read through GetTwipsValue, while fixed widths are
+                        // Fixed heights are read through GetAbsoluteValue, while fixed widths are
                         // converted from points.
-                        height = numericHeight.GetTwipsValue();
+                        height = numericHeight.GetAbsoluteValue();
                         hasFixedHeight = true;
                         float layoutHeight = spacing.IsEmpty ? height : height + VerticalSpacing( spacing );
                         lineLayout.MaxSize = new SizeF( lineLayout.MaxSize.Width, layoutHeight );
@@ -1059,12 +1059,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         private static float HorizontalSpacing( BoxStyle style )
         {
             // Uses index 3 for left and index 1 for right, the same order as SumTopLeftSpacing.
-            return style.Margin[3] + style.Margin[1] + style.Padding[3] + style.Padding[1] + style.Border[3] + style.Border[1];
+            return style.margins[3] + style.margins[1] + style.paddings[3] + style.paddings[1] + style.borderWidths[3] + style.borderWidths[1];
         }
 
         private static float VerticalSpacing( BoxStyle style )
         {
-            return style.Margin[0] + style.Margin[2] + style.Padding[0] + style.Padding[2] + style.Border[0] + style.Border[2];
+            return style.margins[0] + style.margins[2] + style.paddings[0] + style.paddings[2] + style.borderWidths[0] + style.borderWidths[2];
         }
 
         internal BlockLayoutContext LineLayout
@@ -1124,12 +1124,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 return SizeF.Empty;
             }
             SizeF result = SizeF.Empty;
-            result.Width = style.Padding[3];
-            result.Width += style.Margin[3];
-            result.Width += style.Border[3];
-            result.Height = style.Padding[0];
-            result.Height += style.Margin[0];
-            result.Height += style.Border[0];
+            result.Width = style.paddings[3];
+            result.Width += style.margins[3];
+            result.Width += style.borderWidths[3];
+            result.Height = style.paddings[0];
+            result.Height += style.margins[0];
+            result.Height += style.borderWidths[0];
             return result;
         }
 
@@ -1143,12 +1143,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 return SizeF.Empty;
             }
             SizeF result = SizeF.Empty;
-            result.Width = style.Padding[1];
-            result.Width += style.Margin[1];
-            result.Width += style.Border[1];
-            result.Height = style.Padding[2];
-            result.Height += style.Margin[2];
-            result.Height += style.Border[2];
+            result.Width = style.paddings[1];
+            result.Width += style.margins[1];
+            result.Width += style.borderWidths[1];
+            result.Height = style.paddings[2];
+            result.Height += style.margins[2];
+            result.Height += style.borderWidths[2];
             return result;
         }
 
@@ -2047,7 +2047,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     // opener with it. The control then travels with the box text it applies to.
                     if ( num2 > 0 )
                     {
-                        UnicodeClass unicodeClass = UnicodeClassifier.Classify( array[num2 - 1] );
+                        UnicodeClass unicodeClass = BidiClassTable.GetUnicodeClass( array[num2 - 1] );
                         if ( unicodeClass == UnicodeClass.OverrideRtl || unicodeClass == UnicodeClass.OverrideLtr || unicodeClass == UnicodeClass.EmbedRtl )
                         {
                             num2--;
@@ -2057,7 +2057,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     int num3 = num2 + num;
                     // A closing control directly after the slice is also taken, so the opener and
                     // its closer stay in the same box.
-                    if ( num3 < array.Length && UnicodeClassifier.Classify( array[num3] ) == UnicodeClass.Pop )
+                    if ( num3 < array.Length && BidiClassTable.GetUnicodeClass( array[num3] ) == UnicodeClass.Pop )
                     {
                         num++;
                     }
@@ -2097,7 +2097,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             if ( string.Compare( source.PrepareText( null ), text, false, System.Globalization.CultureInfo.InvariantCulture ) != 0 )
             {
                 replacement = ( LayoutBox2.Create( new UnboundTextContentRange( text, 0, charTypes.Length, source.Content.Element ), source.Container, renderer ) as InlineText );
-                BackgroundParser.CopyStyle( replacement, source );
+                BackgroundParser.CopyLayoutState( replacement, source );
             }
             // When the slice holds several level runs, one InlineText per run is returned. Each
             // run takes its Layer and override from its first character. This branch wins over a
@@ -2105,12 +2105,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             if ( Helper.NeedsSplit( charTypes ) )
             {
                 List<LayoutBox2> list = new List<LayoutBox2>();
-                MapEntry[] splitRanges = Helper.GetSplitRanges( charTypes );
+                List<MapEntry> splitRanges = Helper.GetSplitRanges( charTypes );
                 foreach ( MapEntry mapEntry in splitRanges )
                 {
                     text = Helper.StringFromCharType( charTypes, mapEntry.Start, mapEntry.Length );
                     InlineText part = LayoutBox2.Create( new UnboundTextContentRange( text, 0, text.Length, source.Content.Element ), source.Container, renderer ) as InlineText;
-                    BackgroundParser.CopyStyle( part, source );
+                    BackgroundParser.CopyLayoutState( part, source );
                     part.Layer = charTypes[mapEntry.Start].LevelOverride.Level;
                     part.DirectionalOverride = charTypes[mapEntry.Start].LevelOverride.OverrideStatus;
                     list.Add( part );
@@ -2146,7 +2146,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             InlineText textBox = null;
             string text = new string( chars );
             textBox = ( LayoutBox2.Create( new UnboundTextContentRange( text, 0, text.Length, source.Content.Element ), source.Container, renderer ) as InlineText );
-            BackgroundParser.CopyStyle( textBox, source );
+            BackgroundParser.CopyLayoutState( textBox, source );
             return new List<LayoutBox2>
             {
                 textBox

@@ -42,11 +42,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
       {
         // In left-to-right text the marker indent goes into Spacing slot 3. In right-to-left text
         // it goes into slot 1, on the opposite side.
-        Spacing.Values[3] += indent;
+        Spacing.paddings[3] += indent;
       }
       else
       {
-        Spacing.Values[1] += indent;
+        Spacing.paddings[1] += indent;
         var cs = ((HtmlBox)Container).ComputedStyle();
         // A container with padding-left "40px" and padding-right "0" is treated as a nested TOC
         // list. These are exact string matches, so an equivalent value written any other way is
@@ -57,13 +57,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
           // 40 px * 15 = 600 twips are moved from slot 3 to slot 1, so a right-to-left TOC item is
           // indented on the other side. MeasureContent subtracts the same 600 from the marker X,
           // and the two must stay in step.
-          Spacing.Values[3] -= (40 * 15);
-          Spacing.Values[1] += (40 * 15);
+          Spacing.paddings[3] -= (40 * 15);
+          Spacing.paddings[1] += (40 * 15);
         }
       }
       // The insets must be set after every spacing adjustment above, otherwise line layout uses
       // stale padding.
-      LineLayout.SetInsets(SumTopLeftSpacing(Spacing), SumBottomRightSpacing(Spacing));
+      LineLayout.SetPadding(SumTopLeftSpacing(Spacing), SumBottomRightSpacing(Spacing));
     }
 
     /// <summary>
@@ -236,7 +236,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
       // The outside marker is drawn once, on the part where the item's layout is exhausted. Inside
       // markers are drawn as line content instead.
-      if ((layout.CurrentBoxStatus.ChildIndex != -1 || layout.CurrentBoxStatus.Status == BoxLayoutStatus.All) // I_Block isn't in the list
+      if ((layout.CurrentBoxStatus.EndIndex != -1 || layout.CurrentBoxStatus.Status == BoxLayoutStatus.All) // I_Block isn't in the list
           && SortedChildren.Count > 0 // OR the first element of the list is empty
           && BorderPainter.IsLayoutExhausted(this, layout.CurrentBoxStatus) // OR this is the first drawn line element
           && !isInside  // OR Item position == "inside"
@@ -381,7 +381,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         var cv = cs.GetPropertyCssValue("color");
         if (cv != null)
         {
-          textColor = HtmlBox.ToColor(cv);
+          textColor = HtmlBox.GetColor(cv);
           // Any color with the same alpha as Transparent (alpha 0) falls back to black, so a
           // marker is never drawn invisible.
           if (textColor.A == Color.Transparent.A)
@@ -423,13 +423,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
       {
         // The container's margins are in px and are converted to twips at 15 per px before being
         // added to the rect.
-        rect.Y += ((ICssPrimitiveValue)parent.GetPropertyCssValue("margin-top")).GetFloatValue(CssPrimitiveType.Px) * TwipsPerPx;
+        rect.Y += (float)((ICssPrimitiveValue)parent.GetPropertyCssValue("margin-top")).GetFloatValue(CssPrimitiveType.Px) * TwipsPerPx;
       }
       if (IsVisible)
       {
         if (parent != null)
         {
-          rect.X += ((ICssPrimitiveValue)parent.GetPropertyCssValue("margin-left")).GetFloatValue(CssPrimitiveType.Px) * TwipsPerPx;
+          rect.X += (float)((ICssPrimitiveValue)parent.GetPropertyCssValue("margin-left")).GetFloatValue(CssPrimitiveType.Px) * TwipsPerPx;
         }
         // In left-to-right text the label is drawn to the left of its location by its own label
         // width. GetLabelSize must already have been called, or this shift is zero.

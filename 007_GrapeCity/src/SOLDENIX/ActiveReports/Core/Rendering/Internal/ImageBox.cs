@@ -149,7 +149,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						// horizontal margins, paddings and borders. Example: 50% of 400 with 10 on
 						// each side gives 200 - 20 = 180, floored at 0.
 						if (!boxStyle.IsEmpty)
-							width -= boxStyle.Margins[3] + boxStyle.Margins[1] + boxStyle.Paddings[3] + boxStyle.Paddings[1] + boxStyle.Borders[3] + boxStyle.Borders[1];
+							width -= boxStyle.margins[3] + boxStyle.margins[1] + boxStyle.paddings[3] + boxStyle.paddings[1] + boxStyle.borderWidths[3] + boxStyle.borderWidths[1];
 
 						if (width < 0)
 							width = 0;
@@ -175,7 +175,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						height /= 100;
 
 						if (!boxStyle.IsEmpty)
-							height -= boxStyle.Margins[0] + boxStyle.Margins[2] + boxStyle.Paddings[0] + boxStyle.Paddings[2] + boxStyle.Borders[0] + boxStyle.Borders[2];
+							height -= boxStyle.margins[0] + boxStyle.margins[2] + boxStyle.paddings[0] + boxStyle.paddings[2] + boxStyle.borderWidths[0] + boxStyle.borderWidths[2];
 
 						if (height < 0)
 							height = 0;

@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
  style = new BoxStyle(declaration, this); 
  // Gives the style a fresh four-entry array so this box does not share one with another style
  // instance.
- style.anov = new float[4]; 
+ style.borderWidths = new float[4]; 
  } 
  } 
  } 
@@ -117,7 +117,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
  } 
  else if (!"auto".Equals(cssValue.CssText, StringComparison.InvariantCultureIgnoreCase)) 
  { 
- width = numericValue.amwq(); 
+ width = numericValue.GetAbsoluteValue(); 
  } 
  return width; 
  } 

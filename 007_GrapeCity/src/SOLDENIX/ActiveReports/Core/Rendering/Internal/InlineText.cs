@@ -297,12 +297,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						// every call.
 						if (string.IsNullOrEmpty(_preparedText))
 						{
-							_preparedText = BackgroundParser.anjw(Text, false);
+							_preparedText = BackgroundParser.ApplyWhiteSpaceNormal(Text, false);
 						}
 						string firstWord = _preparedText;
 						string fullText = firstWord;
 						bool hasBreak;
-						int breakIndex = BackgroundParser.anjp(firstWord, out hasBreak);
+						int breakIndex = BackgroundParser.GetFirstWordLength(firstWord, out hasBreak);
 						// A break at index 0 is measured as a single space so the minimum width is
 						// never that of an empty string.
 						if (breakIndex >= 0 && breakIndex < firstWord.Length)
@@ -322,7 +322,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						{
 							TextMetrics metrics = RenderContext.MetricsProvider.MeasureString(font, firstWord, StringFormatEx.GetGenericTypographic, float.MaxValue, float.MaxValue);
 							_minimumWidth = metrics.Width;
-							_minimumContentWidth = BackgroundParser.anjk(RenderContext.MetricsProvider, fullText, font);
+							_minimumContentWidth = BackgroundParser.GetMaxWordWidth(RenderContext.MetricsProvider, fullText, font);
 						}
 						if (_maximumContentWidth == 0f && font != null)
 						{
@@ -335,10 +335,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					{
 						if (string.IsNullOrEmpty(_preparedText))
 						{
-							_preparedText = BackgroundParser.anjx(Text, false);
+							_preparedText = BackgroundParser.ApplyWhiteSpacePre(Text, false);
 						}
 						string firstLine = _preparedText;
-						int lineBreakIndex = BackgroundParser.anju(0, firstLine);
+						int lineBreakIndex = BackgroundParser.NextLineBreakPosition(0, firstLine);
 						if (lineBreakIndex >= 0 && lineBreakIndex <= firstLine.Length)
 						{
 							firstLine = firstLine.Substring(0, lineBreakIndex);
@@ -349,7 +349,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						}
 						else if (lineBreakIndex < 0)
 						{
-							lineBreakIndex = BackgroundParser.anjv(0, firstLine);
+							lineBreakIndex = BackgroundParser.NextParagraphPosition(0, firstLine);
 							if (lineBreakIndex >= 0)
 							{
 								firstLine = firstLine.Substring(0, lineBreakIndex);
@@ -377,7 +377,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					{
 						if (string.IsNullOrEmpty(_preparedText))
 						{
-							_preparedText = BackgroundParser.anka(Text, false);
+							_preparedText = BackgroundParser.ApplyWhiteSpaceNoWrap(Text, false);
 						}
 						string measuredText = _preparedText;
 						string fullText = measuredText;
@@ -397,16 +397,16 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					{
 						if (string.IsNullOrEmpty(_preparedText))
 						{
-							_preparedText = BackgroundParser.anjz(Text, false);
+							_preparedText = BackgroundParser.ApplyWhiteSpacePreWrap(Text, false);
 						}
 						string firstPart = _preparedText;
 						string fullText = firstPart;
-						int lineBreakIndex = BackgroundParser.anju(0, firstPart);
+						int lineBreakIndex = BackgroundParser.NextLineBreakPosition(0, firstPart);
 						if (lineBreakIndex < 0)
 						{
-							lineBreakIndex = BackgroundParser.anjv(0, firstPart);
+							lineBreakIndex = BackgroundParser.NextParagraphPosition(0, firstPart);
 						}
-						int breakIndex = BackgroundParser.anjp(firstPart, out bool hasBreak);
+						int breakIndex = BackgroundParser.GetFirstWordLength(firstPart, out bool hasBreak);
 						bool useLineBreak = true;
 						if (lineBreakIndex == -1)
 						{
@@ -451,7 +451,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						{
 							TextMetrics metrics = RenderContext.MetricsProvider.MeasureString(font, firstPart, StringFormatEx.GetGenericTypographic, float.MaxValue, float.MaxValue);
 							_minimumWidth = metrics.Width;
-							_minimumContentWidth = BackgroundParser.anjk(RenderContext.MetricsProvider, fullText, font);
+							_minimumContentWidth = BackgroundParser.GetMaxWordWidth(RenderContext.MetricsProvider, fullText, font);
 						}
 						if (_maximumContentWidth == 0f && font != null)
 						{
@@ -463,7 +463,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					{
 						if (string.IsNullOrEmpty(_preparedText))
 						{
-							_preparedText = BackgroundParser.anjy(Text, false);
+							_preparedText = BackgroundParser.ApplyWhiteSpacePreLine(Text, false);
 						}
 						string measuredText = _preparedText;
 						string fullText = measuredText;
@@ -492,7 +492,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				if (((LayoutBox2)Container).BoxType == BoxType.Inline)
 				{
-					width -= InlineStyle.anov[1];
+					width -= InlineStyle.borderWidths[1];
 				}
 			}
 			string text = GetProcessedText(lineStart);
@@ -501,7 +501,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				case WhiteSpace.Pre:
 					{
-						int lineBreakIndex = BackgroundParser.anju(0, text);
+						int lineBreakIndex = BackgroundParser.NextLineBreakPosition(0, text);
 						if (lineBreakIndex >= 0 && lineBreakIndex <= text.Length)
 						{
 							// A line break at lineBreakIndex is taken to be two characters wide,
@@ -523,7 +523,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							{
 								break;
 							}
-							lineBreakIndex = BackgroundParser.anjv(0, text);
+							lineBreakIndex = BackgroundParser.NextParagraphPosition(0, text);
 							if (lineBreakIndex >= 0)
 							{
 								if (text.Length > lineBreakIndex + 1)
@@ -566,14 +566,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							// char-wrap split is also measured; if it reaches further, a
 							// hyphenation point found in the gap moves the split forward and a "-"
 							// is inserted into the head text.
-							position = BackgroundParser.anjn(RenderContext.MetricsProvider, ref text, width, font, lineStart, out flag);
+							position = BackgroundParser.FindSplitPosition(RenderContext.MetricsProvider, ref text, width, font, lineStart, out flag);
 							if (position > -1 && _wordBreak != WordBreak.KeepAll)
 							{
 								TextMetrics charWrapMetrics = BackgroundParser.MeasureTextWithWrapMode(RenderContext.MetricsProvider, text, font, width, float.MaxValue, WrapMode.CharWrap);
 								int charSplitPosition = ((charWrapMetrics.FirstSplitPosition > 1) ? (charWrapMetrics.FirstSplitPosition - 1) : (-1));
 								if (position < charSplitPosition)
 								{
-									int hyphenIndex = BackgroundParser.ankb(text.Substring(position, charSplitPosition - position));
+									int hyphenIndex = BackgroundParser.IndexOfSoftHyphen(text.Substring(position, charSplitPosition - position));
 									if (hyphenIndex > -1)
 									{
 										position = position + hyphenIndex + 1;
@@ -585,11 +585,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 						if (position >= 0 && position < text.Length)
 						{
-							// Characters after the split that BackgroundParser.anjr accepts are
+							// Characters after the split that BackgroundParser.IsSpaceChar accepts are
 							// skipped so the tail does not start with them; the head keeps text up
 							// to and including position.
 							int skipped = 1;
-							for (; position + skipped < text.Length && BackgroundParser.anjr(text[position + skipped]); skipped++)
+							for (; position + skipped < text.Length && BackgroundParser.IsSpaceChar(text[position + skipped]); skipped++)
 							{
 							}
 							if (text.Length > position + skipped)
@@ -604,7 +604,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						{
 							if (lineStart)
 							{
-								int breakIndex = BackgroundParser.anjp(text, out flag);
+								int breakIndex = BackgroundParser.GetFirstWordLength(text, out flag);
 								if (flag)
 								{
 									if (text.Length > breakIndex)
@@ -638,7 +638,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				head = LayoutBox2.Create(headRange, Container, RenderContext);
 				// Properties of this box are passed on to each new piece, which is then measured
 				// once through PrepareText.
-				BackgroundParser.anjo(head as InlineText, this);
+				BackgroundParser.CopyLayoutState(head as InlineText, this);
 				((InlineText)head).PrepareText(font);
 			}
 			// The tail box has IsFlagOne cleared and the head has IsFlagTwo cleared, so leading
@@ -649,7 +649,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// non-empty too.
 				head.IsFlagTwo = false;
 				LayoutBox2 obj = LayoutBox2.Create(new UnboundTextContentRange(text2, 0, text2.Length, Content.Element), Container, RenderContext);
-				BackgroundParser.anjo(obj as InlineText, this);
+				BackgroundParser.CopyLayoutState(obj as InlineText, this);
 				obj.IsFlagOne = false;
 				((InlineText)obj).PrepareText(font);
 				return obj;
@@ -663,19 +663,19 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			switch (_whiteSpace)
 			{
 				case WhiteSpace.Pre:
-					result = BackgroundParser.anjx(Text, lineStart);
+					result = BackgroundParser.ApplyWhiteSpacePre(Text, lineStart);
 					break;
 				case WhiteSpace.NoWrap:
-					result = BackgroundParser.anka(Text, lineStart);
+					result = BackgroundParser.ApplyWhiteSpaceNoWrap(Text, lineStart);
 					break;
 				case WhiteSpace.PreWrap:
-					result = BackgroundParser.anjz(Text, lineStart);
+					result = BackgroundParser.ApplyWhiteSpacePreWrap(Text, lineStart);
 					break;
 				case WhiteSpace.PreLine:
-					result = BackgroundParser.anjy(Text, lineStart);
+					result = BackgroundParser.ApplyWhiteSpacePreLine(Text, lineStart);
 					break;
 				default:
-					result = BackgroundParser.anjw(Text, lineStart);
+					result = BackgroundParser.ApplyWhiteSpaceNormal(Text, lineStart);
 					break;
 			}
 			return result;
@@ -733,8 +733,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				return;
 			}
-			EdgeInsets padding = new EdgeInsets(InlineStyle.anox);
-			EdgeInsets border = new EdgeInsets(InlineStyle.anov);
+			EdgeInsets padding = new EdgeInsets(InlineStyle.paddings);
+			EdgeInsets border = new EdgeInsets(InlineStyle.borderWidths);
 			backgroundBounds.Y -= padding.Top;
 			backgroundBounds.Height += padding.Top + padding.Bottom;
 			// Which end gets the left inset depends on IsVisible: when it is false the roles of
@@ -806,7 +806,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				stringFormatEx.TextJustify = TextJustify.DistributeAllLines;
 			}
 			ICssValue prop = FindColorValue(style, "color", false);
-			Color color = ((prop == null) ? Color.Transparent : HtmlBox.annd(prop));
+			Color color = ((prop == null) ? Color.Transparent : HtmlBox.GetColor(prop));
 			using (BrushEx brushEx = graphics.Canvas.CreateSolidBrush(color))
 			{
 				graphics.Canvas.DrawString(text, font, brushEx, bounds, stringFormatEx);
@@ -835,7 +835,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		private void DrawBackgroundColor(IDrawingCanvas canvas, ICssStyleDeclaration style, RectangleF bounds)
 		{
 			ICssValue prop = FindColorValue(style, "background-color", true);
-			Color color = ((prop == null) ? Color.Transparent : HtmlBox.annd(prop));
+			Color color = ((prop == null) ? Color.Transparent : HtmlBox.GetColor(prop));
 			// Only the alpha is compared, so any colour that is not fully transparent is painted.
 			if (color.A != Color.Transparent.A)
 			{
@@ -859,7 +859,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				try
 				{
 					ICssValue propertyCssValue = style.GetPropertyCssValue(propertyName);
-					Color color = HtmlBox.annd(propertyCssValue);
+					Color color = HtmlBox.GetColor(propertyCssValue);
 					if (!color.IsEmpty && (!requireOpaque || color.A > 0))
 					{
 						return propertyCssValue;

@@ -360,7 +360,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
         ICssValue value = ComputedStyle().GetPropertyCssValue("width");
         var numeric = (CssNumericValue)value;
         if (numeric.PrimitiveType != GrapeCity.ActiveReports.FormattedText.SharpVectors.Dom.Css.CssPrimitiveType.Percentage && !"auto".Equals(value.CssText, System.StringComparison.InvariantCultureIgnoreCase))
-          width = numeric.amwq();
+          width = numeric.GetAbsoluteValue();
       }
       return width;
     }

@@ -52,6 +52,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			_style = null;
 		}
 
+		/// <summary>The element's style: what the cascade declares for it.</summary>
+		public ICssStyleDeclaration Style => GetComputedStyle(PseudoSelectors.None);
+
 		public ICssStyleDeclaration GetComputedStyle(PseudoSelectors pseudoSelector)
 		{
 			if (_style == null)

@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // Spacing is read only from length values; any other kind leaves it 0.
             if (horizontalValue != null && horizontalValue is CssLengthValue)
             {
-                horizontalSpacing = ((CssNumericValue)(object)horizontalValue).GetFloatValue();
+                horizontalSpacing = ((CssNumericValue)(object)horizontalValue).GetAbsoluteValue();
                 // Negative spacing is clamped to 0, e.g. -3 becomes 0.
                 if (horizontalSpacing < 0f)
                 {
@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             ICssValue verticalValue = declaration.GetPropertyCssValue("border-spacing-vertical");
             if (verticalValue != null && verticalValue is CssLengthValue)
             {
-                verticalSpacing = ((CssNumericValue)(object)verticalValue).GetFloatValue();
+                verticalSpacing = ((CssNumericValue)(object)verticalValue).GetAbsoluteValue();
                 if (verticalSpacing < 0f)
                 {
                     verticalSpacing = 0f;

@@ -344,7 +344,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 }
                 else
                 {
-                    width = ((CssNumericValue)widthValue).GetLengthInTwips();
+                    width = ((CssNumericValue)widthValue).GetAbsoluteValue();
                 }
                 if (maxWidth < width)
                 {
@@ -575,7 +575,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             Color backgroundColor = Color.Transparent;
             if (backgroundValue != null)
             {
-                backgroundColor = HtmlBox.ParseColor(backgroundValue);
+                backgroundColor = HtmlBox.GetColor(backgroundValue);
             }
             bool isFirstFragment = true;
             bool isLastFragment = true;

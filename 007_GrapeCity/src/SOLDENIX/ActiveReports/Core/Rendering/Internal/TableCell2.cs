@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		public TableCell2(StyledElement element, ILayoutBox parent, RenderContext context) : base((XmlNode)element, parent, BoxType.Block, context)
 		{
-			Spacing.Margins = new float[4];
+			Spacing.margins = new float[4];
 			// A rowspan that is missing, unparsable, zero or negative is treated as 1. colspan
 			// below follows the same rule.
 			if (element.HasAttribute("rowspan"))
@@ -56,21 +56,21 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			if (ParentTable != null)
 			{
 				var tableElement = ParentTable.Content.Element as XmlElement;
-				if (Spacing.Padding != null)
+				if (Spacing.paddings != null)
 				{
 					// Handle cellpadding
-					if (Spacing.Padding.All(value => value == 0) && tableElement != null && tableElement.HasAttribute("cellpadding"))
+					if (Spacing.paddings.All(value => value == 0) && tableElement != null && tableElement.HasAttribute("cellpadding"))
 					{
 						int padding;
 						int cellpadding = TwipsPerPixel * (int.TryParse(tableElement.GetAttribute("cellpadding"), out padding) ? padding : 0);
-						Spacing.Padding = new float[] { cellpadding, cellpadding, cellpadding, cellpadding };
+						Spacing.paddings = new float[] { cellpadding, cellpadding, cellpadding, cellpadding };
 						ApplySpacing();
 					}
 				}
 
 				// With collapsed borders, only the padding is inset, because the border straddles
 				// the grid line instead of taking space inside the cell.
-				if (!ParentTable.BorderSpacing.SeparateBorders && !(this is InlineBlockLayout))
+				if (!ParentTable.BorderSpacing.IsCollapsed && !(this is InlineBlockLayout))
 				{
 					ApplySpacing();
 				}
@@ -82,9 +82,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					var tableBorderStyle = BorderStyle.Solid;
 					var tableBorderColor = Color.Black;
 					var tableBorderWidth = TwipsPerPixel * 1f;
-					if (Spacing.BorderWidths == null)
+					if (Spacing.borderWidths == null)
 					{
-						Spacing.BorderWidths = new[] { tableBorderWidth, tableBorderWidth, tableBorderWidth, tableBorderWidth };
+						Spacing.borderWidths = new[] { tableBorderWidth, tableBorderWidth, tableBorderWidth, tableBorderWidth };
 					}
 					else
 					{
@@ -93,14 +93,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							var thisBorder = new BorderSegment(Spacing, side);
 							if (new BorderSegment(tableBorderWidth, tableBorderStyle, tableBorderColor) > thisBorder)
 							{
-								Spacing.BorderWidths[(int) side] = tableBorderWidth;
-								Spacing.BorderStyles[(int) side] = tableBorderStyle;
-								Spacing.BorderColors[(int) side] = tableBorderColor;
+								Spacing.borderWidths[(int) side] = tableBorderWidth;
+								Spacing.borderStyles[(int) side] = tableBorderStyle;
+								Spacing.borderColors[(int) side] = tableBorderColor;
 							}
 						}
 					}
 					// The border widths are added to the insets only in separate-border mode.
-					ApplySpacing(ParentTable.BorderSpacing.SeparateBorders);
+					ApplySpacing(ParentTable.BorderSpacing.IsCollapsed);
 				}
 			}
 
@@ -128,7 +128,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		{
 			if (ParentTable != null)
 			{
-				if (!ParentTable.BorderSpacing.SeparateBorders)
+				if (!ParentTable.BorderSpacing.IsCollapsed)
 				{
 					if (!(this is InlineBlockLayout))
 					{
@@ -160,29 +160,29 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				return;
 			}
 			var topLeft = SizeF.Empty;
-			topLeft.Width += Spacing.Padding[(int) BoxSide.Left];
+			topLeft.Width += Spacing.paddings[(int) BoxSide.Left];
 			if (includeBorders)
 			{
-				topLeft.Width += Spacing.BorderWidths[(int) BoxSide.Left];
+				topLeft.Width += Spacing.borderWidths[(int) BoxSide.Left];
 			}
-			topLeft.Height += Spacing.Padding[(int) BoxSide.Top];
+			topLeft.Height += Spacing.paddings[(int) BoxSide.Top];
 			if (includeBorders)
 			{
-				topLeft.Height += Spacing.BorderWidths[(int) BoxSide.Top];
+				topLeft.Height += Spacing.borderWidths[(int) BoxSide.Top];
 			}
 			var bottomRight = SizeF.Empty;
-			bottomRight.Width += Spacing.Padding[(int) BoxSide.Right];
+			bottomRight.Width += Spacing.paddings[(int) BoxSide.Right];
 			if (includeBorders)
 			{
-				bottomRight.Width += Spacing.BorderWidths[(int) BoxSide.Right];
+				bottomRight.Width += Spacing.borderWidths[(int) BoxSide.Right];
 			}
-			bottomRight.Height += Spacing.Padding[(int) BoxSide.Bottom];
+			bottomRight.Height += Spacing.paddings[(int) BoxSide.Bottom];
 			if (includeBorders)
 			{
-				bottomRight.Height += Spacing.BorderWidths[(int) BoxSide.Bottom];
+				bottomRight.Height += Spacing.borderWidths[(int) BoxSide.Bottom];
 			}
 
-			LineLayout.SetInsets(topLeft, bottomRight);
+			LineLayout.SetPadding(topLeft, bottomRight);
 		}
 
 		public override bool ForceToSplit(float height)
@@ -231,16 +231,16 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 			if (!Spacing.IsEmpty)
 			{
-				contentWidth -= Spacing.Padding[(int) BoxSide.Left] + Spacing.Padding[(int) BoxSide.Right];
+				contentWidth -= Spacing.paddings[(int) BoxSide.Left] + Spacing.paddings[(int) BoxSide.Right];
 				// Border widths take up content width only when the borders are separate, or when
 				// there is no table.
-				if (ParentTable == null || ParentTable.BorderSpacing.SeparateBorders)
+				if (ParentTable == null || ParentTable.BorderSpacing.IsCollapsed)
 				{
-					contentWidth -= Spacing.BorderWidths[(int) BoxSide.Left] + Spacing.BorderWidths[(int) BoxSide.Right];
+					contentWidth -= Spacing.borderWidths[(int) BoxSide.Left] + Spacing.borderWidths[(int) BoxSide.Right];
 				}
 			}
 
-			size = LineLayout.CalcSize(contentWidth);
+			size = LineLayout.CalcSize(contentWidth, -1);
 
 			if (Content == null || Content.Element == null)
 			{
@@ -254,7 +254,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			if (height != null && ((CssNumericValue) height).PrimitiveType != CssPrimitiveType.Percentage &&
 				!"auto".Equals(height.CssText, StringComparison.InvariantCultureIgnoreCase))
 			{
-				var heightValue = ((CssNumericValue) height).ToLength();
+				var heightValue = ((CssNumericValue) height).GetAbsoluteValue();
 				var tableLayout = ComputedStyle().GetPropertyCssValue("table-layout");
 				if (tableLayout != null && "fixed".Equals(tableLayout.CssText))
 				{
@@ -310,7 +310,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				}
 				else if (!"auto".Equals(width.CssText, StringComparison.InvariantCultureIgnoreCase))
 				{
-					specifiedWidth = widthValue.ToLength();
+					specifiedWidth = widthValue.GetAbsoluteValue();
 				}
 				return specifiedWidth;
 			}
@@ -321,11 +321,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			get
 			{
 				float width = 0;
-				if (ParentTable == null || ParentTable.BorderSpacing.SeparateBorders)
+				if (ParentTable == null || ParentTable.BorderSpacing.IsCollapsed)
 				{
 					if (!Spacing.IsEmpty)
 					{
-						width = Spacing.BorderWidths[(int) BoxSide.Left] + Spacing.BorderWidths[(int) BoxSide.Right];
+						width = Spacing.borderWidths[(int) BoxSide.Left] + Spacing.borderWidths[(int) BoxSide.Right];
 					}
 				}
 				return width;
@@ -339,7 +339,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				float padding = 0;
 				if (!Spacing.IsEmpty)
 				{
-					padding = Spacing.Padding[(int) BoxSide.Left] + Spacing.Padding[(int) BoxSide.Right];
+					padding = Spacing.paddings[(int) BoxSide.Left] + Spacing.paddings[(int) BoxSide.Right];
 				}
 				return padding;
 			}
@@ -438,7 +438,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				if (!child.ShouldBreakAfter(true) && Content != null && Content.Element != null)
 				{
-					var insets = BackgroundParser.GetHorizontalInsets(ComputedStyle(), this);
+					var insets = BackgroundParser.GetTextIndent(ComputedStyle(), this);
 					width = Math.Max(child.MinimumContentWidth + insets, width);
 					break;
 				}
@@ -456,7 +456,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				if (Content != null && Content.Element != null)
 				{
-					width += BackgroundParser.GetHorizontalInsets(ComputedStyle(), this);
+					width += BackgroundParser.GetTextIndent(ComputedStyle(), this);
 				}
 				width = Math.Max(width, child.MaximumContentWidth);
 			}
@@ -626,7 +626,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		
 		private void DrawBorders(GraphicsRenderContext context, RectangleF bounds, bool drawTop, bool drawBottom)
 		{
-			var collapsed = ParentTable != null && !ParentTable.BorderSpacing.SeparateBorders;
+			var collapsed = ParentTable != null && !ParentTable.BorderSpacing.IsCollapsed;
 			var layout = CellSpanLayout.FromCell(this);
 			if (layout == null)
 			{
@@ -676,9 +676,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 			var start = bounds.Location;
 			var end = new PointF(bounds.Right, bounds.Y);
-			var color = Spacing.BorderColors[0];
-			var style = Spacing.BorderStyles[0];
-			float width = Spacing.BorderWidths[0];
+			var color = Spacing.borderColors[0];
+			var style = Spacing.borderStyles[0];
+			float width = Spacing.borderWidths[0];
 			if (width == 0f)
 			{
 				return;
@@ -739,9 +739,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 			var start = new PointF(bounds.Right, bounds.Y);
 			var end = new PointF(bounds.Right, bounds.Bottom);
-			var color = Spacing.BorderColors[1];
-			var style = Spacing.BorderStyles[1];
-			float width = Spacing.BorderWidths[1];
+			var color = Spacing.borderColors[1];
+			var style = Spacing.borderStyles[1];
+			float width = Spacing.borderWidths[1];
 			if (width == 0f)
 			{
 				return;
@@ -794,9 +794,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 			var start = new PointF(bounds.X, bounds.Bottom);
 			var end = new PointF(bounds.Right, bounds.Bottom);
-			var color = Spacing.BorderColors[2];
-			var style = Spacing.BorderStyles[2];
-			float width = Spacing.BorderWidths[2];
+			var color = Spacing.borderColors[2];
+			var style = Spacing.borderStyles[2];
+			float width = Spacing.borderWidths[2];
 			if (width == 0f)
 			{
 				return;
@@ -849,9 +849,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 			var start = bounds.Location;
 			var end = new PointF(bounds.X, bounds.Bottom);
-			var color = Spacing.BorderColors[3];
-			var style = Spacing.BorderStyles[3];
-			float width = Spacing.BorderWidths[3];
+			var color = Spacing.borderColors[3];
+			var style = Spacing.borderStyles[3];
+			float width = Spacing.borderWidths[3];
 			if (width == 0f)
 			{
 				return;
@@ -1371,14 +1371,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		internal void ApplyBaseSpacing()
 		{
 			SizeF borderAndPadding = SizeF.Empty;
-			borderAndPadding.Width += Spacing.Padding[(int) BoxSide.Left];
-			borderAndPadding.Height += Spacing.Padding[(int) BoxSide.Top];
+			borderAndPadding.Width += Spacing.paddings[(int) BoxSide.Left];
+			borderAndPadding.Height += Spacing.paddings[(int) BoxSide.Top];
 
 			SizeF borderAndPadding2 = SizeF.Empty;
-			borderAndPadding2.Width += Spacing.Padding[(int) BoxSide.Right];
-			borderAndPadding2.Height += Spacing.Padding[(int) BoxSide.Bottom];
+			borderAndPadding2.Width += Spacing.paddings[(int) BoxSide.Right];
+			borderAndPadding2.Height += Spacing.paddings[(int) BoxSide.Bottom];
 
-			LineLayout.SetInsets(borderAndPadding, borderAndPadding2);
+			LineLayout.SetPadding(borderAndPadding, borderAndPadding2);
 		}
 
 		public override SizeF ChildSize
@@ -1393,13 +1393,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				{
 					// In collapsed mode the borders are taken out of the insets, so children get
 					// the room that the straddling borders would otherwise take.
-					if (!ParentTable.BorderSpacing.SeparateBorders)
+					if (!ParentTable.BorderSpacing.IsCollapsed)
 					{
-						containerPaddingTopLeft.Height -= Spacing.BorderWidths[(int) BoxSide.Top];
-						containerPaddingTopLeft.Width -= Spacing.BorderWidths[(int) BoxSide.Left];
+						containerPaddingTopLeft.Height -= Spacing.borderWidths[(int) BoxSide.Top];
+						containerPaddingTopLeft.Width -= Spacing.borderWidths[(int) BoxSide.Left];
 
-						containerPaddingBottomRight.Height -= Spacing.BorderWidths[(int) BoxSide.Bottom];
-						containerPaddingBottomRight.Width -= Spacing.BorderWidths[(int) BoxSide.Right];
+						containerPaddingBottomRight.Height -= Spacing.borderWidths[(int) BoxSide.Bottom];
+						containerPaddingBottomRight.Width -= Spacing.borderWidths[(int) BoxSide.Right];
 					}
 				}
 
