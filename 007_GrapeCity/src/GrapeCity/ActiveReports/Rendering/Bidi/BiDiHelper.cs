@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Rendering.Bidi
                     // high surrogate at the end gets '\0'.
                     var low = char.IsHighSurrogate(high) && i < strIn.Length - 1 ? strIn[++i] : '\0';
                     var uc = Helper.DetermineUnicodeClass(high, low);
-                    if (Helper.DetermineStrongTextCategory(uc) == StrongTextCharacterCategory.Strong)
+                    if (Helper.DetermineStrongTextCategory(uc) == UnicodeCharacterCategory.Strong)
                     {
                         if (uc == UnicodeClass.ArabicLetter || uc == UnicodeClass.RightToLeft)
                             foundRtl = true;
@@ -623,7 +623,7 @@ namespace GrapeCity.ActiveReports.Rendering.Bidi
                         if (j >= level.Characters.Length)
                             next = level.Eor;
                         else if (Helper.DetermineStrongTextCategory(level.Characters[j].UnicodeClass) ==
-                                 StrongTextCharacterCategory.Strong)
+                                 UnicodeCharacterCategory.Strong)
                             next = level.Characters[j].UnicodeClass;
                         else
                             next = level.Eor;

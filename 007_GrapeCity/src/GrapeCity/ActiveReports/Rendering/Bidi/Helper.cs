@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.Rendering.Bidi
 
         public static bool DetermineUnicodeClassIs(int unicodeValue, UnicodeClass unicodeClass)
         {                
-            return GrapeCity.ActiveReports.Core.Rendering.Internal.lgr.Classify(unicodeValue) == unicodeClass;
+            return GrapeCity.ActiveReports.Core.Rendering.Internal.BidiClassTable.Classify(unicodeValue) == unicodeClass;
         }
 
         /// <summary>
@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Rendering.Bidi
         /// </summary>
         public static UnicodeClass DetermineUnicodeClass(string unicodeCharacter)
         {
-            return GrapeCity.ActiveReports.Core.Rendering.Internal.lgr.Classify(Char.ConvertToUtf32(unicodeCharacter, 0));
+            return GrapeCity.ActiveReports.Core.Rendering.Internal.BidiClassTable.Classify(Char.ConvertToUtf32(unicodeCharacter, 0));
         }
 
         /// <summary>
@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Rendering.Bidi
         /// </summary>
         internal static UnicodeClass DetermineUnicodeClass(char a, char b)
         {
-            return Char.IsHighSurrogate(a) ? GrapeCity.ActiveReports.Core.Rendering.Internal.lgr.Classify(Char.ConvertToUtf32(a, b)) : GrapeCity.ActiveReports.Core.Rendering.Internal.lgr.Classify(a);
+            return Char.IsHighSurrogate(a) ? GrapeCity.ActiveReports.Core.Rendering.Internal.BidiClassTable.Classify(Char.ConvertToUtf32(a, b)) : GrapeCity.ActiveReports.Core.Rendering.Internal.BidiClassTable.Classify(a);
         }
 
         /// <summary>

@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.FormattedText;
 using GrapeCity.ActiveReports.Rendering.Properties;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
+	using Resources = GrapeCity.ActiveReports.Rendering.Properties.Resources;
 	internal class FormattedTextLayoutManager : ILayoutManager {
 		private IBlockBox _item;
 

@@ -509,7 +509,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				var cellBackground = ComputedStyle().GetPropertyCssValue("background-color");
 				if (cellBackground != null)
 				{
-					backgroundColor = HtmlBox.ToColor(cellBackground);
+					backgroundColor = HtmlBox.GetColor(cellBackground);
 				}
 			}
 			// When the cell is transparent, the background comes from the row and then from the
@@ -525,7 +525,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						var rowBackground = row.ComputedStyle().GetPropertyCssValue("background-color");
 						if (rowBackground != null)
 						{
-							backgroundColor = HtmlBox.ToColor(rowBackground);
+							backgroundColor = HtmlBox.GetColor(rowBackground);
 						}
 					}
 					if (backgroundColor.A == Color.Transparent.A && columnIndex >= 0 && columnIndex < table.Columns.Count)
@@ -536,7 +536,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							var columnBackground = column.ComputedStyle().GetPropertyCssValue("background-color");
 							if (columnBackground != null)
 							{
-								backgroundColor = HtmlBox.ToColor(columnBackground);
+								backgroundColor = HtmlBox.GetColor(columnBackground);
 							}
 						}
 					}
