@@ -309,7 +309,7 @@ namespace GrapeCity.ActiveReports.Rendering
             return new Tuple<IEvaluationContext, IReportParametersManager>(evalCtx, parametersManager);
         }
 
-        static Func<DataSource, LoginPasswordCredentials> CredentialsFn(Report report, ResolveCredentials resolveCredentials)
+        static Func<PageReportModel.DataSource, LoginPasswordCredentials> CredentialsFn(Report report, ResolveCredentials resolveCredentials)
         {
             // A null resolver yields a null function rather than a wrapper, which lets the engine
             // tell that no resolver was given.

@@ -40,6 +40,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             get { return this.Name; }
         }
 
+        public abstract GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput DataElementOutput { get; }
+
         public virtual GrapeCity.ActiveReports.Extensibility.Rendering.Components.PageBreakLocation PageBreak
         {
             get { return GrapeCity.ActiveReports.Extensibility.Rendering.Components.PageBreakLocation.None; }

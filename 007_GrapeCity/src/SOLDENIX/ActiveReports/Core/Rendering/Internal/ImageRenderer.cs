@@ -12,7 +12,6 @@ using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.Rendering.IO;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.ActiveReports.Rendering.Tools;
-using ContentAlignment = GrapeCity.ActiveReports.Rendering.ContentAlignment;
 using ImageAlignment = GrapeCity.ActiveReports.Rendering.ImageAlignment;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal

@@ -13,7 +13,7 @@ using CustomPropertyCollection = GrapeCity.ActiveReports.Extensibility.Rendering
 using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 using Grouping = GrapeCity.ActiveReports.PageReportModel.Grouping;
 using Matrix = GrapeCity.ActiveReports.Rendering.Components.Matrix.Matrix;
-using MatrixMatrixDefinition = GrapeCity.ActiveReports.Rendering.Components.Matrix.MatrixDefinition;
+using MatrixMatrixDefinition = GrapeCity.ActiveReports.PageReportModel.Matrix;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     /// <summary>

@@ -10,7 +10,7 @@ using AutoWidth = GrapeCity.ActiveReports.PageReportModel.AutoWidth;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    using ItemLayout = ILayoutGroup<ILayoutItem>;
+    using GroupOfItems = ILayoutGroup<ILayoutItem>;
     using CellContentLayout = ILayoutGroup<ILayoutGroup<ILayoutItem>>;
     using TableGridCell = IGridCell2<ILayoutGroup<ILayoutItem>>;
     using TableRowsLayout = ILayoutGroup<IGridCell2<ILayoutGroup<ILayoutItem>>>;
@@ -76,7 +76,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         public CellContentLayout BuildLayout()
         {
             var allColumnWidths = TableColumnWidths();
-            Func<object, ItemLayout> emptyItem = item =>
+            Func<object, GroupOfItems> emptyItem = item =>
                 LayoutCombinators.Empty<ArrangedItem>(
                     ArrangedItem.New(new ReportItemAdapter(item as IReportItem), 0, 0, Arrangement2.None));
             var init = LayoutGroup(_rowGroup);
@@ -131,7 +131,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         private static TableRowsLayout StackColumn(LazyList<TableRowsLayout> columns, object item = null) =>
             LayoutCombinators.Stack<TableGridCell, TableGridCell>(columns,
-                (height, results) => GridLayoutHelpers.MakeCol<ItemLayout>(height, results, item));
+                (height, results) => GridLayoutHelpers.MakeCol<GroupOfItems>(height, results, item));
 
         private LazyList<TableRowsLayout> LayoutSubGroups(IItemCollection<ITableGroup> groups)
         {
@@ -210,7 +210,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 footer,
                 GroupFill(group),
                 options,
-                (height, h, b, f) => GridLayoutHelpers.MakeCol<ItemLayout>(height,
+                (height, h, b, f) => GridLayoutHelpers.MakeCol<GroupOfItems>(height,
                     LazyListExtensions.ConsOrNil<TableBlockResult>(h)
                     | LazyListExtensions.ConsOrNil<TableBlockResult>(b)
                     | LazyListExtensions.ConsOrNil<TableBlockResult>(f),
@@ -292,14 +292,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                                           : LazyListExtensions.ConsOrNil<TableGridCell>(sections.Footer))
                                     : LazyListExtensions.ConsOrNil<TableGridCell>(acc)
                                       | LazyListExtensions.ConsOrNil<TableGridCell>(reps);
-                    return GridLayoutHelpers.MakeCol<ItemLayout>(height, cells, null);
+                    return GridLayoutHelpers.MakeCol<GroupOfItems>(height, cells, null);
                 });
             return rows;
         }
 
         private static TableGridCell CombineSections(int height, TableBlockResult header, TableBlockResult body,
             TableBlockResult footer) =>
-            GridLayoutHelpers.MakeCol<ItemLayout>(height,
+            GridLayoutHelpers.MakeCol<GroupOfItems>(height,
                 (header != null ? LazyListExtensions.ConsOrNil<TableGridCell>(header.Body) : null)
                 | (body != null ? LazyListExtensions.ConsOrNil<TableGridCell>(body.Body) : null)
                 | (footer != null ? LazyListExtensions.ConsOrNil<TableGridCell>(footer.Body) : null),
@@ -313,7 +313,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 (_table as PageTable)?.CreateFillRows(tg));
             return LayoutCombinators.Replicate<TableGridCell, TableGridCell>(
                 height => LayoutRow(rowsGenerator.Value?.Invoke(height)),
-                (height, cells) => GridLayoutHelpers.MakeCol<ItemLayout>(height, cells, null),
+                (height, cells) => GridLayoutHelpers.MakeCol<GroupOfItems>(height, cells, null),
                 true);
         }
 
@@ -427,10 +427,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 let reportItem = cellImpl != null ? cellImpl.ReportItem : cell.ReportItems.First()
                 let contentLayout = ItemLayouts.ComposeLayout(_layout.InCell(), reportItem,
                     CellWidth(cell, startColumn), height, HeaderSize)
-                select GridLayoutHelpers.InCell<ItemLayout>(reportItem, contentLayout, span, height,
+                select GridLayoutHelpers.InCell<GroupOfItems>(reportItem, contentLayout, span, height,
                     CreateEmptyLayout, false, rowCanShrink));
 
-            return GridLayoutHelpers.GridRow2<ItemLayout>(contentLayouts, CreateEmptyLayout, null);
+            return GridLayoutHelpers.GridRow2<GroupOfItems>(contentLayouts, CreateEmptyLayout, null);
         }
 
         /// <summary>
@@ -482,26 +482,26 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // Hidden rows have height zero and produce no grid row, so only positive heights are
             // zipped; this keeps each stripe paired with its own row's height.
             var stripes = gridRows.Zip(rowHeights.Where(height => height > 0),
-                (cells, height) => new LayoutExtensions3.Stripe<ItemLayout>(cells, height));
-            var options = LayoutExtensions3.GridCellsOptions.New<ItemLayout>(_layout, CreateEmptyLayout);
+                (cells, height) => new LayoutExtensions3.Stripe<GroupOfItems>(cells, height));
+            var options = LayoutExtensions3.GridCellsOptions.New<GroupOfItems>(_layout, CreateEmptyLayout);
             if (stripes != null && stripes.Count() != 0)
                 return LazyListExtensions.Cons(
-                    LayoutExtensions3.GridCells<ItemLayout, TableGridCell>(
+                    LayoutExtensions3.GridCells<GroupOfItems, TableGridCell>(
                         LazyListExtensions.ToLazyList(stripes),
                         options,
                         (rowIndex, results) => GridLayoutHelpers.InHeader<ILayoutItem>(results, _table.Columns.Count)));
             return null;
         }
 
-        private List<List<LayoutExtensions3.Cell<ItemLayout>>> BuildGridRows(
+        private List<List<LayoutExtensions3.Cell<GroupOfItems>>> BuildGridRows(
             IItemCollection<ITableRow> rows, IItemCollection<int> rowHeights)
         {
-            var result = new List<List<LayoutExtensions3.Cell<ItemLayout>>>();
+            var result = new List<List<LayoutExtensions3.Cell<GroupOfItems>>>();
             if (rows != null)
             {
-                var grid = new LayoutExtensions3.Cell<ItemLayout>[rowHeights.Count][];
+                var grid = new LayoutExtensions3.Cell<GroupOfItems>[rowHeights.Count][];
                 for (var i = 0; i < rowHeights.Count; i++)
-                    grid[i] = new LayoutExtensions3.Cell<ItemLayout>[_table.Columns.Count];
+                    grid[i] = new LayoutExtensions3.Cell<GroupOfItems>[_table.Columns.Count];
 
                 var rowSpans = new RowSpanTracker(_table.Columns.Count);
                 foreach (var indexedRow in GrapeCity.Enterprise.Data.Expressions.Tools.EnumerableExtensions.AsIndexed(rows))
@@ -548,14 +548,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                                 HeaderSize);
                             // A cell whose own row is hidden is stored at the first visible row it
                             // spans, so spanned content is not lost when its top row is collapsed.
-                            grid[indexedRow.Index + hiddenRows][columnIndex] = new LayoutExtensions3.Cell<ItemLayout>(
+                            grid[indexedRow.Index + hiddenRows][columnIndex] = new LayoutExtensions3.Cell<GroupOfItems>(
                                 contentLayout, reportItem, colSpan, rowSpan, Arrangement.Both, Arrangement.None, false);
                             // The remaining covered rows get placeholder cells without content,
                             // one row high, so the grid keeps every column slot filled under a row
                             // span.
                             for (var idx = 1 + hiddenRows; idx < cell.RowSpan; idx++)
                             {
-                                grid[indexedRow.Index + idx][columnIndex] = new LayoutExtensions3.Cell<ItemLayout>(
+                                grid[indexedRow.Index + idx][columnIndex] = new LayoutExtensions3.Cell<GroupOfItems>(
                                     null, reportItem, colSpan, 1, Arrangement.Both, Arrangement.None, false);
                             }
                         }

@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     using ContentLayout = ILayoutGroup<ILayoutGroup<ILayoutItem>>;
     using GridCell = IGridCell2<ILayoutGroup<ILayoutItem>>;
     using GridRow = ILayoutGroup<IGridCell2<ILayoutGroup<ILayoutItem>>>;
-    using LayoutCell = LayoutExtensions3.Cell<ILayoutGroup<ILayoutItem>>;
+    using CellOfStripe = LayoutExtensions3.Cell<ILayoutGroup<ILayoutItem>>;
     using LayoutStripe = LayoutExtensions3.Stripe<ILayoutGroup<ILayoutItem>>;
 
     internal sealed partial class TablixLayoutBuilder
@@ -459,7 +459,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 return null;
             }
-            LazyList<LazyList<LayoutCell>> cellStripes;
+            LazyList<LazyList<CellOfStripe>> cellStripes;
             if (cornerStripes == null || headerStripes == null)
             {
                 cellStripes = cornerStripes ?? headerStripes;
@@ -487,18 +487,18 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             return LayoutCombinators.Empty<ILayoutGroup<ArrangedItem>>(LayoutCombinators.Empty<ArrangedItem>(ArrangedItem.New(new ReportItemAdapter(item as IReportItem), 0, 0, Arrangement2.None)));
         }
 
-        private LazyList<LazyList<LayoutCell>> BuildCornerGrid(ITablixCorner corner, IItemCollection<int> rowSizes, IItemCollection<int> cornerColSizes)
+        private LazyList<LazyList<CellOfStripe>> BuildCornerGrid(ITablixCorner corner, IItemCollection<int> rowSizes, IItemCollection<int> cornerColSizes)
         {
             // With no corner every stripe stays null, but the list still has one entry per header
             // level so it can be zipped with the header stripes.
-            var cellStripes = new LazyList<LayoutCell>[rowSizes.Count];
+            var cellStripes = new LazyList<CellOfStripe>[rowSizes.Count];
             var rowCount = rowSizes.Count;
             if (corner != null)
             {
-                var cells = new LayoutCell[rowCount][];
+                var cells = new CellOfStripe[rowCount][];
                 for (var i = 0; i < rowCount; i++)
                 {
-                    cells[i] = new LayoutCell[cornerColSizes.Count];
+                    cells[i] = new CellOfStripe[cornerColSizes.Count];
                 }
                 for (var row = 0; row < rowCount; row++)
                 {
@@ -511,12 +511,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             var columnWidth = GetSizeBehind(cornerColSizes, j, tablixCell.ColSpan);
                             var rowHeight = GetSizeBehind(rowSizes, row, tablixCell.RowSpan);
                             var cellLayout = ItemLayouts.ComposeLayout(layoutContext, tablixCell.ReportItem, columnWidth, rowHeight, CornerSize);
-                            cells[row][j] = new LayoutCell(cellLayout, tablixCell.ReportItem, tablixCell.ColSpan, tablixCell.RowSpan, Arrangement.Both, Arrangement.None, false);
+                            cells[row][j] = new CellOfStripe(cellLayout, tablixCell.ReportItem, tablixCell.ColSpan, tablixCell.RowSpan, Arrangement.Both, Arrangement.None, false);
                             // The rows a corner cell spans get placeholder cells without layout,
                             // so each stripe accounts for the span.
                             for (var rowID = 1; rowID < tablixCell.RowSpan; rowID++)
                             {
-                                cells[row + rowID][j] = new LayoutCell(null, tablixCell.ReportItem, tablixCell.ColSpan, 1, Arrangement.Both, Arrangement.None, false);
+                                cells[row + rowID][j] = new CellOfStripe(null, tablixCell.ReportItem, tablixCell.ColSpan, 1, Arrangement.Both, Arrangement.None, false);
                             }
                         }
                     }
@@ -778,7 +778,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 return CellStripeResult.Empty;
             }
-            var stripes = LazyListExtensions.Nil<LazyList<LazyList<LayoutCell>>>();
+            var stripes = LazyListExtensions.Nil<LazyList<LazyList<CellOfStripe>>>();
             var count = 0;
             foreach (var member in VisibilityFilterExtensions.VisibilityFilter(members, false))
             {
@@ -794,7 +794,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         }
 
         /* joins the stripes of sibling members level by level */
-        private LazyList<LazyList<LayoutCell>> MergeStripes(LazyList<LazyList<LazyList<LayoutCell>>> groups)
+        private LazyList<LazyList<CellOfStripe>> MergeStripes(LazyList<LazyList<LazyList<CellOfStripe>>> groups)
         {
             // Takes the first level of every group and joins them into one stripe, then recurses
             // on the remaining levels; groups with fewer levels add nothing to the deeper stripes.
@@ -830,7 +830,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             return new CellStripeResult { Count = count, CellsStripes = cellsStripes };
         }
 
-        private IEnumerable<LayoutCell> BuildHeaderCells(ITablixMember member, int columnCount)
+        private IEnumerable<CellOfStripe> BuildHeaderCells(ITablixMember member, int columnCount)
         {
             var extraTotalSpan = 0;
             IEnumerable<ITablixMember> leaf = null;
@@ -847,10 +847,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             var width = leafs.Sum(m => mTablix.Body.ColumnCollection[m.MemberCellIndex].Width.ToLayoutUnits());
             var height = header.Size.ToLayoutUnits();
             var layout = ItemLayouts.ComposeLayout(layoutContext, header.CellContents.ReportItem, width, height, default(Size<int>));
-            yield return new LayoutCell(layout, header.CellContents.ReportItem, columnCount, header.SpanCount + extraTotalSpan, Arrangement.Both, Arrangement.None, false);
+            yield return new CellOfStripe(layout, header.CellContents.ReportItem, columnCount, header.SpanCount + extraTotalSpan, Arrangement.Both, Arrangement.None, false);
             for (var i = 1; i < header.SpanCount + extraTotalSpan; i++)
             {
-                yield return new LayoutCell(null, header.CellContents.ReportItem, columnCount, 1, Arrangement.Both, Arrangement.None, false);
+                yield return new CellOfStripe(null, header.CellContents.ReportItem, columnCount, 1, Arrangement.Both, Arrangement.None, false);
             }
         }
 
@@ -876,7 +876,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         private struct CellStripeResult
         {
-            public LazyList<LazyList<LayoutCell>> CellsStripes;
+            public LazyList<LazyList<CellOfStripe>> CellsStripes;
             public int Count;
             public static readonly CellStripeResult Empty;
         }

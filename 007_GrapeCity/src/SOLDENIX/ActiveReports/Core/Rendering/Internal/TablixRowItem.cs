@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     {
         private Length height;
         private IItemCollection<ITablixCell> cells;
-        public TablixRowItem(Tablix tablix, TablixRow rowDef, TablixMemberScope rowScope, IItemCollection<ScopedItems.jfn<ReportItemData>> columns)
+        public TablixRowItem(Tablix tablix, TablixRow rowDef, TablixMemberScope rowScope, IItemCollection<ScopedItems.ScopedItem<ReportItemData>> columns)
         {
             if (tablix == null)
             {
@@ -44,9 +44,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             private readonly TablixRow rowDefinition;
             private readonly TablixCellItem[] cells;
             private readonly TablixMemberScope rowScope;
-            private readonly IItemCollection<ScopedItems.jfn<ReportItemData>> columns;
+            private readonly IItemCollection<ScopedItems.ScopedItem<ReportItemData>> columns;
 
-            public TablixCellCollection(Tablix tablix, TablixRow rowDefinition, TablixMemberScope rowScope, IItemCollection<ScopedItems.jfn<ReportItemData>> columns)
+            public TablixCellCollection(Tablix tablix, TablixRow rowDefinition, TablixMemberScope rowScope, IItemCollection<ScopedItems.ScopedItem<ReportItemData>> columns)
             {
                 this.tablix = tablix;
                 this.rowDefinition = rowDefinition;

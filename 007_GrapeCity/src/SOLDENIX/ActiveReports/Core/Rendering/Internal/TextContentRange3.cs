@@ -108,7 +108,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// </summary>
         public override System.Collections.Generic.IReadOnlyList<ILayoutArea> Children => ItemCollectionExtensions.Empty<ILayoutArea>();
 
-        internal override void __n5af0acca57065538ce20fc86<T0>(System.Collections.Generic.IEnumerable<T0> data)
+        internal override void SetChildren<T0>(System.Collections.Generic.IEnumerable<T0> data)
         {
             throw new System.NotSupportedException();
         }

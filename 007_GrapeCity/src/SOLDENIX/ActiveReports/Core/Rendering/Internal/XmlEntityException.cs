@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// <summary>
         /// A null context leaves EntityContext null.
         /// </summary>
-        public XmlEntityException(string message, EntityContextSource context) : base(message) { if (context != null) this._context = context.Context(); }
+        public XmlEntityException(string message, GrapeCity.ActiveReports.Rendering.RenderingTree.Components.FormattedText.SgmlReader.ParseContext context) : base(message) { if (context != null) this._context = context.Context(); }
         public XmlEntityException(string message, System.Exception inner) : base(message, inner) { }
         public string EntityContext => _context;
     }
