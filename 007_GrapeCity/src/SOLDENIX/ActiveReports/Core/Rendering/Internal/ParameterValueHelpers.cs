@@ -30,8 +30,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             var expressions = new ExpressionInfo[2]
             {
-                labelField.ToFieldExpression(),
-                valueField.ToFieldExpression()
+                ExpressionBuilder.ToFieldExpression(labelField),
+                ExpressionBuilder.ToFieldExpression(valueField)
             };
             // The current values of the parameters this one depends on are passed to the dataset
             // filters by name, ignoring case. A duplicate name throws.
