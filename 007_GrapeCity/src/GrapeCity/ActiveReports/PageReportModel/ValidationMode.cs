@@ -8,5 +8,6 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		DesignTime,
 		PageReport,
 		Final,
+		BeforeProcessing,
 	}
 }

@@ -159,7 +159,7 @@ namespace GrapeCity.ActiveReports.Rendering
                 null
             );
             // The root scope must be set before the rendered report is created from this context.
-            context.aucl = component;
+            context.m_fixedPageDataScopeInternal = component;
             var complexReportServices = new ReportServiceContainer(Services);
             complexReportServices.AddService(typeof(IReportInformationService), reportInformationService);
             complexReportServices.AddService(typeof(ReportStore), reportStore);

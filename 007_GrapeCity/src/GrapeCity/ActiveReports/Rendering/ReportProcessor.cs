@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Rendering
             // The report is required; every other argument may be null and gets a default or is
             // simply left unset.
             _report = report ?? throw new System.ArgumentNullException(nameof(report));
-            _resourceLocator = resourceLocator ?? new GrapeCity.ActiveReports.Rendering.DefaultResourceLocator();
+            _resourceLocator = resourceLocator ?? new GrapeCity.ActiveReports.DefaultResourceLocator();
             _dataTreeBuilderConfig = config;
             PreValidation = true;
             this.Data = snapshot;
@@ -154,7 +154,7 @@ namespace GrapeCity.ActiveReports.Rendering
             }
             else if ((isSubReport == false))
             {
-                _renderingContext = _renderingContext.aucr();
+                _renderingContext = _renderingContext.Fork();
             }
 
             GrapeCity.ActiveReports.Core.Rendering.Internal.RenderingContext2 schemaContext = _renderingContext;
@@ -236,10 +236,10 @@ namespace GrapeCity.ActiveReports.Rendering
 
             // The new snapshot keeps the previous evaluation message and signature and records the
             // parameters used, which the reuse check compares on the next run.
-            this.Data = new GrapeCity.ActiveReports.Core.Rendering.Data.ReportSnapshot(dataSnapshot, null, subreportsInfo, evalMessage: this.Data?.EvaluationMessage, signature: this.Data?.Signature, parameters: parameterInfos);
+            this.Data = new GrapeCity.ActiveReports.Core.Rendering.Data.ReportSnapshot(dataSnapshot, null, subreportsInfo, evaluationMessage: this.Data?.EvaluationMessage, signature: this.Data?.Signature, parameters: parameterInfos);
             GrapeCity.Enterprise.Data.DataEngine.Definitions.Report dataDefinition = this.Data.Data.ReportDataDefinition;
             GrapeCity.ActiveReports.Core.Rendering.Internal.GroupMemberScope rootScope = new GrapeCity.ActiveReports.Core.Rendering.Internal.GroupMemberScope(dataDefinition.Name, dataDefinition.Content, resultTree.Data, this.EvaluationContext);
-            schemaContext.aucl = rootScope;
+            schemaContext.m_fixedPageDataScopeInternal = rootScope;
             schemaContext.CreateReportItems(_report.Body.ReportItems, rootScope);
             GrapeCity.ActiveReports.Core.Rendering.Internal.ReportServiceContainer serviceContainer = CreateServiceContainer();
             GrapeCity.ActiveReports.Core.Rendering.Internal.RenderedReport renderedReport = new GrapeCity.ActiveReports.Core.Rendering.Internal.RenderedReport(schemaContext, _report, serviceContainer, rootScope);

@@ -34,9 +34,9 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 			}
 		}
 		public override DataElementOutput DataElementOutput => RenderTools.ConvertRdlDataElementOutput(ReportItemDefinition.DataElementOutput, ReportItemDefinition);
-		public bool Checked => Program.Checked(DataScope);
+		public bool Checked => Program.Checked.Invoke(DataScope);
 		public PageReportModel.CheckAlignment CheckAlignment => ReportItemDefinition.CheckAlignment;
-		public object Value => Program.Value(DataScope);
+		public object Value => Program.Value.Invoke(DataScope);
 
 		private bool NeedsEvaluation
 		{

@@ -84,6 +84,6 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 			}
 		}
 
-		public string PageName => MyProgram.PageName(DataScope);
+		public string PageName => MyProgram.PageName.Invoke(DataScope);
 	}
 }

@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 				// Constant visibility is treated as visible here; only an expression is evaluated,
 				// per data scope.
 				return visibility != null && !visibility.Hidden.IsConstant
-					? Program.Hidden(DataScope)
+					? Program.Hidden.Invoke(DataScope)
 					: false;
 			}
 		}

@@ -11,7 +11,7 @@ internal sealed class Subreport : ReportItemRenderer<PageReportModel.Subreport, 
 {
     public Subreport(SubreportProgram program, SubreportScope scope, string errorMessage) : base(program, scope) { ErrorMessage = errorMessage; }
     internal readonly string ErrorMessage;
-    public string NoRowsMessage => Program.NoRowsMessage(DataScope);
+    public string NoRowsMessage => Program.NoRowsMessage.Invoke(DataScope);
     /// <summary>
     /// True only after creating the nested report failed; the failure is kept so the report is not
     /// rebuilt on every access.
@@ -62,7 +62,7 @@ internal sealed class Subreport : ReportItemRenderer<PageReportModel.Subreport, 
     public ITextBox NoRowsTextBox => CreateCoveringTextBox(this, Name + "_NoRowsMessage", ReportItemDefinition.NoRows, DataScope);
     public ITextBox ErrorTextBox => CreateCoveringTextBox(this, Name + "_ErrorMessage", ExpressionInfo.FromString(ErrorMessage), DataScope);
     public string OverflowName => ReportItemDefinition.OverflowName;
-    public string PageName => Program.PageName(DataScope);
+    public string PageName => Program.PageName.Invoke(DataScope);
     internal static ITextBox CreateCoveringTextBox(IReportItedalteVik owner, string name, ExpressionInfo value, IDataScopeInternal dataScope)
     {
         // The message box sits at the owner's origin with the owner's size and style, so it covers

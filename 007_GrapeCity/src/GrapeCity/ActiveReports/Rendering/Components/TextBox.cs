@@ -72,7 +72,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 		/// <summary>
 		/// Retrieves the text box value.
 		/// </summary>
-		public object Value => Program.Value(this);
+		public object Value => Program.Value.Invoke(this);
 
 		/// <summary>
 		/// Retrieves the value expression when the value must always be evaluated at runtime.
@@ -218,8 +218,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 			get
 			{
 				// Both "expanded" and "true" count as initially expanded, in any letter case.
-				var expanded = string.Equals(Program.InitialToggleState(DataScope), "expanded", StringComparison.OrdinalIgnoreCase)
-					|| string.Equals(Program.InitialToggleState(DataScope), "true", StringComparison.OrdinalIgnoreCase);
+				var expanded = string.Equals(Program.InitialToggleState.Invoke(DataScope), "expanded", StringComparison.OrdinalIgnoreCase)
+					|| string.Equals(Program.InitialToggleState.Invoke(DataScope), "true", StringComparison.OrdinalIgnoreCase);
 				// A recorded toggle inverts the initial state, so toggling twice returns to it
 				// only if the toggle store tracks parity.
 				return RenderingContext.Interactivity.ToggleStates.IsToggleStateChanged(ReportItemKey) ? !expanded : expanded;

@@ -108,13 +108,13 @@ namespace GrapeCity.ActiveReports.Rendering.Components.BandedList
 				{
 					if (!IsToggleStateChanged(DataScope, ReportItemDefinition, visibility.ToggleItem))
 					{
-						return Program.Hidden(DataScope);
+						return Program.Hidden.Invoke(DataScope);
 					}
 
-					return !Program.Hidden(DataScope);
+					return !Program.Hidden.Invoke(DataScope);
 				}
 
-				return Program.Hidden(DataScope);
+				return Program.Hidden.Invoke(DataScope);
 			}
 		}
 

@@ -196,7 +196,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Table
     /// </summary>
     public int FrozenColumns => this.Definition.FrozenColumns <= this.Definition.TableColumns.Count ? this.Definition.FrozenColumns : this.Definition.TableColumns.Count;
 
-    public int MaxDetailsPerPage => this.MyProgram.MaxDetailsPerPage(this.DataScope);
+    public int MaxDetailsPerPage => this.MyProgram.MaxDetailsPerPage.Invoke(this.DataScope);
 
     public bool PreventOrphanedHeader => this.Definition.PreventOrphanedHeader;
 

@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		private IProgramEvaluator<DataRegion> ProgramEvaluator => (IProgramEvaluator<DataRegion>)Program;
 		private DataRegion DataRegionDefinition => (DataRegion)ReportItemDefinition;
 		public string DataSetName => DataRegionDefinition.DataSetName;
-		public string NoRowsMessage => ProgramEvaluator.NoRows(DataScope);
+		public string NoRowsMessage => ProgramEvaluator.NoRows.Invoke(DataScope);
 		/// <summary>
 		/// Reports no rows only when the data scope tracks state and says so; any other scope
 		/// counts as having rows.
@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// </summary>
 		public EndSection EndSection => (DataRegionDefinition.NewPage).ToEndSection();
 		public virtual bool NewSection => DataRegionDefinition.NewSection;
-		public string PageName => ProgramEvaluator.PageName(DataScope);
+		public string PageName => ProgramEvaluator.PageName.Invoke(DataScope);
 		public Length FixedWidth => DataRegionDefinition.FixedWidth;
 		public Length FixedHeight => DataRegionDefinition.FixedHeight;
 	}

@@ -10,6 +10,7 @@ using System.Resources;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+    using Resources = GrapeCity.ActiveReports.Rendering.Properties.Resources;
     /// <summary>
     /// Works out the product license level once per process and holds the evaluation notices to
     /// show for it.

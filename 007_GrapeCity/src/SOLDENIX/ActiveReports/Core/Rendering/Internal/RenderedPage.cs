@@ -84,7 +84,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				{
 					return this.IsHiddenByToggle();
 				}
-				return this._program.Hidden(this._dataScope);
+				return this._program.Hidden.Invoke(this._dataScope);
 			}
 		}
 
@@ -94,9 +94,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			// it is used as is.
 			if (!DataScopeExtensions2.IsToggleStateChanged(this._dataScope, this._renderingContext, this._pageDefinition, this.ToggleItem))
 			{
-				return this._program.Hidden(this._dataScope);
+				return this._program.Hidden.Invoke(this._dataScope);
 			}
-			return !this._program.Hidden(this._dataScope);
+			return !this._program.Hidden.Invoke(this._dataScope);
 		}
 
 		public string ToggleItem => this._pageDefinition.Visibility?.ToggleItem;

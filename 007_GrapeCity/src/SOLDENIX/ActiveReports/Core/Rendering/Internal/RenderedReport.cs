@@ -393,7 +393,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 if (!licenseLevel.HasValue)
                 {
-                    licenseLevel = LicenseHelper.GetLicenseLevel();
+                    licenseLevel = LicenseInformation.GetLicenseLevel();
                 }
                 return licenseLevel.Value;
             }
@@ -468,7 +468,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             }
             // With no provider, or a provider returning null, the license helper supplies the
             // text.
-            message = message ?? LicenseHelper.GetEvalMessage(alternate);
+            message = message ?? LicenseInformation.GetEvalMessage(alternate);
             if (!alternate)
             {
                 evaluationMessage = message;

@@ -169,11 +169,11 @@ internal sealed class ReportItemPropertyBag : GrapeCity.ActiveReports.Extensibil
 			// result is used as is.
 			if (!DataScopeExtensions2.IsToggleStateChanged(_dataScope, _renderingContext, _reportItem, visibility.ToggleItem))
 			{
-				return program.Hidden(_dataScope);
+				return program.Hidden.Invoke(_dataScope);
 			}
-			return !program.Hidden(_dataScope);
+			return !program.Hidden.Invoke(_dataScope);
 		}
-		return program.Hidden(_dataScope);
+		return program.Hidden.Invoke(_dataScope);
 	}
 
 	private object IsDynamicallyHidden()

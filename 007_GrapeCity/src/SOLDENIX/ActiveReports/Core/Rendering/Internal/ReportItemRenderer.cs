@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					bool toggledHidden = ((bool?)DataScope.Evaluate(visibility.Hidden)).GetValueOrDefault();
 					return CheckToggledVisibility(toggledHidden);
 				}
-				return Program.Hidden(DataScope);
+				return Program.Hidden.Invoke(DataScope);
 			}
 		}
 
@@ -135,9 +135,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			// keeps the program's hidden value, changed inverts it.
 			if (!DataScopeExtensions2.IsToggleStateChanged(this.DataScope, this.RenderingContext, this.ReportItemDefinition, this.ReportItemDefinition.Visibility.ToggleItem))
 			{
-				return Program.Hidden(DataScope);
+				return Program.Hidden.Invoke(DataScope);
 			}
-			return !this.Program.Hidden(this.DataScope);
+			return !this.Program.Hidden.Invoke(this.DataScope);
 		}
 		public virtual IAction Action {
 			get {
@@ -249,19 +249,19 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		public string Bookmark {
 			get {
-				return Program.Bookmark(this);
+				return Program.Bookmark.Invoke(this);
 			}
 		}
 
 		public string ToolTip {
 			get {
-				return Program.ToolTip(this);
+				return Program.ToolTip.Invoke(this);
 			}
 		}
 
 		public virtual string Label {
 			get {
-				return Program.Label(this);
+				return Program.Label.Invoke(this);
 			}
 		}
 		public int ZIndex {

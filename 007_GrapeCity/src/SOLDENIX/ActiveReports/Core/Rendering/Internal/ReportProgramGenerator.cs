@@ -298,7 +298,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
         /// Shape is the only item this evaluates for. The cast fails for any other item definition,
         /// and a null result stays null.
         /// </summary>
-        public string AccessibleDescription => ((ReportItemRenderer<PageReportModel.ReportItem, IReportItemProgram<PageReportModel.ReportItem>>) this).ExpressionEvaluator.Evaluate(((GrapeCity.ActiveReports.PageReportModel.Shape) this.ReportItemDefinition).AccessibleDescription)?.ToString();
+        public string AccessibleDescription => this.ExpressionEvaluator.Evaluate(((GrapeCity.ActiveReports.PageReportModel.Shape) this.ReportItemDefinition).AccessibleDescription)?.ToString();
     }
 }
 
@@ -328,23 +328,23 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         public IReport Report => this.program.Report;
 
-        public Length DefaultBorderWidth => this.program.DefaultBorderWidth(this.scope);
+        public Length DefaultBorderWidth => this.program.DefaultBorderWidth.Invoke(this.scope);
 
-        public Length LeftBorderWidth => this.program.LeftBorderWidth(this.scope);
+        public Length LeftBorderWidth => this.program.LeftBorderWidth.Invoke(this.scope);
 
-        public Length TopBorderWidth => this.program.TopBorderWidth(this.scope);
+        public Length TopBorderWidth => this.program.TopBorderWidth.Invoke(this.scope);
 
-        public Length RightBorderWidth => this.program.RightBorderWidth(this.scope);
+        public Length RightBorderWidth => this.program.RightBorderWidth.Invoke(this.scope);
 
-        public Length BottomBorderWidth => this.program.BottomBorderWidth(this.scope);
+        public Length BottomBorderWidth => this.program.BottomBorderWidth.Invoke(this.scope);
 
-        public string DefaultBorderStyle => this.program.DefaultBorderStyle(this.scope);
+        public string DefaultBorderStyle => this.program.DefaultBorderStyle.Invoke(this.scope);
 
         public string LeftBorderStyle
         {
             get
             {
-                string style = this.program.LeftBorderStyle(this.scope);
+                string style = this.program.LeftBorderStyle.Invoke(this.scope);
                 // A side style that is null or empty takes the default border style. Colours and
                 // widths have no such fallback here.
                 return !string.IsNullOrEmpty(style) ? style : this.DefaultBorderStyle;
@@ -355,7 +355,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             get
             {
-                string style = this.program.TopBorderStyle(this.scope);
+                string style = this.program.TopBorderStyle.Invoke(this.scope);
                 return !string.IsNullOrEmpty(style) ? style : this.DefaultBorderStyle;
             }
         }
@@ -364,7 +364,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             get
             {
-                string style = this.program.RightBorderStyle(this.scope);
+                string style = this.program.RightBorderStyle.Invoke(this.scope);
                 return !string.IsNullOrEmpty(style) ? style : this.DefaultBorderStyle;
             }
         }
@@ -373,30 +373,30 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             get
             {
-                string style = this.program.BottomBorderStyle(this.scope);
+                string style = this.program.BottomBorderStyle.Invoke(this.scope);
                 return !string.IsNullOrEmpty(style) ? style : this.DefaultBorderStyle;
             }
         }
 
-        public string DefaultBorderColor => this.program.DefaultBorderColor(this.scope);
+        public string DefaultBorderColor => this.program.DefaultBorderColor.Invoke(this.scope);
 
-        public string LeftBorderColor => this.program.LeftBorderColor(this.scope);
+        public string LeftBorderColor => this.program.LeftBorderColor.Invoke(this.scope);
 
-        public string TopBorderColor => this.program.TopBorderColor(this.scope);
+        public string TopBorderColor => this.program.TopBorderColor.Invoke(this.scope);
 
-        public string RightBorderColor => this.program.RightBorderColor(this.scope);
+        public string RightBorderColor => this.program.RightBorderColor.Invoke(this.scope);
 
-        public string BottomBorderColor => this.program.BottomBorderColor(this.scope);
+        public string BottomBorderColor => this.program.BottomBorderColor.Invoke(this.scope);
 
-        public string BackgroundColor => this.program.BackgroundColor(this.scope);
+        public string BackgroundColor => this.program.BackgroundColor.Invoke(this.scope);
 
-        public object BackgroundImageValue => this.program.BackgroundImageValue(this.scope);
+        public object BackgroundImageValue => this.program.BackgroundImageValue.Invoke(this.scope);
 
         public ImageSource BackgroundImageSource => this.program.Style.BackgroundImage.Source;
 
-        public string BackgroundImageMimeType => this.program.BackgroundImageMimeType(this.scope);
+        public string BackgroundImageMimeType => this.program.BackgroundImageMimeType.Invoke(this.scope);
 
-        public string BackgroundRepeat => this.program.BackgroundRepeat(this.scope);
+        public string BackgroundRepeat => this.program.BackgroundRepeat.Invoke(this.scope);
 
         /// <summary>
         /// The image stream is null when the rendering context offers no image locator, or when the
@@ -404,84 +404,84 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// </summary>
         public Stream BackgroundImage => this.program.RenderingContext.GetService(typeof(IImageLocatorService)) is IImageLocatorService locatorService ? locatorService.GetImageData((IStyle) this, false)?.Stream : (Stream) null;
 
-        public string BackgroundGradientType => this.program.BackgroundGradientType(this.scope);
+        public string BackgroundGradientType => this.program.BackgroundGradientType.Invoke(this.scope);
 
-        public string BackgroundGradientEndColor => this.program.BackgroundGradientEndColor(this.scope);
+        public string BackgroundGradientEndColor => this.program.BackgroundGradientEndColor.Invoke(this.scope);
 
-        public Length PaddingLeft => this.program.PaddingLeft(this.scope);
+        public Length PaddingLeft => this.program.PaddingLeft.Invoke(this.scope);
 
-        public Length PaddingTop => this.program.PaddingTop(this.scope);
+        public Length PaddingTop => this.program.PaddingTop.Invoke(this.scope);
 
-        public Length PaddingRight => this.program.PaddingRight(this.scope);
+        public Length PaddingRight => this.program.PaddingRight.Invoke(this.scope);
 
-        public Length PaddingBottom => this.program.PaddingBottom(this.scope);
+        public Length PaddingBottom => this.program.PaddingBottom.Invoke(this.scope);
 
         /// <summary>
         /// Whenever condensing is active, meaning the minimum condense rate is not 100, the writing
         /// mode is forced to left-to-right, top-to-bottom.
         /// </summary>
-        public string WritingMode => !this.IsNotCondensed() ? "lr-tb" : this.program.WritingMode(this.scope);
+        public string WritingMode => !this.IsNotCondensed() ? "lr-tb" : this.program.WritingMode.Invoke(this.scope);
 
-        public string UprightInVerticalText => this.program.UprightInVerticalText(this.scope);
+        public string UprightInVerticalText => this.program.UprightInVerticalText.Invoke(this.scope);
 
-        public string FontFamily => this.program.FontFamily(this.scope);
+        public string FontFamily => this.program.FontFamily.Invoke(this.scope);
 
-        public Length FontSize => this.program.FontSize(this.scope);
+        public Length FontSize => this.program.FontSize.Invoke(this.scope);
 
-        public string FontStyle => this.program.FontStyle(this.scope);
+        public string FontStyle => this.program.FontStyle.Invoke(this.scope);
 
-        public string FontWeight => this.program.FontWeight(this.scope);
+        public string FontWeight => this.program.FontWeight.Invoke(this.scope);
 
-        public string TextDecoration => this.program.TextDecoration(this.scope);
+        public string TextDecoration => this.program.TextDecoration.Invoke(this.scope);
 
-        public string Direction => this.program.Direction(this.scope);
+        public string Direction => this.program.Direction.Invoke(this.scope);
 
-        public string WrapMode => this.program.WrapMode(this.scope);
+        public string WrapMode => this.program.WrapMode.Invoke(this.scope);
 
-        public string Color => this.program.Color(this.scope);
+        public string Color => this.program.Color.Invoke(this.scope);
 
-        public string TextAlign => this.program.TextAlign(this.scope);
+        public string TextAlign => this.program.TextAlign.Invoke(this.scope);
 
-        public string TextJustify => this.program.TextJustify(this.scope);
+        public string TextJustify => this.program.TextJustify.Invoke(this.scope);
 
-        public string VerticalAlign => this.program.VerticalAlign(this.scope);
+        public string VerticalAlign => this.program.VerticalAlign.Invoke(this.scope);
 
-        public string Format => this.program.Format(this.scope);
+        public string Format => this.program.Format.Invoke(this.scope);
 
-        public Length LineHeight => this.program.LineHeight(this.scope);
+        public Length LineHeight => this.program.LineHeight.Invoke(this.scope);
 
-        public string Language => this.program.Language(this.scope);
+        public string Language => this.program.Language.Invoke(this.scope);
 
-        public string Calendar => this.program.Calendar(this.scope);
+        public string Calendar => this.program.Calendar.Invoke(this.scope);
 
-        public string NumeralLanguage => this.program.NumeralLanguage(this.scope);
+        public string NumeralLanguage => this.program.NumeralLanguage.Invoke(this.scope);
 
-        public int NumeralVariant => this.program.NumeralVariant(this.scope);
+        public int NumeralVariant => this.program.NumeralVariant.Invoke(this.scope);
 
-        public Length LineSpacing => this.program.LineSpacing(this.scope);
+        public Length LineSpacing => this.program.LineSpacing.Invoke(this.scope);
 
-        public Length CharacterSpacing => this.program.CharacterSpacing(this.scope);
+        public Length CharacterSpacing => this.program.CharacterSpacing.Invoke(this.scope);
 
-        public Length ShadowOffset => this.program.ShadowOffset(this.scope);
+        public Length ShadowOffset => this.program.ShadowOffset.Invoke(this.scope);
 
         /// <summary>
         /// Shrink-to-fit is turned off for tb-rl vertical text and while condensing is active. Both
         /// would otherwise change how text is sized.
         /// </summary>
-        public bool ShrinkToFit => this.program.ShrinkToFit(this.scope) && !string.Equals(this.WritingMode, "tb-rl", StringComparison.OrdinalIgnoreCase) && this.IsNotCondensed();
+        public bool ShrinkToFit => this.program.ShrinkToFit.Invoke(this.scope) && !string.Equals(this.WritingMode, "tb-rl", StringComparison.OrdinalIgnoreCase) && this.IsNotCondensed();
 
-        public int MinCondenseRate => this.program.MinCondenseRate(this.scope);
+        public int MinCondenseRate => this.program.MinCondenseRate.Invoke(this.scope);
 
         /// <summary>
         /// While condensing is active, the rotation angle is forced to zero.
         /// </summary>
-        public float Angle => !this.IsNotCondensed() ? 0.0f : this.program.Angle(this.scope);
+        public float Angle => !this.IsNotCondensed() ? 0.0f : this.program.Angle.Invoke(this.scope);
 
-        public int HeadingLevel => this.program.HeadingLevel(this.scope);
+        public int HeadingLevel => this.program.HeadingLevel.Invoke(this.scope);
 
-        public int MaxLevel => this.program.MaxLevel(this.scope);
+        public int MaxLevel => this.program.MaxLevel.Invoke(this.scope);
 
-        public string LeadingChar => this.program.LeadingChar(this.scope);
+        public string LeadingChar => this.program.LeadingChar.Invoke(this.scope);
 
         public string LabelExpression => (string) this.program.Style.LabelExpression;
 
@@ -491,7 +491,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// </summary>
         public bool DisplayPageNumber => ((ExpressionInfo) this.LabelExpression).HasDocumentMapPageNumber();
 
-        public Length TextIndent => this.program.TextIndent(this.scope);
+        public Length TextIndent => this.program.TextIndent.Invoke(this.scope);
 
         public BorderDrawingStyle DefaultBorderStyleValue => this.program.DefaultBorderStyleValue(this.scope);
 

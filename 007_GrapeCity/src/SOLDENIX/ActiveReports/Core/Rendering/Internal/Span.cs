@@ -14,11 +14,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// size is zero and value is default, which reads as failed.
         /// </summary>
         public static IBlockLayoutResult<TR> Complete<TR>(int size, TR value, EndSection endSection = EndSection.None)
-            where TR : IPageRegion =>
+            =>
             new SectionResult<TR>(size, value, null, endSection);
 
         public static IBlockLayoutResult<TR> Split<TR>(int size, TR value, ILayoutGroup<TR> reminder, EndSection endSection = EndSection.None)
-            where TR : IPageRegion
         {
             // A split needs a remainder; a null tail would make the result indistinguishable from
             // a complete one.
@@ -28,14 +27,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         }
 
         public static IBlockLayoutResult<TR> Fail<TR>()
-            where TR : IPageRegion => SectionResult<TR>.FailInstance;
+            => SectionResult<TR>.FailInstance;
 
         /// <summary>
         /// Lets callers pass a possibly null remainder and get a split only when there is more to
         /// lay out.
         /// </summary>
         public static IBlockLayoutResult<TR> SplitOrComplete<TR>(int size, TR value, ILayoutGroup<TR> reminder, EndSection endSection = EndSection.None)
-            where TR : IPageRegion =>
+            =>
             reminder == null
                 ? Complete(size, value, endSection)
                 : Split(size, value, reminder, endSection);
@@ -45,7 +44,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// the tail.
         /// </summary>
         public static IBlockLayoutResult<TR> PageBreak<TR>(ILayoutGroup<TR> tail, EndSection endSection = EndSection.PageBreak)
-            where TR : IPageRegion =>
+            =>
             new SectionResult<TR>(0, default(TR), tail, endSection);
 
         /// <summary>
@@ -53,11 +52,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// fits but the next content starts on a new page.
         /// </summary>
         public static IBlockLayoutResult<TR> PageBreakAfter<TR>(int size, TR value, EndSection endSection = EndSection.PageBreak)
-            where TR : IPageRegion =>
+            =>
             new SectionResult<TR>(size, value, LayoutCombinators.Zero<TR>(), endSection);
 
         private sealed class SectionResult<T0> : IBlockLayoutResult<T0>
-            where T0 : IPageRegion
         {
             internal SectionResult(int size, T0 body, ILayoutGroup<T0> tail, EndSection endSection = EndSection.None)
             {
@@ -93,7 +91,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// <summary>
         /// Page breaks carry no body, so both they and failures count as empty.
         /// </summary>
-        public static bool IsNotEmpty<T>(this IBlockLayoutResult<T> self) where T : IPageRegion
+        public static bool IsNotEmpty<T>(this IBlockLayoutResult<T> self)
             => !self.IsFailed && !self.IsPageBreak;
     }
 }

@@ -101,7 +101,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				}
 				// The compiled hidden expression is evaluated against the row's own scope, even
 				// when the toggle check below uses the fixed level's scope.
-				var rowHidden = _compiled.Hidden(DataScope);
+				var rowHidden = _compiled.Hidden.Invoke(DataScope);
 				if (!string.IsNullOrEmpty(visibility.ToggleItem))
 				{
 					var toggleState = IsToggled(scope, _definition, visibility.ToggleItem);

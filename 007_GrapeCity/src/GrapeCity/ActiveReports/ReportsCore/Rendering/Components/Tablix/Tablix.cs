@@ -333,9 +333,9 @@ namespace GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Tablix
 				// hidden state.
 				if (!string.IsNullOrEmpty(visibility.ToggleItem) && DataScope.IsToggleStateChanged(RenderingContext, Definition, visibility.ToggleItem))
 				{
-					return !Program.Hidden(DataScope);
+					return !Program.Hidden.Invoke(DataScope);
 				}
-				return Program.Hidden(DataScope);
+				return Program.Hidden.Invoke(DataScope);
 			}
 		}
 	}
