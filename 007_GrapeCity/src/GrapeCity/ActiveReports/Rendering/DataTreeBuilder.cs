@@ -160,7 +160,7 @@ namespace GrapeCity.ActiveReports.Rendering
                 GetContextFn = getContext,
                 LocateDataSource = v => LocatorFn(reportStore.GetReport(v), CachedLocateDataSource(config.LocateDataSource)),
                 ResolveCredentials = v => CredentialsFn(reportStore.GetReport(v), config.ResolveCredentials),
-                DataProvidersFactory = config.DataProviders ?? GrapeCity.ActiveReports.Rendering.Data.DataProvidersFactory.Instance,
+                DataProvidersFactory = config.DataProviders ?? GrapeCity.ActiveReports.Core.Rendering.Data.DataProvidersFactory.Default,
                 ResourceLocator = resourceLocator,
                 MakeExpressionContextFn = (dataSourceReport, dataSourceParams) =>
                 {
@@ -224,7 +224,7 @@ namespace GrapeCity.ActiveReports.Rendering
                 ExpressionContextBuilder.Build(report.Name, getContext(report.Name), reportParams, customContext), null);
             // Only the aggregate tree is transformed, with the new sort state; the data is not
             // fetched again.
-            var processor = data.AggregateTree.Transform(data.ResultTree.Definition, interactiveState, reportContextFn);
+            var processor = DataProcessor.Transform(data.AggregateTree, data.ResultTree.Definition, interactiveState, reportContextFn);
             return processor;
         }
 
@@ -238,7 +238,7 @@ namespace GrapeCity.ActiveReports.Rendering
                 var report = getReport(reportName);
                 return new EngineDataProcessor.DataExecutionContext
                 {
-                    DataSets = report.DataSets.OfType<DataSet>().ToArray(),
+                    DataSets = report.DataSets.OfType<PageReportModel.DataSet>().ToArray(),
                     DataSources = report.DataSources.ToArray(),
                     ReportParameters = report.ReportParameters.ToArray()
                 };
@@ -309,19 +309,19 @@ namespace GrapeCity.ActiveReports.Rendering
             return new Tuple<IEvaluationContext, IReportParametersManager>(evalCtx, parametersManager);
         }
 
-        static Func<PageReportModel.DataSource, LoginPasswordCredentials> CredentialsFn(Report report, ResolveCredentials resolveCredentials)
+        static Func<PageReportModel.DataSource, DataProcessing.LoginPasswordCredentials> CredentialsFn(Report report, ResolveCredentials resolveCredentials)
         {
             // A null resolver yields a null function rather than a wrapper, which lets the engine
             // tell that no resolver was given.
             return resolveCredentials == null ? null : ds => resolveCredentials(ds, report.Name);
         }
 
-        static Func<IDataSet, IReadOnlyList<DataParameter>, object> LocatorFn(Report report, Func<LocateDataSourceArgs, object> locateDataSource)
+        static Func<LocateDataSourceArgs, object> LocatorFn(Report report, Func<LocateDataSourceArgs, object> locateDataSource)
         {
             // The report is captured so the callback receives the report that owns the data set,
             // not the root report.
-            return locateDataSource == null ? null : (ds, dataSourceParams)
-                => locateDataSource(new LocateDataSourceArgs(report, ds, dataSourceParams));
+            return locateDataSource == null ? null : args
+                => locateDataSource(new LocateDataSourceArgs(report, args.DataSet, args.Parameters, args.Name));
         }
 
         /// <summary>
@@ -334,7 +334,7 @@ namespace GrapeCity.ActiveReports.Rendering
         {
 
             ReportContextFn reportContextFn = ReportContextFactory.CreateReportContextFn(makeExpressionContext, null);
-            var processor = data.AggregateTree.Transform(data.ResultTree.Definition,
+            var processor = DataProcessor.Transform(data.AggregateTree, data.ResultTree.Definition,
                 new InteractiveState { Sorting = sortState }, reportContextFn);
             return processor;
         }
@@ -349,7 +349,7 @@ namespace GrapeCity.ActiveReports.Rendering
                 InteractiveState interactiveState)
         {
             ReportContextFn reportContextFn = ReportContextFactory.CreateReportContextFn(makeExpressionContext, null);
-            var processor = dataSnapshot.AggregateTree.Transform(dataSnapshot.ResultTree.Definition, interactiveState, reportContextFn);
+            var processor = DataProcessor.Transform(dataSnapshot.AggregateTree, dataSnapshot.ResultTree.Definition, interactiveState, reportContextFn);
             return processor;
         }
 

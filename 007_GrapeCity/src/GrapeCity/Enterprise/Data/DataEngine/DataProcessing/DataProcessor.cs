@@ -50,6 +50,21 @@ public class DataProcessor
             new DataTree<object>.Snapshot(result.Result, dataRegion.Scope));
     }
 
+    /// <summary>
+    /// Written from its callers (the rendering's DataTreeBuilder.RebuildResultTree, declared
+    /// nowhere): the result tree built again from a stored aggregate tree under a new interactive
+    /// state (sorting, slicers), as Run builds it after aggregation; the data is not fetched again.
+    /// </summary>
+    public static DataTree<object>.Snapshot Transform(DataTree<Aggregate>.Snapshot aggregateTree, Definitions.Report result,
+        InteractiveState interactiveState, ReportContextFn makeContext)
+    {
+        var rc = makeContext(result, NoParameters);
+        var dataRegion = RegionCompiler.Generate(result, aggregateTree.Definition,
+            new DataTree<Aggregate>.List(aggregateTree.Data, Array.Empty<DataTree<Aggregate>.Scope>()),
+            interactiveState, rc.ExpressionContext, makeContext);
+        return new DataTree<object>.Snapshot(result, dataRegion.Scope);
+    }
+
     public static DataTree<object>.DataRegion Run(Definitions.Report report, Dictionary<string, IEnumerable<Record>> dataset)
         => Run(report, dataset, null);
 
