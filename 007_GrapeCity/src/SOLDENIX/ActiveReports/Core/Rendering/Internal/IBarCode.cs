@@ -34,6 +34,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		double FixedModuleSize { get; set; }
 		bool IsAutoModuleSize { get; set; }
 		GS1CompositeType GS1CompositeType { get; set; }
-		EncodingMode Mode { get; set; }
+		BarEngine.EncodingMode Mode { get; set; }
 	}
 }
