@@ -9,5 +9,6 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		EqualNull,
 		Never,
 		Always,
+		Restricted,
 	}
 }
