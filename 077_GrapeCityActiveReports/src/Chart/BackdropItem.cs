@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Chart.Styling;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using Color = System.Drawing.Color;
 using Image = GrapeCity.ActiveReports.Chart.Drawing.Image;
+using GradientType = GrapeCity.ActiveReports.Chart.Graphics.GradientType;
 
 namespace GrapeCity.ActiveReports.Chart
 {

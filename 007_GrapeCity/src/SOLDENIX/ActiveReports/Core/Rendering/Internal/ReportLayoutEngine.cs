@@ -24,7 +24,9 @@ internal sealed class ReportLayoutEngine : ILayoutEngine
     {
         var context = CreateContext(layoutInfo);
         var pages = BuildPages(context);
-        return new LayoutTree(context.ReportState, GetEvaluationMessage(layoutInfo)).With(it => it.SetPages(layoutInfo.TargetDevice, pages, layoutInfo.NotificationCallback));
+        var tree = new LayoutTree(context.ReportState, GetEvaluationMessage(layoutInfo));
+        tree.SetPages(layoutInfo.TargetDevice, pages, layoutInfo.NotificationCallback);
+        return tree;
     }
 
     private static string GetEvaluationMessage(LayoutInfo layoutInfo)
@@ -60,7 +62,7 @@ internal sealed class ReportLayoutEngine : ILayoutEngine
         if (report == null) throw new NullReferenceException(nameof(report));
         if (targetDevice == null) throw new NullReferenceException(nameof(targetDevice));
 
-        Action releaseDataSource = null;
+        System.Action releaseDataSource = null;
         var serviceContainer = report.GetService<IServiceContainer>();
         if (serviceContainer != null)
         {
@@ -68,7 +70,7 @@ internal sealed class ReportLayoutEngine : ILayoutEngine
             // reuse the same provider.
             if (report.GetService(typeof(IDocumentMapProvider)) == null)
             {
-                var mapProvider = new DocumentMapProvider(report);
+                var mapProvider = new DocumentMapProvider(() => report);
                 serviceContainer.AddService(typeof(IPageProcessor), mapProvider.Anchors);
                 serviceContainer.AddService(typeof(BookmarkRegistrar), mapProvider.Anchors);
                 serviceContainer.AddService(typeof(IDocumentMapProvider), mapProvider);
