@@ -185,15 +185,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         private void ReadPaginationRules( ICssStyleDeclaration style )
         {
             ICssValue propertyCssValue = style.GetPropertyCssValue( "orphans" );
-            if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+            if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
             {
-                float floatValue = ( ( CssLengthValue2 ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Number );
+                float floatValue = (float) ( ( CssLengthValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Number );
                 orphans = (int) floatValue;
             }
             propertyCssValue = style.GetPropertyCssValue( "widows" );
-            if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+            if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
             {
-                float floatValue2 = ( ( CssLengthValue2 ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Number );
+                float floatValue2 = (float) ( ( CssLengthValue ) propertyCssValue ).GetFloatValue( CssPrimitiveType.Number );
                 widows = (int) floatValue2;
             }
             // Unrecognized page-break values leave the field at its current value. Before and
@@ -417,7 +417,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     float num3 = 0f;
                     float num4 = 0f;
                     ICssValue propertyCssValue = style.GetPropertyCssValue( "top" );
-                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
@@ -426,13 +426,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         }
                         else
                         {
-                            num = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                            num = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                         }
                     }
                     // bottom is stored as an edge coordinate, like top. When bottom is missing,
                     // height is added to top instead.
                     propertyCssValue = style.GetPropertyCssValue( "bottom" );
-                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
@@ -441,13 +441,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         }
                         else
                         {
-                            num4 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                            num4 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                         }
                     }
                     else
                     {
                         propertyCssValue = style.GetPropertyCssValue( "height" );
-                        if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+                        if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
                         {
                             if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                             {
@@ -457,12 +457,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             }
                             else
                             {
-                                num4 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) ) + num;
+                                num4 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) ) + num;
                             }
                         }
                     }
                     propertyCssValue = style.GetPropertyCssValue( "left" );
-                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
@@ -471,11 +471,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         }
                         else
                         {
-                            num2 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                            num2 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                         }
                     }
                     propertyCssValue = style.GetPropertyCssValue( "right" );
-                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+                    if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
@@ -484,13 +484,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         }
                         else
                         {
-                            num3 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                            num3 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                         }
                     }
                     else
                     {
                         propertyCssValue = style.GetPropertyCssValue( "width" );
-                        if ( propertyCssValue != null && propertyCssValue is CssLengthValue2 )
+                        if ( propertyCssValue != null && propertyCssValue is CssLengthValue )
                         {
                             if ( ( ( CssNumericValue ) propertyCssValue ).PrimitiveType == CssPrimitiveType.Percentage )
                             {
@@ -500,7 +500,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             }
                             else
                             {
-                                num3 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) ) + num2;
+                                num3 = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) propertyCssValue ).GetFloatValue( CssPrimitiveType.Pt ) ) + num2;
                             }
                         }
                     }
@@ -520,7 +520,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     // Width and height are each replaced only when specified as a length. Other
                     // values keep the container's child size.
                     ICssValue propertyCssValue2 = style.GetPropertyCssValue( "width" );
-                    if ( propertyCssValue2 != null && propertyCssValue2 is CssLengthValue2 )
+                    if ( propertyCssValue2 != null && propertyCssValue2 is CssLengthValue )
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue2 ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
@@ -530,14 +530,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         }
                         else
                         {
-                            double floatValue2 = ( (CssLengthValue2) propertyCssValue2 ).GetFloatValue( CssPrimitiveType.Pt );
+                            double floatValue2 = ( (CssLengthValue) propertyCssValue2 ).GetFloatValue( CssPrimitiveType.Pt );
                             result.Width = FloatExtensions.FromPointsToTwips( (float) floatValue2 );
                         }
                         result.Width = result.Width + SumTopLeftSpacing( spacing ).Width;
                         result.Width = result.Width + SumBottomRightSpacing( spacing ).Width;
                     }
                     propertyCssValue2 = style.GetPropertyCssValue( "height" );
-                    if ( propertyCssValue2 != null && propertyCssValue2 is CssLengthValue2 )
+                    if ( propertyCssValue2 != null && propertyCssValue2 is CssLengthValue )
                     {
                         if ( ( ( CssNumericValue ) propertyCssValue2 ).PrimitiveType == CssPrimitiveType.Percentage )
                         {
@@ -547,7 +547,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         }
                         else
                         {
-                            double floatValue4 = ( (CssLengthValue2) propertyCssValue2 ).GetFloatValue( CssPrimitiveType.Pt );
+                            double floatValue4 = ( (CssLengthValue) propertyCssValue2 ).GetFloatValue( CssPrimitiveType.Pt );
                             result.Height = FloatExtensions.FromPointsToTwips( (float) floatValue4 );
                         }
                         result.Height = result.Height + SumTopLeftSpacing( spacing ).Height;
@@ -704,10 +704,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // where the box starts and ends.
             if ( !spacing.IsEmpty )
             {
-                rect.X += spacing.Margin[3];
-                rect.Y += ( flag ? spacing.Margin[0] : 0f );
-                rect.Width -= spacing.Margin[1] + spacing.Margin[3];
-                rect.Height -= ( flag2 ? spacing.Margin[2] : 0f ) + ( flag ? spacing.Margin[0] : 0f );
+                rect.X += spacing.margins[3];
+                rect.Y += ( flag ? spacing.margins[0] : 0f );
+                rect.Width -= spacing.margins[1] + spacing.margins[3];
+                rect.Height -= ( flag2 ? spacing.margins[2] : 0f ) + ( flag ? spacing.margins[0] : 0f );
             }
             // A background image takes precedence over the background color.
             if ( !string.IsNullOrEmpty( BackgroundImageUrl ) )
@@ -887,15 +887,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             float left = 0f;
                             float right = 0f;
                             ICssValue offsetValue = ComputedStyle().GetPropertyCssValue( "left" );
-                            if ( offsetValue != null && offsetValue is CssLengthValue2 )
+                            if ( offsetValue != null && offsetValue is CssLengthValue )
                             {
-                                left = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                                left = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                                 hasLeft = true;
                             }
                             offsetValue = ComputedStyle().GetPropertyCssValue( "right" );
-                            if ( offsetValue != null && offsetValue is CssLengthValue2 )
+                            if ( offsetValue != null && offsetValue is CssLengthValue )
                             {
-                                right = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                                right = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                                 hasRight = true;
                             }
                             if ( !Parent.MaxSize.IsEmpty )
@@ -957,7 +957,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             float top = 0f;
                             float bottom = 0f;
                             ICssValue offsetValue = ComputedStyle().GetPropertyCssValue( "top" );
-                            if ( offsetValue != null && offsetValue is CssLengthValue2 )
+                            if ( offsetValue != null && offsetValue is CssLengthValue )
                             {
                                 if ( ( (CssNumericValue) offsetValue ).PrimitiveType == CssPrimitiveType.Percentage )
                                 {
@@ -966,12 +966,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                                 }
                                 else
                                 {
-                                    top = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                                    top = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                                 }
                                 hasTop = true;
                             }
                             offsetValue = ComputedStyle().GetPropertyCssValue( "bottom" );
-                            if ( offsetValue != null && offsetValue is CssLengthValue2 )
+                            if ( offsetValue != null && offsetValue is CssLengthValue )
                             {
                                 if ( ( (CssNumericValue) offsetValue ).PrimitiveType == CssPrimitiveType.Percentage )
                                 {
@@ -980,7 +980,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                                 }
                                 else
                                 {
-                                    bottom = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue2) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
+                                    bottom = FloatExtensions.FromPointsToTwips( (float) ( (CssLengthValue) offsetValue ).GetFloatValue( CssPrimitiveType.Pt ) );
                                 }
                                 hasBottom = true;
                             }
@@ -1003,9 +1003,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     }
                     else
                     {
-                        // Fixed heights are read through GetTwipsValue, while fixed widths are
+                        // Fixed heights are read through GetAbsoluteValue, while fixed widths are
                         // converted from points.
-                        height = numericHeight.GetTwipsValue();
+                        height = numericHeight.GetAbsoluteValue();
                         hasFixedHeight = true;
                         float layoutHeight = spacing.IsEmpty ? height : height + VerticalSpacing( spacing );
                         lineLayout.MaxSize = new SizeF( lineLayout.MaxSize.Width, layoutHeight );
@@ -1059,12 +1059,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         private static float HorizontalSpacing( BoxStyle style )
         {
             // Uses index 3 for left and index 1 for right, the same order as SumTopLeftSpacing.
-            return style.Margin[3] + style.Margin[1] + style.Padding[3] + style.Padding[1] + style.Border[3] + style.Border[1];
+            return style.margins[3] + style.margins[1] + style.paddings[3] + style.paddings[1] + style.borderWidths[3] + style.borderWidths[1];
         }
 
         private static float VerticalSpacing( BoxStyle style )
         {
-            return style.Margin[0] + style.Margin[2] + style.Padding[0] + style.Padding[2] + style.Border[0] + style.Border[2];
+            return style.margins[0] + style.margins[2] + style.paddings[0] + style.paddings[2] + style.borderWidths[0] + style.borderWidths[2];
         }
 
         internal BlockLayoutContext LineLayout
@@ -1124,12 +1124,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 return SizeF.Empty;
             }
             SizeF result = SizeF.Empty;
-            result.Width = style.Padding[3];
-            result.Width += style.Margin[3];
-            result.Width += style.Border[3];
-            result.Height = style.Padding[0];
-            result.Height += style.Margin[0];
-            result.Height += style.Border[0];
+            result.Width = style.paddings[3];
+            result.Width += style.margins[3];
+            result.Width += style.borderWidths[3];
+            result.Height = style.paddings[0];
+            result.Height += style.margins[0];
+            result.Height += style.borderWidths[0];
             return result;
         }
 
@@ -1143,12 +1143,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 return SizeF.Empty;
             }
             SizeF result = SizeF.Empty;
-            result.Width = style.Padding[1];
-            result.Width += style.Margin[1];
-            result.Width += style.Border[1];
-            result.Height = style.Padding[2];
-            result.Height += style.Margin[2];
-            result.Height += style.Border[2];
+            result.Width = style.paddings[1];
+            result.Width += style.margins[1];
+            result.Width += style.borderWidths[1];
+            result.Height = style.paddings[2];
+            result.Height += style.margins[2];
+            result.Height += style.borderWidths[2];
             return result;
         }
 
@@ -2047,7 +2047,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     // opener with it. The control then travels with the box text it applies to.
                     if ( num2 > 0 )
                     {
-                        UnicodeClass unicodeClass = UnicodeClassifier.Classify( array[num2 - 1] );
+                        UnicodeClass unicodeClass = BidiClassTable.GetUnicodeClass( array[num2 - 1] );
                         if ( unicodeClass == UnicodeClass.OverrideRtl || unicodeClass == UnicodeClass.OverrideLtr || unicodeClass == UnicodeClass.EmbedRtl )
                         {
                             num2--;
@@ -2057,7 +2057,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     int num3 = num2 + num;
                     // A closing control directly after the slice is also taken, so the opener and
                     // its closer stay in the same box.
-                    if ( num3 < array.Length && UnicodeClassifier.Classify( array[num3] ) == UnicodeClass.Pop )
+                    if ( num3 < array.Length && BidiClassTable.GetUnicodeClass( array[num3] ) == UnicodeClass.Pop )
                     {
                         num++;
                     }
@@ -2097,7 +2097,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             if ( string.Compare( source.PrepareText( null ), text, false, System.Globalization.CultureInfo.InvariantCulture ) != 0 )
             {
                 replacement = ( LayoutBox2.Create( new UnboundTextContentRange( text, 0, charTypes.Length, source.Content.Element ), source.Container, renderer ) as InlineText );
-                BackgroundParser.CopyStyle( replacement, source );
+                BackgroundParser.CopyLayoutState( replacement, source );
             }
             // When the slice holds several level runs, one InlineText per run is returned. Each
             // run takes its Layer and override from its first character. This branch wins over a
@@ -2105,12 +2105,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             if ( Helper.NeedsSplit( charTypes ) )
             {
                 List<LayoutBox2> list = new List<LayoutBox2>();
-                MapEntry[] splitRanges = Helper.GetSplitRanges( charTypes );
+                List<MapEntry> splitRanges = Helper.GetSplitRanges( charTypes );
                 foreach ( MapEntry mapEntry in splitRanges )
                 {
                     text = Helper.StringFromCharType( charTypes, mapEntry.Start, mapEntry.Length );
                     InlineText part = LayoutBox2.Create( new UnboundTextContentRange( text, 0, text.Length, source.Content.Element ), source.Container, renderer ) as InlineText;
-                    BackgroundParser.CopyStyle( part, source );
+                    BackgroundParser.CopyLayoutState( part, source );
                     part.Layer = charTypes[mapEntry.Start].LevelOverride.Level;
                     part.DirectionalOverride = charTypes[mapEntry.Start].LevelOverride.OverrideStatus;
                     list.Add( part );
@@ -2146,7 +2146,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             InlineText textBox = null;
             string text = new string( chars );
             textBox = ( LayoutBox2.Create( new UnboundTextContentRange( text, 0, text.Length, source.Content.Element ), source.Container, renderer ) as InlineText );
-            BackgroundParser.CopyStyle( textBox, source );
+            BackgroundParser.CopyLayoutState( textBox, source );
             return new List<LayoutBox2>
             {
                 textBox

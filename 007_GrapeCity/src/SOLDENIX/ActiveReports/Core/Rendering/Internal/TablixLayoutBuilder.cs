@@ -15,11 +15,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     using RenderingTools = GrapeCity.ActiveReports.Rendering.Tools;
     using Tablix = GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Tablix.Tablix;
     using TablixExtensions = GrapeCity.Enterprise.Data.DataEngine.DataProcessing.TablixExtensions;
-    using ItemLayout = ILayoutGroup<ILayoutItem>;
+    using GroupOfItems = ILayoutGroup<ILayoutItem>;
     using ContentLayout = ILayoutGroup<ILayoutGroup<ILayoutItem>>;
     using GridCell = IGridCell2<ILayoutGroup<ILayoutItem>>;
     using GridRow = ILayoutGroup<IGridCell2<ILayoutGroup<ILayoutItem>>>;
-    using LayoutCell = LayoutExtensions3.Cell<ILayoutGroup<ILayoutItem>>;
+    using CellOfStripe = LayoutExtensions3.Cell<ILayoutGroup<ILayoutItem>>;
     using LayoutStripe = LayoutExtensions3.Stripe<ILayoutGroup<ILayoutItem>>;
 
     internal sealed partial class TablixLayoutBuilder
@@ -85,7 +85,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             var columns = tablix.ColumnHierarchy.LevelSizes;
             var rows = tablix.RowHierarchy.LevelSizes;
             var row1 = NullSafeExtensions.IfNotNull(BuildCornerRow(tablix, columns, rows),
-                cornerRows => KeepTogetherGridRow(LayoutCombinators.Stack<GridCell, GridCell>(cornerRows, (index, cells) => GridLayoutHelpers.MakeCol<ItemLayout>(index, cells))));
+                cornerRows => KeepTogetherGridRow(LayoutCombinators.Stack<GridCell, GridCell>(cornerRows, (index, cells) => GridLayoutHelpers.MakeCol<GroupOfItems>(index, cells))));
             // The grid columns are the row header levels followed by the visible body columns.
             var allColumnWidths = rows.Concat(mAllColumnWidths).ToArray();
             var stripes = BuildRowsGridOr(tablix.RowHierarchy.MemberCollection, true);
@@ -94,8 +94,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             var resGrid = row1 != null
                           ? (tablix.RepeatColumnHeaders && stripes != null)
                               ? LayoutCombinators.Repeat<GridCell, GridCell, GridCell>(row1, stripes,
-                                  (index, header, body) => GridLayoutHelpers.MakeCol<ItemLayout>(index, LazyListExtensions.ConsOrNil(header) | LazyListExtensions.ConsOrNil(body)), false, 0, true)
-                              : LayoutCombinators.Stack<GridCell, GridCell>(row1 | LazyListExtensions.Cons(stripes), (index, cells) => GridLayoutHelpers.MakeCol<ItemLayout>(index, cells))
+                                  (index, header, body) => GridLayoutHelpers.MakeCol<GroupOfItems>(index, LazyListExtensions.ConsOrNil(header) | LazyListExtensions.ConsOrNil(body)), false, 0, true)
+                              : LayoutCombinators.Stack<GridCell, GridCell>(row1 | LazyListExtensions.Cons(stripes), (index, cells) => GridLayoutHelpers.MakeCol<GroupOfItems>(index, cells))
                           : stripes;
             // No rows or no columns give an empty layout instead of a grid.
             if (resGrid == null || allColumnWidths.Count() == 0)
@@ -103,7 +103,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 return EmptyLayout(mTablix);
             }
 
-            Func<object, ItemLayout> emptyCell = item => LayoutCombinators.Empty<ArrangedItem>(ArrangedItem.New(new ReportItemAdapter(item as IReportItem), 0, 0, Arrangement2.None));
+            Func<object, GroupOfItems> emptyCell = item => LayoutCombinators.Empty<ArrangedItem>(ArrangedItem.New(new ReportItemAdapter(item as IReportItem), 0, 0, Arrangement2.None));
             var groupsBeforeColumns = CalculateGroupsBeforeColumns(tablix);
             var rowHeaderCount = rows.Count;
             var sectionWidth = (layoutContext.SectionSize ?? Size<int>.Empty).Width;
@@ -116,7 +116,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // The first pass runs without page breaks to collect row sections and heights; the
             // second pass lays out the columns using those results.
             var firstPass = LayoutCombinators.Select(LayoutCombinators.SuppressPageBreaks(resGrid, false),
-                cell => new { pass1Result = cell, reportSections = GridLayoutHelpers.CollectRowSections(cell) });
+                cell => new { pass1Result = cell, reportSections = GridLayoutHelpers.CollectionRowSections(cell) });
             return LayoutCombinators.Select(firstPass, pass1 => LayoutExtensions3.LayoutColumns<ILayoutItem, ILayoutItem>(
                 ApplyColumnPageBreaks(GridLayoutHelpers.FillColumnData<ILayoutItem>(pass1.pass1Result, allColumnWidths, rtl), columnPageBreaks),
                 options,
@@ -142,7 +142,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     RepeatFooter = options.RepeatFooter
                 };
                 finalRow = LayoutCombinators.Group<GridCell>(repeatedHeader, body, repeatedFooter, null, newOptions,
-                    (index, h, b, f) => GridLayoutHelpers.MakeCol<ItemLayout>(index,
+                    (index, h, b, f) => GridLayoutHelpers.MakeCol<GroupOfItems>(index,
                         (h != null ? LazyListExtensions.ConsOrNil(h.Body) : null) |
                         (b != null ? LazyListExtensions.ConsOrNil(b.Body) : null) |
                         (f != null ? LazyListExtensions.ConsOrNil(f.Body) : null), (object)null));
@@ -168,7 +168,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 {
                     cells = LazyListExtensions.ConsOrNil(body) | LazyListExtensions.ConsOrNil(last);
                 }
-                return GridLayoutHelpers.MakeCol<ItemLayout>(index, cells, (object)null);
+                return GridLayoutHelpers.MakeCol<GroupOfItems>(index, cells, (object)null);
             });
         }
 
@@ -229,7 +229,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         private GridRow CreateRepeatedRow(ITablixMember member)
         {
             Func<int, GridRow> rowAt = index => BuildWrappedRow(member, index, mFixedPageLayout);
-            return LayoutCombinators.Replicate<GridCell, GridCell>(rowAt, (index, cells) => GridLayoutHelpers.MakeCol<ItemLayout>(index, cells, (object)null), false);
+            return LayoutCombinators.Replicate<GridCell, GridCell>(rowAt, (index, cells) => GridLayoutHelpers.MakeCol<GroupOfItems>(index, cells, (object)null), false);
         }
 
         /* creates the row of the member, where every report item is wrapped in a text box which
@@ -260,8 +260,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 .Select(cell => new { cell, headerCell = memberHeaders.FirstOrDefault(h => h.CellContents == cell) })
                 .Select(info => new { info.cell, span = info.headerCell != null ? info.headerCell.SpanCount : info.cell.ColSpan, reportItem = info.cell.ReportItem })
                 .Select(info => new { info.span, info.reportItem, contentLayout = ItemLayouts.ComposeLayout(layoutContext.InCell(), wrapItem(info.reportItem), 0, height, CornerSize) })
-                .Select(info => GridLayoutHelpers.InCell<ItemLayout>(info.reportItem, info.contentLayout, info.span, height, EmptyLayout, false, false)));
-            return GridLayoutHelpers.GridRow2<ItemLayout>(cells, EmptyLayout, null);
+                .Select(info => GridLayoutHelpers.InCell<GroupOfItems>(info.reportItem, info.contentLayout, info.span, height, EmptyLayout, false, false)));
+            return GridLayoutHelpers.GridRow2<GroupOfItems>(cells, EmptyLayout, null);
         }
 
         /// <summary>
@@ -459,7 +459,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 return null;
             }
-            LazyList<LazyList<LayoutCell>> cellStripes;
+            LazyList<LazyList<CellOfStripe>> cellStripes;
             if (cornerStripes == null || headerStripes == null)
             {
                 cellStripes = cornerStripes ?? headerStripes;
@@ -473,10 +473,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             var stripes = cellStripes.Head != null
                 ? LazyListExtensions.Zip(cellStripes, LazyListExtensions.ToLazyList(columnLevelSizes), (cells, height) => new LayoutStripe(cells, height))
                 : null;
-            var options = LayoutExtensions3.GridCellsOptions.New<ItemLayout>(layoutContext, EmptyLayout);
+            var options = LayoutExtensions3.GridCellsOptions.New<GroupOfItems>(layoutContext, EmptyLayout);
             if (!LazyListExtensions.IsEmpty(stripes))
             {
-                return LazyListExtensions.Cons(LayoutExtensions3.GridCells<ItemLayout, GridCell>(stripes, options,
+                return LazyListExtensions.Cons(LayoutExtensions3.GridCells<GroupOfItems, GridCell>(stripes, options,
                     (index, results) => GridLayoutHelpers.InHeader<ILayoutItem>(results, cornerColSizes.Count)));
             }
             return null;
@@ -487,18 +487,18 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             return LayoutCombinators.Empty<ILayoutGroup<ArrangedItem>>(LayoutCombinators.Empty<ArrangedItem>(ArrangedItem.New(new ReportItemAdapter(item as IReportItem), 0, 0, Arrangement2.None)));
         }
 
-        private LazyList<LazyList<LayoutCell>> BuildCornerGrid(ITablixCorner corner, IItemCollection<int> rowSizes, IItemCollection<int> cornerColSizes)
+        private LazyList<LazyList<CellOfStripe>> BuildCornerGrid(ITablixCorner corner, IItemCollection<int> rowSizes, IItemCollection<int> cornerColSizes)
         {
             // With no corner every stripe stays null, but the list still has one entry per header
             // level so it can be zipped with the header stripes.
-            var cellStripes = new LazyList<LayoutCell>[rowSizes.Count];
+            var cellStripes = new LazyList<CellOfStripe>[rowSizes.Count];
             var rowCount = rowSizes.Count;
             if (corner != null)
             {
-                var cells = new LayoutCell[rowCount][];
+                var cells = new CellOfStripe[rowCount][];
                 for (var i = 0; i < rowCount; i++)
                 {
-                    cells[i] = new LayoutCell[cornerColSizes.Count];
+                    cells[i] = new CellOfStripe[cornerColSizes.Count];
                 }
                 for (var row = 0; row < rowCount; row++)
                 {
@@ -511,12 +511,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             var columnWidth = GetSizeBehind(cornerColSizes, j, tablixCell.ColSpan);
                             var rowHeight = GetSizeBehind(rowSizes, row, tablixCell.RowSpan);
                             var cellLayout = ItemLayouts.ComposeLayout(layoutContext, tablixCell.ReportItem, columnWidth, rowHeight, CornerSize);
-                            cells[row][j] = new LayoutCell(cellLayout, tablixCell.ReportItem, tablixCell.ColSpan, tablixCell.RowSpan, Arrangement.Both, Arrangement.None, false);
+                            cells[row][j] = new CellOfStripe(cellLayout, tablixCell.ReportItem, tablixCell.ColSpan, tablixCell.RowSpan, Arrangement.Both, Arrangement.None, false);
                             // The rows a corner cell spans get placeholder cells without layout,
                             // so each stripe accounts for the span.
                             for (var rowID = 1; rowID < tablixCell.RowSpan; rowID++)
                             {
-                                cells[row + rowID][j] = new LayoutCell(null, tablixCell.ReportItem, tablixCell.ColSpan, 1, Arrangement.Both, Arrangement.None, false);
+                                cells[row + rowID][j] = new CellOfStripe(null, tablixCell.ReportItem, tablixCell.ColSpan, 1, Arrangement.Both, Arrangement.None, false);
                             }
                         }
                     }
@@ -588,7 +588,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     info.rowHeight,
                     contentLayout = ItemLayouts.ComposeLayout(layoutContext.InCell(), info.cell.ReportItem, info.columnWidth, info.rowHeight, CornerSize)
                 });
-                bodyRows = LazyListExtensions.Select(composedCells, info => GridLayoutHelpers.InCell<ItemLayout>(info.cell.ReportItem, info.contentLayout, info.cell.Span, info.rowHeight, EmptyLayout, false, canShrink));
+                bodyRows = LazyListExtensions.Select(composedCells, info => GridLayoutHelpers.InCell<GroupOfItems>(info.cell.ReportItem, info.contentLayout, info.cell.Span, info.rowHeight, EmptyLayout, false, canShrink));
             }
             else
             {
@@ -605,7 +605,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     var memberRows = LayoutCombinators.ApplyPageBreak<GridCell>(
                         BuildMemberRows(LazyListExtensions.ToLazyList(VisibilityFilterExtensions.VisibilityFilter(rowMember.Children, false))), pageBreak, endSection);
                     childRows = NullSafeExtensions.IfNotNull(LazyListExtensions.Where(memberRows, r => r != null),
-                        rows => LayoutCombinators.Stack<GridCell, GridCell>(rows, (index, cells) => GridLayoutHelpers.MakeCol<ItemLayout>(index, cells)));
+                        rows => LayoutCombinators.Stack<GridCell, GridCell>(rows, (index, cells) => GridLayoutHelpers.MakeCol<GroupOfItems>(index, cells)));
                 }
                 else
                 {
@@ -637,13 +637,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 clayout = ItemLayouts.ComposeLayout(layoutContext.InCell(), info.cell.ReportItem, info.header.Size.ToLayoutUnits(),
                     info.firstLeafs.Sum(m => mTablix.Body.RowCollection[m.MemberCellIndex].Height.ToLayoutUnits()), default(Size<int>))
             });
-            var headerCells = LazyListExtensions.Select(headerLayouts, info => GridLayoutHelpers.InCell<ItemLayout>(info.cell.ReportItem, info.clayout, info.header.SpanCount + extraTotalSpan, 0, null, true, false));
+            var headerCells = LazyListExtensions.Select(headerLayouts, info => GridLayoutHelpers.InCell<GroupOfItems>(info.cell.ReportItem, info.clayout, info.header.SpanCount + extraTotalSpan, 0, null, true, false));
             // When an extra total must be spanned but the member has no header, an empty
             // placeholder cell keeps the columns aligned.
             if (LazyListExtensions.IsEmpty(headerCells) && extraTotalSpan > 0 && !rowMember.IsExtraTotal)
             {
-                headerCells = LazyListExtensions.Cons(GridLayoutHelpers.InCell<ItemLayout>(null,
-                    LayoutCombinators.Empty<ItemLayout>(LayoutCombinators.Empty<ILayoutItem>(PlaceholderItem.Instance)), extraTotalSpan, 0, null, true, false));
+                headerCells = LazyListExtensions.Cons(GridLayoutHelpers.InCell<GroupOfItems>(null,
+                    LayoutCombinators.Empty<GroupOfItems>(LayoutCombinators.Empty<ILayoutItem>(PlaceholderItem.Instance)), extraTotalSpan, 0, null, true, false));
             }
 
             // A member with no body rows is dropped unless it owns a body row and has a header
@@ -660,7 +660,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // grid row.
             if (!LazyListExtensions.IsEmpty(headerCells) || bodyRows.Tail != null)
             {
-                thisRow = GridLayoutHelpers.GridRow2<ItemLayout>(headerCells | bodyRows, EmptyLayout, null);
+                thisRow = GridLayoutHelpers.GridRow2<GroupOfItems>(headerCells | bodyRows, EmptyLayout, null);
             }
             else
             {
@@ -670,7 +670,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 // Wrapping in a one-row stack tagged with the member marks where the new section
                 // starts.
-                thisRow = LayoutCombinators.Stack<GridCell, GridCell>(LazyListExtensions.Cons(thisRow), (index, cells) => GridLayoutHelpers.MakeCol<ItemLayout>(index, cells, (object)rowMember));
+                thisRow = LayoutCombinators.Stack<GridCell, GridCell>(LazyListExtensions.Cons(thisRow), (index, cells) => GridLayoutHelpers.MakeCol<GroupOfItems>(index, cells, (object)rowMember));
             }
             if (!rowMember.IsCollection && rowMember.KeepTogether && rowMember.KeepTogether)
             {
@@ -679,11 +679,35 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             return thisRow;
         }
 
+        /* written from BuildRowsGridOr's call (declared nowhere): the rows of each run of adjacent members
+         * (GroupAdjacentMembers): plain members row by row; a collection member with the run's header and
+         * footer members kept with it, repeated on new pages as they ask (RepeatOnNewPage) */
+        private IEnumerable<LazyList<GridRow>> BuildGroupRows(IEnumerable<ITablixMember> members, bool lastOnly)
+        {
+            foreach (var group in GroupAdjacentMembers(members))
+            {
+                if (group.Collection == null)
+                {
+                    yield return LazyListExtensions.Where(BuildMemberRows(LazyListExtensions.ToLazyList(group.Members)), r => r != null);
+                    continue;
+                }
+                var header = group.Header.Count > 0 ? BuildRowsGridOr(group.Header) : null;
+                var footer = group.Footer.Count > 0 ? BuildRowsGridOr(group.Footer) : null;
+                var options = new GroupOptions { RepeatHeader = group.RepeatHeader, RepeatFooter = group.RepeatFooter };
+                var body = CreateRowCell(group.Collection);
+                yield return LazyListExtensions.ConsOrNil(LayoutCombinators.Group<GridCell>(header, body, footer, null, options,
+                    (index, h, b, f) => GridLayoutHelpers.MakeCol<GroupOfItems>(index,
+                        (h != null ? LazyListExtensions.ConsOrNil(h.Body) : null) |
+                        (b != null ? LazyListExtensions.ConsOrNil(b.Body) : null) |
+                        (f != null ? LazyListExtensions.ConsOrNil(f.Body) : null), (object)null)));
+            }
+        }
+
         private GridRow BuildRowsGridOr(IEnumerable<ITablixMember> members, bool lastOnly = false)
         {
             var groupRows = LazyListExtensions.SelectMany(LazyListExtensions.ToLazyList(BuildGroupRows(members, lastOnly)), rows => rows);
             return NullSafeExtensions.IfNotNull(groupRows,
-                rows => LayoutCombinators.Stack<GridCell, GridCell>(rows, (index, cells) => GridLayoutHelpers.MakeCol<ItemLayout>(index, cells)));
+                rows => LayoutCombinators.Stack<GridCell, GridCell>(rows, (index, cells) => GridLayoutHelpers.MakeCol<GroupOfItems>(index, cells)));
         }
 
         /// <summary>
@@ -778,7 +802,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 return CellStripeResult.Empty;
             }
-            var stripes = LazyListExtensions.Nil<LazyList<LazyList<LayoutCell>>>();
+            var stripes = LazyListExtensions.Nil<LazyList<LazyList<CellOfStripe>>>();
             var count = 0;
             foreach (var member in VisibilityFilterExtensions.VisibilityFilter(members, false))
             {
@@ -794,7 +818,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         }
 
         /* joins the stripes of sibling members level by level */
-        private LazyList<LazyList<LayoutCell>> MergeStripes(LazyList<LazyList<LazyList<LayoutCell>>> groups)
+        private LazyList<LazyList<CellOfStripe>> MergeStripes(LazyList<LazyList<LazyList<CellOfStripe>>> groups)
         {
             // Takes the first level of every group and joins them into one stripe, then recurses
             // on the remaining levels; groups with fewer levels add nothing to the deeper stripes.
@@ -830,7 +854,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             return new CellStripeResult { Count = count, CellsStripes = cellsStripes };
         }
 
-        private IEnumerable<LayoutCell> BuildHeaderCells(ITablixMember member, int columnCount)
+        private IEnumerable<CellOfStripe> BuildHeaderCells(ITablixMember member, int columnCount)
         {
             var extraTotalSpan = 0;
             IEnumerable<ITablixMember> leaf = null;
@@ -847,10 +871,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             var width = leafs.Sum(m => mTablix.Body.ColumnCollection[m.MemberCellIndex].Width.ToLayoutUnits());
             var height = header.Size.ToLayoutUnits();
             var layout = ItemLayouts.ComposeLayout(layoutContext, header.CellContents.ReportItem, width, height, default(Size<int>));
-            yield return new LayoutCell(layout, header.CellContents.ReportItem, columnCount, header.SpanCount + extraTotalSpan, Arrangement.Both, Arrangement.None, false);
+            yield return new CellOfStripe(layout, header.CellContents.ReportItem, columnCount, header.SpanCount + extraTotalSpan, Arrangement.Both, Arrangement.None, false);
             for (var i = 1; i < header.SpanCount + extraTotalSpan; i++)
             {
-                yield return new LayoutCell(null, header.CellContents.ReportItem, columnCount, 1, Arrangement.Both, Arrangement.None, false);
+                yield return new CellOfStripe(null, header.CellContents.ReportItem, columnCount, 1, Arrangement.Both, Arrangement.None, false);
             }
         }
 
@@ -876,7 +900,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         private struct CellStripeResult
         {
-            public LazyList<LazyList<LayoutCell>> CellsStripes;
+            public LazyList<LazyList<CellOfStripe>> CellsStripes;
             public int Count;
             public static readonly CellStripeResult Empty;
         }
