@@ -5,7 +5,6 @@ using GrapeCity.ActiveReports.Rendering.Components;
 using System;
 using System.Globalization;
 using System.Linq;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
@@ -65,7 +64,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// </summary>
         public PageReportModel.Length MajorTickSize => majorTickSize.IsUndefined ? majorTickSize = (PageReportModel.Length)expressionEvaluator.EvaluateLength(AxisDefinition.MajorTickSize, "4pt") : majorTickSize;
         public Components.IStyle MajorTickStyle => majorTickStyle ??= styleEvaluatorFactory.CreateStyleEvaluator(AxisDefinition.MajorTickStyle, expressionEvaluator);
-        public PageReportModel.DV.TickMark MajorTicks => AxisDefinition.MajorTicks;
+        public GrapeCity.DataVisualization.Options.TickMark MajorTicks => AxisDefinition.MajorTicks;
         /// <summary>
         /// Unlike the cached properties, the bounds and units are evaluated again on every read.
         /// </summary>
@@ -76,7 +75,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         public Components.IStyle MinorGridStyle => minorGridStyle ??= styleEvaluatorFactory.CreateStyleEvaluator(AxisDefinition.MinorGridStyle, expressionEvaluator);
         public PageReportModel.Length MinorTickSize => minorTickSize.IsUndefined ? minorTickSize = (PageReportModel.Length)expressionEvaluator.EvaluateLength(AxisDefinition.MinorTickSize, "2pt") : minorTickSize;
         public Components.IStyle MinorTickStyle => minorTickStyle ??= styleEvaluatorFactory.CreateStyleEvaluator(AxisDefinition.MinorTickStyle, expressionEvaluator);
-        public PageReportModel.DV.TickMark MinorTicks => AxisDefinition.MinorTicks;
+        public GrapeCity.DataVisualization.Options.TickMark MinorTicks => AxisDefinition.MinorTicks;
         public object MinorUnit => GetDateTime(AxisDefinition.MinorUnit);
         public object Origin => GetDateTime(AxisDefinition.Origin);
         public PageReportModel.DV.AxisOverlappingLabels OverlappingLabels => AxisDefinition.OverlappingLabels;
@@ -85,14 +84,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// definition's plot list.
         /// </summary>
         public System.Collections.Generic.IEnumerable<string> Plots => AxisDefinition.Plots.ToArray();
-        public PageReportModel.DV.AxisPosition Position => AxisDefinition.Position;
+        public GrapeCity.DataVisualization.Options.AxisPosition Position => AxisDefinition.Position;
         public bool Reversed => AxisDefinition.Reversed;
-        public PageReportModel.DV.ValueScaleType Scale => AxisDefinition.Scale;
+        public GrapeCity.DataVisualization.Options.ValueScaleType Scale => AxisDefinition.Scale;
         public Components.IStyle Style => style ??= styleEvaluatorFactory.CreateStyleEvaluator(AxisDefinition.Style, expressionEvaluator);
         public Components.IStyle TextStyle => textStyle ??= styleEvaluatorFactory.CreateStyleEvaluator(AxisDefinition.TextStyle, expressionEvaluator);
         public string Title => title ??= expressionEvaluator.Evaluate(AxisDefinition.Title)?.ToString();
         public Components.IStyle TitleStyle => titleStyle ??= styleEvaluatorFactory.CreateStyleEvaluator(AxisDefinition.TitleStyle, expressionEvaluator);
-        public PageReportModel.DV.AxisType Type => AxisDefinition.Type;
+        public GrapeCity.DataVisualization.Options.AxisType Type => AxisDefinition.Type;
         public PageReportModel.DV.AxisDateMode DateMode => AxisDefinition.DateMode;
 
         public double? Width => AxisDefinition.Width;

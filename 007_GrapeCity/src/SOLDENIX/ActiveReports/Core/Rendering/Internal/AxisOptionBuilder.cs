@@ -5,7 +5,6 @@ using System.Text.Json;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
@@ -95,14 +94,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 textStyle = axis.TextStyle.GetTextStyle(),
                 title = axis.Title ?? string.Empty,
                 titleStyle = GetLabelStyle(axis.TitleStyle),
-                type = axis.Type == GrapeCity.ActiveReports.PageReportModel.DV.AxisType.Y
+                type = axis.Type == GrapeCity.DataVisualization.Options.AxisType.Y
                     ? GrapeCity.DataVisualization.Options.AxisType.Y
                     : GrapeCity.DataVisualization.Options.AxisType.X
             };
 
             // Default date mode leaves dateMode unset so the engine's own choice applies; other
             // modes are parsed by name, so both enums must keep matching member names.
-            if (axis is IDateAxis dateAxis && dateAxis.DateMode != GrapeCity.ActiveReports.PageReportModel.DV.DateMode.Default)
+            if (axis is IDateAxis dateAxis && dateAxis.DateMode != GrapeCity.ActiveReports.PageReportModel.DV.AxisDateMode.Default)
             {
                 axisOption.dateMode = OptionValueConverter.ParseEnum<GrapeCity.DataVisualization.Options.DateMode>(dateAxis.DateMode.ToString());
             }
@@ -128,15 +127,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// <summary>
         /// Any scale type not listed, including future additions, falls back to Ordinal.
         /// </summary>
-        private static ValueScaleType GetValueScaleType(GrapeCity.ActiveReports.PageReportModel.DV.ValueScaleType scale)
+        private static ValueScaleType GetValueScaleType(GrapeCity.DataVisualization.Options.ValueScaleType scale)
         {
             switch (scale)
             {
-                case GrapeCity.ActiveReports.PageReportModel.DV.ValueScaleType.Linear:
+                case GrapeCity.DataVisualization.Options.ValueScaleType.Linear:
                     return ValueScaleType.Linear;
-                case GrapeCity.ActiveReports.PageReportModel.DV.ValueScaleType.Logarithmic:
+                case GrapeCity.DataVisualization.Options.ValueScaleType.Logarithmic:
                     return ValueScaleType.Logarithmic;
-                case GrapeCity.ActiveReports.PageReportModel.DV.ValueScaleType.Percentage:
+                case GrapeCity.DataVisualization.Options.ValueScaleType.Percentage:
                     return ValueScaleType.Percentage;
                 default:
                     return ValueScaleType.Ordinal;
@@ -147,15 +146,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// Unlisted tick mark values become None, so an unmapped mark hides ticks instead of
         /// failing.
         /// </summary>
-        private static TickMark GetTickMark(GrapeCity.ActiveReports.PageReportModel.DV.TickMark mark)
+        private static TickMark GetTickMark(GrapeCity.DataVisualization.Options.TickMark mark)
         {
             switch (mark)
             {
-                case GrapeCity.ActiveReports.PageReportModel.DV.TickMark.Cross:
+                case GrapeCity.DataVisualization.Options.TickMark.Cross:
                     return TickMark.Cross;
-                case GrapeCity.ActiveReports.PageReportModel.DV.TickMark.Inside:
+                case GrapeCity.DataVisualization.Options.TickMark.Inside:
                     return TickMark.Inside;
-                case GrapeCity.ActiveReports.PageReportModel.DV.TickMark.Outside:
+                case GrapeCity.DataVisualization.Options.TickMark.Outside:
                     return TickMark.Outside;
                 default:
                     return TickMark.None;
@@ -165,13 +164,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// <summary>
         /// Only Near and Far carry over; every other position becomes None.
         /// </summary>
-        private static AxisPosition GetAxisPosition(GrapeCity.ActiveReports.PageReportModel.DV.AxisPosition position)
+        private static AxisPosition GetAxisPosition(GrapeCity.DataVisualization.Options.AxisPosition position)
         {
             switch (position)
             {
-                case GrapeCity.ActiveReports.PageReportModel.DV.AxisPosition.Far:
+                case GrapeCity.DataVisualization.Options.AxisPosition.Far:
                     return AxisPosition.Far;
-                case GrapeCity.ActiveReports.PageReportModel.DV.AxisPosition.Near:
+                case GrapeCity.DataVisualization.Options.AxisPosition.Near:
                     return AxisPosition.Near;
                 default:
                     return AxisPosition.None;

@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
+using HatchStyle = GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.HatchStyle;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -186,7 +186,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				this.gap = gap;
 			}
 
-			protected override void OnDraw(Viewport3D graphics)
+			protected override void RenderContent(Viewport3D graphics)
 			{
 				float x = this.bounds.X;
 				float y = this.bounds.Y;

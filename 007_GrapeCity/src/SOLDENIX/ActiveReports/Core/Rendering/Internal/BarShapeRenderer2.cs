@@ -36,7 +36,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// <param name="pointIndex">An index of the point in the series.</param>
 		/// <param name="element">The resulting graphics element.</param>
 		/// <param name="textLocation">The desired text location.</param>
-		protected override void CreatePointGraphics(SeriesView view, int seriesIndex, int pointIndex,
+		protected override void CreateBarShape(SeriesView view, int seriesIndex, int pointIndex,
 			out Drawable element, out PointF textLocation)
 		{
 			BorderedSeriesStyle style = view.Point[pointIndex].SeriesStyle as BorderedSeriesStyle;

@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// The main Paint function
 		/// </summary>
 		/// <param name="viewport">Given graphic surface</param>
-		protected override void __n41ada064598cacdc267014e0(Viewport3D viewport)
+		protected override void RenderContent(Viewport3D viewport)
 		{
 			using (new Viewport3D.StateScope(viewport))
 			{

@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			}
 
 			/// <inheritdoc/>
-			protected override void CallDraw(Viewport3D graphics)
+			protected override void RenderContent(Viewport3D graphics)
 			{
 				graphics.Draw(innerShape);
 			}

@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     // Without this, a straight horizontal line would add zero-height bounds.
                     path.Widen(pen.Width);
                 }
-                // Both collectors must be fed together. measurePathBoundsImpl reads the path
+                // Both collectors must be fed together. GetClip reads the path
                 // bounds and returns the region.
                 _pathBoundsCollector.AddPath(path);
                 _boundsCollector.Union(path);
@@ -240,7 +240,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// Each pushed clip saves canvas state. OnClipCleared pops exactly one level, so pushes and
         /// clears must pair.
         /// </summary>
-        protected override void pushClipInternal(RectangleF rc)
+        protected override void OnClipSet(RectangleF rc)
         {
             _canvas.PushState();
             _canvas.IntersectClip(rc);
@@ -365,7 +365,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             _pathBoundsCollector = new PathEx();
         }
 
-        internal override void measurePathBoundsImpl(out RegionEx region, out RectangleF rectangleF)
+        internal override void GetClip(out RegionEx region, out RectangleF rectangleF)
         {
             // This must follow ResetCanvasState, because _pathBoundsCollector is dereferenced
             // without a check. Afterwards both collectors are cleared, so collection stops until

@@ -12,15 +12,13 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Action = GrapeCity.ActiveReports.PageReportModel.Action;
-using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
 using DvModel = GrapeCity.ActiveReports.PageReportModel.DV;
 using DvComponents = GrapeCity.ActiveReports.Rendering.Components.DV;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
-using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 	using SliceAction = GrapeCity.ActiveReports.PageReportModel.SliceAction;
 	internal sealed class ChartComponent :
 		DataRegionBase2,

@@ -12,13 +12,13 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
-using Chart = GrapeCity.ActiveReports.Rendering.Components.Chart.Chart;
 using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 using MarkerType = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.MarkerType;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Chart = GrapeCity.ActiveReports.Rendering.Components.Chart.Chart;
 	using DataValue = GrapeCity.ActiveReports.PageReportModel.DataValue;
 	/// <summary>
 	/// Adapts one DataPoint definition to IChartDataPoint, evaluating its expressions in the scope

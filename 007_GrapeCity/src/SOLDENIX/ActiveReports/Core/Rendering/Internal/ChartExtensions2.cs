@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Rendering.Text;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Chart = GrapeCity.ActiveReports.Rendering.Components.Chart.Chart;
 	internal static class ChartExtensions2
 	{
 		/// <summary>

@@ -255,7 +255,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		#region Methods
 
-		protected override void __n1ffad09302ebe76872c58430(SeriesView view, int seriesIndex, int pointIndex, out Drawable marker, out PointF position)
+		protected override void CreateBarShape(SeriesView view, int seriesIndex, int pointIndex, out Drawable marker, out PointF position)
 		{
 			position = GetPointPosition(view, pointIndex);
 			marker = null;
@@ -823,7 +823,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// </summary>
 		public void SetValues(double xValue, double high, double low, double open, double close) { x = (float)xValue; upperY = (float)Math.Max(high, low); lowerY = (float)Math.Min(high, low); highY = (float)open; bottomY = (float)close; }
 
-		protected override void __n41ada064598cacdc267014e0(Viewport3D viewport)
+		protected override void RenderContent(Viewport3D viewport)
 		{
 			if (m_style == null) { return; }
 
@@ -906,7 +906,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		public void SetValues(double xValue, double high, double low, double open, double close) { x = (float)xValue; upperY = (float)high; lowerY = (float)low; openY = (float)open; closeY = (float)close; }
 
-		protected override void __n41ada064598cacdc267014e0(Viewport3D viewport)
+		protected override void RenderContent(Viewport3D viewport)
 		{
 			if (m_style == null || m_style.HiloLine == null) { return; }
 

@@ -235,7 +235,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// </summary>
 		static readonly float CTRIANGLE_CENTER = 0.5f / (float)Math.Sqrt(3d);
 
-		protected override void DoRender(Viewport3D context) {
+		protected override void RenderContent(Viewport3D context) {
 		  if (Size == 0f || Type == ChartMarker.MarkerType.None || FillStyle == null && LineStyle == null)
 			return;      
 

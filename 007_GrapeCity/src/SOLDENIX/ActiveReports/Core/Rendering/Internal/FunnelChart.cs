@@ -383,7 +383,7 @@ System.Drawing.PointF[2];
 			}
 
 			// OVERRIDES
-			protected override void __n41ada064598cacdc267014e0(Viewport3D viewport)
+			protected override void RenderContent(Viewport3D viewport)
 			{
 				float left = frame.X; float top = frame.Y;
 				float w = frame.Width; float h = frame.Height;
@@ -506,7 +506,7 @@ System.Drawing.PointF[2];
 			}
 
 			// OVERRIDES
-			protected override void __n41ada064598cacdc267014e0(Viewport3D viewport)
+			protected override void RenderContent(Viewport3D viewport)
 			{
 				float bottomWidth = bottomRatio * frame.Width; float topWidth = topRatio * frame.Width;
 				// A slice narrower than 1 px at both ends is not drawn.
@@ -688,7 +688,7 @@ PyramidShape(LineStyle, FillStyle, bounds)
 			}
 
 			// OVERRIDES
-			protected override void __n41ada064598cacdc267014e0(Viewport3D viewport)
+			protected override void RenderContent(Viewport3D viewport)
 			{
 				using (new Viewport3D.StateScope(viewport))
 				{

@@ -235,7 +235,7 @@ System.Drawing.PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2
 			return !(System.Math.Abs(bounds.Height) < 80 || this.BarWidth < 80);
 		}
 
-		protected override void __n1ffad09302ebe76872c58430(SeriesView series, int seriesIndex, int pointIndex, out Drawable shape,
+		protected override void CreateBarShape(SeriesView series, int seriesIndex, int pointIndex, out Drawable shape,
 			out System.Drawing.PointF center)
 		{
 			BorderedSeriesStyle style = series.Point[pointIndex].SeriesStyle as BorderedSeriesStyle;

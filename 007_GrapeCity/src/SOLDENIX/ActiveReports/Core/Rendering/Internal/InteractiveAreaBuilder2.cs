@@ -18,7 +18,6 @@ using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using Action = GrapeCity.ActiveReports.PageReportModel.Action;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
@@ -144,7 +143,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             int num = 0;
             foreach (ILegendModel item in plotAreaModel.legends)
             {
-                if (TryGetItemType(item, out GrapeCity.ActiveReports.PageReportModel.DV.LegendType? type))
+                if (TryGetItemType(item, out GrapeCity.DataVisualization.Options.LegendType? type))
                 {
                     // The counter advances only for itemized colour, shape or size legends. The
                     // names stay dense and distinct per plot area.
@@ -154,7 +153,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             }
         }
 
-        private static void AddInteractiveLegendArea(ChartComponent dvChart, IDictionary<IPlotModel, IPlot> plots, ILegendModel legend, string name, GrapeCity.ActiveReports.PageReportModel.DV.LegendType type, RectangleF bounds, IReadOnlyList<GroupMemberScope> data, IList<InteractiveArea> areas, bool penetrateInfo)
+        private static void AddInteractiveLegendArea(ChartComponent dvChart, IDictionary<IPlotModel, IPlot> plots, ILegendModel legend, string name, GrapeCity.DataVisualization.Options.LegendType type, RectangleF bounds, IReadOnlyList<GroupMemberScope> data, IList<InteractiveArea> areas, bool penetrateInfo)
         {
             if (legend == null)
             {
@@ -292,22 +291,22 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             return null;
         }
 
-        private static Action GetAction(IPlot plot, GrapeCity.ActiveReports.PageReportModel.DV.LegendType type)
+        private static Action GetAction(IPlot plot, GrapeCity.DataVisualization.Options.LegendType type)
         {
             switch (type)
             {
-                case GrapeCity.ActiveReports.PageReportModel.DV.LegendType.Color:
+                case GrapeCity.DataVisualization.Options.LegendType.Color:
                     return plot.Encodings.Color?.Action;
-                case GrapeCity.ActiveReports.PageReportModel.DV.LegendType.Shape:
+                case GrapeCity.DataVisualization.Options.LegendType.Shape:
                     return plot.Encodings.Shape?.Action;
-                case GrapeCity.ActiveReports.PageReportModel.DV.LegendType.Size:
+                case GrapeCity.DataVisualization.Options.LegendType.Size:
                     return plot.Encodings.Size?.Action;
                 default:
                     return null;
             }
         }
 
-        private static bool TryGetItemType(ILegendModel legend, out GrapeCity.ActiveReports.PageReportModel.DV.LegendType? type)
+        private static bool TryGetItemType(ILegendModel legend, out GrapeCity.DataVisualization.Options.LegendType? type)
         {
             type = null;
             // Only itemized legends carry a colour, size or shape type. Other legends get no
@@ -322,13 +321,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 switch (type2.GetValueOrDefault())
                 {
                     case GrapeCity.DataVisualization.Options.LegendType.Color:
-                        type = GrapeCity.ActiveReports.PageReportModel.DV.LegendType.Color;
+                        type = GrapeCity.DataVisualization.Options.LegendType.Color;
                         return true;
                     case GrapeCity.DataVisualization.Options.LegendType.Size:
-                        type = GrapeCity.ActiveReports.PageReportModel.DV.LegendType.Size;
+                        type = GrapeCity.DataVisualization.Options.LegendType.Size;
                         return true;
                     case GrapeCity.DataVisualization.Options.LegendType.Shape:
-                        type = GrapeCity.ActiveReports.PageReportModel.DV.LegendType.Shape;
+                        type = GrapeCity.DataVisualization.Options.LegendType.Shape;
                         return true;
                 }
             }

@@ -5,10 +5,10 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Rendering.Components;
-using GrapeCity.DataVisualization.Options;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+    using Orientation = GrapeCity.DataVisualization.Chart.Orientation;
     /// <summary>
     /// Adapts one model legend for the renderer. Title, icon color, styles and range options are
     /// built on first read and then cached.

@@ -4,7 +4,6 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -453,7 +453,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			return spline;
 		}
 
-		protected override void DrawLineShape(Viewport3D gr, Drawable graphics, PointF[] pts)
+		protected override void AddSeriesViewGraphics(Viewport3D gr, Drawable graphics, PointF[] pts)
 		{
 			SplineCurve spline = graphics as SplineCurve;
 			if (pts.Length > 1)
@@ -482,7 +482,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// <param name="gr">The <see cref="Viewport3D" /> object.</param>
 		/// <param name="graphics">The <see cref="Drawable" /> object.</param>
 		/// <param name="pts">Points.</param>
-		protected override void DrawLineShape(Viewport3D gr, Drawable graphics, PointF[] pts)
+		protected override void AddSeriesViewGraphics(Viewport3D gr, Drawable graphics, PointF[] pts)
 		{
 			SplineRibbon spline = graphics as SplineRibbon;
 			if (pts.Length > 1)

@@ -139,22 +139,22 @@ internal static class PlotConfigBuilder
 	/// <summary>
 	/// Only Center is carried over; every other line position becomes Auto.
 	/// </summary>
-	private static LinePosition GetLinePosition(GrapeCity.ActiveReports.PageReportModel.DV.LinePosition linePosition)
+	private static LinePosition GetLinePosition(GrapeCity.DataVisualization.Options.LinePosition linePosition)
 	{
-		return (linePosition != GrapeCity.ActiveReports.PageReportModel.DV.LinePosition.Center) ? LinePosition.Auto : LinePosition.Center;
+		return (linePosition != GrapeCity.DataVisualization.Options.LinePosition.Center) ? LinePosition.Auto : LinePosition.Center;
 	}
 
 	/// <summary>
 	/// Values not listed, including any added later, fall through to Smart.
 	/// </summary>
-	private static TextPosition? GetTextPosition(GrapeCity.ActiveReports.PageReportModel.DV.TextPosition linePosition)
+	private static TextPosition? GetTextPosition(GrapeCity.DataVisualization.Options.TextPosition linePosition)
 	{
 		return linePosition switch
 		{
-			GrapeCity.ActiveReports.PageReportModel.DV.TextPosition.Auto => TextPosition.Auto, 
-			GrapeCity.ActiveReports.PageReportModel.DV.TextPosition.Center => TextPosition.Center, 
-			GrapeCity.ActiveReports.PageReportModel.DV.TextPosition.Inside => TextPosition.Inside, 
-			GrapeCity.ActiveReports.PageReportModel.DV.TextPosition.Outside => TextPosition.Outside, 
+			GrapeCity.DataVisualization.Options.TextPosition.Auto => TextPosition.Auto, 
+			GrapeCity.DataVisualization.Options.TextPosition.Center => TextPosition.Center, 
+			GrapeCity.DataVisualization.Options.TextPosition.Inside => TextPosition.Inside, 
+			GrapeCity.DataVisualization.Options.TextPosition.Outside => TextPosition.Outside, 
 			_ => TextPosition.Smart, 
 		};
 	}

@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// Paint a curve made up of aligned segments
 		/// </summary>
 		/// <param name="viewport">Given graphic surface</param>
-		protected override void __n41ada064598cacdc267014e0(Viewport3D viewport)
+		protected override void RenderContent(Viewport3D viewport)
 		{
 			// An open shape is never filled, even with a fill set.
 			if (fillStyle != null && IsClosed)

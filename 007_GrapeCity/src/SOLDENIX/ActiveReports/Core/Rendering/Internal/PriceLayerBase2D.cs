@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             }
 
 
-            protected override void OnDraw(Viewport3D graphics)
+            protected override void RenderContent(Viewport3D graphics)
             {
                 graphics.Draw(this.region3D);
             }

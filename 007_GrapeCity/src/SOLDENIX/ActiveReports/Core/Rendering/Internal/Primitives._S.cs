@@ -72,7 +72,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 			set => rotationAngle = value;
 		}
 
-		protected override void OnRender(Viewport3D output) {
+		protected override void RenderContent(Viewport3D output) {
 			using (new Viewport3D.StateScope(output)) {
 				// Base centre sits at the horizontal middle of the bounds on their Y edge; the
 				// apex plane is reached by adding ortVert, which spans the full height.
@@ -249,7 +249,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 			this.Bounds = bounds;
 		}
 
-		protected override void OnRender(Viewport3D output) {
+		protected override void RenderContent(Viewport3D output) {
 			var points = this.Points;
 			// A zero-width or zero-height rectangle has coinciding opposite corners and is not
 			// drawn.
@@ -258,7 +258,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 			// general polygon path; otherwise the faster backdrop rectangle call is used.
 			if (points[0].X != points[1].X || points[2].X != points[3].X || points[1].Y != points[2].Y || points[3].Y != points[0].Y ||
 			    (LineStyle != null && LineStyle.Style != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.None && LineStyle.Style != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.Fill)
-			) base.OnRender(output);
+			) base.RenderContent(output);
 			else output.DrawBackdropRectangleTranslated(this.LineStyle, this.FillStyle, this.Bounds, this.LineStyle != null && this.LineStyle.IsCentered);
 		}
 	}
@@ -339,7 +339,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 			this.LineStyle = lineStyle;
 		}
 
-		protected override void OnRender(Viewport3D output) {
+		protected override void RenderContent(Viewport3D output) {
 			output.FillSectorBackdrop(this.LineStyle, this.FillStyle, this.Center, this.InnerRX, this.InnerRY, this.OuterRX, this.OuterRY, this.StartAngle, this.SweepAngle, true);
 		}
 	}
@@ -429,7 +429,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 			this.sweepAngle = sweepAngle;
 		}
 
-		protected override void OnRender(Viewport3D output) {
+		protected override void RenderContent(Viewport3D output) {
 			ICollection shapes = new Drawable[] { this };
 			output.Draw(shapes);
 		}
@@ -473,7 +473,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 			this.TextValue = textValue;
 		}
 
-		protected override void OnRender(Viewport3D output) {
+		protected override void RenderContent(Viewport3D output) {
 			output.DrawTextBackdrop(Style, AnchorPoint, TextValue, boundLineStyle, boundFillStyle);
 		}
 	}

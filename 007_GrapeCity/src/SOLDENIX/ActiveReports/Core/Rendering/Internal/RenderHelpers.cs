@@ -13,7 +13,6 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using FontStyle = GrapeCity.ActiveReports.Drawing.FontStyle;
 using Image = GrapeCity.ActiveReports.PageReportModel.Image;
-using GrapeCity.ActiveReports.Chart.Graphics;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

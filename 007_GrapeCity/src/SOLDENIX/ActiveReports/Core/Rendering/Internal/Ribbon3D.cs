@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// Main painting function
 		/// </summary>
 		/// <param name="viewport">graphics engine to use</param>
-		protected override void __n41ada064598cacdc267014e0(Viewport3D viewport)
+		protected override void RenderContent(Viewport3D viewport)
 		{
 			PointF[] points = PointData;
 			int count = points.Length;

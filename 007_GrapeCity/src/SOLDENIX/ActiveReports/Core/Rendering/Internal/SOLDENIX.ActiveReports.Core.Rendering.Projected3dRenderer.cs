@@ -588,7 +588,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             splineRenderer.DrawSpline3D(pen, fill, tension, depth, points);
         }
 
-        protected override void DrawRectangleInternal(Pen2 pen, BackdropFill fill, RectangleF rect, bool flag)
+        protected override void DrawBackdropRectangle(Pen2 pen, BackdropFill fill, RectangleF rect, bool flag)
         {
             PointF[] corners = new PointF[] {
                 new PointF(rect.X, rect.Y + rect.Height),

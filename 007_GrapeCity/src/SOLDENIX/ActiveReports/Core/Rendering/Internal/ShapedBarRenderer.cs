@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				}
 			}
 
-			protected override void OnDraw(Viewport3D graphics)
+			protected override void RenderContent(Viewport3D graphics)
 			{
 				Drawable pi;
 				if (baseStyle == BaseStyle.SquareBase)

@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// Paint this spline
 		/// </summary>
 		/// <param name="viewport">Graphics engine</param>
-		protected override void __n41ada064598cacdc267014e0(Viewport3D viewport)
+		protected override void RenderContent(Viewport3D viewport)
 		{
 			// A null array or fewer than two points draws nothing.
 			if (points != null)

@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 
 
-		protected override void __n41ada064598cacdc267014e0(Viewport3D viewport)
+		protected override void RenderContent(Viewport3D viewport)
 		{
 			viewport.FillCurveBackdrop(LineStyle, FillStyle, Width, Tension, PointData);
 		}

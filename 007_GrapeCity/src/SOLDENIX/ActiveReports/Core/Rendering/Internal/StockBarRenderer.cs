@@ -153,7 +153,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				nofBoxes = noOfBoxes;
 			}
 
-			protected override void OnDraw(Viewport3D graphics)
+			protected override void RenderContent(Viewport3D graphics)
 			{
 				float x = bounds.X;
 				float y = bounds.Y;

@@ -98,7 +98,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 _center = new PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f);
             }
 
-            protected override void __n41ada064598cacdc267014e0(Viewport3D viewport)
+            protected override void RenderContent(Viewport3D viewport)
             {
                 var cylinder = new Box3D(_lineStyle, _fillStyle, _bounds);
                 // Depth equals width, so the box has a square footprint; OffsetZ of half the width

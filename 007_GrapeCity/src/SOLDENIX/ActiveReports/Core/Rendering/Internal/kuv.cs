@@ -434,7 +434,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		#endregion
 
 		#region LogCalc
-		protected override void RecalculateCoefficients()
+		protected override void UpdateWorldScale()
 		{
 			if (IsLogarithmic)
 			{
@@ -444,7 +444,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				worldScale = WorldEnd - WorldStart;
 				return;
 			}
-			base.RecalculateCoefficients();
+			base.UpdateWorldScale();
 		}
 
 		#endregion
@@ -482,11 +482,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			return l;
 		}
 
-		internal override double GetLayerValue(double value, int layerIndex, double min)
+		internal override double NextTickValue(double value, int layerIndex, double min)
 		{
 			if (!IsLogarithmic)
 			{
-				return base.GetLayerValue(value, layerIndex, min);
+				return base.NextTickValue(value, layerIndex, min);
 			}
 			if (layerIndex > 0)
 			{
