@@ -65,9 +65,10 @@ namespace GrapeCity.ActiveReports.PageReportModel.DV
         }
 
         /// <summary>
-        /// The category encoding and how its values are sorted.
+        /// An encoding whose values are sorted: by the order alone, or by a field and its
+        /// aggregate (the chart renderer's sort option reads both kinds through it).
         /// </summary>
-        public class CategoryEncoding : Encoding
+        public class SortingEncoding : Encoding
         {
             public SortType Sort { get; set; }
 
@@ -77,10 +78,17 @@ namespace GrapeCity.ActiveReports.PageReportModel.DV
         }
 
         /// <summary>
+        /// The category encoding and how its values are sorted.
+        /// </summary>
+        public class CategoryEncoding : SortingEncoding
+        {
+        }
+
+        /// <summary>
         /// A detail encoding: how its series are grouped, whether nulls are left out, and how
         /// they are sorted.
         /// </summary>
-        public class DetailEncoding : Encoding
+        public class DetailEncoding : SortingEncoding
         {
             public enum GroupType
             {
@@ -92,12 +100,6 @@ namespace GrapeCity.ActiveReports.PageReportModel.DV
             public GroupType Group { get; set; }
 
             public bool ExcludeNulls { get; set; }
-
-            public SortType Sort { get; set; }
-
-            public ExpressionInfo SortingField { get; set; }
-
-            public AggregateType SortingAggregate { get; set; }
         }
     }
 }

@@ -16,6 +16,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Barcode
 {
+	using CustomData = GrapeCity.ActiveReports.Extensibility.Rendering.CustomData;
 	internal sealed class Barcode : GrapeCity.ActiveReports.Core.Rendering.Internal.ReportItemProgramBase, IBarcodeReportItem, IAztecBarcode
 		, ICustomReportItem, IDocumentMapItem, IBarcodeRdfRenderer
 		, IStaticItem, IAccessibleItem

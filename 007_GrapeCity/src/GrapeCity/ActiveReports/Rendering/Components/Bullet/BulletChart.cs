@@ -10,10 +10,11 @@ using gcaacore = GrapeCity.ActiveReports.Core;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Bullet
 {
+	using CustomData = GrapeCity.ActiveReports.Extensibility.Rendering.CustomData;
 	/// <summary>
 	/// Represents the render component of bullet chart report item.
 	/// </summary>
-	internal sealed class BulletChart : ReportItemBase, IBulletChart
+	internal sealed class BulletChart : ReportItemBase, IBulletChart, ICustomReportItem
 	{
 		/********************** Fields **********************/
 		private BulletType _bulletType;

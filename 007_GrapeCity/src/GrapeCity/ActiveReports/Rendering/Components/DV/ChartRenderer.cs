@@ -23,6 +23,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.DV
     using GrapeCity.ActiveReports.Core.Rendering.Components;
     using GrapeCity.ActiveReports.Core.Rendering.Internal;
     using AggregateType = GrapeCity.ActiveReports.PageReportModel.DV.AggregateType;
+    using Group = GrapeCity.DataVisualization.Options.Group;
 
     /// <summary>
     /// A utility class that helps render DV chart.
@@ -1183,7 +1184,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.DV
         {
             if (a.SortingField.IsNullOrEmpty())
             {
-                if (a.Sort != ValueAggregateEncoding.SortingEncoding.SortType.None)
+                if (a.Sort != SortType.None)
                 {
                     return new _SortEncodingOption() { order = OptionValueConverter.ParseEnum<OrderType>(a.Sort.ToString()) };
                 }

@@ -12,6 +12,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 	using GrapeCity.ActiveReports.Rendering.Components.Map.Data;
+	using AntiAliasing = GrapeCity.ActiveReports.Extensibility.Rendering.Components.AntiAliasing;
+	using TextAntiAliasingQuality = GrapeCity.ActiveReports.Extensibility.Rendering.Components.TextAntiAliasingQuality;
 
 
 	internal class Map : ReportItemProgramBase, IMap

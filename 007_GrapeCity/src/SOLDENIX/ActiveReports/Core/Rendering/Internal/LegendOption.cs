@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Rendering.Components;
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     using Orientation = GrapeCity.DataVisualization.Chart.Orientation;
+    using LegendType = GrapeCity.DataVisualization.Options.LegendType;
     /// <summary>
     /// Adapts one model legend for the renderer. Title, icon color, styles and range options are
     /// built on first read and then cached.

@@ -6,10 +6,10 @@ using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Rendering.Tools;
-using Components = GrapeCity.ActiveReports.Rendering.Components;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+using Components = GrapeCity.ActiveReports.Rendering.Components;
 internal sealed class MapAreaRenderer : IGraphicsRenderer, IRenderer
 {
 	private MapAreaRenderer()

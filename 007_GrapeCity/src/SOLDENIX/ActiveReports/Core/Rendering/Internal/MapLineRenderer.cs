@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
-using Drawing = GrapeCity.ActiveReports.Drawing;
 using GeoData = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;
@@ -12,6 +11,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+using Drawing = GrapeCity.ActiveReports.Drawing;
 internal sealed class MapLineRenderer : IMapLayerRenderer
 {
 	private readonly IMapLineElement _line;

@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+    using ChartPalette = GrapeCity.ActiveReports.PageReportModel.ChartPalette;
     /// <summary>
     /// Turns a chart palette choice into the engine's list of palette colours.
     /// </summary>
