@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			}
 			else
 			{
-				m_QrCode = new QrModel2Encoder();
+				m_QrCode = new BarCodeEncoderBase();
 			}
 
 			ApplyQrOptions(m_QrCode, op);

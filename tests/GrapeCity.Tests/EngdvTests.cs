@@ -1,0 +1,79 @@
+using System;
+using System.Reflection;
+using GrapeCity.ActiveReports.BarCodes;
+using GrapeCity.ActiveReports.Rendering.Components.Barcode;
+using Xunit;
+using ZXing.Common;
+using ZXing.QrCode.Internal;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// The engine's visual components that run outside the engine group: the QR code encoder
+    /// (Model 2, BarCodeEncoderBase on IQrCodeEncoder) gives the module matrix of a value, which
+    /// ZXing.Net's QR decoder reads back.
+    /// </summary>
+    public class EngdvTests
+    {
+        [Fact]
+        public void QrCode_EncodesATextThatADecoderReadsBack()
+        {
+            var encoder = Encoder("HELLO WORLD", QRCodeErrorLevel.M, -1);
+            var modules = (byte[])Invoke(encoder, "GetBitmapData");
+
+            // Eleven alphanumeric characters fit version 1 (21 x 21) at level M.
+            Assert.Equal(21 * 21, modules.Length);
+            Assert.Equal(1, Get(encoder, "Version"));
+            Assert.Equal("HELLO WORLD", Decode(modules));
+        }
+
+        [Fact]
+        public void QrCode_LongValueUsesTwoBlockGroupsAndTheVersionInformation()
+        {
+            var text = "the quick brown fox jumps over the lazy dog, " + new string('x', 120);
+            var encoder = Encoder(text, QRCodeErrorLevel.Q, -1);
+            Set(encoder, "Mask", QRCodeMask.Mask011);
+            var modules = (byte[])Invoke(encoder, "GetBitmapData");
+
+            // Byte mode, 165 bytes at level Q: version 11 (version 10 holds 154), whose blocks come in two sizes.
+            Assert.Equal(11, Get(encoder, "Version"));
+            Assert.Equal(text, Decode(modules));
+        }
+
+        [Fact]
+        public void QrCode_ValueTooLongForTheFixedVersionIsRefused()
+        {
+            var encoder = Encoder(new string('7', 60), QRCodeErrorLevel.H, 1);
+            var error = Assert.Throws<TargetInvocationException>(() => Invoke(encoder, "GetBitmapData"));
+            Assert.Equal(BarCodeException.ErrorCodes.TooBigValue, Assert.IsType<BarCodeException>(error.InnerException).ErrorCode);
+        }
+
+        private static object Encoder(string value, QRCodeErrorLevel level, int version)
+        {
+            var type = typeof(BarcodeUtils).Assembly.GetType("GrapeCity.ActiveReports.Core.Rendering.Internal.BarCodeEncoderBase", true);
+            var encoder = Activator.CreateInstance(type, true);
+            Set(encoder, "ErrorLevel", level);
+            Set(encoder, "Version", version);
+            type.GetProperty("Value").SetValue(encoder, value);
+            return encoder;
+        }
+
+        private static void Set(object target, string field, object value) =>
+            target.GetType().GetField(field).SetValue(target, value);
+
+        private static object Get(object target, string field) => target.GetType().GetField(field).GetValue(target);
+
+        private static object Invoke(object target, string method) => target.GetType().GetMethod(method).Invoke(target, null);
+
+        private static string Decode(byte[] modules)
+        {
+            int size = (int)Math.Sqrt(modules.Length);
+            var matrix = new BitMatrix(size);
+            for (int y = 0; y < size; y++)
+                for (int x = 0; x < size; x++)
+                    if (modules[y * size + x] == 1)
+                        matrix[x, y] = true;
+            return new Decoder().decode(matrix, null).Text;
+        }
+    }
+}
