@@ -870,7 +870,7 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
                 labelControl.ForeColor = textCr.Color;
                 labelControl.Text = textCr.Text;
                 labelControl.Font = new GrapeCity.ActiveReports.Document.Drawing.Font(
-                 textCr.Font.Name, textCr.Font.Size, textCr.Font.Style, textCr.Font.Unit, textCr.Font.GdiCharSet, textCr.Font.GdiVerticalFont);
+                 textCr.Font.Name, textCr.Font.Size, (GrapeCity.ActiveReports.Document.Drawing.FontStyle)textCr.Font.Style, (GrapeCity.ActiveReports.Document.Drawing.GraphicsUnit)textCr.Font.Unit, textCr.Font.GdiCharSet, textCr.Font.GdiVerticalFont);
                 labelControl.Visible = !textCr.ObjectFormat.EnableSuppress;
                 SetBorder(labelControl, textCr);
                 labelControl.BackColor = textCr.Border.BackgroundColor;
@@ -1555,7 +1555,7 @@ namespace GrapeCity.ActiveReports.Imports.Crystal.Internal
                 ConvertControlProperties(fieldCr, textBox, heightOffset);
                 textBox.ForeColor = fieldCr.Color;
                 textBox.Font = new GrapeCity.ActiveReports.Document.Drawing.Font(
-                 fieldCr.Font.Name, fieldCr.Font.Size, fieldCr.Font.Style, fieldCr.Font.Unit, fieldCr.Font.GdiCharSet, fieldCr.Font.GdiVerticalFont);
+                 fieldCr.Font.Name, fieldCr.Font.Size, (GrapeCity.ActiveReports.Document.Drawing.FontStyle)fieldCr.Font.Style, (GrapeCity.ActiveReports.Document.Drawing.GraphicsUnit)fieldCr.Font.Unit, fieldCr.Font.GdiCharSet, fieldCr.Font.GdiVerticalFont);
                 textBox.CanGrow = fieldCr.ObjectFormat.EnableCanGrow;
                 textBox.Visible = !fieldCr.ObjectFormat.EnableSuppress;
                 textBox.Border.Shadow = fieldCr.Border.HasDropShadow;

@@ -166,6 +166,8 @@ namespace CrystalDecisions.CrystalReports.Engine
 
 		public Color BorderColor { get; set; } = Color.Black;
 
+		public bool HasDropShadow { get; set; }
+
 		public LineStyle BottomLineStyle { get; set; }
 
 		public LineStyle LeftLineStyle { get; set; }
@@ -232,11 +234,15 @@ namespace CrystalDecisions.CrystalReports.Engine
 	public class LineObject : DrawingObject
 	{
 		public LineObject() { Kind = ReportObjectKind.LineObject; }
+
+		public bool EnableExtendToBottomOfSection { get; set; }
 	}
 
 	public class BoxObject : DrawingObject
 	{
 		public BoxObject() { Kind = ReportObjectKind.BoxObject; }
+
+		public Color FillColor { get; set; } = Color.Transparent;
 	}
 
 	public class PictureObject : ReportObject, ISCRPictureObject

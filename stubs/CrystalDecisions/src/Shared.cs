@@ -104,7 +104,15 @@ namespace CrystalDecisions.Shared
 	public enum SortDirection { AscendingOrder, DescendingOrder, OriginalOrder, SpecifiedOrder, BottomNOrder, TopNOrder, BottomPercentageOrder, TopPercentageOrder }
 
 	/// <summary>The paper sizes; the numbers are the printer paper numbers (DMPAPER) that the runtime uses.</summary>
-	public enum PaperSize { DefaultPaperSize = 0, PaperLetter = 1, PaperLetterSmall, PaperTabloid, PaperLedger, PaperLegal, PaperStatement, PaperExecutive, PaperA3, PaperA4, PaperA4Small, PaperA5, PaperB4, PaperB5 }
+	public enum PaperSize
+	{
+		DefaultPaperSize = 0, PaperLetter = 1, PaperLetterSmall, PaperTabloid, PaperLedger, PaperLegal, PaperStatement, PaperExecutive, PaperA3,
+		PaperA4, PaperA4Small, PaperA5, PaperB4, PaperB5, PaperFolio, PaperQuarto, Paper10x14, Paper11x17, PaperNote, PaperEnvelope9,
+		PaperEnvelope10, PaperEnvelope11, PaperEnvelope12, PaperEnvelope14, PaperCsheet, PaperDsheet, PaperEsheet, PaperEnvelopeDL,
+		PaperEnvelopeC5, PaperEnvelopeC3, PaperEnvelopeC4, PaperEnvelopeC6, PaperEnvelopeC65, PaperEnvelopeB4, PaperEnvelopeB5,
+		PaperEnvelopeB6, PaperEnvelopeItaly, PaperEnvelopeMonarch, PaperEnvelopePersonal, PaperFanfoldUS, PaperFanfoldStdGerman,
+		PaperFanfoldLegalGerman
+	}
 
 	public enum Alignment { DefaultAlign, LeftAlign, HorizontalCenterAlign, RightAlign, Justified, Decimal }
 
