@@ -15,6 +15,11 @@ using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
 using FontStyle = GrapeCity.ActiveReports.Document.Drawing.FontStyle;
+using CheckBox = GrapeCity.ActiveReports.SectionReportModel.CheckBox;
+using Line = GrapeCity.ActiveReports.SectionReportModel.Line;
+using PageBreak = GrapeCity.ActiveReports.SectionReportModel.PageBreak;
+using Shape = GrapeCity.ActiveReports.SectionReportModel.Shape;
+using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
 
 namespace GrapeCity.ActiveReports.Imports.Access.Internal
 {

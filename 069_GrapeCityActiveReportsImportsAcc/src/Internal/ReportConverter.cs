@@ -20,6 +20,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using Image = GrapeCity.ActiveReports.PageReportModel.Image;
 using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
+using DataRow = System.Data.DataRow;
 
 namespace GrapeCity.ActiveReports.Imports.Access.Internal
 {
