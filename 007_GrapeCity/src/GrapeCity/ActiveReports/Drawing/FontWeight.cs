@@ -25,5 +25,7 @@ public enum FontWeight : short
 	SemiBold = W600,
 	Bold = W700,
 	ExtraBold = W800,
-	Heavy = W900
+	Heavy = W900,
+	Lighter = W0,
+	Bolder = W1000
 }

@@ -240,7 +240,7 @@ namespace GrapeCity.ActiveReports.Drawing
         /// Appends Bezier curves to a current figure.
         /// </summary>
         /// <param name="points">An array of points that specified the start point, the end point and two curve control points of each Bezier curve.</param>
-        public void AddBeziers(Vector2[] points)
+        public void AddBeziers(params Vector2[] points)
         {
             if (points.Length % 3 != 1)
                 throw new ArgumentException("points");
@@ -381,7 +381,7 @@ namespace GrapeCity.ActiveReports.Drawing
         /// <summary>
         /// Appends a polyline to the current figure.
         /// </summary>
-        public void AddLines(Vector2[] linePoints)
+        public void AddLines(params Vector2[] linePoints)
         {
             if (linePoints.Length == 0)
                 return;

@@ -2,9 +2,7 @@ using System.Globalization;
 using System.Linq;
 using GrapeCity.ActiveReports.Extensibility;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using GrapeCity.ActiveReports.Rendering.Core;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
-using GrapeCity.ActiveReports.Rendering.IO.Svg.Tools;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 

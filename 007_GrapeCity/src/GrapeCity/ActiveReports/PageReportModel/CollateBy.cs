@@ -7,5 +7,6 @@ namespace GrapeCity.ActiveReports.PageReportModel
 	{
 		Simple,
 		ValueIndex,
+		Value,
 	}
 }

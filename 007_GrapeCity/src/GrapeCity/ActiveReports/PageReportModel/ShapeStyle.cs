@@ -7,6 +7,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 	{
 		Rectangle,
 		RoundRect,
-		Ellipse
+		Ellipse,
+		Default
 	}
 }

@@ -209,7 +209,7 @@ namespace GrapeCity.ActiveReports.Rendering
                 _customProperties = new CustomPropertyCollection(def.CustomProperties
                                                                     .Select(p => new CustomProperty(p.Name, data.Evaluate(p.Value))));
 
-                _dataElementOutput = def?.Grouping != null ? (DataElementOutput)global::GrapeCity.ActiveReports.Rendering.Components.RenderTools.ConvertRdlDataElementOutput(def.Grouping.DataElementOutput, item) : DataElementOutput.Auto;
+                _dataElementOutput = def?.Grouping != null ? (DataElementOutput)global::GrapeCity.ActiveReports.Rendering.Components.RenderTools.ConvertRdlDataElementOutput(def.Grouping.DataElementOutput, item) : default(DataElementOutput);
             }
 
             #region DataMember Members

@@ -12,7 +12,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.BI.Data.DataProviders;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.ActiveReports.Rendering.Data;
 using GrapeCity.ActiveReports.ReportsCore.DataBuilder;
 using GrapeCity.ActiveReports.Rendering.Subreports;
 using GrapeCity.ActiveReports.Core.Rendering;

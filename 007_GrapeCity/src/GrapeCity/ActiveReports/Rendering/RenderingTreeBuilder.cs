@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Rendering
                 var state = new SlicerStateSet(SlicersHelper.EvaluateInitialState(
                         reportStore.RootReport.ReportSlicers,
                         DataSetProvider.CreateGetDataSetFn(reportStore.RootReport, reportStore.ResourceLocator),
-                        EngineDataProcessor.CreateGetRecordSetFn(reportStore.RootReport, reportStore.ResourceLocator)
+                        EngineDataProcessor.CreateGetRecordSetFn(reportStore.RootReport, reportStore.ResourceLocator, (DataTreeBuilderConfig)null)
                     ));
                 
                 if (actions != null)
@@ -66,6 +66,9 @@ namespace GrapeCity.ActiveReports.Rendering
                 // selections.
                 data = DataTreeBuilder.BuildData(
                     reportStore: reportStore,
+                    cancel: System.Threading.CancellationToken.None,
+                    reportQuery: null,
+                    config: null,
                     parameters: parameters,
                     interactiveState: new InteractiveState { Slicers = state.Slicers.ToArray() },
                     customContext: customContext

@@ -140,7 +140,7 @@ namespace GrapeCity.ActiveReports.Rdl.Tools
 
 
 
-    public static bool ContainsRowNumber(ExpressionInfo expression)
+    public static bool ContainsRowNumber(this ExpressionInfo expression)
     {
       if (expression.IsNullOrEmpty() || expression.IsConstant)
         return false;

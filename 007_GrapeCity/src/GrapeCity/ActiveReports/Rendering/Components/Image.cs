@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 		{
 			get
 			{
-				object val = Program.Value(this);
+				object val = Program.Value.Invoke(this);
 				// Visualizer results are returned as they are, whatever the source.
 				if (val is DataVisualizerInfo v)
 				{
@@ -43,22 +43,22 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 		/// Gets the source of the image data.
 		/// </summary>
 		/// <returns>type of source</returns>
-		public PageReportModel.ImageSource Source => Program.Source(DataScope);
+		public PageReportModel.ImageSource Source => Program.Source.Invoke(DataScope);
 		/// <summary>
 		/// Gets the MIME type of the image.
 		/// </summary>
 		/// <returns>MIME type of the image</returns>
-		public string MimeType => Program.MimeType(DataScope);
+		public string MimeType => Program.MimeType.Invoke(DataScope);
 		/// <summary>
 		/// Gets the vertical alignment of the image within the container region.
 		/// </summary>
 		/// <returns>vertical alignment of the image</returns>
-		public string VerticalAlignment => Program.VerticalAlignment(DataScope);
+		public string VerticalAlignment => Program.VerticalAlignment.Invoke(DataScope);
 		/// <summary>
 		/// Gets the horizontal alignment of the image within the container region.
 		/// </summary>
 		/// <returns>horizontal alignment of the image</returns>
-		public string HorizontalAlignment => Program.HorizontalAlignment(DataScope);
+		public string HorizontalAlignment => Program.HorizontalAlignment.Invoke(DataScope);
 		/// <summary>
 		/// Gets how to size the image within the container region. 
 		/// </summary>

@@ -1,7 +1,7 @@
 using System;
 using System.Data.Common;
 using GrapeCity.BI.Data.DataProviders;
-using GrapeCity.ActiveReports.Rendering.Data;
+using GrapeCity.ActiveReports.Core.Rendering.Data;
 
 namespace GrapeCity.ActiveReports.Rendering.DataProcessing
 {
@@ -112,29 +112,29 @@ namespace GrapeCity.ActiveReports.Rendering.DataProcessing
 			switch (name)
 			{
                 case "NpgsqlCommand":
-                case "NpgsqlConnection": return DataProvidersFactory.Instance.GetAdapter("POSTGRESQL");
+                case "NpgsqlConnection": return DataProvidersFactory.Default.GetAdapter("POSTGRESQL");
                 
                 case "OracleCommand":
-				case "OracleConnection": return DataProvidersFactory.Instance.GetAdapter("ORACLE");
+				case "OracleConnection": return DataProvidersFactory.Default.GetAdapter("ORACLE");
 
                 // The two SQLite spellings differ only in case and go to different providers:
                 // "SQLite" maps to SQLITE, "Sqlite" to MSSQLITE.
                 case "SQLiteCommand":
-                case "SQLiteConnection": return DataProvidersFactory.Instance.GetAdapter("SQLITE");
+                case "SQLiteConnection": return DataProvidersFactory.Default.GetAdapter("SQLITE");
                 case "SqliteCommand":
-                case "SqliteConnection": return DataProvidersFactory.Instance.GetAdapter("MSSQLITE");
+                case "SqliteConnection": return DataProvidersFactory.Default.GetAdapter("MSSQLITE");
 
                 case "OleDbCommand":
-                case "OleDbConnection": return DataProvidersFactory.Instance.GetAdapter("OLEDB");
+                case "OleDbConnection": return DataProvidersFactory.Default.GetAdapter("OLEDB");
 
                 case "OdbcCommand":
-                case "OdbcConnection": return DataProvidersFactory.Instance.GetAdapter("ODBC");                  
+                case "OdbcConnection": return DataProvidersFactory.Default.GetAdapter("ODBC");                  
 
                 case "MySqlCommand":
-                case "MySqlConnection": return DataProvidersFactory.Instance.GetAdapter("MYSQL");
+                case "MySqlConnection": return DataProvidersFactory.Default.GetAdapter("MYSQL");
 
                 case "SqlCommand":
-				case "SqlConnection": return DataProvidersFactory.Instance.GetAdapter("SQL");
+				case "SqlConnection": return DataProvidersFactory.Default.GetAdapter("SQL");
 			}
 
 			// Unknown names yield null; the instance methods turn this into an exception.

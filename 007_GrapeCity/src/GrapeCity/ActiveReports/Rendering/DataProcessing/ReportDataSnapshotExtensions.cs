@@ -61,7 +61,7 @@ namespace GrapeCity.ActiveReports.Rendering.DataProcessing
                 {
                     // The report definition is looked up by name in the store on each callback, so
                     // every report the rebuild evaluates must be registered in reportStore.
-                    PageReport rdl = reportStore.GetReport(reportDef.Name);
+                    GrapeCity.ActiveReports.PageReportModel.Report rdl = reportStore.GetReport(reportDef.Name);
                     return DataTreeBuilder.CreateSnapshotEvaluationContext(rdl, rdParams, reportStore.ResourceLocator, null, customContext);
                 },
                 interactiveState);

@@ -182,7 +182,7 @@ namespace GrapeCity.ActiveReports.Rendering.GraphicalRenderers
             // The parse is case-insensitive, and a style name that BorderDrawingStyle2008 does not
             // define throws.
             return !string.IsNullOrEmpty(style.DefaultBorderStyle) &&
-                   (BorderDrawingStyle2008)Enum.Parse(typeof(BorderDrawingStyle2008), style.DefaultBorderStyle, true) == BorderDrawingStyle2008.Double;
+                   (GrapeCity.ActiveReports.PageReportModel.BorderDrawingStyle)Enum.Parse(typeof(GrapeCity.ActiveReports.PageReportModel.BorderDrawingStyle), style.DefaultBorderStyle, true) == GrapeCity.ActiveReports.PageReportModel.BorderDrawingStyle.Double;
         }
 
         /// <summary>

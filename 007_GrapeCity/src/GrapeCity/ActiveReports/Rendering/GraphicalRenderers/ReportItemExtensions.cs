@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Rendering.GraphicalRenderers
         {
             if (item == null) return false;
 
-            if (item.Action != null && item.Action.ActionType != ActionType.NoAction)
+            if (item.Action != null && item.Action.ActionType != ActionType.None)
             {
                 return true;
             }

@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
 		/// Transparency is a percentage scaling the existing alpha, e.g. A=200 with 25 gives 150.
 		/// Zero, negative and NaN return the colour unchanged.
 		/// </summary>
-		public static Color ApplyTransparency(Color color, double transparency)
+		public static Color ApplyTransparency(this Color color, double transparency)
 		{
 			if (!(transparency > 0))
 				return color;

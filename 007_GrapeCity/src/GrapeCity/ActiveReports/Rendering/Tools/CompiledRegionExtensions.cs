@@ -85,7 +85,7 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
 						ret.Intersect(entity.Path);
 					}
 				}
-				else if (entity.Action == EntityAction.Add)
+				else if (entity.Action == EntityAction.Include)
 				{
 					if (entity.Type == EntityType.Rectangle)
 					{

@@ -103,7 +103,7 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
         {
             // Checks levels 0 through 8. Any level whose style is not None is enough.
             for(int i = 0; i < 9; i++)
-                if (ReportExtensions2.GetLevelNumberingStyle(report, i) != NumberingStyle.None)
+                if (ReportExtensions2.GetLevelNumberingStyle(report, i) != PageReportModel.NumberingStyle.None)
                     return true;
             return false; 
         }

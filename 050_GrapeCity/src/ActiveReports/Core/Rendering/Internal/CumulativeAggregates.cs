@@ -98,7 +98,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		{
 			if (!arg.IsConstant)
 			{
-				return arg.ResolveReportItemReference();
+				return GrapeCity.ActiveReports.Rdl.Tools.ExpressionInfoExtensions.ResolveReportItemReference(arg);
 			}
 			else
 			{

@@ -152,7 +152,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Matrix
 			Body = matrixDef.Body;
 			// This runs after the leaves and Body are assigned, because the collection reads them
 			// for its counts and indexer.
-			CellCollection = new MatrixCellCollection(this);
+			CellCollection = new GrapeCity.ActiveReports.Core.Rendering.Internal.MatrixCellCollection(this);
 			DataCells = CellCollection;
 		}
 

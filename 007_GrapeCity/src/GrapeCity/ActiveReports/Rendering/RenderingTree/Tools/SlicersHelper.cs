@@ -24,13 +24,13 @@ namespace GrapeCity.ActiveReports.Rendering.RenderingTree.Tools
             var getRecordSetFn = EngineDataProcessor.CreateGetRecordSetFn(report, resourceLocator, dataConfig);
             var evalFn = DataTreeBuilder.EvalExpressionsInDataSetFn(getDataSetFn, getRecordSetFn);
             // The result has one state per slicer, in the report's slicer order.
-            return report.ReportSlicers.Select(a => new Enterprise.Data.DataEngine.DataProcessing.SlicerState(a.Name, EvalSlicerDefValue(a, evalFn))).ToArray();
+            return report.ReportSlicers.Select(a => new Enterprise.Data.DataEngine.DataProcessing.SlicerState((Enterprise.Data.DataEngine.DataProcessing.SlicerKey)a.Name, EvalSlicerDefValue(a, evalFn))).ToArray();
         }
 
         internal static Enterprise.Data.DataEngine.DataProcessing.SlicerState[] EvaluateInitialState(ReportSlicersCollection slicers, Func<string, IDataSet> getDataSetFn, Func<IDataSet, IEnumerable<Enterprise.Data.DataEngine.Record>> getRecordSetFn)
         {
             var evalFn = DataTreeBuilder.EvalExpressionsInDataSetFn(getDataSetFn, getRecordSetFn);
-            return slicers.Select(a => new Enterprise.Data.DataEngine.DataProcessing.SlicerState(a.Name, EvalSlicerDefValue(a, evalFn))).ToArray();
+            return slicers.Select(a => new Enterprise.Data.DataEngine.DataProcessing.SlicerState((Enterprise.Data.DataEngine.DataProcessing.SlicerKey)a.Name, EvalSlicerDefValue(a, evalFn))).ToArray();
         }
 
         private static Enterprise.Data.Expressions.Evaluation.Variant EvalSlicerDefValue(ReportSlicer slicer, Func<string, Enterprise.Data.Expressions.ExpressionInfo[], IEnumerable<object[]>> evalFn)

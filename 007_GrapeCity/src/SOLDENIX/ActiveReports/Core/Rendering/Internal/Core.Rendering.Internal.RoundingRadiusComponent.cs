@@ -120,7 +120,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			{
 				return Length.Empty;
 			}
-			Length? length;
+			Length? length = null;
 			// The cache is static and shared by every instance, so both the lookup and the store
 			// happen under one lock.
 			lock (SyncRootCache)

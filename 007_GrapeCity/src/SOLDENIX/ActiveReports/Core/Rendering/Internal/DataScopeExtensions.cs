@@ -61,8 +61,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                                         dataScope.DataContent,
                                         dataScope.Scope);
                 // Only the evaluation context is carried into the new HollowScope.
-                case HollowScope _:
-                    return new HollowScope(evaluationContext);
+                case GrapeCity.ActiveReports.Rendering.Components.Table.Table.HollowScope _:
+                    return new GrapeCity.ActiveReports.Rendering.Components.Table.Table.HollowScope(evaluationContext);
                 // Scopes of unrecognised types are not copied and keep the original evaluation
                 // context.
                 default:

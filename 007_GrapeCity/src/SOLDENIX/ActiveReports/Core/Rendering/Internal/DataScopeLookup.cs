@@ -74,9 +74,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		private static IEnumerable<IDataScopeInternal> GetCustomDataMembers(CustomData customData)
 		{
-			foreach (DataMemberCollection dataMemberCollection in customData.DataRowGroupings)
+			for (int i = 0; i < customData.DataRowGroupings.Count; i++)
 			{
-				foreach (DataMember dataMember in dataMemberCollection)
+				foreach (IDataScopeInternal dataMember in customData.DataRowGroupings[i])
 				{
 					yield return dataMember;
 				}

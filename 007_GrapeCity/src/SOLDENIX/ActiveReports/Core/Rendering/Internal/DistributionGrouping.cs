@@ -300,7 +300,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 // dropped, keeping the slot only when it already equals the rounded lowest value.
                 if (xFrom <= 1)
                 {
-                    int upperIndex = jum.Equal(kll[xIndex], Round(sorted[0], false)) ? xIndex : xIndex - 1;
+                    int upperIndex = DoubleExtensions.Equal(kll[xIndex], Round(sorted[0], false)) ? xIndex : xIndex - 1;
                     kll = CopyFrom(kll, upperIndex, kll.Length - upperIndex);
                     break;
                 }

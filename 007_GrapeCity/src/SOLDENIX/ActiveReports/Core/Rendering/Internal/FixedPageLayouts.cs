@@ -191,10 +191,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
         }
 
         static PageLayout CreatePage(LayoutContext2 context, IFixedPage fixedPage) {
-            var page = fixedPage as FixedPage;
+            var page = fixedPage as GrapeCity.ActiveReports.Rendering.Components.FixedPage;
             var res = new GrapeCity.ActiveReports.PageReportModel.Page {
-                Height = fixedPage.Height.ToLayoutUnits() == 0 ? page.ParentReport.PageHeight : fixedPage.Height,
-                Width = fixedPage.Width.ToLayoutUnits() == 0 ? page.ParentReport.PageWidth : fixedPage.Width
+                Height = fixedPage.Height.ToLayoutUnits() == 0 ? page.RenderingContext.Report.PageHeight : fixedPage.Height,
+                Width = fixedPage.Width.ToLayoutUnits() == 0 ? page.RenderingContext.Report.PageWidth : fixedPage.Width
             };
             var item1 = new RenderedPage(page.RenderingContext, res, page.DataScope);
             return new PageLayout(context, (IReportItemContainer) item1, GetSize(context, fixedPage), new ContentRange(fixedPage, 0, item1));

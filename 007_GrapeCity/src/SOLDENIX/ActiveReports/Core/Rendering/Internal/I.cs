@@ -90,7 +90,7 @@ namespace GrapeCity.ActiveReports.Rendering.Tools
                     case CheckBox _:
                     case TextBox _:
                     case ContentPlaceHolder _:
-                    case Image _:
+                    case GrapeCity.ActiveReports.Rendering.Components.Image _:
                     case GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Tablix.Tablix _:
                     case Table _:
                     case GrapeCity.ActiveReports.Rendering.Components.Matrix.Matrix _:

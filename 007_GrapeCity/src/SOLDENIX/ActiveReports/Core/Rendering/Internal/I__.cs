@@ -162,7 +162,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		private static DataElementOutput GetDataEllementOutput(TablixCell cellDef, ReportItem contentsRdl)
 		{
-			if (cellDef.DataElementOutput == DataElementOutputTypes.Auto)
+			if (cellDef.DataElementOutput == GrapeCity.ActiveReports.PageReportModel.DataElementOutput.Auto)
 				return DataElementOutput.ContentsOnly;
 
 			return RenderTools.ConvertRdlDataElementOutput(cellDef.DataElementOutput, contentsRdl);

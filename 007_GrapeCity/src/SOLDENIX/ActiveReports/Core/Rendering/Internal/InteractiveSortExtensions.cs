@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 return SortState.None;
             }
             // Any direction other than Asc is reported as Descending.
-            return (array[num].Direction != Definitions.SortDirection.Asc) ? SortState.Descending : SortState.Ascending;
+            return (array[num].Direction != Definitions.SortDirection.Ascending) ? SortState.Descending : SortState.Ascending;
         }
 
         public static void ToggleSort(this InteractiveSortState state, Ex.ExpressionInfo sortInfo, string field, int memberId)
@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 // Only a current Ascending sort flips to Desc; None or Descending both become Asc,
                 // so the first click sorts ascending.
-                Definitions.SortDirection order = (state.GetSortState(memberId, sortInfo) != SortState.Ascending) ? Definitions.SortDirection.Asc : Definitions.SortDirection.Desc;
+                Definitions.SortDirection order = (state.GetSortState(memberId, sortInfo) != SortState.Ascending) ? Definitions.SortDirection.Ascending : Definitions.SortDirection.Descending;
                 // Set replaces the member's stored sorts with this single entry, as far as the
                 // call shows, so toggling one expression drops others kept for the same member.
                 state.Set(memberId, new InteractiveSort(sortInfo, field, order));

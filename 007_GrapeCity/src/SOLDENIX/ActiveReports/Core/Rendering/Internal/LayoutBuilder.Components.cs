@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			int listWidth = (int)source.Width.ToTwips();
 			var isEmpty = !source.Contents.Any();
 			var main = builder.ListLayout(source, source.Size());
-			return main.TakeAtLeast(builder.IsFpl ? listLayoutSize : main(listLayoutSize).Size, ListViewsDescriptor);
+			return LayoutCombinators.TakeAtLeast(main, builder.IsFpl ? listLayoutSize : main(listLayoutSize).Size, ListViewsDescriptor);
 
 			ILayoutGroup<DirectionalComposite> ListViewsDescriptor(int? sz, ILayoutGroup<DirectionalComposite> l2)
 			{

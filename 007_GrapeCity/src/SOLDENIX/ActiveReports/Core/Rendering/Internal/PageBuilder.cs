@@ -454,7 +454,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         // Children of a vertical composite stack downward by each child's height; otherwise they
         // run rightward by width.
-        childLocation = (item.Direction == DirectionalComposite.Dir.Vertical) ? GeometryExtensions.Offset(childLocation, 0, root.Height) : GeometryExtensions.Offset(childLocation, root.Width, 0);
+        childLocation = (item.Direction == GrapeCity.ActiveReports.Layout.Direction.Vertical) ? GeometryExtensions.Offset(childLocation, 0, root.Height) : GeometryExtensions.Offset(childLocation, root.Width, 0);
       }
 
       return result;
@@ -465,7 +465,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
       // Canvas item positions are relative to the group, so they are shifted by the group's
       // location.
       return group.Items
-        .Select(item => new LocatedCanvasItem<PositionedItem, Point<int>>(item, GeometryExtensions.Offset(item.Position, GeometryExtensions.ToSize(location))))
+        .Select(item => new { canvasItem = item, loc = GeometryExtensions.Offset(item.Position, GeometryExtensions.ToSize(location)) })
         .SelectMany(located => CreateAreas(context, located.loc, null, parent, located.canvasItem.Content, null), (located, area) => area);
     }
 

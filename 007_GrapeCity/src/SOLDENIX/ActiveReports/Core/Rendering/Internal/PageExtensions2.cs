@@ -16,10 +16,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 .Flatten(i => (i as Container)?.ReportItems ?? Enumerable.Empty<ReportItem>())
                 .Where(i => !(i is Container));
 
-        public static bool HasToc(this Page page)
+        public static bool HasToc(Page page)
             => page != null && page.Flatten().Any(i => i is TableOfContents);
 
-        public static bool IsFixedPage(this GrapeCity.ActiveReports.Extensibility.Rendering.Components.ReportSectionBase section)
+        public static bool IsFixedPage(GrapeCity.ActiveReports.Extensibility.Rendering.Components.ReportSectionBase section)
             => section.Body.ReportItems.Any(i => i is GrapeCity.ActiveReports.Extensibility.Rendering.Components.IFixedPage);
 
     }

@@ -297,7 +297,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 			private Matrix3x2 GetTransform(SizeF pageSize)
 			{
-					if (pageSize.Width == 0 || pageSize.Height == 0 || RenderParams.Sizing == PageSizing.Actual)
+					if (pageSize.Width == 0 || pageSize.Height == 0 || RenderParams.Sizing == PageSizing.Clip)
 						return Matrix3x2.Identity;
 
 					float scaleX = (RenderParams.PageWidth - RenderParams.MarginLeft - RenderParams.MarginRight) / pageSize.Width;

@@ -14,6 +14,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using FontStyle = GrapeCity.ActiveReports.Drawing.FontStyle;
 using Image = GrapeCity.ActiveReports.PageReportModel.Image;
 using GrapeCity.ActiveReports.Chart.Graphics;
+using TextStyle = GrapeCity.ActiveReports.Rendering.Components.Dashboard.TextStyle;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {

@@ -449,6 +449,31 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		}
 
 		
+		/// <summary>
+		/// Written from RenderFrame's call (declared nowhere): draws an area's four borders as its style
+		/// gives them (GetBorderSpec). The pens run along the area rectangle inset by half of each
+		/// border's width; each border is clipped to its mitred wedge between the outer rectangle and the
+		/// rectangle inset by the full widths where its neighbours differ (DrawBorderClipped). Four equal
+		/// borders without rounding are drawn as one rectangle.
+		/// </summary>
+		private static void DrawBorders( IDrawingCanvas device, ILayoutArea layoutArea, IStyle style, RectangleF rect )
+		{
+			var borders = new[] { BorderType.Left, BorderType.Top, BorderType.Right, BorderType.Bottom }
+				.Select( t => GetBorderSpec( t, StyleParser.ParseBorderStyle( style.GetBorderStyle( t, style.GetDefaultBorderStyle() ) ), style, layoutArea ) )
+				.ToArray();
+			float w( BorderType t ) => borders.First( b => b.Position == t ).Width;
+			var areaRect = RectangleF.FromLTRB( rect.Left + w( BorderType.Left ) / 2, rect.Top + w( BorderType.Top ) / 2, rect.Right - w( BorderType.Right ) / 2, rect.Bottom - w( BorderType.Bottom ) / 2 );
+			var displayRect = RectangleF.FromLTRB( rect.Left + w( BorderType.Left ), rect.Top + w( BorderType.Top ), rect.Right - w( BorderType.Right ), rect.Bottom - w( BorderType.Bottom ) );
+			var drawn = borders.Where( b => b.Style != BorderDrawingStyle.None && b.Width > 0 ).ToArray();
+			if ( drawn.Length == 4 && drawn.All( b => b.Equals( drawn[0] ) && b.Radius.IsEmpty ) )
+			{
+				DrawBorderRectangle( device, drawn[0].Width, drawn[0].Style, drawn[0].Color, areaRect );
+				return;
+			}
+			foreach ( var border in drawn )
+				DrawBorderClipped( device, border, areaRect, rect, displayRect, drawn, false );
+		}
+
 		internal static bool GetAreaSize(ILayoutArea layoutArea, out float width, out float height)
 		{
 			if (layoutArea == null)
@@ -977,7 +1002,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		private static void DrawBorderClipped(IDrawingCanvas canvas, BorderSpec border, RectangleF areaRect, RectangleF clientRect, RectangleF displayRect, IEnumerable<BorderSpec> borders, bool willBeClipped)
 		{
-			Action renderer = () => DrawBorder(
+			System.Action renderer = () => DrawBorder(
 				canvas,
 				border.Position,
 				border.Width,

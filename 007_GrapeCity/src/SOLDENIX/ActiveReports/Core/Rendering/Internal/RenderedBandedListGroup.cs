@@ -179,6 +179,6 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			}
 		}
 
-		public GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput DataElementOutput => _dataGrouping.Grouping.DataElementOutput.ConvertRdlDataElementOutput(_owner.ReportItemDefinition);
+		public GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput DataElementOutput => GrapeCity.ActiveReports.Rendering.Components.RenderTools.ConvertRdlDataElementOutput(_dataGrouping.Grouping.DataElementOutput, _owner.ReportItemDefinition);
 	}
 }

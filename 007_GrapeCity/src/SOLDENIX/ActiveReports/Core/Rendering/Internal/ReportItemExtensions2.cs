@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             bool useMaxSize = false)
         {
             Size<int> itemSize;
-            if (item is IImage r && r.Sizing == ImageSizeMode.AutoSize)
+            if (item is IImage r && r.Sizing == GrapeCity.ActiveReports.PageReportModel.ImageSizing.AutoSize)
             {
                 // The stream is disposed after measuring; a missing stream falls through to the
                 // general sizing below.

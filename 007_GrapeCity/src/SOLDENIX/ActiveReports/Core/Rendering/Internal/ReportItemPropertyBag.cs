@@ -109,7 +109,7 @@ internal sealed class ReportItemPropertyBag : GrapeCity.ActiveReports.Extensibil
 		{
 			_properties.Add("DataElementName", _reportItem.DataElementName);
 		}
-		DataElementOutput value = RenderTools.ConvertRdlDataElementOutput(_reportItem.DataElementOutput, _reportItem);
+		GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput value = RenderTools.ConvertRdlDataElementOutput(_reportItem.DataElementOutput, _reportItem);
 		_properties.Add("DataElementOutput", value);
 		_properties.Add("Left", _reportItem.Left);
 		_properties.Add("Name", _reportItem.Name);
@@ -146,7 +146,7 @@ internal sealed class ReportItemPropertyBag : GrapeCity.ActiveReports.Extensibil
 				{
 					// Custom property expressions are evaluated once here, in the current data
 					// scope, not on each read.
-					_properties.Add(customProperty.Name, valueFunc(_dataScope));
+					_properties.Add(customProperty.Name, valueFunc.Invoke(_dataScope));
 				}
 				else
 				{

@@ -36,7 +36,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// </summary>
 		public static float GetActualBorderWidth(this IStyle style, BorderType type)
 		{
-			return StyleParser.ParseBorderStyle(style.GetBorderStyle(type, style.GetDefaultBorderStyle())) == BorderStyle.None ? 0 : GetBorderWidth(style, type).ToTwips();
+			return StyleParser.ParseBorderStyle(style.GetBorderStyle(type, style.GetDefaultBorderStyle())) == BorderDrawingStyle.None ? 0 : GetBorderWidth(style, type).ToTwips();
 		}
 
 		public static string GetBorderStyle(this IStyle style, BorderType type, string defaultBorderStyle)

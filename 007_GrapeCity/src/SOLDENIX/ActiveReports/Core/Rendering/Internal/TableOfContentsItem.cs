@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
       GrapeCity.ActiveReports.Rendering.Components.Interfaces.IReportRenderingContext context,
       GrapeCity.ActiveReports.Rendering.IDataScopeInternal dataScope,
       string itemName)
-      : this((GrapeCity.ActiveReports.Rendering.Components.IReportItemProgram<ReportItem>) new ReportItemProgram<ReportItem>(context, (ReportItem) definition, (ReportItem) null, null, false), dataScope, itemName)
+      : this((GrapeCity.ActiveReports.Rendering.Components.IReportItemProgram<ReportItem>) new ReportItemProgram<ReportItem>(context, (ReportItem) definition, (GrapeCity.Enterprise.Data.DataEngine.Definitions.Content) null, null, false), dataScope, itemName)
     {
     }
 

@@ -230,7 +230,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Tablix
 							() => childrenDefs.Count > 0
 								? CreateMembers(childrenDefs, child.Members, isColumn, startSpan + spanCount, spanLengths, childrenFilterInfo)
 								: Enumerable.Empty<ITablixMember>(),
-							TablixMemberExtensions.IsRecursiveHierarchy(definition) && (next == null || !(LevelExtensions.EvaluateLevel(next) > LevelExtensions.EvaluateLevel(child)))))
+							TablixMemberExtensions2.IsRecursiveHierarchy(definition) && (next == null || !(LevelExtensions.EvaluateLevel(next) > LevelExtensions.EvaluateLevel(child)))))
 						.Where(member => member.IsCollection || !childrenFilterInfo[definition] || NotEmpty(member)),
 					false
 				);
