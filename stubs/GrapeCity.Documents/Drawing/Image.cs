@@ -23,6 +23,8 @@ namespace GrapeCity.Documents.Drawing
                 return new Image(ms.ToArray());
             }
         }
+        /// <summary>The stand-in always copies the stream's data, whatever the second argument asks.</summary>
+        public static Image FromStream(Stream stream, bool copyData) => FromStream(stream);
         public static Image FromFile(string path) => new Image(File.ReadAllBytes(path));
 
         internal System.Drawing.Bitmap Bitmap

@@ -8,7 +8,9 @@ using GrapeCity.Documents.Drawing;
 
 namespace GrapeCity.Documents.Imaging
 {
-    public enum ColorChannel { Red, Green, Blue, Alpha }
+    public enum ColorChannel { Red, Green, Blue, Alpha, Gray }
+
+    public enum DitheringMethod { None, FloydSteinberg }
 
     public static class ImageExtensions
     {
@@ -167,6 +169,38 @@ namespace GrapeCity.Documents.Imaging
             return true;
         }
 
+        private static int Gray(Color c) => (c.R * 299 + c.G * 587 + c.B * 114) / 1000;
+
+        /// <summary>
+        /// Reduces the pixels to 2^bitsPerPixel gray levels (one bit: black or white), the error of each pixel spread
+        /// to its neighbours with Floyd-Steinberg dithering.
+        /// </summary>
+        public void ShrinkARGBFormat(int bitsPerPixel, DitheringMethod dithering)
+        {
+            int w = Bitmap.Width, h = Bitmap.Height, step = 255 / ((1 << bitsPerPixel) - 1);
+            var gray = new float[w, h];
+            for (int y = 0; y < h; y++)
+                for (int x = 0; x < w; x++)
+                    gray[x, y] = Gray(Bitmap.GetPixel(x, y));
+            for (int y = 0; y < h; y++)
+                for (int x = 0; x < w; x++)
+                {
+                    var old = gray[x, y];
+                    var level = Math.Max(0, Math.Min(255, (int)Math.Round(old / step) * step));
+                    Bitmap.SetPixel(x, y, Color.FromArgb(255, level, level, level));
+                    if (dithering != DitheringMethod.FloydSteinberg)
+                        continue;
+                    var err = old - level;
+                    if (x + 1 < w) gray[x + 1, y] += err * 7 / 16;
+                    if (y + 1 < h)
+                    {
+                        if (x > 0) gray[x - 1, y + 1] += err * 3 / 16;
+                        gray[x, y + 1] += err * 5 / 16;
+                        if (x + 1 < w) gray[x + 1, y + 1] += err / 16;
+                    }
+                }
+        }
+
         /// <summary>A one bit per pixel copy: a pixel is set where the channel is at least half (inverted: below half).</summary>
         public BilevelBitmap ToBilevelBitmap(ColorChannel channel, bool inverted, bool dithering)
         {
@@ -175,7 +209,7 @@ namespace GrapeCity.Documents.Imaging
                 for (int x = 0; x < Bitmap.Width; x++)
                 {
                     var c = Bitmap.GetPixel(x, y);
-                    int v = channel == ColorChannel.Red ? c.R : channel == ColorChannel.Green ? c.G : channel == ColorChannel.Blue ? c.B : c.A;
+                    int v = channel == ColorChannel.Red ? c.R : channel == ColorChannel.Green ? c.G : channel == ColorChannel.Blue ? c.B : channel == ColorChannel.Gray ? Gray(c) : c.A;
                     bits[x, y] = (v >= 128) != inverted;
                 }
             return new BilevelBitmap(bits, Bitmap.HorizontalResolution, Bitmap.VerticalResolution);

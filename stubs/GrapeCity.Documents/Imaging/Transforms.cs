@@ -51,6 +51,8 @@ namespace GrapeCity.Documents.Imaging
 
         public void AppendFrame(GcBitmap bitmap) => _frames.Add(new Bitmap(bitmap.Bitmap));
 
+        public void AppendFrame(BilevelBitmap bitmap) => _frames.Add(new Bitmap(bitmap.Bitmap));
+
         /// <summary>Encodes the frames (System.Drawing's TIFF encoder, multi-frame) and closes the stream unless left open.</summary>
         public void Dispose()
         {

@@ -51,9 +51,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Image.Page.Bitmap
 			// The stream is not disposed here; it is handed back to the caller inside ImageInfo.
 			var memoryStream = new System.IO.MemoryStream();
 			var imageFormat = GetMime(mimeType);
-			// An unrecognised MIME type renders as PNG, and the reported MIME type is rewritten to
-			// match the bytes produced.
-			if(imageFormat == ImageFormats.Default)
+			// An unrecognised MIME type renders as PNG (GetMime's fallback; ImageFormats has no Default), and the
+			// reported MIME type is rewritten to match the bytes produced.
+			if(imageFormat == ImageFormats.Png)
 				mimeType = "image/png";
 			// A transparent background and quality 100 are fixed here, independent of the export
 			// settings.

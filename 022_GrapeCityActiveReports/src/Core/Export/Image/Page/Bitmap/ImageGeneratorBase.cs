@@ -91,5 +91,16 @@ namespace GrapeCity.ActiveReports.Core.Export.Image.Page.Bitmap
         }
 
         public IInteractivityRenderer InteractivityRenderer { get; }
+
+        /// <summary>
+        /// Written from its callers (the page and item renderers): the previous page goes to the writer as a frame, and
+        /// the new page is drawn in twips on a canvas over the graphics CreateGraphics makes.
+        /// </summary>
+        IDrawingCanvas IGenerator.NewPage(int pageNumber, SizeF pageSize)
+        {
+            ConvertFrame(writer);
+            return new GraphicsCanvas(CreateGraphics(pageSize), fonts,
+                new GraphicsCanvas.CanvasSettings { ImageManager = imageConverter, LineBreaking = lineBreaking });
+        }
     }
 }

@@ -12,6 +12,7 @@ using ImageFormats = GrapeCity.ActiveReports.Export.Image.Page.ImageFormats;
 
 namespace GrapeCity.ActiveReports.Core.Export.Image.Page.Bitmap
 {
+	using IImage = GrapeCity.Documents.Drawing.IImage;
 	internal class PageGenerator : IGenerator, IDisposable
 	{
 		internal const string LicenseKey = "LICENSE-KEY-PLACEHOLDER";
@@ -87,6 +88,23 @@ namespace GrapeCity.ActiveReports.Core.Export.Image.Page.Bitmap
 		/// <summary>
 		/// This stays null until Init runs and becomes null again after disposal.
 		/// </summary>
+		/// <summary>
+		/// Written from its callers (the page and item renderers): each page is drawn in twips on a canvas over a new
+		/// bitmap, which is saved to the page's own stream in the settings' format when the canvas is disposed.
+		/// </summary>
+		GrapeCity.ActiveReports.Drawing.IDrawingCanvas IGenerator.NewPage(int pageNumber, System.Drawing.SizeF pageSize)
+		{
+			var image = _createFn(_info, pageSize);
+			var canvas = new GraphicsCanvas(image.Graphics, _fonts,
+				new GraphicsCanvas.CanvasSettings { ImageManager = _imageManager, LineBreaking = _lineBreaking });
+			canvas.OnDispose = () =>
+			{
+				using (image)
+					image.Save(_streamProvider(pageNumber), _info.Format);
+			};
+			return canvas;
+		}
+
 		GrapeCity.ActiveReports.Drawing.ITextMetricsProvider? IGenerator.MetricsProvider => _measuringContext;
 		
 		IRenderersFactory? IGenerator.RenderersFactory => _renderersFactory;
