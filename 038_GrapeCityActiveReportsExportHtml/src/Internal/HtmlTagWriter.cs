@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Text;
+using System.Web.UI;
 using System.Xml;
 using GrapeCity.ActiveReports.Export.Html.Section;
 
