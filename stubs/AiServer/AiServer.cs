@@ -2,10 +2,14 @@
 // 127.0.0.1 port and speaks the wire format each served client sends: OpenAI chat completions (POST .../chat/completions),
 // Ollama chat (POST /api/chat) and Gemini (POST .../models/{model}:generateContent). It answers from the request: the
 // answer is an instance of the JSON schema that the request carries (response_format, format or responseSchema), each
-// enum value (the data set's field names among them) taken in turn within the answer, every array given one item. A request without the
-// client's key header is refused with 401.
+// enum value (the data set's field names among them) taken in turn within the answer, every array given one item.
+// It also speaks Azure Document Intelligence's layout analysis (POST .../documentModels/{model}:analyze, then GET the
+// Operation-Location): it reads no text, but finds the ruled tables of the image it is sent (rows and columns of dark
+// lines) and answers with the page's size and those tables' cells. A request without the client's key header is
+// refused with 401.
 using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -38,6 +42,8 @@ namespace AiServer
         /// <summary>Set by a test only: rewrites the answer's JSON text before it is sent.</summary>
         public Func<string, string> Rewrite { get; set; }
 
+        private readonly Dictionary<string, JsonObject> _analyses = new Dictionary<string, JsonObject>();
+
         /// <summary>The bodies of the requests received, in order.</summary>
         public List<string> Requests { get; } = new List<string>();
 
@@ -58,7 +64,7 @@ namespace AiServer
             var request = context.Request;
             var body = new StreamReader(request.InputStream, Encoding.UTF8).ReadToEnd();
             lock (Requests) Requests.Add(body);
-            var json = JsonNode.Parse(body)?.AsObject() ?? new JsonObject();
+            var json = body.Length == 0 ? new JsonObject() : JsonNode.Parse(body).AsObject();
             var path = request.Url.AbsolutePath;
             var headers = request.Headers;
 
@@ -107,10 +113,83 @@ namespace AiServer
                     })
                 }.ToJsonString());
             }
+            else if (path.Contains("/documentintelligence/documentModels/"))
+            {
+                if (string.IsNullOrEmpty(headers["Ocp-Apim-Subscription-Key"])) { Send(context, 401, "{}"); return; }
+                if (request.HttpMethod == "POST" && path.EndsWith(":analyze"))
+                {
+                    var id = Guid.NewGuid().ToString("N");
+                    lock (_analyses) _analyses[id] = Layout(Convert.FromBase64String((string)json["base64Source"]));
+                    context.Response.Headers["Operation-Location"] = $"{Url}documentintelligence/documentModels/{path.Split('/').Last().Split(':')[0]}/analyzeResults/{id}{request.Url.Query}";
+                    Send(context, 202, "");
+                    return;
+                }
+                JsonObject result;
+                lock (_analyses) _analyses.TryGetValue(path.Split('/').Last(), out result);
+                if (result == null) { Send(context, 404, "{}"); return; }
+                Send(context, 200, new JsonObject { ["status"] = "succeeded", ["analyzeResult"] = result.DeepClone() }.ToJsonString());
+            }
             else
             {
                 Send(context, 404, "{}");
             }
+        }
+
+        /// <summary>The page and its ruled tables: lines are runs of dark pixels at least a quarter of the image long.</summary>
+        private static JsonObject Layout(byte[] image)
+        {
+            using var bitmap = new Bitmap(new MemoryStream(image));
+            bool Dark(int x, int y) => bitmap.GetPixel(x, y).GetBrightness() < 0.5f;
+            List<int> Lines(int length, int across, Func<int, int, bool> dark)
+            {
+                var found = new List<int>();
+                var last = -2;
+                for (var i = 0; i < across; i++)
+                {
+                    int run = 0, longest = 0;
+                    for (var j = 0; j < length; j++)
+                        longest = Math.Max(longest, run = dark(j, i) ? run + 1 : 0);
+                    if (longest < length / 4)
+                        continue;
+                    if (i != last + 1)
+                        found.Add(i);
+                    last = i;
+                }
+                return found;
+            }
+            var rows = Lines(bitmap.Width, bitmap.Height, (x, y) => Dark(x, y));
+            var columns = Lines(bitmap.Height, bitmap.Width, (y, x) => Dark(x, y));
+            JsonArray Box(float x0, float y0, float x1, float y1) => new JsonArray(x0, y0, x1, y0, x1, y1, x0, y1);
+            var tables = new JsonArray();
+            if (rows.Count >= 2 && columns.Count >= 2)
+            {
+                var cells = new JsonArray();
+                for (var r = 0; r + 1 < rows.Count; r++)
+                    for (var c = 0; c + 1 < columns.Count; c++)
+                        cells.Add(new JsonObject
+                        {
+                            ["kind"] = r == 0 ? "columnHeader" : "content",
+                            ["rowIndex"] = r,
+                            ["columnIndex"] = c,
+                            ["content"] = "",
+                            ["boundingRegions"] = new JsonArray(new JsonObject { ["pageNumber"] = 1, ["polygon"] = Box(columns[c], rows[r], columns[c + 1], rows[r + 1]) })
+                        });
+                tables.Add(new JsonObject
+                {
+                    ["rowCount"] = rows.Count - 1,
+                    ["columnCount"] = columns.Count - 1,
+                    ["cells"] = cells,
+                    ["boundingRegions"] = new JsonArray(new JsonObject { ["pageNumber"] = 1, ["polygon"] = Box(columns[0], rows[0], columns[columns.Count - 1], rows[rows.Count - 1]) })
+                });
+            }
+            return new JsonObject
+            {
+                ["apiVersion"] = "2024-11-30",
+                ["modelId"] = "prebuilt-layout",
+                ["content"] = "",
+                ["pages"] = new JsonArray(new JsonObject { ["pageNumber"] = 1, ["width"] = bitmap.Width, ["height"] = bitmap.Height, ["unit"] = "pixel", ["lines"] = new JsonArray() }),
+                ["tables"] = tables
+            };
         }
 
         private string Answer(JsonNode schema)

@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 using AiServer;
+using GrapeCity.ActiveReports.Design.AI.AzureAI.DocumentIntelligence.ReportFromImage;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Specification.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.DataRegionsBuilder.ErrorCodes;
@@ -14,6 +18,8 @@ using GrapeCity.ActiveReports.Design.AI.Google;
 using GrapeCity.ActiveReports.Design.AI.Ollama;
 using GrapeCity.ActiveReports.Design.AI.OpenAI;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters;
+using GrapeCity.ActiveReports.Design.AI.ReportFromImage.ErrorCodes;
+using GrapeCity.ActiveReports.Design.AI.ReportFromImage.Exceptions;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models;
 using GrapeCity.ActiveReports.PageReportModel;
 using Xunit;
@@ -114,7 +120,35 @@ namespace GrapeCity.Tests
                 Assert.Equal(code, error.ErrorCode);
                 Assert.Equal(setting, error.Description);
             }
+            var refused = Assert.Throws<ReportFromImageException>(() => new ReportImageAnalyzerFactory().Create(Settings(_server.Url, skip: "Endpoint")));
+            Assert.Equal(ReportFromImageErrorCode.SettingNameNotFound, refused.ErrorCode);
+            Assert.Equal("Endpoint", refused.Description);
             Assert.Empty(_server.Requests);
+        }
+
+        [Fact]
+        public async Task AReportImageIsAnalyzedIntoItsTables()
+        {
+            var image = new MemoryStream();
+            using (var bitmap = new Bitmap(300, 200))
+            using (var graphics = Graphics.FromImage(bitmap))
+            {
+                graphics.Clear(Color.White);
+                foreach (var y in new[] { 20, 60, 100, 140 })
+                    graphics.DrawLine(Pens.Black, 20, y, 280, y);
+                foreach (var x in new[] { 20, 150, 280 })
+                    graphics.DrawLine(Pens.Black, x, 20, x, 140);
+                bitmap.Save(image, ImageFormat.Png);
+            }
+            image.Position = 0;
+
+            var result = await new ReportImageAnalyzerFactory().Create(Settings(_server.Url)).AnalyzeReportImage(image);
+
+            Assert.Equal(300, result.Pages.Single().Width);
+            var table = Assert.Single(result.Tables);
+            Assert.Equal(6, table.Cells.Count);
+            var cell = table.Cells.Single(c => c.RowIndex == 2 && c.ColumnIndex == 1).BoundingRegions.Single();
+            Assert.Equal((150f, 100f, 130f, 40f), (cell.X, cell.Y, cell.Width, cell.Height));
         }
 
         [Fact]

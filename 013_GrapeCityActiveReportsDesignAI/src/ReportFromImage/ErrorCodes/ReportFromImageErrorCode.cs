@@ -5,6 +5,7 @@ namespace GrapeCity.ActiveReports.Design.AI.ReportFromImage.ErrorCodes
         /// <summary>
         /// Numbered explicitly from 0, so new codes should be added after it.
         /// </summary>
-        MissingOCRCredentials = 0
+        MissingOCRCredentials = 0,
+        SettingNameNotFound
     }
 }
