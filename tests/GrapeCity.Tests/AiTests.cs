@@ -152,6 +152,20 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public async Task ATableThatFailsItsChecksIsAskedForAgain()
+        {
+            var answers = 0;
+            _server.Rewrite = answer => answers++ == 0 ? answer.Replace("\"FieldName\":\"Amount\"", "\"FieldName\":\"Region\"") : answer;
+            var result = await Build(new OpenAIDataRegionsBuilderFactory(), Settings(_server.Url + "v1/"));
+
+            Assert.Equal(2, _server.Requests.Count);
+            var prompt = (string)System.Text.Json.Nodes.JsonNode.Parse(_server.Requests[1])["messages"][0]["content"];
+            Assert.Contains("'Region' appear in both Body and TableGroups", prompt);
+            var table = Assert.IsType<Table>(Assert.Single(Convert(result)).ReportItem);
+            Assert.Equal(new[] { "=Fields!Amount.Value" }, Texts(table.Details?.TableRows));
+        }
+
+        [Fact]
         public async Task ARejectedAnswerAddsNothing()
         {
             _server.Rewrite = answer => answer.Replace("\"Amount\"", "\"Discount\"");
