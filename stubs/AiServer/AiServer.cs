@@ -1,6 +1,6 @@
 // Stand-in for the AI services that the designer's AI connectors call; not the real services. It listens on a free
 // 127.0.0.1 port and speaks the wire format each served client sends: OpenAI chat completions (POST .../chat/completions),
-// Ollama chat (POST /api/chat) and Gemini (POST .../models/{model}:generateContent). It answers from the request: the
+// Azure OpenAI's (with its api-key header), Ollama chat (POST /api/chat) and Gemini (POST .../models/{model}:generateContent). It answers from the request: the
 // answer is an instance of the JSON schema that the request carries (response_format, format or responseSchema), each
 // enum value (the data set's field names among them) taken in turn within the answer, every array given one item.
 // It also speaks Azure Document Intelligence's layout analysis (POST .../documentModels/{model}:analyze, then GET the
@@ -70,7 +70,7 @@ namespace AiServer
 
             if (path.EndsWith("/chat/completions"))
             {
-                if (headers["Authorization"]?.StartsWith("Bearer ") != true) { Send(context, 401, "{}"); return; }
+                if (headers["Authorization"]?.StartsWith("Bearer ") != true && string.IsNullOrEmpty(headers["api-key"])) { Send(context, 401, "{}"); return; }
                 var answer = Answer(json["response_format"]?["json_schema"]?["schema"]);
                 Send(context, 200, new JsonObject
                 {

@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using AiServer;
 using GrapeCity.ActiveReports.Design.AI.AzureAI.DocumentIntelligence.ReportFromImage;
+using GrapeCity.ActiveReports.Design.AI.AzureOpenAI;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Specification.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.DataRegionsBuilder.ErrorCodes;
@@ -46,7 +47,7 @@ namespace GrapeCity.Tests
 
         private NameValueCollection Settings(string endpoint, string skip = null)
         {
-            var settings = new NameValueCollection { { "Model", "model-1" }, { "ApiKey", "key-1" }, { "Endpoint", endpoint } };
+            var settings = new NameValueCollection { { "Model", "model-1" }, { "ApiKey", "key-1" }, { "Endpoint", endpoint }, { "DeploymentName", "deployment-1" } };
             settings.Remove(skip);
             return settings;
         }
@@ -96,13 +97,13 @@ namespace GrapeCity.Tests
         [Fact]
         public async Task EachConnectorBuildsItsClientFromItsSettings()
         {
-            foreach (var factory in new IDataRegionsBuilderFactory[] { new OllamaDataRegionsBuilderFactory(), new GeminiDataRegionsBuilderFactory() })
+            foreach (var factory in new IDataRegionsBuilderFactory[] { new OllamaDataRegionsBuilderFactory(), new GeminiDataRegionsBuilderFactory(), new AzureOpenAIDataRegionsBuilderFactory() })
             {
                 var result = await Build(factory, Settings(_server.Url));
                 Assert.True(result.BuilderResult == BuilderResult.Success, result.Message);
                 Assert.Single(Convert(result));
             }
-            Assert.Equal(2, _server.Requests.Count);
+            Assert.Equal(3, _server.Requests.Count);
         }
 
         [Fact]
@@ -113,6 +114,7 @@ namespace GrapeCity.Tests
                 (new OpenAIDataRegionsBuilderFactory(), "ApiKey", AIDataRegionErrorCode.UndefinedProperty),
                 (new GeminiDataRegionsBuilderFactory(), "ApiKey", AIDataRegionErrorCode.InvalidArgument),
                 (new OllamaDataRegionsBuilderFactory(), "Endpoint", AIDataRegionErrorCode.OllamaMissingModelSetting),
+                (new AzureOpenAIDataRegionsBuilderFactory(), "Endpoint", AIDataRegionErrorCode.RequiredSettingIsNull),
             };
             foreach (var (factory, setting, code) in cases)
             {

@@ -8,6 +8,7 @@ namespace GrapeCity.ActiveReports.Design.AI.DataRegionsBuilder.ErrorCodes
         MissingCredentials = 0,
         UndefinedProperty,
         InvalidArgument,
-        OllamaMissingModelSetting
+        OllamaMissingModelSetting,
+        RequiredSettingIsNull
     }
 }

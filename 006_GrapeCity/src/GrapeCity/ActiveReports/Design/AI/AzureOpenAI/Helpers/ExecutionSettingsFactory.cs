@@ -2,7 +2,7 @@ namespace GrapeCity.ActiveReports.Design.AI.AzureOpenAI.Helpers
 {
     using System;
     using Contracts.Specification.DataRegionsBuilder;
-    using OpenAI.Chat;
+    using global::OpenAI.Chat;
     using Microsoft.SemanticKernel;
     using Microsoft.SemanticKernel.Connectors.OpenAI;
     using Microsoft.SemanticKernel.Connectors.AzureOpenAI;
@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Design.AI.AzureOpenAI.Helpers
             var jsonSchemaFormat = ChatResponseFormat.CreateJsonSchemaFormat(
                 $"{generationSettings.DataRegionBuilderType}_results",
                 BinaryData.FromString(responseSchema),
-                strict: true);
+                jsonSchemaIsStrict: true);
 
             return new AzureOpenAIPromptExecutionSettings
             {
