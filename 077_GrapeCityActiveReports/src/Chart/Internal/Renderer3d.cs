@@ -13,6 +13,7 @@ using GraphicsPath = GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.GraphicsPat
 using Region = GrapeCity.ActiveReports.Chart.Drawing.Region;
 using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
 using Matrix4 = GrapeCity.ActiveReports.Core.Rendering.Internal.Matrix4;
+using GradientType = GrapeCity.ActiveReports.Chart.Graphics.GradientType;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {
