@@ -30,7 +30,7 @@ namespace GrapeCity.Tests
             }
         }
 
-        private static SharpGraphCore BarChart(params double[] values)
+        private static SharpGraphCore BarChart(Color? backdrop, params double[] values)
         {
             var chart = new SharpGraphCore();
             var area = new ChartArea(true);
@@ -38,7 +38,8 @@ namespace GrapeCity.Tests
             var series = new Series();
             chart.Series.Add(series);
             series.ChartArea = area;
-            series.Properties["Backdrop"] = new ChartBackdrop(Color.Red);
+            if (backdrop.HasValue)
+                series.Properties["Backdrop"] = new ChartBackdrop(backdrop.Value);
             foreach (var value in values)
                 series.Points.AddY(value);
             return chart;
@@ -47,7 +48,15 @@ namespace GrapeCity.Tests
         [Fact]
         public void BarSeriesDrawsItsBarsInTheSeriesColour()
         {
-            int bars = CountPixels(BarChart(1, 3, 2), Color.Red);
+            int bars = CountPixels(BarChart(Color.Red, 1, 3, 2), Color.Red);
+            Assert.True(bars > 1000, $"{bars} bar pixels");
+        }
+
+        [Fact]
+        public void SeriesWithoutBackdropTakesThePalettesFirstColour()
+        {
+            // The Default palette's first colour (Chart/Control/ControlTemplates.resx).
+            int bars = CountPixels(BarChart(null, 1, 3, 2), Color.FromArgb(65, 105, 225));
             Assert.True(bars > 1000, $"{bars} bar pixels");
         }
     }
