@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using LineJoin = GrapeCity.ActiveReports.Drawing.LineJoin;
+using GradientType = GrapeCity.ActiveReports.Chart.Graphics.GradientType;
 
 namespace GrapeCity.ActiveReports.Chart.Internal
 {

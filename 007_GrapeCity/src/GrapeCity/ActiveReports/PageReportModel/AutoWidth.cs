@@ -6,5 +6,6 @@ namespace GrapeCity.ActiveReports.PageReportModel
 	public enum AutoWidth
 	{
 		None,
+		Proportional,
 	}
 }

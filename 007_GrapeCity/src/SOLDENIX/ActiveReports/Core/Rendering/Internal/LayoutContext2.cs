@@ -309,7 +309,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             {
                 Report = report,
                 DeviceCaps = new InteractivityCaps(device[Features.FeatureInteractivity].Supported, device[
-                    Features.FeatureInteractiveSortingToggling].Supported),
+                    Features.FeatureInteractiveSortingToggling].Supported, device[Features.FeatureInteractiveParameters].Supported),
                 TextMetricsProvider = textMetricsProvider,
                 GalleyMode = true,
                 IsCollated = reportState.ThemeCount > 1,
@@ -596,11 +596,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // The extent is the furthest right and bottom edge of any item. An item with a
             // negative width or height contributes only its left or top position. For example,
             // items ending at x=300 and x=500 give a width of 500.
-            CornerPoint<int, int> corner = container.ReportItems.Select(item => new CornerPoint<int, int>(
-                ((item.Width.ToLayoutUnits() >= 0 ? (item.Left + item.Width) : item.Left).ToLayoutUnits()),
-                ((item.Height.ToLayoutUnits() >= 0 ? (item.Top + item.Height) : item.Top).ToLayoutUnits()))).Aggregate(
+            var corner = container.ReportItems.Select(item => new {
+                Right = ((item.Width.ToLayoutUnits() >= 0 ? (item.Left + item.Width) : item.Left).ToLayoutUnits()),
+                Bottom = ((item.Height.ToLayoutUnits() >= 0 ? (item.Top + item.Height) : item.Top).ToLayoutUnits()) }).Aggregate(
                 (left, right) =>
-                    new CornerPoint<int, int>(Math.Max(right.Right, left.Right), Math.Max(right.Bottom, left.Bottom)));
+                    new { Right = Math.Max(right.Right, left.Right), Bottom = Math.Max(right.Bottom, left.Bottom) });
             return new Size<int>(corner.Right, corner.Bottom);
         }
 
@@ -611,11 +611,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 return Size<int>.Empty;
             }
 
-            CornerPoint<int, int> corner = body.ReportItems.Select(item => new CornerPoint<int, int>(
-                ((item.Width.ToLayoutUnits() >= 0 ? (item.Left + item.Width) : item.Left).ToLayoutUnits()),
-                ((item.Height.ToLayoutUnits() >= 0 ? (item.Top + item.Height) : item.Top).ToLayoutUnits()))).Aggregate(
+            var corner = body.ReportItems.Select(item => new {
+                Right = ((item.Width.ToLayoutUnits() >= 0 ? (item.Left + item.Width) : item.Left).ToLayoutUnits()),
+                Bottom = ((item.Height.ToLayoutUnits() >= 0 ? (item.Top + item.Height) : item.Top).ToLayoutUnits()) }).Aggregate(
                 (left, right) =>
-                    new CornerPoint<int, int>(Math.Max(right.Right, left.Right), Math.Max(right.Bottom, left.Bottom)));
+                    new { Right = Math.Max(right.Right, left.Right), Bottom = Math.Max(right.Bottom, left.Bottom) });
             return new Size<int>(corner.Right, corner.Bottom);
         }
 

@@ -4,10 +4,10 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.DataVisualization.Chart;
 using GrapeCity.DataVisualization.Options;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+    using ChartPalette = GrapeCity.ActiveReports.PageReportModel.ChartPalette;
     /// <summary>
     /// Turns a chart palette choice into the engine's list of palette colours.
     /// </summary>
