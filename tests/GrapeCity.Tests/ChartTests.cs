@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports.Chart.Graphics.Devices;
@@ -58,6 +59,15 @@ namespace GrapeCity.Tests
             // The Default palette's first colour (Chart/Control/ControlTemplates.resx).
             int bars = CountPixels(BarChart(null, 1, 3, 2), Color.FromArgb(65, 105, 225));
             Assert.True(bars > 1000, $"{bars} bar pixels");
+        }
+
+        [Fact]
+        public void XYTypeOnACategoricalAxisIsRefused()
+        {
+            var series = BarChart(Color.Red, 1, 3, 2).Series[0];
+            var error = Assert.Throws<ArgumentException>(() => series.Type = ChartType.LineXY);
+            Assert.Contains("numerical X axis", error.Message);
+            Assert.Equal(ChartType.Bar2D, series.Type);
         }
     }
 }
