@@ -1,7 +1,6 @@
 using GrapeCity.ActiveReports.Core.Rendering.Data;
 using GrapeCity.ActiveReports.Core.Rendering.Interactivity;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Parameters;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using System;
 using System.Collections.Generic;

@@ -20,6 +20,7 @@ using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.Components
 {
+	using Resources = GrapeCity.ActiveReports.Rendering.Properties.Resources;
 	/// <summary>
 	/// Maps a report layout item to its rendering component, bound to the data scope that item
 	/// renders against. Data regions get their own region scope; other items use the current scope,
@@ -168,7 +169,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 				else
 				{
 					bool isDataRegion = customReportItem.IsDataRegion;
-					CustomData customData = customReportItem.CustomData;
+					PageReportModel.CustomData customData = customReportItem.CustomData;
 					string customDataSetName = (customData != null) ? customData.DataSetName : null;
 					ValueTuple<bool, string> valueTuple = new ValueTuple<bool, string>(isDataRegion, customDataSetName);
 					isRegion = valueTuple.Item1;
@@ -303,9 +304,9 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 			if (imageProgram.IsStatic && !imageProgram.HasDrillthroughAction && !RenderReportItemFactory.NotInTableOrIsInLabeledTableGrouping(rdlItem))
 			{
 				Image result;
-				if ((result = imageProgram.StaticInstance) == null)
+				if ((result = (Image)imageProgram.StaticInstance) == null)
 				{
-					result = (imageProgram.StaticInstance = new Image(imageProgram, currentDataContext));
+					result = (Image)(imageProgram.StaticInstance = new Image(imageProgram, currentDataContext));
 				}
 				return result;
 			}
@@ -319,9 +320,9 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 			if (textBoxProgram.IsStatic && !context.ReportStore.ToggleMap.IsToggle(rdlItem as GrapeCity.ActiveReports.PageReportModel.TextBox) && !textBoxProgram.HasDrillthroughAction && !RenderReportItemFactory.NotInTableOrIsInLabeledTableGrouping(rdlItem))
 			{
 				TextBox result;
-				if ((result = textBoxProgram.StaticInstance) == null)
+				if ((result = (TextBox)textBoxProgram.StaticInstance) == null)
 				{
-					result = (textBoxProgram.StaticInstance = new TextBox(textBoxProgram, currentDataContext));
+					result = (TextBox)(textBoxProgram.StaticInstance = new TextBox(textBoxProgram, currentDataContext));
 				}
 				return result;
 			}
@@ -537,8 +538,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 		{
 			// Collects only vector layers whose spatial data is a dataset with a non-empty name.
 			// Other layers get no data scope.
-			MapLayerDataSet<string, MapSpatialDataSet>[] array = (from cr in map.MapLayers.OfType<MapVectorLayer>()
-			select new MapLayerDataSet<string, MapSpatialDataSet>(cr.Name, cr.MapSpatialData as MapSpatialDataSet) into cs
+			var array = (from cr in map.MapLayers.OfType<MapVectorLayer>()
+			select new { Name = cr.Name, DataSet = cr.MapSpatialData as MapSpatialDataSet } into cs
 			where cs.DataSet != null && !string.IsNullOrEmpty((string)cs.DataSet.DataSetName)
 			select cs).ToArray();
 			Dictionary<string, IDataScopeInternal> dictionary = new Dictionary<string, IDataScopeInternal>();
@@ -552,7 +553,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components
 					dictionary.Add(mapDataRegion.Name, region);
 				}
 			}
-			foreach (MapLayerDataSet<string, MapSpatialDataSet> layerDataSet in array)
+			foreach (var layerDataSet in array)
 			{
 				IDataScopeInternal region2 = currentDataContext.GetRegion(map.Name + "." + layerDataSet.Name + "." + (string)layerDataSet.DataSet.DataSetName);
 				if (region2 != null)

@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
 	internal static class NullSafeExtensions
 	{
-		public static TR IfNotNull<T, TR>(T t, Func<T, TR> func) where T : class
+		public static TR IfNotNull<T, TR>(this T t, Func<T, TR> func) where T : class
 		{
 			return t == null ? default(TR) : func(t);
 		}
@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// T is unconstrained here, so a value-type argument equal to its default (such as 0) also
 		/// gives an empty sequence.
 		/// </summary>
-		public static IEnumerable<TR> IfNotNull<T, TR>(T t, Func<T, IEnumerable<TR>> func)
+		public static IEnumerable<TR> IfNotNull<T, TR>(this T t, Func<T, IEnumerable<TR>> func)
 		{
 			return object.Equals(t, default(T)) ? Enumerable.Empty<TR>() : func(t);
 		}

@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using FontStyle = GrapeCity.ActiveReports.Drawing.FontStyle;
 using Image = GrapeCity.ActiveReports.PageReportModel.Image;
+using FontWeight = GrapeCity.ActiveReports.Drawing.FontWeight;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
@@ -160,10 +161,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				result = canvas.CreateSolidBrush(fillStyle.FillColor);
 				break;
 			case GradientType.LeftRight:
-				result = canvas.CreateLinearGradientBrush(new PointF(bounds.Left, bounds.Top), new PointF(bounds.Right, bounds.Top), fillStyle.FillColor, fillStyle.GradientEndColor, null);
+				result = canvas.CreateLinearGradientBrush(new PointF(bounds.Left, bounds.Top), new PointF(bounds.Right, bounds.Top), fillStyle.FillColor, fillStyle.GradientEndColor, (BlendEx)null);
 				break;
 			case GradientType.TopBottom:
-				result = canvas.CreateLinearGradientBrush(new PointF(bounds.Left, bounds.Top), new PointF(bounds.Left, bounds.Bottom), fillStyle.FillColor, fillStyle.GradientEndColor, null);
+				result = canvas.CreateLinearGradientBrush(new PointF(bounds.Left, bounds.Top), new PointF(bounds.Left, bounds.Bottom), fillStyle.FillColor, fillStyle.GradientEndColor, (BlendEx)null);
 				break;
 			case GradientType.Center:
 			{
@@ -179,10 +180,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				break;
 			}
 			case GradientType.DiagonalLeft:
-				result = canvas.CreateLinearGradientBrush(new PointF(bounds.Left, bounds.Top), new PointF(bounds.Right, bounds.Bottom), fillStyle.FillColor, fillStyle.GradientEndColor, null);
+				result = canvas.CreateLinearGradientBrush(new PointF(bounds.Left, bounds.Top), new PointF(bounds.Right, bounds.Bottom), fillStyle.FillColor, fillStyle.GradientEndColor, (BlendEx)null);
 				break;
 			case GradientType.DiagonalRight:
-				result = canvas.CreateLinearGradientBrush(new PointF(bounds.Right, bounds.Top), new PointF(bounds.Left, bounds.Bottom), fillStyle.FillColor, fillStyle.GradientEndColor, null);
+				result = canvas.CreateLinearGradientBrush(new PointF(bounds.Right, bounds.Top), new PointF(bounds.Left, bounds.Bottom), fillStyle.FillColor, fillStyle.GradientEndColor, (BlendEx)null);
 				break;
 			// HorizontalCenter runs top to bottom, so its bands are horizontal. VerticalCenter
 			// runs left to right.

@@ -349,7 +349,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             // When no parent map is available, visibility falls back to the plain evaluated Hidden
             // value.
-            var parentMap = aseq(Context, scope, toggleItem);
+            // The recursive parents come from the collection's level map (member id to parent
+            // member id), the collection being the member scope's parent.
+            var parentMap = scope.Parents.FirstOrDefault() is TablixMemberScope collection && collection.IsCollection ? collection.GetLevelMap() : null;
             if (parentMap == null)
             {
                 return !hidden;
