@@ -30,11 +30,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// </summary>
         public virtual void DrawBorder(BoxStyle pseudoBorderInfo, PointF start, PointF end, GrapeCity.ActiveReports.Drawing.IDrawingCanvas canvas, BoxSide side)
         {
-            var width = pseudoBorderInfo.Widths[(int)side];
-            var color = pseudoBorderInfo.Colors[(int)side];
+            var width = pseudoBorderInfo.borderWidths[(int)side];
+            var color = pseudoBorderInfo.borderColors[(int)side];
             // If the four sides differ in color, every side is drawn in gray, so the bevel shading
             // stays consistent around the box.
-            color = pseudoBorderInfo.Colors.All(x => x.Equals(color)) ? color : Color.Gray;
+            color = pseudoBorderInfo.borderColors.All(x => x.Equals(color)) ? color : Color.Gray;
             using (var pen = canvas.CreatePen(color))
             {
                 // Factor 0.45 is passed for the second shade; DarkenColor's exact scaling is not
@@ -75,20 +75,20 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             points1[2].X = end.X + width / 2;
             // The far end is pulled up by half the bottom width so the strip meets the bottom
             // border on a diagonal.
-            points1[2].Y = end.Y - pseudoBorderInfo.Widths[2] / 2;
+            points1[2].Y = end.Y - pseudoBorderInfo.borderWidths[2] / 2;
             points1[3].X = end.X;
             points1[3].Y = end.Y;
 
             points2[0].X = start.X + width / 2;
             // The inner strip starts half the top width down, so it stays clear of the top
             // border's outer strip.
-            points2[0].Y = start.Y + pseudoBorderInfo.Widths[0] / 2;
+            points2[0].Y = start.Y + pseudoBorderInfo.borderWidths[0] / 2;
             points2[1].X = start.X + width;
             points2[1].Y = points2[0].Y;
             points2[2].X = end.X + width;
-            points2[2].Y = end.Y - pseudoBorderInfo.Widths[2];
+            points2[2].Y = end.Y - pseudoBorderInfo.borderWidths[2];
             points2[3].X = end.X + width / 2;
-            points2[3].Y = end.Y - pseudoBorderInfo.Widths[2] / 2;
+            points2[3].Y = end.Y - pseudoBorderInfo.borderWidths[2] / 2;
 
             return new Tuple<PointF[], PointF[]>(points1, points2);
         }
@@ -104,20 +104,20 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             points1[0].X = start.X;
             points1[0].Y = start.Y;
             points1[1].X = start.X - width / 2;
-            points1[1].Y = start.Y + pseudoBorderInfo.Widths[0] / 2;
+            points1[1].Y = start.Y + pseudoBorderInfo.borderWidths[0] / 2;
             points1[2].X = end.X - width / 2;
             points1[2].Y = end.Y;
             points1[3].X = end.X;
             points1[3].Y = end.Y;
 
             points2[0].X = start.X - width / 2;
-            points2[0].Y = start.Y + pseudoBorderInfo.Widths[0] / 2;
+            points2[0].Y = start.Y + pseudoBorderInfo.borderWidths[0] / 2;
             points2[1].X = start.X - width;
-            points2[1].Y = start.Y + pseudoBorderInfo.Widths[0];
+            points2[1].Y = start.Y + pseudoBorderInfo.borderWidths[0];
             points2[2].X = end.X - width;
-            points2[2].Y = end.Y - pseudoBorderInfo.Widths[2] / 2;
+            points2[2].Y = end.Y - pseudoBorderInfo.borderWidths[2] / 2;
             points2[3].X = end.X - width / 2;
-            points2[3].Y = end.Y - pseudoBorderInfo.Widths[2] / 2;
+            points2[3].Y = end.Y - pseudoBorderInfo.borderWidths[2] / 2;
 
             return new Tuple<PointF[], PointF[]>(points1, points2);
         }
@@ -134,18 +134,18 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             points1[0].Y = start.Y;
             points1[1].X = start.X;
             points1[1].Y = start.Y + width / 2;
-            points1[2].X = end.X - pseudoBorderInfo.Widths[1] / 2;
+            points1[2].X = end.X - pseudoBorderInfo.borderWidths[1] / 2;
             points1[2].Y = end.Y + width / 2;
             points1[3].X = end.X;
             points1[3].Y = end.Y;
 
-            points2[0].X = start.X + pseudoBorderInfo.Widths[3] / 2;
+            points2[0].X = start.X + pseudoBorderInfo.borderWidths[3] / 2;
             points2[0].Y = start.Y + width / 2;
             points2[1].X = points2[0].X;
             points2[1].Y = start.Y + width;
-            points2[2].X = end.X - pseudoBorderInfo.Widths[1];
+            points2[2].X = end.X - pseudoBorderInfo.borderWidths[1];
             points2[2].Y = end.Y + width;
-            points2[3].X = end.X - pseudoBorderInfo.Widths[1] / 2;
+            points2[3].X = end.X - pseudoBorderInfo.borderWidths[1] / 2;
             points2[3].Y = end.Y + width / 2;
 
             return new Tuple<PointF[], PointF[]>(points1, points2);
@@ -161,20 +161,20 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
             points1[0].X = start.X;
             points1[0].Y = start.Y;
-            points1[1].X = start.X + pseudoBorderInfo.Widths[3] / 2;
+            points1[1].X = start.X + pseudoBorderInfo.borderWidths[3] / 2;
             points1[1].Y = start.Y - width / 2;
             points1[2].X = end.X;
             points1[2].Y = end.Y - width / 2;
             points1[3].X = end.X;
             points1[3].Y = end.Y;
 
-            points2[0].X = start.X + pseudoBorderInfo.Widths[3] / 2;
+            points2[0].X = start.X + pseudoBorderInfo.borderWidths[3] / 2;
             points2[0].Y = start.Y - width / 2;
-            points2[1].X = start.X + pseudoBorderInfo.Widths[3];
+            points2[1].X = start.X + pseudoBorderInfo.borderWidths[3];
             points2[1].Y = start.Y - width;
-            points2[2].X = end.X - pseudoBorderInfo.Widths[1] / 2;
+            points2[2].X = end.X - pseudoBorderInfo.borderWidths[1] / 2;
             points2[2].Y = end.Y - width;
-            points2[3].X = end.X - pseudoBorderInfo.Widths[1] / 2;
+            points2[3].X = end.X - pseudoBorderInfo.borderWidths[1] / 2;
             points2[3].Y = end.Y - width / 2;
 
             return new Tuple<PointF[], PointF[]>(points1, points2);

@@ -25,8 +25,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         }
         public virtual void DrawBorder(BoxStyle pseudoBorderInfo, PointF start, PointF end, GrapeCity.ActiveReports.Drawing.IDrawingCanvas canvas, BoxSide side)
         {
-            var width = pseudoBorderInfo.Widths[(int)side];
-            var color = pseudoBorderInfo.Colors[(int)side];
+            var width = pseudoBorderInfo.borderWidths[(int)side];
+            var color = pseudoBorderInfo.borderColors[(int)side];
             var points = actions[side].Invoke(pseudoBorderInfo, start, end, width);
             using (var brush = canvas.CreateSolidBrush(color))
             {
@@ -43,9 +43,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             points[0].X = start.X;
             points[0].Y = start.Y;
             points[1].X = start.X + width;
-            points[1].Y = start.Y + pseudoBorderInfo.Widths[0];
+            points[1].Y = start.Y + pseudoBorderInfo.borderWidths[0];
             points[2].X = end.X + width;
-            points[2].Y = end.Y - pseudoBorderInfo.Widths[2];
+            points[2].Y = end.Y - pseudoBorderInfo.borderWidths[2];
             points[3].X = end.X;
             points[3].Y = end.Y;
 
@@ -57,9 +57,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             points[0].X = start.X;
             points[0].Y = start.Y;
             points[1].X = start.X - width;
-            points[1].Y = start.Y + pseudoBorderInfo.Widths[0];
+            points[1].Y = start.Y + pseudoBorderInfo.borderWidths[0];
             points[2].X = end.X - width;
-            points[2].Y = end.Y - pseudoBorderInfo.Widths[2];
+            points[2].Y = end.Y - pseudoBorderInfo.borderWidths[2];
             points[3].X = end.X;
             points[3].Y = end.Y;
 
@@ -74,9 +74,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             PointF[] points = new PointF[4];
             points[0].X = start.X;
             points[0].Y = start.Y;
-            points[1].X = start.X + pseudoBorderInfo.Widths[3];
+            points[1].X = start.X + pseudoBorderInfo.borderWidths[3];
             points[1].Y = start.Y + width;
-            points[2].X = end.X - pseudoBorderInfo.Widths[1];
+            points[2].X = end.X - pseudoBorderInfo.borderWidths[1];
             points[2].Y = end.Y + width;
             points[3].X = end.X;
             points[3].Y = end.Y;
@@ -92,9 +92,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             PointF[] points = new PointF[4];
             points[0].X = start.X;
             points[0].Y = start.Y;
-            points[1].X = start.X + pseudoBorderInfo.Widths[3];
+            points[1].X = start.X + pseudoBorderInfo.borderWidths[3];
             points[1].Y = start.Y - width;
-            points[2].X = end.X - pseudoBorderInfo.Widths[1];
+            points[2].X = end.X - pseudoBorderInfo.borderWidths[1];
             points[2].Y = end.Y - width;
             points[3].X = end.X;
             points[3].Y = end.Y;

@@ -13,9 +13,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     {
         public override void DrawBorder(BoxStyle pseudoBorderInfo, PointF start, PointF end, GrapeCity.ActiveReports.Drawing.IDrawingCanvas canvas, BoxSide side)
         {
-            var width = pseudoBorderInfo.Widths[(int)side];
-            var color = pseudoBorderInfo.Colors[(int)side];
-            color = pseudoBorderInfo.Colors.All(x => x.Equals(color)) ? color : Color.Gray;
+            var width = pseudoBorderInfo.borderWidths[(int)side];
+            var color = pseudoBorderInfo.borderColors[(int)side];
+            color = pseudoBorderInfo.borderColors.All(x => x.Equals(color)) ? color : Color.Gray;
             using (var pen = canvas.CreatePen(color))
             {
                 var lightColor = BorderPainter.DarkenColor(0.45, color);

@@ -13,10 +13,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     {
         public override void DrawBorder(BoxStyle pseudoBorderInfo, PointF start, PointF end, GrapeCity.ActiveReports.Drawing.IDrawingCanvas canvas, BoxSide side)
         {
-            var width = pseudoBorderInfo.Widths[(int)side];
-            var color = pseudoBorderInfo.Colors[(int)side];
+            var width = pseudoBorderInfo.borderWidths[(int)side];
+            var color = pseudoBorderInfo.borderColors[(int)side];
             // Mixed side colors fall back to gray, so the two-tone effect stays consistent.
-            color = pseudoBorderInfo.Colors.All(x => x.Equals(color)) ? color : Color.Gray;
+            color = pseudoBorderInfo.borderColors.All(x => x.Equals(color)) ? color : Color.Gray;
             var lightColor = BorderPainter.DarkenColor(0.45, color);
             var points = actions[side].Invoke(pseudoBorderInfo, start, end, width);
             using (var brush = canvas.CreateSolidBrush(side == BoxSide.Left || side == BoxSide.Top ? lightColor : color))
