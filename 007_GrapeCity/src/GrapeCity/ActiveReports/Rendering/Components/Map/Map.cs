@@ -132,7 +132,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
 					provider = new ScopeSpatialDataProvider(dataScope, region.VectorData);
 					break;
 				case MapShapefile shapefile:
-					provider = new EsriSpatialData(layer, shapefile, dataSetScope: null, dataScope);
+					provider = new EsriSpatialData(layer, shapefile, evaluator: null, dataScope);
 					break;
 				case MapSpatialDataSet dataset:
 

@@ -90,7 +90,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
             {
                 Action = CreateAction(template, evaluator),
                 DataElementName = template.DataElementName,
-                DataElementOutput = RenderTools.ConvertRdlDataElementOutput(template.DataElementOutput)
+                DataElementOutput = RenderTools.ConvertRdlDataElementOutput(template.DataElementOutput, null)
             };
 
             // Data values and their label are gathered only when the element is written to data

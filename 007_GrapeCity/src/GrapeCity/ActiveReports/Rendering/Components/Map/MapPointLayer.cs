@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
 				CreateMarker("PointMarker" + index, template, data.Scope, colorRule, sizeRule,
 				markerRule), Transparency, ShadowIntensity)
 			{
-				DataElementName = template.DataElementName, DataElementOutput = RenderTools.ConvertRdlDataElementOutput(template.DataElementOutput)
+				DataElementName = template.DataElementName, DataElementOutput = RenderTools.ConvertRdlDataElementOutput(template.DataElementOutput, null)
 			};
 			// Data values are evaluated only when the element is output, which avoids rule
 			// evaluation for points that produce no data.

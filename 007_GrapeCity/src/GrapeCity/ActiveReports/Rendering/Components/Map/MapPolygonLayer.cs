@@ -12,6 +12,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
     using GrapeCity.ActiveReports.Rendering.Tools;
     using GrapeCity.ActiveReports.Core.Rendering;
     using GrapeCity.ActiveReports.Core.Rendering.Expressions;
+    using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 
     [EditorBrowsable(EditorBrowsableState.Never)]
     public sealed class MapPolygonLayer : MapVectorLayer
@@ -113,7 +114,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
             {
                 Action = CreateAction(template, scope),
                 DataElementName = template.DataElementName,
-                DataElementOutput = RenderTools.ConvertRdlDataElementOutput(template.DataElementOutput)
+                DataElementOutput = RenderTools.ConvertRdlDataElementOutput(template.DataElementOutput, null)
             };
             // Label and data values are evaluated only for exported elements; otherwise Values
             // stays empty through the base getter.

@@ -185,7 +185,11 @@ public abstract class MapVectorLayer : MapLayer, IMapVectorLayer
 	{
 		// Every property is wrapped in Lazy, so its expression runs only if the renderer reads it,
 		// and at most once per marker.
-		Lazy<IStyle> style = new Lazy<IStyle>(() => StyleFactory.CreateWithRuleColor(evaluator, template.Style, colorRule));
+		Lazy<IStyle> style = new Lazy<IStyle>(() =>
+		{
+			IStyle st = StyleFactory.Create(template.Style, evaluator);
+			return template.Style != null ? new StyleOverride(st, LookupRuleValue(colorRule, evaluator, st.BackgroundColor)) : null;
+		});
 		Lazy<bool> hidden = new Lazy<bool>(() => evaluator.Evaluate<bool>(template.Hidden));
 		Lazy<string> label = new Lazy<string>(() => evaluator.Evaluate<string>(template.Label));
 		Lazy<string> toolTip = new Lazy<string>(() => evaluator.Evaluate<string>(template.ToolTip));

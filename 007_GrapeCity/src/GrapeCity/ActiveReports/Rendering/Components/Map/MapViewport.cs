@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Core.Rendering;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Map
 {
+    using MapVisibilityMode = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.MapVisibilityMode;
     /// <summary>
     /// Every setting is evaluated from report expressions on first read and cached, so later
     /// changes to the definition are not seen once a value has been read.
@@ -60,10 +61,10 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
                     var value = evaluator.Evaluate(definition.ProjectionCenterY, double.NaN);
                     return double.IsNaN(value) ? (MapLimits.MinimumY + MapLimits.MaximumY) / 2.0 : value;
                 });
-            _maximumZoom = new Lazy<double>(() => evaluator.Evaluate(definition.MaximumZoom));
-            _minimumZoom = new Lazy<double>(() => evaluator.Evaluate(definition.MinimumZoom));
-            _simplificationResolution = new Lazy<double>(() => evaluator.Evaluate(definition.SimplificationResolution));
-            _gridUnderContext = new Lazy<bool>(() => evaluator.Evaluate(definition.GridUnderContent));
+            _maximumZoom = new Lazy<double>(() => evaluator.Evaluate<double>(definition.MaximumZoom));
+            _minimumZoom = new Lazy<double>(() => evaluator.Evaluate<double>(definition.MinimumZoom));
+            _simplificationResolution = new Lazy<double>(() => evaluator.Evaluate<double>(definition.SimplificationResolution));
+            _gridUnderContext = new Lazy<bool>(() => evaluator.Evaluate<bool>(definition.GridUnderContent));
             // Combines the limits set in the report with the extent of the shapes in visible
             // vector layers. The shapes pass through a limiter built from the map's maximum
             // element count and maximum total point count.
@@ -142,10 +143,10 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map
                     throw new ArgumentNullException(nameof(definition));
                 if (evaluator == null)
                     throw new ArgumentNullException(nameof(evaluator));
-                _minimumX = new Lazy<double>(() => evaluator.Evaluate(definition.MinimumX));
-                _maximumX = new Lazy<double>(() => evaluator.Evaluate(definition.MaximumX));
-                _minimumY = new Lazy<double>(() => evaluator.Evaluate(definition.MinimumY));
-                _maximumY = new Lazy<double>(() => evaluator.Evaluate(definition.MaximumY));
+                _minimumX = new Lazy<double>(() => evaluator.Evaluate<double>(definition.MinimumX));
+                _maximumX = new Lazy<double>(() => evaluator.Evaluate<double>(definition.MaximumX));
+                _minimumY = new Lazy<double>(() => evaluator.Evaluate<double>(definition.MinimumY));
+                _maximumY = new Lazy<double>(() => evaluator.Evaluate<double>(definition.MaximumY));
             }
 
             public double MaximumY => _maximumY.Value;

@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		{
 			get
 			{
-				return colorScale.LabelPlacement == MapLabelPlacement.Both || colorScale.LabelPlacement == MapLabelPlacement.Top;
+				return colorScale.LabelPlacement == MapLabelPlacement.Alternate || colorScale.LabelPlacement == MapLabelPlacement.Top;
 			}
 		}
 
@@ -184,7 +184,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		{
 			get
 			{
-				return colorScale.LabelPlacement == MapLabelPlacement.Both || colorScale.LabelPlacement == MapLabelPlacement.Bottom;
+				return colorScale.LabelPlacement == MapLabelPlacement.Alternate || colorScale.LabelPlacement == MapLabelPlacement.Bottom;
 			}
 		}
 
@@ -414,9 +414,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					canvas.DrawLine(pen, pos, tickPos);
 					float fieldY = (isTop ? (fieldTop - LabelHeight) : fieldBottom);
 					canvas.DrawString(label, fontInfo, brush, new RectangleF(pos.X - labelFieldSize / 2f, fieldY, labelFieldSize, LabelHeight), stringFormat);
-					// In Both mode the side flips after every label, starting at the bottom
+					// In Alternate mode the side flips after every label, starting at the bottom
 					// because isTop only holds for Top placement.
-					if (scale.LabelPlacement == MapLabelPlacement.Both)
+					if (scale.LabelPlacement == MapLabelPlacement.Alternate)
 					{
 						isTop = !isTop;
 					}
@@ -427,7 +427,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		private static float GetLabelFieldSize(MapLabelPlacement placement, float size)
 		{
-			if (placement == MapLabelPlacement.Both)
+			if (placement == MapLabelPlacement.Alternate)
 			{
 				return size * 2;
 			}

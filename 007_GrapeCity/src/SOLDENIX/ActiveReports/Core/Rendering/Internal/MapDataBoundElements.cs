@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // line up with its element list; a data entry past the last element throws.
             return from layer in map.Layers.OfType<MapVectorLayer>().Where(IsLayerVisible)
                 let elements = layer.Elements.ToArray()
-                from data in layer.DataProvider.Data.Select((data, i) => new SpatialElementPair<SpatialData, IMapSpatialElement>(data, elements[i])).Where(x => x.Data.IsDataBound)
+                from data in layer.DataProvider.Data.Select((data, i) => new { Data = data, Element = elements[i] }).Where(x => x.Data.IsDataBound)
                 select data.Element;
         }
     }

@@ -75,10 +75,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             int? size = item.Size == null ? (int?)null : (int)item.Size.ToTwips();
             var itemStyle = Style;
-            return new LayoutItem(
+            return new LayoutItem(new[] {
                 new LayoutCell(new MarkerContent(item.MarkerStyle, size, item.Style, itemStyle) { MarkerImage = item.MarkerImage }),
                 new LayoutCell(new LabelContent(WrapText(item.Label), itemStyle))
-            );
+            });
         }
 
         /// <summary>
@@ -244,7 +244,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
             // Drawing order matters. Shadow and backdrop come first, then the title and rows over
             // them, then the dots, and the border comes last so that nothing covers it.
-            using (renderDevice.TrackInteractiveArea(_legend, _legend.ResolveElementAction().IsActionEmpty(), area))
+            using (renderDevice.TrackInteractiveArea(_legend, GrapeCity.ActiveReports.Rendering.Components.Map.Map.ResolveElementAction(_legend).IsActionEmpty(), area))
             {
                 canvas.RenderShadow(Style, area, _legend.ShadowIntensity);
                 canvas.RenderBackdrop(Style, area);

@@ -121,7 +121,7 @@ internal sealed class MapLineRenderer : IMapLayerRenderer
 				// only width limits how many characters fit.
 				var width = (float)Math.Sqrt(dx * dx + dy * dy); // Like a hypotenuse
 				var height = float.MaxValue;
-				var measurement = measurementProvider.MeasureString(font, label, _line.Style, format, width, height);
+				var measurement = Drawing.TextMetricsProviderExtensions.MeasureString(measurementProvider, font, label, _line.Style, format, width, height);
 				// Segments too short for even one character are skipped and the rest of the label
 				// waits for the next segment.
 				if (measurement.CharsFitted == 0) // no chars fits

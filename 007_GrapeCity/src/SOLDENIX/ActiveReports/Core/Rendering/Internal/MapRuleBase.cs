@@ -214,7 +214,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             MapRuleBase<T>.BucketBounds range = ranges[i];
             // A custom bucket includes its end unless the next bucket starts at that same value,
             // so shared edges are not claimed twice; the last bucket always includes its end.
-            bool includeEnd = i == ranges.Count - 1 || !jum.Equal(range.EndValue, ranges[i + 1].StartValue);
+            bool includeEnd = i == ranges.Count - 1 || !DoubleExtensions.Equal(range.EndValue, ranges[i + 1].StartValue);
             yield return ValueRange<T>.Create(range.StartValue, range.EndValue, true, includeEnd, i < colors.Count ? colors[i] : default (T));
           }
         }

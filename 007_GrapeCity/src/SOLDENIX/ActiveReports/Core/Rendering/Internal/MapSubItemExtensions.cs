@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
             // Docked items take the percentage path with left and top at 0, so they start at the
             // origin.
-            if (subItem.IsDocked() || subItem.MapLocation.Unit == MapUnit.Percent)
+            if (subItem.IsDocked() || subItem.MapLocation.Unit == MapUnit.Percentage)
             {
                 // Percent of the bounds in twips, e.g. width 1440 and left 25 gives 360 twips.
                 absoluteLeft = Length.FromTwips((float)(bounds.Width * (left / 100.0)), Length.Unit.Inches);
@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             Length absoluteWidth, absoluteHeight;
             // Auto-size takes the percentage path with 0, giving zero width and height for the
             // caller to size.
-            if (subItem.HasAutoSize() || subItem.MapSize.Unit == MapUnit.Percent)
+            if (subItem.HasAutoSize() || subItem.MapSize.Unit == MapUnit.Percentage)
             {
                 absoluteWidth = Length.FromTwips((float)(bounds.Width * (width / 100.0)), Length.Unit.Inches);
                 absoluteHeight = Length.FromTwips((float)(bounds.Height * (height / 100.0)), Length.Unit.Inches);

@@ -84,7 +84,7 @@ internal sealed class MapTitleElement : IMapMeasurableElement
     IDrawingCanvas canvas = context.device.Canvas;
     // Everything drawn inside this scope is registered as one interactive area for the title's
     // action.
-    using (context.device.TrackInteractiveArea((object) this.title, this.title.ResolveElementAction().IsActionEmpty(), bounds))
+    using (context.device.TrackInteractiveArea((object) this.title, GrapeCity.ActiveReports.Rendering.Components.Map.Map.ResolveElementAction(this.title).IsActionEmpty(), bounds))
     {
       // Shadow goes first and the border last so the backdrop and text sit between them.
       canvas.RenderShadow(this.TitleStyle, bounds, this.title.ShadowIntensity);

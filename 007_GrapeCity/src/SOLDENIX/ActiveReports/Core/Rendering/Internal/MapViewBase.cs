@@ -20,6 +20,17 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 		public MapViewCenterUnits CenterUnits => MapViewCenterUnits.Coordinates;
 
+		/// <summary>
+		/// The centre is the middle of the bounds of the elements the view selects; with none
+		/// selected it is NaN, which the viewport renderer takes as the middle of its bounds.
+		/// </summary>
+		protected MapViewBase(T definition, IMap map, IExpressionEvaluatorService evaluator) : base(definition, evaluator)
+		{
+			var bounds = new Lazy<RectangleF?>(() => GetBounds(SelectElements(definition, map, evaluator)));
+			_centerX = new Lazy<double>(() => bounds.Value.HasValue ? bounds.Value.Value.X + bounds.Value.Value.Width / 2.0 : double.NaN);
+			_centerY = new Lazy<double>(() => bounds.Value.HasValue ? bounds.Value.Value.Y + bounds.Value.Value.Height / 2.0 : double.NaN);
+		}
+
 		protected abstract IEnumerable<IMapSpatialElement> SelectElements(T definition, IMap map, IExpressionEvaluatorService evaluator);
 
 		/// <summary>

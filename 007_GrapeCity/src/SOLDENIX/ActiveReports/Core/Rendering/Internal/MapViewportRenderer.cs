@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+  using Resources = GrapeCity.ActiveReports.Rendering.Properties.Resources;
   internal sealed class MapViewportRenderer : IMapMeasurableElement, IPointTransform
   {
     private const int GridLineCurvePointsNumber = 100;
@@ -502,7 +503,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
           // The negative Y scale flips the axis so north is up. That is why GetViewCenter negates
           // Y.
           System.Numerics.Matrix3x2 m = new System.Numerics.Matrix3x2(scale, 0.0f, 0.0f, -scale, offsetX, offsetY);
-          this.transform = TransformHelper.Concat(kfa.Create(this.Projection, this.ProjectionCenterX, this.ProjectionCenterY), (IPointTransform) new MatrixTransform(m));
+          this.transform = TransformHelper.Concat(Projections.Create(this.Projection, this.ProjectionCenterX, this.ProjectionCenterY), (IPointTransform) new MatrixTransform(m));
         }
         return this.transform;
       }
@@ -530,7 +531,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
               X = (float) ((double) mercatorBounds.Left + (double) mercatorBounds.Width / 2.0),
               Y = -(float) ((double) mercatorBounds.Top + (double) mercatorBounds.Height / 2.0)
             };
-          System.Drawing.PointF projectedCenter = kfa.Create(this.Projection, this.ProjectionCenterX, this.ProjectionCenterY).Transform(new PointF[1]
+          System.Drawing.PointF projectedCenter = Projections.Create(this.Projection, this.ProjectionCenterX, this.ProjectionCenterY).Transform(new PointF[1]
           {
             new PointF(this.CenterX, this.CenterY)
           }).First<PointF>();
@@ -616,7 +617,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
       float maxX = float.NegativeInfinity;
       float minY = float.PositiveInfinity;
       float maxY = float.NegativeInfinity;
-      foreach (System.Drawing.PointF pointF in kfa.Create(projection, this.ProjectionCenterX, this.ProjectionCenterY).Transform(pointFList))
+      foreach (System.Drawing.PointF pointF in Projections.Create(projection, this.ProjectionCenterX, this.ProjectionCenterY).Transform(pointFList))
       {
         minX = Math.Min(minX, pointF.X);
         maxX = Math.Max(maxX, pointF.X);
@@ -760,7 +761,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
           {
             format.WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode.WordWrap;
             canvas.FillRectangle(backBrush, layoutRect);
-            canvas.DrawString(text, new FontInfo(font.Name, font.Size), textBrush, layoutRect, format);
+            canvas.DrawString(text, new FontInfo(font.Family, font.Size), textBrush, layoutRect, format);
             canvas.DrawRectangle(pen, layoutRect);
           }
         }
@@ -883,21 +884,21 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         // When the range crosses zero, stepping starts at 0, so a line always sits at 0. The
         // result is sorted. Example: step 30 over -100..100 gives -90, -60, -30, 0, 30, 60, 90. A
         // max of exactly 0 produces no positions.
-        if (jum.LesserThan(min, 0.0) && jum.GreaterThan(max, 0.0))
+        if (DoubleExtensions.LesserThan(min, 0.0) && DoubleExtensions.GreaterThan(max, 0.0))
         {
-          for (double position = 0.0; jum.LesserEqual(position, max); position += step)
+          for (double position = 0.0; DoubleExtensions.LesserEqual(position, max); position += step)
             positions.Add(position);
-          for (double position = -step; jum.GreaterEqual(position, min); position -= step)
-            positions.Add(position);
-        }
-        else if (jum.GreaterThan(max, 0.0))
-        {
-          for (double position = Math.Ceiling(min / step) * step; jum.LesserEqual(position, max); position += step)
+          for (double position = -step; DoubleExtensions.GreaterEqual(position, min); position -= step)
             positions.Add(position);
         }
-        else if (jum.LesserThan(max, 0.0))
+        else if (DoubleExtensions.GreaterThan(max, 0.0))
         {
-          for (double position = Math.Floor(max / step) * step; jum.GreaterEqual(position, min); position -= step)
+          for (double position = Math.Ceiling(min / step) * step; DoubleExtensions.LesserEqual(position, max); position += step)
+            positions.Add(position);
+        }
+        else if (DoubleExtensions.LesserThan(max, 0.0))
+        {
+          for (double position = Math.Floor(max / step) * step; DoubleExtensions.GreaterEqual(position, min); position -= step)
             positions.Add(position);
         }
         return (IEnumerable<double>) positions.OrderBy<double, double>(MapViewportRenderer.GridLayout.CachedSelectors.identityKeySelector ?? (MapViewportRenderer.GridLayout.CachedSelectors.identityKeySelector = new Func<double, double>(MapViewportRenderer.GridLayout.CachedSelectors.Instance.Identity)));
@@ -907,7 +908,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
       {
         // The full world range returns lineCount itself as the interval: 20 degrees for meridians,
         // 10 for parallels.
-        if (jum.Equal(max, maxValue) && jum.Equal(min, minValue))
+        if (DoubleExtensions.Equal(max, maxValue) && DoubleExtensions.Equal(min, minValue))
           return lineCount;
         double rawInterval = (maxValue - minValue) / lineCount;
         // The raw interval is rounded up to one significant digit. Example: 47 / 20 = 2.35,

@@ -218,7 +218,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			TextMetrics textMetrics = renderDevice.TextMetricsProvider.MeasureString(fontInfo, label, element.Style, stringFormatEx, float.MaxValue, float.MaxValue, (CultureInfo)null);
 			float width = textMetrics.Width;
 			float height = textMetrics.Height;
-			if (element.LabelVisibility == MapPolygonLabelVisibility.Fit)
+			if (element.LabelVisibility == MapPolygonLabelVisibility.Auto)
 			{
 				// Both corners of the selected part's bounds are transformed and then sorted into
 				// min and max, because the transform can flip an axis, for example Y.

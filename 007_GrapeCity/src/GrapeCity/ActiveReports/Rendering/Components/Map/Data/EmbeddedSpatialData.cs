@@ -13,6 +13,11 @@ using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data
 {
+  using ScopeKey = GrapeCity.ActiveReports.Core.Rendering.Internal.ScopeKey;
+  using MapVectorLayer = GrapeCity.ActiveReports.PageReportModel.MapVectorLayer;
+  using MapPolygonLayer = GrapeCity.ActiveReports.PageReportModel.MapPolygonLayer;
+  using MapLineLayer = GrapeCity.ActiveReports.PageReportModel.MapLineLayer;
+  using MapPointLayer = GrapeCity.ActiveReports.PageReportModel.MapPointLayer;
   /// <summary>
   /// Processes vector data for embedded spatial elements.
   /// </summary>
@@ -115,13 +120,13 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data
     private static SpatialData InsertTemplate(TemplatedSpatialData data, MapSpatialElement el)
     {
       var point = el as MapPoint;
-      if (point != null && data.Scope.Evaluate(point.UseCustomPointTemplate))
+      if (point != null && data.Scope.Evaluate<bool>(point.UseCustomPointTemplate))
       {
         data.Template = point.MapPointTemplate;
       }
 
       var line = el as MapLine;
-      if (line != null && data.Scope.Evaluate(line.UseCustomLineTemplate))
+      if (line != null && data.Scope.Evaluate<bool>(line.UseCustomLineTemplate))
       {
         data.Template = line.MapLineTemplate;
       }
@@ -129,12 +134,12 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data
       var polygon = el as MapPolygon;
       if (polygon != null)
       {
-        if (data.Scope.Evaluate(polygon.UseCustomPolygonTemplate))
+        if (data.Scope.Evaluate<bool>(polygon.UseCustomPolygonTemplate))
         {
           data.Template = polygon.MapPolygonTemplate;
         }
 
-        if (data.Scope.Evaluate(polygon.UseCustomCenterPointTemplate))
+        if (data.Scope.Evaluate<bool>(polygon.UseCustomCenterPointTemplate))
         {
           data.MarkerTemplate = polygon.MapCenterPointTemplate;
         }

@@ -14,6 +14,8 @@ using DBNull = System.DBNull;
 
 namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data
 {
+  using ScopeKey = GrapeCity.ActiveReports.Core.Rendering.Internal.ScopeKey;
+  using MapVectorLayer = GrapeCity.ActiveReports.PageReportModel.MapVectorLayer;
   /// <summary>
   /// Provides (lazy) access to Esri spatial data (shapes, records).
   /// </summary>

@@ -689,7 +689,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.WellKnown
 					return bytes;
 				}
 
-				return bytes.Reverse().ToArray();
+				return Enumerable.Reverse(bytes).ToArray();
 			}
 
 			private static IEnumerable<byte> Convert(uint x, WkbByteOrder byteOrder)
@@ -701,7 +701,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Map.Data.WellKnown
 					return bytes;
 				}
 
-				return bytes.Reverse().ToArray();
+				return Enumerable.Reverse(bytes).ToArray();
 			}
 		}
 
