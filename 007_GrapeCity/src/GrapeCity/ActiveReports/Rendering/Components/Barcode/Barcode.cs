@@ -324,8 +324,8 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Barcode
 						// Names are matched against the Symbology enum first, ignoring case, and
 						// converted to BarCodeStyle through a cast; only names unknown to
 						// Symbology are parsed directly as BarCodeStyle.
-						return Enum.GetNames(typeof(GrapeCity.ActiveReports.BarCodes.Symbology)).Any(x => x.Equals(styleStr, StringComparison.OrdinalIgnoreCase)) ?
-							(BarCodeStyle)(GrapeCity.ActiveReports.BarCodes.Symbology)Enum.Parse(typeof(GrapeCity.ActiveReports.BarCodes.Symbology), styleStr, true) :
+						return Enum.GetNames(typeof(global::GrapeCity.ActiveReports.Rendering.Components.Barcode.Symbology)).Any(x => x.Equals(styleStr, StringComparison.OrdinalIgnoreCase)) ?
+							(BarCodeStyle)(global::GrapeCity.ActiveReports.Rendering.Components.Barcode.Symbology)Enum.Parse(typeof(global::GrapeCity.ActiveReports.Rendering.Components.Barcode.Symbology), styleStr, true) :
 							(BarCodeStyle)Enum.Parse(typeof(BarCodeStyle), styleStr, true);
 					}
 					catch (ArgumentException)

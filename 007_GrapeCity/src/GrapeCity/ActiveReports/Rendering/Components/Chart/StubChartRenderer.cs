@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.Chart
 			// position. Both use the same size so their coordinates line up.
 			seriesProjection.OutputRegion = new Rectangle(Point.Empty, outputRegion.Size);
 			axisProjection.OutputRegion = outputRegion;
-			seriesProjection.Projection = axisProjection.Projection = ProjectionType.Plane;
+			seriesProjection.Projection = axisProjection.Projection = ProjectionType.Identical;
 			seriesProjection.SetPlane(new Vector3d(0, outputRegion.Height, 0), Vector3d.UnitX, -Vector3d.UnitY);
 			axisProjection.SetPlane(new Vector3d(0, outputRegion.Height, 0), Vector3d.UnitX, -Vector3d.UnitY);
 

@@ -24,6 +24,7 @@ namespace GrapeCity.ActiveReports.Rendering.Components.DV
     using GrapeCity.ActiveReports.Core.Rendering.Internal;
     using AggregateType = GrapeCity.ActiveReports.PageReportModel.DV.AggregateType;
     using Group = GrapeCity.DataVisualization.Options.Group;
+    using ChartType = GrapeCity.ActiveReports.PageReportModel.ChartType;
 
     /// <summary>
     /// A utility class that helps render DV chart.

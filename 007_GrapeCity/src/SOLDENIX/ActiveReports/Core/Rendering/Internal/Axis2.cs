@@ -1472,9 +1472,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			ChartParts titlePart;
 			if (AxisDirection == AxisDirection.Y)
 			{
-				majorPart = (isBar ? ChartParts.BarLineAxisXMajorTick : ChartParts.LineAxisYMajorTick);
-				minorPart = (isBar ? ChartParts.BarLineAxisXMinorTick : ChartParts.LineAxisYMinorTick);
-				titlePart = (isBar ? ChartParts.BarLineAxisXTickLabel : ChartParts.LineAxisYTickLabel);
+				majorPart = (isBar ? ChartParts.AxisXLine : ChartParts.AxisYLine);
+				minorPart = (isBar ? ChartParts.AxisXLabel : ChartParts.AxisYLabel);
+				titlePart = (isBar ? ChartParts.AxisXTitle : ChartParts.AxisYTitle);
 			}
 			else
 			{
@@ -1482,9 +1482,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				{
 					return;
 				}
-				majorPart = (isBar ? ChartParts.LineAxisYMajorTick : ChartParts.BarLineAxisXMajorTick);
-				minorPart = (isBar ? ChartParts.LineAxisYMinorTick : ChartParts.BarLineAxisXMinorTick);
-				titlePart = (isBar ? ChartParts.LineAxisYTickLabel : ChartParts.BarLineAxisXTickLabel);
+				majorPart = (isBar ? ChartParts.AxisYLine : ChartParts.AxisXLine);
+				minorPart = (isBar ? ChartParts.AxisYLabel : ChartParts.AxisXLabel);
+				titlePart = (isBar ? ChartParts.AxisYTitle : ChartParts.AxisXTitle);
 			}
 			List<float> list = new List<float>(4);
 			list.Add(axisLineBounds[0].X / twipsPerPixelX);

@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // Now draw the sorted list
             foreach (Drawable vi in prices)
             {
-                vi.Draw(graphics);
+                vi.Render(graphics);
             }
             if (markerPoints.Count > 0)
                 graphics.Draw(markerPoints);

@@ -138,8 +138,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				fillStyle.FitToRectangle(unitRect);
 
 				// Faces turned away from the observer are painted first so the facing ones cover
-				// them; under Pitch projection the back faces are skipped entirely.
-				if (viewport.Projection != ProjectionType.Pitch)
+				// them; under Orthogonal projection the back faces are skipped entirely.
+				if (viewport.Projection != ProjectionType.Orthogonal)
 				{
 					for (int i = 0; i < faces.Length; i++)
 					{

@@ -18,6 +18,7 @@ using System.Drawing;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+  using Direction = GrapeCity.ActiveReports.Dashboard.Rendering.Bullet.Direction;
   /// <summary>
   /// Renders a bullet chart into a rectangle. State lives in fields set by Render, so one instance
   /// must not render two items at the same time.
@@ -144,7 +145,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     {
       // Ranges are filled from the start of the axis: Min when Direction is Vertical, otherwise
       // Max.
-      double prevBoundValue = (this._bullet.Direction == TickDirection.Vertical) ? this._bullet.Min : this._bullet.Max;
+      double prevBoundValue = (this._bullet.Direction == Direction.Forward) ? this._bullet.Min : this._bullet.Max;
       HslColor baseColor = new HslColor(this._bullet.BackgroundColor, false);
       for (int i = 0; i < this._bullet.Ranges.Count; i++)
       {
@@ -158,7 +159,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
       // background color = rest of bullet
       FillStyle fillStyle = new FillStyle(this._bullet.Ranges.Count > 0 ? baseColor.LightenColor(0.25f) : this._bullet.BackgroundColor);
       // The last range bound is filled to the far end of the axis.
-      this.DrawRange(prevBoundValue, this._bullet.Direction == TickDirection.Vertical ? this._bullet.Max : this._bullet.Min, fillStyle);
+      this.DrawRange(prevBoundValue, this._bullet.Direction == Direction.Forward ? this._bullet.Max : this._bullet.Min, fillStyle);
     }
 
     private void DrawRange(double from, double to, FillStyle fillStyle)
@@ -195,11 +196,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
       {
         // The bar starts at the item's own Min if it has one, else at the model's Min.
         double min = this._bulletChart.Min.HasValue ? this._bulletChart.Min.Value : this._bullet.Min;
-        double start = (this._bullet.Direction == TickDirection.Vertical) ? min : v;
-        double finish = (this._bullet.Direction == TickDirection.Vertical) ? v : min;
+        double start = (this._bullet.Direction == Direction.Forward) ? min : v;
+        double finish = (this._bullet.Direction == Direction.Forward) ? v : min;
         // For Vertical direction the ends are swapped so the larger value comes first. The
         // rectangle helpers are then called with (finish, start).
-        if (start < finish && this._bullet.Direction == TickDirection.Vertical)
+        if (start < finish && this._bullet.Direction == Direction.Forward)
         {
           double temp = start;
           start = finish;
@@ -279,9 +280,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     {
       StringAlignmentEx verticalAlignment;
       if (value <= this._bullet.Min)
-        verticalAlignment = (this._bullet.Direction == TickDirection.Vertical) ? StringAlignmentEx.Near : StringAlignmentEx.Far;
+        verticalAlignment = (this._bullet.Direction == Direction.Forward) ? StringAlignmentEx.Near : StringAlignmentEx.Far;
       else if (value >= this._bullet.Max)
-        verticalAlignment = (this._bullet.Direction == TickDirection.Vertical) ? StringAlignmentEx.Far : StringAlignmentEx.Near;
+        verticalAlignment = (this._bullet.Direction == Direction.Forward) ? StringAlignmentEx.Far : StringAlignmentEx.Near;
       else
         verticalAlignment = StringAlignmentEx.Center;
       return verticalAlignment;
@@ -357,7 +358,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     {
       // Vertical direction grows from the bounds origin. Otherwise the axis is reversed: Min maps
       // to the far end and Max to the near end.
-      if (this._bullet.Direction == TickDirection.Vertical)
+      if (this._bullet.Direction == Direction.Forward)
       {
         if (this._bullet.IsHorizontal)
           return (float)((value - this._bullet.Min) * this.scale) + this._bounds.X;

@@ -428,7 +428,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				var size = ((GrapeCity.ActiveReports.PageReportModel.Length)fontSize).ToPoints();
 				GrapeCity.ActiveReports.Drawing.FontStyle style;
 				// Any style other than normal, such as oblique, is rendered as italic.
-				if ((fontStyle.HasValue && fontStyle != GrapeCity.DataVisualization.Chart.FontStyle.normal))
+				if ((fontStyle.HasValue && fontStyle != GrapeCity.DataVisualization.Chart.FontStyle.Normal))
 				{
 					style = GrapeCity.ActiveReports.Drawing.FontStyle.Italic;
 				}
@@ -544,7 +544,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		#endregion
 	}
 
-	class StringFormatPlugin : IStringFormatBuilder
+	class StringFormatPlugin : IStringFormatBuilder, IPlugin
 	{
 		public string PluginName { get { return "StringFormatting"; } }
 		public string PluginType { get { return "StringFormat"; } }

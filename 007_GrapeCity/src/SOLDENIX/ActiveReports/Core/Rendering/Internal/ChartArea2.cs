@@ -468,7 +468,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			var vectorFromOrigin = -oppositeAxis.AxisWorldVector;
 			// Labels and ticks extend from the origin against the opposite axis direction. In
 			// perspective views at the front plane they point toward negative Z instead.
-			if (Projection == ProjectionType.NoPerspective)
+			if (Projection == ProjectionType.Identical)
 			{
 				if (oppositeAxis.Reversed) vectorFromOrigin = -vectorFromOrigin;
 			}
@@ -570,7 +570,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				if (layer.AxisY.AutoScale != 0) axes.Add(layer.AxisY);
 				foreach (Axis2 axis in axes)
 				{
-					SeriesIndexes seriesIndex = (layer.AxisX == axis) ? SeriesIndexes.X : SeriesIndexes.Y;
+					SeriesIndexes seriesIndex = (layer.AxisX == axis) ? SeriesIndexes.XValue : SeriesIndexes.YValue;
 					if (!vars.Contains(axis))
 					{
 						vars.Add(axis, new SeriesData());
@@ -789,7 +789,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			using (new Viewport3D.StateScope(renderer))
 			{
 				float aspectRatio = location.Width > 0f ? location.Height / location.Width : 1f;
-				float relZDepth = (projection != ProjectionType.NoPerspective) ? depthRatio : 0f;
+				float relZDepth = (projection != ProjectionType.Identical) ? depthRatio : 0f;
 				float cubeSize = 1000f;
 				// Two passes: the first uses a nominal 1000 wide box, and the second reuses the
 				// fitted inner width as the box size so the projected wall thickness matches the

@@ -6,10 +6,10 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
-using Chart = GrapeCity.ActiveReports.Rendering.Components.Chart.Chart;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Chart = GrapeCity.ActiveReports.Rendering.Components.Chart.Chart;
 	/// <summary>
 	/// Holds the chart's data points as a series-by-category grid and creates a wrapper only the
 	/// first time its cell is requested.

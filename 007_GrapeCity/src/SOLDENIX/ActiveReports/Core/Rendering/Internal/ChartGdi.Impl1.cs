@@ -109,7 +109,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			double close = base.Layer.AxisY.ToWorldFromValue(seriesSet[3][index]);
 			base.Layer.AxisY.ToWorldFromValue(high);
 			bar.SetValues(x, high, low, open, close);
-			bar.__ne7f768df8fcf6314906b7528(viewport);
+			bar.Render(viewport);
 			// The marker for each candle is placed at the high value.
 			point = new PointF(x, (float)high);
 		}
@@ -405,7 +405,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							int border = 0;
 							if (label.BorderLine != null && label.BorderLine.Style != LineStyle.None) { border = (int)label.BorderLine.Weight; }
 							TextLabelShape shape = new TextLabelShape(new TextFont { Font = label.Font.Font }, PointF.Empty, layer.GetLabelText(view, i, label.Format));
-							TextMeasurement metrics = context.MeasureText(shape);
+							ChartTextMeasurement metrics = context.MeasureText(shape);
 							// Borders count on both sides for width. Height is kept as a
 							// half-height because labels extend above and below the anchor.
 							maxWidth = Math.Max(maxWidth, metrics.Bounds.Width + border * 2);
@@ -551,7 +551,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			points[2] = new PointF(points[1].X + OUTSIDE_LABEL_TICKLEN * (isLeft ? -tickRadius : tickRadius), points[1].Y);
 
 			TextFont font = new TextFont();
-			font.Anchor = isLeft ? TextAnchor.NorthEast : TextAnchor.NorthWest;
+			font.Anchor = isLeft ? TextAnchor.TopRight : TextAnchor.TopLeft;
 			font.Color = marker.Label.Font.Color;
 			font.Font = marker.Label.Font.Font;
 			font.Angle = marker.Label.Font.Angle;
@@ -660,7 +660,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						offset, radius, radius, thickness, angle, sweep);
 				slice.InnerFactor = holeSize;
 
-				if (view.ControlMouseHandler != null) { slice.bpit = view.ControlMouseHandler; slice.bpis = i; }
+				if (view.ControlMouseHandler != null) { slice.Owner = view.ControlMouseHandler; slice.ZOrder = i; }
 				slices[i] = slice;
 
 				// here the markers are composed
@@ -850,7 +850,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// world coordinates.
 				BackdropElement backdrop = highY < bottomY ? m_style.BodyUpswingBk : m_style.BodyDownswingBk;
 				if (backdrop != null) {
-					backdrop.GraphicsBackdrop.bpig = true;
+					backdrop.GraphicsBackdrop.IsFitRequested = true;
 					RectangleF bounds = new RectangleF(x - half, Math.Min(highY, bottomY), width, Math.Abs(bottomY - highY));
 					backdrop.GraphicsBackdrop.FitToRectangle(bounds);
 					// The fill is skipped for bodies half a unit tall or less, but the border is

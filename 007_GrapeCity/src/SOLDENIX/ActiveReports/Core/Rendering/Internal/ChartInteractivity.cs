@@ -36,7 +36,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 // The depth of 100 gives the 3D projection a fixed range along Z. Width and height
                 // are truncated to whole units here, while OutputRegion rounds them up.
                 renderer.InputRegion = new Size3D((int)bounds.Width, (int)bounds.Height, 100);
-                renderer.OutputRegion = Rectangle.Ceiling(bounds);
+                renderer.OutputRegion = System.Drawing.Rectangle.Ceiling(bounds);
                 renderer.Projection = ProjectionType.Identical;
                 if (collectAreas)
                 {

@@ -217,7 +217,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					{
 						if (Definition.Sorting.Count > 0)
 						{
-							if (Definition.Sorting[0].Direction != SortDirection.Ascending)
+							if (Definition.Sorting[0].Direction != SortByDirection.Ascending)
 							{
 								return SortOrder.Descending;
 							}

@@ -10,6 +10,7 @@ using kn = GrapeCity.ActiveReports.Rendering.Components.Chart.Draw;
 using kp = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics;
 using ks = GrapeCity.ActiveReports.Rendering.Components.Chart.Items;
 using lk = GrapeCity.ActiveReports.Rendering.Tools;
+using Vector3d = GrapeCity.ActiveReports.Chart.Internal.Vector3d;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
@@ -490,7 +491,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			// component further down.
 			if (NeedRotateForReversedYAxis)
 				rotation = -rotation;
-			if (threeDProperties.ProjectionMode == ext.ProjectionMode.Perspective || IsThisOneFigureChart)
+			if (threeDProperties.ProjectionMode == ext.ThreeDPropertiesProjectionMode.Perspective || IsThisOneFigureChart)
 			{
 				gridView.Projection = kp.ProjectionType.Perspective;
 				gridView.OrthoDX = gridView.OrthoDY = 0;
@@ -515,15 +516,15 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			else
 				gridView.ZDepthRatio = 0.25f * gridView.Layers.Count;
 			gridView.InfiniteLightSource = true;
-			if (threeDProperties.Shading != ext.Shading.None)
+			if (threeDProperties.Shading != ext.ThreeDPropertiesShading.None)
 			{
 				gridView.DirectionalLightRatio = 0.5f;
-				gridView.LightSource = new kp.Vector3d(-20f, NeedRotateForReversedYAxis ? -10 : 10, 40f);
+				gridView.LightSource = new Vector3d(-20f, NeedRotateForReversedYAxis ? -10 : 10, 40f);
 			}
 			else
 			{
 				gridView.DirectionalLightRatio = 0.0f;
-				gridView.LightSource = kp.Vector3d.UnitX; 
+				gridView.LightSource = Vector3d.UnitX; 
 			}
 		}
 
@@ -636,7 +637,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			gridAxis.AutoScale =
 				(needClearMin || skipMinMax  ? ks.AutoScaleType.Min : 0) | // AutoMinimum
 				(needClearMax || skipMinMax  ? ks.AutoScaleType.Max : 0) | // AutoMaximum
-				(string.IsNullOrEmpty(axisDefinition.Style.Format) ? ks.AutoScaleType.Format : 0); // AutoFormat
+				(string.IsNullOrEmpty(axisDefinition.Style.Format) ? ks.AutoScaleType.SmartLabelFormat : 0); // AutoFormat
 			if (axisMajorInterval.HasValue)
 				gridAxis.MajorTick.Step = axisMajorInterval.Value;
 			else

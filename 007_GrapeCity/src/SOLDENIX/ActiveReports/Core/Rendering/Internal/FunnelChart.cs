@@ -124,7 +124,7 @@ yOff) / 2f, origin.Y + scaleY * pos, scaleX * yOff, scaleY * ptValWidth);
 			// renderer keeps the order in which they were added.
 			this.SortSegments(le, viewport);
 			foreach (Drawable fs in le)
-				fs.__ne7f768df8fcf6314906b7528(viewport);
+				fs.Render(viewport);
 
 			if (ln.Count > 0)
 				viewport.Draw(ln);
@@ -194,7 +194,7 @@ scaleX * sectionWidth, scaleY * sectionHeight);
 
 			this.SortSegments(le, viewport);
 			foreach (Drawable fs in le)
-				fs.__ne7f768df8fcf6314906b7528(viewport);
+				fs.Render(viewport);
 
 			if (ln.Count > 0)
 				viewport.Draw(ln);

@@ -16,6 +16,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         private string m_displayLabel;
 
         /// <summary>
+        /// Minimal symbol width in dots (module count times the inner module size), set by MeasureContentSize.
+        /// </summary>
+        protected double scaledWidth;
+
+        /// <summary>
         /// Checksum weights, one row per data character (ordinalPos 1 to 4) and one column per
         /// element. FillDataCharacter reads them in odd, even, odd, even order.
         /// </summary>

@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			double barUp = Layer.AxisY.ToWorldFromValue(seriesSet[2][pointIndex]);
 			// The close value goes into the last slot and the fourth slot stays zero.
 			stockShape.SetValues(left, barTop, barBottom, 0.0, barUp);
-			stockShape.Draw(graphics);
+			stockShape.Render(graphics);
 			textLocation = new PointF(left, (float) barTop);
 		}
 

@@ -187,7 +187,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         RegionEx region = null;
                         if (penetrateInfo)
                         {
-                            IShape shape = ((IShapeModel)item2.queryInterface("IShapeModel")).shapes.FirstOrDefault();
+                            GrapeCity.DataVisualization.Chart.IShape shape = ((IShapeModel)item2.queryInterface("IShapeModel")).shapes.FirstOrDefault();
                             RectangleF shapeBounds = ChartModel.GetShapeBounds(shape);
                             // Legend item bounds are in pixels and are converted to twips relative
                             // to the chart bounds.

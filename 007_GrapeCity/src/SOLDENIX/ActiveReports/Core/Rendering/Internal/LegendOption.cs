@@ -10,6 +10,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     using Orientation = GrapeCity.DataVisualization.Chart.Orientation;
     using LegendType = GrapeCity.DataVisualization.Options.LegendType;
+    using Position = GrapeCity.ActiveReports.PageReportModel.Position;
     /// <summary>
     /// Adapts one model legend for the renderer. Title, icon color, styles and range options are
     /// built on first read and then cached.

@@ -54,12 +54,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 orientation = OptionValueConverter.ParseEnum<Orientation>(ilegend.Orientation.ToString()),
                 textStyle = ilegend.TextStyle.GetTextStyle(),
                 titleStyle = ilegend.TitleStyle.GetTextStyle(),
-                style = GetLegendStyleOption(ilegend.Style, ilegend.Type == GrapeCity.ActiveReports.PageReportModel.DV.LegendType.Shape || ilegend.Type == GrapeCity.ActiveReports.PageReportModel.DV.LegendType.Size ? ilegend.IconColor : null),
+                style = GetLegendStyleOption(ilegend.Style, ilegend.Type == GrapeCity.DataVisualization.Options.LegendType.Shape || ilegend.Type == GrapeCity.DataVisualization.Options.LegendType.Size ? ilegend.IconColor : null),
                 padding = ilegend.Style.GetPaddings(),
                 title = ilegend.Title,
                 type = OptionValueConverter.ParseEnum<LegendType>(ilegend.Type.ToString()),
                 borderStyle = ilegend.Style.GetLineStyle(),
-                template = ilegend.Type == GrapeCity.ActiveReports.PageReportModel.DV.LegendType.Size ? "{from:g}-{to:g}" : "{value:g}"
+                template = ilegend.Type == GrapeCity.DataVisualization.Options.LegendType.Size ? "{from:g}-{to:g}" : "{value:g}"
             };
 
             // The same local holds MaxHeight and then MaxWidth; each becomes a percentage, or null
@@ -70,7 +70,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             legend.maxWidth = maxHeight != null ? OptionValueConverter.CreateValueOption(maxHeight.Value, ValueOptionType.Percentage) : null;
 
             // Only size legends get ranges; other types leave ranges unset.
-            if (ilegend.Type == GrapeCity.ActiveReports.PageReportModel.DV.LegendType.Size)
+            if (ilegend.Type == GrapeCity.DataVisualization.Options.LegendType.Size)
                 legend.ranges = GetRanges(ilegend.RangeOptions);
 
             return legend;

@@ -50,7 +50,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 		/// Unlike ConvertToDouble, null or empty gives null, but an unconvertible value still gives
 		/// NaN.
 		/// </summary>
-		public static double? ConvertToNullableDouble(object value)
+		public static double? ConvertToNullableDouble(this object value)
 		{
 			double result = Double.NaN;
 			if (value == null || value is string && (string)value == string.Empty)

@@ -20,12 +20,12 @@ internal static class PlotConfigBuilder
 		// is shifted back a quarter turn, so a configured 0 becomes -90 and 90 becomes 0. Area
 		// plots never get symbols, while scatter plots always do. NaN bar sizes become null, so
 		// the engine treats them as unset.
-		_PlotConfigOption plotConfigOption = new _PlotConfigOption(null, isDefault: false)
+		_PlotConfigOption plotConfigOption = new _PlotConfigOption(null, strictMode: false)
 		{
 			clippingMode = ((plot.PlotChartType != GrapeCity.ActiveReports.PageReportModel.DV.PlotChartType.PolarBar && plot.PlotChartType != GrapeCity.ActiveReports.PageReportModel.DV.PlotChartType.PolarColumn && plot.PlotChartType != GrapeCity.ActiveReports.PageReportModel.DV.PlotChartType.RadarArea && plot.PlotChartType != GrapeCity.ActiveReports.PageReportModel.DV.PlotChartType.RadarLine && plot.PlotChartType != GrapeCity.ActiveReports.PageReportModel.DV.PlotChartType.RadarScatter && plot.PlotChartType != GrapeCity.ActiveReports.PageReportModel.DV.PlotChartType.RadarBubble && plot.PlotChartType != GrapeCity.ActiveReports.PageReportModel.DV.PlotChartType.Pie) ? OptionValueConverter.ParseEnum<GrapeCity.DataVisualization.Options.ClippingMode>(plot.Config.ClippingMode.ToString()) : GrapeCity.DataVisualization.Options.ClippingMode.None),
 			offset = new List<IValueOption>
 			{
-				new _ValueOption(null, isDefault: false)
+				new _ValueOption(null, strictMode: false)
 				{
 					type = ValueOptionType.Percentage,
 					value = ((plot.PlotChartType == GrapeCity.ActiveReports.PageReportModel.DV.PlotChartType.Gauge || plot.PlotChartType == GrapeCity.ActiveReports.PageReportModel.DV.PlotChartType.Funnel || plot.PlotChartType == GrapeCity.ActiveReports.PageReportModel.DV.PlotChartType.Pyramid) ? 0.0 : plot.Config.Offset)
@@ -39,8 +39,8 @@ internal static class PlotConfigBuilder
 			style = StyleOptionFactory.GetDataPointStyle(plot.Config, plot.Config.SymbolStyle, plot.Config.SymbolShape, plot.Config.Opacity, plot.Config.SymbolOpacity),
 			swapAxes = plot.Config.SwapAxes,
 			sweep = plot.Config.Sweep,
-			symbols = (plot.Type != GrapeCity.ActiveReports.PageReportModel.DV.ChartType.Area && (plot.Type == GrapeCity.ActiveReports.PageReportModel.DV.ChartType.Scatter || plot.Config.Symbols)),
-			bar = new _PlotBarOption(null, isDefault: false)
+			symbols = (plot.Type != GrapeCity.ActiveReports.PageReportModel.ChartType.Area && (plot.Type == GrapeCity.ActiveReports.PageReportModel.ChartType.Scatter || plot.Config.Symbols)),
+			bar = new _PlotBarOption(null, strictMode: false)
 			{
 				bottomWidth = ((plot.Config.Bar.BottomWidth.HasValue && double.IsNaN(plot.Config.Bar.BottomWidth.Value)) ? ((double?)null) : plot.Config.Bar?.BottomWidth),
 				neckHeight = ((plot.Config.Bar.NeckHeight.HasValue && double.IsNaN(plot.Config.Bar.NeckHeight.Value)) ? ((double?)null) : plot.Config.Bar?.NeckHeight),
@@ -51,7 +51,7 @@ internal static class PlotConfigBuilder
 			text = GetTextOptions(plot.Config.Text),
 			tooltip = new List<IPlotConfigTooltipOption>
 			{
-				new _PlotConfigTooltipOption(null, isDefault: false)
+				new _PlotConfigTooltipOption(null, strictMode: false)
 				{
 					template = plot.Config.Tooltip.Template
 				}
@@ -66,7 +66,7 @@ internal static class PlotConfigBuilder
 		{
 			return plotConfigOption;
 		}
-		_LineStyleOption lineStyleOption = new _LineStyleOption(null, isDefault: false);
+		_LineStyleOption lineStyleOption = new _LineStyleOption(null, strictMode: false);
 		// Only IPlotConfig2 carries a bar-line style. Any other config falls back to a fixed 1pt,
 		// black, fully opaque line.
 		if (plot.Config is GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IPlotConfig2 iPlotConfig)
@@ -74,7 +74,7 @@ internal static class PlotConfigBuilder
 			lineStyleOption.strokeWidth = StyleOptionFactory.GetStrokeWidth(iPlotConfig.BarLineStyle);
 			// An empty border colour leaves stroke null rather than sending an empty colour
 			// string.
-			lineStyleOption.stroke = (!string.IsNullOrEmpty(iPlotConfig.BarLineStyle.DefaultBorderColor)) ? new _CssColorOption(null, isDefault: false)
+			lineStyleOption.stroke = (!string.IsNullOrEmpty(iPlotConfig.BarLineStyle.DefaultBorderColor)) ? new _CssColorOption(null, strictMode: false)
 			{
 				color = iPlotConfig.BarLineStyle.DefaultBorderColor
 			} : null;
@@ -86,7 +86,7 @@ internal static class PlotConfigBuilder
 		{
 			// The width is in twips, so 1pt gives 20.
 			lineStyleOption.strokeWidth = new GrapeCity.ActiveReports.PageReportModel.Length("1pt").ToTwips();
-			lineStyleOption.stroke = new _CssColorOption(null, isDefault: false)
+			lineStyleOption.stroke = new _CssColorOption(null, strictMode: false)
 			{
 				color = "Black"
 			};
@@ -94,7 +94,7 @@ internal static class PlotConfigBuilder
 			lineStyleOption.strokeDasharray = "1";
 			lineStyleOption.strokeOpacity = 1.0;
 		}
-		plotConfigOption.overlays.Add(new _BarLineOverlayOption(null, isDefault: false)
+		plotConfigOption.overlays.Add(new _BarLineOverlayOption(null, strictMode: false)
 		{
 			style = lineStyleOption,
 			type = "BarLine"
@@ -107,16 +107,16 @@ internal static class PlotConfigBuilder
 	/// </summary>
 	private static List<IPlotConfigTextOption> GetTextOptions(GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.ITextConfig text)
 	{
-		_PlotConfigTextOption textOption = new _PlotConfigTextOption(null, isDefault: false)
+		_PlotConfigTextOption textOption = new _PlotConfigTextOption(null, strictMode: false)
 		{
 			position = GetTextPosition(text.TextPosition),
 			offset = text.Offset,
 			linePosition = GetLinePosition(text.LinePosition)
 		};
-		_LineStyleOption lineStyleOption = new _LineStyleOption(null, isDefault: false);
+		_LineStyleOption lineStyleOption = new _LineStyleOption(null, strictMode: false);
 		// The border colour is converted to a colour and back to an RGB string, so any form
 		// ToColor accepts reaches the engine as RGB. An empty colour leaves stroke null.
-		lineStyleOption.stroke = (!string.IsNullOrEmpty(text.ConnectingLine.DefaultBorderColor)) ? new _CssColorOption(null, isDefault: false)
+		lineStyleOption.stroke = (!string.IsNullOrEmpty(text.ConnectingLine.DefaultBorderColor)) ? new _CssColorOption(null, strictMode: false)
 		{
 			color = GrapeCity.ActiveReports.Rendering.Tools.ColorExtension.ToRgbString(GrapeCity.ActiveReports.Rendering.Tools.ColorExtension.ToColor(text.ConnectingLine.DefaultBorderColor))
 		} : null;
@@ -165,7 +165,7 @@ internal static class PlotConfigBuilder
 	/// </summary>
 	private static IOverlayOption GetRangeOverlayOption(GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IOverlay overlayOption)
 	{
-		return new _ReferenceBandOverlayOption(null, isDefault: false)
+		return new _ReferenceBandOverlayOption(null, strictMode: false)
 		{
 			style = GetOverlayStyleOptions(overlayOption),
 			display = (OverlayDisplay?)Enum.Parse(typeof(OverlayDisplay), overlayOption.Display.ToString()),
@@ -181,7 +181,7 @@ internal static class PlotConfigBuilder
 	/// </summary>
 	private static IOverlayOption GetCustomLabelOverlayOption(GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.ICustomLabel overlayOption)
 	{
-		return new _TextGroupOverlayOption(null, isDefault: false)
+		return new _TextGroupOverlayOption(null, strictMode: false)
 		{
 			type = "Text",
 			display = OverlayDisplay.Front,
@@ -202,16 +202,16 @@ internal static class PlotConfigBuilder
 	private static List<IOverlayOption> GetPointerOverlayOptions(GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IPointer overlayOption)
 	{
 		List<IOverlayOption> list = new List<IOverlayOption>();
-		list.Add(new _EllipseOverlayOption(null, isDefault: false)
+		list.Add(new _EllipseOverlayOption(null, strictMode: false)
 		{
 			type = "Ellipse",
-			style = new _OverlayStyleOption(null, isDefault: false)
+			style = new _OverlayStyleOption(null, strictMode: false)
 			{
-				fill = new _CssColorOption(null, isDefault: false)
+				fill = new _CssColorOption(null, strictMode: false)
 				{
 					color = overlayOption.Style.BackgroundColor
 				},
-				stroke = new _CssColorOption(null, isDefault: false)
+				stroke = new _CssColorOption(null, strictMode: false)
 				{
 					color = overlayOption.Style.BackgroundColor
 				}
@@ -222,16 +222,16 @@ internal static class PlotConfigBuilder
 			height = overlayOption.NeedlePinWidth.ToPoints(),
 			display = OverlayDisplay.Front
 		});
-		list.Add(new _NeedleOverlayOption(null, isDefault: false)
+		list.Add(new _NeedleOverlayOption(null, strictMode: false)
 		{
 			type = "Needle",
-			style = new _OverlayStyleOption(null, isDefault: false)
+			style = new _OverlayStyleOption(null, strictMode: false)
 			{
-				fill = new _CssColorOption(null, isDefault: false)
+				fill = new _CssColorOption(null, strictMode: false)
 				{
 					color = overlayOption.Style.BackgroundColor
 				},
-				stroke = new _CssColorOption(null, isDefault: false)
+				stroke = new _CssColorOption(null, strictMode: false)
 				{
 					color = overlayOption.Style.BackgroundColor
 				}
@@ -250,7 +250,7 @@ internal static class PlotConfigBuilder
 	/// </summary>
 	private static IOverlayOption GetLineOverlayOption(GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IOverlay overlayOption)
 	{
-		_ReferenceLineOverlayOption referenceLineOption = new _ReferenceLineOverlayOption(null, isDefault: false)
+		_ReferenceLineOverlayOption referenceLineOption = new _ReferenceLineOverlayOption(null, strictMode: false)
 		{
 			style = GetOverlayStyleOptions(overlayOption),
 			display = (OverlayDisplay?)Enum.Parse(typeof(OverlayDisplay), overlayOption.Display.ToString()),
@@ -272,43 +272,43 @@ internal static class PlotConfigBuilder
 
 	private static IOverlayOption GetTrendlineOverlayOption(GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IOverlay overlayOption)
 	{
-		_TrendlineForecastOption forecastOption = new _TrendlineForecastOption(null, isDefault: false)
+		_TrendlineForecastOption forecastOption = new _TrendlineForecastOption(null, strictMode: false)
 		{
 			backwardPeriod = overlayOption.BackwardForecastPeriod,
 			forwardPeriod = overlayOption.ForwardForecastPeriod
 		};
 		// This base instance survives only for overlay types not listed below; it carries no
 		// period, order, intercept or forecast.
-		_TrendlineOverlayOption trendlineOverlayOption = new _TrendlineOverlayOption(null, isDefault: false);
+		_TrendlineOverlayOption trendlineOverlayOption = new _TrendlineOverlayOption(null, strictMode: false);
 		switch (overlayOption.Type)
 		{
 		// The moving-average kinds and the annual total take only a period and never a forecast.
 		case GrapeCity.ActiveReports.PageReportModel.DV.OverlayType.MovingAverageTrendline:
-			trendlineOverlayOption = new _SimpleMovingAverageTrendlineOverlayOption(null, isDefault: false)
+			trendlineOverlayOption = new _SimpleMovingAverageTrendlineOverlayOption(null, strictMode: false)
 			{
 				period = overlayOption.Period
 			};
 			break;
 		case GrapeCity.ActiveReports.PageReportModel.DV.OverlayType.CumulativeMovingAverageTrendline:
-			trendlineOverlayOption = new _CumulativeMovingAverageTrendlineOverlayOption(null, isDefault: false)
+			trendlineOverlayOption = new _CumulativeMovingAverageTrendlineOverlayOption(null, strictMode: false)
 			{
 				period = overlayOption.Period
 			};
 			break;
 		case GrapeCity.ActiveReports.PageReportModel.DV.OverlayType.ExponentialMovingAverageTrendline:
-			trendlineOverlayOption = new _ExponentialMovingAverageTrendlineOverlayOption(null, isDefault: false)
+			trendlineOverlayOption = new _ExponentialMovingAverageTrendlineOverlayOption(null, strictMode: false)
 			{
 				period = overlayOption.Period
 			};
 			break;
 		case GrapeCity.ActiveReports.PageReportModel.DV.OverlayType.WeightedMovingAverageTrendline:
-			trendlineOverlayOption = new _WeightedMovingAverageTrendlineOverlayOption(null, isDefault: false)
+			trendlineOverlayOption = new _WeightedMovingAverageTrendlineOverlayOption(null, strictMode: false)
 			{
 				period = overlayOption.Period
 			};
 			break;
 		case GrapeCity.ActiveReports.PageReportModel.DV.OverlayType.MovingAnnualTotalTrendline:
-			trendlineOverlayOption = new _MovingAnnualTotalTrendlineOverlayOption(null, isDefault: false)
+			trendlineOverlayOption = new _MovingAnnualTotalTrendlineOverlayOption(null, strictMode: false)
 			{
 				period = overlayOption.Period
 			};
@@ -316,14 +316,14 @@ internal static class PlotConfigBuilder
 		// Fourier takes an order but no intercept. Polynomial takes both, linear and exponential
 		// take only an intercept, and power and logarithmic take only the forecast.
 		case GrapeCity.ActiveReports.PageReportModel.DV.OverlayType.FourierTrendline:
-			trendlineOverlayOption = new _FourierTrendlineOverlayOption(null, isDefault: false)
+			trendlineOverlayOption = new _FourierTrendlineOverlayOption(null, strictMode: false)
 			{
 				order = overlayOption.Order,
 				forecast = forecastOption
 			};
 			break;
 		case GrapeCity.ActiveReports.PageReportModel.DV.OverlayType.PolynomialTrendline:
-			trendlineOverlayOption = new _PolynomialTrendlineOverlayOption(null, isDefault: false)
+			trendlineOverlayOption = new _PolynomialTrendlineOverlayOption(null, strictMode: false)
 			{
 				order = overlayOption.Order,
 				intercept = overlayOption.Intercept,
@@ -331,27 +331,27 @@ internal static class PlotConfigBuilder
 			};
 			break;
 		case GrapeCity.ActiveReports.PageReportModel.DV.OverlayType.LinearTrendline:
-			trendlineOverlayOption = new _LinearTrendlineOverlayOption(null, isDefault: false)
+			trendlineOverlayOption = new _LinearTrendlineOverlayOption(null, strictMode: false)
 			{
 				intercept = overlayOption.Intercept,
 				forecast = forecastOption
 			};
 			break;
 		case GrapeCity.ActiveReports.PageReportModel.DV.OverlayType.ExponentialTrendline:
-			trendlineOverlayOption = new _ExponentialTrendlineOverlayOption(null, isDefault: false)
+			trendlineOverlayOption = new _ExponentialTrendlineOverlayOption(null, strictMode: false)
 			{
 				intercept = overlayOption.Intercept,
 				forecast = forecastOption
 			};
 			break;
 		case GrapeCity.ActiveReports.PageReportModel.DV.OverlayType.PowerTrendline:
-			trendlineOverlayOption = new _PowerTrendlineOverlayOption(null, isDefault: false)
+			trendlineOverlayOption = new _PowerTrendlineOverlayOption(null, strictMode: false)
 			{
 				forecast = forecastOption
 			};
 			break;
 		case GrapeCity.ActiveReports.PageReportModel.DV.OverlayType.LogarithmicTrendline:
-			trendlineOverlayOption = new _LogarithmicTrendlineOverlayOption(null, isDefault: false)
+			trendlineOverlayOption = new _LogarithmicTrendlineOverlayOption(null, strictMode: false)
 			{
 				forecast = forecastOption
 			};
@@ -432,13 +432,13 @@ internal static class PlotConfigBuilder
 	/// </summary>
 	private static _DataPointStyleOption GetOverlayStyleOptions(GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IOverlay overlayOption)
 	{
-		return new _DataPointStyleOption(null, isDefault: false)
+		return new _DataPointStyleOption(null, strictMode: false)
 		{
-			fill = new _CssColorOption(null, isDefault: false)
+			fill = new _CssColorOption(null, strictMode: false)
 			{
 				color = (string.IsNullOrEmpty(overlayOption.Style.BackgroundColor) ? null : overlayOption.Style.BackgroundColor)
 			},
-			stroke = ((!string.IsNullOrEmpty(overlayOption.Style.DefaultBorderColor)) ? new _CssColorOption(null, isDefault: false)
+			stroke = ((!string.IsNullOrEmpty(overlayOption.Style.DefaultBorderColor)) ? new _CssColorOption(null, strictMode: false)
 			{
 				color = overlayOption.Style.DefaultBorderColor
 			} : null),

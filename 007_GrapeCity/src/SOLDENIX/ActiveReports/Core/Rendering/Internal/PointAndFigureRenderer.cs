@@ -233,8 +233,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 Drawable intItem = this.CreateBox(bounds, priceData.Direction, style);
 				if (intItem != null)
 				{
-					intItem.ControlMouseHandler = series.ControlMouseHandler;
-					intItem.indSer = priceData.DataIndex;
+					intItem.Owner = series.ControlMouseHandler;
+					intItem.ZOrder = priceData.DataIndex;
 					if (this.symmetric)
 						PointsToDraw.Add(intItem);
 				}
@@ -250,14 +250,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// The flat variant draws immediately, while the symmetric variant collects boxes
 				// and sorts them by depth first.
 				if (!this.symmetric)
-					intItem?.Draw(graphics);
+					intItem?.Render(graphics);
 			}
 			if (this.symmetric)
 			{
 				PointsToDraw.Sort(new TrendRendererBase.ObserverXComparer(graphics));
 				foreach (Drawable pvi in PointsToDraw)
 				{
-					pvi.Draw(graphics);
+					pvi.Render(graphics);
 				}
 			}
 		}

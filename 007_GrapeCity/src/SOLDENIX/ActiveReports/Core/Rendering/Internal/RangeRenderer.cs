@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			stockShape.DrawStyle = seriesView.Point[startIndex + pointIndex].SeriesStyle as OhlcStyle;
 			stockShape.DrawStyle.OpenLine = null;
 			stockShape.DrawStyle.CloseLine = null;
-			stockShape.Draw(graphics);
+			stockShape.Render(graphics);
 			textLocation = new PointF(left, (float) barBottom);
 		}
 

@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             }
         }
 
-        public override TextMeasurement MeasureText(TextLabelShape label) { return canvas.MeasureText(label.TextValue, label.AnchorPoint, label.Style); }
+        public override ChartTextMeasurement MeasureText(TextLabelShape label) { return canvas.MeasureText(label.TextValue, label.AnchorPoint, label.Style); }
 
         public override TextLayout2 MeasureTextEx(string text, PointF point, TextFont font) { return canvas.MeasureTextEx(text, point, font); }
 
@@ -1556,7 +1556,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             CylinderShape sector = tag.Sector;
                             // Resets the canvas state before each interactive sector, so its hit
                             // region collects only its own drawing.
-                            if (sector.MouseHandler != null) renderer.RefreshState();
+                            if (sector.Owner != null) renderer.RefreshState();
                             BackdropFill lidFill;
                             if (bottomVisible)
                             {
@@ -1571,7 +1571,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                             RectangleF outer = sector.OuterBounds;
                             RectangleF inner = sector.InnerBounds;
                             renderer.FillSector(sector.LineStyle, lidFill, new PointF(0f, 0f), inner.Width / 2f, inner.Height / 2f, outer.Width / 2f, outer.Height / 2f, (float)part.StartAngle, (float)part.SweepAngle);
-                            if (sector.MouseHandler != null) renderer.DrawShapeItem(sector.MouseHandler, sector.ZIndex);
+                            if (sector.Owner != null) renderer.DrawShapeItem(sector.Owner, sector.ZOrder);
                         }
                     }
                 }
@@ -1604,7 +1604,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     startSideOrder = (startSideOrder + 1) % 2;
                     endSideOrder = (endSideOrder + 1) % 2;
                 }
-                if (tag.Sector.MouseHandler != null) renderer.RefreshState();
+                if (tag.Sector.Owner != null) renderer.RefreshState();
                 for (int step = 0; step < 3; step++)
                 {
                     if (step == outerStep)
@@ -1643,7 +1643,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         }
                     }
                 }
-                if (tag.Sector.MouseHandler != null) renderer.DrawShapeItem(tag.Sector.MouseHandler, tag.Sector.ZIndex);
+                if (tag.Sector.Owner != null) renderer.DrawShapeItem(tag.Sector.Owner, tag.Sector.ZOrder);
             }
 
             private void DrawSide(CylinderShape sector, SectorElement side)

@@ -11,6 +11,9 @@ using Extensibility = GrapeCity.ActiveReports.Extensibility;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using MarkerType = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.MarkerType;
+	using ThreeDPropertiesDrawingStyle = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.ThreeDPropertiesDrawingStyle;
+	using HatchStyle = GrapeCity.ActiveReports.Chart.Drawing.Drawing2D.HatchStyle;
 	internal abstract class SeriesRenderer : IChartPointStyleProvider
 	{
 		protected abstract string GetLegendText(int seriesIndex);
@@ -234,7 +237,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				labelText.Format = "{0}";
 				// Bar and dot plot labels with no explicit position go to the right of the point,
 				// next to the end of the bar or dot. Other types use the position as given.
-				labelText.Placement = (ChartType == Extensibility.Rendering.Components.Chart.ChartType.Bar || ChartType == Extensibility.Rendering.Components.Chart.ChartType.DotPlot) && dataLabel.Position == Extensibility.Rendering.Components.Position.NotSet ?
+				labelText.Placement = (ChartType == Extensibility.Rendering.Components.Chart.ChartType.Bar || ChartType == Extensibility.Rendering.Components.Chart.ChartType.DotPlot) && dataLabel.Position == Extensibility.Rendering.Components.Position.Auto ?
 					StyleConverter.MapPosition(Extensibility.Rendering.Components.Position.Right) : StyleConverter.MapPosition(dataLabel.Position);
 				ptStyle.Label = labelText;
 			}
@@ -470,7 +473,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						}
 
 						//set up rendering options 
-						var ol = crp.DataLabel.Position != Extensibility.Rendering.Components.Position.NotSet && crp.DataLabel.Position != Extensibility.Rendering.Components.Position.Center;
+						var ol = crp.DataLabel.Position != Extensibility.Rendering.Components.Position.Auto && crp.DataLabel.Position != Extensibility.Rendering.Components.Position.Center;
 
 						th.OutsideLabels = ol;
 
@@ -513,8 +516,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					{
 						switch (ChartSubtype)
 						{
-							case Extensibility.Rendering.Components.Chart.ChartSubtype.CloseHLOC:
-							case Extensibility.Rendering.Components.Chart.ChartSubtype.OpenHLOC:
+							case Extensibility.Rendering.Components.Chart.ChartSubtype.HighLowClose:
+							case Extensibility.Rendering.Components.Chart.ChartSubtype.OpenHighLowClose:
 								{
 									seriesStyle = Create2DHLOCStockSeriesStyle(cdpStyle, paletteEntry);
 								}
@@ -673,7 +676,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 						{
 							Backdrop = CreateSeriesBackdrop(cdpStyle, paletteEntry),
 							BorderLine = CreateSeriesLine(cdpStyle),
-							BarType = threeD.DrawingStyle == ThreeDPropertiesDrawingStyle.Cylinder ? BarStyle.Cylinder : BarStyle.Cube
+							BarType = threeD.DrawingStyle == ThreeDPropertiesDrawingStyle.Cylinder ? BarStyle.Cylinder : BarStyle.Bar
 						};
 						seriesStyle = th;
 					}

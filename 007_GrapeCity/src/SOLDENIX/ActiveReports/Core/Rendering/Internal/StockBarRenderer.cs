@@ -98,8 +98,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 					// When series 2 is present it maps the drawn point to its source data index
 					// for mouse handling, and otherwise the loop index is used.
 					int indSer = pointIndSer != null ? (int)pointIndSer[i] : i;
-					intItem.ControlMouseHandler = connectorSeriesView.ControlMouseHandler;
-					intItem.indSer = indSer;
+					intItem.Owner = connectorSeriesView.ControlMouseHandler;
+					intItem.ZOrder = indSer;
 					priceDataList.Add(intItem);
 				}
                 // The direction flips after every point, whether or not a segment was created.
@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // Now draw the sorted list
 			foreach (Drawable px in priceDataList)
 			{
-				px.Draw(graphics);
+				px.Render(graphics);
 			}
         }
 

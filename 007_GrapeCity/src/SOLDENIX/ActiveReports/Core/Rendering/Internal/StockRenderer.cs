@@ -70,7 +70,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			double barDown = axisY.ToWorldFromValue(seriesSet[3][pointIndex]);
 
 			stockShape.SetValues(left, barTop, barBottom, barUp, barDown);
-			stockShape.Draw(graphics);
+			stockShape.Render(graphics);
 			textLocation = new PointF(left, (float) barTop);
 		}
 

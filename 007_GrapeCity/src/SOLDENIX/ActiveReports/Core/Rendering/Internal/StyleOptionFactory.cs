@@ -9,7 +9,7 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-	using FontWeight = GrapeCity.DataVisualization.Options.FontWeight;
+	using FontWeight = GrapeCity.ActiveReports.Drawing.FontWeight;
 	static class StyleOptionFactory
 	{
 		public static _StyleOption GetElementStyle(IStyle s)
@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			};
 		}
 
-		public static _LineStyleOption GetLineStyle(IStyle s)
+		public static _LineStyleOption GetLineStyle(this IStyle s)
 		{
 			return new _LineStyleOption
 			{
@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			};
 		}
 
-		public static _TextStyleOption GetTextStyle(IStyle s)
+		public static _TextStyleOption GetTextStyle(this IStyle s)
 		{
 			GrapeCity.DataVisualization.Chart.FontStyle fontStyle;
 			// A font style or weight that fails to parse leaves the enum's default value.
@@ -44,8 +44,8 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			Enum.TryParse(s.FontWeight, out fontWeight);
 
 			var writingMode = string.Equals(s.WritingMode, "tb-rl", StringComparison.InvariantCultureIgnoreCase)
-				? global::GrapeCity.DataVisualization.Chart.TextWritingMode.VerticalRight
-				: global::GrapeCity.DataVisualization.Chart.TextWritingMode.HorizontalTopBottom;
+				? global::GrapeCity.DataVisualization.Chart.TextWritingMode.Vertical
+				: global::GrapeCity.DataVisualization.Chart.TextWritingMode.Horizontal;
 
 			return new _TextStyleOption()
 			{
@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			return ((int)fontWeight).ToString();
 		}
 
-		public static _PaddingOption GetPaddings(IStyle s)
+		public static _PaddingOption GetPaddings(this IStyle s)
 		{
 			return new _PaddingOption()
 			{
@@ -88,14 +88,14 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			};
 		}
 
-		public static float GetStrokeWidth(IStyle s)
+		public static float GetStrokeWidth(this IStyle s)
 		{
 			// A "none" border style gives width zero whatever width is set; the comparison ignores
 			// case.
 			return s.DefaultBorderStyle.ToLower() == "none" ? 0 : s.DefaultBorderWidth.ToTwips() / OptionValueConverter.TwipsPerPx;
 		}
 
-		public static string GetDashArray(IStyle s)
+		public static string GetDashArray(this IStyle s)
 		{
 			// Throws if DefaultBorderStyle is not a BorderDrawingStyle name.
 			return GetDashArray((BorderDrawingStyle)Enum.Parse(typeof(BorderDrawingStyle), s.DefaultBorderStyle, true));
@@ -165,7 +165,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			}
 		}
 
-		public static _TextDecorationOption GetTextDecorationOption(IStyle s)
+		public static _TextDecorationOption GetTextDecorationOption(this IStyle s)
 		{
 			return new _TextDecorationOption
 			{

@@ -173,7 +173,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
             // When the normal has no Z part and there is no perspective, the wall is seen edge-on,
             // so no grid or plain rectangle is drawn.
-            bool drawGrid = normale.Z != 0 || viewport.Projection != ProjectionType.NoPerspective;
+            bool drawGrid = normale.Z != 0 || viewport.Projection != ProjectionType.Identical;
             if (Backdrop != null)
                 Backdrop.GraphicsBackdrop.IsFitRequested = true;
 
@@ -190,7 +190,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
                 // A depth box is only drawn when the wall has thickness and the view has depth;
                 // otherwise a flat rectangle is used.
-                if (Width > 0 && viewport.Projection != ProjectionType.NoPerspective)
+                if (Width > 0 && viewport.Projection != ProjectionType.Identical)
                 {
                     var box = new Box3D(line, fill, recInPlane);
                     float depth = Width;
@@ -392,9 +392,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                     last = pos;
                     oddGridline = !oddGridline;
 
-                    // Major ticks go through AddMajorStep with the tick index; minor ticks use a
+                    // Major ticks go through NextTickValue with the tick index; minor ticks use a
                     // plain rounded step.
-                    value = isMajorTick ? axis.AddMajorStep(value, tickIndex, tick.Step) : axis.AddRounded(value, tick.Step);
+                    value = isMajorTick ? axis.NextTickValue(value, tickIndex, tick.Step) : axis.AddRounded(value, tick.Step);
                     ++tickIndex;
                 }
             }

@@ -4,6 +4,7 @@ using LegendType = GrapeCity.DataVisualization.Options.LegendType;
 
 namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV
 {
+    using Position = GrapeCity.ActiveReports.PageReportModel.Position;
     /// <summary>
     /// Legend options.
     /// </summary>
