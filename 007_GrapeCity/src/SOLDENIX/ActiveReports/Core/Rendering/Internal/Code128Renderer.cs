@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         protected override BarcodeBase CreateEncoder()
         {
             GrapeCity.ActiveReports.BarCodes.Code128Options option = (GrapeCity.ActiveReports.BarCodes.Code128Options)Options;
-            var c128 = new Code128Encoder();
+            var c128 = new Code128Barcode();
             if (option.Dpi == 0 || option.ModuleSize == 0)
             {
                 c128.DpiX = c128.DpiY = 96;

@@ -227,7 +227,7 @@ bounds, ref System.Drawing.PointF center)
 			float pos, ww;
 			this.Layer.AxisX.GetPointBounds(pointIndex, out pos, out ww);
 			bounds = new
-System.Drawing.RectangleF(pos + this.BarWidth * seriesIndex + this.azxe, ptVal, this.BarWidth, ptVal2 - ptVal);
+System.Drawing.RectangleF(pos + this.BarWidth * seriesIndex + this.BarSkip, ptVal, this.BarWidth, ptVal2 - ptVal);
 			center = new
 System.Drawing.PointF(bounds.X + bounds.Width / 2f, bounds.Y + bounds.Height / 2f);
 			// The bar counts as visible only when its height and its width are both at least 80

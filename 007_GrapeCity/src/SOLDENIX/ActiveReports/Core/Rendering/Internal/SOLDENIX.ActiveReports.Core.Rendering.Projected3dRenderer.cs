@@ -44,7 +44,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             RegionEx region = null;
             RectangleF bounds;
-            canvas.GetClipRegion(out region, out bounds);
+            canvas.GetClip(out region, out bounds);
             if (region != null)
             {
                 if (areas != null)
