@@ -18,11 +18,11 @@ tm;viewport=new Projected3dRenderer(new GdiGraphicsRenderer());canvas=null;}
 /// Both rectangles start at the origin. Bounds holds the rotated size and NorRotatedBounds the
 /// unrotated size.
 /// </summary>
-public TextMeasurement MeasureText(TextLabelShape args)
+public TextMeasurement2 MeasureText(TextLabelShape args)
 {if(canvas!=null){
 return canvas.MeasureText(args.TextValue,args.AnchorPoint,args.Style);}
 SizeF bw,bx;MeasureTextSize(args.TextValue,args.Style
-,out bw,out bx);return new TextMeasurement(new RectangleF(new PointF(0,0),bw),new RectangleF
+,out bw,out bx);return new TextMeasurement2(new RectangleF(new PointF(0,0),bw),new RectangleF
 (new PointF(0,0),bx));}
 /// <summary>
 /// A zero ExternalBounds width or height falls back to the OutputRegion size. Vertical text is

@@ -3,7 +3,7 @@ namespace GrapeCity.ActiveReports.Extensibility.Layout
 	public enum Features
 	{
 		/// <summary>
-		/// Values start at 1, so 0 is no feature, and 8 to 15 are skipped.
+		/// Values start at 1, so 0 is no feature, and 13 to 15 are skipped.
 		/// </summary>
 		FeaturePagination = 1,
 
@@ -18,6 +18,16 @@ namespace GrapeCity.ActiveReports.Extensibility.Layout
 		FeatureResoluton = 6,
 
 		FeatureInteractiveParameters = 7,
+
+		DataTime = 8,
+
+		Sorting = 9,
+
+		ConditionalVisibility = 10,
+
+		Filtering = 11,
+
+		Grouping = 12,
 
 		ProfessionalEditionRequired = 16,
 

@@ -10,7 +10,6 @@ using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Core.Rendering.Internal;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Export;
-using GrapeCity.ActiveReports.Graphics;
 using GrapeCity.ActiveReports.ImageRenderers.PageControl;
 using GrapeCity.ActiveReports.Rendering.Components.ToC;
 using GrapeCity.ActiveReports.Rendering.Properties;
@@ -18,7 +17,6 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Enterprise.Data.DataEngine.Extensions;
 
 using PageControl = GrapeCity.ActiveReports.ImageRenderers.PageControl;
-using PageSizing = GrapeCity.ActiveReports.ImageRenderers.PageControl.PageSizing;
 
 namespace GrapeCity.ActiveReports.Rendering.Export
 {
@@ -154,14 +152,14 @@ namespace GrapeCity.ActiveReports.Rendering.Export
             // Deferred content such as page totals or numbering is patched after all pages are
             // written; it is skipped when visibility or style are delayed and in booklet mode,
             // where those paths keep the full layout.
-            DelayedContentRenderer toc = settings.PageSettings.PrintLayoutMode != PageControl.PrintLayoutMode.BookletMode
+            DelayedContentQueue toc = settings.PageSettings.PrintLayoutMode != PageControl.PrintLayoutMode.BookletMode
                                      && settings.IsDelayedContentSupported && (report.HasDelayedValues || _report.HasNumberingStyle())
                                      && !(rs || bs)
-                    ? new DelayedContentRenderer()
+                    ? new DelayedContentQueue()
                     : null;
             _generator.Init(_report);
             InteractivityPageRenderer interactivityRenderer =
-                settings.InteractivitySupport == InteractivitySupport.Disabled
+                settings.InteractivitySupport == InteractivityType.None
                     ? null
                     : new InteractivityPageRenderer(_generator.InteractivityRenderer, pageController);
             // Booklet mode, delayed visibility or style, and a target without deferred content all
@@ -186,7 +184,7 @@ namespace GrapeCity.ActiveReports.Rendering.Export
                 // Continuous layout renders each logical page as its own output page and skips
                 // page combining.
                 RenderGalleyMode(settings.PageSettings, settings.Watermark, keeper, targetDevice, interactivityRenderer, layoutTree, evalMessageInfo, toc);
-                toc?.ApplyPatches(new BookmarkService(layoutTree.MetadataDictionary, _report.StartPageNumber));
+                toc?.RenderDelayedContent(new BookmarkService(layoutTree.MetadataDictionary, _report.StartPageNumber), _generator.MetricsProvider);
                 interactivityRenderer?.RenderBookmarks(layoutTree.MetadataDictionary);
                 return;
             }
@@ -214,7 +212,7 @@ namespace GrapeCity.ActiveReports.Rendering.Export
                 IDrawingCanvas pageCanvas = CreatePageCanvas(finalPageCounter++, pageSize, toc, interactivityRenderer);
                 using ((pageCanvas as IDisposable))
                 {
-                    RenderPages(GraphicsRenderContext.CreateInstance(targetDevice, pageCanvas, _generator.MetricsProvider, _generator.RenderersFactory, bookmarkService, evalMessageInfo, true, true, true, toc), pageSize, page, settings.Watermark);
+                    RenderPages(new GraphicsRenderContext(targetDevice, pageCanvas, _generator.MetricsProvider, _generator.RenderersFactory, bookmarkService, evalMessageInfo, true, true, true), pageSize, page, settings.Watermark);
                 }
 
                 // Progress reports the last-in-document flag when any logical page placed on this
@@ -224,7 +222,7 @@ namespace GrapeCity.ActiveReports.Rendering.Export
 
             // Deferred patches are applied only after every page has been emitted, since they need
             // final page numbers.
-            toc?.ApplyPatches(new BookmarkService(layoutTree.MetadataDictionary, _report.StartPageNumber));
+            toc?.RenderDelayedContent(new BookmarkService(layoutTree.MetadataDictionary, _report.StartPageNumber), _generator.MetricsProvider);
             interactivityRenderer?.RenderBookmarks(layoutTree.MetadataDictionary);
         }
 
@@ -235,7 +233,7 @@ namespace GrapeCity.ActiveReports.Rendering.Export
         /// <param name="report">Report to calculate PageSize</param>
         internal static PageLayout CreatePageController(PageControllerSettings settings, ReportBase report = null)
         {
-            var controllerSettings = new PageLayoutOptions
+            var controllerSettings = new PrintLayoutSettings
             {
                 PrintLayoutMode = PageControl.PrintLayoutMode.OneLogicalPageOnSinglePhysicalPage
             };
@@ -253,11 +251,11 @@ namespace GrapeCity.ActiveReports.Rendering.Export
                 // Any layout that places several logical pages on a sheet scales them to fit, and
                 // this writes SizeToFit back into the caller's settings.
                 settings.SizeToFit = true;
-                controllerSettings.Sizing = PageControl.PageSizing.Fit;
+                controllerSettings.Sizing = PageSizing.Fit;
             }
             else
             {
-                controllerSettings.Sizing = settings.IsPaginated && settings.SizeToFit ? PageSizing.Stretch : PageSizing.Fit;
+                controllerSettings.Sizing = settings.IsPaginated && settings.SizeToFit ? PageSizing.FitProportional : PageSizing.Clip;
             }
 
             // A start page below 1 means "from the first page" and is stored as 0.
@@ -344,7 +342,7 @@ namespace GrapeCity.ActiveReports.Rendering.Export
         }
 
         private void RenderGalleyMode(PageControllerSettings pageSettings, WatermarkSettings watermark, LayoutTreeKeeper keeper, TargetDevice targetDevice,
-            InteractivityPageRenderer actionRenderer, ILayoutTree layoutTree, EvalMessageInfo evalMessageInfo, DelayedContentRenderer toc)
+            InteractivityPageRenderer actionRenderer, ILayoutTree layoutTree, EvalMessageInfo evalMessageInfo, DelayedContentQueue toc)
         {
             BookmarkService bookmarkService = null;
             if (layoutTree.MetadataDictionary != null)
@@ -365,7 +363,7 @@ namespace GrapeCity.ActiveReports.Rendering.Export
                 {
                     pageCanvas.PushState();
                     pageCanvas.IntersectClip(new RectangleF(PointF.Empty, pageSize));
-                    GraphicalRenderer.RenderPage(GraphicsRenderContext.CreateInstance(targetDevice, pageCanvas, _generator.MetricsProvider, _generator.RenderersFactory, bookmarkService, evalMessageInfo, true, true, true, toc), layoutPage);
+                    GraphicalRenderer.RenderPage(new GraphicsRenderContext(targetDevice, pageCanvas, _generator.MetricsProvider, _generator.RenderersFactory, bookmarkService, evalMessageInfo, true, true, true), layoutPage);
                     if (watermark != null)
                         watermark.Draw(pageCanvas, new RectangleF(PointF.Empty, pageSize));
                     pageCanvas.PopState();
@@ -432,7 +430,7 @@ namespace GrapeCity.ActiveReports.Rendering.Export
         }
 
 
-        private IDrawingCanvas CreatePageCanvas(int pageNumber, SizeF pageArea, DelayedContentRenderer delayedContentRenderer, InteractivityPageRenderer actionRenderer)
+        private IDrawingCanvas CreatePageCanvas(int pageNumber, SizeF pageArea, DelayedContentQueue delayedContentRenderer, InteractivityPageRenderer actionRenderer)
         {
             // Every page canvas is wrapped so that deferred content and interactive areas are
             // recorded while drawing.

@@ -1,5 +1,6 @@
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 
 namespace GrapeCity.ActiveReports.Rendering.Export
 {
@@ -20,26 +21,31 @@ namespace GrapeCity.ActiveReports.Rendering.Export
 		: this (target, interactivity, pageInfo, paginated, pro, false)
 		{}
 
+		public TargetDevice(IReport report, TargetDeviceKind target, InteractivityType interactivity,
+							bool includePageMargins, bool paginated, bool pro)
+		: this (target, interactivity, GetPageInfoFromReport(includePageMargins), paginated, pro)
+		{}
+
 		public TargetDevice(TargetDeviceKind target, InteractivityType interactivity, SupportedPageInfo pageInfo,
 							bool paginated, bool pro, bool snapshot)
 		{
 			_supportedFeatures[(int) Features.TargetDevice] = new DeviceCapabilities(true, target);
 
-			_supportedFeatures[(int) Features.DataTime] = new DeviceCapabilities(true);
-			_supportedFeatures[(int) Features.Sorting] = new DeviceCapabilities(true);
+			_supportedFeatures[(int) Features.DataTime] = new DeviceCapabilities(true, null);
+			_supportedFeatures[(int) Features.Sorting] = new DeviceCapabilities(true, null);
 			// Conditional visibility follows the pro flag, while date/time and sorting are always
 			// reported as supported.
-			_supportedFeatures[(int)Features.ConditionalVisibility] = new DeviceCapabilities(pro);
+			_supportedFeatures[(int)Features.ConditionalVisibility] = new DeviceCapabilities(pro, null);
 
 			if (interactivity != InteractivityType.None)
 			{
-				_supportedFeatures[(int)Features.Actions] = new DeviceCapabilities(true);
+				_supportedFeatures[(int)Features.FeatureInteractivity] = new DeviceCapabilities(true, null);
 				// A snapshot keeps actions but gets no filtering or grouping, even with
 				// interactivity areas.
 				if (interactivity == InteractivityType.InteractivityAreas && !snapshot)
 				{
-					_supportedFeatures[(int) Features.Filtering] = new DeviceCapabilities(true);
-					_supportedFeatures[(int) Features.Grouping] = new DeviceCapabilities(true);
+					_supportedFeatures[(int) Features.Filtering] = new DeviceCapabilities(true, null);
+					_supportedFeatures[(int) Features.Grouping] = new DeviceCapabilities(true, null);
 				}
 			}
 
@@ -48,7 +54,7 @@ namespace GrapeCity.ActiveReports.Rendering.Export
 			PageInfo = pageInfo;
 			if (!paginated)
 				return;
-			_supportedFeatures[(int) Features.Pagination] = new DeviceCapabilities(true, PageInfo);
+			_supportedFeatures[(int) Features.FeaturePagination] = new DeviceCapabilities(true, PageInfo);
 		}
 
 		public SupportedPageInfo PageInfo { get; private set; }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.GeoData;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Matrix;
@@ -23,6 +24,12 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components
         /// Returns report sections.
         /// </summary>
         public abstract IReadOnlyList<ReportSectionBase> ReportSections { get; }
+
+        /// <summary>
+        /// Gets the visible report sections.
+        /// </summary>
+        public IEnumerable<ReportSectionBase> VisibleReportSections =>
+            ReportSections.Where(x => !x.Hidden);
 
         /// <summary>
         /// Internal setter: only this assembly may assign the evaluation position.

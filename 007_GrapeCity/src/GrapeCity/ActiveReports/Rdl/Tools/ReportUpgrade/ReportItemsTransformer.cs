@@ -25,6 +25,7 @@ namespace GrapeCity.ActiveReports.Rdl.Tools.ReportUpgrade
 {
     using Resources = GrapeCity.ActiveReports.Rdl.AssemblyResources.Resources;
     using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
+    using ChartExtensions2 = GrapeCity.ActiveReports.Core.Rdl.Serialization.ChartExtensions2;
     using Border = GrapeCity.ActiveReports.PageReportModel.Border;
     /// <summary>
     /// Transforms legacy <see cref="ReportItem"/> instances 

@@ -4,12 +4,12 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
     internal abstract class Canvas2
     {
-        public TextMeasurement MeasureText(string text, PointF location, TextFont font)
+        public TextMeasurement2 MeasureText(string text, PointF location, TextFont font)
         {
             TextLayout2 layout = MeasureTextEx(text, location, font);
             // Text bounds may be a rotated polygon, so the measurement reports its axis-aligned
             // bounding box alongside the layout rectangle.
-            return new TextMeasurement(GeometryHelper.GetPolygonBounds(layout.TextBounds), layout.TextRectangle);
+            return new TextMeasurement2(GeometryHelper.GetPolygonBounds(layout.TextBounds), layout.TextRectangle);
         }
         public abstract void FillPolygon(FillBrush brush, PointF[] points);
         public abstract void FillAndDrawPath(FillBrush brush, Pen2 pen, GrapeCity.ActiveReports.Drawing.PathEx path);

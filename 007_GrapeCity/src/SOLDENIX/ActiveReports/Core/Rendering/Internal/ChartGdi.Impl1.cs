@@ -405,7 +405,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 							int border = 0;
 							if (label.BorderLine != null && label.BorderLine.Style != LineStyle.None) { border = (int)label.BorderLine.Weight; }
 							TextLabelShape shape = new TextLabelShape(new TextFont { Font = label.Font.Font }, PointF.Empty, layer.GetLabelText(view, i, label.Format));
-							TextMeasurement metrics = context.MeasureText(shape);
+							TextMeasurement2 metrics = context.MeasureText(shape);
 							// Borders count on both sides for width. Height is kept as a
 							// half-height because labels extend above and below the anchor.
 							maxWidth = Math.Max(maxWidth, metrics.Bounds.Width + border * 2);

@@ -92,7 +92,7 @@ System.Drawing.PointF(w / 2f, this.labelSize.Height / 2f);
 							border = (int)markerLabel.BorderLine.Weight;
 						TextLabelShape label = new TextLabelShape(new TextFont() { Font = markerLabel.Font.Font }, PointF.Empty,
 layer.GetLabelText(series, i, markerLabel.Format));
-						TextMeasurement locBounds = context.MeasureText(label);
+						TextMeasurement2 locBounds = context.MeasureText(label);
 						maxWidth = System.Math.Max(maxWidth, locBounds.Bounds.Width + border * 2);
 						maxHeight = System.Math.Max(maxHeight, locBounds.Bounds.Height + border);
 					}

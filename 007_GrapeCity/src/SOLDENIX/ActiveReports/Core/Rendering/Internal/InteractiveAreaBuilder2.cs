@@ -21,6 +21,7 @@ using Action = GrapeCity.ActiveReports.PageReportModel.Action;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+    using IShape = GrapeCity.DataVisualization.Chart.IShape;
     internal class InteractiveAreaBuilder2
     {
         /// <summary>

@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             }
         }
 
-        public override TextMeasurement MeasureText(TextLabelShape label) { return canvas.MeasureText(label.TextValue, label.AnchorPoint, label.Style); }
+        public override TextMeasurement2 MeasureText(TextLabelShape label) { return canvas.MeasureText(label.TextValue, label.AnchorPoint, label.Style); }
 
         public override TextLayout2 MeasureTextEx(string text, PointF point, TextFont font) { return canvas.MeasureTextEx(text, point, font); }
 

@@ -298,7 +298,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
             DrawShape(handler, new DrawParams2(itemIndex, null));
         }
-        public abstract TextMeasurement MeasureText(TextLabelShape label);
+        public abstract TextMeasurement2 MeasureText(TextLabelShape label);
         public abstract TextLayout2 MeasureTextEx(string text, PointF location, TextFont font);
         public void Draw(Drawable shape)
         {

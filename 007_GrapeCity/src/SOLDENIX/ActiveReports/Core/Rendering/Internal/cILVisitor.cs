@@ -76,7 +76,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     internal class ShadowBorder : BoundRectAdjuster
     {
         private int shadowWeight;
-        private Pen2 line = new Pen2(global::System.Drawing.Color.Black,0);
+        private Pen2 line = new Pen2(global::System.Drawing.Color.Black,0f);
         private global::System.Drawing.Color shadowColor = global::System.Drawing.Color.Black;
         public ShadowBorder(Pen2 pen, int weight)
         {
@@ -91,7 +91,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         {
         }
         public ShadowBorder():
-            this(new Pen2(global::System.Drawing.Color.Black,0),0)
+            this(new Pen2(global::System.Drawing.Color.Black,0f),0)
         {
         }
         public Pen2 Line
