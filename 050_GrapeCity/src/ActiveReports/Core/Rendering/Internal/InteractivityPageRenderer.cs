@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 	/// the bookmark targets are only known from metadata after rendering; other actions go straight
 	/// to the renderer.
 	/// </summary>
-	internal sealed class InteractivityPageRenderer : IInteractiveAreaSink
+	internal sealed class InteractivityPageRenderer : IInteractiveAreaSink, ILinkCollector
 	{
 		private readonly IInteractivityRenderer _renderer;
 		private readonly PageLayout _pageLayout;
@@ -121,6 +121,18 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 			return true;
 		}
 
+		void ILinkCollector.AddAction(ActionBase action, RectangleF bounds, int pageNumber, Matrix3x2 transform)
+		{
+			AddAction(action, bounds, pageNumber, transform);
+		}
+
+		/// <summary>
+		/// The interactivity renderer takes each link as it comes, so no links are held back here.
+		/// </summary>
+		void ILinkCollector.FinishLinks()
+		{
+		}
+
 		public void AddToggle(string bookmarkLink, int pageNumber, RectangleF area)
 		{
 			_renderer.AddToggle(bookmarkLink, pageNumber, area);
@@ -210,7 +222,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
 			// The region is transformed in place, so the caller's InteractiveArea is changed.
 			area.Region.Transform(transform);
-			AddAction(area.Action, area.Region.GetBounds(), area.PageNumber, transform);
+			AddAction((ActionBase)area.Action, area.Region.GetBounds(), area.PageNumber, transform);
 		}
 
 		private struct BookmarkTarget
