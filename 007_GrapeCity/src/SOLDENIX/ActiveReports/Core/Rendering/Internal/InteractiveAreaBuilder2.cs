@@ -21,6 +21,7 @@ using Action = GrapeCity.ActiveReports.PageReportModel.Action;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+    using IShape = GrapeCity.DataVisualization.Chart.IShape;
     internal class InteractiveAreaBuilder2
     {
         /// <summary>
@@ -187,7 +188,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         RegionEx region = null;
                         if (penetrateInfo)
                         {
-                            GrapeCity.DataVisualization.Chart.IShape shape = ((IShapeModel)item2.queryInterface("IShapeModel")).shapes.FirstOrDefault();
+                            IShape shape = ((IShapeModel)item2.queryInterface("IShapeModel")).shapes.FirstOrDefault();
                             RectangleF shapeBounds = ChartModel.GetShapeBounds(shape);
                             // Legend item bounds are in pixels and are converted to twips relative
                             // to the chart bounds.
