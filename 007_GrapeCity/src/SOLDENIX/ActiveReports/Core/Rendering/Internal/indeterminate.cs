@@ -674,7 +674,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             for (int i = 1; i < source.Count; i++)
             {
                 double current = source[i];
-                if (style.ReversalType == ReversalAmountType.Percentage)
+                if (style.ReversalType == ReversalStyle.ReversalAmountType.Percentage)
                 {
                     // In percentage mode the threshold is recomputed from the last kept value each
                     // step. For example, last=200 and 5% gives 10.
@@ -744,7 +744,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             }
             double first = source[0];
             double threshold = style.ReversalAmount;
-            if (style.ReversalType == ReversalAmountType.Percentage)
+            if (style.ReversalType == ReversalStyle.ReversalAmountType.Percentage)
             {
                 threshold = first * style.ReversalAmount / 100;
             }
