@@ -113,7 +113,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 }
                 else if (this.documentMapSource == DocumentMapSource.Headings)
                 {
-                    level = DocumentMapBuilder.GetHeadingLevel(Item);
+                    level = DocumentMapBuilder2.GetHeadingLevel(Item);
                     return new[] { level };
                 }
                 else
@@ -232,7 +232,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 bookmark: null,
                 levels: null,
                 numerics: null,
-                children:
+                childrenFn:
                     documentMapSource == DocumentMapSource.Labels
                     ? LabelsMapNodes(context, report, documentMap, documentMapSource)
                     : HeadingsMapNodes(context, report, documentMap, documentMapSource));
@@ -290,7 +290,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // not.
             var useHeadingLevels = (source & DocumentMapSource.Headings) == DocumentMapSource.Headings;
             var columnIndex = 0;
-            var columns = (item.Item as TableRowComponent)?.ParentTable.Columns;
+            var columns = (item.Item as TableRowComponent)?.OwnerTable.Columns;
 
             foreach (var child in item.Children())
             {
@@ -649,10 +649,10 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
             // a node labeled from the heading text, and the bookmark and children stay the same.
             if (scopedItem != null)
             {
-                victim.DocumentMapContext.SetBookmarkNode(scopedItem, node);
+                victim.DocumentMapContext.RegisterNode(scopedItem, node);
                 label = GetHeadingText(scopedItem, victim.DocumentMap.Source);
                 node = new DocumentMapNode(label, bookmark, levels, numerics, getchildren);
-                victim.DocumentMapContext.SetBookmarkNode(scopedItem, node);
+                victim.DocumentMapContext.RegisterNode(scopedItem, node);
             }
 
             return node;
@@ -695,7 +695,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 
         private static string NumericPath(ReportScope victim, int[] strings)
         {
-            return NumberingLabels.ToNumericPathString(strings, () => victim.Report);
+            return TocTextBox.JoinLevelNumbers(strings, () => victim.Report);
         }
 
         internal static string GetHeadingText(object a, DocumentMapSource documentMapSource)

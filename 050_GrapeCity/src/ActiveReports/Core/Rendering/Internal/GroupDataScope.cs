@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
     /// <summary>
     /// Represents a list member.
     /// </summary>
-    internal sealed class GroupDataScope : DataScopeBase
+    internal sealed class GroupDataScope : GrapeCity.ActiveReports.Rendering.Data.DataScopeBase
     {
         /// <summary>
         /// The name is taken as given, and an empty string is allowed.
@@ -20,13 +20,13 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// </summary>
         public GroupDataScope(
             string name,
-            Enterprise.Data.DataEngine.Def.Content content,
+            Enterprise.Data.DataEngine.Definitions.Content content,
             Enterprise.Data.DataEngine.DataTree<object>.Scope scope,
             IEvaluationContext evaluationContext,
             IDataScope parent = null,
             IDataScopeInternal parentLevel = null,
             FieldIndexLookup contentInfo = null,
-            ScopeKey? scopeKey = null)
+            Extensibility.Rendering.Components.ScopeKey? scopeKey = null)
             : base(
                 content,
                 scope,

@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
-    internal sealed class ListDataScope : DataScopeBase, IDataScopeEvaluator, IDataScopeInternal
+    internal sealed class ListDataScope : GrapeCity.ActiveReports.Rendering.Data.DataScopeBase, IDataScopeEvaluator, IDataScopeInternal
     {
         /// <summary>
         /// Field indexes here come from the group content, not the list content that the base class
@@ -21,7 +21,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// <summary>
         /// The list definition.
         /// </summary>
-        public Enterprise.Data.DataEngine.Def.List Definition { get; private set; }
+        public Enterprise.Data.DataEngine.Definitions.List Definition { get; private set; }
 
         /// <summary>
         /// The list region.
@@ -32,11 +32,11 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
         /// Creates an instance of a <see cref="ListDataScope"/> class.
         /// </summary>
         public ListDataScope(
-            Enterprise.Data.DataEngine.Def.List def,
+            Enterprise.Data.DataEngine.Definitions.List def,
             Enterprise.Data.DataEngine.DataTree<object>.List region,
             IEvaluationContext evaluationContext,
             IDataScope parent = null,
-            ScopeKey? scopeKey = null)
+            Extensibility.Rendering.Components.ScopeKey? scopeKey = null)
             : base(def.Content, region.Scope, evaluationContext, new[] { parent }, null, scopeKey)
         {
             // The base constructor has already dereferenced def and region, so these checks never
