@@ -22,6 +22,7 @@ using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering
 {
+    using WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode;
 	/// <summary>
 	/// Renders <see cref="IReportItem"/>'s.
 	/// </summary>
@@ -113,7 +114,7 @@ namespace GrapeCity.ActiveReports.Rendering
             }
             else if (reportItem is IImage)
             {
-                RenderContent(JgRenderingExtension.RenderImage);
+                RenderContent(ImageRenderer.RenderImage);
             }
             else if (reportItem is IListContent)
             {
@@ -200,7 +201,7 @@ namespace GrapeCity.ActiveReports.Rendering
 					// neighbouring cell's background cannot cover a frame. Only the first child of
 					// each row gets this frame. Its borders are left out when that cell's item is
 					// hidden.
-					context.RenderFrame(tableRow.Children.First(), doBackground: false, doBorders: !tableRow.Children.First().ReportItem.Hidden);
+					RenderHelpers2.RenderFrame(context, tableRow.Children.First(), false, !tableRow.Children.First().ReportItem.Hidden);
 				}
 			}
 		}
@@ -233,7 +234,7 @@ namespace GrapeCity.ActiveReports.Rendering
 			{
 				if (childarea is IGridCell gridCell && gridCell.Content != null && gridCell.Content.ReportItem != null)
 				{
-					context.RenderFrame(gridCell.Content, doBackground: false, doBorders: !gridCell.Content.ReportItem.Hidden);
+					RenderHelpers2.RenderFrame(context, gridCell.Content, false, !gridCell.Content.ReportItem.Hidden);
 				}
 			}
 		}
@@ -265,7 +266,7 @@ namespace GrapeCity.ActiveReports.Rendering
 		{
 			var canvas = context.Canvas;
 
-			var pathEx = context.RenderFrame(area, doBackground: context.DoBackground, doBorders: false);
+			var pathEx = RenderHelpers2.RenderFrame(context, area, context.DoBackground, false);
 			// Clipping to the frame path is only worth the push and pop when there are children to
 			// draw. A null path means there is no frame shape to clip to.
 			var useClip = pathEx != null && area.Children != null && area.Children.Count > 0;
@@ -285,7 +286,7 @@ namespace GrapeCity.ActiveReports.Rendering
 			// Borders come last so that content drawn inside the clip cannot cover them. Items
 			// whose parent is a CellCollection2 skip their own borders, because the cell frame
 			// pass draws them.
-			context.RenderFrame(area, doBackground: false, doBorders: !(area.Parent is CellCollection2) && context.DoBorders);
+			RenderHelpers2.RenderFrame(context, area, false, !(area.Parent is CellCollection2) && context.DoBorders);
 		}
 
 		private static void RenderAreaContent(GraphicsRenderContext context, ILayoutArea area)
@@ -316,9 +317,9 @@ namespace GrapeCity.ActiveReports.Rendering
 			// content or the content would hide the borders.
 			return (by, area) =>
 			{
-				by.RenderFrame(area, doBackground: by.DoBackground, doBorders: false);
+				RenderHelpers2.RenderFrame(by, area, by.DoBackground, false);
 				renderContent(by, area);
-				by.RenderFrame(area, doBackground: false, doBorders: !(area.Parent is CellCollection2) && by.DoBorders);
+				RenderHelpers2.RenderFrame(by, area, false, !(area.Parent is CellCollection2) && by.DoBorders);
 			};
 		}
 		#endregion
@@ -365,7 +366,7 @@ namespace GrapeCity.ActiveReports.Rendering
 				var font = info.Font ?? new FontInfo("Arial", 9);
 
 				(canvas as IReportDrawingCanvas)?.PreRender(page.BodyArea);
-				canvas.DrawString(info.Text, font, brushEx, page.CalculateEvaluationBounds(info.Position, isPageSettings: false), format);
+				canvas.DrawString(info.Text, font, brushEx, page.CalculateEvaluationBounds(info.Position, excludeMargins: false), format);
 				// PreRender and PostRender run only when the canvas is an IReportDrawingCanvas.
 				// Other canvases just get the text.
 				if (!(canvas is IReportDrawingCanvas report)) return;
@@ -485,7 +486,7 @@ namespace GrapeCity.ActiveReports.Rendering
 		{
 			var canvas = context.Canvas;
 
-			context.RenderFrame(area,context.DoBackground, !(area.Parent is CellCollection2) && context.DoBorders);
+			RenderHelpers2.RenderFrame(context, area,context.DoBackground, !(area.Parent is CellCollection2) && context.DoBorders);
 			
 			if (!context.DoContent)
 			{
@@ -556,7 +557,7 @@ namespace GrapeCity.ActiveReports.Rendering
 			string fillStyle = style.DefaultBorderStyle;
 
 			// A border style with no known dash pattern means no line is drawn at all.
-			PenStyleEx? dashStyle = fillStyle.DashStyleFromString();
+			PenStyleEx? dashStyle = RenderHelpers2.DashStyleFromString(fillStyle);
 			if (!dashStyle.HasValue)
 			{
 				return;
@@ -588,7 +589,7 @@ namespace GrapeCity.ActiveReports.Rendering
 			}
 			else
 			{
-				canvas.DrawLine( width, color, dashStyle.Value, start, end, PenAlignment.Center, LineCap.Flat, LineCap.Flat);
+				RenderHelpers2.DrawLine(canvas, width, color, dashStyle.Value, start, end, PenAlignment.Center, LineCap.Flat, LineCap.Flat);
 			}
 		}
 		#endregion

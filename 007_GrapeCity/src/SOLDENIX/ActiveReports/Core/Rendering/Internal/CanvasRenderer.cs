@@ -598,7 +598,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                 }
                 else
                 {
-                    nativeBrush = _canvas.CreateLinearGradientBrush(colors[0], colors[1], fillStyle.Color1, fillStyle.Color2, null);
+                    nativeBrush = _canvas.CreateLinearGradientBrush(colors[0], colors[1], fillStyle.Color1, fillStyle.Color2, (BlendEx)null);
                 }
             }
             else if (fillStyle.FillType == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.FillStyleType.PathGradientBrush)
@@ -774,7 +774,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
                         return _canvas.CreateLinearGradientBrush(start, end, backdrop.Color, backdrop.Color2, blend);
                     }
 
-                    return _canvas.CreateLinearGradientBrush(start, end, backdrop.Color, backdrop.Color2, null);
+                    return _canvas.CreateLinearGradientBrush(start, end, backdrop.Color, backdrop.Color2, (BlendEx)null);
                 }
                 else if (backdrop.Gradient == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.GradientType.Center ||
                     backdrop.Gradient == GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.GradientType.Center)
