@@ -180,7 +180,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                     var num = -textBoxThis.Style.Angle;
                     // For vertical angles width and height are swapped, so text rotated by 90
                     // degrees in a 100 by 20 box is measured against 20 by 100.
-                    var maxSize = (!num.IsVerticalAngled()
+                    var maxSize = (!ReportItemExtensions.IsVerticalAngled(num)
                         ? new SizeF(canvasItem.LayoutRectangle.Width, canvasItem.LayoutRectangle.Height)
                         : new SizeF(canvasItem.LayoutRectangle.Height, canvasItem.LayoutRectangle.Width));
                     var sizeToConsider = RenderHelpers2.MeasureText(metricsProvider, textBoxThis, text, maxSize, false);

@@ -540,7 +540,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 				// ToString.
 				return value.ToString();
 			}
-			fmt = fmt.GetTextLayoutService((GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReportItem)Model.ReportItem);
+			fmt = fmt.GetTextLayoutService((GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReportItem)Model.Chart);
 			return ((IFormattingService)fmt).Format(value, format);
 		}
 
