@@ -155,7 +155,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 				for (int p = 0; p < 2; p++) {
 					// Under parallel projection the back faces are fully hidden, so the first pass
 					// is skipped.
-					if (p == 0 && output.Projection == GraphicsProjection.Parallel) continue;
+					if (p == 0 && output.Projection == ProjectionType.Orthogonal) continue;
 					bool paintFront = p != 0;
 					for (int i = 0; i < planes2dTransform.Length; i++) {
 						var transform = planes2dTransform[i];
