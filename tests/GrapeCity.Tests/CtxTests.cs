@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Rendering;
+using ReportExtensions = GrapeCity.ActiveReports.Rdl.Tools.ReportExtensions;
 using Xunit;
 
 namespace GrapeCity.Tests

@@ -84,7 +84,7 @@ namespace GrapeCity.ActiveReports.Rendering
 				RenderBarcode(barcodeControl, bounds, bgBounds, canvas, context.MetricsProvider, errorText);
 
 				// Borders are skipped for items whose parent is a GridCellList.
-				GraphicalUtils.RenderFrame(context, area, false, !(area.Parent is GridCellList) && context.DoBorders);
+				RenderHelpers2.RenderFrame(context, area, false, !(area.Parent is CellCollection2) && context.DoBorders);
 			}
 			finally
 			{
@@ -117,7 +117,7 @@ namespace GrapeCity.ActiveReports.Rendering
 				{
 					string barcodeValue = barcode.FormattedValue;
 
-					var backgroundColor = Rdl.Tools.ColorTranslator.FromHtml(barcode.StyleEvaluator.BackgroundColor);
+					var backgroundColor = HtmlColorConverter.FromHtml(barcode.StyleEvaluator.BackgroundColor);
 					// An empty or unparsable colour means transparent, and transparent skips the
 					// fill altogether.
 					var backColor = backgroundColor.IsEmpty ? Color.Transparent : backgroundColor;
@@ -151,7 +151,7 @@ namespace GrapeCity.ActiveReports.Rendering
 
 		private static IDrawingDevice CreateDevice(IDrawingCanvas canvas, ITextMetricsProvider metricsProvider, IBarcodeReportItem barcode, RectangleF bounds)
 		{
-			var foreColor = Rdl.Tools.ColorTranslator.FromHtml(barcode.StyleEvaluator.Color);
+			var foreColor = HtmlColorConverter.FromHtml(barcode.StyleEvaluator.Color);
 			var color = foreColor.IsEmpty ? Color.Transparent : foreColor;
 			return new BarcodeDrawingDevice(canvas, metricsProvider, barcode.FontInfo, color, (BarCodes.Direction)barcode.Rotation, bounds);
 		}
@@ -253,7 +253,7 @@ namespace GrapeCity.ActiveReports.Rendering
 			style.Alignment = barcode.StyleEvaluator.GetHorizontalAlignment();
 			// Text is drawn vertically only for 90 and 270 degree rotations; 180 keeps horizontal
 			// text.
-			if (rotation == BarCodes.Direction.CW_90 || rotation == BarCodes.Direction.CW_270)
+			if (rotation == BarCodes.Direction.TopToBottom || rotation == BarCodes.Direction.BottomToTop)
 				style.IsVertical = true;
 
 			return style;

@@ -42,6 +42,8 @@ namespace GrapeCity.ActiveReports.Rendering.Properties
 
 		internal static string ArVersion => ResourceManager.GetString("ArVersion", resourceCulture);
 
+		internal static string BarcodeGraphicalRenderer_ErrorText => ResourceManager.GetString("BarcodeGraphicalRenderer_ErrorText", resourceCulture);
+
 		internal static string BingMapsKeyIsInvalid => ResourceManager.GetString("BingMapsKeyIsInvalid", resourceCulture);
 
 		internal static string BingTileProviderTileProviderCopyright => ResourceManager.GetString("BingTileProvider_TileProviderCopyright", resourceCulture);

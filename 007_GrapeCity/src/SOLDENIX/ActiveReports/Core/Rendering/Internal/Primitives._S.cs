@@ -257,7 +257,7 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Internal {
 			// Corners no longer axis-aligned, or an outline that is a real line, go through the
 			// general polygon path; otherwise the faster backdrop rectangle call is used.
 			if (points[0].X != points[1].X || points[2].X != points[3].X || points[1].Y != points[2].Y || points[3].Y != points[0].Y ||
-			    (LineStyle != null && LineStyle.Style != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.None && LineStyle.Style != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.Fill)
+			    (LineStyle != null && LineStyle.Style != GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle.None)
 			) base.RenderContent(output);
 			else output.DrawBackdropRectangleTranslated(this.LineStyle, this.FillStyle, this.Bounds, this.LineStyle != null && this.LineStyle.IsCentered);
 		}
