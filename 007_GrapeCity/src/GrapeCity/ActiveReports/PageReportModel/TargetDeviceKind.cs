@@ -9,7 +9,6 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		Mobile = 1,
 		Print = 2,
 		Gc = 4,
-		All = 8,
 		Screen = 16,
 		Viewer = 32,
 		PaginatedSvg = 64,
@@ -24,5 +23,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		Document = 32768,
 		Unknown = 65536,
 		Word = 131072,
+		// Every device: an item on a layer for all devices is drawn on each (LayersUtils.IsVisible tests a common bit).
+		All = Mobile | Print | Gc | Screen | Viewer | PaginatedSvg | Other | Preview | Export | Layout | Svg | Paper | Embedded | Html | Document | Unknown | Word,
 	}
 }

@@ -5,6 +5,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 	/// </summary>
 	public enum TargetDevices
 	{
-		All,
+		// RomUtils.GetTargetDevice casts a layer's value to TargetDeviceKind.
+		All = (int)TargetDeviceKind.All,
 	}
 }

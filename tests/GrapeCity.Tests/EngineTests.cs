@@ -1,0 +1,126 @@
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Numerics;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Configuration;
+using GrapeCity.ActiveReports.Drawing;
+using GrapeCity.ActiveReports.Drawing.Core;
+using GrapeCity.ActiveReports.Extensibility.Rendering;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
+using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.Rdl.Persistence;
+using GrapeCity.ActiveReports.Rendering;
+using GrapeCity.ActiveReports.Rendering.Export;
+using GrapeCity.ActiveReports.Rendering.Tools;
+using GrapeCity.ActiveReports.ReportsCore.Data;
+using GrapeCity.Documents.Imaging;
+using Xunit;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// A page report runs as a caller renders it: ReportProcessor processes the definition with its data, and the
+    /// engine's DocumentRenderer lays it out to pages and draws each page on the canvas its generator hands out (the
+    /// library's GraphicsCanvas over a bitmap, with the texts drawn on it recorded).
+    /// </summary>
+    public class EngineTests
+    {
+        private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+
+        private static Report Load(string name) =>
+            new PersistenceFilter(ReportComponentFactory.Instance, null, new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar)))
+                .DeserializeRoot(new FileInfo(Path.Combine(DataFolder, name)));
+
+        private static DataTable Cars(int count)
+        {
+            var cars = new DataTable();
+            cars.Columns.Add("Make");
+            cars.Columns.Add("Price", typeof(int));
+            for (int i = 1; i <= count; i++)
+                cars.Rows.Add("Car" + i, i * 10);
+            return cars;
+        }
+
+        private static List<List<string>> Render(Report report, DataTable table)
+        {
+            var config = new DataTreeBuilderConfig { DataProviders = new CustomDataProvidersFactory(new DataProviderInfo[0]), LocateDataSource = args => table };
+            var processor = new ReportProcessor(report, new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar)), config);
+            var generator = new TextRecorder();
+            new DocumentRenderer(processor.Process(false), generator).Render(new PageGeneratorSettings());
+            return generator.Pages;
+        }
+
+        [Fact]
+        public void PageReport_RendersTableRowsPageHeadersAndExpressions()
+        {
+            var pages = Render(Load("pages.rdlx"), Cars(12));
+
+            Assert.True(pages.Count > 1, string.Join(" / ", pages.Select(p => string.Join(",", p))));
+            Assert.All(pages, p => Assert.Contains("Car list", p));
+            Assert.Contains("Total 1560", pages[0]);
+            var cells = pages.SelectMany(p => p).Where(t => t.StartsWith("Car") && t != "Car list").ToList();
+            Assert.Equal(Enumerable.Range(1, 12).Select(i => "Car" + i), cells);
+            Assert.Contains("120", pages.Last());
+        }
+
+        /// <summary>
+        /// The generator the renderer draws through: each page is drawn by GraphicsCanvas on a bitmap; the texts are kept.
+        /// </summary>
+        private sealed class TextRecorder : IGenerator
+        {
+            public readonly List<List<string>> Pages = new List<List<string>>();
+            public ITextMetricsProvider MetricsProvider => TextMetricsProvider.Default;
+            public IRenderersFactory RenderersFactory => GrapeCity.ActiveReports.Rendering.Tools.RenderersFactory.Instance;
+            public IInteractivityRenderer InteractivityRenderer => null;
+            public void Init(IReport report) { }
+
+            public IDrawingCanvas NewPage(int pageNumber, SizeF pageSize)
+            {
+                var texts = new List<string>();
+                Pages.Add(texts);
+                var bitmap = new GcBitmap((int)(pageSize.Width / 15) + 1, (int)(pageSize.Height / 15) + 1, false, 96, 96);
+                return new Recording(new GraphicsCanvas(bitmap.CreateGraphics(Color.White), GlobalFonts.Fonts), texts);
+            }
+        }
+
+        private sealed class Recording : IDrawingCanvas, IDisposable
+        {
+            private readonly IDrawingCanvas _c;
+            private readonly List<string> _texts;
+            public Recording(IDrawingCanvas canvas, List<string> texts) { _c = canvas; _texts = texts; }
+            public void Dispose() => (_c as IDisposable)?.Dispose();
+            public void DrawString(string value, FontInfo font, BrushEx brush, RectangleF layoutRectangle, StringFormatEx format) { _texts.Add(value); _c.DrawString(value, font, brush, layoutRectangle, format); }
+            public BrushEx CreateSolidBrush(Color color) => _c.CreateSolidBrush(color);
+            public BrushEx CreateLinearGradientBrush(PointF point1, PointF point2, Color color1, Color color2, BlendEx blend = null) => _c.CreateLinearGradientBrush(point1, point2, color1, color2, blend);
+            public BrushEx CreateRadialGradientBrush(PointF centerPoint, float radiusX, float radiusY, Color centerColor, Color surroundingColor) => _c.CreateRadialGradientBrush(centerPoint, radiusX, radiusY, centerColor, surroundingColor);
+            public BrushEx CreateLinearGradientBrush(PointF point1, PointF point2, Color color1, Color color2, IEnumerable<GradientStopColor> stops) => _c.CreateLinearGradientBrush(point1, point2, color1, color2, stops);
+            public BrushEx CreateRadialGradientBrush(PointF centerPoint, PointF focusPoint, PointF centerRadius, Color centerColor, Color surroundingColor, IEnumerable<GradientStopColor> stops, RectangleF? brushBounds, Matrix3x2? brushTransform) => _c.CreateRadialGradientBrush(centerPoint, focusPoint, centerRadius, centerColor, surroundingColor, stops, brushBounds, brushTransform);
+            public BrushEx CreateHatchBrush(HatchStyleEx hatchStyle, Color foreColor, Color backColor) => _c.CreateHatchBrush(hatchStyle, foreColor, backColor);
+            public PenEx CreatePen(Color color, float width) => _c.CreatePen(color, width);
+            public PenEx CreatePen(Color color) => _c.CreatePen(color);
+            public ImageEx CreateImage(ImageInfo image) => _c.CreateImage(image);
+            public ImageEx CreateImage(ImageInfo image, string cacheID) => _c.CreateImage(image, cacheID);
+            public void DrawImage(ImageEx image, float x, float y, float width, float height, float opacity = 100) => _c.DrawImage(image, x, y, width, height, opacity);
+            public void DrawLine(PenEx pen, PointF from, PointF to) => _c.DrawLine(pen, from, to);
+            public TextRenderingHintEx TextRenderingHint { get => _c.TextRenderingHint; set => _c.TextRenderingHint = value; }
+            public SmoothingModeEx SmoothingMode { get => _c.SmoothingMode; set => _c.SmoothingMode = value; }
+            public void DrawRectangle(PenEx pen, RectangleF rect) => _c.DrawRectangle(pen, rect);
+            public void FillRectangle(BrushEx brush, RectangleF rect) => _c.FillRectangle(brush, rect);
+            public void IntersectClip(RectangleF rect) => _c.IntersectClip(rect);
+            public void IntersectClip(PathEx path) => _c.IntersectClip(path);
+            public void PushState() => _c.PushState();
+            public void PopState() => _c.PopState();
+            public void DrawEllipse(PenEx pen, RectangleF rect) => _c.DrawEllipse(pen, rect);
+            public void FillEllipse(BrushEx brush, RectangleF rect) => _c.FillEllipse(brush, rect);
+            public void DrawPolygon(PenEx pen, PointF[] polygon) => _c.DrawPolygon(pen, polygon);
+            public void FillPolygon(BrushEx brush, PointF[] polygon) => _c.FillPolygon(brush, polygon);
+            public void DrawLines(PenEx pen, PointF[] polyLine) => _c.DrawLines(pen, polyLine);
+            public Matrix3x2 Transform { get => _c.Transform; set => _c.Transform = value; }
+            public void DrawAndFillPath(PenEx pen, BrushEx brush, PathEx path) => _c.DrawAndFillPath(pen, brush, path);
+        }
+    }
+}
