@@ -17,15 +17,9 @@ namespace GrapeCity.Tests
     /// </summary>
     public class HtmlTests
     {
-        /// <summary>
-        /// ContainingBlockFactory and the boxes compile only with the engine group (issue 13); these
-        /// tests passed in a trial build with the group in and run once it comes into the build.
-        /// </summary>
-        private const string WaitsOnTheEngineGroup = "the HTML box layout comes into the build with the engine group";
-
         private static readonly Assembly Library = typeof(TextMetricsProvider).Assembly;
 
-        [Fact(Skip = WaitsOnTheEngineGroup)]
+        [Fact]
         public void AParagraphLaysOutIntoTextBoxesWithTheBoldStyle()
         {
             var block = Create("<html><body><p>a <b>b</b></p></body></html>");
@@ -39,7 +33,7 @@ namespace GrapeCity.Tests
             Assert.True(size.Height > 0 && size.Width > 0);
         }
 
-        [Fact(Skip = WaitsOnTheEngineGroup)]
+        [Fact]
         public void AuthorStylesBeatTheUserAgentSheetAndInheritDown()
         {
             var block = Create("<html><head><style>p { color: red } .big { font-size: 20px }</style></head>" +
@@ -53,7 +47,7 @@ namespace GrapeCity.Tests
             Assert.Equal("20px", Style(texts[1], "font-size"));
         }
 
-        [Fact(Skip = WaitsOnTheEngineGroup)]
+        [Fact]
         public void MarkupWithoutABodyGivesNoBlock()
         {
             var factory = Library.GetType("GrapeCity.ActiveReports.FormattedText.Layout.Boxes.ContainingBlockFactory", true);
