@@ -9,7 +9,8 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		Mobile = 1,
 		Print = 2,
 		Gc = 4,
-		All = 8,
+		/// <summary>Every device: an item in the default layer shows wherever it is rendered.</summary>
+		All = 0x3FFFF,
 		Screen = 16,
 		Viewer = 32,
 		PaginatedSvg = 64,

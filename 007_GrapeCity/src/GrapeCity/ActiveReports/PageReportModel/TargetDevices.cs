@@ -5,6 +5,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 	/// </summary>
 	public enum TargetDevices
 	{
-		All,
+		/// <summary>A layer's devices are read as TargetDeviceKind (RomUtils.GetTargetDevice).</summary>
+		All = TargetDeviceKind.All,
 	}
 }
