@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Configuration;
+using GrapeCity.ActiveReports.Drawing;
+using GrapeCity.ActiveReports.Drawing.Core;
+using GrapeCity.ActiveReports.Drawing.Serialization;
+using GrapeCity.ActiveReports.Extensibility.Rendering;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
+using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.Rdl.Persistence;
+using GrapeCity.ActiveReports.Rendering;
+using GrapeCity.ActiveReports.Rendering.Export;
+using GrapeCity.ActiveReports.ReportsCore.Data;
+using GrapeCity.Documents.Imaging;
+using Xunit;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// A page report's chart item draws from its data set: ReportProcessor gives the rendered report, DocumentRenderer
+    /// lays it out and hands each page's drawing to the generator's canvas (here the library's recording MetaCanvas),
+    /// whose items are then played onto a bitmap through GraphicsCanvas.
+    /// </summary>
+    public class ChartdvTests
+    {
+        private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+
+        private sealed class Recorder : MetaCanvas
+        {
+            public readonly List<CanvasItem> Items;
+            private Recorder(List<CanvasItem> items) : base(new ListWriter(items), null, null) { Items = items; }
+            public Recorder() : this(new List<CanvasItem>()) { }
+            private sealed class ListWriter : IMetaCanvasItemWriter
+            {
+                private readonly List<CanvasItem> _items;
+                public ListWriter(List<CanvasItem> items) { _items = items; }
+                public void WriteItem(CanvasItem item) => _items.Add(item);
+            }
+        }
+
+        private sealed class Generator : IGenerator
+        {
+            public readonly List<Recorder> Pages = new List<Recorder>();
+            public SizeF PageSize;
+            public ITextMetricsProvider MetricsProvider => TextMetricsProvider.Default;
+            public IRenderersFactory RenderersFactory => GrapeCity.ActiveReports.Rendering.Tools.RenderersFactory.Instance;
+            public IInteractivityRenderer InteractivityRenderer => null;
+            public void Init(IReport report) { }
+            public IDrawingCanvas NewPage(int pageNumber, SizeF pageSize)
+            {
+                PageSize = pageSize;
+                Pages.Add(new Recorder());
+                return Pages.Last();
+            }
+        }
+
+        private static Generator Render(string file)
+        {
+            var locator = new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar));
+            var report = new PersistenceFilter(ReportComponentFactory.Instance, null, locator).DeserializeRoot(new FileInfo(Path.Combine(DataFolder, file)));
+            var config = new DataTreeBuilderConfig { DataProviders = new CustomDataProvidersFactory(new DataProviderInfo[0]) };
+            var generator = new Generator();
+            new DocumentRenderer(new ReportProcessor(report, locator, config).Process(false), generator).Render(new PageGeneratorSettings());
+            return generator;
+        }
+
+        /// <summary>Heights in pixels of the blue columns, left to right.</summary>
+        private static List<int> BlueColumns(GcBitmap bitmap)
+        {
+            var heights = new List<int>();
+            int last = 0;
+            for (int x = 0; x < bitmap.PixelWidth; x++)
+            {
+                int height = Enumerable.Range(0, bitmap.PixelHeight).Count(y => { var c = bitmap.GetPixel(x, y); return c.B > 200 && c.R < 60 && c.G < 60; });
+                if (height > 0 && last == 0)
+                    heights.Add(height);
+                else if (height > 0)
+                    heights[heights.Count - 1] = Math.Max(heights[heights.Count - 1], height);
+                last = height;
+            }
+            return heights;
+        }
+
+        [Fact]
+        public void ColumnChart_DrawsItsDataSetWithTitleAndAxisTexts()
+        {
+            var generator = Render("chart.rdlx");
+            var page = Assert.Single(generator.Pages);
+
+            var texts = page.Items.OfType<MetaCanvas.DrawStringCanvasItem>().Select(i => i.Value).ToList();
+            Assert.Contains("Seats per car", texts);
+            Assert.Contains("Seats", texts);
+            Assert.Contains("A001", texts);
+            Assert.Contains("A002", texts);
+            Assert.Contains("5", texts);
+
+            // Twips to pixels at 96 dpi: 15 to a pixel.
+            using (var bitmap = new GcBitmap((int)(generator.PageSize.Width / 15), (int)(generator.PageSize.Height / 15), true, 96, 96))
+            {
+                using (var graphics = bitmap.CreateGraphics(Color.White))
+                    MetaCanvas.Draw(new GraphicsCanvas(graphics, FontsFactory.Instance), page.Items, null);
+
+                // cars.csv: A001 has 5 seats, A002 has 2; the data points are blue.
+                var columns = BlueColumns(bitmap);
+                Assert.Equal(2, columns.Count);
+                Assert.InRange(columns[0] / (double)columns[1], 2.3, 2.7);
+            }
+        }
+    }
+}
