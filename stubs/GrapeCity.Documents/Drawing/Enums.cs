@@ -21,6 +21,9 @@ namespace GrapeCity.Documents.Drawing
         LightVertical, LightHorizontal, NarrowVertical, NarrowHorizontal, DarkVertical, DarkHorizontal, DashedDownwardDiagonal,
         DashedUpwardDiagonal, DashedHorizontal, DashedVertical, SmallConfetti, LargeConfetti, ZigZag, Wave, DiagonalBrick,
         HorizontalBrick, Weave, Plaid, Divot, DottedGrid, DottedDiamond, Shingle, Trellis, Sphere, SmallGrid, SmallCheckerBoard,
-        LargeCheckerBoard, OutlinedDiamond, SolidDiamond
+        LargeCheckerBoard, OutlinedDiamond, SolidDiamond,
+        // The names the section chart canvas maps to
+        X = Cross, ThickBackwardDiagonal = DarkDownwardDiagonal, ThickForwardDiagonal = DarkUpwardDiagonal, ThickHorizontal = DarkHorizontal,
+        ThickVertical = DarkVertical, LightBackwardDiagonal = LightDownwardDiagonal, LightForwardDiagonal = LightUpwardDiagonal
     }
 }

@@ -27,6 +27,7 @@ namespace GrapeCity.Documents.Drawing
         public InterpolationMode InterpolationMode { get; set; } = InterpolationMode.Linear;
 
         public IPath CreatePath() => InternalCreatePath();
+        public TextLayout CreateTextLayout() => new TextLayout(Resolution);
         public IClipRegion CreateClipRegion(RectangleF rect) => InternalCreateClipRegion(rect);
         public IClipRegion CreateClipRegion(IPath path) => InternalCreateClipRegion(path);
 

@@ -110,6 +110,23 @@ namespace GrapeCity.Documents.Imaging
             return new GcBitmap { Bitmap = copy, Opaque = Opaque, ExifProfile = ExifProfile };
         }
 
+        public void SetDpi(float dpi) => Bitmap.SetResolution(dpi, dpi);
+
+        /// <summary>A copy scaled to the given pixel size (nearest neighbour or bicubic/bilinear through GDI+).</summary>
+        public GcBitmap Resize(int width, int height, GrapeCity.Documents.Drawing.InterpolationMode mode)
+        {
+            var copy = new Bitmap(Math.Max(1, width), Math.Max(1, height), Bitmap.PixelFormat == PixelFormat.Format24bppRgb ? PixelFormat.Format24bppRgb : PixelFormat.Format32bppArgb);
+            copy.SetResolution(Bitmap.HorizontalResolution, Bitmap.VerticalResolution);
+            using (var g = Graphics.FromImage(copy))
+            {
+                g.InterpolationMode = mode == GrapeCity.Documents.Drawing.InterpolationMode.NearestNeighbor ? System.Drawing.Drawing2D.InterpolationMode.NearestNeighbor
+                    : mode == GrapeCity.Documents.Drawing.InterpolationMode.Linear ? System.Drawing.Drawing2D.InterpolationMode.HighQualityBilinear
+                    : System.Drawing.Drawing2D.InterpolationMode.HighQualityBicubic;
+                g.DrawImage(Bitmap, new Rectangle(0, 0, copy.Width, copy.Height));
+            }
+            return new GcBitmap { Bitmap = copy, Opaque = Opaque, ExifProfile = ExifProfile };
+        }
+
         public GcBitmapGraphics CreateGraphics(Color? backColor = null)
         {
             var g = new GcBitmapGraphics(this);

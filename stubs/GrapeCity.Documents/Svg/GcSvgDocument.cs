@@ -40,6 +40,14 @@ namespace GrapeCity.Documents.Svg
             }
         }
 
+        public void Save(TextWriter writer, object settings)
+        {
+            var text = new System.Text.StringBuilder();
+            Save(text, settings);
+            writer.Write(text.ToString());
+            writer.Flush();
+        }
+
         public SvgSvgElement RootSvg => new SvgSvgElement(Document);
 
         /// <summary>Draws the document scaled into a bitmap of the given pixel size.</summary>

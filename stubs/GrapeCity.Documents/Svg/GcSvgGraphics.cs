@@ -23,6 +23,14 @@ namespace GrapeCity.Documents.Svg
 
         public void ApplyLicenseKey(string key) => _target.ApplyLicenseKey(key);
 
+        /// <summary>The fonts text is looked up in (kept for the caller; the drawing reads the machine's fonts).</summary>
+        public GrapeCity.Documents.Text.FontCollection FontCollection { get; set; }
+
+        /// <summary>The SVG rendering hints; the SVG holds the drawing as a PNG, so they change nothing in it.</summary>
+        public SvgShapeRendering ShapeRendering { get; set; }
+
+        public SvgImageRendering ImageRendering { get; set; }
+
         public GcSvgDocument ToSvgDocument()
         {
             string png;
@@ -42,6 +50,23 @@ namespace GrapeCity.Documents.Svg
             base.Dispose();
             _target.Dispose();
         }
+    }
+
+    /// <summary>The SVG shape-rendering property's values.</summary>
+    public enum SvgShapeRendering
+    {
+        Auto,
+        OptimizeSpeed,
+        CrispEdges,
+        GeometricPrecision
+    }
+
+    /// <summary>The SVG image-rendering property's values.</summary>
+    public enum SvgImageRendering
+    {
+        Auto,
+        OptimizeSpeed,
+        OptimizeQuality
     }
 
     /// <summary>How an SVG's view box is fitted into its viewport.</summary>

@@ -7,7 +7,7 @@ namespace GrapeCity.Documents.Text
     public enum ParagraphAlignment { Near, Far, Center, Justified, Distributed }
     public enum WrapMode { NoWrap, CharWrap, WordWrap }
     public enum TrimmingGranularity { None, Character, Word }
-    public enum FlowDirection { LeftToRight, RightToLeft, TopToBottom, BottomToTop, VerticalRightToLeft, VerticalLeftToRight }
+    public enum FlowDirection { LeftToRight, RightToLeft, TopToBottom, BottomToTop, VerticalRightToLeft, VerticalLeftToRight, LeftToRight_TopToBottom = LeftToRight, LeftToRight_VerticalTopToBottom = VerticalLeftToRight }
     public enum LineBreakingRules { Unicode, Legacy, Simplified }
     public enum TabStopAlignment { Leading, Center, Trailing, Separator, Left = Leading, Right = Trailing }
     public enum GlyphWidths { Default, HalfWidths, ThirdWidths, QuarterWidths }

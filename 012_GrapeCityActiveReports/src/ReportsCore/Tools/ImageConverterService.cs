@@ -78,7 +78,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
       {
         // The metafile converter is fetched once, on Windows only, and kept; elsewhere it stays
         // null.
-        if(PlatformInfo.IsWindows && _emfConverter == null)
+        if(ReportUtilities.IsWindows && _emfConverter == null)
         {
           _emfConverter = WinCoreTools.GetEmfConverter();
         }
@@ -126,7 +126,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
                        imageInfo.MimeType == MimeXWmf;
       try
       {
-        if (PlatformInfo.IsWindows && _emfConverter == null)
+        if (ReportUtilities.IsWindows && _emfConverter == null)
         {
           _emfConverter = WinCoreTools.GetEmfConverter();
         }

@@ -247,7 +247,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel.ChartInternal
 				: textStyle.Align == TextAlign.Center ? GrapeCity.Documents.Text.TextAlignment.Center : GrapeCity.Documents.Text.TextAlignment.Trailing;
 
 			var fnt = textStyle.Font;
-			var doc_fnt = new GrapeCity.ActiveReports.Document.Drawing.Font(fnt.Name, fnt.Size, fnt.Style, fnt.Unit, fnt.GdiCharSet, fnt.GdiVerticalFont);
+			var doc_fnt = new GrapeCity.ActiveReports.Document.Drawing.Font(fnt.Name, fnt.Size, (FontStyle)fnt.Style, (GrapeCity.ActiveReports.Document.Drawing.GraphicsUnit)fnt.Unit, fnt.GdiCharSet, fnt.GdiVerticalFont);
 			if (_fonts != null)
 			{
 				layout.FontCollection = _fonts.GetFonts(doc_fnt);
@@ -287,7 +287,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel.ChartInternal
 				: textStyle.Align == TextAlign.Center ? GrapeCity.Documents.Text.TextAlignment.Center : GrapeCity.Documents.Text.TextAlignment.Trailing;
 
 			var fnt = textStyle.Font;
-			var doc_fnt = new GrapeCity.ActiveReports.Document.Drawing.Font(fnt.Name, fnt.Size, fnt.Style, fnt.Unit, fnt.GdiCharSet, fnt.GdiVerticalFont);
+			var doc_fnt = new GrapeCity.ActiveReports.Document.Drawing.Font(fnt.Name, fnt.Size, (FontStyle)fnt.Style, (GrapeCity.ActiveReports.Document.Drawing.GraphicsUnit)fnt.Unit, fnt.GdiCharSet, fnt.GdiVerticalFont);
 			if (_fonts != null)
 			{
 				layout.FontCollection = _fonts.GetFonts(doc_fnt);
@@ -378,7 +378,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel.ChartInternal
 					return new[] { 5f, 1f, 1f, 1f };
 				case LineStyle.DashDotDot:
 					return new[] { 5f, 1f, 1f, 1f, 1f, 1f };
-				case LineStyle.Dotted:
+				case LineStyle.Dot:
 					return new[] { 1f, 1f };
 				case LineStyle.None:
 				case LineStyle.Solid:

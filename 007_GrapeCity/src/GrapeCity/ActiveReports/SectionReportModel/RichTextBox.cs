@@ -1981,7 +1981,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 							{
 								var data = new byte[resource.Value.Length];
 								resource.Value.Read(data, 0, data.Length);
-								return GrapeCity.ActiveReports.ReportsCore.Tools.ImageConverterService.Instance.Convert(new ImageInfo(new MemoryStream(data), ImageHelper.GetMimeType(data)));
+								return GrapeCity.ActiveReports.ReportsCore.Tools.ImageConverterService.InstanceExport.Convert(new ImageInfo(new MemoryStream(data), ImageHelper.GetMimeType(data)));
 							}
 						}
 					}

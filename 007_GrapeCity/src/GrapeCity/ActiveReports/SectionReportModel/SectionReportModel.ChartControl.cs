@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 	[LocalizedDisplayName("ChartDisplayName")]
 	public sealed class ChartControl : ARControl, IRenderableItem, IDisposable, ISupportInitialize
 	{
-		private static readonly IDataProvidersFactory _factory;
+		private static readonly GrapeCity.ActiveReports.Core.Rendering.Data.IDataProvidersFactory _factory;
 		private string _cachedParamQuery = null;
 		private CultureInfo _cultureInfo;
 		private object _dataSource;
@@ -251,7 +251,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			var dsetser = controlNode["DataSources"];
 			if (dsetser != null && dsetser.ChildNodes.Count != 0)
 			{
-				DataSource = ProviderSerializer.Deserialize(dsetser.ChildNodes[0]);
+				DataSource = ProviderSerializer.Deserialize(dsetser.ChildNodes[0], SectionReport.ConfigurationManager.DataProviders);
 			}
 			int i = 0;
 
@@ -347,7 +347,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			// element absent or empty and DataSource is left unchanged.
 			if (root != null && root.FirstChild != null && root.FirstChild.ChildNodes.Count > 0)
 			{
-				DataSource = ProviderSerializer.Deserialize(root.FirstChild.ChildNodes[0]);
+				DataSource = ProviderSerializer.Deserialize(root.FirstChild.ChildNodes[0], SectionReport.ConfigurationManager.DataProviders);
 			}
 			_initialized = wasInitialized;
 		}
@@ -690,7 +690,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 				var config = new ReportingConfiguration(null);
 				foreach (DataProviderInfo provider in config.DataProviders)
 				{
-					if (DataCommandExtensions.IsFromAssemblyOf(cmd, provider))
+					if (AssemblyMatcher.IsFromAssemblyOf(cmd, provider))
 						return new DbDataSource(cmd, provider, "DbDataSource");
 				}
 			}
@@ -839,7 +839,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 
 			// Each series that names an X or Y column is cleared and rebound; series with neither
 			// keep their points. When no data can be obtained, nothing is rebound.
-			foreach (var series in _theChart.Series)
+			foreach (GrapeCity.ActiveReports.Chart.Series series in _theChart.Series)
 			{
 				if (series != null && (!string.IsNullOrEmpty(series.ValueMembersY) || !string.IsNullOrEmpty(series.ValueMemberX)))
 				{
@@ -853,7 +853,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 
 		private void ClearSeriesBindings()
 		{
-			foreach (var series in _theChart.Series)
+			foreach (GrapeCity.ActiveReports.Chart.Series series in _theChart.Series)
 			{
 				if (series != null)
 				{
@@ -899,7 +899,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			{
 				using (var dr = command.ExecuteReader(CommandBehavior.CloseConnection))
 				{
-					using (var loadAdapter = new DataReaderTableFiller())
+					using (var loadAdapter = new ReportDataAdapter())
 					{
 						dataTable = new DataTable();
 						// An invariant locale keeps sorting and comparisons in the table
@@ -999,7 +999,7 @@ namespace GrapeCity.ActiveReports.SectionReportModel
 			}
 			set
 			{
-				_theChart.DeviceMode = value ? DeviceModes.BlackWhite : DeviceModes.Color;
+				_theChart.DeviceMode = value ? DeviceModes.BlackWhite : DeviceModes.None;
 			}
 		}
 

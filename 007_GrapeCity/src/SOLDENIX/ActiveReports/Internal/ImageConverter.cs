@@ -8,23 +8,23 @@ namespace GrapeCity.ActiveReports.Internal
     /// Maps the chart format to the document format by Guid. Anything not matched, and PNG itself,
     /// falls back to PNG.
     /// </summary>
-    public static void ConvertImage(byte[] data, System.IO.Stream output, GrapeCity.ActiveReports.Chart.Drawing.Imaging.ImageFormat format)
+    public static void ConvertImage(byte[] data, System.IO.Stream output, GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat format)
     {
       GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat targetFormat = GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Png;
-      if (format.Guid != GrapeCity.ActiveReports.Chart.Drawing.Imaging.ImageFormat.Png.Guid)
+      if (format.Guid != GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Png.Guid)
       {
-        if (format.Guid == GrapeCity.ActiveReports.Chart.Drawing.Imaging.ImageFormat.Jpeg.Guid)
+        if (format.Guid == GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Jpeg.Guid)
           targetFormat = GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Jpeg;
-        else if (format.Guid == GrapeCity.ActiveReports.Chart.Drawing.Imaging.ImageFormat.Gif.Guid)
+        else if (format.Guid == GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Gif.Guid)
           targetFormat = GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Gif;
-        else if (format.Guid == GrapeCity.ActiveReports.Chart.Drawing.Imaging.ImageFormat.Bmp.Guid ||
-                 format.Guid == GrapeCity.ActiveReports.Chart.Drawing.Imaging.ImageFormat.MemoryBmp.Guid)
+        else if (format.Guid == GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Bmp.Guid ||
+                 format.Guid == GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.MemoryBmp.Guid)
           targetFormat = GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Bmp;
-        else if (format.Guid == GrapeCity.ActiveReports.Chart.Drawing.Imaging.ImageFormat.Tiff.Guid)
+        else if (format.Guid == GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Tiff.Guid)
           targetFormat = GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Tiff;
-        else if (format.Guid == GrapeCity.ActiveReports.Chart.Drawing.Imaging.ImageFormat.Wmf.Guid)
+        else if (format.Guid == GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Wmf.Guid)
           targetFormat = GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Wmf;
-        else if (format.Guid == GrapeCity.ActiveReports.Chart.Drawing.Imaging.ImageFormat.Emf.Guid)
+        else if (format.Guid == GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Emf.Guid)
           targetFormat = GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat.Emf;
       }
       // The final argument is passed as true; the result is written from the converter's memory
