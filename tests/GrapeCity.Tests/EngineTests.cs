@@ -68,6 +68,25 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
+        /// A data set whose data source the report lacks ends in the engine's DataProcessingException; a text box bound
+        /// to a field the data set lacks renders empty while the rest of the page renders.
+        /// </summary>
+        [Fact]
+        public void MissingDataSourceAndWrongField_EndAsTheEngineSays()
+        {
+            var noSource = Load("pages.rdlx");
+            noSource.DataSources.Clear();
+            var e = Assert.Throws<DataProcessingException>(() => Render(noSource, Cars(3)));
+            Assert.Equal(DataProcessingException.ErrorCodes.DataSourceNotFound, e.ErrorCode);
+
+            var wrongField = Load("pages.rdlx");
+            ((TextBox)wrongField.Body.ReportItems[0]).Value = "=Fields!Nope.Value";
+            var page = Assert.Single(Render(wrongField, Cars(3)));
+            Assert.Equal(new[] { "Car list", "Car1", "10", "Car2", "20", "Car3", "30" }, page.Take(7));
+            Assert.DoesNotContain(page, t => t.StartsWith("Total"));
+        }
+
+        /// <summary>
         /// The generator the renderer draws through: each page is drawn by GraphicsCanvas on a bitmap; the texts are kept.
         /// </summary>
         private sealed class TextRecorder : IGenerator

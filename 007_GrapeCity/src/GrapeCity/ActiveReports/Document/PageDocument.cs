@@ -26,7 +26,6 @@ using GrapeCity.ActiveReports.ReportsCore;
 using GrapeCity.ActiveReports.ReportsCore.AssemblyResources;
 using GrapeCity.ActiveReports.ReportsCore.Data;
 using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Map;
-using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Map.TileProviders;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Export;
@@ -45,6 +44,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.ActiveReports.Document
 {
+    using LocateDataSourceArgs = GrapeCity.ActiveReports.Rendering.LocateDataSourceArgs;
     /// <summary>
     /// Encapsulates a processed report that essentially has been compiled for efficient processing.
     /// </summary>

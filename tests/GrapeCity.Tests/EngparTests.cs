@@ -1,0 +1,137 @@
+using System;
+using System.Data;
+using System.IO;
+using System.Linq;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Configuration;
+using GrapeCity.ActiveReports.Core.Rendering;
+using GrapeCity.ActiveReports.Core.Rendering.ReportParameters;
+using GrapeCity.ActiveReports.Drawing;
+using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.Rdl.Persistence;
+using GrapeCity.ActiveReports.Rdl.Themes;
+using GrapeCity.ActiveReports.Rendering;
+using GrapeCity.ActiveReports.ReportsCore.Data;
+using Xunit;
+using ParameterValue = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValue;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// A page report's parameters as the engine resolves them: ParametersManagerBuilder builds the manager over the
+    /// report's expression context (ExpressionContextBuilder, ReportEval), each parameter's default and valid values
+    /// are evaluated or read from its data set (ParameterValueResolver, the data set's filter taking the value of the
+    /// parameter it depends on) and checked (ParameterValidator); and the configuration chain (ReportingConfiguration,
+    /// GlobalFonts, SettingsExtensions) and the report's theme (ThemeService) that the engine reads.
+    /// </summary>
+    public class EngparTests
+    {
+        private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+
+        private static ReportParametersManager Parameters()
+        {
+            var report = new PersistenceFilter(ReportComponentFactory.Instance, null,
+                new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar))).DeserializeRoot(new FileInfo(Path.Combine(DataFolder, "params.rdlx")));
+            var cars = new DataTable();
+            cars.Columns.Add("model");
+            cars.Columns.Add("type");
+            cars.Columns.Add("seats", typeof(int));
+            cars.Rows.Add("A001", "Sedan", 5);
+            cars.Rows.Add("A002", "Pickup truck", 2);
+            var config = new DataTreeBuilderConfig { DataProviders = new CustomDataProvidersFactory(new DataProviderInfo[0]), LocateDataSource = args => cars };
+            return ParametersManagerBuilder.CreateForReport(report, config, null);
+        }
+
+        [Fact]
+        public void PageReportParameters_ResolveDefaultsAndValidValues()
+        {
+            var parameters = Parameters().Parameters;
+
+            var seats = parameters["Seats"];
+            Assert.Equal(2L, seats.CurrentValue);
+            Assert.Equal(new[] { "Two", "Five" }, seats.ValidValues.Cast<ParameterValue>().Select(v => v.Label));
+            Assert.Equal(ParameterValidationError.NoErrors, seats.ValidationState);
+
+            var model = parameters["Model"];
+            Assert.Equal("Car model", model.Prompt);
+            Assert.Equal(new[] { "A001", "A002" }, model.ValidValues.Cast<ParameterValue>().Select(v => v.Value));
+            Assert.Equal(new[] { "Sedan", "Pickup truck" }, model.ValidValues.Cast<ParameterValue>().Select(v => v.Label));
+            Assert.Equal("A001", model.CurrentValue);
+        }
+
+        /// <summary>
+        /// A value outside the valid values, or null for a non-nullable parameter, fails validation; a new value of
+        /// the parameter that a data set's filter reads refreshes the valid values of the parameter built on it.
+        /// </summary>
+        [Fact]
+        public void ParameterValues_AreValidatedAndRefreshDependents()
+        {
+            var parameters = Parameters().Parameters;
+            var seats = parameters["Seats"];
+            var model = parameters["Model"];
+
+            seats.CurrentValue = 3L;
+            Assert.Equal(ParameterValidationError.ParameterValueIsNotValid, seats.ValidationState);
+            seats.CurrentValue = null;
+            Assert.Equal(ParameterValidationError.NullValueAssignedToNonNullableParameter, seats.ValidationState);
+
+            seats.CurrentValue = 5L;
+            Assert.Equal(ParameterValidationError.NoErrors, seats.ValidationState);
+            Assert.Equal(new[] { "A001" }, model.ValidValues.Cast<ParameterValue>().Select(v => v.Value));
+            model.CurrentValue = "A002";
+            Assert.Equal(ParameterValidationError.ParameterValueIsNotValid, model.ValidationState);
+        }
+
+        /// <summary>
+        /// The configuration file beside the library reaches its users: its font folder and substitutes through
+        /// GlobalFonts, its settings through SettingsExtensions (the line breaking that text layout reads).
+        /// </summary>
+        [Fact]
+        public void ConfigurationFile_GivesGlobalFontsAndSettings()
+        {
+            Assert.Equal("DejaVu Serif", GlobalFonts.Fonts.GetFonts(new FontInfo("Report Font", 10))[0].FontFamilyName);
+            Assert.Equal(GrapeCity.ActiveReports.Drawing.Core.LineBreakingAlgorithm.Legacy, SettingsExtensions.LineBreaking);
+        }
+
+        /// <summary>
+        /// ThemeService evaluates a report's theme expression (ReportEval) and loads that theme through the report's
+        /// resource locator.
+        /// </summary>
+        [Fact]
+        public void ThemeService_LoadsTheThemeThatTheReportsExpressionNames()
+        {
+            var locator = new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar));
+            var report = new PersistenceFilter(ReportComponentFactory.Instance, null, locator).DeserializeRoot(new FileInfo(Path.Combine(DataFolder, "params.rdlx")));
+            report.ThemeUri = "=\"blue\" & \".rdlx-theme\"";
+
+            ITheme theme = new ThemeService(report, locator);
+            Assert.Equal("blue.rdlx-theme", theme.ThemeUri);
+            Assert.Equal("#4F81BD", theme.Theme.Colors.Accent1);
+        }
+
+        /// <summary>
+        /// ReportingConfiguration reads each setting from the ActiveReportsConfig sections, else from the older
+        /// Extensions/appSettings sections, else from its defaults.
+        /// </summary>
+        [Fact]
+        public void ReportingConfiguration_FallsBackToTheLegacySectionsThenToTheDefaults()
+        {
+            var legacy = new ReportingConfiguration(new Content("<Configuration><appSettings><add key='Key' value='Legacy' /></appSettings>"
+                + "<Extensions><Data><Extension Name='OLD' Type='Old.Factory, Old' DisplayName='Old data' /></Data></Extensions></Configuration>"));
+            Assert.Equal("Old data", legacy.DataProviders.Single(p => p.InvariantName == "OLD").HumanReadableName);
+            Assert.Equal("Legacy", legacy.Settings["Key"]);
+            Assert.Null(legacy.FontFactory);
+
+            var none = new ReportingConfiguration(new Content(""));
+            Assert.Contains(none.DataProviders, p => p.InvariantName == "CSV");
+            Assert.Empty(none.Settings);
+        }
+
+        private sealed class Content : IConfigurationProvider
+        {
+            public Content(string xml) => Xml = xml;
+            public string Xml { get; }
+            string IConfigurationProvider.Content => Xml;
+        }
+    }
+}
