@@ -21,7 +21,7 @@ using AssemblyResources = GrapeCity.ActiveReports.Rdl.AssemblyResources;
 	/// </summary>
 	[ToolboxItem(false)]
 	[DebuggerDisplay("Name = {Name}")]
-	public sealed class Report : ReportComponent, IReportComponentContainer {
+	public sealed class Report : ReportComponent, IReportComponentContainer, IValidateable {
 		/* Element List  */
 		private string _name = "";
 		private string _description = "";

@@ -72,7 +72,7 @@ namespace GrapeCity.ActiveReports.PageReportModel.DV
         {
             public SortType Sort { get; set; }
 
-            public ExpressionInfo SortingField { get; set; }
+            public ExpressionInfo SortingField { get; set; } = ExpressionInfo.EmptyString;
 
             public AggregateType SortingAggregate { get; set; }
         }
