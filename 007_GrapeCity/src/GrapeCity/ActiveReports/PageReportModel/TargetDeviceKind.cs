@@ -9,8 +9,6 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		Mobile = 1,
 		Print = 2,
 		Gc = 4,
-		/// <summary>Every device: an item in the default layer shows wherever it is rendered.</summary>
-		All = 0x3FFFF,
 		Screen = 16,
 		Viewer = 32,
 		PaginatedSvg = 64,
@@ -25,5 +23,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		Document = 32768,
 		Unknown = 65536,
 		Word = 131072,
+		// Every device: an item on a layer for all devices is drawn on each (LayersUtils.IsVisible tests a common bit).
+		All = Mobile | Print | Gc | Screen | Viewer | PaginatedSvg | Other | Preview | Export | Layout | Svg | Paper | Embedded | Html | Document | Unknown | Word,
 	}
 }

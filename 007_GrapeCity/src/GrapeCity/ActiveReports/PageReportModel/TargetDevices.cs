@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 	/// </summary>
 	public enum TargetDevices
 	{
-		/// <summary>A layer's devices are read as TargetDeviceKind (RomUtils.GetTargetDevice).</summary>
-		All = TargetDeviceKind.All,
+		// RomUtils.GetTargetDevice casts a layer's value to TargetDeviceKind.
+		All = (int)TargetDeviceKind.All,
 	}
 }
