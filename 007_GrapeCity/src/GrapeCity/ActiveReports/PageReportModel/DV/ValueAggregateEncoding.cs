@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.PageReportModel.DV
         {
             public AggregateType Aggregate { get; set; }
 
-            public Action Action { get; set; }
+            public Action Action { get; set; } = new Action();
         }
 
         /// <summary>
