@@ -10,7 +10,7 @@ namespace GrapeCity.DataVisualization.Chart
     /// </summary>
     /// <typeparam name="TOwnerView">Chart or Panel</typeparam>
     /// <typeparam name="TDefinition">定义<br />Definition</typeparam>
-    public class _PlotListLayoutView<TOwnerView, TDefinition> : _BaseLayoutView<TOwnerView, TDefinition>, IPlotListLayoutView, IPlotsPaneModel
+    public class _PlotListLayoutView<TOwnerView, TDefinition> : _BaseLayoutView<TOwnerView, TDefinition>, IPlotListLayoutView, IPlotsPaneModel, ILoadDataSource
          where TOwnerView : ILayoutListView
          where TDefinition : IPlotListLayoutDefinition
     {
