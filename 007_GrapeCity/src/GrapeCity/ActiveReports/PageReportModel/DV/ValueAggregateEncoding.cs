@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.PageReportModel.DV
         {
             public AggregateType Aggregate { get; set; }
 
-            public Action Action { get; set; }
+            public Action Action { get; set; } = new Action();
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace GrapeCity.ActiveReports.PageReportModel.DV
         {
             public SortType Sort { get; set; }
 
-            public ExpressionInfo SortingField { get; set; }
+            public ExpressionInfo SortingField { get; set; } = ExpressionInfo.EmptyString;
 
             public AggregateType SortingAggregate { get; set; }
         }
