@@ -41,23 +41,17 @@ namespace GrapeCity.ActiveReports.Export.Image.Page
 			where TRenderer : class, IRenderer
 		{
 			// Image renderer requests are redirected to the bitmap renderer only when some
-			// graphics renderer exists for the item, in either the injected factory or the global
-			// ReportItemsFactories.
+			// graphics renderer exists for the item in the injected factory (this engine asks a
+			// custom item's own IReportItemRenderersFactory there; it has no global registry).
 			if (typeof(TRenderer) == typeof(IImageRenderer)
-				&& (_graphicsFactory.GetRenderer<GrapeCity.ActiveReports.Drawing.IGraphicsRenderer>(reportItem) != null
-				|| GrapeCity.ActiveReports.Core.Rendering.Extensibility.ReportItemsFactories.GetRenderer<GrapeCity.ActiveReports.Drawing.IGraphicsRenderer>(reportItem) != null))
+				&& _graphicsFactory.GetRenderer<GrapeCity.ActiveReports.Drawing.IGraphicsRenderer>(reportItem) != null)
 			{
 				// The double cast through object is needed because the compiler cannot convert
 				// IImageRenderer to the generic TRenderer directly.
 				return (TRenderer)(object)_imageRenderer;
 			}
 
-			var result = _graphicsFactory.GetRenderer<TRenderer>(reportItem);
-			// The global item factories are consulted only when the injected factory returns null;
-			// the result may still be null.
-			result ??= GrapeCity.ActiveReports.Core.Rendering.Extensibility.ReportItemsFactories.GetRenderer<TRenderer>(reportItem);
-
-			return result;
+			return _graphicsFactory.GetRenderer<TRenderer>(reportItem);
 		}
 
 		#endregion

@@ -16,6 +16,8 @@ namespace GrapeCity.ActiveReports.Rendering.Export
     {
         private readonly IGenerator _generator;
         private readonly ILayoutArea _area;
+        private readonly bool _withInteractivity;
+        private readonly bool _withInteractiveParameters;
 
         /// <summary>
         /// Initializes ItemRenderer instance.
@@ -26,6 +28,16 @@ namespace GrapeCity.ActiveReports.Rendering.Export
         {
             _generator = generator;
             _area = area;
+        }
+
+        /// <summary>
+        /// Initializes ItemRenderer instance that reports the given interactivity to the renderers.
+        /// </summary>
+        public ItemRenderer(ILayoutArea area, IGenerator generator, bool withInteractivity, bool withInteractiveParameters)
+            : this(area, generator)
+        {
+            _withInteractivity = withInteractivity;
+            _withInteractiveParameters = withInteractiveParameters;
         }
 
         /// <summary>
@@ -48,7 +60,7 @@ namespace GrapeCity.ActiveReports.Rendering.Export
                 var drawingCanvas = new InteractiveReportCanvas(canvas, null, new InteractiveAreaCollector(_area));
 
                 var renderContext = new GraphicsRenderContext(
-                    new TargetDevice(new SizeF(_area.Width, _area.Height), target),
+                    new TargetDevice(new SizeF(_area.Width, _area.Height), target, _withInteractivity, _withInteractiveParameters),
                     drawingCanvas, _generator.MetricsProvider, _generator.RenderersFactory, null, null,
                     doContent, doBackground, doBorders);
 
@@ -66,11 +78,15 @@ namespace GrapeCity.ActiveReports.Rendering.Export
         {
             private readonly SizeF _size;
             private readonly TargetDeviceKind _target;
+            private readonly bool _withInteractivity;
+            private readonly bool _withInteractiveParameters;
 
-            public TargetDevice(SizeF size, TargetDeviceKind target)
+            public TargetDevice(SizeF size, TargetDeviceKind target, bool withInteractivity, bool withInteractiveParameters)
             {
                 _size = size;
                 _target = target;
+                _withInteractivity = withInteractivity;
+                _withInteractiveParameters = withInteractiveParameters;
             }
 
             public DeviceCapabilities this[Features feature]
@@ -81,6 +97,10 @@ namespace GrapeCity.ActiveReports.Rendering.Export
                         return new DeviceCapabilities(true, new SupportedPageInfo(0, 0, 0, 0, (int)_size.Width, (int)_size.Height));
                     if (feature == Features.TargetDevice)
                         return new DeviceCapabilities(true, _target);
+                    if (feature == Features.FeatureInteractivity)
+                        return new DeviceCapabilities(_withInteractivity, null);
+                    if (feature == Features.FeatureInteractiveParameters)
+                        return new DeviceCapabilities(_withInteractiveParameters, null);
                     // Every other feature is reported as unsupported.
                     return new DeviceCapabilities(false, null);
                 }
