@@ -57,7 +57,20 @@ namespace GrapeCity.Documents.Pdf.Annotations
         }
     }
 
-    public class WidgetAnnotation : AnnotationBase { }
+    public class WidgetAnnotation : AnnotationBase
+    {
+        public Color BackColor { get; set; }
+        public Border Border { get; set; }
+        public DefaultAppearance DefaultAppearance { get; } = new DefaultAppearance();
+        public ButtonAppearance ButtonAppearance { get; } = new ButtonAppearance();
+        public VariableTextJustification Justification { get; set; }
+    }
+
+    public enum BorderStyle { Solid, Dashed, Beveled, Inset, Underline, Dotted, None }
+    public enum VariableTextJustification { Left, Centered, Right }
+    public class Border { public float Width { get; set; } = 1f; public Color Color { get; set; } = Color.Black; public BorderStyle Style { get; set; } }
+    public sealed class DefaultAppearance { public Text.Font Font { get; set; } public float FontSize { get; set; } public Color ForeColor { get; set; } }
+    public sealed class ButtonAppearance { public string Caption { get; set; } }
 }
 
 namespace GrapeCity.Documents.Pdf.Actions
@@ -77,12 +90,15 @@ namespace GrapeCity.Documents.Pdf.Actions
 
 namespace GrapeCity.Documents.Pdf.AcroForms
 {
-    public abstract class Field
+    public class Field
     {
         public string Name { get; set; }
+        public string AlternateName { get; set; }
         public bool ReadOnly { get; set; }
         public bool Required { get; set; }
-        public Annotations.WidgetAnnotation Widget { get; } = new Annotations.WidgetAnnotation();
+        /// <summary>The field's widgets; the first is the one written.</summary>
+        public List<Annotations.WidgetAnnotation> Widgets { get; } = new List<Annotations.WidgetAnnotation> { new Annotations.WidgetAnnotation() };
+        public Annotations.WidgetAnnotation Widget => Widgets.Count > 0 ? Widgets[0] : null;
     }
 
     public class SignatureField : Field { }
@@ -93,6 +109,7 @@ namespace GrapeCity.Documents.Pdf.AcroForms
         public int MaxLen { get; set; }
         public bool Multiline { get; set; }
         public bool Password { get; set; }
+        public bool SpellCheck { get; set; }
     }
 
     public class CheckBoxField : Field { public bool Value { get; set; } }
@@ -165,7 +182,7 @@ namespace GrapeCity.Documents.Pdf.Security
     public enum PrintingPermissions { None, AllowPrintingLowLevel, AllowPrinting }
     [Flags]
     public enum EditingPermissions { None = 0, DocumentAssembly = 1, Form = 2, AnnotationsAndForms = 4, Editing = 8 }
-    public enum AccessPermissions { NoModifications = 1, FormFilling = 2, FormFillingAndAnnotations = 3 }
+    public enum AccessPermissions { NoModifications = 1, FormFilling = 2, FormFillingAndAnnotations = 3, DisableChanges = NoModifications, ChangeForm = FormFilling, ChangeBasic = FormFillingAndAnnotations }
 
     /// <summary>Password encryption settings; GcPdfDocument.Save hands them to PDFsharp's standard security handler.</summary>
     public class StandardSecurityHandlerRev6

@@ -169,7 +169,7 @@ namespace GrapeCity.Documents.Pdf
             var fields = new PS.PdfArray(Pdf);
             foreach (var field in AcroForm.Fields)
             {
-                var page = field.Widget.Page;
+                var page = field.Widget?.Page;
                 if (page == null || !(field is TextField || field is CheckBoxField))
                     continue;
                 var r = field.Widget.Rect;

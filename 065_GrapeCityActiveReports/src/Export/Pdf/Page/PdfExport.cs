@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using System.Resources;
 using System.Threading;
+using GrapeCity.ActiveReports.Core.Export.Pdf.Page.Generation;
 using GrapeCity.ActiveReports.Core.Export.Pdf.Page.Tagging;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Drawing.Core;
@@ -72,7 +73,7 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Page
 				: null;
 			// The builder is disposed after rendering, so output is finished only once Render
 			// returns or throws.
-			using (var builder = new PdfVersionChecks(outStream, _renderers, s, _fonts, wm, s.Watermark, _converterService, _lineBreaking))
+			using (var builder = new PdfGenerator(outStream, _renderers, s, _fonts, wm, s.Watermark, _converterService, _lineBreaking))
 			{
 				var rendering = new DocumentRenderer(report, builder, cancel, s.ForceLayoutInBackground);
 
@@ -84,7 +85,7 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Page
 					EvalPosition = report.EvaluationPosition,
 					ProfessionalEdition = s.ProfessionalEdition,
 					IsDelayedContentSupported = !s.RenderingInfo.OptimizeLargeDocument && s.SigningInfo.Certificate == null,
-					InteractivitySupport = InteractivityType.Full,
+					InteractivitySupport = InteractivityType.BuiltinHyperlinks,
 					Watermark = s.Watermark
 				};
 

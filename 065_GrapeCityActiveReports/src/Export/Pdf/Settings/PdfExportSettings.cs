@@ -33,6 +33,8 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Settings
         Simplex = 0,
         DuplexFlipLongEdge = 1,
         DuplexFlipShortEdge = 2,
+        /// <summary> No duplex preference is written. </summary>
+        Undefined = -1,
     }
 
     public enum FontEmbedding
@@ -64,30 +66,6 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Settings
         AllowFillIn = 256,
         AllowAccessibleReaders = 512,
         AllowAssembly = 1024,
-    }
-
-    /// <summary>
-    /// The numbering skips 0, 1, 9 and 10, and the PDF/A and PDF/UA values start at 11. The values
-    /// are not ordered by specification version across the two groups.
-    /// </summary>
-    public enum PdfVersion
-    {
-        Pdf12 = 2,
-        Pdf13 = 3,
-        Pdf14 = 4,
-        Pdf15 = 5,
-        Pdf16 = 6,
-        Pdf17 = 7,
-        Pdf20 = 8,
-        PdfA1b = 11,
-        PdfA1a = 12,
-        PdfA2b = 13,
-        PdfA2u = 14,
-        PdfA2a = 15,
-        PdfA3b = 16,
-        PdfA3u = 17,
-        PdfA3a = 18,
-        PdfUA1 = 19,
     }
 
     public enum VisibilityType

@@ -14,6 +14,7 @@ using GrapeCity.Documents.Pdf.AcroForms;
 using GrapeCity.Documents.Pdf.Graphics;
 using GrapeCity.Documents.Pdf.Security;
 using GrapeCity.Documents.Text;
+using TextAlignment = GrapeCity.Documents.Text.TextAlignment;
 
 namespace GrapeCity.ActiveReports.Core.Export.Pdf.GcPdf
 {
@@ -40,7 +41,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.GcPdf
 			var pageNum = stamp.PageIndex >= 1 ? stamp.PageIndex - 1 : 0;
 			pageNum = pageNum > doc.Pages.Count - 1 ? doc.Pages.Count - 1 : pageNum;
 			result.Widget.Page = doc.Pages[pageNum];
-			if (stamp.VisibilityType == VisibilityType.None)
+			if (stamp.VisibilityType == VisibilityType.Invisible)
 			{
 				// An invisible signature still needs a widget on a page, so it gets an empty
 				// rectangle and no appearance.

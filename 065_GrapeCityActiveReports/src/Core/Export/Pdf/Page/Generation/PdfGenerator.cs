@@ -5,6 +5,7 @@ using System.IO;
 using System.Numerics;
 using System.Threading;
 using GrapeCity.ActiveReports.Core.Export.Pdf.GcPdf;
+using GrapeCity.ActiveReports.Core.Export.Pdf.Page.Tagging;
 using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Export.Pdf.Page;
 using GrapeCity.ActiveReports.Export.Pdf.Settings;
@@ -24,6 +25,9 @@ using GrapeCity.Documents.Pdf.Security;
 using GrapeCity.Documents.Pdf.Spec;
 using GrapeCity.Documents.Pdf.Structure;
 using GrapeCity.Documents.Text;
+using FontEmbedding = GrapeCity.ActiveReports.Export.Pdf.Settings.FontEmbedding;
+using PdfPermissions = GrapeCity.ActiveReports.Export.Pdf.Settings.PdfPermissions;
+using PdfVersion = GrapeCity.ActiveReports.Export.Pdf.Settings.PdfVersion;
 
 /// <summary>
 /// PDF generator which takes rendered document pages and produces a PDF.
@@ -57,9 +61,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Generation
     private readonly IImageConverterService _converterService;
     private readonly LineBreakingAlgorithm _lineBreaking;
     private HashSet<string> _neverEmbedFonts;
-    private PageFormFields _formFields;
+    private FormFieldBuilder _formFields;
     private GcPdfDocument _doc;
-    private AcroFormWriter _acroForm;
+    private TagTreeBuilder _acroForm;
     private InteractivityWriter _interactivityWriter;
     public readonly List<GrapeCity.ActiveReports.Core.Export.Pdf.Settings.AdditionalMetadataInfo> _additionalMetadata;
     public readonly List<GrapeCity.ActiveReports.Core.Export.Pdf.Settings.AttachmentInfo> _attachments;
@@ -249,7 +253,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Generation
       // When no AcroForm writer is created, _acroForm stays null and the per-page callback skips
       // field registration.
       if (NeedsFormFields)
-        _acroForm = new AcroFormWriter(_doc, _renderingInfo.Version);
+        _acroForm = new TagTreeBuilder(_doc, _renderingInfo.Version);
       _doc.CompressionLevel = _renderingInfo.Compression;
       // JPEG images are stored at the highest quality.
       _doc.ImageOptions.JpegQuality = 100;
@@ -402,7 +406,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Generation
         _doc.StartDoc(_outputStream);
 
       // These are created last, after any streaming has started.
-      _formFields = new PageFormFields(_doc, _fonts);
+      _formFields = new FormFieldBuilder(_doc, _fonts);
       _interactivityWriter = new InteractivityWriter(_doc, _acroForm);
     }
 

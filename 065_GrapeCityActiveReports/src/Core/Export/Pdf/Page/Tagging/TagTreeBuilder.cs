@@ -82,7 +82,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Tagging
 
 		private void SetStructTabsOrder(GrapeCity.Documents.Pdf.Page page)
 		{
-			if (PdfVersionChecks.SupportsTabsOrder(_pdfVersion))
+			if (Generation.PdfGenerator.IsModernPdf(_pdfVersion))
 			{
                 page.AnnotationsTabsOrder = AnnotationsTabsOrder.StructTreeOrder;
 			}

@@ -371,7 +371,7 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Internal
 
 			if (settings.SignatureCertificationLevel.HasValue)
 			{
-				data.SignatureCertificationLevel = settings.SignatureCertificationLevel.Value;
+				data.SignatureCertificationLevel = (Settings.CertificationLevel)settings.SignatureCertificationLevel.Value;
 			}
 		}
 
@@ -433,7 +433,7 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Internal
 				}
 			}
 			data.Bounds = settings.SignatureStampBounds ?? data.Bounds;
-			data.VisibilityType = settings.SignatureVisibilityType;
+			data.VisibilityType = (Settings.VisibilityType)settings.SignatureVisibilityType;
 		}
 
 		private static Settings.Alignment ConvertAlignment(Section.Signing.Alignment signingAlignment)
