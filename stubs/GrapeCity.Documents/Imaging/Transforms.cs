@@ -1,11 +1,12 @@
 // Stand-in for GrapeCity.Documents.Imaging's flip/rotate, EXIF orientation and TIFF writing (the maker's document
-// library is not served): the work is done by System.Drawing (RotateFlip, property item 0x0112, the TIFF encoder).
+// library is not served): the work is done by System.Drawing (RotateFlip, property item 0x0112) and LibTiff.NET (TIFF pages).
 using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using BitMiracle.LibTiff.Classic;
 
 namespace GrapeCity.Documents.Imaging
 {
@@ -53,37 +54,24 @@ namespace GrapeCity.Documents.Imaging
 
         public void AppendFrame(BilevelBitmap bitmap) => _frames.Add(new Bitmap(bitmap.Bitmap));
 
-        /// <summary>Encodes the frames (System.Drawing's TIFF encoder, multi-frame) and closes the stream unless left open.</summary>
+        /// <summary>Encodes the frames, one page directory each (LibTiff.NET: libgdiplus cannot add frames to a TIFF),
+        /// as 8-bit RGBA at the bitmaps' resolution, and closes the stream unless left open. CCITT compression is
+        /// for bilevel pages only: these RGBA pages take LZW instead.</summary>
         public void Dispose()
         {
             if (_frames.Count > 0)
             {
-                var codec = ImageCodecInfo.GetImageEncoders().First(c => c.FormatID == ImageFormat.Tiff.Guid);
-                EncoderValue compression;
+                int compression;
                 switch (DefaultFrameSettings.Compression)
                 {
-                    case TiffCompression.CcittGroup3: compression = EncoderValue.CompressionCCITT3; break;
-                    case TiffCompression.CcittGroup4: compression = EncoderValue.CompressionCCITT4; break;
-                    case TiffCompression.PackBits: compression = EncoderValue.CompressionRle; break;
-                    case TiffCompression.None: compression = EncoderValue.CompressionNone; break;
-                    default: compression = EncoderValue.CompressionLZW; break;
+                    case TiffCompression.None: compression = (int)BitMiracle.LibTiff.Classic.Compression.NONE; break;
+                    case TiffCompression.PackBits: compression = (int)BitMiracle.LibTiff.Classic.Compression.PACKBITS; break;
+                    default: compression = (int)BitMiracle.LibTiff.Classic.Compression.LZW; break;
                 }
-                var first = _frames[0];
-                using (var p = new EncoderParameters(2))
+                using (var tiff = BitMiracle.LibTiff.Classic.Tiff.ClientOpen("frames", "w", _stream, new OpenStream()))
                 {
-                    p.Param[0] = new EncoderParameter(System.Drawing.Imaging.Encoder.Compression, (long)compression);
-                    p.Param[1] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.MultiFrame);
-                    first.Save(_stream, codec, p);
-                    for (int i = 1; i < _frames.Count; i++)
-                    {
-                        p.Param[1] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.FrameDimensionPage);
-                        first.SaveAdd(_frames[i], p);
-                    }
-                    if (_frames.Count > 1)
-                    {
-                        p.Param[1] = new EncoderParameter(System.Drawing.Imaging.Encoder.SaveFlag, (long)EncoderValue.Flush);
-                        first.SaveAdd(p);
-                    }
+                    for (int page = 0; page < _frames.Count; page++)
+                        WriteFrame(tiff, _frames[page], page, _frames.Count, compression);
                 }
                 foreach (var f in _frames)
                     f.Dispose();
@@ -91,6 +79,52 @@ namespace GrapeCity.Documents.Imaging
             }
             if (!_leaveOpen)
                 _stream.Dispose();
+        }
+
+        private static void WriteFrame(BitMiracle.LibTiff.Classic.Tiff tiff, Bitmap frame, int page, int pages, int compression)
+        {
+            int w = frame.Width, h = frame.Height;
+            tiff.SetField(TiffTag.SUBFILETYPE, FileType.PAGE);
+            tiff.SetField(TiffTag.PAGENUMBER, page, pages);
+            tiff.SetField(TiffTag.IMAGEWIDTH, w);
+            tiff.SetField(TiffTag.IMAGELENGTH, h);
+            tiff.SetField(TiffTag.BITSPERSAMPLE, 8);
+            tiff.SetField(TiffTag.SAMPLESPERPIXEL, 4);
+            tiff.SetField(TiffTag.EXTRASAMPLES, 1, new short[] { (short)ExtraSample.UNASSALPHA });
+            tiff.SetField(TiffTag.PHOTOMETRIC, Photometric.RGB);
+            tiff.SetField(TiffTag.PLANARCONFIG, PlanarConfig.CONTIG);
+            tiff.SetField(TiffTag.COMPRESSION, compression);
+            tiff.SetField(TiffTag.ROWSPERSTRIP, h);
+            tiff.SetField(TiffTag.XRESOLUTION, (double)frame.HorizontalResolution);
+            tiff.SetField(TiffTag.YRESOLUTION, (double)frame.VerticalResolution);
+            tiff.SetField(TiffTag.RESOLUTIONUNIT, ResUnit.INCH);
+            var data = frame.LockBits(new Rectangle(0, 0, w, h), ImageLockMode.ReadOnly, PixelFormat.Format32bppArgb);
+            try
+            {
+                var row = new byte[w * 4];
+                for (int y = 0; y < h; y++)
+                {
+                    System.Runtime.InteropServices.Marshal.Copy(data.Scan0 + y * data.Stride, row, 0, row.Length);
+                    for (int x = 0; x < row.Length; x += 4)
+                    {
+                        var b = row[x];
+                        row[x] = row[x + 2];
+                        row[x + 2] = b;
+                    }
+                    tiff.WriteScanline(row, y);
+                }
+            }
+            finally
+            {
+                frame.UnlockBits(data);
+            }
+            tiff.WriteDirectory();
+        }
+
+        /// <summary>LibTiff's stream access that leaves closing the stream to the writer.</summary>
+        private sealed class OpenStream : TiffStream
+        {
+            public override void Close(object clientData) { }
         }
     }
 }
