@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Export.Text.Page
 			settings = settings ?? new CsvExportSettings();
 
 			var rows = GetRows(
-				report.VisibleReportSections
+				((ReportBase)report).VisibleReportSections
 					.SelectMany(section => section.Body.ReportItems.FirstOrDefault() is IFixedPage
 						? section.Body.ReportItems
 							.OfType<IFixedPage>()
@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.Export.Text.Page
 			try
 			{
 				foreach (var writeRow in rows
-					.Select(x => new Action(() => WriteRow(settings, writer, x, formatter)))
+					.Select(x => new System.Action(() => WriteRow(settings, writer, x, formatter)))
 					.GlueBy(() => writer.Write(settings.RowsDelimiter)))
 				{
 					writeRow();

@@ -70,7 +70,7 @@ namespace GrapeCity.ActiveReports.Export.Text.Page
             // Fields with null values and containers with no children are skipped entirely, not
             // written as null.
             foreach (var action in data.WithCancellation(cancel).Where(item => item.Value != null || (item.Children != null && item.Children.Any()))
-                .Select(x => new Action(()=> WriteMember (settings, writer, tabs, x, writeName, cancel)))
+                .Select(x => new System.Action(()=> WriteMember (settings, writer, tabs, x, writeName, cancel)))
                 .GlueBy(() => writer.Write(',')))
             {
                 // Checked per member so a long export stops between members.

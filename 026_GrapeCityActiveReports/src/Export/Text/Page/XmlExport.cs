@@ -7,7 +7,6 @@ using System.Xml.Xsl;
 using GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers;
 using GrapeCity.ActiveReports.Export.Xml.Page;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using GrapeCity.ActiveReports.Rendering.Components.IO;
 
 namespace GrapeCity.ActiveReports.Export.Text.Page
 {

@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using GrapeCity.ActiveReports.Rendering.Components.IO;
 using System.Xml.Xsl;
 using GrapeCity.ActiveReports.Export.Xml.Page;
 using System.Linq;

@@ -836,7 +836,7 @@ namespace GrapeCity.ActiveReports.Export.Xml.Page
         {
             get
             {
-                return GrapeCity.ActiveReports.PageReportModel.TargetDeviceKind.Tabular;
+                return GrapeCity.ActiveReports.PageReportModel.TargetDeviceKind.Export;
             }
         }
 

@@ -147,6 +147,14 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components
 		/// Only the contents of the item are output.
 		/// </summary>
 		ContentsOnly = 2,
+		/// <summary>
+		/// The XML export's attribute pass: items are written as attributes.
+		/// </summary>
+		Attribute = 3,
+		/// <summary>
+		/// The XML export's element pass: items are written as elements.
+		/// </summary>
+		ElementOnly = 4,
 	}
 
 	/// <summary>

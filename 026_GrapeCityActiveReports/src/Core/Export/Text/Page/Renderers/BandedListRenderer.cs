@@ -216,7 +216,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 			// The wrapper element is written even when every child renders nothing, as long as
 			// ReportItems is not null.
 			context.Writer.WriteStartElement(name);
-			DataElementOutputResults result = context.RenderChildren(container.ReportItems, includeCollectionName: true, useOwnDataElementName: true);
+			DataElementOutputResults result = context.RenderChildren(container.ReportItems, true, true);
 			context.Writer.WriteEndElement();
 			return result;
 		}

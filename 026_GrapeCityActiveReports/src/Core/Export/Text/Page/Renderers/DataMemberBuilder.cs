@@ -11,7 +11,6 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Tablix;
 using CustomDataMember = GrapeCity.ActiveReports.Extensibility.Rendering.DataMember;
 using DataMember = GrapeCity.ActiveReports.Export.Text.Page.DataMember;
 using IDataRenderer = GrapeCity.ActiveReports.Export.Text.Page.IDataRenderer;
-using ReportItemsFactories = GrapeCity.ActiveReports.Core.Rendering.Extensibility.ReportItemsFactories;
 using TargetDeviceKind = GrapeCity.ActiveReports.PageReportModel.TargetDeviceKind;
 
 namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
@@ -396,7 +395,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 															// Items not matched above go to a renderer from the
 															// item factories; when none is registered, the null
 															// result makes the item produce nothing.
-															result = ReportItemsFactories.GetRenderer<IDataRenderer>(item)?.GetData(item);
+															result = GrapeCity.ActiveReports.Rendering.Tools.RenderersFactory.Instance.GetRenderer<IDataRenderer>(item)?.GetData(item);
 														}
 													}
 												}
@@ -664,7 +663,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 				return Enumerable.Empty<DataMember>();
 			}
 			ITablixRow row = tablix.Body.RowCollection[rowMember.MemberCellIndex];
-			return GetMembersAttributes(tablix.ColumnHierarchy.MemberCollection, columnMember => GetTablixCellData(row.Cells[columnMember.MemberCellIndex], DataElementStyle.Attribute));
+			return GetMembersAttributes(tablix.ColumnHierarchy.MemberCollection, columnMember => GetTablixCellData(row.Cells[columnMember.MemberCellIndex], DataElementStyle.AttributeNormal));
 		}
 
 		private static IEnumerable<DataMember> GetMemberContents(DataElementStyle style, ITablixMember member, Func<ITablixMember, IEnumerable<DataMember>> renderBody, Func<IEnumerable<ITablixMember>, Func<ITablixMember, IEnumerable<DataMember>>, IEnumerable<DataMember>> renderChildren)
@@ -701,7 +700,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 			}
 			ITablixRow row = tablix.Body.RowCollection[rowMember.MemberCellIndex];
 			return tablix.ColumnHierarchy.MemberCollection
-				.Select(columnMember => GetMemberData(columnMember, member => GetCellData(row, member, DataElementStyle.Element), member => GetCellData(row, member, DataElementStyle.Attribute)))
+				.Select(columnMember => GetMemberData(columnMember, member => GetCellData(row, member, DataElementStyle.ElementNormal), member => GetCellData(row, member, DataElementStyle.AttributeNormal)))
 				.Where(member => member != null);
 		}
 
@@ -784,7 +783,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 				}
 				else
 				{
-					result = (style == DataElementStyle.Element);
+					result = (style == DataElementStyle.ElementNormal);
 				}
 			}
 			return result;
@@ -819,8 +818,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 		/// </summary>
 		private static IEnumerable<DataMember> Empty = Enumerable.Empty<DataMember>();
 
-		private static DataElementStyle Attribute = DataElementStyle.Attribute;
+		private static DataElementStyle Attribute = DataElementStyle.AttributeNormal;
 
-		private static DataElementStyle Element = DataElementStyle.Element;
+		private static DataElementStyle Element = DataElementStyle.ElementNormal;
 	}
 }

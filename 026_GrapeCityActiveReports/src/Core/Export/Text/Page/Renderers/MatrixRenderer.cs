@@ -319,7 +319,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
                 if (cell.DataElementOutput != DataElementOutput.NoOutput)
                 {
                     var res = context.GetRenderResultHint(cell.ReportItem);
-                    if ((res & DataElementOutputResults.TextElement) != 0)
+                    if ((res & DataElementOutputResults.XmlElement) != 0)
                     {
                         return true;
                     }

@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 				switch (partItem.ReportItem)
 				{
 					case ITextItem textItem:
-						return textItem.DataElementStyle == DataElementStyle.Element ? DataElementOutputResults.XmlElement : DataElementOutputResults.XmlAttribute;
+						return textItem.DataElementStyle == DataElementStyle.ElementNormal ? DataElementOutputResults.XmlElement : DataElementOutputResults.XmlAttribute;
 					default:
 						return DataElementOutputResults.XmlElement;
 				}

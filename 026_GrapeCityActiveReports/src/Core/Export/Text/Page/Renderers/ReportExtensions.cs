@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 			{
 				persistenceFilter.SerializeRoot(report, w);
 			}
-			return PersistenceFilter.Load(new StreamReader(new MemoryStream(memoryStream.ToArray())), resourceLocator, updateCache: true);
+			return PersistenceFilter.Load(new StreamReader(new MemoryStream(memoryStream.ToArray())), resourceLocator);
 		}
 
 		public static Report RemoveSpacing(this Report report, TxtSettings settings)

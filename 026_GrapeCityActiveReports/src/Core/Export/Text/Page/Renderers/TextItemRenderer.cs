@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 			}
 			// Attribute style is honoured only outside the element-only pass; there it falls
 			// through and becomes an element.
-			if (dataElementStyle == DataElementStyle.Attribute && context.RenderType != DataElementOutput.ElementOnly)
+			if (dataElementStyle == DataElementStyle.AttributeNormal && context.RenderType != DataElementOutput.ElementOnly)
 			{
 				context.Writer.WriteAttributeString(textData.DataElementName, xmlStr);
 				// This result tells the parent the item went out as an attribute.

@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Core.Rendering.Extensibility;
 using GrapeCity.ActiveReports.Export.Xml.Page;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
@@ -67,7 +66,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 				default:
 					// Other item types fall back to renderers from the extension factories, which
 					// may return null.
-					return ReportItemsFactories.GetRenderer<IXmlDataRenderer>(reportItem);
+					return GrapeCity.ActiveReports.Rendering.Tools.RenderersFactory.Instance.GetRenderer<IXmlDataRenderer>(reportItem);
 			}
 		}
 	}
