@@ -151,9 +151,10 @@ namespace GrapeCity.ActiveReports.Export.Text.Page
 			else
 			{
 				var fieldMember = itemData.FirstOrDefault();
-				// Grouping is done only when the first member is a field. Children are grouped by
-				// name, so each distinct name becomes one column, in order of first appearance.
-				var fieldMembers = fieldMember?.Type == DataType.Field ? itemData
+				// Grouping is done only when the first member is a record (an object of fields).
+				// Its children are grouped by name, so each distinct name becomes one column, in
+				// order of first appearance.
+				var fieldMembers = fieldMember?.Type == DataType.Object ? itemData
 					.ThrowIfCancelled(cancel)
 					.SelectMany(x => x.Children)
 					.GroupBy(x => x.Name)

@@ -12,9 +12,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers
 			ITextItem textData = (ITextItem)reportItem;
 			DataElementOutput dataElementOutput = textData.DataElementOutput;
 			bool outputTextboxConstantValues = context.XmlExportSettings.OutputTextboxConstantValues;
-			// Items whose output mode is Output are dropped unless constant textbox values are
-			// enabled in the settings.
-			if (dataElementOutput == DataElementOutput.Output && !outputTextboxConstantValues)
+			// Items the engine marks NoOutput (a text box with a constant value under Auto) are
+			// dropped unless constant textbox values are enabled in the settings.
+			if (dataElementOutput == DataElementOutput.NoOutput && !outputTextboxConstantValues)
 			{
 				return DataElementOutputResults.NoContent;
 			}

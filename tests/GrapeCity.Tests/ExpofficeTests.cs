@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Specialized;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Configuration;
+using GrapeCity.ActiveReports.Export.Text.Page;
+using GrapeCity.ActiveReports.Export.Xml.Page;
+using GrapeCity.ActiveReports.Extensibility.Rendering;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
+using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.Rdl.Persistence;
+using GrapeCity.ActiveReports.Rendering;
+using GrapeCity.ActiveReports.Rendering.IO;
+using GrapeCity.ActiveReports.ReportsCore.Data;
+using Xunit;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// The office and data exports of a page report: the report is processed with its data by ReportProcessor (as the
+    /// page document does) and handed to an export's rendering extension, which writes to a stream provider; the output
+    /// is read back by plain readers.
+    /// </summary>
+    public class ExpofficeTests
+    {
+        private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+
+        private static IReport Process(int rows)
+        {
+            var locator = new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar));
+            var report = new PersistenceFilter(ReportComponentFactory.Instance, null, locator)
+                .DeserializeRoot(new FileInfo(Path.Combine(DataFolder, "pages.rdlx")));
+            var cars = new DataTable();
+            cars.Columns.Add("Make");
+            cars.Columns.Add("Price", typeof(int));
+            for (int i = 1; i <= rows; i++)
+                cars.Rows.Add("Car" + i, i * 10);
+            var config = new DataTreeBuilderConfig { DataProviders = new CustomDataProvidersFactory(new DataProviderInfo[0]), LocateDataSource = args => cars };
+            return new ReportProcessor(report, locator, config).Process(false);
+        }
+
+        private static string Render(IRenderingExtension extension, IReport report, NameValueCollection settings = null)
+        {
+            var streams = new MemoryStreamProvider();
+            extension.Render(report, streams, settings ?? new NameValueCollection());
+            using (var reader = new StreamReader(streams.GetPrimaryStream().OpenStream()))
+                return reader.ReadToEnd();
+        }
+
+        [Fact]
+        public void Csv_WritesTheReportFieldsThenTheTableRows()
+        {
+            var lines = Render(new CsvRenderingExtension(), Process(3)).Split(new[] { "\r\n" }, StringSplitOptions.None);
+
+            Assert.Equal(new[] { "Total", "Total 120", "MakeCell,PriceCell", "Car1,10", "Car2,20", "Car3,30" }, lines);
+        }
+
+        [Fact]
+        public void Json_WritesTheTableDetailsAsObjects()
+        {
+            var json = Render(new JsonRenderingExtension(), Process(2));
+
+            var compact = string.Concat(json.Where(c => !char.IsWhiteSpace(c)));
+            Assert.Equal("{Total:\"Total60\",CarTable:{Detail_Collection:[{MakeCell:\"Car1\",PriceCell:10},{MakeCell:\"Car2\",PriceCell:20}]}}", compact);
+        }
+
+        [Fact]
+        public void Xml_WritesTheTableDetailsWithTheirValues()
+        {
+            var xml = XDocument.Parse(Render(new XmlRenderingExtension(), Process(3)));
+
+            Assert.Equal("Total 120", (string)xml.Root.Attribute("Total"));
+            var details = xml.Root.Element("CarTable").Element("Detail_Collection").Elements("Detail").ToList();
+            Assert.Equal(new[] { "Car1", "Car2", "Car3" }, details.Select(d => (string)d.Attribute("MakeCell")));
+            Assert.Equal(new[] { "10", "20", "30" }, details.Select(d => (string)d.Attribute("PriceCell")));
+        }
+    }
+}
