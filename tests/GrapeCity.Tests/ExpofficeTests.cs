@@ -77,5 +77,14 @@ namespace GrapeCity.Tests
             Assert.Equal(new[] { "Car1", "Car2", "Car3" }, details.Select(d => (string)d.Attribute("MakeCell")));
             Assert.Equal(new[] { "10", "20", "30" }, details.Select(d => (string)d.Attribute("PriceCell")));
         }
+
+        [Fact]
+        public void Csv_WithoutARowsDelimiter_IsRefusedBeforeAnyOutput()
+        {
+            var streams = new MemoryStreamProvider();
+
+            Assert.Throws<ArgumentOutOfRangeException>(() => new CsvRenderingExtension().Render(Process(1), streams, new NameValueCollection { { "RowsDelimiter", "" } }));
+            Assert.Null(streams.GetPrimaryStream());
+        }
     }
 }
