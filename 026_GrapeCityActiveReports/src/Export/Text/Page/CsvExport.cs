@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Export.Text.Page
 			settings = settings ?? new CsvExportSettings();
 
 			var rows = GetRows(
-				report.VisibleReportSections
+				((ReportBase)report).VisibleReportSections
 					.SelectMany(section => section.Body.ReportItems.FirstOrDefault() is IFixedPage
 						? section.Body.ReportItems
 							.OfType<IFixedPage>()
@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.Export.Text.Page
 			try
 			{
 				foreach (var writeRow in rows
-					.Select(x => new Action(() => WriteRow(settings, writer, x, formatter)))
+					.Select(x => new System.Action(() => WriteRow(settings, writer, x, formatter)))
 					.GlueBy(() => writer.Write(settings.RowsDelimiter)))
 				{
 					writeRow();
@@ -151,9 +151,10 @@ namespace GrapeCity.ActiveReports.Export.Text.Page
 			else
 			{
 				var fieldMember = itemData.FirstOrDefault();
-				// Grouping is done only when the first member is a field. Children are grouped by
-				// name, so each distinct name becomes one column, in order of first appearance.
-				var fieldMembers = fieldMember?.Type == DataType.Field ? itemData
+				// Grouping is done only when the first member is a record (an object of fields).
+				// Its children are grouped by name, so each distinct name becomes one column, in
+				// order of first appearance.
+				var fieldMembers = fieldMember?.Type == DataType.Object ? itemData
 					.ThrowIfCancelled(cancel)
 					.SelectMany(x => x.Children)
 					.GroupBy(x => x.Name)
