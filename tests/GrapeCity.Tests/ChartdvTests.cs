@@ -110,5 +110,30 @@ namespace GrapeCity.Tests
                 Assert.InRange(columns[0] / (double)columns[1], 2.3, 2.7);
             }
         }
+
+        /// <summary>
+        /// The DV chart (dd:DVChart) over the same data: ChartComponent builds its data, the DV engine lays out the
+        /// header, the plot's coordinate system, its axes and columns.
+        /// </summary>
+        [Fact]
+        public void DvColumnChart_DrawsItsColumnsWithTitleAndAxisTexts()
+        {
+            var generator = Render("dvchart.rdlx");
+            var page = Assert.Single(generator.Pages);
+
+            var texts = page.Items.OfType<MetaCanvas.DrawStringCanvasItem>().Select(i => i.Value).ToList();
+            Assert.Contains("Seats per car", texts);
+            Assert.Contains("Model", texts);
+            Assert.Contains("Seats", texts);
+            Assert.Contains("A001", texts);
+            Assert.Contains("A002", texts);
+
+            using (var bitmap = new GcBitmap((int)(generator.PageSize.Width / 15), (int)(generator.PageSize.Height / 15), true, 96, 96))
+            {
+                using (var graphics = bitmap.CreateGraphics(Color.White))
+                    MetaCanvas.Draw(new GraphicsCanvas(graphics, FontsFactory.Instance), page.Items, null);
+                Assert.Equal(2, BlueColumns(bitmap).Count);
+            }
+        }
     }
 }
