@@ -4,9 +4,20 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Reflection;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Drawing.Core;
+using GrapeCity.ActiveReports.Drawing.Serialization;
+using GrapeCity.ActiveReports.Extensibility.Rendering;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
+using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.Rendering;
+using GrapeCity.ActiveReports.Rendering.Export;
+using GrapeCity.Enterprise.Data.Expressions;
 using Xunit;
+using FontWeight = GrapeCity.ActiveReports.Drawing.FontWeight;
+using Report = GrapeCity.ActiveReports.PageReportModel.Report;
 
 namespace GrapeCity.Tests
 {
@@ -53,6 +64,64 @@ namespace GrapeCity.Tests
             var factory = Library.GetType("GrapeCity.ActiveReports.FormattedText.Layout.Boxes.ContainingBlockFactory", true);
             var block = factory.GetMethod("Create").Invoke(null, new object[] { "<p>no body</p>", null, TextMetricsProvider.Default, null, (Func<SizeF>)(() => new SizeF(5000, 5000)) });
             Assert.Null(block);
+        }
+
+        [Fact]
+        public void AFormattedTextItemOfAPageReportDrawsItsHtmlWithTheFieldsFilledIn()
+        {
+            var item = new CustomReportItem { Name = "Ft", Type = "FormattedText", Width = "4in", Height = "1in" };
+            item.CustomProperties.Add(new CustomPropertyDefinition("Html", ExpressionInfo.Parse("<html><body><p>Hello <b><%Who/%></b></p><p>second</p></body></html>")));
+            item.CustomProperties.Add(new CustomPropertyDefinition("Who", ExpressionInfo.Parse("=\"A\" & \"&B\"")));
+            var report = new Report { PageWidth = "8.5in", PageHeight = "11in", Width = "6in" };
+            report.Body.ReportItems.Add(item);
+
+            var texts = Render(report).Take(3).ToList();
+
+            Assert.Equal(new[] { "Hello ", "A&B", "second" }, texts.Select(t => t.Value).ToArray());
+            Assert.Equal(FontWeight.Bold, texts[1].Font.Weight);
+            Assert.Equal(FontWeight.Normal, texts[0].Font.Weight);
+            Assert.True(texts[2].Rectangle.Top > texts[0].Rectangle.Top);
+        }
+
+        [Fact]
+        public void AFormattedTextItemTallerThanAPageGoesOnOnTheNextPages()
+        {
+            var html = string.Concat(Enumerable.Range(0, 30).Select(i => "<p>line" + i + "</p>"));
+            var item = new CustomReportItem { Name = "Ft", Type = "FormattedText", Width = "4in", Height = "1in" };
+            item.CustomProperties.Add(new CustomPropertyDefinition("Html", ExpressionInfo.Parse("<html><body>" + html + "</body></html>")));
+            var report = new Report { PageWidth = "8.5in", PageHeight = "3in", Width = "6in" };
+            report.Body.ReportItems.Add(item);
+            var generator = new Recorder();
+
+            var texts = Render(report, generator).Where(t => t.Value.StartsWith("line")).Select(t => t.Value).ToArray();
+
+            Assert.Equal(Enumerable.Range(0, 30).Select(i => "line" + i).ToArray(), texts);
+            Assert.True(generator.Pages > 1);
+        }
+
+        /// <summary>The page report run by the engine (ReportProcessor) and drawn page by page by its DocumentRenderer; the texts drawn, in order.</summary>
+        private static List<MetaCanvas.DrawStringCanvasItem> Render(Report report, Recorder generator = null)
+        {
+            generator = generator ?? new Recorder();
+            new DocumentRenderer(new ReportProcessor(report).Process(false), generator).Render(new PageGeneratorSettings());
+            return generator.Items.OfType<MetaCanvas.DrawStringCanvasItem>().ToList();
+        }
+
+        private sealed class Recorder : IGenerator, IMetaCanvasItemWriter
+        {
+            public readonly List<MetaCanvas.CanvasItem> Items = new List<MetaCanvas.CanvasItem>();
+            public ITextMetricsProvider MetricsProvider => TextMetricsProvider.Default;
+            public IRenderersFactory RenderersFactory => GrapeCity.ActiveReports.Rendering.Tools.RenderersFactory.Instance;
+            public IInteractivityRenderer InteractivityRenderer => null;
+            public void Init(IReport report) { }
+            public int Pages;
+            public IDrawingCanvas NewPage(int pageNumber, SizeF pageSize) { Pages++; return new Canvas(this); }
+            public void WriteItem(MetaCanvas.CanvasItem item) => Items.Add(item);
+        }
+
+        private sealed class Canvas : MetaCanvas
+        {
+            public Canvas(IMetaCanvasItemWriter writer) : base(writer, null, null) { }
         }
 
         private static IContainingBlock Create(string html)
