@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Diagnostics;
+using System.Reflection;
 using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
@@ -13,6 +15,10 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Persistence;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.ReportsCore.Data;
+using GrapeCity.ActiveReports.SectionReportModel;
+using SectionType = GrapeCity.ActiveReports.Document.Section.SectionType;
+using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
+using SectionPdfExport = GrapeCity.ActiveReports.Export.Pdf.Section.PdfExport;
 using Xunit;
 
 namespace GrapeCity.Tests
@@ -79,6 +85,58 @@ namespace GrapeCity.Tests
         public void ImageExport_RefusesAJpegQualityAbove100()
         {
             Assert.ThrowsAny<Exception>(() => RenderImages(new ImageRenderingSettings { OutputFormat = ImageFormats.Jpeg, JpegQuality = 101 }));
+        }
+
+        private static SectionReport SectionRun(int rows)
+        {
+            var table = new DataTable();
+            table.Columns.Add("Name", typeof(string));
+            for (int i = 1; i <= rows; i++)
+                table.Rows.Add("Item" + i);
+            var report = new SectionReport { CompatibilityMode = GrapeCity.ActiveReports.Document.CompatibilityModes.CrossPlatform };
+            var detail = (Detail)report.Sections.Add(SectionType.Detail, "Detail");
+            detail.Height = 0.3f;
+            detail.Controls.Add(new TextBox { Name = "txtName", DataField = "Name", Location = new System.Drawing.PointF(0, 0), Size = new System.Drawing.SizeF(2, 0.25f) });
+            report.DataSource = table;
+            // The section loop's own licence check stays in force; the run begins behind it (as SecloopTests).
+            typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(report, new object[] { false });
+            return report;
+        }
+
+        private static (int Code, string Text) PdfToText(string path, int page, string password = null)
+        {
+            var args = $"-f {page} -l {page} " + (password == null ? "" : $"-upw {password} ") + $"\"{path}\" -";
+            using (var p = Process.Start(new ProcessStartInfo("pdftotext", args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }))
+            {
+                var text = p.StandardOutput.ReadToEnd();
+                p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                return (p.ExitCode, text);
+            }
+        }
+
+        [Fact]
+        public void SectionPdfExport_RefusesUnlicensedAndBehindTheCheckWritesThePagesTextsWithAPassword()
+        {
+            var report = SectionRun(60);
+            var export = new SectionPdfExport();
+            var path = Path.Combine(Path.GetTempPath(), "exppdf-" + Path.GetRandomFileName() + ".pdf");
+            using (var stream = File.Create(path))
+            {
+                Assert.Throws<System.ComponentModel.LicenseException>(() => export.Export(report.Document, stream));
+                export.Security.Encrypt = true;
+                export.Security.UserPassword = "pw";
+                typeof(SectionPdfExport).GetMethod("ExportCore", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(export, new object[] { report.Document, stream, null });
+            }
+
+            Assert.True(report.Document.Pages.Count > 1);
+            Assert.NotEqual(0, PdfToText(path, 1).Code);
+            var first = PdfToText(path, 1, "pw");
+            Assert.Equal(0, first.Code);
+            Assert.Contains("Item1", first.Text);
+            Assert.DoesNotContain("Item60", first.Text);
+            // Item60 stands on a later page (the unlicensed document also carries the evaluation notice).
+            Assert.Contains("Item60", string.Concat(Enumerable.Range(2, report.Document.Pages.Count - 1).Select(n => PdfToText(path, n, "pw").Text)));
         }
     }
 }
