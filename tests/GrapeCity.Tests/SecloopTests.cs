@@ -1,44 +1,98 @@
 using System.Collections.Generic;
 using System.Data;
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.SectionReportModel;
 using Xunit;
+using CorePage = GrapeCity.ActiveReports.Core.Document.Page;
 
 namespace GrapeCity.Tests
 {
+    /// <summary>
+    /// The section report loop (issue 13 jobs 1 and 2): a SectionReport built in code runs to pages. The licence
+    /// check stays in force: Run refuses an unlicensed caller, so each run begins behind it (RunImpl).
+    /// </summary>
     public class SecloopTests
     {
-        private static List<string> Texts(GrapeCity.ActiveReports.Core.Document.Page page) =>
+        private static List<string> Texts(CorePage page) =>
             page.CanvasItems.Select(i => (i as DrawText)?.Text ?? (i as TextOut)?.Text ?? (i as DrawText2)?.Text).Where(t => t != null).ToList();
 
-        [Fact]
-        public void SectionReportOverDataTableRunsToPagesWithTexts()
+        private static List<CorePage> RunBehindLicence(SectionReport report)
+        {
+            Assert.Throws<System.ComponentModel.LicenseException>(() => report.Run(false));
+            typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(report, new object[] { false });
+            return report.Document.Pages.Cast<CorePage>().ToList();
+        }
+
+        private static DataTable Sales(int rows)
         {
             var table = new DataTable();
+            table.Columns.Add("Region", typeof(string));
             table.Columns.Add("Name", typeof(string));
             table.Columns.Add("Amount", typeof(decimal));
-            for (int i = 1; i <= 3; i++)
-                table.Rows.Add("Item" + i, i * 1.5m);
+            for (int i = 1; i <= rows; i++)
+                table.Rows.Add(i <= rows / 2 ? "East" : "West", "Item" + i, i * 1.5m);
+            return table;
+        }
 
+        [Fact]
+        public void SectionReportWithGroupsRunsToPagesWithDataTextsSumsAndPageNumbers()
+        {
             var report = new SectionReport { CompatibilityMode = GrapeCity.ActiveReports.Document.CompatibilityModes.CrossPlatform };
-            report.Sections.Add(SectionType.ReportHeader, "ReportHeader");
+            var rh = report.Sections.Add(SectionType.ReportHeader, "ReportHeader");
+            var ph = report.Sections.Add(SectionType.PageHeader, "PageHeader");
+            var gh = (GroupHeader)report.Sections.Add(SectionType.GroupHeader, "GroupHeader1");
             var detail = (Detail)report.Sections.Add(SectionType.Detail, "Detail");
+            var gf = report.Sections.Add(SectionType.GroupFooter, "GroupFooter1");
+            var pf = report.Sections.Add(SectionType.PageFooter, "PageFooter");
             report.Sections.Add(SectionType.ReportFooter, "ReportFooter");
+            rh.Controls.Add(new Label { Name = "lblTitle", Text = "Sales by region", Location = new PointF(0, 0), Size = new SizeF(3, 0.3f) });
+            ph.Controls.Add(new Label { Name = "lblHeader", Text = "Name and amount", Location = new PointF(0, 0), Size = new SizeF(3, 0.25f) });
+            gh.DataField = "Region";
+            gh.Controls.Add(new TextBox { Name = "txtRegion", DataField = "Region", Location = new PointF(0, 0), Size = new SizeF(2, 0.25f) });
             detail.Height = 0.3f;
             detail.Controls.Add(new TextBox { Name = "txtName", DataField = "Name", Location = new PointF(0, 0), Size = new SizeF(2, 0.25f) });
             detail.Controls.Add(new TextBox { Name = "txtAmount", DataField = "Amount", OutputFormat = "#,##0.00", Location = new PointF(2.1f, 0), Size = new SizeF(1, 0.25f) });
-            report.DataSource = table;
-            // The licence check stays in force: Run refuses an unlicensed caller, so the run begins behind it.
-            Assert.Throws<System.ComponentModel.LicenseException>(() => report.Run(false));
-            typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(report, new object[] { false });
+            detail.Controls.Add(new Line { Name = "line1", X1 = 0, Y1 = 0.28f, X2 = 3.2f, Y2 = 0.28f });
+            var bitmap = new Bitmap(8, 8);
+            using (var g = Graphics.FromImage(bitmap)) g.Clear(Color.Red);
+            detail.Controls.Add(new Picture { Name = "pic1", Image = bitmap, Location = new PointF(3.3f, 0), Size = new SizeF(0.25f, 0.25f) });
+            gf.Controls.Add(new TextBox { Name = "txtSum", DataField = "Amount", OutputFormat = "#,##0.00", SummaryType = SummaryType.SubTotal, SummaryFunc = SummaryFunc.Sum, SummaryRunning = SummaryRunning.Group, SummaryGroup = "GroupHeader1", Location = new PointF(2.1f, 0), Size = new SizeF(1, 0.25f) });
+            pf.Controls.Add(new ReportInfo { Name = "riPage", FormatString = "Page {PageNumber} of {PageCount}", Location = new PointF(0, 0), Size = new SizeF(2, 0.25f) });
+            report.DataSource = Sales(60);
 
-            var texts = report.Document.Pages.Cast<GrapeCity.ActiveReports.Core.Document.Page>().SelectMany(Texts).ToList();
-            Assert.Contains("Item2", texts);
-            Assert.Contains("4.50", texts);
+            var pages = RunBehindLicence(report);
+            var texts = pages.SelectMany(Texts).ToList();
+
+            Assert.True(pages.Count > 1);
+            Assert.Single(texts, "Sales by region");
+            Assert.Equal(pages.Count, texts.Count(t => t == "Name and amount"));
+            Assert.Contains("Item60", texts);
+            Assert.Contains("90.00", texts);
+            Assert.Contains("697.50", texts);
+            Assert.Contains("2,047.50", texts);
+            Assert.Contains("Page 2 of " + pages.Count, texts);
+            Assert.Contains(pages[0].CanvasItems, i => i is LineItem);
+            Assert.Contains(pages[0].CanvasItems, i => i is PngImage);
+        }
+
+        [Fact]
+        public void CSharpScriptInTheDetailFormatEventChangesATextBox()
+        {
+            var report = new SectionReport { CompatibilityMode = GrapeCity.ActiveReports.Document.CompatibilityModes.CrossPlatform };
+            var detail = (Detail)report.Sections.Add(SectionType.Detail, "Detail");
+            detail.Controls.Add(new TextBox { Name = "txtName", DataField = "Name", Location = new PointF(0, 0), Size = new SizeF(2, 0.25f) });
+            report.ScriptLanguage = "C#";
+            report.Script = "public void Detail_Format() { txtName.Text = \"<\" + txtName.Text.ToUpper() + \">\"; }";
+            report.DataSource = Sales(2);
+
+            var texts = RunBehindLicence(report).SelectMany(Texts).ToList();
+
+            Assert.Equal(new[] { "<ITEM1>", "<ITEM2>" }, texts);
         }
     }
 }

@@ -40,7 +40,8 @@ namespace GrapeCity.ActiveReports.Core.Scripting
                     errors.Add(new CompilationResult { Severity = error.IsWarning ? Severity.Warning : Severity.Error, Message = error.ErrorText, LineNumber = error.Line, CharacterNumber = error.Column });
                 }
                 compilationResults = errors;
-                return false;
+                if (results.Errors.HasErrors)
+                    return false;
             }
             assembly = results.CompiledAssembly;
             if (!AppDomain.CurrentDomain.IsFullyTrusted)
