@@ -81,6 +81,30 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void SectionDocumentSavedToRdfLoadsAgainWithTheSamePages()
+        {
+            var report = new SectionReport { CompatibilityMode = GrapeCity.ActiveReports.Document.CompatibilityModes.CrossPlatform };
+            var detail = (Detail)report.Sections.Add(SectionType.Detail, "Detail");
+            detail.Height = 0.5f;
+            detail.Controls.Add(new TextBox { Name = "txtName", DataField = "Name", Location = new PointF(0, 0), Size = new SizeF(2, 0.25f) });
+            detail.Controls.Add(new TextBox { Name = "txtAmount", DataField = "Amount", OutputFormat = "#,##0.00", Location = new PointF(2.1f, 0), Size = new SizeF(1, 0.25f) });
+            report.DataSource = Sales(40);
+            var pages = RunBehindLicence(report);
+
+            var stream = new MemoryStream();
+            report.Document.Save(stream);
+            stream.Position = 0;
+            var loaded = new GrapeCity.ActiveReports.Document.SectionDocument();
+            loaded.Load(stream);
+
+            var again = loaded.Pages.Cast<CorePage>().ToList();
+            Assert.True(pages.Count > 1);
+            Assert.Equal(pages.Count, again.Count);
+            for (int i = 0; i < pages.Count; i++)
+                Assert.Equal(Texts(pages[i]), Texts(again[i]));
+        }
+
+        [Fact]
         public void CSharpScriptInTheDetailFormatEventChangesATextBox()
         {
             var report = new SectionReport { CompatibilityMode = GrapeCity.ActiveReports.Document.CompatibilityModes.CrossPlatform };
