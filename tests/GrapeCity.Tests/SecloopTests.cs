@@ -104,6 +104,54 @@ namespace GrapeCity.Tests
                 Assert.Equal(Texts(pages[i]), Texts(again[i]));
         }
 
+        private static int PreviewGenerator(string arguments, MemoryStream output)
+        {
+            var dir = Path.GetDirectoryName(typeof(SecloopTests).Assembly.Location);
+            var start = new System.Diagnostics.ProcessStartInfo("mono", "PreviewGenerator.exe " + arguments)
+            { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (var process = System.Diagnostics.Process.Start(start))
+            {
+                process.StandardOutput.BaseStream.CopyTo(output);
+                process.WaitForExit();
+                return process.ExitCode;
+            }
+        }
+
+        [Fact]
+        public void PreviewGeneratorRunsASectionReportClassOfAnAssemblyToItsRdfDocument()
+        {
+            var dir = Path.GetDirectoryName(typeof(SecloopTests).Assembly.Location);
+            // The generator runs the report in a domain based in the report assembly's folder, so the assembly sits beside the library.
+            var dll = Path.Combine(dir, "SecloopSample.dll");
+            var parameters = new System.CodeDom.Compiler.CompilerParameters { OutputAssembly = dll };
+            parameters.ReferencedAssemblies.AddRange(new[] { Path.Combine(dir, "GrapeCity.dll"), "System.dll", "System.Data.dll", "System.Drawing.dll", "System.Xml.dll" });
+            var compiled = new Microsoft.CSharp.CSharpCodeProvider().CompileAssemblyFromSource(parameters, @"
+namespace Sample {
+    public class HelloReport : GrapeCity.ActiveReports.SectionReport {
+        public HelloReport() {
+            var detail = Sections.Add(GrapeCity.ActiveReports.Document.Section.SectionType.Detail, ""Detail"");
+            detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = ""txtName"", DataField = ""Name"", Size = new System.Drawing.SizeF(2, 0.25f) });
+            var table = new System.Data.DataTable();
+            table.Columns.Add(""Name"", typeof(string));
+            table.Rows.Add(""Hello"");
+            table.Rows.Add(""World"");
+            DataSource = table;
+        }
+    }
+}");
+            Assert.False(compiled.Errors.HasErrors, string.Join("\n", compiled.Errors.Cast<System.CodeDom.Compiler.CompilerError>()));
+
+            var output = new MemoryStream();
+            Assert.Equal(0, PreviewGenerator("\"" + dll + "\" Sample.HelloReport", output));
+            var reader = new BinaryReader(new MemoryStream(output.ToArray()));
+            var document = new GrapeCity.ActiveReports.Document.SectionDocument();
+            document.Load(new MemoryStream(reader.ReadBytes(reader.ReadInt32())));
+            Assert.Equal(new[] { "Hello", "World" }, document.Pages.Cast<CorePage>().SelectMany(Texts));
+
+            Assert.Equal(-1 & 0xFF, PreviewGenerator("\"" + dll + "\" Sample.NoSuchReport", new MemoryStream()));
+            Assert.Equal(1, PreviewGenerator("\"" + dll + "\"", new MemoryStream()));
+        }
+
         [Fact]
         public void CSharpScriptInTheDetailFormatEventChangesATextBox()
         {

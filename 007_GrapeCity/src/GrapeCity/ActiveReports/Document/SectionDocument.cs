@@ -206,9 +206,10 @@ namespace GrapeCity.ActiveReports.Document
 
 		private void SetServices()
 		{
-			// GDI services are built only on Windows; if either factory throws or returns null,
-			// the document falls back to cross-platform mode.
-			if (GrapeCity.ActiveReports.Internal.ReportUtilities.IsWindows && _compatibilityMode == 0)
+			// GDI services come from the Windows services assembly; if either factory throws or
+			// returns null (as off Windows, where it is not found), the document falls back to
+			// cross-platform mode.
+			if (_compatibilityMode == 0)
 			{
 				try
 				{
