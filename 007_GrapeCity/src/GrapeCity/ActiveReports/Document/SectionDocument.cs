@@ -206,8 +206,8 @@ namespace GrapeCity.ActiveReports.Document
 
 		private void SetServices()
 		{
-			// GDI services are built only on Windows; if either factory throws or returns null,
-			// the document falls back to cross-platform mode.
+			// GDI services are built only on Windows; off Windows, or if either factory throws or
+			// returns null, the document falls back to cross-platform mode.
 			if (GrapeCity.ActiveReports.Internal.ReportUtilities.IsWindows && _compatibilityMode == 0)
 			{
 				try
@@ -218,10 +218,10 @@ namespace GrapeCity.ActiveReports.Document
 				catch (Exception)
 				{
 				}
-
-				if (TextLayoutService == null || ImageConverterService == null)
-					_compatibilityMode = CompatibilityModes.CrossPlatform;
 			}
+
+			if (_compatibilityMode == 0 && (!GrapeCity.ActiveReports.Internal.ReportUtilities.IsWindows || TextLayoutService == null || ImageConverterService == null))
+				_compatibilityMode = CompatibilityModes.CrossPlatform;
 
 			if (_compatibilityMode == CompatibilityModes.CrossPlatform)
 			{
