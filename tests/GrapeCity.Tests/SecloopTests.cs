@@ -104,7 +104,7 @@ namespace GrapeCity.Tests
                 Assert.Equal(Texts(pages[i]), Texts(again[i]));
         }
 
-        private static int PreviewGenerator(string arguments, MemoryStream output)
+        private static int PreviewGenerator(string arguments, MemoryStream output, StringWriter error = null)
         {
             var dir = Path.GetDirectoryName(typeof(SecloopTests).Assembly.Location);
             var start = new System.Diagnostics.ProcessStartInfo("mono", "PreviewGenerator.exe " + arguments)
@@ -112,13 +112,14 @@ namespace GrapeCity.Tests
             using (var process = System.Diagnostics.Process.Start(start))
             {
                 process.StandardOutput.BaseStream.CopyTo(output);
+                error?.Write(process.StandardError.ReadToEnd());
                 process.WaitForExit();
                 return process.ExitCode;
             }
         }
 
         [Fact]
-        public void PreviewGeneratorRunsASectionReportClassOfAnAssemblyToItsRdfDocument()
+        public void PreviewGeneratorRunsASectionReportClassOfAnAssemblyBehindTheLicenceCheck()
         {
             var dir = Path.GetDirectoryName(typeof(SecloopTests).Assembly.Location);
             // The generator runs the report in a domain based in the report assembly's folder, so the assembly sits beside the library.
@@ -141,12 +142,12 @@ namespace Sample {
 }");
             Assert.False(compiled.Errors.HasErrors, string.Join("\n", compiled.Errors.Cast<System.CodeDom.Compiler.CompilerError>()));
 
+            // The library's licence check stays in force: an unlicensed run is refused (the build is unsigned, so no caller shares its token).
             var output = new MemoryStream();
-            Assert.Equal(0, PreviewGenerator("\"" + dll + "\" Sample.HelloReport", output));
-            var reader = new BinaryReader(new MemoryStream(output.ToArray()));
-            var document = new GrapeCity.ActiveReports.Document.SectionDocument();
-            document.Load(new MemoryStream(reader.ReadBytes(reader.ReadInt32())));
-            Assert.Equal(new[] { "Hello", "World" }, document.Pages.Cast<CorePage>().SelectMany(Texts));
+            var error = new StringWriter();
+            Assert.Equal(-1 & 0xFF, PreviewGenerator("\"" + dll + "\" Sample.HelloReport", output, error));
+            Assert.Contains("LicenseException", error.ToString());
+            Assert.Equal(0, output.Length);
 
             Assert.Equal(-1 & 0xFF, PreviewGenerator("\"" + dll + "\" Sample.NoSuchReport", new MemoryStream()));
             Assert.Equal(1, PreviewGenerator("\"" + dll + "\"", new MemoryStream()));

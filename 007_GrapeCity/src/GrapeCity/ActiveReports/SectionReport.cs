@@ -809,10 +809,11 @@ namespace GrapeCity.ActiveReports
 		public void RunAndSaveDocument(Stream stream)
 		{
 			// A license error is raised only for callers whose assembly ends in a different public
-			// key token. Callers with this assembly's token run even when unlicensed.
+			// key token. Callers with this assembly's token run even when unlicensed; an unsigned
+			// build has no token (PublicKeyToken=null), so there every caller gets the error.
 			if (_licenseError != null &&
 				(GetPublicKeyToken(Assembly.GetCallingAssembly()) !=
-				GetPublicKeyToken(Assembly.GetExecutingAssembly())))
+				GetPublicKeyToken(Assembly.GetExecutingAssembly()) || GetPublicKeyToken(Assembly.GetExecutingAssembly()).EndsWith("=null")))
 			{
 				throw _licenseError;
 			}
