@@ -25,6 +25,7 @@ using System.Runtime.CompilerServices;
 
 namespace GrapeCity.ActiveReports
 {
+	using IServiceContainer = System.ComponentModel.Design.IServiceContainer;
 	/// <summary>
 	/// A class wrapping a page report.
 	/// </summary>
@@ -709,7 +710,7 @@ namespace GrapeCity.ActiveReports
 				return false;
 			}
 
-			foreach (var component in components)
+			foreach (ReportComponent component in components)
 			{
 				if (ContainsDelayedContent(component))
 				{

@@ -82,7 +82,7 @@ namespace GrapeCity.ActiveReports.Internal
                         "",
                         "sales@vendor.example",
                         "support.vendor.example/my-account/my-support");
-                case ResourceType.ErrBarcodeFit:
+                case ResourceType.BarcodeFitError:
                     return CommonResources.ErrBarcodeFit;
                 default:
                     return base.GetResource(resourceType, program);

@@ -10,6 +10,8 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.ActiveReports.Internal
 {
+    using Parameter = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.Parameter;
+    using ParameterCollection = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterCollection;
     internal static class ReportParameterFactory
     {
         /// <summary>

@@ -7,6 +7,7 @@ using System.Text.RegularExpressions;
 
 namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 {
+    using Parameter = GrapeCity.ActiveReports.SectionReportModel.Parameter;
     /// <summary>
     /// Turns query placeholders into dataset query parameters and rewrites them into the syntax of
     /// the target provider.

@@ -335,7 +335,7 @@ namespace GrapeCity.ActiveReports.Imports.Access.Internal
 
 			GroupHeader activeReportHeader = null;
 			GroupFooter activeReportFooter = null;
-			foreach (var section in _page.Sections)
+			foreach (GrapeCity.ActiveReports.SectionReportModel.Section section in _page.Sections)
 			{
 				// The new pair is found by lowercase name and type; if either one is missing,
 				// nothing is converted for this group.

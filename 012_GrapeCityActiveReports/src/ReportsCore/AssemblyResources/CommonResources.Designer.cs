@@ -53,6 +53,84 @@ namespace GrapeCity.ActiveReports.ReportsCore.AssemblyResources {
         /// <summary>
         ///   Looks up a localized string similar to Bad report item name {0} in report definition..
         /// </summary>
+        internal static string DataSetProviderNoData {
+            get {
+                return ResourceManager.GetString("DataSetProviderNoData", resourceCulture);
+            }
+        }
+        
+        internal static string DataSetProviderNotSpecifiedMainTable {
+            get {
+                return ResourceManager.GetString("DataSetProviderNotSpecifiedMainTable", resourceCulture);
+            }
+        }
+        
+        internal static string ExcelDataSourceNotFound {
+            get {
+                return ResourceManager.GetString("ExcelDataSourceNotFound", resourceCulture);
+            }
+        }
+        
+        internal static string JsonDataSourceNotFound {
+            get {
+                return ResourceManager.GetString("JsonDataSourceNotFound", resourceCulture);
+            }
+        }
+        
+        internal static string NoDataNoLocateDataSource {
+            get {
+                return ResourceManager.GetString("NoDataNoLocateDataSource", resourceCulture);
+            }
+        }
+        
+        internal static string ObjectProviderCommandTextInvalid {
+            get {
+                return ResourceManager.GetString("ObjectProviderCommandTextInvalid", resourceCulture);
+            }
+        }
+        
+        internal static string ObjectProviderDoesNotSupportIEnumerable {
+            get {
+                return ResourceManager.GetString("ObjectProviderDoesNotSupportIEnumerable", resourceCulture);
+            }
+        }
+        
+        internal static string ObjectProviderNoData {
+            get {
+                return ResourceManager.GetString("ObjectProviderNoData", resourceCulture);
+            }
+        }
+        
+        internal static string XmlDataProviderEmptyCommand {
+            get {
+                return ResourceManager.GetString("XmlDataProviderEmptyCommand", resourceCulture);
+            }
+        }
+        
+        internal static string XmlDataProviderInvalidKey {
+            get {
+                return ResourceManager.GetString("XmlDataProviderInvalidKey", resourceCulture);
+            }
+        }
+        
+        internal static string XmlDataProviderResourceNotFound {
+            get {
+                return ResourceManager.GetString("XmlDataProviderResourceNotFound", resourceCulture);
+            }
+        }
+        
+        internal static string DataEngineErrorOccured {
+            get {
+                return ResourceManager.GetString("DataEngineErrorOccured", resourceCulture);
+            }
+        }
+        
+        internal static string UnexpectedErrorOccuredFormat {
+            get {
+                return ResourceManager.GetString("UnexpectedErrorOccuredFormat", resourceCulture);
+            }
+        }
+        
         internal static string BadReportItemName {
             get {
                 return ResourceManager.GetString("BadReportItemName", resourceCulture);

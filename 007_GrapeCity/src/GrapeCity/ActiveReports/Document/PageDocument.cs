@@ -45,6 +45,8 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.ActiveReports.Document
 {
+    using LocateDataSourceArgs = GrapeCity.ActiveReports.Rendering.LocateDataSourceArgs;
+    using LoginPasswordCredentials = GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials;
     /// <summary>
     /// Encapsulates a processed report that essentially has been compiled for efficient processing.
     /// </summary>
@@ -166,7 +168,7 @@ namespace GrapeCity.ActiveReports.Document
         /// </param>
         /// <param name="token">A cancellation token.</param>
         /// <param name="progress">Progress reporter.</param>
-        public void Render(IRenderingExtension renderingExtension, StreamProvider streams, NameValueCollection settings, bool forceDataRefresh, bool forceParameterDataRefresh, CancellationToken token, IProgress<ProgressInfo> progress)
+        public void Render(IRenderingExtension renderingExtension, StreamProvider streams, NameValueCollection settings, bool forceDataRefresh, bool forceParameterDataRefresh, CancellationToken token, IProgress<global::GrapeCity.ActiveReports.Rendering.Export.ProgressInfo> progress)
         {
             // A disposed document has no report, so rendering silently does nothing.
             if (_pageReport == null)
@@ -646,7 +648,7 @@ namespace GrapeCity.ActiveReports.Document
                 if (typeof(ITextLayoutService) == serviceType)
                     return _textLayoutService ?? (_textLayoutService = new TextLayoutService(_pageReport.Report.Language == null ? null : Convert.ToString(_pageReport.Report.Language.EvalConst(false), CultureInfo.InvariantCulture)));
                 if (typeof(IImageConverterService) == serviceType)
-                    return ImageConverterService.Instance;
+                    return ImageConverterService.InstanceExport;
 
                 if (typeof(IFontsFactory) == serviceType)
                 {

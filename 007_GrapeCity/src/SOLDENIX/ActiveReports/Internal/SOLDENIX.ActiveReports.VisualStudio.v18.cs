@@ -3,25 +3,21 @@ namespace GrapeCity.ActiveReports.Internal {
     using GrapeCity.ActiveReports.Rendering;
     using GrapeCity.ActiveReports.Core.Rendering.Data;
     using GrapeCity.ActiveReports.Core.Rendering;
-    using GrapeCity.ActiveReports.Rendering.DataSets;
-    using GrapeCity.ActiveReports.Rendering.GomRenderContext;
     using System;
     using System.Collections.Generic;
     using System.Linq;
     using System.Threading;
-    using GrapeCity.ActiveReports.Rendering.Common;
-    using GrapeCity.ActiveReports.Rendering.RenderTask;
     using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
     using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
     using GrapeCity.ActiveReports.ReportsCore.DataBuilder;
     using GrapeCity.ActiveReports.Rendering.Subreports;
-    using GrapeCity.ActiveReports.Rendering.Utilities;
     using GrapeCity.BI.Data.DataProviders;
-    using GrapeCity.ARJSON;
     using GrapeCity.ActiveReports.Expressions.Remote.GlobalDataTypes;
-    using GrapeCity.Rdl.EngineDataProcessor;
     using GrapeCity.ActiveReports.Internal;
     using GrapeCity.ActiveReports.PageReportModel;
+    using LocateDataSourceArgs = GrapeCity.ActiveReports.Rendering.LocateDataSourceArgs;
+    using LoginPasswordCredentials = GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials;
+    using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     internal static class ReportDataLoader {
         public static ReportDataSnapshot FetchData(PageReport pageReport, bool mergeSingleDataSetColumns = true) {
             // Single-report convenience overload: a fresh context and report store, no context
@@ -73,9 +69,10 @@ namespace GrapeCity.ActiveReports.Internal {
         /// Binds the report definition into each locate request along with the data set and its
         /// parameter values.
         /// </summary>
-        static Func<IDataSet, IReadOnlyList<DataParameter>, object> LocatorFn(GrapeCity.ActiveReports.PageReportModel.Report report, Func<LocateDataSourceArgs, object> locateDataSource)
+        static Func<LocateDataSourceArgs, object> LocatorFn(GrapeCity.ActiveReports.PageReportModel.Report report, Func<LocateDataSourceArgs, object> locateDataSource)
         {
-            return (dataSet, parameters) => locateDataSource(new LocateDataSourceArgs(report, dataSet, parameters));
+            // The engine's request carries the report, data set and parameter values itself.
+            return locateDataSource;
         }
         public delegate IEvaluationContext EvaluationContextFactory(PageReport pageReport, DataParameter[] paramValues, string scriptNamespace);
         public static GrapeCity.Enterprise.Data.DataEngine.DataTree<object>.Snapshot RebuildResultTree(GrapeCity.ActiveReports.PageReportModel.Report reportDef, DataParameter[] reportParamValues, ReportStore reportStore, EvaluationContextFactory makeContext, ReportDataSnapshot dataSnapshot, InteractiveSortState interactiveSortState)
@@ -84,15 +81,5 @@ namespace GrapeCity.ActiveReports.Internal {
             // and reportStore are unused; the snapshot alone supplies the data.
             return DataTreeBuilder.RebuildResultTree(dataSnapshot, reportParamValues, (p, paramValues) => makeContext(null, paramValues, p.Name), interactiveSortState);
         }
-    }
-}
-namespace GrapeCity.ActiveReports {
-    [Serializable]
-    internal sealed class ServiceUnavailableException : Exception {
-        /// <summary>
-        /// Deserialization constructor only; this exception is never constructed with a message
-        /// here.
-        /// </summary>
-        public ServiceUnavailableException(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
     }
 }

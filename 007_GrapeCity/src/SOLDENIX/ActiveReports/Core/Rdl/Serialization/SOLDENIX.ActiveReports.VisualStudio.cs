@@ -428,6 +428,11 @@ namespace GrapeCity.ActiveReports.Rdl.Persistence
 		private static Regex regExID = new Regex(@"\d+$", RegexOptions.Compiled);
 
 		/// <summary>
+		/// Whether the report read was converted from a legacy report; this reader converts none.
+		/// </summary>
+		public bool IsConvertedFromLegacyReport { get; private set; }
+
+		/// <summary>
 		/// PersistenceFilter constructor
 		/// </summary>
 		/// <exception cref="ArgumentNullException"><paramref name="factory">factory</paramref> parameter cannot be null</exception>
