@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Document.Section.Adapter;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.FontResolver;
 using Xunit;
+using Page = GrapeCity.ActiveReports.Document.Section.Page;
 
 namespace GrapeCity.Tests
 {

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.FontResolver;
 using UglyToad.PdfPig.Outline;
 using Xunit;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
+using Page = GrapeCity.ActiveReports.Document.Section.Page;
 
 namespace GrapeCity.Tests
 {
