@@ -127,12 +127,17 @@ namespace GrapeCity.Tests
             Assert.Contains("Seats", texts);
             Assert.Contains("A001", texts);
             Assert.Contains("A002", texts);
+            Assert.Contains("5", texts);
 
             using (var bitmap = new GcBitmap((int)(generator.PageSize.Width / 15), (int)(generator.PageSize.Height / 15), true, 96, 96))
             {
                 using (var graphics = bitmap.CreateGraphics(Color.White))
                     MetaCanvas.Draw(new GraphicsCanvas(graphics, FontsFactory.Instance), page.Items, null);
-                Assert.Equal(2, BlueColumns(bitmap).Count);
+
+                // cars.csv: A001 has 5 seats, A002 has 2.
+                var columns = BlueColumns(bitmap);
+                Assert.Equal(2, columns.Count);
+                Assert.InRange(columns[0] / (double)columns[1], 2.3, 2.7);
             }
         }
     }

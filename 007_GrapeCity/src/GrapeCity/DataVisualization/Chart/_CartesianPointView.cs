@@ -34,6 +34,16 @@ namespace GrapeCity.DataVisualization.Chart
             this.OverlayItems = new List<IOverlayItemView>();
             this.pointIndex = index;
             this.seriesView = ownerView;
+            // The point's x and y values go into its group's linear dimensions, so the axes scale
+            // to the data; filtering later removes and adds them again.
+            var pointData = this._getCartesianPointDataModel();
+            if (pointData != null)
+            {
+                var groupData = this._getCartesianGroupView()._getCartesianGroupDataModel();
+                AddDimensionValue(groupData.X(), pointData._xValue());
+                foreach (var yValue in pointData._yValues())
+                    AddDimensionValue(groupData.Y(), yValue);
+            }
         }
 
 void AddDimensionValue(IDimension dimension, IDimensionValue value)
