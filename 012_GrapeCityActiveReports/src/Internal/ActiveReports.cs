@@ -97,7 +97,7 @@ namespace GrapeCity.ActiveReports.Internal {
 			    {
 				    return new GrapeCity.ActiveReports.Expressions.Remote.GlobalDataTypes.Parameters();
 			    }
-			    return ReportParameterFactory.CreateParameters(pageReport.Report.ReportParameters, pageReport.Report.DataSets);
+			    return ReportsCore.Tools.ParametersHelper.CreateParameters(pageReport.Report.ReportParameters, pageReport.Report.DataSets);
 		    };
 		    return new ReportEvaluationContext(pageReport, getParameters);
 	    }

@@ -26,6 +26,7 @@ using GrapeCity.ActiveReports.ReportsCore;
 using GrapeCity.ActiveReports.ReportsCore.AssemblyResources;
 using GrapeCity.ActiveReports.ReportsCore.Data;
 using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Map;
+using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Map.TileProviders;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Export;

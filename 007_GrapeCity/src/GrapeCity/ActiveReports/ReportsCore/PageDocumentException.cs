@@ -43,36 +43,36 @@ namespace GrapeCity.ActiveReports.ReportsCore
 			// through to the generic mapping at the end of the method.
 			switch (e.ErrorCode)
 			{
-				case DataBuilderException.ErrorCodes.NoDataSets:
+				case global::GrapeCity.ActiveReports.Rendering.DataBuilderException.ErrorCodes.NoDataSets:
 					return new ReportException(AssemblyResources.CommonResources.NoDataSetsError, e)
 					{
 						ErrorCode = ReportProcessingError.NoDataSets
 					};
-				case DataBuilderException.ErrorCodes.SubreportNotFound:
+				case global::GrapeCity.ActiveReports.Rendering.DataBuilderException.ErrorCodes.SubreportNotFound:
 					// This is the only branch here that does not pass the original exception as
 					// inner, so its stack trace is not carried along.
 					return new ReportException(AssemblyResources.CommonResources.SubreportNotFoundError)
 					{
 						ErrorCode = ReportProcessingError.SubreportNotFound
 					};
-				case DataBuilderException.ErrorCodes.DataSetNotFound:
+				case global::GrapeCity.ActiveReports.Rendering.DataBuilderException.ErrorCodes.DataSetNotFound:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.DataSetNotFoundFormatError, e.Data["DataSetName"]), e)
 					{
 						ErrorCode = ReportProcessingError.DataSetNotFound
 					};
-				case DataBuilderException.ErrorCodes.DataSetNotSpecified:
+				case global::GrapeCity.ActiveReports.Rendering.DataBuilderException.ErrorCodes.DataSetNotSpecified:
 					return new ReportException(AssemblyResources.CommonResources.DataSetNotSpecifiedError, e)
 					{
 						ErrorCode = ReportProcessingError.DataSetNotSpecified
 					};
 				// A subreport that is not specified is reported with the same category as a
 				// subreport that is not found, so callers cannot tell the two apart by category.
-				case DataBuilderException.ErrorCodes.SubreportNotSpecified:
+				case global::GrapeCity.ActiveReports.Rendering.DataBuilderException.ErrorCodes.SubreportNotSpecified:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.SubreportNotSpecifiedError, e.Data["Subreport"]), e)
 					{
 						ErrorCode = ReportProcessingError.SubreportNotFound
 					};
-				case DataBuilderException.ErrorCodes.CyclicSubreportReferences:
+				case global::GrapeCity.ActiveReports.Rendering.DataBuilderException.ErrorCodes.CyclicSubreportReferences:
 					return new ReportException(AssemblyResources.CommonResources.CyclicSubreportReferences, e)
 					{
 						ErrorCode = ReportProcessingError.CyclicSubreportReferences
@@ -107,17 +107,17 @@ namespace GrapeCity.ActiveReports.ReportsCore
 			// classified as an invalid report, not as invalid data.
 			switch (e.ErrorCode)
 			{
-				case DataProcessingException.ErrorCodes.DataProviderNotFound:
+				case global::GrapeCity.ActiveReports.Rendering.DataProcessingException.ErrorCodes.DataProviderNotFound:
 					return new ReportException(FormatDataProcessingError(AssemblyResources.CommonResources.DataProviderNotFound, e.Data), e)
 					{
 						ErrorCode = ReportProcessingError.InvalidReport
 					};
-				case DataProcessingException.ErrorCodes.DataProviderNotSpecified:
+				case global::GrapeCity.ActiveReports.Rendering.DataProcessingException.ErrorCodes.DataProviderNotSpecified:
 					return new ReportException(FormatDataProcessingError(AssemblyResources.CommonResources.DataProviderNotSpecified, e.Data), e)
 					{
 						ErrorCode = ReportProcessingError.InvalidReport
 					};
-				case DataProcessingException.ErrorCodes.SharedDataSourceNotLoaded:
+				case global::GrapeCity.ActiveReports.Rendering.DataProcessingException.ErrorCodes.SharedDataSourceNotLoaded:
 					return new ReportException(FormatDataProcessingError(AssemblyResources.CommonResources.SharedDataSourceNotLoaded, e.Data), e)
 					{
 						ErrorCode = ReportProcessingError.InvalidSharedDataSource
@@ -202,22 +202,22 @@ namespace GrapeCity.ActiveReports.ReportsCore
 			// come from configuration and not from the report being processed.
 			switch (e.ErrorCode)
 			{
-				case EraConfigurationException.ErrorCodes.ValueNotMatchPattern:
+				case global::GrapeCity.ActiveReports.Rendering.EraConfigurationException.ErrorCodes.ValueNotMatchPattern:
 					return new ReportException(AssemblyResources.CommonResources.CommandTextIsEmpty, e)
 					{
 						ErrorCode = ReportProcessingError.InvalidReport
 					};
-				case EraConfigurationException.ErrorCodes.InvalidStartDateFormat:
+				case global::GrapeCity.ActiveReports.Rendering.EraConfigurationException.ErrorCodes.InvalidStartDateFormat:
 					return new ReportException(AssemblyResources.CommonResources.InvalidStartDateFormat, e)
 					{
 						ErrorCode = ReportProcessingError.InternalError
 					};
-				case EraConfigurationException.ErrorCodes.EmptyShortcutKey:
+				case global::GrapeCity.ActiveReports.Rendering.EraConfigurationException.ErrorCodes.EmptyShortcutKey:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.EmptyShortcutKey, e.Data["Era"]), e)
 					{
 						ErrorCode = ReportProcessingError.InternalError
 					};
-				case EraConfigurationException.ErrorCodes.DuplicateStartDates:
+				case global::GrapeCity.ActiveReports.Rendering.EraConfigurationException.ErrorCodes.DuplicateStartDates:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.DuplicateStartDates, e.Data["Era1"], e.Data["Era2"]), e)
 					{
 						ErrorCode = ReportProcessingError.InternalError
@@ -236,18 +236,18 @@ namespace GrapeCity.ActiveReports.ReportsCore
 			// can point at it without parsing the text.
 			switch (e.ErrorCode)
 			{
-				case LayoutException.ErrorCodes.SubreportTooSmall:
+				case global::GrapeCity.ActiveReports.Rendering.Layout.LayoutException.ErrorCodes.SubreportTooSmall:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.SubreportTooSmall, e.Data["Subreport"], e.Data["Report"]), e)
 					{
 						ErrorCode = ReportProcessingError.InvalidReport,
 						ErrorData = new[] {(string) e.Data["Subreport"]}
 					};
-				case LayoutException.ErrorCodes.InfinitePages:
+				case global::GrapeCity.ActiveReports.Rendering.Layout.LayoutException.ErrorCodes.InfinitePages:
 					return new ReportException(AssemblyResources.CommonResources.InfinitePages, e)
 					{
 						ErrorCode = ReportProcessingError.InfinitePages
 					};
-				case LayoutException.ErrorCodes.InvalidColumnSpacing:
+				case global::GrapeCity.ActiveReports.Rendering.Layout.LayoutException.ErrorCodes.InvalidColumnSpacing:
 					return new ReportException(AssemblyResources.CommonResources.InvalidColumnSpacingError, e)
 					{
 						ErrorCode = ReportProcessingError.InvalidReport,
@@ -266,32 +266,32 @@ namespace GrapeCity.ActiveReports.ReportsCore
 		{
 			switch (e.ErrorCode)
 			{
-				case ReportParameterException.ErrorCodes.BlankValueAssignedToNonBlankParameter:
+				case global::GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ReportParameterException.ErrorCodes.BlankValueAssignedToNonBlankParameter:
 					return new ReportException(AssemblyResources.CommonResources.BlankValueAssignedToNonBlankParameter, e)
 					{
 						ErrorCode = ReportProcessingError.BlankValueAssignedToNonBlankParameter
 					};
-				case ReportParameterException.ErrorCodes.CyclicParameter:
+				case global::GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ReportParameterException.ErrorCodes.CyclicParameter:
 					return new ReportException(AssemblyResources.CommonResources.CyclicParameter, e)
 					{
 						ErrorCode = ReportProcessingError.CyclicParameter
 					};
-				case ReportParameterException.ErrorCodes.InvalidDataTypeForParameter:
+				case global::GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ReportParameterException.ErrorCodes.InvalidDataTypeForParameter:
 					return new ReportException(AssemblyResources.CommonResources.InvalidDataTypeForParameter, e)
 					{
 						ErrorCode = ReportProcessingError.InvalidDataTypeForParameter
 					};
-				case ReportParameterException.ErrorCodes.NullValueAssignedToNonNullableParameter:
+				case global::GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ReportParameterException.ErrorCodes.NullValueAssignedToNonNullableParameter:
 					return new ReportException(AssemblyResources.CommonResources.NullValueAssignedToNonNullableParameter, e)
 					{
 						ErrorCode = ReportProcessingError.NullValueAssignedToNonNullableParameter
 					};
-				case ReportParameterException.ErrorCodes.ParameterNotValidated:
+				case global::GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ReportParameterException.ErrorCodes.ParameterNotValidated:
 					return new ReportException(AssemblyResources.CommonResources.ParameterNotValidated, e)
 					{
 						ErrorCode = ReportProcessingError.ParameterNotValidated
 					};
-				case ReportParameterException.ErrorCodes.ParameterValueIsNotValid:
+				case global::GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ReportParameterException.ErrorCodes.ParameterValueIsNotValid:
 					return new ReportException(AssemblyResources.CommonResources.ParameterValueIsNotValid, e)
 					{
 						ErrorCode = ReportProcessingError.ParameterValueIsNotValid
@@ -311,19 +311,19 @@ namespace GrapeCity.ActiveReports.ReportsCore
 			// explicitly.
 			switch (e.ErrorCode)
 			{
-				case ValidationReportException.ErrorCodes.BadReportItemName:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.BadReportItemName:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.BadReportItemName, e.Data["Name"]), e);
-				case ValidationReportException.ErrorCodes.CircularReferenceFromAnother:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.CircularReferenceFromAnother:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.CircularReferenceFromAnother, e.Data["circularChain"]), e);
-				case ValidationReportException.ErrorCodes.CircularReferenceToItself:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.CircularReferenceToItself:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.CircularReferenceToItself, e.Data["Name"]), e);
-				case ValidationReportException.ErrorCodes.DataRegionMissingDataSetName:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.DataRegionMissingDataSetName:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.DataRegionMissingDataSetName, e.Data["DataRegionName"]), e);
-				case ValidationReportException.ErrorCodes.InvalidActionControlInPageHeaderFooter:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.InvalidActionControlInPageHeaderFooter:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.InvalidActionControlInPageHeaderFooter, e.Data["Name"]), e);
-				case ValidationReportException.ErrorCodes.InvalidCustomDataDataGrouping:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.InvalidCustomDataDataGrouping:
 					return new ReportException(AssemblyResources.CommonResources.InvalidCustomDataDataGrouping, e);
-				case ValidationReportException.ErrorCodes.InvalidDataRegionDataSetName:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.InvalidDataRegionDataSetName:
 					// Both sides are object, so == compares references here, not string contents.
 					// The fixed page message is used only when the stored value is the same string
 					// instance as the type name.
@@ -332,38 +332,38 @@ namespace GrapeCity.ActiveReports.ReportsCore
 						return new ReportException(string.Format(AssemblyResources.CommonResources.InvalidFixedPageDataSetName, e.Data["DataSetName"]), e);
 					}
 					return new ReportException(string.Format(AssemblyResources.CommonResources.InvalidDataRegionDataSetName, e.Data["DataRegionName"], e.Data["DataSetName"]), e);
-				case ValidationReportException.ErrorCodes.InvalidDataRegionName:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.InvalidDataRegionName:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.InvalidDataRegionName, e.Data["DataRegionName"]), e);
-				case ValidationReportException.ErrorCodes.InvalidToggleControlInPageHeaderFooter:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.InvalidToggleControlInPageHeaderFooter:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.InvalidToggleControlInPageHeaderFooter, e.Data["Name"]), e);
-				case ValidationReportException.ErrorCodes.InvalidToggleItemReference:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.InvalidToggleItemReference:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.InvalidToggleItemReference, e.Data["Name"]), e);
-				case ValidationReportException.ErrorCodes.InvalidUserSortSortExpressionNoScope:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.InvalidUserSortSortExpressionNoScope:
 					return new ReportException(AssemblyResources.CommonResources.InvalidUserSortSortExpressionNoScope, e);
-				case ValidationReportException.ErrorCodes.InvalidUsingPageNumberReference:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.InvalidUsingPageNumberReference:
 					var message = AssemblyResources.CommonResources.InvalidUsingPageNumberReference;
 					// The resource arguments are stored as a ready-made array and passed as the
 					// params array of string.Format. A missing entry gives null, which makes
 					// string.Format throw.
 					var messageArgs = (string[]) e.Data["resourceArgs"];
 					return new ReportException(string.Format(message, messageArgs), e);
-				case ValidationReportException.ErrorCodes.InvalidUsingReportItemReference:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.InvalidUsingReportItemReference:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.InvalidUsingReportItemReference, e.Data["Name"]), e);
-				case ValidationReportException.ErrorCodes.MissingRequiredElement:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.MissingRequiredElement:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.MissingRequiredElement, e.Data["owner"], e.Data["missingElement"]), e);
-				case ValidationReportException.ErrorCodes.OverflowHeightTooSmall:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.OverflowHeightTooSmall:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.OverflowHeightTooSmall, e.Data["OverflowName"]), e);
-				case ValidationReportException.ErrorCodes.OverflowWidthTooSmall:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.OverflowWidthTooSmall:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.OverflowWidthTooSmall, e.Data["OverflowName"]), e);
-				case ValidationReportException.ErrorCodes.ReportItemExpressionReferenceMustBeInScope:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.ReportItemExpressionReferenceMustBeInScope:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.ReportItemExpressionReferenceMustBeInScope, e.Data["componentName"], e.Data["referencedReportItem"]), e);
-				case ValidationReportException.ErrorCodes.ReportItemExpressionReferenceShouldNotContainOtherReferences:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.ReportItemExpressionReferenceShouldNotContainOtherReferences:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.ReportItemExpressionReferenceShouldNotContainOtherReferences, e.Data["componentName"], e.Data["referencedReportItem"]), e);
-				case ValidationReportException.ErrorCodes.InvalidGroupingName:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.InvalidGroupingName:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.InvalidGroupingName, e.Data["groupName"]), e);
-				case ValidationReportException.ErrorCodes.InvalidGroupingParent:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.InvalidGroupingParent:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.InvalidGroupingParent, e.Data["groupName"]), e);
-				case ValidationReportException.ErrorCodes.DataRegionWithNoGrouping:
+				case global::GrapeCity.ActiveReports.Rdl.Validation.ValidationReportException.ErrorCodes.DataRegionWithNoGrouping:
 					return new ReportException(string.Format(AssemblyResources.CommonResources.DataRegionWithNoGrouping, e.Data["region"]), e);
 			}
 
@@ -379,17 +379,17 @@ namespace GrapeCity.ActiveReports.ReportsCore
 			// so it is classified as invalid data.
 			switch (e.ErrorCode)
 			{
-				case DataSetProviderException.ErrorCodes.DataSetProviderNoDataNoLocateDataSource:
+				case global::GrapeCity.BI.Data.DataProviders.DataSet.DataSetProviderException.ErrorCodes.DataSetProviderNoDataNoLocateDataSource:
 					return new ReportException(AssemblyResources.CommonResources.NoDataNoLocateDataSource, e)
 					{
 						ErrorCode = ReportProcessingError.InvalidData
 					};
-				case DataSetProviderException.ErrorCodes.DataSetProviderNoData:
+				case global::GrapeCity.BI.Data.DataProviders.DataSet.DataSetProviderException.ErrorCodes.DataSetProviderNoData:
 					return new ReportException(AssemblyResources.CommonResources.DataSetProviderNoData, e)
 					{
 						ErrorCode = ReportProcessingError.InvalidData
 					};
-				case DataSetProviderException.ErrorCodes.DataSetProviderNotSpecifiedMainTable:
+				case global::GrapeCity.BI.Data.DataProviders.DataSet.DataSetProviderException.ErrorCodes.DataSetProviderNotSpecifiedMainTable:
 					return new ReportException(AssemblyResources.CommonResources.DataSetProviderNotSpecifiedMainTable, e)
 					{
 						ErrorCode = ReportProcessingError.InvalidData
@@ -406,22 +406,22 @@ namespace GrapeCity.ActiveReports.ReportsCore
 		{
 			switch (e.ErrorCode)
 			{
-				case ObjectProviderException.ErrorCodes.ObjectProviderNoDataNoLocateDataSource:
+				case global::GrapeCity.BI.Data.DataProviders.ObjectDataSource.ObjectProviderException.ErrorCodes.ObjectProviderNoDataNoLocateDataSource:
 					return new ReportException(AssemblyResources.CommonResources.NoDataNoLocateDataSource, e)
 					{
 						ErrorCode = ReportProcessingError.InvalidData
 					};
-				case ObjectProviderException.ErrorCodes.ObjectProviderNoData:
+				case global::GrapeCity.BI.Data.DataProviders.ObjectDataSource.ObjectProviderException.ErrorCodes.ObjectProviderNoData:
 					return new ReportException(AssemblyResources.CommonResources.ObjectProviderNoData, e)
 					{
 						ErrorCode = ReportProcessingError.InvalidData
 					};
-				case ObjectProviderException.ErrorCodes.ObjectProviderDoesNotSupportIEnumerable:
+				case global::GrapeCity.BI.Data.DataProviders.ObjectDataSource.ObjectProviderException.ErrorCodes.ObjectProviderDoesNotSupportIEnumerable:
 					return new ReportException(AssemblyResources.CommonResources.ObjectProviderDoesNotSupportIEnumerable, e)
 					{
 						ErrorCode = ReportProcessingError.InvalidData
 					};
-				case ObjectProviderException.ErrorCodes.ObjectProviderCommandTextInvalid:
+				case global::GrapeCity.BI.Data.DataProviders.ObjectDataSource.ObjectProviderException.ErrorCodes.ObjectProviderCommandTextInvalid:
 					return new ReportException(AssemblyResources.CommonResources.ObjectProviderCommandTextInvalid, e)
 					{
 						ErrorCode = ReportProcessingError.InvalidData
@@ -476,25 +476,25 @@ namespace GrapeCity.ActiveReports.ReportsCore
 			// returns a ReportException.
 			switch (e.Code)
 			{
-				case ReportStoreException.Errors.LibraryNotFound:
+				case global::GrapeCity.ActiveReports.Rendering.ReportStoreException.Errors.LibraryNotFound:
 					exception = new ReportException(string.Format(AssemblyResources.CommonResources.LibraryNotFound, e.Data["Library"]), e)
 					{
 						ErrorCode = ReportProcessingError.InvalidLibrary
 					};
 					break;
-				case ReportStoreException.Errors.LibraryReferenceNotFound:
+				case global::GrapeCity.ActiveReports.Rendering.ReportStoreException.Errors.LibraryReferenceNotFound:
 					exception = new ReportException(string.Format(AssemblyResources.CommonResources.LibraryReferenceNotFound, e.Data["Library"]), e)
 					{
 						ErrorCode = ReportProcessingError.InvalidLibrary
 					};
 					break;
-				case ReportStoreException.Errors.LibraryReportItemNotFound:
+				case global::GrapeCity.ActiveReports.Rendering.ReportStoreException.Errors.LibraryReportItemNotFound:
 					exception = new ReportException(string.Format(AssemblyResources.CommonResources.LibraryReportItemNotFound, e.Data["ReportItem"], e.Data["ReportPart"]), e)
 					{
 						ErrorCode = ReportProcessingError.InvalidLibrary
 					};
 					break;
-				case ReportStoreException.Errors.LibraryReportPartNotFound:
+				case global::GrapeCity.ActiveReports.Rendering.ReportStoreException.Errors.LibraryReportPartNotFound:
 					exception = new ReportException(string.Format(AssemblyResources.CommonResources.LibraryReportPartNotFound, e.Data["ReportPart"]), e)
 					{
 						ErrorCode = ReportProcessingError.InvalidLibrary

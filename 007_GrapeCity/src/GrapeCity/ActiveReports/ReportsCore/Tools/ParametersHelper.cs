@@ -10,6 +10,8 @@ using GrapeCity.ActiveReports.Rdl.Tools;
 
 namespace GrapeCity.ActiveReports.ReportsCore.Tools
 {
+    using ParameterCollection = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterCollection;
+    using Parameter = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.Parameter;
     /// <summary>
     /// Class for work with report parameters.
     /// </summary>
