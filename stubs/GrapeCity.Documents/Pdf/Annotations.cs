@@ -123,6 +123,8 @@ namespace GrapeCity.Documents.Pdf.Spec
     {
         public PdfName(string name) { Name = name; }
         public string Name { get; }
+        public override bool Equals(object obj) => obj is PdfName other && other.Name == Name;
+        public override int GetHashCode() => Name?.GetHashCode() ?? 0;
     }
 
     public class PdfArray : List<object>
@@ -134,6 +136,20 @@ namespace GrapeCity.Documents.Pdf.Spec
     public class PdfDict : Dictionary<PdfName, object>
     {
         public void Set(PdfName key, object value) => this[key] = value;
+    }
+
+    /// <summary>Reads and writes a dictionary's integer entries; a value equal to the default is left out.</summary>
+    public static class IPdfDictExt
+    {
+        public static void Set(PdfDict dict, PdfName key, object value) => dict[key] = value;
+        public static void SetInt(PdfDict dict, PdfName key, int value, int defaultValue)
+        {
+            if (value == defaultValue)
+                dict.Remove(key);
+            else
+                dict[key] = value;
+        }
+        public static int GetInt(PdfDict dict, PdfName key, int defaultValue) => dict.TryGetValue(key, out var value) && value is int i ? i : defaultValue;
     }
 }
 
@@ -151,20 +167,33 @@ namespace GrapeCity.Documents.Pdf.Structure
         public Annotations.AnnotationBase Annotation { get; }
     }
 
-    public class AttributeObject { public Spec.PdfDict Attr { get; } = new Spec.PdfDict(); }
-    public class AttributeObjects : List<AttributeObject>
+    public class AttrRevision { public Spec.PdfDict Attr { get; } = new Spec.PdfDict(); }
+    public class AttributeObjects : List<AttrRevision>
     {
-        public AttributeObject Add() { var a = new AttributeObject(); Add(a); return a; }
+        public AttrRevision Add() { var a = new AttrRevision(); Add(a); return a; }
+    }
+
+    /// <summary>A structure element's children; an added one gets the element as its parent.</summary>
+    public class StructElementCollection : System.Collections.ObjectModel.Collection<StructElement>
+    {
+        private readonly StructElement _owner;
+        internal StructElementCollection(StructElement owner) { _owner = owner; }
+        protected override void InsertItem(int index, StructElement item)
+        {
+            item.Parent = _owner;
+            base.InsertItem(index, item);
+        }
     }
 
     public class StructElement
     {
-        public StructElement(string type) { Type = type; }
+        public StructElement(string type) { Type = type; Children = new StructElementCollection(this); }
         public string Type { get; }
+        public StructElement Parent { get; internal set; }
         public string Title { get; set; }
         public string AlternateDescription { get; set; }
         public Page DefaultPage { get; set; }
-        public List<StructElement> Children { get; } = new List<StructElement>();
+        public StructElementCollection Children { get; }
         public List<ContentItemLink> ContentItems { get; } = new List<ContentItemLink>();
         public AttributeObjects Attrs { get; } = new AttributeObjects();
     }
@@ -178,10 +207,11 @@ namespace GrapeCity.Documents.Pdf.Structure
 
 namespace GrapeCity.Documents.Pdf.Security
 {
-    public enum EncryptionAlgorithm { RC4, AES }
-    public enum PrintingPermissions { None, AllowPrintingLowLevel, AllowPrinting }
+    public enum EncryptionAlgorithm { RC4, AES, AES256 = AES }
+    public enum PrintingPermissions { None, AllowPrintingLowLevel, AllowPrinting, FaithfulDigitalReproductions = AllowPrinting }
     [Flags]
-    public enum EditingPermissions { None = 0, DocumentAssembly = 1, Form = 2, AnnotationsAndForms = 4, Editing = 8 }
+    public enum EditingPermissions { None = 0, DocumentAssembly = 1, Form = 2, AnnotationsAndForms = 4, Editing = 8,
+        AssemblyDocument = DocumentAssembly, FillIn = Form, ModifyAnnotations = AnnotationsAndForms, ModifyContents = Editing }
     public enum AccessPermissions { NoModifications = 1, FormFilling = 2, FormFillingAndAnnotations = 3, DisableChanges = NoModifications, ChangeForm = FormFilling, ChangeBasic = FormFillingAndAnnotations }
 
     /// <summary>Password encryption settings; GcPdfDocument.Save hands them to PDFsharp's standard security handler.</summary>
@@ -207,8 +237,10 @@ namespace GrapeCity.Documents.Pdf.Security
 
     public sealed class OID
     {
-        private OID(string id) { ID = id; }
+        public OID(string id) { ID = id; }
         public string ID { get; }
+        public override bool Equals(object obj) => obj is OID other && other.ID == ID;
+        public override int GetHashCode() => ID?.GetHashCode() ?? 0;
 
         public static class HashAlgorithms
         {
@@ -216,12 +248,21 @@ namespace GrapeCity.Documents.Pdf.Security
             public static readonly OID SHA256 = new OID("2.16.840.1.101.3.4.2.1");
             public static readonly OID SHA384 = new OID("2.16.840.1.101.3.4.2.2");
             public static readonly OID SHA512 = new OID("2.16.840.1.101.3.4.2.3");
+            public static readonly OID SHA224 = new OID("2.16.840.1.101.3.4.2.4");
+            public static readonly OID MD2 = new OID("1.2.840.113549.2.2");
+            public static readonly OID MD5 = new OID("1.2.840.113549.2.5");
+            public static readonly OID RIPEMD128 = new OID("1.3.36.3.2.2");
+            public static readonly OID RIPEMD160 = new OID("1.3.36.3.2.1");
+            public static readonly OID RIPEMD256 = new OID("1.3.36.3.2.3");
+            public static readonly OID GOST3411 = new OID("1.2.643.2.2.9");
         }
     }
 
     public class Pkcs7SignatureBuilder
     {
+        public enum SignatureFormat { Basic, Advanced }
         public Pkcs7SignatureBuilder(System.Security.Cryptography.X509Certificates.X509Certificate2 certificate) { Certificate = certificate; }
+        public Pkcs7SignatureBuilder(System.Security.Cryptography.X509Certificates.X509Certificate2 certificate, SignatureFormat format) : this(certificate) { }
         public System.Security.Cryptography.X509Certificates.X509Certificate2 Certificate { get; }
         public object Format { get; set; }
         public OID HashAlgorithm { get; set; }

@@ -23,13 +23,15 @@ using PS = PdfSharp.Pdf;
 
 namespace GrapeCity.Documents.Pdf
 {
-    public enum PdfFontFormat { Type1, TrueType, Type0 }
-    public enum FontEmbedMode { NotEmbed, EmbedSubset, EmbedFullFont }
+    public enum PdfFontFormat { Type1, TrueType, Type0, Cff }
+    public enum FontEmbedMode { NotEmbed, EmbedSubset, EmbedFullFont, EmbedAll = EmbedSubset }
     public enum PageMode { Default, None, UseOutlines, UseThumbs, FullScreen, UseOC, UseAttachments }
     public enum PrintScaling { None, AppDefault }
     public enum Duplex { None, Simplex, DuplexFlipShortEdge, DuplexFlipLongEdge }
-    public enum PdfAConformanceLevel { None, PdfA1a, PdfA1b, PdfA2a, PdfA2b, PdfA2u, PdfA3a, PdfA3b, PdfA3u }
-    public enum AnnotationsTabsOrder { None, RowOrder, ColumnOrder, StructureOrder, WidgetsOrder, RowsStructureOrder, TabsStructureOrder, LeftToRight }
+    public enum PdfAConformanceLevel { None, PdfA1a, PdfA1b, PdfA2a, PdfA2b, PdfA2u, PdfA3a, PdfA3b, PdfA3u, A_4, B_4, U_4,
+        A_1 = PdfA1a, B_1 = PdfA1b, A_2 = PdfA2a, B_2 = PdfA2b, U_2 = PdfA2u, A_3 = PdfA3a, B_3 = PdfA3b, U_3 = PdfA3u }
+    public enum AnnotationsTabsOrder { None, RowOrder, ColumnOrder, StructureOrder, WidgetsOrder, RowsStructureOrder, TabsStructureOrder, LeftToRight,
+        Structure = StructureOrder, StructTreeOrder = StructureOrder, StructureThenRows = RowsStructureOrder }
 
     public class GcPdfDocument
     {
@@ -59,6 +61,13 @@ namespace GrapeCity.Documents.Pdf
         public Dictionary<string, DestinationXYZ> NamedDestinations { get; } = new Dictionary<string, DestinationXYZ>();
         public OutlineNodeCollection Outlines { get; } = new OutlineNodeCollection();
         public AcroForm AcroForm { get; } = new AcroForm();
+        /// <summary>The files associated with the document as a whole (kept, not written).</summary>
+        public List<FileSpecification> AssociatedFiles { get; } = new List<FileSpecification>();
+        /// <summary>Entries set on the catalog by hand (kept, not written).</summary>
+        public CatalogDictionary CatalogDictionary { get; } = new CatalogDictionary();
+        private PS.PdfDocument _loaded;
+        private readonly List<(GcPdfDocument Doc, int Index)> _merges = new List<(GcPdfDocument, int)>();
+        private Stream _startedOn;
         internal readonly Dictionary<string, string> CustomProperties = new Dictionary<string, string>();
 
         /// <summary>The fonts used so far, each with its embedding choice.</summary>
@@ -83,6 +92,20 @@ namespace GrapeCity.Documents.Pdf
                 Save(stream);
         }
 
+        /// <summary>Reads an existing PDF whose pages MergeWithDocument adds to another document.</summary>
+        public void Load(Stream stream) => _loaded = PdfSharp.Pdf.IO.PdfReader.Open(stream, PdfSharp.Pdf.IO.PdfDocumentOpenMode.Import);
+
+        /// <summary>Adds the loaded document's pages at Index (-1: at the end) when this document is saved; outlines,
+        /// fields, embedded files and the structure tree of that document are not copied.</summary>
+        public void MergeWithDocument(GcPdfDocument doc, MergeDocumentOptions options) => _merges.Add((doc, options.Index));
+
+        /// <summary>Begins a document that EndDoc writes to the stream (it is written whole at the end, not page by page).</summary>
+        public void StartDoc(Stream stream) => _startedOn = stream;
+        public void EndDoc() => Save(_startedOn);
+
+        /// <summary>Saves the document; linearized output is not written (PDFsharp writes no linearization).</summary>
+        public void Save(Stream stream, bool linearize) => Save(stream);
+
         public void Save(Stream stream)
         {
             foreach (var page in _pages)
@@ -94,6 +117,14 @@ namespace GrapeCity.Documents.Pdf
                 WriteOutline(node, Pdf.Outlines);
             WriteFields();
             WriteSecurity();
+            foreach (var (doc, index) in _merges)
+                for (int i = 0; i < doc._loaded.PageCount; i++)
+                {
+                    if (index < 0)
+                        Pdf.AddPage(doc._loaded.Pages[i]);
+                    else
+                        Pdf.InsertPage(index + i, doc._loaded.Pages[i]);
+                }
             Pdf.Options.CompressContentStreams = CompressionLevel != CompressionLevel.NoCompression;
             Pdf.Save(stream, false);
         }
@@ -119,6 +150,10 @@ namespace GrapeCity.Documents.Pdf
                 Pdf.Info.Creator = info.Creator ?? string.Empty;
                 if (Metadata.Keywords.Count > 0)
                     Pdf.Info.Keywords = string.Join(", ", Metadata.Keywords);
+                else if (!string.IsNullOrEmpty(info.Keywords))
+                    Pdf.Info.Keywords = info.Keywords;
+                if (info.CreationDate.HasValue)
+                    Pdf.Info.CreationDate = info.CreationDate.Value;
             }
             else if (Metadata.Title != null)
                 Pdf.Info.Title = Metadata.Title;
@@ -142,7 +177,7 @@ namespace GrapeCity.Documents.Pdf
             Pdf.ViewerPreferences.HideToolbar = v.HideToolbar;
             Pdf.ViewerPreferences.HideWindowUI = v.HideWindowUI;
             Pdf.ViewerPreferences.DisplayDocTitle = v.DisplayDocTitle;
-            switch (PageMode)
+            switch (PageMode == PageMode.Default ? v.PageMode : PageMode)
             {
                 case PageMode.UseOutlines: Pdf.PageMode = PS.PdfPageMode.UseOutlines; break;
                 case PageMode.UseThumbs: Pdf.PageMode = PS.PdfPageMode.UseThumbs; break;
@@ -244,6 +279,24 @@ namespace GrapeCity.Documents.Pdf
         }
     }
 
+    public enum OutlineMergeMode { None, Merge, Append }
+
+    /// <summary>The structure elements that a merge places the merged document's structure beside.</summary>
+    public class StructTreeItemCollection : List<StructElement> { }
+
+    public class MergeDocumentOptions
+    {
+        public int Index { get; set; } = -1;
+        public bool CopyDocumentLevelEmbeddedFiles { get; set; }
+        public bool CopyFields { get; set; }
+        public OutlineMergeMode OutlineMergeMode { get; set; }
+        public OutlineNodeCollection DestinationOutlines { get; set; }
+        public StructTreeItemCollection DestinationStructTreeItems { get; set; }
+        public bool MergeStructTree { get; set; }
+    }
+
+    public sealed class CatalogDictionary { public Spec.PdfDict Dict { get; } = new Spec.PdfDict(); }
+
     public sealed class ImageOptions { public int JpegQuality { get; set; } = 75; }
     public sealed class MarkInfo { public bool Marked { get; set; } }
 
@@ -269,6 +322,8 @@ namespace GrapeCity.Documents.Pdf
         public string Creator { get; set; }
         public string Producer { get; set; }
         public string Subject { get; set; }
+        public DateTime? CreationDate { get; set; }
+        public string Keywords { get; set; }
     }
 
     public sealed class ViewerPreferences
@@ -283,6 +338,7 @@ namespace GrapeCity.Documents.Pdf
         public Duplex Duplex { get; set; }
         public int NumCopies { get; set; } = 1;
         public bool PickTrayByPDFSize { get; set; }
+        public PageMode PageMode { get; set; }
         public OutputRange PrintPageRange { get; set; }
     }
 
@@ -408,6 +464,7 @@ namespace GrapeCity.Documents.Pdf
         }
 
         public FileRef File { get; } = new FileRef();
+        public FileRef UnicodeFile { get; } = new FileRef();
         public string Description { get; set; }
         /// <summary>The associated file's relationship name (Source, Data, ...), or null for none.</summary>
         public string Relationship { get; set; }

@@ -73,6 +73,7 @@ namespace GrapeCity.Documents.Pdf
         }
 
         public void BeginMarkedContent(TagMcid tag) => _marked.Push(tag);
+        public void BeginMarkedContent(TagArtifact tag) => _marked.Push(null);
         public void EndMarkedContent() { if (_marked.Count > 0) _marked.Pop(); }
 
         private sealed class Path : IPath
@@ -305,4 +306,7 @@ namespace GrapeCity.Documents.Pdf.MarkedContent
         public string Name { get; }
         public int Mcid { get; }
     }
+
+    /// <summary>A marked-content tag for page content that is no part of the structure (an artifact).</summary>
+    public class TagArtifact { }
 }

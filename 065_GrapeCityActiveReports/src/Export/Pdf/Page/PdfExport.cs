@@ -130,8 +130,7 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Page
 			}
 		}
 
-		private static bool IsPro(IReport report) => report.LicenseLevel == LicenseLevel.Pro ||
-													 report.LicenseLevel == LicenseLevel.ProLite;
+		private static bool IsPro(IReport report) => report.LicenseLevel == LicenseLevel.Professional;
 
 		// some settings will change the structure of document so it can't be trial
 		private static bool IsPro(PdfSettings pdfSettings)
@@ -140,7 +139,7 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Page
 				return true;
 			// Any version above Pdf15, including the PDF/A and later variants placed after it in
 			// the enum, counts as a Pro feature.
-			if (pdfSettings.RenderingInfo.Version > PdfVersion.Pdf15)
+			if (pdfSettings.RenderingInfo.Version > GrapeCity.ActiveReports.Export.Pdf.Settings.PdfVersion.Pdf15)
 				return true;
 			if (!IsDefault(pdfSettings.ViewerPreferences, pdfSettings.RenderingInfo.Version))
 				return true;
@@ -152,21 +151,21 @@ namespace GrapeCity.ActiveReports.Export.Pdf.Page
 			return false;
 		}
 
-		private static bool IsDefault(ViewerPreferences viewerPreferences, PdfVersion version)
+		private static bool IsDefault(ViewerPreferences viewerPreferences, GrapeCity.ActiveReports.Export.Pdf.Settings.PdfVersion version)
 		{
 			// Viewer preferences count as default according to what the target version can
 			// express: up to 1.5 and PDF/A-1 they are all treated as default, 1.6 checks only page
 			// scaling, later versions check every print-related preference.
 			switch (version)
 			{
-				case PdfVersion.Pdf12:
-				case PdfVersion.Pdf13:
-				case PdfVersion.Pdf14:
-				case PdfVersion.Pdf15:
-				case PdfVersion.PdfA1b:
-				case PdfVersion.PdfA1a:
+				case GrapeCity.ActiveReports.Export.Pdf.Settings.PdfVersion.Pdf12:
+				case GrapeCity.ActiveReports.Export.Pdf.Settings.PdfVersion.Pdf13:
+				case GrapeCity.ActiveReports.Export.Pdf.Settings.PdfVersion.Pdf14:
+				case GrapeCity.ActiveReports.Export.Pdf.Settings.PdfVersion.Pdf15:
+				case GrapeCity.ActiveReports.Export.Pdf.Settings.PdfVersion.PdfA1b:
+				case GrapeCity.ActiveReports.Export.Pdf.Settings.PdfVersion.PdfA1a:
 					return true;
-				case PdfVersion.Pdf16:
+				case GrapeCity.ActiveReports.Export.Pdf.Settings.PdfVersion.Pdf16:
 					return viewerPreferences.PageScaling == PageScaling.Default;
 				default:
 					return viewerPreferences.PageScaling == PageScaling.Default

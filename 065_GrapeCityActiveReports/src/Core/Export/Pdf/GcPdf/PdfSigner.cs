@@ -79,11 +79,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.GcPdf
 					{
 						ForeColor = stamp.TextColor,
 						FontSize = stamp.Font.Size,
-						FontBold = stamp.Font.Weight == Weight.Bold,
+						FontBold = stamp.Font.Weight == FontWeight.Bold,
 						Underline = stamp.Font.Decoration.HasFlag(FontDecoration.Underline),
 						DoubleUnderline = stamp.Font.Decoration.HasFlag(FontDecoration.Overline),
-						Strikethrough = stamp.Font.Decoration.HasFlag(FontDecoration.Strikethrough),
-						FontItalic = stamp.Font.Style == FontStyle.Italic
+						Strikethrough = stamp.Font.Decoration.HasFlag(FontDecoration.Linethrough),
+						FontItalic = stamp.Font.Style == GrapeCity.ActiveReports.Drawing.FontStyle.Italic
 					};
 					var fonts = iFontsFactory.GetFonts(stamp.Font);
 					// When the factory yields no font, the family name is passed instead so the

@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using GrapeCity.ActiveReports.Core.Export.Pdf.Section.Internal;
 using GrapeCity.ActiveReports.Core.Export.Pdf.Settings;
 using GcPdfDocument = GrapeCity.Documents.Pdf.GcPdfDocument;
 using EmbeddedFileStream = GrapeCity.Documents.Pdf.EmbeddedFileStream;

@@ -231,7 +231,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Generation
     {
       // This single assignment sets both the local and the field, overwriting the value from the
       // constructor. It is true for the Evaluation and Professional license levels.
-      bool evaluation = _professionalEdition = report.LicenseLevel == LicenseLevel.Evaluation || report.LicenseLevel == LicenseLevel.Professional;
+      bool evaluation = _professionalEdition = report.LicenseLevel == LicenseLevel.ProfessionalTrial || report.LicenseLevel == LicenseLevel.Professional;
       _imageManager = _renderingInfo.Version != PdfVersion.PdfA1a && _renderingInfo.Version != PdfVersion.PdfA1b
         ? new ImageManager(_converterService)
         : new ConvertingImageManager(_converterService);
@@ -649,9 +649,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Generation
         FontBold = watermark.Font.Weight.HasFlag(GrapeCity.ActiveReports.Drawing.FontWeight.Bold),
         Underline = watermark.Font.Decoration.HasFlag(GrapeCity.ActiveReports.Drawing.FontDecoration.Underline),
         DoubleUnderline = watermark.Font.Decoration.HasFlag(GrapeCity.ActiveReports.Drawing.FontDecoration.DoubleUnderline),
-        Strikethrough = watermark.Font.Decoration.HasFlag(GrapeCity.ActiveReports.Drawing.FontDecoration.LineThrough),
+        Strikethrough = watermark.Font.Decoration.HasFlag(GrapeCity.ActiveReports.Drawing.FontDecoration.Linethrough),
         FontItalic = watermark.Font.Style.HasFlag(GrapeCity.ActiveReports.Drawing.FontStyle.Italic),
-        TreatHyphenMinusAsHyphen = _lineBreaking == LineBreakingAlgorithm.UAX14
+        TreatHyphenMinusAsHyphen = _lineBreaking == LineBreakingAlgorithm.Unicode
         };
 
       // The first matching font is used. With no match only the family name is set, and font
@@ -691,13 +691,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Generation
         TextAlignment = TextAlignment.Center,
         MaxWidth = rect.Width,
         MaxHeight = rect.Height,
-        LineBreakingRules = _lineBreaking == LineBreakingAlgorithm.UnicodeLineBreakAlgorithmR29
-          ? LineBreakingRules.UAXR29
-          : (_lineBreaking == LineBreakingAlgorithm.None
-            ? LineBreakingRules.None
-            : (_lineBreaking == LineBreakingAlgorithm.UAX14
-              ? LineBreakingRules.UAX14
-              : throw new ArgumentOutOfRangeException(nameof(_lineBreaking), _lineBreaking, null))),
+        LineBreakingRules = _lineBreaking == LineBreakingAlgorithm.Legacy
+          ? LineBreakingRules.Legacy
+          : (_lineBreaking == LineBreakingAlgorithm.Unicode
+            ? LineBreakingRules.Unicode
+            : throw new ArgumentOutOfRangeException(nameof(_lineBreaking), _lineBreaking, null)),
         FontFallbackScope = pdfFonts.Count > 0 ? FontFallbackScope.TextLayout : FontFallbackScope.Off
       };
 

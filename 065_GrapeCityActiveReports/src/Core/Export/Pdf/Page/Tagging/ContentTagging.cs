@@ -193,15 +193,15 @@ namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Tagging
                 ILayoutSection some = area as ILayoutSection;
                 if (some != null)
                 {
-                    if (some.SectionType == LayoutPageSectionType.Header)
+                    if (some.SectionType == LayoutPageSectionType.SectionHeader)
                     {
                         return "Page" + area.Page.PageNumber.ToString() + "_Header";
                     }
-                    if (some.SectionType == LayoutPageSectionType.Footer)
+                    if (some.SectionType == LayoutPageSectionType.SectionFooter)
                     {
                         return "Page" + area.Page.PageNumber.ToString() + "_Footer";
                     }
-                    if (some.SectionType == LayoutPageSectionType.Body)
+                    if (some.SectionType == LayoutPageSectionType.SectionBody)
                     {
                         return "Page" + area.Page.PageNumber.ToString();
                     }

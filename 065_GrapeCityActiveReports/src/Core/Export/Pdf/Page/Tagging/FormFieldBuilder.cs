@@ -16,6 +16,8 @@ using BorderStyle = GrapeCity.Documents.Pdf.Annotations.BorderStyle;
 
 namespace GrapeCity.ActiveReports.Core.Export.Pdf.Page.Tagging
 {
+	using Border = GrapeCity.Documents.Pdf.Annotations.Border;
+	using BorderStyle = GrapeCity.Documents.Pdf.Annotations.BorderStyle;
 	internal class FormFieldBuilder
 	{
 		private const int PointsPerInch = 72;
