@@ -19,6 +19,8 @@ using GrapeCity.ActiveReports.SectionReportModel;
 using SectionType = GrapeCity.ActiveReports.Document.Section.SectionType;
 using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
 using SectionPdfExport = GrapeCity.ActiveReports.Export.Pdf.Section.PdfExport;
+using PagePdfExport = GrapeCity.ActiveReports.Export.Pdf.Page.PdfExport;
+using PagePdfSettings = GrapeCity.ActiveReports.Export.Pdf.Page.PdfSettings;
 using Xunit;
 
 namespace GrapeCity.Tests
@@ -113,6 +115,61 @@ namespace GrapeCity.Tests
                 p.WaitForExit();
                 return (p.ExitCode, text);
             }
+        }
+
+        private static string PagePdf(PagePdfSettings settings)
+        {
+            var path = Path.Combine(Path.GetTempPath(), "exppdf2-" + Path.GetRandomFileName() + ".pdf");
+            using (var stream = File.Create(path))
+                new PagePdfExport(FontsFactory.Instance, null, new PagePdfExport.ExportSettings()).Export(Processed(12), stream, settings);
+            return path;
+        }
+
+        private static int PdfPages(string path) =>
+            int.Parse(RunTool("pdfinfo", $"\"{path}\"").Split('\n').First(l => l.StartsWith("Pages:")).Substring(6).Trim());
+
+        private static string RunTool(string tool, string args)
+        {
+            using (var p = Process.Start(new ProcessStartInfo(tool, args) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }))
+            {
+                var text = p.StandardOutput.ReadToEnd();
+                p.StandardError.ReadToEnd();
+                p.WaitForExit();
+                return text;
+            }
+        }
+
+        [Fact]
+        public void PagePdfExport_WritesThePagesTextsWithAPassword()
+        {
+            var settings = new PagePdfSettings();
+            settings.SecurityInfo.Encrypt = true;
+            settings.SecurityInfo.UserPassword = "pw";
+            var path = PagePdf(settings);
+
+            Assert.NotEqual(0, PdfToText(path, 1).Code);
+            var first = PdfToText(path, 1, "pw");
+            Assert.Equal(0, first.Code);
+            Assert.Contains("Car list", first.Text);
+            Assert.Contains("Car1", first.Text);
+            Assert.DoesNotContain("Car12", first.Text);
+            var pages = RenderImages(new ImageRenderingSettings { OutputFormat = ImageFormats.Png }).Count;
+            Assert.Contains("Car12", string.Concat(Enumerable.Range(2, pages - 1).Select(n => PdfToText(path, n, "pw").Text)));
+        }
+
+        [Fact]
+        public void PagePdfExport_PutsTheDocumentToAddBeforeTheReportFirst_AndRefusesItForPdfA()
+        {
+            var report = PagePdf(new PagePdfSettings());
+            var settings = new PagePdfSettings();
+            settings.DocumentInfo.DocumentToAddBeforeReport = report;
+            var merged = PagePdf(settings);
+
+            Assert.Equal(2 * PdfPages(report), PdfPages(merged));
+            Assert.Contains("Car list", PdfToText(merged, PdfPages(report) + 1).Text);
+
+            settings.RenderingInfo.Version = GrapeCity.ActiveReports.Export.Pdf.Settings.PdfVersion.PdfA2b;
+            Assert.Throws<InvalidOperationException>(() => PagePdf(settings));
         }
 
         [Fact]
