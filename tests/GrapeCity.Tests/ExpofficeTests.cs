@@ -86,5 +86,14 @@ namespace GrapeCity.Tests
             Assert.Throws<ArgumentOutOfRangeException>(() => new CsvRenderingExtension().Render(Process(1), streams, new NameValueCollection { { "RowsDelimiter", "" } }));
             Assert.Null(streams.GetPrimaryStream());
         }
+
+        [Fact]
+        public void Txt_LaysThePageOutOnItsCharacterGrid()
+        {
+            var lines = Render(new TxtRenderingExtension(), Process(2)).Split('\n');
+
+            // 257-twip rows: the body starts 0.5in (3 rows) below the header. 120-twip columns: the price column starts at 2in (column 24) and its numbers stand right in its 12 columns.
+            Assert.Equal(new[] { "Car list", "", "", "Total 60", "Car1" + new string(' ', 30) + "10", "Car2" + new string(' ', 30) + "20", "" }, lines);
+        }
     }
 }

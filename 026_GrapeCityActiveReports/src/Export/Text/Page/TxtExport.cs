@@ -17,6 +17,7 @@ using GrapeCity.ActiveReports.Rendering.Export;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.PageReportModel;
+using ReportExtensions = GrapeCity.ActiveReports.Core.Export.Text.Page.Renderers.ReportExtensions;
 
 namespace GrapeCity.ActiveReports.Export.Text.Page
 {
