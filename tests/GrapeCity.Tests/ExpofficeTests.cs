@@ -3,6 +3,8 @@ using System.Collections.Specialized;
 using System.Data;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text;
 using System.Xml.Linq;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Configuration;
@@ -94,6 +96,32 @@ namespace GrapeCity.Tests
 
             // 257-twip rows: the body starts 0.5in (3 rows) below the header. 120-twip columns: the price column starts at 2in (column 24) and its numbers stand right in its 12 columns.
             Assert.Equal(new[] { "Car list", "", "", "Total 60", "Car1" + new string(' ', 30) + "10", "Car2" + new string(' ', 30) + "20", "" }, lines);
+        }
+
+        [Fact]
+        public void SectionText_WritesEachRowsTextBoxesAsOneDelimitedLine()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Name");
+            table.Columns.Add("Price");
+            table.Rows.Add("Car1", "10");
+            table.Rows.Add("Car, used", "20");
+            var report = new SectionReport { CompatibilityMode = GrapeCity.ActiveReports.Document.CompatibilityModes.CrossPlatform, DataSource = table };
+            var detail = (GrapeCity.ActiveReports.SectionReportModel.Detail)report.Sections.Add(GrapeCity.ActiveReports.Document.Section.SectionType.Detail, "Detail");
+            detail.Height = 0.3f;
+            detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = "txtName", DataField = "Name", Location = new System.Drawing.PointF(0, 0), Size = new System.Drawing.SizeF(2, 0.25f) });
+            detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = "txtPrice", DataField = "Price", Location = new System.Drawing.PointF(2.5f, 0), Size = new System.Drawing.SizeF(1, 0.25f) });
+            // The section loop's own licence check stays in force; the run begins behind it (as SecloopTests).
+            typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(report, new object[] { false });
+            var output = new MemoryStream();
+
+            new GrapeCity.ActiveReports.Export.Xml.Section.TextExport().Export(report.Document, output);
+            var lines = Encoding.ASCII.GetString(output.ToArray()).Split(new[] { "\r\n" }, StringSplitOptions.None);
+
+            // A value holding the delimiter is enclosed in the quotation symbol; the unlicensed run's page ends with the
+            // evaluation notice.
+            Assert.Equal(new[] { "Car1,10", "\"Car, used\",20" }, lines.Take(2));
+            Assert.Contains("evaluation", lines[2]);
         }
     }
 }

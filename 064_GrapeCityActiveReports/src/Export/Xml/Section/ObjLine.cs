@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.ActiveReports.Export.Xml.Section
 {
-	internal class ObjLine
+	internal class TextLine
 	{
 		public int Count => _objects.Count;
 
@@ -56,19 +56,19 @@ namespace GrapeCity.ActiveReports.Export.Xml.Section
 		/// </summary>
 		public void SortLeftAscending()
 		{
-			_objects.Sort(PageObject.SortPageObjectsByLeftAscending.Singleton);
+			_objects.Sort(PageObject.HorizontalOrderComparer.Singleton);
 		}
 
-		internal class SortObjLineByTopAscending : IComparer<ObjLine>
+		internal class TextLineOrderComparer : IComparer<TextLine>
 		{
-			public static readonly SortObjLineByTopAscending Singleton = new SortObjLineByTopAscending();
+			public static readonly TextLineOrderComparer Singleton = new TextLineOrderComparer();
 
-			private SortObjLineByTopAscending() { }
+			private TextLineOrderComparer() { }
 
 			/// <summary>
 			/// Negative when x is above y, so lines sort from the top of the page down.
 			/// </summary>
-			public int Compare(ObjLine x, ObjLine y)
+			public int Compare(TextLine x, TextLine y)
 			{
 				return x.Top - y.Top;
 			}
@@ -84,7 +84,7 @@ namespace GrapeCity.ActiveReports.Export.Xml.Section
 			_objects.Add(pageObject);
 		}
 
-		public void Sort(PageObject.SortPageObjectsByLeftAscending comparer)
+		public void Sort(PageObject.HorizontalOrderComparer comparer)
 		{
 			_objects.Sort(comparer);
 		}

@@ -117,11 +117,11 @@ namespace GrapeCity.ActiveReports.Export.Xml.Section
 				return py.Height - px.Height;
 			}
 		}
-		internal class SortPageObjectsByBottomAscending : IComparer<PageObject>
+		internal class VerticalOrderComparer : IComparer<PageObject>
 		{
-			public static readonly SortPageObjectsByBottomAscending Singleton = new SortPageObjectsByBottomAscending();
+			public static readonly VerticalOrderComparer Singleton = new VerticalOrderComparer();
 
-			private SortPageObjectsByBottomAscending() { }
+			private VerticalOrderComparer() { }
 
 			public int Compare(PageObject px, PageObject py)
 			{
@@ -139,11 +139,11 @@ namespace GrapeCity.ActiveReports.Export.Xml.Section
 				return py.Rect.Bottom - px.Rect.Bottom;
 			}
 		}
-		internal class SortPageObjectsByLeftAscending : IComparer<PageObject>
+		internal class HorizontalOrderComparer : IComparer<PageObject>
 		{
-			public static readonly SortPageObjectsByLeftAscending Singleton = new SortPageObjectsByLeftAscending();
+			public static readonly HorizontalOrderComparer Singleton = new HorizontalOrderComparer();
 
-			private SortPageObjectsByLeftAscending() { }
+			private HorizontalOrderComparer() { }
 
 			public int Compare(PageObject px, PageObject py)
 			{

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.ActiveReports.Export.Xml.Section
 {
-	internal class Span
+	internal class VerticalSpan
 	{
 		/// <summary>
 		/// Top and Bottom are set by callers. Add and RemoveAt never change them.

@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Export.Xml.Section
 	internal class TableHandler
 	{
 		public static IList<PageObject> PageObjectsFromTable(GrapeCity.ActiveReports.Document.Section.Table table,
-			CanvasItemHandler.CanvasItemHandlerContext handlerContext,
+			PageObjectBuilder.PageContext handlerContext,
 			GrapeCity.ActiveReports.IFontResolver fontResolver,
 			GrapeCity.ActiveReports.Document.CompatibilityModes compatibilityMode, PreserveHiddenText preserveHiddenText)
 		{
@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Export.Xml.Section
 
 					// Each cell's page is converted to a filtered page and handled like a
 					// top-level canvas, reusing the caller's text layout.
-					var l = CanvasItemHandler.BuildPageObjects(new CanvasItemHandler.CanvasItemHandlerContext(
+					var l = PageObjectBuilder.BuildPageObjects(new PageObjectBuilder.PageContext(
 						GrapeCity.ActiveReports.Document.Section.Document.Filters.FilteredDocumentFactory.ConvertToFilteredPage(cell.Page), position, handlerContext.TextLayout),
 						fontResolver, compatibilityMode, preserveHiddenText);
 					list.AddRange(l);
