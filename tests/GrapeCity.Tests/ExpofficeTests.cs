@@ -123,5 +123,14 @@ namespace GrapeCity.Tests
             Assert.Equal(new[] { "Car1,10", "\"Car, used\",20" }, lines.Take(2));
             Assert.Contains("evaluation", lines[2]);
         }
+
+        [Fact]
+        public void SectionText_AnEmptyFilePath_IsRefusedWithItsOwnMessage()
+        {
+            var error = Assert.Throws<ArgumentException>(() => new GrapeCity.ActiveReports.Export.Xml.Section.TextExport().Export(new GrapeCity.ActiveReports.Document.SectionDocument(), string.Empty));
+
+            Assert.Equal("filePath", error.ParamName);
+            Assert.StartsWith("The argument cannot be empty.", error.Message);
+        }
     }
 }
