@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer
         {
           // A property the type lacks gives null, and Convert turns null into 0, which leaves the
           // edge hidden.
-          var value = (float) Convert.ChangeType(obj.GetType().GetProperty(property.Name)?.GetValue(obj), typeof(float));
+          var value = (float) System.Convert.ChangeType(obj.GetType().GetProperty(property.Name)?.GetValue(obj), typeof(float));
           return value != 0f
             ? DesignerSerializationVisibility.Visible
             : DesignerSerializationVisibility.Hidden;

@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer
         case "Bottom":
         case "Top":
         {
-          var value = (float) Convert.ChangeType(obj.GetType().GetProperty(property.Name)?.GetValue(obj), typeof(float));
+          var value = (float) System.Convert.ChangeType(obj.GetType().GetProperty(property.Name)?.GetValue(obj), typeof(float));
           return value != 0f
             ? DesignerSerializationVisibility.Visible
             : DesignerSerializationVisibility.Hidden;

@@ -5,7 +5,7 @@ using MivoVia;
 using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports.Data;
 using GrapeCity.ActiveReports.Document.Drawing;
-using GrapeCity.ActiveReports.PageSettings;
+using PageSettings = GrapeCity.ActiveReports.PageSettings;
 using GrapeCity.ActiveReports.RoslynSerializer.Common;
 using GrapeCity.ActiveReports.RoslynSerializer.Common.Converters;
 

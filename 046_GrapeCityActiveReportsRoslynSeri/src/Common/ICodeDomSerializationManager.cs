@@ -4,11 +4,9 @@ using System.ComponentModel.Design;
 using GrapeCity.ActiveReports;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis;
-using GrapeCity.Serialization;
 using System.ComponentModel.Design.Serialization;
 using System.Collections.Immutable;
 using GrapeCity.Common;
-using GrapeCity.ActiveReports.RoslynSerializer.Roslyn.Common.SerializationContext;
 
 namespace GrapeCity.ActiveReports.RoslynSerializer.Common
 {

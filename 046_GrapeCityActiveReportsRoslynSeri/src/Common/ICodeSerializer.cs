@@ -1,4 +1,3 @@
-using GrapeCity.Serialization;
 using System.ComponentModel.Design.Serialization;
 
 namespace GrapeCity.ActiveReports.RoslynSerializer.Common

@@ -1,6 +1,5 @@
 using GrapeCity.ActiveReports.RoslynSerializer.Common.TypeDescriptors;
 using GrapeCity.ActiveReports;
-using GrapeCity.Serialization;
 using System.ComponentModel.Design;
 
 namespace GrapeCity.ActiveReports.RoslynSerializer.Common

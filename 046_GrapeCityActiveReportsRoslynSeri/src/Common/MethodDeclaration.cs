@@ -15,6 +15,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common
 		Event,
 		Resource,
 		Metadata,
+		ChildObject,
 	}
 	public enum ResourceManagerType
 	{
@@ -29,6 +30,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common
 		Field,
 		Inline,
 		LocalVar,
-		Content
+		Content,
+		None
 	}
 }

@@ -148,5 +148,23 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.CSharp
                     .ToArray();
             }
         }
+
+        /// <summary>
+        /// Drops #region and #endregion directives from every token's trivia, keeping all other trivia
+        /// (the C# counterpart of VbCodeFormatter.GlobalRegionStipper).
+        /// </summary>
+        internal class GlobalRegionStipper : CSharpSyntaxRewriter
+        {
+            public override SyntaxToken VisitToken(SyntaxToken token)
+            {
+                var newToken = base.VisitToken(token);
+                Func<SyntaxTrivia, bool> isRegion = trivia => trivia.IsKind(SyntaxKind.RegionDirectiveTrivia) || trivia.IsKind(SyntaxKind.EndRegionDirectiveTrivia);
+                if (newToken.LeadingTrivia.Any(isRegion))
+                    newToken = newToken.WithLeadingTrivia(newToken.LeadingTrivia.Where(t => !isRegion(t)));
+                if (newToken.TrailingTrivia.Any(isRegion))
+                    newToken = newToken.WithTrailingTrivia(newToken.TrailingTrivia.Where(t => !isRegion(t)));
+                return newToken;
+            }
+        }
     }
 }

@@ -5,7 +5,6 @@ using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
 using Microsoft.CodeAnalysis.CSharp.Syntax;
 using Microsoft.CodeAnalysis.CSharp.Formatting;
-using GrapeCity.ActiveReports.RoslynSerializer.CodeDom;
 
 namespace GrapeCity.ActiveReports.RoslynSerializer.Common.CSharp
 {

@@ -8,12 +8,10 @@ using Microsoft.CodeAnalysis;
 using System.CodeDom;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Core;
-using GrapeCity.ActiveReports.Core.Utilities;
 using System.ComponentModel;
 using System.Diagnostics;
 #if !ACTIVEREPORTS_DESIGNER
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.IO;
 #else
 using GrapeCity.ActiveReports.Design.SectionReport;
 using GrapeCity.ActiveReports.Design.IO;

@@ -8,5 +8,6 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.Converters
     /// </summary>
     public class ARControlDomConverter : CodeDomConverter
     {
+        public static readonly ARControlDomConverter Default = new ARControlDomConverter();
     }
 }

@@ -385,9 +385,9 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.Converters
             {
                 TypeName = type.FullName,
                 WritingMode = ctx.Visibility == DesignerSerializationVisibility.Content 
-                    ? WritingModes.Member 
+                    ? WritingModes.Content 
                     : obj is IComponent
-                        ? WritingModes.Property 
+                        ? WritingModes.Field 
                         : WritingModes.Inline,
                 SupportInitialize = typeof(ISupportInitialize).IsAssignableFrom(type),
                 Name = ctx.Manager.GetName(obj),
@@ -458,7 +458,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.Converters
                         {
                             Name = prop.Name,
                             Value = pdescr,
-                            Type = designTimeOnly ? PropertyType.DesignTimeOnly : localizable ? PropertyType.Localizable : PropertyType.Normal
+                            Type = designTimeOnly ? PropertyType.Metadata : localizable ? PropertyType.Resource : PropertyType.Property
                         });
                         break;
 
@@ -473,7 +473,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.Converters
                                 Name = value.ToString(),
                                 Owner = prop.PropertyType.FullName
                             },
-                            Type = designTimeOnly ? PropertyType.DesignTimeOnly : localizable ? PropertyType.Localizable : PropertyType.Normal
+                            Type = designTimeOnly ? PropertyType.Metadata : localizable ? PropertyType.Resource : PropertyType.Property
                         });
                         break;
 
@@ -518,7 +518,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.Converters
                             {
                                 Name = prop.Name,
                                 Value = pdescr,
-                                Type = designTimeOnly ? PropertyType.DesignTimeOnly : localizable ? PropertyType.Localizable : PropertyType.Normal
+                                Type = designTimeOnly ? PropertyType.Metadata : localizable ? PropertyType.Resource : PropertyType.Property
                             });
                         }
                     }

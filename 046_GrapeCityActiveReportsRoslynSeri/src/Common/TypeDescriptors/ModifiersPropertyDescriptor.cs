@@ -11,6 +11,13 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.TypeDescriptors
 	internal class ModifiersPropertyDescriptor : PropertyDescriptor
 	{
 		private Type _type;
+
+		public ModifiersPropertyDescriptor(Type type)
+			: base("Modifiers", new Attribute[] { new CategoryAttribute(CategoryAttribute.Design.Category), new TypeConverterAttribute(typeof(ModifiersTypeConverter)) })
+		{
+			_type = type;
+		}
+
 		public override string DisplayName => "Modifiers";
 
 		public override string Description => WinformsDesignerResources.GetModifiersPropertyDescription();

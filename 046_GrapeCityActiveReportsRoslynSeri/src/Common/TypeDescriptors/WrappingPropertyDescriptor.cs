@@ -15,6 +15,13 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.TypeDescriptors
 		private PropertyDescriptor _prop;
 		private Attribute[] _attribs;
 
+		public WrappingPropertyDescriptor(PropertyDescriptor prop, Attribute[] attribs)
+			: base(prop, attribs)
+		{
+			_prop = prop;
+			_attribs = attribs;
+		}
+
 		/// <summary>
 		/// A new collection is made on each read from the stored array, which fully replaces the
 		/// wrapped attributes.

@@ -296,7 +296,7 @@ internal static class VbDesignerClassWriter
             .Where(x => x is not null)
             .ToArray();
 
-        if (collectionDescriptor.WritingMode == CollectionWritingModes.Default)
+        if (collectionDescriptor.WritingMode == CollectionWritingModes.Add)
         {
             return formattedValues
             .Select(formattedValue => SyntaxFactory.ParseExecutableStatement(owner + ".Add(" + formattedValue + ")"));
