@@ -83,7 +83,7 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.Resx
             {
                 switch (property.Type)
                 {
-                    case PropertyType.Property:
+                    case PropertyType.Metadata:
                     case PropertyType.Resource:
                         if (property.Value is ConstDescriptor constDescriptor)
                         {
@@ -257,6 +257,10 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.Resx
 
         static string GetResxData(Dictionary<string, object> data, List<DictionaryEntry> metaData)
         {
+            // Mono's ResXResourceWriter starts its document only with the first entry (Generate fails on none):
+            // no entries give no resource text.
+            if (data.Count == 0 && metaData.Count == 0)
+                return string.Empty;
             using (var resxWriter = new StringWriter())
             {
                 using (var writer = new ResXResourceWriter(resxWriter))
