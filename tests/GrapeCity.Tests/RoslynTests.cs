@@ -40,11 +40,14 @@ namespace GrapeCity.Tests
 
         private const string MainPart = "namespace ARTemp { public partial class SalesList : GrapeCity.ActiveReports.SectionReport { public SalesList() { InitializeComponent(); } } }";
 
+        private static MetadataReference[] References() =>
+            AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && !string.IsNullOrEmpty(a.Location))
+                .GroupBy(a => a.GetName().Name).Select(g => (MetadataReference)MetadataReference.CreateFromFile(g.First().Location))
+                .Append(MetadataReference.CreateFromFile(Assembly.Load("Microsoft.VisualBasic, Version=10.0.0.0, Culture=neutral, PublicKeyToken=b03f5f7f11d50a3a").Location)).ToArray();
+
         private static Assembly Compile(params string[] sources)
         {
-            var refs = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic && !string.IsNullOrEmpty(a.Location))
-                .GroupBy(a => a.GetName().Name).Select(g => MetadataReference.CreateFromFile(g.First().Location));
-            var compilation = CSharpCompilation.Create("SalesList" + Guid.NewGuid().ToString("N"), sources.Select(s => CSharpSyntaxTree.ParseText(s)), refs,
+            var compilation = CSharpCompilation.Create("SalesList" + Guid.NewGuid().ToString("N"), sources.Select(s => CSharpSyntaxTree.ParseText(s)), References(),
                 new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
             using (var ms = new MemoryStream())
             {
@@ -69,7 +72,47 @@ namespace GrapeCity.Tests
 
             var report = (SectionReport)Activator.CreateInstance(Compile(designer, MainPart).GetType("ARTemp.SalesList"));
             Assert.Equal(Controls(original), Controls(report));
-            Assert.Equal("#,##0.00", ((TextBox)report.Sections["Detail"].Controls["txtAmount"]).OutputFormat);
+
+            var table = new DataTable();
+            table.Columns.Add("Name", typeof(string));
+            table.Columns.Add("Amount", typeof(decimal));
+            table.Rows.Add("Apples", 1234.5m);
+            table.Rows.Add("Pears", 7m);
+            report.DataSource = table;
+            // The licence check stays in force: Run refuses, so the run begins behind it (RunImpl), as SecloopTests does.
+            Assert.Throws<System.ComponentModel.LicenseException>(() => report.Run(false));
+            typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(report, new object[] { false });
+            var texts = report.Document.Pages.Cast<GrapeCity.ActiveReports.Core.Document.Page>().SelectMany(p => p.CanvasItems)
+                .Select(i => (i as DrawText)?.Text ?? (i as TextOut)?.Text ?? (i as DrawText2)?.Text).Where(t => t != null).ToList();
+            Assert.Equal(new[] { "1,234.50", "7.00", "Apples", "Pears", "Sales list" }, texts.OrderBy(t => t, StringComparer.Ordinal));
+        }
+
+        [Fact]
+        public void CSharpCodeReadBackGivesTheSameCode()
+        {
+            RoslynRpxConverter.SerializeToCSharp(BuildReport(), "SalesList", out var designer, out var resx);
+            RoslynRpxConverter.SerializeToCSharpFromMainCode(designer, resx, "SalesList", out var again, out _);
+            // The style sheet's rules come back through the report's CSS parser, which writes colour names in lower case.
+            Assert.Equal(designer, again, ignoreCase: true);
+        }
+
+        [Fact]
+        public void SectionReportToVisualBasicCompilesAsTheSameReport()
+        {
+            var original = BuildReport();
+            var body = RoslynRpxConverter.SerializeToVB(original, "SalesList", out var designer, out _);
+            _out.WriteLine(designer);
+            Assert.StartsWith("Private Sub InitializeComponent()", body);
+            const string main = "Namespace ARTemp\nPartial Public Class SalesList\nInherits GrapeCity.ActiveReports.SectionReport\nPublic Sub New()\nInitializeComponent()\nEnd Sub\nEnd Class\nEnd Namespace\n";
+            var compilation = Microsoft.CodeAnalysis.VisualBasic.VisualBasicCompilation.Create("SalesListVb", new[] { designer, main }.Select(t => Microsoft.CodeAnalysis.VisualBasic.VisualBasicSyntaxTree.ParseText(t)), References(),
+                new Microsoft.CodeAnalysis.VisualBasic.VisualBasicCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+            using (var ms = new MemoryStream())
+            {
+                var result = compilation.Emit(ms);
+                Assert.True(result.Success, string.Join("\n", result.Diagnostics.Where(d => d.Severity == DiagnosticSeverity.Error)));
+                var report = (SectionReport)Activator.CreateInstance(Assembly.Load(ms.ToArray()).GetType("ARTemp.SalesList"));
+                Assert.Equal(Controls(original), Controls(report));
+            }
         }
     }
 }
