@@ -88,6 +88,23 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void RpxSaveLayoutLoadLayoutKeepsTheControlsAndTurnsIntoTheSameCode()
+        {
+            var original = BuildReport();
+            var rpx = new MemoryStream();
+            original.SaveLayout(rpx);
+            rpx.Position = 0;
+            var loaded = new SectionReport();
+            loaded.LoadLayout(rpx);
+            Assert.Equal(Controls(original), Controls(loaded));
+            Assert.Equal("#,##0.00", ((TextBox)loaded.Sections["Detail"].Controls["txtAmount"]).OutputFormat);
+
+            RoslynRpxConverter.SerializeToCSharp(original, "SalesList", out var fromCode, out _);
+            RoslynRpxConverter.SerializeToCSharp(loaded, "SalesList", out var fromRpx, out _);
+            Assert.Equal(fromCode, fromRpx, ignoreCase: true);
+        }
+
+        [Fact]
         public void CSharpCodeReadBackGivesTheSameCode()
         {
             RoslynRpxConverter.SerializeToCSharp(BuildReport(), "SalesList", out var designer, out var resx);
