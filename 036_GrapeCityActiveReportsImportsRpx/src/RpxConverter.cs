@@ -260,7 +260,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx
 
 		private void ConvertDeclaredReportParameters()
 		{
-			foreach (Parameter param in this._currentArReport.Parameters)
+			foreach (SectionReportModel.Parameter param in this._currentArReport.Parameters)
 			{
 				var p = QueryParameterBuilder.ConvertToReportParameter(param);
 				// A parameter whose name is already present is skipped, so the first one with a

@@ -5,6 +5,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using Field = GrapeCity.ActiveReports.PageReportModel.Field;
 
 namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 {

@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 			return new SizeF(Math.Max(size.Width, width), Math.Max(size.Height, height));
 		}
 
-		public static Length RoundLength(float inches, int precision = 2)
+		public static Length RoundLength(this float inches, int precision = 2)
 		{
 			var len = new Length(inches, Length.Unit.Inches);
 			var result = (float)Math.Round(len.ToInches(), precision);

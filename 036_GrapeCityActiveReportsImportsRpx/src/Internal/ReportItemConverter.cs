@@ -13,6 +13,7 @@ using System.Runtime.InteropServices;
 using System.Diagnostics;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Document.Section;
+using StringAlignment = GrapeCity.ActiveReports.SectionReportModel.StringAlignment;
 
 
 namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
@@ -579,11 +580,11 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
             }
             else if (ImageFormat.Jpeg.Guid.Equals(img.RawFormat.Guid))
             {
-                img.Save(ms, Chart.Drawing.Imaging.ImageFormat.Jpeg);
+                img.Save(ms, Document.Drawing.Imaging.ImageFormat.Jpeg);
             }
             else
             { //other formats are saved in png
-                img.Save(ms, Chart.Drawing.Imaging.ImageFormat.Png);
+                img.Save(ms, Document.Drawing.Imaging.ImageFormat.Png);
             }
             return ms;
         }
@@ -797,7 +798,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
             {
                 rpx.CustomProperties.Add(new spm.CustomPropertyDefinition("dd:MicroPDF417Options.CompactionMode", ExpressionInfo.FromString(ctrl.MicroPDF417.CompactionMode.ToString())));
             }
-            if (ctrl.MicroPDF417.Version != BarCodes.MicroPDF417SymbolVersion.Auto)
+            if (ctrl.MicroPDF417.Version != BarCodes.MicroPDF417SymbolVersion.ColumnPriorAuto)
             {
                 rpx.CustomProperties.Add(new spm.CustomPropertyDefinition("dd:MicroPDF417Options.Version", ExpressionInfo.FromString(ctrl.MicroPDF417.Version.ToString())));
             }
@@ -844,7 +845,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
             {
                 rpx.CustomProperties.Add(new spm.CustomPropertyDefinition("dd:MicroQRCodeOptions.Mask", ExpressionInfo.FromString(ctrl.MicroQRCode.Mask.ToString())));
             }
-            if (ctrl.MicroQRCode.Version != BarCodes.MicroQRCodeVersion.Auto)
+            if (ctrl.MicroQRCode.Version != BarCodes.MicroQRVersion.Auto)
             {
                 rpx.CustomProperties.Add(new spm.CustomPropertyDefinition("dd:MicroQRCodeOptions.Version", ExpressionInfo.FromString(ctrl.MicroQRCode.Version.ToString())));
             }
@@ -871,7 +872,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
             {
                 rpx.CustomProperties.Add(new spm.CustomPropertyDefinition("dd:DataMatrixOptions.Ecc000_140SymbolSize", ExpressionInfo.FromString(ctrl.DataMatrix.Ecc000_140SymbolSize.ToString())));
             }
-            if (ctrl.DataMatrix.Ecc200EncodingMode != BarCodes.DataMatrixEncodingMode.Auto)
+            if (ctrl.DataMatrix.Ecc200EncodingMode != BarCodes.DataMatrixEcc200EncodingMode.Auto)
             {
                 rpx.CustomProperties.Add(new spm.CustomPropertyDefinition("dd:DataMatrixOptions.Ecc200EncodingMode", ExpressionInfo.FromString(ctrl.DataMatrix.Ecc200EncodingMode.ToString())));
             }

@@ -605,7 +605,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 		//Change RTB string values to HTML string
 		internal static string ConvertRtfToHtml(string str, string uniqueName, EmbeddedImageCollection emImgs)
 		{
-			var result = b.RtfToHtml(str, uniqueName, true);
+			var result = GrapeCity.ActiveReports.Design.Win.Internal.RtfConverter.RtfToHtml(str, uniqueName, true);
 			foreach (var r in result.Content)
 			{
 				// Slashes in the resource key become underscores and the extension is removed. The
@@ -684,6 +684,28 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 			// Any other alignment becomes Center and logs a warning.
 			Trace.TraceWarning(Strings.UnknownBarcodeAlignment, value, context, "Center");
 			return "Center";
+		}
+
+		//ReportInfo format string ("Page {PageNumber} of {PageCount}", "{RunDateTime:yyyy/MM/dd}") to an expression
+		internal static ExpressionInfo FormatStringToExpression(string format, string context)
+		{
+			if (string.IsNullOrEmpty(format))
+				return ExpressionInfo.EmptyString;
+			var parts = new List<string>();
+			foreach (Match m in Regex.Matches(format, @"\{(PageNumber|PageCount|RunDateTime)\s*(?::([^}]*))?\}|[^{]+|\{"))
+			{
+				if (!m.Groups[1].Success)
+					parts.Add("\"" + m.Value.Replace("\"", "\"\"") + "\"");
+				else if (m.Groups[1].Value == "PageNumber")
+					parts.Add("Globals!PageNumber");
+				else if (m.Groups[1].Value == "PageCount")
+					parts.Add("Globals!TotalPages");
+				else if (m.Groups[2].Value.Trim().Length > 0)
+					parts.Add("Format(Globals!ExecutionTime, \"" + m.Groups[2].Value.Trim().Replace("\"", "\"\"") + "\")");
+				else
+					parts.Add("Globals!ExecutionTime");
+			}
+			return ExpressionInfo.FromString("=" + string.Join(" & ", parts));
 		}
 
 		internal static string ToFormatString(string type)
@@ -766,7 +788,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 		{
 			// Section model values are in inches. They are converted to twips and expressed in
 			// points, so 1.5 inches becomes 2160 twips, which is 108pt.
-			return Length.FromTwips(value * 1440, Length.Unit.Pt);
+			return Length.FromTwips(value * 1440, Length.Unit.Points);
 		}
 
 		internal static float PointsFromInches(float value)
