@@ -1,0 +1,14 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.Enterprise.Data.Expressions;
+
+namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition
+{
+	/// <summary>
+	/// The values of a data series (chart definition model; declared nowhere in the tree, members from the RPX importer's and the AI chart builders' calls).
+	/// </summary>
+	public class DataValueCollection : List<DataValue>
+	{
+	}
+}

@@ -1,0 +1,10 @@
+namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition
+{
+	/// <summary>
+	/// What a legend series lists (chart definition model; declared nowhere in the tree, members from the RPX importer's and the AI chart builders' calls).
+	/// </summary>
+	public enum LegendMode
+	{
+		Category, SeriesGroups, SeriesGroupings, Values, Visualization, Static, Native, Custom
+	}
+}

@@ -1,0 +1,15 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.Enterprise.Data.Expressions;
+
+namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition
+{
+	/// <summary>
+	/// An overlay of a plot (a reference line or band) (chart definition model; declared nowhere in the tree, members from the RPX importer's and the AI chart builders' calls).
+	/// </summary>
+	public class Overlay
+	{
+		public OverlayType Type { get; set; }
+	}
+}

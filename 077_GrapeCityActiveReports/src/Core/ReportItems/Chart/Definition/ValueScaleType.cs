@@ -1,0 +1,10 @@
+namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition
+{
+	/// <summary>
+	/// The scale of an axis (chart definition model; declared nowhere in the tree, members from the RPX importer's and the AI chart builders' calls).
+	/// </summary>
+	public enum ValueScaleType
+	{
+		Linear, Logarithmic, Category, Percent
+	}
+}
