@@ -1,6 +1,8 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Spreadsheet;
@@ -9,6 +11,12 @@ using GrapeCity.ActiveReports.Rdl.Persistence;
 using Xunit;
 using DefaultResourceLocator = GrapeCity.ActiveReports.DefaultResourceLocator;
 using rdl = GrapeCity.ActiveReports.PageReportModel;
+using sec = GrapeCity.ActiveReports.SectionReportModel;
+using PageReport = GrapeCity.ActiveReports.PageReport;
+using PointF = System.Drawing.PointF;
+using SectionReport = GrapeCity.ActiveReports.SectionReport;
+using SectionType = GrapeCity.ActiveReports.Document.Section.SectionType;
+using SizeF = System.Drawing.SizeF;
 
 namespace GrapeCity.Tests
 {
@@ -90,6 +98,91 @@ namespace GrapeCity.Tests
             var notAWorkbook = new FileInfo(Path.Combine(_dir, "notes.xlsx"));
             File.WriteAllText(notAWorkbook.FullName, "not a workbook");
             Assert.Throws<ExcelImportException>(() => ExcelConverter.GetSheets(notAWorkbook));
+        }
+
+        /// <summary>075's program as a caller starts it: the executable with its arguments; its console log comes back.</summary>
+        private static string Import(params string[] args)
+        {
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "GrapeCity.ActiveReports.Imports.exe");
+            var start = new ProcessStartInfo("mono", "\"" + exe + "\" " + string.Join(" ", args.Select(a => "\"" + a + "\"")))
+            {
+                UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true,
+            };
+            using (var process = Process.Start(start))
+            {
+                var error = process.StandardError.ReadToEndAsync();
+                var output = process.StandardOutput.ReadToEnd();
+                Assert.True(process.WaitForExit(120000));
+                return output + error.Result;
+            }
+        }
+
+        private static XElement Item(XDocument rdl, string name) =>
+            rdl.Descendants().Single(e => e.Name.LocalName == "Textbox" && (string)e.Attribute("Name") == name);
+
+        private static string Value(XElement item, string child) =>
+            item.Elements().Single(e => e.Name.LocalName == child).Value;
+
+        [Fact]
+        public void RpxConvertsToPageReportThroughTheProgram()
+        {
+            var report = new SectionReport();
+            var header = report.Sections.Add(SectionType.PageHeader, "PageHeader");
+            var detail = report.Sections.Add(SectionType.Detail, "Detail");
+            report.Sections.Add(SectionType.PageFooter, "PageFooter");
+            header.Controls.Add(new sec.Label { Name = "lblTitle", Text = "Sales list", Location = new PointF(0.5f, 0.1f), Size = new SizeF(2, 0.25f) });
+            detail.Controls.Add(new sec.TextBox { Name = "txtAmount", DataField = "Amount", Location = new PointF(1, 0), Size = new SizeF(1, 0.2f) });
+            var rpx = Path.Combine(_dir, "sales.rpx");
+            report.SaveLayout(rpx);
+
+            var log = Import("-in:" + rpx, "-out:" + _dir, "-format:rdlx");
+
+            Assert.True(log.Contains("Converted."), log);
+            var file = Path.Combine(_dir, "sales.rdlx");
+            var page = new PageReport(new FileInfo(file));
+            Assert.Equal("sales", page.Report.Name);
+            var rdl = XDocument.Load(file);
+            var title = Item(rdl, "lblTitle");
+            Assert.Equal("Sales list", Value(title, "Value"));
+            Assert.Equal("36pt", Value(title, "Left"));
+            Assert.Equal("7.2pt", Value(title, "Top"));
+            var amount = Item(rdl, "txtAmount");
+            Assert.Equal("=Fields!Amount.Value", Value(amount, "Value"));
+            Assert.Equal("72pt", Value(amount, "Left"));
+        }
+
+        [Fact]
+        public void CrystalAndAccessSourcesRunThroughTheProgramInOneBatch()
+        {
+            var input = Directory.CreateDirectory(Path.Combine(_dir, "in")).FullName;
+            File.WriteAllText(Path.Combine(input, "order.rpt"), "rpt");
+            File.WriteAllText(Path.Combine(input, "db.mdb"), "mdb");
+
+            var log = Import("-in:" + input, "-out:" + _dir, "-format:rdlx");
+
+            Assert.Contains("2 report(s) found.", log);
+            Assert.Contains("Not converted.", log);
+            var page = new PageReport(new FileInfo(Path.Combine(_dir, "order.rdlx")));
+            Assert.Equal("8.5in", page.Report.PageWidth.ToString());
+            Assert.False(File.Exists(Path.Combine(_dir, "db.rdlx")));
+        }
+
+        [Fact]
+        public void MissingOrUnknownSourcesAndAnOfferedNoTargetAreLoggedAndTheBatchGoesOn()
+        {
+            Assert.Contains("No reports found.", Import("-in:" + Path.Combine(_dir, "missing.rpx"), "-out:" + _dir, "-format:rdlx"));
+
+            var input = Directory.CreateDirectory(Path.Combine(_dir, "in")).FullName;
+            File.WriteAllText(Path.Combine(input, "notes.txt"), "notes");
+            WriteWorkbook(Path.Combine(input, "book.xlsx"));
+            var log = Import("-in:" + Path.Combine(input, "*"), "-out:" + _dir, "-format:rdlx");
+            Assert.Contains("notes.txt (Unknown)", log);
+            Assert.Contains("Not converted.", log);
+            Assert.True(File.Exists(Path.Combine(_dir, "Sales.rdlx")));
+
+            var rpx = Path.Combine(input, "empty.rpx");
+            new SectionReport().SaveLayout(rpx);
+            Assert.Contains("This source cannot be converted to the requested target format.", Import("-in:" + rpx, "-out:" + _dir, "-format:rpx"));
         }
     }
 }
