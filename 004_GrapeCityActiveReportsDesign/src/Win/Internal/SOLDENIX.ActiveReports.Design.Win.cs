@@ -438,19 +438,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
     }
 }
 
-namespace GrapeCity.ActiveReports.Licensing.Resources
-{
-    /// <summary>
-    /// Values rise with severity from Info to Error, and any ordering comparison depends on that.
-    /// </summary>
-    internal enum LicenseDialogKind
-    {
-        Info = 0,
-        Warning = 1,
-        Error = 2,
-    }
-}
-
 namespace GrapeCity.ActiveReports.Toolbar
 {
     /// <summary>
@@ -462,47 +449,5 @@ namespace GrapeCity.ActiveReports.Toolbar
     {
         Normal = 0,
         SystemTheme = 1,
-    }
-}
-
-namespace GrapeCity.Licenses
-{
-    [Flags]
-    internal enum Features
-    {
-        /// <summary>
-        /// Zero is the default for an unset Features value. HasFlag(None) is true for every value,
-        /// so it cannot test for an empty set; compare with None instead.
-        /// </summary>
-        None = 0,
-        Engine = 1 << 0,
-        /// <summary>
-        /// This includes the Engine bit, so EnginePro is 3. A test of (value &amp; EnginePro) ==
-        /// EnginePro fails for Engine alone (1), while a nonzero test of value &amp; EnginePro
-        /// passes for it.
-        /// </summary>
-        EnginePro = Engine | 1 << 1,
-        Export = 1 << 2,
-        /// <summary>
-        /// This includes the Export bit, so ExportPro is 12 (4 | 8). Any value holding ExportPro
-        /// also passes a test for Export.
-        /// </summary>
-        ExportPro = Export | 1 << 3,
-        WebViewer = 1 << 4,
-        WebDesigner = 1 << 5,
-        WinViewer = 1 << 6,
-        WinDesigner = 1 << 7,
-        EditorPane = 1 << 8,
-        WebFormsViewer = 1 << 9,
-        /// <summary>
-        /// Every bit from 0 through 12 is set, giving 8191 (0x1FFF). Bits 10 to 12 have no named
-        /// member of their own, so this value is the only way to reach them.
-        /// </summary>
-        Professional = EnginePro | ExportPro | WebViewer | WebDesigner | WinViewer | WinDesigner | EditorPane | WebFormsViewer | 1 << 10 | 1 << 11 | 1 << 12,
-        /// <summary>
-        /// This works out to 325 (1 | 4 | 64 | 256). Each of these bits is also in Professional, so
-        /// Professional passes any check that a Standard value passes.
-        /// </summary>
-        Standard = Engine | Export | WinViewer | EditorPane
     }
 }
