@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Editor;
 
 namespace GrapeCity.ActiveReports.Design
 {

@@ -12,23 +12,15 @@ using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Design.ArDesigner.PropertiesWindow;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Commands;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using CalroRenamics.Globalization;
-using CalroRenamics.Reports;
-using CalroRenamics.Reports.Design;
-using CalroRenamics.Reports.Encoding;
-using CalroRenamics.Reports.Resources;
-using GrapeCity.ActiveReports.Design.Win.Internal.Commands;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.ActiveReports.Rdl.Tools;
-using GrapeCity.ActiveReports.Viewer.Common.Model.Search;
 using Rdl = GrapeCity.ActiveReports.Rdl;
 
 namespace GrapeCity.ActiveReports.Design

@@ -9,34 +9,19 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.ArDesigner;
-using GrapeCity.ActiveReports.Design.ArDesigner.Interfaces;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using GrapeCity.ActiveReports.Design.DesignerTabs;
-using GrapeCity.ActiveReports.Design.DesignerTabs.GroupingTab;
-using GrapeCity.ActiveReports.Design.DesignerTabs.ReportTab.RdlDesigner.Services;
-using GrapeCity.ActiveReports.Design.DesignerTabs.ScriptTab;
-using GrapeCity.ActiveReports.Design.DesignerTabs.ScriptTab.Utilities;
 using GrapeCity.ActiveReports.Design.Resources;
 using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ItemDataSourceDialog;
-using GrapeCity.ActiveReports.Design.DdrDesigner.TabletRules;
-using GrapeCity.ActiveReports.Design.DdrDesigner.TabletRules.Dialogs;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.DdrDesigner.UndoEngine;
 using GrapeCity.ActiveReports.Design.Tools;
-using GrapeCity.ActiveReports.Design.Utility.Dialogs;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.Utility;
-using GrapeCity.ActiveReports.SectionReportModel.ReportItems;
 using Rep = GrapeCity.ActiveReports.Viewer.Win.Internal;
 using GrapeCity.ActiveReports.Toolbar;
-using GrapeCity.ActiveReports.Window.Win.Dialogs.PageSetup.Common;
-using GrapeCity.ActiveReports.Viewer.Win.Dialogs;
 
 namespace GrapeCity.ActiveReports.Design
 {

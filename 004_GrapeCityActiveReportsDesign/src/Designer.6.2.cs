@@ -13,8 +13,6 @@ using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Controls;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors;
-using GrapeCity.ActiveReports.Design.Exceptions;
-using GrapeCity.ActiveReports.Design.Messages;
 using GrapeCity.ActiveReports.Design.Win;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
@@ -25,9 +23,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.SectionReportModel;
 using System.Collections.Immutable;
 using System.Windows.Forms.VisualStyles;
-using GrapeCity.ActiveReports.Design.Code;
 using System.Text.Json;
-using GrapeCity.ActiveReports.Design.ArDesigner.Internal;
 
 namespace GrapeCity.ActiveReports.Design
 {
@@ -410,7 +406,7 @@ namespace GrapeCity.ActiveReports.Design
                 };
             }
 
-            private void TabControl_SelectedTabChanged(object sender, TabChangedEventArgs e)
+            private void TabControl_SelectedTabChanged(object sender, CurrentTabChangedEventArgs e)
             {
                 // Pending designer changes are flushed before the tab-change notification, so
                 // listeners see the current layout, for example when moving to preview.

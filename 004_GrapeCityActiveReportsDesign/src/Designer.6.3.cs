@@ -238,7 +238,7 @@ namespace GrapeCity.ActiveReports.Design
 				}
 			}
 
-			void TabControl_SelectedTabChanged(object a, TabChangedEventArgs b)
+			void TabControl_SelectedTabChanged(object a, CurrentTabChangedEventArgs b)
 			{
 				// Pending designer changes are flushed before the tab-changed notification, so
 				// handlers of the event see the layout as it is in the editor.

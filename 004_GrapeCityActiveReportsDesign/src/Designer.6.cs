@@ -4,28 +4,15 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.ArDesigner;
-using GrapeCity.ActiveReports.Design.ArDesigner.Boundary;
-using GrapeCity.ActiveReports.Design.Interaction;
-using GrapeCity.ActiveReports.Design.LicenseService.Win;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.ShapeGeneration;
-using GrapeCity.ActiveReports.Design.Win.Internal.Shapes;
-using GrapeCity.ActiveReports.Design.Win.Internal.Ui;
-using GrapeCity.ActiveReports.Diagnostics;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Export.Html.Section;
 using GrapeCity.ActiveReports.Extensibility;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.BoundaryModel.RdlDom;
 using GrapeCity.ActiveReports.Export.Xml.Page;
 using GrapeCity.ActiveReports.Export.Xml.Section;
-using GrapeCity.ActiveReports.MulticolumnModel;
 using GrapeCity.ActiveReports.Rdl;
-using GrapeCity.ActiveReports.Rendering.Update;
-using GrapeCity.ActiveReports.RichTextImplementation;
-using GrapeCity.ActiveReports.RichTextImplementation.RdlDom;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.SectionReportModel.TextBoxImpl;
 
 namespace GrapeCity.ActiveReports.Design
 {

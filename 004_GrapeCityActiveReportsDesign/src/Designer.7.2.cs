@@ -1,7 +1,6 @@
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors;
-using GrapeCity.ActiveReports.Design.HostAdapters;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;

@@ -340,7 +340,7 @@ namespace GrapeCity.ActiveReports.Design
 				Loader.OnSelectedPageChanged();
 			}
 
-			private void TabControl_SelectedTabChanged(object sender, GrapeCity.ActiveReports.Design.Win.Internal.TabChangedEventArgs e)
+			private void TabControl_SelectedTabChanged(object sender, GrapeCity.ActiveReports.Design.Win.Internal.CurrentTabChangedEventArgs e)
 			{
 				// Pending edits are flushed on every tab switch so the target tab sees the current
 				// report. A missing master report is tolerated while designing and reported only

@@ -408,7 +408,7 @@ namespace GrapeCity.ActiveReports.Design
 			{
 				Loader.OnSelectedPageChanged();
 			}
-			private void TabControl_SelectedTabChanged(object sender, TabChangedEventArgs e)
+			private void TabControl_SelectedTabChanged(object sender, CurrentTabChangedEventArgs e)
 			{
 				try
 				{

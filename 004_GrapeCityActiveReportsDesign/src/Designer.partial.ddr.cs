@@ -19,9 +19,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Win.Controls;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.CommandProc;
-using GrapeCity.ActiveReports.Design.Win.Internal.PageReportModel;
-using GrapeCity.ActiveReports.Design.Win.Internal.Wizards;
 using GrapeCity.ActiveReports.PageReportModel;
 
 using IServiceProvider = System.IServiceProvider;

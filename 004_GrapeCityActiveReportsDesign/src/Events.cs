@@ -1,20 +1,12 @@
 using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.ArDesigner;
-using GrapeCity.ActiveReports.Design.ArDesigner.ClassViews;
-using GrapeCity.ActiveReports.Design.ArDesigner.Models;
-using GrapeCity.ActiveReports.Design.ArDesigner.Boundary;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl;
-using GrapeCity.ActiveReports.Design.Rdl2008;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.Ui;
-using GrapeCity.ActiveReports.Viewer.Win.Internal.Ui;
 using System.Linq;
-using GrapeCity.ActiveReports.BoundaryModel.RdlDom;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Extensibility.Data;
-using GrapeCity.ActiveReports.Rendering.Update;
 using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports.Export.Xml.Section;
 using GrapeCity.ActiveReports.Export.Html.Page;
@@ -22,14 +14,8 @@ using GrapeCity.ActiveReports.Export.Html.Section;
 using GrapeCity.ActiveReports.Export.Xml.Page;
 using Export = GrapeCity.ActiveReports.Export;
 using GrapeCity.ActiveReports.Viewer.Win;
-using GrapeCity.ActiveReports.Diagnostics;
-using GrapeCity.ActiveReports.Design.LicenseService.Win;
 using GrapeCity.ActiveReports.Extensibility;
-using GrapeCity.ActiveReports.Design.Commands.EditorCommands;
-using GrapeCity.ActiveReports.Design.ExportService;
-using GrapeCity.ActiveReports.Design.Win.Internal.Ui.Views;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.DataConnectionStorage;
 
 #pragma warning disable SA1649
 namespace GrapeCity.ActiveReports.Design

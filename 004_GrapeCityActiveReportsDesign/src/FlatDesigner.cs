@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Design.ArDesigner;
-using GrapeCity.ActiveReports.Design.Events;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;

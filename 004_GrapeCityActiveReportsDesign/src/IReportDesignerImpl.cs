@@ -3,9 +3,7 @@ using System.ComponentModel.Design;
 using System.IO;
 using System.Windows.Forms;
 using System.Xml;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.ReportWizard;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
-using GrapeCity.ActiveReports.Design.WizardClient;
 
 namespace GrapeCity.ActiveReports.Design
 {

@@ -12,7 +12,6 @@ using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
-using GrapeCity.ActiveReports.Viewer.Win.Localization;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using LicenseContext = GrapeCity.ActiveReports.Design.Win.Internal.LicenseContext;
 

@@ -1,7 +1,6 @@
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.SmartPanels;

@@ -6,11 +6,8 @@ using GrapeCity.ActiveReports.Design.Tools.DesignerPaperSizeProvider;
 using GrapeCity.ActiveReports.PageReportModel;
 using System.Collections.Generic;
 using System;
-using GrapeCity.ActiveReports.Design.DesignerCodeModel.Code.Serialization;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools;
-using GrapeCity.ActiveReports.Design.Infrastructure.Services;
 using GrapeCity.ActiveReports.Printing;
-using GrapeCity.ActiveReports.PageReportModel.PrinterSettings;
 using GrapeCity.ActiveReports.Document;
 using LengthUnit = GrapeCity.ActiveReports.PageReportModel.Length.Unit;
 

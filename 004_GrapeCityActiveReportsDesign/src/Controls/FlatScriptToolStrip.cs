@@ -9,7 +9,6 @@ using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Editors;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ArCommon.EditorControls.Base.Controls;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 
 

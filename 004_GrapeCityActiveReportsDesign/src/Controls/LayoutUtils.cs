@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Dialogs;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 
 namespace GrapeCity.ActiveReports.Design.Controls

@@ -15,7 +15,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.Services;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
-using GrapeCity.ActiveReports.Design.IntUtilsNamespace;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Tools;

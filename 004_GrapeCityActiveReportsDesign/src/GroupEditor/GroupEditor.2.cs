@@ -6,11 +6,9 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.Win.Extensibility.Common;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common;
-using GrapeCity.ActiveReports.Design.Win.Internal.Controls;
 
 namespace GrapeCity.ActiveReports.Design.GroupEditor
 {

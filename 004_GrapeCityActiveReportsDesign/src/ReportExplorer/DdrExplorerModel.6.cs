@@ -16,8 +16,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Dialogs;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.ActiveReports.Design.Designers.StyleSheets;
-using GrapeCity.ActiveReports.Design.Package;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Drawing.Core;

@@ -7,7 +7,6 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
     using System.Drawing;
     using System.Linq;
     using System.Windows.Forms;
-    using GrapeCity.ActiveReports.Design.ArDesigner.ExpressionEditor;
     using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
     using GrapeCity.ActiveReports.Design.Win.Internal;
     using GrapeCity.ActiveReports.SectionReportModel;

@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.ActiveReports.Design.ArDesigner.UI;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 {

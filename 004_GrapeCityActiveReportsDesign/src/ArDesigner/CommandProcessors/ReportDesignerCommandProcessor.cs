@@ -1,11 +1,8 @@
 using System;
 using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using GrapeCity.ActiveReports.Design.ArDesigner.WindowManager;
-using GrapeCity.ActiveReports.Design.ARServices;
 using GrapeCity.ActiveReports.SectionReportModel;
 using System.Diagnostics.CodeAnalysis;
-using GrapeCity.ActiveReports.Design.ArDesigner.KeyboardMapper;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 {

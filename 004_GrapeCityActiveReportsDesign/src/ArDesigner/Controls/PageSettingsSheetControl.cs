@@ -10,7 +10,6 @@ using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner.Dialogs;
-using GrapeCity.ActiveReports.Design.ArDesigner.Services;
 using GrapeCity.ActiveReports.Controls;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 

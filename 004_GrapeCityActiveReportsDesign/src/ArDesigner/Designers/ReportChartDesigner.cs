@@ -7,7 +7,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using GrapeCity.ActiveReports.Chart.SharpGraphCore;
 using GrapeCity.ActiveReports.Data;
 using GrapeCity.ActiveReports.Design.ArDesigner.Dialogs;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
@@ -16,7 +15,6 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Chart.Designer;
 using System.Collections.Generic;
-using GrapeCity.ActiveReports.Design.ArDesigner.Editors;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {

@@ -4,8 +4,6 @@ using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
-using GrapeCity.ActiveReports.Design.Parsers;
-using GrapeCity.ActiveReports.PaddingEx;
 using System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers

@@ -6,10 +6,7 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using GrapeCity.ActiveReports.AR.TypeConverters;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog;
-using GrapeCity.ActiveReports.Design.Parsers;
-using GrapeCity.ActiveReports.PaddingEx;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
-using GrapeCity.ActiveReports.Design.ArDesigner.Editors;
 using GrapeCity.ActiveReports.SectionReportModel;
 using DesignerAction = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.DesignerAction;
 

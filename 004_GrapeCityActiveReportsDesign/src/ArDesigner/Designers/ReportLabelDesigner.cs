@@ -6,7 +6,6 @@ using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.AR.TypeConverters;
-using GrapeCity.ActiveReports.PaddingEx;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {

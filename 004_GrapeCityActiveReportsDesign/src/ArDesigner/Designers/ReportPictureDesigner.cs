@@ -6,7 +6,6 @@ using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog;
 using GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor;
 using GrapeCity.ActiveReports.AR.TypeConverters;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Serialization;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {

@@ -16,7 +16,6 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.SectionReportModel.Toolbox;
 using CalroRenamics.Globalization;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers

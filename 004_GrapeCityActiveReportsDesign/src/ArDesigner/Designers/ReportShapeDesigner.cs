@@ -5,15 +5,9 @@ using System.ComponentModel.Design;
 using System.Diagnostics.CodeAnalysis;
 using System.Collections;
 
-using GrapeCity.ActiveReports.Chart.Interaction;
 using GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Drawing;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Settings;
 using GrapeCity.ActiveReports.Drawing;
-using GrapeCity.ActiveReports.ReportItems;
-using GrapeCity.ActiveReports.SmartTags.Chart;
-using GrapeCity.ActiveReports.Chart.Win.UI;
 using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Chart.Win.Editors;
 

@@ -9,7 +9,6 @@ using System.Windows.Forms;
 
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 
-using GrapeCity.ActiveReports.Design.ArDesigner.PropertiesTTP;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.AR.TypeConverters;
 

@@ -3,12 +3,10 @@ using System.Collections;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
-using GrapeCity.ActiveReports.Design.ArDesigner.DataComponents;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
-using GrapeCity.ActiveReports.Design.Interfaces;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {

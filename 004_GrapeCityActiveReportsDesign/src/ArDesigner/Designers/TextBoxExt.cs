@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Design.Win.Controls.TextBoxBase;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Document.Section;

@@ -8,7 +8,6 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.ArDesigner.Dialogs.ExpressionBuilder.Controls;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.SectionReportModel;

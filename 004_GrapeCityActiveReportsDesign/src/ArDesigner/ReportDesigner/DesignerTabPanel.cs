@@ -4,11 +4,8 @@ using System.ComponentModel.Design;
 using System.Data;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.ArDesigner.Designers.ControlDesigners;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.Viewer.Win.Design;
 using GrapeCity.ActiveReports.Toolbar;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner

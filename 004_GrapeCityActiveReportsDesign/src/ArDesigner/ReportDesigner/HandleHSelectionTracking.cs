@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.ArDesigner.Commands;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

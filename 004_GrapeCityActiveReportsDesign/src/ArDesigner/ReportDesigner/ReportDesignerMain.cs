@@ -15,7 +15,6 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.ArDesigner.Editor;
 using GrapeCity.ActiveReports.Design.Toolbox;
-using GrapeCity.ActiveReports.Design.DesignUI;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using System.Diagnostics.CodeAnalysis;
@@ -341,7 +340,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 
         }
 
-        internal event EventHandler<TabChangedEventArgs> SelectedTabChanged;
+        internal event EventHandler<CurrentTabChangedEventArgs> SelectedTabChanged;
 
         #endregion
 
@@ -496,7 +495,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
             var selectedDesignerTab = _designerTabController.SelectedDesignerTab;
             // The bottom container is enabled only on the Designer tab.
             _customLayoutContainer.SetEnabled(selectedDesignerTab == DesignerTab.Designer);
-            OnSelectedTabChanged(this, new TabChangedEventArgs(selectedDesignerTab));
+            OnSelectedTabChanged(this, new CurrentTabChangedEventArgs(selectedDesignerTab));
             ReApplyColors?.Invoke(this);
         }
 
@@ -842,7 +841,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
                 }
             }
         }
-        private void OnSelectedTabChanged(object sender, TabChangedEventArgs e)
+        private void OnSelectedTabChanged(object sender, CurrentTabChangedEventArgs e)
         {
             SelectedTabChanged?.Invoke(sender, e);
         }

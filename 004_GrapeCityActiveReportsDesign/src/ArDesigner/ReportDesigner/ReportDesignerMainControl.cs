@@ -20,7 +20,6 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Toolbar;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Design.Services;
-using GrapeCity.ActiveReports.Design.CodeDom;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.ActiveReports.Tools;
 

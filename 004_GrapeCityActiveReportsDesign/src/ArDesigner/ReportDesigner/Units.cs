@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.Resources.Localized;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {

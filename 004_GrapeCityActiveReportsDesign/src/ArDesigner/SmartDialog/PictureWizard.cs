@@ -13,7 +13,6 @@ using System.Drawing.Imaging;
 using System.IO;
 using System.Text;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.Implementation.Properties;
 using GrapeCity.ActiveReports.Document.Drawing;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog

@@ -1,7 +1,5 @@
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
-using GrapeCity.ActiveReports.Design.ArDesigner.Events;
-using GrapeCity.ActiveReports.Design.ArDesigner.Services;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;

@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.App.Page;
 using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Editor;
 using GrapeCity.ActiveReports.Design.Controls;
@@ -8,9 +7,6 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.SectionReportModel;
 using System;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.ArDesigner.Executes;
-using GrapeCity.ActiveReports.SRExpressionParser;
-using GrapeCity.ActiveReports.IntersectionChecker;
 
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog

@@ -1,27 +1,17 @@
 using GrapeCity.ActiveReports.Document.Drawing;
-using GrapeCity.ActiveReports.Navigation;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.SectionReportModel.ReportItems;
 using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Editor;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.IntegratedEditors;
 using GrapeCity.ActiveReports.Design.Properties;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.Utilities;
 using System.Drawing.Design;
-using GrapeCity.ActiveReports.SectionReportModel.Collections;
 using System.ComponentModel.Design;
 using Res = GrapeCity.ActiveReports.Design.Properties.Resources;
-using GrapeCity.ActiveReports.Design.ArDesigner.Modification.UndoEngine;
-using GrapeCity.ActiveReports.Design.ArDesigner.Modification;
-using GrapeCity.ActiveReports.Design.ArDesigner.Executes;
-using GrapeCity.ActiveReports.SRExpressionParser;
 using System.ComponentModel;
-using GrapeCity.ActiveReports.SectionReportModel.Extensions;
 using GrapeCity.ActiveReports.Design.ArDesigner.Controls;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog

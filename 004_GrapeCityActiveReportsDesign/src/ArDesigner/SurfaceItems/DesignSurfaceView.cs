@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Toolbar;
-using GrapeCity.ActiveReports.Toolbar.Views;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.ArDesigner.Views;
 using GrapeCity.ActiveReports.SectionReportModel;

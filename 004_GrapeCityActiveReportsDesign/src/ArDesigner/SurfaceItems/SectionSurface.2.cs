@@ -16,8 +16,6 @@ using GrapeCity.ActiveReports.Design.ArDesigner.ControlItems;
 using GrapeCity.ActiveReports.Design.ArDesigner.Views;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.ArDesigner;
-using GrapeCity.ActiveReports.Design.Win.Internal.ArDesigner.Behaviors;
 using GrapeCity.ActiveReports.SectionReportModel;
 using Detail = GrapeCity.ActiveReports.SectionReportModel.Detail;
 using Label = GrapeCity.ActiveReports.SectionReportModel.Label;

@@ -14,7 +14,6 @@ using CalroRenamics.Globalization;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
 using GrapeCity.ActiveReports.Design.ArDesigner.ControlItems;
-using GrapeCity.ActiveReports.Design.ArDesigner.EventArgs;
 using GrapeCity.ActiveReports.Design.ArDesigner.Views;
 using GrapeCity.ActiveReports.Controls.Design;
 using GrapeCity.ActiveReports.Design.Resources;

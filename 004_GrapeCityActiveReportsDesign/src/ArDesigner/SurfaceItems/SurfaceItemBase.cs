@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
-using GrapeCity.ActiveReports.Design.ArDesigner.Utils;
 using GrapeCity.ActiveReports.SectionReportModel;
 using CalroRenamics.Globalization;
 

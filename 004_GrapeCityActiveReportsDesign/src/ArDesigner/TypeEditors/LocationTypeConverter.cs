@@ -6,7 +6,6 @@ using System.Reflection;
 using System.Globalization;
 using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
-using GrapeCity.ActiveReports.Design.ArDesigner.Designers.SectionReportComponentDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 
 using CommonResources = GrapeCity.ActiveReports.Design.Resources.CommonResources;

@@ -1,6 +1,5 @@
 using System;
 using System.Drawing.Design;
-using GrapeCity.ActiveReports.Design.ArDesigner.Localization;
 using ComponentModel = System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors

@@ -11,7 +11,6 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
     using System.Windows.Forms;
     using System.Linq;
 	using GrapeCity.ActiveReports.Design.Win.Internal;
-	using GrapeCity.ActiveReports.Design.Win.Internal.Extensions;
 	using GrapeCity.ActiveReports.SectionReportModel;
 	using CalroRenamics.Globalization;
 	using Design.Resources;

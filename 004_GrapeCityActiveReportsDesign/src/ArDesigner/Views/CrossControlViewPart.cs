@@ -2,10 +2,8 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
-using GrapeCity.ActiveReports.Design.ArDesigner.Resources;
 using GrapeCity.ActiveReports.Design.ArDesigner.SnapLines;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using GrapeCity.Drawing.Imaging;
 using Image = GrapeCity.Drawing.Imaging.Image;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Views

@@ -12,12 +12,9 @@ using System.Windows.Forms.VisualStyles;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.Core;
 using GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels;
-using GrapeCity.ActiveReports.Design.Dialogs;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Tools;
-using GrapeCity.BI.Data.DataProviders.Csv.CsvConnectionString;
-using GrapeCity.Win.Editors.Design;
 
 namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor
 {

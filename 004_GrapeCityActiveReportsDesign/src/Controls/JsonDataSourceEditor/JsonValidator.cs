@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.PropGridUtils.StringEditors;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.SmartPanels;
 using System;

@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.DataSetDesigner;
 using GrapeCity.ActiveReports.PageReportModel;
 using System;
 using System.Collections.Generic;

@@ -8,10 +8,8 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.ActiveReports.Design.Win.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
-using GrapeCity.ActiveReports.Design.Win.UITypeEditors;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

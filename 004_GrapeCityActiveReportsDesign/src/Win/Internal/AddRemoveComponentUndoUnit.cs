@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.UndoService;
 using GrapeCity.ActiveReports.PageReportModel;
 using System.ComponentModel;
 

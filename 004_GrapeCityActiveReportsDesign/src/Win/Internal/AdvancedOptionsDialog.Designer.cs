@@ -1,10 +1,8 @@
 using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.PortableSetting;
 using System.ComponentModel.Design;
 using System.Resources;
-using GrapeCity.ActiveReports.Design.Controls.Theming;
 using GrapeCity.ActiveReports.Design.Controls;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

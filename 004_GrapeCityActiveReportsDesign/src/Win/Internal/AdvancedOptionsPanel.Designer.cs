@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Linq;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.PortableSetting;
 using System.Resources;
-using GrapeCity.ActiveReports.Design.Controls.Theming;
 using GrapeCity.ActiveReports.Design.Resources;
 using Resources = GrapeCity.ActiveReports.Design.DataBindingWizard.DataBindingWizardResources;
 

@@ -1,9 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Design.CommonUI.Internal;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Chart;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Columns;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.RDLValueExpression;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.PageReportModel;
 

@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.ComponentModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart;

@@ -2,7 +2,6 @@ using System.Linq;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Chart;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Columns;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

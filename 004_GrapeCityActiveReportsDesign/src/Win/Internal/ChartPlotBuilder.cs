@@ -1,10 +1,7 @@
 using System.Linq;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Design.CommonUI.Internal;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Columns;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.RDLValueExpression;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 

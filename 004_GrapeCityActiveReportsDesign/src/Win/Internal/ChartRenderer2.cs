@@ -1,18 +1,13 @@
-using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters.Extensions;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     using GrapeCity.ActiveReports.Rendering.RenderingTree;
     using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
-    using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Conversion;
     using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI;
-    using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Conversion.Utility;
-    using GrapeCity.ActiveReports.Internal.Drawing;
     using System;
     using System.Drawing;
     using System.Linq;
     using GrapeCity.ActiveReports.Core.Rendering;
-    using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
 
     /// <summary>
     /// Draws a chart preview for the wizard from the wizard settings and the selected style.

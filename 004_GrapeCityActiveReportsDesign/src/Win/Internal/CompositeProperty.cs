@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.ComponentModel.Design;
 using System.Reflection;
-using GrapeCity.ActiveReports.Design.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using CommonResources = GrapeCity.ActiveReports.Design.Resources.CommonResources;

@@ -2,7 +2,6 @@ using System.Data.Common;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.ReportsCore.Data.DataProviders;
-using GrapeCity.Enterprise.Data.Common;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -1,6 +1,5 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
-using GrapeCity.ActiveReports.Design.QueryDesigner;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Viewer.Common;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;

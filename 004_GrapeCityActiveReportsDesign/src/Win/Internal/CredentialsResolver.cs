@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Expressions.Runtime;
 using GrapeCity.ActiveReports.PageReportModel;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Data;

@@ -6,10 +6,8 @@ using GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.Core;
 using GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.BI.Data.DataProviders.Csv;
-using GrapeCity.BI.Data.DataProviders.Csv.Abstract;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Rdl.Tools;
-using GrapeCity.Core.File;
 using DataColumn = System.Data.DataColumn;
 using DataTable = System.Data.DataTable;
 

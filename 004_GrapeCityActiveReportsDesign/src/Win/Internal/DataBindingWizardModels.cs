@@ -4,7 +4,6 @@ using System.Linq;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.ActiveReports.SectionReportModel.Interfaces;
 using GrapeCity.Viewer.Common;
 using IDataSetField =
 	GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField;

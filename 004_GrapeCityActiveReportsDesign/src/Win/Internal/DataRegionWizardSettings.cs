@@ -1,4 +1,3 @@
-using GrapeCity.Enterprise.Data.Common;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

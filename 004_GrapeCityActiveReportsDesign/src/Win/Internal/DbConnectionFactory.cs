@@ -1,7 +1,6 @@
 using GrapeCity.ActiveReports.Core.Rendering.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Resources;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine;

@@ -8,16 +8,10 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Adapters;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility.UI;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility.UI.Converters;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility.UI.Preferences;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.ActiveReports.Design.Win.Components;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

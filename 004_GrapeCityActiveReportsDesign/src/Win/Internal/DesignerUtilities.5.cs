@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.RecordsetDesigner;
 using GrapeCity.ActiveReports.PageReportModel;
 using System.Collections;
 using System.Collections.Specialized;
@@ -22,7 +21,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Unit;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;

@@ -1,7 +1,5 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.Resources.Errors;
 using GrapeCity.ActiveReports.Design.Resources.Toolbox;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;

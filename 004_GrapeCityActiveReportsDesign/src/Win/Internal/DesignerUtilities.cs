@@ -13,14 +13,11 @@ using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using CalroRenamics.Globalization;
 using System.Collections.Generic;
-using GrapeCity.ActiveReports.ReportModel;
 using System.Text.RegularExpressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using System.Collections.Specialized;
-using GrapeCity.ActiveReports.Core.Design;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Rdl.Specification;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -1,8 +1,5 @@
-using GrapeCity.ActiveReports.Design.Win.Internal.Ui.Views;
-using GrapeCity.ActiveReports.Design.Win.Internal.Ui;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.Interaction;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -2,7 +2,6 @@ using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Drawing;
 using GcText = GrapeCity.Documents.Text;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.Design.Win.DesignSurface.Base;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

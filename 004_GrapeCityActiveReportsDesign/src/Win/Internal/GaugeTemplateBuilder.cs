@@ -1,6 +1,5 @@
 using System.Linq;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

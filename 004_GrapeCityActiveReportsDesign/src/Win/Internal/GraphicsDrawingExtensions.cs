@@ -2,8 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using GrapeCity.ActiveReports.Rendering;
-using GrapeCity.Enterprise.Data.Common;
-using GrapeCity.Enterprise.Data.Internal;
 using BackgroundStyle = GrapeCity.ActiveReports.SectionReportModel.BackgroundStyle;
 using GradientStyle = GrapeCity.ActiveReports.SectionReportModel.GradientStyle;
 

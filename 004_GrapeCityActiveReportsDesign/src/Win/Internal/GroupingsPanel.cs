@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
-using GrapeCity.ActiveReports.Designer.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -6,8 +6,6 @@ using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.GroupEditor;
-using GrapeCity.ActiveReports.Design.Localization;
-using GrapeCity.ActiveReports.Menu;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

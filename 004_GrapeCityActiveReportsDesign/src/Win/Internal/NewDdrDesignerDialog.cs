@@ -3,13 +3,11 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.ActiveReports.SectionReportModel.Interfaces;
 using GrapeCity.Viewer.Common;
 using IDataSetField =
 	GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField;
 using GrapeCity.ActiveReports.Design.Configuration;
 using System.Drawing;
-using GrapeCity.ActiveReports.Design.Data;
 using DataProviders = GrapeCity.ActiveReports.Design.Configuration.DataProviders;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

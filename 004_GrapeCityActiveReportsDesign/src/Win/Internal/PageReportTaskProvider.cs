@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using System.Collections;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;

@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Serialization;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;

@@ -1,5 +1,4 @@
 using System.Linq;
-using GrapeCity.ActiveReports.Design.Utility;
 using GrapeCity.ActiveReports.PageReportModel;
 using System.Drawing.Printing;
 using GrapeCity.ActiveReports.Printing;

@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.UndoService;
 using System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -2,7 +2,6 @@ using GrapeCity.ActiveReports.Data;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Helpers;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Models;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
@@ -15,8 +14,6 @@ using System.Text.RegularExpressions;
 using DataSet = GrapeCity.ActiveReports.Data.DataSet;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Viewer.Common;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Lib;
-using GrapeCity.ActiveReports.Wizards.Common;
 using System.Threading.Tasks;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel;
 

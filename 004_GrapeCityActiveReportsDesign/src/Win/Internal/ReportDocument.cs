@@ -5,24 +5,14 @@ using System.Text;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Serializers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
-using GrapeCity.ActiveReports.Design.Win.Components;
-using GrapeCity.ActiveReports.Design.Win.Views;
-using GrapeCity.ActiveReports.Design.Win.Views.Controls;
-using GrapeCity.ActiveReports.Design.Win.Views.Preview;
 using GD.Controls;
-using GrapeCity.ActiveReports.Design.Win.Views.ReportView;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms.Design;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Adapters;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Views.ReportBuilder;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.PageReportModel.JsonSerializer;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -10,15 +10,12 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
 using GrapeCity.ActiveReports.Design.ArDesigner.Dialogs;
-using GrapeCity.ActiveReports.Design.ArDesigner.Services;
 using GrapeCity.ActiveReports.Design.ReportExplorer;
 using GrapeCity.ActiveReports.Design.ReportExplorer.ARFields;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
-using GrapeCity.ActiveReports.Viewer.Properties;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
-using GrapeCity.ActiveReports.Viewer.Win.Design;
 using System.ComponentModel;
 using System.Diagnostics;
 

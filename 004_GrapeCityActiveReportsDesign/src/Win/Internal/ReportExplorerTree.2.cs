@@ -9,14 +9,9 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Infrastructure;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Model;
 using Report = GrapeCity.ActiveReports.PageReportModel.Report;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Model.Generic;
 using GrapeCity.ActiveReports.Rdl.Themes;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Infrastructure.CoreStructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.PageReport;
 using GrapeCity.Enterprise.Data.Expressions;
 using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
 using GrapeCity.ActiveReports.Design.Resources;
@@ -24,8 +19,6 @@ using System.Xml;
 using System.Drawing;
 using System.IO;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.PageReportModel.ReportElements;
-using GrapeCity.ActiveReports.Design.Win.Designers.Report;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

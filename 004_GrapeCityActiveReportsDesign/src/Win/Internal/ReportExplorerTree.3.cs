@@ -11,7 +11,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ChartWizard;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -7,19 +7,15 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors;
-using GrapeCity.ActiveReports.Design.ArDesigner.Infrastructure;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.PropertiesProvider;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Dialogs;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Views;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Utilities;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

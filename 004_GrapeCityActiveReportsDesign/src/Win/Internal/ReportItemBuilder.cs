@@ -1,6 +1,5 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Columns;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixValues.TypeMappers;
-using GrapeCity.ActiveReports.Extensibility.Design;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

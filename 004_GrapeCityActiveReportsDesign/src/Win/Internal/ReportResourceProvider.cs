@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Specialized;
 using System.IO;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Dialogs.ReportResources;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Tools;
 

@@ -5,7 +5,6 @@ using GrapeCity.ActiveReports.Core.Document.Drawing;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Rendering.Page;
 using GrapeCity.ActiveReports.Rendering.RenderingTree;
 using GrapeCity.Enterprise.Data.Expressions;
 

@@ -5,11 +5,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	using System.ComponentModel.Design;
 	using System.Drawing;
 	using System.Drawing.Printing;
-	using GrapeCity.ActiveReports.Editors;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SnapLines;
-	using GrapeCity.ActiveReports.Design.Dialogs;
-	using GrapeCity.ActiveReports.Design.TypeConverters;
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.ActiveReports.Design.DdrDesigner;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Design.CommonUI.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.PageReportModel;
 

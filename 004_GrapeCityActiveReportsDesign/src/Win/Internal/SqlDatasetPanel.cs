@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Views;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common;
-using GrapeCity.ActiveReports.Design.WizardLibrary;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

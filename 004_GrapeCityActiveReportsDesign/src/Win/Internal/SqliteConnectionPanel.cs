@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Common;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.Viewer.Common;
 using System.Windows.Forms;

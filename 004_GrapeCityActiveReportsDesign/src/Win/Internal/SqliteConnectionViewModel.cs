@@ -4,11 +4,9 @@ using System.Data.Common;
 using System.Linq.Expressions;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Viewer.Common;
-using GrapeCity.ActiveReports.Wizards.Common;
 using GrapeCity.Viewer.Common;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Models;
 using GrapeCity.ActiveReports.Extensibility.Data;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

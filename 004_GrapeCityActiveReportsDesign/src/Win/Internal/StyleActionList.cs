@@ -5,19 +5,14 @@ using System.Collections;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using System.Drawing;
 using System.Linq;
-using GrapeCity.ActiveReports.Design.DdrDesigner.UIAdapters.Winnative;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Text;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Rdl;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Rendering;
-using GrapeCity.ActiveReports.Common.Text;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

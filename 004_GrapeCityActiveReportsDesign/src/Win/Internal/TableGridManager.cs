@@ -8,23 +8,12 @@ using System.ComponentModel.Design;
 using System.ComponentModel;
 using GrapeCity.Viewer.Common;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SnapLines;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Core;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ToolBox;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Undo;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Drawing;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
-using GrapeCity.ActiveReports.Design.Win.Helper;
-using GrapeCity.ActiveReports.Extensibility.ComponentModel;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SmartTag;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Collections;
-using GrapeCity.ActiveReports.Design.DdrDesigner.WizardForm;
-using GrapeCity.ActiveReports.Design.UndoEngine;
 using Microsoft.Win32;
-using GrapeCity.ActiveReports.Design.RuntimeLicense;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     // The GridAdapter is the engine here. The Grid is only for UI purposes.

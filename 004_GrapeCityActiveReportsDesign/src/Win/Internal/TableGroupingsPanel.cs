@@ -1,6 +1,4 @@
-using GrapeCity.ActiveReports.Core.Base;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Common;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.Model;
 using System.ComponentModel;

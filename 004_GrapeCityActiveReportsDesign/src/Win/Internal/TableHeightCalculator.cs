@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Converters;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 

@@ -1,8 +1,4 @@
-using GrapeCity.ActiveReports.Design.ColumnWizard.ViewModels.Group;
-using GrapeCity.ActiveReports.Design.ColumnWizard.ViewModels;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Tablix;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Tablix.TabMap;
 using System.Collections.Generic;
 using System.Linq;
 using System;

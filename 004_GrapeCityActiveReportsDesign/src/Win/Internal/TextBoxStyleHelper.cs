@@ -1,6 +1,4 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping;
-using GrapeCity.ActiveReports.Design.ExpressionEditor;
-using GrapeCity.ActiveReports.Design.ExpressionEditor.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
-using GrapeCity.ActiveReports.Design.Win.Utility;
 
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

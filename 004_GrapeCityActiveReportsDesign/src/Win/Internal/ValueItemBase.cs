@@ -1,6 +1,5 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
-using GrapeCity.Enterprise.Data.DataEngine.Expressions.Exprdata;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Viewer.Common.Model;
 using System.Collections.Generic;

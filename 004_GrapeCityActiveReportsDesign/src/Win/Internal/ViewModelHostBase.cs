@@ -1,8 +1,5 @@
 using System.ComponentModel;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.Controls.Theming;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.PortableSetting;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Resources;
 using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -14,32 +14,18 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Xml;
-using GrapeCity.ActiveReports.Design.Localization;
 using Microsoft.Win32;
 using System.Linq;
 using GrapeCity.ActiveReports.Common;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors;
-using GrapeCity.ActiveReports.Design.ArDesigner.Diagram;
-using GrapeCity.ActiveReports.Design.ArDesigner.LayoutHandlers;
-using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesignLoaders;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
-using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner.Adorners;
-using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner.Designers;
-using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner.Wizards;
-using GrapeCity.ActiveReports.Design.ArDesigner.States;
-using GrapeCity.ActiveReports.Design.ArDesigner.ToolBars;
-using GrapeCity.ActiveReports.Design.LicenseUtils;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Chart.Designer;
-using GrapeCity.ActiveReports.Drawing.Global;
 using GrapeCity.ActiveReports.Export.Pdf;
-using GrapeCity.ActiveReports.Export.Text.Section;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.SectionReportModel.Charts;
 using GrapeCity.ActiveReports.Viewer.Win.Internal;
-using GrapeCity.ActiveReports.Viewer.Win.Services;
 using ARCommands = GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner.Commands.ARCommands;
 using ARMenuCommands = GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner.ARMenuCommands;
 
@@ -730,7 +716,7 @@ namespace GrapeCity.ActiveReports.Design
 			/// Flushes the loader before raising the tab-changed notification, so listeners see a
 			/// report that already holds the edits made in the tab being left.
 			/// </summary>
-			private void TabControl_SelectedTabChanged(object sender, CurrentTabEventArgs e)
+			private void TabControl_SelectedTabChanged(object sender, CurrentTabChangedEventArgs e)
 			{
 				_designer._loader.Flush();
 

@@ -8,39 +8,19 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using GrapeCity.ActiveReports.Application;
 using GrapeCity.ActiveReports.Data;
-using GrapeCity.ActiveReports.Design.Actions;
 using GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors;
-using GrapeCity.ActiveReports.Design.ArDesigner.Forms;
-using GrapeCity.ActiveReports.Design.DbSchema;
-using GrapeCity.ActiveReports.Design.DbSchema.Providers;
-using GrapeCity.ActiveReports.Design.DbSchema.Providers.XmlSchema;
-using GrapeCity.ActiveReports.Design.DbSchema.Providers.XmlSchema.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Common;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.DesignerDataSources;
-using GrapeCity.ActiveReports.Design.Forms;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.UIUtilities;
-using GrapeCity.ActiveReports.IO;
 using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.Design.ArDesigner;
-using GrapeCity.ActiveReports.Extensibility.Page.Elements;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using text = GrapeCity.ActiveReports.Design.Resources.text;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Common.MenuHandlers;
-using GrapeCity.ActiveReports.Design.Forms.InputDlgs;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
-using GrapeCity.ActiveReports.Design.Forms.ChartWizard;
-using GrapeCity.ActiveReports.Design.Forms.ChartWizard.DataWizards;
-using GrapeCity.ActiveReports.Visuals.Image;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Export.Base;
-using GrapeCity.ActiveReports.Design.ArDesigner.TaskLib;
 
 namespace GrapeCity.ActiveReports.Design
 {
@@ -378,7 +358,7 @@ namespace GrapeCity.ActiveReports.Design
 				Loader.OnSelectedPageChanged();
 			}
 
-			private void TabControl_SelectedTabChanged(object sender, CurrentTabEventArgs e)
+			private void TabControl_SelectedTabChanged(object sender, CurrentTabChangedEventArgs e)
 			{
 				try
 				{

@@ -10,24 +10,13 @@ using System.Text.Json;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.Controls;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Design.ArDesigner.DocumentPanels;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Properties;
-using GrapeCity.ActiveReports.Design.Base;
-using GrapeCity.ActiveReports.Design.Win.Tools;
-using GrapeCity.ActiveReports.Design.Win.Tools.FontSelector;
-using GrapeCity.ActiveReports.Design.Win.Tools.FontSelector.Controller;
 using GrapeCity.ActiveReports.Viewer.Win;
-using GrapeCity.ActiveReports.Design.Outline;
-using GrapeCity.ActiveReports.Design.ArDesigner.Services;
 using GrapeCity.ActiveReports.Design;
-using GrapeCity.ActiveReports.IO;
-using GrapeCity.ActiveReports.Localization;
 using System.Drawing.Printing;
-using GrapeCity.ActiveReports.Design.Common;
 
 
 namespace GrapeCity.ActiveReports.Design

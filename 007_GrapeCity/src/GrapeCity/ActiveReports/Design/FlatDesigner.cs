@@ -7,7 +7,6 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Configuration;
-using GrapeCity.ActiveReports.Design.Shell;
 
 namespace GrapeCity.ActiveReports.Design
 {

@@ -1,7 +1,4 @@
 using System;
-using GrapeCity.ActiveReports.Design.SdrDesigner;
-using GrapeCity.ActiveReports.Design.SdrDesigner.Data;
-using GrapeCity.ActiveReports.Design.SdrDesigner.Services;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.Collections.Generic;
@@ -10,8 +7,6 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.SdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.SdrDesigner.Designers.ReportDesigner;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;

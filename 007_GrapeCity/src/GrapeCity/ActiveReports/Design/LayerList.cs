@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;

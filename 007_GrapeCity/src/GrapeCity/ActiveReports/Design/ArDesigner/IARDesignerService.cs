@@ -7,14 +7,10 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using GrapeCity.ActiveReports.Design.Designers;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.Data.DbSchema;
 using GrapeCity.ActiveReports.Design.ArDesigner.Editor;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
-using GrapeCity.ActiveReports.Design.ArDesigner.ReportObjects;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.Data;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.Viewer.Common.Model;
 

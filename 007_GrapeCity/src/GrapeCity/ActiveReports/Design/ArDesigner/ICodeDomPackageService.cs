@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner.Editor;
-using GrapeCity.ActiveReports.Design.ArDesigner.Models;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.ActiveReports.Design.Properties;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Configuration;
 using System.Collections;
-using GrapeCity.ActiveReports.Design.Designers;
 using System.ComponentModel.Design;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;

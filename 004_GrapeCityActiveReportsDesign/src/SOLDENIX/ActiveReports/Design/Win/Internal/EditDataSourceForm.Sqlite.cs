@@ -2,7 +2,6 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
-using GrapeCity.ActiveReports.Viewer.Win.Dialogs;
 using SysControls = System.Windows.Forms.Control;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

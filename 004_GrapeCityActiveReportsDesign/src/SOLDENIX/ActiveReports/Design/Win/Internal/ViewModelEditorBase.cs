@@ -1,7 +1,6 @@
 using System.Linq.Expressions;
 using System.Windows.Forms;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.Viewer.Common.Model.Reactive;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -2,7 +2,6 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using System.Windows.Forms;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.Viewer.Common.Model.Reactive;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

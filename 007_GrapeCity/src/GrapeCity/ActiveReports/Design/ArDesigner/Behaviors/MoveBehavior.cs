@@ -1,9 +1,7 @@
 using GrapeCity.ActiveReports.Design.ArDesigner.ControlItems;
 using GrapeCity.ActiveReports.Design.ArDesigner.DecorationLayer;
 using GrapeCity.ActiveReports.Design.ArDesigner.DesignerSurface;
-using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner.Behaviors;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using GrapeCity.ActiveReports.Design.Interfaces;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.SectionReportModel;

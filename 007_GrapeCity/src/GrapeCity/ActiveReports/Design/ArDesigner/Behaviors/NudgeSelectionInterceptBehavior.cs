@@ -5,8 +5,6 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.ArDesigner.DecorationLayer;
 using GrapeCity.ActiveReports.Design.ArDesigner.DesignerSurface;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using GrapeCity.ActiveReports.Design.ArDesigner.Tools;
-using GrapeCity.ActiveReports.Design.Core;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.ArDesigner.Controls;
 using System.Windows.Forms;

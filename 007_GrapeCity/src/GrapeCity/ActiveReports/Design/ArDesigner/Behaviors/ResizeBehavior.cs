@@ -7,8 +7,6 @@ using GrapeCity.ActiveReports.Design.ArDesigner.DecorationLayer;
 using GrapeCity.ActiveReports.Design.ArDesigner.DesignerSurface;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using GrapeCity.ActiveReports.Design.ArDesigner.Tools;
-using GrapeCity.ActiveReports.Design.Core;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.ArDesigner.Controls;
 using GrapeCity.ActiveReports.SectionReportModel;

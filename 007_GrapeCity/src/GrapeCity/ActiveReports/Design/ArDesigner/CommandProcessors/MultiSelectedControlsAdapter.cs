@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Controls.Design;
-using GrapeCity.ActiveReports.Design.ArDesigner.Elements;
 using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Document.Section;

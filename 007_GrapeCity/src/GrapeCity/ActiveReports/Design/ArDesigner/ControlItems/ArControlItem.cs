@@ -2,7 +2,6 @@ using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
 using GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.Design.Internal.Designers;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ControlItems
 {

@@ -3,9 +3,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Diagnostics.CodeAnalysis;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using GrapeCity.ActiveReports.Design.ArDesigner.Properties;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.Design.Internal.Designers;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ControlItems
 {

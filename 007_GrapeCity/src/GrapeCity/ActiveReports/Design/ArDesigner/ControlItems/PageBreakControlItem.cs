@@ -1,7 +1,5 @@
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using GrapeCity.ActiveReports.Design.ArDesigner.Properties;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.Design.Internal.Designers;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ControlItems
 {

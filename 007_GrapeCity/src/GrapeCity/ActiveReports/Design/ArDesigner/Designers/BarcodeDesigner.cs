@@ -5,14 +5,12 @@ using System.Drawing.Design;
 using System.Globalization;
 using System.Linq;
 using GrapeCity.ActiveReports.BarCodes;
-using GrapeCity.ActiveReports.Design.ArDesigner.Rendering;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog;
 using GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.SectionReportModel.Types;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using BarCodeStyle = GrapeCity.ActiveReports.SectionReportModel.BarCodeStyle;
 

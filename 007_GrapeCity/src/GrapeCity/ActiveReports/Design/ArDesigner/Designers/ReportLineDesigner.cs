@@ -9,7 +9,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using System.Drawing.Drawing2D;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Design;
-using GrapeCity.ActiveReports.SectionReportModel.Domain;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog;
 using GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors;

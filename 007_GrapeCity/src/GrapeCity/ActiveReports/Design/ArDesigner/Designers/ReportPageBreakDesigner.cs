@@ -10,7 +10,6 @@ using System.Drawing.Drawing2D;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Design;
 using System.Windows.Forms.Design;
-using GrapeCity.ActiveReports.SectionReportModel.Domain;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog;
 using GrapeCity.ActiveReports.Design.Win.Internal;

@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.ArDesigner.Controls.Tools;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {

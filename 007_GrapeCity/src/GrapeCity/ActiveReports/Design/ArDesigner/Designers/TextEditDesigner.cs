@@ -6,7 +6,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.ArDesigner.ControlItems;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using GrapeCity.ActiveReports.Design.ArDesigner.Controls.Tools;
 using GrapeCity.ActiveReports.SectionReportModel;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 

@@ -13,7 +13,6 @@ using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Data;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel;
-using GrapeCity.ActiveReports.Design.Forms;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Export;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;

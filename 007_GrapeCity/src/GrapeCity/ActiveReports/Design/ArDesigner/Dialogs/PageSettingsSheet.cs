@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.ArDesigner.Properties;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Document.Section;

@@ -2,7 +2,6 @@ using System;
 using System.Windows.Forms;
 using System.Drawing;
 
-using GrapeCity.ActiveReports.Design.ArDesigner.Resources;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Document;

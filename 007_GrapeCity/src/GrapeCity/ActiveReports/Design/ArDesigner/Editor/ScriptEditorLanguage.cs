@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.ArDesigner.Models;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor
 { 

@@ -2,7 +2,6 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Data;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.SubreportEx;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Toolbar;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;

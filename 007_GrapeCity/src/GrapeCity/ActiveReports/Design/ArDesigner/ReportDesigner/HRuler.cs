@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors;
-using GrapeCity.ActiveReports.Design.Shared;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner

@@ -20,14 +20,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 	using GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors;
 	using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
 	using GrapeCity.ActiveReports.Design.ArDesigner.Dialogs;
-	using GrapeCity.ActiveReports.Design.ArDesigner.Native;
 	using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-	using GrapeCity.ActiveReports.Design.ArDesigner.Toolbox;
 	using GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors;
-	using GrapeCity.ActiveReports.Design.ComponentChangeServices;
 	using GrapeCity.ActiveReports.Design.Resources;
 	using GrapeCity.ActiveReports.Design.Toolbox;
-	using GrapeCity.ActiveReports.Design.VSHost;
 	using GrapeCity.ActiveReports.Document.Section;
 	using GrapeCity.ActiveReports.SectionReportModel;
 	using GrapeCity.ActiveReports.Design.Win.Internal;
@@ -2043,7 +2039,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			return base.GetService(t);
 		}
 
-	    private void OnTabIndexChanged(object sender, CurrentTabEventArgs e)
+	    private void OnTabIndexChanged(object sender, CurrentTabChangedEventArgs e)
 	    {
 	        UpdateCommandProcessor();
 	        if (_menuCommandService == null || !VSHosted)

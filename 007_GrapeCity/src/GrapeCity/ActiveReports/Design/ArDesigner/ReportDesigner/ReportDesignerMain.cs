@@ -380,7 +380,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
             }
         }
 
-        internal event EventHandler<CurrentTabEventArgs> SelectedTabChanged;
+        internal event EventHandler<CurrentTabChangedEventArgs> SelectedTabChanged;
 
         private sealed class PreviewSiteProxy : ISite
         {
@@ -592,7 +592,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
             // The bottom bar is enabled only on the Designer tab.
             _customLayoutContainer.SetEnabled(selectedDesignerTab == DesignerTab.Designer);
 
-            OnSelectedTabChanged(this, new CurrentTabEventArgs(selectedDesignerTab));
+            OnSelectedTabChanged(this, new CurrentTabChangedEventArgs(selectedDesignerTab));
             ReApplyColors?.Invoke(this);
         }
 
@@ -932,7 +932,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
             }
         }
 
-        private void OnSelectedTabChanged(object sender, CurrentTabEventArgs e)
+        private void OnSelectedTabChanged(object sender, CurrentTabChangedEventArgs e)
         {
             var handler = SelectedTabChanged;
             if (handler != null)

@@ -2,7 +2,6 @@ using System;
 using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Editor;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.Controls.ImageViewer;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Resources;

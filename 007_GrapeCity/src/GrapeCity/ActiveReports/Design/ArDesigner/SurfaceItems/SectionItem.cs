@@ -4,11 +4,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
 using GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors;
 using GrapeCity.ActiveReports.Design.ArDesigner.DesignerSurface;
 using GrapeCity.ActiveReports.Design.ArDesigner.SnapLines;
-using GrapeCity.ActiveReports.Design.Components;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.Design.ArDesigner.ReportObjects;
-using GrapeCity.ActiveReports.Design.ArDesigner.Models;
-using GrapeCity.ActiveReports.Design.Models;
 using System.ComponentModel.Design;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems

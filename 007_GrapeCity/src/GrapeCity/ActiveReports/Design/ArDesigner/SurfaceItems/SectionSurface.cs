@@ -5,7 +5,6 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 	using ControlItems;
 	using DecorationLayer;
 	using SectionReportModel;
-	using GrapeCity.ActiveReports.LayoutEngine;
 	using SectionReport = GrapeCity.ActiveReports.SectionReport;
 	using Label = GrapeCity.ActiveReports.SectionReportModel.Label;
 	using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
@@ -29,7 +28,6 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 	using System.Windows.Forms;
   using System.Windows.Forms.Design;
 	using Binding = Controls.Design.Binding;
-  using GrapeCity.ActiveReports.Reports;
 internal sealed partial class SectionSurface : SurfaceItemBase, Controls.Design.IARControlSite, ISectionItem, IControlsContainerItem, IReportItem<Section>, IReportItem, IDisposable
 	{
 		/// <summary>

@@ -1,7 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 {
 	using GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
-	using GrapeCity.ActiveReports.Design.ArDesigner.CommandHandlers.Views;
 	using GrapeCity.ActiveReports.Design.ArDesigner.Dialogs;
 	using GrapeCity.ActiveReports.Design.Resources;
 	using GrapeCity.ActiveReports.SectionReportModel;

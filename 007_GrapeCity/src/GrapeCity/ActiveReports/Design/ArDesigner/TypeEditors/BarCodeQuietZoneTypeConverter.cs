@@ -4,14 +4,11 @@ using System.ComponentModel;
 using System.ComponentModel.Design.Serialization;
 using System.Globalization;
 using System.Reflection;
-using GrapeCity.ActiveReports.Design.ArDesigner.Designers.BarcodeDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design;
-using GrapeCity.ActiveReports.Design.UI.Editors;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Toolbox;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 {

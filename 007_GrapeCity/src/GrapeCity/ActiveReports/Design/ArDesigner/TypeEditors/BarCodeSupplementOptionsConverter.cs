@@ -2,10 +2,8 @@ using System;
 using System.Collections;
 using System.ComponentModel;
 using System.Globalization;
-using GrapeCity.ActiveReports.Design.ArDesigner.Designers.BarcodeDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.Toolbox;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 {

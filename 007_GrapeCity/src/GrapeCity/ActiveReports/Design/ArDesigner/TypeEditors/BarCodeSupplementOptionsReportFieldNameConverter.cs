@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
-using GrapeCity.ActiveReports.Design.ArDesigner.Designers.BarcodeDesigner;
 namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 {
 	[SuppressMessage("ReSharper", "EmptyNamespace")]

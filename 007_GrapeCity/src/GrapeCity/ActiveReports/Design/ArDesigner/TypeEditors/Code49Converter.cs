@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Globalization;
-using GrapeCity.ActiveReports.Design.ArDesigner.Designers.BarcodeDesigner;
 using System.Collections;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors

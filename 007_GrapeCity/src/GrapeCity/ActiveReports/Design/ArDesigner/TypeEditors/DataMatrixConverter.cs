@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.BarCodes;
-using GrapeCity.ActiveReports.Design.ArDesigner.Designers.BarcodeDesigner;
 using System.Collections;
 using System.Globalization;
 

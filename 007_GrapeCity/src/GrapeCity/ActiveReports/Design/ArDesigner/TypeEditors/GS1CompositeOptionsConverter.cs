@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Design.ArDesigner.Designers.BarcodeDesigner;
 using System.Collections;
 using System.Globalization;
 

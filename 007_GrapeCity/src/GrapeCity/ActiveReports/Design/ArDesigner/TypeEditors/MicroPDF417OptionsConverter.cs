@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Collections;
 using System.Globalization;
 using GrapeCity.ActiveReports.BarCodes;
-using GrapeCity.ActiveReports.Design.ArDesigner.Designers.BarcodeDesigner;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 {

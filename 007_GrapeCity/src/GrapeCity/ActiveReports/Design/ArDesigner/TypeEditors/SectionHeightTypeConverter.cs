@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Drawing.Design;
 using System.Globalization;
-using GrapeCity.ActiveReports.Design.ArDesigner.Model;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.SectionReportModel;
 using Section = GrapeCity.ActiveReports.SectionReportModel.Section;

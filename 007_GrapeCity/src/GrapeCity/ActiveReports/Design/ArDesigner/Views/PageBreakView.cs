@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.Design.ArDesigner.DecorationLayer;
 using GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Toolbox;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 {

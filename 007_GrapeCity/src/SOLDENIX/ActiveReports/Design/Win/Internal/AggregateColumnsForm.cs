@@ -5,7 +5,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design;
-using GrapeCity.ActiveReports.Design.DataExplorer;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

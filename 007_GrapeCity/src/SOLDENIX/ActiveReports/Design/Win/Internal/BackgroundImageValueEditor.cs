@@ -9,7 +9,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.StyleDesigner;
 using System.Threading;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -5,7 +5,6 @@ using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.LineDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 

@@ -13,13 +13,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart;
-	using GrapeCity.ActiveReports.Design.DdrDesigner.Extensions;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-	using GrapeCity.ActiveReports.Design.DdrDesigner.UIControls;
-	using GrapeCity.ActiveReports.Design.DdrDesigner.Utils;
 	using GrapeCity.ActiveReports.Extensibility.Rendering.Interactivity;
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Chart.Graphics;

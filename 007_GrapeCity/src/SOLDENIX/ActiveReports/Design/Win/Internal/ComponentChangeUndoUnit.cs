@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.UndoService;
 using System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -8,7 +8,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	using GrapeCity.ActiveReports.Extensibility.Data;
 	using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 	using GrapeCity.ActiveReports.PageReportModel;
-	using GrapeCity.ActiveReports.Resources;
 
 	/// <summary>
 	/// Implements SchemaProvider for VSAddIn runtime

@@ -7,7 +7,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	using System.Data.Common;
 	using System.Linq;
 	using GrapeCity.ActiveReports;
-	using GrapeCity.ActiveReports.Conditions;
 	using GrapeCity.ActiveReports.Core.Rendering;
 	using GrapeCity.ActiveReports.Core.Rendering.Tools;
 	using GrapeCity.ActiveReports.PageReportModel;
@@ -19,7 +18,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 	using GrapeCity.Enterprise.Data.Expressions;
 	using GrapeCity.ActiveReports.Rendering.Tools;
-	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.DataSources;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel;
 	using System.Configuration;
 	using GrapeCity.ActiveReports.Design.ArDesigner;

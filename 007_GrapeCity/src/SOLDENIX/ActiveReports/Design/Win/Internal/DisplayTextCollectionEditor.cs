@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Legacy;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

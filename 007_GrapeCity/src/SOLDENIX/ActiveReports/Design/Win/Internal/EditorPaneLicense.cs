@@ -3,6 +3,7 @@ using System.ComponentModel;
 using GrapeCity.ActiveReports.Licensing;
 using GrapeCity.Licenses;
 
+using Features1 = GrapeCity.Licenses.Features;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using GrapeCity.Licenses;
 
+using Features1 = GrapeCity.Licenses.Features;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>

@@ -1,5 +1,6 @@
 using System.ComponentModel;
 using GrapeCity.Licenses;
+using Features1 = GrapeCity.Licenses.Features;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal static class LicenseExtensions

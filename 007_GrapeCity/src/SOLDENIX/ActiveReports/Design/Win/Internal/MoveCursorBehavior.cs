@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Commands;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 

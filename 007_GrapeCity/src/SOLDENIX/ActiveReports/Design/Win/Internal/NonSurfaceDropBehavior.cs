@@ -1,9 +1,7 @@
 using System.Windows.Forms;
 using System.ComponentModel.Design;
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Diagnostics;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Commands;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.PageReportModel;
 

@@ -1,8 +1,6 @@
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Library;
 using GrapeCity.ActiveReports.Design.ReportsLibrary;
-using GrapeCity.ActiveReports.Design.Win.Services.Library;
 using System.ComponentModel.Design;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -5,7 +5,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 	using GrapeCity.ActiveReports;
 	using GrapeCity.ActiveReports.Configuration;
-	using GrapeCity.ActiveReports.Resources;
 
 	/// <summary>
 	/// IPreferences implementation for VSAddIn

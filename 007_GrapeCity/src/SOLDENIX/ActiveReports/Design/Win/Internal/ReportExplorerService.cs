@@ -11,7 +11,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
     using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
     using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
-    using GrapeCity.ActiveReports.Design.Resources.FlatExplorerImages;
     using GrapeCity.ActiveReports.PageReportModel;
     using GrapeCity.ActiveReports.Rdl.Model;
 

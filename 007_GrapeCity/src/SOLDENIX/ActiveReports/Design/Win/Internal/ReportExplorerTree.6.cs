@@ -9,7 +9,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows;
 using EnvDTE;
-using GrapeCity.ActiveReports.ComponentModel;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
@@ -19,17 +18,10 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Utility;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Utility.Extensions;
-using GrapeCity.ActiveReports.Design.ReportTool.Util;
 using GrapeCity.ActiveReports.Design.Services;
-using GrapeCity.ActiveReports.Design.Utility;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Rdl.ReportItems;
 using GrapeCity.ActiveReports.Rdl.Themes;
-using GrapeCity.ActiveReports.VisualStudio.Designers.PreviewHost;
 #if !SIMPLE_DESIGNERS
-using GrapeCity.ActiveReports.VisualStudio.Extension;
 #endif
 using IDataSet = GrapeCity.ActiveReports.PageReportModel.IDataSet;
 using Image = System.Drawing.Image;
@@ -39,12 +31,10 @@ using IWizardProvider = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.D
 using IWizardNavigator = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.IWizardNavigator;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.Utility.Dpi;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using EnvDTE80;
 using DataSetCollection = GrapeCity.ActiveReports.PageReportModel.DataSetCollection;
-using GrapeCity.ActiveReports.Design.XmlEditor.Forms;
 using Path = System.IO.Path;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

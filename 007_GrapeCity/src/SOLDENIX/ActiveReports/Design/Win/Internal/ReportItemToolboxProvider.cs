@@ -6,7 +6,6 @@ using System.Drawing;
 using System.Linq;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
-using GrapeCity.ActiveReports.Design.Resources.FlatExplorerImages;
 using GrapeCity.ActiveReports.PageReportModel;
 using Image = System.Drawing.Image;
 

@@ -9,13 +9,11 @@ using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
-using GrapeCity.ActiveReports.Design.ArDesigner.SelectionModel;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
 using GrapeCity.ActiveReports.Design.Services;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.SectionReportModel;
 using ProviderSerializer = GrapeCity.ActiveReports.Data.ProviderSerializer;
-using GrapeCity.ActiveReports.Design.Win.Services.Library;
 using GrapeCity.ActiveReports.Design.ReportsLibrary;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

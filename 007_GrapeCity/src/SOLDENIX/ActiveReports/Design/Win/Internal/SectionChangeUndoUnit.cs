@@ -1,6 +1,5 @@
 using System.Diagnostics.CodeAnalysis;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.UndoService;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -7,9 +7,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Library;
 using GrapeCity.ActiveReports.Design.ReportsLibrary;
-using GrapeCity.ActiveReports.Design.Win.Services.Library;
 using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

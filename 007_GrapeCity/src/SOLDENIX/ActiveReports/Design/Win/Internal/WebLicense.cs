@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using GrapeCity.Licenses;
 using GrapeCity.ActiveReports.Licensing;
 
+using Features1 = GrapeCity.Licenses.Features;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	/// <summary>

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using VelneNo.Syntax;
 using VelneNo.Syntax.Parsers;
 using VelneNo.Syntax.CodeCompletion;
-using GrapeCity.ActiveReports.Design.CodeCompletion;
 using GrapeCity.ActiveReports.Design;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.ArDesigner.Resources;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Resources;

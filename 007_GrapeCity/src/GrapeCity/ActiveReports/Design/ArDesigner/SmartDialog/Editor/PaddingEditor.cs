@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.ArDesigner.Resources;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Resources;
 

@@ -1,27 +1,19 @@
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
-using GrapeCity.ActiveReports.Design.ArDesigner.Services.Undo;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.Adorners;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Rulers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.UI.RulerControls;
-using GrapeCity.ActiveReports.Design.ArDesigner.Util;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.PageReportModel;
 using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
 using Margins = GrapeCity.ActiveReports.SectionReportModel.Margins;
 using Page = GrapeCity.ActiveReports.SectionReportModel.Page;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Undo;
 using GrapeCity.ActiveReports.Design.ArDesigner;
-using GrapeCity.ActiveReports.PageReportModel.Adapters;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Rectangle;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.TableGrid;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Extensibility;
 

@@ -6,9 +6,6 @@ using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
 using GrapeCity.ActiveReports.Design.ArDesigner.DesignerSurface;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.Extensibility.Controls;
-using GrapeCity.ActiveReports.Design.Extensibility.Page;
-using GrapeCity.ActiveReports.Design.Extensibility.Section;
 using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Rectangle

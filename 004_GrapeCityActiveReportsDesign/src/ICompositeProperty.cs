@@ -3,7 +3,7 @@ namespace GrapeCity.ActiveReports.Design
 	/// <summary>
 	/// Wraps an object so its properties can be read and set by name.
 	/// </summary>
-	internal interface ICompositeDesignProperty
+	internal interface ICompositeProperty
 	{
 		object WrappedInstance { get; }
 		object GetValue(string propertyName);
