@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
     /// </summary>
     internal static class CaptionConverter
     {
-        internal static string Convert(string sourceString)
+        internal static string Convert(this string sourceString)
         {
 			if (string.IsNullOrWhiteSpace(sourceString))
 			{

@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 		/// <summary>
 		/// Null settings throw here, and a null GroupBy throws in SetGrouping.
 		/// </summary>
-		internal static CategoryGrouping CreateCategoryGrouping(CategorySettings categoriesSettings, ConverterSettings converterSettings)
+		internal static CategoryGrouping CreateCategoryGrouping(this CategorySettings categoriesSettings, ConverterSettings converterSettings)
 		{
 			if (categoriesSettings == null)
 			{

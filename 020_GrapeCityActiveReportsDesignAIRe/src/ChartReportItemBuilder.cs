@@ -33,8 +33,8 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
         /// </summary>
         private void SetDefaultLocation(Chart chart)
         {
-            chart.Top = UnitConverter.ConvertToUnit(new Length(0, Length.Unit.@in), _converterSettings.MeasurementUnits);
-            chart.Left = UnitConverter.ConvertToUnit(new Length(0, Length.Unit.@in), _converterSettings.MeasurementUnits);
+            chart.Top = UnitConverter.ConvertToUnit(new Length(0, Length.Unit.Inches), _converterSettings.MeasurementUnits);
+            chart.Left = UnitConverter.ConvertToUnit(new Length(0, Length.Unit.Inches), _converterSettings.MeasurementUnits);
         }
 
         /// <summary>
@@ -77,14 +77,14 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
             AddPlots(chart, template, _model, _converterSettings);
             AddAxes(chart, template, _chartElementsFactory);
             AddBar(chart, template, _chartElementsFactory);
-            AddFooter(chart, _chartElementsFactory);
-            AddHeader(chart, _converterSettings.DataSetName, _chartElementsFactory);
+            chart.AddFooter(_chartElementsFactory);
+            chart.AddHeader(_converterSettings.DataSetName, _chartElementsFactory);
             SetSize(chart);
             SetDataProperties(chart);
             ApplyTemplate(chart, template.Plot, template.AxisX, template.AxisY, chartType);
 
             SetLayoutType(template.Plot, _model);
-            AddLegends(template, _model, _chartElementsFactory);
+            template.AddLegends(_model, _chartElementsFactory);
             ApplyCustomSettings(template);
 
             return chart;

@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
         /// blank X and a placeholder such as "YValue0". A single value is kept and moved to the Y
         /// slot. Series with two or more values are left unchanged.
         /// </summary>
-        internal static void PrepareXYSeries(ChartBuildContext context)
+        internal static void PrepareXYSeries(this ChartBuildContext context)
         {
             int index = 0;
             foreach (var dataSeries in context.Plot.DataSeries)
@@ -167,7 +167,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
             }
         }
 
-        internal static void PrepareSingleValueSeries(ChartBuildContext context)
+        internal static void PrepareSingleValueSeries(this ChartBuildContext context)
         {
             // On XY plots, slot 0 is an X value. When slot 1 holds a Y expression, the X slot is
             // dropped so that the Y value is the one kept.
@@ -211,7 +211,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
         /// Series with no values are skipped and stay empty. Only series with at least one value
         /// are padded or trimmed to the preset's value count.
         /// </summary>
-        internal static void PrepareMultiValueSeries(ChartBuildContext context, int minCount)
+        internal static void PrepareMultiValueSeries(this ChartBuildContext context, int minCount)
         {
             int index = 0;
 

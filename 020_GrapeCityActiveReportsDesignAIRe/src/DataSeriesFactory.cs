@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts;
 /// </summary>
 internal static class DataSeriesFactory
 {
-    internal static IEnumerable<DataSeries> Build(ChartDefinition chartWizardModel)
+    internal static IEnumerable<DataSeries> Build(this ChartDefinition chartWizardModel)
     {
         List<DataSeries> list = new List<DataSeries>();
         if (chartWizardModel == null || chartWizardModel.ChartValues == null)

@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 		}
 
 
-		internal static string CreateDefaultExpression(string sourceFieldName, bool addExpressionStartValue = true)
+		internal static string CreateDefaultExpression(this string sourceFieldName, bool addExpressionStartValue = true)
 		{
 			if(string.IsNullOrWhiteSpace(sourceFieldName))
 			{

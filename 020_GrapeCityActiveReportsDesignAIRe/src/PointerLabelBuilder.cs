@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.Charts
 			return new CustomLabel
 			{
 				Text = values.Count > 1 ? ReportDefaults.GaugeChartLabelText : values[0].Caption,
-				OffsetY = UnitConverter.ConvertToUnit(new Length(0.5), _converterSettings.MeasurementUnits),
+				OffsetY = UnitConverter.ConvertToUnit(new Length(0.5, Length.Unit.Inches), _converterSettings.MeasurementUnits),
 			};
 		}
 	}

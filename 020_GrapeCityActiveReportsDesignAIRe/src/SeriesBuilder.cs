@@ -50,7 +50,7 @@ internal static class SeriesBuilder
         // follows the formatted date rather than the raw value.
         if (sourceField != null && FieldTypeChecks.IsDateFieldType(sourceField.FieldType))
         {
-            var by = StyleExpressions.CreateFormatExpression(FormatType.DateTime);
+            var by = StyleExpressions.CreateFormatExpression(FormatType.Date);
             seriesGrouping.Grouping.GroupExpressions.Add(ExpressionHelper.CreateDefaultFormatExpression(seriesSettings.GroupBy.FieldName, true, by));
             return;
         }

@@ -114,13 +114,22 @@ namespace GrapeCity.ActiveReports.Design.AI.Types.DataRegionsBuilder
 
         Spiral,
 
-        Polar
+        Polar,
+
+        // The kinds that the chart builders (020) also name; the AI answers only the kinds above.
+        AreaChart, Auto, BarChart, BarMultiStacked, BoxPlot, BubbleBackground, BubbleChart, ColumnChart, ColumnMultiStacked, Donut, DotPlot, Doughnut, DoughnutChart, Funnel, GanttChart, GaugeChart, Heatmap, Histogram, KagiChart, LineChart, Pie, PieChart, RadarLineMarker, Range, RangeBarChart, RenkoChart, ReverseArea, ReverseBar, ReverseColumn, ReverseLine, ScatterChart, SparkArea, SparkColumn, SparkLine, StackedArea, StackedArea100, StackedBar, StackedBarChart, StackedColumn, ThreeLineBreakChart, TimeLine, TimeLineComparative, Waterfall, WideBubble, XPercentBarMultiStacked, XYLine, YPercentColumnMultiStacked
     }
 
     public enum ValueType
     {
         Default = 0,
-        Range = 1
+        Range = 1,
+        // The names the chart builders (020) read the two kinds under: a single value (its Start field) and a range.
+        Start = Default,
+        Value = Default,
+        AggregateType = Default,
+        TimeScale = Range,
+        IndependentType = 2
     }
 
     public enum ChartAggregateType

@@ -53,10 +53,10 @@ namespace GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions
 
                 // Timeout and error are checked before sanitizing, so a failed result never
                 // reaches the sanitizer or converter.
-                if (result.BuilderResult == BuilderResult.Timeout)
+                if (result.BuilderResult == BuilderResult.TimedOut)
                     return new TimeoutResult();
 
-                if (result.BuilderResult == BuilderResult.Error)
+                if (result.BuilderResult == BuilderResult.Failed)
                     return new ErrorResult(result.Message);
 
                 // Proposals are checked against BuildSettings.Fields, the fields offered to the
