@@ -71,6 +71,27 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void SvgExport_WritesOneSvgAPageAtThePageSize()
+        {
+            var pages = new Dictionary<string, MemoryStream>();
+            new GrapeCity.ActiveReports.Export.Svg.Page.SvgRenderingExtension(FontsFactory.Instance, null, new GrapeCity.ActiveReports.Export.Svg.Page.SvgRenderingExtension.ExportSettings())
+                .Render(Processed(12), name => pages[name] = new MemoryStream(), new GrapeCity.ActiveReports.Export.Svg.Page.SvgSettings { WriteEachPageInSeparateStream = true, IncludePageMargins = true });
+
+            Assert.Equal(RenderImages(new ImageRenderingSettings { OutputFormat = ImageFormats.Png }).Count, pages.Count);
+            foreach (var page in pages.Values)
+            {
+                var svg = System.Xml.Linq.XDocument.Load(new MemoryStream(page.ToArray())).Root;
+                Assert.Equal("svg", svg.Name.LocalName);
+                Assert.Equal("384", svg.Attribute("width").Value);
+                Assert.Equal("288", svg.Attribute("height").Value);
+                // The page's drawing (an embedded image in this build) holds the report's dark text.
+                var href = svg.Descendants().Single(e => e.Name.LocalName == "image").Attributes().Single(a => a.Name.LocalName == "href").Value;
+                using (var image = new System.Drawing.Bitmap(new MemoryStream(Convert.FromBase64String(href.Substring(href.IndexOf(',') + 1)))))
+                    Assert.Contains(Enumerable.Range(0, image.Width * image.Height), i => image.GetPixel(i % image.Width, i / image.Width).GetBrightness() < 0.3f);
+            }
+        }
+
+        [Fact]
         public void ImageExport_TiffHoldsOneFrameAPage()
         {
             var pngPages = RenderImages(new ImageRenderingSettings { OutputFormat = ImageFormats.Png }).Count;

@@ -24,6 +24,8 @@ namespace GrapeCity.Documents.Drawing
         public abstract float Resolution { get; set; }
         public abstract Matrix3x2 Transform { get; set; }
         public bool DrawTextAsPath { get; set; }
+        /// <summary>The fonts text is looked up in (kept for the caller; the drawing reads the machine's fonts).</summary>
+        public GrapeCity.Documents.Text.FontCollection FontCollection { get; set; }
         public InterpolationMode InterpolationMode { get; set; } = InterpolationMode.Linear;
 
         public IPath CreatePath() => InternalCreatePath();

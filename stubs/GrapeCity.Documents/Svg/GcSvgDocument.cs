@@ -29,13 +29,20 @@ namespace GrapeCity.Documents.Svg
             return new RectangleF(location, new SizeF(size.Width * k, size.Height * k));
         }
 
-        public void Save(Stream stream) => Document.Write(stream);
+        public void Save(Stream stream)
+        {
+            _root?.Flush();
+            Document.Write(stream);
+        }
+
+        /// <summary>Saves as Save(stream) does (the Svg package writes UTF-8 XML; the writer settings are not read).</summary>
+        public void Save(Stream stream, object settings) => Save(stream);
 
         public void Save(System.Text.StringBuilder text, object settings)
         {
             using (var stream = new MemoryStream())
             {
-                Document.Write(stream);
+                Save(stream);
                 text.Append(System.Text.Encoding.UTF8.GetString(stream.ToArray()));
             }
         }
@@ -48,7 +55,8 @@ namespace GrapeCity.Documents.Svg
             writer.Flush();
         }
 
-        public SvgSvgElement RootSvg => new SvgSvgElement(Document);
+        private SvgSvgElement _root;
+        public SvgSvgElement RootSvg => _root ?? (_root = new SvgSvgElement(Document));
 
         /// <summary>Draws the document scaled into a bitmap of the given pixel size.</summary>
         internal Bitmap Render(int width, int height)

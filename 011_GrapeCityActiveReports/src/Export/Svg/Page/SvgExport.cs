@@ -4,7 +4,6 @@ namespace GrapeCity.ActiveReports.Export.Svg.Page
     using System.IO;
     using System.Runtime.CompilerServices;
     using GrapeCity.ActiveReports.Core.Export.Svg.Page.Generation;
-    using GrapeCity.ActiveReports.Core.Rendering.Extensibility;
     using GrapeCity.ActiveReports.Drawing;
     using GrapeCity.ActiveReports.Drawing.Core;
     using GrapeCity.ActiveReports.Extensibility.Layout;

@@ -11,7 +11,6 @@ namespace GrapeCity.ActiveReports.Export.Svg.Page
     using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
     using GrapeCity.ActiveReports.Rendering.Image;
     using GrapeCity.ActiveReports.Rendering.Tools;
-    using GrapeCity.ActiveReports.Core.Rendering.Extensibility;
 
     /// <summary>
     /// Provides extension to get renderers with IRenderersFactory service
@@ -115,7 +114,7 @@ namespace GrapeCity.ActiveReports.Export.Svg.Page
                 }
 
                 // verify whether graphic renderer exists
-                if (ReportItemsFactories.GetRenderer<IGraphicsRenderer>(reportItem) != null)
+                if (RenderersFactory.Instance.GetRenderer<IGraphicsRenderer>(reportItem) != null)
                 {
                     return (TRenderer)this._imageRenderer;
                 }
@@ -129,7 +128,7 @@ namespace GrapeCity.ActiveReports.Export.Svg.Page
                 return (TRenderer)this._imageRenderer;
             }
 
-            if (renderer == null && ReportItemsFactories.GetRenderer<IGraphicsRenderer>(reportItem) != null)
+            if (renderer == null && RenderersFactory.Instance.GetRenderer<IGraphicsRenderer>(reportItem) != null)
             {
                 return (TRenderer)this._imageRenderer;
             }

@@ -6,7 +6,6 @@ namespace GrapeCity.ActiveReports.Export.Svg.Page
     using System.IO;
     using System.Threading;
     using GrapeCity.ActiveReports.Core.Export.Svg.Page.Generation;
-    using GrapeCity.ActiveReports.Core.Rendering.Extensibility;
     using GrapeCity.ActiveReports.Drawing.Core;
     using GrapeCity.ActiveReports.Extensibility.Layout;
     using GrapeCity.ActiveReports.Extensibility.Rendering;
@@ -201,7 +200,7 @@ namespace GrapeCity.ActiveReports.Export.Svg.Page
                     TargetDeviceKind = inset.Target,
                     IncludePageMargins = inset.IncludePageMargins,
                     PageSettings = inset.PageSettings,
-                    EvalPosition = EvalPosition.Last,
+                    EvalPosition = EvalPosition.Bottom,
                     ProfessionalEdition = true,
                     IsDelayedContentSupported = false,
                     InteractivitySupport = inset.InteractivitySupport,

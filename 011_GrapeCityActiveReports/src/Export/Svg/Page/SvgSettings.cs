@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Export.Svg.Page
         {
             // Defaults: full interactivity, the paginated SVG target and fresh page settings, so
             // PageSettings is non-null unless assigned null later.
-            this.InteractivitySupport = InteractivityType.Full;
+            this.InteractivitySupport = InteractivityType.BuiltinHyperlinks;
             this.Target = TargetDeviceKind.PaginatedSvg;
             this.PageSettings = new PageControllerSettings();
         }
@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Export.Svg.Page
         /// <summary>
         /// Gets or sets a group of flags which support feature interactivity rendering in SVG
         /// </summary>
-        [DefaultValue(InteractivityType.Full)]
+        [DefaultValue(InteractivityType.BuiltinHyperlinks)]
         public InteractivityType InteractivitySupport { get; set; }
 
         /// <summary>
@@ -97,7 +97,7 @@ namespace GrapeCity.ActiveReports.Export.Svg.Page
 
             // Unknown keys are ignored rather than rejected, so a collection made for another
             // exporter can be passed.
-            settings.ApplyTo(this, skipColorAttribute: true, ignoreUnknown: true);
+            settings.ApplyTo(this, suppressExceptions: true);
         }
     }
 }

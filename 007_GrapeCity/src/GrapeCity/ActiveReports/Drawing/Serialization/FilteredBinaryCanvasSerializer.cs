@@ -71,12 +71,18 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
             }
         }
 
-        public static IEnumerable<MetaCanvas.CanvasItem> ReadMeta(BinaryReader reader)
+        public static IEnumerable<MetaCanvas.CanvasItem> ReadMeta(BinaryReader reader) => ReadItems(reader, null);
+
+        /// <summary>Reads the items as ReadMeta does, asking readItem first for each type code (null: not its code).</summary>
+        protected static IEnumerable<MetaCanvas.CanvasItem> ReadItems(BinaryReader reader, System.Func<ReadContext, int, MetaCanvas.CanvasItem> readItem)
         {
             // Codes this reader does not recognise return null, leaving them to the base reader's
             // handling.
             return ReadMeta(reader, (context, itemInt) =>
             {
+                var own = readItem?.Invoke(context, itemInt);
+                if (own != null)
+                    return own;
                 var item = (FilteredCanvasItems) itemInt;
                 switch (item)
                 {

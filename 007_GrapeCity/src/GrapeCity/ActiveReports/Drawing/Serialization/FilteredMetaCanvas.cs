@@ -100,10 +100,16 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
         public static void Draw(IDrawingCanvas canvas, Stream stream, IDelayedStateProvider delayed, IImageStore images,
             TargetDeviceKind deviceKind, ITextMetricsProvider metricsProvider)
         {
+            DrawItems(canvas, FilteredBinaryCanvasSerializer.ReadMeta(new BinaryReader(stream)), delayed, images, deviceKind, null, metricsProvider);
+        }
+
+        /// <summary>Draws the items as Draw does; an item that passes is drawn only when filter (if any) returns true for it.</summary>
+        public static void DrawItems(IDrawingCanvas canvas, System.Collections.Generic.IEnumerable<CanvasItem> items, IDelayedStateProvider delayed, IImageStore images,
+            TargetDeviceKind deviceKind, Func<CanvasItem, bool> filter, ITextMetricsProvider metricsProvider = null)
+        {
             // Flag and current device are captured by the filter, so they persist across all items
             // of one stream.
             var skipUntilEndOfGroup = false;
-            var items = FilteredBinaryCanvasSerializer.ReadMeta(new BinaryReader(stream));
 
             // Drawing starts for all devices until a SetTargetDevice item narrows it.
             TargetDeviceKind currentDevice = TargetDeviceKind.All;
@@ -152,7 +158,7 @@ namespace GrapeCity.ActiveReports.Drawing.Serialization
                         break;
                 }
 
-                return true;
+                return filter?.Invoke(a) ?? true;
             });
         }
 

@@ -5,7 +5,7 @@ using System.IO;
 using GrapeCity.ActiveReports.Core.Export.Svg.Page.Generation;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Drawing.Serialization;
-using GrapeCity.ActiveReports.Drawing.Serialization.MetaCanvas;
+using static GrapeCity.ActiveReports.Drawing.Serialization.MetaCanvas;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.ToC;

@@ -1,4 +1,4 @@
-using GrapeCity.ActiveReports.Drawing.Serialization.MetaCanvas;
+using static GrapeCity.ActiveReports.Drawing.Serialization.MetaCanvas;
 
 namespace GrapeCity.ActiveReports.Core.Export.Svg.Page.Generation
 {

@@ -24,6 +24,7 @@ using GrapeCity.ActiveReports.Rendering.Export;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.Rendering.IO;
 using GrapeCity.ActiveReports.Rendering.Tools;
+using IImage = GrapeCity.ActiveReports.Extensibility.Rendering.Components.IImage;
 
 namespace GrapeCity.ActiveReports.Core.Export.Svg.Page.Generation
 {
@@ -169,6 +170,21 @@ namespace GrapeCity.ActiveReports.Core.Export.Svg.Page.Generation
 		public void PostRender(ILayoutArea layoutArea)
 		{
 		}
+
+		// Links and delayed text are not drawn by this canvas (the interactivity renderer adds the links).
+		public void RenderAction(IAction action, RectangleF area, int pageNumber)
+		{
+		}
+
+		public void DrawStringWithDelayedContent(FontInfo font, BrushEx brush, RectangleF layoutRectangle, StringFormatEx format, ITextItem textBox)
+		{
+		}
+
+		public void DrawDelayedString(string value, FontInfo font, BrushEx brush, RectangleF layoutRectangle, StringFormatEx format, ITextItem textBox)
+		{
+		}
+
+		public bool IsDrawStringWithDelayedContentSupported => false;
 
 		/// <summary>
 		/// Every StartGroup must be paired with an EndGroup, because each call pushes a group onto
@@ -329,14 +345,15 @@ namespace GrapeCity.ActiveReports.Core.Export.Svg.Page.Generation
 		{
 			// Paths arrive in twips and are scaled straight to pixels, unlike rectangles and
 			// polygons, which go through Converter.
-			path = path.Scale(PixelsPerTwip, PixelsPerTwip);
+			path = path.Clone();
+			path.Transform(System.Numerics.Matrix3x2.CreateScale(PixelsPerTwip, PixelsPerTwip));
 			SvgElement element = InteractiveElementFactory.CreatePathHotspot(null, path);
 			AddElement(page, link, title, element);
 		}
 
 		private static void AddPolygon(SvgPage page, PointF[] points, string link, string title = null)
 		{
-			SvgElement element = InteractiveElementFactory.CreatePolygonHotspot(null, Converter.ToPoints(points, 96f));
+			SvgElement element = InteractiveElementFactory.CreatePolygonHotspot(null, points.Select(p => Converter.ToPoint(p, 96f)).ToArray());
 			AddElement(page, link, title, element);
 		}
 
@@ -474,7 +491,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Svg.Page.Generation
 			if (region.Entities.Count == 1)
 			{
 				RegionEx.RegionEntity entity = region.Entities.First<RegionEx.RegionEntity>();
-				if ((object)entity != null && entity.Action == RegionEx.EntityAction.Union)
+				if ((object)entity != null && entity.Action == RegionEx.EntityAction.Include)
 				{
 					RegionEx.EntityType type = entity.Type;
 					if (type != RegionEx.EntityType.Rectangle)
@@ -560,7 +577,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Svg.Page.Generation
 			graphics.PreciseCharPositions = true;
 			graphics.EmbedFonts = embedFonts;
 			this.Graphics = graphics;
-			if (fonts != null && ((Collection<GrapeCity.Documents.Text.Font>)fonts).Count > 0)
+			if (fonts != null && fonts.Count > 0)
 				((GcGraphics)this.Graphics).FontCollection = fonts;
 			this.Graphics.ApplyLicenseKey(SvgPage.LicenseKey);
 			this.Size = size;

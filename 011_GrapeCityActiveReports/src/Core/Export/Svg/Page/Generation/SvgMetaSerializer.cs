@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.IO;
 using GrapeCity.ActiveReports.Drawing.Serialization;
-using GrapeCity.ActiveReports.Drawing.Serialization.MetaCanvas;
+using static GrapeCity.ActiveReports.Drawing.Serialization.MetaCanvas;
 
 namespace GrapeCity.ActiveReports.Core.Export.Svg.Page.Generation
 {

@@ -61,7 +61,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Svg.Page.Generation
 			for (var i = 0; i < _pages.Count; i++)
 			{
 				var canvas = _pages[i];
-				using (var stream = _getStream(new StreamInfo($"_page{i + 1}.svg", ResourceType.Page)))
+				using (var stream = _getStream(new StreamInfo($"_page{i + 1}.svg", global::GrapeCity.ActiveReports.Export.Svg.Page.ResourceType.Page)))
 				{
 					canvas.Save(stream);
 				}
@@ -79,9 +79,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Svg.Page.Generation
 			// continuous image; None disables interactivity entirely.
 			switch (settings.InteractivityType)
 			{
-				case InteractivityType.BoundedArgument:
+				case InteractivityType.BuiltinHyperlinks:
 					return new SvgInteractivityRenderer(linkProvider, GetPage, GetVerticalOffset);
-				case InteractivityType.Interactive:
+				case InteractivityType.InteractivityAreas:
 					return new SvgActionInteractivityRenderer(linkProvider, GetPage);
 				case InteractivityType.None:
 					return null;
