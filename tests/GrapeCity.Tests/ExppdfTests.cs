@@ -194,6 +194,25 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void SectionTiffExport_WritesOneFrameAPageAtItsResolution()
+        {
+            var report = SectionRun(60);
+            var stream = new MemoryStream();
+            new GrapeCity.ActiveReports.Export.Image.Tiff.Section.TiffExport { DpiX = 50, DpiY = 50 }.Export(report.Document, stream);
+
+            using (var image = System.Drawing.Image.FromStream(new MemoryStream(stream.ToArray())))
+            {
+                Assert.Equal(ImageFormat.Tiff.Guid, image.RawFormat.Guid);
+                Assert.Equal(report.Document.Pages.Count, image.GetFrameCount(FrameDimension.Page));
+                Assert.Equal((int)Math.Ceiling(report.Document.Pages[0].Size.Width * 50), image.Width);
+                Assert.Equal((int)Math.Ceiling(report.Document.Pages[0].Size.Height * 50), image.Height);
+                // The first page's rows are drawn (dark text on the white page).
+                using (var page = new System.Drawing.Bitmap(image))
+                    Assert.Contains(Enumerable.Range(0, page.Width * page.Height / 4), i => page.GetPixel(i % page.Width, i / page.Width).GetBrightness() < 0.3f);
+            }
+        }
+
+        [Fact]
         public void SectionPdfExport_RefusesUnlicensedAndBehindTheCheckWritesThePagesTextsWithAPassword()
         {
             var report = SectionRun(60);

@@ -728,6 +728,36 @@ namespace GrapeCity.ActiveReports {
                 return ResourceManager.GetString("SectionReportNameIsNotValidFormat", resourceCulture);
             }
         }
+        
+        internal static string Invalid_Resolution_Value_Exception {
+            get {
+                return ResourceManager.GetString("Invalid_Resolution_Value_Exception", resourceCulture);
+            }
+        }
+        
+        internal static string ArgumentCannotBeEmpty {
+            get {
+                return ResourceManager.GetString("ArgumentCannotBeEmpty", resourceCulture);
+            }
+        }
+        
+        internal static string BadRelativePath {
+            get {
+                return ResourceManager.GetString("BadRelativePath", resourceCulture);
+            }
+        }
+        
+        internal static string BigTiffExceptionMessage {
+            get {
+                return ResourceManager.GetString("BigTiffExceptionMessage", resourceCulture);
+            }
+        }
+        
+        internal static string Create_Bitmap_Exception {
+            get {
+                return ResourceManager.GetString("Create_Bitmap_Exception", resourceCulture);
+            }
+        }
     }
 
 }

@@ -16,6 +16,8 @@ using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.Export.Image.Tiff.Section
 {
+	using LocalizedCategoryAttribute = GrapeCity.ActiveReports.Export.Image.Internal.LocalizedCategoryAttribute;
+	using CplOnlyAttribute = GrapeCity.ActiveReports.PageReportModel.CplOnlyAttribute;
 	/// <summary>
 	/// Settings passed to the native graphics export service; hidden from editors.
 	/// </summary>
@@ -237,7 +239,7 @@ namespace GrapeCity.ActiveReports.Export.Image.Tiff.Section
 		private void CommonExport(SectionDocument document, string pageRange, Stream outputStream)
 		{
 			// Off Windows, or in GDI compatibility mode, the managed TIFF writer is used directly.
-			if (Environment.OSVersion.Platform != PlatformID.Win32NT || document.CompatibilityMode == CompatibilityModes.Gdi)
+			if (Environment.OSVersion.Platform != PlatformID.Win32NT || document.CompatibilityMode == CompatibilityModes.GDI)
 			{
 				try
 				{
@@ -269,7 +271,7 @@ namespace GrapeCity.ActiveReports.Export.Image.Tiff.Section
 			{
 				// With no native service the document is switched to GDI mode permanently, and the
 				// managed path runs.
-				document.CompatibilityMode = CompatibilityModes.Gdi;
+				document.CompatibilityMode = CompatibilityModes.GDI;
 				try
 				{
 					ExportCore(document, outputStream, pageRange);
