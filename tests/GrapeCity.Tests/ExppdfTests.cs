@@ -71,6 +71,27 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void SvgExport_WritesOneSvgAPageAtThePageSize()
+        {
+            var pages = new Dictionary<string, MemoryStream>();
+            new GrapeCity.ActiveReports.Export.Svg.Page.SvgRenderingExtension(FontsFactory.Instance, null, new GrapeCity.ActiveReports.Export.Svg.Page.SvgRenderingExtension.ExportSettings())
+                .Render(Processed(12), name => pages[name] = new MemoryStream(), new GrapeCity.ActiveReports.Export.Svg.Page.SvgSettings { WriteEachPageInSeparateStream = true, IncludePageMargins = true });
+
+            Assert.Equal(RenderImages(new ImageRenderingSettings { OutputFormat = ImageFormats.Png }).Count, pages.Count);
+            foreach (var page in pages.Values)
+            {
+                var svg = System.Xml.Linq.XDocument.Load(new MemoryStream(page.ToArray())).Root;
+                Assert.Equal("svg", svg.Name.LocalName);
+                Assert.Equal("384", svg.Attribute("width").Value);
+                Assert.Equal("288", svg.Attribute("height").Value);
+                // The page's drawing (an embedded image in this build) holds the report's dark text.
+                var href = svg.Descendants().Single(e => e.Name.LocalName == "image").Attributes().Single(a => a.Name.LocalName == "href").Value;
+                using (var image = new System.Drawing.Bitmap(new MemoryStream(Convert.FromBase64String(href.Substring(href.IndexOf(',') + 1)))))
+                    Assert.Contains(Enumerable.Range(0, image.Width * image.Height), i => image.GetPixel(i % image.Width, i / image.Width).GetBrightness() < 0.3f);
+            }
+        }
+
+        [Fact]
         public void ImageExport_TiffHoldsOneFrameAPage()
         {
             var pngPages = RenderImages(new ImageRenderingSettings { OutputFormat = ImageFormats.Png }).Count;
@@ -170,6 +191,25 @@ namespace GrapeCity.Tests
 
             settings.RenderingInfo.Version = GrapeCity.ActiveReports.Export.Pdf.Settings.PdfVersion.PdfA2b;
             Assert.Throws<InvalidOperationException>(() => PagePdf(settings));
+        }
+
+        [Fact]
+        public void SectionTiffExport_WritesOneFrameAPageAtItsResolution()
+        {
+            var report = SectionRun(60);
+            var stream = new MemoryStream();
+            new GrapeCity.ActiveReports.Export.Image.Tiff.Section.TiffExport { DpiX = 50, DpiY = 50 }.Export(report.Document, stream);
+
+            using (var image = System.Drawing.Image.FromStream(new MemoryStream(stream.ToArray())))
+            {
+                Assert.Equal(ImageFormat.Tiff.Guid, image.RawFormat.Guid);
+                Assert.Equal(report.Document.Pages.Count, image.GetFrameCount(FrameDimension.Page));
+                Assert.Equal((int)Math.Ceiling(report.Document.Pages[0].Size.Width * 50), image.Width);
+                Assert.Equal((int)Math.Ceiling(report.Document.Pages[0].Size.Height * 50), image.Height);
+                // The first page's rows are drawn (dark text on the white page).
+                using (var page = new System.Drawing.Bitmap(image))
+                    Assert.Contains(Enumerable.Range(0, page.Width * page.Height / 4), i => page.GetPixel(i % page.Width, i / page.Width).GetBrightness() < 0.3f);
+            }
         }
 
         [Fact]
