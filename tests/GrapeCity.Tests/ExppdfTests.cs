@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Data;
 using System.Diagnostics;
 using System.Reflection;
@@ -10,10 +11,12 @@ using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Export.Image.Page;
+using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Persistence;
 using GrapeCity.ActiveReports.Rendering;
+using GrapeCity.ActiveReports.Rendering.IO;
 using GrapeCity.ActiveReports.ReportsCore.Data;
 using GrapeCity.ActiveReports.SectionReportModel;
 using SectionType = GrapeCity.ActiveReports.Document.Section.SectionType;
@@ -191,6 +194,34 @@ namespace GrapeCity.Tests
 
             settings.RenderingInfo.Version = GrapeCity.ActiveReports.Export.Pdf.Settings.PdfVersion.PdfA2b;
             Assert.Throws<InvalidOperationException>(() => PagePdf(settings));
+        }
+
+        // The viewer's export creates the extension by this name and hands it the settings as names and values.
+        private static IRenderingExtension PdfExtension() =>
+            (IRenderingExtension)Activator.CreateInstance(typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Export.Pdf.Page.PdfRenderingExtension", true));
+
+        [Fact]
+        public void PdfRenderingExtension_WritesThePagesWithItsSettingsToTheStreamProvider()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pdfext-" + Path.GetRandomFileName()));
+            var streams = new FileStreamProvider(folder, "cars");
+            PdfExtension().Render(Processed(12), streams, new NameValueCollection { { "Title", "Car prices" } });
+
+            var path = streams.GetPrimaryStream().Uri.LocalPath;
+            Assert.EndsWith(".pdf", path);
+            Assert.Contains("Car prices", RunTool("pdfinfo", $"\"{path}\""));
+            var first = PdfToText(path, 1).Text;
+            Assert.Contains("Car1", first);
+            Assert.DoesNotContain("Car12", first);
+            Assert.Contains("Car12", string.Concat(Enumerable.Range(2, PdfPages(path) - 1).Select(n => PdfToText(path, n).Text)));
+        }
+
+        [Fact]
+        public void PdfRenderingExtension_RefusesAnUnknownMetadataNamespace()
+        {
+            var settings = new NameValueCollection { { "AdditionalMetadataNamespace", "urn:unknown" }, { "AdditionalMetadataKey", "k" }, { "AdditionalMetadataValue", "v" } };
+            var error = Assert.Throws<ArgumentException>(() => PdfExtension().Render(Processed(1), new MemoryStreamProvider(), settings));
+            Assert.Contains("urn:unknown", error.Message);
         }
 
         [Fact]
