@@ -196,7 +196,7 @@ namespace GrapeCity.Tests
             Assert.Throws<InvalidOperationException>(() => PagePdf(settings));
         }
 
-        // The viewer's export creates the extension by this name and hands it the settings as names and values.
+        // The viewer's export creates the extension by this name, takes its settings and hands them back as names and values.
         private static IRenderingExtension PdfExtension() =>
             (IRenderingExtension)Activator.CreateInstance(typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Export.Pdf.Page.PdfRenderingExtension", true));
 
@@ -205,7 +205,9 @@ namespace GrapeCity.Tests
         {
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pdfext-" + Path.GetRandomFileName()));
             var streams = new FileStreamProvider(folder, "cars");
-            PdfExtension().Render(Processed(12), streams, new NameValueCollection { { "Title", "Car prices" } });
+            var extension = PdfExtension();
+            var settings = new NameValueCollection(((IConfigurable)extension).GetSupportedSettings(false).GetSettings()) { ["Title"] = "Car prices" };
+            extension.Render(Processed(12), streams, settings);
 
             var path = streams.GetPrimaryStream().Uri.LocalPath;
             Assert.EndsWith(".pdf", path);
