@@ -10,6 +10,7 @@ using GrapeCity.Viewer.Common;
 
 namespace GrapeCity.Viewer.WinformsSpecific
 {
+	using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
 	/// <summary>
 	/// Loads a document from a file.
 	/// </summary>

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.Viewer.Common.ViewModel
 {    
+	using Range = GrapeCity.Viewer.Common.Model.Range;
     /// <summary>
     /// Per-page annotation layers, created on demand and cached by page index. Dispose disposes
     /// every layer still in the cache.

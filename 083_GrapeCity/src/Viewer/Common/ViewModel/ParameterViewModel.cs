@@ -322,7 +322,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 					return _errorType.Value;
 				if (_param.State == ErrorState.ExpectValue && string.IsNullOrEmpty(_param.ExtendedInfo))
 					return ParameterViewModelErrorType.ValidationErrorValueRequired;
-				if (_param.State != ErrorState.NoError)
+				if (_param.State != ErrorState.Ok)
 					return ParameterViewModelErrorType.Extended;
 				return null;
 			}

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.Viewer.Common.Implementation;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.Viewer.Common.SystemInterface;
 using Tuple = System.Tuple;
 
 

@@ -1,5 +1,4 @@
 using GrapeCity.Viewer.Common.Model.Annotations;
-using GrapeCity.ActiveReports.Rendering.SpreadsheetIterator;
 using System;
 using System.Collections.Generic;
 using System.Linq;

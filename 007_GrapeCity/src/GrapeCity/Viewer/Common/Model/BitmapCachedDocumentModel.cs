@@ -1,5 +1,4 @@
 using GrapeCity.Viewer.Common.Implementation;
-using GrapeCity.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using System;
 using System.Collections.Generic;

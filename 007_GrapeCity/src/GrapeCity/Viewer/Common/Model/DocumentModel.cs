@@ -1,8 +1,5 @@
 using GrapeCity.ActiveReports.Rendering.Components.ToC;
-using GrapeCity.ActiveReports.Rendering.IO.Resources;
-using GrapeCity.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.Model.Annotations;
-using GrapeCity.ActiveReports.Rendering.DirectolyRenderer;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using System;
 using System.Collections.Generic;

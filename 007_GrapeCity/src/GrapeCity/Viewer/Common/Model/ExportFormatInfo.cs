@@ -82,16 +82,16 @@ namespace GrapeCity.Viewer.Common.Model
 		/// Rpx and Rdf share one set, Rdlx has another, and any other format throws
 		/// ArgumentOutOfRangeException.
 		/// </summary>
-		internal static global::System.Collections.Generic.IList<global::GrapeCity.Viewer.Common.Model.ExportFormatInfo> GetPageExportFormatInfos(global::GrapeCity.Viewer.Common.Model.DocumentFormat format)
+		internal static global::System.Collections.Generic.IList<global::GrapeCity.Viewer.Common.Model.ExportFormatInfo> GetPageExportFormatInfos(global::GrapeCity.Viewer.Common.DocumentFormat format)
 		{
 			global::System.Collections.Generic.List<global::GrapeCity.Viewer.Common.Model.ExportFormatInfo> result = new global::System.Collections.Generic.List<global::GrapeCity.Viewer.Common.Model.ExportFormatInfo>(_commonExportFormats);
 			switch (format)
 			{
-				case global::GrapeCity.Viewer.Common.Model.DocumentFormat.Rpx:
-				case global::GrapeCity.Viewer.Common.Model.DocumentFormat.Rdf:
+				case global::GrapeCity.Viewer.Common.DocumentFormat.Rpx:
+				case global::GrapeCity.Viewer.Common.DocumentFormat.Rdf:
 					result.AddRange(_arSpecificExportFormats);
 					break;
-				case global::GrapeCity.Viewer.Common.Model.DocumentFormat.Rdlx:
+				case global::GrapeCity.Viewer.Common.DocumentFormat.Rdlx:
 					result.AddRange(_ddrSpecificExportFormats);
 					break;
 				default:

@@ -1,7 +1,7 @@
 namespace GrapeCity.Viewer.Common.Model
 {
 	[global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
-	[global::GrapeCity.Viewer.Common.Model.DocumentRendererAttribute(typeof(global::GrapeCity.Viewer.Common.Model.NullRenderer.Factory))]
+	[global::GrapeCity.Viewer.Common.DocumentRendererAttribute(typeof(global::GrapeCity.Viewer.Common.NullRenderer.Factory))]
 	public sealed class NullDocumentModel : global::GrapeCity.Viewer.Common.Model.DocumentModel
 	{
 		private static readonly global::GrapeCity.Viewer.Common.Model.DocumentModel __instance = new global::GrapeCity.Viewer.Common.Model.NullDocumentModel();
@@ -18,22 +18,22 @@ namespace GrapeCity.Viewer.Common.Model
 			}
 		}
 
-		public override global::System.Drawing.Size MaxPageSize
+		public override global::GrapeCity.Viewer.Common.Size MaxPageSize
 		{
 			get
 			{
-				return global::System.Drawing.Size.Empty;
+				return global::GrapeCity.Viewer.Common.Size.Empty;
 			}
 			set
 			{
 			}
 		}
 
-		public override global::System.Drawing.Size PaperSize
+		public override global::GrapeCity.Viewer.Common.Size PaperSize
 		{
 			get
 			{
-				return global::System.Drawing.Size.Empty;
+				return global::GrapeCity.Viewer.Common.Size.Empty;
 			}
 		}
 
@@ -57,6 +57,20 @@ namespace GrapeCity.Viewer.Common.Model
 			set
 			{
 			}
+		}
+
+		public override global::System.Collections.Generic.IEnumerable<global::GrapeCity.Viewer.Common.Model.SearchResult> Find(global::GrapeCity.Viewer.Common.Model.FindOptions options, global::GrapeCity.Viewer.Common.Model.SearchResult startFrom)
+		{
+			return new global::GrapeCity.Viewer.Common.Model.SearchResult[0];
+		}
+
+		public override string GetItemText(global::GrapeCity.Viewer.Common.Model.SearchResult result)
+		{
+			return string.Empty;
+		}
+
+		public override void SelectItems(int pageIndex, global::GrapeCity.Viewer.Common.Rect frame, bool append = true)
+		{
 		}
 
 		/// <summary>

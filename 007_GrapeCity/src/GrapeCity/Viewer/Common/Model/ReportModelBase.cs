@@ -11,6 +11,7 @@ using static GrapeCity.Viewer.Common.Model.ActiveModelListenExtensions;
 
 namespace GrapeCity.Viewer.Common.Model
 {
+	using Action = System.Action;
 	/// <summary>
 	/// Base model for report.
 	/// </summary>

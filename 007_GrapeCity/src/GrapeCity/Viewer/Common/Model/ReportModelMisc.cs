@@ -1,6 +1,4 @@
-using GrapeCity.ActiveReports.ViewerRuntimeWrapper;
 using GrapeCity.Viewer.Common;
-using GrapeCity.ActiveReports.Viewer.Common.Annotations;
 using GrapeCity.Viewer.Common.Implementation;
 using GrapeCity.ActiveReports.Viewer.Common.Properties;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;

@@ -1,5 +1,4 @@
 using System.Drawing;
-using GrapeCity.ActiveReports.SectionReportModel.Rendering;
 
 namespace GrapeCity.Viewer.Common.Tools
 {

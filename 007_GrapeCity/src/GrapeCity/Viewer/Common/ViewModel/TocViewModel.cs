@@ -1,5 +1,6 @@
 namespace GrapeCity.Viewer.Common.ViewModel
 {
+	using TocTreeNode = GrapeCity.ActiveReports.Rendering.Components.ToC.TocTreeNode;
 	using System;
 	using System.ComponentModel;
 	using GrapeCity.ActiveReports.Rendering.Components.ToC;

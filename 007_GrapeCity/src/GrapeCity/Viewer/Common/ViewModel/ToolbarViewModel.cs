@@ -2,11 +2,9 @@ namespace GrapeCity.Viewer.Common.ViewModel
 {
   using System;
   using System.Linq;
-  using GrapeCity.ActiveReports.Rendering.Core;
   using GrapeCity.Viewer.Common.Implementation;
   using GrapeCity.Viewer.Common.Model;
   using GrapeCity.Viewer.Common.Model.Annotations;
-  using Printing;
 
   public class ToolbarViewModel : ActiveModel
   {

@@ -1,4 +1,3 @@
-using Common.Core.Services.ComponentModel;
 using System;
 using System.Linq.Expressions;
 using GrapeCity.Viewer.Common.Model;

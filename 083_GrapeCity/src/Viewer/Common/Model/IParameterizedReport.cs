@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+
+namespace GrapeCity.Viewer.Common.Model
+{
+	// Written for the build: declared nowhere in the tree. A report that takes parameters (the section
+	// and page report models implement it).
+	public interface IParameterizedReport
+	{
+		IList<IReportParameter> Parameters { get; }
+	}
+}

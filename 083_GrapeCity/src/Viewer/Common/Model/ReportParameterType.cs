@@ -1,0 +1,12 @@
+namespace GrapeCity.Viewer.Common.Model
+{
+	// Written for the build: declared nowhere in the tree; members from its callers.
+	public enum ReportParameterType
+	{
+		String,
+		Int,
+		Float,
+		DateTime,
+		Bool
+	}
+}

@@ -1,0 +1,16 @@
+namespace GrapeCity.Viewer.Common.Model
+{
+	// Written for the build: declared nowhere in the tree; members from its callers (other names that callers use stand as aliases).
+	public enum SidebarTabs
+	{
+		None,
+		Thumbs,
+		Toc,
+		Search,
+		Parameters,
+		Interactivity,
+		Thumbnails = Thumbs,
+		Bookmarks = Toc,
+		Params = Parameters
+	}
+}

@@ -1,0 +1,12 @@
+namespace GrapeCity.Viewer.Common.Model
+{
+	// Written for the build: declared nowhere in the tree; members from its callers (other names that callers use stand as aliases).
+	public enum TouchMode
+	{
+		False,
+		True,
+		Auto,
+		Off = False,
+		Basic = True
+	}
+}
