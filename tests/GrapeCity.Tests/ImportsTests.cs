@@ -165,6 +165,12 @@ namespace GrapeCity.Tests
             var page = new PageReport(new FileInfo(Path.Combine(_dir, "order.rdlx")));
             Assert.Equal("8.5in", page.Report.PageWidth.ToString());
             Assert.False(File.Exists(Path.Combine(_dir, "db.rdlx")));
+
+            Assert.Contains("Converted.", Import("-in:" + Path.Combine(input, "order.rpt"), "-out:" + _dir, "-format:rpx"));
+            var section = new SectionReport();
+            section.LoadLayout(Path.Combine(_dir, "order.rpx"));
+            Assert.Equal(new[] { "ReportHeader", "PageHeader", "Detail", "PageFooter", "ReportFooter" },
+                section.Sections.Cast<sec.Section>().Select(x => x.Type.ToString()));
         }
 
         [Fact]
