@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Export.Pdf.Enums;
 using GrapeCity.ActiveReports.Export.Pdf.Page;
 using GrapeCity.ActiveReports.Export.Pdf.Section;
 using GrapeCity.ActiveReports.Web.Internal;
+using PdfVersion = GrapeCity.ActiveReports.Export.Pdf.Section.PdfVersion;
 
 namespace GrapeCity.ActiveReports.Web
 {

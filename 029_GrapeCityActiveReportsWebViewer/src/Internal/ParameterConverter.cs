@@ -18,6 +18,8 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using Parameter = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.Parameter;
 using ParameterValue = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValue;
 using ParameterState = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterState;
+using ParameterCollection = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterCollection;
+using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {

@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.Enterprise.Data.DataEngine;
 using System;
+using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {

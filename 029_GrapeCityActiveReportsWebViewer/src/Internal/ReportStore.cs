@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Core.Rendering.Data;
 using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.Enterprise.Data.DataEngine;
+using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
