@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Rendering.Core;
 
 namespace GrapeCity.ActiveReports.Web.Viewer
 {

@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Aspnetcore.Util;
 using GrapeCity.ActiveReports.Aspnetcore.Viewer.Services;
 using GrapeCity.ActiveReports.Web.Viewer.Internal;
 using GrapeCity.ActiveReports.Web.Viewer.Services;

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using GrapeCity.ActiveReports.Web.Viewer.Services.Cache;
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
