@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.Graphics.Drawing;
 
 namespace GrapeCity.ActiveReports.Design.Controls
 {

@@ -1,5 +1,4 @@
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.Graphics;
 
 namespace GrapeCity.ActiveReports.Design.Controls
 {

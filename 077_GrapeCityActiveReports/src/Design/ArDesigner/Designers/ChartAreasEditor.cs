@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.ActiveReports.Chart.ChartAreaModel;
 using GrapeCity.ActiveReports.Chart;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers

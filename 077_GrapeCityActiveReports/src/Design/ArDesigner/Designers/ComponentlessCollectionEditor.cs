@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Chart;
-using GrapeCity.ActiveReports.Chart.ChartAreaModel;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.Chart.Win;
 

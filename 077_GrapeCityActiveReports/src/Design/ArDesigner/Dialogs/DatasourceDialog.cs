@@ -3,7 +3,6 @@ using System.Resources;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Data;
-using GrapeCity.ActiveReports.Design.ArDesigner.Internal;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Design.Controls;
@@ -14,8 +13,6 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel;
-using GrapeCity.ActiveReports.Designer.Winforms.Tools;
-using GrapeCity.ActiveReports.Design.Controls.CommonSmartPanel.DataSmartPanel;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.Viewer.Common.Model;
@@ -25,7 +22,6 @@ using System.Threading.Tasks;
 using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
 using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
-using GrapeCity.ActiveReports.Config.ComponentModel.Tools;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 {

@@ -21,7 +21,6 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.ActiveReports.Design.Win;
 using GrapeCity.ActiveReports.Design.ArDesigner;
-using GrapeCity.ActiveReports.Design.ArDesigner.ReportExplorer;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {

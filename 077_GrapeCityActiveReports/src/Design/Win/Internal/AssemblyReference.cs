@@ -2,10 +2,7 @@ using System;
 using System.ComponentModel;
 using VelneNo.Common;
 using VelneNo.Editor;
-using VelneNo.Editor.Design;
 using VelneNo.Syntax.CodeCompletion;
-using VelneNo.Tools.Design;
-using VelneNo.Tools.Editors;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Configuration;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Win.Common.Interfaces;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -3,13 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Chart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Toolbox.ReportItems.ReportItemSerializer;
-using GrapeCity.ActiveReports.VisualStudio.DataBinding;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.SeriesLabelFormat;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using ChartDefinition = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 

@@ -1,7 +1,5 @@
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.Rendering;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI;
 using GrapeCity.ActiveReports.Design.Tools;

@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
-using GrapeCity.Core.Extensions;
 using GrapeCity.Viewer.Common;
 using static GrapeCity.ActiveReports.Design.Win.Internal.WizardModel2;
 using static GrapeCity.ActiveReports.Design.Win.Internal.WizardModel2.WizardSteps;

@@ -5,9 +5,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SnapLines;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.LineDesigner;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.PageContent;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

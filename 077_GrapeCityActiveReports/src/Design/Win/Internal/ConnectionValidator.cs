@@ -18,7 +18,6 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.ExpressionParser;
 using GrapeCity.ActiveReports.Extensibility.Data;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -11,7 +11,6 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.BI.Data.DataProviders.Csv;
-using GrapeCity.BI.Data.DataProviders.Csv.Reader;
 using GrapeCity.ActiveReports.Design;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -19,10 +19,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportD
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Rendering;
-using GrapeCity.ActiveReports.Rendering.Core;
 using GrapeCity.ActiveReports.Rendering.DataProcessing;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.ActiveReports.Designers;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

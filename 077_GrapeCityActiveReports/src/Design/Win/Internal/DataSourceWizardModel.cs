@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
-using GrapeCity.ActiveReports.Design.DataSources;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -7,7 +7,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Renderers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 

@@ -16,7 +16,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
-using GrapeCity.ActiveReports.Chart.Binding;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Resources;

@@ -10,19 +10,14 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.PropertyGridSupport;
-using GrapeCity.ActiveReports.Types;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Properties;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Serialization;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums;
 using CommonResources = GrapeCity.ActiveReports.Design.Resources.CommonResources;
 using GrapeCity.ActiveReports.Extensibility;
-using GrapeCity.ActiveReports.Core.ReportItems.ReportItemDesign;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -4,8 +4,6 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Design.ArDesigner.DecorationLayer;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.PageContent;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.LineDesigner;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;

@@ -5,11 +5,9 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportD
 using PageDataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
-using GrapeCity.ActiveReports.Design.ArDesigner.Controls.BusinessLayer;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Infrastructure;
 using PageDataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
 using PageReport = GrapeCity.ActiveReports.PageReportModel.Report;
 using PageSlicer = GrapeCity.ActiveReports.PageReportModel.ReportSlicer;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Menu;
-using GrapeCity.ActiveReports.Design.ExplorerTree.SchemaModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

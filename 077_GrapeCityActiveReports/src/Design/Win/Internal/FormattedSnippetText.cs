@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using VelneNo.Common;
 using VelneNo.Syntax;
 using VelneNo.Syntax.CodeCompletion;
-using VelneNo.Tools.Design;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal class FormattedSnippetText : DescribedListBase, IFormattedSnippetText, CompletionHost, ICodeMember, IList<ISerializableNode>, ICollection<ISerializableNode>, IEnumerable<ISerializableNode>, IEnumerable, IExport, IImport

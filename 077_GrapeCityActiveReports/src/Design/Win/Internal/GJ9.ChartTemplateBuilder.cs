@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Chart;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager;
 using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -8,9 +8,6 @@ using GrapeCity.ActiveReports.Design.ArDesigner;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SnapLines;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Convert;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.LineDesigner;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.PageContent;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
 using ConversionService = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ConversionService;
 

@@ -4,16 +4,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Drawing;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Grids;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Grids.XtraGrid;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Configuration;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ExpressionEvaluation;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Win.Common;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Win.Common.Interfaces;
-using GrapeCity.ActiveReports.Design.Win.DragDrop;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

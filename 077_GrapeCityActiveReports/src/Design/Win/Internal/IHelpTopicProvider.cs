@@ -1,16 +1,9 @@
 #nullable disable
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Core.Rendering.Engine;
-using GrapeCity.ActiveReports.Core.Rendering.Evaluation;
-using GrapeCity.ActiveReports.Design.ArDesigner.Data.PageReport.Extensions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Win.Common;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Win.Common.Data;
 using GrapeCity.ActiveReports.Design.Win;
-using GrapeCity.ActiveReports.Design.Win.Common.Data;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Security;
 using WinIInvoker = GrapeCity.ActiveReports.Design.DdrDesigner.Win.Common.IInvoker;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

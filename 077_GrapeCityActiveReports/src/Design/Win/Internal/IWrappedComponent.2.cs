@@ -1,6 +1,5 @@
 #pragma warning disable 1591, 0419, 1587
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Core.Utility;
 #pragma warning restore 1591, 0419, 1587
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Utility;
 using GrapeCity.ActiveReports.Document.Drawing.Imaging;
-using GrapeCity.ActiveReports.Exceptions;
 using GrapeCity.ActiveReports.Rendering.Image;
 using GrapeCity.ActiveReports.SectionReportModel;
 

@@ -21,9 +21,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     using GrapeCity.ActiveReports.PageReportModel;
     using GrapeCity.ActiveReports.Rendering;
     using GrapeCity.ActiveReports.Rendering.DataProcessing;
-    using GrapeCity.ActiveReports.Rendering.Logging;
     using GrapeCity.ActiveReports.Rendering.Tools;
-    using GrapeCity.ActiveReports.ReportsCore.Common.License;
     using GrapeCity.ActiveReports.ReportsCore.Data;
     using GrapeCity.ActiveReports.ReportsCore.Data.DataProviders;
     using GrapeCity.BI.Data.DataProviders.Json;

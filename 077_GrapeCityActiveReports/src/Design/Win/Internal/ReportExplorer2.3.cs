@@ -13,7 +13,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Helpers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;

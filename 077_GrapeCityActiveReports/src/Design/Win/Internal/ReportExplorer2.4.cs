@@ -7,8 +7,6 @@ using System.Drawing;
 using System.Linq;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.Data;
-using GrapeCity.ActiveReports.Design.Data.Artifacts;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
@@ -17,17 +15,9 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.ActiveReports.Design.IO;
-using GrapeCity.ActiveReports.Design.OfflineControls;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.SchemaAdaptation;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.ReportDomViewer;
-using GrapeCity.ActiveReports.Design.Win.Internal.Utils.Extensions;
-using GrapeCity.ActiveReports.Design.Win.Services;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Windows;
-using GrapeCity.ActiveReports.Windows.Input;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -1,7 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	using GrapeCity.ActiveReports.Design.DdrDesigner;
-	using GrapeCity.ActiveReports.Design.DdrDesigner.Common;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
@@ -9,8 +8,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 	using GrapeCity.ActiveReports.Design.Resources;
-	using GrapeCity.ActiveReports.Design.Utility.NodeSelector;
-	using GrapeCity.ActiveReports.Design.Win.RDL;
 	using GrapeCity.ActiveReports.Drawing.Core;
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.ActiveReports.Rdl.Model;

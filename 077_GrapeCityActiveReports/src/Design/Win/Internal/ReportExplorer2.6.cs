@@ -1,22 +1,9 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.Resources.FlatExplorerImages;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.Core.Collection;
-using GrapeCity.ActiveReports.Core.Export.Interaction;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Dialogs;
-using GrapeCity.ActiveReports.Design.DdrDesigner.UIDesignerView;
-using GrapeCity.ActiveReports.Design.DDrDesigner.Utilities;
-using GrapeCity.ActiveReports.Design.SchemaProvider;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.WebDesignerProperty;
-using GrapeCity.ActiveReports.Design.FlatExplorerUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
-using GrapeCity.ActiveReports.Design.DdrDesigner.UIDesignerView.WebDesignerPropertyDialog;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ServiceContainers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ExpressionFields;
-using GrapeCity.ActiveReports.PageReportModel.Definition;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Fields;
 using CoreRdl = GrapeCity.ActiveReports.Rdl;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

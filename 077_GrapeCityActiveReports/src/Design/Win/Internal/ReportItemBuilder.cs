@@ -1,8 +1,6 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Builders;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Common;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ComponentModel.Surfaces;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;

@@ -1,6 +1,5 @@
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using GrapeCity.ActiveReports.Design.Props;
 using GrapeCity.ActiveReports.Design.ReportsLibrary;
 using GrapeCity.ActiveReports.SectionReportModel;
 using System;

@@ -4,8 +4,6 @@ using System.ComponentModel.Design;
 using System.Linq;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Rows;
-using GrapeCity.ActiveReports.Design.Win.UI;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
-using GrapeCity.ActiveReports.Design.DataSources;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -2,10 +2,6 @@
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Drawing;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Configuration;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Win.Common;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Win.Common.Interfaces;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -6,10 +6,8 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Editor;
 using VelneNo.Common;
 using VelneNo.Editor;
-using VelneNo.Editor.Design;
 using VelneNo.Syntax;
 using VelneNo.Syntax.CodeCompletion;
-using VelneNo.Tools.Design;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

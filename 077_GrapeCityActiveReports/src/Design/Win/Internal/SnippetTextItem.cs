@@ -2,9 +2,7 @@ using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.Editor;
 using VelneNo.Common;
-using VelneNo.Editor.Design;
 using VelneNo.Syntax.CodeCompletion;
-using VelneNo.Tools.Design;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

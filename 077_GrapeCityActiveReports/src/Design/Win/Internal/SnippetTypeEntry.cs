@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using VelneNo.Common;
 using VelneNo.Syntax.CodeCompletion;
-using VelneNo.Tools.Design;
-using VelneNo.Tools.Editors;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using VelneNo.Syntax.CodeCompletion;
-using VelneNo.Tools.Design;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

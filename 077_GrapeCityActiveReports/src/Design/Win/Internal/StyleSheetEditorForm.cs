@@ -11,7 +11,6 @@ using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Drawing;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;

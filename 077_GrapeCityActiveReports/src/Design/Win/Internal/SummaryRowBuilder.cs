@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Columns;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Total;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -4,7 +4,6 @@ using System.Linq;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Columns;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.PageReportModel.Definition;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -1,6 +1,5 @@
 using System.Linq;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Columns;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.RowGroups;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.TablixGenerator.Groups;

@@ -7,7 +7,6 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.Tabli
 using FormatType = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Columns.FormatType;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixValues;
 using AlignmentType = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Columns.AlignmentType;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.RowGroups;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.TablixGenerator;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

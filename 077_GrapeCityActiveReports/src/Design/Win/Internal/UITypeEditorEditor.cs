@@ -5,7 +5,6 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Win.PropertyGridUI.Editors;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

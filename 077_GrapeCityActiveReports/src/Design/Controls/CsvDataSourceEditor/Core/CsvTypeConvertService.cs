@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.PropertyGridInternal;
 using GrapeCity.BI.Data.DataProviders.Csv;
 
 namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.Core
