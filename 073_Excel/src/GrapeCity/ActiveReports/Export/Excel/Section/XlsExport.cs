@@ -8,17 +8,14 @@ using System.Drawing;
 using System.Collections;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Export.Excel.Section.InternalC;
-using GrapeCity.ActiveReports.Export.Excel.Section.Serialization;
 using GrapeCity.ActiveReports.Export.Html;
 using GrapeCity.ActiveReports.Printing;
-using GrapeCity.ActiveReports.Core.Rendering.Text.Formatting;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Document.Section.Document.Filters;
 using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.Internal;
-using GrapeCity.ActiveReports.Rendering.Text;
-using GrapeCity.ActiveReports.Rendering.Helper;
 using GrapeCity.SpreadBuilder;
+using CplOnlyAttribute = GrapeCity.ActiveReports.PageReportModel.CplOnlyAttribute;
 
 namespace GrapeCity.ActiveReports.Export.Excel.Section
 {
@@ -611,7 +608,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section
 					newSheet.PageSetup.RightMargin = page.Margins.Right * PointsPerInch;
 					newSheet.PageSetup.BottomMargin = page.Margins.Bottom * PointsPerInch;
 
-					newSheet.PageSetup.PaperSize = paperKind;
+					newSheet.PageSetup.PaperSize = (System.Drawing.Printing.PaperKind)paperKind;
 
 					// An explicit orientation in PageSettings overrides the orientation of each
 					// page.
@@ -654,7 +651,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section
 				newSheet.PageSetup.RightMargin = firstPage.Margins.Right * PointsPerInch;
 				newSheet.PageSetup.BottomMargin = firstPage.Margins.Bottom * PointsPerInch;
 
-				newSheet.PageSetup.PaperSize = paperKind;
+				newSheet.PageSetup.PaperSize = (System.Drawing.Printing.PaperKind)paperKind;
 
 				if (_pageSettings.Orientation == PageOrientation.Unspecified)
 				{

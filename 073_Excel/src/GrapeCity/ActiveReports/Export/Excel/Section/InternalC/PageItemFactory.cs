@@ -5,8 +5,7 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Text;
-using CalroRenamics.ActiveReports.Export.InternalC;
-using CalroRenamics.Utility;
+using GrapeCity.ActiveReports.Core.Rendering.Tweaks;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gc;
 using GrapeCity.ActiveReports.Core.Document.JaldaFen.Table;
@@ -17,11 +16,7 @@ using GrapeCity.ActiveReports.Document.Section.Document.Filters;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.Documents.Imaging;
 using GrapeCity.Documents.Svg;
-using GrapeCity.ActiveReports.Export.Excel.Section.InternalC.BorderHandling;
 using GrapeCity.ActiveReports.Document;
-using GrapeCity.ActiveReports.Export.Excel.Section.InternalC.Service;
-using GcLineStyle = GrapeCity.ActiveReports.Document.Drawing.LineStyle;
-using GrapeCity.ActiveReports.Export.Excel.Section.InternalC.Extensions;
 using IImage = GrapeCity.Documents.Drawing.IImage;
 
 namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
@@ -146,7 +141,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 
         switch (ci.Type)
         {
-          case CanvasType.Line:
+          case CanvasType.LineItem:
             ProcessLine((LineItem)ci);
             break;
 
@@ -181,11 +176,11 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
             _textInfo = (TextInfoItem)ci;
             break;
 
-          case CanvasType.DistributeAllLines:
+          case CanvasType.JustifyDistributeAllLines:
             _isDistributeAllLines = true;
             break;
 
-          case CanvasType.NoDistributeAllLines:
+          case CanvasType.JustifyDistribute:
             _isDistributeAllLines = false;
             break;
 
@@ -199,17 +194,16 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 
           case CanvasType.PenStyle:
           case CanvasType.SelectFont:
-          case CanvasType.SelectTransparency:
-          case CanvasType.IntersectClipRect:
+          case CanvasType.IntersectClip:
           case CanvasType.PushClipRect:
           case CanvasType.PopClipRect:
-          case CanvasType.SetTextAlignLeft:
-          case CanvasType.SetTextAlignCenter:
-          case CanvasType.SetTextAlignRight:
-          case CanvasType.SetTextAlignJustify:
-          case CanvasType.SetHTextAlignTop:
-          case CanvasType.SetHTextAlignCenter:
-          case CanvasType.SetHTextAlignBottom:
+          case CanvasType.AlignLeft:
+          case CanvasType.AlignCenter:
+          case CanvasType.AlignRight:
+          case CanvasType.AlignJustify:
+          case CanvasType.AlignTop:
+          case CanvasType.AlignMiddle:
+          case CanvasType.AlignBottom:
           case CanvasType.PenWidth:
           case CanvasType.ForeColor:
           case CanvasType.BackColor:
@@ -217,8 +211,8 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
           case CanvasType.BackStyleTransparent:
           case CanvasType.BackStyleOpaque:
           case CanvasType.ResetContext:
-          case CanvasType.SetRtl:
-          case CanvasType.ResetRtl:
+          case CanvasType.RightToLeft:
+          case CanvasType.LeftToRight:
           case CanvasType.SetLineSpacing:
             break;
           case CanvasType.Border:
@@ -237,14 +231,14 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
             ProcessBorder((BorderItem)ci);
             break;
 
-          case CanvasType.Image:
-          case CanvasType.Picture:
-          case CanvasType.MetaFile:
-          case CanvasType.VectorImage:
-          case CanvasType.Color:
-          case CanvasType.BarCode:
-          case CanvasType.MappingShape:
-          case CanvasType.SparklineChart:
+          case CanvasType.EnhMeta:
+          case CanvasType.EnhMetaLink:
+          case CanvasType.JPEG:
+          case CanvasType.JPEGLink:
+          case CanvasType.PING:
+          case CanvasType.PINGLink:
+          case CanvasType.GIF:
+          case CanvasType.GIFLink:
 
             ProcessImageItem(ci);
             break;
@@ -261,12 +255,12 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
               case ControlType.Picture:
                 ProcessPictureControl(pObjects);
                 break;
-              case ControlType.RichTextBox:
+              case ControlType.RichText:
                 // Rich-text lines are only merged when cell merging is allowed. Otherwise each
                 // line goes through ProcessTextItem as a separate item.
                 _isRichTextProcessing = _exportSettings.CanUseCellMerging;
                 break;
-              case ControlType.MappingShape:
+              case ControlType.Barcode:
                 // The BackColor items are skipped here, so the mapping shape's background does not
                 // change the current back colour while the shape is being rasterised into an
                 // image.
@@ -311,7 +305,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
             var border = new Border
             {
               Color = inputFieldItem.BorderColor,
-              Style = inputFieldItem.BorderStyle == InputBorderStyle.Underline 
+              Style = inputFieldItem.BorderStyle == InputBorderStyle.Dashed 
               ? BorderLineStyle.Dash : BorderLineStyle.Solid 
             };
             // An input field has no border item of its own. The border built here is set as the
@@ -344,7 +338,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
             break;
           case CanvasType.SectionInfo:
           case CanvasType.ControlInfoEnd:
-          case CanvasType.SectionBegin:
+          case CanvasType.SectionInfoEnd:
             // A section or control boundary closes a rich-text block. The gathered lines go out as
             // a single text item, the leading newline from the first append is trimmed, and the
             // buffers are cleared for the next block.
@@ -403,14 +397,14 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
             _upcomingBorder = borderItem.InternalBorder;
             break;
 
-          case CanvasType.Image:
-          case CanvasType.Picture:
-          case CanvasType.MetaFile:
-          case CanvasType.VectorImage:
-          case CanvasType.Color:
-          case CanvasType.BarCode:
-          case CanvasType.MappingShape:
-          case CanvasType.SparklineChart:
+          case CanvasType.EnhMeta:
+          case CanvasType.EnhMetaLink:
+          case CanvasType.JPEG:
+          case CanvasType.JPEGLink:
+          case CanvasType.PING:
+          case CanvasType.PINGLink:
+          case CanvasType.GIF:
+          case CanvasType.GIFLink:
             canvasItem = item;
             break;
 
@@ -420,7 +414,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 
           // Line and fill items inside the picture are not drawn on their own. They only record
           // the frame line and background into the image format.
-          case CanvasType.Line:
+          case CanvasType.LineItem:
             imageFormat.LineColor = _outputContext.ForeColor;
             imageFormat.LineStyle = _outputContext.PenStyle;
             imageFormat.LineWidth = _outputContext.PenThickness;
@@ -463,7 +457,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
           _outputContext.Reset();
           break;
 
-        case CanvasType.IntersectClipRect:
+        case CanvasType.IntersectClip:
           IntersectClip clip = (IntersectClip)canvasItem;
           _outputContext.IntersectClipRect(clip.Rectangle);
           break;
@@ -482,35 +476,35 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
           _outputContext.ResolveCurrentFontFamilyName();
           break;
 
-        case CanvasType.SetTextAlignLeft:
+        case CanvasType.AlignLeft:
           _outputContext.TextAlignment = TextAlignment.Left;
           _isDistributeAllLines = false;
           break;
 
-        case CanvasType.SetTextAlignRight:
+        case CanvasType.AlignRight:
           _outputContext.TextAlignment = TextAlignment.Right;
           _isDistributeAllLines = false;
           break;
 
-        case CanvasType.SetTextAlignCenter:
+        case CanvasType.AlignCenter:
           _outputContext.TextAlignment = TextAlignment.Center;
           _isDistributeAllLines = false;
           break;
 
-        case CanvasType.SetTextAlignJustify:
+        case CanvasType.AlignJustify:
           _outputContext.TextAlignment = TextAlignment.Justify;
           _isDistributeAllLines = false;
           break;
 
-        case CanvasType.SetHTextAlignCenter:
-          _outputContext.VerticalTextAlignment = VerticalTextAlignment.Center;
+        case CanvasType.AlignMiddle:
+          _outputContext.VerticalTextAlignment = VerticalTextAlignment.Middle;
           break;
 
-        case CanvasType.SetHTextAlignBottom:
+        case CanvasType.AlignBottom:
           _outputContext.VerticalTextAlignment = VerticalTextAlignment.Bottom;
           break;
 
-        case CanvasType.SetHTextAlignTop:
+        case CanvasType.AlignTop:
           _outputContext.VerticalTextAlignment = VerticalTextAlignment.Top;
           break;
 
@@ -542,12 +536,12 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
         case CanvasType.BackStyleOpaque:
           _outputContext.BackStyleTransparent = false;
           break;
-        case CanvasType.SetRtl:
+        case CanvasType.RightToLeft:
           RTL rtlCi = canvasItem as RTL;
           if (rtlCi != null)
             _outputContext.RightToLeft = true;
           break;
-        case CanvasType.ResetRtl:
+        case CanvasType.LeftToRight:
           RTL rtl = canvasItem as RTL;
           if (rtl != null)
             _outputContext.RightToLeft = false;
@@ -792,9 +786,9 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
       switch (controlType)
       {
         case ControlType.Label:
-        case ControlType.TextBox:
-        case ControlType.CheckBox:
-        case ControlType.RichTextBox:
+        case ControlType.Textbox:
+        case ControlType.Checkbox:
+        case ControlType.RichText:
         case ControlType.ReportInfo:
           GetOffsetFromBorder(border, out xMultiplier, out yMultiplier);
           break;
@@ -896,7 +890,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
             HorizontalAlignment = _outputContext.TextAlignment,
             VerticalAlignment = _outputContext.VerticalTextAlignment,
             IsRtl = _outputContext.RightToLeft,
-            WrapMode = WrapMode.Word,
+            WrapMode = WrapMode.WordWrap,
             EnableKinsoku = _outputContext.EnableKinsoku,
             TextAngle = _outputContext.TextAngle,
             IsVertical = _outputContext.VerticalText,
@@ -988,7 +982,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
       // The position is only restored for a left-to-right, horizontal TextBox with text info and a
       // non-empty output format, and when the text is not distributed across all lines.
       if (text.Equals(string.Empty) ||
-           _outputContext.ControlType != ControlType.TextBox ||
+           _outputContext.ControlType != ControlType.Textbox ||
            _outputContext.RightToLeft ||
            _outputContext.VerticalText ||
            (_outputContext.TextAlignment == TextAlignment.Justify && _isDistributeAllLines) ||
@@ -1009,7 +1003,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
           HorizontalAlignment = _outputContext.TextAlignment,
           VerticalAlignment = _outputContext.VerticalTextAlignment,
           IsRtl = _outputContext.RightToLeft,
-          WrapMode = WrapMode.Word,
+          WrapMode = WrapMode.WordWrap,
           EnableKinsoku = _outputContext.EnableKinsoku,
           MultiLine = true
         });
@@ -1027,7 +1021,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
       }
 
       IDictionary<int, string> skippedIndexes;
-      GrapeCity.ActiveReports.Controls.TextFormat.Format(_textInfo.Value, format, culture, out skippedIndexes);
+      GrapeCity.ActiveReports.Internal.VbFunctions.Format(_textInfo.Value, format, culture, out skippedIndexes);
 
       // The offset only matters when formatting skipped characters, for example through skip
       // codes. Their width is taken off X so the visible text keeps its place.
@@ -1097,14 +1091,14 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
     {
       switch (canvasItem.Type)
       {
-        case CanvasType.Image:
-        case CanvasType.Picture:
-        case CanvasType.MetaFile:
-        case CanvasType.VectorImage:
-        case CanvasType.Color:
-        case CanvasType.BarCode:
-        case CanvasType.SparklineChart:
-        case CanvasType.MappingShape:
+        case CanvasType.EnhMeta:
+        case CanvasType.EnhMetaLink:
+        case CanvasType.JPEG:
+        case CanvasType.JPEGLink:
+        case CanvasType.PING:
+        case CanvasType.PINGLink:
+        case CanvasType.GIF:
+        case CanvasType.GIFLink:
           //Deserialize as ResourcedCanvasItem so we can retrieve the embedded image data.
           var imageCI = (ResourcedCanvasItem)canvasItem;
           imageFormat.Hyperlink = canvasItem is LinkItem li ? li.Link : string.Empty;
@@ -1114,7 +1108,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
           // is already stored, and a failed conversion adds nothing.
           if(!_imagesData.TryGetValue(imageCI.InnerKey, out data))
           {
-            data = imageCI.ConvertImageData(new[] { Document.Drawing.Imaging.ImageFormat.Png }).MemoryStream;
+            data = imageCI.ConvertImageData(new[] { Document.Drawing.Imaging.ImageFormat.Png }, false).MemoryStream;
             if (data == null)
               return;
             _imagesData[imageCI.InnerKey] = data;
@@ -1246,13 +1240,13 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
       var textAlign = TextAlignment.Left;
       switch (cell.Attributes.Align)
       {
-        case CellAlignmentTypes.Left:
+        case CellAlignmentTypes.Near:
           textAlign = TextAlignment.Left;
           break;
         case CellAlignmentTypes.Center:
           textAlign = TextAlignment.Center;
           break;
-        case CellAlignmentTypes.Right:
+        case CellAlignmentTypes.Far:
           textAlign = TextAlignment.Right;
           break;
         default:
@@ -1335,8 +1329,8 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
             _outputContext.SectionType = sectionInfo.SectionType;
           break;
 
-        case CanvasType.SectionBegin:
-          _outputContext.SectionType = SectionType.Normal;
+        case CanvasType.SectionInfoEnd:
+          _outputContext.SectionType = default(SectionType);
           _outputContext.SectionName = null;
           break;
 
