@@ -98,8 +98,7 @@ namespace GrapeCity.Tests
             Assert.Equal(new[] { "Car list", "", "", "Total 60", "Car1" + new string(' ', 30) + "10", "Car2" + new string(' ', 30) + "20", "" }, lines);
         }
 
-        [Fact]
-        public void SectionText_WritesEachRowsTextBoxesAsOneDelimitedLine()
+        private static SectionReport RunSectionReport()
         {
             var table = new DataTable();
             table.Columns.Add("Name");
@@ -113,6 +112,13 @@ namespace GrapeCity.Tests
             detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = "txtPrice", DataField = "Price", Location = new System.Drawing.PointF(2.5f, 0), Size = new System.Drawing.SizeF(1, 0.25f) });
             // The section loop's own licence check stays in force; the run begins behind it (as SecloopTests).
             typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(report, new object[] { false });
+            return report;
+        }
+
+        [Fact]
+        public void SectionText_WritesEachRowsTextBoxesAsOneDelimitedLine()
+        {
+            var report = RunSectionReport();
             var output = new MemoryStream();
 
             new GrapeCity.ActiveReports.Export.Xml.Section.TextExport().Export(report.Document, output);
@@ -131,6 +137,37 @@ namespace GrapeCity.Tests
 
             Assert.Equal("filePath", error.ParamName);
             Assert.StartsWith("The argument cannot be empty.", error.Message);
+        }
+    
+        [Theory]
+        [InlineData(GrapeCity.SpreadBuilder.FileFormat.Xls97Plus)]
+        [InlineData(GrapeCity.SpreadBuilder.FileFormat.Xlsx)]
+        public void SectionExcel_PutsEachRowsTextBoxesIntoCellsOfOneRow(GrapeCity.SpreadBuilder.FileFormat format)
+        {
+            var report = RunSectionReport();
+            var output = new MemoryStream();
+
+            new GrapeCity.ActiveReports.Export.Excel.Section.XlsExport { FileFormat = format }.Export(report.Document, output);
+            output.Position = 0;
+            var sheet = NPOI.SS.UserModel.WorkbookFactory.Create(output).GetSheetAt(0);
+            var rows = Enumerable.Range(0, sheet.LastRowNum + 1).Select(sheet.GetRow).Where(r => r != null)
+                .Select(r => r.Cells.Where(c => c.CellType == NPOI.SS.UserModel.CellType.String && c.StringCellValue.Trim().Length > 0).ToList())
+                .Where(cells => cells.Count > 0).ToList();
+
+            // Each detail row's two text boxes stand in one sheet row, the name left of the price; the unlicensed
+            // run's evaluation notice comes last.
+            Assert.Equal(new[] { "Car1", "10" }, rows[0].Select(c => c.StringCellValue));
+            Assert.Equal(new[] { "Car, used", "20" }, rows[1].Select(c => c.StringCellValue));
+            Assert.Equal(rows[0][1].ColumnIndex, rows[1][1].ColumnIndex);
+            Assert.Contains("evaluation", rows.Last().Last().StringCellValue);
+        }
+
+        [Fact]
+        public void SectionExcel_AnEmptyFilePath_IsRefused()
+        {
+            var error = Assert.Throws<ArgumentException>(() => new GrapeCity.ActiveReports.Export.Excel.Section.XlsExport().Export(new GrapeCity.ActiveReports.Document.SectionDocument(), string.Empty));
+
+            Assert.Equal("filePath", error.Message);
         }
     }
 }
