@@ -163,6 +163,23 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void SectionExcel_PlacesAShapeAsAPictureOnTheSheet()
+        {
+            var report = new SectionReport { CompatibilityMode = GrapeCity.ActiveReports.Document.CompatibilityModes.CrossPlatform };
+            var detail = (GrapeCity.ActiveReports.SectionReportModel.Detail)report.Sections.Add(GrapeCity.ActiveReports.Document.Section.SectionType.Detail, "Detail");
+            detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.Shape { Name = "shp", Location = new System.Drawing.PointF(1, 0), Size = new System.Drawing.SizeF(1, 0.3f) });
+            typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(report, new object[] { false });
+            var output = new MemoryStream();
+
+            new GrapeCity.ActiveReports.Export.Excel.Section.XlsExport { FileFormat = GrapeCity.SpreadBuilder.FileFormat.Xlsx }.Export(report.Document, output);
+            output.Position = 0;
+
+            // The shape is drawn as SVG; the export rasterises it and anchors the PNG at the shape's cell.
+            var picture = Assert.Single(NPOI.SS.UserModel.WorkbookFactory.Create(output).GetAllPictures().Cast<NPOI.SS.UserModel.IPictureData>());
+            Assert.Equal("png", picture.SuggestFileExtension());
+        }
+
+        [Fact]
         public void SectionExcel_AnEmptyFilePath_IsRefused()
         {
             var error = Assert.Throws<ArgumentException>(() => new GrapeCity.ActiveReports.Export.Excel.Section.XlsExport().Export(new GrapeCity.ActiveReports.Document.SectionDocument(), string.Empty));

@@ -15,7 +15,7 @@ namespace GrapeCity.Documents.Svg
 
         public static GcSvgDocument FromStream(Stream stream) => new GcSvgDocument(global::Svg.SvgDocument.Open<global::Svg.SvgDocument>(stream));
 
-        public static GcSvgDocument FromString(string svg) => new GcSvgDocument(global::Svg.SvgDocument.FromSvg<global::Svg.SvgDocument>(svg));
+        public static GcSvgDocument FromString(string svg) => new GcSvgDocument(global::Svg.SvgDocument.FromSvg<global::Svg.SvgDocument>(svg.TrimStart('\uFEFF')));
 
         public FontCollection FontCollection { get; set; }
         public FontFallbackScope FontFallbackScope { get; set; }

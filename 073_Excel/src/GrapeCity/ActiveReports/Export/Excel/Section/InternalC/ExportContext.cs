@@ -26,12 +26,15 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 			Reset();
 		}
 
-		/// <summary>Back to the state a page starts with (the section and control stay).</summary>
+		/// <summary>
+		/// Back to the state a page starts with (the section and control stay): the drawing canvas records a state item
+		/// only where it differs from this state (black on opaque white, as the document's render state starts).
+		/// </summary>
 		public void Reset()
 		{
 			ForeColor = Color.Black;
-			BackColor = Color.Transparent;
-			BackStyleTransparent = true;
+			BackColor = Color.White;
+			BackStyleTransparent = false;
 			Font = null;
 			TextAlignment = TextAlignment.Left;
 			VerticalTextAlignment = VerticalTextAlignment.Top;

@@ -39,13 +39,13 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 		public int Render(DDSheet sheet, int row, int column, bool usingCellMerging)
 		{
 			var cell = sheet.Cell(row, column);
-			ApplyStyle(cell, Style);
+			ApplyStyle(cell, Style, true);
 			foreach (var item in Children)
 			{
 				switch (item)
 				{
 					case PageItemText text:
-						ApplyStyle(cell, text.Style);
+						ApplyStyle(cell, text.Style, false);
 						if (text.HasHardBackColor)
 							cell.FillColor = text.HardBackColor;
 						cell.SetValue(text.Text);
@@ -81,11 +81,15 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 				column, 0, row, 0, column + ColSpanCount, 0, row + RowSpanCount, 0, format.Hyperlink);
 		}
 
-		private static void ApplyStyle(DDCell cell, PageItemStyle style)
+		/// <summary>
+		/// Gives the cell the style's font, colours and alignment; the fill comes only from the cell's own style (what
+		/// coloured areas give the row's column), a text's fill from the area it stood on (its hard back colour).
+		/// </summary>
+		private static void ApplyStyle(DDCell cell, PageItemStyle style, bool fill)
 		{
 			if (style == null || !style.HasStyle)
 				return;
-			if (!style.BackStyleTransparent && style.BackColor.A != 0)
+			if (fill && !style.BackStyleTransparent && style.BackColor.A != 0)
 				cell.FillColor = style.BackColor;
 			if (style.ForeColor != Color.Empty)
 				cell.ForeColor = style.ForeColor;
