@@ -151,6 +151,34 @@ namespace GrapeCity.Tests
             Assert.Equal("72pt", Value(amount, "Left"));
         }
 
+        /// <summary>
+        /// 075 converts a chart with the chart definition model by default; the band keeps a reference to it and the
+        /// chart itself must be written where the reference points. An XY series: a categorical X axis does not load
+        /// back from the RPX (the series takes its axis before the axis's type is read).
+        /// </summary>
+        [Fact(Skip = "The chart definition model (Core.ReportItems.Chart.Definition.Chart) has no RDL serializer: its writer (ChartXmlWriter/ChartItemSerializer) is declared nowhere")]
+        public void RpxChartIsWrittenToTheRdlx()
+        {
+            var report = new SectionReport();
+            var detail = report.Sections.Add(SectionType.Detail, "Detail");
+            var chart = new sec.ChartControl { Name = "chtSales", Location = new PointF(0, 0), Size = new SizeF(3, 2) };
+            chart.ChartAreas.Add(new GrapeCity.ActiveReports.Chart.ChartArea(true));
+            chart.ChartAreas[0].Axes[0].AxisType = GrapeCity.ActiveReports.Chart.AxisType.Numerical;
+            chart.Series.Add(new GrapeCity.ActiveReports.Chart.Series { Name = "Amounts", Type = GrapeCity.ActiveReports.Chart.ChartType.PlotXY, ValueMemberX = "Region", ValueMembersY = "Amount" });
+            detail.Controls.Add(chart);
+            var rpx = Path.Combine(_dir, "chart.rpx");
+            report.SaveLayout(rpx);
+
+            var log = Import("-in:" + rpx, "-out:" + _dir, "-format:rdlx");
+
+            Assert.True(log.Contains("Converted."), log);
+            var file = Path.Combine(_dir, "chart.rdlx");
+            var written = XDocument.Load(file).Descendants().Where(e => (string)e.Attribute("Name") == "chtSales" && e.Name.LocalName != "ReportItemReference").ToList();
+            Assert.True(written.Count == 1, File.ReadAllText(file));
+            Assert.Contains(GrapeCity.ActiveReports.Rdl.Tools.ReportExtensions.GetAllReportItems(new PageReport(new FileInfo(file)).Report),
+                i => i.Name == "chtSales");
+        }
+
         [Fact]
         public void CrystalAndAccessSourcesRunThroughTheProgramInOneBatch()
         {
