@@ -114,6 +114,14 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void VisualBasicCodeReadBackGivesTheSameCode()
+        {
+            RoslynRpxConverter.SerializeToVB(BuildReport(), "SalesList", out var designer, out var resx);
+            RoslynRpxConverter.SerializeToVBFromMainCode(designer, resx, "SalesList", out var again, out _);
+            Assert.Equal(designer, again, ignoreCase: true);
+        }
+
+        [Fact]
         public void SectionReportToVisualBasicCompilesAsTheSameReport()
         {
             var original = BuildReport();

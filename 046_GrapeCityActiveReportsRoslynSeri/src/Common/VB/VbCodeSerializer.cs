@@ -25,7 +25,8 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.VB
 
 		public RootObjectDescriptor Deserialize(ICodeDomSerializationManager mgr, string mainPart, string designerCode)
 		{
-			var compilationUnit = VisualBasicSyntaxTree.ParseText(designerCode).GetCompilationUnitRoot();
+			// Blank designer code means the class is read from the main part itself (as the C# serializer does).
+			var compilationUnit = VisualBasicSyntaxTree.ParseText(string.IsNullOrWhiteSpace(designerCode) ? mainPart : designerCode).GetCompilationUnitRoot();
 			var compilationUnit2 = VisualBasicSyntaxTree.ParseText(mainPart).GetCompilationUnitRoot();
 			var viewerClass = compilationUnit.DescendantNodes().OfType<ClassBlockSyntax>().FirstOrDefault();
 			if (viewerClass == null)
