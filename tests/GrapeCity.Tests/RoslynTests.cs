@@ -88,6 +88,42 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void PictureImageGoesToTheResourcesAndComesBack()
+        {
+            var original = BuildReport();
+            var bitmap = new Bitmap(8, 8);
+            using (var g = Graphics.FromImage(bitmap)) g.Clear(Color.Red);
+            original.Sections["Detail"].Controls.Add(new Picture { Name = "pic1", Image = bitmap, Location = new PointF(3.3f, 0), Size = new SizeF(0.25f, 0.25f) });
+            RoslynRpxConverter.SerializeToCSharp(original, "SalesList", out var designer, out var resx);
+            _out.WriteLine(designer);
+            _out.WriteLine(resx);
+            Assert.Contains("resources.GetString(\"pic1.ImageBase64String\")", designer);
+            Assert.Contains("<data name=\"pic1.ImageBase64String\"", resx);
+
+            // The resources go into the compiled report as the project would embed SalesList.resx.
+            var resources = new MemoryStream();
+            using (var reader = new System.Resources.ResXResourceReader(new StringReader(resx)))
+            using (var writer = new System.Resources.ResourceWriter(resources))
+            {
+                foreach (System.Collections.DictionaryEntry e in reader) writer.AddResource((string)e.Key, e.Value);
+                writer.Generate();
+                var compilation = CSharpCompilation.Create("SalesListRes", new[] { designer, MainPart }.Select(t => CSharpSyntaxTree.ParseText(t)), References(),
+                    new CSharpCompilationOptions(OutputKind.DynamicallyLinkedLibrary));
+                using (var ms = new MemoryStream())
+                {
+                    var bytes = resources.ToArray();
+                    var result = compilation.Emit(ms, manifestResources: new[] { new ResourceDescription("ARTemp.SalesList.resources", () => new MemoryStream(bytes), true) });
+                    Assert.True(result.Success, string.Join("\n", result.Diagnostics.Where(d => d.Severity == DiagnosticSeverity.Error)));
+                    var report = (SectionReport)Activator.CreateInstance(Assembly.Load(ms.ToArray()).GetType("ARTemp.SalesList"));
+                    Assert.Equal(Controls(original), Controls(report));
+                    var image = (Bitmap)((Picture)report.Sections["Detail"].Controls["pic1"]).Image;
+                    Assert.Equal(new Size(8, 8), image.Size);
+                    Assert.Equal(Color.Red.ToArgb(), image.GetPixel(4, 4).ToArgb());
+                }
+            }
+        }
+
+        [Fact]
         public void RpxSaveLayoutLoadLayoutKeepsTheControlsAndTurnsIntoTheSameCode()
         {
             var original = BuildReport();

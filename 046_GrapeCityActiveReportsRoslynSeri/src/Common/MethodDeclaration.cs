@@ -15,7 +15,6 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common
 		Event,
 		Resource,
 		Metadata,
-		ChildObject,
 	}
 	public enum ResourceManagerType
 	{

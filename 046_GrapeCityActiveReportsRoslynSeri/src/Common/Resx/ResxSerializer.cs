@@ -119,11 +119,11 @@ namespace GrapeCity.ActiveReports.RoslynSerializer.Common.Resx
                         }
                         break;
 
-                    case PropertyType.ChildObject when property.Value is ObjectDescriptor objectDescriptor:
+                    case PropertyType.Property when property.Value is ObjectDescriptor objectDescriptor:
                         WriteProperties(resources, objectDescriptor, objectDescriptor.Name, metaData);
                         break;
 
-                    case PropertyType.ChildObject when property.Value is CollectionDescriptor collectionDescriptor:
+                    case PropertyType.Property when property.Value is CollectionDescriptor collectionDescriptor:
                         foreach (var item in collectionDescriptor.Values.OfType<ObjectDescriptor>())
                         {
                             WriteProperties(resources, item, item.Name, metaData);
