@@ -8,9 +8,13 @@ using GrapeCity.Enterprise.Data.Expressions;
 using ChartControl = GrapeCity.ActiveReports.SectionReportModel.ChartControl;
 using PRM = GrapeCity.ActiveReports.PageReportModel;
 using DV = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
+using LineStyle = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.LineStyle;
 
 namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
 {
+  using Border = GrapeCity.ActiveReports.Chart.Border;
+  using BackdropStyle = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.BackdropStyle;
+  using ProjectionType = GrapeCity.ActiveReports.Rendering.Components.Chart.Graphics.ProjectionType;
   internal static partial class ChartConverter2
   {
     private const string DataSetName = "ChartDataSet_";
@@ -42,7 +46,6 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
           prChart.Subtype = PRM.ChartSubtype.Plain;
           break;
         case GrapeCity.ActiveReports.Chart.ChartType.Bezier:
-        case GrapeCity.ActiveReports.Chart.ChartType.Spline:
           prChart.Type = PRM.ChartType.Line;
           prChart.Subtype = PRM.ChartSubtype.Smooth;
           prSeries.Type = PRM.ChartType.Line;
@@ -50,7 +53,6 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
           break;
         // The series keeps the default subtype; only the chart is marked Smooth.
         case GrapeCity.ActiveReports.Chart.ChartType.BezierXY:
-        case GrapeCity.ActiveReports.Chart.ChartType.SplineXY:
           prChart.Type = PRM.ChartType.Scatter;
           prChart.Subtype = PRM.ChartSubtype.Smooth;
           prSeries.Type = PRM.ChartType.Scatter;
@@ -116,7 +118,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
           prChart.Subtype = PRM.ChartSubtype.Plain;
           prSeries.Type = PRM.ChartType.Line;
           break;
-        case GrapeCity.ActiveReports.Chart.ChartType.Point:
+        case GrapeCity.ActiveReports.Chart.ChartType.PlotXY:
           prChart.Type = PRM.ChartType.Scatter;
           prChart.Subtype = PRM.ChartSubtype.Plain;
           prSeries.Type = PRM.ChartType.Scatter;
@@ -437,7 +439,6 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
           dvPlot.Type = DV.PlotType.Column;
           break;
         case GrapeCity.ActiveReports.Chart.ChartType.Bezier:
-        case GrapeCity.ActiveReports.Chart.ChartType.Spline:
         case GrapeCity.ActiveReports.Chart.ChartType.Line:
         case GrapeCity.ActiveReports.Chart.ChartType.Line3D:
         case GrapeCity.ActiveReports.Chart.ChartType.LineXY:
@@ -445,8 +446,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
           dvPlot.Type = DV.PlotType.Line;
           break;
         case GrapeCity.ActiveReports.Chart.ChartType.BezierXY:
-        case GrapeCity.ActiveReports.Chart.ChartType.SplineXY:
-        case GrapeCity.ActiveReports.Chart.ChartType.Point:
+        case GrapeCity.ActiveReports.Chart.ChartType.PlotXY:
         case GrapeCity.ActiveReports.Chart.ChartType.Scatter:
           dvPlot.Type = DV.PlotType.Scatter;
           break;
@@ -694,7 +694,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
         ? PRM.AxisLabelOrientation.Vertical
         : PRM.AxisLabelOrientation.Horizontal;
       prAxis.MajorGridLines.ShowGridLines = srAxis.MajorTick.Visible;
-      prAxis.MajorTickMarks = PRM.TickMark.Outside;
+      prAxis.MajorTickMarks = GrapeCity.DataVisualization.Options.TickMark.Outside;
       prAxis.Min = StyleExpressionHelper.FromDouble(srAxis.Min);
       prAxis.Max = StyleExpressionHelper.FromDouble(srAxis.Max);
       prAxis.Name = srAxis.Name;
@@ -710,9 +710,9 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
     private static void ConvertGrids(DV.Axis axis, AxisBase srAxis)
     {
       // Grid lines are shown unless the source line style is Empty.
-      axis.MinorGrid = srAxis.MinorTick.GridLine.Style != LineStyle.Empty;
+      axis.MinorGrid = srAxis.MinorTick.GridLine.Style != LineStyle.None;
       ConvertLine(axis.MinorGridStyle, srAxis.MinorTick.GridLine);
-      axis.MajorGrid = srAxis.MajorTick.GridLine.Style != LineStyle.Empty;
+      axis.MajorGrid = srAxis.MajorTick.GridLine.Style != LineStyle.None;
       ConvertLine(axis.MajorGridStyle, srAxis.MajorTick.GridLine);
     }
 
@@ -722,7 +722,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
     public static void Convert3D(PRM.ThreeDProperties prThreeDProperties, ChartControl srChart)
     {
       var projection = srChart.ChartAreas[0].Projection;
-      if (projection.ProjectionType == ProjectionType.None)
+      if (projection.ProjectionType == ProjectionType.Identical)
       {
         return;
       }
@@ -785,11 +785,11 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
       var angle = srAxis.TitleFont.Angle;
       if (angle >= 45)
       {
-        prAxis.Title.TextOrientation = PRM.AxisTextOrientation.Rotated90;
+        prAxis.Title.TextOrientation = PRM.AxisTextOrientation.Rotated;
       }
       else if(angle <= -45)
       {
-        prAxis.Title.TextOrientation = PRM.AxisTextOrientation.Rotated270;
+        prAxis.Title.TextOrientation = PRM.AxisTextOrientation.Rotated;
       }
       else
       {
@@ -867,7 +867,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
       // layout; every other combination is a table.
       if (srGridLayout.Columns == 1 && srGridLayout.Rows == 0) return PRM.LegendLayout.Column;
       if (srGridLayout.Columns == 0 && srGridLayout.Rows == 1) return PRM.LegendLayout.Row;
-      return PRM.LegendLayout.Table;
+      return PRM.LegendLayout.AutoTable;
     }
 
     private static DV.Orientation ConvertOrientation(GridLayout srGridLayout)
@@ -888,18 +888,18 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
         case BackdropStyle.None:
           break;
 
-        case BackdropStyle.SolidColor:
+        case BackdropStyle.Solid:
           prStyle.BackgroundColor = chartColor;
           break;
 
-        case BackdropStyle.LinearGradient:
+        case BackdropStyle.Gradient:
           var prGradientType = GradientTypeDictionary.GetValueOrDefaultWithWarning(srBackdrop.Gradient, "None",
             (k, p) => Trace.TraceWarning(Strings.UnknownGradientType, k, p));
           prStyle.BackgroundGradientType = prGradientType;
 
-          // Gradient None maps to "Center" with the two colors swapped, so Color2 is the start
+          // Gradient FromCorner maps to "Center" with the two colors swapped, so Color2 is the start
           // color.
-          var swapColors = srBackdrop.Gradient == GradientType.None;
+          var swapColors = srBackdrop.Gradient == GradientType.FromCorner;
           prStyle.BackgroundColor = swapColors ? chartColor2 : chartColor;
           prStyle.BackgroundGradientEndColor = swapColors ? chartColor : chartColor2;
           break;
@@ -965,12 +965,12 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
     private static readonly Dictionary<LineStyle, string> BorderLineStyleDictionary =
       new Dictionary<LineStyle, string>
       {
-        {LineStyle.Empty, "None"},
+        {LineStyle.None, "None"},
         {LineStyle.Solid, "Solid"},
         {LineStyle.Dash, "Dashed"},
         {LineStyle.DashDot, "DashDot"},
         {LineStyle.DashDotDot, "DashDotDot"},
-        {LineStyle.Dotted, "Dotted"},
+        {LineStyle.Dot, "Dotted"},
       };
 
     private static readonly Dictionary<Alignment, DV.VAlign> VerticalAlignDictionary = new Dictionary<Alignment, DV.VAlign>
@@ -1013,6 +1013,24 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
         {Alignment.BottomRight, DV.Position.Right},
       };
 
+    // The XY series types take their X member as the first data value.
+    private static bool CheckFuncForYToXMode(GrapeCity.ActiveReports.Chart.ChartType type)
+    {
+      switch (type)
+      {
+        case GrapeCity.ActiveReports.Chart.ChartType.LineXY:
+        case GrapeCity.ActiveReports.Chart.ChartType.LineXY3D:
+        case GrapeCity.ActiveReports.Chart.ChartType.PlotXY:
+        case GrapeCity.ActiveReports.Chart.ChartType.Scatter:
+        case GrapeCity.ActiveReports.Chart.ChartType.BezierXY:
+        case GrapeCity.ActiveReports.Chart.ChartType.BezierXY3D:
+        case GrapeCity.ActiveReports.Chart.ChartType.BubbleXY:
+          return true;
+        default:
+          return false;
+      }
+    }
+
     private static readonly Dictionary<MarkerStyle, PRM.MarkerType> MarkerStyleDictionary =
       new Dictionary<MarkerStyle, PRM.MarkerType>
       {
@@ -1021,8 +1039,7 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
         {MarkerStyle.Circle, PRM.MarkerType.Circle},
         {MarkerStyle.Diamond, PRM.MarkerType.Diamond},
         {MarkerStyle.InvTriangle, PRM.MarkerType.Triangle},
-        {MarkerStyle.Custom, PRM.MarkerType.Auto},
-        {MarkerStyle.RightTriangle, PRM.MarkerType.Triangle},
+        {MarkerStyle.Pyramid, PRM.MarkerType.Triangle},
         {MarkerStyle.Square, PRM.MarkerType.Square},
         {MarkerStyle.Triangle, PRM.MarkerType.Triangle},
       };
@@ -1030,12 +1047,12 @@ namespace GrapeCity.ActiveReports.Imports.Rpx.Internal
     private static readonly Dictionary<GradientType, string> GradientTypeDictionary =
       new Dictionary<GradientType, string>
       {
-        {GradientType.BottomRight, "DiagonalRight"},
-        {GradientType.BottomLeft, "DiagonalLeft"},
-        {GradientType.LeftRight, "LeftRight"},
-        {GradientType.TopBottom, "TopBottom"},
-        {GradientType.Center, "Center"},
-        {GradientType.None, "Center"},
+        {GradientType.DiagonalDown, "DiagonalRight"},
+        {GradientType.DiagonalUp, "DiagonalLeft"},
+        {GradientType.Horizontal, "LeftRight"},
+        {GradientType.Vertical, "TopBottom"},
+        {GradientType.FromCenter, "Center"},
+        {GradientType.FromCorner, "Center"},
       };
 
     /// <summary>
