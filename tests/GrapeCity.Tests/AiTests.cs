@@ -31,8 +31,7 @@ namespace GrapeCity.Tests
     /// The designer's AI helpers as its "create a data region" command runs them: a connector's factory builds the
     /// data regions builder from its settings, the builder asks the AI service (the stand-in in stubs/AiServer, on a
     /// free loopback port) and checks the answer, then 020's sanitizer and converter turn it into report items. The
-    /// orchestrator that chains these two steps waits with the chart builders, so the tests call them (internal) by
-    /// reflection.
+    /// tests call these two steps (internal) by reflection; ChartdefTests runs the orchestrator that chains them.
     /// </summary>
     public class AiTests : IDisposable
     {

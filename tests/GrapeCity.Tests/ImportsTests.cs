@@ -152,11 +152,10 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
-        /// 075 converts a chart with the chart definition model by default; the band keeps a reference to it and the
-        /// chart itself must be written where the reference points. An XY series: a categorical X axis does not load
-        /// back from the RPX (the series takes its axis before the axis's type is read).
+        /// A chart converted with 075's classic-chart option is written where the band's reference points. An XY series:
+        /// a categorical X axis does not load back from the RPX (the series takes its axis before the axis's type is read).
         /// </summary>
-        [Fact(Skip = "The chart definition model (Core.ReportItems.Chart.Definition.Chart) has no RDL serializer: its writer (ChartXmlWriter/ChartItemSerializer) is declared nowhere")]
+        [Fact]
         public void RpxChartIsWrittenToTheRdlx()
         {
             var report = new SectionReport();
@@ -169,7 +168,7 @@ namespace GrapeCity.Tests
             var rpx = Path.Combine(_dir, "chart.rpx");
             report.SaveLayout(rpx);
 
-            var log = Import("-in:" + rpx, "-out:" + _dir, "-format:rdlx");
+            var log = Import("-in:" + rpx, "-out:" + _dir, "-format:rdlx", "-useclassicchart:true");
 
             Assert.True(log.Contains("Converted."), log);
             var file = Path.Combine(_dir, "chart.rdlx");
