@@ -1,9 +1,13 @@
 using System;
 using System.Drawing;
+using System.IO;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports.Chart.Graphics.Devices;
 using Xunit;
 using ChartBackdrop = GrapeCity.ActiveReports.Chart.Graphics.Backdrop;
+using ChartControl = GrapeCity.ActiveReports.SectionReportModel.ChartControl;
 
 namespace GrapeCity.Tests
 {
@@ -68,6 +72,28 @@ namespace GrapeCity.Tests
             var error = Assert.Throws<ArgumentException>(() => series.Type = ChartType.LineXY);
             Assert.Contains("numerical X axis", error.Message);
             Assert.Equal(ChartType.Bar2D, series.Type);
+        }
+
+        [Fact]
+        public void RpxSaveLayoutLoadLayoutKeepsTheBarSeriesOnItsCategoricalAxis()
+        {
+            var report = new SectionReport();
+            var chart = new ChartControl { Name = "chart", Size = new SizeF(3, 2) };
+            report.Sections.Add(SectionType.Detail, "Detail").Controls.Add(chart);
+            var area = new ChartArea(true);
+            chart.ChartAreas.Add(area);
+            var series = new Series();
+            chart.Series.Add(series);
+            series.ChartArea = area;
+            var rpx = new MemoryStream();
+            report.SaveLayout(rpx);
+            rpx.Position = 0;
+            var loaded = new SectionReport();
+            loaded.LoadLayout(rpx);
+            var back = (ChartControl)loaded.Sections["Detail"].Controls["chart"];
+            Assert.Equal(ChartType.Bar2D, back.Series[0].Type);
+            Assert.Equal(AxisType.Categorical, back.Series[0].AxisX.AxisType);
+            Assert.True(back.ChartAreas[0].Axes.Contains(back.Series[0].AxisX));
         }
     }
 }

@@ -46,7 +46,10 @@ namespace GrapeCity.ActiveReports.Chart.Exchange
 			return graph.GetType().GetProperties(BindingFlags.Instance | BindingFlags.Public).Where(p =>
 				p.CanRead && p.GetIndexParameters().Length == 0
 				&& Attribute.GetCustomAttribute(p, typeof(GraphXmlNonSerializableAttribute)) == null
-				&& !(Attribute.GetCustomAttribute(p, typeof(BrowsableAttribute)) is BrowsableAttribute b && !b.Browsable)).ToArray();
+				&& !(Attribute.GetCustomAttribute(p, typeof(BrowsableAttribute)) is BrowsableAttribute b && !b.Browsable))
+				// The areas come first, so that a series' ChartArea, AxisX and AxisY are references to their full
+				// definitions (an AxisX element can't be built on its own: AxisBase is abstract).
+				.OrderBy(p => p.Name != "ChartAreas").ToArray();
 		}
 	}
 }
