@@ -154,6 +154,25 @@ namespace Sample {
         }
 
         [Fact]
+        public void LabelBackColorFillsItsAreaOnTheDrawnPage()
+        {
+            var report = new SectionReport { CompatibilityMode = GrapeCity.ActiveReports.Document.CompatibilityModes.CrossPlatform };
+            var detail = (Detail)report.Sections.Add(SectionType.Detail, "Detail");
+            detail.Controls.Add(new Label { Name = "lblBack", BackColor = Color.Red, Location = new PointF(1, 0.5f), Size = new SizeF(2, 0.5f) });
+            report.DataSource = Sales(1);
+            RunBehindLicence(report);
+
+            var stream = new MemoryStream();
+            new GrapeCity.ActiveReports.Export.Image.Tiff.Section.TiffExport { DpiX = 50, DpiY = 50 }.Export(report.Document, stream);
+            var margins = report.PageSettings.Margins;
+            using (var page = new Bitmap(stream))
+            {
+                var pixel = page.GetPixel((int)((margins.Left + 2) * 50), (int)((margins.Top + 0.75f) * 50));
+                Assert.Equal(Color.Red.ToArgb(), pixel.ToArgb());
+            }
+        }
+
+        [Fact]
         public void CSharpScriptInTheDetailFormatEventChangesATextBox()
         {
             var report = new SectionReport { CompatibilityMode = GrapeCity.ActiveReports.Document.CompatibilityModes.CrossPlatform };

@@ -126,7 +126,7 @@ namespace GrapeCity.ActiveReports.Internal {
             get {
                 // Slot numbers used by the getters must match the eCSSProperty value the setter
                 // writes; here 168 is Text_shrink_to_fit.
-                var modifier = this.m_modifiersTable[168];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Text_shrink_to_fit];
                 if (modifier != null) {
                     return (MivoVia.ddShrinkToFitTypes)modifier.IntValue;
                 }
@@ -146,7 +146,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public MivoVia.ddWhiteSpaceTypes WhiteSpace {
             get {
-                var modifier = this.m_modifiersTable[155];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.White_space];
                 if (modifier != null) {
                     return (MivoVia.ddWhiteSpaceTypes)modifier.IntValue;
                 }
@@ -166,7 +166,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public MivoVia.ddWrapModeTypes WrapMode {
             get {
-                var modifier = this.m_modifiersTable[169];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Text_wrap_mode];
                 if (modifier != null) {
                     return (MivoVia.ddWrapModeTypes)modifier.IntValue;
                 }
@@ -187,7 +187,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public MivoVia.ddKinsokuTypes Kinsoku {
             get {
-                var modifier = this.m_modifiersTable[170];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Text_enable_kinsoku];
                 if (modifier != null) {
                     return (MivoVia.ddKinsokuTypes)modifier.IntValue;
                 }
@@ -207,7 +207,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public MivoVia.ddVerticalAlignTypes VerticalAlign {
             get {
-                var modifier = this.m_modifiersTable[151];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Vertical_align];
                 if (modifier != null) {
                     return (MivoVia.ddVerticalAlignTypes)modifier.IntValue;
                 }
@@ -227,7 +227,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public MivoVia.ddTextDecorationTypes TextDecoration {
             get {
-                var modifier = this.m_modifiersTable[136];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Text_decoration];
                 if (modifier != null) {
                     return (MivoVia.ddTextDecorationTypes)modifier.IntValue;
                 }
@@ -250,7 +250,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public MivoVia.ddTextAlignTypes TextAlign {
             get {
-                var modifier = this.m_modifiersTable[135];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Text_align];
                 if (modifier != null) {
                     return (MivoVia.ddTextAlignTypes)modifier.IntValue;
                 }
@@ -271,7 +271,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public MivoVia.ddTextJustifyTypes TextJustify {
             get {
-                var modifier = this.m_modifiersTable[138];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Text_justify];
                 if (modifier != null) {
                     return (MivoVia.ddTextJustifyTypes)modifier.IntValue;
                 }
@@ -291,7 +291,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public System.Drawing.Color ForeColor {
             get {
-                var modifier = this.m_modifiersTable[53];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Color];
                 if (modifier != null) {
                     return modifier.m_color;
                 }
@@ -305,7 +305,7 @@ namespace GrapeCity.ActiveReports.Internal {
                 // Color.Empty means "no own value": the slot and any entry in the parsed
                 // declaration are removed, so the parent's color or black shows through again.
                 if (System.Drawing.Color.Empty == value) {
-                    m_modifiersTable[53] = null;
+                    m_modifiersTable[(int)MivoVia.eCSSProperty.Color] = null;
                     if (null != m_declaration) {
                         m_declaration.Remove((int)MivoVia.eCSSProperty.Color);
                     }
@@ -326,7 +326,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public MivoVia.ddFontWeightTypes FontWeight {
             get {
-                var modifier = this.m_modifiersTable[74];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Font_weight];
                 if (modifier != null) {
                     return (MivoVia.ddFontWeightTypes)modifier.IntValue;
                 }
@@ -347,7 +347,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public MivoVia.ddFontStyleTypes FontStyle {
             get {
-                var modifier = this.m_modifiersTable[72];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Font_style];
                 if (modifier != null) {
                     return (MivoVia.ddFontStyleTypes)modifier.IntValue;
                 }
@@ -371,7 +371,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </remarks>
         public float FontSize {
             get {
-                var modifier = this.m_modifiersTable[69];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Font_size];
                 if (modifier != null) {
                     return modifier.m_float;
                 }
@@ -398,7 +398,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public GrapeCity.ActiveReports.Document.Drawing.GraphicsUnit FontUnit {
             get {
-                var modifier = this.m_modifiersTable[69];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Font_size];
                 if (modifier != null) {
                     return CssValueConverter.GetGraphicsUnit(modifier.m_unit);
                 }
@@ -421,7 +421,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public string FontFamily {
             get {
-                var modifier = this.m_modifiersTable[68];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Font_family];
                 if (modifier != null) {
                     return modifier.m_string;
                 }
@@ -444,7 +444,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public string DdCharset {
             get {
-                var modifier = this.m_modifiersTable[166];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Ddo_char_set];
                 if (modifier != null) {
                     return modifier.m_string;
                 }
@@ -467,7 +467,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public MivoVia.ddVerticalFontStyles DdVerticalFont {
             get {
-                var modifier = this.m_modifiersTable[167];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Ddo_font_vertical];
                 if (modifier != null) {
                     return (MivoVia.ddVerticalFontStyles)modifier.IntValue;
                 }
@@ -528,7 +528,7 @@ namespace GrapeCity.ActiveReports.Internal {
         /// </summary>
         public System.Drawing.Color BackColor {
             get {
-                var modifier = this.m_modifiersTable[13];
+                var modifier = this.m_modifiersTable[(int)MivoVia.eCSSProperty.Background_color];
                 if (modifier != null) return modifier.m_color;
                 if (m_parentStyle == null) return System.Drawing.Color.Transparent;
                 return m_parentStyle.BackColor;
@@ -539,7 +539,7 @@ namespace GrapeCity.ActiveReports.Internal {
                     if (null != m_declaration) {
                         m_declaration.Remove((int)MivoVia.eCSSProperty.Background_color);
                     }
-                    m_modifiersTable[13] = null;
+                    m_modifiersTable[(int)MivoVia.eCSSProperty.Background_color] = null;
                     ResetCachedData();
                 } else {
                     var html = "";
