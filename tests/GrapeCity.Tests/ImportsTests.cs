@@ -152,8 +152,7 @@ namespace GrapeCity.Tests
         }
 
         /// <summary>
-        /// A chart converted with 075's classic-chart option is written where the band's reference points. An XY series:
-        /// a categorical X axis does not load back from the RPX (the series takes its axis before the axis's type is read).
+        /// A chart converted with 075's classic-chart option is written where the band's reference points.
         /// </summary>
         [Fact]
         public void RpxChartIsWrittenToTheRdlx()
