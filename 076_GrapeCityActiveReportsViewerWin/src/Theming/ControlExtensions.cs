@@ -1,6 +1,3 @@
-using GrapeCity.ActiveReports.Viewer.Win.Theming.Panels;
-using GrapeCity.ActiveReports.Viewer.Win.Theming.PropertyPages.DataGridView;
-using GrapeCity.ActiveReports.Viewer.Win.Theming.Tabs;
 using GrapeCity.Viewer.Common;
 using System;
 using System.Collections.Generic;
@@ -8,6 +5,7 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Color = System.Drawing.Color;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Theming
 {
