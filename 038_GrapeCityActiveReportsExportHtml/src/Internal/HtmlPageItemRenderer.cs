@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Web.UI;
 using System.Xml.Linq;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Core.Document.JaldaFen.Table;
@@ -15,6 +16,7 @@ using GrapeCity.Documents.Drawing;
 using Color = System.Drawing.Color;
 using Font = GrapeCity.ActiveReports.Document.Drawing.Font;
 using ImageFormat = GrapeCity.ActiveReports.Document.Drawing.Imaging.ImageFormat;
+using SaveOptions = System.Xml.Linq.SaveOptions;
 
 namespace GrapeCity.ActiveReports.Export.Html.Internal
 {

@@ -11,7 +11,8 @@ namespace GrapeCity.ActiveReports.Export.Html
         Frame,
         BitmapImage,
         JpegImage,
-        ImagePngEmbedded,
-        ImageOtherEmbedded
+        // The HTML export's names of the same picture parts (a PNG, and a picture converted to JPEG).
+        ImagePngEmbedded = BitmapImage,
+        ImageOtherEmbedded = JpegImage
     }
 }
