@@ -15,7 +15,6 @@ using GrapeCity.ActiveReports.Expressions;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using GrapeCity.ActiveReports.Rdl.CustomReportItem;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components.ToC;
 using GrapeCity.ActiveReports.Rendering.Export;
