@@ -5,7 +5,8 @@ using System.IO;
 using System.Text;
 using System.ComponentModel;
 using System.Linq;
-using CalroRenamics.ActiveReports.Export.InternalC;
+using CanvasUtils = GrapeCity.ActiveReports.Export.Excel.Section.InternalC.CanvasUtils;
+using ExportContext = GrapeCity.ActiveReports.Export.Excel.Section.InternalC.ExportContext;
 using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Core.Document.Utility;
 using GrapeCity.ActiveReports.Document;
@@ -13,7 +14,6 @@ using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Document.Drawing.Imaging;
 using GrapeCity.ActiveReports.FontResolver;
 using GrapeCity.ActiveReports.Internal;
-using GrapeCity.ActiveReports.Rendering.DocumentBuilder;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.Documents.Svg;
 using GrapeCity.ActiveReports.Export.Word.Section.RtfInternal;
@@ -314,22 +314,22 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 					case GrapeCity.ActiveReports.Document.Section.CanvasType.PenStyle:
 					case GrapeCity.ActiveReports.Document.Section.CanvasType.PenWidth:
 					case GrapeCity.ActiveReports.Document.Section.CanvasType.TextAngle:
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.TransparentBackStyle:
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.NonTransparentBackStyle:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.BackStyleTransparent:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.BackStyleOpaque:
 					case GrapeCity.ActiveReports.Document.Section.CanvasType.SelectFont:
-                    case GrapeCity.ActiveReports.Document.Section.CanvasType.LeftAlignment:
-                    case GrapeCity.ActiveReports.Document.Section.CanvasType.RightAlignment:
-                    case GrapeCity.ActiveReports.Document.Section.CanvasType.CenterAlignment:
-                    case GrapeCity.ActiveReports.Document.Section.CanvasType.TopAlignment:
-                    case GrapeCity.ActiveReports.Document.Section.CanvasType.VerticalCenterAlignment:
-                    case GrapeCity.ActiveReports.Document.Section.CanvasType.BottomAlignment:
+                    case GrapeCity.ActiveReports.Document.Section.CanvasType.AlignLeft:
+                    case GrapeCity.ActiveReports.Document.Section.CanvasType.AlignRight:
+                    case GrapeCity.ActiveReports.Document.Section.CanvasType.AlignCenter:
+                    case GrapeCity.ActiveReports.Document.Section.CanvasType.AlignTop:
+                    case GrapeCity.ActiveReports.Document.Section.CanvasType.AlignMiddle:
+                    case GrapeCity.ActiveReports.Document.Section.CanvasType.AlignBottom:
 				        case GrapeCity.ActiveReports.Document.Section.CanvasType.IntersectClip:
-				        case GrapeCity.ActiveReports.Document.Section.CanvasType.PushClip:
-				        case GrapeCity.ActiveReports.Document.Section.CanvasType.PopClip:
-				        case GrapeCity.ActiveReports.Document.Section.CanvasType.ResetClip:
-				        case GrapeCity.ActiveReports.Document.Section.CanvasType.Justified:
-				        case GrapeCity.ActiveReports.Document.Section.CanvasType.Distribute:
-				        case GrapeCity.ActiveReports.Document.Section.CanvasType.DistributeAllLines:
+				        case GrapeCity.ActiveReports.Document.Section.CanvasType.PushClipRect:
+				        case GrapeCity.ActiveReports.Document.Section.CanvasType.PopClipRect:
+				        case GrapeCity.ActiveReports.Document.Section.CanvasType.ResetContext:
+				        case GrapeCity.ActiveReports.Document.Section.CanvasType.AlignJustify:
+				        case GrapeCity.ActiveReports.Document.Section.CanvasType.JustifyDistribute:
+				        case GrapeCity.ActiveReports.Document.Section.CanvasType.JustifyDistributeAllLines:
 				            ProcessContextItem(outputContext, canvasItem, rtfContext);
 					    break;
 					case GrapeCity.ActiveReports.Document.Section.CanvasType.FillRect:
@@ -370,18 +370,18 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
                         outputContext.EnableKinsoku = wrap.Kinsoku;
 						break;
 
-				    case GrapeCity.ActiveReports.Document.Section.CanvasType.Svg:
+				    case GrapeCity.ActiveReports.Document.Section.CanvasType.SVG:
 				        ProcessSvgItem(page, outputContext, pageList, (GrapeCity.ActiveReports.Document.Section.SVG) canvasItem, rtfContext);
 				            break;
 
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.Image:
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.EnhancedMetaFile:
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.ImageLink:
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.EnhancedMetaFileLink:
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.SharedImage:
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.SharedImageLink:
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.SharedEnhancedMetaFile:
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.SharedEnhancedMetaFileLink:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.JPEG:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.PING:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.GIF:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.EnhMeta:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.JPEGLink:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.PINGLink:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.GIFLink:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.EnhMetaLink:
 				        ProcessImageItem(page, outputContext, pageList, canvasItem, rtfContext);
 					    break;
 
@@ -571,7 +571,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 						                // Justified text keeps its original string, so the text
 						                // box can justify across lines itself. Other alignments
 						                // use the laid-out lines joined with newlines.
-						                string lstr = (outputContext.TextAlignment == GrapeCity.ActiveReports.Document.Section.TextAlignment.Justified) ? realText : string.Join("\n", layoutList);
+						                string lstr = (outputContext.TextAlignment == GrapeCity.ActiveReports.Document.Section.TextAlignment.Justify) ? realText : string.Join("\n", layoutList);
 						                pObject.itemPtr = lstr;
 						                pObject.itemLen = lstr.Length;
 						                pObject.m_hyperlink = hyperlink;
@@ -614,7 +614,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 						    break;
 						}
 
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.Line:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.LineItem:
 						if (this.enableShapes)
 						    {
 							    GrapeCity.ActiveReports.Document.Section.LineItem lineItem = canvasItem as GrapeCity.ActiveReports.Document.Section.LineItem;
@@ -788,7 +788,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 							rtfContext.PageCellFontOffSet = 0;
 						}
 						break;
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.SectionStart:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.SectionInfo:
 						{
 						    GrapeCity.ActiveReports.Document.Section.SectionInfo info = canvasItem as GrapeCity.ActiveReports.Document.Section.SectionInfo;
 							if (info != null)
@@ -797,11 +797,11 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 							}
 							break;
 						}
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.SectionEnd:
-						outputContext.SectionType = GrapeCity.ActiveReports.Document.Section.SectionType.None;
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.SectionInfoEnd:
+						outputContext.SectionType = default(GrapeCity.ActiveReports.Document.Section.SectionType);
 						outputContext.SectionName = null;
 						break;
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.ControlStart:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.ControlInfo:
 						{
 						    GrapeCity.ActiveReports.Document.Section.ControlInfo info = canvasItem as GrapeCity.ActiveReports.Document.Section.ControlInfo;
 							if (info != null)
@@ -828,13 +828,13 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 							}
 							break;
 						}
-                    case GrapeCity.ActiveReports.Document.Section.CanvasType.EndOfAttachement:
+                    case GrapeCity.ActiveReports.Document.Section.CanvasType.ControlInfoEnd:
 				        outputContext.ControlType = GrapeCity.ActiveReports.Document.Section.ControlType.None;
 					    outputContext.ControlName = null;
 					    outputContext.RightToLeft = false;
                         rtfContext.FillRect = RectangleF.Empty;
 					    break;
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.RTL:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.RightToLeft:
 						{
 							GrapeCity.ActiveReports.Document.Section.RTL rtl = canvasItem as GrapeCity.ActiveReports.Document.Section.RTL;
 							if (rtl != null)
@@ -844,7 +844,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 
 							break;
 						}
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.LTR:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.LeftToRight:
 						{
 							GrapeCity.ActiveReports.Document.Section.RTL rtl = canvasItem as GrapeCity.ActiveReports.Document.Section.RTL;
 							if (rtl != null)
@@ -853,13 +853,13 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 							}
 							break;
 						}
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.CharacterSpacing:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.SetCharacterSpacing:
 						{
 						    GrapeCity.ActiveReports.Document.Section.SetCharacterSpacing info = canvasItem as GrapeCity.ActiveReports.Document.Section.SetCharacterSpacing;
 							outputContext.CharacterSpacing = info.CharacterSpacing;
 							break;
 						}
-					case GrapeCity.ActiveReports.Document.Section.CanvasType.LineSpacing:
+					case GrapeCity.ActiveReports.Document.Section.CanvasType.SetLineSpacing:
 						{
 						    GrapeCity.ActiveReports.Document.Section.SetLineSpacing info = canvasItem as GrapeCity.ActiveReports.Document.Section.SetLineSpacing;
 							outputContext.LineSpacing = info.LineSpacing;
@@ -1162,7 +1162,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 							switch(pageObject.alignment)
 							{
 								case GrapeCity.ActiveReports.Document.Section.TextAlignment.Left:
-								case GrapeCity.ActiveReports.Document.Section.TextAlignment.Justified:
+								case GrapeCity.ActiveReports.Document.Section.TextAlignment.Justify:
 									// Text at the left margin needs no leading tab.
 									if(pageObject.r.Left != 0)
 									{
@@ -1206,7 +1206,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 							    switch (pageObject.alignment)
 							    {
 							        case GrapeCity.ActiveReports.Document.Section.TextAlignment.Left:
-							        case GrapeCity.ActiveReports.Document.Section.TextAlignment.Justified:
+							        case GrapeCity.ActiveReports.Document.Section.TextAlignment.Justify:
 							            if (pageObject.r.Left != 0)
 							            {
 							                pageObject.bLeadingTabStop = true;
@@ -1855,7 +1855,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 					if(true == pObject.rtl)
 						justifyAlignment = @"\qr";
 					break;
-				case GrapeCity.ActiveReports.Document.Section.TextAlignment.Justified:
+				case GrapeCity.ActiveReports.Document.Section.TextAlignment.Justify:
 					if(pObject.justify == GrapeCity.ActiveReports.Document.Section.TextJustify.DistributeAllLines)
 						justifyAlignment = @"\qd";
 					else
@@ -2013,7 +2013,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
         /// <summary>  
         /// Gets or sets the value indicating whether to produce each document page as a separate RTF document, with Page Break control words applied at the end of the page part.  
         /// </summary>  
-        [Internal.CplOnlyAttribute]
+        [PageReportModel.CplOnlyAttribute]
         [LocalizedDescription("Description_RtfExport_Pagination")]
         public bool Pagination
         { 
@@ -2032,7 +2032,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 		{
 			switch (canvasItem.Type)
 			{
-				case GrapeCity.ActiveReports.Document.Section.CanvasType.ResetClip:
+				case GrapeCity.ActiveReports.Document.Section.CanvasType.ResetContext:
 					outputContext.Reset();
 					break;
 
@@ -2041,11 +2041,11 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 						outputContext.IntersectClipRect(intersectClip.Rectangle);
 					break;
 
-				case GrapeCity.ActiveReports.Document.Section.CanvasType.PushClip:
+				case GrapeCity.ActiveReports.Document.Section.CanvasType.PushClipRect:
 					outputContext.PushClipRect();
 					break;
 
-				case GrapeCity.ActiveReports.Document.Section.CanvasType.PopClip:
+				case GrapeCity.ActiveReports.Document.Section.CanvasType.PopClipRect:
 					outputContext.PopClipRect();
 					break;
 
@@ -2056,39 +2056,39 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 					outputContext.ResolveCurrentFontFamilyName();
 					break;
 
-				case GrapeCity.ActiveReports.Document.Section.CanvasType.LeftAlignment:
+				case GrapeCity.ActiveReports.Document.Section.CanvasType.AlignLeft:
 					outputContext.TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment.Left;
 					outputContext.TextJustify = GrapeCity.ActiveReports.Document.Section.TextJustify.Auto;
 					break;
-				case GrapeCity.ActiveReports.Document.Section.CanvasType.RightAlignment:
+				case GrapeCity.ActiveReports.Document.Section.CanvasType.AlignRight:
 					outputContext.TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment.Right;
 					outputContext.TextJustify = GrapeCity.ActiveReports.Document.Section.TextJustify.Auto;
 					break;
-				case GrapeCity.ActiveReports.Document.Section.CanvasType.CenterAlignment:
+				case GrapeCity.ActiveReports.Document.Section.CanvasType.AlignCenter:
 					outputContext.TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment.Center;
 					outputContext.TextJustify = GrapeCity.ActiveReports.Document.Section.TextJustify.Auto;
 					break;
-				case GrapeCity.ActiveReports.Document.Section.CanvasType.Justified:
-					outputContext.TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment.Justified;
+				case GrapeCity.ActiveReports.Document.Section.CanvasType.AlignJustify:
+					outputContext.TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment.Justify;
 					outputContext.TextJustify = GrapeCity.ActiveReports.Document.Section.TextJustify.Auto;
 					break;
-				case GrapeCity.ActiveReports.Document.Section.CanvasType.TopAlignment:
+				case GrapeCity.ActiveReports.Document.Section.CanvasType.AlignTop:
 					outputContext.VerticalTextAlignment = GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment.Top;
 					break;
-				case GrapeCity.ActiveReports.Document.Section.CanvasType.VerticalCenterAlignment:
+				case GrapeCity.ActiveReports.Document.Section.CanvasType.AlignMiddle:
 					outputContext.VerticalTextAlignment = GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment.Middle;
 					break;
-				case GrapeCity.ActiveReports.Document.Section.CanvasType.BottomAlignment:
+				case GrapeCity.ActiveReports.Document.Section.CanvasType.AlignBottom:
 					outputContext.VerticalTextAlignment = GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment.Bottom;
 					break;
 
-				case GrapeCity.ActiveReports.Document.Section.CanvasType.Distribute:
-				    outputContext.TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment.Justified;
+				case GrapeCity.ActiveReports.Document.Section.CanvasType.JustifyDistribute:
+				    outputContext.TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment.Justify;
 				    outputContext.TextJustify = GrapeCity.ActiveReports.Document.Section.TextJustify.Distribute;
                     break;
 
-				case GrapeCity.ActiveReports.Document.Section.CanvasType.DistributeAllLines:
-				    outputContext.TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment.Justified;
+				case GrapeCity.ActiveReports.Document.Section.CanvasType.JustifyDistributeAllLines:
+				    outputContext.TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment.Justify;
 				    outputContext.TextJustify = GrapeCity.ActiveReports.Document.Section.TextJustify.DistributeAllLines;
                     break;
 
@@ -2112,11 +2112,11 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
                     GrapeCity.ActiveReports.Document.Section.TextAngle textAngle = canvasItem as GrapeCity.ActiveReports.Document.Section.TextAngle;
                     outputContext.TextAngle = textAngle.Angle;
                     break;
-				case GrapeCity.ActiveReports.Document.Section.CanvasType.TransparentBackStyle:
+				case GrapeCity.ActiveReports.Document.Section.CanvasType.BackStyleTransparent:
 					outputContext.BackStyleTransparent = true;
                     outputContext.BackColor = Color.Transparent;
                     break;
-				case GrapeCity.ActiveReports.Document.Section.CanvasType.NonTransparentBackStyle:
+				case GrapeCity.ActiveReports.Document.Section.CanvasType.BackStyleOpaque:
 					outputContext.BackStyleTransparent = false;
 					break;
 			}
@@ -2195,7 +2195,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Section
 
 			    switch (CanvasUtils.ClipImage(ref gdiImage, ref bounds, outputContext.ClipRect))
 				{
-					case CanvasUtils.ClipResult.Invisible:
+					case CanvasUtils.ClipResult.None:
 						return;
 					case CanvasUtils.ClipResult.Partial:
 						// A partly clipped image uses the cropped bitmap and its new size.

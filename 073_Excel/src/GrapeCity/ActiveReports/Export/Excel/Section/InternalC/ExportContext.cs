@@ -16,6 +16,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 	{
 		private readonly IFilteredPage _page;
 		private readonly IFontResolver _fontResolver;
+		private readonly GrapeCity.ActiveReports.Drawing.IFontNameResolver _fontNameResolver;
 		private readonly Stack<RectangleF?> _clipStack = new Stack<RectangleF?>();
 		private RectangleF? _clip;
 
@@ -23,6 +24,16 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 		{
 			_page = page;
 			_fontResolver = fontResolver;
+			Reset();
+		}
+
+		/// <summary>
+		/// The drawing state of the RTF export, whose font names go through the export's font name resolver.
+		/// </summary>
+		public ExportContext(IFilteredPage page, GrapeCity.ActiveReports.Drawing.IFontNameResolver fontNameResolver)
+		{
+			_page = page;
+			_fontNameResolver = fontNameResolver;
 			Reset();
 		}
 
@@ -67,7 +78,10 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 		public float LineSpacing { get; set; }
 		public float ScaleX { get; set; }
 		public PaddingEx Padding { get; set; }
-		public bool EnableKinsoku => false;
+		public bool EnableKinsoku { get; set; }
+		public TextJustify TextJustify { get; set; }
+		public WrapMode WrapMode { get; set; }
+		public Border Border { get; set; }
 
 		public ControlType ControlType { get; set; }
 		public string ControlName { get; set; }
@@ -93,6 +107,13 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 		public void ResolveCurrentFontFamilyName()
 		{
 			var font = Font;
+			if (_fontNameResolver != null)
+			{
+				var family = font == null ? null : _fontNameResolver.GetFontFamily(font.Name);
+				if (!string.IsNullOrEmpty(family) && family != font.Name)
+					Font = new Font(family, font.Size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
+				return;
+			}
 			var fonts = font == null ? null : _fontResolver?.GetFonts(font.Name, font.Bold, font.Italic);
 			if (fonts == null || fonts.Count == 0 || fonts[0].FontFamilyName == font.Name)
 				return;
