@@ -35,7 +35,14 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 			_page = page;
 			_fontNameResolver = fontNameResolver;
 			Reset();
+			Font = RtfEvaluationFont;
 		}
+
+		/// <summary>
+		/// The font that the RTF export adds to its font table after the document's fonts for an evaluation page's
+		/// notice (it selects it by that index, past the page's own fonts) and lays the notice out in.
+		/// </summary>
+		private static readonly Font RtfEvaluationFont = new Font("Arial", 8f);
 
 		/// <summary>
 		/// Back to the state a page starts with (the section and control stay): the drawing canvas records a state item
@@ -98,7 +105,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 
 		public void PopClipRect() => _clip = _clipStack.Count > 0 ? _clipStack.Pop() : null;
 
-		public void SelectFont(short fontIndex) => Font = _page.Fonts[fontIndex];
+		public void SelectFont(short fontIndex) => Font = _fontNameResolver != null && fontIndex >= _page.Fonts.Count ? RtfEvaluationFont : _page.Fonts[fontIndex];
 
 		/// <summary>
 		/// Puts the family that the font resolver finds for the current font in its place (the font is kept when the
