@@ -16,6 +16,7 @@ using System.Linq;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Export.Excel.Page;
 using GrapeCity.ActiveReports.Core.Export.Excel.Page.Records;
+using PaperOrientation = GrapeCity.ActiveReports.Extensibility.Rendering.Components.PaperOrientation;
 
 namespace GrapeCity.ActiveReports.Export.Excel.Page
 {
@@ -134,7 +135,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
 
       // Every format except Biff2 goes through the workbook exporter, which also applies the
       // optional encryption tool; the Biff2 path below never encrypts.
-      if (settings.OutputFormat != ExcelOutputFormat.Biff2)
+      if (settings.OutputFormat != ExcelOutputFormat.Biff)
       {
         var context = new PageExportContext(settings, _metricsProvider, _renderersFactory, paperSize.PaperSize, bookmarkService);
         EncryptedWorkbookExporter.Export(context, pages, evalSettings, stream, _encryptionTool);
@@ -183,10 +184,10 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
       // as a zero page size in twips.
       var paperWidth = settings.PageSettings.PaperWidth == default ? Length.Zero : settings.PageSettings.PaperWidth;
       var paperHeight = settings.PageSettings.PaperHeight == default ? Length.Zero : settings.PageSettings.PaperHeight;
-      var device = new TargetDevice(settings.Target, InteractivityType.None, new SupportedPageInfo((int)paperWidth.ToTwips(), (int)paperHeight.ToTwips()) { MarginsApplyMode = MarginsApplyMode.Referenced },
+      var device = new TargetDevice(settings.Target, InteractivityType.None, new SupportedPageInfo((int)paperWidth.ToTwips(), (int)paperHeight.ToTwips()) { MarginsApplyMode = MarginsApplyMode.Body },
         report.IsFixedPage() || settings.LayoutMode == LayoutMode.Paginated, false);
-      device.AddFeature(Features.EvaluateScripts, new DeviceCapabilities(true, new System.Drawing.SizeF(DpiX, DpiY)));
-      device.AddFeature(Features.ExcelToggles, new DeviceCapabilities(settings.EnableToggles));
+      device.AddFeature(Features.FeatureResoluton, new DeviceCapabilities(true, new System.Drawing.SizeF(DpiX, DpiY)));
+      device.AddFeature(Features.CollapsibleRows, new DeviceCapabilities(settings.EnableToggles, null));
       return device;
     }
 
@@ -241,8 +242,8 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
         height = Math.Max(height, h);
       }
 
-      var widthLength = Length.FromTwips(width, Length.Unit.Point);
-      var heightLength = Length.FromTwips(height, Length.Unit.Point);
+      var widthLength = Length.FromTwips(width, Length.Unit.Points);
+      var heightLength = Length.FromTwips(height, Length.Unit.Points);
       // When no known size matches, the measured width and height are kept with an Unknown paper
       // kind.
       var paper = PaperSizesProvider.GetAllSizes(widthLength, heightLength).FirstOrDefault();

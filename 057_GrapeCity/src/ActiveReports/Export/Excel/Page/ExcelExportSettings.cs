@@ -50,7 +50,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
     /// <summary>
     /// Indicates how the report content is distributed into the Excel file worksheets.
     /// </summary>
-    public SheetMode SheetMode = SheetMode.OneSheet;
+    public SheetMode SheetMode = SheetMode.SingleSheet;
 
     /// <summary>
     /// Indicates whether Excel should use the default color palette instead of the color palette stored in the workbook itself.

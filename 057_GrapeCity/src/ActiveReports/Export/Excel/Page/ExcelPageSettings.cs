@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
     /// <summary>
     /// Defines the paper size.
     /// </summary>
-    public PaperSizes PaperSize { get; set; }
+    public Rendering.Tools.PaperSizesProvider.PaperSizes PaperSize { get; set; }
 
     /// <summary>
     /// Value indicating whether the printed worksheet includes margins or not.

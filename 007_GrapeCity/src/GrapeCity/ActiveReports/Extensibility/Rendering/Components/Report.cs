@@ -90,6 +90,8 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components
 
         public abstract IList<PageBase> Pages { get; }
 
+        public IEnumerable<PageBase> VisiblePages => Pages.Where(x => !x.Hidden);
+
         public abstract string Name { get; }
 
         public abstract Length Width { get; }

@@ -9,12 +9,9 @@ using GrapeCity.ActiveReports.Export.Excel.Page.ExcelRe;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.IO;
-using GrapeCity.ActiveReports.LayoutControls;
 using GrapeCity.ActiveReports.Rendering;
-using GrapeCity.ActiveReports.Rendering.Core;
 using GrapeCity.ActiveReports.Rendering.Export;
 using GrapeCity.SpreadBuilder;
-using ErrorCodes = GrapeCity.ActiveReports.Rendering.Core.SheetNameValidatorUtility.ErrorCodes;
 
 namespace GrapeCity.ActiveReports.Export.Excel.Page
 {
@@ -88,11 +85,11 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
                 Title = settings.Title,
                 Categories = settings.Categories,
                 SheetName = settings.SheetName,
-                OutputFormat = settings.FileFormat == FileFormat.Excel97_2003
-                    ? ExcelOutputFormat.Excel97_2003
+                OutputFormat = settings.FileFormat == FileFormat.Xls
+                    ? ExcelOutputFormat.Biff
                     : settings.OpenXmlStandard == OpenXmlStandard.Strict
-                        ? ExcelOutputFormat.Excel2007StrictCompliance
-                    : ExcelOutputFormat.Excel2007,
+                        ? ExcelOutputFormat.OpenXmlStrict
+                    : ExcelOutputFormat.OpenXmlTransitional,
                 PageSettings =
                 {
                     Orientation = settings.PageSettings.Orientation,
@@ -108,7 +105,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
                 },
                 EnableToggles = !settings.Pagination && settings.EnableToggles,
                 RightToLeft = settings.RightToLeft,
-                LayoutMode = settings.Pagination ? LayoutMode.Pagination : LayoutMode.StreamingNoPagination
+                LayoutMode = settings.Pagination ? LayoutMode.Paginated : LayoutMode.Galley
             };
 
             // Any failure, including cancellation, discards partial output before the exception is
@@ -143,7 +140,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
             // content type and extension follow the chosen format.
             if (streams.GetPrimaryStream() == null)
             {
-                if (outputFormat == ExcelOutputFormat.Excel97_2003)
+                if (outputFormat == ExcelOutputFormat.Biff)
                     streams.CreatePrimaryStream(@"application/vnd.ms-excel", ".xls");
                 else
                     streams.CreatePrimaryStream(@"application/vnd.openxmlformats-officedocument.spreadsheetml.sheet", ".xlsx");
@@ -188,16 +185,16 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
         {
             switch (e.ErrorCode)
             {
-                case ErrorCodes.EmptyPropertyValue:
+                case ErrorCodes.EmptySheetName:
                     return new ReportException(
                         string.Format(ExcelREResources.EmptyPropertyValueMessage, e.Data[@"PropertyName"]), e);
-                case ErrorCodes.ApostropheAtTheStart:
+                case ErrorCodes.SheetNameStartsWithQuote:
                     return new ReportException(
                         string.Format(ExcelREResources.SheetNameStartsWithQuoteMessage, e.Data[@"PropertyName"]), e);
-                case ErrorCodes.TooLongSheetName:
+                case ErrorCodes.LongSheetName:
                     return new ReportException(
                         string.Format(ExcelREResources.LongSheetNameMessage, e.Data[@"PropertyName"]), e);
-                case ErrorCodes.ForbiddenCharacters:
+                case ErrorCodes.SheetNameWithForbiddenCharacters:
                     return new ReportException(
                         string.Format(ExcelREResources.ForbiddenSheetNameCharactersMessage, e.Data[@"PropertyName"]), e);
                 default:

@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
             // as SheetMode being absent.
             if (!MultiSheet && (settings == null || !settings.AllKeys.Contains("SheetMode")))
             {
-                SheetMode = SheetMode.OneSheetPerTableAndImage;
+                SheetMode = SheetMode.SingleSheet;
             }
         }
 
@@ -87,7 +87,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
         /// <summary>
         /// Mode of output to one or many sheets.
         /// </summary>
-        [DefaultValue(SheetMode.OneSheetPerPage)]
+        [DefaultValue(SheetMode.PagePerSheet)]
         [ResourceDescription("Desc_SheetMode")]
         [ResourceDisplayName("SheetModeName")]
         public SheetMode SheetMode { get; set; }
@@ -119,7 +119,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
         /// <summary>
         /// Gets or sets the Excel output format.
         /// </summary>
-        [DefaultValue(OpenXmlStandard.ISO_29500_TRANSITIONAL)]
+        [DefaultValue(OpenXmlStandard.Transitional)]
         [ResourceDescription("Desc_OpenXmlStandard")]
         [ResourceDisplayName("OpenXmlStandardName")]
         public OpenXmlStandard OpenXmlStandard { get; set; }
