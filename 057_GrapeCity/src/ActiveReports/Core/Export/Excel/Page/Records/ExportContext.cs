@@ -50,6 +50,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Excel.Page.Records
 		public virtual ExcelWorksheet AddSheet(PageSection sheetInfo)
 		{
 			CurrentSheet = Workbook.AddWorksheet(sheetInfo.Name, NextSheetNumber());
+			// The workbook gives a right-to-left sheet its view (WINDOW2); a left-to-right one gets it here.
+			if (!Settings.RightToLeft)
+				CurrentSheet.SheetImpl.Shapes2.Add(new SheetViewSettings());
 			sheetInfo.Worksheet = CurrentSheet;
 			return CurrentSheet;
 		}
