@@ -177,6 +177,39 @@ namespace GrapeCity.Tests
                 i => i.Name == "chtSales");
         }
 
+        /// <summary>
+        /// 075's default chart option converts to the chart definition model, whose writer puts it into the RDLX as the
+        /// current chart element: PageReport loads it back as the page model's chart, with the series' values and categories.
+        /// </summary>
+        [Fact]
+        public void RpxChartConvertsByDefaultAndLoadsBackThroughPageReport()
+        {
+            var report = new SectionReport();
+            var detail = report.Sections.Add(SectionType.Detail, "Detail");
+            var chart = new sec.ChartControl { Name = "chtSales", Location = new PointF(0, 0), Size = new SizeF(3, 2) };
+            chart.ChartAreas.Add(new GrapeCity.ActiveReports.Chart.ChartArea(true));
+            chart.Series.Add(new GrapeCity.ActiveReports.Chart.Series { Name = "Amounts", Type = GrapeCity.ActiveReports.Chart.ChartType.HorizontalBar, ValueMemberX = "Region", ValueMembersY = "Amount" });
+            detail.Controls.Add(chart);
+            var rpx = Path.Combine(_dir, "chart.rpx");
+            report.SaveLayout(rpx);
+
+            var log = Import("-in:" + rpx, "-out:" + _dir, "-format:rdlx");
+
+            Assert.True(log.Contains("Converted."), log);
+            var file = Path.Combine(_dir, "chart.rdlx");
+            var loaded = GrapeCity.ActiveReports.Rdl.Tools.ReportExtensions.GetAllReportItems(new PageReport(new FileInfo(file)).Report)
+                .OfType<rdl.DV.Chart>().SingleOrDefault(i => i.Name == "chtSales");
+            Assert.True(loaded != null, File.ReadAllText(file));
+            Assert.Equal("ChartDataSet_chtSales", loaded.DataSetName);
+            Assert.Equal("216pt", loaded.Width.ToString());
+            var plot = loaded.Plots.Single();
+            Assert.Equal(rdl.DV.PlotChartType.Bar, plot.PlotChartType);
+            Assert.True(plot.Config.SwapAxes);
+            Assert.Equal("=Sum(Fields!Amount.Value)", plot.Encodings.Values.Single().GetFieldItems().Single().Value.ToString());
+            Assert.Equal("=Fields!Region.Value", plot.Encodings.Category.Field.Items.Single().Value.ToString());
+            Assert.Equal(new[] { "X", "Y" }, loaded.PlotArea.Axes.Select(a => a.Type.ToString()));
+        }
+
         [Fact]
         public void CrystalAndAccessSourcesRunThroughTheProgramInOneBatch()
         {

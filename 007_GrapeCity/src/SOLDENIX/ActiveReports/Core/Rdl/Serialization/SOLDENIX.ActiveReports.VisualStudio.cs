@@ -175,6 +175,9 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			Surrogates.SetSurrogate(ReportSlicerMapping.Collection(this));
 			Surrogates.SetSurrogate(new DefaultValueSerializer(this));
 			Surrogates.SetSurrogate(new SeriesLineStyleSerializer(this));
+			// Registered first, so the DVChart element name stays DVChartSerializer's (the reader) and the chart
+			// definition type finds its writer.
+			Surrogates.SetSurrogate(new ChartXmlWriter(this));
 			Surrogates.SetSurrogate(new DVChartSerializer(this));
 			Surrogates.SetSurrogate(new GridSerializer(this));
 			Surrogates.SetSurrogate(PartItemMapping.Create(this));
@@ -254,6 +257,9 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
 			Surrogates.SetSurrogate(new BodySerializer(this));
 			Surrogates.SetSurrogate(new DefaultValueSerializer(this));
 			Surrogates.SetSurrogate(new SeriesLineStyleSerializer(this));
+			// Registered first, so the DVChart element name stays DVChartSerializer's (the reader) and the chart
+			// definition type finds its writer.
+			Surrogates.SetSurrogate(new ChartXmlWriter(this));
 			Surrogates.SetSurrogate(new DVChartSerializer(this));
 			Surrogates.SetSurrogate(new GridSerializer(this));
 		}
