@@ -18,7 +18,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Import;
 using GrapeCity.ActiveReports.Rdl.Persistence;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.Toolbox.Program.Import;
 
 namespace GrapeCity.ActiveReports.Imports.Win
 {
@@ -322,7 +321,7 @@ namespace GrapeCity.ActiveReports.Imports.Win
                     var filter = new PersistenceFilter(ReportComponentFactory.Instance, newReport.Value, new DefaultResourceLocator());
                     filter.SerializeRoot(newReport.Value, new FileInfo(nextAvailableFilename));
                     Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, Resources.ReportConversionSuccess,
-                        excelFile.Name, IsRdl ? LogFormats.RDL : LogFormats.Page, nextAvailableFilename));
+                        excelFile.Name, IsRdl ? LogFormats.Rdl : LogFormats.Page, nextAvailableFilename));
                 }
             }
             catch (Exception e)
@@ -460,15 +459,15 @@ namespace GrapeCity.ActiveReports.Imports.Win
                         Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, Resources.StartReportConversion, fileInfo.Name, LogFormats.RDLX));
                         if (report.UseTablixSmartConversion)
                         {
-                            importOptions.TablixOptions.ConversionType = TablixConversionType.Smart;
+                            importOptions.TablixOptions.ConversionType = TablixConversionType.SmartConvert;
                         }
                         // The SSRS definition is imported as the 2016 RDL version, whatever the
                         // version of the source file.
-                        importOptions.Version = RdlVersion.Version2016;
+                        importOptions.Version = RdlVersion.Rdl2011;
                         var report2016 = new ReportImporter().ImportRdl(fileInfo, importOptions);
                         string reportNameRdl = Path.GetFileNameWithoutExtension(report.Name) + ".rdlx";
                         string saveFilePathRdl = NextAvailableFilename(Path.Combine(OutputPath, reportNameRdl));
-                        new PersistenceFilter(ReportComponentFactory.Instance, report2016).SerializeRoot(report2016,
+                        new PersistenceFilter(ReportComponentFactory.Instance, report2016, new DefaultResourceLocator()).SerializeRoot(report2016,
                             new FileInfo(saveFilePathRdl));
                         progress(100);
                         Trace.WriteLine(string.Format(CultureInfo.InvariantCulture, Resources.ReportConversionSuccess, fileInfo.Name, LogFormats.RDLX, saveFilePathRdl));

@@ -16,6 +16,8 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Imports.Win
 {
+	using View = System.Windows.Forms.View;
+
 	[System.Reflection.Obfuscation(Feature = "renaming", Exclude = true)]
 	internal class ImportForm : Form
 	{

@@ -18,17 +18,17 @@ namespace GrapeCity.ActiveReports.Imports.Win
 		{
 			new TextBoxConversionName()
 			{
-				Type = TextBoxConversionType.Smart,
+				Type = TextBoxConversionType.ConvertAll,
 				Name = Resources.AllConversionType
 			},
 			new TextBoxConversionName()
 			{
-				Type = TextBoxConversionType.Disable,
+				Type = TextBoxConversionType.None,
 				Name = Resources.NoneConversionType
 			},
 			new TextBoxConversionName()
 			{
-				Type = TextBoxConversionType.SmartDynamic,
+				Type = TextBoxConversionType.SmartConvert,
 				Name = Resources.SmartConversionType
 			}
 		};

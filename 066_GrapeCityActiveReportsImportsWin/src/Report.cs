@@ -2,14 +2,13 @@ using System;
 using System.ComponentModel;
 using System.Reflection;
 using GrapeCity.ActiveReports.Rdl.Import;
-using GrapeCity.ActiveReports.Toolbox.Program.Import;
 
 namespace GrapeCity.ActiveReports.Imports.Win
 {
     [Obfuscation(Feature = "renaming", Exclude = true)]
     class Report : INotifyPropertyChanged
     {
-        private TextBoxConversionType _textBoxConversionType = TextBoxConversionType.SaveStyle;
+        private TextBoxConversionType _textBoxConversionType = TextBoxConversionType.SmartConvert;
         private OutputFormats _outputFormat;
         private bool _useTablixSmartConversion;
         private bool _useDvChart = true;
