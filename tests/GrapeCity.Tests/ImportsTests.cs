@@ -2,6 +2,9 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
 using System.Xml.Linq;
 using DocumentFormat.OpenXml;
 using DocumentFormat.OpenXml.Packaging;
@@ -123,8 +126,8 @@ namespace GrapeCity.Tests
         private static string Value(XElement item, string child) =>
             item.Elements().Single(e => e.Name.LocalName == child).Value;
 
-        [Fact]
-        public void RpxConvertsToPageReportThroughTheProgram()
+        /// <summary>A page header label and a detail text box bound to Amount.</summary>
+        private static void WriteSalesRpx(string rpx)
         {
             var report = new SectionReport();
             var header = report.Sections.Add(SectionType.PageHeader, "PageHeader");
@@ -132,13 +135,11 @@ namespace GrapeCity.Tests
             report.Sections.Add(SectionType.PageFooter, "PageFooter");
             header.Controls.Add(new sec.Label { Name = "lblTitle", Text = "Sales list", Location = new PointF(0.5f, 0.1f), Size = new SizeF(2, 0.25f) });
             detail.Controls.Add(new sec.TextBox { Name = "txtAmount", DataField = "Amount", Location = new PointF(1, 0), Size = new SizeF(1, 0.2f) });
-            var rpx = Path.Combine(_dir, "sales.rpx");
             report.SaveLayout(rpx);
+        }
 
-            var log = Import("-in:" + rpx, "-out:" + _dir, "-format:rdlx");
-
-            Assert.True(log.Contains("Converted."), log);
-            var file = Path.Combine(_dir, "sales.rdlx");
+        private static void AssertSalesItems(string file)
+        {
             var page = new PageReport(new FileInfo(file));
             Assert.Equal("sales", page.Report.Name);
             var rdl = XDocument.Load(file);
@@ -149,6 +150,74 @@ namespace GrapeCity.Tests
             var amount = Item(rdl, "txtAmount");
             Assert.Equal("=Fields!Amount.Value", Value(amount, "Value"));
             Assert.Equal("72pt", Value(amount, "Left"));
+        }
+
+        [Fact]
+        public void RpxConvertsToPageReportThroughTheProgram()
+        {
+            var rpx = Path.Combine(_dir, "sales.rpx");
+            WriteSalesRpx(rpx);
+
+            var log = Import("-in:" + rpx, "-out:" + _dir, "-format:rdlx");
+
+            Assert.True(log.Contains("Converted."), log);
+            AssertSalesItems(Path.Combine(_dir, "sales.rdlx"));
+        }
+
+        /// <summary>
+        /// 066's wizard as a user goes through it under Xvfb: section reports, the folder, its RPX checked, the output
+        /// folder, Next to the import; the finish page comes and the RDLX holds what the command line writes.
+        /// </summary>
+        [Fact]
+        public void WizardConvertsAnRpxFolderAsTheCommandLineDoes()
+        {
+            var input = Directory.CreateDirectory(Path.Combine(_dir, "wizard")).FullName;
+            var output = Directory.CreateDirectory(Path.Combine(_dir, "out")).FullName;
+            WriteSalesRpx(Path.Combine(input, "sales.rpx"));
+            Exception error = null;
+            var thread = new Thread(() =>
+            {
+                try { RunWizard(input, output); }
+                catch (Exception e) { error = e; }
+            });
+            thread.SetApartmentState(ApartmentState.STA);
+            thread.Start();
+
+            Assert.True(thread.Join(120000));
+            Assert.Null(error);
+            AssertSalesItems(Path.Combine(output, "sales.rdlx"));
+        }
+
+        private static void RunWizard(string input, string output)
+        {
+            var type = Assembly.Load("GrapeCity.ActiveReports.Imports.Win").GetType("GrapeCity.ActiveReports.Imports.Win.ImportForm");
+            using (var form = (Form)Activator.CreateInstance(type, true))
+            {
+                T Field<T>(string name) => (T)type.GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                var tabs = Field<TabControl>("_tabControl1");
+                void Next(string page)
+                {
+                    Field<Button>("_buttonNext").PerformClick();
+                    for (var i = 0; i < 3000 && tabs.SelectedTab != Field<TabPage>(page); i++)
+                    {
+                        Application.DoEvents();
+                        Thread.Sleep(20);
+                    }
+                    Assert.Equal(page, tabs.SelectedTab.Name);
+                }
+                form.Show();
+                Application.DoEvents();
+                Next("_tabPage1_SelectInputFormat");
+                Field<RadioButton>("_radioButtonInputFormatSection").Checked = true;
+                Next("_tabPage2_ImportRpx");
+                Field<TextBox>("_textBoxRpxPath").Text = input;
+                Assert.Equal(new[] { "sales.rpx" }, Field<ListView>("_rpxReports").Items.Cast<ListViewItem>().Where(i => i.Checked && i.Tag != null).Select(i => i.Text));
+                Next("_tabPage2_RpxOptions");
+                var options = Field<UserControl>("_rpxOptionsControl");
+                options.GetType().GetProperty("OutputFolder").SetValue(options, output);
+                Next("_tabPage5_Finish");
+                form.Close();
+            }
         }
 
         /// <summary>

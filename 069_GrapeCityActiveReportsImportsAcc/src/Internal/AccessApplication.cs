@@ -209,7 +209,7 @@ namespace GrapeCity.ActiveReports.Imports.Access.Internal
 		}
 
 		/// <summary>
-		/// Returns false only when the ProgID is unregistered. Other lookup failures are rethrown.
+		/// Returns false when the ProgID is unregistered or cannot be looked up. Other lookup failures are rethrown.
 		/// </summary>
 		public static bool IsAccessInstalled()
 		{
@@ -226,6 +226,11 @@ namespace GrapeCity.ActiveReports.Imports.Access.Internal
 					return false;
 				}
 				throw;
+			}
+			catch (NotImplementedException)
+			{
+				// A runtime without COM activation (Mono) has no ProgID lookup, so no Access.
+				return false;
 			}
 		}
 
