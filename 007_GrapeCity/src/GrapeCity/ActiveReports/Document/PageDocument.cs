@@ -250,6 +250,12 @@ namespace GrapeCity.ActiveReports.Document
         }
 
         /// <summary>
+        /// The interactivity tree (filters, scopes) that the viewer's filter pane shows. This engine's processed report
+        /// carries no interactive data (its ReportBase has no InteractiveData), so there is none: null.
+        /// </summary>
+        public Interactivity Interactivity => null;
+
+        /// <summary>
         /// Applies interactivity actions to the page document.
         /// </summary>
         /// <param name="actions">The actions to apply.</param>

@@ -181,6 +181,16 @@ namespace GrapeCity.Viewer.Common.Model
 		public virtual DocumentModel AnnotationsDocument => this;
 
 		/// <summary>
+		/// The document's interactive filters; a document without them has the no-op model.
+		/// </summary>
+		public virtual GrapeCity.ActiveReports.Viewer.Common.Model.Interactivity.InteractivityModelBase Interactivity => GrapeCity.ActiveReports.Viewer.Common.Model.Interactivity.InteractivityModelBase.Create(null, null);
+
+		/// <summary>
+		/// The bookmark action for a bookmark name, or null where the document has none.
+		/// </summary>
+		public virtual GrapeCity.Viewer.Common.Model.Interactivity.BookmarkAction GetBookmark(string bookmarkName) => null;
+
+		/// <summary>
 		/// Gets or sets a result of the last search operation.
 		/// Contains the <see cref="P:GrapeCity.Viewer.Common.Model.SearchResult.BeforeBegin" /> value if there has been no search yet (default).
 		/// Can contain the <see cref="P:GrapeCity.Viewer.Common.Model.SearchResult.PastEnd" /> value if there was no valid search results (e.g. user searches wrong text).

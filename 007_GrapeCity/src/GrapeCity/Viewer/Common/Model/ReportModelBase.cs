@@ -300,6 +300,11 @@ namespace GrapeCity.Viewer.Common.Model
 		/// </summary>
 		/// <param name="context">Synchronization context.</param>
 		/// <param name="consumer">Object which will consume final documents.</param>
+		/// <summary>
+		/// The context the report was set up with (SetupExecutionContext); null until then.
+		/// </summary>
+		internal virtual SynchronizationContext ExecutionContext => null;
+
 		public virtual void SetupExecutionContext(SynchronizationContext context, IDocumentConsumer consumer)
 		{
 		}

@@ -1,7 +1,8 @@
 using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Document.Section;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
+using TextItemAdapter = GrapeCity.ActiveReports.Viewer.Common.Internal.IHyperlinkItem;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Drawing.Printing;
 using GrapeCity.ActiveReports.Document;
-using GrapeCity.ActiveReports.Extensibility.Printing;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

@@ -7,7 +7,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
-using GrapeCity.ActiveReports.Rendering.Core;
 using GrapeCity.ActiveReports.Viewer.Common.Rdlx;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
@@ -57,7 +56,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 		/// Size is a SizeF and each item's Bounds is a RectangleF, so both are fractional.
 		/// </summary>
 		SizeF Size { get; }
-		PaperOrientation PaperOrientation { get; }
+		Extensibility.Rendering.Components.PaperOrientation PaperOrientation { get; }
 		IReadOnlyList<IPageDataItem> Items { get; }
 		IHitTester Interactivity { get; }
 		/// <summary>

@@ -6,9 +6,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components;
-using GrapeCity.ActiveReports.Rendering.Core;
 using GrapeCity.ActiveReports.Rendering.IO;
-using Page=GrapeCity.ActiveReports.Rendering.Components.Page;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model.PageSetup;
 

@@ -5,7 +5,9 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Viewer.Common.Rdlx;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
+using RenderedPage = GrapeCity.ActiveReports.Viewer.Common.Internal.IRenderedPage;
+using RenderedItem = GrapeCity.ActiveReports.Viewer.Common.Internal.IPageDataItem;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

@@ -2,7 +2,8 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.Viewer.Common;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
+using TextItemAdapter = GrapeCity.ActiveReports.Viewer.Common.Internal.IHyperlinkItem;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

@@ -2,9 +2,13 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.ActiveReports.Drawing.Core;
-using GrapeCity.ActiveReports.Drawing.Core.DocumentMap;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
+using RenderedPage = GrapeCity.ActiveReports.Viewer.Common.Internal.IRenderedPage;
+using RenderedItem = GrapeCity.ActiveReports.Viewer.Common.Internal.IPageDataItem;
+using GcPage = GrapeCity.ActiveReports.Viewer.Common.Internal.IGcGraphicsPageRenderer;
+using GdiPage = GrapeCity.ActiveReports.Viewer.Common.Internal.IGraphicsPageRenderer;
+using IPageInteractivity = GrapeCity.ActiveReports.Viewer.Common.Internal.IHitTester;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

@@ -1,4 +1,5 @@
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
+using TextItemAdapter = GrapeCity.ActiveReports.Viewer.Common.Internal.IHyperlinkItem;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

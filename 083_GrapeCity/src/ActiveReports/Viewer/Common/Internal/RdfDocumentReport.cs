@@ -15,6 +15,8 @@ using Math = System.Math;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
+	using PageSettings = GrapeCity.Viewer.Common.Model.PageSettings;
+
     /// <summary>
     /// This type supports infrastructure of the product and is not subject to the Application Programming Interface (API) and version compatibility standards.
     /// </summary>

@@ -8,6 +8,7 @@ using GrapeCity.Viewer.Common.Model;
 using SectionPage = GrapeCity.ActiveReports.Document.Section.Page;
 using SectionDocument = GrapeCity.ActiveReports.Document.SectionDocument;
 using PagesCollection = GrapeCity.ActiveReports.Document.Section.PagesCollection;
+using AsyncReportLoader = GrapeCity.ActiveReports.Viewer.Common.Internal.ReportLoader;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

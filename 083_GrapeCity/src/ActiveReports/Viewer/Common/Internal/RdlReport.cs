@@ -20,9 +20,12 @@ using static System.String;
 using PaperKind = GrapeCity.ActiveReports.Printing.PaperKind;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Rendering.Components.ToC;
+using ReportRenderer = GrapeCity.ActiveReports.Viewer.Common.Internal.ReportRenderingExtension;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
+	using PageSettings = GrapeCity.Viewer.Common.Model.PageSettings;
+
     /// <summary>
     /// Contains instance of PageDocument and all related stuff for the viewer needs
     /// </summary>

@@ -2,6 +2,9 @@ using System.Drawing.Drawing2D;
 using GrapeCity.ActiveReports.Rendering.Image;
 using GrapeCity.Documents.Drawing;
 using GrapeCity.Viewer.Common;
+using GcPage = GrapeCity.ActiveReports.Viewer.Common.Internal.IGcGraphicsPageRenderer;
+using GdiPage = GrapeCity.ActiveReports.Viewer.Common.Internal.IGraphicsPageRenderer;
+using RenderingExtension = GrapeCity.ActiveReports.Viewer.Common.Internal.IRenderingPages;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

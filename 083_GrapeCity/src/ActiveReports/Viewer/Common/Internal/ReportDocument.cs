@@ -1,12 +1,15 @@
 using System;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Drawing.Core;
-using GrapeCity.ActiveReports.Drawing.Core.DocumentMap;
 using GrapeCity.ActiveReports.Drawing.Serialization;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.ToC;
 using GrapeCity.ActiveReports.Rendering.Components.ToC;
 using GrapeCity.ActiveReports.Viewer.Common.Rdlx;
+using IPageInteractivity = GrapeCity.ActiveReports.Viewer.Common.Internal.IHitTester;
+using DrawingPage = GrapeCity.ActiveReports.Viewer.Common.Internal.IPageRenderer;
+using PageInteractivityState = GrapeCity.ActiveReports.Viewer.Common.Internal.ActionRegistry;
+using MetaCanvasFactory = GrapeCity.ActiveReports.Viewer.Common.Internal.InteractiveMetaCanvas;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

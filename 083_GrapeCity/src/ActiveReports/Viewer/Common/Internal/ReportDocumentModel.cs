@@ -13,7 +13,7 @@ using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using GrapeCity.Viewer.Common.Model.Interactivity;
 using IAction = GrapeCity.ActiveReports.Extensibility.Rendering.Components.IAction;
 using DrillthroughAction = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DrillthroughAction;
@@ -21,6 +21,10 @@ using ApplyParametersAction = GrapeCity.ActiveReports.Extensibility.Rendering.Co
 using ViewerDrillthroughAction = GrapeCity.Viewer.Common.Model.Interactivity.DrillthroughAction;
 using ViewerApplyParameterAction = GrapeCity.Viewer.Common.Model.Interactivity.ApplyParametersAction;
 using InteractivityModelBase = GrapeCity.ActiveReports.Viewer.Common.Model.Interactivity.InteractivityModelBase;
+using RenderingExtension = GrapeCity.ActiveReports.Viewer.Common.Internal.IRenderingPages;
+using IPageInteractivity = GrapeCity.ActiveReports.Viewer.Common.Internal.IHitTester;
+using ChangeResult = GrapeCity.Viewer.Common.Model.Interactivity.ChangeResult;
+using ActionKey = GrapeCity.ActiveReports.Core.Rendering.Interactivity.ActionKey;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
@@ -396,7 +400,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 			}
 		}
 
-		private static IEnumerable<object> GetValues(Document.Parameter parameter)
+		private static IEnumerable<object> GetValues(Core.Rendering.ReportParameters.Parameter parameter)
 		{
 			return parameter.Values.Select(x => x.Value);
 		}

@@ -27,6 +27,10 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
 using GrapeCity.ActiveReports.Rendering.Export;
 using GrapeCity.Documents.Drawing;
+using RenderedPage = GrapeCity.ActiveReports.Viewer.Common.Internal.IRenderedPage;
+using RenderedItem = GrapeCity.ActiveReports.Viewer.Common.Internal.IPageDataItem;
+using RenderingExtension = GrapeCity.ActiveReports.Viewer.Common.Internal.IRenderingPages;
+using DrawingPage = GrapeCity.ActiveReports.Viewer.Common.Internal.IPageRenderer;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

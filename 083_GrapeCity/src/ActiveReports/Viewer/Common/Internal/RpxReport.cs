@@ -8,7 +8,6 @@ using System.Threading;
 using System.Xml;
 using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.Printing;
-using GrapeCity.ActiveReports.PrintingCore;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Win.Printing;
@@ -16,6 +15,7 @@ using GrapeCity.ActiveReports.Win.Services;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.PageSetup;
+using ParameterCollection = GrapeCity.ActiveReports.SectionReportModel.ParameterCollection;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Linq;
 using System.Numerics;
-using GrapeCity.ActiveReports.Drawing.Fonts;
 using GrapeCity.ActiveReports.Printing;
 using GrapeCity.ActiveReports.Rendering.Components.ToC;
 using GrapeCity.ActiveReports.Rendering.Image;

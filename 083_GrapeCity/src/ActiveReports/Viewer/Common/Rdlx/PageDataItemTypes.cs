@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Layout;
-using GrapeCity.ActiveReports.Export.Document.Section;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.SectionReportModel;

@@ -1,6 +1,7 @@
 using System;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
+using RenderingExtension = GrapeCity.ActiveReports.Viewer.Common.Internal.IRenderingPages;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Rdlx
 {
@@ -40,10 +41,10 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Rdlx
         }
 
         private readonly IPageDocument _documentModel;
-        private readonly Internal.RenderingExtension _renderExt;
+        private readonly RenderingExtension _renderExt;
         private readonly DeviceKind _device;
 
-        private RdlxDocumentRenderer(IPageDocument document, Internal.RenderingExtension renderer, DeviceKind device)
+        private RdlxDocumentRenderer(IPageDocument document, RenderingExtension renderer, DeviceKind device)
         {
             _documentModel = document;
             _renderExt = renderer;

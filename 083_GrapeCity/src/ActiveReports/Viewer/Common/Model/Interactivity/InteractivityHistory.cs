@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
+using FilterState = GrapeCity.ActiveReports.Viewer.Common.Internal.FilterState;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Model.Interactivity
 {
