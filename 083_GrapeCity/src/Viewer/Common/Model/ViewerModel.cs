@@ -13,6 +13,9 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Input;
 using System.Linq.Expressions;
+using DesignToolDetector = GrapeCity.Viewer.Common.DesignModeDetector;
+using HistoryApi = GrapeCity.ActiveReports.Viewer.Common.Internal.ViewerHistoryApi;
+using DocumentPage = GrapeCity.ActiveReports.Viewer.Common.Internal.PageAdapter;
 
 namespace GrapeCity.Viewer.Common.Model
 {
@@ -133,12 +136,12 @@ namespace GrapeCity.Viewer.Common.Model
 					((Report.LoadState == LoadState.Completed) ||
 					 (Report.LoadState == LoadState.Cancelled)));
 
-			Listen(m => m.Report, (ReportModelBase r) => r.LoadState, () =>
+			this.Listen(m => m.Report, (ReportModelBase r) => r.LoadState, () =>
 			{
 				SetDashboardMode();
 			});
 
-			Listen(m => Report, (ReportModelBase r) => r.ViewerType, () =>
+			this.Listen(m => Report, (ReportModelBase r) => r.ViewerType, () =>
 			{
 				SetDashboardMode();
 			});
@@ -241,7 +244,7 @@ namespace GrapeCity.Viewer.Common.Model
 		{
 			// A valid highlighted search hit moves the current pane to its page. The pane scrolls
 			// to the hit's area only for page documents.
-			Listen(m => m.Document, (DocumentModel d) => d.HighlightSearchResult, () =>
+			this.Listen(m => m.Document, (DocumentModel d) => d.HighlightSearchResult, () =>
 			{
 				SearchResult result = Document.HighlightSearchResult;
 				if (result.IsValid)
@@ -254,18 +257,18 @@ namespace GrapeCity.Viewer.Common.Model
 
 			// In Report-colour mode, PagesBackColor depends on the current page and the report, so
 			// both changes re-announce it.
-			Listen(m => m.CurrentPane, (ReportPaneModel r) => r.CurrentPageIndex, () =>
+			this.Listen(m => m.CurrentPane, (ReportPaneModel r) => r.CurrentPageIndex, () =>
 			{
 				RaisePropertyChanged(() => PagesBackColor);
 			});
 
-			Listen(m=> m.Report, ()=>
+			this.Listen(m=> m.Report, ()=>
 			{
 				RaisePropertyChanged(()=>PagesBackColor);
 			});
 
 			// Errors belong to the displayed document, so replacing the document drops them.
-			Listen(m=>m.Document,() => 
+			this.Listen(m=>m.Document,() => 
 			{
 				ClearErrors();
 			});

@@ -5,6 +5,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Annotations;
+using DesignToolDetector = GrapeCity.Viewer.Common.DesignModeDetector;
 
 namespace GrapeCity.Viewer.Common.ViewModel
 {

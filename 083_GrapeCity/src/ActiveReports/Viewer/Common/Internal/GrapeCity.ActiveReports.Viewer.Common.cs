@@ -95,6 +95,32 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
             _actions.AddAction(new ActionInfo((System.Collections.Generic.IList<GrapeCity.ActiveReports.Rendering.Components.InteractiveArea>)interactivityAreas, rect));
         }
 
+        // The report canvas members the engine calls: forwarded to the wrapped canvas where it is a report canvas.
+        void GrapeCity.ActiveReports.Rendering.GraphicalRenderers.IReportDrawingCanvas.RenderAction(GrapeCity.ActiveReports.Extensibility.Rendering.Components.IAction action, System.Drawing.RectangleF area, int pageNumber)
+        {
+            RenderAction(action, area, pageNumber);
+        }
+
+        bool GrapeCity.ActiveReports.Rendering.GraphicalRenderers.IReportDrawingCanvas.IsDrawStringWithDelayedContentSupported => (_drawingCanvas as GrapeCity.ActiveReports.Rendering.GraphicalRenderers.IReportDrawingCanvas)?.IsDrawStringWithDelayedContentSupported ?? false;
+
+        void GrapeCity.ActiveReports.Rendering.GraphicalRenderers.IReportDrawingCanvas.DrawStringWithDelayedContent(GrapeCity.ActiveReports.Drawing.FontInfo font, GrapeCity.ActiveReports.Drawing.BrushEx brush, System.Drawing.RectangleF layoutRectangle, GrapeCity.ActiveReports.Drawing.StringFormatEx format, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ITextItem textBox)
+        {
+            (_drawingCanvas as GrapeCity.ActiveReports.Rendering.GraphicalRenderers.IReportDrawingCanvas)?.DrawStringWithDelayedContent(font, brush, layoutRectangle, format, textBox);
+        }
+
+        void GrapeCity.ActiveReports.Rendering.GraphicalRenderers.IReportDrawingCanvas.DrawDelayedString(string value, GrapeCity.ActiveReports.Drawing.FontInfo font, GrapeCity.ActiveReports.Drawing.BrushEx brush, System.Drawing.RectangleF layoutRectangle, GrapeCity.ActiveReports.Drawing.StringFormatEx format, GrapeCity.ActiveReports.Extensibility.Rendering.Components.ITextItem textBox)
+        {
+            if (_drawingCanvas is GrapeCity.ActiveReports.Rendering.GraphicalRenderers.IReportDrawingCanvas reportCanvas)
+                reportCanvas.DrawDelayedString(value, font, brush, layoutRectangle, format, textBox);
+            else
+                _drawingCanvas.DrawString(value, font, brush, layoutRectangle, format);
+        }
+
+        GrapeCity.ActiveReports.Drawing.BrushEx GrapeCity.ActiveReports.Drawing.IDrawingCanvas.CreateRadialGradientBrush(System.Drawing.PointF centerPoint, System.Drawing.PointF focusPoint, System.Drawing.PointF centerRadius, System.Drawing.Color centerColor, System.Drawing.Color surroundingColor, System.Collections.Generic.IEnumerable<GrapeCity.ActiveReports.Drawing.GradientStopColor> stops, System.Drawing.RectangleF? brushBounds, System.Numerics.Matrix3x2? brushTransform)
+        {
+            return _drawingCanvas.CreateRadialGradientBrush(centerPoint, focusPoint, centerRadius, centerColor, surroundingColor, stops, brushBounds, brushTransform);
+        }
+
         public bool RenderAction(GrapeCity.ActiveReports.Extensibility.Rendering.Components.IAction action, System.Drawing.RectangleF area, int pageNumber)
         {
             (_drawingCanvas as GrapeCity.ActiveReports.Rendering.GraphicalRenderers.IActionRenderer)?.RenderAction(action, area, pageNumber);
