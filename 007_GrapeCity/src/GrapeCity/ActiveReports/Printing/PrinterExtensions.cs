@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Printing
                 Duplex = ps.Duplex.ToGdi(),
                 MaximumPage = ps.MaximumPage,
                 MinimumPage = ps.MinimumPage,
-                PrintRange = (PrintRange)ps.PrintRange,
+                PrintRange = (System.Drawing.Printing.PrintRange)ps.PrintRange,
                 FromPage = ps.FromPage,
                 ToPage = ps.ToPage,
                 PrintToFile = ps.PrintToFile,

@@ -7,6 +7,8 @@ using GrapeCity.ActiveReports.Printing;
 // ReSharper disable once CheckNamespace
 namespace GrapeCity.ActiveReports.Win.Printing
 {
+	using PrintEventArgs = System.Drawing.Printing.PrintEventArgs;
+	using PrintPageEventArgs = System.Drawing.Printing.PrintPageEventArgs;
     #region ActiveReportPrintController
     /// <summary>
     /// PrintController for active reports.

@@ -11,6 +11,8 @@ using GrapeCity.ActiveReports.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Win.Printing
 {
+	using PrintEventArgs = System.Drawing.Printing.PrintEventArgs;
+	using PrintPageEventArgs = System.Drawing.Printing.PrintPageEventArgs;
     /// <summary>Controls printing of a document and shows a status dialog with the page being printed.</summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
     [Obsolete("This class is obsolete. All needed functionality can be found in Document class")]

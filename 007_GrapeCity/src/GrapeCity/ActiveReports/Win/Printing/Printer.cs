@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Win.Printing
 {
+	using IWinPrinter = GrapeCity.ActiveReports.Printing.IWinPrinter;
 	[System.ComponentModel.ToolboxItem(false)]
 	public class Printer : System.Drawing.Printing.PrintDocument, IWinPrinter
 	{
