@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win;
-using Icon = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon;
+using Icon = GrapeCity.ActiveReports.Design.Win.Internal.Icon;
 using ViewerType = GrapeCity.ActiveReports.PageReportModel.ViewerType;
 
 namespace GrapeCity.ActiveReports.Design

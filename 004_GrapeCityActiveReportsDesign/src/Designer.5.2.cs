@@ -31,7 +31,7 @@ using System.Reflection;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using DDRIO = GrapeCity.ActiveReports.Design.DdrDesigner.Controls.IO;
-using Icon = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon;
+using Icon = GrapeCity.ActiveReports.Design.Win.Internal.Icon;
 
 namespace GrapeCity.ActiveReports.Design
 {

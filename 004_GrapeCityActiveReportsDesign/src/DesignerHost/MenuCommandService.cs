@@ -20,7 +20,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Tools;
 using CommonResources = GrapeCity.ActiveReports.Design.Resources.CommonResources;
 using ToolbarIcons = GrapeCity.ActiveReports.Design.Resources.ToolbarIcons;
-using Icon = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon;
+using Icon = GrapeCity.ActiveReports.Design.Win.Internal.Icon;
 
 namespace GrapeCity.ActiveReports.Design.DesignerHost
 {

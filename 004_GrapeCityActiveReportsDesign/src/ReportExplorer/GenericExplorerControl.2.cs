@@ -15,6 +15,9 @@ using ALData = GrapeCity.ActiveReports.Design.Resources.CommonResources;
 
 namespace GrapeCity.ActiveReports.Design.ReportExplorer
 {
+	using Action = System.Action;
+	using Image = System.Drawing.Image;
+	using ExplorerItem = IExplorerItem;
 	/// <summary>
 	/// Represents a user control to explore a code-dom structure or platform-specific reports structures
 	/// </summary>

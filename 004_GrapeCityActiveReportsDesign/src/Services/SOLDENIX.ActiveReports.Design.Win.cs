@@ -230,105 +230,105 @@ namespace GrapeCity.ActiveReports.Design.Resources
 	{
 		public DesignerIcons() { }
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon CmdPreviewTab = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon CmdPreviewTab = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.CmdPreviewTab_16px },
 		{ 24, () => DesignerResources.CmdPreviewTab_24px },
 		{ 32, () => DesignerResources.CmdPreviewTab_32px },
 	};
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon CmdCodeTab = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon CmdCodeTab = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.CmdCodeTab_16px },
 		{ 24, () => DesignerResources.CmdCodeTab_24px },
 		{ 32, () => DesignerResources.CmdCodeTab_32px },
 	};
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon CmdDesignerTab = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon CmdDesignerTab = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.CmdDesignerTab_16px },
 		{ 24, () => DesignerResources.CmdDesignerTab_24px },
 		{ 32, () => DesignerResources.CmdDesignerTab_32px },
 	};
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon ShowDimensionLinesIcon = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon ShowDimensionLinesIcon = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.ShowDimensionLinesIcon_16px },
 		{ 24, () => DesignerResources.ShowDimensionLinesIcon_24px },
 		{ 32, () => DesignerResources.ShowDimensionLinesIcon_32px },
 	};
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon GridEmptyIcon = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon GridEmptyIcon = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.GridEmptyIcon_16px },
 		{ 24, () => DesignerResources.GridEmptyIcon_24px },
 		{ 32, () => DesignerResources.GridEmptyIcon_32px },
 	};
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon GridLinesIcon = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon GridLinesIcon = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.GridLinesIcon_16px },
 		{ 24, () => DesignerResources.GridLinesIcon_24px },
 		{ 32, () => DesignerResources.GridLinesIcon_32px },
 	};
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon GridDotIcon = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon GridDotIcon = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.GridDotIcon_16px },
 		{ 24, () => DesignerResources.GridDotIcon_24px },
 		{ 32, () => DesignerResources.GridDotIcon_32px },
 	};
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon SnapToGrid = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon SnapToGrid = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.SnapToGrid_16px },
 		{ 24, () => DesignerResources.SnapToGrid_24px },
 		{ 32, () => DesignerResources.SnapToGrid_32px },
 	};
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon SnapToLines = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon SnapToLines = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.SnapToLines_16px },
 		{ 24, () => DesignerResources.SnapToLines_24px },
 		{ 32, () => DesignerResources.SnapToLines_32px },
 	};
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon CmdMouseModePan = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon CmdMouseModePan = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.CmdMouseModePan_16px },
 		{ 24, () => DesignerResources.CmdMouseModePan_24px },
 		{ 32, () => DesignerResources.CmdMouseModePan_32px },
 	};
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon CmdMouseModeSelect = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon CmdMouseModeSelect = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.CmdMouseModeSelect_16px },
 		{ 24, () => DesignerResources.CmdMouseModeSelect_24px },
 		{ 32, () => DesignerResources.CmdMouseModeSelect_32px },
 	};
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon Minus = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon Minus = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.Minus_16px },
 		{ 24, () => DesignerResources.Minus_24px },
 		{ 32, () => DesignerResources.Minus_32px },
 	};
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon Plus = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon Plus = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.Plus_16px },
 		{ 24, () => DesignerResources.Plus_24px },
 		{ 32, () => DesignerResources.Plus_32px },
 	};
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon IconRpxScriptObjects = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon IconRpxScriptObjects = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.IconRpxScriptObjects_16px },
 		{ 24, () => DesignerResources.IconRpxScriptObjects_24px },
 		{ 32, () => DesignerResources.IconRpxScriptObjects_32px },
 	};
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon IconRpxScriptEvents = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon
+		public static GrapeCity.ActiveReports.Design.Win.Internal.Icon IconRpxScriptEvents = new GrapeCity.ActiveReports.Design.Win.Internal.Icon
 	{
 		{ 16, () => DesignerResources.IconRpxScriptEvents_16px },
 		{ 24, () => DesignerResources.IconRpxScriptEvents_24px },

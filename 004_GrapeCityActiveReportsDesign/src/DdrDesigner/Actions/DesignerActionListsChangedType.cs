@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.Extensibility.Serialization;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
 {

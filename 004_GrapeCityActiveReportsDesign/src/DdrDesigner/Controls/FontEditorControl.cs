@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.Rdl.Themes;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Viewer.Win;
 using Font = System.Drawing.Font;
-using GrapeCity.ActiveReports.UI;
 
 using GrapeCity.ActiveReports.Design.Win.Internal;
 

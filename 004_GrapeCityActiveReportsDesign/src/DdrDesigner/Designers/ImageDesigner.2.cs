@@ -19,12 +19,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using GrapeCity.ActiveReports.Drawing.Gdi;
-	using GrapeCity.ActiveReports.Drawing.Gdi.Plus;
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.Enterprise.Data.Expressions;
 	using Res = GrapeCity.ActiveReports.Design.Resources.CommonResources;
-	using GrapeCity.ActiveReports.Design.DdrDesigner.ComponentModel;
-	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.CodeDom;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 	using System.Diagnostics.CodeAnalysis;
 	using Image = GrapeCity.ActiveReports.PageReportModel.Image;

@@ -1,16 +1,11 @@
 using System;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.Constants;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.TaskPanes.PropertiesPanels;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.Resources.ImageSmartPanel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.PropertiesPanels;
-using GrapeCity.ActiveReports.Design.Win.Tools;
 using GrapeCity.ActiveReports.Rdl;
 
 #pragma warning disable CS8618

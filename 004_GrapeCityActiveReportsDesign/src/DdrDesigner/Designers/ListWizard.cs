@@ -5,31 +5,24 @@ using System.Drawing.Design;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.DataSources;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.Drawing;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Extensibility;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.PageReportModel.Dashboard;
 using GrapeCity.ActiveReports.Rdl;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Dialogs.QueryDesignerDialog;
 using SD = System.Diagnostics;
 using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Chart;
 using GrapeCity.ActiveReports.Drawing;
 using g = GrapeCity.ActiveReports.Chart;
-using GrapeCity.ActiveReports.Design.Rdl.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
 using System.Globalization;
 using System.IO;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Commands;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Commands.PageReportCommandHandlers;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {

@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.ActiveReports.Design.DesignUtility.Interfaces;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {

@@ -5,11 +5,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.ArDesigner.Editor;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design.Configuration;
-using GrapeCity.ActiveReports.Ipc;
 using GrapeCity.ActiveReports.Design.AI.Reporting;
-using GrapeCity.ActiveReports.Proxy;
-using GrapeCity.ActiveReports.Proxy.DataProvider;
-using GrapeCity.ActiveReports.Core.Data.ExpressionInfo.Generator;
 
 #pragma warning disable CS1591
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers

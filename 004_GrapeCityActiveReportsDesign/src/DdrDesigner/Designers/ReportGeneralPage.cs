@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.DdrDesigner.Layout.Shapes;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
     using System.Drawing;

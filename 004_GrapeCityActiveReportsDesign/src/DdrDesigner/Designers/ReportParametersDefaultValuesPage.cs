@@ -8,9 +8,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Co
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Restricted.Toolbox.UI;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.Documents.Layout.Controls;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {

@@ -9,7 +9,6 @@ using System.Resources;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
@@ -19,7 +18,6 @@ using GrapeCity.ActiveReports.Rdl.Themes;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Win;
-using GrapeCity.ActiveReports.DesignerServices.Services;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Resources;
 

@@ -7,11 +7,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 	using GrapeCity.Enterprise.Data.Expressions;
 	using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Editor;
 	using GrapeCity.ActiveReports.Design.Controls;
-	using GrapeCity.ActiveReports.Design.DdrDesigner.Directory;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
-	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.UIWrappers;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 	using GrapeCity.ActiveReports.Design.Resources;
 	using GrapeCity.ActiveReports.Design.Win.Internal;

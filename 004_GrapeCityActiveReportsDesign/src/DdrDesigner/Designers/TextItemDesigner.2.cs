@@ -17,7 +17,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignTextRenderer;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
@@ -32,9 +31,7 @@ using Debug = System.Diagnostics.Debug;
 using EBehavior = GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 
 using Type = System.Type;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Serializers;
 using System.Linq;
-using GrapeCity.ActiveReports.Drawing.Gdi.FontFallback;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using Keys = System.Windows.Forms.Keys;
 using WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode;

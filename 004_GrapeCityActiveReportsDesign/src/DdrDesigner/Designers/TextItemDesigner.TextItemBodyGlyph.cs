@@ -15,8 +15,6 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Drawing.Gdi;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.PageReportModel.Tokens;
-using GrapeCity.ActiveReports.Rendering.Formatters;
 using DesignTextRenderer = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignTextRenderer;
 using UprightTextMode = GrapeCity.ActiveReports.Drawing.UprightTextMode;
 using static GrapeCity.ActiveReports.Design.Win.Internal.ReportHelper;

@@ -21,7 +21,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding;
 using GrapeCity.Enterprise.Data.Expressions;
 using DataSetUtils = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.DataSetUtils;
 using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;

@@ -12,7 +12,6 @@ using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using System.Xml.Linq;
-using GrapeCity.ActiveReports.Design.Drawing;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
@@ -24,17 +23,6 @@ using GrapeCity.ActiveReports.Rdl.Model;
 using GrapeCity.ActiveReports.Rdl.Themes;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.Expressions.Design;
-using GrapeCity.Enterprise.Data.Expressions.Internals;
-using GrapeCity.Enterprise.Data.Expressions.Themes;
-using GrapeCity.Enterprise.Data.QueryDesigner.Shared;
-using GrapeCity.Enterprise.Data.Udf;
-using GrapeCity.Viewer.Common.Model.RdlDesign;
-using GrapeCity.Viewer.Common.Model.RdlDesign.ConstantDictionary;
-using GrapeCity.Viewer.Common.Model.RdlDesign.Theme;
-using GrapeCity.Viewer.Common.Model.UserFunctions;
-using GrapeCity.Viewer.DesignerServices.UserFunctions;
-using GrapeCity.Viewer.Win;
 using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors

@@ -7,10 +7,8 @@ using System.Reflection;
 using System.Resources;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Core.Drawing;
-using GrapeCity.ActiveReports.Design.Internal.Utility;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
-using GrapeCity.ActiveReports.Rdl.Themes.Colors;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 

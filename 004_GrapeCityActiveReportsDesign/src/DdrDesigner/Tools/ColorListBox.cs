@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Rdl.Themes.Colors;
 using GrapeCity.ActiveReports.Viewer.Win;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools

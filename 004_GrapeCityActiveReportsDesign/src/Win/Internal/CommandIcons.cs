@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Design.Resources;
-using Icon = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon;
+using Icon = GrapeCity.ActiveReports.Design.Win.Internal.Icon;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

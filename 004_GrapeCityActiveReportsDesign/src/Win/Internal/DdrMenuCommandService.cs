@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 		private readonly System.ComponentModel.Design.IDesignerHost  _host;
 		private readonly System.Collections.Generic.IDictionary<System.ComponentModel.Design.CommandID, System.ComponentModel.Design.MenuCommand>  _commands = new System.Collections.Generic.Dictionary<System.ComponentModel.Design.CommandID, System.ComponentModel.Design.MenuCommand>();
-		private readonly System.Collections.Generic.IDictionary<System.ComponentModel.Design.CommandID, GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon>  _menuItemsImages = new System.Collections.Generic.Dictionary<System.ComponentModel.Design.CommandID, GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon>();
+		private readonly System.Collections.Generic.IDictionary<System.ComponentModel.Design.CommandID, GrapeCity.ActiveReports.Design.Win.Internal.Icon>  _menuItemsImages = new System.Collections.Generic.Dictionary<System.ComponentModel.Design.CommandID, GrapeCity.ActiveReports.Design.Win.Internal.Icon>();
 		private readonly System.Collections.Generic.IDictionary<System.ComponentModel.Design.CommandID, System.Windows.Forms.Keys>  _menuItemShortcuts = new System.Collections.Generic.Dictionary<System.ComponentModel.Design.CommandID, System.Windows.Forms.Keys>();
 		private readonly System.Collections.Generic.IDictionary<System.ComponentModel.Design.CommandID, System.Action<System.Windows.Forms.ToolStripItemCollection>>  _menus = new System.Collections.Generic.Dictionary<System.ComponentModel.Design.CommandID, System.Action<System.Windows.Forms.ToolStripItemCollection>>();
 		private IDialogHost  _uiServiceEx;

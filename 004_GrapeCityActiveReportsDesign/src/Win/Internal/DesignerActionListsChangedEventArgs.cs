@@ -5,6 +5,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DesignerActionListCollection = System.ComponentModel.Design.DesignerActionListCollection;
+	using DesignerActionListsChangedType = System.ComponentModel.Design.DesignerActionListsChangedType;
 	/// <summary>
 	/// Provides additional information about a change of the designer action lists.
 	/// </summary>

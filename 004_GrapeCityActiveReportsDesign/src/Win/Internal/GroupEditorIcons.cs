@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using IServiceProvider = System.IServiceProvider;
-using Icon = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Icon;
+using Icon = GrapeCity.ActiveReports.Design.Win.Internal.Icon;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using System.Xml.XPath;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Commands.AddInDesigner;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.Utils;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;

@@ -11,7 +11,6 @@ using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Tools;
-using GrapeCity.ActiveReports.ResourceLocators;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.DataSourceSchemaProvider
 {

@@ -2,7 +2,6 @@ using System.ComponentModel.Design;
 using System.Windows.Forms;
 using System;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Chart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.DesignerActionContainersFactory;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.Resources;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls

@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDefinitionDesigner;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Collections.Generic;

@@ -15,7 +15,6 @@ using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.DataVisualization;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 
 

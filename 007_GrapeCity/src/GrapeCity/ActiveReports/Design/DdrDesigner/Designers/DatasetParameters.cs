@@ -6,7 +6,6 @@ using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.SmartPanelUITypeEditors;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Templates;
 using Parameter = GrapeCity.ActiveReports.PageReportModel.Parameter;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers

@@ -7,7 +7,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.ActiveReports.Templates;
 using GrapeCity.ActiveReports.Tools;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers

@@ -1,28 +1,19 @@
 using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
-using GrapeCity.ActiveReports.Design.DataProviders.DataSource;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.FormatUI;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.Data.SqlDom;
 using GrapeCity.ActiveReports.Design;
 using Report = GrapeCity.ActiveReports.PageReportModel.Report;
 using System.Drawing.Design;
 using System.Collections.Generic;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Frames;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Repositories;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.Dialogs;
 using RelationalExpression = System.Linq.Expressions.Expression;
 using RomExpression = GrapeCity.Enterprise.Data.Expressions.Expression;
 using Instrumentation = GrapeCity.ActiveReports.PageReportModel.Instrumentation;
 using RomDataType = GrapeCity.Enterprise.Data.Expressions.DataType;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Controls.ConstraintsEditor;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters;
 
 

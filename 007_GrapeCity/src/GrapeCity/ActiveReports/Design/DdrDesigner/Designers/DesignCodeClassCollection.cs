@@ -1,11 +1,9 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Design.DataProviders.DataSource;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.Data.SqlDom;
 using GrapeCity.ActiveReports.Design;
 using Report = GrapeCity.ActiveReports.PageReportModel.Report;
 using System.Collections.Generic;

@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.FormatUI;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;

@@ -5,7 +5,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Models;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Dashboard.Design;
 using GrapeCity.ActiveReports.Rendering.Components.Map.TileProviders;

@@ -7,7 +7,6 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using GrapeCity.Enterprise.Data.Common;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
@@ -15,10 +14,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SnapLines;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Wizards;
 using GrapeCity.ActiveReports.PageReportModel;
 using SizeF = System.Drawing.SizeF;
 

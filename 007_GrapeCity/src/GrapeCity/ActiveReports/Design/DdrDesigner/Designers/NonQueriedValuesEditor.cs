@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.Tools.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls;

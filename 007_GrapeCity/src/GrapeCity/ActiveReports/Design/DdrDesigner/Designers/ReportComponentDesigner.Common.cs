@@ -1,9 +1,5 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Actions.Common;
-using GrapeCity.ActiveReports.Design.DdrDesigner.App;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Common;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Common.GlyphsConverter;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
@@ -12,7 +8,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums;
-using GrapeCity.ActiveReports.Rendering.Drawing;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Design.ArDesigner;

@@ -4,14 +4,12 @@ using System.Windows.Forms;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Converters;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Services;
 using System.Windows.Forms.Design;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
-using GrapeCity.ActiveReports.Design.CalroRenamics.SharpDevelop.Data;
 using ReportParameter = GrapeCity.ActiveReports.PageReportModel.ReportParameter;
 using ReportParameterDataType = GrapeCity.ActiveReports.PageReportModel.ReportParameterDataType;
 

@@ -3,7 +3,6 @@ using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 using System.Linq.Expressions;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Model;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;

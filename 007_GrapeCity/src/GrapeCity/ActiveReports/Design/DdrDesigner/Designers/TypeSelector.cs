@@ -6,8 +6,6 @@ using System.Drawing;
 using System.Reflection;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Helpers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Events;
 using Res = GrapeCity.ActiveReports.Design.Resources.CommonResources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers

@@ -1,8 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors
 {
     using GrapeCity.ActiveReports.Design.Resources;
-    using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Dialogs;
-    using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportExplorer;
     using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
     using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
     using GrapeCity.ActiveReports.Design.Win.Internal;

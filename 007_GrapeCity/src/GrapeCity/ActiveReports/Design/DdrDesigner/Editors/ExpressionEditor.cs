@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportExplorer;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using System.ComponentModel.Design;
 using System.Windows.Forms;

@@ -7,7 +7,6 @@ using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Rdl.Themes;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.DesignerEnvironment;
 using System.CodeDom.Compiler;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 

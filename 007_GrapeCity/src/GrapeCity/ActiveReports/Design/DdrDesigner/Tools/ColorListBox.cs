@@ -5,7 +5,6 @@ using System.Reflection;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
-using GrapeCity.ActiveReports.Rdl.Themes.Colors;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools

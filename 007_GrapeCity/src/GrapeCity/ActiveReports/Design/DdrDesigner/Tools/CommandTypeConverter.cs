@@ -2,8 +2,6 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;
-using GrapeCity.ActiveReports.Design.Win.Internal.Forms.DataSources;
-using GrapeCity.ActiveReports.PageReportModel.QueryDesigners;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding;
 using CommonResources = GrapeCity.ActiveReports.Design.Resources.CommonResources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Globalization;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Design.Expressions.Controls;
 using GrapeCity.Enterprise.Data.Expressions;
 
 

@@ -6,7 +6,6 @@ using System.ComponentModel.Design;
 using System.Linq;
 using System.Linq.Expressions;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Expressions.Controls;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 

@@ -14,7 +14,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DropDown;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Drawing.Gdi;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
@@ -22,8 +21,6 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Rdl.Themes;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.Constants;
-using GrapeCity.ActiveReports.Design.Win.Internal.Serialization;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {

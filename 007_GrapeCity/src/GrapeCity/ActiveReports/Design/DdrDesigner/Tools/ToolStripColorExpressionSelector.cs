@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DropDown;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Rdl.Themes;
 using GrapeCity.Enterprise.Data.Expressions;

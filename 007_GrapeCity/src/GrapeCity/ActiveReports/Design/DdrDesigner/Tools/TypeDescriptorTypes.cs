@@ -3,17 +3,15 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Converters;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeEditors;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Expressions;
-using GrapeCity.ActiveReports.Internal.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {
+    using DssdStrings = GrapeCity.ActiveReports.Design.Resources.CommonResources;
     /// <summary>
     /// Read-only holder for Hidden and ToggleItem so the property grid shows them with their own
     /// converters and editors.

@@ -10,7 +10,6 @@ using WrappedAction = GrapeCity.ActiveReports.PageReportModel.Action;
 using WrappedApplyParametersAction = GrapeCity.ActiveReports.PageReportModel.ApplyParametersAction;
 using WrappedSliceAction = GrapeCity.ActiveReports.PageReportModel.SliceAction;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportItems;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Proxies;
 

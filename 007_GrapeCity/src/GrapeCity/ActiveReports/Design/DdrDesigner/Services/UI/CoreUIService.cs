@@ -6,7 +6,6 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner;
-using GrapeCity.ActiveReports.Design.Editors;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Editors;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.Win.Internal;

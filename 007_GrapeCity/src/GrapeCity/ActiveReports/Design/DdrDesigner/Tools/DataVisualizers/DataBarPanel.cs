@@ -16,10 +16,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.Dialogs;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor;
-using GrapeCity.ActiveReports.Design.Resources.Expressions;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Editors.PageReportObjectModelHelper;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DataVisualizers
 {

@@ -5,7 +5,6 @@ using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
-using GrapeCity.ActiveReports.Rendering.GraphicalRenderers.Resources.Loaders;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using DesignResources = GrapeCity.ActiveReports;

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Globalization;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.PageReportModel.Context;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 

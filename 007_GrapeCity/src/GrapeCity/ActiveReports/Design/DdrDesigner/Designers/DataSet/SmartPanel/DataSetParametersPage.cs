@@ -11,13 +11,10 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.ActiveReports.Extensibility.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Interfaces;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.Controls.Shared;
-using GrapeCity.ActiveReports.Design.DataProvider.DataDesigning;
 using QueryParameter = GrapeCity.ActiveReports.PageReportModel.QueryParameter;
 using IDataSet = GrapeCity.ActiveReports.PageReportModel.IDataSet;
 

@@ -4,8 +4,6 @@ using System.ComponentModel.Design;
 using System.Data;
 using System.Globalization;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
-using GrapeCity.ActiveReports.Data.Abstract;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Interfaces;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;

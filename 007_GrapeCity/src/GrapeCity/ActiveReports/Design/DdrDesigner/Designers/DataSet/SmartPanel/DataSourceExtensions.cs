@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
-using GrapeCity.ActiveReports.Data.Abstract;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -1,11 +1,8 @@
-using GrapeCity.ActiveReports.Core.Enums;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.ActiveReports.Design.Helpers;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.SectionReportModel.Utility;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -1,19 +1,10 @@
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportItemSupport;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Models;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Models.BindingToDataUI;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Models.DbToolsExplorerModels;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Models.FormattingDesignerModels;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.DdrDesigner.TypeDescriptors;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Globalization;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Containers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Helpers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.SmartPanelContent;
 
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.Common.Model.DataWindow;
 using GrapeCity.ActiveReports.Design.Controls;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls.Toolbar
