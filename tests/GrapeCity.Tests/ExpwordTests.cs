@@ -17,7 +17,7 @@ namespace GrapeCity.Tests
     /// </summary>
     public class ExpwordTests
     {
-        private static SectionReport RunSectionReport(int rows)
+        private static SectionReport RunSectionReport(int rows, System.Drawing.Image picture = null)
         {
             var table = new DataTable();
             table.Columns.Add("Name");
@@ -29,6 +29,8 @@ namespace GrapeCity.Tests
             detail.Height = 0.3f;
             detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = "txtName", DataField = "Name", Location = new System.Drawing.PointF(0, 0), Size = new System.Drawing.SizeF(2, 0.25f) });
             detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = "txtPrice", DataField = "Price", Location = new System.Drawing.PointF(2.5f, 0), Size = new System.Drawing.SizeF(1, 0.25f) });
+            if (picture != null)
+                detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.Picture { Name = "pic", Image = picture, Location = new System.Drawing.PointF(4, 0), Size = new System.Drawing.SizeF(0.25f, 0.25f) });
             typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(report, new object[] { false });
             return report;
         }
@@ -70,6 +72,30 @@ namespace GrapeCity.Tests
             Assert.True(report.Document.Pages.Count > 1);
             Assert.Contains(@"\pgwsxn12240\pghsxn15840", rtf);
             Assert.Contains(lines, l => l.IndexOf("evaluation", StringComparison.OrdinalIgnoreCase) >= 0);
+        }
+
+        [Fact]
+        public void SectionRtf_SplicesEachPictureIntoItsLineAsPng()
+        {
+            var bitmap = new System.Drawing.Bitmap(8, 8);
+            using (var g = System.Drawing.Graphics.FromImage(bitmap)) g.Clear(System.Drawing.Color.Red);
+            var report = RunSectionReport(3, bitmap);
+            var output = new MemoryStream();
+
+            new RtfExport().Export(report.Document, output);
+            var rtf = Encoding.ASCII.GetString(output.ToArray());
+
+            // One picture group a row, holding the picture as PNG hex at the size it is drawn in (the picture's default
+            // size mode clips: 8 px at 96 dpi, 120 twips), and the text around the spliced pictures intact.
+            var pictures = Regex.Matches(rtf, @"\{\\pict\\pngblip\\picw8\\pich8\\picwgoal120\\pichgoal120\s*([0-9a-f\s]+)\}");
+            Assert.Equal(3, pictures.Count);
+            var hex = Regex.Replace(pictures[2].Groups[1].Value, @"\s", string.Empty);
+            var png = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
+            using (var decoded = new System.Drawing.Bitmap(new MemoryStream(png)))
+                Assert.Equal(System.Drawing.Color.Red.ToArgb(), decoded.GetPixel(4, 4).ToArgb());
+            var lines = RtfParagraphs(Regex.Replace(rtf, @"\{\\pict[^}]*\}", string.Empty));
+            Assert.Equal(new[] { "Car{1}\t10", "Car{2}\t20", "Car{3}\t30" }, lines.Take(3));
+            Assert.EndsWith("}", rtf);
         }
 
         [Fact]
