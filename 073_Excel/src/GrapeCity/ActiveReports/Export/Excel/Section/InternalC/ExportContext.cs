@@ -16,6 +16,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 	{
 		private readonly IFilteredPage _page;
 		private readonly IFontResolver _fontResolver;
+		private readonly GrapeCity.ActiveReports.Drawing.IFontNameResolver _fontNameResolver;
 		private readonly Stack<RectangleF?> _clipStack = new Stack<RectangleF?>();
 		private RectangleF? _clip;
 
@@ -25,6 +26,23 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 			_fontResolver = fontResolver;
 			Reset();
 		}
+
+		/// <summary>
+		/// The drawing state of the RTF export, whose font names go through the export's font name resolver.
+		/// </summary>
+		public ExportContext(IFilteredPage page, GrapeCity.ActiveReports.Drawing.IFontNameResolver fontNameResolver)
+		{
+			_page = page;
+			_fontNameResolver = fontNameResolver;
+			Reset();
+			Font = RtfEvaluationFont;
+		}
+
+		/// <summary>
+		/// The font that the RTF export adds to its font table after the document's fonts for an evaluation page's
+		/// notice (it selects it by that index, past the page's own fonts) and lays the notice out in.
+		/// </summary>
+		private static readonly Font RtfEvaluationFont = new Font("Arial", 8f);
 
 		/// <summary>
 		/// Back to the state a page starts with (the section and control stay): the drawing canvas records a state item
@@ -67,7 +85,10 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 		public float LineSpacing { get; set; }
 		public float ScaleX { get; set; }
 		public PaddingEx Padding { get; set; }
-		public bool EnableKinsoku => false;
+		public bool EnableKinsoku { get; set; }
+		public TextJustify TextJustify { get; set; }
+		public WrapMode WrapMode { get; set; }
+		public Border Border { get; set; }
 
 		public ControlType ControlType { get; set; }
 		public string ControlName { get; set; }
@@ -84,7 +105,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 
 		public void PopClipRect() => _clip = _clipStack.Count > 0 ? _clipStack.Pop() : null;
 
-		public void SelectFont(short fontIndex) => Font = _page.Fonts[fontIndex];
+		public void SelectFont(short fontIndex) => Font = _fontNameResolver != null && fontIndex >= _page.Fonts.Count ? RtfEvaluationFont : _page.Fonts[fontIndex];
 
 		/// <summary>
 		/// Puts the family that the font resolver finds for the current font in its place (the font is kept when the
@@ -93,6 +114,13 @@ namespace GrapeCity.ActiveReports.Export.Excel.Section.InternalC
 		public void ResolveCurrentFontFamilyName()
 		{
 			var font = Font;
+			if (_fontNameResolver != null)
+			{
+				var family = font == null ? null : _fontNameResolver.GetFontFamily(font.Name);
+				if (!string.IsNullOrEmpty(family) && family != font.Name)
+					Font = new Font(family, font.Size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
+				return;
+			}
 			var fonts = font == null ? null : _fontResolver?.GetFonts(font.Name, font.Bold, font.Italic);
 			if (fonts == null || fonts.Count == 0 || fonts[0].FontFamilyName == font.Name)
 				return;
