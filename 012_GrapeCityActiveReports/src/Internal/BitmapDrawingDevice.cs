@@ -15,6 +15,7 @@ using MatrixEx = GrapeCity.ActiveReports.Drawing.MatrixEx;
 
 namespace GrapeCity.ActiveReports.Internal
 {
+	using TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment;
 	/// <summary>
 	/// Represents a device for drawing barcodes on the report pages.
 	/// </summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.Rendering.Tools;
-using GrapeCity.ActiveReports.Serialization;
+using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine;
 
 namespace GrapeCity.ActiveReports.Internal

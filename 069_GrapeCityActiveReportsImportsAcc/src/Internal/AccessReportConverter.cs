@@ -23,6 +23,7 @@ using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
 
 namespace GrapeCity.ActiveReports.Imports.Access.Internal
 {
+	using PaperSizesProvider = GrapeCity.ActiveReports.Rendering.Tools.PaperSizesProvider;
 	/// <summary>
 	/// Converter to utilize Access report
 	/// </summary>

@@ -12,6 +12,8 @@ using GrapeCity.ActiveReports.ReportsCore.DataBuilder;
 
 namespace GrapeCity.ActiveReports.Internal
 {
+	using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
+	using LocateDataSourceArgs = GrapeCity.ActiveReports.Rendering.LocateDataSourceArgs;
     /// <summary>
     /// Collects a page report's data at design time, and rebuilds the result tree from an earlier
     /// snapshot.

@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Core.Rendering.Data;
 
 namespace GrapeCity.ActiveReports.Rendering.DataProcessing
 {
+	using IDbConnectionAdapter = GrapeCity.BI.Data.DataProviders.IDbConnectionAdapter;
 	/// <summary>
 	/// Provides utility methods for dealing with database connection and command objects.
 	/// </summary>
