@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 using CoreRenderMode = GrapeCity.ActiveReports.Core.Export.Html.Page.RenderMode;
 using CoreRenderingEngine = GrapeCity.ActiveReports.Core.Export.Html.Page.RenderingEngine;
 using LocalizedDisplayNameAttribute = GrapeCity.ActiveReports.Export.Html.Internal.LocalizedDisplayNameAttribute;
+using CplOnlyAttribute = GrapeCity.ActiveReports.Internal.CplOnlyAttribute;
 
 namespace GrapeCity.ActiveReports.Export.Html.Page
 {

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.ReportsCore.Tools;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Internal;
+using CplOnlyAttribute = GrapeCity.ActiveReports.Internal.CplOnlyAttribute;
 
 namespace GrapeCity.ActiveReports.Export.Excel.Page
 {
