@@ -166,7 +166,8 @@ namespace GrapeCity.Tests
 
         /// <summary>
         /// 066's wizard as a user goes through it under Xvfb: section reports, the folder, its RPX checked, the output
-        /// folder, Next to the import; the finish page comes and the RDLX holds what the command line writes.
+        /// folder (Next stays off while it is missing), Next to the import; the finish page comes and the RDLX holds
+        /// what the command line writes.
         /// </summary>
         [Fact]
         public void WizardConvertsAnRpxFolderAsTheCommandLineDoes()
@@ -214,6 +215,8 @@ namespace GrapeCity.Tests
                 Assert.Equal(new[] { "sales.rpx" }, Field<ListView>("_rpxReports").Items.Cast<ListViewItem>().Where(i => i.Checked && i.Tag != null).Select(i => i.Text));
                 Next("_tabPage2_RpxOptions");
                 var options = Field<UserControl>("_rpxOptionsControl");
+                options.GetType().GetProperty("OutputFolder").SetValue(options, Path.Combine(output, "missing"));
+                Assert.False(Field<Button>("_buttonNext").Enabled);
                 options.GetType().GetProperty("OutputFolder").SetValue(options, output);
                 Next("_tabPage5_Finish");
                 form.Close();
