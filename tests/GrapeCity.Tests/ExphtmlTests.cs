@@ -30,6 +30,7 @@ namespace GrapeCity.Tests
             detail.Height = 0.3f;
             detail.Controls.Add(new TextBox { Name = "txtName", DataField = "Name", Location = new PointF(0, 0), Size = new SizeF(2, 0.25f) });
             detail.Controls.Add(new TextBox { Name = "txtPrice", DataField = "Price", Location = new PointF(2.5f, 0), Size = new SizeF(1, 0.25f) });
+            detail.Controls.Add(new Label { Name = "lblLink", Text = "more", HyperLink = "http://127.0.0.1/cars?a=1&b=2", Location = new PointF(5, 0), Size = new SizeF(0.5f, 0.25f) });
             if (withPicture)
             {
                 var bitmap = new Bitmap(20, 10);
@@ -92,6 +93,9 @@ namespace GrapeCity.Tests
             Assert.EndsWith(".png", images[0]);
             using (var png = Image.FromFile(Path.Combine(folder, images[0])))
                 Assert.Equal(new Size(20, 10), png.Size);
+            // A label's hyperlink is the link around its text, as the report gives it.
+            var link = doc.DocumentNode.Descendants("a").First(a => a.InnerText == "more");
+            Assert.Equal("http://127.0.0.1/cars?a=1&b=2", HtmlEntity.DeEntitize(link.GetAttributeValue("href", "")));
         }
 
         [Fact]

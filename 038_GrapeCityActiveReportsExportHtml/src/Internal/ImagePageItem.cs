@@ -58,7 +58,8 @@ namespace GrapeCity.ActiveReports.Export.Html.Internal
 		/// </summary>
 		public string GetSvgData(int index)
 		{
-			var doc = System.Xml.Linq.XDocument.Parse(_svg);
+			// The document's SVG text may begin with a byte order mark, which the XML reader refuses.
+			var doc = System.Xml.Linq.XDocument.Parse(_svg.TrimStart('\uFEFF'));
 			var root = doc.Root;
 			root.SetAttributeValue("width", ImageBounds.Width.ToString(System.Globalization.CultureInfo.InvariantCulture) + "in");
 			root.SetAttributeValue("height", ImageBounds.Height.ToString(System.Globalization.CultureInfo.InvariantCulture) + "in");

@@ -86,7 +86,8 @@ namespace GrapeCity.ActiveReports.Export.Html.Internal
 		/// <summary>Opens the link around an item (in the item's text colour) and gives the number of elements opened.</summary>
 		protected int BeginHyperlinkAnchor(PageItem item, string encodedHyperlink, Color color)
 		{
-			HtmlWriter.AddAttribute(HtmlTextWriterAttribute.Href, encodedHyperlink, true);
+			// The writer escapes attribute values itself, so the link is handed on as it is.
+			HtmlWriter.AddAttribute(HtmlTextWriterAttribute.Href, encodedHyperlink, false);
 			ColorStyleWriter.WriteColor(HtmlWriter, HtmlTextWriterStyle.Color, color);
 			HtmlWriter.RenderBeginTag(HtmlTextWriterTag.A);
 			return 1;
