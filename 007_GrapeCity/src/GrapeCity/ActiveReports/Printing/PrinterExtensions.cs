@@ -3,6 +3,8 @@ using GrapeCity.ActiveReports.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Printing
 {
+    using PageSettings = System.Drawing.Printing.PageSettings;
+
     /// <summary>
     /// Conversions between the report printing settings and the GDI printing settings.
     /// </summary>

@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
 		/// Required designer variable.
 		/// </summary>
 		private System.ComponentModel.Container components;
-		private GrapeCity.ActiveReports.Win.Printing.ActiveReportPrintControllerWithStatusDialog.PrintBackgroundThread backgroundThread;
+		private GrapeCity.ActiveReports.Win.Printing.ActiveReportPrintControllerWithStatusDialog.PrintThread backgroundThread;
 		/// <summary>
 		/// Both default to 1, and the parameterless constructor leaves toPage at 1.
 		/// </summary>
@@ -36,7 +36,7 @@ namespace GrapeCity.ActiveReports.Win.Printing
   
 		}
 
-		public PrintingStatus(GrapeCity.ActiveReports.Win.Printing.ActiveReportPrintControllerWithStatusDialog.PrintBackgroundThread backgroundThread, string strDocName, int toPage)
+		public PrintingStatus(GrapeCity.ActiveReports.Win.Printing.ActiveReportPrintControllerWithStatusDialog.PrintThread backgroundThread, string strDocName, int toPage)
 		{
 			//
 			// Required for Windows Form Designer support
