@@ -6,6 +6,8 @@ using GrapeCity.ActiveReports.Export.Word.Page.AssemblyResources;
 
 namespace GrapeCity.ActiveReports.Export.Word.Page
 {
+	using Resources = GrapeCity.ActiveReports.Export.Word.Page.AssemblyResources.Resources;
+
     /// <summary>
     /// Boolean converter that shows and parses localized true/false text taken from the assembly
     /// string resources.

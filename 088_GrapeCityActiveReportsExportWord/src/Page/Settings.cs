@@ -8,6 +8,8 @@ using GrapeCity.ActiveReports.Export.Word.Page.AssemblyResources;
 using GrapeCity.ActiveReports.Export.Word.Page.Tools;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.Core.Export.Word.Settings;
+using PaperSizesProvider = GrapeCity.ActiveReports.Rendering.Tools.PaperSizesProvider;
 
 
 namespace GrapeCity.ActiveReports.Export.Word.Page
@@ -440,7 +442,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Page
 			{
 				try
 				{
-					PageSettings.PaperSize = (WordPageSettings.PaperSizes)Enum.Parse(typeof(WordPageSettings.PaperSizes), str);
+					PageSettings.PaperSize = (PaperSizesProvider.PaperSizes)Enum.Parse(typeof(PaperSizesProvider.PaperSizes), str);
 				}
 				catch (Exception)
 				{
