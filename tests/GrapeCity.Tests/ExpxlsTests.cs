@@ -95,6 +95,29 @@ namespace GrapeCity.Tests
             Assert.Contains("Car12", Rows(book.GetSheetAt(book.NumberOfSheets - 1)).SelectMany(r => r));
         }
 
+        [Fact]
+        public void ExcelRenderingExtension_EncryptsTheXlsxWithTheSettingsPassword()
+        {
+            var extension = Extension();
+            var settings = ((IConfigurable)extension).GetSupportedSettings(false);
+            var security = settings.GetType().GetProperty("Security").GetValue(settings);
+            security.GetType().GetProperty("Password").SetValue(security, "secret");
+            var streams = new MemoryStreamProvider();
+            // The viewer's export hands the settings back as names and values.
+            extension.Render(Process(2), streams, settings.GetSettings());
+            var bytes = new MemoryStream();
+            using (var stream = streams.GetPrimaryStream().OpenStream())
+                stream.CopyTo(bytes);
+
+            Assert.ThrowsAny<Exception>(() => WorkbookFactory.Create(new MemoryStream(bytes.ToArray())));
+            var package = new NPOI.POIFS.FileSystem.POIFSFileSystem(new MemoryStream(bytes.ToArray()));
+            var decryptor = NPOI.POIFS.Crypt.Decryptor.GetInstance(new NPOI.POIFS.Crypt.EncryptionInfo(package));
+            Assert.False(decryptor.VerifyPassword("wrong"));
+            Assert.True(decryptor.VerifyPassword("secret"));
+            var rows = Rows(new NPOI.XSSF.UserModel.XSSFWorkbook(decryptor.GetDataStream(package)).GetSheetAt(0));
+            Assert.Contains(rows, r => r.SequenceEqual(new object[] { "Car2", 20.0 }));
+        }
+
         [Theory]
         [InlineData("", "cannot be empty")]
         [InlineData("Cars[1]", "should not contain")]

@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
     /// <summary>
     /// A rendering extension that can render a page report as a Spreadsheet.
     /// </summary>
-    public sealed class ExcelRenderingExtension : ITrackableRenderingExtension
+    public sealed class ExcelRenderingExtension : ITrackableRenderingExtension, IConfigurable
     {
         /// <summary>
         /// These overloads default to empty settings, no cancellation and no progress reporting,

@@ -229,7 +229,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
         {
             // Null is treated as an empty collection, so properties keep their current values.
             settings = settings ?? new NameValueCollection();
-            settings.ApplyTo(this);
+            settings.ApplyTo(this, true);
         }
     }
 }
