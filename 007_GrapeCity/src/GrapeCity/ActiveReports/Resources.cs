@@ -758,6 +758,18 @@ namespace GrapeCity.ActiveReports {
                 return ResourceManager.GetString("Create_Bitmap_Exception", resourceCulture);
             }
         }
+        
+        internal static string ExceptionNotSupportedReportsWithMaster {
+            get {
+                return ResourceManager.GetString("ExceptionNotSupportedReportsWithMaster", resourceCulture);
+            }
+        }
+        
+        internal static string ExceptionNotSupportedDashboardsCombination {
+            get {
+                return ResourceManager.GetString("ExceptionNotSupportedDashboardsCombination", resourceCulture);
+            }
+        }
     }
 
 }

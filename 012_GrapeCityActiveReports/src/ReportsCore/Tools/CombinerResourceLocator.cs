@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
     public override Resource GetResource(ResourceInfo resourceInfo)
     {
       if (_reports.TryGetValue(resourceInfo.Name, out var report))
-        return new Resource(new MemoryStream(Encoding.UTF8.GetBytes(report.ToRdlString())));
+        return new Resource(new MemoryStream(Encoding.UTF8.GetBytes(report.ToRdlString())), null);
       
       foreach (var value in _reports.Values)
       {

@@ -14,6 +14,7 @@ using GrapeCity.Enterprise.Data.Expressions.Tools;
 
 namespace GrapeCity.ActiveReports.ReportsCore.Tools
 {
+    using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
     public class ReportCombiner
     {
         private readonly Length UnitStep = "1in";
@@ -237,7 +238,6 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
                     ValidValues = param.ValidValues,
                     DefaultValue = param.DefaultValue,
                     SelectAllValue = param.SelectAllValue,
-                    EnableEmptyArray = param.EnableEmptyArray
                 };
 
                 // Valid values and default values that come from a dataset are dropped, because no
@@ -998,7 +998,7 @@ namespace GrapeCity.ActiveReports.ReportsCore.Tools
                     // An expression counts as inside a data region when any ancestor element is
                     // named in DataRegions. The caller uses this to decide whether unscoped
                     // aggregates need a default dataset.
-                    node.Value = (string)replace(new ReplaceArgs() { IsInDataRegion = node.Flatten(x => x.ParentNode).OfType<XmlElement>().Any(x => DataRegions.Contains(x.Name)), Expression = node.Value });
+                    node.Value = (string)replace(new ReplaceArgs() { IsInDataRegion = ((XmlNode)node).Flatten(x => x.ParentNode).OfType<XmlElement>().Any(x => DataRegions.Contains(x.Name)), Expression = node.Value });
                 }
             }
 
