@@ -32,11 +32,11 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
         {
             if (item.Type == PageDataItemTypes.Image)
             {
-                return new ImageItem(index, item.Area);
+                return new LayoutAreaItem(index, item.Area);
             }
             // Text bounds are converted from twips to inches. Image items keep their Area exactly
             // as it is given.
-            return new TextItem2(index, new Rect(item.Bounds.Left, item.Bounds.Top, item.Bounds.Width, item.Bounds.Height).Scale(1 / TwipsPerInch), item.GetText);
+            return new LazyTextItem(index, new Rect(item.Bounds.Left, item.Bounds.Top, item.Bounds.Width, item.Bounds.Height).Scale(1 / TwipsPerInch), item.GetText);
         }
 
         public IPageItem GetItem(int itemIndex)

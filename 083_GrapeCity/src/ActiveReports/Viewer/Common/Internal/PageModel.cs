@@ -61,8 +61,8 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 		private static IPageItem GetAsImage(int itemIndex, CanvasItem item)
 		{
 			if (item is ResourcedCanvasItem riItem)
-				if (PageImageItem.Acceptable(riItem))
-					return new PageImageItem(riItem, itemIndex);
+				if (CanvasImageItem.Acceptable(riItem))
+					return new CanvasImageItem(riItem, itemIndex);
 			return null;
 		}
 

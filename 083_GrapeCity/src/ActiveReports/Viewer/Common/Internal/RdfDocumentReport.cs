@@ -73,8 +73,8 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 
                 // Otherwise the size is looked up by dimension; inches are converted to twips at
                 // 1440 per inch, so an 8.5 x 11 page is 12240 x 15840 twips.
-                var paperSize = Rendering.Tools.PaperSizesProvider.GetPaperSize(PageReportModel.Length.FromTwips((float)pageSize.Width * 1440, PageReportModel.Length.Unit.In),
-                    PageReportModel.Length.FromTwips((float)pageSize.Height * 1440, PageReportModel.Length.Unit.In));
+                var paperSize = Rendering.Tools.PaperSizesProvider.GetPaperSize(PageReportModel.Length.FromTwips((float)pageSize.Width * 1440, PageReportModel.Length.Unit.Inches),
+                    PageReportModel.Length.FromTwips((float)pageSize.Height * 1440, PageReportModel.Length.Unit.Inches));
                 var isCustom = paperSize == Rendering.Tools.PaperSizesProvider.PaperSizes.Unknown;
                 return new PageSettings((GrapeCity.Viewer.Common.Model.PageSetup.Orientation) (orientation == PageOrientation.Landscape ? 1 : 0),
                     new PaperSize(isCustom ? PaperSize.CustomPaperName : paperSize.ToString(), isCustom, PaperSizeUnit.US,

@@ -12,8 +12,9 @@ using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart;
 using GrapeCity.Viewer.Common;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using IImage = GrapeCity.ActiveReports.Extensibility.Rendering.Components.IImage;
+using Color = System.Drawing.Color;
 using System.Collections.Generic;
 using System.Numerics;
 

@@ -1,6 +1,6 @@
 using System;
 using GrapeCity.Viewer.Common;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
