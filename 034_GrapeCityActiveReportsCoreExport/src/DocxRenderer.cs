@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word
     using IWordprocessingDocumentType = DocumentFormat.OpenXml.WordprocessingDocumentType;
     using WordPageSection = GrapeCity.ActiveReports.Core.Export.Word.Page.Layout;
     using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
-    using Rendering.Tools;
+    using GrapeCity.ActiveReports.Rendering.Tools;
 
     /// <summary>
     /// Docx file renderer 
@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word
         /// <param name="wordSettings">Export params</param>
         /// <param name="renderersFactory">Ract factory</param>
         public static void Render(IReport report, Stream stream, WordExportSettings wordSettings,
-            IRenderersFactory renderersFactory, CancellationToken cancel, Drawing.IFontNameResolver fontNameResolver) 
+            IRenderersFactory renderersFactory, CancellationToken cancel, ActiveReports.Drawing.IFontNameResolver fontNameResolver) 
             => RenderImpl(report, stream, wordSettings, renderersFactory, cancel, fontNameResolver, null);
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word
         /// <param name="wordSettings">Export params</param>
         /// <param name="renderersFactory">Ract factory</param>
         public static void Render(IReport report, Stream stream, WordExportSettings wordSettings,
-            IRenderersFactory renderersFactory, CancellationToken cancel, Drawing.IFontNameResolver fontNameResolver,
+            IRenderersFactory renderersFactory, CancellationToken cancel, ActiveReports.Drawing.IFontNameResolver fontNameResolver,
             Func<FontInfo, IFontData> fontsDataProvider) 
             => RenderImpl(report, stream, wordSettings, renderersFactory, cancel, fontNameResolver, fontsDataProvider);
 
@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word
         private static WordprocessingDocument CreateDocument(Stream stream, bool macroEnabled)
         {
             // A table of contents set to update automatically needs a macro-enabled document type.
-            IWordprocessingDocumentType type = macroEnabled ? IWordprocessingDocumentType.MacroEnabled : IWordprocessingDocumentType.Document;
+            IWordprocessingDocumentType type = macroEnabled ? IWordprocessingDocumentType.MacroEnabledDocument : IWordprocessingDocumentType.Document;
             // The true argument turns on auto-save, so changes to parts are written to the stream
             // on dispose.
             var document = WordprocessingDocument.Create(stream, type, true);

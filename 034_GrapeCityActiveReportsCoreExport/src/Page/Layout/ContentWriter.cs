@@ -19,10 +19,11 @@ using Border = GrapeCity.ActiveReports.PageReportModel.Border;
 using Color = DocumentFormat.OpenXml.Wordprocessing.Color;
 using FontSize = DocumentFormat.OpenXml.Wordprocessing.FontSize;
 using FontStyle = GrapeCity.ActiveReports.Drawing.FontStyle;
-using TextDecoration = GrapeCity.ActiveReports.Drawing.TextDecoration;
+using TextDecoration = GrapeCity.ActiveReports.Drawing.FontDecoration;
 
 namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 {
+	using Border = GrapeCity.ActiveReports.PageReportModel.Border;
 	static class ContentWriter
 	{
 		const string InheritedValue = "Inherit";
@@ -194,7 +195,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 					Val = UnderlineValues.Double
 				};
 			}
-			if ((fontStyle.Decoration & TextDecoration.LineThrough) != TextDecoration.None)
+			if ((fontStyle.Decoration & TextDecoration.Linethrough) != TextDecoration.None)
 			{
 				style.StyleRunProperties.Strike = new Strike();
 			}
@@ -412,7 +413,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 					{
 						Val = UnderlineValues.Double
 					} : null),
-					Strike = ((fontStyle.Decoration & TextDecoration.LineThrough) != TextDecoration.None) ? new Strike() : null
+					Strike = ((fontStyle.Decoration & TextDecoration.Linethrough) != TextDecoration.None) ? new Strike() : null
 				}
 			};
 			return style;

@@ -15,6 +15,7 @@ using GrapeCity.ActiveReports.Extensibility.Layout;
 
 namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 {
+	using PaperOrientation = GrapeCity.ActiveReports.Extensibility.Rendering.Components.PaperOrientation;
 	static partial class DocumentWriter
 	{
 		public const string FirstPageRefId = "A4077B1411954AA08F418DC4532AB007";
@@ -23,7 +24,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 
 		public static void Write(WordprocessingDocument wordDocument, ReportBase report,
 			WordExportSettings wordSettings, IRenderersFactory rendersFactory, CancellationToken cancel,
-			Drawing.IFontNameResolver fontNameResolver = null, IFontTracker fontsTracker = null)
+			ActiveReports.Drawing.IFontNameResolver fontNameResolver = null, IFontTracker fontsTracker = null)
 		{
 			// Builds the document body page by page; each report page becomes its own Word
 			// section, and the background is set once after all sections are written.
@@ -91,8 +92,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 			var body = mainPart.Document.Body;
 			var header = string.Empty;
 			var footer = string.Empty;
-			bool hasLicenseStart = !string.IsNullOrEmpty(context.LicenseMessage) && evaluationPosition == EvalPosition.Start;
-			bool hasLicenseEnd = !string.IsNullOrEmpty(context.LicenseMessage) && evaluationPosition == EvalPosition.End;
+			bool hasLicenseStart = !string.IsNullOrEmpty(context.LicenseMessage) && evaluationPosition == EvalPosition.Top;
+			bool hasLicenseEnd = !string.IsNullOrEmpty(context.LicenseMessage) && evaluationPosition == EvalPosition.Bottom;
 			var bodyStyle = GetPageEffectiveStyle(page.Body);
 			// A non-repeating background image is drawn as a per-page watermark in the header,
 			// while a repeating one becomes the document background.
@@ -324,9 +325,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 					{
 						var toc = textItems[itemInd];
 						// The first TOC entry for a label wins; later duplicates are ignored.
-						if (sectionsLabels.Contains(toc.Value) && !bookmarkMap.ContainsKey(toc.Value))
+						if (sectionsLabels.Contains(toc.ContentValue) && !bookmarkMap.ContainsKey(toc.ContentValue))
 						{
-							bookmarkMap.Add(toc.Value, toc.Action.BookmarkLink);
+							bookmarkMap.Add(toc.ContentValue, toc.Action.BookmarkLink);
 						}
 					}
 				}

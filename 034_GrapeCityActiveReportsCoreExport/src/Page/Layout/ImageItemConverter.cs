@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 				result.Width = reportItem.Width;
 				// Half the side border width is added to the cell, so a 100 pt image with a 4 pt
 				// total side border gets a 102 pt cell.
-				var cellWidth = Length.FromTwips(result.Width.ToTwips() + BorderStyles.GetActualSideBorderWidth(result.Style).ToTwips() / 2, Length.Unit.Point);
+				var cellWidth = Length.FromTwips(result.Width.ToTwips() + BorderStyles.GetActualSideBorderWidth(result.Style).ToTwips() / 2, Length.Unit.Points);
 				var box = LayoutGrid.OneCell(reportItem, result.Left, result.Top, cellWidth, result.Height);
 				box[0, 0].Item = result;
 				// The image's own borders are dropped so they are not drawn twice, once on the

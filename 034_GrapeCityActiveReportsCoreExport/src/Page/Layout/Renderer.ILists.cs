@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 				IListContent lastNonHiddenContent = null;
 				foreach (var content in i.Contents)
 				{
-					if (content.Hidden) continue;
+					if (((IReportItem)content).Hidden) continue;
 					lastNonHiddenContent = content;
 					var row = result.AddRow(i.Height);
 					row.PageBreakAfter = content.PageBreak == PageBreakLocation.End || content.PageBreak == PageBreakLocation.StartAndEnd || content.PageBreak == PageBreakLocation.Between;
@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Word.Page.Layout
 			var browserFlowDirection = i.GrowDirection == GrowDirection.Down || i.GrowDirection == GrowDirection.Right;
 			var flowToRightOrLeft = i.GrowDirection == GrowDirection.Right || i.GrowDirection == GrowDirection.Left;
 
-			var contents = i.Contents?.Where(e => !e.Hidden).ToArray();
+			var contents = i.Contents?.Where(e => !((IReportItem)e).Hidden).ToArray();
 			var count = contents?.Length ?? 0;
 			// Down/Right give a fixed number of columns. Otherwise there are RowsOrColumnsCount
 			// rows, and the column count is a ceiling division: 7 entries over 3 rows gives
