@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Rdl.Persistence;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.ReportsCore.Data;
 using Xunit;
+using PageSize = DocumentFormat.OpenXml.Wordprocessing.PageSize;
 using Table = DocumentFormat.OpenXml.Wordprocessing.Table;
 using TableCell = DocumentFormat.OpenXml.Wordprocessing.TableCell;
 using TableRow = DocumentFormat.OpenXml.Wordprocessing.TableRow;
@@ -60,7 +61,28 @@ namespace GrapeCity.Tests
                 var rows = body.Elements<Table>().Single().Elements<TableRow>()
                     .Select(r => r.Elements<TableCell>().Select(c => c.InnerText).ToArray()).ToArray();
                 Assert.Equal(new[] { new[] { "Car1", "10" }, new[] { "Car2", "20" }, new[] { "Car3", "30" } }, rows);
+
+                // One Word section for the report's page: its size (4in x 3in), and the page header as the section's
+                // default header, which Word repeats on every page; the body starts below it.
+                var section = body.Elements<SectionProperties>().Single();
+                var size = section.GetFirstChild<PageSize>();
+                Assert.Equal(new uint[] { 5760, 4320 }, new[] { size.Width.Value, size.Height.Value });
+                Assert.Equal(720 + 720, section.GetFirstChild<PageMargin>().Top.Value);
+                var reference = section.Elements<HeaderReference>().Single();
+                Assert.Equal(HeaderFooterValues.Default, reference.Type.Value);
+                var header = (HeaderPart)document.MainDocumentPart.GetPartById(reference.Id);
+                Assert.StartsWith("Car list", header.Header.InnerText);
             }
+        }
+
+        [Fact]
+        public void Docx_RefusesAResolutionOfZeroBeforeWritingAnything()
+        {
+            var stream = new MemoryStream();
+            var error = Assert.Throws<GrapeCity.ActiveReports.Rendering.Tools.ValidationException>(() =>
+                DocxRenderer.Render(Process(1), stream, new WordExportSettings { DpiX = 0 }, new DocRenderersFactory()));
+            Assert.Equal("'DpiX' must be greater than 0", error.Message);
+            Assert.Equal(0, stream.Length);
         }
     }
 }
