@@ -11,12 +11,7 @@ using GrapeCity.ActiveReports.Export.Word.Page.Renderers;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.IO;
-using GrapeCity.ActiveReports.GraphicalRenderers;
-using GrapeCity.ActiveReports.Image;
-using GrapeCity.ActiveReports.Layout.Document;
 using GrapeCity.ActiveReports.Rendering;
-using GrapeCity.ActiveReports.Rendering.Core.Text;
-using GrapeCity.ActiveReports.Rendering.DocumentRenderers;
 using GrapeCity.ActiveReports.Rendering.IO.Mht;
 using GrapeCity.ActiveReports.Tools;
 using GrapeCity.Documents.Drawing;
@@ -25,6 +20,7 @@ using RE = GrapeCity.ActiveReports.Core.Export.Word;
 
 namespace GrapeCity.ActiveReports.Export.Word.Page
 {
+    using Resources = GrapeCity.ActiveReports.Export.Word.Page.AssemblyResources.Resources;
     /// <summary>
     /// The Word Export render extension
     /// </summary>
@@ -131,8 +127,8 @@ namespace GrapeCity.ActiveReports.Export.Word.Page
                         // explicitly.
                         var openXmlSettings = new RE.Settings.WordExportSettings(settings);
                         openXmlSettings.EmbedFonts = sets.FontEmbeddingMode == FontEmbeddingMode.True ?
-                            RE.Settings.FontsEmbeddingMode.True :
-                            RE.Settings.FontsEmbeddingMode.False;
+                            RE.Settings.FontsEmbeddingMode.All :
+                            RE.Settings.FontsEmbeddingMode.None;
 
                         // The callback returns the first matching font file for embedding, or null
                         // when no installed font matches, leaving that font out.

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using GrapeCity.ActiveReports.Core.Export.Word.Settings;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Export.Word.Page.Tools;
 using GrapeCity.ActiveReports.Extensibility.Layout;
@@ -58,22 +59,20 @@ namespace GrapeCity.ActiveReports.Export.Word.Page.Renderers
 					(width, height) = (height, width);
 				}
 
-				target = new TargetDevice(wordSettings.Target, InteractivityType.Print, new SupportedPageInfo((int) width.ToTwips(), (int) height.ToTwips())
+				target = new TargetDevice(wordSettings.Target, InteractivityType.None, new SupportedPageInfo((int) width.ToTwips(), (int) height.ToTwips())
 				{
-					MarginsApplyMode = MarginsApplyMode.InHundredthsOfAnInch
-				});
+					MarginsApplyMode = MarginsApplyMode.Page
+				}, true, false);
 			}
 			else
 			{
-				target = new TargetDevice(report, wordSettings.Target, InteractivityType.Print);
+				target = new TargetDevice(report, wordSettings.Target, InteractivityType.None, true, true, false);
 			}
 
-			// These features are switched off and DPI is fixed from the settings before the layout
-			// is built, since the layout tree is computed against this device.
-			target.AddFeature(Features.AutoPage, new DeviceCapabilities(false));
-			target.AddFeature(Features.AutoLeftoverColumn, new DeviceCapabilities(false));
-			target.AddFeature(Features.DrillThrough, new DeviceCapabilities(false));
-			target.AddFeature(Features.Dpi, new DeviceCapabilities(true, new SizeF(wordSettings.DpiX, wordSettings.DpiY)));
+			// DPI is fixed from the settings before the layout is built, since the layout tree is
+			// computed against this device (this engine's device has no auto page, leftover column or
+			// drill-through features to switch off).
+			target.AddFeature(Features.FeatureResoluton, new DeviceCapabilities(true, new SizeF(wordSettings.DpiX, wordSettings.DpiY)));
 
 			_layout = Utils.ObtainLayoutTree(report, target, metricsProvider);
 
@@ -454,15 +453,15 @@ namespace GrapeCity.ActiveReports.Export.Word.Page.Renderers
 			//mso-position-horizontal-relative:page;mso-position-vertical-relative:page are Needed fields for having  Absolute Positioned VML
 			sb.Append(
 				"mso-position-horizontal:absolute;mso-position-horizontal-relative:page;mso-position-vertical:absolute;mso-position-vertical-relative:page;position:absolute;");
-			Length valLength = Length.FromTwips(layoutArea.Left, Length.Unit.Inch);
+			Length valLength = Length.FromTwips(layoutArea.Left, Length.Unit.Inches);
 			var valInc = valLength.ToInches();
 			sb.AppendFormat(CultureInfo.InvariantCulture, "margin-left:{0}in;", valInc);
-			valLength = Length.FromTwips(layoutArea.Top, Length.Unit.Inch);
+			valLength = Length.FromTwips(layoutArea.Top, Length.Unit.Inches);
 			var valTop = valLength.ToInches();
 			sb.AppendFormat(CultureInfo.InvariantCulture, "margin-top:{0}in;", valTop);
-			valLength = Length.FromTwips(layoutArea.Width, Length.Unit.Inch);
+			valLength = Length.FromTwips(layoutArea.Width, Length.Unit.Inches);
 			sb.AppendFormat(CultureInfo.InvariantCulture, "width:{0}in;", valLength.ToInches());
-			valLength = Length.FromTwips(layoutArea.Height, Length.Unit.Inch);
+			valLength = Length.FromTwips(layoutArea.Height, Length.Unit.Inches);
 			sb.AppendFormat(CultureInfo.InvariantCulture, "height:{0}in;", valLength.ToInches());
 			// Uses the index assigned during rebasing, so the section shape stacks consistently
 			// with its items.
@@ -495,7 +494,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Page.Renderers
 					layoutArea,
 					_context,
 					(layoutArea as ILayoutSection).SectionType.ToString(),
-					Length.FromTwips(layoutArea.Width, Length.Unit.TenthOfMillimeter),
+					Length.FromTwips(layoutArea.Width, Length.Unit.Millimeters),
 					style);
 			}
 

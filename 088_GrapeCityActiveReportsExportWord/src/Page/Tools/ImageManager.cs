@@ -10,8 +10,6 @@ using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.IO;
-using GrapeCity.ActiveReports.GraphicalRenderers;
-using GrapeCity.ActiveReports.Image;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.Rendering.Image;
@@ -21,6 +19,7 @@ using IOPath = System.IO.Path;
 
 namespace GrapeCity.ActiveReports.Export.Word.Page.Tools
 {
+    using Resources = GrapeCity.ActiveReports.Export.Word.Page.AssemblyResources.Resources;
     #region ImageManager
     /// <summary>
     /// Provides a mechanism to save PNG images.
