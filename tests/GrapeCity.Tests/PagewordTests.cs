@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Specialized;
 using System.Data;
 using System.IO;
 using System.Linq;
@@ -8,10 +9,12 @@ using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Core.Export.Word;
 using GrapeCity.ActiveReports.Core.Export.Word.Settings;
+using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Persistence;
 using GrapeCity.ActiveReports.Rendering;
+using GrapeCity.ActiveReports.Rendering.IO;
 using GrapeCity.ActiveReports.ReportsCore.Data;
 using Xunit;
 using PageSize = DocumentFormat.OpenXml.Wordprocessing.PageSize;
@@ -23,7 +26,8 @@ namespace GrapeCity.Tests
 {
     /// <summary>
     /// The page report's Word (.docx) export: pages.rdlx processed with a DataTable of cars (as ExpxlsTests does) written by
-    /// the Open XML renderer; DocumentFormat.OpenXml reads the package back.
+    /// the Word rendering extension (created by the name the viewer's export uses) as .docx (its Open XML renderer) and as .doc
+    /// (Word HTML); DocumentFormat.OpenXml and HtmlAgilityPack read them back.
     /// </summary>
     public class PagewordTests
     {
@@ -43,19 +47,29 @@ namespace GrapeCity.Tests
             return new ReportProcessor(report, locator, config).Process(false);
         }
 
-        private static MemoryStream Export(IReport report, WordExportSettings settings)
+        private static IRenderingExtension Extension() =>
+            (IRenderingExtension)Activator.CreateInstance(typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Export.Word.Page.WordRenderingExtension", true));
+
+        // The export through the rendering extension, as the viewer's export runs it by name; the primary stream's bytes.
+        private static MemoryStream Export(IReport report, NameValueCollection settings, out string extension)
         {
-            var stream = new MemoryStream();
-            DocxRenderer.Render(report, stream, settings, new DocRenderersFactory());
-            return stream;
+            var streams = new MemoryStreamProvider();
+            Extension().Render(report, streams, settings);
+            extension = Path.GetExtension(streams.GetPrimaryStream().Uri.ToString());
+            var bytes = new MemoryStream();
+            using (var stream = streams.GetPrimaryStream().OpenStream())
+                stream.CopyTo(bytes);
+            bytes.Position = 0;
+            return bytes;
         }
 
         [Fact]
         public void Docx_HoldsTheBodyTextsTheTableRowsAndTheRepeatedPageHeader()
         {
-            using (var stream = Export(Process(3), new WordExportSettings()))
+            using (var stream = Export(Process(3), new NameValueCollection { ["FileFormat"] = "OOXML" }, out var extension))
             using (var document = WordprocessingDocument.Open(stream, false))
             {
+                Assert.Equal(".docx", extension);
                 var body = document.MainDocumentPart.Document.Body;
                 Assert.Contains(body.Elements<Paragraph>(), p => p.InnerText == "Total 120");
                 var rows = body.Elements<Table>().Single().Elements<TableRow>()
@@ -73,6 +87,27 @@ namespace GrapeCity.Tests
                 var header = (HeaderPart)document.MainDocumentPart.GetPartById(reference.Id);
                 Assert.StartsWith("Car list", header.Header.InnerText);
             }
+        }
+
+        [Fact]
+        public void Doc_WritesEachLaidOutPageAsASectionWithItsHeaderAndItsRows()
+        {
+            string html;
+            using (var stream = Export(Process(12), new NameValueCollection(), out var extension))
+            {
+                Assert.Equal(".doc", extension);
+                html = new StreamReader(stream).ReadToEnd();
+            }
+            var document = new HtmlAgilityPack.HtmlDocument();
+            document.LoadHtml(html);
+            var pages = document.DocumentNode.Descendants("div").Where(d => d.GetAttributeValue("class", "").StartsWith("Section")).ToList();
+            Assert.True(pages.Count > 1, "12 rows of 0.25in do not fit one 3in page");
+            var texts = pages.Select(p => p.Descendants("div").Select(d => HtmlAgilityPack.HtmlEntity.DeEntitize(d.InnerText)).ToList()).ToList();
+            Assert.All(texts, page => Assert.Equal("Car list", page[0]));
+            Assert.Equal("Total 1560", texts[0][1]);
+            var makes = texts.SelectMany(page => page.Where(t => t.StartsWith("Car") && t != "Car list")).ToList();
+            Assert.Equal(Enumerable.Range(1, 12).Select(i => "Car" + i), makes);
+            Assert.All(texts.Skip(1), page => Assert.DoesNotContain("Car1", page));
         }
 
         [Fact]

@@ -16,11 +16,12 @@ namespace GrapeCity.ActiveReports.Export.Word.Page.Renderers
 		public abstract void Render(ILayoutArea area, WordRendererContext context);
 
 		/// <summary>
-		/// Absolute position at the area's place on the page (or at the given place when there is no area).
+		/// Absolute position on the page at the given place (areas are placed on the page), with the area's size and
+		/// stacking order when there is one.
 		/// </summary>
 		public static string GetLocationStyle(ILayoutArea area, WordRendererContext context, float left, float top)
 		{
-			var style = new StringBuilder("position:absolute;");
+			var style = new StringBuilder("position:absolute;mso-position-horizontal-relative:page;mso-position-vertical-relative:page;");
 			style.AppendFormat(CultureInfo.InvariantCulture, "margin-left:{0}in;margin-top:{1}in;", left / 1440f, top / 1440f);
 			if (area != null)
 			{

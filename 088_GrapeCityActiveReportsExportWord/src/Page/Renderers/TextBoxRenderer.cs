@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Page.Renderers
 			var item = (ITextItem)area.ReportItem;
 			var style = area.GetStyle() ?? item.Style;
 			var writer = context.WordHtmlWriter;
-			var css = new StringBuilder(GetLocationStyle(area, context, Absolute(area, a => a.Left), Absolute(area, a => a.Top)));
+			var css = new StringBuilder(GetLocationStyle(area, context, area.Left, area.Top));
 			if (!string.IsNullOrEmpty(style.FontFamily))
 				css.Append("font-family:'").Append(style.FontFamily).Append("';");
 			if (style.FontSize.IsValid && !style.FontSize.IsUndefined)
@@ -48,17 +48,6 @@ namespace GrapeCity.ActiveReports.Export.Word.Page.Renderers
 			writer.WriteText(item.ContentValue);
 			writer.WriteEndTag("div");
 			writer.WriteLine();
-		}
-
-		/// <summary>
-		/// The area's place on its page: its place in its parents summed up.
-		/// </summary>
-		private static float Absolute(ILayoutArea area, System.Func<ILayoutArea, float> get)
-		{
-			var sum = 0f;
-			for (var a = area; a != null; a = a.Parent)
-				sum += get(a);
-			return sum;
 		}
 	}
 }

@@ -5,11 +5,12 @@ namespace GrapeCity.ActiveReports.Export.Word.Page.Tools
 
 	/// <summary>
 	/// Writes the Word HTML document (.doc): the html element with the Office namespaces Word reads (VML, Office, Word),
-	/// tags, attributes and text.
+	/// tags, attributes and text. A start tag stays open for attributes until content, an end tag or CloseTag follows.
 	/// </summary>
 	internal sealed class WordHtmlWriter
 	{
 		private readonly TextWriter _writer;
+		private bool _tagOpen;
 
 		public WordHtmlWriter(TextWriter writer)
 		{
@@ -43,7 +44,12 @@ namespace GrapeCity.ActiveReports.Export.Word.Page.Tools
 		/// <summary>
 		/// The start of a tag, open for attributes.
 		/// </summary>
-		public void WriteBeginTag(string tagName) => _writer.Write("<" + tagName);
+		public void WriteBeginTag(string tagName)
+		{
+			Content();
+			_writer.Write("<" + tagName);
+			_tagOpen = true;
+		}
 
 		public void WriteAttribute(string name, string value) => _writer.Write(" " + name + "=\"" + WebUtility.HtmlEncode(value ?? string.Empty) + "\"");
 
@@ -52,25 +58,55 @@ namespace GrapeCity.ActiveReports.Export.Word.Page.Tools
 		/// <summary>
 		/// Closes the start tag; content follows.
 		/// </summary>
-		public void CloseTag() => _writer.Write(">");
+		public void CloseTag() => Content();
 
 		/// <summary>
 		/// Ends a tag that has no content.
 		/// </summary>
-		public void EndTag() => _writer.Write(" />");
+		public void EndTag()
+		{
+			_writer.Write(" />");
+			_tagOpen = false;
+		}
 
-		public void WriteEndTag(string tagName) => _writer.Write("</" + tagName + ">");
+		public void WriteEndTag(string tagName)
+		{
+			Content();
+			_writer.Write("</" + tagName + ">");
+		}
 
-		public void Write(string text) => _writer.Write(text);
+		public void Write(string text)
+		{
+			Content();
+			_writer.Write(text);
+		}
 
 		/// <summary>
 		/// Text as the reader sees it: markup characters escaped, new lines as line breaks.
 		/// </summary>
-		public void WriteText(string text) => _writer.Write(WebUtility.HtmlEncode(text ?? string.Empty).Replace("\r\n", "\n").Replace("\n", "<br />"));
+		public void WriteText(string text) => Write(WebUtility.HtmlEncode(text ?? string.Empty).Replace("\r\n", "\n").Replace("\n", "<br />"));
 
-		public void WriteLine(string text) => _writer.WriteLine(text);
+		public void WriteLine(string text)
+		{
+			Content();
+			_writer.WriteLine(text);
+		}
 
-		public void WriteLine() => _writer.WriteLine();
+		public void WriteLine()
+		{
+			Content();
+			_writer.WriteLine();
+		}
+
+		/// <summary>
+		/// Content follows: an open start tag is closed first.
+		/// </summary>
+		private void Content()
+		{
+			if (_tagOpen)
+				_writer.Write(">");
+			_tagOpen = false;
+		}
 
 		public void Flush() => _writer.Flush();
 

@@ -60,11 +60,14 @@ namespace GrapeCity.ActiveReports.Export.Word.Page.Tools
 		public Dictionary<ILayoutArea, string> RenderAfterPage { get; } = new Dictionary<ILayoutArea, string>();
 
 		/// <summary>
-		/// The renderer of an area's item (null for an item this export does not write).
+		/// The renderer of an area's item: text items write their text, areas holding other areas write those (null for
+		/// an item this export does not write).
 		/// </summary>
 		public ReportItemRenderer GetRenderer(ILayoutArea area, TargetDeviceKind target)
 		{
-			return area.ReportItem is ITextItem ? TextBoxRenderer.Instance : null;
+			if (area.ReportItem is ITextItem)
+				return TextBoxRenderer.Instance;
+			return area.Children != null && area.Children.Count > 0 ? ContainerRenderer.Instance : null;
 		}
 
 		/// <summary>
