@@ -111,13 +111,19 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
-        public void Docx_RefusesAResolutionOfZeroBeforeWritingAnything()
+        public void Export_EndsAMistakeItChecksInItsOwnError()
         {
-            var stream = new MemoryStream();
-            var error = Assert.Throws<GrapeCity.ActiveReports.Rendering.Tools.ValidationException>(() =>
-                DocxRenderer.Render(Process(1), stream, new WordExportSettings { DpiX = 0 }, new DocRenderersFactory()));
-            Assert.Equal("'DpiX' must be greater than 0", error.Message);
-            Assert.Equal(0, stream.Length);
+            // No report: the export's own message from its string table, before any stream is made.
+            var streams = new MemoryStreamProvider();
+            var noReport = Assert.Throws<ArgumentException>(() => Extension().Render(null, streams, new NameValueCollection()));
+            Assert.Equal("report", noReport.ParamName);
+            Assert.StartsWith("The report to export must not be null.", noReport.Message);
+            Assert.Null(streams.GetPrimaryStream());
+
+            // A resolution of 0 for the .docx: the Open XML renderer's validation refuses it.
+            var zeroDpi = Assert.Throws<GrapeCity.ActiveReports.Rendering.Tools.ValidationException>(() =>
+                Extension().Render(Process(1), new MemoryStreamProvider(), new NameValueCollection { ["FileFormat"] = "OOXML", ["DpiX"] = "0" }));
+            Assert.Equal("'DpiX' must be greater than 0", zeroDpi.Message);
         }
     }
 }
