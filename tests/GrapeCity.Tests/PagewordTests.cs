@@ -90,6 +90,28 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void Docx_IsEncryptedWithTheSettingsPassword()
+        {
+            using (var stream = Export(Process(2), new NameValueCollection { ["FileFormat"] = "OOXML", ["Password"] = "secret" }, out _))
+            {
+                Assert.ThrowsAny<Exception>(() => WordprocessingDocument.Open(new MemoryStream(stream.ToArray()), false));
+                var package = new NPOI.POIFS.FileSystem.POIFSFileSystem(new MemoryStream(stream.ToArray()));
+                var decryptor = NPOI.POIFS.Crypt.Decryptor.GetInstance(new NPOI.POIFS.Crypt.EncryptionInfo(package));
+                Assert.False(decryptor.VerifyPassword("wrong"));
+                Assert.True(decryptor.VerifyPassword("secret"));
+                // NPOI's stream reads -1 at its end (Stream.CopyTo takes that for a count).
+                var docx = new MemoryStream();
+                var data = decryptor.GetDataStream(package);
+                var buffer = new byte[4096];
+                for (int n; (n = data.Read(buffer, 0, buffer.Length)) > 0;)
+                    docx.Write(buffer, 0, n);
+                docx.Position = 0;
+                using (var document = WordprocessingDocument.Open(docx, false))
+                    Assert.Contains(document.MainDocumentPart.Document.Body.Descendants<TableCell>(), c => c.InnerText == "Car2");
+            }
+        }
+
+        [Fact]
         public void Doc_WritesEachLaidOutPageAsASectionWithItsHeaderAndItsRows()
         {
             string html;
