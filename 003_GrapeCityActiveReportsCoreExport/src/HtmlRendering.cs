@@ -437,8 +437,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page
 				  && !_isMailMessageMode;
 
 			if (useExternalStylesheet)
-				PageFinalizer.CreateStyles(report, metadataRoot, pageContext);
-			PageFinalizer.WriteBookmarkNames(metadataRoot, pageContext);
+				PageFinalizer.WriteHead(report, metadataRoot, pageContext);
+			PageFinalizer.WriteBodyStart(metadataRoot, pageContext);
 
 			foreach (ILayoutPage page in pages)
 			{
@@ -448,8 +448,8 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page
 					RenderHtmlPage(page, pageContext, ref previousPageHeight);
 			}
 			if (!useExternalStylesheet && !_isMailMessageMode)
-				PageFinalizer.CreateStyles(report, metadataRoot, pageContext);
-			PageFinalizer.CreateScripts(pageContext);
+				PageFinalizer.WriteHead(report, metadataRoot, pageContext);
+			PageFinalizer.WriteBodyEnd(pageContext);
 
 			pageContext.FinalizePage();
 
@@ -497,7 +497,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page
 			if (!string.IsNullOrEmpty(pageContext.EvaluationBanner.Text))
 			{
 				RectangleF evaluationBounds = page.CalculateEvaluationBounds(pageContext.EvaluationBanner.Position);
-				PageFinalizer.CreateEvaluationBanner(evaluationBounds.Left, evaluationBounds.Top, evaluationBounds.Width, pageContext, true);
+				PageFinalizer.WriteEvaluationBanner(evaluationBounds.Left, evaluationBounds.Top, evaluationBounds.Width, pageContext, true);
 			}
 		}
 
@@ -627,7 +627,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page
 				RectangleF evaluationBounds = page.CalculateEvaluationBounds(pageContext.EvaluationBanner.Position);
 				// trackedHeight holds the summed heights of the pages already written to this
 				// single document, so each banner is placed against its own page.
-				PageFinalizer.CreateEvaluationBanner(evaluationBounds.Left, evaluationBounds.Top + trackedHeight, evaluationBounds.Width, pageContext, false);
+				PageFinalizer.WriteEvaluationBanner(evaluationBounds.Left, evaluationBounds.Top + trackedHeight, evaluationBounds.Width, pageContext, false);
 			}
 			// This must come after the banner is placed, so the banner uses the offset of the
 			// pages before this one.

@@ -16,6 +16,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
 {
+    using StyleRegistry = GrapeCity.ActiveReports.Core.Export.Html.Page.I.HtmlStyleWriter;
     // Common base class for renderers
     // Contains some helper methods
     internal abstract class AreaRendererBase

@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
 
             styleBuilder.Append("box-sizing:border-box;");
 
-            GetStyleMargins(layoutArea, out var ml, out var mt, out var mr, out var mb);
+            GetPadding(layoutArea, out var ml, out var mt, out var mr, out var mb);
 
             styleBuilder.Append("width:100%;height:100%;");
 
@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
             backgroundPosition = string.Empty;
             if (needsBackgroundPositionData && layoutArea.ContentRange is IStaticContentRange)
             {
-                backgroundPosition = GetBackgroundPositionStyleString((IStaticContentRange)layoutArea.ContentRange, units);
+                backgroundPosition = GetBackgroundPositionStyle((IStaticContentRange)layoutArea.ContentRange, units);
             }
 
             if (string.IsNullOrEmpty(backgroundPosition))

@@ -18,6 +18,7 @@ using GrapeCity.ActiveReports.Rendering.IO;
 
 namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
 {
+    using LengthConverter = GrapeCity.ActiveReports.Core.Export.Html.Page.HtmlFormatter;
     internal abstract class BackgroundRendererBase : AreaRendererBase
     {
         public const float TWIPSPERPOINT = 20f;

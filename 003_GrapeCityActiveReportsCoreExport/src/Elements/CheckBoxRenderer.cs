@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
             var borderStyles = HtmlFormatter.GetActualBorderStyles(style);
             var borderWidths = HtmlFormatter.GetActualBorderWidthsTwips(style, borderStyles);
 
-            GetStyleMargins(layoutArea, out var imageMarginLeft, out var imageMarginTop, out var imageMarginRight, out var imageMarginBottom);
+            GetBasePadding(layoutArea, out var imageMarginLeft, out var imageMarginTop, out var imageMarginRight, out var imageMarginBottom);
 
             RectangleF checkBoxBoundsL = new RectangleF(
                 imageMarginLeft,
@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
                 layoutArea.Width - (borderWidths.Left + borderWidths.Right) / 2 - (imageMarginLeft + imageMarginRight),
                 layoutArea.Height - (borderWidths.Top + borderWidths.Bottom) / 2 - (imageMarginTop + imageMarginBottom));
 
-            PointF checkMarkLocation = GetTopLeftInContent(checkBox.CheckAlignment, checkBoxBoundsL, 180f);
+            PointF checkMarkLocation = GetCheckPosition(checkBox.CheckAlignment, checkBoxBoundsL, 180f);
 
             string style1 = "position:absolute;box-sizing:border-box;" +
                             string.Format(
@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
             {
                 context.BodyWriter.OpenElement("img");
                 context.BodyWriter.AddAttribute("style", style1);
-                context.BodyWriter.AddAttribute("src", GetImageSource(checkBox));
+                context.BodyWriter.AddAttribute("src", GetCheckImageSource(checkBox));
                 context.BodyWriter.CloseElement();
             }
             else
@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
         {
             context.BodyWriter.OpenElement("img");
             context.BodyWriter.AddAttribute("style", "width: 100%; height: 100%; display: block; object-fit:contain;");
-            context.BodyWriter.AddAttribute("src", GetImageSource(checkBox));
+            context.BodyWriter.AddAttribute("src", GetCheckImageSource(checkBox));
             context.BodyWriter.CloseElement();
         }
 

@@ -18,6 +18,7 @@ using GrapeCity.ActiveReports.Rendering.IO;
 
 namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
 {
+    using LengthConverter = GrapeCity.ActiveReports.Core.Export.Html.Page.HtmlFormatter;
     /// <summary>
     /// Shared check box rendering: alignment mapping, check placement and SVG check marks.
     /// </summary>

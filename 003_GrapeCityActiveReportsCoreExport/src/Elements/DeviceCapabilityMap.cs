@@ -18,24 +18,20 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
 
         internal DeviceCapabilityMap(HtmlSettings htmlSettings)
         {
-            // Dynamic pagination is enabled only for the professional edition. Missing settings
-            // disable it.
-            m_capabilities[(int)Features.DynamicPagination] = new DeviceCapabilities(htmlSettings?.ProfessionalEdition ?? false);
-            m_capabilities[(int)Features.LimitedPreCalculatedMaxPages] = new DeviceCapabilities(true, htmlSettings?.Target ?? TargetDeviceKind.Mobile);
+            // The professional edition is told to the layout. Missing settings leave it off.
+            m_capabilities[(int)Features.ProfessionalEditionRequired] = new DeviceCapabilities(htmlSettings?.ProfessionalEdition ?? false, null);
+            m_capabilities[(int)Features.TargetDevice] = new DeviceCapabilities(true, htmlSettings?.Target ?? TargetDeviceKind.Mobile);
         }
 
 
         public void SetPageInfo(IReport report, bool paginated, HtmlSettings settings, bool isMailMessageMode, bool isSnapshot)
         {
-            m_capabilities[(int)Features.AsyncPostProcessLabelsPool] = new DeviceCapabilities(settings != null);
-            m_capabilities[(int)Features.ReportDependant_CurrentSpooler] = new DeviceCapabilities(true);
-            m_capabilities[(int)Features.ReportDependant_PageReportItems] = new DeviceCapabilities(true);
 
             // Anchors and toggles are enabled only in the web viewer and never for snapshots or
             // mail messages.
             var isInteractive = !isSnapshot && !isMailMessageMode && (settings?.PreviewSettings.WebViewer ?? false);
-            m_capabilities[(int)Features.InteractiveNodes_AnchorableItems] = new DeviceCapabilities(isInteractive);
-            m_capabilities[(int)Features.InteractiveNodes_Toggleables] = new DeviceCapabilities(isInteractive);
+            m_capabilities[(int)Features.FeatureInteractivity] = new DeviceCapabilities(isInteractive, null);
+            m_capabilities[(int)Features.FeatureInteractiveSortingToggling] = new DeviceCapabilities(isInteractive, null);
 
             // Page info is published only for paginated output with settings and outside mail
             // mode. Otherwise any earlier SupportedPageInfo is kept.
@@ -43,17 +39,17 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
                 return;
 
             SupportedPageInfo spi;
-            // Without page margins, the margins are given as 0, and the margins apply only when
-            // the page has no nodes inside. With page margins, -1 is passed for every value.
+            // A zero page size is the report's own. Without page margins, the margins are given as 0 and apply to
+            // the body; with page margins, they are left undefined (the report's).
             if (!settings.IncludePageMargins)
             {
-                spi = new SupportedPageInfo(-1, -1, 0, 0, 0, 0) { MarginsApplyMode = MarginsApplyMode.OutputIfNoNodesInside };
+                spi = new SupportedPageInfo(0, 0, 0, 0, 0, 0) { MarginsApplyMode = MarginsApplyMode.Body };
             }
             else
             {
-                spi = new SupportedPageInfo(-1, -1, -1, -1, -1, -1);
+                spi = new SupportedPageInfo(0, 0);
             }
-            m_capabilities[(int)Features.SupportedPageInfo] = new DeviceCapabilities(true, spi);
+            m_capabilities[(int)Features.FeaturePagination] = new DeviceCapabilities(true, spi);
         }
 
         /// <summary>

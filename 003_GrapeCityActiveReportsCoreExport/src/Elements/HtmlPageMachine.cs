@@ -8,6 +8,7 @@ using System.Text;
 
 namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
 {
+    using LengthConverter = GrapeCity.ActiveReports.Core.Export.Html.Page.HtmlFormatter;
 	/// <summary>
 	/// One HTML page being exported. Unless header and footer writing is off, head and body go to
 	/// separate in-memory streams that FinalizePage joins into the page stream, head first.
@@ -168,7 +169,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
 		{
 			// A null HtmlSettings counts as not a fragment, so the document opening is written.
 			if (!(m_mainContext.HtmlSettings?.Fragment ?? false))
-				PageFinalizer.WriteBeginDocument(this);
+				PageFinalizer.WriteDocumentStart(this);
 		}
 
 		/// <summary>
@@ -180,7 +181,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
 			CombineRenderedPage();
 			if (m_mainContext.HtmlSettings != null && m_mainContext.HtmlSettings.Fragment)
 				return;
-			PageFinalizer.WriteEndDocument(this);
+			PageFinalizer.WriteDocumentEnd(this);
 		}
 
 		private void CombineRenderedPage()

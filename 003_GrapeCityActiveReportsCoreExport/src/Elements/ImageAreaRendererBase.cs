@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
             // Delayed-hidden items and items with TOC actions on an HTML page get an id from the
             // deferred contents, so they can be found again later.
             if (context is HtmlPage && context.MainContext.DeferredContents != null && (layoutArea.ReportItem.IsDelayedHidded() ||
-                layoutArea.InteractivityAreas != null && layoutArea.InteractivityAreas.Any(x => x.Action?.ActionType == ActionType.Toc)))
+                layoutArea.InteractivityAreas != null && layoutArea.InteractivityAreas.Any(x => x.Action?.ActionType == ActionType.BookmarkLink)))
             {
                 attrs.Add("id", context.MainContext.DeferredContents.Add(layoutArea, flags, context.PageNumber));
             }

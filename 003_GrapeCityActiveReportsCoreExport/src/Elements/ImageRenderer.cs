@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
 				var ownerHeight = layoutArea.ContentRange.Owner.Height.ToTwips();
 
 				float left, top, right, bottom;
-				GetAreaMargins(layoutArea, out left, out top, out right, out bottom);
+				GetPadding(layoutArea, out left, out top, out right, out bottom);
 
 				var availableWidth = (ownerWidth == 0 ? layoutArea.Width : ownerWidth) - left - right;
 				var availableHeight = (ownerHeight == 0 ? layoutArea.Height : ownerHeight) - top - bottom;
@@ -79,7 +79,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
 				if (useRelativeSize && layoutArea.ContentRange is IStaticContentRange)
 				{
 					var range = (IStaticContentRange)layoutArea.ContentRange;
-					style.Append(GetStaticContentRangeAlign(range, context.MainContext.Units));
+					style.Append(GetBackgroundPositionStyle(range, context.MainContext.Units));
 
 					// Calculate image size as percentages and set them in the image tag style.
 					var rangeWidth = (range.EndHorzRange > range.StartHorzRange ? range.EndHorzRange : availableWidth) - range.StartHorzRange;

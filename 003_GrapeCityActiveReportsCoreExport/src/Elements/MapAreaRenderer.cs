@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
             OpenElement(context, layoutArea, flags.AddFlags(RenderOptions.HideOverflow), "div", attributes);
         }
 
-        protected override string GetAlternateText(IReportItem item)
+        protected override string GetDescription(IReportItem item)
         {
             if (item is IAccessibleItem accessible && !string.IsNullOrEmpty(accessible.AccessibleDescription))
             {

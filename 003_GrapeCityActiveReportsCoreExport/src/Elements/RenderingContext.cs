@@ -16,6 +16,7 @@ using System.Text;
 
 namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
 {
+    using StyleRegistry = GrapeCity.ActiveReports.Core.Export.Html.Page.I.HtmlStyleWriter;
     /// <summary>
     /// Class used to provide different methods used during rendering
     /// </summary>
@@ -248,7 +249,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Elements
         /// <summary>
         /// Gets the measurement unit for this rendering.
         /// </summary>
-        public Length.Unit Units => Length.Unit.Mm;
+        public Length.Unit Units => Length.Unit.Millimeters;
 
         public AreaRendererBase GetRenderer(ILayoutArea area)
         {

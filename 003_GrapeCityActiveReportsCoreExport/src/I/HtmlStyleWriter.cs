@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Text;
+using GrapeCity.ActiveReports.Core.Export.Html.Page.Elements;
 using GrapeCity.ActiveReports.Core.Export.Html.Page.Renderers;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Drawing;
@@ -17,6 +18,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Export.Html.Page.I
 {
+    using HtmlStyleHelper = GrapeCity.ActiveReports.Core.Export.Html.Page.HtmlFormatter;
     internal sealed class HtmlStyleWriter : BaseStyleRenderer
     {
         /// <summary>
@@ -404,7 +406,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.I
                 }
 
                 else if (context.MainContext.HtmlSettings != null &&
-                         context.MainContext.HtmlSettings.Mode == RenderMode.Continuous &&
+                         context.MainContext.HtmlSettings.Mode == RenderMode.Galley &&
                          context.MainContext.HtmlSettings.PreviewSettings.FrozenEnabled)
                 {
                     var colorValue = GetRootElementBackground(area);
@@ -476,7 +478,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.I
             var divFullSize = (renderFlags & RenderOptions.DivFullSize) != 0;
 
             // An oval gets a 50% radius, and no per-corner rounding is computed.
-            if (area.ReportItem is IShape { ShapeStyle: ShapeStyle.Oval })
+            if (area.ReportItem is IShape { ShapeStyle: ShapeStyle.Ellipse })
             {
                 builder.AddStyleEntry("border-radius", "50%");
             }

@@ -19,6 +19,9 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page.Renderers
         HideOverflow = 1UL << 13,
         HideOverflowStyle = 1UL << 14,
         ForceRelative = 1UL << 15,
+        Invisible = 1UL << 16,
+        RemoveRoundings = 1UL << 17,
+        NoMargins = 1UL << 18,
 
         NoBorders = 1UL << 26,
         NoBackground = 1UL << 27,

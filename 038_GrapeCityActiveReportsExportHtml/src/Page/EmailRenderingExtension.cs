@@ -13,7 +13,6 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.IO.Files;
 using GrapeCity.ActiveReports.Rendering.IO.Mht;
-using GrapeCity.ActiveReports.Rendering.Page;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
 
 

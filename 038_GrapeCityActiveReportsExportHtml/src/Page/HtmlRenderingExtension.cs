@@ -15,7 +15,6 @@ using GrapeCity.ActiveReports.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Export;
 using GrapeCity.ActiveReports.Rendering.IO.Files;
 using GrapeCity.ActiveReports.Rendering.IO.Mht;
-using GrapeCity.ActiveReports.Rendering.Page;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
 
@@ -161,7 +160,7 @@ namespace GrapeCity.ActiveReports.Export.Html.Page
             }
             finally
             {
-                svgRenderersFactory?.Dispose();
+                ((IDisposable)svgRenderersFactory)?.Dispose();
             }
         }
 

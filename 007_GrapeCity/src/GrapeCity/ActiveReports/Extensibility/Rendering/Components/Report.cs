@@ -67,6 +67,12 @@ namespace GrapeCity.ActiveReports.Extensibility.Rendering.Components
         /// size/offset/data tables for maps with auto size and pixel/rows bin size.
         /// </summary>
         public abstract bool HasDelayedValues { get; }
+
+        /// <summary>
+        /// True when snapshot has limited interactivity (only excel renderer currently),
+        /// and fully interactive features remain server side, such as sorting.
+        /// </summary>
+        public bool IsSnapshotLimitedInteractivity { get; internal set; }
     }
 
     /// <summary>
