@@ -162,11 +162,14 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page
             return sb.ToString();
         }
 
-        /// <summary>The line height the style sets, or none (the browser's normal).</summary>
+        /// <summary>
+        /// The line height the style sets when it is more than the font's size, or none (the browser's normal line, as
+        /// the layout keeps a line no lower than its font: the default 1pt is such a minimum).
+        /// </summary>
         public static string GetLineHeight(IStyle style, HtmlMainContext context)
         {
             var lineHeight = style.LineHeight;
-            if (!lineHeight.IsValid || lineHeight.IsUndefined || lineHeight.ToPoints() <= 0f)
+            if (!lineHeight.IsValid || lineHeight.IsUndefined || lineHeight.ToPoints() <= style.FontSize.ToPoints())
                 return null;
             return lineHeight.ToString(CultureInfo.InvariantCulture);
         }

@@ -52,7 +52,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page
         public void BeginElement(string name, NameValueCollection attributes)
         {
             BeginElement(name);
-            AddAttributes(attributes);
+            AddEach(attributes);
         }
 
         public void Begin(string name) => BeginElement(name);
@@ -90,11 +90,11 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page
         public void WriteAttributeString(string name, string value) => AddAttribute(name, value);
         public void ia(string name, string value) => AddAttribute(name, value);
 
-        /// <summary>Adds the attributes to the open start tag; with none open, they start a div.</summary>
-        public void AddAttributes(NameValueCollection attributes)
+        /// <summary>Starts a div with the attributes (the line and box renderers' element).</summary>
+        public void AddAttributes(NameValueCollection attributes) => BeginElement("div", attributes);
+
+        private void AddEach(NameValueCollection attributes)
         {
-            if (!_tagOpen)
-                BeginElement("div");
             if (attributes == null)
                 return;
             foreach (string key in attributes.AllKeys)
@@ -203,8 +203,7 @@ namespace GrapeCity.ActiveReports.Core.Export.Html.Page
         {
             BeginElement("a");
             AddAttribute("id", target);
-            if (attributes != null)
-                AddAttributes(attributes);
+            AddEach(attributes);
             WriteText(text);
             EndElement();
         }
