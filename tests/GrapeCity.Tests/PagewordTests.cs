@@ -1,8 +1,11 @@
 using System;
 using System.Collections.Specialized;
 using System.Data;
+using System.Drawing;
+using System.Drawing.Imaging;
 using System.IO;
 using System.Linq;
+using System.Xml.Linq;
 using DocumentFormat.OpenXml.Packaging;
 using DocumentFormat.OpenXml.Wordprocessing;
 using GrapeCity.ActiveReports;
@@ -17,6 +20,7 @@ using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.IO;
 using GrapeCity.ActiveReports.ReportsCore.Data;
 using Xunit;
+using Color = System.Drawing.Color;
 using PageSize = DocumentFormat.OpenXml.Wordprocessing.PageSize;
 using Table = DocumentFormat.OpenXml.Wordprocessing.Table;
 using TableCell = DocumentFormat.OpenXml.Wordprocessing.TableCell;
@@ -33,11 +37,13 @@ namespace GrapeCity.Tests
     {
         private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
 
-        private static IReport Process(int rows)
+        private static IReport Process(int rows) => Process(Path.Combine(DataFolder, "pages.rdlx"), rows);
+
+        private static IReport Process(string path, int rows)
         {
-            var locator = new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar));
+            var locator = new DefaultResourceLocator(new Uri(Path.GetDirectoryName(path) + Path.DirectorySeparatorChar));
             var report = new PersistenceFilter(ReportComponentFactory.Instance, null, locator)
-                .DeserializeRoot(new FileInfo(Path.Combine(DataFolder, "pages.rdlx")));
+                .DeserializeRoot(new FileInfo(path));
             var cars = new DataTable();
             cars.Columns.Add("Make");
             cars.Columns.Add("Price", typeof(int));
@@ -87,6 +93,46 @@ namespace GrapeCity.Tests
                 var header = (HeaderPart)document.MainDocumentPart.GetPartById(reference.Id);
                 Assert.StartsWith("Car list", header.Header.InnerText);
             }
+        }
+
+        [Fact]
+        public void Docx_PutsAPictureOfThePageHeaderIntoTheHeaderPart()
+        {
+            // pages.rdlx with a red 4x4 PNG embedded and shown in the page header below the title.
+            XNamespace rdl = "http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition";
+            var definition = XDocument.Load(Path.Combine(DataFolder, "pages.rdlx"));
+            byte[] png;
+            using (var bitmap = new Bitmap(4, 4))
+            using (var ms = new MemoryStream())
+            {
+                using (var g = Graphics.FromImage(bitmap))
+                    g.Clear(Color.Red);
+                bitmap.Save(ms, ImageFormat.Png);
+                png = ms.ToArray();
+            }
+            definition.Root.Add(new XElement(rdl + "EmbeddedImages", new XElement(rdl + "EmbeddedImage", new XAttribute("Name", "Dot"),
+                new XElement(rdl + "MIMEType", "image/png"), new XElement(rdl + "ImageData", Convert.ToBase64String(png)))));
+            definition.Root.Element(rdl + "PageHeader").Element(rdl + "ReportItems").Add(new XElement(rdl + "Image", new XAttribute("Name", "Logo"),
+                new XElement(rdl + "Source", "Embedded"), new XElement(rdl + "Value", "Dot"), new XElement(rdl + "Top", "0.25in"),
+                new XElement(rdl + "Width", "0.25in"), new XElement(rdl + "Height", "0.25in")));
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pageword-" + Guid.NewGuid().ToString("N"))).FullName;
+            var path = Path.Combine(folder, "picture.rdlx");
+            definition.Save(path);
+
+            using (var stream = Export(Process(path, 1), new NameValueCollection { ["FileFormat"] = "OOXML" }, out _))
+            using (var document = WordprocessingDocument.Open(stream, false))
+            {
+                var header = document.MainDocumentPart.HeaderParts.Single();
+                var imageData = header.Header.Descendants<DocumentFormat.OpenXml.Vml.ImageData>().Single();
+                var image = (ImagePart)header.GetPartById(imageData.RelationshipId);
+                Assert.Equal("image/png", image.ContentType);
+                using (var data = image.GetStream())
+                using (var bitmap = new Bitmap(data))
+                    Assert.Equal(Color.Red.ToArgb(), bitmap.GetPixel(2, 2).ToArgb());
+                var shape = (DocumentFormat.OpenXml.Vml.Shape)imageData.Parent;
+                Assert.Equal("width:18pt;height:18pt", shape.Style.Value);
+            }
+            Directory.Delete(folder, true);
         }
 
         [Fact]
