@@ -1,0 +1,80 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.Specialized;
+using System.Data;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Configuration;
+using GrapeCity.ActiveReports.Drawing.Core;
+using GrapeCity.ActiveReports.Export.Image.Page;
+using GrapeCity.ActiveReports.Export.Text.Page;
+using GrapeCity.ActiveReports.Extensibility.Rendering;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
+using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.Rdl.Persistence;
+using GrapeCity.ActiveReports.Rendering;
+using GrapeCity.ActiveReports.Rendering.IO;
+using GrapeCity.ActiveReports.ReportsCore.Data;
+using Xunit;
+using ZXing;
+using ZXing.Common;
+using ZXing.QrCode;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// A page report with a QR barcode and a table (Data/qrtable.rdlx) renders as a caller renders it: ReportProcessor
+    /// processes it over a DataTable, the image export draws the page (the QR symbol is read back by ZXing.Net's decoder)
+    /// and the text export lays out the table's rows.
+    /// </summary>
+    public class EngfinTests
+    {
+        private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
+
+        private static IReport Process(int rows)
+        {
+            var locator = new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar));
+            var report = new PersistenceFilter(ReportComponentFactory.Instance, null, locator)
+                .DeserializeRoot(new FileInfo(Path.Combine(DataFolder, "qrtable.rdlx")));
+            var cars = new DataTable();
+            cars.Columns.Add("Make");
+            cars.Columns.Add("Price", typeof(int));
+            for (int i = 1; i <= rows; i++)
+                cars.Rows.Add("Car" + i, i * 10);
+            var config = new DataTreeBuilderConfig { DataProviders = new CustomDataProvidersFactory(new DataProviderInfo[0]), LocateDataSource = args => cars };
+            return new ReportProcessor(report, locator, config).Process(false);
+        }
+
+        [Fact]
+        public void PageReport_DrawsTheQrCodeOfItsExpressionAndTheTableRows()
+        {
+            var pages = new List<MemoryStream>();
+            new ImageRendering(FontsFactory.Instance, null, new ImageRendering.ExportSettings())
+                .Render(Process(3), i => { var s = new MemoryStream(); pages.Add(s); return s; },
+                    new ImageRenderingSettings { OutputFormat = ImageFormats.Png, DpiX = 192, DpiY = 192, BackgroundColor = Color.White });
+
+            using (var page = new Bitmap(new MemoryStream(Assert.Single(pages).ToArray())))
+                Assert.Equal("CARS 3 TOTAL 60", Decode(page));
+
+            var streams = new MemoryStreamProvider();
+            new TxtRenderingExtension().Render(Process(3), streams, new NameValueCollection());
+            using (var reader = new StreamReader(streams.GetPrimaryStream().OpenStream()))
+            {
+                var rows = reader.ReadToEnd().Split('\n').Where(l => l.StartsWith("Car")).Select(l => string.Join(" ", l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)));
+                Assert.Equal(new[] { "Car1 10", "Car2 20", "Car3 30" }, rows);
+            }
+        }
+
+        private static string Decode(Bitmap page)
+        {
+            var luminance = new byte[page.Width * page.Height];
+            for (int y = 0; y < page.Height; y++)
+                for (int x = 0; x < page.Width; x++)
+                    luminance[y * page.Width + x] = (byte)(page.GetPixel(x, y).GetBrightness() * 255);
+            var source = new RGBLuminanceSource(luminance, page.Width, page.Height, RGBLuminanceSource.BitmapFormat.Gray8);
+            return new QRCodeReader().decode(new BinaryBitmap(new HybridBinarizer(source))).Text;
+        }
+    }
+}
