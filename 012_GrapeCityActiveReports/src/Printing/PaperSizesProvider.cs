@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.Printing
         private static PaperDescriptor[] _sizes = 
             (from RenderingPaperSizes.PaperSizes paperSize in Enum.GetValues(typeof(RenderingPaperSizes.PaperSizes))
                 where (int)paperSize != 0
-                select RenderingPaperSizes.GetActualPaperSize(paperSize)).Select(x => new PaperDescriptor(x.PaperSize, x.Width, x.Height)).ToArray();
+                select RenderingPaperSizes.GetActualPaperSize(paperSize)).Select(x => new PaperDescriptor((PaperKind)x.PaperSize, x.Width, x.Height)).ToArray();
 
         /// <summary>
         /// Gets the paper sizes defined in standard printers.

@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 			get => _controls;
 			set
 			{
-				PageReportModel.Validation.ValidationUtils.ValidateEnum(value, typeof(FilterControls));
+				global::GrapeCity.ActiveReports.Core.Rdl.Serialization.ReportValidator.ValidateEnum(value, typeof(FilterControls));
 				_controls = value;
 			}
 		}
