@@ -33,11 +33,12 @@ namespace GrapeCity.Tests
     {
         private static readonly string DataFolder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
 
-        private static IReport Process(int rows)
+        private static IReport Process(int rows, Action<CustomReportItem> editQr = null)
         {
             var locator = new DefaultResourceLocator(new Uri(DataFolder + Path.DirectorySeparatorChar));
             var report = new PersistenceFilter(ReportComponentFactory.Instance, null, locator)
                 .DeserializeRoot(new FileInfo(Path.Combine(DataFolder, "qrtable.rdlx")));
+            editQr?.Invoke((CustomReportItem)report.Body.ReportItems[0]);
             var cars = new DataTable();
             cars.Columns.Add("Make");
             cars.Columns.Add("Price", typeof(int));
@@ -64,6 +65,32 @@ namespace GrapeCity.Tests
             {
                 var rows = reader.ReadToEnd().Split('\n').Where(l => l.StartsWith("Car")).Select(l => string.Join(" ", l.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)));
                 Assert.Equal(new[] { "Car1 10", "Car2 20", "Car3 30" }, rows);
+            }
+        }
+
+        /// <summary>
+        /// A value too long for the QR version and error level the item fixes (version 1 at level H holds 10 alphanumeric
+        /// characters, the value has 15) is refused by the encoder: the item draws its invalid-data text in place of the
+        /// symbol, and the rest of the page renders (PDF export, read back by poppler's pdftotext).
+        /// </summary>
+        [Fact]
+        public void PageReport_QrValueTooLongForItsFixedVersion_DrawsTheInvalidDataText()
+        {
+            var report = Process(3, qr =>
+            {
+                qr.CustomProperties.Add(new CustomPropertyDefinition("dd:QRCodeOptions.Version", "1"));
+                qr.CustomProperties.Add(new CustomPropertyDefinition("dd:QRCodeOptions.ErrorLevel", "H"));
+            });
+            var path = Path.Combine(Path.GetTempPath(), "engfin-" + Path.GetRandomFileName() + ".pdf");
+            using (var stream = File.Create(path))
+                new GrapeCity.ActiveReports.Export.Pdf.Page.PdfExport(FontsFactory.Instance, null, new GrapeCity.ActiveReports.Export.Pdf.Page.PdfExport.ExportSettings())
+                    .Export(report, stream, new GrapeCity.ActiveReports.Export.Pdf.Page.PdfSettings());
+            using (var p = System.Diagnostics.Process.Start(new System.Diagnostics.ProcessStartInfo("pdftotext", $"\"{path}\" -") { UseShellExecute = false, RedirectStandardOutput = true }))
+            {
+                var text = string.Join(" ", p.StandardOutput.ReadToEnd().Split(new[] { ' ', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+                p.WaitForExit();
+                Assert.StartsWith("Invalid barcode data Car1", text);
+                Assert.Contains("Car3", text);
             }
         }
 

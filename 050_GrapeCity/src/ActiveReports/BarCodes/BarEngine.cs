@@ -351,7 +351,8 @@ namespace GrapeCity.ActiveReports.BarCodes
 				case BarStyle.QRCode:
 				case BarStyle.GS1QRCode:
 					format = BarcodeFormat.QR_CODE;
-					hints[EncodeHintType.ERROR_CORRECTION] = ZXing.QrCode.Internal.ErrorCorrectionLevel.forBits(new[] { 1, 0, 3, 2 }[Math.Max(0, Math.Min(3, QRErrorLevel))]);
+					// QRErrorLevel holds a QRCodeErrorLevel, whose values are the level's format bits (L = 1, M = 0, Q = 3, H = 2).
+					hints[EncodeHintType.ERROR_CORRECTION] = ZXing.QrCode.Internal.ErrorCorrectionLevel.forBits(QRErrorLevel & 3);
 					if (QRVersion > 0)
 						hints[EncodeHintType.QR_VERSION] = QRVersion;
 					if (QRCodeEncoding != null)
