@@ -9,6 +9,8 @@ using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner
 {
+  using Action = System.Action;
+
   /// <exclude/>
   [EditorBrowsable(EditorBrowsableState.Never)]
   public interface ICodeDomPackageService
