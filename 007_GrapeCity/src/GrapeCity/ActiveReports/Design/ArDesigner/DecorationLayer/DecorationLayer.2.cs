@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
-using GrapeCity.ActiveReports.Design.ArDesigner.Views;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Properties;

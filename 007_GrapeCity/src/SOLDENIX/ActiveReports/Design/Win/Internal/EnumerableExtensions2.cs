@@ -9,22 +9,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   internal static class EnumerableExtensions2
   {
-    /// <summary>
-    /// Throws when the sequence is null; a null action is not checked and fails on the first
-    /// element instead.
-    /// </summary>
-    internal static void ForEach<T>(this IEnumerable<T> a, System.Action<T> b)
-    {
-      if (a == null)
-      {
-        throw new ArgumentNullException("source");
-      }
-      foreach (T cb in a)
-      {
-        b.Invoke(cb);
-      }
-    }
-
     internal static IEnumerable<T> Flatten<T>(this IEnumerable<IEnumerable<T>> a)
     {
       return a.SelectMany(new System.Func<IEnumerable<T>, IEnumerable<T>>((IEnumerable<T> by) =>
