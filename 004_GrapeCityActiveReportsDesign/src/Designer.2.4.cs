@@ -34,21 +34,8 @@ namespace GrapeCity.ActiveReports.Design
   /// <summary>
   /// Hosts the designers in ActiveReports: PageDesigner, ReportDesigner.
   /// </summary>
-  [ToolboxItem(true)]
-  [ToolboxBitmap(typeof(CommonResources), "CommonResources.Designer.bmp")]
-  [LicenseProvider(typeof(ActiveReportsLicenseProvider))]
-  [LocalizedDescription("Desc_Designer")]
   public partial class Designer : UserControl, IUIService, IARDesignerService
   {
-    #region static
-    static Designer()
-    {
-      // Runs once per process, before the first Designer is created, so that the common resources
-      // can be resolved.
-      GrapeCity.ActiveReports.Tools.EmbeddedResourceManager.InjectTo(typeof(CommonResources));
-    }
-    #endregion
-
     #region API & Properties
 
     #region Designer Events
@@ -66,135 +53,6 @@ namespace GrapeCity.ActiveReports.Design
     {
       add { reportTypeChangedHandler += value; }
       remove { reportTypeChangedHandler -= value; }
-    }
-    #endregion
-
-    #region ResourceLocator
-    [LocalizedDescription("Desc_Designer_ResourceLocator")]
-    [DefaultValue(null)]
-    [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-    public ResourceLocator ResourceLocator
-    {
-      get
-      {
-        return _resourceLocator ?? _impl.ResourceLocator;
-      }
-      set
-      {
-        // The value is stored here as well as in the implementation, so CreateDesignerHost can
-        // pass it on to each new host. Setting null makes the getter fall back to the
-        // implementation's locator.
-        _resourceLocator = _impl.ResourceLocator = value;
-      }
-    }
-    #endregion
-
-    #region ReportPartsDirectory property
-    /// <summary>
-    /// Gets or sets the directory from which report parts are loaded.
-    /// </summary>
-    [LocalizedDescription("Desc_Designer_ShowDataSourceIcon")]
-    public string ReportPartsDirectory { get; set; }
-    #endregion
-
-    #region ScrollingMode
-    /// <summary>
-    /// Gets or sets the Report scrolling mode.
-    /// </summary>
-    [DefaultValue(default(ScrollingMode))]
-    [LocalizedDescription("Desc_Designer_ScrollingMode")]
-    public ScrollingMode ScrollingMode
-    {
-      get
-      {
-        return _scrollingMode;
-      }
-      set
-      {
-        SetScrollingMode(value);
-      }
-    }
-    #endregion
-
-    #region Selection
-    /// <summary>
-    /// Gets the selection.
-    /// </summary>
-    [Browsable(false)]
-    [LocalizedDescription("Desc_Designer_Selection")]
-    public GrapeCity.ActiveReports.Design.Selection Selection
-    {
-      get
-      {
-        return _selection;
-      }
-    }
-    #endregion
-
-    #region ShowDataSourceIcon
-    /// <summary>
-    /// Gets or sets whether the data source icon is shown.
-    /// </summary>
-    [Category("Design")]
-    [LocalizedDescription("Desc_Designer_ShowDataSourceIcon")]
-    public bool ShowDataSourceIcon
-    {
-      get
-      {
-        return _designerSettings.ShowDataSourceIcon;
-      }
-      set
-      {
-        SetDataSourceIconVisibility(value);
-      }
-    }
-    #endregion
-
-    #region Toolbox
-    /// <summary>
-    /// Gets or sets the toolbox.
-    /// </summary>
-    [Browsable(false)]
-    [LocalizedDescription("Desc_Designer_Toolbox")]
-    public IToolboxService Toolbox
-    {
-      get
-      {
-        return _toolboxService;
-      }
-      set
-      {
-        SetToolbox(value);
-      }
-    }
-    #endregion
-
-    #region ToolPanel
-    /// <summary>
-    /// Gets or sets the buttons shown in the Tool Panel.
-    /// </summary>
-    [LocalizedDescription("Desc_Designer_ToolPanel")]
-    [Editor(
-      typeof(Win.FlagEnumUiEditor),
-      typeof(UITypeEditor))]
-    [DefaultValue(ToolPanelButton.All)]
-    [Category("Design")]
-    public ToolPanelButton ToolPanel
-    {
-      get => _toolpanel;
-      set => SetToolPanelButtons(value);
-    }
-    #endregion
-
-    #region UndoManager
-    /// <summary>
-    /// Gets the undo manager.
-    /// </summary>
-    [Browsable(false)]
-    [LocalizedDescription("Desc_Designer_UndoManager")]
-    public UndoManager UndoManager
-    {
-      get { return _impl.UndoManager; }
     }
     #endregion
 

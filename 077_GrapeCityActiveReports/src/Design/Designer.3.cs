@@ -38,6 +38,7 @@ namespace GrapeCity.ActiveReports.Design
   using Control = System.Windows.Forms.Control;
   using GrapeCity.ActiveReports.Core.Rendering;
   using GrapeCity.ActiveReports.Core.Rendering.Tools;
+  using Action = System.Action;
 
   /// <summary>
   /// Represents a control for visual editing of Report Object Model.

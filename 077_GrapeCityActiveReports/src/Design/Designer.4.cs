@@ -19,6 +19,7 @@ using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.SectionReportModel;
+using ReportDesigner = GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner.ReportDesigner;
 
 namespace GrapeCity.ActiveReports.Design
 {

@@ -28,6 +28,7 @@ using System.IO;
 using System.Xml;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
+using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Design
 {

@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
+using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Design
 {

@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using WinColor = System.Drawing.Color;
+using Image = System.Drawing.Image;
 
 namespace GrapeCity.ActiveReports.Design
 {

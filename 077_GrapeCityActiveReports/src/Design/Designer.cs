@@ -18,8 +18,8 @@ using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.Win;
 using GrapeCity.ActiveReports.Tools;
 using GrapeCity.Viewer.Common.Model;
-using Scrolling = GrapeCity.ActiveReports.Design.Win.Internal.Scrolling;
 using System.Linq;
+using Container = System.ComponentModel.Container;
 
 namespace GrapeCity.ActiveReports.Design
 {
@@ -167,6 +167,8 @@ namespace GrapeCity.ActiveReports.Design
 		/// </summary>
 		bool? _launchDataSourceWizard = null;
 		private ScrollingMode _scrollingMode;
+		private ToolPanelButton _toolpanel;
+		private PageReportDesignerActions _pageReportDesignerAllowedActions;
 		/// <summary>
 		/// These fields are static, so one configurator is shared by every Designer instance in the
 		/// application domain.
