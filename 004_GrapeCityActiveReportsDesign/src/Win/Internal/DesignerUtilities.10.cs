@@ -20,6 +20,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using DesignTools = GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
+using BackgroundRepeat = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundRepeat;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -18,6 +18,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums;
 using CommonResources = GrapeCity.ActiveReports.Design.Resources.CommonResources;
 using GrapeCity.ActiveReports.Extensibility;
+using BackgroundRepeat = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundRepeat;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

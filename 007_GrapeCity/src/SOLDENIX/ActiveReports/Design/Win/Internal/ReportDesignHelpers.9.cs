@@ -22,6 +22,7 @@ using DataSource=GrapeCity.ActiveReports.PageReportModel.DataSource;
 using Graphics=GrapeCity.ActiveReports.Drawing.Graphics;
 using Image=GrapeCity.ActiveReports.PageReportModel.Image;
 using Tablix=GrapeCity.ActiveReports.PageReportModel.Tablix;
+using BackgroundRepeat = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundRepeat;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
