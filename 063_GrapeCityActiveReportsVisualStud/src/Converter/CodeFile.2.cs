@@ -4,7 +4,6 @@ using System.Text;
 using System.IO;
 using System.Security;
 using GrapeCity.ActiveReports.General;
-using GrapeCity.ActiveReports.VisualStudio.Initialize;
 using System.Threading;
 using GrapeCity.ActiveReports.VisualStudio.Tools;
 

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.VisualStudio.Core.Utilities;
 
 namespace GrapeCity.ActiveReports.VisualStudio.Converter
 {
+    using ProjectHelper = GrapeCity.ActiveReports.VisualStudio.Core.Utilities.ProjectHelper;
     /// <summary>
     /// All available versions of Core NuGet packages.
     /// Core packages are referenced by NA packages (All packages which we deliver in regular NA installer except licensing).

@@ -1,5 +1,6 @@
 using System;
 using System.ComponentModel;
+using GrapeCity.ActiveReports.Design.DesignerHost;
 
 namespace GrapeCity.ActiveReports.VisualStudio.Converter
 {

@@ -7,6 +7,8 @@ using System.IO;
 
 namespace GrapeCity.ActiveReports.VisualStudio.Tools;
 
+using CodeDodalteVikSerializationService = System.ComponentModel.Design.Serialization.CodeDomComponentSerializationService;
+
 	/// <summary>
 	/// Delegates to the CodeDom service but runs every call inside SafeInvoke so library lookups
 	/// made during serialization resolve to the loaded copies.

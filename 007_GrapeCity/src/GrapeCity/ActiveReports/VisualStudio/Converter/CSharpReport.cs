@@ -11,6 +11,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 	using EnvDTE;
 	using System.Windows.Forms.Design;
 	using System.Diagnostics;
+	using System.Collections.Generic;
+	using System.Linq;
+	using System.ComponentModel.Design;
+	using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions;
+	using ServiceContainer = System.ComponentModel.Design.ServiceContainer;
 	using GrapeCity.ActiveReports.Core.Rendering.Tools;
 
 	internal class CSharpReport : Report
@@ -24,8 +29,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 		const string RESOURCE_CS_2005 = @"new System.ComponentModel.ComponentResourceManager(typeof(";
 
 
-		internal CSharpReport(ProjectItem rpxItem, bool replaceRpxReports, ServiceContainer serviceContainer, IUIService uiService, Encoding encodingToWrite)
-			: base(rpxItem, replaceRpxReports, serviceContainer, uiService, encodingToWrite)
+		internal CSharpReport(string rpxFilePath, IEnumerable<string> childFilePaths, bool replaceRpxReports,
+			ServiceContainer serviceContainer, IConverterUIService uiService, Encoding encodingToWrite,
+			string projectName, string projectFilePath, string projectKind, string defaultNamespace, bool isWebProject,
+			IReportProjectManagement projectManagement, ICodeBehindSerializer codeBehindSerializer, IFileSystem fileSystem)
+			: base(rpxFilePath, childFilePaths, replaceRpxReports, serviceContainer, uiService, encodingToWrite, projectName, projectFilePath, projectKind, defaultNamespace, isWebProject, projectManagement, codeBehindSerializer, fileSystem)
 		{
 		}
 
@@ -412,6 +420,35 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 			}
 
 			return codeFile;
+		}
+
+		/// <summary>
+		/// Rewrites each using directive whose namespace is a key of the map (or lies below one) to its
+		/// replacements, keeping the suffix; a replacement already among the usings is not repeated.
+		/// </summary>
+		protected override string ReplaceStatementNamespaces(string code, IDictionary<string, IList<string>> map)
+		{
+			return ReplaceImports(code, map, @"using\s+", "using {0};", @"^\s*using\s+([^\r\n;]+)", @"\s*;");
+		}
+
+		internal static string ReplaceImports(string code, IDictionary<string, IList<string>> map, string keyword, string format, string existingPattern, string end)
+		{
+			var patterns = map.Keys.OrderByDescending(x => x.Length).Select(Regex.Escape);
+			string pattern = @"(^|\n)(?<indent>[ \t]*)" + keyword + "(?<ns>" + string.Join("|", patterns) + @")(?<suffix>(\.[A-Za-z_][A-Za-z0-9_]*)*)" + end;
+			var existing = new HashSet<string>(Regex.Matches(code, existingPattern, RegexOptions.Multiline).Cast<Match>().Select(m => m.Groups[1].Value.Trim()), StringComparer.Ordinal);
+			return Regex.Replace(code, pattern, match =>
+			{
+				if (!map.TryGetValue(match.Groups["ns"].Value, out var replacements))
+					return match.Value;
+				var added = new List<string>();
+				foreach (string replacement in replacements)
+				{
+					string ns = replacement + match.Groups["suffix"].Value;
+					if (existing.Add(ns))
+						added.Add(match.Groups["indent"].Value + string.Format(format, ns));
+				}
+				return added.Count == 0 ? string.Empty : match.Groups[1].Value + string.Join("\r\n", added);
+			}, RegexOptions.Multiline);
 		}
 
 		protected override string FindEventsInOldCode(string oldCode)

@@ -2,6 +2,8 @@ using System;
 using System.CodeDom;
 using System.CodeDom.Compiler;
 using System.Collections.Generic;
+using System.ComponentModel.Design;
+using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions;
 using System.ComponentModel.Design.Serialization;
 using System.IO;
 using System.Resources;
@@ -11,6 +13,7 @@ using System.Windows.Forms.Design;
 using EnvDTE;
 using Microsoft.VisualBasic;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
+using ServiceContainer = System.ComponentModel.Design.ServiceContainer;
 
 namespace GrapeCity.ActiveReports.VisualStudio.Converter
 {
@@ -30,8 +33,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 		#endregion
 
 		#region Internal Methods
-		internal VBReport(ProjectItem rpxItem, bool replaceRpxReports, ServiceContainer serviceContainer, IUIService uiService, Encoding encodingToWrite)
-			: base(rpxItem, replaceRpxReports, serviceContainer, uiService, encodingToWrite)
+		internal VBReport(string rpxFilePath, IEnumerable<string> childFilePaths, bool replaceRpxReports,
+			ServiceContainer serviceContainer, IConverterUIService uiService, Encoding encodingToWrite,
+			string projectName, string projectFilePath, string projectKind, string defaultNamespace, bool isWebProject,
+			IReportProjectManagement projectManagement, ICodeBehindSerializer codeBehindSerializer, IFileSystem fileSystem)
+			: base(rpxFilePath, childFilePaths, replaceRpxReports, serviceContainer, uiService, encodingToWrite, projectName, projectFilePath, projectKind, defaultNamespace, isWebProject, projectManagement, codeBehindSerializer, fileSystem)
 		{
 		}
 
@@ -377,6 +383,15 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 				}
 			}
 			return codeFileName;
+		}
+
+		/// <summary>
+		/// Rewrites each Imports statement whose namespace is a key of the map (or lies below one) to its
+		/// replacements, as the C# report does for using directives.
+		/// </summary>
+		protected override string ReplaceStatementNamespaces(string code, IDictionary<string, IList<string>> map)
+		{
+			return CSharpReport.ReplaceImports(code, map, @"Imports\s+", "Imports {0}", @"^\s*Imports\s+([^\r\n]+)", @"[ \t]*(?=\r?$)");
 		}
 
 		protected override string FindEventsInOldCode(string oldCode)

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Core.Rendering.Internal;
 
 namespace GrapeCity.ActiveReports.Rendering.GraphicalRenderers.InputField
 {
+	using Converters = GrapeCity.ActiveReports.Rendering.Tools.Converters;
     /// <summary>
     /// InputFieldRenderer component - rendering state for Inputs.
     /// </summary>

@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Converters = GrapeCity.ActiveReports.Rendering.Tools.Converters;
 	internal sealed class MapColorScaleRenderer : IMapMeasurableElement
 	{
 		private const float DefaultLabelPadding = 100;

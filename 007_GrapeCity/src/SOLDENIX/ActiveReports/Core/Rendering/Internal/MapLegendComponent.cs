@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Converters = GrapeCity.ActiveReports.Rendering.Tools.Converters;
     sealed internal class MapLegendComponent : IMapMeasurableElement
     {
         /// <summary>

@@ -18,6 +18,7 @@ using GrapeCity.ActiveReports.Core.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Core.Rendering.Internal
 {
+	using Converters = GrapeCity.ActiveReports.Rendering.Tools.Converters;
 	using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
 	/// <summary>
 	/// Contains some commonly reused drawing functions.
