@@ -320,11 +320,11 @@ namespace GrapeCity.ActiveReports.VisualStudio.Core.Converter
 		private string ConvertType(string type)
 		{
 			// The Samples rename and the minimal textual update apply in both modes.
-			// MinTextualUpdate mode stops after them.
+			// MinAr6Update mode stops after them.
 			type = type.Replace("CalroRenamics.ActiveReports.Samples", "GrapeCity.ActiveReports.Samples");
 			type = General.ScriptUpdater.MinTextualUpdate(type);
 
-			if (_mode == ProcessingMode.MinTextualUpdate)
+			if (_mode == ProcessingMode.MinAr6Update)
 				return type;
 
 			// For FullUpdate mode, apply all type replacements including string-based fallback

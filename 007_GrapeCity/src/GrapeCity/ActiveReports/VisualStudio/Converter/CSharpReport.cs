@@ -16,6 +16,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
 	using System.ComponentModel.Design;
 	using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions;
 	using ServiceContainer = System.ComponentModel.Design.ServiceContainer;
+	using CodeNamespace = System.CodeDom.CodeNamespace;
 	using GrapeCity.ActiveReports.Core.Rendering.Tools;
 
 	internal class CSharpReport : Report

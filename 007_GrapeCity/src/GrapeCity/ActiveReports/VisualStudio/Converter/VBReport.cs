@@ -14,6 +14,7 @@ using EnvDTE;
 using Microsoft.VisualBasic;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using ServiceContainer = System.ComponentModel.Design.ServiceContainer;
+using CodeNamespace = System.CodeDom.CodeNamespace;
 
 namespace GrapeCity.ActiveReports.VisualStudio.Converter
 {
