@@ -5,6 +5,7 @@ using System.Data;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Drawing.Core;
@@ -12,6 +13,7 @@ using GrapeCity.ActiveReports.Export.Image.Page;
 using GrapeCity.ActiveReports.Export.Text.Page;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Persistence;
 using GrapeCity.ActiveReports.Rendering;
@@ -20,6 +22,7 @@ using GrapeCity.ActiveReports.ReportsCore.Data;
 using Xunit;
 using ZXing;
 using ZXing.Common;
+using ZXing.PDF417;
 using ZXing.QrCode;
 
 namespace GrapeCity.Tests
@@ -94,14 +97,39 @@ namespace GrapeCity.Tests
             }
         }
 
-        private static string Decode(Bitmap page)
+        /// <summary>
+        /// A section report's Barcode control in PDF417 with its default options (error level -1: chosen by the encoder)
+        /// draws its field's value as a symbol that ZXing.Net's PDF417 reader reads back (section TIFF export).
+        /// </summary>
+        [Fact]
+        public void SectionReport_Pdf417WithDefaultOptions_DrawsTheFieldValue()
+        {
+            var table = new DataTable();
+            table.Columns.Add("Code");
+            table.Rows.Add("ENGFIN-17");
+            var report = new SectionReport { CompatibilityMode = GrapeCity.ActiveReports.Document.CompatibilityModes.CrossPlatform, DataSource = table };
+            var detail = (GrapeCity.ActiveReports.SectionReportModel.Detail)report.Sections.Add(GrapeCity.ActiveReports.Document.Section.SectionType.Detail, "Detail");
+            detail.Height = 1.2f;
+            detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.Barcode { Name = "Code", DataField = "Code", Style = BarCodeStyle.Pdf417, Location = new PointF(0.2f, 0.1f), Size = new SizeF(3f, 1f) });
+            // The section loop's own licence check stays in force; the run begins behind it (as SecloopTests).
+            typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(report, new object[] { false });
+            var stream = new MemoryStream();
+            new GrapeCity.ActiveReports.Export.Image.Tiff.Section.TiffExport { DpiX = 200, DpiY = 200 }.Export(report.Document, stream);
+
+            using (var page = new Bitmap(new MemoryStream(stream.ToArray())))
+                Assert.Equal("ENGFIN-17", new PDF417Reader().decode(Binary(page)).Text);
+        }
+
+        private static string Decode(Bitmap page) => new QRCodeReader().decode(Binary(page)).Text;
+
+        private static BinaryBitmap Binary(Bitmap page)
         {
             var luminance = new byte[page.Width * page.Height];
             for (int y = 0; y < page.Height; y++)
                 for (int x = 0; x < page.Width; x++)
                     luminance[y * page.Width + x] = (byte)(page.GetPixel(x, y).GetBrightness() * 255);
             var source = new RGBLuminanceSource(luminance, page.Width, page.Height, RGBLuminanceSource.BitmapFormat.Gray8);
-            return new QRCodeReader().decode(new BinaryBitmap(new HybridBinarizer(source))).Text;
+            return new BinaryBitmap(new HybridBinarizer(source));
         }
     }
 }

@@ -360,7 +360,9 @@ namespace GrapeCity.ActiveReports.BarCodes
 					break;
 				case BarStyle.Pdf417:
 					format = BarcodeFormat.PDF_417;
-					hints[EncodeHintType.ERROR_CORRECTION] = PDF417ErrorLevel;
+					// -1 (the section report's PDF417Options default) leaves the level to the encoder.
+					if (PDF417ErrorLevel >= 0)
+						hints[EncodeHintType.ERROR_CORRECTION] = PDF417ErrorLevel;
 					if (PDF417Encoding != null)
 						hints[EncodeHintType.CHARACTER_SET] = PDF417Encoding.WebName;
 					break;
