@@ -1,7 +1,6 @@
 using GrapeCity.ActiveReports.Core.Export.Excel.Page;
 using GrapeCity.ActiveReports.Core.Export.Excel.Page.Records;
 using GrapeCity.ActiveReports.Drawing;
-using GrapeCity.ActiveReports.Extensibility.Export;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
@@ -16,6 +15,8 @@ using System.Threading;
 
 namespace GrapeCity.ActiveReports.Export.Excel.Page
 {
+  using FontInfo = GrapeCity.ActiveReports.Drawing.FontInfo;
+
   /// <summary>
   /// Provides methods to save a report in DataCsv, DataXml, DataXlsx format.
   /// </summary>
@@ -137,9 +138,9 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
 
     private void ExportToXlsxStream(IReport report, Stream stream, DataXlsxSettings settings, CancellationToken cancel = default(CancellationToken))
     {
-      // Reports at the Description license level get no watermark; all others get the evaluation
+      // Reports at the Professional license level get no watermark; all others get the evaluation
       // message as a wrapper writer.
-      string evalMsg = report.LicenseLevel != LicenseLevel.Description ? report.GetEvaluationMessage(true) : string.Empty;
+      string evalMsg = report.LicenseLevel != LicenseLevel.Professional ? report.GetEvaluationMessage(true) : string.Empty;
       float cellDefaultWidth = CalculateCharactersPerInchX(_metricsProvider, new FontInfo("Arial", 10));
       ExcelWriter rdrCtx = new XlsxWriter(stream, cellDefaultWidth, settings);
       if (!string.IsNullOrEmpty(evalMsg))

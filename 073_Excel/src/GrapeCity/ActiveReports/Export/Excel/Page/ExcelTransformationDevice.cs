@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
                     };
                     // checkKeys is false because the same collection carries keys meant for other
                     // settings objects, and those keys must not be rejected here.
-                    settings.ApplyTo(xlsxSettings, checkKeys: false);
+                    settings.ApplyTo(xlsxSettings);
                     using (Stream stream = outStream.OpenStream())
                         exportService.ExportToXlsx(
                             report,
@@ -122,7 +122,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
                 else
                 {
                     var csvSetting = new DataCsvSettings();
-                    settings.ApplyTo(csvSetting, checkKeys: false);
+                    settings.ApplyTo(csvSetting);
                     // Every stream opened by the callback is collected here so that all of them
                     // get disposed, even when the export fails part way through.
                     var streams = new List<Stream>();

@@ -71,7 +71,7 @@ namespace GrapeCity.ActiveReports.Export.Excel.Page
         /// <summary>
         /// Задает или возвращает версию формата Excel. 
         /// </summary>
-        [DefaultValue(OpenXmlStandard.Iso29500_2008)]
+        [DefaultValue(OpenXmlStandard.Transitional)]
         [ResourceDescription("Desc_OpenXmlStandard")]
         [ResourceDisplayName("OpenXmlStandardName")]
         public OpenXmlStandard OpenXmlStandard { get; set; }
