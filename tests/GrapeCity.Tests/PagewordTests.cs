@@ -76,6 +76,7 @@ namespace GrapeCity.Tests
             using (var document = WordprocessingDocument.Open(stream, false))
             {
                 Assert.Equal(".docx", extension);
+                Assert.Empty(new DocumentFormat.OpenXml.Validation.OpenXmlValidator().Validate(document));
                 var body = document.MainDocumentPart.Document.Body;
                 Assert.Contains(body.Elements<Paragraph>(), p => p.InnerText == "Total 120");
                 var rows = body.Elements<Table>().Single().Elements<TableRow>()
