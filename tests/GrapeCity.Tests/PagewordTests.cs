@@ -137,6 +137,30 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
+        public void Docx_SetsItemsThatStandSideBySideInOneTableRowAtTheirPlaces()
+        {
+            // The total narrowed to 1.5in with a second text box beside it, 0.5in to its right.
+            XNamespace rdl = "http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition";
+            var definition = XDocument.Load(Path.Combine(DataFolder, "pages.rdlx"));
+            var items = definition.Root.Element(rdl + "Body").Element(rdl + "ReportItems");
+            items.Elements(rdl + "Textbox").Single().Element(rdl + "Width").Value = "1.5in";
+            items.Add(new XElement(rdl + "Textbox", new XAttribute("Name", "Side"), new XElement(rdl + "Value", "Beside"),
+                new XElement(rdl + "Left", "2in"), new XElement(rdl + "Width", "1in"), new XElement(rdl + "Height", "0.25in")));
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "pageword-" + Guid.NewGuid().ToString("N"))).FullName;
+            var path = Path.Combine(folder, "side.rdlx");
+            definition.Save(path);
+
+            using (var stream = Export(Process(path, 1), new NameValueCollection { ["FileFormat"] = "OOXML" }, out _))
+            using (var document = WordprocessingDocument.Open(stream, false))
+            {
+                var band = document.MainDocumentPart.Document.Body.Elements<Table>().First();
+                Assert.Equal(new[] { "2160", "720", "1440" }, band.GetFirstChild<TableGrid>().Elements<DocumentFormat.OpenXml.Wordprocessing.GridColumn>().Select(c => c.Width.Value));
+                Assert.Equal(new[] { "Total 20", "", "Beside" }, band.Elements<TableRow>().Single().Elements<TableCell>().Select(c => c.InnerText));
+            }
+            Directory.Delete(folder, true);
+        }
+
+        [Fact]
         public void Docx_IsEncryptedWithTheSettingsPassword()
         {
             using (var stream = Export(Process(2), new NameValueCollection { ["FileFormat"] = "OOXML", ["Password"] = "secret" }, out _))
