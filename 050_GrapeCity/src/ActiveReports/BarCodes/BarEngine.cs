@@ -351,7 +351,8 @@ namespace GrapeCity.ActiveReports.BarCodes
 				case BarStyle.QRCode:
 				case BarStyle.GS1QRCode:
 					format = BarcodeFormat.QR_CODE;
-					hints[EncodeHintType.ERROR_CORRECTION] = ZXing.QrCode.Internal.ErrorCorrectionLevel.forBits(new[] { 1, 0, 3, 2 }[Math.Max(0, Math.Min(3, QRErrorLevel))]);
+					// QRErrorLevel holds a QRCodeErrorLevel, whose values are the level's format bits (L = 1, M = 0, Q = 3, H = 2).
+					hints[EncodeHintType.ERROR_CORRECTION] = ZXing.QrCode.Internal.ErrorCorrectionLevel.forBits(QRErrorLevel & 3);
 					if (QRVersion > 0)
 						hints[EncodeHintType.QR_VERSION] = QRVersion;
 					if (QRCodeEncoding != null)
@@ -359,7 +360,9 @@ namespace GrapeCity.ActiveReports.BarCodes
 					break;
 				case BarStyle.Pdf417:
 					format = BarcodeFormat.PDF_417;
-					hints[EncodeHintType.ERROR_CORRECTION] = PDF417ErrorLevel;
+					// -1 (the section report's PDF417Options default) leaves the level to the encoder.
+					if (PDF417ErrorLevel >= 0)
+						hints[EncodeHintType.ERROR_CORRECTION] = PDF417ErrorLevel;
 					if (PDF417Encoding != null)
 						hints[EncodeHintType.CHARACTER_SET] = PDF417Encoding.WebName;
 					break;
