@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using Microsoft.Win32;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     // The GridAdapter is the engine here. The Grid is only for UI purposes.

@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
         public override ReportItemCollection GetReportItems()
         {
             var items = new ReportItemCollection();
-            if(!(Designer is GrapeCity.ActiveReports.Design.Win.Internal.IGridAdapter grid))
+            if(!(Designer is GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner grid))
                 return items;
             foreach (var cell in grid.Cells)
             {
@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 
         public Length GetMinWidth()
         {
-            if (!(Designer is GrapeCity.ActiveReports.Design.Win.Internal.IGridAdapter grid))
+            if (!(Designer is GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner grid))
                 return Length.Zero;
 
             // The culture's minimal grid cell width is the floor, so a column with no cells still
@@ -94,7 +94,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
             set
             {
                 // A negative index or a matrix without a designer makes the assignment a no-op.
-                if (!(Designer is GrapeCity.ActiveReports.Design.Win.Internal.IGridAdapter grid) || globalIndex < 0)
+                if (!(Designer is GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner grid) || globalIndex < 0)
                     return;
 
                 // Resizing, grid readjustment and the new component size form one transaction, so

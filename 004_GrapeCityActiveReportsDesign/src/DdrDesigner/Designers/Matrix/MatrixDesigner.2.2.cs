@@ -28,6 +28,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
     using FixedPage;
     using GrapeCity.Enterprise.Data.Expressions;
     using Visitors;
+    using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
     [EditorBrowsable(EditorBrowsableState.Never)]
     [ToolboxItem(false)]

@@ -11,6 +11,7 @@ using System.ComponentModel.Design;
 using System.Linq;
 using System.Windows.Forms;
 using TextBox = GrapeCity.ActiveReports.PageReportModel.TextBox;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 {

@@ -20,6 +20,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Data.Common;
 using GrapeCity.Enterprise.Data.Common;
 using GrapeCity.Enterprise.Data.Expressions;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 {

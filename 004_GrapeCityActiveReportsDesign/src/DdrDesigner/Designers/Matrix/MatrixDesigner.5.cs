@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 {

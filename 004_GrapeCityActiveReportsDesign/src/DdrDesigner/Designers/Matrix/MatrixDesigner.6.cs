@@ -21,7 +21,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 	/// </summary>
 	[System.ComponentModel.ToolboxItem(false)]
 	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
-    internal sealed partial class MatrixDesigner : GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportItemDesigner, GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IReportItemCompositeDesigner, GrapeCity.ActiveReports.Design.Win.Internal.IGridAdapter, GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.IComponentUpdateProvider, GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IFixedSizeDesigner, GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.IWizardProvider
+    internal sealed partial class MatrixDesigner : GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportItemDesigner, GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IReportItemCompositeDesigner, GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner, GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.IComponentUpdateProvider, GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IFixedSizeDesigner, GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.IWizardProvider
 	{
 		#region Actions
 		/// <summary>

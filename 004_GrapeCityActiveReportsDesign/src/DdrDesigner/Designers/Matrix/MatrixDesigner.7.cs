@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 {
 	[global::System.ComponentModel.EditorBrowsable(EditorBrowsableState.Never)]
 	[global::System.ComponentModel.ToolboxItem(false)]
-	internal sealed partial class MatrixDesigner : global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportItemDesigner, global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IReportItemCompositeDesigner, global::System.ComponentModel.Design.IDesigner, global::System.IDisposable, global::GrapeCity.ActiveReports.Design.Win.Internal.IGridAdapter, global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.IComponentUpdateProvider, global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IFixedSizeDesigner, global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.IWizardProvider
+	internal sealed partial class MatrixDesigner : global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportItemDesigner, global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IReportItemCompositeDesigner, global::System.ComponentModel.Design.IDesigner, global::System.IDisposable, global::GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner, global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.IComponentUpdateProvider, global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IFixedSizeDesigner, global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.IWizardProvider
 	{
 		internal sealed partial class MatrixActionList : global::GrapeCity.ActiveReports.Design.Win.Internal.ComponentActionList2
 		{

@@ -22,6 +22,7 @@ using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Sparkline;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Rendering.Matrix;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 {

@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 {

@@ -18,6 +18,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Documents;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Win.Internal;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 {

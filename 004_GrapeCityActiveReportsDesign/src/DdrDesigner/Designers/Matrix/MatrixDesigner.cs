@@ -20,6 +20,7 @@ using GrapeCity.ActiveReports.Design.Win.PropertyBrowser.Editors;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.ActiveReports;
 using GrapeCity.Enterprise.Data.Expressions;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 {

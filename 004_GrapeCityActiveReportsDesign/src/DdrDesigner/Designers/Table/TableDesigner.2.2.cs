@@ -18,6 +18,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {
     using Table = GrapeCity.ActiveReports.PageReportModel.Table;
     using Resources = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
+    using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
     [EditorBrowsable(EditorBrowsableState.Never)]
     [ToolboxItem(false)]

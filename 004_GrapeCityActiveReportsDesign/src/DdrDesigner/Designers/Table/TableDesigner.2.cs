@@ -11,6 +11,7 @@ using System.ComponentModel.Design;
 using System.Linq;
 using System.Windows.Forms;
 using PageContentAlignment = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Drawing.PageContentAlignment;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {

@@ -19,6 +19,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Document;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.SkittlesProperties;
 using GrapeCity.ActiveReports.Design.TableToolsUI;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table

@@ -33,6 +33,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.PropertyGridUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.FormatPainter;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {

@@ -33,6 +33,7 @@ using GrapeCity.ActiveReports.Processing.Data;
 using GrapeCity.ActiveReports.Rendering.IO;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Win.Internal.Drawing;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table

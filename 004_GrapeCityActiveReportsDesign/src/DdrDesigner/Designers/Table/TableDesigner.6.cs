@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.Enterprise.Data.Expressions.Tools;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {

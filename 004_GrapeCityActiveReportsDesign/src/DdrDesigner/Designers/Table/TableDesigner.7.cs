@@ -20,6 +20,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using DdrString=GrapeCity.ActiveReports.Design.DdrDesigner.Resources.Strings;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {

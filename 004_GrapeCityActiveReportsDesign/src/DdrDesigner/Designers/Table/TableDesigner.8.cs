@@ -17,6 +17,7 @@ using GrapeCity.ActiveReports.Design.Desktop.UI.Controls.DesignSurface;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {
     [ToolboxItem(false)]

@@ -27,6 +27,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.CommandSets;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.UIAdorners;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Serialization.ReportDesign;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {
     [ToolboxItem(false)]

@@ -17,6 +17,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 	using System.Drawing;
 	using System.Linq;
 	using System.Windows.Forms;
+	using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 	internal sealed partial class TableDesigner : ReportItemDesigner, IReportItemCompositeDesigner, IGridAdapter, IComponentUpdateProvider, IFixedSizeDesigner, IWizardProvider, ILocalizationResources
 	{

@@ -18,6 +18,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using TableColumn = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.TableColumn;
 using TableRow = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.TableRow;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {

@@ -2,7 +2,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {
 	[global::System.ComponentModel.EditorBrowsable(global::System.ComponentModel.EditorBrowsableState.Never)]
 	[global::System.ComponentModel.ToolboxItem(false)]
-	internal sealed partial class TableDesigner : global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportItemDesigner, global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IReportItemCompositeDesigner, global::System.ComponentModel.Design.IDesigner, global::System.IDisposable, global::GrapeCity.ActiveReports.Design.Win.Internal.IGridAdapter, global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.IComponentUpdateProvider, global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IFixedSizeDesigner, global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.IWizardProvider, global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ILocalizationResources
+	internal sealed partial class TableDesigner : global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportItemDesigner, global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IReportItemCompositeDesigner, global::System.ComponentModel.Design.IDesigner, global::System.IDisposable, global::GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner, global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.IComponentUpdateProvider, global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IFixedSizeDesigner, global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.IWizardProvider, global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ILocalizationResources
 	{
 		internal sealed partial class TableActionList : global::GrapeCity.ActiveReports.Design.Win.Internal.ComponentActionList2
 		{
@@ -172,7 +172,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 					index = this.designer.FindColumn(firstInserted);
 					if (index >= 0)
 					{
-						this.designer.SelectionService.SetSelectedComponents(new object[] {((global::GrapeCity.ActiveReports.Design.Win.Internal.IGridAdapter)this.designer).GetComponentForColumn(index)}, global::System.ComponentModel.Design.SelectionTypes.Replace);
+						this.designer.SelectionService.SetSelectedComponents(new object[] {((global::GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner)this.designer).GetComponentForColumn(index)}, global::System.ComponentModel.Design.SelectionTypes.Replace);
 					}
 				}
 				finally
@@ -265,7 +265,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 					index = this.designer.FindRow(newRow);
 					if (index >= 0)
 					{
-						this.designer.SelectionService.SetSelectedComponents(new object[] {((global::GrapeCity.ActiveReports.Design.Win.Internal.IGridAdapter)this.designer).GetComponentForRow(index)}, global::System.ComponentModel.Design.SelectionTypes.Replace);
+						this.designer.SelectionService.SetSelectedComponents(new object[] {((global::GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner)this.designer).GetComponentForRow(index)}, global::System.ComponentModel.Design.SelectionTypes.Replace);
 					}
 
 					if (!isParentGrid)
@@ -351,7 +351,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 				int index = this.designer.FindRow(row);
 				if (index >= 0)
 				{
-					this.designer.SelectionService.SetSelectedComponents(new object[] {((global::GrapeCity.ActiveReports.Design.Win.Internal.IGridAdapter)this.designer).GetComponentForRow(index)}, global::System.ComponentModel.Design.SelectionTypes.Replace);
+					this.designer.SelectionService.SetSelectedComponents(new object[] {((global::GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner)this.designer).GetComponentForRow(index)}, global::System.ComponentModel.Design.SelectionTypes.Replace);
 				}
 
 				if (!isParentGrid)
@@ -397,7 +397,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 				}
 
 				this.designer.gridUI.Reset(true);
-				this.designer.SelectionService.SetSelectedComponents(new object[] {((global::GrapeCity.ActiveReports.Design.Win.Internal.IGridAdapter)this.designer).GetComponentForRow(index)}, global::System.ComponentModel.Design.SelectionTypes.Replace);
+				this.designer.SelectionService.SetSelectedComponents(new object[] {((global::GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner)this.designer).GetComponentForRow(index)}, global::System.ComponentModel.Design.SelectionTypes.Replace);
 				if (!isParentGrid)
 				{
 					// The grid shrinks by the total removed height, passed as a negative length.
@@ -536,7 +536,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 					{
 						return ;
 					}
-					global::GrapeCity.ActiveReports.Design.Win.Internal.GridSelection selection = ((global::GrapeCity.ActiveReports.Design.Win.Internal.IGridAdapter)this.designer).GetSelection();
+					global::GrapeCity.ActiveReports.Design.Win.Internal.GridSelection selection = ((global::GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner)this.designer).GetSelection();
 					// A single cell or no cells yields empty rows and columns.
 					if (selection.Cells == null || selection.Cells.Length <= 1)
 					{

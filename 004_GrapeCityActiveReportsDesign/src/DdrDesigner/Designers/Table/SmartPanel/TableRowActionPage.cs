@@ -6,6 +6,7 @@ using System;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using TableRow = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.TableRow;
+using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel

@@ -39,6 +39,9 @@ using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using DesignSize = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignSize;
 using Glyphs = GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
+using Action = System.Action;
+using Image = System.Drawing.Image;
+using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {

@@ -15,6 +15,8 @@ using System.Resources;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
+using Action = System.Action;
+using Container = System.ComponentModel.Container;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
