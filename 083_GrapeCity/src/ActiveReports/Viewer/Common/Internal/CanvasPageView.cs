@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 			}
 		}
 
-		public void Render(System.Drawing.Graphics graphics)
+		public override void Render(System.Drawing.Graphics graphics)
 		{
 			// The cross-platform path draws through the shared renderer; every other mode falls
 			// back to the legacy Draw call.

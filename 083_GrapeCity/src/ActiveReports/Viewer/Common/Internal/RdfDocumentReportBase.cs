@@ -135,7 +135,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
             var maxPageSize = Size.Empty;
             var isModelSet = false;
             var document = CreateDocument();
-            var model = new InteractiveDocumentModel(document) {TotalPageCount = MaxTotalPageCount};
+            var model = new SectionDocumentModel(document) {TotalPageCount = MaxTotalPageCount};
             // CreateDocument or the model setup may have set an error state; loading is abandoned
             // in that case.
             if (LoadState == LoadState.Error)
@@ -259,7 +259,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
             }
         }
 
-        private void OnLoadFinished(bool cancelled, InteractiveDocumentModel model, PagesCollection pages, ChangedEventHandler h, bool isFirstPageReady)
+        private void OnLoadFinished(bool cancelled, SectionDocumentModel model, PagesCollection pages, ChangedEventHandler h, bool isFirstPageReady)
         {
             _consumer.ShowWaitMessage = false;
             // A load counts as Cancelled only when it was cancelled and more pages arrived than
@@ -292,7 +292,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
             return maxPageSize;
         }
 
-        private void SetPageCountAndSize(InteractiveDocumentModel model, int count, Size maxPageSize)
+        private void SetPageCountAndSize(SectionDocumentModel model, int count, Size maxPageSize)
         {
             // Queued updates may still arrive after disposal; they are ignored here.
             if (_disposed)

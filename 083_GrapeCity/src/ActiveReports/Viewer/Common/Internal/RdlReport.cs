@@ -20,6 +20,7 @@ using static System.String;
 using PaperKind = GrapeCity.ActiveReports.Printing.PaperKind;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Rendering.Components.ToC;
+using TocTreeNode = GrapeCity.ActiveReports.Rendering.Components.ToC.TocTreeNode;
 using ReportRenderer = GrapeCity.ActiveReports.Viewer.Common.Internal.ReportRenderingExtension;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal

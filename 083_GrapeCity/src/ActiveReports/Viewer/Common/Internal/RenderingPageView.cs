@@ -23,12 +23,12 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
         }
 
         public override Size Size => _pageSize;
-        public void Render(System.Drawing.Graphics graphics)
+        public override void Render(System.Drawing.Graphics graphics)
         {
             var state = graphics.Save();
             // Printer graphics work in hundredths of an inch, so 100 is used there instead of the
             // device DPI.
-            Size dpiScale = graphics.IsPrinter() ? new Size(100, 100) : new Size(graphics.DpiX, graphics.DpiY);
+            Size dpiScale = GraphicsPrinterExtensions.IsPrinter(graphics) ? new Size(100, 100) : new Size(graphics.DpiX, graphics.DpiY);
 
             var matrix = graphics.Transform;
             // The page is drawn in twips, so the pixel offset is converted to twips. At 96 DPI an

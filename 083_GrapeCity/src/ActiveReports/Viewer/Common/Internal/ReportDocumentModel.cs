@@ -28,6 +28,9 @@ using ActionKey = GrapeCity.ActiveReports.Core.Rendering.Interactivity.ActionKey
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Common.Properties.Resources;
+	using ChangeType = GrapeCity.Viewer.Common.Model.Interactivity.ChangeType;
+
 	[GrapeCity.Viewer.Common.DocumentRenderer(typeof(RdlxDocumentRenderer.Factory))]
 	internal class ReportDocumentModel : BaseDocumentModelImpl, IInteractiveDocument, IDisposable, IRendererProvider
 	{

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Numerics;
 using GrapeCity.ActiveReports.Printing;
 using GrapeCity.ActiveReports.Rendering.Components.ToC;
+using TocTreeNode = GrapeCity.ActiveReports.Rendering.Components.ToC.TocTreeNode;
 using GrapeCity.ActiveReports.Rendering.Image;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Documents.Drawing;

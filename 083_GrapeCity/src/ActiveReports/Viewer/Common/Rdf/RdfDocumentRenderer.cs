@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Rdf
 	/// </summary>
 	internal sealed class RdfDocumentRenderer : IDocumentRenderer
 	{
-		public static IDocumentRenderer CreateAnnoRenderer(InteractiveDocumentModel model)
+		public static IDocumentRenderer CreateAnnoRenderer(SectionDocumentModel model)
 		{
 			if (model == null)
 				throw new ArgumentNullException(nameof(model));
@@ -36,7 +36,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Rdf
 			{
 				if (document == null)
 					throw new ArgumentNullException(nameof(document));
-				if (!(document is InteractiveDocumentModel model))
+				if (!(document is SectionDocumentModel model))
 					throw new ArgumentException("Expected RdfDocumentModel document");
 				// Captured once, so every page rendered later uses this document's compatibility
 				// mode and line breaking.

@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using GrapeCity.ActiveReports.Core.Rendering.ReportParameters;
 using GrapeCity.ActiveReports.PageReportModel;
+using ParameterValue = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValue;
+using ParameterValueCollection = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValueCollection;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Document.Section;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Printing;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.PageSetup;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using Size = GrapeCity.Viewer.Common.Size;
 using Point = GrapeCity.Viewer.Common.Point;
 using Orientation = GrapeCity.Viewer.Common.Model.PageSetup.Orientation;

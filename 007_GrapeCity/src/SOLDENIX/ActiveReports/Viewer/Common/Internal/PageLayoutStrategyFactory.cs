@@ -1,5 +1,5 @@
 using GrapeCity.ActiveReports.Printing;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using System;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal

@@ -2,13 +2,12 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
     using System.Collections.Generic;
     using System.Linq;
-    using GrapeCity.ActiveReports.Document.Section.ContentSources;
     using GrapeCity.Viewer.Common.Model.Interactivity;
     using GrapeCity.ActiveReports.Viewer.Common.Rdf;
     using GrapeCity.Viewer.Common;
     using GrapeCity.Viewer.Common.Model;
     using GrapeCity.Viewer.Common.Model.Annotations;
-    using GrapeCity.Viewer.Common.Model.DocumentModel;
+    using static GrapeCity.Viewer.Common.Model.DocumentModel;
 
     /// <summary>
     /// The renderer factory named here accepts only this model type.
