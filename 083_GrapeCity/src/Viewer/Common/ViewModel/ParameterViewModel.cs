@@ -7,6 +7,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Viewer.Common.Properties;
 using GrapeCity.Viewer.Common.Model;
+using DesignToolDetector = GrapeCity.Viewer.Common.DesignModeDetector;
 
 namespace GrapeCity.Viewer.Common.ViewModel
 {

@@ -75,7 +75,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 
             // Inside a design tool no listeners are attached and _disposables stays null, which
             // Dispose allows for.
-            if (GrapeCity.ActiveReports.Viewer.Common.Internal.DesignToolDetector.IsInDesignTool) return;
+            if (GrapeCity.Viewer.Common.DesignModeDetector.IsInDesignTool) return;
 
             // PurgeAll runs before the handlers are detached, so cached views are still disposed
             // through pagePurge.

@@ -7,6 +7,7 @@ using System.Runtime.CompilerServices;
 #endif
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
+using Range = GrapeCity.Viewer.Common.Model.Range;
 
 namespace GrapeCity.Viewer.Common.ViewModel
 {

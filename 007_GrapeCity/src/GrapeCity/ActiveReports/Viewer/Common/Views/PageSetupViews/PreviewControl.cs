@@ -5,7 +5,7 @@ using System.Linq.Expressions;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Viewer.Common;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
-using GrapeCity.ActiveReports.Viewer.Common.PageProcessor.PageProcessorDocument;
+using static GrapeCity.ActiveReports.Viewer.Common.PageProcessor.PageProcessorDocument;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.PageSetup;
