@@ -16,6 +16,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 {
+	using ReportDesignHelpers = GrapeCity.ActiveReports.Advanced.Win.Internal.ReportDesignHelpers;
 	internal partial class FlatRibbonContainerControl : UserControl
 	{
 		private ColorEditorPopUpPanel _foreColorPanel;

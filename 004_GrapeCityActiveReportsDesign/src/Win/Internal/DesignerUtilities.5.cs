@@ -546,6 +546,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return masterContentService != null && !string.IsNullOrEmpty(masterContentService.MasterReport);
         }
 
+        internal static bool CanAcceptRequiresDesigner(Type t)
+        {
+            return t == typeof(CustomReportItem);
+        }
+
         public static bool IsItemAllowedInHeaderFooter(Type componentType)
         {
             if (componentType == null)

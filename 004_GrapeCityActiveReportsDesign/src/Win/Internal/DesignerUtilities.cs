@@ -1,3 +1,6 @@
+// The same helper class stands under two more names in other parts (077 DesignerHelpers, 007 ReportDesignHelpers): their callers use this one.
+global using DesignerHelpers = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
+global using ReportDesignHelpers = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
 using System;
 using System.Collections;
 using System.IO;

@@ -870,7 +870,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
   using GrapeCity.ActiveReports.PageReportModel;
   using GrapeCity.ActiveReports.Design.ArDesigner;
   using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-  using ReportDesignHelpers = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers;
+  using ReportDesignHelpers = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
 
   [Serializable]
   internal sealed class SerializedReportItem
