@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+using System.Text;
+using GrapeCity.ActiveReports.VisualStudio.Converter;
+using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions;
+using Xunit;
+
+namespace GrapeCity.Tests
+{
+    // The Visual Studio integration's upgrade converter, run as its conversion runner runs each item
+    // (no Visual Studio here): an old project's code file and RDLX report are found to need
+    // conversion and are rewritten to the current names through a ConversionContext.
+    public class VsTests : IDisposable
+    {
+        private sealed class Ui : IConverterUIService
+        {
+            public readonly List<string> Errors = new List<string>();
+            public void ShowError(string message) => Errors.Add(message);
+            public void ShowError(Exception ex) => Errors.Add(ex.Message);
+            public void ShowError(Exception ex, string message) => Errors.Add(message);
+            public void ShowMessage(string message, string caption) { }
+            public bool ShowConfirmation(string message, string caption) => false;
+        }
+
+        private const string Kind = "{FAE04EC0-301F-11D3-BF4B-00C04F79EFBC}";
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "vsint-" + Guid.NewGuid().ToString("N"));
+
+        public VsTests() => Directory.CreateDirectory(_dir);
+
+        public void Dispose() => Directory.Delete(_dir, true);
+
+        private string Write(string name, string text)
+        {
+            var path = Path.Combine(_dir, name);
+            File.WriteAllText(path, text, new UTF8Encoding(false));
+            return path;
+        }
+
+        private static ConversionContext Context(string project)
+        {
+            var context = new ConversionContext(new UTF8Encoding(false), new Ui());
+            context.RegisterProcessedProject(project, new HashSet<Assembly>());
+            return context;
+        }
+
+        [Fact]
+        public void OldProjectsCodeFileAndReportAreConvertedToCurrentNames()
+        {
+            var code = Write("Invoice.cs",
+                "using CalroRenamics.ActiveReports;\r\nusing CalroRenamics.ActiveReports.Document;\r\n\r\n" +
+                "namespace Shop\r\n{\r\n\tpublic class Printer\r\n\t{\r\n\t\tpublic Document Last;\r\n\t}\r\n}\r\n");
+            var item = CodeFile.CreateCodeFile(ProcessingMode.FullUpdate, false, code, null, "Shop", "Shop.csproj", Kind, new UTF8Encoding(false));
+            Assert.NotNull(item);
+            Assert.False(item.CanBeSkipped);
+
+            var rdlx = Write("Sales.rdlx",
+                "<?xml version=\"1.0\"?><Report><Code>Public Function Scope() As CalroRenamics.Reports.ReportObjectModel.Fields\r\n" +
+                "Return Nothing\r\nEnd Function</Code><Width>5in</Width></Report>");
+            var report = new RdlxReport(rdlx, "Shop", "Shop.csproj", Kind, new UTF8Encoding(false), 1252);
+
+            var context = Context("Shop");
+            Assert.True(item.Modify(context));
+            Assert.True(((IConvertableProjectItem)report).Modify(context));
+
+            var converted = File.ReadAllText(code);
+            Assert.DoesNotContain("CalroRenamics", converted);
+            Assert.Contains("using GrapeCity.ActiveReports", converted);
+            Assert.Contains("class Printer", converted);
+
+            var convertedReport = File.ReadAllText(rdlx);
+            Assert.Contains("GrapeCity.ActiveReports.PageReportModel.Fields", convertedReport);
+            Assert.DoesNotContain("CalroRenamics", convertedReport);
+            Assert.Contains("<Width>5in</Width>", convertedReport);
+        }
+
+        [Fact]
+        public void CurrentFilesAreLeftAloneAndUnregisteredProjectsAreNotTouched()
+        {
+            var current = Write("Current.cs", "using GrapeCity.ActiveReports;\r\nnamespace Shop { public class A { } }\r\n");
+            Assert.Null(CodeFile.CreateCodeFile(ProcessingMode.FullUpdate, false, current, null, "Shop", "Shop.csproj", Kind, Encoding.UTF8));
+            Assert.Null(CodeFile.CreateCodeFile(ProcessingMode.FullUpdate, false, Write("Notes.txt", "CalroRenamics.ActiveReports"), null, "Shop", "Shop.csproj", Kind, Encoding.UTF8));
+
+            var old = "using CalroRenamics.ActiveReports;\r\nnamespace Shop { public class B { } }\r\n";
+            var path = Write("Old.cs", old);
+            var item = CodeFile.CreateCodeFile(ProcessingMode.FullUpdate, false, path, null, "Other", "Other.csproj", Kind, Encoding.UTF8);
+            Assert.False(item.Modify(Context("Shop")));
+            Assert.Equal(old, File.ReadAllText(path));
+        }
+    }
+}
