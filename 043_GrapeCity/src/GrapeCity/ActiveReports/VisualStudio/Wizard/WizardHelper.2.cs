@@ -28,6 +28,7 @@ using GrapeCity.ActiveReports.Design.Services;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.ReportsCore.Data;
 using Microsoft.VisualStudio.Shell;
+using Property = EnvDTE.Property;
 using Microsoft.VisualStudio.Shell.Interop;
 using Task = System.Threading.Tasks.Task;
 
