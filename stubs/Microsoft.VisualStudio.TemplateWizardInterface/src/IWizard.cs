@@ -1,5 +1,6 @@
 // Stand-in for Visual Studio's template wizard interface (see the project file): the members the report
 // library's template wizards implement, which Visual Studio calls while it adds a project or an item.
+using System;
 using System.Collections.Generic;
 using EnvDTE;
 
@@ -28,5 +29,13 @@ namespace Microsoft.VisualStudio.TemplateWizard
 		void BeforeOpeningFile(ProjectItem projectItem);
 
 		void RunFinished();
+	}
+
+	/// <summary>Thrown by a wizard's RunStarted to cancel the template run; Visual Studio then adds nothing.</summary>
+	public class WizardCancelledException : Exception
+	{
+		public WizardCancelledException()
+		{
+		}
 	}
 }

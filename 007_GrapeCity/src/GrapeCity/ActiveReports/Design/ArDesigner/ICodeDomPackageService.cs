@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.ActiveReports.Design.Properties;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
+using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner
 {
