@@ -10,8 +10,6 @@ using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner
 {
-  using Action = System.Action;
-
   /// <exclude/>
   [EditorBrowsable(EditorBrowsableState.Never)]
   public interface ICodeDomPackageService
