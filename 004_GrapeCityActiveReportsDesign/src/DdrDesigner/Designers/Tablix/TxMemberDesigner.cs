@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Sorting;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl;

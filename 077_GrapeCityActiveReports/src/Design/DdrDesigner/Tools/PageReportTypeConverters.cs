@@ -10,7 +10,6 @@ using System.Text;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.Win.Internal.ComponentModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Windows.Forms.Design;
 using System.Windows.Forms;

@@ -22,8 +22,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Editors;
 	using GrapeCity.ActiveReports.Design.Properties;
 	using GrapeCity.ActiveReports.Design.Win.Internal;
-	using GrapeCity.ActiveReports.SectionReportModel.Common;
-	using GrapeCity.ActiveReports.SectionReportModel.Serialization;
 	using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
 	/// <summary>

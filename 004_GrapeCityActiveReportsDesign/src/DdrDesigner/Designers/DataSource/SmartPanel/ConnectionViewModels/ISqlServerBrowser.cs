@@ -1,7 +1,6 @@
 using System.Threading;
 using System.Threading.Tasks;
 
-using GrapeCity.Data.SqlDataProvider.Designer;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionViewModels
 {

@@ -14,7 +14,6 @@ using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Localization;
 using System;
 using System.Collections;
 using System.Collections.Generic;

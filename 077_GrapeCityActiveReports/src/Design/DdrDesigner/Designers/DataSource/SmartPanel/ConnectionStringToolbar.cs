@@ -7,7 +7,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 	using Design.Controls;
 	using Design.Resources;
 	using Design.Win.Internal;
-	using Design.Win.ReportViewerWinForms;
 
 	/// <summary>
 	/// Header strip above the connection string box. It exposes button state toggles and identity

@@ -8,8 +8,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 	using Controls;
 	using Design.Controls;
 	using Design.Win.Internal;
-	using Design.Win.Reporting.ActiveReportsExpressions;
-	using DdrDesigner.Data;
 	using Design.Resources;
 	using Designers;
 	using Enterprise.Data.Expressions;
@@ -18,7 +16,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 	using GrapeCity.Viewer.Common.Model;
 	using ReportViewerWinForms.UI;
 	using ReportViewerWinForms.UI.Controls;
-	using ReportViewerWinForms.UI.DockPanelDesigner;
 	using Tools;
 
 	internal sealed class DataSourceConnectionStringPage : DataSourcePageBase

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 
-using GrapeCity.ActiveReports.Common.Utility;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionViewModels;

@@ -10,29 +10,19 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Rendering.Components.Barcode;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Localization;
-using GrapeCity.ActiveReports.Design.ArDesigner.Common;
 using GrapeCity.ActiveReports.BarCodes;
 using GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors;
 using System.Collections.Generic;
 using System;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Forms.BarcodeImporter;
-using GrapeCity.ActiveReports.Design.ArDesigner.Resources;
 using Microsoft.VisualStudio.Shell.Interop;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.Tools;
 using ExpressionHelper = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ExpressionHelper;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Controls;
 using System.ComponentModel.Design.Serialization;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.Rehostable;
 using Microsoft.VisualStudio.Shell.Design.Serialization;
 using GrapeCity.ActiveReports.Drawing;
-using GrapeCity.ActiveReports.Extensibility.Drawing;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Forms;
-using GrapeCity.ActiveReports.export.Word;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode
 {

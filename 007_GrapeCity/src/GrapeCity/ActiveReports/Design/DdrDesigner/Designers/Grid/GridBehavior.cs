@@ -12,7 +12,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using GrapeCity.ActiveReports.PageReportModel;
-	using GrapeCity.ActiveReports.RdlDesign.Text;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 	using Rectangle = System.Drawing.Rectangle;

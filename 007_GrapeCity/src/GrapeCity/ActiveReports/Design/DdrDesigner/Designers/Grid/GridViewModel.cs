@@ -10,17 +10,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid.Descriptors;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid.Models;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations;
-	using GrapeCity.ActiveReports.Design.DdrDesigner.Extensions;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignerConverter;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 	using DataSourceDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ObjectsProperties.DataSourceDesigner;
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.Enterprise.Data.Expressions;
 	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
-	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentEditor;
 	internal class GridViewModel : IDisposable
 	{
 		private GridSynchronizer _gridSync;

@@ -1,7 +1,6 @@
 using System.Linq;
 using System.Windows.Forms;
 
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Images;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -10,7 +10,6 @@ using System.Drawing.Design;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Base;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;

@@ -4,18 +4,12 @@ using System.ComponentModel.Design;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Editor;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Editor.Forms;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Editor.Services;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.Forms;
 using GrapeCity.ActiveReports.PageReportModel;
 using ReportItem = GrapeCity.ActiveReports.PageReportModel.ReportItem;
 using Windows = GrapeCity.ActiveReports.Design.Win.Utility.Windows;
 using Table = GrapeCity.ActiveReports.PageReportModel.Table;
-using GrapeCity.ActiveReports.Common.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {

@@ -1,7 +1,5 @@
 using System;
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Components;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Components.PageReportModel;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 

@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Linq;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Components;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Components.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix

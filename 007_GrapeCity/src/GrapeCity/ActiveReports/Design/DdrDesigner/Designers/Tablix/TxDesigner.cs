@@ -3,21 +3,13 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Drawing.Design;
-using GrapeCity.ActiveReports.Abstractions;
 using GrapeCity.ActiveReports.Design;
-using GrapeCity.ActiveReports.Design.Ddr2008Designer;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.DdrDesigner.UI.Editors;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Expressions;
-using GrapeCity.ActiveReports.Expressions.TypeConverter;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.GcReportExplorer;
-using GrapeCity.ActiveReports.Design.Editors;
-using GrapeCity.ActiveReports.Design.Ids;
-using GrapeCity.ActiveReports.Design.Win.Editors;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 {
 	// Provides a tablix designer.

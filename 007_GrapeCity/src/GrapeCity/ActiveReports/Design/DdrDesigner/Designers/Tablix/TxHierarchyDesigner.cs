@@ -2,7 +2,6 @@ using System;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.GcReportExplorer;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 {
 	/// <exclude />

@@ -9,7 +9,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
     using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.XmlAndJsonDataProvider;
     using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
     using GrapeCity.ActiveReports.Design.Resources;
-    using GrapeCity.ActiveReports.Functions;
     using GrapeCity.BI.Data.DataProviders.Json.Schema;
     using GrapeCity.Viewer.Common.Model;
 

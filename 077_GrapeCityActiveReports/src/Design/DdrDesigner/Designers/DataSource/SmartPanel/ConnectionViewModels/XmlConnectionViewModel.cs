@@ -6,7 +6,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.XmlAndJsonDataProvider;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.Enterprise.Data.Common.Model;
 using GrapeCity.Enterprise.Data.Expressions;
 
 

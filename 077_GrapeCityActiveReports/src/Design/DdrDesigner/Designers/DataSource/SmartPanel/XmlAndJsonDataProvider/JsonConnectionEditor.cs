@@ -7,7 +7,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.BI.Data.DataProviders.Expression;
 using GrapeCity.BI.Data.DataProviders.Json;
 using GrapeCity.Viewer.Common.Model;
 

@@ -11,7 +11,6 @@ using System.Globalization;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Convertors;
 
 using GrapeCity.ActiveReports.Design.Controls;
 using MsLabel = GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.LabelEx;

@@ -2,10 +2,8 @@ using System;
 using System.ComponentModel.Design;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.SmartTags;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using static GrapeCity.ActiveReports.Design.Win.Internal.SmartPanelContexts;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartPanel
 {

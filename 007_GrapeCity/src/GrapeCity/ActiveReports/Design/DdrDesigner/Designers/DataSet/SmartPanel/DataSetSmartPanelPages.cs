@@ -15,7 +15,6 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using UserMessage = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.UserMessage;
-using static GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSetDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {

@@ -5,8 +5,6 @@ using System.ComponentModel.Design;
 using System.ComponentModel;
 using System.Data.Common;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.DataRegion;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.SchemaEditor;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;

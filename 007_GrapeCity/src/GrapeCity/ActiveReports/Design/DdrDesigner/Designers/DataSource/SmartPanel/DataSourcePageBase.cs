@@ -1,7 +1,6 @@
 using System;
 using ControlLayout = GrapeCity.ActiveReports.Design.Controls.ControlLayout;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.ComponentModel;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;

@@ -1,7 +1,6 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid.Models;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid.Commands;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid.Models;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensions;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 

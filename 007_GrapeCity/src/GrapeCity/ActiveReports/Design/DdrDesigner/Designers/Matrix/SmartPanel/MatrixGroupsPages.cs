@@ -1,7 +1,5 @@
-using GrapeCity.ActiveReports.Design.BoundDataProviders.FieldList;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility.Shapes;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
