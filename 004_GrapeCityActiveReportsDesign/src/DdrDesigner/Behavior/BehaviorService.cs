@@ -26,6 +26,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior {
+    using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
     [EditorBrowsable(EditorBrowsableState.Never)]
     public sealed class BehaviorService : IDisposable {
         readonly BehaviorServiceAdornerCollection _adorners;

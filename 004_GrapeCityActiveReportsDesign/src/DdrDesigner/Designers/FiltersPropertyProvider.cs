@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using Action = System.Action;
 	/// <summary>
 	/// Filter provider whose list and change handling are supplied from outside. Filters must be
 	/// assigned before SynchronizeFilters is called.

@@ -12,6 +12,7 @@ using DataProviders = GrapeCity.ActiveReports.Design.Configuration.DataProviders
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Image = System.Drawing.Image;
 	internal class DataSetItem : ActiveModel, DataSetModel
 	{
 		private string _dataSetName;

@@ -17,6 +17,7 @@ using GrapeCity.ActiveReports.Rdl.Model;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
 {
+	using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
 	internal static class DataSetUtils
 	{		
 		public static void AddFieldsInDataSetFromSchema(IServiceProvider serviceProvider, IDataSet dataSet, DataSource dataSource)

@@ -8,6 +8,7 @@ using GrapeCity.Viewer.Common;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 {
+	using Point = System.Drawing.Point;
 	internal class TxGlyph : ControlBodyGlyph
 	{
 		public override Behavior.Behavior Behavior => _behavior;

@@ -22,6 +22,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 {
+    using Action = System.Action;
     /// <summary>
     /// Flat grid model of a tablix for the designer. Columns and Rows hold the header columns and
     /// rows followed by the body ones, and each Index is the position in that combined list;

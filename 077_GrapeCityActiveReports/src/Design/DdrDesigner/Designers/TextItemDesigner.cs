@@ -38,6 +38,8 @@ using GrapeCity.ActiveReports.Core.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode;
+	using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
 	[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Under review")]
 	internal abstract class TextItemDesigner : ReportItemDesigner, IFieldSelectorDesigner, IFontStyleDesigner, IWizardProvider
 	{

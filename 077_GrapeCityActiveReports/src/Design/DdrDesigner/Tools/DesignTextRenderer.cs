@@ -10,6 +10,8 @@ using GrapeCity.ActiveReports.Drawing.Gdi;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
+using WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode;
+using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
 
 internal class TextSettings
 {

@@ -18,6 +18,7 @@ using IDesignerHost = System.ComponentModel.Design.IDesignerHost;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
 	[ToolboxItem(false)]
 	public sealed class CheckBoxDesigner : TextItemDesigner
 	{

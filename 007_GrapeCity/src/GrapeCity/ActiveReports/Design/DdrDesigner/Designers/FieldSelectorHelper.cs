@@ -16,6 +16,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+    using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     /// <summary>
     /// Provides methods to populate the field selector.
     /// </summary>

@@ -24,6 +24,9 @@ using ICM = System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
+	using DesignerActionItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItem;
+	using DesignerActionList = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
 	/// <summary>
 	/// Base designer for report items.
 	/// </summary>

@@ -17,6 +17,7 @@ using GrapeCity.ActiveReports.Rdl.Model;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using Container = System.ComponentModel.Container;
 	internal class ReportParametersListPage : ReportPageBase, ILayoutElement, ISortableCollectionWithAddEditor
 	{
 		private CollectionToolbar _collectionToolbar;

@@ -22,6 +22,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+    using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
     [ToolboxItem(false)]
     public sealed class ShapeDesigner : ReportItemDesigner, IRoundingRadiusHolder, IWizardProvider
     {

@@ -28,6 +28,7 @@ using System.Globalization;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+    using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
     /// <summary>
     /// Designer for the TextBox report item
     /// </summary>

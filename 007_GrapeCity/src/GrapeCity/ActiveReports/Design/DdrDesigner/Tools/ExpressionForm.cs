@@ -22,6 +22,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {
+    using Container = System.ComponentModel.Container;
     /// <summary>
     /// Represents the dialog form to edit text expression
     /// </summary>

@@ -34,6 +34,7 @@ using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Servi
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode
 {
+	using Image = System.Drawing.Image;
 	[ToolboxItem(false), ToolboxBitmap(typeof(ToolboxResources), "barcode.bmp"),
 	 Guid("7091AB59-DDA5-4173-99C8-BAA5F3E7F7AD"), ControlName("Barcode")]
 	internal sealed class BarcodeDesigner : ReportItemDesigner, IValidateable, IFontStyleDesigner, IWizardProvider

@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 {
+	using Action = System.Action;
 	using System;
 	using System.Collections.Generic;
 	using System.Drawing;

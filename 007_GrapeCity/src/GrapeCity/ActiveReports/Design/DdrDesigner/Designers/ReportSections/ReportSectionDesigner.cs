@@ -23,6 +23,8 @@ using Size = System.Drawing.Size;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportSections
 {
+    using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
+    using DesignerActionList = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
     [ToolboxItem(false)]
     public sealed class ReportSectionDesigner : ReportComponentDesigner
     {

@@ -9,10 +9,10 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using ReportItem = GrapeCity.ActiveReports.PageReportModel.ReportItem;
 using Windows = GrapeCity.ActiveReports.Design.Win.Utility.Windows;
-using Table = GrapeCity.ActiveReports.PageReportModel.Table;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {
+	using Table = GrapeCity.ActiveReports.PageReportModel.Table;
 	internal sealed class TableColumn : GridRowColumn
 	{
 		private TableDesigner designer;

@@ -10,10 +10,10 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using GridRowColumn = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.GridRowColumn;
-using Table = GrapeCity.ActiveReports.PageReportModel.Table;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {
+    using Table = GrapeCity.ActiveReports.PageReportModel.Table;
     /// <summary>
     /// Design-time proxy for one table row. _globalIndex is the row's position across all sections
     /// of the grid.

@@ -8,6 +8,7 @@ using System;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionViewModels
 {
+    using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     /// <summary>
     /// Base view model that keeps a connection builder, the displayed connection string and the
     /// report's DataSource in step.

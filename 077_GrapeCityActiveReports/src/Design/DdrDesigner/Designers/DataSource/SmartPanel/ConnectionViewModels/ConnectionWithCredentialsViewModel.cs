@@ -4,6 +4,7 @@ using System;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionViewModels
 {
+    using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     /// <summary>
     /// Adds sign-in details; the Windows sign-in choice is saved with every connection string.
     /// </summary>

@@ -8,6 +8,7 @@ using System;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionViewModels
 {
+    using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     /// <summary>
     /// CSV connection view model; the connection string is normally made by a wizard, and every set
     /// is saved to the DataSource straight away.

@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionViewModels
 {
+	using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
 	internal sealed class OtherConnectionViewModel : BaseConnectionViewModel
 	{
 		public OtherConnectionViewModel(IConnectionBuilder connectionBuilder, DataSource connection,

@@ -11,6 +11,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionViewModels
 {
+	using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
 	internal class XmlConnectionViewModel : BaseConnectionViewModel
 	{
 		private SourceType _type;

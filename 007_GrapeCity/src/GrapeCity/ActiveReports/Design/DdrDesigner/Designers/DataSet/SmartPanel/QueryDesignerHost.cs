@@ -15,6 +15,7 @@ using DataSchemaMapper = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Inf
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+    using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     /// <summary>
     /// This class is implementation of IQueryDesignerHost interface for DataSet designer.
     /// </summary>

@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
 {
+	using Container = System.ComponentModel.Container;
 	/// <summary>
 	/// Summary description for MatrixGroups page.
 	/// </summary>

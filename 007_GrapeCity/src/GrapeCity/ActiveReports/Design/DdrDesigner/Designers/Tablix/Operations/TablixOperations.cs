@@ -16,6 +16,7 @@ using GrapeCity.Enterprise.Data.Expressions.Tools;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
 {
+	using Tablix = GrapeCity.ActiveReports.PageReportModel.Tablix;
 	internal static class TablixOperations
 	{
 		#region Add column/row

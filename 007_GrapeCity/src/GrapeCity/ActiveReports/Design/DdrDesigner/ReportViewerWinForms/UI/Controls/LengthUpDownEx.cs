@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 {
+    using Image = System.Drawing.Image;
     /// <summary>
     /// Spinner for Length values: buttons, Up/Down arrow keys and a repeat timer step the value by
     /// whole units of its own unit, kept between zero and 160in.

@@ -18,6 +18,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI
 {
+	using Container = System.ComponentModel.Container;
 	/// <summary>
 	/// Provides a UI surface for smart tag panels in the Designer.
 	/// </summary>

@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls
 {
+	using Action = System.Action;
 	/// <summary>
 	///  	 Wrapper for property value to hold updated collection during property changing
 	/// </summary>
