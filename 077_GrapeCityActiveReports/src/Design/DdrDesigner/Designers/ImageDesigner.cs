@@ -9,18 +9,13 @@ using System.Drawing.Imaging;
 using System.Linq.Expressions;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Models;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
-using ArDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.DesignerDataService;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.Tools;
 using GrapeCity.ActiveReports.Drawing;
-using GrapeCity.ActiveReports.Rdl.Ast;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Resources;
@@ -30,6 +25,7 @@ using CommandID = System.ComponentModel.Design.CommandID;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using ArDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 	/// <summary>
 	/// Designer for the Active Reports's native Image control.
 	/// </summary>

@@ -24,6 +24,7 @@ using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 {
+	using LibraryItemInfo = GrapeCity.ActiveReports.Design.Win.Internal.ReportItemEntry;
 	/// <summary>
 	/// Represents the tool that designs the controls at design time.
 	/// </summary>
@@ -619,7 +620,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 		/// Gets or sets the size of the control.
 		/// </summary>
 		/// <value>The component size.</value>
-		[ShadowProperty(nameof(CommonResources.PropertySize), nameof(CommonResources.PropertySizeDescription), true)]
+		[ShadowProperty(nameof(GrapeCity.ActiveReports.Design.Resources.Ddr.Resources.PropertySize), nameof(GrapeCity.ActiveReports.Design.Resources.Ddr.Resources.PropertySizeDescription), true)]
 		[LocalizedCategory("Layout")]
 		[DisplayName(nameof(Size))]
 		[RefreshProperties(RefreshProperties.All)]
@@ -651,7 +652,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 		/// This property is used instead of Report Object Model ReportItem.Width/Height
 		/// in the FPL designers.
 		/// </summary>
-		[ShadowProperty(nameof(CommonResources.PropertyFixedSize), nameof(CommonResources.PropertyFixedSizeDescription))]
+		[ShadowProperty(nameof(GrapeCity.ActiveReports.Design.Resources.Ddr.Resources.PropertyFixedSize), nameof(GrapeCity.ActiveReports.Design.Resources.Ddr.Resources.PropertyFixedSizeDescription))]
 		[LocalizedCategory("Layout")]
 		[FplOnly]
 		private DesignSize FixedSize
@@ -669,7 +670,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 		/// <summary>
 		/// Gets or sets a overflow report item.
 		/// </summary>
-		[ShadowProperty(nameof(CommonResources.PropertyOverflowName), nameof(CommonResources.PropertyOverflowNameDescription))]
+		[ShadowProperty(nameof(GrapeCity.ActiveReports.Design.Resources.Ddr.Resources.PropertyOverflowName), nameof(CommonResources.PropertyOverflowNameDescription))]
 		[Category("Data")]
 		[FplOnly]
 		private string OverflowName
