@@ -1,6 +1,5 @@
 using System.Resources;
 using GrapeCity.ActiveReports.Design.Resources;
-using Strings = GrapeCity.ActiveReports.Design.DdrDesigner.Resources.Strings;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner
 {

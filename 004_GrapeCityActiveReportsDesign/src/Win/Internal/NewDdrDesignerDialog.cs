@@ -8,7 +8,6 @@ using IDataSetField =
 	GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField;
 using GrapeCity.ActiveReports.Design.Configuration;
 using System.Drawing;
-using DataProviders = GrapeCity.ActiveReports.Design.Configuration.DataProviders;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -14,7 +14,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
-using NotNull=GrapeCity.ActiveReports.Internal.Framework.NotNullAttribute;
 using CanBeNull=GrapeCity.ActiveReports.Internal.Framework.CanBeNullAttribute;
 
 using GrapeCity.ActiveReports.Design.Win.Internal;

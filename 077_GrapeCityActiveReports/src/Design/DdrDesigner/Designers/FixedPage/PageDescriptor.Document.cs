@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters;
-using VSDR = GrapeCity.Enterprise.Data.Report;
 using GrapeCity.Enterprise.Data.Expressions;
 using rpt = GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Extensibility.Data;

@@ -10,7 +10,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Dialogs;
-using StringProperty = GrapeCity.ActiveReports.PageReportModel.StringProperty;
 using System.Windows.Forms;
 using System.Drawing.Drawing2D;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;

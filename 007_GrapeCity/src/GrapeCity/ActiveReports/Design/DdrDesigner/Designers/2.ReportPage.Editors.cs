@@ -14,7 +14,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Co
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using DesigningWinStrings = GrapeCity.ActiveReports.Design.ResourceFiles.DesigningWin.Strings;
 #endregion
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers

@@ -10,9 +10,6 @@ using System.Drawing.Design;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using RelationalExpression = System.Linq.Expressions.Expression;
-using RomExpression = GrapeCity.Enterprise.Data.Expressions.Expression;
-using Instrumentation = GrapeCity.ActiveReports.PageReportModel.Instrumentation;
-using RomDataType = GrapeCity.Enterprise.Data.Expressions.DataType;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters;
 

@@ -5,7 +5,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Controls;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using DR = GrapeCity.ActiveReports.Design.DdrDesigner.Resource;
 using GrapeCity.ActiveReports.PageReportModel;
 using ExpressionBaseTypeAttribute = GrapeCity.ActiveReports.Rdl.ExpressionBaseTypeAttribute;
 

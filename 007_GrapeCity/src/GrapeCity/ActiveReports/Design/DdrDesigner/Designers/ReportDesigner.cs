@@ -134,13 +134,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		/// <summary>
 		/// Provides report designer properties.
 		/// </summary>
-		internal sealed class ReportDesignerProperties : global::GrapeCity.ActiveReports.Design.DdrDesigner.ItemDesignerBase<global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner>, IDesignTimeOnlyComponent
+		internal sealed class ReportDesignerProperties : global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ItemDesignerBase<global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner>, IDesignTimeOnlyComponent
 		{
 			/// <summary>
 			/// Gets or sets <see cref="PagesLayoutOrder"/>.
 			/// </summary>
 			[global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ShadowPropertyAttribute("PropertyLayoutPagesOrder", "PropertyLayoutPagesOrderDescription")]
-			[global::GrapeCity.ActiveReports.Design.DdrDesigner.LocalizedCategory("Layout")]
+			[global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.LocalizedCategory("Layout")]
 			[System.ComponentModel.DefaultValue(global::GrapeCity.ActiveReports.PageReportModel.PagesLayoutOrder.ZOrder)]
 			[global::System.Diagnostics.CodeAnalysis.SuppressMessage("StyleCop.CSharp.MaintainabilityRules", "SA1400:AccessModifierMustBeDeclared", Justification = "This is an error.")]
 			public global::GrapeCity.ActiveReports.PageReportModel.PagesLayoutOrder LayoutPagesOrder
@@ -202,7 +202,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		/// <summary>
 		/// Provides layers collection.
 		/// </summary>
-		internal sealed class LayersCollection : global::GrapeCity.ActiveReports.Design.DdrDesigner.DesignCollection<global::GrapeCity.ActiveReports.PageReportModel.Layer, global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner.LayerDesigner>
+		internal sealed class LayersCollection : global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DesignCollection<global::GrapeCity.ActiveReports.PageReportModel.Layer, global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner.LayerDesigner>
 		{
 			private readonly global::GrapeCity.ActiveReports.PageReportModel.Report _report;
 
@@ -266,7 +266,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		/// <summary>
 		/// Provides layer designer.
 		/// </summary>
-		internal sealed class LayerDesigner : global::GrapeCity.ActiveReports.Design.DdrDesigner.ItemDesignerBase, global::GrapeCity.ActiveReports.Design.DdrDesigner.IItemDesigner<global::GrapeCity.ActiveReports.PageReportModel.Layer>, System.ComponentModel.IComponent, IDisposable, IComponentInternal
+		internal sealed class LayerDesigner : global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ItemDesignerBase, global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IItemDesigner<global::GrapeCity.ActiveReports.PageReportModel.Layer>, System.ComponentModel.IComponent, IDisposable, IComponentInternal
 		{
 			private readonly LayersCollection _parentCollection;
 
@@ -1924,7 +1924,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		/// </summary>
 		[global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ShadowPropertyAttribute("PropertyPageSize", "PropertyPageSizeDescription")]
 		[LocalizedCategory("Layout")]
-		[System.ComponentModel.TypeConverterAttribute(typeof(global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.OrientedPageSizeTypeConverter))]
+		[System.ComponentModel.TypeConverterAttribute(typeof(global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.PageSizeTypeConverter))]
 		internal PageDesignSize PageSize
 		{
 			get

@@ -5,7 +5,6 @@ using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using ReportDefinitionParser = GrapeCity.ActiveReports.Design.DdrDesigner.Parser.ReportDefinitionParser;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode;
 using GrapeCity.ActiveReports.BarCodes;
 using GrapeCity.ActiveReports.Rendering.Components.Barcode;
@@ -14,7 +13,6 @@ using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Proxies;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using Markers = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Markers;
 
 using GrapeCity.ActiveReports.PageReportModel;
 

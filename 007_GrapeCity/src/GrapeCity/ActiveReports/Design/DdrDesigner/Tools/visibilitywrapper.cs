@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using ReportDefinitionParser = GrapeCity.ActiveReports.Design.DdrDesigner.Parser.ReportDefinitionParser;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode;
 using GrapeCity.ActiveReports.BarCodes;
 using GrapeCity.ActiveReports.Rendering.Components.Barcode;
@@ -16,7 +15,6 @@ using GrapeCity.ActiveReports.Rendering.Components;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Proxies;
-using Markers = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Markers;
 
 using GrapeCity.ActiveReports.PageReportModel;
 

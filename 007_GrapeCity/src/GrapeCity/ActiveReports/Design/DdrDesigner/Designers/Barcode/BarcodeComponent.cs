@@ -18,7 +18,6 @@ using System.Windows.Forms;
 using Microsoft.VisualStudio.Shell.Interop;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common;
-using ExpressionHelper = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ExpressionHelper;
 using GrapeCity.ActiveReports.Design.Resources;
 using System.ComponentModel.Design.Serialization;
 using Microsoft.VisualStudio.Shell.Design.Serialization;

@@ -14,7 +14,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-	using DataSourceDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ObjectsProperties.DataSourceDesigner;
 	using GrapeCity.ActiveReports.PageReportModel;
 	using GrapeCity.Enterprise.Data.Expressions;
 	using GrapeCity.ActiveReports.Design.Win.Internal;

@@ -1,8 +1,6 @@
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using SReportItemCollection = GrapeCity.ActiveReports.SectionReportModel.ReportItemCollection;
-using SGlobal = GrapeCity.ActiveReports.SectionReportModel.Global;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {

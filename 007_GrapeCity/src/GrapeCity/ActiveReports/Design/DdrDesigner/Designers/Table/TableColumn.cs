@@ -77,8 +77,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 
 		public override Control Designer => designer ?? (designer = (table?.Site?.GetService(typeof(IDesignerHost)) as IDesignerHost)?.GetDesigner(table) as TableDesigner);
 
-		[ShadowProperty(nameof(Strings.PropertyColumnWidth), nameof(Strings.PropertyColumnWidthDescription))]
-		[Category(nameof(Strings.Layout))]
+		[ShadowProperty("PropertyColumnWidth", "PropertyColumnWidthDescription")]
+		[Category("Layout")]
 		public Length Width
 		{
 			get
@@ -116,8 +116,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 			}
 		}
 
-		[ShadowProperty(nameof(Strings.ColumnAutoWidth), nameof(Strings.ColumnAutoWidthDescription))]
-		[LocalizedCategory(nameof(Strings.Layout))]
+		[ShadowProperty("ColumnAutoWidth", "ColumnAutoWidthDescription")]
+		[LocalizedCategory("Layout")]
 		internal AutoWidth AutoWidth
 		{
 			get
@@ -130,8 +130,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 			}
 		}
 
-		[ShadowProperty(nameof(Strings.PropertyVisibility), nameof(Strings.PropertyVisibilityDescription))]
-		[Category(nameof(Strings.Appearance))]
+		[ShadowProperty("PropertyVisibility", "PropertyVisibilityDescription")]
+		[Category("Appearance")]
 		[DisplayName("Visibility")]
 		public DesignVisibility ComponentVisibility
 		{

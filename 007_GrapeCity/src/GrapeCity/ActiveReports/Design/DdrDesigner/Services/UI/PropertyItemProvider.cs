@@ -7,7 +7,6 @@ using System.Collections;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
-using PropertyComponent = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Selection.PropertyComponent;
 using DesignerActionList = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
 using DesignerActionPropertyItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionPropertyItem;
 using GrapeCity.ActiveReports.Design.Win.Internal;

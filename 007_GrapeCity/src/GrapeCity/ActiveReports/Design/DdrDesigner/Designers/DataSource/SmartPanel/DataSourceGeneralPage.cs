@@ -15,7 +15,6 @@ using GrapeCity.ActiveReports.ReportsCore.Data;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using Clipboard = GrapeCity.ActiveReports.Design.Controls.Clipboard;
 using Padding = System.Windows.Forms.Padding;
 using Task = System.Threading.Tasks.Task;
 using GrapeCity.ActiveReports.Design.ArDesigner;

@@ -1,5 +1,4 @@
 using System;
-using ControlLayout = GrapeCity.ActiveReports.Design.Controls.ControlLayout;
 using System.Windows.Forms;
 using System.ComponentModel;
 using System.ComponentModel.Design;
