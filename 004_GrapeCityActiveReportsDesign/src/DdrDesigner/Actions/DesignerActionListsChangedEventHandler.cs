@@ -7,5 +7,5 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
     /// Hidden from IntelliSense through EditorBrowsableState.Never.
     /// </summary>
     [EditorBrowsable(EditorBrowsableState.Never)]
-    internal delegate void DesignerActionListsChangedEventHandler(object sender, DesignerActionListsChangedEventArgs e);
+    public delegate void DesignerActionListsChangedEventHandler(object sender, DesignerActionListsChangedEventArgs e);
 }

@@ -4,7 +4,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
 	/// <summary>
 	/// Defines identifiers that indicate how designer action lists have changed.
 	/// </summary>
-	internal enum DesignerActionListsChangedType
+	public enum DesignerActionListsChangedType
 	{
 		/// <summary>
 		/// The current list of designer action lists has new lists contained in the list.

@@ -19,7 +19,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner;
+using static GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -17,6 +17,7 @@ using CommandID = System.ComponentModel.Design.CommandID;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using ComponentActionList = GrapeCity.ActiveReports.Design.Win.Internal.ReportItemCompositeCommands;
 	/// <summary>
 	/// The designer class assigned to the reportItem component.
 	/// </summary>

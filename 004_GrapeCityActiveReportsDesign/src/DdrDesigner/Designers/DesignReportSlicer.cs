@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using DesignDefaultValue = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.DesignDefaultValue;
 	internal sealed class DesignReportSlicer : ItemDesignerBase<ReportSlicer>, INotifyPropertyChanged
 	{
 		private readonly PropertyDescriptor _multiValueProperty;

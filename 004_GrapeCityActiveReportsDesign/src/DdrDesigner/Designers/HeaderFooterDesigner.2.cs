@@ -16,6 +16,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using ComponentActionList = GrapeCity.ActiveReports.Design.Win.Internal.ReportItemCompositeCommands;
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	[ToolboxItem(false)]
 	internal sealed class HeaderFooterDesigner : SectionDesigner

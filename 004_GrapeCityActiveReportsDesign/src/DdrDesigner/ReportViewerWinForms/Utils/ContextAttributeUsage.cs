@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.Utils
     /// Values are fixed integers from -1 to 4. Keep them unchanged if they are passed to help
     /// lookup code.
     /// </summary>
-    internal enum ContextAttributeUsage
+    public enum ContextAttributeUsage
     {
         /// <summary>
         /// Specific usage of the help topic identified in this context attribute.

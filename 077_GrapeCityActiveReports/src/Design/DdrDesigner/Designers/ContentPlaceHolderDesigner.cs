@@ -25,11 +25,12 @@ using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using DesignerActionListBase = GrapeCity.ActiveReports.Design.Win.Internal.ReportItemCompositeCommands;
 	using CplOnly = GrapeCity.ActiveReports.PageReportModel.CplOnlyAttribute;
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	[Guid("42708BB1-54C2-42F9-9803-D2680ED9BD70")]
 	[ToolboxItem(false), ToolboxBitmap(typeof(Resources.Toolbox.ToolboxResources), "ContentPlaceHolder.bmp")]
-	[GrapeCity.ActiveReports.Design.Win.Internal.DesignerCategory("ContentPlaceHolder")]
+	[GrapeCity.ActiveReports.Design.Win.Internal.ControlName("ContentPlaceHolder")]
 	internal sealed class ContentPlaceHolderDesigner : ReportItemContainerDesigner
 	{
 		private ContentPlaceHolderControlGlyph controlGlyph;

@@ -31,7 +31,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignTextRenderer;
+using static GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignTextRenderer;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;

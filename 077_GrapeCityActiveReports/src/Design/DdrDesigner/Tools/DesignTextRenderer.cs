@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Drawing.Gdi;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
+using FontHinting = GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi.FontHinting;
 using WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode;
 using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
 

@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
 	using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
 	[ToolboxItem(false)]
-	public sealed class CheckBoxDesigner : TextItemDesigner
+	internal sealed class CheckBoxDesigner : TextItemDesigner
 	{
 		/// <summary>
 		/// Style properties offered for a check box, returned as StyleProperties.

@@ -16,7 +16,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
-    using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     /// <summary>
     /// Provides methods to populate the field selector.
     /// </summary>
@@ -196,7 +195,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             }
         }
 
-        private static IEnumerable<ToolStripMenuItem> PopulateDataSets(DataSetCollection dataSets, DataSource dataSource,
+        private static IEnumerable<ToolStripMenuItem> PopulateDataSets(DataSetCollection dataSets, PageReportModel.DataSource dataSource,
             Func<IDataSet, IEnumerable<ToolStripMenuItem>> createFieldsFn)
         {
             // Populates all data sets.

@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
     /// Designer for the TextBox report item
     /// </summary>
     [ToolboxItem(false)]
-    public sealed class TextBoxDesigner : TextItemDesigner
+    internal sealed class TextBoxDesigner : TextItemDesigner
     {
         private static readonly Styles[] StylesArray = new[]
         {

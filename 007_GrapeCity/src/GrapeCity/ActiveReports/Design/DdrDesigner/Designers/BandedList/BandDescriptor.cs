@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 {
+	using ReportItem = GrapeCity.ActiveReports.PageReportModel.ReportItem;
 	internal sealed class BandDescriptor : ReportItemCustomTypeDescriptor, IReportItemChild
     {
         private static readonly Styles[] StylesArray = new Styles[] { };

@@ -11,7 +11,7 @@ using ExtensibilitySchemaModel = GrapeCity.ActiveReports.Extensibility.Data.Sche
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
-using DataSchemaMapper = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.DataSchemaMapper;
+using DataSchemaMapper = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel.DataSchemaMapper;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {

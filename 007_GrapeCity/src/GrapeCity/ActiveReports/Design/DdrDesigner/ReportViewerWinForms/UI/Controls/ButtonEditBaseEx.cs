@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Con
     /// <summary>
     /// Represents a base class for partially owner-drawn <see cref="EditBaseEx"/> derivatives.
     /// </summary>
-    public abstract class ButtonEditBaseEx : EditBaseEx
+    internal abstract class ButtonEditBaseEx : EditBaseEx
     {
         bool _isPressed;
         ButtonAlign _buttonAlign;
