@@ -11,6 +11,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner
 {
+	using ReportDefinitionDesignerLoader = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerLoader;
 	internal sealed class HostingDesignerLoader : ReportDefinitionDesignerLoader, IServiceProvider
 	{
 		private readonly IServiceProvider _serviceProvider;

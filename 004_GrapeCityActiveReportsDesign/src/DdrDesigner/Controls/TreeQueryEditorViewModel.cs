@@ -10,6 +10,7 @@ using System.Reflection;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
 {
+    using ViewModelBase = GrapeCity.ActiveReports.Design.Win.Internal.ViewModelBase;
     /// <summary>
     /// Holds the schema tree, the loading state and either one selected path or a list of checked
     /// paths, depending on MultipleQueriesEnabled.

@@ -14,7 +14,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
-using CanBeNull=GrapeCity.ActiveReports.Internal.Framework.CanBeNullAttribute;
+using CanBeNull=JetBrains.Annotations.CanBeNullAttribute;
 
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.Enterprise.Data.Expressions;

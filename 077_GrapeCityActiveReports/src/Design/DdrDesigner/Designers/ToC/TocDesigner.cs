@@ -226,8 +226,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ToC
 			this.AddProperty(this, x => x.FixedSize, new BrowsableAttribute(false));
 		}
 
-		[ShadowProperty(nameof(Resources.PropertySize), nameof(Resources.PropertySizeDescription), inPropertyGrid: true)]
-		[LocalizedCategory(nameof(Resources.Layout))]
+		[ShadowProperty(nameof(Resources.PropertySize), nameof(Resources.PropertySizeDescription), true)]
+		[LocalizedCategory("Layout")]
 		[DisplayName("Size")]
 		[RefreshProperties(RefreshProperties.All)]
 		protected override DesignSize ComponentSize

@@ -25,6 +25,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+    using CurrentTabEventArgs = GrapeCity.ActiveReports.Design.Win.Internal.CurrentTabChangedEventArgs;
     using Action = System.Action;
     /// <summary>
     /// <see cref="UserControl"/> which represents Active Reports designer view.

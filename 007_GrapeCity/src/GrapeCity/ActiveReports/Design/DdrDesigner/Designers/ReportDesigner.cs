@@ -1789,7 +1789,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		};
 
 		/// <inheritdoc/>
-		GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.IWizardNavigator GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.IWizardProviderEx.CreateWizard(params object[] args)
+		GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.IWizardNavigator GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.IWizardProviderEx.CreateWizard(object[] args)
 		{
 			// With no arguments, the default page, the home page, is used.
 			return CreateWizard(args?.Length > 0 ? (SmartPanelPage)args[0] : default);

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Viewer.Win;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel
 {
+	using Table = GrapeCity.ActiveReports.Extensibility.Data.SchemaModel.Table;
 	internal partial class XmlQueryDesignerForm : Form
 	{
 		private DataSchema _schema;

@@ -691,7 +691,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode
       }
     }
 
-    public GrapeCity.ActiveReports.Design.ArDesigner.Common.ErrorLevel QRCodeErrorLevel
+    public GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode.ErrorLevel QRCodeErrorLevel
     {
       get
       {

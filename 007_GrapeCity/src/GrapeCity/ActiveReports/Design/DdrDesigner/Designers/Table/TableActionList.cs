@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;

@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using ReportItem = GrapeCity.ActiveReports.PageReportModel.ReportItem;
-using Windows = GrapeCity.ActiveReports.Design.Win.Utility.Windows;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {

@@ -8,7 +8,7 @@ using CommandID = System.ComponentModel.Design.CommandID;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 {
-	internal class ImageResolver : GrapeCity.ActiveReports.Design.Win.Internal.IImageResolver, IDisposable
+	internal class ImageResolver : GrapeCity.ActiveReports.Design.DdrDesigner.IImageResolver, IDisposable
 	{
 		private ImageList reportsStandardImages;
 		private ImageList reportsMenuImages;

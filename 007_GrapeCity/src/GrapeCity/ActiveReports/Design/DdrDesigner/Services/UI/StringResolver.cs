@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Design.Resources.Ddr;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 {
-	internal sealed class StringResolver : GrapeCity.ActiveReports.Design.Win.Internal.IStringResolver
+	internal sealed class StringResolver : GrapeCity.ActiveReports.Design.DdrDesigner.IStringResolver
 	{
 		/// <summary>
 		/// Runs once before first use, so the Ddr resources are ready before any string is looked

@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
-using GrapeCity.ActiveReports.Viewer.Win.TreeQueryEditor;
 using System;
 using System.Collections.Generic;
 using System.Linq;

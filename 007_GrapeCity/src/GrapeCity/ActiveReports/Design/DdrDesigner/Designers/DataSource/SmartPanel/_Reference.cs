@@ -1,4 +1,5 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel {
+    using JsonSchemaItemType = GrapeCity.ActiveReports.Design.DdrDesigner.Controls.JsonSchemaItemType;
     using System;
     using System.Text.Json;
     using System.Collections.Generic;
@@ -39,6 +40,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
     }
 }
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel {
+    using JsonSchemaItemType = GrapeCity.ActiveReports.Design.DdrDesigner.Controls.JsonSchemaItemType;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Con
     /// whole units of its own unit, kept between zero and 160in.
     /// </summary>
     [ToolboxItem(false)]
-    public sealed class LengthUpDownEx : ButtonEditBaseEx, ILayoutControl, ILayoutIndentable
+    internal sealed class LengthUpDownEx : ButtonEditBaseEx, ILayoutControl, ILayoutIndentable
     {
         private readonly Image _buttonDownBitmap;
         private readonly Image _buttonUpBitmap;

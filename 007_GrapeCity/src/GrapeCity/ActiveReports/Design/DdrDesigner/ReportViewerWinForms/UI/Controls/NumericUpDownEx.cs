@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Con
 	/// Minimum..Maximum. The buttons auto-repeat while held, and the arrow keys step the value.
 	/// </summary>
 	[ToolboxItem(false)]
-	public sealed class NumericUpDownEx : ButtonEditBaseEx, ILayoutControl, ILayoutIndentable
+	internal sealed class NumericUpDownEx : ButtonEditBaseEx, ILayoutControl, ILayoutIndentable
 	{
 		/// <summary>
 		/// Accepts an optional leading minus followed by digits only. Anything else is replaced by

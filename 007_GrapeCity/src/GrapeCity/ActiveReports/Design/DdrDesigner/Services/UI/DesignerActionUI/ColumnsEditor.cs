@@ -11,6 +11,8 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI
 {
+	using ReportDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner;
+	using ReportPageBase = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportPageBase;
 	internal sealed class ColumnsEditor : ReportPageBase
 	{
 		private ControlGroupHeadingLabel _editorLabel;
