@@ -38,6 +38,7 @@ using GrapeCity.ActiveReports.Core.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using InPlaceEditor = GrapeCity.ActiveReports.Design.Win.Internal.RichTextItemEditor;
 	using WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode;
 	using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
 	[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Under review")]

@@ -26,6 +26,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 {
+    using DefaultServiceProvider = GrapeCity.ActiveReports.Design.Win.Internal.DesignerHost2;
     using DesignerActionListBase = GrapeCity.ActiveReports.Design.Win.Internal.ReportItemCompositeCommands;
     using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
     using FixedPage = GrapeCity.ActiveReports.PageReportModel.FixedPage;

@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 {
+	using InPlaceEditor = GrapeCity.ActiveReports.Design.Win.Internal.RichTextItemEditor;
 	using System;
 	using System.Drawing;
 	using System.ComponentModel;

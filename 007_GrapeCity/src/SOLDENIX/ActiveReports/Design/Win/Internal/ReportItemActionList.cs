@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 	using System.Collections;
 	using System.Linq;
 	using GrapeCity.ActiveReports.Design.DdrDesigner;

@@ -11,6 +11,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.XmlAndJsonDataProvider
 {
+    using StackLayoutPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
     /// <summary>
     /// Editor for an XML data source that switches between external, embedded and expression pages,
     /// keeping the page choice and field values in step with the view model in both directions.
