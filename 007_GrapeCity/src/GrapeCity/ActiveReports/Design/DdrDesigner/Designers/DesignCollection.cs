@@ -34,6 +34,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 		public ISite Site { get; set; }
 
+		/// <summary>
+		/// The collection editor's caption (004's copy of this class holds it too); null leaves the editor's own.
+		/// </summary>
+		public string Title { get; set; }
+
 		public virtual bool SkipComponentChanged
 		{
 			get { return false; }

@@ -81,11 +81,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
     private RectangleRoundings _rectangleRoundings;
 
     private readonly SmartPanelBehaviorService _behaviorService;
-    private readonly Design.Win.Extended.Reports.Designer.Shape.ReportItemDesigner _roundedShapeDesigner;
+    private readonly ReportItemDesigner _roundedShapeDesigner;
 
     private CornerType _enabledCorners = CornerType.All;
 
-    public RectangleRoundingsController(SmartPanelBehaviorService behaviorService, Design.Win.Extended.Reports.Designer.Shape.ReportItemDesigner shape)
+    public RectangleRoundingsController(SmartPanelBehaviorService behaviorService, ReportItemDesigner shape)
     {
       _behaviorService = behaviorService;
       _roundedShapeDesigner = shape;

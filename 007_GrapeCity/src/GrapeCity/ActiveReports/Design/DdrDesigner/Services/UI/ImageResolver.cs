@@ -184,6 +184,17 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 			return null;
 		}
 
+		/// <summary>
+		/// The icon named <paramref name="baseName"/> in the size asked for, from the designer's
+		/// resources (named baseName_size, as the smart panels' icons are); null when there is none.
+		/// </summary>
+		public Image GetIcon(string baseName, int size)
+		{
+			if (string.IsNullOrEmpty(baseName))
+				return null;
+			return CommonResources.ResourceManager.GetObject(baseName + "_" + size, CommonResources.Culture) as Image;
+		}
+
 		#region IDisposable Members
 
 		/// <summary>

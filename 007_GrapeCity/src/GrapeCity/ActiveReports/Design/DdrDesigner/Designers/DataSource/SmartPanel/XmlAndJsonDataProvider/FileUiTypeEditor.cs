@@ -5,6 +5,7 @@ using System.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.XmlAndJsonDataProvider
 {
+	using FileTypeEditorBase = GrapeCity.ActiveReports.Design.Win.Internal.FileDropDownTypeEditorBase;
 	/// <summary>
 	/// File editor whose dialog title, filter and drop-down extension depend on the builder's
 	/// current provider type.
