@@ -6,7 +6,6 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
-using IBackgroundImage = GrapeCity.ActiveReports.PageReportModel.IBackgroundImage;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 using System.ComponentModel.Design;

@@ -6,15 +6,15 @@ using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
-using PageReport = GrapeCity.ActiveReports.PageReportModel.Document.PageReport;
+using PageReport = GrapeCity.ActiveReports.PageReport;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 {
   internal abstract class BaseTextInputFieldDesigner : BaseInputFieldDesigner, IFieldSelectorDesigner, ITextEditorDesigner, IFontStyleDesigner
   {
 
-    private GrapeCity.ActiveReports.Design.Win.Internal.DataObjectNavigatorService2 _dataObjectService;
-    private GrapeCity.ActiveReports.Design.Win.Internal.DataSourceSchemaCache _dataSourceSchemaCacheService;
+    private GrapeCity.ActiveReports.Design.Win.Internal.IDataObjectNavigatorFactory _dataObjectService;
+    private GrapeCity.ActiveReports.Design.Win.Internal.ISchemaStore _dataSourceSchemaCacheService;
     private bool _showFieldSelector;
     private TextEditorController _editor;
 
@@ -88,21 +88,21 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
       }
     }
 
-    public GrapeCity.ActiveReports.Design.Win.Internal.DataSourceSchemaCache DataSourceSchemaCacheService
+    public GrapeCity.ActiveReports.Design.Win.Internal.ISchemaStore DataSourceSchemaCacheService
     {
       get
       {
         // Looked up once and cached. A failed lookup stays null and is tried again on the next
         // access.
-        return _dataSourceSchemaCacheService ?? (_dataSourceSchemaCacheService = GetService(typeof(GrapeCity.ActiveReports.Design.Win.Internal.DataSourceSchemaCache)) as GrapeCity.ActiveReports.Design.Win.Internal.DataSourceSchemaCache);
+        return _dataSourceSchemaCacheService ?? (_dataSourceSchemaCacheService = GetService(typeof(GrapeCity.ActiveReports.Design.Win.Internal.ISchemaStore)) as GrapeCity.ActiveReports.Design.Win.Internal.ISchemaStore);
       }
     }
 
-    public GrapeCity.ActiveReports.Design.Win.Internal.DataObjectNavigatorService2 DataObjectService
+    public GrapeCity.ActiveReports.Design.Win.Internal.IDataObjectNavigatorFactory DataObjectService
     {
       get
       {
-        return _dataObjectService ?? (_dataObjectService = GetService(typeof(GrapeCity.ActiveReports.Design.Win.Internal.DataObjectNavigatorService2)) as GrapeCity.ActiveReports.Design.Win.Internal.DataObjectNavigatorService2);
+        return _dataObjectService ?? (_dataObjectService = GetService(typeof(GrapeCity.ActiveReports.Design.Win.Internal.IDataObjectNavigatorFactory)) as GrapeCity.ActiveReports.Design.Win.Internal.IDataObjectNavigatorFactory);
       }
     }
 
@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
     /// Numeric and date fields are accepted, plus fields of type Object, Boolean or String. Any
     /// other type, such as char, is refused.
     /// </summary>
-    public bool IsFieldTypeAllowed(GrapeCity.ActiveReports.Design.Win.Internal.SchemaField field)
+    public bool IsFieldTypeAllowed(GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField field)
     {
       if (GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsNumericOrDateField(field))
         return true;
@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
       return false;
     }
 
-    public void OnFieldSelectorSetValue(GrapeCity.ActiveReports.Design.Win.Internal.SchemaField field, ExpressionInfo newValue)
+    public void OnFieldSelectorSetValue(GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField field, ExpressionInfo newValue)
     {
       // The chosen schema field is ignored; only the expression is applied.
       SetValue(newValue);
