@@ -1,0 +1,29 @@
+// Written for the build: the Report smart panel's resource class under the name its pages read it by
+// (declared in no file of the tree): SmartPanels.Report holds its members; the ones that class lacks are added
+// here in the generated form.
+namespace GrapeCity.ActiveReports.Design.Resources {
+    internal class ReportSmartPanel : SmartPanels.Report {
+        
+        internal static System.Drawing.Bitmap Appearance_16 {
+            get {
+                object obj = ResourceManager.GetObject("Appearance_16", Culture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Data_Output_16 {
+            get {
+                object obj = ResourceManager.GetObject("Data_Output_16", Culture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap General_16 {
+            get {
+                object obj = ResourceManager.GetObject("General_16", Culture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+    }
+}
