@@ -26,6 +26,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 {
+    using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
     using DefaultServiceProvider = GrapeCity.ActiveReports.Design.Win.Internal.DesignerHost2;
     using DesignerActionListBase = GrapeCity.ActiveReports.Design.Win.Internal.ReportItemCompositeCommands;
     using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;

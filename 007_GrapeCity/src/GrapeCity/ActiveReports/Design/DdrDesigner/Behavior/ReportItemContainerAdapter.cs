@@ -19,6 +19,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 {
+	using Action = System.Action;
 	/// <summary>
 	/// Keeps a report item collection and the child designer controls of one container designer in
 	/// step, and routes add, delete and z-order changes through layout-change notifications.

@@ -16,6 +16,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+    using Image = System.Drawing.Image;
     /// <summary>
     /// Provides methods to populate the field selector.
     /// </summary>

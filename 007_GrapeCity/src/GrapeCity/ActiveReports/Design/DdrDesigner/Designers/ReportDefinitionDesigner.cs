@@ -45,6 +45,8 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using DesignerActionService = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionService;
+	using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
 	[ToolboxItem(false)]
 	[ToolboxItemFilter("GrapeCity.ActiveReports.PageReportModel.ReportComponent", ToolboxItemFilterType.Custom)]
 	public sealed class ReportDefinitionDesigner : Control, IRootDesigner, IReportDesignerFactory, IToolboxUser, ITypeDescriptorFilterService

@@ -21,6 +21,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+    using TextAlign = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.TextAlign;
     internal class StyleDesigner : ItemDesignerBase
     {
         private const string ResourcePrefix = "Style";

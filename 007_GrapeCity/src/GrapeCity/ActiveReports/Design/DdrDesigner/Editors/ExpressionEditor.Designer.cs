@@ -1,5 +1,7 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors
 {
+    using ReportParameter = GrapeCity.ActiveReports.PageReportModel.ReportParameter;
+    using DataRow = System.Data.DataRow;
     using GrapeCity.ActiveReports.Design.Resources;
     using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
     using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;

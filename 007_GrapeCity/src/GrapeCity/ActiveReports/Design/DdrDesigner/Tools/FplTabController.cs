@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {
+    using DesignerActionService = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionService;
     /// <summary>
     /// Provides the methods for controlling the FPL pages 
     /// through the tab control.

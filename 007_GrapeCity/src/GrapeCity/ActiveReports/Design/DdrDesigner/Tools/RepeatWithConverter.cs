@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {
+	using Container = GrapeCity.ActiveReports.PageReportModel.Container;
 	/// <summary>
 	///		This class provides a way to get the possible values of RepeatWith property.
 	/// </summary>

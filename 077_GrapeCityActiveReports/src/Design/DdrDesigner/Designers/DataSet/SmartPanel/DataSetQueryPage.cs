@@ -33,6 +33,7 @@ using ExpressionForm = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Expressi
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+    using Action = System.Action;
 
     internal sealed class DataSetQueryPage : DataSetBasePageWithSchemaUpdate
     {

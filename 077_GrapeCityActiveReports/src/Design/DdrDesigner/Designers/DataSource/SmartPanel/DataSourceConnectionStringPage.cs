@@ -2,6 +2,7 @@ using System.ComponentModel.Design;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel
 {
+	using Action = System.Action;
 	using System;
 	using System.Windows.Forms;
 	using System.Windows.Forms.Design;

@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 {
+	using CellRange = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid.Models.CellRange;
 	using System.Collections.Generic;
 	using System.ComponentModel.Design;
 	using System.Drawing;

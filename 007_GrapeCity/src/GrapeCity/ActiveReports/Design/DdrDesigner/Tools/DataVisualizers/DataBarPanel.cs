@@ -20,6 +20,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DataVisualizers
 {
+    using Image = System.Drawing.Image;
     /// <summary>
     /// Editor panel for the DataBar function: six editors bound to one shared wrapper, a preview
     /// picture box, and a check box that switches between the five- and six-argument forms of the

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls
 {
+	using DesignerActionService = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionService;
 	/// <summary>
 	///		Provides an editor for the name of a report item referred to as a result of
 	///		<c>ReportItem.Site(For Components).Name</c>.
