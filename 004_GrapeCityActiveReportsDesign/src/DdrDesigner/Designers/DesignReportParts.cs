@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using Resources = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
 	internal sealed class DesignReportPart : ItemDesignerBase<ReportPart>
 	{
 		private readonly DesignReportPartsCollection _parentCollection;

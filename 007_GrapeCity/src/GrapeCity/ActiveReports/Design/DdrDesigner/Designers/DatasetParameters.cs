@@ -10,6 +10,7 @@ using Parameter = GrapeCity.ActiveReports.PageReportModel.Parameter;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using Resources = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
 	/// <summary>
 	/// Exposes a data region's dataset parameters as one editable property in the Data category;
 	/// the component must not be null.
@@ -67,8 +68,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			this.AddProperty(this, p => p.Filters,
 				Categories.Data,
 				new EditorAttribute(typeof(FiltersUiTypeEditor<CustomReportItem>), typeof(System.Drawing.Design.UITypeEditor)),
-				new DisplayNameAttribute(Resources.PropertyFilters),
-				new DescriptionAttribute(Resources.PropertyFiltersDescription));
+				new DisplayNameAttribute(GrapeCity.ActiveReports.Design.Resources.CommonResources.PropertyFilters),
+				new DescriptionAttribute(GrapeCity.ActiveReports.Design.Resources.CommonResources.PropertyFiltersDescription));
 		}
 
 		public DatasetParameterCollection DatasetParameters { get; private set; }
