@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
         /// </summary>
         SizeF Size { get; }
 
-        PaperOrientation PaperOrientation { get; }
+        Extensibility.Rendering.Components.PaperOrientation PaperOrientation { get; }
 
         IReadOnlyList<IPageDataItem> Items { get; }
 

@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 
         public RenderedPage(Action<Graphics, TargetDeviceKind> draw,
             SizeF size,
-            PaperOrientation paperOrientation,
+            Extensibility.Rendering.Components.PaperOrientation paperOrientation,
             IInteractivityProvider interactivity,
             IReadOnlyList<IPageDataItem> items,
             string? bodyBgColor = null)
@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
             _items = items;
         }
 
-        public PaperOrientation PaperOrientation { get; }
+        public Extensibility.Rendering.Components.PaperOrientation PaperOrientation { get; }
 
         public SizeF Size { get; }
 
