@@ -9,6 +9,10 @@ using GrapeCity.ActiveReports.Win.Internal;
 
 namespace GrapeCity.ActiveReports
 {
+	using PaperSizesProvider = GrapeCity.ActiveReports.Rendering.Tools.PaperSizesProvider;
+	using PaperSize = System.Drawing.Printing.PaperSize;
+	using Printer = GrapeCity.ActiveReports.Win.Printing.Printer;
+
 	/// <summary>
 	/// Print settings that own the printer only when they create it themselves; a printer passed in
 	/// is left for its owner to dispose.
@@ -164,11 +168,11 @@ namespace GrapeCity.ActiveReports
 				.FirstOrDefault();
 			// An all-default result means no paper size matched, so a custom form with the
 			// computed dimensions is returned.
-			if ((paper.paperSize == PaperSizesProvider.PaperSizes.Undefined && paper.widthUsed == default && paper.heightUsed == default))
+			if ((paper.PaperSize == PaperSizesProvider.PaperSizes.Undefined && paper.Width == default && paper.Height == default))
 			{
-				return (PaperSizesProvider.PaperSizes.ARCustomForm, twidth, theight);
+				return (PaperSizesProvider.PaperSizes.Custom, twidth, theight);
 			}
-			return paper;
+			return (paper.PaperSize, paper.Width, paper.Height);
 		}
 
 		public PrinterSettings(Printer printer, PrintOptions printOptions)

@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Win.Internal;
 namespace GrapeCity.ActiveReports.Printing
 {
     using PageSettings = System.Drawing.Printing.PageSettings;
+    using PrinterSettings = System.Drawing.Printing.PrinterSettings;
 
     /// <summary>
     /// Conversions between the report printing settings and the GDI printing settings.

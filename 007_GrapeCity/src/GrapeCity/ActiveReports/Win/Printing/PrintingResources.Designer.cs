@@ -1039,6 +1039,15 @@ namespace GrapeCity.ActiveReports.Win.Printing {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Canceling ........ .
+        /// </summary>
+        internal static string CancelingStatus_Text {
+            get {
+                return ResourceManager.GetString("CancelingStatus_Text", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Cancel.
         /// </summary>
         internal static string PrintingStatus_Cancel {

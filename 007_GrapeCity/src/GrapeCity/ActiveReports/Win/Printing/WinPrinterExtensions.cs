@@ -16,6 +16,6 @@ namespace GrapeCity.ActiveReports.Win.Printing
         /// Gets the Win Forms <see cref="IWinPrinter"/> instance associated with the <see cref="Printer"/>.
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]
-        public static IWinPrinter GetWinPrinter(this Printer printer) => printer.WinPrinter;
+        public static IWinPrinter GetWinPrinter(this GrapeCity.ActiveReports.Printing.Printer printer) => printer.WinPrinter;
     }
 }

@@ -5,5 +5,7 @@ namespace GrapeCity.Viewer.Common.Model
 	public interface IPageDocument
 	{
 		DocumentModel.IPage GetPage(int pageIndex);
+
+		int? PageCount { get; }
 	}
 }

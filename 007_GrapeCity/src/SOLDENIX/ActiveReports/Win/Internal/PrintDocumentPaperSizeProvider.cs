@@ -3,6 +3,8 @@ using System.Drawing.Printing;
 
 namespace GrapeCity.ActiveReports.Win.Internal
 {
+	using PrinterSettings = System.Drawing.Printing.PrinterSettings;
+
 	/// <summary>
 	/// Reads paper sizes from the printer behind a PrintDocument. The printer's validity is checked
 	/// once, and the size in inches is computed only after a change.

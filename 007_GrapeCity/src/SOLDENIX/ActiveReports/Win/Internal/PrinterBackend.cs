@@ -2,6 +2,8 @@ using System.Drawing.Printing;
 
 namespace GrapeCity.ActiveReports.Win.Internal
 {
+	using PrinterSettings = System.Drawing.Printing.PrinterSettings;
+
 	/// <summary>
 	/// Provides the paper size queries either from a real printer or from the virtual fallback.
 	/// </summary>

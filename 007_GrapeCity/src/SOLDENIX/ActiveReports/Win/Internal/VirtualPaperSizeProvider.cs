@@ -2,6 +2,8 @@ using System.Drawing.Printing;
 
 namespace GrapeCity.ActiveReports.Win.Internal
 {
+	using PrinterSettings = System.Drawing.Printing.PrinterSettings;
+
 	/// <summary>
 	/// Supplies a fixed list of standard paper sizes so the designer can lay out pages when no
 	/// printer can be queried. Sizes are in hundredths of an inch, as System.Drawing.Printing uses,

@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 		/// <summary>
 		/// Derived from BoundsF on every read, so it follows the attached item.
 		/// </summary>
-		public GrapeCity.Viewer.Common.Rect Bounds => SystemDrawingExtensions.ToRect(BoundsF);
+		public GrapeCity.Viewer.Common.Rect Bounds => GraphicsConversionExtensions.ToRect(BoundsF);
 
 		public virtual bool IsHyperLink => false;
 

@@ -4,6 +4,8 @@ using GrapeCity.Viewer.Common.Model.PageSetup;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
+	using PrinterSettings = GrapeCity.Viewer.Common.Model.PageSetup.PrinterSettings;
+
 	/// <summary>
 	/// The printer used by PageSetupModel's own constructors. It offers a fixed list of metric
 	/// sizes in millimetres, width then height.

@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Rdf
 		{
 			if (model == null)
 				throw new ArgumentNullException(nameof(model));
-			return new RdfDocumentRenderer(index => CanvasPageView.CreateAnno(model.GetSectionPage(index)));
+			return new RdfDocumentRenderer(index => SectionPageView.CreateAnno(model.GetSectionPage(index)));
 		}
 
 		private RdfDocumentRenderer(Func<int, PageView> render)
@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Rdf
 				// Captured once, so every page rendered later uses this document's compatibility
 				// mode and line breaking.
 				var doc = model.Document;
-				return new RdfDocumentRenderer(index => CanvasPageView.Create(doc.Pages[index], doc.CompatibilityMode, doc.LineBreaking, model.FontsFactory));
+				return new RdfDocumentRenderer(index => SectionPageView.Create(doc.Pages[index], doc.CompatibilityMode, doc.LineBreaking, model.FontsFactory));
 			}
 
 			public IDocumentRenderer Create(IApplicationContext context, GrapeCity.Viewer.Common.Model.DocumentModel document, DeviceKind device)

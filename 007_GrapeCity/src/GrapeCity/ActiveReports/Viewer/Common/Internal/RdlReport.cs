@@ -11,10 +11,9 @@ using GrapeCity.ActiveReports.Core.Rendering.Interactivity;
 using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.Core.Rendering.ReportParameters;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Events;
 using GrapeCity.ActiveReports.Extensibility.Rendering.IO;
 using GrapeCity.ActiveReports.Printing;
-using GrapeCity.ActiveReports.Rendering.Tools.PaperSizesProvider;
+using static GrapeCity.ActiveReports.Rendering.Tools.PaperSizesProvider;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
@@ -22,9 +21,12 @@ using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.PageSetup;
 using Size = GrapeCity.Viewer.Common.Size;
+using PaperSize = GrapeCity.Viewer.Common.Model.PageSetup.PaperSize;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
+	using PageSettings = GrapeCity.Viewer.Common.Model.PageSettings;
+
 	public sealed class RdlReport : ReportModelBase, IParameterizedReport, ILoadableFromFileAndStream, IDataSourceEvents
 	{
 		private SynchronizationContext _context;
@@ -302,7 +304,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 					if (cancelled)
 						_consumer.ShowWaitMessage = false;
 					// LoadState changes on the UI context, and only after the callbacks have run.
-					LoadState = cancelled ? LoadState.Cancelled : LoadState.Complete;
+					LoadState = cancelled ? LoadState.Cancelled : LoadState.Completed;
 
 					// The handler is detached per run, so handlers from repeated runs do not pile
 					// up.

@@ -2,6 +2,7 @@ using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Rendering.Components.ToC;
 using GrapeCity.Viewer.Common;
 using System;
+using Rect = GrapeCity.Viewer.Common.Rect;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

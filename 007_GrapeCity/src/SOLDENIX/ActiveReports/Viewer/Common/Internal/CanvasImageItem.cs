@@ -9,6 +9,7 @@ using System.Linq;
 using Size = GrapeCity.Viewer.Common.Size;
 using Rect = GrapeCity.Viewer.Common.Rect;
 using Point = System.Drawing.Point;
+using Color = System.Drawing.Color;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

@@ -84,9 +84,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
         /// Creates a fresh adapter per call and binds it to the item; returns null when the item is
         /// not of type T.
         /// </summary>
-        private static ITextLinkItem Probe<T, TAdapter>(CanvasItem item)
+        private static IHyperlinkItem Probe<T, TAdapter>(CanvasItem item)
             where T : CanvasItem
-            where TAdapter : CanvasTextAdapter<T>, new()
+            where TAdapter : CanvasItemAdapter<T>, new()
         {
             if (item is T)
             {

@@ -26,6 +26,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 	using GrapeCity.ActiveReports.Rendering.Components;
 	using GrapeCity.ActiveReports.Rendering.Tools;
 	using GrapeCity.ActiveReports.Viewer.Common.Internal;
+	using PaperOrientation = GrapeCity.ActiveReports.Extensibility.Rendering.Components.PaperOrientation;
 
 	/// <summary>
 	/// Graphics rendering extension.
@@ -252,7 +253,8 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 
 			try
 			{
-				using (var canvas = drawingPage.CreateCanvas())
+				var canvas = drawingPage.CreateCanvas();
+				using (canvas as IDisposable)
 				{
 					RenderPage(TargetDeviceKind.All, canvas, _metricsProvider, layoutPage, _evalMessageInfo);
 				}
@@ -278,7 +280,8 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 			IFontsFactory fonts)
 		{
 			GraphicsUnits.TwipsUnit(g);
-			using (var canvas = GraphicsCanvasFactory.Create(g, fonts, new GraphicsCanvasFactory.CanvasSettings { ImageConverterService = ImageConverterService.InstanceSkipMetafile, LineBreaking = SettingsExtensions.GetLineBreaking(_report) }))
+			var canvas = GraphicsCanvasFactory.Create(g, fonts, new GraphicsCanvasFactory.CanvasSettings { ImageConverterService = ImageConverterService.InstanceViewer, LineBreaking = SettingsExtensions.GetLineBreaking(_report) });
+			using (canvas as IDisposable)
 			{
 				drawingPage.Render(canvas, deviceKind);
 			}
@@ -469,7 +472,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 					   area =>
 					   area.ContentRange != null
 					   && (area.ReportItem == null
-						   || (!area.ReportItem.Hidden && area.ReportItem.TargetDevice.IsVisible(TargetDeviceKind.Screen))))
+						   || (!area.ReportItem.Hidden && LayersUtils.IsVisible(area.ReportItem.TargetDevice, TargetDeviceKind.Screen))))
 				   .Select(
 					   area =>
 					   {
@@ -561,8 +564,8 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 			var device = new TargetDevice(
 				config.Target,
 				interactivity: config.Interactivity
-					? InteractivityType.DataExtractAndDynamicFormatting
-					: InteractivityType.NoInteractivity,
+					? InteractivityType.InteractivityAreas
+					: InteractivityType.None,
 				CreatePageInfo(report, config),
 				isPaginated,
 				config.ProfessionalEdition);

@@ -18,9 +18,13 @@ using DrillthroughAction = GrapeCity.ActiveReports.Extensibility.Rendering.Compo
 using IAction = GrapeCity.ActiveReports.Extensibility.Rendering.Components.IAction;
 using ReportParameter = GrapeCity.ActiveReports.Viewer.Win.ReportParameter;
 using Size = GrapeCity.Viewer.Common.Size;
+using ChangeResult = GrapeCity.Viewer.Common.Model.Interactivity.ChangeResult;
+using ChangeType = GrapeCity.Viewer.Common.Model.Interactivity.ChangeType;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
+    using Resources = GrapeCity.ActiveReports.Viewer.Common.Properties.Resources;
+
     /// <summary>
     /// Document model.
     /// </summary>
@@ -202,7 +206,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                 if (actionKey.ToString() != string.Empty)
                 {
                     ApplyToggleSort(actionKey);
-                    return new ChangeResult(ChangeType.Relayout);
+                    return new ChangeResult(ChangeType.Relayout, null);
                 }
                 return ChangeResult.Empty;
             }
@@ -221,7 +225,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
             {
                 ClickHistory = history
             });
-            return new ChangeResult(ChangeType.Relayout);
+            return new ChangeResult(ChangeType.Relayout, null);
         }
 
         private void ApplyToggleSort(ActionKey actionKey)
@@ -525,12 +529,12 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
             {
                 // Toggle and sort areas accept events even when they carry no action, so the
                 // cursor reflects them as well.
-                AcceptsEvents = actions.Any(x => (x.Action != null && x.Action.ActionType != ActionType.Null) || x.EventType == InteractiveEventTypes.Toggle || x.EventType == InteractiveEventTypes.Sorting);
+                AcceptsEvents = actions.Any(x => (x.Action != null && x.Action.ActionType != ActionType.None) || x.EventType == InteractiveEventTypes.Toggle || x.EventType == InteractiveEventTypes.Sorting);
                 Point = point;
                 ShowTooltip = actions.Any(x => x.Tooltip != null);
                 // When several areas overlap at the point, the first one in hit-test order
                 // supplies the action, the toggle key and the tooltip.
-                _action = actions.FirstOrDefault(x => x.Action != null && x.Action.ActionType != ActionType.Null)?.Action;
+                _action = actions.FirstOrDefault(x => x.Action != null && x.Action.ActionType != ActionType.None)?.Action;
                 _actionKey = actions.FirstOrDefault(x => x.EventType == InteractiveEventTypes.Toggle || x.EventType == InteractiveEventTypes.Sorting)?.ActionKey ?? (ActionKey)string.Empty;
                 Tooltip toolTip = actions.FirstOrDefault(x => x.Tooltip != null)?.Tooltip;
                 if (toolTip != null)
@@ -647,7 +651,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                         }
                     }
                 }
-                var model = new RdlReport(renameDocument, appendPageCount: true);
+                var model = new RdlReport(renameDocument, doDocumentDisposing: true);
                 // Links the drill-through document to this document's report handlers.
                 model.Document.InitializeReportHandlers(Document);
                 return new GrapeCity.Viewer.Common.Model.Interactivity.DrillthroughAction(model);

@@ -91,10 +91,10 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 			if (emfStream == null)
 				return SizeF.Empty;
 
-			using (Image decodedImage = Image.FromStream(emfStream))
+			using (System.Drawing.Image decodedImage = System.Drawing.Image.FromStream(emfStream))
 			{
 				// Converts pixels to twips: 96 px at 96 dpi gives 1 inch, which is 1440.
-				return new Drawing.SizeF(decodedImage.Width / decodedImage.HorizontalResolution * 1440, decodedImage.Height / decodedImage.VerticalResolution * 1440);
+				return new System.Drawing.SizeF(decodedImage.Width / decodedImage.HorizontalResolution * 1440, decodedImage.Height / decodedImage.VerticalResolution * 1440);
 			}
 		}
 

@@ -89,7 +89,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                     var fontsFactory = (this._area.ReportItem?.GetService(typeof(IFontsFactory)) as IFontsFactory) ?? GlobalFonts.Fonts;
                     var renderingContext = RenderContextFactory.Create(canvas, fontsFactory, lineBreaking);
             
-                    renderingContext.RenderersFactory.GetRenderer<IGraphicsRenderer>(renderItem)
+                    renderingContext.RenderersFactory.GetRenderer<GrapeCity.ActiveReports.Drawing.IGraphicsRenderer>(renderItem)
                         .Render(renderingContext, this._area);
 
                     // Image sizing correction

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Viewer.Common;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
             Size dpi = PrinterGraphicsExtensions.IsPrinter(graphics) ? new Size(100, 100) : new Size(graphics.DpiX, graphics.DpiY);
             var matrix = graphics.Transform;
             // Gives pixels per twip, for example 96 / 1440 on a 96 DPI screen.
-            var scale = dpi / PageAdapter.TwipsPerInch;
+            var scale = dpi * (1 / PageAdapter.TwipsPerInch);
 
             // align render position in pixels
             float offsetX = (float)(matrix.OffsetX / scale.Width);

@@ -8,6 +8,8 @@ using GrapeCity.ActiveReports.Viewer.Common.Properties;
 using GrapeCity.Viewer.Common.Model;
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Common.Properties.Resources;
+
 	/// <summary>
 	/// View model for one report parameter in the parameter panel. It wraps the engine parameter
 	/// and keeps the two SortableParameterValues lists (offered values and chosen values) in step
@@ -184,6 +186,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 				this.SetProperty<string>(() => this.ExtendedInfo, ref this._extendedInfo, value);
 			}
 		}
+		public object SelectAllValue => this._parameter.SelectAllValue;
 		public bool SelectAll
 		{
 			get
@@ -265,7 +268,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 		{
 			// Sorts the valid values by label or by value, as OrderByCondition picks, in the
 			// direction OrderByDirection gives.
-			this._validValues = CollectionExtensions2.IfThenElse(this._parameter.ValidValues, () => this._parameter.OrderByDirection == GrapeCity.ActiveReports.PageReportModel.OrderByDirection.Ascending, (ParameterValueCollection e) => CollectionExtensions2.OrderBy(e, this._parameter.OrderByCondition, (ParameterValue x) => x.Label, (ParameterValue x) => x.Value), (ParameterValueCollection e) => CollectionExtensions2.OrderByDescending(e, this._parameter.OrderByCondition, (ParameterValue x) => x.Label, (ParameterValue x) => x.Value));
+			this._validValues = CollectionExtensions2.IfThenElse(this._parameter.ValidValues, () => this._parameter.OrderByDirection == GrapeCity.ActiveReports.PageReportModel.OrderByDirection.Asc, (ParameterValueCollection e) => CollectionExtensions2.OrderBy(e, this._parameter.OrderByCondition, (ParameterValue x) => x.Label, (ParameterValue x) => x.Value), (ParameterValueCollection e) => CollectionExtensions2.OrderByDescending(e, this._parameter.OrderByCondition, (ParameterValue x) => x.Label, (ParameterValue x) => x.Value));
 			// Each offered item's Index is its position in this sorted list. The chosen list uses
 			// those indexes to keep the same order.
 			this._availableValues = new ReportParameterViewModel.SortableParameterValues(this._validValues);
