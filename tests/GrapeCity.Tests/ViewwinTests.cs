@@ -1,0 +1,81 @@
+using System;
+using System.ComponentModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Document;
+using GrapeCity.ActiveReports.Document.Section;
+using GrapeCity.ActiveReports.Extensibility.Rendering;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
+using GrapeCity.ActiveReports.Rendering.IO;
+using UglyToad.PdfPig;
+using Xunit;
+using CorePage = GrapeCity.ActiveReports.Core.Document.Page;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// The library's example program (issue 15, examples/Example): the section report it builds in code and the page
+    /// report file it opens, both over the table of cars it makes. The licence checks stay in force: the section report's run
+    /// begins behind it (RunImpl), as SecloopTests does, the page document's behind PageDocument.Render (GetRenderableReport).
+    /// </summary>
+    public class ViewwinTests
+    {
+        private static string DataFile(string name) => Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", name);
+
+        [Fact]
+        public void ExampleSectionReportRunsToPagesOfTheCars()
+        {
+            var report = Example.Reports.SectionReport(Example.Reports.Cars());
+
+            Assert.Throws<LicenseException>(() => report.Run(false));
+            typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(report, new object[] { false });
+            var texts = report.Document.Pages.Cast<CorePage>()
+                .SelectMany(p => p.CanvasItems.Select(i => (i as DrawText)?.Text ?? (i as TextOut)?.Text ?? (i as DrawText2)?.Text)).ToList();
+
+            Assert.Single(texts, "Car list");
+            Assert.Contains("Alfa", texts);
+            Assert.Contains("Volvo", texts);
+            Assert.Contains("30,000", texts);
+            Assert.Contains("Page 1 of " + report.Document.Pages.Count, texts);
+        }
+
+        [Fact]
+        public void ExamplePageReportRendersTheTableItIsHanded()
+        {
+            var document = Example.Reports.PageReport(DataFile("pages.rdlx"), Example.Reports.Cars());
+            var pdfExtension = (IRenderingExtension)Activator.CreateInstance(typeof(PageReport).Assembly.GetType("GrapeCity.ActiveReports.Export.Pdf.Page.PdfRenderingExtension", true));
+            var streams = new MemoryStreamProvider();
+            Assert.Throws<LicenseException>(() => document.Render(pdfExtension, streams));
+            var report = (IReport)typeof(PageDocument).GetMethod("GetRenderableReport", BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(bool), typeof(bool) }, null)
+                .Invoke(document, new object[] { false, false });
+            pdfExtension.Render(report, streams, new System.Collections.Specialized.NameValueCollection());
+
+            var bytes = new MemoryStream();
+            using (var stream = streams.GetPrimaryStream().OpenStream()) { stream.Position = 0; stream.CopyTo(bytes); }
+            using (var pdf = PdfDocument.Open(bytes.ToArray()))
+            {
+                var text = string.Concat(pdf.GetPages().Select(p => p.Text));
+                Assert.True(pdf.NumberOfPages > 1);
+                Assert.Contains("Total 585000", text);
+                Assert.Contains("Alfa", text);
+                Assert.Contains("Volvo", text);
+            }
+        }
+
+        [Fact]
+        public void ExampleEndsWithUsageOrTheLibrarysMessageForAFileThatIsNoReport()
+        {
+            Assert.Equal(1, Example.Program.Main(new string[0]));
+            Assert.Equal(1, Example.Program.Main(new[] { "designer" }));
+            var error = new StringWriter();
+            var old = Console.Error;
+            Console.SetError(error);
+            try { Assert.Equal(2, Example.Program.Main(new[] { "viewer", DataFile("notareport.rdlx") })); }
+            finally { Console.SetError(old); }
+            Assert.Contains("notareport.rdlx: Unrecognized file format.", error.ToString());
+            Assert.Contains("There is no license detected for the SectionReport component.", error.ToString());
+        }
+    }
+}
