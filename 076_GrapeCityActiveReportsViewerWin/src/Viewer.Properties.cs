@@ -369,7 +369,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win
         /// </summary>
         /// <param name="stream">The document to load</param>
         /// <param name="format">The format of the document</param>
-        public void LoadDocument(System.IO.Stream stream, DocumentFormat format)
+        public void LoadDocument(System.IO.Stream stream, global::GrapeCity.Viewer.Common.DocumentFormat format)
         {
             this.LoadDocument(new StreamDocumentLoader(stream, format, LicenseLevel));
         }

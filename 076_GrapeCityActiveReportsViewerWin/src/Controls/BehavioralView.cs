@@ -163,13 +163,13 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 
         private static readonly Dictionary<uint, GestureType> _mapGestureId = new Dictionary<uint, GestureType>
         {
-            { GestureIds.GID_PAN, GestureType.Pan },
-            { GestureIds.GID_PRESSANDTAP, GestureType.PressAndTap },
-            { GestureIds.GID_ROTATE, GestureType.Rotate },
-            { GestureIds.GID_TWOFINGERTAP, GestureType.TwoFingerTap },
-            { GestureIds.GID_ZOOM, GestureType.Zoom },
-            { GestureIds.GID_BEGIN, GestureType.Begin },
-            { GestureIds.GID_END, GestureType.End }
+            { NativeMethods.GID_PAN, GestureType.Pan },
+            { NativeMethods.GID_PRESSANDTAP, GestureType.PressAndTap },
+            { NativeMethods.GID_ROTATE, GestureType.Rotate },
+            { NativeMethods.GID_TWOFINGERTAP, GestureType.TwoFingerTap },
+            { NativeMethods.GID_ZOOM, GestureType.Zoom },
+            { NativeMethods.GID_BEGIN, GestureType.Begin },
+            { NativeMethods.GID_END, GestureType.End }
         };
 
         private bool HandleGestureMessage(Message m)

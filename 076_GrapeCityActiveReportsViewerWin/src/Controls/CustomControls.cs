@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Drawing.Drawing2D;
 using System.Drawing.Text;
 using System.Runtime.InteropServices;
-using GrapeCity.ActiveReports.Viewer.Win.Renderer;
 using GrapeCity.ActiveReports.Viewer.Win.Globalization;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.VisualStyles;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Internal;
-using GrapeCity.ActiveReports.Viewer.Win.Internal.Localization;
 using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls

@@ -18,7 +18,7 @@ using Point = System.Drawing.Point;
 using BorderedAdornerViewModel = GrapeCity.Viewer.Common.ViewModel.BorderedAdornerViewModel;
 using AnnotationItemViewModel = GrapeCity.Viewer.Common.ViewModel.AnnotationItemViewModel;
 using AnnotationLayerViewModel = GrapeCity.Viewer.Common.ViewModel.AnnotationLayerViewModel;
-using AnnotationKind = GrapeCity.Viewer.Common.Model.Annotations.AnnotationKind;
+using AnnotationKind = GrapeCity.Viewer.Common.Model.AnnotationKind;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {

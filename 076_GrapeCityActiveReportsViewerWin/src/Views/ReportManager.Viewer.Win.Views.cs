@@ -5,6 +5,8 @@ using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
+using Color = System.Drawing.Color;
+using Point = System.Drawing.Point;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Properties;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;

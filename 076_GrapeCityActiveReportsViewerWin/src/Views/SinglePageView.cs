@@ -344,6 +344,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 
 		internal override bool IsPagedScrolling => false;
 
+		protected override int PagedScrollingTotalPages => throw new NotSupportedException();
+
 		private Rectangle TranslatePageToScreen(Rect pageArea)
 		{
 			var screenOffset = (_pageBounds.Location + new Size(ScrollPosition)).ToPoint();

@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Rendering.Components.ToC;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
+using TocTreeNode = GrapeCity.ActiveReports.Rendering.Components.ToC.TocTreeNode;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {

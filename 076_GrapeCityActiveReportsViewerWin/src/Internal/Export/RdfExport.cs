@@ -75,12 +75,12 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
 			/// <summary>
 			/// Constructor for RdfOptions class
 			/// </summary>
-			/// <remarks>Initialize the RdfFormat with PageAndSectionDocs</remarks>
+			/// <remarks>Initialize the RdfFormat with ARNet</remarks>
 			public RdfOptions()
 			{
-				// The constructor sets PageAndSectionDocs to match the DefaultValue attribute, so
+				// The constructor sets ARNet to match the DefaultValue attribute, so
 				// the grid shows the starting value as the default rather than as a change.
-				RdfFormat = RdfFormat.PageAndSectionDocs;
+				RdfFormat = RdfFormat.ARNet;
 			}
 
 			/// <summary>
@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
 			/// See also <see cref="RdfFormat">Rdf Format Enumeration</see>
 			/// </summary>
 			[LocalizedDescription("RdfFormat_Desc")]
-			[DefaultValue(RdfFormat.PageAndSectionDocs)]
+			[DefaultValue(RdfFormat.ARNet)]
 			public RdfFormat RdfFormat { get; set; }
 
 			/// <summary>
@@ -97,7 +97,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
 			/// </summary>
 			[LocalizedDescription("SaveOptions_Desc")]
 			[ExportDisplayNameRes("SaveOptions_Name")]
-			[DefaultValue(SaveOptions.None)]
+			[DefaultValue(SaveOptions.Normal)]
 			public SaveOptions SaveOptions { get; set; }
 		}
 	}

@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
-using GrapeCity.ActiveReports.Viewer.Win.Controls.Devices;
 using System.Drawing;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors

@@ -2,7 +2,6 @@ using System;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 using System.Windows.Forms;
 using System.Drawing;
-using GrapeCity.ActiveReports.Viewer.Win.Controls.Devices;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
 {

@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
-using GrapeCity.ActiveReports.Viewer.Win.Controls.Devices;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
+using Point = System.Drawing.Point;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
 {

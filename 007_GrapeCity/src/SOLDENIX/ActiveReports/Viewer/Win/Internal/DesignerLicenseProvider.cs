@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
         /// <summary>
         /// Designer access is decided by license validity rather than by purchase records.
         /// </summary>
-        internal override Features2 FeatureRequired => Features2.WinDesigner;
+        internal override Features FeatureRequired => Features.WinDesigner;
 
         /// <summary>
         /// 指定されたライセンスにより<see cref="LicensedComponent.Designer.WinDesigner">ActiveReports Designerの機能</see>が使用できるか判定します。
@@ -22,7 +22,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
         {
             // Either the license carries the WinDesigner feature, or, in App Tools mode only, any
             // valid handle is accepted.
-            return LicenseExtensions.IsLicensed(license, Features2.WinDesigner) || (LicenseEnvironment.IsAppToolsLicensingMode && IsValid(license));
+            return LicenseExtensions.IsLicensed(license, Features.WinDesigner) || (LicenseEnvironment.IsAppToolsLicensingMode && IsValid(license));
         }
 
         private static bool IsValid(License license)

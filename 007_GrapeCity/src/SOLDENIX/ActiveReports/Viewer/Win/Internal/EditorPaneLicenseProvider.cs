@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
     /// </summary>
     internal sealed class EditorPaneLicenseProvider : LicenseProviderBase2
     {
-        internal override Features2 FeatureRequired => Features2.EditorPane;
+        internal override Features FeatureRequired => Features.EditorPane;
 
         /// <summary>
         /// 指定されたライセンスにより<see cref="LicensedComponent.EditorPane">ActiveReports.EditorPaneの機能</see>が使用できるか判定します。
@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
         /// <returns>ActiveReports.EditorPaneの機能を使用可能な場合は true, 使用できない場合は false を戻します。</returns>
         public static bool IsLicensed(License license)
         {
-            return LicenseExtensions.IsLicensed(license, Features2.EditorPane);
+            return LicenseExtensions.IsLicensed(license, Features.EditorPane);
         }
     }
 }

@@ -38,12 +38,12 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 
 		public static bool IsLicensed(License license)
 		{
-			return license.IsLicensed(GrapeCity.Licenses.Features2.Engine);
+			return license.IsLicensed(GrapeCity.Licenses.Features.Engine);
 		}
 
 		public static bool IsProLicensed(License license)
 		{
-			return license.IsLicensed(GrapeCity.Licenses.Features2.EnginePro);
+			return license.IsLicensed(GrapeCity.Licenses.Features.EnginePro);
 		}
 
 		/// <summary>

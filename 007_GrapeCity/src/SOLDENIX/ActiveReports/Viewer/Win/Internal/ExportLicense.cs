@@ -9,22 +9,22 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 	/// </summary>
 	internal class ExportLicense : EngineLicense
 	{
-		internal override Features2 FeatureRequired
+		internal override Features FeatureRequired
 		{
 			get
 			{
-				return Features2.Export;
+				return Features.Export;
 			}
 		}
 
 		public static bool IsLicensed(License license)
 		{
-			return license.IsLicensed(Features2.Export);
+			return license.IsLicensed(Features.Export);
 		}
 
 		public static bool IsProLicensed(License license)
 		{
-			return license.IsLicensed(Features2.ExportPro);
+			return license.IsLicensed(Features.ExportPro);
 		}
 
 		public static bool IsTrial(License license)

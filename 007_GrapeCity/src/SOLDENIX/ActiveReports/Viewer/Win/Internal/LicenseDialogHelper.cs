@@ -18,18 +18,18 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 		/// Error covers any unusable license; only an expired trial warns, and every other state,
 		/// including an expired full license, is Info.
 		/// </summary>
-		public static LicenseDialogKind2 GetDialogKind(LicenseInfo info)
+		public static LicenseDialogKind GetDialogKind(LicenseInfo info)
 		{
 			if (info.IsEmpty || !info.Exist || !info.Valid)
 			{
-				return LicenseDialogKind2.Error;
+				return LicenseDialogKind.Error;
 			}
 			// 超期试用版
 			if (info.IsTrial && info.Expired)
 			{
-				return LicenseDialogKind2.Warning;
+				return LicenseDialogKind.Warning;
 			}
-			return LicenseDialogKind2.Info;
+			return LicenseDialogKind.Info;
 		}
 		
 		/// <summary>
@@ -159,7 +159,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
         /// <summary>
         /// Same as the overload below with Environment.NewLine as the line separator.
         /// </summary>
-        public static string GetDialogBodyText(Type type, LicenseInfo info, out LicenseDialogWebLinkTarget2 webLinkTarget)
+        public static string GetDialogBodyText(Type type, LicenseInfo info, out LicenseDialogWebLinkTarget webLinkTarget)
 			=> GetDialogBodyText(type, info, Environment.NewLine, out webLinkTarget);
 
         /// <summary>
@@ -169,9 +169,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
         /// <param name="webLinkTarget">
         /// If the value is not None, display the WebLink Label on the License Dialog box.
         /// </param>
-        public static string GetDialogBodyText(Type type, LicenseInfo info, string newLine, out LicenseDialogWebLinkTarget2 webLinkTarget)
+        public static string GetDialogBodyText(Type type, LicenseInfo info, string newLine, out LicenseDialogWebLinkTarget webLinkTarget)
         {
-	        webLinkTarget = LicenseDialogWebLinkTarget2.None;
+	        webLinkTarget = LicenseDialogWebLinkTarget.None;
 
             string licenseName = type.Name;
             if (info.UsageMode == LicenseUsageMode.Designtime)
@@ -194,14 +194,14 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
                 {
                     if (!info.Expired)
                     {
-                        webLinkTarget = LicenseDialogWebLinkTarget2.GotoWebShop;
+                        webLinkTarget = LicenseDialogWebLinkTarget.GotoWebShop;
                         return string.Format(
                             GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignTrialNotExpiredBodyShop,
                             info.DaysLeft);
                     }
                     else
                     {
-                        webLinkTarget = LicenseDialogWebLinkTarget2.GotoWebShop;
+                        webLinkTarget = LicenseDialogWebLinkTarget.GotoWebShop;
                         return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignTrialExpiredBody,
                             AboutResources.ActiveReportsSalesEmail,
                             AboutResources.ActiveReportsSupportEmail,
@@ -210,7 +210,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
                 }
                 else if (!info.IsPRO)
                 {
-                    webLinkTarget = LicenseDialogWebLinkTarget2.GotoWebShop;
+                    webLinkTarget = LicenseDialogWebLinkTarget.GotoWebShop;
                     return string.Format(
 	                    GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2
 		                    .DesignTrialNeverExpiredBody);
@@ -262,19 +262,19 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
         /// The None target and any other unlisted value throw, so call this only when the body set
         /// a target.
         /// </summary>
-        public static string GetDialogWebLinkText(LicenseDialogWebLinkTarget2 webLinkTarget)
+        public static string GetDialogWebLinkText(LicenseDialogWebLinkTarget webLinkTarget)
         {
 	        switch (webLinkTarget)
 	        {
-				case LicenseDialogWebLinkTarget2.GotoWebFAQ:
+				case LicenseDialogWebLinkTarget.GotoWebFAQ:
 		        {
 			        return GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignLinkFAQ;
 		        }
-				case LicenseDialogWebLinkTarget2.GotoWebActivation:
+				case LicenseDialogWebLinkTarget.GotoWebActivation:
                 {
                     return GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignLinkActivation;
                 }
-				case LicenseDialogWebLinkTarget2.GotoWebShop:
+				case LicenseDialogWebLinkTarget.GotoWebShop:
                 {
                     return GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignLinkShop;
                 }

@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 		/// True only for an existing, valid, unexpired LicenseHandle whose feature flags include
 		/// every bit of the given feature.
 		/// </summary>
-		public static bool IsLicensed(this License license, Features2 feature)
+		public static bool IsLicensed(this License license, Features feature)
 		{
 			LicenseHandle handle = license as LicenseHandle;
 			if (handle != null)

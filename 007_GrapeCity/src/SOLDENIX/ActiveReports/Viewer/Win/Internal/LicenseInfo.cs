@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 		/// <summary>
 		/// 获取当前许可支持的功能
 		/// </summary>
-		public GrapeCity.Licenses.Features2 Features { get; }
+		public GrapeCity.Licenses.Features Features { get; }
 
 		/// <summary>
 		/// Leaves every other field at its default, so IsEmpty is true and Features is its zero
@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 			bool exist, bool valid,
 			bool isTrial, bool expired, int daysLeft,
 			DateTime compiledDate, string computerName,
-			GrapeCity.Licenses.Features2 features, string licenseText)
+			GrapeCity.Licenses.Features features, string licenseText)
 		{
 			this.UsageMode = usageMode;
 			this.Exist = exist;
@@ -85,7 +85,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 			this.ComputerName = computerName;
 			// IsPRO is taken from the Professional flag alone, so ParseFeatures("all") yields a
 			// PRO license even without other flags.
-			this.IsPRO = features.HasFlag(GrapeCity.Licenses.Features2.Professional);
+			this.IsPRO = features.HasFlag(GrapeCity.Licenses.Features.Professional);
 			this.Features = features;
 			this.LicenseText = licenseText;
 		}

@@ -156,21 +156,21 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 					features: ParseFeatures(original.Features), original.LicenseText);
 
 		/// <summary>
-		/// 解析字符串格式的功能字符串为 Features2 类型
+		/// 解析字符串格式的功能字符串为 Features 类型
 		/// </summary>
 		/// <param name="features">以逗号分隔的功能列表</param>
 		/// <returns></returns>
-		private GrapeCity.Licenses.Features2 ParseFeatures(string features)
+		private GrapeCity.Licenses.Features ParseFeatures(string features)
 		{
 			// "all" must match exactly and skips the list parsing; any other text starts from
 			// Standard and adds flags, e.g. "designer, export-pro" gives
 			// Standard|WinDesigner|ExportPro.
 			if (features == "all")
 			{
-				return Features2.Professional;
+				return Features.Professional;
 			}
 
-			Features2 value = Features2.Standard;
+			Features value = Features.Standard;
 
 			if (string.IsNullOrEmpty(features))
 			{
@@ -181,36 +181,36 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 			string[] set = features.Split(',').Select(p => p.Trim()).ToArray();
 			if (set.Contains("web-viewer"))
 			{
-				value |= Features2.WebViewer;
+				value |= Features.WebViewer;
 			}
 			if (set.Contains("web-designer"))
 			{
-				value |= Features2.WebDesigner;
+				value |= Features.WebDesigner;
 			}
 			if (set.Contains("designer"))
 			{
-				value |= Features2.WinDesigner;
+				value |= Features.WinDesigner;
 			}
 			if (set.Contains("control-pro"))
 			{
-				value |= Features2.EnginePro;
+				value |= Features.EnginePro;
 			}
 			if (set.Contains("export-pro"))
 			{
-				value |= Features2.ExportPro;
+				value |= Features.ExportPro;
 			}
 			if (set.Contains("web-forms-viewer"))
 			{
-				value |= Features2.WebFormsViewer;
+				value |= Features.WebFormsViewer;
 			}
 			return value;
 		}
 
 
 		/// <summary>
-		/// 需要的功能，如 GrapeCity.Licenses.Features2.WinDesigner
+		/// 需要的功能，如 GrapeCity.Licenses.Features.WinDesigner
 		/// </summary>
-		internal virtual Features2 FeatureRequired => Features2.None;
+		internal virtual Features FeatureRequired => Features.None;
 
 		/// <summary>
 		/// True when the entry assembly is named "lc" in any case; false when there is no entry
@@ -287,7 +287,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 			{
 				if (info.IsTrial)
 				{
-					if (usageMode == LicenseUsageMode.Designtime && this.FeatureRequired == Features2.None)
+					if (usageMode == LicenseUsageMode.Designtime && this.FeatureRequired == Features.None)
 					{
 						return false;
 					}
@@ -296,7 +296,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 				{
 					// A full license skips the dialog when it is PRO, when no feature is required,
 					// or when it includes the required feature.
-					if(info.IsPRO || this.FeatureRequired == Features2.None)
+					if(info.IsPRO || this.FeatureRequired == Features.None)
 						return false;
 					else
 						return !info.Features.HasFlag(this.FeatureRequired);

@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 {
     internal class ViewerLicenseProvider : LicenseProviderBase2
     {
-        internal override Features2 FeatureRequired => Features2.WinViewer;
+        internal override Features FeatureRequired => Features.WinViewer;
         internal override bool AllowShowDialog(LicenseUsageMode usageMode, LicenseInfo info, object instance)
         {
             // With no component instance there is nothing to attach a dialog to, so it is

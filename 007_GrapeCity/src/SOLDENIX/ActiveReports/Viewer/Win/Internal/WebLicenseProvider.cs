@@ -11,8 +11,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
     /// </summary>
     internal class WebLicenseProvider : LicenseAboutBox
     {
-        internal override Features2 FeatureRequired { get; }
-        public WebLicenseProvider(Features2 feature)
+        internal override Features FeatureRequired { get; }
+        public WebLicenseProvider(Features feature)
         {
             this.FeatureRequired = feature;
         }
