@@ -11,6 +11,8 @@ using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
+using Color = System.Drawing.Color;
+using Point = System.Drawing.Point;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {

@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Design.Win.Controls;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.ViewModel;
+using DpiConverter = GrapeCity.ActiveReports.Viewer.Win.Internal.DpiHelper;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {

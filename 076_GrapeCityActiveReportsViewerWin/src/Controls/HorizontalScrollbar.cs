@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Viewer.Win.Internal;
+using df = GrapeCity.ActiveReports.Viewer.Win.Internal.DpiHelper;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {

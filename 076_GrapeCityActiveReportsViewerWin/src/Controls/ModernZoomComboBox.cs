@@ -5,6 +5,7 @@ using GrapeCity.Viewer.Common.ViewModel;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using Point = System.Drawing.Point;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {

@@ -10,6 +10,7 @@ using System.Drawing;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Windows.Forms;
+using df = GrapeCity.ActiveReports.Viewer.Win.Internal.DpiHelper;
 using static GrapeCity.ActiveReports.Viewer.Common.Internal.BindingExtensions;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 using GrapeCity.ActiveReports.Viewer.Win.Internal;
 using GrapeCity.Viewer.Common.Model;
+using df = GrapeCity.ActiveReports.Viewer.Win.Internal.DpiHelper;
 using static GrapeCity.ActiveReports.Viewer.Common.Internal.BindingExtensions;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls

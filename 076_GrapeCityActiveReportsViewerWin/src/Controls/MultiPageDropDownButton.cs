@@ -15,15 +15,15 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 #endif
     {
         private MultiPageDropdown _multiPageDropdown;
-        internal static readonly Size DropDownMaximumSizeMouseMode = Internal.df.Scale(new Size(150, 140));
-        internal static readonly Size DropDownMinimumSizeMouseMode = Internal.df.Scale(new Size(90, 40));
-        internal static int DropDownCellSizeMouseMode = (int)Math.Round(24 * Internal.df.ScalingFactor.Width);
-        internal static int DropDownCellSpacingMouseMode = (int)Math.Round(2 * Internal.df.ScalingFactor.Height);
+        internal static readonly Size DropDownMaximumSizeMouseMode = Internal.DpiHelper.Scale(new Size(150, 140));
+        internal static readonly Size DropDownMinimumSizeMouseMode = Internal.DpiHelper.Scale(new Size(90, 40));
+        internal static int DropDownCellSizeMouseMode = (int)Math.Round(24 * Internal.DpiHelper.ScalingFactor.Width);
+        internal static int DropDownCellSpacingMouseMode = (int)Math.Round(2 * Internal.DpiHelper.ScalingFactor.Height);
 
-        internal static readonly Size DropDownMaximumSizeTouchMode = Internal.df.Scale(new Size(300, 275));
-        internal static readonly Size DropDownMinimumSizeTouchMode = Internal.df.Scale(new Size(90, 40));
-        internal static int DropDownCellSizeTouchMode = (int)Math.Round(51 * Internal.df.ScalingFactor.Height);
-        internal static int DropDownCellSpacingTouchMode = (int)Math.Round(3 * Internal.df.ScalingFactor.Height);
+        internal static readonly Size DropDownMaximumSizeTouchMode = Internal.DpiHelper.Scale(new Size(300, 275));
+        internal static readonly Size DropDownMinimumSizeTouchMode = Internal.DpiHelper.Scale(new Size(90, 40));
+        internal static int DropDownCellSizeTouchMode = (int)Math.Round(51 * Internal.DpiHelper.ScalingFactor.Height);
+        internal static int DropDownCellSpacingTouchMode = (int)Math.Round(3 * Internal.DpiHelper.ScalingFactor.Height);
 
         /// <summary>
         /// Initializes a new instance of the <see cref="MultiPageDropDownButton"/> class. 

@@ -8,6 +8,7 @@ using System.Windows.Forms.VisualStyles;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Internal;
 using GrapeCity.Viewer.Common.Model;
+using df = GrapeCity.ActiveReports.Viewer.Win.Internal.DpiHelper;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {

@@ -118,10 +118,10 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
             button.AutoSize = false;
             // Size and image are scaled here because ImageScaling is None, so the toolstrip will
             // not resize the image itself.
-            button.Size = Internal.df.Scale(new System.Drawing.Size(32, 32));
+            button.Size = Internal.DpiHelper.Scale(new System.Drawing.Size(32, 32));
             button.ImageScaling = ToolStripItemImageScaling.None;
             // Scales whatever image is current, so the modern icons must be assigned above first.
-            button.Image = Internal.df.ScaleImage(button.Image);
+            button.Image = Internal.DpiHelper.ScaleImage(button.Image);
             button.DisplayStyle = ToolStripItemDisplayStyle.Image;
             button.Margin = new System.Windows.Forms.Padding(4, 4, 4, 4);
             button.Padding = new System.Windows.Forms.Padding(4, 4, 4, 4);

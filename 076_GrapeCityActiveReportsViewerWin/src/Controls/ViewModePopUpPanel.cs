@@ -7,6 +7,10 @@ using GrapeCity.ActiveReports.Viewer.Win.Behaviors;
 using GrapeCity.ActiveReports.Viewer.Win.Internal;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.ViewModel;
+using Color = System.Drawing.Color;
+using Point = System.Drawing.Point;
+using Size = System.Drawing.Size;
+using df = GrapeCity.ActiveReports.Viewer.Win.Internal.DpiHelper;
 using Action=System.Action;
 using Viewer = GrapeCity.ActiveReports.Viewer.Win.Viewer;
 

@@ -11,6 +11,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Size = System.Drawing.Size;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {

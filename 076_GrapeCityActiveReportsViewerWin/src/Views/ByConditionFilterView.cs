@@ -13,6 +13,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 	using System.Drawing;
 	using System.Linq;
 	using System.Windows.Forms;
+	using Point = System.Drawing.Point;
+	using Size = System.Drawing.Size;
 
 	internal sealed class ByConditionFilterView : UserControl, IColorableControl
 	{

@@ -9,6 +9,8 @@ using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel.Interactivity;
+using Point = System.Drawing.Point;
+using Size = System.Drawing.Size;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {

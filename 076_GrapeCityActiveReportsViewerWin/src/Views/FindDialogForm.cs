@@ -13,6 +13,7 @@ using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
 using System.Runtime.InteropServices;
+using Color = System.Drawing.Color;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {

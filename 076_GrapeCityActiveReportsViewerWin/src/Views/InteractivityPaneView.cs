@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Viewer.Common.ViewModel.Interactivity;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel.Interactivity;
+using Size = System.Drawing.Size;
 using static GrapeCity.ActiveReports.Viewer.Common.Internal.BindingExtensions;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views

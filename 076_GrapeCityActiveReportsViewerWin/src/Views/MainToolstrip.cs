@@ -13,6 +13,8 @@ using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
 using GrapeCity.ActiveReports.Viewer.Win.Globalization;
 using GrapeCity.ActiveReports.Viewer.Win.Internal;
+using Color = System.Drawing.Color;
+using Size = System.Drawing.Size;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {

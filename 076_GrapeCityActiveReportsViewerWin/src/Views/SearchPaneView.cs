@@ -13,6 +13,7 @@ using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
 
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
+using Size = System.Drawing.Size;
 
 using ColorableTextBox = GrapeCity.ActiveReports.Viewer.Win.Theming.ColorableTextBox;
 using UITheme = GrapeCity.Viewer.Common.Model.UITheme;

@@ -14,6 +14,10 @@ using GrapeCity.Viewer.Common;
 using System.Runtime.InteropServices;
 using System.Drawing;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
+using Color = System.Drawing.Color;
+using Point = System.Drawing.Point;
+using Size = System.Drawing.Size;
+using df = GrapeCity.ActiveReports.Viewer.Win.Internal.DpiHelper;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
+using Size = System.Drawing.Size;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views.ParameterViews
 {

@@ -15,9 +15,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
     {
         static AboutBox()
         {
-            // Runs once, before any instance exists, so the LicenseResource2 lookups in the
+            // Runs once, before any instance exists, so the LicenseResource lookups in the
             // properties below already go through the localized resource manager.
-            LocalizedResourceManager.InjectTo(typeof(LicenseResource2));
+            LocalizedResourceManager.InjectTo(typeof(LicenseResource));
         }
         public static void Show()
         {
@@ -232,22 +232,22 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
         private FlowLayoutPanel flowLayoutPanel1;
         private Button _buttonOK;
 
-        private string Title { get { return string.Format(LicenseResource2.About_DialogTitle, this.Product); } }
-        private string Product { get { return string.Format(LicenseResource2.About_ProductName, ProductDetails2.MajorVersion); } }
+        private string Title { get { return string.Format(LicenseResource.About_DialogTitle, this.Product); } }
+        private string Product { get { return string.Format(LicenseResource.About_ProductName, ProductDetails2.MajorVersion); } }
         private string WebURL { get { return "https://www.reportvendor.example/reports"; } }
-        private string VersionPrompt { get { return LicenseResource2.About_VersionPrompt; } }
-        private string FileVersionPrompt { get { return LicenseResource2.About_FileVersionPrompt; } }
+        private string VersionPrompt { get { return LicenseResource.About_VersionPrompt; } }
+        private string FileVersionPrompt { get { return LicenseResource.About_FileVersionPrompt; } }
         /// <summary>
         /// Shows ProductVersion only when it contains a hyphen, and FileVersion otherwise.
         /// </summary>
         private string FileVersion { get { var v = FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetExecutingAssembly().Location); return !v.ProductVersion.Contains("-") ? v.FileVersion : v.ProductVersion; } }
-        private string AssemblyVersionPrompt { get { return LicenseResource2.About_AssemblyVersionPrompt; } }
+        private string AssemblyVersionPrompt { get { return LicenseResource.About_AssemblyVersionPrompt; } }
         /// <summary>
         /// Version can be null, in which case the label text becomes null.
         /// </summary>
         private string AssemblyVersion { get { return this.GetType().Assembly.GetName().Version?.ToString(); } }
-        internal string LawInformation { get { return LicenseResource2.About_LawInformation; } }
-        internal string OKButtonCaption { get { return LicenseResource2.About_OKButtonCaption; } }
+        internal string LawInformation { get { return LicenseResource.About_LawInformation; } }
+        internal string OKButtonCaption { get { return LicenseResource.About_OKButtonCaption; } }
 
         private void InitializeLocallizedInformations()
         {

@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 	static class LicenseDialogHelper
 	{
 		private static readonly string ProductName = string.Format(
-			GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.About_ProductName,
+			GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.About_ProductName,
 			ProductDetails2.MajorVersion);
 
 		/// <summary>
@@ -39,9 +39,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 		{
 			if (info.IsTrial)
 			{
-				return GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.TrialVersion;
+				return GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.TrialVersion;
 			}
-			return GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DialogText;
+			return GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.DialogText;
 		}
 
 		public static string GetDialogHeaderText(Type type, LicenseInfo info)
@@ -59,7 +59,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
                 if (!info.Exist)
                 {
                     return string.Format(
-                        GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignNotExistHeader,
+                        GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.DesignNotExistHeader,
                         LicenseDialogHelper.ProductName,
                         newLine
                     );
@@ -67,7 +67,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
                 else if (!info.Valid)
                 {
                     return string.Format(
-                        GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignInvalidHeader,
+                        GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.DesignInvalidHeader,
                         licenseName,
                         newLine
                         );
@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
                     if (info.Expired)
                     {
                         return string.Format(
-	                        GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignTrialExpiredHeader,
+	                        GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.DesignTrialExpiredHeader,
 	                        LicenseDialogHelper.ProductName,
 	                        newLine
                         );
@@ -85,7 +85,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
                     else
                     {
                         return string.Format(
-	                        GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2
+	                        GrapeCity.ActiveReports.Licensing.Resources.LicenseResource
 		                        .DesignTrialNotExpiredHeader,
 	                        LicenseDialogHelper.ProductName,
 	                        newLine,
@@ -96,7 +96,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
                 else if (!info.IsPRO)
                 {
                     return string.Format(
-	                    GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignTrialNeverExpiredHeader,
+	                    GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.DesignTrialNeverExpiredHeader,
 	                    LicenseDialogHelper.ProductName,
 	                    licenseName,
 	                    newLine
@@ -109,14 +109,14 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 	            {
 		            // Called without arguments, so the resource text is used as is, apart from
 		            // brace escapes.
-		            return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.RunNoLicenseHeader);
+		            return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.RunNoLicenseHeader);
 	            }
 	            else
 	            {
 		            if (!info.Exist)
 		            {
 			            return string.Format(
-				            GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.RunNotExistHeader,
+				            GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.RunNotExistHeader,
 				            LicenseDialogHelper.ProductName,
 				            licenseName,
 				            newLine);
@@ -124,7 +124,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 		            else if (!info.Valid)
 		            {
 			            return string.Format(
-				            GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.RunInvalidHeader,
+				            GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.RunInvalidHeader,
 				            licenseName,
 				            newLine);
 		            }
@@ -133,13 +133,13 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 			            if (info.Expired)
 			            {
 				            return string.Format(
-					            GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.RunTrialExpiredHeader,
+					            GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.RunTrialExpiredHeader,
 					            newLine);
 			            }
 			            else
 			            {
 				            return string.Format(
-					            GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.RunTrialNotExpiredHeader,
+					            GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.RunTrialNotExpiredHeader,
 					            newLine,
 					            info.DaysLeft);
 			            }
@@ -147,7 +147,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 		            else if (!info.IsPRO)
 		            {
 			            return string.Format(
-				            GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.RunTrialNeverExpiredHeader,
+				            GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.RunTrialNeverExpiredHeader,
 				            newLine);
 		            }
 	            }
@@ -180,14 +180,14 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
                 // always describe the same state.
                 if (!info.Exist)
                 {
-                    return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2
+                    return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource
                         .DesignNotExistBody);
                 }
 
                 if (!info.Valid)
                 {
                     return string.Format(
-                        GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignInvalidBody);
+                        GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.DesignInvalidBody);
                 }
 
                 if (info.IsTrial)
@@ -196,13 +196,13 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
                     {
                         webLinkTarget = LicenseDialogWebLinkTarget.GotoWebShop;
                         return string.Format(
-                            GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignTrialNotExpiredBodyShop,
+                            GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.DesignTrialNotExpiredBodyShop,
                             info.DaysLeft);
                     }
                     else
                     {
                         webLinkTarget = LicenseDialogWebLinkTarget.GotoWebShop;
-                        return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignTrialExpiredBody,
+                        return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.DesignTrialExpiredBody,
                             AboutResources.ActiveReportsSalesEmail,
                             AboutResources.ActiveReportsSupportEmail,
                             newLine, newLine, newLine);
@@ -212,7 +212,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
                 {
                     webLinkTarget = LicenseDialogWebLinkTarget.GotoWebShop;
                     return string.Format(
-	                    GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2
+	                    GrapeCity.ActiveReports.Licensing.Resources.LicenseResource
 		                    .DesignTrialNeverExpiredBody);
                 }
             }
@@ -220,18 +220,18 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
             {
                 if (info.IsEmpty)
                 {
-                    return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2
+                    return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource
                         .RunNoLicenseBody, type.Name);
                 }
                 if (!info.Exist)
                 {
-                    return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.RunNotExistBody,
+                    return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.RunNotExistBody,
                         licenseName);
                 }
 
                 if (!info.Valid)
                 {
-                    return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.RunInvalidBody,
+                    return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.RunInvalidBody,
                         licenseName);
                 }
 
@@ -239,17 +239,17 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
                 {
                     if (!info.Expired)
                     {
-                        return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2
+                        return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource
                             .RunTrialNotExpiredBody, licenseName);
                     }
 
-                    return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.RunTrialExpiredBody,
+                    return string.Format(GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.RunTrialExpiredBody,
                         licenseName);
                 }
                 else if (!info.IsPRO)
                 {
                     return string.Format(
-	                    GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.RunTrialNeverExpiredBody,
+	                    GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.RunTrialNeverExpiredBody,
 	                    licenseName);
                 }
             }
@@ -268,15 +268,15 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 	        {
 				case LicenseDialogWebLinkTarget.GotoWebFAQ:
 		        {
-			        return GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignLinkFAQ;
+			        return GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.DesignLinkFAQ;
 		        }
 				case LicenseDialogWebLinkTarget.GotoWebActivation:
                 {
-                    return GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignLinkActivation;
+                    return GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.DesignLinkActivation;
                 }
 				case LicenseDialogWebLinkTarget.GotoWebShop:
                 {
-                    return GrapeCity.ActiveReports.Licensing.Resources.LicenseResource2.DesignLinkShop;
+                    return GrapeCity.ActiveReports.Licensing.Resources.LicenseResource.DesignLinkShop;
                 }
 	        }
 

@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 	{
 		static LicenseProviderBase()
 		{
-			LocalizedResourceManager.InjectTo(typeof(global::GrapeCity.ActiveReports.Licensing.Strings2));
+			LocalizedResourceManager.InjectTo(typeof(global::GrapeCity.ActiveReports.Licensing.Strings));
 		}
 
 		/// <summary>
@@ -390,29 +390,29 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 
 			if (info.IsEmpty)
 			{
-				message = string.Format(Strings2.Exception_NoLicense, str);
+				message = string.Format(Strings.Exception_NoLicense, str);
 			}
 			else if (!info.Exist)
 			{
 				// license for type "{0}" is not exist.
-				message = string.Format(Strings2.Exception_LicenseNotExist, str);
+				message = string.Format(Strings.Exception_LicenseNotExist, str);
 			}
 			else if (!info.Valid)
 			{
 				// license for type "{0}" is invalid.
-				message = string.Format(Strings2.Exception_LicenseInvalid, str);
+				message = string.Format(Strings.Exception_LicenseInvalid, str);
 			}
 			else if (info.Expired)
 			{
 				// license is expired.
-				message = Strings2.Exception_LicenseExpired;
+				message = Strings.Exception_LicenseExpired;
 			}
 			return message;
 		}
 
 		internal virtual void OnError(LicenseUsageMode usageMode, Type type)
 		{
-			string message = Strings2.ErrorCodeMessage;
+			string message = Strings.ErrorCodeMessage;
 			throw new LicenseException(type, default, message);
 		}
 

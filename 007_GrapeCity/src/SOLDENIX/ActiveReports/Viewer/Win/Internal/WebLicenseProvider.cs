@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
                 return message;
             }
 
-            return string.Format(Strings2.Exception_WebLicenseMessage, message, ProductDetails2.MajorVersion);
+            return string.Format(Strings.Exception_WebLicenseMessage, message, ProductDetails2.MajorVersion);
         }
 
         /// <summary>
@@ -47,13 +47,13 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
 
         private static string GetWebErrorCodeMessage()
         {
-            var message = Strings2.ErrorCodeMessage;
+            var message = Strings.ErrorCodeMessage;
             if (string.IsNullOrEmpty(message))
             {
                 return message;
             }
 
-            return string.Format(Strings2.Exception_WebLicenseMessage, message, ProductDetails2.MajorVersion);
+            return string.Format(Strings.Exception_WebLicenseMessage, message, ProductDetails2.MajorVersion);
         }
         internal override LicenseInfo GetRunTimeLicense(Type type)
         {
