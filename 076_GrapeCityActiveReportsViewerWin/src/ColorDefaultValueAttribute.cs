@@ -30,11 +30,11 @@ namespace GrapeCity.ActiveReports.Viewer.Win
             {
                 // A null or empty name and the name Transparent both yield the transparent color.
                 if (string.IsNullOrEmpty(_colorName))
-                    return Internal.cw.ToSystem(GrapeCity.Viewer.Common.Color.Transparent);
+                    return GrapeCity.ActiveReports.Viewer.Common.Internal.GraphicsConversionExtensions.ToSystem(GrapeCity.Viewer.Common.Color.Transparent);
 
                 var c = DrawColor.FromName(_colorName);
                 if (c == DrawColor.Transparent)
-                    return Internal.cw.ToSystem(GrapeCity.Viewer.Common.Color.Transparent);
+                    return GrapeCity.ActiveReports.Viewer.Common.Internal.GraphicsConversionExtensions.ToSystem(GrapeCity.Viewer.Common.Color.Transparent);
 
                 // An alpha from 0 to 255 is applied, so (128, "Red") gives ARGB 128,255,0,0. Any
                 // other alpha, such as -1 from the one-argument constructor, gives an opaque

@@ -10,6 +10,8 @@ using GrapeCity.Viewer.Common.Model.Interactivity;
 
 namespace GrapeCity.ActiveReports.Viewer.Win
 {
+	// The viewer's own conversions (Viewer.Common.Internal's GraphicsConversionExtensions repeats them in this one assembly).
+	using static GrapeCity.ActiveReports.Viewer.Win.Internal.GdiConversionExtensions;
     public partial class Viewer
     {
         /// <summary>

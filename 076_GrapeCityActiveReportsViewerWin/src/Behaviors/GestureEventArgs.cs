@@ -42,6 +42,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
 
 		public Size PanVelocity { get; }
 
+		/// <summary>Set by a behaviour that has taken the gesture, so the ones after it leave it.</summary>
+		public bool Handled { get; set; }
+
 		private uint Distance => (uint)(_info.ullArguments & 0xFFFFFFFF);
 	}
 }

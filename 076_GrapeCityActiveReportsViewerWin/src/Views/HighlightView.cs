@@ -9,6 +9,8 @@ using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {
+	// The viewer's own conversions (Viewer.Common.Internal's GraphicsConversionExtensions repeats them in this one assembly).
+	using static GrapeCity.ActiveReports.Viewer.Win.Internal.GdiConversionExtensions;
 	internal class HighlightView : IGraphicsRenderer
 	{
 		public static readonly Color SelectionFrameColor = Color.BlueViolet;

@@ -122,8 +122,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 
             // Scaling runs last, so it multiplies the sizes the modern style has already set.
             ScaleToDpi(
-                Internal.ScreenMetrics.ScreenResolution.X,
-                Internal.ScreenMetrics.ScreenResolution.Y);
+                Internal.GraphicsExtensions2.ScreenResolution.X,
+                Internal.GraphicsExtensions2.ScreenResolution.Y);
         }
 
         /// <summary>

@@ -20,6 +20,8 @@ using Color = System.Drawing.Color;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {
+	// The viewer's own conversions (Viewer.Common.Internal's GraphicsConversionExtensions repeats them in this one assembly).
+	using static GrapeCity.ActiveReports.Viewer.Win.Internal.GdiConversionExtensions;
 	internal sealed class SinglePageView : BehavioralView
 	{
 		private readonly SinglePageViewModel _viewModel;

@@ -20,6 +20,8 @@ using GcSize = GrapeCity.Viewer.Common.Size;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {
+	// The viewer's own conversions (Viewer.Common.Internal's GraphicsConversionExtensions repeats them in this one assembly).
+	using static GrapeCity.ActiveReports.Viewer.Win.Internal.GdiConversionExtensions;
     internal sealed class ThumbnailsView : UserControl, IColorableControl
     {
         private const int Megapixel = 1048576;
