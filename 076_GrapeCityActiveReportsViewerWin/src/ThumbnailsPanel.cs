@@ -4,6 +4,7 @@ using GrapeCity.Viewer.Common.ViewModel;
 
 namespace GrapeCity.ActiveReports.Viewer.Win
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
     /// <summary>
     /// Represents panel the display thumbnails.
     /// </summary>

@@ -11,6 +11,7 @@ using GrapeCity.Viewer.Common.ViewModel;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
     /// <summary>
     /// WinForms implementation that shows the properties dialog modally and offers Properties and
     /// Delete in a right-click menu.

@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Properties;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
     /// <summary>
     /// Base view that routes mouse, keyboard and gesture input to the pluggable Behavior group
     /// before the default ScrollableView handling runs.

@@ -16,6 +16,7 @@ using Point = System.Drawing.Point;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
     /// <summary>
     /// Warning strip with a one-line message row and a collapsible details area. Its height
     /// switches between the top panel alone and top plus bottom panel, so both heights are

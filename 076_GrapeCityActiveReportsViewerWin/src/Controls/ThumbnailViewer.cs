@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
 	/// <summary>
 	/// The viewer that shows thumbnails of document pages.
 	/// </summary>

@@ -15,6 +15,7 @@ using Size = System.Drawing.Size;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
     /// <summary>
     /// Toolbar combo box that mirrors the model's zoom in both directions, showing the Page Width
     /// or Full Page caption instead of a percentage when one of those modes is active.

@@ -18,6 +18,7 @@ using static GrapeCity.ActiveReports.Viewer.Common.Internal.BindingExtensions;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
     /// <summary>
     /// Interactivity Pane View for Active Reports Windows Viewer.
     /// </summary>

@@ -22,6 +22,7 @@ using AnnotationKind = GrapeCity.Viewer.Common.Model.AnnotationKind;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
 	// The viewer's own conversions (Viewer.Common.Internal's GraphicsConversionExtensions repeats them in this one assembly).
 	using static GrapeCity.ActiveReports.Viewer.Win.Internal.GdiConversionExtensions;
 	#region MultiPageView

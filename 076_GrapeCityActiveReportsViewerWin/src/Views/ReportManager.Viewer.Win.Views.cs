@@ -17,6 +17,7 @@ using Size = System.Drawing.Size;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
     internal static class ModernColors
     {
         public static Color Main = Color.FromArgb(32, 95, 120);

@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
 	/// <summary>
 	/// Toolbar for the report viewer that mirrors a ToolbarViewModel. Every handler it attaches to
 	/// its own items is kept in _bindings so Dispose can detach it.

@@ -12,6 +12,7 @@ using GrapeCity.Viewer.Common.Model.Interactivity;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
 	internal class DocumentBehavior : BehaviorBase
 	{
 		private readonly BehavioralView _view;
