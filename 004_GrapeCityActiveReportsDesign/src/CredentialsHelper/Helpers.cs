@@ -10,6 +10,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.CredentialsHelper
 {
+    using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     /// <summary>
     /// A user name and password pair. It counts as empty only when both parts are null or empty.
     /// </summary>

@@ -12,6 +12,7 @@ using Barcode = GrapeCity.ActiveReports.SectionReportModel.Barcode;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using StringFormat = System.Drawing.StringFormat;
     /// <summary>
     /// Draws barcode parts given in twips onto a GDI+ surface, converting each coordinate to pixels
     /// with the surface DPI.

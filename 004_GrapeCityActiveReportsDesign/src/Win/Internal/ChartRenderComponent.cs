@@ -27,6 +27,9 @@ using System.Globalization;
 using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal;
+using ChartType = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.ChartType;
+using ChartSubtype = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.ChartSubtype;
+using Rectangle = System.Drawing.Rectangle;
 
 /// <summary>
 /// Design-time chart used only for the designer preview; data-bound members of IChart throw

@@ -34,6 +34,9 @@ using InputTextAlign = GrapeCity.ActiveReports.Document.Section.InputTextAlign;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using Shape = GrapeCity.ActiveReports.SectionReportModel.Shape;
+    using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
+    using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
     /// <summary>
     /// Extensions for ARControl to draw it
     /// </summary>

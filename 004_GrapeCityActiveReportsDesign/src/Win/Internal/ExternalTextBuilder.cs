@@ -6,6 +6,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Design.AI.Reporting;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal;
+using Image = System.Drawing.Image;
 
 internal sealed class ExternalTextBuilder : OcrReportItemBuilder
 {

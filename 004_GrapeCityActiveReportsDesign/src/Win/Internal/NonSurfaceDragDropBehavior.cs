@@ -24,38 +24,4 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
         }
     }
-
-    /// <summary>
-    /// Information for sizing and moving
-    /// </summary>
-    internal sealed class SizeMoveEventArgs : EventArgs
-    {
-        private readonly SizeMoveCapabilities capabilities;
-        private readonly Point point;
-
-        /// <summary>
-        /// Both values are fixed at construction; handlers can read but never change them.
-        /// </summary>
-        public SizeMoveEventArgs(SizeMoveCapabilities capabilities, Point point)
-        {
-            this.capabilities = capabilities;
-            this.point = point;
-        }
-
-        /// <summary>
-        /// Size and move capabilities
-        /// </summary>
-        public SizeMoveCapabilities Capabilities
-        {
-            get { return this.capabilities; }
-        }
-
-        /// <summary>
-        /// Mouse position
-        /// </summary>
-        public Point Point
-        {
-            get { return this.point; }
-        }
-    }
 }

@@ -6,6 +6,7 @@ using System.Drawing;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using Image = System.Drawing.Image;
     /// <summary>
     /// Shared base for builders that place recognized items on the report page, scaled to fit
     /// inside the margins.

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using TextBox = System.Windows.Forms.TextBox;
     /// <summary>
     /// Edits the name, data type, test value and input source of a single ParameterItem.
     /// </summary>

@@ -22,6 +22,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using HeaderFooterDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.HeaderFooterDesigner;
 	internal partial class ReportExplorerTree : ExplorerTreeBase
 	{
 		public ITabPagesService TabPagesService { get; set; }

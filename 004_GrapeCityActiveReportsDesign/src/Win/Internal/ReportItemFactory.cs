@@ -508,16 +508,4 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
         }
     }
-
-    internal static class PageBreakFactory
-    {
-        internal static PageBreak GetPageBreakForGroup(bool startEachGroupOnNewPage)
-        {
-            // A group without the option gets an explicit None break rather than no break object.
-            if (!startEachGroupOnNewPage)
-                return new PageBreak() { BreakLocation = BreakLocation.None };
-
-            return new PageBreak() { BreakLocation = BreakLocation.Start };
-        }
-    }
 }

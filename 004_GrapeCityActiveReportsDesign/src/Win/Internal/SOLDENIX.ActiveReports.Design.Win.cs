@@ -42,25 +42,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         bool IsToolboxData(IDataObject dataObject);
         bool CheckDataObjectCategory(IDataObject dataObject, DataObjectNavigator.Category category);
     }
-    /// <summary>
-    /// Disposable, so whoever holds the document must dispose it. The text is read and written only
-    /// through the reader and writer properties.
-    /// </summary>
-    internal interface ITextDocument : IDisposable
-    {
-        TextReader TextReader { get; }
-        TextWriter TextWriter { get; }
-        bool Modified { get; set; }
-        bool IsLoaded { get; }
-        string Name { get; }
-        string Path { get; }
-        event EventHandler DataChanged;
-        event EventHandler Modifying;
-        event EventHandler LoadCompleted;
-        event EventHandler Saving;
-        event EventHandler Saved;
-        void ReloadContent(string content);
-    }
     internal interface IControlMover
     {
         void BeginMove(IList<IMovingPointsProvider> controlViews, HitTestPoints hitTestPoints);
@@ -118,12 +99,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
     internal static class LicenseKeys
     {
         internal const string LicenseKey = "YOUR_LICENSE_KEY";
-    }
-    internal interface IReportTypeProvider
-    {
-        IEnumerable<DesignerReportType> GetDesignerReportTypes();
-        DesignerReportType GetDefaultDesignerReportType();
-        IEnumerable<GrapeCity.ActiveReports.Design.Configuration.ReportTypes> GetReportTypes();
     }
     internal interface IExpressionEvaluatorFactory
     {
@@ -279,19 +254,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         /// </summary>
         ExpressionInfo BuildExpressionValue(string expression, EncodingParameters encodingParameters = EncodingParameters.Quotes);
     }
-    internal static class ExpressionPatterns
-    {
-        /// <summary>
-        /// With string.Format the doubled braces become literal braces around the argument, so the
-        /// name Region yields {Region}.
-        /// </summary>
-        internal const string UserInterfacePattern = "{{{0}}}";
-        /// <summary>
-        /// With string.Format, a parameter named Region yields Parameters!Region.Value. The name is
-        /// inserted as it stands, with no escaping.
-        /// </summary>
-        internal const string CommonParameterPattern = "Parameters!{0}.Value";
-    }
     internal interface ICredentialsOptions
     {
         bool IsWindowsAuth { get; set; }
@@ -408,14 +370,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models.ComponentSize GetComponentSize(GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder.DataRegionBuilderType dataRegionType);
         ReportItem NormalizeRowSizes(ReportItem item);
     }
-    internal interface ICredentialPromptService
-    {
-        /// <summary>
-        /// The result is nullable, so callers must handle the case where no credentials come back.
-        /// </summary>
-        CredentialInfo? ShowCredentialPrompt(DataSource dataSource, string prompt, IWin32Window owner);
-        CredentialInfo? ShowCredentialPrompt(string providerName, string prompt, IWin32Window owner);
-    }
     internal interface ICredentialStore
     {
         CredentialInfo? GetCredentials(DataSource dataSource);
@@ -431,23 +385,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         CredentialInfo? ResolveCredentials(DataSource dataSource, IWin32Window owner, SchemaManager schemaProvider);
         CredentialInfo? ResolveCredentials(string connectionString, string providerName, GrapeCity.ActiveReports.Data.CredentialsMode credentialsMode, IWin32Window owner, SchemaManager schemaProvider);
     }
-    internal interface ICredentialValidator
-    {
-        bool EnsureCredentialsAreValid(SchemaManager schemaProvider, DataSource dataSource, CredentialInfo credentials, IWin32Window owner);
-        bool EnsureCredentialsAreValid(SchemaManager schemaProvider, string connectionString, string providerName, CredentialInfo credentials, IWin32Window owner);
-    }
 }
 
 namespace GrapeCity.ActiveReports.Toolbar
 {
-    /// <summary>
-    /// This is hidden from editor member lists but is still public and usable. The default value is
-    /// Normal.
-    /// </summary>
-    [EditorBrowsable(EditorBrowsableState.Never)]
-    public enum ColorTheme
-    {
-        Normal = 0,
-        SystemTheme = 1,
-    }
 }

@@ -509,22 +509,6 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		private List<char> _charBuffer = new List<char>();
 	}
 	#endregion
-	#region FontInfo2
-	internal sealed class FontInfo2 : System.ICloneable
-	{
-		public object Clone()
-		{
-			return (MemberwiseClone());
-		}
-
-		internal int charSet;
-		internal int fontfamily;
-		internal string m_faceName;
-
-		internal int m_id;
-		internal int pitch;
-	}
-	#endregion
 	internal class PictureData
 	{
 	}
@@ -637,21 +621,6 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		public int vPosition;
 	}
 	#endregion
-	sealed class LineSpacing2
-	{
-		public int dyaLine;
-		public bool fMultLinespace;
-		/// <summary>
-		/// The multiple is stored in 240ths, so 1.5 lines gives dyaLine 360.
-		/// </summary>
-		public void SetMulti(float size) { dyaLine = (int)(size * 240); fMultLinespace = true; }
-		/// <summary>
-		/// A negative dyaLine marks exact spacing. For example, SetExactly(300) stores -300, while
-		/// SetAtLeast(300) stores +300.
-		/// </summary>
-		public void SetExactly(int size) { dyaLine = -size; fMultLinespace = false; }
-		public void SetAtLeast(int size) { dyaLine = size; fMultLinespace = false; }
-	}
 
 	#region ParagraphProperties
 	internal sealed class ParagraphProperties

@@ -34,37 +34,6 @@ internal class NonSurfaceDropBehavior : DefaultControlBehavior
     }
 }
 
-/// <summary>Allows the behavior to tell it's listener whether or not the control can be
-/// sized/moved.</summary>
-internal sealed class SizeMoveEventArgs : EventArgs
-{
-    /// <summary>Holds the capabilities.</summary>
-    private readonly SizeMoveCapabilities capabilities;
-
-    /// <summary>
-    /// Carries the point that the capability answer applies to. The capabilities can differ from
-    /// one point to another over the same control.
-    /// </summary>
-    private readonly Point point;
-
-    /// <summary>Creates a new object to tell whether the control can be moved/sized.</summary>
-    /// <param name="capabilities">Specify the capabilities.</param>
-    /// <param name="point">Specify the point.</param>
-    public SizeMoveEventArgs(SizeMoveCapabilities capabilities, Point point)
-    {
-        this.capabilities = capabilities;
-        this.point = point;
-    }
-
-    /// <summary>Gets the capabilities of the control.</summary>
-    /// <returns>The SizeMoveCapabilities for the control.</returns>
-    public SizeMoveCapabilities Capabilities => capabilities;
-
-    /// <summary>Gets the point value of the control</summary>
-    /// <returns>The point value.</returns>
-    public Point Point => point;
-}
-
 /// <summary>A specialization of the DefaultControlBehavior for the report controls.</summary>
 internal class LayerItemCursorBehavior : DefaultControlBehavior
 {

@@ -31,25 +31,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     bool ShowDataSourceIcon { get; set; }
   }
 
-  internal interface IDataSourceTypeProvider
-  {
-    IEnumerable<DataSourceType> GetDataSourceTypes();
-  }
-
   internal interface IAutoInvokeSettings
   {
     bool AutoInvokeDataRegionWizard { get; set; }
-  }
-
-  internal interface IReportTypeProvider
-  {
-    IEnumerable<DesignerReportType> GetDesignerReportTypes();
-    IEnumerable<ReportTypes> GetReportTypes();
-  }
-
-  internal interface IColorEditorProvider
-  {
-    ColorEditor Editor { get; }
   }
 
   /// <summary>

@@ -5,13 +5,6 @@ using System.ComponentModel.Design;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-  /// <summary>
-  /// Builds the context menu items for a command.
-  /// </summary>
-  internal interface IContextMenuProvider
-  {
-    IList<ICommandBarItem> GetContextMenu(CommandID commandID);
-  }
 
   internal interface ICommonCommandExecutor
   {

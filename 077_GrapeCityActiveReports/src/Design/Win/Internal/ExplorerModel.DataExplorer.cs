@@ -23,6 +23,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using ReportDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner;
 	internal partial class ReportExplorer2 : ReportExplorerBase
 	{
 		private static readonly string SharedDataSourceFileDialogTitle = CommonResources.SharedDataSourceFileDialogTitle;

@@ -4,10 +4,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-    internal interface IStyleEvaluator
-    {
-        StyleValueSet EvaluateStyle(Style style);
-    }
 
     /// <summary>
     /// Nodes link both ways through Parent and Children, so an implementation that adds a child

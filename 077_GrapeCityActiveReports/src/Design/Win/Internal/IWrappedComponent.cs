@@ -13,55 +13,6 @@ using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	/// <summary>
-	/// Identifies either a real component or a wrapped property. Component walks the owner chain up
-	/// to the nearest IComponent and returns null if there is none.
-	/// </summary>
-	internal struct ComponentHandle
-	{
-		private readonly object _object;
-
-		public ComponentHandle(IComponent component)
-		{
-			if (component == null)
-			{
-				throw new ArgumentNullException("component");
-			}
-			_object = component;
-		}
-
-		public ComponentHandle(IWrappedComponent compositeProperty)
-		{
-			if (compositeProperty == null)
-			{
-				throw new ArgumentNullException("compositeProperty");
-			}
-			_object = compositeProperty;
-		}
-
-		public ISite Site => Component?.Site;
-
-		public IComponent Component
-		{
-			get
-			{
-				if (_object is IComponent)
-				{
-					return (IComponent)_object;
-				}
-				IWrappedComponent next = _object as IWrappedComponent;
-				while (next != null && !(next is IComponent))
-				{
-					next = next.Owner as IWrappedComponent;
-				}
-				if (next is IComponent)
-				{
-					return (IComponent)(object)next;
-				}
-				return null;
-			}
-		}
-	}
 
 	/// <summary>
 	/// Exposes the basic-typed public properties of a nested settings object as shadow properties.
@@ -620,30 +571,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				propertyDescriptor.SetValue(owner, this);
 			}
-		}
-	}
-
-	internal sealed class CompositePropertyActionList : DesignerActionList
-	{
-		private CompositePropertyBase compositeProperty;
-
-		public CompositePropertyActionList(CompositePropertyBase component)
-			: base(component as IComponent)
-		{
-			compositeProperty = component;
-		}
-
-		/// <summary>
-		/// Each shadow property becomes one action item, in the collection's own order.
-		/// </summary>
-		public override DesignerActionItemCollection GetSortedActionItems()
-		{
-			DesignerActionItemCollection designerActionItemCollection = new DesignerActionItemCollection();
-			foreach (PropertyDescriptor propertyDescriptor in compositeProperty.ShadowProperties.PropertyDescriptors)
-			{
-				designerActionItemCollection.Add(new PropertyActionItem(propertyDescriptor, (compositeProperty as IComponent)));
-			}
-			return designerActionItemCollection;
 		}
 	}
 }

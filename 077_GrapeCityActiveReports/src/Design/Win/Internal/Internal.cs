@@ -51,23 +51,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 	}
 	#endregion
-	#region TextStyleEventArgs
-	/// <summary>Represents the event data associated with text style requests.</summary>
-	internal class TextStyleEventArgs : EventArgs
-	{
-// Properties
-		/// <summary>Gets or sets the value of <see cref="Text"/> property.</summary>
-		public  string Text;
-		/// <summary>Gets or sets the work style attribute - <see cref="ForeColor"/> property.</summary>
-		public  Color  ForeColor;
-		/// <summary>Gets or sets the work style attribute - <see cref="BackColor"/> property.</summary>
-		public  Color  BackColor;
-		/// <summary>Gets or sets <see cref="FontStyle"/> property.</summary>
-		public  FontStyle FontStyle;
-		/// <summary>Gets or sets the user data.</summary>
-		public  Object UserData;
-	}
-	#endregion
 	#region ProviderShowEventArgs
 	/// <summary>The provider show event data.<para/></summary>
 	internal class ProviderShowEventArgs : EventArgs

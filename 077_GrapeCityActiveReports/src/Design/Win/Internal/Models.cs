@@ -32,80 +32,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         internal string SourceFieldName;
     }
 
-    internal class GroupingViewModel : ActiveModel, IGroupItem
-    {
-        private string _groupName;
-        private string _sourceFieldName;
-        private SortingOption _sortingValue;
-        private IEnumerable<GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField> _selectedFields;
-        public SortingOption[] SortingValues { get; } = SortingOptions.Values;
-        private bool _startGroupOnNewPage;
-        private bool _expandCollapseGroup;
-
-        public GroupingViewModel(IEnumerable<GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField> selectedFields)
-        {
-            _selectedFields = selectedFields;
-            // New groups start on a new page and are expandable unless changed.
-            StartEachGroupOnNewPage = true;
-            IsExpandCollapse = true;
-        }
-
-        public string GroupName
-        {
-            get { return _groupName; }
-            set { SetProperty(() => GroupName, ref _groupName, value); }
-        }
-
-        public IEnumerable<GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField> SelectedFields => _selectedFields;
-
-        public virtual string SourceFieldName
-        {
-            get { return _sourceFieldName; }
-            // Raises no change notification, unlike the other properties, so bindings do not
-            // refresh when it is set.
-            set { _sourceFieldName = value; }
-        }
-
-        public bool IsExpandCollapse
-        {
-            get { return _expandCollapseGroup; }
-            set { SetProperty(() => IsExpandCollapse, ref _expandCollapseGroup, value); }
-        }
-
-        public bool StartEachGroupOnNewPage
-        {
-            get { return _startGroupOnNewPage; }
-            set { SetProperty(() => StartEachGroupOnNewPage, ref _startGroupOnNewPage, value); }
-        }
-
-        public SortingOption SortingValue
-        {
-            get
-            {
-                return _sortingValue;
-            }
-
-            set
-            {
-                SetProperty(ref _sortingValue, value, null, nameof(SortingValue));
-            }
-        }
-
-        private Type SourceFieldType
-        {
-            get
-            {
-                // Falls back to string when no selected field matches the name, so numeric and
-                // date checks turn false.
-                return SelectedFields.FirstOrDefault(a => a.Name == this.SourceFieldName)?.DataType ?? typeof(string);
-            }
-        }
-
-        public bool IsNumericFieldType => (this.SourceFieldType ?? typeof(string)).IsNumericFieldType();
-
-        public bool IsDateFieldType => (this.SourceFieldType ?? typeof(string)).IsDateFieldType();
-    }
-
     internal class GroupingCollectionViewModel<T0> : CollectionEditor2<T0>
        where T0 : GroupingViewModel
     {
@@ -171,32 +97,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             return groupings;
         }
-    }
-
-    internal struct SortingOption
-    {
-        public string Name { get; }
-        public SortingType SortingType { get; }
-        public SortingOption(SortingType value, string title = null)
-        {
-            this.SortingType = value;
-            // A null title falls back to the enum name.
-            this.Name = title ?? value.ToString();
-        }
-    }
-
-    internal static class SortingOptions
-    {
-        /// <summary>
-        /// Order fixes the display order, and None must stay present because
-        /// InitializeDefaultValues looks it up with First.
-        /// </summary>
-        public static readonly SortingOption[] Values = new SortingOption[]
-        {
-            new SortingOption(SortingType.None, DataBindingWizardResources.SortingNone),
-            new SortingOption(SortingType.Ascending, DataBindingWizardResources.SortingAscending),
-            new SortingOption(SortingType.Descending, DataBindingWizardResources.SortingDescending),
-        };
     }
 
     internal class GroupingColumnViewModel : GroupingViewModel

@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using TextBox = System.Windows.Forms.TextBox;
 	using System.Drawing;
 	using System.Windows.Forms;
 	using GrapeCity.ActiveReports.Design.DataBindingWizard;

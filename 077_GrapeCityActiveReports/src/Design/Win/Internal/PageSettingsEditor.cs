@@ -1,5 +1,7 @@
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using TextBox = System.Windows.Forms.TextBox;
+	using CheckBox = System.Windows.Forms.CheckBox;
 	using System;
 	using System.Drawing;
 	using System.Windows.Forms;

@@ -38,15 +38,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         void Sort();
     }
 
-    internal interface SyntaxError : ICloneable
-    {
-        string Name { get; set; }
-        string Description { get; set; }
-        Point Position { get; set; }
-        Size Size { get; set; }
-        IRange Range { get; set; }
-    }
-
     internal interface ISizedItemList : ISortableBy<SyntaxError>, IList<SyntaxError>
     {
         bool PositionChanged(int x, int y, int deltaX, int deltaY);
@@ -77,17 +68,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         void Sort(IComparer<SyntaxNode> comparer);
         SyntaxNode Root { get; }
         SyntaxNode Current { get; }
-    }
-
-    internal interface ITextSpan
-    {
-        /// <summary>
-        /// Start, Len and Text are set independently, so this contract does not keep Len equal to
-        /// Text.Length.
-        /// </summary>
-        int Start { get; set; }
-        int Len { get; set; }
-        string Text { get; set; }
     }
 
     internal interface ITextSpanList : IList<ITextSpan>

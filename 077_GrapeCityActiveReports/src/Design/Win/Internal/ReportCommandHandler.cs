@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using DesignerActionService = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionService;
     using System;
     using System.Collections;
     using System.Collections.Generic;

@@ -48,15 +48,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
   }
 
   /// <summary>
-  /// Validate returns error details and IsValid stores the result.
-  /// </summary>
-  internal interface IValidatable
-  {
-    bool IsValid { get; set; }
-    ValidationErrorInfo Validate();
-  }
-
-  /// <summary>
   /// Validation steps for the wizard; the shared outcome lives in ValidationState.
   /// </summary>
   internal interface IDataSetValidator

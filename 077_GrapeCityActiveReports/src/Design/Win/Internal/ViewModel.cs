@@ -10,14 +10,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-  /// <summary>
-  /// Report wizard settings.
-  /// </summary>
-  internal interface IReportWizardModel
-  {
-    ReportWizardReportType ReportType { get; set; }
-    PageSettingsModel PageSettings { get; set; }
-  }
 
   /// <summary>
   /// Chains to a nested model with its own settings.

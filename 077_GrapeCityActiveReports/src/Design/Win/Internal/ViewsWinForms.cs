@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using CheckBox = System.Windows.Forms.CheckBox;
     #region Wizard 
     #region PageSettings
 
@@ -557,18 +558,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // Builds the first preview image once everything is bound.
             _viewModel.UpdatePreview();
         }
-    }
-    #endregion
-
-    #region Choose Sample
-
-    internal class SampleReportNode : TreeNode
-    {
-        public SampleReportDescriptor Data { get; }
-        /// <summary>
-        /// The node text is the sample's name; the full descriptor is kept for later use.
-        /// </summary>
-        public SampleReportNode(SampleReportDescriptor data) : base(data.Name) { Data = data; }
     }
     #endregion
     #endregion

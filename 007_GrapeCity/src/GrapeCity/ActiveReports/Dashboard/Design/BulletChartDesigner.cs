@@ -39,6 +39,9 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design
 {
+	using DesignerActionList = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
+	using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
+	using Range = GrapeCity.ActiveReports.Rendering.Components.Bullet.Range;
 	[
 		Guid("CB98665A-1FA1-41f6-B4BC-6805826C4291"),
 		ToolboxBitmap(typeof(Resources.Dashboard.Resources),"Resources.BulletToolboxIcon.bmp"),

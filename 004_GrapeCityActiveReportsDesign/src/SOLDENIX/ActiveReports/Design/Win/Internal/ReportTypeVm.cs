@@ -8,6 +8,7 @@ using Font = System.Drawing.Font;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Color = System.Drawing.Color;
 	partial class ReportTypeButton : Control
 	{
 		internal ReportTypeButton(ReportTypeViewModel viewModel, BindingContext ui)

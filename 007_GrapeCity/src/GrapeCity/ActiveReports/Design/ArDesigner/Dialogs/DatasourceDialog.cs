@@ -30,6 +30,9 @@ using CommonResources = GrapeCity.ActiveReports.Design.Resources.CommonResources
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 {
+	using Label = System.Windows.Forms.Label;
+	using TextBox = System.Windows.Forms.TextBox;
+	using RichTextBox = System.Windows.Forms.RichTextBox;
 	internal class DatasourceDialog : Form
 	{
 		private object dataSource;

@@ -28,6 +28,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DataElementStyle = GrapeCity.ActiveReports.PageReportModel.DataElementStyle;
 	/// <summary>
 	/// Contains the business logic of the helper class used by the Report Designer.
 	/// </summary>

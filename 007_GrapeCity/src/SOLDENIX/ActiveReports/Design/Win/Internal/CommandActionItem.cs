@@ -6,6 +6,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using DesignerActionList = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
+    using DesignerActionMethodItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionMethodItem;
     /// <summary>
     /// A command item whose handler runs through Execute. When a status provider is set, its state
     /// is refreshed from the provider on every read.

@@ -609,26 +609,4 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 	}
 
-	/// <summary>
-	/// The DataSource model.
-	/// </summary>
-	internal sealed class DataSetCollectionModel : ActiveModel, DataSourceWizard.IDataSetsProvider
-	{
-		public DataSetCollectionModel(
-			ParentViewModel validator,
-			Action<Action<ParameterInfo2>, string> selectParameterFn,
-			string providerName,
-			Func<GrapeCity.ActiveReports.PageReportModel.Query, DataSourceWizard.QueryValidationSettings> getQueryValidationSettings
-			)
-		{
-			DataSets = new DataSetListViewModel<QueryModel>(() => new QueryModel(validator, selectParameterFn, providerName, getQueryValidationSettings));
-			// The model always starts with one data set.
-			DataSets.AddDataSet();
-		}
-
-		IEnumerable<DataSetDefinition> DataSourceWizard.IDataSetsProvider.DataSets => DataSets?.Items;
-
-		public DataSetListViewModel<QueryModel> DataSets { get; }
-	}
-
 }

@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using DesignerActionList = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
     /// <summary>
     /// A command item for custom commands that carries a parent command id and an icon.
     /// </summary>

@@ -14,22 +14,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	internal class DataSetDefinition
-	{
-		public DataSetDefinition Parent;
-
-		public string ParentFieldName;
-
-		public string DataSetName;
-
-		public string CommandText;
-
-		public QueryCommandType CommandType;
-
-		public List<QueryParameter> QueryParameters;
-
-		public Dictionary<string, string> CustomFields = new Dictionary<string, string>();
-	}
 
 	internal class DataSetListViewModel<T> : CollectionEditorBase<T> where T : DataSetViewModel
 	{
@@ -786,101 +770,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				SetProperty((System.Linq.Expressions.Expression<System.Func<string>>)(() => Value), ref _value, value);
 			}
-		}
-	}
-
-	internal class OperationResult
-	{
-		/// <summary>
-		/// All successes share one instance. The private setters keep it from being changed through
-		/// any caller.
-		/// </summary>
-		private static OperationResult _successInstance = new OperationResult
-		{
-			IsSuccess = true
-		};
-
-		public bool IsSuccess { get; private set; }
-
-		public string ErrorMessage { get; private set; }
-
-		public static OperationResult Success()
-		{
-			return _successInstance;
-		}
-
-		/// <summary>
-		/// Each error gets its own instance carrying its message; IsSuccess is always false.
-		/// </summary>
-		public static OperationResult Error(string errorMessage)
-		{
-			return new OperationResult
-			{
-				IsSuccess = false,
-				ErrorMessage = errorMessage
-			};
-		}
-	}
-
-	internal class InfoPanelViewModel : ActiveModel
-	{
-		private InfoPanelMessage? _message;
-
-		private bool _isSuccessMsgSuppress;
-
-		public InfoPanelMessage? Message
-		{
-			get
-			{
-				return _message;
-			}
-			set
-			{
-				// The change is raised on every assignment, even when the same message is set
-				// twice.
-				_message = value;
-				RaisePropertyChanged("Message");
-			}
-		}
-
-		public void ShowSuccess(string message)
-		{
-			// Suppression affects only success messages, and errors are always shown.
-			if (!_isSuccessMsgSuppress)
-			{
-				Message = new InfoPanelMessage(InfoPanelMessageType.Success, message, string.Empty);
-			}
-		}
-
-		public void ShowError(string errorType, string message, string details)
-		{
-			Message = new InfoPanelMessage(InfoPanelMessageType.Error, message, details, errorType);
-		}
-
-		public void Hide()
-		{
-			Message = null;
-		}
-
-		public void SuppressSuccessMsg(bool suppress)
-		{
-			_isSuccessMsgSuppress = suppress;
-		}
-	}
-
-	internal struct InfoPanelMessage
-	{
-		public string ErrorType;
-		public string Message;
-		public string Details;
-		public InfoPanelMessageType Type;
-
-		public InfoPanelMessage(InfoPanelMessageType type, string message, string details, string errorType = null)
-		{
-			ErrorType = errorType;
-			Message = message;
-			Details = details;
-			Type = type;
 		}
 	}
 

@@ -8,51 +8,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Control
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-    /// <summary>
-    /// Disposabl class to suspend and resume control layout
-    /// </summary>
-    internal sealed class LayoutSuspender : IDisposable
-    {
-        private readonly Control _controlToSuspend;
-        private readonly bool _performLayout;
-
-        /// <summary>
-        /// Creates an instance of LayoutSuspender class
-        /// </summary>
-        /// <param name="controlToSuspend"></param>
-        public LayoutSuspender(Control controlToSuspend) : this(controlToSuspend, false)
-        {
-        }
-
-        /// <summary>
-        /// Creates an instance of LayoutSuspender class
-        /// </summary>
-        /// <param name="controlToSuspend"></param>
-        /// <param name="performLayout">Indicates whether layout is required on resume</param>
-        public LayoutSuspender(Control controlToSuspend, bool performLayout)
-        {
-            _controlToSuspend = controlToSuspend;
-            // A null control is allowed; suspend and resume are then skipped.
-            if (_controlToSuspend != null)
-            {
-                _controlToSuspend.SuspendLayout();
-            }
-            _performLayout = performLayout;
-        }
-
-        #region IDisposable Members
-
-        /// <summary>
-		/// <seealso cref="IDisposable.Dispose" />
-		/// </summary>
-        public void Dispose()
-        {
-            // Resume is called once per Dispose; calling Dispose twice resumes twice, which
-            // unbalances the control's suspend count.
-            if (_controlToSuspend != null) _controlToSuspend.ResumeLayout(_performLayout);
-        }
-        #endregion
-    }
 
     /// <summary>
     /// Helper container used to replace "local" methods

@@ -27,6 +27,9 @@ using HitTestPoints = GrapeCity.ActiveReports.Design.HitTestPoints;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using Point = System.Drawing.Point;
+    using Size = System.Drawing.Size;
+    using Color = System.Drawing.Color;
     /// <summary>
     /// Drives the design-time UI of a grid-like report item. It owns a header adorner for the
     /// corner, column and row headers, a selection adorner that draws selection borders, and a body

@@ -17,6 +17,7 @@ using DesignerAttribute = System.ComponentModel.DesignerAttribute;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Image = System.Drawing.Image;
 	/// <summary>
 	/// Builds and caches the toolbox list once per instance; both caches are filled on first use
 	/// and never refreshed.

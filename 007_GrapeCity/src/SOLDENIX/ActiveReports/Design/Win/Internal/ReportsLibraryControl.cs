@@ -16,6 +16,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using Image = System.Drawing.Image;
+    using Action = System.Action;
     [EditorBrowsable(EditorBrowsableState.Never)]
     [ToolboxItem(false)]
     internal class ReportsLibraryControl : UserControl, IObservableColorableControl

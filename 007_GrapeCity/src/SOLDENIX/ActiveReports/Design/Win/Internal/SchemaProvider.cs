@@ -58,12 +58,4 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         DataProviderInfo[] AvailableDataProviders { get; }
     }
-
-    /// <summary>
-    /// One handler type for each Started/Completed event pair above.
-    /// </summary>
-    internal delegate void ValidateQueryEventHandler(object sender, QueryValidatedEventArgs e);
-    internal delegate void ValidateDataSourceEventHandler(object sender, DataSourceValidatedEventArgs e);
-    internal delegate void GetSchemaEventHandler(object sender, SchemaLoadedEventArgs e);
-    internal delegate void GetParametersEventHandler(object sender, QueryParametersEventArgs e);
 }

@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using ReportDesigner = GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner.ReportDesigner;
 	internal sealed class SectionReportPartImporter : IReportPartHost
 	{
 		private readonly IDesignerHost _designerHost;

@@ -25,6 +25,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IServiceContainer = System.ComponentModel.Design.IServiceContainer;
 	internal class StyleSheetEditor2 : Form
 	{
 		private const SourceType DefaultSourceType = StyleSheetEditor2.SourceType.File;

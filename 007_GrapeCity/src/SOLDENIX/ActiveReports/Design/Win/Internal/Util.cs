@@ -162,28 +162,4 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 		}
 	}
-
-	/// <summary>
-	/// Target device that supports no features
-	/// </summary>
-	internal sealed class NullTargetDevice : ITargetDevice
-	{
-		/// <summary>
-		/// Gets a singleton instance of the <see cref="T:ITargetDevice" /> implementation.
-		/// </summary>
-		public static readonly ITargetDevice Instance = new NullTargetDevice();
-
-		private NullTargetDevice() { }
-
-		#region ITargetDevice Members
-
-		public DeviceCapabilities this[Features feature]
-		{
-			// Every feature reports the same unsupported capability, and a new instance is
-			// returned on each read.
-			get { return new DeviceCapabilities(false, null); }
-		}
-
-		#endregion
-	}
 }
