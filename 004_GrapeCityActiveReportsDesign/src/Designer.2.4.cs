@@ -31,6 +31,7 @@ using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Design
 {
+  using IReportTypesConfigurator = GrapeCity.ActiveReports.Design.Tools.IReportTypesConfigurator;
   /// <summary>
   /// Hosts the designers in ActiveReports: PageDesigner, ReportDesigner.
   /// </summary>
@@ -162,7 +163,7 @@ namespace GrapeCity.ActiveReports.Design
 
       // _host is still null at this point, so the tracker starts without a host and is given one
       // in CreateDesignerHost.
-      _commandsStatus = new CommandsStatusTracker(_host);
+      _commandsStatus = new CommandStateTracker(_host);
       _commandsStatus.CommandsStateChanged += CommandsStateChanged;
       _hostingServiceContainer.AddService(typeof(CommandStateService), _commandsStatus);
       _hostingServiceContainer.AddService(typeof(ResourceLocator), new DefaultResourceLocator());

@@ -576,7 +576,7 @@ namespace GrapeCity.ActiveReports.Design
 				var reportType = GetReportType(designerReportType);
 
 				// A new report gets the default title and an empty path.
-				var loader = new Win.Internal.ReportLoader(_designer._hostingServiceContainer, Resources.CommonResources.PageReportDefaultTitle, reportType, string.Empty);
+				var loader = new Win.Internal.ReportDocument(_designer._hostingServiceContainer, Resources.CommonResources.PageReportDefaultTitle, reportType, string.Empty);
 
 				Load(loader);
 			}
@@ -601,7 +601,7 @@ namespace GrapeCity.ActiveReports.Design
 			public void Load(string loadPath)
 			{
 				// The caption is the file name with its extension, without the directory.
-				var loader = new Win.Internal.ReportLoader(_designer._hostingServiceContainer, new FileInfo(loadPath).Name, loadPath);
+				var loader = new Win.Internal.ReportDocument(_designer._hostingServiceContainer, new FileInfo(loadPath).Name, loadPath);
 				Load(loader);
 			}
 
@@ -617,8 +617,8 @@ namespace GrapeCity.ActiveReports.Design
 				var caption = string.IsNullOrEmpty(title) ? Resources.CommonResources.PageReportDefaultTitle : title;
 				// With no path, the loader gets only the stream and caption.
 				var loader = string.IsNullOrEmpty(path)
-					? new Win.Internal.ReportLoader(_designer._hostingServiceContainer, caption, stream)
-					: new Win.Internal.ReportLoader(_designer._hostingServiceContainer, caption, stream, path);
+					? new Win.Internal.ReportDocument(_designer._hostingServiceContainer, caption, stream)
+					: new Win.Internal.ReportDocument(_designer._hostingServiceContainer, caption, stream, path);
 
 				Load(loader);
 			}

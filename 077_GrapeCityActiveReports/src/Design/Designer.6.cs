@@ -372,7 +372,7 @@ namespace GrapeCity.ActiveReports.Design
                     return _commandTarget;
                 }
             }
-            private ReportLoader Loader => (ReportLoader)_designer._loader;
+            private ReportDocument Loader => (ReportDocument)_designer._loader;
 
             // Menu commands
             internal static CommandID Map(DesignerAction a)
@@ -515,7 +515,7 @@ namespace GrapeCity.ActiveReports.Design
                 foreach (var value in __actionsMap)
                     __reverseActionsMap[value.Value] = value.Key;
             }
-            private void Load(ReportLoader loader)
+            private void Load(ReportDocument loader)
             {
                 // The dirty handler is moved from the old loader to the new one before the host is
                 // recreated, so only the current loader raises report-changed notifications.

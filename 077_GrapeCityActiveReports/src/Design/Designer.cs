@@ -152,10 +152,10 @@ namespace GrapeCity.ActiveReports.Design
 		/// The readonly fields can be assigned only in their declaration or in a constructor, so
 		/// each instance keeps the same objects for its whole lifetime.
 		/// </summary>
-		private readonly CommandsStatus _commandsStatus;
+		private readonly CommandStateTracker _commandsStatus;
 		private DesignerLoader _loader;
 		private Selection _selection;
-		private DefaultServiceProvider _host;
+		private DesignerHost2 _host;
 		private readonly ServiceContainer _hostingServiceContainer;
 		private object _toolBoxItem;
 		private ToolStripHandler _toolStripHandler;

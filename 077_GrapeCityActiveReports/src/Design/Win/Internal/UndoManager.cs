@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-  internal sealed class UndoManager : IUndoRedoStack, IDisposable
+  public sealed class UndoManager : IUndoRedoStack, IDisposable
   {
     private readonly UndoService _undoService;
 

@@ -16,6 +16,7 @@ using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner
 {
+  using UndoManager = GrapeCity.ActiveReports.Design.Win.Internal.UndoManager;
   /// <summary>
   /// Interface to designer from other code
   /// </summary>

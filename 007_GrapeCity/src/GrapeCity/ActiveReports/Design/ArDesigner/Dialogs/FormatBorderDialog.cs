@@ -11,6 +11,7 @@ using VSDesignerInternal = GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 {
+    using UndoManager = GrapeCity.ActiveReports.Design.Win.Internal.UndoManager;
     internal class FormatBorderDialog : Form
     {
         #region Private Members

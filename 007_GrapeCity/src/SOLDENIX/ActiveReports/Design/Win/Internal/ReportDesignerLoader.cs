@@ -871,4 +871,232 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
   using GrapeCity.ActiveReports.Design.ArDesigner;
   using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
   using ReportDesignHelpers = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
+
+  [Serializable]
+  internal sealed class SerializedReportItem
+  {
+    private readonly string _serializedData;
+    private readonly string _objectType;
+    private readonly SerializedLocalizationResources _resources;
+
+    Type ObjectType
+    {
+      get
+      {
+        return Type.GetType(_objectType);
+      }
+    }
+    
+    private SerializedReportItem()
+    {
+    }
+
+    internal SerializedReportItem(ReportItem item, IComponentSerializationProvider serializationProvider = null)
+    {
+      if (item == null)
+      {
+        throw new ArgumentNullException("item");
+      }
+      if (item.Site == null && serializationProvider == null)
+      {
+        throw new ArgumentException("Invalid item", "item");
+      }
+
+      // The assembly-qualified name lets Type.GetType find the item type again when the data is
+      // deserialized later, even outside the declaring assembly.
+      _objectType = item.GetType().AssemblyQualifiedName;
+      _serializedData = string.Empty;
+
+      // An explicit provider allows serializing an item that has no Site. Without one, the Site
+      // supplies it, which the argument check above guarantees.
+      var provider = serializationProvider ?? 
+                     item.Site.GetService(typeof(IComponentSerializationProvider)) as IComponentSerializationProvider;
+      if (provider == null)
+      {
+        throw new InvalidOperationException("Failed to obtain serialization provider");
+      }
+      var componentSerializer = provider.GetSerializer(item.GetType()) as IComponentSerializationService;
+      if (componentSerializer == null)
+      {
+        throw new InvalidOperationException("Failed to obtain serialization service");
+      } 
+
+      using (var memoryStream = new MemoryStream())
+      {
+        componentSerializer.Serialize(item, memoryStream);
+        // The serializer output is kept as a UTF-8 string so the object stays [Serializable].
+        // Deserialization reverses it with the same encoding.
+        _serializedData = Encoding.UTF8.GetString(memoryStream.ToArray());
+      }
+
+      _resources = ReportDesignHelpers.GetSerializedLocalizationResources(item);
+    }
+
+    public ReportItem Deserialize(IDesignerHost designerHost, Action<ReportItem> trackItemAction = null)
+    {
+      var instance = DeserializeWithoutSiting(designerHost);
+      // The localization map is built from the unsited instance, then applied after siting.
+      // trackItemAction sees the item before it is sited.
+      var map = ReportDesignHelpers.GetItemsMapForLocalizationResources(_resources, instance);
+
+      if (trackItemAction != null)
+      {
+        trackItemAction(instance);
+      }
+
+      ReportDesignHelpers.SiteReportComponent(designerHost, instance);
+      ReportDesignHelpers.ApplyLocalizationResources(_resources, instance, map);
+
+      return instance;
+    }
+
+    public ReportItem DeserializeWithoutSiting(IDesignerHost designerHost)
+    {
+      var serializationProvider =
+        designerHost.GetService(typeof(IComponentSerializationProvider)) as IComponentSerializationProvider;
+      if (serializationProvider == null)
+      {
+        // A null return, not an exception, signals that the host cannot deserialize this type.
+        return default(ReportItem);
+      }
+
+      var componentSerializer = serializationProvider.GetSerializer(ObjectType) as IComponentSerializationService;
+      if (componentSerializer == null)
+      {
+        return default(ReportItem);
+      }
+
+      using (var memoryStream = new MemoryStream(Encoding.UTF8.GetBytes(_serializedData)))
+      {
+        return ReportDesignHelpers.DeserializeReportComponentWithoutSiting(designerHost, componentSerializer, memoryStream, null) as ReportItem;
+      }
+    }
+
+    public ReportItem Deserialize(IRdlContainer parentContainer)
+    {
+      IDesignerHost designerHost;
+      if (parentContainer.Site == null ||
+          (designerHost = parentContainer.Site.GetService(typeof(IDesignerHost)) as IDesignerHost) == null)
+      {
+        throw new ArgumentException("Parent container should have valid Site", "parentContainer");
+      }
+      IReportItemCompositeDesigner compositeDesigner =
+        designerHost.GetDesigner(parentContainer) as IReportItemCompositeDesigner;
+      return Deserialize(parentContainer, compositeDesigner);
+    }
+
+    public ReportItem Deserialize(IRdlContainer parentContainer, IReportItemCompositeDesigner compositeDesigner)
+    {
+      if (parentContainer == null)
+      {
+        throw new ArgumentNullException("parentContainer");
+      }
+
+      IDesignerHost designerHost;
+      if (parentContainer.Site == null ||
+          (designerHost = parentContainer.Site.GetService(typeof(IDesignerHost)) as IDesignerHost) == null)
+      {
+        throw new ArgumentException("Parent container should have valid Site", "parentContainer");
+      }
+      // Empty data means nothing to paste, so null is returned before any deserialization work.
+      if (string.IsNullOrEmpty(_serializedData))
+      {
+        return null;
+      }
+
+      var instance = DeserializeWithoutSiting(designerHost);
+
+      // The helper returns true when the target accepts the item and all of its nested components.
+      if(!CheckIfCompositeDdesignerCantAcceptItem(instance, compositeDesigner))
+      {
+        return null;
+      }
+
+      var designerService = designerHost.GetService(typeof(IARDesignerService)) as IARDesignerService;
+      var isAllowChange = true;
+      if (designerService != null)
+      {
+        // The layout listener may veto the add through isAllowChange. A veto destroys the unsited
+        // instance so nothing is left in the host.
+        designerService.OnLayoutChanging(LayoutChangeType.ControlAdd, SelectionType.Control, instance.Name, instance,
+                                         null, string.Empty, string.Empty, ref isAllowChange);
+      }
+
+      //  AR Designer is not allowing to change the layout
+      if (!isAllowChange)
+      {
+        ReportDesignHelpers.DestroyRecursively(designerHost, instance, null, true);
+        return null;
+      }
+
+      var map = ReportDesignHelpers.GetItemsMapForLocalizationResources(_resources, instance);
+      ReportDesignHelpers.SiteReportComponent(designerHost, instance);
+      ReportDesignHelpers.ApplyLocalizationResources(_resources, instance, map);
+
+      if (instance == null)
+      {
+        return null;
+      }
+      // Checking if we can paste control to fixedpage. Handling ctrlAltV case.
+      if (compositeDesigner != null && ReportDesignHelpers.CanAcceptRequiresDesigner(ObjectType))
+      {
+        var newDesigner =
+          designerHost.GetDesigner(instance) as ReportItemDesigner;
+        if (newDesigner == null || !compositeDesigner.CanAccept(newDesigner.GetType()))
+        {
+          ReportDesignHelpers.DestroyRecursively(designerHost, instance, null, true);
+          return null;
+        }
+      }     
+
+      // Only a sited instance is added to the parent's items.
+      if (instance.Site != null)
+      {
+        parentContainer.ReportItems.Add(instance);
+      }
+
+      if (designerService != null)
+      {
+        designerService.OnLayoutChanged(LayoutChangeType.ControlAdd);
+      }
+
+      return instance;
+    }
+
+    /// <summary>
+    /// Items needing a designer for the check are skipped here and tested after siting. Containers
+    /// are checked recursively, and one rejected child rejects the whole paste.
+    /// </summary>
+    private bool CheckIfCompositeDdesignerCantAcceptItem(object instance, IReportItemCompositeDesigner compositeDesigner)
+    {
+      Type objectType = instance.GetType();
+      if (compositeDesigner != null && !ReportDesignHelpers.CanAcceptRequiresDesigner(objectType) && !compositeDesigner.CanAccept(objectType))
+      {
+        return false;
+      }
+      if (instance is IReportComponentContainer container)
+      {
+        foreach (var item in container.Components)
+        {
+          if (!CheckIfCompositeDdesignerCantAcceptItem(item, compositeDesigner))
+          {
+            return false;
+          }
+        }
+      }
+      return true;
+    }
+  }
+
+  [Serializable]
+  internal sealed class SerializedReportItemCollection : List<SerializedReportItem>
+  {
+    /// <summary>
+    /// Holds the item that was the primary selection when copied, alongside the full list.
+    /// </summary>
+    public SerializedReportItem PrimarySelection
+    {
+      get; set;
+    }
+  }
 }
