@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using ChartTemplateContext = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager.ChartTemplateContext;
     internal static class ChartLegendBuilder
     {
         /// <summary>

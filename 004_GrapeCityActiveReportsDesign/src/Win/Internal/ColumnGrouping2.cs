@@ -8,6 +8,7 @@ using ColumnFormatType = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewMo
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IAlertManager = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.IAlertManager;
 	/// <summary>
 	/// Column settings for one field. The summaries that need a numeric or date type read as false
 	/// for other types, but the stored choice is kept.

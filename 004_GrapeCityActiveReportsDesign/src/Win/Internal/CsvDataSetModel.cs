@@ -13,6 +13,10 @@ using DataTable = System.Data.DataTable;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DataSetModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataSetModel;
+	using IAlertManager = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.IAlertManager;
+	using IDataWizardService = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.IDataWizardService;
+	using IValidator = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.IValidator;
 	/// <summary>
 	/// Keeps the connection string's column list in step with the bound Columns list and builds a
 	/// preview of at most 20 rows, recording which cells fail conversion to their column type.

@@ -5,6 +5,7 @@ using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IDataWizardService = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.IDataWizardService;
 	/// <summary>
 	/// Base class for ViewModel of ConnectionStringPage and CredentialsPage
 	/// </summary>

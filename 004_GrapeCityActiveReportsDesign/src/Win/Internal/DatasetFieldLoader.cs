@@ -9,6 +9,7 @@ using GcExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IDataWizardService = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.IDataWizardService;
 	internal sealed class DatasetFieldLoader
 	{
 		private IEnumerable<ParameterItem> _parameters;

@@ -1,4 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.Win.Internal;
+using DataSetModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataSetModel;
+using IValidator = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.IValidator;
 
 using System.Collections.Generic;
 using GrapeCity.Viewer.Common.Model;

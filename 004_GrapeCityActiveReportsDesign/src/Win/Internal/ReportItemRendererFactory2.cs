@@ -3,6 +3,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using IPreviewRendererFactory = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors.IPreviewRendererFactory;
     /// <summary>
     /// Picks the preview drawer for a report item type; any type other than chart, tablix or table
     /// throws NotSupportedException.

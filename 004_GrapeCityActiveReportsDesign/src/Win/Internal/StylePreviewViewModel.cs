@@ -7,6 +7,7 @@ using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IPreviewRendererFactory = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors.IPreviewRendererFactory;
 	/// <summary>
 	/// Drives the style preview: theme and style sheet choices feed the model, and each change
 	/// re-renders the preview image unless IgnoreAll is on.

@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// </summary>
     internal sealed class DesignFilter2 : IWrappedComponent, IDisposable
     {
-        private Expressions.ExpressionInfo filterExpression;
+        private GrapeCity.Enterprise.Data.Expressions.ExpressionInfo filterExpression;
         private PageReportModel.FilterOperator filterOperator;
         private PageReportModel.Filter wrappedInstance;
         private readonly DesignFilterCollection ownerInstance;
@@ -31,8 +31,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // Loads the values before hooking events; the setters may commit into an owner that is
             // still being built.
             SynchronizeWithFilter(filter);
-            ((PageReportModel.ExpressionInfoCollection)wrappedInstance.FilterValues).ItemAdded += FilterValuesItemsChangedHandler;
-            ((PageReportModel.ExpressionInfoCollection)wrappedInstance.FilterValues).ItemRemoved += FilterValuesItemsChangedHandler;
+            ((GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection)wrappedInstance.FilterValues).ItemAdded += FilterValuesItemsChangedHandler;
+            ((GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection)wrappedInstance.FilterValues).ItemRemoved += FilterValuesItemsChangedHandler;
         }
 
         public static explicit operator PageReportModel.Filter(DesignFilter2 fromDesignFilter)
@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return fromDesignFilter.wrappedInstance;
         }
 
-        public Expressions.ExpressionInfo FilterExpression
+        public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo FilterExpression
         {
             get { return filterExpression; }
             set
@@ -58,9 +58,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
         }
 
-        public PageReportModel.ExpressionInfoCollection FilterValues
+        public GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection FilterValues
         {
-            get { return (PageReportModel.ExpressionInfoCollection)wrappedInstance.FilterValues; }
+            get { return (GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection)wrappedInstance.FilterValues; }
         }
 
         #region Implementation of IWrappedComponent
@@ -139,7 +139,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             Commit();
         }
         private void FilterValuesItemsChangedHandler(object sender,
-                                                      PageReportModel.ExpressionInfoCollectionEventArgs e)
+                                                      GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollectionEventArgs e)
         {
             UpdateProperty();
         }
@@ -170,9 +170,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             if (wrappedInstance != null)
             {
-                ((PageReportModel.ExpressionInfoCollection)wrappedInstance.FilterValues).ItemAdded -=
+                ((GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection)wrappedInstance.FilterValues).ItemAdded -=
                     FilterValuesItemsChangedHandler;
-                ((PageReportModel.ExpressionInfoCollection)wrappedInstance.FilterValues).ItemRemoved -=
+                ((GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection)wrappedInstance.FilterValues).ItemRemoved -=
                     FilterValuesItemsChangedHandler;
             }
 

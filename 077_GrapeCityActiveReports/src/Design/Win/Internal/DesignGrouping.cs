@@ -16,13 +16,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         private PageReportModel.Grouping wrappedInstance;
         private readonly string wrappedPropertyName;
         private readonly object ownerInstance;
-        private Expressions.ExpressionInfo label;
+        private GrapeCity.Enterprise.Data.Expressions.ExpressionInfo label;
         private bool pageBreakAtStart;
         private bool pageBreakAtEnd;
         private PageReportModel.Custom custom;
         private DesignFilterCollection filters;
         private string name;
-        private Expressions.ExpressionInfo parent;
+        private GrapeCity.Enterprise.Data.Expressions.ExpressionInfo parent;
         private string dataElementName;
         private string dataCollectionName;
         private PageReportModel.DataElementOutput dataElementOutput;
@@ -145,7 +145,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <summary>
         /// Get or Set the label of the group.
         /// </summary>
-        public Expressions.ExpressionInfo Label
+        public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Label
         {
             get { return label; }
             set { label = value; UpdateProperty(); }
@@ -154,9 +154,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <summary>
         /// Get the group expressions.
         /// </summary>
-        public PageReportModel.ExpressionInfoCollection GroupExpressions
+        public GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection GroupExpressions
         {
-            get { return (PageReportModel.ExpressionInfoCollection)wrappedInstance.GroupExpressions; }
+            get { return (GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection)wrappedInstance.GroupExpressions; }
         }
 
         /// <summary>
@@ -216,7 +216,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <summary>
         /// Get or Set the parent group name.
         /// </summary>
-        public Expressions.ExpressionInfo Parent
+        public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo Parent
         {
             get { return parent; }
             set { parent = value; UpdateProperty(); }
@@ -357,14 +357,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // to the old grouping no longer reach this wrapper.
                 if (wrappedInstance != null)
                 {
-                    ((PageReportModel.ExpressionInfoCollection)wrappedInstance.GroupExpressions).ItemAdded -= GroupExpressionsItemsChangedHandler;
-                    ((PageReportModel.ExpressionInfoCollection)wrappedInstance.GroupExpressions).ItemRemoved -= GroupExpressionsItemsChangedHandler;
+                    ((GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection)wrappedInstance.GroupExpressions).ItemAdded -= GroupExpressionsItemsChangedHandler;
+                    ((GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection)wrappedInstance.GroupExpressions).ItemRemoved -= GroupExpressionsItemsChangedHandler;
                 }
                 wrappedInstance = value;
                 if (wrappedInstance != null)
                 {
-                    ((PageReportModel.ExpressionInfoCollection)wrappedInstance.GroupExpressions).ItemAdded += GroupExpressionsItemsChangedHandler;
-                    ((PageReportModel.ExpressionInfoCollection)wrappedInstance.GroupExpressions).ItemRemoved += GroupExpressionsItemsChangedHandler;
+                    ((GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection)wrappedInstance.GroupExpressions).ItemAdded += GroupExpressionsItemsChangedHandler;
+                    ((GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection)wrappedInstance.GroupExpressions).ItemRemoved += GroupExpressionsItemsChangedHandler;
                 }
 
                 // The setters below call UpdateProperty, but inSelfUpdate keeps them from marking
@@ -403,7 +403,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         }
 
         private void GroupExpressionsItemsChangedHandler(object sender,
-                                                       PageReportModel.ExpressionInfoCollectionEventArgs e)
+                                                       GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollectionEventArgs e)
         {
             UpdateProperty();
         }
@@ -419,8 +419,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             if (wrappedInstance != null)
             {
-                ((PageReportModel.ExpressionInfoCollection)wrappedInstance.GroupExpressions).ItemAdded -= GroupExpressionsItemsChangedHandler;
-                ((PageReportModel.ExpressionInfoCollection)wrappedInstance.GroupExpressions).ItemRemoved -= GroupExpressionsItemsChangedHandler;
+                ((GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection)wrappedInstance.GroupExpressions).ItemAdded -= GroupExpressionsItemsChangedHandler;
+                ((GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection)wrappedInstance.GroupExpressions).ItemRemoved -= GroupExpressionsItemsChangedHandler;
             }
 
             if (filters != null)

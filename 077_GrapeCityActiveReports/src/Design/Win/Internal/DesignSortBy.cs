@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     {
         private PageReportModel.SortBy wrappedInstance;
         private readonly object ownerInstance;
-        private Expressions.ExpressionInfo sortExpression;
+        private GrapeCity.Enterprise.Data.Expressions.ExpressionInfo sortExpression;
         private PageReportModel.SortByDirection direction;
         private int transactionLevel = 0;
         private bool pendingChanges = false;
@@ -78,7 +78,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
         }
         #endregion
-        public Expressions.ExpressionInfo SortExpression
+        public GrapeCity.Enterprise.Data.Expressions.ExpressionInfo SortExpression
         {
             get { return sortExpression; }
             set

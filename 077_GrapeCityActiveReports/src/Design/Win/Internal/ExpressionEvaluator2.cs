@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             evaluator = serviceProvider.GetService(typeof(IExpressionEvaluatorService)) as IExpressionEvaluatorService;
             _ = this.evaluator;
         }
-        public object Evaluate(Expressions.ExpressionInfo exprInfo)
+        public object Evaluate(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo exprInfo)
         {
             if (evaluator == null)
             {
@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 return null;
             }
         }
-        public string EvaluateAsString(Expressions.ExpressionInfo exprInfo)
+        public string EvaluateAsString(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo exprInfo)
         {
             if (exprInfo == null)
                 return string.Empty;
@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
             return string.Empty;
         }
-        public PageReportModel.Length EvaluateAsLength(Expressions.ExpressionInfo exprInfo)
+        public PageReportModel.Length EvaluateAsLength(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo exprInfo)
         {
             if (exprInfo == null)
                 return new PageReportModel.Length();
@@ -72,7 +72,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
             return new PageReportModel.Length();
         }
-        public bool IsValid(Expressions.ExpressionInfo exprInfo)
+        public bool IsValid(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo exprInfo)
         {
             if (exprInfo == null)
             {

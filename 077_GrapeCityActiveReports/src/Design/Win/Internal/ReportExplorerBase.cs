@@ -9,6 +9,9 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using NotNullAttribute = GrapeCity.ActiveReports.Internal.Framework.NotNullAttribute;
+	using CanBeNullAttribute = GrapeCity.ActiveReports.Internal.Framework.CanBeNullAttribute;
+	using PureAttribute = GrapeCity.ActiveReports.Internal.Framework.PureAttribute;
 	/// <summary>
 	/// This class monitors the current selected item, which must be maintained by the derived class.
 	/// When the selection changes, it raises the SelectionChanged event.

@@ -2,6 +2,7 @@ using System.Globalization;
 using GrapeCity.ActiveReports.Border;
 namespace GrapeCity.ActiveReports.Win.Internal
 {
+	using BorderMargins = GrapeCity.ActiveReports.Border.BorderMargins;
 	/// <summary>
 	/// Margins in a float unit. Every side starts at -0.001, just below zero, so an unset side can
 	/// be told apart from an explicit 0.

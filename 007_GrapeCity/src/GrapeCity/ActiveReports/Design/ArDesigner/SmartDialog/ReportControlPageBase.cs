@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Design.Controls;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 {
+    using DesignerActionPage = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.DesignerActionPage;
     /// <summary>
     /// Base class for wizard pages that edit a single report control; it exposes the designer and
     /// the component cast to ARControl.

@@ -12,6 +12,7 @@ using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IParameterViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.IParameterViewModel;
 	class ConnectionTestViewModel : ActiveModel
 	{
 		readonly ProviderFactoryHost _dataWizardService;

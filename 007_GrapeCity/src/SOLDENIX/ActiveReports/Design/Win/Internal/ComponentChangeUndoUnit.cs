@@ -3,6 +3,7 @@ using System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using UndoUnit = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.UndoService.UndoUnit;
 	/// <summary>
 	/// Records one property change on a sited component, named after the member, so it can be
 	/// swapped back.

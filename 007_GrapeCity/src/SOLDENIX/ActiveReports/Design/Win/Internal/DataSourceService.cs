@@ -31,6 +31,7 @@ using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IDbCommandParametersAdapter = GrapeCity.ActiveReports.Core.Rendering.Data.IDbCommandParametersAdapter;
 	/// <summary>
 	/// Designer-side data access: evaluates connection and query expressions, runs preview queries,
 	/// reads result schemas and stored procedure parameters, and checks XML, CSV and JSON sources.

@@ -4,6 +4,8 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using ICommandResolver = GrapeCity.ActiveReports.Design.DdrDesigner.ICommandResolver;
+    using IImageResolver = GrapeCity.ActiveReports.Design.DdrDesigner.IImageResolver;
     internal sealed class CommandBarRegistry : CommandBarManager, IDisposable
     {
         /// <summary>

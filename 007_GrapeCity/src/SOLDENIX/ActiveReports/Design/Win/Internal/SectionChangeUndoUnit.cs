@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using UndoUnit = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.UndoService.UndoUnit;
 	[SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance",
 		Justification = "We can't do anything here.")]
 	internal sealed class SectionChangeUndoUnit : UndoUnit

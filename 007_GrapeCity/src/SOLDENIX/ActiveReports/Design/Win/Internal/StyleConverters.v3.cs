@@ -10,6 +10,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using IStyleConverter = GrapeCity.ActiveReports.Design.DdrDesigner.TypeConverters.IStyleConverter;
     internal sealed class StyleConverterWrapper<T>
         where T : TypeConverter
     {
