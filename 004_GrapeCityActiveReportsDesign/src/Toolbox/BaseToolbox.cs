@@ -121,6 +121,11 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 		}
 
 
+		/// <summary>
+		/// Creates the tool button of the given toolbox item; each toolbox kind gives its own button look.
+		/// </summary>
+		internal abstract Button CreateButton(ToolboxItem toolboxItem);
+
 		private void AddToolboxGroup(Button button, string category)
 		{
 			var group = Groups.FirstOrDefault(c => c.Text == category);

@@ -19,6 +19,19 @@ abstract partial class ScrollableView : Control
 		SetStyle(ControlStyles.OptimizedDoubleBuffer, true);
 	}
 
+	private HScrollBar _hscroll;
+	private VScrollBar _vscroll;
+
+	/// <summary>
+	/// Gets the size of the whole content; the scroll bars appear when it does not fit the display.
+	/// </summary>
+	protected abstract Size ScrollableArea { get; }
+
+	/// <summary>
+	/// Occurs when the scroll position or the scroll bars change.
+	/// </summary>
+	public event EventHandler Scroll;
+
 	/// <inheritdoc />
 	protected override void Dispose(bool disposing)
 	{

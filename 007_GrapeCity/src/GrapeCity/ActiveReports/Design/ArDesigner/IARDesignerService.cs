@@ -151,8 +151,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner
     /// <summary>
     /// Runs wizard and loads created model into designer.
     /// </summary>
-    /// <param name="settings">The name-value pair.</param>
+    /// <param name="projectType">The project type the wizard creates the report for.</param>
     /// <returns>The result of wizard execution.</returns>
-    object CreateReportviaWizard(NameValueCollection settings);
+    object CreateReportviaWizard(string projectType);
   }
 }
