@@ -724,7 +724,7 @@ namespace GrapeCity.ActiveReports.Design
         return Point.Empty;
 
       // Fixed page layout reports have no sections to map to, so Point.Empty is returned.
-      return Win.Internal.DesignerHelpers.IsFplReport(designHost.PageReport) ? Point.Empty : designHost.PointToSection(point, section);
+      return Win.Internal.DesignerUtilities.IsFplReport(designHost.PageReport) ? Point.Empty : designHost.PointToSection(point, section);
     }
 
     /// <summary>

@@ -139,7 +139,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			this.ActionLists.Add(new ListActionList(this));
 			// The fixed-size glyph exists only for lists inside a fixed page layout. Every other
 			// use checks it for null.
-			if (global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.IsInFpl(this.ReportItem))
+			if (global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsInFpl(this.ReportItem))
 			{
 				this._fixedSizeGlyph = new global::GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.FixedSizeGlyph(this.BehaviorService, this, global::GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.FixedSizeGlyphBehavior.AdjustWidthAndHeight);
 			}
@@ -220,7 +220,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		public override global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.CompositionCapabilities CanAccept(object toComponent)
 		{
 			// Data that holds a content placeholder is refused before the base checks run.
-			if (global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.DataContainsContentPlaceHolder(this.GetDesignerHost(), toComponent))
+			if (global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.DataContainsContentPlaceHolder(this.GetDesignerHost(), toComponent))
 			{
 				return new global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.CompositionCapabilities(false);
 			}
@@ -238,9 +238,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			// before its property descriptors are refreshed.
 			foreach (global::GrapeCity.ActiveReports.PageReportModel.ReportItem child in this.ReportItem.ReportItems)
 			{
-				global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.DestroyRecursively(this.Host, child, (global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage.FixedPageDesigner)null, true);
+				global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.DestroyRecursively(this.Host, child, (global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage.FixedPageDesigner)null, true);
 				this.Host.Container.Add(child, child.Name);
-				global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.SiteReportComponent(this.Host, child);
+				global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.SiteReportComponent(this.Host, child);
 				child.Parent = this.ReportItem;
 				global::System.ComponentModel.TypeDescriptor.Refresh(child);
 			}
@@ -464,7 +464,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			// Filters is a detached copy made from a fresh List. It is shown through the designer
 			// with its own editor instead of being bound to the report item's collection.
 			this.Filters = global::System.Linq.Enumerable.ToList<global::GrapeCity.ActiveReports.PageReportModel.Filter>(placeholder.Filters);
-			if (!global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.IsDashboardReport(component))
+			if (!global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsDashboardReport(component))
 			{
 				this.AddProperty(placeholder, x => x.KeepTogether, new global::System.Attribute[]
 				{

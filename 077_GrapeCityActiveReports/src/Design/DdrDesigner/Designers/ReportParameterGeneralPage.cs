@@ -135,7 +135,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 		private static bool IsValidName(string newName)
 		{
-			return Win.Internal.DesignerHelpers.IsValidCLRIdentifier(newName);
+			return Win.Internal.DesignerUtilities.IsValidCLRIdentifier(newName);
 		}
 
 		private void OnPromptChanged(object sender, CancelEventArgs e)

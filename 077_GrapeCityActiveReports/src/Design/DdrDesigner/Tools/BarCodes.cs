@@ -438,13 +438,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
         /// </summary>
         internal static DesignActionType GetActionType(PageReportModel.Action action)
         {
-            if (!Win.Internal.DesignerHelpers.IsEmptyExpression(action.Drillthrough.ReportName))
+            if (!Win.Internal.DesignerUtilities.IsEmptyExpression(action.Drillthrough.ReportName))
                 return DesignActionType.Drillthrough;
 
-            if (!Win.Internal.DesignerHelpers.IsEmptyExpression(action.BookmarkLink))
+            if (!Win.Internal.DesignerUtilities.IsEmptyExpression(action.BookmarkLink))
                 return DesignActionType.Bookmark;
 
-            if (!Win.Internal.DesignerHelpers.IsEmptyExpression(action.Hyperlink))
+            if (!Win.Internal.DesignerUtilities.IsEmptyExpression(action.Hyperlink))
                 return DesignActionType.Hyperlink;
 
             if (action.Slice != null && action.Slice.Slicers.Count > 0)
@@ -783,12 +783,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                 // text again, so the grid can round-trip what it showed.
                 StringExpressionInfoConverter converter = new StringExpressionInfoConverter();
                 string text = converter.ConvertToString(_realSortBy.SortExpression);
-                return Win.Internal.DesignerHelpers.ShortenDisplayText(text);
+                return Win.Internal.DesignerUtilities.ShortenDisplayText(text);
             }
             set
             {
                 _realSortBy.SortExpression =
-                    (ExpressionInfo)Win.Internal.DesignerHelpers.ExpandShortenedText(value);
+                    (ExpressionInfo)Win.Internal.DesignerUtilities.ExpandShortenedText(value);
 
                 RaiseItemChanged();
             }

@@ -29,14 +29,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				return new TypeConverter.StandardValuesCollection(targets);
 			}
 
-			var selectionService = Win.Internal.DesignerHelpers.GetServiceFromTypeDescriptorContext(typeof(ISelectionService), context) as ISelectionService;
+			var selectionService = Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(ISelectionService), context) as ISelectionService;
 			if (selectionService == null)
 			{
 				return new TypeConverter.StandardValuesCollection(targets);
 			}
 
 			var reportItem = selectionService.PrimarySelection as ReportItem;
-			if (reportItem == null || !Win.Internal.DesignerHelpers.IsOverflowItem(reportItem))
+			if (reportItem == null || !Win.Internal.DesignerUtilities.IsOverflowItem(reportItem))
 			{
 				return new TypeConverter.StandardValuesCollection(targets);
 			}
@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			foreach (ReportItem item in container.ReportItems)
 			{
 				// we don't want to include items within a data region, because we don't know the placement
-				if (Win.Internal.DesignerHelpers.IsDataRegionEx(item))
+				if (Win.Internal.DesignerUtilities.IsDataRegionEx(item))
 				{
 					continue;
 				}

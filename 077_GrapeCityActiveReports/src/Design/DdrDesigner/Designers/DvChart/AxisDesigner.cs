@@ -320,8 +320,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
                 var index = ((Core.ReportItems.Chart.Definition.Chart)this.Parent).PlotArea.Axes.IndexOf(this.Component);
                 // Key example: the third axis (index 2) of a chart named Chart1 uses "Axis2.Title"
                 // under "Chart1"; the axis's own Title is handed in alongside it.
-                return Win.Internal.DesignerHelpers.GetLocalizedValue(report?.Report, this.Parent.Name, $"Axis{index}.Title", ((Core.ReportItems.Chart.Definition.Chart)this.Parent).PlotArea.Axes[index].Title,
-                new Win.Internal.DesignerHelpers.ValueFactory<ExpressionInfo>(ExpressionInfo.FromString));
+                return Win.Internal.DesignerUtilities.GetLocalizedValue(report?.Report, this.Parent.Name, $"Axis{index}.Title", ((Core.ReportItems.Chart.Definition.Chart)this.Parent).PlotArea.Axes[index].Title,
+                new Win.Internal.DesignerUtilities.ValueFactory<ExpressionInfo>(ExpressionInfo.FromString));
             }
 
             set
@@ -334,7 +334,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
                 var index = ((Core.ReportItems.Chart.Definition.Chart)this.Parent).PlotArea.Axes.IndexOf(this.Component);
                 // The axis Title is assigned directly only when SetLocalizedValue returns false;
                 // otherwise the value is kept in the localized store.
-                if (!Win.Internal.DesignerHelpers.SetLocalizedValue(report?.Report, this.Parent.Name, $"Axis{index}.Title", value))
+                if (!Win.Internal.DesignerUtilities.SetLocalizedValue(report?.Report, this.Parent.Name, $"Axis{index}.Title", value))
                     ((Core.ReportItems.Chart.Definition.Chart)this.Parent).PlotArea.Axes[index].Title = value;
             }
         }

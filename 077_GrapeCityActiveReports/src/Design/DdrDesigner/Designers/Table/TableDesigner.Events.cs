@@ -160,7 +160,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 			// For fixed-page reports the selection also lists data regions found in selected
 			// cells, in every cell of selected columns and in every cell of selected rows;
 			// Distinct drops a cell reached more than one way.
-			if (GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.IsFplReport(Component))
+			if (GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(Component))
 			{
 				// select data regions and items inside
 				var columnCells = columns.SelectMany(column => tableRows.Select((c, r) => this.cells.GetCell(r, column)).Where(d => d != null));
@@ -170,7 +170,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 				mergedCells.AddRange(rowCells);
 				dataRegions = mergedCells
 					.Distinct()
-					.Where(a => GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.IsDataRegionEx(a.Designer.ReportItem))
+					.Where(a => GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsDataRegionEx(a.Designer.ReportItem))
 					.ToList();
 			}
 
@@ -232,10 +232,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
         if (rEnd >= _rowHeights.Count)
           return;
         if (rEnd == _rowHeights.Count - 1 && rStart > 0 && delta.ToTwips() < 0)
-          GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.ResizeColumnsRowsSet(rows, delta, minTotalHeight, minRowHeight,
+          GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.ResizeColumnsRowsSet(rows, delta, minTotalHeight, minRowHeight,
               true, selectRow, getOriginalHeight, IncreaseRowHeightInternal);
         else if (rEnd < _rowHeights.Count - 1)
-          GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.ResizeColumnsRowsSet(rows, delta, minTotalHeight, minRowHeight,
+          GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.ResizeColumnsRowsSet(rows, delta, minTotalHeight, minRowHeight,
               false, selectRow, getOriginalHeight, IncreaseRowHeightInternal);
       }
       else
@@ -303,10 +303,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
         var cEnd = columns.Cast<int>().Max();
         if (cEnd >= _columnWidths.Count) return;
         if (cEnd == _columnWidths.Count - 1 && cStart > 0 && delta.ToTwips() < 0)
-          GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.ResizeColumnsRowsSet(columns, delta, minTotalWidth, minColumnWidth, true,
+          GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.ResizeColumnsRowsSet(columns, delta, minTotalWidth, minColumnWidth, true,
               selectRow, getOriginalHeight, IncreaseColumnsWidthInternal);
         else if (cEnd < _columnWidths.Count - 1)
-          GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.ResizeColumnsRowsSet(columns, delta, minTotalWidth, minColumnWidth, false,
+          GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.ResizeColumnsRowsSet(columns, delta, minTotalWidth, minColumnWidth, false,
               selectRow, getOriginalHeight, IncreaseColumnsWidthInternal);
       }
       else
@@ -506,7 +506,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 			var setLabelValue = (groupNumber != 0 || this.tableRows[cell.FirstRow].TableSection != TableSection.Header) &&
 								DesignerHelpers.IsEmptyExpression(targetDesigner.GetShadowProperty("Value") as ExpressionInfo);
 
-			var expressionInfo = GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.GetFieldValue(ReportItem, data, validField, false, out var expressionInfoLabel, out var dataSetName, out var elementName);
+			var expressionInfo = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetFieldValue(ReportItem, data, validField, false, out var expressionInfoLabel, out var dataSetName, out var elementName);
 
 			StartTransaction();
 			try
@@ -524,7 +524,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 				var textAlignRightSet = false;
 				// Numeric and date fields are right-aligned, and the same alignment is later
 				// copied to the header label.
-				if (node != null && tbd != null && GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.IsNumericOrDateField(node) && tbd.StyleDesigner.TextAlignProperty != null)
+				if (node != null && tbd != null && GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsNumericOrDateField(node) && tbd.StyleDesigner.TextAlignProperty != null)
 				{
 					textAlignRightSet = true;
 					tbd.StyleDesigner.TextAlignProperty.SetValue(tbd.StyleDesigner, ExpressionInfo.FromString("Right"));

@@ -662,7 +662,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 									// destroyed, and the cell is then removed from its row. The
 									// target cell keeps its own content.
 									if (toCheck.ReportItems != null && toCheck.ReportItems.Count > 0)
-										Win.Internal.DesignerHelpers.DestroyRecursively(designer.GetDesignerHost(), toCheck.ReportItems[0]);
+										Win.Internal.DesignerUtilities.DestroyRecursively(designer.GetDesignerHost(), toCheck.ReportItems[0]);
 									currentRow.TableCells.Remove(toCheck);
 								}
 							}

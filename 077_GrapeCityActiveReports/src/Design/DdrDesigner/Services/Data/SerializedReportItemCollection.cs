@@ -98,7 +98,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
             var reportItem = this.DeserializeWithoutSiting(host);
             // The map is built before siting, because siting may change item names that the
             // resources refer to.
-            var itemsMapForLoc = GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.GetItemsMapForLocalizationResources(this._resources, reportItem);
+            var itemsMapForLoc = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetItemsMapForLocalizationResources(this._resources, reportItem);
 
             // The optional callback runs on the item before it is sited.
             if (additionalOperation != null)
@@ -210,7 +210,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
                 DesignerHelpers.DestroyRecursively(host, newReportItem, null, true);
                 return null;
             }
-            var itemsMapForLoc = GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.GetItemsMapForLocalizationResources(this._resources, newReportItem);
+            var itemsMapForLoc = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetItemsMapForLocalizationResources(this._resources, newReportItem);
             DesignerHelpers.SiteReportComponent(host, newReportItem);
             DesignerHelpers.ApplyLocalizationResources(this._resources, newReportItem, itemsMapForLoc);
             if (newReportItem == null)

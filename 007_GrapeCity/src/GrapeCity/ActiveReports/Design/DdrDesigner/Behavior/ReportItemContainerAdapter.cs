@@ -126,7 +126,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 				throw new InvalidOperationException("Invalid IDesignerHost");
 			}
 
-			ReportItem item = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.CreateReportItem(Host, reportItemType);
+			ReportItem item = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.CreateReportItem(Host, reportItemType);
 			if (item == null) return null;
 			if (Add(item, location, size, true))
 				return item;
@@ -226,7 +226,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			ReportItem selectedItem = _itemCollection.Count > 0 ? _itemCollection[index] : null;
 
 			if (SelectionService != null && selectedItem != null
-				&& GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsActiveItem(selectedItem))
+				&& GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsActiveItem(selectedItem))
 				SelectionService.SetSelectedComponents(new object[] { selectedItem }, SelectionTypes.Replace);
 
 			return true;
@@ -258,7 +258,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			if (size == DesignSize.Empty)
 			{
 				size = itemDesigner.GetPreferableComponentSize();
-				size = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.RestrictAtMaxSize(size, _designer.MaximalSize);
+				size = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.RestrictAtMaxSize(size, _designer.MaximalSize);
 			}
 
 			FixLocationAndSize(ref position, ref size, item);
@@ -361,8 +361,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 				{
 					foreach (ReportItem item in _itemCollection)
 					{
-						GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.DestroyRecursively(Host, item,
-							GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetFplDesigner(_designer), true);
+						GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.DestroyRecursively(Host, item,
+							GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetFplDesigner(_designer), true);
 					}
 				}
 			}

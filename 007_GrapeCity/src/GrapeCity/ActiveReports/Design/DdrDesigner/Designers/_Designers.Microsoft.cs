@@ -119,7 +119,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			// A placeholder may not be dropped into another placeholder. The one-argument result
 			// is used here, while the two-argument form rejects everything when composition is
 			// off.
-			if (global::GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.DataContainsContentPlaceHolder(base.GetDesignerHost(), data))
+			if (global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.DataContainsContentPlaceHolder(base.GetDesignerHost(), data))
 			{
 				return new global::GrapeCity.ActiveReports.Design.DdrDesigner.CompositionCapabilities(false);
 			}
@@ -306,7 +306,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					// Image data, or data judged suitable for an image, creates an Image.
 					// Everything else creates a TextBox. The drop point is converted to grid units
 					// first.
-					global::System.Type type = ((base.DragDrop.DataObjectNavigator.GetObject() is global::GrapeCity.ActiveReports.PageReportModel.EmbeddedImageCollection || global::GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsDataSuitableForImage(base.DragDrop.DataObjectNavigator)) ? typeof(global::GrapeCity.ActiveReports.PageReportModel.Image) : typeof(global::GrapeCity.ActiveReports.PageReportModel.TextBox));
+					global::System.Type type = ((base.DragDrop.DataObjectNavigator.GetObject() is global::GrapeCity.ActiveReports.PageReportModel.EmbeddedImageCollection || global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsDataSuitableForImage(base.DragDrop.DataObjectNavigator)) ? typeof(global::GrapeCity.ActiveReports.PageReportModel.Image) : typeof(global::GrapeCity.ActiveReports.PageReportModel.TextBox));
 					global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ContentPlaceHolderDesigner contentPlaceHolderDesigner2 = contentPlaceHolderDesigner;
 					global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignPoint designPoint = contentPlaceHolderDesigner2.ConversionService.ToGridPoint(base.DragDrop.PointInClient());
 					reportItem = reportItemCompositeDesigner.Add(type, designPoint, default(global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignSize));
@@ -326,7 +326,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				// back to AssignDataToTextbox.
 				if (reportItemDesigner != null && (reportItemDesigner is global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ImageDesigner || (reportItemDesigner is global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.TextItemDesigner && (@object is global::GrapeCity.ActiveReports.PageReportModel.Report || @object is global::GrapeCity.ActiveReports.PageReportModel.ReportParameterCollection))))
 				{
-					flag = global::GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.AdjustDataBinding(reportItemDesigner, base.DragDrop.DataObjectNavigator);
+					flag = global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.AdjustDataBinding(reportItemDesigner, base.DragDrop.DataObjectNavigator);
 				}
 				if (!flag)
 				{
@@ -351,7 +351,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				{
 					string text;
 					string text2;
-					global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expressionInfo = global::GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetFieldValueForCustomReportItem(b, c, true, global::GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsNumericOrDateField(schemaField), out text, out text2);
+					global::GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expressionInfo = global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetFieldValueForCustomReportItem(b, c, true, global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsNumericOrDateField(schemaField), out text, out text2);
 					a.SetShadowProperty("Value", expressionInfo);
 					if (a is global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ImageDesigner)
 					{
@@ -407,7 +407,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 						// The grid is drawn in control-local coordinates. The graphics state is
 						// restored so the translation does not leak into later painting.
 						a.Graphics.TranslateTransform((float)rectangle.Left, (float)rectangle.Top);
-						global::GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.DrawGrid(a.Graphics, new global::System.Drawing.Rectangle(0, 0, a.ClipRectangle.Width, a.ClipRectangle.Height), this.designer.ReportDesigner, global::GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetBackgroundColor(this.designer), this.designer.ConversionService, false);
+						global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.DrawGrid(a.Graphics, new global::System.Drawing.Rectangle(0, 0, a.ClipRectangle.Width, a.ClipRectangle.Height), this.designer.ReportDesigner, global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetBackgroundColor(this.designer), this.designer.ConversionService, false);
 					}
 					finally
 					{
@@ -456,7 +456,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				}
 				// Snapping includes the glyphs of the child items as well as the placeholder
 				// itself, so dropped items align with their siblings.
-				return global::System.Linq.Enumerable.Concat<global::GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.Glyph>(global::System.Linq.Enumerable.SelectMany<global::GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.Glyph, global::GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.Glyph>(global::GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetItemGlyphs(designerHost, this.designer.ReportItem.ReportItems), (global::GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.Glyph a) => a.GetAllSnapGlyphs()), base.GetAllSnapGlyphs());
+				return global::System.Linq.Enumerable.Concat<global::GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.Glyph>(global::System.Linq.Enumerable.SelectMany<global::GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.Glyph, global::GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.Glyph>(global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetItemGlyphs(designerHost, this.designer.ReportItem.ReportItems), (global::GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.Glyph a) => a.GetAllSnapGlyphs()), base.GetAllSnapGlyphs());
 			}
 
 			private const float DefaultFontSize = 8f;

@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors
         protected override void OnCreateControl()
         {
             base.OnCreateControl();
-            GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.UpdateThemeSettings(this);
+            GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.UpdateThemeSettings(this);
         }
 
         public CodeEditor(IServiceProvider serviceProvider)

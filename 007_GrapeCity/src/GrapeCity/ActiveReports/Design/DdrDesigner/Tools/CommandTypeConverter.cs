@@ -57,9 +57,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
 				if (query != null)
 				{					
-                    IDesignerHost host = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(IDesignerHost), context) as IDesignerHost;
+                    IDesignerHost host = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(IDesignerHost), context) as IDesignerHost;
 
-					PageReport report = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetReportFromServiceProvider( host );
+					PageReport report = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetReportFromServiceProvider( host );
 					foreach (PageReportModel.DataSource source in report.DataSources)
 					{
 						// Data source names match case-insensitively.

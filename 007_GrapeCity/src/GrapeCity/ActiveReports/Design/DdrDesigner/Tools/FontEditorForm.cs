@@ -73,8 +73,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			this.Font = GrapeCity.ActiveReports.Viewer.Win.DefaultFontFactory.ApplicationDefaultFont;
 
 			this._editedItem = item;
-			this._host = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.ComponentModel.Design.IDesignerHost), context) as System.ComponentModel.Design.IDesignerHost;
-			this._expressionEvaluator = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService), context) as GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService;
+			this._host = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(System.ComponentModel.Design.IDesignerHost), context) as System.ComponentModel.Design.IDesignerHost;
+			this._expressionEvaluator = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService), context) as GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService;
 			// When a required service is missing, the constructor returns before Initialize. The
 			// form is then left without its InitializeComponent controls.
 			if (this._host == null)
@@ -82,13 +82,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				return;
 			}
 
-			this._themeService = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Rdl.Themes.ITheme), context) as GrapeCity.ActiveReports.Rdl.Themes.ITheme;
+			this._themeService = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Rdl.Themes.ITheme), context) as GrapeCity.ActiveReports.Rdl.Themes.ITheme;
 			if (this._themeService == null)
 			{
 				return;
 			}
 
-			this._uiService = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.Windows.Forms.Design.IUIService), context) as System.Windows.Forms.Design.IUIService;
+			this._uiService = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(System.Windows.Forms.Design.IUIService), context) as System.Windows.Forms.Design.IUIService;
 
 			// Lists and controls are built only when a starting font could be resolved.
 			if (this.InitStyle())
@@ -105,20 +105,20 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 		{
 			this.Font = GrapeCity.ActiveReports.Viewer.Win.DefaultFontFactory.ApplicationDefaultFont;
 
-			this._host = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.ComponentModel.Design.IDesignerHost), context) as System.ComponentModel.Design.IDesignerHost;
-			this._expressionEvaluator = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService), context) as GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService;
+			this._host = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(System.ComponentModel.Design.IDesignerHost), context) as System.ComponentModel.Design.IDesignerHost;
+			this._expressionEvaluator = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService), context) as GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService;
 			if (this._host == null)
 			{
 				return;
 			}
 
-			this._themeService = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Rdl.Themes.ITheme), context) as GrapeCity.ActiveReports.Rdl.Themes.ITheme;
+			this._themeService = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(GrapeCity.ActiveReports.Rdl.Themes.ITheme), context) as GrapeCity.ActiveReports.Rdl.Themes.ITheme;
 			if (this._themeService == null)
 			{
 				return;
 			}
 
-			this._selectionService = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.ComponentModel.Design.ISelectionService), context) as System.ComponentModel.Design.ISelectionService;
+			this._selectionService = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(System.ComponentModel.Design.ISelectionService), context) as System.ComponentModel.Design.ISelectionService;
 			if (this._selectionService == null)
 			{
 				return;
@@ -127,7 +127,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			// current selection, which InitStyle and ApplyChangesToSelection read later.
 			this._selectionService.SetSelectedComponents((System.Collections.ICollection)context.Instance);
 
-			this._uiService = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(System.Windows.Forms.Design.IUIService), context) as System.Windows.Forms.Design.IUIService;
+			this._uiService = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(System.Windows.Forms.Design.IUIService), context) as System.Windows.Forms.Design.IUIService;
 
 			if (this.InitStyle())
 			{
@@ -262,7 +262,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				// dialog is open; nothing is written back until OK. For a ReportItem or
 				// IReportItemChild the property holds a Style itself; otherwise it holds a
 				// StyleDesigner and its Style is used.
-				var localSD = new GrapeCity.ActiveReports.Design.DdrDesigner.Designers.StyleDesigner((GrapeCity.ActiveReports.PageReportModel.Style)GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Clone(selectedItem is GrapeCity.ActiveReports.PageReportModel.ReportItem || selectedItem is GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IReportItemChild
+				var localSD = new GrapeCity.ActiveReports.Design.DdrDesigner.Designers.StyleDesigner((GrapeCity.ActiveReports.PageReportModel.Style)GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.Clone(selectedItem is GrapeCity.ActiveReports.PageReportModel.ReportItem || selectedItem is GrapeCity.ActiveReports.Design.DdrDesigner.Designers.IReportItemChild
 #pragma warning disable format
                                                       ? propDescriptor.GetValue(item)
                                                       : ((GrapeCity.ActiveReports.Design.DdrDesigner.Designers.StyleDesigner)propDescriptor.GetValue(item)).Style), new Styles[0], false);
@@ -1053,7 +1053,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 							// through the property descriptor. Setting the property, rather than
 							// changing the live object, is what lets the designer record the
 							// change.
-							var style = (GrapeCity.ActiveReports.PageReportModel.Style)GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Clone(propDescriptor.GetValue(item));
+							var style = (GrapeCity.ActiveReports.PageReportModel.Style)GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.Clone(propDescriptor.GetValue(item));
 
 							var styleDesigner1 = new GrapeCity.ActiveReports.Design.DdrDesigner.Designers.StyleDesigner(style, new Styles[] { Styles.Font }, false)
 							{

@@ -45,13 +45,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			{
 				// The provider comes from the designer's services; when it is missing, null is
 				// returned so the property falls back to a plain text box.
-				IReportResourceProvider provider = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(IReportResourceProvider), context) as IReportResourceProvider;
+				IReportResourceProvider provider = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(IReportResourceProvider), context) as IReportResourceProvider;
 
 				if (provider == null)			// provider may be unavailable in the toolbox, etc.
 					return null;
 
 				// retrieve the report in context
-				PageReport report = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetReportDefinition(context.Instance as IComponent);
+				PageReport report = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetReportDefinition(context.Instance as IComponent);
 
 				// then retrieve the URI for the report in context and use this as a "seed" to find related
 				// resources; it is null if there is no report available.

@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
             // The selection service is used instead of context.Instance, so the list is always
             // built for the primary selection.
-            ISelectionService iSelectionService = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(ISelectionService), context) as ISelectionService;
+            ISelectionService iSelectionService = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(ISelectionService), context) as ISelectionService;
             if (iSelectionService == null)
                 return new StandardValuesCollection(list);
             object selectedObject = iSelectionService.PrimarySelection;
@@ -49,8 +49,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             if (!(instance is TextBox))
                 return new StandardValuesCollection(list);
 
-            IDesignerHost host = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(IDesignerHost), context) as IDesignerHost;
-            Report report = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetReportFromServiceProvider(host);
+            IDesignerHost host = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(IDesignerHost), context) as IDesignerHost;
+            Report report = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetReportFromServiceProvider(host);
             // Dataset names are copied in report order, so HasSingleDataSet can later fall back to
             // index 0.
             string[] dataSetNames = new string[report.DataSets.Count];
@@ -70,7 +70,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                 isInsideCustomReportItem = (container as CustomReportItem).IsDataRegion;
             }
 
-            var startingWith = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetParentDataRegion(textBoxInstance);
+            var startingWith = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetParentDataRegion(textBoxInstance);
             // Outside any data region the only valid targets are datasets, so every dataset name
             // is offered.
             if (startingWith == null && !isInsideCustomReportItem)
@@ -120,7 +120,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             // next data region from it.
             if (!(container is DataRegion))
             {
-                parent = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetParentDataRegion(container);
+                parent = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetParentDataRegion(container);
                 if (parent == null)
                 {
                     // With no enclosing data region, a custom report item data region further up
@@ -156,7 +156,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
                     if (!(container is DataRegion))
                     {
-                        parent = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetParentDataRegion(container);
+                        parent = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetParentDataRegion(container);
                     }
                     else
                     {
@@ -197,7 +197,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             // their data from the parent scope.
             if (startingWith.Parent is Body)
             {
-                string boundDataSetName = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetBoundDataSetName(startingWith as IReportComponentContainer);
+                string boundDataSetName = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetBoundDataSetName(startingWith as IReportComponentContainer);
                 if (string.IsNullOrEmpty(boundDataSetName))
                 {
                     // An unbound region in a report with exactly one dataset is taken to use that
@@ -491,7 +491,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                 parent = criContainer as DataRegion;
                 if (parent == null)
                 {
-                    parent = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetParentDataRegion(criContainer);
+                    parent = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetParentDataRegion(criContainer);
                 }
                 if (parent != null)
                 {

@@ -22,7 +22,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			get
 			{
 				return (CanMoveGlyph(_designer.ControlGlyph)
-					&& GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsActiveLayerItem(_designer.ControlGlyph))
+					&& GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsActiveLayerItem(_designer.ControlGlyph))
 					? Cursors.SizeAll : base.Cursor;
 			}
 		}

@@ -11,6 +11,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
         /// The default border colour is evaluated from the style's own default border colour
         /// expression, falling back to an empty string.
         /// </summary>
-        public override string DefaultBorderColor { get => Win.Internal.DesignerHelpers.Evaluate(Evaluator, Style.BorderColor.Default, ""); }
+        public override string DefaultBorderColor { get => Win.Internal.DesignerUtilities.Evaluate(Evaluator, Style.BorderColor.Default, ""); }
     }
 }

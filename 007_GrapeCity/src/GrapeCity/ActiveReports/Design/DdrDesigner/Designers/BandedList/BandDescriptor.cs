@@ -190,7 +190,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
                   , Resources.CommonResources.PropertyBandRepeatOnNewPage, false);
                 // Page breaks at the start and end of a header or footer are offered only when the
                 // owning component is not a dashboard report.
-                if(!GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsDashboardReport(component))
+                if(!GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsDashboardReport(component))
                 {
                     ShadowProperties["PageBreakAtStart"] = new ShadowProperty(
                     TypeDescriptor.CreateProperty(typeof(HeaderFooterBand), "PageBreakAtStart", typeof(bool)

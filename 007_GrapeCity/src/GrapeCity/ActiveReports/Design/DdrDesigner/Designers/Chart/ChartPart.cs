@@ -364,7 +364,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 				if (Chart.Subtype == PageReportModel.ChartSubtype.Plain || Chart.Subtype == PageReportModel.ChartSubtype.PercentStacked)
 					return baseProperties;
 			return
-				GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ExcludeByName(baseProperties, new[]
+				GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.ExcludeByName(baseProperties, new[]
 				{
 					"SeriesLineColor", "SeriesLineWidth", "SeriesLineStyle"
 				});

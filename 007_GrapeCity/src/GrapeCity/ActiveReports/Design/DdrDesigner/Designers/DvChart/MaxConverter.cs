@@ -20,12 +20,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 			var min = (context.Instance as AxisDesigner).Component.Min;
 			bool hasMin = min != null && !min.IsEmptyString;
 
-			var expressionEvaluator = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), context) as IExpressionEvaluatorService;
+			var expressionEvaluator = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), context) as IExpressionEvaluatorService;
 			// Only constant Max values are compared; expression values pass unchecked.
 			if (hasMin && expressionEvaluator != null && baseValue != null && baseValue.IsConstant)
 			{
-				double bv = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Evaluate<double>(expressionEvaluator, baseValue);
-				double m = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Evaluate<double>(expressionEvaluator, min);
+				double bv = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.Evaluate<double>(expressionEvaluator, baseValue);
+				double m = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.Evaluate<double>(expressionEvaluator, min);
 				// Equal Max and Min are allowed; only Max below Min throws.
 				if (bv < m)
 				{

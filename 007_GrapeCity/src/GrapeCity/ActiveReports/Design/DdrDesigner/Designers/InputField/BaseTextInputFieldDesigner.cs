@@ -83,8 +83,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
         // selector is allowed without report data, provided the item is not protected and the data
         // field glyph is visible.
         return (HasReportData || !ParentSectionIsBody)
-            && !GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsItemProtected(this)
-            && GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetDesignerDataFieldVisible(ControlGlyph, GetReportDefinition());
+            && !GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsItemProtected(this)
+            && GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetDesignerDataFieldVisible(ControlGlyph, GetReportDefinition());
       }
     }
 
@@ -117,7 +117,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
     /// </summary>
     public bool IsFieldTypeAllowed(GrapeCity.ActiveReports.Design.Win.Internal.SchemaField field)
     {
-      if (GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsNumericOrDateField(field))
+      if (GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsNumericOrDateField(field))
         return true;
 
       var typeCode = Type.GetTypeCode(field.DataType);

@@ -520,7 +520,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 					{
 						((IFieldSelectorDesigner)_designer).ShowFieldSelector = false;
 						TextEditor.ActivateEditor(false);
-						GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ReSendInput(button, mouseLoc);
+						GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.ReSendInput(button, mouseLoc);
 					}
 				}
 			}
@@ -546,7 +546,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 				// Return and F2 only open the editor. Every other key is replayed so that the
 				// typed character goes into the text.
 				if (e.KeyCode != Keys.Return && e.KeyCode != Keys.F2)
-				  GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ReSendInput(e);
+				  GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.ReSendInput(e);
 				e.Handled = true;
 			}
 		}
@@ -653,8 +653,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 			// an empty result draws only the background.
 			var valueStr = (ComponentDesigner.GetShadowProperty("Value") as object)?.ToString() ?? string.Empty;
 			var cleanStr =
-				GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ShortenDisplayText(
-				  GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsEmptyExpression((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)valueStr)
+				GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.ShortenDisplayText(
+				  GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsEmptyExpression((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)valueStr)
 				  ? string.Empty
 				  : valueStr);
 
@@ -675,7 +675,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 				Height = ComponentDesigner.ConversionService.VerticalLengthToFloatDisplayUnits(ComponentDesigner.ReportItem.Height),
 				Width = ComponentDesigner.ConversionService.HorizontalLengthToFloatDisplayUnits(ComponentDesigner.ReportItem.Width),
 				ForeColor = GrapeCity.ActiveReports.Rendering.Tools.ColorExtension.ToColor(style.Color),
-				FontInfo = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.CreateFontFrodalteVikStyles(ComponentDesigner),
+				FontInfo = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.CreateFontFrodalteVikStyles(ComponentDesigner),
 				HorizontalAlignment = (GrapeCity.ActiveReports.Design.DdrDesigner.Actions.ComponentAlignment)Enum.Parse(typeof(GrapeCity.ActiveReports.Design.DdrDesigner.Actions.ComponentAlignment), style.TextAlign, true),
 				VerticalAlignment = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.ComponentVerticalAlignment.Middle,
 				PaddingBottom = bottomPadding,

@@ -1630,7 +1630,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 							var spatialField = designer.EvaluateAsString(dataSet.SpatialField);
 							if (designer.Site != null)
 							{
-								var report = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetReportFromServiceProvider(designer.Site);
+								var report = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetReportFromServiceProvider(designer.Site);
 								if (report != null)
 								{
 									// Only the first data set with a matching name is used,

@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ToC
         {
             // The fixed-size frame is shown only for fixed-page-layout reports, and only while
             // this item is the single selection.
-            if (GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsFplReport(Component))
+            if (GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(Component))
             {
                 if (IsComponentSelected && SelectionService.SelectionCount == 1)
                 {
@@ -134,7 +134,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ToC
                     _designer.Levels.ListChanged -= LevelsOnListChanged;
                 // Matches the subscription made in Initialize. NotificationService is assumed to
                 // be present for fixed-page-layout reports.
-                if (GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsFplReport(Component))
+                if (GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(Component))
                 {
                     NotificationService.SelectionChanged -= SelectionChangedCallback;
                     BehaviorService.RemoveGlyph(_fixedSizeGlyph);
@@ -160,7 +160,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ToC
                 case "OverflowName":
                     // FixedHeight and OverflowName only apply to fixed-page-layout reports; Label
                     // never applies here.
-                    return GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsFplReport(ReportItem);
+                    return GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(ReportItem);
             }
 
             return base.IsApplicable(propertyName);
@@ -301,7 +301,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ToC
                     new DescriptionAttribute(Resources.CommonResources.PropertyOverflowNameDescription));
                 AddProperty(this, x => x.Levels, Categories.Data, new DescriptionAttribute(Resources.CommonResources.PropertyLevelsDescription));
                 // Dashboard reports do not expose page break at start or end.
-                if (!GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsDashboardReport(toc))
+                if (!GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsDashboardReport(toc))
                 {
                     AddProperty(toc, x => x.PageBreakAtStart, Categories.Layout);
                     AddProperty(toc, x => x.PageBreakAtEnd, Categories.Layout);
@@ -599,7 +599,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ToC
                         // numbering style is not None, and the level is not the banner.
                         var isEnableNumeration = !string.IsNullOrEmpty(levelStr) &&
                             ReferenceEquals(levelDesigner, _licenseItemLevel) == false && numStyle.Value != NumberingStyle.None;
-                        string fillChar = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Evaluate<string>(evaluator, levelDesigner.Style.ComputedStyle.LeadingChar, "");
+                        string fillChar = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.Evaluate<string>(evaluator, levelDesigner.Style.ComputedStyle.LeadingChar, "");
                         IPadding padding = levelDesigner.Style.ComputedStyle.Padding;
                         var left = new Length((string)evaluator.Evaluate(padding.Left));
                         var right = new Length((string)evaluator.Evaluate(padding.Right));
@@ -616,7 +616,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ToC
 
                         var lineWidth = bounds.Width - lft - rgt;
 
-                        var color = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ColorFromString(GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Evaluate<string>(evaluator, levelDesigner.Style.ComputedStyle.Color, "Black"));
+                        var color = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.ColorFromString(GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.Evaluate<string>(evaluator, levelDesigner.Style.ComputedStyle.Color, "Black"));
                         var font = GetFont(evaluator, levelDesigner.Style);
                         var pageNum = levelDesigner.Style.DisplayPageNumber;
                         var canDrawFillChar = levelDesigner.Style.DisplayFillCharacters;
@@ -669,7 +669,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ToC
 
             private static Drawing.StringAlignmentEx GetHorizontalAlignment(Core.Rendering.IExpressionEvaluatorService evaluator, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo horAlignExpression)
             {
-                var horAlignment = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Evaluate<string>(evaluator, horAlignExpression, "General");
+                var horAlignment = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.Evaluate<string>(evaluator, horAlignExpression, "General");
                 // Empty, General, Left and Justify all map to Near. Any value that is not Center,
                 // including unknown text, maps to Far.
                 if (string.IsNullOrEmpty(horAlignment) ||
@@ -779,12 +779,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ToC
                 IFont font = style.ComputedStyle.Font;
                 // Missing values fall back to Arial at 10pt, Normal style and weight, and no
                 // decoration.
-                var fontFamily = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Evaluate<string>(evaluator, font.FontFamily, "Arial");
+                var fontFamily = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.Evaluate<string>(evaluator, font.FontFamily, "Arial");
 
-                var length = new Length(GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Evaluate<string>(evaluator, font.FontSize, "10pt"));
-                var fontStyle = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Evaluate<string>(evaluator, font.FontStyle, "Normal");
-                var fontWeight = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Evaluate<string>(evaluator, font.FontWeight, "Normal");
-                var textDecoration = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.Evaluate<string>(evaluator, style.ComputedStyle.TextDecoration, "None");
+                var length = new Length(GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.Evaluate<string>(evaluator, font.FontSize, "10pt"));
+                var fontStyle = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.Evaluate<string>(evaluator, font.FontStyle, "Normal");
+                var fontWeight = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.Evaluate<string>(evaluator, font.FontWeight, "Normal");
+                var textDecoration = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.Evaluate<string>(evaluator, style.ComputedStyle.TextDecoration, "None");
                 // The font size is scaled with the same conversion service as the padding, so text
                 // and spacing scale together.
                 return new Drawing.FontInfo(fontFamily, _designer.ConversionService.ScaleFontSize(length.ToPoints()), fontStyle, fontWeight, textDecoration);

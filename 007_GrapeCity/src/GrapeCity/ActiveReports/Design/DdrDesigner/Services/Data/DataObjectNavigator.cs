@@ -174,7 +174,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
             if (this.ObjectCategory != Category.ReportData)
                 throw new InvalidOperationException();
 
-            ExpressionInfo expInfo = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetFieldValueForCustomReportItem(targetItem,
+            ExpressionInfo expInfo = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetFieldValueForCustomReportItem(targetItem,
                 this, resolveAggregates, resolveScopeAggregates, out errorStatus, out var scope);
             return expInfo;
         }

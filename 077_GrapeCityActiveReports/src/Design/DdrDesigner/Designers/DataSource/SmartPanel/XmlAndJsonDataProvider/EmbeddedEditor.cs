@@ -188,7 +188,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                 // URI is fetched with WebRequest.
                 if (!Uri.TryCreate(fileToEmbed, UriKind.Absolute, out uri) || uri.IsFile)
                 {
-                    var filePath = uri?.LocalPath ?? GrapeCity.ActiveReports.Design.Win.Internal.DesignerHelpers.GetAbsolutePath(this.ServiceProvider, fileToEmbed);
+                    var filePath = uri?.LocalPath ?? GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetAbsolutePath(this.ServiceProvider, fileToEmbed);
 
                     // The check is case-sensitive, so "data.XML" is read as plain text and not
                     // parsed.

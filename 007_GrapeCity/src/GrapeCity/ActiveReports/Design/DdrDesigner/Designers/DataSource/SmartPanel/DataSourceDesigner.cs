@@ -227,7 +227,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 		/// </summary>
 		public DataSourceNameValidationResult ValidateDataSourceName(string name)
 		{
-			if (GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsValidCLRIdentifier(name) == false)
+			if (GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsValidCLRIdentifier(name) == false)
 				return DataSourceNameValidationResult.InvalidClri;
 			if (_isShared == false && _report.DataSources.Any(ds => !ReferenceEquals(ds, _dataSource) && string.Compare(ds.Name, name, true, CultureInfo.CurrentCulture) == 0))
 				return DataSourceNameValidationResult.ConflictName;

@@ -39,7 +39,7 @@ this.ServiceProvider, GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Des
 				TableName,
 				dataSource
 			};
-			if (!GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsFplReport(this.Table) && !GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsDashboardReport(this.Table))
+			if (!GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(this.Table) && !GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsDashboardReport(this.Table))
 			{
 				PageBreaksEditor pageBreaks = new PageBreaksEditor(
 					this.ServiceProvider, this.Table,

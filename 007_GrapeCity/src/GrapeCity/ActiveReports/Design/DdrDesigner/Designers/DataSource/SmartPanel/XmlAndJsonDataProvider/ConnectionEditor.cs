@@ -296,7 +296,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
                     // file URIs use their local path.
                     var filename = uri != null
                         ? new FileInfo(uri.LocalPath)
-                        : new FileInfo(GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetAbsolutePath(ServiceProvider, value));
+                        : new FileInfo(GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetAbsolutePath(ServiceProvider, value));
 
                     // This compares the file size in bytes, not the character count, with the
                     // 65536 limit; larger files keep their full text in the buffer and only a
