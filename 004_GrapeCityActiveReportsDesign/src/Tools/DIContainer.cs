@@ -36,10 +36,10 @@ namespace GrapeCity.ActiveReports.Design.Tools
 			// Order matters: each type is built immediately, so its constructor parameters must
 			// already be registered above it.
 			Register<IUIThreadInvokerFactory, UIThreadInvokerFactory>();
-			Register<IDataSourceService, MessageBoxService>();
-			Register<IWizardService, CredentialsValidator>();
-			Register<IPreviewService2, CredentialPromptService>();
-			Register<CredentialsCacheService, CredentialsCache>();
+			Register<IMessageBoxService, MessageBoxService>();
+			Register<ICredentialValidator, CredentialsValidator>();
+			Register<ICredentialPromptService, CredentialPromptDialog>();
+			Register<CredentialsCache2, CredentialsCache>();
 			Register<CredentialsService, CredentialsResolver>();
 		}
 

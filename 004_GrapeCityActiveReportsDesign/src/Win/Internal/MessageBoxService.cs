@@ -3,7 +3,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	internal class MessageBoxService : IDataSourceService
+	internal class MessageBoxService : IMessageBoxService
 	{
 		/// <summary>
 		/// Shows a modal box parented to owner. The button pressed is discarded, so this suits only

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using ICredentialsValidator = GrapeCity.ActiveReports.Design.Win.Internal.ICredentialValidator;
 	internal class CredentialsResolver : CredentialsService
 	{
 		private readonly CredentialsCache2 _credentialsCacheService;

@@ -6,6 +6,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using ICredentialsValidator = GrapeCity.ActiveReports.Design.Win.Internal.ICredentialValidator;
 	internal class CredentialsValidator : ICredentialsValidator
 	{
 		private readonly IMessageBoxService _messageBoxService;
