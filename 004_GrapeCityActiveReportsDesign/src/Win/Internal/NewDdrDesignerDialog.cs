@@ -8,10 +8,10 @@ using IDataSetField =
 	GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField;
 using GrapeCity.ActiveReports.Design.Configuration;
 using System.Drawing;
-using DataProviders = GrapeCity.ActiveReports.Design.Configuration.DataProviders;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Image = System.Drawing.Image;
 	internal class DataSetItem : ActiveModel, DataSetModel
 	{
 		private string _dataSetName;

@@ -10,6 +10,9 @@ using GrapeCity.ActiveReports.Drawing.Gdi;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
+using FontHinting = GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi.FontHinting;
+using WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode;
+using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
 
 internal class TextSettings
 {

@@ -18,8 +18,9 @@ using IDesignerHost = System.ComponentModel.Design.IDesignerHost;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
 	[ToolboxItem(false)]
-	public sealed class CheckBoxDesigner : TextItemDesigner
+	internal sealed class CheckBoxDesigner : TextItemDesigner
 	{
 		/// <summary>
 		/// Style properties offered for a check box, returned as StyleProperties.

@@ -195,7 +195,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             }
         }
 
-        private static IEnumerable<ToolStripMenuItem> PopulateDataSets(DataSetCollection dataSets, DataSource dataSource,
+        private static IEnumerable<ToolStripMenuItem> PopulateDataSets(DataSetCollection dataSets, PageReportModel.DataSource dataSource,
             Func<IDataSet, IEnumerable<ToolStripMenuItem>> createFieldsFn)
         {
             // Populates all data sets.

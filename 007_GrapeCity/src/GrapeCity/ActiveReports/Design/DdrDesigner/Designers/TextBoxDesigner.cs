@@ -28,11 +28,12 @@ using System.Globalization;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+    using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
     /// <summary>
     /// Designer for the TextBox report item
     /// </summary>
     [ToolboxItem(false)]
-    public sealed class TextBoxDesigner : TextItemDesigner
+    internal sealed class TextBoxDesigner : TextItemDesigner
     {
         private static readonly Styles[] StylesArray = new[]
         {

@@ -17,14 +17,12 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Text;
 using GrapeCity.ActiveReports.Design.Resources.Toolbox;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Core.Rendering.Metric;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Runtime.InteropServices;
@@ -36,6 +34,7 @@ using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Servi
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode
 {
+	using Image = System.Drawing.Image;
 	[ToolboxItem(false), ToolboxBitmap(typeof(ToolboxResources), "barcode.bmp"),
 	 Guid("7091AB59-DDA5-4173-99C8-BAA5F3E7F7AD"), ControlName("Barcode")]
 	internal sealed class BarcodeDesigner : ReportItemDesigner, IValidateable, IFontStyleDesigner, IWizardProvider
