@@ -6,15 +6,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {
-    internal interface IParameterViewModel
-    {
-        string Name { get; set; }
-        string TestingValue { get; set; }
-        ReportParameterDataType DataType { get; set; }
-        InputSource InputSource { get; set; }
-        bool IsValid { get; }
-    }
-
     /// <summary>
     /// Parameter row in the wizard; its validity rests only on the name check done by the injected
     /// validator.

@@ -4,44 +4,6 @@ using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.Viewer.Common.Model;
 
-namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
-{
-
-    /// <summary>
-    /// Represents base view model for a reference information.
-    /// </summary>
-    public class ReferenceInfo
-    {
-        /// <summary>
-        /// Assembly name.
-        /// </summary>
-        public string AssemblyName;
-
-        /// <summary>
-        /// The path to the assembly.
-        /// </summary>
-        public string AssemblyPath;
-
-        /// <summary>
-        /// Assembly version.
-        /// </summary>
-        public string AssemblyVersion;
-
-        /// <summary>
-        /// Initializes a new instance of the <see cref="ReferenceInfo"/> class.
-        /// </summary>
-        /// <param name="name">Assembly name.</param>
-        /// <param name="path">Assembly path.</param>
-        /// <param name="version">Assembly version.</param>
-		public ReferenceInfo(string name, string path, string version)
-        {
-            AssemblyName = name;
-            AssemblyPath = path;
-            AssemblyVersion = version;
-        }
-    }
-}
-
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>

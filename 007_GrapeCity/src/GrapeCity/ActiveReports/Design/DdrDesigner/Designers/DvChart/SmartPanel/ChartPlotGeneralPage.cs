@@ -251,15 +251,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
     public override Guid UserContext => SmartPanelContexts.DvChartPlotGeneralContext;
   }
 
-  internal class TemplateChangedEventArgs : EventArgs
-  {
-    public DvChartTemplateType SelectedTemplate;
-    public TemplateChangedEventArgs(DvChartTemplateType selectedTemplateType)
-    {
-      SelectedTemplate = selectedTemplateType;
-    }
-  }
-
   /// <summary>
   /// Key is joined to the template type name when the subtype changes, so it has to match part of
   /// the enum member names.
