@@ -1,6 +1,6 @@
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.ActiveReports.Resources;
+using static GrapeCity.ActiveReports.Resources;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.AIBasedBuilders;
 using System;
 using System.Collections.Generic;

@@ -1,10 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools.DataSetFieldsMapProvider;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools.DataSetFieldsMapProvider;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.Viewer.Common.Model;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools.DataSetFieldsMapProvider;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

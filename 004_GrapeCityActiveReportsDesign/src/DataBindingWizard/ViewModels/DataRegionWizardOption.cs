@@ -1,7 +1,4 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.DataGrouping;
-using GrapeCity.ActiveReports.Design.Dialogs.NewReport;
-using GrapeCity.ActiveReports.Views.NewReport;
 using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels

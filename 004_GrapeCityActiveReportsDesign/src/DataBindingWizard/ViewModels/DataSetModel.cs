@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.DataProvider;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels

@@ -5,7 +5,6 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
   using GrapeCity.ActiveReports.Design.DdrDesigner.Controls;
   using GrapeCity.ActiveReports.PageReportModel;
   using GrapeCity.ActiveReports.Viewer.Common;
-  using GrapeCity.BI.Data.DataProviders.ExcelData;
   using GrapeCity.Viewer.Common;
   using GrapeCity.Viewer.Common.Model;
 

@@ -3,7 +3,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
   using System.Collections.Generic;
   using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
   using GrapeCity.Viewer.Common.Model;
-  using WizardManager;
+  using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
 
   internal class ExcelDataSetsViewModel : ActiveModel, IStepWithDataSets
   {

@@ -1,8 +1,9 @@
 using System;
 using System.Collections.Generic;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools.DataSetFieldsMapProvider;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools.DataSetFieldsMapProvider;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.Viewer.Common.Model;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools.DataSetFieldsMapProvider;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

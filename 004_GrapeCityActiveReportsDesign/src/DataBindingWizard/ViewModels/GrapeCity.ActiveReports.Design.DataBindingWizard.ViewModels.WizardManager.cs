@@ -1,56 +1,34 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Chart.ChartQuery;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Chart.ChartValues;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ColorSetup;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Common;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Csv;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataConnection;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Chart;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Chart.GaugeChart;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Csv;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Json;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Json.WebApi;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Object;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Sql;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Table;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Xml;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataSource;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataSource.Controls;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.FrameSetup;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Chart;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TableGroupings;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixGrouping;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixValues;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.NewReport;
 using GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.Core;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Core;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Interfaces.GlobalOptions;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.DesignerExtensions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Design.Properties;
-using GrapeCity.ActiveReports.Design.ReportExplorer.ConfigurationManager.ConfigurationData;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.QueryDesigner.DataProviders;
 using GrapeCity.ActiveReports.Viewer.Common;
 using GrapeCity.BI.Data.DataProviders.Csv;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.NewReport.SampleReport;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.NewReport.FromImage;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromImageServices.Analyzer;
-using GrapeCity.ActiveReports.PageReportModel.Common;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -60,8 +38,8 @@ using System.Threading.Tasks;
 using Data;
 using System.IO;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder;
-using GrapeCity.ActiveReports.Design.Tools.Settings;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.ReportFromImage;
+using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {
@@ -2498,6 +2476,34 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
         internal interface IStepWithGroupings
         {
             IEnumerable<IGroupingViewModel> Groupings { get; }
+        }
+
+        /// <summary>
+        /// Marks a step after which the wizard can only finish: Next is hidden on it.
+        /// </summary>
+        internal interface IStepFinal
+        {
+        }
+
+        /// <summary>
+        /// Marks a step that may finish or go on: Next stays visible and finishing is allowed.
+        /// </summary>
+        internal interface IStepNextOrFinal
+        {
+        }
+
+        /// <summary>
+        /// Marks a step offering Skip and Create when the wizard was started by a drag and drop.
+        /// </summary>
+        internal interface IStepSkipAndCreate
+        {
+        }
+
+        /// <summary>
+        /// Marks a step that opened a nested view model: going back over it returns to the previous one.
+        /// </summary>
+        internal interface IStepWithViewModelChange
+        {
         }
     }
 }

@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.ReportWizard;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

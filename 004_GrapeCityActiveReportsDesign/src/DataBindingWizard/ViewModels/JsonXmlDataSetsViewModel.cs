@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
   using System;
   using System.Collections.Generic;
   using System.Linq;
-  using WizardManager;
+  using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
 
   internal class JsonXmlDataSetsViewModel : ActiveModel, IStepWithDataSets
   {

@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Base;
 using GrapeCity.Viewer.Common;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels

@@ -1,9 +1,7 @@
 using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
-using GrapeCity.ActiveReports.Design.Dialogs.NewReport;
 using GrapeCity.ActiveReports.Tools;
-using GrapeCity.ActiveReports.Views.NewReport;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 

@@ -1,9 +1,4 @@
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Preview;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ReportColors;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Preview;
-using GrapeCity.ActiveReports.Design.Dialogs.NewReport;
 using GrapeCity.ActiveReports.Tools;
-using GrapeCity.ActiveReports.Views.NewReport;
 using GrapeCity.Viewer.Common.Model;
 using System;
 using System.Collections.Generic;

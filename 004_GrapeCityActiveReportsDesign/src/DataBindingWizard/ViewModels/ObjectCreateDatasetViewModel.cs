@@ -2,9 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.DataSetFormGenerating;
 using GrapeCity.Viewer.Common.Model;
-using WizardManager;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

@@ -4,7 +4,6 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Base;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

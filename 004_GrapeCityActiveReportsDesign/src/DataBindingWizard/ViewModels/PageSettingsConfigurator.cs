@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Models;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettingsProcessing;

@@ -3,6 +3,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Printing;
 using GrapeCity.Viewer.Common;
+using Margin = GrapeCity.Viewer.Common.Margin;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Models;
 using GrapeCity.Viewer.Common;
 using GrapeCity.ActiveReports.PageReportModel;
 

@@ -1,9 +1,6 @@
 using GrapeCity.ActiveReports.Design.Configuration;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
-using GrapeCity.ActiveReports.Design.Dialogs.NewReport;
-using GrapeCity.ActiveReports.Design.Internal.NewReport;
-using GrapeCity.ActiveReports.Views.NewReport;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

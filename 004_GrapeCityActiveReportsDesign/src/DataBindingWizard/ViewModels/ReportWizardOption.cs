@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Views.NewReport;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

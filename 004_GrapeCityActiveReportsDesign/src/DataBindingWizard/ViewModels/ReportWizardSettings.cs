@@ -1,5 +1,3 @@
-using GrapeCity.ActiveReports.Design.Dialogs.NewReport;
-using GrapeCity.ActiveReports.Views.NewReport;
 using System.Collections.Generic;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels

@@ -6,20 +6,18 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Helpers;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Models;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Common;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.DataRegion.Providers;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataSet;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardViewModels;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
-using WizardManager;
-using static WizardManager.Step;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager.Step;
 using ConnectionProperties = GrapeCity.ActiveReports.PageReportModel.ConnectionProperties;
-using DataSource = WizardManager.Step.DataSource;
+using DataSource = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager.Step.DataSource;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

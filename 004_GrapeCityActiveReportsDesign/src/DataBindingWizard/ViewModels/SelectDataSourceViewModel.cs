@@ -5,7 +5,6 @@ using System.Drawing;
 using GrapeCity.Viewer.Common;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.Configuration;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.DataProvider;
 using GrapeCity.ActiveReports.Design.Tools;
 using Image = System.Drawing.Image;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.WizardManager;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

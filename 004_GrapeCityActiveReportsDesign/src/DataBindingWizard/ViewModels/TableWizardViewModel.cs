@@ -5,8 +5,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Table;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
-using WizardManager;
-using WizardManager.Step;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager.Step;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

@@ -6,8 +6,8 @@ using System.Threading.Tasks;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Tablix;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
-using WizardManager.Step;
-using WizardManager;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager.Step;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using System.Threading.Tasks;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Data;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

@@ -4,13 +4,11 @@ using System.ComponentModel;
 using System.Data;
 using System.Linq;
 using System.Threading.Tasks;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Data;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Models;
 
 #nullable enable
 

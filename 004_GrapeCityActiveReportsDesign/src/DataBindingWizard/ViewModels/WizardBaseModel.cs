@@ -2,7 +2,6 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Core.RdlMultiSection;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ReportFromImage;
 using System.Collections.Generic;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels

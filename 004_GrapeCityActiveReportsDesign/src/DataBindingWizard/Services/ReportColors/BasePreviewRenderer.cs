@@ -11,6 +11,7 @@ using TextAlign = GrapeCity.ActiveReports.PageReportModel.TextAlign;
 using VerticalAlign = GrapeCity.ActiveReports.PageReportModel.VerticalAlign;
 using Rectangle = System.Drawing.Rectangle;
 using FontStyle = System.Drawing.FontStyle;
+using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 {

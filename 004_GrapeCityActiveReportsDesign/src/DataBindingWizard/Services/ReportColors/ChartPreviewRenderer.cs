@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Chart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Drawing.Core;
@@ -16,6 +15,7 @@ using GrapeCity.ActiveReports.Drawing;
 using Bitmap = System.Drawing.Bitmap;
 using Color = System.Drawing.Color;
 using Rectangle = System.Drawing.Rectangle;
+using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 {

@@ -1,5 +1,7 @@
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.PageReportModel;
+using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
+using StyleValue = GrapeCity.ActiveReports.Design.Win.Internal.StyleBinding;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 {

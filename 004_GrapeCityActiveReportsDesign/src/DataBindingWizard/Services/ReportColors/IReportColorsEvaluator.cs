@@ -1,4 +1,5 @@
 using GrapeCity.ActiveReports.PageReportModel;
+using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 {

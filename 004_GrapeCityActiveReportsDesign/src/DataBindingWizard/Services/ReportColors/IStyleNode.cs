@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.PageReportModel;
+using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 {

@@ -1,5 +1,6 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using System;
+using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 {

@@ -4,6 +4,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
+using StyleValue = GrapeCity.ActiveReports.Design.Win.Internal.StyleBinding;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 {

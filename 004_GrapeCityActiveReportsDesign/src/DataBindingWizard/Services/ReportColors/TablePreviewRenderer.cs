@@ -3,6 +3,8 @@ using System.Drawing;
 using GrapeCity.ActiveReports.PageReportModel;
 
 using Pen = System.Drawing.Pen;
+using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
+using StyleValue = GrapeCity.ActiveReports.Design.Win.Internal.StyleBinding;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 {

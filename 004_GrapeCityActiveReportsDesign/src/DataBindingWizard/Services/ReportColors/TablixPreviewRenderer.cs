@@ -1,6 +1,8 @@
 using System.Drawing;
 
 using Pen = System.Drawing.Pen;
+using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
+using StyleValue = GrapeCity.ActiveReports.Design.Win.Internal.StyleBinding;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 {

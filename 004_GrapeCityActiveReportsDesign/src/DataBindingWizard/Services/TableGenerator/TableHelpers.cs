@@ -1,12 +1,9 @@
-using GrapeCity.ActiveReports.Design.Common;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Helpers;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools;
 using ItemType =
     GrapeCity.ActiveReports.Design.DataBindingWizard.DataSourcesAndDatasets.ViewModels.DataSourcesAndDatasetsComponentTreeViewItem.ItemType;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.DataSourcesAndDatasets.ViewModels;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common.ViewModels;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Table;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 

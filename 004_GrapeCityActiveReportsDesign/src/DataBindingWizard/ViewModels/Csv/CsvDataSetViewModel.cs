@@ -1,13 +1,11 @@
 using GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.Core;
 using GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels;
-using GrapeCity.ActiveReports.Design.IO;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.BI.Data.DataProviders.Csv;
 using System;
 using System.ComponentModel;
 using System.Data;
 using System.Linq;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Validation;
 using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Csv

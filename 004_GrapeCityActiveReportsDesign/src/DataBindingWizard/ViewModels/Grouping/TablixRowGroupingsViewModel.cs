@@ -6,7 +6,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 
-using WizardManager;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping
 {

@@ -1,7 +1,5 @@
 using System;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Properties;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Properties;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettingsProcessing

@@ -1,8 +1,7 @@
 using System;
 using System.Linq;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Reports;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Tools;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Common;
 using GrapeCity.ActiveReports.PageReportModel;
 using System.Drawing;
 using System.Linq;
+using Image = System.Drawing.Image;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ReportFromImageBuilder
 {

@@ -4,15 +4,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Configuration;
-using GrapeCity.ActiveReports.Core.DataProviders.Fields;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.Binding;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.Enums;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.Rendering;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.Utilities;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Commanding;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
@@ -22,30 +14,13 @@ using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Drawing.Gdi;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
-using GrapeCity.ActiveReports.Helpers.ChartHelper;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.PageReportModel.Utilities.Chart;
 using GrapeCity.ActiveReports.Rendering.Components.Dashboard;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GradientType = GrapeCity.ActiveReports.Rendering.Components.Dashboard.GradientType;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
-    internal partial struct Area
-    {
-        /// <summary>
-        /// Converts the rectangle by the current twips-per-pixel scale first, then rounds it; a NaN
-        /// width or height gives an empty rectangle, because rounding NaN does not give a usable
-        /// size.
-        /// </summary>
-        public Area(RectangleF rect, IComponent component)
-        {
-            rect = rect.ScalingWithCurrentTwipsPerPx();
-            Rectangle = float.IsNaN(rect.Width) || float.IsNaN(rect.Height) ? Rectangle.Empty : Rectangle.Round(rect);
-            Component = component;
-        }
-    }
-
     internal sealed partial class ChartBodyGlyph : ControlBodyGlyph, IImageGlyph, IDisposable
     {
         public override Behavior.Behavior Behavior => _behavior;

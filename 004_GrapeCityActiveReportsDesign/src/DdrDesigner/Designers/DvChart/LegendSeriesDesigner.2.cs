@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.Converters;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.EventDispatch;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -2,10 +2,10 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Commands;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
 	internal sealed class DataRegionCollection : DesignCollection<MapDataRegion, DataRegionDesigner>
 	{
 		internal DataRegionCollection(Map map)

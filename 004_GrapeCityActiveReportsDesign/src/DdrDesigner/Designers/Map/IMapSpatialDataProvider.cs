@@ -1,4 +1,4 @@
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.VectorLayerDesigner;
+using static GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.VectorLayerDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {

@@ -5,6 +5,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.PageReportModel;
+using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

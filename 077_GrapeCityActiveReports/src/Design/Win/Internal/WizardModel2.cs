@@ -16,6 +16,7 @@ using GrapeCity.Viewer.Common.Model;
 using IAsyncCommand = GrapeCity.ActiveReports.Viewer.Common.IAsyncCommand;
 using AsyncCommand = GrapeCity.ActiveReports.Viewer.Common.AsyncCommand;
 using CommandState = GrapeCity.ActiveReports.Viewer.Common.CommandState;
+using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

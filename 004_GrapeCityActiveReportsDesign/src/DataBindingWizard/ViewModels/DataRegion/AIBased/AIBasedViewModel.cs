@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Tab
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased
 {
+    using Tablix = GrapeCity.ActiveReports.PageReportModel.Tablix;
     /// <summary>
     /// Holds the data regions picked from AI suggestions, split by kind.
     /// </summary>

@@ -2,7 +2,6 @@ using GrapeCity.Viewer.Common.Model;
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using GrapeCity.ActiveReports.Design.AI.Configurations;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.DataRegionsBuilder.Exceptions;
 using GrapeCity.ActiveReports.Design.AI.Reporting;
@@ -13,10 +12,9 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIB
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.Providers;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Table;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters;
-using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Extensions;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Tools;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.Tools;
 using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased

@@ -4,7 +4,7 @@ using System.Linq.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.Viewer.Common.Model;
 
-using WizardManager;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixValues
 {

@@ -4,11 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.Serialization;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.Utility;
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Components;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Layout;
@@ -17,11 +13,8 @@ using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.DvInstance;
-using GrapeCity.ActiveReports.Rendering.Tools.Pdf;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Streams;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {

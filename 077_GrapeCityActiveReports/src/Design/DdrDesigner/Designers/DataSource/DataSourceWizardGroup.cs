@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportD
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
+using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource
 {

@@ -1,3 +1,5 @@
+using Axis = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Axis;
+
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
     using System;

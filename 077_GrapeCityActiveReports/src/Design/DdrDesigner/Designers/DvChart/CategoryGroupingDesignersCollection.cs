@@ -4,6 +4,7 @@ using System.Linq;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using GrapeCity.ActiveReports.PageReportModel;
+using CategoryGrouping = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.CategoryGrouping;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {

@@ -4,7 +4,6 @@ using System.ComponentModel.Design;
 using System.Linq.Expressions;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.Rendering;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.Con
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
+using Marker = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Marker;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {

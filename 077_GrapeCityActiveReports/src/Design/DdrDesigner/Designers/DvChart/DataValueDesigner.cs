@@ -7,9 +7,9 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.Con
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
-using GrapeCity.ActiveReports.Design.ToolboxProvider;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
+using DataValue = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.DataValue;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {

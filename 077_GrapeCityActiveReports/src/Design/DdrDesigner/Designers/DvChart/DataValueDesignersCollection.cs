@@ -2,12 +2,11 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
-using GrapeCity.ActiveReports.Core.PageReportModel.Definition;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Templates.Lds.Elements.ComplexItems;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
+using DataValue = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.DataValue;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {

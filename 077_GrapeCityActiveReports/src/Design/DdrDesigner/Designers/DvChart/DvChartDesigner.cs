@@ -8,9 +8,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.Rendering;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -40,6 +38,7 @@ using CustomLabel = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Cu
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.Enterprise.Data.DataEngine.Expressions;
 using GrapeCity.Enterprise.Data.Expressions;
+using DesignerActionUI = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {

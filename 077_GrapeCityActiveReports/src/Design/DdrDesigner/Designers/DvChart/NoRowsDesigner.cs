@@ -1,11 +1,11 @@
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Collections;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+	using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 	/// <summary>
 	/// Represents a designer for a model hierarchy object that manages its own properties.
 	/// </summary>

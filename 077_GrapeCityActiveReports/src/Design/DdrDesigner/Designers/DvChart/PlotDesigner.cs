@@ -1,6 +1,4 @@
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Design.Win.DvChartWizard.Layout.Line;
-using GrapeCity.ActiveReports.Design.Win.DvChartWizard.Templates;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;

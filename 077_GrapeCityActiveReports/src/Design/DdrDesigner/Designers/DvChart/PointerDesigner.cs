@@ -3,17 +3,11 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Linq;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.Rendering;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Expression.Editors;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Windows;
-using GrapeCity.ActiveReports.Design.UITypeEditors;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Expressions;
-using GrapeCity.ActiveReports.Expressions.Editor;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl;
-using GrapeCity.ActiveReports.Serialization.Json.Schema;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart

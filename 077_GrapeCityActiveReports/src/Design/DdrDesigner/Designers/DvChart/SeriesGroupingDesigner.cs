@@ -5,9 +5,9 @@ using System.Drawing.Design;
 using System.Linq;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.Converters;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.TypeEditors;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
+using SeriesGrouping = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.SeriesGrouping;
 
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart

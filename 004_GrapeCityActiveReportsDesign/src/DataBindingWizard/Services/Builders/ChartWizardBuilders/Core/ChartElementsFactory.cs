@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ChartWi
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ChartWizardBuilders.Core
 {
+	using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 	/// <summary>
 	/// Builds the chart component and the header, footer, plot area and legend parts that the
 	/// wizard builders fill in.

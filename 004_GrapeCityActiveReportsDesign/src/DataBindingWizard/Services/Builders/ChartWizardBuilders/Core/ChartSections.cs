@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ChartWi
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ChartWizardBuilders.Core
 {
+	using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 	internal static class ChartSections
 	{
 		internal static void AddFooter(Chart chart, ChartElementsFactory chartElementsFactory)

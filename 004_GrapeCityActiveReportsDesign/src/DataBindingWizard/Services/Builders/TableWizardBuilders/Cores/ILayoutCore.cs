@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Table;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Table.Models;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.TableWizardBuilders.Cores

@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common.Tools.TypeResolvers;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common.Tools.TypeResolvers;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.TableWizardBuilders.Tools
 {

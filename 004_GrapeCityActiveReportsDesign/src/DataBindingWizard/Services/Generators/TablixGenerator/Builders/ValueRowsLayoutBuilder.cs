@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common.
 using TextBox = GrapeCity.ActiveReports.PageReportModel.TextBox;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Columns;
+using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.TablixGenerator.Builders
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.AIBasedBuilders;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Caches;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Table;
-using GrapeCity.ActiveReports.Design.AI.Reporting.Interfaces;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.Behavior;
 using GrapeCity.ActiveReports.Design.AI.Reporting;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models;

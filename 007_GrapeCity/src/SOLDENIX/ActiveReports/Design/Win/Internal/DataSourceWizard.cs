@@ -18,6 +18,7 @@ using GrapeCity.BI.Data.DataProviders.Csv;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
+using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Globalization;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.DataSources;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
@@ -11,6 +10,7 @@ using GrapeCity.ActiveReports.Tools;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+	using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
 	/// <summary>
 	/// Assembles the data set wizard; which pages appear depends on the data source's provider and
 	/// on whether the data set is nested.

@@ -1,36 +1,19 @@
 using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Common;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Model;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.DdrDesigner.UserContext;
-using GrapeCity.ActiveReports.Design.Extensibility;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Common.SmartPanel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.SmartPanel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.MessageBox;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Core.Model.Chart;
-using GrapeCity.ActiveReports.Design.Win.Internal.Utils;
-using GrapeCity.ActiveReports.Internal.Extensions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Common.Extensions;
-using GrapeCity.ActiveReports.Design.Win.Internal.UserContext;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportItems.Chart;
-using GrapeCity.ActiveReports.PageReportModel.Chart;
+using static GrapeCity.ActiveReports.PageReportModel.Chart;
 using System.Linq.Expressions;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Model.QueryBuilder;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.QueryBuilder;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.PreviewDialog.Winforms;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

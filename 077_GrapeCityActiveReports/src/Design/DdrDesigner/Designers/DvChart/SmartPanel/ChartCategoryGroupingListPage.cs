@@ -3,15 +3,8 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Common;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.SmartPanel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Model;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.PreviewDialog.Winforms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.DdrDesigner.UserContext;
-using GrapeCity.ActiveReports.Design.Extensibility;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 

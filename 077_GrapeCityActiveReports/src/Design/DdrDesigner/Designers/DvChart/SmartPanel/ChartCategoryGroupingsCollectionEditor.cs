@@ -5,12 +5,10 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.SmartPanel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Model.QueryBuilder;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.QueryBuilder;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
+using CategoryGrouping = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.CategoryGrouping;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel.Menu;
-using GrapeCity.ActiveReports.Design.Extensibility;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 

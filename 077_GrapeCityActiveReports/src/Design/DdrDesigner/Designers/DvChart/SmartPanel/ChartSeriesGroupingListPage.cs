@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.SectionReports.ReportItemDesigners.Common;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;

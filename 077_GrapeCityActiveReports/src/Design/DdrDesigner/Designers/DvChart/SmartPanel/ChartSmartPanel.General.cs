@@ -5,27 +5,17 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart;
-using GrapeCity.ActiveReports.Design.Application.UI.Dialogs;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.ComponentModel;
-using GrapeCity.ActiveReports.Design.Data;
-using GrapeCity.ActiveReports.Design.ComponentsSite.Fields;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Data;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.ComponentsSite;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportExplorer;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
-using GrapeCity.ActiveReports.Design.Win.Resources;
 using DesignerStrings=GrapeCity.ActiveReports.Design.Resources.DesignerStrings;
 using DvChartStrings=GrapeCity.ActiveReports.Design.Resources.DvChartSmartPanel;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Management;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.DesignerActionPanel;
+using static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.DesignerActionPanel;
 using DesignerActionPanelControl = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.DesignerActionPanel.DesignerActionPanel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.UI;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

@@ -9,16 +9,11 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
-using GrapeCity.ActiveReports.Language.Expression;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.Model;
-using GrapeCity.ActiveReports.Design.Logs;
 using GrapeCity.ActiveReports.Tools;
 using Font = System.Drawing.Font;
-using GrapeCity.ActiveReports.Commands.DvChart;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.Filters;
-using GrapeCity.ActiveReports.Design.Designers.DvDataMember.UI;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
+using Image = System.Drawing.Image;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {

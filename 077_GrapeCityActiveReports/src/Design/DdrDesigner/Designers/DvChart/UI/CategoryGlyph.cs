@@ -4,16 +4,12 @@ using System.ComponentModel;
 using System.Collections.Generic;
 using System.Windows.Forms;
 
-using GrapeCity.ActiveReports.Commands.DvChart;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.Filters;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.Logs;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Language.Expression;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Tools;
 using Font = System.Drawing.Font;

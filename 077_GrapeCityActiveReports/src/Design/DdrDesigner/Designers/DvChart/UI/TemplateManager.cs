@@ -16,11 +16,11 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Gdi;
 using GrapeCity.ActiveReports;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+	using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 
 	internal static class TemplateManager
 	{

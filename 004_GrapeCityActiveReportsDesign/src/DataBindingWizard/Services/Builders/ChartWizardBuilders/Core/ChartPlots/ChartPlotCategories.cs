@@ -8,6 +8,7 @@ using System;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.CamelCaseConverter;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Columns;
 using GrapeCity.ActiveReports.PageReportModel;
+using CategoryGrouping = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.CategoryGrouping;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ChartWizardBuilders.Core.ChartPlots
 {

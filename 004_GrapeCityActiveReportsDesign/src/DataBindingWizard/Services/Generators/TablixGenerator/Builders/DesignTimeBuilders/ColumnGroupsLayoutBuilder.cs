@@ -6,7 +6,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.TablixGenerator.Builders.DesignTimeBuilders.GroupingsBuilders;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.TablixGenerator.Groups;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.TablixWizardBuilders.Tools;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.TablixGenerator;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.TablixGenerator.Builders.DesignTimeBuilders

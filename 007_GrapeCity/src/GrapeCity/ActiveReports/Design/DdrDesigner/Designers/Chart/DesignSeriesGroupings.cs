@@ -5,7 +5,6 @@ using System.Linq;
 using System.Reflection;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Design.Application;
 using GrapeCity.ActiveReports.Design.Win;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart

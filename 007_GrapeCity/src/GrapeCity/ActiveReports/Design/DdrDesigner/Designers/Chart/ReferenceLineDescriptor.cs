@@ -3,7 +3,6 @@ using System.Drawing.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.Win.Internal.controldrawing;
 using GrapeCity.ActiveReports.PageReportModel;
 using Rpt = GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl;

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Design.Serialization;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using Ddr = GrapeCity.ActiveReports.Design.Resources.Ddr;
 

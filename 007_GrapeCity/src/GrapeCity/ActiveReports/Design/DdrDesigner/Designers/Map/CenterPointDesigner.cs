@@ -1,8 +1,5 @@
 using System;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.PointLayerPages;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map

@@ -11,6 +11,7 @@ using SmartPanelLayerPages = GrapeCity.ActiveReports.Design.DdrDesigner.Designer
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
 	[Editor(typeof(SmartPanelComponentEditor), typeof(ComponentEditor))]
 	internal sealed class LegendDesigner : DockableSubItemDesigner, IItemDesigner<MapLegend>, IWizardProvider
 	{

@@ -14,6 +14,7 @@ using SmartPanelMapLineLayerPages = GrapeCity.ActiveReports.Design.DdrDesigner.D
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
 	[Editor(typeof(SmartPanelComponentEditor), typeof(ComponentEditor))]
 	internal sealed class LineLayerDesigner : VectorLayerDesigner
 	{

@@ -22,7 +22,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.Components;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.Esri;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapPages;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map;

@@ -1,10 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Drawing.Design;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapColorScalePages;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.SubitemPages;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
+using Image = System.Drawing.Image;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {

@@ -1,6 +1,4 @@
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapTitlePages;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;

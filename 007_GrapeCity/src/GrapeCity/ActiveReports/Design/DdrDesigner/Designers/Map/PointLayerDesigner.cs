@@ -1,6 +1,5 @@
 using System;
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
@@ -10,6 +9,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
 	[Editor(typeof(SmartPanelComponentEditor), typeof(ComponentEditor))]
 	internal sealed class PointLayerDesigner : VectorLayerDesigner
 	{

@@ -3,14 +3,10 @@ using System.IO.Compression;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Common.Utility;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.Initialization;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.PolygonLayerPages;
 using Res = GrapeCity.ActiveReports.Design.Resources.MapSmartPanel;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
 	/// <summary>
 	/// Opens the step-by-step setup panel built by CreateWizard as the component editor.
 	/// </summary>

@@ -12,6 +12,7 @@ using System.ComponentModel.Design;
 using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
+using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {

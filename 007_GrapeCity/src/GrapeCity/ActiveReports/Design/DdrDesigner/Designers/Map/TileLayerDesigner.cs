@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.ReportsCore.Rendering.Components.Map.TileProviders
 using GrapeCity.ActiveReports.Rendering.Components.Map;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers.Map.TileProviders;
 using GrapeCity.Enterprise.Data.Expressions;
+using MapTileLayer = GrapeCity.ActiveReports.PageReportModel.MapTileLayer;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {

@@ -11,7 +11,6 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Text.RegularExpressions;
 using GrapeCity.ActiveReports.Configuration;
-using GrapeCity.ActiveReports.Core.Expressions;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
@@ -25,12 +24,12 @@ using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.ActiveReports.Rendering.Components.Map.Data.Dbf;
 using GrapeCity.ActiveReports.Rendering.Components.Map.Data.ESRI;
 using GrapeCity.ActiveReports.Rendering.Components.Map.Data.WellKnown;
-using GrapeCity.ActiveReports.Rendering.Components.Map.Data.WellKnown.Operations;
 using GrapeCity.ActiveReports.ReportsCore.Data.DataProviders;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
 	internal abstract class VectorLayerDesigner : LayerDesigner, IServiceProvider
 	{
 		internal enum SpatialDataVisibility

@@ -2,13 +2,13 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.ViewportPages;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.Enterprise.Data.Expressions;
+using Action = System.Action;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {

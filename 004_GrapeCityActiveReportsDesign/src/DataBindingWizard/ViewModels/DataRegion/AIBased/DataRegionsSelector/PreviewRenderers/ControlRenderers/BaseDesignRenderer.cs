@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using System;
 using System.ComponentModel.Design;
 using System.Drawing;
+using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.DataRegionsSelector.PreviewRenderers.ControlRenderers
 {

@@ -9,9 +9,11 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.DataRegionsSelector.PreviewRenderers.ControlRenderers
 {
+    using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
     internal sealed class ChartDesignRenderer : BaseDesignRenderer
     {
         private Chart? _reportItem;

@@ -9,9 +9,11 @@ using System.ComponentModel.Design;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.DataRegionsSelector.PreviewRenderers.ControlRenderers
 {
+    using Table = GrapeCity.ActiveReports.PageReportModel.Table;
     /// <summary>
     /// Previews a table by painting each cell's background and glyph. The table's own chrome is not
     /// drawn.

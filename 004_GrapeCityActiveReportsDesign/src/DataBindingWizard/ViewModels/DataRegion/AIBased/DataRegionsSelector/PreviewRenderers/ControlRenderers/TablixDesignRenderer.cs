@@ -4,8 +4,8 @@ using System.Linq;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.DataRegionsSelector.PreviewRenderers.Base;
 using ds = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.DataRegionsSelector.DataRegionsOptions.PreviewRenderers.Base;
 using GrapeCity.ActiveReports.PageReportModel;
+using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.DataRegionsSelector.PreviewRenderers.ControlRenderers
 {

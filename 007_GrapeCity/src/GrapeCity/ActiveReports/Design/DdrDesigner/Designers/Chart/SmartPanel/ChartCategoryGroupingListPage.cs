@@ -1,10 +1,8 @@
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.PageDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.Common;
 using GrapeCity.ActiveReports.PageReportModel;
 using System;
 using System.Collections;

@@ -3,7 +3,6 @@ using GrapeCity.ActiveReports.Design.Resources;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Design.Common;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel

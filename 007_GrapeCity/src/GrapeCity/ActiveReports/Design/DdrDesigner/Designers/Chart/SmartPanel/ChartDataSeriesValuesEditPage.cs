@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.PageDesigner;
 using GrapeCity.ActiveReports.Design.Resources;
 using System;
 using System.Windows.Forms;

@@ -1,6 +1,7 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
+using DesignerActionUI = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 {

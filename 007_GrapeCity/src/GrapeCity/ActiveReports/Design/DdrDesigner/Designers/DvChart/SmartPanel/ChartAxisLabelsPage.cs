@@ -8,12 +8,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
   using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
   using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.Converters;
   using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers;
-  using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Wizards.AppearancePageArtifacts;
   using GrapeCity.ActiveReports.Design.Resources;
   using GrapeCity.ActiveReports.Design.Controls;
   using GrapeCity.ActiveReports.PageReportModel;
   using GrapeCity.ActiveReports.Design.Win.Internal;
-  using GrapeCity.ActiveReports.ComponentModel;
   #endregion Namespace Directives
 
   /// <summary>

@@ -5,7 +5,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using VectorLayerDesigner.LayerDataDesigner;
+using static GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.VectorLayerDesigner.LayerDataDesigner;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel.ItemEditors;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;

@@ -1,3 +1,5 @@
+using Action = System.Action;
+
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
 {
 	using System;
