@@ -25,7 +25,6 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using static GrapeCity.ActiveReports.PageReportModel.Style;
 using GrapeCity.ActiveReports.Rdl.Tools;
-using Infralution.Localization.Wpf;
 using System;
 using System.Collections;
 using System.Collections.Generic;

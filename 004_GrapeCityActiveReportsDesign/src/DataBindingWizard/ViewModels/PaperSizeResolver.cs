@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using DataBindingWizard.Constants;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.Resources;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.Viewer.Common.Model;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

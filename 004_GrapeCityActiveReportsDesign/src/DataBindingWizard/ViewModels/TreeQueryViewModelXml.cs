@@ -1,3 +1,5 @@
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
+
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {
   using GrapeCity.ActiveReports.Design.DdrDesigner.Controls;

@@ -277,7 +277,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// The constructor adds one dataset straight away, so the wizard opens with DataSet1
 		/// already in the list.
 		/// </summary>
-		public DataSetCollectionModel(IValidator validator, Action<Action<ParameterInfo2>, string> selectParameterFn, string providerName, Func<Query, WizardManager.QueryValidationSettings> getQueryValidationSettings)
+		public DataSetCollectionModel(IValidator validator, Action<Action<ParameterInfo2>, string> selectParameterFn, string providerName, Func<Query, DataBindingWizard.ViewModels.WizardManager.QueryValidationSettings> getQueryValidationSettings)
 		{
 			DataSets = new NamedItemCollection<QueryDesignerViewModel>(() => new QueryDesignerViewModel(validator,
 				selectParameterFn, providerName, getQueryValidationSettings));

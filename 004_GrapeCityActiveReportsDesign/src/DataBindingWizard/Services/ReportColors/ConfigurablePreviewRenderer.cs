@@ -1,3 +1,5 @@
+using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
+
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 {
 	internal abstract class ConfigurablePreviewRenderer<T> : BasePreviewRenderer, IConfigurablePreviewRenderer<T>

@@ -18,6 +18,8 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Components.Dashboard;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GradientType = GrapeCity.ActiveReports.Rendering.Components.Dashboard.GradientType;
+using IChart = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IChart;
+using ChartModel = GrapeCity.ActiveReports.Rendering.Components.DV.ChartModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {

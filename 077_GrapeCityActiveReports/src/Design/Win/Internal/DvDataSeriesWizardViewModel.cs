@@ -39,13 +39,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public ISchemaField GroupBy { get; set; }
 	}
 
-	internal class SeriesGrouping2
-	{
-		public SortingType Sorting { get; set; }
-		public ISchemaField GroupBy { get; set; }
-		public LayoutType LayoutType { get; set; }
-	}
-
 	internal class ChartValueSettings
 	{
 		public IEnumerable<ChartValueSettingsBase> Values { get; set; }

@@ -15,6 +15,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
+using IChart = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IChart;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {

@@ -1,7 +1,6 @@
-using Axis = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Axis;
-
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using Axis = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Axis;
     using System;
     using System.ComponentModel;
     using System.Linq;

@@ -6,6 +6,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using Res = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
+using Definition = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart

@@ -493,8 +493,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					{
 						Model.ConnectionString = (string)_expressionBuilder.BuildExpressionValue(step.DsViewModel.ConnectionExpression?.ToString(), EncodingParameters.Quotes);
 						// Integrated security is true only for view models that implement
-						// IConnectionSettings with IsWindowsAuth set.
-						Model.IsIntegratedSecurity = step.DsViewModel is IConnectionSettings { IsWindowsAuth: true };
+						// ICredentialsOptions with IsWindowsAuth set.
+						Model.IsIntegratedSecurity = step.DsViewModel is ICredentialsOptions { IsWindowsAuth: true };
 					}
 
 					break;

@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// <summary>
     /// ViewModel for the <see cref="SqlConnectionStringBuilder"/>.
     /// </summary>
-    internal class MsSqlConnectionViewModel : ConnectionModelBase, IConnectionSettings
+    internal class MsSqlConnectionViewModel : ConnectionModelBase, ICredentialsOptions
     {
         private string _server;
         private string _database;

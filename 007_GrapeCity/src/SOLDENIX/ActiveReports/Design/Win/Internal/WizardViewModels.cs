@@ -38,29 +38,4 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         void ValidateParameter(IParameterItem parameter, bool force);
         bool ValidateResource(string resource);
     }
-
-    internal interface IExpressionBuilder
-    {
-        /// <summary>
-        /// Quotes is the encoding used when the caller passes none.
-        /// </summary>
-        ExpressionInfo BuildExpressionValue(string value, EncodingParameters encoding = EncodingParameters.Quotes);
-    }
-
-    internal static class ExpressionPatterns
-    {
-        /// <summary>
-        /// string.Format treats doubled braces as literal braces, so "Name" formats to "{Name}".
-        /// </summary>
-        internal const string UserInterfacePattern = "{{{0}}}";
-        /// <summary>
-        /// With string.Format, "Region" gives "Parameters!Region.Value".
-        /// </summary>
-        internal const string CommonParameterPattern = "Parameters!{0}.Value";
-    }
-
-    internal interface IConnectionSettings
-    {
-        bool IsWindowsAuth { get; set; }
-    }
 }

@@ -4,8 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Shared;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Shared.ChartSmartPanel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel;

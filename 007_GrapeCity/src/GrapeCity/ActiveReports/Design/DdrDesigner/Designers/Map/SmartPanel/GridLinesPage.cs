@@ -1,6 +1,5 @@
 using System;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Definitions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;

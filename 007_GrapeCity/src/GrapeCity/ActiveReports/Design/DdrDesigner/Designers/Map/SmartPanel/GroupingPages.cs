@@ -7,7 +7,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using static GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.VectorLayerDesigner.LayerDataDesigner;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel.ItemEditors;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel

@@ -1,7 +1,9 @@
-using Action = System.Action;
+using RadioButtonEx = GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.RadioButtonEx;
+using LabelEx = GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls.LabelEx;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
 {
+	using Action = System.Action;
 	using System;
 	using System.Collections.Generic;
 	using System.ComponentModel;
@@ -21,8 +23,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
 	using Core.Rendering;
 	using PageReportModel;
 	using Services;
-	using Services.Undo;
-	using Utility;
 
 	/// <summary>
 	/// Provides a set of implementations of panels for layer settings.
