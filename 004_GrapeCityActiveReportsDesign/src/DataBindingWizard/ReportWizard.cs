@@ -51,7 +51,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
             var reportResult = Run(serviceContainer, projectType);
             switch (reportResult)
             {
-                case WizardReportBinder.WizardResult2.NewSectionReport:
+                case DataBindingProcessor.WizardResult.NewSectionReport:
                     {
                         // The section report gets a Detail section first, then page header and
                         // footer around it, before its data dialog opens.
@@ -61,7 +61,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
                         RunDataWizard(sectionReport, serviceContainer);
                         return sectionReport;
                     }
-                case WizardReportBinder.WizardResult2.NewPageReport pageReportData:
+                case DataBindingProcessor.WizardResult.NewPageReport pageReportData:
                     {
                         // The wizard's result bytes are parsed through a reader as a page report
                         // definition.
@@ -71,7 +71,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
                         report.Load(reader);
                         return report;
                     }
-                case WizardReportBinder.WizardResult2.SampleReport result:
+                case DataBindingProcessor.WizardResult.SampleReport result:
                     {
                         var report = new PageReport();
                         using var reader = new StreamReader(result.GetReportStream());
@@ -86,12 +86,12 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         /// <summary>
         /// Runs new report wizard.
         /// </summary>
-        private static WizardReportBinder.WizardResult2 Run(IServiceProvider serviceProvider, string projectType)
+        private static DataBindingProcessor.WizardResult Run(IServiceProvider serviceProvider, string projectType)
         {
             // Without an IUIService no dialog can be shown, so the wizard counts as cancelled.
             if (!(serviceProvider.GetService(typeof(IUIService)) is IUIService uiService))
             {
-                return WizardReportBinder.WizardResult2.Cancel.Instance;
+                return DataBindingProcessor.WizardResult.Cancel.Instance;
             }
             // The page-report path needs both a package service and a non-null project type;
             // otherwise Object sources stay available.
@@ -100,7 +100,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
             // general one.
             var defConfig = GlobalServices.Instance.EnsureDesignConfiguration(null) as GrapeCity.ActiveReports.Configuration.IConfigurationManager ?? GlobalServices.Instance.EnsureConfigurationManager(null);
 
-            var services = new DataSourceConnectionService(serviceProvider, defConfig.DataProviders, false);
+            var services = new ReportWizardService(serviceProvider, defConfig.DataProviders, false);
             var imgService = serviceProvider.GetService(typeof(GrapeCity.ActiveReports.Design.AI.Contracts.Types.ReportFromImage.IOcrReportImageAnalyzer)) is GrapeCity.ActiveReports.Design.AI.Contracts.Types.ReportFromImage.IOcrReportImageAnalyzer;
             var forPageReport = isReportApp && projectType != null;
             var dataSources = DescribeDataSources(defConfig.DataProviders, services, true, !forPageReport);
@@ -122,10 +122,10 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
             // Any result but OK, including closing the form, counts as cancel.
             if (uiService.ShowDialog(form) != DialogResult.OK)
             {
-                return WizardReportBinder.WizardResult2.Cancel.Instance;
+                return DataBindingProcessor.WizardResult.Cancel.Instance;
             }
 
-            return WizardReportBinder.GetResult(manager, services);
+            return DataBindingProcessor.GetResult(manager, services);
         }
 
         private static void RunDataWizard(SectionReport sectionReport, IServiceProvider serviceProvider)

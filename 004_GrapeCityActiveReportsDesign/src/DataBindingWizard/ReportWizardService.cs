@@ -14,13 +14,12 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Caches;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Validator;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Validator;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.ReportsApplication;
 using GrapeCity.ActiveReports.ReportsCore.Data;
 using GrapeCity.Enterprise.Data.Expressions;
 

@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
             // Name memory is cleared before cloning, so names picked by an earlier run do not skew
             // the names given to the cloned AI items.
             reportWizardService.NameCreationService.ResetMemory();
-            ReportItemCloner cloner = new ReportItemCloner(reportWizardService.NameCreationService, new DesignerHost.DesignerHost(), report);
+            ReportItemCloner cloner = new ReportItemCloner(reportWizardService.NameCreationService, new Win.Internal.DesignerHost2(), report);
             return AIDataRegionItemsBuilder.BuildAIDataRegions(report, model, cloner);
         }
 

@@ -35,11 +35,11 @@ using System.ComponentModel;
 using System.Data.Common;
 using System.Linq;
 using System.Threading.Tasks;
-using Data;
 using System.IO;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.ReportFromImage;
 using Action = System.Action;
+using Table = GrapeCity.ActiveReports.PageReportModel.Table;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {

@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettin
     using PageReportModel;
     using DdrDesigner.Tools;
     using CommonTools;
-    using static Constants.Constants;
+    using static GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools.Constants;
 
     /// <summary>
     /// Applies paper size, margins and header/footer info panels to each page of a fixed-page

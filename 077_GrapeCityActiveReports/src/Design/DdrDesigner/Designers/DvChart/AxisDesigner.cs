@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using AxisDateMode = GrapeCity.ActiveReports.PageReportModel.DV.AxisDateMode;
     using Axis = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Axis;
     using System;
     using System.ComponentModel;

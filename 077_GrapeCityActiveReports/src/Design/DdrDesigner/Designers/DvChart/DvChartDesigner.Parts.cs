@@ -234,4 +234,48 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             return "Default";
         }
     }
+
+    /// <summary>
+    /// Grid designer for the plot area: border, background, padding and the axes collection.
+    /// </summary>
+    internal class PlotAreaDesigner : ItemDesignerBase<PlotArea>, IReportItemChild
+    {
+        public PlotAreaDesigner(PlotArea plotAreaStyle, ReportItem parent, DvChartDesigner chart) : base(plotAreaStyle)
+        {
+            Parent = parent;
+
+            Border = new LineStyleDesigner(plotAreaStyle.Style);
+            this.AddProperty(this, x => x.Border, Categories.Appearance);
+
+            BackgroundColor = new StyleDesigner(plotAreaStyle.Style, new[] { Styles.BackgroundColor }, false);
+            this.GrabProperties(BackgroundColor);
+
+            // Axes wraps the same Axes list that PlotCollectionEditor adds to and removes from, so
+            // both edit the same axes.
+            Axes = new AxesCollection(plotAreaStyle.Axes, Parent, chart);
+            this.AddProperty(this, x => x.Axes,
+                Categories.Common,
+                new EditorAttribute(typeof(AxesCollectionEditor), typeof(System.Drawing.Design.UITypeEditor)),
+                new DisplayNameAttribute(Resources.Ddr.Resources.PlotAreaDesigner_Axes_DisplayName),
+                new DescriptionAttribute(Resources.Ddr.Resources.PlotAreaDesigner_Axes_Description));
+
+            Padding = new PaddingDesigner(plotAreaStyle.Style);
+            this.AddProperty(this, x => x.Padding,
+                    Categories.Appearance,
+                    new DefaultValueAttribute(PaddingDesigner.DefaultPadding),
+                    new TypeConverterAttribute(typeof(PaddingItemDesignerConverter)));
+        }
+
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
+        public StyleDesigner BackgroundColor { get; set; }
+
+        [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
+        public PaddingDesigner Padding { get; set; }
+
+        public LineStyleDesigner Border { get; }
+
+        public AxesCollection Axes { get; }
+
+        public ReportItem Parent { get; }
+    }
 }

@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
             _reportColorsProvider = reportColorsProvider ?? throw new ArgumentNullException(nameof(reportColorsProvider));
             // One hidden designer host is shared by the cloner and every preview renderer, so
             // clones belong to the same report that previews are drawn in.
-            var designerHost = new DesignerHost.DesignerHost();
+            var designerHost = new Win.Internal.DesignerHost2();
 
             var core = new DesignerRendererCore(designerHost);
             _previewRendererFactory = new DesignPreviewRendererFactory(core);

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.Enterprise.Data.Expressions;
 using Action = System.Action;
+using static GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.ViewportPages;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
@@ -37,8 +38,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 		public ViewportViewDesigner View { get; private set; }
 		public ItemDesignerBase Location { get; private set; }
 
-		[ExpressionBaseType(typeof(MapCoordinateSystem))]
-		[DefaultValue(GrapeCity.ActiveReports.PageReportModel.MapCoordinateSystem.Planar)]
+		[ExpressionBaseType(typeof(GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.MapCoordinateSystem))]
+		[DefaultValue(GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.MapCoordinateSystem.Planar)]
 		public ExpressionInfo MapCoordinateSystem
 		{
 			get { return _viewport.MapCoordinateSystem; }
@@ -47,7 +48,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 				_viewport.MapCoordinateSystem = value;
 				// isGeo is true only when the coordinate system is the constant Planar value; an
 				// expression value never counts, so the projection stays editable for expressions.
-				bool isGeo = value.IsConstant && value.ToString() == GrapeCity.ActiveReports.PageReportModel.MapCoordinateSystem.Planar.ToString();
+				bool isGeo = value.IsConstant && value.ToString() == GrapeCity.ActiveReports.Extensibility.Rendering.Components.Map.MapCoordinateSystem.Planar.ToString();
 				if (isGeo)
 				{
 					// Keep the current projection so it can be restored when the coordinate system

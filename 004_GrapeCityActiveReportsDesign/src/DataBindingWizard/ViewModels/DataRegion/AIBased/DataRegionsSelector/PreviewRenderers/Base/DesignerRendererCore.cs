@@ -21,10 +21,10 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
     internal sealed class DesignerRendererCore : IRendererCore
     {
         private const int PreviewMargin = 5;
-        private DesignerHost.DesignerHost _designerHost;
+        private Win.Internal.DesignerHost2 _designerHost;
         private readonly object _renderLock = new ();
 
-        public DesignerRendererCore(DesignerHost.DesignerHost designerHost)
+        public DesignerRendererCore(Win.Internal.DesignerHost2 designerHost)
         {
             _designerHost = designerHost;
         }

@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
         private GrapeCity.ActiveReports.PageReportModel.Tablix _reportItem;
         private Dictionary<ReportItem, Style> _savedStyles;
 
-        public TablixDesignRenderer(GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors.StyleValues defaultStyle, IRendererCore rendererCore)
+        public TablixDesignRenderer(StyleValues defaultStyle, IRendererCore rendererCore)
             : base(defaultStyle, rendererCore)
         {
         }
