@@ -1,5 +1,6 @@
 using GrapeCity.ActiveReports;
 using Microsoft.AspNetCore.Mvc;
+using Microsoft.Extensions.Configuration;
 using RunTime_RDL_Report_in_Web.Reports;
 using System;
 using System.Data;
@@ -15,6 +16,10 @@ namespace RunTime_RDL_Report_in_Web
     [Route("/")]
     public class HomeController : Controller
     {
+        private readonly IConfiguration configuration;
+
+        public HomeController(IConfiguration configuration) => this.configuration = configuration;
+
         [HttpGet("reports")]
         public ActionResult Reports()
         {
@@ -31,7 +36,7 @@ namespace RunTime_RDL_Report_in_Web
             var path = $"{Startup.EmbeddedReportsPrefix}.{file}";
             try
             {
-                string fileLocationInResource = @"C:\Programming\Demo\ActiveReports_Gallery\Report_in_Web_ASP_dot_net_Core\RunTime_RDL_Report_in_Web\Reports\Reports\MyReport.rdl";
+                string fileLocationInResource = configuration["ReportPath"];
                 Debug.WriteLine("file path: " + fileLocationInResource);
 
                 var reportDef = new ReportDefinition();

@@ -4,6 +4,7 @@ using Microsoft.AspNetCore.Hosting;
 using Microsoft.AspNetCore.HttpsPolicy;
 using Microsoft.Extensions.Configuration;
 using Microsoft.Extensions.DependencyInjection;
+using RunTime_RDL_Report_in_Web.Reports;
 
 namespace RunTime_RDL_Report_in_Web
 {
@@ -19,7 +20,13 @@ namespace RunTime_RDL_Report_in_Web
         public void ConfigureServices(IServiceCollection services)
         {
             // Endpoint routing is turned off so that the legacy MVC middleware below can be used.
-            services.AddMvc(options => options.EnableEndpointRouting = false).SetCompatibilityVersion(Microsoft.AspNetCore.Mvc.CompatibilityVersion.Version_2_1);
+            services.AddMvc(options => options.EnableEndpointRouting = false).SetCompatibilityVersion(Microsoft.AspNetCore.Mvc.CompatibilityVersion.Version_2_1)
+                // The returned ReportDefinition holds its report in a field: answered as its RDLX-JSON definition.
+                .AddJsonOptions(options =>
+                {
+                    options.JsonSerializerOptions.IncludeFields = true;
+                    options.JsonSerializerOptions.Converters.Add(new PageReportJsonConverter());
+                });
         }
 
         // This method gets called by the runtime. Use this method to configure the HTTP request pipeline.
