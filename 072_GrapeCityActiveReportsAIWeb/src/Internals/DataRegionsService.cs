@@ -63,7 +63,7 @@ namespace GrapeCity.ActiveReports.AI.Web.Internals
 
             // The builder's own message is passed through as the error text instead of a resource
             // string.
-            if (buildingResult.ResultType == ResultType.BuildingError)
+            if (buildingResult.ResultType == ResultType.Error)
             {
                 throw new AIReportingException(AIReportingErrorCode.DataRegionsBuildingError, buildingResult.Message);
             }

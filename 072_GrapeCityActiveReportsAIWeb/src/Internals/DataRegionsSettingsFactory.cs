@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters.Services;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models;
-using GrapeCity.ActiveReports.PageReportModel.Length;
+using static GrapeCity.ActiveReports.PageReportModel.Length;
 
 namespace GrapeCity.ActiveReports.AI.Web.Internals
 {

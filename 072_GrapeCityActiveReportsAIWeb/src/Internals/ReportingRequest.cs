@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.AI.Web.Models;
-using GrapeCity.ActiveReports.PageReportModel.Length;
+using static GrapeCity.ActiveReports.PageReportModel.Length;
 
 namespace GrapeCity.ActiveReports.AI.Web.Internals
 {

@@ -1,7 +1,7 @@
 using System;
 using GrapeCity.ActiveReports.AI.Web.Exceptions;
 using GrapeCity.ActiveReports.AI.Web.Resources;
-using GrapeCity.ActiveReports.PageReportModel.Length;
+using static GrapeCity.ActiveReports.PageReportModel.Length;
 
 namespace GrapeCity.ActiveReports.AI.Web.Internals
 {
