@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters.Services;
 using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models;
-using GrapeCity.ActiveReports.PageReportModel.Length;
+using static GrapeCity.ActiveReports.PageReportModel.Length;
 using GrapeCity.ActiveReports.Rdl.Json;
 using Microsoft.Extensions.DependencyInjection;
 
@@ -103,13 +103,13 @@ internal static class ElectronAIReportingExtensions
 
             switch (result.ResultType)
             {
-                case ResultType.Successful:
+                case ResultType.Success:
                     await WriteSuccessAsync(context, reportItemType, result.ReportItems);
                     return;
-                case ResultType.DataRegionsBuilderException:
+                case ResultType.Error:
                     await WriteErrorAsync(context, StatusCodes.Status400BadRequest, "DataRegionsBuildingError", result.Message);
                     return;
-                case ResultType.RequestIsTimedOut:
+                case ResultType.Timeout:
                     await WriteErrorAsync(context, StatusCodes.Status504GatewayTimeout, "RequestTimedOut", "The request to generate data regions timed out.");
                     return;
                 default:
@@ -258,13 +258,13 @@ internal static class ElectronAIReportingExtensions
             // validation error.
             case null:
             case "inches":
-                unit = Unit.Inch;
+                unit = Unit.Inches;
                 return true;
             case "centimeters":
-                unit = Unit.Centimeter;
+                unit = Unit.Centimeters;
                 return true;
             default:
-                unit = Unit.Inch;
+                unit = Unit.Inches;
                 return false;
         }
     }
