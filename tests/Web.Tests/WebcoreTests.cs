@@ -5,7 +5,9 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
+using AiServer;
 using Xunit;
 
 namespace Web.Tests
@@ -65,6 +67,37 @@ namespace Web.Tests
             // The path setting pointed at a file that is not there: the failure is swallowed and nothing is answered.
             using (var host = new Host("RunTimeRDLReportinWeb.dll", "--ReportPath=Reports/NoSuchReport.rdl"))
                 Assert.Equal(HttpStatusCode.NoContent, host.Client.GetAsync("/MyReport").Result.StatusCode);
+        }
+    
+
+        private static HttpResponseMessage Post(Host host, string path, string json) =>
+            host.Client.PostAsync(path, new StringContent(json, Encoding.UTF8, "application/json")).Result;
+
+        [Fact]
+        public void AiEndpoint_BuildsATableThroughTheAiService_AndRefusesBadRequests()
+        {
+            using (var ai = new AiStandIn())
+            using (var host = new Host("WebcoreHost.dll", $"--AI:Endpoint={ai.Url}v1/"))
+            {
+                var answer = Post(host, "/api/reporting/ai?type=table",
+                    "{\"dataSet\":\"Sales\",\"fields\":[{\"name\":\"Amount\",\"type\":\"decimal\"},{\"name\":\"Region\",\"type\":\"string\"}]}");
+                var json = answer.Content.ReadAsStringAsync().Result;
+                Assert.True(answer.StatusCode == HttpStatusCode.OK, json);
+                Assert.StartsWith("{\"controls\":[{\"type\":\"Table\"", json);
+                Assert.Contains("\"DataSetName\":\"Sales\"", json);
+                Assert.Contains("=Fields!Amount.Value", json);
+                Assert.Single(ai.Requests);
+
+                // Refused before the AI service is asked: an unknown field type, no data region type, not a POST.
+                answer = Post(host, "/api/reporting/ai?type=table", "{\"dataSet\":\"Sales\",\"fields\":[{\"name\":\"Amount\",\"type\":\"money\"}]}");
+                Assert.Equal(HttpStatusCode.InternalServerError, answer.StatusCode);
+                Assert.Contains("\"ErrorCode\":\"UnsupportedFieldType\"", answer.Content.ReadAsStringAsync().Result);
+                answer = Post(host, "/api/reporting/ai", "{}");
+                Assert.Equal(HttpStatusCode.BadRequest, answer.StatusCode);
+                Assert.Contains("Invalid value was specified for data region type.", answer.Content.ReadAsStringAsync().Result);
+                Assert.Equal(HttpStatusCode.MethodNotAllowed, host.Client.GetAsync("/api/reporting/ai?type=table").Result.StatusCode);
+                Assert.Single(ai.Requests);
+            }
         }
     }
 }
