@@ -1,5 +1,6 @@
 using GrapeCity.ActiveReports.Web;
 using System.ComponentModel;
+using GrapeCity.ActiveReports.Web.Internal;
 
 namespace GrapeCity.ActiveReports.Web
 {

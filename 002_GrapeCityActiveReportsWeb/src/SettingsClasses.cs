@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Web
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
     [PersistenceMode(PersistenceMode.InnerProperty)]
     [NotifyParentProperty(true)]
-    public EnumDefaultExportSetting<GrapeCity.ActiveReports.Core.Export.Tiff.Section.CompressionScheme> Compression { get; set; } = new EnumDefaultExportSetting<GrapeCity.ActiveReports.Core.Export.Tiff.Section.CompressionScheme>();
+    public EnumDefaultExportSetting<GrapeCity.ActiveReports.Export.Image.Tiff.Section.CompressionScheme> Compression { get; set; } = new EnumDefaultExportSetting<GrapeCity.ActiveReports.Export.Image.Tiff.Section.CompressionScheme>();
 
     /// <summary>
     /// Gets default export setting specifying whether to specify a halftone printout using black pixels on a white background.
@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Web
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
     [PersistenceMode(PersistenceMode.InnerProperty)]
     [NotifyParentProperty(true)]
-    public EnumDefaultExportSetting<GrapeCity.ActiveReports.Core.Export.Tiff.Section.CompressionScheme> CompressionScheme { get; set; } = new EnumDefaultExportSetting<GrapeCity.ActiveReports.Core.Export.Tiff.Section.CompressionScheme>();
+    public EnumDefaultExportSetting<GrapeCity.ActiveReports.Export.Image.Tiff.Section.CompressionScheme> CompressionScheme { get; set; } = new EnumDefaultExportSetting<GrapeCity.ActiveReports.Export.Image.Tiff.Section.CompressionScheme>();
 
   }
 
@@ -170,7 +170,7 @@ namespace GrapeCity.ActiveReports.Web
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
     [PersistenceMode(PersistenceMode.InnerProperty)]
     [NotifyParentProperty(true)]
-    public EnumDefaultExportSetting<QuotationMode> QuotationMode { get; set; } = new EnumDefaultExportSetting<QuotationMode>();
+    public EnumDefaultExportSetting<GrapeCity.ActiveReports.Export.Xml.Section.QuotationMode> QuotationMode { get; set; } = new EnumDefaultExportSetting<GrapeCity.ActiveReports.Export.Xml.Section.QuotationMode>();
 
     /// <summary>
     /// Gets or sets the default export setting defining the character to be used to

@@ -7,8 +7,6 @@ using GrapeCity.ActiveReports.Aspnetcore.Viewer.Services;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.Rendering;
-using GrapeCity.ActiveReports.Rendering.Images;
-using GrapeCity.ActiveReports.Rendering.Scripting;
 using GrapeCity.ActiveReports.Web.Viewer.Internal;
 using GARRITO;
 

@@ -11,6 +11,7 @@ using System.Web.UI;
 
 namespace GrapeCity.ActiveReports.Web.ExportOptions
 	{
+	using DisplayMode = GrapeCity.ActiveReports.Export.Pdf.Section.DisplayMode;
 	/// <summary>
 	/// Specifies options for Pdf export that will be used when there is no specific PDF export operation from the Viewer toolbar.
 	/// </summary>
@@ -29,7 +30,7 @@ namespace GrapeCity.ActiveReports.Web.ExportOptions
 		/// Every listed permission is granted by default. They only take effect when Encrypt is
 		/// true.
 		/// </summary>
-		const PdfPermissions PdfPermDefault = PdfPermissions.AllowPrint | PdfPermissions.AllowModify | PdfPermissions.AllowCopy | PdfPermissions.AllowModifyAnnotations | PdfPermissions.AllowFillIn | PdfPermissions.AllowAccessibleReaders | PdfPermissions.AllowAssembly;
+		const PdfPermissions PdfPermDefault = PdfPermissions.AllowPrint | PdfPermissions.AllowModifyContents | PdfPermissions.AllowCopy | PdfPermissions.AllowModifyAnnotations | PdfPermissions.AllowFillIn | PdfPermissions.AllowAccessibleReaders | PdfPermissions.AllowAssembly;
 		const ImageInterpolation ImageInterpolationDefault = ImageInterpolation.Default;
 		const float WatermarkFontSizeDefault = 20;
 		const FontStyle WatermarkFontStyleDefault = FontStyle.Regular;

@@ -1,6 +1,4 @@
 using System;
-using GrapeCity.ActiveReports.Rendering.Core;
-using GrapeCity.ActiveReports.Rendering.Tasks;
 using GrapeCity.ActiveReports.Web.Viewer.Implementation;
 using GrapeCity.ActiveReports.Web.Viewer.Services;
 

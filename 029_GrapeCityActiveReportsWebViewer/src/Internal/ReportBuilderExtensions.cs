@@ -14,8 +14,6 @@ using GrapeCity.ActiveReports.Rendering.Components.Interfaces;
 using GrapeCity.ActiveReports.Rendering.DataProcessing;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers.Map.TileProviders;
 using GrapeCity.ActiveReports.Rendering.Image;
-using GrapeCity.ActiveReports.Rendering.RdlData;
-using GrapeCity.ActiveReports.Rendering.RenderingChecks;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.ActiveReports.Web.Viewer.Services;
 

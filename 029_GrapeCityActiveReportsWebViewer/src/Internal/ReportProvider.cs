@@ -6,12 +6,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Persistence;
 using Report = GrapeCity.ActiveReports.PageReportModel.Report;
 using GrapeCity.ActiveReports.Rendering;
-using GrapeCity.ActiveReports.Rendering.Core;
-using GrapeCity.ActiveReports.Reporting;
-using GrapeCity.ActiveReports.Types;
 using IConfigurationProvider = GrapeCity.ActiveReports.Configuration.IConfigurationProvider;
-using GrapeCity.ActiveReports.Reporting.Core;
-using GrapeCity.ActiveReports.Types.Rdf;
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {

@@ -31,6 +31,7 @@ using RenderSettings = GrapeCity.ActiveReports.Aspnetcore.Viewer.Services.Render
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
+  using ExportSettings = GrapeCity.ActiveReports.Web.Viewer.Services.ExportSettings;
   internal class ReportRenderer
   {
     private readonly RenderContext _context;
@@ -220,7 +221,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
             //       a different setting is not explicitly specified.
             if (string.IsNullOrEmpty(exportSettings.Settings["Permissions"]))
               exportSettings.Settings["Permissions"] =
-                (PdfPermissions.AllowPrint | PdfPermissions.AllowModify | PdfPermissions.AllowCopy |
+                (PdfPermissions.AllowPrint | PdfPermissions.AllowModifyContents | PdfPermissions.AllowCopy |
                  PdfPermissions.AllowModifyAnnotations | PdfPermissions.AllowFillIn |
                  PdfPermissions.AllowAccessibleReaders | PdfPermissions.AllowAssembly)
                 .ToString();

@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal {
         /// group always has three digits, but a masked or non-digit character there gives a value
         /// outside the defined kinds.
         /// </summary>
-        public static LicenseEnums.SerialKeyKind GetKeyKind(this string serialKey) { if (serialKey.Length < 19) { return LicenseEnums.SerialKeyKind.Error; } return (LicenseEnums.SerialKeyKind)(serialKey[serialKey.Length - 3] - '0'); }
+        public static GARRITO.SerialKeyKind GetKeyKind(this string serialKey) { if (serialKey.Length < 19) { return GARRITO.SerialKeyKind.Error; } return (GARRITO.SerialKeyKind)(serialKey[serialKey.Length - 3] - '0'); }
 
         /// <summary>
         /// If the key fails validation it stays unformatted, and a key shorter than 19 characters
@@ -108,7 +108,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal {
         /// Tokens outside 1..999 map to index 0. The policy's numeric value is the divisor, so a
         /// zero value throws. For example, token 123 with divisor 5 gives (24 + 3) % 5 = 2.
         /// </summary>
-        public static int GetInstanceIndex(int instanceToken, LicenseEnums.InstancePolicy policy) { if ((instanceToken <= 0) || (instanceToken >= 1000)) { return 0; } int num = (int)policy; return (instanceToken / num + instanceToken % num) % num; }
+        public static int GetInstanceIndex(int instanceToken, GARRITO.InstancePolicy policy) { if ((instanceToken <= 0) || (instanceToken >= 1000)) { return 0; } int num = (int)policy; return (instanceToken / num + instanceToken % num) % num; }
     }
 }
 
@@ -255,7 +255,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal {
             // The signature is checked over the ciphertext before anything is decrypted.
             if (LicenseHelper.VerifySign(cipher, sign)) {
                 // A1 derives its key from the product ID with 100 iterations of SHA-1.
-                return LicenseData.Parse(LicenseHelper.Decrypt(cipher, productCode, pid.ToString("N"), instanceId, Const_CreateAESIterationsA1, LicenseEnums.HashAlgorithmName.SHA1));
+                return LicenseData.Parse(LicenseHelper.Decrypt(cipher, productCode, pid.ToString("N"), instanceId, Const_CreateAESIterationsA1, GARRITO.HashAlgorithmName.SHA1));
             }
             return null;
         }
@@ -264,7 +264,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal {
         /// A2 derives its key from the instance ID with 1000 iterations of SHA-256, which ties the
         /// package to one instance.
         /// </summary>
-        private static LicenseData UnpackA2(byte[] cipher, byte[] sign, Guid instanceId, string instanceName, string productCode) { if (LicenseHelper.VerifySign(cipher, sign)) { return LicenseData.Parse(LicenseHelper.Decrypt(cipher, productCode, instanceId.ToString("N"), instanceId, Const_CreateAESIterationsA2, LicenseEnums.HashAlgorithmName.SHA256)); } return null; }
+        private static LicenseData UnpackA2(byte[] cipher, byte[] sign, Guid instanceId, string instanceName, string productCode) { if (LicenseHelper.VerifySign(cipher, sign)) { return LicenseData.Parse(LicenseHelper.Decrypt(cipher, productCode, instanceId.ToString("N"), instanceId, Const_CreateAESIterationsA2, GARRITO.HashAlgorithmName.SHA256)); } return null; }
 
         private static LicenseData UnpackL2(byte[] cipher, byte[] sign, Guid instanceId, string instanceName, string productCode) { string str1 = Encoding.UTF8.GetString(cipher), str2 = Encoding.UTF8.GetString(sign); LicenseData b = null; ActivateL2(str1, str2, instanceId, instanceName, ref b); return b; }
 

@@ -197,8 +197,8 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal {
 		/// The IV and key come from separate PBKDF2 runs with the same salt (the Guid's 16 bytes)
 		/// and the same iteration count. Only SHA-256 is accepted.
 		/// </summary>
-		private static AesCipher CreateAes(string iv, string key, Guid salt, int iterations, GARRITO.HashAlgorithmName hashAlgorithmName) {
-			var aes = AesCipher.Create();
+		private static GARRITO.Aes CreateAes(string iv, string key, Guid salt, int iterations, GARRITO.HashAlgorithmName hashAlgorithmName) {
+			var aes = GARRITO.Aes.Create();
 			if (hashAlgorithmName != GARRITO.HashAlgorithmName.SHA256) throw new NotSupportedException();
 			var pdb1 = new Pbkdf2KeyDerivation(iv, salt.ToByteArray(), iterations);
 			var pdb2 = new Pbkdf2KeyDerivation(key, salt.ToByteArray(), iterations);
@@ -220,7 +220,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal {
 			using (var aes = CreateAes(iv, key, salt, iterations, hashAlgorithmName))
 			using (var decryptor = aes.CreateDecryptor()) {
 				using (var ms = new MemoryStream(data))
-				using (var cs = new CipherStream(ms, decryptor, GARRITO.CryptoStreamMode.Read))
+				using (var cs = new GARRITO.CryptoStream(ms, decryptor, GARRITO.CryptoStreamMode.Read))
 				using (var streamReader = new StreamReader(cs)) {
 					// StreamReader decodes the plaintext as UTF-8 unless a byte order mark says
 					// otherwise.

@@ -33,6 +33,7 @@ using DelayedContent = GrapeCity.ActiveReports.Drawing.Serialization.ReportMetaC
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
+    using IPage = GrapeCity.ActiveReports.Rendering.Export.Streaming.IPage;
     /// <summary>
     /// Renders a report in the background into per-page SVG metafiles kept in the stream buffer, so
     /// pages can be served while later pages are still being produced.

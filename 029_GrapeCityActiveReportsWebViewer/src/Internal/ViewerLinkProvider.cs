@@ -1,6 +1,5 @@
 using GrapeCity.ActiveReports.Core.Export.Html.Page;
 using GrapeCity.ActiveReports.Export.Svg.Page;
-using GrapeCity.ActiveReports.Export.Svg.Page.Html;
 using GrapeCity.ActiveReports.Extensibility.Layout;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Rendering.Components;
@@ -22,7 +21,6 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
         : GrapeCity.ActiveReports.Core.Export.Html.Page.ILinkProvider,
           GrapeCity.ActiveReports.Export.Svg.Page.ILinkProvider,
           GrapeCity.ActiveReports.Export.Svg.Page.IActionLinkProvider,
-          GrapeCity.ActiveReports.Core.Export.Html.Page.IActionLinkProvider,
           GrapeCity.ActiveReports.Export.Svg.Page.IInteractiveLinkProvider
     {
         private readonly ConcurrentDictionary<string, int> _anchorMap = new ConcurrentDictionary<string, int>();

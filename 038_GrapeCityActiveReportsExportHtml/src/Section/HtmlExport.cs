@@ -41,6 +41,9 @@ namespace GrapeCity.ActiveReports.Export.Html.Section
 		/// <summary>The title of the HTML pages.</summary>
 		public string Title { get; set; } = string.Empty;
 
+		/// <summary>Where the bookmarks go (the web viewer sets Top: it shows them in its own panel).</summary>
+		public BookmarkStyle BookmarkStyle { get; set; }
+
 		public void Export(SectionDocument document, string filePath)
 		{
 			Export(document, filePath, string.Empty);
