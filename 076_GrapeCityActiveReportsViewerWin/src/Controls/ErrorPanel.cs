@@ -11,9 +11,12 @@ using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
+using Color = System.Drawing.Color;
+using Point = System.Drawing.Point;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
     /// <summary>
     /// Warning strip with a one-line message row and a collapsible details area. Its height
     /// switches between the top panel alone and top plus bottom panel, so both heights are

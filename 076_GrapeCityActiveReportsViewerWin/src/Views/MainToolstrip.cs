@@ -13,6 +13,8 @@ using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
 using GrapeCity.ActiveReports.Viewer.Win.Globalization;
 using GrapeCity.ActiveReports.Viewer.Win.Internal;
+using Color = System.Drawing.Color;
+using Size = System.Drawing.Size;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {
@@ -120,8 +122,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 
             // Scaling runs last, so it multiplies the sizes the modern style has already set.
             ScaleToDpi(
-                Internal.ScreenMetrics.ScreenResolution.X,
-                Internal.ScreenMetrics.ScreenResolution.Y);
+                Internal.GraphicsExtensions2.ScreenResolution.X,
+                Internal.GraphicsExtensions2.ScreenResolution.Y);
         }
 
         /// <summary>

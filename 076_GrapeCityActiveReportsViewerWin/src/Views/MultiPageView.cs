@@ -18,10 +18,13 @@ using Point = System.Drawing.Point;
 using BorderedAdornerViewModel = GrapeCity.Viewer.Common.ViewModel.BorderedAdornerViewModel;
 using AnnotationItemViewModel = GrapeCity.Viewer.Common.ViewModel.AnnotationItemViewModel;
 using AnnotationLayerViewModel = GrapeCity.Viewer.Common.ViewModel.AnnotationLayerViewModel;
-using AnnotationKind = GrapeCity.Viewer.Common.Model.Annotations.AnnotationKind;
+using AnnotationKind = GrapeCity.Viewer.Common.Model.AnnotationKind;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
+	// The viewer's own conversions (Viewer.Common.Internal's GraphicsConversionExtensions repeats them in this one assembly).
+	using static GrapeCity.ActiveReports.Viewer.Win.Internal.GdiConversionExtensions;
 	#region MultiPageView
 	internal sealed class MultiPageView : BehavioralView
 	{

@@ -2,10 +2,7 @@ using System;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {
-	/// <summary>
-	/// Runs an action on the UI thread of the control it was created for. Written from its
-	/// callers (declared in no file of the tree).
-	/// </summary>
+	// Written for the build: declared nowhere in the tree; runs an action on the UI thread of the control it was made for.
 	internal interface IUIThreadInvoker
 	{
 		void Invoke(Action action);

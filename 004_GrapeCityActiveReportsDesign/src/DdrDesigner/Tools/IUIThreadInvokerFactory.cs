@@ -2,10 +2,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {
-	/// <summary>
-	/// Creates the <see cref="IUIThreadInvoker"/> of a control. Written from its callers
-	/// (declared in no file of the tree).
-	/// </summary>
+	// Written for the build: declared nowhere in the tree; the member its implementation and callers use.
 	internal interface IUIThreadInvokerFactory
 	{
 		IUIThreadInvoker Create(Control control);

@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
@@ -7,6 +6,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
 using Res = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
+using Definition = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
