@@ -23,7 +23,7 @@ using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Tools;
 using InputField = GrapeCity.ActiveReports.SectionReportModel.InputField;
 using CheckBox = GrapeCity.ActiveReports.SectionReportModel.CheckBox;
-using ContentAlignment = GrapeCity.ActiveReports.SectionReportModel.ContentAlignment;
+using ContentAlignment = System.Drawing.ContentAlignment;
 using Font = System.Drawing.Font;
 using FontStyle = GrapeCity.ActiveReports.Document.Drawing.FontStyle;
 using WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode;

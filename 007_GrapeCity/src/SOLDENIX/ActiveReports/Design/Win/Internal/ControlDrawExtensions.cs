@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	using VerticalTextAlignment = GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment;
 	using InputTextAlign = GrapeCity.ActiveReports.Document.Section.InputTextAlign;
 	using InputBorderStyle = GrapeCity.ActiveReports.Document.Section.InputBorderStyle;
-	using ContentAlignment = GrapeCity.ActiveReports.SectionReportModel.ContentAlignment;
+	using ContentAlignment = System.Drawing.ContentAlignment;
 	using CompatibilityModes = GrapeCity.ActiveReports.Document.CompatibilityModes;
 
 	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
