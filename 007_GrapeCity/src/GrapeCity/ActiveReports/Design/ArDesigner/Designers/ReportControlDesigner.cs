@@ -108,7 +108,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 		/// <summary>
 		/// Create and set up a wizard for the processing of control.
 		/// </summary>
-		internal override DesignerActionUI.IWizardNavigator CreateWizardCore()
+		internal override DdrDesigner.Services.UI.DesignerActionUI.IWizardNavigator CreateWizardCore()
 		{
 			if (Control is SectionReportModel.Shape)
 				return ShapeWizard.CreateWizard(this);

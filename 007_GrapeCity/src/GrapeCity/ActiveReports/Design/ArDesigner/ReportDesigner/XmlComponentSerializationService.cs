@@ -7,6 +7,7 @@ using System.Reflection;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {
+	using CodeDodalteVikSerializationService = System.ComponentModel.Design.Serialization.CodeDomComponentSerializationService;
 	/// <summary>
 	/// Serializes Windows Forms components into CodeDom. This class cannot be inherited.
 	/// </summary>
