@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
   /// Hidden from IntelliSense; the event argument type is used as declared here.
   /// </summary>
   [EditorBrowsable(EditorBrowsableState.Never)]
-  internal delegate void ContextMenuEventHandler(object sender, asf e);
+  internal delegate void ContextMenuEventHandler(object sender, DesignerActionListsChangedEventArgs e);
 
   /// <summary>
   /// Command status query that returns output data through the out collection.
