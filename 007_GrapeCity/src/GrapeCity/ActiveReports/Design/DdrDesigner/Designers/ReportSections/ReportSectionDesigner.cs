@@ -10,22 +10,21 @@ using System.Linq.Expressions;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.Toolbox.Factories;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.ActiveReports.Design.Win.WinForms.Internal.Controls;
 using ReportItem = GrapeCity.ActiveReports.PageReportModel.ReportItem;
 using ReportSectionPage = GrapeCity.ActiveReports.PageReportModel.ReportSectionPage;
 using Size = System.Drawing.Size;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportSections
 {
+    using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
+    using DesignerActionList = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
     [ToolboxItem(false)]
     public sealed class ReportSectionDesigner : ReportComponentDesigner
     {
