@@ -7,6 +7,7 @@ using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+  using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
   /// <summary>
   /// Wizard settings for the assistant: holds the data regions it picked, which are copied into the
   /// report.

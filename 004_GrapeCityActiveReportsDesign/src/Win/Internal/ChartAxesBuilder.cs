@@ -4,6 +4,7 @@ using DataBindingWizardResources = GrapeCity.ActiveReports.Design.DataBindingWiz
 using static GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal;
+using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 
 internal static class ChartAxesBuilder
 {

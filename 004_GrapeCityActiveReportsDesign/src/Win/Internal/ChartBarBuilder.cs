@@ -2,6 +2,7 @@ using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using static GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal;
+using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 
 internal static class ChartBarBuilder
 {

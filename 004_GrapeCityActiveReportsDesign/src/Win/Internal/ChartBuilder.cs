@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal;
+using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
 
 internal class ChartBuilder : ReportItemBuilder
 {
