@@ -1,7 +1,5 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Helpers;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools;
-using ItemType =
-    GrapeCity.ActiveReports.Design.DataBindingWizard.DataSourcesAndDatasets.ViewModels.DataSourcesAndDatasetsComponentTreeViewItem.ItemType;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Table;

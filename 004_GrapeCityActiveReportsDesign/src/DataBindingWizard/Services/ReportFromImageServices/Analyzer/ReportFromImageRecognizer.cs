@@ -1,7 +1,6 @@
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.ReportFromImage;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
-using ReportDesigner;
 using System;
 using System.IO;
 using System.Threading;

@@ -6,7 +6,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using static GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.DefaultControlBehavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
-using GrapeCity.ActiveReports.Design.DdrDesigner.UI;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 

@@ -43,6 +43,8 @@ using ChartModel = GrapeCity.ActiveReports.Rendering.Components.DV.ChartModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
+    using IChart = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IChart;
     [Guid("1891AF09-E7AA-4D69-8225-77CA14F9A635")]
     [ToolboxItem(false)]
     [DisplayName("Chart")]

@@ -18,6 +18,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+	using ColorTypeEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditor;
 	/// <summary>
 	/// Side panel for the series style; unlike the other pages it rebuilds all editors on every
 	/// non-null selection.

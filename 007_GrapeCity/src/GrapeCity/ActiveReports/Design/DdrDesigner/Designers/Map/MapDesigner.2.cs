@@ -41,6 +41,7 @@ using DesignResources = GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using Rectangle = System.Drawing.Rectangle;
 	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
 	using BackgroundGradientType = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundGradientType;
 	using FontWeight = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.FontWeight;

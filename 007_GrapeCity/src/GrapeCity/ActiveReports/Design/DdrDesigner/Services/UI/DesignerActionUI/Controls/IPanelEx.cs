@@ -1,9 +1,8 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls
 {
     /// <summary>
-    /// Marks a panel of the smart panel pages (declared nowhere in the tree; its users implement it
-    /// with no members, and the typed value editor only tests a child for it before walking into the
-    /// child's controls).
+    /// Marks the action pane's container panels, which the value editors' layout looks for
+    /// (it has no members). Written from its callers (declared in no file of the tree).
     /// </summary>
     public interface IPanelEx
     {
