@@ -11,9 +11,11 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
+using Size = System.Drawing.Size;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
     /// <summary>
     /// Toolbar combo box that mirrors the model's zoom in both directions, showing the Page Width
     /// or Full Page caption instead of a percentage when one of those modes is active.

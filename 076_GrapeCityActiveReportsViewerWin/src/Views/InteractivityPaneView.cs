@@ -13,10 +13,12 @@ using GrapeCity.ActiveReports.Viewer.Common.ViewModel.Interactivity;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel.Interactivity;
+using Size = System.Drawing.Size;
 using static GrapeCity.ActiveReports.Viewer.Common.Internal.BindingExtensions;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
     /// <summary>
     /// Interactivity Pane View for Active Reports Windows Viewer.
     /// </summary>

@@ -5,15 +5,19 @@ using System.Drawing;
 using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
+using Color = System.Drawing.Color;
+using Point = System.Drawing.Point;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Properties;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
+using Size = System.Drawing.Size;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
     internal static class ModernColors
     {
         public static Color Main = Color.FromArgb(32, 95, 120);

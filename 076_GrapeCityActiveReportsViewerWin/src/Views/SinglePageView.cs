@@ -20,6 +20,8 @@ using Color = System.Drawing.Color;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {
+	// The viewer's own conversions (Viewer.Common.Internal's GraphicsConversionExtensions repeats them in this one assembly).
+	using static GrapeCity.ActiveReports.Viewer.Win.Internal.GdiConversionExtensions;
 	internal sealed class SinglePageView : BehavioralView
 	{
 		private readonly SinglePageViewModel _viewModel;
@@ -343,6 +345,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 		protected override Size ScrollableArea => _viewAreaSize;
 
 		internal override bool IsPagedScrolling => false;
+
+		protected override int PagedScrollingTotalPages => throw new NotSupportedException();
 
 		private Rectangle TranslatePageToScreen(Rect pageArea)
 		{

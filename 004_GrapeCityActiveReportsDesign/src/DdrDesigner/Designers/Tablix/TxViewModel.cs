@@ -14,14 +14,14 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
-using NotNull=GrapeCity.ActiveReports.Internal.Framework.NotNullAttribute;
-using CanBeNull=GrapeCity.ActiveReports.Internal.Framework.CanBeNullAttribute;
+using CanBeNull=JetBrains.Annotations.CanBeNullAttribute;
 
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 {
+    using Action = System.Action;
     /// <summary>
     /// Flat grid model of a tablix for the designer. Columns and Rows hold the header columns and
     /// rows followed by the body ones, and each Index is the position in that combined list;

@@ -45,13 +45,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			{
 				// The provider comes from the designer's services; when it is missing, null is
 				// returned so the property falls back to a plain text box.
-				IReportResourceProvider provider = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(IReportResourceProvider), context) as IReportResourceProvider;
+				IReportResourceProvider provider = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(IReportResourceProvider), context) as IReportResourceProvider;
 
 				if (provider == null)			// provider may be unavailable in the toolbox, etc.
 					return null;
 
 				// retrieve the report in context
-				PageReport report = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.GetReportDefinition(context.Instance as IComponent);
+				PageReport report = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetReportDefinition(context.Instance as IComponent);
 
 				// then retrieve the URI for the report in context and use this as a "seed" to find related
 				// resources; it is null if there is no report available.
@@ -86,56 +86,4 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 	}
 
 
-}
-
-namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
-{
-	/// <summary>
-	/// Limits data output to NoOutput and Output and blocks free-text input; the parameterless
-	/// constructor binds it to DataElementOutput.
-	/// </summary>
-	internal class DataInstanceElementOutputTypeConverter : EnumConverter
-	{
-		public DataInstanceElementOutputTypeConverter() : this(typeof( GrapeCity.ActiveReports.PageReportModel.DataElementOutput )) 
-		{}
-
-		public DataInstanceElementOutputTypeConverter(Type type) : base(type)
-		{}
-
-		/// <summary>
-		/// We need to block free-text input for this editor and force selection from the list
-		/// </summary>
-		/// <param name="context"></param>
-		/// <returns></returns>
-		public override bool GetStandardValuesExclusive(ITypeDescriptorContext context)
-		{
-			return true;
-		}
-
-		/// <summary>
-		/// We support a limited set of choices for data element output. The visible options are Output
-		/// and NoOutput.
-		/// </summary>
-		/// <param name="context"></param>
-		/// <returns></returns>
-		public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
-		{
-			return true;
-		}
-
-		public override StandardValuesCollection GetStandardValues(ITypeDescriptorContext context)
-		{
-			// Outside a container-backed context the list is null, so no drop-down values are
-			// offered.
-			if (context != null && context.Container != null)
-			{
-				return new StandardValuesCollection(new GrapeCity.ActiveReports.PageReportModel.DataElementOutput[] {
-                    GrapeCity.ActiveReports.PageReportModel.DataElementOutput.NoOutput,                        
-                    GrapeCity.ActiveReports.PageReportModel.DataElementOutput.Output                        
-                });
-			}
-
-			return null;
-		}
-	}
 }

@@ -6,12 +6,13 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 {
+    using Image = System.Drawing.Image;
     /// <summary>
     /// Spinner for Length values: buttons, Up/Down arrow keys and a repeat timer step the value by
     /// whole units of its own unit, kept between zero and 160in.
     /// </summary>
     [ToolboxItem(false)]
-    public sealed class LengthUpDownEx : ButtonEditBaseEx, ILayoutControl, ILayoutIndentable
+    internal sealed class LengthUpDownEx : ButtonEditBaseEx, ILayoutControl, ILayoutIndentable
     {
         private readonly Image _buttonDownBitmap;
         private readonly Image _buttonUpBitmap;
