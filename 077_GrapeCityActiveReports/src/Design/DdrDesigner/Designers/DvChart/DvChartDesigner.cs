@@ -25,7 +25,6 @@ using AxisType = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.AxisT
 using AxisMode = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.AxisMode;
 using PlotType = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.PlotType;
 using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
-using ChartAppearance = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.ChartAppearance;
 using LegendMode = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.LegendMode;
 using LegendType = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.LegendType;
 using Plot = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Plot;
@@ -45,6 +44,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
     using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
     using IChart = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IChart;
+    using DefaultServiceProvider = GrapeCity.ActiveReports.Design.Win.Internal.DesignerHost2;
     [Guid("1891AF09-E7AA-4D69-8225-77CA14F9A635")]
     [ToolboxItem(false)]
     [DisplayName("Chart")]

@@ -1,4 +1,3 @@
-using DataProvider = GrapeCity.ActiveReports.Language.Expression.RdlCommon.DataProvider;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {

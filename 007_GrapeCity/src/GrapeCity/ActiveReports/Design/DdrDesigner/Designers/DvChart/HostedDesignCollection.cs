@@ -33,6 +33,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 
         public ISite Site { get; set; }
 
+        /// <summary>
+        /// The collection editor's caption (as DesignCollection holds it); null leaves the editor's own.
+        /// </summary>
+        public string Title { get; set; }
+
         public virtual bool SkipComponentChanged => false;
 
         public void Initialize(IList<TItem> collection)

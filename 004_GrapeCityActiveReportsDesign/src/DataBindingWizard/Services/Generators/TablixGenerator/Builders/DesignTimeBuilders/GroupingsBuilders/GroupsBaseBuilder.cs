@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.T
 
 		}
 
-		protected void AddToggleAction(Tools.ToggleSettings toggleSettings, TablixMember groupMember)
+		protected void AddToggleAction(ToggleSettings toggleSettings, TablixMember groupMember)
 		{
 			TablixToggleActions.SetToggleAction(toggleSettings, groupMember, _isHierarchicalMode);
 		}
@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.T
 			return axisMembers;
 		}
 
-		private void BuildGroupLayout(GroupValue group, List<TablixMember> membersCollection, Tools.ToggleSettings toggleSettings, int level)
+		private void BuildGroupLayout(GroupValue group, List<TablixMember> membersCollection, ToggleSettings toggleSettings, int level)
 		{
 			string currentGroupLevelString = level.ToString();
 			// The total is added before the group member when DisplayTotalBeforeGroup is set,
@@ -69,8 +69,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.T
 			List<TablixMember> internalMembers = groupMember.TablixMembers.ToList();
 			if (group.InternalGroups != null)
 			{
-				Tools.ToggleSettings internalToggleSettings = 
-					new Tools.ToggleSettings(group.ExpandCollapseGroup, groupName);
+				ToggleSettings internalToggleSettings = 
+					new ToggleSettings(group.ExpandCollapseGroup, groupName);
 				BuildGroupLayout(group.InternalGroups, internalMembers, internalToggleSettings, level + 1);
 			}
 			// Value extenders are needed only at the deepest level and only when more than one
