@@ -11,7 +11,6 @@ using GrapeCity.ActiveReports.Design.Configuration;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
-using DataProviders = GrapeCity.ActiveReports.Design.Configuration.DataProviders;
 using Image = System.Drawing.Image;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using static GrapeCity.ActiveReports.Design.Win.Internal.ChartInteractionUI;
+using static GrapeCity.ActiveReports.Design.Win.Internal.ChartAdornerController;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.Enterprise.Data.Expressions;

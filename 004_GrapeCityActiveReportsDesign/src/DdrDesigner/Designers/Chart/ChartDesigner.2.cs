@@ -335,7 +335,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
             // state.
             if (chartUI.DataAdornersVisible)
             {
-                chartUI.InvalidateChart(ChartUIHost.ChartParts.AllAdornments);
+                chartUI.InvalidateChart(ChartAdornerController.ChartParts.AllAdornments);
             }
         }
         
@@ -1875,29 +1875,29 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
                 return CommandStatus.NoError;
             }
 
-            internal static SmartPanelPage GetSmartPanelFromPartType(ChartUIHost.ChartParts partType)
+            internal static SmartPanelPage GetSmartPanelFromPartType(ChartAdornerController.ChartParts partType)
             {
                 switch (partType)
                 {
-                    case ChartUIHost.ChartParts.ChartTitle:
+                    case ChartAdornerController.ChartParts.ChartTitle:
                         return SmartPanelPage.Title;
-                    case ChartUIHost.ChartParts.ChartLegend:
+                    case ChartAdornerController.ChartParts.ChartLegend:
                         return SmartPanelPage.Legend;
-                    case ChartUIHost.ChartParts.AxisXLine:
+                    case ChartAdornerController.ChartParts.AxisXLine:
                         return SmartPanelPage.AxisXLine;
-                    case ChartUIHost.ChartParts.AxisXTitle:
+                    case ChartAdornerController.ChartParts.AxisXTitle:
                         return SmartPanelPage.AxisXTitle;
-                    case ChartUIHost.ChartParts.AxisXLabel:
+                    case ChartAdornerController.ChartParts.AxisXLabel:
                         return SmartPanelPage.AxisXLabel;
-                    case ChartUIHost.ChartParts.AxisYLine:
+                    case ChartAdornerController.ChartParts.AxisYLine:
                         return SmartPanelPage.AxisYLine;
-                    case ChartUIHost.ChartParts.AxisYLabel:
+                    case ChartAdornerController.ChartParts.AxisYLabel:
                         return SmartPanelPage.AxisYLabel;
-                    case ChartUIHost.ChartParts.AxisYTitle:
+                    case ChartAdornerController.ChartParts.AxisYTitle:
                         return SmartPanelPage.AxisYTitle;
-                    case ChartUIHost.ChartParts.PlotArea:
+                    case ChartAdornerController.ChartParts.PlotArea:
                         return SmartPanelPage.PlotArea;
-                    case ChartUIHost.ChartParts.ReferenceLine:
+                    case ChartAdornerController.ChartParts.ReferenceLine:
                         return SmartPanelPage.ReferenceLine;
                     default:
                         return SmartPanelPage.HomePage;

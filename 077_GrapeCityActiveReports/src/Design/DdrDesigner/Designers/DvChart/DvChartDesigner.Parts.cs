@@ -6,7 +6,6 @@ using System;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Drawing;
-using Text = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Text;
 using Align = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.VAlign;
 using HAlign = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.HAlign;
 using GrapeCity.ActiveReports.Rdl;

@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.Converters;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;

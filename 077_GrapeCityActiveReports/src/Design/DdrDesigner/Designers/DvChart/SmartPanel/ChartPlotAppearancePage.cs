@@ -14,7 +14,7 @@ using DesignerStrings=GrapeCity.ActiveReports.Design.Resources.DesignerStrings;
 using DvChartStrings=GrapeCity.ActiveReports.Design.Resources.DvChartSmartPanel;
 using GrapeCity.ActiveReports.PageReportModel;
 using static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.DesignerActionPanel;
-using DesignerActionPanelControl = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.DesignerActionPanel.DesignerActionPanel;
+using DesignerActionPanelControl = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.DesignerActionPanel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel

@@ -4,7 +4,7 @@ using System.ComponentModel.Design;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using ChartParts = GrapeCity.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts;
+using ChartParts = GrapeCity.ActiveReports.Design.Win.Internal.ChartAdornerController.ChartParts;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 {

@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 		/// <param name="designer">ChartDesigner comtain RptChart.</param>
 		/// <param name="partType">Current edit part's type.</param>
 		/// <param name="index">Current part's index in Axis(used for Y axis).</param>		
-		internal override void Initialize(ChartDesigner designer, GrapeCity.ActiveReports.Design.Win.Internal.ChartAdornerManager.ChartParts partType, int index)
+		internal override void Initialize(ChartDesigner designer, GrapeCity.ActiveReports.Design.Win.Internal.ChartAdornerController.ChartParts partType, int index)
 		{
 			base.Initialize(designer, partType, index);
 			// Must run after base.Initialize, which is what sets up Chart; _realPart then points

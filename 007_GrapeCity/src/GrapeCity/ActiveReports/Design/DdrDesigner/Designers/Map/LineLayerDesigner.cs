@@ -7,7 +7,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
-using SmartPanelAppearanceRuleDesigners = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.AppearanceRuleDesigners;
 using SmartPanelCommonPages = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages;
 using SmartPanelLayerPages = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages;
 using SmartPanelMapLineLayerPages = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapLineLayerPages;

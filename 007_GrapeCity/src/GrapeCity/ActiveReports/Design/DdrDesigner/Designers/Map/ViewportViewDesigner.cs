@@ -12,7 +12,6 @@ using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.Enterprise.Data.Expressions;
 
 
-using ActionDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Shared.ActionDesigner;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
