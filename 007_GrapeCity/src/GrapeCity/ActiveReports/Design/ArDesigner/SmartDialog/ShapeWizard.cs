@@ -1,5 +1,5 @@
 using System;
-using DdrDesigner.Services.UI.DesignerActionUI;
+using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using Drawing = System.Drawing;
 using ReportControlDesigner = GrapeCity.ActiveReports.Design.ArDesigner.Designers.ReportControlDesigner;
 
