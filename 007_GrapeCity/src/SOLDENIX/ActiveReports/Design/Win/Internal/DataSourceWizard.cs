@@ -51,6 +51,20 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			TestConnectionSettings Settings { get; }
 		}
 
+		/// <summary>
+		/// Marks a step after which the wizard can only finish: Next is hidden and Finish allowed.
+		/// </summary>
+		internal interface IFinalStep
+		{
+		}
+
+		/// <summary>
+		/// Marks the first step, which keeps Next and also allows Finish.
+		/// </summary>
+		internal interface IInitialStep
+		{
+		}
+
 		internal interface IDataSetsProvider
 		{
 			IEnumerable<global::DataSetDefinition> DataSets { get; }

@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// <summary>
     /// Raises PropertyChanged so bindings can refresh CanGoNext and the connection values.
     /// </summary>
-    internal interface IConnectionPageViewModel : INotifyPropertyChanged
+    internal interface DataSourceModelBase : INotifyPropertyChanged
     {
         /// <summary>
         /// The connection is given both as a plain string and as an expression.
