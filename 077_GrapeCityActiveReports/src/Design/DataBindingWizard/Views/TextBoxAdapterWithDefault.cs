@@ -2,6 +2,7 @@ using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
+using DisposableCollection = GrapeCity.ActiveReports.QueryDesigner.Joins.DisposableCollection;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {

@@ -299,7 +299,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	{
 		private readonly ChartBindingModel _viewModel;
 		private readonly IAsyncCommand _goNextCommand;
-		private ChartTypeListView _plotTypeSelector;
+		private PlotTypeSelector _plotTypeSelector;
 		private ComboBox _querySelector;
 
 		public ChartQueryPage(ChartBindingModel vm, IAsyncCommand goNextCommand, ControlFactory ui) : base(ui)
@@ -373,9 +373,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			return new Size(Convert.ToInt32(size.Width * scale), Convert.ToInt32(size.Height * scale));
 		}
 
-		private ChartTypeListView CreatePlotTypeSelector()
+		private PlotTypeSelector CreatePlotTypeSelector()
 		{
-			var listView = new ChartTypeListView();
+			var listView = new PlotTypeSelector();
 			listView.LabelWrap = false;
 			var imageList = new ImageList
 			{
@@ -427,10 +427,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			for (int i = 0; i < _plotTypeSelector.Groups.Count; i++)
 			{
-				ChartTypeListView.GroupState states = ChartTypeListView.GroupState.Collapsible;
+				PlotTypeSelector.GroupState states = PlotTypeSelector.GroupState.Collapsible;
 				if (i > 0)
 				{
-					states |= ChartTypeListView.GroupState.Collapsed;
+					states |= PlotTypeSelector.GroupState.Collapsed;
 				}
 
 				_plotTypeSelector.SetGroupState(i, states);

@@ -171,7 +171,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 		}
 
-		public void ValidateDataSet(DataSetDefinition dataSet)
+		public void ValidateDataSet(IDataSetItem dataSet)
 		{
 			// The item being checked is excluded by reference, so it never collides with its own
 			// name.

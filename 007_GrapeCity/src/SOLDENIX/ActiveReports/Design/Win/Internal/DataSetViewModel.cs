@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 	}
 
-	internal class DataSetViewModel : ActiveModel, global::DataSetDefinition
+	internal class DataSetViewModel : ActiveModel, IDataSetItem
 	{
 		private string _dataSetName;
 
@@ -375,7 +375,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 	internal class SchemaDataSourceViewModel : ActiveModel, DataSourceWizard.IDataSetsProvider
 	{
-		IEnumerable<global::DataSetDefinition> DataSourceWizard.IDataSetsProvider.DataSets
+		IEnumerable<IDataSetItem> DataSourceWizard.IDataSetsProvider.DataSets
 		{
 			get
 			{
@@ -832,7 +832,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 	internal class QueryDataSourceViewModel : ActiveModel, DataSourceWizard.IDataSetsProvider
 	{
-		IEnumerable<global::DataSetDefinition> DataSourceWizard.IDataSetsProvider.DataSets
+		IEnumerable<IDataSetItem> DataSourceWizard.IDataSetsProvider.DataSets
 		{
 			get
 			{

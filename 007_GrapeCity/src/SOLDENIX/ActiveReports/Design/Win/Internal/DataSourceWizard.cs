@@ -67,7 +67,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		internal interface IDataSetsProvider
 		{
-			IEnumerable<DataSetDefinition> DataSets { get; }
+			IEnumerable<IDataSetItem> DataSets { get; }
 		}
 
 		internal enum FinishState
@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			CommonFinish,
 		}
 
-		IEnumerable<DataSetDefinition> IWizardData.DataSets => (CurrentStep?.ViewModel as IDataSetsProvider)?.DataSets;
+		IEnumerable<IDataSetItem> IWizardData.DataSets => (CurrentStep?.ViewModel as IDataSetsProvider)?.DataSets;
 		IEnumerable<IParameterViewModel> IWizardData.Parameters => Parameters.Items;
 
 		public DataProviderOptions Settings { get; }

@@ -9,6 +9,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     internal interface IWizardData
     {
         IEnumerable<IDataSetItem> DataSets { get; }
-        IEnumerable<IParameterItem> Parameters { get; }
+        IEnumerable<IParameterViewModel> Parameters { get; }
     }
 }

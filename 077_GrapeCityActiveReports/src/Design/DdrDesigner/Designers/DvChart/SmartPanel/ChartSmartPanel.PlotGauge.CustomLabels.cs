@@ -10,7 +10,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
-using DesignerStrings=GrapeCity.ActiveReports.Design.Resources.DesignerStrings;
 using DvChartStrings=GrapeCity.ActiveReports.Design.Resources.DvChartSmartPanel;
 using GrapeCity.ActiveReports.PageReportModel;
 using static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.DesignerActionPanel;

@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
 	using Rectangle = System.Drawing.Rectangle;
 	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
-	using BackgroundGradientType = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundGradientType;
+	using BackgroundGradientType = GrapeCity.ActiveReports.PageReportModel.BackgroundGradientType;
 	using FontWeight = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.FontWeight;
 
 	[ToolboxItem(false)]

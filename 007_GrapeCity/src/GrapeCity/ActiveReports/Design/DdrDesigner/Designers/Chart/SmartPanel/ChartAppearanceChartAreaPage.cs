@@ -1,7 +1,6 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Resources;
 using System;
-using static GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleDesignerBase;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 {

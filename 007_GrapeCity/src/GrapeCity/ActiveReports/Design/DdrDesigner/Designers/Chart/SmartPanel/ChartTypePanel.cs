@@ -8,7 +8,7 @@ using static GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
-using ImageHelper2 = GrapeCity.ActiveReports.Design.Win.Internal.ImageHelper2;
+using ImageHelper2 = GrapeCity.ActiveReports.Design.Win.Internal.ImageExtensions;
 using Image = System.Drawing.Image;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
