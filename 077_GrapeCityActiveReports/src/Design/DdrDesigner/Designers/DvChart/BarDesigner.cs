@@ -9,9 +9,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 	/// Exposes bar shape settings with percentage editing; widths default to 0.55 and neck height
 	/// to 1.
 	/// </summary>
-	class BarDesigner : ItemDesignerBase<BarSettings>
+	class BarDesigner : ItemDesignerBase<BarOption>
 	{
-		public BarDesigner(BarSettings model)
+		public BarDesigner(BarOption model)
 			: base(model)
 		{
 

@@ -10,9 +10,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
   /// Exposes a data tooltip's value as a field-list expression and its format through a format
   /// editor.
   /// </summary>
-  internal class DataTooltipDesigner : ItemDesignerBase<DataToolTip> 
+  internal class DataTooltipDesigner : ItemDesignerBase<DataValue> 
   {
-    public DataTooltipDesigner(DataToolTip item) : base(item)
+    public DataTooltipDesigner(DataValue item) : base(item)
     {
       this.Component = item;
       ComponentProperty(b => b.Value, ItemDesignerBase.Attributes.Get<TypeConverterAttribute>(typeof(FieldsListVariantExpressionInfoConverter)));
