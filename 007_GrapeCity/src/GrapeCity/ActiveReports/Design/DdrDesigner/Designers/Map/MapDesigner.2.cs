@@ -41,8 +41,9 @@ using DesignResources = GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using Rectangle = System.Drawing.Rectangle;
 	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
-	using BackgroundGradientType = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundGradientType;
+	using BackgroundGradientType = GrapeCity.ActiveReports.PageReportModel.BackgroundGradientType;
 	using FontWeight = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.FontWeight;
 
 	[ToolboxItem(false)]
