@@ -6,14 +6,12 @@ using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Printing;
-using GrapeCity.ActiveReports.Rendering.Section;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Win.Printing;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.PageSetup;
-using GrapeCity.ActiveReports.Rendering.RdlxDocumentModel;
-using GrapeCity.ActiveReports.Rendering.Core;
+using Printer = GrapeCity.ActiveReports.Win.Printing.Printer;
 
 namespace GrapeCity.ActiveReports
 {

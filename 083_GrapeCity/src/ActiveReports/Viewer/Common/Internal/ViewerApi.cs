@@ -129,7 +129,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                 // is exportable once it has at least one page.
                 if (_viewerModel.Document is SectionDocumentModel rpx)
                     return !rpx.Document.InProgress;
-                if (_viewerModel.Document is PageDocumentModel rdf)
+                if (_viewerModel.Document is InteractiveDocumentModel rdf)
                     return rdf.PageCount > 0;
                 return false;
             }
@@ -143,7 +143,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                     throw new InvalidOperationException("No document is loaded");
                 filter.Export(rpx.Document, file.FullName, pageRange);
             }
-            else if (_viewerModel.Document is PageDocumentModel rdf)
+            else if (_viewerModel.Document is InteractiveDocumentModel rdf)
             {
                 if (rdf.Document == null)
                     throw new InvalidOperationException("No document is loaded");
@@ -163,7 +163,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                     throw new InvalidOperationException("No document is loaded");
                 filter.Export(rpx.Document, stream, pageRange);
             }
-            else if (_viewerModel.Document is PageDocumentModel rdf)
+            else if (_viewerModel.Document is InteractiveDocumentModel rdf)
             {
                 if (rdf.Document == null)
                     throw new InvalidOperationException("No document is loaded");
@@ -243,7 +243,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
             var model = _viewerModel.Document;
             // Rendering through an extension is supported only for page documents. Section
             // documents and an empty viewer throw.
-            if (model is PageDocumentModel documentModel)
+            if (model is InteractiveDocumentModel documentModel)
             {
                 if (documentModel.Document == null)
                     throw new InvalidOperationException("No document is loaded");

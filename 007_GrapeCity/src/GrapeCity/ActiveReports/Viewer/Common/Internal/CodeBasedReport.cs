@@ -164,7 +164,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 			_pageSettings = RpxReport.CreatePageSettingsFromReport(report2);
 
 			_reportParameters = report2.Parameters;
-			SetupParameters(_reportParameters);
+			SetupParameters(_reportParameters, report2.Culture);
 		}
 
 		protected override SectionDocument CreateDocument()

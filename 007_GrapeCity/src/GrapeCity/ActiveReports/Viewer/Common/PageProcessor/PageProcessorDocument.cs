@@ -16,6 +16,7 @@ using JetBrains.Annotations;
 
 using Point = GrapeCity.Viewer.Common.Point;
 using Size = GrapeCity.Viewer.Common.Size;
+using TocTreeNode = GrapeCity.ActiveReports.Rendering.Components.ToC.TocTreeNode;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.PageProcessor
 {
@@ -539,7 +540,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.PageProcessor
 			{
 				// Printer graphics use a scale of 100 units per inch, while screens use the device
 				// DPI, so layout inches map to the device's units.
-				var scaleFactor = graphics.IsPrinter()
+				var scaleFactor = PrinterGraphicsExtensions.IsPrinter(graphics)
 					? new Size(100, 100) : new Size(graphics.DpiX, graphics.DpiY);
 				// The incoming transform is kept so each embedded page can be composed onto it and
 				// then restored for the next slot.

@@ -380,7 +380,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                         reportParameter.CurrentValue = reportParameter.MultiValue ? MakeMultiValuesInArray(actionValue.Value) : actionValue.Value;
                         if (!reportParameter.Hidden)
                         {
-                            parameters.Add(new ReportParameter(parameterName, GetValues(reportParameter).ToList()));
+                            parameters.Add(new GrapeCity.ActiveReports.Viewer.Win.ReportParameter(parameterName, GetValues(reportParameter).ToList()));
                         }
                         break;
                     case ApplyParameterType.Reset:
@@ -394,7 +394,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                             dv?.FirstOrDefault();
                         if (!reportParameter.Hidden)
                         {
-                            parameters.Add(new ReportParameter(parameterName, GetValues(reportParameter).ToList()));
+                            parameters.Add(new GrapeCity.ActiveReports.Viewer.Win.ReportParameter(parameterName, GetValues(reportParameter).ToList()));
                         }
                         break;
                     case ApplyParameterType.Toggle:
@@ -412,7 +412,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
                                     ToggleItemInArray(reportParameter.ValuesArray, actionValue.Value);
                                 if (!reportParameter.Hidden)
                                 {
-                                    parameters.Add(new ReportParameter(parameterName, GetValues(reportParameter).ToList()));
+                                    parameters.Add(new GrapeCity.ActiveReports.Viewer.Win.ReportParameter(parameterName, GetValues(reportParameter).ToList()));
                                 }
                             }
                             catch (FormatException)

@@ -11,6 +11,7 @@ using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using Size = GrapeCity.Viewer.Common.Size;
 using Point = GrapeCity.Viewer.Common.Point;
 using Orientation = GrapeCity.Viewer.Common.Model.PageSetup.Orientation;
+using Margin = GrapeCity.ActiveReports.Printing.Margin;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {

@@ -2,7 +2,6 @@ using GrapeCity.ActiveReports.Printing;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.PageSetup;
-using GrapeCity.Viewer.Common.Model.Resources;
 using Size = GrapeCity.Viewer.Common.Size;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.Win.Printing;
 using PrintingSize = GrapeCity.Viewer.Common.Size;
 using PageSettings = System.Drawing.Printing.PageSettings;
+using Printer = GrapeCity.ActiveReports.Win.Printing.Printer;
 using PageSetup = GrapeCity.Viewer.Common.Model.PageSetup;
 using GrapeCity.ActiveReports.Viewer.Common.Controls;
 using GrapeCity.ActiveReports.Viewer.Common.PageProcessor;
