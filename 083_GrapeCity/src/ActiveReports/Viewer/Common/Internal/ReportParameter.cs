@@ -109,7 +109,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 						_param.Value = ConvertValue(_value);
 
 					break;
-				case Parameter.DataType.DateTime:
+				case Parameter.DataType.Date:
 					_type = ReportParameterType.DateTime;
 					DateTime dt;
 					// The same culture is used here as in ConvertValue, so written-back dates

@@ -16,6 +16,8 @@ using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.PageSetup;
 using ParameterCollection = GrapeCity.ActiveReports.SectionReportModel.ParameterCollection;
+using Printer = GrapeCity.ActiveReports.Win.Printing.Printer;
+using PaperSize = GrapeCity.Viewer.Common.Model.PageSetup.PaperSize;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
