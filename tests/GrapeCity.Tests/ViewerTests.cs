@@ -134,5 +134,25 @@ namespace GrapeCity.Tests
             Assert.Equal(LoadState.Completed, report.LoadState);
             PagesAndFinds(viewer, "Car97");
         }
+            [Fact]
+        public void FileThatIsNoReportEndsInTheViewersError()
+        {
+            var file = Path.Combine(Path.GetTempPath(), "viewer-notareport.rdf");
+            File.WriteAllText(file, "not a report document");
+            var context = new UiContext();
+            var viewer = new ViewerModel();
+            var report = new RdfDocumentReport(context, viewer);
+            ((ILoadableFromFileAndStream)report).LoadFromFile(new FileInfo(file));
+            viewer.Report = report;
+
+            report.Run.Execute(null);
+            context.RunUntil(() => report.LoadState == LoadState.Completed || report.LoadState == LoadState.Error);
+
+            Assert.Equal(LoadState.Error, report.LoadState);
+            Assert.Single(viewer.Errors);
+            Assert.Equal(0, viewer.Document.PageCount.GetValueOrDefault());
+            Assert.IsType<ApplicationException>(report.Error);
+            Assert.StartsWith("Invalid file", report.Error.Message);
+        }
     }
 }
