@@ -10,6 +10,7 @@ namespace GrapeCity.Viewer.Common.Model
 		Line,
 		Arrow,
 		Balloon,
-		Image
+		Image,
+		Select = None
 	}
 }

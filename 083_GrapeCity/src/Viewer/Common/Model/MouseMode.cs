@@ -14,6 +14,8 @@ namespace GrapeCity.Viewer.Common.Model
 		TextSelection = CopySelect,
 		MouseCopySelect = CopySelect,
 		SelectionMode = Snapshot,
-		ZoomMode = Snapshot
+		ZoomMode = Snapshot,
+		MouseSnapshot = Snapshot,
+		SelectCopy = CopySelect
 	}
 }

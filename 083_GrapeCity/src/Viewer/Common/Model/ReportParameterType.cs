@@ -7,6 +7,10 @@ namespace GrapeCity.Viewer.Common.Model
 		Int,
 		Float,
 		DateTime,
-		Bool
+		Bool,
+		Text = String,
+		Integer = Int,
+		Date = DateTime,
+		Boolean = Bool
 	}
 }
