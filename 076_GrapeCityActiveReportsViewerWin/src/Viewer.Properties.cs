@@ -144,7 +144,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win
             // or error does not raise a second refresh.
             Listen(_viewerModel, m => m.Report, r => r.LoadState, () =>
             {
-                if (_viewerModel.Report.LoadState == LoadState.Loading)
+                if (_viewerModel.Report.LoadState == LoadState.InProgress)
                 {
                     RaiseRefreshReport();
                 }
@@ -215,10 +215,10 @@ namespace GrapeCity.ActiveReports.Viewer.Win
                 case PrintDialogStyle.Standard:
                     // Flags are OR-ed into the existing settings, so constructing the viewer only
                     // adds a dialog style and never clears other print flags.
-                    this.PrintingSettings |= PrintingSettings.StandardPrintDialog;
+                    this.PrintingSettings |= PrintingSettings.UseStandardDialog;
                     break;
                 case PrintDialogStyle.XpStyle:
-                    this.PrintingSettings |= PrintingSettings.XpStylePrintDialog;
+                    this.PrintingSettings |= PrintingSettings.UseXpStyleDialog;
                     break;
                 case PrintDialogStyle.Advanced:
                     break;
@@ -341,7 +341,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win
         {
             // Printing while a report is still loading or failed throws; with no report at all the
             // check is skipped and the print service decides.
-            if (_viewerModel != null && _viewerModel.Report != null && _viewerModel.Report.LoadState != LoadState.Loaded)
+            if (_viewerModel != null && _viewerModel.Report != null && _viewerModel.Report.LoadState != LoadState.Completed)
             {
                 throw new InvalidOperationException(Properties.Resources.PrintInvalidOperation);
             }
@@ -356,7 +356,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win
         /// <returns>True if the report document printed; False otherwise.</returns>
         public bool Print(PrintingSettings settings)
         {
-            if (_viewerModel != null && _viewerModel.Report != null && _viewerModel.Report.LoadState != LoadState.Loaded)
+            if (_viewerModel != null && _viewerModel.Report != null && _viewerModel.Report.LoadState != LoadState.Completed)
             {
                 throw new InvalidOperationException(Properties.Resources.PrintInvalidOperation);
             }

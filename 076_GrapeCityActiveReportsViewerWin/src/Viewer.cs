@@ -25,6 +25,7 @@ using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.Model.Interactivity;
 using GrapeCity.Viewer.Common.ViewModel;
 using GrapeCity.Viewer.WinformsSpecific;
+using ControlType = GrapeCity.ActiveReports.Viewer.Win.Theming.ControlType;
 
 namespace GrapeCity.ActiveReports.Viewer.Win
 {

@@ -50,11 +50,11 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
             var hit = HitTest(e);
             if (e.Button == MouseButtons.Left) // only left button
             {
-                if (hit.Handle == AdornerHandleType.OpenPropertyDialog || hit.Handle == AdornerHandleType.Delete)
+                if (hit.Handle == AdornerHandleType.PropertiesButton || hit.Handle == AdornerHandleType.RemoveButton)
                 {
                     // Another behavior holding capture keeps this click from starting a handle
                     // action.
-                    if (_behaviorHost.IsCaptured())
+                    if (_behaviorHost.IsCaptured(null))
                         return;
 
                     e.Handled = true;
@@ -85,7 +85,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
             if (_activeHandle == AdornerHandleType.None)
             {
                 var hit = HitTest(e);
-                if (hit.Handle == AdornerHandleType.OpenPropertyDialog || hit.Handle == AdornerHandleType.Delete)
+                if (hit.Handle == AdornerHandleType.PropertiesButton || hit.Handle == AdornerHandleType.RemoveButton)
                 {
                     _view.Cursor = Cursors.Arrow;
                     e.CursorUpdated = true;
@@ -108,11 +108,11 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
             var model = GetModel();
             // Releasing over a different handle cancels the action, but capture is still released
             // below.
-            if (_activeHandle == hit.Handle && hit.Handle == AdornerHandleType.OpenPropertyDialog)
+            if (_activeHandle == hit.Handle && hit.Handle == AdornerHandleType.PropertiesButton)
             {
                 ShowDialog(model, _view);
             }
-            else if (_activeHandle == hit.Handle && hit.Handle == AdornerHandleType.Delete)
+            else if (_activeHandle == hit.Handle && hit.Handle == AdornerHandleType.RemoveButton)
             {
                 RemoveSelectedItems(model);
             }

@@ -213,7 +213,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 
                 Behavior.OnGestureNotify(new EventArgs());
             }
-            else if (m.Msg == WindowsMessageIds.WM_GESTURE)
+            else if (m.Msg == NativeMethods.WM_GESTURE)
             {
                 // A gesture message that could not be read falls through to the base procedure,
                 // and its handle is left open.

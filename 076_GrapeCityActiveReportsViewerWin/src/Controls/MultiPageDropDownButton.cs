@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 
         private void InitializeComponent()
         {
-            _multiPageDropdown = new MultiPageDropdown {LayoutStyle = ToolStripLayoutStyle.Vertical};
+            _multiPageDropdown = new MultiPageDropdown {LayoutStyle = ToolStripLayoutStyle.VerticalStackWithOverflow};
             DropDown = _multiPageDropdown;
         }
 

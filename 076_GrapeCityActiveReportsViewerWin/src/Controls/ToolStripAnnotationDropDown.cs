@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
       this.tbArrowAnnotation.Tag = AnnotationKind.Arrow;
       this.tbCircleAnnotation.Tag = AnnotationKind.Circle;
       this.tbLineAnnotation.Tag = AnnotationKind.Line;
-      this.tbSquareAnnotation.Tag = AnnotationKind.Rectangle;
+      this.tbSquareAnnotation.Tag = AnnotationKind.Square;
       this.tbTextAnnotation.Tag = AnnotationKind.Text;
       this.tbImageAnnotation.Tag = AnnotationKind.Image;
       this.tbBalloonAnnotation.Tag = AnnotationKind.Balloon;

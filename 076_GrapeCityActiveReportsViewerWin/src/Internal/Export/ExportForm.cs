@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
             {
                 if (exportType == ExportType.Xml || exportType == ExportType.Csv || exportType == ExportType.Json || exportType == ExportType.ExcelTD || exportType == ExportType.Txt || exportType == ExportType.Snapshot)
                 {
-                    dashboardExports.Add(new PageExport(exportType, isPaginated: true));
+                    dashboardExports.Add(new PageExport(exportType, isFpl: true));
                 }
                 switch (exportType)
                 {
@@ -50,18 +50,18 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
                     {
                         if (exportType != ExportType.ExcelTD)
                             sectionExports.Add(new SectionExport(exportType));
-                        cplExports.Add(new PageExport(exportType, isPaginated: false));
-                        fplExports.Add(new PageExport(exportType, isPaginated: true));
+                        cplExports.Add(new PageExport(exportType, isFpl: false));
+                        fplExports.Add(new PageExport(exportType, isFpl: true));
                     }
                     break;
                 }
             }
-            sectionExports.Add(new SectionExport(ExportType.Html, pageMode: true, paginated: false));
-            cplExports.Add(new PageExport(ExportType.Html, documentMode: false, paginated: true));
-            fplExports.Add(new PageExport(ExportType.Html, documentMode: true, paginated: true));
+            sectionExports.Add(new SectionExport(ExportType.Html, forceOneFile: true, checkRdfRe: false));
+            cplExports.Add(new PageExport(ExportType.Html, isFpl: false, forceOneFile: true));
+            fplExports.Add(new PageExport(ExportType.Html, isFpl: true, forceOneFile: true));
 
-            {cplExports.Add(new SectionExport(ExportType.Word, pageMode: true, paginated: true));}
-            {fplExports.Add(new SectionExport(ExportType.Word, pageMode: true, paginated: true));}
+            {cplExports.Add(new SectionExport(ExportType.Word, forceOneFile: true, checkRdfRe: true));}
+            {fplExports.Add(new SectionExport(ExportType.Word, forceOneFile: true, checkRdfRe: true));}
 
             // Sorting by extension comes before the inserts below, so the inserted entries stay at
             // the top and are not sorted in.
@@ -75,8 +75,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
             fplExports.Insert(0, new PageToRdfExport());
 
             //add these on top of their corresponding lists
-            cplExports.Insert(0, new PageExport(ExportType.Snapshot, documentMode: false, paginated: true));
-            fplExports.Insert(0, new PageExport(ExportType.Snapshot, documentMode: true, paginated: true));
+            cplExports.Insert(0, new PageExport(ExportType.Snapshot, isFpl: false, forceOneFile: true));
+            fplExports.Insert(0, new PageExport(ExportType.Snapshot, isFpl: true, forceOneFile: true));
 
             // Filtering comes last so the order set above is kept. The arrays are object[] so
             // Items.AddRange can take them directly.

@@ -107,7 +107,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
 						new BorderedAdornerHandle(AdornerHandleType.MiddleLeft, r.Offset(0, bounds.Height / 2)),
 						new BorderedAdornerHandle(AdornerHandleType.MiddleRight, r.Offset(bounds.Width,bounds.Height / 2))
 					}
-					.Reverse()
+					.AsEnumerable().Reverse()
 					.ToArray()
 				);
 			}

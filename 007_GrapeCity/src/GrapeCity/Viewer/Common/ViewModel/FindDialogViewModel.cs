@@ -139,7 +139,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
             { // means we are at the end of document
                 // report the end
                 res = options.SearchBackward ? SearchResult.BeforeBegin : SearchResult.PastEnd;
-                Status = res == SearchResult.PastEnd ? FindStatus.EndOfDocument : FindStatus.BeginOfDocument;
+                Status = res == SearchResult.PastEnd ? FindStatus.EndOfPages : FindStatus.BeginningOfPages;
 
                 // reset the search
                 SearchResult nextStartingPoint = options.SearchBackward ? SearchResult.PastEnd : SearchResult.BeforeBegin;

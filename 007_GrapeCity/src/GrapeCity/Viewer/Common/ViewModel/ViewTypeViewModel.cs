@@ -172,7 +172,7 @@ namespace  GrapeCity.Viewer.Common.ViewModel
         /// </value>
         public System.Drawing.Color PaperColor
         {
-            get { return _viewerModel.PaperColor; }
+            get { return _viewerModel.PaperColor.ToSystem(); }
         }
 
 
@@ -198,7 +198,7 @@ namespace  GrapeCity.Viewer.Common.ViewModel
         /// </value>
         public System.Drawing.Color GrayedAreaColor
         {
-            get { return _viewerModel.GrayedAreaColor; }
+            get { return _viewerModel.GrayedAreaColor.ToSystem(); }
         }
 
         /// <summary>
@@ -418,7 +418,7 @@ namespace  GrapeCity.Viewer.Common.ViewModel
         /// </value>
         public System.Drawing.Color SearchResultForeColor
         {
-            get { return _viewerModel.SearchResultForeColor; }
+            get { return _viewerModel.SearchResultForeColor.ToSystem(); }
         }
 
         /// <summary>
@@ -429,7 +429,7 @@ namespace  GrapeCity.Viewer.Common.ViewModel
         /// </value>
         public System.Drawing.Color SearchResultBackColor
         {
-            get { return _viewerModel.SearchResultBackColor; }
+            get { return _viewerModel.SearchResultBackColor.ToSystem(); }
         }
 
         /// <summary>
@@ -440,7 +440,7 @@ namespace  GrapeCity.Viewer.Common.ViewModel
         /// </value>
         public System.Drawing.Color PagesBackColor
         {
-            get { return _viewerModel.PagesBackColor; }
+            get { return _viewerModel.PagesBackColor.ToSystem(); }
         }
 
         /// <summary>

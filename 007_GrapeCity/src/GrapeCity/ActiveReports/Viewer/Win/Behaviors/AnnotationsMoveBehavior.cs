@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
 				return;
 			}
 			
-			if (_host.IsCaptured())
+			if (_host.IsCaptured(null))
 			{
 				return;
 			}

@@ -105,14 +105,14 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
 				return ;
 			if (!_canPanActivate())
 			    return;
-            if (_host.IsCaptured())
+            if (_host.IsCaptured(null))
                 return ;
 
 			_startPoint = new Point( e.Location.X, e.Location.Y );
 			// The drag is measured from the start point, so each Panning call sets an absolute
 			// position and small errors never pile up.
 			_startScrollPosition = _view.ScrollPosition;
-			_host.Capture( this );
+			_host.Capture( this, true );
 			_isActive = e.Handled = true;
 			// Overscroll is allowed only during the drag; PanEnd turns it off before bouncing back
 			// when no flick takes over.

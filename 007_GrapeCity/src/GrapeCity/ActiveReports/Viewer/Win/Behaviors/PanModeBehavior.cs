@@ -67,7 +67,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
 				return;
 			if ( !_canActivate() )
 				return;
-			if ( _host.IsCaptured() )
+			if ( _host.IsCaptured(null) )
 				return;
 
 			_startPoint = new Point( e.X, e.Y );
@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
 			_defaultCursor = _view.Cursor;
 			_view.Cursor = _cursor;
 			e.CursorUpdated = true;
-			_host.Capture( this );
+			_host.Capture( this, true );
 			e.Handled = _isActive = true;
 		}
 

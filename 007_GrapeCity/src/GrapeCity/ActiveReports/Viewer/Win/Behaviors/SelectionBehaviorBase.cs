@@ -91,7 +91,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
 
 		private bool SelectionBegin( Point p, BehaviorMouseEventArgs e )
 		{
-            if (_host.IsCaptured())
+            if (_host.IsCaptured(null))
                 return false;
 
 			var sel = View.HitTest( p.X, p.Y );
@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
             // The frame starts with zero size at the press point, on the page that was hit.
             Pane.SelectionFrame = new Frame( sel.PageIndex, new Rect( startPoint.X, startPoint.Y, 0, 0 ) );
 	        FireSelectionChanged( e );
-	        _host.Capture( this );
+	        _host.Capture( this, true );
 	        // Nothing past this point can abort the start; IsActive is set only after capture, so
 	        // a failed hit test leaves the behavior idle.
 	        IsActive = true;
