@@ -368,15 +368,15 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 					// error-provider icon; every other status clears both.
 					switch (status)
 					{
-						case FindStatus.BeginPagesReached:
+						case FindStatus.BeginningOfPages:
 							lbl.Text = ViewerStrings.FindDialogViewModel_BeginninOfPages;
 							errorProvider.SetError(lbl, ViewerStrings.FindDialogViewModel_BeginninOfPages);
 							break;
-						case FindStatus.EndPagesReached:
+						case FindStatus.EndOfPages:
 							lbl.Text = ViewerStrings.FindDialogViewModel_EndOfPages;
 							errorProvider.SetError(lbl, ViewerStrings.FindDialogViewModel_EndOfPages);
 							break;
-						case FindStatus.SearchSuccessful:
+						case FindStatus.None:
 						default:
 							lbl.Text = String.Empty;
 							errorProvider.SetError(lbl, null);

@@ -52,17 +52,17 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 
 				// Only text-selection boxes are merged. They are filled after the loop, so the
 				// fill lies over search-result and selection frames.
-				var searchHighlightUnitedAreas = _page.Areas.Where(a => a.AreaType == HighlightArea.Type.TextSelection).Select(a => convertToScreen(a.Bounds));
+				var searchHighlightUnitedAreas = _page.Areas.Where(a => a.AreaType == HighlightArea.Type.Selection).Select(a => convertToScreen(a.Bounds));
 				foreach (var highlightArea in _page.Areas)
 				{
 					var areaBounds = convertToScreen(highlightArea.Bounds);
 					switch (highlightArea.AreaType)
 					{
-						case HighlightArea.Type.SearchResult:
+						case HighlightArea.Type.Search:
 							graphics.FillRectangle(searchResultBackBrush, areaBounds);
 							graphics.DrawRectangle(searchResultPen, areaBounds.X, areaBounds.Y, areaBounds.Width, areaBounds.Height);
 							break;
-						case HighlightArea.Type.Selection:
+						case HighlightArea.Type.SelectionFrame:
 							graphics.DrawRectangle(selectionPen, areaBounds.X, areaBounds.Y, areaBounds.Width, areaBounds.Height);
 							break;
 					}

@@ -194,7 +194,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 		private void SetBackColor()
 		{
 			var mustUseDefaultColor = _model.PagesBackColor.A < byte.MaxValue;
-			BackColor = mustUseDefaultColor ? SystemColors.AppWorkspace : _model.PagesBackColor.ToSystem();
+			BackColor = mustUseDefaultColor ? SystemColors.AppWorkspace : _model.PagesBackColor;
 			PadBackColor = BackColor;
 			Invalidate();
 		}
@@ -598,7 +598,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 				graphics.FillRectangle(System.Drawing.SystemBrushes.Highlight, rect);
 			}
 
-			using (var brush = new System.Drawing.SolidBrush(_model.PaperColor.ToSystem()))
+			using (var brush = new System.Drawing.SolidBrush(_model.PaperColor))
 			{
 				graphics.FillRectangle(brush, pageRect);
 			}
@@ -624,7 +624,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 				annotationsLayer.Render(graphics);
 			}
 
-			var highlightView = new HighlightView(_model.Highlight[pageIndex], page.Size, _model.SearchResultForeColor.ToSystem(), _model.SearchResultBackColor.ToSystem());
+			var highlightView = new HighlightView(_model.Highlight[pageIndex], page.Size, _model.SearchResultForeColor, _model.SearchResultBackColor);
 			highlightView.Render(graphics);
 
 			RenderImpl.RenderPaperBoundaries(graphics, resolution, page, _model.PaperSize);
@@ -848,7 +848,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 			if (_model.IsActive)
 				return;
 
-			using (var brush = new System.Drawing.SolidBrush(_model.GrayedAreaColor.ToSystem()))
+			using (var brush = new System.Drawing.SolidBrush(_model.GrayedAreaColor))
 			{
 				e.Graphics.FillRectangle(brush, e.ClipRectangle);
 			}

@@ -6,6 +6,7 @@ using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
 using ControlAdapter = GrapeCity.ActiveReports.Viewer.Common.Internal.ControlAdapter<bool>;
+using CommonViewerResource = GrapeCity.ActiveReports.Viewer.Common.Properties.Resources;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views.ParameterViews
 {
@@ -87,13 +88,13 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views.ParameterViews
 					{
 						switch (err.Value)
 						{
-							case ParameterViewModelErrorType.ValueRequired:
+							case ParameterViewModelErrorType.ValidationErrorValueRequired:
 								error = CommonViewerResource.ValidationError_ValueRequired;
 								break;
-							case ParameterViewModelErrorType.InvalidValue:
+							case ParameterViewModelErrorType.ValidationErrorInvalidParameterValue:
 								error = CommonViewerResource.ValidationError_InvalidParameterValue;
 								break;
-							case ParameterViewModelErrorType.ExtendedError:
+							case ParameterViewModelErrorType.Extended:
 								error = model.ExtendedInfo;
 								break;
 						}
