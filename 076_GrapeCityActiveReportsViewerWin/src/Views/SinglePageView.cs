@@ -197,7 +197,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 			// Any alpha below 255 falls back to the system workspace color instead of being
 			// blended.
 			bool transparent = _viewModel.PagesBackColor.A < 255;
-			BackColor = transparent ? SystemColors.AppWorkspace : _viewModel.PagesBackColor.ToSystem();
+			BackColor = transparent ? SystemColors.AppWorkspace : _viewModel.PagesBackColor;
 			PadBackColor = BackColor;
 			Invalidate();
 		}
@@ -394,7 +394,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 			var resolution = GraphicsPageView.ScreenResolution;
 			var pageSize = pageView.Size.Scale(resolution.X, resolution.Y);
 			Rectangle pageArea = CalculatePageArea(pageSize);
-			using (var paperBrush = new SolidBrush(_viewModel.PaperColor.ToSystem()))
+			using (var paperBrush = new SolidBrush(_viewModel.PaperColor))
 			using (var shadowBrush = new SolidBrush(ShadowColor))
 			using (var borderPen = new Pen(PageBorderColor))
 			{
@@ -423,7 +423,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 
 			// Highlights are looked up by the current page index, so the Highlight collection must
 			// have an entry for that index.
-			var highl = new HighlightView(_viewModel.Highlight[_viewModel.CurrentPageIndex], pageView.Size, _viewModel.SearchResultForeColor.ToSystem(), _viewModel.SearchResultBackColor.ToSystem());
+			var highl = new HighlightView(_viewModel.Highlight[_viewModel.CurrentPageIndex], pageView.Size, _viewModel.SearchResultForeColor, _viewModel.SearchResultBackColor);
 			highl.Render(graphics);
 
 			RenderImpl.RenderPaperBoundaries(graphics, resolution, pageView, _viewModel.PaperSize);
@@ -512,7 +512,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 		private void RenderInactive(PaintEventArgs e)
 		{
 			Graphics graphics = e.Graphics;
-			using (var grayedAreaBrush = new SolidBrush(_viewModel.GrayedAreaColor.ToSystem()))
+			using (var grayedAreaBrush = new SolidBrush(_viewModel.GrayedAreaColor))
 			{
 				graphics.FillRectangle(grayedAreaBrush, e.ClipRectangle);
 			}
