@@ -19,13 +19,14 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner;
+using static GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior {
+    using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
     [EditorBrowsable(EditorBrowsableState.Never)]
     public sealed class BehaviorService : IDisposable {
         readonly BehaviorServiceAdornerCollection _adorners;

@@ -28,17 +28,19 @@ using GrapeCity.ActiveReports.Design.Win;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.Tools.Wizard.ItemWizards;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignTextRenderer;
+using static GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignTextRenderer;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using InPlaceEditor = GrapeCity.ActiveReports.Design.Win.Internal.RichTextItemEditor;
+	using WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode;
+	using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
 	[System.Diagnostics.CodeAnalysis.SuppressMessage("Microsoft.Maintainability", "CA1506:AvoidExcessiveClassCoupling", Justification = "Under review")]
 	internal abstract class TextItemDesigner : ReportItemDesigner, IFieldSelectorDesigner, IFontStyleDesigner, IWizardProvider
 	{

@@ -11,11 +11,9 @@ using Align = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.VAlign;
 using HAlign = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.HAlign;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.Converters;
-using GrapeCity.ActiveReports.Design.Win.Internal.Conversion;
-using GrapeCity.ActiveReports.Design.Win.Internal.Conversion.Converters;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ItemStyleValueConverters;
-using GrapeCity.ActiveReports.Design.Win.Editors.Designers;
+using HeaderFooter = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.HeaderFooter;
+using PlotArea = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.PlotArea;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {

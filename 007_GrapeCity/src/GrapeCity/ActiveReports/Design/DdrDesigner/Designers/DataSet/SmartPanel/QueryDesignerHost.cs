@@ -11,10 +11,11 @@ using ExtensibilitySchemaModel = GrapeCity.ActiveReports.Extensibility.Data.Sche
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
-using DataSchemaMapper = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.DataSchemaMapper;
+using DataSchemaMapper = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel.DataSchemaMapper;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+    using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     /// <summary>
     /// This class is implementation of IQueryDesignerHost interface for DataSet designer.
     /// </summary>
