@@ -91,7 +91,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer
         /// <param name="defaultNamespace">A namespace with code-based reports.</param>
         public void UseCodeBasedSectionReports(Assembly assembly, string defaultNamespace)
         {
-            this._codeBasedService = new CodeBasedReportsService(assembly, defaultNamespace);
+            this._codeBasedService = new GrapeCity.ActiveReports.Web.Internal.ReportLocator(assembly, defaultNamespace);
         }
 
         /// <summary>

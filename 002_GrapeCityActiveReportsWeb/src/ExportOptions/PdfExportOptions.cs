@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Web.ExportOptions
 			Pagination = true;
 			// By default there is no page range and one copy. Other PrintPresets members keep
 			// their own defaults.
-			PrintPresets = new PrintPresets() { PrintPageRange = string.Empty, NumberOfCopies = Export.Pdf.Enums.NumberOfCopies._1 };
+			PrintPresets = new PrintPresets() { PrintPageRange = string.Empty, NumberOfCopies = Export.Pdf.Enums.NumberOfCopies.Default };
 			// Only ImageInterpolation is set here. Margins and page size stay null and StartPage
 			// and EndPage stay 0.
 			PdfReExclusiveSettings = new PdfReExclusiveOptions() { ImageInterpolation = ImageInterpolationDefault };

@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Web.Internal
     /// A report provider that locates precompiled report classes in a specified assembly or,
     /// if no assembly is provided, somewhere in the loaded assemblies.
     /// </summary>
-    internal class ReportLocator : IReportProvider
+    internal class ReportLocator : IReportProvider, GrapeCity.ActiveReports.Web.Viewer.Internal.IReportSource
     {
         /// <summary>
         /// Explicit assembly to search. When null, the loaded assemblies are searched on each call

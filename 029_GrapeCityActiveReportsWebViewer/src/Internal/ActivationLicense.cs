@@ -453,7 +453,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 				}
 				// Signature verification is skipped only when the platform reports
 				// PlatformID.Other.
-				if (Environment.OSVersion.Platform != PlatformID.Other && !LicenseHelper.VerifyEcdsa(Slice(array, 0, 20), Slice(array, 20, array.Length - 20)))
+				if (Environment.OSVersion.Platform != (PlatformID)7 && !LicenseHelper.VerifyEcdsa(Slice(array, 0, 20), Slice(array, 20, array.Length - 20)))
 				{
 					return null;
 				}

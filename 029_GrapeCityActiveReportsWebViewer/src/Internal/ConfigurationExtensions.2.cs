@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
         public static ScriptExecutionPolicy GetScriptExecutionPolicy(this IConfigurationManager config)
         {
             if (config == null)
-                return ScriptExecutionPolicy.Default;
+                return ScriptExecutionPolicy.Auto;
             if (!string.IsNullOrWhiteSpace(config.Settings?.Get("ScriptExecutionPolicy")))
             {
                 // Enum.TryParse is case-sensitive here and also accepts numeric strings.
@@ -21,7 +21,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
                     return policy;
                 }
             }
-            return ScriptExecutionPolicy.Default;
+            return ScriptExecutionPolicy.Auto;
         }
 
         public static bool GetSkipReportValidation(this IConfigurationManager config)

@@ -4,6 +4,7 @@ using GrapeCity.Documents.Text;
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
+    using FontStyle = GrapeCity.ActiveReports.Drawing.FontStyle;
     /// <summary>
     /// Adapts a fonts factory to the resolver, scope and global-fonts interfaces; scope and global
     /// fonts fall back to defaults when the factory does not implement them.

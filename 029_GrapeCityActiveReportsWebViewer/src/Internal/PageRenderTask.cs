@@ -7,6 +7,7 @@ using System.Threading;
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
+    using RenderFormat = GrapeCity.ActiveReports.Web.Viewer.Services.RenderFormat;
     /// <summary>
     /// Serves single pages of a report, rendering a page on demand when the background render has
     /// not reached it yet.
@@ -37,7 +38,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
             int currentPage = pageIndex + 1;
             reportRepo.TryGetDocument(DocumentId, out var docTask);
             var renderFormat = ExportSettings.RenderFormat;
-            if (renderFormat == RenderFormat.None)
+            if (renderFormat == RenderFormat.auto)
             {
                 renderFormat = RenderFormat.svg;
             }
@@ -75,7 +76,8 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
                     sectionDocument,
                     info => StreamBuffer.GetStream(info.Name),
                     pageExportSettings,
-                    null);
+                    null,
+                    default);
                 // A one-page range makes the exporter write its only page as "_page1", so that
                 // name is read, not the requested page number.
                 return Aspnetcore.Viewer.Response.FileStream(

@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
             {
                 switch (dataType)
                 {
-                    case Parameter.DataType.DateTime:
+                    case Parameter.DataType.Date:
                         return Convert.ToDateTime(text, CultureInfo.InvariantCulture);
                     case Parameter.DataType.Boolean:
                         {
@@ -85,7 +85,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
                        // any of them changes the output.
                        Name = e.Key,
                        Prompt = string.IsNullOrEmpty(e.Prompt) ? e.Key : e.Prompt,
-                       DataType = e.Type == Parameter.DataType.DateTime ? "DateTime" : ((e.Type == Parameter.DataType.Boolean) ? "Boolean" : "String"),
+                       DataType = e.Type == Parameter.DataType.Date ? "DateTime" : ((e.Type == Parameter.DataType.Boolean) ? "Boolean" : "String"),
                        Hidden = !e.PromptUser,
                        e.QueryCreated,
                        ValidValues = new object[0],

@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
         /// </summary>
         public Stream GetFileData(string fileName)
         {
-            if (PathValidator.ValidatePath(directory.FullName, fileName, out var fullPath) == PathValidationResult.Success)
+            if (PathValidator.ValidatePath(directory.FullName, fileName, out var fullPath) == PathValidator.ValidationResult.Ok)
             {
                 return File.OpenRead(fullPath);
             }
@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
         public bool FileExists(string fileName)
         {
             return PathValidator.ValidatePath(
-                       directory.FullName, fileName, out var fullPath) == PathValidationResult.Success && File.Exists(fullPath);
+                       directory.FullName, fileName, out var fullPath) == PathValidator.ValidationResult.Ok && File.Exists(fullPath);
         }
     }
 

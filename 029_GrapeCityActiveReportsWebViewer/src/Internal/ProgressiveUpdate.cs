@@ -1,5 +1,7 @@
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
+    using ReportType = GrapeCity.ActiveReports.Web.Viewer.Services.ReportType;
+    using ViewerType = GrapeCity.ActiveReports.Web.Viewer.Services.ViewerType;
     using System;
     using GrapeCity.ActiveReports.Web.Viewer.Services;
     using GrapeCity.ActiveReports.Web.Viewer.Implementation;

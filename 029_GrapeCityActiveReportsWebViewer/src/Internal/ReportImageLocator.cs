@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.ReportsCore.Tools;
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
+    using ImageLocatorService = GrapeCity.ActiveReports.Rendering.Image.ImageLocatorService;
     internal class ImageLocatorServiceFactory : IImageLocatorServiceFactory
     {
         public IImageLocatorService CreateImageLocator(ResourceLocator resourceLocator, IImageConverterService converterService, Report reportDef)

@@ -112,7 +112,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
                 {
                     // A unit-range validation failure gets its own viewer error. Every other
                     // failure is reported as an invalid format.
-                    if (ex is ReportDefinitionException && ((ReportDefinitionException)ex).ErrorCode == ReportDefinitionException.ErrorCodes.ValidationReportUnitRangeError)
+                    if (ex is ReportDefinitionException && ((ReportDefinitionException)ex).ErrorCode == ReportDefinitionException.ErrorCodes.InvalidLengthUnitRange)
                         throw ViewerException.ReportUnitRangeValidationError(ex);
                     throw ViewerException.InvalidReportFormat(ex);
                 }
@@ -187,7 +187,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
                 }
 
                 // we're about to process layout as a resource
-                if (resourceInfo.Type == ResourceType.Report || resourceInfo.Type == ResourceType.Drillthrough || resourceInfo.Type == ResourceType.Parameter || resourceInfo.Type == ResourceType.HtmlViewer || resourceInfo.Type == ResourceType.SubReport)
+                if (resourceInfo.Type == ResourceType.Report || resourceInfo.Type == ResourceType.Drillthrough || resourceInfo.Type == ResourceType.Parameter || resourceInfo.Type == ResourceType.HtmlViewer || resourceInfo.Type == ResourceType.Subreport)
                 {
                     // Report-like resources are looked up as layouts by name.
                     var layout = reportGetter(resourceInfo.Name);

@@ -31,6 +31,8 @@ using RenderSettings = GrapeCity.ActiveReports.Aspnetcore.Viewer.Services.Render
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
+  using RenderFormat = GrapeCity.ActiveReports.Web.Viewer.Services.RenderFormat;
+  using ReportType = GrapeCity.ActiveReports.Web.Viewer.Services.ReportType;
   using ExportSettings = GrapeCity.ActiveReports.Web.Viewer.Services.ExportSettings;
   internal class ReportRenderer
   {

@@ -41,6 +41,11 @@ using RenderSettings = GrapeCity.ActiveReports.Aspnetcore.Viewer.Services.Render
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
+	using ReportType = GrapeCity.ActiveReports.Web.Viewer.Services.ReportType;
+	using ViewerType = GrapeCity.ActiveReports.Web.Viewer.Services.ViewerType;
+	using CsvExportSettings = GrapeCity.ActiveReports.Export.Text.Page.CsvExportSettings;
+	using JsonExportSettings = GrapeCity.ActiveReports.Export.Text.Page.JsonExportSettings;
+	using XmlExportSettings = GrapeCity.ActiveReports.Export.Text.Page.XmlExportSettings;
 	/// <summary>
 	/// Document exporting support.
 	/// </summary>
@@ -516,8 +521,8 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 				DisplayType = report.CustomProperties?["DisplayType"]?.Value?.EvalConst()?.ToString(),
 				SizeType = report.CustomProperties?["SizeType"]?.Value?.EvalConst()?.ToString(),
 				ParametersView = report.CustomProperties?["ParametersView"]?.Value?.EvalConst()?.ToString(),
-				Type = report.IsFixedPageReport ? ReportType.Rendered : ReportType.Interactive,
-				ViewerType = (ViewerType)(Enum.TryParse<ViewerType>(displayType, out var viewerType) ? viewerType : ViewerType.Separated),
+				Type = report.IsFixedPageReport ? ReportType.Page : ReportType.Rdl,
+				ViewerType = (ViewerType)(Enum.TryParse<ViewerType>(displayType, out var viewerType) ? viewerType : ViewerType.Report),
 				GalleyModeAllowed = !report.IsFixedPageReport &&
 				                    (report.Body?.ReportItems?.Any() == true
 				                     || report.ReportSections?.Any(e => e.Body.ReportItems.Any()) == true),

@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Web.Viewer.Services;
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
+    using RenderFormat = GrapeCity.ActiveReports.Web.Viewer.Services.RenderFormat;
     using Action = System.Action;
     /// <summary>
     /// Dispatches each call by the runtime type of the report or document: page-based types go to

@@ -30,6 +30,11 @@ namespace GrapeCity.ActiveReports
 		RdlnReport,
 		Library,
 		DataSource,
-		PageReportStylesheet
+		PageReportStylesheet,
+		// Asked for by the web viewer's report and resource providers (029).
+		RdlDocument,
+		Drillthrough,
+		Parameter,
+		HtmlViewer
 	}
 }

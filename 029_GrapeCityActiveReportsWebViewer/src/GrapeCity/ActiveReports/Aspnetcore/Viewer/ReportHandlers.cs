@@ -508,7 +508,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Viewer
 				case InteractiveNodeRegionType.List:
 				case InteractiveNodeRegionType.Table:
 				case InteractiveNodeRegionType.Tablix:
-				case InteractiveNodeRegionType.GroupByTable:
+				case InteractiveNodeRegionType.TableGroup:
 					return "group";
 				default:
 					return "region";
@@ -590,8 +590,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Viewer
 		{
 			switch (valueType)
 			{
-				case InteractiveFilterValueType.Int:
-				case InteractiveFilterValueType.Float:
+				case InteractiveFilterValueType.FloatingPoint:
 				case InteractiveFilterValueType.Integer:
 					return "number";
 				case InteractiveFilterValueType.DateTime:

@@ -95,7 +95,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Viewer
         {
             // Each Use...Store/Templates/Reports call replaces the report source; only the last
             // one called takes effect.
-            _reportsService = new CodeBasedReportsService(assembly, defaultNamespace);
+            _reportsService = new GrapeCity.ActiveReports.Web.Internal.ReportLocator(assembly, defaultNamespace);
         }
 
         /// <summary>

@@ -58,6 +58,9 @@ namespace GrapeCity.ActiveReports.Core.Rendering.Data
 		{
 			get; private set;
 		}
+
+		/// <summary>The snapshot format version (of its data); the web viewer refuses versions above 1.</summary>
+		public int Version => Data?.Version ?? 1;
 		internal bool IsSubReport
 		{
 			get; private set;

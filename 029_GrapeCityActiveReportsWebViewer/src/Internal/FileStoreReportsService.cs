@@ -1,0 +1,29 @@
+using System;
+using System.IO;
+using GrapeCity.ActiveReports.Configuration;
+
+namespace GrapeCity.ActiveReports.Web.Viewer.Internal
+{
+	/// <summary>
+	/// Reports and their resources from one folder (written from its caller, ReportingSettings.UseFileStore; declared
+	/// nowhere in the tree): the report provider over the folder's files, as UseEmbeddedTemplates builds one over
+	/// embedded resources.
+	/// </summary>
+	internal sealed class FileStoreReportsService : ReportProvider
+	{
+		public FileStoreReportsService(DirectoryInfo rootFolder, Func<IConfigurationProvider> config)
+			: this(new DirectoryResourceProvider(rootFolder), config)
+		{
+		}
+
+		private FileStoreReportsService(DirectoryResourceProvider files, Func<IConfigurationProvider> config)
+			: this(files, new FileReportProvider(files), config)
+		{
+		}
+
+		private FileStoreReportsService(DirectoryResourceProvider files, FileReportProvider reports, Func<IConfigurationProvider> config)
+			: base(reports.GetReport, reports.GetReportDescriptor, files.GetFileData, config)
+		{
+		}
+	}
+}
