@@ -12,6 +12,7 @@ using GARRITO;
 
 namespace GrapeCity.ActiveReports.Web.Viewer
 {
+    using FontResolverAdapter = GrapeCity.ActiveReports.Internal.FontResolverAdapter;
     /// <summary>
     /// Collects report providers, resource providers, configuration, fonts, caching and data
     /// callbacks, then builds the backend API and reporting services from them. Providers

@@ -15,7 +15,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
     /// </summary>
     internal sealed class ReportHooks
     {
-        public readonly Func<LocateDataSourceArgs, object> LocateDataSource;
+        public readonly Func<Rendering.LocateDataSourceArgs, object> LocateDataSource;
 
         public readonly Func<LocateDataSourceArgs, object> LocateDataSourceEx;
 
@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
         public readonly Func<ReportParametersArgs, ParameterValue[]> ReportParameterValuesNeeded;
 
         public ReportHooks(
-            Func<LocateDataSourceArgs, object> locateDataSource,
+            Func<Rendering.LocateDataSourceArgs, object> locateDataSource,
             Func<LocateDataSourceArgs, object> setLocateDataSource,
             Func<ReportParametersArgs, ParameterValue[]> reportParameterValuesNeeded,
 #pragma warning disable 0618

@@ -41,6 +41,7 @@ using RenderSettings = GrapeCity.ActiveReports.Aspnetcore.Viewer.Services.Render
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
+	using FontResolverAdapter = GrapeCity.ActiveReports.Internal.FontResolverAdapter;
 	using ReportType = GrapeCity.ActiveReports.Web.Viewer.Services.ReportType;
 	using ViewerType = GrapeCity.ActiveReports.Web.Viewer.Services.ViewerType;
 	using CsvExportSettings = GrapeCity.ActiveReports.Export.Text.Page.CsvExportSettings;
@@ -280,7 +281,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 				case "CSVDATA":
 				{
 					var streams = new Dictionary<string, Stream>();
-					var dataExportCsv = new DataExcelExport();
+					var dataExportCsv = MetricsFactory.GetDataExcelExport(fonts, lineBreaking);
 					var settingsRE = new DataCsvSettings();
 					exportSettings.Settings.ApplyTo(settingsRE);
 					var enc2 = exportSettings.Settings.Get("Encoding");

@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Web.Viewer.Internal;
 
 namespace GrapeCity.ActiveReports.Aspnetcore.Viewer
 {
+    using FontResolverAdapter = GrapeCity.ActiveReports.Internal.FontResolverAdapter;
     /// <summary>
     /// Provides configuration for the report viewer.
     /// </summary>
