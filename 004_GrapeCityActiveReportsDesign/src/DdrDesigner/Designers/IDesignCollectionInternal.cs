@@ -31,5 +31,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		IEnumerable<object> Components { get; }
 
 		string Title { get; }
+
+		string Prefix { get; }
 	}
 }

@@ -7,6 +7,7 @@ using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common;
 using IDataSetField =
 	GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField;
+using DataSchema2 = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaView;
 using GrapeCity.ActiveReports.Design.Configuration;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;

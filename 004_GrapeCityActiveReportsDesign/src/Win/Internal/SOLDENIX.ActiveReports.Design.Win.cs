@@ -170,7 +170,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
     internal interface IReportWizardModel
     {
         ReportWizardReportType ReportType { get; set; }
-        WizardPageSettings PageSettings { get; set; }
+        PageSettingsModel PageSettings { get; set; }
         DataRegionType? DataRegionType { get; set; }
     }
     internal interface IReportWizardSubModel : IReportWizardModel

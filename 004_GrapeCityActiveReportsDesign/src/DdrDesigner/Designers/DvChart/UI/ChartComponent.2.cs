@@ -16,6 +16,10 @@ using GrapeCity.ActiveReports.Core.ReportItems.Chart;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using IChart = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IChart;
+using IPlot = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IPlot;
+using IPlotArea = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IPlotArea;
+using IHeaderFooter = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IHeaderFooterOption;
+using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
