@@ -17,6 +17,8 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using IChart = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IChart;
 using IPlot = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IPlot;
+using IBarOption = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IBarOption;
+using IGlobalLegendOption = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IGlobalLegendOption;
 using IPlotArea = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IPlotArea;
 using IHeaderFooter = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IHeaderFooterOption;
 using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
@@ -115,6 +117,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 		public IHeaderFooter Footer { get; }
 
 		public IHeaderFooter Header { get; }
+
+		public IBarOption Bar { get; }
+
+		public IGlobalLegendOption Legend { get; }
+
+		public IReadOnlyList<object> ChartData { get; }
 
 		public ChartPalette Palette => _chart.Palette;
 
