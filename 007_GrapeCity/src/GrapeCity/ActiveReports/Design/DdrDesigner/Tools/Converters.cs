@@ -125,10 +125,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			// top, bottom. Left and Right share one default, while Top and Bottom each have their
 			// own.
 			var defaults = new[] {
-				Designers.Barcode.BarcodeConstants.QuietZoneDefault,
-				Designers.Barcode.BarcodeConstants.QuietZoneDefault,
-				Designers.Barcode.BarcodeConstants.QuietZoneTopDefault,
-				Designers.Barcode.BarcodeConstants.QuietZoneBottomDefault
+				GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants.QuietZoneDefault,
+				GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants.QuietZoneDefault,
+				GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants.QuietZoneTopDefault,
+				GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants.QuietZoneBottomDefault
 			};
 			// Clearing the text resets all four sides to their defaults instead of failing.
 			if (string.IsNullOrEmpty(strval))

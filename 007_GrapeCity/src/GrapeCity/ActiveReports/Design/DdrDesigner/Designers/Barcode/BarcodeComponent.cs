@@ -25,6 +25,7 @@ using GrapeCity.ActiveReports.Drawing;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode
 {
+  using BarcodeConstants = GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants;
   /// <summary>
   /// This wraps a CustomReportItem for the property grid. Typed barcode settings are stored as
   /// "dd:" custom properties on the item, and each one is read back with a fallback default. Layout

@@ -1,0 +1,145 @@
+using System;
+
+namespace GrapeCity.ActiveReports.Design.Win.Internal
+{
+	/// <summary>
+	/// The user contexts of the smart panel pages (each page reports its own through
+	/// UserContext, for the commands and help that follow the page in view). Written from its
+	/// callers (declared in no file of the tree): one fixed, distinct Guid for each context name
+	/// they read, made from the name.
+	/// </summary>
+	internal static class SmartPanelContexts
+	{
+		public static readonly Guid BandedListGroupsSPDataOutputContext = new Guid("f44abdf4-cdeb-5b5d-9643-570bcb3676f9");
+		public static readonly Guid BandedListGroupsSPFiltersContext = new Guid("b941b964-9ae0-57fd-9ae6-8bf7949af6d3");
+		public static readonly Guid BandedListGroupsSPGeneralContext = new Guid("8df48559-b1fe-52c6-b00d-d1132f12102d");
+		public static readonly Guid BandedListGroupsSPSortingContext = new Guid("29421502-a3f2-5d6b-82d9-3df302c397d8");
+		public static readonly Guid BandedListGroupsSPVisibilityContext = new Guid("4612db90-5090-531f-8640-7699024de314");
+		public static readonly Guid BandedListSPFiltersContext = new Guid("1df364b4-d103-59c1-8e2a-581ebde54f08");
+		public static readonly Guid BandedListSPGeneralContext = new Guid("85f21a9f-1adb-584c-884c-d7afb420102d");
+		public static readonly Guid BandedListSPNavigationContext = new Guid("0db5da2c-3b20-5be5-910e-34a5aacec8be");
+		public static readonly Guid BandedListSPVisibilityContext = new Guid("fc1d8789-1da8-53e4-b93e-495c85e37b02");
+		public static readonly Guid BarcodeSPAppearanceContext = new Guid("e7866019-d4b1-5e33-a2f6-5202e9debe9b");
+		public static readonly Guid BarcodeSPDataOutputContext = new Guid("a4f3e85b-f661-5377-96e6-288b33db5cc1");
+		public static readonly Guid BarcodeSPFormatContext = new Guid("5fc5dd9a-55f4-58fb-a57b-ca797023ddb9");
+		public static readonly Guid BarcodeSPGeneralContext = new Guid("1a1adac8-478c-54c0-85f7-16b54d73d87c");
+		public static readonly Guid BarcodeSPNavigationContext = new Guid("7832bf14-433d-55a2-a3c0-a9c6d9f5ba5a");
+		public static readonly Guid BarcodeSPSettingsContext = new Guid("39fc8321-bd3a-5153-8485-4e3724dbd3b8");
+		public static readonly Guid BarcodeSPVisibilityContext = new Guid("74a04d6a-205a-5aff-8e60-64e3d87331f6");
+		public static readonly Guid ChartAppearanceSP3DEffectContext = new Guid("f430fd02-3a21-52dd-b0a9-8bb6ac99a472");
+		public static readonly Guid ChartAppearanceSPChartAreaContext = new Guid("7c1a41e4-76fe-5ea5-8133-fd2ecf5c9877");
+		public static readonly Guid ChartAppearanceSPPaletteContext = new Guid("863ab599-17c3-5c89-a05a-1092128adca3");
+		public static readonly Guid ChartAppearanceSPPlotAreaContext = new Guid("913b3e0d-78bd-540f-84e1-a09135ec8573");
+		public static readonly Guid ChartAppearanceSPTitleContext = new Guid("c494b831-49a3-598e-8302-f9229bd5f7ed");
+		public static readonly Guid ChartDataCategoryGroupsSPDataOutputContext = new Guid("265d5bcd-66b7-5248-b476-b34d53f2f24f");
+		public static readonly Guid ChartDataCategoryGroupsSPFiltersContext = new Guid("65939e31-3937-5c86-9c99-bf944a16dbc0");
+		public static readonly Guid ChartDataCategoryGroupsSPGeneralContext = new Guid("a9ec9452-2385-5307-b438-8b8ec320580f");
+		public static readonly Guid ChartDataCategoryGroupsSPSortingContext = new Guid("0827d333-cb10-5dcb-82a4-292a8caea651");
+		public static readonly Guid ChartDataSPGroupFiltersContext = new Guid("42ccbd39-7ab4-52a7-a294-eed74f0a54c0");
+		public static readonly Guid ChartDataSPValuesContext = new Guid("61c6710c-b5f4-5856-b822-a6bf72b457b4");
+		public static readonly Guid ChartDataSeriesGroupsSPDataOutputContext = new Guid("39a43725-f556-5404-a911-2abd8d331e1e");
+		public static readonly Guid ChartDataSeriesGroupsSPFiltersContext = new Guid("ca791de8-1543-55fb-b51f-9219a678a10d");
+		public static readonly Guid ChartDataSeriesGroupsSPGeneralContext = new Guid("9c388da4-7545-5967-a2ff-e056de6f6ad4");
+		public static readonly Guid ChartDataSeriesGroupsSPSortingContext = new Guid("42cdd204-ec1f-5e6a-bc3c-22b39c474084");
+		public static readonly Guid ChartDataValuesSPDataMarkersContext = new Guid("68a86338-617d-5406-a3e2-e46ba2a9ed70");
+		public static readonly Guid ChartDataValuesSPDataOutputContext = new Guid("512a84b6-e9db-5904-b034-b558fdf6ca2f");
+		public static readonly Guid ChartDataValuesSPPointLabelsContext = new Guid("65ba3171-b5db-5e9f-affc-7d3f174dac61");
+		public static readonly Guid ChartDataValuesSPSeriesStyleContext = new Guid("6b98ed4d-66e8-5114-80ae-a48a0a228789");
+		public static readonly Guid ChartLegendSPGeneralContext = new Guid("be187323-2b92-5ba1-be37-fccbc83794a3");
+		public static readonly Guid ChartLegendSPStyleContext = new Guid("7924d0c5-5c2f-5a94-93a8-26c725ace249");
+		public static readonly Guid ChartSPAppearanceContext = new Guid("3e162289-b232-55a7-8045-aba43d31a178");
+		public static readonly Guid ChartSPDataContext = new Guid("cfbb93f3-f913-558e-be14-119b4a1023c7");
+		public static readonly Guid ChartSPGalleryContext = new Guid("9d83a8f0-72d0-5a28-97ca-94b062e6fdc3");
+		public static readonly Guid ChartSPHomeContext = new Guid("ab63bda1-2dce-55b8-aba3-da05c068228d");
+		public static readonly Guid ChartXAxisSPLabelsContext = new Guid("ee06f1cd-410e-549d-b0a8-581e51aa9b5a");
+		public static readonly Guid ChartXAxisSPMajorGridLinesContext = new Guid("8896ad32-5709-5c9f-bac8-e71f0847aa81");
+		public static readonly Guid ChartXAxisSPMinorGridLinesContext = new Guid("7320b2b7-4206-5a03-b9ad-3034db9a2a4a");
+		public static readonly Guid ChartXAxisSPOtherContext = new Guid("086988d0-06b7-5497-883e-acfc4c18c472");
+		public static readonly Guid ChartXAxisSPScaleContext = new Guid("163bb103-cfbf-570c-9cfa-8a3af8d47ef8");
+		public static readonly Guid ChartXAxisSPTitleContext = new Guid("ed8bc438-84ed-5b02-907e-ab8087b25cc7");
+		public static readonly Guid ChartYAxisSPLabelsContext = new Guid("3643921f-2343-5b59-ad47-5ad685dc7853");
+		public static readonly Guid ChartYAxisSPMajorGridLinesContext = new Guid("ebf1c819-2a8f-5a3a-82a5-7bc6cb08178b");
+		public static readonly Guid ChartYAxisSPMinorGridLinesContext = new Guid("75182781-10ac-5376-8640-760d89883d92");
+		public static readonly Guid ChartYAxisSPOtherContext = new Guid("c0cbe62e-1c47-59b6-ba10-97a5e079d5c7");
+		public static readonly Guid ChartYAxisSPScaleContext = new Guid("3a263a45-a2cf-546e-8171-a25a0c214d37");
+		public static readonly Guid ChartYAxisSPTitleContext = new Guid("88378a7d-d234-5c55-91a7-d9c4030f4814");
+		public static readonly Guid DatasetSPFieldsContext = new Guid("76f71f7b-73af-5112-9843-1b7b5cc3bcb0");
+		public static readonly Guid DatasetSPGeneralContext = new Guid("57e4261d-68db-5067-b253-8a45a7f7a8a4");
+		public static readonly Guid DatasetSPOptionsContext = new Guid("cf8f7509-f443-534d-9bac-f8c5356c61d7");
+		public static readonly Guid DatasetSPParametersContext = new Guid("f5c28fc1-f1c5-5811-86b2-3824b3b53b11");
+		public static readonly Guid DvChartAxisLabelsContext = new Guid("1f106b99-e29e-5094-8ef5-75e46cb1834e");
+		public static readonly Guid DvChartAxisLayoutContext = new Guid("c57d604f-af18-5984-b864-7c4117f35585");
+		public static readonly Guid DvChartAxisMajorGridlineContext = new Guid("67848af6-7044-58da-a193-2f78b10381fd");
+		public static readonly Guid DvChartLegendSeriesActionContext = new Guid("09be46e3-13ff-5398-ac14-1a663c6a66fd");
+		public static readonly Guid DvChartPlotGeneralContext = new Guid("a4cc8326-3a5f-5cdc-90df-4f4e3b8a23f9");
+		public static readonly Guid DvChartPlotLabelsGeneralContext = new Guid("eded42c2-6e40-56ab-af52-2d501e1cbe1c");
+		public static readonly Guid DvChartPlotOverlayAppearanceContext = new Guid("da1c3722-2ccc-5548-9d7f-72e533f6ab30");
+		public static readonly Guid DvChartPlotOverlayGeneralContext = new Guid("25ee17e7-bb53-5546-b88b-c88b1e1974f9");
+		public static readonly Guid DvChartPlotOverlayLayoutContext = new Guid("e9ff7d1b-b1b0-5105-b810-eab5786ba4fa");
+		public static readonly Guid ImageSPGeneralContext = new Guid("3d808166-f9b4-5579-bea1-d350523c309f");
+		public static readonly Guid ImageSPNavigationContext = new Guid("44848abd-280c-5f21-9334-c90bbd22e5a4");
+		public static readonly Guid ImageSPVisibilityContext = new Guid("c3da2d76-0791-5bed-ad6d-9ab3e08fe7c7");
+		public static readonly Guid LineSPGeneralContext = new Guid("61546a89-5305-5b29-b35b-90bed7a7a34e");
+		public static readonly Guid LineSPNavigationContext = new Guid("75e67ad8-c0dd-5552-bde5-8dfe9ae747e0");
+		public static readonly Guid LineSPVisibilityContext = new Guid("35b1d26f-376c-5cb9-a25e-f8d7412b5ff2");
+		public static readonly Guid ListDetailGroupingSPDataOutputContext = new Guid("1fa5cfa8-4f89-5ac0-8ded-142a97812e03");
+		public static readonly Guid ListDetailGroupingSPFiltersContext = new Guid("220387e9-61af-5a55-b1b7-dfeb78840b1f");
+		public static readonly Guid ListDetailGroupingSPGeneralContext = new Guid("c227868c-671f-57b3-8f85-3ba8ab8fd8ac");
+		public static readonly Guid ListSPDataOutputContext = new Guid("7a5c4db7-537d-5f01-b633-0ba0660a9888");
+		public static readonly Guid ListSPDetailGroupingContext = new Guid("a94c5552-960a-5ce7-bb8a-3ac3a6964076");
+		public static readonly Guid ListSPFiltersContext = new Guid("545b2dd7-7269-53bb-b5c0-6a595f386bb7");
+		public static readonly Guid ListSPGeneralContext = new Guid("c84ad1db-0ebd-5690-a9cf-552bc8efbfe2");
+		public static readonly Guid ListSPNavigationContext = new Guid("7b90e34a-dda9-533b-92cf-cc2eae6702b9");
+		public static readonly Guid ListSPSortingContext = new Guid("df7df2f8-9fbc-558b-b99a-38126335efe2");
+		public static readonly Guid ListSPVisibilityContext = new Guid("ceaf908d-26c9-56f2-a456-b043a1c9c382");
+		public static readonly Guid MatrixColumnGroupsSPDataOutputContext = new Guid("1596c931-fd0a-5bba-b5b4-5fc4e78b74e1");
+		public static readonly Guid MatrixColumnGroupsSPFiltersContext = new Guid("e4bfd275-0185-5c1d-a898-89e53245cdd6");
+		public static readonly Guid MatrixColumnGroupsSPGeneralContext = new Guid("3a592e5a-78a7-51f4-a78f-05e43118056e");
+		public static readonly Guid MatrixColumnGroupsSPSortingContext = new Guid("6816b159-7628-5428-9d32-fa83a8ddab8d");
+		public static readonly Guid MatrixColumnGroupsSPVisibilityContext = new Guid("b00621da-d242-51a4-8af8-60d485038ba1");
+		public static readonly Guid MatrixRowGroupsSPDataOutputContext = new Guid("4595adaf-53d3-5748-9468-92e4c7ce4eb8");
+		public static readonly Guid MatrixRowGroupsSPFiltersContext = new Guid("7d7a70a0-b6c7-5161-85b3-9768f8e4e26d");
+		public static readonly Guid MatrixRowGroupsSPGeneralContext = new Guid("ce492e19-a4e2-5222-8586-dfc8f99c3052");
+		public static readonly Guid MatrixRowGroupsSPSortingContext = new Guid("764f12bd-b4f4-50b2-85f6-efdc09c334b6");
+		public static readonly Guid MatrixRowGroupsSPVisibilityContext = new Guid("ffe449cb-383a-514f-80e1-7a1cf54bd838");
+		public static readonly Guid MatrixSPDataOutputContext = new Guid("4424082a-42bd-5573-a276-e613fe145145");
+		public static readonly Guid MatrixSPFiltersContext = new Guid("45b86aa5-f01b-5731-b61f-31e0c59f035e");
+		public static readonly Guid MatrixSPGeneralContext = new Guid("f108d1c5-ed25-5ab8-9850-60db1b8f0a4f");
+		public static readonly Guid MatrixSPNavigationContext = new Guid("663c90c5-4d26-592f-9892-d7d5537b15ed");
+		public static readonly Guid MatrixSPVisibilityContext = new Guid("adb3181c-88c0-50d3-8ad0-4118b53de4a4");
+		public static readonly Guid RectangleSPDataOutputContext = new Guid("e189fb4e-fec9-5e8a-80aa-76c4bd0500b4");
+		public static readonly Guid RectangleSPGeneralContext = new Guid("d8e97534-17b9-56b8-b015-1c44944cd662");
+		public static readonly Guid RectangleSPNavigationContext = new Guid("741c8dcb-2113-5052-baf0-a7a0c7357283");
+		public static readonly Guid ReportDataSourceSPCredentialsContext = new Guid("f894e9e8-b479-56d8-98fa-5114c4c08468");
+		public static readonly Guid ReportDataSourceSPGeneralConnectionPropertiesContext = new Guid("cbdc746b-c3d2-5f76-a56e-68dbb52bbf1f");
+		public static readonly Guid ReportEmbeddedImagesSPContext = new Guid("0fb04771-a0ce-54d9-bf19-52d90c552599");
+		public static readonly Guid ReportParametersSPContext = new Guid("d8b5fb9a-ca3d-5612-aa6b-2cfb6d43c00d");
+		public static readonly Guid ReportPropertiesSPAppearanceContext = new Guid("1dda3f48-277e-5d07-a705-24e87021fbc8");
+		public static readonly Guid ReportPropertiesSPDataOutputContext = new Guid("7cfc6884-b269-5aa7-836a-bd6051edcae3");
+		public static readonly Guid ReportPropertiesSPGeneralContext = new Guid("e3ccffe6-caba-5349-a26b-3a3861fd4658");
+		public static readonly Guid ReportPropertiesSPReferencesContext = new Guid("0474fee3-9d1a-5a93-8b5e-ef317ea7a3b7");
+		public static readonly Guid SRPictureSPAppearanceContext = new Guid("8c501b7f-63a6-5a2a-8045-efbd2cff029d");
+		public static readonly Guid SRPictureSPGeneralContext = new Guid("017ad59f-9ddf-5161-86e9-6deaa7e531eb");
+		public static readonly Guid SRRichTextBoxSPAppearanceContext = new Guid("f3be8a9b-862e-5983-b555-29fee29bd04d");
+		public static readonly Guid SRRichTextBoxSPFormatContext = new Guid("1239831c-da9e-5a08-b9aa-f7a0ea6f8df1");
+		public static readonly Guid SRRichTextBoxSPGeneralContext = new Guid("7e96896c-235a-5cfb-9d4b-aad05f2622b5");
+		public static readonly Guid SRShapeSPAppearanceContext = new Guid("c7419575-6acf-5b71-9e8e-1d05548b4d51");
+		public static readonly Guid SRShapeSPGeneralContext = new Guid("949e2acd-ef03-50d8-876f-0796f23c1d51");
+		public static readonly Guid SRSubReportSPFormatContext = new Guid("919de7c0-ae21-531a-b22d-37d277f66fba");
+		public static readonly Guid SRSubReportSPGeneralContext = new Guid("c9195135-ada9-5546-bfdd-b810c186785e");
+		public static readonly Guid SharedDataSourcesSPCredentialsContext = new Guid("6b133aff-3396-5c71-8ace-18f88ae0a6d0");
+		public static readonly Guid SubreportSPDataOutputContext = new Guid("ec65431a-5285-5a69-88ed-2955411cd94f");
+		public static readonly Guid SubreportSPGeneralContext = new Guid("d6f03703-af41-5fac-84c4-21cadfac1a3c");
+		public static readonly Guid SubreportSPNavigationContext = new Guid("58703872-4ad8-5a53-9d3a-477924ce3e41");
+		public static readonly Guid SubreportSPParametersContext = new Guid("fd2b61e9-0661-5244-b69c-23d1ea113962");
+		public static readonly Guid SubreportSPVisibilityContext = new Guid("37e8503b-968d-56e1-9e20-3f8dd886ac51");
+		public static readonly Guid TextBoxSPAppearanceContext = new Guid("b147dbc0-1e0e-5285-865f-4aaf6c7146dd");
+		public static readonly Guid TextBoxSPDataOutputContext = new Guid("98ff9b56-d9e4-5a56-b0f9-704c7dd1f1ee");
+		public static readonly Guid TextBoxSPFontContext = new Guid("dec155b7-00ea-5c45-8e2a-91664bfa0e56");
+		public static readonly Guid TextBoxSPFormatContext = new Guid("82ddd757-30f4-5213-86d4-a36a89da400b");
+		public static readonly Guid TextBoxSPGeneralContext = new Guid("6dde7d21-bf70-5227-a9f5-bb63dcbafb3c");
+		public static readonly Guid TextBoxSPInteractiveSortContext = new Guid("17fcad62-9789-58b8-98d4-6bcc53aba370");
+		public static readonly Guid TextBoxSPNavigationContext = new Guid("a0108a71-1805-5644-a3bf-becb90d8a930");
+		public static readonly Guid TextBoxSPVisibilityContext = new Guid("f6dcd175-da1e-5d88-876e-cc5eacd773a6");
+	}
+}
