@@ -1,10 +1,8 @@
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Helpers;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.BuildersHelpers;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ChartWizardBuilders;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ReportFromImage;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.TableWizardBuilders.TableControl;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Caches;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.TablixWizardGenerators;
@@ -18,7 +16,6 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Cha
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Table;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Tablix;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ReportFromImageBuilder;
-using GrapeCity.ActiveReports.Design.DataOutput;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
@@ -26,10 +23,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DesignerHost;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.PageReportModel.Style;
+using static GrapeCity.ActiveReports.PageReportModel.Style;
 using GrapeCity.ActiveReports.Rdl.Tools;
-using GrapeCity.ActiveReports.Rendering.Utility;
-using Infralution.Localization.Wpf;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -54,7 +49,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
             // Name memory is cleared before cloning, so names picked by an earlier run do not skew
             // the names given to the cloned AI items.
             reportWizardService.NameCreationService.ResetMemory();
-            ReportItemCloner cloner = new ReportItemCloner(reportWizardService.NameCreationService, new DesignerHost.DesignerHost(), report);
+            ReportItemCloner cloner = new ReportItemCloner(reportWizardService.NameCreationService, new Win.Internal.DesignerHost2(), report);
             return AIDataRegionItemsBuilder.BuildAIDataRegions(report, model, cloner);
         }
 

@@ -224,56 +224,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 		}
 	}
 
-	/// <summary>
-	/// Maps the text typed in the property grid to a maximum length. An empty string means 0, which
-	/// means no limit, and that 0 converts back to an empty string. Any other value must be an
-	/// integer from 1 to 1,000,000,000, otherwise an ArgumentException is raised. Text such as "0"
-	/// or "-5" is rejected, even though 0 is used internally.
-	/// </summary>
-	public class MaxLengthConverter : TypeConverter
-	{
-		public override object ConvertFrom(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value)
-		{
-			if (value is string str)
-			{
-				if (string.IsNullOrEmpty(str))
-				{
-					return 0;
-				}
-				// int.TryParse uses the current culture here, not the culture argument.
-				if (int.TryParse(str, out var result) && result >= 1 && result <= 1000000000)
-				{
-					return result;
-				}
-				throw new ArgumentException(Resources.CommonResources.InputFieldMaxLengthError);
-			}
-			return base.ConvertFrom(context, culture, value);
-		}
-
-		public override object ConvertTo(ITypeDescriptorContext context, System.Globalization.CultureInfo culture, object value, Type destinationType)
-		{
-			if (destinationType == typeof(string) && value is int result)
-			{
-				if (result == 0)
-					return string.Empty;
-				// The culture argument may be null, in which case ToString uses the current
-				// culture.
-				return result.ToString(culture);
-			}
-			return base.ConvertTo(context, culture, value, destinationType);
-		}
-
-		public override bool CanConvertFrom(ITypeDescriptorContext context, Type sourceType)
-		{
-			return sourceType == typeof(string) || base.CanConvertFrom(context, sourceType);
-		}
-
-		public override bool CanConvertTo(ITypeDescriptorContext context, Type destinationType)
-		{
-			return destinationType == typeof(string) || base.CanConvertTo(context, destinationType);
-		}
-	}
-
 	internal class TextActionList : GrapeCity.ActiveReports.Design.Win.Internal.TextFormattingDesigner
 	{
 		/// <summary>
@@ -520,7 +470,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 					{
 						((IFieldSelectorDesigner)_designer).ShowFieldSelector = false;
 						TextEditor.ActivateEditor(false);
-						GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ReSendInput(button, mouseLoc);
+						GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.ReSendInput(button, mouseLoc);
 					}
 				}
 			}
@@ -546,7 +496,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 				// Return and F2 only open the editor. Every other key is replayed so that the
 				// typed character goes into the text.
 				if (e.KeyCode != Keys.Return && e.KeyCode != Keys.F2)
-				  GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ReSendInput(e);
+				  GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.ReSendInput(e);
 				e.Handled = true;
 			}
 		}
@@ -653,8 +603,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 			// an empty result draws only the background.
 			var valueStr = (ComponentDesigner.GetShadowProperty("Value") as object)?.ToString() ?? string.Empty;
 			var cleanStr =
-				GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.ShortenDisplayText(
-				  GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.IsEmptyExpression((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)valueStr)
+				GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.ShortenDisplayText(
+				  GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsEmptyExpression((GrapeCity.Enterprise.Data.Expressions.ExpressionInfo)valueStr)
 				  ? string.Empty
 				  : valueStr);
 
@@ -675,7 +625,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField
 				Height = ComponentDesigner.ConversionService.VerticalLengthToFloatDisplayUnits(ComponentDesigner.ReportItem.Height),
 				Width = ComponentDesigner.ConversionService.HorizontalLengthToFloatDisplayUnits(ComponentDesigner.ReportItem.Width),
 				ForeColor = GrapeCity.ActiveReports.Rendering.Tools.ColorExtension.ToColor(style.Color),
-				FontInfo = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignHelpers.CreateFontFrodalteVikStyles(ComponentDesigner),
+				FontInfo = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.CreateFontFrodalteVikStyles(ComponentDesigner),
 				HorizontalAlignment = (GrapeCity.ActiveReports.Design.DdrDesigner.Actions.ComponentAlignment)Enum.Parse(typeof(GrapeCity.ActiveReports.Design.DdrDesigner.Actions.ComponentAlignment), style.TextAlign, true),
 				VerticalAlignment = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.ComponentVerticalAlignment.Middle,
 				PaddingBottom = bottomPadding,

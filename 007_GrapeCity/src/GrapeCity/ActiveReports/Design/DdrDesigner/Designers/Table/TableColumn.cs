@@ -4,21 +4,14 @@ using System.ComponentModel.Design;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Editor;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Editor.Forms;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Editor.Services;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.Forms;
 using GrapeCity.ActiveReports.PageReportModel;
 using ReportItem = GrapeCity.ActiveReports.PageReportModel.ReportItem;
-using Windows = GrapeCity.ActiveReports.Design.Win.Utility.Windows;
-using Table = GrapeCity.ActiveReports.PageReportModel.Table;
-using GrapeCity.ActiveReports.Common.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {
+	using Table = GrapeCity.ActiveReports.PageReportModel.Table;
 	internal sealed class TableColumn : GridRowColumn
 	{
 		private TableDesigner designer;
@@ -83,8 +76,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 
 		public override Control Designer => designer ?? (designer = (table?.Site?.GetService(typeof(IDesignerHost)) as IDesignerHost)?.GetDesigner(table) as TableDesigner);
 
-		[ShadowProperty(nameof(Strings.PropertyColumnWidth), nameof(Strings.PropertyColumnWidthDescription))]
-		[Category(nameof(Strings.Layout))]
+		[ShadowProperty("PropertyColumnWidth", "PropertyColumnWidthDescription")]
+		[Category("Layout")]
 		public Length Width
 		{
 			get
@@ -122,8 +115,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 			}
 		}
 
-		[ShadowProperty(nameof(Strings.ColumnAutoWidth), nameof(Strings.ColumnAutoWidthDescription))]
-		[LocalizedCategory(nameof(Strings.Layout))]
+		[ShadowProperty("ColumnAutoWidth", "ColumnAutoWidthDescription")]
+		[LocalizedCategory("Layout")]
 		internal AutoWidth AutoWidth
 		{
 			get
@@ -136,8 +129,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 			}
 		}
 
-		[ShadowProperty(nameof(Strings.PropertyVisibility), nameof(Strings.PropertyVisibilityDescription))]
-		[Category(nameof(Strings.Appearance))]
+		[ShadowProperty("PropertyVisibility", "PropertyVisibilityDescription")]
+		[Category("Appearance")]
 		[DisplayName("Visibility")]
 		public DesignVisibility ComponentVisibility
 		{

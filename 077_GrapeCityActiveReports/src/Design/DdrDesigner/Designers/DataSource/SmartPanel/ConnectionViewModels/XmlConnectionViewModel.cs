@@ -6,12 +6,12 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.XmlAndJsonDataProvider;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.Enterprise.Data.Common.Model;
 using GrapeCity.Enterprise.Data.Expressions;
 
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionViewModels
 {
+	using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
 	internal class XmlConnectionViewModel : BaseConnectionViewModel
 	{
 		private SourceType _type;
