@@ -126,14 +126,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         bool IsValid { get; set; }
         ValidationResult Validate();
     }
-    internal interface IValidationService
-    {
-        ValidationState ValidationState { get; set; }
-        Task ValidateQueryAsync(WizardSteps.QueryValidationSettings settings);
-        void ValidateDataSet(IDataSetReference dataSet);
-        void ValidateParameter(INamedParameter parameter, bool displayAlert);
-        bool ValidateResource(string uri);
-    }
     internal interface IDataSetReference
     {
         string DataSetName { get; }
@@ -146,20 +138,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         IExpressionEvaluatorFactory EvaluatorService { get; }
         IDataRegionCache AIDataRegionsCache { get; }
         INameCreationService2 NameCreationService { get; }
-    }
-    internal interface IConnectionWizardServices : IWizardServices
-    {
-        System.Data.Common.DbProviderFactory GetFactory(string providerName);
-        Task<ConnectionTestResult> TestConnectionAsync(string providerName, string connectionString);
-        Task<ConnectionTestResult> ValidateAsync(WizardSteps.QueryValidationSettings queryValidationSettings, IExpressionEvaluatorService eval, bool isIntegratedSecurity);
-        SchemaProvider SchemaProvider { get; }
-        ISampleReportsProvider SampleReportsProvider { get; }
-        GrapeCity.ActiveReports.Design.AI.Contracts.Types.ReportFromImage.IOcrReportImageAnalyzer ReportImageAnalyzerService { get; }
-        Task<SchemaInfo> GetSchemaAsync(DataSource dataSource, Query query, CredentialInfo credentials, IEnumerable<ReportParameter2> parameters);
-        Task<GrapeCity.ActiveReports.Extensibility.Data.SchemaModel.DataSchema> GetSchemaAsync(DataSource dataSource, CredentialInfo credentials, IEnumerable<ReportParameter2> parameters);
-        GrapeCity.ActiveReports.ResourceLocator ResourceLocator { get; }
-        IObjectDataSourceProvider ObjectDataSourceProvider { get; }
-        IReadOnlyCollection<ConnectionStringSettings> GetConnectionStringSettings();
     }
     internal interface IPageSize
     {
@@ -182,16 +160,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         IEnumerable<IDataSetReference> DataSets { get; }
         IEnumerable<INamedParameter> Parameters { get; }
     }
-    internal interface IWizardStepViewModel
-    {
-        WizardSteps.WizardStep<INotifyPropertyChanged> FirstStep { get; }
-        IReportWizardModel Model { get; }
-        string GetFormTitle();
-        Task<bool> BeforeNextAsync();
-        void BeforeGoBack(WizardSteps.WizardStep<INotifyPropertyChanged> previousStep, WizardSteps.WizardStep<INotifyPropertyChanged> currentStep);
-        void BeforeCancel(WizardSteps.WizardStep<INotifyPropertyChanged> currentStep);
-        bool TryGetNextStep(out WizardSteps.WizardStep<INotifyPropertyChanged> nextStep);
-    }
     internal interface IWizardFinisher
     {
         bool CanGoNext();
@@ -207,31 +175,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         void ShowError(string errorType, string caption, string details);
         void HideInfo();
         void SuppressSuccessMsg(bool suppress);
-    }
-    internal interface IWizardManager : INotifyPropertyChanged
-    {
-        IWizardStepViewModel RootViewModel { get; }
-        IWizardStepViewModel ActiveViewModel { get; }
-        WizardSteps.WizardStep<INotifyPropertyChanged> CurrentStep { get; }
-        InfoViewModel InfoViewModel { get; }
-        WizardSteps.FinishState CurrentFinishState { get; }
-        string Title { get; }
-        bool InProgressToPreviousStep { get; }
-        bool IsBusy { get; }
-        event Action<bool> BeforeBusyStateChanged;
-        bool SuppessBusyState { get; set; }
-        string HelpButtonLink { get; }
-        bool HelpButtonVisible { get; }
-        bool BackButtonVisible { get; }
-        bool SkipAndCreateVisible { get; }
-        bool NextButtonVisible { get; }
-        GrapeCity.Viewer.Common.IDelegateCommand CancelCmd { get; }
-        GrapeCity.ActiveReports.Viewer.Common.IAsyncCommand FinishCmd { get; }
-        GrapeCity.Viewer.Common.IDelegateCommand BackCmd { get; }
-        GrapeCity.Viewer.Common.IDelegateCommand SkipAndCreateCmd { get; }
-        GrapeCity.ActiveReports.Viewer.Common.IAsyncCommand NextCmd { get; }
-        Task<bool> BeforeNextAsync();
-        void AddViewModel(IWizardStepViewModel viewModel);
     }
     internal interface IReportDecorationFactory
     {
