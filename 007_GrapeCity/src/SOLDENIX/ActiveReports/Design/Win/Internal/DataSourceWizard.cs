@@ -51,9 +51,23 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			TestConnectionSettings Settings { get; }
 		}
 
+		/// <summary>
+		/// Marks a step after which the wizard can only finish: Next is hidden and Finish allowed.
+		/// </summary>
+		internal interface IFinalStep
+		{
+		}
+
+		/// <summary>
+		/// Marks the first step, which keeps Next and also allows Finish.
+		/// </summary>
+		internal interface IInitialStep
+		{
+		}
+
 		internal interface IDataSetsProvider
 		{
-			IEnumerable<global::DataSetDefinition> DataSets { get; }
+			IEnumerable<IDataSetItem> DataSets { get; }
 		}
 
 		internal enum FinishState
@@ -63,7 +77,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			CommonFinish,
 		}
 
-		IEnumerable<global::DataSetDefinition> IWizardData.DataSets => (CurrentStep?.ViewModel as IDataSetsProvider)?.DataSets;
+		IEnumerable<IDataSetItem> IWizardData.DataSets => (CurrentStep?.ViewModel as IDataSetsProvider)?.DataSets;
 		IEnumerable<IParameterViewModel> IWizardData.Parameters => Parameters.Items;
 
 		public DataProviderOptions Settings { get; }
