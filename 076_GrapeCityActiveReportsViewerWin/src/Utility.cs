@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win
         /// </summary>
         public static TouchMode ToTouchMode(bool value) => value ? TouchMode.Basic : TouchMode.Off;
 
-        public static bool ToBool(TouchMode value, bool isTouchSupported)
+        public static bool ToBool(this TouchMode value, bool isTouchSupported)
         {
             if (value == TouchMode.Basic) { return true; }
             if (value == TouchMode.Off) { return false; }
@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win
             return isTouchSupported;
         }
 
-        public static bool ToBool(TouchModeButtonVisibility value, bool isTouchSupported)
+        public static bool ToBool(this TouchModeButtonVisibility value, bool isTouchSupported)
         {
             // A visible button still reports false on devices without touch support.
             if (value == TouchModeButtonVisibility.Visible) { return isTouchSupported; }

@@ -410,7 +410,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win
             set { _viewerModel.UseHyperlinkSettings = value; }
         }
 
-        [DefaultValue(PrintingSettings.AllPagesPrinting | PrintingSettings.SeparatePages | PrintingSettings.PageSettingsPrinting)]
+        [DefaultValue(PrintingSettings.ShowPrintDialog | PrintingSettings.ShowPrintProgressDialog | PrintingSettings.UsePrintingThread)]
         [Editor(typeof(FlagEnumUiEditor), typeof(System.Drawing.Design.UITypeEditor))]
         [LocalizedDescription("Desc_Viewer_PrintingSettings")]
         public PrintingSettings PrintingSettings

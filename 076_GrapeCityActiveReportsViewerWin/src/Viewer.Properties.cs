@@ -21,6 +21,7 @@ using GrapeCity.Viewer.Common.Model.Interactivity;
 using GrapeCity.Viewer.Common.ViewModel;
 using GrapeCity.Viewer.WinformsSpecific;
 using IO = System.IO;
+using LicenseLevel = GrapeCity.ActiveReports.Extensibility.Rendering.Components.LicenseLevel;
 
 namespace GrapeCity.ActiveReports.Viewer.Win
 {
@@ -437,9 +438,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win
                 default:
                     foreach (GrapeCity.ActiveReports.Document.Section.Page page in document.Pages)
                     {
-                        // The flag tells PutCopyright whether the level is TrialProfessional;
-                        // Restricted and TrialStandard pass false.
-                        page.PutCopyright(LicenseLevel == LicenseLevel.TrialProfessional);
+                        // The flag tells PutCopyright whether the level is ProfessionalTrial;
+                        // None and StandardTrial pass false.
+                        page.PutCopyright(LicenseLevel == LicenseLevel.ProfessionalTrial);
                     }
                     break;
             }

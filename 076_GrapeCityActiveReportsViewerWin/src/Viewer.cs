@@ -54,29 +54,29 @@ namespace GrapeCity.ActiveReports.Viewer.Win
         private const string newPrintDialogStyleKey = "Viewer.PrintDialogStyle";
 
         /// <summary>
-        /// Maps the validated license to a level; an unlicensed result is Restricted before trial
+        /// Maps the validated license to a level; an unlicensed result is None before trial
         /// or pro flags are consulted.
         /// </summary>
         [Browsable(false)]
         private static LicenseLevel GetLicenseLevel(System.ComponentModel.License _license)
         {
-            if (!_license.IsLicensed())
+            if (!EngineLicense.IsLicensed(_license))
             {
-                return LicenseLevel.Restricted;
+                return LicenseLevel.None;
             }
 
-            var isLicensedPro = _license.IsProLicensed();
+            var isLicensedPro = EngineLicense.IsProLicensed(_license);
 
             // Trial is checked before the plain levels, so a trial pro license yields
-            // TrialProfessional, never Professional.
-            if (_license.IsTrial())
+            // ProfessionalTrial, never Professional.
+            if (EngineLicense.IsTrial(_license))
             {
                 if (!isLicensedPro)
                 {
-                    return LicenseLevel.TrialStandard;
+                    return LicenseLevel.StandardTrial;
                 }
 
-                return LicenseLevel.TrialProfessional;
+                return LicenseLevel.ProfessionalTrial;
             }
 
             if (!isLicensedPro)

@@ -291,16 +291,16 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
                 case Keys.Up:
                     {
                         args.Handled = true;
-                        if (_flatViewer.ReportViewer.ViewModel.Toolbar.GoPreviousPage.CanExecute())
-                            _flatViewer.ReportViewer.ViewModel.Toolbar.GoPreviousPage.Execute();
+                        if (_flatViewer.ReportViewer.ViewModel.Toolbar.GoPreviousPage.CanExecute(null))
+                            _flatViewer.ReportViewer.ViewModel.Toolbar.GoPreviousPage.Execute(null);
                         break;
                     }
 
                 case Keys.Down:
                     {
                         args.Handled = true;
-                        if (_flatViewer.ReportViewer.ViewModel.Toolbar.GoNextPage.CanExecute())
-                            _flatViewer.ReportViewer.ViewModel.Toolbar.GoNextPage.Execute();
+                        if (_flatViewer.ReportViewer.ViewModel.Toolbar.GoNextPage.CanExecute(null))
+                            _flatViewer.ReportViewer.ViewModel.Toolbar.GoNextPage.Execute(null);
                         break;
                     }
             }
@@ -315,17 +315,17 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
             // other delta moves back. One notch moves one page regardless of its size.
             if (args.Delta < 0)
             {
-                if (_flatViewer.ReportViewer.ViewModel.Toolbar.GoNextPage.CanExecute())
+                if (_flatViewer.ReportViewer.ViewModel.Toolbar.GoNextPage.CanExecute(null))
                 {
-                    _flatViewer.ReportViewer.ViewModel.Toolbar.GoNextPage.Execute();
+                    _flatViewer.ReportViewer.ViewModel.Toolbar.GoNextPage.Execute(null);
                     return;
                 }
             }
             else
             {
-                if (_flatViewer.ReportViewer.ViewModel.Toolbar.GoPreviousPage.CanExecute())
+                if (_flatViewer.ReportViewer.ViewModel.Toolbar.GoPreviousPage.CanExecute(null))
                 {
-                    _flatViewer.ReportViewer.ViewModel.Toolbar.GoPreviousPage.Execute();
+                    _flatViewer.ReportViewer.ViewModel.Toolbar.GoPreviousPage.Execute(null);
                 }
             }
         }

@@ -5,6 +5,7 @@ using System.Drawing.Drawing2D;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Viewer.Win.Internal;
 using df = GrapeCity.ActiveReports.Viewer.Win.Internal.DpiHelper;
+using MouseWheelRedirector = GrapeCity.ActiveReports.Design.Win.Internal.WheelRedirectFilter;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 {

@@ -71,7 +71,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 				// handle.
 				AssignHandle(_comboBox.Handle);
 
-				_childEditHandle = NativeMethods.GetWindow(_comboBox.Handle, NativeMethods.GetWindowConstants.GW_CHILD);
+				_childEditHandle = NativeMethods.GetWindow(_comboBox.Handle, NativeMethods.GW_CHILD);
 				if (_childEditHandle == IntPtr.Zero)
 				{
 					return;

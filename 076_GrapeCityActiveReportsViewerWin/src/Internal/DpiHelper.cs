@@ -109,7 +109,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
         /// <summary>
         /// Scales the given drawing size.
         /// </summary>
-        public static DrawingSize Scale(DrawingSize size)
+        public static DrawingSize Scale(this DrawingSize size)
         {
             var scaleFactor = DpiForm / DefaultDpi;
 

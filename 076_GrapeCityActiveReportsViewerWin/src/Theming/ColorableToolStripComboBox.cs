@@ -28,6 +28,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Theming
 		public Color HoverGlyphColor { get; set; } = SystemColors.ControlText;
 		public Color CheckedArrowBackColor { get; set; } = SystemColors.ControlLight;
 		public Color CheckedGlyphColor { get; set; } = SystemColors.ControlText;
+		public ButtonBorderStyle BorderStyle { get; set; } = ButtonBorderStyle.Solid;
 		public Color ArrowBackDisabledColor { get; set; } = SystemColors.Control;
 		public Color GlyphDisabledColor { get; set; } = SystemColors.GrayText;
 		public Color HoverArrowBackDisabledColor { get; set; } = SystemColors.Control;
@@ -83,7 +84,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Theming
 			var cy = arrow.Top + arrow.Height / 2;
 			using (var brush = new SolidBrush(glyph))
 				g.FillPolygon(brush, new[] { new Point(cx - 3, cy - 1), new Point(cx + 4, cy - 1), new Point(cx, cy + 3) });
-			ControlPaint.DrawBorder(g, rc, border, ButtonBorderStyle.Solid);
+			ControlPaint.DrawBorder(g, rc, border, BorderStyle);
 		}
 	}
 }

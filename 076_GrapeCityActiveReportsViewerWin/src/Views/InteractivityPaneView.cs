@@ -398,9 +398,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
                 btnUndo.Bind(model.UndoCommand),
                 btnRedo.Bind(model.RedoCommand),
                 btnResetAll.Bind(model.ResetAllCommand),
-                Bind(model, m => m.Text, this, (c, text) => c.Text = text),
-                Bind(model, m => m.HasFilters, this, (c, hasFilters) => c.Visible = hasFilters),
-                Bind(model, m => m.SelectedFilterEditor, filterView, (v, filter) => v.Filter = filter)
+                GrapeCity.ActiveReports.Viewer.Common.Internal.BindingExtensions.Bind(model, m => m.Text, this, (c, text) => c.Text = text),
+                GrapeCity.ActiveReports.Viewer.Common.Internal.BindingExtensions.Bind(model, m => m.HasFilters, this, (c, hasFilters) => c.Visible = hasFilters),
+                GrapeCity.ActiveReports.Viewer.Common.Internal.BindingExtensions.Bind(model, m => m.SelectedFilterEditor, filterView, (v, filter) => v.Filter = filter)
             );
 
             // Fills the tree once from the current nodes. After that, every change to RootNodes

@@ -495,7 +495,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
             }
             else
             {
-                this.ImageScalingSize = Internal.DpiScaling.Scale(new Size(16, 16));
+                this.ImageScalingSize = Internal.DpiScaling.ScaleToCurrentDpi(new Size(16, 16));
             }
             // Icons are swapped before styles. The classic branch of SwitchStyles then reapplies
             // the designer resources and sizes to every item.

@@ -26,6 +26,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Views
 }
 namespace GrapeCity.ActiveReports.Viewer.Win.Views.ParameterViews
 {
+	using Resources = GrapeCity.ActiveReports.Viewer.Win.Properties.Resources;
     internal class BoolParameterControl : ParameterControlBase, IColorableControl
     {
         private RadioButton _rbTrue;

@@ -71,7 +71,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
         {
             try
             {
-                return Assembly.Load(l.GetAssemblyFullName(name));
+                return Assembly.Load(AssemblyNames2.GetAssemblyFullName(name));
             }
             catch (Exception)
             {

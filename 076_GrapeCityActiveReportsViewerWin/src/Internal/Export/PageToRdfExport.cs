@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
 			{
 				// Any failure to load or create the RDF renderer only disables this export instead
 				// of failing viewer startup.
-				Type t = Assembly.Load(AssemblyLoader.GetAssemblyFullName("SOLDENIX.ActiveReports.Export.Rdf")).GetType("GrapeCity.ActiveReports.Export.Rdf.RdfRenderingExtension", true, true);
+				Type t = Assembly.Load(AssemblyNames2.GetAssemblyFullName("SOLDENIX.ActiveReports.Export.Rdf")).GetType("GrapeCity.ActiveReports.Export.Rdf.RdfRenderingExtension", true, true);
 				_export = (IRenderingExtension)Activator.CreateInstance(t);
 				Enabled = _export != null;
 			}

@@ -67,7 +67,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
         {
             try
             {
-                return Assembly.Load(AssemblyInfoHelper.GetAssemblyFullName("SOLDENIX.ActiveReports.Export.Rdf")) != null;
+                return Assembly.Load(AssemblyNames2.GetAssemblyFullName("SOLDENIX.ActiveReports.Export.Rdf")) != null;
             }
             catch (Exception)
             {

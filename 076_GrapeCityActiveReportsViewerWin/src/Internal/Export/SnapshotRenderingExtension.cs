@@ -45,8 +45,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
                 // depending on the provider.
                 using (var stream = streams.CreatePrimaryStream("application/json", "json").OpenStream())
                 {
-                    // includeRoot is always true; only indentation depends on the settings.
-                    document.SaveSnapshot(stream, includeRoot: true, formatted: settings.Formatted);
+                    // The built PageDocument writes its snapshot in one form (no root or indentation choice).
+                    document.SaveSnapshot(stream);
                 }
             }
         }

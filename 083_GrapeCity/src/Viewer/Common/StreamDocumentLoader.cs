@@ -54,11 +54,11 @@ namespace GrapeCity.Viewer.Common
             // unchanged.
             if (obj is RdfDocumentReport rdfReport)
             {
-                // Professional and Enterprise skip marking. Every other level marks every page,
+                // Professional skips marking (this version's levels have no Enterprise). Every other level marks every page,
                 // and the flag is true only for Standard.
-                if (_licenseLevel != LicenseLevel.Professional && _licenseLevel != LicenseLevel.Enterprise)
+                if (_licenseLevel != LicenseLevel.Professional)
                 {
-                    foreach (var page in rdfReport.Document.Pages)
+                    foreach (GrapeCity.ActiveReports.Document.Section.Page page in rdfReport.Document.Pages)
                     {
                         page.PutCopyright((_licenseLevel == LicenseLevel.Standard));
                     }

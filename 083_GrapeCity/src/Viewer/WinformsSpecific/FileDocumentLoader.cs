@@ -124,8 +124,8 @@ namespace GrapeCity.Viewer.WinformsSpecific
 			// hook.
 			if (obj is RdfDocumentReport rdfDocument)
 			{
-				// Every license level other than these two gets the evaluation banner.
-				if (_licenseLevel != LicenseLevel.Professional && _licenseLevel != LicenseLevel.EnterpriseAll)
+				// Every license level other than Professional (this version's levels have no Enterprise) gets the evaluation banner.
+				if (_licenseLevel != LicenseLevel.Professional)
 				{
 					// set up a sort of callback to stamp evaluation banner only on newly added pages
 					var doc = rdfDocument.Document;
@@ -146,10 +146,9 @@ namespace GrapeCity.Viewer.WinformsSpecific
 						// stamped 3 and 5 pages, pages 3 and 4 are stamped and stamped ends at 5.
 						for (; stamped < doc.Pages.Count; stamped++)
 						{
-							// This is a direct cast. A page that does not implement
-							// IEvaluationBanner throws InvalidCastException here, so the null
+							// This is a direct cast to the section page, which carries the banner; the null
 							// check below only covers null pages.
-							var evaluationBanner = (IEvaluationBanner)doc.Pages[stamped];
+							var evaluationBanner = (GrapeCity.ActiveReports.Document.Section.Page)doc.Pages[stamped];
 							evaluationBanner?.PutCopyright(false);
 						}
 					};

@@ -7,5 +7,8 @@ namespace GrapeCity.Viewer.Common.Model
 	public interface IParameterizedReport
 	{
 		IList<IReportParameter> Parameters { get; }
+
+		// Restores the parameters' default values (the parameters pane calls it before rebuilding its list).
+		void Refresh();
 	}
 }

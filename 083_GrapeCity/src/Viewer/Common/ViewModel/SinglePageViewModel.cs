@@ -169,6 +169,11 @@ namespace GrapeCity.Viewer.Common.ViewModel
             get { return _viewerModel.PagesBackColor; }
         }
 
+        public bool RepositionPage
+        {
+            get { return _viewerModel.RepositionPage; }
+        }
+
         public Rect ScrollArea
         {
             get { return _getScrollArea(); }

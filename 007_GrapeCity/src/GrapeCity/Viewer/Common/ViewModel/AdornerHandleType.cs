@@ -27,6 +27,18 @@ namespace GrapeCity.Viewer.Common.ViewModel
 		/// These last two are buttons on the adorner, not drag handles.
 		/// </summary>
 		PropertiesButton,
-		RemoveButton
+		RemoveButton,
+		// The names 083's annotation layer view uses: the compass points of the resize handles, its remove button, and
+		// Background (no handle: the adorner's body is its Move handle).
+		NorthWest = TopLeft,
+		North = TopCenter,
+		NorthEast = TopRight,
+		West = MiddleLeft,
+		East = MiddleRight,
+		SouthWest = BottomLeft,
+		South = BottomCenter,
+		SouthEast = BottomRight,
+		Remove = RemoveButton,
+		Background = None
 	}
 }

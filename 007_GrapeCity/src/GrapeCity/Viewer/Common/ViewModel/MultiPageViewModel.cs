@@ -187,6 +187,11 @@ namespace GrapeCity.Viewer.Common.ViewModel
             get { return _viewerModel.Report.GalleyMode; }
         }
 
+        public bool RepositionPage
+        {
+            get { return _viewerModel.RepositionPage; }
+        }
+
         /// <summary>
         /// Performs application-defined tasks associated with freeing, releasing, or resetting unmanaged resources.
         /// </summary>

@@ -35,12 +35,14 @@ namespace GrapeCity.Viewer.Common.ViewModel
 
     protected virtual void SubscribeToModelChanges()
     {
-      Model.Listen(m => m.ActiveSidebarPane, () => { RaisePropertyChanged(() => SidebarSearchPaneActive); });
+      Model.Listen(m => m.ActiveSidebarPane, () => { RaisePropertyChanged(() => SidebarSearchPaneActive); RaisePropertyChanged(() => SidebarInteractivityPaneActive); });
       Model.Listen(m => m.IsSidebarVisible, () =>
       {
         RaisePropertyChanged(() => SidebarVisible);
         RaisePropertyChanged(() => SidebarSearchPaneActive);
+        RaisePropertyChanged(() => SidebarInteractivityPaneActive);
       });
+      Model.Listen(m => m.IsInteractivityPanelEnabled, () => { RaisePropertyChanged(() => SortAndFilterAvailable); ToggleSortAndFilter.RaiseCanExecuteChanged(); });
       Model.Listen(m => m.AnnotationDropDownVisible, () => { RaisePropertyChanged(() => AnnotationButtonVisible); });
       Model.Listen(m => m.MouseModeButtonsVisible, () => { RaisePropertyChanged(() => MouseModeButtonsVisible); });
       Model.Listen(m => m.TouchModeButtonVisibility, () => { RaisePropertyChanged(() => TouchModeButtonVisibility); });
@@ -135,6 +137,7 @@ namespace GrapeCity.Viewer.Common.ViewModel
     public IDelegateCommand ToggleTOC { get; private set; }
     public IDelegateCommand OpenReport { get; private set; }
     public IDelegateCommand ToggleFindPanel { get; private set; }
+    public IDelegateCommand ToggleSortAndFilter { get; private set; }
     public IDelegateCommand RefreshReport { get; private set; }
     public IDelegateCommand FocusOnPageNumber { get; private set; }
     public IDelegateCommand SetMouseMode { get; private set; }
@@ -355,6 +358,16 @@ namespace GrapeCity.Viewer.Common.ViewModel
         SidebarVisible = true;
         Model.ActiveSidebarPane = SidebarTabs.Search;
       }
+    }
+
+    public bool SidebarInteractivityPaneActive
+    {
+      get { return SidebarVisible && Model.ActiveSidebarPane == SidebarTabs.Interactivity; }
+    }
+
+    public bool SortAndFilterAvailable
+    {
+      get { return Model.IsInteractivityPanelEnabled; }
     }
 
     public bool ShowSidebarEnabled
@@ -653,6 +666,16 @@ namespace GrapeCity.Viewer.Common.ViewModel
         model.IsSidebarVisible = !model.IsSidebarVisible;
         model.ActiveSidebarPane = SidebarTabs.Search;
       });
+      ToggleSortAndFilter = new DelegateCommand(() =>
+      {
+        if (model.IsSidebarVisible && model.ActiveSidebarPane == SidebarTabs.Interactivity)
+          model.IsSidebarVisible = false;
+        else
+        {
+          model.IsSidebarVisible = true;
+          model.ActiveSidebarPane = SidebarTabs.Interactivity;
+        }
+      }, () => SortAndFilterAvailable);
       FocusOnPageNumber = new DelegateCommand(() => { PageNumberHasFocus = true; }, () => true);
       SetMouseMode = new DelegateCommand<MouseMode>(mode => { model.CurrentPane.MouseMode = mode; }, mode => IsUIEnabled);
       ICopySelectionService cps = context.ServiceContainer.GetService<ICopySelectionService>();

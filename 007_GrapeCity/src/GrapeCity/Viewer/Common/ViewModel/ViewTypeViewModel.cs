@@ -463,7 +463,7 @@ namespace  GrapeCity.Viewer.Common.ViewModel
         /// <value>
         /// The size of the paper.
         /// </value>
-        public System.Drawing.Size PaperSize
+        public GrapeCity.Viewer.Common.Size PaperSize
         {
             get { return _viewerModel.Document.PaperSize; }
         }

@@ -8,6 +8,10 @@ namespace GrapeCity.Viewer.Common.ViewModel
 		SelectOneFromMany,
 		MultiValue,
 		MultiLine,
-		SingleValue
+		SingleValue,
+		// The names 076's parameter pane uses (as the Soldenix pane: a multi-line and a plain value both get the single-value control).
+		DropdownList = SelectOneFromMany,
+		TextBox = MultiLine,
+		None = SingleValue
 	}
 }

@@ -8,9 +8,12 @@ using System.ComponentModel;
 using System.Drawing;
 using GrapeCity.ActiveReports.Viewer.Common.Properties;
 using Size = GrapeCity.Viewer.Common.Size;
+using Color = System.Drawing.Color;
+using SystemDrawingExtensions = GrapeCity.ActiveReports.Viewer.Common.Internal.GraphicsConversionExtensions;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
+  using Resources = GrapeCity.ActiveReports.Viewer.Common.Properties.Resources;
   /// <summary>
   /// Draws an annotation page and, on the active page only, the edit handles of its adorners on
   /// top.

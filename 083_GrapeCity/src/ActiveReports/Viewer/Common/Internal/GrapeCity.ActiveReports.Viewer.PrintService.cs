@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
       bool showPrintProgressDialog,
       bool usePrintingThread)
     {
-      return PrintHelper.Print(documentModel, reportModel, context, showPrintDialog, showPrintProgressDialog, usePrintingThread);
+      return ReportPrintHelpers.Print(documentModel, reportModel, context, showPrintDialog, showPrintProgressDialog, usePrintingThread);
     }
 
     public bool Print(
@@ -36,7 +36,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
       IApplicationContext context,
       PrintingSettings settings)
     {
-      return PrintHelper.Print(documentModel, reportModel, context, settings);
+      return ReportPrintHelpers.Print(documentModel, reportModel, context, settings);
     }
 
     /// <summary>
@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
       // repeats the same query.
       if (utcNow >= PrintService._hasPrintersExpirationUtc)
       {
-        PrintService._hasPrinters = PrinterSettings.InstalledPrinters.Count > 0;
+        PrintService._hasPrinters = System.Drawing.Printing.PrinterSettings.InstalledPrinters.Count > 0;
         PrintService._hasPrintersExpirationUtc = utcNow + PrintService.PrintersCacheTime;
       }
       return PrintService._hasPrinters;

@@ -19,6 +19,18 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 			_textBox.TextChanged += OnTextChanged;
 		}
 
+		/// <summary>
+		/// Reports the text when the box is left, and on each change only when subscribeToTextChange is set
+		/// (as LazyTextBoxAdapter does, without its delay).
+		/// </summary>
+		public TextBoxAdapter(TextBox textBox, bool subscribeToTextChange)
+		{
+			_textBox = textBox ?? throw new ArgumentNullException(nameof(textBox));
+			_textBox.Leave += OnTextChanged;
+			if (subscribeToTextChange)
+				_textBox.TextChanged += OnTextChanged;
+		}
+
 		private void OnTextChanged(object sender, EventArgs e)
 		{
 			OnContentChanged(_textBox.Text);
@@ -33,6 +45,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 		public override void Dispose()
 		{
 			_textBox.TextChanged -= OnTextChanged;
+			_textBox.Leave -= OnTextChanged;
 		}
 	}
 }

@@ -16,6 +16,7 @@ using GrapeCity.Viewer.Common.ViewModel;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
+    using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
     /// <summary>
     /// Provides an API which may be used to emulate the work of <see cref="ActiveReports.Viewer.Win.Internal.Viewer" />.
     /// </summary>
@@ -175,7 +176,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
         private static SectionDocument ExportPageReport(PageDocument pageDocument, IDocumentExport filter)
         {
             // convert a PageDocument to a SectionDocument using the RDF rendering extension
-            var assemblyName = AssemblyNames.GetAssemblyFullName("SOLDENIX.ActiveReports.Export.Rdf");
+            var assemblyName = AssemblyNames2.GetAssemblyFullName("SOLDENIX.ActiveReports.Export.Rdf");
 
             // create the extension
             var renderingExtension = (IRenderingExtension)Activator.CreateInstance(Assembly.Load(assemblyName).GetType("GrapeCity.ActiveReports.Export.Rdf.RdfRenderingExtension", true, true));
@@ -430,7 +431,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 
         private void OnSectionDocumentStateChanged(object sender, GrapeCity.ActiveReports.Document.Section.StateChangedArgs e)
         {
-            if (e.State == GrapeCity.ActiveReports.Document.Section.State.PageLayoutComplete)
+            if (e.State == GrapeCity.ActiveReports.Document.Section.State.Finished)
             {
                 Send(_context.Context, () =>
                 {

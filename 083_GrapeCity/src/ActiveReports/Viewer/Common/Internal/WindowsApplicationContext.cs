@@ -25,11 +25,11 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 		{
 			// Each context gets its own registry and new service instances. Nothing is shared
 			// between contexts.
-			var serviceContainer = new ServiceRegistry();
+			var serviceContainer = new ServiceContainer2();
 			serviceContainer.AddService<ICopySelectionService>(new CopySelectionService());
 			serviceContainer.AddService<ISearchService>(new DocumentSearchService());
 			serviceContainer.AddService<IPrintService>(new PrintService());
-			serviceContainer.AddService<IPrintDialogOwner>(new PrintDialogOwner());
+			serviceContainer.AddService<IPrintDialogOwner>(new ViewerService());
 			// The model itself serves as the error handler, so errors reported through the
 			// container reach the model.
 			serviceContainer.AddService<IErrorHandler>(model);

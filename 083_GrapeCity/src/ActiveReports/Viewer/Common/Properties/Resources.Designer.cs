@@ -405,6 +405,15 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Properties {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The parameter value is not valid..
+        /// </summary>
+        internal static string ValidationError_InvalidParameterValue {
+            get {
+                return ResourceManager.GetString("ValidationError_InvalidParameterValue", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Value of parameter &apos;{0}&apos; has not been validated..
         /// </summary>
         internal static string ValidationError_NotValidated {

@@ -105,26 +105,16 @@ public class ByConditionFilterViewModel : ActiveModel
                 yield return FilterConditionType.NotBeginsWith;
                 yield return FilterConditionType.EndsWith;
                 break;
-            case InteractiveFilterValueType.Number:
+            // This version's engine has no Number or Date value type: its numbers are Integer, FloatingPoint and
+            // Decimal, and its dates are DateTime (the list below).
+            case InteractiveFilterValueType.Integer:
+            case InteractiveFilterValueType.FloatingPoint:
+            case InteractiveFilterValueType.Decimal:
                 yield return FilterConditionType.Greater;
                 yield return FilterConditionType.Less;
                 yield return FilterConditionType.GreaterOrEqual;
                 yield return FilterConditionType.Between;
                 yield return FilterConditionType.NotBetween;
-                break;
-            case InteractiveFilterValueType.Date:
-                yield return FilterConditionType.Equal;
-                yield return FilterConditionType.NotEqual;
-                yield return FilterConditionType.Before;
-                yield return FilterConditionType.After;
-                yield return FilterConditionType.OnOrBefore;
-                yield return FilterConditionType.OnOrAfter;
-                yield return FilterConditionType.DateBetween;
-                yield return FilterConditionType.DateNotBetween;
-                yield return FilterConditionType.InLast;
-                yield return FilterConditionType.NotInLast;
-                yield return FilterConditionType.InNext;
-                yield return FilterConditionType.NotInNext;
                 break;
             case InteractiveFilterValueType.DateTime:
                 yield return FilterConditionType.Before;

@@ -87,7 +87,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.ViewModel.Interactivity
         /// Gets a value indicating whether the mode switch control should be displayed.
         /// Visible only when the filter's UiType is Both (value + condition).
         /// </summary>
-        public bool ShowModeSwitchVisible => _filter.UiType == InteractiveFilterUiType.Both;
+        public bool ShowModeSwitchVisible => _filter.UiType == InteractiveFilterUiType.ByValueAndCondition;
 
         public ByValueFilterViewModel ByValue { get; }
 
@@ -185,7 +185,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.ViewModel.Interactivity
                         break;
                     case FilterConditionType.None:
                         // Default state — no active filter. Show UiType default mode with empty selection.
-                        CurrentUiMode = _filter.UiType == InteractiveFilterUiType.Condition
+                        CurrentUiMode = _filter.UiType == InteractiveFilterUiType.ByCondition
                             ? FilterUiMode.ByCondition
                             : FilterUiMode.ByValue;
                         ByValue.ClearSelection();

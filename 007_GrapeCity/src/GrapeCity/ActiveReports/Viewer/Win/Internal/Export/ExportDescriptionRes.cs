@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
 			{
 				// Looked up on every read, so the text follows ExportResources.Culture at the
 				// moment the grid asks; an unknown key gives null.
-				return ExportResources.GetResource(_resourceName);
+				return ExportResources.ResourceManager.GetString(_resourceName, ExportResources.Culture);
 			}
 		}
 	}}
