@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// 3in, FixedWidth 4in gives 6in. An undefined or zero fixed length keeps the default. A
 		/// later matching branch overrides an earlier one.
 		/// </summary>
-		public static DesignSize GetFixedSize(IComponent component, DesignSize defaultSize)
+		public static DesignSize GetFixedSize(this IComponent component, DesignSize defaultSize)
 		{
 			ReportItem reportItem = component as ReportItem;
 			if (reportItem == null) return defaultSize;
@@ -79,7 +79,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					: defaultSize.Height + height - reportItem.Height);
 		}
 
-		public static string GetOverflowName(ReportItem item)
+		public static string GetOverflowName(this ReportItem item)
 		{
 			if (item == null) return string.Empty;
 			var dataRegion = item as DataRegion;
@@ -172,7 +172,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// item are left out. A null or non-container argument returns null, and the caller skips
 		/// it.
 		/// </summary>
-		public static ICollection<ReportItem> GetTopLevelOverflowItems(IRdlContainer container)
+		public static ICollection<ReportItem> GetTopLevelOverflowItems(this IRdlContainer container)
 		{
 			if (container == null) return null;
 			var items = new List<ReportItem>();
@@ -253,7 +253,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	    /// ancestor <see cref="ReportSection"/> or <strong>null</strong> if there is none. If the specified component
 	    /// is not an <see cref="IReportComponent"/>, <strong>null</strong> is returned.
 	    /// </returns>
-	    internal static IReportComponent GetSection(IComponent component)
+	    internal static IReportComponent GetSection(this IComponent component)
 		{
 			var rptItem = component as IReportComponent;
 			if (rptItem == null) return null;
@@ -299,7 +299,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// "Section1Body". Items inside them get an empty string. The header and footer checks need
 		/// rptSection.Page to be non-null.
 		/// </summary>
-		internal static string GetSectionName(IReportComponent component)
+		internal static string GetSectionName(this IReportComponent component)
 		{
 			var rptSection = GetReportSection(component);
 			if (rptSection != null)
@@ -328,7 +328,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// The first <see cref="ReportSection"/> that is an ancestor of the specified component; otherwise
 		/// <strong>null</strong>.
 		/// </returns>
-		internal static ReportSection GetReportSection(IComponent component)
+		internal static ReportSection GetReportSection(this IComponent component)
 		{
 			var reportSection = component as ReportSection;
 			if (reportSection != null) return reportSection;
@@ -376,7 +376,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// designer matches, the count of all designers is returned, one past the last. 0 means
 		/// both "first section" and "not in a Body or header/footer or no designer".
 		/// </summary>
-		internal static int GetSectionIndex(IComponent component)
+		internal static int GetSectionIndex(this IComponent component)
 		{
 			var item = component as ReportComponent;
 			if (item == null) return 0;
@@ -515,7 +515,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		/// <param name="glyph">The glyph being checked or <strong>null</strong> to indicate the report itself.</param>
 		/// <returns><strong>true</strong> if the glyph represents an item that belongs to the active layer. Otherwise <strong>false</strong>.</returns>
-		public static bool IsActiveItem(Glyph glyph)
+		public static bool IsActiveItem(this Glyph glyph)
 		{
 			// An item is active only when it is both on the active layer and visible in the
 			// designer.
@@ -527,7 +527,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		/// <param name="item">The item being checked or <strong>null</strong> to indicate the fixed page itself.</param>
 		/// <returns><strong>true</strong> if the item belongs to the active layer. Otherwise <strong>false</strong>.</returns>
-		public static bool IsActiveItem(ReportItem item)
+		public static bool IsActiveItem(this ReportItem item)
 		{
 			return IsActiveLayerItem(item) && DesignerUtilities.GetDesignerVisible(item);
 		}
@@ -559,12 +559,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				   string.Equals(activeLayer.Name, item.LayerName, StringComparison.InvariantCultureIgnoreCase);
 		}
 
-		public static bool GetDesignerVisible(Glyph glyph)
+		public static bool GetDesignerVisible(this Glyph glyph)
 		{
 			return glyph == null || GetDesignerVisible(glyph.Component as ReportItem);
 		}
 
-		public static bool GetDesignerVisible(ReportItem item)
+		public static bool GetDesignerVisible(this ReportItem item)
 		{
 			if (item == null || item is FixedPage || IsContentPlaceHolder(item)) return true;
 
@@ -576,12 +576,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			return layer != null && layer.DesignerVisible;
 		}
 
-		public static bool GetDesignerDataFieldVisible(Glyph glyph, PageReport report)
+		public static bool GetDesignerDataFieldVisible(this Glyph glyph, PageReport report)
 		{
 			return glyph == null || report == null || GetDesignerDataFieldVisible(glyph.Component as ReportItem, report);
 		}
 
-		public static bool GetDesignerDataFieldVisible(ReportItem item, PageReport report)
+		public static bool GetDesignerDataFieldVisible(this ReportItem item, PageReport report)
 		{
 			// when version is shared, return true
 			if (!report.LicenseLevel.IsProfessionalOrTrial())

@@ -486,7 +486,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 		}
 
-		internal static void MoveLocalizedValues(Report report, string oldItemName, string newItemName, string[] propertyNames)
+		internal static void MoveLocalizedValues(this Report report, string oldItemName, string newItemName, string[] propertyNames)
 		{
 			if (report == null || propertyNames == null || propertyNames.Length == 0)
 				return;
@@ -515,7 +515,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 		}
 
-		internal static void RemoveLocalizedResources(ReportItem item)
+		internal static void RemoveLocalizedResources(this ReportItem item)
 		{
 			if(item == null)
 				return ;
@@ -592,7 +592,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			return null;
 		}
 
-		internal static Design.DdrDesigner.Services.Data.SerializedLocalizationResources GetSerializedLocalizationResources(ReportItem item)
+		internal static Design.DdrDesigner.Services.Data.SerializedLocalizationResources GetSerializedLocalizationResources(this ReportItem item)
 		{
 			if(item == null)
 				return null;
@@ -652,7 +652,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			return resources.Count > 0 ? resources : null;
 		}
 
-		internal static void ApplyLocalizationResources(Design.DdrDesigner.Services.Data.SerializedLocalizationResources resources, ReportItem item, IDictionary<string, ReportItem> itemsMap)
+		internal static void ApplyLocalizationResources(this Design.DdrDesigner.Services.Data.SerializedLocalizationResources resources, ReportItem item, IDictionary<string, ReportItem> itemsMap)
 		{
 			if (resources == null || resources.Count == 0 || item == null || itemsMap == null || itemsMap.Count == 0)
 				return;
@@ -702,7 +702,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// reads the new Name through the stored reference, so the texts follow the renamed items.
 		/// With duplicate names, the item found last wins.
 		/// </summary>
-		internal static Dictionary<string, ReportItem> GetItemsMapForLocalizationResources(Design.DdrDesigner.Services.Data.SerializedLocalizationResources resources, ReportItem item)
+		internal static Dictionary<string, ReportItem> GetItemsMapForLocalizationResources(this Design.DdrDesigner.Services.Data.SerializedLocalizationResources resources, ReportItem item)
 		{
 			if (resources == null || item == null)
 				return null;

@@ -535,7 +535,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
         }
 
-        public static ReportComponentDesigner GetParentDesigner(Glyph glyph)
+        public static ReportComponentDesigner GetParentDesigner(this Glyph glyph)
         {
             ReportComponentDesigner parentDesigner = null;
             if (glyph == null || glyph.ComponentDesigner == null || !(glyph.Component is ReportItem component))
@@ -606,7 +606,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             clipRectangle = null;
         }
 
-        public static bool IsBound(Glyph glyph, out ReportItemDesigner bindingDesigner)
+        public static bool IsBound(this Glyph glyph, out ReportItemDesigner bindingDesigner)
         {
             bindingDesigner = null;
             if (glyph == null || glyph.Behavior == null)
@@ -649,7 +649,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="selectedColor"></param>
         /// <returns></returns>
-        public static Color CheckKnownColors(Color selectedColor)
+        public static Color CheckKnownColors(this Color selectedColor)
         {
             if (!selectedColor.IsKnownColor)
             {
@@ -666,7 +666,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="control">The control.</param>        
         /// <returns></returns>
-        public static bool ContainsFocusedEditor(Control control, Point point)
+        public static bool ContainsFocusedEditor(this Control control, Point point)
         {
             // A control with no child controls can't hold an editor.
             if (control == null || control.Controls.Count == 0)
@@ -748,7 +748,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <param name="control"></param>
         /// <param name="focusedControl"></param>
         /// <returns></returns>
-        public static bool HasFocusedControl(Control control, out Control focusedControl)
+        public static bool HasFocusedControl(this Control control, out Control focusedControl)
         {
             focusedControl = null;
             if (control == null)
@@ -782,7 +782,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <summary>
         /// Gets a Color object from a valid css color string.
         /// </summary>
-        public static Color ColorFromString(string color)
+        public static Color ColorFromString(this string color)
         {
             // Null, an empty string and "Inherit" all map to Transparent.
             if (string.IsNullOrEmpty(color) || color == "Inherit")
@@ -805,7 +805,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <summary>
         /// Used to determine if either the ExpressionInfo object, or the expression string itself is either null, an empty string, or simple double-quotes.
         /// </summary>
-        public static bool IsEmptyExpression(GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expression)
+        public static bool IsEmptyExpression(this GrapeCity.Enterprise.Data.Expressions.ExpressionInfo expression)
         {
             // Uses the == operator to compare against freshly built expressions. An empty string
             // and a pair of double quotes both count as empty.

@@ -196,7 +196,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             NativeMethods.SendInput(1, ref input, Marshal.SizeOf(input));
         }
 
-        public static PageReportModel.ReportItem CopyItemRecursively(PageReportModel.ReportItem sourceItem)
+        public static PageReportModel.ReportItem CopyItemRecursively(this PageReportModel.ReportItem sourceItem)
         {
             if (sourceItem == null || sourceItem.Site == null)
                 return null;
@@ -246,7 +246,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <summary>
         ///   Gets a parent control color or, if it is transparent, a specific desktop color
         /// </summary>
-        public static Color GetBackgroundColor(Control control)
+        public static Color GetBackgroundColor(this Control control)
         {
             var bk = control != null ? control.BackColor : Color.Transparent;
             // A transparent back colour, or a null control, gives the system Window colour.
@@ -289,7 +289,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return asm.GetType(tool.TypeName);
         }
 
-        public static PageReportModel.DataRegion GetParentDataRegion(PageReportModel.IReportComponent reportComponent)
+        public static PageReportModel.DataRegion GetParentDataRegion(this PageReportModel.IReportComponent reportComponent)
         {
             return GetParentDataRegionEx(reportComponent, false) as PageReportModel.DataRegion;
         }
@@ -449,7 +449,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <summary>
         ///   Returns true if DataSchemaField is numeric or DateTime.
         /// </summary>
-        public static bool IsNumericOrDateField(ISchemaField field)
+        public static bool IsNumericOrDateField(this ISchemaField field)
         {
             return IsNumericType(field.DataType) || IsDateTimeType(field.DataType);
         }

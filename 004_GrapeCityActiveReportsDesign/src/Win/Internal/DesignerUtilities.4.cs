@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         /// theme image, or dataset field) to the designer's item. Returns false without changes for
         /// null input, an item with no parent, or an unsupported node.
         /// </summary>
-        public static bool AdjustDataBinding(ReportItemDesigner designer, DataObjectNavigator navigator) {
+        public static bool AdjustDataBinding(this ReportItemDesigner designer, DataObjectNavigator navigator) {
             if (designer == null || designer.ReportItem == null || designer.ReportItem.Parent == null || navigator == null) {
                 return false;
             }
@@ -393,7 +393,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         /// Climbs containers to the first data region and returns its dataset name, which may
         /// itself be empty; returns empty when none is found.
         /// </summary>
-        internal static string GetBoundDataSetName(IReportComponentContainer container) {
+        internal static string GetBoundDataSetName(this IReportComponentContainer container) {
             if (container != null) {
                 do {
                     if (container is DataRegion dataRegion) {
@@ -421,7 +421,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
             return designerHost.RootComponent as SectionReport;
         }
 
-        public static Report GetReportFromServiceProvider(IServiceProvider serviceProvider) {
+        public static Report GetReportFromServiceProvider(this IServiceProvider serviceProvider) {
             if (serviceProvider == null) {
                 return null;
             }

@@ -277,7 +277,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <param name="designer">designer</param>
         /// <param name="size">size</param>
         /// <returns>validated size</returns>
-        public static DesignSize ValidateMinBounds(IReportItemContainerDesigner designer, DesignSize size)
+        public static DesignSize ValidateMinBounds(this IReportItemContainerDesigner designer, DesignSize size)
         {
             if (designer == null || designer.Designers == null)
                 return size;
@@ -301,7 +301,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="member">proper desccriptor</param>
         /// <returns>should inner report size and location be synched with outer.</returns>
-        public static bool GetSynchLocation(MemberDescriptor member)
+        public static bool GetSynchLocation(this MemberDescriptor member)
         {
             return (member != null) && (member.Name == "ComponentLocation" || member.Name == "Top" || member.Name == "Left");
         }
@@ -311,7 +311,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="member">proper desccriptor</param>
         /// <returns>should inner report size and location be synched with outer.</returns>
-        public static bool GetSynchSize(MemberDescriptor member)
+        public static bool GetSynchSize(this MemberDescriptor member)
         {
             return (member != null) && (member.Name == "ComponentSize" || member.Name == "Width" || member.Name == "Height");
         }
@@ -411,7 +411,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="designer">ItemDesigner to check</param>
         /// <returns>whether glyph is protected or not.</returns>
-        public static bool IsItemProtected(ReportComponentDesigner designer)
+        public static bool IsItemProtected(this ReportComponentDesigner designer)
         {
             if (designer == null)
                 return false;
@@ -422,7 +422,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="reportComponent">IReportComponent to check</param>
         /// <returns>whether glyph is protected or not.</returns>
-        public static bool IsItemProtected(IMasterContentService masterContentService, IReportComponent reportComponent)
+        public static bool IsItemProtected(this IMasterContentService masterContentService, IReportComponent reportComponent)
         {
             if (masterContentService == null || reportComponent == null)
                 return false;
@@ -453,7 +453,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <param name="masterContentService">master content service</param>
         /// <param name="reportItem">ReportItem To check</param>
         /// <returns>whether it is about content placeholder or not.</returns>
-        public static bool IsProtectedContentPlaceHolder(IMasterContentService masterContentService, ReportItem reportItem)
+        public static bool IsProtectedContentPlaceHolder(this IMasterContentService masterContentService, ReportItem reportItem)
         {
             if (masterContentService == null)
                 return false;
@@ -472,7 +472,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="pageReport">PageReport to check</param>
         /// <returns>whether it is master report or not.</returns>
-        public static bool IsMasterReport(PageReport pageReport)
+        public static bool IsMasterReport(this PageReport pageReport)
         {
             if (pageReport == null || pageReport.Site == null)
                 return false;
@@ -488,7 +488,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <param name="pageReport">Report to check.</param>
         /// <param name="type">Tool type to check.</param>
         /// <returns><see langword="true"/> if tool supported by the report, otherwise <see langword="false"/>.</returns>
-        public static bool GetToolSupported(PageReport pageReport, Type type)
+        public static bool GetToolSupported(this PageReport pageReport, Type type)
         {
             if (pageReport == null || type == null)
                 return false;
@@ -541,7 +541,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="masterContentService"></param>
         /// <returns></returns>
-        public static bool IsInMasterReport(IMasterContentService masterContentService)
+        public static bool IsInMasterReport(this IMasterContentService masterContentService)
         {
             return masterContentService != null && !string.IsNullOrEmpty(masterContentService.MasterReport);
         }
@@ -551,7 +551,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return t == typeof(CustomReportItem);
         }
 
-        public static bool IsItemAllowedInHeaderFooter(Type componentType)
+        public static bool IsItemAllowedInHeaderFooter(this Type componentType)
         {
             if (componentType == null)
                 return false;
@@ -587,7 +587,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <param name="host">Designer host.</param>
         /// <param name="data">Data to check.</param>
         /// <returns>Returns <see langword="true"/> if data contains or is a <see cref="ContentPlaceHolder"/>, otherwise <see langword="false"/>.</returns>
-        public static bool DataContainsContentPlaceHolder(IDesignerHost host, object data)
+        public static bool DataContainsContentPlaceHolder(this IDesignerHost host, object data)
         {
             if (data == null)
                 return false;
@@ -634,7 +634,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <param name="host"></param>
         /// <param name="designer"></param>
         /// <returns></returns>
-        internal static bool CanAcceptContentPlaceHolders(IDesignerHost host, ReportComponentDesigner designer)
+        internal static bool CanAcceptContentPlaceHolders(this IDesignerHost host, ReportComponentDesigner designer)
         {
             if (host == null || designer == null)
                 return false;
@@ -661,7 +661,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="text">text to shorten</param>
         /// <returns>shortened text</returns>
-        internal static string ShortenDisplayText(string text)
+        internal static string ShortenDisplayText(this string text)
         {
             if (string.IsNullOrEmpty(text))
                 return text;
@@ -736,7 +736,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="text">text to expand</param>
         /// <returns>expanded text</returns>
-        internal static string ExpandShortenedText(string text)
+        internal static string ExpandShortenedText(this string text)
         {
             if (text == null)
                 return null;
@@ -797,7 +797,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return expandedText;
         }
 
-        public static string GetFieldNameFromExpression(string expression)
+        public static string GetFieldNameFromExpression(this string expression)
         {
             foreach (var regExp in FieldsPatterns)
             {
@@ -905,7 +905,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <param name="reportItem">ReportItem to destroy</param>
         /// <param name="fplDesigner">FixedPageDesigner if container is placed inside one.</param>
         /// <param name="removeLocalizedResources"><see langword="true"/> if localized resources should be removed, <see langword="false"/> if localized resources should be kept.</param>
-        public static void DestroyRecursively(IDesignerHost host, ReportItem reportItem, FixedPageDesigner fplDesigner = null, bool removeLocalizedResources = true)
+        public static void DestroyRecursively(this IDesignerHost host, ReportItem reportItem, FixedPageDesigner fplDesigner = null, bool removeLocalizedResources = true)
         {
             if (host == null || reportItem == null)
                 return;
@@ -936,7 +936,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <param name="container">ReportItemContainer to destroy</param>
         /// <param name="fplDesigner">FixedPageDesigner if container is placed inside one.</param>
         /// <param name="removeLocalizedResources"><see langword="true"/> if localized resources should be removed, <see langword="false"/> if localized resources should be kept.</param>
-        public static void DestroyRecursively(IDesignerHost host, IRdlContainer container, FixedPageDesigner fplDesigner = null, bool removeLocalizedResources = true)
+        public static void DestroyRecursively(this IDesignerHost host, IRdlContainer container, FixedPageDesigner fplDesigner = null, bool removeLocalizedResources = true)
         {
             if (host == null || container == null)
                 return;

@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// Renames a component's site through reflection, so no component rename events are raised.
 		/// Does nothing when the site, its name, the new name or the designer host is missing.
 		/// </summary>
-		public static void HackSiteName(ISite site, string newName)
+		public static void HackSiteName(this ISite site, string newName)
 		{
 			bool flag = site == null || newName == null || site.Name == null;
 			if (!flag)
@@ -177,7 +177,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// Returns null when the host or type is null. Intrinsic items are created and sited by the
 		/// host. Other types are wrapped in a CustomReportItem and sited afterwards.
 		/// </summary>
-		public static ReportItem CreateReportItem(IDesignerHost designerHost, Type reportItemType)
+		public static ReportItem CreateReportItem(this IDesignerHost designerHost, Type reportItemType)
 		{
 			bool flag = designerHost == null || reportItemType == null;
 			ReportItem result;

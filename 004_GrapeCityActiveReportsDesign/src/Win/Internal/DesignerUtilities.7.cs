@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// that clash with the same kind of grouping in other components, rewriting the expressions
         /// that use them. Does nothing for null arguments or a component that already has a site.
         /// </summary>
-        public static void SiteReportComponent(IDesignerHost designerHost, IComponent component)
+        public static void SiteReportComponent(this IDesignerHost designerHost, IComponent component)
         {
             if (designerHost == null || component == null)
             {

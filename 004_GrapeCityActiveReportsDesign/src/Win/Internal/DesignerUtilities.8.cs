@@ -619,7 +619,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			return (character == Path.DirectorySeparatorChar || character == Path.AltDirectorySeparatorChar);
 		}
 
-		public static void FillBackgroundThroughRectangle(System.Drawing.Graphics graphics, GrapeCity.ActiveReports.Drawing.ITextMetricsProvider metricsProvider, DesignImage image, System.Drawing.Rectangle backgroundBounds, System.Drawing.Rectangle transparentRectangle)
+		public static void FillBackgroundThroughRectangle(this System.Drawing.Graphics graphics, GrapeCity.ActiveReports.Drawing.ITextMetricsProvider metricsProvider, DesignImage image, System.Drawing.Rectangle backgroundBounds, System.Drawing.Rectangle transparentRectangle)
 		{
 			if (graphics == null)
 			{
@@ -677,12 +677,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			return false;
 		}
 
-		public static bool GreaterThenZero(Length length)
+		public static bool GreaterThenZero(this Length length)
 		{
 			return length > Length.Zero;
 		}
 
-		public static GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignSize EnsureSize(GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignSize size)
+		public static GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignSize EnsureSize(this GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignSize size)
 		{
 			return new GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignSize(ToDisplayLength(size.Width), ToDisplayLength(size.Height));
 		}

@@ -96,7 +96,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return firstArea.IntersectsWith(secondArea);
         }
 
-        public static string GetReportItemTypeName(ReportItem item)
+        public static string GetReportItemTypeName(this ReportItem item)
         {
             return item is CustomReportItem ? (item as CustomReportItem).Type : item.GetType().Name;
         }
@@ -170,7 +170,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 || component is GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage.PageDescriptor);
         }
 
-        internal static bool CanLayoutComponent(IDesignerHost host, object component)
+        internal static bool CanLayoutComponent(this IDesignerHost host, object component)
         {
             var child = component as ReportItem;
 
@@ -180,7 +180,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 && (child.Parent is Page || host.GetDesigner(child.Parent) is IReportItemCompositeDesigner);
         }
 
-        internal static IReportItemCompositeDesigner GetParentContainerDesigner(IDesignerHost host, ReportItem item)
+        internal static IReportItemCompositeDesigner GetParentContainerDesigner(this IDesignerHost host, ReportItem item)
         {
             // The item's parent model object may have no composite designer; the fallback walks up
             // through the item's own designer to its parent designer instead.
@@ -201,7 +201,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return items.Select(item => GetGlyph(item)).Where(glyph => glyph != null);
         }
 
-        internal static Glyph GetGlyph(ReportComponent item)
+        internal static Glyph GetGlyph(this ReportComponent item)
         {
             Glyph result = null;
             // The error message is never used: GetService returns null for a null site, and
@@ -278,7 +278,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="item">item to resolve charm</param>
         /// <returns>true if item resolved to be dashboard item</returns>
-        public static bool IsDashboardReport(IComponent item)
+        public static bool IsDashboardReport(this IComponent item)
         {
             if (item == null)
             {
@@ -294,7 +294,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="pageReport">item to resolve charm</param>
         /// <returns>true if item resolved to be dashboard item</returns>
-        public static bool IsDashboardReport(PageReport pageReport)
+        public static bool IsDashboardReport(this PageReport pageReport)
         {
             if (pageReport == null)
             {
@@ -310,7 +310,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="report">item to resolve charm</param>
         /// <returns>true if item resolved to be dashboard item</returns>
-        public static bool IsDashboardReport(Report report)
+        public static bool IsDashboardReport(this Report report)
         {
             if (report == null)
             {
@@ -327,7 +327,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="designer">The designer to check.</param>
         /// <returns>Returns <c>true</c> when supports, otherwise <c>false</c>.</returns>
-        public static bool IsMultiSectionReportsAllowed(Designer designer)
+        public static bool IsMultiSectionReportsAllowed(this Designer designer)
         {
             // A missing configurator means only the default report types, so multi-section reports
             // are reported as unsupported.
@@ -342,7 +342,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="item">item to resolve charm</param>
         /// <returns>true if item resolved to be fpl item</returns>
-        public static bool IsFplReport(IComponent item)
+        public static bool IsFplReport(this IComponent item)
         {
             if (item == null)
             {
@@ -359,7 +359,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="pageReport">pageReport to resolve charm</param>
         /// <returns>true if item resolved to be fpl item</returns>
-        public static bool IsFplReport(PageReport pageReport)
+        public static bool IsFplReport(this PageReport pageReport)
         {
             if (pageReport == null)
             {
@@ -376,7 +376,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="report">report to resolve charm</param>
         /// <returns>true if item resolved to be fpl item</returns>
-        public static bool IsFplReport(Report report)
+        public static bool IsFplReport(this Report report)
         {
             return GetFixedPageDefinition(report) != null;
         }
@@ -386,7 +386,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="reportItem">The reportItem to resolve</param>
         /// <returns>True if reportItem is dataregion fixedpage child</returns>
-        internal static bool IsFixedSizeApplicable(ReportItem reportItem)
+        internal static bool IsFixedSizeApplicable(this ReportItem reportItem)
         {
             if (reportItem == null || reportItem.Parent == null)
             {
@@ -408,7 +408,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="reportItem">The reportItem to resolve</param>
         /// <returns>True if reportItem is dataregion </returns>
-        public static bool IsDataRegionEx(ReportItem reportItem)
+        public static bool IsDataRegionEx(this ReportItem reportItem)
         {
             if (reportItem is List
                 || reportItem is Table
@@ -422,7 +422,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return false;
         }
 
-        public static bool IsOverflowItem(ReportItem reportItem)
+        public static bool IsOverflowItem(this ReportItem reportItem)
         {
             if (reportItem is OverflowPlaceHolder)
             {
@@ -452,7 +452,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="control">Control instance to search parent designer.</param>
         /// <returns>the designer of the report body fixed page instance.</returns>
-        public static FixedPageDesigner GetFplDesigner(Control control)
+        public static FixedPageDesigner GetFplDesigner(this Control control)
         {
             if (control == null)
             {
@@ -481,7 +481,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <param name="report">ReportBody instance to search.</param>
         /// <param name="host">Host instance to search designer instance.</param>
         /// <returns>FixedPageDesigner of the report body fixed page instance.</returns>
-        public static FixedPageDesigner GetFplDesigner(Report report, IDesignerHost host)
+        public static FixedPageDesigner GetFplDesigner(this Report report, IDesignerHost host)
         {
             if (host == null)
             {
@@ -500,7 +500,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="report">ReportBody instance.</param>
         /// <returns>the report body fixed page instance.</returns>
-        public static FixedPage GetFixedPageDefinition(Report report)
+        public static FixedPage GetFixedPageDefinition(this Report report)
         {
             ReportItemCollection reportItemCollection = null;
             // A report is fixed page only when it has exactly one section whose body holds exactly
@@ -524,7 +524,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return GetFplDesigner(reportDefinitionDesigner.PageReport.Report, reportDefinitionDesigner.DesignerHost)?.ActivePageGlyph?.Bounds;
         }
 
-        public static IMarginsDesigner GetMarginsProvider(GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDefinitionDesigner reportDefinitionDesigner)
+        public static IMarginsDesigner GetMarginsProvider(this GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDefinitionDesigner reportDefinitionDesigner)
         {
             var host = reportDefinitionDesigner.DesignerHost;
             if (host == null)
@@ -561,7 +561,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <param name="bounds">Control bounds</param>
         /// <param name="fixedSizeBounds">Fixed size bounds</param>
         /// <param name="color">Fixed size color</param>
-        public static void RenderFixedSizeFrame(Graphics graphics, Rectangle bounds, Rectangle fixedSizeBounds, Color color)
+        public static void RenderFixedSizeFrame(this Graphics graphics, Rectangle bounds, Rectangle fixedSizeBounds, Color color)
         {
             // A zero-sized bitmap cannot be created, so an empty fixed size draws nothing.
             if (fixedSizeBounds.Width == 0 || fixedSizeBounds.Height == 0)
@@ -609,7 +609,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <param name="bounds">The bounds of the report component</param>
         /// <param name="conversionService">The design service</param>
         /// <returns></returns>
-        public static Rectangle GetFixedSizeBounds(IComponent component, Rectangle bounds, ConversionService conversionService)
+        public static Rectangle GetFixedSizeBounds(this IComponent component, Rectangle bounds, ConversionService conversionService)
         {
             TableOfContents tableOfContents = component as TableOfContents;
             if (tableOfContents != null)
@@ -685,7 +685,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <param name="bounds">The bounds of the report item</param>
         /// <param name="conversionService">The design service</param>
         /// <returns></returns>
-        public static Rectangle GetFixedSizeBounds(DesignSize fixedSize, Rectangle bounds, ConversionService conversionService)
+        public static Rectangle GetFixedSizeBounds(this DesignSize fixedSize, Rectangle bounds, ConversionService conversionService)
         {
             Rectangle fixedBounds = bounds;
             // The fixed size only enlarges the bounds: each dimension takes the larger of the
@@ -703,7 +703,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <param name="glyph">The current glyph</param>
         /// <param name="behaviorService">The behavior service</param>
         /// <param name="conversionService">The conversion service</param>
-        public static void InvalidateOldFixedSizeBounds(ReportItem reportItem, DesignSize oldFixedSize, Glyph glyph, BehaviorService behaviorService, ConversionService conversionService)
+        public static void InvalidateOldFixedSizeBounds(this ReportItem reportItem, DesignSize oldFixedSize, Glyph glyph, BehaviorService behaviorService, ConversionService conversionService)
         {
             if (reportItem == null)
             {
@@ -739,7 +739,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return !(designer is FixedPageDesigner);
         }
 
-        internal static DesignSize RestrictAtMaxSize(ReportComponentDesigner reportComponentDesigner, DesignSize value, DesignSize maxSize)
+        internal static DesignSize RestrictAtMaxSize(this ReportComponentDesigner reportComponentDesigner, DesignSize value, DesignSize maxSize)
         {
             value = RestrictAtMaxSize(value, maxSize);
             // Parents are not resized while an undo is in progress, since the undo restores their
@@ -752,7 +752,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return value;
         }
 
-        internal static DesignSize RestrictAtMaxSize(DesignSize value, DesignSize maxSize)
+        internal static DesignSize RestrictAtMaxSize(this DesignSize value, DesignSize maxSize)
         {
             // An empty maximum means no limit at all.
             if (maxSize != DesignSize.Empty)
@@ -770,7 +770,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return value;
         }
 
-        internal static DesignSize RestrictAtMinSize(DesignSize value, DesignSize minSize)
+        internal static DesignSize RestrictAtMinSize(this DesignSize value, DesignSize minSize)
         {
             if (ApproxLess(value.Width, minSize.Width) || ApproxLess(value.Height, minSize.Height))
             {
@@ -780,7 +780,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return value;
         }
 
-        internal static DesignPoint RestrictAtMaxLocation(DesignPoint value, DesignPoint maxLoc)
+        internal static DesignPoint RestrictAtMaxLocation(this DesignPoint value, DesignPoint maxLoc)
         {
             // Clamped coordinates are converted back to each coordinate's own unit, so a value
             // given in inches stays in inches.
@@ -800,7 +800,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return value;
         }
 
-        internal static DesignPoint RestrictAtMinLocation(DesignPoint value)
+        internal static DesignPoint RestrictAtMinLocation(this DesignPoint value)
         {
             var lUnit = value.Left.OriginalUnit;
             var tUnit = value.Top.OriginalUnit;

@@ -142,7 +142,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return designer.SnapToGrid;
         }
 
-        public static PageReport GetReportDefinition(IComponent component)
+        public static PageReport GetReportDefinition(this IComponent component)
         {
             // Returns null unless the component is sited in a host whose root is a PageReport.
             if (component == null ||
@@ -161,7 +161,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="component">The component defining host which defines report definition to get designer for.</param>
         /// <returns>The designer of report definition or null.</returns>
-        public static ReportDefinitionDesigner GetReportDefinitionDesigner(IComponent component)
+        public static ReportDefinitionDesigner GetReportDefinitionDesigner(this IComponent component)
         {
             if (component?.Site == null ||
                 component.Site.GetService(typeof(IDesignerHost)) is not IDesignerHost host ||
@@ -338,56 +338,56 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         private const float threshold = 0.999f;
 
-        internal static bool ApproxLess(Length op1, Length op2)
+        internal static bool ApproxLess(this Length op1, Length op2)
         {
             return ApproxLess(op1.ToTwips(), op2.ToTwips());
         }
 
-        internal static bool ApproxLess(float op1, float op2)
+        internal static bool ApproxLess(this float op1, float op2)
         {
             // True only when op1 is smaller by more than the threshold. Example: (100, 100.5) is
             // false and (100, 101) is true.
             return op2 - op1 > threshold;
         }
 
-        internal static bool ApproxLessOrEquals(Length op1, Length op2)
+        internal static bool ApproxLessOrEquals(this Length op1, Length op2)
         {
             return ApproxLessOrEquals(op1.ToTwips(), op2.ToTwips());
         }
 
-        internal static bool ApproxLessOrEquals(float op1, float op2)
+        internal static bool ApproxLessOrEquals(this float op1, float op2)
         {
             // Tolerates op1 exceeding op2 by up to the threshold. Example: (101, 100.5) is true.
             return op2 - op1 >= -threshold;
         }
 
-        internal static bool ApproxEquals(Length op1, Length op2)
+        internal static bool ApproxEquals(this Length op1, Length op2)
         {
             return ApproxEquals(op1.ToTwips(), op2.ToTwips());
         }
 
-        internal static bool ApproxEquals(float op1, float op2)
+        internal static bool ApproxEquals(this float op1, float op2)
         {
             // Example: (100, 100.9) is true and (100, 101) is false.
             return (Math.Abs(op2 - op1) <= threshold);
         }
 
-        internal static bool ApproxGreater(Length op1, Length op2)
+        internal static bool ApproxGreater(this Length op1, Length op2)
         {
             return ApproxGreater(op1.ToTwips(), op2.ToTwips());
         }
 
-        internal static bool ApproxGreater(float op1, float op2)
+        internal static bool ApproxGreater(this float op1, float op2)
         {
             return op1 - op2 > threshold;
         }
 
-        internal static bool ApproxGreaterOrEquals(Length op1, Length op2)
+        internal static bool ApproxGreaterOrEquals(this Length op1, Length op2)
         {
             return ApproxGreaterOrEquals(op1.ToTwips(), op2.ToTwips());
         }
 
-        internal static bool ApproxGreaterOrEquals(float op1, float op2)
+        internal static bool ApproxGreaterOrEquals(this float op1, float op2)
         {
             return op1 - op2 >= -threshold;
         }
@@ -446,7 +446,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// Example: "a_1" is valid, while "_a" and "1a" are not. Later characters may be letters,
         /// digits or underscores. Unicode letters count as letters.
         /// </summary>
-        public static bool IsValidCLRIdentifier(string identifier)
+        public static bool IsValidCLRIdentifier(this string identifier)
         {
             if (string.IsNullOrEmpty(identifier))
             {
@@ -470,7 +470,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// Grows the bounds outward by half of each border width, using integer division. Example:
         /// a width of 3 adds 1 on that side.
         /// </summary>
-        internal static Rectangle MakeClientRect(Rectangle bounds, ReportComponentDesigner.ComponentBorders borders)
+        internal static Rectangle MakeClientRect(this Rectangle bounds, ReportComponentDesigner.ComponentBorders borders)
         {
             Rectangle res = bounds;
 
@@ -623,7 +623,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return (designer is ShapeDesigner shapeDesigner && shapeDesigner.IsRectangle);
         }
 
-        public static Rectangle GetOuterClientRectangle(ReportComponentDesigner designer)
+        public static Rectangle GetOuterClientRectangle(this ReportComponentDesigner designer)
         {
             // Grows ControlBounds by half of each border width, truncated, plus one extra pixel in
             // width and height. Example: X 10, width 100, left and right 3 gives X 9, width 103.
@@ -643,7 +643,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return bounds;
         }
 
-        public static GraphicsPath GetClipPathForDesigner(ReportItemDesigner designer, Graphics canvas, Rectangle clientRect)
+        public static GraphicsPath GetClipPathForDesigner(this ReportItemDesigner designer, Graphics canvas, Rectangle clientRect)
         {
             // Returns null for non-host designers and when no corner is rounded, meaning no
             // clipping is needed.
