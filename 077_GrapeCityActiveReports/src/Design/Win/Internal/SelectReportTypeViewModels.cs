@@ -14,16 +14,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// View model for one report-kind button; selection is exclusive across its group through the
     /// reset callback.
     /// </summary>
-    internal class ReportTypeButton : ActiveModel
+    internal class ReportTypeViewModel : ActiveModel
     {
-        private readonly Action<ReportTypeButton> _resetSelection;
+        private readonly Action<ReportTypeViewModel> _resetSelection;
         private bool _selected;
 
         /// <summary>
         /// Registers the resource classes used by Caption, Description and Image before any button
         /// reads them.
         /// </summary>
-        static ReportTypeButton()
+        static ReportTypeViewModel()
         {
             EmbeddedResourceManager.InjectTo(new Type[]
             {
@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             });
         }
 
-        public ReportTypeButton(ReportWizardReportType reportType, Action<ReportTypeButton> resetSelection)
+        public ReportTypeViewModel(ReportWizardReportType reportType, Action<ReportTypeViewModel> resetSelection)
         {
             _resetSelection = resetSelection;
             ReportType = reportType;
@@ -105,7 +105,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// </summary>
     internal class ReportTypeButtonGroup : ActiveModel
     {
-        private List<ReportTypeButton> _buttonsVM;
+        private List<ReportTypeViewModel> _buttonsVM;
 
         public ReportTypeButtonGroup(IEnumerable<ReportWizardReportType> reportTypes)
         {
@@ -118,10 +118,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         private void SetButtons(IEnumerable<ReportWizardReportType> reportTypes)
         {
-            _buttonsVM = new List<ReportTypeButton>();
+            _buttonsVM = new List<ReportTypeViewModel>();
             foreach (var reportType in reportTypes)
             {
-                var buttonVm = new ReportTypeButton(reportType, ResetSelection);
+                var buttonVm = new ReportTypeViewModel(reportType, ResetSelection);
                 // RdlMultiSection starts selected. If it is not among the requested kinds, nothing
                 // is selected, and ReportType still falls back to RdlMultiSection.
                 if (reportType == ReportWizardReportType.RdlMultiSection)
@@ -136,7 +136,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// Setting Selected on the group's own buttons does not go through this method, so
         /// ReportType change notice is raised only when a button's Select command runs.
         /// </summary>
-        private void ResetSelection(ReportTypeButton newSelectedReportTypeButtonVM)
+        private void ResetSelection(ReportTypeViewModel newSelectedReportTypeButtonVM)
         {
             foreach (var oldSelectedReportTypeButtonVM in _buttonsVM)
             {
@@ -155,7 +155,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             RaisePropertyChanged(nameof(ReportType));
         }
 
-        public List<ReportTypeButton> ButtonsVM => _buttonsVM;
+        public List<ReportTypeViewModel> ButtonsVM => _buttonsVM;
 
         /// <summary>
         /// With duplicate kinds or several selected buttons, the first selected one in list order

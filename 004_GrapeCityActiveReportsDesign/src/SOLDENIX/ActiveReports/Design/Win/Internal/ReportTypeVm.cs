@@ -241,7 +241,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 	partial class ReportTypeListView : BindingPanelBase
 	{
-		public ReportTypeListView(ReportTypeListViewModel viewModel, BindingContext ui) : base(ui)
+		public ReportTypeListView(ReportTypeButtonGroup viewModel, BindingContext ui) : base(ui)
 		{
 			_viewModel = viewModel;
 

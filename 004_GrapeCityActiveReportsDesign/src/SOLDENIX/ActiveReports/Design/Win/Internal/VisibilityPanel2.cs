@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-    internal sealed partial class VisibilityPanel2 : DesignerPanelBase
+    internal sealed partial class VisibilityEditor2 : DesignerPanelBase
     {
         private sealed partial class VisibilityWrapper
         {
@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// The wrapper must exist before InitializeComponent, since editors created there may bind
         /// to it.
         /// </summary>
-        public VisibilityPanel2(IServiceProvider provider, ReportItem item)
+        public VisibilityEditor2(IServiceProvider provider, ReportItem item)
         {
             _serviceProvider = provider;
             _reportItem = item;

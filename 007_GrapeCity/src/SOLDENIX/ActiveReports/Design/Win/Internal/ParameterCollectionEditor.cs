@@ -17,12 +17,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// Grid wrapper for a data set Parameter; Context is the report component that
 	/// ExpressionActionEditor needs to open the expression dialog.
 	/// </summary>
-	internal sealed class ParameterItem
+	internal sealed class ParameterItem2
 	{
 		public readonly Parameter Parameter;
 		public readonly IComponent Context;
 
-		public ParameterItem(Parameter parameter, IComponent context = null)
+		public ParameterItem2(Parameter parameter, IComponent context = null)
 		{
 			Parameter = parameter;
 			Context = context;
@@ -45,12 +45,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 	}
 
-	internal sealed class ParameterItemList : List<ParameterItem>
+	internal sealed class ParameterItemList : List<ParameterItem2>
 	{
 		public ParameterItemList(IEnumerable<Parameter> parameters, IComponent context)
 		{
 			var component = context;
-			AddRange(parameters.Select(parameter => new ParameterItem(parameter, component)));
+			AddRange(parameters.Select(parameter => new ParameterItem2(parameter, component)));
 		}
 	}
 
@@ -91,14 +91,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			IList<Parameter> dataSetParameters = customData.CustomData.DataSetParameters;
 			var parameter = new Parameter { Name = GetNextParameterName(dataSetParameters) };
 			dataSetParameters.Add(parameter);
-			var objParameter = new ParameterItem(parameter, customData);
+			var objParameter = new ParameterItem2(parameter, customData);
 			return objParameter;
 		}
 
 		/// <inheritdoc />
 		protected override void DestroyInstance(object instance)
 		{
-			var item = (ParameterItem)instance;
+			var item = (ParameterItem2)instance;
 			var context = (CustomReportItem)Context.Instance;
 			var dataSetParameters = context.CustomData.DataSetParameters;
 			dataSetParameters.Remove(item.Parameter);
@@ -142,7 +142,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if (typeConverter == null)
 				return value;
 
-			var component = ((ParameterItem)context.Instance).Context;
+			var component = ((ParameterItem2)context.Instance).Context;
 			if (component == null)
 				return value;
 
