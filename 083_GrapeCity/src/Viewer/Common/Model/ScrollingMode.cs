@@ -4,6 +4,8 @@ namespace GrapeCity.Viewer.Common.Model
 	public enum ScrollingMode
 	{
 		Virtualization,
-		Paged
+		Paged,
+		// The continuous (not paged) scrolling that the designer's and the 007/077 viewers' ScrollingMode default to.
+		Continuous = Virtualization
 	}
 }

@@ -15,16 +15,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     }
 
     /// <summary>
-    /// Raises PropertyChanged so bindings can refresh CanGoNext and the connection values.
+    /// The connection page's settings under 007's name: 077's IConnectionSettings (the same
+    /// ConnectionString, ConnectionExpression and CanGoNext, raising PropertyChanged).
     /// </summary>
-    internal interface DataSourceModelBase : INotifyPropertyChanged
+    internal interface DataSourceModelBase : IConnectionSettings
     {
-        /// <summary>
-        /// The connection is given both as a plain string and as an expression.
-        /// </summary>
-        string ConnectionString { get; }
-        ExpressionInfo ConnectionExpression { get; }
-        bool CanGoNext { get; }
     }
 
     /// <summary>
