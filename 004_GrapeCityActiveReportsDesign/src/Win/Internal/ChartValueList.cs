@@ -282,9 +282,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// Stops at the first failing value, selects it in the list so the user sees which one is
         /// wrong, and returns its message; values that are not IValidatable are skipped.
         /// </summary>
-        ValidationMessage IValidatable.Validate()
+        global::GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ValidationResult IValidatable.Validate()
         {
-            ValidationMessage validationResult = default;
+            global::GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ValidationResult validationResult = default;
 
             foreach (var dv in _values)
             {
@@ -310,7 +310,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             // An empty list counts as valid.
             IsValid = true;
-            return ValidationMessage.Valid;
+            return global::GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ValidationResult.Valid;
         }
     }
 

@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
         }
 
-        public ValidationMessage Validate()
+        public ValidationResult Validate()
         {
             // A caption counts as valid only when it parses as an expression and is not blank. A
             // null or whitespace caption is always reported as InvalidCaption.
@@ -50,9 +50,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             IsValid = expressionInfo.IsValid();
             if (IsValid && !string.IsNullOrWhiteSpace(Caption))
             {
-                return ValidationMessage.Valid;
+                return ValidationResult.Valid;
             }
-            return new ValidationMessage(ValidationErrorCode.InvalidCaption);
+            return new ValidationResult(ValidationErrorCode.InvalidCaption);
         }
     }
 }

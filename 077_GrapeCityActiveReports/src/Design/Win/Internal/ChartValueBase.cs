@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             set { SetProperty(ref _isValid, value, null, nameof(IsValid)); }
         }
 
-        public ValidationErrorInfo Validate()
+        public ValidationResult Validate()
         {
             // The caption is parsed as an expression, so text that is not a valid expression is
             // rejected even when it is not blank.
@@ -41,8 +41,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             // A blank caption is an error but leaves IsValid as the parser set it.
             if (!IsValid || string.IsNullOrWhiteSpace(Caption))
-                return new ValidationErrorInfo(GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ValidationErrorCode.InvalidCaption);
-            return ValidationErrorInfo.Valid;
+                return new ValidationResult(GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ValidationErrorCode.InvalidCaption);
+            return ValidationResult.Valid;
         }
     }
 }

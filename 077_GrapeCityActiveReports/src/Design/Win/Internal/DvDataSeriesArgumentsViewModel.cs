@@ -270,9 +270,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// Stops at the first value with a nonzero ErrorCode, selects it in the editor so the user
 		/// sees it, and sets IsValid to false; if every value passes, IsValid is set back to true.
 		/// </summary>
-		ValidationErrorInfo IValidatable.Validate()
+		ValidationResult IValidatable.Validate()
 		{
-			ValidationErrorInfo result = default;
+			ValidationResult result = default;
 			foreach (var vm in _toolbarModels)
 			{
 				var validatable = (IValidatable)vm;
@@ -287,7 +287,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return result;
 			}
 			IsValid = true;
-			return ValidationErrorInfo.Valid;
+			return ValidationResult.Valid;
 		}
 
 		#endregion

@@ -162,7 +162,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private class NullParameterValidator : ParentViewModel
 		{
-			public void ValidateDataSet(DataSetDefinition dataSet)
+			public void ValidateDataSet(IDataSetItem dataSet)
 			{
 			}
 

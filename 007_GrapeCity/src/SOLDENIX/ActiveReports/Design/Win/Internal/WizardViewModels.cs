@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         ValidationState ValidationState { get; set; }
         Task ValidateQueryAsync(DataSourceWizard.QueryValidationSettings settings);
         void ValidateDataSet(IDataSetItem dataSet);
-        void ValidateParameter(IParameterItem parameter, bool force);
+        void ValidateParameter(IParameterViewModel parameter, bool force);
         bool ValidateResource(string resource);
     }
 }
