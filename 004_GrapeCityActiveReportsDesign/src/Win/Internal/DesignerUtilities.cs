@@ -21,6 +21,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using System.Collections.Specialized;
 using GrapeCity.ActiveReports.PageReportModel;
+using BorderStyle = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BorderStyle;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
