@@ -15,14 +15,16 @@ using GrapeCity.ActiveReports.Rendering.DataProcessing;
 using GrapeCity.Enterprise.Data.DataEngine;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using Parameter = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.Parameter;
-using ParameterValue = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValue;
-using ParameterState = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterState;
-using ParameterCollection = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterCollection;
 using GrapeCity.Enterprise.Data.DataEngine.DataProcessing;
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
+	using Parameter = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.Parameter;
+	using ParameterValue = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValue;
+	using ParameterState = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterState;
+	using ParameterCollection = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterCollection;
+	using ParameterValueCollection = GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterValueCollection;
+
 	internal static class ParameterConverter
 	{
 		public static string SelectAllValue = "$selectAll";
@@ -102,7 +104,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 				string displayFormat = p?.DisplayFormat;
 				if (string.IsNullOrEmpty(displayFormat))
 				{
-					displayFormat = !param.DisplayFormat.IsNullOrEmpty() ? (string)param.DisplayFormat : string.Empty;
+					displayFormat = !string.IsNullOrEmpty(param.DisplayFormat) ? param.DisplayFormat : string.Empty;
 				}
 
 				yield return new
@@ -160,7 +162,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 				{
 					pageReport.ConfigurationProvider = config.Config;
 				}
-				reportParameters = pageReport.Document.Parameters.Select(p => p.InternalParameter);
+				reportParameters = pageReport.Document.Parameters;
 			}
 			else if (report is PageReportModel.Report)
 			{
@@ -328,7 +330,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 							var selectAll = IsSelectAll(paramValues.FirstOrDefault());
 							// Valid values are refreshed only when the parameter state allows it;
 							// the values are cleared again because refreshing can fill them.
-							if (!skipValidValues && p.State != GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterState.MissingValidValue && p.State != GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterState.InvalidValidValue)
+							if (!skipValidValues && p.State != GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterState.MissingValidValue && p.State != GrapeCity.ActiveReports.Core.Rendering.ReportParameters.ParameterState.DynamicValuesUnavailable)
 							{
 								p.RefreshParameterValues();
 								p.Values.Clear();

@@ -31,8 +31,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 			var reportSnapshot = rdlDocument.Snapshot.ApplyInteractivity(
 				rdlDocument.ReportStore,
 				exportSettings.Interactivity,
-				rdlDocument.CustomContext,
-				exportSettings.Filters);
+				rdlDocument.CustomContext);
 
 			// The second argument is always an empty string here.
 			var reportInfoService = new ReportInformationProvider(
@@ -48,24 +47,14 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 				Services = serviceProvider
 			};
 
-			// Evaluation errors appear in the output only when the configuration enables them;
-			// otherwise the generic "#Error" text stands in for the failure.
-			var renderingOptions = new RenderingOptions()
-			{
-				ErrorsRenderingMode = serviceProvider.Configuration.ShowEvaluationErrors() ? ErrorsRenderingMode.Always : ErrorsRenderingMode.NoErrors,
-				ErrorGenericMessage = "#Error"
-			};
-
 			// The null argument leaves that build option unset for this call.
 			return rdlDocument.ReportStore.BuildReport(
 				reportSnapshot, 
-				rdlDocument.IsLoadedFromSnapshot,
 				rdlDocument.Parameters, 
 				renderingConfig, 
 				null,
 				exportSettings.Interactivity,
-				rdlDocument.CustomContext,
-				renderingOptions 
+				rdlDocument.CustomContext
 				);
 		}
 
@@ -78,14 +67,12 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 			var reportSnapshot = rdlDocument.Snapshot.ApplyInteractivity(
 				rdlDocument.ReportStore,
 				null,
-				rdlDocument.CustomContext,
-				filters);
+				rdlDocument.CustomContext);
 
 			// The cast assumes the store always builds a ReportBase; any other type would throw
 			// InvalidCastException.
 			return ((ReportBase)rdlDocument.ReportStore.BuildReport(
 					reportSnapshot,
-					rdlDocument.IsLoadedFromSnapshot,
 					rdlDocument.Parameters,
 					null,
 					null,
@@ -146,7 +133,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 
 				if (serviceType == typeof(IImageConverterService))
 				{
-					return ExportFactories.GetImageConverter();
+					return MetricsFactory.GetImageConverter();
 				}
 
 				if (serviceType == typeof(IImageLocatorServiceFactory))

@@ -31,6 +31,8 @@ using RenderSettings = GrapeCity.ActiveReports.Aspnetcore.Viewer.Services.Render
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
+  using PdfPermissions = GrapeCity.ActiveReports.Export.Pdf.Section.PdfPermissions;
+
   using RenderFormat = GrapeCity.ActiveReports.Web.Viewer.Services.RenderFormat;
   using ReportType = GrapeCity.ActiveReports.Web.Viewer.Services.ReportType;
   using ExportSettings = GrapeCity.ActiveReports.Web.Viewer.Services.ExportSettings;
@@ -473,7 +475,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
       {
         switch (info.OutputKind)
         {
-          case HtmlOutputKind.Markup:
+          case HtmlOutputKind.Html:
           {
             string contents;
             using (var reader = new StreamReader(info.OutputStream))
@@ -490,7 +492,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
             OnPageRendered?.Invoke();
             break;
           }
-          case HtmlOutputKind.PngImage:
+          case HtmlOutputKind.BitmapImage:
           case HtmlOutputKind.JpegImage:
           {
             var name = (_imageIndex++) + (info.OutputKind == HtmlOutputKind.JpegImage ? ".jpeg" : ".png");
@@ -505,7 +507,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
             // kinds return an empty string.
             return name;
           }
-          case HtmlOutputKind.TableOfContents:
+          case HtmlOutputKind.TableOfContent:
           {
             // parse TOC links
             string tocHtmlContents;
@@ -560,7 +562,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
         string extension;
         switch (info.OutputKind)
         {
-          case HtmlOutputKind.PngImage:
+          case HtmlOutputKind.BitmapImage:
           {
             contentType = @"image/png";
             extension = ".png";
@@ -572,8 +574,8 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
             extension = ".jpeg";
             break;
           }
-          case HtmlOutputKind.Markup:
-          case HtmlOutputKind.MultiPageMarkup:
+          case HtmlOutputKind.Html:
+          case HtmlOutputKind.Frame:
           {
             isMarkup = true;
             contentType = "text/html";

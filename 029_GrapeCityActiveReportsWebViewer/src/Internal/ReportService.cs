@@ -41,6 +41,8 @@ using RenderSettings = GrapeCity.ActiveReports.Aspnetcore.Viewer.Services.Render
 
 namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 {
+	using StreamWrapper = GrapeCity.ActiveReports.Viewer.Win.Internal.Export.SingleStreamStreamProvider;
+
 	using FontResolverAdapter = GrapeCity.ActiveReports.Internal.FontResolverAdapter;
 	using ReportType = GrapeCity.ActiveReports.Web.Viewer.Services.ReportType;
 	using ViewerType = GrapeCity.ActiveReports.Web.Viewer.Services.ViewerType;
@@ -149,8 +151,8 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 						var settingsRE = new WordExportSettings(exportSettings.Settings)
 						{
 							EmbedFonts = Enum.TryParse(embedFontsMode, out FontEmbeddingMode embedFonts) &&
-							             embedFonts == FontEmbeddingMode.EmbedSubset
-								? FontsEmbeddingMode.EmbedSubset
+							             embedFonts == FontEmbeddingMode.True
+								? FontsEmbeddingMode.All
 								: FontsEmbeddingMode.None
 						};
 						DocxRenderer.Render(report, stream, settingsRE, MetricsFactory.GetRenderersFactory(fonts, lineBreaking, false), cancel,
@@ -422,7 +424,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 			}
 			else
 			{
-				reportParameters = pageReport.Document.Parameters.Select(p => p.InternalParameter);
+				reportParameters = pageReport.Document.Parameters;
 			}
 			// Parameters are ordered so that those others depend on are handled first; applying
 			// values out of order could evaluate dependent defaults or valid values against stale
@@ -443,7 +445,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 
 			// The first parameter that is not valid aborts rendering; its error code and name go
 			// into the exception data for the caller to report.
-			var validParam = reportParameters.FirstOrDefault(r => r.State != ParameterState.Valid);
+			var validParam = reportParameters.FirstOrDefault(r => r.State != ParameterState.HasValidValue);
 			if (validParam != null)
 			{
 				var newEX = new Exception(validParam.ErrorMessage);
@@ -470,7 +472,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 			// fetched.
 			if (!reportConfig.GetSkipReportValidation())
 			{
-				store.ValidateReport();
+				store.ValidateReport(ValidationMode.BeforeProcessing);
 			}
 
 			var dataTreeBuilderConfig = new DataTreeBuilderConfig

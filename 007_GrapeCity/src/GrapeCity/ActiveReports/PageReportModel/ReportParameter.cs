@@ -100,6 +100,8 @@ namespace GrapeCity.ActiveReports.PageReportModel
 
 		public string DisplayFormat { get; set; }
 
+		public EnableEmptyArray EnableEmptyArray { get; set; }
+
 		//	<xs:element name="SelectAllValue" type="Expression" minOccurs="0" />
 		public ExpressionInfo SelectAllValue
 		{
@@ -171,6 +173,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 				UsedInQuery = UsedInQuery,
 				SelectAllValue = SelectAllValue,
 				DisplayFormat = DisplayFormat,
+				EnableEmptyArray = EnableEmptyArray,
 				ValidValues = ValidValues.Clone(),
 				DefaultValue = DefaultValue.Clone()
 			};
