@@ -368,7 +368,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer
             return list;
         }
 
-        private static Func<LocateDataSourceArgs, object> InitDefaultLocateDataSource(IReportViewerBackendApi backendApi)
+        private static Func<GrapeCity.ActiveReports.Rendering.LocateDataSourceArgs, object> InitDefaultLocateDataSource(IReportViewerBackendApi backendApi)
         {
             return lds =>
             {

@@ -31,6 +31,28 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 			return ImageConverterService.InstanceExport;
 		}
 
+		/// <summary>
+		/// Encrypts a rendered .docx in place with the security settings' password, as the page Word export does.
+		/// </summary>
+		public static void EncryptDocx(System.IO.Stream stream, GrapeCity.ActiveReports.Export.Word.WordSecurity security)
+		{
+			GrapeCity.ActiveReports.Export.Word.Page.WordRenderingExtension.Encrypt(stream, security);
+		}
+
+		/// <summary>
+		/// The custom context of a page report's expressions: its custom code ("Code"), built as PageDocument builds it;
+		/// the holder's DisposeDomain releases the assembly loader the code is compiled with.
+		/// </summary>
+		public static CustomContextHolder GetRdlCustomContext(GrapeCity.ActiveReports.Configuration.IConfigurationManager config)
+		{
+			var loader = new GrapeCity.ActiveReports.Core.Scripting.AssemblyLoader();
+			var context = new System.Collections.Generic.Dictionary<string, System.Func<CustomContextArgs, object>>
+			{
+				{ "Code", args => GrapeCity.ActiveReports.Core.Scripting.ReportCustomCodeBuilder.Build(args.Report, null, loader, () => args.Parameters) }
+			};
+			return new CustomContextHolder(context, loader.Dispose);
+		}
+
 		public static ITextMetricsProvider GetTextMetricsProvider(IFontsFactory fonts, LineBreakingAlgorithm lineBreaking)
 		{
 			return new TextMetricsProvider(fonts, new TextMetricsProvider.TextSettings { LineBreaking = lineBreaking });

@@ -64,20 +64,9 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 		/// </summary>
 		static public InteractiveData GetInteractivityTree(this RenderContext2 rdlDocument, InteractiveFilterState[] filters)
 		{
-			var reportSnapshot = rdlDocument.Snapshot.ApplyInteractivity(
-				rdlDocument.ReportStore,
-				null,
-				rdlDocument.CustomContext);
-
-			// The cast assumes the store always builds a ReportBase; any other type would throw
-			// InvalidCastException.
-			return ((ReportBase)rdlDocument.ReportStore.BuildReport(
-					reportSnapshot,
-					rdlDocument.Parameters,
-					null,
-					null,
-					null,
-					rdlDocument.CustomContext)).InteractiveData;
+			// This engine's built report carries no InteractiveData (as PageDocument.Interactivity
+			// says): there is no tree, and the callers answer an empty one.
+			return null;
 		}
 
 		/// <summary>

@@ -340,7 +340,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 
       if (_context.LineBreaking.HasValue)
       {
-        sectionReport.Document.SetLineBreaking(_context.LineBreaking.Value);
+        sectionReport.Document.SetLineBreaking((GrapeCity.ActiveReports.Core.Document.Drawing.Gc.LineBreakingAlgorithm)_context.LineBreaking.Value);
       }
 
       DocumentNameExtensions.SetNameIfDefault(sectionReport.Document, reportId);
@@ -451,7 +451,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
           values = ParameterConverter2.GetDefaultValue(parameter);
         }
 
-        return new w<object[], object[]>(values, new object[0]);
+        return (object)new { values, validValues = new object[0] };
       });
     }
 

@@ -170,7 +170,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 
 						// Encryption runs after rendering because it works on the finished
 						// document in the buffer.
-						MetricsFactory.EncryptDocx(stream, settingsRE.SecuritySettings);
+						MetricsFactory.EncryptDocx(stream, new GrapeCity.ActiveReports.Export.Word.Page.Settings(exportSettings.Settings).SecuritySettings);
 					}
 
 					// The ".docm" extension is chosen when automatic TOC update is requested,
@@ -487,7 +487,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 				DataProviders = _config.DataProvidersFactory
 			};
 			var customContext = MetricsFactory.GetRdlCustomContext(reportConfig);
-			var data = DataTreeBuilder.BuildData(store, cancel, null, dataTreeBuilderConfig, dataParameters, null, info, customContext?.Context);
+			var data = DataTreeBuilder.BuildData(store, cancel, null, dataTreeBuilderConfig, dataParameters, (GrapeCity.Enterprise.Data.DataEngine.DataProcessing.InteractiveState)null, info, customContext?.Context);
 
 			// Slicers are evaluated to their initial state and stored in the snapshot along with
 			// the data, so the first render shows the default slicer selections.

@@ -215,7 +215,7 @@ namespace GrapeCity.ActiveReports.Export.Word.Page
             public string MimeType => "application/x-font-ttf";
         }
 
-        static void Encrypt(Stream stream, WordSecurity securitySettings)
+        internal static void Encrypt(Stream stream, WordSecurity securitySettings)
         {
             // Without a password the document is left unencrypted and untouched.
             if (string.IsNullOrEmpty(securitySettings.Password))

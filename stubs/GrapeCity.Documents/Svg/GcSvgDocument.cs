@@ -47,6 +47,8 @@ namespace GrapeCity.Documents.Svg
             }
         }
 
+        public void Save(TextWriter writer) => Save(writer, null);
+
         public void Save(TextWriter writer, object settings)
         {
             var text = new System.Text.StringBuilder();

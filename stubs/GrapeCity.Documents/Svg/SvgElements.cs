@@ -8,11 +8,16 @@ using System.Xml;
 
 namespace GrapeCity.Documents.Svg
 {
+    public enum SvgLengthUnits { Number, CSSPixel }
+
     public struct SvgLength
     {
-        public SvgLength(float value) { Value = value; }
+        public static readonly SvgLength Zero = new SvgLength(0);
+        public SvgLength(float value) { Value = value; Units = SvgLengthUnits.Number; }
+        public SvgLength(float value, SvgLengthUnits units) { Value = value; Units = units; }
         public float Value { get; }
-        public override string ToString() => Value.ToString("0.###", CultureInfo.InvariantCulture);
+        public SvgLengthUnits Units { get; }
+        public override string ToString() => Value.ToString("0.###", CultureInfo.InvariantCulture) + (Units == SvgLengthUnits.CSSPixel ? "px" : "");
     }
 
     public class SvgAttribute
@@ -29,6 +34,7 @@ namespace GrapeCity.Documents.Svg
     public class SvgCustomAttribute : SvgAttribute
     {
         public SvgCustomAttribute(string name, string value, string attributeNamespace) : base(name, value, attributeNamespace) { }
+        public SvgCustomAttribute(string name, string value) : base(name, value, null) { }
     }
 
     public abstract class SvgElement
@@ -79,6 +85,9 @@ namespace GrapeCity.Documents.Svg
         public SvgLength? Y { get; set; }
         public SvgLength? Width { get; set; }
         public SvgLength? Height { get; set; }
+        public float? FillOpacity { get; set; }
+        public float? StrokeOpacity { get; set; }
+        public SvgLength? StrokeWidth { get; set; }
 
         internal override IEnumerable<KeyValuePair<string, string>> OwnAttributes()
         {
@@ -86,8 +95,13 @@ namespace GrapeCity.Documents.Svg
             if (Y.HasValue) yield return new KeyValuePair<string, string>("y", Y.Value.ToString());
             if (Width.HasValue) yield return new KeyValuePair<string, string>("width", Width.Value.ToString());
             if (Height.HasValue) yield return new KeyValuePair<string, string>("height", Height.Value.ToString());
+            if (FillOpacity.HasValue) yield return new KeyValuePair<string, string>("fill-opacity", FillOpacity.Value.ToString(CultureInfo.InvariantCulture));
+            if (StrokeOpacity.HasValue) yield return new KeyValuePair<string, string>("stroke-opacity", StrokeOpacity.Value.ToString(CultureInfo.InvariantCulture));
+            if (StrokeWidth.HasValue) yield return new KeyValuePair<string, string>("stroke-width", StrokeWidth.Value.ToString());
         }
     }
+
+    public class SvgTextElement : SvgElement { public SvgTextElement() : base("text") { } }
 
     public class SvgAnchorElement : SvgElement { public SvgAnchorElement() : base("a") { } }
 

@@ -59,6 +59,7 @@ namespace GrapeCity.Documents.Text
         public Font[] GetFallbackFonts() => _fallbackFonts.ToArray();
         public void AppendEudcFonts(params Font[] fonts) => _eudcFonts.AddRange(fonts.Where(f => f != null));
         public Font[] GetEudcFonts() => _eudcFonts.ToArray();
+        public void ClearEudcFonts() => _eudcFonts.Clear();
         public void AppendFallbackFontFamilies(params string[] families) => _fallbackFamilies.AddRange(families);
         public string[] GetFallbackFontFamilies() => _fallbackFamilies.ToArray();
 
