@@ -89,6 +89,22 @@ namespace GrapeCity.ActiveReports.Web.Design
         }
 
         /// <summary>
+        /// Lets a dictionary initializer take key/value pairs (the assembly references of the web.config editor).
+        /// </summary>
+        public static void Add(this IDictionary<string, string> dictionary, KeyValuePair<string, string> pair)
+        {
+            dictionary.Add(pair.Key, pair.Value);
+        }
+
+        /// <summary>
+        /// string.Format with the string as the format, in the invariant culture.
+        /// </summary>
+        public static string Fmt(this string format, params object[] args)
+        {
+            return string.Format(System.Globalization.CultureInfo.InvariantCulture, format, args);
+        }
+
+        /// <summary>
         /// Returns an empty string for a missing property, a null value or any automation failure,
         /// so callers can't tell these apart.
         /// </summary>
