@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
 	internal sealed class LayerCollection : DesignCollection<MapLayer, LayerDesigner>
 	{
 		private LayerCollection(Map map, MapDesigner mapDesigner)

@@ -7,6 +7,7 @@ using System.ComponentModel.Design;
 using System.Globalization;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+    using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     /// <summary>
     /// Contains methods for constructing DataSet Designer for Winforms, based on the provided data source.
     /// </summary>

@@ -1,10 +1,10 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using System;
-using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+	using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 	/// <summary>
 	/// Base class for a wizard panel where user selects fields for the series.
 	/// </summary>

@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+    using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
     /// <summary>
     /// Snapshot of the axes, each wrapped in an AxisComponent when the collection is built.
     /// </summary>

@@ -6,6 +6,7 @@ using PlotArea = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.PlotA
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+    using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
     /// <summary>
     /// Wraps the plot area's style and axes for design-time rendering.
     /// </summary>

@@ -11,6 +11,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+    using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
     /// <summary>
     /// Preview plot built from a cloned definition, so stub series, groupings and legend fields
     /// never touch the report's own Plot.

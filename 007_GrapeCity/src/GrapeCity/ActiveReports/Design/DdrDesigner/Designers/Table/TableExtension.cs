@@ -1,8 +1,8 @@
 using GrapeCity.ActiveReports.PageReportModel;
-using Table = GrapeCity.ActiveReports.PageReportModel.Table;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {
+    using Table = GrapeCity.ActiveReports.PageReportModel.Table;
     internal static class TableExtension
     {
         public static bool HasMultipleDefaultCollections(this Table table)

@@ -5,10 +5,10 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Commands;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters;
 using GrapeCity.ActiveReports.PageReportModel;
 using CommandId = GrapeCity.ActiveReports.Design.DdrDesigner.Commands.CommandId;
-using Table = GrapeCity.ActiveReports.PageReportModel.Table;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {
+    using Table = GrapeCity.ActiveReports.PageReportModel.Table;
     /// <summary>
     /// Exposes table-level design properties, the cell collection and MaxDetailsPerPage, to the
     /// property grid.
