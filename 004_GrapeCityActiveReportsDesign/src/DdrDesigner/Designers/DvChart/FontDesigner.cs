@@ -1,10 +1,8 @@
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvMap;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.ActiveReports.Design.Extensibility;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl;

@@ -7,7 +7,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Resources.SmartPanels;
 using GrapeCity.ActiveReports.PageReportModel;
-using ChartAxis = GrapeCity.ActiveReports.PageReportModel.Chart.Axis;
+using ChartAxis = GrapeCity.ActiveReports.PageReportModel.DV.Axis;
 using Res = GrapeCity.ActiveReports.Design.Resources.SmartPanels;
 
 

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.Con
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Resources.SmartPanels;
-using ChartAxis = GrapeCity.ActiveReports.PageReportModel.Chart.Axis;
+using ChartAxis = GrapeCity.ActiveReports.PageReportModel.DV.Axis;
 using GrapeCity.ActiveReports.PageReportModel;
 using Res = GrapeCity.ActiveReports.Design.Resources.SmartPanels;
 

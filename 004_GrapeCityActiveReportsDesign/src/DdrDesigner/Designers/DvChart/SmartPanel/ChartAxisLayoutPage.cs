@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Resources.SmartPanels;
-using ChartAxis = GrapeCity.ActiveReports.PageReportModel.Chart.Axis;
+using ChartAxis = GrapeCity.ActiveReports.PageReportModel.DV.Axis;
 using Res = GrapeCity.ActiveReports.Design.Resources.SmartPanels;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel

@@ -1,15 +1,12 @@
 using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Drawing;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensability.UI;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using GrapeCity.ActiveReports.Design.DdrDesigner.EventSink;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Dialog;
 using GrapeCity.ActiveReports.Internal;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 

@@ -1,13 +1,8 @@
-using GrapeCity.ActiveReports.Design.DdrDesigner.Common.UI.Control;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Groups;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.Helpers;
-using GrapeCity.ActiveReports.Design.Common;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Common.UI.Forms;
 using System;
 using System.Collections;
 using System.ComponentModel;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Resources;

@@ -7,7 +7,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.Design;
 
 using GrapeCity.ActiveReports.Design.Win.Internal;
 

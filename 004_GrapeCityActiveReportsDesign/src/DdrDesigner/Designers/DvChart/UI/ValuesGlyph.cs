@@ -1,17 +1,10 @@
 using System;
 using System.Drawing.Drawing2D;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.DdrDesigner.BaseControl;
 using System.ComponentModel.Design;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Dom;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility.Ddue;
 using System.Windows.Forms.Design;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility;
-using GrapeCity.ActiveReports.Design.Win.UiContext;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility.NativeUi;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility.Surface;
 using CoreRes =  GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
 using GrapeCity.ActiveReports.Design.Resources;
 using System.Linq;

@@ -1,14 +1,12 @@
 using System.ComponentModel;
 using System.Drawing;
 using System.Collections.Generic;
-using GrapeCity.ActiveReports.Design.Win.Editors.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.Conversion;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.Converters;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.TypeEditors;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Expressions;
 

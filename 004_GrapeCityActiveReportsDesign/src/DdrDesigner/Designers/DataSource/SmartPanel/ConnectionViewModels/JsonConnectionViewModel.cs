@@ -13,6 +13,7 @@ using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionViewModels
 {
+	using JsonConnectionBuilder = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionBuilders.JsonConnectionBuilder;
 	/// <summary>
 	/// View model for a JSON data source; the source kind and schema kind are inferred from the
 	/// builder and kept in step with its changes.

@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionBuilders;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.Viewer.Common.Model.Localization;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionViewModels
 {

@@ -21,6 +21,8 @@ using SizeF = System.Drawing.SizeF;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using DesignerActionList = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
+	using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 	/// <summary>
 	/// Designer for <see cref="Line"/>.
 	/// </summary>

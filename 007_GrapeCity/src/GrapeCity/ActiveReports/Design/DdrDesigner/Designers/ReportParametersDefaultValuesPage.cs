@@ -13,7 +13,6 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
-  using NonQueriedValuesEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DefaultValuesPage.NonQueriedValuesEditor;
   internal sealed class ReportParametersDefaultValuesPage : DesignerActionPage
   {
     private ChildPanelHeadingLabel _headingLabel;

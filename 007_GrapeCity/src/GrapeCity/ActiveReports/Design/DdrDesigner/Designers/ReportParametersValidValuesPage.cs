@@ -14,7 +14,6 @@ using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
-    using NonQueriedValuesEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DefaultValuesPage.NonQueriedValuesEditor;
     internal class ReportParametersValidValuesPage : ReportPageBase
     {
         private ChildPanelHeadingLabel m_headingLabel;

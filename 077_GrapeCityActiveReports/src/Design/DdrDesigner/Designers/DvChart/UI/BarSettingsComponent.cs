@@ -1,7 +1,7 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
     using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-    using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
+    using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 
     /// <summary>
     /// Passes bar shape settings straight through without evaluation; a null value is forwarded as

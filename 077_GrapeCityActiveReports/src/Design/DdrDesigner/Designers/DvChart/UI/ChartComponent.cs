@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+    using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
     using System;
     using System.Collections.Generic;
     using System.ComponentModel.Design;
@@ -7,7 +8,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
     using System.Linq;
     using GrapeCity.ActiveReports.Core.Rendering;
     using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-    using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
+    using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
     using GrapeCity.ActiveReports.Design.Win.Internal;
     using GrapeCity.ActiveReports.PageReportModel;
     using GrapeCity.ActiveReports.Extensibility.Rendering;

@@ -3,8 +3,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
     using System;
     using GrapeCity.ActiveReports.Core.Rendering;
     using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-    using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
-    using GrapeCity.ActiveReports.Core.ReportItems.Chart.Rendering;
+    using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
     using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
     using GrapeCity.ActiveReports.PageReportModel;
 

@@ -3,7 +3,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
     using System.ComponentModel.Design;
     using GrapeCity.ActiveReports.Core.Rendering;
     using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-    using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
+    using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
     using GrapeCity.ActiveReports.Design.Win.Internal;
     using GrapeCity.Enterprise.Data.Expressions;
 

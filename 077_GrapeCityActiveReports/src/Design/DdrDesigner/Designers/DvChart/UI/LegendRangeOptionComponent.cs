@@ -2,7 +2,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
     using System;
     using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-    using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
+    using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 
     /// <summary>
     /// Read-only view of one legend range; the title is passed through unevaluated.

@@ -1,4 +1,4 @@
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;

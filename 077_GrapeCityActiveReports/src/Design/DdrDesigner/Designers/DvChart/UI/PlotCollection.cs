@@ -4,7 +4,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
     using System.Linq;
     using GrapeCity.ActiveReports.Core.Rendering;
     using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-    using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
+    using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 
     /// <summary>
     /// Wraps every plot at construction; plots added to the source collection afterwards are not

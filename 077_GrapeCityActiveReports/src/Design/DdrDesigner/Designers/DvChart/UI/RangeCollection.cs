@@ -3,7 +3,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
     using System.Collections.ObjectModel;
     using System.Linq;
     using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-    using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
+    using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 
     /// <summary>
     /// Wraps every range at construction; a null entry throws from the option adapter.

@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+	using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 	/// <summary>
 	/// Fake data point used to preview a chart before real data is bound; every value comes from
 	/// fixed tables offset by the y minimum.

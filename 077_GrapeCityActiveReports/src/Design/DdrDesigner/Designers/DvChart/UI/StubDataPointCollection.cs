@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerUI.Controls.Resources;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.Enterprise.Data.Expressions;
 

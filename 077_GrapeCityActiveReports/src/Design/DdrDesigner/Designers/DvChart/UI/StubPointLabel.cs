@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;

@@ -31,6 +31,7 @@ using SelectionTypes = System.ComponentModel.Design.SelectionTypes;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 {
+    using ContainerGlyph = GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.ContainerGlyph;
     public sealed partial class BandedListDesigner
     {
         /// <summary>

@@ -1,6 +1,5 @@
 using System.ComponentModel;
 using System.Reflection;
-using GrapeCity.ActiveReports.Design.Application;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 

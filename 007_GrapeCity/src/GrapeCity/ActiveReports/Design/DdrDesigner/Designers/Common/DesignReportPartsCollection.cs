@@ -1,6 +1,5 @@
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Reporting;
 using GrapeCity.ActiveReports.PageReportModel;
 using System;
 using System.Linq;

@@ -9,7 +9,6 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Design.Resources.Ddr;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.ActiveReports.Rendering.Components.DV;
-using GrapeCity.ActiveReports.Rendering.Core;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {

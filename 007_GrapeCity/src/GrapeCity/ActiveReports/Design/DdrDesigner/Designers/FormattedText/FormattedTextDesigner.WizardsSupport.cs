@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 {
+	using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 	public sealed partial class FormattedTextDesigner : CustomReportItemDesigner, IValidateable, IWizardProvider
 	{
 		/// <summary>

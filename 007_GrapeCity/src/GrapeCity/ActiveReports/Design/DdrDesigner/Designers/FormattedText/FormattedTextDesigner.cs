@@ -34,6 +34,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 {
+	using Image = System.Drawing.Image;
 	/// <summary>
 	/// FormattedText Designer class
 	/// </summary>

@@ -7,13 +7,11 @@ using System.Linq;
 using System.Reflection;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
-using GrapeCity.ActiveReports.Design.DdrDesigner.CodeModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.ActiveReports.Extensions.Design;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
@@ -29,7 +27,6 @@ using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensions.Serialization;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {

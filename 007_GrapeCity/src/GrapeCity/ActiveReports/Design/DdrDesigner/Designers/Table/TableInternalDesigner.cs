@@ -1,7 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Linq.Expressions;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Commands;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters;
 using GrapeCity.ActiveReports.PageReportModel;
 using CommandId = GrapeCity.ActiveReports.Design.DdrDesigner.Commands.CommandId;

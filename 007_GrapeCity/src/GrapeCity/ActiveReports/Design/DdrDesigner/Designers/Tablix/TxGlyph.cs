@@ -12,6 +12,7 @@ using Cursor = System.Windows.Forms.Cursor;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 {
+	using Point = System.Drawing.Point;
 	/// <exclude />
 	internal class TxGlyph : ControlBodyGlyph
 	{

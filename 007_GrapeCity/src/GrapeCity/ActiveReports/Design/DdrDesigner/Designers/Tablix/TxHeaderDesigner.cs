@@ -3,7 +3,6 @@ using System.ComponentModel;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.GcReportExplorer;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 {

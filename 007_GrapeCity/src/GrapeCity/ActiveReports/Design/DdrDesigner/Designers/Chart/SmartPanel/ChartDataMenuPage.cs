@@ -1,5 +1,3 @@
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.PageDesigner;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;

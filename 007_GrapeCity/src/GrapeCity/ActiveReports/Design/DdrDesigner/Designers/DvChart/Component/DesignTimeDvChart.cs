@@ -3,22 +3,19 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Shared;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.Impl;
 using GrapeCity.ActiveReports.Extensibility.Rendering.IO;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Specialized;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using GrapeCity.ActiveReports.PageReportModel.DV.BuiltIn;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
 {
+    using Position = GrapeCity.ActiveReports.PageReportModel.Position;
     internal class DesignTimeDvChart : IChart
     {
         /// <summary>

@@ -1,6 +1,5 @@
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;

@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.ActiveReports.Design.Extensibility;
-using GrapeCity.ActiveReports.Design.Extensibility.UI;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Controls;
 

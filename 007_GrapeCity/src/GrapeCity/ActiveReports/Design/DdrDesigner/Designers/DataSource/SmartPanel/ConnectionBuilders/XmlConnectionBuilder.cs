@@ -20,9 +20,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
 		[Editor(typeof(OptionalUiTypeEditor), typeof(UITypeEditor))]
 		[OptionalUiTypeEditorOptions(
-			openFileTitleResourceKey: nameof(XmlResources.XsltFileTypeEditor_OpenFileTitle),
-			filterResourceKey: nameof(XmlResources.XsltFileTypeEditor_Filter),
-			fileExtension: "xslt")]
+			openDialogTitleResourceKey: nameof(XmlResources.XsltFileTypeEditor_OpenFileTitle),
+			openDialogFilterResourceKey: nameof(XmlResources.XsltFileTypeEditor_Filter),
+			dropDownFilesExtension: "xslt")]
 		public string TransformationDoc
 		{
 			get => _transformationDoc;
