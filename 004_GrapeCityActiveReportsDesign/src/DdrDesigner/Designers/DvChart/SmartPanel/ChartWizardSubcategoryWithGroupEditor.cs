@@ -1,7 +1,7 @@
 using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding;
+using static GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI;

@@ -6,21 +6,18 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.DataCommand;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.DataCommand.Reporting;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.SmartPanelUITypeEditors;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.Win.Internal.UI.Selection;
 using GrapeCity.ActiveReports.Expressions;
-using GrapeCity.ActiveReports.Extensibility.Designers;
 using GrapeCity.ActiveReports.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {
+    using FplOnlyAttribute = GrapeCity.ActiveReports.PageReportModel.FplOnlyAttribute;
     internal sealed partial class TableDesigner : ReportItemDesigner, IReportItemCompositeDesigner, IGridDesigner, IComponentUpdateProvider, IFixedSizeDesigner, IWizardProvider, ILocalizationResources
     {
         [ShadowProperty("PropertyOverflowName", "PropertyOverflowNameDescription")]

@@ -7,25 +7,14 @@ using System.Linq;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Extensibility;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportItemsInformation;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Component;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Nesting;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Selection;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Serialization;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.ReportItems;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.ReportItems.Services;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Utilities;
 using GrapeCity.ActiveReports.Design.Win;
-using GrapeCity.ActiveReports.Design.Win.Extensibility.Page;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Toolbox;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {

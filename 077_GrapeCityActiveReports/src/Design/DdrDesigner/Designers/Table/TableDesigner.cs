@@ -19,6 +19,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {
+    using FplOnlyAttribute = GrapeCity.ActiveReports.PageReportModel.FplOnlyAttribute;
     [ToolboxItem(false)]
     [EditorBrowsable(EditorBrowsableState.Never)]
 
@@ -353,24 +354,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
                 return Parent == null ? minimalSize : DesignerHelpers.RestrictAtMaxSize(minimalSize, Parent.MaximalSize);
             }
         }
-
-        #region AddedColumn
-
-        public delegate void AddedColumnHandler(IList<Length> columnWidths);
-
-        #endregion
-
-        #region RemovedColumn
-
-        public delegate void RemovedColumnHandler(IList<Length> columnWidths);
-
-        #endregion
-
-        #region Resized
-
-        public delegate void ResizedTableHandler(IList<Length> columnWidths);
-
-        #endregion
 
         #region InitializeComponentDefaults -->
 

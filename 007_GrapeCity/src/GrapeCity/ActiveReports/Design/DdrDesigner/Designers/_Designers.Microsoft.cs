@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			}
 		}
 
-		public override global::GrapeCity.ActiveReports.Design.DdrDesigner.CompositionCapabilities CanAccept(object data)
+		public override global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.CompositionCapabilities CanAccept(object data)
 		{
 			if (!this.SupportsComposition)
 			{

@@ -4,7 +4,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using System;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using PropertySite = GrapeCity.ActiveReports.Design.Services.PropertySite;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common
 {

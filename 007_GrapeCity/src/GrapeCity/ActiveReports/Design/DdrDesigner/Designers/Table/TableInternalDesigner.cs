@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Linq.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters;
 using GrapeCity.ActiveReports.PageReportModel;
-using CommandId = GrapeCity.ActiveReports.Design.DdrDesigner.Commands.CommandId;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {

@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
         private Report _report;
         private PropertyDescriptor _propertyDescriptor;
         private readonly SchemaProvider _dataSourceSchemaProvider;
-        private readonly Services.UI.DesignerActionUI.Controls.IUserMessageProvider _userMessageProvider;
+        private readonly global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.IUserMessageProvider _userMessageProvider;
         private readonly DataSourceSchemaUpdateService _dataSourceSchemaUpdateService;
         private bool _isDisposed;
         private EventHandler _handleCreatedAction;
@@ -36,7 +36,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             // Any of these services may be missing; only the schema update service is null-checked
             // here.
             _dataSourceSchemaProvider = provider.GetService(typeof(SchemaProvider)) as SchemaProvider;
-            _userMessageProvider = ServiceProvider.GetService(typeof(Services.UI.DesignerActionUI.Controls.IUserMessageProvider)) as Services.UI.DesignerActionUI.Controls.IUserMessageProvider;
+            _userMessageProvider = ServiceProvider.GetService(typeof(global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.IUserMessageProvider)) as global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.IUserMessageProvider;
             _dataSourceSchemaUpdateService = ServiceProvider.GetService(typeof(DataSourceSchemaUpdateService)) as DataSourceSchemaUpdateService;
             _dataSource = dataSource;
             // Applies the enabled state recorded while no window handle existed.
@@ -182,7 +182,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             }
         }
 
-        public Services.UI.DesignerActionUI.Controls.IUserMessageProvider UserMessageProvier
+        public global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.IUserMessageProvider UserMessageProvier
         {
             get
             {

@@ -117,7 +117,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
 
         public IGlobalLegendOption Legend { get; }
 
-        public GrapeCity.ActiveReports.PageReportModel.DV.ChartPalette Palette => _chart.Palette;
+        public GrapeCity.ActiveReports.PageReportModel.ChartPalette Palette => _chart.Palette;
 
         /// <summary>
         /// Each palette entry is evaluated in order. An entry that gives null becomes the default

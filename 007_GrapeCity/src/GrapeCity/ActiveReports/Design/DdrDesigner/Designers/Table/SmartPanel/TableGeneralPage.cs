@@ -11,7 +11,7 @@ GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel.TablePageB
 		/// </summary>
 		/// <param name="designer">The Table designer.</param>
 		public TableGeneralPage(
-GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel.TableDesigner designer) 
+GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.TableDesigner designer) 
 				: base(designer, 
 @"General_Panel", 
 false)

@@ -6,7 +6,7 @@ using GrapeCity.BI.Data.DataProviders.Xml;
 using GrapeCity.Enterprise.Data.Expressions;
 using System.ComponentModel;
 using System.Drawing.Design;
-using XmlResources = GrapeCity.ActiveReports.Design.Resources.XmlResources;
+using XmlResources = GrapeCity.ActiveReports.Design.Resources.CommonResources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel.ConnectionBuilders
 {
