@@ -12,6 +12,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 {
+    using TickMark = GrapeCity.DataVisualization.Options.TickMark;
     internal sealed partial class DesignAxis : INotifyPropertyChanged
     {
         /// <summary>

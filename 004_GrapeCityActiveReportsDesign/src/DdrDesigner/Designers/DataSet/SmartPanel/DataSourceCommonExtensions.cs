@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
     /// <summary>
     /// Common extensions for data sources.
     /// </summary>
-    internal static class DataSourceCommonExtensions
+    internal static partial class DataSourceCommonExtensions
     {
         /// <summary>
         /// Gets the <see cref="ConnectionProperties" /> for <see cref="DataSource"/>.

@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
     /// <summary>
     /// ConnectionProperties reading extension for the Datasource class
     /// </summary>
-    internal static class DataSourceCommonExtensions
+    internal static partial class DataSourceCommonExtensions
     {
         /// <summary>
         /// A ConnectionProperties from the Datasource, for all types of Datasources.

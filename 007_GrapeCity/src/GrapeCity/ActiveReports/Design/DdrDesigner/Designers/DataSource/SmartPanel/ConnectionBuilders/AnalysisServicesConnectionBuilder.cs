@@ -135,6 +135,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 		public ExpressionInfo ConnectionString
 		{
 			get { return BuildConnectionString(); }
+			set { SetConnectionString(value); }
 		}
 
 		#endregion

@@ -24,7 +24,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
     /// A null builder means the instance was disposed, so an empty expression is returned instead
     /// of throwing.
     /// </summary>
-    public ExpressionInfo ConnectionString => _customConnectionStringBuilder == null ? ExpressionInfo.EmptyString : (ExpressionInfo) _customConnectionStringBuilder.BuildConnectionString();
+    public ExpressionInfo ConnectionString
+    {
+      get => _customConnectionStringBuilder == null ? ExpressionInfo.EmptyString : (ExpressionInfo) _customConnectionStringBuilder.BuildConnectionString();
+      set => SetConnectionString(value);
+    }
 
     public event EventHandler ConnectionStringChanged;
 

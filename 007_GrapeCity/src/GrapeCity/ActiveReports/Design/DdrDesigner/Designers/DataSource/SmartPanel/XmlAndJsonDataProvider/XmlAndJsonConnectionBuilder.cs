@@ -127,7 +127,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             set => _providerType = value;
         }
 
-        public ExpressionInfo ConnectionString => BuildConnectionString();
+        public ExpressionInfo ConnectionString
+        {
+            get => BuildConnectionString();
+            set => SetConnectionString(value);
+        }
 
         void ParseConnectionString(ExpressionInfo cs)
         {

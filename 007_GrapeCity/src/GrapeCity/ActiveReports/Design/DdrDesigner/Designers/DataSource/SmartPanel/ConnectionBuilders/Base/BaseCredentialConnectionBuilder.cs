@@ -181,7 +181,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 			}
 		}
 
-		public ExpressionInfo ConnectionString => BuildConnectionString();
+		public ExpressionInfo ConnectionString
+		{
+			get => BuildConnectionString();
+			set => SetConnectionString(value);
+		}
 
 		private void OnConnectionPropertyChanged()
 		{
