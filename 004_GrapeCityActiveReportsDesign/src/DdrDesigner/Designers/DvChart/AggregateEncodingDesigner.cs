@@ -13,6 +13,7 @@ using AggregateEncoding = GrapeCity.ActiveReports.PageReportModel.DV.ValueAggreg
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using LegendType = GrapeCity.DataVisualization.Options.LegendType;
     internal partial class AggregateEncodingDesigner : ItemDesignerBase<AggregateEncoding>, IReportItemChild
     {
         /// <summary>

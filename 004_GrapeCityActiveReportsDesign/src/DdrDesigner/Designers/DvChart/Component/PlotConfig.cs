@@ -13,6 +13,13 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
 {
+    using TextPosition = GrapeCity.DataVisualization.Options.TextPosition;
+    using ShowNulls = GrapeCity.DataVisualization.Options.ShowNulls;
+    using OverlappingLabels = GrapeCity.DataVisualization.Options.OverlappingLabels;
+    using LinePosition = GrapeCity.DataVisualization.Options.LinePosition;
+    using LineAspect = GrapeCity.DataVisualization.Options.LineAspect;
+    using ClippingMode = GrapeCity.DataVisualization.Options.ClippingMode;
+    using AxisMode = GrapeCity.DataVisualization.Options.AxisMode;
     /// <summary>
     /// Adapts a page-model plot config to the renderer's IPlotConfig4. Scalar settings are read
     /// live from the model on each access, while styles, text, tooltip, bar options and collections

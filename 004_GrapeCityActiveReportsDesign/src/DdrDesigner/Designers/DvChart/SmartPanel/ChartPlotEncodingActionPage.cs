@@ -12,6 +12,7 @@ using Action = GrapeCity.ActiveReports.PageReportModel.Action;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+  using LegendType = GrapeCity.DataVisualization.Options.LegendType;
   /// <summary>
   /// Edits the click action of one legend encoding, chosen in the constructor.
   /// </summary>

@@ -18,6 +18,7 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+    using AxisType = GrapeCity.DataVisualization.Options.AxisType;
     /// <summary>
     /// Wizard page with the palette editor, links that select a chart part for editing, and a
     /// bordered bitmap preview of the chart.

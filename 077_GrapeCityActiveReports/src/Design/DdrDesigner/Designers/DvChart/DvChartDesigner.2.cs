@@ -22,6 +22,7 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+	using ChartModel = GrapeCity.ActiveReports.Rendering.Components.DV.ChartModel;
 	internal struct Area
 	{
 		public Rectangle Rectangle;

@@ -9,6 +9,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+    using DetailLevel = GrapeCity.DataVisualization.Options.DetailLevel;
     /// <summary>
     /// Design-time adapter that exposes an Overlay definition as IOverlay, evaluating its
     /// expression fields through the designer's evaluator.

@@ -12,6 +12,8 @@ using System.Text.RegularExpressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+    using TextPosition = GrapeCity.DataVisualization.Options.TextPosition;
+    using LinePosition = GrapeCity.DataVisualization.Options.LinePosition;
     /// <summary>
     /// Design-time label for a stub data point, built from the series label definition instead of
     /// evaluated report data.

@@ -15,6 +15,14 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
 {
+    using ValueScaleType = GrapeCity.DataVisualization.Options.ValueScaleType;
+    using VAlign = GrapeCity.DataVisualization.Options.VAlign;
+    using TickMark = GrapeCity.DataVisualization.Options.TickMark;
+    using Orientation = GrapeCity.DataVisualization.Chart.Orientation;
+    using LegendType = GrapeCity.DataVisualization.Options.LegendType;
+    using HAlign = GrapeCity.DataVisualization.Options.HAlign;
+    using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+    using AxisPosition = GrapeCity.DataVisualization.Options.AxisPosition;
     using Position = GrapeCity.ActiveReports.PageReportModel.Position;
     internal class DesignTimeDvChart : IChart
     {

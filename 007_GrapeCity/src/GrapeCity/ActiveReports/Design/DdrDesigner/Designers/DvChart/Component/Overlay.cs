@@ -7,6 +7,8 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
 {
+	using DetailLevel = GrapeCity.DataVisualization.Options.DetailLevel;
+	using AxisType = GrapeCity.DataVisualization.Options.AxisType;
 	/// <summary>
 	/// Adapts a report-model overlay to the renderer's IOverlay; every member except Style reads
 	/// straight through to the wrapped model, so later edits to the model show up on the next read.

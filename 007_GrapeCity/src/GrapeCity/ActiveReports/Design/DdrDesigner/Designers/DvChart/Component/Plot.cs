@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
 {
+	using ChartType = GrapeCity.ActiveReports.PageReportModel.ChartType;
 	/// <summary>
 	/// Adapts a chart plot; unlike the other adapters the constructor takes no null checks, so a
 	/// null plot fails at plot.Config.
