@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+    using IBarSettings = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IBarOption;
     using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
     using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 

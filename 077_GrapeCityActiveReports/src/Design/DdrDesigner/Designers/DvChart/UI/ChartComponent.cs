@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+    using IHeaderFooter = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IHeaderFooterOption;
     using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
     using System;
     using System.Collections.Generic;

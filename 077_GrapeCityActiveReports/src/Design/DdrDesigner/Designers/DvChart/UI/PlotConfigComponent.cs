@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+    using IBarSettings = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IBarOption;
     /// <summary>
     /// Exposes PlotConfig as IPlotConfig for the preview, wrapping nested settings in design-time
     /// components.
