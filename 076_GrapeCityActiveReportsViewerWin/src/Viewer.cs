@@ -26,6 +26,7 @@ using GrapeCity.Viewer.Common.Model.Interactivity;
 using GrapeCity.Viewer.Common.ViewModel;
 using GrapeCity.Viewer.WinformsSpecific;
 using ControlType = GrapeCity.ActiveReports.Viewer.Win.Theming.ControlType;
+using NativeMethods = GrapeCity.ActiveReports.Viewer.Win.Behaviors.NativeMethods;
 
 namespace GrapeCity.ActiveReports.Viewer.Win
 {

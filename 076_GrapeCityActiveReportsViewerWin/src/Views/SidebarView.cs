@@ -18,6 +18,7 @@ using Color = System.Drawing.Color;
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;
 using df = GrapeCity.ActiveReports.Viewer.Win.Internal.DpiHelper;
+using NativeMethods = GrapeCity.ActiveReports.Viewer.Win.Behaviors.NativeMethods;
 
 namespace GrapeCity.ActiveReports.Viewer.Win.Views
 {

@@ -125,6 +125,24 @@ namespace GrapeCity.ActiveReports.Licensing.Resources {
             }
         }
         
+        internal static string DesignLinkActivation {
+            get {
+                return ResourceManager.GetString("DesignLinkActivation", resourceCulture);
+            }
+        }
+        
+        internal static string DesignLinkFAQ {
+            get {
+                return ResourceManager.GetString("DesignLinkFAQ", resourceCulture);
+            }
+        }
+        
+        internal static string DesignLinkShop {
+            get {
+                return ResourceManager.GetString("DesignLinkShop", resourceCulture);
+            }
+        }
+        
         internal static string DesignInvalidHeader {
             get {
                 return ResourceManager.GetString("DesignInvalidHeader", resourceCulture);

@@ -8,9 +8,9 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Controls
 	using GrapeCity.ActiveReports.Tools;
 	using GrapeCity.Viewer.Common;
 	using GrapeCity.ActiveReports.Viewer.Common.Internal;
-	using GrapeCity.ActiveReports.Viewer.Common.Internal.Extentions;
 	using Properties = GrapeCity.ActiveReports.Viewer.Common.Properties;
 	using static GrapeCity.ActiveReports.Viewer.Common.Internal.NativeMethods;
+	using Size = System.Drawing.Size;
 
 	/// <summary>
 	/// Print dialog with a custom printer properties button and an optional advanced button.
@@ -223,7 +223,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Controls
 			pdlg.Owner = hwndOwner;
 
 			if (Context != null)
-				Context.ServiceContainer.GetService<PrintDialogService>().SetOwnerPrintDialog(hwndOwner);
+				Context.ServiceContainer.GetService<IPrintDialogOwner>().SetOwnerPrintDialog(hwndOwner);
 
 			// Without this flag the hook is never called, so the custom buttons do not appear.
 			pdlg.Flags |= PD_ENABLEPRINTHOOK;

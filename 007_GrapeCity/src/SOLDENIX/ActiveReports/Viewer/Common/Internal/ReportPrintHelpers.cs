@@ -25,6 +25,14 @@ using System.Globalization;
 
 namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 {
+	using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
+	using Margins = System.Drawing.Printing.Margins;
+	using PageSettings = System.Drawing.Printing.PageSettings;
+	using PaperKind = System.Drawing.Printing.PaperKind;
+	using PrinterSettings = System.Drawing.Printing.PrinterSettings;
+	using PrinterSettingsHolder = PrintDialogState;
+	using PrinterSettingsModel = PrinterSettingsAdapter;
+
 	internal static class ReportPrintHelpers
 	{
 		[DllImport("kernel32")]
@@ -456,7 +464,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 			// The printer reports sizes in hundredths of an inch. The factor 0.254 gives
 			// millimetres and 0.01 gives inches, so 850 becomes 215.9 mm or 8.5 in.
 			model.PageSettings.PaperSize = new PageSetup.PaperSize(paperSize.PaperName, paperSize.Kind == PaperKind.Custom,
-				isMetricSystem ? PaperSizeUnit.Millimeters : PaperSizeUnit.Inches,
+				isMetricSystem ? PaperSizeUnit.Metric : PaperSizeUnit.US,
 				new PrintingSize(paperSize.Width, paperSize.Height) * (isMetricSystem ? 0.254 : 0.01));
 
 			PrintSettingsMapper.LoadTo(documentPrintAdapter.PrintOptions, model);

@@ -11,10 +11,10 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Views.PageSetupViews
         public PreviewNavigationToolStrip()
         {
             InitializeComponent();
-            tsbFirstPage.Image = Resources.CmdIcon_firstpage;
-            tsbPrevPage.Image = Resources.CmdIcon_previouspage;
-            tsbNextPage.Image = Resources.CmdIcon_nextpage;
-            tsbLastPage.Image = Resources.CmdIcon_lastpage;
+            tsbFirstPage.Image = global::GrapeCity.ActiveReports.Viewer.Common.Properties.Resources.CmdIcon_firstpage;
+            tsbPrevPage.Image = global::GrapeCity.ActiveReports.Viewer.Common.Properties.Resources.CmdIcon_previouspage;
+            tsbNextPage.Image = global::GrapeCity.ActiveReports.Viewer.Common.Properties.Resources.CmdIcon_nextpage;
+            tsbLastPage.Image = global::GrapeCity.ActiveReports.Viewer.Common.Properties.Resources.CmdIcon_lastpage;
         }
 
         /// <summary>
