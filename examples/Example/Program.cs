@@ -1,8 +1,11 @@
 using System;
 using System.ComponentModel;
+using System.Drawing;
 using System.IO;
+using System.Windows.Forms;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Document;
+using GrapeCity.ActiveReports.Viewer.Win;
 
 namespace Example
 {
@@ -41,9 +44,26 @@ namespace Example
                 return 2;
             }
             Console.WriteLine("Page report: " + page.PageReport.ReportName);
-            // The WinForms viewer (GrapeCity.ActiveReports.Viewer.Win) is not in the library's build yet (issue 15).
-            Console.Error.WriteLine("The viewer is not in the report library's build yet.");
-            return 3;
+
+            Application.EnableVisualStyles();
+            using (var form = new Form { Text = "Example: " + page.PageReport.ReportName, Size = new Size(1000, 750) })
+            {
+                Viewer viewer;
+                try
+                {
+                    // The viewer checks its licence when it is made: unlicensed, it shows the licence dialog and ends the program.
+                    viewer = new Viewer { Dock = DockStyle.Fill };
+                }
+                catch (LicenseException e)
+                {
+                    Console.Error.WriteLine("Viewer: " + e.Message);
+                    return 3;
+                }
+                form.Controls.Add(viewer);
+                form.Load += (sender, e) => viewer.LoadDocument(page);
+                Application.Run(form);
+            }
+            return 0;
         }
     }
 }

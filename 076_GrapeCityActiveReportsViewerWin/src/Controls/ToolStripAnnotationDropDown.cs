@@ -181,7 +181,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
     private bool CheckAeroEnabled()
     {
       // Composition is only queried on major version 6 or later. Earlier systems report false.
-      if (Environment.OSVersion.Version.Major >= 6)
+      if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version.Major >= 6)
       {
         int enabled = 0;
 

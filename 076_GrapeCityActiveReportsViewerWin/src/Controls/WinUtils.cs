@@ -42,9 +42,9 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Controls
 
 		public static bool CheckAeroEnabled()
 		{
-			// DWM composition exists only on major version 6 and later, so earlier systems report
+			// DWM composition exists only on Windows 6 and later, so other systems report
 			// false without calling dwmapi.
-			if (Environment.OSVersion.Version.Major >= 6) // Vista and Later
+			if (Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version.Major >= 6) // Vista and Later
 			{
 				var m = 0;
 				// The return code is ignored; on failure m stays 0 and false is returned.

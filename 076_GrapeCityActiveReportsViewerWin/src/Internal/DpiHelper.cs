@@ -60,7 +60,16 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal
                 {
                     var c = new Form();
                     c.CreateControl();
-                    _dpiX = GetDpiForWindow(c.Handle);
+                    // As GetDpiX: where GetDpiForWindow can't be called, a Graphics of the form gives the DPI.
+                    try
+                    {
+                        _dpiX = GetDpiForWindow(c.Handle);
+                    }
+                    catch
+                    {
+                        using (var g = c.CreateGraphics())
+                            _dpiX = (uint)g.DpiX;
+                    }
                 }
                 return _dpiX;
             }

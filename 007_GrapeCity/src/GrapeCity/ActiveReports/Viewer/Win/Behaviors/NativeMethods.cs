@@ -182,7 +182,15 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
 		{
 			get
 			{
-				return ((Is64BitProcess ? (long)GetMessageExtraInfo().ToInt64() : GetMessageExtraInfo().ToInt32()) & MOUSEEVENTF_FROMTOUCH) == MOUSEEVENTF_FROMTOUCH;
+				// Where user32 can't be called (no Windows), no mouse message comes from touch.
+				try
+				{
+					return ((Is64BitProcess ? (long)GetMessageExtraInfo().ToInt64() : GetMessageExtraInfo().ToInt32()) & MOUSEEVENTF_FROMTOUCH) == MOUSEEVENTF_FROMTOUCH;
+				}
+				catch (Exception e) when (e is EntryPointNotFoundException || e is DllNotFoundException)
+				{
+					return false;
+				}
 			}
 		}
 		private static bool Is64BitProcess => System.IntPtr.Size == 8;
@@ -194,7 +202,15 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
 			[SecuritySafeCritical]
 			get
 			{
-				return (DigitizerStatus)GetSystemMetrics(DigitizerIndex.SM_DIGITIZER);
+				// Where user32 can't be called (no Windows), there is no digitizer.
+				try
+				{
+					return (DigitizerStatus)GetSystemMetrics(DigitizerIndex.SM_DIGITIZER);
+				}
+				catch (Exception e) when (e is EntryPointNotFoundException || e is DllNotFoundException)
+				{
+					return 0;
+				}
 			}
 		}
 
