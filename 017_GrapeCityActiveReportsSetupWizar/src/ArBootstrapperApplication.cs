@@ -3,6 +3,9 @@ using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using System.Threading;
 using System.Windows.Threading;
 
+// Burn loads the bootstrapper application that this attribute names.
+[assembly: BootstrapperApplication(typeof(GrapeCity.ActiveReports.SetupWizard.ArBootstrapperApplication))]
+
 namespace GrapeCity.ActiveReports.SetupWizard
 {
     /// <summary>
