@@ -36,6 +36,15 @@ using Control = System.Windows.Controls.Control;
 
 namespace GrapeCity.ActiveReports.Viewer.Wpf
 {
+    using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
+    using IAction = GrapeCity.Viewer.Common.Model.Interactivity.IAction;
+    using DrillthroughAction = GrapeCity.Viewer.Common.Model.Interactivity.DrillthroughAction;
+    using LicenseManager = System.ComponentModel.LicenseManager;
+    // The viewer is licensed by the report engine's provider (GrapeCity.Licenses); this
+    // assembly's own copy of that provider chain is in Copies.props.
+    using ViewerLicenseProvider = GrapeCity.Licenses.ActiveReportsEngineLicenseProvider;
+    using EngineLicenseProvider = GrapeCity.Licenses.ActiveReportsEngineLicenseProvider;
+
     [LicenseProvider(typeof(ViewerLicenseProvider))]
     [ToolboxItem(true)]
     [System.Drawing.ToolboxBitmap(typeof(WpfResources), "GrapeCity.ActiveReports.Viewer.Wpf.Viewer.bmp")]
@@ -298,14 +307,14 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
         {
             // Maps the licence to a level: unlicensed gives Inactive; otherwise the level is
             // chosen by trial or full and by pro or standard.
-            if (!EngineLicenseProvider.IsLicensed(license)) return LicenseLevel.Inactive;
+            if (!EngineLicenseProvider.IsLicensed(license)) return LicenseLevel.None;
             var proLicensed = EngineLicenseProvider.IsProLicensed(license);
             if (EngineLicenseProvider.IsTrial(license))
             {
-                return proLicensed ? LicenseLevel.ProTrial : LicenseLevel.StandardTrial;
+                return proLicensed ? LicenseLevel.ProfessionalTrial : LicenseLevel.StandardTrial;
             }
 
-            return proLicensed ? LicenseLevel.Pro : LicenseLevel.Standard;
+            return proLicensed ? LicenseLevel.Professional : LicenseLevel.Standard;
         }
 
         /// <summary>
@@ -1366,11 +1375,11 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
                 throw new ArgumentNullException(nameof(document));
             }
 
-            if (_licenseLevel != LicenseLevel.Standard && _licenseLevel != LicenseLevel.Pro)
+            if (_licenseLevel != LicenseLevel.Standard && _licenseLevel != LicenseLevel.Professional)
             {
                 foreach (var page in document.Pages)
                 {
-                    page.PutCopyright(_licenseLevel == LicenseLevel.ProTrial);
+                    page.PutCopyright(_licenseLevel == LicenseLevel.ProfessionalTrial);
                 }
             }
 

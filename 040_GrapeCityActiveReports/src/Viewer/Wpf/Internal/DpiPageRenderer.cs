@@ -18,6 +18,8 @@ using WinForms = System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
 {
+    using UnsafeNativeMethods = NativeGdi;
+
     internal class DpiPageRenderer : IDocumentRenderer
     {
 
@@ -181,7 +183,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
                 var viewType = _getCurrentViewType();
 
                 // DevDiv 154182
-                Action<Delegate> adding = _getCurrentLoadState() == LoadState.Succeeded
+                Action<Delegate> adding = _getCurrentLoadState() == LoadState.Completed
                     ? d => Dispatcher.CurrentDispatcher.Invoke(DispatcherPriority.Send, d)
                     : (Action<Delegate>) (d => Dispatcher.CurrentDispatcher.BeginInvoke(DispatcherPriority.Background, d));
 
@@ -279,7 +281,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
                 }
             }
 
-            public void Render(Graphics graphics)
+            public override void Render(Graphics graphics)
             {
                 ((IGraphicsRenderer)_originalPage).Render(graphics);
             }

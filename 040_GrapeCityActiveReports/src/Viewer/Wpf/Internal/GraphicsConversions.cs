@@ -60,9 +60,9 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
         }
 
         /// <see cref="System.Drawing.Font"/>のインスタンスに変換する。
-        public static Font ToGdi(this GrapeCity.ActiveReports.Document.Drawing.Font font) => new Font(font.Name, font.Size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
+        public static Font ToGdi(this GrapeCity.ActiveReports.Document.Drawing.Font font) => new Font(font.Name, font.Size, (System.Drawing.FontStyle)font.Style, (System.Drawing.GraphicsUnit)font.Unit, font.GdiCharSet, font.GdiVerticalFont);
 
         /// <see cref="GrapeCity.ActiveReports.Document.Drawing.Font"/>のインスタンスに変換する。
-        public static GrapeCity.ActiveReports.Document.Drawing.Font ToSection(this Font font) => new GrapeCity.ActiveReports.Document.Drawing.Font(font.Name, font.Size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
+        public static GrapeCity.ActiveReports.Document.Drawing.Font ToSection(this Font font) => new GrapeCity.ActiveReports.Document.Drawing.Font(font.Name, font.Size, (GrapeCity.ActiveReports.Document.Drawing.FontStyle)font.Style, (GrapeCity.ActiveReports.Document.Drawing.GraphicsUnit)font.Unit, font.GdiCharSet, font.GdiVerticalFont);
     }
 }

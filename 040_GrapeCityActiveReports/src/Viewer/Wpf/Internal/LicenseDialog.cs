@@ -9,6 +9,8 @@ using GrapeCity.ActiveReports.Licensing.Resources;
 
 namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
 {
+  using View = System.Windows.Forms.View;
+
   /// <summary>
   /// Dialog box that shows the license state of a component.
   /// </summary>

@@ -6,7 +6,7 @@ using System.Text;
 using System.Windows;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
-using GrapeCity.Viewer.Common.Model.DocumentModel;
+using static GrapeCity.Viewer.Common.Model.DocumentModel;
 using Clipboard = System.Windows.Clipboard;
 using DataFormats = System.Windows.DataFormats;
 using Size = System.Drawing.Size;
@@ -83,7 +83,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
 				}
 				var size = sizeDeriver(item);
 				using (var g = Graphics.FromImage(image))
-				using (var img = item.GetImage(ScreenInfo.ScreenDpi, ScreenInfo.ScreenDpi))
+				using (var img = (System.Drawing.Image)item.GetImage(ScreenInfo.ScreenDpi, ScreenInfo.ScreenDpi))
 				{
 					// Drawn one pixel in from the left, at the current offset, copying the source
 					// at its pixel size.

@@ -8,6 +8,8 @@ using System.IO;
 
 namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
 {
+    using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
+
     internal sealed class ViewerApplicationContext : IApplicationContext
     {
         private readonly ViewerModel _model;

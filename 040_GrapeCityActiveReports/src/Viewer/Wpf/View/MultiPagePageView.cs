@@ -6,7 +6,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using GrapeCity.ActiveReports.Viewer.Wpf.Internal;
 using GrapeCity.ActiveReports.Viewer.Wpf.View.MultiPage;
-using GrapeCity.ActiveReports.Viewer.Wpf.Wpf.PageView;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using Color = GrapeCity.Viewer.Common.Color;

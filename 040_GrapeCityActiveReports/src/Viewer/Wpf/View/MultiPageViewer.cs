@@ -6,7 +6,6 @@ using System.Windows.Threading;
 using GrapeCity.ActiveReports.Framework.Implementation;
 using GrapeCity.ActiveReports.Viewer.Wpf.Internal;
 using GrapeCity.ActiveReports.Viewer.Wpf.View.MultiPage;
-using GrapeCity.ActiveReports.Viewer.Wpf.Wpf.PageView;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;

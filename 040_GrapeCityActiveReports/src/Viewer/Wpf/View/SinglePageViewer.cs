@@ -16,6 +16,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
 	using GrapeCity.Viewer.Common.Model;
 	using GrapeCity.Viewer.Common.ViewModel;
 	using Media = System.Windows.Media;
+	using Size = System.Windows.Size;
 
 	/// <summary>
 	/// Single page control.

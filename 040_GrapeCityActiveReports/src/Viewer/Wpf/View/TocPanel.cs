@@ -1,6 +1,7 @@
 namespace GrapeCity.ActiveReports.Viewer.Wpf.View
 {
 	using System.ComponentModel;
+	using System.Windows;
 	using System.Windows.Controls;
 
 	/// <summary>
