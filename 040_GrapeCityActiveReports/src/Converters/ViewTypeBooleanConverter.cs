@@ -16,8 +16,8 @@ namespace GrapeCity.ActiveReports.Converters
 		/// </summary>
 		public object Convert(object value, Type targetType, object parameter,CultureInfo culture)
 		{
-			// True only when the bound view type equals the parameter; a null parameter compares
-			// against Unknown.
+			// True only when the bound view type equals the parameter; a null parameter matches no
+			// view type.
 			return (ViewType)value == GetViewType(parameter);
 		}
 
@@ -30,9 +30,9 @@ namespace GrapeCity.ActiveReports.Converters
 			throw new NotImplementedException();
 		}
 
-		private static ViewType GetViewType(object? parameter)
+		private static ViewType? GetViewType(object? parameter)
 		{
-			if (parameter is null) return ViewType.Unknown;
+			if (parameter is null) return null;
 			try
 			{
 				// Parsing ignores case; Enum.Parse also throws ArgumentException, which passes

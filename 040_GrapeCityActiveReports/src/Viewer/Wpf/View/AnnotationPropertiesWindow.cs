@@ -44,6 +44,12 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
 
             private readonly Annotation _annotation;
 
+            public AnnotationWrapper(Annotation annotation)
+            {
+                _annotation = annotation;
+                _pdc = FilterProperties(TypeDescriptor.GetProperties(annotation, true));
+            }
+
             private readonly PropertyDescriptorCollection _pdc;
 
             [Category("Layout")]

@@ -1,0 +1,175 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Runtime.InteropServices;
+using System.Text;
+using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
+using Xunit;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// Issue 25's WPF parts where they run without WPF. The setup wizard (017) is a Burn bootstrapper application:
+    /// Burn creates ArBootstrapperApplication, hands it its engine and calls it back through IBootstrapperApplication;
+    /// the wizard's InstallationModel turns those callbacks into its states. Burn (a host program) is not here: the
+    /// test's engine keeps the variables and records what the wizard asks of it, and the test calls back as Burn does.
+    /// </summary>
+    public class WpfViewerTests
+    {
+        private const int ENotFound = unchecked((int)0x80070490);
+        private const int EMoreData = unchecked((int)0x800700EA);
+
+        private sealed class BurnEngine : IBootstrapperEngine
+        {
+            public readonly Dictionary<string, string> Strings = new Dictionary<string, string>();
+            public readonly Dictionary<string, long> Versions = new Dictionary<string, long>();
+            public readonly List<LaunchAction> Planned = new List<LaunchAction>();
+            public int Applied;
+
+            public int GetVariableString(string wzVariable, IntPtr wzValue, ref int pcchValue)
+            {
+                if (!Strings.TryGetValue(wzVariable, out var value)) return ENotFound;
+                if (wzValue == IntPtr.Zero || pcchValue <= value.Length)
+                {
+                    pcchValue = value.Length + 1;
+                    return EMoreData;
+                }
+                var chars = (value + "\0").ToCharArray();
+                Marshal.Copy(chars, 0, wzValue, chars.Length);
+                pcchValue = value.Length;
+                return 0;
+            }
+
+            public void SetVariableString(string wzVariable, IntPtr wzValue) => Strings[wzVariable] = Marshal.PtrToStringUni(wzValue);
+
+            public int GetVariableVersion(string wzVariable, out long pqwValue)
+            {
+                var found = Versions.TryGetValue(wzVariable, out pqwValue);
+                return found ? 0 : ENotFound;
+            }
+
+            public void Plan(LaunchAction action) => Planned.Add(action);
+            public void Apply(IntPtr hwndParent) => Applied++;
+
+            public void GetPackageCount(out int pcPackages) => pcPackages = 4;
+            public int GetVariableNumeric(string wzVariable, out long pllValue) { pllValue = 0; return ENotFound; }
+            public int FormatString(string wzIn, StringBuilder wzOut, ref int pcchOut) => throw new NotSupportedException();
+            public int EscapeString(string wzIn, StringBuilder wzOut, ref int pcchOut) => throw new NotSupportedException();
+            public void EvaluateCondition(string wzCondition, out bool pf) => throw new NotSupportedException();
+            public void Log(LogLevel level, string wzMessage) { }
+            public void SendEmbeddedError(int dwErrorCode, string wzMessage, int dwUIHint, out int pnResult) => throw new NotSupportedException();
+            public void SendEmbeddedProgress(int dwProgressPercentage, int dwOverallProgressPercentage, out int pnResult) => throw new NotSupportedException();
+            public void SetUpdate(string wzLocalSource, string wzDownloadSource, long qwValue, UpdateHashType hashType, byte[] rgbHash, int cbHash) => throw new NotSupportedException();
+            public void SetLocalSource(string wzPackageOrContainerId, string wzPayloadId, string wzPath) => throw new NotSupportedException();
+            public void SetDownloadSource(string wzPackageOrContainerId, string wzPayloadId, string wzUrl, string wzUser, string wzPassword) => throw new NotSupportedException();
+            public void SetVariableNumeric(string wzVariable, long llValue) => throw new NotSupportedException();
+            public void SetVariableVersion(string wzVariable, long qwValue) => throw new NotSupportedException();
+            public void CloseSplashScreen() { }
+            public void Detect(IntPtr hwndParent) { }
+            public int Elevate(IntPtr hwndParent) => 0;
+            public void Quit(int dwExitCode) { }
+            public void LaunchApprovedExe(IntPtr hwndParent, string wzApprovedExeForElevationId, string wzArguments, int dwWaitForInputIdleTimeout) => throw new NotSupportedException();
+        }
+
+        /// <summary>The wizard's model over a bundle of version 20.1.0.5, as Burn starts it.</summary>
+        private sealed class Wizard
+        {
+            public readonly BurnEngine Engine = new BurnEngine();
+            public readonly IBootstrapperApplication Burn;
+            public readonly object Model;
+
+            public Wizard()
+            {
+                Engine.Versions["WixBundleVersion"] = (20L << 48) | (1L << 32) | 5;
+                var library = typeof(GrapeCity.ActiveReports.PageReport).Assembly;
+                var ba = (BootstrapperApplication)Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.SetupWizard.ArBootstrapperApplication", true));
+                var engine = typeof(Engine).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IBootstrapperEngine) }, null).Invoke(new object[] { Engine });
+                typeof(BootstrapperApplication).GetProperty("Engine").GetSetMethod(true).Invoke(ba, new[] { engine });
+                Burn = ba;
+                Model = Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.SetupWizard.Models.InstallationModel", true),
+                    BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { ba }, null);
+            }
+
+            public object this[string property] => Model.GetType().GetProperty(property).GetValue(Model);
+
+            public void Do(string method) => Model.GetType().GetMethod(method).Invoke(Model, null);
+
+            /// <summary>Whether the run stands in the named state.</summary>
+            public bool In(string state) => Equals(Enum.Parse(this["InstallationState"].GetType(), state), this["InstallationState"]);
+        }
+
+        [Fact]
+        public void SetupWizardUninstallsThroughBurn()
+        {
+            var wizard = new Wizard();
+            Assert.Equal(new Version(20, 1, 0), wizard["Version"]);
+            Assert.EndsWith("ActiveReports 20", wizard.Engine.Strings["APPLICATIONFOLDER"]);
+
+            wizard.Burn.OnDetectPackageComplete("ActiveReportsPackageId", 0, PackageState.Present);
+            Assert.Equal("Present", wizard["DetectionState"].ToString());
+            Assert.True((bool)wizard["UninstallEnabled"]);
+            Assert.False((bool)wizard["InstallEnabled"]);
+
+            wizard.Do("UninstallExecute");
+            Assert.Equal(LaunchAction.Uninstall, Assert.Single(wizard.Engine.Planned));
+            Assert.True(wizard.In("InProgress"));
+            var state = RequestState.None;
+            wizard.Burn.OnPlanPackageBegin("synenor", ref state);
+            Assert.Equal(RequestState.Present, state);
+            state = RequestState.Absent;
+            wizard.Burn.OnPlanPackageBegin("VS2022Loader", ref state);
+            Assert.Equal(RequestState.None, state);
+
+            // The plan done, the wizard has Burn apply it. (The begin and end of a plan or apply build the wizard's
+            // messages from its WPF string dictionary, which Mono cannot load: they are followed through the code.)
+            wizard.Burn.OnPlanComplete(0);
+            Assert.Equal(1, wizard.Engine.Applied);
+        }
+
+        [Fact]
+        public void SetupWizardInstallLeavesOutExtensionsOfAnAbsentVisualStudio()
+        {
+            var wizard = new Wizard();
+            wizard.Burn.OnDetectPackageComplete("ActiveReportsPackageId", 0, PackageState.Absent);
+            Assert.Equal("Absent", wizard["DetectionState"].ToString());
+            Assert.True((bool)wizard["InstallEnabled"]);
+            Assert.False((bool)wizard["UninstallEnabled"]);
+
+            wizard.Do("InstallExecute");
+            Assert.Equal(LaunchAction.Install, Assert.Single(wizard.Engine.Planned));
+            var state = RequestState.Present;
+            wizard.Burn.OnPlanPackageBegin("VS2019", ref state);
+            Assert.Equal(RequestState.Absent, state);
+            state = RequestState.Present;
+            wizard.Burn.OnPlanPackageBegin("VS2022Loader", ref state);
+            Assert.Equal(RequestState.None, state);
+            state = RequestState.None;
+            wizard.Burn.OnPlanPackageBegin("synenor", ref state);
+            Assert.Equal(RequestState.Present, state);
+
+            // A plan that failed is not applied.
+            wizard.Burn.OnPlanComplete(unchecked((int)0x80004005));
+            Assert.Equal(0, wizard.Engine.Applied);
+        }
+
+        [Fact]
+        public void SetupWizardSendsOlderAndNewerBundlesToRemoval()
+        {
+            // A 20.0 bundle found beside this one cannot be upgraded: the absent product is not offered for install.
+            var wizard = new Wizard();
+            wizard.Burn.OnDetectRelatedBundle("{old}", RelationType.Upgrade, "", true, 20L << 48, RelatedOperation.MajorUpgrade);
+            wizard.Burn.OnDetectPackageComplete("ActiveReportsPackageId", 0, PackageState.Absent);
+            Assert.Equal("Never", wizard["DetectionState"].ToString());
+            Assert.False((bool)wizard["InstallEnabled"]);
+            Assert.False((bool)wizard["UninstallEnabled"]);
+
+            // A later bundle is installed (this run is a downgrade): the product is obsolete and can only be removed.
+            wizard = new Wizard();
+            wizard.Burn.OnDetectRelatedBundle("{new}", RelationType.Upgrade, "", true, (21L << 48) | (1L << 32), RelatedOperation.Downgrade);
+            wizard.Burn.OnDetectPackageComplete("ActiveReportsPackageId", 0, PackageState.Obsolete);
+            Assert.Equal("Never", wizard["DetectionState"].ToString());
+            Assert.True((bool)wizard["UninstallEnabled"]);
+            Assert.False((bool)wizard["InstallEnabled"]);
+        }
+    }
+}
