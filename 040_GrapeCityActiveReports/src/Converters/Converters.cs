@@ -133,12 +133,12 @@ namespace GrapeCity.ActiveReports.Converters
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
             // A value that is not an ErrorInfo.Level, including null, shows the error icon, as
-            // does any level other than Info or Attention.
+            // does any level other than Info or Warning.
             System.IO.Stream strm = value is GrapeCity.Viewer.Common.Model.ErrorInfo.Level level
                 ? level switch
                 {
                     GrapeCity.Viewer.Common.Model.ErrorInfo.Level.Info => WpfResources.Info,
-                    GrapeCity.Viewer.Common.Model.ErrorInfo.Level.Attention => WpfResources.Attention,
+                    GrapeCity.Viewer.Common.Model.ErrorInfo.Level.Warning => WpfResources.Attention,
                     _ => WpfResources.Error,
                 }
                 : WpfResources.Error;

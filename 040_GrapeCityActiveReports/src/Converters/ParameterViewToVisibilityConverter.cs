@@ -40,16 +40,16 @@ namespace GrapeCity.ActiveReports.Converters
 			// template can hold all four editors and show exactly one.
 			switch (parameterViewModel.RepresentedWith)
 			{
-				case VisualRepresentation.SimpleTextEditor:
+				case VisualRepresentation.SingleValue:
 					return SimpleEditorParam == param ? Visibility.Visible : Visibility.Collapsed;
 
-				case VisualRepresentation.ComboBoxEditor:
+				case VisualRepresentation.SelectOneFromMany:
 					return ComboBoxEditorParam == param ? Visibility.Visible : Visibility.Collapsed;
 
-				case VisualRepresentation.MultiValueEditor:
+				case VisualRepresentation.MultiValue:
 					return MultiValueEditorParam == param ? Visibility.Visible : Visibility.Collapsed;
 
-				case VisualRepresentation.MultiLineEditor:
+				case VisualRepresentation.MultiLine:
 					return MultiLineEditorParam == param ? Visibility.Visible : Visibility.Collapsed;
 			}
 

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Viewer.Wpf.View.MultiPage;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Implementation;
 using GrapeCity.Viewer.Common.ViewModel;
+using Color = System.Drawing.Color;
 
 namespace GrapeCity.ActiveReports.Converters
 {
@@ -70,7 +71,7 @@ namespace GrapeCity.ActiveReports.Converters
 				// The graphics are scaled by the same factor used for the bitmap size, so the
 				// rendered page fills the thumbnail.
 				g.ScaleTransform(scale, scale);
-				IGraphicsRenderer pageGraphicsRenderer = pageView;
+				IGraphicsRenderer pageGraphicsRenderer = (IGraphicsRenderer)pageView;
 				pageGraphicsRenderer.Render(g);
 			}
 			var bitmap = new BitmapImage();

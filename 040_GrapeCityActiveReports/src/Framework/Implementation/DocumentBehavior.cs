@@ -224,7 +224,7 @@ namespace GrapeCity.ActiveReports.Framework.Implementation
 			}
 			switch (empty.ChangeType)
 			{
-			case ChangeType.ApplyNewDocument:
+			case ChangeType.Relayout:
 			{
 				int? currentPageIndex = viewerModel.CurrentPane.CurrentPageIndex;
 				GrapeCity.Viewer.Common.Point pageOffset = viewerModel.CurrentPane.PageOffset;
@@ -273,12 +273,12 @@ namespace GrapeCity.ActiveReports.Framework.Implementation
 				report.Execute(runOption);
 				break;
 			}
-			case ChangeType.ApplyNewPage:
+			case ChangeType.Repaint:
 			{
 				hostObject.InvalidateMeasure();
 				break;
 			}
-			case ChangeType.ApplyAction:
+			case ChangeType.Action:
 			{
 				OnAction(mouseButtons, empty.Action, handler, viewerModel);
 				break;

@@ -40,6 +40,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
     using IAction = GrapeCity.Viewer.Common.Model.Interactivity.IAction;
     using DrillthroughAction = GrapeCity.Viewer.Common.Model.Interactivity.DrillthroughAction;
     using LicenseManager = System.ComponentModel.LicenseManager;
+    using Border = System.Windows.Controls.Border;
     // The viewer is licensed by the report engine's provider (GrapeCity.Licenses); this
     // assembly's own copy of that provider chain is in Copies.props.
     using ViewerLicenseProvider = GrapeCity.Licenses.ActiveReportsEngineLicenseProvider;
@@ -147,7 +148,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
                 {
                     // A failed load still raises RefreshReport, so handlers see a refresh even
                     // though LoadCompleted won't follow.
-                    if (_viewerModel.Report.LoadState == LoadState.Failed) RaiseRefreshReport();
+                    if (_viewerModel.Report.LoadState == LoadState.Error) RaiseRefreshReport();
                 }),
                 _viewerModel.Listen(m => m.Document, () =>
                 {
@@ -550,7 +551,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
             {
                 if (((ICommand)_viewerViewModel.Toolbar.SetGalleyMode).CanExecute(null))
                     ((ICommand)_viewerViewModel.Toolbar.SetGalleyMode).Execute(null);
-                ViewType = ViewType.Page;
+                ViewType = ViewType.SinglePage;
                 _viewerModel.CurrentPane.ZoomMode = ZoomMode.Percent;
                 Zoom = 1f;
             }
@@ -721,7 +722,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
         }
 
         public static readonly DependencyProperty ViewTypeProperty = DependencyProperty.Register(
-            "ViewType", typeof(ViewType), typeof(Viewer), new PropertyMetadata(ViewType.Page, OnViewType));
+            "ViewType", typeof(ViewType), typeof(Viewer), new PropertyMetadata(ViewType.SinglePage, OnViewType));
 
         private static void OnViewType(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -737,9 +738,9 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
             set => SetValue(ViewTypeProperty, value);
         }
 
-        private bool ShouldSerializeViewType() => (ViewType)GetValue(ViewTypeProperty) != ViewType.Page;
+        private bool ShouldSerializeViewType() => (ViewType)GetValue(ViewTypeProperty) != ViewType.SinglePage;
 
-        private void ResetViewType() => SetValue(ViewTypeProperty, ViewType.Page);
+        private void ResetViewType() => SetValue(ViewTypeProperty, ViewType.SinglePage);
 
         public static readonly DependencyProperty PagesBackColorProperty = DependencyProperty.Register(
             "PagesBackColor", typeof(Color), typeof(Viewer), new PropertyMetadata(SystemColors.AppWorkspaceColor, OnPagesBackColor));
@@ -1211,7 +1212,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
             // Printing is rejected while a report is still loading or has failed; with no report
             // at all, printing proceeds.
             if (_viewerModel != null && _viewerModel.Report != null &&
-                _viewerModel.Report.LoadState != LoadState.Loaded)
+                _viewerModel.Report.LoadState != LoadState.Completed)
             {
                 throw new InvalidOperationException(WpfResources.PrintInvalidOperation);
             }
@@ -1227,7 +1228,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
         public bool Print(GrapeCity.Viewer.Common.PrintingSettings settings)
         {
             if (_viewerModel != null && _viewerModel.Report != null &&
-                _viewerModel.Report.LoadState != LoadState.Loaded)
+                _viewerModel.Report.LoadState != LoadState.Completed)
             {
                 throw new InvalidOperationException(WpfResources.PrintInvalidOperation);
             }
@@ -1377,7 +1378,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
 
             if (_licenseLevel != LicenseLevel.Standard && _licenseLevel != LicenseLevel.Professional)
             {
-                foreach (var page in document.Pages)
+                foreach (GrapeCity.ActiveReports.Core.Document.Page page in document.Pages)
                 {
                     page.PutCopyright(_licenseLevel == LicenseLevel.ProfessionalTrial);
                 }

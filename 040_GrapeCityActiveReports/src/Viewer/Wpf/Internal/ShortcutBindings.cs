@@ -1,6 +1,7 @@
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.ViewModel;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows;
 using System.Windows.Input;
 
@@ -49,7 +50,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
             };
             // Each gesture gets its own RoutedCommand, so bindings on this element do not
             // interfere with each other.
-            foreach (var (gesture, commandData) in commands)
+            foreach (var (gesture, commandData) in commands.Select(pair => (pair.Key, pair.Value)))
             {
                 var command = new RoutedCommand();
                 command.InputGestures.Add(gesture);
@@ -62,9 +63,9 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
             {
                 { new KeyGesture(Key.M, ModifierKeys.Control), (toolbar.SetViewType, new ViewTypeParameters(GrapeCity.Viewer.Common.Model.ViewType.Continuous)) },
                 { new KeyGesture(Key.S, ModifierKeys.Control), (toolbar.SetViewType, new ViewTypeParameters(GrapeCity.Viewer.Common.Model.ViewType.SinglePage)) },
-                { new KeyGesture(Key.I, ModifierKeys.Control), (toolbar.SetViewType, new ViewTypeParameters(GrapeCity.Viewer.Common.Model.ViewType.Multipage, 2, 2)) }
+                { new KeyGesture(Key.I, ModifierKeys.Control), (toolbar.SetViewType, new ViewTypeParameters(GrapeCity.Viewer.Common.Model.ViewType.MultiPage, 2, 2)) }
             };
-            foreach (var (gesture, commandData) in viewTypeCommands)
+            foreach (var (gesture, commandData) in viewTypeCommands.Select(pair => (pair.Key, pair.Value)))
             {
                 var command = new RoutedCommand();
                 command.InputGestures.Add(gesture);

@@ -51,8 +51,8 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.Internal
                 case DocumentFormat.Rpx:
                     result = new RpxReport(Context, _model);
                     break;
-                case DocumentFormat.RdlProcessingMode:
-                case DocumentFormat.RdlReportingMode:
+                case DocumentFormat.Rdlx:
+                case DocumentFormat.RdlxSnapshot:
                     result = new RdlReport(Context, _model);
                     break;
                 default:

@@ -96,13 +96,13 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
             // CanExecute keeps it from going past the first or last page.
             if (args.Delta < 0)
             {
-                if (_viewModel.GoNextPage.CanExecute())
-                    _viewModel.GoNextPage.Execute();
+                if (_viewModel.GoNextPage.CanExecute(null))
+                    _viewModel.GoNextPage.Execute(null);
             }
             else
             {
-                if (_viewModel.GoPreviousPage.CanExecute())
-                    _viewModel.GoPreviousPage.Execute();
+                if (_viewModel.GoPreviousPage.CanExecute(null))
+                    _viewModel.GoPreviousPage.Execute(null);
             }
         }
         

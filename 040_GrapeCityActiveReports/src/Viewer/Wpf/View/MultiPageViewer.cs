@@ -146,7 +146,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
                     {
                         // Each page is redrawn at its own index with the current zoom and search
                         // colors.
-                        HighlightPage(canvas, page.Index, _viewModel.Highlight, _viewModel.Zoom, _viewModel.SearchResultForeColor, _viewModel.SearchResultBackColor);
+                        HighlightPage(canvas, page.Index, _viewModel.Highlight, _viewModel.Zoom, _viewModel.SearchResultForeColor.ToGcColor(), _viewModel.SearchResultBackColor.ToGcColor());
                     }
                 }
             }

@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
                 var viewModel = DataContext as ToolbarViewModel;
                 // Choosing a grid always switches to paged view with the selected rows and
                 // columns, e.g. 2 rows by 3 columns shows six pages.
-                viewModel?.SetViewType.Execute(new ViewTypeParameters(ViewType.Paged, control.SelectedRowCount, control.SelectedColumnCount));
+                viewModel?.SetViewType.Execute(new ViewTypeParameters(ViewType.MultiPage, control.SelectedRowCount, control.SelectedColumnCount));
             };
         }
     }

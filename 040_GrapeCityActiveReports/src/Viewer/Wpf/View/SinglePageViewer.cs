@@ -17,6 +17,8 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
 	using GrapeCity.Viewer.Common.ViewModel;
 	using Media = System.Windows.Media;
 	using Size = System.Windows.Size;
+	using Rect = System.Windows.Rect;
+	using Point = System.Windows.Point;
 
 	/// <summary>
 	/// Single page control.
@@ -229,8 +231,8 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
 				if (view == null)
 					return;
 
-				Media.Brush foreground = new SolidColorBrush(_viewModel.SearchResultForeColor.ToWpfSystem());
-				Media.Brush background = new SolidColorBrush(_viewModel.SearchResultBackColor.ToWpfSystem());
+				Media.Brush foreground = new SolidColorBrush(_viewModel.SearchResultForeColor.ToGcColor().ToWpfSystem());
+				Media.Brush background = new SolidColorBrush(_viewModel.SearchResultBackColor.ToGcColor().ToWpfSystem());
 				bool isRTL = FlowDirection == FlowDirection.RightToLeft;
 
 				foreach (var area in highlight.Areas)
@@ -338,7 +340,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
 			foreach (var b in _behaviors)
 			{
 				if (_zoomView != null)
-					b.HostObject = _zoomView.ScrollViewer;
+					((IBehavior)b).HostObject = _zoomView.ScrollViewer;
 
 				// Panning is enabled only in Pan mouse mode; all other behaviors follow
 				// IsUIEnabled alone.

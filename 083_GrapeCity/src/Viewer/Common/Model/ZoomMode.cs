@@ -7,11 +7,19 @@ namespace GrapeCity.Viewer.Common.Model
 		FitPage,
 		FitWidth,
 		FitGrid,
+		// The WPF viewer's zoom view shows no page in this mode.
+		Custom,
 		FullPage = FitPage,
 		FitToWindow = FitPage,
 		PageWidth = FitWidth,
 		ActualSize = Free,
 		Manual = Free,
-		Other = Free
+		Other = Free,
+		// The names the 040 WPF views use.
+		None = Free,
+		Percent = Free,
+		Value = Free,
+		FromCode = Free,
+		WholePage = FitPage
 	}
 }

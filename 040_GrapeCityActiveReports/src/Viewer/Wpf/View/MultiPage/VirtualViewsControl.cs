@@ -632,8 +632,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View.MultiPage
 								zoom = Math.Min((availableSize.Width - HorizontalPadding) / ItemSize.Width,
 									(availableSize.Height - VerticalPadding) / ItemSize.Height);
 								break;
-							case ZoomMode.Percent:
-							case ZoomMode.FromCode:
+							case ZoomMode.Percent: // FromCode is the same mode
 								// keep default Zoom value for these modes
 								break;
 							default:
