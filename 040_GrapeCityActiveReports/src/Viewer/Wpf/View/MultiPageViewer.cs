@@ -6,7 +6,6 @@ using System.Windows.Threading;
 using GrapeCity.ActiveReports.Framework.Implementation;
 using GrapeCity.ActiveReports.Viewer.Wpf.Internal;
 using GrapeCity.ActiveReports.Viewer.Wpf.View.MultiPage;
-using GrapeCity.ActiveReports.Viewer.Wpf.Wpf.PageView;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using GrapeCity.Viewer.Common.ViewModel;
@@ -147,7 +146,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf.View
                     {
                         // Each page is redrawn at its own index with the current zoom and search
                         // colors.
-                        HighlightPage(canvas, page.Index, _viewModel.Highlight, _viewModel.Zoom, _viewModel.SearchResultForeColor, _viewModel.SearchResultBackColor);
+                        HighlightPage(canvas, page.Index, _viewModel.Highlight, _viewModel.Zoom, _viewModel.SearchResultForeColor.ToGcColor(), _viewModel.SearchResultBackColor.ToGcColor());
                     }
                 }
             }
