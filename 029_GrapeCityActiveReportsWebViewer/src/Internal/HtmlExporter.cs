@@ -105,7 +105,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
                         doc = g.ToSvgDocument();
                         // Each page bookmark tags the first text element still without an ID, so
                         // IDs are handed out in document order.
-                        foreach (var bookmark in filteredPage.Bookmarks)
+                        foreach (Bookmark bookmark in filteredPage.Bookmarks)
                         {
                             var targetTextElement = doc.RootSvg.Children.OfType<SvgTextElement>().FirstOrDefault(t => string.IsNullOrEmpty(t.ID));
                             if (targetTextElement != null)

@@ -67,14 +67,6 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 
                             Run(task.Result, provider, ExportSettings, () => PageReady(), CancellationToken.Token);
                         }
-                        catch (Drawing.FontNotFoundException ex)
-                        {
-                            exception = ReportException.FontProcessingException(ex);
-                        }
-                        catch (GrapeCity.Enterprise.Data.Expressions.Evaluation.InvalidVariantOperationException ex)
-                        {
-                            exception = ReportException.DataProcessingException(ex);
-                        }
                         catch (Exception ex)
                         {
                             exception = ex;

@@ -222,7 +222,10 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 
             if (renderFormat == RenderFormat.svg)
             {
-                return new SvgPageRenderTask(documentId, streamBuffer, exportSettings, _reportHooks.OnHyperlink);
+                // The streaming SVG page task (SvgPageRenderTask) runs on another engine
+                // generation's streaming renderer and delayed-content patches, which this build
+                // does not hold: the SVG format is refused rather than answered in another format.
+                throw new NotSupportedException("The SVG render format is not available in this build.");
             }
 
             return new PageRenderTask2(documentId, streamBuffer, exportSettings, _reportHooks.OnHyperlink);

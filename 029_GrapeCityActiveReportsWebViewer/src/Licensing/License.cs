@@ -83,7 +83,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Licensing
 
         /// <summary>
         /// A missing or non-valid license gives None. Otherwise, trial licenses map to Standard or
-        /// TrialProLike, and non-trial licenses to Standard or Professional, depending on the
+        /// ProfessionalTrial, and non-trial licenses to Standard or Professional, depending on the
         /// viewer feature.
         /// </summary>
         internal static LicenseLevel GetLicenseLevel()
@@ -96,7 +96,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Licensing
             if (license.Trial)
             {
                 if (!hasAllFeature) { return LicenseLevel.Standard; }
-                return LicenseLevel.TrialProLike;
+                return LicenseLevel.ProfessionalTrial;
             }
             
             if (!hasAllFeature) { return LicenseLevel.Standard;}
@@ -154,7 +154,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Licensing
         /// </summary>
         internal static BuildLicense GetSA3RunTimeLicense()
         {
-            var licenseStatus = LicenseValidator.Validate(string.Empty, Products);
+            var licenseStatus = LicenseValidator.GetLicensesInRuntime(string.Empty, Products);
 
             // Picks the lowest priority value, so a valid Pro license beats Standard, then the
             // trials, then expired ones, with corrupt or missing licenses last.
@@ -171,7 +171,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Licensing
 
             switch (license?.State)
             {
-                case ActivationState.Corrupt:
+                case ActivationState.Invalid:
                 case ActivationState.None:
                     return 8;
                 default:

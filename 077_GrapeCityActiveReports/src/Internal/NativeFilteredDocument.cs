@@ -315,6 +315,11 @@ namespace GrapeCity.ActiveReports.Internal
         {
             get { return SectionPage.Size; }
         }
+
+        public void Render(Document.Section.CanvasItemRenderer canvasItemRenderer)
+            => SectionPage.Render((Document.Section.ICanvasItemRenderer)canvasItemRenderer);
+
+        public object SyncObj => SectionPage;
     }
 #endregion Filtered Document
 }

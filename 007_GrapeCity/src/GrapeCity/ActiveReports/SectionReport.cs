@@ -325,6 +325,30 @@ namespace GrapeCity.ActiveReports
 		/// </summary>
 		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public event GrapeCity.ActiveReports.Data.Internal.LocateCredentialsEventHandler LocateDataSourceCredentials;
+
+		private Func<object, string, GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials> _resolver;
+
+		/// <summary>
+		///  Sets the function used to resolve data source credentials when no credentials event is handled.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public void SetCredentialsResolver(Func<object, string, GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials> resolver)
+		{
+			_resolver = resolver;
+		}
+
+		/// <summary>
+		/// The data providers that the report's data source is read with; null takes the configuration's.
+		/// </summary>
+		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public IList<DataProviderInfo> DataProviders { get; set; }
+
+		/// <summary>
+		/// Whether the report's scripts may run (set by the web viewer from its configuration).
+		/// </summary>
+		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public ScriptExecutionPolicy ScriptExecutionPolicy { get; set; }
+
 		internal event Action MetricsProviderChanged;
 
 		protected internal GrapeCity.ActiveReports.Core.Document.ITextLayoutService TextLayout => Document.TextLayoutService;
@@ -1029,6 +1053,13 @@ namespace GrapeCity.ActiveReports
 				LocateDataSourceCredentials(this, args);
 				sUserId = cnn.UserName;
 				sPassword = cnn.Password;
+				bProvidedCreds = true;
+			}
+			else if (_resolver != null)
+			{
+				var credentials = _resolver(dataSource, sName);
+				sUserId = credentials.Login;
+				sPassword = credentials.Password;
 				bProvidedCreds = true;
 			}
 			return bProvidedCreds;
@@ -2391,7 +2422,7 @@ namespace GrapeCity.ActiveReports
 
 			if (node.ChildNodes.Count == 0)
 				return;
-			DataSource = ProviderSerializer.Deserialize(node.ChildNodes[0], ConfigurationManager.DataProviders);
+			DataSource = ProviderSerializer.Deserialize(node.ChildNodes[0], DataProviders ?? ConfigurationManager.DataProviders);
 			m_dataLayer.Close();
 		}
 

@@ -49,5 +49,7 @@ namespace GrapeCity.ActiveReports.Internal
         public Units Units { get { return SectionPage.Units; } }
         public PageOrientation Orientation { get { return SectionPage.Orientation; } }
         public SizeF Size { get { return SectionPage.Size; } }
+        public void Render(CanvasItemRenderer canvasItemRenderer) => SectionPage.Render((ICanvasItemRenderer)canvasItemRenderer);
+        public object SyncObj => SectionPage;
     }
 }

@@ -274,11 +274,11 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Viewer
 				}
 				else if (report is SectionDocument sectionDocument)
 				{
-					// For pre-rendered section documents outside the Professional and
-					// ServerIntranet license levels, each page is marked before rendering starts.
+					// For pre-rendered section documents outside the Professional license level
+					// (this version's License names no server levels), each page is marked before
+					// rendering starts.
 					var license = License.GetLicenseLevel();
-					if (license != Extensibility.Rendering.Components.LicenseLevel.Professional &&
-						license != Extensibility.Rendering.Components.LicenseLevel.ServerIntranet)
+					if (license != Extensibility.Rendering.Components.LicenseLevel.Professional)
 					{
 						foreach (GrapeCity.ActiveReports.Core.Document.Page page in sectionDocument.Pages)
 						{

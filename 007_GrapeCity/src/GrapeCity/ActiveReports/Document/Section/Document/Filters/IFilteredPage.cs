@@ -40,4 +40,14 @@ public interface IFilteredPage
 	PageOrientation Orientation { get; }
 
 	SizeF Size { get; }
+
+	/// <summary>
+	/// Draws the page's canvas items through the renderer (the web viewer's page export).
+	/// </summary>
+	void Render(CanvasItemRenderer canvasItemRenderer);
+
+	/// <summary>
+	/// The object that rendering of this page locks on (the page itself).
+	/// </summary>
+	object SyncObj { get; }
 }
