@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 
 			ConfigPath = configFilePath;
 			AssertionHelper.ExecuteWithAssert(
-				new FileIOPermission(FileIOPermissionAccess.Read, AccessControlActions.View, configFilePath),
+				new FileIOPermission(FileIOPermissionAccess.Read, configFilePath),
 				_ =>
 				{
 					string content;

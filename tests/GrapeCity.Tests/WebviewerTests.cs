@@ -1,0 +1,251 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Text.Json;
+using System.Threading.Tasks;
+using System.Web;
+using System.Web.Hosting;
+using System.Web.Routing;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Aspnetcore.Viewer;
+using GrapeCity.ActiveReports.Aspnetcore.Viewer.Services;
+using GrapeCity.ActiveReports.Document;
+using GrapeCity.ActiveReports.PageReportModel;
+using GrapeCity.ActiveReports.SectionReportModel;
+using GrapeCity.ActiveReports.Web.Viewer.Implementation;
+using SectionType = GrapeCity.ActiveReports.Document.Section.SectionType;
+using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
+using Xunit;
+
+namespace GrapeCity.Tests
+{
+    /// <summary>
+    /// The classic ASP.NET viewer's handler chain (issue 23): the routes that 002's ViewerRoutes registers in
+    /// System.Web's RouteTable answer requests made in process (an HttpContext over a SimpleWorkerRequest: xsp4 does not
+    /// start on this Mono), for a section report (its document, run behind the section loop's own check) and a page
+    /// report (pages.rdlx over a table handed in through the viewer's LocateDataSource). The viewer's licence check
+    /// stays in force: the view and the export result answer its refusal; the page and the export file are then read
+    /// behind it, as the handler does after the check.
+    /// </summary>
+    public class WebviewerTests
+    {
+        private const string Prefix = "api/reporting";
+        private static readonly string DataFolder = Path.Combine(Path.GetDirectoryName(typeof(WebviewerTests).Assembly.Location), "Data");
+        private static readonly ReportingServices Services;
+
+        static WebviewerTests()
+        {
+            // What the ASP.NET host sets for an application domain (System.Web reads it once).
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+            AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
+            AppDomain.CurrentDomain.SetData(".appDomain", "*");
+            // The application starts inside a request, as Global.asax's Application_Start does: the viewer's settings
+            // find the web root (ActiveReports.config) through it.
+            HttpContext.Current = new HttpContext(new WorkerRequest("GET", "/", null));
+            var settings = ReportingSettings.CreateDefault();
+            settings.UseCustomStore(id => id == "cars.rdlx" ? (object)LoadPage("pages.rdlx") : id == "items.rdx" ? SectionDocument(30) : null);
+            settings.SetLocateDataSource(args => Cars(12));
+            settings.StoreTemporaryFilesInMemory();
+            Services = ReportingServices.CreateConfiguration(settings, true);
+            typeof(ReportingServices).Assembly.GetType("GrapeCity.ActiveReports.Web.Internal.ViewerRoutes")
+                .GetMethod("Configure", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
+                .Invoke(null, new object[] { null, Services, Prefix });
+            HttpContext.Current = null;
+        }
+
+        private static Report LoadPage(string name) => new PageReport(new FileInfo(Path.Combine(DataFolder, name))).Report;
+
+        private static DataTable Cars(int count)
+        {
+            var cars = new DataTable();
+            cars.Columns.Add("Make");
+            cars.Columns.Add("Price", typeof(int));
+            for (int i = 1; i <= count; i++)
+                cars.Rows.Add("Car" + i, i * 10);
+            return cars;
+        }
+
+        private static SectionDocument SectionDocument(int rows)
+        {
+            var table = new DataTable();
+            table.Columns.Add("Name", typeof(string));
+            for (int i = 1; i <= rows; i++)
+                table.Rows.Add("Item" + i);
+            var report = new SectionReport { CompatibilityMode = CompatibilityModes.CrossPlatform };
+            var detail = (Detail)report.Sections.Add(SectionType.Detail, "Detail");
+            detail.Height = 0.3f;
+            detail.Controls.Add(new TextBox { Name = "txtName", DataField = "Name", Location = new System.Drawing.PointF(0, 0), Size = new System.Drawing.SizeF(2, 0.25f) });
+            report.DataSource = table;
+            // The section loop's own licence check stays in force; the run begins behind it (as SecloopTests).
+            typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(report, new object[] { false });
+            return report.Document;
+        }
+
+        /// <summary>One request as the ASP.NET host hands it over: verb, path, JSON body; the answer's status, headers and bytes.</summary>
+        private sealed class WorkerRequest : SimpleWorkerRequest
+        {
+            private readonly string _verb;
+            private readonly byte[] _body;
+            public int Status = 200;
+            public readonly Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            public readonly MemoryStream Output = new MemoryStream();
+
+            public WorkerRequest(string verb, string path, byte[] body)
+                : base("/", AppDomain.CurrentDomain.BaseDirectory, path, "", TextWriter.Null)
+            {
+                _verb = verb;
+                _body = body ?? new byte[0];
+            }
+
+            public override string GetHttpVerbName() => _verb;
+            public override string MapPath(string virtualPath) => Path.Combine(GetAppPathTranslated(), virtualPath.TrimStart('/'));
+            public override byte[] GetPreloadedEntityBody() => _body;
+            public override int GetPreloadedEntityBodyLength() => _body.Length;
+            public override int GetTotalEntityBodyLength() => _body.Length;
+            public override bool IsEntireEntityBodyIsPreloaded() => true;
+            public override int ReadEntityBody(byte[] buffer, int size) => 0;
+
+            public override string GetKnownRequestHeader(int index)
+            {
+                if (index == HeaderContentLength) return _body.Length.ToString();
+                if (index == HeaderContentType) return _body.Length > 0 ? "application/json" : null;
+                return null;
+            }
+
+            public override void SendStatus(int statusCode, string statusDescription) => Status = statusCode;
+            public override void SendKnownResponseHeader(int index, string value) => Headers[GetKnownResponseHeaderName(index)] = value;
+            public override void SendUnknownResponseHeader(string name, string value) => Headers[name] = value;
+            public override void SendResponseFromMemory(byte[] data, int length) => Output.Write(data, 0, length);
+        }
+
+        /// <summary>Routes the request through RouteTable and runs the handler it names, as UrlRoutingModule does.</summary>
+        private static WorkerRequest Send(string verb, string path, object body = null)
+        {
+            var request = new WorkerRequest(verb, path, body == null ? null : Encoding.UTF8.GetBytes(JsonSerializer.Serialize(body)));
+            var context = new HttpContext(request);
+            HttpContext.Current = context;
+            try
+            {
+                var wrapper = new HttpContextWrapper(context);
+                var route = RouteTable.Routes.GetRouteData(wrapper);
+                Assert.NotNull(route);
+                var handler = (HttpTaskAsyncHandler)route.RouteHandler.GetHttpHandler(new RequestContext(wrapper, route));
+                handler.ProcessRequestAsync(context).GetAwaiter().GetResult();
+                context.Response.Flush();
+            }
+            finally
+            {
+                HttpContext.Current = null;
+            }
+            return request;
+        }
+
+        private static JsonElement Json(WorkerRequest answer) => JsonDocument.Parse(answer.Output.ToArray()).RootElement;
+
+        private static object Internal(object target, string name) =>
+            (target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(target))
+            ?? target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
+
+        private static IDictionary Documents() => (IDictionary)Internal(Internal(Services, "DocumentsStore"), "documents");
+
+        private static object RenderingService() => Internal(Services, "Renderings");
+
+        /// <summary>
+        /// The render request: the document task starts, then the view answers the licence refusal. Behind the check the
+        /// view task is made and started as RenderView makes it, and the page request reads its first page.
+        /// </summary>
+        private static string RenderFirstPage(string reportId, string renderFormat)
+        {
+            var before = Documents().Keys.Cast<object>().ToList();
+            var settings = new Dictionary<string, string> { ["RenderFormat"] = renderFormat };
+            var refused = Send("POST", $"{Prefix}/reports/{reportId}/render", new { settings });
+            Assert.Equal(500, refused.Status);
+            Assert.Contains("licen", Encoding.UTF8.GetString(refused.Output.ToArray()), StringComparison.OrdinalIgnoreCase);
+
+            var documentId = (Id<DocumentTask>)Documents().Keys.Cast<object>().Single(k => !before.Contains(k));
+            var document = (DocumentTask)Documents()[documentId];
+            var viewId = Id<RenderTask>.New();
+            var buffer = ((Delegate)Internal(Services, "StreamBufferFactory")).DynamicInvoke(viewId.ToString());
+            var exportSettingsType = typeof(RenderTask).GetField("ExportSettings").FieldType;
+            var constructor = exportSettingsType.GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic).Single();
+            var parameters = constructor.GetParameters();
+            var format = Enum.Parse(parameters[5].ParameterType, renderFormat);
+            var exportSettings = constructor.Invoke(new object[] { documentId, settings, "View_Html", Array.CreateInstance(parameters[3].ParameterType.GetElementType(), 0),
+                false, format, false, Array.CreateInstance(parameters[7].ParameterType.GetElementType(), 0) });
+            var view = (RenderTask)RenderingService().GetType().GetMethod("CreateRenderTask")
+                .Invoke(RenderingService(), new[] { documentId, Services, document, buffer, exportSettings, format });
+            Internal(Services, "DocumentsStore").GetType().GetMethod("AddViewTask").Invoke(Internal(Services, "DocumentsStore"), new object[] { document, viewId, view });
+            Assert.Null(view.RunAfter(document.Task));
+            view.Task.Wait(TimeSpan.FromMinutes(2));
+
+            var page = Send("GET", $"{Prefix}/view/{viewId}/page/0");
+            Assert.Equal(200, page.Status);
+            return Encoding.UTF8.GetString(page.Output.ToArray());
+        }
+
+        /// <summary>
+        /// The export request answers the export task's id; its result answers the licence refusal; behind the check the
+        /// file the task wrote is read from its buffer, as ExportResult reads it.
+        /// </summary>
+        private static byte[] Export(string reportId, string exportType)
+        {
+            var started = Send("POST", $"{Prefix}/reports/{reportId}/export/{exportType}", new { settings = new Dictionary<string, string>() });
+            Assert.Equal(200, started.Status);
+            var taskId = Json(started).GetProperty("taskId").GetString();
+
+            // The export task as ExportResult finds it (the result request releases the one-shot document).
+            var task = ((IDictionary)Internal(Internal(Services, "DocumentsStore"), "RenderTasks"))[(Id<RenderTask>)taskId] as RenderTask;
+            Assert.NotNull(task);
+            task.Task.Wait(TimeSpan.FromMinutes(2));
+            Assert.True(task.Task.Status == TaskStatus.RanToCompletion, task.Task.Exception?.ToString());
+            var file = new MemoryStream();
+            using (var stream = task.StreamBuffer.OpenRead(taskId))
+                stream.CopyTo(file);
+
+            var refused = Send("GET", $"{Prefix}/export/{taskId}/{reportId}");
+            Assert.Equal(500, refused.Status);
+            Assert.Contains("licen", Encoding.UTF8.GetString(refused.Output.ToArray()), StringComparison.OrdinalIgnoreCase);
+            return file.ToArray();
+        }
+
+        [Fact]
+        public void SectionReport_PageAndExportRequests()
+        {
+            // The section page is an SVG of the letter page (96 px an inch) that holds the drawing as a PNG (the
+            // GrapeCity.Documents stand-in's SVG graphics): the rows' text is drawn dark on it.
+            var page = RenderFirstPage("items.rdx", "svg");
+            Assert.Contains("width=\"816\" height=\"1056\"", page);
+            var png = page.Substring(page.IndexOf("base64,") + 7);
+            using (var image = new System.Drawing.Bitmap(new MemoryStream(Convert.FromBase64String(png.Substring(0, png.IndexOf('"'))))))
+                Assert.Contains(Enumerable.Range(0, image.Width * image.Height / 4), i => image.GetPixel(i % image.Width, i / image.Width).GetBrightness() < 0.3f);
+
+            var rtf = Encoding.ASCII.GetString(Export("items.rdx", "rtf"));
+            Assert.StartsWith("{\\rtf", rtf);
+            Assert.Contains("Item30", rtf);
+        }
+
+        [Fact]
+        public void PageReport_PageAndExportRequests()
+        {
+            var page = RenderFirstPage("cars.rdlx", "html");
+            Assert.Contains("Car list", page);
+            Assert.Contains("Car1", page);
+
+            var csv = Encoding.UTF8.GetString(Export("cars.rdlx", "csv"));
+            Assert.Contains("Car12", csv);
+            Assert.Contains("120", csv);
+        }
+
+        [Fact]
+        public void UnknownReportAndView_AnswerNotFound()
+        {
+            Assert.Equal(404, Send("POST", $"{Prefix}/reports/none.rdlx/render", new { settings = new Dictionary<string, string>() }).Status);
+            Assert.Equal(404, Send("GET", $"{Prefix}/view/{Id<RenderTask>.New()}/page/0").Status);
+        }
+    }
+}
