@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Blazor.Viewer;
 using Microsoft.AspNetCore.Components;
 using Microsoft.AspNetCore.Components.Rendering;
 using Microsoft.JSInterop;
+using DesignerInterop = GrapeCity.ActiveReports.Blazor.Designer.I.Designer;
 
 namespace GrapeCity.ActiveReports.Blazor.Designer
 {
