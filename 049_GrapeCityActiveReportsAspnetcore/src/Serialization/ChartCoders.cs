@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Chart.Drawing;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using GrapeCity.ActiveReports.SectionReportModel;
 using Image = GrapeCity.ActiveReports.Chart.Drawing.Image;
+using Line = GrapeCity.ActiveReports.Chart.Graphics.Line;
 
 namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 {

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using GrapeCity.ActiveReports.Web.Designer;
+using PathValidationResult = GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization.PathValidator.ValidationResult;
 
 namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization;
 

@@ -72,7 +72,9 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             Ok,
             Empty,
             Prohibited,
-            Invalid
+            Invalid,
+            // FileResourceRepository's name for Ok.
+            Success = Ok
         }
     }
 }

@@ -5,7 +5,6 @@ using System.Xml;
 using GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Json;
-using GrapeCity.ActiveReports.Rdl.persistence;
 using GrapeCity.ActiveReports.Rdl.Persistence;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Web.Viewer;
