@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.Chart.Annotations;
 using GrapeCity.ActiveReports.Chart.Graphics;
 using ChartControl = GrapeCity.ActiveReports.SectionReportModel.ChartControl;
 using CheckBox = GrapeCity.ActiveReports.SectionReportModel.CheckBox;
-using ContentAlignment = GrapeCity.ActiveReports.SectionReportModel.ContentAlignment;
+using ContentAlignment = System.Drawing.ContentAlignment;
 using ImageTypes = GrapeCity.ActiveReports.SectionReportModel.ImageTypes;
 
 namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
