@@ -16,13 +16,13 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 
         public DataSetResourceRepository(DirectoryInfo rootDirectory, bool topDirOnly) : base(rootDirectory, topDirOnly) { }
 
-        public override ResourceDescriptor[] ListResources(ResourceType resourceType) => EnumerateFiles(fileInfo => fileInfo.Extension.Equals(DataSetTemplateExtension, StringComparison.InvariantCultureIgnoreCase))
+        public override ResourceDescriptor[] ListResources(ResourceType resourceType) => GetFiles(fileInfo => fileInfo.Extension.Equals(DataSetTemplateExtension, StringComparison.InvariantCultureIgnoreCase))
             .Select(fileInfo =>
             {
-                var fullName = GetResourceFullStoreName(fileInfo);
+                var fullName = EncodeFilePath(fileInfo);
                 return new ResourceDescriptor
                 {
-                    Id = ToStoredResourceId(fullName),
+                    Id = EncodeResourceName(fullName),
                     Name = Path.GetFileNameWithoutExtension(fullName)
                 };
             })

@@ -180,18 +180,13 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 
 			switch (errorCode)
 			{
-				case XmlDataProviderException.ErrorCodes.InvalidQuery:
-					{
-						resultErrorCode = ErrorCode.InvalidQuery;
-						break;
-					}
-				case XmlDataProviderException.ErrorCodes.FileNotFound:
+				case XmlDataProviderException.ErrorCodes.ResourceNotFound:
 					{
 						statusCode = 404;
 						resultErrorCode = ErrorCode.DataSourceNotFound;
 						break;
 					}
-				case XmlDataProviderException.ErrorCodes.PathIsEmpty:
+				case XmlDataProviderException.ErrorCodes.CommandTextIsEmpty:
 					{
 						resultErrorCode = ErrorCode.CommandTextIsEmpty;
 						break;
@@ -214,13 +209,13 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 
 			switch (errorCode)
 			{
-				case JsonDataProviderException.ErrorCodes.FileNotFound:
+				case JsonDataProviderException.ErrorCodes.JsonDataSourceNotFound:
 					{
 						statusCode = 404;
 						resultErrorCode = ErrorCode.DataSourceNotFound;
 						break;
 					}
-				case JsonDataProviderException.ErrorCodes.PathIsEmpty:
+				case JsonDataProviderException.ErrorCodes.CommandTextIsEmpty:
 					{
 						resultErrorCode = ErrorCode.CommandTextIsEmpty;
 						break;

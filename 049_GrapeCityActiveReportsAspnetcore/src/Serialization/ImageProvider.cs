@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
         {
             // Every listed image is opened and resized, so a listing costs work in proportion to
             // the number of images.
-            var list = EnumerateFiles(ImageMimeTypes.ImageHasValidExtension)
+            var list = GetFiles(ImageMimeTypes.ImageHasValidExtension)
                 .Select(GetListResourceItem)
                 .ToArray();
             return list;
@@ -94,7 +94,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 
         private ImageResourceDescriptor GetListResourceItem(FileInfo file)
         {
-            var fullName = GetResourceFullStoreName(file);
+            var fullName = EncodeFilePath(file);
 
             // The descriptor keeps the source mime type, but the thumbnail data for non-svg images
             // is PNG.
@@ -102,7 +102,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 
             return new ImageResourceDescriptor
             {
-                Id = ToStoredResourceId(fullName),
+                Id = EncodeResourceName(fullName),
                 Name = fullName,
                 ContentType = mimeType,
                 Thumbnail = new Thumbnail

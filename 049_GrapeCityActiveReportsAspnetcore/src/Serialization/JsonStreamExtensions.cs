@@ -15,5 +15,12 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             stream.Position = 0;
             return stream;
         }
+
+        /// <summary>
+        /// Reads a request body of the designer's JSON as T (declared nowhere: written from RouteBuilderExtensions.Post,
+        /// which hands the handler the deserialized body).
+        /// </summary>
+        public static async System.Threading.Tasks.Task<T> DeserializeAsync<T>(this Stream stream)
+            => await JsonSerializer.DeserializeAsync<T>(stream, DesignerBackend.JsonSerializerOptions);
     }
 }

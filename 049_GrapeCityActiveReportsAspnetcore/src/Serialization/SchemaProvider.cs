@@ -11,6 +11,7 @@ using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Rendering.DataProcessing;
 using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
+using IDataProvidersFactory = GrapeCity.ActiveReports.Core.Rendering.Data.IDataProvidersFactory;
 
 namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 {
