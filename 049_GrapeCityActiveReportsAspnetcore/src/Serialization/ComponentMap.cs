@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             .Prop("LineStyle", c => c.LineStyle, Coders.Enum(LineStyle.Solid))
             .Prop("LineWeight", c => c.LineWeight,
                 Coders.Default(Coders.Float, 1.0f))
-            .Prop("Radius", c => c.RoundingRadius, Coders.DefaultObject(CornersRadiusConverter.Instance)).End();
+            .Prop("Radius", c => c.RoundingRadius, Coders.DefaultObject(CornersRadiusCodec.Instance)).End();
     }
 
     /// <summary>

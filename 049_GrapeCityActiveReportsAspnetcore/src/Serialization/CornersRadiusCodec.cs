@@ -13,9 +13,10 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             var topRight = Decoders.FloatOption(obj["TopRight"]);
             var bottomRight = Decoders.FloatOption(obj["BottomRight"]);
             var bottomLeft = Decoders.FloatOption(obj["BottomLeft"]);
+            // A missing Default is the 10 the encoder leaves out.
             // The constructor takes bottomLeft before bottomRight, the reverse of the JSON read
             // order above, so keep these arguments as written.
-            return new CornersRadius(@default, topLeft, topRight, bottomLeft, bottomRight);
+            return new CornersRadius(@default ?? 10f, topLeft, topRight, bottomLeft, bottomRight);
         }
 
         public static JsonValue Encode(CornersRadius radius)

@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
             .Prop<Color>("LineColor", c => c.LineColor, Coders.Color(Color.Black))
             .Prop<LineStyle>("LineStyle", c => c.LineStyle, Coders.Enum(LineStyle.Solid))
             .Prop<float>("LineWeight", c => c.LineWeight, Coders.Default(Coders.Float, 1F))
-            .Prop<CornersRadius>("Radius", c => c.Radius, Coders.Default(CornersRadiusConverter.Instance, new CornersRadius(0.0F)))
+            .Prop<CornersRadius>("Radius", c => c.Radius, Coders.Default(CornersRadiusCodec.Instance, new CornersRadius(0.0F)))
             .End();
     }
 }

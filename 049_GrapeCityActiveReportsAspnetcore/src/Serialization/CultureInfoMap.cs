@@ -16,6 +16,6 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
             b => new CultureInfo(Decoders.String(b))
             );
 
-        public static Coder<CultureInfo> Optional = Default(Instance, null);
+        public static Coder<CultureInfo> Optional = Coders.Default(Instance, null);
     }
 }

@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
     {
         public static Coder<float> InchToTwipsDef(float def)
         {
-            return Default(InchToTwips, def);
+            return Coders.Default(InchToTwips, def);
         }
 
         /// <summary>
@@ -28,6 +28,6 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
         /// </summary>
         public static readonly Coder<float> InchToTwips = RateValue(1440, Create<float>(Encoders.Float, Decoders.Float));
 
-        public static readonly Coder<float> InchToTwipsDefZero = Default(InchToTwips, 0f);
+        public static readonly Coder<float> InchToTwipsDefZero = Coders.Default(InchToTwips, 0f);
     }
 }

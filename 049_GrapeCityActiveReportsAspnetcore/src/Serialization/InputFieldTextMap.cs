@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
         /// Each font property rebuilds the whole Font from the current one and changes a single
         /// part, so the order of the font entries decides which values the later setters see.
         /// </summary>
-        public static readonly Encoder Instance = Location(Control(Class<InputFieldText>(), "InputFieldText"))
+        public static readonly Encoder Instance = ReportControlCoders.Location(ReportControlCoders.Control(Class<InputFieldText>(), "InputFieldText"))
                 .Prop("TabIndex", c => c.TabIndex, Int32DefZero)
                 .Prop("FieldName", c => c.FieldName, OptionalString)
                 .Prop("Required", c => c.Required, BoolDefFalse)
@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
                 .Prop("BackColor", c => c.BackColor, Color(System.Drawing.Color.Transparent))
                 .Prop("ForeColor", c => c.ForeColor, Color(System.Drawing.Color.Black))
                 .Prop("BorderColor", c => c.BorderColor, Color(System.Drawing.Color.Black))
-                .Prop("BorderWidth", c => c.BorderWidth, Default(Float, 1f))
+                .Prop("BorderWidth", c => c.BorderWidth, Coders.Default(Float, 1f))
                 .Prop("BorderStyle", c => c.BorderStyle, Enum(InputBorderStyle.Solid))
                 .Prop("Text", c => c.Text, OptionalString)
                 .Prop("OutputFormat", c => c.OutputFormat, OptionalString)
@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
                         b.Font.Name,
                         i,
                         b.Font.Style)),
-                    Default(StyleCoder.StringPt, 8f))
+                    Coders.Default(StyleCoder.StringPt, 8f))
 
                 .Prop(
                     "FontWeight",
@@ -67,7 +67,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
                     i ?
                         b.Font.Style | FontStyle.Bold :
                         b.Font.Style & ~FontStyle.Bold),
-                    Default(BoolAsString("Normal", "Bold"), false))
+                    Coders.Default(BoolAsString("Normal", "Bold"), false))
 
                 .Prop(
                     "FontStyle",
@@ -78,7 +78,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
                     i ?
                         b.Font.Style | FontStyle.Italic :
                         b.Font.Style & ~FontStyle.Italic),
-                    Default(BoolAsString("Normal", "Italic"), false))
+                    Coders.Default(BoolAsString("Normal", "Italic"), false))
 
                 .Prop(
                     "FontUnderline",

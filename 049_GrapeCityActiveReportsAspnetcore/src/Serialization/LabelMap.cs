@@ -16,18 +16,18 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
         /// one, and Style and ClassName are read and set together as a pair.
         /// </summary>
         public static readonly Encoder Instance =
-                Style(
-                    Pipe(
-                    Border(Location(Control(Class<Label>(), "Label")))
+                ReportControlCoders.Style(
+                    Coders.Pipe(
+                    ReportControlCoders.Border(ReportControlCoders.Location(ReportControlCoders.Control(Class<Label>(), "Label")))
 
                         .Prop("Text", c => c.Text, OptionalString)
                         .Prop("HyperLink", c => c.HyperLink, OptionalString)
                         .Prop("MultiLine", c => c.MultiLine, BoolDefTrue)
                         .Prop("RightToLeft", c => c.RightToLeft, BoolDefFalse)
-                        .Prop("Angle", c => c.Angle, Default(Int32, 0))
-                        .Prop("MinCondenseRate", c => c.MinCondenseRate, Default(Int32, 100))
-                        .Prop("CharacterSpacing", c => c.CharacterSpacing, Default(Float, 0f))
-                        .Prop("LineSpacing", c => c.LineSpacing, Default(Float, 0f))
+                        .Prop("Angle", c => c.Angle, Coders.Default(Int32, 0))
+                        .Prop("MinCondenseRate", c => c.MinCondenseRate, Coders.Default(Int32, 100))
+                        .Prop("CharacterSpacing", c => c.CharacterSpacing, Coders.Default(Float, 0f))
+                        .Prop("LineSpacing", c => c.LineSpacing, Coders.Default(Float, 0f))
 
                     .End(),
                     (b, i) => PaddingConverter.Encode(b.Padding, i),

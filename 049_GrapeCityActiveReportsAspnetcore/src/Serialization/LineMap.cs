@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
     internal class LineMap
     {
         public static readonly Encoder Instance =
-                Control(Class<Line>(), "Line")
+                ReportControlCoders.Control(Class<Line>(), "Line")
 
                     .Prop("X1", c => c.X1, InchToTwipsConversion.InchToTwipsDefZero)
                     .Prop("Y1", c => c.Y1, InchToTwipsConversion.InchToTwipsDefZero)
@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
                     .Prop("Y2", c => c.Y2, InchToTwipsConversion.InchToTwipsDefZero)
                     .Prop("LineColor", c => c.LineColor, Color(System.Drawing.Color.Black))
                     .Prop("LineStyle", c => c.LineStyle, Enum(LineStyle.Solid))
-                    .Prop("LineWeight", c => c.LineWeight, Default(Float, 1f))
+                    .Prop("LineWeight", c => c.LineWeight, Coders.Default(Float, 1f))
                     .Prop("AnchorBottom", c => c.AnchorBottom, BoolDefFalse)
 
                 .End();

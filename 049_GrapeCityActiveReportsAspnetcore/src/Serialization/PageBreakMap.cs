@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
     internal static class PageBreakMap
     {
         public static readonly Encoder Instance =
-                Control(Class<PageBreak>(), "PageBreak")
+                ReportControlCoders.Control(Class<PageBreak>(), "PageBreak")
 
                     .Prop("Top", x => x.Top, InchToTwipsConversion.InchToTwipsDefZero)
                     .Prop("Enabled", c => c.Enabled, BoolDefTrue)

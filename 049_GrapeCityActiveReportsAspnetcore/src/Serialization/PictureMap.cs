@@ -24,8 +24,8 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
             // ignores it and relies on the image bytes alone.
             Instance =
 
-                Pipe(
-                Border(Location(Control(Class<Picture>(), "Picture")))
+                Coders.Pipe(
+                ReportControlCoders.Border(ReportControlCoders.Location(ReportControlCoders.Control(Class<Picture>(), "Picture")))
                     .Prop("Image", c => c.ImageBytes, Default<byte[]>(Base64String, null))
                     .Prop("HyperLink", c => c.HyperLink, OptionalString)
                     .Prop("Title", c => c.Title, OptionalString)
@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
                     .Prop("BackColor", c => c.BackColor, Color(System.Drawing.Color.Transparent))
                     .Prop("LineColor", c => c.LineColor, Color(System.Drawing.Color.Transparent))
                     .Prop("LineStyle", c => c.LineStyle, Enum(LineStyle.Transparent))
-                    .Prop("LineWeight", c => c.LineWeight, Default(Float, 0f))
+                    .Prop("LineWeight", c => c.LineWeight, Coders.Default(Float, 0f))
                     .Prop("ApplyExifOrientation", c => c.ApplyExifOrientation, Enum(ApplyExifOrientation.Enabled))
 
                     .End(),

@@ -2,6 +2,12 @@ using System;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.SectionReportModel;
 using DrawingColor = System.Drawing.Color;
+// The control coders under the names ComponentMap.cs and the Bindings files give them.
+using ReportInfoMap = GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization.ReportInfoBindings;
+using RichTextBoxMap = GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization.RichTextBoxBindings;
+using ShapeMap = GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization.ShapeCoder;
+using SubReportMap = GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization.SubReportCoder;
+using TextBoxMap = GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization.TextBoxCoder;
 
 namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 {
