@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
         /// decodes as null, because the outer default wins.
         /// </summary>
         public static readonly Coder<string> OptionalString = String.Default(string.Empty).Default(default(string));
-        public static readonly Coder<object> AsString = Create(
+        public static readonly Coder<object> AsString = Create<object>(
                 o => OptionalString.Encode(o?.ToString()),
                 o => OptionalString.Decode(o));
 

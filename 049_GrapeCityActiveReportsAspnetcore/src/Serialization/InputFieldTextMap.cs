@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
                         i,
                         b.Font.Size,
                         b.Font.Style),
-                    Default<string>(String, "Arial"))
+                    Coders.Default<string>(String, "Arial"))
 
                 .Prop(
                     "FontSize",

@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
 
                 Coders.Pipe(
                 ReportControlCoders.Border(ReportControlCoders.Location(ReportControlCoders.Control(Class<Picture>(), "Picture")))
-                    .Prop("Image", c => c.ImageBytes, Default<byte[]>(Base64String, null))
+                    .Prop("Image", c => c.ImageBytes, Coders.Default<byte[]>(Base64String, null))
                     .Prop("HyperLink", c => c.HyperLink, OptionalString)
                     .Prop("Title", c => c.Title, OptionalString)
                     .Prop("Description", c => c.Description, OptionalString)
@@ -36,7 +36,6 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
                     .Prop("LineColor", c => c.LineColor, Color(System.Drawing.Color.Transparent))
                     .Prop("LineStyle", c => c.LineStyle, Enum(LineStyle.Transparent))
                     .Prop("LineWeight", c => c.LineWeight, Coders.Default(Float, 0f))
-                    .Prop("ApplyExifOrientation", c => c.ApplyExifOrientation, Enum(ApplyExifOrientation.Enabled))
 
                     .End(),
                     (b, i) => { if (b.Image != null) ((JsonObject)i).Props["MimeType"] = Encoders.String(MimeType(b)); },

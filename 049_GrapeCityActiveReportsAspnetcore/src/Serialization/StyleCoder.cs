@@ -59,15 +59,15 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
                         jStyle.Props["DdoCharSet"] = Encoders.String(scriptsDictionary.ContainsKey(charset)? scriptsDictionary[charset] :"Baltic");
                         break;
                     case "ddo-font-vertical":
-                        jStyle.Props["VerticalText"] = Encoders.Bool(rule.DdVerticalFont == ddVerticalFontStyles.Vertical);
+                        jStyle.Props["VerticalText"] = Encoders.Bool(rule.DdVerticalFont == ddVerticalFontStyles.True);
                         break;
                     case "ddo-shrink-to-fit":
-                        jStyle.Props[nameof(rule.ShrinkToFit)] = Encoders.Bool(rule.ShrinkToFit == ddShrinkToFitTypes.Yes);
+                        jStyle.Props[nameof(rule.ShrinkToFit)] = Encoders.Bool(rule.ShrinkToFit == ddShrinkToFitTypes.True);
                         break;
                     case "ddo-wrap-mode":
                         // The CSS-defined default wrap mode is not written, so decoding leaves the
                         // rule's own wrap mode untouched.
-                        if (rule.WrapMode == ddWrapModeTypes.AsSpecifiedByCSS)
+                        if (rule.WrapMode == ddWrapModeTypes.Inherit)
                             continue;
                         jStyle.Props["WordWrap"] = Encoders.Enum<ddWrapModeTypes>()(rule.WrapMode);
                         break;
@@ -177,11 +177,11 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             if (jStyle.Props.TryGetValue("FontUnderline", out var fontUnderline))
                 style.TextDecoration = Decoders.Bool(fontUnderline) ? ddTextDecorationTypes.Underline : ddTextDecorationTypes.None;
             if (jStyle.Props.TryGetValue("FontLinethrough", out var fontLinethrough))
-                style.TextDecoration |= Decoders.Bool(fontLinethrough) ? ddTextDecorationTypes.LineThrough : ddTextDecorationTypes.None;
+                style.TextDecoration |= Decoders.Bool(fontLinethrough) ? ddTextDecorationTypes.Linethrough : ddTextDecorationTypes.None;
             if (jStyle.Props.TryGetValue(nameof(StyleSheetRule.ShrinkToFit), out var shrinkToFit))
-                style.ShrinkToFit = Decoders.Bool(shrinkToFit) ? ddShrinkToFitTypes.Yes : ddShrinkToFitTypes.No;
+                style.ShrinkToFit = Decoders.Bool(shrinkToFit) ? ddShrinkToFitTypes.True : ddShrinkToFitTypes.None;
             if (jStyle.Props.TryGetValue("VerticalText", out var vertical))
-                style.DdVerticalFont = Decoders.Bool(vertical) ? ddVerticalFontStyles.Vertical : ddVerticalFontStyles.Horizontal;
+                style.DdVerticalFont = Decoders.Bool(vertical) ? ddVerticalFontStyles.True : ddVerticalFontStyles.False;
             if (jStyle.Props.TryGetValue("WordWrap", out var wordWrap))
                 style.WrapMode = Decoders.Enum<ddWrapModeTypes>()(wordWrap);
             if (jStyle.Props.TryGetValue(nameof(StyleSheetRule.TextAlign), out var textAlign))
