@@ -19,15 +19,16 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 		/// Only family, size, bold and italic survive the round trip; any other font style flag is
 		/// dropped on decode.
 		/// </summary>
-		static Coder<FontInfo> FontInfoCoder => Coders.Pipe(JsonCoders.Class<FontInfo>().End(), (b, i) =>
+		static void EncodeFont(FontInfo b, JsonValue i)
 		{
 			var props = (JsonObject)i;
 			props.Props.Add("FontFamily", Coders.String.Encode(b.Font.Name));
 			props.Props.Add("FontSize", Coders.Float.Encode(b.Font.Size));
 			props.Props.Add("FontWeight", Coders.BoolAsString("Normal", "Bold").Encode(b.Font.Bold));
 			props.Props.Add("FontStyle", Coders.BoolAsString("Normal", "Italic").Encode(b.Font.Italic));
-		},
-		(b, i) =>
+		}
+
+		static void DecodeFont(FontInfo b, JsonValue i)
 		{
 			var p = (JsonObject)i;
 			var family = Coders.String.Decode(p["FontFamily"]);
@@ -39,9 +40,8 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 			// Flags are combined with OR, so bold and italic together give both styles.
 			b.Font = new GrapeCity.ActiveReports.Chart.Drawing.Font(family, size, (bold ? GrapeCity.ActiveReports.Chart.Drawing.FontStyle.Bold : 0) | (italic ? GrapeCity.ActiveReports.Chart.Drawing.FontStyle.Italic : 0));
 		}
-		);
 
-		static Coder<GrapeCity.ActiveReports.Chart.Drawing.Image> ImageCoder => new Coder<GrapeCity.ActiveReports.Chart.Drawing.Image>(b =>
+		static JsonValue EncodeImage(GrapeCity.ActiveReports.Chart.Drawing.Image b)
 			{
 				var ms = new System.IO.MemoryStream();
 				// Saving in the image's own format keeps the original encoding inside the Base64
@@ -50,16 +50,18 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 				ms.Flush();
 
 				return JsonValue.String(Convert.ToBase64String(ms.ToArray()));
-			}, b =>
+			}
+
+		static GrapeCity.ActiveReports.Chart.Drawing.Image DecodeImage(JsonValue b)
 			{
 				return GrapeCity.ActiveReports.Chart.Drawing.Image.FromStream(new System.IO.MemoryStream(Convert.FromBase64String(((JsonString)b).Value)));
-			});
+			}
 
 		/// <summary>
 		/// Zero sides are written through a default coder, and a missing side decodes as 0, so {
 		/// "Left": 5 } gives left 5 and other sides 0.
 		/// </summary>
-		static Coder<Padding> PaddingCoder => new Coder<Padding>(b =>
+		static JsonValue EncodePadding(Padding b)
 		{
 			var props = JsonValue.Object(null);
 			props.Props.Add(nameof(b.Left), Coders.Default(Coders.Int32, 0).Encode(b.Left));
@@ -67,8 +69,9 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 			props.Props.Add(nameof(b.Right), Coders.Default(Coders.Int32, 0).Encode(b.Right));
 			props.Props.Add(nameof(b.Bottom), Coders.Default(Coders.Int32, 0).Encode(b.Bottom));
 			return props;
-		},
-		b =>
+		}
+
+		static Padding DecodePadding(JsonValue b)
 		{
 			var p = (JsonObject)b;
 			// The Padding constructor takes left, top, right, bottom, which differs from the order
@@ -80,18 +83,25 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 
 			return new Padding(l, t, r, bt);
 		}
-		);
 
 		/// <summary>
 		/// Axes are written as names only and ignored when the object is read back; ChartAreaCoder
 		/// restores them once the area's axes exist.
 		/// </summary>
-		static Coder<WallRange> WallRangeCoder => JsonCoders.Class<WallRange>().
-			Prop(nameof(WallRange.AdjacentAxes), m => (IEnumerable)m.AdjacentAxes?.OfType<Axis>().Select(x => x.Name).ToArray(), (b, a) => { }).
-			Prop(nameof(WallRange.PrimaryAxis), m => ((MouseEnabledComponent)m.PrimaryAxis)?.Name, (b, a) => { }).End();
+		// An axis goes by its name, which wall ranges refer to (written: ChartCoders.2.cs' axis coder calls them).
+		static string GetAxisBaseName(AxisBase m) => m.Name;
+		static void SetAxisBaseName(AxisBase m, string name) => m.Name = name;
 
-		static Coder<ChartArea> ChartAreaCoder => Coders.Pipe(JsonCoders.Class<ChartArea>().
-			Prop(nameof(ChartArea.Axes), m => (IEnumerable)m.Axes, (b, a) => { }).End(), (b, i) => { }, (b, i) =>
+		static IEnumerable GetAdjacentAxisNames(WallRange m) => m.AdjacentAxes?.OfType<Axis>().Select(x => x.Name).ToArray();
+		static void SetWallRangeAxes(WallRange b, IEnumerable a) { }
+		static string GetPrimaryAxisName(WallRange m) => ((MouseEnabledComponent)m.PrimaryAxis)?.Name;
+		static void SetPrimaryAxisName(WallRange b, string a) { }
+
+		static IEnumerable GetChartAreaAxes(ChartArea m) => m.Axes;
+		static void SetChartAreaAxes(ChartArea b, IEnumerable a) { }
+		static void SetChartAreaAxesSerialized(ChartArea b, JsonValue i) { }
+
+		static void DecodeChartArea(ChartArea b, JsonValue i)
 			{
 				// Axes are decoded here and added to the area before wall ranges are handled,
 				// because wall ranges find their axes by name among b.Axes.
@@ -131,19 +141,20 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 						}
 					}
 				}
-			});
+			}
 
 		/// <summary>
 		/// Only Marker and Tooltip are kept; other custom properties are neither written nor read.
 		/// </summary>
-		static Coder<CustomProperties> CustomPropertiesCoder = new Coder<CustomProperties>(b =>
+		static JsonValue EncodeCustomProperties(CustomProperties b)
 		{
 			var p = JsonValue.Object(null);
 			if (b["Marker"] is Marker m) p.Props.Add("Marker", MarkerCoder.Encode(m));
 			if (b["Tooltip"] is LabelInfo t) p.Props.Add("Tooltip", LabelInfoCoder.Encode(t));
 			return p;
-		},
-		b =>
+		}
+
+		static CustomProperties DecodeCustomProperties(JsonValue b)
 		{
 			var props = new CustomProperties();
 			var p = (JsonObject)b;
@@ -152,13 +163,12 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 
 			return props;
 		}
-	);
 
 		/// <summary>
 		/// Bar series keep Backdrop, BarType, BorderLine, Marker and Tooltip; entries absent from
 		/// the JSON stay unset.
 		/// </summary>
-		static Coder<CustomProperties> BarSeriesCustomPropertiesCoder = new Coder<CustomProperties>(b =>
+		static JsonValue EncodeStyleProperties(CustomProperties b)
 		{
 			var p = JsonValue.Object(null);
 			if (b["Backdrop"] is Backdrop bd) p.Props.Add("Backdrop", BackdropCoder.Encode(bd));
@@ -167,8 +177,9 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 			if (b["Marker"] is Marker m) p.Props.Add("Marker", MarkerCoder.Encode(m));
 			if (b["Tooltip"] is LabelInfo t) p.Props.Add("Tooltip", LabelInfoCoder.Encode(t));
 			return p;
-		},
-		b =>
+		}
+
+		static CustomProperties DecodeStyleProperties(JsonValue b)
 		{
 			var props = new CustomProperties();
 			var p = (JsonObject)b;
@@ -180,9 +191,8 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 
 			return props;
 		}
-	);
 
-		static Coder<DoubleArray> DoubleArrayCoder => new Coder<DoubleArray>(arr =>
+		static JsonValue EncodeDoubleArray(DoubleArray arr)
 		{
 			var items = new JsonValue[arr.Length];
 			for (int i = 0; i < items.Length; i++)
@@ -190,24 +200,29 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 				items[i] = Coders.Double.Encode(arr[i]);
 			}
 			return JsonValue.Array(items);
-		},
-		a => new DoubleArray(Coders.GenericCollection(Coders.Double).Decode(a).ToArray()));
+		}
+
+		static DoubleArray DecodeDoubleArray(JsonValue a) => new DoubleArray(Coders.GenericCollection(Coders.Double).Decode(a).ToArray());
 
 		/// <summary>
 		/// Null and false both encode as nothing and decode as false, so a null value comes back as
 		/// false.
 		/// </summary>
-		static Coder<NullableBoolean> NullableBooleanCoder => new Coder<NullableBoolean>(b => !b.HasValue || !b.Value ? JsonValue.Nothing : JsonValue.Bool(true), b => (NullableBoolean)(b is JsonBool v && v.Value));
+		static JsonValue EncodeNullableBool(NullableBoolean b) => !b.HasValue || !b.Value ? JsonValue.Nothing : JsonValue.Bool(true);
+		static NullableBoolean DecodeNullableBool(JsonValue b) => (NullableBoolean)(b is JsonBool v && v.Value);
 
 		/// <summary>
 		/// Connections are written as the names of the linked parts and not read back here;
 		/// SeriesCoder restores them after all annotations of the series are decoded.
 		/// </summary>
-		static Coder<AnnotationLine> AnnotationLineCoder => JsonCoders.Class<AnnotationLine>().
-			Prop(nameof(AnnotationLine.StartConnection), m => ((MouseEnabledComponent)m.StartConnection)?.Name, (b, a) => { }).
-			Prop(nameof(AnnotationLine.EndConnection), m => ((MouseEnabledComponent)m.EndConnection)?.Name, (b, a) => { }).End();
+		static string GetStartConnectionName(AnnotationLine m) => ((MouseEnabledComponent)m.StartConnection)?.Name;
+		static void SetStartConnectionName(AnnotationLine b, string a) { }
+		static string GetEndConnectionName(AnnotationLine m) => ((MouseEnabledComponent)m.EndConnection)?.Name;
+		static void SetEndConnectionName(AnnotationLine b, string a) { }
 
-		static Coder<Series> SeriesCoder => Coders.Pipe(JsonCoders.Class<Series>().End(), (m, v) => { }, (m, v) =>
+		static void SetSeriesAnnotations(Series m, JsonValue v) { }
+
+		static void DecodeSeriesAnnotations(Series m, JsonValue v)
 				  {
 					  // This cast fails if the series JSON has no Annotations array, so every
 					  // encoded series must carry one.
@@ -237,26 +252,27 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 						  }
 
 					  }
-				  });
+				  }
 
 		/// <summary>
 		/// DockArea is written as the area's name; ChartControlCoder resolves it against the
 		/// chart's areas after the whole control is decoded.
 		/// </summary>
-		static Coder<Title> TitleCoder => JsonCoders.Class<Title>().
-			Prop(nameof(Title.DockArea), m => ((DrawCustomizableComponent)m.DockArea)?.Name, (d, a) => { }).End();
-		static Coder<Legend> LegendCoder => JsonCoders.Class<Legend>().
-			Prop(nameof(Legend.DockArea), m => ((DrawCustomizableComponent)m.DockArea)?.Name, (d, a) => { }).End();
+		static string GetTitleDockAreaName(Title m) => ((DrawCustomizableComponent)m.DockArea)?.Name;
+		static void SetTitleDockAreaName(Title d, string a) { }
+		static string GetLegendDockAreaName(Legend m) => ((DrawCustomizableComponent)m.DockArea)?.Name;
+		static void SetLegendDockAreaName(Legend d, string a) { }
 
 		#endregion ChartCoders
 
 		#region ChartControlCoders
 
-		static Coder<ChartControl> ChartControlDependencyCoder => JsonCoders.Class<ChartControl>().
-			Prop(nameof(ChartControl.ImageType), m => (string)null, (d, a) => d.ImageType = ImageTypes.Png).End();
-		
-		static Coder<ChartControl> ChartControlCoder
-			=> Coders.Pipe(ChartControlDependencyCoder, (d, a) => { }, (d, a) =>
+		static string GetChartControlName(ChartControl m) => null;
+		static void SetChartControlImageType(ChartControl d, string a) => d.ImageType = ImageTypes.PNG;
+
+		static void ApplyChartControlSettings(ChartControl d, JsonValue a) { }
+
+		static void DecodeChartControl(ChartControl d, JsonValue a)
 			{
 				var json = (JsonObject)a;
 				var jTitles = json[nameof(ChartControl.Titles)] as JsonArray;
@@ -292,7 +308,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 						}
 					}
 				}
-			});
+			}
 				
 		#endregion ChartControlCoders
 	}
