@@ -7,6 +7,9 @@ using GrapeCity.ActiveReports.Web.Designer;
 
 namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 {
+    // The configuration's provider entries (the Aspnetcore.Designer namespace holds the obsolete ones of that name).
+    using DataProviderInfo = GrapeCity.ActiveReports.Configuration.DataProviderInfo;
+
     /// <summary>
     /// Bundles the storage adapters, data-provider factory and flags needed to resolve report data
     /// sources.
@@ -23,7 +26,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
         internal DataSourceContext(
             IReportStorage reportStore,
             IResourceProvider resourceStore,
-            DataProviderInfo[] dataProviders,
+            Web.Designer.DataProviderInfo[] dataProviders,
             IConfigurationProvider configurationProvider,
             Func<object> locateDataSource,
             bool usePageScopedDataSourceProviders,
@@ -45,12 +48,12 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
         /// </summary>
         private static Collection<DataProviderInfo> GetDataProviders(
             IConfigurationManager configManager,
-            DataProviderInfo[] dataProviders)
+            Web.Designer.DataProviderInfo[] dataProviders)
         {
             var collection = new Collection<DataProviderInfo>();
             if (dataProviders != null)
                 foreach (var dataProvider in dataProviders)
-                    collection.Add(dataProvider);
+                    collection.Add(new DataProviderInfo(dataProvider.InvariantName, dataProvider.AssemblyQualifiedName, dataProvider.AdapterAssemblyQualifiedName));
             foreach (var dataProvider in configManager.DataProviders)
                 if (dataProvider.AssemblyQualifiedName != null) collection.Add(dataProvider);
             return collection;

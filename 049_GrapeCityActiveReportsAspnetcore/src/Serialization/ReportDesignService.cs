@@ -135,7 +135,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 
         private static void CheckExternalConnectionStringReferences(PageReportModel.Report report)
         {
-            if (report.DataSources.Any(s => s.ConnectionProperties?.ConnectStringType == PageReportModel.ConnectStringType.ExternalReferenceStored))
+            if (report.DataSources.Any(s => s.ConnectionProperties?.ConnectStringType == PageReportModel.ConnectStringType.External))
             {
                 throw new InvalidOperationException("The report which contains external connection string references cannot be saved.");
             }

@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 
             switch (resource.Type)
             {
-                case ResourceType.ReportTheme:
+                case ResourceType.Theme:
                     // The raw stream is disposed once converted, but in the default branch below
                     // it is returned open and the caller owns it.
                     using (stream)
@@ -39,7 +39,6 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
                     }
 
                 case ResourceType.Report:
-                case ResourceType.SectionReport:
                     using (stream)
                     {
                         // If the report can't be described, the stream is returned from inside
@@ -85,7 +84,20 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             }
         }
 
-        private Stream ConvertThemeToJson(Stream stream) => Theme.Load(stream).ToJsonStream();
+        private Stream ConvertThemeToJson(Stream stream) => Theme.Create(string.Empty, new ThemeStreamLocator(stream)).ToJsonStream();
+
+        /// <summary>
+        /// Hands Theme.Create (which reads a theme through a resource locator) the theme's stream already read from the
+        /// store.
+        /// </summary>
+        private sealed class ThemeStreamLocator : ResourceLocator
+        {
+            private readonly Stream _stream;
+
+            public ThemeStreamLocator(Stream stream) => _stream = stream;
+
+            public override Resource GetResource(ResourceInfo resourceInfo) => new Resource(_stream, new Uri(resourceInfo.Name, UriKind.RelativeOrAbsolute));
+        }
 
         private Stream ConvertReportToJson(Stream stream, ResourceInfo resource)
         {
