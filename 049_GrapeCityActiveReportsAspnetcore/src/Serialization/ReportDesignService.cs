@@ -156,10 +156,11 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
                 case ReportType.Rdlx_json:
                     // Resources referenced by the report, such as themes or subreports, are
                     // resolved through the repository provider while the report loads.
-                    return new StreamReader(stream, Encoding.UTF8, true, 1024, true)
-                        .LoadRdlXml(resourceInfo => _resourceProvider.GetResource(resourceInfo)).ToJsonStream();
+                    // ReportExtensions' report serializers, named: this namespace's ToJsonStream(object) would take the call.
+                    return ReportExtensions.ToJsonStream(new StreamReader(stream, Encoding.UTF8, true, 1024, true)
+                        .LoadRdlXml(resourceInfo => _resourceProvider.GetResource(resourceInfo)));
                 case ReportType.Rpx:
-                    return stream.LoadRpxXml().ToJsonStream();
+                    return ReportExtensions.ToJsonStream(stream.LoadRpxXml());
 
                 default:
                     throw new ArgumentOutOfRangeException(nameof(reportType), reportType, null);

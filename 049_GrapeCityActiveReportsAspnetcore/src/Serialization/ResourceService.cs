@@ -116,10 +116,11 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             {
                 case ReportType.Rdlx:
                 case ReportType.Rdlx_json:
-                    return new StreamReader(stream, Encoding.UTF8, true, 1024, true)
-                        .LoadRdlXml(resourceInfo => _resourceProvider.GetResource(resourceInfo)).ToJsonStream();
+                    // ReportExtensions' report serializers, named: this namespace's ToJsonStream(object) would take the call.
+                    return ReportExtensions.ToJsonStream(new StreamReader(stream, Encoding.UTF8, true, 1024, true)
+                        .LoadRdlXml(resourceInfo => _resourceProvider.GetResource(resourceInfo)));
                 case ReportType.Rpx:
-                    return stream.LoadRpxXml().ToJsonStream();
+                    return ReportExtensions.ToJsonStream(stream.LoadRpxXml());
             }
 
             // Report types other than Rdlx, Rdlx_json and Rpx are returned unconverted.
