@@ -60,7 +60,8 @@ namespace GrapeCity.ActiveReports.Web.Designer
 			if (!_rootDirectory.Exists)
 				return new ReportInfo[0];
 			return _rootDirectory.EnumerateFiles("*", _topDirOnly ? SearchOption.TopDirectoryOnly : SearchOption.AllDirectories)
-				.Where(file => !file.Name.StartsWith(TemporaryPrefix) && GetReportType(file.Name) != null)
+				// Master reports are the designer's resources, not its reports: its report list takes RDLX and RPX only.
+				.Where(file => !file.Name.StartsWith(TemporaryPrefix) && GetReportType(file.Name) is ReportType type && type != ReportType.RdlxMaster)
 				.Select(file => new ReportInfo
 				{
 					Id = PathValidator.GetRelativePath(_rootDirectory.FullName, file.FullName).Replace('\\', '/'),
