@@ -146,7 +146,8 @@ namespace GrapeCity.Tests
             viewer.Report = report;
 
             report.Run.Execute(null);
-            context.RunUntil(() => report.LoadState == LoadState.Completed || report.LoadState == LoadState.Error);
+            // The load state turns to Error before the error reaches the viewer's handler.
+            context.RunUntil(() => report.LoadState == LoadState.Completed || viewer.Errors.Count > 0);
 
             Assert.Equal(LoadState.Error, report.LoadState);
             Assert.Single(viewer.Errors);
