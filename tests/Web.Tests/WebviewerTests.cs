@@ -2,11 +2,16 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Data;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Text;
 using System.Text.Json;
+using System.Threading;
 using System.Threading.Tasks;
 using System.Web;
 using System.Web.Hosting;
@@ -22,7 +27,7 @@ using SectionType = GrapeCity.ActiveReports.Document.Section.SectionType;
 using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
 using Xunit;
 
-namespace GrapeCity.Tests
+namespace Web.Tests
 {
     /// <summary>
     /// The classic ASP.NET viewer's handler chain (issue 23): the routes that 002's ViewerRoutes registers in
@@ -44,10 +49,7 @@ namespace GrapeCity.Tests
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
             AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
             AppDomain.CurrentDomain.SetData(".appDomain", "*");
-            // The application starts inside a request, as Global.asax's Application_Start does: the viewer's settings
-            // find the web root (ActiveReports.config) through it.
-            HttpContext.Current = new HttpContext(new WorkerRequest("GET", "/", null));
-            var settings = ReportingSettings.CreateDefault();
+            var settings = CreateSettings();
             settings.UseCustomStore(id => id == "cars.rdlx" ? (object)LoadPage("pages.rdlx") : id == "items.rdx" ? SectionDocument(30) : null);
             settings.SetLocateDataSource(args => Cars(12));
             settings.StoreTemporaryFilesInMemory();
@@ -55,7 +57,17 @@ namespace GrapeCity.Tests
             typeof(ReportingServices).Assembly.GetType("GrapeCity.ActiveReports.Web.Internal.ViewerRoutes")
                 .GetMethod("Configure", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
                 .Invoke(null, new object[] { null, Services, Prefix });
-            HttpContext.Current = null;
+        }
+
+        /// <summary>
+        /// The application starts inside a request, as Global.asax's Application_Start does: the viewer's settings find
+        /// the web root (ActiveReports.config) through it.
+        /// </summary>
+        private static ReportingSettings CreateSettings()
+        {
+            HttpContext.Current = new HttpContext(new WorkerRequest("GET", "/", null));
+            try { return ReportingSettings.CreateDefault(); }
+            finally { HttpContext.Current = null; }
         }
 
         private static Report LoadPage(string name) => new PageReport(new FileInfo(Path.Combine(DataFolder, name))).Report;
@@ -239,6 +251,62 @@ namespace GrapeCity.Tests
             var csv = Encoding.UTF8.GetString(Export("cars.rdlx", "csv"));
             Assert.Contains("Car12", csv);
             Assert.Contains("120", csv);
+        }
+
+        /// <summary>
+        /// The viewer middleware (009) in examples/WebcoreHost (net10.0), started with dotnet on a free loopback port and
+        /// driven over HTTP: the report list entry of Reports/cars.rdlx (its exports), the render and the PDF export
+        /// result answer the licence refusal once the document (JSON data beside the report) has rendered.
+        /// </summary>
+        [Fact]
+        public void ViewerMiddleware_AnswersInfoAndRefusesRenderAndPdfResultUnlicensed()
+        {
+            var dir = Path.GetDirectoryName(typeof(WebviewerTests).Assembly.Location);
+            var dll = File.ReadAllLines(Path.Combine(dir, "WebHosts.path")).First(l => Path.GetFileName(l) == "WebcoreHost.dll");
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            using (var process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls {url}")
+                { WorkingDirectory = Path.GetDirectoryName(dll), UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true }))
+            using (var client = new HttpClient { BaseAddress = new Uri(url), Timeout = TimeSpan.FromSeconds(60) })
+            {
+                process.OutputDataReceived += (s, e) => { };
+                process.ErrorDataReceived += (s, e) => { };
+                process.BeginOutputReadLine();
+                process.BeginErrorReadLine();
+                try
+                {
+                    for (var i = 0; ; i++)
+                    {
+                        try { client.GetAsync("/").Wait(); break; }
+                        catch (AggregateException) when (i < 100 && !process.HasExited) { Thread.Sleep(200); }
+                    }
+                    var json = new StringContent("{\"settings\":{}}", Encoding.UTF8, "application/json");
+
+                    var info = client.GetAsync($"/{Prefix}/reports/cars.rdlx/info").Result;
+                    Assert.Equal(HttpStatusCode.OK, info.StatusCode);
+                    var exports = JsonDocument.Parse(info.Content.ReadAsStringAsync().Result).RootElement.GetProperty("Exports");
+                    Assert.Contains("Pdf", exports.EnumerateArray().Select(e => e.GetString()));
+                    Assert.Equal(HttpStatusCode.NotFound, client.GetAsync($"/{Prefix}/reports/none.rdlx/info").Result.StatusCode);
+
+                    var render = client.PostAsync($"/{Prefix}/reports/cars.rdlx/render", json).Result;
+                    Assert.Equal(HttpStatusCode.InternalServerError, render.StatusCode);
+                    Assert.Contains("\"errorCode\":\"NoLicense\"", render.Content.ReadAsStringAsync().Result);
+
+                    var export = client.PostAsync($"/{Prefix}/reports/cars.rdlx/export/pdf", json).Result;
+                    Assert.Equal(HttpStatusCode.OK, export.StatusCode);
+                    var taskId = JsonDocument.Parse(export.Content.ReadAsStringAsync().Result).RootElement.GetProperty("taskId").GetString();
+                    var result = client.GetAsync($"/{Prefix}/export/{taskId}/cars.rdlx").Result;
+                    Assert.Equal(HttpStatusCode.InternalServerError, result.StatusCode);
+                    Assert.Contains("\"errorCode\":\"NoLicense\"", result.Content.ReadAsStringAsync().Result);
+                }
+                finally
+                {
+                    if (!process.HasExited) process.Kill();
+                    process.WaitForExit(5000);
+                }
+            }
         }
 
         [Fact]
