@@ -19,6 +19,7 @@ using System.Web.Routing;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Aspnetcore.Viewer;
 using GrapeCity.ActiveReports.Aspnetcore.Viewer.Services;
+using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.SectionReportModel;
@@ -82,7 +83,9 @@ namespace Web.Tests
             return cars;
         }
 
-        private static SectionDocument SectionDocument(int rows)
+        private static SectionDocument SectionDocument(int rows) => SectionDocument(rows, null, ScriptExecutionPolicy.Auto);
+
+        private static SectionDocument SectionDocument(int rows, string script, ScriptExecutionPolicy policy)
         {
             var table = new DataTable();
             table.Columns.Add("Name", typeof(string));
@@ -93,6 +96,13 @@ namespace Web.Tests
             detail.Height = 0.3f;
             detail.Controls.Add(new TextBox { Name = "txtName", DataField = "Name", Location = new System.Drawing.PointF(0, 0), Size = new System.Drawing.SizeF(2, 0.25f) });
             report.DataSource = table;
+            if (script != null)
+            {
+                report.ScriptLanguage = "C#";
+                report.Script = script;
+            }
+            // As the viewer's report provider sets it from its configuration.
+            report.ScriptExecutionPolicy = policy;
             // The section loop's own licence check stays in force; the run begins behind it (as SecloopTests).
             typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(report, new object[] { false });
             return report.Document;
@@ -307,6 +317,19 @@ namespace Web.Tests
                     process.WaitForExit(5000);
                 }
             }
+        }
+
+        [Fact]
+        public void SectionScriptPolicy_DisabledLeavesTheReportScriptOut()
+        {
+            const string script = "public void Detail_Format() { txtName.Text = \"<\" + txtName.Text + \">\"; }";
+            List<string> Texts(SectionDocument document) => document.Pages.Cast<GrapeCity.ActiveReports.Core.Document.Page>()
+                .SelectMany(p => p.CanvasItems).Select(i => (i as GrapeCity.ActiveReports.Document.Section.DrawText)?.Text
+                    ?? (i as GrapeCity.ActiveReports.Document.Section.TextOut)?.Text ?? (i as GrapeCity.ActiveReports.Document.Section.DrawText2)?.Text)
+                .Where(t => t != null).ToList();
+
+            Assert.Equal(new[] { "<Item1>", "<Item2>" }, Texts(SectionDocument(2, script, ScriptExecutionPolicy.Auto)));
+            Assert.Equal(new[] { "Item1", "Item2" }, Texts(SectionDocument(2, script, ScriptExecutionPolicy.Disabled)));
         }
 
         [Fact]

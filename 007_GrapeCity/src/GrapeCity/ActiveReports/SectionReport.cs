@@ -3359,9 +3359,11 @@ namespace GrapeCity.ActiveReports
                 if (m_scriptEngine != null)
                 {
                     var scripts = new List<string>();
-                    if (m_scriptGlobalCode != null)
+                    // The report's own script code is left out when its execution policy disallows it.
+                    var scriptsAllowed = ScriptsAllowed();
+                    if (m_scriptGlobalCode != null && scriptsAllowed)
                         scripts.Add(m_scriptGlobalCode);
-                    if (m_script != null)
+                    if (m_script != null && scriptsAllowed)
                         scripts.Add(m_script);
                     m_scriptEngine.Language = ScriptLanguage.Equals("VB.NET", StringComparison.InvariantCultureIgnoreCase)
                         ? Language.VisualBasic
@@ -3424,6 +3426,24 @@ namespace GrapeCity.ActiveReports
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Disabled always wins; Configuration follows the configuration's ScriptExecutionPolicy setting (an unreadable
+        /// configuration allows); Auto allows.
+        /// </summary>
+        private bool ScriptsAllowed()
+        {
+            if (ScriptExecutionPolicy == ScriptExecutionPolicy.Disabled)
+                return false;
+            try
+            {
+                if (ScriptExecutionPolicy == ScriptExecutionPolicy.Configuration &&
+                    ConfigurationManager.GetScriptExecutionPolicy() == ScriptExecutionPolicy.Disabled)
+                    return false;
+            }
+            catch { }
+            return true;
         }
 
         internal void InitializeSectionScripts()
