@@ -1,21 +1,123 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Data;
+using System.Drawing;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Text;
+using System.Threading;
+using GrapeCity.ActiveReports;
+using GrapeCity.ActiveReports.Document.Section;
+using GrapeCity.ActiveReports.SectionReportModel;
+using GrapeCity.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.Viewer.Common;
+using GrapeCity.Viewer.Common.Model;
 using Microsoft.Tools.WindowsInstallerXml.Bootstrapper;
 using Xunit;
 
 namespace GrapeCity.Tests
 {
+    using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
+
     /// <summary>
-    /// Issue 25's WPF parts where they run without WPF. The setup wizard (017) is a Burn bootstrapper application:
+    /// Issue 25's WPF parts where they run without WPF. The WPF viewer control builds its model chain as the WinForms
+    /// one does, on its own application context (ViewerApplicationContext: the WPF copy, search and print services,
+    /// the report model for each document format); that chain is run here without the control. The setup wizard (017) is a Burn bootstrapper application:
     /// Burn creates ArBootstrapperApplication, hands it its engine and calls it back through IBootstrapperApplication;
     /// the wizard's InstallationModel turns those callbacks into its states. Burn (a host program) is not here: the
     /// test's engine keeps the variables and records what the wizard asks of it, and the test calls back as Burn does.
     /// </summary>
     public class WpfViewerTests
     {
+        /// <summary>The UI thread of a viewer (as ViewerTests'): posted callbacks queue here and the test thread runs them.</summary>
+        private sealed class UiContext : SynchronizationContext
+        {
+            private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
+            private readonly int _thread = Thread.CurrentThread.ManagedThreadId;
+
+            public override void Post(SendOrPostCallback d, object state) => _queue.Add(() => d(state));
+
+            public override void Send(SendOrPostCallback d, object state)
+            {
+                if (Thread.CurrentThread.ManagedThreadId == _thread) { d(state); return; }
+                using (var done = new ManualResetEventSlim())
+                {
+                    _queue.Add(() => { try { d(state); } finally { done.Set(); } });
+                    done.Wait();
+                }
+            }
+
+            public void RunUntil(Func<bool> finished)
+            {
+                var end = DateTime.UtcNow.AddMinutes(2);
+                while (!finished() && DateTime.UtcNow < end)
+                    if (_queue.TryTake(out var work, 100))
+                        work();
+                while (_queue.TryTake(out var rest))
+                    rest();
+            }
+        }
+
+        [Fact]
+        public void WpfViewerOpensASectionDocumentAndPagesThroughIt()
+        {
+            var library = typeof(PageReport).Assembly;
+            var wpfContext = library.GetType("GrapeCity.ActiveReports.Viewer.Wpf.Internal.ViewerApplicationContext");
+            Assert.True(wpfContext != null, "The WPF viewer's ViewerApplicationContext is not built: it stands on the viewer model layer (ViewerViewModel, ViewerApi, PrintService); with that layer in, 040's view files leave Excluded.props.");
+
+            var cars = new DataTable();
+            cars.Columns.Add("Make");
+            for (int i = 1; i <= 120; i++)
+                cars.Rows.Add("Car" + i);
+            var section = new SectionReport();
+            var detail = (Detail)section.Sections.Add(SectionType.Detail, "Detail");
+            detail.Height = 0.3f;
+            detail.Controls.Add(new TextBox { Name = "txtMake", DataField = "Make", Location = new PointF(0, 0), Size = new SizeF(2, 0.25f) });
+            section.DataSource = cars;
+            // The licence check stays in force: the run begins behind it, as ViewerTests does.
+            typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(section, new object[] { false });
+
+            var ui = new UiContext();
+            var previous = SynchronizationContext.Current;
+            SynchronizationContext.SetSynchronizationContext(ui);
+            try
+            {
+                // As the WPF Viewer's constructor: the model, the WPF context, the view model and the viewer API.
+                var model = new ViewerModel { IsWpf = true };
+                var context = (IApplicationContext)wpfContext.GetMethod("CreateViewerContext").Invoke(null, new object[] { model });
+                Assert.IsType<RpxReport>(context.CreateReport(DocumentFormat.Rpx));
+                Assert.IsType<RdlReport>(context.CreateReport(DocumentFormat.Rdlx));
+                Assert.IsType<RdlReport>(context.CreateReport(DocumentFormat.RdlxSnapshot));
+                dynamic viewModel = Activator.CreateInstance(library.GetType("GrapeCity.Viewer.Common.ViewModel.ViewerViewModel", true), context, model);
+                dynamic api = Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.Viewer.Common.Internal.ViewerApi", true), model, viewModel, context, (Action)(() => { }));
+
+                // Viewer.LoadDocument(SectionDocument): the context's RDF report over the document.
+                api.LoadDocument(section.Document);
+                ui.RunUntil(() => model.Report?.LoadState == LoadState.Completed || model.Report?.LoadState == LoadState.Error);
+                Assert.IsType<RdfDocumentReport>(model.Report);
+                Assert.Equal(LoadState.Completed, model.Report.LoadState);
+                var pages = model.Document.PageCount.GetValueOrDefault();
+                Assert.True(pages > 1);
+
+                // The toolbar pages through it as the WPF toolbar's buttons and the mouse wheel do.
+                IDelegateCommand next = viewModel.Toolbar.GoNextPage, last = viewModel.Toolbar.GoLastPage, first = viewModel.Toolbar.GoFirstPage;
+                Assert.Equal(0, model.CurrentPane.CurrentPageIndex);
+                Assert.False(first.CanExecute(null));
+                next.Execute(null);
+                Assert.Equal(1, model.CurrentPane.CurrentPageIndex);
+                last.Execute(null);
+                Assert.Equal(pages - 1, model.CurrentPane.CurrentPageIndex);
+                Assert.False(next.CanExecute(null));
+                first.Execute(null);
+                Assert.Equal(0, model.CurrentPane.CurrentPageIndex);
+            }
+            finally
+            {
+                SynchronizationContext.SetSynchronizationContext(previous);
+            }
+        }
+
         private const int ENotFound = unchecked((int)0x80070490);
         private const int EMoreData = unchecked((int)0x800700EA);
 
