@@ -183,12 +183,12 @@ namespace GrapeCity.Tests
             public Wizard()
             {
                 Engine.Versions["WixBundleVersion"] = (20L << 48) | (1L << 32) | 5;
-                var library = typeof(GrapeCity.ActiveReports.PageReport).Assembly;
-                var ba = (BootstrapperApplication)Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.SetupWizard.ArBootstrapperApplication", true));
+                var ba = new GrapeCity.ActiveReports.SetupWizard.ArBootstrapperApplication();
+                var wizard = ba.GetType().Assembly;
                 var engine = typeof(Engine).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { typeof(IBootstrapperEngine) }, null).Invoke(new object[] { Engine });
                 typeof(BootstrapperApplication).GetProperty("Engine").GetSetMethod(true).Invoke(ba, new[] { engine });
                 Burn = ba;
-                Model = Activator.CreateInstance(library.GetType("GrapeCity.ActiveReports.SetupWizard.Models.InstallationModel", true),
+                Model = Activator.CreateInstance(wizard.GetType("GrapeCity.ActiveReports.SetupWizard.Models.InstallationModel", true),
                     BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, new object[] { ba }, null);
             }
 
