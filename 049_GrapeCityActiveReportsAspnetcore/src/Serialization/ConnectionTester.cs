@@ -10,6 +10,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Rendering.DataProcessing;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
+using DataRow = System.Data.DataRow;
+using LocateDataSourceArgs = GrapeCity.ActiveReports.Core.Rendering.Data.LocateDataSourceArgs;
 
 namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 {
@@ -78,7 +80,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             {
                 // A non-empty reference replaces the inline data source with the shared one, and
                 // every later check runs against the loaded shared definition.
-                using var stream = config.resourceAdapter.GetResource(new ResourceInfo(dataSourceReference, ResourceType.Shared));
+                using var stream = config.resourceAdapter.GetResource(new ResourceInfo(dataSourceReference, ResourceType.SharedDataSource));
                 dataSource = DataSourceTools.LoadSharedDataSource(stream);
                 if (dataSource == null)
                     return TestResult.SharedDataSourceNotFound(dataSourceReference);

@@ -12,6 +12,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Rendering.DataProcessing;
 using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
 using IDataProvidersFactory = GrapeCity.ActiveReports.Core.Rendering.Data.IDataProvidersFactory;
+using LoginPasswordCredentials = GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials;
+using TextProvidersBase = GrapeCity.BI.Data.DataProviders.TextProvidersBase;
 
 namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 {
@@ -95,10 +97,10 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             // data set field name is unique ignoring case.
             var conflictFields = GetConflictFields(reader).ToArray();
             if (conflictFields.Length != 0)
-                throw new CodedException(string.Format(CommonResources.atx, string.Join(", ", conflictFields)), ErrorCode.InvalidQuery);
+                throw new CodedException(string.Format(CommonResources.QueryHasDuplicateFields, string.Join(", ", conflictFields)), ErrorCode.InvalidQuery);
             // A query returning no columns is treated as invalid rather than as an empty schema.
             if (reader.FieldCount == 0)
-                throw new CodedException(CommonResources.aty, ErrorCode.InvalidQuery);
+                throw new CodedException(CommonResources.InvalidQuery, ErrorCode.InvalidQuery);
             return new Result()
             {
                 datasets = GetSchemaFromReader(null, reader, name),
