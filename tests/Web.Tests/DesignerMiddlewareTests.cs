@@ -159,6 +159,26 @@ namespace Web.Tests
             }
             finally { parent.Delete(true); }
         }
+        [Fact]
+        public void DesignerDataApi_TestsAConnectionAndReadsItsSchema()
+        {
+            var folder = Directory.CreateTempSubdirectory("designer");
+            try
+            {
+                // The body the designer posts: a JSON data source as its report JSON holds it, bound as the data API's
+                // routes bind it (RouteBuilderExtensions.Post).
+                var config = Backend(folder);
+                var body = "{\"DataSource\":{\"Name\":\"Cars\",\"ConnectionProperties\":{\"DataProvider\":\"JSON\"," +
+                           "\"ConnectString\":\"jsondata=[{\\\"Make\\\":\\\"Acme\\\",\\\"Price\\\":12}]\"}}}";
+                T Bind<T>() => new MemoryStream(Encoding.UTF8.GetBytes(body)).DeserializeAsync<T>().Result;
+
+                Assert.Contains("\"Code\":0", Answer(DataSourceService.TestConnection(config, Bind<DataSourceConnection>())));
+                var schema = Answer(DataSourceService.Schema(config, Bind<DataSourceSchemaRequest>()));
+                Assert.Contains("{\"name\":\"Make\",\"type\":\"String\"}", schema);
+                Assert.Contains("{\"name\":\"Price\",\"type\":\"Integer\"}", schema);
+            }
+            finally { folder.Delete(true); }
+        }
 #endif
     }
 }

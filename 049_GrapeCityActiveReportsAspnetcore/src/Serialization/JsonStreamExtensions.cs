@@ -18,9 +18,10 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 
         /// <summary>
         /// Reads a request body of the designer's JSON as T (declared nowhere: written from RouteBuilderExtensions.Post,
-        /// which hands the handler the deserialized body).
+        /// which hands the handler the deserialized body): the report JSON serializer its Rdl.Json namespace names, so the
+        /// report model's data sources and data sets in the data API's requests are read with their expressions.
         /// </summary>
-        public static async System.Threading.Tasks.Task<T> DeserializeAsync<T>(this Stream stream)
-            => await JsonSerializer.DeserializeAsync<T>(stream, DesignerBackend.JsonSerializerOptions);
+        public static System.Threading.Tasks.Task<T> DeserializeAsync<T>(this Stream stream)
+            => GrapeCity.ActiveReports.Rdl.Json.ReportJsonSerializer.DeserializeAsync<T>(stream);
     }
 }
