@@ -24,9 +24,9 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
             // ignores it and relies on the image bytes alone.
             Instance =
 
-                Pipe(
-                Border(Location(Control(Class<Picture>(), "Picture")))
-                    .Prop("Image", c => c.ImageBytes, Default<byte[]>(Base64String, null))
+                Coders.Pipe(
+                ReportControlCoders.Border(ReportControlCoders.Location(ReportControlCoders.Control(Class<Picture>(), "Picture")))
+                    .Prop("Image", c => c.ImageBytes, Coders.Default<byte[]>(Base64String, null))
                     .Prop("HyperLink", c => c.HyperLink, OptionalString)
                     .Prop("Title", c => c.Title, OptionalString)
                     .Prop("Description", c => c.Description, OptionalString)
@@ -35,8 +35,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization {
                     .Prop("BackColor", c => c.BackColor, Color(System.Drawing.Color.Transparent))
                     .Prop("LineColor", c => c.LineColor, Color(System.Drawing.Color.Transparent))
                     .Prop("LineStyle", c => c.LineStyle, Enum(LineStyle.Transparent))
-                    .Prop("LineWeight", c => c.LineWeight, Default(Float, 0f))
-                    .Prop("ApplyExifOrientation", c => c.ApplyExifOrientation, Enum(ApplyExifOrientation.Enabled))
+                    .Prop("LineWeight", c => c.LineWeight, Coders.Default(Float, 0f))
 
                     .End(),
                     (b, i) => { if (b.Image != null) ((JsonObject)i).Props["MimeType"] = Encoders.String(MimeType(b)); },

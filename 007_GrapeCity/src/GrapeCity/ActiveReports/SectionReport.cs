@@ -325,6 +325,30 @@ namespace GrapeCity.ActiveReports
 		/// </summary>
 		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public event GrapeCity.ActiveReports.Data.Internal.LocateCredentialsEventHandler LocateDataSourceCredentials;
+
+		private Func<object, string, GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials> _resolver;
+
+		/// <summary>
+		///  Sets the function used to resolve data source credentials when no credentials event is handled.
+		/// </summary>
+		[EditorBrowsable(EditorBrowsableState.Never)]
+		public void SetCredentialsResolver(Func<object, string, GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials> resolver)
+		{
+			_resolver = resolver;
+		}
+
+		/// <summary>
+		/// The data providers that the report's data source is read with; null takes the configuration's.
+		/// </summary>
+		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public IList<DataProviderInfo> DataProviders { get; set; }
+
+		/// <summary>
+		/// Whether the report's scripts may run (set by the web viewer from its configuration).
+		/// </summary>
+		[Browsable(false), EditorBrowsable(EditorBrowsableState.Never), DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
+		public ScriptExecutionPolicy ScriptExecutionPolicy { get; set; }
+
 		internal event Action MetricsProviderChanged;
 
 		protected internal GrapeCity.ActiveReports.Core.Document.ITextLayoutService TextLayout => Document.TextLayoutService;
@@ -1029,6 +1053,13 @@ namespace GrapeCity.ActiveReports
 				LocateDataSourceCredentials(this, args);
 				sUserId = cnn.UserName;
 				sPassword = cnn.Password;
+				bProvidedCreds = true;
+			}
+			else if (_resolver != null)
+			{
+				var credentials = _resolver(dataSource, sName);
+				sUserId = credentials.Login;
+				sPassword = credentials.Password;
 				bProvidedCreds = true;
 			}
 			return bProvidedCreds;
@@ -2391,7 +2422,7 @@ namespace GrapeCity.ActiveReports
 
 			if (node.ChildNodes.Count == 0)
 				return;
-			DataSource = ProviderSerializer.Deserialize(node.ChildNodes[0], ConfigurationManager.DataProviders);
+			DataSource = ProviderSerializer.Deserialize(node.ChildNodes[0], DataProviders ?? ConfigurationManager.DataProviders);
 			m_dataLayer.Close();
 		}
 
@@ -3328,9 +3359,11 @@ namespace GrapeCity.ActiveReports
                 if (m_scriptEngine != null)
                 {
                     var scripts = new List<string>();
-                    if (m_scriptGlobalCode != null)
+                    // The report's own script code is left out when its execution policy disallows it.
+                    var scriptsAllowed = ScriptsAllowed();
+                    if (m_scriptGlobalCode != null && scriptsAllowed)
                         scripts.Add(m_scriptGlobalCode);
-                    if (m_script != null)
+                    if (m_script != null && scriptsAllowed)
                         scripts.Add(m_script);
                     m_scriptEngine.Language = ScriptLanguage.Equals("VB.NET", StringComparison.InvariantCultureIgnoreCase)
                         ? Language.VisualBasic
@@ -3393,6 +3426,24 @@ namespace GrapeCity.ActiveReports
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// Disabled always wins; Configuration follows the configuration's ScriptExecutionPolicy setting (an unreadable
+        /// configuration allows); Auto allows.
+        /// </summary>
+        private bool ScriptsAllowed()
+        {
+            if (ScriptExecutionPolicy == ScriptExecutionPolicy.Disabled)
+                return false;
+            try
+            {
+                if (ScriptExecutionPolicy == ScriptExecutionPolicy.Configuration &&
+                    ConfigurationManager.GetScriptExecutionPolicy() == ScriptExecutionPolicy.Disabled)
+                    return false;
+            }
+            catch { }
+            return true;
         }
 
         internal void InitializeSectionScripts()
