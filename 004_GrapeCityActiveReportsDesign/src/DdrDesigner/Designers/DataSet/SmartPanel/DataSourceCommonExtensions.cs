@@ -15,10 +15,11 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+    using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     /// <summary>
     /// Common extensions for data sources.
     /// </summary>
-    internal static class DataSourceCommonExtensions
+    internal static partial class DataSourceCommonExtensions
     {
         /// <summary>
         /// Gets the <see cref="ConnectionProperties" /> for <see cref="DataSource"/>.

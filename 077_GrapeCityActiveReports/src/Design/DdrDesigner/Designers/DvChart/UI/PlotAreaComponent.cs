@@ -1,4 +1,4 @@
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
@@ -6,6 +6,7 @@ using PlotArea = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.PlotA
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+    using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
     /// <summary>
     /// Wraps the plot area's style and axes for design-time rendering.
     /// </summary>

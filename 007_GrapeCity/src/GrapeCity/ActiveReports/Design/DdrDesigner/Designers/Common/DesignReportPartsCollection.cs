@@ -1,11 +1,9 @@
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Reporting;
 using GrapeCity.ActiveReports.PageReportModel;
 using System;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using PropertySite = GrapeCity.ActiveReports.Design.Services.PropertySite;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common
 {

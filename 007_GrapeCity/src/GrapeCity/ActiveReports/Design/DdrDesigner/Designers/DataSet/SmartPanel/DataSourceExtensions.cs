@@ -9,10 +9,11 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+    using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     /// <summary>
     /// ConnectionProperties reading extension for the Datasource class
     /// </summary>
-    internal static class DataSourceCommonExtensions
+    internal static partial class DataSourceCommonExtensions
     {
         /// <summary>
         /// A ConnectionProperties from the Datasource, for all types of Datasources.

@@ -3,22 +3,27 @@ using System.Collections.Generic;
 using System.Linq;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Shared;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.Impl;
 using GrapeCity.ActiveReports.Extensibility.Rendering.IO;
-using GrapeCity.ActiveReports.Extensibility.Rendering.Specialized;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using GrapeCity.ActiveReports.PageReportModel.DV.BuiltIn;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
 {
+    using ValueScaleType = GrapeCity.DataVisualization.Options.ValueScaleType;
+    using VAlign = GrapeCity.DataVisualization.Options.VAlign;
+    using TickMark = GrapeCity.DataVisualization.Options.TickMark;
+    using Orientation = GrapeCity.DataVisualization.Chart.Orientation;
+    using LegendType = GrapeCity.DataVisualization.Options.LegendType;
+    using HAlign = GrapeCity.DataVisualization.Options.HAlign;
+    using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+    using AxisPosition = GrapeCity.DataVisualization.Options.AxisPosition;
+    using Position = GrapeCity.ActiveReports.PageReportModel.Position;
     internal class DesignTimeDvChart : IChart
     {
         /// <summary>
@@ -120,7 +125,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
 
         public IGlobalLegendOption Legend { get; }
 
-        public GrapeCity.ActiveReports.PageReportModel.DV.ChartPalette Palette => _chart.Palette;
+        public GrapeCity.ActiveReports.PageReportModel.ChartPalette Palette => _chart.Palette;
 
         /// <summary>
         /// Each palette entry is evaluated in order. An entry that gives null becomes the default
