@@ -195,26 +195,4 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Rectangle
 			get { return _cornerType; }
 		}
 	}
-
-	internal sealed class CornerRoundingHandlerEventArgs : EventArgs
-	{
-		private readonly CornerType _cornerType;
-		private readonly bool _enabled;
-
-		public CornerRoundingHandlerEventArgs(CornerType cornerType, bool enabled)
-		{
-			this._cornerType = cornerType;
-			this._enabled = enabled;
-		}
-
-		public CornerType CornerType
-		{
-			get { return _cornerType; }
-		}
-
-		public bool Enabled
-		{
-			get { return _enabled; }
-		}
-	}
 }
