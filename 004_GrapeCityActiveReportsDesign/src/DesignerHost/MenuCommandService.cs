@@ -24,6 +24,7 @@ using Icon = GrapeCity.ActiveReports.Design.Win.Internal.Icon;
 
 namespace GrapeCity.ActiveReports.Design.DesignerHost
 {
+    using Image = System.Drawing.Image;
 	/// <summary>
 	/// implementation of a MenuCommandService for the designer.
 	/// </summary>

@@ -23,6 +23,7 @@ using FieldInfo = GrapeCity.ActiveReports.Design.ReportExplorer.ARFields.FieldIn
 
 namespace GrapeCity.ActiveReports.Design.ReportExplorer
 {
+    using ParameterWrapper = GrapeCity.ActiveReports.Design.ReportExplorer.Wrapper.ParameterWrapper;
 	/// <summary>
 	/// Tree model for a section report: structure, bound and calculated fields, parameters and
 	/// settings roots, kept in step with designer, selection and rename events.

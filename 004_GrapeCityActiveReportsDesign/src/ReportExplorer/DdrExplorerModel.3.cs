@@ -22,6 +22,8 @@ using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 
 namespace GrapeCity.ActiveReports.Design.ReportExplorer
 {
+    using Image = System.Drawing.Image;
+    using HeaderFooterDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.HeaderFooterDesigner;
     internal partial class DdrExplorerModel : ExplorerModelBase
     {
         private IEnumerable<IExplorerItem> WrapDataSets(DataSource dataSource, IEnumerable<IDataSet> dataSets)

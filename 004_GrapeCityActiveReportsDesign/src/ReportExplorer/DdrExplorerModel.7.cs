@@ -33,6 +33,7 @@ using static GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors.Standar
 
 namespace GrapeCity.ActiveReports.Design.ReportExplorer
 {
+    using ReportDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner;
 	internal partial class DdrExplorerModel : ExplorerModelBase
 	{
 		private sealed class ReportExplorerCommandProcessor : StandardCommandProcessor
@@ -247,9 +248,9 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 
 			public IDataSet DataSet => _dataSet;
 		}
-		private class ReportParameterComparer : IEqualityComparer<ReportParameter> 
+		private class ReportParameterComparer : System.Collections.Generic.IEqualityComparer<ReportParameter> 
 		{
-			public static readonly IEqualityComparer<ReportParameter> Instance = new ReportParameterComparer();
+			public static readonly System.Collections.Generic.IEqualityComparer<ReportParameter> Instance = new ReportParameterComparer();
 
 			/// <summary>
 			/// Equal parameters need the same name, visibility flags, multi-value, nullability and
@@ -391,9 +392,9 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 		}
 	}
 
-	internal class DataSourceComparer : IEqualityComparer<ReportDataSource>
+	internal class DataSourceComparer : System.Collections.Generic.IEqualityComparer<ReportDataSource>
 	{
-		public static readonly IEqualityComparer<ReportDataSource> Instance = new DataSourceComparer();
+		public static readonly System.Collections.Generic.IEqualityComparer<ReportDataSource> Instance = new DataSourceComparer();
 
 		/// <summary>
 		/// Two sources are equal when their name, shared reference and connection string all match.
@@ -429,9 +430,9 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 		}
 	}
 
-	internal class DataSetComparer : IEqualityComparer<IDataSet>
+	internal class DataSetComparer : System.Collections.Generic.IEqualityComparer<IDataSet>
 	{
-		public static readonly IEqualityComparer<IDataSet> Instance = new DataSetComparer();
+		public static readonly System.Collections.Generic.IEqualityComparer<IDataSet> Instance = new DataSetComparer();
 
 		/// <summary>
 		/// Data sets are equal when their name, command text and data source name match. Fields,
@@ -468,9 +469,9 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 		}
 	}
 
-	internal class EmbeddedImageComparer : IEqualityComparer<EmbeddedImage>
+	internal class EmbeddedImageComparer : System.Collections.Generic.IEqualityComparer<EmbeddedImage>
 	{
-		public static readonly IEqualityComparer<EmbeddedImage> Instance = new EmbeddedImageComparer();
+		public static readonly System.Collections.Generic.IEqualityComparer<EmbeddedImage> Instance = new EmbeddedImageComparer();
 
 		/// <summary>
 		/// Image data is not compared. A replaced image keeping the same name and MIME type counts

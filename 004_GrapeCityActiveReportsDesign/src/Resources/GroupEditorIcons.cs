@@ -1,4 +1,5 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
+using Icon = GrapeCity.ActiveReports.Design.Win.Internal.Icon;
 
 namespace GrapeCity.ActiveReports.Design.Resources
 {

@@ -17,6 +17,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Controls;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 {
+    using Label = System.Windows.Forms.Label;
 	/// <summary>
 	/// Toolbar over the script or code editor. Copy, cut, paste, undo and redo go to whichever
 	/// editor is set, and the object and event lists appear only for section reports.

@@ -13,6 +13,7 @@ using GrapeCity.Documents.Text;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 {
+    using FontStyle = System.Drawing.FontStyle;
 	internal sealed class FontCatalog
 	{
 		/// <summary>

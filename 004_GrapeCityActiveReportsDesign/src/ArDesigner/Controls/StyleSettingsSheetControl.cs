@@ -13,6 +13,8 @@ using AR = GrapeCity.ActiveReports.Design.Resources.CommonResources;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 {
+    using Label = System.Windows.Forms.Label;
+    using CheckBox = System.Windows.Forms.CheckBox;
 	internal class StyleSettingsSheetControl : UserControl
 	{
 		private Button btnNewStyle;

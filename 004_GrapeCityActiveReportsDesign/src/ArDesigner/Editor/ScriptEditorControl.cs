@@ -25,6 +25,7 @@ using System.Linq.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor
 {
+    using Label = System.Windows.Forms.Label;
 	internal class ScriptEditorControl : UserControl, IIconicControl, IColorableControl, IScriptEditor
 	{
 		private const SyntaxOptions PARSER_OPTIONS = (SyntaxOptions)463;

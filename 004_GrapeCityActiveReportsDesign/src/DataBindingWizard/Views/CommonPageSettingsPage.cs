@@ -7,6 +7,8 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {
+    using TextBox = System.Windows.Forms.TextBox;
+    using CheckBox = System.Windows.Forms.CheckBox;
     /// <summary>
     /// This is the page-settings step used for all report types. Header and footer availability is
     /// switched on IsPageReport: page reports always drop header and footer, while other layouts

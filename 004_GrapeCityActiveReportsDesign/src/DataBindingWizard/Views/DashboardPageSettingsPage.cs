@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {
+    using TextBox = System.Windows.Forms.TextBox;
     /// <summary>
     /// Represents a layout for updating the paper size of a report.
     /// </summary>

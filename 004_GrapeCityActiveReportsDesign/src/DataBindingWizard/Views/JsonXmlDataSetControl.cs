@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Design.Resources.SmartPanels;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {
+    using TextBox = System.Windows.Forms.TextBox;
     /// <summary>
     /// Editor for one JSON/XML dataset item: name, path tree, query, a parameter link and
     /// validation.

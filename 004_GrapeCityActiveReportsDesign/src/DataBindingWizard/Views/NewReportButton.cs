@@ -10,6 +10,8 @@ using GrapeCity.Viewer.Common;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {
+    using Size = System.Drawing.Size;
+    using Color = System.Drawing.Color;
 	/// <summary>
 	/// One clickable card per report type. The view model's Selected flag drives the focus, the
 	/// selection border and the repaint.

@@ -8,6 +8,7 @@ using GrapeCity.Viewer.Common;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {
+    using Color = System.Drawing.Color;
     /// <summary>
     /// Draws the page scaled to fit the picture box and centred, with dashed margin lines and an
     /// optional background image inside the content area.

@@ -4,6 +4,9 @@ using GrapeCity.Viewer.Common;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {
+    using Size = System.Drawing.Size;
+    using Point = System.Drawing.Point;
+    using Color = System.Drawing.Color;
     internal static class AspectRatioCalculator
     {
         /// <summary>

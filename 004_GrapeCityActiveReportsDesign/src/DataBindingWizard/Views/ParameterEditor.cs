@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {
+    using TextBox = System.Windows.Forms.TextBox;
     internal class ParameterEditor : CollectionItemEditor<ParameterViewModel>
     {
         private TextBox _nameTextBox;

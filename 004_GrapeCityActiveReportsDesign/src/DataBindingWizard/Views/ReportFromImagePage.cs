@@ -13,6 +13,8 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {
+    using TextBox = System.Windows.Forms.TextBox;
+    using CheckBox = System.Windows.Forms.CheckBox;
     /// <summary>
     /// Wizard page that builds a page report from a chosen layout image. While recognition runs,
     /// the settings layout is swapped out for a loader panel.

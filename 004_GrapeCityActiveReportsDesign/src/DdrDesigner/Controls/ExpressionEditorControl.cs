@@ -31,6 +31,7 @@ using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
 {
+    using Container = System.ComponentModel.Container;
   internal sealed partial class ExpressionEditorControl : UserControl
   {
     private SplitContainer splitContainer;

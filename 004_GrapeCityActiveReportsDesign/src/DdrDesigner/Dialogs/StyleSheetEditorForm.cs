@@ -20,6 +20,7 @@ using GrapeCity.ActiveReports.Rendering;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Dialogs
 {
+    using IServiceContainer = System.ComponentModel.Design.IServiceContainer;
 	/// <summary>
 	/// Represents a class that contains a style sheet editor form.
 	/// </summary>

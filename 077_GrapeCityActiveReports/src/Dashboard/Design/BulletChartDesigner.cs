@@ -1,5 +1,7 @@
 namespace GrapeCity.ActiveReports.Dashboard.Design
 {
+    using Range = GrapeCity.ActiveReports.Rendering.Components.Bullet.Range;
+    using DataElementOutput = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DataElementOutput;
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;

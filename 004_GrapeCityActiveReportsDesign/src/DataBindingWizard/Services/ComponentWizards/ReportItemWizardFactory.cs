@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.Views;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ComponentWizards
 {
+    using Action = System.Action;
     internal static class ReportItemWizardFactory
     {
         public  static ReportItem CreateReportItemUsingWizard(ServiceContainer hostingServiceContainer, Report report, Action clearCredential, WizardType type, ReportItemWizardSettings settings, DesignerReportType reportType)

@@ -17,6 +17,7 @@ using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 {
+    using Image = System.Drawing.Image;
 	/// <summary>
 	/// Loads and sorts the toolbox item information.
 	/// </summary>

@@ -25,6 +25,10 @@ using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 {
+    using TextBox = System.Windows.Forms.TextBox;
+    using RichTextBox = System.Windows.Forms.RichTextBox;
+    using Label = System.Windows.Forms.Label;
+    using CheckBox = System.Windows.Forms.CheckBox;
 	internal class DatasourceDialog : Form
 	{
 		private readonly bool _codeBased;

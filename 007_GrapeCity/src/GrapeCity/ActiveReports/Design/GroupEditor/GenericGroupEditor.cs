@@ -16,6 +16,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
 namespace GrapeCity.ActiveReports.Design.GroupEditor
 {
+    using Action = System.Action;
     /// <summary>
     /// Abstract panel listing the row and column group members of the table-style item selected in
     /// the bound Designer. Subclasses build HierarchyItems in UpdateItems and drive SelectedItem;

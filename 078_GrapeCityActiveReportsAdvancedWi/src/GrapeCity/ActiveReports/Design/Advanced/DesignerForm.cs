@@ -22,6 +22,9 @@ using GrapeCity.Viewer.Common.ViewModel;
 
 namespace GrapeCity.ActiveReports.Design.Advanced
 {
+    using RecentFilesControl = GrapeCity.ActiveReports.Advanced.Win.Controls.RecentFilesControl;
+    using FlatTabsControl = GrapeCity.ActiveReports.Advanced.Win.Controls.FlatTabsControl;
+    using Color = System.Drawing.Color;
     /// <summary>
     /// Represents a main form of the report designer.
     /// </summary>

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromImageServices.Builder.Base
 {
+    using Image = System.Drawing.Image;
     /// <summary>
     /// Base for builders that place recognised items on the report, converting image pixels into
     /// page units scaled to fit the printable area.

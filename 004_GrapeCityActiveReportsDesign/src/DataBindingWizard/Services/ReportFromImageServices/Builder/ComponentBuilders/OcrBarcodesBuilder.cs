@@ -11,6 +11,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromImageServices.Builder.ComponentBuilders
 {
+    using Image = System.Drawing.Image;
     /// <summary>
     /// Turns the barcodes recognised on the first scanned page into report items, one per barcode.
     /// </summary>

@@ -9,6 +9,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromImageServices.Builder.ComponentBuilders
 {
+    using Image = System.Drawing.Image;
     /// <summary>
     /// Adds each detected figure as a picture cut from the source image.
     /// </summary>

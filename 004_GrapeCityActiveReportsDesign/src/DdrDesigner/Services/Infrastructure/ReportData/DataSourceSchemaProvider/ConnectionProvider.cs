@@ -17,6 +17,7 @@ using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.DataSourceSchemaProvider
 {
+    using LocateDataSourceArgs = GrapeCity.ActiveReports.Core.Rendering.Data.LocateDataSourceArgs;
     /// <summary>
     /// Provides methods for getting connection by connection properties.
     /// </summary>

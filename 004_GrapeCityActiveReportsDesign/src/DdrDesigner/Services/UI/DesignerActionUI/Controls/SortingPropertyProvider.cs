@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls
 {
+    using Action = System.Action;
     internal sealed class SortingPropertyProvider
     {
         private readonly Action<SortByCollection>? _synchronizeSorting;

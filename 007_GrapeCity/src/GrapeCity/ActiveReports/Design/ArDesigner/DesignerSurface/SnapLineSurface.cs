@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.DesignerSurface
 {
+    using SnapResult = GrapeCity.ActiveReports.Design.ArDesigner.SnapLines.SnapResult;
     /// <summary>
     /// Snaps moving or resized controls to other controls and section edges. One instance serves
     /// one move at a time, from BeginMove to EndMove. Snap points are cached for that move and

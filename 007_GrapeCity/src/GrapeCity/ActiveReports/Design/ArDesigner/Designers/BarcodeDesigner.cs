@@ -16,6 +16,7 @@ using BarCodeStyle = GrapeCity.ActiveReports.SectionReportModel.BarCodeStyle;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {
+    using MicroQRVersion = GrapeCity.ActiveReports.BarCodes.MicroQRVersion;
     /// <summary>
     /// Designer for the Barcode control.
     /// </summary>

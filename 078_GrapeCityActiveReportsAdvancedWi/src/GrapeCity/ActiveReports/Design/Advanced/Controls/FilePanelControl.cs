@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Controls;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using Action = System.Action;
 	internal partial class FilePanelControl : UserControl, IColorScheme
 	{
 		private bool _isEnabled;

@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Controls;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using NotSelectableButton = GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton;
 	internal class TitleBarControl : UserControl, IColorScheme
 	{
 		private const string ShowReportsLibraryKey = "Designer.Controls.ShowReportsLibrary";
