@@ -6,13 +6,11 @@ using System.Windows.Forms;
 
 using GrapeCity.ActiveReports.Advanced.Win.Internal;
 using GrapeCity.ActiveReports.Advanced.Win.Resources;
-using GrapeCity.ActiveReports.Collections;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner.Editor;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Editors;
 using GrapeCity.ActiveReports.Design.Win.Controls;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.Toolbars.Win.Internal.Commands;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Controls

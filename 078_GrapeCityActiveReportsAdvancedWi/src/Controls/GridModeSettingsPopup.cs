@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Advanced.Win.Tools;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Runtime.InteropServices;
-using GrapeCity.ActiveReports.Advanced.Win.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Advanced.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;

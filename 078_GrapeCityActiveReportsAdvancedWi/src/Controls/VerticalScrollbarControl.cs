@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Advanced.Win.Tools;
 using Timer = System.Windows.Forms.Timer;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Controls

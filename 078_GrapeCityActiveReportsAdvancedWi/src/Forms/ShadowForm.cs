@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Advanced.Win.Tools;
 using Point = System.Drawing.Point;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Forms

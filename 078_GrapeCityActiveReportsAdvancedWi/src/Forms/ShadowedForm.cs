@@ -4,7 +4,6 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Advanced.Win.Internal;
-using GrapeCity.ActiveReports.Advanced.Win.Tools;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Forms
 {

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Advanced.Win.Controls;
-using GrapeCity.ActiveReports.Core.Rendering.Resources;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 {

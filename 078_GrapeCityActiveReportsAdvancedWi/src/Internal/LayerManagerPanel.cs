@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Advanced.Win.Resources;
-using GrapeCity.ActiveReports.Advanced.Win.Tools;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.Win.Controls;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Advanced.Win.Controls;
-using GrapeCity.ActiveReports.Advanced.Win.Theme;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.Advanced;
 using GrapeCity.ActiveReports.Design.Tools;

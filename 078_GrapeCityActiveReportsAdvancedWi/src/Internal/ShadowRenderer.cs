@@ -1,5 +1,4 @@
 using System.Drawing;
-using GrapeCity.ActiveReports.Advanced.Win.Tools;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 {

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Advanced.Win.Tools;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 {

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {
+    using DesignerActionUI = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
 	public abstract class SectionReportComponentDesigner : ComponentDesigner, DesignerActionUI.IWizardProvider
 	{

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using GrapeCity.ActiveReports.Viewer.Win;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.CommandsManager;
 
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views

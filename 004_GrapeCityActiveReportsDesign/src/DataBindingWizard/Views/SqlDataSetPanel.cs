@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Resources;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Views;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;

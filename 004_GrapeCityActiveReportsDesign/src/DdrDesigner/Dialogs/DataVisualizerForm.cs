@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DataVisualizers;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.Themes;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Viewer.Win;

@@ -13,7 +13,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win;
-using GrapeCity.ActiveReports.Design.Themes;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Dialogs
 {

@@ -34,14 +34,11 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
 	using GrapeCity.ActiveReports.Design;
 	using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 	using GrapeCity.ActiveReports.Design.Tools;
-	using GrapeCity.ActiveReports.Core.Export.Graphics;
 	using GrapeCity.ActiveReports.Rendering;
 	using GrapeCity.ActiveReports.Drawing;
 	using GrapeCity.ActiveReports.Drawing.Gdi;
-	using GrapeCity.ActiveReports.Rendering.Resolvers;
 	using GrapeCity.ActiveReports.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.PropertyEventBinding;
 	using CommandStatus = GrapeCity.ActiveReports.Design.DdrDesigner.CommandStatus;
 	using DesignerActionList = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
 	using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;

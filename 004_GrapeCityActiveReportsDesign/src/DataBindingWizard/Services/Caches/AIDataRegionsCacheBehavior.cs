@@ -1,10 +1,8 @@
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Contracts;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Linq;
 using DataSetDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.DataSetDesigner;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.RelationalDataSource;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Caches

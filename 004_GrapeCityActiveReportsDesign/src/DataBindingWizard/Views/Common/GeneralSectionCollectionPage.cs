@@ -1,8 +1,5 @@
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ComponentModel;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Designers;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Common.GeneralSettingsPage;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Resources;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.Viewer.Common.Model;
 

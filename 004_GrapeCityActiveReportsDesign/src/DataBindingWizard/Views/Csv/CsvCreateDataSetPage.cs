@@ -6,7 +6,6 @@ using GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor;
 using GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.Core;
 using CsvColumnViewModel = GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels.CsvColumnViewModel;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Csv;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Resources;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.BI.Data.DataProviders.Csv;
 

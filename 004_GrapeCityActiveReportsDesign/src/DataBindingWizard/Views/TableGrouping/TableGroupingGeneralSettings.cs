@@ -5,9 +5,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportD
 
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Common;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Filter;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Filter;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.FilterExpression;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.TableGrouping
 {

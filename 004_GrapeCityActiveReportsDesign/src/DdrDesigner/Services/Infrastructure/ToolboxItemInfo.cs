@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Runtime.InteropServices;
 using GrapeCity.ActiveReports.Design.Configuration;
-using GrapeCity.ActiveReports.Design.NativeCtrls;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.Toolbox;
 using GrapeCity.ActiveReports.Design.Win.Internal;

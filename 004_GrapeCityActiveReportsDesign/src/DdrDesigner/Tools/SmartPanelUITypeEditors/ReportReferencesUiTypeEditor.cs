@@ -1,9 +1,6 @@
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.XmlDesign;
 using GrapeCity.ActiveReports.Design.Win;
-using GrapeCity.ActiveReports.Design.DesignSurface.Win.Forms;
-using GrapeCity.ActiveReports.Design.XmlDesign.Rdlc;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.SmartPanelUITypeEditors
 {

@@ -6,7 +6,6 @@ using System.IO;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Design.Helpers;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {

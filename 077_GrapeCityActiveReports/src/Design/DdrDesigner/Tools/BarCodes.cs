@@ -1,7 +1,5 @@
-using GrapeCity.ActiveReports.Design.Win.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Common;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Proxies;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -1,6 +1,4 @@
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Controls;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Common.Loader
 {

@@ -5,7 +5,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Expressions.Remote;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Rdl.Tools.Charting.PageModel;
 using System;
 using System.IO;
 using System.Linq;

@@ -6,7 +6,6 @@ using System.ComponentModel.Design;
 using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Dialogs;
-using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.FileSystem;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;

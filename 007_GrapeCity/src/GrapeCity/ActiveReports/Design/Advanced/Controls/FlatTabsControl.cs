@@ -5,17 +5,11 @@ using System.ComponentModel;
 using System.Windows.Forms;
 
 using GrapeCity.ActiveReports.Design.Controls;
-using GrapeCity.ActiveReports.Design.ReportMenu;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using GrapeCity.ActiveReports.Design.ReportsLibrary;
-using GrapeCity.ActiveReports.Design.ToolboxManager;
 using GrapeCity.ActiveReports.Design.Properties;
-using GrapeCity.ActiveReports.Design.Common.UI;
-using GrapeCity.ActiveReports.Design.Common.IO;
-using GrapeCity.ActiveReports.Design.Common.IO.Library;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.UndoRedo;
 using GrapeCity.ActiveReports.Viewer;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls

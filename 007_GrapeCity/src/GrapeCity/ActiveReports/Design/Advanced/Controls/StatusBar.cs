@@ -1,7 +1,6 @@
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Win.Controls;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
-using GrapeCity.ActiveReports.Viewer.Win.Designer;
 using System;
 using System.Drawing;
 using System.Windows.Forms;

@@ -1,4 +1,3 @@
-using AR.FormattingEngine.Wrappers;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.JpCalendar;
 using GrapeCity.ActiveReports.Rendering.Tools;

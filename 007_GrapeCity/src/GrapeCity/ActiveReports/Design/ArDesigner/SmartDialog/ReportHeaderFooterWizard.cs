@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 {
+    using DesignerActionUI = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
     /// <summary>
     /// Builds the step-by-step panel for a report header or footer; the same three pages serve
     /// both, choosing titles and help contexts by section type.

@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 {
+    using DesignerActionUI = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
     /// <summary>
     /// Builds the six-step panel for a page or date information field.
     /// </summary>

@@ -1,6 +1,5 @@
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 {
-	using DS.Controls;
 	using System;
 	using System.Collections.Generic;
 	using System.ComponentModel;

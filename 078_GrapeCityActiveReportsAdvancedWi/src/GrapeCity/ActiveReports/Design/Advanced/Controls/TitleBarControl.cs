@@ -6,8 +6,6 @@ using GrapeCity.ActiveReports.Advanced.Win;
 using GrapeCity.ActiveReports.Advanced.Win.Controls;
 using GrapeCity.ActiveReports.Advanced.Win.Internal;
 using GrapeCity.ActiveReports.Advanced.Win.Resources;
-using GrapeCity.ActiveReports.Advanced.Win.Theme;
-using GrapeCity.ActiveReports.Advanced.Win.Tools;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 

@@ -6,7 +6,6 @@ using System.Linq;
 using GrapeCity.ActiveReports.PageReportModel;
 using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Enterprise.Data.Shared.Properties;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.Designers.Sparkline
 {

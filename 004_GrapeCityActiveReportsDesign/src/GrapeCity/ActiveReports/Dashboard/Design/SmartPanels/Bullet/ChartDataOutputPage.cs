@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls;
-using GrapeCity.ActiveReports.Dashboard.Design.Tools;
-using GrapeCity.ActiveReports.Dashboard.Design.Tools.Ext;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -5,7 +5,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 using GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls;
-using GrapeCity.ActiveReports.Dashboard.Design.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Drawing;
 

@@ -5,7 +5,6 @@ using GrapeCity.Enterprise.Data.Expressions;
 using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls;
-using GrapeCity.ActiveReports.Dashboard.Design.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet

@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Reflection;
 using GrapeCity.ActiveReports.Dashboard.Design.Properties;
 using GrapeCity.ActiveReports.Dashboard.Design.Properties.CompoundType;
-using GrapeCity.ActiveReports.Dashboard.Design.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 using GrapeCity.ActiveReports.PageReportModel;
