@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Tools;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.Tools
 {
+    using TreeNode = GrapeCity.ActiveReports.Design.Win.Internal.PlacementNode;
     internal static class ToolbarBuilder
     {
         static ToolbarBuilder()

@@ -18,6 +18,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 {
+    using DesignerUICommandItem = GrapeCity.ActiveReports.Design.Win.Internal.CommandItem;
     using DesignerActionService = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionService;
     internal sealed class CommandProcessorService : ICommandTarget, IDisposable
     {

@@ -13,6 +13,7 @@ using System.Runtime.InteropServices;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {
+    using Strings = GrapeCity.ActiveReports.Design.Resources.CommonResources;
     [StructLayout(LayoutKind.Auto)]
     internal struct DesignPdf417Options
     {
