@@ -31,6 +31,7 @@ using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Design
 {
+    using CommandStateService = GrapeCity.ActiveReports.Design.Win.Internal.ICommandStateNotifier;
   using IReportTypesConfigurator = GrapeCity.ActiveReports.Design.Tools.IReportTypesConfigurator;
   /// <summary>
   /// Hosts the designers in ActiveReports: PageDesigner, ReportDesigner.

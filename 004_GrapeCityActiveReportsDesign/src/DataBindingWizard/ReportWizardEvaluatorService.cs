@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Validator;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Validator;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard
 {

@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Services
 {
+    using CommandStateService = GrapeCity.ActiveReports.Design.Win.Internal.ICommandStateNotifier;
 	/// <summary>
 	/// Raises CommandsStateChanged on idle only when something has marked command state dirty since
 	/// the last raise.
@@ -119,7 +120,7 @@ namespace GrapeCity.ActiveReports.Design.Services
 
 		#region Private Fields
 		private IDesignerHost _host;
-		private readonly Win.Internal.DisposableCollection _hostDisposables = new Win.Internal.DisposableCollection();
+		private readonly Win.Internal.DisposableList _hostDisposables = new Win.Internal.DisposableList();
 		private bool _commandsStateDirty;
 		#endregion
 

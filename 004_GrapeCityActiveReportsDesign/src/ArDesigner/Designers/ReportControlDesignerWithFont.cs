@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {
+    using DesignerDescriptionAttribute = GrapeCity.ActiveReports.Design.Win.Internal.ResourceDescriptionAttribute;
     /// <summary>
     /// Provides type descriptor info for the serialization.
     /// </summary>

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {
+    using DesignerDescriptionAttribute = GrapeCity.ActiveReports.Design.Win.Internal.ResourceDescriptionAttribute;
     using DesignerActionUI = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
     /// <summary>
     /// Provides type descriptor info for the serialization.

@@ -43,6 +43,7 @@ using CheckBox = GrapeCity.ActiveReports.SectionReportModel.CheckBox;
 using RichTextBox = GrapeCity.ActiveReports.SectionReportModel.RichTextBox;
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {
+    using CommandStateService = GrapeCity.ActiveReports.Design.Win.Internal.ICommandStateNotifier;
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	[ToolboxItem(false)]
 	[ToolboxItemFilter("GrapeCity.ActiveReports.SectionReportModel.ARControl", ToolboxItemFilterType.Custom)]

@@ -26,6 +26,8 @@ using GrapeCity.ActiveReports.Tools;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {
+    using IUIService = System.Windows.Forms.Design.IUIService;
+    using CommandStateService = GrapeCity.ActiveReports.Design.Win.Internal.ICommandStateNotifier;
 	/// <summary>
 	/// Main control for Report Designer. Has all the panels controlling views for report.
 	/// </summary>

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools.DataSetFieldsMapProvider;
+using static GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools.DataSetFieldsMapProvider;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Viewer.Common;

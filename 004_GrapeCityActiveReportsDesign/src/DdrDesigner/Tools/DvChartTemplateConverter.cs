@@ -3,7 +3,7 @@ using System.ComponentModel;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding;
+using static GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {

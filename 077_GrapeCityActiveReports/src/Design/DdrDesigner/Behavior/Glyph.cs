@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SnapLines;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDefinitionDesigner;
+using static GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDefinitionDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 

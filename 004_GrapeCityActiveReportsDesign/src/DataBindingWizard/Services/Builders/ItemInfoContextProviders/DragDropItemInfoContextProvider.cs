@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.Design;
 using System.Drawing;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.DefaultControlBehavior;
+using static GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.DefaultControlBehavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Behavior.SizeMove;

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixValues;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Common;
-using GrapeCity.ActiveReports.FunctionalExtensions;
+using static GrapeCity.ActiveReports.FunctionalExtensions;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Grouping.Tablix

@@ -11,7 +11,7 @@ using GrapeCity.ActiveReports.Advanced.Win.Controls;
 using GrapeCity.ActiveReports.Advanced.Win.Forms;
 using GrapeCity.ActiveReports.Advanced.Win.Internal;
 using GrapeCity.ActiveReports.Design.Advanced.Controls;
-using GrapeCity.ActiveReports.Resources;
+using static GrapeCity.ActiveReports.Resources;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 using GrapeCity.ActiveReports.Viewer.Win.Internal.Export;

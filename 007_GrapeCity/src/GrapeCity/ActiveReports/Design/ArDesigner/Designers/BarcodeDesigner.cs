@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using BarCodeStyle = GrapeCity.ActiveReports.SectionReportModel.BarCodeStyle;
+using BarCodeStyle = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode.BarCodeStyle;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {
@@ -2374,7 +2374,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
                 // A GS1 Data Matrix style keeps only ECC 200. Any other ECC mode is replaced with
                 // ECC 200, and its symbol size and encoding mode are reset to automatic, before
                 // anything is written to the barcode.
-                if (Barcode.Style == GrapeCity.ActiveReports.SectionReportModel.BarCodeStyle.GS1DataMatrix && value.EccMode != DataMatrixEccMode.ECC200)
+                if (Barcode.Style == BarCodeStyle.GS1DataMatrix && value.EccMode != DataMatrixEccMode.ECC200)
                 {
                     value.EccMode = DataMatrixEccMode.ECC200;
                     value.Ecc200SymbolSize = DataMatrixEcc200SymbolSize.SquareAuto;
@@ -2434,7 +2434,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
                 // rather than the edited one. Connection is cleared before the version is
                 // assigned, so an auto version of -1 is accepted instead of being ignored while
                 // connection is still on.
-                if (Barcode.Style == GrapeCity.ActiveReports.SectionReportModel.BarCodeStyle.GS1QRCode)
+                if (Barcode.Style == BarCodeStyle.GS1QRCode)
                 {
                     if (value.Connection || value.Model != QRCodeModel.Model2)
                     {

@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 		private System.Windows.Forms.NumericUpDown spinGutter;
 		private System.Windows.Forms.CheckBox checkMirror;
 		private System.Windows.Forms.GroupBox m_gbPreview;
-		private GrapeCity.ActiveReports.Design.Win.Internal.MiniPagePreview m_pagePreview;
+		private MiniPagePreview m_pagePreview;
 
 		/// <summary> 
 		/// Required designer variable.
@@ -44,7 +44,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			InitializeComponent();
 			this.Font = Viewer.Win.DefaultFontFactory.ApplicationDefaultFont;
 			LocalizeComponent();
-			m_pagePreview = new GrapeCity.ActiveReports.Design.Win.Internal.MiniPagePreview();
+			m_pagePreview = new MiniPagePreview();
 			m_pagePreview.TabStop = false;
 			m_gbPreview.Controls.AddRange( new System.Windows.Forms.Control[ ] { m_pagePreview } );
 			m_pagePreview.Gutter = 0;
@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			m_gbPreview.Text = Resources.PageSettingsSheet_m_gbPreviewText;
 		}
 
-		internal GrapeCity.ActiveReports.Design.Win.Internal.MiniPagePreview PagePreview
+		internal MiniPagePreview PagePreview
 		{
 			get { return m_pagePreview; }
 		}

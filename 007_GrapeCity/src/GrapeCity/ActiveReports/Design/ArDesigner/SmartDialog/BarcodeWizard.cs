@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using BarCodeStyle = GrapeCity.ActiveReports.SectionReportModel.BarCodeStyle;
+using BarCodeStyle = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode.BarCodeStyle;
 using System.ComponentModel.Design;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.ArDesigner.Designers;
@@ -914,7 +914,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 
             private bool HasMaxiCodeOptions
             {
-                get { return Barcode.Style == GrapeCity.ActiveReports.SectionReportModel.BarCodeStyle.MaxiCode; }
+                get { return Barcode.Style == BarCodeStyle.MaxiCode; }
             }
 
             private void ShowAztecOptions()
@@ -935,7 +935,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 
             private bool HasAztecOptions
             {
-                get { return Barcode.Style == GrapeCity.ActiveReports.SectionReportModel.BarCodeStyle.Aztec; }
+                get { return Barcode.Style == BarCodeStyle.Aztec; }
             }
         }
     }

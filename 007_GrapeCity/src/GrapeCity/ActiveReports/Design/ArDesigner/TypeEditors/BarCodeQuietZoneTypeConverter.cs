@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 {
+    using DesignQuietZone = GrapeCity.ActiveReports.Design.ArDesigner.Designers.BarcodeDesigner.DesignQuietZone;
 	/// <summary>
 	/// Shows a quiet zone as one "left, right, top, bottom unit" string and as four expandable
 	/// float sub-properties.

@@ -2,7 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Reflection;
 using GrapeCity.ActiveReports.Dashboard.Design.Properties;
-using GrapeCity.ActiveReports.Dashboard.Design.Properties.CompoundType;
+using static GrapeCity.ActiveReports.Dashboard.Design.Properties.CompoundType;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 using GrapeCity.ActiveReports.PageReportModel;
