@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 {
+    using ActiveTab = GrapeCity.ActiveReports.Design.Advanced.Controls.ActiveTab;
 	class FlatTabsControl : UserControl
 	{
 		private Designer reportDesigner;

@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 {
+    using ZoomPopupPanel = GrapeCity.ActiveReports.Design.Advanced.Controls.ZoomPopupPanel;
     using System;
     using System.ComponentModel;
     using System.Windows.Forms;

@@ -7,6 +7,7 @@ using Point = System.Drawing.Point;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Forms
 {
+    using ShadowBitmapRenderMode = GrapeCity.ActiveReports.Design.ShadowBitmapRenderMode;
 	/// <summary>
 	/// Layered window kept 8 px larger than its owner on every side, so the shadow shows around it
 	/// and its edges resize the owner.

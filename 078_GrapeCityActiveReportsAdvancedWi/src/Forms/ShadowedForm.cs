@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Advanced.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Forms
 {
+    using WindowMessage = GrapeCity.ActiveReports.Design.WindowMessage;
     /// <summary>
     /// Borderless dialog base. It removes the system frame, draws a two-pixel frame itself, answers
     /// hit tests for resizing, the system menu and the caption, and keeps a layered shadow window

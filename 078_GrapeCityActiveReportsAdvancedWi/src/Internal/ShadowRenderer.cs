@@ -2,6 +2,7 @@ using System.Drawing;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 {
+    using ShadowBitmapRenderMode = GrapeCity.ActiveReports.Design.ShadowBitmapRenderMode;
 	/// <summary>
 	/// Builds a bitmap with an 8-pixel soft shadow band along each edge and blended corners, cached
 	/// until the size changes.

@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using NotSelectableButton = GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton;
     using Action = System.Action;
 	/// <summary>
 	/// Represents File panel in report designer.

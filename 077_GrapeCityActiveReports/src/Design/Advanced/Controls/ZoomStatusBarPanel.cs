@@ -250,12 +250,12 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
         #region Component Designer generated code
 
         private System.ComponentModel.IContainer components;
-        private GrapeCity.ActiveReports.Design.Advanced.Controls.NotSelectableButton plusBtn;
+        private GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton plusBtn;
         private GrapeCity.ActiveReports.Viewer.Win.Controls.DropDownButton percentBtn;
         private System.Windows.Forms.TextBox percentTB;
-        private GrapeCity.ActiveReports.Design.Advanced.Controls.NotSelectableButton minusBtn;
+        private GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton minusBtn;
         private System.Windows.Forms.ToolTip toolTip;
-        private GrapeCity.ActiveReports.Design.Advanced.Controls.NotSelectableButton actualSizeBtn;
+        private GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton actualSizeBtn;
 
         /// <summary>
         /// Required method for Designer support - do not modify 
@@ -268,10 +268,10 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ZoomStatusBarPanel));
             this.toolTip = new System.Windows.Forms.ToolTip(this.components);
             this.percentBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.DropDownButton(false, 3, 0);
-            this.actualSizeBtn = new GrapeCity.ActiveReports.Design.Advanced.Controls.NotSelectableButton();
+            this.actualSizeBtn = new GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton();
             this.percentTB = new System.Windows.Forms.TextBox();
-            this.minusBtn = new GrapeCity.ActiveReports.Design.Advanced.Controls.NotSelectableButton();
-            this.plusBtn = new GrapeCity.ActiveReports.Design.Advanced.Controls.NotSelectableButton();
+            this.minusBtn = new GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton();
+            this.plusBtn = new GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton();
             // 
             // actualSizeBtn
             // 

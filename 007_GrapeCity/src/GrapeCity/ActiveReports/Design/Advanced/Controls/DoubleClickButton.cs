@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using NotSelectableButton = GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton;
 	/// <summary>
 	/// Contains a button which lets you generate the double click events.
 	/// </summary>

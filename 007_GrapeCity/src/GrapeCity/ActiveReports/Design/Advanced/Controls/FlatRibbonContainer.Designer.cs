@@ -68,8 +68,8 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls {
       this.reportParametersBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton();
       this.reportSlicersBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton();
       this.reportPartsBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton();
-      this.addFooterBtn = new GrapeCity.ActiveReports.Design.Advanced.Controls.ImageHoverButton();
-      this.addHeaderBtn = new GrapeCity.ActiveReports.Design.Advanced.Controls.ImageHoverButton();
+      this.addFooterBtn = new GrapeCity.ActiveReports.Advanced.Win.Controls.ImageHoverButton();
+      this.addHeaderBtn = new GrapeCity.ActiveReports.Advanced.Win.Controls.ImageHoverButton();
       this.convertToMultiSectionBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton();
       this.masterDDBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.DropDownButton(true, 0, 0);
       this.pictureBox6 = new System.Windows.Forms.PictureBox();

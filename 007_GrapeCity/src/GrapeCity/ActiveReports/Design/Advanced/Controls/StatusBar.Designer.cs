@@ -4,6 +4,8 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using PassThroughPanel = GrapeCity.ActiveReports.Advanced.Win.Controls.PassThroughPanel;
+    using ImageHoverButton = GrapeCity.ActiveReports.Advanced.Win.Controls.ImageHoverButton;
     partial class StatusBar
     {
         private System.ComponentModel.IContainer components;
