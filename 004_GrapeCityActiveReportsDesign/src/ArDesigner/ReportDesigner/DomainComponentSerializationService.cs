@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {
+    using CodeDodalteVikSerializationService = System.ComponentModel.Design.Serialization.CodeDomComponentSerializationService;
 	/// <summary>
 	/// Provides object serialization and deserialization services by wrapping the CodeDOM component serialization service.
 	/// </summary>

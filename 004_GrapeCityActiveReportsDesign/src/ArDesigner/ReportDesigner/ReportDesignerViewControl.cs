@@ -821,20 +821,4 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 
     private static int __instanceCount;
   }
-
-  internal sealed class RulerSelectionEventArgs : EventArgs
-  {
-    public RulerSelectionEventArgs(Rectangle current, Rectangle rcNew, int band)
-    {
-      CurrentSelection = current;
-      NewSelection = rcNew;
-      BandIndex = band;
-    }
-
-    public Rectangle CurrentSelection { get; }
-
-    public Rectangle NewSelection { get; }
-
-    public int BandIndex { get; }
-  }
 }

@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {
+    using DisposablesCollection = GrapeCity.Viewer.Common.DisposablesCollection;
     /// <summary>
     /// Shows the chosen assembly as a single root with its classes as checkable child nodes.
     /// </summary>

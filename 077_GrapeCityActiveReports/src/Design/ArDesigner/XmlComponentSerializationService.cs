@@ -7,6 +7,7 @@ using System.Reflection;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner
 {
+    using CodeDodalteVikSerializationService = System.ComponentModel.Design.Serialization.CodeDomComponentSerializationService;
     /// <summary>
     /// Wraps the CodeDom serialization service so each call runs with an assembly resolver that
     /// maps requests to assemblies already loaded.

@@ -15,6 +15,7 @@ using GrapeCity.ActiveReports.Rdl.Model;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders
 {
+    using ItemInfoContext = GrapeCity.ActiveReports.Design.Win.Internal.ControlPlacementInfo;
     /// <summary>
     /// Handles a toolbox or data set drop by running the matching item wizard and turning its
     /// outcome into a result for the drop.

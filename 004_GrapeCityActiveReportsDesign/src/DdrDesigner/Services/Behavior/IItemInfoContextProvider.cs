@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Behavior
 {
+    using ItemInfoContext = GrapeCity.ActiveReports.Design.Win.Internal.ControlPlacementInfo;
     /// <summary>
     /// Supplies the item info context.
     /// </summary>

@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ItemInfoContextProviders
 {
+    using ItemInfoContext = GrapeCity.ActiveReports.Design.Win.Internal.ControlPlacementInfo;
     /// <summary>
     /// Provides the basic item information (object type, ...).
     /// </summary>

@@ -13,6 +13,7 @@ using Image = GrapeCity.ActiveReports.PageReportModel.Image;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ItemInfoContextProviders
 {
+    using ItemInfoContext = GrapeCity.ActiveReports.Design.Win.Internal.ControlPlacementInfo;
     /// <summary>
     /// Builds the insertion context for an item dropped onto the design surface, choosing the item
     /// type from what was dragged.

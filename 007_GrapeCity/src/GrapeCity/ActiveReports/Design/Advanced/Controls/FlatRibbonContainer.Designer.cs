@@ -1058,8 +1058,8 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls {
     private System.Windows.Forms.Panel mainPanel;
     private GrapeCity.ActiveReports.Design.Win.Controls.TooltipPanel scrollablePanel;
     private System.Windows.Forms.Panel reportPanel;
-    private Design.Advanced.Controls.ImageHoverButton addFooterBtn;
-    private Design.Advanced.Controls.ImageHoverButton addHeaderBtn;
+    private GrapeCity.ActiveReports.Advanced.Win.Controls.ImageHoverButton addFooterBtn;
+    private GrapeCity.ActiveReports.Advanced.Win.Controls.ImageHoverButton addHeaderBtn;
     private GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton convertToMultiSectionBtn;
     private GrapeCity.ActiveReports.Design.Win.Controls.TooltipPanel fontPanel;
     private Design.Controls.AdvancedCombobox fontSizeComboBox;

@@ -11,6 +11,7 @@ using DockStyle = System.Windows.Forms.DockStyle;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls
 {
+    using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
     /// <summary>
     /// Editor for a fill style property: a heading, then indented editors for fill color, gradient
     /// style and gradient end color.
