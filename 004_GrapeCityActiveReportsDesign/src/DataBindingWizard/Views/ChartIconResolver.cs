@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {
+    using DvChartResources = GrapeCity.ActiveReports.Advanced.Win.Resources.DvChartResources;
 	/// <summary>
 	/// Maps each chart template kind to its designer icon bitmap. Every enum value the wizard can
 	/// offer needs a case here, or showing it throws.
