@@ -6,17 +6,16 @@ using System.Windows.Forms;
 
 using GrapeCity.ActiveReports.Advanced.Win.Internal;
 using GrapeCity.ActiveReports.Advanced.Win.Resources;
-using GrapeCity.ActiveReports.Collections;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.ArDesigner.Editor;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Editors;
 using GrapeCity.ActiveReports.Design.Win.Controls;
 using GrapeCity.ActiveReports.SectionReportModel;
-using GrapeCity.ActiveReports.Toolbars.Win.Internal.Commands;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 {
+    using Label = System.Windows.Forms.Label;
 	/// <summary>
 	/// Toolbar over the script or code editor. Copy, cut, paste, undo and redo go to whichever
 	/// editor is set, and the object and event lists appear only for section reports.

@@ -4,10 +4,10 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Advanced.Win.Internal;
-using GrapeCity.ActiveReports.Advanced.Win.Tools;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Forms
 {
+    using WindowMessage = GrapeCity.ActiveReports.Design.WindowMessage;
     /// <summary>
     /// Borderless dialog base. It removes the system frame, draws a two-pixel frame itself, answers
     /// hit tests for resizing, the system menu and the caption, and keeps a layered shadow window

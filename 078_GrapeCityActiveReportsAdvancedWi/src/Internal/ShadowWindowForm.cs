@@ -3,10 +3,10 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.Advanced.Win.Tools;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 {
+    using ShadowBitmapRenderMode = GrapeCity.ActiveReports.Design.ShadowBitmapRenderMode;
     /// <summary>
     /// Layered, frameless companion window, 8 pixels larger than its owner on every side. It draws
     /// the shadow bitmap and handles edge resizing for the owner.

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows.Forms;
-using DS.Documents.Imaging;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Common.Loader;
@@ -13,6 +12,8 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {
+    using TextBox = System.Windows.Forms.TextBox;
+    using CheckBox = System.Windows.Forms.CheckBox;
     /// <summary>
     /// Wizard page that builds a page report from a chosen layout image. While recognition runs,
     /// the settings layout is swapped out for a loader panel.

@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel.Design;
 using System.Drawing;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.DefaultControlBehavior;
+using static GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.DefaultControlBehavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Behavior.SizeMove;
@@ -13,6 +13,7 @@ using Image = GrapeCity.ActiveReports.PageReportModel.Image;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ItemInfoContextProviders
 {
+    using ItemInfoContext = GrapeCity.ActiveReports.Design.Win.Internal.ControlPlacementInfo;
     /// <summary>
     /// Builds the insertion context for an item dropped onto the design surface, choosing the item
     /// type from what was dragged.

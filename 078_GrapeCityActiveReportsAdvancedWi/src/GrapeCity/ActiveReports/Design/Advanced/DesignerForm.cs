@@ -10,10 +10,8 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Advanced.Win.Controls;
 using GrapeCity.ActiveReports.Advanced.Win.Forms;
 using GrapeCity.ActiveReports.Advanced.Win.Internal;
-using GrapeCity.ActiveReports.Advanced.Win.Tools;
 using GrapeCity.ActiveReports.Design.Advanced.Controls;
-using GrapeCity.ActiveReports.Design.Advanced.Internal;
-using GrapeCity.ActiveReports.Resources;
+using static GrapeCity.ActiveReports.Resources;
 using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 using GrapeCity.ActiveReports.Viewer.Win.Internal.Export;
@@ -22,6 +20,9 @@ using GrapeCity.Viewer.Common.ViewModel;
 
 namespace GrapeCity.ActiveReports.Design.Advanced
 {
+    using RecentFilesControl = GrapeCity.ActiveReports.Advanced.Win.Controls.RecentFilesControl;
+    using FlatTabsControl = GrapeCity.ActiveReports.Advanced.Win.Controls.FlatTabsControl;
+    using Color = System.Drawing.Color;
     /// <summary>
     /// Represents a main form of the report designer.
     /// </summary>

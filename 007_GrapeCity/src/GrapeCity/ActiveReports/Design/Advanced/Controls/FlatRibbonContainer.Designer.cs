@@ -68,8 +68,8 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls {
       this.reportParametersBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton();
       this.reportSlicersBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton();
       this.reportPartsBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton();
-      this.addFooterBtn = new GrapeCity.ActiveReports.Design.Advanced.Controls.ImageHoverButton();
-      this.addHeaderBtn = new GrapeCity.ActiveReports.Design.Advanced.Controls.ImageHoverButton();
+      this.addFooterBtn = new GrapeCity.ActiveReports.Advanced.Win.Controls.ImageHoverButton();
+      this.addHeaderBtn = new GrapeCity.ActiveReports.Advanced.Win.Controls.ImageHoverButton();
       this.convertToMultiSectionBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton();
       this.masterDDBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.DropDownButton(true, 0, 0);
       this.pictureBox6 = new System.Windows.Forms.PictureBox();
@@ -1058,8 +1058,8 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls {
     private System.Windows.Forms.Panel mainPanel;
     private GrapeCity.ActiveReports.Design.Win.Controls.TooltipPanel scrollablePanel;
     private System.Windows.Forms.Panel reportPanel;
-    private Design.Advanced.Controls.ImageHoverButton addFooterBtn;
-    private Design.Advanced.Controls.ImageHoverButton addHeaderBtn;
+    private GrapeCity.ActiveReports.Advanced.Win.Controls.ImageHoverButton addFooterBtn;
+    private GrapeCity.ActiveReports.Advanced.Win.Controls.ImageHoverButton addHeaderBtn;
     private GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton convertToMultiSectionBtn;
     private GrapeCity.ActiveReports.Design.Win.Controls.TooltipPanel fontPanel;
     private Design.Controls.AdvancedCombobox fontSizeComboBox;

@@ -6,13 +6,12 @@ using GrapeCity.ActiveReports.Advanced.Win;
 using GrapeCity.ActiveReports.Advanced.Win.Controls;
 using GrapeCity.ActiveReports.Advanced.Win.Internal;
 using GrapeCity.ActiveReports.Advanced.Win.Resources;
-using GrapeCity.ActiveReports.Advanced.Win.Theme;
-using GrapeCity.ActiveReports.Advanced.Win.Tools;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using NotSelectableButton = GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton;
 	internal class TitleBarControl : UserControl, IColorScheme
 	{
 		private const string ShowReportsLibraryKey = "Designer.Controls.ShowReportsLibrary";

@@ -2,8 +2,6 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls;
-using GrapeCity.ActiveReports.Dashboard.Design.Tools;
-using GrapeCity.ActiveReports.Dashboard.Design.Tools.Ext;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.PageReportModel;
@@ -11,6 +9,9 @@ using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
+    using ComponentProperty = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.ComponentProperty;
+    using TypedValueEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.TypedValueEditor;
 	[SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance", Justification = "Standard design pattern")]
 	internal sealed class ChartDataOutputPage : ChartPageBase
 	{

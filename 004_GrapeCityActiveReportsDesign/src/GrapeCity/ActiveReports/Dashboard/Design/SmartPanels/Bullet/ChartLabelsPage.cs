@@ -5,12 +5,13 @@ using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
 using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 using GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls;
-using GrapeCity.ActiveReports.Dashboard.Design.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Drawing;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
+    using TypedValueEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.TypedValueEditor;
 	[SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance", Justification = "Standard design pattern")]
 	internal class ChartLabelsPage : ChartPageBase
 	{

@@ -2,8 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Reflection;
 using GrapeCity.ActiveReports.Dashboard.Design.Properties;
-using GrapeCity.ActiveReports.Dashboard.Design.Properties.CompoundType;
-using GrapeCity.ActiveReports.Dashboard.Design.Tools;
+using static GrapeCity.ActiveReports.Dashboard.Design.Properties.CompoundType;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 using GrapeCity.ActiveReports.PageReportModel;
@@ -12,6 +11,7 @@ using DockStyle = System.Windows.Forms.DockStyle;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls
 {
+    using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
     /// <summary>
     /// Editor for a fill style property: a heading, then indented editors for fill color, gradient
     /// style and gradient end color.

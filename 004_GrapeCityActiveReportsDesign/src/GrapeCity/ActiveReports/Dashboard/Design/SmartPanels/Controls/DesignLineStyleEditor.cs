@@ -2,8 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Reflection;
 using GrapeCity.ActiveReports.Dashboard.Design.Properties;
-using GrapeCity.ActiveReports.Dashboard.Design.Properties.CompoundType;
-using GrapeCity.ActiveReports.Dashboard.Design.Tools;
+using static GrapeCity.ActiveReports.Dashboard.Design.Properties.CompoundType;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.Resources.Dashboard;
 using GrapeCity.ActiveReports.PageReportModel;
@@ -13,6 +12,7 @@ using Control = System.Windows.Forms.Control;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls
 {
+    using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
     /// <summary>
     /// Editor for a line style property: a heading, then one row that holds the color and width
     /// editors side by side.
