@@ -39,22 +39,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 	}
 
-	internal sealed class SparklineTitleLabel : LabelEx
-	{
-		public SparklineTitleLabel(IServiceProvider serviceProvider) : base(serviceProvider, null)
-		{
-			var controlRendering = new ControlRendering(serviceProvider, null);
-			ForeColor = controlRendering.Colors.ControlText;
-			TextAlign = ContentAlignment.MiddleLeft;
-			// Keeps the family and size of the control font and changes only the weight to bold.
-			Font = new System.Drawing.Font(ControlInfo.Font.FontFamily, ControlInfo.Font.Size,
-				System.Drawing.FontStyle.Bold);
-			this.BorderEdgeStyle = EdgeStyle.Default;
-			// Only the bottom edge is drawn, giving the title an underline rather than a box.
-			this.BorderEdges = Edges.Bottom;
-		}
-	}
-
 	internal partial class SparklineAppearancePanel : SparklinePanelBase
 	{
 		public SparklineAppearancePanel(SparklineChartDesigner designer) : base(designer, "Appearance_Panel")
