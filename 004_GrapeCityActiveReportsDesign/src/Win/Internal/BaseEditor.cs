@@ -9,12 +9,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// </summary>
 	internal delegate void ObjectEventHandler(object sender, CoreTransactionClosedEventArgs e);
 	internal delegate void ObjectNotifyHandler(object sender, CoreTransactionOpeningEventArgs e);
-	internal interface ICommandStateNotifier
-	{
-		event EventHandler CommandsStateChanged;
-
-		void InvalidateCommandsState();
-	}
 
 	internal interface IDataSourceLocator
 	{
@@ -26,26 +20,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		GrapeCity.ActiveReports.PageReportModel.Report Report { get; }
 	}
 
-	/// <summary>
-	/// Provides context menu and modal dialog presentation service.
-	/// </summary>
-	internal interface IDialogHost
-	{
-		/// <summary>
-		/// Show context menu.
-		/// </summary>
-		int ShowContextMenu(System.Windows.Forms.ContextMenuStrip menu, System.Drawing.Point pt);
-
-		/// <summary>
-		/// Show modal dialog.
-		/// </summary>
-		DialogResult ShowDialog(CommonDialog dlg);
-		/// <summary>
-		/// Show modal dialog using the given delegate to perform the actual showing.
-		/// </summary>
-		/// <param name="showDialogAction">Delegate invoked to show the dialog.</param>
-		DialogResult ShowDialog(CommonDialog dlg, Func<CommonDialog, DialogResult> showDialogAction);
-	}
 
 	internal interface IMessageDisplay
 	{

@@ -5,6 +5,7 @@ using System.ComponentModel.Design;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DesignerActionItem = global::GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItem;
 	/// <summary>
 	/// Represents a header in the light bulb user interface or Properties window.
 	/// </summary>

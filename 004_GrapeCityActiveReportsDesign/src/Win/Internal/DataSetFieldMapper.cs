@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Rdl.Model;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using DataSchema2 = global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaView;
     /// <summary>
     /// Builds, per data set, the schema fields the wizard can offer, merging fields fetched from
     /// the data source with fields declared on the data set.

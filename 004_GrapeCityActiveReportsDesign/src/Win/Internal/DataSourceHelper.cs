@@ -17,6 +17,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using DataSchema2 = global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaView;
     internal static class DataSourceHelper
     {
         #region Methods

@@ -9,6 +9,7 @@ using GrapeCity.Viewer.Common;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using Color = global::System.Drawing.Color;
     /// <summary>
     /// One tile on the data source selection page. The icon and label forward their mouse, focus
     /// and click events so the whole tile acts as one target.

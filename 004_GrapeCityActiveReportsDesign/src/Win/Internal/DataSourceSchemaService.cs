@@ -15,6 +15,7 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DataSchema2 = global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaView;
 	/// <summary>
 	/// Reads the database schema behind a data source, and runs a data set's query to learn its
 	/// result fields, raising start and finish events around the data set overload.

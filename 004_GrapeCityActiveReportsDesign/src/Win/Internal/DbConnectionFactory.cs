@@ -13,6 +13,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using LocateDataSourceArgs = global::GrapeCity.ActiveReports.Core.Rendering.Data.LocateDataSourceArgs;
 	internal class DbConnectionFactory : ConnectionFactory
 	{
 		private IServiceProvider _serviceProvider;

@@ -44,30 +44,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         }
     }
 
-    internal sealed class FilterCollectionEditor : CollectionEditor
-    {
-        public FilterCollectionEditor(Type type) : base(type)
-        {
-        }
-
-        /// <summary>
-        /// New filters are added to the item's filter list at once, so the list changes before the
-        /// collection dialog is confirmed.
-        /// </summary>
-        protected override object CreateInstance(Type itemType)
-        {
-            var item = new PageReportModel.Filter();
-            ((PageReportModel.CustomReportItem)Context.Instance).CustomData.Filters.Add(item);
-            return new FilterWrapper(item);
-        }
-
-        protected override void DestroyInstance(object instance)
-        {
-            var item = (FilterWrapper)instance;
-            ((PageReportModel.CustomReportItem)Context.Instance).CustomData.Filters.Remove(item.Filter);
-            base.DestroyInstance(instance);
-        }
-    }
 
     internal sealed class ExpressionInfoCollectionEditor : CollectionEditor
     {

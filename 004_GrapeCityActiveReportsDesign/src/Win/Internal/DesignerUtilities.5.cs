@@ -27,6 +27,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using DataSchema2 = global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaView;
     /// <summary>
     /// This class contains utility methods
     /// </summary>

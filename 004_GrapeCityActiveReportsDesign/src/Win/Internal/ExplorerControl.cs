@@ -10,6 +10,8 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Action = global::System.Action;
+	using Image = global::System.Drawing.Image;
 	internal partial class ExplorerControl : UserControl, IObservableColorableControl, IColorableControl, IIconicControl
 	{
 		#region Animation

@@ -4,6 +4,8 @@ using GrapeCity.Viewer.Common;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Color = global::System.Drawing.Color;
+	using Point = global::System.Drawing.Point;
 	/// <summary>
 	/// Computes and draws the page margins on the scaled preview; margins arrive in inches and are
 	/// converted to pixels first.

@@ -5,6 +5,8 @@ using GrapeCity.Viewer.Common;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Color = global::System.Drawing.Color;
+	using Size = global::System.Drawing.Size;
 	/// <summary>
 	/// Draws a scaled page centred in the picture box, with the background image and dashed margin
 	/// lines.

@@ -15,45 +15,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 	#region PageReportConverters 
 
-	/// <summary>
-	/// Wraps each model Filter in a FilterItem; the wrappers share the underlying filters.
-	/// </summary>
-	internal sealed class FilterItemList : System.Collections.Generic.List<FilterItem>
-	{
-		public FilterItemList(IEnumerable<Filter> filters)
-		{
-			this.AddRange(filters.Select(f => new FilterItem(f)));
-		}
-	}
 
-	internal sealed class FilterCollectionEditor : CollectionEditor
-	{
-		public FilterCollectionEditor(Type type) : base(type)
-		{ }
-
-		/// <summary>
-		/// New filters are added to the report item's filter list at creation, so Context.Instance
-		/// must be a CustomReportItem.
-		/// </summary>
-		protected override object CreateInstance(Type itemType)
-		{
-			var filter = new Filter();
-			var container = (CustomReportItem)this.Context.Instance;
-			container.CustomData.Filters.Add(filter);
-			return new FilterItem(filter);
-		}
-
-		/// <summary>
-		/// Removes the wrapped filter from the model before the base editor disposes the wrapper.
-		/// </summary>
-		protected override void DestroyInstance(object instance)
-		{
-			var value = (FilterItem)instance;
-			var container = (CustomReportItem)this.Context.Instance;
-			container.CustomData.Filters.Remove(value.Filter);
-			base.DestroyInstance(instance);
-		}
-	}
 
 	internal sealed class ExpressionCollectionEditor : CollectionEditor
 	{
@@ -65,14 +27,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 	}
 
-	internal sealed class ParameterItemList : System.Collections.Generic.List<ParameterItem2>
-	{
-		public ParameterItemList(IEnumerable<Parameter> parameters, IComponent component)
-		{
-			var componentRef = component;
-			this.AddRange(parameters.Select(p => new ParameterItem2(p, componentRef)));
-		}
-	}
 
 	/// <summary>
 	/// Keeps the property-grid help pane visible and hides the dialog's help button.

@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using TextBox = global::System.Windows.Forms.TextBox;
 	internal class PageSettingsPanel : PageSettingsPanelBase
 	{
 		private TextBox widthTextBox;

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DesignerActionList = global::GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
 	/// <summary>
 	/// A status-aware method item that carries a parent command identifier and an icon.
 	/// </summary>

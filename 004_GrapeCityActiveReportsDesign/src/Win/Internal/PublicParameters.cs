@@ -16,12 +16,4 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 	}
 
-	internal static class LicenseInfo
-	{
-		/// <summary>
-		/// Read once from a new PageReport when the type is first used.
-		/// </summary>
-		internal static readonly Extensibility.Rendering.Components.LicenseLevel LicenseLevel =
-			new PageReport().LicenseLevel;
-	}
 }

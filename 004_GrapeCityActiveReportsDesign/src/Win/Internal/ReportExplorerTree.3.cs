@@ -18,6 +18,7 @@ using GrapeCity.ActiveReports.Rdl.Model;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DataSchema2 = global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaView;
 	internal partial class ReportExplorerTree : ExplorerTreeBase
 	{
 		#region fields population

@@ -29,6 +29,7 @@ using System.Xml;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DataSchema2 = global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaView;
 	internal partial class ReportExplorerTree : ExplorerTreeBase
 	{
         #region DataSets's methods

@@ -10,6 +10,8 @@ using Cursors = System.Windows.Forms.Cursors;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using TextBox = global::System.Windows.Forms.TextBox;
+	using CheckBox = global::System.Windows.Forms.CheckBox;
 	/// <summary>
 	/// Wizard page that builds a report from a chosen image; while recognition runs, a loader
 	/// replaces the settings layout.

@@ -10,6 +10,7 @@ using System.Windows.Forms.Design;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using Action = global::System.Action;
     /// <summary>
     /// This factory returns the <see cref="ReportItem"/> object for the specific Designers.
     /// </summary>

@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using ReportDesigner = global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner;
 	internal sealed class PageReportPartInserter : ReportPartInserterBase
 	{
 		private readonly IDesignerHost _designerHost;

@@ -3,6 +3,7 @@ using System;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using DataSchema2 = global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaView;
     /// <summary>
     /// Provides data for <see cref="DataSchemaProvider2.GetSchemaCompleted"/> event.
     /// </summary>

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using DataSchema2 = global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaView;
     /// <summary>
     /// View model for the data panel tree; it builds nodes from either a JSON-style schema or a
     /// table schema and tracks a single selected path or, in multiple-query mode, a set of checked

@@ -10,6 +10,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DataSchema2 = global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaView;
 	/// <summary>
 	/// Per-dataset schema cache, lazily seeded from the report's defined fields on first GetSchema
 	/// or SetSchema.

@@ -17,6 +17,7 @@ using Microsoft.Win32;
 using IGridAdapter = GrapeCity.ActiveReports.Design.Win.Internal.IGridDesigner;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using Point = global::System.Drawing.Point;
     // The GridAdapter is the engine here. The Grid is only for UI purposes.
     internal sealed partial class TableGridManager : IDisposable
     {

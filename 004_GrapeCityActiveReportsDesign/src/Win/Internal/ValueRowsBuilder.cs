@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Action = global::System.Action;
 	/// <summary>
 	/// Builds one tablix row per first index of the value grid and one cell per second index.
 	/// </summary>

@@ -131,5 +131,18 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			return method;
 		}
+
+		internal static string CreateDefaultFormatExpression(string sourceFieldName, bool addExpressionStartValue = true, string format = "")
+		{
+			if (string.IsNullOrWhiteSpace(sourceFieldName))
+			{
+				return string.Empty;
+			}
+
+			// The format is inserted as written, so the caller must supply it already quoted or as
+			// an expression.
+			var expression = $"Format({CreateDefaultExpression(sourceFieldName, false)}, {format})";
+			return !addExpressionStartValue ? expression : "=" + expression;
+		}
 	}
 }

@@ -12,6 +12,8 @@ using ChartDefinition = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definitio
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using CategoryGrouping = global::GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.CategoryGrouping;
+	using SeriesGrouping = global::GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.SeriesGrouping;
 	internal class ChartPointerBuilder
 	{
 		private readonly ChartSettings _vm;

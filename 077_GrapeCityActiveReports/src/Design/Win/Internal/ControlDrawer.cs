@@ -36,6 +36,8 @@ using GcBitmap = GrapeCity.Documents.Imaging.GcBitmap;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using TextAlignment = global::GrapeCity.ActiveReports.Document.Section.TextAlignment;
+	using VerticalTextAlignment = global::GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment;
 	//! This class is for internal use only or it can be changed or removed in the future.
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	internal static class ControlDrawer

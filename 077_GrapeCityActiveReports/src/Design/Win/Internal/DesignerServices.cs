@@ -57,10 +57,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     void Show(IWin32Window owner, string text, string caption, MessageBoxButtons buttons, MessageBoxIcon icon);
   }
 
-  internal interface IReportPartHost
-  {
-    void AddReportPart(PageItemNode reportPart);
-  }
 
   internal interface IDesignerVerbsProvider
   {

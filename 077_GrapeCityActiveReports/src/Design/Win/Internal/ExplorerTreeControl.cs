@@ -11,6 +11,8 @@ using ComRes = GrapeCity.ActiveReports.Design.Resources.CommonResources;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Action = global::System.Action;
+	using Image = global::System.Drawing.Image;
 	[ExcludeFromCodeCoverage]
 	internal partial class ExplorerTreeControl : UserControl, IObservableColorableControl, IColorableControl, IIconicControl
 	{

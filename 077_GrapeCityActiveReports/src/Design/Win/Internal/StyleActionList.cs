@@ -15,6 +15,7 @@ using GrapeCity.ActiveReports.Rendering;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DesignerActionItemCollection = global::GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 	internal sealed class StyleActionList : FontCommandDesigner
 	{
 		public StyleActionList(IComponent component) : base(component)

@@ -24,6 +24,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using IServiceContainer = global::System.ComponentModel.Design.IServiceContainer;
     internal class StyleSheetEditorForm : Form
     {
         /// <summary>

@@ -1,4 +1,5 @@
 namespace GrapeCity.ActiveReports.Design.Win.Internal {
+	using Action = global::System.Action;
 using System;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Columns;

@@ -279,34 +279,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         internal bool ExpandCollapseGroup { get; set; }
     }
 
-    internal class TablixValue : System.ICloneable
-    {
-        /// <summary>
-        /// Выражение для показанного значения
-        /// </summary>
-        internal string ExpressionValue { get; set; }
-
-        /// <summary>
-        /// Функция агрегатирования значений группы
-        /// </summary>
-        internal AggregateType AggregateType { get; set; }
-
-        /// <summary>
-        /// Формат отображения групп
-        /// </summary>
-        internal DisplayType DisplayType { get; set; }
-
-        /// <summary>
-        /// Формат данных для этой колонки.
-        /// </summary>
-        internal FormatType FormatType { get; set; }
-
-        /// <inheritdoc />
-        public object Clone()
-        {
-            return new TablixValue() { ExpressionValue = ExpressionValue, AggregateType = AggregateType, DisplayType = DisplayType, FormatType = FormatType };
-        }
-    }
 
     /// <summary>
     /// Builds the top-left corner: one header row holding the dataset name, plus one empty row for

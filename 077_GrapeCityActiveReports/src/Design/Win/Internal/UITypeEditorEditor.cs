@@ -50,12 +50,4 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     void SetErrorState(bool hasError);
   }
 
-  /// <summary>
-  /// Pairs the editable designer value with the report model definition it is read from.
-  /// </summary>
-  internal interface IRoundingRadiusHolder
-  {
-    DesignRoundingRadius RoundingRadius { get; set; }
-    PageReportModel.RoundingRadius RoundingRadiusDefinition { get; }
-  }
 }

@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using Action = global::System.Action;
     internal sealed class WizardReportLoader : ReportLoaderBase
     {
         private IReportBuilder reportBuilder;

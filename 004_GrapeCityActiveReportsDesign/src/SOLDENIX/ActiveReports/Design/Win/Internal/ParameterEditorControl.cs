@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using TextBox = global::System.Windows.Forms.TextBox;
     /// <summary>
     /// Editor panel for one ParameterItem; each control mirrors one field of the bound model.
     /// </summary>

@@ -8,7 +8,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	internal class AssemblySelectionView : WizardPageBase
+	internal class AssemblySelectionView : BindingPanelBase
 	{
 		private TableLayoutPanel _tableLayoutPanel;
 		private TextBox _filter;

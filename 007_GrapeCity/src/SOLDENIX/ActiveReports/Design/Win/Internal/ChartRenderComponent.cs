@@ -29,6 +29,7 @@ using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Rectangle = global::System.Drawing.Rectangle;
 	/// <summary>
 	/// Rendering Model of the Chart Definition embedded in the Report.
 	/// </summary>

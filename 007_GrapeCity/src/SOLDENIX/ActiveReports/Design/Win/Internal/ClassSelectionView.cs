@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	internal class ClassSelectionView : WizardPageBase
+	internal class ClassSelectionView : BindingPanelBase
 	{
 		private TableLayoutPanel _tableLayoutPanel;
 		private TreeView _treeView1;

@@ -9,7 +9,7 @@ using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	internal class ConnectionStringChoicePage<T> : WizardPageBase where T : DataSourceModelBase
+	internal class ConnectionStringChoicePage<T> : BindingPanelBase where T : DataSourceModelBase
 	{
 		private readonly ConnectionStringModel2<T> _viewModel;
 		private readonly Control _dataSourceEditor;

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	internal class CsvConnectionPage : WizardPageBase
+	internal class CsvConnectionPage : BindingPanelBase
 	{
 		private const int _columnLastCheckboxWidth = 240;
 		private GroupBox _delimitersGroupBox;

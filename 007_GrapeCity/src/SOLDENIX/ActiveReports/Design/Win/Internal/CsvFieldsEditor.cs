@@ -12,7 +12,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	internal class CsvFieldsEditor : WizardPageBase
+	internal class CsvFieldsEditor : BindingPanelBase
 	{
 		private DataGridView _previewDataGridView;
 		private CsvDataSourceModel _viewModel;

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-  internal class DataSourceSelectorPage : WizardPageBase
+  internal class DataSourceSelectorPage : BindingPanelBase
   {
     readonly DataSourceSelectionViewModel _viewModel;
     public DataSourceSelectorPage(DataSourceSelectionViewModel viewModel, ControlFactory ui) : base(ui)

@@ -5,7 +5,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-  internal class FilePathPage : WizardPageBase
+  internal class FilePathPage : BindingPanelBase
   {
     private TextBox _pathTextBox;
     readonly DbConnectionViewModel _viewModel;

@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// datasets, interactive parameters, hidden parameters, default values and customization links.
     /// Sections with nothing to show return an empty array and take no space.
     /// </summary>
-    internal class FinalPageControl : WizardPageBase
+    internal class FinalPageControl : BindingPanelBase
     {
         private readonly DataSourceWizard _viewModel;
 

@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Action = global::System.Action;
 	/// <summary>
 	/// Popup listing the explorer's add actions, shown or hidden according to the current explorer
 	/// model.

@@ -10,7 +10,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	internal class HttpRequestEditor: WizardPageBase
+	internal class HttpRequestEditor: BindingPanelBase
 	{
 		private TextBox _urlTextBox;
 		private TextBox _bodyTextBox;

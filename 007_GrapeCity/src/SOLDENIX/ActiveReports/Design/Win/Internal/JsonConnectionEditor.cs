@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// Wizard page that sets the path of a JSON file, either picked from disk or linked to a report
     /// parameter.
     /// </summary>
-    internal class JsonConnectionEditor : WizardPageBase
+    internal class JsonConnectionEditor : BindingPanelBase
     {
         private TextBox _pathTextBox;
         private readonly JsonDataSetViewModel _viewModel;

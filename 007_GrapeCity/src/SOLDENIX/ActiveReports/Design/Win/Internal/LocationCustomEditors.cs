@@ -114,21 +114,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
         }
     }
-    internal class BulletChartPanelBase : DesignerActionPage
-    {
-        /// <summary>
-        /// Passes the report item's Site to the page, so the report item must already be sited when
-        /// a panel is built.
-        /// </summary>
-        protected BulletChartPanelBase(BulletChartDesigner designer, string name)
-            : base(designer.ReportItem.Site, name)
-        {
-            this.Designer = designer;
-            this.AutoScroll = true;
-        }
-
-        public BulletChartDesigner Designer { get; }
-    }
     internal sealed class RangesPanel : BulletChartPanelBase
     {
         public RangesPanel(BulletChartDesigner designer)

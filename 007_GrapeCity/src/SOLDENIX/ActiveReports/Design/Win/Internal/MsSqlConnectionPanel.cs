@@ -9,8 +9,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
   /// <summary>
   /// MsSqlConnectionPanel represents general MS SQL connection panel
   /// </summary>
-  /// <seealso cref="WizardPageBase" />
-  internal class MsSqlConnectionPanel : WizardPageBase
+  /// <seealso cref="BindingPanelBase" />
+  internal class MsSqlConnectionPanel : BindingPanelBase
   {
     private readonly MsSqlConnectionViewModel _viewModel;
 

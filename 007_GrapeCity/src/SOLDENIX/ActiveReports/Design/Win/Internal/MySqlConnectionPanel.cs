@@ -10,8 +10,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
   /// <summary>
   /// MySqlConnectionPanel represents general MySql connection panel
   /// </summary>
-  /// <seealso cref="WizardPageBase" />
-  internal class MySqlConnectionPanel : WizardPageBase
+  /// <seealso cref="BindingPanelBase" />
+  internal class MySqlConnectionPanel : BindingPanelBase
   {
     private readonly MySqlConnectionViewModel _viewModel;
 

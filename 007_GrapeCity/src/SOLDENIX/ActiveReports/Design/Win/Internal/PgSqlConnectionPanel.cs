@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// Connection page for PostgreSQL: host, database, port, user and password. Each field has a
 	/// link that can bind it to a report parameter.
 	/// </summary>
-	internal class PgSqlConnectionPanel : WizardPageBase
+	internal class PgSqlConnectionPanel : BindingPanelBase
 	{
 		public PgSqlConnectionPanel(PostgreSqlConnectionModel viewModel, ControlFactory ui)
 			: base(ui)

@@ -39,6 +39,7 @@ using Path = System.IO.Path;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using ReportDesigner = global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner;
 	internal partial class ReportExplorerTree : ExplorerModelBase
 	{
 		private sealed class ExplorerCommandProcessor : StandardCommandProcessor

@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using TextBox = global::System.Windows.Forms.TextBox;
 	internal class ReportParameterEditor : ViewModelControl<ParameterViewModel2>
 	{
 		private TextBox _nameTextBox;

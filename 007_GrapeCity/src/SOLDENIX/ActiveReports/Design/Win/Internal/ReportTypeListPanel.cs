@@ -8,8 +8,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
   /// <summary>
   /// ReportTypeListPanel represent general report type selection panel
   /// </summary>
-  /// <seealso cref="WizardPageBase" />
-  internal class ReportTypeListPanel : WizardPageBase
+  /// <seealso cref="BindingPanelBase" />
+  internal class ReportTypeListPanel : BindingPanelBase
   {
     private readonly ReportTypeSelectorViewModel _viewModel;
     private TableLayoutPanel _tableLayoutPanel;

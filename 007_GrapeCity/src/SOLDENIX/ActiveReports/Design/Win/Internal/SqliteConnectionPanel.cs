@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// Connection page for SQLite. The database file path can be typed, picked with a file dialog,
 	/// or bound to a report parameter.
 	/// </summary>
-	internal class SqliteConnectionPanel : WizardPageBase
+	internal class SqliteConnectionPanel : BindingPanelBase
 	{
 		public SqliteConnectionPanel(SqliteConnectionViewModel viewModel, ControlFactory ui)
 			: base(ui)

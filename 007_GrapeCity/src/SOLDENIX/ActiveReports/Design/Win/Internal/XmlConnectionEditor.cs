@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// Wizard page for an XML source: a data file path and an optional XSLT transformation path,
     /// each with a file picker and a parameter link.
     /// </summary>
-    internal class XmlConnectionEditor : WizardPageBase
+    internal class XmlConnectionEditor : BindingPanelBase
     {
         /// <summary>
         /// Fixed label column width shared by both groups, so their text boxes line up.
