@@ -24,6 +24,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IExpressionEvaluatorService = global::GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService;
 	/// <summary>
 	/// Helper methods and constants for rendering a barcode preview in the designer.
 	/// </summary>

@@ -23,9 +23,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	using ExplorerTreeBase = global::GrapeCity.ActiveReports.Design.ReportExplorer.ExplorerModelBase;
-	using ExplorerItem = global::GrapeCity.ActiveReports.Design.ReportExplorer.ExplorerItemBase;
-	using ExplorerItem2 = global::GrapeCity.ActiveReports.Design.ReportExplorer.IExplorerItem;
 	using System.ComponentModel.Design;
 	using System.Drawing;
 	using System.Drawing.Design;

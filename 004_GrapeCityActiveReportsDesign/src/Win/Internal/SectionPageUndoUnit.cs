@@ -3,6 +3,7 @@ using System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using UndoUnit = global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.UndoService.UndoUnit;
     internal sealed class SectionPageUndoUnit : UndoUnit
     {
         private readonly SectionChange sectionChange;
