@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Models;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using AiDataRegionsCache = global::GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Caches.IAIDataRegionsCache;
 	internal static class CacheHelper
 	{
 		/// <summary>

@@ -9,6 +9,7 @@ using System.Threading.Tasks;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using AiDataRegionsCache = global::GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Caches.IAIDataRegionsCache;
     /// <summary>
     /// Serves stored descriptors instead of calling a builder. The lookup key is data set name,
     /// data source name and region type.

@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using AiDataRegionsCache = global::GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Caches.IAIDataRegionsCache;
     /// <summary>
     /// Factory class responsible for creating instances of DataRegionBuilderBase
     /// </summary>

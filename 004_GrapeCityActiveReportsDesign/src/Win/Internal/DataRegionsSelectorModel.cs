@@ -18,6 +18,7 @@ using System.Threading;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using AiDataRegionsCache = global::GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Caches.IAIDataRegionsCache;
     /// <summary>
     /// Drives AI generation of data region suggestions for one dataset and feeds the results into
     /// the selector view model. One cancellation token source serves the model's whole lifetime, so

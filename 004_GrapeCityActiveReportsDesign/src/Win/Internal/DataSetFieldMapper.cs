@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Rdl.Model;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using AiDataRegionsCache = global::GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Caches.IAIDataRegionsCache;
     using DataSchema2 = global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaView;
     /// <summary>
     /// Builds, per data set, the schema fields the wizard can offer, merging fields fetched from

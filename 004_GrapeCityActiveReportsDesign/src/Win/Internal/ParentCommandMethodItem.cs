@@ -5,6 +5,8 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using MethodHandler = global::GrapeCity.ActiveReports.Design.DdrDesigner.Actions.MenuCommandHandler;
+	using StatusUpdater = global::GrapeCity.ActiveReports.Design.DdrDesigner.Actions.MenuStatusCheck;
 	using DesignerActionList = global::GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
 	/// <summary>
 	/// A status-aware method item that carries a parent command identifier and an icon.

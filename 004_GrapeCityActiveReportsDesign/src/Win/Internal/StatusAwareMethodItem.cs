@@ -6,6 +6,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using MethodHandler = global::GrapeCity.ActiveReports.Design.DdrDesigner.Actions.MenuCommandHandler;
+	using StatusUpdater = global::GrapeCity.ActiveReports.Design.DdrDesigner.Actions.MenuStatusCheck;
 	/// <summary>
 	/// Associates a type and member name for a method that can be invoked from a <see cref="DesignerActionList" /> in addition to 
 	/// status information that allows the project system to update the state of the item.
