@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 
             switch (resource.Type)
             {
-                case ResourceType.ReportTheme:
+                case ResourceType.Theme:
                     // The raw stream is disposed once converted, but in the default branch below
                     // it is returned open and the caller owns it.
                     using (stream)
@@ -39,7 +39,6 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
                     }
 
                 case ResourceType.Report:
-                case ResourceType.SectionReport:
                     using (stream)
                     {
                         // If the report can't be described, the stream is returned from inside
@@ -85,7 +84,20 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             }
         }
 
-        private Stream ConvertThemeToJson(Stream stream) => Theme.Load(stream).ToJsonStream();
+        private Stream ConvertThemeToJson(Stream stream) => Theme.Create(string.Empty, new ThemeStreamLocator(stream)).ToJsonStream();
+
+        /// <summary>
+        /// Hands Theme.Create (which reads a theme through a resource locator) the theme's stream already read from the
+        /// store.
+        /// </summary>
+        private sealed class ThemeStreamLocator : ResourceLocator
+        {
+            private readonly Stream _stream;
+
+            public ThemeStreamLocator(Stream stream) => _stream = stream;
+
+            public override Resource GetResource(ResourceInfo resourceInfo) => new Resource(_stream, new Uri(resourceInfo.Name, UriKind.RelativeOrAbsolute));
+        }
 
         private Stream ConvertReportToJson(Stream stream, ResourceInfo resource)
         {
@@ -104,10 +116,11 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             {
                 case ReportType.Rdlx:
                 case ReportType.Rdlx_json:
-                    return new StreamReader(stream, Encoding.UTF8, true, 1024, true)
-                        .LoadRdlXml(resourceInfo => _resourceProvider.GetResource(resourceInfo)).ToJsonStream();
+                    // ReportExtensions' report serializers, named: this namespace's ToJsonStream(object) would take the call.
+                    return ReportExtensions.ToJsonStream(new StreamReader(stream, Encoding.UTF8, true, 1024, true)
+                        .LoadRdlXml(resourceInfo => _resourceProvider.GetResource(resourceInfo)));
                 case ReportType.Rpx:
-                    return stream.LoadRpxXml().ToJsonStream();
+                    return ReportExtensions.ToJsonStream(stream.LoadRpxXml());
             }
 
             // Report types other than Rdlx, Rdlx_json and Rpx are returned unconverted.

@@ -36,6 +36,16 @@ using Control = System.Windows.Controls.Control;
 
 namespace GrapeCity.ActiveReports.Viewer.Wpf
 {
+    using DocumentFormat = GrapeCity.Viewer.Common.DocumentFormat;
+    using IAction = GrapeCity.Viewer.Common.Model.Interactivity.IAction;
+    using DrillthroughAction = GrapeCity.Viewer.Common.Model.Interactivity.DrillthroughAction;
+    using LicenseManager = System.ComponentModel.LicenseManager;
+    using Border = System.Windows.Controls.Border;
+    // The viewer is licensed by the report engine's provider (GrapeCity.Licenses); this
+    // assembly's own copy of that provider chain is in Copies.props.
+    using ViewerLicenseProvider = GrapeCity.Licenses.ActiveReportsEngineLicenseProvider;
+    using EngineLicenseProvider = GrapeCity.Licenses.ActiveReportsEngineLicenseProvider;
+
     [LicenseProvider(typeof(ViewerLicenseProvider))]
     [ToolboxItem(true)]
     [System.Drawing.ToolboxBitmap(typeof(WpfResources), "GrapeCity.ActiveReports.Viewer.Wpf.Viewer.bmp")]
@@ -138,7 +148,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
                 {
                     // A failed load still raises RefreshReport, so handlers see a refresh even
                     // though LoadCompleted won't follow.
-                    if (_viewerModel.Report.LoadState == LoadState.Failed) RaiseRefreshReport();
+                    if (_viewerModel.Report.LoadState == LoadState.Error) RaiseRefreshReport();
                 }),
                 _viewerModel.Listen(m => m.Document, () =>
                 {
@@ -298,14 +308,14 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
         {
             // Maps the licence to a level: unlicensed gives Inactive; otherwise the level is
             // chosen by trial or full and by pro or standard.
-            if (!EngineLicenseProvider.IsLicensed(license)) return LicenseLevel.Inactive;
+            if (!EngineLicenseProvider.IsLicensed(license)) return LicenseLevel.None;
             var proLicensed = EngineLicenseProvider.IsProLicensed(license);
             if (EngineLicenseProvider.IsTrial(license))
             {
-                return proLicensed ? LicenseLevel.ProTrial : LicenseLevel.StandardTrial;
+                return proLicensed ? LicenseLevel.ProfessionalTrial : LicenseLevel.StandardTrial;
             }
 
-            return proLicensed ? LicenseLevel.Pro : LicenseLevel.Standard;
+            return proLicensed ? LicenseLevel.Professional : LicenseLevel.Standard;
         }
 
         /// <summary>
@@ -541,7 +551,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
             {
                 if (((ICommand)_viewerViewModel.Toolbar.SetGalleyMode).CanExecute(null))
                     ((ICommand)_viewerViewModel.Toolbar.SetGalleyMode).Execute(null);
-                ViewType = ViewType.Page;
+                ViewType = ViewType.SinglePage;
                 _viewerModel.CurrentPane.ZoomMode = ZoomMode.Percent;
                 Zoom = 1f;
             }
@@ -712,7 +722,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
         }
 
         public static readonly DependencyProperty ViewTypeProperty = DependencyProperty.Register(
-            "ViewType", typeof(ViewType), typeof(Viewer), new PropertyMetadata(ViewType.Page, OnViewType));
+            "ViewType", typeof(ViewType), typeof(Viewer), new PropertyMetadata(ViewType.SinglePage, OnViewType));
 
         private static void OnViewType(DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
@@ -728,9 +738,9 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
             set => SetValue(ViewTypeProperty, value);
         }
 
-        private bool ShouldSerializeViewType() => (ViewType)GetValue(ViewTypeProperty) != ViewType.Page;
+        private bool ShouldSerializeViewType() => (ViewType)GetValue(ViewTypeProperty) != ViewType.SinglePage;
 
-        private void ResetViewType() => SetValue(ViewTypeProperty, ViewType.Page);
+        private void ResetViewType() => SetValue(ViewTypeProperty, ViewType.SinglePage);
 
         public static readonly DependencyProperty PagesBackColorProperty = DependencyProperty.Register(
             "PagesBackColor", typeof(Color), typeof(Viewer), new PropertyMetadata(SystemColors.AppWorkspaceColor, OnPagesBackColor));
@@ -1202,7 +1212,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
             // Printing is rejected while a report is still loading or has failed; with no report
             // at all, printing proceeds.
             if (_viewerModel != null && _viewerModel.Report != null &&
-                _viewerModel.Report.LoadState != LoadState.Loaded)
+                _viewerModel.Report.LoadState != LoadState.Completed)
             {
                 throw new InvalidOperationException(WpfResources.PrintInvalidOperation);
             }
@@ -1218,7 +1228,7 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
         public bool Print(GrapeCity.Viewer.Common.PrintingSettings settings)
         {
             if (_viewerModel != null && _viewerModel.Report != null &&
-                _viewerModel.Report.LoadState != LoadState.Loaded)
+                _viewerModel.Report.LoadState != LoadState.Completed)
             {
                 throw new InvalidOperationException(WpfResources.PrintInvalidOperation);
             }
@@ -1366,11 +1376,11 @@ namespace GrapeCity.ActiveReports.Viewer.Wpf
                 throw new ArgumentNullException(nameof(document));
             }
 
-            if (_licenseLevel != LicenseLevel.Standard && _licenseLevel != LicenseLevel.Pro)
+            if (_licenseLevel != LicenseLevel.Standard && _licenseLevel != LicenseLevel.Professional)
             {
-                foreach (var page in document.Pages)
+                foreach (GrapeCity.ActiveReports.Core.Document.Page page in document.Pages)
                 {
-                    page.PutCopyright(_licenseLevel == LicenseLevel.ProTrial);
+                    page.PutCopyright(_licenseLevel == LicenseLevel.ProfessionalTrial);
                 }
             }
 
