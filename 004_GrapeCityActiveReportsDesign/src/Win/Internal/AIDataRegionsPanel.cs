@@ -9,6 +9,8 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DataRegionsSelectorModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.AIDataRegionsSelectorPageViewModel;
+
 	/// <summary>
 	/// Represents the user interface for data regions selector
 	/// </summary>

@@ -14,6 +14,8 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DataRegionItemViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.DataRegionsSelector.DataRegionItemViewModel;
+
 	/// <summary>
 	/// Represents the visual presentation of a <see cref="DataRegionItemViewModel"/> .
 	/// </summary>

@@ -3,6 +3,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using EvaluatedStyle = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
 	interface IStyleNode
 	{
 		string Name { get; }

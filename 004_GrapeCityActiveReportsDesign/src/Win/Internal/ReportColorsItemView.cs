@@ -8,6 +8,8 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DataRegionItemViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.DataRegionsSelector.DataRegionItemViewModel;
+
 	/// <summary>
 	/// One panel per data region: theme and style pickers, an option to drop both, a preview image,
 	/// and either a checkbox or an add button, depending on single selection.

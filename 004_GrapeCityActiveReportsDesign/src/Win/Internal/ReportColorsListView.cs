@@ -6,6 +6,9 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DataRegionItemViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.DataRegionsSelector.DataRegionItemViewModel;
+	using DataRegionItemsViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.DataRegionsSelector.DataRegionsSelectorViewModel;
+
 	/// <summary>
 	/// Scrollable vertical stack of ReportColorsItemView panels, one per data region, growing as
 	/// the view model reports added items.

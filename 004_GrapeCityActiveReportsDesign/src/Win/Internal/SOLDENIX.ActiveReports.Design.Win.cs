@@ -19,6 +19,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal {
+    using StyleTreeBuilder = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors.StyleTree;
+    using EvaluatedStyle = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
     using CredentialInfo = GrapeCity.ActiveReports.Design.Win.Internal.Credentials2;
     using SchemaManager = GrapeCity.ActiveReports.Design.Win.Internal.IDataSourceService;
     using ReportParameter2 = GrapeCity.ActiveReports.Design.Win.Internal.ParameterItem;
