@@ -5,7 +5,6 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Colum
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-    using ChartTemplateContext = global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.ChartTemplateContext;
     using ChartTemplateContext = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager.ChartTemplateContext;
     internal class ChartAxesBuilder2 : ChartTemplateBuilderBase
     {

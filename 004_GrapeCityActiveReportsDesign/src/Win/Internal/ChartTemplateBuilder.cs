@@ -2,7 +2,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-    using ChartTemplateContext = global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.ChartTemplateContext;
     using ChartTemplateContext = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager.ChartTemplateContext;
     /// <summary>
     /// Picks a helper by plot type and passes it to ChartAxesBuilder2, whose result is returned.

@@ -8,6 +8,9 @@ using System.Collections;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using ImageResolver = GrapeCity.ActiveReports.Design.DdrDesigner.IImageResolver;
+	using CommandResolver = GrapeCity.ActiveReports.Design.DdrDesigner.ICommandResolver;
+	using StringResolver = GrapeCity.ActiveReports.Design.DdrDesigner.IStringResolver;
 	/// <summary>
 	/// Provides access to the context menus (command bars) for the Application
 	/// </summary>

@@ -3,7 +3,6 @@ using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-    using ChartTemplateContext = global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.ChartTemplateContext;
     using ChartTemplateContext = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager.ChartTemplateContext;
     /// <summary>
     /// Adds pointers and one custom label to the plot config of the given template. It mutates the

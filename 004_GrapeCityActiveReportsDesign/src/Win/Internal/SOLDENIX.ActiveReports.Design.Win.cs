@@ -21,6 +21,13 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportD
 namespace GrapeCity.ActiveReports.Design.Win.Internal {
     using StyleTreeBuilder = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors.StyleTree;
     using EvaluatedStyle = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
+    using Analyzer = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromImageServices.Analyzer;
+    using RecognizedReport = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromImageServices.Analyzer.ReportFromImageRecognizerResult;
+    using WizardSteps = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
+    using WizardItemContext = GrapeCity.ActiveReports.Design.DataBindingWizard.Settings.ReportItemWizardSettings;
+    using TableWizardSettings = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Table.TableWizardModel;
+    using GlyphPoint = GrapeCity.ActiveReports.Design.ArDesigner.SnapLines.SnapPoint;
+    using RenderOptions = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.AIBased.DataRegionsSelector.PreviewRenderers.Base.RenderOptions;
     using CredentialInfo = GrapeCity.ActiveReports.Design.Win.Internal.Credentials2;
     using SchemaManager = GrapeCity.ActiveReports.Design.Win.Internal.IDataSourceService;
     using ReportParameter2 = GrapeCity.ActiveReports.Design.Win.Internal.ParameterItem;

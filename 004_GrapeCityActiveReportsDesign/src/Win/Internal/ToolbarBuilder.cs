@@ -13,6 +13,9 @@ using GrapeCity.ActiveReports.Tools;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using ImageResolver = GrapeCity.ActiveReports.Design.DdrDesigner.IImageResolver;
+    using CommandResolver = GrapeCity.ActiveReports.Design.DdrDesigner.ICommandResolver;
+    using StringResolver = GrapeCity.ActiveReports.Design.DdrDesigner.IStringResolver;
     using Resources = GrapeCity.ActiveReports.Design.Resources.ReportViewerWinForms.Resources;
 
     internal static class ToolbarBuilder

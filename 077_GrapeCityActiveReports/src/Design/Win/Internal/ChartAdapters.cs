@@ -12,7 +12,7 @@ using ChartDefinition = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definitio
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	using ChartTemplateContext = global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.ChartTemplateContext;
+	using ChartTemplateContext = global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager.ChartTemplateContext;
 	using CategoryGrouping = global::GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.CategoryGrouping;
 	using SeriesGrouping = global::GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.SeriesGrouping;
 	internal class ChartPointerBuilder

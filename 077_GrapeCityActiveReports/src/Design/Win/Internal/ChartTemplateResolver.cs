@@ -2,7 +2,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Cha
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	using ChartTemplateContext = global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.ChartTemplateContext;
+	using ChartTemplateContext = global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.TemplateManager.ChartTemplateContext;
 	internal class ChartTemplateResolver : ChartTemplateBuilder
 	{
 		private ChartSettings _settings;

@@ -20,6 +20,7 @@ using Container = System.ComponentModel.Container;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using DdrMenuCommandService = GrapeCity.ActiveReports.Design.DesignerHost.MenuCommandService;
     internal class DesignerHost2 : Container, IDesignerLoaderHost, IDesignerHost, IServiceContainer, IServiceProvider, IComponentChangeService, IExtenderListService, IExtenderProviderService, IDesignerEventService, IExtenderProvider
     {
         private readonly IDictionary<IComponent, IDesigner> _designerTable;
