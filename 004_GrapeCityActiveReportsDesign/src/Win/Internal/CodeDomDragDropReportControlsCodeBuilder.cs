@@ -10,6 +10,8 @@ using DataRegion = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.D
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using DragDropContext = GrapeCity.ActiveReports.Design.Win.Internal.ControlPlacementInfo;
+    using IItemInfoProvider = GrapeCity.ActiveReports.Design.Win.Internal.IItemInfoContextProvider;
     /// <summary>
     /// Supplies a drag-drop context for a type added through the behavior service. The short
     /// constructor leaves position, size and name empty.

@@ -20,6 +20,8 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using DragDropContext = GrapeCity.ActiveReports.Design.Win.Internal.ControlPlacementInfo;
+    using IItemInfoProvider = GrapeCity.ActiveReports.Design.Win.Internal.IItemInfoContextProvider;
     /// <summary>
     /// Represents a class providing methods to invoke wizards.
     /// </summary>
