@@ -9,6 +9,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using QueryDesignerViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.SqlDataSetViewModel;
     /// <summary>
     /// Editor for a SQL dataset's name, command type and query text. It binds to a
     /// QueryDesignerViewModel once one is set.

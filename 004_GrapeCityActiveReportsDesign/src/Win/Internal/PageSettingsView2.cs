@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using PageSettingsViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettingsViewModel;
 	internal partial class PageSettingsView2 : PageSettingsViewBase
 	{
 		/// <summary>

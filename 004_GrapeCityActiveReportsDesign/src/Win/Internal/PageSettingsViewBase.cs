@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using PageSettingsViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettingsViewModel;
 	internal abstract partial class PageSettingsViewBase : BindingPanel
 	{
 		public PageSettingsViewBase(PageSettingsViewModel viewModel, ControlFactory creator)

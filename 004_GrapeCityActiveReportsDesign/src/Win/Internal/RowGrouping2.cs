@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportD
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using RowGroupingsViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TableGroupingsViewModel;
     /// <summary>
     /// Row grouping whose header, footer and page settings start from the owner's layout and the
     /// report type.

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Control
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using RowGroupingsViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TableGroupingsViewModel;
     /// <summary>
     /// Grouping options for one row grouping. Which checkboxes are enabled depends on the
     /// page-level layout and on the header and footer choices.

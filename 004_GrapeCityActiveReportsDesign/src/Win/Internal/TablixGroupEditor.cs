@@ -9,6 +9,9 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using SteppedGroupingsViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixRowGroupingsViewModel;
+	using TotalGroupingsViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixColumnGroupingsViewModel;
+	using SteppedGrouping = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixRowGroupingViewModel;
 	// TablixColumnGroupingsEditor
 	internal class TablixColumnGroupingsEditor : ViewModelEditorBase<TotalGrouping>
 	{

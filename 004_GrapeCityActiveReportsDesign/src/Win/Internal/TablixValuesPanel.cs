@@ -6,6 +6,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using GroupingFieldViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixValues.TablixValueViewModel;
 	/// <summary>
 	/// Editor panel for one table value field: which field it reads, how it is aggregated, its
 	/// format and its display style.

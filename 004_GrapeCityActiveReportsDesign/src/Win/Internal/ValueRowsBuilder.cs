@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IStyleApplier = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.TablixGenerator.IStylePatch;
 	using Action = global::System.Action;
 	/// <summary>
 	/// Builds one tablix row per first index of the value grid and one cell per second index.

@@ -1,6 +1,7 @@
 using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using GroupingColumnSettings = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.ColumnSettings;
     /// <summary>
     /// Column settings that also carry a merge policy, fixed at construction.
     /// </summary>

@@ -20,6 +20,8 @@ using Microsoft.VisualStudio.Shell.Interop;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Image = System.Drawing.Image;
+	using HeaderFooterDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.HeaderFooterDesigner;
 	internal partial class ReportExplorer2 : ReportExplorerBase
 	{
 		private void TabPagesServiceOnTabClicked(object sender, EventArgs e)

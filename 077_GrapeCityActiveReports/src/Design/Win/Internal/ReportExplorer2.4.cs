@@ -21,6 +21,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Image = System.Drawing.Image;
 	internal partial class ReportExplorer2 : ReportExplorerBase
 	{
 		private IEnumerable<ITreeNode> WrapGridContent(DataRegion grid)

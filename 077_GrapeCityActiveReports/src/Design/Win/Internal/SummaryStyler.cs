@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using GroupingColumnSettings = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.ColumnSettings;
     internal static class SummaryStyler
     {
         /// <summary>

@@ -8,6 +8,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using GroupingColumnSettings = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.ColumnSettings;
     internal static class TableLayoutHelper
     {
         /// <summary>

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using IStyleApplier = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.TablixGenerator.IStylePatch;
     /// <summary>
     /// Builds a cross-tab Tablix from the wizard model: row groups down the side, column groups
     /// across the top, value fields in the body.

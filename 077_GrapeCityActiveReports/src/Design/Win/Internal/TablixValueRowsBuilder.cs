@@ -1,4 +1,5 @@
 namespace GrapeCity.ActiveReports.Design.Win.Internal {
+	using IStyleApplier = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.TablixGenerator.IStylePatch;
 	using Action = global::System.Action;
 using System;
 using System.Collections.Generic;

@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.Tabli
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IStyleApplier = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.TablixGenerator.IStylePatch;
 	/// <summary>
 	/// Fills the tablix body with one row per row descriptor and returns the row builder as the
 	/// style applier when it implements one.
