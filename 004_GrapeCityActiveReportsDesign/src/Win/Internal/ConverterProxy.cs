@@ -9,6 +9,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IExpressionStringConverter = GrapeCity.ActiveReports.Design.DdrDesigner.TypeConverters.IStyleConverter;
 	/// <summary>
 	/// Shared helper for the expression converters. It holds the owning style converter and lazily
 	/// creates a TConverter that does the actual value/text conversion.

@@ -15,6 +15,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using ComponentSizeCalculator = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.AIBasedBuilders.IDataRegionSizeCalculator;
     /// <summary>
     /// Builds data regions from a data set's fields through an AI-backed builder.
     /// DataRegionGenerated fires for every result, including failures.

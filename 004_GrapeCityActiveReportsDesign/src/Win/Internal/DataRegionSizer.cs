@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using PageReportLength = GrapeCity.ActiveReports.PageReportModel.Length;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using ComponentSizeCalculator = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.AIBasedBuilders.IDataRegionSizeCalculator;
 	/// <summary>
 	/// Services that provide default sizes for report elements.
 	/// </summary>

@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using ComponentSizeCalculator = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.AIBasedBuilders.IDataRegionSizeCalculator;
     using AiDataRegionsCache = global::GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Caches.IAIDataRegionsCache;
     /// <summary>
     /// Factory class responsible for creating instances of DataRegionBuilderBase

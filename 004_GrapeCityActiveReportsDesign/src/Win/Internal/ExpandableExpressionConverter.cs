@@ -9,6 +9,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IExpressionStringConverter = GrapeCity.ActiveReports.Design.DdrDesigner.TypeConverters.IStyleConverter;
 	/// <summary>
 	/// Expandable variant. Child properties, instance creation and standard values all come from
 	/// TConverter, and string display goes through the proxy.

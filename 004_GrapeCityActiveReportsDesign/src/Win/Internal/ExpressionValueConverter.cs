@@ -8,6 +8,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IExpressionStringConverter = GrapeCity.ActiveReports.Design.DdrDesigner.TypeConverters.IStyleConverter;
 	/// <summary>
 	/// Base for converters of single-expression style values. Parsing and formatting go to
 	/// TConverter through the proxy, and inherited values display the external style's value.

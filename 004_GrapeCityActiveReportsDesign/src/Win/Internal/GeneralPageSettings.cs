@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using LayoutEditorBase = GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Common.IGeneralComponent;
 	/// <summary>
 	/// Objects that represent the strings needed to create the <see cref="T:PageSettingsEditor"/> UI.
 	/// It also contains the general component to use it in the <see cref="T:PageSettingsEditor"/>.

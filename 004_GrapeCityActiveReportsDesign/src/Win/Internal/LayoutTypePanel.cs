@@ -3,6 +3,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using LayoutEditorBase = GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Common.IGeneralComponent;
     using RowGroupingsViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TableGroupingsViewModel;
     /// <summary>
     /// Row or column layout choice for the table, with two radio buttons after a caption.

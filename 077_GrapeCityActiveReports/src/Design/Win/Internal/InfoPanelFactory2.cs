@@ -5,6 +5,7 @@ using System;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using IInfoPanelFactory = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettingsProcessing.IPageSettingsInfoPanelsFactory;
     /// <summary>
     /// Builds the info text boxes and positions them inside a header or footer through the supplied
     /// text box creator.

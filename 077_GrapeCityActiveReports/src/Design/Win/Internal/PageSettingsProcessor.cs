@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using IInfoPanelFactory = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettingsProcessing.IPageSettingsInfoPanelsFactory;
     internal sealed class PageSettingsProcessor : PageSettingsProcessorBase
     {
         private readonly IInfoPanelFactory _panelsFactory;

@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using IInfoPanelFactory = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettingsProcessing.IPageSettingsInfoPanelsFactory;
     /// <summary>
     /// Applies wizard page settings to the first report section, meaning the page size, margins,
     /// header, footer and their info panels.
