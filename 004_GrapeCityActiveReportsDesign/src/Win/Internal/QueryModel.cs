@@ -7,6 +7,8 @@ using System.Threading.Tasks;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
+using WizardManager = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
+using IValidator = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.IValidator;
 
 /// <summary>
 /// A query dataset whose query text can have report parameters linked in at a cursor position.

@@ -14,6 +14,7 @@ using GrapeCity.Enterprise.Data.Expressions.Evaluation;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using WizardModel2 = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
 	internal class DataBindingValidator : IDataSetValidator
 	{
 		public ValidationState ValidationState { get; set; }

@@ -9,6 +9,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using WizardManager = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
 	/// <summary>
 	/// Supplies the fields of a data set by asking the report services for its schema, with each
 	/// wizard parameter's test value sent as a typed query parameter.

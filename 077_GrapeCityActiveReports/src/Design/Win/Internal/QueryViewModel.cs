@@ -12,6 +12,7 @@ using Query = GrapeCity.ActiveReports.PageReportModel.Query;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using WizardModel2 = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
     /// <summary>
     /// Holds the data-set query text and the parameters bound to it, and validates the query
     /// through the shared validator.

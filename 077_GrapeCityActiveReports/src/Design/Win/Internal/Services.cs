@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using WizardModel2 = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
   /// <summary>
   /// Builds an evaluator bound to the given parameter values.
   /// </summary>
