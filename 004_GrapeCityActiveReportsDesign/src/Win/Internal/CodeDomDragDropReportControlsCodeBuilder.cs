@@ -10,6 +10,8 @@ using DataRegion = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.D
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using DragDropContext = GrapeCity.ActiveReports.Design.Win.Internal.ControlPlacementInfo;
+    using IItemInfoProvider = GrapeCity.ActiveReports.Design.Win.Internal.IItemInfoContextProvider;
     /// <summary>
     /// Supplies a drag-drop context for a type added through the behavior service. The short
     /// constructor leaves position, size and name empty.
@@ -137,102 +139,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         }
     }
 
-    internal static class AggregationExpressionBuilder2
-    {
-        /// <summary>
-        /// Returns an empty string if the method or field is blank. When a scope is given it is
-        /// added as a quoted second argument, e.g. Sum(Fields!Qty.Value, "Group1").
-        /// </summary>
-        internal static string CreateAggregationExpression(string aggregationMethodName, string sourceFieldName, string scope = "")
-        {
-            if (string.IsNullOrWhiteSpace(aggregationMethodName) || string.IsNullOrWhiteSpace(sourceFieldName))
-            {
-                return string.Empty;
-            }
-            return string.IsNullOrWhiteSpace(scope)
-                ? (aggregationMethodName + "(" + CreateDefaultExpression(sourceFieldName, false) + ")")
-                : $"{aggregationMethodName}({CreateDefaultExpression(sourceFieldName, false)}, \"{scope}\")";
-        }
-
-        /// <summary>
-        /// Aggregate types not listed give an empty name, which makes CreateAggregationExpression
-        /// return empty as well.
-        /// </summary>
-        internal static string GetAggregationMethodName(ViewModels.Grouping.TablixValues.TypeMappers.AggregateType aggregateType)
-        {
-            switch (aggregateType)
-            {
-                case ViewModels.Grouping.TablixValues.TypeMappers.AggregateType.Sum:
-                    return "Sum";
-                case ViewModels.Grouping.TablixValues.TypeMappers.AggregateType.Average:
-                    return "Avg";
-                case ViewModels.Grouping.TablixValues.TypeMappers.AggregateType.Min:
-                    return "Min";
-                case ViewModels.Grouping.TablixValues.TypeMappers.AggregateType.Max:
-                    return "Max";
-                case ViewModels.Grouping.TablixValues.TypeMappers.AggregateType.Count:
-                    return "Count";
-                default:
-                    return string.Empty;
-            }
-        }
-
-        internal static string CreateDefaultExpression(string sourceFieldName, bool addExpressionStartValue = true)
-        {
-            if (string.IsNullOrWhiteSpace(sourceFieldName))
-            {
-                return string.Empty;
-            }
-            string expression;
-            // Field names with inner spaces cannot use the bang form, so they go through
-            // Fields.Item("...") instead. "Unit Price" gives Fields.Item("Unit Price").Value.
-            if (sourceFieldName.Trim().Contains(" "))
-            {
-                expression = "Fields.Item(\"" + sourceFieldName + "\").Value";
-            }
-            else
-            {
-                expression = "Fields!" + sourceFieldName + ".Value";
-            }
-
-            // The leading "=" marks the text as an expression. Callers that nest the result inside
-            // a larger expression pass false.
-            return !addExpressionStartValue ? expression : "=" + expression;
-        }
-
-        internal static string CreateDefaultFormatExpression(string sourceFieldName, bool addExpressionStartValue = true, string format = "")
-        {
-            if (string.IsNullOrWhiteSpace(sourceFieldName))
-            {
-                return string.Empty;
-            }
-
-            // The format is inserted as written, so the caller must supply it already quoted or as
-            // an expression.
-            var expression = $"Format({CreateDefaultExpression(sourceFieldName, false)}, {format})";
-            return !addExpressionStartValue ? expression : "=" + expression;
-        }
-
-        internal static string GetAggregationMethodName(DataRegion.Chart.AggregateType aggregate)
-        {
-            return aggregate switch
-            {
-                DataRegion.Chart.AggregateType.Average => "Avg",
-                DataRegion.Chart.AggregateType.Count => "Count",
-                DataRegion.Chart.AggregateType.CountOfAll => "Count",
-                DataRegion.Chart.AggregateType.CountDistinct => "CountDistinct",
-                DataRegion.Chart.AggregateType.List => "First",
-                DataRegion.Chart.AggregateType.Max => "Max",
-                DataRegion.Chart.AggregateType.Min => "Min",
-                DataRegion.Chart.AggregateType.PopulationStandardDeviation => "StDevP",
-                DataRegion.Chart.AggregateType.PopulationVariance => "VarP",
-                DataRegion.Chart.AggregateType.StandardDeviation => "StDev",
-                DataRegion.Chart.AggregateType.Sum => "Sum",
-                DataRegion.Chart.AggregateType.Variance => "Var",
-                _ => string.Empty,
-            };
-        }
-    }
 
     internal static class CrossAggregationExpressionBuilder
     {

@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.Tabli
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IStyleApplier = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.TablixGenerator.IStylePatch;
 	/// <summary>
 	/// Fills the tablix body with one row per row descriptor and returns the row builder as the
 	/// style applier when it implements one.
@@ -279,34 +280,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         internal bool ExpandCollapseGroup { get; set; }
     }
 
-    internal class TablixValue : System.ICloneable
-    {
-        /// <summary>
-        /// Выражение для показанного значения
-        /// </summary>
-        internal string ExpressionValue { get; set; }
-
-        /// <summary>
-        /// Функция агрегатирования значений группы
-        /// </summary>
-        internal AggregateType AggregateType { get; set; }
-
-        /// <summary>
-        /// Формат отображения групп
-        /// </summary>
-        internal DisplayType DisplayType { get; set; }
-
-        /// <summary>
-        /// Формат данных для этой колонки.
-        /// </summary>
-        internal FormatType FormatType { get; set; }
-
-        /// <inheritdoc />
-        public object Clone()
-        {
-            return new TablixValue() { ExpressionValue = ExpressionValue, AggregateType = AggregateType, DisplayType = DisplayType, FormatType = FormatType };
-        }
-    }
 
     /// <summary>
     /// Builds the top-left corner: one header row holding the dataset name, plus one empty row for
