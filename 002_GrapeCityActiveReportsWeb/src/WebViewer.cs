@@ -892,7 +892,7 @@ if ('{_webViewerId}') {{
 
 		private static string GetAssemblyDir()
 		{
-			var root = $@"{Assembly.GetExecutingAssembly().FullName.Split('.')[0]}\ActiveReports\v{VersionInfo.MajorVersion}";
+			var root = $@"{Assembly.GetExecutingAssembly().FullName.Split('.')[0]}\ActiveReports\v{Internal.VersionInfo.MajorVersion}";
 			var key = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\" + root) ??
 				Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Wow6432Node\" + root);
 			if(key == null) return null;
@@ -905,7 +905,7 @@ if ('{_webViewerId}') {{
 					ActiveReportsWebFormsViewerLicenseProvider.IsLicensed(license);
 		}
 
-		private static string WEBVIEWERLICENSEKEY = "ARWebViewerLicense_" + VersionInfo.Version;
+		private static string WEBVIEWERLICENSEKEY = "ARWebViewerLicense_" + Internal.VersionInfo.Version;
 		private static License GetLicense(HttpContext context, Type type, object instance)
 		{
 			bool inRuntime = LicenseManager.UsageMode == LicenseUsageMode.Runtime;

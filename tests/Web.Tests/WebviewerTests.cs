@@ -16,6 +16,8 @@ using System.Threading.Tasks;
 using System.Web;
 using System.Web.Hosting;
 using System.Web.Routing;
+using HtmlHead = System.Web.UI.HtmlControls.HtmlHead;
+using Page = System.Web.UI.Page;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Aspnetcore.Viewer;
 using GrapeCity.ActiveReports.Aspnetcore.Viewer.Services;
@@ -23,6 +25,8 @@ using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.SectionReportModel;
+using ViewerType = GrapeCity.ActiveReports.Web.ViewerType;
+using WebViewer = GrapeCity.ActiveReports.Web.WebViewer;
 using GrapeCity.ActiveReports.Web.Viewer.Implementation;
 using SectionType = GrapeCity.ActiveReports.Document.Section.SectionType;
 using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
@@ -43,6 +47,9 @@ namespace Web.Tests
         private const string Prefix = "api/reporting";
         private static readonly string DataFolder = Path.Combine(Path.GetDirectoryName(typeof(WebviewerTests).Assembly.Location), "Data");
         private static readonly ReportingServices Services;
+        // The classic file store over the test data folder (not the working folder): CSV-backed reports beside their data.
+        private const string FilesPrefix = "api/files";
+        private static readonly ReportingServices FileServices;
 
         static WebviewerTests()
         {
@@ -55,9 +62,13 @@ namespace Web.Tests
             settings.SetLocateDataSource(args => Cars(12));
             settings.StoreTemporaryFilesInMemory();
             Services = ReportingServices.CreateConfiguration(settings, true);
-            typeof(ReportingServices).Assembly.GetType("GrapeCity.ActiveReports.Web.Internal.ViewerRoutes")
-                .GetMethod("Configure", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic)
-                .Invoke(null, new object[] { null, Services, Prefix });
+            var files = CreateSettings();
+            files.UseFileStore(new DirectoryInfo(DataFolder));
+            FileServices = ReportingServices.CreateConfiguration(files, true);
+            var configure = typeof(ReportingServices).Assembly.GetType("GrapeCity.ActiveReports.Web.Internal.ViewerRoutes")
+                .GetMethod("Configure", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
+            configure.Invoke(null, new object[] { null, Services, Prefix });
+            configure.Invoke(null, new object[] { null, FileServices, FilesPrefix });
         }
 
         /// <summary>
@@ -173,39 +184,39 @@ namespace Web.Tests
             (target.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)?.GetValue(target))
             ?? target.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(target);
 
-        private static IDictionary Documents() => (IDictionary)Internal(Internal(Services, "DocumentsStore"), "documents");
-
-        private static object RenderingService() => Internal(Services, "Renderings");
+        private static IDictionary Documents(ReportingServices services) => (IDictionary)Internal(Internal(services, "DocumentsStore"), "documents");
 
         /// <summary>
         /// The render request: the document task starts, then the view answers the licence refusal. Behind the check the
         /// view task is made and started as RenderView makes it, and the page request reads its first page.
         /// </summary>
-        private static string RenderFirstPage(string reportId, string renderFormat)
+        private static string RenderFirstPage(string reportId, string renderFormat, ReportingServices services = null, string prefix = Prefix)
         {
-            var before = Documents().Keys.Cast<object>().ToList();
+            services = services ?? Services;
+            var before = Documents(services).Keys.Cast<object>().ToList();
             var settings = new Dictionary<string, string> { ["RenderFormat"] = renderFormat };
-            var refused = Send("POST", $"{Prefix}/reports/{reportId}/render", new { settings });
+            var refused = Send("POST", $"{prefix}/reports/{reportId}/render", new { settings });
             Assert.Equal(500, refused.Status);
             Assert.Contains("licen", Encoding.UTF8.GetString(refused.Output.ToArray()), StringComparison.OrdinalIgnoreCase);
 
-            var documentId = (Id<DocumentTask>)Documents().Keys.Cast<object>().Single(k => !before.Contains(k));
-            var document = (DocumentTask)Documents()[documentId];
+            var documentId = (Id<DocumentTask>)Documents(services).Keys.Cast<object>().Single(k => !before.Contains(k));
+            var document = (DocumentTask)Documents(services)[documentId];
             var viewId = Id<RenderTask>.New();
-            var buffer = ((Delegate)Internal(Services, "StreamBufferFactory")).DynamicInvoke(viewId.ToString());
+            var buffer = ((Delegate)Internal(services, "StreamBufferFactory")).DynamicInvoke(viewId.ToString());
             var exportSettingsType = typeof(RenderTask).GetField("ExportSettings").FieldType;
             var constructor = exportSettingsType.GetConstructors(BindingFlags.Instance | BindingFlags.NonPublic).Single();
             var parameters = constructor.GetParameters();
             var format = Enum.Parse(parameters[5].ParameterType, renderFormat);
             var exportSettings = constructor.Invoke(new object[] { documentId, settings, "View_Html", Array.CreateInstance(parameters[3].ParameterType.GetElementType(), 0),
                 false, format, false, Array.CreateInstance(parameters[7].ParameterType.GetElementType(), 0) });
-            var view = (RenderTask)RenderingService().GetType().GetMethod("CreateRenderTask")
-                .Invoke(RenderingService(), new[] { documentId, Services, document, buffer, exportSettings, format });
-            Internal(Services, "DocumentsStore").GetType().GetMethod("AddViewTask").Invoke(Internal(Services, "DocumentsStore"), new object[] { document, viewId, view });
+            var renderings = Internal(services, "Renderings");
+            var view = (RenderTask)renderings.GetType().GetMethod("CreateRenderTask")
+                .Invoke(renderings, new[] { documentId, services, document, buffer, exportSettings, format });
+            Internal(services, "DocumentsStore").GetType().GetMethod("AddViewTask").Invoke(Internal(services, "DocumentsStore"), new object[] { document, viewId, view });
             Assert.Null(view.RunAfter(document.Task));
             view.Task.Wait(TimeSpan.FromMinutes(2));
 
-            var page = Send("GET", $"{Prefix}/view/{viewId}/page/0");
+            var page = Send("GET", $"{prefix}/view/{viewId}/page/0");
             Assert.Equal(200, page.Status);
             return Encoding.UTF8.GetString(page.Output.ToArray());
         }
@@ -317,6 +328,87 @@ namespace Web.Tests
                     process.WaitForExit(5000);
                 }
             }
+        }
+
+        /// <summary>
+        /// A page report on a CSV file (path=cars.csv) served by the classic file store from the data folder: the data is
+        /// read beside the report, not from the working folder.
+        /// </summary>
+        [Fact]
+        public void CsvPageReport_FromTheFileStore_ReadsTheDataBesideTheReport()
+        {
+            Assert.False(File.Exists(Path.Combine(Directory.GetCurrentDirectory(), "cars.csv")));
+            var page = RenderFirstPage("webclassic-csv.rdlx", "html", FileServices, FilesPrefix);
+            Assert.Contains("A001", page);
+            Assert.Contains("Pickup truck", page);
+        }
+
+        /// <summary>A page holding the WebForms viewer in its head and body, as an .aspx page with runat="server" has them.</summary>
+        private sealed class ViewerPage : Page
+        {
+            private readonly Action<WebViewer> _setUp;
+            public WebViewer Viewer;
+            public ViewerPage(Action<WebViewer> setUp) => _setUp = setUp;
+
+            protected override void OnInit(EventArgs e)
+            {
+                Controls.Add(new HtmlHead());
+                Viewer = new WebViewer { ID = "viewer" };
+                _setUp(Viewer);
+                Controls.Add(Viewer);
+                base.OnInit(e);
+            }
+        }
+
+        /// <summary>The page's request: the markup it writes, or the error that ended it.</summary>
+        private static (string Markup, Exception Error, string ReportId) RenderViewerPage(Action<WebViewer> setUp)
+        {
+            var request = new WorkerRequest("GET", "/viewer.aspx", null);
+            var context = new HttpContext(request);
+            HttpContext.Current = context;
+            var page = new ViewerPage(setUp);
+            Exception error = null;
+            try
+            {
+                ((IHttpHandler)page).ProcessRequest(context);
+                context.Response.Flush();
+            }
+            catch (Exception e) { error = e; }
+            finally { HttpContext.Current = null; }
+            var markup = Encoding.UTF8.GetString(request.Output.ToArray());
+            var at = markup.IndexOf("reportID: '");
+            return (markup, error, at < 0 ? null : markup.Substring(at + 11, markup.IndexOf('\'', at + 11) - at - 11));
+        }
+
+        private static IDictionary Registry(string name) => (IDictionary)Internal(typeof(WebViewer).Assembly
+            .GetType("GrapeCity.ActiveReports.Web.Internal.ReportRegistry").GetProperty("Instance").GetValue(null), name);
+
+        /// <summary>
+        /// The WebForms viewer on a page: its markup creates the JS viewer for the report it holds (a section report
+        /// object, registered under the viewer's id for the handlers) or names (a page report file, through its
+        /// resolver); the licence check stays in force: unlicensed, the viewer that renders the report itself on the
+        /// server (raw HTML) ends the page with the licence refusal.
+        /// </summary>
+        [Fact]
+        public void WebFormsViewer_PageMarkupForSectionAndPageReports()
+        {
+            var section = new SectionReport();
+            var sectionPage = RenderViewerPage(v => v.Report = section);
+            Assert.Null(sectionPage.Error);
+            Assert.Contains("GrapeCity.ActiveReports.JSViewer.create(", sectionPage.Markup);
+            Assert.StartsWith("$ReportInstance_ArWebViewerDiv_viewer_", sectionPage.ReportId);
+            Assert.Same(section, Registry("Reports")[sectionPage.ReportId.Substring("$ReportInstance_".Length)]);
+
+            var pageReport = RenderViewerPage(v => { v.ReportsFolder = DataFolder; v.ReportName = "file:pages.rdlx"; });
+            Assert.Null(pageReport.Error);
+            Assert.Contains("GrapeCity.ActiveReports.JSViewer.create(", pageReport.Markup);
+            var resolver = Registry("Resolvers")[pageReport.ReportId.Substring("$ReportInstance_".Length)];
+            var report = (Report)resolver.GetType().GetMethod("ResolveReport").Invoke(resolver, null);
+            Assert.Contains(report.Body.ReportItems, i => i.Name == "CarTable");
+
+            var raw = RenderViewerPage(v => { v.Report = section; v.ViewerType = ViewerType.RawHtml; });
+            Assert.IsType<System.ComponentModel.LicenseException>(raw.Error is HttpException ? raw.Error.InnerException : raw.Error);
+            Assert.DoesNotContain("openReport(", raw.Markup);
         }
 
         [Fact]

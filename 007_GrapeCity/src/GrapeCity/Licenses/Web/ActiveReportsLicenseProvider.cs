@@ -2,10 +2,15 @@ using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Licensing.Resources;
 using GrapeCity.Licenses;
-using GrapeCity.ActiveReports.Win.Internal;
 
 namespace GrapeCity.Licenses.Web
 {
+	// The web licence and its feature test are the WinForms viewer's licence chain (Viewer.Win.Internal, built):
+	// Win.Internal's WebLicense on AboutBoxHostBase is the same class as WebLicenseProvider on LicenseAboutBox, and its
+	// licences are LicenseHandles, which that chain's LicenseExtensions reads.
+	using WebLicense = GrapeCity.ActiveReports.Viewer.Win.Internal.WebLicenseProvider;
+	using LicenseExtensions = GrapeCity.ActiveReports.Viewer.Win.Internal.LicenseExtensions;
+
 	/// <summary>
 	/// Licensing system for ActiveReports library for ASP.NET viewer.
 	/// For more samples, see http://msdn.microsoft.com/en-us/library/system.componentmodel.licenseprovider.aspx
