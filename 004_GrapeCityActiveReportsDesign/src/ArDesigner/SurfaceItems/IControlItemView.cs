@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner.SnapLines;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 {
+    using Cursor = System.Windows.Forms.Cursor;
 	internal interface IControlItemView : ISnapPointProvider
 	{
 		IControlItem ControlItem { get; }

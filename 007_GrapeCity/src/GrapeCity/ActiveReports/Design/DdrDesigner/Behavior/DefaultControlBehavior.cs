@@ -1101,7 +1101,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
       internal bool TrackSizeChanged(Point point) => this.TrackSize && this.LastLocation != point;
     }
 
-    protected struct DragDropInfo
+    protected internal struct DragDropInfo
     {
       private Point location;
       private readonly bool dragging;
