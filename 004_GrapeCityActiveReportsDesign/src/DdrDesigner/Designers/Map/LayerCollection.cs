@@ -2,11 +2,11 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Commands;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
 	internal sealed class LayerCollection : DesignCollection<MapLayer, LayerDesigner>
 	{
 		private LayerCollection(Map map, MapDesigner mapDesigner)

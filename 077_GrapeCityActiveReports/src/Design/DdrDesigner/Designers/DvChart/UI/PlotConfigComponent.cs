@@ -1,13 +1,14 @@
 using System.Collections.ObjectModel;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+    using IBarSettings = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IBarOption;
     /// <summary>
     /// Exposes PlotConfig as IPlotConfig for the preview, wrapping nested settings in design-time
     /// components.

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
-using GrapeCity.ActiveReports.Core.ReportItems.Chart.RenderComponent;
+using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.Core.Rendering;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
@@ -12,6 +12,8 @@ using System.Text.RegularExpressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+    using TextPosition = GrapeCity.DataVisualization.Options.TextPosition;
+    using LinePosition = GrapeCity.DataVisualization.Options.LinePosition;
     /// <summary>
     /// Design-time label for a stub data point, built from the series label definition instead of
     /// evaluated report data.
