@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design
 	/// items that shows only the properties named in its column descriptors, with their header
 	/// text and alignment.
 	/// </summary>
-	internal class CustomGridView : DataGridView
+	public class CustomGridView : DataGridView
 	{
 		private readonly Dictionary<string, CustomGridViewColumnDescriptor> _visibleColumns;
 
@@ -51,7 +51,7 @@ namespace GrapeCity.ActiveReports.Design
 	}
 
 	/// <summary>Header text and alignment of one grid column, keyed by the item's property name.</summary>
-	internal sealed class CustomGridViewColumnDescriptor
+	public sealed class CustomGridViewColumnDescriptor
 	{
 		public string HeaderText { get; set; }
 

@@ -8,6 +8,8 @@ using GrapeCity.ActiveReports.Advanced.Win.Internal;
 namespace GrapeCity.ActiveReports.Advanced.Win.Forms
 {
     using WindowMessage = GrapeCity.ActiveReports.Design.WindowMessage;
+    using ShadowBitmapRenderMode = GrapeCity.ActiveReports.Design.ShadowBitmapRenderMode;
+    using WindowHelper = GrapeCity.ActiveReports.Viewer.Win.WindowHelper;
     /// <summary>
     /// Borderless dialog base. It removes the system frame, draws a two-pixel frame itself, answers
     /// hit tests for resizing, the system menu and the caption, and keeps a layered shadow window

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 {
     using ShadowBitmapRenderMode = GrapeCity.ActiveReports.Design.ShadowBitmapRenderMode;
+    using WindowMessage = GrapeCity.ActiveReports.Design.WindowMessage;
     /// <summary>
     /// Layered, frameless companion window, 8 pixels larger than its owner on every side. It draws
     /// the shadow bitmap and handles edge resizing for the owner.
