@@ -261,7 +261,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Behaviors
 		/// </summary>
 		internal static bool IsGestureSupported
 		{
-			get { return Environment.OSVersion.Version >= GestureMinSupportedOS; }
+			// Gestures (user32) are Windows 7 (6.1) and later; other systems have none.
+			get { return Environment.OSVersion.Platform == PlatformID.Win32NT && Environment.OSVersion.Version >= GestureMinSupportedOS; }
 		}
 
 		private static readonly Version GestureMinSupportedOS = new Version(6, 1);
