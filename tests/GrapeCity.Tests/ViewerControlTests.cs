@@ -77,8 +77,12 @@ namespace GrapeCity.Tests
             public readonly Control Pane;
             public readonly Control ErrorPanel;
 
+            private readonly System.Threading.SynchronizationContext _saved = System.Threading.SynchronizationContext.Current;
+
             public ViewerParts()
             {
+                // The UI thread's context, as Application.Run gives a program: the model posts its updates there.
+                System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
                 Model.IsRunningInsideVisualStudio = () => false;
                 Model.IsWpf = false;
                 Context = WindowsApplicationContext.CreateViewerContext(Model);
@@ -109,6 +113,7 @@ namespace GrapeCity.Tests
             {
                 Api.Dispose();
                 Form.Dispose();
+                System.Threading.SynchronizationContext.SetSynchronizationContext(_saved);
             }
         }
 
