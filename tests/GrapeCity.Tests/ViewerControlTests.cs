@@ -34,6 +34,22 @@ namespace GrapeCity.Tests
     {
         private static readonly Assembly Library = typeof(PageReport).Assembly;
 
+        /// <summary>Runs a test's windows on a thread of their own (STA), as ImportsTests runs the import wizard.</summary>
+        private static void OnUiThread(Action body)
+        {
+            Exception error = null;
+            var thread = new System.Threading.Thread(() =>
+            {
+                try { body(); }
+                catch (Exception e) { error = e; }
+            });
+            thread.SetApartmentState(System.Threading.ApartmentState.STA);
+            thread.Start();
+            Assert.True(thread.Join(TimeSpan.FromMinutes(3)));
+            if (error != null)
+                System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
+        }
+
         /// <summary>Runs the form's messages until the condition holds (two minutes at most).</summary>
         private static void Pump(Func<bool> done)
         {
@@ -118,7 +134,9 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
-        public void ViewerWithoutLicenceShowsTheLicenceDialogAndIsRefused()
+        public void ViewerWithoutLicenceShowsTheLicenceDialogAndIsRefused() => OnUiThread(ViewerWithoutLicenceShowsTheLicenceDialogAndIsRefusedOnItsThread);
+
+        private static void ViewerWithoutLicenceShowsTheLicenceDialogAndIsRefusedOnItsThread()
         {
             var seen = new List<string>();
             var closer = new Timer { Interval = 100 };
@@ -151,7 +169,9 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
-        public void SectionReportOpensInTheViewerAndPagesThroughIt()
+        public void SectionReportOpensInTheViewerAndPagesThroughIt() => OnUiThread(SectionReportOpensInTheViewerAndPagesThroughItOnItsThread);
+
+        private static void SectionReportOpensInTheViewerAndPagesThroughItOnItsThread()
         {
             using (var viewer = new ViewerParts())
             {
@@ -198,7 +218,9 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
-        public void ViewersExportWritesTheDocumentsPagesInItsRange()
+        public void ViewersExportWritesTheDocumentsPagesInItsRange() => OnUiThread(ViewersExportWritesTheDocumentsPagesInItsRangeOnItsThread);
+
+        private static void ViewersExportWritesTheDocumentsPagesInItsRangeOnItsThread()
         {
             using (var viewer = new ViewerParts())
             {
@@ -221,7 +243,9 @@ namespace GrapeCity.Tests
         }
 
         [Fact]
-        public void FileThatIsNoReportEndsInTheViewersOwnMessage()
+        public void FileThatIsNoReportEndsInTheViewersOwnMessage() => OnUiThread(FileThatIsNoReportEndsInTheViewersOwnMessageOnItsThread);
+
+        private static void FileThatIsNoReportEndsInTheViewersOwnMessageOnItsThread()
         {
             var file = Path.Combine(Path.GetTempPath(), "viewercontrol-notareport.rdf");
             File.WriteAllText(file, "not a report document");
