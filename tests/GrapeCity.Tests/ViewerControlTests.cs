@@ -50,15 +50,45 @@ namespace GrapeCity.Tests
                 System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(error).Throw();
         }
 
-        /// <summary>Runs the form's messages until the condition holds (two minutes at most).</summary>
+        /// <summary>
+        /// The UI thread's context the viewer's parts post their updates to (Mono's WindowsFormsSynchronizationContext
+        /// serves only the first thread of the process that made a window): Pump runs what is posted.
+        /// </summary>
+        private sealed class UiQueue : System.Threading.SynchronizationContext
+        {
+            private readonly System.Collections.Concurrent.BlockingCollection<Action> _queue = new System.Collections.Concurrent.BlockingCollection<Action>();
+            private readonly int _thread = System.Threading.Thread.CurrentThread.ManagedThreadId;
+
+            public override void Post(System.Threading.SendOrPostCallback d, object state) => _queue.Add(() => d(state));
+
+            public override void Send(System.Threading.SendOrPostCallback d, object state)
+            {
+                if (System.Threading.Thread.CurrentThread.ManagedThreadId == _thread) { d(state); return; }
+                using (var done = new System.Threading.ManualResetEventSlim())
+                {
+                    _queue.Add(() => { try { d(state); } finally { done.Set(); } });
+                    done.Wait();
+                }
+            }
+
+            public void RunPosted()
+            {
+                while (_queue.TryTake(out var work))
+                    work();
+            }
+        }
+
+        /// <summary>Runs the form's messages and the posted updates until the condition holds (two minutes at most).</summary>
         private static void Pump(Func<bool> done)
         {
             var end = DateTime.UtcNow.AddMinutes(2);
             while (!done() && DateTime.UtcNow < end)
             {
+                (System.Threading.SynchronizationContext.Current as UiQueue)?.RunPosted();
                 Application.DoEvents();
                 System.Threading.Thread.Sleep(20);
             }
+            (System.Threading.SynchronizationContext.Current as UiQueue)?.RunPosted();
             Application.DoEvents();
         }
 
@@ -98,7 +128,7 @@ namespace GrapeCity.Tests
             public ViewerParts()
             {
                 // The UI thread's context, as Application.Run gives a program: the model posts its updates there.
-                System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+                System.Threading.SynchronizationContext.SetSynchronizationContext(new UiQueue());
                 Model.IsRunningInsideVisualStudio = () => false;
                 Model.IsWpf = false;
                 Context = WindowsApplicationContext.CreateViewerContext(Model);
