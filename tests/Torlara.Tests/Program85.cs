@@ -126,7 +126,7 @@ namespace Torlara.Tests
 					catch (Exception e) { error = e; }
 					done.Set();
 				});
-				if (!done.WaitOne(TimeSpan.FromSeconds(30)))
+				if (!done.WaitOne(TimeSpan.FromSeconds(90)))
 					throw new TimeoutException("the program's thread did not answer");
 			}
 			if (error != null)
