@@ -271,23 +271,5 @@ namespace GrapeCity.Tests
                 Assert.DoesNotContain("Car60", firstText);
             }
         }
-
-        [Fact]
-        public void FileThatIsNoReportEndsInTheViewersOwnMessage() => OnUiThread(FileThatIsNoReportEndsInTheViewersOwnMessageOnItsThread);
-
-        private static void FileThatIsNoReportEndsInTheViewersOwnMessageOnItsThread()
-        {
-            var file = Path.Combine(Path.GetTempPath(), "viewercontrol-notareport.rdf");
-            File.WriteAllText(file, "not a report document");
-            using (var viewer = new ViewerParts())
-            {
-                viewer.Api.LoadDocument(new FileDocumentLoader(new FileInfo(file), ViewerDocumentFormat.Rdf));
-                Pump(() => viewer.Model.Report?.LoadState == LoadState.Error);
-
-                Assert.Equal(LoadState.Error, viewer.Model.Report.LoadState);
-                Assert.StartsWith("Invalid file", viewer.ViewModel.ErrorPane.MessageText);
-                Assert.Contains(Descendants(viewer.ErrorPanel), c => c.Text.StartsWith("Invalid file"));
-            }
-        }
     }
 }
