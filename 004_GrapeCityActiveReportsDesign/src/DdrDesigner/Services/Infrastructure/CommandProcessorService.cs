@@ -1764,7 +1764,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 
         internal sealed class CodeEditorCommandProcessor : IDisposable
         {
-            private CodeEditorControl _codeEditor;
+            private GrapeCity.ActiveReports.Design.DdrDesigner.Editors.CodeEditor _codeEditor;
             private readonly IServiceProvider _serviceProvider;
             private readonly ICommandsStatusService _commandsStatus;
 
@@ -1778,14 +1778,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
                 _commandsStatus = _serviceProvider.GetService(typeof(ICommandsStatusService)) as ICommandsStatusService;
             }
 
-            private CodeEditorControl Editor
+            private GrapeCity.ActiveReports.Design.DdrDesigner.Editors.CodeEditor Editor
             {
                 get
                 {
                     if (_codeEditor == null)
                     {
                         var coreUiService = _serviceProvider.GetService(typeof(CoreUIService)) as CoreUIService;
-                        _codeEditor = coreUiService?.GetCodeEditor() as CodeEditorControl;
+                        _codeEditor = coreUiService?.GetCodeEditor() as GrapeCity.ActiveReports.Design.DdrDesigner.Editors.CodeEditor;
                         if (_codeEditor != null)
                         {
                             // This subscribes once, on first access; Dispose unsubscribes it.

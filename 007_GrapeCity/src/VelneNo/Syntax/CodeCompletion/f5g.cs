@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using VelneNo.Common.TextUtils;
 using VelneNo.Common;
 //---
 namespace VelneNo.Syntax.CodeCompletion

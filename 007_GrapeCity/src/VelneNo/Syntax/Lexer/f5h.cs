@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using VelneNo.Common;
-using VelneNo.Common.TextUtils;
 //---
 namespace VelneNo.Syntax.Lexer
   {

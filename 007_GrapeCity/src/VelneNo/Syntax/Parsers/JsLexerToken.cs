@@ -1,7 +1,6 @@
 using System;
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using VelneNo.Common.TextUtils;
 using Geometry= System.Drawing;
 //---
 namespace VelneNo.Syntax.Parsers

@@ -2,7 +2,6 @@ using System;
 using System.Drawing.Design;
 using System.Text.RegularExpressions;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using VelneNo.Common.TextUtils;
 using Geometry= System.Drawing;
 //---
 namespace VelneNo.Syntax.Parsers

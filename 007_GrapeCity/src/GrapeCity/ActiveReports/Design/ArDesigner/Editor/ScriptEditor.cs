@@ -259,9 +259,11 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor
             if (eventNode == null)
             {
                 var methodDeclaration = this.CreateMethodDeclaration(script, IsFetchDataMethod(script));
+                int foundLength = 0;
+                System.Text.RegularExpressions.Match match = null;
                 if (!seScript.Find(methodDeclaration,
                     SearchOptions.CaseSensitive | SearchOptions.WholeWordsOnly | SearchOptions.EntireScope | SearchOptions.SearchHiddenText,
-                    null, ref position, out _, out _))
+                    null, ref position, ref foundLength, ref match))
                 {
                     tsScript.Text += this.CreateEventHandler(script);
                     // An appended C# handler ends with the declaration, the braces, the body line

@@ -172,7 +172,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors
             this._syntaxEditor.FirstSearch = true;
             this._syntaxEditor.Font = new System.Drawing.Font("Courier New", 10F);
             this._syntaxEditor.HideCaret = false;
-            this._syntaxEditor.Lexer = new VbSnippetParser();
+            this._syntaxEditor.Lexer = new GrapeCity.ActiveReports.Design.DdrDesigner.Controls.VbSnippetParser();
             this._syntaxEditor.LineTerminator = "\r\n";
             this._syntaxEditor.Location = new System.Drawing.Point(0, 0);
             this._syntaxEditor.Modified = false;
@@ -333,7 +333,50 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors
             return _masterContentService.GetCode(code).MasterCode;
         }
 
-        internal CodeSyntaxEditor SyntaxEditor => _syntaxEditor;
+        internal SyntaxEdit SyntaxEditor => _syntaxEditor;
+        #endregion
+
+        #region ICodeEditor
+        public void SetupEditor()
+        {
+            Dock = DockStyle.Fill;
+            _syntaxEditor.BorderStyle = EditBorderStyle.None;
+            _syntaxEditor.Gutter.PenColor = System.Drawing.Color.LightGray;
+            BorderStyle = System.Windows.Forms.BorderStyle.None;
+            Visible = true;
+        }
+
+        void ICodeEditor.Focus() => _syntaxEditor.Focus();
+
+        public bool CanRedo() => _syntaxEditor.Source.CanRedo();
+
+        public bool CanUndo() => _syntaxEditor.Source.CanUndo();
+
+        public void SubscribeToSelectionChanged(EventHandler handler) => _syntaxEditor.Selection.SelectionChanged += handler;
+
+        public void SubscribeToTextChanged(EventHandler handler) => _syntaxEditor.TextChanged += handler;
+
+        public void Copy() => _syntaxEditor.Selection.Copy();
+
+        public void Cut() => _syntaxEditor.Selection.Cut();
+
+        public void Paste() => _syntaxEditor.Selection.Paste();
+
+        public bool CanPaste() => _syntaxEditor.Selection.CanPaste();
+
+        public void Redo() => _syntaxEditor.Source.Redo();
+
+        public void Undo() => _syntaxEditor.Source.Undo();
+
+        public bool CanCopy() => _syntaxEditor.Selection.CanCopy();
+
+        public bool CanCut() => _syntaxEditor.Selection.CanCut();
+
+        public string SelectedText
+        {
+            get { return _syntaxEditor.Selection.SelectedText; }
+            set { _syntaxEditor.Selection.SelectedText = value; }
+        }
         #endregion
     }
 }

@@ -9,11 +9,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// </summary>
 	internal class TextSourceUpdateEventArgs : EventArgs
 	{
-		public TextSource.UpdateReason Reason;
+		public VelneNo.Editor.TextSource.UpdateReason Reason;
 		public int DeltaX;
 		public int DeltaY;
 
-		public TextSourceUpdateEventArgs(TextSource.UpdateReason reason, int deltaX, int deltaY)
+		public TextSourceUpdateEventArgs(VelneNo.Editor.TextSource.UpdateReason reason, int deltaX, int deltaY)
 		{
 			this.Reason = reason;
 			this.DeltaX = deltaX;
