@@ -18,6 +18,9 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 {
+    // The border style commands' state is Win.Internal's BorderDefaults.BorderStyleElements.
+    using BorderStyles = GrapeCity.ActiveReports.Design.Win.Internal.BorderDefaults;
+
     using DesignerUICommandItem = GrapeCity.ActiveReports.Design.Win.Internal.CommandItem;
     using DesignerActionService = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionService;
     internal sealed class CommandProcessorService : ICommandTarget, IDisposable
