@@ -17,7 +17,7 @@ namespace VelneNo.Syntax
 	internal class SyntaxParser : ILexer, ISyntaxParser
 	{
 		/// <summary>The node type of a method declaration, as the script editor reads it.</summary>
-		internal const int MethodNodeType = 17;
+		internal const int MethodNodeType = NetNodeType.Method;
 
 		private int _updateCount;
 		private readonly List<INotificationHandler> _notifiers = new List<INotificationHandler>();
@@ -241,9 +241,23 @@ namespace VelneNo.Syntax.Parsers
 
 namespace VelneNo.Syntax.CodeCompletion
 {
-	internal enum NetNodeType
+	/// <summary>
+	/// The node types the designer's parsers give their nodes; a node's NodeType is an int, so these
+	/// are int constants (the snippet parsers name the unit 1, the namespace 7 and the class 8; the
+	/// script editor looks for methods as 17).
+	/// </summary>
+	internal static class NetNodeType
 	{
-		None, Document, Namespace, Class, Type, ClassDecl, Modifier, TypeDeclaration, Method
+		public const int None = 0;
+		public const int CompilationUnit = 1;
+		public const int Document = 1;
+		public const int Namespace = 7;
+		public const int Class = 8;
+		public const int Type = 8;
+		public const int ClassDecl = 8;
+		public const int TypeDeclaration = 8;
+		public const int Modifier = 9;
+		public const int Method = 17;
 	}
 
 	internal interface ICodeSnippetsProvider

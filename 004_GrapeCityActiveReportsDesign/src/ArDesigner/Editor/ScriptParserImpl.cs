@@ -83,10 +83,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor
 				}
 			};
 			parser.ReparseText();
-			var tree = parser.SyntaxTree;
+			var reportTree = parser.SyntaxTree;
 
-			_registeredTrees.Add(tree);
-			_parser.CompletionRepository.RegisterSyntaxTree(tree);
+			_registeredTrees.Add(reportTree);
+			_parser.CompletionRepository.RegisterSyntaxTree(reportTree);
 
 			// Names are recorded only after the tree is built, because GetReportObjects is lazy:
 			// enumerating it again reruns the same section and control walk.

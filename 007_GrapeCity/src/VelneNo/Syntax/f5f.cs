@@ -75,7 +75,7 @@ namespace VelneNo.Syntax
   [Flags] internal enum SyntaxNodeOptions
     {
      None=0,Indentation=0x01,BackIndentation=0x02,KeepIndentation=0x04,Outlining=0x08,CodeCompletion=0x10,
-     IsGenerated=0x20,HasOnlyDeclaration=0x40,Strict=0x80,Visibility=0x100
+     IsGenerated=0x20,HasOnlyDeclaration=0x40,Strict=0x80,Visibility=0x100,Collapsed=0x200
     }
   //---
   [Flags] internal enum ItemState:byte {None,Parsed=0x01,ReadOnly=0x02}

@@ -20,6 +20,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 {
     // The border style commands' state is Win.Internal's BorderDefaults.BorderStyleElements.
     using BorderStyles = GrapeCity.ActiveReports.Design.Win.Internal.BorderDefaults;
+    // Its context menu and command group ids are the ones ReportDesignerCommandHandler reads from UIContexts.
+    using CommandConstants = GrapeCity.ActiveReports.Design.Win.Internal.UIContexts;
 
     using DesignerUICommandItem = GrapeCity.ActiveReports.Design.Win.Internal.CommandItem;
     using DesignerActionService = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionService;
