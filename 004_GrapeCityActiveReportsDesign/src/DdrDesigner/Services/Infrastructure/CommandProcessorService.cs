@@ -22,6 +22,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
     using BorderStyles = GrapeCity.ActiveReports.Design.Win.Internal.BorderDefaults;
     // Its context menu and command group ids are the ones ReportDesignerCommandHandler reads from UIContexts.
     using CommandConstants = GrapeCity.ActiveReports.Design.Win.Internal.UIContexts;
+    // The report helpers it calls (IsFplReport, GetFixedPageDefinition ...) are DesignerUtilities'.
+    using Utils = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
+    // The zoom list it offers is ZoomConverter's, as the Designer's zoom box shows it.
+    using ZoomValues = GrapeCity.ActiveReports.Design.Win.Internal.ZoomConverter;
 
     using DesignerUICommandItem = GrapeCity.ActiveReports.Design.Win.Internal.CommandItem;
     using DesignerActionService = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionService;
