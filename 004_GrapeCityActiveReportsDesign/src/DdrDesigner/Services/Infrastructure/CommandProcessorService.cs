@@ -18,6 +18,15 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 {
+    // The border style commands' state is Win.Internal's BorderDefaults.BorderStyleElements.
+    using BorderStyles = GrapeCity.ActiveReports.Design.Win.Internal.BorderDefaults;
+    // Its context menu and command group ids are the ones ReportDesignerCommandHandler reads from UIContexts.
+    using CommandConstants = GrapeCity.ActiveReports.Design.Win.Internal.UIContexts;
+    // The report helpers it calls (IsFplReport, GetFixedPageDefinition ...) are DesignerUtilities'.
+    using Utils = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
+    // The zoom list it offers is ZoomConverter's, as the Designer's zoom box shows it.
+    using ZoomValues = GrapeCity.ActiveReports.Design.Win.Internal.ZoomConverter;
+
     using DesignerUICommandItem = GrapeCity.ActiveReports.Design.Win.Internal.CommandItem;
     using DesignerActionService = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionService;
     internal sealed class CommandProcessorService : ICommandTarget, IDisposable
@@ -1764,7 +1773,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 
         internal sealed class CodeEditorCommandProcessor : IDisposable
         {
-            private CodeEditorControl _codeEditor;
+            private GrapeCity.ActiveReports.Design.DdrDesigner.Editors.CodeEditor _codeEditor;
             private readonly IServiceProvider _serviceProvider;
             private readonly ICommandsStatusService _commandsStatus;
 
@@ -1778,14 +1787,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
                 _commandsStatus = _serviceProvider.GetService(typeof(ICommandsStatusService)) as ICommandsStatusService;
             }
 
-            private CodeEditorControl Editor
+            private GrapeCity.ActiveReports.Design.DdrDesigner.Editors.CodeEditor Editor
             {
                 get
                 {
                     if (_codeEditor == null)
                     {
                         var coreUiService = _serviceProvider.GetService(typeof(CoreUIService)) as CoreUIService;
-                        _codeEditor = coreUiService?.GetCodeEditor() as CodeEditorControl;
+                        _codeEditor = coreUiService?.GetCodeEditor() as GrapeCity.ActiveReports.Design.DdrDesigner.Editors.CodeEditor;
                         if (_codeEditor != null)
                         {
                             // This subscribes once, on first access; Dispose unsubscribes it.
