@@ -7,6 +7,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportD
 
 namespace GrapeCity.ActiveReports.Design
 {
+	using UndoManager = GrapeCity.ActiveReports.Design.Win.Internal.UndoManager;
+
 	/// <summary>
 	/// Core designer operations; a host is attached before use and detached when done.
 	/// </summary>

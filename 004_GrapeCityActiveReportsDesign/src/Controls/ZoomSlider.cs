@@ -118,6 +118,8 @@ namespace GrapeCity.ActiveReports.Design.Controls
 			return Enumerable.Empty<IColorableControl>();
 		}
 
+		public Action<IColorableControl> ReApplyColors { get; set; }
+
 		protected override void OnPaint(PaintEventArgs a)
 		{
 			// Image keys and tooltips are assigned once, on the first paint; later paints only

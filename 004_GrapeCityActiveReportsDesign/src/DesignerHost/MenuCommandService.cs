@@ -19,7 +19,7 @@ using GrapeCity.ActiveReports.Viewer.Win;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Tools;
 using CommonResources = GrapeCity.ActiveReports.Design.Resources.CommonResources;
-using ToolbarIcons = GrapeCity.ActiveReports.Design.Resources.ToolbarIcons;
+using ToolbarIcons = GrapeCity.ActiveReports.Design.Win.Internal.ToolbarIcons;
 using Icon = GrapeCity.ActiveReports.Design.Win.Internal.Icon;
 
 namespace GrapeCity.ActiveReports.Design.DesignerHost

@@ -23,6 +23,8 @@ using ReportDesigner = GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner.
 
 namespace GrapeCity.ActiveReports.Design
 {
+	using CredentialsResolver2 = GrapeCity.ActiveReports.Design.AsyncCredentialsResolver;
+
 	/// <summary>
 	/// Provides a design-time environment for creating Active Reports
 	/// by using a rich graphical interface and control drawing surface.

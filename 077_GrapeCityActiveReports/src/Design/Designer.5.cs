@@ -598,10 +598,16 @@ namespace GrapeCity.ActiveReports.Design
 				}
 			}
 
+			private string _reportDisplayName;
+
+			/// <summary>The caption the loaded report was given: its file name, or the title passed with a stream.</summary>
+			public string ReportDisplayName => _reportDisplayName;
+
 			public void Load(string loadPath)
 			{
 				// The caption is the file name with its extension, without the directory.
-				var loader = new Win.Internal.ReportDocument(_designer._hostingServiceContainer, new FileInfo(loadPath).Name, loadPath);
+				_reportDisplayName = new FileInfo(loadPath).Name;
+				var loader = new Win.Internal.ReportDocument(_designer._hostingServiceContainer, _reportDisplayName, loadPath);
 				Load(loader);
 			}
 
@@ -615,6 +621,7 @@ namespace GrapeCity.ActiveReports.Design
 				_docPath = path;
 
 				var caption = string.IsNullOrEmpty(title) ? Resources.CommonResources.PageReportDefaultTitle : title;
+				_reportDisplayName = caption;
 				// With no path, the loader gets only the stream and caption.
 				var loader = string.IsNullOrEmpty(path)
 					? new Win.Internal.ReportDocument(_designer._hostingServiceContainer, caption, stream)

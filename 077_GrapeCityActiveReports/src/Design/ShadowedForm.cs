@@ -8,6 +8,8 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design
 {
+	using WindowPos = GrapeCity.ActiveReports.Advanced.Win.Internal.NativeMethods.NativeWindowPos;
+
 	/// <summary>
 	/// Represents a Windows dialog box or an ordinary window with an elegant shadow.
 	/// </summary>
@@ -220,7 +222,7 @@ namespace GrapeCity.ActiveReports.Design
 		#region fWndProc
 		private void _HandleWindowPosChanged(WindowMessage message, IntPtr wParam, IntPtr lParam)
 		{
-			var d = (NativeMethods2.WindowPos)Marshal.PtrToStructure(lParam, typeof(NativeMethods2.WindowPos));
+			var d = (WindowPos)Marshal.PtrToStructure(lParam, typeof(WindowPos));
 			if ((d.flags & SWP_NOSIZE) == 0)
 				_SetRegion(d);
 		}
@@ -232,7 +234,7 @@ namespace GrapeCity.ActiveReports.Design
 		/// into window coordinates, so any part of the window lying outside the work area is cut
 		/// away. Otherwise the region is the whole window rectangle, starting at 0,0.
 		/// </summary>
-		private void _SetRegion(NativeMethods2.WindowPos? windowPos = null)
+		private void _SetRegion(WindowPos? windowPos = null)
 		{
 			if (NativeMethods2.GetWindowPlacement(Handle).showCmd == NativeMethods2.ShowWindowCommand.SHOWMAXIMIZED)
 			{
@@ -387,7 +389,7 @@ namespace GrapeCity.ActiveReports.Design
 				m.Result = IntPtr.Zero;
 				return;
 			case WindowMessage.WINDOWPOSCHANGING:
-				var wp = (NativeMethods2.WindowPos)m.GetLParam(typeof(NativeMethods2.WindowPos));
+				var wp = (WindowPos)m.GetLParam(typeof(WindowPos));
 				if ((wp.flags & SWP_FRAMECHANGED) == SWP_FRAMECHANGED ||
 					(wp.flags & SWP_STATECHANGED) == SWP_STATECHANGED) // check if minimizing or maximizing
 				{

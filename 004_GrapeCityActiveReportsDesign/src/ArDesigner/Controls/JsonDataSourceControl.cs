@@ -14,6 +14,8 @@ using System.Data.Common;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 {
+	using DataSchema2 = global::GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaView;
+
 	/// <summary>
 	/// Panel for choosing a JSON source type, building its connection string and picking a JSON
 	/// path; all state lives in the view model, so the controls only mirror it through bindings.

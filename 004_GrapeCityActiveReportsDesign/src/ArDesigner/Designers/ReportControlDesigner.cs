@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.AR.TypeConverters;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.SectionReportModel;
-using DesignerAction = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.DesignerAction;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {

@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 		/// <summary>
 		/// Gets a value indicating that property internal font always need to required.
 		/// </summary>
-		protected override bool RequiredFontInternalStyle
+		private bool RequiredFontInternalStyle
 		{
 			get { return false; }
 		}

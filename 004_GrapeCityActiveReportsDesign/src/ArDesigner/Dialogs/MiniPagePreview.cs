@@ -19,6 +19,15 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
     internal partial class MiniPagePreview : Control
     {
         /// <summary>
+        /// The side of the page on which the gutter is drawn.
+        /// </summary>
+        protected enum GutterDirection
+        {
+            Left,
+            Right,
+        }
+
+        /// <summary>
         /// Constructor setting control style.
         /// </summary>
         public MiniPagePreview()

@@ -44,6 +44,7 @@ using RichTextBox = GrapeCity.ActiveReports.SectionReportModel.RichTextBox;
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {
     using CommandStateService = GrapeCity.ActiveReports.Design.Win.Internal.ICommandStateNotifier;
+    using LicenseChecker = GrapeCity.ActiveReports.Viewer.Win.Internal.EditorPaneLicenseProvider;
 	[EditorBrowsable(EditorBrowsableState.Never)]
 	[ToolboxItem(false)]
 	[ToolboxItemFilter("GrapeCity.ActiveReports.SectionReportModel.ARControl", ToolboxItemFilterType.Custom)]

@@ -3,8 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
 using Microsoft.Win32;
-using ControlPair = GrapeCity.ActiveReports.Design.ArDesigner.SnapLines.SnapLinesManager.SnapPair<GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems.IControlItem>;
-using PointPair = GrapeCity.ActiveReports.Design.ArDesigner.SnapLines.SnapLinesManager.SnapPair<System.Drawing.PointF>;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SnapLines
 {

@@ -97,6 +97,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
             return Enumerable.Empty<IColorableControl>();
         }
 
+        public Action<IColorableControl> ReApplyColors { get; set; }
+
         public event EventHandler<EventArgs> OnZoomChanged;
 
         public event EventHandler<EventArgs> OnInvalidateLayout;

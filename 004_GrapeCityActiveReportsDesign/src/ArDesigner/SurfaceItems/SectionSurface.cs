@@ -7,7 +7,6 @@ using System.Drawing.Drawing2D;
 using System.Drawing.Design;
 using System.Globalization;
 using System.Linq;
-using FChannel = GrapeCity.ActiveReports.SectionReportModel.Channel;
 using System.Windows.Forms;
 using CalroRenamics;
 using CalroRenamics.Globalization;

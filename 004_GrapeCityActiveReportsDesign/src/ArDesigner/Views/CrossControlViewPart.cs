@@ -4,7 +4,6 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
 using GrapeCity.ActiveReports.Design.ArDesigner.SnapLines;
 using GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems;
-using Image = GrapeCity.Drawing.Imaging.Image;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 {

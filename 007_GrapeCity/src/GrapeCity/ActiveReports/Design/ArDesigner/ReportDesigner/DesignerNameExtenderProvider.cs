@@ -6,6 +6,8 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {
+	using DesignerNameAttribute = GrapeCity.ActiveReports.VisualStudio.Converter.DesignerNameAttribute;
+
 	/// <summary>
 	/// Provides the design-time Name property for components.
 	/// </summary>

@@ -8,8 +8,6 @@ using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.PageReportModel;
 using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
-using Margins = GrapeCity.ActiveReports.SectionReportModel.Margins;
-using Page = GrapeCity.ActiveReports.SectionReportModel.Page;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Rectangle;
 using GrapeCity.ActiveReports.Design.Controls;
