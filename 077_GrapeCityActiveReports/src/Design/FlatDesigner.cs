@@ -10,6 +10,8 @@ using GrapeCity.ActiveReports.Design.Tools;
 
 namespace GrapeCity.ActiveReports.Design
 {
+	using Action = System.Action;
+
 	/// <summary>
 	///  Properties for work with pageReportDesignerHost.
 	/// </summary>

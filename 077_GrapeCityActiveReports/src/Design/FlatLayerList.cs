@@ -8,11 +8,13 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.Win.Controls;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using static GrapeCity.ActiveReports.Viewer.Win.Constants.USER32DLL;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
 namespace GrapeCity.ActiveReports.Design
 {
+	using LayerCollectionGrid = GrapeCity.ActiveReports.Design.LayerListBase;
+	using LayerDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportDesigner.LayerDesigner;
+
 	[System.ComponentModel.ToolboxItem(false)]
 	[System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
 	public sealed class FlatLayerList : UserControl, IObservableColorableControl

@@ -12,6 +12,8 @@ namespace GrapeCity.ActiveReports.Design
     using GrapeCity.ActiveReports.Viewer.Win;
     using GrapeCity.ActiveReports.Viewer.Win.Theming;
     using System.Collections.Generic;
+    using LayerCollectionGrid = GrapeCity.ActiveReports.Design.LayerListBase;
+    using LayerDataGridView = GrapeCity.ActiveReports.Design.CustomGridView;
 
     /// <summary>
     /// Defines the LayerList class.
@@ -83,7 +85,7 @@ namespace GrapeCity.ActiveReports.Design
         /// </summary>
         private void InitializeComponent(IThemeManager themeManager = null)
         {
-            var toolbarService = new LayerCollectionGrid.DesignServiceProvider(_serviceType => this.listBase.Report?.Component.Site.GetService(_serviceType));
+            var toolbarService = new LayerCollectionGrid.DelegatingServiceProvider(_serviceType => this.listBase.Report?.Component.Site.GetService(_serviceType));
 
             var controls = new Dictionary<string, LayerColumnSettings>()
             {
