@@ -15,9 +15,9 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
     /// Explorer model using the flat image set. It also adds parameters and calculated fields and
     /// decides which nodes may be deleted.
     /// </summary>
-    internal class ArFlatExplorerModel : ArExplorerModel
+    internal class ArFlatExplorerModel : Win.Internal.ReportExplorerPresenter
     {
-        public ArFlatExplorerModel(Control owner, ICredentialsService credentialsService,
+        public ArFlatExplorerModel(Control owner, Win.Internal.CredentialsService credentialsService,
             IUIThreadInvokerFactory factory) : base(owner, credentialsService, factory)
         {
         }
@@ -90,18 +90,18 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
         public void AddNewParameter()
         {
             // If no Parameters root exists, null is passed to InsertItem.
-            InsertItem(Roots.FirstOrDefault(item => ArExplorerModel.RootTag.Parameters.Equals(item.Tag)));
+            InsertItem(Roots.FirstOrDefault(item => RootTag.Parameters.Equals(item.Tag)));
         }
 
         public void AddNewCalculatedField()
         {
             // Assumes a Fields root with a CalculatedFields child. If the Fields root is missing,
             // rootItem is null and the next line throws NullReferenceException.
-            var rootItem = Roots.FirstOrDefault(item => ArExplorerModel.RootTag.Fields.Equals(item.Tag));
+            var rootItem = Roots.FirstOrDefault(item => RootTag.Fields.Equals(item.Tag));
             InsertItem(rootItem.Children.FirstOrDefault(item => RootTag.CalculatedFields.Equals(item.Tag)));
         }
 
-        public bool CanDelete(IExplorerItem item)
+        public bool CanDelete(Win.Internal.ITreeNode item)
         {
             // Controls can always be deleted. Parameters can be deleted only when the Parameters
             // node is enabled. The && binds tighter than ||, so the flag guards only the parameter
@@ -119,7 +119,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
             {
                 // The same lookup as in AddNewCalculatedField, with the same assumption that the
                 // Fields root exists.
-                var fieldsRootItem = Roots.FirstOrDefault(root => ArExplorerModel.RootTag.Fields.Equals(root.Tag));
+                var fieldsRootItem = Roots.FirstOrDefault(root => RootTag.Fields.Equals(root.Tag));
                 var calculatedFieldRootItem = fieldsRootItem.Children
                     .FirstOrDefault(root => RootTag.CalculatedFields.Equals(root.Tag));
                 if (calculatedFieldRootItem.Children.Contains(item))
@@ -135,7 +135,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
         /// Hides the base member to expose deletion at internal scope. The node is still removed by
         /// the base implementation.
         /// </summary>
-        new internal void DeleteItem(IExplorerItem item)
+        new internal void DeleteItem(Win.Internal.ITreeNode item)
         {
             base.DeleteItem(item);
         }

@@ -18,6 +18,10 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 
 namespace GrapeCity.ActiveReports.Design.ReportExplorer
 {
+	using ExplorerModel = GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorerBase;
+	using ExplorerItem = GrapeCity.ActiveReports.Design.Win.Internal.ITreeNode;
+	using ActiveReportsModel = GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorerPresenter;
+
 	#region ReportExplorerInternal
 	/// <summary>
 	/// Обёртка <see cref="ReportExplorerControl"/>. Класс содержит базовую функциональность консоли отчёта.
@@ -361,7 +365,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 			// A null designer, as used by the Report setter, maps to the Section model.
 			var reportType = (designer == null) ? DesignerReportType.Section : designer.ReportType;
 			var credentialsService = diContainer?.GetRequiredService<CredentialsService>();
-			var credentialsCacheService = diContainer?.GetRequiredService<CredentialsCacheService>();
+			var credentialsCacheService = diContainer?.GetRequiredService<CredentialsCache2>();
 			var invokerFactory = diContainer?.GetRequiredService<IUIThreadInvokerFactory>();
 
 			switch(reportType)

@@ -30,6 +30,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
     using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
     using GrapeCity.ActiveReports.Document.Section;
+    using ExplorerTreeBase = GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorerBase;
+    using ExplorerItem = GrapeCity.ActiveReports.Design.Win.Internal.ITreeNode;
+    using ExplorerItem2 = GrapeCity.ActiveReports.Design.Win.Internal.ExplorerNode;
 
 	internal class ReportExplorerPresenter : ExplorerTreeBase
 	{

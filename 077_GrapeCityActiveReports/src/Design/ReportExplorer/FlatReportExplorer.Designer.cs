@@ -85,11 +85,11 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
       return global::System.Linq.Enumerable.Concat<global::GrapeCity.ActiveReports.Viewer.Win.Theming.ColorableElement>((global::System.Collections.Generic.IEnumerable<global::GrapeCity.ActiveReports.Viewer.Win.Theming.ColorableElement>) this.toolbarPanel.GetComponentElements<global::GrapeCity.ActiveReports.Design.Win.Controls.TooltipPanel>(), (global::System.Collections.Generic.IEnumerable<global::GrapeCity.ActiveReports.Viewer.Win.Theming.ColorableElement>) this._addPanel.GetComponentElements<global::GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorerAddPanel>());
     }
 
-    internal override global::GrapeCity.ActiveReports.Design.Win.Internal.ArReportModel CreateARModel(
+    internal override global::GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorerPresenter CreateARModel(
       global::GrapeCity.ActiveReports.Design.Win.Internal.CredentialsService credentialsService,
       global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.IUIThreadInvokerFactory invokerFactory)
     {
-      return (global::GrapeCity.ActiveReports.Design.Win.Internal.ArReportModel) new global::GrapeCity.ActiveReports.Design.Win.Internal.ArDesignerModel((global::GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorerInternal) this, credentialsService, invokerFactory);
+      return (global::GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorerPresenter) new global::GrapeCity.ActiveReports.Design.ReportExplorer.ArFlatExplorerModel((global::GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorerInternal) this, credentialsService, invokerFactory);
     }
 
     internal override global::GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorer2 CreateDDRModel(
@@ -151,7 +151,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
       this.SetButtonEnabling(this.bAddDataDisplayControl);
       this.SetButtonEnabling(this.bEdit);
       this.SetButtonEnabling(this.bRemove);
-      global::GrapeCity.ActiveReports.Design.Win.Internal.ArDesignerModel model = this.Model as global::GrapeCity.ActiveReports.Design.Win.Internal.ArDesignerModel;
+      global::GrapeCity.ActiveReports.Design.ReportExplorer.ArFlatExplorerModel model = this.Model as global::GrapeCity.ActiveReports.Design.ReportExplorer.ArFlatExplorerModel;
       this.bDelete.Visible = model != null;
       if ((model != null ? model.SelectedItem : null) != null)
         this.bDelete.Enabled = model.CanDelete(model.SelectedItem);
@@ -194,7 +194,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 
     private void DeleteExplorerItem(object sender, global::System.EventArgs e)
     {
-      global::GrapeCity.ActiveReports.Design.Win.Internal.ArDesignerModel model = this.Model as global::GrapeCity.ActiveReports.Design.Win.Internal.ArDesignerModel;
+      global::GrapeCity.ActiveReports.Design.ReportExplorer.ArFlatExplorerModel model = this.Model as global::GrapeCity.ActiveReports.Design.ReportExplorer.ArFlatExplorerModel;
       if ((model != null ? model.SelectedItem : null) == null)
         return;
       model.DeleteItem(model.SelectedItem);

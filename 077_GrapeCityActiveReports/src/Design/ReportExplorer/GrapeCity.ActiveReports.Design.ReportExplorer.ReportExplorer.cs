@@ -221,9 +221,9 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 			addSlicerToolStripMenuItem.Visible = visible;
 		}
 
-		internal override Win.Internal.ArReportModel CreateARModel(Win.Internal.CredentialsService data, DdrDesigner.Tools.IUIThreadInvokerFactory invoker)
+		internal override Win.Internal.ReportExplorerPresenter CreateARModel(Win.Internal.CredentialsService data, DdrDesigner.Tools.IUIThreadInvokerFactory invoker)
 		{
-			return new Win.Internal.ArReportModel(this, data, invoker);
+			return new Win.Internal.ReportExplorerPresenter(this, data, invoker);
 		}
 
 		internal override Win.Internal.ReportExplorer2 CreateDDRModel(Win.Internal.CredentialsCache2 options)
