@@ -21,6 +21,7 @@ using GrapeCity.ActiveReports.Tools;
 using CommonResources = GrapeCity.ActiveReports.Design.Resources.CommonResources;
 using ToolbarIcons = GrapeCity.ActiveReports.Design.Win.Internal.ToolbarIcons;
 using Icon = GrapeCity.ActiveReports.Design.Win.Internal.Icon;
+using CommandIcons = GrapeCity.ActiveReports.Design.Win.Internal.CommandIcons;
 
 namespace GrapeCity.ActiveReports.Design.DesignerHost
 {

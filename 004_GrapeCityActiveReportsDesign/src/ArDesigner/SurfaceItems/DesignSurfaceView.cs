@@ -19,6 +19,7 @@ using ComponentModel = System.ComponentModel;
 using ComponentModelDesign = System.ComponentModel.Design;
 using FormsDesign = System.Windows.Forms.Design;
 using Section = GrapeCity.ActiveReports.SectionReportModel.Section;
+using WM = GrapeCity.ActiveReports.Design.WindowMessage;
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 {
 	internal sealed class DesignSurfaceView : ScrollableView, IDecorationLayerSite, IActiveReportItem,
