@@ -9,6 +9,7 @@ using DashboardResources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Re
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using BoundPropertyEditor = PropertyEditor;
 	/// <summary>
 	/// The base class of the bullet chart smart panel pages.
 	/// </summary>

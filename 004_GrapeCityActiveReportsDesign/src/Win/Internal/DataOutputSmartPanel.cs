@@ -9,6 +9,8 @@ using Res = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using BoundPropertyEditor = PropertyEditor;
+	using PropertyBinding2 = BindingFactory;
 	/// <summary>
 	/// Represents the displaying of <see cref="GrapeCity.ActiveReports.Design.Win.Internal.DataOutputSmartPanel"/>.
 	/// </summary>

@@ -6,6 +6,8 @@ using System.Drawing.Design;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using PropertyAccessor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.PropertyDescriptorEx;
+
     internal partial struct BindingFactory
     {
         private BindingFactory(PropertyDescriptor prop, object comp)
@@ -42,8 +44,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     _editor = (UITypeEditor)Activator.CreateInstance(Type.GetType(uiAttrib.EditorTypeName));
                 }
             }
-            // Uses the converter resolved by the loop above, not the descriptor's own converter.
-            _property = new PropertyAccessor(prop, TypeConverter, attrs);
+            // The accessor resolves the same converter from the TypeConverterAttribute in attrs.
+            _property = new PropertyAccessor(prop, attrs);
         }
 
         public static BindingFactory Create(PropertyDescriptor prop, object comp)

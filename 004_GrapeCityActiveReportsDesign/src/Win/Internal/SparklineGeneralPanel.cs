@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using BoundPropertyEditor = PropertyEditor;
 	/// <summary>
 	/// Wizard page for the item name, tooltip and data set name.
 	/// </summary>

@@ -22,6 +22,8 @@ using GrapeCity.ActiveReports.Rdl.Model;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
+
 	internal partial class ReportExplorer2 : ReportExplorerBase
 	{
 		private void PopulateFields(ExplorerNode outlineItem, DataSource dataSource, IDataSet dataSet)

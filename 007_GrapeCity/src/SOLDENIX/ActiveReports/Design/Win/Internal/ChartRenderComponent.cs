@@ -29,6 +29,8 @@ using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
+
 	using Rectangle = global::System.Drawing.Rectangle;
 	/// <summary>
 	/// Rendering Model of the Chart Definition embedded in the Report.

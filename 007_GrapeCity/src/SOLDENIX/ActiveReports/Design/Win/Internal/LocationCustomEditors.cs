@@ -234,19 +234,19 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             var wizard = WizardStep.CreateaWizardNavigator(null, null, serviceProvider);
 
             wizard.Steps.Add(new WizardStep(wizard,
-                new BulletChartDesigner_GeneralPage(designer),
+                new BulletChartGeneralPanel(designer),
                 Resources.BulletChartSmartPanelGeneralPageTitle,
                 Resources.BulletChartSmartPanelGeneralTitle,
                     Resources.General_16));
 
             wizard.Steps.Add(new WizardStep(wizard,
-                new BulletChartDesigner_DataPage(designer),
+                new BulletChartDataPanel(designer),
                 Resources.BulletChartSmartPanelDataPageTitle,
                 Resources.BulletChartSmartPanelDataTitle,
                     Resources.Data_16));
 
             wizard.Steps.Add(new WizardStep(wizard,
-                new BulletChartDesigner_AppearancePage(designer),
+                new AppearancePanel(designer),
                 Resources.BulletChartSmartPanelAppearancePageTitle,
                 Resources.BulletChartSmartPanelAppearanceTitle,
                     Resources.Appearance_16));
@@ -276,7 +276,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     Resources.Visibility_16));
                     
             wizard.Steps.Add(new WizardStep(wizard,
-                new BulletChartDesigner_DataOutputPanel(designer),
+                new DataOutputSmartPanel(designer),
                 Resources.BulletChartSmartPanelDataOutputPageTitle,
                 Resources.BulletChartSmartPanelDataOutputTitle,
                     Resources.Data_Output_16));
