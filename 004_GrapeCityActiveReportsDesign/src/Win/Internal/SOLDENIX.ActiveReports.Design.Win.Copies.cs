@@ -1,5 +1,7 @@
 // Split out of SOLDENIX.ActiveReports.Design.Win.cs (designer4): the older wizard family's interfaces, copies of the kept
 /// DataBindingWizard ones (IValidator, IReportWizardService, IWizardViewModel, IWizardManager): in Copies.props.
+/// IGridController (design6) is the built IGridDesigner under an older name (the same members on HeaderImageInfo,
+/// TableCellCollection and TableCell2, which are ImageWithText, CellRangeList and CellRange2 there).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -77,5 +79,33 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         GrapeCity.ActiveReports.Viewer.Common.IAsyncCommand NextCmd { get; }
         Task<bool> BeforeNextAsync();
         void AddViewModel(IWizardStepViewModel viewModel);
+    }
+    internal interface IGridController
+    {
+        GridController GridUI { get; }
+        IList<PageReportModel.Length> RowHeights { get; }
+        IList<PageReportModel.Length> ColumnWidths { get; }
+        HeaderImageInfo GetRowHeaderImage(int row);
+        TableCellCollection Cells { get; }
+        void Update();
+        object GetComponentForColumn(int columnIndex);
+        object GetComponentForRow(int rowIndex);
+        GridSelection GetSelection();
+        Guid GetUIContext();
+        /// <summary>
+        /// rowsIndex is a non-generic collection, so the type of its elements is not checked at
+        /// compile time.
+        /// </summary>
+        void IncreaseRowsHeight(ICollection rowsIndex, PageReportModel.Length heightIncrease, PageReportModel.Length minRowSize);
+        /// <summary>
+        /// As with rows, the element type of columnsIndex is not checked at compile time.
+        /// </summary>
+        void IncreaseColumnsWidth(ICollection columnsIndex, PageReportModel.Length widthIncrease, PageReportModel.Length minColumnSize);
+        bool CanSizeColumn(int columnIndex);
+        bool CanSizeRow(int rowIndex);
+        bool AssignReportItemToCell(PageReportModel.ReportItem reportItem, TableCell2 cell);
+        bool AssignDataToCell(DataObjectNavigator dataNavigator, TableCell2 cell, TableCell2.DropInsertDirection direction);
+        TableCell2.DropInsertDirection GetDropInsertDirection(TableCell2 cell, Point point, Point prevPoint);
+        bool MoveSelection(KeyEventArgs e);
     }
 }

@@ -66,34 +66,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
     {
         ControlPlacementInfo GetItemInfoContext();
     }
-    internal interface IGridController
-    {
-        GridController GridUI { get; }
-        IList<PageReportModel.Length> RowHeights { get; }
-        IList<PageReportModel.Length> ColumnWidths { get; }
-        HeaderImageInfo GetRowHeaderImage(int row);
-        TableCellCollection Cells { get; }
-        void Update();
-        object GetComponentForColumn(int columnIndex);
-        object GetComponentForRow(int rowIndex);
-        GridSelection GetSelection();
-        Guid GetUIContext();
-        /// <summary>
-        /// rowsIndex is a non-generic collection, so the type of its elements is not checked at
-        /// compile time.
-        /// </summary>
-        void IncreaseRowsHeight(ICollection rowsIndex, PageReportModel.Length heightIncrease, PageReportModel.Length minRowSize);
-        /// <summary>
-        /// As with rows, the element type of columnsIndex is not checked at compile time.
-        /// </summary>
-        void IncreaseColumnsWidth(ICollection columnsIndex, PageReportModel.Length widthIncrease, PageReportModel.Length minColumnSize);
-        bool CanSizeColumn(int columnIndex);
-        bool CanSizeRow(int rowIndex);
-        bool AssignReportItemToCell(PageReportModel.ReportItem reportItem, TableCell2 cell);
-        bool AssignDataToCell(DataObjectNavigator dataNavigator, TableCell2 cell, TableCell2.DropInsertDirection direction);
-        TableCell2.DropInsertDirection GetDropInsertDirection(TableCell2 cell, Point point, Point prevPoint);
-        bool MoveSelection(KeyEventArgs e);
-    }
     internal interface IMovingPointsProvider
     {
         IEnumerable<GlyphPoint> GetMovingPoints(HitTestPoints hitTestPoints);
