@@ -6,6 +6,8 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using ReportSettingsModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettingsViewModel;
+
 	using TextBox = global::System.Windows.Forms.TextBox;
 	internal class PageSettingsPanel : PageSettingsPanelBase
 	{

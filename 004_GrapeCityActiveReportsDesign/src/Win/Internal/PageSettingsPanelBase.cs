@@ -7,6 +7,8 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using IImageReportOptions = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.IPageSettings;
+
 	/// <summary>
 	/// Shared base for page-settings panels: owns the preview picture box and the renderer that
 	/// paints the page from the model's size and margins.

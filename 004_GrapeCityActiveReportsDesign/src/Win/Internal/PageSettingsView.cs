@@ -1,5 +1,7 @@
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using ReportSettingsModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettingsViewModel;
+
 	using TextBox = global::System.Windows.Forms.TextBox;
 	using CheckBox = global::System.Windows.Forms.CheckBox;
 	using GrapeCity.ActiveReports.Design.DataBindingWizard;

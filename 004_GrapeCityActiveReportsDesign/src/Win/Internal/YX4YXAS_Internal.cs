@@ -26,6 +26,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         public List<FieldNode> Fields { get; private set; }
 
+        /// <summary>
+        /// The task holds no resources of its own (the base's Dispose calls this).
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+        }
+
         public override void ThreadProc()
         {
             try
@@ -61,6 +68,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         public CredentialsLoadTask(Control owner, Action getCredentials) : base(owner)
         {
             _getCredentials = getCredentials;
+        }
+
+        /// <summary>
+        /// The task holds no resources of its own (the base's Dispose calls this).
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
         }
 
         public override void ThreadProc()
