@@ -11,6 +11,9 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using CustomItemDescriptor = CustomPropertyGroup;
+    using CustomItemConverter = CustomPropertyGroup.CustomPropertyGroupConverter;
+
     /// <summary>
     /// The converter hides the gradient end color whenever the gradient style is None, so the grid
     /// shows only the properties that apply.

@@ -21,6 +21,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
   using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
   using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
   using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.Utils;
+  using TaskProvider = ReportTaskProvider;
+  using ITaskListProviderKey = ITaskListService;
 
   internal abstract class ReportDesignerLoader : DesignerLoader
   {
