@@ -6,6 +6,9 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using ClassSelectionModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ObjectCreateDatasetViewModel;
+    using DisposableCollection = GrapeCity.ActiveReports.QueryDesigner.Joins.DisposableCollection;
+
     /// <summary>
     /// Tree with the assembly as root and one checkable child per data class.
     /// </summary>

@@ -8,6 +8,8 @@ using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using ConnectionSourceModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.IConnectionViewModel;
+
 	/// <summary>
 	/// Base model for a connection string page; it rebuilds the connection string lazily after any
 	/// change.

@@ -11,6 +11,8 @@ using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using ConnectionSourceModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.IConnectionViewModel;
+
 	internal class SampleReportStep : BindableControl
 	{
 		private SampleReportSelector _sampleReportViewModel;
@@ -330,11 +332,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private RadioButton _configBtn, _manualBtn;
 		private ComboBox _connectionStringNames;
 		private readonly Control _dataSourceEditor;
-		private readonly DataSourceSelectionModel<T> _viewModel;
+		private readonly GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.SelectConnectionPageViewModel<T> _viewModel;
 		private readonly string _title;
 		private GroupBox _choiceGroup;
 
-		public ConnectionStringChooser(DataSourceSelectionModel<T> model, DesignControlFactory ui, string title, Control dataSourceControl)
+		public ConnectionStringChooser(GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.SelectConnectionPageViewModel<T> model, DesignControlFactory ui, string title, Control dataSourceControl)
 			: base(ui)
 		{
 			_viewModel = model;

@@ -1,7 +1,8 @@
 // Split out of SOLDENIX.ActiveReports.Design.Win.cs (designer4): the older wizard family's interfaces, copies of the kept
 /// DataBindingWizard ones (IValidator, IReportWizardService, IWizardViewModel, IWizardManager): in Copies.props.
 /// IGridController (design6) is the built IGridDesigner under an older name (the same members on HeaderImageInfo,
-/// TableCellCollection and TableCell2, which are ImageWithText, CellRangeList and CellRange2 there).
+/// TableCellCollection and TableCell2, which are ImageWithText, CellRangeList and CellRange2 there); IConnectionViewModel
+/// (design6) is DataBindingWizard.ViewModels' IConnectionViewModel again (the same three members).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -107,5 +108,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         bool AssignDataToCell(DataObjectNavigator dataNavigator, TableCell2 cell, TableCell2.DropInsertDirection direction);
         TableCell2.DropInsertDirection GetDropInsertDirection(TableCell2 cell, Point point, Point prevPoint);
         bool MoveSelection(KeyEventArgs e);
+    }
+    internal interface IConnectionViewModel : INotifyPropertyChanged
+    {
+        string ConnectionString { get; }
+        ExpressionInfo ConnectionExpression { get; }
+        bool CanGoNext { get; }
     }
 }

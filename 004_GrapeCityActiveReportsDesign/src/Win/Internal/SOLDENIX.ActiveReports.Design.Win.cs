@@ -92,12 +92,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
     {
         TableLayoutPanel CreateComponent();
     }
-    internal interface IConnectionViewModel : INotifyPropertyChanged
-    {
-        string ConnectionString { get; }
-        ExpressionInfo ConnectionExpression { get; }
-        bool CanGoNext { get; }
-    }
     internal interface INamedParameter
     {
         string Name { get; }

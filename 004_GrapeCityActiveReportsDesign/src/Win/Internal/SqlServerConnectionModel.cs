@@ -1,5 +1,7 @@
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using IConnectionStringModel = ICredentialsOptions;
+
     using System;
     using System.Collections;
     using System.Collections.Generic;
