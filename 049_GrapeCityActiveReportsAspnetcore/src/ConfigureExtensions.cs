@@ -1,6 +1,7 @@
 using GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization;
 using GrapeCity.ActiveReports.Web.Designer;
 using System;
+using System.Linq;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.Extensions.DependencyInjection;
 using GrapeCity.ActiveReports.Aspnetcore.Viewer;
@@ -56,7 +57,9 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer
             // so both read from one store.
             viewerConfig.UseReportProvider(api.LoadReport, api.GetReportDescriptor);
             viewerConfig.UseResourceProvider(api.GetResource);
-            if (api.Settings.DataProviders != null) viewerConfig.UseDataProviders(api.Settings.DataProviders);
+            // The designer's provider entries as the configuration's (as DataSourceContext hands them on).
+            if (api.Settings.DataProviders != null) viewerConfig.UseDataProviders(api.Settings.DataProviders.Select(p =>
+                new Configuration.DataProviderInfo(p.InvariantName, p.AssemblyQualifiedName, p.AdapterAssemblyQualifiedName)).ToArray());
             if (api.ConfigurationProvider != null) viewerConfig.UseConfig(api.ConfigurationProvider);
             app.UseReportViewer(viewerConfig.CreateBackendApi());
         }

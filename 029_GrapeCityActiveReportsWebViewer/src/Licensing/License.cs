@@ -1,3 +1,5 @@
+// 049's designer middleware (another assembly) checks its licence through this layer (its LicenseChecker).
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("GrapeCity.ActiveReports.Aspnetcore.Designer")]
 namespace GrapeCity.ActiveReports.Web.Viewer.Licensing
 {
     using System;

@@ -1,9 +1,16 @@
+extern alias GrapeCityLibrary;
+
 namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 {
 	using System;
 	using System.Linq;
 
     using GARRITO;
+    // This version's licence layer is the report library's built one (029's LicenseValidator, LicenseInfo,
+    // LicensedProduct and LicenseHelper), the same that the viewer's License checks.
+    using GrapeCity.ActiveReports.Web.Viewer.Internal;
+    using ProductInfo = GrapeCity.ActiveReports.Web.Viewer.Internal.LicensedProduct;
+    using ActivationState = GrapeCityLibrary::GARRITO.ActivationState;
 
     /// <summary>
     /// Decides whether the installed license grants designer rights.
@@ -12,7 +19,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 	{
 		public enum LicenseState
 		{
-			Ok = 0,
+			Active = 0,
 			Expired = 1,
 			InAppropriate = 2,
 			NoLicense = 3
@@ -38,7 +45,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 
 			// Either the "all" feature or the dedicated "web-designer" feature grants access.
 			if (features.Contains("all") || features.Contains("web-designer"))
-				return LicenseState.Ok;
+				return LicenseState.Active;
 
 			return LicenseState.InAppropriate;
 		}
@@ -59,15 +66,15 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 		{
 			// OrderBy is stable, so among licenses with equal priority the first one returned by
 			// the helper wins.
-			return LicenseHelper.CreateRuntimeLicenses(string.Empty, Products).atq.OrderBy(GetLicensePriority).FirstOrDefault() as LicenseInfo;
+			return LicenseValidator.GetLicensesInRuntime(string.Empty, Products).Licenses.OrderBy(GetLicensePriority).FirstOrDefault() as LicenseInfo;
 		}
 
-		private static int GetLicensePriority(ActivationInfo lic)
+		private static int GetLicensePriority(LicenseInfo lic)
 		{
 			var exportPro = lic.Features.Contains("export-pro");
 
-			// None and Trial states fall through to LPERR, the lowest rank.
-			var isValid = !(lic?.State is ActivationState.None or ActivationState.Trial);
+			// None and Invalid states fall through to LPERR, the lowest rank.
+			var isValid = !(lic?.State is ActivationState.None or ActivationState.Invalid);
 
 			int expired = 0;
 			if (isValid)
@@ -102,7 +109,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 			static ProductBase()
 			{
 				// A static constructor sets the vendor code before any product instance is used.
-				CryptoHelper.VendorCode = "1F";
+				LicenseHelper.VendorCode = "1F";
 			}
 
 			public override string Code => string.Empty;
