@@ -100,4 +100,132 @@ namespace Web.Tests
             Assert.Contains("<div id=\"designer-", page);
         }
     }
+
+    // The classic ASP.NET site (examples/ClassicSite) as the README starts it: Mono's FastCGI server (Debian
+    // mono-fastcgi-server4; xsp4 stops at start on Mono 6.8) on the site's folder, behind nginx, each on a free loopback
+    // port, driven over HTTP: the WebForms viewer's pages and the viewer's handlers (Global.asax's UseReporting).
+    public class ClassicSiteTests : IDisposable
+    {
+        private static readonly string Dir = Path.GetDirectoryName(typeof(ClassicSiteTests).Assembly.Location);
+        private readonly DirectoryInfo work;
+        private readonly Process fastCgi, nginx;
+        private readonly HttpClient client;
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static Process Start(string file, string arguments, string folder)
+        {
+            var process = Process.Start(new ProcessStartInfo(file, arguments)
+            { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            process.OutputDataReceived += (s, e) => { };
+            process.ErrorDataReceived += (s, e) => { };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            return process;
+        }
+
+        public ClassicSiteTests()
+        {
+            var site = Path.GetDirectoryName(File.ReadAllLines(Path.Combine(Dir, "WebHosts.path")).First(l => Path.GetFileName(l) == "ClassicSite.dll"));
+            work = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "classic-site-" + Guid.NewGuid().ToString("N")));
+            int fastCgiPort = FreePort(), httpPort = FreePort();
+            var conf = Path.Combine(work.FullName, "nginx.conf");
+            File.WriteAllText(conf, $@"daemon off;
+master_process off;
+pid {work.FullName}/nginx.pid;
+error_log {work.FullName}/error.log;
+events {{}}
+http {{
+  access_log off;
+  client_body_temp_path {work.FullName}/body; fastcgi_temp_path {work.FullName}/fastcgi; proxy_temp_path {work.FullName}/proxy;
+  uwsgi_temp_path {work.FullName}/uwsgi; scgi_temp_path {work.FullName}/scgi;
+  server {{
+    listen 127.0.0.1:{httpPort};
+    root {site};
+    location / {{
+      fastcgi_pass 127.0.0.1:{fastCgiPort};
+      include /etc/nginx/fastcgi_params;
+      fastcgi_param SCRIPT_FILENAME $document_root$fastcgi_script_name;
+      fastcgi_param PATH_INFO """";
+    }}
+  }}
+}}
+");
+            fastCgi = Start("fastcgi-mono-server4", $"/socket=tcp:127.0.0.1:{fastCgiPort} /applications=/:{site}", site);
+            nginx = Start("nginx", $"-c {conf} -p {work.FullName}", work.FullName);
+            // The first request compiles the site's pages: a minute at most.
+            client = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:" + httpPort), Timeout = TimeSpan.FromSeconds(120) };
+            for (var i = 0; ; i++)
+            {
+                try { if (client.GetAsync("/Default.aspx").Result.StatusCode == HttpStatusCode.OK) return; }
+                catch (AggregateException) when (i < 100 && !fastCgi.HasExited && !nginx.HasExited) { }
+                if (i >= 100 || fastCgi.HasExited || nginx.HasExited) throw new InvalidOperationException("The site did not start.");
+                Thread.Sleep(300);
+            }
+        }
+
+        public void Dispose()
+        {
+            client.Dispose();
+            foreach (var process in new[] { nginx, fastCgi })
+            {
+                if (!process.HasExited) process.Kill();
+                process.WaitForExit(5000);
+            }
+            work.Delete(true);
+        }
+
+        private static string Text(HttpResponseMessage answer, HttpStatusCode status)
+        {
+            Assert.Equal(status, answer.StatusCode);
+            return answer.Content.ReadAsStringAsync().Result;
+        }
+
+        private static StringContent Settings() => new StringContent("{\"settings\":{}}", Encoding.UTF8, "application/json");
+
+        [Fact]
+        public void PageReport_ViewerPageAndHandlers_ExportRefusedUnlicensed()
+        {
+            // The page: the WebForms viewer creates the JS viewer on the report it names.
+            var page = Text(client.GetAsync("/Default.aspx").Result, HttpStatusCode.OK);
+            Assert.Contains("GrapeCity.ActiveReports.JSViewer.create(", page);
+            Assert.Contains("reportID: 'cars.rdlx'", page);
+
+            // The viewer's requests: the report's info from the site's Reports folder; a missing report is not found.
+            var info = Text(client.GetAsync("/api/reporting/reports/cars.rdlx/info").Result, HttpStatusCode.OK);
+            Assert.Contains("\"Name\":\"cars.rdlx\"", info);
+            Assert.Contains("\"Pdf\"", info);
+            Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("/api/reporting/reports/missing.rdlx/info").Result.StatusCode);
+
+            // A PDF export runs as a task whose result is the licence refusal; rendering is refused unlicensed (after the
+            // export: a render's document task and an export of the same report at once sometimes fail to open its data).
+            var task = Text(client.PostAsync("/api/reporting/reports/cars.rdlx/export/pdf", Settings()).Result, HttpStatusCode.OK);
+            var taskId = task.Substring(task.IndexOf("\"taskId\":\"") + 10).Split('"')[0];
+            for (var i = 0; i < 100 && !Text(client.GetAsync($"/api/reporting/reports/{taskId}/progress").Result, HttpStatusCode.OK).Contains("Complete"); i++)
+                Thread.Sleep(200);
+            Assert.Contains("\"errorCode\":\"NoLicense\"", Text(client.GetAsync($"/api/reporting/export/{taskId}/cars.rdlx").Result, HttpStatusCode.InternalServerError));
+            Assert.Contains("\"errorCode\":\"NoLicense\"", Text(client.PostAsync("/api/reporting/reports/cars.rdlx/render", Settings()).Result, HttpStatusCode.InternalServerError));
+        }
+
+        [Fact]
+        public void SectionReport_ViewerPageRegistersTheReportForItsHandlers()
+        {
+            // Section.aspx hands the viewer a section report built in code: the page names it by the viewer's id, and the
+            // handlers find it there (a section report's exports).
+            var page = Text(client.GetAsync("/Section.aspx").Result, HttpStatusCode.OK);
+            var at = page.IndexOf("reportID: '") + 11;
+            var id = page.Substring(at, page.IndexOf('\'', at) - at);
+            Assert.StartsWith("$ReportInstance_ArWebViewerDiv_viewer_", id);
+            var info = Text(client.GetAsync($"/api/reporting/reports/{Uri.EscapeDataString(id)}/info").Result, HttpStatusCode.OK);
+            Assert.Contains("\"Type\":0", info);
+            Assert.Contains("\"Rtf\"", info);
+        }
+    }
 }
