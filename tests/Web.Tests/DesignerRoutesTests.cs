@@ -103,7 +103,8 @@ namespace Web.Tests
 
     // The classic ASP.NET site (examples/ClassicSite) as the README starts it: Mono's FastCGI server (Debian
     // mono-fastcgi-server4; xsp4 stops at start on Mono 6.8) on the site's folder, behind nginx, each on a free loopback
-    // port, driven over HTTP: the WebForms viewer's pages and the viewer's handlers (Global.asax's UseReporting).
+    // port, driven over HTTP: the WebForms viewer's pages and the viewer's handlers (Global.asax's UseReporting), and
+    // 019's OWIN viewer middleware on the Microsoft.Owin stand-in.
     public class ClassicSiteTests : IDisposable
     {
         private static readonly string Dir = Path.GetDirectoryName(typeof(ClassicSiteTests).Assembly.Location);
@@ -212,6 +213,21 @@ http {{
                 Thread.Sleep(200);
             Assert.Contains("\"errorCode\":\"NoLicense\"", Text(client.GetAsync($"/api/reporting/export/{taskId}/cars.rdlx").Result, HttpStatusCode.InternalServerError));
             Assert.Contains("\"errorCode\":\"NoLicense\"", Text(client.PostAsync("/api/reporting/reports/cars.rdlx/render", Settings()).Result, HttpStatusCode.InternalServerError));
+        }
+
+        [Fact]
+        public void OwinViewer_AnswersInfo_AndRefusesRenderUnlicensed()
+        {
+            // 019's OWIN viewer middleware that Global.asax starts under owin/reporting (its routes run through the
+            // Microsoft.Owin stand-in's System.Web host): the report's info and the request's language; render refused.
+            var info = Text(client.GetAsync("/owin/reporting/reports/cars.rdlx/info").Result, HttpStatusCode.OK);
+            Assert.Contains("\"Name\":\"cars.rdlx\"", info);
+            Assert.Equal("application/json", client.GetAsync("/owin/reporting/reports/cars.rdlx/info").Result.Content.Headers.ContentType.MediaType);
+            Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("/owin/reporting/reports/missing.rdlx/info").Result.StatusCode);
+            var language = new HttpRequestMessage(HttpMethod.Get, "/owin/reporting/language");
+            language.Headers.Add("Accept-Language", "de-DE");
+            Assert.Contains("de-DE", Text(client.SendAsync(language).Result, HttpStatusCode.OK));
+            Assert.Contains("\"errorCode\":\"NoLicense\"", Text(client.PostAsync("/owin/reporting/reports/cars.rdlx/render", Settings()).Result, HttpStatusCode.InternalServerError));
         }
 
         [Fact]

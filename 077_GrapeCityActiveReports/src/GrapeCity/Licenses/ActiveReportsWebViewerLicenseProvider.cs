@@ -1,9 +1,12 @@
 using System;
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Internal;
 
 namespace GrapeCity.Licenses
 {
+    // The web licence and its feature test are the built WinForms viewer licence chain, as the WebForms viewer's
+    // provider (GrapeCity.Licenses.Web) names them.
+    using WebViewerLicenseHandler = GrapeCity.ActiveReports.Viewer.Win.Internal.WebLicenseProvider;
+
     /// <summary>
     /// Each call builds a new handler requiring WebViewer, so no state is kept between calls.
     /// </summary>
@@ -12,7 +15,7 @@ namespace GrapeCity.Licenses
     {
         public override License GetLicense(LicenseContext context, Type type, object instance, bool allowExceptions)
         {
-            return new WebViewerLicenseHandler(Features3.WebViewer)
+            return new WebViewerLicenseHandler(Features.WebViewer)
                 .GetLicense(context, type, instance, allowExceptions);
         }
 
@@ -21,7 +24,7 @@ namespace GrapeCity.Licenses
         /// </summary>
         public static bool IsLicensed(License license)
         {
-            return license.IsLicensed(Features3.WebViewer);
+            return GrapeCity.ActiveReports.Viewer.Win.Internal.LicenseExtensions.IsLicensed(license, Features.WebViewer);
         }
     }
 }

@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Aspnet.Viewer
             configure?.Invoke(reportingSettings);
             var reportingServices = ReportingServices.CreateConfiguration(reportingSettings, false, null);
             // Routes are mounted under the configured prefix, read after configure.
-            GrapeCity.ActiveReports.Aspnet.Viewer.I.e.Configure(builder, reportingServices, reportingSettings.Prefix);
+            GrapeCity.ActiveReports.Aspnet.Viewer.Middleware.ViewerRegistration.Configure(builder, reportingServices, reportingSettings.Prefix);
 
             return builder;
         }
