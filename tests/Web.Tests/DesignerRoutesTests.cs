@@ -1,0 +1,247 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+using Xunit;
+
+namespace Web.Tests
+{
+    // The designer middleware (049's UseReportDesigner) as examples/DesignerHost serves it: started with dotnet on a free
+    // loopback port, over a folder of its own (the Reports setting), driven over HTTP. Its licence gate stands before
+    // every designer route; unlicensed, it answers the no-licence page and the routes behind it neither read nor write.
+    public class DesignerRoutesTests : IDisposable
+    {
+        private static readonly string Dir = Path.GetDirectoryName(typeof(DesignerRoutesTests).Assembly.Location);
+        private readonly DirectoryInfo reports;
+        private readonly Process process;
+        private readonly HttpClient client;
+
+        public DesignerRoutesTests()
+        {
+            var dll = File.ReadAllLines(Path.Combine(Dir, "WebHosts.path")).First(l => Path.GetFileName(l) == "DesignerHost.dll");
+            reports = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "designer-routes-" + Guid.NewGuid().ToString("N")));
+            foreach (var file in Directory.GetFiles(Path.Combine(Path.GetDirectoryName(dll), "Reports")))
+                File.Copy(file, Path.Combine(reports.FullName, Path.GetFileName(file)));
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var url = "http://127.0.0.1:" + ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            process = Process.Start(new ProcessStartInfo("dotnet", $"\"{dll}\" --urls {url} --Reports=\"{reports.FullName}\"")
+            { WorkingDirectory = Path.GetDirectoryName(dll), UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            process.OutputDataReceived += (s, e) => { };
+            process.ErrorDataReceived += (s, e) => { };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            client = new HttpClient { BaseAddress = new Uri(url), Timeout = TimeSpan.FromSeconds(60) };
+            for (var i = 0; ; i++)
+            {
+                try { client.GetAsync("/favicon.ico").Wait(); return; }
+                catch (AggregateException) when (i < 100 && !process.HasExited) { Thread.Sleep(200); }
+            }
+        }
+
+        public void Dispose()
+        {
+            client.Dispose();
+            if (!process.HasExited) process.Kill();
+            process.WaitForExit(5000);
+            reports.Delete(true);
+        }
+
+        private static void AssertRefused(HttpResponseMessage answer)
+        {
+            Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
+            Assert.Equal("text/html", answer.Content.Headers.ContentType.MediaType);
+            Assert.Contains("<h1>No license</h1>", answer.Content.ReadAsStringAsync().Result);
+        }
+
+        [Fact]
+        public void DesignerRoutes_Unlicensed_AnswerTheNoLicensePage_AndNeitherReadNorSave()
+        {
+            var report = Path.Combine(reports.FullName, "cars.rdlx");
+            var before = File.ReadAllBytes(report);
+
+            // The list and the report's definition: the gate's page, not the designer's JSON.
+            AssertRefused(client.GetAsync("/api/reports/list").Result);
+            var content = client.GetAsync("/api/reports/cars.rdlx/content?type=rdlx").Result;
+            AssertRefused(content);
+            Assert.DoesNotContain("CarTable", content.Content.ReadAsStringAsync().Result);
+
+            // Saving over the report and saving a new one: refused, the folder as it was.
+            var json = new StringContent("{\"Name\":\"cars\"}", Encoding.UTF8, "application/json");
+            AssertRefused(client.PutAsync("/api/reports/cars.rdlx/content?type=rdlx", json).Result);
+            AssertRefused(client.PostAsync("/api/reports/content?type=rdlx&name=copy", json).Result);
+            Assert.Equal(before, File.ReadAllBytes(report));
+            Assert.False(File.Exists(Path.Combine(reports.FullName, "copy.rdlx")));
+
+            // The gate answers whatever reaches it, a path no route has included.
+            AssertRefused(client.GetAsync("/api/nothing").Result);
+        }
+
+        [Fact]
+        public void DesignerHost_ServesTheViewerOverTheDesignersStore_AndThePageBesideTheGate()
+        {
+            // The viewer that UseReportDesigner registers loads the report through the designer's store (the host's
+            // Reports setting): its info lists the report's exports; it stands before the designer's gate.
+            var info = client.GetAsync("/api/reporting/reports/cars.rdlx/info").Result;
+            Assert.Equal(HttpStatusCode.OK, info.StatusCode);
+            var text = info.Content.ReadAsStringAsync().Result;
+            Assert.Contains("\"Name\":\"cars.rdlx\"", text);
+            Assert.Contains("\"Pdf\"", text);
+            Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("/api/reporting/reports/missing.rdlx/info").Result.StatusCode);
+
+            // The designer's page outside /api is not behind the gate.
+            var page = client.GetAsync("/").Result.Content.ReadAsStringAsync().Result;
+            Assert.Contains("<div id=\"designer-", page);
+        }
+    }
+
+    // The classic ASP.NET site (examples/ClassicSite) as the README starts it: Mono's FastCGI server (Debian
+    // mono-fastcgi-server4; xsp4 stops at start on Mono 6.8) on the site's folder, behind nginx, each on a free loopback
+    // port, driven over HTTP: the WebForms viewer's pages and the viewer's handlers (Global.asax's UseReporting), and
+    // 019's OWIN viewer middleware on the Microsoft.Owin stand-in.
+    public class ClassicSiteTests : IDisposable
+    {
+        private static readonly string Dir = Path.GetDirectoryName(typeof(ClassicSiteTests).Assembly.Location);
+        private readonly DirectoryInfo work;
+        private readonly Process fastCgi, nginx;
+        private readonly HttpClient client;
+
+        private static int FreePort()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
+            return port;
+        }
+
+        private static Process Start(string file, string arguments, string folder)
+        {
+            var process = Process.Start(new ProcessStartInfo(file, arguments)
+            { WorkingDirectory = folder, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            process.OutputDataReceived += (s, e) => { };
+            process.ErrorDataReceived += (s, e) => { };
+            process.BeginOutputReadLine();
+            process.BeginErrorReadLine();
+            return process;
+        }
+
+        public ClassicSiteTests()
+        {
+            var site = Path.GetDirectoryName(File.ReadAllLines(Path.Combine(Dir, "WebHosts.path")).First(l => Path.GetFileName(l) == "ClassicSite.dll"));
+            work = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "classic-site-" + Guid.NewGuid().ToString("N")));
+            int fastCgiPort = FreePort(), httpPort = FreePort();
+            var conf = Path.Combine(work.FullName, "nginx.conf");
+            File.WriteAllText(conf, $@"daemon off;
+master_process off;
+pid {work.FullName}/nginx.pid;
+error_log {work.FullName}/error.log;
+events {{}}
+http {{
+  access_log off;
+  client_body_temp_path {work.FullName}/body; fastcgi_temp_path {work.FullName}/fastcgi; proxy_temp_path {work.FullName}/proxy;
+  uwsgi_temp_path {work.FullName}/uwsgi; scgi_temp_path {work.FullName}/scgi;
+  server {{
+    listen 127.0.0.1:{httpPort};
+    root {site};
+    location / {{
+      fastcgi_pass 127.0.0.1:{fastCgiPort};
+      include /etc/nginx/fastcgi_params;
+      fastcgi_param SCRIPT_FILENAME $document_root$fastcgi_script_name;
+      fastcgi_param PATH_INFO """";
+    }}
+  }}
+}}
+");
+            fastCgi = Start("fastcgi-mono-server4", $"/socket=tcp:127.0.0.1:{fastCgiPort} /applications=/:{site}", site);
+            nginx = Start("nginx", $"-c {conf} -p {work.FullName}", work.FullName);
+            // The first request compiles the site's pages: a minute at most.
+            client = new HttpClient { BaseAddress = new Uri("http://127.0.0.1:" + httpPort), Timeout = TimeSpan.FromSeconds(120) };
+            for (var i = 0; ; i++)
+            {
+                try { if (client.GetAsync("/Default.aspx").Result.StatusCode == HttpStatusCode.OK) return; }
+                catch (AggregateException) when (i < 100 && !fastCgi.HasExited && !nginx.HasExited) { }
+                if (i >= 100 || fastCgi.HasExited || nginx.HasExited) throw new InvalidOperationException("The site did not start.");
+                Thread.Sleep(300);
+            }
+        }
+
+        public void Dispose()
+        {
+            client.Dispose();
+            foreach (var process in new[] { nginx, fastCgi })
+            {
+                if (!process.HasExited) process.Kill();
+                process.WaitForExit(5000);
+            }
+            work.Delete(true);
+        }
+
+        private static string Text(HttpResponseMessage answer, HttpStatusCode status)
+        {
+            Assert.Equal(status, answer.StatusCode);
+            return answer.Content.ReadAsStringAsync().Result;
+        }
+
+        private static StringContent Settings() => new StringContent("{\"settings\":{}}", Encoding.UTF8, "application/json");
+
+        [Fact]
+        public void PageReport_ViewerPageAndHandlers_ExportRefusedUnlicensed()
+        {
+            // The page: the WebForms viewer creates the JS viewer on the report it names.
+            var page = Text(client.GetAsync("/Default.aspx").Result, HttpStatusCode.OK);
+            Assert.Contains("GrapeCity.ActiveReports.JSViewer.create(", page);
+            Assert.Contains("reportID: 'cars.rdlx'", page);
+
+            // The viewer's requests: the report's info from the site's Reports folder; a missing report is not found.
+            var info = Text(client.GetAsync("/api/reporting/reports/cars.rdlx/info").Result, HttpStatusCode.OK);
+            Assert.Contains("\"Name\":\"cars.rdlx\"", info);
+            Assert.Contains("\"Pdf\"", info);
+            Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("/api/reporting/reports/missing.rdlx/info").Result.StatusCode);
+
+            // A PDF export runs as a task whose result is the licence refusal; rendering is refused unlicensed (after the
+            // export: a render's document task and an export of the same report at once sometimes fail to open its data).
+            var task = Text(client.PostAsync("/api/reporting/reports/cars.rdlx/export/pdf", Settings()).Result, HttpStatusCode.OK);
+            var taskId = task.Substring(task.IndexOf("\"taskId\":\"") + 10).Split('"')[0];
+            for (var i = 0; i < 100 && !Text(client.GetAsync($"/api/reporting/reports/{taskId}/progress").Result, HttpStatusCode.OK).Contains("Complete"); i++)
+                Thread.Sleep(200);
+            Assert.Contains("\"errorCode\":\"NoLicense\"", Text(client.GetAsync($"/api/reporting/export/{taskId}/cars.rdlx").Result, HttpStatusCode.InternalServerError));
+            Assert.Contains("\"errorCode\":\"NoLicense\"", Text(client.PostAsync("/api/reporting/reports/cars.rdlx/render", Settings()).Result, HttpStatusCode.InternalServerError));
+        }
+
+        [Fact]
+        public void OwinViewer_AnswersInfo_AndRefusesRenderUnlicensed()
+        {
+            // 019's OWIN viewer middleware that Global.asax starts under owin/reporting (its routes run through the
+            // Microsoft.Owin stand-in's System.Web host): the report's info and the request's language; render refused.
+            var info = Text(client.GetAsync("/owin/reporting/reports/cars.rdlx/info").Result, HttpStatusCode.OK);
+            Assert.Contains("\"Name\":\"cars.rdlx\"", info);
+            Assert.Equal("application/json", client.GetAsync("/owin/reporting/reports/cars.rdlx/info").Result.Content.Headers.ContentType.MediaType);
+            Assert.Equal(HttpStatusCode.NotFound, client.GetAsync("/owin/reporting/reports/missing.rdlx/info").Result.StatusCode);
+            var language = new HttpRequestMessage(HttpMethod.Get, "/owin/reporting/language");
+            language.Headers.Add("Accept-Language", "de-DE");
+            Assert.Contains("de-DE", Text(client.SendAsync(language).Result, HttpStatusCode.OK));
+            Assert.Contains("\"errorCode\":\"NoLicense\"", Text(client.PostAsync("/owin/reporting/reports/cars.rdlx/render", Settings()).Result, HttpStatusCode.InternalServerError));
+        }
+
+        [Fact]
+        public void SectionReport_ViewerPageRegistersTheReportForItsHandlers()
+        {
+            // Section.aspx hands the viewer a section report built in code: the page names it by the viewer's id, and the
+            // handlers find it there (a section report's exports).
+            var page = Text(client.GetAsync("/Section.aspx").Result, HttpStatusCode.OK);
+            var at = page.IndexOf("reportID: '") + 11;
+            var id = page.Substring(at, page.IndexOf('\'', at) - at);
+            Assert.StartsWith("$ReportInstance_ArWebViewerDiv_viewer_", id);
+            var info = Text(client.GetAsync($"/api/reporting/reports/{Uri.EscapeDataString(id)}/info").Result, HttpStatusCode.OK);
+            Assert.Contains("\"Type\":0", info);
+            Assert.Contains("\"Rtf\"", info);
+        }
+    }
+}
