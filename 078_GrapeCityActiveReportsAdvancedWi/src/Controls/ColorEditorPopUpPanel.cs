@@ -13,6 +13,7 @@ using SystemColors = System.Drawing.SystemColors;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 {
+    using ColorEditor = GrapeCity.ActiveReports.Design.Advanced.Controls.ColorEditorControl;
 	internal class ColorEditorPopUpPanel : PopUpPanel
 	{
 		internal Action ClickAction;

@@ -17,6 +17,7 @@ using SelectionService = System.ComponentModel.Design.ISelectionService;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 {
+    using FlatToolBoxControl = GrapeCity.ActiveReports.Design.Advanced.Controls.FlatToolBox;
     internal partial class FlatRibbonTitleControl : UserControl, IColorScheme
     {
         #region Fieds

@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Viewer.Win.Controls;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 {
+    using ResizeGrip = GrapeCity.ActiveReports.Design.Advanced.Controls.PassThroughPictureBox;
 	partial class StatusBarControl
 	{
 		/// <summary> 
@@ -55,7 +56,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 			this.gridBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.DropDownButton(false, 3, 0);
 			this.gridSettingsBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.DropDownButton(false, 3, 0);
 			this.zoomStatusBarPanel = new GrapeCity.ActiveReports.Advanced.Win.Controls.ZoomStatusBarControl();
-			this.resizeCorner = new GrapeCity.ActiveReports.Advanced.Win.Internal.ResizeGrip();
+			this.resizeCorner = new ResizeGrip();
 			this.toolTip = new System.Windows.Forms.ToolTip(this.components);
 			this.mainPanel.SuspendLayout();
 			this.toolModePanel.SuspendLayout();

@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 { 
+    using TitleLabel = GrapeCity.ActiveReports.Design.Advanced.Controls.PassThroughLabel;
     using System;
     using System.Windows.Forms;
     using System.Drawing;

@@ -9,9 +9,16 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {
+    using SteppedGrouping = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixRowGroupingViewModel;
+    using RowGrouping2 = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TableGroupingViewModel;
+    using WizardManager = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
+    using MsSqlConnectionViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.MsSqlConnectionViewModel;
+    using MySqlConnectionViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.MySqlConnectionViewModel;
+    using PgSqlConnectionViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PgSqlConnectionViewModel;
+    using SqliteConnectionViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.SqliteConnectionViewModel;
     partial class DataBindingWizard : Form
     {
-        private readonly WizardViewModelManager _manager;
+        private readonly IWizardManager _manager;
         private readonly DesignControlFactory _ui;
         private Button _helpButton;
         private Button _backButton;
@@ -34,7 +41,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
         /// </summary>
         private int _backGapColumnStyleIndex;
 
-        public DataBindingWizard(WizardViewModelManager manager, DesignControlFactory ui)
+        public DataBindingWizard(IWizardManager manager, DesignControlFactory ui)
         {
             _manager = manager;
             _ui = ui;
@@ -103,7 +110,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                                                                                         // The Web API step reuses the test-connection button
                                                                                         // as a request tester, so only its caption changes.
                                                                                         // Every other step restores the connection caption.
-                                                                                        if (page is WizardManager.WizardSteps.WebApiConnection)
+                                                                                        if (page is WizardManager.Step.WebApiConnection)
                                                                                         {
                                                                                             _testConnectionButton.Text = DataBindingWizardResources.TestRequestCaption;
                                                                                         }
@@ -312,17 +319,17 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
         /// Maps each wizard step type to a new page control, and a new page is built on every
         /// visit. A step type not listed here throws InvalidOperationException.
         /// </summary>
-        private Control CreatePage(WizardManager.IWizardStep<INotifyPropertyChanged> step)
+        private Control CreatePage(WizardManager.IStep<INotifyPropertyChanged> step)
         {
-            if (step is WizardManager.WizardSteps.NewReport newReportPage)
+            if (step is WizardManager.Step.NewReport newReportPage)
             {
                 return new ReportTypePage(newReportPage.ViewModel, _ui);
             }
-            if (step is WizardManager.WizardSteps.SampleReportStep sampleReportStep)
+            if (step is WizardManager.Step.SampleReportStep sampleReportStep)
             {
                 return new SampleReportStep(sampleReportStep.ViewModel, _ui, _buttonsPanel);
             }
-            if (step is WizardManager.WizardSteps.PageSettingsStep pageSettingsStep)
+            if (step is WizardManager.Step.PageSettingsStep pageSettingsStep)
             {
                 // Only a ReportWizard2 building an RDL dashboard gets PageSettingsPanel. Every
                 // other case, including a different active view model, gets PageSettingsView.
@@ -334,155 +341,155 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 
                 return new PageSettingsView(pageSettingsStep.ViewModel, _ui);
             }
-            if (step is WizardManager.WizardSteps.DataSource dataSourcePageS)
+            if (step is WizardManager.Step.DataSource dataSourcePageS)
             {
                 return new DataSourceSelectionPage(dataSourcePageS.ViewModel, _ui);
             }
             // Each SQL provider shares the connection-string chooser, paired with its own
             // connection panel built from the step's data source view model.
-            if (step is WizardManager.WizardSteps.SqlConnection<SqlServerConnectionModel> mssqlsConnectionPage)
+            if (step is WizardManager.Step.SqlConnection<MsSqlConnectionViewModel> mssqlsConnectionPage)
             {
                 return new ConnectionStringChooser<SqlServerConnectionModel>(mssqlsConnectionPage.ViewModel, _ui, DataBindingWizardResources.MSSQLConnectionTitle, new MsSqlConnectionPanel(mssqlsConnectionPage.ViewModel.DataSourceViewModel, _ui));
             }
-            if (step is WizardManager.WizardSteps.SqlConnection<PostgreSqlConnectionModel> pgsqlConnectionPage)
+            if (step is WizardManager.Step.SqlConnection<PgSqlConnectionViewModel> pgsqlConnectionPage)
             {
                 return new ConnectionStringChooser<PostgreSqlConnectionModel>(pgsqlConnectionPage.ViewModel, _ui, DataBindingWizardResources.PostgreSQLConnectionTitle, new PgSqlConnectionPanel(pgsqlConnectionPage.ViewModel.DataSourceViewModel, _ui));
             }
-            if (step is WizardManager.WizardSteps.SqlConnection<SqliteConnectionViewModel> sqlitesConnectionPage)
+            if (step is WizardManager.Step.SqlConnection<SqliteConnectionViewModel> sqlitesConnectionPage)
             {
                 return new ConnectionStringChooser<SqliteConnectionViewModel>(sqlitesConnectionPage.ViewModel, _ui, DataBindingWizardResources.SQLiteConnectionTitle, new SqliteConnectionPanel(sqlitesConnectionPage.ViewModel.DataSourceViewModel, _ui));
             }
-            if (step is WizardManager.WizardSteps.SqlConnection<MySqlConnectionModel> mysqlsConnectionPage)
+            if (step is WizardManager.Step.SqlConnection<MySqlConnectionViewModel> mysqlsConnectionPage)
             {
                 return new ConnectionStringChooser<MySqlConnectionModel>(mysqlsConnectionPage.ViewModel, _ui, DataBindingWizardResources.MySqlConnectionTitle, new MySqlConnectionPanel(mysqlsConnectionPage.ViewModel.DataSourceViewModel, _ui));
             }
-            if (step is WizardManager.WizardSteps.XmlConnection xmlConnectionPage)
+            if (step is WizardManager.Step.XmlConnection xmlConnectionPage)
             {
                 return new XmlConnectionPanel(xmlConnectionPage.ViewModel, _ui);
             }
-            if (step is WizardManager.WizardSteps.CsvConnection csvConnectionPage)
+            if (step is WizardManager.Step.CsvConnection csvConnectionPage)
             {
                 return new CsvConnectionPanel(csvConnectionPage.ViewModel, _ui);
             }
-            if (step is WizardManager.WizardSteps.JsonConnection jsonConnectionPage)
+            if (step is WizardManager.Step.JsonConnection jsonConnectionPage)
             {
                 return new JsonPathEditor(jsonConnectionPage.ViewModel, _ui);
             }
-            if (step is WizardManager.WizardSteps.SqlDataSets dataSetsStep)
+            if (step is WizardManager.Step.SqlDataSets dataSetsStep)
             {
                 // The title depends on the step's data source, and GetDataSetsTitle throws for any
                 // source other than the four SQL ones.
                 return new CollectionEditorBase2<QueryDesignerViewModel>(GetDataSetsTitle(dataSetsStep.DataSource), dataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryDesignerViewModel>(dataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetBase.DataSetName), false), new DataSetEditor(_ui));
             }
-            if (step is WizardManager.WizardSteps.ObjectDataSets objectDataSetsStep)
+            if (step is WizardManager.Step.ObjectDataSets objectDataSetsStep)
             {
                 return new DataClassSelectionPage(objectDataSetsStep.ViewModel,_ui);
             }
-            if (step is WizardManager.WizardSteps.JsonDataSets jsonDataSetsStep)
+            if (step is WizardManager.Step.JsonDataSets jsonDataSetsStep)
             {
                 return new CollectionEditorBase2<QueryModel>(DataBindingWizardResources.JsonDataSetsStepTitle, jsonDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryModel>(jsonDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetBase.DataSetName), false), new DataSetQueryPanel(_ui));
             }
-            if (step is WizardManager.WizardSteps.ObjectConnection objectConnectionPage)
+            if (step is WizardManager.Step.ObjectConnection objectConnectionPage)
             {
                 return new AssemblySelectionPage(objectConnectionPage.ViewModel, _ui);
             }
-            if (step is WizardManager.WizardSteps.XmlDataSets xmlDataSetsStep)
+            if (step is WizardManager.Step.XmlDataSets xmlDataSetsStep)
             {
                 return new CollectionEditorBase2<QueryModel>(DataBindingWizardResources.XmlDataSetsStepTitle, xmlDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryModel>(xmlDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetBase.DataSetName), false), new DataSetQueryPanel(_ui));
             }
-            if (step is WizardManager.WizardSteps.CsvDataSets csvDataSetsStep)
+            if (step is WizardManager.Step.CsvDataSets csvDataSetsStep)
             {
                 return new CsvDataSourceEditorControl(_ui, csvDataSetsStep.ViewModel);
             }
-            if (step is WizardManager.WizardSteps.WebApiConnection wepApiConnectionStep)
+            if (step is WizardManager.Step.WebApiConnection wepApiConnectionStep)
             {
                 return new WebApiConnectionPanel(wepApiConnectionStep.ViewModel, _ui);
             }
-            if (step is WizardManager.WizardSteps.ExcelConnection excelConnectionStep)
+            if (step is WizardManager.Step.ExcelConnection excelConnectionStep)
             {
                 return new ExcelConnectionControl(excelConnectionStep.ViewModel, _ui);
             }
-            if (step is WizardManager.WizardSteps.ExcelDataSets excelDataSetsStep)
+            if (step is WizardManager.Step.ExcelDataSets excelDataSetsStep)
             {
                 return new CollectionEditorBase2<ExcelSourceModel>(DataBindingWizardResources.ExcelDataSetsStepTitle,
                     excelDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<ExcelSourceModel>(excelDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetBase.DataSetName), false),
                     new ExcelSourceEditor(_ui, true));
             }
-            if (step is WizardManager.WizardSteps.AddDataRegion addDataRegionStep)
+            if (step is WizardManager.Step.AddDataRegion addDataRegionStep)
             {
                 return new DataRegionSelectionPanel(addDataRegionStep.ViewModel, _ui);
             }
-            if (step is WizardManager.WizardSteps.TableFields tableFieldsStep)
+            if (step is WizardManager.Step.TableFields tableFieldsStep)
             {
                 return new FieldSelector(tableFieldsStep.ViewModel, _ui,
                     DataBindingWizardResources.TableFieldsSelectDescription);
             }
-            if (step is WizardManager.WizardSteps.TablixFields tablixFieldsStep)
+            if (step is WizardManager.Step.TablixFields tablixFieldsStep)
             {
                 return new FieldSelector(tablixFieldsStep.ViewModel, _ui, DataBindingWizardResources.TablixFieldsSelectDescription);
             }
-            if (step is WizardManager.WizardSteps.TableGrouping tableGroupingStep)
+            if (step is WizardManager.Step.TableGrouping tableGroupingStep)
             {
                 return CreateTableGroupingsPage(tableGroupingStep);
             }
-            if (step is WizardManager.WizardSteps.TableColumns tableColumnsGroupingStep)
+            if (step is WizardManager.Step.TableColumns tableColumnsGroupingStep)
             {
                 return new CollectionEditorBase2<ColumnGrouping2>(DataBindingWizardResources.TableColumnsHeader, tableColumnsGroupingStep.ViewModel.Groupings, _ui,
                     new CollectionListAdapter<ColumnGrouping2>(tableColumnsGroupingStep.ViewModel.Groupings, _ui, nameof(ColumnGroupingBase.GroupName), false),
                     new TableColumnsPanel(_ui), 230);
             }
-            if (step is WizardManager.WizardSteps.TablixRowGrouping tablixRowGroupingStep)
+            if (step is WizardManager.Step.TablixRowGrouping tablixRowGroupingStep)
             {
                 return CreateTablixRowGroupingPage(tablixRowGroupingStep);
             }
-            if (step is WizardManager.WizardSteps.TablixValues tablixValuesStep)
+            if (step is WizardManager.Step.TablixValues tablixValuesStep)
             {
                 return new CollectionEditorBase2<GroupingFieldViewModel>(DataBindingWizardResources.TablixValuesHeader,
                     tablixValuesStep.ViewModel.Groupings, _ui, new CollectionListAdapter<GroupingFieldViewModel>(tablixValuesStep.ViewModel.Groupings, _ui, nameof(ColumnGroupingBase.GroupName), false),
                     new TablixValuesPanel(_ui), 230);
             }
-            if (step is WizardManager.WizardSteps.TablixColumnGrouping tablixColumnGroupingStep)
+            if (step is WizardManager.Step.TablixColumnGrouping tablixColumnGroupingStep)
             {
                 return new CollectionEditorBase2<TotalGrouping>(DataBindingWizardResources.TablixColumnGroupingHeader, tablixColumnGroupingStep.ViewModel.Groupings, _ui, new CollectionListAdapter<TotalGrouping>(tablixColumnGroupingStep.ViewModel.Groupings, _ui, nameof(ColumnGroupingBase.GroupName), false),
                     new TablixColumnGroupingsEditor(_ui, tablixColumnGroupingStep.ViewModel), 230);
             }
-            if (step is WizardManager.WizardSteps.ChartQuery chartQueryStep)
+            if (step is WizardManager.Step.ChartQuery chartQueryStep)
             {
                 return new ChartQueryPanel(chartQueryStep.ViewModel, _manager.NextCmd, _ui);
             }
             // Scatter values use field ranges, other charts single values. The two closed generic
             // types are distinct, so the order of these checks does not matter.
-            if (step is WizardManager.WizardSteps.ChartValues<ChartValueList<FieldRangeViewModel>> scatterChartValuesStep)
+            if (step is WizardManager.Step.ChartValues<ChartValueList<FieldRangeViewModel>> scatterChartValuesStep)
             {
                 // The active view model must be a ChartWizard here, otherwise the cast throws
                 // InvalidCastException. The plot type is handed to the editor.
                 return new ChartValuesEditor<FieldRangeViewModel>(scatterChartValuesStep.ViewModel, _ui, ((ChartWizard)_manager.ActiveViewModel).Model.PlotType);
             }
-            if (step is WizardManager.WizardSteps.ChartValues<ChartValueList<ChartValueViewModel>> chartValuesStep)
+            if (step is WizardManager.Step.ChartValues<ChartValueList<ChartValueViewModel>> chartValuesStep)
             {
                 return new ChartValuesEditor<ChartValueViewModel>(chartValuesStep.ViewModel, _ui, ((ChartWizard)_manager.ActiveViewModel).Model.PlotType);
             }
-            if (step is WizardManager.WizardSteps.ChartDataGroupings chartDataGroupingsStep)
+            if (step is WizardManager.Step.ChartDataGroupings chartDataGroupingsStep)
             {
                 return new ChartGroupingsPanel(chartDataGroupingsStep.ViewModel, _ui);
             }
-            if (step is WizardManager.WizardSteps.GaugeRanges gaugeRangesStep)
+            if (step is WizardManager.Step.GaugeRanges gaugeRangesStep)
             {
                 return new GaugeChartRangesEditor(gaugeRangesStep.ViewModel, _ui);
             }
-            if (step is WizardManager.WizardSteps.ReportColors reportColorsStep)
+            if (step is WizardManager.Step.ReportColors reportColorsStep)
             {
                 return new ReportColorsPage(reportColorsStep.ViewModel, _ui);
             }
-            if (step is WizardManager.WizardSteps.AISettings aiSettingsStep)
+            if (step is WizardManager.Step.AISettings aiSettingsStep)
             {
                 return new FieldSelector(aiSettingsStep.ViewModel, _ui, DataBindingWizardResources.AISettingsSelectDescription);
             }
-            if (step is WizardManager.WizardSteps.AIDataRegionsSelector dataRegionsStep)
+            if (step is WizardManager.Step.AIDataRegionsSelector dataRegionsStep)
             {
                 return new AIDataRegionsPanel(_ui, dataRegionsStep.ViewModel);
             }
-            if (step is WizardManager.WizardSteps.ReportFromImage reportFromImagePage)
+            if (step is WizardManager.Step.ReportFromImage reportFromImagePage)
             {
                 return new ReportFromImagePage(reportFromImagePage.ViewModel, _ui);
             }
@@ -493,7 +500,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
         /// The table grouping page pairs a general-settings section holding the layout type with an
         /// editor for the row groupings.
         /// </summary>
-        private PageSettingsEditor<RowGrouping2> CreateTableGroupingsPage(WizardManager.WizardSteps.TableGrouping step)
+        private PageSettingsEditor<RowGrouping2> CreateTableGroupingsPage(WizardManager.Step.TableGrouping step)
         {
             return new PageSettingsEditor<RowGrouping2>(new GeneralPageSettings(DataBindingWizardResources.GeneralSettingsTitle,
                 DataBindingWizardResources.GroupSettingsTitle,
@@ -508,7 +515,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
         /// Same shape as the table grouping page, with stepped row groups in place of the layout
         /// type.
         /// </summary>
-        private PageSettingsEditor<SteppedGrouping> CreateTablixRowGroupingPage(WizardManager.WizardSteps.TablixRowGrouping step)
+        private PageSettingsEditor<SteppedGrouping> CreateTablixRowGroupingPage(WizardManager.Step.TablixRowGrouping step)
         {
             return new PageSettingsEditor<SteppedGrouping>(new GeneralPageSettings(DataBindingWizardResources.GeneralSettingsTitle,
                 DataBindingWizardResources.GroupSettingsTitle,

@@ -26,6 +26,8 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior {
+    using DecorationLayer2 = GrapeCity.ActiveReports.Design.Win.Internal.DecorationManager;
+    using TrackSelectionService = GrapeCity.ActiveReports.Design.ITrackSelectionService;
     using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
     [EditorBrowsable(EditorBrowsableState.Never)]
     public sealed class BehaviorService : IDisposable {

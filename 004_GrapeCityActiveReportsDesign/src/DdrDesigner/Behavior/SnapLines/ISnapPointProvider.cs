@@ -4,6 +4,7 @@ using PointF = System.Drawing.PointF;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SnapLines
 {
+    using SnapPoint = GrapeCity.ActiveReports.Design.Win.Internal.SnapPoint2;
     /// <summary>
     /// Supplies snap points for a move: the points that move and the fixed points they can snap to.
     /// </summary>

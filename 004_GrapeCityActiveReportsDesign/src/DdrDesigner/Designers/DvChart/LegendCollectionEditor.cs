@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using SubclassCollectionEditor = GrapeCity.ActiveReports.Design.Win.Internal.DesignCollectionEditor;
   /// <summary>
   /// Legends can be viewed and edited here, but they cannot be added, removed or reordered.
   /// </summary>

@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using SubclassCollectionEditor = GrapeCity.ActiveReports.Design.Win.Internal.DesignCollectionEditor;
   internal sealed class RuleCollectionEditor : SubclassCollectionEditor
   {
     public RuleCollectionEditor(Type type)

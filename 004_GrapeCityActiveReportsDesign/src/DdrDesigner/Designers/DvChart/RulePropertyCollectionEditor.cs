@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using SubclassCollectionEditor = GrapeCity.ActiveReports.Design.Win.Internal.DesignCollectionEditor;
   internal sealed class RulePropertyCollectionEditor : SubclassCollectionEditor
   {
     public RulePropertyCollectionEditor(Type type)

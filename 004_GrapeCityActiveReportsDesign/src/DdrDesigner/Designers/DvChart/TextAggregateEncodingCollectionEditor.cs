@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using SubclassCollectionEditor = GrapeCity.ActiveReports.Design.Win.Internal.DesignCollectionEditor;
   internal sealed class TextAggregateEncodingCollectionEditor : SubclassCollectionEditor
   {
     public TextAggregateEncodingCollectionEditor(Type type)

@@ -21,6 +21,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 {
+    using ReportItemWizard = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ReportItemWizardHelper;
     using Action = System.Action;
     /// <summary>
     /// Flat grid model of a tablix for the designer. Columns and Rows hold the header columns and
@@ -758,7 +759,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
         /// cancelled wizard gives null; an item the wizard built is returned as is, otherwise a new
         /// item gets the cell's size and default settings.
         /// </summary>
-        public ReportItem CreateCellItem(Type type, TxCell cell, ReportItemWizard.WizardResult wizardResult) {
+        public ReportItem CreateCellItem(Type type, TxCell cell, ReportItemWizard.ReportItemWizardResult wizardResult) {
 			if (wizardResult == null) {
                 return CreateCellItem(type, cell);
             }

@@ -1,3 +1,6 @@
+// The designer's clipboard service is named ClipboardDataService by the designers, the loader and the
+// report explorer that register and ask for it: the same interface.
+global using ClipboardDataService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data.IDataObjectService;
 using System;
 using System.Windows.Forms;
 

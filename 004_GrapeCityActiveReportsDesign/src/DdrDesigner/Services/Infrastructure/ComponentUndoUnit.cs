@@ -2,6 +2,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 {
+    using TransactedAddRemoveComponentChange = GrapeCity.ActiveReports.Design.Win.Internal.ComponentUndoUnit;
 	/// <summary>
 	/// Undoes adding or removing a component. Undo swaps the component between present and absent,
 	/// and the unit is named after the component's site name.

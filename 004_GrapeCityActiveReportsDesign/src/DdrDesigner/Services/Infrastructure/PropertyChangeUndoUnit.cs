@@ -3,6 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 {
+    using TransactedPropertyChange = GrapeCity.ActiveReports.Design.Win.Internal.PropertyChange;
 	/// <summary>
 	/// Undoes one member value change on a sited component. The unit is named after the member, and
 	/// Undo swaps the old and new values.

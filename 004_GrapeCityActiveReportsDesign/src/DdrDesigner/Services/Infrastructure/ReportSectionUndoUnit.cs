@@ -3,6 +3,7 @@ using System.ComponentModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 {
+    using TransactedSectionChange = GrapeCity.ActiveReports.Design.Win.Internal.PageSectionToggle;
 	sealed class ReportSectionUndoUnit : UndoService.UndoUnit
 	{
 		private readonly TransactedSectionChange sectionChange;

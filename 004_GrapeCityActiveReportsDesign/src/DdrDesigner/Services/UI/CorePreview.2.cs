@@ -26,6 +26,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 {
+    using ReportSource = GrapeCity.ActiveReports.Design.Win.Internal.DocumentData;
     using Action = System.Action;
 	internal sealed partial class CorePreview: UserControl, ICorePreview, IContextSelector
 	{

@@ -15,7 +15,6 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 	/// </summary>
 	internal class PlotTemplatesPopUpPanel : PopUpPanel
 	{
-		ScrollbarWrapper _scrollbar;
 		private Timer _timer;
 		private System.ComponentModel.IContainer components;
 		private Panel innerPanel;

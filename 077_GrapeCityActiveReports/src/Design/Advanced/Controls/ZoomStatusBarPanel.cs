@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
     internal class ZoomStatusBarPanel : UserControl
     {
         [ComponentModel.DesignerSerializationVisibility(ComponentModel.DesignerSerializationVisibility.Visible)]
-        public override Drawing.Color ForeColor
+        public override System.Drawing.Color ForeColor
         {
             get { return base.ForeColor; }
             set

@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+    using AssociatedControlGroup = GrapeCity.ActiveReports.Design.Controls.AssociatedControlGroup;
 	using System;
 	using System.Windows.Forms;
 	using ReportViewerWinForms.UI.Controls;

@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SnapLines;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Behavior.SizeMove
 {
+    using SnapResult = GrapeCity.ActiveReports.Design.Win.Internal.SnapResult;
     internal interface IDesignSurfaceConstraintsService
     {
         /// <summary>

@@ -39,6 +39,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design
 {
+    using Resources = GrapeCity.ActiveReports.Design.Resources;
 	using DesignerActionList = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
 	using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 	using Range = GrapeCity.ActiveReports.Rendering.Components.Bullet.Range;

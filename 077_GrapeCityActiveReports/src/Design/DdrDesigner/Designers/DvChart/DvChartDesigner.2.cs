@@ -6,7 +6,6 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services;
-using GrapeCity.ActiveReports.Design.DdrDesigner.UI;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;

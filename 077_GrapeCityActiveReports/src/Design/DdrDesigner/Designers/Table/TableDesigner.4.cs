@@ -417,7 +417,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 				}
 
 				args.CopyTo(values, 0);
-				if (values[0] is not int || values[1] is not Win.Internal.BorderStyleEditor.BorderStyleValue selectedStyle)
+				if (values[0] is not int || values[1] is not Win.Internal.BorderDefaults.BorderStyleElements selectedStyle)
 				{
 					return CommandStatus.CreateExecutionError("Invalid parameters");
 				}
@@ -429,7 +429,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 					transaction = designerHost.CreateTransaction();
 				}
 
-				var validatedWidth = Win.Internal.BorderStyleEditor.ValidateWidth(selectedStyle.Width);
+				var validatedWidth = Win.Internal.BorderDefaults.ValidateWidth(selectedStyle.Width);
 				Win.Internal.SelectionShape selectionShape;
 				Win.Internal.IGridDesigner gridSelection = designer;
 				if ((selection = gridSelection.GetSelection()).Columns.Length == 0 && selection.Rows.Length == 0 && selection.Cells.Length == 0)

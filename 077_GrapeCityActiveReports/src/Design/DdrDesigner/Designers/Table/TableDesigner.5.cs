@@ -182,7 +182,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 			/// is the grid index of the collection's first row, so grid row = originRow + i. Null
 			/// selections, null collections and empty collections do nothing.
 			/// </summary>
-			private static void ApplyBorderStyles(box.TableRowCollection rows, SelectionShape selection, int originRow, BorderPicker.BorderDescriptor s, string defaultWidth)
+			private static void ApplyBorderStyles(box.TableRowCollection rows, SelectionShape selection, int originRow, BorderDefaults.BorderStyleElements s, string defaultWidth)
 			{
 				if (rows == null)
 					return;
@@ -250,7 +250,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 				return flags;
 			}
 
-			private static void ApplyStylesToCell(box.TableCell cell, BorderFlags borderFlags, BorderPicker.BorderDescriptor s, string defaultWidth, PropertyDescriptor propertyDescriptor)
+			private static void ApplyStylesToCell(box.TableCell cell, BorderFlags borderFlags, BorderDefaults.BorderStyleElements s, string defaultWidth, PropertyDescriptor propertyDescriptor)
 			{
 				if (borderFlags == BorderFlags.None)
 					return;

@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Viewer;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using TabControlTitleless = GrapeCity.ActiveReports.Advanced.Win.Internal.TabSwitchControl;
 	/// <summary>
 	/// Class containing a flat tabs control.
 	/// </summary>
@@ -33,7 +34,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 		private GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton clearLibraryBtn;
 		private GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton addLibraryBtn;
 		private GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton hideLibraryBtn;
-		private GrapeCity.ActiveReports.Design.Controls.TabControlTitleless _tabControl;
+		private TabControlTitleless _tabControl;
 		private System.Windows.Forms.TabPage tabPage1;
 		private System.Windows.Forms.TabPage tabPage2;
 		private Panel _splitter1;
@@ -177,7 +178,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 			clearLibraryBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton();
 			addLibraryBtn = new GrapeCity.ActiveReports.Viewer.Win.Controls.HoverButton();
 			tooltip = new System.Windows.Forms.ToolTip();
-			_tabControl = new GrapeCity.ActiveReports.Design.Controls.TabControlTitleless();
+			_tabControl = new TabControlTitleless();
 			tabPage1 = new System.Windows.Forms.TabPage();
 			panel1 = new Panel();
 			tabPage2 = new System.Windows.Forms.TabPage();

@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             }
         }
 
-        public DataProviderInfoCollection DataProviders
+        public IList<DataProviderInfo> DataProviders
         {
             get
             {

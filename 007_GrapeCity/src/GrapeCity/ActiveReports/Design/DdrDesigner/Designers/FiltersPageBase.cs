@@ -111,17 +111,26 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             using (new ComponentUpdate(FiltersPropertyProvider.Owner,
                     FiltersPropertyProvider.PropertyDescriptor))
             {
-                // The model list is rebuilt from scratch each time, so its order and count always
-                // match the design list exactly.
-                FiltersPropertyProvider.Filters.Clear();
-
-                foreach (var filter in collection)
-                {
-                    FiltersPropertyProvider.Filters.Add(filter);
-                }
-
-                FiltersPropertyProvider.Update();
+                DoActualCollectionUpdate(collection);
             }
+        }
+
+        /// <summary>
+        /// Writes the design filters to the model (the chart's group filters page writes them to
+        /// the group instead).
+        /// </summary>
+        protected virtual void DoActualCollectionUpdate(IList<PageReportModel.Filter> collection)
+        {
+            // The model list is rebuilt from scratch each time, so its order and count always
+            // match the design list exactly.
+            FiltersPropertyProvider.Filters.Clear();
+
+            foreach (var filter in collection)
+            {
+                FiltersPropertyProvider.Filters.Add(filter);
+            }
+
+            FiltersPropertyProvider.Update();
         }
 
         #endregion

@@ -5,6 +5,7 @@ using Internal = GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.Designers.Sparkline
 {
+    using Internal = GrapeCity.ActiveReports.Design.Win.Internal;
     /// <summary>
     /// Wraps a dataset parameter so the property grid can edit its name and value in place; every
     /// write goes straight to the wrapped parameter.

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Drawing;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using DesignTextStyleEditor = GrapeCity.ActiveReports.Design.Win.Internal.TextStyleEditor;
     using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
     using TypedValueEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.TypedValueEditor;
 	[SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance", Justification = "Standard design pattern")]

@@ -12,6 +12,7 @@ using Control = System.Windows.Forms.Control;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls
 {
+    using HorizontalPanel = GrapeCity.ActiveReports.Design.Win.Internal.ColumnPanel;
     using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
     /// <summary>
     /// Editor for a line style property: a heading, then one row that holds the color and width

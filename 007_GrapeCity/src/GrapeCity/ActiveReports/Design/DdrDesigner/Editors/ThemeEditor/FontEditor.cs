@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Themes;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using Font = GrapeCity.ActiveReports.Rdl.Themes.Font;
+using Font = GrapeCity.ActiveReports.Rdl.Themes.ThemeFont;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 {
