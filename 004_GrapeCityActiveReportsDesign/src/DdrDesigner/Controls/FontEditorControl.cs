@@ -80,7 +80,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
 		/// <summary>
 		/// Font in PageReportModel with which we are working.
 		/// </summary>
-		private GrapeCity.ActiveReports.Rdl.Themes.ThemeFont _font = new GrapeCity.ActiveReports.Rdl.Themes.ThemeFont();
+		private GrapeCity.ActiveReports.Rdl.Themes.Font _font = new GrapeCity.ActiveReports.Rdl.Themes.Font();
 
 		/// <summary>
 		/// Length of sample text in listbox
@@ -229,7 +229,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
 		/// </summary>
 		/// <param name="font">A PageReportModel font.</param>
 		/// <returns>A resolved System.Drawing font style.</returns>
-		static private FontStyle ResolveFontStyle(GrapeCity.ActiveReports.Rdl.Themes.ThemeFont font)
+		static private FontStyle ResolveFontStyle(GrapeCity.ActiveReports.Rdl.Themes.Font font)
 		{
 			FontStyle fontStyle = System.Drawing.FontStyle.Regular;
 			// The style counts as italic only when it equals DefaultFontStyle ("Italic"), ignoring
@@ -608,7 +608,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
 		/// </summary>
 		/// <value>The edited font.</value>
 		[Browsable(false)]
-		internal GrapeCity.ActiveReports.Rdl.Themes.ThemeFont EditedFont
+		internal GrapeCity.ActiveReports.Rdl.Themes.Font EditedFont
 		{
 			get { return _font; }
 			set

@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Advanced
 {
+    using PassThroughPanel = GrapeCity.ActiveReports.Advanced.Win.Controls.PassThroughPanel;
 	/// <summary>
 	/// Represents a Report Designer main form.
 	/// </summary>

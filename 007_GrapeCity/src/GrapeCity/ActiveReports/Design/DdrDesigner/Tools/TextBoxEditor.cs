@@ -24,6 +24,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {
+    using RichTextEditBase = GrapeCity.ActiveReports.Design.Win.Internal.UnicodeRichTextBox;
     /// <summary>
     /// In-place rich text editor for a report item's value. It keeps the full text in ActualText,
     /// shows a shortened form in Text, and paints the item's borders over itself while it is
