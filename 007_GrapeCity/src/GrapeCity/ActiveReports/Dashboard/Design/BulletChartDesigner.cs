@@ -1355,34 +1355,34 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
             }
 
             var labelStyle = (FontProperties)DesignerCustomProperties[LabelStylePropertyName].GetValue(Component);
-			DesignerHelpers.CheckIfExpressionIsBad(labelStyle.FontColor, entries, context, "LabelStyle.FontColor", this.ReportItem);
-			DesignerHelpers.CheckIfExpressionIsBad(labelStyle.FontFamily, entries, context, "LabelStyle.FontFamily", this.ReportItem);
-			DesignerHelpers.CheckIfExpressionIsBad(labelStyle.FontSize, entries, context, "LabelStyle.FontSize", this.ReportItem);
-			DesignerHelpers.CheckIfExpressionIsBad(labelStyle.FontStyle, entries, context, "LabelStyle.FontStyle", this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(labelStyle.FontColor, entries, context, "LabelStyle.FontColor", this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(labelStyle.FontFamily, entries, context, "LabelStyle.FontFamily", this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(labelStyle.FontSize, entries, context, "LabelStyle.FontSize", this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(labelStyle.FontStyle, entries, context, "LabelStyle.FontStyle", this.ReportItem);
 
 			var targetStyle = (LineProperties)DesignerCustomProperties[TargetValueStylePropertyName].GetValue(Component);
-			DesignerHelpers.CheckIfExpressionIsBad(targetStyle.LineColor, entries, context, "TargetStyle.LineColor", this.ReportItem);
-			DesignerHelpers.CheckIfExpressionIsBad(targetStyle.LineWidth, entries, context, "TargetStyle.LineWidth", this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(targetStyle.LineColor, entries, context, "TargetStyle.LineColor", this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(targetStyle.LineWidth, entries, context, "TargetStyle.LineWidth", this.ReportItem);
 
 			var tickStyle = (LineProperties)DesignerCustomProperties[TicksStylePropertyName].GetValue(Component);
-			DesignerHelpers.CheckIfExpressionIsBad(tickStyle.LineColor, entries, context, "TicksStyle.LineColor", this.ReportItem);
-			DesignerHelpers.CheckIfExpressionIsBad(tickStyle.LineWidth, entries, context, "TicksStyle.LineWidth", this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(tickStyle.LineColor, entries, context, "TicksStyle.LineColor", this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(tickStyle.LineWidth, entries, context, "TicksStyle.LineWidth", this.ReportItem);
 
 			var currentValueColor = (ExpressionInfo)DesignerCustomProperties[ValueColorPropertyName].GetValue(Component);
 
-			DesignerHelpers.CheckIfExpressionIsBad(currentValueColor, entries, context, ValueColorPropertyName, this.ReportItem);
-			DesignerHelpers.CheckIfExpressionIsBad((ExpressionInfo)DesignerCustomProperties[MaxPropertyName].GetValue(Component), entries, context, MaxPropertyName, this.ReportItem);
-			DesignerHelpers.CheckIfExpressionIsBad((ExpressionInfo)DesignerCustomProperties[IntervalPropertyName].GetValue(Component), entries, context, IntervalPropertyName, this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(currentValueColor, entries, context, ValueColorPropertyName, this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad((ExpressionInfo)DesignerCustomProperties[MaxPropertyName].GetValue(Component), entries, context, MaxPropertyName, this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad((ExpressionInfo)DesignerCustomProperties[IntervalPropertyName].GetValue(Component), entries, context, IntervalPropertyName, this.ReportItem);
 
-			DesignerHelpers.CheckIfExpressionIsBad(Range1Boundary, entries, context, Range1ValuePropertyName, this.ReportItem);
-			DesignerHelpers.CheckIfExpressionIsBad(Range2Boundary, entries, context, Range2ValuePropertyName, this.ReportItem);
-			DesignerHelpers.CheckIfExpressionIsBad((ExpressionInfo)DesignerCustomProperties[TargetValuePropertyName].GetValue(Component), entries, context, TargetValuePropertyName, this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(Range1Boundary, entries, context, Range1ValuePropertyName, this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(Range2Boundary, entries, context, Range2ValuePropertyName, this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad((ExpressionInfo)DesignerCustomProperties[TargetValuePropertyName].GetValue(Component), entries, context, TargetValuePropertyName, this.ReportItem);
 
 			// Value is read again here and checked like the other expressions.
 			valueExpression = (ExpressionInfo)DesignerCustomProperties[ValuePropertyName].GetValue(Component);
-			DesignerHelpers.CheckIfExpressionIsBad(valueExpression, entries, context, ValuePropertyName, this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(valueExpression, entries, context, ValuePropertyName, this.ReportItem);
 
-			DesignerHelpers.CheckIfExpressionIsBad((ExpressionInfo)DesignerCustomProperties[MinPropertyName].GetValue(Component), entries, context, MinPropertyName, this.ReportItem);
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad((ExpressionInfo)DesignerCustomProperties[MinPropertyName].GetValue(Component), entries, context, MinPropertyName, this.ReportItem);
 
 
 			return entries.ToArray();

@@ -675,24 +675,24 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
             // Every design-time expression is checked the same way. The name passed with each one
             // is how the entry identifies the offending property.
             GradientProperties fillStyle = (GradientProperties)this.DesignerCustomProperties[ChartFillStylePropertyName].GetValue(Component);
-            DesignerHelpers.CheckIfExpressionIsBad(fillStyle.FillColor, entries, context, "FillStyle.FillColor", ReportItem);
-            DesignerHelpers.CheckIfExpressionIsBad(fillStyle.GradientEndColor, entries, context, "FillStyle.GradientEndColor", ReportItem);
-            DesignerHelpers.CheckIfExpressionIsBad(fillStyle.GradientStyle, entries, context, "FillStyle.GradientStyle", ReportItem);
+            GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(fillStyle.FillColor, entries, context, "FillStyle.FillColor", ReportItem);
+            GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(fillStyle.GradientEndColor, entries, context, "FillStyle.GradientEndColor", ReportItem);
+            GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(fillStyle.GradientStyle, entries, context, "FillStyle.GradientStyle", ReportItem);
 
             LineProperties lineStyle = (LineProperties)this.DesignerCustomProperties[ChartLineStylePropertyName].GetValue(Component);
-            DesignerHelpers.CheckIfExpressionIsBad(lineStyle.LineColor, entries, context, "LineStyle.LineColor", ReportItem);
-            DesignerHelpers.CheckIfExpressionIsBad(lineStyle.LineWidth, entries, context, "LineStyle.LineWidth", ReportItem);
+            GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(lineStyle.LineColor, entries, context, "LineStyle.LineColor", ReportItem);
+            GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(lineStyle.LineWidth, entries, context, "LineStyle.LineWidth", ReportItem);
 
-            DesignerHelpers.CheckIfExpressionIsBad((ExpressionInfo)this.DesignerCustomProperties[MarkerColorPropertyName].GetValue(Component), entries, context, MarkerColorPropertyName, ReportItem);
-            DesignerHelpers.CheckIfExpressionIsBad((ExpressionInfo)this.DesignerCustomProperties[MaxColumnWidthPropertyName].GetValue(Component), entries, context, MaxColumnWidthPropertyName, ReportItem);
+            GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad((ExpressionInfo)this.DesignerCustomProperties[MarkerColorPropertyName].GetValue(Component), entries, context, MarkerColorPropertyName, ReportItem);
+            GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad((ExpressionInfo)this.DesignerCustomProperties[MaxColumnWidthPropertyName].GetValue(Component), entries, context, MaxColumnWidthPropertyName, ReportItem);
 
             RangeBackdropProperties range = (RangeBackdropProperties)this.DesignerCustomProperties[RangePropertyName].GetValue(Component);
-            DesignerHelpers.CheckIfExpressionIsBad(range.Backdrop.GradientStyle, entries, context, "Range.GradientStyle", ReportItem);
-            DesignerHelpers.CheckIfExpressionIsBad(range.Backdrop.FillColor, entries, context, "Range.FillColor", ReportItem);
-            DesignerHelpers.CheckIfExpressionIsBad(range.UpperValue, entries, context, RangeBackdropProperties.MaxValuePropertyName, ReportItem);
-            DesignerHelpers.CheckIfExpressionIsBad(range.LowerValue, entries, context, RangeBackdropProperties.MinValuePropertyName, ReportItem);
+            GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(range.Backdrop.GradientStyle, entries, context, "Range.GradientStyle", ReportItem);
+            GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(range.Backdrop.FillColor, entries, context, "Range.FillColor", ReportItem);
+            GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(range.UpperValue, entries, context, RangeBackdropProperties.MaxValuePropertyName, ReportItem);
+            GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(range.LowerValue, entries, context, RangeBackdropProperties.MinValuePropertyName, ReportItem);
 
-            DesignerHelpers.CheckIfExpressionIsBad(SeriesValue, entries, context, SeriesValuePropertyName, ReportItem);
+            GrapeCity.ActiveReports.Design.Win.Internal.DesignHelpers.CheckIfExpressionIsBad(SeriesValue, entries, context, SeriesValuePropertyName, ReportItem);
             return entries.ToArray();
         }
 

@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls {
+    using ReportDesignHelpers2 = GrapeCity.ActiveReports.Advanced.Win.Internal.ReportDesignHelpers;
     using MasterReportPopUpPanel = GrapeCity.ActiveReports.Advanced.Win.Controls.MasterReportPopUpPanel;
   internal partial class FlatRibbonContainer : UserControl {
     private ColorEditorPopUpPanel _foreColorPanel;
