@@ -3,6 +3,8 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using NotSelectableButton = GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton;
+    using PassThroughPanel = GrapeCity.ActiveReports.Advanced.Win.Controls.PassThroughPanel;
     partial class TitleBar
     {
         private System.ComponentModel.IContainer components;

@@ -1,7 +1,6 @@
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Win.Controls;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
-using GrapeCity.ActiveReports.Viewer.Win.Designer;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.ComponentModel;
@@ -10,6 +9,8 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using NotSelectableButton = GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton;
+    using PassThroughPanel = GrapeCity.ActiveReports.Advanced.Win.Controls.PassThroughPanel;
     internal partial class TitleBar : UserControl, IColorScheme
     {
         /// <summary>

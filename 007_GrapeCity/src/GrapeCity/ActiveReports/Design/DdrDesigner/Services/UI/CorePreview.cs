@@ -32,6 +32,7 @@ using IFontsFactory = GrapeCity.ActiveReports.Drawing.Core.IFontsFactory;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 {
+    using Action = System.Action;
 	/// <summary>
 	/// Preview pane that rebuilds a fresh PageReport from the edited document and shows it in the
 	/// viewer; it reloads only after a designer data change has marked it out of sync.
