@@ -20,6 +20,8 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 		{
 			_model = model ?? throw new ArgumentNullException(nameof(model));
 			ServiceContainer = container ?? throw new ArgumentNullException(nameof(container));
+			// A context made without CreateViewerContext (the print helpers' own) takes the making thread's.
+			CaptureUiContext();
 		}
 
 		public IServiceContainer ServiceContainer { get; }

@@ -118,7 +118,10 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
             nativeSettings.FromPage = source.FromPage;
             nativeSettings.ToPage = source.ToPage;
             nativeSettings.PrintToFile = source.PrintToFile;
-            nativeSettings.PrinterName = source.PrinterName;
+            // A document without a native printer (off Windows) names none: .NET reads a null name as the default
+            // printer, Mono's PrinterSettings as no printer at all, so the native settings keep their default.
+            if (source.PrinterName != null)
+                nativeSettings.PrinterName = source.PrinterName;
             // An empty file name leaves the native print file name unchanged.
             if (!string.IsNullOrEmpty(source.PrintFileName))
                 nativeSettings.PrintFileName = source.PrintFileName;

@@ -24,11 +24,18 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
         {
             try
             {
-                // The HDC must be released before the Graphics is used again; the device type is
-                // read while it is held.
+                // The HDC must be released before the Graphics is used again (also when the device
+                // type can't be read); the device type is read while it is held.
                 var dc = graphics.GetHdc();
-                var deviceType = GetDeviceCaps(dc, TECHNOLOGY);
-                graphics.ReleaseHdc(dc);
+                int deviceType;
+                try
+                {
+                    deviceType = GetDeviceCaps(dc, TECHNOLOGY);
+                }
+                finally
+                {
+                    graphics.ReleaseHdc(dc);
+                }
 
                 // Raster printers and character-stream devices are both treated as printers.
                 return deviceType == DT_RASPRINTER || deviceType == DT_CHARSTREAM;

@@ -440,15 +440,23 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 
 		/// <summary>
 		/// Reads LOCALE_IMEASURE for the user's locale, where "0" means metric. If the API call
-		/// returns 0 (failure), the current region's IsMetric is used instead.
+		/// fails (returns 0, or is not there), the current region's IsMetric is used instead.
 		/// </summary>
 		private static bool IsMetricSystem()
 		{
 			const uint LOCALE_IMEASURE = 13;
-			uint lcid = GetUserDefaultLCID();
 			StringBuilder str = new StringBuilder(10);
-			if (0 == GetLocaleInfo(lcid, LOCALE_IMEASURE, str, str.Capacity))
+			try
 			{
+				uint lcid = GetUserDefaultLCID();
+				if (0 == GetLocaleInfo(lcid, LOCALE_IMEASURE, str, str.Capacity))
+				{
+					return RegionInfo.CurrentRegion.IsMetric;
+				}
+			}
+			catch (Exception e) when (e is EntryPointNotFoundException || e is DllNotFoundException)
+			{
+				// Off Windows there is no kernel32 to ask: the API fails, and the region answers as above.
 				return RegionInfo.CurrentRegion.IsMetric;
 			}
 			return str.ToString() == "0";
