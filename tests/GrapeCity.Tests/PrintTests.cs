@@ -123,9 +123,10 @@ namespace GrapeCity.Tests
             => new HashSet<string>(Directory.Exists(PdfFolder) ? Directory.GetFiles(PdfFolder, "*.pdf") : new string[0]);
 
         /// <summary>
-        /// Waits for the one new PDF that cups-pdf writes for a job and gives its text, a string a page. (The pages come
-        /// out blank: libgdiplus' PostScript print surface draws no more once the report's page renderer has drawn on
-        /// it, as a plain PrintDocument shows when a text is drawn before and after the page: only the first appears.)
+        /// Waits for the one new PDF that cups-pdf writes for a job and gives its text, a string a sheet. (The sheets come
+        /// out blank here: off Windows the library can't ask the device kind (GetDeviceCaps), so it scales the page by the
+        /// DPI that libgdiplus' PostScript surface reports (300, its Display unit being a point), and the page's content is
+        /// drawn about 300 times too large, beyond the sheet: under a 1/300 scale transform "Car1" shows.)
         /// </summary>
         private static string[] NewPdfPages(HashSet<string> before)
         {
