@@ -124,9 +124,13 @@ namespace GrapeCity.Tests
 
         /// <summary>
         /// Waits for the one new PDF that cups-pdf writes for a job and gives its text, a string a sheet. (The sheets come
-        /// out blank here: off Windows the library can't ask the device kind (GetDeviceCaps), so it scales the page by the
-        /// DPI that libgdiplus' PostScript surface reports (300, its Display unit being a point), and the page's content is
-        /// drawn about 300 times too large, beyond the sheet: under a 1/300 scale transform "Car1" shows.)
+        /// out blank here, and not for the page's scale. A section page in the default GDI mode draws its text with
+        /// DrawString in a layout rectangle; on libgdiplus' print Graphics (PageUnit Display, DpiX 300, empty
+        /// VisibleClipBounds) the glyphs land at one unit a point while the rectangle's clip is taken at one unit a
+        /// hundredth of an inch (0.72 point), so text in a rectangle lower on the sheet is clipped away: the page leaves
+        /// nothing at any scale from 1 to 1/1250, printing or not, while on a 300 DPI bitmap "Car1" shows at one inch.
+        /// With PageUnit Point the same call draws. In CrossPlatform mode the sheet shows the page right-sized, its text
+        /// drawn as images, which pdftotext cannot read.)
         /// </summary>
         private static string[] NewPdfPages(HashSet<string> before)
         {
