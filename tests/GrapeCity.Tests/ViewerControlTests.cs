@@ -122,6 +122,7 @@ namespace GrapeCity.Tests
             public readonly ToolStrip Toolbar;
             public readonly Control Pane;
             public readonly Control ErrorPanel;
+            public readonly Control Sidebar;
 
             private readonly System.Threading.SynchronizationContext _saved = System.Threading.SynchronizationContext.Current;
 
@@ -141,7 +142,14 @@ namespace GrapeCity.Tests
                 ErrorPanel.Dock = DockStyle.Top;
                 ErrorPanel.GetType().GetMethod("BindToModel").Invoke(ErrorPanel, new object[] { ViewModel.ErrorPane });
                 Api = new ViewerApi(Model, ViewModel, Context, () => { });
+                // The sidebar (thumbnails, document map ...) beside the pane, shown while the model's sidebar is not collapsed.
+                Sidebar = (Control)Create("GrapeCity.ActiveReports.Viewer.Win.Views.SidebarView", ViewModel.Sidebar);
+                Sidebar.Dock = DockStyle.Left;
+                Sidebar.Width = 220;
+                Sidebar.Visible = !ViewModel.SidebarCollapsed;
+                ((INotifyPropertyChanged)ViewModel).PropertyChanged += (s, e) => Sidebar.Visible = !ViewModel.SidebarCollapsed;
                 Form.Controls.Add(Pane);
+                Form.Controls.Add(Sidebar);
                 Form.Controls.Add(ErrorPanel);
                 Form.Controls.Add(Toolbar);
                 Form.Show();
@@ -269,6 +277,225 @@ namespace GrapeCity.Tests
                 var firstText = File.ReadAllText(first.FullName).Replace("<br />", "");
                 Assert.Contains("Car1", firstText);
                 Assert.DoesNotContain("Car60", firstText);
+            }
+        }
+
+        [Fact]
+        public void ZoomInAndOutChangeTheZoomTheToolbarShows() => OnUiThread(ZoomInAndOutChangeTheZoomTheToolbarShowsOnItsThread);
+
+        private static void ZoomInAndOutChangeTheZoomTheToolbarShowsOnItsThread()
+        {
+            using (var viewer = new ViewerParts())
+            {
+                viewer.Api.LoadDocument(CarsDocument(40));
+                Pump(() => viewer.Model.Report?.LoadState == LoadState.Completed && viewer.Page == 0);
+                var zoomBox = ((ToolStripControlHost)viewer.Item("tstbCurrentZoom")).Control;
+                double start = viewer.Model.CurrentPane.ZoomValue;
+                string shown = zoomBox.Text;
+
+                viewer.Item("tsbZoomIn").PerformClick();
+                Pump(() => viewer.Model.CurrentPane.ZoomValue > start && zoomBox.Text != shown);
+                double zoomedIn = viewer.Model.CurrentPane.ZoomValue;
+                Assert.True(zoomedIn > start);
+                Assert.Equal(viewer.ViewModel.Toolbar.ZoomValue, zoomBox.Text);
+                Assert.NotEqual(shown, zoomBox.Text);
+
+                viewer.Item("tsbZoomOut").PerformClick();
+                viewer.Item("tsbZoomOut").PerformClick();
+                Pump(() => viewer.Model.CurrentPane.ZoomValue < start);
+                Assert.True(viewer.Model.CurrentPane.ZoomValue < start);
+                Assert.Equal(viewer.ViewModel.Toolbar.ZoomValue, zoomBox.Text);
+            }
+        }
+
+        [Fact]
+        public void ThumbnailsShowEveryPageAndGoToTheChosenOne() => OnUiThread(ThumbnailsShowEveryPageAndGoToTheChosenOneOnItsThread);
+
+        private static void ThumbnailsShowEveryPageAndGoToTheChosenOneOnItsThread()
+        {
+            using (var viewer = new ViewerParts())
+            {
+                viewer.Api.LoadDocument(CarsDocument(120));
+                Pump(() => viewer.Model.Report?.LoadState == LoadState.Completed && viewer.Page == 0);
+                int pages = viewer.Model.Document.PageCount.Value;
+
+                // The toolbar's sidebar button opens the sidebar on its thumbnails tab.
+                viewer.Item("tsbToogleSidebar").PerformClick();
+                Pump(() => viewer.Sidebar.Visible);
+                Assert.True(viewer.Sidebar.Visible);
+                var thumbs = Descendants(viewer.Sidebar).Single(c => c.GetType().Name == "ThumbnailViewer");
+                Pump(() => thumbs.Visible && (int)thumbs.GetType().GetProperty("PageCount").GetValue(thumbs) == pages);
+                Assert.True(thumbs.Visible);
+                Assert.Equal(pages, (int)thumbs.GetType().GetProperty("PageCount").GetValue(thumbs));
+
+                // A thumbnail is the page drawn small: more than its paper colour.
+                var getter = (Func<int, Image>)thumbs.GetType().GetProperty("PageGetter").GetValue(thumbs);
+                var thumb = (Bitmap)getter(1);
+                Assert.NotNull(thumb);
+                var paper = thumb.GetPixel(0, 0);
+                Assert.Contains(Enumerable.Range(0, thumb.Width).SelectMany(x => Enumerable.Range(0, thumb.Height).Select(y => thumb.GetPixel(x, y))), p => p.ToArgb() != paper.ToArgb());
+
+                // Clicking a later thumbnail in view goes to its page.
+                var indexAt = thumbs.GetType().GetMethod("IndexFromPoint", BindingFlags.Instance | BindingFlags.NonPublic);
+                var hits = Enumerable.Range(0, thumbs.Height / 4).SelectMany(y => Enumerable.Range(0, thumbs.Width / 4).Select(x => new Point(x * 4, y * 4)))
+                    .Select(p => new { Point = p, Index = (int)indexAt.Invoke(thumbs, new object[] { p.X, p.Y }) }).Where(h => h.Index > 0).ToList();
+                Assert.NotEmpty(hits);
+                var chosen = hits.Last();
+                typeof(Control).GetMethod("OnMouseDown", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(thumbs, new object[] { new MouseEventArgs(MouseButtons.Left, 1, chosen.Point.X, chosen.Point.Y, 0) });
+                Pump(() => viewer.Page == chosen.Index);
+                Assert.Equal(chosen.Index, viewer.Page);
+            }
+        }
+
+        [Fact]
+        public void DocumentMapListsTheGroupHeadersAndGoesToTheirPage() => OnUiThread(DocumentMapListsTheGroupHeadersAndGoesToTheirPageOnItsThread);
+
+        private static void DocumentMapListsTheGroupHeadersAndGoesToTheirPageOnItsThread()
+        {
+            // Cars by make, each make's group header adding its text box's value as the page's bookmark.
+            var cars = new DataTable();
+            cars.Columns.Add("Make");
+            cars.Columns.Add("Model");
+            for (int make = 1; make <= 4; make++)
+                for (int i = 1; i <= 40; i++)
+                    cars.Rows.Add("Make" + make, "Car" + i);
+            var section = new SectionReport();
+            var header = (GroupHeader)section.Sections.Add(SectionType.GroupHeader, "ghMake");
+            var detail = (Detail)section.Sections.Add(SectionType.Detail, "Detail");
+            section.Sections.Add(SectionType.GroupFooter, "gfMake");
+            header.DataField = "Make";
+            var makeBox = new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = "txtMake", DataField = "Make", Location = new PointF(0, 0), Size = new SizeF(2, 0.25f) };
+            header.Controls.Add(makeBox);
+            header.Format += (s, e) => header.AddBookmark(makeBox.Text);
+            detail.Height = 0.3f;
+            detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = "txtModel", DataField = "Model", Location = new PointF(0, 0), Size = new SizeF(2, 0.25f) });
+            section.DataSource = cars;
+            typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(section, new object[] { false });
+
+            using (var viewer = new ViewerParts())
+            {
+                viewer.Api.LoadDocument(section.Document);
+                Pump(() => viewer.Model.Report?.LoadState == LoadState.Completed && viewer.Page == 0);
+                viewer.Item("tsbToogleSidebar").PerformClick();
+                Pump(() => viewer.Sidebar.Visible);
+                var tocButton = Descendants(viewer.Sidebar).OfType<ToolStrip>().SelectMany(t => t.Items.Cast<ToolStripItem>()).Single(i => i.Name == "btnToc");
+                tocButton.PerformClick();
+                var map = (TreeView)Descendants(viewer.Sidebar).Single(c => c.GetType().Name == "TocView");
+                Pump(() => map.Visible && map.Nodes.Count == 4);
+                Assert.True(map.Visible);
+                Assert.Equal(new[] { "Make1", "Make2", "Make3", "Make4" }, map.Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+                // Choosing an entry goes to the page its group starts on.
+                var make3 = map.Nodes[2];
+                int make3Page = ((GrapeCity.ActiveReports.Rendering.Components.ToC.TocTreeNode)make3.Tag).Page - 1;
+                Assert.True(make3Page > 0);
+                map.SelectedNode = make3;
+                Pump(() => viewer.Page == make3Page);
+                Assert.Equal(make3Page, viewer.Page);
+                Assert.Equal(section.Document.Bookmarks.Cast<GrapeCity.ActiveReports.Document.Section.Bookmark>().Single(b => b.Label == "Make3").PageNumber - 1, viewer.Page);
+            }
+        }
+
+        /// <summary>What the program hands the export dialog for its viewer (the designer's ExportViewerFactory): the viewer's own export calls.</summary>
+        private sealed class ExportViewer : GrapeCity.ActiveReports.Viewer.Win.Internal.Export.IExportViewer
+        {
+            private readonly ViewerParts _viewer;
+            public readonly List<Exception> Errors = new List<Exception>();
+
+            public ExportViewer(ViewerParts viewer) => _viewer = viewer;
+
+            public void Export(GrapeCity.ActiveReports.Export.IDocumentExport export, FileInfo file) => _viewer.Api.Export(export, file, string.Empty);
+            public int Refused;
+
+            /// <summary>The viewer's export; the filter's own licence check refuses it, so the test then begins behind it (as ExppdfTests does).</summary>
+            public void Export(GrapeCity.ActiveReports.Export.IDocumentExport export, FileStream stream)
+            {
+                try { _viewer.Api.Export(export, stream, string.Empty); }
+                catch (LicenseException)
+                {
+                    Refused++;
+                    export.GetType().GetMethod("ExportCore", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(export, new object[] { _viewer.Api.Document, stream, null });
+                }
+            }
+            public void Render(GrapeCity.ActiveReports.Extensibility.Rendering.IRenderingExtension export, GrapeCity.ActiveReports.Extensibility.Rendering.IO.StreamProvider streamProvider, System.Collections.Specialized.NameValueCollection settings)
+                => _viewer.Api.Render(export, streamProvider, settings);
+            public GrapeCity.ActiveReports.Document.SectionDocument Document => _viewer.Api.Document;
+            public bool CanExport => _viewer.Api.CanExport;
+            public IWin32Window Owner => _viewer.Form;
+            public void HandleError(Exception exception) => Errors.Add(exception);
+        }
+
+        private static object Member(object item, string name) => item.GetType().GetProperty(name).GetValue(item);
+
+        /// <summary>
+        /// The viewer's export dialog (what the flat viewer's Export button opens in the designer) offers the section
+        /// formats; PDF and a file name chosen in its save dialog write the viewer's document there.
+        /// </summary>
+        [Fact]
+        public void ExportDialogWritesTheViewersDocumentAsPdf() => OnUiThread(ExportDialogWritesTheViewersDocumentAsPdfOnItsThread);
+
+        private static void ExportDialogWritesTheViewersDocumentAsPdfOnItsThread()
+        {
+            var target = Path.Combine(Path.GetTempPath(), "viewercontrol-export.pdf");
+            File.Delete(target);
+            using (var viewer = new ViewerParts())
+            using (var dialog = new GrapeCity.ActiveReports.Viewer.Win.Internal.Export.ExportForm())
+            {
+                viewer.Api.LoadDocument(CarsDocument(60));
+                Pump(() => viewer.Model.Report?.LoadState == LoadState.Completed && viewer.Page == 0);
+                var exportViewer = new ExportViewer(viewer);
+                var formats = (ComboBox)Descendants(dialog).Single(c => c.Name == "cboExportFormat");
+                var saveDialog = (SaveFileDialog)typeof(GrapeCity.ActiveReports.Viewer.Win.Internal.Export.ExportForm).GetField("dlgSaveFile", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(dialog);
+                var offered = new List<string>();
+                var steps = new List<string>();
+                bool chosen = false, saved = false;
+                var end = DateTime.UtcNow.AddMinutes(1);
+                Form FileDialogForm() => (Form)typeof(FileDialog).GetField("form", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(saveDialog);
+                // The user picks PDF and OK, then names the file in the save dialog and saves.
+                var user = new Timer { Interval = 200 };
+                user.Tick += (s, e) =>
+                {
+                    if (DateTime.UtcNow > end)
+                    {
+                        steps.Add("timeout");
+                        user.Stop();
+                        FileDialogForm()?.Close();
+                        dialog.DialogResult = DialogResult.Cancel;
+                    }
+                    else if (!chosen && dialog.Visible && formats.Items.Count > 0)
+                    {
+                        chosen = true;
+                        offered.AddRange(formats.Items.Cast<object>().Select(i => i.ToString() + (string)Member(i, "Extension") + Member(i, "Enabled")));
+                        formats.SelectedItem = formats.Items.Cast<object>().FirstOrDefault(i => (string)Member(i, "Extension") == ".pdf" && (bool)Member(i, "Enabled"));
+                        steps.Add("format " + formats.SelectedItem);
+                        if (formats.SelectedItem == null) { dialog.DialogResult = DialogResult.Cancel; return; }
+                        // Clicked once the tick has returned: a timer does not tick again while its handler runs, and OK opens the save dialog.
+                        dialog.BeginInvoke((Action)(() => Descendants(dialog).OfType<Button>().Single(b => b.Name == "btnOK").PerformClick()));
+                    }
+                    else if (chosen && !saved && FileDialogForm()?.Visible == true)
+                    {
+                        saved = true;
+                        steps.Add("save dialog");
+                        ((ComboBox)typeof(FileDialog).GetField("fileNameComboBox", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(saveDialog)).Text = Path.GetFileName(target);
+                        var save = (Button)typeof(FileDialog).GetField("openSaveButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(saveDialog);
+                        save.BeginInvoke((Action)(() => save.PerformClick()));
+                    }
+                };
+                saveDialog.InitialDirectory = Path.GetDirectoryName(target);
+                user.Start();
+                try { dialog.Show(viewer.Form, exportViewer, GrapeCity.ActiveReports.Viewer.Win.Internal.Export.ExportForm.ReportType.Section); }
+                finally { user.Stop(); }
+
+                Assert.True(chosen, string.Join("; ", steps));
+                Assert.True(saved, string.Join("; ", steps) + " offered: " + string.Join(", ", offered));
+                Assert.Empty(exportViewer.Errors);
+                Assert.Equal(1, exportViewer.Refused);
+                Assert.True(File.Exists(target));
+                using (var pdf = UglyToad.PdfPig.PdfDocument.Open(target))
+                {
+                    Assert.Equal(viewer.Model.Document.PageCount.Value, pdf.NumberOfPages);
+                    Assert.Contains("Car1", pdf.GetPage(1).Text);
+                }
             }
         }
     }

@@ -65,7 +65,8 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
         }
 
         /// <summary>
-        /// Returns null on any load failure, so callers must check for null rather than catch.
+        /// Where the named export assembly does not load, the filters are looked up in this library's own assembly,
+        /// which holds them all in this build; callers check the type they get for null.
         /// </summary>
         protected static Assembly LoadAssembly(string name)
         {
@@ -76,7 +77,7 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Internal.Export
             catch (Exception)
             {
             }
-            return null;
+            return typeof(Export).Assembly;
         }
     }
 }
