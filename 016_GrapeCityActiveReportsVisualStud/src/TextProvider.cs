@@ -1,3 +1,4 @@
+using IServiceProvider = System.IServiceProvider;
 using System;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions;
 using Microsoft.VisualStudio.Shell;
 using System.IO;
 
-using ProjectHelper_ = GrapeCity.ActiveReports.VisualStudio.Tools.ProjectHelper;
+using ProjectHelper_ = GrapeCity.ActiveReports.VisualStudio.ProjectHelper;
 
 namespace GrapeCity.ActiveReports.VisualStudio.CodeBasedIntegration
 {

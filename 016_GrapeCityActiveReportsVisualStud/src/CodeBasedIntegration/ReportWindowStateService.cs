@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.VisualStudio.Core.Scripting;
 using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;

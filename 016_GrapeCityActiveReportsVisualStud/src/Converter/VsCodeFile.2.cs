@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
                 if ((item as DteProjectItemAdapter)!.CurrentItem is not ProjectItem projectItem)
                     continue;
 
-                Document doc = null;
+                EnvDTE.Document doc = null;
                 try
                 {
                     // Reading Document or Saved can raise a COMException for some items; the code
@@ -104,7 +104,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter
                 {
                     // When the file will be rewritten, an open editor is closed so it can't keep
                     // stale text, and the save step is skipped for that item.
-                    if (_processingMode == ProcessingMode.ReportOnly || _inner.RequiredTextualReplacements)
+                    if (_processingMode == ProcessingMode.FullUpdate || _inner.RequiredTextualReplacements)
                     {
                         doc.Close(vsSaveChanges.vsSaveChangesPrompt);
                         continue;

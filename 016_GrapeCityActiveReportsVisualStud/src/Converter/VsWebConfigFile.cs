@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using VSLangProj;
 using EnvDTE;
-using GrapeCity.ActiveReports.VisualStudio.Extensibility;
 using Microsoft.VisualStudio.Shell;
 using GrapeCity.ActiveReports.VisualStudio.Tools;
 using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.Adapters;

@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.VisualStudio.Converter.Adapters;
-using GrapeCity.ActiveReports.VisualStudio.Converter.Tools;
 using GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.Adapters;
 using Microsoft.VisualStudio.Shell;
 using System;

@@ -12,7 +12,7 @@ using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using DataObject = System.Windows.Forms.DataObject;
 using IDataObject = Microsoft.VisualStudio.OLE.Interop.IDataObject;
-using GrapeCity.ActiveReports.VisualStudio.Properties;
+using IServiceProvider = System.IServiceProvider;
 
 namespace GrapeCity.ActiveReports.VisualStudio.Editor
 {

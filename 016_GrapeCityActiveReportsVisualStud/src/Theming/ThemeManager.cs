@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using GrapeCity.ActiveReports.Viewer.Win.Theming;
 using Microsoft.VisualStudio.PlatformUI;
 

@@ -318,7 +318,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Tools
 			if (project == null) yield break;
 
 			// If it's a solution folder, recursively go through its child projects
-			if (project.Kind == EnvDTE.Constants.vsProjectKindSolutionFolder)
+			if (project.Kind == EnvDTE80.ProjectKinds.vsProjectKindSolutionFolder)
 			{
 				// Yield all sub-projects within the solution folder
 				if (project.ProjectItems == null)
@@ -337,7 +337,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Tools
 			yield return project;
 		}
 
-		internal static string GetItemFilePath(ProjectItem projectItem)
+		internal static string GetItemFilePath(this ProjectItem projectItem)
 		{
 			string path = null;
 			ThreadHelper.ThrowIfNotOnUIThread("GetItemFilePath");
@@ -366,7 +366,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Tools
 			return path;
 		}
 
-		internal static IEnumerable<string> GetItemFilePaths(ProjectItem projectItem)
+		internal static IEnumerable<string> GetItemFilePaths(this ProjectItem projectItem)
 		{
 			ThreadHelper.ThrowIfNotOnUIThread("GetItemFilePaths");
 			// Probes index zero to learn whether this item's FileNames is zero- or one-based, then

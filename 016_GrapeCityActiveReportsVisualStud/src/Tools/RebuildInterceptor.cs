@@ -1,3 +1,4 @@
+using IServiceProvider = System.IServiceProvider;
 using System;
 using System.Collections.Generic;
 using Microsoft.VisualStudio;
@@ -57,14 +58,14 @@ namespace GrapeCity.ActiveReports.VisualStudio.Tools
             }
 
             // Let the command go on to its regular handler.
-            return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+            return unchecked((int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED);
         }
 
         /// <inheritdoc />
         public int QueryStatus(ref Guid pguidCmdGroup, uint cCmds, OLECMD[] prgCmds, IntPtr pCmdText)
         {
             // This interceptor can't change a status of any command. If it would, QueryStatus would be called.
-            return VSConstants.OLECMDERR_E_NOTSUPPORTED;
+            return unchecked((int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_NOTSUPPORTED);
         }
 
         /// <summary>

@@ -1,3 +1,8 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.IO;
 using Microsoft.CodeAnalysis;
 using Microsoft.CodeAnalysis.CSharp;
@@ -12,7 +17,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Tools;
 
 internal static class RoslynExtensions
 {
-	internal static SemanticModel? TryGetSemanticModel(string filePath)
+	internal static SemanticModel? TryGetSemanticModel(this string filePath)
 	{
 		try
 		{
@@ -55,7 +60,7 @@ internal static class RoslynExtensions
 	/// Yields classes in document order, nested ones included, for both C# and VB trees, since a
 	/// project may hold either language.
 	/// </summary>
-	internal static IEnumerable<INamedTypeSymbol> GetClassSymbols(SemanticModel semanticModel)
+	internal static IEnumerable<INamedTypeSymbol> GetClassSymbols(this SemanticModel semanticModel)
 	{
 		var root = semanticModel.SyntaxTree.GetRoot();
 
@@ -77,7 +82,7 @@ internal static class RoslynExtensions
 	/// Uses only the namespace and the simple name, so a nested class "N.Outer.Inner" yields
 	/// "N.Inner" and generic arguments are dropped.
 	/// </summary>
-	internal static string? GetTypeFullName(ITypeSymbol? typeSymbol)
+	internal static string? GetTypeFullName(this ITypeSymbol? typeSymbol)
 	{
 		if (typeSymbol == null) return null;
 
@@ -94,7 +99,7 @@ internal static class RoslynExtensions
 	/// <param name="typeSymbol">The symbol whose base type to inspect.</param>
 	/// <param name="fullClassName">The fully-qualified name to compare against.</param>
 	/// <returns><see cref="ImplementationType.Direct"/> if the base type matches, <see cref="ImplementationType.Indirect"/> if a grandparent matches, or <see cref="ImplementationType.No"/> otherwise.</returns>
-	internal static ImplementationType GetInheritanceTypeForSymbol(INamedTypeSymbol typeSymbol, string fullClassName)
+	internal static ImplementationType GetInheritanceTypeForSymbol(this INamedTypeSymbol typeSymbol, string fullClassName)
 	{
 		if (typeSymbol?.BaseType == null)
 			return ImplementationType.No;
@@ -125,7 +130,7 @@ internal static class RoslynExtensions
 	/// <summary>
 	/// Parses class information from a source file using Roslyn's SyntaxTree, without requiring project context.
 	/// </summary>
-	internal static ParsedClassInfo[] ParseClassInfos(string filePath)
+	internal static ParsedClassInfo[] ParseClassInfos(this string filePath)
 	{
 		string source;
 		try
@@ -227,7 +232,7 @@ internal static class RoslynExtensions
 	/// <summary>
 	/// Checks whether any parsed class matches the specified fully-qualified name.
 	/// </summary>
-	internal static bool ContainsClassInInfos(ParsedClassInfo[] classes, string fullClassName)
+	internal static bool ContainsClassInInfos(this ParsedClassInfo[] classes, string fullClassName)
 	{
 		return classes.Any(c => c.FullName == fullClassName);
 	}
@@ -237,7 +242,7 @@ internal static class RoslynExtensions
 	/// </summary>
 	/// <param name="classes">The parsed class declarations from source code.</param>
 	/// <param name="fullClassName">The fully-qualified base class name to check for.</param>
-	internal static ImplementationType GetInheritanceTypeFromClasses(ParsedClassInfo[] classes, string fullClassName)
+	internal static ImplementationType GetInheritanceTypeFromClasses(this ParsedClassInfo[] classes, string fullClassName)
 	{
 		if (classes.Length == 0) 
 			return ImplementationType.No;
@@ -257,7 +262,7 @@ internal static class RoslynExtensions
 	/// <summary>
 	/// Searches for the first code document in the project that has a non-empty syntax root.
 	/// </summary>
-	internal static async Task<Document?> FindFirstNonEmptyCodeDocumentAsync(Project project)
+	internal static async Task<Microsoft.CodeAnalysis.Document?> FindFirstNonEmptyCodeDocumentAsync(Project project)
 	{
 		foreach (var doc in project.Documents)
 		{

@@ -50,7 +50,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter.Adapters
         public async Task SaveAllDocumentsAsync()
         {
             await ThreadHelper.JoinableTaskFactory.SwitchToMainThreadAsync();
-            foreach (Document doc in _dte.Documents)
+            foreach (EnvDTE.Document doc in _dte.Documents)
             {
                 if (!doc.Saved)
                     doc.Save();
@@ -91,7 +91,7 @@ namespace GrapeCity.ActiveReports.VisualStudio.Converter.Adapters
                 if (!WebProjectHelper.IsWebSiteProject(project))
                     continue;
                 string filePath = null;
-                if (ProjectExtensions.TryFindProjectItem(project, _dte, fileName, ref filePath))
+                if (ProjectExtensions.TryFindProjectItem(project, _dte, fileName, out filePath))
                     yield return (new DteProjectAdapter(project), filePath);
             }
         }

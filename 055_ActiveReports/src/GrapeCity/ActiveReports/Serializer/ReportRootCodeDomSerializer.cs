@@ -1,5 +1,6 @@
 using EnvDTE;
 using GrapeCity.ActiveReports.Data;
+using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using System;
@@ -253,7 +254,7 @@ namespace GrapeCity.ActiveReports.Serializer
             if (serializer == null)
                 return null;
             var reportDescriptor = SectionReportWrapper.FromObject(value);
-            var isWebProject = manager.IsWebProject();
+            var isWebProject = ProjectHelper.IsWebProject(manager);
             if (!isWebProject)
             {
                 ForceResourceProjectItem(manager);

@@ -19,6 +19,6 @@ namespace GrapeCity.ActiveReports.VisualStudio.Core.Abstractions.Adapters
         /// <summary>
         /// Each match pairs the project with a path string for the file found in it.
         /// </summary>
-        IEnumerable<(IProjectAdapter, string)> FindProjectsWithFile(string fileName);
+        IEnumerable<(IProjectAdapter Project, string FilePath)> FindProjectsWithFile(string fileName);
     }
 }
