@@ -88,5 +88,34 @@ namespace GrapeCity.Tests
             Assert.False(item.Modify(Context("Shop")));
             Assert.Equal(old, File.ReadAllText(path));
         }
+
+        // Before the integration's editor factory opens a code file in the report designer it asks whether a class
+        // in the file derives from the report's base class (DteExtensions.GetInheritanceType); with no compiler
+        // workspace for the file it reads the file's own text (RoslynExtensions), C# or VB.
+        [Fact]
+        public void CodeFilesOfReportsAreToldByTheirClassesBaseType()
+        {
+            var roslyn = typeof(ConversionContext).Assembly.GetType("GrapeCity.ActiveReports.VisualStudio.Tools.RoslynExtensions", true);
+            MethodInfo Method(string name) => roslyn.GetMethod(name, BindingFlags.Static | BindingFlags.NonPublic);
+            object Classes(string path) => Method("ParseClassInfos").Invoke(null, new object[] { path });
+            string Inheritance(string path) =>
+                Method("GetInheritanceTypeFromClasses").Invoke(null, new[] { Classes(path), "GrapeCity.ActiveReports.SectionReport" }).ToString();
+            bool Holds(string path, string fullName) => (bool)Method("ContainsClassInInfos").Invoke(null, new[] { Classes(path), fullName });
+
+            var cs = Write("Invoice.cs", "using GrapeCity.ActiveReports;\r\nnamespace Shop\r\n{\r\n\tnamespace Reports\r\n\t{\r\n" +
+                "\t\tpublic partial class Invoice : SectionReport, System.IDisposable { }\r\n\t}\r\n}\r\n");
+            Assert.Equal("Direct", Inheritance(cs));
+            Assert.True(Holds(cs, "Shop.Reports.Invoice"));
+            Assert.False(Holds(cs, "Invoice"));
+
+            var vb = Write("Orders.vb", "Imports GrapeCity.ActiveReports\r\nNamespace Shop\r\n\tPublic Class Orders\r\n" +
+                "\t\tInherits GrapeCity.ActiveReports.SectionReport\r\n\tEnd Class\r\nEnd Namespace\r\n");
+            Assert.Equal("Direct", Inheritance(vb));
+            Assert.True(Holds(vb, "Shop.Orders"));
+
+            Assert.Equal("No", Inheritance(Write("Helper.cs", "namespace Shop;\r\npublic class Helper : System.IDisposable { public void Dispose() { } }\r\n")));
+            Assert.Equal("No", Inheritance(Write("Notes.txt", "public class R : SectionReport { }")));
+            Assert.Equal("No", Inheritance(Path.Combine(_dir, "Missing.cs")));
+        }
     }
 }
