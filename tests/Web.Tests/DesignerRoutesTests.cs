@@ -53,7 +53,7 @@ namespace Web.Tests
             reports.Delete(true);
         }
 
-        private static void AssertRefused(HttpResponseMessage answer)
+        internal static void AssertRefused(HttpResponseMessage answer)
         {
             Assert.Equal(HttpStatusCode.OK, answer.StatusCode);
             Assert.Equal("text/html", answer.Content.Headers.ContentType.MediaType);
@@ -103,8 +103,8 @@ namespace Web.Tests
 
     // The classic ASP.NET site (examples/ClassicSite) as the README starts it: Mono's FastCGI server (Debian
     // mono-fastcgi-server4; xsp4 stops at start on Mono 6.8) on the site's folder, behind nginx, each on a free loopback
-    // port, driven over HTTP: the WebForms viewer's pages and the viewer's handlers (Global.asax's UseReporting), and
-    // 019's OWIN viewer middleware on the Microsoft.Owin stand-in.
+    // port, driven over HTTP: the WebForms viewer's pages and the viewer's handlers (Global.asax's UseReporting), 019's
+    // OWIN viewer middleware and 071's OWIN designer host (Startup.cs) on the Microsoft.Owin stand-in.
     public class ClassicSiteTests : IDisposable
     {
         private static readonly string Dir = Path.GetDirectoryName(typeof(ClassicSiteTests).Assembly.Location);
@@ -228,6 +228,28 @@ http {{
             language.Headers.Add("Accept-Language", "de-DE");
             Assert.Contains("de-DE", Text(client.SendAsync(language).Result, HttpStatusCode.OK));
             Assert.Contains("\"errorCode\":\"NoLicense\"", Text(client.PostAsync("/owin/reporting/reports/cars.rdlx/render", Settings()).Result, HttpStatusCode.InternalServerError));
+        }
+
+        [Fact]
+        public void OwinDesigner_Unlicensed_AnswersTheNoLicensePage_AndNeitherReadsNorSaves()
+        {
+            // 071's OWIN designer host that the site's startup maps under designer/ (OwinHttpModule runs the startup's
+            // pipeline before each handler): its licence gate answers every designer route with the no-licence page.
+            var site = Path.GetDirectoryName(File.ReadAllLines(Path.Combine(Dir, "WebHosts.path")).First(l => Path.GetFileName(l) == "ClassicSite.dll"));
+            var report = Path.Combine(site, "Reports", "cars.rdlx");
+            var before = File.ReadAllBytes(report);
+            DesignerRoutesTests.AssertRefused(client.GetAsync("/designer/reports/list").Result);
+            var content = client.GetAsync("/designer/reports/cars.rdlx/content?type=rdlx").Result;
+            DesignerRoutesTests.AssertRefused(content);
+            Assert.DoesNotContain("CarTable", content.Content.ReadAsStringAsync().Result);
+            var json = new StringContent("{\"Name\":\"cars\"}", Encoding.UTF8, "application/json");
+            DesignerRoutesTests.AssertRefused(client.PutAsync("/designer/reports/cars.rdlx/content?type=rdlx", json).Result);
+            DesignerRoutesTests.AssertRefused(client.PostAsync("/designer/reports/content?type=rdlx&name=copy", json).Result);
+            Assert.Equal(before, File.ReadAllBytes(report));
+            Assert.False(File.Exists(Path.Combine(site, "Reports", "copy.rdlx")));
+
+            // The gate stands in the designer's branch only: the viewer's handlers beside it still answer.
+            Assert.Contains("\"Name\":\"cars.rdlx\"", Text(client.GetAsync("/api/reporting/reports/cars.rdlx/info").Result, HttpStatusCode.OK));
         }
 
         [Fact]

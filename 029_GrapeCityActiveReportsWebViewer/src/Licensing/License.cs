@@ -1,5 +1,7 @@
-// 049's designer middleware (another assembly) checks its licence through this layer (its LicenseChecker).
+// 049's designer middleware (another assembly) runs on the designer core that this library compiles (its services, store
+// and LicenseChecker, on this licence layer); Designer.Tests calls those services as its routes do.
 [assembly: System.Runtime.CompilerServices.InternalsVisibleTo("GrapeCity.ActiveReports.Aspnetcore.Designer")]
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Designer.Tests")]
 namespace GrapeCity.ActiveReports.Web.Viewer.Licensing
 {
     using System;

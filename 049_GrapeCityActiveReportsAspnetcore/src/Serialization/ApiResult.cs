@@ -3,7 +3,7 @@ using System.IO;
 using System.Net;
 using System.Text.Json;
 using System.Threading.Tasks;
-using Microsoft.AspNetCore.Http;
+using System.Text;
 
 namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 {
@@ -43,30 +43,37 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
         public static ApiResult FileStream(Stream result, string mimeType = "application/json") =>
             new FileStreamResult(result, mimeType);
 
-        public async Task WriteTo(HttpResponse response)
+        /// <summary>
+        /// Writes the result through a host's response (049's HttpResponse, the OWIN designer's IOwinResponse: their
+        /// WriteTo extensions): head is given the status and the content type (null for a bodiless result) before any
+        /// body write, because headers are sent once the body starts.
+        /// </summary>
+        internal async Task WriteTo(Action<int, string> head, Stream body)
         {
-            // Status is set before any body write, because headers are sent once the body starts.
-            response.StatusCode = (int) _statusCode;
             switch (this)
             {
                 case JsonResult jsonResult:
-                    response.ContentType = "application/json";
-                    await response.WriteAsync(
+                    head((int) _statusCode, "application/json");
+                    var json = Encoding.UTF8.GetBytes(
                         JsonSerializer.Serialize(jsonResult.Result, DesignerBackend.JsonSerializerOptions));
+                    await body.WriteAsync(json, 0, json.Length);
                     break;
                 case FileBytesResult rawResult:
-                    response.ContentType = rawResult.MimeType;
+                    head((int) _statusCode, rawResult.MimeType);
                     using (var stream = new MemoryStream(rawResult.Bytes))
-                        await stream.CopyToAsync(response.Body);
+                        await stream.CopyToAsync(body);
                     break;
                 // A stream result is read from its current position, so producers should rewind it
                 // first.
                 case FileStreamResult streamResult:
-                    response.ContentType = streamResult.MimeType;
-                    await streamResult.Stream.CopyToAsync(response.Body);
+                    head((int) _statusCode, streamResult.MimeType);
+                    await streamResult.Stream.CopyToAsync(body);
                     // Disposal happens only after a full copy; if CopyToAsync throws, the stream
                     // is left open.
                     streamResult.Stream.Dispose();
+                    break;
+                default:
+                    head((int) _statusCode, null);
                     break;
             }
         }

@@ -1,5 +1,6 @@
 using GrapeCity.ActiveReports.Web.Designer;
-using Microsoft.AspNetCore.StaticFiles;
+using System.IO;
+using GrapeCity.ActiveReports.Web.Viewer.Internal;
 
 namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 {
@@ -10,15 +11,15 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 	/// </summary>
 	internal static class ImageService
 	{
-		private static readonly FileExtensionContentTypeProvider ContentTypes = new FileExtensionContentTypeProvider();
-
 		public static ApiResult GetImagesList(DataSourceContext config)
 			=> ApiResult.Json(config.resourceAdapter.ListResources(ResourceType.Image));
 
 		public static ApiResult GetImage(string imageId, DataSourceContext config)
 		{
 			var stream = config.resourceAdapter.GetResource(new ResourceInfo(imageId, ResourceType.Image)) ?? throw new ImageNotFoundException();
-			return ApiResult.FileStream(stream, ContentTypes.TryGetContentType(imageId, out var type) ? type : "application/octet-stream");
+			// The viewer's image types by extension (MimeTypes answers HTML for any other); anything else is bytes.
+			var type = MimeTypes.Ext2Mime(Path.GetExtension(imageId).ToLowerInvariant());
+			return ApiResult.FileStream(stream, type == MimeTypes.TextHtml ? "application/octet-stream" : type);
 		}
 	}
 }

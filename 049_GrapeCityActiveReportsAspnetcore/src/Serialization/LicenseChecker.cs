@@ -1,5 +1,3 @@
-extern alias GrapeCityLibrary;
-
 namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 {
 	using System;
@@ -10,7 +8,6 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
     // LicensedProduct and LicenseHelper), the same that the viewer's License checks.
     using GrapeCity.ActiveReports.Web.Viewer.Internal;
     using ProductInfo = GrapeCity.ActiveReports.Web.Viewer.Internal.LicensedProduct;
-    using ActivationState = GrapeCityLibrary::GARRITO.ActivationState;
 
     /// <summary>
     /// Decides whether the installed license grants designer rights.

@@ -36,10 +36,17 @@ namespace Microsoft.Owin.Builder
             return this;
         }
 
-        /// <summary>The middleware composed in order; past the last one the request ends with 404.</summary>
+        public AppBuilder() { }
+
+        private AppBuilder(IDictionary<string, object> properties) => Properties = properties;
+
+        /// <summary>
+        /// The middleware composed in order; past the last one the request goes to the host's default step (the
+        /// "builder.DefaultApp" property: the System.Web host's passes the request on to its handler), else ends with 404.
+        /// </summary>
         public object Build(Type returnType)
         {
-            AppFunc app = environment =>
+            AppFunc app = Properties.TryGetValue("builder.DefaultApp", out var defaultApp) && defaultApp is AppFunc host ? host : environment =>
             {
                 environment["owin.ResponseStatusCode"] = 404;
                 return Task.FromResult(0);
@@ -49,6 +56,7 @@ namespace Microsoft.Owin.Builder
             return app;
         }
 
-        public IAppBuilder New() => new AppBuilder();
+        /// <summary>A builder for a branch of this pipeline: it shares the properties, and so the host's default step.</summary>
+        public IAppBuilder New() => new AppBuilder(Properties);
     }
 }

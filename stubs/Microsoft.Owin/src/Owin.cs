@@ -36,4 +36,34 @@ namespace Owin
             return app.Use(middleware);
         }
     }
+
+    public static class MapExtensions
+    {
+        /// <summary>
+        /// Branches the pipeline: a request whose path starts with pathMatch (a whole segment) runs the branch that
+        /// configuration builds, with pathMatch moved from its path to its path base; any other goes on.
+        /// </summary>
+        public static IAppBuilder Map(this IAppBuilder app, string pathMatch, Action<IAppBuilder> configuration)
+        {
+            var branchBuilder = app.New();
+            configuration(branchBuilder);
+            var branch = (Func<IDictionary<string, object>, Task>)branchBuilder.Build(typeof(Func<IDictionary<string, object>, Task>));
+            Func<Func<IDictionary<string, object>, Task>, Func<IDictionary<string, object>, Task>> middleware = next => async environment =>
+            {
+                var path = environment.TryGetValue("owin.RequestPath", out var value) ? (string)value : "";
+                if (!path.StartsWith(pathMatch, StringComparison.OrdinalIgnoreCase) || path.Length > pathMatch.Length && path[pathMatch.Length] != '/')
+                {
+                    await next(environment);
+                    return;
+                }
+                var pathBase = environment.TryGetValue("owin.RequestPathBase", out var baseValue) ? (string)baseValue : "";
+                environment["owin.RequestPathBase"] = pathBase + pathMatch;
+                environment["owin.RequestPath"] = path.Substring(pathMatch.Length);
+                await branch(environment);
+                environment["owin.RequestPathBase"] = pathBase;
+                environment["owin.RequestPath"] = path;
+            };
+            return app.Use(middleware);
+        }
+    }
 }

@@ -20,6 +20,14 @@ namespace Microsoft.Owin
     {
         Stream Body { get; }
         IHeaderDictionary Headers { get; }
+        IReadableStringCollection Query { get; }
+    }
+
+    /// <summary>The query's values by name (case-insensitive); Get and the indexer join a name's values with commas.</summary>
+    public interface IReadableStringCollection
+    {
+        string this[string key] { get; }
+        string Get(string key);
     }
 
     public interface IOwinResponse
@@ -78,6 +86,28 @@ namespace Microsoft.Owin
             public OwinRequest(IDictionary<string, object> environment) => _environment = environment;
             public Stream Body => _environment.TryGetValue("owin.RequestBody", out var body) ? (Stream)body : Stream.Null;
             public IHeaderDictionary Headers => OwinContext.Headers(_environment, "owin.RequestHeaders");
+            public IReadableStringCollection Query =>
+                new QueryCollection(_environment.TryGetValue("owin.RequestQueryString", out var query) ? (string)query : "");
+        }
+
+        private sealed class QueryCollection : IReadableStringCollection
+        {
+            private readonly Dictionary<string, List<string>> _values = new Dictionary<string, List<string>>(StringComparer.OrdinalIgnoreCase);
+
+            public QueryCollection(string query)
+            {
+                foreach (var pair in query.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries))
+                {
+                    var at = pair.IndexOf('=');
+                    var name = Uri.UnescapeDataString((at < 0 ? pair : pair.Substring(0, at)).Replace('+', ' '));
+                    var value = at < 0 ? "" : Uri.UnescapeDataString(pair.Substring(at + 1).Replace('+', ' '));
+                    if (!_values.TryGetValue(name, out var values)) _values[name] = values = new List<string>();
+                    values.Add(value);
+                }
+            }
+
+            public string this[string key] => Get(key);
+            public string Get(string key) => _values.TryGetValue(key, out var values) ? string.Join(",", values) : null;
         }
 
         private sealed class OwinResponse : IOwinResponse

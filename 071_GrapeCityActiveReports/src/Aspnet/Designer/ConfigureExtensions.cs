@@ -1,4 +1,5 @@
 using GrapeCity.ActiveReports.Aspnet.Designer.Routing;
+using GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization;
 using GrapeCity.ActiveReports.Aspnet.Viewer;
 using GrapeCity.ActiveReports.Web.Designer;
 using GrapeCity.ActiveReports.Web.Viewer;
@@ -20,7 +21,7 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer
 
 		public static void UseReportDesigner(this IAppBuilder app, IReportDesignerBackendApi api)
 		{
-			var restEndpointsApi = DesignerContext.From(api);
+			var restEndpointsApi = DataSourceContext.Create(api);
 			// A backend without settings falls back to the defaults, which include the viewer.
 			var settings = api.Settings ?? new ReportDesignerSettings();
 

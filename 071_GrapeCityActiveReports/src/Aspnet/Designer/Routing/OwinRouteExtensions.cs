@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using System.Threading.Tasks;
 using System.Web.Routing;
 using GrapeCity.ActiveReports.Rdl.Json;
+using GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization;
 
 namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
 {
@@ -13,7 +14,7 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
 	{
 		static Regex routeArgsExp = new Regex(@"\{.+\}", RegexOptions.Compiled);
 
-		public static IAppBuilder Delete<T>(this IAppBuilder builder, string route, Func<T, ReportResponse> handler)
+		public static IAppBuilder Delete<T>(this IAppBuilder builder, string route, Func<T, ApiResult> handler)
 		{
 			// The pattern is greedy, so with two placeholders the whole span from the first brace
 			// to the last is taken and trimmed; these helpers expect exactly one route argument,
@@ -27,7 +28,7 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
 			});
 		}
 
-		public static IAppBuilder Get<T>(this IAppBuilder builder, string route, Func<T, ReportResponse> handler)
+		public static IAppBuilder Get<T>(this IAppBuilder builder, string route, Func<T, ApiResult> handler)
 		{
 			var routeArgumentName = routeArgsExp.Match(route).Groups[0].Value.Trim('{', '}');
 			return builder.MapGet(route, async context =>
@@ -37,7 +38,7 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
 			});
 		}
 
-		public static IAppBuilder Get(this IAppBuilder builder, string route, Func<ReportResponse> handler)
+		public static IAppBuilder Get(this IAppBuilder builder, string route, Func<ApiResult> handler)
 		{
 			return builder.MapGet(route, async context =>
 			{
@@ -45,7 +46,7 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
 			});
 		}
 
-		public static IAppBuilder Post<T>(this IAppBuilder builder, string route, Func<T, ReportResponse> handler)
+		public static IAppBuilder Post<T>(this IAppBuilder builder, string route, Func<T, ApiResult> handler)
 		{
 			return builder.MapPost(route, async context =>
 			{
@@ -94,6 +95,16 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
 		///  Adds support for HTTP Delete specific endpoints
 		///  </summary>
 		public static IAppBuilder MapDelete(this IAppBuilder app, string routeUri, Func<IOwinContext, Task> handler) => app.MapHttpMethod("DELETE", routeUri, handler);
+
+		/// <summary>
+		/// Writes the designer's result (its status, content type and body) to the OWIN response.
+		/// </summary>
+		public static Task WriteTo(this ApiResult result, IOwinResponse response) =>
+			result.WriteTo((status, contentType) =>
+			{
+				response.StatusCode = status;
+				if (contentType != null) response.ContentType = contentType;
+			}, response.Body);
 
 		/// <summary>
 		/// Returns the value for the named route parameter from the HttpRequest

@@ -4,6 +4,8 @@ using System.Net;
 using System.Reflection;
 using System.Text.Json;
 using System.Threading.Tasks;
+using GrapeCity.ActiveReports.Aspnetcore.Designer;
+using GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization;
 using GrapeCity.ActiveReports.Web.Designer;
 using GrapeCity.ActiveReports.Web.Viewer;
 using GrapeCity.BI.Data.DataProviders.Json;
@@ -14,17 +16,20 @@ using Owin;
 
 namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
 {
+    // The designer store's exception (the viewer has one of the same name).
+    using ReportNotFoundException = GrapeCity.ActiveReports.Web.Designer.ReportNotFoundException;
+
     internal static class ReportApiRoutes
     {
         public static void Configure(
-            IAppBuilder app, DesignerContext config, string routePrefix)
+            IAppBuilder app, DataSourceContext config, string routePrefix)
         {
             app.Use(async (context, next) =>
             {
                 // The licence is checked on every request before any route runs, so no endpoint
-                // below is reachable until the check returns Complete.
+                // below is reachable until the check returns Active.
                 LicenseChecker.LicenseState licenseState = LicenseChecker.CheckLicense();
-                if (licenseState != LicenseChecker.LicenseState.Complete)
+                if (licenseState != LicenseChecker.LicenseState.Active)
                 {
                     // InAppropriate gets the standard-licence page, and every other non-complete
                     // state gets the no-licence page.
@@ -36,7 +41,7 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
                     }
 
                     // The pipeline stops here, so next() is never called and the request does not
-                    // reach any endpoint while the licence is incomplete.
+                    // reach any endpoint while the licence is not active.
                     return;
                 }
 
@@ -107,12 +112,12 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
                 .Get(routePrefix + "/shareddatasource/list", () => SharedDataSourceService.GetSharedDataSourceList(config));
 
             // DataSource / DataSet schema retrieval endpoints
-            if (config.EnableDataDesignerEndpoints)
+            if (config.enabledDataApi)
             {
                 // These data-designer endpoints are registered only when
-                // EnableDataDesignerEndpoints is set. Without it, these paths are never mapped.
+                // the data API is enabled. Without it, these paths are never mapped.
                 app
-                    .Post(routePrefix + "/datasource/test", (DataSourceTestRequest model) => DataSourceService.TestConnection(config, model))
+                    .Post(routePrefix + "/datasource/test", (DataSourceConnection model) => DataSourceService.TestConnection(config, model))
                     .Post(routePrefix + "/dataset/schema", (DataSetSchemaRequest model) => DataSourceService.Schema(config, model))
                     .Post(routePrefix + "/datasource/schema", (DataSourceSchemaRequest model) => DataSourceService.Schema(config, model));
             }
@@ -123,9 +128,9 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
                 .Get(routePrefix + "/master-reports/{reportId}/content", (string reportId) => MasterReportService.GetReportContent(reportId, config));
 
             // Templates
-            if (config.EnableTemplateGallery)
+            if (config.allowCustomData)
             {
-                // The template routes exist only when EnableTemplateGallery is set. Otherwise,
+                // The template routes exist only when custom data is allowed. Otherwise,
                 // these paths are never mapped.
                 app
                     .Get(routePrefix + "/templates/list", () => TemplateService.GetTemplatesList(config))
@@ -143,7 +148,7 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
                 case "rdlx":
                     return ReportType.Rdlx;
                 case "rdlx-master":
-                    return ReportType.MasterRdlx;
+                    return ReportType.RdlxMaster;
                 case "rpx":
                     return ReportType.Rpx;
                 default:
@@ -189,7 +194,7 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
         static Task HandleError(IOwinContext context, System.Exception exception)
         {
             // These are the defaults for anything matched below without an explicit status: 500
-            // and UnknownError. Only the not-found branches and the XML or JSON FileNotFound codes
+            // and UnknownError. Only the not-found branches and the XML or JSON not-found codes
             // change the status.
             var status = HttpStatusCode.InternalServerError;
             var code = ErrorCode.UnknownError;
@@ -301,7 +306,7 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
         }
 
         /// <summary>
-        /// This maps XML provider codes to a designer error code and HTTP status. Only FileNotFound
+        /// This maps XML provider codes to a designer error code and HTTP status. Only a missing resource
         /// changes the status to 404, and everything else stays at 500.
         /// </summary>
         private static void GetXmlError(XmlDataProviderException.ErrorCodes errorCode, out HttpStatusCode status, out ErrorCode designerErrorCode)
@@ -309,10 +314,7 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
             status = HttpStatusCode.InternalServerError;
             switch (errorCode)
             {
-                case XmlDataProviderException.ErrorCodes.InvalidQuery:
-                    designerErrorCode = ErrorCode.InvalidQuery;
-                    break;
-                case XmlDataProviderException.ErrorCodes.FileNotFound:
+                case XmlDataProviderException.ErrorCodes.ResourceNotFound:
                     status = HttpStatusCode.NotFound;
                     designerErrorCode = ErrorCode.DataSourceNotFound;
                     break;
@@ -323,14 +325,14 @@ namespace GrapeCity.ActiveReports.Aspnet.Designer.Routing
         }
         /// <summary>
         /// This maps JSON provider codes the same way as GetXmlError. There is no InvalidQuery
-        /// case, so every code except FileNotFound becomes JsonError with status 500.
+        /// case, so every code except a missing data source becomes JsonError with status 500.
         /// </summary>
         private static void GetJsonError(JsonDataProviderException.ErrorCodes errorCode, out HttpStatusCode status, out ErrorCode designerErrorCode)
         {
             status = HttpStatusCode.InternalServerError;
             switch (errorCode)
             {
-                case JsonDataProviderException.ErrorCodes.FileNotFound:
+                case JsonDataProviderException.ErrorCodes.JsonDataSourceNotFound:
                     status = HttpStatusCode.NotFound;
                     designerErrorCode = ErrorCode.DataSourceNotFound;
                     break;
