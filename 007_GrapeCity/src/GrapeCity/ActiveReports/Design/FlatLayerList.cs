@@ -367,7 +367,7 @@ namespace GrapeCity.ActiveReports.Design
 		[Browsable(false)]
 		[EditorBrowsable(EditorBrowsableState.Never)]
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-		public Action ColorsChanged
+		public System.Action ColorsChanged
 		{
 			get => ((IObservableColorableControl)listBase).ColorsChanged;
 			set => ((IObservableColorableControl)listBase).ColorsChanged = value;

@@ -261,7 +261,7 @@ namespace GrapeCity.ActiveReports.Design
 		#endregion
 
 		#region Implementation
-		internal LayerDesigner SelectedLayer => listBase.SelectedLayer;
+		internal DdrDesigner.Designers.ReportDesigner.LayerDesigner SelectedLayer => listBase.SelectedLayer;
 
 		internal ICoreSelectionTrackService SelectionService => listBase.SelectionService;
 		

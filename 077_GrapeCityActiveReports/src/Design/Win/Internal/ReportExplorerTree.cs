@@ -1,4 +1,4 @@
-using System.Diagnostics.CodeAnalysis;
+using GrapeCity.ActiveReports.Internal.Framework;
 using System.Drawing;
 using System.Windows.Forms;
 

@@ -1090,15 +1090,4 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
     }
   }
 
-  [Serializable]
-  internal sealed class SerializedReportItemCollection : List<SerializedReportItem>
-  {
-    /// <summary>
-    /// Holds the item that was the primary selection when copied, alongside the full list.
-    /// </summary>
-    public SerializedReportItem PrimarySelection
-    {
-      get; set;
-    }
-  }
 }
