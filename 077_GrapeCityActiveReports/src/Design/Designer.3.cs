@@ -320,7 +320,7 @@ namespace GrapeCity.ActiveReports.Design
     /// </summary>
     [Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-    protected bool IsLicensed => _isEditorPane ? GrapeCity.ActiveReports.Design.Win.Internal.EditorPaneLicense.IsLicensed(this._license) : Win.Internal.DesignerLicense.IsLicensed(this._license);
+    protected bool IsLicensed => _isEditorPane ? GrapeCity.ActiveReports.Win.Internal.EditorPaneLicense.IsLicensed(this._license) : Viewer.Win.Internal.DesignerLicenseProvider.IsLicensed(this._license);
 
     private void ValidateLicense()
     {

@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Design
 	/// <summary>
 	/// Designer control that lets the user edit a Page Report definition (.rdlx).
 	/// </summary>
-	[LicenseProvider(typeof(DesignerLicense))]
+	[LicenseProvider(typeof(Viewer.Win.Internal.DesignerLicenseProvider))]
 	[ToolboxItem(true)]
 	[ToolboxBitmap(typeof(CommonResources), "CommonResources.Designer.bmp")]
 	[DescriptionResource("Desc_Designer")]

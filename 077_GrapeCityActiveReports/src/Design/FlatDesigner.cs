@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.Design
 	///  Properties for work with pageReportDesignerHost.
 	/// </summary>
 	[ToolboxItem(false), EditorBrowsable(EditorBrowsableState.Never)]
-	[LicenseProvider(typeof(DesignerLicense))]
+	[LicenseProvider(typeof(Viewer.Win.Internal.DesignerLicenseProvider))]
 	public class FlatDesigner : Designer
 	{
 		private const string ReportPartsDirectoryKey = "ReportPartsDirectory";

@@ -7,7 +7,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Themes;
-using Font = GrapeCity.ActiveReports.Rdl.Themes.Font;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System.Windows.Forms;
 using System.ComponentModel.Design;

@@ -25,7 +25,7 @@ using GrapeCity.ActiveReports.Tools;
 using GrapeCity.ActiveReports.Win;
 using GrapeCity.ActiveReports.Win.Services;
 
-using ContentAlignment = GrapeCity.ActiveReports.SectionReportModel.ContentAlignment;
+using ContentAlignment = System.Drawing.ContentAlignment;
 using FontStyle = GrapeCity.ActiveReports.Drawing.FontStyle;
 using WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode;
 using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;

@@ -1,7 +1,6 @@
 using System;
 using System.Drawing;
 using System.Text;
-using Interop = GrapeCity.ActiveReports.Design.Interop;
 using GrapeCity.ActiveReports.Design.Win;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design;

@@ -252,7 +252,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// Magenta in type images is turned transparent; with no resolver there is no image, and
 		/// EnsureImage then supplies the custom-item icon.
 		/// </summary>
-		protected virtual Image GetTypeImage(ReportItem component, ActiveReportsServiceKey resolver)
+		protected virtual Image GetTypeImage(ReportItem component, DdrDesigner.Services.Infrastructure.TypeResolver resolver)
 		{
 			if (resolver == null)
 				return null;

@@ -701,7 +701,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             SelectionService = GetService<ISelectionService>("Unable to retrieve ICoreSelectionTrackService");
             TabPagesService = ServiceProvider.GetService(typeof(ITabPagesService)) as ITabPagesService;
             UndoService = GetService<UndoService>("Unable to retrieve UndoService");
-            TypeResolver = GlobalServices.Instance.GetService(typeof(ActiveReportsServiceKey)) as ActiveReportsServiceKey;
+            TypeResolver = GlobalServices.Instance.GetService(typeof(DdrDesigner.Services.Infrastructure.TypeResolver)) as DdrDesigner.Services.Infrastructure.TypeResolver;
 
             SubscribeEvents();
             // This sets PageReport and _isFplReport before the tree is built; SelectTab relies on
@@ -763,7 +763,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         public ITextDocument DocData { get; set; }
 
-        public ActiveReportsServiceKey TypeResolver { get; set; }
+        public DdrDesigner.Services.Infrastructure.TypeResolver TypeResolver { get; set; }
 
         public CoreNotificationService NotificationService { get; set; }
 
