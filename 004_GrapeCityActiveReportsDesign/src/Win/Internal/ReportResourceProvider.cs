@@ -4,6 +4,7 @@ using System.Collections.Specialized;
 using System.IO;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Tools;
+using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
