@@ -195,6 +195,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 
         protected IServiceProvider ServiceProvider { get; }
 
+        internal Control PanelHeader(string text)
+        {
+            ChildPanelHeadingLabel header = new ChildPanelHeadingLabel(ServiceProvider);
+            header.Text = text;
+
+            // Tab index zero puts the heading first in the tab order among its siblings.
+            header.TabIndex = 0;
+            return header;
+        }
+
         internal ControlGroupHeadingLabel Header(string s)
         {
             return new ControlGroupHeadingLabel(ServiceProvider) { Text = s };
@@ -204,6 +214,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
         {
             return new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, label,
                component, propertyName);
+        }
+
+        internal TypedValueEditor Editor(object component, string propertyPath, string dataSource, string label)
+        {
+            // The label given here is added to the editor's caption, which is shown above the
+            // value.
+            var ed = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, dataSource, component, propertyPath);
+            ed.AddCaptionToLabel(label);
+            return ed;
         }
 
         internal TypedValueEditor CheckBox(object component, string propertyName, string label)
