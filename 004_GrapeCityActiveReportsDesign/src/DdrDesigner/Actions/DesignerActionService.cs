@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
     /// <summary>
     /// This field is written only by the compare-and-swap loops in the event accessors.
     /// </summary>
-    private DesignerActionListsChangedHandler listsChangedHandler;
+    private DesignerActionListsChangedEventHandler listsChangedHandler;
     private bool isDisposed;
 
     internal DesignerActionService ()
@@ -129,34 +129,34 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
       this.actionsListMap.Remove(comp, actionList);
     }
 
-    internal event DesignerActionListsChangedHandler DesignerActionListsChanged
+    internal event DesignerActionListsChangedEventHandler DesignerActionListsChanged
     {
       // Delegates are immutable, so Combine builds a new one. If another thread replaced the field
       // between the read and the exchange, the loop retries with the new value, so concurrent
       // subscriptions are not lost.
       add
       {
-        DesignerActionListsChangedHandler changedEventHandler;
-        DesignerActionListsChangedHandler comparand = this.listsChangedHandler;
+        DesignerActionListsChangedEventHandler changedEventHandler;
+        DesignerActionListsChangedEventHandler comparand = this.listsChangedHandler;
         do
         {
           changedEventHandler = comparand;
-          DesignerActionListsChangedHandler handlerratored = (DesignerActionListsChangedHandler)Delegate.Combine((Delegate) changedEventHandler, (Delegate)value);
-          comparand = System.Threading.Interlocked.CompareExchange<DesignerActionListsChangedHandler>(ref listsChangedHandler, handlerratored, changedEventHandler);
+          DesignerActionListsChangedEventHandler handlerratored = (DesignerActionListsChangedEventHandler)Delegate.Combine((Delegate) changedEventHandler, (Delegate)value);
+          comparand = System.Threading.Interlocked.CompareExchange<DesignerActionListsChangedEventHandler>(ref listsChangedHandler, handlerratored, changedEventHandler);
         }
         while (comparand != changedEventHandler);
       }
       remove
       {
-        DesignerActionListsChangedHandler changedEventHandler;
-        DesignerActionListsChangedHandler comparand = this.listsChangedHandler;
+        DesignerActionListsChangedEventHandler changedEventHandler;
+        DesignerActionListsChangedEventHandler comparand = this.listsChangedHandler;
         do
         {
           changedEventHandler = comparand;
           // Removing a handler that was never added leaves the list unchanged. Removing the last
           // handler leaves null.
-          DesignerActionListsChangedHandler handlerratored = (DesignerActionListsChangedHandler)Delegate.Remove((Delegate)changedEventHandler, (Delegate)value);
-          comparand = System.Threading.Interlocked.CompareExchange<DesignerActionListsChangedHandler>(ref listsChangedHandler, handlerratored, changedEventHandler);
+          DesignerActionListsChangedEventHandler handlerratored = (DesignerActionListsChangedEventHandler)Delegate.Remove((Delegate)changedEventHandler, (Delegate)value);
+          comparand = System.Threading.Interlocked.CompareExchange<DesignerActionListsChangedEventHandler>(ref listsChangedHandler, handlerratored, changedEventHandler);
         }
         while (comparand != changedEventHandler);
       }
@@ -169,7 +169,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
     {
       // The handler is copied to a local first, so an unsubscribe on another thread between the
       // null check and the call cannot cause a NullReferenceException.
-      DesignerActionListsChangedHandler changedEventHandler = this.listsChangedHandler;
+      DesignerActionListsChangedEventHandler changedEventHandler = this.listsChangedHandler;
       if (changedEventHandler == null)
         return;
       changedEventHandler((object)this, new DesignerActionListsChangedEventArgs(relatedComponent, changeType, actionList));

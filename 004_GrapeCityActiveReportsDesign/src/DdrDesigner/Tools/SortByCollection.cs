@@ -2,7 +2,6 @@ using GrapeCity.ActiveReports.Design.Resources.SmartPanels;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
-using GrapeCity.Utility.Designer.UITypeEditors;
 using System;
 using System.Collections;
 using System.ComponentModel;

@@ -6,7 +6,6 @@ using System.Globalization;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using GrapeCity.Enterprise.Data.DataEngine.Modeling;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;

@@ -16,7 +16,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Control
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.Enterprise.Data.Expressions.Evaluation;
-using GrapeCity.ActiveReports.Design.Support;
 using GrapeCity.ActiveReports.ReportsCore.Tools;
 using GrapeCity.ActiveReports.Expressions;
 

@@ -1,5 +1,4 @@
 using System;
-using GrapeCity.ActiveReports.Design.Extensions;
 using GrapeCity.ActiveReports.Design.Resources.SmartPanels;
 
 

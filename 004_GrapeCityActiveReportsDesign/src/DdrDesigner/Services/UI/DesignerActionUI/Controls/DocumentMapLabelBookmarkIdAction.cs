@@ -1,6 +1,5 @@
 using System;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
-using GrapeCity.ActiveReports.Design.Extensions;
 using GrapeCity.ActiveReports.Design.Resources.SmartPanels;
 using GrapeCity.ActiveReports.PageReportModel;
 

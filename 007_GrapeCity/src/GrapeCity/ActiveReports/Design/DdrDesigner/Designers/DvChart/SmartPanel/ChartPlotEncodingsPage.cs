@@ -1,9 +1,6 @@
 using System;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
-using GrapeCity.Design.Common.VisualDesign.Wizard.Common;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.WizardUI;
-using GrapeCity.Design.Common.VisualDesign.Wizard;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 
