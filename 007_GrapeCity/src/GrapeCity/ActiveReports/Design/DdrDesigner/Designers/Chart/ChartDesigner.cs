@@ -22,6 +22,8 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
 using DdrResources = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
+using DesignerActionList = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
+using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart;
 

@@ -9,7 +9,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using GrapeCity.ActiveReports.Design.DdrDesigner.DataModeling.Designers;
 using GrapeCity.ActiveReports.Rdl;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
