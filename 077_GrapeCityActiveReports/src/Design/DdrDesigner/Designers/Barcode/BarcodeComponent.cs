@@ -15,6 +15,7 @@ using GrapeCity.ActiveReports.Rendering.Components.Barcode;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
 using GrapeCity.ActiveReports.BarCodes;
 using GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors;
+using GrapeCity.ActiveReports.PageReportModel.BarCodes.DataMatrix;
 using System.Xml;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode
