@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using System.Linq;
 using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using GrapeCity.ActiveReports.Core.Rendering;
