@@ -17,6 +17,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Document;
 using GrapeCity.ActiveReports.SectionReportModel;
 using CalroRenamics.Globalization;
+using RichTextBox = GrapeCity.ActiveReports.SectionReportModel.RichTextBox;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {

@@ -6,6 +6,8 @@ using System.ComponentModel.Design.Serialization;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {
+	using DesignerNameAttribute = GrapeCity.ActiveReports.VisualStudio.Converter.DesignerNameAttribute;
+
 	/// <summary>
 	/// Adds a "Name" property to each component shown in the property grid; getting and setting go
 	/// through GetName and SetName.

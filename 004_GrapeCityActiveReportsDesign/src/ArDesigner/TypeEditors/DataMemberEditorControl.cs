@@ -17,6 +17,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 	internal sealed partial class DataMemberEditorControl : ListBox
 	{
 		private const int WM_LBUTTONDOWN = 0x0201;
+		private IWindowsFormsEditorService _edSvc;
+		private string _currentSelectedItem;
+		private readonly string noneString;
+		private System.ComponentModel.Container components = null;
 
 		public DataMemberEditorControl()
 		{
@@ -119,62 +123,6 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 			}
 			else
 				base.WndProc (ref m);
-		}
-	}
-
-	/// <summary>
-	/// Drop-down UI editor for the DataMember property - 
-	/// it lists the tables of the report's DataSet data source.
-	/// </summary>
-	[EditorBrowsableAttribute(EditorBrowsableState.Never)]
-	public sealed partial class DataMemberUIEditor : UITypeEditor
-	{
-		public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value)
-		{
-			_edSvc = provider.GetService(typeof(IWindowsFormsEditorService)) as IWindowsFormsEditorService; 
-			if(_edSvc == null)
-				return value;
-			
-			// Only a SectionReport instance can be edited; any other instance keeps the current
-			// value.
-			SectionReport section = context.Instance as SectionReport;
-			if(section == null)
-				return value;
-            IComponent comp = context.Instance as IComponent;
-            if (comp == null)
-                return value;
-
-            var service = comp.Site != null ? comp.Site.GetService(typeof(GrapeCity.ActiveReports.Design.ArDesigner.IARDesignerService)) as GrapeCity.ActiveReports.Design.ArDesigner.IARDesignerService : null;
-            // The service is optional; the list is suppressed only when it exists and hides the
-            // data-source icon.
-            if (service != null && !service.ShowDataSourceIcon)
-                return value;
-			object theDS = null;
-			theDS = section.DataSource;
-			// Only DataSet sources are listed; any other source keeps the current value.
-			if(!(theDS is DataSet))
-				return value;
-
-			DataMemberEditorControl lb = new DataMemberEditorControl();
-			lb.Start(context, _edSvc, theDS as DataSet, value as string);
-			
-			// Choosing "none", or closing with nothing selected, clears the member to an empty
-			// string rather than null.
-			if(lb.SelectedItem != null)
-			{
-				string designnone = CommonResources.DESIGNNONE;
-                string tmp = lb.SelectedItem.ToString();
-                if (tmp.CompareTo(designnone) != 0)
-                    return tmp;
-                else return string.Empty;
-			}
-			else
-                return string.Empty;
-		}
-
-		public override UITypeEditorEditStyle GetEditStyle(ITypeDescriptorContext context)
-		{
-			return System.Drawing.Design.UITypeEditorEditStyle.DropDown;
 		}
 	}
 }

@@ -27,8 +27,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
   using System.Collections.Generic;
 	using System.Windows.Forms;
   using System.Windows.Forms.Design;
-	using Binding = Controls.Design.Binding;
-internal sealed partial class SectionSurface : SurfaceItemBase, Controls.Design.IARControlSite, ISectionItem, IControlsContainerItem, IReportItem<Section>, IReportItem, IDisposable
+internal sealed partial class SectionSurface : SurfaceItemBase, GrapeCity.ActiveReports.Controls.Design.IARControlSite, ISectionItem, IControlsContainerItem, IReportItem<Section>, IReportItem, IDisposable
 	{
 		/// <summary>
 		/// Null when the host offers no inheritance service; every inheritance check then treats
