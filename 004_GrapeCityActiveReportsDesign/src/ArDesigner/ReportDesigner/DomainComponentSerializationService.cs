@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {
     using CodeDodalteVikSerializationService = System.ComponentModel.Design.Serialization.CodeDomComponentSerializationService;
+    using SafeInvoker = GrapeCity.ActiveReports.Design.Win.Internal.AssemblyResolveHelper;
 	/// <summary>
 	/// Provides object serialization and deserialization services by wrapping the CodeDOM component serialization service.
 	/// </summary>

@@ -6,6 +6,8 @@ using Internal = global::GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 {
+	using DesignerOptions = GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2;
+
 
 	/// <summary>
 	/// Horizontal ruler control
@@ -83,13 +85,13 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 
 			// we'll want to know the dpi of the graphics object
 			//
-			float fDpi = Internal.DesignerOptions.dpiX;
+			float fDpi = DesignerOptions.dpiX;
 
 			// get the page's margins in terms of control space
 			//
 			float fMarginLeft = this.m_fMarginLeft * fDpi * this.m_fZoomFactor;
 
-			float fDpi1 = Internal.DesignerOptions.dpiY;
+			float fDpi1 = DesignerOptions.dpiY;
 			// The page width scales by dpiY while the left margin uses dpiX, so the two only agree
 			// when both axes report the same resolution.
 			float fWidth = this.m_fRange * fDpi1 * this.m_fZoomFactor;
@@ -181,8 +183,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 
 			// get the graphics object dpi resolution
 			//
-			float fDpi = Internal.DesignerOptions.dpiX;
-			float fDpi1 = Internal.DesignerOptions.dpiY;
+			float fDpi = DesignerOptions.dpiX;
+			float fDpi1 = DesignerOptions.dpiY;
 
 			// get the page's margins in terms of control space
 			//

@@ -9,6 +9,14 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 {
 	partial class PaperWidthBehavior : BehaviorBase
 	{
+		// The drag state that SectionHeightBehavior shares.
+		protected DesignSurfaceView _designSurfaceView;
+		protected DecoratorLayer.IDecorationLayer _decorationLayer;
+		protected Point _mouseDownPoint;
+		protected Rectangle _dragBox;
+		protected bool _captured;
+		protected bool _active;
+
 		/// <summary>
 		/// Only the horizontal component of the drag is used: it resizes the report's print width.
 		/// </summary>

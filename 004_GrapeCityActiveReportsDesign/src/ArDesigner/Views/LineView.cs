@@ -11,6 +11,8 @@ using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 {
+	using DesignerOptions = GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2;
+
 	internal class LineView : ArControlView
 	{
 		public LineView(SectionSurface surface, IControlItem control)

@@ -10,6 +10,8 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 {
+	using DesignerOptions = GrapeCity.ActiveReports.Design.Win.Internal.GridSettings2;
+
 	/// <summary>
 	/// Design-surface view of a page break: a full-width horizontal line that can only be moved
 	/// vertically, not resized.

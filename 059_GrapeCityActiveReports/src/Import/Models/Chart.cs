@@ -32,5 +32,10 @@ namespace GrapeCity.ActiveReports.Import.Models
 		public Collection<ExpressionInfo> CustomPaletteColors = new Collection<ExpressionInfo>();
 
 		public PageBreak PageBreak = new PageBreak();
+
+		// A chart defines no nested scopes or report items.
+		public override System.Collections.IEnumerable ChildScopes => new IScopeDefinition[0];
+
+		public override System.Collections.IEnumerable ReportItemsInScope => new ReportItem[0];
 	}
 }

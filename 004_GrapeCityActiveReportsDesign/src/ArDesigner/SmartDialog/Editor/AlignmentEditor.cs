@@ -33,16 +33,16 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Editor
 		{
 			if (hasAlignment)
 			{
-				_verticalAlignmentEditor = new TypedValueEditor(this.ServiceProvider, LayoutStyle.LabelAbove, SmartPanels.Common.VerticalAlignmentLabel,
+				_verticalAlignmentEditor = new TypedValueEditor(this.ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.VerticalAlignmentLabel,
 					component, vAlignName);
-				_horizontalAlignmentEditor = new TypedValueEditor(this.ServiceProvider, LayoutStyle.LabelAbove, SmartPanels.Common.HorizontalAlignmentLabel,
+				_horizontalAlignmentEditor = new TypedValueEditor(this.ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.HorizontalAlignmentLabel,
 				component, hAlignName);
 				_horizontalAlignmentEditor.ValueChanged += OnHorizontalAlignmentValueChanged;
 				Controls.Add(this._verticalAlignmentEditor);
 				Controls.Add(this._horizontalAlignmentEditor);
 				if (hasJustify)
 				{
-					_justifyMethodEditor = new TypedValueEditor(this.ServiceProvider, LayoutStyle.LabelAbove, SmartPanels.Common.JustifyMethodLabel,
+					_justifyMethodEditor = new TypedValueEditor(this.ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.JustifyMethodLabel,
 						component, "TextJustify");
 					// Called once by hand so the justify editor starts enabled or disabled to
 					// match the current horizontal alignment.
@@ -50,7 +50,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Editor
 					Controls.Add(this._justifyMethodEditor);
 				}
 			}
-			_wrapmodeEditor = new TypedValueEditor(this.ServiceProvider, LayoutStyle.LabelAbove, SmartPanels.Common.WrapMode,
+			_wrapmodeEditor = new TypedValueEditor(this.ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.WrapMode,
 				component, "WrapMode");
 			Controls.Add(this._wrapmodeEditor);
 			// Called again here because OnResize may have run before all editors existed.

@@ -32,23 +32,23 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Editor
 		{
 			base.InitializeComponent();
 
-			_backgroundStyleEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, SmartPanels.Common.SectionBasedBackgroundStyleLabel, Component, "BackgroundStyle");
+			_backgroundStyleEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.SectionBasedBackgroundStyleLabel, Component, "BackgroundStyle");
 			_backgroundStyleEditor.ValueChanged += BackgroundStyle_ValueChanged;
 			Controls.Add(_backgroundStyleEditor);
 
-			_backColorEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, SmartPanels.Common.SectionBasedBackgroundColorLabel, Component, "BackColor");
+			_backColorEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.SectionBasedBackgroundColorLabel, Component, "BackColor");
 			Controls.Add(_backColorEditor);
 
-			_gradientStyleEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, SmartPanels.Common.SectionBasedGradientStyleLabel, Component,
+			_gradientStyleEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.SectionBasedGradientStyleLabel, Component,
 				"GradientStyle");
 			_gradientStyleEditor.Enabled = IsGradient;
 			Controls.Add(_gradientStyleEditor);
 
-			_backColor2Editor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, SmartPanels.Common.SectionBasedBackgroundColor2Label, Component, "BackColor2");
+			_backColor2Editor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.SectionBasedBackgroundColor2Label, Component, "BackColor2");
 			_backColor2Editor.Enabled = IsGradient || IsPattern;
 			Controls.Add(_backColor2Editor);
 
-			_backgroundPatternEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, SmartPanels.Common.SectionBasedBackgroundPatternLabel, Component, "BackgroundPattern");
+			_backgroundPatternEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.SectionBasedBackgroundPatternLabel, Component, "BackgroundPattern");
 			_backgroundPatternEditor.Enabled = IsPattern;
 			Controls.Add(_backgroundPatternEditor);
 

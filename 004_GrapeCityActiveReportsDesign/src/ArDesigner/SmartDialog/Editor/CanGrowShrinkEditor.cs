@@ -40,14 +40,14 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Editor
             Controls.Add(_tbHeightLabel);
             if (_allowCanGrowShrink)
             {
-                _canIncreaseBox = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, SmartPanels.Common.CanIncreaseToAccommodateContents, component, "CanGrow");
+                _canIncreaseBox = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, CommonSmartPanel.CanIncreaseToAccommodateContents, component, "CanGrow");
                 Controls.Add(_canIncreaseBox);
-                _canDecreaseBox = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, SmartPanels.Common.CanDescreaseToAccommodateContents, component, "CanShrink");
+                _canDecreaseBox = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, CommonSmartPanel.CanDescreaseToAccommodateContents, component, "CanShrink");
                 Controls.Add(_canDecreaseBox);
             }
             if (_isTextItem)
             {
-                _shrinkToFitBox = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, SmartPanels.Common.ShrinkToFit, component, "ShrinkToFit");
+                _shrinkToFitBox = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, CommonSmartPanel.ShrinkToFit, component, "ShrinkToFit");
                 Controls.Add(_shrinkToFitBox);
                 _minCondenseRateEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, SmartPanels.TextEdit.MinCondenseRateLabel, component, "MinCondenseRate");
                 Controls.Add(_minCondenseRateEditor);
