@@ -28,6 +28,8 @@ using VerticalTextAlignment = GrapeCity.ActiveReports.Drawing.VerticalTextAlignm
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 {
+	using SectionType = GrapeCity.ActiveReports.Document.Section.SectionType;
+	using PastePlacement = GrapeCity.ActiveReports.Design.Win.Internal.PasteLayout;
 	/// <summary>
 	/// Handles Report Designer specific commands. Use <see cref="ReportDesigner.ReportDesigner.CommandProcessor"/> to get instance of it.
 	/// </summary>
@@ -1236,7 +1238,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 			// delta. That returned step is what gets applied to every item.
 			SizeF delta1 = _nudgeHelper.MoveControlsAndHighlight(delta, selectedControls,
 				isPrimaryLine ? hitTestPointsLine : hitTestPoints,
-				(ignoreSnapLines ? MoveControlsOptions.IgnoreAlignLines : MoveControlsOptions.Default)
+				(ignoreSnapLines ? MoveControlsOptions.NoSnap : MoveControlsOptions.None)
 				);
 			Action<object> process = delegate
 			                         {
@@ -1697,7 +1699,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 				bool isInherited = _designer.InheritanceService != null &&
 										 _designer.InheritanceService.GetInheritanceAttribute((IComponent)_designer.Report.Sections[i]).InheritanceLevel != InheritanceLevel.NotInherited;
 
-				if (_designer.Report.Sections[i].Type == Section.SectionType.GroupHeader && !isInherited)
+				if (_designer.Report.Sections[i].Type == SectionType.GroupHeader && !isInherited)
 				{
 					// index keeps the position of the first group header found. The remapping
 					// below assumes the group headers are contiguous from there.
@@ -1795,7 +1797,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 				bool hasDetail = false;
 				foreach (object section in _designer.Report.Sections)
 				{
-					if (((Section)section).Type == Section.SectionType.Detail)
+					if (((Section)section).Type == SectionType.Detail)
 					{
 						hasDetail = true;
 						break;
@@ -2834,30 +2836,30 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 			// detail section this resolves to itself.
 			int idxOfRelatedSect = _designer.Report.Sections.Count - 1 - idxOfSect;
 
-			GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems.SelectionType selType = GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems.SelectionType.Section;
+			GrapeCity.ActiveReports.Design.SelectionType selType = GrapeCity.ActiveReports.Design.SelectionType.Section;
 
 			Section relatedSect = _designer.Report.Sections[idxOfRelatedSect];
 			string relatedSectName = relatedSect.Name;
 
 			switch (sect.Type)
 			{
-				case Section.SectionType.ReportHeader:
-				case Section.SectionType.ReportFooter:
+				case SectionType.ReportHeader:
+				case SectionType.ReportFooter:
 					// The EUD layout event is always given the header's name, whichever half of
 					// the pair is being deleted.
-					selType = GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems.SelectionType.ReportSection;
+					selType = GrapeCity.ActiveReports.Design.SelectionType.ReportSection;
 					if (sect is ReportHeader)
 						relatedSectName = sect.Name;
 					break;
-				case Section.SectionType.PageHeader:
-				case Section.SectionType.PageFooter:
-					selType = GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems.SelectionType.PageSection;
+				case SectionType.PageHeader:
+				case SectionType.PageFooter:
+					selType = GrapeCity.ActiveReports.Design.SelectionType.PageSection;
 					if (sect is PageHeader)
 						relatedSectName = sect.Name;
 					break;
-				case Section.SectionType.GroupHeader:
-				case Section.SectionType.GroupFooter:
-					selType = GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems.SelectionType.GroupSection;
+				case SectionType.GroupHeader:
+				case SectionType.GroupFooter:
+					selType = GrapeCity.ActiveReports.Design.SelectionType.GroupSection;
 					if (sect is GroupHeader)
 						relatedSectName = sect.Name;
 					break;
@@ -2867,7 +2869,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 
 			// Deleting a non-detail section also deletes its partner, so both names are shown in
 			// the confirmation prompt.
-			if (sect.Type != Section.SectionType.Detail && DeletePrompt.CheckIfUserCancelledDeletion(sect.Name, relatedSect.Name))
+			if (sect.Type != SectionType.Detail && DeletePrompt.CheckIfUserCancelledDeletion(sect.Name, relatedSect.Name))
 				return;
 
 			if (_designer.EUDService != null)
@@ -2884,9 +2886,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 			{
 				switch (sect.Type)
 				{
-					case Section.SectionType.ReportHeader:
-					case Section.SectionType.PageHeader:
-					case Section.SectionType.GroupHeader:
+					case SectionType.ReportHeader:
+					case SectionType.PageHeader:
+					case SectionType.GroupHeader:
 						{
 							PropertyDescriptor prop = TypeDescriptor.GetProperties(_designer.Report)["Sections"];
 							_designer.ComponentChangeService.OnComponentChanging(_designer.Report, prop);
@@ -2902,9 +2904,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 							_designer.Host.DestroyComponent(sect);
 							break;
 						}
-					case Section.SectionType.GroupFooter:
-					case Section.SectionType.PageFooter:
-					case Section.SectionType.ReportFooter:
+					case SectionType.GroupFooter:
+					case SectionType.PageFooter:
+					case SectionType.ReportFooter:
 						{
 							PropertyDescriptor prop = TypeDescriptor.GetProperties(_designer.Report)["Sections"];
 							_designer.ComponentChangeService.OnComponentChanging(_designer.Report, prop);
@@ -3239,7 +3241,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 
 			if (_designer.Report != null)
 			{
-				if (_designer.Report.MasterReport && t_curSection.Type == Section.SectionType.Detail)
+				if (_designer.Report.MasterReport && t_curSection.Type == SectionType.Detail)
 					return null;
 			}
 
@@ -3351,7 +3353,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 				_designer.EUDService.OnLayoutChanging(
 					LayoutChangeType.SectionAdd,
 					SelectionType.GroupSection,
-					_designer.Report.Sections.GetNewSectionName(Section.SectionType.ReportHeader),
+					_designer.Report.Sections.GetNewSectionName(SectionType.ReportHeader),
 					null, null, null, null, ref doOperation);
 
 			if (!doOperation)
@@ -3395,7 +3397,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 				_designer.EUDService.OnLayoutChanging(
 					LayoutChangeType.SectionAdd,
 					SelectionType.PageSection,
-					_designer.Report.Sections.GetNewSectionName(Section.SectionType.PageHeader),
+					_designer.Report.Sections.GetNewSectionName(SectionType.PageHeader),
 					null, null, null, null, ref doOperation);
 
 			if (!doOperation)
@@ -3508,7 +3510,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 
 			foreach (Section section in _designer.Report.Sections)
 			{
-				if (section.Type == Section.SectionType.GroupFooter || section.Type == Section.SectionType.GroupHeader)
+				if (section.Type == SectionType.GroupFooter || section.Type == SectionType.GroupHeader)
 					return true;
 			}
 			return false;
@@ -3552,7 +3554,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 
 				Section section = _designer.SelectionSevice.PrimarySelection as Section;
 				if (section != null)
-					return !(section.Type == Section.SectionType.Detail);
+					return !(section.Type == SectionType.Detail);
 			}
 
 			return count > 0 && _designer.SelectionSevice.PrimarySelection != null;
