@@ -187,7 +187,7 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
 			// 
 			// parentToolStripMenuItem
 			// 
-			parentToolStripMenuItem.Image = Design.DesignerHost.CommandIcons.bmpidTablixColGroupAddParent.GetNearestImage(_imageSize);
+			parentToolStripMenuItem.Image = Design.Win.Internal.CommandIcons.bmpidTablixColGroupAddParent.GetNearestImage(_imageSize);
 			parentToolStripMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
 			parentToolStripMenuItem.Name = "parentToolStripMenuItem";
 			parentToolStripMenuItem.Size = new System.Drawing.Size(108, 22);
@@ -195,7 +195,7 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
 			// 
 			// childToolStripMenuItem
 			// 
-			childToolStripMenuItem.Image = Design.DesignerHost.CommandIcons.bmpidTablixColGroupAddChild.GetNearestImage(_imageSize);
+			childToolStripMenuItem.Image = Design.Win.Internal.CommandIcons.bmpidTablixColGroupAddChild.GetNearestImage(_imageSize);
 			childToolStripMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
 			childToolStripMenuItem.Name = "childToolStripMenuItem";
 			childToolStripMenuItem.Size = new System.Drawing.Size(108, 22);
@@ -208,7 +208,7 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
 			// 
 			// beforeToolStripMenuItem
 			// 
-			beforeToolStripMenuItem.Image = Design.DesignerHost.CommandIcons.bmpidTablixColGroupAddLeft.GetNearestImage(_imageSize);
+			beforeToolStripMenuItem.Image = Design.Win.Internal.CommandIcons.bmpidTablixColGroupAddLeft.GetNearestImage(_imageSize);
 			beforeToolStripMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
 			beforeToolStripMenuItem.Name = "beforeToolStripMenuItem";
 			beforeToolStripMenuItem.Size = new System.Drawing.Size(108, 22);
@@ -216,7 +216,7 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
 			// 
 			// afterToolStripMenuItem
 			// 
-			afterToolStripMenuItem.Image = Design.DesignerHost.CommandIcons.bmpidTablixColGroupAddRight.GetNearestImage(_imageSize);
+			afterToolStripMenuItem.Image = Design.Win.Internal.CommandIcons.bmpidTablixColGroupAddRight.GetNearestImage(_imageSize);
 			afterToolStripMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
 			afterToolStripMenuItem.Name = "afterToolStripMenuItem";
 			afterToolStripMenuItem.Size = new System.Drawing.Size(108, 22);
@@ -232,7 +232,7 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
 			totalToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
             beforToolStripMenuItem,
             afterToolStripMenuItem2});
-			totalToolStripMenuItem.Image = Design.DesignerHost.CommandIcons.CmdTablixTotal.GetNearestImage(_imageSize);
+			totalToolStripMenuItem.Image = Design.Win.Internal.CommandIcons.CmdTablixTotal.GetNearestImage(_imageSize);
 			totalToolStripMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
 			totalToolStripMenuItem.Name = "totalToolStripMenuItem";
 			totalToolStripMenuItem.Size = new System.Drawing.Size(107, 22);
@@ -240,7 +240,7 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
 			// 
 			// beforToolStripMenuItem
 			// 
-			beforToolStripMenuItem.Image = Design.DesignerHost.CommandIcons.bmpidTablixColTotalBefore.GetNearestImage(_imageSize);
+			beforToolStripMenuItem.Image = Design.Win.Internal.CommandIcons.bmpidTablixColTotalBefore.GetNearestImage(_imageSize);
 			beforToolStripMenuItem.ImageTransparentColor = System.Drawing.Color.Lime;
 			beforToolStripMenuItem.Name = "beforToolStripMenuItem";
 			beforToolStripMenuItem.Size = new System.Drawing.Size(108, 22);
@@ -248,7 +248,7 @@ namespace GrapeCity.ActiveReports.Design.GroupEditor
 			// 
 			// afterToolStripMenuItem2
 			// 
-			afterToolStripMenuItem2.Image = Design.DesignerHost.CommandIcons.bmpidTablixColTotalAfter.GetNearestImage(_imageSize);
+			afterToolStripMenuItem2.Image = Design.Win.Internal.CommandIcons.bmpidTablixColTotalAfter.GetNearestImage(_imageSize);
 			afterToolStripMenuItem2.ImageTransparentColor = System.Drawing.Color.Lime;
 			afterToolStripMenuItem2.Name = "afterToolStripMenuItem2";
 			afterToolStripMenuItem2.Size = new System.Drawing.Size(108, 22);

@@ -120,7 +120,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 				return;
 			}
 
-			if (Control is not { Site: not null } control)
+			if (Control is not IComponent { Site: not null } control)
 			{
 				return;
 			}

@@ -18,6 +18,14 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
     /// </summary>
     internal partial class MiniPagePreview : Control
     {
+        // The page state fields, as MiniPagePreviewControl holds them (this class's field piece is in no file).
+        private float m_pageWidth;
+        private float m_pageHeight;
+        private float m_gutter;
+        private bool m_isMirrorMargins;
+        private bool m_isLandscape;
+        private GrapeCity.ActiveReports.Document.Section.Margins m_margins;
+
         /// <summary>
         /// The side of the page on which the gutter is drawn.
         /// </summary>

@@ -590,7 +590,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 					updatingItem = GetTargetSection(draggedControl).GetControlItem(controlOriginal);
 				}
 
-				if (updatingItem != null && updatingItem.ReportItem != null && updatingItem.ReportItem.Site != null)
+				if (updatingItem != null && updatingItem.ReportItem != null && ((System.ComponentModel.IComponent)updatingItem.ReportItem).Site != null)
 				{
 					var originalHeight = updatingItem.Bounds.Height;
 					updatingItem.UpdateBounds(HitTestPoints.HitMove, delta);

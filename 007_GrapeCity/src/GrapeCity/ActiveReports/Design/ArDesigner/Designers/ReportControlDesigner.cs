@@ -501,7 +501,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 				get => _font.Strikeout;
 				set
 				{
-					_font = new Font(_font.Name, _font.Size, _font.Style & ~FontStyle.Strikethrough | (value ? FontStyle.Strikethrough : FontStyle.Strikethrough & ~FontStyle.Strikethrough), _font.Unit, _font.GdiCharSet, _font.GdiVerticalFont);
+					_font = new Font(_font.Name, _font.Size, _font.Style & ~FontStyle.Strikeout | (value ? FontStyle.Strikeout : FontStyle.Strikeout & ~FontStyle.Strikeout), _font.Unit, _font.GdiCharSet, _font.GdiVerticalFont);
 					OnChanged?.Invoke(_font);
 				}
 			}

@@ -1,4 +1,5 @@
 using System;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
 using System.Collections.Generic;
 using System.ComponentModel.Design;
 using System.Data.Common;
@@ -133,13 +134,13 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 
 			//Image List
 			ImageList imageList = new ImageList();
-			imageList.Images.Add(GrapeCity.ActiveReports.Design.Resources.Images.CmdOleDbTab);
-			imageList.Images.Add(GrapeCity.ActiveReports.Design.Resources.Images.CmdOdbcTab);
-			imageList.Images.Add(GrapeCity.ActiveReports.Design.Resources.Images.CmdSqlTab);
-			imageList.Images.Add(GrapeCity.ActiveReports.Design.Resources.Images.CmdXmlTab);
-			imageList.Images.Add(GrapeCity.ActiveReports.Design.Resources.Images.CmdCsvTab);
-			imageList.Images.Add(GrapeCity.ActiveReports.Design.Resources.Images.CmdJsonTab);
-			imageList.Images.Add(GrapeCity.ActiveReports.Design.Resources.Images.CmdUnboundTab);
+			imageList.Images.Add(GrapeCity.ActiveReports.Design.Resources.DataSourceDialogResources.CmdOleDbTab);
+			imageList.Images.Add(GrapeCity.ActiveReports.Design.Resources.DataSourceDialogResources.CmdOdbcTab);
+			imageList.Images.Add(GrapeCity.ActiveReports.Design.Resources.DataSourceDialogResources.CmdSqlTab);
+			imageList.Images.Add(GrapeCity.ActiveReports.Design.Resources.DataSourceDialogResources.CmdXmlTab);
+			imageList.Images.Add(GrapeCity.ActiveReports.Design.Resources.DataSourceDialogResources.CmdCsvTab);
+			imageList.Images.Add(GrapeCity.ActiveReports.Design.Resources.DataSourceDialogResources.CmdJsonTab);
+			imageList.Images.Add(GrapeCity.ActiveReports.Design.Resources.DataSourceDialogResources.CmdUnboundTab);
 			this.tabControl.ImageList = imageList;
 
 			oleDBPage.ImageIndex = 0;

@@ -1,4 +1,6 @@
 using System;
+using GrapeCity.ActiveReports.Viewer.Win.Internal;
+using PaperEnumConverter = GrapeCity.ActiveReports.Design.PrinterExt;
 using System.Windows.Forms;
 using System.Drawing;
 

@@ -98,7 +98,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
             MultiSelect = true;
             BorderStyle = BorderStyle.None;
             BackColor = SystemColors.Control;
-            View = View.LargeIcon;
+            View = System.Windows.Forms.View.LargeIcon;
             _reportDesigner = designer;
             _host = designer.Host;
             _menuCommandService = (IMenuCommandService)_host.GetService(typeof(IMenuCommandService));
@@ -201,7 +201,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
                 _menuCmdLargeIcons.Checked = ShowLargeIcons;
                 // The menu check mark and View are kept in step; the early return avoids redundant
                 // invalidation when the value does not change.
-                View = (_largeIcons ? View.LargeIcon : View.SmallIcon);
+                View = (_largeIcons ? System.Windows.Forms.View.LargeIcon : System.Windows.Forms.View.SmallIcon);
                 Invalidate(true);
             }
         }
@@ -434,7 +434,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
             // Toggles from the command's check state rather than _largeIcons, so ShowLargeIcons
             // can read differently after the menu is used.
             _menuCmdLargeIcons.Checked = !_menuCmdLargeIcons.Checked;
-            View = (_menuCmdLargeIcons.Checked ? View.LargeIcon : View.SmallIcon);
+            View = (_menuCmdLargeIcons.Checked ? System.Windows.Forms.View.LargeIcon : System.Windows.Forms.View.SmallIcon);
         }
 
         private void OnArrangeIcons(object sender, System.EventArgs e)

@@ -31,6 +31,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 	using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
 	using CheckBox = GrapeCity.ActiveReports.SectionReportModel.CheckBox;
 	using RichTextBox = GrapeCity.ActiveReports.SectionReportModel.RichTextBox;
+	using ProductVersion = GrapeCity.ActiveReports.Design.Win.Internal.ProductInfo;
+	using CodeDodalteVikSerializationService = System.ComponentModel.Design.Serialization.CodeDomComponentSerializationService;
     
     [System.ComponentModel.EditorBrowsable(System.ComponentModel.EditorBrowsableState.Never)]
 	[System.ComponentModel.ToolboxItemFilter("GrapeCity.ActiveReports.SectionReportModel.ARControl", System.ComponentModel.ToolboxItemFilterType.Custom)]

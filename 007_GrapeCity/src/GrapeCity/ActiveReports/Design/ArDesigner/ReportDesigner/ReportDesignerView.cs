@@ -68,7 +68,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			ResumeLayout();
 			// Both rulers always share one unit, derived from the global design units. Any value
 			// other than Centimeter shows inches.
-			_horizontalRuler.Units = _verticalRuler.Units = (GridSettings2.DesignUnits == DesignerUnitType.Centimeter) ? Units.Centimeter : Units.Inch;
+			_horizontalRuler.Units = _verticalRuler.Units = (GridSettings2.DesignUnits == MeasurementUnits.Metric) ? Units.Centimeters : Units.Inches;
 			
 			_host = _reportDesigner.Host;
 			_designSurfaceView = new DesignSurfaceView(_host);
@@ -670,7 +670,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 				case "RulerUnits":
 					// The ruler units follow DesignUnits even here, where the RulerUnits property
 					// is the one that changed.
-					_horizontalRuler.Units = _verticalRuler.Units = (GridSettings2.DesignUnits == DesignerUnitType.Centimeter ? Units.Centimeter : Units.Inch);
+					_horizontalRuler.Units = _verticalRuler.Units = (GridSettings2.DesignUnits == MeasurementUnits.Metric ? Units.Centimeters : Units.Inches);
 					if (_designSurfaceView != null)
 					{
 						_designSurfaceView.Refresh();

@@ -342,12 +342,12 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
                     "SupplementCaptionPosition", 
                     true);
 
-                _pdf417OptionsEditor = new Pdf417OptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)Barcode.Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).PDF417, false);
+                _pdf417OptionsEditor = new Pdf417OptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)((System.ComponentModel.IComponent)Barcode).Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).PDF417, false);
 
                 _microPDF417OptionsEditor = new MicroPdf417OptionsEditor(ServiceProvider, 
-                    ((BarcodeDesigner)((IDesignerHost)Barcode.Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).MicroPDF417, false);
+                    ((BarcodeDesigner)((IDesignerHost)((System.ComponentModel.IComponent)Barcode).Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).MicroPDF417, false);
 
-                _gs1CompositeOptionsEditor = new GS1CompositeOptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)Barcode.Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).GS1Composite, false);
+                _gs1CompositeOptionsEditor = new GS1CompositeOptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)((System.ComponentModel.IComponent)Barcode).Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).GS1Composite, false);
 
                 _rssExpandedStackedOptionsLabel = new ControlGroupHeadingLabel(ServiceProvider);
                 _rssExpandedStackedOptionsLabel.Text = BarcodeSmartPanel.RssExpandedStackedOptions;
@@ -355,20 +355,20 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
                     BarcodeSmartPanel.RssExpandedStackedOptionsRowCount, Barcode.RssExpandedStacked, "RowCount", "RssExpandedStacked");
                 _rssExpandedStackedRowCount.Indentions = 1;
 
-                _qrCodeOptionsEditor = new QRCodeOptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)Barcode.Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).QRCode, false);
+                _qrCodeOptionsEditor = new QRCodeOptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)((System.ComponentModel.IComponent)Barcode).Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).QRCode, false);
 
-                _gs1QrCodeOptionsEditor = new GS1QRCodeOptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)Barcode.Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).QRCode, false);
+                _gs1QrCodeOptionsEditor = new GS1QRCodeOptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)((System.ComponentModel.IComponent)Barcode).Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).QRCode, false);
 
-                _microQRCodeOptionsEditor = new MicroQRCodeOptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)Barcode.Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).MicroQRCode, false);
+                _microQRCodeOptionsEditor = new MicroQRCodeOptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)((System.ComponentModel.IComponent)Barcode).Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).MicroQRCode, false);
 
-                _dataMatrixOptionsEditor = new DataMatrixOptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)Barcode.Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).DataMatrix, false);
+                _dataMatrixOptionsEditor = new DataMatrixOptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)((System.ComponentModel.IComponent)Barcode).Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).DataMatrix, false);
 
-                _gs1DataMatrixOptionsEditor = new GS1DataMatrixOptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)Barcode.Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).DataMatrix, false);
+                _gs1DataMatrixOptionsEditor = new GS1DataMatrixOptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)((System.ComponentModel.IComponent)Barcode).Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).DataMatrix, false);
 
-                _ean128Fnc1OptionsEditor = new Ean128Fnc1OptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)Barcode.Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).Code128, false);
+                _ean128Fnc1OptionsEditor = new Ean128Fnc1OptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)((System.ComponentModel.IComponent)Barcode).Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).Code128, false);
 
                 _maxiCodeOptionsEditor = new MaxiCodeOptionsEditor(ServiceProvider, Barcode.MaxiCode, false);
-                _aztecOptionsEditor = new AztecOptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)Barcode.Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).Aztec, false);
+                _aztecOptionsEditor = new AztecOptionsEditor(ServiceProvider, ((BarcodeDesigner)((IDesignerHost)((System.ComponentModel.IComponent)Barcode).Site.GetService(typeof(IDesignerHost))).GetDesigner(Barcode)).Aztec, false);
                 _code49OptionsLabel = new ControlGroupHeadingLabel(ServiceProvider);
                 _code49OptionsLabel.Text = BarcodeSmartPanel.Code49Options;
                 _code49Grouping = new TypedValueEditor(
@@ -528,11 +528,11 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
                     var look = Barcode.Style;
                     switch (look)
                     {
-                        case BarCodeStyle.EAN8:
-                        case BarCodeStyle.EAN13:
-                        case BarCodeStyle.UPCA:
-                        case BarCodeStyle.UPCE:
-                        case BarCodeStyle.UPCE0:
+                        case BarCodeStyle.EAN_8:
+                        case BarCodeStyle.EAN_13:
+                        case BarCodeStyle.UPC_A:
+                        case BarCodeStyle.UPC_E1:
+                        case BarCodeStyle.UPC_E0:
                             return true;
                     }
                     return false;
@@ -546,7 +546,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
                     var look = Barcode.Style;
                     // Only EAN8 and EAN13 get the EAN caption. Every other style that has
                     // supplement options (UPCA, UPCE, UPCE0) falls through to the UPC caption.
-                    if (look == BarCodeStyle.EAN8 || look == BarCodeStyle.EAN13)
+                    if (look == BarCodeStyle.EAN_8 || look == BarCodeStyle.EAN_13)
                         return BarcodeSmartPanel.EanSupplementOptions;
                     return BarcodeSmartPanel.UpcSupplementOptions;
                 }

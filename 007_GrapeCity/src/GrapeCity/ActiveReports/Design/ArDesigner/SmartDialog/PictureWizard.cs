@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
         /// </summary>
         public static IWizardNavigator CreateWizard(ReportControlDesigner designer)
         {
-            var site = designer.Control.Site;
+            var site = ((System.ComponentModel.IComponent)designer.Control).Site;
             var wizard = new WizardGroup(null, null, site);
             wizard.Steps.Add(new WizardStep(wizard, new GeneralPage(designer), PictureSmartPanel.PictureGeneralPageTitle, PictureSmartPanel.PictureGeneralTitle, PictureSmartPanel.General_16));
             wizard.Steps.Add(new WizardStep(wizard, new AppearancePage(designer), PictureSmartPanel.PictureAppearancePageTitle, PictureSmartPanel.PictureAppearanceTitle, PictureSmartPanel.Appearance_16));

@@ -36,7 +36,7 @@ internal static class RichTextBoxWizard
 	{
 		// The site of the designed control serves as the service provider for the whole group and
 		// for every editor on its pages.
-		IServiceProvider serviceProvider = designer.Control.Site;
+		IServiceProvider serviceProvider = ((System.ComponentModel.IComponent)designer.Control).Site;
 		var wizardGroup = new WizardGroup(null, null, serviceProvider);
 		// Steps appear in the order they are added, so the general page comes first.
 		wizardGroup.Steps.Add(new WizardStep(wizardGroup, new GeneralPage(designer), RichTextBoxSmartPanel.RichTextBoxSmartPanelGeneralPageTitle, RichTextBoxSmartPanel.RichTextBoxSmartPanelGeneralTitle, RichTextBoxSmartPanel.General_16));

@@ -34,7 +34,7 @@ internal static class SubReportWizard
 	public static IWizardNavigator CreateWizard(ReportControlDesigner designer)
 	{
 		// The site of the designed control supplies services to every page and editor.
-		var serviceProvider = designer.Control.Site;
+		var serviceProvider = ((System.ComponentModel.IComponent)designer.Control).Site;
 		var wizardGroup = new WizardGroup(null, null, serviceProvider);
 
 		wizardGroup.Steps.Add(new WizardStep(wizardGroup, new GeneralPage(designer), SubreportSmartPanel.SubReportGeneralPageTitle, SubreportSmartPanel.SubReportGeneralTitle, SubreportSmartPanel.General_16));

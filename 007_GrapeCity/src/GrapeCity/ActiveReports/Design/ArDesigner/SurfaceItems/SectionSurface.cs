@@ -601,7 +601,7 @@ internal sealed partial class SectionSurface : SurfaceItemBase, GrapeCity.Active
 					{
 						GrapeCity.ActiveReports.Design.Win.Internal.OleInsertObjectDialog DialogMakerTable = new GrapeCity.ActiveReports.Design.Win.Internal.OleInsertObjectDialog();
 						// Canceling the dialog still adds the OLE object, only without a class.
-						if (DialogMakerTable.Show(Resources.CommonResources.Caption_InsertOleObjectDialog, surface.DesignSurfaceView.Handle))
+						if (DialogMakerTable.Show(GrapeCity.ActiveReports.Design.Resources.CommonResources.Caption_InsertOleObjectDialog, surface.DesignSurfaceView.Handle))
 						{
 							BehaviorsImpl.SetProperty(component, "Class", DialogMakerTable.ProgID != string.Empty
 								? DialogMakerTable.ProgID

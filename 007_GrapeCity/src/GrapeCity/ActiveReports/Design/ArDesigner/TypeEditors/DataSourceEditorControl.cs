@@ -166,9 +166,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 			// 
 			_dataSourceImages.ImageSize = new Size(16, 16);
 			_dataSourceImages.Images.Clear();
-			_dataSourceImages.Images.Add(Resources.Images.CmdActiveReportsDataSource);
-			_dataSourceImages.Images.Add(Resources.Images.CmdDataSetDataSource);
-			_dataSourceImages.Images.Add(Resources.Images.CmdDataViewDataSource);
+			_dataSourceImages.Images.Add(GrapeCity.ActiveReports.Design.Resources.DataSourceDialogResources.CmdActiveReportsDataSource);
+			_dataSourceImages.Images.Add(GrapeCity.ActiveReports.Design.Resources.DataSourceDialogResources.CmdDataSetDataSource);
+			_dataSourceImages.Images.Add(GrapeCity.ActiveReports.Design.Resources.DataSourceDialogResources.CmdDataViewDataSource);
 			_dataSourceImages.Images.Add(new Bitmap(16, 16));
 			_dataSourceImages.TransparentColor = System.Drawing.Color.Lime;
 			// 
