@@ -2,14 +2,13 @@
 // style list, OK and Cancel.
 using System.Drawing;
 using System.Windows.Forms;
-using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs;
 
 partial class NewStyleDialog
 {
 	private System.ComponentModel.IContainer components = null;
-	private StyleSheet m_styleSheet;
+	private GrapeCity.ActiveReports.SectionReportModel.StyleSheet m_styleSheet;
 	private string m_name;
 	private string m_parentName;
 	private Label label1;

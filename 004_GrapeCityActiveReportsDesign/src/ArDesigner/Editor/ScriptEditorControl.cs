@@ -72,8 +72,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Editor
 
 		private void LocalizeComponent()
 		{
-			lblObject.Text = Resources.lblObject_Text;
-			lblEvent.Text = Resources.lblEvent_Text;
+			lblObject.Text = Dialogs.Resources.lblObject_Text;
+			lblEvent.Text = Dialogs.Resources.lblEvent_Text;
 		}
 
 		protected override void OnHandleCreated(EventArgs e)

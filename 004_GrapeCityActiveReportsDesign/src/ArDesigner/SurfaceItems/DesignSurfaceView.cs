@@ -82,7 +82,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 			if (e.PropertyName == nameof(CalroRenamics.Globalization.Globals.LayoutMode) ||
 				e.PropertyName == nameof(CalroRenamics.Globalization.Globals.GridX) ||
 				e.PropertyName == nameof(CalroRenamics.Globalization.Globals.GridY) ||
-				e.PropertyName == nameof(CalroRenamics.Globalization.Globals.RulerUnits))
+				e.PropertyName == "RulerUnits")
 				ResetContainerSurface();
 		}
 
@@ -238,7 +238,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 				var sections = new List<SectionSurface>(GetSectionsBetween(surface, end));
 				for (var index = 0; index < sections.Count; ++index)
 				{
-					var part = index == 0 ? CrossControlViewPart.Start : index < sections.Count - 1 ? CrossControlViewPart.Middle : CrossControlViewPart.End;
+					var part = index == 0 ? CrossControlViewPart.Top : index < sections.Count - 1 ? CrossControlViewPart.Middle : CrossControlViewPart.Bottom;
 					if (crossControlItem is CrossSectionBoxControlItem)
 						yield return new CrossSectionBoxView(sections[index], controlItem, part);
 					else if (crossControlItem is CrossSectionLineControlItem)
@@ -1045,7 +1045,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 			_designSurfaceItems = new List<IDesignSurfaceItem>();
 			if (_report != null)
 			{
-				foreach (var section in _report.Sections)
+				foreach (Section section in _report.Sections)
 				{
 					var surfaceItem = new SectionTitleSurface(this, section);
 					if (section is Detail)
@@ -1463,8 +1463,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 				switch (e.Member.Name)
 				{
 					case nameof(Section.BackColor):
-					case nameof(Section.ColumnSpacing):
-					case nameof(Section.ColumnCount):
+					case nameof(Detail.ColumnSpacing):
+					case nameof(Detail.ColumnCount):
 					case nameof(Section.Controls):
 						foreach (var sectionSurface in DesignSurfaceItems.OfType<SectionSurface>().Where(item => item.Section == section))
 							Invalidate(sectionSurface);

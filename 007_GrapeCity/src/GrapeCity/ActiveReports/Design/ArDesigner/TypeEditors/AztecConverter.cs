@@ -5,6 +5,8 @@ using System.Globalization;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 {
+  using static GrapeCity.ActiveReports.Design.ArDesigner.Designers.BarcodeDesigner;
+
   /// <summary>
   /// Provides convertion, getting properties and creating instance interfaces for barcode.
   /// </summary>

@@ -7,6 +7,8 @@ using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 {
+	using DesignSupplementOptions = GrapeCity.ActiveReports.Design.ArDesigner.Designers.BarcodeDesigner.DesignSupplementOptions;
+
 	/// <summary>
 	/// Lets supplement settings expand in the property grid but offers no text form, so the parent
 	/// row can't be typed into.

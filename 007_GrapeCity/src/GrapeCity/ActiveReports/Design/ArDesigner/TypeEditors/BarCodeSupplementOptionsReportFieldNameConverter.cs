@@ -4,6 +4,8 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 {
+  using static GrapeCity.ActiveReports.Design.ArDesigner.Designers.BarcodeDesigner;
+
 	[SuppressMessage("ReSharper", "EmptyNamespace")]
 	/// <summary>
 	/// CustomTypeconverter<see cref="T:GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors.BarCodeSupplementOptionsReportFieldNameConverter" /> class.

@@ -6,6 +6,8 @@ using GrapeCity.ActiveReports.BarCodes;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.TypeEditors
 {
+  using static GrapeCity.ActiveReports.Design.ArDesigner.Designers.BarcodeDesigner;
+
   /// <summary>
   /// Provides convertion, getting properties and creating instance interfaces for barcode.
   /// </summary>
