@@ -27,8 +27,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
   using System.Collections.Generic;
 	using System.Windows.Forms;
   using System.Windows.Forms.Design;
-	using Binding = Controls.Design.Binding;
-internal sealed partial class SectionSurface : SurfaceItemBase, Controls.Design.IARControlSite, ISectionItem, IControlsContainerItem, IReportItem<Section>, IReportItem, IDisposable
+internal sealed partial class SectionSurface : SurfaceItemBase, GrapeCity.ActiveReports.Controls.Design.IARControlSite, ISectionItem, IControlsContainerItem, IReportItem<Section>, IReportItem, IDisposable
 	{
 		/// <summary>
 		/// Null when the host offers no inheritance service; every inheritance check then treats
@@ -602,7 +601,7 @@ internal sealed partial class SectionSurface : SurfaceItemBase, Controls.Design.
 					{
 						GrapeCity.ActiveReports.Design.Win.Internal.OleInsertObjectDialog DialogMakerTable = new GrapeCity.ActiveReports.Design.Win.Internal.OleInsertObjectDialog();
 						// Canceling the dialog still adds the OLE object, only without a class.
-						if (DialogMakerTable.Show(Resources.CommonResources.Caption_InsertOleObjectDialog, surface.DesignSurfaceView.Handle))
+						if (DialogMakerTable.Show(GrapeCity.ActiveReports.Design.Resources.CommonResources.Caption_InsertOleObjectDialog, surface.DesignSurfaceView.Handle))
 						{
 							BehaviorsImpl.SetProperty(component, "Class", DialogMakerTable.ProgID != string.Empty
 								? DialogMakerTable.ProgID
