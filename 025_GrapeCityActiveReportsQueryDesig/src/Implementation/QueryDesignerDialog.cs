@@ -4,7 +4,6 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.QueryDesigner.Expressions;
-using GrapeCity.ActiveReports.QueryDesigner.Internal;
 using GrapeCity.ActiveReports.QueryDesigner.Joins;
 using GrapeCity.ActiveReports.QueryDesigner.Resources;
 
@@ -18,7 +17,7 @@ namespace GrapeCity.ActiveReports.QueryDesigner.Implementation
     {
         static QueryDesignerDialog()
         {
-            ResourceInjector.InjectTo(typeof(CommonResources), typeof(ParserResources), typeof(VQDResources));
+            GrapeCity.ActiveReports.Tools.EmbeddedResourceManager.InjectTo(typeof(CommonResources), typeof(ParserResources), typeof(VQDResources));
         }
 
         /// <summary>

@@ -80,7 +80,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 			// designer must be assigned before a colour pop-up is used.
 			_foreColorPanel.ClickAction += () =>
 			                               {
-			                                   _reportDesigner.ExecuteAction(DesignerAction.EditForeColor, _foreColorPanel.Color);
+			                                   _reportDesigner.ExecuteAction(DesignerAction.FormatForeColor, _foreColorPanel.Color);
 			                                   foreColorBtn.HidePopUp();
 			                                   _foreColorPanel.CloseEditor();
 			                               };
@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 			{
 				// A null value leaves the editor on the colour it showed last time, instead of
 				// resetting it.
-				var clr = _reportDesigner.QueryActionValue(DesignerAction.EditForeColor);
+				var clr = _reportDesigner.QueryActionValue(DesignerAction.FormatForeColor);
 				if (clr != null)
 				{
 					// The value is unboxed as a Color, so QueryActionValue for this action must
@@ -101,7 +101,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 			backColorBtn.PopUpPanel = _backColorPanel;
 			_backColorPanel.ClickAction += () =>
 			                               {
-			                                   _reportDesigner.ExecuteAction(DesignerAction.EditBackColor, _backColorPanel.Color);
+			                                   _reportDesigner.ExecuteAction(DesignerAction.FormatBackColor, _backColorPanel.Color);
 			                                   backColorBtn.HidePopUp();
 			                                   _backColorPanel.CloseEditor();
 			                               };
@@ -109,7 +109,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 			                                 {
 			                                     // A null value keeps the previous back colour, as in
 			                                     // the fore-colour pop-up.
-			                                     var clr = _reportDesigner.QueryActionValue(DesignerAction.EditBackColor);
+			                                     var clr = _reportDesigner.QueryActionValue(DesignerAction.FormatBackColor);
 			                                     if (clr != null)
 			                                     {
 			                                         _backColorPanel.Color = (System.Drawing.Color)clr;
@@ -315,7 +315,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 			fontSizeComboBox.Items.Clear();
 			// Only Rpx reports list bare numbers. Every other report type uses the "pt" form, and
 			// SyncFontSizeComboBox must match that choice.
-			if (_reportDesigner.ReportType == DesignerReportType.Rpx)
+			if (_reportDesigner.ReportType == DesignerReportType.Section)
 			{
 				FillRpxFontSizes();
 			}
@@ -390,7 +390,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 		{
 			try
 			{
-				var value = _reportDesigner.QueryActionValue(Design.DesignerAction.FontName);
+				var value = _reportDesigner.QueryActionValue(Design.DesignerAction.FormatFontName);
 				// The match is on exact string text, so a font name spelled differently from the
 				// list entry is not selected.
 				if (value != null)
@@ -412,11 +412,11 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 			{
 				// Exceptions from the query are swallowed, so on failure the box keeps whatever it
 				// showed before.
-				var value = _reportDesigner.QueryActionValue(Design.DesignerAction.FontSize);
+				var value = _reportDesigner.QueryActionValue(Design.DesignerAction.FormatFontSize);
 				if (value != null)
 				{
 					var str = value.ToString();
-					if (_reportDesigner.ReportType != DesignerReportType.Rpx)
+					if (_reportDesigner.ReportType != DesignerReportType.Section)
 					{
 						// The "pt" suffix is appended so the lookup matches the entries built by
 						// FillRdlFontSizes, for example 12 becomes "12pt".
@@ -445,7 +445,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 				return;
 			try
 			{
-				var value = _reportDesigner.QueryActionValue(DesignerAction.ApplyStyleFromSheet);
+				var value = _reportDesigner.QueryActionValue(DesignerAction.FormatStyle);
 				if (value != null)
 					styleNameComboBox.SelectedIndex = styleNameComboBox.Items.IndexOf(value.ToString());
 				else if (styleNameComboBox.SelectedIndex != -1)
@@ -494,9 +494,9 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 		{
 			try
 			{
-				pasteBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.Paste);
-				cutBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.Cut);
-				copyBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.Copy);
+				pasteBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.EditPaste);
+				cutBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.EditCut);
+				copyBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.EditCopy);
 			}
 			catch (Exception)
 			{
@@ -511,10 +511,10 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 				// rather than showing the old state.
 				foreColorBtn.Active = false;
 				backColorBtn.Active = false;
-				foreColorBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.EditForeColor);
-				backColorBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.EditBackColor);
-				foreColorBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.EditForeColor);
-				backColorBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.EditBackColor);
+				foreColorBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatForeColor);
+				backColorBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatBackColor);
+				foreColorBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FormatForeColor);
+				backColorBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FormatBackColor);
 			}
 			catch (Exception)
 			{
@@ -530,17 +530,17 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 			underlineBtn.Active = false;
 			try
 			{
-				boldBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FontBold);
-				italicBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FontItalic);
-				underlineBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FontUnderline);
-				fontComboBox.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FontName);
-				fontSizeComboBox.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FontSize);
-				boldBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FontBold);
-				italicBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FontItalic);
-				underlineBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FontUnderline);
+				boldBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatFontBold);
+				italicBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatFontItalic);
+				underlineBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatFontUnderline);
+				fontComboBox.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatFontName);
+				fontSizeComboBox.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatFontSize);
+				boldBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FormatFontBold);
+				italicBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FormatFontItalic);
+				underlineBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FormatFontUnderline);
 				// The style combo is enabled together with the font controls because it applies a
 				// whole style to the selection.
-				styleNameComboBox.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.ApplyStyleFromSheet);
+				styleNameComboBox.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatStyle);
 			}
 			catch (Exception)
 			{
@@ -551,13 +551,13 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 		{
 			try
 			{
-				topAlignBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.TextAlignTop);
-				middleAlignBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.TextAlignMiddle);
-				bottomAlignBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.TextAlignBottom);
-				leftAlignBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.TextAlignLeft);
-				rightAlignBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.TextAlignRight);
-				centerAlignBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.TextAlignCenter);
-				justifyAlignBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.TextAlignJustify);
+				topAlignBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FormatTextAlignTop);
+				middleAlignBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FormatTextAlignMiddle);
+				bottomAlignBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FormatTextAlignBottom);
+				leftAlignBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FormatTextAlignLeft);
+				rightAlignBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FormatTextAlignRight);
+				centerAlignBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FormatTextAlignCenter);
+				justifyAlignBtn.Active = _reportDesigner.QueryActionChecked(Design.DesignerAction.FormatTextAlignJustify);
 			}
 			catch (Exception)
 			{
@@ -568,13 +568,13 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 		{
 			try
 			{
-				leftAlignBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.TextAlignLeft);
-				rightAlignBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.TextAlignRight);
-				centerAlignBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.TextAlignCenter);
-				justifyAlignBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.TextAlignJustify);
-				topAlignBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.TextAlignTop);
-				middleAlignBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.TextAlignMiddle);
-				bottomAlignBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.TextAlignBottom);
+				leftAlignBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatTextAlignLeft);
+				rightAlignBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatTextAlignRight);
+				centerAlignBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatTextAlignCenter);
+				justifyAlignBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatTextAlignJustify);
+				topAlignBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatTextAlignTop);
+				middleAlignBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatTextAlignMiddle);
+				bottomAlignBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatTextAlignBottom);
 				// The checked state is synced only after enabling, and inside the same try, so one
 				// failure skips both.
 				SyncAlignmentBtns();
@@ -588,29 +588,29 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 		{
 			try
 			{
-				deleteBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.Delete);
+				deleteBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.EditDelete);
 				var container = ((IARDesignerService)_reportDesigner).DesignerHost.GetService(typeof(IServiceContainer)) as IServiceContainer;
 				var masterContentService = container?.GetService(typeof(IMasterContentService)) as IMasterContentService;
 				// Header and footer buttons are hidden for dashboard reports and while editing
 				// inside a master report, whatever the designer reports for their actions.
 				var showHeaderFooter = !ReportDesignHelpers.IsDashboardReport(_reportDesigner.Report as PageReport) && !ReportDesignHelpers.IsInMasterReport(masterContentService);
-				InitializeFooterHeaderButtons(showHeaderFooter, Design.DesignerAction.HeaderInsert, addHeaderBtn);
-				InitializeFooterHeaderButtons(showHeaderFooter, Design.DesignerAction.FooterInsert, addFooterBtn);
-				reportParametersBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.InsertReportParametersArea);
+				InitializeFooterHeaderButtons(showHeaderFooter, Design.DesignerAction.PageHeader, addHeaderBtn);
+				InitializeFooterHeaderButtons(showHeaderFooter, Design.DesignerAction.PageFooter, addFooterBtn);
+				reportParametersBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.ReportParams);
 				// The multi-section button needs both the action to be enabled and multi-section
 				// reports to be allowed. It is hidden, not only disabled, when either one is
 				// missing.
-				var enableInsertMultiSectionLayoutChild = _reportDesigner.QueryActionEnabled(Design.DesignerAction.CreateMultiSectionLayoutChild) &&
+				var enableInsertMultiSectionLayoutChild = _reportDesigner.QueryActionEnabled(Design.DesignerAction.ConvertToMultiSection) &&
 				                                          _reportDesigner.IsMultiSectionReportsAllowed();
 				convertToMultiSectionBtn.Enabled = enableInsertMultiSectionLayoutChild;
 				convertToMultiSectionBtn.Visible = enableInsertMultiSectionLayoutChild;
-				embeddedImagesBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.EditEmbeddedImages);
-				reportPropertiesBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.EditReportProperties);
-				reportSlicersBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.InsertReportSlicersArea);
-				reportSlicersBtn.Visible = _reportDesigner.QueryActionVisible(Design.DesignerAction.InsertReportSlicersArea);
-				reportPartsBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.InsertReportPartsArea);
-				reportPartsBtn.Visible = _reportDesigner.QueryActionVisible(Design.DesignerAction.InsertReportPartsArea);
-				stylesheetEditorBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.StyleSheetsDialog);
+				embeddedImagesBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.ReportImages);
+				reportPropertiesBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.ReportProperties);
+				reportSlicersBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.ReportSlicers);
+				reportSlicersBtn.Visible = _reportDesigner.QueryActionVisible(Design.DesignerAction.ReportSlicers);
+				reportPartsBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.ReportParts);
+				reportPartsBtn.Visible = _reportDesigner.QueryActionVisible(Design.DesignerAction.ReportParts);
+				stylesheetEditorBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.StyleSheetEditor);
 				// The master dropdown stays enabled if either converting to a master or removing
 				// the master is possible. The panel then decides which of its entries apply.
 				masterDDBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.ConvertToMaster) || 
@@ -642,17 +642,17 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 
 		private void FormatButtonsEnabling()
 		{
-			bringToFrontBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.BringToFront);
-			sendToBackBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.SendToBack);
-			alignToGridBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.AlignToGrid);
-			sizeToGridBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.SizeToGrid);
+			bringToFrontBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatBringToFront);
+			sendToBackBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatSendToBack);
+			alignToGridBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatAlignToGrid);
+			sizeToGridBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatSizeToGrid);
 		}
 
 		private void RTBButtonsEnabling()
 		{
-			bulletsBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.RichTextBoxBullets);
-			increaseIndentBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.RichTextBoxIncreaseIndent);
-			decreaseIndentBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.RichTextBoxDecreaseIndent);
+			bulletsBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatRTFBullets);
+			increaseIndentBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatRTFIndent);
+			decreaseIndentBtn.Enabled = _reportDesigner.QueryActionEnabled(Design.DesignerAction.FormatRTFOutdent);
 			// If the rich-text panel is open but bullets are no longer available, the ribbon falls
 			// back to the home panel and hides the other three.
 			if (!bulletsBtn.Enabled && RichTextBoxPanel.Visible)
@@ -749,7 +749,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 
 		private void cutBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.Cut);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.EditCut);
 			// Cut and copy change the clipboard, so paste availability is requeried right away
 			// instead of waiting for a status event.
 			CopyCutPasteBtnsEnabling();
@@ -757,7 +757,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 
 		private void copyBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.Copy);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.EditCopy);
 			CopyCutPasteBtnsEnabling();
 		}
 
@@ -765,162 +765,162 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 		{
 			// The paste availability is checked again at click time, because the clipboard may
 			// have changed since the button was last enabled.
-			if (_reportDesigner.QueryActionEnabled(Design.DesignerAction.Paste))
-				_reportDesigner.ExecuteAction(Design.DesignerAction.Paste);
+			if (_reportDesigner.QueryActionEnabled(Design.DesignerAction.EditPaste))
+				_reportDesigner.ExecuteAction(Design.DesignerAction.EditPaste);
 		}
 
 		private void deleteBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.Delete);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.EditDelete);
 		}
 
 		private void boldBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.FontBold);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatFontBold);
 		}
 
 		private void italicBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.FontItalic);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatFontItalic);
 		}
 
 		private void underlineBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.FontUnderline);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatFontUnderline);
 		}
 
 		private void leftAlignBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.TextAlignLeft);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatTextAlignLeft);
 		}
 
 		private void centerAlignBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.TextAlignCenter);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatTextAlignCenter);
 		}
 
 		private void rightAlignBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.TextAlignRight);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatTextAlignRight);
 		}
 
 		private void justifyAlignBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.TextAlignJustify);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatTextAlignJustify);
 		}
 
 		private void topAlignBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.TextAlignTop);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatTextAlignTop);
 		}
 
 		private void middleAlignBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.TextAlignMiddle);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatTextAlignMiddle);
 		}
 
 		private void bottomAlignBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.TextAlignBottom);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatTextAlignBottom);
 		}
 
 		private void addHeaderBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.HeaderInsert);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.PageHeader);
 		}
 
 		private void convertToMultiSectionBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.CreateMultiSectionLayoutChild);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.ConvertToMultiSection);
 		}
 
 		private void addFooterBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.FooterInsert);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.PageFooter);
 		}
 
 		private void fontSizeComboBox_SelectionChangeCommitted(object sender, EventArgs e)
 		{
 			// The item text is passed as it is shown, so RDL sizes carry the "pt" suffix, for
 			// example "10pt".
-			_reportDesigner.ExecuteAction(Design.DesignerAction.FontSize, fontSizeComboBox.SelectedItem.ToString());
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatFontSize, fontSizeComboBox.SelectedItem.ToString());
 		}
 
 		private void styleNameComboBox_SelectionChangeCommitted(object sender, EventArgs e)
 		{
 			// The selected style name is applied to the current selection through the style-sheet
 			// action.
-			_reportDesigner.ExecuteAction(DesignerAction.ApplyStyleFromSheet, styleNameComboBox.SelectedItem.ToString());
+			_reportDesigner.ExecuteAction(DesignerAction.FormatStyle, styleNameComboBox.SelectedItem.ToString());
 		}
 
 		private void OnFontSelected(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.FontName, fontComboBox.SelectedItem.ToString());
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatFontName, fontComboBox.SelectedItem.ToString());
 		}
 
 		private void OpenReportParametersWindow(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.InsertReportParametersArea);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.ReportParams);
 		}
 
 		private void OpenReportSlicersWindow(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.InsertReportSlicersArea);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.ReportSlicers);
 		}
 
 		private void OpenReportPartsWindow(object sender, EventArgs e)
 		{ 
-			_reportDesigner.ExecuteAction(Design.DesignerAction.InsertReportPartsArea);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.ReportParts);
 		}
 
 		private void OpenEmdeddedImagesCollection(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.EditEmbeddedImages);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.ReportImages);
 		}
 
 		private void OpenReportPropertiesWindow(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.EditReportProperties);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.ReportProperties);
 		}
 
 		private void OpenStylesheetEditor(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.StyleSheetsDialog);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.StyleSheetEditor);
 		}
 
 		private void bringToFrontBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.BringToFront);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatBringToFront);
 		}
 
 		private void sendToBackBtn_Click(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.SendToBack);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatSendToBack);
 		}
 
 		private void SizeItemToGrid(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.SizeToGrid);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatSizeToGrid);
 		}
 
 		private void AlignItemToGrid(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.AlignToGrid);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatAlignToGrid);
 		}
 
 		private void DecreaseIndentRTB(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.RichTextBoxDecreaseIndent);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatRTFOutdent);
 		}
 
 		private void IncreaseIndentRTB(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.RichTextBoxIncreaseIndent);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatRTFIndent);
 		}
 
 		private void InsertBulletsToRTB(object sender, EventArgs e)
 		{
-			_reportDesigner.ExecuteAction(Design.DesignerAction.RichTextBoxBullets);
+			_reportDesigner.ExecuteAction(Design.DesignerAction.FormatRTFBullets);
 		}
 	}
 }

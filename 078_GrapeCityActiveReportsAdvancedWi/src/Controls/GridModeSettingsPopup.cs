@@ -28,7 +28,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 			base.OnPaint(e);
 			IntPtr handle = ((Control)this).Handle;
 			IntPtr hRgn = IntPtr.Zero;
-			DeviceContextValues flags = DeviceContextValues.DCX_CACHE | DeviceContextValues.DCX_CLIPSIBLINGS | DeviceContextValues.DCX_WINDOW;
+			DeviceContextValues flags = DeviceContextValues.Cache | DeviceContextValues.ClipSiblings | DeviceContextValues.Window;
 			// The border is drawn through a window-wide device context, after the base paint, so
 			// it lands on the panel's outer edge and nothing painted earlier covers it.
 			using (Graphics graphics = Graphics.FromHdc(GetDCEx(handle, hRgn, (int)flags)))
@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 			{
 				((Designer)_reportDesigner).DrawGrid = true;
 				((Designer)_reportDesigner).GridMode = gridMode;
-				((Designer)_reportDesigner).ExecuteAction(DesignerAction.SetGridMode, gridMode);
+				((Designer)_reportDesigner).ExecuteAction(DesignerAction.GridMode, gridMode);
 				((Control)((Designer)_reportDesigner).PropertyGrid).Refresh();
 			}
 		}
@@ -83,7 +83,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 		{
 			if (_reportDesigner != null)
 			{
-				((Designer)_reportDesigner).ExecuteAction(DesignerAction.ToggleDrawGrid);
+				((Designer)_reportDesigner).ExecuteAction(DesignerAction.ToggleViewGrid);
 				// This flips the current enabled state rather than reading it from the designer,
 				// so it relies on Sync having matched the buttons to the draw-grid flag.
 				dotsRadioButton.Enabled = !dotsRadioButton.Enabled;

@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 			Color color = Color.FromArgb(224, 224, 224);
 			IntPtr handle = ((Control)this).Handle;
 			IntPtr hRgn = IntPtr.Zero;
-			DeviceContextValues flags = DeviceContextValues.DCX_CACHE | DeviceContextValues.DCX_CLIPSIBLINGS | DeviceContextValues.DCX_WINDOW;
+			DeviceContextValues flags = DeviceContextValues.Cache | DeviceContextValues.ClipSiblings | DeviceContextValues.Window;
 			// The border is drawn on the window-wide device context after the base paint, so child
 			// panels cannot cover it.
 			using (Graphics graphics = Graphics.FromHdc(GetDCEx(handle, hRgn, (int)flags)))
@@ -66,9 +66,9 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 
 		private void UpdatePanel()
 		{
-			snapToGridBtn.Checked = _reportDesigner.QueryActionChecked(DesignerAction.AlignSnapToGrid);
-			snapToLinesBtn.Checked = _reportDesigner.QueryActionChecked(DesignerAction.AlignSnapToLines);
-			dimensionLinesBtn.Checked = _reportDesigner.QueryActionChecked(DesignerAction.ShowDimensionLines);
+			snapToGridBtn.Checked = _reportDesigner.QueryActionChecked(DesignerAction.ToggleSnapToGrid);
+			snapToLinesBtn.Checked = _reportDesigner.QueryActionChecked(DesignerAction.ToggleSnapToLines);
+			dimensionLinesBtn.Checked = _reportDesigner.QueryActionChecked(DesignerAction.ToggleDimensionLines);
 			// Section reports hide the spacing box, so its text is left as it is.
 			if (_reportDesigner.ReportType != DesignerReportType.Section)
 			{
@@ -144,19 +144,19 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 		{
 			// The designer action toggles the setting itself; Shown re-reads the checked states
 			// from the designer.
-			_reportDesigner.ExecuteAction(DesignerAction.AlignSnapToGrid);
+			_reportDesigner.ExecuteAction(DesignerAction.ToggleSnapToGrid);
 			((Control)_reportDesigner.PropertyGrid).Refresh();
 		}
 
 		private void snapToLinesBtn_MouseUp(object sender, MouseEventArgs e)
 		{
-			_reportDesigner.ExecuteAction(DesignerAction.AlignSnapToLines);
+			_reportDesigner.ExecuteAction(DesignerAction.ToggleSnapToLines);
 			((Control)_reportDesigner.PropertyGrid).Refresh();
 		}
 
 		private void dimensionLinesBtn_MouseUp(object sender, MouseEventArgs e)
 		{
-			_reportDesigner.ExecuteAction(DesignerAction.ShowDimensionLines);
+			_reportDesigner.ExecuteAction(DesignerAction.ToggleDimensionLines);
 			((Control)_reportDesigner.PropertyGrid).Refresh();
 		}
 

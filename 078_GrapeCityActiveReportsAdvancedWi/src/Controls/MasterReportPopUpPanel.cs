@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 		{
 			// ClickAction always runs before the designer action.
 			ClickAction?.Invoke();
-			_designer?.ExecuteAction(DesignerAction.ConvertToMasterReport);
+			_designer?.ExecuteAction(DesignerAction.ConvertToMaster);
 		}
 
 		private void setMasterBtn_Click(object sender, EventArgs e)
@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 
 		internal void EnableButtons()
 		{
-			((Control)(object)convertToMasterBtn).Enabled = _designer.QueryActionEnabled(DesignerAction.ConvertToMasterReport);
+			((Control)(object)convertToMasterBtn).Enabled = _designer.QueryActionEnabled(DesignerAction.ConvertToMaster);
 			((Control)(object)setMasterBtn).Enabled = _designer.QueryActionEnabled(DesignerAction.SetMasterReport);
 		}
 

@@ -161,7 +161,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
             var val = ((int) Math.Round(zoomValue * 100)) + "%";
             // Without a designer, only the displayed text changes.
             if(this.ReportDesigner!=null)
-               this.ReportDesigner.ExecuteAction(DesignerAction.Zoom, val);
+               this.ReportDesigner.ExecuteAction(DesignerAction.ZoomValue, val);
             percentBtn.Text = val;
             
         }

@@ -370,22 +370,22 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Internal
         {
             // Button states are queried again after the action, because the action can change
             // which layer actions are allowed, such as reordering at the first or last position.
-            listBase.DesignerService?.ExecuteAction(DesignerAction.SendToBack); UpdateButtonState();
+            listBase.DesignerService?.ExecuteAction(DesignerAction.FormatSendToBack); UpdateButtonState();
         }
 
         private void BringLayerToFront(object sender, EventArgs e)
         {
-            listBase.DesignerService?.ExecuteAction(DesignerAction.BringToFront); UpdateButtonState();
+            listBase.DesignerService?.ExecuteAction(DesignerAction.FormatBringToFront); UpdateButtonState();
         }
 
         private void RemoveLayer(object sender, EventArgs e)
         {
-            listBase.DesignerService?.ExecuteAction(DesignerAction.RemoveLayer); UpdateButtonState();
+            listBase.DesignerService?.ExecuteAction(DesignerAction.DeleteLayer); UpdateButtonState();
         }
 
         private void AddNewLayer(object sender, EventArgs e)
         {
-            listBase.DesignerService?.ExecuteAction(DesignerAction.AddNewLayer); UpdateButtonState();
+            listBase.DesignerService?.ExecuteAction(DesignerAction.AddLayer); UpdateButtonState();
         }
 
         /// <summary>
@@ -405,10 +405,10 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 
         private void UpdateButtonState()
         {
-            _btnNew.Enabled = QueryActionEnabled(DesignerAction.AddNewLayer);
-            _btnRemove.Enabled = QueryActionEnabled(DesignerAction.RemoveLayer);
-            _btnBringToFront.Enabled = QueryActionEnabled(DesignerAction.BringToFront);
-            _btnSendToBack.Enabled = QueryActionEnabled(DesignerAction.SendToBack);
+            _btnNew.Enabled = QueryActionEnabled(DesignerAction.AddLayer);
+            _btnRemove.Enabled = QueryActionEnabled(DesignerAction.DeleteLayer);
+            _btnBringToFront.Enabled = QueryActionEnabled(DesignerAction.FormatBringToFront);
+            _btnSendToBack.Enabled = QueryActionEnabled(DesignerAction.FormatSendToBack);
         }
 
         /// <summary>

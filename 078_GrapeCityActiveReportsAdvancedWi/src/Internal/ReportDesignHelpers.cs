@@ -63,7 +63,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 			{
 				return false;
 			}
-			return designerReportTypes.Contains(DesignerReportType.MultiSection);
+			return designerReportTypes.Contains(DesignerReportType.RdlMultiSection);
 		}
 
 		public static object QueryActionValue(Designer reportDesigner, DesignerAction designerAction)

@@ -23,8 +23,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools
 				case Length.Unit.Inches:
 					// For example, 2.54 cm becomes 1 in when the default unit is inches.
 					return new Length(value.ToInches(), Length.Unit.Inches);
-				case Length.Unit.Pica:
-					return new Length(value.ToPica(), Length.Unit.Pica);
+				case Length.Unit.Picas:
+					return new Length(value.ToPica(), Length.Unit.Picas);
 				case Length.Unit.Centimeters:
 					return new Length(value.ToCentimeters(), Length.Unit.Centimeters);
 				case Length.Unit.Millimeters:

@@ -14,13 +14,13 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.TableGenerat
         /// <summary>
         /// Returns width for new table control.
         /// </summary>
-        internal static Length GetDefaultWidth() => new Length(5d, Length.Unit.In);
+        internal static Length GetDefaultWidth() => new Length(5d, Length.Unit.Inches);
 
         /// <summary>
         /// Returns height for new table control.
         /// </summary>
         internal static Length GetDefaultHeight() =>
-            new Length(7.4f, Length.Unit.Cm);
+            new Length(7.4f, Length.Unit.Centimeters);
 
         /// <summary>
         /// Calculates height for new table control.

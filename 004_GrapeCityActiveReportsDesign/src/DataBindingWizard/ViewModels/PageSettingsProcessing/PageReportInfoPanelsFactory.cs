@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettin
             if (leftInInches < 0)
                 leftInInches = 0;
 
-            textBox.Left = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(leftInInches, Length.Unit.Inch));
+            textBox.Left = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(leftInInches, Length.Unit.Inches));
 
             return textBox;
         }
@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettin
             if (topInInches < 0)
                 topInInches = 0;
 
-            textBox.Top = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(topInInches, Length.Unit.Inch));
+            textBox.Top = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(topInInches, Length.Unit.Inches));
 
             // Right-aligns the box: page width minus box width minus both side margins. Example:
             // 8.5 - 1.5 - 2 = 5 in.
@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettin
             if (leftInInches < 0)
                 leftInInches = 0;
 
-            textBox.Left = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(leftInInches, Length.Unit.Inch));
+            textBox.Left = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(leftInInches, Length.Unit.Inches));
 
             return textBox;
         }
@@ -93,11 +93,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettin
             if (topInInches < 0)
                 topInInches = 0;
 
-            textBox.Top = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(topInInches, Length.Unit.Inch));
+            textBox.Top = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(topInInches, Length.Unit.Inches));
 
             // The date always sits at the left edge of the band, opposite the right-aligned page
             // numbers.
-            textBox.Left = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(0, Length.Unit.Inch));
+            textBox.Left = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(0, Length.Unit.Inches));
 
             return textBox;
         }

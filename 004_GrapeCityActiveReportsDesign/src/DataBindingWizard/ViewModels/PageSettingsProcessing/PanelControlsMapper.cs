@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettin
             {
                 var increasedWidth = (controls.ElementAt(i).Width.ToInches() * scaleFactor);
 
-                controls.ElementAt(i).Width = CommonTools.UnitConverter.ConvertToGlobalUnits(new PageReportModel.Length(increasedWidth, PageReportModel.Length.Unit.Inch));
+                controls.ElementAt(i).Width = CommonTools.UnitConverter.ConvertToGlobalUnits(new PageReportModel.Length(increasedWidth, PageReportModel.Length.Unit.Inches));
             }
         }
 

@@ -117,11 +117,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettin
             
             // The usable width is the paper width minus the side margins. A negative or invalid
             // result leaves the section width unchanged.
-            var width = this.PageSettings.PaperSize.Width - new Length(this.PageSettings.MarginValue.Left + this.PageSettings.MarginValue.Right, Length.Unit.Inch);
+            var width = this.PageSettings.PaperSize.Width - new Length(this.PageSettings.MarginValue.Left + this.PageSettings.MarginValue.Right, Length.Unit.Inches);
             if (width.IsValid && width.ToInches() >= 0)
                 section.Width = CommonTools.UnitConverter.ConvertToGlobalUnits(width);
 
-            var height = this.PageSettings.PaperSize.Height - new Length(this.PageSettings.MarginValue.Top + this.PageSettings.MarginValue.Bottom, Length.Unit.Inch);
+            var height = this.PageSettings.PaperSize.Height - new Length(this.PageSettings.MarginValue.Top + this.PageSettings.MarginValue.Bottom, Length.Unit.Inches);
             if (height.IsValid && height.ToInches() >= 0)
                 section.Body.Height = CommonTools.UnitConverter.ConvertToGlobalUnits(height);
         }
@@ -131,10 +131,10 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettin
             if (section == null)
                 return;
 
-            section.Page.BottomMargin = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Bottom, Length.Unit.Inch));
-            section.Page.TopMargin = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Top, Length.Unit.Inch));
-            section.Page.LeftMargin = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Left, Length.Unit.Inch));
-            section.Page.RightMargin = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Right, Length.Unit.Inch));
+            section.Page.BottomMargin = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Bottom, Length.Unit.Inches));
+            section.Page.TopMargin = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Top, Length.Unit.Inches));
+            section.Page.LeftMargin = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Left, Length.Unit.Inches));
+            section.Page.RightMargin = CommonTools.UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Right, Length.Unit.Inches));
         }
 
         private void SetupPageFooterComponents(ReportSection section)

@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettin
             {
                 return reportName;
             }
-            reportName.Top = UnitConverter.ConvertToGlobalUnits(new Length(topCoord, Length.Unit.Inch));
+            reportName.Top = UnitConverter.ConvertToGlobalUnits(new Length(topCoord, Length.Unit.Inches));
             // Horizontal centring only runs after the vertical step succeeded; a box wider than
             // the page keeps its default Left.
             float leftCoord = pageWidth.ToInches() / 2 - reportName.Width.ToInches() / 2;
@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettin
             {
                 return reportName;
             }
-            reportName.Left = UnitConverter.ConvertToGlobalUnits(new Length(leftCoord, Length.Unit.Inch));
+            reportName.Left = UnitConverter.ConvertToGlobalUnits(new Length(leftCoord, Length.Unit.Inches));
 
             return reportName;
         }
@@ -84,7 +84,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettin
             }
             currentDate.Top = UnitConverter.ConvertToGlobalUnits(coord);
             // The date box always sits at the left edge once its Top is set.
-            currentDate.Left = UnitConverter.ConvertToGlobalUnits(new Length(0.0, Length.Unit.Inch));
+            currentDate.Left = UnitConverter.ConvertToGlobalUnits(new Length(0.0, Length.Unit.Inches));
             return currentDate;
         }
     }

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using DvChartResources = GrapeCity.ActiveReports.Advanced.Win.Resources.DvChartResources;
 	/// <summary>
 	/// Pop-up listing chart templates in groups; each button reports its template type through the
 	/// callback given to the constructor.
@@ -36,52 +37,52 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 			InitializeComponent();
 			scrollbar.SetScrolledControl(innerPanel);
 
-			columnGroup.AddButton(CommonResources.DvChartColumn, DvChartTemplateType.Column, CommonResources.Column, onButtonClick);
-			columnGroup.AddButton(CommonResources.DvChartColumnStacked, DvChartTemplateType.ColumnStacked, CommonResources.Column + " " + CommonResources.Stacked, onButtonClick);
-			columnGroup.AddButton(CommonResources.DvChartColumnPercentStacked, DvChartTemplateType.ColumnPercent, CommonResources.Column + " " + CommonResources.PercentStacked, onButtonClick);
+			columnGroup.AddButton(DvChartResources.DvChartColumn, DvChartTemplateType.Column, CommonResources.Column, onButtonClick);
+			columnGroup.AddButton(DvChartResources.DvChartColumnStacked, DvChartTemplateType.ColumnStacked, CommonResources.Column + " " + CommonResources.Stacked, onButtonClick);
+			columnGroup.AddButton(DvChartResources.DvChartColumnPercentStacked, DvChartTemplateType.ColumnPercent, CommonResources.Column + " " + CommonResources.PercentStacked, onButtonClick);
 
-			barGroup.AddButton(CommonResources.DvChartBar, DvChartTemplateType.Bar, CommonResources.Bar, onButtonClick);
-			barGroup.AddButton(CommonResources.DvChartBarStacked, DvChartTemplateType.BarStacked, CommonResources.Bar + " " + CommonResources.Stacked, onButtonClick);
-			barGroup.AddButton(CommonResources.DvChartBarPercentStacked, DvChartTemplateType.BarPercent, CommonResources.Bar + " " + CommonResources.PercentStacked, onButtonClick);
+			barGroup.AddButton(DvChartResources.DvChartBar, DvChartTemplateType.Bar, CommonResources.Bar, onButtonClick);
+			barGroup.AddButton(DvChartResources.DvChartBarStacked, DvChartTemplateType.BarStacked, CommonResources.Bar + " " + CommonResources.Stacked, onButtonClick);
+			barGroup.AddButton(DvChartResources.DvChartBarPercentStacked, DvChartTemplateType.BarPercent, CommonResources.Bar + " " + CommonResources.PercentStacked, onButtonClick);
 
-			lineGroup.AddButton(CommonResources.DvChartLine, DvChartTemplateType.Line, CommonResources.Line, onButtonClick);
-			lineGroup.AddButton(CommonResources.DvChartLineSmooth, DvChartTemplateType.LineSmooth, CommonResources.SmoothLine, onButtonClick);
+			lineGroup.AddButton(DvChartResources.DvChartLine, DvChartTemplateType.Line, CommonResources.Line, onButtonClick);
+			lineGroup.AddButton(DvChartResources.DvChartLineSmooth, DvChartTemplateType.LineSmooth, CommonResources.SmoothLine, onButtonClick);
 
-			areaGroup.AddButton(CommonResources.DvChartArea, DvChartTemplateType.Area, CommonResources.Area, onButtonClick);
-			areaGroup.AddButton(CommonResources.DvChartAreaStacked, DvChartTemplateType.AreaStacked, CommonResources.Area + " " + CommonResources.Stacked, onButtonClick);
-			areaGroup.AddButton(CommonResources.DvChartAreaPercentStacked, DvChartTemplateType.AreaPercent, CommonResources.Area + " " + CommonResources.PercentStacked, onButtonClick);
+			areaGroup.AddButton(DvChartResources.DvChartArea, DvChartTemplateType.Area, CommonResources.Area, onButtonClick);
+			areaGroup.AddButton(DvChartResources.DvChartAreaStacked, DvChartTemplateType.AreaStacked, CommonResources.Area + " " + CommonResources.Stacked, onButtonClick);
+			areaGroup.AddButton(DvChartResources.DvChartAreaPercentStacked, DvChartTemplateType.AreaPercent, CommonResources.Area + " " + CommonResources.PercentStacked, onButtonClick);
 
-			pieGroup.AddButton(CommonResources.DvChartPie, DvChartTemplateType.PieStacked, CommonResources.Pie, onButtonClick);
-			pieGroup.AddButton(CommonResources.DvChartDoughnut, DvChartTemplateType.DoughnutStacked, CommonResources.Doughnut, onButtonClick);
+			pieGroup.AddButton(DvChartResources.DvChartPie, DvChartTemplateType.PieStacked, CommonResources.Pie, onButtonClick);
+			pieGroup.AddButton(DvChartResources.DvChartDoughnut, DvChartTemplateType.DoughnutStacked, CommonResources.Doughnut, onButtonClick);
 
-			spiralGroup.AddButton(CommonResources.DvChartSpiral, DvChartTemplateType.Spiral, CommonResources.Spiral, onButtonClick);
-			spiralGroup.AddButton(CommonResources.DvChartSpiralStacked, DvChartTemplateType.SpiralStacked, CommonResources.Spiral + " " + CommonResources.Stacked, onButtonClick);
-			spiralGroup.AddButton(CommonResources.DvChartSpiralPercentStacked, DvChartTemplateType.SpiralPercent, CommonResources.Spiral + " " + CommonResources.PercentStacked, onButtonClick);
+			spiralGroup.AddButton(DvChartResources.DvChartSpiral, DvChartTemplateType.Spiral, CommonResources.Spiral, onButtonClick);
+			spiralGroup.AddButton(DvChartResources.DvChartSpiralStacked, DvChartTemplateType.SpiralStacked, CommonResources.Spiral + " " + CommonResources.Stacked, onButtonClick);
+			spiralGroup.AddButton(DvChartResources.DvChartSpiralPercentStacked, DvChartTemplateType.SpiralPercent, CommonResources.Spiral + " " + CommonResources.PercentStacked, onButtonClick);
 
-			polarGroup.AddButton(CommonResources.DvChartPolar, DvChartTemplateType.Polar, CommonResources.Polar, onButtonClick);
-			polarGroup.AddButton(CommonResources.DvChartPolarStacked, DvChartTemplateType.PolarStacked, CommonResources.Polar + " " + CommonResources.Stacked, onButtonClick);
-			polarGroup.AddButton(CommonResources.DvChartPolarPercentStacked, DvChartTemplateType.PolarPercent, CommonResources.Polar + " " + CommonResources.PercentStacked, onButtonClick);
+			polarGroup.AddButton(DvChartResources.DvChartPolar, DvChartTemplateType.Polar, CommonResources.Polar, onButtonClick);
+			polarGroup.AddButton(DvChartResources.DvChartPolarStacked, DvChartTemplateType.PolarStacked, CommonResources.Polar + " " + CommonResources.Stacked, onButtonClick);
+			polarGroup.AddButton(DvChartResources.DvChartPolarPercentStacked, DvChartTemplateType.PolarPercent, CommonResources.Polar + " " + CommonResources.PercentStacked, onButtonClick);
 
-			miscGroup.AddButton(CommonResources.DvChartPyramid, DvChartTemplateType.PyramidStacked, CommonResources.Pyramid, onButtonClick);
-			miscGroup.AddButton(CommonResources.DvChartFunnel, DvChartTemplateType.FunnelStacked, CommonResources.Funnel, onButtonClick);
-			miscGroup.AddButton(CommonResources.DvChartBubble, DvChartTemplateType.Bubble, CommonResources.Bubble, onButtonClick);
-			miscGroup.AddButton(CommonResources.DvChartScatter, DvChartTemplateType.Scatter, CommonResources.Scatter, onButtonClick);
-			miscGroup.AddButton(CommonResources.DvChartGantt, DvChartTemplateType.Gantt, CommonResources.Gantt, onButtonClick);
-			miscGroup.AddButton(CommonResources.DvChartCandlestick, DvChartTemplateType.Candlestick, CommonResources.Candlestick, onButtonClick);
-			miscGroup.AddButton(CommonResources.DvChartHighLowClose, DvChartTemplateType.HighLowClose, CommonResources.HighLowClose, onButtonClick);
-			miscGroup.AddButton(CommonResources.DvChartHighLowOpenClose, DvChartTemplateType.HighLowOpenClose, CommonResources.HighLowOpenClose, onButtonClick);
-			miscGroup.AddButton(CommonResources.DvChartGauge, DvChartTemplateType.Gauge, CommonResources.Gauge, onButtonClick);
+			miscGroup.AddButton(DvChartResources.DvChartPyramid, DvChartTemplateType.PyramidStacked, CommonResources.Pyramid, onButtonClick);
+			miscGroup.AddButton(DvChartResources.DvChartFunnel, DvChartTemplateType.FunnelStacked, CommonResources.Funnel, onButtonClick);
+			miscGroup.AddButton(DvChartResources.DvChartBubble, DvChartTemplateType.Bubble, CommonResources.Bubble, onButtonClick);
+			miscGroup.AddButton(DvChartResources.DvChartScatter, DvChartTemplateType.Scatter, CommonResources.Scatter, onButtonClick);
+			miscGroup.AddButton(DvChartResources.DvChartGantt, DvChartTemplateType.Gantt, CommonResources.Gantt, onButtonClick);
+			miscGroup.AddButton(DvChartResources.DvChartCandlestick, DvChartTemplateType.Candlestick, CommonResources.Candlestick, onButtonClick);
+			miscGroup.AddButton(DvChartResources.DvChartHighLowClose, DvChartTemplateType.HighLowClose, CommonResources.HighLowClose, onButtonClick);
+			miscGroup.AddButton(DvChartResources.DvChartHighLowOpenClose, DvChartTemplateType.HighLowOpenClose, CommonResources.HighLowOpenClose, onButtonClick);
+			miscGroup.AddButton(DvChartResources.DvChartGauge, DvChartTemplateType.Gauge, CommonResources.Gauge, onButtonClick);
 
-			radarGroup.AddButton(CommonResources.DvChartRadarArea, DvChartTemplateType.RadarArea, CommonResources.RadarArea, onButtonClick);
-			radarGroup.AddButton(CommonResources.DvChartRadarBubble, DvChartTemplateType.RadarBubble, CommonResources.RadarBubble, onButtonClick);
-			radarGroup.AddButton(CommonResources.DvChartRadarScatter, DvChartTemplateType.RadarScatter, CommonResources.RadarScatter, onButtonClick);
-			radarGroup.AddButton(CommonResources.DvChartRadarLine, DvChartTemplateType.RadarLine, CommonResources.RadarLine, onButtonClick);
+			radarGroup.AddButton(DvChartResources.DvChartRadarArea, DvChartTemplateType.RadarArea, CommonResources.RadarArea, onButtonClick);
+			radarGroup.AddButton(DvChartResources.DvChartRadarBubble, DvChartTemplateType.RadarBubble, CommonResources.RadarBubble, onButtonClick);
+			radarGroup.AddButton(DvChartResources.DvChartRadarScatter, DvChartTemplateType.RadarScatter, CommonResources.RadarScatter, onButtonClick);
+			radarGroup.AddButton(DvChartResources.DvChartRadarLine, DvChartTemplateType.RadarLine, CommonResources.RadarLine, onButtonClick);
 
 			// Range templates reuse the area, bar and column images and differ only by template
 			// type and caption.
-			rangeGroup.AddButton(CommonResources.DvChartArea, DvChartTemplateType.RangeArea, CommonResources.RangeArea, onButtonClick);
-			rangeGroup.AddButton(CommonResources.DvChartBar, DvChartTemplateType.RangeBar, CommonResources.RangeBar, onButtonClick);
-			rangeGroup.AddButton(CommonResources.DvChartColumn, DvChartTemplateType.RangeColumn, CommonResources.RangeColumn, onButtonClick);
+			rangeGroup.AddButton(DvChartResources.DvChartArea, DvChartTemplateType.RangeArea, CommonResources.RangeArea, onButtonClick);
+			rangeGroup.AddButton(DvChartResources.DvChartBar, DvChartTemplateType.RangeBar, CommonResources.RangeBar, onButtonClick);
+			rangeGroup.AddButton(DvChartResources.DvChartColumn, DvChartTemplateType.RangeColumn, CommonResources.RangeColumn, onButtonClick);
 
 			// One-shot 500 ms timer that lifts the mouse-move block set by keyboard navigation; it
 			// starts disabled and is enabled only by arrow keys.

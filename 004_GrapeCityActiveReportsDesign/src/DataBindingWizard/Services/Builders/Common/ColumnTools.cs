@@ -5,9 +5,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Com
 {
     internal static class ColumnTools
     {
-        private static int MinWidth = (int)new Length(0.25, Length.Unit.Inch).ToTwips();
+        private static int MinWidth = (int)new Length(0.25, Length.Unit.Inches).ToTwips();
 
-        private static int MaxWidth = (int)new Length(1, Length.Unit.Inch).ToTwips();
+        private static int MaxWidth = (int)new Length(1, Length.Unit.Inches).ToTwips();
 
         /// <summary>
         /// Returns Length.Empty for zero or negative counts. Otherwise the width is either an equal
@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Com
                     columnWidthTwips = MaxWidth;
 
             // The width is truncated to whole twips before being turned back into a Length.
-            return Length.FromTwips(columnWidthTwips, Length.Unit.Inch);
+            return Length.FromTwips(columnWidthTwips, Length.Unit.Inches);
         }
     }
 }

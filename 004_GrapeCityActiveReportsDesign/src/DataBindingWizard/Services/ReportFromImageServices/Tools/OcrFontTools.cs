@@ -41,9 +41,9 @@ internal static class OcrFontTools
     private static Length GetValidFontSize(Length length)
     {
         if (length.ToPoints() < 1)
-            return new Length(1, Length.Unit.Point);
+            return new Length(1, Length.Unit.Points);
         if (length.ToPoints() > 200)
-            return new Length(200, Length.Unit.Point);
+            return new Length(200, Length.Unit.Points);
 
         return length;
     }
@@ -68,6 +68,6 @@ internal static class OcrFontTools
         var realPixels = stringHeight * scaleFactor;
         var twips = pixelsToTwipsFunc(realPixels, dpi);
 
-        return Length.FromTwips(twips, Length.Unit.Point);
+        return Length.FromTwips(twips, Length.Unit.Points);
     }
 }

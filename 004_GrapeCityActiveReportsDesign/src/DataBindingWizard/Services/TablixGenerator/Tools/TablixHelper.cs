@@ -12,13 +12,13 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.TablixGenera
         /// <summary>
         /// Returns width for new matrix control.
         /// </summary>
-        internal static Length GetDefaultWidth() => new Length(5d, Length.Unit.In);
+        internal static Length GetDefaultWidth() => new Length(5d, Length.Unit.Inches);
 
         /// <summary>
         /// Returns height for new matrix control.
         /// </summary>
         internal static Length GetDefaultHeight() =>
-            new Length(7.4f, Length.Unit.Cm);
+            new Length(7.4f, Length.Unit.Centimeters);
 
         /// <summary>
         /// Calculates height for new matrix control.

@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
 				// ToString method reuses it.
 				_name = substitution;
 				CustomProperties.Add(CustomProperty.Create(BoundValuePropertyName,
-					PropertyNameBuilder.CombinePropertyName(substitution, BoundValuePropertyName), typeof (ExpressionInfo),
+					GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionHelper.CombinePropertyName(substitution, BoundValuePropertyName), typeof (ExpressionInfo),
 					new Attribute[]
 					{
 						new DefaultValueAttribute((string) ExpressionInfo.FromString(string.Empty)),

@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
 			// The count is kept as its own item property. It defaults to "0", so an item with no
 			// ranges starts empty.
 			_countProperty = CustomProperty.Create(CountPropertyName,
-				PropertyNameBuilder.CombinePropertyName(substitution, CountPropertyName), typeof (int),
+				GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionHelper.CombinePropertyName(substitution, CountPropertyName), typeof (int),
 				new Attribute[] {new DefaultValueAttribute("0")});
 			InitializeCollection();
 		}

@@ -60,9 +60,9 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
 		public SparklineRange(CustomReportItem reportItem, string substitution, string defaultValue)
 			: base(reportItem, defaultValue)
 		{
-			CustomProperties.Add(CustomProperty.Create(MinValuePropertyName, PropertyNameBuilder.CombinePropertyName(substitution, "Min"), typeof(ExpressionInfo), new DefaultValueAttribute((string)ExpressionInfo.FromString("")),
+			CustomProperties.Add(CustomProperty.Create(MinValuePropertyName, GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionHelper.CombinePropertyName(substitution, "Min"), typeof(ExpressionInfo), new DefaultValueAttribute((string)ExpressionInfo.FromString("")),
 				new EditorAttribute(typeof(ExpressionInfoUITypeEditor), typeof(UITypeEditor)), new TypeConverterAttribute(typeof(VariantExpressionInfoConverter))));
-			CustomProperties.Add(CustomProperty.Create(MaxValuePropertyName, PropertyNameBuilder.CombinePropertyName(substitution, "Max"), typeof(ExpressionInfo), new DefaultValueAttribute((string)ExpressionInfo.FromString("")),
+			CustomProperties.Add(CustomProperty.Create(MaxValuePropertyName, GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionHelper.CombinePropertyName(substitution, "Max"), typeof(ExpressionInfo), new DefaultValueAttribute((string)ExpressionInfo.FromString("")),
 				new EditorAttribute(typeof(ExpressionInfoUITypeEditor), typeof(UITypeEditor)), new TypeConverterAttribute(typeof(VariantExpressionInfoConverter))));
 			CustomProperties.Add(CompoundProperty.Create(BackdropPropertyName, new DesignFillStyle(CustomReportItem, substitution, _defaultBackdrop)));
 		}

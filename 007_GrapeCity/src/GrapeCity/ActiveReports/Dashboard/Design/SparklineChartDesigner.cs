@@ -34,6 +34,7 @@ using GrapeCity.ActiveReports.Drawing.Gdi;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Tools;
+using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using ComponentChangedEventArgs = System.ComponentModel.Design.ComponentChangedEventArgs;
@@ -45,13 +46,16 @@ using FillStyle = GrapeCity.ActiveReports.Rendering.Components.Dashboard.FillSty
 
 namespace GrapeCity.ActiveReports.Dashboard.Design
 {
+    using ColorTypeEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor.ColorTypeEditor;
+    using Matrix = System.Drawing.Drawing2D.Matrix;
+    using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
     /// <summary>
     /// Sparkline chart designer.
     /// </summary>
     [Guid("CB98665A-1FA1-41f6-B4BC-6805826C4292")]
     [ToolboxBitmap(typeof(Resources), "Resources.SparklineToolboxIcon.bmp")]
     [ControlName("Sparkline")]
-    internal sealed class SparklineChartDesigner : ReportItemDesignerBase, ISparklineChart, IWizardProvider, IValidateable
+    internal sealed class SparklineChartDesigner : ReportItemDesignerBase, ISparklineChart, IReportItem, IRenderComponent, IServiceProvider, IDocumentMapItem, IWizardProvider, IValidateable
     {
         enum SmartPanelPage
         {
@@ -449,10 +453,65 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
             get { return (bool)this.DesignerCustomProperties[RangeVisibilityPropertyName].GetValue(Component); }
         }
 
+        object IServiceProvider.GetService(Type serviceType)
+        {
+            // As the bullet designer: the renderer takes the designer as a report item; members of the
+            // runtime interfaces that this design-time object does not support throw NotSupportedException.
+            throw new NotSupportedException();
+        }
+
+        IEnumerable<IRenderComponent> IRenderComponent.RenderComponents => throw new NotSupportedException();
+
+        string IDocumentMapItem.Label => throw new NotSupportedException();
+
+        void IReportItem.Initialize(IDataScope dataScope, IPropertyBag propertyBag)
+        {
+            throw new NotSupportedException();
+        }
+
+        Extensibility.Rendering.Components.ChangeResult IReportItem.OnClick(IReportItem clickedItem, int x, int y, string tocData, Extensibility.Rendering.Components.MouseButton button)
+        {
+            throw new NotSupportedException();
+        }
+
+        string IReportItem.DataElementName => throw new NotSupportedException();
+
+        Extensibility.Rendering.Components.DataElementOutput IReportItem.DataElementOutput => throw new NotSupportedException();
+
         string IReportItem.Name
         {
             get { return Name; }
         }
+
+        Length IReportItem.Top => throw new NotSupportedException();
+
+        Length IReportItem.Left => throw new NotSupportedException();
+
+        Length IReportItem.Width => throw new NotSupportedException();
+
+        Length IReportItem.Height => throw new NotSupportedException();
+
+        string IReportItem.Bookmark => throw new NotSupportedException();
+
+        string IReportItem.ToolTip => throw new NotSupportedException();
+
+        int IReportItem.ZIndex => throw new NotSupportedException();
+
+        Extensibility.Rendering.Components.IStyle IReportItem.Style => throw new NotSupportedException();
+
+        bool IReportItem.Hidden => throw new NotSupportedException();
+
+        Extensibility.Rendering.Components.IAction IReportItem.Action => throw new NotSupportedException();
+
+        string IReportItem.ToggleItem => throw new NotSupportedException();
+
+        bool IReportItem.IsDynamicallyHidden => throw new NotSupportedException();
+
+        string IReportItem.StyleName => throw new NotSupportedException();
+
+        TargetDeviceKind IReportItem.TargetDevice => throw new NotSupportedException();
+
+        bool IReportItem.KeepTogether => throw new NotSupportedException();
 
         private SparklineUI? _chartUI;
 

@@ -12,12 +12,12 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Cha
     {
         internal static Length GetDefaultHeight()
         {
-            return new Length(7.4f, Length.Unit.@in);
+            return new Length(7.4f, Length.Unit.Inches);
         }
 
         internal static Length GetDefaultWidth()
         {
-            return new Length(9.7f, Length.Unit.@in);
+            return new Length(9.7f, Length.Unit.Inches);
         }
 
         /// <summary>

@@ -62,18 +62,18 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromIm
         /// </summary>
         protected void SetBounds(Polygon bounds, ReportItem item)
         {
-            item.Left = Length.FromTwips(PixelsToTwips(bounds.Left * ScaleFactor, DpiX), Length.Unit.Point);
-            item.Top = Length.FromTwips(PixelsToTwips(bounds.Top * ScaleFactor, DpiY), Length.Unit.Point);
-            item.Width = Length.FromTwips(PixelsToTwips(bounds.Width * ScaleFactor, DpiX), Length.Unit.Point);
-            item.Height = Length.FromTwips(PixelsToTwips(bounds.Height * ScaleFactor, DpiY), Length.Unit.Point);
+            item.Left = Length.FromTwips(PixelsToTwips(bounds.Left * ScaleFactor, DpiX), Length.Unit.Points);
+            item.Top = Length.FromTwips(PixelsToTwips(bounds.Top * ScaleFactor, DpiY), Length.Unit.Points);
+            item.Width = Length.FromTwips(PixelsToTwips(bounds.Width * ScaleFactor, DpiX), Length.Unit.Points);
+            item.Height = Length.FromTwips(PixelsToTwips(bounds.Height * ScaleFactor, DpiY), Length.Unit.Points);
         }
 
         private static DesignSize GetSize(Image sourceImage)
         {
             return sourceImage != null ?
                 new DesignSize(
-                   Length.FromTwips(PixelsToTwips(sourceImage.Width, sourceImage.HorizontalResolution), Length.Unit.Point),
-                   Length.FromTwips(PixelsToTwips(sourceImage.Height, sourceImage.VerticalResolution), Length.Unit.Point)) : default;
+                   Length.FromTwips(PixelsToTwips(sourceImage.Width, sourceImage.HorizontalResolution), Length.Unit.Points),
+                   Length.FromTwips(PixelsToTwips(sourceImage.Height, sourceImage.VerticalResolution), Length.Unit.Points)) : default;
         }
 
         /// <summary>

@@ -42,16 +42,16 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.Properties
             : base(reportItem, defaultValue)
         {
             CustomProperties.Add(CustomProperty.Create(GradientStylePropertyName,
-                Internal.PropertyNameBuilder.CombinePropertyName(substitution, "GradientStyle"),
+                GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionHelper.CombinePropertyName(substitution, "GradientStyle"),
                 typeof(Enterprise.Data.Expressions.ExpressionInfo), new Attribute[] {
                 new System.ComponentModel.RefreshPropertiesAttribute(RefreshProperties.All),
                 new DefaultValueAttribute(_defaultGradientStyle),
-                new Rdl.ExpressionBaseTypeAttribute(typeof(Rendering.Components.Dashboard.GradientType)),
+                new Rdl.ExpressionBaseTypeAttribute(typeof(GrapeCity.ActiveReports.Rendering.Components.Dashboard.GradientType)),
                 new TypeConverterAttribute(typeof(DdrDesigner.Tools.EnumExpressionInfoConverter))
                 }));
 
             CustomProperties.Add(CustomProperty.Create(FillColorPropertyName,
-                Internal.PropertyNameBuilder.CombinePropertyName(substitution, "FillColor"),
+                GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionHelper.CombinePropertyName(substitution, "FillColor"),
                 typeof(Enterprise.Data.Expressions.ExpressionInfo), new Attribute[] {
                 new DefaultValueAttribute(_defaultFillColor),
                 new TypeConverterAttribute(typeof(DdrDesigner.Tools.ColorTransparentExpressionInfoConverter)),
@@ -59,7 +59,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.Properties
                 }));
 
             CustomProperties.Add(CustomProperty.Create(GradientEndColorPropertyName,
-                Internal.PropertyNameBuilder.CombinePropertyName(substitution, "GradientEndColor"),
+                GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionHelper.CombinePropertyName(substitution, "GradientEndColor"),
                 typeof(Enterprise.Data.Expressions.ExpressionInfo), new Attribute[] {
                 new DefaultValueAttribute(_defaultGradientEndColor),
                 new TypeConverterAttribute(typeof(DdrDesigner.Tools.ColorTransparentExpressionInfoConverter)),

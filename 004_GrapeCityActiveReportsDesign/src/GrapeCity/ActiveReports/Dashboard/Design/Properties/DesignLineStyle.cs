@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.Properties
             // Substitution prefixes the stored names so several line styles can share one report
             // item.
             CustomProperties.Add(CustomProperty.Create(LineColorPropertyName,
-                Internal.PropertyNameBuilder.CombinePropertyName(substitution, "LineColor"),
+                GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionHelper.CombinePropertyName(substitution, "LineColor"),
                 typeof(Enterprise.Data.Expressions.ExpressionInfo), new Attribute[] {
                 new DefaultValueAttribute(_defaultColor),
                 new EditorAttribute(typeof(DdrDesigner.Editors.ColorEditor.ColorTypeEditor), typeof(UITypeEditor)),
@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.Properties
                 }));
             
             CustomProperties.Add(CustomProperty.Create(LineWidthPropertyName,
-                Internal.PropertyNameBuilder.CombinePropertyName(substitution, "LineWidth"),
+                GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionHelper.CombinePropertyName(substitution, "LineWidth"),
                 typeof(Enterprise.Data.Expressions.ExpressionInfo),new Attribute[] {
                 new DefaultValueAttribute((string)Enterprise.Data.Expressions.ExpressionInfo.FromString(_defaultWidth)),
                 new TypeConverterAttribute(typeof(DdrDesigner.Tools.LengthExpressionInfoConverter)),

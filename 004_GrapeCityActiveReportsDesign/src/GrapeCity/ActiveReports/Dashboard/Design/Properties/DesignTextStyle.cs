@@ -43,14 +43,14 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.Properties
             // The defaults come from InitDefaultValues, which has to run before these attributes
             // are built.
             CustomProperties.Add(CustomProperty.Create(FontFamilyPropertyName,
-                Internal.PropertyNameBuilder.CombinePropertyName(substitution, "FontFamily"), typeof(Enterprise.Data.Expressions.ExpressionInfo), new Attribute[] {
+                GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionHelper.CombinePropertyName(substitution, "FontFamily"), typeof(Enterprise.Data.Expressions.ExpressionInfo), new Attribute[] {
                 new DefaultValueAttribute(_defaultFontFamily),
                 new TypeConverterAttribute(typeof(DdrDesigner.Tools.FontFamilyExpressionInfoConverter)),
                 new EditorAttribute(typeof(DdrDesigner.Tools.ExpressionInfoUITypeEditor), typeof(UITypeEditor))
                 }));
 
             CustomProperties.Add(CustomProperty.Create(FontSizePropertyName, 
-                Internal.PropertyNameBuilder.CombinePropertyName(substitution, "FontSize"),
+                GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionHelper.CombinePropertyName(substitution, "FontSize"),
                 typeof(Enterprise.Data.Expressions.ExpressionInfo), new Attribute[] {
                 new DefaultValueAttribute(_defaultFontSize),
                 new TypeConverterAttribute(typeof(DdrDesigner.Tools.FontSizeExpressionInfoConverter)),
@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.Properties
                 }));
 
             CustomProperties.Add(CustomProperty.Create(FontStylePropertyName,
-                Internal.PropertyNameBuilder.CombinePropertyName(substitution, "FontStyle"),
+                GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionHelper.CombinePropertyName(substitution, "FontStyle"),
                 typeof(Enterprise.Data.Expressions.ExpressionInfo), new Attribute[] {
                 new DefaultValueAttribute(_defaultFontStyle),
                 new Rdl.ExpressionBaseTypeAttribute(typeof(System.Drawing.FontStyle)),
@@ -67,7 +67,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.Properties
                 }));
             
             CustomProperties.Add(CustomProperty.Create(FontColorPropertyName,
-                Internal.PropertyNameBuilder.CombinePropertyName(substitution, "FontColor"),
+                GrapeCity.ActiveReports.Core.Rendering.Internal.ExpressionHelper.CombinePropertyName(substitution, "FontColor"),
                 typeof(Enterprise.Data.Expressions.ExpressionInfo), new Attribute[] {
                 new DefaultValueAttribute(_defaultFontColor),
                 new TypeConverterAttribute(typeof(DdrDesigner.Tools.ColorExpressionInfoConverter)),

@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using NotSelectableButton = GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton;
 	partial class FilePanel
 	{
 		/// <summary> 

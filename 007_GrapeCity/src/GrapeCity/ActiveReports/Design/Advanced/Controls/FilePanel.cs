@@ -13,6 +13,8 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using NotSelectableButton = GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton;
+    using Action = System.Action;
 	/// <summary>
 	/// user control that corresponds to backstage view visuals
 	/// </summary>

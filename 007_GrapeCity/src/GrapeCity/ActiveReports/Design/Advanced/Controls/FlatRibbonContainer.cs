@@ -257,7 +257,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls {
       // RPX reports list font sizes as bare numbers, while all other report types add a "pt"
       // suffix. SyncFontSizeComboBox must append the same suffix, or IndexOf will not find the
       // entry.
-      if (_reportDesigner.ReportType == DesignerReportType.RPX) {
+      if (_reportDesigner.ReportType == DesignerReportType.Section) {
         FillRpxFontSizes();
       } else {
         FillRdlFontSizes();
@@ -333,7 +333,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls {
         var fontSize = ReportDesignHelpers2.QueryActionValue(_reportDesigner, DesignerAction.FormatFontSize);
         if (fontSize != null) {
           var selectedSize = fontSize.ToString();
-          if (_reportDesigner.ReportType != DesignerReportType.RPX)
+          if (_reportDesigner.ReportType != DesignerReportType.Section)
             selectedSize += "pt";
           fontSizeComboBox.SelectedIndex = fontSizeComboBox.Items.IndexOf(selectedSize);
         } else {

@@ -7,6 +7,8 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using GridSettingsPanel = GrapeCity.ActiveReports.Advanced.Win.Controls.GridSettingsPanel;
+    using GridModeSettingsPopup = GrapeCity.ActiveReports.Advanced.Win.Controls.GridModeSettingsPopup;
     internal partial class StatusBar : UserControl
     {
         /// <summary>

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using NotSelectableButton = GrapeCity.ActiveReports.Advanced.Win.Controls.NotSelectableButton;
     /// <summary>
     /// Status-bar zoom control. Plus and minus step by 10 points, one button resets to 100%, a
     /// single click on the percentage toggles the presets, and a double click opens typed entry.

@@ -147,7 +147,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 		{
 			if (!ConfirmSaveChanges(this))
 				return;
-			ReportDesigner.ExecuteAction(DesignerAction.New, MainForm);
+			ReportDesigner.ExecuteAction(DesignerAction.NewReport, MainForm);
 		}
 
 		private void EnableSaveBtns(bool isEnable)

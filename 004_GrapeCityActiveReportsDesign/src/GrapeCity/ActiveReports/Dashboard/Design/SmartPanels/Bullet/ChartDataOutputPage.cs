@@ -5,10 +5,10 @@ using GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.PageReportModel;
-using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
     using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
     using ComponentProperty = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.ComponentProperty;
     using TypedValueEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.TypedValueEditor;
@@ -94,7 +94,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 						this.autoOutputButton.Text = Resources.AutoLabel;
 						this.autoOutputButton.Checked = this.Output == DataElementOutput.Auto;
 						this.autoOutputButton.CheckedChanged += this.OutputChangedHandler;
-						this.autoOutputButton.Margin = Utils.UpdateMarginByIndent(Padding.Empty, this.autoOutputButton.ControlInfo, 1);
+						this.autoOutputButton.Margin = GrapeCity.ActiveReports.Design.Win.Internal.LayoutHelpers.UpdateMarginByIndent(Padding.Empty, this.autoOutputButton.ControlInfo, 1);
 						this.autoOutputButton.Dock = DockStyle.Top;
 						this.Controls.Add(this.autoOutputButton);
 					}
@@ -102,7 +102,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 					this.yesOutputButton.Text = Resources.YesLabel;
 					this.yesOutputButton.Checked = this.Output == DataElementOutput.Output;
 					this.yesOutputButton.CheckedChanged += this.OutputChangedHandler;
-					this.yesOutputButton.Margin = Utils.UpdateMarginByIndent(Padding.Empty, this.yesOutputButton.ControlInfo, 1);
+					this.yesOutputButton.Margin = GrapeCity.ActiveReports.Design.Win.Internal.LayoutHelpers.UpdateMarginByIndent(Padding.Empty, this.yesOutputButton.ControlInfo, 1);
 					this.yesOutputButton.Dock = DockStyle.Top;
 					this.Controls.Add(this.yesOutputButton);
 
@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 					this.noOutputButton.Text = Resources.NoLabel;
 					this.noOutputButton.Checked = this.Output == DataElementOutput.NoOutput;
 					this.noOutputButton.CheckedChanged += this.OutputChangedHandler;
-					this.noOutputButton.Margin = Utils.UpdateMarginByIndent(Padding.Empty, this.noOutputButton.ControlInfo, 1);
+					this.noOutputButton.Margin = GrapeCity.ActiveReports.Design.Win.Internal.LayoutHelpers.UpdateMarginByIndent(Padding.Empty, this.noOutputButton.ControlInfo, 1);
 					this.noOutputButton.Dock = DockStyle.Top;
 					this.Controls.Add(this.noOutputButton);
 
@@ -122,7 +122,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 					_contentsOnlyButton.Text = Resources.ContentOnlyButton;
 					_contentsOnlyButton.Checked = Output == DataElementOutput.ContentsOnly;
 					_contentsOnlyButton.CheckedChanged += OutputChangedHandler;
-					_contentsOnlyButton.Margin = Utils.UpdateMarginByIndent(Padding.Empty, _contentsOnlyButton.ControlInfo, 1);
+					_contentsOnlyButton.Margin = GrapeCity.ActiveReports.Design.Win.Internal.LayoutHelpers.UpdateMarginByIndent(Padding.Empty, _contentsOnlyButton.ControlInfo, 1);
 					_contentsOnlyButton.Indentions = 1;
 					_contentsOnlyButton.Dock = DockStyle.Top;
 					Controls.Add(_contentsOnlyButton);

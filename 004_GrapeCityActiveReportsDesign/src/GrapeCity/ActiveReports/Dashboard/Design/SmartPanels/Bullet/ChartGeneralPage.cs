@@ -1,12 +1,12 @@
 using System.Windows.Forms;
 using GrapeCity.Enterprise.Data.Expressions;
-using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 using System.Diagnostics.CodeAnalysis;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 	[SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance", Justification = "Standard design pattern")]
 	internal sealed class ChartGeneralPage : ChartPageBase
 	{

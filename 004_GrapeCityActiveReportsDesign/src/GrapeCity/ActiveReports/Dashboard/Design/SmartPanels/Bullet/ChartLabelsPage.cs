@@ -3,13 +3,13 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Windows.Forms;
-using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 using GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Drawing;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
     using DesignTextStyleEditor = GrapeCity.ActiveReports.Design.Win.Internal.TextStyleEditor;
     using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
     using TypedValueEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.TypedValueEditor;
@@ -69,12 +69,12 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 					_labelFormatEditor = new TypedValueEditor(_serviceProvider,
 						Resources.BulletChartSmartPanelLabelsFormatCaption,
 						_designer.ReportItem, "LabelFormat");
-					_labelFormatEditor.Margin = Utils.UpdateMarginByIndent(Padding.Empty, _labelFormatEditor.ControlInfo, 1);
+					_labelFormatEditor.Margin = GrapeCity.ActiveReports.Design.Win.Internal.LayoutHelpers.UpdateMarginByIndent(Padding.Empty, _labelFormatEditor.ControlInfo, 1);
 					Controls.Add(_labelFormatEditor);
 
 					var labelStyleProperty = _designer.DesignerCustomProperties["LabelStyle"];
 					_labelFontEditor = new DesignTextStyleEditor(_serviceProvider, _designer.ReportItem, labelStyleProperty);
-					_labelFontEditor.Margin = Utils.UpdateMarginByIndent(Padding.Empty, _serviceProvider, 1);
+					_labelFontEditor.Margin = GrapeCity.ActiveReports.Design.Win.Internal.LayoutHelpers.UpdateMarginByIndent(Padding.Empty, _serviceProvider, 1);
 					Controls.Add(_labelFontEditor);
 				}
 			}

@@ -1,10 +1,10 @@
-using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 using System.Diagnostics.CodeAnalysis;
 using GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 	[SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance", Justification = "Standard design pattern")]
 	internal class ChartNavigationPage : ChartPageBase
 	{

@@ -2,13 +2,13 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.Enterprise.Data.Expressions;
-using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
     using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
     using TypedValueEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.TypedValueEditor;
 	[SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance", Justification = "Standard design pattern")]

@@ -1,10 +1,10 @@
 using GrapeCity.ActiveReports.Tools;
-using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using SmartPanelResources = GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 	internal static class ChartSmartPanelBuilder
 	{
 		/// <summary>

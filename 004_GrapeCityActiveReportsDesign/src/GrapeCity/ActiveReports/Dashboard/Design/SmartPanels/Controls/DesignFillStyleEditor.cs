@@ -11,6 +11,7 @@ using DockStyle = System.Windows.Forms.DockStyle;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls
 {
+    using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
     using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
     /// <summary>
     /// Editor for a fill style property: a heading, then indented editors for fill color, gradient

@@ -12,6 +12,7 @@ using Control = System.Windows.Forms.Control;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls
 {
+    using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
     using HorizontalPanel = GrapeCity.ActiveReports.Design.Win.Internal.ColumnPanel;
     using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
     /// <summary>

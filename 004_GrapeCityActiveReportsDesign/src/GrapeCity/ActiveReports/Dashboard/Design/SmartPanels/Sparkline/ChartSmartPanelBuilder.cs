@@ -1,10 +1,10 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
-using Resources = GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Sparkline
 {
+    using Resources = GrapeCity.ActiveReports.Design.Resources;
     /// <summary>
     /// Sparkline Smart Panel builder.
     /// </summary>
