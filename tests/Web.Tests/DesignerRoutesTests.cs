@@ -209,8 +209,13 @@ http {{
             // export: a render's document task and an export of the same report at once sometimes fail to open its data).
             var task = Text(client.PostAsync("/api/reporting/reports/cars.rdlx/export/pdf", Settings()).Result, HttpStatusCode.OK);
             var taskId = task.Substring(task.IndexOf("\"taskId\":\"") + 10).Split('"')[0];
-            for (var i = 0; i < 100 && !Text(client.GetAsync($"/api/reporting/reports/{taskId}/progress").Result, HttpStatusCode.OK).Contains("Complete"); i++)
+            for (var i = 0; i < 100; i++)
+            {
+                // 202 while the task runs, 200 once it has ended.
+                var progress = client.GetAsync($"/api/reporting/reports/{taskId}/progress").Result;
+                if (progress.StatusCode != HttpStatusCode.Accepted && Text(progress, HttpStatusCode.OK).Contains("Complete")) break;
                 Thread.Sleep(200);
+            }
             Assert.Contains("\"errorCode\":\"NoLicense\"", Text(client.GetAsync($"/api/reporting/export/{taskId}/cars.rdlx").Result, HttpStatusCode.InternalServerError));
             Assert.Contains("\"errorCode\":\"NoLicense\"", Text(client.PostAsync("/api/reporting/reports/cars.rdlx/render", Settings()).Result, HttpStatusCode.InternalServerError));
         }

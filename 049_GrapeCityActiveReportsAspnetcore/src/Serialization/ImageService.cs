@@ -1,6 +1,5 @@
 using GrapeCity.ActiveReports.Web.Designer;
 using System.IO;
-using GrapeCity.ActiveReports.Web.Viewer.Internal;
 
 namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 {
@@ -17,9 +16,9 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 		public static ApiResult GetImage(string imageId, DataSourceContext config)
 		{
 			var stream = config.resourceAdapter.GetResource(new ResourceInfo(imageId, ResourceType.Image)) ?? throw new ImageNotFoundException();
-			// The viewer's image types by extension (MimeTypes answers HTML for any other); anything else is bytes.
-			var type = MimeTypes.Ext2Mime(Path.GetExtension(imageId).ToLowerInvariant());
-			return ApiResult.FileStream(stream, type == MimeTypes.TextHtml ? "application/octet-stream" : type);
+			// The designer's image types by extension (ImageMimeTypes, empty for any other); anything else is bytes.
+			var type = ImageMimeTypes.GetImageMimeType(Path.GetExtension(imageId));
+			return ApiResult.FileStream(stream, type.Length == 0 ? "application/octet-stream" : type);
 		}
 	}
 }
