@@ -6,7 +6,10 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Text;
+using System.Text.Json;
 using System.Threading;
+using GrapeCity.ActiveReports.Aspnet.Designer;
+using Microsoft.Owin.Builder;
 using Xunit;
 
 namespace Web.Tests
@@ -269,6 +272,47 @@ http {{
             var info = Text(client.GetAsync($"/api/reporting/reports/{Uri.EscapeDataString(id)}/info").Result, HttpStatusCode.OK);
             Assert.Contains("\"Type\":0", info);
             Assert.Contains("\"Rtf\"", info);
+        }
+    }
+    // 071's OWIN designer routes as its UseReportDesigner registers them in System.Web's RouteTable, run in process (the
+    // classic viewer's requests of WebviewerTests). The test begins behind the licence gate: the gate is the app's
+    // middleware, which the site's OwinHttpModule runs before the routes (ClassicSiteTests), and no module runs here.
+    public class OwinDesignerRoutesTests
+    {
+        private static readonly string Dir = Path.GetDirectoryName(typeof(OwinDesignerRoutesTests).Assembly.Location);
+
+        [Fact]
+        public void Routes_ServeTheDefinition_AndSaveAChangedOne()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "owin-designer-" + Guid.NewGuid().ToString("N")));
+            try
+            {
+                var report = Path.Combine(folder.FullName, "pages.rdlx");
+                File.Copy(Path.Combine(Dir, "Data", "pages.rdlx"), report);
+                new AppBuilder().UseReportDesigner(config =>
+                {
+                    config.UseFileStore(folder);
+                    config.Settings.Prefix = "/owin-designer";
+                    config.Settings.OmitViewerConfiguration = true;
+                });
+
+                string Text(WebviewerTests.WorkerRequest answer)
+                {
+                    Assert.Equal(200, answer.Status);
+                    return Encoding.UTF8.GetString(answer.Output.ToArray());
+                }
+                Assert.Contains("\"pages.rdlx\"", Text(WebviewerTests.Send("GET", "owin-designer/reports/list")));
+                var json = Text(WebviewerTests.Send("GET", "owin-designer/reports/pages.rdlx/content?type=rdlx"));
+                Assert.Contains("CarTable", json);
+                Assert.Contains("Car list", json);
+
+                // The definition changed as the designer posts it back: saved under its id as RDL XML, and served again.
+                var changed = JsonDocument.Parse(json.Replace("Car list", "Changed list")).RootElement;
+                Text(WebviewerTests.Send("PUT", "owin-designer/reports/pages.rdlx/content?type=rdlx", changed));
+                Assert.Contains(">Changed list<", File.ReadAllText(report));
+                Assert.Contains("Changed list", Text(WebviewerTests.Send("GET", "owin-designer/reports/pages.rdlx/content?type=rdlx")));
+            }
+            finally { folder.Delete(true); }
         }
     }
 }

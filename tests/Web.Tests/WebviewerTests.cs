@@ -120,7 +120,7 @@ namespace Web.Tests
         }
 
         /// <summary>One request as the ASP.NET host hands it over: verb, path, JSON body; the answer's status, headers and bytes.</summary>
-        private sealed class WorkerRequest : SimpleWorkerRequest
+        internal sealed class WorkerRequest : SimpleWorkerRequest
         {
             private readonly string _verb;
             private readonly byte[] _body;
@@ -129,7 +129,7 @@ namespace Web.Tests
             public readonly MemoryStream Output = new MemoryStream();
 
             public WorkerRequest(string verb, string path, byte[] body)
-                : base("/", AppDomain.CurrentDomain.BaseDirectory, path, "", TextWriter.Null)
+                : base("/", AppDomain.CurrentDomain.BaseDirectory, path.Split('?')[0], path.Contains("?") ? path.Split('?')[1] : "", TextWriter.Null)
             {
                 _verb = verb;
                 _body = body ?? new byte[0];
@@ -157,7 +157,7 @@ namespace Web.Tests
         }
 
         /// <summary>Routes the request through RouteTable and runs the handler it names, as UrlRoutingModule does.</summary>
-        private static WorkerRequest Send(string verb, string path, object body = null)
+        internal static WorkerRequest Send(string verb, string path, object body = null)
         {
             var request = new WorkerRequest(verb, path, body == null ? null : Encoding.UTF8.GetBytes(JsonSerializer.Serialize(body)));
             var context = new HttpContext(request);
