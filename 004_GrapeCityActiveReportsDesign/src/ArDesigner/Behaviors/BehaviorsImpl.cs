@@ -470,5 +470,5 @@ internal static class BehaviorsImpl
 	}
 
 	public static bool IsResize(HitTestPoints hitTest)
-		=> hitTest != HitTestPoints.HitNone && hitTest != HitTestPoints.HitMove;
+		=> hitTest != HitTestPoints.HitNull && hitTest != HitTestPoints.HitMove;
 }

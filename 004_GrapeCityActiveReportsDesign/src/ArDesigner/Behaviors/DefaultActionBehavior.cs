@@ -47,7 +47,7 @@ internal class DefaultActionBehavior : SectionBehaviorBase
 		var surfaceView = HostControl;
 		// A hit on a control opens that control for editing; a hit on empty area runs the
 		// section's default action, unless the section is disabled.
-		if (_hitTest.HitPoint != HitTestPoints.HitNone && _hitTest.ControlItem != null)
+		if (_hitTest.HitPoint != HitTestPoints.HitNull && _hitTest.ControlItem != null)
 		{
 			var designerHost = DesignerHost;
 			if (designerHost.GetDesigner(designerHost.RootComponent) is ReportDesigner.ReportDesigner reportDesigner)

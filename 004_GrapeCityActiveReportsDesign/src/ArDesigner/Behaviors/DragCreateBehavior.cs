@@ -108,7 +108,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 			control.Bounds = Rectangle.Empty;
 			// Lines are stretched from their bottom end point; every other control grows from the
 			// top-left corner.
-			_constraints.BeginMove(new[] { _activeSurface.GetControlView(ci) }, _isLine ? HitTestPoints.Bottom : (HitTestPoints.Left | HitTestPoints.Top));
+			_constraints.BeginMove(new[] { _activeSurface.GetControlView(ci) }, _isLine ? HitTestPoints.HitBottom : (HitTestPoints.HitLeft | HitTestPoints.HitTop));
 			Group.Capture(this, true);
 			_captured = true;
 			e.Handled = true;

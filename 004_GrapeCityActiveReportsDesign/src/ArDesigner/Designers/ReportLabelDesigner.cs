@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
             SetUiEditorAndTypeConverter(properties, "ForeColor", new ColorTypeEditor(), new ColorTypeConverter());
 
             SetTypeConverter(properties, "ClassName", new ReportClassNameConverter());
-            SetTypeConverter(properties, "Padding", new PaddingExConverter());
+            SetTypeConverter(properties, "Padding", new PaddingEx.PaddingExConverter());
             #endregion
         }
 

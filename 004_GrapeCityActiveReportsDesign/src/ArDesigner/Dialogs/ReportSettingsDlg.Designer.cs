@@ -5,6 +5,9 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 {
+	using ShortCutBar = GrapeCity.ActiveReports.Design.ArDesigner.Controls.ShortCutBar;
+	using ShortCutButton = GrapeCity.ActiveReports.Design.ArDesigner.Controls.ShortCutButton;
+
 	partial class ReportSettingsDlg
 	{
 		private SectionReport report;

@@ -13,6 +13,9 @@ using SR = GrapeCity.ActiveReports.Design.ArDesigner.Dialogs.Resources;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 {
+	using ShortCutBar = GrapeCity.ActiveReports.Design.ArDesigner.Controls.ShortCutBar;
+	using ShortCutButton = GrapeCity.ActiveReports.Design.ArDesigner.Controls.ShortCutButton;
+
 	internal partial class ReportSettingsDlg : Form
 	{
 		/// <summary>

@@ -32,10 +32,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
             base.Initialize(component);
             // All four 2D code types are reset to the default code page whenever a designer
             // attaches, replacing any code page the component already held.
-            Barcode.DataMatrix.EncodingCodePage = GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault;
-            Barcode.MicroQRCode.EncodingCodePage = GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault;
-            Barcode.QRCode.EncodingCodePage = GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault;
-            Barcode.Aztec.EncodingCodePage = GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault;
+            Barcode.DataMatrix.EncodingCodePage = GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault.CodePage;
+            Barcode.MicroQRCode.EncodingCodePage = GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault.CodePage;
+            Barcode.QRCode.EncodingCodePage = GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault.CodePage;
+            Barcode.Aztec.EncodingCodePage = GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants.BarCodeEncodingDefault.CodePage;
         }
 
         /// <summary>

@@ -18,6 +18,8 @@ using System.Xml.Serialization;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 {
+	using VbaFormat = GrapeCity.Enterprise.Data.VisualBasicReplacement.Strings;
+
     internal class OutputFormatDialog : System.Windows.Forms.Form
     {
         private System.ComponentModel.Container components = null;

@@ -50,12 +50,12 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			m_pagePreview.Gutter = 0;
 			m_pagePreview.Landscape = false;
 			// Location and size are given at a fixed base scale and scaled to the current DPI.
-			m_pagePreview.Location = GrapeCity.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi( new Point(8, 16) );
+			m_pagePreview.Location = GrapeCity.ActiveReports.Design.DpiScaler.ScaleToCurrentDpi( new Point(8, 16) );
 			m_pagePreview.MirrorMargins = false;
 			m_pagePreview.Name = "m_pagePreview";
 			m_pagePreview.PageHeight = report.PageSettings.PaperHeight;
 			m_pagePreview.PageWidth = report.PageSettings.PaperWidth;
-			m_pagePreview.Size = GrapeCity.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi( new Size(144, 138) );
+			m_pagePreview.Size = GrapeCity.ActiveReports.Design.DpiScaler.ScaleToCurrentDpi( new Size(144, 138) );
 			m_pagePreview.TabIndex = 12;
 			m_pagePreview.Margins.Top = report.PageSettings.Margins.Top;
 			m_pagePreview.Margins.Bottom = report.PageSettings.Margins.Bottom;

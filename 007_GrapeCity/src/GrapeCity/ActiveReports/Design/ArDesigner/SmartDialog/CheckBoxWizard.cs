@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
     /// </summary>
     static CheckBoxWizard()
     {
-      Tools.EmbeddedResourceManager.InjectTo(
+      GrapeCity.ActiveReports.Tools.EmbeddedResourceManager.InjectTo(
         typeof(CheckBoxSmartPanel),
         typeof(CommonSmartPanel)
         );

@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
     {
       // Runs once before the first use of this class, so the panel resources are ready before any
       // page is built.
-      Tools.EmbeddedResourceManager.InjectTo(
+      GrapeCity.ActiveReports.Tools.EmbeddedResourceManager.InjectTo(
           typeof(CrossSectionBoxSmartPanel),
           typeof(CommonSmartPanel)
           );

@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
     {
       // Runs once before the first use of this class, so the detail and common panel resources are
       // ready before the pages read them.
-      Tools.EmbeddedResourceManager.InjectTo(
+      GrapeCity.ActiveReports.Tools.EmbeddedResourceManager.InjectTo(
         typeof(DetailSmartPanel),
         typeof(CommonSmartPanel)
         );

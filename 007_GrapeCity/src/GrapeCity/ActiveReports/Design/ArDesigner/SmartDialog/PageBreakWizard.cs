@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
         /// </summary>
         public static IWizardNavigator CreateWizard(ReportPageBreakDesigner designer)
         {
-            var site = designer.Control.Site;
+            var site = ((System.ComponentModel.IComponent)designer.Control).Site;
             var wizard = new WizardGroup(null, null, site);
             wizard.Steps.Add(new WizardStep(wizard, new GeneralPage(designer), PageBreakSmartPanel.PageBreakGeneralPageTitle, PageBreakSmartPanel.PageBreakGeneralTitle, PageBreakSmartPanel.General_16));
             return wizard;

@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
         {
             // The group is tied to the control's site, so the control must already be placed on a
             // design surface.
-            var provider = designer.Control.Site;
+            var provider = ((System.ComponentModel.IComponent)designer.Control).Site;
             var group = new DesignerActionUI.WizardGroup(provider: provider);
 
             // Steps show in this order: general, appearance, font, format, alignment, summary.

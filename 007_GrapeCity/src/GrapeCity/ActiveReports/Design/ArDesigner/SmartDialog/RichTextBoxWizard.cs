@@ -29,7 +29,7 @@ internal static class RichTextBoxWizard
 	/// </summary>
 	static RichTextBoxWizard()
 	{
-		EmbeddedResourceManager.InjectTo(typeof(RichTextBoxSmartPanel), typeof(CommonSmartPanel));
+		GrapeCity.ActiveReports.Tools.EmbeddedResourceManager.InjectTo(typeof(RichTextBoxSmartPanel), typeof(CommonSmartPanel));
 	}
 
 	public static IWizardNavigator CreateWizard(ReportRichEditDesigner designer)

@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 		/// </summary>
 		static ShapeWizard()
 		{
-			EmbeddedResourceManager.InjectTo(typeof(ShapeSmartPanel), typeof(CommonSmartPanel));
+			GrapeCity.ActiveReports.Tools.EmbeddedResourceManager.InjectTo(typeof(ShapeSmartPanel), typeof(CommonSmartPanel));
 		}
 
 		public static IWizardNavigator CreateWizard(ReportControlDesigner designer)

@@ -108,7 +108,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 			if (e.PropertyName == nameof(GridSettings2.LayoutMode) ||
 				e.PropertyName == nameof(GridSettings2.GridX) ||
 				e.PropertyName == nameof(GridSettings2.GridY) ||
-				e.PropertyName == nameof(GridSettings2.RulerUnits))
+				e.PropertyName == "RulerUnits")
 				ResetContainerSurface();
 		}
 
@@ -1075,7 +1075,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 			_designSurfaceItems = new List<IDesignSurfaceItem>();
 			if (_report != null)
 			{
-				foreach (var section in _report.Sections)
+				foreach (Section section in _report.Sections)
 				{
 					// Each section gets two items, a title and then its surface; layout and hit
 					// testing depend on this pairing and order.
@@ -1516,7 +1516,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 			if ((e.Member == null) || (_report == null))
 				return;
 			if ((_parameterToChange == e.Component))
-				foreach (var item in _report.Parameters)
+				foreach (GrapeCity.ActiveReports.SectionReportModel.Parameter item in _report.Parameters)
 				{
 					// Keys are compared ignoring case; on a clash the old key is put back before
 					// the exception reaches the property grid.
@@ -1854,9 +1854,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 					// The first section in the range gets the starting part, the last the ending
 					// part and the rest middle parts; a range of one section gets only a starting
 					// part.
-					var part = (i == 0) ? CrossControlViewPart.Starting : 
+					var part = (i == 0) ? CrossControlViewPart.Top : 
 						(i < sectionsBetween.Count - 1) ? CrossControlViewPart.Middle :
-						CrossControlViewPart.Ending;
+						CrossControlViewPart.Bottom;
 					if (crossControl is CrossSectionBoxControlItem)
 						yield return new CrossSectionBoxView(sectionsBetween[i], controlItem, part);
 					else if (crossControl is CrossSectionLineControlItem)

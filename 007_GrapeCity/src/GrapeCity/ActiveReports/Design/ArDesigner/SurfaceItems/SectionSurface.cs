@@ -432,7 +432,7 @@ internal sealed partial class SectionSurface : SurfaceItemBase, GrapeCity.Active
 				IControlItemView view = GetControlView(item);
 				HitTestPoints hitPoints = converter.Invoke(view);
 
-				if (hitPoints == HitTestPoints.HitNone)
+				if (hitPoints == HitTestPoints.HitNull)
 					continue;
 
 				return new HitTestInfo(this, item, view, hitPoints);

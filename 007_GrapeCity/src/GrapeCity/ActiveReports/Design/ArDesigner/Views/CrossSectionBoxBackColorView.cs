@@ -11,6 +11,8 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 {
+	using GraphicsUnitConverter = GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
+
 	/// <summary>
 	/// Draws and handles the background color layer of <see cref="CrossSectionBox"/>.
 	/// </summary>

@@ -1,5 +1,7 @@
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 {
+	using GraphicsUnitConverter = GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
+
 	using System;
 	using System.Collections.Generic;
 	using System.ComponentModel;
@@ -126,7 +128,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 			})
 			{
 				// A corner with no radius of its own falls back to the Default radius.
-				GrapeCity.ActiveReports.Design.Win.Internal.GraphicsUnitConverter.DrawRoundWithDoubleLine(context.Graphics, bounds, pen, (int)box.LineStyle,
+				GraphicsUnitConverter.DrawRoundWithDoubleLine(context.Graphics, bounds, pen, (int)box.LineStyle,
 					ToPixels(radius.TopLeft ?? radius.Default, context.Graphics.DpiX),
 					ToPixels(radius.TopRight ?? radius.Default, context.Graphics.DpiX),
 					ToPixels(radius.BottomRight ?? radius.Default, context.Graphics.DpiX),

@@ -13,6 +13,8 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 {
+	using GraphicsUnitConverter = GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
+
 	internal sealed class CrossSectionLineView : ArControlView
 	{
 		private readonly CrossControlViewPart _controlPart;

@@ -12,6 +12,8 @@ using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 {
+	using GraphicsUnitConverter = GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
+
 	internal class LineView : ArControlView
 	{
 		public LineView(SectionSurface parent, IControlItem control)
