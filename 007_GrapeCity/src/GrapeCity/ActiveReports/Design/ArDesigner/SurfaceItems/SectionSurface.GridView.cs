@@ -80,7 +80,7 @@ partial class SectionSurface
             // transforms must stay paired.
             graphics.ScaleTransform(1 / zoom, 1 / zoom);
 
-            if (mode == GridMode.Dot)
+            if (mode == GridMode.Dots)
             {
                 var img = PrepareImage(zoom);
                 // In dot mode one prepared tile, a single unit square, is stamped across the area.

@@ -709,8 +709,8 @@ internal sealed partial class SectionSurface : SurfaceItemBase, GrapeCity.Active
 					var designSurfaceView = surface.DesignSurfaceView;
 					if (designSurfaceView != null)
 					{
-						if (designSurfaceView.PrintWidth < oldSizeF.Width)
-							designSurfaceView.UpdateWidth(oldSizeF.Width);
+						if (((IActiveReportItem)designSurfaceView).PrintWidth < oldSizeF.Width)
+							((IActiveReportItem)designSurfaceView).UpdateWidth(oldSizeF.Width);
 					}
 
 					ISectionItem surfaceItem = surface;
