@@ -1,5 +1,7 @@
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 {
+	using TransparentImageFactory = GrapeCity.ActiveReports.Design.Win.Internal.ImageHelper2;
+
 	using System;
 	using GrapeCity.ActiveReports.Design.ArDesigner.ControlItems;
 	using System.Collections.Generic;

@@ -12,6 +12,8 @@ using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 {
+	using DoubleLinePainter = GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
+
 	internal sealed class CrossSectionLineView : ArControlView
 	{
 		private readonly CrossControlViewPart _controlPart;

@@ -19,6 +19,8 @@ using StringAlignment = GrapeCity.ActiveReports.SectionReportModel.StringAlignme
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 {
+	using FontConverter3 = GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions;
+
 	/// <summary>
 	/// Allows to operate with ARControls by using function interface. 
 	/// Performs getting/setting common properties for controls collection.

@@ -1,5 +1,7 @@
 namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 {
+	using StringAlignment = System.Drawing.StringAlignment;
+
 	using GrapeCity.ActiveReports.Design.ArDesigner.Behaviors;
 	using GrapeCity.ActiveReports.Design.ArDesigner.Dialogs;
 	using GrapeCity.ActiveReports.Design.Resources;
