@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
             SetUiEditorAndTypeConverter (properties, "ForeColor", new ColorTypeEditor (), new ColorTypeConverter ());
             SetUiEditorAndTypeConverter (properties, "BorderColor", new ColorTypeEditor (), new ColorTypeConverter ());
             SetUiEditor(properties, "OutputFormat", new InputFieldTextOutputFormatTypeEditor());
-            SetTypeConverter(properties, "MaxLength", new MaxLengthConverter());
+            SetTypeConverter(properties, "MaxLength", new GrapeCity.ActiveReports.Design.DdrDesigner.Designers.InputField.MaxLengthConverter());
             SetTypeConverter(properties, "CurrencyCulture", new CultureStringConverter());
         }
     }

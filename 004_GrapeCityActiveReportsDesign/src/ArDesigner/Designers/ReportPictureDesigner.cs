@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 			SetUiEditorAndTypeConverter(properties, nameof(Picture.LineColor), new ColorTypeEditorWithTransparent(), new ColorWithTransparentTypeConverter());
 			// The image is edited through a picture editor while being stored as a Base64 string
 			// by its converter.
-			SetUiEditorAndTypeConverter(properties, nameof(Picture.ImageBase64String), new PictureUIEditor(), new ImageBase64Converter());
+			SetUiEditorAndTypeConverter(properties, nameof(Picture.ImageBase64String), new PictureUIEditor(), new GrapeCity.ActiveReports.Internal.ImageBase64Converter());
 		}
 
 		internal override DdrDesigner.Services.UI.DesignerActionUI.IWizardNavigator CreateWizardCore()

@@ -155,7 +155,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 			{
 				richTextType = RichTextType.Html;
 			}
-			else if (richTextType == RichTextType.PlainText)
+			else if (richTextType == RichTextType.Text)
 			{
 				richTextType = RichTextType.Html;
 			}

@@ -725,7 +725,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 			_type = type;
             // Every type other than Rich, including Html, is loaded as plain text. _type is
             // updated before the load.
-            _editor.LoadFile(stream, (type == SectionReportModel.RichTextType.Rich) ? RichTextBoxStreamType.RichText : RichTextBoxStreamType.PlainText);
+            _editor.LoadFile(stream, (type == SectionReportModel.RichTextType.Rtf) ? RichTextBoxStreamType.RichText : RichTextBoxStreamType.PlainText);
         }
 
 		internal void KeyPressUp()
