@@ -7,7 +7,6 @@ namespace GrapeCity.ActiveReports.Design.Resources
     /// </summary>
     internal static class Images
     {
-        internal static global::System.Drawing.Bitmap CmdActiveReportsDataSource => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdActualSize => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdAdd => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdAlignBottom => new global::System.Drawing.Bitmap(16, 16);
@@ -24,10 +23,7 @@ namespace GrapeCity.ActiveReports.Design.Resources
         internal static global::System.Drawing.Bitmap CmdBullets => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdCodeTab => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdCopy => new global::System.Drawing.Bitmap(16, 16);
-        internal static global::System.Drawing.Bitmap CmdCsvTab => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdCut => new global::System.Drawing.Bitmap(16, 16);
-        internal static global::System.Drawing.Bitmap CmdDataSetDataSource => new global::System.Drawing.Bitmap(16, 16);
-        internal static global::System.Drawing.Bitmap CmdDataViewDataSource => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdDelete => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdDesignerTab => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdEmbededImages => new global::System.Drawing.Bitmap(16, 16);
@@ -38,14 +34,11 @@ namespace GrapeCity.ActiveReports.Design.Resources
         internal static global::System.Drawing.Bitmap CmdHorizSpaceMakeEqual => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdIndent => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdItalic => new global::System.Drawing.Bitmap(16, 16);
-        internal static global::System.Drawing.Bitmap CmdJsonTab => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdLeftBorder => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdMouseModePan => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdMouseModeSelect => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdNewReport => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdNoBorders => new global::System.Drawing.Bitmap(16, 16);
-        internal static global::System.Drawing.Bitmap CmdOdbcTab => new global::System.Drawing.Bitmap(16, 16);
-        internal static global::System.Drawing.Bitmap CmdOleDbTab => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdOpen => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdOutBorders => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdOutdent => new global::System.Drawing.Bitmap(16, 16);
@@ -67,21 +60,18 @@ namespace GrapeCity.ActiveReports.Design.Resources
         internal static global::System.Drawing.Bitmap CmdSizeToControlHeight => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdSizeToControlWidth => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdSizeToGrid => new global::System.Drawing.Bitmap(16, 16);
-        internal static global::System.Drawing.Bitmap CmdSqlTab => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdStyleSheetEditor => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdTextAlignCenter => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdTextAlignJustify => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdTextAlignLeft => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdTextAlignRight => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdTopBorder => new global::System.Drawing.Bitmap(16, 16);
-        internal static global::System.Drawing.Bitmap CmdUnboundTab => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdUnderline => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdUndo => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdVertSpaceConcatenate => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdVertSpaceDecrease => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdVertSpaceIncrease => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdVertSpaceMakeEqual => new global::System.Drawing.Bitmap(16, 16);
-        internal static global::System.Drawing.Bitmap CmdXmlTab => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdZoomIn => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap CmdZoomOut => new global::System.Drawing.Bitmap(16, 16);
         internal static global::System.Drawing.Bitmap Info => new global::System.Drawing.Bitmap(16, 16);
