@@ -16,6 +16,7 @@ using GrapeCity.ActiveReports.Rendering;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 	/// <summary>
 	/// action list for a grid's row or column
 	/// </summary>
