@@ -106,7 +106,7 @@ namespace GrapeCity.ActiveReports.Win
                 // The assembly is loaded on first use and cached; the check is not synchronized.
                 if (null == _asmRTFExport)
                     _asmRTFExport =
-                        Assembly.Load(GrapeCity.ActiveReports.Win.Internal.AssemblyConstants.GetAssemblyFullName("SOLDENIX.ActiveReports.Export.Word"));
+                        Assembly.Load(GrapeCity.ActiveReports.Internal.AssemblyNames2.GetAssemblyFullName("SOLDENIX.ActiveReports.Export.Word"));
                 return _asmRTFExport;
             }
         }
@@ -116,7 +116,7 @@ namespace GrapeCity.ActiveReports.Win
             {
                 if (null == _asmTextExport)
                     _asmTextExport =
-                        Assembly.Load(GrapeCity.ActiveReports.Win.Internal.AssemblyConstants.GetAssemblyFullName("SOLDENIX.ActiveReports.Export.Xml"));
+                        Assembly.Load(GrapeCity.ActiveReports.Internal.AssemblyNames2.GetAssemblyFullName("SOLDENIX.ActiveReports.Export.Xml"));
                 return _asmTextExport;
             }
         }

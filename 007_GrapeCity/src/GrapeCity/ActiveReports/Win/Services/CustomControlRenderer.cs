@@ -11,7 +11,6 @@ using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Drawing.Drawing2D;
 using GrapeCity.ActiveReports.Document.Drawing;
-using GrapeCity.ActiveReports.Document.Drawing.PdfDocument;
 using GrapeCity.ActiveReports.Document.Section;
 using Image = GrapeCity.ActiveReports.Document.Drawing.Image;
 

@@ -185,8 +185,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 				canvas,
 				metricsProvider,
 				renderersFactory,
-				startingPageNumber: null,
-				totalPages: null,
+				bookmarkService: null,
 				doContent: doContent,
 				doBackground: doBackground,
 				doBorders: doBorders);

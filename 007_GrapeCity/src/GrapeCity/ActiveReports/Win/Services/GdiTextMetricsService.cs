@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Drawing.Text;
 using gdi = System.Drawing;
+using StringFormat = System.Drawing.StringFormat;
 using GrapeCity.ActiveReports.Document.Drawing;
 using GrapeCity.ActiveReports.Win.Internal;
 

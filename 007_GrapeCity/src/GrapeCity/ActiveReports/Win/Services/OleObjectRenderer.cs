@@ -7,7 +7,6 @@ using System.Reflection;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using GrapeCity.ActiveReports.Document.Drawing;
-using GrapeCity.ActiveReports.Document.Drawing.PdfDocument;
 using GrapeCity.ActiveReports.Document.Section;
 using Image = GrapeCity.ActiveReports.Document.Drawing.Image;
 
@@ -168,7 +167,6 @@ namespace GrapeCity.ActiveReports.Win.Services
 							break;
 					}
 					break;
-				case SizeModes.Normal:
 				case SizeModes.Stretch:
 				default:
 					break;

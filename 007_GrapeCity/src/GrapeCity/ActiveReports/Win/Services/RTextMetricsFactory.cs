@@ -8,6 +8,8 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment;
+using VerticalTextAlignment = GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment;
 
 namespace GrapeCity.ActiveReports.Win.Services
 {
