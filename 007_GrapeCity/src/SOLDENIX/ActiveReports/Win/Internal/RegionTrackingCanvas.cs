@@ -171,7 +171,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 				{
 					Matrix3x2 transform = new Matrix3x2();
 					transform = ArDrawing.MatrixEx.RotateAt(
-						transform, textStyle.Angle.ToRadians(), ArDrawing.PathExtensions.ToVector(location), ArDrawing.MatrixOrderEx.Prepend);
+						transform, RadianExtensions.ToRadians(textStyle.Angle), ArDrawing.PathExtensions.ToVector(location), ArDrawing.MatrixOrderEx.Prepend);
 					path.Transform(transform);
 				}
 
