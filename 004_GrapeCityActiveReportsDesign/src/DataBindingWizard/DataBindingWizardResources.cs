@@ -3,7 +3,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
     /// <summary>
     /// The data binding wizard's strings, read by its pages, view models and builders (written for the build:
     /// declared in no file of the tree; one string a name the callers read, DataBindingWizardResources.resx;
-    /// texts made from the names, the expression and name patterns as the wizard's builders format them,
+    /// texts made from the names, the report type, data region and data source icons blank bitmaps, the expression and name patterns as the wizard's builders format them,
     /// the open-file dialogs' filters in the form the dialogs take).
     /// </summary>
     internal class DataBindingWizardResources
@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
 
         internal static global::System.Globalization.CultureInfo Culture { get; set; }
 
-        internal static string AIBased => ResourceManager.GetString("AIBased", Culture);
+        internal static global::System.Drawing.Bitmap AIBased => (global::System.Drawing.Bitmap)ResourceManager.GetObject("AIBased", Culture);
         internal static string AIBasedDataRegionsTitle => ResourceManager.GetString("AIBasedDataRegionsTitle", Culture);
         internal static string AIDataRegionGenerationErrorHeader => ResourceManager.GetString("AIDataRegionGenerationErrorHeader", Culture);
         internal static string AIDataRegionMissingCredErrorDetails => ResourceManager.GetString("AIDataRegionMissingCredErrorDetails", Culture);
@@ -80,12 +80,12 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         internal static string CSVReadFieldNamesFromTheFirstRow => ResourceManager.GetString("CSVReadFieldNamesFromTheFirstRow", Culture);
         internal static string CSVRowDelimiterCaption => ResourceManager.GetString("CSVRowDelimiterCaption", Culture);
         internal static string CSVTextQualifierCaption => ResourceManager.GetString("CSVTextQualifierCaption", Culture);
-        internal static string CSV_small => ResourceManager.GetString("CSV_small", Culture);
+        internal static global::System.Drawing.Bitmap CSV_small => (global::System.Drawing.Bitmap)ResourceManager.GetObject("CSV_small", Culture);
         internal static string CacheAIDataRegionsSelectCaption => ResourceManager.GetString("CacheAIDataRegionsSelectCaption", Culture);
         internal static string CacheAIDataRegionsSelectDescription => ResourceManager.GetString("CacheAIDataRegionsSelectDescription", Culture);
         internal static string CategoriesDescriptorFile => ResourceManager.GetString("CategoriesDescriptorFile", Culture);
         internal static string CategoriesTitle => ResourceManager.GetString("CategoriesTitle", Culture);
-        internal static string Chart => ResourceManager.GetString("Chart", Culture);
+        internal static global::System.Drawing.Bitmap Chart => (global::System.Drawing.Bitmap)ResourceManager.GetObject("Chart", Culture);
         internal static string ChartAggregateCaption => ResourceManager.GetString("ChartAggregateCaption", Culture);
         internal static string ChartCaptionCaption => ResourceManager.GetString("ChartCaptionCaption", Culture);
         internal static string ChartColorCaption => ResourceManager.GetString("ChartColorCaption", Culture);
@@ -179,7 +179,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         internal static string FinishButtonCaption => ResourceManager.GetString("FinishButtonCaption", Culture);
         internal static string FromConfigText => ResourceManager.GetString("FromConfigText", Culture);
         internal static string FromManualText => ResourceManager.GetString("FromManualText", Culture);
-        internal static string FromSavedAI32 => ResourceManager.GetString("FromSavedAI32", Culture);
+        internal static global::System.Drawing.Bitmap FromSavedAI32 => (global::System.Drawing.Bitmap)ResourceManager.GetObject("FromSavedAI32", Culture);
         internal static string GanttEndValueCaption => ResourceManager.GetString("GanttEndValueCaption", Culture);
         internal static string GanttStartValueCaption => ResourceManager.GetString("GanttStartValueCaption", Culture);
         internal static string GaugeChartLabelText => ResourceManager.GetString("GaugeChartLabelText", Culture);
@@ -213,7 +213,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         internal static string InputSourceProgrammatic => ResourceManager.GetString("InputSourceProgrammatic", Culture);
         internal static string InsertParameter => ResourceManager.GetString("InsertParameter", Culture);
         internal static string InvalidPropertyErrorHeader => ResourceManager.GetString("InvalidPropertyErrorHeader", Culture);
-        internal static string JSON_small => ResourceManager.GetString("JSON_small", Culture);
+        internal static global::System.Drawing.Bitmap JSON_small => (global::System.Drawing.Bitmap)ResourceManager.GetObject("JSON_small", Culture);
         internal static string JsonApiCaption => ResourceManager.GetString("JsonApiCaption", Culture);
         internal static string JsonCaption => ResourceManager.GetString("JsonCaption", Culture);
         internal static string JsonConnectionTitle => ResourceManager.GetString("JsonConnectionTitle", Culture);
@@ -232,14 +232,14 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         internal static string LayoutTypeStack => ResourceManager.GetString("LayoutTypeStack", Culture);
         internal static string MSSQLCaption => ResourceManager.GetString("MSSQLCaption", Culture);
         internal static string MSSQLConnectionTitle => ResourceManager.GetString("MSSQLConnectionTitle", Culture);
-        internal static string MSSQLSERVER_small => ResourceManager.GetString("MSSQLSERVER_small", Culture);
+        internal static global::System.Drawing.Bitmap MSSQLSERVER_small => (global::System.Drawing.Bitmap)ResourceManager.GetObject("MSSQLSERVER_small", Culture);
         internal static string MarginsLabelPageSettings => ResourceManager.GetString("MarginsLabelPageSettings", Culture);
         internal static string MaxSummaryExpressionValuePattern => ResourceManager.GetString("MaxSummaryExpressionValuePattern", Culture);
         internal static string MinSummaryExpressionValuePattern => ResourceManager.GetString("MinSummaryExpressionValuePattern", Culture);
         internal static string ModerateMarginType => ResourceManager.GetString("ModerateMarginType", Culture);
         internal static string MsSqlDataSetsTitle => ResourceManager.GetString("MsSqlDataSetsTitle", Culture);
         internal static string MySQLCaption => ResourceManager.GetString("MySQLCaption", Culture);
-        internal static string MySQL_small => ResourceManager.GetString("MySQL_small", Culture);
+        internal static global::System.Drawing.Bitmap MySQL_small => (global::System.Drawing.Bitmap)ResourceManager.GetObject("MySQL_small", Culture);
         internal static string MySqlConnectionTitle => ResourceManager.GetString("MySqlConnectionTitle", Culture);
         internal static string MySqlDataSetsTitle => ResourceManager.GetString("MySqlDataSetsTitle", Culture);
         internal static string NameCaption => ResourceManager.GetString("NameCaption", Culture);
@@ -263,7 +263,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         internal static string ObjectCaption => ResourceManager.GetString("ObjectCaption", Culture);
         internal static string OpenFile => ResourceManager.GetString("OpenFile", Culture);
         internal static string OrientationLabelPageSettings => ResourceManager.GetString("OrientationLabelPageSettings", Culture);
-        internal static string PageReport => ResourceManager.GetString("PageReport", Culture);
+        internal static global::System.Drawing.Bitmap PageReport => (global::System.Drawing.Bitmap)ResourceManager.GetObject("PageReport", Culture);
         internal static string PageSettingsCurrentDataTextBox => ResourceManager.GetString("PageSettingsCurrentDataTextBox", Culture);
         internal static string PageSettingsDashboardHeight => ResourceManager.GetString("PageSettingsDashboardHeight", Culture);
         internal static string PageSettingsDashboardTitle => ResourceManager.GetString("PageSettingsDashboardTitle", Culture);
@@ -318,20 +318,20 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         internal static string PostMethod => ResourceManager.GetString("PostMethod", Culture);
         internal static string PostgreSQLCaption => ResourceManager.GetString("PostgreSQLCaption", Culture);
         internal static string PostgreSQLConnectionTitle => ResourceManager.GetString("PostgreSQLConnectionTitle", Culture);
-        internal static string PostgreSQL_small => ResourceManager.GetString("PostgreSQL_small", Culture);
+        internal static global::System.Drawing.Bitmap PostgreSQL_small => (global::System.Drawing.Bitmap)ResourceManager.GetObject("PostgreSQL_small", Culture);
         internal static string PreviewGroupTitlePageSettings => ResourceManager.GetString("PreviewGroupTitlePageSettings", Culture);
         internal static string QueryCaption => ResourceManager.GetString("QueryCaption", Culture);
         internal static string QueryError => ResourceManager.GetString("QueryError", Culture);
         internal static string QuerySuccess => ResourceManager.GetString("QuerySuccess", Culture);
         internal static string QueryValidationErrorTitle => ResourceManager.GetString("QueryValidationErrorTitle", Culture);
-        internal static string RdlDashboardReport => ResourceManager.GetString("RdlDashboardReport", Culture);
-        internal static string RdlMultiSectionReport => ResourceManager.GetString("RdlMultiSectionReport", Culture);
+        internal static global::System.Drawing.Bitmap RdlDashboardReport => (global::System.Drawing.Bitmap)ResourceManager.GetObject("RdlDashboardReport", Culture);
+        internal static global::System.Drawing.Bitmap RdlMultiSectionReport => (global::System.Drawing.Bitmap)ResourceManager.GetObject("RdlMultiSectionReport", Culture);
         internal static string RemoveCaption => ResourceManager.GetString("RemoveCaption", Culture);
         internal static string RepeatGroupFooterCaption => ResourceManager.GetString("RepeatGroupFooterCaption", Culture);
         internal static string RepeatGroupHeaderCaption => ResourceManager.GetString("RepeatGroupHeaderCaption", Culture);
         internal static string ReportColorsStyleTitle => ResourceManager.GetString("ReportColorsStyleTitle", Culture);
         internal static string ReportColorsThemeTitle => ResourceManager.GetString("ReportColorsThemeTitle", Culture);
-        internal static string ReportFromImage => ResourceManager.GetString("ReportFromImage", Culture);
+        internal static global::System.Drawing.Bitmap ReportFromImage => (global::System.Drawing.Bitmap)ResourceManager.GetObject("ReportFromImage", Culture);
         internal static string ReportFromImageAnalyzeDocumentError => ResourceManager.GetString("ReportFromImageAnalyzeDocumentError", Culture);
         internal static string ReportFromImageCredentialsHintLink => ResourceManager.GetString("ReportFromImageCredentialsHintLink", Culture);
         internal static string ReportFromImageCredentialsHintLinkText => ResourceManager.GetString("ReportFromImageCredentialsHintLinkText", Culture);
@@ -351,12 +351,12 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         internal static string SQLiteDataSetsTitle => ResourceManager.GetString("SQLiteDataSetsTitle", Culture);
         internal static string SQLiteDatabasePathCaption => ResourceManager.GetString("SQLiteDatabasePathCaption", Culture);
         internal static string SQLiteFileFilter => ResourceManager.GetString("SQLiteFileFilter", Culture);
-        internal static string SampleReport => ResourceManager.GetString("SampleReport", Culture);
+        internal static global::System.Drawing.Bitmap SampleReport => (global::System.Drawing.Bitmap)ResourceManager.GetObject("SampleReport", Culture);
         internal static string SampleReportDescription => ResourceManager.GetString("SampleReportDescription", Culture);
         internal static string SampleReportSelectReportLabel => ResourceManager.GetString("SampleReportSelectReportLabel", Culture);
         internal static string SampleReportTitle => ResourceManager.GetString("SampleReportTitle", Culture);
         internal static string SampleReportsDescriptorFile => ResourceManager.GetString("SampleReportsDescriptorFile", Culture);
-        internal static string SectionReport => ResourceManager.GetString("SectionReport", Culture);
+        internal static global::System.Drawing.Bitmap SectionReport => (global::System.Drawing.Bitmap)ResourceManager.GetObject("SectionReport", Culture);
         internal static string SelectAllCheckBoxCaption => ResourceManager.GetString("SelectAllCheckBoxCaption", Culture);
         internal static string SelectConnectionString => ResourceManager.GetString("SelectConnectionString", Culture);
         internal static string SelectDataRegionTitle => ResourceManager.GetString("SelectDataRegionTitle", Culture);
@@ -386,7 +386,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         internal static string SteppedRowGroupsCaption => ResourceManager.GetString("SteppedRowGroupsCaption", Culture);
         internal static string SuccessMessageFormTitle => ResourceManager.GetString("SuccessMessageFormTitle", Culture);
         internal static string SumSummaryExpressionValuePattern => ResourceManager.GetString("SumSummaryExpressionValuePattern", Culture);
-        internal static string Table => ResourceManager.GetString("Table", Culture);
+        internal static global::System.Drawing.Bitmap Table => (global::System.Drawing.Bitmap)ResourceManager.GetObject("Table", Culture);
         internal static string TableAsSingleRowSettings => ResourceManager.GetString("TableAsSingleRowSettings", Culture);
         internal static string TableColumnHeaderTextError => ResourceManager.GetString("TableColumnHeaderTextError", Culture);
         internal static string TableColumnsAlignmentCenter => ResourceManager.GetString("TableColumnsAlignmentCenter", Culture);
@@ -419,7 +419,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         internal static string TableGroupNamePattern => ResourceManager.GetString("TableGroupNamePattern", Culture);
         internal static string TableGroupingHeader => ResourceManager.GetString("TableGroupingHeader", Culture);
         internal static string TableWizardTitle => ResourceManager.GetString("TableWizardTitle", Culture);
-        internal static string Tablix => ResourceManager.GetString("Tablix", Culture);
+        internal static global::System.Drawing.Bitmap Tablix => (global::System.Drawing.Bitmap)ResourceManager.GetObject("Tablix", Culture);
         internal static string TablixColumnGroupNamePattern => ResourceManager.GetString("TablixColumnGroupNamePattern", Culture);
         internal static string TablixColumnGroupingHeader => ResourceManager.GetString("TablixColumnGroupingHeader", Culture);
         internal static string TablixDataRegionDescription => ResourceManager.GetString("TablixDataRegionDescription", Culture);
@@ -453,12 +453,12 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         internal static string WideMarginType => ResourceManager.GetString("WideMarginType", Culture);
         internal static string WidthLabelPageSettings => ResourceManager.GetString("WidthLabelPageSettings", Culture);
         internal static string WithoutStyleAndTheme => ResourceManager.GetString("WithoutStyleAndTheme", Culture);
-        internal static string XLS_small => ResourceManager.GetString("XLS_small", Culture);
+        internal static global::System.Drawing.Bitmap XLS_small => (global::System.Drawing.Bitmap)ResourceManager.GetObject("XLS_small", Culture);
         internal static string XMLOpenFileDialogFilter => ResourceManager.GetString("XMLOpenFileDialogFilter", Culture);
         internal static string XMLOpenFileDialogTitle => ResourceManager.GetString("XMLOpenFileDialogTitle", Culture);
         internal static string XMLOpenTransforamationDialogFilter => ResourceManager.GetString("XMLOpenTransforamationDialogFilter", Culture);
         internal static string XMLOpenTransforamtionDialogTitle => ResourceManager.GetString("XMLOpenTransforamtionDialogTitle", Culture);
-        internal static string XML_small => ResourceManager.GetString("XML_small", Culture);
+        internal static global::System.Drawing.Bitmap XML_small => (global::System.Drawing.Bitmap)ResourceManager.GetObject("XML_small", Culture);
         internal static string XlsCaption => ResourceManager.GetString("XlsCaption", Culture);
         internal static string XmlCaption => ResourceManager.GetString("XmlCaption", Culture);
         internal static string XmlConnectionTitle => ResourceManager.GetString("XmlConnectionTitle", Culture);
@@ -468,8 +468,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         internal static string XmlTransformationGroupBoxTitle => ResourceManager.GetString("XmlTransformationGroupBoxTitle", Culture);
         internal static string XsltFileNotFound => ResourceManager.GetString("XsltFileNotFound", Culture);
         internal static string XsltUriCaption => ResourceManager.GetString("XsltUriCaption", Culture);
-        internal static string json_api_small => ResourceManager.GetString("json_api_small", Culture);
-        internal static string object_small => ResourceManager.GetString("object_small", Culture);
-        internal static string sqlite_small => ResourceManager.GetString("sqlite_small", Culture);
+        internal static global::System.Drawing.Bitmap json_api_small => (global::System.Drawing.Bitmap)ResourceManager.GetObject("json_api_small", Culture);
+        internal static global::System.Drawing.Bitmap object_small => (global::System.Drawing.Bitmap)ResourceManager.GetObject("object_small", Culture);
+        internal static global::System.Drawing.Bitmap sqlite_small => (global::System.Drawing.Bitmap)ResourceManager.GetObject("sqlite_small", Culture);
     }
 }

@@ -7,6 +7,7 @@ using System.Drawing;
 using System.Runtime.InteropServices;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Advanced.Win.Internal;
+using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Controls

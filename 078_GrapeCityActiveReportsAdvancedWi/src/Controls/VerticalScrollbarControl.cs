@@ -6,6 +6,7 @@ using Timer = System.Windows.Forms.Timer;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 {
+    using MouseWheelRedirector = GrapeCity.ActiveReports.Design.Win.Internal.WheelRedirectFilter;
     /// <summary>
     /// A thin scrollbar drawn as a single thumb that shows while the mouse is over the scrolled
     /// control and hides 200 ms after it leaves.

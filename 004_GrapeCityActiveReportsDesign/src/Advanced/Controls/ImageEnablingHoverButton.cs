@@ -10,6 +10,8 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 	/// </summary>
 	internal class ImageEnablingHoverButton : HoverButton
 	{
+		private bool _isHover;
+
 		private void OnMouseLeave(object sender, EventArgs e)
 		{
 			_isHover = false;

@@ -10,6 +10,7 @@ using Image = System.Drawing.Image;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {
+    using static GrapeCity.ActiveReports.Design.Win.Internal.ImageExtensions;
 	/// <summary>
 	/// One data source tile; selecting it clears the other tiles and refreshes the Next command.
 	/// </summary>

@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 {
+    using ScrollBarHost = GrapeCity.ActiveReports.Design.Win.Internal.WheelRedirectFilter;
     /// <summary>
     /// Design time scrollbar
     ///  Work logic:
