@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.TableGenerator
 {
+    using PageSettings = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettings;
     internal static class TableHelpers
     {
         /// <summary>

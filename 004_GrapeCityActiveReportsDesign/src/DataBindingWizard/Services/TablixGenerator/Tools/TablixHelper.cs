@@ -7,6 +7,7 @@ using System;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.TablixGenerator.Tools
 {
+    using PageSettings = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettings;
     internal static class TablixHelper
     {
         /// <summary>

@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.ChartWizardBuilders.Tools
 {
+    using PageSettings = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettings;
     /// <summary>
     /// Computes wizard chart sizes. The defaults are 9.7 in wide and 7.4 in tall.
     /// </summary>
