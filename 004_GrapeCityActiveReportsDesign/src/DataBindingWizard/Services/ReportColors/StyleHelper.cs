@@ -112,23 +112,23 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
         /// </summary>
         private static Dictionary<string, StyleProperty> StyleProperties = new()
         {
-            {nameof(Style.DefaultBorderWidth), new StyleProperty(s => s.BorderWidth.Default, (s, v) => s.BorderWidth.Default = v) },
-            {nameof(Style.LeftBorderWidth), new StyleProperty(s => s.BorderWidth.Left, (s, v) => s.BorderWidth.Left = v) },
-            {nameof(Style.RightBorderWidth), new StyleProperty(s => s.BorderWidth.Right, (s, v) => s.BorderWidth.Right = v) },
-            {nameof(Style.TopBorderWidth), new StyleProperty(s => s.BorderWidth.Top, (s, v) => s.BorderWidth.Top = v) },
-            {nameof(Style.BottomBorderWidth), new StyleProperty(s => s.BorderWidth.Bottom, (s, v) => s.BorderWidth.Bottom = v) },
+            {"DefaultBorderWidth", new StyleProperty(s => s.BorderWidth.Default, (s, v) => s.BorderWidth.Default = v) },
+            {"LeftBorderWidth", new StyleProperty(s => s.BorderWidth.Left, (s, v) => s.BorderWidth.Left = v) },
+            {"RightBorderWidth", new StyleProperty(s => s.BorderWidth.Right, (s, v) => s.BorderWidth.Right = v) },
+            {"TopBorderWidth", new StyleProperty(s => s.BorderWidth.Top, (s, v) => s.BorderWidth.Top = v) },
+            {"BottomBorderWidth", new StyleProperty(s => s.BorderWidth.Bottom, (s, v) => s.BorderWidth.Bottom = v) },
 
-            {nameof(Style.DefaultBorderStyle), new StyleProperty( s => s.BorderStyle.Default, (s, v) => s.BorderStyle.Default = v) },
-            {nameof(Style.LeftBorderStyle), new StyleProperty( s => s.BorderStyle.Left, (s, v) => s.BorderStyle.Left = v) },
-            {nameof(Style.RightBorderStyle), new StyleProperty( s => s.BorderStyle.Right, (s, v) => s.BorderStyle.Right = v) },
-            {nameof(Style.TopBorderStyle), new StyleProperty( s => s.BorderStyle.Top, (s, v) => s.BorderStyle.Top = v) },
-            {nameof(Style.BottomBorderStyle), new StyleProperty( s => s.BorderStyle.Bottom, (s, v) => s.BorderStyle.Bottom = v) },
+            {"DefaultBorderStyle", new StyleProperty( s => s.BorderStyle.Default, (s, v) => s.BorderStyle.Default = v) },
+            {"LeftBorderStyle", new StyleProperty( s => s.BorderStyle.Left, (s, v) => s.BorderStyle.Left = v) },
+            {"RightBorderStyle", new StyleProperty( s => s.BorderStyle.Right, (s, v) => s.BorderStyle.Right = v) },
+            {"TopBorderStyle", new StyleProperty( s => s.BorderStyle.Top, (s, v) => s.BorderStyle.Top = v) },
+            {"BottomBorderStyle", new StyleProperty( s => s.BorderStyle.Bottom, (s, v) => s.BorderStyle.Bottom = v) },
 
-            {nameof(Style.DefaultBorderColor), new StyleProperty(s => s.BorderColor.Default, (s, v) => s.BorderColor.Default = v) },
-            {nameof(Style.LeftBorderColor), new StyleProperty(s => s.BorderColor.Left, (s, v) => s.BorderColor.Left = v) },
-            {nameof(Style.RightBorderColor), new StyleProperty(s => s.BorderColor.Right, (s, v) => s.BorderColor.Right = v) },
-            {nameof(Style.TopBorderColor), new StyleProperty(s => s.BorderColor.Top, (s, v) => s.BorderColor.Top = v) },
-            {nameof(Style.BottomBorderColor), new StyleProperty(s => s.BorderColor.Bottom, (s, v) => s.BorderColor.Bottom = v) },
+            {"DefaultBorderColor", new StyleProperty(s => s.BorderColor.Default, (s, v) => s.BorderColor.Default = v) },
+            {"LeftBorderColor", new StyleProperty(s => s.BorderColor.Left, (s, v) => s.BorderColor.Left = v) },
+            {"RightBorderColor", new StyleProperty(s => s.BorderColor.Right, (s, v) => s.BorderColor.Right = v) },
+            {"TopBorderColor", new StyleProperty(s => s.BorderColor.Top, (s, v) => s.BorderColor.Top = v) },
+            {"BottomBorderColor", new StyleProperty(s => s.BorderColor.Bottom, (s, v) => s.BorderColor.Bottom = v) },
 
             {nameof(Style.Angle), new StyleProperty(s => s.Angle, (s, v) => s.Angle = v) },
             {nameof(Style.BackgroundColor), new StyleProperty(s => s.BackgroundColor, (s, v) => s.BackgroundColor = v) },
