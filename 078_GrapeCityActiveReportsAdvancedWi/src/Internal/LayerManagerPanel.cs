@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 
             // The device context is taken with GetDCEx on this control's handle, so the line is
             // drawn in this control's coordinates, not the panel's.
-            using (Graphics g = Graphics.FromHdc(GetDCEx(Handle, IntPtr.Zero, (int)((uint)DeviceContextValues.Cache | (uint)DeviceContextValues.Window | (uint)DeviceContextValues.Clipsiblings))))
+            using (Graphics g = Graphics.FromHdc(GetDCEx(Handle, IntPtr.Zero, (int)((uint)DeviceContextValues.Cache | (uint)DeviceContextValues.Window | (uint)DeviceContextValues.ClipSiblings))))
             {
                 using (Pen pen = new Pen(lightGray, 1))
                 {

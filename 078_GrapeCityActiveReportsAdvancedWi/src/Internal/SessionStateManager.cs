@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Design.Tools;
 
 namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 {
+    using ActiveTab = GrapeCity.ActiveReports.Design.Advanced.Controls.ActiveTab;
     using FlatToolBoxControl = GrapeCity.ActiveReports.Design.Advanced.Controls.FlatToolBox;
 	internal class SessionStateManager
 	{

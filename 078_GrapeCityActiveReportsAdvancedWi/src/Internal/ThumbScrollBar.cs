@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 {
+    using ScrollbarSync = GrapeCity.ActiveReports.Design.Win.Internal.WheelRedirectFilter;
     using System;
     using System.ComponentModel;
     using System.Drawing;
