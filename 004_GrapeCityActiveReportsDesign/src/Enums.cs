@@ -36,7 +36,18 @@ namespace GrapeCity.ActiveReports.Design
         /// All is DimensionLines | Boundaries (0x1 | 0x2 = 0x3); a new flag needs a new bit and an
         /// updated All, or All will not include it.
         /// </summary>
-        All = 0x3
+        All = 0x3,
+        /// <summary>
+        /// A moved control other than the first: boundaries only.
+        /// </summary>
+        Default = Boundaries,
+        /// <summary>
+        /// The first of the moved controls: its boundaries and dimension lines.
+        /// </summary>
+        FirstDraggedControl = All,
+        OnlyResizeable = 0x4,
+        EnableNudging = 0x8,
+        EnableSnapMarkers = 0x10
     }
 
     /// <summary>

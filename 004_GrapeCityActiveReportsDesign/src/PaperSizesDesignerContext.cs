@@ -210,6 +210,31 @@ namespace GrapeCity.ActiveReports.Design
 			return new DesignPaperSizeDescriptor(CustomPaperString, CustomWidth, CustomHeight, PaperKind.Custom);
 		}
 
+		/// <summary>
+		/// The paper sizes of a printer for the section report's printer settings sheet: the printer default entry
+		/// first when <paramref name="addDefault"/> (the sheet's index 0 stands for it), then the printer's sizes, then
+		/// a custom size when <paramref name="addCustom"/>.
+		/// </summary>
+		public static List<System.Drawing.Printing.PaperSize> GetPaperSizes(GrapeCity.ActiveReports.Win.Printing.Printer printer, bool addDefault, bool addCustom)
+		{
+			var result = new List<System.Drawing.Printing.PaperSize>();
+			System.Drawing.Printing.PaperSize defaultSize = null;
+			try
+			{
+				defaultSize = printer.DefaultPageSettings.PaperSize;
+				foreach (System.Drawing.Printing.PaperSize size in printer.PrinterSettings.PaperSizes)
+					result.Add(size);
+			}
+			catch (System.Drawing.Printing.InvalidPrinterException)
+			{
+			}
+			if (addDefault)
+				result.Insert(0, new System.Drawing.Printing.PaperSize(PrinterDefaultString, defaultSize?.Width ?? (int)CustomWidth, defaultSize?.Height ?? (int)CustomHeight) { RawKind = (int)(defaultSize?.Kind ?? System.Drawing.Printing.PaperKind.Letter) });
+			if (addCustom)
+				result.Add(new System.Drawing.Printing.PaperSize(CustomPaperString, (int)CustomWidth, (int)CustomHeight));
+			return result;
+		}
+
 		#region Printer paper sizes
 
 		private static readonly Dictionary<string, List<DesignPaperSizeDescriptor>> _printerPaperSizesCache = new Dictionary<string, List<DesignPaperSizeDescriptor>>(StringComparer.OrdinalIgnoreCase);

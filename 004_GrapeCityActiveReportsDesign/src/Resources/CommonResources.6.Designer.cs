@@ -5,6 +5,42 @@ namespace GrapeCity.ActiveReports.Design.Resources {
     internal partial class CommonResources {
 
         /// <summary>
+        ///   Looks up a localized string similar to Data Source (the section designer's data source command).
+        /// </summary>
+        internal static string DataSource {
+            get {
+                return ResourceManager.GetString("DataSource", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to Unbound (a section report with no data source).
+        /// </summary>
+        internal static string UnboundDataSource {
+            get {
+                return ResourceManager.GetString("UnboundDataSource", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to the designer's message box caption.
+        /// </summary>
+        internal static string DesignerCaption {
+            get {
+                return ResourceManager.GetString("DesignerCaption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string similar to the designer's font (read with FontConverter).
+        /// </summary>
+        internal static string ReportDesignerFont {
+            get {
+                return ResourceManager.GetString("ReportDesignerFont", resourceCulture);
+            }
+        }
+
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap ReportSmartPanelResourcesIconSmall {

@@ -12,6 +12,10 @@ namespace GrapeCity.ActiveReports.Design
 		/// <summary>
 		/// Represents the Line mode for the grid view.
 		/// </summary>
-		Lines
+		Lines,
+		/// <summary>
+		/// No grid is shown (the section designer's grid command cycles None, Lines, Dots).
+		/// </summary>
+		None
 	};
 }

@@ -17,6 +17,10 @@ namespace GrapeCity.ActiveReports.Design
 		/// <summary>
 		/// Mouse behavior is panning
 		/// </summary>
-		Pan = 0x0001
+		Pan = 0x0001,
+		/// <summary>
+		/// Mouse behavior is zooming to a dragged rectangle
+		/// </summary>
+		MarqueeZoom = 0x0002
 	}
 }

@@ -12,6 +12,12 @@ namespace GrapeCity.ActiveReports.Design
 		Copy = 0x0001,
 		NoSnap = 0x0002,
 		VolatileContainer = 0x0004,
-		Resize = 0x0008
+		Resize = 0x0008,
+		/// <summary>Resizing with Alt held: the rulers keep their offsets.</summary>
+		DisableRulersOffset = 0x0010,
+		/// <summary>A control dropped with Alt held keeps its own size.</summary>
+		KeepSize = 0x0020,
+		/// <summary>A control drag-created with Alt held is not held to the designer's constraints.</summary>
+		IgnoreDesignerConstraints = 0x0040
 	}
 }

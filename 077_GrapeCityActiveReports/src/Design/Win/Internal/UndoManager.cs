@@ -3,9 +3,18 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-  public sealed class UndoManager : IUndoRedoStack, IDisposable
+  public sealed class UndoManager : IUndoRedoStack, IUndoStack, IDisposable
   {
     private readonly UndoService _undoService;
+    // The history this manager wraps: the section designer's PropertyGridUndoEngine, or the end-user Designer's
+    // page-designer manager; null when this manager reads the UndoService itself.
+    private readonly IUndoStack _stack;
+
+    internal UndoManager(IUndoStack stack)
+    {
+      _stack = stack ?? throw new ArgumentNullException("stack");
+      _stack.Changed += OnChanged;
+    }
 
     public UndoManager(IServiceProvider provider)
     {
@@ -26,37 +35,56 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       Changed(this, e);
     }
 
-    public int UndoCount => _undoService.UndoCount;
+    public int UndoCount => _stack?.UndoCount ?? _undoService.UndoCount;
 
     public string GetUndoName(int index)
     {
+      if (_stack != null)
+        return _stack.GetUndoName(index);
       string[] ss = _undoService.GetUndoListNames();
       // Reversed lookup: index 0 returns the last entry of the service's list. For names [a,b,c],
       // index 0 gives c.
       return ss[ss.Length - index - 1];
     }
 
-    public int RedoCount => _undoService.RedoCount;
+    public int RedoCount => _stack?.RedoCount ?? _undoService.RedoCount;
+
+    public bool IsDisposed { get; private set; }
 
     public string GetRedoName(int index)
     {
+      if (_stack != null)
+        return _stack.GetRedoName(index);
       string[] ss = _undoService.GetRedoListNames();
       return ss[ss.Length - index - 1];
     }
 
     public void DoUndo()
     {
-      _undoService.Undo();
+      if (_stack != null)
+        _stack.DoUndo();
+      else
+        _undoService.Undo();
     }
 
     public void DoRedo()
     {
-      _undoService.Redo();
+      if (_stack != null)
+        _stack.DoRedo();
+      else
+        _undoService.Redo();
     }
+
+    public void Undo() => DoUndo();
+
+    public void Redo() => DoRedo();
 
     public void Clear()
     {
-      _undoService.Clear();
+      if (_stack != null)
+        _stack.Clear();
+      else
+        _undoService.Clear();
     }
 
     public event EventHandler Changed;
@@ -64,6 +92,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     public void Dispose()
     {
       // Unsubscribing stops the service from holding this instance and raising events to it.
+      IsDisposed = true;
+      if (_stack != null)
+      {
+        _stack.Changed -= OnChanged;
+        return;
+      }
       _undoService.UndoListChanged -= OnChanged;
       _undoService.Undone -= OnChanged;
     }
