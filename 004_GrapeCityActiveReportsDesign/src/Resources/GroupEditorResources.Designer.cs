@@ -57,6 +57,46 @@ namespace GrapeCity.ActiveReports.Design.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap (the row groups icon).
+        /// </summary>
+        internal static System.Drawing.Bitmap RowGroup {
+            get {
+                object obj = ResourceManager.GetObject("RowGroup", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap (the column groups icon).
+        /// </summary>
+        internal static System.Drawing.Bitmap ColGroup {
+            get {
+                object obj = ResourceManager.GetObject("ColGroup", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap (the mode button: horizontal layout).
+        /// </summary>
+        internal static System.Drawing.Bitmap HorizontalMode {
+            get {
+                object obj = ResourceManager.GetObject("HorizontalMode", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap (the mode button: vertical layout).
+        /// </summary>
+        internal static System.Drawing.Bitmap VerticalMode {
+            get {
+                object obj = ResourceManager.GetObject("VerticalMode", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized resource of type System.Drawing.Bitmap.
         /// </summary>
         internal static System.Drawing.Bitmap AddGroup {

@@ -18,6 +18,10 @@ namespace GrapeCity.ActiveReports.Design
 		/// <summary>A control dropped with Alt held keeps its own size.</summary>
 		KeepSize = 0x0020,
 		/// <summary>A control drag-created with Alt held is not held to the designer's constraints.</summary>
-		IgnoreDesignerConstraints = 0x0040
+		IgnoreDesignerConstraints = 0x0040,
+		/// <summary>A control drag-created with Alt held moves freely (no snapping to the grid).</summary>
+		FreeMove = 0x0080,
+		/// <summary>Controls dropped with Shift held are aligned to their neighbours.</summary>
+		AlignToNeighbor = 0x0100
 	}
 }
