@@ -50,7 +50,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 
             e.Effect = DragDropEffects.Copy;
             // Capturing the group sends the rest of the drag events to this behavior.
-            Group.Capture(this);
+            Group.Capture(this, false);
             _captured = true;
 
             e.Handled = true;

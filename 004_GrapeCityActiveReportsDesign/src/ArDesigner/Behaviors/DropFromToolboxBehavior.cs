@@ -124,7 +124,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
                 }
             }
 
-            Group.Capture(this);
+            Group.Capture(this, false);
             _captured = true;
             e.Handled = true;
         }

@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 			base.PreFilterProperties(properties);
 			// BackColor permits Transparent; ForeColor uses the plain colour editor.
 			SetUiEditorAndTypeConverter(properties, "BackColor", new ColorTypeEditorWithTransparent(), new ColorWithTransparentTypeConverter());
-			SetUiEditorAndTypeConverter(properties, "ForeColor", new ColorTypeEditor(), new ColorTypeConverter());
+			SetUiEditorAndTypeConverter(properties, "ForeColor", new DdrDesigner.Editors.ColorEditor.ColorTypeEditor(), new ColorTypeConverter());
 		}
 
 		public override DesignerVerbCollection Verbs

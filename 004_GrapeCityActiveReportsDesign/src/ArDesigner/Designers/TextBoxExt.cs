@@ -247,7 +247,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
       FontStyle fontStyle = this.Font.Style;
       // Clears the bits of style if any are set, otherwise adds them. For example, Bold|Italic
       // toggled with Bold gives Italic, and Italic toggled with Bold gives Bold|Italic.
-      FontStyle style1 = (fontStyle & style) > FontStyle.Normal ? fontStyle & ~style : fontStyle | style;
+      FontStyle style1 = (fontStyle & style) > FontStyle.Regular ? fontStyle & ~style : fontStyle | style;
       this.Font = new GrapeCity.ActiveReports.Document.Drawing.Font(this.Font, style1);
       this.OnFontChanged();
     }

@@ -135,9 +135,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
       this.AddStateHandler(ARMenuCommands.Bold, ConstantFunc(!this._designer.DesignTime.IsHtml), () => _designer.DesignTime.FontBold);
       this.AddStateHandler(ARMenuCommands.Italic, ConstantFunc(!this._designer.DesignTime.IsHtml), () => _designer.DesignTime.FontItalic);
       this.AddStateHandler(ARMenuCommands.Underline, ConstantFunc(!this._designer.DesignTime.IsHtml), () => _designer.DesignTime.FontUnderline);
-      this.AddStateHandler(ARMenuCommands.LeftJustify, ConstantFunc(!this._designer.DesignTime.IsHtml), () => this._designer.DesignTime.GetSelAlignment() == TextAlignment.Left);
-      this.AddStateHandler(ARMenuCommands.RightJustify, ConstantFunc(!this._designer.DesignTime.IsHtml), () => this._designer.DesignTime.GetSelAlignment() == TextAlignment.Right);
-      this.AddStateHandler(ARMenuCommands.CenterJustify, ConstantFunc(!this._designer.DesignTime.IsHtml), () => this._designer.DesignTime.GetSelAlignment() == TextAlignment.Center);
+      this.AddStateHandler(ARMenuCommands.LeftJustify, ConstantFunc(!this._designer.DesignTime.IsHtml), () => this._designer.DesignTime.GetSelAlignment() == 0);
+      this.AddStateHandler(ARMenuCommands.RightJustify, ConstantFunc(!this._designer.DesignTime.IsHtml), () => this._designer.DesignTime.GetSelAlignment() == 1);
+      this.AddStateHandler(ARMenuCommands.CenterJustify, ConstantFunc(!this._designer.DesignTime.IsHtml), () => this._designer.DesignTime.GetSelAlignment() == 2);
       // Full justify is never shown as checked, even when the selection is justified.
       this.AddStateHandler(ARMenuCommands.FullJustify, ConstantFunc(!this._designer.DesignTime.IsHtml), ConstantFunc(false));
       this.AddStateHandler(ARMenuCommands.Bullets, ConstantFunc(!this._designer.DesignTime.IsHtml), () => this._designer.DesignTime.ParagraphBullet);

@@ -1410,7 +1410,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 
 		private Credentials GetCredentials(DataSource ds)
 		{
-			return CredentialsResolver.GetCredentials(GetServiceProvider(ds), ds, this, false);
+			return DdrDesigner.Designers.DataSet.SmartPanel.CredentialsResolver.GetCredentials(GetServiceProvider(ds), ds, this, false);
 		}
 
 		private VqdSettings CreateVqdSettings()

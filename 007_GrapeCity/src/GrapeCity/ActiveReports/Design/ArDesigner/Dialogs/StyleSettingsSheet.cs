@@ -774,7 +774,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 
 		private void OverrideCheckedChanged(object a, System.EventArgs b)
 		{
-			CheckBox cb = (CheckBox) a;
+			System.Windows.Forms.CheckBox cb = (System.Windows.Forms.CheckBox) a;
 
 			// An override box is disabled once cleared, so the user can re-enable it only by
 			// editing the value, which ticks it again in the change handlers.

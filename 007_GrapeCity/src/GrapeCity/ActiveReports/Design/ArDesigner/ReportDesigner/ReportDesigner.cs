@@ -2340,7 +2340,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			get { return _host.GetService(typeof(IVsPackageIntegration)) as VsPackageIntegrationService; }
 		}
 
-		[LicenseProvider(typeof(EditorPaneLicense))]
+		[LicenseProvider(typeof(GrapeCity.ActiveReports.Viewer.Win.Internal.EditorPaneLicenseProvider))]
 		private sealed class EditorPane : Component
 		{
 			private License _license;
@@ -2354,7 +2354,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			/// The check passes only when LicenseManager.Validate accepted this component. Validate
 			/// throws instead of returning when validation fails.
 			/// </summary>
-			public bool IsLicensed { get { return EditorPaneLicense.IsLicensed(_license); } }
+			public bool IsLicensed { get { return GrapeCity.ActiveReports.Viewer.Win.Internal.EditorPaneLicenseProvider.IsLicensed(_license); } }
 
 			protected override void Dispose(bool disposing)
 			{

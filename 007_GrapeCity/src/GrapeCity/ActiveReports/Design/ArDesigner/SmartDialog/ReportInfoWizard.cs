@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
             // The group is tied to the control's site, so the control must already be placed on a
             // design surface.
             var provider = ((System.ComponentModel.IComponent)designer.Control).Site;
-            var group = new DesignerActionUI.WizardGroup(provider: provider);
+            var group = new DesignerActionUI.WizardGroup(null, null, provider);
 
             // Steps show in this order: general, appearance, font, format, alignment, summary.
             group.Steps.Add(new WizardStep(group, new GeneralPage(designer), ReportInfoSmartPanel.ReportInfoGeneralPageTitle,
@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
                 using (new SuspendLayoutTransaction(this, true))
                 {
                     Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove,
-                        CommonSmartPanel.SectionBasedBackgroundColorLabel, ARControl, nameof(ARControl.BackColor)));
+                        CommonSmartPanel.SectionBasedBackgroundColorLabel, ARControl, "BackColor"));
                 }
             }
 
@@ -96,7 +96,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
                 {
                     // The font is read through a component property wrapper so a wrapped font
                     // value is returned as it is.
-                    var fontProperty = ComponentProperty.Create(ARControl, nameof(ARControl.Font));
+                    var fontProperty = ComponentProperty.Create(ARControl, "Font");
 #pragma warning disable BL0007
                     var value = fontProperty.GetValue();
 #pragma warning restore BL0007
@@ -128,12 +128,12 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
                 {
                     // The format string box comes first, above the format picker, since both edit
                     // the same formatting.
-                    Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, ReportInfoSmartPanel.FormatStringLabel, ARControl, nameof(ARControl.FormatString)));
-                    Controls.Add(new Editor.FormatEditor(ServiceProvider, ARControl));
+                    Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, ReportInfoSmartPanel.FormatStringLabel, ARControl, "FormatString"));
+                    Controls.Add(new Editor.FormatEditor(ServiceProvider, ARControl, false));
                     // The heading passed here names the group that holds the grow and shrink
                     // settings.
                     Controls.Add(new Editor.CanGrowShrinkEditor(ServiceProvider, ARControl, ReportInfoSmartPanel.ReportInfoTextHeightGroupHeading));
-                    Controls.Add(new Editor.TextDirectionEditor(ServiceProvider, ARControl));
+                    Controls.Add(new Editor.TextDirectionEditor(ServiceProvider, ARControl, false));
                 }
             }
 
@@ -156,8 +156,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
                     Controls.Add(alignmentHeadingLabel);
                     // Vertical alignment is given by name as a string, so renaming that property
                     // would not be caught when compiling.
-                    Controls.Add(new Editor.AlignmentEditor(ServiceProvider, ARControl, nameof(ARControl.Alignment),
-                    "VerticalAlignment", true));
+                    Controls.Add(new Editor.AlignmentEditor(ServiceProvider, ARControl, "Alignment",
+                    "VerticalAlignment", true, false));
                 }
             }
 
@@ -176,9 +176,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
                     // Summary group comes before summary running, the order the two settings show
                     // on the page.
                     Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, TextEditSmartPanel.SummaryGroupLabel,
-                        ARControl, nameof(ARControl.SummaryGroup)));
+                        ARControl, "SummaryGroup"));
                     Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, TextEditSmartPanel.SummaryRunningLabel,
-                        ARControl, nameof(ARControl.SummaryRunning)));
+                        ARControl, "SummaryRunning"));
                 }
             }
 

@@ -195,10 +195,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 					{
 						FontEditor fontEditor = new FontEditor(
 							serviceProvider: ServiceProvider,
-							arControl: ARControl,
+							owner: ARControl,
 							font: value as Font ?? value as ReportControlDesignerWithFont.FontWrapper,
-							codeDom: designer.IsCodeDOM,
-							allowVerticalFont: true)
+							isCodeDOM: designer.IsCodeDOM,
+							showColor: true)
 						{ Dock = DockStyle.Fill };
 						Controls.Add(fontEditor);
 					}
@@ -224,7 +224,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 					Controls.Add(new FormatEditor(
 					  serviceProvider: ServiceProvider,
 					  arControl: ARControl,
-					  isTextBox: true));
+					  showLineCharSpacing: true));
 
 					// Grow/shrink options are enabled only when the control really is a TextBox.
 					Controls.Add(new CanGrowShrinkEditor(ServiceProvider, ARControl, Resources.CommonSmartPanel.TextBoxHeight, ARControl is TextBox, true));
@@ -232,7 +232,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 					Controls.Add(new TextDirectionEditor(
 					  serviceProvider: ServiceProvider,
 					  arControl: ARControl,
-					  hideParam: true));
+					  showVerticalText: true));
 				}
 			}
 
@@ -262,7 +262,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
 					var lblAlignment = new ControlGroupHeadingLabel(ServiceProvider);
 					lblAlignment.Text = Resources.CommonSmartPanel.AlignmentGroupHeadingLabel;
 
-					_alignmentEditor = new AlignmentEditor(ServiceProvider, ARControl, "Alignment", "VerticalAlignment", showMidleLeftMidleRight: true, showJustified: true);
+					_alignmentEditor = new AlignmentEditor(ServiceProvider, ARControl, "Alignment", "VerticalAlignment", true, true);
 
 					var lblPadding = new ControlGroupHeadingLabel(ServiceProvider);
 					lblPadding.Text = Resources.CommonSmartPanel.PaddingGroupHeadingLabel;

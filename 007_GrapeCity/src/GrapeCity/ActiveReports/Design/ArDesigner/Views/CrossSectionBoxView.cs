@@ -68,7 +68,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 		/// <param name="point">The point to test</param>
 		public override HitTestPoints HitTest(Point point)
 		{
-			var bounds = Bounds;
+			var bounds = (RectangleF)Bounds;
 
 			// Handles are tested first, so a handle that overlaps the border band wins over
 			// HitBorder.
@@ -115,8 +115,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 			if (!(ControlItem.ReportItem is GrapeCity.ActiveReports.SectionReportModel.CrossSectionBox box))
 				return;
 
-			// LineStyle None means no border at all, so no pen is created.
-			if (box.LineStyle == LineStyle.None)
+			// A Transparent line style means no border at all, so no pen is created.
+			if (box.LineStyle == LineStyle.Transparent)
 				return;
 			
 			// Half the line weight is used for the pen. The Inset alignment keeps the stroke

@@ -80,7 +80,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 					pen.DashStyle = DashStyle.Solid;
 					GraphicsUnitConverter.DrawDoubleLine(context.Graphics, pen, start.X, start.Y, end.X, end.Y);
 				}
-				else if (line.LineStyle == GrapeCity.ActiveReports.SectionReportModel.LineStyle.None)
+				else if (line.LineStyle == GrapeCity.ActiveReports.SectionReportModel.LineStyle.Transparent)
 				{
 					//Doesn't draw line
 				}

@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Editor
         private Size _cachedLayoutSize = Size.Empty;
 
         public FontEditor(IServiceProvider serviceProvider, IComponent owner, Font font, bool isCodeDOM, bool showColor)
-            : base(serviceProvider, autoShow: false)
+            : base(serviceProvider, createLayoutManager: false)
         {
             if (serviceProvider == null)
                 throw new ArgumentNullException(nameof(serviceProvider));

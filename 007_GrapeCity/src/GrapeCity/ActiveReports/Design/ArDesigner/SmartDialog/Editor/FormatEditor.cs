@@ -21,7 +21,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Editor
         private readonly TypedValueEditor _multiLineEditor;
         private readonly bool _showLineCharSpacing;
         public FormatEditor(IServiceProvider serviceProvider, GrapeCity.ActiveReports.SectionReportModel.ARControl arControl, bool showLineCharSpacing)
-            : base(serviceProvider, autoShow: false)
+            : base(serviceProvider, createLayoutManager: false)
         {
             _arControl = arControl;
             _showLineCharSpacing = showLineCharSpacing;
