@@ -76,7 +76,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 		{
 			if (_arControl != null)
 			{
-				_editor.SelectionFont = FontConverter2.ToGdi(_arControl.Font);
+				_editor.SelectionFont = GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions.ToGdi(_arControl.Font);
 			}
 		}
 
@@ -596,8 +596,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 
 		Document.Drawing.Font IRichEditDesignTarget.SelectionFont
 		{
-			get { return FontConverter2.ToSection(_editor.SelectionFont); }
-			set { _editor.SelectionFont = FontConverter2.ToGdi(value); }
+			get { return GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions.ToSection(_editor.SelectionFont); }
+			set { _editor.SelectionFont = GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions.ToGdi(value); }
 		}
 
 		string IRichEditDesignTarget.RTF

@@ -90,7 +90,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 		{
 			// Without a DesignerActionUIService in the site the call does nothing instead of
 			// throwing.
-			var panelService = GetService(typeof(DesignerActionUIService)) as DesignerActionUIService;
+			var panelService = GetService(typeof(DdrDesigner.Services.UI.DesignerActionUIService)) as DdrDesigner.Services.UI.DesignerActionUIService;
 			panelService?.ShowUI(Component);
 		}
 

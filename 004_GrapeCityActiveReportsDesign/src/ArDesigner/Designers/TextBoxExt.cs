@@ -129,11 +129,11 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
     {
       get
       {
-        return FontConverter2.ToSection(this._editor.Font);
+        return GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions.ToSection(this._editor.Font);
       }
       set
       {
-        this._editor.Font = FontConverter2.ToGdi(value);
+        this._editor.Font = GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions.ToGdi(value);
       }
     }
 
