@@ -269,7 +269,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 			// Draw visual guidelines
 			for (int i = 0; i < m_theVerticalGuides.Count; i++)
 			{
-				float aPos = ((GuideLine)this.m_theVerticalGuides[i]).Position;
+				float aPos = ((Guide)this.m_theVerticalGuides[i]).Position;
 				// Guide positions are scaled by DPI only, without the zoom factor.
 				RectangleF vertGuideRect = new RectangleF(rulerRect.Left + aPos * GridSettings2.dpiX, rulerRect.Top + 1, 1, rulerRect.Height);
 				using (var brush = new SolidBrush(guideColor))
