@@ -129,11 +129,11 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
     {
       get
       {
-        return FontConverter2.ToSection(this._editor.Font);
+        return GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions.ToSection(this._editor.Font);
       }
       set
       {
-        this._editor.Font = FontConverter2.ToGdi(value);
+        this._editor.Font = GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions.ToGdi(value);
       }
     }
 
@@ -247,7 +247,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
       FontStyle fontStyle = this.Font.Style;
       // Clears the bits of style if any are set, otherwise adds them. For example, Bold|Italic
       // toggled with Bold gives Italic, and Italic toggled with Bold gives Bold|Italic.
-      FontStyle style1 = (fontStyle & style) > FontStyle.Normal ? fontStyle & ~style : fontStyle | style;
+      FontStyle style1 = (fontStyle & style) > FontStyle.Regular ? fontStyle & ~style : fontStyle | style;
       this.Font = new GrapeCity.ActiveReports.Document.Drawing.Font(this.Font, style1);
       this.OnFontChanged();
     }
