@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
@@ -20,6 +19,8 @@ using GrapeCity.ActiveReports.Rendering;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Dialogs
 {
+    // Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+    using GrapeCity.ActiveReports.Core.Rendering.Tools;
     using IServiceContainer = System.ComponentModel.Design.IServiceContainer;
 	/// <summary>
 	/// Represents a class that contains a style sheet editor form.

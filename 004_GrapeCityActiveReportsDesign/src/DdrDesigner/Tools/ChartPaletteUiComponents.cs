@@ -6,7 +6,6 @@ using System.Globalization;
 using System.Linq;
 using System.Windows.Forms;
 using System.Windows.Forms.Design;
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.Resources.SmartPanels;
 using GrapeCity.ActiveReports.Design.Win.Internal;
@@ -16,6 +15,8 @@ using GrapeCity.ActiveReports.Viewer.Win.Theming;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {
+	// Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+	using GrapeCity.ActiveReports.Core.Rendering.Tools;
 	internal class ChartPaletteTypeConverter : TypeConverter
 	{
 		private static ChartPaletteInfo[] _palettes;

@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// <summary>
     /// Defines relevant UI Context identifiers.
     /// </summary>
-    internal static class UIContexts
+    internal static partial class UIContexts
     {
         /// <summary>
         /// Gets GUID of designer view container context.

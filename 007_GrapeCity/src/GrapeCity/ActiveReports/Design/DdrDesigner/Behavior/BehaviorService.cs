@@ -27,6 +27,7 @@ using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using PageReportModelBody = GrapeCity.ActiveReports.PageReportModel.Body;
+using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 {

@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
@@ -16,6 +15,8 @@ using Design = GrapeCity.ActiveReports.Design;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 {
+  // Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+  using GrapeCity.ActiveReports.Core.Rendering.Tools;
   public class DefaultControlBehavior : TransparentBehavior
   {
     private DefaultControlBehavior.MouseTrackingInfo _trackInfo;

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
 using System.Windows.Forms.Design;
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
@@ -18,6 +17,8 @@ using IDesignerHost = System.ComponentModel.Design.IDesignerHost;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	// Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+	using GrapeCity.ActiveReports.Core.Rendering.Tools;
 	using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
 	[ToolboxItem(false)]
 	internal sealed class CheckBoxDesigner : TextItemDesigner

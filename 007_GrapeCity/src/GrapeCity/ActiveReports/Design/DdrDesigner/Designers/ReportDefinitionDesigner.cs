@@ -10,7 +10,6 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Configuration;
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Design.ArDesigner;
 using GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
@@ -45,6 +44,8 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	// Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+	using GrapeCity.ActiveReports.Core.Rendering.Tools;
 	using DesignerActionService = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionService;
 	using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
 	[ToolboxItem(false)]
@@ -55,7 +56,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		private static readonly ToolboxItemFilterAttribute[] ToolboxFilter = new[] { new ToolboxItemFilterAttribute("GrapeCity.ActiveReports.PageReportModel.ReportComponent", ToolboxItemFilterType.Require) };
 		private static readonly List<ConfigItem> _configItems = new List<ConfigItem>
 		{
-			new ConfigItem("EnableMatrix", typeof(Matrix)),
+			new ConfigItem("EnableMatrix", typeof(PageReportModel.Matrix)),
 			new ConfigItem("EnableChart", typeof(PageReportModel.DV.Chart), enabled: true),
 			new ConfigItem("EnableChartClassic", typeof(PageReportModel.Chart)),
 		};
@@ -258,13 +259,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 		DesignMode GetDesignMode(Report report)
 		{
-			var mode = DesignMode.MultiSection;
+			var mode = Design.DesignMode.MultiSection;
 			var isFplReport = _pageReport.IsFplReport();
 
 			if (report.ViewerType == ViewerType.Dashboard)
-				mode = DesignMode.Dashboard;
+				mode = Design.DesignMode.Dashboard;
 			else if (isFplReport)
-				mode = DesignMode.Standard;
+				mode = Design.DesignMode.Standard;
 			return mode;
 		}
 
@@ -563,9 +564,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			RemoveToolBoxItems(service, dashTabName);
 			var tabName = Mode switch
 			{
-				DesignMode.Standard => _pageReport.IsFplReport() ? edrTabName : string.Empty,
-				DesignMode.MultiSection => mstrTabName,
-				DesignMode.Dashboard => dashTabName,
+				Design.DesignMode.Standard => _pageReport.IsFplReport() ? edrTabName : string.Empty,
+				Design.DesignMode.MultiSection => mstrTabName,
+				Design.DesignMode.Dashboard => dashTabName,
 				_ => string.Empty
 			};
 

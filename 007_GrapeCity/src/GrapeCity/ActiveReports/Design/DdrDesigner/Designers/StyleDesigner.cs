@@ -9,7 +9,6 @@ using System.Globalization;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Text;
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums;
@@ -21,6 +20,8 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+    // Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+    using GrapeCity.ActiveReports.Core.Rendering.Tools;
     using TextAlign = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.TextAlign;
     internal class StyleDesigner : ItemDesignerBase
     {

@@ -8,7 +8,6 @@ using System.Linq.Expressions;
 using System.Reflection;
 using System.Windows.Forms.Design;
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
@@ -28,6 +27,8 @@ using System.Globalization;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+    // Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+    using GrapeCity.ActiveReports.Core.Rendering.Tools;
     using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;
     /// <summary>
     /// Designer for the TextBox report item

@@ -19,7 +19,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources.Toolbox;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.Barcode;
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Core.Rendering;
@@ -34,6 +33,8 @@ using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Servi
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode
 {
+	// Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+	using GrapeCity.ActiveReports.Core.Rendering.Tools;
 	using Image = System.Drawing.Image;
 	[ToolboxItem(false), ToolboxBitmap(typeof(ToolboxResources), "barcode.bmp"),
 	 Guid("7091AB59-DDA5-4173-99C8-BAA5F3E7F7AD"), ControlName("Barcode")]

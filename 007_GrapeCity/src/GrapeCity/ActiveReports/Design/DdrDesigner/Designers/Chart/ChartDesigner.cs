@@ -1,5 +1,4 @@
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Actions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
@@ -24,8 +23,11 @@ using System.Runtime.Serialization;
 using DdrResources = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
 using DesignerActionList = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
 using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
+using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart;
+// Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+using GrapeCity.ActiveReports.Core.Rendering.Tools;
 
 [ToolboxItem(false)]
 public sealed class ChartDesigner : ReportItemDesigner, IWizardProvider

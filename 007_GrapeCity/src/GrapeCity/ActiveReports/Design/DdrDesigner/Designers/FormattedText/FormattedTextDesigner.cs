@@ -20,7 +20,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.FormattedText.Layout.Boxes;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Drawing;
@@ -34,6 +33,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 {
+	// Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+	using GrapeCity.ActiveReports.Core.Rendering.Tools;
 	using Image = System.Drawing.Image;
 	/// <summary>
 	/// FormattedText Designer class

@@ -1,4 +1,3 @@
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
@@ -10,6 +9,8 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	// Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+	using GrapeCity.ActiveReports.Core.Rendering.Tools;
 	internal static class MapFieldsResolver
 	{
 		public static StringCollection GetMapLayerFields(ITypeDescriptorContext context, LayerFieldType fieldType, Func<string, string> getFieldName)

@@ -11,12 +11,13 @@ using System.Windows.Forms;
 using System.Windows.Forms.Design;
 using System.Xml;
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+    // Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+    using GrapeCity.ActiveReports.Core.Rendering.Tools;
     internal sealed class DataSetQueryPage : DataSetBasePageWithSchemaUpdate
     {
         private const int QueryEditorHeightFactor = 8;

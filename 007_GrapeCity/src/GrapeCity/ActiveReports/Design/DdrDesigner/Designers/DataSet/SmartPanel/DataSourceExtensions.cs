@@ -2,13 +2,14 @@ using System;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+    // Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+    using GrapeCity.ActiveReports.Core.Rendering.Tools;
     using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     /// <summary>
     /// ConnectionProperties reading extension for the Datasource class

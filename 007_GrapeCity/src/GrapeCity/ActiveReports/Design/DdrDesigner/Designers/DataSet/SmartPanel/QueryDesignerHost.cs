@@ -10,11 +10,12 @@ using ExtensibilityData = GrapeCity.ActiveReports.Extensibility.Data;
 using ExtensibilitySchemaModel = GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Core.Rendering;
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using DataSchemaMapper = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel.DataSchemaMapper;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+    // Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+    using GrapeCity.ActiveReports.Core.Rendering.Tools;
     using DataSource = GrapeCity.ActiveReports.PageReportModel.DataSource;
     /// <summary>
     /// This class is implementation of IQueryDesignerHost interface for DataSet designer.

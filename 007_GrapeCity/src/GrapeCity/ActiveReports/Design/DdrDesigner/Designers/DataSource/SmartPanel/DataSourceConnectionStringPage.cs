@@ -18,13 +18,14 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Extensibility.Data;
 using GrapeCity.ActiveReports.PageReportModel;
-using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using Action=System.Action;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartPanel
 {
+  // Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
+  using GrapeCity.ActiveReports.Core.Rendering.Tools;
   /// <summary>
   /// Smart-panel page that edits a data source's connection string. It uses a plain text box with a
   /// toolbar when the provider registers no custom editor, or a typed value editor bound to
