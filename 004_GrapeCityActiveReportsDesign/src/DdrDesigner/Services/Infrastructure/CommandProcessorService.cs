@@ -26,8 +26,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
     using Utils = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
     // The zoom list it offers is ZoomConverter's, as the Designer's zoom box shows it.
     using ZoomValues = GrapeCity.ActiveReports.Design.Win.Internal.ZoomConverter;
+    // The font name and size lists it offers are SystemFonts2's, as the font editors show them.
+    using Fonts = GrapeCity.ActiveReports.Design.Win.Internal.SystemFonts2;
 
-    using DesignerUICommandItem = GrapeCity.ActiveReports.Design.Win.Internal.CommandItem;
+    // The command items are the ones the action lists' GetCommandItem gives, as the kept ReportDesignerCommandHandler reads them.
+    using DesignerUICommandItem = GrapeCity.ActiveReports.Design.Win.Internal.CommandActionItem;
     using DesignerActionService = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionService;
     internal sealed class CommandProcessorService : ICommandTarget, IDisposable
     {

@@ -864,7 +864,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				{
 					// Only the first string in the context is parsed. An empty context instead
 					// returns the current zoom as a percentage.
-					if (!context.OfType<string>().First().SetScaleFactor(ref zoom))
+					if (!global::GrapeCity.ActiveReports.Design.Win.Internal.ZoomConverter.SetScaleFactor(context.OfType<string>().First(), ref zoom))
 					{
 						return CommandStatus.CreateExecutionError(global::GrapeCity.ActiveReports.Design.Resources.CommonResources.InvalidZoomValue);
 					}
@@ -872,7 +872,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				}
 				else
 				{
-					results = new string[] {zoom.FloatToPercent()};
+					results = new string[] {global::GrapeCity.ActiveReports.Design.Win.Internal.ZoomConverter.FloatToPercent(zoom)};
 				}
 
 				return CommandStatus.NoError;
@@ -1469,9 +1469,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				return;
 			}
 			DocumentMap = new DocumentMapDesigner(_report.DocumentMap);
-			DocumentMap.Site = new ItemSite(_report, DocumentMap, "DocumentMap");
+			DocumentMap.Site = new ItemSite(() => _report.Site, DocumentMap, "DocumentMap");
 			StyleSheet = new StyleSheetDesigner(_report);
-			StyleSheet.Site = new ItemSite(_report, StyleSheet, "StyleSheet");
+			StyleSheet.Site = new ItemSite(() => _report.Site, StyleSheet, "StyleSheet");
 			_reportDesignerProperties = new ReportDesignerProperties(this);
 			foreach (PropertyDescriptor property in _reportDesignerProperties.GetProperties().OfType<PropertyDescriptor>())
 			{

@@ -14,7 +14,6 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using DesignerCultureService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.CultureService;
 using DdrResources = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
 using Model = GrapeCity.ActiveReports.PageReportModel;
 

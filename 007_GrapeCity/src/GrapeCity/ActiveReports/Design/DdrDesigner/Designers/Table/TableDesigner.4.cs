@@ -34,7 +34,7 @@ using GrapeCity.ActiveReports.Design;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {
-	public sealed partial class TableDesigner : ReportItemDesigner, IReportItemCompositeDesigner, IGridDesigner, IComponentUpdateProvider, IFixedSizeDesigner, DesignerActionUI.IWizardProvider
+	public sealed partial class TableDesigner : ReportItemDesigner, IReportItemCompositeDesigner, IGridDesigner, IComponentUpdateProvider, IFixedSizeDesigner, Services.UI.DesignerActionUI.IWizardProvider
 	{
 		/// <summary>
 		/// Recreates the column component at FirstColumn and the row component at FirstRow under

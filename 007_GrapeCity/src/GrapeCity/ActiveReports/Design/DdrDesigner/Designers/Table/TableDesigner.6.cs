@@ -14,10 +14,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using DataBinding = GrapeCity.ActiveReports.PageReportModel.DataBinding;
-using TableExtension = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.TableExtension;
-using DataBindingExtension = GrapeCity.ActiveReports.Design.DdrDesigner.Internal.Utilities.Extensions.DataBindingExtension;
-using Extension2 = GrapeCity.ActiveReports.Design.DdrDesigner.Internal.Utilities.Extensions;
 using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table

@@ -19,14 +19,12 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using IContainer = GrapeCity.ActiveReports.PageReportModel.IContainer;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {
     /// <summary>
 	/// Provides design-time support for Table report item.
 	/// </summary>
-	[ToolboxItem(false),]
     public sealed partial class TableDesigner : ReportItemDesigner, IReportItemCompositeDesigner, IGridDesigner, IComponentUpdateProvider, IFixedSizeDesigner, IWizardProvider
     {
         internal sealed partial class TableActionList : TextFormattingDesigner

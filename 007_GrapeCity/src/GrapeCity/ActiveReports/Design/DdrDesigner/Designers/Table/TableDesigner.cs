@@ -16,7 +16,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using Length = GrapeCity.ActiveReports.PageReportModel.Length;
 using RepeatBlankRows = GrapeCity.ActiveReports.PageReportModel.RepeatBlankRows;
-using Styles = GrapeCity.ActiveReports.PageReportModel.Styles;
+using Styles = GrapeCity.ActiveReports.Design.Styles;
 using Table = GrapeCity.ActiveReports.PageReportModel.Table;
 using System;
 using System.Collections;
