@@ -18,6 +18,8 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Data;
+using DataRow = System.Data.DataRow;
+using ReportParameter = GrapeCity.ActiveReports.PageReportModel.ReportParameter;
 using System.Drawing;
 using System.Globalization;
 using System.Linq;
@@ -323,7 +325,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
       exprHelp.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
       exprHelp.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
       exprHelp.BackgroundColor = SystemColors.Control;
-      exprHelp.BorderStyle = BorderStyle.None;
+      exprHelp.BorderStyle = System.Windows.Forms.BorderStyle.None;
       exprHelp.CellBorderStyle = DataGridViewCellBorderStyle.None;
       exprHelp.ColumnHeadersVisible = false;
       dataGridViewCellStyle.Alignment = DataGridViewContentAlignment.MiddleLeft;
@@ -679,6 +681,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
       exprHelp.Columns[1].DefaultCellStyle.WrapMode = DataGridViewTriState.True;
       exprHelp.Columns[1].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;
       exprHelp.Refresh();
+    }
+
+    /// <summary>Sets the value cell of a helper row (0 syntax, 1 description, 2 example).</summary>
+    private void PutRowValue(int index, string value)
+    {
+      _exprHelperTable.Rows[index]["Value"] = value;
     }
 
     private void UpdateExpressionHelper()

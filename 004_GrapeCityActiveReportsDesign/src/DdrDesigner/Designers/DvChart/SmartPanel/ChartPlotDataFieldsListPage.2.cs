@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 		{
 			_childPanel = new SmartPanelControl(ServiceProvider);
 			_dataFields = new ListBoxEx(ServiceProvider);
-			_dataFields.BorderStyle = BorderStyle.None;
+			_dataFields.BorderStyle = System.Windows.Forms.BorderStyle.None;
 			_dataFields.IntegralHeight = false;
 			_dataFields.TabIndex = 0;
 			_dataFields.SelectedIndexChanged += OnSelectedDataFieldIndexChanged;
@@ -70,7 +70,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			
 			_fieldsCollectionToolbar = new CollectionToolbar(this, ServiceProvider);
 			_fieldsControlGroup = new AssociatedControlGroup(_fieldsCollectionToolbar, _dataFields, ServiceProvider);
-			_fieldsControlGroup.BorderStyle = BorderStyle.FixedSingle;
+			_fieldsControlGroup.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			// _childPanel
 			_childPanel.WizardGroup = DvChartSmartPanelBuilder.BuildPlotChildSmartPanel(this, ChartDesigner );
 			_childPanel.Style = SmartPanelStyle.DocumentView;

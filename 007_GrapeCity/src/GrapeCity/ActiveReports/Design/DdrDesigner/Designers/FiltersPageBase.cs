@@ -146,7 +146,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             _toolbar = new CollectionToolbar(this, DataSetSmartPanel.DataSetFilters, ServiceProvider);
             _filtersListBox = new ListBoxEx(ServiceProvider)
             {
-                BorderStyle = BorderStyle.None,
+                BorderStyle = System.Windows.Forms.BorderStyle.None,
             };
 
             _filtersListBox.SelectedIndexChanged += (a, b) =>
@@ -160,7 +160,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
             _filtersListGroup = new AssociatedControlGroup(_toolbar, _filtersListBox, ServiceProvider)
             {
-                BorderStyle = BorderStyle.FixedSingle
+                BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle
             };
 
             // This sample only gives the editors a property to bind to at construction.

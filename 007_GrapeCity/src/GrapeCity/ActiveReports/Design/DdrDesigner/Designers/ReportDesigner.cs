@@ -428,7 +428,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					yield break;
 				}
 
-				foreach (global::GrapeCity.ActiveReports.PageReportModel.IReportComponentBase component in container.Components)
+				foreach (global::GrapeCity.ActiveReports.PageReportModel.IReportComponent component in container.Components)
 				{
 					if (component is global::GrapeCity.ActiveReports.PageReportModel.ReportItem reportItem)
 					{
@@ -746,9 +746,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					// When the package service is present, the panel is shown inside its
 					// system-aware DPI scope.
 					if (packageService == null)
-						actionUI.ShowUi(Component, smartPanel);
+						actionUI.ShowUi(Component, new object[] { smartPanel });
 					else
-						packageService.RunInSystemAwareDpiScope(() => actionUI.ShowUi(Component, smartPanel));
+						packageService.RunInSystemAwareDpiScope(() => actionUI.ShowUi(Component, new object[] { smartPanel }));
 				}
 				return CommandStatus.NoError;
 			}
@@ -983,7 +983,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				{
 					return;
 				}
-				GridSettings2.LayoutMode = value ? GridSettings2.LayoutMode | LayoutMode.DimensionLines : GridSettings2.LayoutMode & ~LayoutMode.DimensionLines;
+				GridSettings2.LayoutMode = value ? GridSettings2.LayoutMode | LayoutMode.DimHelperLines : GridSettings2.LayoutMode & ~LayoutMode.DimHelperLines;
 				InvalidateAllDesigners();
 			}
 		}
@@ -1062,7 +1062,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			}
 			set
 			{
-				GridSettings2.LayoutMode = value ? GridSettings2.LayoutMode | LayoutMode.SnapToGrid : GridSettings2.LayoutMode & ~LayoutMode.SnapToGrid;
+				GridSettings2.LayoutMode = value ? GridSettings2.LayoutMode | LayoutMode.SnapGrid : GridSettings2.LayoutMode & ~LayoutMode.SnapGrid;
 			}
 		}
 
@@ -1079,7 +1079,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			}
 			set
 			{
-				GridSettings2.LayoutMode = value ? GridSettings2.LayoutMode | LayoutMode.SnapToLines : GridSettings2.LayoutMode & ~LayoutMode.SnapToLines;
+				GridSettings2.LayoutMode = value ? GridSettings2.LayoutMode | LayoutMode.SnapLines : GridSettings2.LayoutMode & ~LayoutMode.SnapLines;
 			}
 		}
 

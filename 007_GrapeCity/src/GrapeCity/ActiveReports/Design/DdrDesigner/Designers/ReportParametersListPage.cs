@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			// 
 			// _listParameters
 			// 
-			_listParameters.BorderStyle = BorderStyle.None;
+			_listParameters.BorderStyle = System.Windows.Forms.BorderStyle.None;
 			_listParameters.IntegralHeight = false;
 			_listParameters.TabIndex = 0;
 			_listParameters.SelectedIndexChanged += _listParameters_SelectedIndexChanged;
@@ -70,7 +70,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			// _controlGroup
 			// 
 			_controlGroup = new AssociatedControlGroup(_collectionToolbar, _listParameters, ServiceProvider);
-			_controlGroup.BorderStyle = BorderStyle.FixedSingle;
+			_controlGroup.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 
 			// 
 			// _childPanel

@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				_gridAssemblies.Columns.Add(columnAssemblyName);
 
 				_controlGroup = new AssociatedControlGroup(_collectionToolbar, _gridAssemblies, ServiceProvider);
-				_controlGroup.BorderStyle = BorderStyle.FixedSingle;
+				_controlGroup.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 
 				this.Controls.Add(_controlGroup);
 				_gridAssemblies.BringToFront();
@@ -326,7 +326,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 				_gridClasses.Columns.Add(columnInstanceName);
 				_controlGroup = new AssociatedControlGroup(_collectionToolbar, _gridClasses, ServiceProvider);
-				_controlGroup.BorderStyle = BorderStyle.FixedSingle;
+				_controlGroup.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 	
 
 				this.Controls.Add(_controlGroup);

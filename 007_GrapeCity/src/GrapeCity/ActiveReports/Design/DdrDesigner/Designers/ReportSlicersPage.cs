@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             var collectionToolbar = new CollectionToolbar(_viewModel, ServiceProvider);
 
             _list = new ListBoxEx(ServiceProvider, null);
-            _list.BorderStyle = BorderStyle.None;
+            _list.BorderStyle = System.Windows.Forms.BorderStyle.None;
             _list.DisplayMember = nameof(DesignReportSlicer.Name);
             _list.ValueMember = nameof(DesignReportSlicer.Name);
 

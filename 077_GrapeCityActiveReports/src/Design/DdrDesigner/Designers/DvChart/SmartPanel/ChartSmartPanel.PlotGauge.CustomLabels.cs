@@ -102,7 +102,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         void InitializeComponent()
         {
             _labelFields = new ListBoxEx(ServiceProvider, null);
-            _labelFields.BorderStyle = BorderStyle.None;
+            _labelFields.BorderStyle = System.Windows.Forms.BorderStyle.None;
             _labelFields.IntegralHeight = false;
             _labelFields.TabIndex = 0;
             _labelFields.SelectedIndexChanged += OnSelectedlabelFieldIndexChanged;
@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
             _fieldsCollectionToolbar = new CollectionToolbar(this, ServiceProvider);
             _fieldsControlGroup = new AssociatedControlGroup(_fieldsCollectionToolbar, _labelFields, ServiceProvider);
-            _fieldsControlGroup.BorderStyle = BorderStyle.FixedSingle;
+            _fieldsControlGroup.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 
             using (new SuspendLayoutTransaction(this))
             {

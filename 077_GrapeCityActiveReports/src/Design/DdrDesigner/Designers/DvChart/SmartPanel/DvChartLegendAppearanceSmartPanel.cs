@@ -140,7 +140,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 		private void InitializeComponent()
 		{
 			_ranges = new ReportViewerWinForms.UI.Controls.ListBoxEx(this.ServiceProvider);
-			_ranges.BorderStyle = BorderStyle.None;
+			_ranges.BorderStyle = System.Windows.Forms.BorderStyle.None;
 			_ranges.IntegralHeight = false;
 			_ranges.TabIndex = 0;
 			_ranges.SelectedIndexChanged += this.OnSelectedRangeIndexChanged;
@@ -150,7 +150,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			_rangesCollectionToolbar = new CollectionToolbar(this, this.ServiceProvider);
 
 			_rangesControlGroup = new AssociatedControlGroup(_rangesCollectionToolbar, _ranges, this.ServiceProvider);
-			_rangesControlGroup.BorderStyle = BorderStyle.FixedSingle;
+			_rangesControlGroup.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 
 			using (new SuspendLayoutTransaction(this))
 			{

@@ -60,13 +60,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 
             this.Controls.Clear();
 
-            _listProperties.BorderStyle = BorderStyle.None;
+            _listProperties.BorderStyle = System.Windows.Forms.BorderStyle.None;
             _listProperties.IntegralHeight = false;
             _listProperties.TabIndex = 0;
             _listProperties.SelectedIndexChanged += OnSelectedIndexChanged;
 
             _controlGroup = new AssociatedControlGroup(_collectionToolbar, _listProperties, ServiceProvider);
-            _controlGroup.BorderStyle = BorderStyle.FixedSingle;
+            _controlGroup.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 
             // The child panel holds the properties page for the selected field, and that page
             // listens to this page's ItemChanged.

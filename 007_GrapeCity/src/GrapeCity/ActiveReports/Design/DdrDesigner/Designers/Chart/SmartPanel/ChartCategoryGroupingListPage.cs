@@ -49,13 +49,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
             {
                 Controls.Clear();
 
-                _listGroupings.BorderStyle = BorderStyle.None;
+                _listGroupings.BorderStyle = System.Windows.Forms.BorderStyle.None;
                 _listGroupings.IntegralHeight = false;
                 _listGroupings.TabIndex = 0;
                 _listGroupings.SelectedIndexChanged += OnSelectedIndexChanged;
 
                 _controlGroup = new AssociatedControlGroup(_collectionToolbar, _listGroupings, ServiceProvider);
-                _controlGroup.BorderStyle = BorderStyle.FixedSingle;
+                _controlGroup.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
                 _childPanel.WizardGroup = ChartSmartPanelBuilder.BuildCategoryGroupingChildSmartPanel(this, ChartDesigner);
                 _childPanel.Style = Services.UI.DesignerActionUI.SmartPanelStyle.DocumentView;
                 _childPanel.Enabled = false;

@@ -67,7 +67,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
             using (new SuspendLayoutTransaction(this))
             {
                 Controls.Clear();
-                _listGroupings.BorderStyle = BorderStyle.None;
+                _listGroupings.BorderStyle = System.Windows.Forms.BorderStyle.None;
                 _listGroupings.IntegralHeight = false;
                 _listGroupings.TabIndex = 0;
                 _listGroupings.SelectedIndexChanged += OnSelectedIndexChanged;
@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
                 _childPanel.Enabled = false; //disabled until a grouping is added
 
                 _controlGroup = new AssociatedControlGroup(_collectionToolbar, _listGroupings, ServiceProvider);
-                _controlGroup.BorderStyle = BorderStyle.FixedSingle;
+                _controlGroup.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 
                 Controls.Add(_controlGroup);
                 Controls.Add(_childPanel);

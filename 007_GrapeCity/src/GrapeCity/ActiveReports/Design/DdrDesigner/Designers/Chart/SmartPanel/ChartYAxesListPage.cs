@@ -172,13 +172,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
             SuspendLayout();
 
             Controls.Clear();
-            _listAxes.BorderStyle = BorderStyle.None;
+            _listAxes.BorderStyle = System.Windows.Forms.BorderStyle.None;
             _listAxes.IntegralHeight = false;
             _listAxes.TabIndex = 0;
             _listAxes.SelectedIndexChanged += ListAxesOnSelectedIndexChanged;
             _controlGroup = new AssociatedControlGroup(_collectionToolbar, _listAxes, ServiceProvider)
             {
-                BorderStyle = BorderStyle.FixedSingle,
+                BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle,
                 Dock = DockStyle.Top
             };
 

@@ -173,7 +173,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
             _fieldsListView.SelectedIndexChanged += (o, e) => OnItemChanged();
 
             _fieldsListGroup = new AssociatedControlGroup(_toolbar, _fieldsListView, ServiceProvider);
-            _fieldsListGroup.BorderStyle = BorderStyle.FixedSingle;
+            _fieldsListGroup.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 
             // This placeholder field exists only so the editors can be constructed.
             // SetChildEnabledState rebinds them to the selected field.

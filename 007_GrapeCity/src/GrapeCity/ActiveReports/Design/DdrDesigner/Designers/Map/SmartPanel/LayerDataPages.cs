@@ -566,7 +566,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
                         MultiSelect = false,
                         View = System.Windows.Forms.View.Details,
                         FullRowSelect = true,
-                        BorderStyle = BorderStyle.None,
+                        BorderStyle = System.Windows.Forms.BorderStyle.None,
                         Columns = { SpatialFieldColumnKey, DelimeterColumnKey, AnalyticalFieldColumnKey }
                     };
                 }

@@ -1,0 +1,104 @@
+using System;
+using System.Drawing;
+using System.Runtime.InteropServices;
+using System.Text;
+
+namespace GrapeCity.ActiveReports.Design.DdrDesigner
+{
+	/// <summary>
+	/// The Win32 calls, messages and structures the page designer uses: the design surface's key state, hit test and
+	/// window point mapping (BehaviorService), the rich text editor's paragraph format, selection and OLE callback results
+	/// (TextEditor, TextEditorController), the user locale's measurement and paper size (DesignerCultureService) and the
+	/// forwarded messages of the report definition designer.
+	/// </summary>
+	internal static class NativeMethods
+	{
+		public const int WM_PAINT = 0x000F;
+		public const int WM_MOUSEWHEEL = 0x020A;
+		public const int EM_SETPARAFORMAT = 0x0447;
+		public static readonly IntPtr HTTRANSPARENT = new IntPtr(-1);
+		public const uint S_OK = 0;
+		public const uint E_NOTIMPL = 0x80004001;
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct CHARRANGE
+		{
+			public int cpMin;
+			public int cpMax;
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct PARAFORMAT2
+		{
+			public int cbSize;
+			public uint dwMask;
+			public short wNumbering;
+			public short wReserved;
+			public int dxStartIndent;
+			public int dxRightIndent;
+			public int dxOffset;
+			public short wAlignment;
+			public short cTabCount;
+			[MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)]
+			public int[] rgxTabs;
+			public int dySpaceBefore;
+			public int dySpaceAfter;
+			public int dyLineSpacing;
+			public short sStyle;
+			public byte bLineSpacingRule;
+			public byte bOutlineLevel;
+			public short wShadingWeight;
+			public short wShadingStyle;
+			public short wNumberingStart;
+			public short wNumberingStyle;
+			public short wNumberingTab;
+			public short wBorderSpace;
+			public short wBorderWidth;
+			public short wBorders;
+		}
+
+		/// <summary>The signed high word of a message parameter (a wheel delta or a screen y).</summary>
+		public static int HiWord(IntPtr value)
+		{
+			return unchecked((short)((long)value >> 16));
+		}
+
+		/// <summary>The signed low word of a message parameter (a screen x).</summary>
+		public static int LoWord(IntPtr value)
+		{
+			return unchecked((short)(long)value);
+		}
+
+		/// <summary>The points given, mapped from one window's coordinates to another's.</summary>
+		public static Point[] MapWindowPoints(IntPtr from, IntPtr to, Point[] points)
+		{
+			var mapped = (Point[])points.Clone();
+			MapWindowPoints(from, to, mapped, mapped.Length);
+			return mapped;
+		}
+
+		[DllImport("user32.dll")]
+		private static extern int MapWindowPoints(IntPtr hWndFrom, IntPtr hWndTo, [In, Out] Point[] points, int count);
+
+		[DllImport("user32.dll")]
+		public static extern short GetKeyState(int virtualKey);
+
+		[DllImport("user32.dll", CharSet = CharSet.Auto)]
+		public static extern IntPtr SendMessage(HandleRef hWnd, int msg, IntPtr wParam, IntPtr lParam);
+
+		[DllImport("user32.dll", CharSet = CharSet.Auto)]
+		public static extern IntPtr SendMessage(HandleRef hWnd, int msg, int wParam, int lParam);
+
+		[DllImport("user32.dll", CharSet = CharSet.Auto)]
+		public static extern IntPtr SendMessage(HandleRef hWnd, int msg, int wParam, ref CHARRANGE lParam);
+
+		[DllImport("user32.dll", CharSet = CharSet.Auto)]
+		public static extern IntPtr SendMessage(HandleRef hWnd, int msg, int wParam, ref PARAFORMAT2 lParam);
+
+		[DllImport("kernel32.dll")]
+		public static extern int GetUserDefaultLCID();
+
+		[DllImport("kernel32.dll", CharSet = CharSet.Auto)]
+		public static extern int GetLocaleInfo(int locale, int type, StringBuilder data, int size);
+	}
+}
