@@ -227,7 +227,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			{
 				for (var i = 0; i < res.Count; i++)
 				{
-					res[i] = res[i].SetReportItemSize(designer);
+					res[i] = GrapeCity.ActiveReports.Design.DesignerUtils.SetReportItemSize(res[i], designer);
 				}
 			}
 			return res;
@@ -347,14 +347,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			// still points that are only snapped to.
 			return new SnapPoint2[]
 			{
-				new SnapPoint2(SnapLineType.BoundTop, bonds.Location, HitTestPoints.HitNull).SetReportItemSize(designer),
-				new SnapPoint2(SnapLineType.BoundTop, new PointF(bonds.Right, bonds.Top), HitTestPoints.HitNull).SetReportItemSize(designer),
-				new SnapPoint2(SnapLineType.BoundBottom, new PointF(bonds.Left, bonds.Bottom),HitTestPoints.HitNull).SetReportItemSize(designer),
-				new SnapPoint2(SnapLineType.BoundBottom, new PointF(bonds.Right, bonds.Bottom),HitTestPoints.HitNull).SetReportItemSize(designer),
-				new SnapPoint2(SnapLineType.BoundLeft, bonds.Location, HitTestPoints.HitNull).SetReportItemSize(designer),
-				new SnapPoint2(SnapLineType.BoundLeft, new PointF(bonds.Left, bonds.Bottom), HitTestPoints.HitNull).SetReportItemSize(designer),
-				new SnapPoint2(SnapLineType.BoundRight, new PointF(bonds.Right, bonds.Top),HitTestPoints.HitNull).SetReportItemSize(designer),
-				new SnapPoint2(SnapLineType.BoundRight, new PointF(bonds.Right, bonds.Bottom),HitTestPoints.HitNull).SetReportItemSize(designer)
+				GrapeCity.ActiveReports.Design.DesignerUtils.SetReportItemSize(new SnapPoint2(SnapLineType.BoundTop, bonds.Location, HitTestPoints.HitNull), designer),
+				GrapeCity.ActiveReports.Design.DesignerUtils.SetReportItemSize(new SnapPoint2(SnapLineType.BoundTop, new PointF(bonds.Right, bonds.Top), HitTestPoints.HitNull), designer),
+				GrapeCity.ActiveReports.Design.DesignerUtils.SetReportItemSize(new SnapPoint2(SnapLineType.BoundBottom, new PointF(bonds.Left, bonds.Bottom),HitTestPoints.HitNull), designer),
+				GrapeCity.ActiveReports.Design.DesignerUtils.SetReportItemSize(new SnapPoint2(SnapLineType.BoundBottom, new PointF(bonds.Right, bonds.Bottom),HitTestPoints.HitNull), designer),
+				GrapeCity.ActiveReports.Design.DesignerUtils.SetReportItemSize(new SnapPoint2(SnapLineType.BoundLeft, bonds.Location, HitTestPoints.HitNull), designer),
+				GrapeCity.ActiveReports.Design.DesignerUtils.SetReportItemSize(new SnapPoint2(SnapLineType.BoundLeft, new PointF(bonds.Left, bonds.Bottom), HitTestPoints.HitNull), designer),
+				GrapeCity.ActiveReports.Design.DesignerUtils.SetReportItemSize(new SnapPoint2(SnapLineType.BoundRight, new PointF(bonds.Right, bonds.Top),HitTestPoints.HitNull), designer),
+				GrapeCity.ActiveReports.Design.DesignerUtils.SetReportItemSize(new SnapPoint2(SnapLineType.BoundRight, new PointF(bonds.Right, bonds.Bottom),HitTestPoints.HitNull), designer)
 			};
 		}
 
