@@ -849,7 +849,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
             #region ReportSections
             private static bool IsReportOrSection(object obj) => obj is Report || obj is PageReportModelBody || obj is PageHeaderFooter || obj is PageDescriptor;
 
-            private static bool IsLayer(object obj) => obj is LayerDesigner;
+            private static bool IsLayer(object obj) => obj is Designers.ReportDesigner.LayerDesigner;
 
             private static bool IsReportOrSectionOrLayer(object obj) => IsReportOrSection(obj) || IsLayer(obj);
 
@@ -1083,7 +1083,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
             internal static Glyph FindComponentGlyph(IComponent component, BehaviorService behaviorService, IDesignerHost designerHost)
             {
                 if (component == null) { return null; }
-                var testingChart = component is Chart || component is GrapeCity.ActiveReports.PageReportModel.DV.Chart;
+                var testingChart = component is GrapeCity.ActiveReports.PageReportModel.Chart || component is GrapeCity.ActiveReports.PageReportModel.DV.Chart;
                 var list = new List<Glyph>();
                 // check to see if a Glyph has been created for the Component that has been selected
                 foreach (var adorner in behaviorService.Adorners)
@@ -1862,7 +1862,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
                     {
                         // The size/move behaviour is told about the drag entering a layout panel
                         // or fixed page only on a change of target.
-                        if (newGlyph is LayoutPanelGlyph || newGlyph is FixedPageDesigner.FixedPageGlyph)
+                        if (newGlyph is Designers.SectionDesigner.LayoutPanel.LayoutPanelGlyph || newGlyph is FixedPageDesigner.FixedPageGlyph)
                         {
                             adornerWindow.BehaviorService.DesignSurfaceConstraintsService.SizeMoveBehaviour.OnDragEnter(newGlyph, dragEventArgs);
                         }
