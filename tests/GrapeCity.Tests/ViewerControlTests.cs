@@ -498,5 +498,48 @@ namespace GrapeCity.Tests
                 }
             }
         }
+
+        [Fact]
+        public void SectionReportPromptsItsParameterThroughTheWinFormsUiService() => OnUiThread(SectionReportPromptsItsParameterThroughTheWinFormsUiServiceOnItsThread);
+
+        private static void SectionReportPromptsItsParameterThroughTheWinFormsUiServiceOnItsThread()
+        {
+            // The service the section report finds by name in its WinForms assembly (this library) and prompts through;
+            // it asks for it on Windows only, so here the test hands it the service that same lookup finds.
+            var services = new object[6];
+            typeof(SectionReport).Assembly.GetType("GrapeCity.ActiveReports.Tools.WinCoreTools", true).GetMethod("GetServices", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, services);
+            Assert.Equal("WinFormsUiService", services[0]?.GetType().Name);
+            var uiService = typeof(SectionReport).GetField("UiService", BindingFlags.Static | BindingFlags.NonPublic);
+            var savedService = uiService.GetValue(null);
+            uiService.SetValue(null, services[0]);
+            var section = new SectionReport();
+            var detail = (Detail)section.Sections.Add(SectionType.Detail, "Detail");
+            detail.Controls.Add(new GrapeCity.ActiveReports.SectionReportModel.TextBox { Name = "txtMake", DataField = "param:Make", Size = new SizeF(2, 0.25f) });
+            section.Parameters.Add(new GrapeCity.ActiveReports.SectionReportModel.Parameter { Key = "Make", Prompt = "Make:", PromptUser = true, DefaultValue = "Car1" });
+            bool? cancelled = null;
+            section.ParameterUIClosed += (s, c) => cancelled = c;
+            var seen = new List<string>();
+            // The user reads the prompt, types a make into its box and presses OK.
+            var user = new Timer { Interval = 200 };
+            user.Tick += (s, e) =>
+            {
+                var dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "ParamPromptDialog" && f.Visible);
+                if (dialog == null) return;
+                user.Stop();
+                seen.AddRange(Descendants(dialog).Select(c => c.Text));
+                Descendants(dialog).OfType<System.Windows.Forms.TextBox>().Single().Text = "Car7";
+                dialog.BeginInvoke((Action)(() => Descendants(dialog).OfType<Button>().Single(b => b.Name == "btnOK").PerformClick()));
+            };
+            user.Start();
+            // The report's own licence check stays in force: its run begins behind it, as ViewerTests does.
+            try { typeof(SectionReport).GetMethod("RunImpl", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(section, new object[] { false }); }
+            finally { user.Stop(); uiService.SetValue(null, savedService); }
+
+            Assert.Contains("Make:", seen);
+            Assert.Contains("Car1", seen);
+            Assert.False(cancelled);
+            Assert.Equal("Car7", section.Parameters["Make"].Value);
+            Assert.Equal("Car7", ((GrapeCity.ActiveReports.SectionReportModel.TextBox)detail.Controls["txtMake"]).Value);
+        }
     }
 }
