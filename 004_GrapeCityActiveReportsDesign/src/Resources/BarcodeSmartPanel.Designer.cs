@@ -1,5 +1,6 @@
 // Written for the build: the generated resource class that the page designer's files read (declared in no file of
-// the tree; its .resx is not in the tree either), with only the members they read.
+// the tree; its .resx, not in the tree either, is written beside it: texts from the member names, blank images), with
+// only the members they read (the page designer's smart panel and the section designer's barcode wizard).
 namespace GrapeCity.ActiveReports.Design.Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "17.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
@@ -613,6 +614,103 @@ namespace GrapeCity.ActiveReports.Design.Resources {
         internal static System.Drawing.Bitmap Visibility_16 {
             get {
                 object obj = ResourceManager.GetObject("Visibility_16", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static string AutosizeLabel {
+            get {
+                return ResourceManager.GetString("AutosizeLabel", resourceCulture);
+            }
+        }
+        
+        internal static string BarcodeAppearancePageTitle {
+            get {
+                return ResourceManager.GetString("BarcodeAppearancePageTitle", resourceCulture);
+            }
+        }
+        
+        internal static string BarcodeAppearanceTitle {
+            get {
+                return ResourceManager.GetString("BarcodeAppearanceTitle", resourceCulture);
+            }
+        }
+        
+        internal static string BarcodeFontPageTitle {
+            get {
+                return ResourceManager.GetString("BarcodeFontPageTitle", resourceCulture);
+            }
+        }
+        
+        internal static string BarcodeFontTitle {
+            get {
+                return ResourceManager.GetString("BarcodeFontTitle", resourceCulture);
+            }
+        }
+        
+        internal static string BarcodeGeneralPageTitle {
+            get {
+                return ResourceManager.GetString("BarcodeGeneralPageTitle", resourceCulture);
+            }
+        }
+        
+        internal static string BarcodeGeneralTitle {
+            get {
+                return ResourceManager.GetString("BarcodeGeneralTitle", resourceCulture);
+            }
+        }
+        
+        internal static string CaptionLabel {
+            get {
+                return ResourceManager.GetString("CaptionLabel", resourceCulture);
+            }
+        }
+        
+        internal static string ChecksumLabel {
+            get {
+                return ResourceManager.GetString("ChecksumLabel", resourceCulture);
+            }
+        }
+        
+        internal static string ForeColorLable {
+            get {
+                return ResourceManager.GetString("ForeColorLable", resourceCulture);
+            }
+        }
+        
+        internal static string LocationLabel {
+            get {
+                return ResourceManager.GetString("LocationLabel", resourceCulture);
+            }
+        }
+        
+        internal static string RotationLabel {
+            get {
+                return ResourceManager.GetString("RotationLabel", resourceCulture);
+            }
+        }
+        
+        internal static string StyleLabel {
+            get {
+                return ResourceManager.GetString("StyleLabel", resourceCulture);
+            }
+        }
+        
+        internal static string TextAlignmentLabel {
+            get {
+                return ResourceManager.GetString("TextAlignmentLabel", resourceCulture);
+            }
+        }
+        
+        internal static string TextLabel {
+            get {
+                return ResourceManager.GetString("TextLabel", resourceCulture);
+            }
+        }
+        
+        internal static System.Drawing.Bitmap Font_16 {
+            get {
+                object obj = ResourceManager.GetObject("Font_16", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }

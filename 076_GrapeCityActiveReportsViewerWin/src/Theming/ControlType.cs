@@ -486,6 +486,25 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Theming
 		/// <summary>
 		/// A header of a sidebar window.
 		/// </summary>
-		SidebarHeader
+		SidebarHeader,
+
+		// The designer's controls: tree view items, the zoom slider's filled part, the field list's
+		// assigned items, other layer list parts and the group hierarchy view's items and buttons.
+		TreeViewItem,
+		TrackBarHighlight,
+		Assignment,
+		Other,
+		HierarchyViewDynamicItem,
+		HierarchyViewDynamicSelectedItem,
+		HierarchyViewStaticItem,
+		HierarchyViewStaticSelectedItem,
+		HierarchyViewDynamicItemButton,
+		HierarchyViewDynamicItemPressedButton,
+		HierarchyViewDynamicSelectedItemButton,
+		HierarchyViewDynamicSelectedItemPressedButton,
+
+		// 007's ComboBoxEx names its enabled and disabled box so; 004's version of it names ComboBox and ComboBoxDisabled.
+		BaseEnabled = ComboBox,
+		BaseDisabled = ComboBoxDisabled
 	}
 }

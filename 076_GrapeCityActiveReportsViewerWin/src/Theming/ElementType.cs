@@ -26,6 +26,20 @@ namespace GrapeCity.ActiveReports.Viewer.Win.Theming
 		/// <summary>
 		/// Shadow color.
 		/// </summary>
-		Shadow
+		Shadow,
+
+		/// <summary>
+		/// The color of a control's highlighted part (the filled part of a track bar).
+		/// </summary>
+		Highlight,
+
+		// The designer's controls name the same elements under these names.
+		BackColor = Background,
+		BackgroundColor = Background,
+		ForeColor = Text,
+		Foreground = Text,
+		ForegroundColor = Text,
+		TextColor = Text,
+		BorderColor = Border
 	}
 }
