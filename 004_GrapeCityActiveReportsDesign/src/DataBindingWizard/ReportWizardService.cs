@@ -159,8 +159,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         public IEvaluatorService EvaluatorService { get; }
         public IAIDataRegionsCache AIDataRegionsCache { get; }
 
-        public async Task<ISchemaView> GetSchemaAsync(DataSource dataSource, Query query, Credentials credentials,
-            IEnumerable<ParameterViewModel> parameters)
+        public async Task<ISchemaView> GetSchemaAsync(DataSource dataSource, Query query, Credentials credentials = default,
+            IEnumerable<ParameterViewModel> parameters = null)
         {
             // With no query there is nothing to describe, so the result is null rather than an
             // empty schema.
@@ -175,7 +175,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
             return await Task.Run(() => SchemaProvider.GetSchema(evaluatedDataSource, evaluatedQuery, credentials));
         }
 
-        public Task<DataSchema> GetSchemaAsync(DataSource dataSource, Credentials credentials, IEnumerable<ParameterViewModel> parameters)
+        public Task<DataSchema> GetSchemaAsync(DataSource dataSource, Credentials credentials = default, IEnumerable<ParameterViewModel> parameters = null)
         {
             var evaluator = EvaluatorService.GetExpressionEvaluatorService(parameters);
             var evaluatedConnectionProperties = dataSource.ConnectionProperties.Evaluate(evaluator);
@@ -325,7 +325,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
                 {
                     testConnectionResult = TestConnectionResult.Error(errorMessage);
                 };
-                Action onSuccess = () =>
+                System.Action onSuccess = () =>
                 {
                     testConnectionResult = TestConnectionResult.Success();
                 };

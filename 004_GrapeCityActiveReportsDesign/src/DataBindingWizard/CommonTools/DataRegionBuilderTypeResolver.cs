@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools
     /// </summary>
     internal static class DataRegionBuilderTypeResolver
     {
-        internal static DataRegionBuilderType GetReportItemType(ReportItem reportItem)
+        internal static DataRegionBuilderType GetReportItemType(this ReportItem reportItem)
         {
             if (reportItem == null)
                 throw new ArgumentNullException(nameof(reportItem));

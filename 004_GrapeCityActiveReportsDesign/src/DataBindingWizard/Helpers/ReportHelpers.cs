@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Helpers
             if (fixedPage == null)
                 return report.ReportSections[0].Width; //to use for legacy rdl page reports
             if (fixedPage.Pages.Count <= 0)
-                return new Length(0);
+                return new Length(0, Length.Unit.Inches);
             var page = fixedPage.Pages[0];
             return page.Width - page.LeftMargin - page.RightMargin;
         }
@@ -35,9 +35,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Helpers
         internal static Length CalculateReportWorkspaceWidth(ViewModels.PageSettings pageSettings)
         {
             if (pageSettings?.PaperSize == null)
-                return new Length(0);
+                return new Length(0, Length.Unit.Inches);
             // Margins are raw numbers wrapped in Length, while paper size is already a Length.
-            return pageSettings.PaperSize.Width - new Length(pageSettings.MarginValue.Left + pageSettings.MarginValue.Right);
+            return pageSettings.PaperSize.Width - new Length(pageSettings.MarginValue.Left + pageSettings.MarginValue.Right, Length.Unit.Inches);
         }
 
         /// <summary>
@@ -50,7 +50,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Helpers
             if (fixedPage == null)
                 return report.ReportSections[0].Page.TopMargin; //to use for legacy rdl page reports
             if (fixedPage.Pages.Count <= 0)
-                return new Length(0);
+                return new Length(0, Length.Unit.Inches);
             return fixedPage.Pages[0].TopMargin;
         }
 
@@ -61,8 +61,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Helpers
         internal static Length GetReportTopMargin(ViewModels.PageSettings pageSettings)
         {
             if (pageSettings == null)
-                return new Length(0);
-            return new Length(pageSettings.MarginValue.Top);
+                return new Length(0, Length.Unit.Inches);
+            return new Length(pageSettings.MarginValue.Top, Length.Unit.Inches);
         }
 
         /// <summary>
@@ -89,7 +89,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Helpers
         {
             if (pageSettings == null)
                 return Length.Empty;
-            return new Length(pageSettings.MarginValue.Left);
+            return new Length(pageSettings.MarginValue.Left, Length.Unit.Inches);
         }
 
         /// <summary>
@@ -102,7 +102,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Helpers
             if(fixedPage == null)
                 return report.ReportSections[0].Body.Height; //to use for legacy rdl page reports
             if (fixedPage.Pages.Count <= 0)
-                return new Length(0);
+                return new Length(0, Length.Unit.Inches);
             var page = fixedPage.Pages[0];
             // The height sums both margins before subtracting: an 11in page with 1in margins top
             // and bottom leaves 9in.
@@ -116,8 +116,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Helpers
         internal static Length CalculateReportWorkspaceHeight(ViewModels.PageSettings pageSettings)
         {
             if (pageSettings?.PaperSize == null)
-                return new Length(0);
-            return pageSettings.PaperSize.Height - new Length(pageSettings.MarginValue.Top + pageSettings.MarginValue.Bottom);
+                return new Length(0, Length.Unit.Inches);
+            return pageSettings.PaperSize.Height - new Length(pageSettings.MarginValue.Top + pageSettings.MarginValue.Bottom, Length.Unit.Inches);
         }
 
         /// <summary>
@@ -232,12 +232,12 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Helpers
             // the top.
             if (reportType == ViewModels.ReportWizardReportType.Page && pageSettings?.ShowReportName==true)
                 return Constants.InformationTextBoxHeight + Constants.InformationTextBoxHeight + Constants.InformationTextBoxHeight;
-            return new Length(0);
+            return new Length(0, Length.Unit.Inches);
         }
 
         internal static Length CalculateLeftOffset()
         {
-            return new Length(0);
+            return new Length(0, Length.Unit.Inches);
         }
     }
 }

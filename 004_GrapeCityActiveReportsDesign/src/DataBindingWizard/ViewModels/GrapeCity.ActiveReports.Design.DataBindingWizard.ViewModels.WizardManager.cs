@@ -830,16 +830,16 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
                         var settings = new List<FieldSettings>();
                         for (int i = 0; i < _fieldsViewModel.SelectedFields.Count; i++)
                         {
-                            var field = _fieldsViewModel.SelectedFields.ElementAt(i);
-                            if (field == null)
+                            var selectedField = _fieldsViewModel.SelectedFields.ElementAt(i);
+                            if (selectedField == null)
                             {
                                 continue;
                             }
 
                             var fieldSettings = new FieldSettings
                             {
-                                SourceFieldName = field.Name,
-                                Type = field.DataType,
+                                SourceFieldName = selectedField.Name,
+                                Type = selectedField.DataType,
                             };
                             settings.Add(fieldSettings);
                         }
@@ -1050,15 +1050,15 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
                         var settings = new List<FieldSettings>();
                         for (int i = 0; i < _fieldsViewModel.SelectedFields.Count; i++)
                         {
-                            var field = _fieldsViewModel.SelectedFields.ElementAt(i);
-                            if (field == null)
+                            var selectedField = _fieldsViewModel.SelectedFields.ElementAt(i);
+                            if (selectedField == null)
                             {
                                 continue;
                             }
 
                             var tableFieldSettings = new FieldSettings
                             {
-                                SourceFieldName = field.Name
+                                SourceFieldName = selectedField.Name
                             };
                             settings.Add(tableFieldSettings);
                         }
@@ -1199,15 +1199,15 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
                         var settings = new List<FieldSettings>();
                         for (int i = 0; i < _fieldsViewModel.SelectedFields.Count; i++)
                         {
-                            var field = _fieldsViewModel.SelectedFields.ElementAt(i);
-                            if (field == null)
+                            var selectedField = _fieldsViewModel.SelectedFields.ElementAt(i);
+                            if (selectedField == null)
                             {
                                 continue;
                             }
 
                             var fieldSettings = new FieldSettings
                             {
-                                SourceFieldName = field.Name
+                                SourceFieldName = selectedField.Name
                             };
                             settings.Add(fieldSettings);
                         }

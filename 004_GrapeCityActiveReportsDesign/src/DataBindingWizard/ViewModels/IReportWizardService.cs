@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 		/// <param name="query">The query.</param>
 		/// <param name="credentials">The credentials.</param>
 		/// <param name="parameters">The parameters.</param>
-		Task<ISchemaView> GetSchemaAsync(DataSource dataSource, Query query, Credentials credentials, IEnumerable<ParameterViewModel> parameters);
+		Task<ISchemaView> GetSchemaAsync(DataSource dataSource, Query query, Credentials credentials = default, IEnumerable<ParameterViewModel> parameters = null);
 
 		/// <summary>
 		/// Gets the schema for the specified database.
@@ -72,7 +72,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 		/// <param name="dataSource">The data source.</param>
 		/// <param name="credentials">The credentials.</param>
 		/// <param name="parameters">The parameters.</param>
-		Task<DataSchema> GetSchemaAsync(DataSource dataSource, Credentials credentials, IEnumerable<ParameterViewModel> parameters);
+		Task<DataSchema> GetSchemaAsync(DataSource dataSource, Credentials credentials = default, IEnumerable<ParameterViewModel> parameters = null);
 
 		/// <summary>
 		/// Gets the <see cref="ResourceLocator">resource locator</see> for the report.

@@ -1,7 +1,7 @@
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {
 	/// <summary>
-	/// Section is zero; ReportFromImage, the last member, is five.
+	/// Section is zero; ReportFromImage is five; Unknown means no type is chosen.
 	/// </summary>
 	internal enum ReportWizardReportType
 	{
@@ -11,5 +11,6 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 		RdlDashboard,
 		SampleReport,
 		ReportFromImage,
+		Unknown,
 	}
 }

@@ -158,30 +158,30 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 		protected override void Select(bool directed, bool forward)
 		{
 			// Disabled options ignore keyboard selection and keep focus where it was.
-			if (_viewModel.Select.CanExecute())
+			if (_viewModel.Select.CanExecute(null))
 			{
 				base.Select(directed, forward);
-				_viewModel.Select.Execute();
+				_viewModel.Select.Execute(null);
 				Invalidate();
 			}
 		}
 
 		private void ChildOnClick(object sender, EventArgs e)
 		{
-			if (_viewModel.Select.CanExecute())
+			if (_viewModel.Select.CanExecute(null))
 			{
-				_viewModel.Select.Execute();
+				_viewModel.Select.Execute(null);
 				Invalidate();
 			}
 		}
 
 		private void ChildOnDoubleClick(object sender, EventArgs e)
 		{
-			if (_viewModel.Select.CanExecute())
+			if (_viewModel.Select.CanExecute(null))
 			{
-				_viewModel.Select.Execute();
+				_viewModel.Select.Execute(null);
 				// Next is optional. Without it a double click only selects.
-				_viewModel.Next?.Execute();
+				_viewModel.Next?.Execute(null);
 				Invalidate();
 			}
 		}

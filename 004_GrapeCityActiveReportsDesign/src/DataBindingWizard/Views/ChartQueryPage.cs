@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 		{
 			ClearBindings();
 			// The combo box and SelectedQuery update each other.
-			Bindings.Add(this.TwoWayBind(_querySelector, _viewModel, m => m.SelectedQuery, (vm, value) => vm.SelectedQuery = value, new ComboBoxValueAdapter<DataSetDescriptor>(_querySelector)));
+			Bindings.Add(_querySelector.TwoWayBind(_viewModel, m => m.SelectedQuery, (vm, value) => vm.SelectedQuery = value, new ComboBoxValueAdapter<DataSetDescriptor>(_querySelector)));
 		}
 
 		private void InitializeComponent()
@@ -52,7 +52,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 					new Control[] { DataWizardUiFactory.Label(DataBindingWizardResources.PlotType, l => l.Padding = Padding.Empty), _plotTypeSelector }
 				});
 			editors.Dock = DockStyle.Fill;
-			var layout = DataWizardUiFactory.VStack(new[] { title, editors });
+			var layout = DataWizardUiFactory.VStack(new Control[] { title, editors });
 			layout.Dock = DockStyle.Fill;
 			this.Controls.Add(layout);
 			this.ResumeLayout();
@@ -95,7 +95,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 			selector.MultiSelect = false;
 			selector.Margin = new Padding(1);
 			selector.Scrollable = true;
-			selector.View = View.LargeIcon;
+			selector.View = System.Windows.Forms.View.LargeIcon;
 			selector.TileSize = ScaleToCurrentDpi(ViewSettings.ChartPlotTypeIconSize);
 			selector.ItemSelectionChanged += OnChartPlotTypeChanged;
 			selector.MouseDoubleClick += OnChartPlotTypeMouseDoubleClick;
@@ -131,7 +131,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 			{
 				// The selection is re-read before advancing so the model holds the clicked type.
 				OnChartPlotTypeChanged(sender, e);
-				_goNextCommand?.Execute();
+				_goNextCommand?.Execute(null);
 			}
 		}
 

@@ -76,12 +76,12 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 
             // Buttons docked Right stack from the right edge in the order added, so OK sits
             // rightmost and Cancel to its left.
-            _okButton = DataWizardUiFactory.Button(Common.OKButtonCaption);
+            _okButton = DataWizardUiFactory.Button(global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.OKButtonCaption);
             _okButton.Dock = DockStyle.Right;
             _okButton.Size = Scaling.Scale(_okButton.Size);
             _okButton.DialogResult = DialogResult.OK;
 
-            _cancelButton = DataWizardUiFactory.Button(Common.CancelButtonCaption);
+            _cancelButton = DataWizardUiFactory.Button(global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.CancelButtonCaption);
             _cancelButton.Dock = DockStyle.Right;
             _cancelButton.Size = Scaling.Scale(_cancelButton.Size);
             _cancelButton.DialogResult = DialogResult.Cancel;
@@ -169,7 +169,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             // Column 0 is the header name column.
             if (_headersTable.CurrentCell.ColumnIndex == 0)
             {
-                var textEditor = e.Control as TextBox;
+                var textEditor = e.Control as System.Windows.Forms.TextBox;
                 textEditor.AutoCompleteMode = AutoCompleteMode.SuggestAppend;
                 // The suggestion list is filled only once per editor, not each time editing
                 // starts.
@@ -181,7 +181,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             }
             else
             {
-                (e.Control as TextBox).AutoCompleteMode = AutoCompleteMode.None;
+                (e.Control as System.Windows.Forms.TextBox).AutoCompleteMode = AutoCompleteMode.None;
             }
         }
 

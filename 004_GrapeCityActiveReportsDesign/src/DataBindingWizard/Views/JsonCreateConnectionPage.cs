@@ -52,7 +52,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                 },
                 new []
                 {
-                    new []
+                    new Control[]
                     {
                         DataWizardUiFactory.Label(DataBindingWizardResources.FilePathLabel),
                         _pathTextBox,

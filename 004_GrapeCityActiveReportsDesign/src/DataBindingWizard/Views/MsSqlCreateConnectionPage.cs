@@ -39,13 +39,13 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                 { Column(ViewSettings.MediumWidthInGroup), ColumnPercent(100), ColumnAuto() };
             var generalTable = TableLayoutEditors(
                 columns(),
-                new[]
+                new Control[]
                 {
                     Label(DataBindingWizardResources.ServerCaption),
                     _serverTextBox = FocusedTextBox("MsSqlServer"),
                     _serverParamLinkLabel = Link(DataBindingWizardResources.SelectParameterCaption)
                 },
-                new[]
+                new Control[]
                 {
                     Label(DataBindingWizardResources.DataBaseCaption),
                     _databaseTextBox = TextBox("MsSqlDataBase"),
@@ -65,18 +65,18 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 
             var authTable = TableLayoutEditors(
                 columns(),
-                new[]
+                new Control[]
                 {
                     Label(DataBindingWizardResources.TypeCaption),
                     toggleButtonGroup
                 },
-                new[]
+                new Control[]
                 {
                     Label(DataBindingWizardResources.UserIDCaption),
                     _userTextBox = TextBox("MsSqlUser"),
                     _userParamLink = Link(DataBindingWizardResources.SelectParameterCaption)
                 },
-                new[]
+                new Control[]
                 {
                     Label(DataBindingWizardResources.PasswordCaption),
                     _passwordTextBox = TextBox("MsSqlPassword"),

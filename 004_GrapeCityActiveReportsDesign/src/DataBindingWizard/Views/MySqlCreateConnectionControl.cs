@@ -39,19 +39,19 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                 { Column(ViewSettings.MediumWidthInGroup), ColumnFill(), ColumnAuto() };
             var generalTable = TableLayoutEditors(
                 columns(),
-                new[]
+                new Control[]
                 {
                     Label(DataBindingWizardResources.HostCaption),
                     _serverTextBox = FocusedTextBox("MySqlServer"),
                     _serverParamLinkLabel = Link(DataBindingWizardResources.SelectParameterCaption)
                 },
-                new[]
+                new Control[]
                 {
                     Label(DataBindingWizardResources.DataBaseCaption),
                     _databaseTextBox = TextBox("MySqlDatabase"),
                     _dataBaseParamLinkLabel = Link(DataBindingWizardResources.SelectParameterCaption)
                 },
-                new[]
+                new Control[]
                 {
                     Label(DataBindingWizardResources.PortCaption),
                     _portTextBox = TextBox("MySqlPort"),
@@ -60,13 +60,13 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 
             var authTable = TableLayoutEditors(
                 columns(),
-                new[]
+                new Control[]
                 {
                     Label(DataBindingWizardResources.UserIDCaption),
                     _userTextBox = TextBox("MySqlUser"),
                     _userParamLinkLabel = Link(DataBindingWizardResources.SelectParameterCaption)
                 },
-                new[]
+                new Control[]
                 {
                     Label(DataBindingWizardResources.PasswordCaption),
                     _passwordTextBox = TextBox("MySqlPassword"),

@@ -138,7 +138,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 
             AddBindings(
                 ViewModel.TwoWayBind(_sizeSourceComboBox, m => m.SelectedSizeSource, (m, cb) => m.SelectedSizeSource = cb,
-                        value => new ComboBoxValueAdapter<string>(_sizeSourceComboBox)),
+                        new ComboBoxValueAdapter<string>(_sizeSourceComboBox)),
 
                ViewModel.Bind(vm => vm.IsBusy, this, (page, isBusy) =>
                 {
@@ -167,7 +167,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                     // before the preview is redrawn.
                     ViewModel.UpdateOrientation();
                     UpdatePreview();
-                }, value => new TextBoxConverterAdapter<Length>(
+                }, new TextBoxConverterAdapter<Length>(
                     _widthTextBox,
                     arg => arg.IsValid ? CreateLengthRepresents(arg) : _widthTextBox.Text,
                     arg => PageSettingsHelper.GetValidLength(arg),
@@ -181,7 +181,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                     // width/height ratio.
                     ViewModel.UpdateOrientation();
                     UpdatePreview();
-                }, value => new TextBoxConverterAdapter<Length>(
+                }, new TextBoxConverterAdapter<Length>(
                     _heightTextBox,
                     arg => arg.IsValid ? CreateLengthRepresents(arg) : _heightTextBox.Text,
                     arg => PageSettingsHelper.GetValidLength(arg),
@@ -195,7 +195,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                     // width and height) before the preview is refreshed.
                     ViewModel.UpdateMeasurements(ViewModel.Orientation);
                     UpdatePreview();
-                }, value => new ComboBoxConverterAdapter<PaperOrientation>(_orientationComboBox,
+                }, new ComboBoxConverterAdapter<PaperOrientation>(_orientationComboBox,
                     orientation => PaperOrientationMapper.GetPaperOrientationName(orientation),
                     item => PaperOrientationMapper.TryGetPaperOrientationType(item?.ToString(), out var result)
                         ? (result, false)
@@ -205,24 +205,24 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                 {
                     m.PaperName = cb;
                     UpdatePreview();
-                }, value => new ComboBoxValueAdapter<string>(_paperSizeComboBox)),
+                }, new ComboBoxValueAdapter<string>(_paperSizeComboBox)),
 
                 ViewModel.TwoWayBind(_marginsComboBox, m => m.MarginType, (m, cb) =>
                 {
                     m.MarginType = cb;
                     UpdatePreview();
-                }, value => new ComboBoxValueAdapter<string>(_marginsComboBox)),
+                }, new ComboBoxValueAdapter<string>(_marginsComboBox)),
 
                 ViewModel.TwoWayBind(_reportTypeComboBox, m => m.ReportTypeName, (m, cb) =>
                 {
                     m.ReportTypeName = cb;
                     UpdatePreview();
-                }, value => new ComboBoxValueAdapter<string>(_reportTypeComboBox)),
+                }, new ComboBoxValueAdapter<string>(_reportTypeComboBox)),
 
                 ViewModel.TwoWayBind(_tableAsSingleRowCheckBox, m => m.TableAsSingleRow, (m, value) =>
                     {
                         m.TableAsSingleRow = value;
-                    }, value => new CheckBoxAdapter(_tableAsSingleRowCheckBox)),
+                    }, new CheckBoxAdapter(_tableAsSingleRowCheckBox)),
 
                 _selectImageButton.Bind(ViewModel.SelectImageCommand),
 

@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 	/// <summary>
 	/// A style setting whose values alternate by index, such as row colours.
 	/// </summary>
-	internal interface IAlternatingNode
+	internal interface IAlternatingNode : IStyleNode
 	{
 		string SettingName { get; }
 

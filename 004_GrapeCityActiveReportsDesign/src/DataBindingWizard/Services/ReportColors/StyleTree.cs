@@ -9,6 +9,8 @@ using StyleValue = GrapeCity.ActiveReports.Design.Win.Internal.StyleBinding;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 {
+	using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
+
 	internal partial class StyleTree
 	{
 		/// <summary>
@@ -107,6 +109,43 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 			}
 			node = null;
 			return false;
+		}
+
+		/// <summary>
+		/// Hands the lookup to the finder of the group's item type.
+		/// </summary>
+		private static bool TryFindGroupNode<T>(IStyleNode parent, T group, IEnumerable<string> settings, out IStyleNode node, bool exact)
+			where T : struct, Enum
+		{
+			switch (group)
+			{
+				case TablixStyleGroup tablixGroup:
+					return TryFindTablixGroupNode(parent, tablixGroup, settings, out node, exact);
+				case TableStyleGroup tableGroup:
+					return TryFindTableGroupNode(parent, tableGroup, settings, out node, exact);
+				case ChartStyleGroup chartGroup:
+					return TryFindChartGroupNode(parent, chartGroup, settings, out node, exact);
+			}
+			node = null;
+			return false;
+		}
+
+		/// <summary>
+		/// Hands the creation to the node factory of the group's item type.
+		/// </summary>
+		private static IStyleNode CreateGroupNode<T>(Style style, IStyleNode parent, T group, IReportColorsEvaluator evaluator)
+			where T : struct, Enum
+		{
+			switch (group)
+			{
+				case TablixStyleGroup tablixGroup:
+					return CreateTablixGroupNode(style, parent, tablixGroup, evaluator);
+				case TableStyleGroup tableGroup:
+					return CreateTableGroupNode(style, parent, tableGroup, evaluator);
+				case ChartStyleGroup chartGroup:
+					return CreateChartGroupNode(style, parent, chartGroup, evaluator);
+			}
+			return null;
 		}
 
 		private static bool TryFindTablixGroupNode(IStyleNode parent, TablixStyleGroup group, IEnumerable<string> settings, out IStyleNode node, bool exact)
@@ -819,6 +858,13 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 			private readonly Dictionary<int, StyleValues> _styleValues;
 			public static readonly string StyleName = TableStyleGroup.DetailsCell.ToString();
 
+			public TableDetailsCellStyleNode(Style value, IReportColorsEvaluator evaluator, IStyleNode parent = null) : base(value, evaluator, parent)
+			{
+				Name = StyleName;
+				_styles = new Dictionary<int, Style>();
+				_styleValues = new Dictionary<int, StyleValues>();
+			}
+
 			/// <summary>
 			/// With no alternation, or only index 1, the plain evaluated style is returned.
 			/// Otherwise each property becomes a nested row-number expression prefixed with "=",
@@ -1202,7 +1248,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 					// Collecting the components also rewrites the matching body cells' styles,
 					// keeping only format, alignment and padding. This happens even during save
 					// and reset.
-					var Cells = TablixHelper.GetBodyCells(tablix.TablixBody.TablixRows, tablix.TablixColumnHierarchy.TablixMembers, Level, IncludeSublevels, forHeader: true).ToList();
+					var Cells = TablixHelper.GetBodyCells(tablix.TablixBody.TablixRows, tablix.TablixColumnHierarchy.TablixMembers, Level, IncludeSublevels, takeColumns: true).ToList();
 					foreach (var cell in Cells)
 					{
 						// Don't apply properties historically applied to column group total cells. Preserve them for other cells.
@@ -1285,7 +1331,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 				);
 				if (items.Count > 0)
 				{
-					var Cells = TablixHelper.GetBodyCells(tablix.TablixBody.TablixRows, tablix.TablixRowHierarchy.TablixMembers, Level, IncludeSublevels, forHeader: false).ToList();
+					var Cells = TablixHelper.GetBodyCells(tablix.TablixBody.TablixRows, tablix.TablixRowHierarchy.TablixMembers, Level, IncludeSublevels, takeColumns: false).ToList();
 					foreach (var cell in Cells)
 					{
 						// Don't apply properties historically applied to row group total cells. Preserve them for other cells.

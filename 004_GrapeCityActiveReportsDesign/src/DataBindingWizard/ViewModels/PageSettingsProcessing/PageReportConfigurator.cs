@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettin
                 // Panel widths are laid out over the printable width, e.g. paper 8.5in with 1in
                 // margins on each side gives 6.5in.
                 var widthWitoutMargins = this.PageSettings.PaperSize.Width - new Length(
-                    this.PageSettings.MarginValue.Left + this.PageSettings.MarginValue.Right);
+                    this.PageSettings.MarginValue.Left + this.PageSettings.MarginValue.Right, Length.Unit.Inches);
 
                 var mapper = new PanelControlsMapper(this.PageSettings);
 
@@ -136,10 +136,10 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettin
 
         private void SetupMargins(Page page)
         {
-            page.BottomMargin = UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Bottom));
-            page.TopMargin = UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Top));
-            page.LeftMargin = UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Left));
-            page.RightMargin = UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Right));
+            page.BottomMargin = UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Bottom, Length.Unit.Inches));
+            page.TopMargin = UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Top, Length.Unit.Inches));
+            page.LeftMargin = UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Left, Length.Unit.Inches));
+            page.RightMargin = UnitConverter.ConvertToGlobalUnits(new Length(this.PageSettings.MarginValue.Right, Length.Unit.Inches));
         }
     }
 }

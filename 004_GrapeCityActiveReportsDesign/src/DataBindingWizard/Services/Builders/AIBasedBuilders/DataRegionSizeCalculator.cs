@@ -12,6 +12,8 @@ using System;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.AIBasedBuilders
 {
+    using PageSettings = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettings;
+
     /// <summary>
     /// Works out the size of a generated chart, table or tablix from either type defaults or the
     /// page settings.

@@ -8,6 +8,8 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common
 {
+    using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
+
     /// <summary>
     /// Hands out names per item type. Numbers come from the existing report components, and names
     /// created in this session are also kept in memory, so repeated calls never reuse a number for

@@ -60,9 +60,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataRegion.Char
         DataWizardUiFactory.ColumnAuto(), DataWizardUiFactory.ColumnPercent( 100 ),
       }, new[]
       {
-        new[] { DataWizardUiFactory.Label( DataBindingWizardResources.ChartFieldCaption ), _fieldSelector = DataWizardUiFactory.ComboBox( false, false ) },
-        new[] { DataWizardUiFactory.Label( DataBindingWizardResources.ChartAggregateCaption ), _aggregateSelector = DataWizardUiFactory.ComboBox( false, false ) },
-        new[] { DataWizardUiFactory.Label( DataBindingWizardResources.ChartCaptionCaption ), _captionSelector = DataWizardUiFactory.TextBox( false ) },
+        new Control[] { DataWizardUiFactory.Label( DataBindingWizardResources.ChartFieldCaption ), _fieldSelector = DataWizardUiFactory.ComboBox( false, false ) },
+        new Control[] { DataWizardUiFactory.Label( DataBindingWizardResources.ChartAggregateCaption ), _aggregateSelector = DataWizardUiFactory.ComboBox( false, false ) },
+        new Control[] { DataWizardUiFactory.Label( DataBindingWizardResources.ChartCaptionCaption ), _captionSelector = DataWizardUiFactory.TextBox( false ) },
         new Control[] { null, DataWizardUiFactory.RowGap() },
       } );
       Controls.Add( layout );

@@ -63,9 +63,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataRegion.Char
 			},
 			new[]
 				{
-					new[] {DataWizardUiFactory.Label(DataBindingWizardResources.ChartStartFieldCaption), (_startFieldSelector = DataWizardUiFactory.ComboBox(false, false))},
-					new[] {DataWizardUiFactory.Label(DataBindingWizardResources.ChartEndFieldCaption), (_endFieldSelector = DataWizardUiFactory.ComboBox(false, false))},
-					new[] {DataWizardUiFactory.Label(DataBindingWizardResources.ChartCaptionCaption), (_captionSelector = DataWizardUiFactory.TextBox(false))},
+					new Control[] {DataWizardUiFactory.Label(DataBindingWizardResources.ChartStartFieldCaption), (_startFieldSelector = DataWizardUiFactory.ComboBox(false, false))},
+					new Control[] {DataWizardUiFactory.Label(DataBindingWizardResources.ChartEndFieldCaption), (_endFieldSelector = DataWizardUiFactory.ComboBox(false, false))},
+					new Control[] {DataWizardUiFactory.Label(DataBindingWizardResources.ChartCaptionCaption), (_captionSelector = DataWizardUiFactory.TextBox(false))},
 					new Control[] {null, DataWizardUiFactory.RowGap()},
 				});
 			Controls.Add(editors);

@@ -107,15 +107,15 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.T
             var scopeArgs = AggregationExpressionBuilder.GetCrossExpressionArguments(valueDescriptor, _tablixScopeName);
 
             // The display type becomes GrandTotal when both scopes equal the tablix scope, or when
-            // a non-Nothing display type fails validation for this scope pair. This changes the
+            // a non-Default display type fails validation for this scope pair. This changes the
             // cell's Value in place before the expression is built.
-            if (scopeArgs.outerScope == scopeArgs.innerScope && scopeArgs.outerScope == _tablixScopeName ||
-                valueDescriptor.Value.DisplayType != DisplayType.Nothing && !AggregationExpressionBuilder.DisplayTypeValidator.Validate(scopeArgs.outerScope, scopeArgs.innerScope, valueDescriptor.Value.DisplayType))
+            if (scopeArgs.columnGroupName == scopeArgs.rowGroupName && scopeArgs.columnGroupName == _tablixScopeName ||
+                valueDescriptor.Value.DisplayType != DisplayType.Default && !AggregationExpressionBuilder.DisplayTypeValidator.Validate(scopeArgs.columnGroupName, scopeArgs.rowGroupName, valueDescriptor.Value.DisplayType))
             {
                 valueDescriptor.Value.DisplayType = DisplayType.GrandTotal;
 
             }
-            return AggregationExpressionBuilder.Build(scopeArgs.outerScope, scopeArgs.innerScope, valueDescriptor.Value, _tablixScopeName);
+            return AggregationExpressionBuilder.Build(scopeArgs.columnGroupName, scopeArgs.rowGroupName, valueDescriptor.Value, _tablixScopeName);
         }
 
 

@@ -9,6 +9,8 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromImageServices.Builder.Base
 {
+    using PageSettings = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettings;
+
     using Image = System.Drawing.Image;
     /// <summary>
     /// Base for builders that place recognised items on the report, converting image pixels into
@@ -88,8 +90,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromIm
             }
 
             // The margins are subtracted so only the printable area is used.
-            var pageWidth = pageSettings.PaperSize.Width - new Length(pageSettings.MarginValue.Horizontal);
-            var pageHeight = pageSettings.PaperSize.Height - new Length(pageSettings.MarginValue.Vertical);
+            var pageWidth = pageSettings.PaperSize.Width - new Length(pageSettings.MarginValue.Horizontal, Length.Unit.Inches);
+            var pageHeight = pageSettings.PaperSize.Height - new Length(pageSettings.MarginValue.Vertical, Length.Unit.Inches);
 
             return Math.Min(
                 (float)Length.Divide(pageWidth, contentSize.Width),

@@ -16,6 +16,8 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromImageServices.Builder.Base
 {
+	using PageSettings = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettings;
+
 	internal abstract class OcrImageBasedBuilder : OcrBuilderBase
 	{
 		protected Report Report { get; init; }

@@ -11,6 +11,8 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromImageServices.Builder.ComponentBuilders
 {
+    using PageSettings = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettings;
+
     using Image = System.Drawing.Image;
     /// <summary>
     /// Turns the barcodes recognised on the first scanned page into report items, one per barcode.

@@ -10,6 +10,8 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromImageServices.Builder.ComponentBuilders
 {
+    using PageSettings = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettings;
+
     using Image = System.Drawing.Image;
     /// <summary>
     /// Adds recognised text lines that belong to no table as text boxes.

@@ -9,6 +9,8 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromImageServices.Builder.ComponentBuilders
 {
+    using PageSettings = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettings;
+
     using Image = System.Drawing.Image;
     /// <summary>
     /// Adds each detected figure as a picture cut from the source image.

@@ -13,6 +13,8 @@ using PolygonTools = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.R
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromImageServices.Builder.ComponentBuilders
 {
+    using PageSettings = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.PageSettings;
+
     using Image = System.Drawing.Image;
     /// <summary>
     /// Builds report tables from the detected tables, sizing rows and columns from the normalised

@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
         private ReportItemType GetReportItemType(ReportItem reportItem)
         {
             var reportItemType = reportItem.GetType();
-            if (reportItemType == typeof(Tablix))
+            if (reportItemType == typeof(GrapeCity.ActiveReports.PageReportModel.Tablix))
             {
                 return ReportItemType.Tablix;
             }

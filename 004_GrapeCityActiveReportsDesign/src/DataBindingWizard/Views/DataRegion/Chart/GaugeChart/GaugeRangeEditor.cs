@@ -46,9 +46,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataRegion.Char
 			},
 			new[]
 				{
-					new[] {DataWizardUiFactory.Label(DataBindingWizardResources.ChartFieldCaption), (_fieldSelector = DataWizardUiFactory.ComboBox(false, false))},
-					new[] {DataWizardUiFactory.Label(DataBindingWizardResources.ChartAggregateCaption), (_aggregateSelector = DataWizardUiFactory.ComboBox(false, false))},
-					new[] {DataWizardUiFactory.Label(DataBindingWizardResources.ChartColorCaption), (_colorSelector = DataWizardUiFactory.ComboBox(false, false))},
+					new Control[] {DataWizardUiFactory.Label(DataBindingWizardResources.ChartFieldCaption), (_fieldSelector = DataWizardUiFactory.ComboBox(false, false))},
+					new Control[] {DataWizardUiFactory.Label(DataBindingWizardResources.ChartAggregateCaption), (_aggregateSelector = DataWizardUiFactory.ComboBox(false, false))},
+					new Control[] {DataWizardUiFactory.Label(DataBindingWizardResources.ChartColorCaption), (_colorSelector = DataWizardUiFactory.ComboBox(false, false))},
 					new Control[] {null, DataWizardUiFactory.RowGap()},
 				});
 			Controls.Add(editors);

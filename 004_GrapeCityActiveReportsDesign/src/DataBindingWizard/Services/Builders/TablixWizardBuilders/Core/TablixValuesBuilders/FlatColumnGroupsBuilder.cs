@@ -13,6 +13,15 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Tab
     {
         private IEnumerable<TablixValue> _tablixValues;
 
+        /// <summary>
+        /// Column descriptors take the group as ColumnName and its parent as ParentColumnName.
+        /// </summary>
+        public FlatColumnGroupsBuilder(GroupValue group, IEnumerable<TablixValue> tablixValues, string parentName)
+            : base(group, (d, name) => d.ColumnName = name, (d, name) => d.ParentColumnName = name, parentName)
+        {
+            _tablixValues = tablixValues;
+        }
+
         protected override void SetValueDescriptorSegments(
             List<ValueDescriptor> flatValueDescriptors,
             System.Action<ValueDescriptor, string> nameSetter,

@@ -12,6 +12,15 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Tab
     {
         private TypeOrderGroup _typeOrderGroup;
 
+        /// <summary>
+        /// Row descriptors take the group as RowName and its parent as ParentRowName.
+        /// </summary>
+        public FlatRowGroupsBuilder(GroupValue group, string parentName, TypeOrderGroup typeOrderGroup)
+            : base(group, (d, name) => d.RowName = name, (d, name) => d.ParentRowName = name, parentName)
+        {
+            _typeOrderGroup = typeOrderGroup;
+        }
+
         protected override void AddSegmentsForInternalGroup(
             List<ValueDescriptor> flatValueDescriptors,
             int level, GroupValue group,
