@@ -105,7 +105,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
             // Names are checked without touching the busy state; setting InProgress hides any info
             // alert.
             SetState(ValidationState.InProgress, false);
-            if (!Utils.IsValidCLRIdentifier(name))
+            if (!global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsValidCLRIdentifier(name))
             {
                 _validationError = string.Format(CommonResources.ErrorInvalidComponentItemName, name);
                 SetState(ValidationState.Error, false, displayAlert);

@@ -197,7 +197,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders
                 return false;
             }
 
-            return Utils.ReinitializeComponentDesigner(itemDesigner, component, cancelled);
+            return global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.ReinitializeComponentDesigner(itemDesigner, component, cancelled);
         }
 
         /// <summary>

@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Caches
 
             // Only data sets the cache already holds under the same name, data source and field
             // names are kept; entries for every other data set are dropped.
-            aiCache.ClearExcept(reportDataSource.Name, new(excludedDataSets.ToList()));
+            aiCache.ClearExcept(reportDataSource.Name, excludedDataSets.ToList());
         }
 
         private static IEnumerable<string> GetExcludedDataSets(DataSetCollection newDataSets, IAIDataRegionsCache aiCache)

@@ -32,8 +32,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Ite
             // The container's site is used both for looking up services and as the service
             // provider of the new item.
             var designSurface = _dragDropInfo.ContainerGlyph.Component.Site;
-            var conversionService = Utils.GetService<ConversionService>(designSurface, "Unable to retrieve the ConversionService instance.");
-            var constraintsService = Utils.GetService<IDesignSurfaceConstraintsService>(designSurface, "Unable to retrieve the IDesignSurfaceConstraintsService instance.");
+            var conversionService = global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetService<ConversionService>(designSurface, "Unable to retrieve the ConversionService instance.");
+            var constraintsService = global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetService<IDesignSurfaceConstraintsService>(designSurface, "Unable to retrieve the IDesignSurfaceConstraintsService instance.");
             // The constrained drag delta can be negative, and it is clamped to zero so the drop
             // point never falls before the container's origin.
             var displaySize = conversionService.ToDisplaySize(constraintsService.ConstrainedDelta);
@@ -70,7 +70,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Ite
                 {
                     objectType = _dragDropInfo.DataObjectNavigator.ObjectType;
                 }
-                else if (_dragDropInfo.DataObjectNavigator.GetObject() is EmbeddedImageCollection || Utils.IsDataSuitableForImage(_dragDropInfo.DataObjectNavigator))
+                else if (_dragDropInfo.DataObjectNavigator.GetObject() is EmbeddedImageCollection || global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsDataSuitableForImage(_dragDropInfo.DataObjectNavigator))
                 {
                     objectType = typeof(Image);
                 }
