@@ -8,6 +8,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Drawing;
 using System.Linq;
+using FontStyle = System.Drawing.FontStyle;
 using TextAlignment = GrapeCity.ActiveReports.Document.Section.TextAlignment;
 using VerticalTextAlignment = GrapeCity.ActiveReports.Document.Section.VerticalTextAlignment;
 
@@ -298,7 +299,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 						// inches.
 						var box = boundWidth == 0 ? float.MaxValue : boundWidth / 1440f;
 						rText.FormatText(cache, box);
-						var lines = rText.GetLines();
+						IList<string> lines = rText.GetLines();
 						if (lines == null || lines.Count == 0)
 						{
 							return new TextMetrics(0, 0, 0, 0, false);
