@@ -275,6 +275,27 @@ namespace Web.Tests
         }
 
         /// <summary>
+        /// A page report's SVG page: the render format picks the streaming view task (SvgPageRenderTask), which renders
+        /// the pages through the streaming renderer into per-page metafiles; the page request replays the first one as
+        /// an SVG page of the report's page size (4in x 3in at 96 px an inch) holding the drawing as a PNG (the
+        /// GrapeCity.Documents stand-in's SVG graphics): the page header's title is drawn dark in its band below the top
+        /// margin, and the margin above stays blank.
+        /// </summary>
+        [Fact]
+        public void PageReport_SvgPageRequest()
+        {
+            var page = RenderFirstPage("cars.rdlx", "svg");
+            Assert.Contains("width=\"384\" height=\"288\"", page);
+            var png = page.Substring(page.IndexOf("base64,") + 7);
+            using (var image = new System.Drawing.Bitmap(new MemoryStream(Convert.FromBase64String(png.Substring(0, png.IndexOf('"'))))))
+            {
+                bool Dark(int x, int y) => image.GetPixel(x, y).A > 128 && image.GetPixel(x, y).GetBrightness() < 0.3f;
+                Assert.Contains(Enumerable.Range(0, 384 * 24), i => Dark(48 + i % 288, 48 + i / 288));
+                Assert.DoesNotContain(Enumerable.Range(0, 384 * 40), i => Dark(i % 384, i / 384));
+            }
+        }
+
+        /// <summary>
         /// The viewer middleware (009) in examples/WebcoreHost (net10.0), started with dotnet on a free loopback port and
         /// driven over HTTP: the report list entry of Reports/cars.rdlx (its exports), the render and the PDF export
         /// result answer the licence refusal once the document (JSON data beside the report) has rendered.

@@ -227,7 +227,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
                 RenderersFactory.Instance);
             var rendererSettings = new StreamingRendererSettings
             {
-                InteractivitySupport = InteractivityType.Feature,
+                InteractivitySupport = InteractivityType.InteractivityAreas,
                 PageSettings = { IsPaginated = !exportSettings.GalleyMode }
             };
             // Blocks until all pages are rendered; each page reports progress, which signals
@@ -241,10 +241,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
                 using var tocWriter = new Utf8JsonWriter(tocStream);
                 JsonSerializer.Serialize(tocWriter, toc);
             }
-            
-            // Patches are applied before marking the report ready, so later page requests see
-            // final delayed content.
-            _cachingGenerator.DelayedContent.ApplyPatches();
+
             _reportReady = true;
         }
 
@@ -320,7 +317,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
             {
                 var canvasInteractivity = this._getInteractivities(pageInfo.PageNumber);
                 var svgGroupStore = this._getGroupStore(pageInfo.PageNumber);
-                return new SvgStreamingPage(getPageStream(pageInfo), images, DelayedContent, canvasInteractivity, fonts, svgGroupStore, Bookmarks);
+                return new SvgStreamingPage(getPageStream(pageInfo), images, DelayedContent, canvasInteractivity, fonts, svgGroupStore);
             }
 
             public void Init(IBookmarkService bookmarkService)
@@ -332,7 +329,6 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
                 _linkProvider.BookmarkService = Bookmarks;
             }
 
-            public IPatchCollector PatchCollector => DelayedContent;
             public DelayedContent DelayedContent { get; private set; }
             public BookmarkService Bookmarks { get; private set; }
         }
@@ -343,10 +339,10 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
             private readonly IDrawingCanvas _rocCanvas;
             private readonly Interactivity _interactivity;
 
-            public SvgStreamingPage(Stream stream, IImageWriter images, DelayedContent delayedContentStore, InteractivityCollector interactivity, IFontsFactory fonts, ISvgGroupStore groupStore, IScopeBookmarkService scopeBookmarkService)
+            public SvgStreamingPage(Stream stream, IImageWriter images, DelayedContent delayedContentStore, InteractivityCollector interactivity, IFontsFactory fonts, ISvgGroupStore groupStore)
             {
                 this._pageContentStream = stream;
-                _rocCanvas = SvgReportMetaCanvas.Create(_pageContentStream, delayedContentStore, groupStore, images, s => MeasureSvgDocument(s, fonts), scopeBookmarkService);
+                _rocCanvas = SvgReportMetaCanvas.Create(_pageContentStream, delayedContentStore, groupStore, images, s => MeasureSvgDocument(s, fonts));
                 _interactivity = interactivity;
             }
 

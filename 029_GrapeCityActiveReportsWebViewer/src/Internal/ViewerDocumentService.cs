@@ -222,10 +222,7 @@ namespace GrapeCity.ActiveReports.Web.Viewer.Internal
 
             if (renderFormat == RenderFormat.svg)
             {
-                // The streaming SVG page task (SvgPageRenderTask) runs on another engine
-                // generation's streaming renderer and delayed-content patches, which this build
-                // does not hold: the SVG format is refused rather than answered in another format.
-                throw new NotSupportedException("The SVG render format is not available in this build.");
+                return new SvgPageRenderTask(documentId, streamBuffer, exportSettings, _reportHooks.OnHyperlink);
             }
 
             return new PageRenderTask2(documentId, streamBuffer, exportSettings, _reportHooks.OnHyperlink);

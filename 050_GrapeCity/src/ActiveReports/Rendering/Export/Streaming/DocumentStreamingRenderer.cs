@@ -9,13 +9,12 @@ using GrapeCity.ActiveReports.Rendering.Export;
 using GrapeCity.ActiveReports.Rendering.Export.Streaming;
 using GrapeCity.ActiveReports.Rendering.GraphicalRenderers;
 using GrapeCity.ActiveReports.Rendering.Tools;
-using Internal = GrapeCity.ActiveReports.Core.Rendering.Internal;
-using Components = GrapeCity.ActiveReports.Rendering.Components;
-using RenderContextBase = GrapeCity.ActiveReports.Rendering.Core.RenderContextBase;
 using System.Numerics;
 
 namespace GrapeCity.ActiveReports.Rendering.Export.Streaming
 {
+	using Internal = GrapeCity.ActiveReports.Core.Rendering.Internal;
+	using Components = GrapeCity.ActiveReports.Rendering.Components;
 	public class DocumentStreamingRenderer
 	{
 		private readonly ITextMetricsProvider _textMetricsProvider;
@@ -56,9 +55,12 @@ namespace GrapeCity.ActiveReports.Rendering.Export.Streaming
 					IPage page = _generator.CreatePage(new PageInfo(new System.Drawing.SizeF(layoutPage.Width, layoutPage.Height), layoutPage.PageNumber));
 					var actionsRenderer = new ActionsRenderer(page.Interactivity);
 					var canvas = new Internal.InteractiveReportCanvas(page.Canvas, null, actionsRenderer);
-					var context = GraphicsRenderContext.CreateInstance(target, canvas,
+					// No delayed-content queue (as the SVG export: IsDelayedContentSupported false):
+					// each page is drawn once and flushed, so a value known only later is drawn as it
+					// stands then.
+					var context = new GraphicsRenderContext(target, canvas,
 						_textMetricsProvider, _renderersFactory, bookmarkService,
-						messageInfo, true, true, true, _generator.PatchCollector);
+						messageInfo, true, true, true);
 					// The watermark is drawn after the page content, so it lands on top of it.
 					GraphicalRenderer.RenderPage(context, layoutPage);
 					WatermarkSettings watermark = settings.Watermark;
@@ -75,16 +77,20 @@ namespace GrapeCity.ActiveReports.Rendering.Export.Streaming
 		}
 
 		/// <summary>
-		/// Adapts interactive-area callbacks to the page's interactivity; the page number and
+		/// Adapts the canvas's link collector callbacks to the page's interactivity; the page number and
 		/// transform arguments are not used.
 		/// </summary>
-		private class ActionsRenderer : Internal.IInteractiveAreaSink
+		private class ActionsRenderer : Internal.ILinkCollector, IInteractiveAreaRenderer
 		{
 			private readonly IInteractivity _interactivity;
 
 			public ActionsRenderer(IInteractivity interactivity)
 			{
 				_interactivity = interactivity;
+			}
+
+			public void FinishLinks()
+			{
 			}
 
 			/// <summary>
@@ -96,12 +102,12 @@ namespace GrapeCity.ActiveReports.Rendering.Export.Streaming
 			public void AddSorting(string link, int pageNumber, System.Drawing.RectangleF area)
 				=> _interactivity.AddInteractivity(link, area);
 
-			public bool AddAction(ActionBase action, System.Drawing.RectangleF bounds, int pageNumber, Matrix3x2 transform) => _interactivity.AddAction(action, bounds);
+			public void AddAction(ActionBase action, System.Drawing.RectangleF bounds, int pageNumber, Matrix3x2 transform) => _interactivity.AddAction(action, bounds);
 
 			/// <summary>
 			/// Dropped when the page interactivity does not implement IInteractiveAreaRenderer.
 			/// </summary>
-			public void RenderInteractiveArea(Components.InteractiveArea area, Matrix3x2 transform)
+			public void RenderInteractiveArea(Components.InteractiveArea area)
 				=> (_interactivity as IInteractiveAreaRenderer)?.RenderInteractiveArea(area);
 		}
 	}

@@ -26,15 +26,12 @@ namespace GrapeCity.ActiveReports.Rendering.Export.Streaming
 	}
 
 	/// <summary>
-	/// Init gets the bookmark service before pages are created. PatchCollector holds text that is
-	/// filled in later.
+	/// Init gets the bookmark service before pages are created.
 	/// </summary>
 	public interface IStreamingGenerator
 	{
 		IPage CreatePage(PageInfo pageInfo);
 
 		void Init(IBookmarkService bookmarkService);
-
-		IPatchCollector PatchCollector { get; }
 	}
 }
