@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.PageReportModel
 	/// <summary>
 	/// A data set of the report: its query (or shared data set) and its filters.
 	/// </summary>
-	public interface IDataSet : IBaseDataSet
+	public interface IDataSet : IBaseDataSet, IReportComponent
 	{
 		/// <summary>The query that gets the data.</summary>
 		Query Query { get; set; }

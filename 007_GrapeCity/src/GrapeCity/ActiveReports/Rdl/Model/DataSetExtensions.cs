@@ -35,6 +35,14 @@ namespace GrapeCity.ActiveReports.Rdl.Model
 			return slash < 0 ? null : name.Substring(slash + 1);
 		}
 
+		/// <summary>Makes the data set a nested one: its rows come from the field of the parent data set's rows.</summary>
+		public static void SetParentDataSet(this IDataSet dataSet, string parentDataSetName, string parentFieldName)
+		{
+			if (dataSet.Query == null)
+				dataSet.Query = new Query();
+			dataSet.Query.DataSourceName = Prefix + parentDataSetName + (parentFieldName == null ? null : "/" + parentFieldName);
+		}
+
 		/// <summary>The top data set of a nested data set's parent chain (the data set itself when it is not nested).</summary>
 		public static IDataSet GetRootDataSet(this IDataSet dataSet, Func<string, IDataSet> findDataSet)
 		{

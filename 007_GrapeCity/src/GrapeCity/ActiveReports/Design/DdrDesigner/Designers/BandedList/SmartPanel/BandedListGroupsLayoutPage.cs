@@ -7,6 +7,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
 	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using Resources;
 	using Controls;
+	using SuspendLayoutTransaction = GrapeCity.ActiveReports.Design.Controls.SuspendLayoutTransaction;
 	using Tools;
 
 	/// <summary>

@@ -262,7 +262,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
 
 				// Layout is suspended while the stacked block is added so it is arranged once, not
 				// per child.
-				using (new Controls.SuspendLayoutTransaction(this, true))
+				using (new Design.Controls.SuspendLayoutTransaction(this, true))
 					this.Controls.Add(_layout);
 			}
 		}
@@ -770,7 +770,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
 					_zoomBasedButton.Checked = visibilityMode == MapVisibilityMode.ZoomBased;
 				}
 
-				using (new Controls.SuspendLayoutTransaction(this, true))
+				using (new Design.Controls.SuspendLayoutTransaction(this, true))
 					controls.Add(_layout);
 			}
 
@@ -892,7 +892,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
 				// the page.
 				this.ComponentsToDispose.Add(new Design.Controls.StackLayoutManager(this, ServiceProvider) { Direction = Design.Controls.StackLayoutDirection.Vertical });
 
-				using (new Controls.SuspendLayoutTransaction(this, true))
+				using (new Design.Controls.SuspendLayoutTransaction(this, true))
 				{
 					var radioOptions = new RadioButtonsGroupEditor(this.ServiceProvider, markerRule, this._markerRule.EnabledProperty);
 					radioOptions.AddOption(Resources.MapSmartPanel.MarkerRuleUseDefaultLabel, false);

@@ -2,6 +2,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
 {
     using System;
     using Controls;
+    using SuspendLayoutTransaction = GrapeCity.ActiveReports.Design.Controls.SuspendLayoutTransaction;
     using DdrDesigner.ReportViewerWinForms.UI.Controls;
     using Services.UI.DesignerActionUI;
     using Services.UI.DesignerActionUI.Controls;
