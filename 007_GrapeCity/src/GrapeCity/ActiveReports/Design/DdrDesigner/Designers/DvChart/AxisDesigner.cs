@@ -13,6 +13,8 @@ using System.Linq.Expressions;
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.Core.Rendering;
 using System.ComponentModel.Design.Serialization;
+using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+using Axis = GrapeCity.ActiveReports.PageReportModel.DV.Axis;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {

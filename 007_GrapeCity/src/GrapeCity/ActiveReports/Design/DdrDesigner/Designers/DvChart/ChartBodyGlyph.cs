@@ -1,10 +1,8 @@
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
-using GrapeCity.ActiveReports.Design.Internal;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Tools;
-using GrapeCity.ActiveReports.Designers;
 using GrapeCity.ActiveReports.Drawing;
 using GrapeCity.ActiveReports.Drawing.Gdi;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;

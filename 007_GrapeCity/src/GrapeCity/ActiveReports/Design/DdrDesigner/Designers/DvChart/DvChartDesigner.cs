@@ -5,7 +5,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 	using Core;
 	using Extensibility;
 	using Extensibility.Rendering.Components.DV;
-	using Infrastructure;
 	using PageReportModel;
 	using PageReportModel.DV;
 	using Rendering.Components.DV;
@@ -35,6 +34,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel;
 	using GrapeCity.ActiveReports.Design.Win.Internal;
+	using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+	using LegendType = GrapeCity.DataVisualization.Options.LegendType;
+	using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
+	using Plot = GrapeCity.ActiveReports.PageReportModel.DV.Plot;
+	using Axis = GrapeCity.ActiveReports.PageReportModel.DV.Axis;
+	using BarOption = GrapeCity.ActiveReports.PageReportModel.DV.BarOption;
 
 	[Guid("1891AF09-E7AA-4D69-8225-77CA14F9A635"), ToolboxItem(false), DisplayName("Chart")]
 	public sealed class DvChartDesigner : ReportItemDesigner, IWizardProvider, IWizardProviderEx

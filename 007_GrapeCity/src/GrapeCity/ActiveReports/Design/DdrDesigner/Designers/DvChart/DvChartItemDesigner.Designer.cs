@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using GrapeCity.ActiveReports.Chart.Design.Ddr.Properties;
-using GrapeCity.ActiveReports.Design.Codon;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.SmartPanelUITypeEditors;
@@ -16,8 +14,8 @@ using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System;
 using System.Linq;
-using GrapeCity.ActiveReports.Chart.Resources;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.Converters;
+using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 
 #pragma warning disable 169
 

@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding;
+using static GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using System.ComponentModel.Design;
 using System.ComponentModel;
@@ -18,6 +18,7 @@ using GrapeCity.ActiveReports.Rendering.Components.DV;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.Enterprise.Data.Expressions;
 using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
+using LegendType = GrapeCity.DataVisualization.Options.LegendType;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {

@@ -2,10 +2,10 @@ using System;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Linq;
-using GrapeCity.ActiveReports.Design.DdrDesigner.DataModeling.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Design.Win.Internal;
+using AxisType = GrapeCity.DataVisualization.Options.AxisType;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
     /// <summary>

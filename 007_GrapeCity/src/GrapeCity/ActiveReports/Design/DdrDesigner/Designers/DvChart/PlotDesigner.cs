@@ -8,7 +8,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using GrapeCity.ActiveReports.PageReportModel.DV.ChartData;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
 	[Designer(typeof(DvChartPartDesigner))]

@@ -7,6 +7,10 @@ using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Collections.ObjectModel;
+using AxisMode = GrapeCity.DataVisualization.Options.AxisMode;
+using ClippingMode = GrapeCity.DataVisualization.Options.ClippingMode;
+using LineAspect = GrapeCity.DataVisualization.Options.LineAspect;
+using ShowNulls = GrapeCity.DataVisualization.Options.ShowNulls;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
 {

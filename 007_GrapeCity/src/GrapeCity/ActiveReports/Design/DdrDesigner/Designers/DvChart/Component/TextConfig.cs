@@ -3,6 +3,9 @@ using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
+using LinePosition = GrapeCity.DataVisualization.Options.LinePosition;
+using OverlappingLabels = GrapeCity.DataVisualization.Options.OverlappingLabels;
+using TextPosition = GrapeCity.DataVisualization.Options.TextPosition;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
 {

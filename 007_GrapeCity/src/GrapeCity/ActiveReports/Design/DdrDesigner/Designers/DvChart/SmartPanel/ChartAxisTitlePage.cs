@@ -1,5 +1,4 @@
 using ISite = System.ComponentModel.ISite;
-using GrapeCity.ActiveReports.Design.Win.Wizards;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using System.Collections.Generic;
@@ -8,14 +7,10 @@ using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.Resources;
 using System.Drawing.Design;
-using GrapeCity.ActiveReports.Design.Loader;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using GrapeCity.ActiveReports.PageReportModel.DV.Axes.Axis;
-using GrapeCity.ActiveReports.PageReportModel.DV.Series;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.DataFieldWizard;
 
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel

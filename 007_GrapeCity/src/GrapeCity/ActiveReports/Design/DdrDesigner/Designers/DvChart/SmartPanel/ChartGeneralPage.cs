@@ -1,6 +1,5 @@
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using GrapeCity.ActiveReports.PageReportModel.Section;
 using GrapeCity.ActiveReports.PageReportModel;
 using System;
 using System.Windows.Forms;
@@ -8,13 +7,8 @@ using System.Windows.Forms;
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.Resources;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Layout.LayerExplorer;
-using GrapeCity.ActiveReports.Design.Conversion.DesignToDDL;
-using GrapeCity.ActiveReports.Design.DdrDesigner.BaseControls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.DataFieldWizard;
-using GrapeCity.ActiveReports.Design.Win.Wizards;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel

@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using System;
 using Action = GrapeCity.ActiveReports.PageReportModel.Action;
+using LegendType = GrapeCity.DataVisualization.Options.LegendType;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Rendering;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;

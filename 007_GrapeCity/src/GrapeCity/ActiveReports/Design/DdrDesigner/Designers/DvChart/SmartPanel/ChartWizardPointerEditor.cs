@@ -6,7 +6,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using GrapeCity.Data.DV;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {

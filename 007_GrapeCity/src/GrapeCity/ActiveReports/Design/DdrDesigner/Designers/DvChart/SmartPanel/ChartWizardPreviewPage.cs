@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Design.Win.Internal;
+using AxisType = GrapeCity.DataVisualization.Options.AxisType;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
@@ -457,23 +458,5 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         }
 
         public override Guid UserContext => SmartPanelContexts.ChartWizardPreviewContext;
-    }
-
-    static class LinkLabelExtention
-    {
-        public static void AddLink(this LinkLabel linkLabel, string name)
-        {
-            // LinkArea set in the initializer already made one link, so that link is renamed
-            // instead of adding a second one.
-            if (linkLabel.Links.Count > 0)
-            {
-                linkLabel.Links[0].Name = name;
-            }
-            else
-            {
-                // This branch adds a new link whose Name is the only thing GotoLink reads.
-                linkLabel.Links.Add(new LinkLabel.Link() { Name = name });
-            }
-        }
     }
 }

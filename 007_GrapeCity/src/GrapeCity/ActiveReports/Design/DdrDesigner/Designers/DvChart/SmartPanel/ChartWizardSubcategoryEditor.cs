@@ -3,7 +3,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using GrapeCity.Data.DV;
 using GrapeCity.Enterprise.Data.Expressions;
 using System;
 

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using ConversionService = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ConversionService;
+using Image = System.Drawing.Image;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {

@@ -2,12 +2,13 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using GrapeCity.ActiveReports.Design.DV;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.Enterprise.Data.Expressions;
 using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
+using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
