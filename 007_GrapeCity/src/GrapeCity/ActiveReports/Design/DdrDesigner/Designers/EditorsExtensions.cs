@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		/// <summary>
 		/// Returns the same container so it can be chained fluently inside a builder expression.
 		/// </summary>
-		public static T Indent<T>(this T container, int indentions) where T : DesignerActionContainer
+		public static T Indent<T>(this T container, int indentions = 1) where T : DesignerActionContainer
 		{
 			container.Indentions = indentions;
 			return container;

@@ -12,8 +12,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common
             Values = new DesignExpressionCollection(value.Values);
             DataSetReference = new DesignDataSetReference(value.DataSetReference);
 
-            AddProperty(x => x.DataSetReference);
-            AddProperty(x => x.Values);
+            AddProperty(this, x => x.DataSetReference);
+            AddProperty(this, x => x.Values);
         }
 
         /// <summary>

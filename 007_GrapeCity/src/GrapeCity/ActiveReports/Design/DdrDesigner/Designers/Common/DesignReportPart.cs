@@ -17,15 +17,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common
         public DesignReportPart(ReportPart component, DesignReportPartsCollection parentCollection) : base(component)
         {
             _parentCollection = parentCollection;
-            AddProperty(
+            AddProperty(this,
                 x => x.Name,
                 new TypeConverterAttribute(typeof(ClsNameTypeConverter)),
                 new DescriptionAttribute(Resources.Ddr.Resources.ReportPart_Name_Description),
                 new DisplayNameAttribute(Resources.Ddr.Resources.ReportPart_Name_DisplayName));
-            AddProperty(c => c.ReportItemName, new TypeConverterAttribute(typeof(RootReportItemsTypeConverter)));
-            AddProperty(c => c.DisplayName);
-            AddProperty(c => c.Description);
-            AddProperty(x => x.Properties);
+            AddProperty(Component, c => c.ReportItemName, new TypeConverterAttribute(typeof(RootReportItemsTypeConverter)));
+            AddProperty(Component, c => c.DisplayName);
+            AddProperty(Component, c => c.Description);
+            AddProperty(this, x => x.Properties);
 
             // A missing properties collection is created on the model itself before it is wrapped,
             // so the model and the wrapper share one collection.

@@ -18,17 +18,17 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common
         public DesignReportPartProperty(ReportPartProperty component, DesignReportPartPropertiesCollection parentCollection) : base(component)
         {
             _parentCollection = parentCollection;
-            AddProperty(
+            AddProperty(this,
                 x => x.Name,
                 new TypeConverterAttribute(typeof(ClsNameTypeConverter)),
                 new DescriptionAttribute(Resources.Ddr.Resources.ReportPartProperty_Name_Description),
                 new DisplayNameAttribute(Resources.Ddr.Resources.ReportPartProperty_Name_DisplayName));
 
-            AddProperty(c => c.DisplayName);
-            AddProperty(c => c.Category);
-            AddProperty(c => c.Description);
-            AddProperty(c => c.PropertyType);
-            AddProperty(c => c.DefaultValue);
+            AddProperty(Component, c => c.DisplayName);
+            AddProperty(Component, c => c.Category);
+            AddProperty(Component, c => c.Description);
+            AddProperty(Component, c => c.PropertyType);
+            AddProperty(Component, c => c.DefaultValue);
         }
 
         public override string ToString() => Component.Name;

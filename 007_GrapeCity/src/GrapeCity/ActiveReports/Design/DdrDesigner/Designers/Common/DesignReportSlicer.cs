@@ -28,8 +28,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common
 
             DefaultValue = new DesignDefaultValue(component.DefaultValue);
 
-            AddProperty(x => x.DefaultValue);
-            AddProperty(x => x.Name);
+            AddProperty(this, x => x.DefaultValue);
+            AddProperty(this, x => x.Name);
         }
 
         public string Name

@@ -18,6 +18,7 @@ using Axis = GrapeCity.ActiveReports.PageReportModel.DV.Axis;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+	using ValueScaleType = GrapeCity.DataVisualization.Options.ValueScaleType;
 	[Designer(typeof(DvChartPartDesigner), typeof(IDesigner))]
 	[TypeConverter(typeof(Designers.Converters.AxisVisibilityConverter))]
 	class AxisDesigner : ItemDesignerBase<Axis>, IReportItemChild, IDesignerVerbs

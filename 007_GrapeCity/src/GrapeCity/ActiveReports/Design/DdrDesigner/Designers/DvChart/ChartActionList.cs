@@ -10,10 +10,12 @@ using System.ComponentModel;
 using System.ComponentModel.Design;
 using DesignerActionList = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionList;
 using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
-using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using LegendType = GrapeCity.DataVisualization.Options.LegendType;
+    using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
+    using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
     internal class ChartActionList : DesignerActionList
     {
         private readonly Chart _chart;

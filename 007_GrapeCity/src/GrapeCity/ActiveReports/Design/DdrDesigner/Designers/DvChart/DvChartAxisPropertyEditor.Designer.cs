@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
     public class DvChartAxisPropertyEditor : UITypeEditor
     {
         private readonly CheckedListBox _checkedListBox = new CheckedListBox

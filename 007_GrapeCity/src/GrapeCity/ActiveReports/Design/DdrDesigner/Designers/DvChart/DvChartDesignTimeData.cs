@@ -8,6 +8,9 @@ using IPlot = GrapeCity.ActiveReports.Extensibility.Rendering.Components.DV.IPlo
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+	using ChartType = GrapeCity.ActiveReports.PageReportModel.ChartType;
+	using AxisMode = GrapeCity.DataVisualization.Options.AxisMode;
+	using AxisType = GrapeCity.DataVisualization.Options.AxisType;
 	/// <summary>
 	/// Builds one list of dictionary rows for the whole chart, keyed by field display names, so
 	/// every plot's encoded fields get a value the preview can bind to.
@@ -73,10 +76,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 			var result = new List<object>();
 			foreach (var plot in chart.Plots)
 			{
-				var yAxis = chart.PlotArea.Axes.FirstOrDefault(it => it.Type == GrapeCity.ActiveReports.PageReportModel.DV.AxisType.Y && it.Plots.Contains(plot.Name));
+				var yAxis = chart.PlotArea.Axes.FirstOrDefault(it => it.Type == GrapeCity.DataVisualization.Options.AxisType.Y && it.Plots.Contains(plot.Name));
 				// Polygonal axis mode uses six categories and every other mode uses four. This
 				// also caps how many category letters are used below.
-				var categoriesCount = plot.Config.AxisMode == GrapeCity.ActiveReports.PageReportModel.DV.AxisMode.Polygonal ? 6 : 4;
+				var categoriesCount = plot.Config.AxisMode == GrapeCity.DataVisualization.Options.AxisMode.Polygonal ? 6 : 4;
 
 				var sortingFields = new List<ExpressionInfo>();
 				var valuesResult = new List<GrapeCity.ActiveReports.PageReportModel.DV.FieldItem>();
@@ -136,8 +139,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 				// rather than restarting each row.
 				int idx = 0, idDetail = 0, idDetailCount = 0, idCategory = 0;
 
-				if (plot.Type == GrapeCity.ActiveReports.PageReportModel.DV.ChartType.Candlestick
-					|| plot.Type == GrapeCity.ActiveReports.PageReportModel.DV.ChartType.HighLowOpenClose)
+				if (plot.Type == GrapeCity.ActiveReports.PageReportModel.ChartType.Candlestick
+					|| plot.Type == GrapeCity.ActiveReports.PageReportModel.ChartType.HighLowOpenClose)
 				{
 					// Captured once per financial plot, so each plot's dates start from the
 					// current moment.
@@ -152,7 +155,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 					// plots share one category axis. Otherwise each row gets a consecutive date.
 					bool UseStringCategoryData = chart.Plots.Count > 1 && chart
 							.Plots
-							.Where(it => it.Type != GrapeCity.ActiveReports.PageReportModel.DV.ChartType.Candlestick && it.Type != GrapeCity.ActiveReports.PageReportModel.DV.ChartType.HighLowOpenClose && it.Name != plot.Name)
+							.Where(it => it.Type != GrapeCity.ActiveReports.PageReportModel.ChartType.Candlestick && it.Type != GrapeCity.ActiveReports.PageReportModel.ChartType.HighLowOpenClose && it.Name != plot.Name)
 							.Any(it => it.Encodings.Category.GetFieldItems().Any(otherPlotCategories => categoriesResult.Any(by => by.Value.GetDisplayName() == otherPlotCategories.Value.GetDisplayName())));
 					// Exactly 16 rows, one per entry of stubValuesForFinancial; scope indexes
 					// adjustedValues directly, so this count must not exceed that table's length.
@@ -226,7 +229,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 						|| plot.PlotChartType == GrapeCity.ActiveReports.PageReportModel.DV.PlotChartType.RangeBar
 						|| plot.PlotChartType == GrapeCity.ActiveReports.PageReportModel.DV.PlotChartType.RangeColumn;
 					var isStackedYAxis = plot.Encodings.Details.FirstOrDefault()?.Group == GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding.DetailEncoding.GroupType.Stack;
-					var xAxis = chart.PlotArea.Axes.FirstOrDefault(it => it.Type == GrapeCity.ActiveReports.PageReportModel.DV.AxisType.X);
+					var xAxis = chart.PlotArea.Axes.FirstOrDefault(it => it.Type == GrapeCity.DataVisualization.Options.AxisType.X);
 					var xParse = float.TryParse(xAxis?.Min as string, out float xMin);
 					var xPrase = float.TryParse(xAxis?.Max as string, out float xMax);
 					var yParse = float.TryParse(yAxis?.Min as string, out yMin);
@@ -243,7 +246,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 					// Scatter gives 17 rows and range plots give 15, both one less than their stub
 					// tables. Otherwise values × categories × (3 × details), which is zero without
 					// details, so Math.Max below still yields categoriesCount rows.
-					int count = plot.Type == GrapeCity.ActiveReports.PageReportModel.DV.ChartType.Scatter
+					int count = plot.Type == GrapeCity.ActiveReports.PageReportModel.ChartType.Scatter
 						? stubValues.Length - 1
 						: isRange ? stubValuesForRange.Length - 1 : valuesResult
 							.Count * categoriesCount * (detailsResult.Count * 3);

@@ -1,5 +1,8 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+	using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
+	using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
+	using AxisMode = GrapeCity.DataVisualization.Options.AxisMode;
 	using Behavior;
 	using Component;
 	using Core;

@@ -15,12 +15,12 @@ using System.Drawing.Design;
 using System;
 using System.Linq;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.Converters;
-using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 
 #pragma warning disable 169
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
     sealed class NoRowsDesigner : ItemDesignerBase<Chart>
     {
         public NoRowsDesigner(Chart component) : base(component)

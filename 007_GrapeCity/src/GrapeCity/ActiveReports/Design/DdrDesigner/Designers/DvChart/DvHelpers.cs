@@ -22,6 +22,7 @@ using LegendType = GrapeCity.DataVisualization.Options.LegendType;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
     internal class DetailEncodingDesigner : ItemDesignerBase<DetailEncoding>, IReportItemChild
     {
         public DetailEncodingDesigner(DetailEncoding details, ReportItem parent) : base(details)

@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using LegendType = GrapeCity.DataVisualization.Options.LegendType;
     /// <summary>
     /// Legend designer.
     /// </summary>

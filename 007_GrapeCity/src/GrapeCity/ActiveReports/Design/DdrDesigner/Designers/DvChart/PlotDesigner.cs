@@ -10,6 +10,8 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+	using Ddr = GrapeCity.ActiveReports.Design.Resources.Ddr;
+	using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 	[Designer(typeof(DvChartPartDesigner))]
 	[TypeConverter(typeof(PlotVisibilityConverter))]
 	internal class PlotDesigner : ItemDesignerBase<Plot>, IReportItemChild, IComponent, IDisposable, IDesignerVerbs

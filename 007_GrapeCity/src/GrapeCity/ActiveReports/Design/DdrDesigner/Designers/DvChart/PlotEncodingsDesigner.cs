@@ -13,6 +13,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+	using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
+	using Ddr = GrapeCity.ActiveReports.Design.Resources.Ddr;
 	/// <summary>
 	/// Builds one designer per encoding kind around the plot's encodings and lists them in the grid
 	/// under the Encoding category.

@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+	using Ddr = GrapeCity.ActiveReports.Design.Resources.Ddr;
 	/// <summary>
 	/// Represents a plot labels designer.
 	/// </summary>

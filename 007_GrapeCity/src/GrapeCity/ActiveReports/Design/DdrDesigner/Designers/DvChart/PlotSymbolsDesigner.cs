@@ -12,6 +12,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+	using Ddr = GrapeCity.ActiveReports.Design.Resources.Ddr;
 	/// <summary>
 	/// Represents a plot symbols designer.
 	/// </summary>

@@ -4,6 +4,8 @@ using Ddr = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using HAlign = GrapeCity.DataVisualization.Options.HAlign;
+    using VAlign = GrapeCity.DataVisualization.Options.VAlign;
     /// <summary>
     /// Describes text inside header with align.
     /// </summary>

@@ -11,6 +11,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+	using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 	/// <summary>
 	/// Holds either a SimpleField, which is an ordered value list, or a ComplexField, which is a
 	/// set of named subfields. Changing Type converts one into the other, keeping each value and

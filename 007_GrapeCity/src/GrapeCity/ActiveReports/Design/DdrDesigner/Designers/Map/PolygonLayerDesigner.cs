@@ -19,20 +19,20 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 		{
 			CenterPointRules = new PointRulesDesigner(model.MapCenterPointRules);
 			PolygonRules = new PolygonRulesDesigner(model.MapPolygonRules);
-			AddProperty(c => c.CenterPointRules, Categories.Appearance);
-			AddProperty(c => c.PolygonRules, Categories.Appearance);
+			AddProperty(this, c => c.CenterPointRules, Categories.Appearance);
+			AddProperty(this, c => c.PolygonRules, Categories.Appearance);
 
 
 			PolygonTemplate = new PolygonTemplateDesigner(model.MapPolygonTemplate);
 			CenterPointTemplate = new MarkerTemplateDesigner(model.MapCenterPointTemplate);
-			AddProperty(c => c.PolygonTemplate, Categories.Appearance);
-			AddProperty(c => c.CenterPointTemplate, Categories.Appearance);
+			AddProperty(this, c => c.PolygonTemplate, Categories.Appearance);
+			AddProperty(this, c => c.CenterPointTemplate, Categories.Appearance);
 
-			AddProperty(c => c.SpatialData, Categories.Spatial);
+			AddProperty(this, c => c.SpatialData, Categories.Spatial);
 			// The center point designer takes the template and rules created above, so it must
 			// come after them; it is hidden from the property grid.
 			CenterPoint = new CenterPointDesigner(this, CenterPointTemplate, CenterPointRules);
-			AddProperty(p => p.CenterPoint, new System.ComponentModel.BrowsableAttribute(false));
+			AddProperty(this, p => p.CenterPoint, new System.ComponentModel.BrowsableAttribute(false));
 		}
 
 		[System.ComponentModel.Browsable(false)]
@@ -87,10 +87,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 			{
 				_layer = parent.Component;
 				Component = model;
-				AddProperty(c => c.Name, new System.ComponentModel.BrowsableAttribute(false));
+				AddProperty(this, c => c.Name, new System.ComponentModel.BrowsableAttribute(false));
 
-				var useCustomPolygonTemplateProperty = AddProperty(c => c.UseCustomPolygonTemplate, Categories.Appearance);
-				var useCustomCenterPointTemplateProperty = AddProperty(c => c.UseCustomCenterPointTemplate, Categories.Appearance);
+				var useCustomPolygonTemplateProperty = AddProperty(this, c => c.UseCustomPolygonTemplate, Categories.Appearance);
+				var useCustomCenterPointTemplateProperty = AddProperty(this, c => c.UseCustomCenterPointTemplate, Categories.Appearance);
 
 				// When switched on and the polygon has no template yet, it starts from a clone of
 				// the layer template, so edits here leave the layer untouched. Switching off only
@@ -102,7 +102,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 						if (Component.MapPolygonTemplate == null)
 							Component.MapPolygonTemplate = (MapPolygonTemplate)_layer.MapPolygonTemplate.Clone();
 						PolygonTemplate = new PolygonTemplateDesigner(Component.MapPolygonTemplate);
-						AddProperty(c => c.PolygonTemplate, Categories.Appearance);
+						AddProperty(this, c => c.PolygonTemplate, Categories.Appearance);
 					}
 					else
 						RemoveProperty(nameof(PolygonTemplate));
@@ -114,7 +114,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 						if (Component.MapCenterPointTemplate == null)
 							Component.MapCenterPointTemplate = (MapMarkerTemplate)_layer.MapCenterPointTemplate.Clone();
 						CenterPointTemplate = new MarkerTemplateDesigner(Component.MapCenterPointTemplate);
-						AddProperty(c => c.CenterPointTemplate, Categories.Appearance);
+						AddProperty(this, c => c.CenterPointTemplate, Categories.Appearance);
 					}
 					else
 						RemoveProperty(nameof(CenterPointTemplate));

@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 			// The callback writes a replacement rule back into the model when the switcher changes
 			// rule type.
 			ColorRule = new ColorRuleDesignerSwitcher(polygonRules.MapColorRule, rule => polygonRules.MapColorRule = (MapColorRule)rule);
-			AddProperty(c => c.ColorRule);
+			AddProperty(this, c => c.ColorRule);
 		}
 
 		public ColorRuleDesignerSwitcher ColorRule { get; private set; }

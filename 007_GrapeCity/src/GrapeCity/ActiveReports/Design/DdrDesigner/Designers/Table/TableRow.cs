@@ -13,6 +13,7 @@ using GridRowColumn = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.GridRowCo
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 {
+    using Ddr = GrapeCity.ActiveReports.Design.Resources.Ddr;
     using Table = GrapeCity.ActiveReports.PageReportModel.Table;
     /// <summary>
     /// Design-time proxy for one table row. _globalIndex is the row's position across all sections

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+  using AxisType = GrapeCity.DataVisualization.Options.AxisType;
   class ChartAxisLabelsGeneralPage : ChartPageBase
   {
     #region Data Members

@@ -9,6 +9,7 @@ using System;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+  using ValueScaleType = GrapeCity.DataVisualization.Options.ValueScaleType;
   internal class ChartAxisScalePage : ChartPageBase
   {
     #region Data Members

@@ -8,6 +8,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+	using AxisType = GrapeCity.DataVisualization.Options.AxisType;
 	/// <summary>
 	/// Wizard panel for choosing the category field and its sort direction on the selected plot.
 	/// </summary>

@@ -11,6 +11,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+	using AxisType = GrapeCity.DataVisualization.Options.AxisType;
 	/// <summary>
 	/// Bubble chart panel that maps the first two data values to X and Y and the first size value
 	/// to bubble size.

@@ -12,6 +12,7 @@ using System.Collections;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+    using AxisType = GrapeCity.DataVisualization.Options.AxisType;
     /// <summary>
     /// Lists the plot's value encodings with a toolbar to add, delete and reorder them, and edits
     /// the field expression and aggregate of the selected one.

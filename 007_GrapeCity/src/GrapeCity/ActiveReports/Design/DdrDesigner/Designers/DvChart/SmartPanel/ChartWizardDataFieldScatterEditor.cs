@@ -12,6 +12,7 @@ using RD = GrapeCity.ActiveReports.Design.Resources.DvChartSmartPanel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+    using AxisType = GrapeCity.DataVisualization.Options.AxisType;
     /// <summary>
     /// Editing Display Scatter charts.
     /// </summary>

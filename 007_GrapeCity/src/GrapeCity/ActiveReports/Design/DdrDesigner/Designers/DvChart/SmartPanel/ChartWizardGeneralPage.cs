@@ -15,6 +15,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+    using AxisType = GrapeCity.DataVisualization.Options.AxisType;
     /// <summary>
     /// Class to provide the DesignerAction UI for ChartWizard General page.
     /// </summary>
@@ -175,7 +176,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             // an axis is enumerated, so a selected plot is required.
             var plot = ChartDesigner.SelectedPlot?.Component;
             var yAxes = ChartDesigner.PlotArea.Axes
-                .Where(a => a.Component.Plots.Contains(plot.Name) && a.Component.Type == GrapeCity.ActiveReports.PageReportModel.DV.AxisType.Y)
+                .Where(a => a.Component.Plots.Contains(plot.Name) && a.Component.Type == GrapeCity.DataVisualization.Options.AxisType.Y)
                 .Select(a => a.Component);
 
             DvChartTemplateType selectedTemplate = TemplateManager.ResolveTemplateType(plot, yAxes);

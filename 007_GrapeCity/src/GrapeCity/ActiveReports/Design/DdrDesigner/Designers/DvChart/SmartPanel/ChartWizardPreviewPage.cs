@@ -17,6 +17,7 @@ using AxisType = GrapeCity.DataVisualization.Options.AxisType;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+	using LegendType = GrapeCity.DataVisualization.Options.LegendType;
 
 
     /// <summary>

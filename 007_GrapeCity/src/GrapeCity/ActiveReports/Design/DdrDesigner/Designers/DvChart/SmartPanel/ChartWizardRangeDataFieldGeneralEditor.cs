@@ -14,6 +14,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+	using AxisType = GrapeCity.DataVisualization.Options.AxisType;
 	/// <summary>
 	/// Edits a list of range values, where each value has a "lower" and an "upper" subfield bound
 	/// to the start and end editors.

@@ -11,6 +11,8 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+    using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+    using ValueScaleType = GrapeCity.DataVisualization.Options.ValueScaleType;
     /// <summary>
     /// Chart wizard category panel offering only cluster or stacked grouping; stacked switches
     /// every axis bound to the selected plot to a percentage scale.

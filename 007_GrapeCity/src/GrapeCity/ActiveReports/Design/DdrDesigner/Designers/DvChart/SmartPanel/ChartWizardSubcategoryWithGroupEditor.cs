@@ -11,6 +11,8 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+    using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+    using ValueScaleType = GrapeCity.DataVisualization.Options.ValueScaleType;
     /// <summary>
     /// Category panel for charts that support cluster, stacked and percentage grouping; only the Y
     /// axis of the selected plot is adjusted.

@@ -8,10 +8,16 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.Enterprise.Data.Expressions;
 using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
 using AxisType = GrapeCity.DataVisualization.Options.AxisType;
-using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+    using AxisPosition = GrapeCity.DataVisualization.Options.AxisPosition;
+    using LineAspect = GrapeCity.DataVisualization.Options.LineAspect;
+    using TickMark = GrapeCity.DataVisualization.Options.TickMark;
+    using ChartType = GrapeCity.ActiveReports.PageReportModel.ChartType;
+    using AxisMode = GrapeCity.DataVisualization.Options.AxisMode;
+    using ValueScaleType = GrapeCity.DataVisualization.Options.ValueScaleType;
+    using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
     internal static class TemplateManager
     {
         #region Constants

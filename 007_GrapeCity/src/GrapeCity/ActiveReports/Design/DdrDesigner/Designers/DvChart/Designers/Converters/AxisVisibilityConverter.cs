@@ -5,10 +5,11 @@ using System.Linq;
 
 using GrapeCity.ActiveReports.PageReportModel.DV;
 
-using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.Converters
 {
+	using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+	using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 	/// <summary>
 	/// Property-grid converter for an axis. It drops LabelRowCount from the expanded list when
 	/// AxisUtils says the setting does not apply.
