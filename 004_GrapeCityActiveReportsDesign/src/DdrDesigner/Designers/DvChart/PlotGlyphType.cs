@@ -12,6 +12,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
         Series,
         Category,
         Pointer,
-        CustomLabel
+        CustomLabel,
+        Text,
+        Details
     }
 }

@@ -120,30 +120,30 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			{
 				using (new SuspendLayoutTransaction(this, true))
 				{
-					int leftIndent = ControlRendering.GetIndention(_labelPageHeader);
+					int leftIndent = Design.Controls.LayoutUtils.GetIndention(ControlRendering, _labelPageHeader);
 					int top = 0;
-					int colgap = ControlRendering.GetGutter(_labelPageHeader, _labelPageFooter);
+					int colgap = Design.Controls.LayoutUtils.GetGutter(ControlRendering, _labelPageHeader, _labelPageFooter);
 					// Two equal columns share the width after the indent; for example a width of
 					// 300 with indent 10 and gutter 8 gives (290 / 2) - 4 = 141 per column.
 					int colwidth = (ClientSize.Width - leftIndent) / 2 - colgap / 2;
 					_labelPageHeader.SetBounds(leftIndent, top, colwidth, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
 					_labelPageFooter.SetBounds(_labelPageHeader.Right + colgap, top, colwidth, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
 
-					int rowgap = ControlRendering.GetGap(_labelPageHeader, _typedValuePhPrintOnFirstPage);
+					int rowgap = Design.Controls.LayoutUtils.GetGap(ControlRendering, _labelPageHeader, _typedValuePhPrintOnFirstPage);
 					// The next row starts below the taller of the two labels, so neither column
 					// overlaps it.
 					top = Math.Max(_labelPageHeader.Bottom, _labelPageFooter.Bottom) + rowgap;
 
-					leftIndent = ControlRendering.GetIndention(_typedValuePhPrintOnFirstPage);
-					colgap = ControlRendering.GetGutter(_typedValuePhPrintOnFirstPage, _typedValuePfPrintOnFirstPage);
+					leftIndent = Design.Controls.LayoutUtils.GetIndention(ControlRendering, _typedValuePhPrintOnFirstPage);
+					colgap = Design.Controls.LayoutUtils.GetGutter(ControlRendering, _typedValuePhPrintOnFirstPage, _typedValuePfPrintOnFirstPage);
 					colwidth = (ClientSize.Width - leftIndent) / 2 - colgap / 2;
 					_typedValuePhPrintOnFirstPage.SetBounds(leftIndent, top, colwidth, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
 				        _typedValuePfPrintOnFirstPage.SetBounds(_typedValuePhPrintOnFirstPage.Right + colgap, top, colwidth, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
-					rowgap = ControlRendering.GetGap(_typedValuePhPrintOnFirstPage, _typedValuePfPrintOnFirstPage);
+					rowgap = Design.Controls.LayoutUtils.GetGap(ControlRendering, _typedValuePhPrintOnFirstPage, _typedValuePfPrintOnFirstPage);
 					top = Math.Max(_typedValuePhPrintOnFirstPage.Bottom, _typedValuePfPrintOnFirstPage.Bottom) + rowgap;
 
-					leftIndent = ControlRendering.GetIndention(_typedValuePhPrintOnLastPage);
-					colgap = ControlRendering.GetGutter(_typedValuePhPrintOnLastPage, _typedValuePfPrintOnLastPage);
+					leftIndent = Design.Controls.LayoutUtils.GetIndention(ControlRendering, _typedValuePhPrintOnLastPage);
+					colgap = Design.Controls.LayoutUtils.GetGutter(ControlRendering, _typedValuePhPrintOnLastPage, _typedValuePfPrintOnLastPage);
 					colwidth = (ClientSize.Width - leftIndent) / 2 - colgap / 2;
 					_typedValuePhPrintOnLastPage.SetBounds(leftIndent, top, colwidth, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
 					_typedValuePfPrintOnLastPage.SetBounds(_typedValuePhPrintOnLastPage.Right + colgap, top, colwidth, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);

@@ -212,11 +212,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 {
                     using (new SuspendLayoutTransaction(this, true))
                     {
-                        var gap = ControlRendering.GetGap(null, _editorLabel);
+                        var gap = Design.Controls.LayoutUtils.GetGap(ControlRendering, null, _editorLabel);
 
                         int y = _editorLabel.Bottom + gap;
-                        int indention = ControlRendering.GetIndention(_typedValueDrawGrid);
-                        int gutter = ControlRendering.GetGutter(_typedValueDrawGrid, _typedValueGridSpacing);
+                        int indention = Design.Controls.LayoutUtils.GetIndention(ControlRendering, _typedValueDrawGrid);
+                        int gutter = Design.Controls.LayoutUtils.GetGutter(ControlRendering, _typedValueDrawGrid, _typedValueGridSpacing);
                         // Two equal columns share the width after indention, each losing half the
                         // gutter; for example width 300, indention 16 and gutter 8 give (284 / 2)
                         // - 4 = 138.
@@ -225,10 +225,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                         _typedValueDrawGrid.SetBounds(indention, y, width, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
 
 
-                        gap = ControlRendering.GetGap(_typedValueDrawGrid, _typedValueSnapToGrid);
+                        gap = Design.Controls.LayoutUtils.GetGap(ControlRendering, _typedValueDrawGrid, _typedValueSnapToGrid);
                         y = _typedValueDrawGrid.Bottom + gap;
-                        indention = ControlRendering.GetIndention(_typedValueSnapToGrid);
-                        gutter = ControlRendering.GetGutter(_typedValueSnapToGrid, _typedValueGridSpacing);
+                        indention = Design.Controls.LayoutUtils.GetIndention(ControlRendering, _typedValueSnapToGrid);
+                        gutter = Design.Controls.LayoutUtils.GetGutter(ControlRendering, _typedValueSnapToGrid, _typedValueGridSpacing);
                         width = (ClientSize.Width - indention) / 2 - (gutter / 2);
 
                         _typedValueSnapToGrid.SetBounds(indention, y, width, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);
@@ -402,8 +402,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                     {
                         int y = 0;
 
-                        int indention = ControlRendering.GetIndention(_controlGroup);
-                        int gutter = ControlRendering.GetGutter(_controlGroup, _labelSeconds);
+                        int indention = Design.Controls.LayoutUtils.GetIndention(ControlRendering, _controlGroup);
+                        int gutter = Design.Controls.LayoutUtils.GetGutter(ControlRendering, _controlGroup, _labelSeconds);
                         int width = (ClientSize.Width - indention) / 2 - (gutter / 2);
 
                         _controlGroup.SetBounds(indention, y, width, 0, BoundsSpecified.X | BoundsSpecified.Y | BoundsSpecified.Width);

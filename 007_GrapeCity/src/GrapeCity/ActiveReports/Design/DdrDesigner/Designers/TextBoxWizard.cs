@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using StyleFontEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
 	using System.ComponentModel.Design;
 	using System.Drawing;
 	using System.Windows.Forms;

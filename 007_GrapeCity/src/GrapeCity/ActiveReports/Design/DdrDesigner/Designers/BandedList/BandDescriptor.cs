@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
             {
                 // Each setter wraps its change in a ComponentUpdate on the parent list's
                 // component, so the edit is tracked against the list rather than the band.
-                using (new ComponentUpdate.ComponentUpdate(_designer.Component))
+                using (new global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.ComponentUpdate(_designer.Component))
                 {
                     _band.KeepTogether = value;
                 }
@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
             {
                 // Hidden and ToggleItem are written inside one update scope, so the pair changes
                 // together.
-                using (new ComponentUpdate.ComponentUpdate(_designer.Component))
+                using (new global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.ComponentUpdate(_designer.Component))
                 {
                     _band.Hidden = value.Hidden;
                     _band.ToggleItem = value.ToggleItem;
@@ -122,7 +122,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
             get { return _band.CanGrow; }
             set
             {
-                using (new ComponentUpdate.ComponentUpdate(_designer.Component))
+                using (new global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.ComponentUpdate(_designer.Component))
                 {
                     _band.CanGrow = value;
                 }
@@ -135,7 +135,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
             get { return _band.CanShrink; }
             set
             {
-                using (new ComponentUpdate.ComponentUpdate(_designer.Component))
+                using (new global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.ComponentUpdate(_designer.Component))
                 {
                     _band.CanShrink = value;
                 }
@@ -157,7 +157,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
                 // the same value causes no resynchronization.
                 if (_band.Height == value)
                     return;
-                using (new ComponentUpdate.ComponentUpdate(_designer.Component))
+                using (new global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.ComponentUpdate(_designer.Component))
                 {
                     _band.SetHeight(value);
                     // The resize runs inside the update scope, so the new band height and the list

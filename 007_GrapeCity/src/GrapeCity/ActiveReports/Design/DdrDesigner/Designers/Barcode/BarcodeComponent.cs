@@ -681,13 +681,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode
     {
       // The third argument makes a missing or unreadable encoding get written back as the default
       // when it is read.
-      get => this.GetCustomPropertyAsInteger("dd:QRCodeOptions.Encoding", BarcodeConstants.BarCodeEncodingDefault, true);
+      get => this.GetCustomPropertyAsInteger("dd:QRCodeOptions.Encoding", BarcodeConstants.BarCodeEncodingDefault.CodePage, true);
       set
       {
         // Code pages below 37 or above 65001 are replaced by the default rather than rejected. For
         // example, 20 and 70000 both store BarCodeEncodingDefault, while 65001 is kept.
-        value = value >= 37 ? value : BarcodeConstants.BarCodeEncodingDefault;
-        value = value <= 65001 ? value : BarcodeConstants.BarCodeEncodingDefault;
+        value = value >= 37 ? value : BarcodeConstants.BarCodeEncodingDefault.CodePage;
+        value = value <= 65001 ? value : BarcodeConstants.BarCodeEncodingDefault.CodePage;
         this.SetCustomProperty("dd:QRCodeOptions.Encoding", value.ToString());
       }
     }
@@ -827,11 +827,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode
     [TypeConverter(typeof (EncodingTypeConverter))]
     public int MicroQRCodeEncodingCodePage
     {
-      get => this.GetCustomPropertyAsInteger("dd:MicroQRCodeOptions.Encoding", BarcodeConstants.BarCodeEncodingDefault);
+      get => this.GetCustomPropertyAsInteger("dd:MicroQRCodeOptions.Encoding", BarcodeConstants.BarCodeEncodingDefault.CodePage);
       set
       {
-        value = value >= 37 ? value : BarcodeConstants.BarCodeEncodingDefault;
-        value = value <= 65001 ? value : BarcodeConstants.BarCodeEncodingDefault;
+        value = value >= 37 ? value : BarcodeConstants.BarCodeEncodingDefault.CodePage;
+        value = value <= 65001 ? value : BarcodeConstants.BarCodeEncodingDefault.CodePage;
         this.SetCustomProperty("dd:MicroQRCodeOptions.Encoding", value.ToString());
       }
     }
@@ -948,11 +948,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode
     [TypeConverter(typeof (EncodingTypeConverter))]
     public int DataMatrixEncodingCodePage
     {
-      get => this.GetCustomPropertyAsInteger("dd:DataMatrixOptions.Encoding", BarcodeConstants.BarCodeEncodingDefault);
+      get => this.GetCustomPropertyAsInteger("dd:DataMatrixOptions.Encoding", BarcodeConstants.BarCodeEncodingDefault.CodePage);
       set
       {
-        value = value >= 37 ? value : BarcodeConstants.BarCodeEncodingDefault;
-        value = value <= 65001 ? value : BarcodeConstants.BarCodeEncodingDefault;
+        value = value >= 37 ? value : BarcodeConstants.BarCodeEncodingDefault.CodePage;
+        value = value <= 65001 ? value : BarcodeConstants.BarCodeEncodingDefault.CodePage;
         this.SetCustomProperty("dd:DataMatrixOptions.Encoding", value.ToString());
       }
     }
@@ -1076,11 +1076,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode
     [TypeConverter(typeof (EncodingTypeConverter))]
     public int AztecEncodingCodePage
     {
-      get => this.GetCustomPropertyAsInteger("dd:AztecOptions.Encoding", BarcodeConstants.BarCodeEncodingDefault);
+      get => this.GetCustomPropertyAsInteger("dd:AztecOptions.Encoding", BarcodeConstants.BarCodeEncodingDefault.CodePage);
       set
       {
-        value = value >= 37 ? value : BarcodeConstants.BarCodeEncodingDefault;
-        value = value <= 65001 ? value : BarcodeConstants.BarCodeEncodingDefault;
+        value = value >= 37 ? value : BarcodeConstants.BarCodeEncodingDefault.CodePage;
+        value = value <= 65001 ? value : BarcodeConstants.BarCodeEncodingDefault.CodePage;
         this.SetCustomProperty("dd:AztecOptions.Encoding", value.ToString());
       }
     }

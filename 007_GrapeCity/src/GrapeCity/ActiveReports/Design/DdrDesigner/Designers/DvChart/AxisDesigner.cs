@@ -117,7 +117,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 				new TypeConverterAttribute(typeof(PercentageConverter)));
 
 			// LabelField is shown only for category axes; the Type setter keeps this in step.
-			if (axis.Type == AxisType.Category)
+			if (axis.Type == AxisType.X)
 			{
 				ComponentProperty(m => m.LabelField, Categories.Labels,
 					new DescriptionAttribute(Resources.Ddr.Resources.PropertyDvChartAxisLabelFieldDescription));
@@ -145,7 +145,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 				// Removed first so switching between category types never registers LabelField
 				// twice.
 				RemoveProperty("LabelField");
-				if (Component.Type == AxisType.Category)
+				if (Component.Type == AxisType.X)
 				{
 					ComponentProperty(m => m.LabelField, Categories.Labels,
 						new DescriptionAttribute(Resources.Ddr.Resources.PropertyDvChartAxisLabelFieldDescription));

@@ -841,7 +841,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddValueToPlot(fieldValue, AggregateType.None);
 			}
@@ -851,7 +851,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddCategoryValueToPlot(fieldValue);
 			}
@@ -861,7 +861,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddDetailsToPlot(fieldValue);
 			}
@@ -871,7 +871,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddColorValueToPlot(fieldValue);
 			}
@@ -881,7 +881,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddShapeValueToPlot(fieldValue);
 			}
@@ -891,7 +891,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddSizeValueToPlot(fieldValue);
 			}
@@ -901,7 +901,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddTextToPlot(fieldValue);
 			}
@@ -911,7 +911,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddPointerToPlot(fieldValue);
 			}
@@ -921,7 +921,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddCustomLabelToPlot(fieldValue);
 			}

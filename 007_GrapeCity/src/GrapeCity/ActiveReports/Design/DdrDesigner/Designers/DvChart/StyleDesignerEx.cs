@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
       public static readonly ExpressionInfo BorderWidth = InheritValue;
     }
 
-    public StyleDesignerEx(Style component, Styles[] styles) : base(component)
+    public StyleDesignerEx(Style component, params Styles[] styles) : base(component)
     {
       // A null style list means all styles: it stays null, so StyleDesigner is given every style
       // too, and each check below passes.

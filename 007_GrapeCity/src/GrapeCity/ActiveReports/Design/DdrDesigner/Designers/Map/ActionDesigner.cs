@@ -12,6 +12,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+    using NavigationPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.NavigationPage;
     /// <summary>
     /// Wraps the action stored in one property of an owner object and exposes it as editable design
     /// properties; only the first action of the ActionInfo is edited.

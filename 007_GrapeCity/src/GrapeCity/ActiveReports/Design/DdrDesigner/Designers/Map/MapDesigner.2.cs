@@ -41,6 +41,8 @@ using DesignResources = GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using GeneralPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapPages.GeneralPage;
+	using VisibilityPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapPages.VisibilityPage;
 	using Rectangle = System.Drawing.Rectangle;
 	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
 	using BackgroundGradientType = GrapeCity.ActiveReports.PageReportModel.BackgroundGradientType;

@@ -8,6 +8,10 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using AppearancePage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapPages.AppearancePage;
+	using FontPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.FontPage;
+	using VisibilityPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.VisibilityPage;
+	using NavigationPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.NavigationPage;
 	internal class DataRegionDesigner : ItemDesignerBase, IItemDesigner<MapDataRegion>, IComponent, IDisposable, IComponentInternal
 	{
 		public DataRegionDesigner(MapDataRegion component)

@@ -6,6 +6,11 @@ using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using GeneralPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapTitlePages.GeneralPage;
+	using AppearancePage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapTitlePages.AppearancePage;
+	using FontPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapTitlePages.FontPage;
+	using VisibilityPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.VisibilityPage;
+	using NavigationPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.NavigationPage;
 	[Editor(typeof(SmartPanelComponentEditor), typeof(ComponentEditor))]
 	internal sealed class MapTitleDesigner : DockableSubItemDesigner, IItemDesigner<MapTitle>, IWizardProvider
 	{

@@ -6,6 +6,11 @@ using GrapeCity.ActiveReports.PageReportModel;
 using Res = GrapeCity.ActiveReports.Design.Resources.MapSmartPanel;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using GeneralPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.PolygonLayerPages.GeneralPage;
+	using VisibilityPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages.VisibilityPage;
+	using NavigationPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.NavigationPage;
+	using AppearancePage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.SubitemPages.AppearancePage;
+	using FontPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.FontPage;
 	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
 	/// <summary>
 	/// Opens the step-by-step setup panel built by CreateWizard as the component editor.

@@ -13,6 +13,7 @@ using static GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using GeneralPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.ViewportPages.GeneralPage;
 	/// <summary>
 	/// Property-grid designer for a map viewport; exposes viewport settings, keeps grid label
 	/// formats in step with the coordinate system, and builds the setup wizard.

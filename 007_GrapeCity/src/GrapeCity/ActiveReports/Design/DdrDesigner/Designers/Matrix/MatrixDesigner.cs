@@ -1579,7 +1579,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix
 
 			ExpressionInfo exInfo, fieldRef;
 			string restrictedFieldExpression, dataElementName;
-			exInfo = this.ReportItem.GetFieldValue(data, supportAggregates, false, out fieldRef, out restrictedFieldExpression, out dataElementName);
+			exInfo = DesignerUtilities.GetFieldValue(this.ReportItem, data, supportAggregates, false, out fieldRef, out restrictedFieldExpression, out dataElementName);
 			if (ins == CellRange2.DropInsertDirection.Default)
 			{
 				StartTransaction();

@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode.SmartPanel
 {
+    using StyleFontEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
     /// <summary>
     /// Fonts, border and background for the barcode, stacked in one scrollable column.
     /// </summary>

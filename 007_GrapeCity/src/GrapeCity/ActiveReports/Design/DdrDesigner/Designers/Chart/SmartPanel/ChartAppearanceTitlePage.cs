@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 {
+	using StyleFontEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
 	internal class ChartAppearanceTitlePage : ChartPageBase
 	{
 		private TypedValueEditor _typedValueChartTitle;

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 {
+  using StyleFontEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
   /// <summary>
   /// Labels page for one chart axis. The font and format editors are enabled only while the axis
   /// labels are shown.

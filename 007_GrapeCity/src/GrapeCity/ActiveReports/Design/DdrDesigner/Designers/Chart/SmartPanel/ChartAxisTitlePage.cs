@@ -11,6 +11,7 @@ using Res = GrapeCity.ActiveReports.Design.Resources.ChartAxesSmartPanel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 {
+    using StyleFontEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
     /// <summary>
     /// Title page. X axis pages show title, alignment, orientation and font directly; Y axis pages
     /// add name, location and offset once a named axis is selected.

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 {
+    using StyleFontEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
     /// <summary>
     /// Smart panel page for point labels of the selected series: label settings via
     /// PointLabelEditor and the label font via StyleFontEditor, both bound to the first data

@@ -106,11 +106,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 				if (_dataSourceType == value)
 					return;
 
-				ComponentUpdate.ComponentUpdate update = null;
+				global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.ComponentUpdate update = null;
 				// The update scope is created only when the report has a Site.
 				if (_report.Site != null)
 				{
-					update = new ComponentUpdate.ComponentUpdate(_report, _dataSourcesProperty);
+					update = new global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.ComponentUpdate(_report, _dataSourcesProperty);
 				}
 
 				_dataSourceType = value;
@@ -168,7 +168,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 					ConnectionStringSpecifiesDataProvider && value != null && value != ConnectionStringDataProvider)
 					return;
 
-				using (new ComponentUpdate.ComponentUpdate(_report, _dataSourcesProperty))
+				using (new global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.ComponentUpdate(_report, _dataSourcesProperty))
 				{
 					// ReSharper disable once PossibleNullReferenceException
 					_dataSource.ConnectionProperties.DataProvider = value;
@@ -204,7 +204,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 				// Data sets that point at the old name are renamed first. The match uses
 				// _dataSource.Name, so it must run before that name changes. The comparison is
 				// case-sensitive.
-				using (new ComponentUpdate.ComponentUpdate(_report, DataSetsProperty))
+				using (new global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.ComponentUpdate(_report, DataSetsProperty))
 				{
 					// ReSharper disable once PossibleNullReferenceException
 					foreach (var dataset in _report.DataSets)
@@ -291,7 +291,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 				// raises nothing.
 				if (ConnectionStringName == value)
 					return;
-				using ( new ComponentUpdate.ComponentUpdate(_report, _dataSourcesProperty))
+				using ( new global::GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate.ComponentUpdate(_report, _dataSourcesProperty))
 				{
 					// ReSharper disable once PossibleNullReferenceException
 					_dataSource.ConnectionProperties.ConnectString = value;

@@ -10,6 +10,7 @@ using System.Collections.Generic;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+  using StyleFontEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
   /// <summary>
   /// Page for the selected axis's label text style and padding. It rebuilds its editors whenever
   /// the axis type changes.

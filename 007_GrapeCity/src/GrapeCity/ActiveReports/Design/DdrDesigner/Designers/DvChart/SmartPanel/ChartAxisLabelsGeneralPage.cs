@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
       var labelFormatProperty = ComponentProperty.Create(axis, "Format");
       _labelsFormat = new TypedValueEditor(this.ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.FormatLabel, labelFormatProperty);
 
-      if (axis.Type == AxisType.Value)
+      if (axis.Type == AxisType.Y)
       {
         var axisValue = ComponentProperty.Create(axis, "LabelField");
         _labelsField = new TypedValueEditor(this.ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.LabelFieldLabel, axisValue);

@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
       get
       {
         if (_currentDataField != null &&
-           ((_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Value && _currentDataField.Value.Count > 0) ||
+           ((_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Simple && _currentDataField.Value.Count > 0) ||
              (_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Complex && _currentDataField.Subfields.Count > 0)))
         {
           return true;
@@ -86,7 +86,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
       {
         System.Collections.IList list;
         int pos = _fieldValues.SelectedIndex;
-        if (_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Value)
+        if (_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Simple)
         {
           list = _currentDataField.Value;
         }
@@ -118,7 +118,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
       _fieldValues = new ListBoxEx(ServiceProvider, null) { BorderStyle = BorderStyle.None, IntegralHeight = false, TabIndex = 0 };
       _fieldValues.SelectedIndexChanged += OnSelectedFieldValueIndexChanged;
-      if (_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Value)
+      if (_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Simple)
       {
         _fieldValues.DataSource = _currentDataField.Value;
       }
@@ -180,7 +180,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
         // A caption is shown for Value fields, and for Complex fields only on Gantt and range plot
         // types.
-        if (_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Value ||
+        if (_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Simple ||
             ChartDesigner.SelectedPlot.Component.PlotChartType == PlotChartType.Gantt ||
             ChartDesigner.SelectedPlot.Component.PlotChartType == PlotChartType.RangeArea ||
             ChartDesigner.SelectedPlot.Component.PlotChartType == PlotChartType.RangeBar ||
@@ -229,7 +229,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         Controls.Clear();
         Controls.Add(_fieldValuesControlGroup);
         Controls.Add(_fieldValue);
-        if (_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Value ||
+        if (_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Simple ||
             ChartDesigner.SelectedPlot.Component.PlotChartType == PlotChartType.Gantt ||
             ChartDesigner.SelectedPlot.Component.PlotChartType == PlotChartType.RangeArea ||
             ChartDesigner.SelectedPlot.Component.PlotChartType == PlotChartType.RangeBar ||
@@ -257,7 +257,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         return;
       }
       //Refresh ListBox
-      if (_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Value)
+      if (_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Simple)
       {
         _fieldValues.DataSource = _currentDataField.Value;
       }
@@ -503,7 +503,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
     public System.Collections.ICollection GetEntries()
     {
-      if (_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Value)
+      if (_currentDataField.Type == GrapeCity.ActiveReports.PageReportModel.DV.EncodingField.FieldType.Simple)
       {
         return _currentDataField.Value;
       }

@@ -9,6 +9,7 @@ using StackLayoutDirection = GrapeCity.ActiveReports.Design.Controls.StackLayout
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+    using StyleFontEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
     /// <summary>
     /// Data Visualization chart legend Title designer action page in the smart panel
     /// </summary>

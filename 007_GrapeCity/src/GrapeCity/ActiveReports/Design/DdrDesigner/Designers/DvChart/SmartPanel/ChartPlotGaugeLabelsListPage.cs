@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+    using StyleFontEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
     /// <summary>
     /// Side-panel page for a gauge plot's custom labels: add, delete, reorder, and edit text,
     /// offsets and font style of the selected label.

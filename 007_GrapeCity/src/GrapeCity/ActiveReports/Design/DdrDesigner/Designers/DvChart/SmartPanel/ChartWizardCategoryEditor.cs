@@ -125,7 +125,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			{
 				var sortingField = ComponentProperty.Create(_category, SortingFieldPropertyName);
 				string catDisplayName = _category.Values[0].Component.Value.GetDisplayName();
-				var axis = Chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.Category
+				var axis = Chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.X
 					 && a.Plots.Contains(ChartDesigner.SelectedPlot.Name));
 				// Only the default "Category" title is replaced, so a title the user typed is
 				// kept.

@@ -119,7 +119,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 					var xDisplayName = xValue.Component.Value.GetDisplayName();
 					var yDisplayName = yValue.Component.Value.GetDisplayName();
 
-					var axis = Chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.Category
+					var axis = Chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.X
 						 && a.Plots.Contains(ChartDesigner.SelectedPlot.Name));
 					// Only the default titles "Category" and "Value" are replaced with the field
 					// display names, so user-set titles survive.

@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
 {
+	using DesignerActionUI = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 	internal static class GroupingPages
 	{
 		public class GeneralPage : ItemBasePage<GroupDesigner>

@@ -3,6 +3,7 @@ using LabelEx = GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
 {
+	using DesignerActionUI = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 	using Action = System.Action;
 	using System;
 	using System.Collections.Generic;

@@ -21,7 +21,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
 
             // These are the nodes whose end lies at the target's start, meaning every level that
             // ends exactly where the new parent level begins.
-            var closestNonZeroAncestorsOfLevelNodes = new[] { root }.Traverse(
+            var closestNonZeroAncestorsOfLevelNodes = new[] { root }.Traverse<INode, Length>(
                 node => node.Children,
                 false,
                 (node, pos) => TreeOperations.AlmostEquals(pos, distance),
@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
                 // and grouping should also apply when the distance is zero
                 if (((TablixMember)target.Item).Grouping == null || distance> Length.Zero)
                 {
-                    foreach (var nonZeroAncestorNode in new[] { root }.Traverse(node => node.Children,
+                    foreach (var nonZeroAncestorNode in new[] { root }.Traverse<INode, Length>(node => node.Children,
                         false,
                         (node, pos) => !node.Equals(root) && !node.Equals(target) && pos > distance,
                         (node, pos) => pos >= distance, (pos, node) => node.Size + pos).ToList())
@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
             // The walk climbs from the target's parent to the boundary node. On that path, the
             // existing chain is wrapped in main, and every other child is wrapped in a satellite,
             // so all branches gain the same depth.
-            var mainNode = new[] { target.Parent }.Traverse(node => node == null ? null : new[] { node.Parent },
+            var mainNode = new[] { target.Parent }.Traverse<INode, Length>(node => node == null ? null : new[] { node.Parent },
                          true,
                                    (node, pos) => closestNonZeroAncestorsOfLevelNodes.Contains(node),
                                    (node, pos) => closestNonZeroAncestorsOfLevelNodes.Contains(node),
@@ -102,7 +102,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
 
             var distance = target.EndPos();
 
-            var closestNonZeroAncestorsOfLevelNodes = new[] { root }.Traverse(
+            var closestNonZeroAncestorsOfLevelNodes = new[] { root }.Traverse<INode, Length>(
                 node => node.Children,
                 false,
                 (node, pos) => !node.Equals(root) && TreeOperations.AlmostEquals(pos, distance) || distance.IsZero && pos.IsZero,
@@ -121,7 +121,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
                 // and grouping should also apply when the distance is zero
                 if (((TablixMember)target.Item).Grouping == null || distance> Length.Zero)
                 {
-                    foreach (var nonZeroAncestorNode in new[] { root }.Traverse(node => node.Children,
+                    foreach (var nonZeroAncestorNode in new[] { root }.Traverse<INode, Length>(node => node.Children,
                         false,
                         (node, pos) => !node.Equals(root) && !node.Equals(target) && pos > distance,
                         (node, pos) => !node.Equals(root) && pos >= distance, (pos, node) => node.Size + pos).ToList())
@@ -132,7 +132,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
                
             }
 
-            var mainNode = new[] { target }.Traverse(node => node == null ? null : new[] { node.Parent },
+            var mainNode = new[] { target }.Traverse<INode, Length>(node => node == null ? null : new[] { node.Parent },
                                true,
                                          (node, pos) => closestNonZeroAncestorsOfLevelNodes.Contains(node),
                                          (node, pos) => closestNonZeroAncestorsOfLevelNodes.Contains(node),
@@ -204,7 +204,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
             if (!startPos)
             {
                 var distance = target.EndPos();
-                var list = new[] { root }.Traverse(node => node.Children,
+                var list = new[] { root }.Traverse<INode, Length>(node => node.Children,
                                    false,
                                    (node, pos) => !node.Equals(root) && TreeOperations.AlmostEquals(pos, distance),
                                    (node, pos) => !node.Equals(root) && pos >= distance,
@@ -222,7 +222,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
 
                     if (isFirst)
                     {
-                        var cloneForFirst = new[] { root }.Traverse(item => item.Children,
+                        var cloneForFirst = new[] { root }.Traverse<INode, Length>(item => item.Children,
                                 false,
                                 (item, pos) => !item.Equals(root) && pos > distance,
                                 (item, pos) => !item.Equals(root) && pos >= distance,
@@ -239,7 +239,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
             else
             {
                 var distance = target.StartPos();
-                var list = new[] { root }.Traverse(node => node.Children,
+                var list = new[] { root }.Traverse<INode, Length>(node => node.Children,
                                    false,
                                    (node, pos) => !node.Equals(root) && TreeOperations.AlmostEquals(pos, distance),
                                    (node, pos) => !node.Equals(root) && pos >= distance,
@@ -251,7 +251,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
                     // and grouping should also apply when the distance is zero
                     if (((TablixMember)target.Item).Grouping == null || distance> Length.Zero)
                     {
-                        foreach (var nodess in new[] { root }.Traverse(node => node.Children,
+                        foreach (var nodess in new[] { root }.Traverse<INode, Length>(node => node.Children,
                               false,
                                         (node, pos) => !node.Equals(root) && pos > distance,
                                         (node, pos) => pos >= distance, (pos, node) => node.Size + pos).ToList())
@@ -354,7 +354,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
             }
 
             //Select nodes which will be cut out. Closest from end position nodes should be cut firstly.
-            var cutNodes1 = new[] { treeRoot }.Traverse(by => by.Children, false,
+            var cutNodes1 = new[] { treeRoot }.Traverse<INode, Length>(by => by.Children, false,
                                               (node, pos) => !node.Equals(treeRoot) && (pos > startPos && pos - node.Size < endPos || (!Node.HasSize(node) && TreeOperations.AlmostEquals(pos, startPos))),
                                                                 (node, pos) => !node.Equals(treeRoot) && pos - node.Size >= endPos,
                                                                 (pos, node) => node.Size + pos)
