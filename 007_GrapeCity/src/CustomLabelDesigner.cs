@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 namespace
     GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using Plot = GrapeCity.ActiveReports.PageReportModel.DV.Plot;
     /// <summary>
     /// Grid view of a single custom label: Text and the offsets come straight from the model, and
     /// the style is limited to colour, font, decoration and writing mode.

@@ -28,6 +28,7 @@ using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Servi
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart;
 // Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
+using DesignerActionHeaderItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionHeaderItem;
 
 [ToolboxItem(false)]
 public sealed class ChartDesigner : ReportItemDesigner, IWizardProvider
@@ -195,7 +196,7 @@ public sealed class ChartDesigner : ReportItemDesigner, IWizardProvider
 
             // Both grouping kinds use the same wrapper type, so the Name decides whether a series
             // or a category grouping is deleted.
-            if (designer.chartUI.SelectedItem is DesignDynamicCategoriesSeries category && ((IPropertyWrapper)category).Name == "DynamicSeries")
+            if (designer.chartUI.SelectedItem is DesignDynamicCategoriesSeries category && ((ICompositeProperty)category).Name == "DynamicSeries")
             {
                 var pos = designer.GetSeriesGroupingIndex(category);
                 if (pos < 0 || !designer.DeleteSeries(pos))
@@ -206,7 +207,7 @@ public sealed class ChartDesigner : ReportItemDesigner, IWizardProvider
                 return CommandStatus.NoError;
             }
 
-            if (designer.chartUI.SelectedItem is DesignDynamicCategoriesSeries category2 && ((IPropertyWrapper)category2).Name == "DynamicCategories")
+            if (designer.chartUI.SelectedItem is DesignDynamicCategoriesSeries category2 && ((ICompositeProperty)category2).Name == "DynamicCategories")
             {
                 var pos = designer.GetCategoryGroupingIndex(category2);
                 if (pos < 0 || !designer.DeleteCategory(pos))
@@ -536,14 +537,14 @@ public sealed class ChartDesigner : ReportItemDesigner, IWizardProvider
                     var dynSeries = designer.chartUI.SelectedItem as DesignDynamicCategoriesSeries;
                     // Series and category groupings share the DesignDynamicCategoriesSeries
                     // wrapper, so the wrapper Name is what tells them apart.
-                    hasRequiredItem = dynSeries != null && ((IPropertyWrapper)dynSeries).Name == "DynamicSeries";
+                    hasRequiredItem = dynSeries != null && ((ICompositeProperty)dynSeries).Name == "DynamicSeries";
                     break;
                 case 308:
                 case 311:
                 case 314:
                 case 317:
                     dynSeries = designer.chartUI.SelectedItem as DesignDynamicCategoriesSeries;
-                    hasRequiredItem = dynSeries != null && ((IPropertyWrapper)dynSeries).Name == "DynamicCategories";
+                    hasRequiredItem = dynSeries != null && ((ICompositeProperty)dynSeries).Name == "DynamicCategories";
                     break;
             }
 

@@ -233,7 +233,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 
             // A wrapper created without a model series has nothing to insert. Series must come
             // from the wrapper factory so that the Initialize call receives a real series.
-            if (((IPropertyWrapper)this[index]).WrappedInstance == null)
+            if (((ICompositeProperty)this[index]).WrappedInstance == null)
             {
                 throw new InvalidOperationException(
                     "ChartSeries has not been initialized properly. Try creating ChartSeries via TaskPane");

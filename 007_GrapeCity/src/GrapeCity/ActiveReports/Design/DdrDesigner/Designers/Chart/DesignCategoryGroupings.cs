@@ -353,7 +353,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 
 		public static explicit operator PageReportModel.CategoryGrouping(DesignCategoryGrouping designGrouping)
 		{
-			return (designGrouping as IPropertyWrapper).WrappedInstance as PageReportModel.CategoryGrouping;
+			return (designGrouping as ICompositeProperty).WrappedInstance as PageReportModel.CategoryGrouping;
 		}
 
 		public DesignCategoryGrouping(PageReportModel.Chart chart, PageReportModel.CategoryGrouping categoryGrouping, DesignCategoryGroupings owner)
@@ -380,7 +380,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 		/// </summary>
 		public void SetDynamicCategories(PageReportModel.DynamicCategoriesSeries dynamicCategories)
 		{
-			var wrapped = ((this as IPropertyWrapper).WrappedInstance as PageReportModel.CategoryGrouping);
+			var wrapped = ((this as ICompositeProperty).WrappedInstance as PageReportModel.CategoryGrouping);
 			if (wrapped == null)
 				return;
 

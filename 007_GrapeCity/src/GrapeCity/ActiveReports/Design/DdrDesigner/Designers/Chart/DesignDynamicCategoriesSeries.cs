@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 		{
 			// The base wrapper is only set up when empty, so the constructor path, which already
 			// set it, is not initialized twice.
-			if ((this as IPropertyWrapper).WrappedInstance == null)
+			if ((this as ICompositeProperty).WrappedInstance == null)
 			{
 				Initialize(wrapped, propertyName, parent);
 			}

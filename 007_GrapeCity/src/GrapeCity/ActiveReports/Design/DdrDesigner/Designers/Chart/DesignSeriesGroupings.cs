@@ -359,7 +359,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 		}
 		public static explicit operator PageReportModel.SeriesGrouping(DesignSeriesGrouping designGrouping)
 		{
-			return (designGrouping as IPropertyWrapper).WrappedInstance as PageReportModel.SeriesGrouping;
+			return (designGrouping as ICompositeProperty).WrappedInstance as PageReportModel.SeriesGrouping;
 		}
 
 		/// <summary>
@@ -368,7 +368,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 		/// </summary>
 		public void SetDynamicSeries(PageReportModel.DynamicCategoriesSeries dynamicSeries)
 		{
-			var wrapped = ((this as IPropertyWrapper).WrappedInstance as PageReportModel.SeriesGrouping);
+			var wrapped = ((this as ICompositeProperty).WrappedInstance as PageReportModel.SeriesGrouping);
 			if (wrapped == null)
 				return;
 

@@ -77,20 +77,20 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 		/// </summary>
 		protected override void CommitAll()
 		{
-			(((IPropertyWrapper)this).WrappedInstance as PageReportModel.StaticMemberCollection).Clear();
+			(((ICompositeProperty)this).WrappedInstance as PageReportModel.StaticMemberCollection).Clear();
 			foreach (DesignStaticMember member in this)
-				(((IPropertyWrapper)this).WrappedInstance as PageReportModel.StaticMemberCollection).Add((PageReportModel.StaticMember)member);
+				(((ICompositeProperty)this).WrappedInstance as PageReportModel.StaticMemberCollection).Add((PageReportModel.StaticMember)member);
 		}
 
 		protected override void CommitInsert(int index)
 		{
-			(((IPropertyWrapper)this).WrappedInstance as PageReportModel.StaticMemberCollection).Insert(index,
+			(((ICompositeProperty)this).WrappedInstance as PageReportModel.StaticMemberCollection).Insert(index,
 				(PageReportModel.StaticMember)this[index]);
 		}
 
 		protected override void CommitRemove(object value)
 		{
-			(((IPropertyWrapper)this).WrappedInstance as PageReportModel.StaticMemberCollection).Remove(
+			(((ICompositeProperty)this).WrappedInstance as PageReportModel.StaticMemberCollection).Remove(
 				(PageReportModel.StaticMember)(value as DesignStaticMember));
 		}
 
@@ -98,9 +98,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 		{
 			// If the model collection has no element at this index, nothing is written. Setting it
 			// would otherwise fail, because the model collection can be shorter than this wrapper.
-			if ((((IPropertyWrapper)this).WrappedInstance as PageReportModel.StaticMemberCollection).Count <= index)
+			if ((((ICompositeProperty)this).WrappedInstance as PageReportModel.StaticMemberCollection).Count <= index)
 				return;
-			(((IPropertyWrapper)this).WrappedInstance as PageReportModel.StaticMemberCollection)[index] =
+			(((ICompositeProperty)this).WrappedInstance as PageReportModel.StaticMemberCollection)[index] =
 				(PageReportModel.StaticMember)this[index];
 		}
 	}
@@ -118,7 +118,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 
 		public static explicit operator PageReportModel.StaticMember(DesignStaticMember designStaticMember)
 		{
-			return ((IPropertyWrapper)designStaticMember).WrappedInstance as PageReportModel.StaticMember;
+			return ((ICompositeProperty)designStaticMember).WrappedInstance as PageReportModel.StaticMember;
 		}
 
 		private PageReportModel.StaticMember WrappedInstance => (PageReportModel.StaticMember)base.WrappedInstance;

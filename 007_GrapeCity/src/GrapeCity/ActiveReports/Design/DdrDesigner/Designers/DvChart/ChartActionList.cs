@@ -13,6 +13,7 @@ using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using DesignerActionHeaderItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionHeaderItem;
     using LegendType = GrapeCity.DataVisualization.Options.LegendType;
     using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
     using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;

@@ -12,6 +12,7 @@ using GrapeCity.ActiveReports.Rendering.Components.DV;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+  using Resources = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
   /// <summary>
   /// Property-grid designer for one named data field, backed by a dictionary shared with the owning
   /// collection so edits here show up there.

@@ -22,6 +22,7 @@ using LegendType = GrapeCity.DataVisualization.Options.LegendType;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using Resources = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
     using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
     internal class DetailEncodingDesigner : ItemDesignerBase<DetailEncoding>, IReportItemChild
     {

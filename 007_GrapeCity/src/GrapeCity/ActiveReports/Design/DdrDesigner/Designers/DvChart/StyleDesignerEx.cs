@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+  using Resources = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
   /// <summary>
   /// Style editor that adds Color, TextDecoration, Font and Padding itself and hands the remaining
   /// styles to StyleDesigner.

@@ -278,7 +278,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
             }
         }
 
-        public static bool AlmostEquals(Length a, Length b)
+        public static bool AlmostEquals(this Length a, Length b)
         {
             // Lengths within one twip of each other count as equal. This absorbs rounding when
             // positions are summed from sizes in other units.
