@@ -13,9 +13,12 @@ using System.Linq.Expressions;
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.Core.Rendering;
 using System.ComponentModel.Design.Serialization;
+using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+using Axis = GrapeCity.ActiveReports.PageReportModel.DV.Axis;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+	using ValueScaleType = GrapeCity.DataVisualization.Options.ValueScaleType;
 	[Designer(typeof(DvChartPartDesigner), typeof(IDesigner))]
 	[TypeConverter(typeof(Designers.Converters.AxisVisibilityConverter))]
 	class AxisDesigner : ItemDesignerBase<Axis>, IReportItemChild, IDesignerVerbs
@@ -114,7 +117,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 				new TypeConverterAttribute(typeof(PercentageConverter)));
 
 			// LabelField is shown only for category axes; the Type setter keeps this in step.
-			if (axis.Type == AxisType.Category)
+			if (axis.Type == AxisType.X)
 			{
 				ComponentProperty(m => m.LabelField, Categories.Labels,
 					new DescriptionAttribute(Resources.Ddr.Resources.PropertyDvChartAxisLabelFieldDescription));
@@ -142,7 +145,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 				// Removed first so switching between category types never registers LabelField
 				// twice.
 				RemoveProperty("LabelField");
-				if (Component.Type == AxisType.Category)
+				if (Component.Type == AxisType.X)
 				{
 					ComponentProperty(m => m.LabelField, Categories.Labels,
 						new DescriptionAttribute(Resources.Ddr.Resources.PropertyDvChartAxisLabelFieldDescription));

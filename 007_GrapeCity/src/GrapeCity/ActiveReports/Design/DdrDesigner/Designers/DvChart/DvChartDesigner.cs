@@ -1,11 +1,13 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+	using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
+	using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
+	using AxisMode = GrapeCity.DataVisualization.Options.AxisMode;
 	using Behavior;
 	using Component;
 	using Core;
 	using Extensibility;
 	using Extensibility.Rendering.Components.DV;
-	using Infrastructure;
 	using PageReportModel;
 	using PageReportModel.DV;
 	using Rendering.Components.DV;
@@ -35,6 +37,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel;
 	using GrapeCity.ActiveReports.Design.Win.Internal;
+	using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+	using LegendType = GrapeCity.DataVisualization.Options.LegendType;
+	using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
+	using Plot = GrapeCity.ActiveReports.PageReportModel.DV.Plot;
+	using Axis = GrapeCity.ActiveReports.PageReportModel.DV.Axis;
+	using BarOption = GrapeCity.ActiveReports.PageReportModel.DV.BarOption;
 
 	[Guid("1891AF09-E7AA-4D69-8225-77CA14F9A635"), ToolboxItem(false), DisplayName("Chart")]
 	public sealed class DvChartDesigner : ReportItemDesigner, IWizardProvider, IWizardProviderEx
@@ -833,7 +841,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddValueToPlot(fieldValue, AggregateType.None);
 			}
@@ -843,7 +851,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddCategoryValueToPlot(fieldValue);
 			}
@@ -853,7 +861,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddDetailsToPlot(fieldValue);
 			}
@@ -863,7 +871,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddColorValueToPlot(fieldValue);
 			}
@@ -873,7 +881,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddShapeValueToPlot(fieldValue);
 			}
@@ -883,7 +891,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddSizeValueToPlot(fieldValue);
 			}
@@ -893,7 +901,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddTextToPlot(fieldValue);
 			}
@@ -903,7 +911,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddPointerToPlot(fieldValue);
 			}
@@ -913,7 +921,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			using (new ComponentUpdate(Component))
 			{
-				var fieldValue = ReportItem.GetFieldValue(dataNavigator, false, true, out var text, out var dataSetName, out _);
+				var fieldValue = DesignerUtilities.GetFieldValue(ReportItem, dataNavigator, false, true, out var text, out var dataSetName, out _);
 				SetDataSetName(dataSetName);
 				AddCustomLabelToPlot(fieldValue);
 			}

@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using GrapeCity.ActiveReports.Chart.Design.Ddr.Properties;
-using GrapeCity.ActiveReports.Design.Codon;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.SmartPanelUITypeEditors;
@@ -16,13 +14,13 @@ using System.ComponentModel.Design;
 using System.Drawing.Design;
 using System;
 using System.Linq;
-using GrapeCity.ActiveReports.Chart.Resources;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers.Converters;
 
 #pragma warning disable 169
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
     sealed class NoRowsDesigner : ItemDesignerBase<Chart>
     {
         public NoRowsDesigner(Chart component) : base(component)

@@ -4,7 +4,7 @@ using System.Collections.ObjectModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding;
+using static GrapeCity.ActiveReports.PageReportModel.DV.ValueAggregateEncoding;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using System.ComponentModel.Design;
 using System.ComponentModel;
@@ -18,9 +18,12 @@ using GrapeCity.ActiveReports.Rendering.Components.DV;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.Enterprise.Data.Expressions;
 using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
+using LegendType = GrapeCity.DataVisualization.Options.LegendType;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using Resources = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
+    using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
     internal class DetailEncodingDesigner : ItemDesignerBase<DetailEncoding>, IReportItemChild
     {
         public DetailEncodingDesigner(DetailEncoding details, ReportItem parent) : base(details)

@@ -8,9 +8,10 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.PageReportModel.DV;
-using GrapeCity.ActiveReports.PageReportModel.DV.ChartData;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+	using Ddr = GrapeCity.ActiveReports.Design.Resources.Ddr;
+	using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 	[Designer(typeof(DvChartPartDesigner))]
 	[TypeConverter(typeof(PlotVisibilityConverter))]
 	internal class PlotDesigner : ItemDesignerBase<Plot>, IReportItemChild, IComponent, IDisposable, IDesignerVerbs

@@ -10,6 +10,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+  using Resources = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
   /// <summary>
   /// Style editor that adds Color, TextDecoration, Font and Padding itself and hands the remaining
   /// styles to StyleDesigner.
@@ -31,7 +32,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
       public static readonly ExpressionInfo BorderWidth = InheritValue;
     }
 
-    public StyleDesignerEx(Style component, Styles[] styles) : base(component)
+    public StyleDesignerEx(Style component, params Styles[] styles) : base(component)
     {
       // A null style list means all styles: it stays null, so StyleDesigner is given every style
       // too, and each check below passes.

@@ -6,6 +6,11 @@ using GrapeCity.ActiveReports.PageReportModel;
 using Res = GrapeCity.ActiveReports.Design.Resources.MapSmartPanel;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using GeneralPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.PolygonLayerPages.GeneralPage;
+	using VisibilityPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages.VisibilityPage;
+	using NavigationPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.NavigationPage;
+	using AppearancePage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.SubitemPages.AppearancePage;
+	using FontPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.FontPage;
 	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
 	/// <summary>
 	/// Opens the step-by-step setup panel built by CreateWizard as the component editor.
@@ -19,20 +24,20 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 		{
 			CenterPointRules = new PointRulesDesigner(model.MapCenterPointRules);
 			PolygonRules = new PolygonRulesDesigner(model.MapPolygonRules);
-			AddProperty(c => c.CenterPointRules, Categories.Appearance);
-			AddProperty(c => c.PolygonRules, Categories.Appearance);
+			AddProperty(this, c => c.CenterPointRules, Categories.Appearance);
+			AddProperty(this, c => c.PolygonRules, Categories.Appearance);
 
 
 			PolygonTemplate = new PolygonTemplateDesigner(model.MapPolygonTemplate);
 			CenterPointTemplate = new MarkerTemplateDesigner(model.MapCenterPointTemplate);
-			AddProperty(c => c.PolygonTemplate, Categories.Appearance);
-			AddProperty(c => c.CenterPointTemplate, Categories.Appearance);
+			AddProperty(this, c => c.PolygonTemplate, Categories.Appearance);
+			AddProperty(this, c => c.CenterPointTemplate, Categories.Appearance);
 
-			AddProperty(c => c.SpatialData, Categories.Spatial);
+			AddProperty(this, c => c.SpatialData, Categories.Spatial);
 			// The center point designer takes the template and rules created above, so it must
 			// come after them; it is hidden from the property grid.
 			CenterPoint = new CenterPointDesigner(this, CenterPointTemplate, CenterPointRules);
-			AddProperty(p => p.CenterPoint, new System.ComponentModel.BrowsableAttribute(false));
+			AddProperty(this, p => p.CenterPoint, new System.ComponentModel.BrowsableAttribute(false));
 		}
 
 		[System.ComponentModel.Browsable(false)]
@@ -87,10 +92,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 			{
 				_layer = parent.Component;
 				Component = model;
-				AddProperty(c => c.Name, new System.ComponentModel.BrowsableAttribute(false));
+				AddProperty(this, c => c.Name, new System.ComponentModel.BrowsableAttribute(false));
 
-				var useCustomPolygonTemplateProperty = AddProperty(c => c.UseCustomPolygonTemplate, Categories.Appearance);
-				var useCustomCenterPointTemplateProperty = AddProperty(c => c.UseCustomCenterPointTemplate, Categories.Appearance);
+				var useCustomPolygonTemplateProperty = AddProperty(this, c => c.UseCustomPolygonTemplate, Categories.Appearance);
+				var useCustomCenterPointTemplateProperty = AddProperty(this, c => c.UseCustomCenterPointTemplate, Categories.Appearance);
 
 				// When switched on and the polygon has no template yet, it starts from a clone of
 				// the layer template, so edits here leave the layer untouched. Switching off only
@@ -102,7 +107,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 						if (Component.MapPolygonTemplate == null)
 							Component.MapPolygonTemplate = (MapPolygonTemplate)_layer.MapPolygonTemplate.Clone();
 						PolygonTemplate = new PolygonTemplateDesigner(Component.MapPolygonTemplate);
-						AddProperty(c => c.PolygonTemplate, Categories.Appearance);
+						AddProperty(this, c => c.PolygonTemplate, Categories.Appearance);
 					}
 					else
 						RemoveProperty(nameof(PolygonTemplate));
@@ -114,7 +119,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 						if (Component.MapCenterPointTemplate == null)
 							Component.MapCenterPointTemplate = (MapMarkerTemplate)_layer.MapCenterPointTemplate.Clone();
 						CenterPointTemplate = new MarkerTemplateDesigner(Component.MapCenterPointTemplate);
-						AddProperty(c => c.CenterPointTemplate, Categories.Appearance);
+						AddProperty(this, c => c.CenterPointTemplate, Categories.Appearance);
 					}
 					else
 						RemoveProperty(nameof(CenterPointTemplate));

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+  using AxisType = GrapeCity.DataVisualization.Options.AxisType;
   class ChartAxisLabelsGeneralPage : ChartPageBase
   {
     #region Data Members
@@ -46,7 +47,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
       var labelFormatProperty = ComponentProperty.Create(axis, "Format");
       _labelsFormat = new TypedValueEditor(this.ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.FormatLabel, labelFormatProperty);
 
-      if (axis.Type == AxisType.Value)
+      if (axis.Type == AxisType.Y)
       {
         var axisValue = ComponentProperty.Create(axis, "LabelField");
         _labelsField = new TypedValueEditor(this.ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.LabelFieldLabel, axisValue);

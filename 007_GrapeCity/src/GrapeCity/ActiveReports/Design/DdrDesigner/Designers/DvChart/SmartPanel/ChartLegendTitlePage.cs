@@ -4,12 +4,12 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Win.Internal;
-using static GrapeCity.ActiveReports.Design.DdrDesigner.Controls.FormStyle;
 using StackLayoutManager = GrapeCity.ActiveReports.Design.Controls.StackLayoutManager;
 using StackLayoutDirection = GrapeCity.ActiveReports.Design.Controls.StackLayoutDirection;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+    using StyleFontEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
     /// <summary>
     /// Data Visualization chart legend Title designer action page in the smart panel
     /// </summary>

@@ -8,6 +8,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+	using AxisType = GrapeCity.DataVisualization.Options.AxisType;
 	/// <summary>
 	/// Wizard panel for choosing the category field and its sort direction on the selected plot.
 	/// </summary>
@@ -124,7 +125,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 			{
 				var sortingField = ComponentProperty.Create(_category, SortingFieldPropertyName);
 				string catDisplayName = _category.Values[0].Component.Value.GetDisplayName();
-				var axis = Chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.Category
+				var axis = Chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.X
 					 && a.Plots.Contains(ChartDesigner.SelectedPlot.Name));
 				// Only the default "Category" title is replaced, so a title the user typed is
 				// kept.

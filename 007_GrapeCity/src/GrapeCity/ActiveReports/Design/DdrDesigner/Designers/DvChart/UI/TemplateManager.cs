@@ -2,15 +2,22 @@ using System.Collections.ObjectModel;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using GrapeCity.ActiveReports.Design.DV;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.Enterprise.Data.Expressions;
 using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
+using AxisType = GrapeCity.DataVisualization.Options.AxisType;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 {
+    using AxisPosition = GrapeCity.DataVisualization.Options.AxisPosition;
+    using LineAspect = GrapeCity.DataVisualization.Options.LineAspect;
+    using TickMark = GrapeCity.DataVisualization.Options.TickMark;
+    using ChartType = GrapeCity.ActiveReports.PageReportModel.ChartType;
+    using AxisMode = GrapeCity.DataVisualization.Options.AxisMode;
+    using ValueScaleType = GrapeCity.DataVisualization.Options.ValueScaleType;
+    using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
     internal static class TemplateManager
     {
         #region Constants
