@@ -11,6 +11,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner
 {
+	// The report helpers it calls are DesignerUtilities', as in CommandProcessorService.
+	using Utils = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
 	using ReportDefinitionDesignerLoader = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerLoader;
 	internal sealed class HostingDesignerLoader : ReportDefinitionDesignerLoader, IServiceProvider
 	{

@@ -8,6 +8,11 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner
 {
+	// The Fpl/Cpl-only markers are the report model's, the ones the item designers put on their properties.
+	using FplOnlyAttribute = GrapeCity.ActiveReports.PageReportModel.FplOnlyAttribute;
+	using CplOnlyAttribute = GrapeCity.ActiveReports.PageReportModel.CplOnlyAttribute;
+	// The report helpers it calls are DesignerUtilities', as in CommandProcessorService.
+	using Utils = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
 	internal static class PropertyFilterImpl
 	{
 		public static void Apply(System.Collections.IDictionary properties, IEnumerable<KeyValuePair<string, PropertyDescriptor>> descriptors, Func<string, bool> nameFilter, IDesignerHost host)

@@ -10,6 +10,8 @@ using System.Reflection;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Controls
 {
+    // The report helpers it calls are DesignerUtilities', as in CommandProcessorService.
+    using Utils = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
     using ViewModelBase = GrapeCity.ActiveReports.Design.Win.Internal.ViewModelBase;
     /// <summary>
     /// Holds the schema tree, the loading state and either one selected path or a list of checked

@@ -9,6 +9,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {
+    // The paper kind key is Win.Internal's ReportDefaults.PaperKindKey.
+    using ReportPropertyKeys = GrapeCity.ActiveReports.Design.Win.Internal.ReportDefaults;
     /// <summary>
     /// All three methods find the paper-kind entry by the name ReportPropertyKeys.PaperKindKey, and
     /// the value is kept as text.

@@ -18,7 +18,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 {
-    // The border style commands' state is Win.Internal's BorderDefaults.BorderStyleElements.
+    // The border style commands' state is Win.Internal's BorderDefaults.BorderSpec.
     using BorderStyles = GrapeCity.ActiveReports.Design.Win.Internal.BorderDefaults;
     // Its context menu and command group ids are the ones ReportDesignerCommandHandler reads from UIContexts.
     using CommandConstants = GrapeCity.ActiveReports.Design.Win.Internal.UIContexts;
@@ -28,6 +28,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
     using ZoomValues = GrapeCity.ActiveReports.Design.Win.Internal.ZoomConverter;
     // The font name and size lists it offers are SystemFonts2's, as the font editors show them.
     using Fonts = GrapeCity.ActiveReports.Design.Win.Internal.SystemFonts2;
+    // The delete prompt (with its DontDisplay switch for batch deletions) is Win.Internal's DeletePrompt.
+    using DeletePromptDialog = GrapeCity.ActiveReports.Design.Win.Internal.DeletePrompt;
 
     // The command items are the ones the action lists' GetCommandItem gives, as the kept ReportDesignerCommandHandler reads them.
     using DesignerUICommandItem = GrapeCity.ActiveReports.Design.Win.Internal.CommandActionItem;
@@ -106,7 +108,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
         private IDesignerHost designerHost;
         private UndoService undoService;
 
-        private BorderStyles.BorderStyleElements borderStyles;
+        private BorderStyles.BorderSpec borderStyles;
 
         public CommandProcessorService(IServiceProvider serviceProvider)
         {
@@ -117,7 +119,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 
             _serviceProvider = serviceProvider;
 
-            borderStyles = new BorderStyles.BorderStyleElements(
+            borderStyles = new BorderStyles.BorderSpec(
                                     BorderStyles.DefaultStyle,
                                     BorderStyles.DefaultWidth,
                                     BorderStyles.DefaultColor);
@@ -579,7 +581,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
                                 // A parameter sets the style and fails when it is not a valid
                                 // value; with no parameter the current localized style is
                                 // returned.
-                                if (BorderStyles.BorderStyleElements.SetStyle(InputParamsToString(paramsIn), ref borderStyles))
+                                if (BorderStyles.BorderSpec.SetStyle(InputParamsToString(paramsIn), ref borderStyles))
                                 {
                                     handled = true;
                                 }
@@ -606,7 +608,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
                         {
                             if (paramsIn?.Count > 0)
                             {
-                                if (BorderStyles.BorderStyleElements.SetWidth(InputParamsToString(paramsIn), ref borderStyles))
+                                if (BorderStyles.BorderSpec.SetWidth(InputParamsToString(paramsIn), ref borderStyles))
                                 {
                                     handled = true;
                                 }
@@ -631,7 +633,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
                         {
                             if (paramsIn?.Count > 0)
                             {
-                                if (BorderStyles.BorderStyleElements.SetColor(_serviceProvider,
+                                if (BorderStyles.BorderSpec.SetColor(_serviceProvider,
                                     InputParamsToString(paramsIn),
                                     ref borderStyles))
                                 {
@@ -896,7 +898,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
                         //Also called by Report explorer remove command
                         if (layers.CanRemove(activeLayer))
                         {
-                            if (!DeletePromptDialog.CheckIfUserCancelledDeletion(null, new[] { activeLayer.Name }))
+                            if (!DeletePromptDialog.CheckIfUserCancelledDeletion(activeLayer.Name))
                             {
                                 var removedIndex = layers.IndexOf(activeLayer);
                                 using (var transaction = designerHost.CreateTransaction("Delete layer"))

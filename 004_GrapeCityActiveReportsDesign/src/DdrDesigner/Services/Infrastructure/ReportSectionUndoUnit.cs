@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 		{
 			// A null old value means the section was added, so the new value is the one to track.
 			// The last argument tells a header from a footer by property name.
-			sectionChange = new TransactedSectionChange(UndoService, oldSectionValue ?? newSectionValue, oldSectionValue == null, propertyDescriptor.Name == nameof(ReportSection.PageHeader));
+			sectionChange = new TransactedSectionChange(UndoService, oldSectionValue ?? newSectionValue, oldSectionValue == null, propertyDescriptor.Name == nameof(ReportSectionPage.PageHeader));
 		}
 
 		protected override void UndoCore()

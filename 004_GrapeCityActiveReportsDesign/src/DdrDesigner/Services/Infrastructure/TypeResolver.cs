@@ -17,6 +17,8 @@ using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 {
+    // The report helpers it calls are DesignerUtilities', as in CommandProcessorService.
+    using Utils = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
     using Image = System.Drawing.Image;
 	/// <summary>
 	/// Loads and sorts the toolbox item information.

@@ -10,6 +10,8 @@ using GrapeCity.ActiveReports.Drawing.Gdi;
 using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
+// The rounded-shape and twips helpers are Win.Internal's GraphicsDrawingExtensions.
+using GraphicsUnitConverter = GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
 using FontHinting = GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi.FontHinting;
 using WrapMode = GrapeCity.ActiveReports.Drawing.WrapMode;
 using TextJustify = GrapeCity.ActiveReports.Drawing.TextJustify;

@@ -609,6 +609,14 @@ namespace GrapeCity.Enterprise.Data.Expressions {
         }
 
         /// <summary>
+        /// Constructs an ExpressionInfo from the input string, a constant taking the given result type.
+        /// </summary>
+        [EditorBrowsable(EditorBrowsableState.Never)]
+        public static ExpressionInfo FromString(string expressionString, ExpressionResultType subType) {
+            return ExpressionInfo.Parse(expressionString, subType);
+        }
+
+        /// <summary>
         /// returns an instance of child ExpressionInfo class with the corresponding result type.
         /// </summary>
         [EditorBrowsable(EditorBrowsableState.Never)]

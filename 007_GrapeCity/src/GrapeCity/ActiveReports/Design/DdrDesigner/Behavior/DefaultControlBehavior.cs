@@ -15,6 +15,8 @@ using Design = GrapeCity.ActiveReports.Design;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 {
+  // The report server checks are Win.Internal's ReportServerExtensions.
+  using ReportServerHelper = GrapeCity.ActiveReports.Design.Win.Internal.ReportServerExtensions;
   // Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
   using GrapeCity.ActiveReports.Core.Rendering.Tools;
   public class DefaultControlBehavior : TransparentBehavior
@@ -1142,7 +1144,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
         this.dataObjectNavigator = service.GetDataObjectNavigator(e.Data);
         if (this.dataObjectNavigator == null)
           return;
-        if (this.dataObjectNavigator.ObjectCategory == DataObjectNavigator.Category.None && this.dataObjectNavigator.ObjectType == typeof (GlyphCollection))
+        if (this.dataObjectNavigator.ObjectCategory == DataObjectNavigator.Category.BLOB && this.dataObjectNavigator.ObjectType == typeof (GlyphCollection))
           this.glyphs = this.dataObjectNavigator.GetObject() as GlyphCollection;
         if (!skipValidationDragPosition)
           this.ValidateDragPosition();

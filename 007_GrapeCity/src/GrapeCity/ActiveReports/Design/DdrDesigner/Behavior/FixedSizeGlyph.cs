@@ -84,7 +84,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			_designer = designer;
 			_behavior = behavior;
 			_fixedSizeHandles = new FixedSizeGlyphHandles(this, designer,
-				behavior == FixedSizeGlyphBehavior.Left ? FixedSizeGlyphHandles.GrabHandles.Bottom : FixedSizeGlyphHandles.GrabHandles.All, _behaviorService.ConversionService);
+				behavior == FixedSizeGlyphBehavior.AdjustOnlyHeight ? FixedSizeGlyphHandles.GrabHandles.Bottom : FixedSizeGlyphHandles.GrabHandles.All, _behaviorService.ConversionService);
 			_componentChangeService = designer.Component.Site.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
 		}//constructor
 
@@ -123,7 +123,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			// fixed width to 2in. With the Left behavior the width is always zero, because only
 			// the bottom handle exists.
 			RenderingFixedSize = new DesignSize(
-				_behavior == FixedSizeGlyphBehavior.Left ? Length.Zero : fixedSize.Width - widthDelta,
+				_behavior == FixedSizeGlyphBehavior.AdjustOnlyHeight ? Length.Zero : fixedSize.Width - widthDelta,
 				fixedSize.Height - heightDelta);
 		} //MainGlyphResizing
 
@@ -144,7 +144,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			// shifted by the opposite of the delta. Example: fixed height 4in, item grows by 1in,
 			// giving 3in.
 			var newSize = new DesignSize(
-				_behavior == FixedSizeGlyphBehavior.Left || ReportDesignHelpers.ApproxLessOrEquals(fixedSize.Width, Length.Zero)
+				_behavior == FixedSizeGlyphBehavior.AdjustOnlyHeight || ReportDesignHelpers.ApproxLessOrEquals(fixedSize.Width, Length.Zero)
 					? Length.Zero
 					: fixedSize.Width - widthDelta,
 				ReportDesignHelpers.ApproxLessOrEquals(fixedSize.Height, Length.Zero)
@@ -204,7 +204,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			RenderingFixedSize = null;
 
 			var newSize = new DesignSize(
-				_behavior == FixedSizeGlyphBehavior.Left || ReportDesignHelpers.ApproxLessOrEquals(renderingSize.Width, Length.Zero)
+				_behavior == FixedSizeGlyphBehavior.AdjustOnlyHeight || ReportDesignHelpers.ApproxLessOrEquals(renderingSize.Width, Length.Zero)
 					? Length.Zero
 					: renderingSize.Width,
 				ReportDesignHelpers.ApproxLessOrEquals(renderingSize.Height, Length.Zero)

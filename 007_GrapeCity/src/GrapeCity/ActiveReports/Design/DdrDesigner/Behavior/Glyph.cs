@@ -141,7 +141,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 			IServiceProvider serviceProvider = component.Site;
 
 			// The ruler is optional; with no site or no Ruler service nothing is marked.
-			Ruler serv = serviceProvider?.GetService(typeof(Ruler)) as Ruler;
+			var serv = serviceProvider?.GetService(typeof(Designers.ReportDefinitionDesigner.Ruler)) as Designers.ReportDefinitionDesigner.Ruler;
 			serv?.AddShadow(rect);
 		}
 

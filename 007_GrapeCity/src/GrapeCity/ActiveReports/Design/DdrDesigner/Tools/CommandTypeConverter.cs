@@ -59,7 +59,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				{					
                     IDesignerHost host = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(IDesignerHost), context) as IDesignerHost;
 
-					PageReport report = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetReportFromServiceProvider( host );
+					PageReportModel.Report report = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetReportFromServiceProvider( host );
 					foreach (PageReportModel.DataSource source in report.DataSources)
 					{
 						// Data source names match case-insensitively.

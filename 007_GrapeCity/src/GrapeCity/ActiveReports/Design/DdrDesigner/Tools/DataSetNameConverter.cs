@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             IDesignerHost host = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(IDesignerHost), context) as IDesignerHost;
             // The report is used without a null check, so a context with no designer host or
             // report throws here.
-            PageReport report = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetReportFromServiceProvider(host);
+            PageReportModel.Report report = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetReportFromServiceProvider(host);
             foreach (DataSet dataset in report.DataSets)
             {
                 // Names are listed in data set order; duplicates are not removed.

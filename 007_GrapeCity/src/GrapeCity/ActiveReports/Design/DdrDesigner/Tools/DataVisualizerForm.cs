@@ -105,9 +105,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             
             this.cbVisualizerType.Items.Clear();
 
-            // A background image can only take a color scale. Every other target gets the five
+            // A color target can only take a color scale. Every other target gets the five
             // remaining kinds, and Color Scale is not offered for them.
-            if (dataVisualizerReturnType == DataVisualizerReturnType.BackgroundImage)
+            if (dataVisualizerReturnType == DataVisualizerReturnType.Color)
             {
                 this.cbVisualizerType.Items.Add(ColorScale);
             }

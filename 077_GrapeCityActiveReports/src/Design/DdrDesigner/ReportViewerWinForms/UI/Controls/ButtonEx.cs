@@ -7,6 +7,8 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 {
+    // The rounded-shape and twips helpers are Win.Internal's GraphicsDrawingExtensions.
+    using GraphicsUnitConverter = GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
   [EditorBrowsable(EditorBrowsableState.Never)]
   [ToolboxItem(false)]
   public class ButtonEx : Button, ILayoutControl, ILayoutIndentable

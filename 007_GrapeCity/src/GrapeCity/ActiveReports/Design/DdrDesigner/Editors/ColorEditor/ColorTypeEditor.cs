@@ -110,8 +110,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
 			string themeSelectedItem = null;
 			switch (ColorDropDown.DropDown(_winFormsEditorService, theme, ref knownColor, _supportsTransparent, ref themeSelectedItem, provider, isExpression, includeDataVisualizer))
 			{
-				case ColorDropDown.Choice.No:
-					// Choice.No keeps the original: for a border color the expression is wrapped
+				case ColorDropDown.Choice.None:
+					// Choice.None keeps the original: for a border color the expression is wrapped
 					// in a new BorderColorDesigner rather than returning the incoming object.
 					return isExpression ? (isBorderColor ? new BorderColorDesigner(expression) : expression) : value;
 				case ColorDropDown.Choice.Color:

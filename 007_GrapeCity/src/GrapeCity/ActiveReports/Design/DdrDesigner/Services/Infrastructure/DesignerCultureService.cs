@@ -432,7 +432,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
             {
                 // A positive designer-wide paper size overrides the locale. Zero or less means it
                 // is unset, and the Windows paper size setting decides.
-                var defaultSize = GrapeCity.ActiveReports.Design.Win.Internal.DesignerDefaults2.DefaultPaperSize.Height;
+                var defaultSize = GrapeCity.ActiveReports.Design.Win.Internal.PaperSizeCatalog.DefaultPaperSize.Height;
                 if (defaultSize.ToTwips() > 0) return defaultSize;
                 // Only Legal, A3 and A4 are recognized. Every other code, including parse
                 // failures, falls back to Letter.
@@ -456,7 +456,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
             {
                 // This must stay consistent with PageDefaultHeight so that width and height come
                 // from the same source.
-                var defaultSize = GrapeCity.ActiveReports.Design.Win.Internal.DesignerDefaults2.DefaultPaperSize.Width;
+                var defaultSize = GrapeCity.ActiveReports.Design.Win.Internal.PaperSizeCatalog.DefaultPaperSize.Width;
                 if (defaultSize.ToTwips() > 0) return defaultSize;
                 switch (LocalePaperSize)
                 {

@@ -32,6 +32,8 @@ using IFontsFactory = GrapeCity.ActiveReports.Drawing.Core.IFontsFactory;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 {
+    // The report server checks are Win.Internal's ReportServerExtensions.
+    using ReportServerHelper = GrapeCity.ActiveReports.Design.Win.Internal.ReportServerExtensions;
     using Action = System.Action;
 	/// <summary>
 	/// Preview pane that rebuilds a fresh PageReport from the edited document and shows it in the

@@ -94,8 +94,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 			// true.
 			if (designer.Controls.Count == 1 && designer.Controls[0] is RichTextItemEditor editor)
 			{
-				// On Escape, a value that validates keeps the editor open and returns false.
-				if (exitType == ExitType.Escape && editor.ValidateValue(withoutError))
+				// On Save, a value the user chose to correct keeps the editor open and returns false.
+				if (exitType == ExitType.Save && editor.ValidateValue(withoutError))
 				{
 					designer.BehaviorService.Invalidate();
 					return false;

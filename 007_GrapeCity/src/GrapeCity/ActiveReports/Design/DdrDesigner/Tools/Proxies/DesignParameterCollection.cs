@@ -282,13 +282,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Proxies
 
         private IComponent GetOwnerComponent()
         {
-            ComponentHandle context = new ComponentHandle(this);
+            ComponentReference context = new ComponentReference(this);
             return context.Component;
         }
 
         private IServiceProvider ServiceProvider
         {
-            get { return new ComponentHandle(this).Site; }
+            get { return new ComponentReference(this).Site; }
         }
 
         /// <summary>

@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters
         /// <summary>
         /// Built once from the designer defaults and shared by every instance.
         /// </summary>
-        private static readonly List<PaperSize> PaperSizes = DesignerDefaults2.PaperSizes.Select(a => new PaperSize(a.Name, a.Width, a.Height)).ToList();
+        private static readonly List<PaperSize> PaperSizes = PaperSizeCatalog.PaperSizes.Select(a => new PaperSize(a.Name, a.Width, a.Height)).ToList();
 
         public override bool GetStandardValuesSupported(ITypeDescriptorContext context)
         {
@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters
 
         private static PaperSize FindPaperSize(Length width, Length height)
         {
-            return PaperSizes.FirstOrDefault(a => DesignerDefaults2.CompareSizes(string.Empty, new DesignPaperSize(a.Name, a.Width, a.Height),
+            return PaperSizes.FirstOrDefault(a => PaperSizeComparer.CompareSizes(string.Empty, new DesignPaperSize(a.Name, a.Width, a.Height),
                                                                                  width,
                                                                                  height));
         }

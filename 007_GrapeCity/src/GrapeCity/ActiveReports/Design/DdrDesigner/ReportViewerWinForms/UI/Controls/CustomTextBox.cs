@@ -6,6 +6,8 @@ using GrapeCity.ActiveReports.Rendering.Tools;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 {
+    // The rounded-shape and twips helpers are Win.Internal's GraphicsDrawingExtensions.
+    using GraphicsUnitConverter = GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
     /// <summary>
     /// Panel that hosts a borderless TextBox and draws a rounded border; the top padding of 8
     /// pushes the text lower than the 4 on the other sides.

@@ -2,6 +2,8 @@ using System;
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Win.Internal;
+// The image's DPI scaling is the viewer's DpiScaling extension.
+using static GrapeCity.ActiveReports.Viewer.Win.Internal.DpiScaling;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls
 {

@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 				LayoutStyle.LabelAbove,
 				ReportSmartPanel.Spacing,
 				Report,
-				nameof(SectionReport.ColumnSpacing));
+				nameof(PageReportModel.Body.ColumnSpacing));
 
 			_layout = Category(ReportSmartPanel.Columns,
 				Grid(new[,]
@@ -101,13 +101,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 			if (sender == _numericNumberOfColumns)
 			{
 				// Writes the clamped value so the Columns property always stays within 1 to 100.
-				SetShadowProperty(nameof(SectionReport.Columns), GetSafeNumberOfColumns(_numericNumberOfColumns.Value));
+				SetShadowProperty(nameof(PageReportModel.Body.Columns), GetSafeNumberOfColumns(_numericNumberOfColumns.Value));
 			}
 		}
 
 		private void SetInitialValues()
 		{
-			var columnsCount = Properties[nameof(SectionReport.Columns)];
+			var columnsCount = Properties[nameof(PageReportModel.Body.Columns)];
 			if (columnsCount != null)
 			{
 				// A stored value outside 1 to 100 is clamped first, since assigning it directly
