@@ -121,8 +121,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner
 					{
 						// Themes are rebuilt into a new array before clearing, because the list
 						// cannot be changed while it is being enumerated.
-						var themePaths = Report.Themes.Select(path => (ExpressionInfo)
-							UpdateThemePath(path, fullName)).ToArray();
+						var themePaths = Report.Themes.Cast<string>().Select(path => UpdateThemePath(path, fullName)).ToArray();
 						Report.Themes.Clear();
 						Report.Themes.AddRange(themePaths);
 						FlushDesignerToDocData();

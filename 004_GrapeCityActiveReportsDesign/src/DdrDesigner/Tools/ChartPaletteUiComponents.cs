@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			// no name matches, including a null input.
 			if (palette.Key == null)
 			{
-				throw new ArgumentException(String.Format(ChartAppearance.ChartAppearancePaletteNotFound, value));
+				throw new ArgumentException(String.Format(Resources.ChartAppearanceSmartPanel.ChartAppearancePaletteNotFound, value));
 			}
 
 			return palette.Key;

@@ -11,6 +11,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 {
     // The paper kind key is Win.Internal's ReportDefaults.PaperKindKey.
     using ReportPropertyKeys = GrapeCity.ActiveReports.Design.Win.Internal.ReportDefaults;
+    // Its paper kind lookup is Win.Internal's PaperSizeCatalog.FindPaperKind.
+    using PaperKindLookup = GrapeCity.ActiveReports.Design.Win.Internal.PaperSizeCatalog;
     /// <summary>
     /// All three methods find the paper-kind entry by the name ReportPropertyKeys.PaperKindKey, and
     /// the value is kept as text.

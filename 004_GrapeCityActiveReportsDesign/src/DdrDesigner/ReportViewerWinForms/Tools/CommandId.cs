@@ -43,5 +43,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.Tools
 		internal const int EditMenuDelete = 0x11;
 		internal const int ContextMenuProperties = 0x18D;
 		internal const int EditMenuPaste = 0x1A;
+		internal const int ReportMenuFixedLayoutProperties = 0x175;
 	}
 }

@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 			{
 				// Designer and toolbox attributes are attached at run time through TypeDescriptor,
 				// so this must run before HasToolboxDesigner reads them.
-				if (Attributes.TryGetValue(type, out var definedAttributes))
+				if (ComponentsDesigners.Attributes.TryGetValue(type, out var definedAttributes))
 					TypeDescriptor.AddAttributes(type, definedAttributes);
 			});
 

@@ -225,6 +225,14 @@ namespace GrapeCity.ActiveReports.Design
 		/// <summary>Opens chart customization.</summary>
 		OpenChartCustomize = 108,
 		/// <summary>Opens the chart wizard.</summary>
-		OpenChartWizard = 109
+		OpenChartWizard = 109,
+		/// <summary>Sets the mouse mode to marquee zoom.</summary>
+		MouseModeMarqueeZoom = 110,
+		/// <summary>Opens the table wizard.</summary>
+		OpenTableWizard = 111,
+		/// <summary>Opens the tablix wizard.</summary>
+		OpenTablixWizard = 112,
+		/// <summary>Opens the data region wizard.</summary>
+		OpenDataRegionWizard = 113
 	}
 }

@@ -507,7 +507,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				if (shadowPropertyAttributes == null)
 				{
 					List<Attribute> list = new List<Attribute>();
-					Attribute[] array = item.ComponentType.CreateAttributes(item.Name).Concat(item.Attributes.Cast<Attribute>()).ToArray();
+					Attribute[] array = PropertyAttributeRegistry.CreateAttributes(item.ComponentType, item.Name).Concat(item.Attributes.Cast<Attribute>()).ToArray();
 					foreach (Attribute attribute in array)
 					{
 						if (attribute is DescriptionAttribute)
@@ -523,11 +523,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 							list.Add(attribute);
 						}
 					}
-					arrayList.Add(new ShadowProperty(item, item.Name, item.Name, list.ToArray(), readOnly: false));
+					arrayList.Add(new ShadowProperty(item, item.Name, item.Name, list.ToArray()));
 				}
 				else
 				{
-					arrayList.Add(new ShadowProperty(item, item.Name, item.Name, shadowPropertyAttributes, readOnly: false));
+					arrayList.Add(new ShadowProperty(item, item.Name, item.Name, shadowPropertyAttributes));
 				}
 			}
 			properties = new PropertyDescriptorCollection((PropertyDescriptor[])arrayList.ToArray(typeof(PropertyDescriptor)));

@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
                 var dataSet = report.DataSets.FirstOrDefault(x => x.Name == args.Name) ?? CreateDataSet(query, args);
                 var data = LocateDataSourceArgsFactory.Create(
                     report, dataSet,
-                    args.Parameters.Select(x => new DataParameter(x.ParameterName, x.Value)).ToArray());
+                    args.Parameters.Select(x => new GrapeCity.Enterprise.Data.DataEngine.DataProcessing.DataParameter(x.ParameterName, x.Value)).ToArray());
                 locatorService.LocateDataSource(data);
                 // The provider's data is left unset when the locator found nothing.
                 if (data.Data is not null)

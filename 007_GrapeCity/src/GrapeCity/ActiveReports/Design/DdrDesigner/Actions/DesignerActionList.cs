@@ -209,7 +209,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Actions
                                     // Loads the image as an embedded resource located through the
                                     // given type. A missing resource makes the Bitmap constructor
                                     // throw ArgumentException.
-                                    Image image = new Bitmap(icons[0].ResourceLocator, icons[0].ImageResourceName);
+                                    System.Drawing.Image image = new Bitmap(icons[0].ResourceLocator, icons[0].ImageResourceName);
 
                                     // Color.Transparent means the bitmap is used as loaded, with
                                     // no colour keyed out.

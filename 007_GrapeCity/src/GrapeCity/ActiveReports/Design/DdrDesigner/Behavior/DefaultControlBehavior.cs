@@ -84,7 +84,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
       {
         if (!(glyph.ComponentDesigner is Designers.ReportItemDesigner componentDesigner))
           return;
-        componentDesigner.BehaviorService.CoreUIService.ShowContextMenu((object) glyph.Component, glyph.UIContext, componentDesigner.BehaviorService.AdornerWindowControl.PointToScreen(glyph.Bounds.Location));
+        componentDesigner.BehaviorService.CoreUIService.ShowContextMenu(glyph.Component, glyph.UIContext, componentDesigner.BehaviorService.AdornerWindowControl.PointToScreen(glyph.Bounds.Location));
         e.Handled = true;
       }
       else

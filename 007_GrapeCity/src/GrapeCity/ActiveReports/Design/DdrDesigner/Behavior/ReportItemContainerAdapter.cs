@@ -249,7 +249,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Behavior
 				return false;
 			}
 
-			if (!_designer.RaiseLayoutChanging(LayoutChangeType.ControlAdd, item.Name, item)) return false;
+			if (!_designer.RaiseLayoutChanging(LayoutChangeType.ControlAdd, item.Name, item, null)) return false;
 			ReportItemDesigner itemDesigner = Host.GetDesigner(item) as ReportItemDesigner;
 			if (itemDesigner == null) return false;
 

@@ -345,7 +345,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors
             exprHelp.AutoSizeColumnsMode = DataGridViewAutoSizeColumnsMode.Fill;
             exprHelp.AutoSizeRowsMode = DataGridViewAutoSizeRowsMode.AllCells;
             exprHelp.BackgroundColor = System.Drawing.SystemColors.Control;
-            exprHelp.BorderStyle = BorderStyle.None;
+            exprHelp.BorderStyle = System.Windows.Forms.BorderStyle.None;
             exprHelp.CellBorderStyle = DataGridViewCellBorderStyle.None;
             exprHelp.ColumnHeadersVisible = false;
             dataGridViewCellStyle.Alignment = System.Windows.Forms.DataGridViewContentAlignment.MiddleLeft;

@@ -235,7 +235,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				itemColor = ColorTranslator.FromHtml(((string[])Items[e.Index])[0]);
 				// The theme name is looked up by casting the item index to BaseColor, so theme
 				// entries must be added in BaseColor order starting at zero.
-				itemStr = GetThemeColorName(((BaseColor)e.Index).ToString());
+				itemStr = GetThemeColorName(((GrapeCity.ActiveReports.Rdl.Themes.Colors.BaseColor)e.Index).ToString());
 			}
 			else if(Items[e.Index] != null)
 				itemStr = Items[e.Index].ToString();

@@ -28,7 +28,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			ReportItem item = context.Instance as ReportItem;
 			// Text items, tablixes, charts and subreports also get Auto; maps get only NoOutput
 			// and Output.
-			if ( item is TextItem || item is Tablix || item is Chart || item is Subreport )
+			if ( item is TextItem || item is Tablix || item is PageReportModel.Chart || item is Subreport )
 			{
 				return new StandardValuesCollection(new PageReportModel.DataElementOutput[] {
 					PageReportModel.DataElementOutput.NoOutput,                        

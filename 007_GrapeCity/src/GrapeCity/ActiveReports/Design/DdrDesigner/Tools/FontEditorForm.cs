@@ -763,12 +763,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			_ = this.listFontSizes.Items.Add(FontEditorForm.ExpressionValue);
 			if (!this._themeService.Theme.IsEmpty)
 			{
-				if (!this._themeService.Theme.Fonts.MajorFont.Size.IsUndefined)
+				if (!string.IsNullOrEmpty(this._themeService.Theme.Fonts.MajorFont.Size))
 				{
 					_ = this.listFontSizes.Items.Add("=Theme.Fonts!MajorFont.Size");
 				}
 
-				if (!this._themeService.Theme.Fonts.MinorFont.Size.IsUndefined)
+				if (!string.IsNullOrEmpty(this._themeService.Theme.Fonts.MinorFont.Size))
 				{
 					_ = this.listFontSizes.Items.Add("=Theme.Fonts!MinorFont.Size");
 				}

@@ -160,7 +160,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                 return;
             // The style designer is sited before its properties are read, even when there are no
             // style properties to merge.
-            StyleDesigner.Site = new ItemSite(owner, StyleDesigner, string.Empty);
+            StyleDesigner.Site = new ItemSite(() => owner.Site, StyleDesigner, string.Empty);
             // When StyleProperties is null, only the site is assigned and no style properties are
             // added.
             if (StyleProperties == null)

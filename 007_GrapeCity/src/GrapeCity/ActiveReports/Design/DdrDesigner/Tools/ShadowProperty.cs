@@ -320,7 +320,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 
 		internal static DesignerTransaction CreateTransaction(IComponent component)
 		{
-			IDesignerHost designerHost = ((component != null && component.Site != null) ? component.Site.GetService<IDesignerHost>() : null);
+			IDesignerHost designerHost = ((component != null && component.Site != null) ? component.Site.GetService(typeof(IDesignerHost)) as IDesignerHost : null);
 			if (designerHost == null)
 			{
 				return null;

@@ -207,7 +207,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             // Ctrl+wheel is not scrolled here. The edit is saved first, then the wheel delta is
             // passed to the behavior service, so the surface zooms or scrolls as it would without
             // the editor.
-            if (m.Msg == WindowsMessages.WM_MOUSEWHEEL && (ModifierKeys & Keys.Control) == Keys.Control)
+            if (m.Msg == NativeMethods.WM_MOUSEWHEEL && (ModifierKeys & Keys.Control) == Keys.Control)
             {
                 _textController.DeactivateEditor(ExitType.Save);
                 var delta = NativeMethods.HiWord(m.WParam);
@@ -219,7 +219,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
                 base.WndProc(ref m);
                 // In native painting mode OnPaint is not called. Borders are therefore drawn after
                 // the default WM_PAINT handling, or the control's own paint would cover them.
-                if (m.Msg == WindowsMessages.WM_PAINT)
+                if (m.Msg == NativeMethods.WM_PAINT)
                 {
                     if (!GetStyle(ControlStyles.UserPaint))
                     {

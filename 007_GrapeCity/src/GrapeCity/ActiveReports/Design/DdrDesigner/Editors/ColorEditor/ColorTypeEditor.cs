@@ -21,6 +21,11 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
 {
+	// Selected table and matrix rows and columns are the grid designers' components.
+	using TableColumn = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.TableColumn;
+	using TableRow = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.TableRow;
+	using MatrixColumn = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.MatrixColumn;
+	using MatrixRow = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.MatrixRow;
 	public class ColorTypeEditorWithTransparent : ColorTypeEditor
 	{
 		public ColorTypeEditorWithTransparent()
@@ -83,7 +88,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
 			var knownColor = Color.Empty;
 			// Only constant color expressions seed the drop-down; other expressions open with
 			// Color.Empty.
-			if (expression != null && expression.IsConstant && expression.ResultType == ExpressionScopeResultType.Color)
+			if (expression != null && expression.IsConstant && expression.ResultType == ExpressionResultType.String)
 			{
 				var evaluator = ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), context) as IExpressionEvaluatorService;
 				if (evaluator != null && !ReportDesignHelpers.IsEmptyExpression(expression))

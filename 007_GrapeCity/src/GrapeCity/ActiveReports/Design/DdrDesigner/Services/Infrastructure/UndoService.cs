@@ -508,7 +508,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
                         // dropped, since undoing the add removes them along with it.
                         if (evt == TransactionEvent.Add)
                             RemoveContainedItems(item);
-                        _changes.Add(new ComponentUndoUnit(_undoService, item as ReportItem, evt == TransactionEvent.Add));
+                        _changes.Add(new GrapeCity.ActiveReports.Design.Win.Internal.ComponentUndoUnit(_undoService, item as ReportItem, evt == TransactionEvent.Add));
                         break;
                 }
             }

@@ -179,7 +179,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
         /// </summary>
         private void OnSelectedColorChanged(object sender,EventArgs e)
         {
-            if (colorPanel.UserChoice == UserColorChoice.NoneColorValue)
+            if (colorPanel.UserChoice == ColorDropDown.Choice.None)
                 return;
             color = colorPanel.SelectedColor;
             DialogResult = DialogResult.OK;

@@ -106,7 +106,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DataVisualizers
             {
                 // Every icon is rendered at the size of the first preview box, so all five boxes
                 // are expected to share one size.
-                return Image.FromStream(DataVisualizerInfoExtensions.GetImage(objStream as ActiveReports.Rendering.GraphicalRenderers.DataVisualizerInfo, _pbIcon1.Width, _pbIcon1.Height).Stream);
+                return Image.FromStream(DataVisualizerInfoExtensions.GetImage(objStream as ActiveReports.Rendering.GraphicalRenderers.DataVisualizerInfo, _pbIcon1.Width, _pbIcon1.Height, 96f, 96f).Stream);
             }
 			return null;
 		}

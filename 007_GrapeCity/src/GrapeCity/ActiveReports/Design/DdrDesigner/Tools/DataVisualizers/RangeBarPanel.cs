@@ -163,7 +163,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DataVisualizers
 			if (test is DataVisualizerInfo dvi)
 			{
 				pbRangeBar.Image = Image.FromStream(
-					dvi.GetImage(pbRangeBar.Width, pbRangeBar.Height).Stream);
+					dvi.GetImage(pbRangeBar.Width, pbRangeBar.Height, 96f, 96f).Stream);
 			}
 			else if (test != null)
 			{

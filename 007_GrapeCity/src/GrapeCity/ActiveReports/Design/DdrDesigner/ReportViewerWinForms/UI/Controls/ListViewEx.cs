@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Con
 
 		public ListViewEx(IServiceProvider serviceProvider) : base()
 		{
-			View = View.Details;
+			View = System.Windows.Forms.View.Details;
 			HeaderStyle = ColumnHeaderStyle.None;
 			_controlRendering = new ControlRendering(serviceProvider, null);
 			_controlInfo = _controlRendering.ControlInfo(typeof(ListViewEx));

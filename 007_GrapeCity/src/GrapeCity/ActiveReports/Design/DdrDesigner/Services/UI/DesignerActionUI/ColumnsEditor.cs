@@ -65,7 +65,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 				nameof(PageReportModel.Body.ColumnSpacing));
 
 			_layout = Category(ReportSmartPanel.Columns,
-				Grid(new[,]
+				Grid(new Control[,]
 				{
 					{_numberOfColumnsControlGroup, _typedValueSpacing }
 				}, true)

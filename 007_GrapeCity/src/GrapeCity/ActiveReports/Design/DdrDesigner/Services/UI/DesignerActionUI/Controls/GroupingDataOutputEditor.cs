@@ -44,11 +44,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 				// written back to the component.
 				this.yesOutputButton.Checked = (this.Output == DataElementOutput.Output);
 				this.yesOutputButton.CheckedChanged += new EventHandler(this.OutputChangedHandler);
-				this.yesOutputButton.Indentions = 1U;
+				this.yesOutputButton.Indentions = 1;
 				this.noOutputButton = new RadioButtonEx(this.ServiceProvider);
 				this.noOutputButton.Text = CommonSmartPanel.No;
 				this.noOutputButton.CheckedChanged += new EventHandler(this.OutputChangedHandler);
-				this.noOutputButton.Indentions = 1U;
+				this.noOutputButton.Indentions = 1;
 				this.Controls.Add(this.elementNameEditor);
 				this.Controls.Add(this.collectionEditor);
 				this.Controls.Add(label);

@@ -183,7 +183,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 				{
 					// Font is written as one object built from all four parts, so a change to any
 					// one of them re-sends the current values of the other three.
-					FontDesigner value = new FontDesigner(_fontStyle.ValueAsExpression, _fontFamilyExpression, _fontSize.ValueAsExpression, _fontWeight.ValueAsExpression);
+					Designers.FontDesigner value = new Designers.FontDesigner(_fontStyle.ValueAsExpression, _fontFamilyExpression, _fontSize.ValueAsExpression, _fontWeight.ValueAsExpression);
 					_styleDesigner.FontProperty.SetValue(_styleDesigner, value);
 				}
 				else if (sender == _fontColor)
