@@ -16,6 +16,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner
 		public const int WM_PAINT = 0x000F;
 		public const int WM_MOUSEWHEEL = 0x020A;
 		public const int EM_SETPARAFORMAT = 0x0447;
+		public const int EM_REPLACESEL = 0x00C2;
+		public const int EM_EXGETSEL = 0x0434;
+		public const int EM_EXSETSEL = 0x0437;
+		public const uint PFM_STARTINDENT = 0x01;
+		public const uint PFM_RIGHTINDENT = 0x02;
+		public const uint PFM_ALIGNMENT = 0x08;
+		public const uint PFM_SPACEBEFORE = 0x40;
+		public const uint PFM_SPACEAFTER = 0x80;
 		public static readonly IntPtr HTTRANSPARENT = new IntPtr(-1);
 		public const uint S_OK = 0;
 		public const uint E_NOTIMPL = 0x80004001;
@@ -55,6 +63,19 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner
 			public short wBorderSpace;
 			public short wBorderWidth;
 			public short wBorders;
+		}
+
+		/// <summary>The system colour indices the smart panels' colour table reads beside SystemColors.</summary>
+		public enum SysColorIndex
+		{
+			COLOR_GRADIENTACTIVECAPTION = 27,
+			COLOR_GRADIENTINACTIVECAPTION = 28
+		}
+
+		/// <summary>The colour of a system colour index (the caption gradients' end colours).</summary>
+		public static Color GetSysColorEx(SysColorIndex index)
+		{
+			return index == SysColorIndex.COLOR_GRADIENTINACTIVECAPTION ? SystemColors.GradientInactiveCaption : SystemColors.GradientActiveCaption;
 		}
 
 		/// <summary>The signed high word of a message parameter (a wheel delta or a screen y).</summary>

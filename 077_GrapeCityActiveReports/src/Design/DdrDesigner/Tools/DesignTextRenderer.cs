@@ -483,8 +483,8 @@ internal static class DesignTextRenderer
 			=> GraphicsCanvasFactory.Create(graphics, _fontsFactory, new GraphicsCanvasFactory.CanvasSettings
 			{
 				GraphicsUnit = graphicsUnit,
-				LineBreaking = _lineBreaking,
-				FontHinting = _fontHinting,
+				// The built canvas settings take no font hinting; an unset line breaking is the default Unicode one.
+				LineBreaking = _lineBreaking ?? GraphicsCanvasFactory.DefaultSettings.LineBreaking,
 			});
 	}
 }

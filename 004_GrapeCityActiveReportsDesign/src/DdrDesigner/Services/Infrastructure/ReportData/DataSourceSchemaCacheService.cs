@@ -157,7 +157,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
         private static string GetDataSetKey(IDataSet dataSet)
         {
             IDataSet outerMostDataset = dataSet;
-            var report = RomUtils.GetReportFrodalteVik(dataSet);
+            var report = RomUtils.GetReportFrodalteVik(dataSet as IReportComponent);
             var rootDataSet = DataSetUtils.FindRootDataSet(outerMostDataset, report?.DataSets ?? Enumerable.Empty<IDataSet>());
             if (rootDataSet != null)
             {

@@ -21,7 +21,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
         #region Constants
         private static readonly Size GridBoundaryHitTestSize = ControlBodyGlyph.ThinSelectionFrameSize;
         private const int LOCALE_IMEASURE = 13;
-        private const uint LOCALE_IPAPERSIZE = 0x100A;
+        private const int LOCALE_IPAPERSIZE = 0x100A;
         private const string DefaultRdlFormat =
 "<Report xmlns=\"http://schemas.microsoft.com/sqlserver/reporting/2005/01/reportdefinition\">\r\n" +
 "	<Width>{0}</Width>\r\n" +
@@ -138,7 +138,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 
         private static bool IsMetricSystem()
         {
-            uint lcid = NativeMethods.GetUserDefaultLCID();
+            int lcid = NativeMethods.GetUserDefaultLCID();
             var sb = new StringBuilder(10);
             // A zero return means the query failed, so the region's own IsMetric is used instead.
             // Otherwise LOCALE_IMEASURE gives "0" for metric and "1" for US units.
@@ -439,7 +439,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
         {
             get
             {
-                uint lcid = NativeMethods.GetUserDefaultLCID();
+                int lcid = NativeMethods.GetUserDefaultLCID();
                 var sb = new StringBuilder(10);
                 int i = NativeMethods.GetLocaleInfo(lcid, LOCALE_IPAPERSIZE, sb, sb.Capacity);
                 // The value 1 is PaperKind.Letter. It is used when the locale query fails, and it

@@ -128,13 +128,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
 			string message;
 			switch (csvException.ErrorCode)
 			{
-				case CsvDataProviderException.ErrorCodes.FileNotFound:
+				case CsvDataProviderException.ErrorCodes.DataNotFound:
 					message = CommonResources.CsvDataNotFound;
 					break;
-				case CsvDataProviderException.ErrorCodes.ResourceProviderWasNotSet:
+				case CsvDataProviderException.ErrorCodes.DataAccessError:
 					message = CommonResources.CsvDataNotFound;
 					break;
-				case CsvDataProviderException.ErrorCodes.ConnectionStringDataNotSet:
+				case CsvDataProviderException.ErrorCodes.NoDataHasBeenSet:
 					message = CommonResources.CsvNoDataHasBeenSet;
 					break;
 				case CsvDataProviderException.ErrorCodes.WrongDataSourceType:
@@ -153,13 +153,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
 			string message;
 			switch (dataSetException.ErrorCode)
 			{
-				case DataSetProviderException.ErrorCodes.NoDataSource:
+				case DataSetProviderException.ErrorCodes.DataSetProviderNoDataNoLocateDataSource:
 					message = CommonResources.NoDataNoLocateDataSource;
 					break;
-				case DataSetProviderException.ErrorCodes.NoAttributeMainTable:
+				case DataSetProviderException.ErrorCodes.DataSetProviderNotSpecifiedMainTable:
 					message = CommonResources.DataSetProviderNotSpecifiedMainTable;
 					break;
-				case DataSetProviderException.ErrorCodes.NoDataSet:
+				case DataSetProviderException.ErrorCodes.DataSetProviderNoData:
 					message = CommonResources.DataSetProviderNoData;
 					break;
 				default:
@@ -175,16 +175,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
 			string message;
 			switch (objectException.ErrorCode)
 			{
-				case ObjectProviderException.ErrorCodes.ResourceProviderWasNotSet:
+				case ObjectProviderException.ErrorCodes.ObjectProviderNoDataNoLocateDataSource:
 					message = CommonResources.NoDataNoLocateDataSource;
 					break;
-				case ObjectProviderException.ErrorCodes.ObjectIsNotIEnumerable:
+				case ObjectProviderException.ErrorCodes.ObjectProviderDoesNotSupportIEnumerable:
 					message = CommonResources.ObjectProviderDoesNotSupportIEnumerable;
 					break;
-				case ObjectProviderException.ErrorCodes.InvalidCommandText:
+				case ObjectProviderException.ErrorCodes.ObjectProviderCommandTextInvalid:
 					message = String.Format(CommonResources.ObjectProviderCommandTextInvalid, objectException.Data["CommandText"]);
 					break;
-				case ObjectProviderException.ErrorCodes.ConnectionStringDataNotSet:
+				case ObjectProviderException.ErrorCodes.ObjectProviderNoData:
 					message = CommonResources.ObjectProviderNoData;
 					break;
 				default:
@@ -203,25 +203,25 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
 				case XmlDataProviderException.ErrorCodes.ResourceNotFound:
 					message = String.Format(CommonResources.ResourceNotFound, xmlException.Data["Uri"]);
 					break;
-				case XmlDataProviderException.ErrorCodes.ResourceProviderWasNotSet:
+				case XmlDataProviderException.ErrorCodes.NoDataNoLocator:
 					message = CommonResources.NoDataNoLocateDataSource;
 					break;
-				case XmlDataProviderException.ErrorCodes.CanNotGetResource:
+				case XmlDataProviderException.ErrorCodes.DataSourceIsNotAccessible:
 					message = CommonResources.XmlDataSourceIsNotAccessible;
 					break;
 				case XmlDataProviderException.ErrorCodes.CommandTextIsEmpty:
 					message = CommonResources.CommandTextIsEmpty;
 					break;
-				case XmlDataProviderException.ErrorCodes.ConnectionStringIsEmpty:
+				case XmlDataProviderException.ErrorCodes.InvalidXmlDataInConnectionString:
 					message = CommonResources.InvalidDataInConnectionString;
 					break;
-				case XmlDataProviderException.ErrorCodes.InvalidKey:
+				case XmlDataProviderException.ErrorCodes.InvalidKeyInConnectionString:
 					message = String.Format(CommonResources.InvalidKeyInConnectionString, xmlException.Data["Key"]);
 					break;
-				case XmlDataProviderException.ErrorCodes.UnexpectedSymbol:
+				case XmlDataProviderException.ErrorCodes.UnexpectedSymbolInConnectionString:
 					message = String.Format(CommonResources.UnexpectedSymbolInConnectionString, xmlException.Data["Symbol"]);
 					break;
-				case XmlDataProviderException.ErrorCodes.UnexpectedEndOfNode:
+				case XmlDataProviderException.ErrorCodes.UnexpectedEndOfNodeInConnectionString:
 					message = CommonResources.UnexpectedEndOfNode;
 					break;
 				default:
@@ -237,7 +237,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
 			string message;
 			switch (jsonException.ErrorCode)
 			{
-				case JsonDataProviderException.ErrorCodes.InvalidJsonData:
+				case JsonDataProviderException.ErrorCodes.InvalidJson:
 					message = CommonResources.InvalidJsonData;
 					break;
 				case JsonDataProviderException.ErrorCodes.InvalidJsonPath:
@@ -246,16 +246,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
 				case JsonDataProviderException.ErrorCodes.CommandTextIsEmpty:
 					message = CommonResources.CommandTextIsEmpty;
 					break;
-				case JsonDataProviderException.ErrorCodes.JsonDataNotFound:
+				case JsonDataProviderException.ErrorCodes.JsonDataSourceNotFound:
 					message = CommonResources.JsonDataSourceNotFound;
 					break;
-				case JsonDataProviderException.ErrorCodes.ResourceNotFound:
+				case JsonDataProviderException.ErrorCodes.NoDataNoLocateDataSource:
 					message = CommonResources.NoDataNoLocateDataSource;
 					break;
-				case JsonDataProviderException.ErrorCodes.JsonDataCannotBeRead:
+				case JsonDataProviderException.ErrorCodes.JsonDataSourceIsNotAccessible:
 					message = CommonResources.JsonDataCannotBeRead;
 					break;
-				case JsonDataProviderException.ErrorCodes.InvalidKey:
+				case JsonDataProviderException.ErrorCodes.InvalidKeyInConnectionString:
 					message = String.Format(CommonResources.InvalidKeyInConnectionString, jsonException.Data["Key"]);
 					break;
 				default:
@@ -279,9 +279,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
 
 			switch (innerException.ErrorCode)
 			{
-				case JsonPathException.ErrorCodes.UnexpectedEndOfInput:
+				case JsonPathException.ErrorCodes.UnexpectedEndOfJson:
 					return CommonResources.UnexpectedEndOfJsonPath;
-				case JsonPathException.ErrorCodes.UnexpectedSymbol:
+				case JsonPathException.ErrorCodes.UnexpectedSymbolInJsonPath:
 					return GetErrorMessageForUnexpectedSymbolInJsonPath(innerException, defaultMessage);
 				default:
 					return defaultMessage;
