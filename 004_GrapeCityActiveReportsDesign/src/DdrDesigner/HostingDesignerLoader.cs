@@ -11,6 +11,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner
 {
+	// The report helpers it calls are DesignerUtilities', as in CommandProcessorService.
+	using Utils = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
 	using ReportDefinitionDesignerLoader = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerLoader;
 	internal sealed class HostingDesignerLoader : ReportDefinitionDesignerLoader, IServiceProvider
 	{
@@ -119,8 +121,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner
 					{
 						// Themes are rebuilt into a new array before clearing, because the list
 						// cannot be changed while it is being enumerated.
-						var themePaths = Report.Themes.Select(path => (ExpressionInfo)
-							UpdateThemePath(path, fullName)).ToArray();
+						var themePaths = Report.Themes.Cast<string>().Select(path => UpdateThemePath(path, fullName)).ToArray();
 						Report.Themes.Clear();
 						Report.Themes.AddRange(themePaths);
 						FlushDesignerToDocData();

@@ -17,6 +17,8 @@ using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 {
+    // The report helpers it calls are DesignerUtilities', as in CommandProcessorService.
+    using Utils = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
     using Image = System.Drawing.Image;
 	/// <summary>
 	/// Loads and sorts the toolbox item information.
@@ -51,7 +53,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
 			{
 				// Designer and toolbox attributes are attached at run time through TypeDescriptor,
 				// so this must run before HasToolboxDesigner reads them.
-				if (Attributes.TryGetValue(type, out var definedAttributes))
+				if (ComponentsDesigners.Attributes.TryGetValue(type, out var definedAttributes))
 					TypeDescriptor.AddAttributes(type, definedAttributes);
 			});
 

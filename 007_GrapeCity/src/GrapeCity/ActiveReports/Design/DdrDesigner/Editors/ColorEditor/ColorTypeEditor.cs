@@ -21,6 +21,11 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
 {
+	// Selected table and matrix rows and columns are the grid designers' components.
+	using TableColumn = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.TableColumn;
+	using TableRow = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.TableRow;
+	using MatrixColumn = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.MatrixColumn;
+	using MatrixRow = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.MatrixRow;
 	public class ColorTypeEditorWithTransparent : ColorTypeEditor
 	{
 		public ColorTypeEditorWithTransparent()
@@ -83,7 +88,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
 			var knownColor = Color.Empty;
 			// Only constant color expressions seed the drop-down; other expressions open with
 			// Color.Empty.
-			if (expression != null && expression.IsConstant && expression.ResultType == ExpressionScopeResultType.Color)
+			if (expression != null && expression.IsConstant && expression.ResultType == ExpressionResultType.String)
 			{
 				var evaluator = ReportDesignHelpers.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), context) as IExpressionEvaluatorService;
 				if (evaluator != null && !ReportDesignHelpers.IsEmptyExpression(expression))
@@ -110,8 +115,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ColorEditor
 			string themeSelectedItem = null;
 			switch (ColorDropDown.DropDown(_winFormsEditorService, theme, ref knownColor, _supportsTransparent, ref themeSelectedItem, provider, isExpression, includeDataVisualizer))
 			{
-				case ColorDropDown.Choice.No:
-					// Choice.No keeps the original: for a border color the expression is wrapped
+				case ColorDropDown.Choice.None:
+					// Choice.None keeps the original: for a border color the expression is wrapped
 					// in a new BorderColorDesigner rather than returning the incoming object.
 					return isExpression ? (isBorderColor ? new BorderColorDesigner(expression) : expression) : value;
 				case ColorDropDown.Choice.Color:
