@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using Action = System.Action;
+using ComponentCommand = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerCommands;
 
 namespace GrapeCity.ActiveReports.Design
 {

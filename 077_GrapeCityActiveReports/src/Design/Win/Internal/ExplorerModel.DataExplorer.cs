@@ -20,6 +20,7 @@ using System;
 using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Resources;
+using ComponentCommand = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerCommands;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -5,6 +5,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
+using ComponentCommand = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerCommands;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -1,3 +1,4 @@
+using ComponentCommand = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerCommands;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	using System.Collections;

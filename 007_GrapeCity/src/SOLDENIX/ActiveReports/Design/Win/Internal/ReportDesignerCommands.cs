@@ -36,10 +36,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <summary>
         /// AddSharedDataSetID and AddSlicerID come after AddEmbeddedStyleSheetID in number even
         /// though they are declared next to other add commands; a new id here needs the next unused
-        /// number, which is 13, not a gap in the sequence.
+        /// number, which is 14, not a gap in the sequence.
         /// </summary>
         internal const int AddSharedDataSetID = 11;
         internal const int AddSlicerID = 12;
+        internal const int AddDataDisplayControlID = 13;
         /// <summary>
         /// Placeholder CommandID with the all-zero GUID and id 0. It belongs to no real command
         /// group, so it does not match any command defined below.
@@ -248,6 +249,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
               DataExplorerCommandGroup, AddParameterID);
         internal static readonly CommandID DataExplorerAddSlicer = new CommandID(
               DataExplorerCommandGroup, AddSlicerID);
+        internal static readonly CommandID DataExplorerAddDataDisplayControl = new CommandID(
+              DataExplorerCommandGroup, AddDataDisplayControlID);
         internal static readonly CommandID DataExplorerAddEmbeddedImage = new CommandID(
               DataExplorerCommandGroup, AddEmbeddedImageID);
         internal static readonly CommandID DataExplorerEdit = new CommandID(
