@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Design.Resources;
+using GrapeCity.ActiveReports.Advanced.Win.Resources;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.Win.Controls;
 using GrapeCity.ActiveReports.PageReportModel;
 using System.Drawing.Drawing2D;
+using GrapeCity.ActiveReports.Advanced.Win.Resources;
 
 namespace GrapeCity.ActiveReports.Design
 {

@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Tools;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
+using GrapeCity.ActiveReports.Advanced.Win.Resources;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

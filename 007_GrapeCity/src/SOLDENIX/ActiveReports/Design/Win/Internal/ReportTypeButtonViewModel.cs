@@ -5,6 +5,7 @@ using GrapeCity.ActiveReports.ReportsCore.Configuration;
 using GrapeCity.Viewer.Common;
 using GrapeCity.Viewer.Common.Model;
 using ResourcesRpt = GrapeCity.ActiveReports.Design.Resources;
+using GrapeCity.ActiveReports.Advanced.Win.Resources;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
