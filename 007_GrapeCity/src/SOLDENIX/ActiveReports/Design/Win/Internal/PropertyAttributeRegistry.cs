@@ -34,9 +34,12 @@ using TableRow = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.Tabl
 using TableColumn = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.TableColumn;
 using MatrixRow = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.MatrixRow;
 using MatrixColumn = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.MatrixColumn;
+using BarcodeConstants = GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
+
 	internal sealed class PropertyAttributeRegistry
 	{
 		private const int DEFAULTCAPACITY = 200;
