@@ -18,9 +18,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         private readonly DesignControlFactory _ui;
         private Color _focusBorderColor = SystemColors.ControlDark;
         private Color _hoverColor = SystemColors.Control;
-        private readonly ReportTypeButton _viewModel;
+        private readonly NewReportButtonViewModel _viewModel;
 
-        internal ReportTypeButton2(ReportTypeButton viewModel, DesignControlFactory ui)
+        internal ReportTypeButton2(NewReportButtonViewModel viewModel, DesignControlFactory ui)
         {
             SetAutoSizeMode(AutoSizeMode.GrowAndShrink);
             _ui = ui;

@@ -9,10 +9,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// </summary>
     internal class ReportTypePage : BindableControl
     {
-        private ReportTypeSelector _viewModel;
+        private NewReportViewModel _viewModel;
         private System.Windows.Forms.TableLayoutPanel _tableLayoutPanel;
 
-        public ReportTypePage(ReportTypeSelector viewModel, DesignControlFactory ui) : base(ui)
+        public ReportTypePage(NewReportViewModel viewModel, DesignControlFactory ui) : base(ui)
         {
             _viewModel = viewModel;
             InitializeComponent();
