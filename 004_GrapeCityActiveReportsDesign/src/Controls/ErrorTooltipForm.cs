@@ -8,6 +8,7 @@ using System;
 using System.Drawing;
 using System.Drawing.Drawing2D;
 using System.Windows.Forms;
+using WM = GrapeCity.ActiveReports.Design.WindowMessage;
 using System.Windows.Forms.Design;
 
 namespace GrapeCity.ActiveReports.Design.Controls

@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
         public ListViewWithoutFocusCues()
         {
             // Details view with full-row selection.
-            View = View.Details;
+            View = System.Windows.Forms.View.Details;
             FullRowSelect = true;
 
             // Hide focus cues

@@ -2,6 +2,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using System;
 using System.Drawing;
 using System.Windows.Forms;
+using WM = GrapeCity.ActiveReports.Design.WindowMessage;
 
 namespace GrapeCity.ActiveReports.Design.Controls
 {

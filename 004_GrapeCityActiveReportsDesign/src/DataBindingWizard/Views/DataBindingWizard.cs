@@ -379,7 +379,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             {
                 // The title depends on the step's data source, and GetDataSetsTitle throws for any
                 // source other than the four SQL ones.
-                return new CollectionEditorBase2<QueryDesignerViewModel>(GetDataSetsTitle(dataSetsStep.DataSource), dataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryDesignerViewModel>(dataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetBase.DataSetName), false), new DataSetEditor(_ui));
+                return new CollectionEditorBase2<QueryDesignerViewModel>(GetDataSetsTitle(dataSetsStep.DataSource), dataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryDesignerViewModel>(dataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetItem.DataSetName), false), new DataSetEditor(_ui));
             }
             if (step is WizardManager.Step.ObjectDataSets objectDataSetsStep)
             {
@@ -387,7 +387,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             }
             if (step is WizardManager.Step.JsonDataSets jsonDataSetsStep)
             {
-                return new CollectionEditorBase2<QueryModel>(DataBindingWizardResources.JsonDataSetsStepTitle, jsonDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryModel>(jsonDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetBase.DataSetName), false), new DataSetQueryPanel(_ui));
+                return new CollectionEditorBase2<QueryModel>(DataBindingWizardResources.JsonDataSetsStepTitle, jsonDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryModel>(jsonDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetItem.DataSetName), false), new DataSetQueryPanel(_ui));
             }
             if (step is WizardManager.Step.ObjectConnection objectConnectionPage)
             {
@@ -395,7 +395,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             }
             if (step is WizardManager.Step.XmlDataSets xmlDataSetsStep)
             {
-                return new CollectionEditorBase2<QueryModel>(DataBindingWizardResources.XmlDataSetsStepTitle, xmlDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryModel>(xmlDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetBase.DataSetName), false), new DataSetQueryPanel(_ui));
+                return new CollectionEditorBase2<QueryModel>(DataBindingWizardResources.XmlDataSetsStepTitle, xmlDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryModel>(xmlDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetItem.DataSetName), false), new DataSetQueryPanel(_ui));
             }
             if (step is WizardManager.Step.CsvDataSets csvDataSetsStep)
             {
@@ -412,7 +412,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             if (step is WizardManager.Step.ExcelDataSets excelDataSetsStep)
             {
                 return new CollectionEditorBase2<ExcelSourceModel>(DataBindingWizardResources.ExcelDataSetsStepTitle,
-                    excelDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<ExcelSourceModel>(excelDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetBase.DataSetName), false),
+                    excelDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<ExcelSourceModel>(excelDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetItem.DataSetName), false),
                     new ExcelSourceEditor(_ui, true));
             }
             if (step is WizardManager.Step.AddDataRegion addDataRegionStep)
@@ -435,7 +435,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             if (step is WizardManager.Step.TableColumns tableColumnsGroupingStep)
             {
                 return new CollectionEditorBase2<ColumnGrouping2>(DataBindingWizardResources.TableColumnsHeader, tableColumnsGroupingStep.ViewModel.Groupings, _ui,
-                    new CollectionListAdapter<ColumnGrouping2>(tableColumnsGroupingStep.ViewModel.Groupings, _ui, nameof(ColumnGroupingBase.GroupName), false),
+                    new CollectionListAdapter<ColumnGrouping2>(tableColumnsGroupingStep.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), false),
                     new TableColumnsPanel(_ui), 230);
             }
             if (step is WizardManager.Step.TablixRowGrouping tablixRowGroupingStep)
@@ -445,12 +445,12 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             if (step is WizardManager.Step.TablixValues tablixValuesStep)
             {
                 return new CollectionEditorBase2<GroupingFieldViewModel>(DataBindingWizardResources.TablixValuesHeader,
-                    tablixValuesStep.ViewModel.Groupings, _ui, new CollectionListAdapter<GroupingFieldViewModel>(tablixValuesStep.ViewModel.Groupings, _ui, nameof(ColumnGroupingBase.GroupName), false),
+                    tablixValuesStep.ViewModel.Groupings, _ui, new CollectionListAdapter<GroupingFieldViewModel>(tablixValuesStep.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), false),
                     new TablixValuesPanel(_ui), 230);
             }
             if (step is WizardManager.Step.TablixColumnGrouping tablixColumnGroupingStep)
             {
-                return new CollectionEditorBase2<TotalGrouping>(DataBindingWizardResources.TablixColumnGroupingHeader, tablixColumnGroupingStep.ViewModel.Groupings, _ui, new CollectionListAdapter<TotalGrouping>(tablixColumnGroupingStep.ViewModel.Groupings, _ui, nameof(ColumnGroupingBase.GroupName), false),
+                return new CollectionEditorBase2<TotalGrouping>(DataBindingWizardResources.TablixColumnGroupingHeader, tablixColumnGroupingStep.ViewModel.Groupings, _ui, new CollectionListAdapter<TotalGrouping>(tablixColumnGroupingStep.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), false),
                     new TablixColumnGroupingsEditor(_ui, tablixColumnGroupingStep.ViewModel), 230);
             }
             if (step is WizardManager.Step.ChartQuery chartQueryStep)
@@ -506,7 +506,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                 DataBindingWizardResources.GroupSettingsTitle,
                 new LayoutTypePanel(step.ViewModel)), new CollectionEditorBase2<RowGrouping2>(DataBindingWizardResources.TableGroupingHeader,
                 step.ViewModel.Groupings, _ui,
-                new CollectionListAdapter<RowGrouping2>(step.ViewModel.Groupings, _ui, nameof(ColumnGroupingBase.GroupName), true),
+                new CollectionListAdapter<RowGrouping2>(step.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), true),
                 new TableGroupingsPanel(_ui, step.ViewModel),
                 230, true), _ui);
         }
@@ -521,7 +521,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                 DataBindingWizardResources.GroupSettingsTitle,
                 new SteppedRowGroupsEditor(_ui, step.ViewModel)), new CollectionEditorBase2<SteppedGrouping>(DataBindingWizardResources.TablixGroupingHeader,
                 step.ViewModel.Groupings, _ui,
-                new CollectionListAdapter<SteppedGrouping>(step.ViewModel.Groupings, _ui, nameof(ColumnGroupingBase.GroupName), true),
+                new CollectionListAdapter<SteppedGrouping>(step.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), true),
                 new TablixRowGroupingsEditor(_ui, step.ViewModel),
                 230, true), _ui);
         }

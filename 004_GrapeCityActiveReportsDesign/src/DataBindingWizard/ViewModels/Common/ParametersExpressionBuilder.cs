@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Common
             // Parameters!Name.Value so the search below can find them.
             var preparedExpression = ParametersRepresentationContext.PrepareExpression(expression, _parameters);
             var result = BuildExpressionValue(preparedExpression);
-            if (encodingParameters != EncodingParameters.None)
+            if (encodingParameters != EncodingParameters.Default)
                 result = Encode(result, encodingParameters);
             return result;
         }

@@ -14,44 +14,6 @@ using GrapeCity.ActiveReports.Win.Tools;
 #nullable disable
 namespace GrapeCity.ActiveReports.Design.Controls.JsonDataSourceEditor
 {
-	internal struct QueryParameters
-	{
-		public string Uri { get; }
-
-		public string Body { get; }
-
-		public string Method { get; }
-
-		public string Data { get; }
-
-		public Dictionary<string, string> Headers { get; }
-
-		/// <summary>
-		/// An empty header string gives no headers; otherwise it must be a flat JSON object of
-		/// string values.
-		/// </summary>
-		public QueryParameters(string uri, string method = default(string), string headersJson = default(string), string body = default(string), string data = default(string))
-			: this(uri, method, string.IsNullOrEmpty(headersJson) ? new Dictionary<string, string>() : JsonSerializer.Deserialize<Dictionary<string, string>>(headersJson), body, data)
-		{
-		}
-
-		public QueryParameters(string data)
-			: this(null, string.Empty, new Dictionary<string, string>(), string.Empty, data)
-		{
-			Data = data;
-		}
-
-		public QueryParameters(string uri, string method = default(string), Dictionary<string, string> headers = default(Dictionary<string, string>), string body = default(string), string data = null)
-		{
-			Uri = uri;
-			Body = body;
-			Method = method;
-			// A null map becomes empty so the header loop needs no null check.
-			Headers = headers ?? new Dictionary<string, string>();
-			Data = data;
-		}
-	}
-
 	internal static class JsonValidator
 	{
 		private record ValidationDescriptor(ResultType ResultType, bool IsValid);

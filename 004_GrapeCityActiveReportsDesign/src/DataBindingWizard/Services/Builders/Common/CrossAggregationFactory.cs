@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Com
 
             switch (displayType)
             {
-                case DisplayType.Value:
+                case DisplayType.Default:
                     // The plain value is the cell aggregate with no scope.
                     return "=" + firstCrossAggregateMethod;
                 case DisplayType.RowTotal:

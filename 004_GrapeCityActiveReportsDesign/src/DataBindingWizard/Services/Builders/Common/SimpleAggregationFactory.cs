@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Com
             var result = "=" + aggregationExpression;
             switch (displayType)
             {
-                case DisplayType.Value:
+                case DisplayType.Default:
                     return result;
                 case DisplayType.GrandTotal:
                     var aggregationExpressionForTotal = AggregationFactoryBase.CreateAggregationExpression(aggregationMethodName, sourceFieldName, scope);

@@ -83,7 +83,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
             // Despite its name, this flag is true when adding, removing and moving must be turned
             // off: fixed-slot plot types, or no dataset fields or no fields at all.
             var addRemoveEnabled = _readOnlyCollection || dataSetFields == null || dataSetFields.Length == 0 || allFields == null || !allFields.Any();
-            var collectionEditorAction = addRemoveEnabled ? CollectionEditorAction.None : CollectionEditorAction.AddRemoveMove;
+            var collectionEditorAction = addRemoveEnabled ? CollectionEditorAction.None : CollectionEditorAction.All;
 
             // The editor wraps _values itself, so items it adds or removes show up in
             // CountSelectedValues, GetValues and validation.
@@ -279,7 +279,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
                 if (validatable != null)
                 {
                     var result = validatable.Validate();
-                    if (result.ErrorCode != ValidationErrorCode.Valid)
+                    if (result.ErrorCode != ValidationErrorCode.None)
                     {
                         IsValid = false;
                         if (Values.SelectedItem != item)

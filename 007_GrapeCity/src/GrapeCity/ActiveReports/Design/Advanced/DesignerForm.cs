@@ -1004,10 +1004,10 @@ namespace GrapeCity.ActiveReports.Design.Advanced
 		private void InitializeComponent()
 		{
 			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(DesignerForm));
-			this.mainPanel = new GrapeCity.ActiveReports.Design.Advanced.Controls.PassThroughPanel();
+			this.mainPanel = new PassThroughPanel();
 			this.flatViewer = new GrapeCity.ActiveReports.Viewer.Win.FlatViewer();
 			this.flatScriptEditor = new GrapeCity.ActiveReports.Design.Controls.FlatScriptEditor();
-			this.designPanel = new GrapeCity.ActiveReports.Design.Advanced.Controls.PassThroughPanel();
+			this.designPanel = new PassThroughPanel();
 			this.rightSplitContainer = new System.Windows.Forms.SplitContainer();
 			this.leftSplitContainer = new System.Windows.Forms.SplitContainer();
 			this.toolBox = new GrapeCity.ActiveReports.Design.Advanced.Controls.FlatToolBox();

@@ -153,7 +153,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
         /// <param name="type">Designer report type.</param>
         public void SetToolPanel(DesignerReportType type)
         {
-            if (type == DesignerReportType.Rdlx)
+            if (type == DesignerReportType.Rdl)
             {
                 // When switching to an Rdlx report while the group editor or layer list is
                 // showing, the IsMaximized setter is used to close those panels. The setter takes
@@ -164,8 +164,8 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
                 }
             }
             // Rdlx reports have no group editor or layers list, so their buttons are hidden.
-            groupEditorBtn.Visible = type != DesignerReportType.Rdlx;
-            layersListBtn.Visible = type != DesignerReportType.Rdlx;
+            groupEditorBtn.Visible = type != DesignerReportType.Rdl;
+            layersListBtn.Visible = type != DesignerReportType.Rdl;
             // This re-syncs the toolbox with _isMaximized. That value is left unchanged when the
             // setter returns early because a panel is active.
             toolbox.Maximized = _isMaximized;

@@ -84,6 +84,54 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 
 		internal static string ReportSettingsDlg_btnCancelText => "Cancel";
 
+		internal static string CsvConnectionStringEditorForm_Text => "CSV Connection String";
+
+		internal static string CsvConnectionStringEditorForm_buttonAddColumnText => "Add";
+
+		internal static string CsvConnectionStringEditorForm_buttonCancelText => "Cancel";
+
+		internal static string CsvConnectionStringEditorForm_buttonDeleteColumnText => "Delete";
+
+		internal static string CsvConnectionStringEditorForm_buttonGetFromPreviewText => "Get From Preview";
+
+		internal static string CsvConnectionStringEditorForm_buttonOkText => "OK";
+
+		internal static string CsvConnectionStringEditorForm_buttonOpenCsvFileText => "...";
+
+		internal static string CsvConnectionStringEditorForm_checkBoxColumnsHaveHeadersText => "Columns have headers";
+
+		internal static string CsvConnectionStringEditorForm_checkBoxJoinColumnSeparatorsText => "Join column separators";
+
+		internal static string CsvConnectionStringEditorForm_checkBoxJoinRowSeparatorsText => "Join row separators";
+
+		internal static string CsvConnectionStringEditorForm_columnDataTypeHeaderText => "Data Type";
+
+		internal static string CsvConnectionStringEditorForm_columnNameHeaderText => "Name";
+
+		internal static string CsvConnectionStringEditorForm_columnWidthHeaderText => "Width";
+
+		internal static string CsvConnectionStringEditorForm_labelColumnSeparatorText => "Column separator:";
+
+		internal static string CsvConnectionStringEditorForm_labelColumnsText => "Columns:";
+
+		internal static string CsvConnectionStringEditorForm_labelDataTypeText => "Data type:";
+
+		internal static string CsvConnectionStringEditorForm_labelEncodingText => "Encoding:";
+
+		internal static string CsvConnectionStringEditorForm_labelFilePathText => "File path:";
+
+		internal static string CsvConnectionStringEditorForm_labelLocaleText => "Locale:";
+
+		internal static string CsvConnectionStringEditorForm_labelPreviewText => "Preview:";
+
+		internal static string CsvConnectionStringEditorForm_labelRowSeparatorText => "Row separator:";
+
+		internal static string CsvConnectionStringEditorForm_labelSourceText => "Source";
+
+		internal static string CsvConnectionStringEditorForm_labelStartingRowText => "Starting row:";
+
+		internal static string CsvConnectionStringEditorForm_labelTextQualifiersText => "Text qualifier:";
+
 		internal static string CsvDataSourceControl_btnBuildText => "Build...";
 
 		internal static string CsvDataSourceControl_lblConnectionStringText => "Connection String:";

@@ -230,20 +230,20 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor
 			comboBoxEncoding.DataSource = Encoding.GetEncodings()
 				.Select(a => a.GetEncoding())
 				.OrderBy(a => a.EncodingName)
-				.Select(a => new KeyValueHolder<Encoding, string>(a, a.EncodingName))
+				.Select(a => new KeyValuePair<Encoding, string>(a, a.EncodingName))
 				.ToList();
 			comboBoxEncoding.DisplayMember = "Value";
 			comboBoxEncoding.ValueMember = "Key";
 
 			comboBoxLocale.DataSource = CultureInfo.GetCultures(CultureTypes.SpecificCultures)
-				.Select(a => new KeyValueHolder<CultureInfo, string>(a, a.DisplayName))
+				.Select(a => new KeyValuePair<CultureInfo, string>(a, a.DisplayName))
 				.OrderBy(a => a.Value)
 				.ToList();
 			comboBoxLocale.DisplayMember = "Value";
 			comboBoxLocale.ValueMember = "Key";
 
 			comboBoxDataType.DataSource = Enum.GetValues(typeof(CsvDataType)).Cast<CsvDataType>()
-				.Select(a => new KeyValueHolder<CsvDataType, string>(a, GetDisplayName(a))).ToList();
+				.Select(a => new KeyValuePair<CsvDataType, string>(a, GetDisplayName(a))).ToList();
 			comboBoxDataType.DisplayMember = "Value";
 			comboBoxDataType.ValueMember = "Key";
 

@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Cha
         }
 
         /// <summary>
-        /// A blank field name gives an empty expression. The Default aggregate uses the factory's
+        /// A blank field name gives an empty expression. The None aggregate uses the factory's
         /// default expression. Any other aggregate is prefixed with "=" to make it an expression.
         /// </summary>
         internal static string GetExpressionValue(AggregateType aggregateType, string fieldName)
@@ -121,7 +121,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Cha
             }
 
             string expr;
-            if (aggregateType == AggregateType.Default)
+            if (aggregateType == AggregateType.None)
             {
                 expr = AggregationFactoryBase.CreateDefaultExpression(fieldName);
             }

@@ -28,7 +28,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Tab
         internal static void AddSortingToGroup(TableGroupingSettings groupSettings, TableGroup tableGroup)
         {
             // Default sorting adds no sort to the group, leaving the data order unchanged.
-            if (groupSettings.SortingItem.SortingType == SortingType.Default)
+            if (groupSettings.SortingItem.SortingType == SortingType.None)
             {
                 return;
             }

@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Tab
                 HeaderText = CamelCaseConverter.CamelCaseConverter.Convert(type.SourceFieldName),
                 FormatType = CommonTools.SchemaFieldTypeResolver.IsDateFieldType(type.SourceFieldType)
                     ? FormatType.Date
-                    : FormatType.NotSet,
+                    : FormatType.General,
             };
 
             return settings;
