@@ -61,7 +61,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 				{
 					l.TabIndex = 1;
 				});
-			var tlpUrl = DataWizardUiFactory.TableLayoutEditors(new ColumnStyle[] { DataWizardUiFactory.Column(125 - ViewSettings.GroupPaddings.Left), DataWizardUiFactory.ColumnPercent(), DataWizardUiFactory.ColumnAuto() },
+			var tlpUrl = DataWizardUiFactory.TableLayoutEditors(new ColumnStyle[] { DataWizardUiFactory.Column(125 - ViewSettings.GroupPaddings.Left), DataWizardUiFactory.ColumnFill(), DataWizardUiFactory.ColumnAuto() },
 				new Control[]
 				{
 					DataWizardUiFactory.Label (DataBindingWizardResources.UrlCaption),
@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 				{
 					x.TabIndex = 7;
 				});
-			var tlpMethod = DataWizardUiFactory.TableLayoutEditors(new ColumnStyle[] { DataWizardUiFactory.Column(125 - ViewSettings.GroupPaddings.Left), DataWizardUiFactory.ColumnPercent(), DataWizardUiFactory.ColumnAuto() },
+			var tlpMethod = DataWizardUiFactory.TableLayoutEditors(new ColumnStyle[] { DataWizardUiFactory.Column(125 - ViewSettings.GroupPaddings.Left), DataWizardUiFactory.ColumnFill(), DataWizardUiFactory.ColumnAuto() },
 					new Control[]
 					{
 						_getRadioButton,

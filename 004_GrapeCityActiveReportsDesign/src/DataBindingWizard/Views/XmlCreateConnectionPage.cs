@@ -61,7 +61,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 			var table = DataWizardUiFactory.TableLayoutEditors(new[]
 				{
 					DataWizardUiFactory.Column(_columnNameWidth),
-					DataWizardUiFactory.ColumnPercent(),
+					DataWizardUiFactory.ColumnFill(),
 					DataWizardUiFactory.ColumnAuto(),
 					DataWizardUiFactory.ColumnAuto()
 				},
@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 			var table = DataWizardUiFactory.TableLayoutEditors(new[]
 				{
 					DataWizardUiFactory.Column(_columnNameWidth),
-					DataWizardUiFactory.ColumnPercent(),
+					DataWizardUiFactory.ColumnFill(),
 					DataWizardUiFactory.ColumnAuto(),
 					DataWizardUiFactory.ColumnAuto()
 				},

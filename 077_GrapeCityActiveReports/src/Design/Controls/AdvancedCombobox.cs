@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Rendering.Tools;
 using GrapeCity.ActiveReports.Viewer.Win.Controls;
 using GrapeCity.ActiveReports.Viewer.Win;
+using static GrapeCity.ActiveReports.Viewer.Win.Internal.DpiScaling;
 
 namespace GrapeCity.ActiveReports.Design.Controls
 {

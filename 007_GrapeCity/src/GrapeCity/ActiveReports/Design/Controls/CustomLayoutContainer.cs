@@ -137,12 +137,12 @@ namespace GrapeCity.ActiveReports.Design.Controls
 				new ButtonInfo{Button = _previewButton, Bitmap = Images.CmdPreviewTab, Invertible = true},
 				new ButtonInfo{Button = _codeButton, Bitmap = Images.CmdCodeTab, Invertible = true},
 				new ButtonInfo{Button = _designerButton, Bitmap = Images.CmdDesignerTab, Invertible = true},
-				new ButtonInfo{Button = _showDimensionLinesButton, Bitmap = CommonResources.ShowDimensionLinesIcon, Invertible = false},
-				new ButtonInfo{Button = _emptyButton, Bitmap = CommonResources.GridEmptyIcon, Invertible = true},
-				new ButtonInfo{Button = _linesButton, Bitmap = CommonResources.GridLinesIcon, Invertible = true},
-				new ButtonInfo{Button = _dotsButton, Bitmap = CommonResources.GridDotIcon, Invertible = true},
-				new ButtonInfo{Button = _snapToGridButton, Bitmap = CommonResources.SnapToGrid, Invertible = true},
-				new ButtonInfo{Button = _snapToLinesButton, Bitmap = CommonResources.SnapToLines, Invertible = true},
+				new ButtonInfo{Button = _showDimensionLinesButton, Bitmap = DesignerResources.ShowDimensionLinesIcon_16px, Invertible = false},
+				new ButtonInfo{Button = _emptyButton, Bitmap = DesignerResources.GridEmptyIcon_16px, Invertible = true},
+				new ButtonInfo{Button = _linesButton, Bitmap = DesignerResources.GridLinesIcon_16px, Invertible = true},
+				new ButtonInfo{Button = _dotsButton, Bitmap = DesignerResources.GridDotIcon_16px, Invertible = true},
+				new ButtonInfo{Button = _snapToGridButton, Bitmap = DesignerResources.SnapToGrid_16px, Invertible = true},
+				new ButtonInfo{Button = _snapToLinesButton, Bitmap = DesignerResources.SnapToLines_16px, Invertible = true},
 				new ButtonInfo{Button = _panModeButton, Bitmap = Images.CmdMouseModePan, Invertible = false},
 				new ButtonInfo{Button = _selectModeButton, Bitmap = Images.CmdMouseModeSelect, Invertible = false}
 			});

@@ -134,7 +134,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 		{
 			toolTip.SetToolTip(backBtn, Resources.CommonResources.BackString);
 			toolTip.SetToolTip(copyBtn, Resources.CommonResources.Copy);
-			toolTip.SetToolTip(cutBtn, Resources.CommonResources.Cut);
+			toolTip.SetToolTip(cutBtn, GrapeCity.ActiveReports.Advanced.Win.Resources.AdvancedResources.Cut);
 			toolTip.SetToolTip(pasteBtn, Resources.CommonResources.Paste);
 			toolTip.SetToolTip(previewBtn, Resources.CommonResources.PreviewTooltip);
 			toolTip.SetToolTip(undoBtn, Resources.CommonResources.Undo);
@@ -312,7 +312,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 			}
 			if (_codeEditor != null)
 			{
-				((SyntaxTextSource)_codeEditor.SyntaxEditor.Source).Undo();
+				_codeEditor.SyntaxEditor.Source.Undo();
 			}
 		}
 	}

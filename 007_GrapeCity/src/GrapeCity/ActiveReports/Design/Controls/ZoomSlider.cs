@@ -54,9 +54,9 @@ namespace GrapeCity.ActiveReports.Design.Controls
 		public ZoomSlider()
 		{
 			this.InitializeComponent();
-			imageList.Images.Add("Minus", CommonResources.Minus);
-			imageList.Images.Add("Plus", CommonResources.Plus);
-			imageList.ImageSize = GrapeCity.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi(this.imageList.ImageSize);
+			imageList.Images.Add("Minus", MapUI.Minus);
+			imageList.Images.Add("Plus", MapUI.Plus);
+			imageList.ImageSize = DpiScaler.ScaleToCurrentDpi(this.imageList.ImageSize);
 		}
 
 		/// <summary>
