@@ -52,7 +52,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Csv
 
 			// Fixed-length data puts Width at column index 1, which the key filter and the parsing
 			// validation both rely on.
-			if (_viewModel.DataType == CsvDataType.FixedLength)
+			if (_viewModel.DataType == CsvDataType.Fixed)
 			{
 				var fieldWidthColumn = new DataGridViewTextBoxColumn
 				{
@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Csv
 		{
 			e.Control.KeyPress -= WidthColumn_KeyPress;
 			if (sender is DataGridView fieldsDataGridView &&
-				_viewModel.DataType == CsvDataType.FixedLength &&
+				_viewModel.DataType == CsvDataType.Fixed &&
 				fieldsDataGridView.CurrentCell.ColumnIndex == 1 &&
 				e.Control is TextBox fieldWidthColumnCell)
 			{
@@ -286,7 +286,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Csv
 		/// </summary>
 		private void FieldsDataGridView_CellParsing(object sender, DataGridViewCellParsingEventArgs e)
 		{
-			if (!(sender is DataGridView dataGridView) || _viewModel.DataType != CsvDataType.FixedLength || dataGridView.CurrentCell.ColumnIndex == -1)
+			if (!(sender is DataGridView dataGridView) || _viewModel.DataType != CsvDataType.Fixed || dataGridView.CurrentCell.ColumnIndex == -1)
 			{
 				return;
 			}

@@ -106,8 +106,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataRegion.Char
       _fieldSelector.DisplayMember = nameof( ISchemaField.Name );
       _fieldSelector.Items.Clear();
 
-      _viewModel?.With(
-        t => _fieldSelector.Items.AddRange( _fields.ToArray() ) );
+      if( _viewModel != null )
+        _fieldSelector.Items.AddRange( _fields.ToArray() );
 
       // The first field is preselected before binding; the field binding then shows the model's
       // own field.
@@ -155,7 +155,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataRegion.Char
       );
 
       // need to handle the valid state of new contants
-      _viewModel?.With( v => SetValidationError( v.IsValid ) );
+      if( _viewModel != null )
+        SetValidationError( _viewModel.IsValid );
     }
 
     /// <summary>
@@ -163,7 +164,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataRegion.Char
     /// </summary>
     private void OnCaptionChanged( object sender, System.EventArgs eventArgs )
     {
-      _viewModel?.With( viewModel => viewModel.IsValid = true );
+      if( _viewModel != null )
+        _viewModel.IsValid = true;
     }
 
     private void SetValidationError( bool isValid )

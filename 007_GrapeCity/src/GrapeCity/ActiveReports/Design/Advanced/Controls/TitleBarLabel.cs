@@ -94,9 +94,9 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
         {
             // Reports every point as transparent, so mouse input goes to the window underneath
             // instead of this label.
-            if( a.Msg == (int)Windows.WM.WM_NCHITTEST )
+            if( a.Msg == (int)WindowMessage.NCHITTEST )
             {
-                a.Result = new IntPtr( Windows.HT.HTTRANSPARENT );
+                a.Result = new IntPtr( -1 ); // HTTRANSPARENT
             }
             else
             {
