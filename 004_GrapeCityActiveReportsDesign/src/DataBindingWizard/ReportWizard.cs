@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
             var manager = services.WizardManager;
             manager.AddViewModel(newReportVm);
 
-            var form = new Views.DataBindingWizard(manager, new DesignControlFactory(serviceProvider))
+            var form = new Views.DataBindingWizard(manager, new Views.DataWizardUiFactory(serviceProvider))
             {
                 StartPosition = FormStartPosition.CenterParent,
             };

@@ -34,14 +34,14 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                 ColumnCount = 1,
                 Dock = DockStyle.Fill,
                 Padding = new Padding(0),
-                ColumnStyles = { DesignControlFactory.ColumnPercent(100) }
+                ColumnStyles = { DataWizardUiFactory.ColumnPercent(100) }
             };
             panel.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
             panel.RowStyles.Add(new RowStyle(SizeType.Absolute, 1));
             panel.RowStyles.Add(new RowStyle(SizeType.AutoSize));
             panel.Margin = new Padding(0);
             panel.Controls.Add(_mainPanel, 0, 0);
-            _helpButton = DesignControlFactory.Button(DataBindingWizardResources.HelpButtonCaption, t =>
+            _helpButton = DataWizardUiFactory.Button(DataBindingWizardResources.HelpButtonCaption, t =>
             {
                 t.Visible = true;
                 t.Click += (x, y) => Process.Start(_manager.HelpButtonLink);
@@ -49,13 +49,13 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                 t.Margin = new Padding(t.Margin.Left, t.Margin.Top, Right + 6, t.Margin.Bottom);
                 t.Dock = DockStyle.Left;
             });
-            _backButton = DesignControlFactory.Button(DataBindingWizardResources.BackButtonCaption, t =>
+            _backButton = DataWizardUiFactory.Button(DataBindingWizardResources.BackButtonCaption, t =>
                                                                                  {
                                                                                      t.Visible = false;
                                                                                      t.TabIndex = 103;
                                                                                      t.Dock = DockStyle.Left;
                                                                                  });
-            _cancelButton = DesignControlFactory.Button(GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.CancelButtonCaption, t =>
+            _cancelButton = DataWizardUiFactory.Button(GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.CancelButtonCaption, t =>
                                                                                                                       {
                                                                                                                           t.Margin = new Padding(0);
                                                                                                                           t.DialogResult = DialogResult.Cancel;
@@ -63,18 +63,18 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                                                                                                                           t.Dock = DockStyle.Left;
                                                                                                                       });
             CancelButton = _cancelButton;
-            _nextButton = DesignControlFactory.Button(DataBindingWizardResources.NextButtonCaption, t =>
+            _nextButton = DataWizardUiFactory.Button(DataBindingWizardResources.NextButtonCaption, t =>
                                                                                    {
                                                                                        t.TabIndex = 101;
                                                                                        t.Dock = DockStyle.Left;
                                                                                    });
             AcceptButton = _nextButton;
-            _finishButton = DesignControlFactory.Button(DataBindingWizardResources.FinishButtonCaption, t =>
+            _finishButton = DataWizardUiFactory.Button(DataBindingWizardResources.FinishButtonCaption, t =>
                                                                                      {
                                                                                          t.TabIndex = 102;
                                                                                          t.Dock = DockStyle.Left;
                                                                                      });
-            _testConnectionButton = DesignControlFactory.Button(DataBindingWizardResources.TestConnectionCaption, t =>
+            _testConnectionButton = DataWizardUiFactory.Button(DataBindingWizardResources.TestConnectionCaption, t =>
                                                                                               {
                                                                                                   t.Margin = new Padding(0);
                                                                                                   t.Width = 125;
@@ -82,7 +82,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                                                                                                   t.Dock = DockStyle.Left;
                                                                                                   t.Visible = false;
                                                                                               });
-            _skipAndCreateButton = DesignControlFactory.Button(DataBindingWizardResources.SkipAndCreateCaption, t =>
+            _skipAndCreateButton = DataWizardUiFactory.Button(DataBindingWizardResources.SkipAndCreateCaption, t =>
                                                                                               {
                                                                                                   t.TabIndex = 99;
                                                                                                   t.Dock = DockStyle.Left;
@@ -92,7 +92,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             _buttonsPanel = new TableLayoutPanel
                             {
                                 Height = 60,
-                                BackColor = DesignControlFactory.ButtonsPanelBackColor,
+                                BackColor = DataWizardUiFactory.ButtonsPanelBackColor,
                                 Padding = LayoutConstants.ButtonPanelPadding,
                                 Dock = DockStyle.Fill,
                                 Margin = new Padding(0),
@@ -101,19 +101,19 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                             };
 
             _buttonsPanel.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
-            _buttonsPanel.ColumnStyles.Add(DesignControlFactory.ColumnAuto());
-            _buttonsPanel.ColumnStyles.Add(DesignControlFactory.ColumnAuto());
-            _buttonsPanel.ColumnStyles.Add(DesignControlFactory.ColumnPercent(100));
-            _buttonsPanel.ColumnStyles.Add(DesignControlFactory.ColumnAuto());
-            _buttonsPanel.ColumnStyles.Add(DesignControlFactory.ColumnAuto());
-            _buttonsPanel.ColumnStyles.Add(DesignControlFactory.ColumnGap());
-            _buttonsPanel.ColumnStyles.Add(DesignControlFactory.ColumnAuto());
-            _buttonsPanel.ColumnStyles.Add(DesignControlFactory.ColumnGap());
-            _buttonsPanel.ColumnStyles.Add(DesignControlFactory.ColumnAuto());
-            _buttonsPanel.ColumnStyles.Add(DesignControlFactory.ColumnGap());
-            _buttonsPanel.ColumnStyles.Add(DesignControlFactory.ColumnAuto());
+            _buttonsPanel.ColumnStyles.Add(DataWizardUiFactory.ColumnAuto());
+            _buttonsPanel.ColumnStyles.Add(DataWizardUiFactory.ColumnAuto());
+            _buttonsPanel.ColumnStyles.Add(DataWizardUiFactory.ColumnPercent(100));
+            _buttonsPanel.ColumnStyles.Add(DataWizardUiFactory.ColumnAuto());
+            _buttonsPanel.ColumnStyles.Add(DataWizardUiFactory.ColumnAuto());
+            _buttonsPanel.ColumnStyles.Add(DataWizardUiFactory.ColumnGap());
+            _buttonsPanel.ColumnStyles.Add(DataWizardUiFactory.ColumnAuto());
+            _buttonsPanel.ColumnStyles.Add(DataWizardUiFactory.ColumnGap());
+            _buttonsPanel.ColumnStyles.Add(DataWizardUiFactory.ColumnAuto());
+            _buttonsPanel.ColumnStyles.Add(DataWizardUiFactory.ColumnGap());
+            _buttonsPanel.ColumnStyles.Add(DataWizardUiFactory.ColumnAuto());
 
-            _buttonsPanel.ColumnStyles.Insert(_backGapColumnStyleIndex, DesignControlFactory.ColumnGap());
+            _buttonsPanel.ColumnStyles.Insert(_backGapColumnStyleIndex, DataWizardUiFactory.ColumnGap());
             _buttonsPanel.Controls.Add(_helpButton, 0, 0);
             _buttonsPanel.Controls.Add(_testConnectionButton, 1, 0);
             _buttonsPanel.Controls.Add(_skipAndCreateButton, 3, 0);
@@ -121,7 +121,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             _buttonsPanel.Controls.Add(_nextButton, 7, 0);
             _buttonsPanel.Controls.Add(_finishButton, 9, 0);
             _buttonsPanel.Controls.Add(_cancelButton, 11, 0);
-            panel.Controls.Add(DesignControlFactory.HorizontalSplitter(), 0, 1);
+            panel.Controls.Add(DataWizardUiFactory.HorizontalSplitter(), 0, 1);
             panel.Controls.Add(_buttonsPanel, 0, 2);
             DockPadding.All = 0;
             FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -134,9 +134,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             ResumeLayout(true);
         }
 
-        private bool TryGetSelectedParameter(string defaultParameterName, out ParameterItem parameter)
+        private bool TryGetSelectedParameter(string defaultParameterName, out ParameterViewModel parameter)
         {
-            if (!(_manager.ActiveViewModel is ReportWizard2 source))
+            if (!(_manager.ActiveViewModel is ReportWizardViewModel source))
             {
                 throw new NotSupportedException($"{_manager.ActiveViewModel.GetType()} doesn't support this method.");
             }
@@ -144,7 +144,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             source.Parameters.DefaultParameterName = defaultParameterName;
             var viewModel = source.Parameters;
 
-            using (var dialog = new ParametersDialog(viewModel, _ui) { StartPosition = FormStartPosition.CenterParent })
+            using (var dialog = new ParametersForm(viewModel, _ui) { StartPosition = FormStartPosition.CenterParent })
             {
                 if (dialog.ShowDialog(this) == DialogResult.Cancel)
                 {

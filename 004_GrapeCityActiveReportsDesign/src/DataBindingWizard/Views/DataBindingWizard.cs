@@ -9,6 +9,21 @@ using GrapeCity.ActiveReports.Viewer.Common.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 {
+    // The wizard's own view models and pages come before the older Win.Internal family's names.
+    using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
+    using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping;
+    using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixValues;
+    using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Chart;
+    using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Common;
+    using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Common.GeneralSettingsPage;
+    using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.TableGrouping;
+    using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Grouping;
+    using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Grouping.Table;
+    using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Grouping.Tablix;
+    using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataRegion.Chart;
+    using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataRegion.Chart.GaugeChart;
+    using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataRegion.AIBased;
+    using GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Csv;
     using SteppedGrouping = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixRowGroupingViewModel;
     using RowGrouping2 = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TableGroupingViewModel;
     using WizardManager = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardManager;
@@ -19,7 +34,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
     partial class DataBindingWizard : Form
     {
         private readonly IWizardManager _manager;
-        private readonly DesignControlFactory _ui;
+        private readonly DataWizardUiFactory _ui;
         private Button _helpButton;
         private Button _backButton;
         private Button _skipAndCreateButton;
@@ -41,7 +56,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
         /// </summary>
         private int _backGapColumnStyleIndex;
 
-        public DataBindingWizard(IWizardManager manager, DesignControlFactory ui)
+        public DataBindingWizard(IWizardManager manager, DataWizardUiFactory ui)
         {
             _manager = manager;
             _ui = ui;
@@ -74,7 +89,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                                                                                             // A visible Back gets a fixed gap before it. A
                                                                                             // hidden Back gets an auto column, which collapses
                                                                                             // to zero width.
-                                                                                            var newColumnStyle = visible ? DesignControlFactory.ColumnGap() : DesignControlFactory.ColumnAuto();
+                                                                                            var newColumnStyle = visible ? DataWizardUiFactory.ColumnGap() : DataWizardUiFactory.ColumnAuto();
                                                                                             _buttonsPanel.ColumnStyles.Insert(_backGapColumnStyleIndex, newColumnStyle);
                                                                                             button.Visible = visible;
                                                                                         }),
@@ -141,10 +156,10 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                                                                                 }),
                                    this.Bind(_manager, m => m.CurrentFinishState, (w, finish) =>
                                                                                   {
-                                                                                      // NoActionRequested is ignored so the value read
+                                                                                      // Unknown is ignored so the value read
                                                                                       // when the binding is first made does not close the
                                                                                       // dialog.
-                                                                                      if (finish == WizardManager.FinishState.NoActionRequested)
+                                                                                      if (finish == WizardManager.FinishState.Unknown)
                                                                                           return;
                                                                                       // Setting DialogResult on a modal form closes it, so
                                                                                       // any other finish state ends the wizard with OK.
@@ -177,12 +192,12 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                                                                                          // A null message means there is nothing to show.
                                                                                          if (!message.HasValue)
                                                                                              return;
-                                                                                         // Errors go to the modal ErrorDialog with its
+                                                                                         // Errors go to the modal ErrorForm with its
                                                                                          // details. Every other message type is shown as an
                                                                                          // information box with the success title.
                                                                                          if (message.Value.Type == InfoPanelMessageType.Error)
                                                                                          {
-                                                                                             using (var infoDialog = new ErrorDialog(message.Value.ErrorType, message.Value.Message, message.Value.Details) { StartPosition = FormStartPosition.CenterParent })
+                                                                                             using (var infoDialog = new ErrorForm(message.Value.ErrorType, message.Value.Message, message.Value.Details) { StartPosition = FormStartPosition.CenterParent })
                                                                                              {
                                                                                                  infoDialog.ShowDialog(window);
                                                                                              }
@@ -198,10 +213,10 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
         private void BindToViewModel()
         {
             // Runs on every active view model change. The previous bindings are dropped first, and
-            // when the new view model is not a ReportWizard2 none are made, so the test-connection
+            // when the new view model is not a report wizard none are made, so the test-connection
             // button is then left unbound.
             ClearViewModelBindings();
-            var viewModel = _manager.ActiveViewModel as ReportWizard2;
+            var viewModel = _manager.ActiveViewModel as ReportWizardViewModel;
             if (viewModel == null)
                 return;
             // The view model asks the form to pick a parameter. The setter is called only when a
@@ -213,17 +228,17 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                                              // The parameter is passed as both its plain name and
                                              // its UI representation, which is built from the name
                                              // with the substitutor pattern.
-                                             setter(new ParameterInfo2(parameter.Name, string.Format(ParameterSubstitutor.UIRepresentationParameterPattern, parameter.Name)));
+                                             setter(new ViewModels.ParameterInfo(parameter.Name, string.Format(ViewModels.Common.ParameterSubstitutionService.UIRepresentationParameterPattern, parameter.Name)));
                                          }
                                      };
 
             // The view model hands over its option collection and a title, and the form edits a
-            // copy through AdvancedOptionsModel.
+            // copy of it.
             viewModel.AdvancedOptions = (options, title) =>
                                          {
-                                             using (var editor = new AdvancedOptionsModel(options))
+                                             using (var editor = new ConnectionStringKeysViewModel(options))
                                              {
-                                                 using (var panel = new AdvancedOptionsDialog(editor, _ui) { Text = title, StartPosition = FormStartPosition.CenterParent })
+                                                 using (var panel = new AdvancedOptionsForm(editor, _ui) { Text = title, StartPosition = FormStartPosition.CenterParent })
                                                  {
                                                      // Anything other than OK leaves the original options
                                                      // untouched.
@@ -323,110 +338,110 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
         {
             if (step is WizardManager.Step.NewReport newReportPage)
             {
-                return new ReportTypePage(newReportPage.ViewModel, _ui);
+                return new NewReportControl(newReportPage.ViewModel, _ui);
             }
             if (step is WizardManager.Step.SampleReportStep sampleReportStep)
             {
-                return new SampleReportStep(sampleReportStep.ViewModel, _ui, _buttonsPanel);
+                return new SampleReportPage(sampleReportStep.ViewModel, _ui, _buttonsPanel);
             }
             if (step is WizardManager.Step.PageSettingsStep pageSettingsStep)
             {
-                // Only a ReportWizard2 building an RDL dashboard gets PageSettingsPanel. Every
-                // other case, including a different active view model, gets PageSettingsView.
-                var viewModel = _manager.ActiveViewModel as ReportWizard2;
+                // Only a report wizard building an RDL dashboard gets the dashboard page. Every
+                // other case, including a different active view model, gets the common page.
+                var viewModel = _manager.ActiveViewModel as ReportWizardViewModel;
                 if (viewModel?.Model.ReportType == ReportWizardReportType.RdlDashboard)
                 {
-                    return new PageSettingsPanel(pageSettingsStep.ViewModel, _ui);
+                    return new DashboardPageSettingsPage(pageSettingsStep.ViewModel, _ui);
                 }
 
-                return new PageSettingsView(pageSettingsStep.ViewModel, _ui);
+                return new CommonPageSettingsPage(pageSettingsStep.ViewModel, _ui);
             }
             if (step is WizardManager.Step.DataSource dataSourcePageS)
             {
-                return new DataSourceSelectionPage(dataSourcePageS.ViewModel, _ui);
+                return new DataSourcePage(dataSourcePageS.ViewModel, _ui);
             }
-            // Each SQL provider shares the connection-string chooser, paired with its own
-            // connection panel built from the step's data source view model.
+            // Each SQL provider shares the connection page, paired with its own connection panel
+            // built from the step's data source view model.
             if (step is WizardManager.Step.SqlConnection<MsSqlConnectionViewModel> mssqlsConnectionPage)
             {
-                return new ConnectionStringChooser<SqlServerConnectionModel>(mssqlsConnectionPage.ViewModel, _ui, DataBindingWizardResources.MSSQLConnectionTitle, new MsSqlConnectionPanel(mssqlsConnectionPage.ViewModel.DataSourceViewModel, _ui));
+                return new ConnectionPage<MsSqlConnectionViewModel>(mssqlsConnectionPage.ViewModel, _ui, DataBindingWizardResources.MSSQLConnectionTitle, new MsSqlCreateConnectionPage(mssqlsConnectionPage.ViewModel.DataSourceViewModel, _ui));
             }
             if (step is WizardManager.Step.SqlConnection<PgSqlConnectionViewModel> pgsqlConnectionPage)
             {
-                return new ConnectionStringChooser<PostgreSqlConnectionModel>(pgsqlConnectionPage.ViewModel, _ui, DataBindingWizardResources.PostgreSQLConnectionTitle, new PgSqlConnectionPanel(pgsqlConnectionPage.ViewModel.DataSourceViewModel, _ui));
+                return new ConnectionPage<PgSqlConnectionViewModel>(pgsqlConnectionPage.ViewModel, _ui, DataBindingWizardResources.PostgreSQLConnectionTitle, new PgSqlCreateConnectionControl(pgsqlConnectionPage.ViewModel.DataSourceViewModel, _ui));
             }
             if (step is WizardManager.Step.SqlConnection<SqliteConnectionViewModel> sqlitesConnectionPage)
             {
-                return new ConnectionStringChooser<SqliteConnectionViewModel>(sqlitesConnectionPage.ViewModel, _ui, DataBindingWizardResources.SQLiteConnectionTitle, new SqliteConnectionPanel(sqlitesConnectionPage.ViewModel.DataSourceViewModel, _ui));
+                return new ConnectionPage<SqliteConnectionViewModel>(sqlitesConnectionPage.ViewModel, _ui, DataBindingWizardResources.SQLiteConnectionTitle, new SqliteCreateConnectionPage(sqlitesConnectionPage.ViewModel.DataSourceViewModel, _ui));
             }
             if (step is WizardManager.Step.SqlConnection<MySqlConnectionViewModel> mysqlsConnectionPage)
             {
-                return new ConnectionStringChooser<MySqlConnectionModel>(mysqlsConnectionPage.ViewModel, _ui, DataBindingWizardResources.MySqlConnectionTitle, new MySqlConnectionPanel(mysqlsConnectionPage.ViewModel.DataSourceViewModel, _ui));
+                return new ConnectionPage<MySqlConnectionViewModel>(mysqlsConnectionPage.ViewModel, _ui, DataBindingWizardResources.MySqlConnectionTitle, new MySqlCreateConnectionControl(mysqlsConnectionPage.ViewModel.DataSourceViewModel, _ui));
             }
             if (step is WizardManager.Step.XmlConnection xmlConnectionPage)
             {
-                return new XmlConnectionPanel(xmlConnectionPage.ViewModel, _ui);
+                return new XMLCreateConnectionPage(xmlConnectionPage.ViewModel, _ui);
             }
             if (step is WizardManager.Step.CsvConnection csvConnectionPage)
             {
-                return new CsvConnectionPanel(csvConnectionPage.ViewModel, _ui);
+                return new CsvCreateConnectionPage(csvConnectionPage.ViewModel, _ui);
             }
             if (step is WizardManager.Step.JsonConnection jsonConnectionPage)
             {
-                return new JsonPathEditor(jsonConnectionPage.ViewModel, _ui);
+                return new JsonCreateConnectionPage(jsonConnectionPage.ViewModel, _ui);
             }
             if (step is WizardManager.Step.SqlDataSets dataSetsStep)
             {
                 // The title depends on the step's data source, and GetDataSetsTitle throws for any
                 // source other than the four SQL ones.
-                return new CollectionEditorBase2<QueryDesignerViewModel>(GetDataSetsTitle(dataSetsStep.DataSource), dataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryDesignerViewModel>(dataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetItem.DataSetName), false), new DataSetEditor(_ui));
+                return new CollectionItemsPage<SqlDataSetViewModel>(GetDataSetsTitle(dataSetsStep.DataSource), dataSetsStep.ViewModel.DataSets, _ui, new CollectionItemsPanel<SqlDataSetViewModel>(dataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetViewModel.DataSetName), false), new SqlDataSetPanel(_ui));
             }
             if (step is WizardManager.Step.ObjectDataSets objectDataSetsStep)
             {
-                return new DataClassSelectionPage(objectDataSetsStep.ViewModel,_ui);
+                return new CreateObjectDatasetPage(objectDataSetsStep.ViewModel, _ui);
             }
             if (step is WizardManager.Step.JsonDataSets jsonDataSetsStep)
             {
-                return new CollectionEditorBase2<QueryModel>(DataBindingWizardResources.JsonDataSetsStepTitle, jsonDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryModel>(jsonDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetItem.DataSetName), false), new DataSetQueryPanel(_ui));
+                return new CollectionItemsPage<TreeQueryViewModelXml>(DataBindingWizardResources.JsonDataSetsStepTitle, jsonDataSetsStep.ViewModel.DataSets, _ui, new CollectionItemsPanel<TreeQueryViewModelXml>(jsonDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetViewModel.DataSetName), false), new JsonXmlDataSetControl(_ui));
             }
             if (step is WizardManager.Step.ObjectConnection objectConnectionPage)
             {
-                return new AssemblySelectionPage(objectConnectionPage.ViewModel, _ui);
+                return new ObjectCreateConnectionPage(objectConnectionPage.ViewModel, _ui);
             }
             if (step is WizardManager.Step.XmlDataSets xmlDataSetsStep)
             {
-                return new CollectionEditorBase2<QueryModel>(DataBindingWizardResources.XmlDataSetsStepTitle, xmlDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<QueryModel>(xmlDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetItem.DataSetName), false), new DataSetQueryPanel(_ui));
+                return new CollectionItemsPage<TreeQueryViewModelXml>(DataBindingWizardResources.XmlDataSetsStepTitle, xmlDataSetsStep.ViewModel.DataSets, _ui, new CollectionItemsPanel<TreeQueryViewModelXml>(xmlDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetViewModel.DataSetName), false), new JsonXmlDataSetControl(_ui));
             }
             if (step is WizardManager.Step.CsvDataSets csvDataSetsStep)
             {
-                return new CsvDataSourceEditorControl(_ui, csvDataSetsStep.ViewModel);
+                return new CsvCreateDataSetPage(_ui, csvDataSetsStep.ViewModel);
             }
             if (step is WizardManager.Step.WebApiConnection wepApiConnectionStep)
             {
-                return new WebApiConnectionPanel(wepApiConnectionStep.ViewModel, _ui);
+                return new WebApiCreateConnectionPage(wepApiConnectionStep.ViewModel, _ui);
             }
             if (step is WizardManager.Step.ExcelConnection excelConnectionStep)
             {
-                return new ExcelConnectionControl(excelConnectionStep.ViewModel, _ui);
+                return new ExcelCreateConnectionPage(excelConnectionStep.ViewModel, _ui);
             }
             if (step is WizardManager.Step.ExcelDataSets excelDataSetsStep)
             {
-                return new CollectionEditorBase2<ExcelSourceModel>(DataBindingWizardResources.ExcelDataSetsStepTitle,
-                    excelDataSetsStep.ViewModel.DataSets, _ui, new CollectionListAdapter<ExcelSourceModel>(excelDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetItem.DataSetName), false),
-                    new ExcelSourceEditor(_ui, true));
+                return new CollectionItemsPage<ExcelDataSetViewModel>(DataBindingWizardResources.ExcelDataSetsStepTitle,
+                    excelDataSetsStep.ViewModel.DataSets, _ui, new CollectionItemsPanel<ExcelDataSetViewModel>(excelDataSetsStep.ViewModel.DataSets, _ui, nameof(DataSetViewModel.DataSetName), false),
+                    new ExcelDataSetControl(_ui, true));
             }
             if (step is WizardManager.Step.AddDataRegion addDataRegionStep)
             {
-                return new DataRegionSelectionPanel(addDataRegionStep.ViewModel, _ui);
+                return new AddDataRegionPage(addDataRegionStep.ViewModel, _ui);
             }
             if (step is WizardManager.Step.TableFields tableFieldsStep)
             {
-                return new FieldSelector(tableFieldsStep.ViewModel, _ui,
+                return new FieldsPage(tableFieldsStep.ViewModel, _ui,
                     DataBindingWizardResources.TableFieldsSelectDescription);
             }
             if (step is WizardManager.Step.TablixFields tablixFieldsStep)
             {
-                return new FieldSelector(tablixFieldsStep.ViewModel, _ui, DataBindingWizardResources.TablixFieldsSelectDescription);
+                return new FieldsPage(tablixFieldsStep.ViewModel, _ui, DataBindingWizardResources.TablixFieldsSelectDescription);
             }
             if (step is WizardManager.Step.TableGrouping tableGroupingStep)
             {
@@ -434,9 +449,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             }
             if (step is WizardManager.Step.TableColumns tableColumnsGroupingStep)
             {
-                return new CollectionEditorBase2<ColumnGrouping2>(DataBindingWizardResources.TableColumnsHeader, tableColumnsGroupingStep.ViewModel.Groupings, _ui,
-                    new CollectionListAdapter<ColumnGrouping2>(tableColumnsGroupingStep.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), false),
-                    new TableColumnsPanel(_ui), 230);
+                return new CollectionItemsPage<TableColumnViewModel>(DataBindingWizardResources.TableColumnsHeader, tableColumnsGroupingStep.ViewModel.Groupings, _ui,
+                    new CollectionItemsPanel<TableColumnViewModel>(tableColumnsGroupingStep.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), false),
+                    new TableColumnsControl(_ui), 230);
             }
             if (step is WizardManager.Step.TablixRowGrouping tablixRowGroupingStep)
             {
@@ -444,38 +459,38 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             }
             if (step is WizardManager.Step.TablixValues tablixValuesStep)
             {
-                return new CollectionEditorBase2<GroupingFieldViewModel>(DataBindingWizardResources.TablixValuesHeader,
-                    tablixValuesStep.ViewModel.Groupings, _ui, new CollectionListAdapter<GroupingFieldViewModel>(tablixValuesStep.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), false),
-                    new TablixValuesPanel(_ui), 230);
+                return new CollectionItemsPage<TablixValueViewModel>(DataBindingWizardResources.TablixValuesHeader,
+                    tablixValuesStep.ViewModel.Groupings, _ui, new CollectionItemsPanel<TablixValueViewModel>(tablixValuesStep.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), false),
+                    new TablixValuesControl(_ui), 230);
             }
             if (step is WizardManager.Step.TablixColumnGrouping tablixColumnGroupingStep)
             {
-                return new CollectionEditorBase2<TotalGrouping>(DataBindingWizardResources.TablixColumnGroupingHeader, tablixColumnGroupingStep.ViewModel.Groupings, _ui, new CollectionListAdapter<TotalGrouping>(tablixColumnGroupingStep.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), false),
-                    new TablixColumnGroupingsEditor(_ui, tablixColumnGroupingStep.ViewModel), 230);
+                return new CollectionItemsPage<TablixColumnGroupingViewModel>(DataBindingWizardResources.TablixColumnGroupingHeader, tablixColumnGroupingStep.ViewModel.Groupings, _ui, new CollectionItemsPanel<TablixColumnGroupingViewModel>(tablixColumnGroupingStep.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), false),
+                    new TablixColumnGroupingControl(_ui, tablixColumnGroupingStep.ViewModel), 230);
             }
             if (step is WizardManager.Step.ChartQuery chartQueryStep)
             {
-                return new ChartQueryPanel(chartQueryStep.ViewModel, _manager.NextCmd, _ui);
+                return new ChartQueryPage(chartQueryStep.ViewModel, _manager.NextCmd, _ui);
             }
-            // Scatter values use field ranges, other charts single values. The two closed generic
-            // types are distinct, so the order of these checks does not matter.
-            if (step is WizardManager.Step.ChartValues<ChartValueList<FieldRangeViewModel>> scatterChartValuesStep)
+            // Scatter values use start and end values, other charts single values. The two closed
+            // generic types are distinct, so the order of these checks does not matter.
+            if (step is WizardManager.Step.ChartValues<ChartValuesViewModel<ChartStartEndValueViewModel>> scatterChartValuesStep)
             {
-                // The active view model must be a ChartWizard here, otherwise the cast throws
-                // InvalidCastException. The plot type is handed to the editor.
-                return new ChartValuesEditor<FieldRangeViewModel>(scatterChartValuesStep.ViewModel, _ui, ((ChartWizard)_manager.ActiveViewModel).Model.PlotType);
+                // The active view model must be the chart wizard here, otherwise the cast throws
+                // InvalidCastException. The plot type is handed to the page.
+                return new ChartValuesPage<ChartStartEndValueViewModel>(scatterChartValuesStep.ViewModel, _ui, ((ChartWizardViewModel)_manager.ActiveViewModel).Model.PlotType);
             }
-            if (step is WizardManager.Step.ChartValues<ChartValueList<ChartValueViewModel>> chartValuesStep)
+            if (step is WizardManager.Step.ChartValues<ChartValuesViewModel<ChartSimpleValueViewModel>> chartValuesStep)
             {
-                return new ChartValuesEditor<ChartValueViewModel>(chartValuesStep.ViewModel, _ui, ((ChartWizard)_manager.ActiveViewModel).Model.PlotType);
+                return new ChartValuesPage<ChartSimpleValueViewModel>(chartValuesStep.ViewModel, _ui, ((ChartWizardViewModel)_manager.ActiveViewModel).Model.PlotType);
             }
             if (step is WizardManager.Step.ChartDataGroupings chartDataGroupingsStep)
             {
-                return new ChartGroupingsPanel(chartDataGroupingsStep.ViewModel, _ui);
+                return new ChartDataGroupingsPage(chartDataGroupingsStep.ViewModel, _ui);
             }
             if (step is WizardManager.Step.GaugeRanges gaugeRangesStep)
             {
-                return new GaugeChartRangesEditor(gaugeRangesStep.ViewModel, _ui);
+                return new GaugeRangesPage(gaugeRangesStep.ViewModel, _ui);
             }
             if (step is WizardManager.Step.ReportColors reportColorsStep)
             {
@@ -483,11 +498,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             }
             if (step is WizardManager.Step.AISettings aiSettingsStep)
             {
-                return new FieldSelector(aiSettingsStep.ViewModel, _ui, DataBindingWizardResources.AISettingsSelectDescription);
+                return new FieldsPage(aiSettingsStep.ViewModel, _ui, DataBindingWizardResources.AISettingsSelectDescription);
             }
             if (step is WizardManager.Step.AIDataRegionsSelector dataRegionsStep)
             {
-                return new AIDataRegionsPanel(_ui, dataRegionsStep.ViewModel);
+                return new AIDataRegionsSelectorPage(_ui, dataRegionsStep.ViewModel);
             }
             if (step is WizardManager.Step.ReportFromImage reportFromImagePage)
             {
@@ -500,14 +515,14 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
         /// The table grouping page pairs a general-settings section holding the layout type with an
         /// editor for the row groupings.
         /// </summary>
-        private PageSettingsEditor<RowGrouping2> CreateTableGroupingsPage(WizardManager.Step.TableGrouping step)
+        private GeneralSectionCollectionPage<RowGrouping2> CreateTableGroupingsPage(WizardManager.Step.TableGrouping step)
         {
-            return new PageSettingsEditor<RowGrouping2>(new GeneralPageSettings(DataBindingWizardResources.GeneralSettingsTitle,
+            return new GeneralSectionCollectionPage<RowGrouping2>(new GeneralPageSettings(DataBindingWizardResources.GeneralSettingsTitle,
                 DataBindingWizardResources.GroupSettingsTitle,
-                new LayoutTypePanel(step.ViewModel)), new CollectionEditorBase2<RowGrouping2>(DataBindingWizardResources.TableGroupingHeader,
+                new TableGroupingGeneralSettings(step.ViewModel)), new CollectionItemsPage<RowGrouping2>(DataBindingWizardResources.TableGroupingHeader,
                 step.ViewModel.Groupings, _ui,
-                new CollectionListAdapter<RowGrouping2>(step.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), true),
-                new TableGroupingsPanel(_ui, step.ViewModel),
+                new CollectionItemsPanel<RowGrouping2>(step.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), true),
+                new TableGroupingControl(_ui, step.ViewModel),
                 230, true), _ui);
         }
 
@@ -515,14 +530,14 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
         /// Same shape as the table grouping page, with stepped row groups in place of the layout
         /// type.
         /// </summary>
-        private PageSettingsEditor<SteppedGrouping> CreateTablixRowGroupingPage(WizardManager.Step.TablixRowGrouping step)
+        private GeneralSectionCollectionPage<SteppedGrouping> CreateTablixRowGroupingPage(WizardManager.Step.TablixRowGrouping step)
         {
-            return new PageSettingsEditor<SteppedGrouping>(new GeneralPageSettings(DataBindingWizardResources.GeneralSettingsTitle,
+            return new GeneralSectionCollectionPage<SteppedGrouping>(new GeneralPageSettings(DataBindingWizardResources.GeneralSettingsTitle,
                 DataBindingWizardResources.GroupSettingsTitle,
-                new SteppedRowGroupsEditor(_ui, step.ViewModel)), new CollectionEditorBase2<SteppedGrouping>(DataBindingWizardResources.TablixGroupingHeader,
+                new TablixRowGroupingGeneralSettings(_ui, step.ViewModel)), new CollectionItemsPage<SteppedGrouping>(DataBindingWizardResources.TablixGroupingHeader,
                 step.ViewModel.Groupings, _ui,
-                new CollectionListAdapter<SteppedGrouping>(step.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), true),
-                new TablixRowGroupingsEditor(_ui, step.ViewModel),
+                new CollectionItemsPanel<SteppedGrouping>(step.ViewModel.Groupings, _ui, nameof(ViewModels.Grouping.GroupingBaseViewModel.GroupName), true),
+                new TablixRowGroupingControl(_ui, step.ViewModel),
                 230, true), _ui);
         }
 
