@@ -352,7 +352,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
                     report.DataSets.Select(ds => ds.Name).ToList(),
                     modelDataSet.DataSetName,
                     "DataSet",
-                    allowEmpty: true);
+                    true);
                 var dataSet = new PageReportModel.DataSet
                 {
                     Query = new Query
@@ -371,7 +371,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
                 modelDataSet.QueryParameters?.ForEach(p => dataSet.Query.QueryParameters.Add(p));
 
                 report.DataSets.Add(dataSet);
-                dataSet.Fields.AddRange(modelDataSet.Fields.Select(x => new PageReportModel.Field(x.Name, x.DataField)));
+                dataSet.Fields.AddRange(modelDataSet.Fields.Select(x => new PageReportModel.Field(x.Name, x.DataField, null)));
                 dataSetsList.Add((modelDataSet, dataSet));
             }
 
@@ -403,7 +403,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
                     .Where(x => x != null);
                 foreach (var field in nestedFields)
                 {
-                    dataSet.Fields.Add(new PageReportModel.Field(field.Name, field.DataField));
+                    dataSet.Fields.Add(new PageReportModel.Field(field.Name, field.DataField, null));
                 }
 
                 DataSetUtils.CreateChildDataSets(

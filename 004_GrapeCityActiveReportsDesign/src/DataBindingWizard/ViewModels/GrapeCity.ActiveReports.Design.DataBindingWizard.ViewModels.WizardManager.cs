@@ -219,7 +219,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
             if (CurrentStep?.ViewModel is IValidatable validatable)
             {
                 var validationResult = validatable.Validate();
-                if (validationResult.ErrorCode != DesignerValidationResult.Success)
+                if (validationResult.ErrorCode != ValidationErrorCode.None)
                 {
                     ShowError(validationResult.Title, validationResult.Header, validationResult.Message);
                     return false;
@@ -719,7 +719,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
             {
                 return new Step.SqlConnection<MsSqlConnectionViewModel>(
                     new SelectConnectionPageViewModel<MsSqlConnectionViewModel>(
-                        new MsSqlConnectionViewModel(ConnectionStringBuilderFactory.Create("SQL"), setParameter, advancedOptions, parameters),
+                        new MsSqlConnectionViewModel(GrapeCity.ActiveReports.Design.Win.Internal.ConnectionStringBuilderFactory.Create("SQL"), setParameter, advancedOptions, parameters),
                         wizardService,
                         settingsAllowsStringsFromConfig), DataSourceDescriptor.MSSQLServer, parameters);
             }

@@ -144,9 +144,10 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 
 		/// <summary>
 		/// Options are passed only when the renderer accepts options of type T; otherwise they are
-		/// silently dropped.
+		/// silently dropped. The preview is redrawn only when asked (callers that render the bitmap
+		/// themselves leave it).
 		/// </summary>
-		public void ConfigureRenderer<T>(T options, bool updatePreview)
+		public void ConfigureRenderer<T>(T options, bool updatePreview = false)
 		{
 			if (_previewRenderer is IConfigurablePreviewRenderer<T> renderer)
 				renderer.Setup(options);

@@ -567,7 +567,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
                 ConnectionProperties = new ConnectionProperties
                 {
                     ConnectString = (ExpressionInfo)(!string.IsNullOrEmpty(Model.ConnectionName) ? Model.ConnectionName : Model.ConnectionString),
-                    ConnectStringType = !string.IsNullOrEmpty(Model.ConnectionName) ? GrapeCity.ActiveReports.PageReportModel.ConnectStringType.Ssrs : GrapeCity.ActiveReports.PageReportModel.ConnectStringType.Text,
+                    ConnectStringType = !string.IsNullOrEmpty(Model.ConnectionName) ? GrapeCity.ActiveReports.PageReportModel.ConnectStringType.SharedDataSource : GrapeCity.ActiveReports.PageReportModel.ConnectStringType.NotEncrypted,
                     DataProvider = Model.DataSource.DataSourceDescriptor.Provider,
                     IntegratedSecurity = Model.IsIntegratedSecurity
                 }

@@ -91,7 +91,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
             // CustomData.DataSetParameters.
             if (ReportItem.CustomData == null)
             {
-                ReportItem.CustomData = new CustomData();
+                ReportItem.CustomData = new PageReportModel.CustomData();
             }
             Parameters = new ParameterItemList(ReportItem.CustomData.DataSetParameters, component);
             // Guarantees that DataRowGroupings[0] exists. The series value, the grouping

@@ -22,16 +22,14 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
 
         internal static void ClearCache(IAIDataRegionsCache cache, FieldsSettingsModel schemaFields, bool useCache)
         {
-            // Only the three builder types for this dataset and data source are removed; entries
-            // for other datasets stay.
+            // The entries of every builder type for this dataset and data source are removed;
+            // entries for other datasets stay.
             if ((cache == null) || useCache || cache.IsEmpty())
             {
                 return;
             }
 
-            cache.Remove(schemaFields.DataSetName, schemaFields.DataSourceName, DataRegionBuilderType.FewFields);
-            cache.Remove(schemaFields.DataSetName, schemaFields.DataSourceName, DataRegionBuilderType.ManyFields);
-            cache.Remove(schemaFields.DataSetName, schemaFields.DataSourceName, DataRegionBuilderType.Generic);
+            cache.Remove(schemaFields.DataSetName, schemaFields.DataSourceName);
         }
 
         internal static void UpdateCache(BaseResult dataRegionsResult, FieldsSettingsModel fields, IAIDataRegionsCache cache)

@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
         {
             var renderOptions = new AIBasedWizardPreviewOptions(
                 _services.GetService(typeof(System.ComponentModel.Design.IDesignerHost)) as System.ComponentModel.Design.IDesignerHost,
-                descriptor);
+                descriptor, null);
             _colorsViewModel.ConfigureRenderer(renderOptions);
         }
         private void InitializeDefaults(ReportItemDescriptor wizardBaseModel, Services.IReportColorsProvider reportColorsProvider)
