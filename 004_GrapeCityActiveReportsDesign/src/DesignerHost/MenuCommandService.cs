@@ -22,6 +22,8 @@ using CommonResources = GrapeCity.ActiveReports.Design.Resources.CommonResources
 using ToolbarIcons = GrapeCity.ActiveReports.Design.Win.Internal.ToolbarIcons;
 using Icon = GrapeCity.ActiveReports.Design.Win.Internal.Icon;
 using CommandIcons = GrapeCity.ActiveReports.Design.Win.Internal.CommandIcons;
+using DdrCommands = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerCommands;
+using CommandConstants = GrapeCity.ActiveReports.Design.Win.Internal.UIContexts;
 
 namespace GrapeCity.ActiveReports.Design.DesignerHost
 {

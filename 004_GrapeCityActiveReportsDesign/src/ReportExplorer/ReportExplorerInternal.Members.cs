@@ -18,6 +18,15 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 	{
 		internal ExplorerTreeControl explorer;
 		private ExplorerModel _model;
+		private ReportTypeChangingContext _reportTypeChangingContext;
+
+		private struct ReportTypeChangingContext
+		{
+			public bool ReportTypeChangingInProgress;
+			public bool UpdateRequested;
+			public bool Enabled;
+			public bool ContentsVisible;
+		}
 
 		/// <summary>
 		/// Returns the collection of properties of the colorable elements of the control.

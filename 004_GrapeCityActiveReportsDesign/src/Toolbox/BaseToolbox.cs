@@ -16,6 +16,11 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 	/// </summary>
 	public abstract partial class BaseToolbox : GroupListbar, IToolboxService, ISelectableToolbox
 	{
+		// The surface whose cursor follows the selected tool, and the host the Designer hands in.
+		private Control _designSurface;
+
+		internal IDesignerHost DesignerHost { get; set; }
+
 		internal BaseToolbox()
 		{
 		}
@@ -438,7 +443,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 				Type type = toolboxItem.GetType(this.DesignerHost);
 				if (type != null)
 				{
-					toolType = DesignerHelper.GetDisplayNameForType(type);
+					toolType = DesignerUtilities.GetDisplayNameForType(type);
 				}
 			}
 

@@ -52,17 +52,17 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
 			var provider = new HoverToolButton
 			{
 				Text = toolboxItem.DisplayName,
-				Image = toolboxItem.Bitmap.ScaleToCurrentDpi(toolboxItem.Bitmap.Size),
+				Image = DpiScaler.ScaleToCurrentDpi(toolboxItem.Bitmap, toolboxItem.Bitmap.Size),
 				ButtonStyle = ButtonStyle.Check,
 				ToolboxItem = toolboxItem,
 				IsTextShown = false,
-				Size = new Size(220, 40).ScaleToCurrentDpi(),
+				Size = DpiScaler.ScaleToCurrentDpi(new Size(220, 40)),
 				FlatLook = true,
 				Font = this.Font,
 				ForeColor = Color.FromArgb(80, 80, 80),
 				HoverColor = Color.FromArgb(216, 216, 216),
 				PressColor = Color.FromArgb(224, 224, 224),
-				HorizontalPadding = 15.ScaleToCurrentDpiX()
+				HorizontalPadding = DpiScaler.ScaleToCurrentDpiX(15)
 			};
 			// Each button carries its own tooltip with its display name, for when labels are
 			// hidden.

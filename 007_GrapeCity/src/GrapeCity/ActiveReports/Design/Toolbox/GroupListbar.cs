@@ -19,6 +19,8 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
     using GrapeCity.ActiveReports.Viewer.Win;
     using Timer = System.Windows.Forms.Timer;
     using ScrollButton = GrapeCity.ActiveReports.Design.Win.Internal.ScrollButton;
+    using ScrollBarHost = GrapeCity.ActiveReports.Design.Win.Internal.WheelRedirectFilter;
+    using AutomationProviderHost = GrapeCity.ActiveReports.Viewer.Win.UIAutomationPluginLoader;
     using ButtonRenderer = GrapeCity.ActiveReports.Design.Win.Internal.ButtonRenderer;
 
     /// <summary>

@@ -4,6 +4,7 @@ using System.Drawing.Text;
 using System.Windows.Forms;
 
 using GrapeCity.ActiveReports.Design.Win.Internal;
+using AutomationProviderHost = GrapeCity.ActiveReports.Viewer.Win.UIAutomationPluginLoader;
 namespace GrapeCity.ActiveReports.Design.Toolbox
 {
 	/// <summary>

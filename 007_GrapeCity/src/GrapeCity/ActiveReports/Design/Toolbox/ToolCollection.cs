@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.Toolbox
 {
@@ -17,6 +18,11 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
         {
             _parent = parent;
         }
+
+        /// <summary>
+        /// The tool whose toolbox item has the given type name, or null.
+        /// </summary>
+        internal Tool this[string typeName] => this.FirstOrDefault(t => t.ToolboxItem != null && t.ToolboxItem.TypeName == typeName);
 
         /// <summary>
         /// Adds a range of tools to collection.

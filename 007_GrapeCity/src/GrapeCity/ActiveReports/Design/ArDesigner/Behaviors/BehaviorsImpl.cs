@@ -366,7 +366,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 		/// </summary>
 		public static bool IsResize(HitTestPoints hitTest)
 		{
-			return hitTest != HitTestPoints.None && hitTest != HitTestPoints.HitMove;
+			return hitTest != HitTestPoints.HitNull && hitTest != HitTestPoints.HitMove;
 		}
 	}
 }

@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 			DesignSurfaceView hostControl = base.HostControl;
 			// A control under the pointer gets edit mode through the root report designer; without
 			// that designer nothing happens.
-			if (this._hitTest.HitPoint != HitTestPoints.None && this._hitTest.ControlItem != null)
+			if (this._hitTest.HitPoint != HitTestPoints.HitNull && this._hitTest.ControlItem != null)
 			{
 				IDesignerHost designerHost = base.DesignerHost;
 				ReportDesigner.ReportDesigner top = designerHost.GetDesigner(designerHost.RootComponent) as ReportDesigner.ReportDesigner;

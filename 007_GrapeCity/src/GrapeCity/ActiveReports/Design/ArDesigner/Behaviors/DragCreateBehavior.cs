@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner.Views;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
+using Defaults = GrapeCity.ActiveReports.Design.ArDesigner.DecorationLayer.Defaults;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 {
@@ -151,7 +152,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
       ctrl.Visible = false;
       ctrl.Bounds = Rectangle.Empty;
       _constraints.BeginMove(new[] {_activeSurface.GetControlView(dummyItem)},
-        _isLine ? HitTestPoints.EndPoint : HitTestPoints.Right | HitTestPoints.Bottom);
+        _isLine ? HitTestPoints.HitPointEnd : HitTestPoints.HitRight | HitTestPoints.HitBottom);
 
       // Capturing routes later mouse and key events to this behavior until Cleanup releases it.
       Group.Capture(this, true);

@@ -1203,9 +1203,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.CommandProcessors
 			{
 				// For a selected line, left or right Shift chooses which end point is moved
 				// instead of the bounding edge.
-				if((NativeMethods3.GetKeyState(Keys.LShiftKey) & 0x100) != 0) // LShiftKey pressed
+				if((DdrDesigner.NativeMethods.GetKeyState((int)Keys.LShiftKey) & 0x100) != 0) // LShiftKey pressed
 					hitTestPointsLine = HitTestPoints.HitPointStart;
-				else if((NativeMethods3.GetKeyState(Keys.RShiftKey) & 0x100) != 0) // RShiftKey pressed
+				else if((DdrDesigner.NativeMethods.GetKeyState((int)Keys.RShiftKey) & 0x100) != 0) // RShiftKey pressed
 					hitTestPointsLine = HitTestPoints.HitPointEnd;
 				switch (keyData & Keys.KeyCode)
 				{

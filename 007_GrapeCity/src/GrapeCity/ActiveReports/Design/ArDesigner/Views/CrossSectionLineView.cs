@@ -65,17 +65,17 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 			// 96 DPI screen gives a pen about 0.67 pixels wide and on a 144 DPI device exactly 1.
 			using (var pen = new Pen(reportItem.LineColor, reportItem.LineWeight * renderContext.Graphics.DpiY / 144.0f))
 			{
-				if (reportItem.LineStyle != LineStyle.None)
+				if (reportItem.LineStyle != LineStyle.Transparent)
 				{
 					if (reportItem.LineStyle == LineStyle.Double)
 					{
 						pen.DashStyle = DashStyle.Solid;
 						GraphicsUnitConverter.DrawDoubleLine(renderContext.Graphics, pen, bounds.Left, bounds.Top, bounds.Left, bounds.Bottom);
 					}
-					else if (reportItem.LineStyle != LineStyle.None)
+					else if (reportItem.LineStyle != LineStyle.Transparent)
 					{
 						// Maps the report line style onto GDI+ DashStyle by offset: the style
-						// value just above None lands on DashStyle.Solid (0), so the two enums
+						// value just above Transparent lands on DashStyle.Solid (0), so the two enums
 						// must keep matching order.
 						pen.DashStyle = (DashStyle)(reportItem.LineStyle - 1);
 						renderContext.Graphics.DrawLine(pen, new Point(bounds.Left, bounds.Top), new Point(bounds.Left, bounds.Bottom));
