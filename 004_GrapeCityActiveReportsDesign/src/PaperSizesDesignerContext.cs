@@ -13,7 +13,6 @@ using LengthUnit = GrapeCity.ActiveReports.PageReportModel.Length.Unit;
 
 namespace GrapeCity.ActiveReports.Design
 {
-#if ALL || DDRDESIGNER
 	/// <summary>
 	/// Contains the application's shared utility functions and global variables used for paper sizes.
 	/// </summary>
@@ -412,5 +411,4 @@ namespace GrapeCity.ActiveReports.Design
 			return Math.Round(Convert.ToDecimal(value), 2, MidpointRounding.AwayFromZero);
 		}
 	}
-#endif
 }

@@ -106,16 +106,16 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
             // Controls can always be deleted. Parameters can be deleted only when the Parameters
             // node is enabled. The && binds tighter than ||, so the flag guards only the parameter
             // test.
-            if (item.Tag?.GetType().InheritsFrom(typeof(ARControl)) == true ||
+            if (GrapeCity.ActiveReports.Design.Win.Internal.ReflectionHelper.InheritsFrom(item.Tag?.GetType(), typeof(ARControl)) ||
                 EnabledNodes.HasFlag(ReportExplorerEnabledNodes.Parameters) &&
-                item.Tag?.GetType().InheritsFrom(typeof(GrapeCity.ActiveReports.SectionReportModel.Parameter)) == true)
+                GrapeCity.ActiveReports.Design.Win.Internal.ReflectionHelper.InheritsFrom(item.Tag?.GetType(), typeof(GrapeCity.ActiveReports.SectionReportModel.Parameter)))
             {
                 return true;
             }
 
             // A field is deletable only when it sits directly under the CalculatedFields node.
             // Bound fields share the Field type but live elsewhere, so they are refused.
-            if (item.Tag?.GetType().InheritsFrom(typeof(Field)) == true)
+            if (GrapeCity.ActiveReports.Design.Win.Internal.ReflectionHelper.InheritsFrom(item.Tag?.GetType(), typeof(Field)))
             {
                 // The same lookup as in AddNewCalculatedField, with the same assumption that the
                 // Fields root exists.

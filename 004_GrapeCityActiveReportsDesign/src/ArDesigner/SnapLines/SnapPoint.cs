@@ -32,9 +32,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SnapLines
 
 		internal SnapPoint(SnapLineType snapLineType, PointF reportPoint)
 		{
-			// determine snap direction
-			var type = snapLineType & ~SnapLineType.Shared;
-			if (type == SnapLineType.Left || type == SnapLineType.BoundRight)
+			// determine snap direction: left and right bounds snap horizontally
+			var type = snapLineType;
+			if (type == SnapLineType.BoundLeft || type == SnapLineType.BoundRight)
 			{
 				_snapDirection = SnapDirection.Horizontal;
 			}

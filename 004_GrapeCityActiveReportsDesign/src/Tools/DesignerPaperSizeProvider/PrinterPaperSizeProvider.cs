@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Design.Tools.DesignerPaperSizeProvider
 					// units.
 					decimal width = paperSize.Width;
 					decimal height = paperSize.Height;
-					var paperSizeDescriptor = new DesignPaperSizeDescriptor(paperSize.PaperName, width, height, paperSize.Kind);
+					var paperSizeDescriptor = new DesignPaperSizeDescriptor(paperSize.PaperName, width, height, GrapeCity.ActiveReports.Win.Internal.PrinterConversions.ToCommon(paperSize.Kind));
 					result.Add(paperSizeDescriptor);
 				}
 

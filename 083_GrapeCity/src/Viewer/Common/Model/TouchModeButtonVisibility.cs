@@ -4,6 +4,7 @@ namespace GrapeCity.Viewer.Common.Model
 	public enum TouchModeButtonVisibility
 	{
 		Auto,
-		Visible
+		Visible,
+		Hidden
 	}
 }

@@ -473,7 +473,7 @@ namespace GrapeCity.ActiveReports.Design.Toolbox
             // The header is skipped when it lies wholly outside the clip region.
             if (!graphics.IsVisible(bounds))
                 return;
-            GrapeCity.ActiveReports.Design.Win.Internal.ButtonRenderer.DrawButton(graphics, bounds, _isPressed ? System.Windows.Forms.ButtonState.Pressed : System.Windows.Forms.ButtonState.Normal);
+            GrapeCity.ActiveReports.Design.Win.Internal.ButtonRenderer.DrawButton(graphics, bounds, _isPressed ? System.Windows.Forms.ButtonState.Pushed : System.Windows.Forms.ButtonState.Normal);
             
             // The hover edge is drawn only when the header is not pressed, so the pressed look
             // wins.

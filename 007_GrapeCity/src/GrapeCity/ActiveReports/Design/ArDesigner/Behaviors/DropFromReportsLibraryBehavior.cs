@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 
 			// Capture keeps the later drag events routed to this behavior until Release on drag
 			// leave or on drop.
-			Group.Capture(this);
+			Group.Capture(this, false);
 			_captured = true;
 			e.Handled = true;
 		}

@@ -106,7 +106,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Behaviors
 
 			// Capture also happens when there is no toolbox item or type, and in that case no move
 			// session is started.
-			Group.Capture(this);
+			Group.Capture(this, false);
 			_captured = true;
 			e.Handled = true;
 		}

@@ -128,7 +128,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 				return;
 			if (_richTextBox == null)
 				return;
-			if (_richTextBox.Site == null)
+			if (((IComponent)_richTextBox).Site == null)
 				return;
 			SectionReport sectionReport = ParentComponent as SectionReport;
 			// Without a section report parent, the mode comes from the surface's report, and
@@ -192,7 +192,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 				// In edit mode the load skips change notification and the designer refresh below.
 				return;
 			}
-			IComponentChangeService changeService = _richTextBox.Site.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
+			IComponentChangeService changeService = ((IComponent)_richTextBox).Site.GetService(typeof(IComponentChangeService)) as IComponentChangeService;
 			PropertyDescriptor rtfProperty = TypeDescriptor.GetProperties(_richTextBox)["RTF"];
 			PropertyDescriptor htmlProperty = TypeDescriptor.GetProperties(_richTextBox)["Html"];
 			if (changeService != null)
@@ -297,7 +297,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 					: GrapeCity.ActiveReports.SectionReportModel.RichTextType.Html;
 				richTextDesignTime.Activate(type);
 				_designSurfaceView.OnZoomChanged += new EventHandler<EventArgs>(OnZoomChanged);
-				_designSurfaceView.Scroll += new EventHandler<EventArgs>(OnScrollChanged);
+				_designSurfaceView.Scroll += new EventHandler(OnScrollChanged);
 				richTextDesignTime.EditBox.Leave += new System.EventHandler(OnLeaveEditBox);
 			}
 		}
@@ -403,7 +403,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 					if (_designSurfaceView != null)
 					{
 						_designSurfaceView.OnZoomChanged -= new EventHandler<EventArgs>(OnZoomChanged);
-						_designSurfaceView.Scroll -= new EventHandler<EventArgs>(OnScrollChanged);
+						_designSurfaceView.Scroll -= new EventHandler(OnScrollChanged);
 					}
 					richTextDesigneTtime.EditBox.Leave -= new System.EventHandler(OnLeaveEditBox);
 					richTextDesigneTtime.Deactivate();
@@ -423,7 +423,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 					if (_designSurfaceView != null)
 					{
 						_designSurfaceView.OnZoomChanged -= new EventHandler<EventArgs>(OnZoomChanged);
-						_designSurfaceView.Scroll -= new EventHandler<EventArgs>(OnScrollChanged);
+						_designSurfaceView.Scroll -= new EventHandler(OnScrollChanged);
 					}
 					richTextDesigneTtime.EditBox.Leave -= new System.EventHandler(OnLeaveEditBox);
 					richTextDesigneTtime.DeactivateImmediate();

@@ -104,8 +104,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 
 		public Document.Drawing.Font Font
 		{
-			get => GrapeCity.ActiveReports.Design.Win.Internal.FontConverter3.ToSection(_editor.Font);
-			set => _editor.Font = GrapeCity.ActiveReports.Design.Win.Internal.FontConverter3.ToGdi(value);
+			get => GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions.ToSection(_editor.Font);
+			set => _editor.Font = GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions.ToGdi(value);
 		}
 
 		public Color ForeColor
@@ -200,8 +200,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 		/// </summary>
 		T GetService<T>()
 		{
-			if (_control != null && _control.Site != null)
-				return (T) _control.Site.GetService(typeof(T));
+			if (_control != null && ((System.ComponentModel.IComponent)_control).Site != null)
+				return (T) ((System.ComponentModel.IComponent)_control).Site.GetService(typeof(T));
 			return default(T);
 		}
 

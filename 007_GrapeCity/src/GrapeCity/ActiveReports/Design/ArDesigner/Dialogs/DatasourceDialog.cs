@@ -129,7 +129,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			IntegrateQueryDesigner();
 
 			LocalizeComponent();
-			Icon = GrapeCity.ActiveReports.Design.Resources.CommonResources.DataSource;
+			Icon = GrapeCity.ActiveReports.Design.Resources.DataSourceDialogResources.DataSource;
 			rtbUnbound.Rtf = GrapeCity.ActiveReports.Design.Resources.CommonResources.UnboundDataSource;
 
 			//Image List

@@ -7,6 +7,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Document;
+using DesignerDefaults2 = GrapeCity.ActiveReports.Design.PaperSizesDesignerContext;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 {

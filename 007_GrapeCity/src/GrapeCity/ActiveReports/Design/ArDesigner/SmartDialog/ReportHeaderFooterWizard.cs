@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
             // The wizard group is tied to the section's site, so the section must already be sited
             // in a design surface.
             var provider = designer.Component.Site;
-            var group = new DesignerActionUI.WizardGroup(provider: provider);
+            var group = new DesignerActionUI.WizardGroup(null, null, provider);
             // Any component that is not a ReportHeader is treated as a footer, so every title
             // below falls back to the footer text.
             bool isHeader = designer.Component is ReportHeader;
@@ -137,7 +137,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog
                         layoutPanel.Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.NewPage,
                             Section, nameof(ReportFooter.NewPage)));
                         layoutPanel.Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
-                            CommonSmartPanel.SectionKeepTogether, Section, nameof(Section.KeepTogether)));
+                            CommonSmartPanel.SectionKeepTogether, Section, "KeepTogether"));
                         layoutPanel.Controls.Add(new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel, 
                             ReportHeaderFooterSmartPanel.PrintAtBottomText, Section, nameof(ReportFooter.PrintAtBottom)));
                         Controls.Add(layoutPanel);

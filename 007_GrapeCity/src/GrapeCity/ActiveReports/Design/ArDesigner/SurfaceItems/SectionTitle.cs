@@ -342,7 +342,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SurfaceItems
 			if (_displayDataSourceIcon)
 			{
 				// Loaded once and shared by all titles.
-				__dataSourceIcon = __dataSourceIcon ?? CommonResources.DataSource;
+				__dataSourceIcon = __dataSourceIcon ?? DataSourceDialogResources.DataSource;
 				a.DrawImage(__dataSourceIcon.ToBitmap(), _dataSourceIconBounds);
 			}
 

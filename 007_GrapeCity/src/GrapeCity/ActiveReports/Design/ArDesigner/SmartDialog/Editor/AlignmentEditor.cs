@@ -5,6 +5,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.SmartDialog.Editor
 	using Controls;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 	using GrapeCity.ActiveReports.Design.Resources;
+	using LayoutUtils = GrapeCity.ActiveReports.Design.Controls.LayoutUtils;
 
 	/// <summary>
 	/// Arranges the vertical and horizontal alignment editors side by side, with justify and wrap
