@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
 		/// <summary>
 		/// Raised when the report needs credentials for one of its data source needs authentication.
 		/// </summary>
-		public new event LocateCredentialsEventHandler? LocateCredentials;
+		public new event GrapeCity.ActiveReports.Chart.Designer.LocateCredentialsEventHandler? LocateCredentials;
 
 
 		/// <inheritdoc cref="ReportBase.CreateDocument" />
