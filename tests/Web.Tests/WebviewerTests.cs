@@ -9,6 +9,7 @@ using System.Net;
 using System.Net.Http;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Security;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
@@ -58,7 +59,8 @@ namespace Web.Tests
             AppDomain.CurrentDomain.SetData(".appPath", AppDomain.CurrentDomain.BaseDirectory);
             AppDomain.CurrentDomain.SetData(".appDomain", "*");
             var settings = CreateSettings();
-            settings.UseCustomStore(id => id == "cars.rdlx" ? (object)LoadPage("pages.rdlx") : id == "items.rdx" ? SectionDocument(30) : null);
+            settings.UseCustomStore(id => id == "cars.rdlx" ? (object)LoadPage("pages.rdlx") : id == "items.rdx" ? SectionDocument(30)
+                : id == "pagecount.rdlx" ? Titled("=\"Page \" & Globals!PageNumber & \" of \" & Globals!TotalPages") : id == "pagetext.rdlx" ? Titled("Page 1 of 3") : null);
             settings.SetLocateDataSource(args => Cars(12));
             settings.StoreTemporaryFilesInMemory();
             Services = ReportingServices.CreateConfiguration(settings, true);
@@ -83,6 +85,10 @@ namespace Web.Tests
         }
 
         private static Report LoadPage(string name) => new PageReport(new FileInfo(Path.Combine(DataFolder, name))).Report;
+
+        /// <summary>pages.rdlx with another page header title (an expression or a text).</summary>
+        private static Report Titled(string title) => new PageReport(new StringReader(File.ReadAllText(Path.Combine(DataFolder, "pages.rdlx"))
+            .Replace("<Value>Car list</Value>", "<Value>" + SecurityElement.Escape(title) + "</Value>"))).Report;
 
         private static DataTable Cars(int count)
         {
@@ -284,15 +290,33 @@ namespace Web.Tests
         [Fact]
         public void PageReport_SvgPageRequest()
         {
-            var page = RenderFirstPage("cars.rdlx", "svg");
-            Assert.Contains("width=\"384\" height=\"288\"", page);
-            var png = page.Substring(page.IndexOf("base64,") + 7);
-            using (var image = new System.Drawing.Bitmap(new MemoryStream(Convert.FromBase64String(png.Substring(0, png.IndexOf('"'))))))
+            using (var image = SvgPageImage(RenderFirstPage("cars.rdlx", "svg")))
             {
                 bool Dark(int x, int y) => image.GetPixel(x, y).A > 128 && image.GetPixel(x, y).GetBrightness() < 0.3f;
                 Assert.Contains(Enumerable.Range(0, 384 * 24), i => Dark(48 + i % 288, 48 + i / 288));
                 Assert.DoesNotContain(Enumerable.Range(0, 384 * 40), i => Dark(i % 384, i / 384));
             }
+        }
+
+        /// <summary>
+        /// A value known only once the layout has ended (the total page count of "Page 1 of 3": 12 cars, 5 a page) is
+        /// drawn on the streamed SVG page as the text itself is: the page canvas keeps it as delayed content that the
+        /// page request resolves (drawn as the layout stood, it read "Page 1 of ?").
+        /// </summary>
+        [Fact]
+        public void PageReport_SvgPage_DrawsTheTotalPageCount()
+        {
+            using (var counted = SvgPageImage(RenderFirstPage("pagecount.rdlx", "svg")))
+            using (var text = SvgPageImage(RenderFirstPage("pagetext.rdlx", "svg")))
+                Assert.All(Enumerable.Range(0, 288 * 24), i => Assert.Equal(text.GetPixel(48 + i % 288, 48 + i / 288), counted.GetPixel(48 + i % 288, 48 + i / 288)));
+        }
+
+        /// <summary>The PNG that the stand-in's SVG page holds, 384x288 (pages.rdlx's 4in x 3in page at 96 px an inch).</summary>
+        private static System.Drawing.Bitmap SvgPageImage(string page)
+        {
+            Assert.Contains("width=\"384\" height=\"288\"", page);
+            var png = page.Substring(page.IndexOf("base64,") + 7);
+            return new System.Drawing.Bitmap(new MemoryStream(Convert.FromBase64String(png.Substring(0, png.IndexOf('"')))));
         }
 
         /// <summary>

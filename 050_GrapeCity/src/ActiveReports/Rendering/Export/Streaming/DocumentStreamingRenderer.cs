@@ -42,6 +42,10 @@ namespace GrapeCity.ActiveReports.Rendering.Export.Streaming
 				var bookmarkService = new Components.ToC.BookmarkService(layout.MetadataDictionary, report.StartPageNumber);
 				_generator.Init(bookmarkService);
 				var messageInfo = new EvalMessageInfo(layout.EvaluationMessage, settings.IncludePageMargins, settings.EvalPosition);
+				// Lets the text renderers hand values known only later (total pages ...) to the page canvas,
+				// which keeps them as delayed texts resolved when the page is replayed; the queue itself is
+				// not rendered: the pages are flushed by then.
+				var delayedContent = new Internal.DelayedContentQueue();
 				foreach (ILayoutPage layoutPage in layout.Pages.WithCancellation(cancel))
 				{
 					// A StartPage or EndPage of zero or less leaves that end of the range open.
@@ -54,10 +58,7 @@ namespace GrapeCity.ActiveReports.Rendering.Export.Streaming
 					// number on output matches the report's numbering.
 					IPage page = _generator.CreatePage(new PageInfo(new System.Drawing.SizeF(layoutPage.Width, layoutPage.Height), layoutPage.PageNumber));
 					var actionsRenderer = new ActionsRenderer(page.Interactivity);
-					var canvas = new Internal.InteractiveReportCanvas(page.Canvas, null, actionsRenderer);
-					// No delayed-content queue (as the SVG export: IsDelayedContentSupported false):
-					// each page is drawn once and flushed, so a value known only later is drawn as it
-					// stands then.
+					var canvas = new Internal.InteractiveReportCanvas(page.Canvas, delayedContent, actionsRenderer);
 					var context = new GraphicsRenderContext(target, canvas,
 						_textMetricsProvider, _renderersFactory, bookmarkService,
 						messageInfo, true, true, true);
