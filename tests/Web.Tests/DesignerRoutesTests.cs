@@ -314,5 +314,45 @@ http {{
             }
             finally { folder.Delete(true); }
         }
+
+        /// <summary>
+        /// The designer's resource lists over the file store's folder: each type listed by the repository RepositoryFactory
+        /// picks for it: the images with their content type and a 128x128 thumbnail (written through the descriptor's own
+        /// type), the data set templates (.json) and the themes (.rdlx-theme); the report file is in none of them.
+        /// </summary>
+        [Fact]
+        public void Routes_ListTheFolderResourcesByType()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "owin-resources-" + Guid.NewGuid().ToString("N")));
+            try
+            {
+                File.Copy(Path.Combine(Dir, "Data", "pages.rdlx"), Path.Combine(folder.FullName, "pages.rdlx"));
+                using (var logo = new System.Drawing.Bitmap(4, 4))
+                    logo.Save(Path.Combine(folder.FullName, "logo.png"), System.Drawing.Imaging.ImageFormat.Png);
+                File.WriteAllText(Path.Combine(folder.FullName, "orders.json"), "[{\"Id\":1}]");
+                File.WriteAllText(Path.Combine(folder.FullName, "blue.rdlx-theme"), "<Theme />");
+                new AppBuilder().UseReportDesigner(config =>
+                {
+                    config.UseFileStore(folder);
+                    config.Settings.Prefix = "/owin-resources";
+                    config.Settings.OmitViewerConfiguration = true;
+                });
+
+                JsonElement List(string resources)
+                {
+                    var answer = WebviewerTests.Send("GET", $"owin-resources/{resources}/list");
+                    Assert.Equal(200, answer.Status);
+                    return Assert.Single(JsonDocument.Parse(answer.Output.ToArray()).RootElement.EnumerateArray());
+                }
+                var image = List("images");
+                Assert.Equal("logo.png", image.GetProperty("Name").GetString());
+                Assert.Equal("image/png", image.GetProperty("ContentType").GetString());
+                using (var thumbnail = new System.Drawing.Bitmap(new MemoryStream(image.GetProperty("Thumbnail").GetProperty("Data").GetBytesFromBase64())))
+                    Assert.Equal(new System.Drawing.Size(128, 128), thumbnail.Size);
+                Assert.Equal("orders", List("datasets").GetProperty("Name").GetString());
+                Assert.Equal("blue", List("themes").GetProperty("Name").GetString());
+            }
+            finally { folder.Delete(true); }
+        }
     }
 }

@@ -15,6 +15,7 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
 			{
 				new ReportInfoJsonConverter(),
 				new ReportResourceDescriptorJsonConverter(),
+				new ResourceDescriptorJsonConverter(),
 			}
 		};
 	}

@@ -15,17 +15,12 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             {
                 case ResourceType.Report:
                     return new RdlResourceRepository(directory, topDirOnly);
-                case ResourceType.ReportTheme:
+                case ResourceType.Theme:
                     return new ThemeResourceRepository(directory, topDirOnly);
                 case ResourceType.Image:
                     return new ImageResourceRepository(directory, topDirOnly);
-                case ResourceType.ReportPreview:
-                    // Report previews use a generic repository, not the report repository.
-                    return new GenericResourceRepository(directory, topDirOnly);
-                case ResourceType.ReservedDataSetTemplate:
+                case ResourceType.SharedDataSet:
                     return new DataSetResourceRepository(directory, topDirOnly);
-                case ResourceType.SectionReport:
-                    return new RpxResourceRepository(directory, topDirOnly);
                 default:
                     return new FileResourceRepository(directory, topDirOnly);
             }

@@ -16,10 +16,6 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             PropertyNameCaseInsensitive = true,
             Converters =
             {
-                new ReportResourceDescriptorConverter(),
-                new ReportInfoConverter(),
-                new ThemeJsonConverter(),
-                new ReportInfoFactory(),
                 new ReportInfoJsonConverter(),
                 new ReportResourceDescriptorJsonConverter(),
             }

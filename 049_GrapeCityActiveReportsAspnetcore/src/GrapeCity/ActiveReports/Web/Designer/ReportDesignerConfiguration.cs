@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Web.Designer
 		public ReportDesignerConfiguration UseFileStore(DirectoryInfo rootPath, bool useTopDirectoryOnly = true)
 		{
 			_reportStore = new FileReportStore(rootPath, useTopDirectoryOnly);
-			_resourceProvider = new FileResourceRepository(rootPath, useTopDirectoryOnly);
+			_resourceProvider = new TypedResourceRepository(rootPath, useTopDirectoryOnly);
 			return this;
 		}
 
