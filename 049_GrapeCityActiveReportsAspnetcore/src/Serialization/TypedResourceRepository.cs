@@ -1,5 +1,4 @@
 using System.IO;
-using System.Linq;
 using GrapeCity.ActiveReports.Web.Designer;
 
 namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
@@ -20,11 +19,10 @@ namespace GrapeCity.ActiveReports.Aspnetcore.Designer.Serialization
             _topDirOnly = topDirOnly;
         }
 
+        /// <summary>
+        /// A type with no repository of its own gets the plain file repository, which lists nothing.
+        /// </summary>
         public override ResourceDescriptor[] ListResources(ResourceType resourceType)
-        {
-            var repository = RepositoryFactory.CreateProvider(resourceType, _rootDirectory, _topDirOnly);
-            // A type with no repository of its own gets the plain file repository, which lists nothing.
-            return repository.GetType() == typeof(FileResourceRepository) ? base.ListResources(resourceType) : repository.ListResources(resourceType);
-        }
+            => RepositoryFactory.CreateProvider(resourceType, _rootDirectory, _topDirOnly).ListResources(resourceType);
     }
 }
