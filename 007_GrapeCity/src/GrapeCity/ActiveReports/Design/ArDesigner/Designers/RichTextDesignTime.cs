@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner;
 using GrapeCity.ActiveReports.SectionReportModel;
 using TypeDescriptor=System.ComponentModel.TypeDescriptor;
 using GrapeCity.ActiveReports.Design.Win.Internal;
+using FontConverter3 = GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {
