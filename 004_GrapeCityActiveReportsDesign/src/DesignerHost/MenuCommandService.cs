@@ -560,7 +560,7 @@ namespace GrapeCity.ActiveReports.Design.DesignerHost
 			{
 				return false;
 			}
-			if(Utils.GetReportDefinitionDesigner(report).Mode == DesignMode.Dashboard)
+			if(GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.GetReportDefinitionDesigner(report).Mode == DesignMode.Dashboard)
 			{
 				return false;
 			}
@@ -570,7 +570,7 @@ namespace GrapeCity.ActiveReports.Design.DesignerHost
 			{
 				return false;
 			}
-			return !Utils.IsFplReport(report) && !masterContentService.IsMaster;
+			return !GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsFplReport(report) && !masterContentService.IsMaster;
 		}
 
 		private bool IsDdrCommandHidden(CommandBarItem command)
@@ -594,7 +594,7 @@ namespace GrapeCity.ActiveReports.Design.DesignerHost
 				|| id == 4610
 				|| id == 4611)
 			{
-				return Utils.IsDashboardReport(report);
+				return GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.IsDashboardReport(report);
 			}
 
 			// This ID is hidden when the host reports that the report cannot be a library.
