@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 		public const DataElementStyle DataElementStyleTextBox = DataElementStyle.Auto;
 
 		// Designer surface
-		public const GridMode GridMode = Design.GridMode.Dots;
+		public const GridMode GridMode = Design.GridMode.Lines;
 		public static readonly Length GridSpacing = new Length("0.125in");
 		public const bool SnapToGrid = true;
 		public const bool SnapToLines = true;

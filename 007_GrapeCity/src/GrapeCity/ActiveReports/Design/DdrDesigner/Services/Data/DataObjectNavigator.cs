@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
 	/// Can be used to get data from an object stored in the XML file.
 	/// </summary>
 	[Serializable]
-	internal sealed class DataObjectNavigator : IDataFieldValueResolver
+	internal sealed class DataObjectNavigator : IDataFieldValueResolver, IDataSetResolver
     {
 		/// <summary>
 		/// Holds either the object passed in directly or the result of deserializing
@@ -147,6 +147,22 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
         }
 
         public object SerializedData { get; private set; }
+
+		/// <summary>
+		/// Whether the dragged report data is a data set (rather than a field).
+		/// </summary>
+		public bool IsDataSet()
+		{
+			return ObjectCategory == Category.ReportData && typeof(IDataSet).IsAssignableFrom(ObjectType);
+		}
+
+		/// <summary>
+		/// The dragged data set, or null when the data is not one.
+		/// </summary>
+		public IDataSet GetDataSet()
+		{
+			return IsDataSet() ? GetObject() as IDataSet : null;
+		}
 
 		/// <summary>
 		/// Indicates whether object is of data field type.

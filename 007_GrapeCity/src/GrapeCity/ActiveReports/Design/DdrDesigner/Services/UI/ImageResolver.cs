@@ -184,14 +184,29 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI
 			return null;
 		}
 
+		private readonly System.Collections.Generic.Dictionary<string, GrapeCity.ActiveReports.Design.Win.Internal.Icon> _registeredIcons =
+			new System.Collections.Generic.Dictionary<string, GrapeCity.ActiveReports.Design.Win.Internal.Icon>(StringComparer.InvariantCultureIgnoreCase);
+
 		/// <summary>
-		/// The icon named <paramref name="baseName"/> in the size asked for, from the designer's
-		/// resources (named baseName_size, as the smart panels' icons are); null when there is none.
+		/// Registers the icon the menu command service gives a command image name; a name registered
+		/// again takes the new icon.
+		/// </summary>
+		public void RegisterIcon(string baseName, GrapeCity.ActiveReports.Design.Win.Internal.Icon icon)
+		{
+			_registeredIcons[baseName] = icon;
+		}
+
+		/// <summary>
+		/// The icon named <paramref name="baseName"/> in the size asked for: a registered icon's nearest
+		/// size, else the designer's resources (named baseName_size, as the smart panels' icons are); null
+		/// when there is none.
 		/// </summary>
 		public Image GetIcon(string baseName, int size)
 		{
 			if (string.IsNullOrEmpty(baseName))
 				return null;
+			if (_registeredIcons.TryGetValue(baseName, out var icon))
+				return icon.GetNearestImage(size);
 			return CommonResources.ResourceManager.GetObject(baseName + "_" + size, CommonResources.Culture) as Image;
 		}
 
