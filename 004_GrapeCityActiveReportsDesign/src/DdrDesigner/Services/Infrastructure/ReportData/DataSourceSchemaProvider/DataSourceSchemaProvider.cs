@@ -67,12 +67,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.Rep
             {
                 var provider = config.FirstOrDefault(x =>
                     string.Equals(x.InvariantName, dataProviderName, StringComparison.InvariantCultureIgnoreCase));
-                if (provider == null || provider.SchemaProvider == null) return null;
-                var providerType = provider.SchemaProvider.GetType();
+                // The configured provider is a struct: a default one (no invariant name) means no match. Its
+                // schema provider is created from the configured type name, as SchemaProvidersFactory does.
+                if (provider.InvariantName == null || string.IsNullOrEmpty(provider.SchemaProviderAssemblyQualifiedName)) return null;
+                var providerType = Type.GetType(provider.SchemaProviderAssemblyQualifiedName);
+                if (providerType == null) return null;
+                var schemaProvider = Activator.CreateInstance(providerType);
                 // The schema provider's GetSchema is found by name through reflection, so it must
                 // have a single public method of that name taking one connection argument.
                 var method = providerType.GetMethod("GetSchema");
-                return conn => (DataSchema) method.Invoke(provider.SchemaProvider, new object[] {conn});
+                return conn => (DataSchema) method.Invoke(schemaProvider, new object[] {conn});
             };
         }
 
