@@ -247,6 +247,21 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI
         public int InchesToPixelsY(float inchesY) => Impl.InchesToPixelsY(inchesY);
 
         /// <summary>
+        /// The vertical gap between two stacked smart panel controls, as LayoutUtils works it out for this rendering.
+        /// </summary>
+        public int GetGap(Control previousControl, Control currentControl) => GrapeCity.ActiveReports.Design.Controls.LayoutUtils.GetGap(this, previousControl, currentControl);
+
+        /// <summary>
+        /// The left indention of a smart panel control, as LayoutUtils works it out for this rendering.
+        /// </summary>
+        public int GetIndention(Control control) => GrapeCity.ActiveReports.Design.Controls.LayoutUtils.GetIndention(this, control);
+
+        /// <summary>
+        /// The horizontal gutter between two side-by-side smart panel controls, as LayoutUtils works it out.
+        /// </summary>
+        public int GetGutter(Control leftControl, Control rightControl) => GrapeCity.ActiveReports.Design.Controls.LayoutUtils.GetGutter(this, leftControl, rightControl);
+
+        /// <summary>
         /// Converts value in DPI 96 for <see cref="DpiX"/> to current specified DPI for <see cref="DpiX"/>.
         /// </summary>
         /// <param name="widthAt96Pdi">DPI 96 value.</param>
