@@ -435,7 +435,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure
             return GetPreferableComponentSize(itemDesignerType.BaseType);
         }
 
-        private static int LocalePaperSize
+        internal static int LocalePaperSize
         {
             get
             {

@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 
 		public WizardStepCollection.WizardStepCollectionHandler OnCollectionChanged = null;
 
-		public WizardGroup(WizardStep step, DesignerActionPage alwaysVisiblePage, IServiceProvider serviceProvider)
+		public WizardGroup(WizardStep step = null, DesignerActionPage alwaysVisiblePage = null, IServiceProvider serviceProvider = null)
 		{
 			if (serviceProvider is null)
 				throw new ArgumentNullException("serviceProvider");
