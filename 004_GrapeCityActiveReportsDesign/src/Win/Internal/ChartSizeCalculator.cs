@@ -12,12 +12,12 @@ internal static class ChartSizeCalculator
 	{
 		// Default chart size when no positive size is given: 9.7 cm by 7.4 cm, stored as
 		// float-rounded doubles.
-		return new Length(7.400000095367432, Length.Unit.Cm);
+		return new Length(7.400000095367432, Length.Unit.Centimeters);
 	}
 
 	internal static Length GetDefaultWidth()
 	{
-		return new Length(9.699999809265137, Length.Unit.Cm);
+		return new Length(9.699999809265137, Length.Unit.Centimeters);
 	}
 
 	internal static (Length Width, Length Height) CalculateChartSize(Report report, DesignSize? size, bool useDefaultSize, PageLayoutSettings pageSettings, ReportWizardReportType reportType, Chart chart)

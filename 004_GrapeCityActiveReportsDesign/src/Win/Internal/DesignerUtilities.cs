@@ -285,9 +285,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // the conversion service's default unit, which GetOriginalUnitSizeInTwips treats
                 // as an inch unless it is Cm.
                 float originalUnitSizeInTwips = GetOriginalUnitSizeInTwips(reportDesigner.RulerUnits == MeasurementUnits.Inch
-                    ? Length.Unit.In
+                    ? Length.Unit.Inches
                     : (reportDesigner.RulerUnits == MeasurementUnits.Metric
-                        ? Length.Unit.Cm
+                        ? Length.Unit.Centimeters
                         : conversionService.DefaultLengthUnit));
 
                 using (var p = new Pen(isBackgroundDark ? Color.White : Globals.MajorGridLineColor))
@@ -309,9 +309,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             switch (unit)
             {
-                case Length.Unit.In:
+                case Length.Unit.Inches:
                     return TwipsInInch;
-                case Length.Unit.Cm:
+                case Length.Unit.Centimeters:
                     return TwipsInCentimeter;
                 default:
                     return TwipsInInch;
@@ -322,9 +322,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             switch (size.OriginalUnit)
             {
-                case Length.Unit.In:
+                case Length.Unit.Inches:
                     return (decimal)size.ToInches();
-                case Length.Unit.Cm:
+                case Length.Unit.Centimeters:
                     return (decimal)size.ToCentimeters();
                 // Units other than inches and centimetres return zero, not a converted value.
                 default:

@@ -44,10 +44,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         private static Length GetValidFontSize(Length length)
         {
             if (length.ToPoints() < 1.0f)
-                return new Length(1, Length.Unit.Point);
+                return new Length(1, Length.Unit.Points);
 
             if (length.ToPoints() > 200.0f)
-                return new Length(200, Length.Unit.Point);
+                return new Length(200, Length.Unit.Points);
 
             return length;
         }
@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // The pixel height is scaled by scaleFactor before conversion. For example, a height
             // of 10 with scale 1.5 at 96 dpi passes 15 pixels.
             int twips = pixelsToTwipsFunc((float)stringHeight * scaleFactor, dpi);
-            return Length.FromTwips(twips, Length.Unit.Point);
+            return Length.FromTwips(twips, Length.Unit.Points);
         }
     }
 }

@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return new CustomLabel
             {
                 Text = values.Count() > 1 ? DataBindingWizard.DataBindingWizardResources.GaugeChartLabelText : values.First().Caption,
-                OffsetY = LengthUnitConverter.ConvertToGlobalUnits(new PageReportModel.Length(0.5, PageReportModel.Length.Unit.In))
+                OffsetY = LengthUnitConverter.ConvertToGlobalUnits(new PageReportModel.Length(0.5, PageReportModel.Length.Unit.Inches))
             };
         }
     }

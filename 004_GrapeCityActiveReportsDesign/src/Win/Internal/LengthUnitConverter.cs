@@ -20,11 +20,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
       return globalSystemUnit switch
       {
-        Length.Unit.Inch => new Length((double) value.ToInches(), Length.Unit.Inch),
-        Length.Unit.Pica => new Length((double) value.ToPica(), Length.Unit.Pica),
-        Length.Unit.Cm => new Length((double) value.ToCentimeters(), Length.Unit.Cm),
-        Length.Unit.Mm => new Length((double) value.ToMillimeters(), Length.Unit.Mm),
-        Length.Unit.Point => new Length((double) value.ToPoints(), Length.Unit.Point),
+        Length.Unit.Inches => new Length((double) value.ToInches(), Length.Unit.Inches),
+        Length.Unit.Picas => new Length((double) value.ToPica(), Length.Unit.Picas),
+        Length.Unit.Centimeters => new Length((double) value.ToCentimeters(), Length.Unit.Centimeters),
+        Length.Unit.Millimeters => new Length((double) value.ToMillimeters(), Length.Unit.Millimeters),
+        Length.Unit.Points => new Length((double) value.ToPoints(), Length.Unit.Points),
         _ => value
       };
     }
@@ -32,6 +32,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// <summary>
     /// Falls back to inches when no designer culture service is registered.
     /// </summary>
-    internal static GrapeCity.ActiveReports.PageReportModel.Length.Unit GetGlobalUnitSystem() => GlobalServices.Instance.GetService(typeof(DesignerCultureService)) is not DesignerCultureService designerCultureService ? GrapeCity.ActiveReports.PageReportModel.Length.Unit.Inch : designerCultureService.DefaultLengthUnit;
+    internal static GrapeCity.ActiveReports.PageReportModel.Length.Unit GetGlobalUnitSystem() => GlobalServices.Instance.GetService(typeof(DesignerCultureService)) is not DesignerCultureService designerCultureService ? GrapeCity.ActiveReports.PageReportModel.Length.Unit.Inches : designerCultureService.DefaultLengthUnit;
   }
 } // namespace GrapeCity.ActiveReports.Design.Win.Internal

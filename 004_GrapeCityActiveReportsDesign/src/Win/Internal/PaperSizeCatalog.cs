@@ -156,7 +156,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// These fields are public and writable, so custom descriptors pick up whatever values they
         /// hold at the time of the call.
         /// </summary>
-        public static Length.Unit DefaultLengthUnit = Length.Unit.Inch;
+        public static Length.Unit DefaultLengthUnit = Length.Unit.Inches;
 
         public static decimal CustomWidth = 850;
 
@@ -275,8 +275,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             sizes.Insert(0, GetCustomDescriptor());
 
             return sizes.Select(d => new DesignPaperSize(d.PaperName,
-                new Length(Convert.ToDouble(d.Width) / 100, Length.Unit.Inch),
-                new Length(Convert.ToDouble(d.Height) / 100, Length.Unit.Inch),
+                new Length(Convert.ToDouble(d.Width) / 100, Length.Unit.Inches),
+                new Length(Convert.ToDouble(d.Height) / 100, Length.Unit.Inches),
                 d.PaperKind)).ToArray();
         }
 
@@ -295,8 +295,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             else
                 sizes.Add(customPaperDescriptor);
             return sizes.Select(d => new DesignPaperSize(d.PaperName,
-                LengthUnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Width) / 100, Length.Unit.Inch)),
-                LengthUnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Height) / 100, Length.Unit.Inch)),
+                LengthUnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Width) / 100, Length.Unit.Inches)),
+                LengthUnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Height) / 100, Length.Unit.Inches)),
                 d.PaperKind)).ToArray();
         }
 
@@ -312,8 +312,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 customPaperDescriptor = new PaperSizeInfo(customPaperName, customPaperDescriptor.Width, customPaperDescriptor.Height, customPaperDescriptor.PaperKind);
 
             var designSizes = sizes.Select(d => new DesignPaperSize(d.PaperName,
-                LengthUnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Width) / 100, Length.Unit.Inch)),
-                LengthUnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Height) / 100, Length.Unit.Inch)),
+                LengthUnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Width) / 100, Length.Unit.Inches)),
+                LengthUnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Height) / 100, Length.Unit.Inches)),
                 d.PaperKind)).ToList();
 
             // Unlike the printer's sizes, the custom entry goes through ToDesignPaperSize and is

@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             var sizeHasSameName = string.IsNullOrEmpty(designPaperSizeName) || paperSize.Name == designPaperSizeName;
             // The unit is chosen from the catalog entry's width, so both width and height of the
             // caller's size are rounded in that unit.
-            var unitsComparable = paperSize.Width.OriginalUnit == Length.Unit.Millimeter ? MmComparable : InchComparable;
+            var unitsComparable = paperSize.Width.OriginalUnit == Length.Unit.Millimeters ? MmComparable : InchComparable;
             return unitsComparable(paperSize.Width) == unitsComparable(width) && unitsComparable(paperSize.Height) == unitsComparable(height) && sizeHasSameName;
         }
     }

@@ -40,7 +40,7 @@ internal class PaperSizeInfo
     public GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DesignPaperSize ToDesignPaperSize() =>
         new GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DesignPaperSize(
             PaperName,
-            new PageReportModel.Length((double)Convert.ToDouble(Width) / 100, PageReportModel.Length.Unit.Inch),
-            new PageReportModel.Length((double)Convert.ToDouble(Height) / 100, PageReportModel.Length.Unit.Inch),
+            new PageReportModel.Length((double)Convert.ToDouble(Width) / 100, PageReportModel.Length.Unit.Inches),
+            new PageReportModel.Length((double)Convert.ToDouble(Height) / 100, PageReportModel.Length.Unit.Inches),
             PaperKind);
 }

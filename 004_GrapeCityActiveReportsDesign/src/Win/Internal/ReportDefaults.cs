@@ -13,12 +13,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// Lengths are stored in inches; convert them with ConvertToGlobalUnits when the designer uses
     /// another unit.
     /// </summary>
-    internal static readonly Length RowHeight = new Length(0.25, Length.Unit.Inch);
+    internal static readonly Length RowHeight = new Length(0.25, Length.Unit.Inches);
 
-    internal static readonly Length InformationTextBoxHeight = new Length(0.25, Length.Unit.Inch);
-    internal static readonly Length SmallInfoPanelWidth = new Length(1.5, Length.Unit.Inch);
-    internal static readonly Length BigInfoPanelWidth = new Length(3, Length.Unit.Inch);
-    internal static readonly Length PageSettingsFooterHeaderHeight = new Length(0.5, Length.Unit.Inch);
+    internal static readonly Length InformationTextBoxHeight = new Length(0.25, Length.Unit.Inches);
+    internal static readonly Length SmallInfoPanelWidth = new Length(1.5, Length.Unit.Inches);
+    internal static readonly Length BigInfoPanelWidth = new Length(3, Length.Unit.Inches);
+    internal static readonly Length PageSettingsFooterHeaderHeight = new Length(0.5, Length.Unit.Inches);
     /// <summary>
     /// Padding and font sizes are RDL size strings with a unit suffix, not numeric lengths.
     /// </summary>

@@ -354,8 +354,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <summary>
         /// Bounds in twips: 0.25 inch is 360 and 1 inch is 1440.
         /// </summary>
-        private static readonly int MinWidth = (int)new Length(0.25, Length.Unit.Inch).ToTwips();
-        private static readonly int MaxWidth = (int)new Length(1, Length.Unit.Inch).ToTwips();
+        private static readonly int MinWidth = (int)new Length(0.25, Length.Unit.Inches).ToTwips();
+        private static readonly int MaxWidth = (int)new Length(1, Length.Unit.Inches).ToTwips();
 
         internal static Length CalculateColumnWidth(Report report, Length leftOffset, int columnsCount, Length initialSize, bool limitColumnMaxSize = false)
         {
@@ -374,7 +374,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // The 1-inch cap applies only when asked; e.g. the 2340 above becomes 1440.
             if (limitColumnMaxSize && width > MaxWidth)
                 width = MaxWidth;
-            return Length.FromTwips(width, Length.Unit.Inch);
+            return Length.FromTwips(width, Length.Unit.Inches);
         }
     }
 

@@ -49,8 +49,8 @@ internal class TableBuilder : OcrReportItemBuilder
 		var boundingBoxesRegion = tableItem.BoundingRegions.FirstOrDefault();
 		SetBounds(boundingBoxesRegion, table);
 		// Fixed size starts from the region and is replaced once row heights are known.
-		table.FixedWidth = Length.FromTwips(PixelsToTwips(boundingBoxesRegion.Width * ScaleFactor, DpiX), Length.Unit.Pt);
-		table.FixedHeight = Length.FromTwips(PixelsToTwips(boundingBoxesRegion.Height * ScaleFactor, DpiY), Length.Unit.Pt);
+		table.FixedWidth = Length.FromTwips(PixelsToTwips(boundingBoxesRegion.Width * ScaleFactor, DpiX), Length.Unit.Points);
+		table.FixedHeight = Length.FromTwips(PixelsToTwips(boundingBoxesRegion.Height * ScaleFactor, DpiY), Length.Unit.Points);
 
 		var normalizedCells = TableGridNormalizer.Normalize(tableItem.Cells, out var rowHeights, out var colWidths);
 
@@ -126,7 +126,7 @@ internal class TableBuilder : OcrReportItemBuilder
 	{
 		for (int i = 0; i < colWidths.Length; i++)
 		{
-			tableColumns.Add(new TableColumn { Width = Length.FromTwips(PixelsToTwips(colWidths[i] * ScaleFactor, DpiX), Length.Unit.Pt) });
+			tableColumns.Add(new TableColumn { Width = Length.FromTwips(PixelsToTwips(colWidths[i] * ScaleFactor, DpiX), Length.Unit.Points) });
 		}
 	}
 
@@ -141,7 +141,7 @@ internal class TableBuilder : OcrReportItemBuilder
 				continue;
 			}
 
-			tableRow.Height = Length.FromTwips(PixelsToTwips(rowHeights[i] * ScaleFactor, DpiY), Length.Unit.Pt);
+			tableRow.Height = Length.FromTwips(PixelsToTwips(rowHeights[i] * ScaleFactor, DpiY), Length.Unit.Points);
 		}
 
 		// Table height is the sum of the header and detail rows that were actually added.

@@ -8,12 +8,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     {
         internal static Length GetDefaultWidth()
         {
-            return new Length(5, Length.Unit.Inch);
+            return new Length(5, Length.Unit.Inches);
         }
 
         internal static Length GetDefaultHeight()
         {
-            return new Length(7.4f, Length.Unit.Centimeter);
+            return new Length(7.4f, Length.Unit.Centimeters);
         }
 
         /// <summary>
@@ -98,7 +98,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 tableHeight = reportHeight;
             }
 
-            return Length.FromTwips(tableHeight, Length.Unit.Inch);
+            return Length.FromTwips(tableHeight, Length.Unit.Inches);
         }
 
         internal static Length CalculateTableHeight(
@@ -126,7 +126,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             // Lengths are cut to whole twips before the row math.
             var sizeH = TableHeightCalculator.CalculateTableHeight((float)(int)reportHeight.ToTwips(), table, rowsCount, (int)tableHeight.ToTwips(), out var rowHeightTwips);
-            rowHeight = Length.FromTwips(rowHeightTwips, Length.Unit.Inch);
+            rowHeight = Length.FromTwips(rowHeightTwips, Length.Unit.Inches);
 
             return sizeH;
         }

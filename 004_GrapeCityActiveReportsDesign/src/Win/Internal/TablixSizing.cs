@@ -5,9 +5,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     internal static class TablixSizing
     {
-        internal static Length GetDefaultWidth() => new Length(5.0, Length.Unit.Inch);
+        internal static Length GetDefaultWidth() => new Length(5.0, Length.Unit.Inches);
 
-        internal static Length GetDefaultHeight() => new Length(7.4000000953674316, Length.Unit.Mm);
+        internal static Length GetDefaultHeight() => new Length(7.4000000953674316, Length.Unit.Millimeters);
 
         internal static Length CalculateTablixHeight(
           ReportWizardReportType reportType,
@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             float val1 = (float)(rows * (int)num2);
             if ((double)val1 > (double)reportWorkspaceHeight)
                 val1 = (float)reportWorkspaceHeight;
-            return Length.FromTwips(val1, Length.Unit.Inch);
+            return Length.FromTwips(val1, Length.Unit.Inches);
         }
 
         internal static Length CalculateTablixHeight(Report report, Tablix tablix, int columnLevelsCount, int rowsCount, ReportWizardReportType reportType, PageLayoutSettings pageSettings, Length tablixHeight, out Length rowHeight)
@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             Length tablixHeight1 = TablixSizing.CalculateTablixHeight((int)reportWorkspaceHeight.ToTwips(), rows, (int)tablixHeight.ToTwips());
             // Integer division, so the total becomes rows times a whole-twip row height and may
             // come out slightly below the capped height.
-            rowHeight = Length.FromTwips((float)(rows > 0 ? (int)tablixHeight1.ToTwips() / rows : 0), Length.Unit.Inch);
+            rowHeight = Length.FromTwips((float)(rows > 0 ? (int)tablixHeight1.ToTwips() / rows : 0), Length.Unit.Inches);
             // With no rows, or a zero row height, the unrounded total is returned.
             if (rowHeight.IsZero || rowHeight.IsUndefined) return tablixHeight1;
             return Length.Multiply(rowHeight, (float)rows);
