@@ -324,7 +324,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		public ActiveReports.Design.DdrDesigner.Designers.DvChart.DvChartTemplateType PlotType { get; set; }
 
-		public StyleNode StylesRootNode { get; set; }
+		public IStyleNode StylesRootNode { get; set; }
 
 		public string DataSetName { get; set; }
 

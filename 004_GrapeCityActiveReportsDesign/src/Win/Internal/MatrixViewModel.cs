@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public ColumnsModel ColumnsSettings { get; set; }
 		public DataSetSettings FieldsSettings { get; set; }
 		public TablixSettingsModel ValuesSettings { get; set; }
-		public StyleNode StylesRootNode { get; set; }
+		public IStyleNode StylesRootNode { get; set; }
 		public override DataRegionType? DataRegionType => ActiveReports.Design.DataBindingWizard.ViewModels.DataRegionType.Tablix;
 	}
 

@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.RenderingTree;
 using GrapeCity.Enterprise.Data.Expressions;
+using ReportColorsProvider = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.IReportColorsProvider;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
@@ -51,7 +52,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 		}
 
-		public StyleNode GetStyleRootNode()
+		public IStyleNode GetStyleRootNode()
 		{
 			// Null when the tree has no node named after the target type.
 			if (!_styleTree.TryFindNode(_targetType.ToString(), out var rootChart))

@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public ColumnsModel TableColumnsSettings { get; set; }
 		public TableGroupingsSettings TableGroupingsSettings { get; set; }
 		public DataSetSettings TableFieldsSettings { get; set; }
-		public StyleNode StylesRootNode { get; set; }
+		public IStyleNode StylesRootNode { get; set; }
 		public override DataRegionType? DataRegionType => ActiveReports.Design.DataBindingWizard.ViewModels.DataRegionType.Table;
 	}
 }

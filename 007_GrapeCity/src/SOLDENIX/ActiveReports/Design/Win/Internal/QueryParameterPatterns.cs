@@ -1,6 +1,6 @@
 using SectionReport = GrapeCity.ActiveReports.SectionReport;
 using Parameter = GrapeCity.ActiveReports.SectionReportModel.Parameter;
-using Params = GrapeCity.ActiveReports.SectionReportModel.Parameters;
+using Params = GrapeCity.ActiveReports.SectionReportModel.ParameterCollection;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

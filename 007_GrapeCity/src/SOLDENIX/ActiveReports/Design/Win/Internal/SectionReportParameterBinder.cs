@@ -1,7 +1,7 @@
 using GrapeCity.ActiveReports.QueryDesigner.Implementation;
 using GrapeCity.ActiveReports.QueryDesigner.Implementation.SqlParser;
 using SectionReport = GrapeCity.ActiveReports.SectionReport;
-using Params = GrapeCity.ActiveReports.SectionReportModel.Parameters;
+using Params = GrapeCity.ActiveReports.SectionReportModel.ParameterCollection;
 using Parameter = GrapeCity.ActiveReports.SectionReportModel.Parameter;
 using GrapeCity.ActiveReports.PageReportModel;
 using System;
