@@ -1,115 +1,109 @@
-using GrapeCity.ActiveReports.Core.Rdl.Serializers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design
 {
 	/// <summary>
-	/// The values the page designer shows as a property's default (the property grid's
-	/// DefaultValue, the reset value of the expandable style and barcode editors, the value a list
-	/// editor gives a part that is left out). They are the report model's own defaults: those the
-	/// definition reader applies (ReportDefaults2) and the default style (Style); a value the
-	/// designer sets on a new item differs only where it says so.
+	/// The default values that the page report designer shows for report and item properties: the
+	/// property grid's DefaultValue attributes, the expression converters' fallbacks and the values
+	/// that multi-side editors (borders, padding, rounding radius) give to a side left empty. They
+	/// follow the report model's own defaults (<see cref="Style"/>'s constants, the model's initial
+	/// values).
 	/// </summary>
 	internal static class DesignerDefaults
 	{
-		// Report and body.
+		// Report
 		public static readonly ExpressionInfo Language = ExpressionInfo.EmptyString;
-		public static readonly int AutoRefresh = 0;
-		public static readonly CollateBy CollateBy = ReportDefaults2.CollateBy;
-		public static readonly int Columns = 1;
-		public static readonly Length ColumnSpacing = new Length(ReportDefaults2.ColumnSpacing);
-		public static readonly Length Margins = new Length(ReportDefaults2.Margin);
-		public static readonly DataElementStyle DataElementStyleReport = ReportDefaults2.ReportDataElementStyle;
-		public static readonly DataElementStyle DataElementStyleTextBox = ReportDefaults2.DataElementStyle;
+		public const int AutoRefresh = 0;
+		public const CollateBy CollateBy = PageReportModel.CollateBy.Simple;
+		public const DataElementStyle DataElementStyleReport = DataElementStyle.AttributeNormal;
+		public const DataElementStyle DataElementStyleTextBox = DataElementStyle.Auto;
 
-		// Design surface.
-		public static readonly GridMode GridMode = GridMode.Lines;
-		public static readonly Length GridSpacing = ConversionService.DefaultGridSpacing;
-		public static readonly bool SnapToGrid = true;
-		public static readonly bool SnapToLines = true;
+		// Designer surface
+		public const GridMode GridMode = Design.GridMode.Lines;
+		public static readonly Length GridSpacing = new Length("0.125in");
+		public const bool SnapToGrid = true;
+		public const bool SnapToLines = true;
 
-		// Report items.
-		public static readonly Length ItemSize = Length.Empty;
-		public static readonly Length LocationLeft = Length.Empty;
-		public static readonly Length LocationTop = Length.Empty;
-		public static readonly bool CanGrow = ReportDefaults2.CanGrow;
-		public static readonly bool CanShrink = ReportDefaults2.CanShrink;
-		public static readonly bool KeepTogether = ReportDefaults2.KeepTogether;
-		public static readonly bool PageBreakAtStart = ReportDefaults2.PageBreakAtStart;
-		public static readonly bool PageBreakAtEnd = ReportDefaults2.PageBreakAtEnd;
-		public static readonly StartNewPage NewPage = TableOfContents.Defaults.NewPage;
-		public static readonly DataElementOutput DataElementOutput = ReportDefaults2.DataElementOutput;
-		public static readonly DataElementOutput DataInstanceElementOutput = ReportDefaults2.DataInstanceElementOutput;
-		public static readonly DataElementOutput DetailDataElementOutput = DataElementOutput.Output;
-		public static readonly DataElementOutput CellDataElementOutput = DataElementOutput.Output;
-		public static readonly ExpressionInfo TextBoxInitialToggleState = ReportDefaults2.InitialToggleState;
-		public static readonly ExpressionInfo Checked = ReportDefaults2.Checked;
-		public static readonly bool MergeTransactions = ReportDefaults2.MergeTransactions;
-		public static readonly bool SubstituteThemeOnSubreport = ReportDefaults2.SubstituteThemeOnSubreport;
+		// Body, page and item layout
+		public const int Columns = 1;
+		public static readonly Length ColumnSpacing = new Length("0.5in");
+		public static readonly Length Margins = new Length("0in");
+		public static readonly Length LocationLeft = new Length("0in");
+		public static readonly Length LocationTop = new Length("0in");
+		public static readonly Length ItemSize = new Length("0in");
 
-		// Images.
-		public static readonly ImageSizing ImageSizing = ReportDefaults2.Sizing;
-		public static readonly ImageSource ImageSource = ReportDefaults2.Source;
-		public static readonly ImageSource BackgroundSource = Style.DefaultStyle.BackgroundImage.Source;
-		public static readonly ExpressionInfo ImageHorizontalAlignment = ReportDefaults2.HorizontalAlignment;
-		public static readonly ExpressionInfo ImageVerticalAlignment = ReportDefaults2.VerticalAlignment;
+		// Pagination and data output
+		public const bool KeepTogether = false;
+		public const bool PageBreakAtStart = false;
+		public const bool PageBreakAtEnd = false;
+		public const StartNewPage NewPage = StartNewPage.None;
+		public const bool NewSection = false;
+		public const bool PreventOrphanedHeader = false;
+		public const bool PreventOrphanedFooter = false;
+		public const bool TablePreventOrphanedHeader = false;
+		public const bool RepeatOnNewPage = false;
+		public const bool RepeatHeaderOnNewPage = false;
+		public const bool RepeatFooterOnNewPage = false;
+		public const bool PrintAtBottom = false;
+		public const bool CanGrow = false;
+		public const bool CanShrink = false;
+		public const DataElementOutput DataElementOutput = PageReportModel.DataElementOutput.Auto;
+		public const DataElementOutput DetailDataElementOutput = PageReportModel.DataElementOutput.Output;
+		public const DataElementOutput CellDataElementOutput = PageReportModel.DataElementOutput.Output;
+		public const DataElementOutput DataInstanceElementOutput = PageReportModel.DataElementOutput.Output;
 
-		// Data regions.
-		public static readonly LayoutDirection LayoutDirection = ReportDefaults2.LayoutDirection;
-		public static readonly int GroupsBeforeRowHeaders = ReportDefaults2.GroupsBeforeRowHeaders;
-		public static readonly bool RepeatColumnHeaders = ReportDefaults2.RepeatColumnHeaders;
-		public static readonly bool RepeatRowHeaders = ReportDefaults2.RepeatRowHeaders;
-		public static readonly bool RepeatToFill = ReportDefaults2.RepeatToFill;
-		public static readonly bool RepeatOnNewPage = ReportDefaults2.RepeatOnNewPage;
-		public static readonly bool RepeatHeaderOnNewPage = ReportDefaults2.RepeatOnNewPage;
-		public static readonly bool RepeatFooterOnNewPage = ReportDefaults2.RepeatOnNewPage;
-		public static readonly bool NewSection = ReportDefaults2.NewSection;
-		public static readonly int FrozenRows = ReportDefaults2.FrozenRows;
-		public static readonly int FrozenColumns = ReportDefaults2.FrozenColumns;
-		public static readonly bool PreventOrphanedHeader = ReportDefaults2.PreventOrphanedHeader;
-		public static readonly bool PreventOrphanedFooter = ReportDefaults2.PreventOrphanedFooter;
-		public static readonly bool PrintAtBottom = ReportDefaults2.PrintAtBottom;
-		/// <summary>
-		/// A table the designer creates repeats no header alone at a page's foot: it is set on each
-		/// new table and table group (the model's own default is false).
-		/// </summary>
-		public static readonly bool TablePreventOrphanedHeader = true;
+		// Matrix and tablix
+		public const LayoutDirection LayoutDirection = PageReportModel.LayoutDirection.LTR;
+		public const int GroupsBeforeRowHeaders = 0;
+		public const bool RepeatColumnHeaders = false;
+		public const bool RepeatRowHeaders = false;
+		public const int FrozenRows = 0;
+		public const int FrozenColumns = 0;
+		public const bool RepeatToFill = false;
 
-		// Style.
-		public static readonly ExpressionInfo FontStyle = Style.FontStyleDefault;
-		public static readonly ExpressionInfo FontFamily = Style.FontFamilyDefault;
-		public static readonly ExpressionInfo FontSize = Style.FontSizeDefault;
-		public static readonly ExpressionInfo FontWeight = Style.FontWeightDefault;
-		public static readonly ExpressionInfo Padding = Style.DefaultStyle.PaddingLeft;
-		public static readonly ExpressionInfo Calendar = Style.DefaultStyle.Calendar;
-		public static readonly ExpressionInfo WritingMode = Style.WritingModeDefault;
-		public static readonly ExpressionInfo UprightInVerticalText = Style.UprightInVerticalTextDefault;
-		public static readonly ExpressionInfo BorderColor = Style.BorderColorDefault;
-		public static readonly ExpressionInfo BorderStyle = Style.BorderStyleDefault;
-		public static readonly ExpressionInfo BorderWidth = Style.BorderWidthDefault;
-		public static readonly ExpressionInfo DefaultBorderColor = BorderColor;
-		public static readonly ExpressionInfo DefaultBorderStyle = BorderStyle;
-		public static readonly ExpressionInfo DefaultBorderWidth = BorderWidth;
-		public static readonly ExpressionInfo DefaultLineBorderStyle = ReportDefaults2.LineStyle;
-		public static readonly ExpressionInfo DefaultShapeStyle = ReportDefaults2.ShapeStyle;
-		public static readonly ExpressionInfo RoundingRadius = ExpressionInfo.EmptyString;
-		public static readonly ExpressionInfo DefaultRoundingRadius = ExpressionInfo.EmptyString;
+		// Subreport
+		public const bool MergeTransactions = false;
+		public const bool SubstituteThemeOnSubreport = false;
 
-		// Charts.
-		public static readonly ChartPalette Palette = ChartPalette.Default;
-		public static readonly BorderColorDesigner AxisLineColor = new BorderColorDesigner(BorderColor);
-		public static readonly BorderStyleDesigner AxisLineStyle = new BorderStyleDesigner(DefaultLineBorderStyle);
-		public static readonly BorderColorDesigner ReferenceLineColor = new BorderColorDesigner(BorderColor);
-		public static readonly BorderStyleDesigner ReferenceLineStyle = new BorderStyleDesigner(DefaultLineBorderStyle);
-		public static readonly BorderWidthDesigner ReferenceLineWidth = new BorderWidthDesigner(BorderWidth);
+		// Style: the side values as text, the whole values as expressions
+		public const string Padding = Style.ShadowOffsetDefault;
+		public const string BorderStyle = Style.BorderStyleDefault;
+		public const string BorderWidth = Style.BorderWidthDefault;
+		public const string BorderColor = Style.BorderColorDefault;
+		public const string RoundingRadius = "0pt";
+		public static readonly ExpressionInfo DefaultBorderStyle = ExpressionInfo.Parse(Style.BorderStyleDefault);
+		public static readonly ExpressionInfo DefaultLineBorderStyle = ExpressionInfo.Parse(Style.LineBorderStyleDefault);
+		public static readonly ExpressionInfo DefaultBorderWidth = ExpressionInfo.Parse(Style.BorderWidthDefault);
+		public static readonly ExpressionInfo DefaultBorderColor = ExpressionInfo.Parse(Style.BorderColorDefault);
+		public static readonly ExpressionInfo DefaultRoundingRadius = ExpressionInfo.Parse(RoundingRadius);
+		public static readonly ExpressionInfo FontStyle = ExpressionInfo.Parse(Style.FontStyleDefault);
+		public static readonly ExpressionInfo FontFamily = ExpressionInfo.Parse(Style.FontFamilyDefault);
+		public static readonly ExpressionInfo FontSize = ExpressionInfo.Parse(Style.FontSizeDefault);
+		public static readonly ExpressionInfo FontWeight = ExpressionInfo.Parse(Style.FontWeightDefault);
+		public static readonly ExpressionInfo Calendar = ExpressionInfo.Parse("Gregorian");
+		public static readonly ExpressionInfo WritingMode = ExpressionInfo.Parse(Style.WritingModeDefault);
+		public static readonly ExpressionInfo UprightInVerticalText = ExpressionInfo.Parse(Style.UprightInVerticalTextDefault);
+		public const ImageSource BackgroundSource = ImageSource.External;
 
-		// Barcodes: the supplement's value, bar height and spacing are unset, as the renderer reads
-		// them when the custom property is missing.
+		// Items
+		public const ImageSource ImageSource = PageReportModel.ImageSource.External;
+		public const ImageSizing ImageSizing = PageReportModel.ImageSizing.AutoSize;
+		public static readonly ExpressionInfo ImageHorizontalAlignment = ExpressionInfo.Parse("Left");
+		public static readonly ExpressionInfo ImageVerticalAlignment = ExpressionInfo.Parse("Top");
+		public static readonly ExpressionInfo DefaultShapeStyle = ExpressionInfo.Parse("Rectangle");
+		public static readonly ExpressionInfo Checked = ExpressionInfo.Parse("False");
+		public static readonly ExpressionInfo TextBoxInitialToggleState = ExpressionInfo.Parse("Collapsed");
 		public static readonly ExpressionInfo BarcodeValue = ExpressionInfo.EmptyString;
 		public static readonly Length BarcodeBarHeight = Length.Empty;
 		public static readonly Length SupplementSpacingDefault = Length.Empty;
+
+		// Chart
+		public const ChartPalette Palette = ChartPalette.Default;
+		public static readonly ExpressionInfo AxisLineColor = ExpressionInfo.Parse(Style.BorderColorDefault);
+		public static readonly ExpressionInfo AxisLineStyle = ExpressionInfo.Parse(Style.LineBorderStyleDefault);
+		public static readonly ExpressionInfo ReferenceLineColor = ExpressionInfo.Parse(Style.BorderColorDefault);
+		public static readonly ExpressionInfo ReferenceLineStyle = ExpressionInfo.Parse(Style.LineBorderStyleDefault);
+		public static readonly ExpressionInfo ReferenceLineWidth = ExpressionInfo.Parse(Style.BorderWidthDefault);
 	}
 }
