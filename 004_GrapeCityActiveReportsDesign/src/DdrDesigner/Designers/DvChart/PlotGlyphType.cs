@@ -14,6 +14,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
         Pointer,
         CustomLabel,
         Text,
-        Details
+        Details,
+        Values
     }
 }

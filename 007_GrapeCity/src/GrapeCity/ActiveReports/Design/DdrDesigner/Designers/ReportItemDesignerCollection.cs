@@ -19,6 +19,7 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using ContainerGlyph = GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.ContainerGlyph;
 	/// <summary>
 	/// Keeps the designer controls inside a layout container in step with the ReportItems of one
 	/// report container, and hands out items in stacking order, with the top item last in the

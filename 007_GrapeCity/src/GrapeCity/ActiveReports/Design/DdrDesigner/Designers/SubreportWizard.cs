@@ -20,6 +20,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Control
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+	using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
 	internal class SubreportWizard
 	{
 

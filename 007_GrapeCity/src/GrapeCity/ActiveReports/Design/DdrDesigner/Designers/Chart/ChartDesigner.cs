@@ -29,6 +29,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart;
 // Inside the namespace, so that GetService<T> is this one (null when missing) and not Win.Internal's.
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using DesignerActionHeaderItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionHeaderItem;
+using DesignerActionPropertyItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionPropertyItem;
 
 [ToolboxItem(false)]
 public sealed class ChartDesigner : ReportItemDesigner, IWizardProvider

@@ -208,7 +208,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
           // rather than by name, then asks whether any data set names that set as its parent and
           // this field's name as its parent field. With no PageReport service or no owning data
           // set, the field counts as unused.
-          IDataSet subDataSet = report != null ? report.DataSets.FirstOrDefault<IDataSet>((Func<IDataSet, bool>) (dataSet => dataSet.Fields.Any<Field>((Func<Field, bool>) (field => (object) field == this.Component.ActualField)))) : (IDataSet) null;
+          IDataSet subDataSet = report != null ? report.DataSets.FirstOrDefault<IDataSet>((Func<IDataSet, bool>) (dataSet => dataSet.Fields.Any<Field>((Func<Field, bool>) (@field => (object) @field == this.Component.ActualField)))) : (IDataSet) null;
           return subDataSet != null && report.DataSets.Any<IDataSet>((Func<IDataSet, bool>) (dataSet => dataSet.GetParentFieldName() == this.Name && dataSet.GetParentDataSetName() == subDataSet.Name));
         }
       }

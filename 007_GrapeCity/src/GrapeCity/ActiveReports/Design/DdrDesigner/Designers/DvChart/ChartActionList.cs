@@ -17,6 +17,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
     using LegendType = GrapeCity.DataVisualization.Options.LegendType;
     using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUIService;
     using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
+    using DesignerActionPropertyItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionPropertyItem;
     internal class ChartActionList : DesignerActionList
     {
         private readonly Chart _chart;

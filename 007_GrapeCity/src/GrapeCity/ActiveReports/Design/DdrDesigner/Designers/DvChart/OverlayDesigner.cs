@@ -26,11 +26,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
                 Collection<Overlay> overlays = parent.Config.Overlays;
                 component.Name = $"Overlay{overlays.IndexOf(component) + 1}";
             }
-            AddProperty(x => x.Type, Categories.General, new DescriptionAttribute(Resources.Ddr.Resources.DvOverlayType), new TypeConverterAttribute(typeof(OverlayTypeConverter)));
+            AddProperty(this, x => x.Type, Categories.General, new DescriptionAttribute(Resources.Ddr.Resources.DvOverlayType), new TypeConverterAttribute(typeof(OverlayTypeConverter)));
             AddProperty(component, x => x.Display, Categories.General, new DescriptionAttribute(Resources.Ddr.Resources.DvOverlayDisplayType));
             LineStyle = new LineStyleDesigner(component.Style, false, false, false);
-            AddProperty(x => x.LineStyle, Categories.Appearance);
-            AddProperty(x => x.Name, Categories.General, new TypeConverterAttribute(typeof(NameConverter)));
+            AddProperty(this, x => x.LineStyle, Categories.Appearance);
+            AddProperty(this, x => x.Name, Categories.General, new TypeConverterAttribute(typeof(NameConverter)));
             // Runs last so the type-specific properties are added after the common ones.
             ReInitUncommonOverlayProperties(component);
         }
@@ -76,18 +76,18 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
                     // an XY chart, where X is a measure; otherwise X is a category, so the value
                     // is text.
                     if (Component.Axis == AxisType.Y)
-                        AddProperty(x => x.DoubleValue, Categories.Config, new DisplayNameAttribute("Value"), new DescriptionAttribute(Resources.Ddr.Resources.DvOverlayValue));
-                    else if(IsXYChart(_parent)) AddProperty(x => x.DoubleValue, Categories.Config, new DisplayNameAttribute("Value"), new DescriptionAttribute(Resources.Ddr.Resources.DvOverlayValue));
+                        AddProperty(this, x => x.DoubleValue, Categories.Config, new DisplayNameAttribute("Value"), new DescriptionAttribute(Resources.Ddr.Resources.DvOverlayValue));
+                    else if(IsXYChart(_parent)) AddProperty(this, x => x.DoubleValue, Categories.Config, new DisplayNameAttribute("Value"), new DescriptionAttribute(Resources.Ddr.Resources.DvOverlayValue));
                     else
-                        AddProperty(x => x.StringValue, Categories.Config, new DisplayNameAttribute("Value"), new DescriptionAttribute(Resources.Ddr.Resources.DvOverlayValue));
+                        AddProperty(this, x => x.StringValue, Categories.Config, new DisplayNameAttribute("Value"), new DescriptionAttribute(Resources.Ddr.Resources.DvOverlayValue));
                     // Axis is re-added each time because it is removed with the other listed
                     // names. Changing it triggers another rebuild.
-                    AddProperty(x => x.Axis, Categories.Config, new DescriptionAttribute(Resources.Ddr.Resources.ResourceManager.GetString("DvOverlayAxis")));
+                    AddProperty(this, x => x.Axis, Categories.Config, new DescriptionAttribute(Resources.Ddr.Resources.ResourceManager.GetString("DvOverlayAxis")));
                     InitFieldProp(component);
                     InitProperties(component, new[] { "AggregateType", "LegendLabel", "DetailLevel" });
                     break;
                 case OverlayType.ReferenceBand:
-                    AddProperty(x => x.Axis, Categories.Config, new DescriptionAttribute(Resources.Ddr.Resources.ResourceManager.GetString("DvOverlayAxis")));
+                    AddProperty(this, x => x.Axis, Categories.Config, new DescriptionAttribute(Resources.Ddr.Resources.ResourceManager.GetString("DvOverlayAxis")));
                     InitProperties(component, new[] { "Start", "End"});
                     BackgroundColor = new StyleDesigner(component.Style, new[] { Styles.BackgroundColor }, false);
                     // Shows the band's background color from the style designer as a property of

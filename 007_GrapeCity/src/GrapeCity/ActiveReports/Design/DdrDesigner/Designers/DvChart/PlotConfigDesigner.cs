@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             ComponentProperty(x => x.BarLines, Categories.Config);
             //Bar Lines Style
             BarLineStyle = new LineStyleDesigner(component.BarLineStyle, true, true, false);
-            AddProperty(x => x.BarLineStyle, Categories.Config, new DescriptionAttribute(Resources.Ddr.Resources.PropertyBarLinesStyleDescription));
+            AddProperty(this, x => x.BarLineStyle, Categories.Config, new DescriptionAttribute(Resources.Ddr.Resources.PropertyBarLinesStyleDescription));
 
             ComponentProperty(x => x.ClippingMode, Categories.Config);
             ComponentProperty(x => x.InnerRadius, Categories.Config, new TypeConverterAttribute(typeof(InnerRadiusConverter)));
@@ -45,10 +45,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             Bar = new BarDesigner(component.Bar);
             // The Bar designer is always created, but it is shown only for category plots.
             if (plotComponent.Type == PlotChartType.Category)
-                AddProperty(x => x.Bar, Categories.Design);
+                AddProperty(this, x => x.Bar, Categories.Design);
 
             // The default is the empty expression, so an unset color is not shown as changed.
-            AddProperty(x => x.BackgroundColor, Categories.Appearance,
+            AddProperty(this, x => x.BackgroundColor, Categories.Appearance,
                 Attributes.Get<object, DefaultValueAttribute>(Enterprise.Data.Expressions.ExpressionInfo.EmptyString),
                 Attributes.Get<ExpressionBaseTypeAttribute>(typeof(Color)),
                 Attributes.Get<TypeConverterAttribute>(typeof(BaseStyleConverter<ColorStandardValuesConverter>)),
@@ -60,13 +60,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             // check name uniqueness and XY-chart status against it.
             Overlays = new OverlayCollection(component.Overlays, plotComponent);
             Pointers = new PointerCollection(component.Pointers, parent, plotComponent);
-            AddProperty(x => x.Pointers, Categories.Config,
+            AddProperty(this, x => x.Pointers, Categories.Config,
                 new EditorAttribute(typeof(PointerCollectionEditor), typeof(UITypeEditor)), new DisplayNameAttribute(Resources.Ddr.Resources.PropertyPlotGaugePointersName), new DescriptionAttribute(Resources.Ddr.Resources.PropertyPlotGaugePointersDescription));
             CustomLabels = new LabelsCollection(component.CustomLabels, parent, plotComponent);
-            AddProperty(x => x.CustomLabels, Categories.Config, new EditorAttribute(typeof(LabelsCollectionEditor), typeof(UITypeEditor)), new DisplayNameAttribute(Resources.Ddr.Resources.PropertyPlotGaugeLabelsName), new DescriptionAttribute(Resources.Ddr.Resources.PropertyPlotGaugeLabelsDescription));
-            AddProperty(x => x.Rules, Categories.Config, new EditorAttribute(typeof(RuleCollectionEditor), typeof(UITypeEditor)), new DescriptionAttribute(Resources.Ddr.Resources.PropertyPlotRulesDescription));
-            AddProperty(x => x.Overlays, Categories.Config, new EditorAttribute(typeof(OverlayCollectionEditor), typeof(UITypeEditor)), new DescriptionAttribute(Resources.Ddr.Resources.DvOverlays));
-            AddProperty(x => x.UnpivotData, Categories.Config, new DescriptionAttribute(Resources.Ddr.Resources.DvUnpivotData));
+            AddProperty(this, x => x.CustomLabels, Categories.Config, new EditorAttribute(typeof(LabelsCollectionEditor), typeof(UITypeEditor)), new DisplayNameAttribute(Resources.Ddr.Resources.PropertyPlotGaugeLabelsName), new DescriptionAttribute(Resources.Ddr.Resources.PropertyPlotGaugeLabelsDescription));
+            AddProperty(this, x => x.Rules, Categories.Config, new EditorAttribute(typeof(RuleCollectionEditor), typeof(UITypeEditor)), new DescriptionAttribute(Resources.Ddr.Resources.PropertyPlotRulesDescription));
+            AddProperty(this, x => x.Overlays, Categories.Config, new EditorAttribute(typeof(OverlayCollectionEditor), typeof(UITypeEditor)), new DescriptionAttribute(Resources.Ddr.Resources.DvOverlays));
+            AddProperty(this, x => x.UnpivotData, Categories.Config, new DescriptionAttribute(Resources.Ddr.Resources.DvUnpivotData));
         }
 
         internal event EventHandler OnUnpivotDataChanged;

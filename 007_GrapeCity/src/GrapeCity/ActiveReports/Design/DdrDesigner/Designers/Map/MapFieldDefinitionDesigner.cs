@@ -83,10 +83,10 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 				// Converts every non-empty stored value that spatial elements hold for this field.
 				// This runs before the definition's type changes, so it happens while the
 				// definition still has the old type.
-				foreach (var field in _layer.Component.Elements.SelectMany(a => a.MapFields, (a, b) => new { se = a, f = b }).
+				foreach (var @field in _layer.Component.Elements.SelectMany(a => a.MapFields, (a, b) => new { se = a, f = b }).
 					Where(a => a.f.Name == Name && !String.IsNullOrEmpty(a.f.Value)))
 				{
-					SpatialElementDesigner.ChangeType(field.f.Value, value);
+					SpatialElementDesigner.ChangeType(@field.f.Value, value);
 				}
 				Component.DataType = value;
 				// Listeners are told only after both the stored values and the definition carry

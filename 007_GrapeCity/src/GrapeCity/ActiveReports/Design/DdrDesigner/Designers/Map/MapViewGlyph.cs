@@ -38,7 +38,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 					return new Rectangle();
 				}
 
-				var componentBounds = _mapUi.Designer.GetClientRectangle();
+				var componentBounds = DesignerUtilities.GetClientRectangle(_mapUi.Designer);
 				// The glyph sits just outside the right edge of the component, level with its top.
 				return new Rectangle(componentBounds.Right, componentBounds.Top, Width, Height);
 			}

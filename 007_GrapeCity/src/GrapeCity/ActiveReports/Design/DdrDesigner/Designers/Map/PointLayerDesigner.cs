@@ -9,6 +9,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using ColorRulePage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages.ColorRulePage;
 	using VisibilityPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages.VisibilityPage;
 	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
 	[Editor(typeof(SmartPanelComponentEditor), typeof(ComponentEditor))]

@@ -6,10 +6,13 @@ using GrapeCity.ActiveReports.PageReportModel;
 using Res = GrapeCity.ActiveReports.Design.Resources.MapSmartPanel;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using ColorRulePage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages.ColorRulePage;
+	using DataOutputPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.DataOutputPage;
+	using DataOutputOptions = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.DataOutputOptions;
 	using GeneralPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.PolygonLayerPages.GeneralPage;
 	using VisibilityPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages.VisibilityPage;
 	using NavigationPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.NavigationPage;
-	using AppearancePage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.SubitemPages.AppearancePage;
+	using AppearancePage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.LayerPages.AppearancePage;
 	using FontPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.FontPage;
 	using Map = GrapeCity.ActiveReports.PageReportModel.Map;
 	/// <summary>

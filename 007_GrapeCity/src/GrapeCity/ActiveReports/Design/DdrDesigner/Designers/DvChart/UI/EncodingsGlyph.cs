@@ -72,7 +72,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 			{
 				if (_designer == null)
 					return new Rectangle();
-				var clientRectangle = _designer.GetClientRectangle();
+				var clientRectangle = DesignerUtilities.GetClientRectangle(_designer);
 				// Placed to the right of the chart: for a client area at X=10 with width 200 the
 				// panel starts at X=210 and runs the full chart height.
 				var bounds = new Rectangle(clientRectangle.Left, clientRectangle.Top, DataAdornerWidth, clientRectangle.Height);

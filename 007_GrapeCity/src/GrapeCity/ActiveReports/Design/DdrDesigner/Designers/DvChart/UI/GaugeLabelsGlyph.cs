@@ -29,7 +29,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 			{
 				if (_designer == null)
 					return new Rectangle();
-				var clientRectangle = _designer.GetClientRectangle();
+				var clientRectangle = DesignerUtilities.GetClientRectangle(_designer);
 				var bounds = new Rectangle(clientRectangle.Left, clientRectangle.Top, DataAdornerWidth, clientRectangle.Height);
 				bounds.X += clientRectangle.Width;
 				return bounds;

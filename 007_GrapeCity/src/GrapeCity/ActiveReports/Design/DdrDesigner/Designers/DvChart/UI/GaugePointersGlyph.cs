@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 			{
 				if (_designer == null)
 					return new Rectangle();
-				var clientRectangle = _designer.GetClientRectangle();
+				var clientRectangle = DesignerUtilities.GetClientRectangle(_designer);
 				var bounds = new Rectangle(clientRectangle.Left, clientRectangle.Top, clientRectangle.Width, DataAdornerHeight);
 				// Moved up by its own height so it sits just above the chart's client area.
 				bounds.Y -= bounds.Height;

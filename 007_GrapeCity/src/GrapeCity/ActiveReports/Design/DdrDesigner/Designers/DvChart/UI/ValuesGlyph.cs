@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 			{
 				if (_designer == null)
 					return new Rectangle();
-				var clientRectangle = _designer.GetClientRectangle();
+				var clientRectangle = DesignerUtilities.GetClientRectangle(_designer);
 				var bounds = new Rectangle(clientRectangle.Left, clientRectangle.Top, clientRectangle.Width, DataAdornerHeight);
 				if (DrawAtBottom)
 					bounds.Y += clientRectangle.Height;
