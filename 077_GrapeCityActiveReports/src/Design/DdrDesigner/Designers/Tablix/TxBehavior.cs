@@ -18,11 +18,11 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Model;
-using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
 using Image = GrapeCity.ActiveReports.PageReportModel.Image;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 {
+    using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
     /// <summary>
     /// Tablix designer behavior.
     /// </summary>
