@@ -83,15 +83,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		{
 			switch (length.OriginalUnit)
 			{
-			case GrapeCity.ActiveReports.PageReportModel.Length.Unit.Inch:
+			case GrapeCity.ActiveReports.PageReportModel.Length.Unit.Inches:
 				return new GrapeCity.ActiveReports.PageReportModel.Length((double)((float)Math.Round((double)length.ToInches(), 2)), length.OriginalUnit);
-			case GrapeCity.ActiveReports.PageReportModel.Length.Unit.Centimeter:
+			case GrapeCity.ActiveReports.PageReportModel.Length.Unit.Centimeters:
 				return new GrapeCity.ActiveReports.PageReportModel.Length((double)((float)Math.Round((double)length.ToCentimeters(), 1)), length.OriginalUnit);
-			case GrapeCity.ActiveReports.PageReportModel.Length.Unit.Millimeter:
+			case GrapeCity.ActiveReports.PageReportModel.Length.Unit.Millimeters:
 				return new GrapeCity.ActiveReports.PageReportModel.Length((double)((float)Math.Round((double)length.ToMillimeters(), 2)), length.OriginalUnit);
-			case GrapeCity.ActiveReports.PageReportModel.Length.Unit.Point:
+			case GrapeCity.ActiveReports.PageReportModel.Length.Unit.Points:
 				return new GrapeCity.ActiveReports.PageReportModel.Length((double)((float)Math.Round((double)length.ToPoints(), 2)), length.OriginalUnit);
-			case GrapeCity.ActiveReports.PageReportModel.Length.Unit.Pica:
+			case GrapeCity.ActiveReports.PageReportModel.Length.Unit.Picas:
 				return new GrapeCity.ActiveReports.PageReportModel.Length((double)((float)Math.Round((double)length.ToPica(), 2)), length.OriginalUnit);
 			default:
 				return length;

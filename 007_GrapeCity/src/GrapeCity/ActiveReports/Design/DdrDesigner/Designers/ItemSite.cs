@@ -34,6 +34,16 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			Component = owner;
 		}
 
+		/// <summary>The parent component's site is the parent site (the designers' form).</summary>
+		public ItemSite(IComponent parent, IComponent owner, string propertyName) : this(() => parent?.Site, owner, propertyName)
+		{
+		}
+
+		public ItemSite(IComponent parent, IComponent owner, PropertyDescriptor property) : this(() => parent?.Site, owner, property?.Name)
+		{
+			Property = property;
+		}
+
 		public IComponent Component { get; private set; }
 
 		public IContainer Container

@@ -554,9 +554,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			var service = DesignerHost.GetService(typeof(IToolboxService)) as IToolboxService ?? EudToolboxService.Instance;
 			// Inside Visual Studio the tab names carry the major version. Standalone, fixed names
 			// are used.
-			var edrTabName = VSHosted ? string.Format(CommonResources.CalroRenamicsReportsTabName, ProductVersion.MajorVersion) : CommonResources.CalroRenamicsReportsTabNameEud;
-			var mstrTabName = VSHosted ? string.Format(CommonResources.RdlMultiSectionReportsTabName, ProductVersion.MajorVersion) : CommonResources.RdlMultiSectionReportsTabNameEud;
-			var dashTabName = VSHosted ? string.Format(CommonResources.RdlDashboardReportsTabName, ProductVersion.MajorVersion) : CommonResources.RdlDashboardReportsTabNameEud;
+			var edrTabName = VSHosted ? string.Format(CommonResources.CalroRenamicsReportsTabName, GrapeCity.ActiveReports.Design.Win.Internal.ProductInfo.MajorVersion) : CommonResources.CalroRenamicsReportsTabNameEud;
+			var mstrTabName = VSHosted ? string.Format(CommonResources.RdlMultiSectionReportsTabName, GrapeCity.ActiveReports.Design.Win.Internal.ProductInfo.MajorVersion) : CommonResources.RdlMultiSectionReportsTabNameEud;
+			var dashTabName = VSHosted ? string.Format(CommonResources.RdlDashboardReportsTabName, GrapeCity.ActiveReports.Design.Win.Internal.ProductInfo.MajorVersion) : CommonResources.RdlDashboardReportsTabNameEud;
 			// All three tabs are emptied first, so switching mode never leaves items from another
 			// mode.
 			RemoveToolBoxItems(service, edrTabName);

@@ -27,6 +27,7 @@ using Rectangle = System.Drawing.Rectangle;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList
 {
+	using ReportServerHelper = GrapeCity.ActiveReports.Design.Win.Internal.ReportServerExtensions;
 	using ContainerGlyph = GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.ContainerGlyph;
 	/// <summary>
 	/// Designer of the band list.

@@ -415,7 +415,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 						{
 							// Data that is already embedded cannot be embedded again, so those
 							// commands are hidden for it.
-							return vectorLayer.SpatialData.Type != VectorLayerDesigner.SpatialDataSourceType.Embedded;
+							return vectorLayer.SpatialData.Type != VectorLayerDesigner.SpatialDataDesigner.SpatialDataSourceType.Embedded;
 						}
 					}
 					return false;

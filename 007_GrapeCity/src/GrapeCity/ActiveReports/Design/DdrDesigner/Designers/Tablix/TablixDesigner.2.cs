@@ -27,6 +27,7 @@ using DesignerActionItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.De
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 {
+  using ReportServerHelper = GrapeCity.ActiveReports.Design.Win.Internal.ReportServerExtensions;
   [ToolboxItem(false)]
   [EditorBrowsable(EditorBrowsableState.Never)]
   internal sealed class TablixDesigner : ReportItemDesigner, IReportItemCompositeDesigner, IDesigner, IDisposable, IComponentUpdateProvider, IFixedSizeDesigner

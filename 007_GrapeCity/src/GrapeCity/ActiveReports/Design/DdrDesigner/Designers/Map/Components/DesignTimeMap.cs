@@ -43,6 +43,7 @@ using TargetDeviceKind = GrapeCity.ActiveReports.PageReportModel.TargetDeviceKin
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.Components
 {
+    using ProductVersion = GrapeCity.ActiveReports.Design.Win.Internal.ProductInfo;
     [EditorBrowsable(EditorBrowsableState.Never)]
     internal sealed class DesignTimeMap
     {
