@@ -12,6 +12,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 namespace
     GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using PlotArea = GrapeCity.ActiveReports.PageReportModel.DV.PlotArea;
     /// <summary>
     /// Grid view of a chart plot area: border, background colour, padding, and the axes and legends
     /// collections.

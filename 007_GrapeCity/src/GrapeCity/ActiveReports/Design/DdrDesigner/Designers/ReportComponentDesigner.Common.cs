@@ -44,6 +44,7 @@ using BorderStyle = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.Borde
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
+    using BackgroundRepeat = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.BackgroundRepeat;
     /// <summary>
     /// Base class for componet designer.
     /// </summary>

@@ -528,7 +528,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 						// Rows are one pixel taller than a default TextBox so the value column's
 						// in-place editor fits inside a row.
-						dataGrid.RowTemplate.Height = new TextBox().Height + 1;
+						dataGrid.RowTemplate.Height = new System.Windows.Forms.TextBox().Height + 1;
 
 						dataGrid.Columns.Add(nameCol);
 

@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// <summary>
     /// A schema field's name and its .NET type.
     /// </summary>
-    internal interface SchemaField
+    internal interface SchemaField : GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField
     {
         string Name { get; }
         Type DataType { get; }

@@ -30,6 +30,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using DesignerActionHeaderItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionHeaderItem;
 using DesignerActionPropertyItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionPropertyItem;
+using DesignerActionItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItem;
 
 [ToolboxItem(false)]
 public sealed class ChartDesigner : ReportItemDesigner, IWizardProvider

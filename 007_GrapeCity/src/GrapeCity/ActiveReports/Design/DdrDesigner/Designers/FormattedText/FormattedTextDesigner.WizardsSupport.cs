@@ -12,6 +12,7 @@ using DesignerActionUIService = GrapeCity.ActiveReports.Design.DdrDesigner.Servi
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 {
+	using DesignerActionItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItem;
 	using DesignerActionPropertyItem = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionPropertyItem;
 	using DesignerActionItemCollection = GrapeCity.ActiveReports.Design.DdrDesigner.Actions.DesignerActionItemCollection;
 	public sealed partial class FormattedTextDesigner : CustomReportItemDesigner, IValidateable, IWizardProvider

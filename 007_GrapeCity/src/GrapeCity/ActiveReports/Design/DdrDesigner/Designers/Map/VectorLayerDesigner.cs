@@ -136,7 +136,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 
 			// All changes run inside one designer transaction, so switching the type, replacing
 			// the fields and embedding the elements undo as a single step.
-			GrapeCity.ActiveReports.Design.Win.Internal.DesignerTransactionRunner.Invoke(Site, new Action(() =>
+			GrapeCity.ActiveReports.Design.Win.Internal.DesignerTransactionRunner.Invoke(Site, new System.Action(() =>
 			{
 				// Switching the type to Embedded comes first so the embedded collections are in
 				// use; only after that are the fields and elements replaced.

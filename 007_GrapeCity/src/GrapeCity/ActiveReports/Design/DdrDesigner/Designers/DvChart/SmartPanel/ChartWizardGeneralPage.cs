@@ -15,6 +15,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPanel
 {
+    using Axis = GrapeCity.ActiveReports.PageReportModel.DV.Axis;
     using AxisType = GrapeCity.DataVisualization.Options.AxisType;
     /// <summary>
     /// Class to provide the DesignerAction UI for ChartWizard General page.
