@@ -8,6 +8,8 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using TitlePage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapColorScalePages.TitlePage;
+	using LabelsPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapColorScalePages.LabelsPage;
 	using AppearancePage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.SubitemPages.AppearancePage;
 	using FontPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.FontPage;
 	using VisibilityPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.CommonPages.VisibilityPage;

@@ -8,6 +8,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
 	using Resources;
 	using Controls;
 	using SuspendLayoutTransaction = GrapeCity.ActiveReports.Design.Controls.SuspendLayoutTransaction;
+	using StackLayoutManager = GrapeCity.ActiveReports.Design.Controls.StackLayoutManager;
 	using Tools;
 
 	/// <summary>

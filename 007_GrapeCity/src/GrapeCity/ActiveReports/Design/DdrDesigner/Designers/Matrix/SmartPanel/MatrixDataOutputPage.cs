@@ -3,6 +3,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
     using System;
     using Controls;
     using SuspendLayoutTransaction = GrapeCity.ActiveReports.Design.Controls.SuspendLayoutTransaction;
+    using StackLayoutManager = GrapeCity.ActiveReports.Design.Controls.StackLayoutManager;
     using DdrDesigner.ReportViewerWinForms.UI.Controls;
     using Services.UI.DesignerActionUI;
     using Services.UI.DesignerActionUI.Controls;
