@@ -701,15 +701,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode
         {
           try
           {
-            return (GrapeCity.ActiveReports.Design.ArDesigner.Common.ErrorLevel) Enum.Parse(typeof (GrapeCity.ActiveReports.Design.ArDesigner.Common.ErrorLevel), customPropertyAsString, true);
+            return (GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode.ErrorLevel) Enum.Parse(typeof (GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode.ErrorLevel), customPropertyAsString, true);
           }
           catch (ArgumentException ex)
           {
           }
         }
-        return GrapeCity.ActiveReports.Design.ArDesigner.Common.ErrorLevel.L;
+        return GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode.ErrorLevel.L;
       }
-      set => this.SetCustomProperty("dd:QRCodeOptions.ErrorLevel", Enum.GetName(typeof (GrapeCity.ActiveReports.Design.ArDesigner.Common.ErrorLevel), (object) value));
+      set => this.SetCustomProperty("dd:QRCodeOptions.ErrorLevel", Enum.GetName(typeof (GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode.ErrorLevel), (object) value));
     }
 
     public Mask QRCodeMask
