@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DataWindowControls;
 using ComponentProperty = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.ComponentProperty;
-using ReportComponentPropertyEditors = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.ReportComponentPropertyEditors;
+using ReportComponentPropertyEditors = GrapeCity.ActiveReports.Design.DdrDesigner.Editors;
 using System;
 using System.Windows.Forms;
 using System.Drawing;

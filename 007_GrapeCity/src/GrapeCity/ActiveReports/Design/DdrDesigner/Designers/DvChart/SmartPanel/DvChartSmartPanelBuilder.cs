@@ -623,7 +623,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         /// Chart wizard steps: general, data fields, then preview. They have empty headings and no
         /// icons. The first two use the same general panel title.
         /// </summary>
-        public static WizardGroup BuildWizardPanel(Designers.DvChart.UI.ChartWizardContext wizardContext)
+        public static WizardGroup BuildWizardPanel(global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI.ChartWizardContext wizardContext)
         {
             var wizard = new WizardGroup(null, null, wizardContext.ChartDesigner.ReportItem.Site);
             var generalStep = new WizardStep(wizard, new ChartWizardGeneralPage(wizardContext),
