@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.Rdl;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
+    using Enums = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums;
     /// <summary>
     /// Shows a font as one list-separated text and parses it back into the existing FontDesigner.
     /// </summary>

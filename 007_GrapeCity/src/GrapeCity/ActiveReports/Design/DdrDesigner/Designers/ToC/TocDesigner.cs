@@ -486,7 +486,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ToC
                     {
                         var component = new TableOfContentsLevel()
                         {
-                            Name = string.Format(Resources.ToCSmartPanel.TocLicenseBanner, GrapeCity.ActiveReports.Design.Win.Internal.ProductVersion.MajorVersion, "sales@vendor.example"),
+                            Name = string.Format(Resources.ToCSmartPanel.TocLicenseBanner, GrapeCity.ActiveReports.Design.Win.Internal.ProductInfo.MajorVersion, "sales@vendor.example"),
                             Style =
                             {
                                 Color = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString("Red"),
@@ -578,7 +578,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ToC
 
                         // The banner is recognized by its formatted name. It does not advance the
                         // numbering depth, so the first real level is still numbered "1".
-                        if (level.Name != string.Format(Resources.ToCSmartPanel.TocLicenseBanner, GrapeCity.ActiveReports.Design.Win.Internal.ProductVersion.MajorVersion, "sales@vendor.example"))
+                        if (level.Name != string.Format(Resources.ToCSmartPanel.TocLicenseBanner, GrapeCity.ActiveReports.Design.Win.Internal.ProductInfo.MajorVersion, "sales@vendor.example"))
                         {
                             levelIndexes = levelIndexes.Concat(pn).ToArray();
                         }

@@ -18,6 +18,7 @@ using UserMessage = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.Desig
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPanel
 {
+    using FieldType = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.DataSetDesigner.FieldType;
     using TextBox = System.Windows.Forms.TextBox;
     internal sealed class DatasetFieldsListPage : DataSetBasePageWithSchemaUpdate, INonSortableCollectionWithAddEditor, ILayoutElement
     {

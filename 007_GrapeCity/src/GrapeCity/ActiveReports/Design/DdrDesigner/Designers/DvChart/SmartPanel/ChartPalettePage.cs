@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
                 _headingLabel.Text = DvChartSmartPanel.PalettePageHeading;
 
                 _typedValuePalette.ValueChanged += OnChangedPalette;
-                _colorEditor.Visible = Chart.Palette == PageReportModel.DV.ChartPalette.Custom;
+                _colorEditor.Visible = Chart.Palette == PageReportModel.ChartPalette.Custom;
 
                 Controls.Add(_headingLabel);
                 Controls.Add(_typedValuePalette);
@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         {
             // Custom colours are editable only while the palette is Custom, so switching to any
             // other palette hides the editor.
-            _colorEditor.Visible = Chart.Palette == PageReportModel.DV.ChartPalette.Custom;
+            _colorEditor.Visible = Chart.Palette == PageReportModel.ChartPalette.Custom;
         }
 
         /// <inheritdoc />
