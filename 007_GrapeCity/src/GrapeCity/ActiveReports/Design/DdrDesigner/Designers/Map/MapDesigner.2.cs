@@ -41,6 +41,7 @@ using DesignResources = GrapeCity.ActiveReports.Design.Resources;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 {
+	using DataOutputPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapPages.DataOutputPage;
 	using GeneralPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapPages.GeneralPage;
 	using VisibilityPage = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel.MapPages.VisibilityPage;
 	using Rectangle = System.Drawing.Rectangle;
@@ -414,7 +415,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 						{
 							// Data that is already embedded cannot be embedded again, so those
 							// commands are hidden for it.
-							return vectorLayer.SpatialData.Type != VectorLayerDesigner.SpatialDataSourceType.Embedded;
+							return vectorLayer.SpatialData.Type != VectorLayerDesigner.SpatialDataDesigner.SpatialDataSourceType.Embedded;
 						}
 					}
 					return false;
