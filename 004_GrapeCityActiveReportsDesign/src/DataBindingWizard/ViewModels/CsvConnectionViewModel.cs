@@ -65,7 +65,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 
         private void SetDefaultValue()
         {
-            _encodings = Encoding.GetEncodings();
+            _encodings = System.Text.Encoding.GetEncodings();
             _locales = CultureInfo.GetCultures(CultureTypes.SpecificCultures);
             _textQualifiers = CsvSettingsViewModel.PredefinedValues.TextQualifiers;
             _rowDelimiters = CsvSettingsViewModel.PredefinedValues.RowSeparators;

@@ -137,7 +137,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 
 		private ComboBox CreateQuerySelector()
 		{
-			var selector = DataWizardUiFactory.ComboBox(suggest:false, search:false);
+			var selector = DataWizardUiFactory.ComboBox();
 			selector.Items.AddRange(_viewModel.Queries);
 			selector.DisplayMember = nameof(DataSetDescriptor.DataSetName);
 			// The first query is preselected. An empty list leaves nothing selected.

@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 			_itemsList.SelectedIndexChanged += OnSelectedIndexChanged;
 
 			AddBindings(
-					new DisposeAction<object>(_ =>
+					new GrapeCity.Viewer.Common.Implementation.DisposeAction<object>(_ =>
 					{
 						_viewModel.Items.ListChanged -= OnListChanged;
 						_itemsList.SelectedIndexChanged -= OnSelectedIndexChanged;

@@ -113,10 +113,10 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 
         private GroupBox CreatePaperGroup()
         {
-            widthTextBox = DataWizardUiFactory.TextBox(nameof(DataBindingWizardResources.PageSettingsDashboardWidth), wordWrap: false);
+            widthTextBox = DataWizardUiFactory.TextBox(nameof(DataBindingWizardResources.PageSettingsDashboardWidth));
             // The name marks this box as the one that gets focus by default.
             widthTextBox.Name = "DefaultFocus";
-            heightTextBox = DataWizardUiFactory.TextBox(nameof(DataBindingWizardResources.PageSettingsDashboardHeight), wordWrap: false);
+            heightTextBox = DataWizardUiFactory.TextBox(nameof(DataBindingWizardResources.PageSettingsDashboardHeight));
             var layout = DataWizardUiFactory.TableLayoutEditors(new[] { DataWizardUiFactory.ColumnAuto(), DataWizardUiFactory.ColumnPercent(100) },
                 new[]
                 {

@@ -402,7 +402,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
 			return new ColumnStyle(SizeType.Percent, 100);
 		}
 
-		public static ColumnStyle ColumnPercent(int width)
+		public static ColumnStyle ColumnPercent(float width)
 		{
 			return new ColumnStyle(SizeType.Percent, width);
 		}

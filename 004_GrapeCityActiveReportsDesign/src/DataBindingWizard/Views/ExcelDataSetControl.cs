@@ -175,7 +175,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                 // Unhooking the handler is stored with the bindings so it is removed along with
                 // them.
                 AddBindings(
-                    new DisposeAction<object>(_ => _valuesList.SelectedIndexChanged -= selectedIndexChanged, null),
+                    new GrapeCity.Viewer.Common.Implementation.DisposeAction<object>(_ => _valuesList.SelectedIndexChanged -= selectedIndexChanged, null),
                     viewModel.Bind(vm => vm.Source, _valuesList, (listControl, source) => UpdateSource(listControl, source))
                 );
             }

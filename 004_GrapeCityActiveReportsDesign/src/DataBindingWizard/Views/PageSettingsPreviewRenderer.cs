@@ -93,11 +93,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
                 return;
             }
 
-            var paperInPixels = PaperRenderer.GetPixelsPaperSize(new Size(paperWidth, paperHeight), dpi);
+            var paperInPixels = PaperRenderer.GetPixelsPaperSize(new System.Drawing.Size(paperWidth, paperHeight), dpi);
             // The divisor is at least 1, so the page shrinks to fit but never grows. Example:
             // 816x1056 px in a 320x420 area gives max(2.55, 2.514)=2.55.
             var aspectRatio = AspectRatioCalculator.CalculateAspectRatio(
-                firstSize: new Size(pictureBox.ClientSize.Width - internalPadding,
+                firstSize: new System.Drawing.Size(pictureBox.ClientSize.Width - internalPadding,
                             pictureBox.ClientSize.Height - internalPadding),
                 secondSize: paperInPixels);
             var paperAreaSize = PaperRenderer.CalculatePaperAreaSize(paperInPixels, aspectRatio);

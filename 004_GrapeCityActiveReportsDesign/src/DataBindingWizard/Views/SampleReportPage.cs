@@ -165,7 +165,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             tb.BackColor = Color.White;
             tb.Margin = new Padding(tb.Margin.Left, tb.Margin.Top, tb.Margin.Right, DefaultMargin.Bottom);
             tb.TabIndex = 2;
-        }, multiline: true);
+        });
 
         private PictureBox CreatePreview()
         {

@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views
             // applyOnTextChanged pushes every keystroke and every path set from code to DataSource
             // immediately, without waiting for focus to leave the box.
             AddBindings(
-                  _viewModel.TwoWayBind(_uriTextBox, m => m.DataSource, (t, v) => t.DataSource = v, new TextBoxAdapter(_uriTextBox, applyOnTextChanged: true)));
+                  _viewModel.TwoWayBind(_uriTextBox, m => m.DataSource, (t, v) => t.DataSource = v, new TextBoxAdapter(_uriTextBox, true)));
             _advancedButton.Bind(_viewModel.AdvancedOptionsCommand);
             _uriParamLinkLabel.Bind(_viewModel.SelectParameterCommand, () => SqliteProperties.DataSource);
         }

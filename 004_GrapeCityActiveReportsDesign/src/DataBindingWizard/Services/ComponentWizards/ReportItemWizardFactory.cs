@@ -111,8 +111,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ComponentWiz
         private static IEnumerable<ParameterViewModel> GetParameters(Report report)
         {
             var parameters = report.ReportParameters;
-            // Hidden report parameters are mapped as NonPrompt inputs; all others are Prompt.
-            return parameters?.Select(x => new ParameterViewModel { Name = x.Name, DataType = x.DataType, InputSource = x.Hidden ? InputSource.NonPrompt : InputSource.Prompt });
+            // Hidden report parameters are mapped as Programmatic inputs; all others are Interactive.
+            return parameters?.Select(x => new ParameterViewModel { Name = x.Name, DataType = x.DataType, InputSource = x.Hidden ? InputSource.Programmatic : InputSource.Interactive });
         }
     }
 }

@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
             // Alternating nodes supply their style expressions and style nodes their evaluated
             // values. Any other node type gives null, and the target style is then left unchanged.
             var styles = node is IAlternatingNode ? 
-                (node as IAlternatingNode).GetStyleExpressions()
+                (IEnumerable<StyleValue>)(node as IAlternatingNode).GetStyleExpressions()
                 : node is IStyleNode ? (node as IStyleNode).GetEvaluatedValue() :
                 null;
 

@@ -230,7 +230,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
             recentFilesListView.StateImageList = imageList;
             recentFilesListView.TileSize = new Size(200, 34);
             recentFilesListView.UseCompatibleStateImageBehavior = false;
-            recentFilesListView.View = View.Details;
+            recentFilesListView.View = System.Windows.Forms.View.Details;
             recentFilesListView.SizeChanged += recentFilesListView_SizeChanged;
             recentFilesListView.DoubleClick += recentFilesListView_DoubleClick;
             recentFilesListView.KeyDown += recentFilesListView_KeyDown;

@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion.Chart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Viewer.Common.Internal;
+using GrapeCity.Viewer.Common.Model;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataRegion.Chart
 {

@@ -15,7 +15,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Tab
         {
             if (columnSettings.IncludeCount)
             {
-                StyleTools.ApplyStylesToTextBox(TypeResolvers.CreateAlignmentExpression(columnSettings.AlignmentType), string.Empty, textBox);
+                StyleTools.ApplyStylesToTextBox(CreateAlignmentExpression(columnSettings.AlignmentType), string.Empty, textBox);
             }
             else
             {

@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.T
 
         private static ITablixBuilder<IEnumerable<TablixMember>> GetLayoutBuilder(TypeOrderGroup typeOrderGroup, GroupValue groupsTree, int countLevels, Length columnWidth, string tablixName, TablixElementsFactory factory)
         {
-            if (typeOrderGroup == TypeOrderGroup.Tabular)
+            if (typeOrderGroup == TypeOrderGroup.Hierarchical)
             {
                 return new RowGroupsLayoutBuilder(groupsTree, countLevels, columnWidth, tablixName, factory);
             }

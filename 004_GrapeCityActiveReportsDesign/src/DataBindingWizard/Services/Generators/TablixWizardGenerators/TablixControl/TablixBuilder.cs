@@ -70,7 +70,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.T
 
             tablix.Width = UnitConverter.ConvertToGlobalUnits(width);
 
-            var height = TablixHelper.CalculateTablixHeight(report, tablix, groupsCount, rowsCount, _model.ReportType, _model.PageSettings, tablixHeight, out var cellHeight);
+            var height = Services.TablixGenerator.Tools.TablixHelper.CalculateTablixHeight(report, tablix, groupsCount, rowsCount, _model.ReportType, _model.PageSettings, tablixHeight, out var cellHeight);
             tablix.Height = UnitConverter.ConvertToGlobalUnits(height);
 
             cellSize = new DesignSize(UnitConverter.ConvertToGlobalUnits(columnWidth), UnitConverter.ConvertToGlobalUnits(cellHeight));

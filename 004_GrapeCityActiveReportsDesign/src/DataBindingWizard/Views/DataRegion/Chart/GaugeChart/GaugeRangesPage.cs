@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.DataRegion.Char
 		/// </summary>
 		public GaugeRangesPage(GaugeRangesViewModel viewModel, DataWizardUiFactory ui) : 
 			base(DataBindingWizardResources.GaugeChartRangesTitle, viewModel.Values, ui, new CollectionItemsPanel<GaugeRangeViewModel>(viewModel.Values, ui, "Name", false), 
-				new GaugeRangeEditor(viewModel.Fields, ui), 230, subTitleText: DataBindingWizardResources.GaugeChartRangesSubTitle)
+				new GaugeRangeEditor(viewModel.Fields, ui), 230, subTitle: DataBindingWizardResources.GaugeChartRangesSubTitle)
 		{
 		}
 	}

@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.T
             return new GroupValue
             {
                 SourceFieldName = type.SourceFieldName,
-                FormatType = SchemaFieldTypeResolver.IsDateFieldType(type.SourceFieldType) ? FormatType.Date : FormatType.Auto,
+                FormatType = SchemaFieldTypeResolver.IsDateFieldType(type.SourceFieldType) ? FormatType.Date : FormatType.General,
                 SortingItem = type.SortingItem,
                 DisplayTotalBeforeGroup = type.DisplayTotalRowFirst,
                 IncludeTotal = type.IncludeTotalRow,

@@ -339,7 +339,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.ViewModels
                         break;
                 }
                 OnPropertyChanged(nameof(DataType));
-                OnPropertyChanged(() => AllowAddRemoveColumns);
+                OnPropertyChanged(nameof(AllowAddRemoveColumns));
             }
         }
 
