@@ -154,13 +154,13 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         }
 
         [SuppressMessage("Maintainability", "CA1502:Avoid excessive complexity", Justification = "<Pending>")]
-        internal static GrapeCity.ActiveReports.Design.Win.Internal.DataSourceDescriptor[] DescribeDataSources(IList<GrapeCity.ActiveReports.Configuration.DataProviderInfo> providers, IDataWizardService services, bool allowCustom, bool programmatic)
+        internal static DataBindingWizard.DataSourceDescriptor[] DescribeDataSources(IList<GrapeCity.ActiveReports.Configuration.DataProviderInfo> providers, IReportWizardService services, bool allowCustom, bool programmatic)
         {
             // A known provider is listed only if it is configured, has a factory (Custom and
             // Object need none), passes the custom rule, and is Object only when programmatic
             // sources are allowed. Example: with programmatic false, Object is dropped even when
             // configured.
-            return GrapeCity.ActiveReports.Design.Win.Internal.DataSourceDescriptor.KnownProviders
+            return DataBindingWizard.DataSourceDescriptor.KnownProviders
                 .Where(x => providers.Any(dp => dp.InvariantName == x.Provider) &&
                             ((x.Type == DataBindingWizard.DataSources.Custom ||
                               x.Type == DataBindingWizard.DataSources.Object ||
@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
         /// Any exception from GetFactory means the provider is treated as unavailable rather than
         /// breaking the wizard.
         /// </summary>
-        private static bool HasFactory(IDataWizardService services, string providerName)
+        private static bool HasFactory(IReportWizardService services, string providerName)
         {
             try
             {
@@ -190,9 +190,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
 
         internal static void AddServices(IServiceContainer hostingServiceContainer)
         {
-            // A registered CatalogBase is taken as proof this ran before on the container, so
-            // services are not added twice.
-            if (hostingServiceContainer.GetService(typeof(CatalogBase)) != null)
+            // A registered report colors provider is taken as proof this ran before on the
+            // container, so services are not added twice.
+            if (hostingServiceContainer.GetService(typeof(IReportColorsProvider)) != null)
             {
                 return;
             }
@@ -203,11 +203,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
                 CommonResources.SampleReportsFolderName));
             hostingServiceContainer.AddService(typeof(ISampleReportsProvider), defaultSampleReportsProvider, true);
 
-            var themeCatalog = new ThemeCatalog();
-            hostingServiceContainer.AddService(typeof(CatalogBase), themeCatalog, true);
+            var themeCatalog = new DefaultReportColorsProvider();
+            hostingServiceContainer.AddService(typeof(IReportColorsProvider), themeCatalog, true);
 
-            var dataRegionsCache = new DataRegionsCache();
-            hostingServiceContainer.AddService(typeof(AiDataRegionsCache), dataRegionsCache, true);
+            var dataRegionsCache = new Services.Caches.AIDataRegionsCache();
+            hostingServiceContainer.AddService(typeof(Services.Caches.IAIDataRegionsCache), dataRegionsCache, true);
 
             //Add AI service
             var analyzer = OcrAnalyzerLoader.LoadAnalyzer();

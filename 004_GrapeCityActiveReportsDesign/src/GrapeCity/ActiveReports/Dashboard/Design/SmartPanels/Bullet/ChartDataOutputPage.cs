@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using LayoutStyle = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.LayoutStyle;
     using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
     using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
     using ComponentProperty = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.ComponentProperty;
@@ -79,7 +80,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 			{
 				using (new SuspendLayoutTransaction(this))
 				{
-					this.nameEditor = new TypedValueEditor(_serviceProvider, Resources.ElementNameCaption,
+					this.nameEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, Resources.ElementNameCaption,
 						_designer.ReportItem, "DataElementName");
 					this.nameEditor.Dock = DockStyle.Top;
 					this.Controls.Add(this.nameEditor);

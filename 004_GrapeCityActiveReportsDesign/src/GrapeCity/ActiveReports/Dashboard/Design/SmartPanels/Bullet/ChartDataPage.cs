@@ -4,6 +4,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using TypedValueEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.TypedValueEditor;
+    using LayoutStyle = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.LayoutStyle;
     using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 	[SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance", Justification = "Standard design pattern")]
 	internal class ChartDataPage : ChartPageBase
@@ -19,9 +21,9 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 		/// </summary>
 		private void InitializeControls()
 		{
-			var valueEditor = new TypedValueEditor(ServiceProvider, Resources.BulletChartSmartPanelValueLabel,
+			var valueEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, Resources.BulletChartSmartPanelValueLabel,
 				Designer.ReportItem, "Value");
-			var targetValueEditor = new TypedValueEditor(ServiceProvider, Resources.BulletChartSmartPanelTargetValueLabel,
+			var targetValueEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, Resources.BulletChartSmartPanelTargetValueLabel,
 				Designer.ReportItem, "TargetValue");
 
 			using (new SuspendLayoutTransaction(this, true))

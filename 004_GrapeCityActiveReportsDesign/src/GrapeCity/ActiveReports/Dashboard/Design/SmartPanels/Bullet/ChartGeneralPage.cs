@@ -6,6 +6,8 @@ using GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using TypedValueEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.TypedValueEditor;
+    using LayoutStyle = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.LayoutStyle;
     using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 	[SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance", Justification = "Standard design pattern")]
 	internal sealed class ChartGeneralPage : ChartPageBase
@@ -22,7 +24,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 		private void InitializeControls()
 		{
 			var nameEditor = CreateReportItemNameEditor(Designer.ReportItem);
-			var tooltipEditor = new TypedValueEditor(ServiceProvider, Resources.BulletChartSmartPanelTooltipLabel,
+			var tooltipEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, Resources.BulletChartSmartPanelTooltipLabel,
 				Designer.ReportItem, "ToolTip");
 
 			using (new SuspendLayoutTransaction(this, true))

@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Drawing;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using LayoutStyle = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.LayoutStyle;
     using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
     using DesignTextStyleEditor = GrapeCity.ActiveReports.Design.Win.Internal.TextStyleEditor;
     using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
@@ -59,17 +60,17 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 			{
 				using (new SuspendLayoutTransaction(this))
 				{
-					_labelsVisibilityEditor = new TypedValueEditor(_serviceProvider,
+					_labelsVisibilityEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove,
 						Resources.BulletChartSmartPanelDisplayLabelsCaption,
 						_designer.ReportItem, "ShowLabels");
 					_labelsVisibilityEditor.Margin = Padding.Empty;
 					_labelsVisibilityEditor.ValueChanged += (sender, args) => UpdateControlsVisibility();
 					Controls.Add(_labelsVisibilityEditor);
 
-					_labelFormatEditor = new TypedValueEditor(_serviceProvider,
+					_labelFormatEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove,
 						Resources.BulletChartSmartPanelLabelsFormatCaption,
 						_designer.ReportItem, "LabelFormat");
-					_labelFormatEditor.Margin = GrapeCity.ActiveReports.Design.Win.Internal.LayoutHelpers.UpdateMarginByIndent(Padding.Empty, _labelFormatEditor.ControlInfo, 1);
+					_labelFormatEditor.Margin = GrapeCity.ActiveReports.Design.Win.Internal.LayoutHelpers.UpdateMarginByIndent(Padding.Empty, _serviceProvider, 1);
 					Controls.Add(_labelFormatEditor);
 
 					var labelStyleProperty = _designer.DesignerCustomProperties["LabelStyle"];

@@ -4,6 +4,8 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using TypedValueEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.TypedValueEditor;
+    using LayoutStyle = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.LayoutStyle;
     using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 	[SuppressMessage("Microsoft.Maintainability", "CA1501:AvoidExcessiveInheritance", Justification = "Standard design pattern")]
 	internal class ChartNavigationPage : ChartPageBase
@@ -20,9 +22,9 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 		/// </summary>
 		private void InitializeControls()
 		{
-			var docMapEditor = new TypedValueEditor(ServiceProvider, Resources.SparklineSmartPanelDocumentMapLabel,
+			var docMapEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, Resources.SparklineSmartPanelDocumentMapLabel,
 				Designer.ReportItem, "Label");
-			var bookmarkEditor = new TypedValueEditor(ServiceProvider, Resources.SparklineSmartPanelBookmarkIDLabel,
+			var bookmarkEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, Resources.SparklineSmartPanelBookmarkIDLabel,
 				Designer.ReportItem, "Bookmark");
 
 			using (new SuspendLayoutTransaction(this, true))

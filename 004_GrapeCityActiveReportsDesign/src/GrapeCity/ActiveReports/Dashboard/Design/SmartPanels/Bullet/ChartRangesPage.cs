@@ -8,6 +8,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 {
+    using LayoutStyle = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.LayoutStyle;
     using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
     using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
     using TypedValueEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.TypedValueEditor;
@@ -24,10 +25,10 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 		/// </summary>
 		private void InitializeControls()
 		{
-			var minEditor = new TypedValueEditor(ServiceProvider, Resources.BulletChartSmartPanelMinLabel,
+			var minEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, Resources.BulletChartSmartPanelMinLabel,
 				Designer.ReportItem, "WorstValue");
 			var rangeEditor = new RangeEditor(ServiceProvider, Designer);
-			var maxEditor = new TypedValueEditor(ServiceProvider, Resources.BulletChartSmartPanelMaxLabel,
+			var maxEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, Resources.BulletChartSmartPanelMaxLabel,
 				Designer.ReportItem, "BestValue");
 
 			using (new SuspendLayoutTransaction(this, true))
@@ -67,7 +68,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 			{
 				using (new SuspendLayoutTransaction(this, true))
 				{
-					_range1Editor = new TypedValueEditor(_serviceProvider,
+					_range1Editor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove,
 						Resources.BulletChartSmartPanelRange1Label,
 						_designer.ReportItem, "Range1Boundary");
 					_range1Editor.Margin = Padding.Empty;
@@ -79,10 +80,10 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 					_range2CheckBox.CheckedChanged += (sender, args) => UpdateRange2EditorState();
 					Controls.Add(_range2CheckBox);
 
-					_range2Editor = new TypedValueEditor(_serviceProvider,
+					_range2Editor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove,
 						Resources.BulletChartSmartPanelRange2Label,
 						_designer.ReportItem, "Range2Boundary");
-					_range2Editor.Margin = Utils.UpdateMarginByIndent(Padding.Empty, _range2Editor.ControlInfo, 1);
+					_range2Editor.Margin = GrapeCity.ActiveReports.Design.Win.Internal.LayoutHelpers.UpdateMarginByIndent(Padding.Empty, _serviceProvider, 1);
 					Controls.Add(_range2Editor);
 				}
 			}

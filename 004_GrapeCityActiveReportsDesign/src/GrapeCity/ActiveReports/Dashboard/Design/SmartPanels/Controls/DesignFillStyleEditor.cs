@@ -11,6 +11,9 @@ using DockStyle = System.Windows.Forms.DockStyle;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls
 {
+    using TypedValueEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.TypedValueEditor;
+    using ComponentProperty = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.ComponentProperty;
+    using LayoutStyle = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.LayoutStyle;
     using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
     using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
     /// <summary>
@@ -50,15 +53,15 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls
                 _fillLabel.Dock = DockStyle.Top;
                 _fillLabel.Text = Resources.FillStyleCaption;
 
-                var fillColor = new TypedValueEditor(_serviceProvider,
+                var fillColor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove,
                     Resources.FillStyleColor1Label, ComponentProperty.Create(fillColorProperty, _reportItem));
-                fillColor.Margin = Utils.UpdateMarginByIndent(Padding.Empty, fillColor.ControlInfo, 1);
-                var gradientStyle = new TypedValueEditor(_serviceProvider, 
+                fillColor.Margin = GrapeCity.ActiveReports.Design.Win.Internal.LayoutHelpers.UpdateMarginByIndent(Padding.Empty, _serviceProvider, 1);
+                var gradientStyle = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, 
                     Resources.FillStyleGradientStyleLabel, ComponentProperty.Create(gradientStyleProperty, _reportItem));
-                gradientStyle.Margin = Utils.UpdateMarginByIndent(Padding.Empty, gradientStyle.ControlInfo, 1);
-                var fillColor2 = new TypedValueEditor(_serviceProvider, 
+                gradientStyle.Margin = GrapeCity.ActiveReports.Design.Win.Internal.LayoutHelpers.UpdateMarginByIndent(Padding.Empty, _serviceProvider, 1);
+                var fillColor2 = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, 
                     Resources.FillStyleColor2Label, ComponentProperty.Create(gradientEndColorProperty, _reportItem));
-                fillColor2.Margin = Utils.UpdateMarginByIndent(Padding.Empty, fillColor2.ControlInfo, 1);
+                fillColor2.Margin = GrapeCity.ActiveReports.Design.Win.Internal.LayoutHelpers.UpdateMarginByIndent(Padding.Empty, _serviceProvider, 1);
 
                 Controls.Add(_fillLabel);
                 Controls.Add(fillColor);

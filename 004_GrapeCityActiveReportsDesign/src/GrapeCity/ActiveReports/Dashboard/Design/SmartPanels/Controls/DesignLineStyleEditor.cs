@@ -12,6 +12,9 @@ using Control = System.Windows.Forms.Control;
 
 namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls
 {
+    using TypedValueEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.TypedValueEditor;
+    using ComponentProperty = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.ComponentProperty;
+    using LayoutStyle = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.LayoutStyle;
     using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
     using HorizontalPanel = GrapeCity.ActiveReports.Design.Win.Internal.ColumnPanel;
     using VerticalPanel = GrapeCity.ActiveReports.Design.Win.Internal.VerticalStackPanel;
@@ -47,7 +50,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls
                 Controls.Add(_lineStyleLabel);
 
                 Control lineStylesEditor = new LineStylesEditor(_serviceProvider, _reportItem, _lineStyleProperty);
-                lineStylesEditor.Margin = Utils.UpdateMarginByIndent(Padding.Empty, _serviceProvider, 1);
+                lineStylesEditor.Margin = GrapeCity.ActiveReports.Design.Win.Internal.LayoutHelpers.UpdateMarginByIndent(Padding.Empty, _serviceProvider, 1);
                 Controls.Add(lineStylesEditor);
             }
         }
@@ -90,12 +93,12 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Controls
                     PropertyDescriptor lineColorProperty = propertyDescriptors[DesignLineStyle.LineColorPropertyName];
                     PropertyDescriptor lineWidthProperty = propertyDescriptors[DesignLineStyle.LineWidthPropertyName];
 
-                    var lineColorEditor = new TypedValueEditor(_serviceProvider, 
+                    var lineColorEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, 
                         Resources.LineStyleColorLabel, ComponentProperty.Create(lineColorProperty, _reportItem));
                     lineColorEditor.Margin = new Padding(0,0, 3, 0);
                     Controls.Add(lineColorEditor);
 
-                    var lineWidthEditor = new TypedValueEditor(_serviceProvider, 
+                    var lineWidthEditor = new TypedValueEditor(_serviceProvider, LayoutStyle.LabelAbove, 
                         Resources.LineStyleWidthLabel, ComponentProperty.Create(lineWidthProperty, _reportItem));
                     lineWidthEditor.Margin = new Padding(3, 0, 0, 0);
                     Controls.Add(lineWidthEditor);
