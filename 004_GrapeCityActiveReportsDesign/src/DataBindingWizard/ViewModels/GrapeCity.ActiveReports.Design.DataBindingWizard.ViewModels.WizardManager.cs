@@ -1954,7 +1954,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
                     };
                     try
                     {
-                        Schema = _services.SchemaProvider.GetSchema(dataSource, new Query { CommandText = "$" });
+                        Schema = _services.SchemaProvider.GetSchema(dataSource, new Query { CommandText = "$" }, new GrapeCity.ActiveReports.Design.CredentialsHelper.Credentials());
                     }
                     catch (DataSourceException e)
                     {

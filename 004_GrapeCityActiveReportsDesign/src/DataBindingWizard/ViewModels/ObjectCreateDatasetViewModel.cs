@@ -71,8 +71,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
                 var sel = _selectedClasses[index];
                 var name = sel.Split('.').Last();
                 // With a null provider, Fields stays null rather than becoming an empty array.
-                // Each property name is used as both field name and data field.
-                var props = _dataSourceProvider?.GetClassProperties(_assemblyLocation, sel).Select(x => new DataSetFieldModel(x, x)).ToArray();
+                // Each property name is used as both field name and data field; its type is not known here.
+                var props = _dataSourceProvider?.GetClassProperties(_assemblyLocation, sel).Select(x => new DataSetFieldModel(x, x, null)).ToArray();
                 dataSets[index] = new DataSetModel { DataSetName = name, Fields = props };
             }
             return dataSets;

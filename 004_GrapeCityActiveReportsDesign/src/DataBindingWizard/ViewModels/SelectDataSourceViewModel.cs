@@ -103,7 +103,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 
 				// Json is the default choice when it is offered; if it is not, nothing is
 				// preselected.
-				if (button.DataSource.Type == DataSourceInfoType.Json)
+				if (button.DataSource.Type == DataSources.Json)
 				{
 					button.Selected = true;
 				}

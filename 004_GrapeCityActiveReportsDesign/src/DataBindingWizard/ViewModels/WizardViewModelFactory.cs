@@ -166,8 +166,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
             // disabled, with a hint about setting credentials.
             options.Add(new ReportWizardOption(
                 ReportWizardReportType.ReportFromImage,
-                isEnabled: allowReportFromImage,
-                buttonHint: new WizardButtonHint(
+                enabled: allowReportFromImage,
+                hint: new WizardButtonHint(
                     DataBindingWizardResources.SetCredentialsHint,
                     DataBindingWizardResources.ReportFromImageCredentialsHintLink,
                     DataBindingWizardResources.ReportFromImageCredentialsHintLinkText)));

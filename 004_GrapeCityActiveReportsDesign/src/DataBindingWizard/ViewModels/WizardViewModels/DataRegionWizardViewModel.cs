@@ -172,7 +172,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.WizardView
         /// </summary>
         private IStep<INotifyPropertyChanged> SetSubWizard(DataRegionType selectedDataRegionType)
         {
-            var vm = selectedDataRegionType switch
+            IWizardViewModel vm = selectedDataRegionType switch
             {
                 DataRegionType.Table => WizardViewModelFactory.CreateTableWizardViewModel(_services, _settings.DataSetFields),
                 DataRegionType.Tablix => WizardViewModelFactory.CreateTablixWizardViewModel(_services, _settings.DataSetFields),

@@ -3,13 +3,15 @@ using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Extensibility.Data.SchemaModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
+using GrapeCity.ActiveReports.Design.DataBindingWizard.Views;
+using ExcelDataSetViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ExcelDataSetViewModel;
 
 namespace GrapeCity.ActiveReports.Design.Controls
 {
 	internal class ExcelQueryDesignerForm : Form
 	{
 		private readonly ExcelDataSetViewModel _dataSetModel;
-		private ExcelSourceOptionsControl _queryDesignerControl;
+		private ExcelDataSetControl _queryDesignerControl;
 		private readonly IServiceProvider _serviceProvider;
 
 		/// <summary>
@@ -59,8 +61,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 			bottomPanel.SuspendLayout();
 			okButton.SuspendLayout();
 			cancelButton.SuspendLayout();
-			_queryDesignerControl = new ExcelSourceOptionsControl(new ControlFactory
-			{ ServiceProvider = _serviceProvider }, false)
+			_queryDesignerControl = new ExcelDataSetControl(new DataWizardUiFactory(_serviceProvider), false)
 			{ Margin = new System.Windows.Forms.Padding(8), Dock = DockStyle.Fill };
 			var tableLayoutPanel2 = new System.Windows.Forms.TableLayoutPanel()
 			{

@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Tab
             return CrossAggregationFactory.Create(
                 displayType: tablixValue.DisplayType,
                 aggregateType: tablixValue.AggregateType,
-                expressionValue: tablixValue.ExpressionValue,
+                sourceFieldName: tablixValue.ExpressionValue,
                 columnGroupName: columnGroupName,
                 rowGroupName: rowGroupName);
         }
@@ -70,7 +70,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Tab
                     parentRowName: valueDescriptor.ParentRowName,
                     rowName: valueDescriptor.RowName,
                     columnName: valueDescriptor.ColumnName,
-                    scopeName:  tablixScopeName,
+                    tablixScopeName:  tablixScopeName,
                     isTotal: valueDescriptor.IsTotal,
                     totalParentColumnName: valueDescriptor.TotalParentColumnName,
                     totalParentRowName: valueDescriptor.TotalParentRowName));

@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.Core
         /// <summary>
         /// Reverse mapping; an enum value outside the listed cases throws.
         /// </summary>
-        internal static Type ConvertToSystemType(CsvConnectionString.ColumnType type)
+        internal static Type ConvertToSystemType(this CsvConnectionString.ColumnType type)
         {
             switch (type) {
                 case CsvConnectionString.ColumnType.String:
@@ -69,12 +69,12 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.Core
             throw new ArgumentException("type");
         }
 
-        internal static DataColumn ConvertToDataColumn(string name)
+        internal static DataColumn ConvertToDataColumn(this string name)
         {
             return new DataColumn(FormatDataColumnName(name)) { Caption = name };
         }
 
-        internal static DataColumn ConvertToDataColumn(CsvConnectionString.Column column)
+        internal static DataColumn ConvertToDataColumn(this CsvConnectionString.Column column)
         {
             return new DataColumn(FormatDataColumnName(column.Name)) { Caption = column.Name };
         }
@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.Design.Controls.CsvDataSourceEditor.Core
             return name != null ? name.Replace(",", string.Empty) : string.Empty;
         }
 
-        internal static CsvConnectionString.Column ConvertToCsvColumn(string name, Type type, ICsvCore core)
+        internal static CsvConnectionString.Column ConvertToCsvColumn(this string name, Type type, ICsvCore core)
         {
             return new CsvConnectionString.Column { Name = name, Type = core.ConvertType(type) };
         }

@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.T
 
 		protected TablixMember CreateEmptyMember()
 		{
-			TablixHeader headerCell = ElementsFactory.CreateTablixHeader(string.Empty, GroupSize: GroupSize);
+			TablixHeader headerCell = ElementsFactory.CreateTablixHeader(string.Empty, string.Empty, GroupSize);
 			// The factory is assumed to put a TextBox in the header; otherwise the style call
 			// receives null.
 			TablixStyles.ApplyDefaultHeaderStyle(headerCell.CellContents.ReportItem as TextBox);
@@ -108,7 +108,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.T
 
 		protected TablixMember CreateTotalMember()
 		{
-			TablixHeader headerCell = ElementsFactory.CreateFieldTablixHeader(Constants.TotalString, GroupSize, false);
+			TablixHeader headerCell = ElementsFactory.CreateFieldTablixHeader(CommonTools.Constants.TotalString, GroupSize, false);
 			TablixStyles.ApplyDefaultHeaderStyle(headerCell.CellContents.ReportItem as TextBox);
 			return ElementsFactory.CreateTablixMember(headerCell);
 		}
