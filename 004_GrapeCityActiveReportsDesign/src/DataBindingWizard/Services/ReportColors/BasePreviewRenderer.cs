@@ -12,6 +12,7 @@ using VerticalAlign = GrapeCity.ActiveReports.PageReportModel.VerticalAlign;
 using Rectangle = System.Drawing.Rectangle;
 using FontStyle = System.Drawing.FontStyle;
 using StyleValues = GrapeCity.ActiveReports.Design.Win.Internal.StyleValueSet;
+using static GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportColors
 {
