@@ -203,7 +203,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.T
 
             // The width cap is columnWidth times all data and header columns. An empty or missing
             // size gives an empty height, and the height is then calculated.
-            SetSize(report, tablix, rowsCount, columnWidth * (columnGroupsCount + countRowGroupsCount), settings == null || IsEmpty(settings.Size) ? Length.Empty : settings.Size.Height, columnWidth, out var defRowHeight);
+            SetSize(report, tablix, rowsCount, Length.Multiply(columnWidth, columnGroupsCount + countRowGroupsCount), settings == null || IsEmpty(settings.Size) ? Length.Empty : settings.Size.Height, columnWidth, out var defRowHeight);
 
             TablixGroups.SetColumns(columnWidth, columnGroupsCount, tablix, tablixElementsFactory);
 

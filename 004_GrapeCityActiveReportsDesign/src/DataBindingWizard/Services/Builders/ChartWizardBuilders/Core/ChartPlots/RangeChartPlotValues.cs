@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Cha
 		{
 			// Settings that are not a start/end range still produce an empty series, so the output
 			// keeps one entry per setting.
-			if (settings.ValueType != ValueType.Range || !(settings is ChartStartEndValueModel cvmdl))
+			if (settings.ValueType != ChartValueType.Range || !(settings is ChartStartEndValueModel cvmdl))
 				return new DataSeries();
 
 			// The series name is the caption as entered, while the value captions are built from
