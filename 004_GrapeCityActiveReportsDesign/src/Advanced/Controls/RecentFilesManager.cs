@@ -65,7 +65,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 
 		public static void AddToRecentFiles(RecentFile file)
 		{
-			DesignSessionManager sMgr = DesignerForm.Instance.SessionManager;
+			DesignerSessionManager sMgr = DesignerForm.Instance.SessionManager;
 			if (sMgr.Settings.RecentFiles == null)
 			{
 				sMgr.Settings.RecentFiles = new System.Collections.Specialized.StringCollection();
