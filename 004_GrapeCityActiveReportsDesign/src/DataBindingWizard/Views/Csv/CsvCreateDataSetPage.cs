@@ -187,11 +187,10 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Views.Csv
 
 			switch (column.Type)
 			{
-				case CsvConnectionString.ColumnType.SByte:
-				case CsvConnectionString.ColumnType.Int16:
-				case CsvConnectionString.ColumnType.Int32:
-				case CsvConnectionString.ColumnType.Int64:
-				case CsvConnectionString.ColumnType.Single:
+				case CsvConnectionString.ColumnType.Integer:
+				case CsvConnectionString.ColumnType.Long:
+				case CsvConnectionString.ColumnType.Float:
+				case CsvConnectionString.ColumnType.Decimal:
 				case CsvConnectionString.ColumnType.Double:
 					return true;
 				default:

@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Cha
 
 			var label = new CustomLabel()
 			{
-				OffsetY = UnitConverter.ConvertToGlobalUnits(new Length(0.5))
+				OffsetY = UnitConverter.ConvertToGlobalUnits(new Length(0.5, Length.Unit.Inches))
 			};
 
 			// With several values, the label uses the shared resource text instead of one caption.
