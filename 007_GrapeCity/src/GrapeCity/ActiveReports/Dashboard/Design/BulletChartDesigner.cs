@@ -578,7 +578,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
 					GraphicsCanvasFactory.Create(g, FontsFactory, new GraphicsCanvasFactory.CanvasSettings()
 					{
 						LineBreaking = configurationManager.GetLineBreaking()
-					}), MetricsProvider, renderersFactory);
+					}), MetricsProvider, renderersFactory, null);
 				var renderer = renderersFactory.GetRenderer<IGraphicsRenderer>(this);
 				renderer.Render(graphicsRenderContext, new DesignGlyphRenderItem(this, bounds));
 			}

@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromIm
                 // content, so the font size falls back to the cell's own region.
                 var item = TextItemsMap.TableItems.ContainsKey(cellWrapper.Cell) ? 
                     TextItemsMap.TableItems[cellWrapper.Cell] :
-                    new DocumentLine(cellWrapper.Content ?? string.Empty, new Polygon());
+                    new DocumentLine(cellWrapper.Content ?? string.Empty, new Polygon(0, 0, 0, 0));
                 var fontSize = Tools.OcrFontTools.GetFontSize(PixelsToTwips, ScaleFactor, DpiX, item.Polygon ?? null,
                      cellWrapper.Cell.BoundingRegions.First()).ToString();
                 AddTableCell(table, cellWrapper, item.Content, rowMap, tableAsSingleRow, fontSize);

@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
 			_getValuesFunc = getValuesFunc;
 			Field = field;
 			_name = GetName(field);
-			_allColors = ColorListBox.GetColors(false);
+			_allColors = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ColorListBox.GetColors(false);
 			// SetDefaults uses _allColors, so it must run after the color list is loaded.
 			SetDefaults();
 		}
