@@ -8,7 +8,7 @@ namespace GrapeCity.ActiveReports.Design
 	/// build: declared in no file of the tree; only the members ShadowedForm names, with the values of the Windows
 	/// headers). The calls work on Windows only.
 	/// </summary>
-	internal static class NativeMethods3
+	internal static partial class NativeMethods3
 	{
 		internal const int SIZE_RESTORED = 0;
 		internal const int SIZE_MAXIMIZED = 2;

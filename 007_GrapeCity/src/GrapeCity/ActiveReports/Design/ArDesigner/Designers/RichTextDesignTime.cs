@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.SectionReportModel;
 using TypeDescriptor=System.ComponentModel.TypeDescriptor;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using FontConverter3 = GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions;
+using RichTextEditBase = GrapeCity.ActiveReports.Design.Win.Internal.UnicodeRichTextBox;
 
 namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 {
@@ -436,7 +437,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 				NativeMethods3.CharFormat charFmt = new NativeMethods3.CharFormat();
 				charFmt.dwMask = flag;
 				// Query bold info
-				ConnectionStringBuilderDialog.SendMessage(new System.Runtime.InteropServices.HandleRef(null, _editor.Handle), EM_GETCHARFORMAT,
+				NativeMethods3.SendMessage(new System.Runtime.InteropServices.HandleRef(null, _editor.Handle), EM_GETCHARFORMAT,
 					(int)SelectionResult.SCF_SELECTION, charFmt);
 				if ((charFmt.dwMask & flag) != 0)
 					return (charFmt.dwEffects & effect) != 0; // Bold is on
@@ -447,7 +448,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Designers
 				charFmt.dwMask = flag;
 
 				// Query bold info
-				ConnectionStringBuilderDialog.SendMessage(new System.Runtime.InteropServices.HandleRef(null, _editor.Handle), EM_GETCHARFORMAT,
+				NativeMethods3.SendMessage(new System.Runtime.InteropServices.HandleRef(null, _editor.Handle), EM_GETCHARFORMAT,
 					(int)SelectionResult.SCF_SELECTION, charFmt);
 				if ((charFmt.dwMask & flag) != 0)
 					return (charFmt.dwEffects & effect) != 0; // Bold is on
