@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design.DesignerHost
 	/// prefix of a type (its toolbox resource name, else the type name, as NameCreationService2
 	/// names items) and the first number that gives a name no existing component has.
 	/// </summary>
-	internal static class NameCreationService
+	internal sealed partial class NameCreationService
 	{
 		/// <summary>
 		/// Returns the lowest number n from 1 for which prefix + n names no component of

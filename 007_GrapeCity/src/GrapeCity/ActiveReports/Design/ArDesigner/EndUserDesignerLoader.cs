@@ -59,9 +59,9 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner
 
             // These services are added before any component is created so that creation and naming
             // can use them.
-            host.AddService(typeof(IDesignerSerializationManager), new GrapeCity.ActiveReports.Design.Win.Internal.DesignerSerializationManager(this));
+            host.AddService(typeof(IDesignerSerializationManager), new DesignerSerializationManager(host));
             host.AddService(typeof(ITypeResolutionService), new TypeResolutionService());
-            host.AddService(typeof(IResourceService), new DesignerResourceService(host));
+            host.AddService(typeof(IResourceService), new GrapeCity.ActiveReports.VisualStudio.Converter.ResourceService());
 
             // The core services are registered on the host's own service container, and loading
             // can't go on without it.
