@@ -206,11 +206,11 @@ namespace GrapeCity.ActiveReports.Design.CredentialsHelper
 
             // Prompt mode always asks, unless the cache already has an entry. A cancelled prompt
             // raises an exception and never reaches the empty fallback.
-            if (!credentials.HasValue && credentialsMode == CredentialsMode.Prompt)
+            if (!credentials.HasValue && credentialsMode == CredentialsMode.Auto)
             {
                 credentials = GetCredentialsDialog(connectionString, providerName, schemaProvider, owner) ?? new Credentials(string.Empty, string.Empty);
             }
-            else if (!credentials.HasValue && credentialsMode == CredentialsMode.UseEmbedded)
+            else if (!credentials.HasValue && credentialsMode == CredentialsMode.ReadFromFile)
             {
                 credentials = GetCredentials(connectionString, providerName, schemaProvider, owner);
             }
@@ -240,7 +240,7 @@ namespace GrapeCity.ActiveReports.Design.CredentialsHelper
             // of returning null.
             if (!credentials.HasValue)
             {
-                throw new CredentialsResolverException(string.Format(Common.MissingCredentials, dataSource.Name));
+                throw new CredentialsResolverException(string.Format(Resources.SmartPanels.Common.MissingCredentials, dataSource.Name));
             }
 
             // Only credentials that passed validation reach the cache.
@@ -254,13 +254,13 @@ namespace GrapeCity.ActiveReports.Design.CredentialsHelper
 
             do
             {
-                credentials = _credentialPromptService.ShowCredentialPrompt(providerName, Common.DefaultCredentialsPrompt, owner);
+                credentials = _credentialPromptService.ShowCredentialPrompt(providerName, Resources.SmartPanels.Common.DefaultCredentialsPrompt, owner);
             }
             while (credentials.HasValue && (!credentials.HasValue || !_validateCredentialsService.EnsureCredentialsAreValid(schemaProvider, connectionString, providerName, credentials.Value, owner)));
 
             if (!credentials.HasValue)
             {
-                throw new CredentialsResolverException(string.Format(Common.MissingCredentials, $"{providerName} DataSource"));
+                throw new CredentialsResolverException(string.Format(Resources.SmartPanels.Common.MissingCredentials, $"{providerName} DataSource"));
             }
 
             _credentialsCacheService.SetCredentials(connectionString, credentials.Value);
@@ -269,7 +269,7 @@ namespace GrapeCity.ActiveReports.Design.CredentialsHelper
 
         public Credentials? GetCredentials(string connectionString, string providerName, IDataSourceManager schemaProvider, IWin32Window owner)
         {
-            var connectionStringInfo = new ConnectionString(connectionString);
+            var connectionStringInfo = new Win.Internal.ConnectionStringBuilder(connectionString);
             var login = connectionStringInfo.HasLoginInformation(providerName);
             // When the connection string lacks a login, the cache is checked. When it has one,
             // that login is used. Any other result leaves the credentials unset.
@@ -289,7 +289,7 @@ namespace GrapeCity.ActiveReports.Design.CredentialsHelper
 
         public Credentials? GetCredentials(DataSource dataSource, IDataSourceManager schemaProvider, IWin32Window owner)
         {
-            var connectionStringInfo = new ConnectionString(dataSource.ConnectionProperties.ConnectString);
+            var connectionStringInfo = new Win.Internal.ConnectionStringBuilder(dataSource.ConnectionProperties.ConnectString);
             var login = connectionStringInfo.HasLoginInformation(dataSource.ConnectionProperties.DataProvider);
             Credentials? credentials = login == HasLoginResult.False
                     ? _credentialsCacheService.GetCredentials(dataSource)
@@ -326,7 +326,7 @@ namespace GrapeCity.ActiveReports.Design.CredentialsHelper
 
             DataSourceValidation result = schemaProvider.ValidateDataSource(dataSource, credentials, true);
 
-            if (result.Result != ValidationResult.Success)
+            if (result.Result != DataSourceValidationResult.Valid)
             {
                 _messageBoxService.Show(owner, result.Message, Resources.CommonResources.ErrorString, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
@@ -351,14 +351,14 @@ namespace GrapeCity.ActiveReports.Design.CredentialsHelper
                 Name = "Report",
                 ConnectionProperties = new ConnectionProperties()
                 {
-                    Prompt = Common.DefaultCredentialsPrompt,
+                    Prompt = Resources.SmartPanels.Common.DefaultCredentialsPrompt,
                     ConnectString = connectionString,
                     DataProvider = providerName,
                 }
             };
             DataSourceValidation result = schemaProvider.ValidateDataSource(dataSource, credentials, true);
 
-            if (result.Result != ValidationResult.Success)
+            if (result.Result != DataSourceValidationResult.Valid)
             {
                 _messageBoxService.Show(owner, result.Message, Resources.CommonResources.ErrorString, MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;

@@ -375,10 +375,10 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 					result = this.CreateARModel(credentialsService, invokerFactory);
 					break;
 				}
-				case DesignerReportType.RdlDdr:
-				case DesignerReportType.RdlxDdr:
-				case DesignerReportType.Xls:
-				case DesignerReportType.Xlsx:
+				case DesignerReportType.Page:
+				case DesignerReportType.Rdl:
+				case DesignerReportType.RdlMultiSection:
+				case DesignerReportType.RdlDashboard:
 				{
 					result = this.CreateDDRModel(credentialsCacheService);
 					break;

@@ -5,7 +5,9 @@ using GrapeCity.ActiveReports.Design.ArDesigner;
 using DesignerConfiguration = GrapeCity.ActiveReports.Design.Configuration;
 using ReportingConfiguration = GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Design.Tools;
-using GrapeCity.ActiveReports.Design.Win.Internal;
+using LazyDataProvidersFactory = GrapeCity.ActiveReports.Design.Win.Internal.LazyDataProvidersFactory;
+using SchemaProvider = GrapeCity.ActiveReports.Design.Win.Internal.SchemaProvider;
+using DataSourceSchemaRouter = GrapeCity.ActiveReports.Design.Win.Internal.DataSourceSchemaRouter;
 
 namespace GrapeCity.ActiveReports.Design.Services
 {
@@ -19,9 +21,8 @@ namespace GrapeCity.ActiveReports.Design.Services
         public static void EnsureDataServices(this IServiceContainer serviceContainer)
         {
             serviceContainer.EnsureService<IDataProvidersFactory>(() => LazyDataProvidersFactory.Create(serviceContainer));
-            serviceContainer.EnsureService<ConnectionFactory>(() => new DbConnectionFactory(serviceContainer));
-            serviceContainer.EnsureService<SchemaProvider>(() => DataSourceValidator.Create(serviceContainer));
-            serviceContainer.EnsureService<DataSourceSchemaProvider>(() => new DataSourceSchemaService(serviceContainer));
+            // The schema provider is the data source schema router, as the designer loaders register it.
+            serviceContainer.EnsureService<SchemaProvider>(() => new DataSourceSchemaRouter(serviceContainer));
         }
 
         public static void EnsureConfigServices(this IServiceContainer serviceContainer)

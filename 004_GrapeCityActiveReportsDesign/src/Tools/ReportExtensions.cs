@@ -47,7 +47,7 @@ namespace GrapeCity.ActiveReports.Design.Tools {
 			var changeService = ((IServiceProvider)report.Site).GetService<IComponentChangeService>();
 			// The old collection is copied before the change so listeners get a distinct before
 			// value to compare or undo against.
-			var oldValue = Utils.Clone(report.CustomProperties);
+			var oldValue = Win.Internal.DesignerUtilities.Clone(report.CustomProperties);
 			report.SetReportServerUri(uri);
 			changeService?.OnComponentChanged(report, property, oldValue, report.CustomProperties);
 		}

@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
 
         public SectionPaperSizeContext()
         {
-            _inner = new PageSizeContext(CommonResources.CUSTOMPAPER, allowCMYK: false);
+            _inner = new PageSizeContext(CommonResources.CUSTOMPAPER, true);
             RebuildCache();
         }
 
@@ -149,10 +149,10 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Controls
             var kind = innerCurrent.PaperKind;
             for (int i = 0; i < _cachedGdiSizes.Length; i++)
             {
-                if (_cachedGdiSizes[i].Kind == kind)
+                if ((int)_cachedGdiSizes[i].Kind == (int)kind)
                 {
                     // Update width/height for custom paper
-                    if (kind == PaperKind.Custom)
+                    if (kind == Printing.PaperKind.Custom)
                     {
                         // The inner custom size is written into the cached entry, rounded to the
                         // nearest hundredth of an inch; 8.504 inches gives 850.

@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer.ARFields
           if (report.Component == null)
             return null;
           Credentials? credentials = new Credentials?();
-          if (report.DataSource != null && report.DataSource.CredentialsMode != CredentialsMode.None && credentialsService != null)
+          if (report.DataSource != null && report.DataSource.CredentialsMode != CredentialsMode.NoCredentials && credentialsService != null)
           {
             credentials = credentialsService.ResolveCredentials(report.DataSource.DbConnectionString, report.DataSource.DbProviderName, report.DataSource.CredentialsMode, owner, report.Component.Site.FindService<IDataSourceManager>());
           }

@@ -68,7 +68,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer.ARFields
           dbConnection.ConnectionString += ";key=" + LicenseKey;
         PropertyInfo property = dbConnection.GetType().GetProperty("ResourceLocator");
         if (property != (PropertyInfo) null)
-          property.SetValue((object) dbConnection, (object) (Func<string, Stream>) (x => report.ResourceLocator.GetResource(new ResourceInfo(x, ResourceType.Schema)).Value));
+          property.SetValue((object) dbConnection, (object) (Func<string, Stream>) (x => report.ResourceLocator.GetResource(new ResourceInfo(x, ResourceType.DataFile)).Value));
         dbConnection.Open();
       }
       string commandText = dataSource.CommandText;

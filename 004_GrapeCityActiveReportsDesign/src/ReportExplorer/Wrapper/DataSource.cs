@@ -58,6 +58,6 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer.Wrapper
         /// The credentials appear both inside the expression and as separate arguments to
         /// CallMethod. Keep the two in step if the signature changes.
         /// </summary>
-        public string SetCredentials(string userid, string password) => (string)Utils.CallMethod<DbDataSource>(Component, x => x.SetCredentials(userid, password), userid, password);
+        public string SetCredentials(string userid, string password) => (string)Utils.CallMethod<DbDataSource>(Component, x => x.SetCredentials(userid, password), new object[] { userid, password });
     }
 }

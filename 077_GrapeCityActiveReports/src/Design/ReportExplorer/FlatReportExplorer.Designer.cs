@@ -1,3 +1,5 @@
+using GrapeCity.ActiveReports.Viewer.Win.Theming;
+
 namespace GrapeCity.ActiveReports.Design.ReportExplorer
 {
   [global::System.ComponentModel.ToolboxItem(false)]
@@ -28,7 +30,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
       global::System.Windows.Forms.PaintEventArgs e)
     {
       global::System.Drawing.Color color = global::System.Drawing.Color.FromArgb(224, 224, 224);
-      global::GrapeCity.ActiveReports.Design.ReportExplorer.DeviceContextValues deviceContextValues = global::GrapeCity.ActiveReports.Design.ReportExplorer.DeviceContextValues.Window | global::GrapeCity.ActiveReports.Design.ReportExplorer.DeviceContextValues.Cache | global::GrapeCity.ActiveReports.Design.ReportExplorer.DeviceContextValues.LockWindowUpdate;
+      global::GrapeCity.ActiveReports.Design.DeviceContextValues deviceContextValues = global::GrapeCity.ActiveReports.Design.DeviceContextValues.Window | global::GrapeCity.ActiveReports.Design.DeviceContextValues.Cache | global::GrapeCity.ActiveReports.Design.DeviceContextValues.LockWindowUpdate;
       global::System.IntPtr handle = this.Handle;
       global::System.IntPtr zero = global::System.IntPtr.Zero;
       global::System.IntPtr hdc = global::GrapeCity.ActiveReports.Design.ReportExplorer.FlatReportExplorer.GetDCEx(handle, zero, (int) (uint) deviceContextValues);
@@ -100,34 +102,34 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 
     private void ScaleToCurrentDpi()
     {
-      this.bAdd.Image = (global::System.Drawing.Image) global::GrapeCity.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi((global::System.Drawing.Image) this.bAdd.Image, this.bAdd.Image.Size);
-      this.bAddDataDisplayControl.Image = (global::System.Drawing.Image) global::GrapeCity.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi((global::System.Drawing.Image) this.bAddDataDisplayControl.Image, this.bAddDataDisplayControl.Image.Size);
-      this.bEdit.Image = (global::System.Drawing.Image) global::GrapeCity.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi((global::System.Drawing.Image) this.bEdit.Image, this.bEdit.Image.Size);
-      this.bRemove.Image = (global::System.Drawing.Image) global::GrapeCity.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi((global::System.Drawing.Image) this.bRemove.Image, this.bRemove.Image.Size);
-      this.bShareDS.Image = (global::System.Drawing.Image) global::GrapeCity.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi((global::System.Drawing.Image) this.bShareDS.Image, this.bShareDS.Image.Size);
-      this.bEditSharedDS.Image = (global::System.Drawing.Image) global::GrapeCity.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi((global::System.Drawing.Image) this.bEditSharedDS.Image, this.bEditSharedDS.Image.Size);
-      this.bDelete.Image = (global::System.Drawing.Image) global::GrapeCity.ActiveReports.Design.Win.Internal.DpiScaler.ScaleToCurrentDpi((global::System.Drawing.Image) this.bDelete.Image, this.bDelete.Image.Size);
+      this.bAdd.Image = (global::System.Drawing.Image) global::GrapeCity.ActiveReports.Design.DpiScaler.ScaleToCurrentDpi((global::System.Drawing.Image) this.bAdd.Image, this.bAdd.Image.Size);
+      this.bAddDataDisplayControl.Image = (global::System.Drawing.Image) global::GrapeCity.ActiveReports.Design.DpiScaler.ScaleToCurrentDpi((global::System.Drawing.Image) this.bAddDataDisplayControl.Image, this.bAddDataDisplayControl.Image.Size);
+      this.bEdit.Image = (global::System.Drawing.Image) global::GrapeCity.ActiveReports.Design.DpiScaler.ScaleToCurrentDpi((global::System.Drawing.Image) this.bEdit.Image, this.bEdit.Image.Size);
+      this.bRemove.Image = (global::System.Drawing.Image) global::GrapeCity.ActiveReports.Design.DpiScaler.ScaleToCurrentDpi((global::System.Drawing.Image) this.bRemove.Image, this.bRemove.Image.Size);
+      this.bShareDS.Image = (global::System.Drawing.Image) global::GrapeCity.ActiveReports.Design.DpiScaler.ScaleToCurrentDpi((global::System.Drawing.Image) this.bShareDS.Image, this.bShareDS.Image.Size);
+      this.bEditSharedDS.Image = (global::System.Drawing.Image) global::GrapeCity.ActiveReports.Design.DpiScaler.ScaleToCurrentDpi((global::System.Drawing.Image) this.bEditSharedDS.Image, this.bEditSharedDS.Image.Size);
+      this.bDelete.Image = (global::System.Drawing.Image) global::GrapeCity.ActiveReports.Design.DpiScaler.ScaleToCurrentDpi((global::System.Drawing.Image) this.bDelete.Image, this.bDelete.Image.Size);
     }
 
     private void InitTooltips()
     {
       this.toolTip.SetToolTip((global::System.Windows.Forms.Control) this.bAdd, global::GrapeCity.ActiveReports.Design.Resources.CommonResources.AddReportIntoLibraryFromFile);
-      this.toolTip.SetToolTip((global::System.Windows.Forms.Control) this.bAddDataDisplayControl, global::GrapeCity.ActiveReports.Design.Resources.CommonResources.DataExplorerAddDataDisplayControl);
+      this.toolTip.SetToolTip((global::System.Windows.Forms.Control) this.bAddDataDisplayControl, global::GrapeCity.ActiveReports.Design.Resources.ExplorerResources.DataExplorerAddDataDisplayControl);
       this.toolTip.SetToolTip((global::System.Windows.Forms.Control) this.bEdit, global::GrapeCity.ActiveReports.Design.Resources.CommonResources.Edit);
-      this.toolTip.SetToolTip((global::System.Windows.Forms.Control) this.bRemove, global::GrapeCity.ActiveReports.Design.Resources.CommonResources.DataExplorerRemove);
+      this.toolTip.SetToolTip((global::System.Windows.Forms.Control) this.bRemove, global::GrapeCity.ActiveReports.Design.Resources.ExplorerResources.DataExplorerRemove);
       this.toolTip.SetToolTip((global::System.Windows.Forms.Control) this.bShareDS, global::GrapeCity.ActiveReports.Design.Resources.CommonResources.ShareDataSource);
-      this.toolTip.SetToolTip((global::System.Windows.Forms.Control) this.bEditSharedDS, global::GrapeCity.ActiveReports.Design.Resources.CommonResources.DataExplorerEditSharedDataSource);
+      this.toolTip.SetToolTip((global::System.Windows.Forms.Control) this.bEditSharedDS, global::GrapeCity.ActiveReports.Design.Resources.ExplorerResources.DataExplorerEditSharedDataSource);
       this.toolTip.SetToolTip((global::System.Windows.Forms.Control) this.bDelete, global::GrapeCity.ActiveReports.Design.Resources.CommonResources.ExplorerTreeViewDelete);
     }
 
     internal override void InitializeToolbar()
     {
-      this.bEdit.Tag = (object) global::GrapeCity.ActiveReports.Design.Win.Internal.ComponentCommand.DataExplorerEdit;
-      this.bRemove.Tag = (object) global::GrapeCity.ActiveReports.Design.Win.Internal.ComponentCommand.DataExplorerRemove;
+      this.bEdit.Tag = (object) global::GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerCommands.DataExplorerEdit;
+      this.bRemove.Tag = (object) global::GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerCommands.DataExplorerRemove;
       this.bAdd.Tag = (object) null;
-      this.bShareDS.Tag = (object) global::GrapeCity.ActiveReports.Design.Win.Internal.ComponentCommand.DataExplorerShareDataSource;
-      this.bEditSharedDS.Tag = (object) global::GrapeCity.ActiveReports.Design.Win.Internal.ComponentCommand.DataExplorerEditSharedDataSource;
-      this.bAddDataDisplayControl.Tag = (object) global::GrapeCity.ActiveReports.Design.Win.Internal.ComponentCommand.DataExplorerAddDataDisplayControl;
+      this.bShareDS.Tag = (object) global::GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerCommands.DataExplorerShareDataSource;
+      this.bEditSharedDS.Tag = (object) global::GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerCommands.DataExplorerEditSharedDataSource;
+      this.bAddDataDisplayControl.Tag = (object) global::GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerCommands.DataExplorerAddDataDisplayControl;
       this.bAdd.Click += new global::System.EventHandler(this.bAdd_Click);
       this.bEdit.Click += new global::System.EventHandler(this.ExecuteButtonCommand);
       this.bRemove.Click += new global::System.EventHandler(this.ExecuteButtonCommand);
@@ -142,7 +144,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
       if (this.Model == global::GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorerInternal.DummyModel.Instance)
         return;
       this._addPanel.UpdateModel(this.Model);
-      this._addDropDown = new global::GrapeCity.ActiveReports.Viewer.Win.Controls.PopUpDropDown((global::System.Windows.Forms.Control) this._addPanel, this.addPanelVerticalOffset, this.addPanelHorizontalOffset);
+      this._addDropDown = new global::GrapeCity.ActiveReports.Viewer.Win.Controls.PopUpDropDown(this._addPanel, this.addPanelVerticalOffset, this.addPanelHorizontalOffset);
       this._addDropDown.IsDropDown = true;
       this._addPanel.ClickAction += (global::System.Action) (() => this._addDropDown.Close());
       this.bAdd.Visible = this.Model != global::GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorerInternal.DummyModel.Instance && this.ContentsVisible;
@@ -157,7 +159,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
         this.bDelete.Enabled = model.CanDelete(model.SelectedItem);
       this.bShareDS.Visible = this.Model is global::GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorer2 && this.Model.SelectedItem != null && this.Model.SelectedItem.Tag is global::GrapeCity.ActiveReports.PageReportModel.DataSource && !(this.Model as global::GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorer2).IsSelectedItemFromMasterReport && string.IsNullOrEmpty(((global::GrapeCity.ActiveReports.PageReportModel.DataSource) this.Model.SelectedItem.Tag).DataSourceReference);
       if (this.bShareDS.Visible)
-        this.bShareDS.Enabled = this.EnabledNodes.HasFlag((global::System.Enum) global::GrapeCity.ActiveReports.Design.ReportExplorer.ReportExplorerEnabledNodes.DataSources);
+        this.bShareDS.Enabled = this.EnabledNodes.HasFlag((global::System.Enum) global::GrapeCity.ActiveReports.Design.ReportExplorerEnabledNodes.DataSources);
       this.SetButtonVisibility(this.bEditSharedDS);
     }
 

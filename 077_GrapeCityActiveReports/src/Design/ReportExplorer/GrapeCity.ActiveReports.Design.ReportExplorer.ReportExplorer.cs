@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 	{
 		static ReportExplorer()
 		{
-			Tools.EmbeddedResourceManager.InjectTo(typeof(Design.Resources.CommonResources));
+			GrapeCity.ActiveReports.Tools.EmbeddedResourceManager.InjectTo(typeof(Design.Resources.CommonResources));
 		}
 
 		/// <summary>
@@ -64,15 +64,15 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 			toolbarToolStrip.Visible = ToolbarVisible;
 
 			tsddbAdd.Image = Design.Resources.CommonSmartPanel.Add;
-			tsddbAdd.ToolTipText = Design.Resources.CommonResources.DataExplorerAdd;
+			tsddbAdd.ToolTipText = Design.Resources.ExplorerResources.DataExplorerAdd;
 			// The Add drop-down has a null Tag, so a click on it reaches ExecuteCommand with a
 			// null command.
 			tsddbAdd.Tag = null;
 
-			addDataSetToolStripMenuItem.Image = Win.Internal.ImageHelper2.MakeTransparentCopy(Design.Resources.CommonResources.dataSet);
-			addDataSetToolStripMenuItem.ToolTipText = Resources.CommonResources.DataExplorerAddDataSet;
-			addDataSetToolStripMenuItem.Text = Resources.CommonResources.DataExplorerAddDataSet;
-			addDataSetToolStripMenuItem.Tag = Win.Internal.ComponentCommand.DataExplorerAddDataSet;
+			addDataSetToolStripMenuItem.Image = Win.Internal.ImageHelper2.MakeTransparentCopy(Design.Resources.ExplorerResources.dataset_16px);
+			addDataSetToolStripMenuItem.ToolTipText = Resources.ExplorerResources.DataExplorerAddDataSet;
+			addDataSetToolStripMenuItem.Text = Resources.ExplorerResources.DataExplorerAddDataSet;
+			addDataSetToolStripMenuItem.Tag = Win.Internal.ReportDesignerCommands.DataExplorerAddDataSet;
 			// Menu items inside the drop-down are not items of toolbarToolStrip, so its
 			// ItemClicked handler never sees them and each needs its own Click handler.
 			addDataSetToolStripMenuItem.Click += (s, e) =>
@@ -80,46 +80,46 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 				ExecuteCommand((CommandID)addDataSetToolStripMenuItem.Tag);
 			};
 
-			addDataSourceToolStripMenuItem.Image = Win.Internal.ImageHelper2.MakeTransparentCopy(Design.Resources.CommonResources.CoreDataExplorerDataSource);
-			addDataSourceToolStripMenuItem.ToolTipText = Resources.CommonResources.DataExplorerAddDataSource;
-			addDataSourceToolStripMenuItem.Text = Resources.CommonResources.DataExplorerAddDataSource;
-			addDataSourceToolStripMenuItem.Tag = Win.Internal.ComponentCommand.DataExplorerAddDataSource;
+			addDataSourceToolStripMenuItem.Image = Win.Internal.ImageHelper2.MakeTransparentCopy(Design.Resources.ExplorerResources.CoreDataExplorerDataSource_16px);
+			addDataSourceToolStripMenuItem.ToolTipText = Resources.ExplorerResources.DataExplorerAddDataSource;
+			addDataSourceToolStripMenuItem.Text = Resources.ExplorerResources.DataExplorerAddDataSource;
+			addDataSourceToolStripMenuItem.Tag = Win.Internal.ReportDesignerCommands.DataExplorerAddDataSource;
 			addDataSourceToolStripMenuItem.Click += (s, e) =>
 			{
 				ExecuteCommand((CommandID)addDataSourceToolStripMenuItem.Tag);
 			};
 
 			addEmbeddedImageToolStripMenuItem.Image = Resources.Images.CmdEmbededImages;
-			addEmbeddedImageToolStripMenuItem.ToolTipText = Resources.CommonResources.DataExplorerAddEmbeddedImage;
-			addEmbeddedImageToolStripMenuItem.Text = Resources.CommonResources.DataExplorerAddEmbeddedImage;
-			addEmbeddedImageToolStripMenuItem.Tag = Win.Internal.ComponentCommand.DataExplorerAddEmbeddedImage;
+			addEmbeddedImageToolStripMenuItem.ToolTipText = Resources.ExplorerResources.DataExplorerAddEmbeddedImage;
+			addEmbeddedImageToolStripMenuItem.Text = Resources.ExplorerResources.DataExplorerAddEmbeddedImage;
+			addEmbeddedImageToolStripMenuItem.Tag = Win.Internal.ReportDesignerCommands.DataExplorerAddEmbeddedImage;
 			addEmbeddedImageToolStripMenuItem.Click += (s, e) =>
 			{
 				ExecuteCommand((CommandID)addEmbeddedImageToolStripMenuItem.Tag);
 			};
 
-			addEmbeddedStylesheetToolStripMenuItem.Image = Resources.CommonResources.EmbeddedStyleSheets;
-			addEmbeddedStylesheetToolStripMenuItem.ToolTipText = Resources.CommonResources.DataExplorerAddEmbeddedStyleSheet;
-			addEmbeddedStylesheetToolStripMenuItem.Text = Resources.CommonResources.DataExplorerAddEmbeddedStyleSheet;
-			addEmbeddedStylesheetToolStripMenuItem.Tag = Win.Internal.ComponentCommand.DataExplorerAddEmbeddedStyleSheet;
+			addEmbeddedStylesheetToolStripMenuItem.Image = Resources.ExplorerResources.EmbeddedStyleSheets_16px;
+			addEmbeddedStylesheetToolStripMenuItem.ToolTipText = Resources.ExplorerResources.DataExplorerAddEmbeddedStyleSheet;
+			addEmbeddedStylesheetToolStripMenuItem.Text = Resources.ExplorerResources.DataExplorerAddEmbeddedStyleSheet;
+			addEmbeddedStylesheetToolStripMenuItem.Tag = Win.Internal.ReportDesignerCommands.DataExplorerAddEmbeddedStyleSheet;
 			addEmbeddedStylesheetToolStripMenuItem.Click += (s, e) =>
 			{
 				ExecuteCommand((CommandID)addEmbeddedStylesheetToolStripMenuItem.Tag);
 			};
 
-			addParameterToolStripMenuItem.Image = Design.Resources.CommonResources.ReportSmartPanelParametersIconSmall;
-			addParameterToolStripMenuItem.ToolTipText = Resources.CommonResources.DataExplorerAddParameter;
-			addParameterToolStripMenuItem.Text = Resources.CommonResources.DataExplorerAddParameter;
-			addParameterToolStripMenuItem.Tag = Win.Internal.ComponentCommand.DataExplorerAddParameter;
+			addParameterToolStripMenuItem.Image = Design.Resources.ExplorerResources.ReportSmartPanelParametersIconSmall_16px;
+			addParameterToolStripMenuItem.ToolTipText = Resources.ExplorerResources.DataExplorerAddParameter;
+			addParameterToolStripMenuItem.Text = Resources.ExplorerResources.DataExplorerAddParameter;
+			addParameterToolStripMenuItem.Tag = Win.Internal.ReportDesignerCommands.DataExplorerAddParameter;
 			addParameterToolStripMenuItem.Click += (s, e) =>
 			{
 				ExecuteCommand((CommandID)addParameterToolStripMenuItem.Tag);
 			};
 
-			addSlicerToolStripMenuItem.Image = Design.Resources.CommonResources.ReportSmartPanelSlicersIconSmall;
-			addSlicerToolStripMenuItem.ToolTipText = Resources.CommonResources.DataExplorerAddSlicer;
-			addSlicerToolStripMenuItem.Text = Resources.CommonResources.DataExplorerAddSlicer;
-			addSlicerToolStripMenuItem.Tag = Win.Internal.ComponentCommand.DataExplorerAddSlicer;
+			addSlicerToolStripMenuItem.Image = Design.Resources.ExplorerResources.ReportSmartPanelSlicersIconSmall_16px;
+			addSlicerToolStripMenuItem.ToolTipText = Resources.ExplorerResources.DataExplorerAddSlicer;
+			addSlicerToolStripMenuItem.Text = Resources.ExplorerResources.DataExplorerAddSlicer;
+			addSlicerToolStripMenuItem.Tag = Win.Internal.ReportDesignerCommands.DataExplorerAddSlicer;
 			// The slicer entry follows the model's slicer node visibility from the start; its
 			// enabled state is set later in UpdateToolbarCommandsAction.
 			addSlicerToolStripMenuItem.Visible = Model.SlicersNodeVisible;
@@ -129,23 +129,23 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 			};
 
 			tsbEdit.Image = Design.Resources.CommonResources.EditDataElement;
-			tsbEdit.ToolTipText = Design.Resources.CommonResources.DataExplorerEdit;
-			tsbEdit.Tag = Win.Internal.ComponentCommand.DataExplorerEdit;
+			tsbEdit.ToolTipText = Design.Resources.ExplorerResources.DataExplorerEdit;
+			tsbEdit.Tag = Win.Internal.ReportDesignerCommands.DataExplorerEdit;
 
 			tsbDelete.Image = Design.Resources.Images.CmdDelete;
-			tsbDelete.ToolTipText = Design.Resources.CommonResources.DataExplorerRemove;
-			tsbDelete.Tag = Win.Internal.ComponentCommand.DataExplorerRemove;
+			tsbDelete.ToolTipText = Design.Resources.ExplorerResources.DataExplorerRemove;
+			tsbDelete.Tag = Win.Internal.ReportDesignerCommands.DataExplorerRemove;
 
-			tsbShareDataSource.Image = Design.Resources.CommonResources.SharedDataSource;
-			tsbShareDataSource.ToolTipText = Resources.CommonResources.DataExplorerShareDataSource;
-			tsbShareDataSource.Tag = Win.Internal.ComponentCommand.DataExplorerShareDataSource;
+			tsbShareDataSource.Image = Design.Resources.ExplorerResources.SharedDataSource_16px;
+			tsbShareDataSource.ToolTipText = Resources.ExplorerResources.DataExplorerShareDataSource;
+			tsbShareDataSource.Tag = Win.Internal.ReportDesignerCommands.DataExplorerShareDataSource;
 
-			tsbEditSharedDataSource.ToolTipText = Resources.CommonResources.DataExplorerEditSharedDataSource;
-			tsbEditSharedDataSource.Image = Design.Resources.CommonResources.EditSharedDataSource;
-			tsbEditSharedDataSource.Tag = Win.Internal.ComponentCommand.DataExplorerEditSharedDataSource;
+			tsbEditSharedDataSource.ToolTipText = Resources.ExplorerResources.DataExplorerEditSharedDataSource;
+			tsbEditSharedDataSource.Image = Design.Resources.ExplorerResources.EditSharedDataSource_16px;
+			tsbEditSharedDataSource.Tag = Win.Internal.ReportDesignerCommands.DataExplorerEditSharedDataSource;
 
-			tsbAddDataDisplayRegion.Tag = Win.Internal.ComponentCommand.DataExplorerAddDataDisplayControl;
-			tsbAddDataDisplayRegion.ToolTipText = Resources.CommonResources.DataExplorerAddDataDisplayControl;
+			tsbAddDataDisplayRegion.Tag = Win.Internal.ReportDesignerCommands.DataExplorerAddDataDisplayControl;
+			tsbAddDataDisplayRegion.ToolTipText = Resources.ExplorerResources.DataExplorerAddDataDisplayControl;
 		}
 
 		internal override void UpdateToolbarCommandsAction()

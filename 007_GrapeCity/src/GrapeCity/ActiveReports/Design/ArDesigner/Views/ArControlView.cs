@@ -172,7 +172,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 			// its content.
 			if (!(arControl is InputField))
 			{
-				BorderRenderer.Render(arControl.Border, graphics, ControlItem.Bounds, proportional: false);
+				BorderRenderer.Render(arControl.Border, graphics, ControlItem.Bounds);
 			}
 		}
 
@@ -336,8 +336,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Views
 				LocationHelperType helperLinesToShow = DecorationHelper.GetHelperLinesToShow(hitTestPoints, sectionReportRect, newBounds);
 				if (ControlItem is CrossSectionControlItem)
 				{
-					// Cross-section controls never show the section Y-axis helper line.
-					helperLinesToShow &= ~LocationHelperType.SectionYAxis;
+					// Cross-section controls never show the section Y-axis helper lines (the distances to the section top and bottom).
+					helperLinesToShow &= ~(LocationHelperType.Top | LocationHelperType.Bottom);
 				}
 				// No glyph is yielded when no helper line is left to show.
 				if (helperLinesToShow != 0)
