@@ -416,13 +416,13 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 		}
 		void OnItemChildrenChanged(ExplorerItem obj)
 		{
-			if (obj.Tag is DataSetTree.RootTag @enum)
+			if (obj.Tag is Win.Internal.ReportExplorer2.RootTag @enum)
 			{
 				var tag = @enum;
 				// Only changes under the DataSources or SharedDataSets roots can change which
 				// toolbar commands apply.
-				if (tag == DataSetTree.RootTag.DataSources
-					|| tag == DataSetTree.RootTag.SharedDataSets)
+				if (tag == Win.Internal.ReportExplorer2.RootTag.DataSources
+					|| tag == Win.Internal.ReportExplorer2.RootTag.SharedDataSets)
 				{
 					UpdateToolbarCommandsAvailability();
 				}

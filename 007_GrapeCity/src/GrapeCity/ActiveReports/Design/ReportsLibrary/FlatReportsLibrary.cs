@@ -42,8 +42,8 @@ namespace GrapeCity.ActiveReports.Design.ReportsLibrary
 			// signal is restored after focus returns.
 			libraryInternal.treeViewMain.AfterSelect += RaiseFocusNode;
 
-			libraryInternal.ReportsLibraryNodeImage = Design.Resources.FlatDesignerResources.ReportsLibrary;
-			libraryInternal.PageNodeImage = Design.Resources.FlatDesignerResources.PageReport;
+			libraryInternal.ReportsLibraryNodeImage = Design.Resources.FlatExplorerImages.ReportsLibrary;
+			libraryInternal.PageNodeImage = Design.Resources.FlatExplorerImages.PageReport;
 
 			libraryInternal.GetImageFunction = (typeName) => GetImageFromTypeResolver(typeName);
 		}
