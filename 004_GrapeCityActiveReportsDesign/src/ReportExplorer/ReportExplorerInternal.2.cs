@@ -639,7 +639,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 
 				// This always builds a model for a null designer, which is the Section model, and
 				// then attaches the component.
-				this.CurrentModel = CreateModel(null, this.ContentsVisible, GetDiContainer(ServiceContainer));
+				this.CurrentModel = CreateModel(null, this.ContentsVisible, GetDiContainer(value?.Site?.GetService(typeof(IServiceContainer)) as IServiceContainer));
 				
 				SubscribeToModelEvents(_model);
 
@@ -648,7 +648,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 					// The previous adapter is disposed before it is replaced. The explorer owns
 					// it, and it is created here around the given component.
 					if(ARModel.Report != null) ARModel.Report.Dispose();
-					ARModel.Report = value != null ? new ReportAdapter(value) : null;
+					ARModel.Report = value != null ? new Win.Internal.SectionReportProxy(value) : null;
 				}
 			}
 		}
