@@ -375,10 +375,10 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 					result = this.CreateARModel(credentialsService, invokerFactory);
 					break;
 				}
-				case DesignerReportType.RdlDdr:
-				case DesignerReportType.RdlxDdr:
-				case DesignerReportType.Xls:
-				case DesignerReportType.Xlsx:
+				case DesignerReportType.Page:
+				case DesignerReportType.Rdl:
+				case DesignerReportType.RdlMultiSection:
+				case DesignerReportType.RdlDashboard:
 				{
 					result = this.CreateDDRModel(credentialsCacheService);
 					break;
@@ -416,13 +416,13 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 		}
 		void OnItemChildrenChanged(ExplorerItem obj)
 		{
-			if (obj.Tag is DataSetTree.RootTag @enum)
+			if (obj.Tag is Win.Internal.ReportExplorer2.RootTag @enum)
 			{
 				var tag = @enum;
 				// Only changes under the DataSources or SharedDataSets roots can change which
 				// toolbar commands apply.
-				if (tag == DataSetTree.RootTag.DataSources
-					|| tag == DataSetTree.RootTag.SharedDataSets)
+				if (tag == Win.Internal.ReportExplorer2.RootTag.DataSources
+					|| tag == Win.Internal.ReportExplorer2.RootTag.SharedDataSets)
 				{
 					UpdateToolbarCommandsAvailability();
 				}
@@ -639,7 +639,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 
 				// This always builds a model for a null designer, which is the Section model, and
 				// then attaches the component.
-				this.CurrentModel = CreateModel(null, this.ContentsVisible, GetDiContainer(ServiceContainer));
+				this.CurrentModel = CreateModel(null, this.ContentsVisible, GetDiContainer(value?.Site?.GetService(typeof(IServiceContainer)) as IServiceContainer));
 				
 				SubscribeToModelEvents(_model);
 
@@ -648,7 +648,7 @@ namespace GrapeCity.ActiveReports.Design.ReportExplorer
 					// The previous adapter is disposed before it is replaced. The explorer owns
 					// it, and it is created here around the given component.
 					if(ARModel.Report != null) ARModel.Report.Dispose();
-					ARModel.Report = value != null ? new ReportAdapter(value) : null;
+					ARModel.Report = value != null ? new Win.Internal.SectionReportProxy(value) : null;
 				}
 			}
 		}
