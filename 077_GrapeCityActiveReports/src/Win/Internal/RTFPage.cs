@@ -6,77 +6,16 @@ using System.Drawing;
 namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>
-	/// One span of characters that share a format. It covers positions Start through Start + Len -
-	/// 1, and m_mods holds the formatting changes for that span (null when there are none).
-	/// </summary>
-	internal sealed class TextRun : ICloneable
-	{
-		private int _start;
-		private int _len;
-		public SprmBuffer m_mods;
-		public int Start
-		{
-			get { return _start; }
-			set { _start = value; }
-		}
-		public int Len
-		{
-			get { return _len; }
-			set { _len = value; }
-		}
-		internal TextRun( int start, int len )
-		{
-			// Zero is allowed for both start and len. Only negative values are rejected.
-			if( start < 0 )
-			{
-				throw new ArgumentException( "Positive value expected", "start" );
-			}
-			if( len < 0 )
-			{
-				throw new ArgumentException( "Positive value expected", "len" );
-			}
-			this._start = start;
-			this._len = len;
-		}
-		/// <summary>
-		/// The copy gets its own SprmBuffer, so editing the clone's formatting does not change the
-		/// original.
-		/// </summary>
-		public object Clone()
-		{
-			TextRun ex = new TextRun( this._start, this._len );
-			if( this.m_mods != null )
-			{
-				ex.m_mods = (SprmBuffer)this.m_mods.Clone();
-			}
-			return ex;
-		}
-		public bool IsSameFormat( SprmBuffer modList )
-		{
-			if( modList == null )
-			{
-				throw new ArgumentNullException( "modList" );
-			}
-			// A run with no modifications counts as matching only an empty modList. A null modList
-			// has already been rejected above.
-			if( this.m_mods == null || m_mods.Length == 0 )
-			{
-				return ( modList.Length == 0 );
-			}
-			return Object.Equals( modList.GetData(), this.m_mods.GetData() );
-		}
-	} 
-	/// <summary>
-	/// An ordered list of TextRun objects. The searches and the position shifts below expect the
+	/// An ordered list of TextRun2 objects. The searches and the position shifts below expect the
 	/// runs to be sorted by Start and not to overlap.
 	/// </summary>
 	internal sealed class TextRunList : ICloneable
 	{
-		private List<TextRun> _list;
+		private List<TextRun2> _list;
 		private readonly CharacterProperties m_cache = new CharacterProperties();
 		public TextRunList()
 		{
-			this._list = new List<TextRun>();
+			this._list = new List<TextRun2>();
 		}
 		/// <summary>
 		/// After this call the list is null, so any later member call on this instance will throw.
@@ -90,7 +29,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		/// Always returns the same cached instance, overwritten on every call. Copy the result if
 		/// it has to survive the next call.
 		/// </summary>
-		public CharacterProperties GetCachedChp( CharacterProperties chp, TextRun run )
+		public CharacterProperties GetCachedChp( CharacterProperties chp, TextRun2 run )
 		{
 			chp.CopyTo( this.m_cache );
 			if( run.m_mods != null )
@@ -103,9 +42,9 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		/// Binary search over runs sorted by Start. Returns the run that contains position, or
 		/// null.
 		/// </summary>
-		public TextRun FindTextRun( int position )
+		public TextRun2 FindTextRun( int position )
 		{
-			TextRun ex;
+			TextRun2 ex;
 			int num = this._list.Count;
 			int num2 = 0;
 			int num3 = num - 1;
@@ -157,10 +96,10 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		/// Scans backwards for the last run whose Start is at or before position. It returns null
 		/// when that run is the final run in the list.
 		/// </summary>
-		public TextRun FindNextRun( int position )
+		public TextRun2 FindNextRun( int position )
 		{
 			int num;
-			TextRun ex2 = null;
+			TextRun2 ex2 = null;
 			int num2 = this._list.Count;
 			num = num2 - 1;
 			while( num >= 0 )
@@ -189,7 +128,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		{
 			indexInRunList = -1;
 			int index = 0;
-			TextRun ex = null;
+			TextRun2 ex = null;
 			int count = this._list.Count;
 			for( index = 0; index < count; ++index )
 			{
@@ -226,7 +165,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 							// become (10, 3) with the merged format and (13, 5).
 							ex.Len -= txtLength;
 							ex.Start = curTextPos + txtLength;
-							TextRun run = new TextRun( curTextPos, txtLength );
+							TextRun2 run = new TextRun2( curTextPos, txtLength );
 							if( ex.m_mods != null )
 							{
 								run.m_mods = new SprmBuffer();
@@ -266,7 +205,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 							{
 								return true;
 							}
-							TextRun run2 = new TextRun( curTextPos, txtLength );
+							TextRun2 run2 = new TextRun2( curTextPos, txtLength );
 							if( ex.m_mods != null )
 							{
 								run2.m_mods = new SprmBuffer();
@@ -282,7 +221,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 								run2.m_mods.Merge( modList );
 							}
 							this._list.Insert( index + 1, run2 );
-							run2 = new TextRun( curTextPos + txtLength, ( ex.Start + ex.Len ) - ( curTextPos + txtLength ) );
+							run2 = new TextRun2( curTextPos + txtLength, ( ex.Start + ex.Len ) - ( curTextPos + txtLength ) );
 							if( ex.m_mods != null )
 							{
 								run2.m_mods = new SprmBuffer();
@@ -299,7 +238,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 							{
 								return true;
 							}
-							TextRun run3 = new TextRun( curTextPos, txtLength );
+							TextRun2 run3 = new TextRun2( curTextPos, txtLength );
 							if( ex.m_mods != null )
 							{
 								run3.m_mods = new SprmBuffer();
@@ -329,7 +268,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 						{
 							// The part of ex from curTextPos onward is split off with the new
 							// format. index is advanced past both pieces.
-							TextRun run4 = new TextRun( curTextPos, ( ex.Start + ex.Len ) - curTextPos );
+							TextRun2 run4 = new TextRun2( curTextPos, ( ex.Start + ex.Len ) - curTextPos );
 							if( ex.m_mods != null )
 							{
 								run4.m_mods = new SprmBuffer();
@@ -362,7 +301,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 					// The rest of the range falls wholly inside a gap before this run.
 					if( ex.Start > ( curTextPos + txtLength ) )
 					{
-						TextRun run5 = new TextRun( curTextPos, txtLength );
+						TextRun2 run5 = new TextRun2( curTextPos, txtLength );
 						if( ex.m_mods != null )
 						{
 							run5.m_mods = new SprmBuffer();
@@ -383,7 +322,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 						}
 						else
 						{
-							TextRun run6 = new TextRun( curTextPos, ex.Start - curTextPos );
+							TextRun2 run6 = new TextRun2( curTextPos, ex.Start - curTextPos );
 							if( modList != null )
 							{
 								run6.m_mods = new SprmBuffer();
@@ -430,7 +369,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 						{
 							return true;
 						}
-						TextRun run7 = new TextRun( curTextPos, txtLength );
+						TextRun2 run7 = new TextRun2( curTextPos, txtLength );
 						if( ex.m_mods != null )
 						{
 							run7.m_mods = new SprmBuffer();
@@ -462,7 +401,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		/// </summary>
 		public void FormatEx( int start, int txtLength, SprmBuffer modList, int insertPos )
 		{
-			TextRun run = new TextRun( start, txtLength );
+			TextRun2 run = new TextRun2( start, txtLength );
 			run.m_mods = new SprmBuffer();
 			run.m_mods.CopyFrom( modList );
 			this._list.Insert( insertPos, run );
@@ -474,11 +413,11 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		public void InsertData( long charPos, int byteCount )
 		{
 			int curRun;
-			TextRun item;
+			TextRun2 item;
 			if( _list.Count == 0 )
 			{
 				// The first insert into an empty list creates a single run that starts at 0.
-				item = new TextRun( 0, byteCount );
+				item = new TextRun2( 0, byteCount );
 				_list.Add( item );
 				return;
 			}
@@ -559,7 +498,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		public void DeleteData( int charPos, int byteCount )
 		{
 			int num;
-			TextRun item = null;
+			TextRun2 item = null;
 			if( byteCount == 0 )
 			{
 				return;
@@ -644,7 +583,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 				num++;
 			}
 		}
-		private TextRun GetAt( int i )
+		private TextRun2 GetAt( int i )
 		{
 			return this._list[ i ];
 		}
@@ -652,16 +591,16 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		{
 			get { return _list.Count; }
 		}
-		public TextRun this[int index]
+		public TextRun2 this[int index]
 		{
 			get { return _list[index]; }
 		}
 		public object Clone()
 		{
-			List<TextRun> list = new List<TextRun>();
-			foreach( TextRun run in this._list )
+			List<TextRun2> list = new List<TextRun2>();
+			foreach( TextRun2 run in this._list )
 			{
-				list.Add( (TextRun)run.Clone() );
+				list.Add( (TextRun2)run.Clone() );
 			}
 			return new TextRunList { _list = list };
 		}
@@ -776,12 +715,15 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		public int m_id;
 		public string m_name;
 		public int m_nextStyleID;
-		public ParagraphProperties Paragraph;
+		public ParagraphProperties m_pap;
+		// The writer's names for the style number and its paragraph format.
+		internal int Id { get { return m_id; } }
+		internal ParagraphProperties ParagraphFormat { get { return m_pap; } }
 		public StyleKind m_type;
 
 		public StyleDefinition()
 		{
-			this.Paragraph = new ParagraphProperties();
+			this.m_pap = new ParagraphProperties();
 		}
 
 		/// <summary>
@@ -803,7 +745,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			o.m_id = this.m_id;
 			o.m_name = this.m_name;
 			o.m_nextStyleID = this.m_nextStyleID;
-			this.Paragraph.CopyTo(o.Paragraph);
+			this.m_pap.CopyTo(o.m_pap);
 			o.m_type = this.m_type;
 			return o;
 		}
@@ -875,14 +817,14 @@ namespace GrapeCity.ActiveReports.Win.Internal
 				m_nextStyleID = 0,
 				m_name = "Normal",
 				m_type = StyleDefinition.StyleKind.ParaStyle,
-				Paragraph =
+				m_pap =
 				{
 					dxaRight = 0,
 					dxaLeft = 0,
 					dxaFirst = 0,
 					dyaBefore = 0,
 					dyaAfter = 0,
-					jc = 0,
+					Justification = 0,
 					nowordbreak = false,
 					nowordwrap = false,
 					overflowpunc = false,
@@ -890,24 +832,24 @@ namespace GrapeCity.ActiveReports.Win.Internal
 					tabDesc = null
 				}
 			};
-			a.Paragraph.lineSpacing.SetMulti( 1f );
-			a.Paragraph.m_chp.bBold = false;
-			a.Paragraph.m_chp.bItalic = false;
-			a.Paragraph.m_chp.bStrike = false;
-			a.Paragraph.m_chp.bHidden = false;
-			a.Paragraph.m_chp.bRMarkDel = false;
-			a.Paragraph.m_chp.bProtect = false;
-			a.Paragraph.m_chp.underlineStyle = 0;
-			a.Paragraph.m_chp.supersubscript = 0;
-			a.Paragraph.m_chp.bCaps = false;
-			a.Paragraph.m_chp.fontSizeH = 20;
-			a.Paragraph.m_chp.textColor = 0;
-			a.Paragraph.m_chp.backColor = 0;
-			a.Paragraph.m_chp.iFontIndex = 0;
-			a.Paragraph.m_chp.fSpec = 0;
-			a.Paragraph.m_chp.pict = null;
-			a.Paragraph.m_chp.table = null;
-			a.Paragraph.m_chp.vPosition = 0;
+			a.m_pap.lineSpacing.SetMulti( 1f );
+			a.m_pap.CharacterProps.bBold = false;
+			a.m_pap.CharacterProps.bItalic = false;
+			a.m_pap.CharacterProps.bStrike = false;
+			a.m_pap.CharacterProps.bHidden = false;
+			a.m_pap.CharacterProps.bRMarkDel = false;
+			a.m_pap.CharacterProps.bProtect = false;
+			a.m_pap.CharacterProps.underlineStyle = 0;
+			a.m_pap.CharacterProps.supersubscript = 0;
+			a.m_pap.CharacterProps.bCaps = false;
+			a.m_pap.CharacterProps.fontSizeH = 20;
+			a.m_pap.CharacterProps.textColor = 0;
+			a.m_pap.CharacterProps.backColor = 0;
+			a.m_pap.CharacterProps.iFontIndex = 0;
+			a.m_pap.CharacterProps.fSpec = 0;
+			a.m_pap.CharacterProps.pict = null;
+			a.m_pap.CharacterProps.table = null;
+			a.m_pap.CharacterProps.vPosition = 0;
 			return a;
 		}
 
@@ -1036,7 +978,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			for( int i = 0; i < count; i++ )
 			{
 				ReportTable r7 = base[ i ];
-				if( position == r7.CharPosition )
+				if( position == r7.ContentPosition )
 				{
 					return r7;
 				}
@@ -1076,7 +1018,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 				return;
 			}
 			RectangleF bounds = new RectangleF( table.Location.X + location.X, table.Location.Y + location.Y, width, height );
-			PageRenderContext context;
+			PageSegment context;
 			context.page = page;
 			context.pageOffset = location;
 			context.startPos = startPos;
@@ -1097,7 +1039,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			// table with no rows never receives the flag.
 			foreach( ReportTable table in this )
 			{
-				foreach( TableRow2 row in table.Rows )
+				foreach( ReportTableRow row in table.Rows )
 				{
 					table.isDesignTime = this.IsDesignTime;
 					if( row.Visible )
@@ -1126,7 +1068,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			// cells.
 			foreach( ReportTable table in this )
 			{
-				foreach( TableRow2 row in table.Rows )
+				foreach( ReportTableRow row in table.Rows )
 				{
 					if( row.Visible )
 					{
@@ -1190,14 +1132,14 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			{
 				ReportTable table = this[ index ];
 				int rowCount, rowCellCount;
-				if( table.CharPosition < pos )
+				if( table.ContentPosition < pos )
 				{
 					if( ( table.endPos > pos ) )
 					{
 						rowCount = table.Rows.Count;
 						for( int rows = 0; rows < rowCount; rows++ )
 						{
-							TableRow2 row = (TableRow2)table.Rows[ rows ];
+							ReportTableRow row = (ReportTableRow)table.Rows[ rows ];
 							rowCellCount = row.Cells.Count;
 							for( int cells = 0; cells < rowCellCount; cells++ )
 							{
@@ -1222,13 +1164,13 @@ namespace GrapeCity.ActiveReports.Win.Internal
 						}
 					}
 				}
-				if( table.CharPosition > pos )
+				if( table.ContentPosition > pos )
 				{
-					table.CharPosition += delta;
+					table.ContentPosition += delta;
 					rowCount = table.Rows.Count;
 					for( int i = 0; i < rowCount; i++ )
 					{
-						TableRow2 row = (TableRow2)table.Rows[ i ];
+						ReportTableRow row = (ReportTableRow)table.Rows[ i ];
 						rowCellCount = row.Cells.Count;
 						for( int j = 0; j < rowCellCount; j++ )
 						{

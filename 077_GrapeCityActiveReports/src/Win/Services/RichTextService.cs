@@ -248,7 +248,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 
 		public float MeasureRtf(string rtfContent, float widthInInches)
 		{
-			using (var box = new RichTextBoxHost(false)) {
+			using (var box = new TransparentRichTextBox(false)) {
 				box.BorderStyle = BorderStyle.None;
 				box.ScrollBars = RichTextBoxScrollBars.None;
 				box.CreateControl();
@@ -266,7 +266,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 
 		private static Bitmap RenderBitmapInternal(string rtfContent, float widthInInches, bool isBackgroundTransparent)
 		{
-			using (var box = new RichTextBoxHost(isBackgroundTransparent)) {
+			using (var box = new TransparentRichTextBox(isBackgroundTransparent)) {
 				box.BorderStyle = BorderStyle.None;
 				box.ScrollBars = RichTextBoxScrollBars.None;
 				box.CreateControl();
@@ -312,11 +312,11 @@ namespace GrapeCity.ActiveReports.Win.Services
 					height = transparentBackgroundBitmap.Height;
 					horResolution = transparentBackgroundBitmap.HorizontalResolution;
 					verResolution = transparentBackgroundBitmap.VerticalResolution;
-					transparentBitmap = transparentBackgroundBitmap.ToBytes();
+					transparentBitmap = BitmapExtensions.ToBytes(transparentBackgroundBitmap);
 				}
 				using (var whiteBackgroundBitmap = RenderBitmapInternal(rtfContent, widthInInches, false))
 				{
-					whiteBitmap = whiteBackgroundBitmap.ToBytes();
+					whiteBitmap = BitmapExtensions.ToBytes(whiteBackgroundBitmap);
 				}
 				for (int j = 0; j < height; j++)
 					for (int i = 0; i < width; i++)
@@ -383,9 +383,9 @@ namespace GrapeCity.ActiveReports.Win.Services
 		{
 			// Metafile creation is serialized with the document's other metafile work through a
 			// shared lock.
-			lock (DocumentBase<Page>.MetafileLockObject)
+			lock (DocumentBase<Core.Document.Page>.MetafileLockObject)
 			{
-				using (var box = new RichTextBoxHost(true)) {
+				using (var box = new TransparentRichTextBox(true)) {
 					box.BorderStyle = BorderStyle.None;
 					box.ScrollBars = RichTextBoxScrollBars.None;
 					box.CreateControl();
@@ -549,9 +549,9 @@ namespace GrapeCity.ActiveReports.Win.Services
 			return new RichTextDocument();
 		}
 
-		private RichTextBoxHost CreateRichTextBoxFixed(float widthInInches, out int dpi)
+		private TransparentRichTextBox CreateRichTextBoxFixed(float widthInInches, out int dpi)
 		{
-			var box = new RichTextBoxHost(false)
+			var box = new TransparentRichTextBox(false)
 			{
 				BorderStyle = BorderStyle.None,
 				ScrollBars = RichTextBoxScrollBars.None
@@ -561,7 +561,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 			box.Width = (int)Math.Floor(widthInInches * dpi);
 			// Growing the box to the content height keeps all lines laid out, so positions past
 			// the visible area stay valid for the cut search.
-			box.ContentsResized += (s, e) => (s as RichTextBoxHost).Height = e.NewRectangle.Height;
+			box.ContentsResized += (s, e) => (s as TransparentRichTextBox).Height = e.NewRectangle.Height;
 			return box;
 		}
 

@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 		private int _cellCounter = -1;
 		private bool _disposed;
 		private StringLineCollection _errors = null;
-		private IRichTextTarget _iRichText = null;
+		private IRtfBuilder _iRichText = null;
 		private Hashtable _fontNameToIndexMap;
 		private bool _hasPaddingChanged;
 		private bool _hasSpacingChanged;
@@ -239,7 +239,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			GC.SuppressFinalize(this);
 		}
 
-		public void Decode(IRichTextTarget target, float width)
+		public void Decode(IRtfBuilder target, float width)
 		{
 			if(_errors.Count > 0)
 			{
@@ -1028,7 +1028,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 						_cellCounter++;
 						_cell = new TableCell2(true);
 						_cell.Attributes.Align = _trAlign;
-						_cell.TableCellInfo.jc = _trjc;
+						_cell.TableCellInfo.justification = _trjc;
 						PushCharFormatState(format);
 						// Do not support nested Tables.
 						foreach(XmlAttribute attrib in node.Attributes)
@@ -1045,17 +1045,17 @@ namespace GrapeCity.ActiveReports.Win.Internal
 										if(alignLevel == "left")
 										{
 											_cell.Attributes.Align =  GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.CellAlignmentTypes.Near;
-											_cell.TableCellInfo.jc = 0;
+											_cell.TableCellInfo.justification = 0;
 										}
 										else if(alignLevel == "right")
 										{
 											_cell.Attributes.Align = GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.CellAlignmentTypes.Far;
-											_cell.TableCellInfo.jc = 2;
+											_cell.TableCellInfo.justification = 2;
 										}
 										else if(alignLevel == "center")
 										{
 											_cell.Attributes.Align = GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.CellAlignmentTypes.Center;
-											_cell.TableCellInfo.jc = 1;
+											_cell.TableCellInfo.justification = 1;
 
 										}
 										break;
@@ -1155,7 +1155,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 						if(tagLevelName == "th")// for <th> tags
 						{
 							_cell.Attributes.Align = GrapeCity.ActiveReports.Core.Document.JaldaFen.Table.CellAlignmentTypes.Center;
-							_cell.TableCellInfo.jc = 1;
+							_cell.TableCellInfo.justification = 1;
 						}
 						_iRichText.ExternalInsertTableCell(_cell);
 						break;

@@ -1,5 +1,5 @@
 using System.Globalization;
-using GrapeCity.ActiveReports.Border;
+using static GrapeCity.ActiveReports.Border;
 namespace GrapeCity.ActiveReports.Win.Internal
 {
 	using BorderMargins = GrapeCity.ActiveReports.Border.BorderMargins;

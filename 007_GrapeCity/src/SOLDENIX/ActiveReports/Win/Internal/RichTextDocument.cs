@@ -11,7 +11,7 @@ using Section = GrapeCity.ActiveReports.Document.Section;
 
 namespace GrapeCity.ActiveReports.Win.Internal
 {
-	internal class RichTextDocument : IRichTextTarget, GrapeCity.ActiveReports.IRichText, IDisposable, GrapeCity.ActiveReports.Win.IRichTextRenderer
+	internal class RichTextDocument : IRtfBuilder, GrapeCity.ActiveReports.IRichText, IDisposable, GrapeCity.ActiveReports.Win.IRichTextRenderer
 	{
 		#region PictureTable
 		/// <summary>
@@ -2097,10 +2097,10 @@ namespace GrapeCity.ActiveReports.Win.Internal
 
 			try
 			{
-				((TableCell2)m_Table.Rows[curRowIndex].Cells[index]).TableCellInfo.jc = cellToCopy.TableCellInfo.jc;
+				((TableCell2)m_Table.Rows[curRowIndex].Cells[index]).TableCellInfo.justification = cellToCopy.TableCellInfo.justification;
 
 				CellAlignmentTypes cellAlignType = CellAlignmentTypes.Near;
-				switch( cellToCopy.TableCellInfo.jc )
+				switch( cellToCopy.TableCellInfo.justification )
 				{
 					// jc values: 0 is near, 1 is center, 2 is far, and anything else is near.
 					case 0:
@@ -2448,6 +2448,11 @@ namespace GrapeCity.ActiveReports.Win.Internal
 			ResetCachedData();
 		}
 
+
+		// IRichText hands the colours on as object (RichTextBox reads a Color or an ARGB int).
+		object GrapeCity.ActiveReports.IRichText.GetTextColor( int cp, int length ) { return GetTextColor( cp, length ); }
+
+		object GrapeCity.ActiveReports.IRichText.GetTextBackColor( int cp, int length ) { return GetTextBackColor( cp, length ); }
 
 		public Color GetTextColor( int cp, int length )
 		{

@@ -639,16 +639,16 @@ namespace GrapeCity.ActiveReports.Win.Internal {
     }
 
     /****************************************************************************/
-    // DECL: public void Decode(string data, IRichTextTarget target)
+    // DECL: public void Decode(string data, IRtfBuilder target)
 
-    public void Decode(string data, IRichTextTarget target) {
+    public void Decode(string data, IRtfBuilder target) {
       m_dataStream = null;
       m_dataStr = data;
       m_dataStrPos = 0;
       InternalDecode(target);
     }
 
-    public void Decode(Stream data, IRichTextTarget target) {
+    public void Decode(Stream data, IRtfBuilder target) {
       m_dataStream = data;
       m_cachedStreamLen = m_dataStream.Length;
       m_dataStr = null;
@@ -658,9 +658,9 @@ namespace GrapeCity.ActiveReports.Win.Internal {
     #endregion
 
     /****************************************************************************/
-    // DECL: private void InternalDecode(IRichTextTarget target)
+    // DECL: private void InternalDecode(IRtfBuilder target)
 
-    private void InternalDecode(IRichTextTarget target) {
+    private void InternalDecode(IRtfBuilder target) {
       int c = 2; // nibble = 2 char.
       int cc = 0;
       bool endOfRtf = false;
@@ -1200,7 +1200,7 @@ namespace GrapeCity.ActiveReports.Win.Internal {
         break;
 
       case IPROP.idestPn:
-        m_pap.m_bulletFormat.pn = true;
+        m_pap.m_bulletFormat.IsNumbered = true;
         m_destinationState = RDS.rdsPn;
         break;
 
@@ -1475,12 +1475,12 @@ namespace GrapeCity.ActiveReports.Win.Internal {
         if (!m_fontMap.ContainsKey(val.ToString())) {
           return RTFResCode.ecUnknownFontIndex;
         }
-        pap.m_bulletFormat.m_pn_chp.iFontIndex = Convert.ToInt16(m_fontMap[val.ToString()]);
+        pap.m_bulletFormat.NumberingCharProps.iFontIndex = Convert.ToInt16(m_fontMap[val.ToString()]);
         SetPapDirty();
         break;
 
       case IPROP.ipropPnFs:
-        pap.m_bulletFormat.m_pn_chp.fontSizeH = (short)val;
+        pap.m_bulletFormat.NumberingCharProps.fontSizeH = (short)val;
         SetPapDirty();
         break;
 
@@ -1736,7 +1736,7 @@ namespace GrapeCity.ActiveReports.Win.Internal {
 
       case IPROP.ipropCell:
         if (m_Cell != null) {
-          m_Cell.TableCellInfo.jc = pap.Justification;
+          m_Cell.TableCellInfo.justification = pap.Justification;
 
           if (cellBackColorIndex != -1) {
             m_Cell.BackColor = GetColorByIndex(cellBackColorIndex);
@@ -2704,7 +2704,7 @@ namespace GrapeCity.ActiveReports.Win.Internal {
         break;
 
       case RDS.rdsPnTxtb:
-        m_pap.m_bulletFormat.pntxtb = GetEncodingString(_pnTextbRawBytes);
+        m_pap.m_bulletFormat.NumberingSuffix = GetEncodingString(_pnTextbRawBytes);
         _pnTextbRawBytes.Clear();
         break;
 
@@ -3054,7 +3054,7 @@ namespace GrapeCity.ActiveReports.Win.Internal {
         SetPapDirty();
         break;
       case "pnfs":
-        m_pap.m_bulletFormat.m_pn_chp.fontSizeH = (Int16)param;
+        m_pap.m_bulletFormat.NumberingCharProps.fontSizeH = (Int16)param;
         SetPapDirty();
         break;
       case "pnlvl":
@@ -3103,7 +3103,7 @@ namespace GrapeCity.ActiveReports.Win.Internal {
         if (!m_fontMap.ContainsKey(param.ToString())) {
           return RTFResCode.ecUnknownFontIndex;
         }
-        m_pap.m_bulletFormat.m_pn_chp.iFontIndex = Convert.ToInt16(m_fontMap[param.ToString()]);
+        m_pap.m_bulletFormat.NumberingCharProps.iFontIndex = Convert.ToInt16(m_fontMap[param.ToString()]);
         SetPapDirty();
         break;
 
@@ -3138,7 +3138,7 @@ namespace GrapeCity.ActiveReports.Win.Internal {
           if (!m_fontMap.ContainsKey(param.ToString())) {
             return RTFResCode.ecUnknownFontIndex;
           }
-          m_pap.m_bulletFormat.m_pn_chp.iFontIndex = Convert.ToInt16(m_fontMap[param.ToString()]);
+          m_pap.m_bulletFormat.NumberingCharProps.iFontIndex = Convert.ToInt16(m_fontMap[param.ToString()]);
           SetPapDirty();
         }
         else {
@@ -3147,7 +3147,7 @@ namespace GrapeCity.ActiveReports.Win.Internal {
         break;
 
       case "fs":
-        m_pap.m_bulletFormat.m_pn_chp.fontSizeH = (Int16)param;
+        m_pap.m_bulletFormat.NumberingCharProps.fontSizeH = (Int16)param;
         SetPapDirty();
 
         break;
@@ -3570,7 +3570,7 @@ namespace GrapeCity.ActiveReports.Win.Internal {
 
     private ArrayList m_fontTable;
 
-    private IRichTextTarget m_target;
+    private IRtfBuilder m_target;
 
     #endregion /* VIRTUAL_INTERFACE ENDS */
 

@@ -704,15 +704,15 @@ namespace GrapeCity.ActiveReports.Win.Internal
 									continue;
 								else
 								{
-									if(   currentCell.TableCellInfo.jc == (byte)ParagraphAlignment.Center)
+									if(   currentCell.TableCellInfo.justification == (byte)ParagraphAlignment.Center)
 									{
 										Output("\\qc");
 									}
-									else if(currentCell.TableCellInfo.jc == (byte)ParagraphAlignment.Right)
+									else if(currentCell.TableCellInfo.justification == (byte)ParagraphAlignment.Right)
 									{
 										Output("\\qr");
 									}
-									else if(currentCell.TableCellInfo.jc == (byte)ParagraphAlignment.Left)
+									else if(currentCell.TableCellInfo.justification == (byte)ParagraphAlignment.Left)
 									{
 										Output("\\ql");
 									}

@@ -405,7 +405,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 						format.language = GetShort(i + 2);
 						break;
 					case sprmPPn:
-						format.m_bulletFormat.pn = (m_data[i + 2] != 0);
+						format.m_bulletFormat.IsNumbered = (m_data[i + 2] != 0);
 						break;
 					case sprmPPnLevel:
 						format.m_bulletFormat.pnlevel = GetShort(i + 2);
@@ -420,15 +420,15 @@ namespace GrapeCity.ActiveReports.Win.Internal
 						format.m_bulletFormat.pnstart = GetShort(i + 2);
 						break;
 					case sprmPPnF:			//bullet font index
-						format.m_bulletFormat.m_pn_chp.iFontIndex = GetShort(i + 2);
+						format.m_bulletFormat.NumberingCharProps.iFontIndex = GetShort(i + 2);
 						break;
 					case sprmPPnFs:
-						format.m_bulletFormat.m_pn_chp.fontSizeH = GetShort(i + 2);
+						format.m_bulletFormat.NumberingCharProps.fontSizeH = GetShort(i + 2);
 						break;
 					case sprmPPnTxtb:						//variable lengh strings
 						// Bullet strings are decoded from the entry start, because GetVarString
 						// skips the code itself.
-						format.m_bulletFormat.pntxtb = GetVarString(i);
+						format.m_bulletFormat.NumberingSuffix = GetVarString(i);
 						break;
 					case sprmPPnTxta:
 						format.m_bulletFormat.pntxta = GetVarString(i);

@@ -11,6 +11,7 @@ using GrapeCity.ActiveReports.Core.Document;
 using GrapeCity.ActiveReports.Core.Document.JaldaFen.Table;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi;
 using GrapeCity.ActiveReports.Document.Section;
+using Page = GrapeCity.ActiveReports.Document.Section.Page;
 
 namespace GrapeCity.ActiveReports.Win.Internal
 {

@@ -99,7 +99,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 					tableBounds.X = 0f;
 				}
 				tableBounds.Offset(((GraphicsRenderContext2)(object)context).Offset);
-				BorderRenderer.Render(table.Attributes.Border, ((GraphicsRenderContext2)(object)context).Graphics, tableBounds, cacheable: false);
+				BorderRenderer.Render(table.Attributes.Border, ((GraphicsRenderContext2)(object)context).Graphics, tableBounds);
 				return true;
 			}
 			return false;

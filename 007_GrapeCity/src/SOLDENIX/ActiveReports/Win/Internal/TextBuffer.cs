@@ -1,5 +1,5 @@
 using System;
-using GrapeCity.ActiveReports.SectionReportModel.RichTextBox;
+using static GrapeCity.ActiveReports.SectionReportModel.RichTextBox;
 namespace GrapeCity.ActiveReports.Win.Internal
 {
 	/// <summary>

@@ -1602,7 +1602,7 @@ namespace GrapeCity.ActiveReports.Win.Internal
 
                         // Clearing _cellLines makes the cell pass create a new list for this cell.
                         _cellLines = null;
-                        _cellAlignment = cellAt.TableCellInfo.jc;
+                        _cellAlignment = cellAt.TableCellInfo.justification;
                         var sizeF = FormatRegion(cellLocation, width, cellAt.CurrentPosition, cellAt.EndPosition - 1,
                             buildLines, multiLine);
                         // The sentinel 6 is restored so text outside cells keeps its own
