@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using GrapeCity.ActiveReports;
 using GrapeCity.ActiveReports.Document;
+using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi;
 using GrapeCity.ActiveReports.Document.Section;
 using GrapeCity.ActiveReports.Extensibility.Rendering;
 using GrapeCity.ActiveReports.Extensibility.Rendering.Components;
@@ -12,6 +13,7 @@ using GrapeCity.ActiveReports.Rendering.IO;
 using UglyToad.PdfPig;
 using Xunit;
 using CorePage = GrapeCity.ActiveReports.Core.Document.Page;
+using Page = GrapeCity.ActiveReports.Document.Section.Page;
 
 namespace GrapeCity.Tests
 {
@@ -61,6 +63,39 @@ namespace GrapeCity.Tests
                 Assert.Contains("Total 585000", text);
                 Assert.Contains("Alfa", text);
                 Assert.Contains("Volvo", text);
+            }
+        }
+
+        /// <summary>
+        /// The section report's rich-text engine, 007's RichTextDocument with its RTF decoder and text layout: the
+        /// RichTextBox asks SectionReport.RichTextService (077's RichTextService, loaded by name through
+        /// WinCoreTools.GetServices) for it and draws its RTF on the page with RenderToPage. The report loads the service
+        /// on Windows only, so the test loads it the same way: the control words set the text, bold and colour, and the text is drawn.
+        /// </summary>
+        [Fact]
+        public void RichTextServiceReadsRtfAndDrawsItsTextOnThePage()
+        {
+            var services = new object[6];
+            typeof(GrapeCity.ActiveReports.Tools.WinCoreTools).GetMethod("GetServices", BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, services);
+            var service = (IRichTextService)services[2];
+            Assert.IsType(typeof(SectionReport).Assembly.GetType("GrapeCity.ActiveReports.Win.Services.RichTextService", true), service);
+            using (var rich = service.CreateRichText())
+            {
+                rich.RTF = @"{\rtf1\ansi\deff0{\fonttbl{\f0\fswiss Arial;}}{\colortbl;\red255\green0\blue0;}\f0\fs24 Hello \b bold\b0  \cf1 red\cf0\par Second\tab line\par}";
+                var text = rich.Text;
+                Assert.StartsWith("Hello bold red", text);
+                Assert.Contains("Second\tline", text);
+                Assert.True(rich.GetFont(6, 4).Bold);
+                Assert.False(rich.GetFont(0, 5).Bold);
+                Assert.Equal(System.Drawing.Color.Red.ToArgb(), ((System.Drawing.Color)rich.GetTextColor(11, 3)).ToArgb());
+
+                var page = new Page { Units = Units.Inches, Width = 8.5f, Height = 11f };
+                var canvas = new DrawCanvas(GrapeCity.ActiveReports.Core.Document.DeviceInfo.Default, GdiTextLayoutService.Instance, GdiImageConverterService.Instance, page);
+                rich.RenderToPage(canvas, new System.Drawing.PointF(1, 1), 4, 0, 2);
+                var drawn = string.Join("|", page.CanvasItems.Select(i => (i as DrawText)?.Text ?? (i as TextOut)?.Text ?? (i as DrawText2)?.Text).Where(t => t != null));
+                Assert.Contains("Hello", drawn);
+                Assert.Contains("red", drawn);
+                Assert.Contains("Second", drawn);
             }
         }
 
