@@ -70,7 +70,8 @@ namespace GrapeCity.Tests
         /// The section report's rich-text engine, 007's RichTextDocument with its RTF decoder and text layout: the
         /// RichTextBox asks SectionReport.RichTextService (077's RichTextService, loaded by name through
         /// WinCoreTools.GetServices) for it and draws its RTF on the page with RenderToPage. The report loads the service
-        /// on Windows only, so the test loads it the same way: the control words set the text, bold and colour, and the text is drawn.
+        /// on Windows only, so the test loads it the same way: the control words set the text, bold and colour, the
+        /// RTF the document writes reads back the same, HTML goes in through HtmlDocumentLoader, and the text is drawn.
         /// </summary>
         [Fact]
         public void RichTextServiceReadsRtfAndDrawsItsTextOnThePage()
@@ -88,6 +89,19 @@ namespace GrapeCity.Tests
                 Assert.True(rich.GetFont(6, 4).Bold);
                 Assert.False(rich.GetFont(0, 5).Bold);
                 Assert.Equal(System.Drawing.Color.Red.ToArgb(), ((System.Drawing.Color)rich.GetTextColor(11, 3)).ToArgb());
+                using (var again = service.CreateRichText())
+                {
+                    again.RTF = rich.RTF;
+                    Assert.Equal(text, again.Text);
+                    Assert.True(again.GetFont(6, 4).Bold);
+                }
+                using (var html = service.CreateRichText())
+                {
+                    html.Html = "<p>Hi <b>there</b><br>next</p>";
+                    Assert.Equal("\rHi there\r\rnext\r", html.Text);
+                    Assert.True(html.GetFont(4, 5).Bold);
+                    Assert.False(html.GetFont(1, 2).Bold);
+                }
 
                 var page = new Page { Units = Units.Inches, Width = 8.5f, Height = 11f };
                 var canvas = new DrawCanvas(GrapeCity.ActiveReports.Core.Document.DeviceInfo.Default, GdiTextLayoutService.Instance, GdiImageConverterService.Instance, page);
