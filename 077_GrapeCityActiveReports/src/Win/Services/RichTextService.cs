@@ -383,7 +383,7 @@ namespace GrapeCity.ActiveReports.Win.Services
 		{
 			// Metafile creation is serialized with the document's other metafile work through a
 			// shared lock.
-			lock (DocumentBase<Core.Document.Page>.MetafileLockObject)
+			lock (DocumentBase<Document.Section.Page>.MetafileLockObject)
 			{
 				using (var box = new TransparentRichTextBox(true)) {
 					box.BorderStyle = BorderStyle.None;
