@@ -186,18 +186,26 @@ namespace GrapeCity.ActiveReports.Win.DDWord {
 			Prop("clcbpat", IPROP.ipropCellPatternBackColor, 0);
 			Prop("clcbpatraw", IPROP.ipropCellBGColor, 0);
 			Prop("clshdng", IPROP.ipropCellShadeLevel, 0);
+			// Border styles: the decoder turns these values into line styles (0 and 2 solid, 1 thick
+			// double, 3 double, 4 dot, 5 and 7 dash, 8 dash-dot, 9 dash-dot-dot), so each word the writer
+			// writes for a style (\brdrs, \brdrth, \brdrdb, \brdrdot, \brdrdashsm, \brdrdashd,
+			// \brdrdashdd, \brdrdash, \brdrtbl) reads back as that style.
 			Prop("brdrnone", IPROP.ipropBorderStyle, 0);
-			Prop("brdrs", IPROP.ipropBorderStyle, 1);
-			Prop("brdrth", IPROP.ipropBorderStyle, 2);
+			Prop("brdrtbl", IPROP.ipropBorderStyle, 0);
+			Prop("brdrth", IPROP.ipropBorderStyle, 1);
+			Prop("brdrs", IPROP.ipropBorderStyle, 2);
 			Prop("brdrdb", IPROP.ipropBorderStyle, 3);
 			Prop("brdrdot", IPROP.ipropBorderStyle, 4);
 			Prop("brdrdash", IPROP.ipropBorderStyle, 5);
 			Prop("brdrhair", IPROP.ipropBorderStyle, 6);
-			Prop("brdrinset", IPROP.ipropBorderStyle, 7);
+			Prop("brdrdashsm", IPROP.ipropBorderStyle, 7);
+			Prop("brdrdashd", IPROP.ipropBorderStyle, 8);
 			Prop("brdrdashdotstr", IPROP.ipropBorderStyle, 8);
-			Prop("brdrengrave", IPROP.ipropBorderStyle, 9);
+			Prop("brdrdashdd", IPROP.ipropBorderStyle, 9);
 			Prop("brdroutset", IPROP.ipropBorderStyle, 10);
 			Prop("brdremboss", IPROP.ipropBorderStyle, 11);
+			Prop("brdrengrave", IPROP.ipropBorderStyle, 11);
+			Prop("brdrinset", IPROP.ipropBorderStyle, 11);
 			Prop("brdrtriple", IPROP.ipropBorderStyle, 12);
 			Prop("brdrthtnsg", IPROP.ipropBorderStyle, 13);
 			Prop("brdrtnthsg", IPROP.ipropBorderStyle, 14);
@@ -205,11 +213,8 @@ namespace GrapeCity.ActiveReports.Win.DDWord {
 			Prop("brdrtnthtnsg", IPROP.ipropBorderStyle, 16);
 			Prop("brdrwavy", IPROP.ipropBorderStyle, 18);
 			Prop("brdrwavydb", IPROP.ipropBorderStyle, 19);
-			Prop("brdrdashsm", IPROP.ipropBorderStyle, 20);
-			Prop("brdrtnthtnlg", IPROP.ipropBorderStyle, 21);
 			Prop("brdrtnthlg", IPROP.ipropBorderStyle, 22);
 			Prop("brdrthtnlg", IPROP.ipropBorderStyle, 23);
-			Prop("brdrwavylg", IPROP.ipropBorderStyle, 24);
 			Prop("brdrw", IPROP.ipropBorderWidth, 0);
 			Prop("brdrcf", IPROP.ipropBorderForeColor, 0);
 			Prop("brsp", IPROP.ipropBorderSpace, 0);
