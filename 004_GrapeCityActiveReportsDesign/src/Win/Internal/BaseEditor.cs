@@ -7,8 +7,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// Handler signature for the arguments of a closed core transaction; the next delegate takes
 	/// the arguments of an opening one.
 	/// </summary>
-	internal delegate void ObjectEventHandler(object sender, CoreTransactionClosedEventArgs e);
-	internal delegate void ObjectNotifyHandler(object sender, CoreTransactionOpeningEventArgs e);
+	internal delegate void ObjectEventHandler(object sender, TransactionCloseEventArgs e);
+	internal delegate void ObjectNotifyHandler(object sender, TransactionDescriptionArgs e);
 
 	internal interface IDataSourceLocator
 	{

@@ -8,18 +8,6 @@ using TypeMappers = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-    /// <summary>
-    /// Plain carrier for one value column's choices, holding enum values rather than the localized
-    /// display names the view model exposes.
-    /// </summary>
-    internal class TablixValueSettings
-    {
-        internal string SourceFieldName;
-        internal FormatType FormatType;
-        internal AggregateType AggregateType;
-        internal DisplayType DisplayType;
-    }
-
     internal class GroupingsViewModel : ActiveModel, WizardManager.IGroupingsProvider
     {
         public GroupingCollection<GroupingFieldViewModel> Groupings { get; }

@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// Base for undo units that keep names rather than references, so they keep working after
 	/// components are recreated.
 	/// </summary>
-	internal abstract class TransactedChange : UndoUnitBase, IDisposable
+	internal abstract class TransactedChange : IUndoableChange, IDisposable
 	{
 		private readonly IDesignerHost _host;
 
