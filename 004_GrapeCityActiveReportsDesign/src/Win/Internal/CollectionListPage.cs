@@ -12,7 +12,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   internal partial class CollectionListPage<T0> : BindingPanel where T0 : ActiveModel
   {
-    public CollectionListPage(CollectionViewModel<T0> viewModel, ControlFactory ui, string memberPath = null, bool isBtnSingleRow = false)
+    public CollectionListPage(ItemListModel<T0> viewModel, ControlFactory ui, string memberPath = null, bool isBtnSingleRow = false)
       : base(ui)
     {
       this._displayMemberPath = "Name";

@@ -1,3 +1,5 @@
+// The same helper stands as DesignContextHelpers (DesignContextHelpers.cs, a copy with the same five members): its callers use this one.
+global using DesignContextHelpers = GrapeCity.ActiveReports.Design.Win.Internal.DesignerServiceHelper;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.PageReportModel;
 using System;

@@ -477,7 +477,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return nameof(DataFieldAggregate.Count);
         }
 
-        public static ExpressionInfo GetFieldValue(PageReportModel.ReportItem reportItem, DataObjectNavigator navigator, bool aggregate,
+        public static ExpressionInfo GetFieldValue(this PageReportModel.ReportItem reportItem, DataObjectNavigator navigator, bool aggregate,
             bool isNumeral, out ExpressionInfo label, out string dataSetName, out string dataElementName)
         {
             dataSetName = string.Empty;

@@ -1,3 +1,4 @@
+using CommandGroupIds = GrapeCity.ActiveReports.Design.Win.Internal.UIContexts;
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -156,7 +157,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
             return true;
         }
 
-        public static bool IsDataSuitableForImage(DataObjectNavigator navigator) {
+        public static bool IsDataSuitableForImage(this DataObjectNavigator navigator) {
             if (navigator == null) {
                 return false;
             }

@@ -1,3 +1,4 @@
+using NameCreationHelper = GrapeCity.ActiveReports.Design.Win.Internal.NameCreationService2;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Design.Resources.Toolbox;

@@ -1,3 +1,4 @@
+using NameCreationHelper = GrapeCity.ActiveReports.Design.Win.Internal.NameCreationService2;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -687,12 +688,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			return new GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignSize(ToDisplayLength(size.Width), ToDisplayLength(size.Height));
 		}
 
-		public static T Evaluate<T>(this IExpressionEvaluatorService evaluator, ExpressionInfo exp)
+		public static T Evaluate<T>(IExpressionEvaluatorService evaluator, ExpressionInfo exp)
 		{
 			return evaluator.Evaluate(exp, default(T));
 		}
 
-		public static T Evaluate<T>(this IExpressionEvaluatorService evaluator, ExpressionInfo exp, T defVal)
+		public static T Evaluate<T>(IExpressionEvaluatorService evaluator, ExpressionInfo exp, T defVal)
 		{
 			if (evaluator == null)
 			{

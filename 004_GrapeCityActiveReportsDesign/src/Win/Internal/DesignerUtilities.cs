@@ -1,6 +1,8 @@
-// The same helper class stands under two more names in other parts (077 DesignerHelpers, 007 ReportDesignHelpers): their callers use this one.
+// The same helper class stands under four more names in other parts (077 DesignerHelpers, 007 ReportDesignHelpers, and ReportHelper and DesignerHelper in the designers): their callers use this one.
 global using DesignerHelpers = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
 global using ReportDesignHelpers = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
+global using ReportHelper = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
+global using DesignerHelper = GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities;
 using System;
 using System.Collections;
 using System.IO;
@@ -701,7 +703,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="designer">The designer that renders the component</param>
         /// <returns>Rectangle which represents the content area of the designer</returns>
-        public static Rectangle GetClientRectangle(ReportComponentDesigner designer)
+        public static Rectangle GetClientRectangle(this ReportComponentDesigner designer)
         {
             if (designer == null || designer.ControlGlyph == null)
                 return new Rectangle();

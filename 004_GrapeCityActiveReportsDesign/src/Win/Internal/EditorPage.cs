@@ -21,7 +21,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// </summary>
     public EditorPage(
       string title,
-      CollectionViewModel<T0> viewModel,
+      ItemListModel<T0> viewModel,
       ControlFactory ui,
       CollectionListPage<T0> items,
       ViewModelHostBase<T0> editor,
@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     }
 
     public EditorPage(
-      CollectionViewModel<T0> viewModel,
+      ItemListModel<T0> viewModel,
       ControlFactory ui,
       CollectionListPage<T0> items,
       ViewModelHostBase<T0> editor)
@@ -69,7 +69,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       // disposed.
       this.AddBindings(new IDisposable[1]
       {
-        this._viewModel.Listen<CollectionViewModel<T0>, T0>(x => x.SelectedItem, (Action) (() =>
+        this._viewModel.Listen<ItemListModel<T0>, T0>(x => x.SelectedItem, (Action) (() =>
         {
           this._editor.Enabled = this._viewModel.SelectedItem != null;
           this._editor.ViewModel = (T0) this._viewModel.SelectedItem;

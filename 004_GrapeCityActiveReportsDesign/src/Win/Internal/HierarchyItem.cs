@@ -1,3 +1,4 @@
+using CommonCommandImages = GrapeCity.ActiveReports.Design.Win.Internal.CommandIcons;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

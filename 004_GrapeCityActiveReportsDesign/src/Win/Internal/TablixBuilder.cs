@@ -1,3 +1,4 @@
+using GroupsHierarchy = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.TablixGenerator.Groups.GroupValue;
 using System.Collections.Generic;
 using System.Linq;
 using GrapeCity.ActiveReports.PageReportModel;

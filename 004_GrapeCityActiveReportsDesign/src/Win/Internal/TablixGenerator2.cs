@@ -1,3 +1,4 @@
+using GroupsHierarchy = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators.TablixGenerator.Groups.GroupValue;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;

@@ -6,12 +6,12 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	using GroupingFieldViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixValues.TablixValueViewModel;
+	using TablixValueViewModel = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixValues.TablixValueViewModel;
 	/// <summary>
 	/// Editor panel for one table value field: which field it reads, how it is aggregated, its
 	/// format and its display style.
 	/// </summary>
-	internal class TablixValuesPanel : ViewModelEditorBase<GroupingFieldViewModel>
+	internal class TablixValuesPanel : ViewModelEditorBase<TablixValueViewModel>
 	{
 		private ComboBox _fieldComboBox;
 		private ComboBox _aggregateComboBox;
@@ -65,7 +65,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// Refills the aggregate list for the given model and reselects its current aggregate. If
 		/// that aggregate is not in the list, IndexOf gives -1 and nothing stays selected.
 		/// </summary>
-		private void UpdatedAggregates(GroupingFieldViewModel viewModel)
+		private void UpdatedAggregates(TablixValueViewModel viewModel)
 		{
 			// The field lambda below calls this method too, so it returns early when the combo box
 			// does not exist yet.
@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			_aggregateComboBox.Items.AddRange(viewModel.AggregateNames);
 			_aggregateComboBox.SelectedIndex = CollectionHelper.IndexOf(viewModel.AggregateNames, viewModel.AggregateType);
 		}
-		protected override void OnSetViewModel(GroupingFieldViewModel viewModel)
+		protected override void OnSetViewModel(TablixValueViewModel viewModel)
 		{
 			if (viewModel != null)
 			{

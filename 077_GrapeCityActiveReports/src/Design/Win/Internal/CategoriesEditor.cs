@@ -1,3 +1,4 @@
+using DesignMetrics = GrapeCity.ActiveReports.Design.Win.Internal.LayoutConstants;
 using System.Linq;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;

@@ -1,3 +1,4 @@
+using DesignMetrics = GrapeCity.ActiveReports.Design.Win.Internal.LayoutConstants;
 using GrapeCity.ActiveReports.Design.DataBindingWizard;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;

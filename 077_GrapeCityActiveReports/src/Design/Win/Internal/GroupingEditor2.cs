@@ -1,3 +1,4 @@
+using DesignMetrics = GrapeCity.ActiveReports.Design.Win.Internal.LayoutConstants;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     using GrapeCity.ActiveReports.Design.DataBindingWizard;

@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.PageReportModel;
+using SnapLines = GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SnapLines;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

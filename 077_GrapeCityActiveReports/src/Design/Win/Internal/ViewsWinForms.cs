@@ -1,3 +1,4 @@
+using DesignMetrics = GrapeCity.ActiveReports.Design.Win.Internal.LayoutConstants;
 #pragma warning disable 1591 // "Missing XML comment for publicly visible type or member"
 
 using System.Windows.Forms;

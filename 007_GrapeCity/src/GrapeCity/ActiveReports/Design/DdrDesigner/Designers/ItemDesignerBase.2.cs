@@ -114,7 +114,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			_shadowProperties[name] = property;
 			_shadowPropertyOwners[property] = ownerObject;
 			SetSite(property, () => designer, null);
-			property.OverrideName(name);
+			((ObservableShadowProperty)property).OverrideName(name);
 			return property;
 		}
 

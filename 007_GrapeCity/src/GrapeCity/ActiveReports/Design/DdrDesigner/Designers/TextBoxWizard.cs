@@ -1,6 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
-	using StyleFontEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
+	using ActionStyleFontEditor = GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.Controls.StyleFontEditor;
 	using System.ComponentModel.Design;
 	using System.Drawing;
 	using System.Windows.Forms;
@@ -392,7 +392,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			{
 				using(new SuspendLayoutTransaction(this))
 				{
-					var styleFontEditor = new StyleFontEditor(this.ServiceProvider, designer.StyleDesigner, this.ReportItem);
+					var styleFontEditor = new ActionStyleFontEditor(this.ServiceProvider, designer.StyleDesigner, this.ReportItem);
 					styleFontEditor.Dock = DockStyle.Fill;
 					this.Controls.Add(styleFontEditor);
 				}

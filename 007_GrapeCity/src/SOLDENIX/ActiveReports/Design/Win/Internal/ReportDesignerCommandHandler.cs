@@ -1734,7 +1734,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 			}
 
-			public bool CanCopy(TextSelectionTarget selection)
+			public bool CanCopy(VelneNo.Editor.ISelection selection)
 			{
 				if (selection != null)
 				{
@@ -1747,7 +1747,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 				return false;
 			}
-			public bool CanCut(TextSelectionTarget selection)
+			public bool CanCut(VelneNo.Editor.ISelection selection)
 			{
 				if (selection != null)
 				{
@@ -1758,7 +1758,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 				return false;
 			}
-			public bool CanPaste(TextSelectionTarget selection)
+			public bool CanPaste(VelneNo.Editor.ISelection selection)
 			{
 				// With no selection object, paste is reported as possible.
 				return selection == null || selection.CanPaste();

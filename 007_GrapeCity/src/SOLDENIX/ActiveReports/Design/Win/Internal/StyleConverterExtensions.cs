@@ -1,3 +1,5 @@
+// The same extensions stand as 077's StyleValueExtensions (StyleValueExtensions.cs, a copy with the same members): its callers use this class.
+global using StyleValueExtensions = GrapeCity.ActiveReports.Design.Win.Internal.StyleConverterExtensions;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;

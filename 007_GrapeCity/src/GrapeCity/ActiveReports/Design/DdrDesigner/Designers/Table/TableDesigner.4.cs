@@ -389,7 +389,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 						// The names are already equal at this point, so descendants are removed
 						// only when the type changed.
 						var destroyDescendants = dedcriptor.GetType() != reportItem.GetType() || dedcriptor.Name != reportItem.Name;
-						ReportDesignHelpers.DestroyRecursively(GetDesignerHost(), dedcriptor, needRemoveSubreport: destroyDescendants);
+						ReportDesignHelpers.DestroyRecursively(GetDesignerHost(), dedcriptor, removeLocalizedResources: destroyDescendants);
 						hasSameReportItem = true;
 					}
 				}
@@ -413,7 +413,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 					this.Controls.Remove(newDesigner);
 					cellTableCell.ReportItems.Clear();
 					EnumerableExtensions3.ForEach(itemsInCell, cellTableCell.ReportItems.Add);
-					ReportDesignHelpers.DestroyRecursively(GetDesignerHost(), reportItem, needRemoveSubreport: true);
+					ReportDesignHelpers.DestroyRecursively(GetDesignerHost(), reportItem, removeLocalizedResources: true);
 					var uiService = GetDesignerHost().GetService(typeof(IUIService)) as IUIService;
 					uiService.ShowMessage(Resources.CommonResources.TableOperationRollbackMessage, Resources.CommonResources.TableOperationCaption, MessageBoxButtons.OK);
 					return false;
@@ -427,7 +427,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 					// Here the names always differ, so destroyDescendants is always true and any
 					// subreport of the old item is removed as well.
 					var destroyDescendants = itemsInCell[0].GetType() != reportItem.GetType() || itemsInCell[0].Name != reportItem.Name;
-					ReportDesignHelpers.DestroyRecursively(GetDesignerHost(), itemsInCell[0], needRemoveSubreport: destroyDescendants);
+					ReportDesignHelpers.DestroyRecursively(GetDesignerHost(), itemsInCell[0], removeLocalizedResources: destroyDescendants);
 				}
 
 				// The old cell designer is removed only after the new one is in place and fits,

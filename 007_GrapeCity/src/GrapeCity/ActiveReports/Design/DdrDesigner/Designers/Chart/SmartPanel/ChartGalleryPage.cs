@@ -140,7 +140,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 				// The button is sized to its measured text plus padding, then aligned right just
 				// under the gallery.
 				SizeF textSize = g.MeasureString(this._advancedButton.Text, this._advancedButton.Font, this.ClientSize.Width);
-				int padding = this._advancedButton.ControlInfo.ButtonTextPadding;
+				int padding = ((ButtonInfo)this._advancedButton.ControlInfo).ButtonTextPadding;
 				this._advancedButton.Size = new Size(Convert.ToInt32(textSize.Width) + padding, Convert.ToInt32(textSize.Height) + padding);
 				int left = this.ClientSize.Width - this._advancedButton.Width;
 				int top = chartGallery.Bottom + ControlRendering.ChartGalleryInfo.AdvancedButtonControlListBoxSpacing;

@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 		/// </summary>
 		static ChartSmartPanelBuilder()
 		{
-			Tools.EmbeddedResourceManager.InjectTo(
+			GrapeCity.ActiveReports.Tools.EmbeddedResourceManager.InjectTo(
 				typeof(ChartHomeSmartPanel),
 				typeof(ChartDataSmartPanel),
 				typeof(ChartAppearanceSmartPanel),

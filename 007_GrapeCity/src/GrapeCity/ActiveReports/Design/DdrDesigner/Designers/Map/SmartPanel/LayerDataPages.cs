@@ -285,7 +285,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
             {
                 using var g = CreateGraphics();
                 var txtSize = g.MeasureString(_browseButton!.Text, _browseButton.Font, ClientSize.Width);
-                return Convert.ToInt32(txtSize.Width) + _browseButton.ControlInfo.ButtonTextPadding;
+                return Convert.ToInt32(txtSize.Width) + ((ButtonInfo)_browseButton.ControlInfo).ButtonTextPadding;
             }
         }
 
@@ -388,7 +388,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
             {
                 using var g = CreateGraphics();
                 var txtSize = g.MeasureString(control.Text, control.Font, ClientSize.Width);
-                return Convert.ToInt32(txtSize.Width) + _browseButton!.ControlInfo.ButtonTextPadding;
+                return Convert.ToInt32(txtSize.Width) + ((ButtonInfo)_browseButton!.ControlInfo).ButtonTextPadding;
             }
         }
 
