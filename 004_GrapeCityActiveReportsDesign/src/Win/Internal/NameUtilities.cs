@@ -44,7 +44,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
         }
 
-        internal static Stream ToStream(string str)
+        internal static Stream ToStream(this string str)
         {
             MemoryStream stream = new MemoryStream();
             StreamWriter writer = new StreamWriter((Stream)stream);

@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal static class ReflectionHelper
 	{
-		public static bool InheritsFrom(Type type, Type baseType)
+		public static bool InheritsFrom(this Type type, Type baseType)
 		{
 			for (Type cycle = type; cycle != null; cycle = cycle.BaseType)
 			{

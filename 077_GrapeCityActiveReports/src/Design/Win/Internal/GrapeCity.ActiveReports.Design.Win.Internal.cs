@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// </summary>
 	internal static class EnumerableExtensions2
 	{
-		internal static void ForEach<T>(this IEnumerable<T> source, Action<T> action)
+		internal static void ForEach<T>(IEnumerable<T> source, Action<T> action)
 		{
 			if (source == null)
 			{

@@ -1,3 +1,5 @@
+// The same filter stands as 077's BrowsableProperties (BrowsableProperties.cs, a copy with the same members): its callers use this class.
+global using BrowsableProperties = GrapeCity.ActiveReports.Design.Win.Internal.BrowsableFilter;
 using System;
 using System.ComponentModel.Design;
 using System.Linq;

@@ -13,6 +13,7 @@ using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Document;
 using GrapeCity.ActiveReports.Win.Services;
+using StringAlignment = System.Drawing.StringAlignment;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

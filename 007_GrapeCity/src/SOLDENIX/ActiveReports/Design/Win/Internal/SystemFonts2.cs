@@ -9,6 +9,7 @@ using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.Documents.Text;
+using FontStyle = System.Drawing.FontStyle;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
