@@ -197,7 +197,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // reaches DataStartsRow. The model's uint comes back through ConvertUIntToString.
             AddBindings(
                 _viewModel.TwoWayBind(_uriTextBox, m => m.Uri, (t, v) => t.Uri = v, new TextBoxAdapter(_uriTextBox, true)),
-                _viewModel.TwoWayBind(_dataStartsTextBox, m => m.DataStartsRow, (t, v) => t.DataStartsRow = v, new TextBoxConverterAdapter<uint>(_dataStartsTextBox,
+                _viewModel.TwoWayBind(_dataStartsTextBox, m => m.DataStartsRow, (t, v) => t.DataStartsRow = v, new DataBindingWizard.Views.TextBoxConverterAdapter<uint>(_dataStartsTextBox,
                     arg => ConvertUIntToString(arg),
                     arg => _viewModel.GetValidStartRowValue(arg),
                     true)), 

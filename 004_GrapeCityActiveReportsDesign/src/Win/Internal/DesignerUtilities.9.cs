@@ -1,3 +1,4 @@
+using LineBodyGlyph = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.LineDesigner.LineBodyGlyph;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

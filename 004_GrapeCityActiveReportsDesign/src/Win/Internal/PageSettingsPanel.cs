@@ -45,14 +45,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					// When the text does not parse, the box keeps what the user typed rather than
 					// being overwritten.
 					UpdatePreview();
-				}, new TextBoxConverterAdapter<Length>(widthTextBox, arg => !arg.IsValid ? widthTextBox.Text : CreateLengthRepresents(arg), arg => PaperSizeHelper.GetValidLength(arg), (str, lenght) => PaperSizeHelper.IsEqualLength(str, lenght), true)),
+				}, new DataBindingWizard.Views.TextBoxConverterAdapter<Length>(widthTextBox, arg => !arg.IsValid ? widthTextBox.Text : CreateLengthRepresents(arg), arg => PaperSizeHelper.GetValidLength(arg), (str, lenght) => PaperSizeHelper.IsEqualLength(str, lenght), true)),
 
 				ViewModel.TwoWayBind(heightTextBox, m => m.Height, (t, v) =>
 				{
 					t.Height = v;
 					ViewModel.SetOrientation();
 					UpdatePreview();
-				}, new TextBoxConverterAdapter<Length>(heightTextBox, arg => !arg.IsValid ? heightTextBox.Text : CreateLengthRepresents(arg), arg => PaperSizeHelper.GetValidLength(arg), (str, lenght) => PaperSizeHelper.IsEqualLength(str, lenght), true))
+				}, new DataBindingWizard.Views.TextBoxConverterAdapter<Length>(heightTextBox, arg => !arg.IsValid ? heightTextBox.Text : CreateLengthRepresents(arg), arg => PaperSizeHelper.GetValidLength(arg), (str, lenght) => PaperSizeHelper.IsEqualLength(str, lenght), true))
 			);
 		}
 

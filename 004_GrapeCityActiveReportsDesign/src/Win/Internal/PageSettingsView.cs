@@ -286,7 +286,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					// the preview redraws.
 					ViewModel.SetOrientation();
 					UpdatePreview();
-				}, new TextBoxConverterAdapter<Length>(widthTextBox, arg =>
+				}, new DataBindingWizard.Views.TextBoxConverterAdapter<Length>(widthTextBox, arg =>
 				{
 					// Invalid input is shown as typed, not reformatted, so the user can keep
 					// editing it.
@@ -300,7 +300,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					// longer, so orientation is recomputed.
 					ViewModel.SetOrientation();
 					UpdatePreview();
-				}, new TextBoxConverterAdapter<Length>(heightTextBox, arg =>
+				}, new DataBindingWizard.Views.TextBoxConverterAdapter<Length>(heightTextBox, arg =>
 				{
 					return arg.IsValid ? CreateLengthRepresents(arg) : heightTextBox.Text;
 				}, arg => PaperSizeHelper.GetValidLength(arg), (str, lenght) => PaperSizeHelper.IsEqualLength(str, lenght), true)),

@@ -1,3 +1,4 @@
+using ReportServerHelper = GrapeCity.ActiveReports.Design.Win.Internal.ReportServerExtensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -1,3 +1,4 @@
+using GraphicsUnitConverter = GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using GdiConverter = GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions;
 using System;
 using System.ComponentModel;
 using System.Drawing;

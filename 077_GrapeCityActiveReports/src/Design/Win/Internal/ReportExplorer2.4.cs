@@ -270,7 +270,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if (image != null)
 				return image;
 
-			return ImageHelper2.MakeTransparentCopy(GrapeCity.ActiveReports.Design.Resources.CommonResources.custom);
+			return ImageHelper2.MakeTransparentCopy(GrapeCity.ActiveReports.Design.Resources.ExplorerResources.custom);
 		}
 
 		private ITreeNode CreateDraggableTreeNode(object tag, string name, Image image)

@@ -1,3 +1,4 @@
+using DvChartResources = GrapeCity.ActiveReports.Advanced.Win.Resources.DvChartResources;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -165,12 +166,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         protected virtual Bitmap ParametersNodeImage
         {
-            get { return CommonResources.ReportSmartPanelParametersIconSmall; }
+            get { return global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.ReportSmartPanelParametersIconSmall; }
         }
 
         protected virtual Bitmap SlicersNodeImage
         {
-            get { return CommonResources.ReportSmartPanelSlicersIconSmall; }
+            get { return global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.ReportSmartPanelSlicersIconSmall; }
         }
 
         protected virtual Bitmap EmbededImagesNodeImage
@@ -180,37 +181,37 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         protected virtual Bitmap EmbededImageNodeImage
         {
-            get { return CommonResources.EmbeddedImage.ToBitmap(); }
+            get { return FlatExplorerImages.NodeEmbededImage; }
         }
 
         protected virtual Bitmap EmbeddedStyleSheetsNodeImage
         {
-            get { return CommonResources.EmbeddedStyleSheets; }
+            get { return FlatExplorerImages.NodeEmbeddedStyleSheets; }
         }
 
         protected virtual Bitmap EmbeddedStyleSheetNodeImage
         {
-            get { return CommonResources.EmbeddedStyleSheet; }
+            get { return FlatExplorerImages.NodeEmbeddedStyleSheet; }
         }
 
         protected virtual Bitmap CommonValuesNodeImage
         {
-            get { return CommonResources.ReportSmartPanelGeneralIconSmall; }
+            get { return global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.ReportSmartPanelGeneralIconSmall; }
         }
 
         protected virtual Bitmap DataSetNodeImage
         {
-            get { return CommonResources.dataSet; }
+            get { return FlatExplorerImages.NodeDataSet; }
         }
 
         protected virtual Bitmap DataSourceNodeImage
         {
-            get { return CommonResources.CoreDataExplorerDataSource; }
+            get { return FlatExplorerImages.NodeDataSource; }
         }
 
         protected virtual Bitmap FieldNodeImage
         {
-            get { return CommonResources.@field; }
+            get { return FlatExplorerImages.NodeField; }
         }
 
         protected virtual Bitmap BodyNodeImage
@@ -230,42 +231,42 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         protected virtual Bitmap SharedDataSourceNodeImage
         {
-            get { return CommonResources.SharedDataSource; }
+            get { return FlatExplorerImages.NodeSharedDataSource; }
         }
 
         protected virtual Bitmap SharedDataSourceInvalidNodeImage
         {
-            get { return CommonResources.SharedDataSourceInvalid; }
+            get { return FlatExplorerImages.NodeSharedDataSourceInvalid; }
         }
 
         protected virtual Bitmap DvChartAxisNodeImage
         {
-            get { return CommonResources.DVChartAxisIcon; }
+            get { return DvChartResources.DVChartAxisIcon; }
         }
 
         protected virtual Bitmap DvChartFooterNodeImage
         {
-            get { return CommonResources.DVChartFooterIcon; }
+            get { return DvChartResources.DVChartFooterIcon; }
         }
 
         protected virtual Bitmap DvChartHeaderNodeImage
         {
-            get { return CommonResources.DVChartHeaderIcon; }
+            get { return DvChartResources.DVChartHeaderIcon; }
         }
 
         protected virtual Bitmap DvChartPlotNodeImage
         {
-            get { return CommonResources.DVChartPlotIcon; }
+            get { return DvChartResources.DVChartPlotIcon; }
         }
 
         protected virtual Bitmap DvChartLegendNodeImage
         {
-            get { return CommonResources.DVChartLegendIcon; }
+            get { return DvChartResources.DVChartLegendIcon; }
         }
 
         protected virtual Bitmap DvChartPlotAreaNodeImage
         {
-            get { return CommonResources.DVChartPlotAreaIcon; }
+            get { return DvChartResources.DVChartPlotAreaIcon; }
         }
 
         public override IServiceProvider ServiceProvider { get; protected set; }

@@ -65,12 +65,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			this.addEmbeddedStylesheetBtn.Click += (a, b) => ExecuteCommand(ComponentCommand.DataExplorerAddEmbeddedStyleSheet);
 			this.addCalculatedParameterBtn.Click += (a, b) => AddCalculatedField();
 
-			this.addDataSourceBtn.Text = CommonResources.DataExplorerAddDataSource;
-			this.addDataSetBtn.Text = CommonResources.DataExplorerAddDataSet;
-			this.addParameterBtn.Text = CommonResources.DataExplorerAddParameter;
-			this.addSlicerBtn.Text = CommonResources.DataExplorerAddSlicer;
-			this.addEmbeddedImageBtn.Text = CommonResources.DataExplorerAddEmbeddedImage;
-			this.addEmbeddedStylesheetBtn.Text = CommonResources.DataExplorerAddEmbeddedStyleSheet;
+			this.addDataSourceBtn.Text = ExplorerResources.DataExplorerAddDataSource;
+			this.addDataSetBtn.Text = ExplorerResources.DataExplorerAddDataSet;
+			this.addParameterBtn.Text = ExplorerResources.DataExplorerAddParameter;
+			this.addSlicerBtn.Text = ExplorerResources.DataExplorerAddSlicer;
+			this.addEmbeddedImageBtn.Text = ExplorerResources.DataExplorerAddEmbeddedImage;
+			this.addEmbeddedStylesheetBtn.Text = ExplorerResources.DataExplorerAddEmbeddedStyleSheet;
 			this.addCalculatedParameterBtn.Text = CommonResources.CalculatedField;
 			// Visibility and enabled state are set here from the model. With a null model the
 			// buttons keep their designer defaults.

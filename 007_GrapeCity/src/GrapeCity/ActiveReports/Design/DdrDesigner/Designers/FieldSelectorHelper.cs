@@ -186,7 +186,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 var dataSourceMenuItem = new ToolStripMenuItem
                 {
                     Text = dataSource.Name,
-                    Image = (Image)ImageHelper2.MakeTransparentCopy((Image)CommonResources.CoreDataExplorerDataSource)
+                    Image = (Image)ImageHelper2.MakeTransparentCopy((Image)FlatExplorerImages.NodeDataSource)
                 };
 
                 var dataSetMenuItems = PopulateDataSets(report.DataSets, dataSource, createFieldsFn);
@@ -211,7 +211,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             var dataSetMenuItem = new ToolStripMenuItem
             {
                 Text = dataSet.Name,
-                Image = (Image)ImageHelper2.MakeTransparentCopy((Image)CommonResources.dataSet)
+                Image = (Image)ImageHelper2.MakeTransparentCopy((Image)FlatExplorerImages.NodeDataSet)
             };
             dataSetMenuItem.DropDownItems.AddRange(CreateDataSetChildItems(dataSet, dataSets, createFieldsFn).ToArray());
 
@@ -289,7 +289,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 {
                     Text = field.Name,
                     Tag = new DataObject(dataObj),
-                    Image = (Image)ImageHelper2.MakeTransparentCopy((Image)CommonResources.field)
+                    Image = (Image)ImageHelper2.MakeTransparentCopy((Image)FlatExplorerImages.NodeField)
                 };
                 item.Click += itemClickCallback;
                 yield return item;
@@ -342,7 +342,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
                 var valueNode = nodeChild.SelectSingleNode("value");
                 item.Tag = valueNode == null ? string.Empty : valueNode.InnerText;
-                item.Image = (Image)ImageHelper2.MakeTransparentCopy((Image)CommonResources.field);
+                item.Image = (Image)ImageHelper2.MakeTransparentCopy((Image)FlatExplorerImages.NodeField);
 
                 contextMenu.Items.Add(item);
             }

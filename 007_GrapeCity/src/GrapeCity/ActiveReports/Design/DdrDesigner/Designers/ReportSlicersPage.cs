@@ -102,7 +102,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             WizardGroup group = new WizardGroup(null, null, root.Component.Site);
             // The assignments inside these calls fill the page fields that UpdateEditor uses.
             group.Steps.Add(new WizardStep(group, _generalPage = new ReportSlicerGeneralPage(root), ReportSmartPanel.ReportSmartPanelSlicersGeneralPageTitle, ReportSmartPanel.General_16));
-            group.Steps.Add(new WizardStep(group, _defaultValuesPage = new DefaultValuesPage(root), ReportSmartPanel.ReportSmartPanelSlicersDefaultValuesPageTitle, CommonResources.ReportSmartPanelSlicersIconSmall));
+            group.Steps.Add(new WizardStep(group, _defaultValuesPage = new DefaultValuesPage(root), ReportSmartPanel.ReportSmartPanelSlicersDefaultValuesPageTitle, global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.ReportSmartPanelSlicersIconSmall));
 
             // While the name on the general page is invalid, the other tabs of the child panel are
             // disabled, so the user cannot leave the faulty name.

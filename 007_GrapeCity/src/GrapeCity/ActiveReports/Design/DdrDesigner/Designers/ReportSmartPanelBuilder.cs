@@ -28,7 +28,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         {
             var group = new WizardGroup(null, null, reportDesigner.Component.Site);
             group.Steps.Add(new WizardStep(group, new ReportGeneralPage(reportDesigner),
-                ReportSmartPanel.ReportSmartPanelGeneralPageTitle, ReportSmartPanel.ReportSmartPanelGeneralTitle, CommonResources.ReportSmartPanelGeneralIconSmall));
+                ReportSmartPanel.ReportSmartPanelGeneralPageTitle, ReportSmartPanel.ReportSmartPanelGeneralTitle, global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.ReportSmartPanelGeneralIconSmall));
             // Only the main panel's group is registered with the document map; the single-page
             // panels built below are not.
             reportDesigner.DocumentMap.AddStep(group);
@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         private static WizardGroup AddReportSlicersPage(this WizardGroup group, ReportDesigner reportDesigner, ReportSlicer slicer = null)
         {
             return group.Add(new WizardStep(group, new ReportSlicersPage(reportDesigner, slicer),
-                ReportSmartPanel.ReportSmartPanelSlicersPageTitle, ReportSmartPanel.ReportSmartPanelSlicersTitle, CommonResources.ReportSmartPanelSlicersIconSmall));
+                ReportSmartPanel.ReportSmartPanelSlicersPageTitle, ReportSmartPanel.ReportSmartPanelSlicersTitle, global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.ReportSmartPanelSlicersIconSmall));
         }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         private static WizardGroup AddReportParametersPage(this WizardGroup group, ReportDesigner reportDesigner, ReportParameter parameter)
         {
             return group.Add(new WizardStep(group, new ReportParametersListPage(reportDesigner, parameter),
-                ReportSmartPanel.ReportSmartPanelParametersPageTitle, ReportSmartPanel.ReportSmartPanelParametersTitle, CommonResources.ReportSmartPanelParametersIconSmall));
+                ReportSmartPanel.ReportSmartPanelParametersPageTitle, ReportSmartPanel.ReportSmartPanelParametersTitle, global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.ReportSmartPanelParametersIconSmall));
         }
 
         /// <summary>
@@ -115,7 +115,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 ReportSmartPanel.ReportSmartPanelParametersGeneralPageTitle, ReportSmartPanel.General_16));
             group.Steps.Add(new WizardStep(group, new ReportParametersValidValuesPage(parameterListPage, reportDesigner),
                 ReportSmartPanel.ReportSmartPanelParametersValidValuesPageTitle, ReportSmartPanel.Data_Output_16));
-            group.Steps.Add(new WizardStep(group, new ReportParametersDefaultValuesPage(parameterListPage, reportDesigner), ReportSmartPanel.ReportSmartPanelParametersDefaultValuesPageTitle, CommonResources.ReportSmartPanelParametersIconSmall));
+            group.Steps.Add(new WizardStep(group, new ReportParametersDefaultValuesPage(parameterListPage, reportDesigner), ReportSmartPanel.ReportSmartPanelParametersDefaultValuesPageTitle, global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.ReportSmartPanelParametersIconSmall));
             return group;
         }
 

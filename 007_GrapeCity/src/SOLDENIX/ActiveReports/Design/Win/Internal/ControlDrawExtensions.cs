@@ -1,3 +1,5 @@
+using FontConverter3 = GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions;
+using GraphicsUnitConverter = GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

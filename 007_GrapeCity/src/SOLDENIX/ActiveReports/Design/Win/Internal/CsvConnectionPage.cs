@@ -194,7 +194,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				_viewModel.TwoWayBind(m => m.DataStartsRow, _dataStartsTextBox, (a, b) =>
 				{
 					a.DataStartsRow = b;
-				}, new TextBoxConverterAdapter<uint>(_dataStartsTextBox,
+				}, new DataBindingWizard.Views.TextBoxConverterAdapter<uint>(_dataStartsTextBox,
 					a => ConvertUIntToString(a), a => _viewModel.GetValidStartRowValue(a), true)),
 				_viewModel.TwoWayBind(m => m.MergeConsecutiveColumnDelimiters, _mergeConsecutiveColumnDelimitersCheckBox, (a, b) =>
 				{

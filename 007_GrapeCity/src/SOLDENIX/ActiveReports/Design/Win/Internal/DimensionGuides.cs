@@ -1,3 +1,4 @@
+using LineBodyGlyph = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.LineDesigner.LineBodyGlyph;
 using System.Collections.Generic;
 using System.Drawing;
 using GrapeCity.ActiveReports.Design.ArDesigner.DecorationLayer;

@@ -1,3 +1,5 @@
+using ReportDesignHelpers2 = GrapeCity.ActiveReports.Advanced.Win.Internal.ReportDesignHelpers;
+using ReportServerHelper = GrapeCity.ActiveReports.Design.Win.Internal.ReportServerExtensions;
 using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;

@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
 			var jsonDataSource = dataProviderName == "JSON";
 			var excelDataSource = dataProviderName == "EXCEL";
 			var wizard = new WizardGroup(null, null, serviceProvider);
-			wizard.Steps.Add(new WizardStep(wizard, new DataSetGeneralPage(serviceProvider, dataset), GetPageCaption(CommonSmartPanel.General), CommonSmartPanel.General, CommonResources.ReportSmartPanelGeneralIconSmall));
+			wizard.Steps.Add(new WizardStep(wizard, new DataSetGeneralPage(serviceProvider, dataset), GetPageCaption(CommonSmartPanel.General), CommonSmartPanel.General, global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.ReportSmartPanelGeneralIconSmall));
 			// The query page needs a data source; CSV and nested data sets get no query page.
 			if (dataSource != null && !csvDataSource && !dataset.IsNested())
 				wizard.Steps.Add(new WizardStep(wizard, new DataSetQueryPage(serviceProvider, dataset, dataSource, report), GetPageCaption(DataSetSmartPanel.DataSetQueryPageCaption), DataSetSmartPanel.DataSetQueryPageCaption, DataSetSmartPanel.Query_16));
@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
 			// Parameters are offered only for a data source whose provider is not JSON, CSV or
 			// EXCEL.
 			if (dataSource != null && !jsonDataSource && !csvDataSource && !excelDataSource)
-				wizard.Steps.Add(new WizardStep(wizard, new DataSetParametersPage(serviceProvider, dataset), GetPageCaption(DataSetSmartPanel.DataSetParametersPageCaption), DataSetSmartPanel.DataSetParametersPageCaption, CommonResources.ReportSmartPanelParametersIconSmall));
+				wizard.Steps.Add(new WizardStep(wizard, new DataSetParametersPage(serviceProvider, dataset), GetPageCaption(DataSetSmartPanel.DataSetParametersPageCaption), DataSetSmartPanel.DataSetParametersPageCaption, global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.ReportSmartPanelParametersIconSmall));
 			var filtersPage = new DataSetFiltersPage(serviceProvider, dataset);
 			wizard.Steps.Add(new WizardStep(wizard, filtersPage, GetPageCaption(DataSetSmartPanel.DataSetFiltersPageCaption), DataSetSmartPanel.DataSetFiltersPageCaption, CommonSmartPanel.Filters_16));
 			return wizard;

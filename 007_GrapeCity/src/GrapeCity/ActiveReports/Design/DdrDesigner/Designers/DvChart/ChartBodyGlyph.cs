@@ -1,3 +1,4 @@
+using GraphicsUnitConverter = GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Design;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;

@@ -1,3 +1,4 @@
+using DvChartResources = GrapeCity.ActiveReports.Advanced.Win.Resources.DvChartResources;
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
 	using FieldItem = GrapeCity.ActiveReports.PageReportModel.DV.FieldItem;
@@ -451,12 +452,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		{
 			List<TypeInfo> chartTypeInfos = new List<TypeInfo>
 			{
-				new TypeInfo(CommonResources.Column, CommonResources.DvChartColumn.MakeTransparentCopy(), DvChartTemplateType.Column, null),
-				new TypeInfo(CommonResources.Bar, CommonResources.DvChartBar.MakeTransparentCopy(), DvChartTemplateType.Bar, null),
-				new TypeInfo(CommonResources.Line, CommonResources.DvChartLine.MakeTransparentCopy(), DvChartTemplateType.Line, null),
-				new TypeInfo(CommonResources.Area, CommonResources.DvChartArea.MakeTransparentCopy(), DvChartTemplateType.Area, null),
-				new TypeInfo(CommonResources.Pie, CommonResources.DvChartPie.MakeTransparentCopy(), DvChartTemplateType.Pie, PlotChartSubtype.Stacked),
-				new TypeInfo(CommonResources.Scatter, CommonResources.DvChartScatter.MakeTransparentCopy(), DvChartTemplateType.Scatter, null)
+				new TypeInfo(CommonResources.Column, DvChartResources.DvChartColumn.MakeTransparentCopy(), DvChartTemplateType.Column, null),
+				new TypeInfo(CommonResources.Bar, DvChartResources.DvChartBar.MakeTransparentCopy(), DvChartTemplateType.Bar, null),
+				new TypeInfo(CommonResources.Line, DvChartResources.DvChartLine.MakeTransparentCopy(), DvChartTemplateType.Line, null),
+				new TypeInfo(CommonResources.Area, DvChartResources.DvChartArea.MakeTransparentCopy(), DvChartTemplateType.Area, null),
+				new TypeInfo(CommonResources.Pie, DvChartResources.DvChartPie.MakeTransparentCopy(), DvChartTemplateType.Pie, PlotChartSubtype.Stacked),
+				new TypeInfo(CommonResources.Scatter, DvChartResources.DvChartScatter.MakeTransparentCopy(), DvChartTemplateType.Scatter, null)
 			};
 			return new TypeSelectorGlyph(this, Behavior, chartTypeInfos);
 		}

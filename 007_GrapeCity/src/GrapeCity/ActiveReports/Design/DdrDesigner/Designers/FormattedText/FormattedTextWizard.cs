@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
             wizardGroup.Steps.Add(new WizardStep((IWizardNavigator)wizardGroup, (DesignerActionPage)new FormattedTextWizard.DataOutputPage((ReportItemDesigner)designer), Resources.FormattedTextSmartPanel.FormattedTextSmartPanelDataOutputPageTitle, Resources.FormattedTextSmartPanel.FormattedTextSmartPanelDataOutputTitle, Resources.FormattedTextSmartPanel.DataOutput_16));
             // The mail-merge page takes the custom-item designer itself, since it reads the
             // MailMergeFields shadow property from it.
-            wizardGroup.Steps.Add(new WizardStep((IWizardNavigator)wizardGroup, (DesignerActionPage)new MailMergeFieldsListPage(designer), Resources.FormattedTextSmartPanel.FormattedTextSmartPanelMailMergePageTitle, Resources.FormattedTextSmartPanel.FormattedTextSmartPanelMailMergeTitle, Resources.CommonResources.ReportSmartPanelParametersIconSmall));
+            wizardGroup.Steps.Add(new WizardStep((IWizardNavigator)wizardGroup, (DesignerActionPage)new MailMergeFieldsListPage(designer), Resources.FormattedTextSmartPanel.FormattedTextSmartPanelMailMergePageTitle, Resources.FormattedTextSmartPanel.FormattedTextSmartPanelMailMergeTitle, global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.ReportSmartPanelParametersIconSmall));
             return wizardGroup;
         }
 
@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
             IServiceProvider serviceProvider, CustomReportItemDesigner designer)
         {
             WizardGroup wizardGroup = new WizardGroup((ReportSmartPanel)null, (ReportItem)null, serviceProvider);
-            wizardGroup.Steps.Add(new WizardStep((IWizardNavigator)wizardGroup, (DesignerActionPage)new MailMergeFieldsListPage((designer)), Resources.FormattedTextSmartPanel.FormattedTextSmartPanelMailMergePageTitle, Resources.FormattedTextSmartPanel.FormattedTextSmartPanelMailMergeTitle, Resources.CommonResources.ReportSmartPanelParametersIconSmall));
+            wizardGroup.Steps.Add(new WizardStep((IWizardNavigator)wizardGroup, (DesignerActionPage)new MailMergeFieldsListPage((designer)), Resources.FormattedTextSmartPanel.FormattedTextSmartPanelMailMergePageTitle, Resources.FormattedTextSmartPanel.FormattedTextSmartPanelMailMergeTitle, global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.ReportSmartPanelParametersIconSmall));
             return wizardGroup;
         }
 

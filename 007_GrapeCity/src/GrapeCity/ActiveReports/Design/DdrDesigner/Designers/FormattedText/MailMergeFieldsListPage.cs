@@ -98,7 +98,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FormattedText
 
             wizardGroup.Steps.Add(new WizardStep(wizardGroup, new MailMergeFieldPropertiesPage(serviceProvider, owner),
                 FormattedTextSmartPanel.MailMergeFieldSmartPanelTitle,
-                CommonResources.ReportSmartPanelParametersIconSmall));
+                global::GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.ReportSmartPanelParametersIconSmall));
             return wizardGroup;
         }
         

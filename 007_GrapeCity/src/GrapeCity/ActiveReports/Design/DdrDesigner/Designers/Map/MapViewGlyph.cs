@@ -713,8 +713,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 
 			private Image Image =>
 				Type == MapViewControlType.ZoomMinusButton
-					? Design.Resources.CommonResources.Minus
-					: Design.Resources.CommonResources.Plus;
+					? Design.Resources.MapUI.Minus
+					: Design.Resources.MapUI.Plus;
 
 			private Color GetBorderColor()
 			{

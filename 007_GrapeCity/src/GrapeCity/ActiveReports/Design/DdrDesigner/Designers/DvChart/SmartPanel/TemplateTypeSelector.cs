@@ -1,3 +1,4 @@
+using DvChartResources = GrapeCity.ActiveReports.Advanced.Win.Resources.DvChartResources;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -266,89 +267,89 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 					case DvChartTemplateType.Bar:
 					case DvChartTemplateType.BarStacked:
 					case DvChartTemplateType.BarPercent:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartBar), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartBar), chartType);
 						break;
 					case DvChartTemplateType.Area:
 					case DvChartTemplateType.AreaStacked:
 					case DvChartTemplateType.AreaPercent:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartArea), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartArea), chartType);
 						break;
 					case DvChartTemplateType.Line:
 					case DvChartTemplateType.LineSmooth:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartLine), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartLine), chartType);
 						break;
 					case DvChartTemplateType.Column:
 					case DvChartTemplateType.ColumnStacked:
 					case DvChartTemplateType.ColumnPercent:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartColumn), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartColumn), chartType);
 						break;
 					case DvChartTemplateType.Pie:
 					case DvChartTemplateType.PieStacked:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartPie), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartPie), chartType);
 						break;
 					case DvChartTemplateType.Doughnut:
 					case DvChartTemplateType.DoughnutStacked:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartDoughnut), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartDoughnut), chartType);
 						break;
 					case DvChartTemplateType.Spiral:
 					case DvChartTemplateType.SpiralStacked:
 					case DvChartTemplateType.SpiralPercent:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartSpiral), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartSpiral), chartType);
 						break;
 					case DvChartTemplateType.Polar:
 					case DvChartTemplateType.PolarStacked:
 					case DvChartTemplateType.PolarPercent:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartPolar), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartPolar), chartType);
 						break;
 					case DvChartTemplateType.RadarArea:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartRadarArea), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartRadarArea), chartType);
 						break;
 					case DvChartTemplateType.RadarBubble:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartRadarBubble), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartRadarBubble), chartType);
 						break;
 					case DvChartTemplateType.RadarLine:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartRadarLine), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartRadarLine), chartType);
 						break;
 					case DvChartTemplateType.RadarScatter:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartRadarScatter), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartRadarScatter), chartType);
 						break;
 					case DvChartTemplateType.Gantt:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartGantt), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartGantt), chartType);
 						break;
 					case DvChartTemplateType.Candlestick:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartCandlestick), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartCandlestick), chartType);
 						break;
 					case DvChartTemplateType.HighLowClose:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartHighLowClose), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartHighLowClose), chartType);
 						break;
 					case DvChartTemplateType.HighLowOpenClose:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartHighLowOpenClose), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartHighLowOpenClose), chartType);
 						break;
 					case DvChartTemplateType.Funnel:
 					case DvChartTemplateType.FunnelStacked:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartFunnel), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartFunnel), chartType);
 						break;
 					case DvChartTemplateType.Pyramid:
 					case DvChartTemplateType.PyramidStacked:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartPyramid), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartPyramid), chartType);
 						break;
 					case DvChartTemplateType.Bubble:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartBubble), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartBubble), chartType);
 						break;
 					case DvChartTemplateType.Scatter:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartScatter), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartScatter), chartType);
 						break;
 					case DvChartTemplateType.RangeArea:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartRangeArea), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartRangeArea), chartType);
 						break;
 					case DvChartTemplateType.RangeBar:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartRangeBar), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartRangeBar), chartType);
 						break;
 					case DvChartTemplateType.RangeColumn:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartRangeColumn), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartRangeColumn), chartType);
 						break;
 					case DvChartTemplateType.Gauge:
-						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(CommonResources.DvChartGauge), chartType);
+						chartButton = new TemplateButton(this, ImageHelper2.MakeTransparentCopy(DvChartResources.DvChartGauge), chartType);
 						break;
 					// Types without an icon still get a button, with a null image.
 					default:

@@ -1,3 +1,4 @@
+using DvChartResources = GrapeCity.ActiveReports.Advanced.Win.Resources.DvChartResources;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -52,7 +53,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
 		public EncodingsGlyph(DvChartDesigner designer, Action<PlotGlyphType> changeSelectedEncodingType) : base(designer)
 		{
 			_text = Resources.DvChartEncodingsHeaderText;
-			_image = CommonResources.DvChartEncodings.MakeTransparentCopy();
+			_image = DvChartResources.DvChartEncodings.MakeTransparentCopy();
 			_changeSelectedEncodingType = changeSelectedEncodingType;
 		}
 
