@@ -153,11 +153,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             return new TypeSelectorGlyph(designer, behavior, new List<TypeInfo>
             {
-                new TypeInfo(CommonResources.ChartSelectorBar, Resources.SmartPanels.ChartAppearance.BarChartSelector, RdlChartType.Bar, RdlChartSubtype.Plain),
-                new TypeInfo(CommonResources.ChartSelectorColumn, Resources.SmartPanels.ChartAppearance.ColumnChartSelector, RdlChartType.Column, RdlChartSubtype.Plain),
-                new TypeInfo(CommonResources.ChartSelectorScatter, Resources.SmartPanels.ChartAppearance.ScatterChartSelector, RdlChartType.Point, RdlChartSubtype.Plain),
-                new TypeInfo(CommonResources.ChartSelectorLine, Resources.SmartPanels.ChartAppearance.LineChartSelector, RdlChartType.Line, RdlChartSubtype.Plain),
-                new TypeInfo(CommonResources.ChartSelectorDotPlot, Resources.SmartPanels.ChartAppearance.DotPlotChartSelector, RdlChartType.DotPlot, RdlChartSubtype.Plain)
+                new TypeInfo(CommonResources.ChartSelectorBar, CommonResources.BarChartSelector, RdlChartType.Bar, RdlChartSubtype.Plain),
+                new TypeInfo(CommonResources.ChartSelectorColumn, CommonResources.ColumnChartSelector, RdlChartType.Column, RdlChartSubtype.Plain),
+                new TypeInfo(CommonResources.ChartSelectorScatter, CommonResources.ScatterChartSelector, RdlChartType.Point, RdlChartSubtype.Plain),
+                new TypeInfo(CommonResources.ChartSelectorLine, CommonResources.LineChartSelector, RdlChartType.Line, RdlChartSubtype.Plain),
+                new TypeInfo(CommonResources.ChartSelectorDotPlot, CommonResources.DotPlotChartSelector, RdlChartType.DotPlot, RdlChartSubtype.Plain)
             });
         }
 

@@ -26,13 +26,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     case ReportTypes.Rdl:
                     // Rdl shares the multi-section caption, description and image.
                     case ReportTypes.RdlMultiSection:
-                        return ResourcesRpt.FlatDesignerResources.NewReportDialogRdlMultiSectionButtonCaption;
+                        return GrapeCity.ActiveReports.Advanced.Win.Resources.FlatDesignerResources.NewReportDialogRdlMultiSectionButtonCaption;
                     case ReportTypes.RdlDashboard:
-                        return ResourcesRpt.FlatDesignerResources.NewReportDialogRdlDashboardButtonCaption;
+                        return GrapeCity.ActiveReports.Advanced.Win.Resources.FlatDesignerResources.NewReportDialogRdlDashboardButtonCaption;
                     case ReportTypes.Page:
-                        return ResourcesRpt.FlatDesignerResources.NewReportDialogPageButtonCaption;
+                        return GrapeCity.ActiveReports.Advanced.Win.Resources.FlatDesignerResources.NewReportDialogPageButtonCaption;
                     case ReportTypes.Section:
-                        return ResourcesRpt.FlatDesignerResources.NewReportDialogSectionButtonCaption;
+                        return GrapeCity.ActiveReports.Advanced.Win.Resources.FlatDesignerResources.NewReportDialogSectionButtonCaption;
                     default:
                         // A report type without a case throws when the caption is read; the same
                         // holds for Description and Image.
@@ -52,13 +52,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 {
                     case ReportTypes.Rdl:
                     case ReportTypes.RdlMultiSection:
-                        return ResourcesRpt.FlatDesignerResources.NewReportDialogRdlMultiSectionButtonDescription;
+                        return GrapeCity.ActiveReports.Advanced.Win.Resources.FlatDesignerResources.NewReportDialogRdlMultiSectionButtonDescription;
                     case ReportTypes.RdlDashboard:
-                        return ResourcesRpt.FlatDesignerResources.NewReportDialogRdlDashboardButtonDescription;
+                        return GrapeCity.ActiveReports.Advanced.Win.Resources.FlatDesignerResources.NewReportDialogRdlDashboardButtonDescription;
                     case ReportTypes.Page:
-                        return ResourcesRpt.FlatDesignerResources.NewReportDialogPageButtonDescription;
+                        return GrapeCity.ActiveReports.Advanced.Win.Resources.FlatDesignerResources.NewReportDialogPageButtonDescription;
                     case ReportTypes.Section:
-                        return ResourcesRpt.FlatDesignerResources.NewReportDialogSectionButtonDescription;
+                        return GrapeCity.ActiveReports.Advanced.Win.Resources.FlatDesignerResources.NewReportDialogSectionButtonDescription;
                     default:
                         throw new AggregateException(nameof(ReportType));
                 }

@@ -193,7 +193,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 
 		public IServiceProvider ServiceProvider => _serviceProvider;
 
-		public void AddStep(DesignerActionPage page, string title, string subTitle, Image image)
+		public void AddStep(DesignerActionPage page, string title, string subTitle = null, Image image = null)
 		{
 			// Example: title "Data" with subTitle "Series" gives "Data - Series"; a null or empty
 			// subTitle leaves the title alone.
