@@ -1,3 +1,4 @@
+using ChartUIContexts = GrapeCity.ActiveReports.Design.Win.Internal.UIContexts;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Behavior;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart;

@@ -1,5 +1,7 @@
-// The same helper stands as DesignContextHelpers (DesignContextHelpers.cs, a copy with the same five members): its callers use this one.
+// The same helper stands as DesignContextHelpers (DesignContextHelpers.cs, a copy with the same five members), ContextServiceHelper and ContextServiceLocator: their callers use this one.
 global using DesignContextHelpers = GrapeCity.ActiveReports.Design.Win.Internal.DesignerServiceHelper;
+global using ContextServiceHelper = GrapeCity.ActiveReports.Design.Win.Internal.DesignerServiceHelper;
+global using ContextServiceLocator = GrapeCity.ActiveReports.Design.Win.Internal.DesignerServiceHelper;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.PageReportModel;
 using System;

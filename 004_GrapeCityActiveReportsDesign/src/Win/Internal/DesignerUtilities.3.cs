@@ -1,3 +1,4 @@
+using DataFieldAggregate = GrapeCity.Enterprise.Data.DataEngine.Aggregates.AggregateFunction;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,3 +1,4 @@
+using ParameterNameParser = GrapeCity.ActiveReports.Design.Win.Internal.ReportLibrary;
 using GrapeCity.ActiveReports.PageReportModel;
 using System;
 using System.Collections.Generic;

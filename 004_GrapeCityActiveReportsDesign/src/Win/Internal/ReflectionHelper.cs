@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			return null;
 		}
 
-		public static TProperty GetPropertyValue<TSource, TProperty>(object component, Expression<Func<TSource, TProperty>> propertyLambda)
+		public static TProperty GetPropertyValue<TSource, TProperty>(this object component, Expression<Func<TSource, TProperty>> propertyLambda)
 		{
 			if (component == null)
 				return default;

@@ -1,3 +1,4 @@
+using CommandParameterConverter = GrapeCity.ActiveReports.Design.Win.Internal.ReportDesignerCommandHandler;
 using System;
 using System.Globalization;
 using System.Collections;

@@ -1,3 +1,4 @@
+using BorderLineHelper = GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
 using GdiConverter = GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions;
 using System;
 using System.ComponentModel;

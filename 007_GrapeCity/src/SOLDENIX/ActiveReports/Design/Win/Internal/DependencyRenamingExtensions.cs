@@ -1,3 +1,4 @@
+using SerializerFactory = GrapeCity.ActiveReports.Design.Win.Internal.ComponentSerializationExtensions;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
 using GrapeCity.ActiveReports.PageReportModel;

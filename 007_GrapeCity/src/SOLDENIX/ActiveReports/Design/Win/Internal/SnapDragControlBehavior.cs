@@ -1,3 +1,4 @@
+using MarginValidator = GrapeCity.ActiveReports.Design.Win.Internal.LengthExtensions;
 using System;
 using System.Collections;
 using System.Collections.Generic;

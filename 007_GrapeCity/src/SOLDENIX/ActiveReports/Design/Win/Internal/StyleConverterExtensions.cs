@@ -1,5 +1,6 @@
-// The same extensions stand as 077's StyleValueExtensions (StyleValueExtensions.cs, a copy with the same members): its callers use this class.
+// The same extensions stand as 077's StyleValueExtensions (StyleValueExtensions.cs, a copy with the same members) and ExternalStyleResolver: their callers use this class.
 global using StyleValueExtensions = GrapeCity.ActiveReports.Design.Win.Internal.StyleConverterExtensions;
+global using ExternalStyleResolver = GrapeCity.ActiveReports.Design.Win.Internal.StyleConverterExtensions;
 using System.ComponentModel;
 using System.ComponentModel.Design;
 using System.Linq;
