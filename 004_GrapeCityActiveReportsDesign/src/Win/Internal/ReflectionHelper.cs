@@ -5,7 +5,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal static class ReflectionHelper
 	{
-		public static bool InheritsFrom(Type type, Type baseType)
+		public static bool InheritsFrom(this Type type, Type baseType)
 		{
 			for (Type cycle = type; cycle != null; cycle = cycle.BaseType)
 			{
@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			return null;
 		}
 
-		public static TProperty GetPropertyValue<TSource, TProperty>(object component, Expression<Func<TSource, TProperty>> propertyLambda)
+		public static TProperty GetPropertyValue<TSource, TProperty>(this object component, Expression<Func<TSource, TProperty>> propertyLambda)
 		{
 			if (component == null)
 				return default;

@@ -1,3 +1,4 @@
+using UnitConverter = GrapeCity.ActiveReports.Design.Win.Internal.LengthExtensions;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -13,6 +14,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.PageReportModel;
+using SnapLines = GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SnapLines;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -1,3 +1,5 @@
+using FontConverter3 = GrapeCity.ActiveReports.Design.Win.Internal.GdiConversionExtensions;
+using GraphicsUnitConverter = GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
@@ -13,6 +15,7 @@ using GrapeCity.ActiveReports.SectionReportModel;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Text;
 using GrapeCity.ActiveReports.Core.Document.Drawing.Gdi.Document;
 using GrapeCity.ActiveReports.Win.Services;
+using StringAlignment = System.Drawing.StringAlignment;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -1,3 +1,4 @@
+using MarginValidator = GrapeCity.ActiveReports.Design.Win.Internal.LengthExtensions;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -12,6 +13,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
+using SnapLines = GrapeCity.ActiveReports.Design.DdrDesigner.Behavior.SnapLines;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
