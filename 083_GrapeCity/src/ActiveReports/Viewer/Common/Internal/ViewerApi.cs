@@ -343,6 +343,42 @@ namespace GrapeCity.ActiveReports.Viewer.Common.Internal
             RefreshToolbar();
         }
 
+        /// <summary>
+        /// Loads the report; when isolated, it runs in its own application domain, cut off from the
+        /// file system and network, and the credentials handler goes on that isolated copy.
+        /// </summary>
+        public void LoadDocument(SectionReport report, bool isolated, GrapeCity.ActiveReports.Chart.Designer.LocateCredentialsEventHandler credentialsLocator)
+        {
+            if (!isolated)
+            {
+                report.LocateCredentials += credentialsLocator;
+                LoadDocument(report);
+                return;
+            }
+            UnsubscribeFromDocumentEvents(CurrentSectionDocument);
+            var setReport = _viewerViewModel.SetReport;
+            var isolatedReport = new IsolatedRpxReport(_context.Context, _viewerModel);
+            isolatedReport.LocateCredentials += credentialsLocator;
+            isolatedReport.LoadFromReport(report, PreviewPages <= 0 ? report.MaxPages <= 0 ? int.MaxValue : (int)report.MaxPages : PreviewPages, false);
+            if (setReport.CanExecute(isolatedReport))
+                setReport.Execute(isolatedReport);
+            RefreshToolbar();
+        }
+
+        /// <summary>
+        /// Loads the code-based report of the given type, with binPath the folder of the binaries it needs.
+        /// </summary>
+        public void LoadDocument(Type reportType, string binPath)
+        {
+            UnsubscribeFromDocumentEvents(CurrentSectionDocument);
+            var setReport = _viewerViewModel.SetReport;
+            var report = new CodeBasedReport(_context.Context, _viewerModel);
+            report.Init(reportType, binPath, PreviewPages <= 0 ? int.MaxValue : PreviewPages);
+            if (setReport.CanExecute(report))
+                setReport.Execute(report);
+            RefreshToolbar();
+        }
+
         public void LoadDocument(SectionDocument document)
         {
             UnsubscribeFromDocumentEvents(CurrentSectionDocument);

@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
         private bool _newReportLoaded;
         private bool _invalidateViewer;
         private SectionDocument _viewerDocument;
-        internal event LocateCredentialsEventHandler LocateCredentials;
+        internal event Chart.Designer.LocateCredentialsEventHandler LocateCredentials;
         #endregion Fields
 
         #region Constructors (1)
