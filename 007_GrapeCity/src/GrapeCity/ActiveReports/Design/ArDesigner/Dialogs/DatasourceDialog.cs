@@ -123,6 +123,18 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			_codeBased = codeBased;
 		}
 
+		/// <summary>
+		/// The report wizard's form: its report is not sited yet, so the wizard's service provider
+		/// stands for the designer host's. Credentials are resolved through that provider.
+		/// </summary>
+		public DatasourceDialog(SectionReport sectionReport, IUIService uiService, bool codeBased, CredentialsService credentialsService, IServiceProvider serviceProvider)
+			: this(sectionReport, uiService, codeBased)
+		{
+			_serviceProvider = serviceProvider;
+		}
+
+		private readonly IServiceProvider _serviceProvider;
+
 		private DatasourceDialog()
 		{
 			InitializeComponent();
@@ -1395,14 +1407,14 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.Dialogs
 			}
 			else if (_sectionReport != null)
 			{
-				designerHost = ((System.ComponentModel.IComponent)_sectionReport).Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
+				designerHost = ((System.ComponentModel.IComponent)_sectionReport).Site?.GetService(typeof(IDesignerHost)) as IDesignerHost;
 			}
 
-			// A host without a site or designer service yields null. Callers pass that on to the
-			// credentials and schema services.
+			// A host without a site or designer service yields the wizard's provider, else null.
+			// Callers pass that on to the credentials and schema services.
 			if (designerHost == null)
 			{
-				return null;
+				return _serviceProvider;
 			}
 
 			return designerHost.GetService(typeof(IServiceContainer)) as IServiceContainer;
