@@ -40,7 +40,7 @@ internal class QueryDesignerHost : RouteHost
 		EmbeddedResources.Embedded(this, "vqd/", assembly, "GrapeCity.ActiveReports.QueryDesigner.");
 		string indexHtml = "vqd/index.html";
 		// Without a license the entry page becomes the no-license page.
-		if (LicenseChecker.GetLicenseLevel() == LicenseLevel.None)
+		if (LicenseChecker.GetLicenseLevel() == Licensing.LicenseLevel.None)
 		{
 			indexHtml = "vqd/noLicense.html";
 		}
