@@ -1,6 +1,8 @@
 using System;
 using GrapeCity.ActiveReports.Configuration;
-using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
+// The designer's configuration is Design.Configuration's (it holds the wizard's data source types and
+// implements the built IDesignConfiguration); DdrDesigner.Designers holds an older version of it.
+using DesignReportingConfiguration = GrapeCity.ActiveReports.Design.Configuration.DesignReportingConfiguration;
 
 namespace GrapeCity.ActiveReports.Design.Tools
 {

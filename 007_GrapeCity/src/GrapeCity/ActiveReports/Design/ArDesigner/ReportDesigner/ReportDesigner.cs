@@ -28,6 +28,8 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 	using GrapeCity.ActiveReports.SectionReportModel;
 	using GrapeCity.ActiveReports.Design.Win.Internal;
 	using Label = GrapeCity.ActiveReports.SectionReportModel.Label;
+	// The name extender the VS converter's designer host adds (063's Converter.NameExtenderProvider).
+	using NameExtenderProvider = GrapeCity.ActiveReports.VisualStudio.Converter.NameExtenderProvider;
 	using TextBox = GrapeCity.ActiveReports.SectionReportModel.TextBox;
 	using CheckBox = GrapeCity.ActiveReports.SectionReportModel.CheckBox;
 	using RichTextBox = GrapeCity.ActiveReports.SectionReportModel.RichTextBox;
