@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.Properties
 		/// <param name="designerPropertyName">Name of the designer property.</param>
 		/// <param name="field">The field.</param>
 		/// <param name="attributes">The attributes.</param>
-		public static CompoundProperty Create(string designerPropertyName, CompoundType field, Attribute[] attributes)
+		public static CompoundProperty Create(string designerPropertyName, CompoundType field, params Attribute[] attributes)
 		{
 			if (field == null)
 			{

@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.Properties
             this._customPropertyName = customPropertyName;
         }
 
-        public static CustomProperty Create(string designerPropertyName, string customPropertyName, Type propertyType, Attribute[] attributes)
+        public static CustomProperty Create(string designerPropertyName, string customPropertyName, Type propertyType, params Attribute[] attributes)
         {
             return new CustomProperty(designerPropertyName, attributes, customPropertyName, propertyType);
         }

@@ -22,7 +22,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 		public static IWizardNavigator CreateHomePageWizard(BulletChartDesigner designer)
 		{
 			var serviceProvider = designer.ReportItem.Site;
-			var wizardNavigator = WizardStep.CreateWizardNavigator(null, null, serviceProvider);
+			var wizardNavigator = new WizardGroup(null, null, serviceProvider);
 
 			wizardNavigator.Steps.Add(new WizardStep(wizardNavigator, new ChartGeneralPage(designer),
 				Resources.BulletChartSmartPanelGeneralPageTitle, Resources.BulletChartSmartPanelGeneralTitle,
@@ -65,7 +65,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Bullet
 		public static IWizardNavigator CreateEditRangeWizard(BulletChartDesigner designer)
 		{
 			var serviceProvider = designer.ReportItem.Site;
-			var wizardNavigator = WizardStep.CreateWizardNavigator(null, null, serviceProvider);
+			var wizardNavigator = new WizardGroup(null, null, serviceProvider);
 
 			wizardNavigator.Steps.Add(new WizardStep(wizardNavigator, new ChartRangesPage(designer),
 				Resources.BulletChartSmartPanelRangesPageTitle, Resources.BulletChartSmartPanelRangesTitle,

@@ -30,7 +30,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Sparkline
             // The wizard navigator draws its services from the site of the designed report item,
             // so the item must already be sited when a panel is built.
             var serviceProvider = designer.ReportItem.Site;
-            IWizardNavigator wizard = WizardStep.CreateWizardNavigator(null, null, serviceProvider);
+            IWizardNavigator wizard = new WizardGroup(null, null, serviceProvider);
             // Steps are added in display order: general, data, appearance, visibility, navigation,
             // filters, sorting, then data output. Reordering these lines reorders the pages.
             wizard.Steps.Add(new WizardStep(wizard, new ChartGeneralPage(designer), Resources.Dashboard.Resources.SparklineSmartPanelGeneralPageTitle, Resources.Dashboard.Resources.SparklineSmartPanelGeneralTitle, Resources.Dashboard.Resources.DashboardGeneral_16));
@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Sparkline
         public static IWizardNavigator CreateGroupEditPageWizard(SparklineChartDesigner designer)
         {
             var serviceProvider = designer.ReportItem.Site;
-            IWizardNavigator wizard = WizardStep.CreateWizardNavigator(null, null, serviceProvider);
+            IWizardNavigator wizard = new WizardGroup(null, null, serviceProvider);
             // This wizard holds only the data page, so editing a group opens straight onto the
             // data settings.
             wizard.Steps.Add(new WizardStep(wizard, new ChartDataPage(designer), Resources.Dashboard.Resources.SparklineSmartPanelDataPageTitle, Resources.Dashboard.Resources.SparklineSmartPanelDataTitle, Resources.SmartPanels.Common.Data_16));
@@ -69,7 +69,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Sparkline
         public static IWizardNavigator CreateFiltersPageWizard(SparklineChartDesigner designer)
         {
             var serviceProvider = designer.ReportItem.Site;
-            IWizardNavigator wizard = WizardStep.CreateWizardNavigator(null, null, serviceProvider);
+            IWizardNavigator wizard = new WizardGroup(null, null, serviceProvider);
             // This step shows the data icon where the home wizard's filters step shows the filters
             // icon, so the same page carries a different icon here.
             wizard.Steps.Add(new WizardStep(wizard, new ChartFiltersPage(designer), Resources.Dashboard.Resources.SparklineSmartPanelFiltersPageTitle, Resources.Dashboard.Resources.SparklineSmartPanelFiltersTitle, Resources.SmartPanels.Common.Data_16));
@@ -84,7 +84,7 @@ namespace GrapeCity.ActiveReports.Dashboard.Design.SmartPanels.Sparkline
         public static IWizardNavigator CreateInteractiveFiltersPageWizard(SparklineChartDesigner designer)
         {
             var serviceProvider = designer.ReportItem.Site;
-            IWizardNavigator wizard = WizardStep.CreateWizardNavigator(null, null, serviceProvider);
+            IWizardNavigator wizard = new WizardGroup(null, null, serviceProvider);
             // The page edits the interactive filters collection held in the item's custom data
             // through a collection designer wrapped around it.
             var interactiveFiltersPage = InteractiveFiltersPage.Create(designer.ReportItem.Site, new InteractiveFiltersCollectionDesigner(designer.ReportItem.CustomData.InteractiveFilters));
