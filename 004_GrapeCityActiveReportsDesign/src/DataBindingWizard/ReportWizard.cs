@@ -43,7 +43,8 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
             // Runs before Run so the sample-report provider and OCR analyzer it may register can
             // be found there.
             AddServices(serviceContainer);
-            serviceContainer.EnsureService<GrapeCity.ActiveReports.ResourceLocator>(() => new DefaultResourceLocator());
+            // Design.Tools and Win.Internal both hold these helpers (the same code): the call names one.
+            Win.Internal.ServiceProviderExtensions.EnsureService<GrapeCity.ActiveReports.ResourceLocator>(serviceContainer, () => new DefaultResourceLocator());
             serviceContainer.EnsureDataServices();
 
             // Only the three result kinds handled below produce a report; Cancel or any other
@@ -95,7 +96,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard
             }
             // The page-report path needs both a package service and a non-null project type;
             // otherwise Object sources stay available.
-            var isReportApp = serviceProvider.FindService<IPackageService>() != null;
+            var isReportApp = Win.Internal.ServiceProviderExtensions.FindService<IPackageService>(serviceProvider) != null;
             // Uses the design configuration when it is a configuration manager, otherwise the
             // general one.
             var defConfig = GlobalServices.Instance.EnsureDesignConfiguration(null) as GrapeCity.ActiveReports.Configuration.IConfigurationManager ?? GlobalServices.Instance.EnsureConfigurationManager(null);
