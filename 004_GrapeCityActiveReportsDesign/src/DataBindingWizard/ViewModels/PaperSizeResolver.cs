@@ -4,6 +4,7 @@ using GrapeCity.ActiveReports.Design.DataBindingWizard.CommonTools;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.Resources;
 using GrapeCity.ActiveReports.Printing;
+using GrapeCity.ActiveReports.Design.Win.Internal;
 
 namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 {
@@ -28,7 +29,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
         /// <summary>
         /// Initializes a new instance of <see cref="PaperSizeResolver"/> class.
         /// </summary>
-        public PaperSizeResolver(List<DesignPaperSizeDescriptor> paperSizeDescriptors)
+        public PaperSizeResolver(List<PaperSizeInfo> paperSizeDescriptors)
         {
             InitializePaperNames(paperSizeDescriptors);
         }
@@ -44,11 +45,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
         /// <summary>
         /// Retrieves a list of standart paper size descriptors.
         /// </summary>
-        public static List<DesignPaperSizeDescriptor> GetStandartPaperSizes()
+        public static List<PaperSizeInfo> GetStandartPaperSizes()
         {
             // Standard sizes plus one custom entry named CustomPaperName.
             return PaperSizesDesignerContext.GetStandardPaperSizesWithCustom(true, CustomPaperName)
-                .Select(DesignPaperSizeDescriptor.FromPaperSize)
+                .Select(PaperSizeInfo.FromPaperSize)
                 .ToList();
         }
 
@@ -56,19 +57,19 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
         /// Retrieves a printer paper size descriptors.
         /// </summary>
         /// <param name="printerName">Name of the printer.</param>
-        public static List<DesignPaperSizeDescriptor> GetPrinterPaperSizes(string printerName)
+        public static List<PaperSizeInfo> GetPrinterPaperSizes(string printerName)
         {
             var sizes = PaperSizesDesignerContext.GetPrinterPaperSizesWithCustom(printerName, true, CustomPaperName);
             // A missing or empty printer list gives an empty result instead of null.
             if (sizes == null || sizes.Length == 0)
-                return new List<DesignPaperSizeDescriptor>();
+                return new List<PaperSizeInfo>();
 
             return sizes
-                .Select(DesignPaperSizeDescriptor.FromPaperSize)
+                .Select(PaperSizeInfo.FromPaperSize)
                 .ToList();
         }
 
-        private void InitializePaperNames(List<DesignPaperSizeDescriptor> paperSizeDescriptors)
+        private void InitializePaperNames(List<PaperSizeInfo> paperSizeDescriptors)
         {
             // Sizes are converted to the current global unit system once, when the resolver is
             // built.
