@@ -4,7 +4,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   internal sealed class ChartElementsFactory : ReportItemFactory {
 
-        public ChartElementsFactory(NameCreationService2 nameCreationService) : base(nameCreationService)
+        public ChartElementsFactory(INameCreationService2 nameCreationService) : base(nameCreationService)
         {
         }
 

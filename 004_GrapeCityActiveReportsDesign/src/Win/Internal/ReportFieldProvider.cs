@@ -12,6 +12,9 @@ using System.IO;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	
+	using DataSet = System.Data.DataSet;
+	using Parameter = GrapeCity.ActiveReports.SectionReportModel.Parameter;
+
 	internal static class ReportFieldProvider
 	{
 		private const string LicenseKey = "<license-key>";
@@ -72,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 var m_rlp = con.GetType().GetProperty("ResourceLocator");
                 if (m_rlp != null)
                 {
-                    Func<string, Stream> rlm = (x => report.ResourceLocator.GetResource(new ResourceInfo(x, ResourceType.AttachedFile)).Value);
+                    Func<string, Stream> rlm = (x => report.ResourceLocator.GetResource(new ResourceInfo(x, ResourceType.DataFile)).Value);
                     m_rlp.SetValue(con, rlm);
                 }
                 con.Open();
@@ -132,7 +135,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				    string value = param_info.Value ?? param_info.DefaultValue ?? string.Empty;
                     if (param_info.Type == Parameter.DataType.Boolean && string.IsNullOrEmpty(value))
 				        value = "false";
-				    if (param_info.Type == Parameter.DataType.DateTime && !string.IsNullOrEmpty(value))
+				    if (param_info.Type == Parameter.DataType.Date && !string.IsNullOrEmpty(value))
 				    {
 				        try
 				        {

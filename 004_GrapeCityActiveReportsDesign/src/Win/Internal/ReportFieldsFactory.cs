@@ -30,9 +30,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 {
                     var credentials = (DataSourceCredentials?) null;
                     if (report.DataSource != null && report.DataSource.CredentialsMode !=
-                        CredentialsMode.CustomCredentials && credentialsService != null)
+                        CredentialsMode.NoCredentials && credentialsService != null)
                     {
-                        var schemaProvider = ServiceProviderExtensions.FindService<SchemaProvider>(report.Component.Site);
+                        var schemaProvider = ServiceProviderExtensions.FindService<IDataSourceService>(report.Component.Site);
                         credentials = credentialsService.ResolveCredentials(report.DataSource.DbConnectionString,
                             report.DataSource.DbProviderName, report.DataSource.CredentialsMode, owner,
                             schemaProvider);

@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 throw new Exception("Invalid current component.");
             }
-            provider1.ExecuteCommand(DesignerCommandIds.Edit, (IComponent)component.Parent, new int[1], out par1);
+            provider1.ExecuteCommand(ReportDesignerCommands.Edit, (IComponent)component.Parent, new int[1], out par1);
 
             // A ReportItem instance gets its Action back. Any other instance keeps the original
             // value.

@@ -21,12 +21,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// Class constructor with nameCreationService containing the logic to generate element name
         /// </summary>
         /// <param name="nameCreationService">The service to create unique names.</param>
-        public ReportItemFactory(NameCreationService2 nameCreationService)
+        public ReportItemFactory(INameCreationService2 nameCreationService)
         {
             NameCreationService = nameCreationService;
         }
 
-        private NameCreationService2 NameCreationService { get; }
+        private INameCreationService2 NameCreationService { get; }
 
         /// <summary>
         /// Creates a report item of the specified type
@@ -75,18 +75,18 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     }
 
     /// <summary>
-    /// Adapts the <see cref="NameCreationService2"/> interface to the 
+    /// Adapts the <see cref="INameCreationService2"/> interface to the 
     /// <see cref="INameCreationService"/> interface.
     /// </summary>
     internal class NameCreationServiceAdapter : INameCreationService
     {
-        private NameCreationService2 _reportWizardNameCreationService;
+        private INameCreationService2 _reportWizardNameCreationService;
 
         /// <summary>
         /// Initializes a new instance of the NameCreationServiceAdapter class.
         /// </summary>
         /// <param name="reportWizardNameCreationService">The name creation service instance to wrap.</param>
-        public NameCreationServiceAdapter(NameCreationService2 reportWizardNameCreationService)
+        public NameCreationServiceAdapter(INameCreationService2 reportWizardNameCreationService)
         {
             _reportWizardNameCreationService = reportWizardNameCreationService ?? throw new ArgumentNullException(nameof(reportWizardNameCreationService));
         }
@@ -106,13 +106,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// Clones report items and gives the copies, their nested text boxes and their groups new unique names.
     /// Report item can be chart, table, tablix, indicator and etc.
     /// </summary>
-    internal class ReportItemCloner : global::ReportItemCloner
+    internal class ReportItemCloner : GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common.IReportItemCloner
     {
-        private readonly NameCreationService2 _nameCreationService;
+        private readonly INameCreationService2 _nameCreationService;
         private readonly IDesignerHost _designerHost;
         private readonly Report _report;
 
-        internal ReportItemCloner(NameCreationService2 nameCreationService, IDesignerHost designerHost, Report report)
+        internal ReportItemCloner(INameCreationService2 nameCreationService, IDesignerHost designerHost, Report report)
         {
             _nameCreationService = nameCreationService ?? throw new ArgumentNullException(nameof(nameCreationService));
             _designerHost = designerHost ?? throw new ArgumentNullException(nameof(designerHost));
@@ -245,7 +245,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// <summary>
     /// A class responsible for creating identifiers for the ReportWizard.
     /// </summary>
-    internal sealed class ReportNameCreationService : NameCreationService2
+    internal sealed class ReportNameCreationService : INameCreationService2
     {
         private ComponentCollection _components;
         private Dictionary<Type, int> _indexMap;

@@ -6,7 +6,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl.Tools;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	internal class ReportPartCommandHandler : CommonCommandHandlerBase
+	internal class ReportPartCommandHandler : IReportDesignerServiceKey
 	{
 		private readonly ReportDesigner _designer;
 
@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public bool ExecuteCommonCommand(CommandID command, IEnumerable items)
 		{
 			// Reference comparison against the command instance, not CommandID value equality.
-			if ((object)command == (object)ExplorerCommands.CreateReportPart)
+			if ((object)command == (object)ReportDesignerCommands.CreateReportPart)
 			{
 				var arr = new ReportPartsCollection();
 				arr.AddRange(_designer.Report.ReportParts);

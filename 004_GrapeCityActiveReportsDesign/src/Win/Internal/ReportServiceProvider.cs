@@ -17,6 +17,7 @@ using GrapeCity.ActiveReports.ReportsCore.Tools;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using ImageLocatorService = GrapeCity.ActiveReports.Rendering.Image.ImageLocatorService;
 	/// <summary>
 	/// Supplies the designer's rendering services. Each lookup runs its factory, so only the text
 	/// layout service is shared between calls. Unknown types give null.
@@ -116,11 +117,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			public PageInfoResult GetPageNumber()
 			{
-				return new PageInfoResult(_startPageNumber, PageInfoStatus.Success, true);
+				return new PageInfoResult(_startPageNumber, PageInfoStatus.Valid, true);
 			}
 			public PageInfoResult GetPageCount()
 			{
-				return new PageInfoResult(_startPageNumber, PageInfoStatus.Success, true);
+				return new PageInfoResult(_startPageNumber, PageInfoStatus.Valid, true);
 			}
 			public PageInfoResult GetReportItemsOnCurrentPage(string reportItemName)
 			{

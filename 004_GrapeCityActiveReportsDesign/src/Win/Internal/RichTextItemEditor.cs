@@ -17,6 +17,7 @@ using MessageBoxButtons = System.Windows.Forms.MessageBoxButtons;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using NativeMethods = GrapeCity.ActiveReports.Design.DdrDesigner.NativeMethods;
 	internal sealed partial class RichTextItemEditor : UnicodeRichTextBox
 	{
 		private const int WM_PAINT = 0x000F;
@@ -31,6 +32,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private const int PFM_ALIGNMENT = 0x08;
 		private const int PFM_SPACEBEFORE = 0x40;
 		private const int PFM_SPACEAFTER = 0x80;
+
+		private readonly TextItemDesigner textBoxDesigner;
+		private readonly IUIService uiService;
+		private ExpressionEvaluator expressionEvaluator;
+		private bool _validating;
+		private bool _isDisposed;
+
+		/// <summary>The value expression as typed, kept apart from the displayed text.</summary>
+		private string ActualText { get; set; }
 
 		public RichTextItemEditor(TextItemDesigner textBoxDesigner) : base()
 		{
@@ -94,7 +104,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					textBoxDesigner.DeactivateEditor(ExitType.Save);
 					// The high word of WParam is the signed wheel delta, passed on as the Delta of
 					// the synthesized event so the behavior service can zoom by it.
-					short z = NativeMethods.HiWord(m.WParam);
+					short z = (short)NativeMethods.HiWord(m.WParam);
 
 					MouseEventArgs e = new MouseEventArgs(MouseButtons.None, 1, 0, 0, z);
 

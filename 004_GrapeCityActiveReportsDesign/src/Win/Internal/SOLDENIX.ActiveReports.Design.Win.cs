@@ -181,7 +181,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
     }
     internal interface IThemeProvider
     {
-        IEnumerable<Theme2> Themes { get; }
+        IEnumerable<ThemeDescriptor> Themes { get; }
         IEnumerable<StyleSheet> StyleSheets { get; }
         Style DefaultStyle { get; }
         Stream GetTheme(string uri);
@@ -284,7 +284,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         /// The token is nullable and defaults to null, so callers may omit it. Null is a distinct
         /// state from CancellationToken.None.
         /// </summary>
-        Task<IEnumerable<GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters.ReportItemDescriptor>> BuildDataRegionsAsync(GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder.DataRegionBuilderType dataRegionType, DataFieldCollection fields, GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters.Services.INameCreationService nameCreationService, CancellationToken? cancellationToken = null);
+        Task<IEnumerable<GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters.ReportItemDescriptor>> BuildDataRegionsAsync(GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder.DataRegionBuilderType dataRegionType, DataSetSettings fields, GrapeCity.ActiveReports.Design.AI.Reporting.DataRegions.Converters.Services.INameCreationService nameCreationService, CancellationToken? cancellationToken = null);
     }
     internal interface IDataRegionLayout
     {

@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 return Parameter.DataType.Boolean;
             // Numbers and any other type become String here, unlike the page-report mapping.
             return type
-                   == typeof(DateTime) ? Parameter.DataType.DateTime : Parameter.DataType.String;
+                   == typeof(DateTime) ? Parameter.DataType.Date : Parameter.DataType.String;
         }
     }
 }

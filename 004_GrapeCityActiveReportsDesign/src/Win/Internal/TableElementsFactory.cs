@@ -14,7 +14,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// </summary>
     internal class TableElementsFactory : ReportItemFactory
     {
-        public TableElementsFactory(NameCreationService2 nameCreationService) : base(nameCreationService)
+        public TableElementsFactory(INameCreationService2 nameCreationService) : base(nameCreationService)
         {
         }
 

@@ -1,3 +1,4 @@
+using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Common;
 using GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Generators;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
@@ -9,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// <summary>
 	/// Factory for tablix elements
 	/// </summary>
-	internal sealed class TablixFactory : ComponentFactoryBase
+	internal sealed class TablixFactory : ReportItemFactory
 	{
 		/// <summary>
 		/// Gets default factory
@@ -189,7 +190,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			// The grouping always gets exactly one group expression; a blank field name yields one
 			// built from an empty string.
-			string groupExpression = string.IsNullOrWhiteSpace(sourceFieldName) ? string.Empty : ExpressionBuilder.CreateDefaultExpression(sourceFieldName, true);
+			string groupExpression = string.IsNullOrWhiteSpace(sourceFieldName) ? string.Empty : AggregationFactoryBase.CreateDefaultExpression(sourceFieldName, true);
 			tablixMember.Grouping.GroupExpressions.Add(ExpressionInfo.FromString(groupExpression));
 			return tablixMember;
 		}
@@ -226,7 +227,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// the style they came with.
 			if (_designer == null)
 			{
-				DefaultStyleApplier.SetDefaultStyleToTextBox(textBox);
+				TextBoxStyleHelper2.SetDefaultStyleToTextBox(textBox);
 			}
 
 			return textBox;
@@ -240,7 +241,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private TextBox CreateTextBoxForCell(string sourceFieldName, bool isExpressionFields)
 		{
 			// No data element name is passed, so the text box keeps its created name.
-			return CreateTextBoxForCell(isExpressionFields ? ExpressionBuilder.CreateDefaultExpression(sourceFieldName, true) : sourceFieldName);
+			return CreateTextBoxForCell(isExpressionFields ? AggregationFactoryBase.CreateDefaultExpression(sourceFieldName, true) : sourceFieldName);
 		}
 
 		/// <summary>

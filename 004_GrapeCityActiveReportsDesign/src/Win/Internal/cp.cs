@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			Dock = DockStyle.Top;
 		}
 
-		public override LayoutEngine LayoutEngine => RowLayoutEngine.Instance;
+		public override LayoutEngine LayoutEngine => EqualWidthLayout.Instance;
 
 		public override Size GetPreferredSize(Size proposedSize)
 		{
@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			Dock = DockStyle.Top;
 		}
 
-		public override LayoutEngine LayoutEngine => StackLayoutEngine.Instance;
+		public override LayoutEngine LayoutEngine => VerticalStackLayout.Instance;
 
 		public override Size GetPreferredSize(Size proposedSize)
 		{
