@@ -19,6 +19,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 		}
 
+		public PropertyEditor(IServiceProvider serviceProvider, string caption, System.ComponentModel.PropertyDescriptor property, object component)
+			: this(serviceProvider, caption, ComponentProperty.Create(property, component))
+		{
+		}
+
 		private PropertyEditor(IServiceProvider serviceProvider, string caption, ComponentProperty property)
 			: base(serviceProvider, LayoutStyle.LabelAbove, caption, property)
 		{

@@ -19,7 +19,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	{
 		private const string LicenseKey = "<license-key>";
 
-		public static IList<string> GetFields(SectionReportProxy report, DataSourceCredentials? credentials)
+		public static IList<string> GetFields(SectionReportProxy report, Credentials2? credentials)
 		{
 			var dataSource = report.DataSource;
 			if (dataSource == null)

@@ -28,7 +28,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     return null;
                 lock (report.Component)
                 {
-                    var credentials = (DataSourceCredentials?) null;
+                    var credentials = (Credentials2?) null;
                     if (report.DataSource != null && report.DataSource.CredentialsMode !=
                         CredentialsMode.NoCredentials && credentialsService != null)
                     {

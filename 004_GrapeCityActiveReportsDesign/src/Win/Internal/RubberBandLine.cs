@@ -49,7 +49,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </param>
         public void PaintImpl(Graphics graphics)
         {
-            Pen rubberPen = DesignPens.RubberPen;
+            Pen rubberPen = DecorationStyles.RubberPen;
             graphics.DrawLine(rubberPen, _start, _end);
         }
 

@@ -118,7 +118,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             get
             {
-                return UXTheme.ScrollButton.ToSize();
+                return ButtonRenderer.ScrollButton.ToSize();
             }
         }
 
@@ -167,7 +167,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             base.OnPaint(e);
 
             Rectangle rect = ClientRectangle;
-            UXTheme.DrawScrollButton(e.Graphics, rect, direction, pressed);
+            ButtonRenderer.DrawScrollButton(e.Graphics, rect, direction, pressed);
         }
 
         private void InitializeComponent()

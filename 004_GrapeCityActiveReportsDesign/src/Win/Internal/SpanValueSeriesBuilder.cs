@@ -5,17 +5,19 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using DataValue = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.DataValue;
+
     internal sealed class SpanValueSeriesBuilder : ValueSeriesBuilder
     {
         public SpanValueSeriesBuilder(IList<ChartValue> valuesSettings) : base(valuesSettings) { }
 
         /// <summary>
-        /// Only range values with DataType.Unknown produce a filled series; any other setting
+        /// Only range values (ChartValueType.Range) produce a filled series; any other setting
         /// yields an empty series, so the output count still equals the settings count.
         /// </summary>
         protected override DataSeries CreateDataSeries(ChartValue settings, DataSeries dataSeries = null)
         {
-            if (settings.ValueType != DataType.Unknown || !(settings is RangeChartValue valueSettings))
+            if (settings.ValueType != DataBindingWizard.ViewModels.DataRegion.Chart.ChartValueType.Range || !(settings is RangeChartValue valueSettings))
                 return new DataSeries();
 
             // Each range series holds two values, start then end, each aggregating its own field

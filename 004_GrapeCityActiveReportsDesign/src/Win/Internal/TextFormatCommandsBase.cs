@@ -87,9 +87,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			else
 			{
-				// Input is normalised by FontListSource.ValidateSize. An empty result means the
+				// Input is normalised by FontCatalog.ValidateSize. An empty result means the
 				// entry was not accepted and leaves the font unchanged.
-				string size = FontListSource.ValidateSize(CommandParameterConverter.InputParamsToString(paramsIn));
+				string size = FontCatalog.ValidateSize(CommandParameterConverter.InputParamsToString(paramsIn));
 
 				var newFontSize = string.IsNullOrEmpty(size) ? null : ExpressionInfo.FromString(size);
 

@@ -18,6 +18,8 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using ExpressionForm = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ExpressionForm;
+
 	using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 
 	internal sealed class TextStyleEditor : TableLayoutContainer
@@ -56,7 +58,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             PropertyDescriptor styleProp = styleProperties[DesignTextStyle.FontStylePropertyName];
             PropertyDescriptor colorProp = styleProperties[DesignTextStyle.FontColorPropertyName];
 
-            ItemPanel familyPanel = new ItemPanel() {  Margin = Padding.Empty };
+            VerticalStackPanel familyPanel = new VerticalStackPanel() {  Margin = Padding.Empty };
 			LabelText = Resources.TextStyleCaption;
             _fontFamilyConverter = new FontFamilyExpressionInfoConverter();
 
@@ -81,13 +83,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			PopulateFontFamily((ExpressionInfo)_familyProp.GetValue(_reportItem));
 
 			// Font Size
-			LabeledPropertyEditor sizeEditor = new LabeledPropertyEditor(_serviceProvider, Resources.TextStyleSizeLabel, PropertyBinder.Create(sizeProp, _reportItem));
+			PropertyEditor sizeEditor = new PropertyEditor(_serviceProvider, Resources.TextStyleSizeLabel, sizeProp, _reportItem);
 
 			// Font Style
-			LabeledPropertyEditor styleEditor = new LabeledPropertyEditor(_serviceProvider, Resources.TextStyleStyleLabel, PropertyBinder.Create(styleProp, _reportItem));
+			PropertyEditor styleEditor = new PropertyEditor(_serviceProvider, Resources.TextStyleStyleLabel, styleProp, _reportItem);
 
 			// Font Color
-			LabeledPropertyEditor colorEditor = new LabeledPropertyEditor(_serviceProvider, Resources.TextStyleColorLabel, PropertyBinder.Create(colorProp, _reportItem));
+			PropertyEditor colorEditor = new PropertyEditor(_serviceProvider, Resources.TextStyleColorLabel, colorProp, _reportItem);
 
 			// Family top left, style top right, size bottom left, colour bottom right.
 			Editors[0, 0] = familyPanel;
@@ -175,13 +177,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 				// Names that are not installed font families, such as expressions, get no preview.
 				// The row then shows only the name.
-				if (!FontFamilyHelper.NameList.Contains(name))
+				if (!((System.Collections.IList)FontCatalog.NameList).Contains(name))
 				{
 					return;
 				}
 				// The Font constructor throws when the family lacks the requested style, so the
 				// style comes from ValidateStyle rather than being fixed to Regular.
-				FontStyle fontStyle = FontFamilyHelper.ValidateStyle(name, FontStyle.Regular);
+				FontStyle fontStyle = FontCatalog.ValidateStyle(name, FontStyle.Regular);
 				using (Font font = new Font(name, 10f, fontStyle))
 				{
 					e.Graphics.DrawString(sampleText, font, abBrush, abBounds, stringFormat);
@@ -236,7 +238,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return;
 			}
 			_fontFamily.Items.Add(ExpressionInfo.FromString(string.Empty));
-			TypeConverter.StandardValuesCollection standardValues = _fontFamilyConverter.GetStandardValues();
+			TypeConverter.StandardValuesCollection standardValues = _fontFamilyConverter.GetStandardValues(null);
 			bool flag = false;
 			foreach (ExpressionInfo expressionInfo in standardValues)
 			{

@@ -16,6 +16,7 @@ using System.Runtime.InteropServices;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using IDesignConfiguration = GrapeCity.ActiveReports.Design.Configuration.IDesignConfiguration;
     internal class ToolboxItemProvider
     {
         const string ToolboxTypesFileName = "ToolboxTypes.dat";

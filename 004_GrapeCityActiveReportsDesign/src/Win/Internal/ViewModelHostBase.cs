@@ -6,9 +6,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal abstract partial class ViewModelHostBase<TViewModel> : BindingPanel where TViewModel : ActiveModel
 	{
+		private TViewModel _viewModel;
+
 		protected ViewModelHostBase(ControlFactory ui) : base(ui)
 		{
 		}
+
+		protected abstract void OnSetViewModel(TViewModel viewModel);
 
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
 		public TViewModel ViewModel

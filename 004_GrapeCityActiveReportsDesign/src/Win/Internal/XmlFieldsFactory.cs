@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					Name = item.Name,
 					DataField = xmlTreeBuilder.GetRelativePath(item),
-					Type = item.IsAttribute && !item.IsIterator ? FieldInfoType.Attribute : FieldInfoType.Element
+					Type = item.IsAttribute && !item.IsIterator ? FieldInfoType.Attribute : FieldInfoType.Bound
 				};
 
 				var parentPath = item.Parent == null ? null : item.Parent.GetFullPath();

@@ -504,7 +504,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 			nudZDepth.Value = (decimal)area.ZDepthRatio;
 			nudPerspRatio.Value = trackBarPerspRatio.Value = (int)_projection.PerspectiveRatioPct;
 			this.panelPerspective.Visible = (_projection.ProjectionType == ProjectionType.Perspective);
-			this.panelOrtho.Visible = (_projection.ProjectionType == ProjectionType.Ortho);
+			this.panelOrtho.Visible = (_projection.ProjectionType == ProjectionType.Orthogonal);
 			// Running the scroll handlers pushes the trackbar values into nudHR and nudVR and back
 			// into _projection.
 			trackBarRotation_Scroll( trackBarVerticalRotation, new EventArgs() );
@@ -618,7 +618,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 				// DY, and the Perspective panel shows the ratio.
 				if(checkBoxOrtogonal.Checked)
 				{
-					_projection.ProjectionType = ProjectionType.Ortho;
+					_projection.ProjectionType = ProjectionType.Orthogonal;
 					//FIX c82202
 					this.panelPerspective.Visible = false;
 					this.panelOrtho.Visible = true;

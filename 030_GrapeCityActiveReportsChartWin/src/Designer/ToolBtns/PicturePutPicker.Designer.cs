@@ -19,11 +19,11 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 
             LocalizeComponent();
 
-            buttonBottom.Tag = PicturePutStyle.PutBottom;
-            buttonTop.Tag = PicturePutStyle.PutTop;
-            buttonLeft.Tag = PicturePutStyle.PutLeft;
-            buttonRight.Tag = PicturePutStyle.PutRight;
-            buttonCentered.Tag = PicturePutStyle.PutCent;
+            buttonBottom.Tag = PicturePutStyle.Bottom;
+            buttonTop.Tag = PicturePutStyle.Top;
+            buttonLeft.Tag = PicturePutStyle.Left;
+            buttonRight.Tag = PicturePutStyle.Right;
+            buttonCentered.Tag = PicturePutStyle.Centered;
             buttonStretched.Tag = PicturePutStyle.Stretched;
             buttonTiled.Tag = PicturePutStyle.Tiled;
         }
@@ -331,7 +331,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
         #endregion
 
         public event EventHandler Picked;
-        public PicturePutStyle PictureAlign = PicturePutStyle.PutCent;
+        public PicturePutStyle PictureAlign = PicturePutStyle.Centered;
 
         #region controls
         private Panel panel1;

@@ -13,5 +13,17 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data
     /// Holds the item that was the primary selection when the items were copied.
     /// </summary>
     public SerializedReportItem PrimarySelection { get; set; }
+
+    /// <summary>
+    /// The collection in binary form, for the clipboard's byte format.
+    /// </summary>
+    public byte[] ToBytes()
+    {
+      using (var stream = new System.IO.MemoryStream())
+      {
+        new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Serialize(stream, this);
+        return stream.ToArray();
+      }
+    }
   }
 }

@@ -191,7 +191,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
                 Series series = new Series();
                 // A cartesian projection gets a bar series; any other projection gets a pie
                 // series.
-                series.Type = target.ChartAreas[0].Projection.ProjectionType == ProjectionType.Identical ? ChartType.Bar : ChartType.Pie;
+                series.Type = target.ChartAreas[0].Projection.ProjectionType == ProjectionType.Identical ? ChartType.Bar2D : ChartType.Doughnut;
                 series.Name = "Series 1";
                 series.Legend = target.Legends[0];
                 target.Series.Add(series);

@@ -259,7 +259,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 			// 
 			resources.ApplyResources(this.rbPoint, "rbPoint");
 			this.rbPoint.Name = "rbPoint";
-			this.rbPoint.Tag = "FiniteDirectional";
+			this.rbPoint.Tag = "Directional";
 			this.rbPoint.CheckedChanged += new System.EventHandler(this.rbLightType_CheckedChanged);
 			// 
 			// trackBarDirLightRatio
@@ -348,7 +348,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 				case LightType.InfiniteDirectional:
 					this.rbDirectional.Checked = true;
 					break;
-				case LightType.FiniteDirectional:
+				case LightType.Directional:
 					this.rbPoint.Checked = true;
 					break;
 			}

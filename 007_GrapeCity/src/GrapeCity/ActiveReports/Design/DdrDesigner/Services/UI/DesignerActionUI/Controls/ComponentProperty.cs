@@ -89,6 +89,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 		}
 
 		/// <summary>
+		/// For a descriptor that is not one of the component's own properties (a nested style
+		/// property that reads and writes through the component).
+		/// </summary>
+		public static ComponentProperty Create(PropertyDescriptor property, object component)
+		{
+			return new ComponentProperty(property, component, null, null);
+		}
+
+		/// <summary>
 		/// Gets the property descriptor.
 		/// </summary>
 		[Obsolete("Use SetValue or GetValue instead of accessing the property descriptor directly. Alternatively, encapsulate the required property of the PropertyDescriptor on this class.")]
