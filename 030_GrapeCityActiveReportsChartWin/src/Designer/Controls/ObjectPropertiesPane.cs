@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
                     if (obj is  Backdrop || obj is Line || obj is PlaneItem || obj is SharpGraph || obj is Marker || obj is LabelInfo)
                         format = "{0}";
 
-                    title = string.Format(format, CollectionHelper.GetTitleFromName(obj.GetType().Name), obj.ToString());
+                    title = string.Format(format, ChartCollectionHelper.GetTitleFromName(obj.GetType().Name), obj.ToString());
                 }
             }
             this.panelPropertiesBox.Text = title;
