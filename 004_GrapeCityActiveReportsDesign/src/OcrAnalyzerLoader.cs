@@ -1,9 +1,6 @@
 using System;
-using DS.Common.Interface.DependencyInjection;
 using GrapeCity.ActiveReports;
-using GrapeCity.ActiveReports.Design.AI.ReportFromImage.Configuration;
 using GrapeCity.ActiveReports.Design.AI.ReportFromImage;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.Providers.ReportFromImage;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.ReportFromImage;using GrapeCity.ActiveReports.Design.AI.ReportFromImage.Exceptions;namespace
 GrapeCity.ActiveReports.Design.Win.Internal{internal static class OcrAnalyzerLoader{internal static
 IOcrReportImageAnalyzer LoadAnalyzer(){IOcrReportImageAnalyzer analyzer=null;try{var locator=

@@ -8,6 +8,10 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.Utils;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Viewer.Win;
+using TaskProviderBase = GrapeCity.ActiveReports.Design.DdrDesigner.TaskList.ITaskProvider;
+using TaskListItem = GrapeCity.ActiveReports.Design.Win.Internal.ITaskItem;
+using ITaskListProviderService = GrapeCity.ActiveReports.Design.Win.Internal.ITaskListService;
+using CommandGroupIds = GrapeCity.ActiveReports.Design.Win.Internal.UIContexts;
 
 namespace GrapeCity.ActiveReports.Design.Controls
 {
