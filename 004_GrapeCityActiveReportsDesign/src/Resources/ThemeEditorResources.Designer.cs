@@ -118,5 +118,35 @@ namespace GrapeCity.ActiveReports.Design.Resources {
             }
         }
         
+        internal static string DuplicateImageNameMessage {
+            get {
+                return ResourceManager.GetString("DuplicateImageNameMessage", resourceCulture);
+            }
+        }
+        
+        internal static string EmptyImageNameMessage {
+            get {
+                return ResourceManager.GetString("EmptyImageNameMessage", resourceCulture);
+            }
+        }
+        
+        internal static string InvalidImageCaption {
+            get {
+                return ResourceManager.GetString("InvalidImageCaption", resourceCulture);
+            }
+        }
+        
+        internal static string InvalidImageMessage {
+            get {
+                return ResourceManager.GetString("InvalidImageMessage", resourceCulture);
+            }
+        }
+        
+        internal static string OpenImageFilter {
+            get {
+                return ResourceManager.GetString("OpenImageFilter", resourceCulture);
+            }
+        }
+        
     }
 }

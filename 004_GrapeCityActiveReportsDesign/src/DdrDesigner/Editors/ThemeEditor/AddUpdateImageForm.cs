@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
                                 var mimeType = GetMimeFromExtension(fileInfo.Extension);
                                 // The service provider may be null or lack IFontsFactory; the
                                 // fallback factory is used then.
-                                var fontsFactory = _serviceProvider?.GetService(typeof(IFontsFactory)) as IFontsFactory ?? FallbackFontsFactory.Instance;
+                                var fontsFactory = _serviceProvider?.GetService(typeof(IFontsFactory)) as IFontsFactory ?? FontsFactoryProvider.Instance;
                                 _image.Image = DesignImage.FromStream(ms, mimeType, fontsFactory);
                                 _image.ImageData = ms.ToArray();
                                 UpdateControls();
