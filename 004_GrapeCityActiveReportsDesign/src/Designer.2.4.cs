@@ -32,7 +32,12 @@ using GrapeCity.Viewer.Common.Model;
 namespace GrapeCity.ActiveReports.Design
 {
     using CommandStateService = GrapeCity.ActiveReports.Design.Win.Internal.ICommandStateNotifier;
-  using IReportTypesConfigurator = GrapeCity.ActiveReports.Design.Tools.IReportTypesConfigurator;
+  using DesignerSettings2 = GrapeCity.ActiveReports.Design.Win.Internal.IDesignSurfaceOptions;
+  using DesignerHostService = GrapeCity.ActiveReports.Design.Win.Internal.IColorEditorProvider;
+  using DefaultDesignerHostService = GrapeCity.ActiveReports.Design.Win.Internal.ColorEditorHolder;
+  using DesignerSerializationHostService = GrapeCity.ActiveReports.Design.Win.Internal.IDialogHost;
+  using DesignerHostBase = GrapeCity.ActiveReports.Design.Win.Internal.IReportDesignerView;
+  using DesignerController = GrapeCity.ActiveReports.Design.Designer.DdrReportImpl;
   /// <summary>
   /// Hosts the designers in ActiveReports: PageDesigner, ReportDesigner.
   /// </summary>
@@ -134,10 +139,11 @@ namespace GrapeCity.ActiveReports.Design
       // container through it.
       _hostingServiceContainer.AddService(typeof(ServiceContainer), _hostingServiceContainer);
       _hostingServiceContainer.AddService(typeof(IUIService), this);
-      _hostingServiceContainer.AddService(typeof(IToolboxService), ToolboxServiceInstance.Instance);
+      _hostingServiceContainer.AddService(typeof(IToolboxService), DefaultToolboxService.Instance);
       _hostingServiceContainer.AddService(typeof(IARDesignerService), this);
       _designerSettings = new DesignerSettings();
       _hostingServiceContainer.AddService(typeof(DesignerSettings2), _designerSettings);
+      _hostingServiceContainer.AddService(typeof(ILockableControls), _designerSettings);
       _hostingServiceContainer.AddService(typeof(DesignerHostService), new DefaultDesignerHostService());
 
       if (packageService != null)
@@ -172,7 +178,7 @@ namespace GrapeCity.ActiveReports.Design
       ShowEvalBanner();
       // The engine follows the default report type: RdlMultiSection uses the GrapeCityIntegration
       // engine, and every other type uses Arbre.
-      SwitchImpl((DefaultReportType == DesignerReportType.RdlMultiSection) ? DesignerEngine.GrapeCityIntegration : DesignerEngine.Arbre);
+      SwitchImpl((DefaultReportType == DesignerReportType.RdlMultiSection) ? DesignerEngine.Ddr : DesignerEngine.Ar);
       _impl.NewReport(DefaultReportType);
     }
 
@@ -194,7 +200,7 @@ namespace GrapeCity.ActiveReports.Design
       }
     }
 
-    internal IReportTypesConfigurator ReportTypesConfigurator => _reportTypesConfigurator;
+    internal IReportTypeProvider ReportTypesConfigurator => _reportTypesConfigurator;
 
     /// <summary>
     /// This constructor sets only the field defaults and the license. InitializeComponent and the
@@ -258,7 +264,7 @@ namespace GrapeCity.ActiveReports.Design
     protected override void OnLoad(EventArgs e)
     {
       base.OnLoad(e);
-      if (!DesignModeHelper.IsInDesignMode(this))
+      if (!this.IsInDesignMode())
         InitializeReportLibrary();
     }
 
@@ -442,9 +448,9 @@ namespace GrapeCity.ActiveReports.Design
 
     internal void OnReportChanged(object sender, EventArgs e)
     {
-      if (reportChangedHandler != null && !SupressReportChanged)
+      if (ReportChanged != null && !SupressReportChanged)
       {
-        reportChangedHandler(sender, e);
+        ReportChanged(sender, e);
       }
     }
 
@@ -456,11 +462,11 @@ namespace GrapeCity.ActiveReports.Design
       _host = new DesignerHost2(_hostingServiceContainer);
       if (_resourceLocator != null)
       {
-        _host.AddService(typeof(ResourceLocator), _resourceLocator);
+        ((IServiceContainer)_host).AddService(typeof(ResourceLocator), _resourceLocator);
       }
       if (_fontResolver != null)
       {
-        _host.AddService(typeof(IFontsFactory), new FontsFactoryAdapter(_fontResolver));
+        ((IServiceContainer)_host).AddService(typeof(IFontsFactory), new FontsFactoryAdapter(_fontResolver));
       }
       // The tracker is detached while the document loads and is reattached afterwards, so
       // load-time changes do not fire command-state updates against a half-loaded host.
@@ -473,7 +479,7 @@ namespace GrapeCity.ActiveReports.Design
       // The implementation is attached only after LoadDocument, because it needs the loaded root
       // component. The cached settings are then pushed to it again, because each new host starts
       // without them.
-      _host.AddService(typeof(DesignerHostBase), _impl);
+      ((IServiceContainer)_host).AddService(typeof(DesignerHostBase), _impl);
       _impl.AttachHost(_host);
       if (_resourceLocator != null)
       {
@@ -489,13 +495,13 @@ namespace GrapeCity.ActiveReports.Design
       _impl.SetReportTabsPanelVisible(_areReportTabsPanelVisible);
 
       //add it to the list of things to destroy on host tear-down
-      _hostDisposables.Add(() => _host.RemoveService(typeof(DesignerHostBase)));
+      _hostDisposables.Add(() => ((IServiceContainer)_host).RemoveService(typeof(DesignerHostBase)));
       _hostDisposables.Add(() => _impl.DetachHost());
       _hostDisposables.Add(() => _loader.Dispose());
       _hostDisposables.Add(_host);
 
       var sel =
-        _host.GetService(typeof(ISelectionService)) as ISelectionService;
+        ((IServiceProvider)_host).GetService(typeof(ISelectionService)) as ISelectionService;
       if (sel != null)
       {
         // The root component is selected at first, so the property grid shows the report and not
@@ -760,7 +766,7 @@ namespace GrapeCity.ActiveReports.Design
       get { return DesignSettings.SnapGrid; }
       // Setting true maps to SnapToGrid and false maps to Free, so a previous LayoutMode is
       // overwritten either way.
-      set { DesignSettings.LayoutMode = value ? LayoutMode.SnapToGrid : LayoutMode.Free; }
+      set { DesignSettings.LayoutMode = value ? LayoutMode.SnapGrid : LayoutMode.None; }
     }
 
     private void SetToolPanelButtons(
@@ -773,5 +779,18 @@ namespace GrapeCity.ActiveReports.Design
         OnToolPanelChanged(this);
       }
     }
+
+    private void OnToolPanelChanged(object sender)
+    {
+      toolPanelChangedHandler?.Invoke(sender, EventArgs.Empty);
+    }
+
+    private bool _enablePreview;
+    private bool _enableScripting;
+    private bool _areReportTabsVisible;
+    private bool _areReportTabsPanelVisible;
+    private readonly HashSet<string> _resolvedCredentials;
+    private readonly DisposableList _hostDisposables;
+    private bool _destroySection;
   } // class Designer
 } // namespace GrapeCity.ActiveReports.Design

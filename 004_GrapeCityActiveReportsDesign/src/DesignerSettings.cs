@@ -6,7 +6,7 @@ namespace GrapeCity.ActiveReports.Design
 	/// The design surface options that the designer registers as a service (the Designer control's LockControls and
 	/// ShowDataSourceIcon are kept here); the section report designer registers a default one when its host gives none.
 	/// </summary>
-	internal class DesignerSettings : IDesignerSettings, IDesignSurfaceOptions
+	internal class DesignerSettings : IDesignerSettings, IDesignSurfaceOptions, ILockableControls
 	{
 		public bool LockControls { get; set; }
 

@@ -1,3 +1,4 @@
+global using FontsFactoryAdapter = GrapeCity.ActiveReports.Design.Win.Internal.FontResolverAdapter;
 using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Drawing;
 using GcText = GrapeCity.Documents.Text;
