@@ -83,7 +83,7 @@ namespace GrapeCity.ActiveReports.Design
 			descriptor = GetDefaultPaperSize(printerSettings);
 
 			LengthUnit unit = GetCurrentLengthUnit();
-			return new DesignPaperSize(descriptor, unit, descriptor.PaperKind);
+			return new DesignPaperSize(ToInfo(descriptor), unit, descriptor.PaperKind);
 		}
 
 		/// <summary>
@@ -138,7 +138,7 @@ namespace GrapeCity.ActiveReports.Design
 				return null;
 
 			LengthUnit unit = GetCurrentLengthUnit();
-			return new DesignPaperSize(paperSizeDescriptor, unit, paperKind);
+			return new DesignPaperSize(ToInfo(paperSizeDescriptor), unit, paperKind);
 		}
 
 		public static DesignPaperSize GetPaperSize(Length width, Length height)
@@ -148,6 +148,12 @@ namespace GrapeCity.ActiveReports.Design
 				paperSize = new DesignPaperSize(PaperSizeNameResolver.ResolvePaperName(PaperKind.Custom), width, height, PaperKind.Custom);
 			return paperSize;
 		}
+
+		/// <summary>
+		/// The printer's descriptors are in hundredths of an inch, as the paper size catalog's; DesignPaperSize is made from the latter.
+		/// </summary>
+		private static Win.Internal.PaperSizeInfo ToInfo(DesignPaperSizeDescriptor descriptor) =>
+			new Win.Internal.PaperSizeInfo(descriptor.PaperName, descriptor.Width, descriptor.Height, descriptor.PaperKind);
 
 		private static LengthUnit GetCurrentLengthUnit()
 		{
@@ -162,7 +168,7 @@ namespace GrapeCity.ActiveReports.Design
 		/// <summary>
 		/// The default report <see cref="LengthUnit"/>.
 		/// </summary>
-		public static LengthUnit DefaultLengthUnit = LengthUnit.Inch;
+		public static LengthUnit DefaultLengthUnit = LengthUnit.Inches;
 
 		/// <summary>
 		/// Sets custom size of page width.
@@ -182,7 +188,7 @@ namespace GrapeCity.ActiveReports.Design
 			get
 			{
 				var unit = GetCurrentLengthUnit();
-				return GetPaperSizes(false).Select(ps => new DesignPaperSize(ps, unit, ps.PaperKind)).ToList();
+				return GetPaperSizes(false).Select(ps => new DesignPaperSize(ToInfo(ps), unit, ps.PaperKind)).ToList();
 			}
 		}
 
@@ -289,7 +295,7 @@ namespace GrapeCity.ActiveReports.Design
 			}
 
 			return descriptors
-				.Select(d => d.ToDesignPaperSize())
+				.Select(d => ToInfo(d).ToDesignPaperSize())
 				.ToArray();
 		}
 
@@ -299,8 +305,8 @@ namespace GrapeCity.ActiveReports.Design
 			descriptors.Insert(0, GetCustomDescriptor());
 			return descriptors
 				.Select(d => new DesignPaperSize(d.PaperName,
-					new Length(Convert.ToDouble(d.Width) / 100, LengthUnit.Inch),
-					new Length(Convert.ToDouble(d.Height) / 100, LengthUnit.Inch),
+					new Length(Convert.ToDouble(d.Width) / 100, LengthUnit.Inches),
+					new Length(Convert.ToDouble(d.Height) / 100, LengthUnit.Inches),
 					d.PaperKind))
 				.ToArray();
 		}
@@ -323,8 +329,8 @@ namespace GrapeCity.ActiveReports.Design
 			return descriptors
 				.Select(d => new DesignPaperSize(
 					d.PaperName,
-					UnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Width) / 100, LengthUnit.Inch)),
-					UnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Height) / 100, LengthUnit.Inch)),
+					UnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Width) / 100, LengthUnit.Inches)),
+					UnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Height) / 100, LengthUnit.Inches)),
 					d.PaperKind))
 				.ToArray();
 		}
@@ -344,12 +350,12 @@ namespace GrapeCity.ActiveReports.Design
 			var sizes = descriptors
 				.Select(d => new DesignPaperSize(
 					d.PaperName,
-					UnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Width) / 100, LengthUnit.Inch)),
-					UnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Height) / 100, LengthUnit.Inch)),
+					UnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Width) / 100, LengthUnit.Inches)),
+					UnitConverter.ConvertToGlobalUnits(new Length(Convert.ToDouble(d.Height) / 100, LengthUnit.Inches)),
 					d.PaperKind))
 				.ToList();
 
-			var customSize = customSizeDescriptor.ToDesignPaperSize();
+			var customSize = ToInfo(customSizeDescriptor).ToDesignPaperSize();
 
 			if (customFirst)
 				sizes.Insert(0, customSize);
@@ -378,7 +384,7 @@ namespace GrapeCity.ActiveReports.Design
 		public static bool CompareSizes(string designPaperSizeName, DesignPaperSize paperSize, Length width, Length height)
 		{
 			var namesComparable = string.IsNullOrEmpty(designPaperSizeName) || (paperSize.Name == designPaperSizeName);
-			Func<Length, int> comparable = paperSize.Width.OriginalUnit == LengthUnit.Millimeter ? MmComparable : InchComparable;
+			Func<Length, int> comparable = paperSize.Width.OriginalUnit == LengthUnit.Millimeters ? MmComparable : InchComparable;
 			return comparable(paperSize.Width) == comparable(width) && comparable(paperSize.Height) == comparable(height)
 					 && namesComparable;
 		}

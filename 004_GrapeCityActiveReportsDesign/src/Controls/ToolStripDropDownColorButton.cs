@@ -5,6 +5,7 @@ using System.Drawing.Design;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Viewer.Win;
+using ColorEditorBase = GrapeCity.ActiveReports.Design.Win.Internal.IColorEditorProvider;
 
 namespace GrapeCity.ActiveReports.Design.Controls
 {
