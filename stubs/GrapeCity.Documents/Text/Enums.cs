@@ -2,7 +2,7 @@
 // values the report library names.
 namespace GrapeCity.Documents.Text
 {
-    public enum FontFallbackScope { FontCollection, Considerable, GlobalFonts, Local, SVG, FontCollectionOnly, CurrentAndFallbackFonts, None, Default, Limited, OnlyLoadedFallback, All, Document, First, Global, CurrentOnly, AllText, SystemDefined, TextLayout = FontCollection, Off = None }
+    public enum FontFallbackScope { FontCollection, Considerable, GlobalFonts, Local, SVG, FontCollectionOnly, CurrentAndFallbackFonts, None, Default, Limited, OnlyLoadedFallback, All, Document, First, Global, CurrentOnly, AllText, SystemDefined, CurrentAndScopes, TextLayout = FontCollection, Off = None }
     public enum TextAlignment { Leading, Trailing, Center, Justified, Distributed }
     public enum ParagraphAlignment { Near, Far, Center, Justified, Distributed }
     public enum WrapMode { NoWrap, CharWrap, WordWrap }

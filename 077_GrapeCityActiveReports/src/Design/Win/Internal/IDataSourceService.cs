@@ -1,4 +1,5 @@
 #nullable disable
+global using NestedSchemaField = GrapeCity.ActiveReports.Design.Win.Internal.ISchemaFieldsSource;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;

@@ -1,3 +1,4 @@
+global using DataSourceSchemaProvider = GrapeCity.ActiveReports.Design.Win.Internal.SchemaProvider;
 using System.Collections.Generic;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Configuration;
