@@ -79,7 +79,7 @@ namespace GrapeCity.ActiveReports.Design
                     ShutdownThread();
 
                     // release shared data
-                    _currentAsyncTask.Dispose();
+                    ((IDisposable)_currentAsyncTask).Dispose();
                     _currentAsyncTask = null;
                 }
 

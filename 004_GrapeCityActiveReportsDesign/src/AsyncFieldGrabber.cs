@@ -94,7 +94,7 @@ namespace GrapeCity.ActiveReports.Design
 					ShutdownThread();
 
 					// release shared data
-					_currentAsyncFieldInfo.Dispose();
+					((IDisposable)_currentAsyncFieldInfo).Dispose();
 					_currentAsyncFieldInfo = null;
 				}
 

@@ -32,6 +32,7 @@ using GrapeCity.Viewer.Common.Model;
 namespace GrapeCity.ActiveReports.Design
 {
     using CommandStateService = GrapeCity.ActiveReports.Design.Win.Internal.ICommandStateNotifier;
+  using DefaultToolboxService = GrapeCity.ActiveReports.Design.Win.Internal.EudToolboxService;
   using DesignerSettings2 = GrapeCity.ActiveReports.Design.Win.Internal.IDesignSurfaceOptions;
   using DesignerHostService = GrapeCity.ActiveReports.Design.Win.Internal.IColorEditorProvider;
   using DefaultDesignerHostService = GrapeCity.ActiveReports.Design.Win.Internal.ColorEditorHolder;
@@ -201,6 +202,11 @@ namespace GrapeCity.ActiveReports.Design
     }
 
     internal IReportTypeProvider ReportTypesConfigurator => _reportTypesConfigurator;
+
+    /// <summary>
+    /// The designer's own service container, which every host it creates is parented on.
+    /// </summary>
+    internal ServiceContainer HostingServiceContainer => _hostingServiceContainer;
 
     /// <summary>
     /// This constructor sets only the field defaults and the license. InitializeComponent and the

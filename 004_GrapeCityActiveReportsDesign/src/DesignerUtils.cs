@@ -29,12 +29,12 @@ namespace GrapeCity.ActiveReports.Design
 
         public static System.Collections.IEnumerable GetAvailableFontNames()
         {
-            return ml.NameList;
+            return FontCatalog.NameList;
         }
 
         public static System.Collections.IEnumerable GetAvailableFontSizes()
         {
-            return ml.SizeList;
+            return FontCatalog.SizeList;
         }
 
         /// <summary>

@@ -288,7 +288,7 @@ namespace GrapeCity.ActiveReports.Design
 		{
 			_visible = _dataGrid.Visible;
 			// Section reports get no layer selection sync here.
-			if (_report == null || _designer == null || _designer.ReportType == ReportType.Section)
+			if (_report == null || _designer == null || _designer.ReportType == DesignerReportType.Section)
 				return;
 			SelectActiveLayer();
 			// At design time the grid still highlights the active layer, but the designer

@@ -3,12 +3,12 @@ using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder;
 using GrapeCity.ActiveReports.PageReportModel;namespace GrapeCity.ActiveReports.Design.Win.Internal{
 /// <summary>
-/// Types are compared exactly, so a subclass of Tablix, Chart or Table is rejected and throws. Note
-/// that Table maps to List, not Table.
+/// Types are compared exactly, so a subclass of Tablix, Chart or Table is rejected and throws. Each
+/// maps to the builder type of its own name.
 /// </summary>
 internal static class ReportItemTypeResolver{internal static DataRegionBuilderType GetReportItemType(ReportItem
 reportItem){if(reportItem==null){throw new ArgumentNullException(nameof(reportItem
 ));}var itemType=reportItem.GetType();if(itemType==typeof(Tablix)){return DataRegionBuilderType
-.Table;}if(itemType==typeof(Chart)){return DataRegionBuilderType.Chart;}if(itemType==typeof(
-Table)){return DataRegionBuilderType.List;}throw new ArgumentOutOfRangeException(nameof
+.Tablix;}if(itemType==typeof(Core.ReportItems.Chart.Definition.Chart)){return DataRegionBuilderType.Chart;}if(itemType==typeof(
+Table)){return DataRegionBuilderType.Table;}throw new ArgumentOutOfRangeException(nameof
 (reportItem));}}}

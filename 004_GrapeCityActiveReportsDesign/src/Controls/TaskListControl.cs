@@ -8,7 +8,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.Utils;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI;
 using GrapeCity.ActiveReports.Viewer.Win;
-using TaskProviderBase = GrapeCity.ActiveReports.Design.DdrDesigner.TaskList.ITaskProvider;
+using TaskProviderBase = GrapeCity.ActiveReports.Design.Win.Internal.ITaskProvider;
 using TaskListItem = GrapeCity.ActiveReports.Design.Win.Internal.ITaskItem;
 using ITaskListProviderService = GrapeCity.ActiveReports.Design.Win.Internal.ITaskListService;
 using CommandGroupIds = GrapeCity.ActiveReports.Design.Win.Internal.UIContexts;

@@ -169,7 +169,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			else
 			{
 				_userMessageProvider.SetMessage(new UserMessage(MessageKind.Error,
-					string.Format(Common.NumericUpDownOutOfRangeMessageFormat, _numericNumberOfColumns.Minimum, _numericNumberOfColumns.Maximum),
+					string.Format(GrapeCity.ActiveReports.Design.Resources.CommonSmartPanel.NumericUpDownOutOfRangeMessageFormat, _numericNumberOfColumns.Minimum, _numericNumberOfColumns.Maximum),
 					this));
 			}
 		}

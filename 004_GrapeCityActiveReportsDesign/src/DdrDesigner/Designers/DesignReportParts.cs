@@ -146,7 +146,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			if(!freeReportItems.Any())
 				throw new InvalidOperationException(GrapeCity.ActiveReports.Design.Resources.CommonResources.CantAddReportPartDueToThereAreNoFreeItems);
 
-			var container = _report.Container as DesignerHost;
+			var container = _report.Container as System.ComponentModel.Design.IDesignerHost;
 
 			// Items are tried in section order. The first one whose designer supports creating a
 			// part, without errors, wins, and the first component from its callback is returned.

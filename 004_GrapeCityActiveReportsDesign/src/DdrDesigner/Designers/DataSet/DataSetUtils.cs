@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
 			if (schemaProvider == null)
 				return;
 
-			List<Field> fields = GetFieldsFromSchema(schemaProvider.GetSchema(dataSource, dataSet, default(DataSourceCredentials))?.Fields);
+			List<Field> fields = GetFieldsFromSchema(schemaProvider.GetSchema(dataSource, dataSet, default)?.Fields);
 			foreach (var field in fields)
 				dataSet.Fields.Add(field);			
 		}
@@ -46,7 +46,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
 			string reason;
 			// A shared data source reference takes precedence over the local provider when it
 			// loads. If loading fails, the local provider value is kept.
-			var sharedDataSource = ReportExplorerTree.LoadSharedDataSource(serviceProvider, dataSource.DataSourceReference, out reason);
+			var sharedDataSource = ReportExplorer2.LoadSharedDataSource(serviceProvider, dataSource.DataSourceReference, out reason);
 			if (sharedDataSource != null)
 				result = sharedDataSource.ConnectionProperties.DataProvider == "CSV";
 			return result;

@@ -4,7 +4,7 @@ using GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 using GrapeCity.ActiveReports.Design.DdrDesigner;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ComponentUpdate;
-using Definition = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
+using Definition = GrapeCity.ActiveReports.PageReportModel.DV;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 {
@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
         {
             // Both template methods resolve the designer host through the report's site, so a
             // report without a site fails here rather than returning.
-            var host = reportDesigner.Report.Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
+            var host = ((IComponent)reportDesigner.Report).Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
             var selectionService = host?.GetService(typeof(ISelectionService)) as ISelectionService;
             if (selectionService == null)
                 return;
@@ -79,7 +79,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
         {
             // Column is returned when there is no selection service or no selected component
             // resolves to a chart designer.
-            var host = reportDesigner.Report.Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
+            var host = ((IComponent)reportDesigner.Report).Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
             var selectionService = host?.GetService(typeof(ISelectionService)) as ISelectionService;
             if (selectionService == null)
                 return DvChartTemplateType.Column;

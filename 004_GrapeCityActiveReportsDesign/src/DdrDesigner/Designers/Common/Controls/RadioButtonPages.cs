@@ -260,7 +260,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.Controls
             protected override void InitalizeLocation()
             {
                 base.InitalizeLocation();
-                var tail = Tail.P3;
+                var tail = Tail.ThirdPoint;
                 // Moving by the negated tail point puts that tail point exactly on the chosen
                 // corner of the affected control.
                 int horizontalTailShift = -tail.X;

@@ -37,7 +37,47 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet.SmartPane
                 return GetSharedDataSourceConnectionProperties(resolver, dataSource.DataSourceReference);
             }
             // Inline connection properties are first prepared through the service provider.
-            return DataSourceExtensions.PrepareConnectionProperties(serviceProvider, dataSource.ConnectionProperties);
+            return PrepareConnectionProperties(serviceProvider, dataSource.ConnectionProperties);
+        }
+
+        /// <summary>
+        /// For expression connect strings, evaluates the expression and, if the result names a
+        /// stored connection string, substitutes that string. The result is a new Default-type
+        /// properties object, and the input is left unchanged.
+        /// </summary>
+        private static ConnectionProperties PrepareConnectionProperties(IServiceProvider serviceProvider, ConnectionProperties connectionProperties)
+        {
+            if (connectionProperties.ConnectStringType == ConnectStringType.Expression)
+            {
+                var expressionEvaluatorService = serviceProvider.FindService<IExpressionEvaluatorService>();
+                // With no evaluator, the raw expression text is used as the name or connection
+                // string.
+                string text = ((expressionEvaluatorService != null) ? expressionEvaluatorService.Evaluate(connectionProperties.ConnectString)?.ToString() : ((string)connectionProperties.ConnectString));
+                var service = serviceProvider.FindService<global::GrapeCity.ActiveReports.Design.ArDesigner.IPackageService>();
+                string connectionString;
+                if (service != null)
+                {
+                    System.Configuration.ConnectionStringSettings connectionStringSettings = (from x in service.GetConnectionStringSettings()
+                        where x.Name.Equals(text)
+                        select x).FirstOrDefault();
+                    // A name with no matching setting is taken as a literal connection string.
+                    connectionString = ((connectionStringSettings == null) ? text : connectionStringSettings.ConnectionString);
+                }
+                else
+                {
+                    connectionString = global::GrapeCity.ActiveReports.ReportsCore.Data.ConnectionStringNames.GetConnectionString(text);
+                }
+                var expressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(connectionString);
+                connectionProperties = new ConnectionProperties
+                {
+                    ConnectString = expressionInfo,
+                    ConnectStringType = ConnectStringType.Default,
+                    DataProvider = connectionProperties.DataProvider,
+                    IntegratedSecurity = connectionProperties.IntegratedSecurity,
+                    Prompt = connectionProperties.Prompt
+                };
+            }
+            return connectionProperties;
         }
 
         internal static ConnectionProperties GetSharedDataSourceConnectionProperties(

@@ -5,6 +5,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	internal sealed partial class GroupActionButton : PictureBox
 	{
+		private System.ComponentModel.IContainer components = null;
+
 		public Color MainColor { get; set; }
 
 		public Color MainHoverColor { get; set; }

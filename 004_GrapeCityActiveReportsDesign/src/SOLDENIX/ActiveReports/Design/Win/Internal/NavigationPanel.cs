@@ -19,8 +19,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             // Label sets the document map entry and Bookmark the bookmark ID; both are edited
             // directly on the report item.
-            var labelEditor = new PropertyEditor(ServiceProvider, Resources.SparklineSmartPanelDocumentMapLabel, Designer.ReportItem, "Label");
-            var bookmarkEditor = new PropertyEditor(ServiceProvider, Resources.SparklineSmartPanelBookmarkIDLabel, Designer.ReportItem, "Bookmark");
+            var labelEditor = new PropertyEditor(ServiceProvider, Design.Resources.Dashboard.Resources.SparklineSmartPanelDocumentMapLabel, Designer.ReportItem, "Label");
+            var bookmarkEditor = new PropertyEditor(ServiceProvider, Design.Resources.Dashboard.Resources.SparklineSmartPanelBookmarkIDLabel, Designer.ReportItem, "Bookmark");
             using (new LayoutSuspender(this, true))
             {
                 Controls.Add(Stack(labelEditor, bookmarkEditor));

@@ -8,6 +8,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// </summary>
 	internal partial struct PenDefinition
 	{
+		private readonly svg.Color _color;
+		private readonly float _width;
+
 		/// <summary>
 		/// Initializes a new instance of the <see cref="PenDefinition"/> struct.
 		/// </summary>
