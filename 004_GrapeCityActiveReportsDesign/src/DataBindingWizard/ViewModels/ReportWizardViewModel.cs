@@ -500,7 +500,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
                     break;
                 case WebApiConnection webApiConnection:
                     Model.ConnectionString = (string)
-                        _expressionBuilder.BuildExpressionValue(webApiConnection.ViewModel.ConnectionString, webApiConnection.HasHeaders ? EncodingParameters.EncodeValues : EncodingParameters.Default);
+                        _expressionBuilder.BuildExpressionValue(webApiConnection.ViewModel.ConnectionString, webApiConnection.HasHeaders ? EncodingParameters.Quotes : EncodingParameters.Default);
                     break;
                 case ISqlConnection sqlViewModel:
                     // A connection taken from configuration stores only its name. A typed one

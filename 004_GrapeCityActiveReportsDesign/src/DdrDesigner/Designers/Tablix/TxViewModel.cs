@@ -715,12 +715,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                 return false;
             }
 
-            if (!Designer.RaiseLayoutChanging(LayoutChangeType.ControlAdd, item.Name, item))
+            if (!Designer.RaiseLayoutChanging(LayoutChangeType.ControlAdd, item.Name, item, null))
             {
                 return false;
             }
 
-            if (!Designer.RaiseLayoutChanging(LayoutChangeType.ControlDelete, cellDesigner.ReportItem.Name))
+            if (!Designer.RaiseLayoutChanging(LayoutChangeType.ControlDelete, cellDesigner.ReportItem.Name, null, null))
             {
                 return false;
             }
@@ -2407,9 +2407,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
         private static void CollectLevelVisibilities(IEnumerable<TablixMember> members, Length[] levelSizes, int start,
             ExpressionInfo[] levelVisibilities)
         {
-            // Each member records its header's Hidden expression at the level where it starts; a
-            // later sibling starting on the same level overwrites it. Children start after the
-            // levels the member's size covers.
+            // Each member with a header records its Hidden expression (the member's visibility in
+            // the page model) at the level where it starts; a later sibling starting on the same
+            // level overwrites it. Children start after the levels the member's size covers.
             foreach (var member in members)
             {
                 // ExtraTotalSize takes precedence over the header size when counting how many
@@ -2419,7 +2419,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 
                 if (start < levelVisibilities.Length)
                 {
-                    levelVisibilities[start] = member.TablixHeader?.Visibility.Hidden;
+                    levelVisibilities[start] = member.TablixHeader == null ? null : member.Visibility?.Hidden;
                 }
 
                 if (member.TablixMembers.Count > 0)
@@ -2607,7 +2607,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                                 RowSpan = 1,
                                 ColSpan = 1,
                                 Member = member,
-                                Area = (isRowHeader ? Areas.RowHeader : Areas.ColHeader)
+                                Area = (isRowHeader ? Areas.RowHierarchy : Areas.ColumnHierarchy)
                             });
                 }
 
@@ -2621,7 +2621,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                     RowSpan = isRowHeader ? hs : size,
                     ColSpan = isRowHeader ? size : hs,
                     Member = member,
-                    Area = (isRowHeader ? Areas.RowHeader : Areas.ColHeader)
+                    Area = (isRowHeader ? Areas.RowHierarchy : Areas.ColumnHierarchy)
                 };
 
             txCell.Contents = staticMember.TablixHeader.CellContents;

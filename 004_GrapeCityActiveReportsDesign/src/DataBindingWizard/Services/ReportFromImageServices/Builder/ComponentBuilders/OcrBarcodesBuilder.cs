@@ -105,13 +105,13 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromIm
                 case BarcodeKind.EAN13:
                     symbology = BarCodeStyle.EAN_13;
                     break;
-                case BarcodeKind.DataBarRSS14:
+                case BarcodeKind.DataBar:
                     symbology = BarCodeStyle.RSS14;
                     break;
                 case BarcodeKind.Code93:
                     symbology = BarCodeStyle.Code_93;
                     break;
-                case BarcodeKind.CodaBar:
+                case BarcodeKind.Codabar:
                     symbology = BarCodeStyle.Codabar;
                     break;
                 case BarcodeKind.DataBarExpanded:
@@ -120,7 +120,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.ReportFromIm
                 case BarcodeKind.MicroQRCode:
                     symbology = BarCodeStyle.MicroQRCode;
                     break;
-                case BarcodeKind.AztecCode:
+                case BarcodeKind.Aztec:
                     symbology = BarCodeStyle.Aztec;
                     break;
                 case BarcodeKind.DataMatrix:

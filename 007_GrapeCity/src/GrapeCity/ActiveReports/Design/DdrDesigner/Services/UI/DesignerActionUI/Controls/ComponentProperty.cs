@@ -89,6 +89,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 		}
 
 		/// <summary>
+		/// For a property descriptor already in hand (a compound value's sub-property), edited on the given component.
+		/// </summary>
+		public static ComponentProperty Create(PropertyDescriptor property, object component)
+		{
+			return new ComponentProperty(property, component, null, null);
+		}
+
+		/// <summary>
 		/// Gets the property descriptor.
 		/// </summary>
 		[Obsolete("Use SetValue or GetValue instead of accessing the property descriptor directly. Alternatively, encapsulate the required property of the PropertyDescriptor on this class.")]
