@@ -233,6 +233,12 @@ namespace GrapeCity.ActiveReports.Design
 		/// <summary>Opens the tablix wizard.</summary>
 		OpenTablixWizard = 112,
 		/// <summary>Opens the data region wizard.</summary>
-		OpenDataRegionWizard = 113
+		OpenDataRegionWizard = 113,
+		/// <summary>Opens the report's query designer.</summary>
+		ReportQueryDesigner = 114,
+		/// <summary>Opens the charts sample.</summary>
+		OpenChartsSample = 115,
+		/// <summary>Opens the gauges sample.</summary>
+		OpenGaugesSample = 116
 	}
 }

@@ -119,6 +119,17 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 		public static readonly CommandID BorderColor = ArCmd(1541);
 
 		/// <summary>
+		/// The section chart control's verbs (data source, clear, load, save as, customize, wizard); their numbers follow
+		/// the insert and format commands, as no command table in the tree gives them.
+		/// </summary>
+		public static readonly CommandID DataSourceChart = ArCmd(1542);
+		public static readonly CommandID ClearChart = ArCmd(1543);
+		public static readonly CommandID LoadChart = ArCmd(1544);
+		public static readonly CommandID SaveASChart = ArCmd(1545);
+		public static readonly CommandID CustomizeChart = ArCmd(1546);
+		public static readonly CommandID WizardChart = ArCmd(1547);
+
+		/// <summary>
 		/// Zoom and font ids from 1792 onward are mostly consecutive, but the numbering skips from
 		/// 1801 to 1808.
 		/// </summary>
@@ -135,6 +146,7 @@ namespace GrapeCity.ActiveReports.Design.ArDesigner.ReportDesigner
 		public static readonly CommandID ZoomActual = ArCmd(1799);
 		public static readonly CommandID ZoomValue = ArCmd(1800);
 		public static readonly CommandID MouseModeSelect = ArCmd(1801);
+		public static readonly CommandID MouseModeMarqueeZoom = ArCmd(1802);
 		public static readonly CommandID MouseModePan = ArCmd(1808);
 		public static readonly CommandID ForeColorDlg = ArCmd(1809);
 		public static readonly CommandID BackColorDlg = ArCmd(1810);
