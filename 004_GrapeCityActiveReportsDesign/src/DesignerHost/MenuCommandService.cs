@@ -664,7 +664,7 @@ namespace GrapeCity.ActiveReports.Design.DesignerHost
 					// The properties command is not added from the command bar entry. It is
 					// rebuilt through AppendPropertiesMenuItem, which removes a trailing separator
 					// first and then adds exactly one separator before the item.
-					if (commandBarItem.CommandId.ID == (int)PkgCmdIDList.cmdidPropSheetOrProperties)
+					if (commandBarItem.CommandId.ID == DdrCommands.Properties.ID)
 					{
 						RemoveLastSeparator(menuItems);
 						AppendPropertiesMenuItem(menuItems);

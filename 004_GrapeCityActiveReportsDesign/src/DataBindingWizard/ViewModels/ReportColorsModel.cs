@@ -124,7 +124,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
 			public StyleValues EvaluateStyle(Style style)
 			{
 				style ??= _defaultStyle;
-				return new StyleValues(ReportEval.MakeEvaluator(RenderingTree.ExpressionContextBuilder.Build(_report, null, new ThemesResourceLocator(_reportColorsProvider), new ReportInformationService(null), null)), style, style.ParentStyle);
+				return new StyleValues(ReportEval.MakeEvaluator(global::GrapeCity.ActiveReports.Rendering.RenderingTree.ExpressionContextBuilder.Build(_report, null, new ThemesResourceLocator(_reportColorsProvider), new ReportInformationService(null), null)), style, style.ParentStyle);
 			}
 
 			/// <summary>

@@ -136,10 +136,12 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Caches
                 return true;
             }
 
-            if (e.Component is DataSetDesigner.DesignFieldDesigner designField)
+            // A field designer names its data set through the report; one the report does not hold
+            // passes the event on.
+            if (e.Component is DataSetDesigner.DesignFieldDesigner { DataSet: { } fieldDataSet })
             {
-                var dataSourceName = designField.DataSet.Query.DataSourceName;
-                GetAIDataRegionsCache(serviceContainer)!.Remove(designField.DataSet.Name, dataSourceName);
+                var dataSourceName = fieldDataSet.Query.DataSourceName;
+                GetAIDataRegionsCache(serviceContainer)!.Remove(fieldDataSet.Name, dataSourceName);
                 return true;
             }
 

@@ -202,6 +202,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             ReportsUICommandsGroup, 0x208);
         internal static readonly CommandID MouseModePan = new CommandID(
             ReportsUICommandsGroup, 0x209);
+        internal static readonly CommandID MouseModeMarqueeZoom = new CommandID(
+            ReportsUICommandsGroup, 0x20A);
         /// <summary>
         /// Properties comes from the standard menu group rather than the designer's own group, so
         /// it shares its identity with the environment's built-in command of the same GUID and id.

@@ -70,6 +70,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
         this.ListChanged += new ListChangedEventHandler(this.OnListChanged);
       }
 
+      public IDataSet DataSet => this._dataSet;
+
       public override bool CanRemove(object item)
       {
         // A field that some nested data set names as its parent field cannot be removed, whatever
@@ -198,6 +200,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
       }
 
       public DataSetDesigner.DesignField Component { get; private set; }
+
+      /// <summary>
+      /// The report's data set that owns this field (by reference), or null without a PageReport service.
+      /// </summary>
+      public IDataSet DataSet => (this.Site?.GetService(typeof (PageReport)) as PageReport)?.Report?.DataSets.FirstOrDefault<IDataSet>((Func<IDataSet, bool>) (dataSet => dataSet.Fields.Any<Field>((Func<Field, bool>) (@field => (object) @field == this.Component.ActualField))));
 
       public bool UsedInNestedDataSets
       {
@@ -626,7 +633,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet
       }
     }
 
-    private class DesignerImpl : 
+    internal class DesignerImpl : 
       ItemDesignerBase,
       IDataSet,
       IReportComponent,

@@ -71,7 +71,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.DataRegion
 
             // The cast assumes every grid cell has a TextBoxDesigner. Any other designer type
             // throws InvalidCastException.
-            foreach (var cell in ((IGridUIAdapter)visualItem).Cells.Select(x => (TextBoxDesigner)x.Designer))
+            foreach (var cell in ((Win.Internal.IGridDesigner)visualItem).Cells.Select(x => (TextBoxDesigner)x.Designer))
             {
                 graphics.FillRectangle(cell.BackgroundBrush, cell.Bounds);
                 cell.ControlGlyph.Paint(new PaintEventArgs(graphics, cell.Bounds));
