@@ -794,7 +794,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
             }
 
             var site = Designer.Component.Site;
-            var result = new ReportItemWizard(new ReportItemWizardContext(type, Designer.BehaviorService, site)).GetReportItemUsingWizard(host,
+            var result = new DataBindingWizard.Services.Builders.ReportItemWizardHelper(new DataBindingWizard.Services.Builders.ItemInfoContextProviders.DefaultItemInfoContextProvider(type, Designer.BehaviorService, site)).GetReportItemUsingWizard(host,
                 host.GetService(typeof(IARDesignerService)) as IARDesignerService);
 
             // Cancelled
