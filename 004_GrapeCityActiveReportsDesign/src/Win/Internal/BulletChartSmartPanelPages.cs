@@ -163,7 +163,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			using (new SuspendLayoutTransaction(this, true))
 			{
-				Controls.Add(Stack(new ReportItemVisibilityEditor(ServiceProvider, Designer.ReportItem)));
+				Controls.Add(Stack(new VisibilityEditor2(ServiceProvider, Designer.ReportItem)));
 			}
 		}
 	}
@@ -201,7 +201,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			#region Controls
 			private BoundPropertyEditor _labelsVisibilityEditor;
 			private BoundPropertyEditor _labelFormatEditor;
-			private FontPropertyEditor _labelFontEditor;
+			private TextStyleEditor _labelFontEditor;
 			#endregion
 
 			public LabelsEditorPanel(IServiceProvider serviceProvider, BulletChartDesigner designer)
@@ -227,8 +227,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					_labelFormatEditor.Margin = LayoutHelpers.UpdateMarginByIndent(Padding.Empty, _labelFormatEditor.ControlInfo, 1);
 					Controls.Add(_labelFormatEditor);
 
-					CustomProperty labelStylePropertyGroup = _designer.DesignerCustomProperties["LabelStyle"];
-					_labelFontEditor = new FontPropertyEditor(_serviceProvider, _designer.ReportItem, labelStylePropertyGroup);
+					var labelStylePropertyGroup = _designer.DesignerCustomProperties["LabelStyle"];
+					_labelFontEditor = new TextStyleEditor(_serviceProvider, _designer.ReportItem, labelStylePropertyGroup);
 					_labelFontEditor.Margin = LayoutHelpers.UpdateMarginByIndent(Padding.Empty, _serviceProvider, 1);
 					Controls.Add(_labelFontEditor);
 				}

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Chart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.Viewer.Common.Model;
@@ -13,7 +14,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public bool IsCategoriesAvailable { get; }
 		public bool IsSeriesAvailable { get; }
 		public List<ISchemaField> Fields { get; }
-		public ChartCategoryViewModel CategoriesViewModel { get; }
+		public ChartDataGroupingsCategoriesViewModel CategoriesViewModel { get; }
 		public ChartSeriesViewModel SeriesViewModel { get; }
 
 		public string Caption
@@ -32,7 +33,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			IsCategoriesAvailable = CheckCategoriesAvailable(plotType);
 			IsSeriesAvailable = CheckSeriesAvailable(plotType);
 
-			CategoriesViewModel = new ChartCategoryViewModel(fields, plotType, selectedValueFields);
+			CategoriesViewModel = new ChartDataGroupingsCategoriesViewModel(fields, plotType, selectedValueFields);
 			SeriesViewModel = new ChartSeriesViewModel(fields, plotType);
 		}
 

@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             using(new LayoutSuspender(this, true))
                 this.Controls.Add(Stack(new Control[]
                 {
-                    new VisibilityPanel2(ServiceProvider, this.Designer.ReportItem)
+                    new VisibilityEditor2(ServiceProvider, this.Designer.ReportItem)
                 }));
         }
     }

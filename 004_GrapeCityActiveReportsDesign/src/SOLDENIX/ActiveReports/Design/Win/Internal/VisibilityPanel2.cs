@@ -5,13 +5,13 @@ using System.Windows.Forms;
 
 using GrapeCity.Enterprise.Data.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
-using GrapeCity.ActiveReports.Design.Resources.Dashboard;
+using DashboardResources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-    internal sealed partial class VisibilityEditor2 : DesignerPanelBase
+    internal sealed partial class VisibilityEditor2 : StackPanel
     {
         private sealed partial class VisibilityWrapper
         {
@@ -117,7 +117,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
         }
 
-        private sealed partial class VisibilityOptionsPanel : DesignerPanelBase
+        private sealed partial class VisibilityOptionsPanel : StackPanel
         {
             /// <summary>
             /// Both arguments are required; null throws before any control is built.
@@ -138,27 +138,27 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 using (new LayoutSuspender(this))
                 {
                     visibilityLabel = new LabelEx(_serviceProvider);
-                    visibilityLabel.Text = Resources.InitialVisibilityCaption;
+                    visibilityLabel.Text = DashboardResources.InitialVisibilityCaption;
                     this.Controls.Add(visibilityLabel);
 
                     btnVisible = new RadioButtonEx(_serviceProvider);
-                    btnVisible.Margin = Padding.Empty.UpdateMarginByIndent(btnVisible.ControlInfo, 1);
+                    btnVisible.Margin = LayoutHelpers.UpdateMarginByIndent(Padding.Empty, btnVisible.ControlInfo, 1);
                     btnVisible.Dock = DockStyle.Top;
-                    btnVisible.Text = Resources.InitialVisibilityVisibleLabel;
+                    btnVisible.Text = DashboardResources.InitialVisibilityVisibleLabel;
                     btnVisible.CheckedChanged += new EventHandler(btnVisible_CheckedChanged);
                     this.Controls.Add(btnVisible);
 
                     btnHidden = new RadioButtonEx(_serviceProvider);
-                    btnHidden.Margin = Padding.Empty.UpdateMarginByIndent(btnHidden.ControlInfo, 1);
+                    btnHidden.Margin = LayoutHelpers.UpdateMarginByIndent(Padding.Empty, btnHidden.ControlInfo, 1);
                     btnHidden.Dock = DockStyle.Top;
-                    btnHidden.Text = Resources.InitialVisibilityHiddenLabel;
+                    btnHidden.Text = DashboardResources.InitialVisibilityHiddenLabel;
                     btnHidden.CheckedChanged += new EventHandler(btnHidden_CheckedChanged);
                     this.Controls.Add(btnHidden);
 
                     btnExpression = new RadioButtonEx(_serviceProvider);
-                    btnExpression.Margin = Padding.Empty.UpdateMarginByIndent(btnExpression.ControlInfo, 1);
+                    btnExpression.Margin = LayoutHelpers.UpdateMarginByIndent(Padding.Empty, btnExpression.ControlInfo, 1);
                     btnExpression.Dock = DockStyle.Top;
-                    btnExpression.Text = Resources.InitialVisibilityExpressionLabel;
+                    btnExpression.Text = DashboardResources.InitialVisibilityExpressionLabel;
                     btnExpression.CheckedChanged += new EventHandler(btnExpression_CheckedChanged);
                     this.Controls.Add(btnExpression);
 

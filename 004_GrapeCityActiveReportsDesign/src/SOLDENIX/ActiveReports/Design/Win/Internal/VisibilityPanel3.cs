@@ -16,9 +16,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			using (new LayoutSuspender(this, true))
 			{
-				// The only child is a VisibilityPanel2 bound to the report item.
+				// The only child is a VisibilityEditor2 bound to the report item.
 				Controls.Add(Stack(
-					new VisibilityPanel2(ServiceProvider, Designer.ReportItem) // Visibility
+					new VisibilityEditor2(ServiceProvider, Designer.ReportItem) // Visibility
 					));
 			}
 		}
