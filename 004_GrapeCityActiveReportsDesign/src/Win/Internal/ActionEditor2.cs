@@ -45,7 +45,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				throw new Exception("Invalid current component.");
 			}
 
-			propertyProvider.ExecuteCommand(ReportCommands.Edit, (IComponent)currentComponent.Parent, changedIndices, out changedProperties);
+			propertyProvider.ExecuteCommand(ReportDesignerCommands.Edit, (IComponent)currentComponent.Parent, changedIndices, out changedProperties);
 			// The edit runs through the command, so the result is read back from the report item;
 			// other instances keep the old value.
 			if (!(context.Instance is ReportItem reportItem))

@@ -53,7 +53,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			panel.Controls.Add(_mainPanel, 0, 0);
 
 			// Add CancelButton.
-			_cancelButton = DesignControlFactory.Button(Common.CancelButtonCaption);
+			_cancelButton = DesignControlFactory.Button(Resources.SmartPanels.Common.CancelButtonCaption);
 			_cancelButton.Dock = DockStyle.Right;
 			_cancelButton.DialogResult = DialogResult.Cancel;
 			CancelButton = _cancelButton;

@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             var column = AggregationExpressionBuilder2.CreateAggregationExpression(aggregate, sourceFieldName, "");
             var oneFullExpr = "=" + column;
 
-            if (displayType == DisplayType.RawData)
+            if (displayType == DisplayType.Default)
             {
                 return oneFullExpr;
             }

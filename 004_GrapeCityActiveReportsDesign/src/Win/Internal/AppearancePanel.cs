@@ -156,11 +156,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					line.Margin = LayoutHelpers.UpdateMarginByIndent(Padding.Empty, this._serviceProvider, 1);
 					this.Controls.Add(line);
 
-					var lineColorEditor = new BoundPropertyEditor(this._serviceProvider, Res.LineStyleColorLabel, PropertyBinding2.Create(colorProp, this._designer.ReportItem));
+					var lineColorEditor = new BoundPropertyEditor(this._serviceProvider, Res.LineStyleColorLabel, BindingFactory.Create(colorProp, this._designer.ReportItem));
 					lineColorEditor.Margin = new Padding(0, 0, 3, 0);
 					line.Controls.Add(lineColorEditor);
 
-					var lineWidthEditor = new BoundPropertyEditor(this._serviceProvider, Res.LineStyleWidthLabel, PropertyBinding2.Create(widthProp, this._designer.ReportItem));
+					var lineWidthEditor = new BoundPropertyEditor(this._serviceProvider, Res.LineStyleWidthLabel, BindingFactory.Create(widthProp, this._designer.ReportItem));
 					lineWidthEditor.Margin = new Padding(3, 0, 0, 0);
 					line.Controls.Add(lineWidthEditor);
 				}
@@ -210,11 +210,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					line.Margin = LayoutHelpers.UpdateMarginByIndent(Padding.Empty, this._serviceProvider, 1);
 					this.Controls.Add(line);
 
-					var lineColorEditor = new BoundPropertyEditor(this._serviceProvider, Res.LineStyleColorLabel, PropertyBinding2.Create(colorProp, this._designer.ReportItem));
+					var lineColorEditor = new BoundPropertyEditor(this._serviceProvider, Res.LineStyleColorLabel, BindingFactory.Create(colorProp, this._designer.ReportItem));
 					lineColorEditor.Margin = new Padding(0, 0, 3, 0);
 					line.Controls.Add(lineColorEditor);
 
-					var lineWidthEditor = new BoundPropertyEditor(this._serviceProvider, Res.LineStyleWidthLabel, PropertyBinding2.Create(widthProp, this._designer.ReportItem));
+					var lineWidthEditor = new BoundPropertyEditor(this._serviceProvider, Res.LineStyleWidthLabel, BindingFactory.Create(widthProp, this._designer.ReportItem));
 					lineWidthEditor.Margin = new Padding(3, 0, 0, 0);
 					line.Controls.Add(lineWidthEditor);
 

@@ -18,6 +18,9 @@ using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
+using Axis = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Axis;
+using AxisType = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.AxisType;
+using ChartRenderer = GrapeCity.ActiveReports.Rendering.Components.DV.ChartRenderer;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
@@ -47,20 +50,20 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     });
                     chart.PlotArea.Axes.Add(new Axis()
                     {
-                        Type = AxisType.Category,
+                        Type = AxisType.X,
                         Plots = new Collection<string>() { "plot1" }
                     });
                     chart.PlotArea.Axes.Add(new Axis()
                     {
-                        Type = AxisType.Value,
+                        Type = AxisType.Y,
                         Plots = new Collection<string>() { "plot1" }
                     });
 
                     // ApplyTemplate gets the single plot plus the category and value axes picked
                     // by type, so the two Axes.Add calls above must stay with one axis of each
                     // type.
-                    TemplateManager.ApplyTemplate(chart, chart.Plots.FirstOrDefault(), chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.Category),
-                        chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.Value), DvChartTemplateType.Column);
+                    TemplateManager.ApplyTemplate(chart, chart.Plots.FirstOrDefault(), chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.X),
+                        chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.Y), DvChartTemplateType.Column);
 
                     // Size in pixels for a 300x300 bitmap; it is converted to twips below before
                     // rendering.
@@ -78,7 +81,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                             {
                                 LineBreaking = configurationManager.GetLineBreaking(),
                                 FontHinting = configurationManager.IsTrueTypeFontHinting() ?
-                                    Drawing.Gdi.FontHinting.TrueType : Drawing.Gdi.FontHinting.Display,
+                                    Drawing.Gdi.FontHinting.TrueType : Drawing.Gdi.FontHinting.Default,
                             });
                             // Twips per pixel. At 96 DPI this is 1440 / 96 = 15, so the 300 px
                             // width becomes 4500 twips.

@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             var site = _dragDropInfo.ContainerGlyph.Component.Site;
             var conversionService = DesignerUtilities.GetService<ConversionService>(site, "Unable to retrieve the ConversionService instance.");
-            var constraintsService = DesignerUtilities.GetService<BehaviorServiceBase>(site, "Unable to retrieve the IDesignSurfaceConstraintsService instance.");
+            var constraintsService = DesignerUtilities.GetService<DdrDesigner.Services.Behavior.SizeMove.IDesignSurfaceConstraintsService>(site, "Unable to retrieve the IDesignSurfaceConstraintsService instance.");
 
             var constrainedDelta = constraintsService.ConstrainedDelta;
             var displaySize = conversionService.ToDisplaySize(constrainedDelta);
@@ -159,7 +159,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // The method name goes into CrossAggregate as a quoted string, and the field goes in
             // without a leading "=".
             return
-                $"CrossAggregate({AggregationExpressionBuilder2.CreateDefaultExpression(sourceFieldName, addExpressionStartValue: false)}, \"{aggregationMethodName}\", \"{columnGroupName}\", \"{rowGroupName}\")";
+                $"CrossAggregate({AggregationExpressionBuilder2.CreateDefaultExpression(sourceFieldName, hasEqualSign: false)}, \"{aggregationMethodName}\", \"{columnGroupName}\", \"{rowGroupName}\")";
         }
 
         private static string CreateCrossAggregationExpression(
@@ -178,7 +178,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             switch (displayType)
             {
-                case ViewModels.Grouping.TablixValues.TypeMappers.DisplayType.Value:
+                case ViewModels.Grouping.TablixValues.TypeMappers.DisplayType.Default:
                     return $"={mainExpression}";
                 case ViewModels.Grouping.TablixValues.TypeMappers.DisplayType.RowTotal:
                 case ViewModels.Grouping.TablixValues.TypeMappers.DisplayType.ColumnTotal:

@@ -76,7 +76,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			// Detaches both handlers when the bindings are cleared, so the view model's list no
 			// longer reaches this control.
-			AddBindings(new DisposableAction<object>(_ =>
+			AddBindings(new GrapeCity.Viewer.Common.Implementation.DisposeAction<object>(_ =>
 			{
 				_viewModel.Items.ListChanged -= OnListChanged;
 				_itemsList.SelectedIndexChanged -= OnSelectedIndexChanged;

@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			return new GroupDefinition
 			{
 				SourceFieldName = type.SourceFieldName,
-				FormatType = FieldTypeHelper.IsDateFieldType(type.SourceFieldType) ? FormatType.Date : FormatType.Auto,
+				FormatType = FieldTypeHelper.IsDateFieldType(type.SourceFieldType) ? FormatType.Date : FormatType.General,
 				SortingItem = type.SortingItem,
 				DisplayTotalBeforeGroup = type.DisplayTotalRowFirst,
 				IncludeTotal = type.IncludeTotalRow,

@@ -48,6 +48,11 @@ public static class GraphicsCanvasFactory
 		/// <see cref="IImageConverterService"/> is used to convert <see cref="EmfScript.EmfScriptDocument"/> images, it can be null if <see cref="IDrawingCanvas"/> is not used with emf scripts.
 		/// </summary>
 		public IImageConverterService ImageConverterService;
+
+		/// <summary>
+		/// How text is hinted; <see cref="Gdi.FontHinting.Default"/> keeps anti-aliased grid-fitted text.
+		/// </summary>
+		public FontHinting FontHinting;
 	}
 
 	/// <summary>
@@ -81,7 +86,7 @@ public static class GraphicsCanvasFactory
 		var graphicsUnit = settings.GraphicsUnit;
 		// These hints are set on the caller's graphics before the canvas is built, so they stay in
 		// effect on that object after the canvas is gone.
-		graphics.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
+		graphics.TextRenderingHint = settings.FontHinting == FontHinting.TrueType ? System.Drawing.Text.TextRenderingHint.ClearTypeGridFit : System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
 		graphics.InterpolationMode = System.Drawing.Drawing2D.InterpolationMode.Bicubic;
 		// Unit and scale are changed only when a unit is given and differs from the current one;
 		// passing null keeps the caller's PageUnit and PageScale untouched.
