@@ -67,7 +67,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			_glyph = glyph;
 			// Dragging in from outside may find no parent designer, so the host surface stands in
 			// as the area to check against.
-			_parentDesigner = GetParentDesigner(glyph) ?? _hostSurface;
+			_parentDesigner = (Control)GetParentDesigner(glyph) ?? _hostSurface;
 		}
 
 		public override void OnDragDrop(Behavior.Glyph glyph, DragEventArgs eventArgs)

@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// to the surface for the life of this device.
         /// </summary>
         public BarcodeDrawingDevice(Graphics graphics, Barcode barcode, RectangleF bounds)
-            : base(barcode.Rotation, RectangleFromTwipsToPixels(bounds, graphics))
+            : base((Direction)barcode.Rotation, RectangleFromTwipsToPixels(bounds, graphics))
         {
             _graphics = graphics;
             _font = barcode.Font;
@@ -99,24 +99,24 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
                 var format = new StringFormatEx
                 {
-                    Alignment = _format.Alignment,
-                    LineAlignment = _format.LineAlignment,
-                    Trimming = _format.Trimming
+                    Alignment = (StringAlignmentEx)_format.Alignment,
+                    LineAlignment = (StringLineAlignmentEx)_format.LineAlignment,
+                    Trimming = (StringTrimmingEx)_format.Trimming
                 };
                 using (var brush = canvas.CreateSolidBrush(_fillBrush.Color))
                 {
                     // Strikeout and underline are carried as decorations, while italic and bold
                     // map to style and weight.
                     var fontDecoration = FontDecoration.None;
-                    if ((_font.Style & System.Drawing.FontStyle.Strikeout) != 0)
-                        fontDecoration |= FontDecoration.Strikeout;
-                    if ((_font.Style & System.Drawing.FontStyle.Underline) != 0)
+                    if ((_font.Style & GrapeCity.ActiveReports.Document.Drawing.FontStyle.Strikeout) != 0)
+                        fontDecoration |= FontDecoration.Linethrough;
+                    if ((_font.Style & GrapeCity.ActiveReports.Document.Drawing.FontStyle.Underline) != 0)
                         fontDecoration |= FontDecoration.Underline;
                     var info = new GrapeCity.ActiveReports.Drawing.FontInfo(
                         string.IsNullOrEmpty(_font.OriginalFontName) ? _font.Name : _font.OriginalFontName,
                         _font.SizeInPoints,
-                        (_font.Style & System.Drawing.FontStyle.Italic) != 0 ? Drawing.FontStyle.Italic : Drawing.FontStyle.Normal,
-                        (_font.Style & System.Drawing.FontStyle.Bold) != 0 ? Drawing.FontWeight.Bold : Drawing.FontWeight.Normal,
+                        (_font.Style & GrapeCity.ActiveReports.Document.Drawing.FontStyle.Italic) != 0 ? Drawing.FontStyle.Italic : Drawing.FontStyle.Normal,
+                        (_font.Style & GrapeCity.ActiveReports.Document.Drawing.FontStyle.Bold) != 0 ? Drawing.FontWeight.Bold : Drawing.FontWeight.Normal,
                         fontDecoration);
 
                     canvas.DrawString(text, info, brush, bounds, format);
@@ -191,7 +191,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // Resets page scale and unit so the pixel coordinates computed here map directly
                 // to device units.
                 _g.PageScale = 1f;
-                _g.PageUnit = GraphicsUnit.Display;
+                _g.PageUnit = System.Drawing.GraphicsUnit.Display;
 
                 // The transform is multiplied onto whatever transform the surface already has, not
                 // put in its place.

@@ -9,6 +9,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
   internal partial class BindingPanel : ContainerControl
   {
+    protected List<IDisposable> Bindings;
+    protected readonly ControlFactory Ui;
+
     /// <summary>
     /// Runs once per type, before any panel is created, so the resource classes are set up before
     /// controls read their captions.

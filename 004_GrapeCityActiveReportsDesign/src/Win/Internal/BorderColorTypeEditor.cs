@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// class BorderColorTypeEditor.
 	/// </summary>
 	/// <seealso cref="System.Drawing.Design.UITypeEditor" />
-	internal sealed class BorderColorTypeEditor : ColorPickerTypeEditor
+	internal sealed class BorderColorTypeEditor : ColorTypeEditor2
 	{
 		/// <summary>
 		/// Transforms the value in the editor.

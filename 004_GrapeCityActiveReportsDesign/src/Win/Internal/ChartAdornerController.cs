@@ -156,7 +156,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 new TypeInfo(CommonResources.ChartSelectorBar, CommonResources.BarChartSelector, RdlChartType.Bar, RdlChartSubtype.Plain),
                 new TypeInfo(CommonResources.ChartSelectorColumn, CommonResources.ColumnChartSelector, RdlChartType.Column, RdlChartSubtype.Plain),
-                new TypeInfo(CommonResources.ChartSelectorScatter, CommonResources.ScatterChartSelector, RdlChartType.Point, RdlChartSubtype.Plain),
+                new TypeInfo(CommonResources.ChartSelectorScatter, CommonResources.ScatterChartSelector, RdlChartType.Scatter, RdlChartSubtype.Plain),
                 new TypeInfo(CommonResources.ChartSelectorLine, CommonResources.LineChartSelector, RdlChartType.Line, RdlChartSubtype.Plain),
                 new TypeInfo(CommonResources.ChartSelectorDotPlot, CommonResources.DotPlotChartSelector, RdlChartType.DotPlot, RdlChartSubtype.Plain)
             });

@@ -18,8 +18,9 @@ using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
-using Axis = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Axis;
-using AxisType = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.AxisType;
+using Axis = GrapeCity.ActiveReports.PageReportModel.DV.Axis;
+using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+using Plot = GrapeCity.ActiveReports.PageReportModel.DV.Plot;
 using ChartRenderer = GrapeCity.ActiveReports.Rendering.Components.DV.ChartRenderer;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
@@ -38,7 +39,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 try
                 {
-                    var chart = new GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart
+                    var chart = new GrapeCity.ActiveReports.PageReportModel.DV.Chart
                     {
                         Name = "Chart",
                         Width = "3in",

@@ -62,7 +62,7 @@ internal sealed class ChartRenderComponent : IChart, IDataRegion, IOverflowItem,
 			{
 				dataElementOutput = PageReportModel.DataElementOutput.Output;
 			}
-			return dataElementOutput.ConvertRdlDataElementOutput(ChartDefinition);
+			return RenderTools.ConvertRdlDataElementOutput(dataElementOutput, ChartDefinition);
 		}
 	}
 
@@ -109,7 +109,7 @@ internal sealed class ChartRenderComponent : IChart, IDataRegion, IOverflowItem,
 
 	public string StyleName => (string)ChartDefinition.Style.StyleName;
 
-	public TargetDeviceKind TargetDevice => ChartDefinition.GetTargetDevice();
+	public TargetDeviceKind TargetDevice => RomUtils.GetTargetDevice(ChartDefinition);
 
 	public bool KeepTogether => ChartDefinition.KeepTogether;
 
@@ -131,11 +131,11 @@ internal sealed class ChartRenderComponent : IChart, IDataRegion, IOverflowItem,
 
 	public string OverflowName => ChartDefinition.OverflowName;
 
-	ChartType IChart.Type => ChartDefinition.Type;
+	ChartType IChart.Type => (ChartType)ChartDefinition.Type;
 
-	ChartSubtype IChart.Subtype => ChartDefinition.Subtype;
+	ChartSubtype IChart.Subtype => (ChartSubtype)ChartDefinition.Subtype;
 
-	IPalette IChart.Palette => _palette ?? (_palette = new Palette(ChartDefinition.ChartPalette.CreateColorPalette(ChartDefinition.ChartCustomPaletteColors, null, ExpressionEvaluator)));
+	IPalette IChart.Palette => _palette ?? (_palette = new Palette(ChartPaletteHelper.CreateColorPalette(ChartDefinition.ChartPalette, ChartDefinition.ChartCustomPaletteColors, null, ExpressionEvaluator)));
 
 	ITitle IChart.Title => _title ?? (_title = new TitleImpl(this, ChartDefinition.Title, ExpressionEvaluator, _styleEvaluatorFactory));
 

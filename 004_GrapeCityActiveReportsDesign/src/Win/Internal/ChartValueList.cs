@@ -59,14 +59,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             _allFields = allFields;
             _plotType = plotType;
             InitializeValues(plotType);
-            // Adding, editing and deleting are turned off when the chart type fixed its slots in
+            // Adding, removing and moving are turned off when the chart type fixed its slots in
             // InitializeValues, or when either field array is null or empty, because a new value
             // would have no source field to point at.
             var editorAction = _readOnlyCollection || dataSetFields == null || dataSetFields.Length == 0 || (allFields == null || !allFields.Any())
 				  ? DataBindingWizard.ViewModels.CollectionEditorAction.None
-                : DataBindingWizard.ViewModels.CollectionEditorAction.Edit
-                    | DataBindingWizard.ViewModels.CollectionEditorAction.Add
-                    | DataBindingWizard.ViewModels.CollectionEditorAction.Delete;
+                : DataBindingWizard.ViewModels.CollectionEditorAction.All;
             Values = new ItemListModel<T>(editorAction, _values);
             // The list calls CreateValue each time the user adds a value, so new items pick their
             // default fields the same way as the initial ones.
@@ -294,7 +292,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 }
 
                 validationResult = validator.Validate();
-                if (validationResult.ErrorCode != EError.NoError)
+                if (validationResult.ErrorCode != global::GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.ValidationErrorCode.None)
                 {
                     IsValid = false;
                     // Assigning only when the item changes avoids raising a selection change for

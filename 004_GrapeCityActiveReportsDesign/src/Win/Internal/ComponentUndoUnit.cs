@@ -83,7 +83,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			_selectionService = (((System.ComponentModel.Component)reportComponent).Site.GetService(typeof(ICoreSelectionTrackService)) as ICoreSelectionTrackService);
 			// Component-instance items keep the live object for restoring; all others are kept as
 			// a UTF-8 serialized snapshot taken now.
-			if (reportComponentDesigner is ComponentInstanceDesigner)
+			if (reportComponentDesigner is DirectReferenceDesigner)
 			{
 				_componentInstance = reportComponent;
 				return;

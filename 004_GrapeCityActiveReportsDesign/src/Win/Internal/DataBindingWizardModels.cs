@@ -376,7 +376,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				// also sets SelectedDataSource. If no SQL Server provider is present, nothing is
 				// selected initially.
 				button.Listen(m => m.Selected, () => SelectedDataSource = button.DataSource);
-				if (button.DataSource.Type == DataproviderType.Microsoft_SqlServer)
+				if (button.DataSource.Type == DataBindingWizard.DataSources.MSSQLServer)
 				{
 					button.Selected = true;
 				}

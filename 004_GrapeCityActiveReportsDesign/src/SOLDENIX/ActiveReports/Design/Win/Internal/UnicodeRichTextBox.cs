@@ -1,6 +1,6 @@
 using System.Windows.Forms;
 using System.Text;
-using u = GrapeCity.ActiveReports.Design.Win.Internal.NativeMethods2;
+using u = GrapeCity.ActiveReports.Design.NativeMethods3;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
