@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Chart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.Viewer.Common.Model;
@@ -14,7 +13,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public bool IsCategoriesAvailable { get; }
 		public bool IsSeriesAvailable { get; }
 		public List<ISchemaField> Fields { get; }
-		public ChartDataGroupingsCategoriesViewModel CategoriesViewModel { get; }
+		public CategoriesViewModel CategoriesViewModel { get; }
 		public ChartSeriesViewModel SeriesViewModel { get; }
 
 		public string Caption
@@ -33,7 +32,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			IsCategoriesAvailable = CheckCategoriesAvailable(plotType);
 			IsSeriesAvailable = CheckSeriesAvailable(plotType);
 
-			CategoriesViewModel = new ChartDataGroupingsCategoriesViewModel(fields, plotType, selectedValueFields);
+			CategoriesViewModel = new CategoriesViewModel(fields, plotType, selectedValueFields);
 			SeriesViewModel = new ChartSeriesViewModel(fields, plotType);
 		}
 

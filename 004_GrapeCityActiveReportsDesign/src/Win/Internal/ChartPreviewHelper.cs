@@ -18,7 +18,6 @@ using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
-using Axis = GrapeCity.ActiveReports.PageReportModel.DV.Axis;
 using AxisType = GrapeCity.DataVisualization.Options.AxisType;
 using Plot = GrapeCity.ActiveReports.PageReportModel.DV.Plot;
 using ChartRenderer = GrapeCity.ActiveReports.Rendering.Components.DV.ChartRenderer;
@@ -49,16 +48,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     {
                         Name = "plot1"
                     });
-                    chart.PlotArea.Axes.Add(new Axis()
-                    {
-                        Type = AxisType.X,
-                        Plots = new Collection<string>() { "plot1" }
-                    });
-                    chart.PlotArea.Axes.Add(new Axis()
-                    {
-                        Type = AxisType.Y,
-                        Plots = new Collection<string>() { "plot1" }
-                    });
+                    var axisX = chart.CreateAxis();
+                    axisX.Type = AxisType.X;
+                    axisX.Plots = new Collection<string>() { "plot1" };
+                    chart.PlotArea.Axes.Add(axisX);
+                    var axisY = chart.CreateAxis();
+                    axisY.Type = AxisType.Y;
+                    axisY.Plots = new Collection<string>() { "plot1" };
+                    chart.PlotArea.Axes.Add(axisY);
 
                     // ApplyTemplate gets the single plot plus the category and value axes picked
                     // by type, so the two Axes.Add calls above must stay with one axis of each
