@@ -21,6 +21,7 @@ using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
 using AxisType = GrapeCity.DataVisualization.Options.AxisType;
 using Plot = GrapeCity.ActiveReports.PageReportModel.DV.Plot;
 using ChartRenderer = GrapeCity.ActiveReports.Rendering.Components.DV.ChartRenderer;
+using FontHinting = GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi.FontHinting;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
@@ -79,7 +80,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                             {
                                 LineBreaking = configurationManager.GetLineBreaking(),
                                 FontHinting = configurationManager.IsTrueTypeFontHinting() ?
-                                    Drawing.Gdi.FontHinting.TrueType : Drawing.Gdi.FontHinting.Default,
+                                    FontHinting.TrueType : FontHinting.Default,
                             });
                             // Twips per pixel. At 96 DPI this is 1440 / 96 = 15, so the 300 px
                             // width becomes 4500 twips.

@@ -30,6 +30,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal;
 using ChartType = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.ChartType;
 using ChartSubtype = GrapeCity.ActiveReports.Extensibility.Rendering.Components.Chart.ChartSubtype;
 using Rectangle = System.Drawing.Rectangle;
+using FontHinting = GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi.FontHinting;
 
 /// <summary>
 /// Design-time chart used only for the designer preview; data-bound members of IChart throw

@@ -4,6 +4,7 @@ using System.Drawing;
 using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Rendering.Image;
 using GrapeCity.ActiveReports.Core.Drawing.Gdi.Internal;
+using FontHinting = GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi.FontHinting;
 
 namespace GrapeCity.ActiveReports.Drawing.Gdi;
 
@@ -50,7 +51,7 @@ public static class GraphicsCanvasFactory
 		public IImageConverterService ImageConverterService;
 
 		/// <summary>
-		/// How text is hinted; <see cref="Gdi.FontHinting.Default"/> keeps anti-aliased grid-fitted text.
+		/// How text is hinted: TrueType draws it ClearType grid-fitted, Default keeps anti-aliased grid-fitted text.
 		/// </summary>
 		public FontHinting FontHinting;
 	}
