@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public bool IsCategoriesAvailable { get; }
 		public bool IsSeriesAvailable { get; }
 		public List<ISchemaField> Fields { get; }
-		public ChartCategoryViewModel CategoriesViewModel { get; }
+		public CategoriesViewModel CategoriesViewModel { get; }
 		public ChartSeriesViewModel SeriesViewModel { get; }
 
 		public string Caption
@@ -32,7 +32,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			IsCategoriesAvailable = CheckCategoriesAvailable(plotType);
 			IsSeriesAvailable = CheckSeriesAvailable(plotType);
 
-			CategoriesViewModel = new ChartCategoryViewModel(fields, plotType, selectedValueFields);
+			CategoriesViewModel = new CategoriesViewModel(fields, plotType, selectedValueFields);
 			SeriesViewModel = new ChartSeriesViewModel(fields, plotType);
 		}
 
