@@ -1,7 +1,7 @@
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	internal class DataRegionWizardSettings : DesignerSettingsBase
+	internal class DataRegionWizardSettings : GrapeCity.ActiveReports.Design.Tools.IAutoInvokeDataRegionWizardConfigurator
 	{
 		public DataRegionWizardSettings()
 		{

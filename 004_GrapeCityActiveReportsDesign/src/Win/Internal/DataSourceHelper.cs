@@ -187,7 +187,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
         }
 
-        private sealed class NestedSchemaField : SchemaField2, INestedSchema
+        private sealed class NestedSchemaField : SchemaField2, ISchemaArrayField
         {
             public NestedSchemaField(string name, Type dataType, IReadOnlyCollection<ISchemaField> fields) : base(name, dataType)
             {
@@ -248,12 +248,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return allProviders[0].InvariantName;
         }
 
-        public static ISchemaField ConvertToSchemaField(Field field, Type fieldType)
+        public static ISchemaField ConvertToSchemaField(this Field field, Type fieldType)
         {
             return new SchemaField2(field.Name, fieldType);
         }
 
-        public static ISchemaField ConvertToSchemaField(Field field)
+        public static ISchemaField ConvertToSchemaField(this Field field)
         {
             return ConvertToSchemaField(field, typeof(object));
         }

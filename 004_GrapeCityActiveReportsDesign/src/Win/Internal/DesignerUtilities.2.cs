@@ -690,7 +690,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // also lie inside the glyph bounds. Otherwise the search goes on into the children.
             if (control.Controls.Count == 1)
             {
-                if (control.Controls[0] is InPlaceTextEditor || control.Controls[0] is TextEditor)
+                if (control.Controls[0] is RichTextItemEditor || control.Controls[0] is TextEditor)
                 {
                     if (control.Controls[0].Focused)
                     {
