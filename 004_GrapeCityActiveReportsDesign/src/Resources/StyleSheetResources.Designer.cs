@@ -70,6 +70,24 @@ namespace GrapeCity.ActiveReports.Design.Resources {
             }
         }
         
+        internal static string ErrorEmptyStyleSheetName {
+            get {
+                return ResourceManager.GetString("ErrorEmptyStyleSheetName", resourceCulture);
+            }
+        }
+        
+        internal static string ErrorInvalidStyleName {
+            get {
+                return ResourceManager.GetString("ErrorInvalidStyleName", resourceCulture);
+            }
+        }
+        
+        internal static string ErrorInvalidStyleSheetName {
+            get {
+                return ResourceManager.GetString("ErrorInvalidStyleSheetName", resourceCulture);
+            }
+        }
+        
         internal static string FilesFilter {
             get {
                 return ResourceManager.GetString("FilesFilter", resourceCulture);
@@ -170,6 +188,30 @@ namespace GrapeCity.ActiveReports.Design.Resources {
         internal static string StyleSheetEditorFormHeader {
             get {
                 return ResourceManager.GetString("StyleSheetEditorFormHeader", resourceCulture);
+            }
+        }
+        
+        internal static string StyleTypeCommon {
+            get {
+                return ResourceManager.GetString("StyleTypeCommon", resourceCulture);
+            }
+        }
+        
+        internal static string StyleTypeTableOfContent {
+            get {
+                return ResourceManager.GetString("StyleTypeTableOfContent", resourceCulture);
+            }
+        }
+        
+        internal static string StyleTypeTableOfContentLevel {
+            get {
+                return ResourceManager.GetString("StyleTypeTableOfContentLevel", resourceCulture);
+            }
+        }
+        
+        internal static string StyleTypeText {
+            get {
+                return ResourceManager.GetString("StyleTypeText", resourceCulture);
             }
         }
         

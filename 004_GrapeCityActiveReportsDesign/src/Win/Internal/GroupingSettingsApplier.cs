@@ -1,5 +1,6 @@
 namespace GrapeCity.ActiveReports.Design.Win.Internal;
 
+using DataBindingWizard.ViewModels.Grouping;
 using DataBindingWizard.ViewModels.Grouping.Columns;
 using GrapeCity.Enterprise.Data.Expressions;
 using PageReportModel;
@@ -29,8 +30,8 @@ internal static class GroupingSettingsApplier
         TableGroupSettings groupSettings,
         PageReportModel.TableGroup tableGroup)
     {
-        // NoSorting leaves the group's sort list untouched instead of adding an empty entry.
-        if (groupSettings.SortingItem.SortingType == SortingType.NoSorting)
+        // None leaves the group's sort list untouched instead of adding an empty entry.
+        if (groupSettings.SortingItem.SortingType == SortingType.None)
         {
             return;
         }

@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		Behavior SizeMoveBehaviour { get; }
 		SizeF ConstrainedDelta { get; }
 		bool IsSnappingToLine { get; }
-		MoveResultInfo MoveResult { get; }
+		SnapResult MoveResult { get; }
 
 		void BeginResizeCapture(MouseButtons button, Point mouseLocation);
 		void EndResizeCapture(MouseButtons button, Point mouseLocation);

@@ -10,6 +10,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
     internal partial struct BindingFactory
     {
+        private PropertyAccessor _property;
+        private readonly object _component;
+        private UITypeEditor _editor;
+        private List<BindingFactory> _additionalComponentsToNotify;
+        private TypeConverter _typeConverter;
+
         private BindingFactory(PropertyDescriptor prop, object comp)
         {
             // A struct constructor must assign every field, so each one is set here before use.
@@ -156,6 +162,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
     internal partial class ReportItemDescriptorContext : ITypeDescriptorContext, IServiceProvider
     {
+        private readonly IServiceProvider _serviceProvider;
+        private readonly IContainer _container;
+        private readonly BindingFactory _componentProperty;
+        private object _instance;
+
         public ReportItemDescriptorContext(IServiceProvider sp, BindingFactory componentProperty)
         {
             if (sp == null)

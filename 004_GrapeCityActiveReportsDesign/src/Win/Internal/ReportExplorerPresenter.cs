@@ -92,7 +92,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			this._owner = owner;
 			// The icon size is scaled by DPI, for example 16 at 144 DPI gives 24.
-			this._iconSize = (int)(_iconSize * owner.GetDpiX() / 96);
+			this._iconSize = (int)(_iconSize * DpiScaler.GetDpiX(owner) / 96);
 			this.InitImages();
 			this._credentialsService = credentialsService;
 			this._factory = factory;
@@ -194,7 +194,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if(item == this._settingsRoot)
 			{
 				IUIService uiSvc = this._report.Site.GetService(typeof(IUIService)) as IUIService;
-				var reportSettingsDialog = new ReportSettingsDialog((GrapeCity.ActiveReports.SectionReport)this._report.Component);
+				var reportSettingsDialog = new ReportSettingsDlg((GrapeCity.ActiveReports.SectionReport)this._report.Component);
 				if(uiSvc != null)
 					uiSvc.ShowDialog(reportSettingsDialog);
 				else
@@ -348,7 +348,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if(item.Tag.GetType().InheritsFrom(typeof(GrapeCity.ActiveReports.SectionReportModel.Parameter)) && !this.EnabledNodes.HasFlag(ReportExplorerEnabledNodes.Parameters))
 				return;
 
-			if(DeletePromptDialog.CheckIfUserCancelledDeletion(this._owner, new[] { item.Label }))
+			if(DeletePrompt.CheckIfUserCancelledDeletion(new[] { item.Label }))
 				return;
 			if(this.EnabledNodes.HasFlag(ReportExplorerEnabledNodes.Parameters) && this._parametersRoot.Children.Contains(item))
 			{
@@ -364,7 +364,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				if(section == null)
 					return;
 
-				this.ExecuteInTransaction(section.Component, host =>
+				ExecuteInTransaction(section.Component, host =>
 				{
 					var designer = host.GetService(typeof(IARDesignerService)) as IARDesignerService;
 					bool canContinue = true;
@@ -411,14 +411,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			return inheritanceAttribute.InheritanceLevel == InheritanceLevel.NotInherited;
 		}
 
-		private ExplorerItem WrapControl(ReportControlWrapper control, Image image = null)
+		private ExplorerItem WrapControl(ArControlWrapper control, Image image = null)
 		{
 			if(image == null)
 				image = CmdControlImage;
 			return this.CreateExplorerItem(control.Name, NoItems, control.Component, false, image, true);
 		}
 
-		private IEnumerable<ExplorerItem> WrapControls(IList<ReportControlWrapper> controls)
+		private IEnumerable<ExplorerItem> WrapControls(IList<ArControlWrapper> controls)
 		{
 			if(controls.Count == 0)
 				return Enumerable.Empty<ExplorerItem>();
@@ -1094,8 +1094,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			switch (e.Type)
 			{
-				case LayoutChangeType.ChangingReport:
-				case LayoutChangeType.ReportChanged:
+				case LayoutChangeType.ReportClear:
+				case LayoutChangeType.ReportLoad:
 					UnsubscribeFromDesignerEvents();
 					Report = ReportDesigner?.ARReport != null ? new SectionReportProxy(ReportDesigner.ARReport) : null;
 					SubscribeToDesignerEvents();

@@ -3,7 +3,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportD
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-    internal interface IGroupItem
+    internal interface IGroupingItem
     {
         string GroupName { get; set; }
 
