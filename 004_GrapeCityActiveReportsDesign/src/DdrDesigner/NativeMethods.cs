@@ -116,6 +116,89 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner
 		[DllImport("user32.dll", CharSet = CharSet.Auto)]
 		public static extern IntPtr SendMessage(HandleRef hWnd, int msg, int wParam, ref PARAFORMAT2 lParam);
 
+		/// <summary>SendInput's event kinds and the mouse button flags the designer replays (DesignerUtilities.ReSendInput).</summary>
+		public const uint INPUT_MOUSE = 0;
+		public const uint INPUT_KEYBOARD = 1;
+		public const uint MOUSEEVENTF_LEFTDOWN = 0x0002;
+		public const uint MOUSEEVENTF_RIGHTDOWN = 0x0008;
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct MOUSEINPUT
+		{
+			public int dx;
+			public int dy;
+			public uint mouseData;
+			public uint dwFlags;
+			public uint time;
+			public IntPtr dwExtraInfo;
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct KEYBDINPUT
+		{
+			public ushort wVk;
+			public ushort wScan;
+			public uint dwFlags;
+			public uint time;
+			public int dwExtraInfo;
+		}
+
+		[StructLayout(LayoutKind.Sequential)]
+		public struct KEYBDINPUT64
+		{
+			public ushort wVk;
+			public ushort wScan;
+			public uint dwFlags;
+			public uint time;
+			public long dwExtraInfo;
+		}
+
+		/// <summary>A SendInput event in a 32-bit process (the union after a 4-byte type).</summary>
+		[StructLayout(LayoutKind.Explicit)]
+		public struct INPUT
+		{
+			[FieldOffset(0)] public uint type;
+			[FieldOffset(4)] public MOUSEINPUT mi;
+			[FieldOffset(4)] public KEYBDINPUT ki;
+		}
+
+		/// <summary>A SendInput event in a 64-bit process (the union aligned to 8 bytes).</summary>
+		[StructLayout(LayoutKind.Explicit)]
+		public struct INPUT64
+		{
+			[FieldOffset(0)] public uint type;
+			[FieldOffset(8)] public MOUSEINPUT mi;
+			[FieldOffset(8)] public KEYBDINPUT64 ki;
+		}
+
+		public static bool Is64BitProcess()
+		{
+			return IntPtr.Size == 8;
+		}
+
+		[DllImport("user32.dll", SetLastError = true)]
+		public static extern uint SendInput(uint nInputs, ref INPUT pInputs, int cbSize);
+
+		[DllImport("user32.dll", SetLastError = true)]
+		public static extern uint SendInput(uint nInputs, ref INPUT64 pInputs, int cbSize);
+
+		/// <summary>The common controls version (DesignerUtilities.DisableThemes) and the call that turns a window's visual styles off.</summary>
+		[StructLayout(LayoutKind.Sequential)]
+		public struct DLLVERSIONINFO
+		{
+			public int cbSize;
+			public int dwMajorVersion;
+			public int dwMinorVersion;
+			public int dwBuildNumber;
+			public int dwPlatformID;
+		}
+
+		[DllImport("comctl32.dll")]
+		public static extern int DllGetVersion(ref DLLVERSIONINFO pdvi);
+
+		[DllImport("uxtheme.dll", CharSet = CharSet.Unicode)]
+		public static extern int SetWindowTheme(IntPtr hWnd, string pszSubAppName, string pszSubIdList);
+
 		[DllImport("kernel32.dll")]
 		public static extern int GetUserDefaultLCID();
 

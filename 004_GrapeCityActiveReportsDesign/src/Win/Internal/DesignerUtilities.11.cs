@@ -542,7 +542,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					RemoveLocalizedResourcesRecursive(report, reportItem);
 
 			else if (item is IReportComponentContainer reportComponentContainer)
-				foreach (var reportComponent in reportComponentContainer.Components)
+				foreach (ReportComponent reportComponent in reportComponentContainer.Components)
 					RemoveLocalizedResourcesRecursive(report, reportComponent);
 		}
 
@@ -578,14 +578,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				for (var i = 0; i < chart.Plots.Count; i++)
 				{
 					var plot = chart.Plots[i];
-					localizedPropertyNames.Add($"{plot.Name}.Color.{nameof(PlotField.Title)}");
-					localizedPropertyNames.Add($"{plot.Name}.Size.{nameof(PlotField.Title)}");
-					localizedPropertyNames.Add($"{plot.Name}.Shape.{nameof(PlotField.Title)}");
+					localizedPropertyNames.Add($"{plot.Name}.Color.{nameof(LegendSeries.Title)}");
+					localizedPropertyNames.Add($"{plot.Name}.Size.{nameof(LegendSeries.Title)}");
+					localizedPropertyNames.Add($"{plot.Name}.Shape.{nameof(LegendSeries.Title)}");
 				}
 
 				for (var i = 0; i < chart.PlotArea.Axes.Count; i++)
 				{
-					localizedPropertyNames.Add($"Axis{i}.{nameof(Axis.Title)}");
+					localizedPropertyNames.Add($"Axis{i}.{nameof(GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Axis.Title)}");
 				}
 			}
 

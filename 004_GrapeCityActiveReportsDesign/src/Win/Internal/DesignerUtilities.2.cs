@@ -17,8 +17,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         private static Length GetCornerRounding(Corner corner, float defaultRadius, ReportComponentDesigner reportComponentDesigner)
         {
             // A hard cast, so this throws if the designer doesn't implement
-            // IReportItemDesignerHost. GetRadiusesForBorder checks for this before calling here.
-            var roundedShapeDesigner = (IReportItemDesignerHost)reportComponentDesigner;
+            // IRoundingRadiusHolder. GetRadiusesForBorder checks for this before calling here.
+            var roundedShapeDesigner = (IRoundingRadiusHolder)reportComponentDesigner;
             GrapeCity.Enterprise.Data.Expressions.ExpressionInfo roundingRadiusExpression;
 
             switch (corner)
@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         private static Size GetRadiusesForBorder(ReportComponentDesigner.Border border, ReportComponentDesigner roundedShapeDesigner)
         {
-            var roundedShapeViewModel = roundedShapeDesigner as IReportItemDesignerHost;
+            var roundedShapeViewModel = roundedShapeDesigner as IRoundingRadiusHolder;
             // Designers that don't host a rounding radius draw square corners.
             if (roundedShapeViewModel == null)
             {
@@ -196,8 +196,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     // Each side draws 45 degrees of the corner at each end. Two sides that meet
                     // make up the full 90 degree corner.
                     arcAngle = 225;
-                    arcDeriveMethod = new EndpointCalculator(borderData.DeriveTopArcPoints);
-                    sideDeriveMethod = new EndpointCalculator(borderData.DeriveTopSidePoints);
+                    arcDeriveMethod = new EndpointCalculator(borderData.ShiftToEndLeft);
+                    sideDeriveMethod = new EndpointCalculator(borderData.ShrinkBothHorizontal);
                     break;
 
                 case ReportComponentDesigner.Border.Left:
@@ -223,8 +223,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     }
 
                     arcAngle = 135;
-                    arcDeriveMethod = new EndpointCalculator(borderData.DeriveLeftArcPoints);
-                    sideDeriveMethod = new EndpointCalculator(borderData.DeriveLeftSidePoints);
+                    arcDeriveMethod = new EndpointCalculator(borderData.ShiftFromUpAndSwap);
+                    sideDeriveMethod = new EndpointCalculator(borderData.ShrinkBothVertical);
                     break;
 
                 case ReportComponentDesigner.Border.Bottom:
@@ -251,8 +251,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     }
 
                     arcAngle = 45;
-                    arcDeriveMethod = new EndpointCalculator(borderData.DeriveBottomArcPoints);
-                    sideDeriveMethod = new EndpointCalculator(borderData.DeriveBottomSidePoints);
+                    arcDeriveMethod = new EndpointCalculator(borderData.ShiftFromDiagonal);
+                    sideDeriveMethod = new EndpointCalculator(borderData.ShrinkHorizontalMixed);
                     break;
 
                 case ReportComponentDesigner.Border.Right:
@@ -279,8 +279,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     }
 
                     arcAngle = 315;
-                    arcDeriveMethod = new EndpointCalculator(borderData.DeriveRightArcPoints);
-                    sideDeriveMethod = new EndpointCalculator(borderData.DeriveRightSidePoints);
+                    arcDeriveMethod = new EndpointCalculator(borderData.ShiftFromLeftAndBothTo);
+                    sideDeriveMethod = new EndpointCalculator(borderData.ShrinkVerticalFrom);
                     break;
             }
 

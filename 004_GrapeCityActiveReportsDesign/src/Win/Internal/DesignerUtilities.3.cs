@@ -20,6 +20,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using ExpressionInfo = GrapeCity.Enterprise.Data.Expressions.ExpressionInfo;
 using FontInfo = GrapeCity.ActiveReports.Drawing.FontInfo;
 using PageReport = GrapeCity.ActiveReports.PageReport;
+using NativeMethods = GrapeCity.ActiveReports.Design.DdrDesigner.NativeMethods;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

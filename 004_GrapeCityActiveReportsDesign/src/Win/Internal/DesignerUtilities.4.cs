@@ -375,7 +375,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         }
 
         public static string GetCustomItemTypeName(Type reportItemType) {
-            IDesignConfiguration designConfiguration = GlobalServices.Instance.EnsureDesignConfiguration(null);
+            var designConfiguration = GlobalServices.Instance.EnsureDesignConfiguration(null);
             if (designConfiguration == null) {
                 return string.Empty;
             }
@@ -383,7 +383,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         }
 
         private static IEnumerable<KeyValuePair<string, ExpressionInfo>> GetCustomItemStyleDefaults(Type reportItemType) {
-            IDesignConfiguration designConfiguration = GlobalServices.Instance.EnsureDesignConfiguration(null);
+            var designConfiguration = GlobalServices.Instance.EnsureDesignConfiguration(null);
             if (designConfiguration == null) {
                 return null;
             }

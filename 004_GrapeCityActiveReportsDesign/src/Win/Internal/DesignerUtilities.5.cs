@@ -24,6 +24,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
+using NativeMethods = GrapeCity.ActiveReports.Design.DdrDesigner.NativeMethods;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

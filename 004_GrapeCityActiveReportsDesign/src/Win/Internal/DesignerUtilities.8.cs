@@ -13,6 +13,7 @@ using System.Resources;
 using System.Text;
 using System.Text.RegularExpressions;
 using GrapeCity.ActiveReports.Core.Rendering;
+using GrapeCity.ActiveReports.Core.Rendering.Expressions;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.Resources.Toolbox;
 using GrapeCity.ActiveReports.PageReportModel;

@@ -286,7 +286,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 return false;
             }
 
-            Report report = GetReportDefinition(item);
+            var report = GetReportDefinition(item);
             return IsDashboardReport(report);
         }
 
@@ -413,7 +413,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             if (reportItem is List
                 || reportItem is Table
-                || reportItem is Matrix
+                || reportItem is PageReportModel.Matrix
                 || reportItem is Tablix
                 || (reportItem is CustomReportItem && DataRegionCris.Contains((reportItem as CustomReportItem).Type)))
             {

@@ -259,7 +259,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // dark, and white is used for contrast.
             bool isBackgroundDark = backColor.GetBrightness() < 0.5;
 
-            if (gridMode == GridMode.BigGrid)
+            if (gridMode == GridMode.Dots)
             {
                 Color dotColor = isBackgroundDark
                     ? Color.White
@@ -286,7 +286,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // Inch rulers map to In and Metric rulers map to Cm. Anything else falls back to
                 // the conversion service's default unit, which GetOriginalUnitSizeInTwips treats
                 // as an inch unless it is Cm.
-                float originalUnitSizeInTwips = GetOriginalUnitSizeInTwips(reportDesigner.RulerUnits == MeasurementUnits.Inch
+                float originalUnitSizeInTwips = GetOriginalUnitSizeInTwips(reportDesigner.RulerUnits == MeasurementUnits.Inches
                     ? Length.Unit.Inches
                     : (reportDesigner.RulerUnits == MeasurementUnits.Metric
                         ? Length.Unit.Centimeters
@@ -650,7 +650,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             // Returns null for non-host designers and when no corner is rounded, meaning no
             // clipping is needed.
-            if (!(designer is IReportItemDesignerHost))
+            if (!(designer is IRoundingRadiusHolder))
             {
                 return null;
             }

@@ -10,10 +10,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// flag survive the round trip.
 		/// </summary>
 		public static Font ToGdi(this GrapeCity.ActiveReports.Document.Drawing.Font font) =>
-			new Font(font.Name, font.Size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
+			new Font(font.Name, font.Size, font.Style.ToGdi(), (GraphicsUnit)font.Unit, font.GdiCharSet, font.GdiVerticalFont);
 
 		public static GrapeCity.ActiveReports.Document.Drawing.Font ToSection(this Font font) =>
-			new GrapeCity.ActiveReports.Document.Drawing.Font(font.Name, font.Size, font.Style, font.Unit, font.GdiCharSet, font.GdiVerticalFont);
+			new GrapeCity.ActiveReports.Document.Drawing.Font(font.Name, font.Size, font.Style.ToSection(), (GrapeCity.ActiveReports.Document.Drawing.GraphicsUnit)font.Unit, font.GdiCharSet, font.GdiVerticalFont);
 
 		public static GrapeCity.ActiveReports.Document.Drawing.FontStyle ToSection(this FontStyle fontStyle) =>
 			(GrapeCity.ActiveReports.Document.Drawing.FontStyle)fontStyle;

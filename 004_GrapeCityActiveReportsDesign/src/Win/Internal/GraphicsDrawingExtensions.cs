@@ -289,14 +289,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			Brush? brush = null;
 			switch(gradientStyle)
 			{
-				case GradientStyle.LeftRight:
+				case GradientStyle.Horizontal:
 					brush = new LinearGradientBrush(rect, firstColor, secondColor, LinearGradientMode.Horizontal);
 					break;
-				case GradientStyle.TopBottom:
+				case GradientStyle.Vertical:
 					brush = new LinearGradientBrush(rect, firstColor, secondColor, LinearGradientMode.Vertical);
 					break;
-				case GradientStyle.BottomCenter:
-				case GradientStyle.CenterCenter:
+				case GradientStyle.FromCorner:
+				case GradientStyle.FromCenter:
 					{
 						// The radial ellipse uses the rectangle's diagonal as its diameter, so the
 						// whole rectangle sits inside the gradient.
@@ -306,17 +306,17 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 						path.AddEllipse(center.X - maxSize / 2, center.Y - maxSize / 2, maxSize, maxSize);
 						var b = new PathGradientBrush(path);
 						b.CenterPoint = center;
-						// CenterCenter puts the first colour at the centre; BottomCenter swaps the
+						// FromCenter puts the first colour at the centre; FromCorner swaps the
 						// colours but keeps the same centre.
-						b.CenterColor = gradientStyle == GradientStyle.CenterCenter ? firstColor : secondColor;
-						b.SurroundColors = new[] { gradientStyle == GradientStyle.CenterCenter ? secondColor : firstColor };
+						b.CenterColor = gradientStyle == GradientStyle.FromCenter ? firstColor : secondColor;
+						b.SurroundColors = new[] { gradientStyle == GradientStyle.FromCenter ? secondColor : firstColor };
 						brush = b;
 					}
 					break;
-				case GradientStyle.TopLeft:
+				case GradientStyle.DiagonalDown:
 					brush = new LinearGradientBrush(rect, firstColor, secondColor, LinearGradientMode.ForwardDiagonal);
 					break;
-				case GradientStyle.BottomLeft:
+				case GradientStyle.DiagonalUp:
 					// Colours are swapped for the backward diagonal.
 					brush = new LinearGradientBrush(rect, secondColor, firstColor, LinearGradientMode.BackwardDiagonal);
 					break;
@@ -332,7 +332,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				case BackgroundStyle.Gradient:
 					return graphics.CreateGradientBrush(rect, gradientStyle, firstColor, secondColor);
-				case BackgroundStyle.Hatch:
+				case BackgroundStyle.Pattern:
 					// A hatch brush ignores rect and gradientStyle.
 					return new HatchBrush(hatchStyle, firstColor, secondColor);
 				case BackgroundStyle.Solid:

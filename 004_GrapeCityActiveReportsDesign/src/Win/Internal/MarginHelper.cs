@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// ones.
 			return new Rectangle(
 				new Point(leftMarginPoint1.X, topMarginPoint1.Y),
-				new Size(rightMarginPoint1.X - leftMarginPoint1.X, bottomMarginPoint2.Y - topMarginPoint1.Y));
+				new System.Drawing.Size(rightMarginPoint1.X - leftMarginPoint1.X, bottomMarginPoint2.Y - topMarginPoint1.Y));
 		}
 
 		internal static void DrawMargins(Graphics graphics, Rectangle paperArea, Rectangle contentArea)

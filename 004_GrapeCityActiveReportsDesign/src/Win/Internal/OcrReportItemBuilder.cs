@@ -52,10 +52,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             // Image coordinates are scaled first, then converted with the image's own resolution
             // for that axis.
-            item.Left = Length.FromTwips(PixelsToTwips(bounds.Left * ScaleFactor, DpiX), Length.Unit.Pixel);
-            item.Top = Length.FromTwips(PixelsToTwips(bounds.Top * ScaleFactor, DpiY), Length.Unit.Pixel);
-            item.Width = Length.FromTwips(PixelsToTwips(bounds.Width * ScaleFactor, DpiX), Length.Unit.Pixel);
-            item.Height = Length.FromTwips(PixelsToTwips(bounds.Height * ScaleFactor, DpiY), Length.Unit.Pixel);
+            item.Left = Length.FromTwips(PixelsToTwips(bounds.Left * ScaleFactor, DpiX), Length.Unit.Points);
+            item.Top = Length.FromTwips(PixelsToTwips(bounds.Top * ScaleFactor, DpiY), Length.Unit.Points);
+            item.Width = Length.FromTwips(PixelsToTwips(bounds.Width * ScaleFactor, DpiX), Length.Unit.Points);
+            item.Height = Length.FromTwips(PixelsToTwips(bounds.Height * ScaleFactor, DpiY), Length.Unit.Points);
         }
 
         private static DesignSize GetSize(Image sourceImage)
@@ -68,8 +68,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
 
             return new DesignSize(
-                Length.FromTwips(PixelsToTwips(sourceImage.Width, sourceImage.HorizontalResolution), Length.Unit.Pixel),
-                Length.FromTwips(PixelsToTwips(sourceImage.Height, sourceImage.VerticalResolution), Length.Unit.Pixel));
+                Length.FromTwips(PixelsToTwips(sourceImage.Width, sourceImage.HorizontalResolution), Length.Unit.Points),
+                Length.FromTwips(PixelsToTwips(sourceImage.Height, sourceImage.VerticalResolution), Length.Unit.Points));
         }
 
         /// <summary>
@@ -82,8 +82,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 return 1;
             }
-            var width = pageSettings.PaperSize.Width - new Length(pageSettings.MarginValue.Horizontal, Length.Unit.Pixel);
-            var height = pageSettings.PaperSize.Height - new Length(pageSettings.MarginValue.Vertical, Length.Unit.Pixel);
+            var width = pageSettings.PaperSize.Width - new Length(pageSettings.MarginValue.Horizontal, Length.Unit.Points);
+            var height = pageSettings.PaperSize.Height - new Length(pageSettings.MarginValue.Vertical, Length.Unit.Points);
             var horizontal = (float)Length.Divide(width, contentSize.Width);
             var vertical = (float)Length.Divide(height, contentSize.Height);
             return Math.Min(horizontal, vertical);

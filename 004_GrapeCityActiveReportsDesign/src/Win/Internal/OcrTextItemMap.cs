@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             if (cellContentLines is null || !cellContentLines.Any())
             {
-                return new DocumentLine(string.Empty, new Polygon());
+                return new DocumentLine(string.Empty, new Polygon((IEnumerable<float>)null));
             }
 
             var cellContentResult = string.Empty;

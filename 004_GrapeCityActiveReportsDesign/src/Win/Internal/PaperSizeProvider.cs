@@ -17,7 +17,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         private static PaperDescriptor[] CreatePaperSizes()
         {
-            return PaperSizesProvider.GetPaperSizes().Where(x => x.PaperKind != PaperKind.Custom).Select(x =>
+            return PaperSizesProvider.GetPaperSizes().Where(x => x.PaperKind != GrapeCity.ActiveReports.Printing.PaperKind.Custom).Select(x =>
             {
                 // Custom sizes are excluded and each remaining entry is renamed in place through
                 // the resolver.

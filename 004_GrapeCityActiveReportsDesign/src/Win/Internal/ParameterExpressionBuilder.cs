@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			var prepared = ExpressionPatternPreparer.PrepareExpression(expression, _parameters);
 			var expressionValue = BuildExpressionValue(prepared);
-			if (encodingParameters != EncodingParameters.None)
+			if (encodingParameters != EncodingParameters.Default)
 			{
 				expressionValue = Encode(expressionValue, encodingParameters);
 			}

@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// A report parameter row in the wizard's list; its validity reflects only the name check run
     /// through the validator it was built with.
     /// </summary>
-    internal class ParameterItem : ActiveModel, IParameter
+    internal class ParameterItem : ActiveModel, IParameterViewModel
 	{
         private readonly IValidator _validator;
         private string _name;

@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					// so A4 becomes about 827 by 1169.
 					decimal width = size.Width;
 					decimal height = size.Height;
-					var paperKind = size.Kind;
+					var paperKind = (GrapeCity.ActiveReports.Printing.PaperKind)size.Kind;
 
 					var paperSize = new PaperSizeInfo(size.PaperName, width, height, paperKind);
 					result.Add(paperSize);
