@@ -14,5 +14,10 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 		/// The image's bytes.
 		/// </summary>
 		public byte[] ImageData { get; set; }
+
+		/// <summary>
+		/// The MIME type of the image's bytes (image/png ...).
+		/// </summary>
+		public string MIMEType { get; set; }
 	}
 }

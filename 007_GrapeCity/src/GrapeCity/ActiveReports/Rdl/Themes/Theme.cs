@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 		/// <summary>
 		/// Loads the theme file that the URI names, through the report's resource locator; null when
 		/// the locator finds no such resource. The file is the Theme element with its Colors (Dark1 ...
-		/// HyperlinkFollowed), Fonts (MajorFont, MinorFont: Family, Style, Size, Weight), Images (Image: Name,
+		/// HyperlinkFollowed), Fonts (MajorFont, MinorFont: Family, Style, Size, Weight), Images (Image: Name, MIMEType,
 		/// ImageData in base64) and Constants (Constant: Key, Value); element names are read
 		/// without their namespace.
 		/// </summary>
@@ -92,7 +92,7 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 				{
 					string Child(string name) => image.Elements().FirstOrDefault(e => e.Name.LocalName == name)?.Value;
 					var data = Child("ImageData");
-					theme.Images.Add(new Image { Name = Child("Name"), ImageData = string.IsNullOrEmpty(data) ? null : Convert.FromBase64String(data.Trim()) });
+					theme.Images.Add(new Image { Name = Child("Name"), MIMEType = Child("MIMEType"), ImageData = string.IsNullOrEmpty(data) ? null : Convert.FromBase64String(data.Trim()) });
 				}
 			}
 			return theme;
