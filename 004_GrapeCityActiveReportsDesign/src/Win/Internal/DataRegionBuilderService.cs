@@ -16,6 +16,8 @@ using GrapeCity.ActiveReports.PageReportModel;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     using ComponentSizeCalculator = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.AIBasedBuilders.IDataRegionSizeCalculator;
+    using SchemaField = GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder.SchemaField;
+    using IDataRegionsBuilder = GrapeCity.ActiveReports.Design.AI.Contracts.Specification.DataRegionsBuilder.IDataRegionsBuilder;
     /// <summary>
     /// Builds data regions from a data set's fields through an AI-backed builder.
     /// DataRegionGenerated fires for every result, including failures.
@@ -71,9 +73,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // results.
             InvokeDataRegionGeneratedEvent(fields, result);
 
-            // Only a Failed result throws, carrying its message; any other result type returns its
+            // Only an Error result throws, carrying its message; any other result type returns its
             // items.
-            if (result.ResultType == ResultType.Failed)
+            if (result.ResultType == ResultType.Error)
             {
                 throw new Exception(result.Message);
             }

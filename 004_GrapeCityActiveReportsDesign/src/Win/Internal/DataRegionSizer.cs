@@ -54,7 +54,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					width = _isDndApiCall ? ChartSizeCalculator.GetDefaultWidth() : ReportLayoutHelper.CalculateReportWorkspaceWidth(_pageSettings);
 					height = _isDndApiCall ? ChartSizeCalculator.GetDefaultHeight() : ChartSizeCalculator.CalculateChartHeight(_reportType, _pageSettings);
 					break;
-				case DataRegionBuilderType.Matrix:
+				case DataRegionBuilderType.Tablix:
 					width = _isDndApiCall ? TablixSizing.GetDefaultWidth() : ReportLayoutHelper.CalculateReportWorkspaceWidth(_pageSettings);
 					height = _isDndApiCall ? TablixSizing.GetDefaultHeight() : TablixSizing.CalculateTablixHeight(_reportType, _pageSettings);
 					break;

@@ -3,6 +3,7 @@ using System.Data;
 using System.Data.Common;
 using System.Drawing.Design;
 using GrapeCity.ActiveReports.Data;
+using GrapeCity.ActiveReports.Design.ReportExplorer.Wrapper;
 using Expression = System.Linq.Expressions.Expression;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal

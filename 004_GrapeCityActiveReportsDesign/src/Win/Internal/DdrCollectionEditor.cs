@@ -207,11 +207,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             var screen = System.Windows.Forms.Screen.FromControl(form);
 
-            object value = UserPreferences.Instance.GetPreference(PreferenceKeyWidth);
+            object value = DictionaryPreferences.Instance.GetPreference(PreferenceKeyWidth);
             if (value != null)
                 form.Width = System.Math.Min((int)value, screen.WorkingArea.Width);
 
-            value = UserPreferences.Instance.GetPreference(PreferenceKeyHeight);
+            value = DictionaryPreferences.Instance.GetPreference(PreferenceKeyHeight);
             if (value != null)
                 form.Height = System.Math.Min((int)value, screen.WorkingArea.Height);
 
@@ -220,8 +220,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         private void SavePreferredSize(System.Windows.Forms.Form form)
         {
-            UserPreferences.Instance.SetPreferenceValue(PreferenceKeyWidth, form.Width);
-            UserPreferences.Instance.SetPreferenceValue(PreferenceKeyHeight, form.Height);
+            DictionaryPreferences.Instance.SetPreferenceValue(PreferenceKeyWidth, form.Width);
+            DictionaryPreferences.Instance.SetPreferenceValue(PreferenceKeyHeight, form.Height);
         }
 
         private object EditValueInternal(ITypeDescriptorContext context, IServiceProvider provider, object value)

@@ -216,7 +216,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// The scrollbar decision is deferred with BeginInvoke so it runs after the current
 			// TextChanged handling. It compares the measured text height with the box height. The
 			// ScrollBars property is only assigned when the value actually changes.
-			textBox.BeginInvoke(delegate
+			textBox.BeginInvoke((MethodInvoker)delegate
 			{
 				ScrollBars scrollBars = ((sz.Height > textBox.Height) ? ScrollBars.Vertical : ScrollBars.None);
 				if (textBox.ScrollBars != scrollBars)

@@ -60,10 +60,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             get
             {
-                Field field = null;
-                // The local is never assigned; the expression only uses it to name Field.Name, and
-                // the value is read from Component.
-                return Component.GetPropertyValue<Field, string>(_ => field.Name);
+                // The expression only names Field.Name; the value is read from Component.
+                return Component.GetPropertyValue<Field, string>(x => x.Name);
             }
         }
     }

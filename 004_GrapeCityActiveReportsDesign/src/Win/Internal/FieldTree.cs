@@ -190,7 +190,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// Marks left by an earlier call must be cleared before the iterator and its ancestors
 			// are marked.
 			_fieldList.ForEach(field => field.Mark = false);
-			CollectionExtensions2.ForEach(GetAncestorsAndSelf(_iterNode), f => f.Mark = true);
+			EnumerableExtensions3.ForEach(GetAncestorsAndSelf(_iterNode), f => f.Mark = true);
 
 			string path = "";
 			FieldItem foundField = null;
@@ -274,7 +274,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					XmlAttributeCollection attribs = xmlNode.Attributes;
 					if (attribs != null)
 					{
-						CollectionExtensions2.ForEach(attribs.Cast<XmlAttribute>().Select(attrib => AddFieldTreeItem(rField, "@" + attrib.Name)),
+						EnumerableExtensions3.ForEach(attribs.Cast<XmlAttribute>().Select(attrib => AddFieldTreeItem(rField, "@" + attrib.Name)),
 							f => f.IsAttribute = true);
 					}
 				}

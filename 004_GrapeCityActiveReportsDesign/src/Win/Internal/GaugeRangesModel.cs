@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       Field = field;
       // Recomputed after the Field setter, with the same result.
       _name = GetName(field);
-      _allColors = ColorListBox.GetColors(false);
+      _allColors = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ColorListBox.GetColors(false);
       SetDefaults();
     }
 

@@ -243,8 +243,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			var viewModel = TablixViewModel;
 			// The group removed is the one held by the view model's current context, not
-			// necessarily this item.
-			viewModel.PerformTablixOperation(() => TablixOperations.RemoveGroup(viewModel.CreateContext()), false);
+			// necessarily this item: its row group in the row hierarchy, its column group otherwise.
+			if (IsRowGroups)
+				viewModel.PerformTablixOperation(() => TablixOperations.RemoveRowGroup(viewModel.CreateContext()), false);
+			else
+				viewModel.PerformTablixOperation(() => TablixOperations.RemoveColumnGroup(viewModel.CreateContext()), false);
 			var selectionService = HierarchyView.Editor.ReportDesigner.DesignerHost.FindService<ISelectionService>();
 			// After removal the selection moves to the view model's designer component when both
 			// the service and the designer exist.

@@ -547,7 +547,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // other WM_GETOBJECT requests go to the default handler.
                 if (lRParam == UiaRootObjectID)
                 {
-                    m.Result = AutomationHost.Instance.GetProviderResult(
+                    m.Result = GrapeCity.ActiveReports.Viewer.Win.UIAutomationPluginLoader.Instance.GetProviderResult(
                         m.WParam,
                         m.LParam,
                         "UIAutomationProviders.HierarchyViewProvider",

@@ -170,7 +170,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					tb.BackColor = Color.White;
 					tb.Margin = new Padding(tb.Margin.Left, tb.Margin.Top, tb.Margin.Right, DesignControlFactory.DefaultMargin.Bottom);
 					tb.TabIndex = 2;
-				}, readOnly: true);
+				});
 		}
 
 		private PictureBox CreatePreview()

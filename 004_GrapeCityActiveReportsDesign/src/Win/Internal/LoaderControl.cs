@@ -56,9 +56,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			};
 
 			var layout = DesignControlFactory.DefaultTableLayout(
-				rowsCount: 1,
-				createRowStyle: _ => DesignControlFactory.RowPercent(100),
-				configureColumnStyles: columnStyles =>
+				1,
+				_ => DesignControlFactory.RowPercent(100),
+				columnStyles =>
 				{
 					columnStyles
 						.Add(

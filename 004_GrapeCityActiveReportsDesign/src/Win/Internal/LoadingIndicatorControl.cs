@@ -33,9 +33,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			load.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
 
 			var layout = DesignControlFactory.DefaultTableLayout(
-				rowsCount: 1,
-				createRowStyle: _ => DesignControlFactory.RowPercent(50),
-				configureColumnStyles: columnStyles =>
+				1,
+				_ => DesignControlFactory.RowPercent(50),
+				columnStyles =>
 				{
 					columnStyles
 						.Add(

@@ -2,6 +2,7 @@ using System;
 using System.ComponentModel;
 using System.Linq;
 using GrapeCity.ActiveReports.SectionReportModel;
+using GrapeCity.ActiveReports.Design.ReportExplorer.Wrapper;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

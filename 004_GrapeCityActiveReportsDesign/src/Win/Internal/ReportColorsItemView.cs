@@ -146,7 +146,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			var header = CreateHeader();
 			var layout = DesignControlFactory.DefaultTableLayout(
-				numberOfRows: 2,
+				2,
 				_ => DesignControlFactory.DefaultRowStyle,
 				colDescription =>
 				{

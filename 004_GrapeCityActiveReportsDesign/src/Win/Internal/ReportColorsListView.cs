@@ -65,9 +65,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			itemsPanel.Controls.Add(_itemsLayout);
 
 			var layout = DesignControlFactory.DefaultTableLayout(
-				numberOfRows: 1,
-				rowDescription: _ => DesignControlFactory.DefaultRowStyle,
-				colDescription: columnStyles => columnStyles.Add(DesignControlFactory.ColumnPercent(100)),
+				1,
+				_ => DesignControlFactory.DefaultRowStyle,
+				columnStyles => columnStyles.Add(DesignControlFactory.ColumnPercent(100)),
 				(itemsPanel, 0, 0));
 
 			BackColor = DesignControlFactory.DataRegionSelectorItemColor;
