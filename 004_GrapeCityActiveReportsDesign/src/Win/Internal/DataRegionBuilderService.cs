@@ -16,15 +16,15 @@ using GrapeCity.ActiveReports.PageReportModel;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     using ComponentSizeCalculator = GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.AIBasedBuilders.IDataRegionSizeCalculator;
-    using SchemaField = GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder.SchemaField;
-    using IDataRegionsBuilder = GrapeCity.ActiveReports.Design.AI.Contracts.Specification.DataRegionsBuilder.IDataRegionsBuilder;
+    using AiSchemaField = GrapeCity.ActiveReports.Design.AI.Contracts.Types.DataRegionsBuilder.SchemaField;
+    using AiDataRegionsBuilder = GrapeCity.ActiveReports.Design.AI.Contracts.Specification.DataRegionsBuilder.IDataRegionsBuilder;
     /// <summary>
     /// Builds data regions from a data set's fields through an AI-backed builder.
     /// DataRegionGenerated fires for every result, including failures.
     /// </summary>
     internal sealed class DataRegionBuilderService : DataRegionBuilderBase
     {
-        private IDataRegionsBuilder _dataRegionBuilder;
+        private AiDataRegionsBuilder _dataRegionBuilder;
         private DataRegionsOrchestrator _dataRegionsOrchestrator;
 
         private ComponentSizeCalculator _sizeCalculator;
@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             _sizeCalculator = sizeCalculator;
         }
 
-        public DataRegionBuilderService(IDataRegionsBuilder dataRegionsBuilder, ComponentSizeCalculator sizeCalculator = null)
+        public DataRegionBuilderService(AiDataRegionsBuilder dataRegionsBuilder, ComponentSizeCalculator sizeCalculator = null)
             : this(sizeCalculator)
         {
             // An explicit builder must not be null; when one is given, loading is skipped.
@@ -98,22 +98,22 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <summary>
         /// Fields map by SourceFieldName and Type, and the sequence is evaluated lazily.
         /// </summary>
-        private IEnumerable<SchemaField> ConvertToAiFields(DataSetSettings sourceSchemaFields)
+        private IEnumerable<AiSchemaField> ConvertToAiFields(DataSetSettings sourceSchemaFields)
         {
-            return sourceSchemaFields.Fields.Select(x => new SchemaField(x.SourceFieldName, x.Type));
+            return sourceSchemaFields.Fields.Select(x => new AiSchemaField(x.SourceFieldName, x.Type));
         }
 
         /// <summary>
         /// AIDataRegionException propagates. Any other exception gives null, which
         /// BuildDataRegionsAsync turns into the not-found error.
         /// </summary>
-        internal static IDataRegionsBuilder LoadDataRegionBuilder()
+        internal static AiDataRegionsBuilder LoadDataRegionBuilder()
         {
-            IDataRegionsBuilder aiBuilder = null;
+            AiDataRegionsBuilder aiBuilder = null;
             try
             {
                 aiBuilder = AiProviderLocator.FromGlobalConfiguration()
-                    .GetService<IDataRegionsBuilder>();
+                    .GetService<AiDataRegionsBuilder>();
             }
             catch (AIDataRegionException)
             {

@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             ExpressionInfo sTextDecoration;
             // TextDecoration is read from shadow properties when present, because it is not part
             // of the computed font style. It is lowercased for comparison.
-            var prop = designer.ShadowProperties[nameof(ReportComponentDesigner.TextDecoration)];
+            var prop = designer.ShadowProperties["TextDecoration"];
             if (prop != null)
                 sTextDecoration = prop.GetComputedValue(designer.Component) as ExpressionInfo;
             else

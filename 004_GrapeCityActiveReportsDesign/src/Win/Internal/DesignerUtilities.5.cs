@@ -222,7 +222,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         #region got it
 
-        private static string GetAggregateForField(DataSchema2 schema, Field field)
+        private static string GetAggregateForField(DataSchemaResult schema, Field field)
         {
             // The schema is matched by DataField, not by the field name, ignoring case. A missing
             // schema or an unmatched field falls back to First.

@@ -13,6 +13,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using Chart = GrapeCity.ActiveReports.PageReportModel.Chart;
     internal static partial class DesignerUtilities
     {
         /// <summary>

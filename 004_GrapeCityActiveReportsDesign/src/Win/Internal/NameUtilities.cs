@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 reportItem.Name = GetNewName(reportItem.Name, (string name) =>
                 {
-                    return !NameValidation.NameExists(report, name, (IComponent)reportItem) && !NameValidation.NameExists(container, name);
+                    return !NameCreationService2.NameExists(report, name, (IComponent)reportItem) && !NameCreationService2.NameExists(container, name);
                 });
                 // Items that are not containers cast to null and end the recursion here; the
                 // parent is renamed before its children.

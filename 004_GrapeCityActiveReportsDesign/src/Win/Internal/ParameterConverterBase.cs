@@ -183,7 +183,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 {
                     switch (_initialParams[name].Type)
                     {
-                        case Parameter.DataType.DateTime:
+                        case Parameter.DataType.Date:
                             paramType = typeof(DateTime);
                             break;
                         case Parameter.DataType.Boolean:

@@ -55,7 +55,7 @@ internal static partial class RenderingHelpers
 		{
 			// A fresh evaluation context with no data is built for each site, so expressions see
 			// only report and page information.
-			_evaluationContext = ReportEval.MakeContext(new ReportInformationProvider(), new PageInformationProvider(), null, null);
+			_evaluationContext = ReportEval.MakeContext(new ReportInformationService(null), new GrapeCity.ActiveReports.Core.Rendering.Internal.PageInfoService((GrapeCity.ActiveReports.Extensibility.Rendering.Components.IReport)null), null, null);
 			_expressionEvaluatorService = ReportEval.MakeEvaluator(_evaluationContext);
 			_textLayoutService = textLayoutService;
 		}
