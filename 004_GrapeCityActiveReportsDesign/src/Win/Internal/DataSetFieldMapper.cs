@@ -41,8 +41,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             var designerService = serviceProvider.FindService<IARDesignerService>();
             var designerServiceHost = designerService?.DesignerHost;
-            var dataSourcesResolver = designerServiceHost?.FindService<DataSourceSchemaProvider>();
-            var dataProvidersResolver = designerServiceHost?.FindService<SchemaProvider>();
+            var dataSourcesResolver = designerServiceHost?.FindService<IDataSourceSchemaProvider>();
+            var dataProvidersResolver = designerServiceHost?.FindService<IDataSourceManager>();
             var result = new Dictionary<DataSetDescriptor, ISchemaField[]>();
             // Without both resolvers there is no way to fetch schemas, so the caller gets an empty
             // map rather than an exception.
@@ -78,15 +78,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     if (dataSourcesWithoutConnectionStrings.Contains(dataSource))
                         continue;
 
-                    var dataSourceService = LookupService<CredentialsService>(serviceProvider);
-                    DataSourceCredentials dataSourceConnection;
+                    var dataSourceService = LookupService<CredentialsHelper.ICredentialsService>(serviceProvider);
+                    CredentialsHelper.Credentials dataSourceConnection;
                     try
                     {
                         // When no credentials service is found, the default credentials value is
                         // passed on to the schema call.
                         dataSourceConnection = dataSourceService?.ResolveCredentials(dataSource, null, dataProvidersResolver) ?? default;
                     }
-                    catch (CredentialsException)
+                    catch (CredentialsHelper.CredentialsResolverException)
                     {
                         dataSourcesWithoutConnectionStrings.Add(dataSource);
                         continue;
