@@ -3,6 +3,7 @@
 using System.Drawing;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.PageReportModel;
+using TextBox = System.Windows.Forms.TextBox;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
