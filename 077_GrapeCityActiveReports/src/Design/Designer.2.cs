@@ -97,6 +97,35 @@ namespace GrapeCity.ActiveReports.Design
 			}
 		}
 
+		/// <summary>
+		/// Raises PageReportDesignerAllowedActionsChanged only when the value actually differs.
+		/// </summary>
+		private void SetPageReportDesignerActions(PageReportDesignerActions a)
+		{
+			if (_pageReportDesignerAllowedActions != a)
+			{
+				_pageReportDesignerAllowedActions = a;
+				OnPageReportDesignerAllowedActionsChanged(this);
+			}
+		}
+
+		/// <summary>
+		/// The mode is always stored; only a viewer that is already initialized is updated.
+		/// </summary>
+		private void SetScrollingMode(GrapeCity.Viewer.Common.Model.ScrollingMode a)
+		{
+			_scrollingMode = a;
+			var designer = _host.GetDesigner(_host.RootComponent);
+			if (designer is ArDesigner.ReportDesigner.ReportDesigner ard && ard.IsReportViewerInitialized)
+			{
+				ard.ReportViewer.ScrollingMode = a;
+			}
+			if (designer is ReportDefinitionDesigner ddr && ddr.IsReportViewerInitialized)
+			{
+				ddr.ReportViewer.ScrollingMode = a;
+			}
+		}
+
 		private void SetDataSourceIconVisibility(bool a)
 		{
 			// Returning early when nothing changed avoids a needless relayout and property grid
@@ -608,7 +637,7 @@ namespace GrapeCity.ActiveReports.Design
 		internal virtual void InitToolbox()
 		{
 			var designer = _host.GetDesigner(_host.RootComponent);
-			if (designer is ReportDesigner reportDesigner)
+			if (designer is ArDesigner.ReportDesigner.ReportDesigner reportDesigner)
 			{
 				reportDesigner.InitializeToolbox(EnableOleObject);
 			}
@@ -800,7 +829,7 @@ namespace GrapeCity.ActiveReports.Design
 		void IARDesignerService.OnContextMenuOpen(object a, ContextMenuTypes b, ref bool c)
 		{
 			var contextMenuOpenArgs = new ContextMenuOpenArgs(a, b);
-			var val = contextMenuOpenHandler;
+			var val = ContextMenuOpen;
 			// The cancel flag is written only when someone subscribes; otherwise the caller's
 			// value is kept.
 			if (val != null)
@@ -813,7 +842,7 @@ namespace GrapeCity.ActiveReports.Design
 		void IARDesignerService.OnLayoutChanged(LayoutChangeType a)
 		{
 			var obj = new LayoutChangedArgs(a);
-			var val = layoutChangedHandler;
+			var val = LayoutChanged;
 			if (val != null)
 			{
 				val(this, obj);
@@ -858,7 +887,7 @@ namespace GrapeCity.ActiveReports.Design
 
 		void IARDesignerService.OnLayoutChanging(LayoutChangeType a, SelectionType b, string c, object d, object e, string f, string g, ref bool h)
 		{
-			var val = layoutChangingHandler;
+			var val = LayoutChanging;
 			// If no one handles the event, h keeps the caller's value, so the change goes ahead
 			// unless a handler forbids it.
 			if (val != null)
@@ -871,7 +900,7 @@ namespace GrapeCity.ActiveReports.Design
 
 		void IARDesignerService.OnEditModeEntering(object a, ref bool b)
 		{
-			var val = editModeEnteringHandler;
+			var val = EditModeEntering;
 			if (val != null)
 			{
 				var val2 = new EditModeEnteringEventArgs(a);
@@ -882,7 +911,7 @@ namespace GrapeCity.ActiveReports.Design
 
 		void IARDesignerService.OnEditModeExit(object a, ExitType b)
 		{
-			var val = editModeExitHandler;
+			var val = EditModeExit;
 			if (val != null)
 			{
 				val(this, new EditModeExitEventArgs(a, b));
@@ -894,7 +923,7 @@ namespace GrapeCity.ActiveReports.Design
 			// The out value defaults to false, so the click is not cancelled when no handler
 			// exists.
 			b = false;
-			var val = chartDataSourceClickedHandler;
+			var val = ChartDataSourceClicked;
 			if (val != null)
 			{
 				var val2 = new ChartDataSourceClickedEventArgs(a);
@@ -905,17 +934,17 @@ namespace GrapeCity.ActiveReports.Design
 
 		void IARDesignerService.OnScriptChanged(string a, string b)
 		{
-			scriptChangedHandler?.Invoke(null, new ScripEditorEventArgs(a, b));
+			ScriptChanged?.Invoke(null, new ScripEditorEventArgs(a, b));
 		}
 
 		void IARDesignerService.OnSelectionChanged()
 		{
-			selectionChangedHandler?.Invoke();
+			SelectionChanged?.Invoke();
 		}
 
 		void IARDesignerService.OnStatusChanged(object a)
 		{
-			var val = statusChangedHandler;
+			var val = StatusChanged;
 			if (val != null)
 			{
 				val(a, EventArgs.Empty);
@@ -924,7 +953,7 @@ namespace GrapeCity.ActiveReports.Design
 
 		void IARDesignerService.OnToolboxItemChanged(object a)
 		{
-			var val = toolboxItemChangedHandler;
+			var val = ToolboxItemChanged;
 			if (val != null)
 			{
 				val(a, EventArgs.Empty);
@@ -934,7 +963,7 @@ namespace GrapeCity.ActiveReports.Design
 		void IARDesignerService.OnDataSourceIconClick(ref bool a)
 		{
 			var dataSourceIconClickEventArgs = new DataSourceIconClickEventArgs();
-			var val = dataSourceIconClickHandler;
+			var val = DataSourceIconClick;
 			if (val != null)
 			{
 				val(this, dataSourceIconClickEventArgs);
@@ -944,7 +973,7 @@ namespace GrapeCity.ActiveReports.Design
 
 		void IARDesignerService.OnDataSourceIconClicked(DialogResult a)
 		{
-			var val = dataSourceIconClickedHandler;
+			var val = DataSourceIconClicked;
 			if (val != null)
 			{
 				val(this, new DataSourceIconClickedEventArgs(a));
@@ -953,7 +982,7 @@ namespace GrapeCity.ActiveReports.Design
 
 		void IARDesignerService.OnDesignerTabChanged(DesignerTabChangedEventArgs a)
 		{
-			var val = designerTabChangedHandler;
+			var val = DesignerTabChanged;
 			if (val != null)
 			{
 				val(this, a);

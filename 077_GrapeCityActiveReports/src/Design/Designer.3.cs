@@ -9,6 +9,7 @@ namespace GrapeCity.ActiveReports.Design
   using System.Collections.Generic;
   using System.Windows.Forms;
   using System.ComponentModel.Design;
+  using IServiceContainer = System.ComponentModel.Design.IServiceContainer;
   using System.Windows.Forms.Design;
   using System.Drawing.Design;
   using System.Linq;
@@ -19,7 +20,6 @@ namespace GrapeCity.ActiveReports.Design
   using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
   using GrapeCity.ActiveReports.Configuration;
   using GrapeCity.ActiveReports.Design.Win.Internal;
-  using Microsoft.Extensions.DependencyInjection;
   using GrapeCity.ActiveReports.Design.Tools;
   using GrapeCity.ActiveReports.Design.ArDesigner;
   using GrapeCity.ActiveReports.Design.ArDesigner.Dialogs;
@@ -59,7 +59,7 @@ namespace GrapeCity.ActiveReports.Design
         case DesignerAction.NewReport:
           CreateNewReport();
           return;
-        case DesignerAction.OpenReport:
+        case DesignerAction.FileOpen:
           // Open and Save only run when the host supplies a dialog host; without one the action
           // silently does nothing and still returns without reaching the inner implementation.
           if (DesignerHost.GetService(typeof(IContextMenuDialogHost)) is IContextMenuDialogHost dialogHost)
@@ -234,7 +234,7 @@ namespace GrapeCity.ActiveReports.Design
       }
       // The sample report is always loaded as a page report, so its displayed name gets the page
       // report extension.
-      ReportNameChangedHandler?.Invoke(this, new ReportNameChangedEventArgs(name + ".rdlx"));
+      ReportNameChanged?.Invoke(this, new ReportNameChangedEventArgs(name + ".rdlx"));
       // A freshly loaded sample is marked dirty so it must be saved under a real file name.
       _impl.IsDirty = true;
     }
@@ -243,7 +243,7 @@ namespace GrapeCity.ActiveReports.Design
     {
       LoadReport(xmlReader, reportType, reportName);
       if (raiseEvent)
-        ReportNameChangedHandler?.Invoke(this, new ReportNameChangedEventArgs(reportName));
+        ReportNameChanged?.Invoke(this, new ReportNameChangedEventArgs(reportName));
       // The report is marked dirty whether or not the name event is raised.
       _impl.IsDirty = true;
     }
@@ -320,7 +320,7 @@ namespace GrapeCity.ActiveReports.Design
     /// </summary>
     [Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-    protected bool IsLicensed => _isEditorPane ? GrapeCity.ActiveReports.Win.Internal.EditorPaneLicense.IsLicensed(this._license) : Viewer.Win.Internal.DesignerLicenseProvider.IsLicensed(this._license);
+    protected bool IsLicensed => _isEditorPane ? global::GrapeCity.ActiveReports.Viewer.Win.Internal.EditorPaneLicenseProvider.IsLicensed(this._license) : global::GrapeCity.ActiveReports.Viewer.Win.Internal.DesignerLicenseProvider.IsLicensed(this._license);
 
     private void ValidateLicense()
     {
@@ -451,7 +451,7 @@ namespace GrapeCity.ActiveReports.Design
     /// <param name="e"></param>
     private void OnLocateDataSource(object sender, LocateDataSourceEventArgs e)
     {
-      LocateDataSourceHandler?.Invoke(sender, e);
+      LocateDataSource?.Invoke(sender, e);
     }
 
     /// <summary>
@@ -463,9 +463,9 @@ namespace GrapeCity.ActiveReports.Design
     private void OnLocateCredentials(object sender, LocateCredentialsEventArgs e)
     {
       // A user handler replaces the default credentials form entirely.
-      if (LocateCredentialsHandler != null)
+      if (LocateCredentials != null)
       {
-        LocateCredentialsHandler(sender, e);
+        LocateCredentials(sender, e);
       }
       else
       {

@@ -192,7 +192,7 @@ namespace GrapeCity.ActiveReports.Design
 
 	    	public void NewReport(DesignerReportType reportType)
 			{
-				if (reportType != DesignerReportType.SectionReport)
+				if (reportType != DesignerReportType.Section)
 					throw new ArgumentException("Specified report type not supported");
 				Activate(null);
 

@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Drawing.Core;
 using GrapeCity.ActiveReports.Export;
 using GrapeCity.ActiveReports.Export.Html.Page;
 using GrapeCity.ActiveReports.Export.Text.Page;
+using TextMetricsProvider = GrapeCity.ActiveReports.Drawing.Core.TextMetricsProvider;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rdl;
 using GrapeCity.ActiveReports.Rendering.IO;
@@ -586,13 +587,13 @@ namespace GrapeCity.ActiveReports.Design
 				switch (designerReportType)
 				{
 					case DesignerReportType.Page:
-						return ReportType.Fpl;
+						return DdrDesigner.ReportType.Fpl;
 					case DesignerReportType.Rdl:
-						return ReportType.Cpl;
+						return DdrDesigner.ReportType.Cpl;
 					case DesignerReportType.RdlMultiSection:
-						return ReportType.CplMultiSection;
+						return DdrDesigner.ReportType.CplMultiSection;
 					case DesignerReportType.RdlDashboard:
-						return ReportType.CplDashboard;
+						return DdrDesigner.ReportType.CplDashboard;
 					default:
 						throw new ArgumentOutOfRangeException(nameof(designerReportType), designerReportType, null);
 				}

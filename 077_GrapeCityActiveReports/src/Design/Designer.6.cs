@@ -247,7 +247,7 @@ namespace GrapeCity.ActiveReports.Design
                 if ((a == DesignerAction.PageHeader || a == DesignerAction.PageFooter) && (_rootDesigner == null || _rootDesigner.Mode == GrapeCity.ActiveReports.Design.DesignMode.Dashboard || !string.IsNullOrEmpty(_rootDesigner.PageReport.Report.MasterReport)))
                     return false;
 
-                if (a == DesignerAction.SetMasterReport || a == DesignerAction.ImportRdlReport || a == DesignerAction.ImportProject)
+                if (a == DesignerAction.SetMasterReport)
                 {
                     // These commands come from the command processor rather than the menu handler,
                     // and are disabled outright with no root designer or in dashboard mode.
@@ -270,7 +270,7 @@ namespace GrapeCity.ActiveReports.Design
 
                 // Visibility for these actions depends solely on the command processor; no
                 // processor means hidden.
-                if (a == DesignerAction.ReportParts || a == DesignerAction.ImportRdlReport || a == DesignerAction.ImportProject)
+                if (a == DesignerAction.ReportParts)
                 {
                     var command = _commandProcessor?.GetCommandState(Map(a));
                     return command?.Visible == true;

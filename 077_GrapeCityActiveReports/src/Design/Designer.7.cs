@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Design {
                     void StateHandler(CommandID r, System.Func<CommandID, bool> fn) {
                         var t = r;
                         Func<bool> s = () => fn.Invoke(t);
-                        AddStateHandler(t, s, s, Fn(false));
+                        AddStateHandler(t, s, s, ConstantFunc(false));
                     }
 
                     AddMenuCommandHandler(ComponentCommand.ConvertToMaster, a => _impl.ConvertReport());

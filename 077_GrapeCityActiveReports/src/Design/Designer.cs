@@ -147,6 +147,14 @@ namespace GrapeCity.ActiveReports.Design
 
 		private PropertyGrid _propertyGrid;
 		private IToolboxService _toolboxService;
+		private bool _enablePreview;
+		private bool _enableScripting;
+		private bool _areReportTabsVisible;
+		private bool _areReportTabsPanelVisible;
+		private HashSet<string> _resolvedCredentials;
+		private DisposableList _hostDisposables;
+		private bool _destroySection;
+		private EventHandler pageReportDesignerAllowedActionsChangedHandler;
 
 		/// <summary>
 		/// The readonly fields can be assigned only in their declaration or in a constructor, so

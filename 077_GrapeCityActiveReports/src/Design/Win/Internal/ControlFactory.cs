@@ -1,3 +1,4 @@
+using DesignMetrics = GrapeCity.ActiveReports.Design.Win.Internal.LayoutConstants;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI;
 using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Controls;
 using GrapeCity.ActiveReports.Viewer.Win;

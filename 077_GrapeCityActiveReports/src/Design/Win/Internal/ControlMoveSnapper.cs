@@ -91,6 +91,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		}
 
 		/// <summary>
+		/// The mover interface's form: the views that are snap point providers (the glyphs) move.
+		/// </summary>
+		void IControlMover.BeginMove(IList<IMovingPointsProvider> controlViews, HitTestPoints hitTestPoints) =>
+			BeginMove(controlViews?.OfType<ISnapPointsProvider>().ToList(), hitTestPoints);
+
+		/// <summary>
 		/// Called when a series of MoveControls calls is complete.
 		/// </summary>
 		public void EndMove()

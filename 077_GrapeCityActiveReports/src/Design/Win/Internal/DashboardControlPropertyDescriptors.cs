@@ -13,6 +13,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     using CustomItemDescriptor = CustomPropertyGroup;
     using CustomItemConverter = CustomPropertyGroup.CustomPropertyGroupConverter;
+    using CustomPropertyDescriptorFactory = CustomPropertyDescriptor;
 
     /// <summary>
     /// The converter hides the gradient end color whenever the gradient style is None, so the grid

@@ -19,28 +19,28 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// </summary>
     protected override Bitmap ReportNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeReport; }
+      get { return Design.Resources.FlatExplorerImages.NodeReport; }
     }
 
     protected override Bitmap PageNodeImage
     {
       // Page nodes reuse the control image. There is no page-specific image here.
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeControl; }
+      get { return Design.Resources.FlatExplorerImages.NodeControl; }
     }
 
     protected override Bitmap DocumentOutlineNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeDocumentOutline; }
+      get { return Design.Resources.FlatExplorerImages.NodeDocumentOutline; }
     }
 
     protected override Bitmap DataSourcesNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeDataSources; }
+      get { return Design.Resources.FlatExplorerImages.NodeDataSources; }
     }
 
     protected override Bitmap ParametersNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeParameter; }
+      get { return Design.Resources.FlatExplorerImages.NodeParameter; }
     }
 
     /// <summary>
@@ -49,62 +49,62 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// </summary>
     protected override Bitmap EmbededImagesNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeEmbededImages; }
+      get { return Design.Resources.FlatExplorerImages.NodeEmbededImages; }
     }
 
     protected override Bitmap EmbededImageNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeEmbededImage; }
+      get { return Design.Resources.FlatExplorerImages.NodeEmbededImage; }
     }
 
     protected override Bitmap EmbeddedStyleSheetsNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeEmbeddedStyleSheets; }
+      get { return Design.Resources.FlatExplorerImages.NodeEmbeddedStyleSheets; }
     }
 
     protected override Bitmap EmbeddedStyleSheetNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeEmbeddedStyleSheet; }
+      get { return Design.Resources.FlatExplorerImages.NodeEmbeddedStyleSheet; }
     }
 
     protected override Bitmap CommonValuesNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeCommonValues; }
+      get { return Design.Resources.FlatExplorerImages.NodeCommonValues; }
     }
 
     protected override Bitmap DataSetNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeDataSet; }
+      get { return Design.Resources.FlatExplorerImages.NodeDataSet; }
     }
 
     protected override Bitmap DataSourceNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeDataSource; }
+      get { return Design.Resources.FlatExplorerImages.NodeDataSource; }
     }
 
     protected override Bitmap BodyNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeBody; }
+      get { return Design.Resources.FlatExplorerImages.NodeBody; }
     }
 
     protected override Bitmap PageHeaderNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodePageHeader; }
+      get { return Design.Resources.FlatExplorerImages.NodePageHeader; }
     }
 
     protected override Bitmap PageFooterNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodePageFooter; }
+      get { return Design.Resources.FlatExplorerImages.NodePageFooter; }
     }
 
     protected override Bitmap FieldNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeField; }
+      get { return Design.Resources.FlatExplorerImages.NodeField; }
     }
 
     protected override Bitmap SharedDataSourceNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeSharedDataSource; }
+      get { return Design.Resources.FlatExplorerImages.NodeSharedDataSource; }
     }
 
     /// <summary>
@@ -113,7 +113,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// </summary>
     protected override Bitmap SharedDataSourceInvalidNodeImage
     {
-      get { return Design.Resources.FlatExplorerImages.FlatExplorerImages.NodeSharedDataSourceInvalid; }
+      get { return Design.Resources.FlatExplorerImages.NodeSharedDataSourceInvalid; }
     }
   }
 }

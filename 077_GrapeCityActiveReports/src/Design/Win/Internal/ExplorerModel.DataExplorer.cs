@@ -341,32 +341,32 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				AddStateHandler<bool>(ComponentCommand.DataExplorerAddDataSource,
 					() => _model.IsDataSourcesRootNodeSelected && _model.EnabledNodes.HasFlag(ReportExplorerEnabledNodes.DataSources),
 					() => _model.CanUseLocalDataSources && _model.EnabledNodes.HasFlag(ReportExplorerEnabledNodes.DataSources),
-					Fn(false));
+					ConstantFunc(false));
 				AddStateHandler<bool>(ComponentCommand.DataExplorerAddDataSet,
 					() => _model.IsDataSourceNodeSelected && _model.EnabledNodes.HasFlag(ReportExplorerEnabledNodes.DataSets),
 					() => _model.CanUseLocalDataSources && _model.IsValid,
-					Fn(false));
+					ConstantFunc(false));
 				AddStateHandler<bool>(ComponentCommand.DataExplorerAddDataDisplayControl, 
 					()=> _model.IsDataSetNodeSelected && !_model.IsSelectedItemFromMasterReport && _model.EnabledNodes.HasFlag(ReportExplorerEnabledNodes.DataSets) && _model.IsValidDataRegionDataSetNodeSelected,
 					()=> _model.IsValid && _model.IsValidDataRegionDataSetNodeSelected,
-					Fn(false));
+					ConstantFunc(false));
 				AddStateHandler<bool>(ComponentCommand.DataExplorerAddParameter,
 					() => (_model.IsReportParametersRootNodeSelected || _model.IsReportParameterNodeSelected) && _model.EnabledNodes.HasFlag(ReportExplorerEnabledNodes.Parameters),
-					Fn(true),
-					Fn(false));
+					ConstantFunc(true),
+					ConstantFunc(false));
 
 				AddStateHandler<bool>(ComponentCommand.DataExplorerAddSlicer,
 					() => (_model.IsReportSlicersRootNodeSelected || _model.IsReportSlicerNodeSelected) && _model.SlicersNodeEnabled,
-					Fn(true),
-					Fn(false));
+					ConstantFunc(true),
+					ConstantFunc(false));
 				AddStateHandler<bool>(ComponentCommand.DataExplorerAddEmbeddedImage,
 					   () => _model.IsEmbeddedImageNodeSelected || _model.IsEmbeddedImagesRootNodeSelected,
-					Fn(true),
-					Fn(false));
+					ConstantFunc(true),
+					ConstantFunc(false));
 				AddStateHandler<bool>(ComponentCommand.DataExplorerAddEmbeddedStyleSheet,
 					   () => _model.IsEmbeddedStyleSheetNodeSelected || _model.IsEmbeddedStyleSheetsRootNodeSelected,
-					Fn(true),
-					Fn(false));
+					ConstantFunc(true),
+					ConstantFunc(false));
 				// Edit and Remove use identical rules, so keep them in step. Embedded images and
 				// style sheets are not gated by the enabled-nodes flags.
 				AddStateHandler<bool>(ComponentCommand.DataExplorerEdit,
@@ -386,8 +386,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 						return _model.IsEmbeddedStyleSheetNodeSelected && !_model.IsSelectedItemFromMasterReport;
 					},
-					Fn(true),
-					Fn(false));
+					ConstantFunc(true),
+					ConstantFunc(false));
 				AddStateHandler<bool>(ComponentCommand.DataExplorerRemove,
 					() =>
 					{
@@ -405,20 +405,20 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 						return _model.IsEmbeddedStyleSheetNodeSelected && !_model.IsSelectedItemFromMasterReport;
 					},
-					Fn(true),
-					Fn(false));
+					ConstantFunc(true),
+					ConstantFunc(false));
 				// The cast of the tag is reached only when a data source node is selected, because
 				// && short-circuits. Sharing is offered only for a local source with no reference.
 				AddStateHandler<bool>(ComponentCommand.DataExplorerShareDataSource,
 					() => _model.IsDataSourceNodeSelected && !_model.IsSelectedItemFromMasterReport && string.IsNullOrEmpty(((PageDataSource)_model.SelectedItem.Tag).DataSourceReference) && _model.EnabledNodes.HasFlag(ReportExplorerEnabledNodes.DataSources),
-					Fn(true),
-					Fn(false));
+					ConstantFunc(true),
+					ConstantFunc(false));
 				// This is the complement of the share rule: only sources with a reference. Unlike
 				// sharing, it is allowed for items from the master report.
 				AddStateHandler<bool>(ComponentCommand.DataExplorerEditSharedDataSource,
 					() => _model.IsDataSourceNodeSelected && !string.IsNullOrEmpty(((PageDataSource)_model.SelectedItem.Tag).DataSourceReference) && _model.EnabledNodes.HasFlag(ReportExplorerEnabledNodes.DataSources),
-					Fn(true),
-					Fn(false));
+					ConstantFunc(true),
+					ConstantFunc(false));
 			}
 		}
 

@@ -1,4 +1,5 @@
 #nullable disable
+global using ITreeViewItem = GrapeCity.ActiveReports.Design.Win.Internal.ITreeNode;
 using System;
 using System.Collections.Generic;
 using System.Drawing;

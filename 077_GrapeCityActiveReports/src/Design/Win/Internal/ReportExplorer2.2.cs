@@ -549,6 +549,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				plotAreaChildrenNodes.AddRange(WrapAxisCollectionFromDvChart(axesForPlot));
 			}
 
+			// The DV model holds the legends in the plot area, beside the axes.
+			if (plotArea.Legends != null && plotArea.Legends.Any())
+			{
+				plotAreaChildrenNodes.AddRange(WrapLegendCollectionFromDvChart(plotArea.Legends));
+			}
+
 			var frameItem = CreateExplorerItem(CommonResources.DvChartPlotArea, plotAreaChildrenNodes, plotArea,
 				true, DvChartPlotAreaNodeImage, true);
 			// The plot area expands on its own only when it has axis nodes.
@@ -584,17 +590,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private ITreeNode WrapPlotFromDvChart(PlotDesigner plot)
 		{
-			List<ITreeNode> plotLegends = new List<ITreeNode>();
-			IEnumerable<LegendSeriesDesigner> legends = plot.GetSupportedLegends();
-			if (legends != null)
-			{
-				if (legends.Any())
-				{
-					plotLegends.AddRange(WrapLegendCollectionFromDvChart(legends));
-				}
-			}
-
-			return CreateExplorerItem(plot.GetDisplayName(), plotLegends, plot, false, DvChartPlotNodeImage, true);
+			return CreateExplorerItem(plot.GetDisplayName(), NoItems, plot, false, DvChartPlotNodeImage, true);
 		}
 
 		private ITreeNode WrapDataSet(DataSource dataSource, IDataSet dataSet)

@@ -1,3 +1,4 @@
+global using LegendSeriesDesigner = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.LegendDesigner;
 using System.Linq.Expressions;
 using GrapeCity.ActiveReports.PageReportModel.DV;
 using System.ComponentModel;
