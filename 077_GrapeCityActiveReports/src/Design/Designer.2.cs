@@ -624,7 +624,7 @@ namespace GrapeCity.ActiveReports.Design
 			}
 			// Null restores the default toolbox. The service is removed and then added again,
 			// because adding a type that is already registered would fail.
-			_toolboxService = a ?? DefaultToolboxService.Instance;
+			_toolboxService = a ?? EudToolboxService.Instance;
 			_hostingServiceContainer.RemoveService(typeof(IToolboxService));
 			_hostingServiceContainer.AddService(typeof(IToolboxService), _toolboxService);
 			if (_toolboxService is BaseToolbox val)

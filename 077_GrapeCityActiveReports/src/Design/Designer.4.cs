@@ -533,7 +533,7 @@ namespace GrapeCity.ActiveReports.Design
 			if (designer == null)
 				return null;
 			// FPL page reports have no sections, so no hit test is done for them.
-			if (DesignerHelpers.IsFplReport(designer.PageReport))
+			if (DesignerUtilities.IsFplReport(designer.PageReport))
 				return null;
 			return designer.SectionAt(point);
 		}

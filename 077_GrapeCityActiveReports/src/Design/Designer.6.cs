@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Design
                             {
                                 DefaultExt = Resources.CommonResources.PageReportDefaultExt,
                                 FileName = string.Empty,
-                                Filter = _rootDesigner != null && DesignerHelpers.IsFplReport(_rootDesigner.PageReport)
+                                Filter = _rootDesigner != null && DesignerUtilities.IsFplReport(_rootDesigner.PageReport)
                                     ? Resources.CommonResources.PageReportLoadFilter
                                     : Resources.CommonResources.RdlReportLoadFilter
                             };
@@ -92,7 +92,7 @@ namespace GrapeCity.ActiveReports.Design
                             // state.
                             Loader.Flush();
                             var isMasterReport = _masterContentService != null && _masterContentService.IsMaster;
-                            var isFplReport = _rootDesigner != null && DesignerHelpers.IsFplReport(_rootDesigner.PageReport);
+                            var isFplReport = _rootDesigner != null && DesignerUtilities.IsFplReport(_rootDesigner.PageReport);
 
                             var dlg = new SaveFileDialog
                             {
@@ -178,7 +178,7 @@ namespace GrapeCity.ActiveReports.Design
                         // System.Drawing.Color argument is converted first; other argument types
                         // pass through unchanged.
                         if (b is Color clr)
-                            b = DesignerHelpers.ToDdrColor(clr);
+                            b = DesignerUtilities.ToDdrColor(clr);
                         // When the command handler is unavailable the action is silently dropped.
                         CmdTarget?.Execute(Map(a), new object[] { b }, out _);
                         break;
@@ -297,7 +297,7 @@ namespace GrapeCity.ActiveReports.Design
                     || a == DesignerAction.FormatForeColor
                     || a == DesignerAction.FormatBackColor)
                     && result != null)
-                    return DesignerHelpers.ColorFromString(result.OfType<string>().FirstOrDefault());
+                    return DesignerUtilities.ColorFromString(result.OfType<string>().FirstOrDefault());
                 if (result == null)
                     return null;
                 // For other commands only the first element of the result is returned, or null

@@ -170,7 +170,7 @@ namespace GrapeCity.ActiveReports.Design {
                 // is already a master.
                 if (_rootDesigner == null || _rootDesigner.Mode == ReportDesignMode.Dashboard) return false;
 
-                if (!DesignerHelpers.IsFplReport(_rootDesigner.PageReport) && !_masterContentService.IsMaster) {
+                if (!DesignerUtilities.IsFplReport(_rootDesigner.PageReport) && !_masterContentService.IsMaster) {
                     // ConvertToMaster and SetMasterReport share this check and are told apart by
                     // ID. SetMasterReport is enabled for any non-FPL, non-master report.
                     // ConvertToMaster is enabled only while no master report is assigned.
@@ -183,12 +183,12 @@ namespace GrapeCity.ActiveReports.Design {
             private bool ConversionToMultiSectionStatusCheck(CommandID id) {
                 if (_rootDesigner == null) return false;
 
-                var isFpl = DesignerHelpers.IsFplReport(_rootDesigner.PageReport);
+                var isFpl = DesignerUtilities.IsFplReport(_rootDesigner.PageReport);
                 // Multi-section conversion applies only in the default mode and to non-FPL
                 // reports. Even then it depends on whether the designer allows multi-section
                 // reports.
                 if (_rootDesigner.Mode == default(ReportDesignMode) && !isFpl) {
-                    return DesignerHelpers.IsMultiSectionReportsAllowed(_designer);
+                    return DesignerUtilities.IsMultiSectionReportsAllowed(_designer);
                 }
 
                 return false;
@@ -200,7 +200,7 @@ namespace GrapeCity.ActiveReports.Design {
             /// </summary>
             private bool ReportPartsStatusCheck(CommandID id) {
                 if (_rootDesigner == null) return false;
-                if (DesignerHelpers.IsFplReport(_rootDesigner.PageReport)) return false;
+                if (DesignerUtilities.IsFplReport(_rootDesigner.PageReport)) return false;
                 // Report parts are offered only in MultiSection mode, for a non-FPL report that
                 // neither has a master report nor is one itself.
                 if (_rootDesigner.Mode != ReportDesignMode.MultiSection) return false; // Only from MSR
@@ -279,7 +279,7 @@ namespace GrapeCity.ActiveReports.Design {
 
                 internal PageReportModel.ReportItem CreateItem(Type defaultType) {
                     // A report item type carried by the drop request wins over defaultType.
-                    return DesignerHelpers.CreateReportItem(Owner._designer.DesignerHost, args.ReportItemType ?? defaultType);
+                    return DesignerUtilities.CreateReportItem(Owner._designer.DesignerHost, args.ReportItemType ?? defaultType);
                 }
             }
         }

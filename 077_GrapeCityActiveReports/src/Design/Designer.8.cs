@@ -333,7 +333,7 @@ namespace GrapeCity.ActiveReports.Design
 				// the menu that holds it checks its children. A parent stays enabled only if at
 				// least one child is enabled. A parent whose dropdown has no ToolStripItem
 				// children keeps its own state.
-				foreach (var t1 in items.Reverse().OfType<ToolStripDropDownItem>().Where(a => a.HasDropDownItems))
+				foreach (var t1 in items.AsEnumerable().Reverse().OfType<ToolStripDropDownItem>().Where(a => a.HasDropDownItems))
 				{
 					if (t1.DropDownItems.OfType<ToolStripItem>().Any())
 					{

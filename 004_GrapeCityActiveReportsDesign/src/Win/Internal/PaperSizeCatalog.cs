@@ -1,3 +1,4 @@
+global using PaperSizeService = GrapeCity.ActiveReports.Design.Win.Internal.PaperSizeCatalog;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;

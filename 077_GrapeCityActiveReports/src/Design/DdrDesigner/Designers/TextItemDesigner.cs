@@ -247,8 +247,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				// off.
 				return !(editBox?.Focused ?? false)
 					&& (HasReportData || !ParentSectionIsBody)
-					&& !DesignerHelpers.IsItemProtected(this) 
-					&& DesignerHelpers.GetDesignerDataFieldVisible(ControlGlyph, GetReportDefinition());
+					&& !DesignerUtilities.IsItemProtected(this) 
+					&& DesignerUtilities.GetDesignerDataFieldVisible(ControlGlyph, GetReportDefinition());
 			}
 		}
 
@@ -270,7 +270,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			if (selectedField is ISchemaFieldsSource)
 				return false;
 
-			if (DesignerHelpers.IsNumericOrDateField(selectedField))
+			if (DesignerUtilities.IsNumericOrDateField(selectedField))
 				return true;
 
 			switch (Type.GetTypeCode(selectedField.DataType))
@@ -346,7 +346,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			// refresh.
 			try
 			{
-				FontInfo = DesignerHelpers.CreateFontFrodalteVikStyles(this);
+				FontInfo = DesignerUtilities.CreateFontFrodalteVikStyles(this);
 				Font = FontInfo.ToNative();
 			}
 			catch (InvalidCastException)
@@ -354,7 +354,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				// #37432 We may have an unknown font style set in the report, which for us will be a default painting
 			}
 
-			var foreColor = DesignerHelpers.ColorFromString(Evaluator.EvaluateAsString(StyleDesigner.ComputedStyle.Color));
+			var foreColor = DesignerUtilities.ColorFromString(Evaluator.EvaluateAsString(StyleDesigner.ComputedStyle.Color));
 
 			// An empty or transparent fore colour falls back to black so the text stays visible at
 			// design time.
@@ -533,13 +533,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			{
 				// Reads the localized value for the current report culture when one exists, and
 				// otherwise the item's own Value.
-				return DesignerHelpers.GetLocalizedValue<ExpressionInfo>(GetReport(), ReportItem.Name, nameof(Value), ReportItem.Value, ExpressionInfo.FromString);
+				return DesignerUtilities.GetLocalizedValue<ExpressionInfo>(GetReport(), ReportItem.Name, nameof(Value), ReportItem.Value, ExpressionInfo.FromString);
 			}
 			set
 			{
 				// When SetLocalizedValue reports it did not store the value, it is written to the
 				// item directly.
-				if (!DesignerHelpers.SetLocalizedValue(GetReport(), ReportItem.Name, nameof(Value), value))
+				if (!DesignerUtilities.SetLocalizedValue(GetReport(), ReportItem.Name, nameof(Value), value))
 					ReportItem.Value = value;
 			}
 		}
@@ -679,7 +679,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		protected internal override void OnRename(string oldName, string newName)
 		{
 			// Localized entries are stored under the item name, so they must follow a rename.
-			DesignerHelpers.MoveLocalizedValues(GetReport(), oldName, newName, new[] { nameof(Value) });
+			DesignerUtilities.MoveLocalizedValues(GetReport(), oldName, newName, new[] { nameof(Value) });
 		}
 
 		[System.Diagnostics.CodeAnalysis.SuppressMessage("Usage", "CA1801: Review unused parameters", Justification = "Existing method.")]
@@ -970,7 +970,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 									ActivateEditor(editBox, false);
 									// The click is sent again so it reaches the newly shown
 									// editor, for example to place the caret.
-									DesignerHelpers.ReSendInput(button, mouseLoc);
+									DesignerUtilities.ReSendInput(button, mouseLoc);
 								}
 							}
 						}
@@ -1012,7 +1012,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					// Enter and F2 only open the editor; any other key is sent again so it becomes
 					// the first character typed.
 					if (e.KeyCode != Keys.Enter && e.KeyCode != Keys.F2)
-						DesignerHelpers.ReSendInput(e);
+						DesignerUtilities.ReSendInput(e);
 
 					e.Handled = true;
 				}
@@ -1256,7 +1256,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				// When an in-place editor exists its live text is drawn, so unsaved edits show;
 				// otherwise the stored value expression is shortened for display.
 				var editor = ComponentDesigner._uiService.GetInPlaceEditor(ComponentDesigner) as InPlaceEditor;
-				var text = editor != null ? editor.Text : DesignerHelpers.ShortenDisplayText(ComponentDesigner.GetValueExpressionAsString());
+				var text = editor != null ? editor.Text : DesignerUtilities.ShortenDisplayText(ComponentDesigner.GetValueExpressionAsString());
 
 				var conversionService = ComponentDesigner.ConversionService;
 				var left = conversionService.HorizontalTwipsToFloatDisplayUnits(ComponentDesigner.Padding.Left);

@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				{
 					return expressionInfo;
 				}
-				if (DesignerHelpers.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), context) is IExpressionEvaluatorService expressionEvaluatorService)
+				if (DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), context) is IExpressionEvaluatorService expressionEvaluatorService)
 				{
 					if (!expressionEvaluatorService.IsValid(expressionInfo))
 					{
@@ -148,7 +148,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				{
 					return expressionInfo;
 				}
-				if (DesignerHelpers.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), context) is IExpressionEvaluatorService expressionEvaluatorService)
+				if (DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), context) is IExpressionEvaluatorService expressionEvaluatorService)
 				{
 					if (!expressionEvaluatorService.IsValid(expressionInfo))
 					{
@@ -162,7 +162,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 					{
 						throw new ArgumentException(CommonResources.InvalidExpressionInteger);
 					}
-					int value2 = expressionEvaluatorService.Evaluate<int>(expressionInfo);
+					int value2 = DesignerUtilities.Evaluate<int>(expressionEvaluatorService, expressionInfo);
 					try
 					{
 						// Any failure while rebuilding the constant is reported as an invalid
@@ -221,7 +221,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			{
 				return expressionInfo;
 			}
-			if (DesignerHelpers.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), context) is IExpressionEvaluatorService expressionEvaluatorService && expressionInfo != null && expressionInfo.IsConstant && expressionEvaluatorService.Evaluate<double>(expressionInfo) < 0.0)
+			if (DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), context) is IExpressionEvaluatorService expressionEvaluatorService && expressionInfo != null && expressionInfo.IsConstant && DesignerUtilities.Evaluate<double>(expressionEvaluatorService, expressionInfo) < 0.0)
 			{
 				// Without a property descriptor there is no name for the exception, so a plain
 				// out-of-range error is raised.
@@ -254,7 +254,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				{
 					return expressionInfo;
 				}
-				if (DesignerHelpers.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), context) is IExpressionEvaluatorService expressionEvaluatorService)
+				if (DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), context) is IExpressionEvaluatorService expressionEvaluatorService)
 				{
 					if (!expressionEvaluatorService.IsValid(expressionInfo))
 					{
@@ -266,7 +266,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 					}
 					try
 					{
-						double value2 = expressionEvaluatorService.Evaluate<double>(expressionInfo);
+						double value2 = DesignerUtilities.Evaluate<double>(expressionEvaluatorService, expressionInfo);
 						// The evaluated constant is written back in invariant culture so the
 						// stored text is independent of the editing culture.
 						return ExpressionInfo.FromString(Convert.ToString(value2, CultureInfo.InvariantCulture), ExpressionResultType.Float);
@@ -335,7 +335,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 				{
 					return expressionInfo;
 				}
-				if (DesignerHelpers.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), context) is IExpressionEvaluatorService expressionEvaluatorService)
+				if (DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(IExpressionEvaluatorService), context) is IExpressionEvaluatorService expressionEvaluatorService)
 				{
 					if (!expressionEvaluatorService.IsValid(expressionInfo))
 					{

@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			pageDesignSize = ((!string.IsNullOrEmpty(pageDesignSize2.Name)) ? pageDesignSize2 : FindPaperSize(pageDesignSize.Height, pageDesignSize.Width, context));
 			// A match whose kind is Custom, or no match at all, shows as the custom label rather
 			// than a size name.
-			if (PaperSizeResolver.GetPaperKind(pageDesignSize.Name) == PaperKind.Custom || string.IsNullOrEmpty(pageDesignSize.Name))
+			if (PaperSizeResolver.GetPaperKind(pageDesignSize.Name) == GrapeCity.ActiveReports.Printing.PaperKind.Custom || string.IsNullOrEmpty(pageDesignSize.Name))
 			{
 				return CommonResources.CustomPageSize;
 			}

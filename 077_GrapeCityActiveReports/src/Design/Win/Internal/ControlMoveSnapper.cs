@@ -52,7 +52,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		internal ControlMoveSnapper(Glyph designSurface)
 		{
 			_designSurface = designSurface;
-			_isMultiSection = DesignerHelpers.IsMultiSectionReport(_designSurface.Component);
+			_isMultiSection = DesignerUtilities.IsMultiSectionReport(_designSurface.Component);
 
 			// The snap window is DefaultSnapPixels converted to design twips, using the designer's
 			// own conversion when it has one so that the window follows its scaling.
@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			EnsureSnapPointsCalculated(options);
 			var snapResult = Snap(_movingSnapPoints.Select(c => c.Move(delta)).ToArray(), _fixedSnapPoints, DoHorizontalSnap, DoVerticalSnap, Sensitivity, _snapDistance, delta, options == MoveControlsOptions.Resize);
 
-			var layer = DesignerHelpers.GetService<IMoveResizeCapture>(ServiceProvider, "Service not found") as MoveResultService;
+			var layer = DesignerUtilities.GetService<IMoveResizeCapture>(ServiceProvider, "Service not found") as MoveResultService;
 			if (layer != null)
 			{
 				// The stored result is replaced with an empty one when neither axis snapped, so
@@ -182,7 +182,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return;
 			EnsureSnapPointsCalculated(options);
 			IEnumerable<SnapPoint2> movingPoints = _movingSnapPoints.Select(c => c.Move(delta));
-			DecorationManager decorationLayer = DesignerHelpers.GetService<DecorationManager>(ServiceProvider, "DecorationLayer");
+			DecorationManager decorationLayer = DesignerUtilities.GetService<DecorationManager>(ServiceProvider, "DecorationLayer");
 			DrawSnapLines(decorationLayer, movingPoints, _fixedSnapPoints, DoHorizontalSnap, DoVerticalSnap);
 		}
 
@@ -292,7 +292,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if (options == MoveControlsOptions.NoSnap)
 				return null;
 
-			ReportDefinitionDesigner reportDefinitionDesigner = DesignerHelpers.GetReportDefinitionDesigner(_designSurface.Component);
+			ReportDefinitionDesigner reportDefinitionDesigner = DesignerUtilities.GetReportDefinitionDesigner(_designSurface.Component);
 
 			// The design surface is excluded here because its edges were already added as
 			// container points.
@@ -641,9 +641,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		internal Point ConvertSnapCoordinates(PointF point, Glyph glyph)
 		{
-			ConversionService service = DesignerHelpers.GetService<ConversionService>(ServiceProvider, "ConversionService");
+			ConversionService service = DesignerUtilities.GetService<ConversionService>(ServiceProvider, "ConversionService");
 			Point s_pt = Point.Empty;
-			var reportDefinitionDesigner = DesignerHelpers.GetReportDefinitionDesigner(glyph.Component);
+			var reportDefinitionDesigner = DesignerUtilities.GetReportDefinitionDesigner(glyph.Component);
 			if (reportDefinitionDesigner != null)
 			{
 				ReportComponentDesigner ss = reportDefinitionDesigner.SectionsPanel.Controls[0] as ReportComponentDesigner;

@@ -40,12 +40,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// Cached credentials win; the mode is looked at only on a cache miss. Other modes with
 			// no cache entry give null.
 			Credentials2? credentials = _credentialsCacheService.GetCredentials(connectionString);
-			if (!credentials.HasValue && credentialsMode == CredentialsMode.PromptForCredentials)
+			if (!credentials.HasValue && credentialsMode == CredentialsMode.Auto)
 			{
 				Credentials2? credentialsDialog = GetCredentialsDialog(connectionString, providerName, schemaProvider, owner);
 				credentials = credentialsDialog;
 			}
-			else if (!credentials.HasValue && credentialsMode == CredentialsMode.Default)
+			else if (!credentials.HasValue && credentialsMode == CredentialsMode.ReadFromFile)
 			{
 				credentials = GetCredentials(connectionString, providerName, schemaProvider, owner);
 			}

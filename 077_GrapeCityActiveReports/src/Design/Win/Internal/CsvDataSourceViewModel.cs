@@ -122,7 +122,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}));
 			
 			// Raw data needs a positive width per column; missing or zero widths become 1.
-			if (_dataType == CsvDataType.Raw)
+			if (_dataType == CsvDataType.Fixed)
 			{
 				CollectionHelper.ForEach(_columns.Where((a) =>
 				{
@@ -166,7 +166,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return d?.Name;
 			}));
 			
-			if (_dataType == CsvDataType.Raw)
+			if (_dataType == CsvDataType.Fixed)
 			{
 				csvColumnViewModel.Width = 1;
 			}
@@ -188,7 +188,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					// the next generated default name.
 					if (string.IsNullOrWhiteSpace(_columns[e.NewIndex].Column.Name))
 					{
-						if (_dataType == CsvDataType.Raw)
+						if (_dataType == CsvDataType.Fixed)
 						{
 							_columns.RemoveAt(e.NewIndex);
 						}

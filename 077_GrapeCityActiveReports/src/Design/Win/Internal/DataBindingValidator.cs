@@ -98,7 +98,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// Name checks never touch the busy state; InProgress here hides any shown alert.
 			SetState(ValidationState.InProgress, false, false);
 
-			if (!DesignerHelpers.IsValidCLRIdentifier(name))
+			if (!DesignerUtilities.IsValidCLRIdentifier(name))
 			{
 				_validationError = string.Format(CommonResources.ErrorInvalidComponentItemName, name);
 				SetState(ValidationState.Error, false, showError);

@@ -58,7 +58,7 @@ internal class LayerItemCursorBehavior : DefaultControlBehavior
             // Both checks must pass for the move cursor: the item's glyph must be movable and the
             // item must be on the active layer. Items on other layers fall back to the default
             // cursor even when they could be moved.
-            return CanMoveGlyph(_designer.ControlGlyph) && DesignerHelpers.IsActiveLayerItem(_designer.ControlGlyph) ? Cursors.SizeAll : base.Cursor;
+            return CanMoveGlyph(_designer.ControlGlyph) && DesignerUtilities.IsActiveLayerItem(_designer.ControlGlyph) ? Cursors.SizeAll : base.Cursor;
         }
     }
 }

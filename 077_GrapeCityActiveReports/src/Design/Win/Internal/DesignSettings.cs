@@ -175,7 +175,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				// registered.
 				if (!_gridSpacingDefault.HasValue)
 				{
-					var cultureService = Win.GlobalServices.Instance.GetService(typeof(DesignerCultureService)) as DesignerCultureService;
+					var cultureService = GlobalServices.Instance.GetService(typeof(DesignerCultureService)) as DesignerCultureService;
 					var cultureSetting = (cultureService?.GridSpacingDefault ?? ConversionService.DefaultGridSpacing).ToString(CultureInfo.InvariantCulture);
 					_gridSpacingDefault = new Length(GlobalUserSettings.GetString(SettingKeys.GridSpacing, cultureSetting));
 				}
@@ -342,7 +342,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			bool result = false;
 			// A missing key returns null and fails to parse. Boolean.TryParse ignores case and
 			// surrounding whitespace.
-			if (!Boolean.TryParse(Win.GlobalServices.Instance.EnsureConfigurationManager(null).Settings[vsSettingName], out result))
+			if (!Boolean.TryParse(GlobalServices.Instance.EnsureConfigurationManager(null).Settings[vsSettingName], out result))
 				result = flagFromGlobalSettings;
 			return result;
 		}

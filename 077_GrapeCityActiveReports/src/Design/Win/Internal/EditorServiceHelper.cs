@@ -22,12 +22,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         internal static string GetRelativePath(string path, ITypeDescriptorContext context)
         {
             // An unsaved report has no path, so the path is returned unchanged.
-            string reportPath = DesignerHelpers.GetReportPath(GetService<IDesignerHost>(context));
+            string reportPath = DesignerUtilities.GetReportPath(GetService<IDesignerHost>(context));
             if (string.IsNullOrEmpty(reportPath))
             {
                 return path;
             }
-            return DesignerHelpers.GetPathRelativeTo(path, System.IO.Path.GetDirectoryName(reportPath));
+            return DesignerUtilities.GetPathRelativeTo(path, System.IO.Path.GetDirectoryName(reportPath));
         }
 
         /// <summary>
@@ -88,8 +88,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         internal static T GetService<T>(ITypeDescriptorContext context) where T : class
         {
             if (context.Container is not null)
-                return DesignerHelpers.GetServiceFromTypeDescriptorContext(typeof(T), context) as T;
-            return DesignerHelpers.GetDesignerHostFromContextParent(context)?.GetService(typeof(T)) as T;
+                return DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(T), context) as T;
+            return DesignerUtilities.GetDesignerHostFromContextParent(context)?.GetService(typeof(T)) as T;
         }
     }
 }

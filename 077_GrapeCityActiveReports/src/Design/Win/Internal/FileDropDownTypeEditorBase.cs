@@ -72,10 +72,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         private IEnumerable<string> GetFiles(ITypeDescriptorContext context, string extension)
         {
-            var provider = DesignerHelpers.GetServiceFromTypeDescriptorContext(typeof(IReportResourceProvider), context) as IReportResourceProvider;
+            var provider = DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(IReportResourceProvider), context) as IReportResourceProvider;
             if (provider == null)
                 return new string[0];
-            var locator = DesignerHelpers.GetServiceFromTypeDescriptorContext(typeof(ResourceLocator), context) as ResourceLocator;
+            var locator = DesignerUtilities.GetServiceFromTypeDescriptorContext(typeof(ResourceLocator), context) as ResourceLocator;
             if (locator == null)
                 return new string[0];
             var baseUri = locator.BaseUri;

@@ -149,7 +149,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			else
 			{
-				fontWeight = DesignerHelpers.IsBold(oldWeight) ? "Normal" : "Bold";
+				fontWeight = DesignerUtilities.IsBold(oldWeight) ? "Normal" : "Bold";
 			}
 
 			// The font is rebuilt only when the evaluated weight really changes, which avoids a
@@ -312,7 +312,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return new CommandState(true, false, false);
 
 			IFont font = (IFont)GetComponentProperty(FontProperty);
-			return new CommandState(font != null && DesignerHelpers.IsBold(Evaluator.EvaluateAsString(font.FontWeight)));
+			return new CommandState(font != null && DesignerUtilities.IsBold(Evaluator.EvaluateAsString(font.FontWeight)));
 		}
 
 		protected virtual CommandState ItalicCommandStatusCheck(int nCmdId)

@@ -39,7 +39,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if (controller.SelectedTabIndex >= PageReport.Report.ReportSections.Count)
 				return;
 
-			var reportDesigner = DesignerHelpers.GetReportDefinitionDesigner(PageReport.Report);
+			var reportDesigner = DesignerUtilities.GetReportDefinitionDesigner(PageReport.Report);
 			reportDesigner.ActiveSectionIndex = controller.SelectedTabIndex;
 
 			var designer = reportDesigner.ReportDesigner;
@@ -52,7 +52,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if (!IsTransactionRunning)
 				return;
 
-			var designer = DesignerHelpers.GetFplDesigner(PageReport.Report, DesignerHost);
+			var designer = DesignerUtilities.GetFplDesigner(PageReport.Report, DesignerHost);
 			if (designer == null)
 				return;
 
@@ -113,7 +113,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					return;
 				}
 
-				if (DesignerHelpers.IsFplReport(component))
+				if (DesignerUtilities.IsFplReport(component))
 				{
 					EnqueuePageUpdate(component);
 					return;
@@ -123,7 +123,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				// below, either as a section update or as another generic removal.
 				if (component is ReportSection)
 					EnqueueGenericRemove(component);
-				var section = DesignerHelpers.GetSection(component);
+				var section = DesignerUtilities.GetSection(component);
 				if (section != null && FindElementByTag(section) != null)
 				{
 					EnqueueSectionUpdate(component);
@@ -171,12 +171,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			var component = ce.Component;
 			if (IsTransactionRunning || _batchMode)
 			{
-				if (DesignerHelpers.IsFplReport(ce.Component))
+				if (DesignerUtilities.IsFplReport(ce.Component))
 				{
 					EnqueuePageUpdate(ce.Component);
 					return;
 				}
-				var section = DesignerHelpers.GetSection(component);
+				var section = DesignerUtilities.GetSection(component);
 				if (section != null && FindElementByTag(section) != null)
 				{
 					EnqueueSectionUpdate(component);
@@ -187,13 +187,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return;
 			}
 
-			if (DesignerHelpers.IsFplReport(ce.Component))
+			if (DesignerUtilities.IsFplReport(ce.Component))
 			{
 				UpdatePage(ce.Component);
 				return;
 			}
 
-			var section2 = DesignerHelpers.GetSection(component);
+			var section2 = DesignerUtilities.GetSection(component);
 			if (section2 != null && FindElementByTag(section2) != null)
 			{
 				UpdateSection(section2);
@@ -265,7 +265,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			if (component is ReportComponent { Parent: Page })
 				return;
-			var page = DesignerHelpers.GetPage(component);
+			var page = DesignerUtilities.GetPage(component);
 			if (page == null)
 				return;
 			if (!(page.Parent is FixedPage fixedPage))
@@ -280,7 +280,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		private void UpdatePage(IComponent component)
 		{
-			var page = DesignerHelpers.GetPage(component);
+			var page = DesignerUtilities.GetPage(component);
 			if (!(page.Parent is FixedPage fixedPage))
 				return;
 			if (!(DesignerHost.GetDesigner(fixedPage) is FixedPageDesigner fixedPageDesigner) ||
@@ -308,8 +308,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private void EnqueueSectionUpdate(IComponent component)
 		{
-			var section = DesignerHelpers.GetSection(component);
-			var sectionName = DesignerHelpers.GetSectionName(section);
+			var section = DesignerUtilities.GetSection(component);
+			var sectionName = DesignerUtilities.GetSectionName(section);
 			EnqueueUpdateAction(sectionName, () => UpdateSection(section), true, true);
 		}
 
@@ -326,7 +326,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		private void EnqueueSectionRemoval(PageHeaderFooter section)
 		{
-			var sectionName = DesignerHelpers.GetSectionName(section);
+			var sectionName = DesignerUtilities.GetSectionName(section);
 			EnqueueUpdateAction(sectionName, () =>
 						{
 							var pageElement = FindElementByTag(section.Parent.Parent) ?? _outlineRoot;
@@ -346,7 +346,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if (node == null)
 				return null;
 
-			if (!(sender is Body body) || !DesignerHelpers.IsFplReport(body))
+			if (!(sender is Body body) || !DesignerUtilities.IsFplReport(body))
 				return node;
 
 			if (!(node.Parent is ExplorerNode parent))

@@ -442,7 +442,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			// The steps below apply only to fixed-page reports, and only when the last undo entry
 			// was not a report-level data or image edit.
-			if (DesignerHelpers.GetFixedPageDefinition(PageReport.Report) == null || !IsFixedPageShouldBeUpdated(sender as UndoService))
+			if (DesignerUtilities.GetFixedPageDefinition(PageReport.Report) == null || !IsFixedPageShouldBeUpdated(sender as UndoService))
 			{
 				return;
 			}
@@ -474,7 +474,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			_outlineRoot.Children = WrapComponent(PageReport.Report).Children;
 
-			var designer = DesignerHelpers.GetFplDesigner(PageReport.Report, DesignerHost);
+			var designer = DesignerUtilities.GetFplDesigner(PageReport.Report, DesignerHost);
 			var activePage = designer.ActivePage;
 
 			SelectPageItem(activePage, dataSetNotInitialized || isPageDescriptor);

@@ -80,7 +80,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private IEnumerable<ITreeNode> WrapReportSectionContent(ReportSection reportSection)
 		{
 			// Only the current report section is expanded; other sections get no children.
-			if (DesignerHelpers.GetReportDefinitionDesigner(PageReport.Report).CurrentReportSection != reportSection)
+			if (DesignerUtilities.GetReportDefinitionDesigner(PageReport.Report).CurrentReportSection != reportSection)
 				return NoItems;
 
 			// Order here is the tree order: header first, then body, then footer, with absent
@@ -167,7 +167,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// For a fixed-page report the tree drops the section, body and fixed-page levels and
 			// shows the fixed page's children straight under the report; if the body or fixed page
 			// is missing, the report shows no children.
-			if (component is Report && DesignerHelpers.IsFplReport(component))
+			if (component is Report && DesignerUtilities.IsFplReport(component))
 			{
 				ITreeNode reportSectionNode = children
 						.FirstOrDefault(o => o.Tag is ReportSection);
@@ -190,7 +190,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			// Outside multi-section and dashboard modes the single report section node is skipped,
 			// so its header, body and footer sit directly under the report node.
-			ReportDefinitionDesigner designRoot = DesignerHelpers.GetReportDefinitionDesigner(PageReport.Report);
+			ReportDefinitionDesigner designRoot = DesignerUtilities.GetReportDefinitionDesigner(PageReport.Report);
 			if (designRoot.Mode != DesignMode.MultiSection && designRoot.Mode != DesignMode.Dashboard)
 			{
 				ITreeNode reportSectionNode = children
@@ -245,7 +245,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private bool IsComponentProtected(IReportComponent item)
 		{
-			return DesignerHelpers.IsItemProtected(MasterContentService, item);
+			return DesignerUtilities.IsItemProtected(MasterContentService, item);
 		}
 
 		/// <summary>

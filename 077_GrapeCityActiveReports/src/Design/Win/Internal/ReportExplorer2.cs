@@ -305,7 +305,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // The tree's own selection always changes, but the designer hears about it only
                 // when a selection service exists, no push is already running, and the item is
                 // visible on the design surface.
-                if (SelectionService == null || _ignoreDesignerSelectionChange || !DesignerHelpers.GetDesignerVisible(selectionValue as ReportItem))
+                if (SelectionService == null || _ignoreDesignerSelectionChange || !DesignerUtilities.GetDesignerVisible(selectionValue as ReportItem))
                     return;
 
                 // The flag is raised only around SetSelectedComponents, so any selection push that
@@ -386,7 +386,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             if (tag is Page && TabPagesService != null)
             {
-                FixedPageDesigner designer = DesignerHelpers.GetFplDesigner(Report, DesignerHost);
+                FixedPageDesigner designer = DesignerUtilities.GetFplDesigner(Report, DesignerHost);
                 if (designer != null)
                 {
                     // A Page is handed to the designer as its matching PageDescriptor. When no
@@ -418,7 +418,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         private int GetPageIndex(Page page)
         {
-            FixedPageDesigner designer = DesignerHelpers.GetFplDesigner(Report, DesignerHost);
+            FixedPageDesigner designer = DesignerUtilities.GetFplDesigner(Report, DesignerHost);
             if (designer == null)
                 return -1;
 
@@ -463,7 +463,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // section's index in ReportSections. In fixed-page reports only Page tags switch tabs.
             if (!_isFplReport)
             {
-                ReportSection section = DesignerHelpers.GetReportSection(component);
+                ReportSection section = DesignerUtilities.GetReportSection(component);
                 int sectionIndex = Report.ReportSections.IndexOf(section);
                 TabPagesService.SelectTab(sectionIndex);
             }
@@ -580,7 +580,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 // Delete is forwarded only for report items and page headers or footers, to their
                 // definition designer's command processor. Other nodes ignore the key here.
                 if (_selectedItem.Tag is ReportItem || _selectedItem.Tag is PageHeaderFooter)
-                    DesignerHelpers.GetReportDefinitionDesigner(_selectedItem.Tag as IComponent).CommandProcessor.ProcessCmdKey(key);
+                    DesignerUtilities.GetReportDefinitionDesigner(_selectedItem.Tag as IComponent).CommandProcessor.ProcessCmdKey(key);
             }
         }
 
@@ -735,7 +735,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             PageReport = DesignerHost.RootComponent as PageReport;
             if (PageReport != null && PageReport.Report != null)
-                _isFplReport = DesignerHelpers.IsFplReport(PageReport.Report);
+                _isFplReport = DesignerUtilities.IsFplReport(PageReport.Report);
         }
 
         private T GetService<T>(string errorMessage) where T : class

@@ -585,7 +585,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
                     ( reportItemDesigner is TextItemDesigner && ( data is Report || data is ReportParameterCollection ) ) ) ||
                     isMultipleDataSets )
                 {
-                    adjustDataBinding = DesignerHelpers.AdjustDataBinding( reportItemDesigner, DragDrop.DataObjectNavigator );
+                    adjustDataBinding = DesignerUtilities.AdjustDataBinding( reportItemDesigner, DragDrop.DataObjectNavigator );
                 }
 
                 // Binding is assigned directly only when the helper did not already adjust it.
@@ -632,7 +632,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 
                 if( dataSetField != null )
                 {
-                    expression = ( ExpressionInfo )( "=" + DesignerHelpers.GenerateFieldValueExpression( dataSetField.Name ) );
+                    expression = ( ExpressionInfo )( "=" + DesignerUtilities.GenerateFieldValueExpression( dataSetField.Name ) );
                 }
 
                 // All property changes happen in one transaction, so the drop can be undone as a
@@ -944,7 +944,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
                         continue;
 
                     DesignSize extentSize = new DesignSize( ri.Width, ri.Height );
-                    DesignSize fixedSize = DesignerHelpers.GetFixedSize( ri, extentSize );
+                    DesignSize fixedSize = DesignerUtilities.GetFixedSize( ri, extentSize );
 
                     if( pageSize.Width < extentSize.Width || pageSize.Height < extentSize.Height )
                     {
@@ -984,7 +984,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
             private DesignPoint GetDesignPoints( ReportItem ri, FixedPageDesigner designer, DesignSize pageSize )
             {
                 var extentSize = new DesignSize( ri.Width, ri.Height );
-                DesignSize tempSize = DesignerHelpers.GetFixedSize( ri, extentSize );
+                DesignSize tempSize = DesignerUtilities.GetFixedSize( ri, extentSize );
                 Length top = ri.Top;
                 if( ri.Top < designer.DesignerCultureService.ZeroLength )
                 {
@@ -1288,7 +1288,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
                 {
                     // The minimum size is enforced except during undo, which must restore the
                     // exact earlier size.
-                    value = DesignerHelpers.RestrictAtMinSize( value, MinimalSize );
+                    value = DesignerUtilities.RestrictAtMinSize( value, MinimalSize );
                 }
 
                 ReportItem.Width = value.Width;
@@ -2198,8 +2198,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
                 return;
 
             duplicatedPage.PaperOrientation = sourcePage.PaperOrientation;
-            duplicatedPage.Style = DesignerHelpers.Clone( sourcePage.Style ) as Style;
-            duplicatedPage.Visibility = DesignerHelpers.Clone( sourcePage.Visibility ) as Visibility;
+            duplicatedPage.Style = DesignerUtilities.Clone( sourcePage.Style ) as Style;
+            duplicatedPage.Visibility = DesignerUtilities.Clone( sourcePage.Visibility ) as Visibility;
             duplicatedPage.ThrowIfPlaceHoldersEmpty = sourcePage.ThrowIfPlaceHoldersEmpty;
 
             duplicatedPage.LeftMargin = sourcePage.LeftMargin;
@@ -2218,14 +2218,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 
             // An overflow item that is a target within the same source page becomes a placeholder,
             // so the copy does not duplicate the data region.
-            if( DesignerHelpers.IsOverflowItem( clonedItem ) )
+            if( DesignerUtilities.IsOverflowItem( clonedItem ) )
             {
                 if( GetChildDataRegion( sourceContainer, clonedItem.Name ) != null )
                 {
                     var originalItem = clonedItem;
                     clonedItem = CreateOverflowPlaceHolder( host, originalItem );
                     ophMap.Add( originalItem.Name, clonedItem );
-                    DesignerHelpers.DestroyComponentRecursively( originalItem );
+                    DesignerUtilities.DestroyComponentRecursively( originalItem );
                     destinationContainer.ReportItems.Remove( originalItem );
                     destinationContainer.ReportItems.Add( clonedItem );
                     return true;
@@ -2256,7 +2256,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 
             foreach( ReportItem reportItem in container.ReportItems )
             {
-                if( DesignerHelpers.IsOverflowItem( reportItem ) )
+                if( DesignerUtilities.IsOverflowItem( reportItem ) )
                 {
                     // The name comparison ignores case.
                     if( string.Compare( reportItem.Name, reportItemName, true ) == 0 )
@@ -2278,7 +2278,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
                 return null;
 
             DesignSize size = new DesignSize( originalItem.Width, originalItem.Height );
-            DesignSize fixedSize = DesignerHelpers.GetFixedSize( originalItem, size );
+            DesignSize fixedSize = DesignerUtilities.GetFixedSize( originalItem, size );
             return new OverflowPlaceHolder
             {
                 Name = host.GetNewComponentName( typeof( OverflowPlaceHolder ) ),
@@ -2301,14 +2301,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 
             foreach( KeyValuePair<string, ReportItem> kvp in replacedItemsMap )
             {
-                ReportItem destItem = DesignerHelpers.FindReportItemRecursively( newContainer.ReportItems, kvp.Key );
+                ReportItem destItem = DesignerUtilities.FindReportItemRecursively( newContainer.ReportItems, kvp.Key );
                 if( destItem == null )
                     continue;
 
-                string overflowName = DesignerHelpers.GetOverflowName( destItem );
+                string overflowName = DesignerUtilities.GetOverflowName( destItem );
                 if( string.IsNullOrEmpty( overflowName ) )
                 {
-                    DesignerHelpers.SetOverflowName( destItem, kvp.Value.Name );
+                    DesignerUtilities.SetOverflowName( destItem, kvp.Value.Name );
                     continue;
                 }
 
@@ -2317,7 +2317,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
                     continue;
 
                 newItems.Remove( item );
-                DesignerHelpers.SetOverflowName( kvp.Value, item.Name );
+                DesignerUtilities.SetOverflowName( kvp.Value, item.Name );
             }
         }
 

@@ -153,7 +153,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
                     // A custom size takes its orientation from its own width and height. A named
                     // size is instead rotated to fit the current orientation. For example, 8.5in x
                     // 11in is swapped to 11in x 8.5in when the page is landscape.
-                    if (DesignerHelpers.IsCustomPaperSize(value.Name))
+                    if (DesignerUtilities.IsCustomPaperSize(value.Name))
                     {
                         var orientation = GetOrientationFromSize(value);
                         if (Page.PaperOrientation != orientation)

@@ -499,7 +499,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                 return;
             dragDrop = DragDrop;
             
-            var isImage = DesignerHelpers.IsDataSuitableForImage(dragDrop.DataObjectNavigator);
+            var isImage = DesignerUtilities.IsDataSuitableForImage(dragDrop.DataObjectNavigator);
             dragDrop = DragDrop;
             var isDataSet = dragDrop.DataObjectNavigator != null && dragDrop.DataObjectNavigator.ObjectType == typeof(DataSet) && ReportItemCreator.IsValidDataObjectNavigator(dragDrop.DataObjectNavigator);
             dragDrop = DragDrop;
@@ -516,7 +516,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                 // Report and parameter collection objects try to adjust the binding first. If that
                 // does not apply, the data is assigned directly.
                 if (obj is Report || obj is ReportParameterCollection)
-                    report = DesignerHelpers.AdjustDataBinding(cell.ReportItemDesigner, DragDrop.DataObjectNavigator);
+                    report = DesignerUtilities.AdjustDataBinding(cell.ReportItemDesigner, DragDrop.DataObjectNavigator);
                 if (!report)
                     ViewModel.Designer.AssignDataToCell(DragDrop.DataObjectNavigator, cell);
                 ViewModel.Designer.Focus();
@@ -551,7 +551,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                         {
                             dragDrop = DragDrop;
                             var sri = (LibraryItemInfo)dragDrop.DataObjectNavigator.SerializedData;
-                            var pageReport = DesignerHelpers.GetReportDefinition(ViewModel.Designer.ReportItem);
+                            var pageReport = DesignerUtilities.GetReportDefinition(ViewModel.Designer.ReportItem);
                             // Deserialized items are renamed recursively against the page report,
                             // so they do not clash with existing names in the container.
                             var item = sri.Data.Deserialize(host, deserializedItem => DependencyStreamHelper.RenameRecursively(deserializedItem, pageReport, host.Container));
@@ -630,7 +630,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                 {
                     // A drag that is not a move places a deep copy and leaves the original where
                     // it was.
-                    reportComponent = DesignerHelpers.CopyItemRecursively(reportItem);
+                    reportComponent = DesignerUtilities.CopyItemRecursively(reportItem);
                     if (reportComponent == null)
                         return;
                 }
@@ -649,8 +649,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                 {
                     // Localization resources must be captured before the item is detached from its
                     // old parent, and reapplied after it lands in the cell.
-                    resources = DesignerHelpers.GetSerializedLocalizationResources(reportItem);
-                    mapForResources = DesignerHelpers.GetItemsMapForLocalizationResources(resources, reportComponent);
+                    resources = DesignerUtilities.GetSerializedLocalizationResources(reportItem);
+                    mapForResources = DesignerUtilities.GetItemsMapForLocalizationResources(resources, reportComponent);
                     if (rid is IReportItemContainerDesigner container2 && container2.Designers != null)
                         container2.Designers.Remove(reportItem);
                     else
@@ -665,12 +665,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                         // A moved item that the cell rejects has already left its old parent, so
                         // it is destroyed rather than left orphaned.
                         if (hasDesigner)
-                            DesignerHelpers.DestroyRecursively(host, reportItem, (FixedPageDesigner)null, true);
+                            DesignerUtilities.DestroyRecursively(host, reportItem, (FixedPageDesigner)null, true);
                         return;
                     }
                     dragDrop = DragDrop;
                     if (dragDrop.MoveOrCopy)
-                        DesignerHelpers.ApplyLocalizationResources(resources, reportComponent, mapForResources);
+                        DesignerUtilities.ApplyLocalizationResources(resources, reportComponent, mapForResources);
                 }
             }
             // Image and text data are bound only after the new item sits in the cell.
@@ -727,8 +727,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
         {
             if (!TrackingInfo.TrackSize || targetGlyph == null || ViewModel.SelectedRows == null || ViewModel.SelectedRows.Count == 0)
                 return false;
-            var conversionService = DesignerHelpers.GetService<ConversionService>(targetGlyph.Component.Site, "Unable to retrieve ConversionService");
-            var sizeMoveLayer = DesignerHelpers.GetService<IMoveResizeCapture>(targetGlyph.Component.Site, "Unable to retrieve SizeMoveLayer");
+            var conversionService = DesignerUtilities.GetService<ConversionService>(targetGlyph.Component.Site, "Unable to retrieve ConversionService");
+            var sizeMoveLayer = DesignerUtilities.GetService<IMoveResizeCapture>(targetGlyph.Component.Site, "Unable to retrieve SizeMoveLayer");
 
             // Inside a parent grid, the last applied bounds are the baseline, so each move applies
             // only the change since the previous move.
@@ -759,8 +759,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
         {
             if (!TrackingInfo.TrackSize || targetGlyph == null || ViewModel.SelectedColumns == null || ViewModel.SelectedColumns.Count == 0)
                 return false;
-            var conversionService = DesignerHelpers.GetService<ConversionService>(targetGlyph.Component.Site, "Unable to retrieve ConversionService");
-            var sizeMoveLayer = DesignerHelpers.GetService<IMoveResizeCapture>(targetGlyph.Component.Site, "Unable to retrieve SizeMoveLayer");
+            var conversionService = DesignerUtilities.GetService<ConversionService>(targetGlyph.Component.Site, "Unable to retrieve ConversionService");
+            var sizeMoveLayer = DesignerUtilities.GetService<IMoveResizeCapture>(targetGlyph.Component.Site, "Unable to retrieve SizeMoveLayer");
 
             var prevBounds = ViewModel.IsParentGrid && !ViewModel.LastResizeBounds.IsEmpty ?
                                                         ViewModel.LastResizeBounds :
