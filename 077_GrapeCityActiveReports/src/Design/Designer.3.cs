@@ -79,7 +79,7 @@ namespace GrapeCity.ActiveReports.Design
               // library instead of the design surface.
               if (chosenIndex == 0)
               {
-                var reportsLibrary = DesignerHost.GetService<IReportsLibraryService>();
+                var reportsLibrary = Win.Internal.ServiceProviderExtensions.GetService<IReportsLibraryService>(DesignerHost);
                 // Without a library service the library choice does nothing and no error is shown.
                 if (reportsLibrary != null)
                 {

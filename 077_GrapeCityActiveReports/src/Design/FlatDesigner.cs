@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Design
 
 		public Action<DesignerTab> DeignerTabChanged;
 
-		public FlatDesigner() : base(new DesignThemeManager())
+		public FlatDesigner() : base(ControlThemeManager.Instance)
 		{
 			// Registers the service globally before anything in this designer resolves it.
 			GlobalServices.Instance.ReplaceOrAddService(typeof(ActiveReportsServiceKey), new ActiveReportsServiceImpl());

@@ -89,7 +89,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					{
 						// A banded list stacks its bands, so the heights of all bands above the
 						// one that holds the item are added.
-						foreach (Band band in bandedList.GetBands())
+						foreach (DdrDesigner.Designers.BandedList.Band band in bandedList.GetBands())
 						{
 							if (band.ReportItems.Any(c => ReferenceEquals(c, current.Component)))
 								break;

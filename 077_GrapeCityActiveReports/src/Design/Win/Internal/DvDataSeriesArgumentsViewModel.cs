@@ -117,7 +117,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			InitializeArguments(plotType);
 			// InitializeArguments must run first: it fills _toolbarModels and sets _readOnly, and
 			// types with fixed slots get an editor that cannot add or remove values.
-			Values = new CollectionEditor2<T>(_readOnly ? CollectionEditorAction.None : CollectionEditorAction.Only, _toolbarModels);
+			Values = new CollectionEditor2<T>(_readOnly ? CollectionEditorAction.None : CollectionEditorAction.All, _toolbarModels);
 			Values.CreateItem = CreateArgument;
 		}
 

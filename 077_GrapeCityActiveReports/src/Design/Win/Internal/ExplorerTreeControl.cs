@@ -298,7 +298,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private TreeNode FindExplorerItemNode(ITreeNode explorerItem)
 		{
-			return this.treeView.Nodes.Cast<TreeNode>().BreadthFindFirst(node => node.Nodes.Cast<TreeNode>(),
+			return FunctionalExtensions.BreadthFindFirst(this.treeView.Nodes.Cast<TreeNode>(), node => node.Nodes.Cast<TreeNode>(),
 			node => node.Tag == explorerItem);
 		}
 
@@ -546,7 +546,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 
 				TreeNode newSelectedNode =
-					this.treeView.Nodes.Cast<TreeNode>().BreadthFindFirst(a => a.Nodes.Cast<TreeNode>(), a => a.Tag == selectedItem);
+					FunctionalExtensions.BreadthFindFirst(this.treeView.Nodes.Cast<TreeNode>(), a => a.Nodes.Cast<TreeNode>(), a => a.Tag == selectedItem);
 				this._ignoreSelectionChanged = true;
 				this.treeView.SelectedNode = newSelectedNode;
 

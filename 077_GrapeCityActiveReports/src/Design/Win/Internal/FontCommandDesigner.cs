@@ -71,13 +71,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				// The size is shown in points, for example a "10pt" expression shows as "10". An
 				// absent size shows as an empty string.
 				string size = info == null ? string.Empty : Evaluator.EvaluateAsLength(info).ToPoints().ToString(); 
-				outParams = ReportCommandHandler.StringToOutputParams(size);
+				outParams = ReportDesignerCommandHandler.StringToOutputParams(size);
 			}
 			else
 			{
 				// Input that fails validation leaves the font unchanged, and so does a value equal
 				// to the current size.
-				string fontSize = FontCatalog.ValidateSize(ReportCommandHandler.InputParamsToString(inParams));
+				string fontSize = FontCatalog.ValidateSize(ReportDesignerCommandHandler.InputParamsToString(inParams));
 				var sizeInfo = string.IsNullOrEmpty(fontSize) ? null : ExpressionInfo.FromString(fontSize);
 				if(sizeInfo == null || sizeInfo.Equals(font.FontSize))
 					return CommandStatus.NoError;
@@ -109,12 +109,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if(inParams == null)
 			{
 				ExpressionInfo info = inheritedFont != null ? inheritedFont.FontFamily : font.FontFamily;
-				outParams = ReportCommandHandler.StringToOutputParams(Evaluator.EvaluateAsString(info));
+				outParams = ReportDesignerCommandHandler.StringToOutputParams(Evaluator.EvaluateAsString(info));
 			}
 			else
 			{
 				// The family is replaced only when it differs from a non-null current family.
-				var fontFamily = ExpressionInfo.FromString(ReportCommandHandler.InputParamsToString(inParams));
+				var fontFamily = ExpressionInfo.FromString(ReportDesignerCommandHandler.InputParamsToString(inParams));
 				if (font.FontFamily != null && font.FontFamily.Equals(fontFamily))
 					return CommandStatus.NoError;
 
@@ -392,7 +392,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// all-bold selection turns to normal. The answer is cached on every item's designer, so
 		/// all items in one selection get the same answer.
 		/// </summary>
-		private bool IsBold(IList<ReportItem> items, ExpressionEvaluator2 evaluator, string fontWeightBold)
+		private bool IsBold(IList<ReportItem> items, ExpressionEvaluatorHelper evaluator, string fontWeightBold)
 		{
 			bool result;
 			bool fontStyleExists = AllSelectedElementsChangedFontStyle(items);
@@ -506,7 +506,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// TextDecoration through the type descriptor, so inherited values count. It throws when an
 		/// item has no TextDecoration property.
 		/// </summary>
-		private bool IsUnderline(IList<ReportItem> items, ExpressionEvaluator2 evaluator, string fontDecoratorUnderline)
+		private bool IsUnderline(IList<ReportItem> items, ExpressionEvaluatorHelper evaluator, string fontDecoratorUnderline)
 		{
 			bool result = false;
 			bool fontStyleExists = AllSelectedElementsChangedFontStyle(items);
@@ -555,7 +555,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// This uses the same shared-result protocol as IsBold. Any item whose style is not italic
 		/// makes the whole selection italic.
 		/// </summary>
-		private bool IsItalic(IList<ReportItem> items, ExpressionEvaluator2 evaluator, string fontStyleItalic)
+		private bool IsItalic(IList<ReportItem> items, ExpressionEvaluatorHelper evaluator, string fontStyleItalic)
 		{
 			bool result;
 			bool fontStyleExists = AllSelectedElementsChangedFontStyle(items);

@@ -28,10 +28,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             switch (type)
             {
-                case DvChartTemplateType.LinearCylinderGauge:
-                case DvChartTemplateType.LinearBarGauge:
-                case DvChartTemplateType.RadialPointerGauge:
-                case DvChartTemplateType.RadialBarGauge:
+                case DvChartTemplateType.Gauge:
                     var numericFields = new NumericFieldFilter(_fields).GetFields(type);
                     return numericFields.Count() > 0 ? numericFields : _fields;
                 default:

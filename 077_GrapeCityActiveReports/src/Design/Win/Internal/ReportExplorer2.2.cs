@@ -196,7 +196,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			var section2 = DesignerUtilities.GetSection(component);
 			if (section2 != null && FindElementByTag(section2) != null)
 			{
-				UpdateSection(section2);
+				UpdateSection((ReportComponent)section2);
 				return;
 			}
 
@@ -242,7 +242,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			var explItem = FindElementByTag(component);
 			if (explItem == null)
 				return;
-			Action action;
+			System.Action action;
 			action = () =>
 			{
 				var parent = explItem.Parent;
@@ -310,7 +310,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			var section = DesignerUtilities.GetSection(component);
 			var sectionName = DesignerUtilities.GetSectionName(section);
-			EnqueueUpdateAction(sectionName, () => UpdateSection(section), true, true);
+			EnqueueUpdateAction(sectionName, () => UpdateSection((ReportComponent)section), true, true);
 		}
 
 		private void UpdateSection(ReportComponent section)

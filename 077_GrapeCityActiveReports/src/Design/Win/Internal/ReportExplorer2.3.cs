@@ -22,7 +22,7 @@ using GrapeCity.ActiveReports.Rdl.Model;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
+	using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 
 	internal partial class ReportExplorer2 : ReportExplorerBase
 	{
@@ -328,10 +328,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return;
 			EnqueueUpdateAction(chart.ToString(), () =>
 				{
-					explItem.Children = dvCharDesigner.Axes.OfType<IComponent>().Select(WrapComponent)
-						.Concat(dvCharDesigner.Plots.OfType<IComponent>().Select(WrapComponent))
-						.Concat(dvCharDesigner.Pointers.OfType<IComponent>().Select(WrapComponent))
-						.ToList();
+					explItem.Children = CreateDvChartSubtree(dvCharDesigner);
 				}, true, false);
 		}
 

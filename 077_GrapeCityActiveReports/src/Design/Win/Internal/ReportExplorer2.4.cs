@@ -154,7 +154,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			// A chart's designer builds its own subtree, replacing whatever the container walk
 			// produced.
-			if (component is GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart)
+			if (component is GrapeCity.ActiveReports.PageReportModel.DV.Chart)
 			{
 				DvChartDesigner designer = DesignerHost.GetDesigner(component) as DvChartDesigner;
 
@@ -323,7 +323,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private void OpenSmartPanel()
 		{
-			var svc = GetService<DesignerActionUIService>("Unable to retrieve DesignerActionUIService");
+			var svc = GetService<DdrDesigner.Services.UI.DesignerActionUIService>("Unable to retrieve DesignerActionUIService");
 			svc.ShowUI(new SmartPanelActions(this));
 		}
 

@@ -509,7 +509,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				ImageData = GetImageData(fileInfo),
 				Name = ToFileName(fileInfo),
-				MIMEType = ImageFormatResolver.FromExtension(fileInfo.Extension)
+				MIMEType = MimeTypeResolver.FromExtension(fileInfo.Extension)
 			};
 			// The host's font factory is used when one is registered, otherwise the shared
 			// instance.
@@ -565,10 +565,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			var uiService = GetService<IUIService>("Unable to retrieve UIService");
 			var report = PageReport.Report;
-			var styleSheetEditorForm = new StyleSheetEditorForm(report, StyleSheetSource.Embedded, ExpressionInfo.EmptyString);
+			var styleSheetEditorForm = new StyleSheetEditorForm(PageReport, StyleSheetSource.Embedded, ExpressionInfo.EmptyString);
 			if (uiService.ShowDialog(styleSheetEditorForm) == DialogResult.OK)
 			{
-				var embeddedStyleSheet = report.EmbeddedStyleSheets.FirstOrDefault(e => e.Name == styleSheetEditorForm.StyleSheetName);
+				var embeddedStyleSheet = report.EmbeddedStyleSheets.FirstOrDefault(e => e.Name == styleSheetEditorForm.Value);
 				ExplorerNode el = ReportExplorerBase.BreadthFirstFind(_styleSheetsRoot.Children, embeddedStyleSheet);
 				SelectedItem = el;
 			}
@@ -580,7 +580,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			var embeddedStyleSheet = SelectedItem.Tag as EmbeddedStyleSheet;
 			var uiService = GetService<IUIService>("Unable to retrieve UIService");
 			var report = PageReport.Report;
-			var styleSheetEditorForm = new StyleSheetEditorForm(report, StyleSheetSource.Embedded, embeddedStyleSheet.Name);
+			var styleSheetEditorForm = new StyleSheetEditorForm(PageReport, StyleSheetSource.Embedded, embeddedStyleSheet.Name);
 			uiService.ShowDialog(styleSheetEditorForm);
 			StyleSheetDesigner.UpdateReport(report);
 		}

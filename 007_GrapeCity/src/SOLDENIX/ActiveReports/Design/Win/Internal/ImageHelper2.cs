@@ -20,5 +20,17 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			copy.MakeTransparent();
 			return copy;
 		}
+
+		/// <summary>
+		/// A copy of the image whose pixels of the given color are transparent; null for no image.
+		/// </summary>
+		public static Bitmap MakeTransparentCopy(Image image, Color transparentColor)
+		{
+			if (image == null)
+				return null;
+			var copy = new Bitmap(image);
+			copy.MakeTransparent(transparentColor);
+			return copy;
+		}
 	}
 }

@@ -11,7 +11,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
     internal class ConnectionWithCredentialsViewModel : BaseConnectionViewModel
     {
         public ConnectionWithCredentialsViewModel(ICredentialsConnectionBuilder connectionStringBuilder, DataSource dataSource, Action<Action<DataSource>> updateDataSourceAction)
-            : base(connectionStringBuilder, dataSource, updateDataSourceAction)
+            : base((IConnectionBuilder)connectionStringBuilder, dataSource, updateDataSourceAction)
         {
             LoginPassword = new LoginPasswordViewModel(connectionStringBuilder);
         }
