@@ -135,34 +135,23 @@ namespace GrapeCity.ActiveReports.Design
       if (!(_hostingServiceContainer.GetService(typeof(IUIService)) is IUIService uiService))
         return;
 
-      // The flag only records whether a package service exists; it later selects programmatic data
-      // sources, so all known providers pass regardless of the configured list.
-      var packageService = _hostingServiceContainer?.GetService(typeof(IPackageService)) != null;
-      // Get DataProviders from configuration manager instance if available(in visual studio it can be available, in rdlc or wpf designer it can be not)
-      var configurationManager = GlobalServices.Instance.EnsureDesignConfiguration() as IConfigurationManager
-                                 ?? GlobalServices.Instance.EnsureConfigurationManager();
-
-      bool enableSampleReport = SampleReportEnabled(configurationManager);
-      // Custom (non-native) providers are offered only when the setting parses as true; any other
-      // value hides them.
-      bool allowCustomDataSources = bool.TryParse(configurationManager.Settings["LaunchDataSourceWizardWithCustomProviders"], out var enableCustom) && enableCustom;
-      var serviceCollection = new ConnectionValidator(_host, configurationManager.DataProviders, false);
-      var manager = serviceCollection.WizardManager;
-      var dataSources = DescribeDataSources(configurationManager.DataProviders, serviceCollection, allowCustomDataSources, packageService);
-      var viewModel = WizardViewModelFactory.CreateNewReportWizardViewModel(serviceCollection, dataSources, packageService, enableSampleReport);
-      manager.AddViewModel(viewModel);
-      var reportWizard = new ReportWizardForm(manager, new ControlFactory(_hostingServiceContainer));
-      reportWizard.StartPosition = FormStartPosition.CenterParent;
-        
-      // Cancelling the wizard leaves the current report untouched.
-      if (uiService.ShowDialog(reportWizard) != DialogResult.OK)
+      // The kept data binding wizard runs the new report wizard and gives the report it built
+      // (null when cancelled, leaving the current report untouched).
+      var report = DataBindingWizard.ReportWizard.CreateReport(_hostingServiceContainer, null);
+      if (report == null)
         return;
 
-      // Credentials resolved while the wizard ran are dropped before the report is built so the
+      // Credentials resolved while the wizard ran are dropped before the report is loaded so the
       // new report asks again instead of reusing them.
       CleanResolvedCredentialCache();
 
-      ReportItemBuilder.BuildReport(manager, this, serviceCollection);
+      if (report is PageReport pageReport)
+      {
+        using (var reader = XmlReader.Create(new StringReader(pageReport.ToRdlString())))
+          LoadReport(reader, DesignerReportType.Page);
+      }
+      else
+        Report = report;
     }
 
     internal void CreateReportItemUsingWizard(WizardType wizardType, ItemCreationRequest wizardInfo)
@@ -175,55 +164,17 @@ namespace GrapeCity.ActiveReports.Design
       }
     }
 
-    private DataSourceDescriptor[] DescribeDataSources(DataProviderInfoCollection dataProvider, IWizardDataService services, bool allowCustom, bool programmatic)
-    {
-      // A provider is offered only if custom ones are allowed or it is native, its factory can be
-      // created, and, unless programmatic, it appears in the configured provider list.
-      return DataSourceDescriptor.KnownProviders.Where(provider => ((allowCustom || provider.IsNativeProvider)) && HasFactory(services, provider.ProviderType.FactoryName) && (programmatic || dataProvider.Any(info => info.Type.Equals(provider.ProviderType.FactoryName)))).ToArray();
-    }
-
-    /// <summary>
-    /// Any exception from looking up the factory is treated as the factory being unavailable, so
-    /// one broken provider only hides itself from the list.
-    /// </summary>
-    private static bool HasFactory(IWizardDataService services, string factoryName)
-    {
-      try
-      {
-        return services.GetFactory(factoryName) != null;
-      }
-      catch 
-      {
-        return false;
-      }
-    }
-
     [Browsable(false)]
     object IARDesignerService.CreateReportviaWizard(string projectType)
     {
-     
-      if (!(_hostingServiceContainer.GetService(typeof(IUIService)) is IUIService uiService))
+      if (!(_hostingServiceContainer.GetService(typeof(IUIService)) is IUIService))
         return null;
-      var isSuit = _hostingServiceContainer?.GetService(typeof(IPackageService)) != null;
-      var configurationManager = GlobalServices.Instance.EnsureDesignConfiguration() as IConfigurationManager
-                                 ?? GlobalServices.Instance.EnsureConfigurationManager();
-
-      bool enableSampleReport = SampleReportEnabled(configurationManager);
-      var serviceCollection = new ConnectionValidator(_host, configurationManager.DataProviders, false);
-      // A project type makes the call programmatic only when a package service is present; then
-      // the configured provider list is applied and programmatic data sources are turned off.
-      var programmatic = isSuit && projectType != null;
-      var dataSources = DescribeDataSources(configurationManager.DataProviders, serviceCollection, true, !programmatic);
-      var viewModel = WizardViewModelFactory.CreateNewReportWizardViewModel(serviceCollection, dataSources, !programmatic, enableSampleReport);
-      viewModel.Model.ProjectType = projectType;
-      var manager = serviceCollection.WizardManager;
-      manager.AddViewModel(viewModel);
-      var reportWizard = new ReportWizardForm(manager, new ControlFactory(_hostingServiceContainer));
-      reportWizard.StartPosition = FormStartPosition.CenterParent;
-      if (uiService.ShowDialog(reportWizard) != DialogResult.OK)
-        return null;
-      CleanResolvedCredentialCache();
-      return ReportItemBuilder.BuildReport(manager, this, serviceCollection);
+      // The kept data binding wizard decides the report kind from the project type (a page
+      // report when a package service is present and a project type is given).
+      var report = DataBindingWizard.ReportWizard.CreateReport(_hostingServiceContainer, projectType);
+      if (report != null)
+        CleanResolvedCredentialCache();
+      return report;
     }
 
     internal void LoadSampleReport(Stream stream, string name)

@@ -1,3 +1,4 @@
+global using DropItemRequest = GrapeCity.ActiveReports.Design.Win.Internal.ReportItemCreationArgs;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using System;
 using System.Collections.Generic;

@@ -325,7 +325,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
                     {
                         if( _designer.UndoService.CanAddUndoUnit )
                         {
-                            _designer.UndoService.AddUndoUnit( new ReportItemUndoUnit( e.Value ) );
+                            _designer.UndoService.AddUndoUnit( new ComponentAddRemoveUndoUnit( e.Value ) );
                         }
                     }
                 }
@@ -341,7 +341,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
 
                 if( _designer.UndoService.CanAddUndoUnit )
                 {
-                    _designer.UndoService.AddUndoUnit( new ReportItemUndoUnit( e.Value, false ) );
+                    _designer.UndoService.AddUndoUnit( new ComponentAddRemoveUndoUnit( e.Value, false ) );
                 }
                 _designer.UpdateReportItemAndNotify();
             }
@@ -1364,7 +1364,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage
             if( StyleDesigner == null )
                 return Color.Transparent;
 
-            return StyleDesigner.ComputedStyle.BackgroundColor.EvaluateAsString().ColorFromString();
+            return Evaluator.EvaluateAsString(StyleDesigner.ComputedStyle.BackgroundColor).ColorFromString();
         }
 
         public override Glyph ControlGlyph
