@@ -1,3 +1,4 @@
+global using ServerReportChecker = GrapeCity.ActiveReports.Design.Win.Internal.ReportServerExtensions;
 using System;
 using System.Linq;
 using System.ComponentModel;

@@ -245,7 +245,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			System.Action action;
 			action = () =>
 			{
-				var parent = explItem.Parent;
+				var parent = (ExplorerNode)explItem.Parent;
 				List<ITreeNode> parentChildren;
 				parentChildren = new List<ITreeNode>(parent.Children);
 				parentChildren.Remove(explItem);

@@ -550,12 +550,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                         using (new ComponentUpdate(ViewModel.Designer.Component))
                         {
                             dragDrop = DragDrop;
-                            var sri = (LibraryItemInfo)dragDrop.DataObjectNavigator.SerializedData;
+                            var sri = (ReportItemEntry)dragDrop.DataObjectNavigator.SerializedData;
                             var pageReport = DesignerUtilities.GetReportDefinition(ViewModel.Designer.ReportItem);
                             // Deserialized items are renamed recursively against the page report,
                             // so they do not clash with existing names in the container.
                             var item = sri.Data.Deserialize(host, deserializedItem => DependencyStreamHelper.RenameRecursively(deserializedItem, pageReport, host.Container));
-                            DependencyExtensions.AddDependencies(pageReport, (LibraryItemInfo)DragDrop.DataObjectNavigator.SerializedData, item);
+                            pageReport.AddDependencies((ReportItemEntry)DragDrop.DataObjectNavigator.SerializedData, item);
                             ViewModel.AssignReportItemToCell(item, cell);
                             // A remote library item sets the server URI only when the report is
                             // not already a server report.
