@@ -50,10 +50,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		internal static void Draw(this ARControl control, IARControlSite site, Graphics g, PointF loc, CompatibilityModes compatibilityMode, IFontResolver fontResolver)
 		{
 #pragma warning disable 618
-			// Only CompatibilityModes.Latest uses the GDI renderer. Every other mode,
+			// Only CompatibilityModes.GDI uses the GDI renderer. Every other mode,
 			// CrossPlatform included, starts with the shared canvas renderer that uses the default
 			// fonts factory.
-			var renderer = compatibilityMode == CompatibilityModes.Latest ? GdiRenderer : GcRenderer;
+			var renderer = compatibilityMode == CompatibilityModes.GDI ? GdiRenderer : GcRenderer;
 #pragma warning restore 618
 			if (compatibilityMode == CompatibilityModes.CrossPlatform)
 			{
@@ -61,7 +61,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				// each call, so its fonts are used instead of the shared factory. Without a
 				// resolver the shared canvas renderer stays in use.
 				if (fontResolver != null)
-					renderer = new CanvasControlRenderer(new FontResolverFontsFactory(fontResolver));
+					renderer = new CanvasControlRenderer(new CustomFontsFactory(fontResolver));
 			}
 			control.Draw(site, g, loc, renderer);
 		}
@@ -223,7 +223,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					// In Preview mode the RTF is rasterised to a bitmap at the device size in
 					// inches. For example, a 192 × 96 px rectangle at 96 DPI is 2 × 1 inches. The
 					// bitmap is then drawn at the top-left of the rectangle.
-					if (richTextBox.RtfRenderingType == RTBRenderingType.Preview)
+					if (richTextBox.RtfRenderingType == RichTextRenderingType.PNG)
 					{
 						using var strm = new MemoryStream(RichTextService.Instance.RenderBitmap(richTextBox.RTF, proj.Width / g.DpiX, true, 0, proj.Height / g.DpiY, g.DpiY).Data);
 						var bmp = Image.FromStream(strm, false, false);
@@ -273,7 +273,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					RenderRTBHtml(richTextBox, g, proj, locDoc, graphicsState);
 				}
 #pragma warning disable 618
-				else if (richTextBox.CompatibilityMode == CompatibilityModes.Latest)
+				else if (richTextBox.CompatibilityMode == CompatibilityModes.GDI)
 				{
 					RenderRTBRtf(richTextBox, g, proj, locDoc, graphicsState);
 				}
@@ -315,7 +315,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				// than 1. For example, 3 pt at 96 DPI gives 1.5 / 72 × 96 = 2 px.
 				var lineWeight = Math.Max(1, PointsToPixels((shape.LineWeight) / 2, g.DpiY));
 				// The fill is drawn before the outline so that the outline stays on top.
-				if (shape.BackColor != Color.Transparent || shape.BackgroundStyle != BackgroundStyle.NoBackground)
+				if (shape.BackColor != Color.Transparent || shape.BackgroundStyle != SectionReportModel.BackgroundStyle.Solid)
 				{
 					var brush = BorderLineHelper.CreateBrush(
 						g,
@@ -349,7 +349,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 				// Casting LineStyle to int passes the style to BorderLineHelper as a number.
 				// Rectangle is drawn as a rounded shape with all radii set to zero.
-				if (shape.LineStyle != LineStyle.NoLine)
+				if (shape.LineStyle != LineStyle.Transparent)
 				{
 					using var pen = new Pen(shape.LineColor, lineWeight);
 					switch (shape.Style)

@@ -61,7 +61,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         evaluatedConnectionProperties, evaluatedQuery, t => _evaluatorService.Evaluate(t),
         null,
         _resourceLocator,
-        new LoginPasswordCredentials(cscdentials?.Item1, cscdentials?.Item2));
+        new LoginPasswordCredentials(cscdentials?.Item1, cscdentials?.Item2),
+        null);
       command.Connection.Open();
       try
       {
@@ -125,7 +126,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
           evaluatedConnectionProperties, evaluatedQuery, t => _evaluatorService.Evaluate(t),
           null,
           _resourceLocator,
-          new LoginPasswordCredentials(cscdentials?.Item1, cscdentials?.Item2));
+          new LoginPasswordCredentials(cscdentials?.Item1, cscdentials?.Item2),
+          null);
         command.Connection.Open();
         // The OLE DB check uses the provider name from the unevaluated properties; evaluation
         // copies DataProvider unchanged, so either value gives the same result.
@@ -211,7 +213,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
     public IEnumerable<DbParameter> GetStoredProcedureParameters(GrapeCity.ActiveReports.PageReportModel.ConnectionProperties properties, string query, Tuple<string, string> cscdentials, int? timeout)
     {
-      using (var connection = _factory.CreateConnection(properties, t => _evaluatorService.Evaluate(t), new LoginPasswordCredentials(cscdentials?.Item1, cscdentials?.Item2), _resourceLocator))
+      using (var connection = _factory.CreateConnection(properties, t => _evaluatorService.Evaluate(t), new LoginPasswordCredentials(cscdentials?.Item1, cscdentials?.Item2), _resourceLocator, null))
       {
         connection.Open();
         using (var command = connection.CreateCommand())
@@ -364,15 +366,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       var isValid = false;
       var errorMessage = string.Empty;
 
-      // The caller's convertSchemaToList value is passed as enableConnectionStringSchema, while
-      // convertSchemaToList itself is always passed as false here.
+      // Validated at once (not deferred), so the flags below are set when the call returns.
       JsonValidator.ValidateQuery(
         parameters,
         m => errorMessage = m,
         () => isValid = true,
         _resourceLocator,
-        convertSchemaToList: false,
-        enableConnectionStringSchema: convertSchemaToList
+        deferred: false
       );
 
       // Schema checks run only after the query itself has been found valid.
@@ -385,7 +385,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       {
         isValid = JsonValidator.SchemaValidator.ValidateSchemaResourceFile(
           _resourceLocator,
-          uriString: jsonConnectionString.SchemaUri,
+          path: jsonConnectionString.SchemaUri,
           out errorMessage
         );
 

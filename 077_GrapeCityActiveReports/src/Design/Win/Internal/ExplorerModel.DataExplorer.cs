@@ -172,7 +172,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			var reportDesigner = GetReportDesigner();
 			var slicers = reportDesigner.DesignerProperties.ReportSlicers;
 			var serviceProvider = this.ServiceProvider;
-			var transactionService = serviceProvider.GetService(typeof(CoreTransactionService)) as CoreTransactionService;
+			var transactionService = serviceProvider.GetService(typeof(DesignerTransactionService)) as DesignerTransactionService;
 			var transaction = transactionService.CreateTransaction(Guid.NewGuid().ToString());
 			// The tag is captured before the add, which can move the selection, so a cancelled add
 			// returns to what was selected before.
@@ -503,7 +503,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					// A shared data source, when present, takes precedence over the selected
 					// node's tag and switches the mode to shared editing.
 					return DataSourceSmartPanelBuilder.BuildMainSmartPanel(_model.ServiceProvider, _model.SharedDataSource ?? (PageDataSource)_model.SelectedItem.Tag,
-						(DataSourceSmartPanelMode)(_model.SharedDataSource != null ? DataSourceSmartPanelModeUi.EditRootSharedDataSource : DataSourceSmartPanelModeUi.EditRootDataSource));
+						_model.SharedDataSource != null ? DataSourceSmartPanelMode.SharedDataSource : DataSourceSmartPanelMode.DataSource);
 				}
 
 				if (_model.IsDataSetNodeSelected)
