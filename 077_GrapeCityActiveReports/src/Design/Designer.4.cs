@@ -192,7 +192,7 @@ namespace GrapeCity.ActiveReports.Design
 
 	    	public void NewReport(DesignerReportType reportType)
 			{
-				if (reportType != DesignerReportType.SectionReport)
+				if (reportType != DesignerReportType.Section)
 					throw new ArgumentException("Specified report type not supported");
 				Activate(null);
 
@@ -533,7 +533,7 @@ namespace GrapeCity.ActiveReports.Design
 			if (designer == null)
 				return null;
 			// FPL page reports have no sections, so no hit test is done for them.
-			if (DesignerHelpers.IsFplReport(designer.PageReport))
+			if (DesignerUtilities.IsFplReport(designer.PageReport))
 				return null;
 			return designer.SectionAt(point);
 		}

@@ -22,7 +22,7 @@ using GrapeCity.ActiveReports.Rdl.Model;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-	using Chart = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart;
+	using Chart = GrapeCity.ActiveReports.PageReportModel.DV.Chart;
 
 	internal partial class ReportExplorer2 : ReportExplorerBase
 	{
@@ -328,10 +328,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return;
 			EnqueueUpdateAction(chart.ToString(), () =>
 				{
-					explItem.Children = dvCharDesigner.Axes.OfType<IComponent>().Select(WrapComponent)
-						.Concat(dvCharDesigner.Plots.OfType<IComponent>().Select(WrapComponent))
-						.Concat(dvCharDesigner.Pointers.OfType<IComponent>().Select(WrapComponent))
-						.ToList();
+					explItem.Children = CreateDvChartSubtree(dvCharDesigner);
 				}, true, false);
 		}
 
@@ -442,7 +439,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			// The steps below apply only to fixed-page reports, and only when the last undo entry
 			// was not a report-level data or image edit.
-			if (DesignerHelpers.GetFixedPageDefinition(PageReport.Report) == null || !IsFixedPageShouldBeUpdated(sender as UndoService))
+			if (DesignerUtilities.GetFixedPageDefinition(PageReport.Report) == null || !IsFixedPageShouldBeUpdated(sender as UndoService))
 			{
 				return;
 			}
@@ -474,7 +471,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			_outlineRoot.Children = WrapComponent(PageReport.Report).Children;
 
-			var designer = DesignerHelpers.GetFplDesigner(PageReport.Report, DesignerHost);
+			var designer = DesignerUtilities.GetFplDesigner(PageReport.Report, DesignerHost);
 			var activePage = designer.ActivePage;
 
 			SelectPageItem(activePage, dataSetNotInitialized || isPageDescriptor);
