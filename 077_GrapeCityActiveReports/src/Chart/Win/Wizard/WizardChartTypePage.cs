@@ -451,7 +451,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
 
             // Category-axis types get a categorical X axis, and all others get an XY axis. Only
             // Axes[0] changes.
-            AxisType xAxisType = typeDesc.CatgAxis ? AxisType.Categorical : AxisType.XYChart;
+            AxisType xAxisType = typeDesc.CatgAxis ? AxisType.Categorical : AxisType.Numerical;
             area.Axes[0].AxisType = xAxisType;
 
             // Apply new settings, add back, establish links.
@@ -480,12 +480,12 @@ namespace GrapeCity.ActiveReports.Chart.Win.Wizard
             if (previousChartIsDFP ^ isDmChartTypeByArea)
             {
                 // Doughnut, funnel and pyramid types take the chart palette. Leaving them returns
-                // series to ColorPalette.ByAreaLine. The flag makes this happen once per
+                // series to ColorPalette.None (their own default). The flag makes this happen once per
                 // transition, so palettes set later by the user are kept.
                 foreach (Series s in chart.Series)
                 {
                     if (s.ChartArea == area)
-                        s.ColorPalette = isDmChartTypeByArea ? chart.ColorPalette : ColorPalette.ByAreaLine;
+                        s.ColorPalette = isDmChartTypeByArea ? chart.ColorPalette : ColorPalette.None;
                 }
                 previousChartIsDFP = isDmChartTypeByArea;
             }

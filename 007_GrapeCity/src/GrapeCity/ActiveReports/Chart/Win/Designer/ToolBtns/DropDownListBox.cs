@@ -13,7 +13,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.ToolBtns
 		{
 			this.listDraw = listDraw;
 			this.BorderStyle = BorderStyle.None;
-			this.MaximumSize = DpiHelper.ScaleSizeToDevice(new System.Drawing.Size(130, 150));
+			this.MaximumSize = Dpi.DpiHelper.ScaleSizeToDevice(new System.Drawing.Size(130, 150));
 		}
 
 		[Browsable(false)]
