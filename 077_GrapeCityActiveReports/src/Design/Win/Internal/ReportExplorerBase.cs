@@ -491,12 +491,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		internal bool SlicersNodeVisible
 		{
-			get { return VisibleNodes.HasFlag(ReportExplorerNodes.Slicers); }
+			get { return VisibleNodes.HasFlag((ReportExplorerNodes)ReportExplorerNodesInternal.Slicers); }
 		}
 
 		internal bool SlicersNodeEnabled
 		{
-			get { return EnabledNodes.HasFlag(ReportExplorerEnabledNodes.Slicers); }
+			get { return EnabledNodes.HasFlag((ReportExplorerEnabledNodes)ReportExplorerEnabledNodesInternal.Slicers); }
 		}
 
 		#endregion

@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 					if (isToolboxItemSelected)
 					{
-						Rectangle boundsRect = DesignerHelpers.Normalize(GetRubberRect());
+						Rectangle boundsRect = DesignerUtilities.Normalize(GetRubberRect());
 						Glyph.DrawShadow(g.Component, boundsRect);
 					}
 					return true;
@@ -102,7 +102,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				if (info.Glyphs != null)
 				{
-					foreach (var glyph in info.Glyphs)
+					foreach (Glyph glyph in info.Glyphs)
 					{
 						// One dragged item the container cannot accept is enough to reject the
 						// whole drop.
@@ -141,7 +141,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				case MeasurementUnits.Point:
 					return new Length("1pt");
 				case MeasurementUnits.System:
-					return designer.ConversionService.DefaultLengthUnit == DisplayUnits.Inches ? new Length("0.01in") : new Length("0.01cm");
+					return designer.ConversionService.DefaultLengthUnit == Length.Unit.Inches ? new Length("0.01in") : new Length("0.01cm");
 				default:
 					return Length.Empty;
 			}
@@ -164,10 +164,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 								(keyCode == Keys.Left || keyCode == Keys.Right || keyCode == Keys.Up || keyCode == Keys.Down))
 							{
 								bool isShiftDown = (e.Modifiers & Keys.Shift) == Keys.Shift;
-								bool snapToLines = DesignerHelpers.GetSnapToLines(g.Component) && (e.Modifiers & Keys.Control) != Keys.Control;
+								bool snapToLines = DesignerUtilities.GetSnapToLines(g.Component) && (e.Modifiers & Keys.Control) != Keys.Control;
 								// Snapping to lines also implies grid steps; holding Control turns
 								// off both kinds of snapping.
-								bool snapToGrid = (DesignerHelpers.GetSnapToGrid(g.Component) || DesignerHelpers.GetSnapToLines(g.Component)) && (e.Modifiers & Keys.Control) != Keys.Control;
+								bool snapToGrid = (DesignerUtilities.GetSnapToGrid(g.Component) || DesignerUtilities.GetSnapToLines(g.Component)) && (e.Modifiers & Keys.Control) != Keys.Control;
 								var delta = snapToGrid ? reportItemDesigner.ReportDesigner.GridSpacing : GetNoSnapDelta(reportItemDesigner);
 
 								// All moves and resizes of the selection are wrapped in one
@@ -190,7 +190,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 										if (snapToLines)
 										{
 											DecorationManager decorationManager = g.Component.Site.GetService(typeof(DecorationManager)) as DecorationManager;
-											delta = DoSnapToLines(g, selectedReportItems, delta, keyCode, isShiftDown, designerHost, decorationManager, reportItemDesigner.ConversionService, DesignerHelpers.GetSnapToGrid(g.Component), ref stepIsSnappedToGrid);
+											delta = DoSnapToLines(g, selectedReportItems, delta, keyCode, isShiftDown, designerHost, decorationManager, reportItemDesigner.ConversionService, DesignerUtilities.GetSnapToGrid(g.Component), ref stepIsSnappedToGrid);
 										}
 
 										// Arrow keys should not resize objects to make them negative
@@ -213,7 +213,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 														// If we don't press Shift, we need to move controls
 														DesignPoint realDelta = DoMove(keyCode, delta, reportItem, reportItemDesigner.ConversionService, stepIsSnappedToGrid);
 														// Apply the restriction at the maximum location.
-														realDelta = DesignerHelpers.RestrictAtMaxLocation(realDelta, reportItemContainerDesigner.MaximalLocation);
+														realDelta = DesignerUtilities.RestrictAtMaxLocation(realDelta, reportItemContainerDesigner.MaximalLocation);
 														// Location is written after the maximum-location
 														// restriction, and SetLocation may clamp it further.
 														SetLocation(reportItem, reportItemContainerDesigner, realDelta, g);
@@ -222,7 +222,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 													{
 														// If we press Shift, we need to resize controls. Lines are also resized when snapping to lines
 														DesignSize realDelta = DoResize(keyCode, delta, reportItem, reportItemDesigner.ConversionService, stepIsSnappedToGrid);
-														realDelta = DesignerHelpers.RestrictAtMaxSize((ReportComponentDesigner)reportItemContainerDesigner, realDelta, reportItemContainerDesigner.MaximalSize);
+														realDelta = DesignerUtilities.RestrictAtMaxSize((ReportComponentDesigner)reportItemContainerDesigner, realDelta, reportItemContainerDesigner.MaximalSize);
 														SetSize(reportItem, reportItemContainerDesigner, realDelta, g);
 													}
 												}
@@ -302,7 +302,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			var restrictions = GetRestrictions(glyphContainer, reportItems, keys, shiftPressed, 0.001f);
 			IControlMover manipulator = new ControlMoveSnapper(glyphContainer);
 
-			manipulator.BeginMove(DesignerHelpers.GetItemGlyphs(designerHost, reportItems).Cast<ISnapPointsProvider>().ToList(), hitTestPoint);
+			manipulator.BeginMove(DesignerUtilities.GetItemGlyphs(designerHost, reportItems).Cast<ISnapPointsProvider>().ToList(), hitTestPoint);
 			var movementTotal = manipulator.MoveByStep(deltaF, MoveControlsOptions.None, restrictions);
 
 			int t = reportItems.Count();
@@ -318,7 +318,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					// Restart the move for the remaining controls
 					manipulator.EndMove();
-					manipulator.BeginMove(DesignerHelpers.GetItemGlyphs(designerHost, reportItems).Cast<ISnapPointsProvider>().ToList(), hitTestPoint);
+					manipulator.BeginMove(DesignerUtilities.GetItemGlyphs(designerHost, reportItems).Cast<ISnapPointsProvider>().ToList(), hitTestPoint);
 				}
 			}
 
@@ -510,7 +510,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// "ComponentLocation" is set to the ReportItemDesigner's shadow property table instead of directly in
 			// reportItem.Top (and Left). This means that we can't use the ReportItem to validate the container's
 			// component location. Instead, validate against the glyphContainer screen size.
-			if (!DesignerHelpers.ShouldAccommodateChildren(reportItemContainerDesigner))
+			if (!DesignerUtilities.ShouldAccommodateChildren(reportItemContainerDesigner))
 			{
 				var containerRectSize = reportItemContainerDesigner.ConversionService.DisplaySizeToDesignSizeWithGridSpacing(
 					glyphContainer.Bounds.Size, location.Left.OriginalUnit);
@@ -589,7 +589,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				// "ComponentSize" is set to the ReportItemDesigner's shadow property table instead of directly in
 				// reportItem.Height (and Width). This means that we can't use the ReportItem to validate the container's
 				// component width. Instead, validate against the glyphContainer screen size.
-				if (!DesignerHelpers.ShouldAccommodateChildren(designer))
+				if (!DesignerUtilities.ShouldAccommodateChildren(designer))
 				{
 					Size containerSize = glyphContainer.Bounds.Size;
 
@@ -652,7 +652,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return;
 			}
 			Rectangle rect = GetRubberRect();
-			dc.Add(new RubberBandRectangle(rect, true));
+			dc.Add(new DragShadow(rect, true));
 		}
 
 		internal void DrawRubberBand_FOR_TEST_ONLY(Glyph g, System.Type reportItemType)
@@ -665,7 +665,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// The raw rectangle can have a negative size when dragging up or left, so it is
 			// normalized.
 			var rect = new Rectangle(TrackingInfo.Point, new Size(TrackingInfo.LastLocation.X - TrackingInfo.Point.X, TrackingInfo.LastLocation.Y - TrackingInfo.Point.Y));
-			return DesignerHelpers.Normalize(rect);
+			return DesignerUtilities.Normalize(rect);
 		}
 
 		private void UpdateSelection(Glyph g)
@@ -690,7 +690,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				return;
 			}
-			rect = DesignerHelpers.Normalize(rect);
+			rect = DesignerUtilities.Normalize(rect);
 			List<IComponent> list = new List<IComponent>();
 			ICollection designers = null;
 			IReportItemContainerDesigner reportItemContainerDesigner = reportItemCompositeDesigner as IReportItemContainerDesigner;
@@ -712,7 +712,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				if (reportItemDesigner != null && reportItemDesigner.ControlGlyph != null)
 				{
 					// Any overlap selects an item; it does not have to be fully enclosed.
-					if (reportItemDesigner.ControlGlyph.Bounds.IntersectsWith(rect) && DesignerHelpers.IsActiveItem(reportItemDesigner.ControlGlyph))
+					if (reportItemDesigner.ControlGlyph.Bounds.IntersectsWith(rect) && DesignerUtilities.IsActiveItem(reportItemDesigner.ControlGlyph))
 					{
 						list.Add(reportItemDesigner.Component);
 					}

@@ -19,12 +19,12 @@ using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering;
 using GrapeCity.ActiveReports.Tools;
 using GrapeCity.ActiveReports.Viewer.Win;
-using PageReport = GrapeCity.ActiveReports.PageReportModel.Report;
 using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     using IServiceContainer = global::System.ComponentModel.Design.IServiceContainer;
+    using PageReport = GrapeCity.ActiveReports.PageReportModel.Report;
     internal class StyleSheetEditorForm : Form
     {
         /// <summary>
@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         private void AddNewStyle()
         {
-            var dlg = new AddStyleDialog(this.StyleSheet);
+            var dlg = new NewStyleDialog2(this.StyleSheet);
             if (dlg.ShowDialog(this) == DialogResult.OK)
             {
                 Style style = CreateStyle(dlg.StyleName, dlg.StyleParent, dlg.StyleType);

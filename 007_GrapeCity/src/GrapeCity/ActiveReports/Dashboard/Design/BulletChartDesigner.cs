@@ -132,111 +132,111 @@ namespace GrapeCity.ActiveReports.Dashboard.Design
 		{
 			DesignerCustomProperties.Add(CustomPropertyDescriptor.Create(ValuePropertyName,
 				"bullet:Value", typeof(ExpressionInfo),
-				Categories.Data,
+				new Attribute[] {Categories.Data,
 				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartValuePropertyDescription),
 				new EditorAttribute(typeof(ExpressionInfoUITypeEditor), typeof(UITypeEditor)),
-				new TypeConverterAttribute(typeof(DoubleExpressionInfoConverter))));
+				new TypeConverterAttribute(typeof(DoubleExpressionInfoConverter))}));
 
 			DesignerCustomProperties.Add(CustomPropertyDescriptor.Create(TargetValuePropertyName,
 				"bullet:MarkerValue", typeof(ExpressionInfo),
-				Categories.Data,
+				new Attribute[] {Categories.Data,
 				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartTargetValuePropertyDescription),
 				new DefaultValueAttribute((ExpressionInfo)""),
 				new EditorAttribute(typeof(ExpressionInfoUITypeEditor), typeof(UITypeEditor)),
-				new TypeConverterAttribute(typeof(DoubleExpressionInfoConverter))));
+				new TypeConverterAttribute(typeof(DoubleExpressionInfoConverter))}));
 
 			DesignerCustomProperties.Add(CustomPropertyDescriptor.Create(MinPropertyName,
 				"bullet:Min", typeof(ExpressionInfo),
-				Categories.Data,
+				new Attribute[] {Categories.Data,
 				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartMinPropertyDescription),
 				new DefaultValueAttribute((ExpressionInfo)""),
 				new EditorAttribute(typeof(ExpressionInfoUITypeEditor), typeof(UITypeEditor)),
-				new TypeConverterAttribute(typeof(DoubleExpressionInfoConverter))));
+				new TypeConverterAttribute(typeof(DoubleExpressionInfoConverter))}));
 
 			DesignerCustomProperties.Add(CustomPropertyDescriptor.Create(MaxPropertyName,
 				"bullet:Max", typeof(ExpressionInfo),
-				Categories.Data,
+				new Attribute[] {Categories.Data,
 				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartMaxPropertyDescription),
 				new DefaultValueAttribute((ExpressionInfo)""),
 				new EditorAttribute(typeof(ExpressionInfoUITypeEditor), typeof(UITypeEditor)),
-				new TypeConverterAttribute(typeof(DoubleExpressionInfoConverter))));
+				new TypeConverterAttribute(typeof(DoubleExpressionInfoConverter))}));
 
 			DesignerCustomProperties.Add(CustomPropertyDescriptor.Create(IntervalPropertyName,
 				"bullet:Interval", typeof(ExpressionInfo),
-				Categories.Data,
+				new Attribute[] {Categories.Data,
 				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartIntervalPropertyDescription),
 				new DefaultValueAttribute((ExpressionInfo)""),
 				new EditorAttribute(typeof(ExpressionInfoUITypeEditor), typeof(UITypeEditor)),
-				new TypeConverterAttribute(typeof(PositiveDoubleExpressionInfoConverter))));
+				new TypeConverterAttribute(typeof(PositiveDoubleExpressionInfoConverter))}));
 
 			DesignerCustomProperties.Add(CustomPropertyDescriptor.Create(BulletTypePropertyName,
 				"bullet:Type", typeof(ExpressionInfo),
-				Categories.Appearance,
+				new Attribute[] {Categories.Appearance,
 				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartBulletTypePropertyDescription),
 				new DefaultValueAttribute("Horizontal"),
 				new ExpressionBaseTypeAttribute(typeof(BulletType)),
-				new TypeConverterAttribute(typeof(EnumExpressionInfoConverter))));
+				new TypeConverterAttribute(typeof(EnumExpressionInfoConverter))}));
 
 			DesignerCustomProperties.Add(CustomPropertyDescriptor.Create(TargetShapePropertyName,
 				"bullet:MarkerShape", typeof(ExpressionInfo),
-				Categories.Appearance,
+				new Attribute[] {Categories.Appearance,
 				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartTargetShapePropertyDescription),
 				new DefaultValueAttribute("Line"),
 				new ExpressionBaseTypeAttribute(typeof(MarkerShape)),
-				new TypeConverterAttribute(typeof(EnumExpressionInfoConverter))));
+				new TypeConverterAttribute(typeof(EnumExpressionInfoConverter))}));
 
 			DesignerCustomProperties.Add(CustomPropertyDescriptor.Create(BackgroundColorPropertyName,
 				"bullet:BackgroundColor", typeof(ExpressionInfo),
-				Categories.Appearance,
+				new Attribute[] {Categories.Appearance,
 				new DescriptionAttribute(
 					Resources.Dashboard.Resources.BulletChartBackGroundColorPropertyDescription),
 				new DefaultValueAttribute("LightGray"),
 				new EditorAttribute(typeof(ColorTypeEditor), typeof(UITypeEditor)),
-				new TypeConverterAttribute(typeof(ColorExpressionInfoConverter))));
+				new TypeConverterAttribute(typeof(ColorExpressionInfoConverter))}));
 
 			DesignerCustomProperties.Add(CustomPropertyDescriptor.Create(ValueColorPropertyName,
 				"bullet:Value.LineColor", typeof(ExpressionInfo),
-				Categories.Appearance,
+				new Attribute[] {Categories.Appearance,
 				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartValueStylePropertyDescription),
 				new DefaultValueAttribute("Black"),
 				new EditorAttribute(typeof(ColorTypeEditor), typeof(UITypeEditor)),
-				new TypeConverterAttribute(typeof(ColorExpressionInfoConverter))));
+				new TypeConverterAttribute(typeof(ColorExpressionInfoConverter))}));
 
 			DesignerCustomProperties.Add(FieldPropertyDescriptor.Create(TargetValueStylePropertyName,
 				new LineProperties(ReportItem, "bullet:MarkerValue", "Black, 3pt"),
-				Categories.Appearance,
-				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartTargetValueStylePropertyDescription)));
+				new Attribute[] {Categories.Appearance,
+				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartTargetValueStylePropertyDescription)}));
 
 			DesignerCustomProperties.Add(CustomPropertyDescriptor.Create(TickMarksPropertyName,
 				"bullet:TickMark", typeof(ExpressionInfo),
-				Categories.Appearance,
+				new Attribute[] {Categories.Appearance,
 				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartTickMarksPropertyDescription),
 				new DefaultValueAttribute("Outside"),
 				new ExpressionBaseTypeAttribute(typeof(TickMark)),
-				new TypeConverterAttribute(typeof(EnumExpressionInfoConverter))));
+				new TypeConverterAttribute(typeof(EnumExpressionInfoConverter))}));
 
 			DesignerCustomProperties.Add(FieldPropertyDescriptor.Create(TicksStylePropertyName,
 				new LineProperties(ReportItem, "bullet:Ticks", "LightGray, 1pt"),
-				Categories.Appearance,
-				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartTicksStylePropertyDescription)));
+				new Attribute[] {Categories.Appearance,
+				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartTicksStylePropertyDescription)}));
 
 			DesignerCustomProperties.Add(CustomPropertyDescriptor.Create(ShowLabelsPropertyName,
 				"bullet:ShowLabels", typeof(bool),
-				Categories.Appearance,
+				new Attribute[] {Categories.Appearance,
 				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartShowLabelsPropertyDescription),
-				new DefaultValueAttribute("True")));
+				new DefaultValueAttribute("True")}));
 
 			DesignerCustomProperties.Add(CustomPropertyDescriptor.Create(LabelFormatPropertyName,
 				"bullet:LabelFormat", typeof(ExpressionInfo),
-				Categories.Appearance,
+				new Attribute[] {Categories.Appearance,
 				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartLabelFormatPropertyDescription),
 				new DefaultValueAttribute((ExpressionInfo)""),
-				new TypeConverterAttribute(typeof(StringExpressionInfoConverter))));
+				new TypeConverterAttribute(typeof(StringExpressionInfoConverter))}));
 
 			DesignerCustomProperties.Add(FieldPropertyDescriptor.Create(LabelStylePropertyName,
 				new FontProperties(ReportItem, "bullet:Labels", "Arial, 10pt, Regular, Black"),
-				Categories.Appearance,
-				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartLabelStylePropertyDescription)));
+				new Attribute[] {Categories.Appearance,
+				new DescriptionAttribute(Resources.Dashboard.Resources.BulletChartLabelStylePropertyDescription)}));
 		}
 
 		#region Ranges
