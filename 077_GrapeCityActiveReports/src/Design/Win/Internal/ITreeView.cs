@@ -1,4 +1,6 @@
 #nullable disable
+// ITreeViewItem is ITreeNode (the same members) under another name: the name points at it.
+global using ITreeViewItem = GrapeCity.ActiveReports.Design.Win.Internal.ITreeNode;
 using System;
 using System.Collections.Generic;
 using System.Drawing;
