@@ -107,9 +107,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 
 			// For other models ClickAction runs before the model is changed. A model that is not
-			// an ArDesignerModel gets only ClickAction.
+			// a section report model gets only ClickAction.
 			this.ClickAction?.Invoke();
-			if (this._model is ArDesignerModel model)
+			if (this._model is GrapeCity.ActiveReports.Design.ReportExplorer.ArFlatExplorerModel model)
 			{
 				model.AddNewParameter();
 			}
@@ -131,7 +131,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private void AddCalculatedField()
 		{
 			this.ClickAction?.Invoke();
-			if (this._model is ArDesignerModel model)
+			if (this._model is GrapeCity.ActiveReports.Design.ReportExplorer.ArFlatExplorerModel model)
 			{
 				model.AddNewCalculatedField();
 			}
@@ -168,9 +168,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			this.addParameterBtn.Enabled = this._model.EnabledNodes.HasFlag(ReportExplorerEnabledNodes.Parameters);
 			this.addSlicerBtn.Visible = this._model.SlicersNodeVisible;
 			this.addSlicerBtn.Enabled = this._model.SlicersNodeEnabled;
-			// The button is visible only for an ArReportModel, but AddCalculatedField acts only on
-			// an ArDesignerModel.
-			this.addCalculatedParameterBtn.Visible = this._model is ArReportModel;
+			// The button is visible only for a section report model (ArFlatExplorerModel), on which
+			// AddCalculatedField acts.
+			this.addCalculatedParameterBtn.Visible = this._model is GrapeCity.ActiveReports.Design.ReportExplorer.ArFlatExplorerModel;
 		}
 
 		private void ExecuteCommand(CommandID id)

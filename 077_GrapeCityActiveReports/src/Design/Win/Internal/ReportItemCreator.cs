@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             _contextProvider = contextProvider;
         }
 
-        private IEnumerable<IDataSet> GetDataSets(ControlMoveInfo itemContext, IARDesignerService designerService, Designer designer, string selectedDataSetName = "")
+        private IEnumerable<IDataSet> GetDataSets(ControlPlacementInfo itemContext, IARDesignerService designerService, Designer designer, string selectedDataSetName = "")
         {
             // Only data regions and data sets need data sets; anything else gets an empty sequence
             // so the wizard check sees no data.
@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return report == null ? Enumerable.Empty<IDataSet>() : ReportItemWizardHelper2.GetValidDataSets(report.Report, designer, selectedDataSetName);
         }
 
-        private string GetSelectedDataSetName(ControlMoveInfo itemContext)
+        private string GetSelectedDataSetName(ControlPlacementInfo itemContext)
         {
             var selected = string.Empty;
 
@@ -148,7 +148,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // creates nothing.
             if (skipped && createdType != null)
             {
-                component = DesignerHelpers.CreateReportItem(designerHost, createdType);
+                component = DesignerUtilities.CreateReportItem(designerHost, createdType);
                 // This dereferences designer, which is non-null here because a page report was
                 // found through it.
                 var reportItemDesigner = designer.DesignerHost.GetDesigner(component) as DdrDesigner.Designers.ReportItemDesigner;
@@ -173,7 +173,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 if (behaviorService?.CurrentToolboxItem != null || (designer.Toolbox is Design.Services.ISelectableToolbox sToolbox && sToolbox.HasSelectedToolboxItem()) ||
                     !string.IsNullOrWhiteSpace(itemType.Name))
                     if (ReportItemWizardHelper2.CanProcessWizard(report, designer, dataSets))
-                        return WizardModel2.TryGetWizardAction(itemType, out action,
+                        return DataBindingWizard.ViewModels.WizardManager.TryGetWizardAction(itemType, out action,
                             designer.AutoInvokeDataRegionWizardConfigurator);
 
             return false;

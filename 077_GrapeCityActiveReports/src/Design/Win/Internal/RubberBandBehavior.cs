@@ -302,7 +302,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			var restrictions = GetRestrictions(glyphContainer, reportItems, keys, shiftPressed, 0.001f);
 			IControlMover manipulator = new ControlMoveSnapper(glyphContainer);
 
-			manipulator.BeginMove(DesignerUtilities.GetItemGlyphs(designerHost, reportItems).Cast<ISnapPointsProvider>().ToList(), hitTestPoint);
+			manipulator.BeginMove(DesignerUtilities.GetItemGlyphs(designerHost, reportItems).Cast<IMovingPointsProvider>().ToList(), hitTestPoint);
 			var movementTotal = manipulator.MoveByStep(deltaF, MoveControlsOptions.None, restrictions);
 
 			int t = reportItems.Count();
@@ -318,7 +318,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					// Restart the move for the remaining controls
 					manipulator.EndMove();
-					manipulator.BeginMove(DesignerUtilities.GetItemGlyphs(designerHost, reportItems).Cast<ISnapPointsProvider>().ToList(), hitTestPoint);
+					manipulator.BeginMove(DesignerUtilities.GetItemGlyphs(designerHost, reportItems).Cast<IMovingPointsProvider>().ToList(), hitTestPoint);
 				}
 			}
 

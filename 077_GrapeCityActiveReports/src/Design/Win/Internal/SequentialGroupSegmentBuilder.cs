@@ -11,6 +11,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     {
         private TypeOrderGroup groupsOrder;
 
+        /// <summary>
+        /// Row descriptors take the group as RowName and its parent as ParentRowName.
+        /// </summary>
+        public SequentialGroupSegmentBuilder(GroupDescriptor topLevelGroup, string initialParentGroupName, TypeOrderGroup groupsOrder)
+            : base(topLevelGroup, (d, name) => d.RowName = name, (d, name) => d.ParentRowName = name, initialParentGroupName)
+        {
+            this.groupsOrder = groupsOrder;
+        }
+
         protected override void AddSegmentsForInternalGroup(
             List<ValueDescriptor> flatValues, int recursionLevel,
             GroupDescriptor internalGroup, Action<ValueDescriptor, string> actionAddRouteDescriptorSegment,

@@ -36,7 +36,7 @@ internal class TablixValueRowsBuilder : ElementsFactoryHolder, IBuilder<IEnumera
         // is enumerated, so ApplyStyle does nothing before that.
         for (int i = 0; i < _tablixValues.GetLength(0); i++)
         {
-            var tableRow = TablixBuilder.CreateTablixRow(_rowHeight);
+            var tableRow = ElementsFactory.CreateTablixRow(_rowHeight);
             for (int j = 0; j < _tablixValues.GetLength(1); j++)
             {
                 // Copied into a local so each queued patch captures the value of its own cell, not

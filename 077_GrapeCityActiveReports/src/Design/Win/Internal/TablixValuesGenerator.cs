@@ -125,7 +125,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // before the expression is built, which reads it.
             if ((columnPath == rowPath && columnPath == tablixName)
                 || value.Value.DisplayType != DisplayType.GrandTotal
-                    && !AggregationExpressionBuilder.DisplayTypeValidator.Validate(columnPath, rowPath, value.Value.DisplayType))
+                    && !DataBindingWizard.Services.Builders.TablixWizardBuilders.Core.TablixValuesBuilders.AggregationExpressionBuilder.DisplayTypeValidator.Validate(columnPath, rowPath, value.Value.DisplayType))
             {
                 value.Value.DisplayType = DisplayType.GrandTotal;
             }
@@ -318,7 +318,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             for (int k = 0; k < emptyRowsCount; k++)
             {
-                var row = TablixBuilder.CreateTablixCornerRow();
+                var row = ElementsFactory.CreateTablixCornerRow();
                 for (int j = 0; j < _rowGroupsCount; j++)
                 {
                     row.TablixCornerCell.Add(ElementsFactory.CreateTablixCornerCell(string.Empty, string.Empty));
@@ -335,7 +335,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         private TablixCornerRow BuildHeaderTablixCornerRow()
         {
-            var headerRow = TablixBuilder.CreateTablixCornerRow();
+            var headerRow = ElementsFactory.CreateTablixCornerRow();
             var dataSetCornerCell = CreateDataSetNameTablixCornerCell();
             headerRow.TablixCornerCell.Add(dataSetCornerCell);
 

@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			string statement = "=" + withFields;
 			switch (displayType)
 			{
-				case GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixValues.TypeMappers.DisplayType.None:
+				case GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixValues.TypeMappers.DisplayType.Default:
 					return statement;
 				case GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.TablixValues.TypeMappers.DisplayType.GrandTotal:
 					// Only the denominator receives the culture argument, so the ratio is the cell
