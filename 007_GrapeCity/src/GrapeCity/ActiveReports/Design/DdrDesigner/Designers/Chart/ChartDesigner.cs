@@ -1439,7 +1439,7 @@ public sealed class ChartDesigner : ReportItemDesigner, IWizardProvider
             // The last grouping that has at least one static member wins. When several qualify,
             // earlier ones are ignored. DeleteChartSeries uses the same rule, so add and delete
             // target the same grouping.
-            foreach (var dsg in designSeriesGroupings)
+            foreach (DesignSeriesGrouping dsg in designSeriesGroupings)
             {
                 if (dsg.StaticSeries != null && dsg.StaticSeries.Count > 0)
                 {
@@ -1606,7 +1606,7 @@ public sealed class ChartDesigner : ReportItemDesigner, IWizardProvider
             var designSeriesGroupings = SeriesGroupings;
             DesignSeriesGrouping designSeriesGrouping = null;
 
-            foreach (var dsg in designSeriesGroupings)
+            foreach (DesignSeriesGrouping dsg in designSeriesGroupings)
             {
                 if (dsg.StaticSeries != null && dsg.StaticSeries.Count > 0)
                 {
@@ -2101,7 +2101,7 @@ public sealed class ChartDesigner : ReportItemDesigner, IWizardProvider
 
         // Each wrapper component is destroyed through the host before the cached collection is
         // dropped.
-        foreach (var s in chartData)
+        foreach (IComponent s in chartData)
         {
             host.DestroyComponent(s);
         }

@@ -360,7 +360,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 			// Plain or PercentStacked. Every other type and subtype combination gets the base
 			// properties with SeriesLineColor, SeriesLineWidth and SeriesLineStyle removed by
 			// name, so renaming those properties also means updating the name list below.
-			if (Chart.Type == PageReportModel.ChartType.Bar || Chart.Type == PageReportModel.ChartType.XYScatter)
+			if (Chart.Type == PageReportModel.ChartType.Bar || Chart.Type == PageReportModel.ChartType.Scatter)
 				if (Chart.Subtype == PageReportModel.ChartSubtype.Plain || Chart.Subtype == PageReportModel.ChartSubtype.PercentStacked)
 					return baseProperties;
 			return

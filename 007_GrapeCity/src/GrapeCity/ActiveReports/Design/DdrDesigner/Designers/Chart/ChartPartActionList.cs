@@ -161,7 +161,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 			bool bGet = (null == parameters);
 			if (bGet == true)
 			{
-				string strColor = Evaluator.EvaluateAsString(GetComponentProperty(nameof(ChartArea.BackgroundColor)) as ExpressionInfo);
+				string strColor = Evaluator.EvaluateAsString(GetComponentProperty("BackgroundColor") as ExpressionInfo);
 				outParameters = ReportDesignerCommandHandler.StringToOutputParams(strColor);
 			}
 			else
@@ -177,7 +177,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 					return CommandStatus.NoError;
 
 				// The string is stored as an expression as-is, with no color validation here.
-				SetComponentProperty(nameof(ChartArea.BackgroundColor), ExpressionInfo.FromString(pters[0] as string));
+				SetComponentProperty("BackgroundColor", ExpressionInfo.FromString(pters[0] as string));
 			}
 
 			return CommandStatus.NoError;
@@ -216,7 +216,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart
 			if (null == descriptor)
 				return CommandStatus.CreateExecutionError("Invalid descriptor");
 
-			PropertyDescriptor proDes = TypeDescriptor.GetProperties(descriptor.GetType())[nameof(descriptor.Style)];
+			PropertyDescriptor proDes = TypeDescriptor.GetProperties(descriptor.GetType())["Style"];
 			int type = (int)pters[0];
 			BorderDefaults.BorderSpec info = (BorderDefaults.BorderSpec)pters[1];
 			if (null == proDes)

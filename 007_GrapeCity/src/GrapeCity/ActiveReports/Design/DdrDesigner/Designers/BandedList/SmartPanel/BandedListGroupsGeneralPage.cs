@@ -217,7 +217,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
                 _typedValueDocumentMapLabel = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, tableDocumentMapLabel, _group, "Label");
                 _typedValueParentGroup = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, CommonSmartPanel.ParentGroup, _group, "Parent");
 
-                using (new SuspendLayoutTransaction(this, suppressLayout: true))
+                using (new SuspendLayoutTransaction(this, true))
                 {
                     Controls.Clear();
 
@@ -555,7 +555,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
             {
                 if (_cachedLayoutSize.IsEmpty)
                 {
-                    using (new SuspendLayoutTransaction(this, suppressLayout: true))
+                    using (new SuspendLayoutTransaction(this, true))
                     {
                         var xIndent = LayoutUtils.GetIndention(ControlRendering, _groupsGeneralEditor);
                         var editorWidth = ClientSize.Width - xIndent;

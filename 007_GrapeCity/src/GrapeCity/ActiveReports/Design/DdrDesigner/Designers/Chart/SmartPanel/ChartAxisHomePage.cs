@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 			{
 				this.Controls.Clear();
 
-				if (_axis == TargetAxis.XAxis)
+				if (_axis == TargetAxis.X)
 					this._childPanel.WizardGroup = ChartSmartPanelBuilder.BuildXAxisChildSmartPanel(this.ChartDesigner);
 				else
 					this._childPanel.WizardGroup = ChartSmartPanelBuilder.BuildYAxisChildSmartPanel(this.ChartDesigner);

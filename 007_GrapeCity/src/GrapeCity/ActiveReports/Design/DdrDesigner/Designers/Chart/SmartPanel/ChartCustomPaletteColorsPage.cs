@@ -23,7 +23,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
         {
             _colorEditor = new CustomPaletteColorsCollectionEditor(ServiceProvider,
                 Chart.ChartCustomPaletteColors, Chart,
-                nameof(ChartDesignerAppearance.ChartCustomPaletteColors));
+                nameof(GrapeCity.ActiveReports.PageReportModel.Chart.ChartCustomPaletteColors));
 
             var childPanelHeaderingLabel = new ChildPanelHeadingLabel(ServiceProvider);
             using (new SuspendLayoutTransaction(this))

@@ -170,9 +170,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 			// null and this throws.
 			if (IsCategoryGrouping)
 			{
-				return new GroupingWrapper(SelectedCategoryGrouping.DynamicCategories.Grouping, Chart);
+				return new GroupingWrapper((Grouping)SelectedCategoryGrouping.DynamicCategories.Grouping, Chart);
 			}
-			return new GroupingWrapper(SelectedSeriesGrouping.DynamicSeries.Grouping, Chart);
+			return new GroupingWrapper((Grouping)SelectedSeriesGrouping.DynamicSeries.Grouping, Chart);
 		}
 
 		/// <summary>

@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 			{
 				return;
 			}
-			_listOwner.UpdateGrouping(_groupingWrapper);
+			_listOwner.UpdateGrouping((Grouping)_groupingWrapper);
 		}
 
 		private void OnSelectedGroupingChanged(object sender, EventArgs e)

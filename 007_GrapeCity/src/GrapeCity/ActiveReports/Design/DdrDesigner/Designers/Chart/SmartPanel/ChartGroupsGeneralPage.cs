@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 			{
 				return;
 			}
-			_listOwner.UpdateGrouping(_groupingWrapper);
+			_listOwner.UpdateGrouping((PageReportModel.Grouping)_groupingWrapper);
 		}
 
 		private void OnSelectedGroupingChanged(object sender, EventArgs e)

@@ -208,7 +208,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
 
 			var wg = new DesignerActionUI.WizardGroup(null, null, designer.ReportItem.Site);
 
-			var titleStep = new DesignerActionUI.WizardStep(wg, new ChartAxisTitlePage(designer, true), string.Format(ChartAxesSmartPanel.ChartSmartPanelAxesTitle, ChartAxesSmartPanel.ChartXAxisHomePageTitle, ChartAxesSmartPanel.ChartXAxisTitlePageTitle), ChartAxesSmartPanel.ChartXAxisTitlePageTitle, ChartAxesSmartPanel.Title_16);
+			var titleStep = new DesignerActionUI.WizardStep(wg, new ChartAxisTitlePage(designer, true, null), string.Format(ChartAxesSmartPanel.ChartSmartPanelAxesTitle, ChartAxesSmartPanel.ChartXAxisHomePageTitle, ChartAxesSmartPanel.ChartXAxisTitlePageTitle), ChartAxesSmartPanel.ChartXAxisTitlePageTitle, ChartAxesSmartPanel.Title_16);
 			wg.Steps.Add(titleStep);
 
 			// A single StyleDesigner wraps the category axis style and is shared by the line style

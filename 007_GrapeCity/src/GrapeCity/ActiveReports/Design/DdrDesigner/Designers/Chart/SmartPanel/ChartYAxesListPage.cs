@@ -345,7 +345,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Chart.SmartPanel
                         // this[e.NewIndex] is the design axis just added; the real chart
                         // collection gets a matching entry at the same index, which keeps both
                         // lists index-aligned.
-                        _realCollection.Insert(e.NewIndex, new ValueCategoryAxis() { Axis = this[e.NewIndex] });
+                        _realCollection.Insert(e.NewIndex, new ValueCategoryAxis() { Axis = (PageReportModel.Axis)this[e.NewIndex] });
                     }
                     break;
                 case ListChangedType.ItemDeleted:

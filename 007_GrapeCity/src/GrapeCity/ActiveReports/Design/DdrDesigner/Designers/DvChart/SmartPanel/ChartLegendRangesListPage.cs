@@ -71,14 +71,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         private void InitializeComponent()
         {
             _ranges = new ListBoxEx(ServiceProvider, null);
-            _ranges.BorderStyle = BorderStyle.None;
+            _ranges.BorderStyle = System.Windows.Forms.BorderStyle.None;
 			_ranges.IntegralHeight = false;
             _ranges.TabIndex = 0;
             _ranges.SelectedIndexChanged += OnSelectedRangeIndexChanged;
             _ranges.DataSource = _rangeValues;
             _rangesCollectionToolbar = new CollectionToolbar(this, ServiceProvider);
             _rangesControlGroup = new AssociatedControlGroup(_rangesCollectionToolbar, _ranges, ServiceProvider);
-            _rangesControlGroup.BorderStyle = BorderStyle.FixedSingle;
+            _rangesControlGroup.BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 
             using (new SuspendLayoutTransaction(this))
             {

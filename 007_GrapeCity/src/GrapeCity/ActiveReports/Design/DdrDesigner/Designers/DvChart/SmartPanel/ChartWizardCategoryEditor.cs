@@ -106,7 +106,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
 		private void RebuildLayout()
 		{
-			using (new Controls.SuspendLayoutTransaction(this, true))
+			using (new GrapeCity.ActiveReports.Design.Controls.SuspendLayoutTransaction(this, true))
 			{
 				// Clearing and re-adding in this order keeps the heading, the field and the sort
 				// editor in a fixed sequence after the field editor has been replaced.
