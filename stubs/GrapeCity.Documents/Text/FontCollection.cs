@@ -70,6 +70,13 @@ namespace GrapeCity.Documents.Text
                 RegisterFont(file);
         }
 
+        /// <summary>As above; with recursive, the files of its subfolders too.</summary>
+        public void RegisterDirectory(string path, bool recursive)
+        {
+            foreach (var file in Directory.GetFiles(path, "*", recursive ? SearchOption.AllDirectories : SearchOption.TopDirectoryOnly))
+                RegisterFont(file);
+        }
+
         public bool RegisterFont(string path)
         {
             var ext = Path.GetExtension(path).ToLowerInvariant();
