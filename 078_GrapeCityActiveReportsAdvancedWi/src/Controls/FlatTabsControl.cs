@@ -34,9 +34,9 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
 
 			foreach (var element in reportsLibrary.GetElements())
 			{
-				if (element.ElementType == ElementType.Panel)
+				if (element.ElementType == ElementType.Background)
 				{
-					// Tints the library's panel elements with the same background colour the rest
+					// Tints the library's background (panel) elements with the same colour the rest
 					// of the control uses.
 					element.ApplyColor(Color.FromArgb(241, 241, 241));
 				}

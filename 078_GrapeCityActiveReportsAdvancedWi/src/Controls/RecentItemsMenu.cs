@@ -53,7 +53,10 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
                             type = DesignerReportType.Section;
                             break;
                         default:
-                            type = DesignerReportType.Unknown;
+                            // The other report types are stored by their names too (AddToRecentFiles);
+                            // a name this version does not know skips the entry.
+                            if (!Enum.TryParse(info[info.Count - 1], out type))
+                                continue;
                             break;
                     }
                     result.Add(new RecentFile(string.Join(",", info.Take(info.Count - 1)), type));

@@ -33,10 +33,10 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Internal
         {
             get
             {
-                // The license level comes from a fresh PageReport. Standard and ProCloud count as
+                // The license level comes from a fresh PageReport. Standard and Professional count as
                 // "pro", and only they get the field-selector column.
                 LicenseLevel levelInfo = new PageReport().LicenseLevel;
-                return levelInfo == LicenseLevel.ProCloud || levelInfo == LicenseLevel.Standard;
+                return levelInfo == LicenseLevel.Professional || levelInfo == LicenseLevel.Standard;
             }
         }
 

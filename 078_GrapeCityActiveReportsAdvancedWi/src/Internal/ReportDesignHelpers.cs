@@ -58,7 +58,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Internal
 		{
 			// A designer that reports no type list is treated as not allowing multi-section
 			// reports.
-			System.Collections.Generic.IEnumerable<DesignerReportType> designerReportTypes = designer.GetDesignerReportTypes();
+			System.Collections.Generic.IEnumerable<DesignerReportType> designerReportTypes = designer.ReportTypesConfigurator?.GetDesignerReportTypes();
 			if (designerReportTypes == null)
 			{
 				return false;

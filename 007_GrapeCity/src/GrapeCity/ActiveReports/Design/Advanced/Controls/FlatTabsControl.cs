@@ -68,7 +68,7 @@ namespace GrapeCity.ActiveReports.Design.Advanced.Controls
 
 			foreach (ColorableElement element in reportsLibrary.GetElements())
 			{
-				if (element.ElementType == ElementType.Container)
+				if (element.ElementType == ElementType.Background)
 				{
 					element.ApplyColor(Color.FromArgb((int)0xf1, 0xf1, 0xf1));
 				}

@@ -165,13 +165,13 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
                 // Band Designer => case 1. Section
                 siblings = bandDescriptor.BandedListDesigner.GetBandDescriptors().Cast<object>();
             }
-            else if (item is TableRow || item is MatrixRow)
+            else if (item is Table.TableRow || item is Matrix.MatrixRow)
             {
                 // Table Designer => case 2. Table Row
                 if (((GridRowColumn)item).Designer is IGridDesigner tableDesigner1)
                     siblings = Enumerable.Range(0, tableDesigner1.RowHeights.Count).Select(tableDesigner1.GetComponentForRow);
             }
-            else if (item is TableColumn || item is MatrixColumn)
+            else if (item is Table.TableColumn || item is Matrix.MatrixColumn)
             {
                 // Table Designer => case 3. Table Column
                 if (((GridRowColumn)item).Designer is IGridDesigner tableDesigner2)

@@ -182,12 +182,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 		internal IComponent Legend(string legendTitle, LegendType type)
 		{
 			return _designer.PlotArea?.Legends?
-				.FirstOrDefault(by => by.Component.Title == legendTitle && by.Component.Type == type) ?? _designer.GlobalLegend;
+				.FirstOrDefault(by => by.Component.Title == legendTitle && by.Component.Type == type) ?? (IComponent)_designer.GlobalLegend;
 		}
 
 		internal IComponent Legend(LegendType type)
 		{
-			return _designer.PlotArea?.Legends?.FirstOrDefault(by => by.Component.Type == type) ?? _designer.GlobalLegend;
+			return _designer.PlotArea?.Legends?.FirstOrDefault(by => by.Component.Type == type) ?? (IComponent)_designer.GlobalLegend;
 		}
 
 		internal IComponent Plot(string plotName)

@@ -497,7 +497,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 			var totalWidth = Designer.DesignerCultureService.ZeroLength;
 			for (int c = start; c <= end; c++)
 				totalWidth += this.Columns[c].Width;
-			return Length.GreaterOrEquals(totalWidth , GrapeCity.ActiveReports.PageReportModel.Length.Zero)
+			return (totalWidth  >= GrapeCity.ActiveReports.PageReportModel.Length.Zero)
 				? totalWidth
 				: Designer.DesignerCultureService.ZeroLength;
 		}
@@ -519,7 +519,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 			var totalHeight = Designer.DesignerCultureService.ZeroLength;
 			for (int r = start; r <= end; r++)
 				totalHeight += this.Rows[r].Height;
-			return Length.GreaterOrEquals(totalHeight, GrapeCity.ActiveReports.PageReportModel.Length.Zero)
+			return (totalHeight >= GrapeCity.ActiveReports.PageReportModel.Length.Zero)
 				? totalHeight
 				: Designer.DesignerCultureService.ZeroLength;
 		}
@@ -669,7 +669,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 
 		public void ResizeRows(Length delta, Length minHighLenght)
 		{
-			var threshold = Length.Greater(minHighLenght, this.Designer.DesignerCultureService.GridUIMinCellSize.Height)?minHighLenght: this.Designer.DesignerCultureService.GridUIMinCellSize.Height;
+			var threshold = (minHighLenght > this.Designer.DesignerCultureService.GridUIMinCellSize.Height)?minHighLenght: this.Designer.DesignerCultureService.GridUIMinCellSize.Height;
 
 			// In a parent grid the outer size is fixed by the parent cell, so growing the
 			// selection must take the same height from the rows below, and shrinking it must give
@@ -774,7 +774,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Grid
 
 		public void ResizeColumns(Length delta, Length minWidthLenght)
 		{
-			var threshold = Length.Greater(minWidthLenght, this.Designer.DesignerCultureService.GridUIMinCellSize.Width) ? minWidthLenght : this.Designer.DesignerCultureService.GridUIMinCellSize.Width;
+			var threshold = (minWidthLenght > this.Designer.DesignerCultureService.GridUIMinCellSize.Width) ? minWidthLenght : this.Designer.DesignerCultureService.GridUIMinCellSize.Width;
 			if (Designer.IsParentGrid)
 			{
 				// Columns follow the same rule as rows: the selection's change is balanced by the

@@ -108,7 +108,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 			{
 				if (oldDesigner != null)
 				{
-					foreach (var property in oldDesigner.GetProperties())
+					foreach (PropertyDescriptor property in oldDesigner.GetProperties())
 					{
 						// The old designer's properties are dropped before the new one's are
 						// grabbed, so no names overlap.

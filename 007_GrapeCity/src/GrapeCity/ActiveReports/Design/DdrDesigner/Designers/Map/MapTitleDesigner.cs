@@ -47,11 +47,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 		public IWizardNavigator CreateWizard()
 		{
 			string mapTitlePanelCaption = MapSmartPanel.MapTitlePanelCaption;
-			DesignerActionPage general = new GeneralPage(base.Site).Attach(this, reverse: true);
-			DesignerActionPage appearance = new AppearancePage(base.Site).Attach(this, reverse: true);
-			DesignerActionPage font = new FontPage(base.Site).Attach(this, reverse: true);
-			DesignerActionPage visibility = new VisibilityPage(base.Site).Attach(this, reverse: true);
-			DesignerActionPage navigation = new NavigationPage(base.Site).Attach(base.Action, reverse: true);
+			DesignerActionPage general = new GeneralPage(base.Site).Attach(this, true);
+			DesignerActionPage appearance = new AppearancePage(base.Site).Attach(this, true);
+			DesignerActionPage font = new FontPage(base.Site).Attach(this, true);
+			DesignerActionPage visibility = new VisibilityPage(base.Site).Attach(this, true);
+			DesignerActionPage navigation = new NavigationPage(base.Site).Attach(base.Action, true);
 			WizardGroup result = new WizardGroup(null, null, base.Site);
 			result.AddStep(general, mapTitlePanelCaption, MapSmartPanel.StepGeneral, MapSmartPanel.General_16);
 			result.AddStep(appearance, mapTitlePanelCaption, MapSmartPanel.StepAppearance, MapSmartPanel.Appearance_16);

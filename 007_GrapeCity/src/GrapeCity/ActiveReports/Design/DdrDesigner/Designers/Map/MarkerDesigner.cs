@@ -62,7 +62,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 			// switching away from Image would leave stale image rows in the grid.
 			if (Image != null)
 			{
-				foreach (var prop in Image.GetProperties())
+				foreach (PropertyDescriptor prop in Image.GetProperties())
 					RemoveProperty(prop.Name);
 
 				Image = null;

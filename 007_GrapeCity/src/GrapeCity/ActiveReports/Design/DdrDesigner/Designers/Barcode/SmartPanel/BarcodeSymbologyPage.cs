@@ -214,8 +214,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode.SmartPane
             get
             {
                 BarCodeStyle style = Designer.Symbology;
-                return style == BarCodeStyle.EAN13 || style == BarCodeStyle.EAN8 ||
-                       style == BarCodeStyle.UPCA || style == BarCodeStyle.UPCE || style == BarCodeStyle.PostNet;
+                return style == BarCodeStyle.EAN_13 || style == BarCodeStyle.EAN_8 ||
+                       style == BarCodeStyle.UPC_A || style == BarCodeStyle.UPC_E1 || style == BarCodeStyle.PostNet;
             }
         }
 
@@ -226,7 +226,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode.SmartPane
                 BarCodeStyle style = Designer.Symbology;
                 // Every other style that reaches this point (UPCA, UPCE, PostNet) gets the UPC
                 // heading.
-                return style == BarCodeStyle.EAN13 || style == BarCodeStyle.EAN8
+                return style == BarCodeStyle.EAN_13 || style == BarCodeStyle.EAN_8
                     ? BarcodeSmartPanel.EanSupplementOptions
                     : BarcodeSmartPanel.UpcSupplementOptions;
             }

@@ -314,7 +314,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 		/// </summary>
 		public bool ConnectionStringSpecifiesDataProvider => ConnectionStringDataProvider != null;
 
-		public IReadOnlyCollection<string> AvailableConnectionStrings => _connectionStrings.ConnectionStringsNames;
+		public IReadOnlyCollection<string> AvailableConnectionStrings => _connectionStrings.ConnectionStringsNames.ToList();
 
 		public ComponentProperty NameProperty { get; private set; }
 

@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 
         private GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.SmartPanelControl CreateConnectionEditor()
         {
-            return new Services.UI.DesignerActionUI.SmartPanelControl(ServiceProvider)
+            return new GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.SmartPanelControl(ServiceProvider)
             {
                 WizardGroup = DataSourceSmartPanelBuilder.BuildConnectionInformationSmartPanel(ServiceProvider,
                     _designer.Component,
@@ -117,7 +117,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             return _connectionEditor
                 .WizardGroup
                 .Steps
-                .Cast<Services.UI.DesignerActionUI.WizardStep>()
+                .Cast<GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionUI.WizardStep>()
                 .Select(a => a.Page)
                 .OfType<DataSourceConnectionStringPage>()
                 .First().ConnectionStringIsChanged || _designer.ProviderTypeIsChanged;

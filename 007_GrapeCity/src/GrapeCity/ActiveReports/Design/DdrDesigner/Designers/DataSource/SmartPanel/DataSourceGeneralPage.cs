@@ -119,7 +119,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
             _editorPanel = Stack();
             _editorPanel.Dock = DockStyle.Fill;
             // The type combo appears only in DataSource mode; other modes show just the name.
-            _headControl = _smartPanelMode == DataSourceSmartPanelMode.DataSource ? Grid(new[,]
+            _headControl = _smartPanelMode == DataSourceSmartPanelMode.DataSource ? Grid(new Control[,]
             {
                 {Label(GrapeCity.ActiveReports.Design.Resources.CommonSmartPanel.Name), Label(Design.Resources.DataSourceSmartPanel.DataSourceTypeLabel)},
                 {_nameEditor, _typeEditor}

@@ -119,7 +119,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
         
         private static Func<T> MakeAction<T>(Func<T> a) {
             var act = a;
-            System.Text.Json.JsonSerializer.Serialize(new ju<string>("x"));
+            // Loads the JSON serializer's assembly before the loaded assemblies are captured.
+            System.Text.Json.JsonSerializer.Serialize("x");
             var asms = AppDomain.CurrentDomain.GetAssemblies();
             // The returned delegate resolves assembly requests by exact full name against the
             // assemblies loaded when MakeAction ran. The handler is attached only while the call

@@ -123,19 +123,19 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map.SmartPanel
                 {
                     case SpatialDataSourceType.DataSet:
                         _lastPanel = new DatasetPanel(serviceProvider);
-                        _lastPanel.Attach(designer, initLayout: true);
+                        _lastPanel.Attach(designer, true);
                         break;
                     case SpatialDataSourceType.DataRegion:
                         _lastPanel = new AnalyticalDataPanel(serviceProvider);
-                        _lastPanel.Attach(designer, initLayout: true);
+                        _lastPanel.Attach(designer, true);
                         break;
                     case SpatialDataSourceType.Embedded:
                         _lastPanel = new EmbeddedPanel(serviceProvider);
-                        _lastPanel.Attach(designer, initLayout: true);
+                        _lastPanel.Attach(designer, true);
                         break;
                     case SpatialDataSourceType.File:
                         _lastPanel = new LinkedPanel(serviceProvider);
-                        _lastPanel.Attach(designer, initLayout: true);
+                        _lastPanel.Attach(designer, true);
                         break;
                 }
                 // A type outside the four cases keeps the previous panel reference, so the panel

@@ -162,7 +162,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
 
                 // The control after the new section row depends on whether the page breaks editor
                 // exists, and the gap is measured to that control.
-                Control lastHeadingLabel = _pageBreaksEditor ?? _labelColumnsExpand;
+                Control lastHeadingLabel = (Control)_pageBreaksEditor ?? _labelColumnsExpand;
                 gap = LayoutUtils.GetGap(ControlRendering, _typedValueNewSection, lastHeadingLabel);
                 y = _typedValueNewSection.Bottom + gap;
 

@@ -61,7 +61,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 		private string GenerateJsonSchema(JsonConnectionBuilder connectionBuilder)
 		{
 			var result = string.Empty;
-			if (connectionBuilder.Type == JsonConnectionBuilder.SourceType.Local && !string.IsNullOrEmpty(connectionBuilder.File))
+			if (connectionBuilder.Type == JsonConnectionBuilder.SourceType.External && !string.IsNullOrEmpty(connectionBuilder.File))
 			{
 				var resource = _resourceLocator.GetResource(new ResourceInfo(connectionBuilder.File, ResourceType.DataFile));
 				// A resource with no stream means the path could not be resolved, reported as a
@@ -146,7 +146,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSource.SmartP
 		private bool GetEnableStateGenerateButton()
 		{
 			bool result = false;
-			if (_connectionBuilder.Type == JsonConnectionBuilder.SourceType.Local && !string.IsNullOrEmpty(_connectionBuilder.File))
+			if (_connectionBuilder.Type == JsonConnectionBuilder.SourceType.External && !string.IsNullOrEmpty(_connectionBuilder.File))
 			{
 				result = _connectionBuilder.SchemaType == JsonConnectionBuilder.SchemaTypes.Auto || System.IO.File.Exists(_connectionBuilder.File);
 			}
