@@ -96,7 +96,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					if (fonts != null && fonts.Count > 0)
 					{
 						document.FontCollection = fonts;
-						document.FontFallbackScope = Documents.Text.FontFallbackScope.GcSvg;
+						document.FontFallbackScope = Documents.Text.FontFallbackScope.SVG;
 						document.RestrictedFontLookup = true;
 					}
 
@@ -321,7 +321,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		/// </summary>
 		public static DesignImage FromStream(Stream stream, string mimeType, IFontsFactory fontsFactory)
 		{
-			mimeType = stream.GetMimeType(mimeType);
+			mimeType = ImageStreamHelper.GetMimeType(stream, mimeType);
 			DesignImage designImage;
 			switch (mimeType)
 			{
@@ -414,7 +414,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			var height = Size.Height > 0 ? Size.Height : h;
 
 			int rowCount;
-			if (repeatMode == BackgroundRepeat.RepeatBoth || repeatMode == BackgroundRepeat.RepeatY)
+			if (repeatMode == BackgroundRepeat.Repeat || repeatMode == BackgroundRepeat.RepeatY)
 			{
 				// Rounds up so a partial last row is drawn: 1000 twips over 300-twip tiles gives 4
 				// rows.
@@ -426,7 +426,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				rowCount = 1;
 
 			int columnCount;
-			if (repeatMode == BackgroundRepeat.RepeatBoth || repeatMode == BackgroundRepeat.RepeatX)
+			if (repeatMode == BackgroundRepeat.Repeat || repeatMode == BackgroundRepeat.RepeatX)
 			{
 				columnCount = (int)(w / width);
 				if (columnCount * width < w)

@@ -237,14 +237,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 			var dslExp = this.SelectMany(c => c.Values?.Select(v=>v.Expression));
             // The next free name based on "Detail" is picked from the existing detail expressions.
             var name = DvUtils.GetNextItemName("Detail", dslExp);
-			// A new detail has a single field item with the generated name. It is stacked when the
-			// plot subtype is Stacked and regular for every other subtype.
+			// A new detail has a single field item with the generated name. It stacks when the
+			// plot subtype is Stacked and clusters for every other subtype.
 			var item = new ValueAggregateEncoding.DetailEncoding
 			{
 				Field = new SimpleField { Items = new Collection<FieldItem> { new FieldItem(name) } },
 				Group = _plotChartSubType == PlotChartSubtype.Stacked
-					? ValueAggregateEncoding.DetailEncoding.GroupType.Stacked
-					: ValueAggregateEncoding.DetailEncoding.GroupType.Regular
+					? ValueAggregateEncoding.DetailEncoding.GroupType.Stack
+					: ValueAggregateEncoding.DetailEncoding.GroupType.Cluster
 			};
 			return item;
 		}

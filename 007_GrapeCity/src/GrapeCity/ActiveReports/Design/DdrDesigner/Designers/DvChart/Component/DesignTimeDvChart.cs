@@ -36,6 +36,24 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
         public IExpressionEvaluatorService ExpressionEvaluatorService => _expressionEvaluatorService;
 
         /// <summary>
+        /// Wraps the chart model for the designer's preview; the option wrappers are built once here
+        /// (the header and footer only when the model has them).
+        /// </summary>
+        public DesignTimeDvChart(GrapeCity.ActiveReports.PageReportModel.DV.Chart chart, ISite site)
+        {
+            _chart = chart;
+            _site = site;
+            _expressionEvaluatorService = site?.GetService(typeof(IExpressionEvaluatorService)) as IExpressionEvaluatorService;
+            DataSetName = chart.DataSetName;
+            Bar = new BarOption(chart.Bar);
+            Header = chart.Header != null ? new HeaderFooterOption(chart.Header, _expressionEvaluatorService) : null;
+            Footer = chart.Footer != null ? new HeaderFooterOption(chart.Footer, _expressionEvaluatorService) : null;
+            Legend = new GlobalLegend(chart.Legend, _expressionEvaluatorService);
+            PlotArea = new PlotArea(chart.PlotArea, _expressionEvaluatorService);
+            Plots = new PlotCollection(chart.Plots, _expressionEvaluatorService);
+        }
+
+        /// <summary>
         /// Services come from the designer site, so this object has only the services the site
         /// provides.
         /// </summary>
@@ -215,7 +233,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
 
     internal class AxisCollection : ItemCollection<IAxis>
     {
-        public AxisCollection(List<GrapeCity.ActiveReports.PageReportModel.DV.Axis> axes, IExpressionEvaluatorService evaluator) : base(axes.Select<GrapeCity.ActiveReports.PageReportModel.DV.Axis, IAxis>(a => new Axis(a, evaluator)).ToList())
+        public AxisCollection(IEnumerable<GrapeCity.ActiveReports.PageReportModel.DV.Axis> axes, IExpressionEvaluatorService evaluator) : base(axes.Select<GrapeCity.ActiveReports.PageReportModel.DV.Axis, IAxis>(a => new Axis(a, evaluator)).ToList())
         {
         }
     }
@@ -254,7 +272,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
 
     internal class LegendCollection : ItemCollection<ILegendOption>
     {
-        public LegendCollection(List<LegendOption> legendOptions, IExpressionEvaluatorService expressionEvaluatorService) :
+        public LegendCollection(IEnumerable<LegendOption> legendOptions, IExpressionEvaluatorService expressionEvaluatorService) :
             base(legendOptions.Select<LegendOption, ILegendOption>(legend => new Legend(legend, expressionEvaluatorService)).ToList())
         {
         }
@@ -437,40 +455,40 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Component
 
     internal class PlotCollection : ItemCollection<IPlot>
     {
-        public PlotCollection(List<GrapeCity.ActiveReports.PageReportModel.DV.Plot> plots, IExpressionEvaluatorService evaluator) : base(plots.Select<GrapeCity.ActiveReports.PageReportModel.DV.Plot, IPlot>(a => new Plot(a, evaluator)).ToList())
+        public PlotCollection(IEnumerable<GrapeCity.ActiveReports.PageReportModel.DV.Plot> plots, IExpressionEvaluatorService evaluator) : base(plots.Select<GrapeCity.ActiveReports.PageReportModel.DV.Plot, IPlot>(a => new Plot(a, evaluator)).ToList())
         { }
     }
 
     internal class RuleCollection : ItemCollection<IRule>
     {
-        public RuleCollection(List<GrapeCity.ActiveReports.PageReportModel.DV.Rule> rules, IExpressionEvaluatorService evaluator) : base(rules.Select<GrapeCity.ActiveReports.PageReportModel.DV.Rule, IRule>(a => new Rule(a, evaluator)).ToList())
+        public RuleCollection(IEnumerable<GrapeCity.ActiveReports.PageReportModel.DV.Rule> rules, IExpressionEvaluatorService evaluator) : base(rules.Select<GrapeCity.ActiveReports.PageReportModel.DV.Rule, IRule>(a => new Rule(a, evaluator)).ToList())
         { }
     }
 
     internal class OverlayCollection : ItemCollection<IOverlay>
     {
-        public OverlayCollection(List<GrapeCity.ActiveReports.PageReportModel.DV.Overlay> overlays, IExpressionEvaluatorService evaluator)
+        public OverlayCollection(IEnumerable<GrapeCity.ActiveReports.PageReportModel.DV.Overlay> overlays, IExpressionEvaluatorService evaluator)
             : base(overlays.Select<GrapeCity.ActiveReports.PageReportModel.DV.Overlay, IOverlay>(a => new Overlay(a, evaluator)).ToList())
         { }
     }
 
     internal class PlotLabelsCollection : ItemCollection<ICustomLabel>
     {
-        public PlotLabelsCollection(List<CustomLabel> customLabels, IExpressionEvaluatorService evaluator) :
+        public PlotLabelsCollection(IEnumerable<CustomLabel> customLabels, IExpressionEvaluatorService evaluator) :
             base(customLabels.Select<CustomLabel, ICustomLabel>(a => new PlotLabel(a, evaluator)).ToList())
         { }
     }
 
     internal class PlotPointersCollection : ItemCollection<IPointer>
     {
-        public PlotPointersCollection(List<Pointer> pointers, IExpressionEvaluatorService evaluator) : base(pointers.Select<Pointer, IPointer>(a => new PlotPointer(a, evaluator)).ToList())
+        public PlotPointersCollection(IEnumerable<Pointer> pointers, IExpressionEvaluatorService evaluator) : base(pointers.Select<Pointer, IPointer>(a => new PlotPointer(a, evaluator)).ToList())
         { }
 
     }
 
     internal class ActionPropertyCollection : ItemCollection<IRuleProperty>
     {
-        public ActionPropertyCollection(List<GrapeCity.ActiveReports.PageReportModel.DV.RuleProperty> actionProps, IExpressionEvaluatorService evaluator) :
+        public ActionPropertyCollection(IEnumerable<GrapeCity.ActiveReports.PageReportModel.DV.RuleProperty> actionProps, IExpressionEvaluatorService evaluator) :
             base(actionProps.Select<GrapeCity.ActiveReports.PageReportModel.DV.RuleProperty, IRuleProperty>(a => new RuleProperty(a, evaluator)).ToList())
         { }
     }

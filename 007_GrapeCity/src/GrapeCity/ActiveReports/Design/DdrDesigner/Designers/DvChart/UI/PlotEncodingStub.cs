@@ -26,11 +26,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.UI
         /// <remarks>not used field: <see cref="PlotEncodings.Tooltip"/>, <see cref="PlotEncodings.X"/>, <see cref="PlotEncodings.Y"/>, <see cref="PlotEncodings.Label"/>, <see cref="PlotEncodings.TimeScale"/>, <see cref="PlotEncodings.Check"/>, <see cref="PlotEncodings.Image"/></remarks>
         public static PlotEncodings MakeStabEncodings(Plot plot)
         {
-            // Stacked subtypes group the placeholder detail by Detail; every other subtype groups
-            // it by Date.
+            // Stacked subtypes stack the placeholder detail; every other subtype clusters
+            // it.
             var detailType = plot.PlotChartSubtype == PlotChartSubtype.Stacked
-                ? ValueAggregateEncoding.DetailEncoding.GroupType.Detail
-                : ValueAggregateEncoding.DetailEncoding.GroupType.Date;
+                ? ValueAggregateEncoding.DetailEncoding.GroupType.Stack
+                : ValueAggregateEncoding.DetailEncoding.GroupType.Cluster;
 
             var result = new PlotEncodings();
 
