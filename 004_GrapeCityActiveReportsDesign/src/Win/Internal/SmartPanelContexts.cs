@@ -18,6 +18,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public static readonly Guid BandedListSPGeneralContext = new Guid("7ee5786c-caeb-4ece-8673-af50fa24b7eb");
 		public static readonly Guid BandedListSPNavigationContext = new Guid("7763e743-70c7-4db0-aa95-f5a1e560a0a9");
 		public static readonly Guid BandedListSPVisibilityContext = new Guid("0db5a54b-2edc-415f-80e8-1e91625c2522");
+		public static readonly Guid BandedListSPDataOutputContext = new Guid("efd4416f-6f6d-4e49-ac1d-b20c5edc8d35");
 		public static readonly Guid BarcodeSPAppearanceContext = new Guid("087c47d2-e5bb-49ba-acc6-755ba164b5c3");
 		public static readonly Guid BarcodeSPDataOutputContext = new Guid("62054b3d-7188-4c78-acc1-a3b3e8f54ee1");
 		public static readonly Guid BarcodeSPFormatContext = new Guid("214dae73-0b73-4f7b-a0b0-3b1d63a3368e");
