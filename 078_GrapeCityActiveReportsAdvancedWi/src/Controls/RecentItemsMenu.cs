@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.Advanced.Win.Controls
                         default:
                             // The other report types are stored by their names too (AddToRecentFiles);
                             // a name this version does not know skips the entry.
-                            if (!Enum.TryParse(info[info.Count - 1], out type))
+                            if (!System.Enum.TryParse(info[info.Count - 1], out type))
                                 continue;
                             break;
                     }

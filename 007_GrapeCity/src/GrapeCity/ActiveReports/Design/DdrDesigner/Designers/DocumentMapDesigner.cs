@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
         /// <inheritdoc />
 		public void AddStep(WizardGroup group)
 		{
-			group.AddStep(new DocumentMapPropertyPage(Site).Attach(this, true), DocumentMapResources.PanelTitle, DocumentMapResources.StepLabel, DocumentMapResources.General_16);
+			group.AddStep(new DocumentMapPropertyPage(Site).Attach(this, true), DocumentMapResources.PanelTitle, DocumentMapResources.StepLabel, DocumentMapResources.DocumentMapGeneral_16);
 		}
 
 		/// <summary>

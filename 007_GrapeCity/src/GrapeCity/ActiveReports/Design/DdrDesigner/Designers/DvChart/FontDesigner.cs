@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
     public FontDesigner(Style component) : base(component)
     {
       ComponentProperty(x => x.FontStyle, Categories.Appearance,
-        new ExpressionBaseTypeAttribute(typeof(FontStyle)),
+        new ExpressionBaseTypeAttribute(typeof(GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.FontStyle)),
         new TypeConverterAttribute(typeof(BaseStyleConverter<FontStyleExpressionInfoConverter>)),
         new EditorAttribute(typeof(ExpressionInfoTypeEditor), typeof(ExpressionInfoUITypeEditor)),
         new RefreshPropertiesAttribute(RefreshProperties.All));

@@ -44,7 +44,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
 
             Bar = new BarDesigner(component.Bar);
             // The Bar designer is always created, but it is shown only for category plots.
-            if (plotComponent.Type == PlotChartType.Category)
+            if (plotComponent.PlotChartType == PlotChartType.Category)
                 AddProperty(this, x => x.Bar, Categories.Design);
 
             // The default is the empty expression, so an unset color is not shown as changed.

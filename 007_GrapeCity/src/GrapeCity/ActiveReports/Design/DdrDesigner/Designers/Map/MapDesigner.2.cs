@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 					actions.Add(new DesignerActionHeaderItem("Appearance"));
 					actions.Add(new DesignerActionHeaderItem("Data"));
 
-					PropertyDescriptorCollection properties = designer.ShadowProperties.PropertyDescriptors;
+					var properties = designer.ShadowProperties.PropertyDescriptors;
 					foreach (PropertyDescriptor property in properties)
 					{
 						if((ReportComponentDesigner.IsDesignerProperty(property, typeof(Map))))

@@ -395,9 +395,9 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Map
 				_templatesList = new ListContainer();
 				_mapTemplateInfos = new List<MapTemplateInfo>
 				{
-					new MapTemplateInfo(MapWizard.MapTemplateTitleEmpty, ImageHelper2.MakeTransparentCopy(MapWizard.MapTemplateImageEmpty), MapTemplateType.Empty),
-					new MapTemplateInfo(MapWizard.MapTemplateTitleEmbeddedMap, ImageHelper2.MakeTransparentCopy(MapWizard.MapTemplateImageEmbeddedMap), MapTemplateType.Embedded),
-					new MapTemplateInfo(MapWizard.MapTemplateTitleEsriFile, ImageHelper2.MakeTransparentCopy(MapWizard.MapTemplateImageEsriFile), MapTemplateType.EsriFile)
+					new MapTemplateInfo(MapWizard.MapTemplateTitleEmpty, ImageHelper2.MakeTransparentCopy(MapWizard.EmptyMap), MapTemplateType.Empty),
+					new MapTemplateInfo(MapWizard.MapTemplateTitleEmbeddedMap, ImageHelper2.MakeTransparentCopy(MapWizard.USAMap), MapTemplateType.Embedded),
+					new MapTemplateInfo(MapWizard.MapTemplateTitleEsriFile, ImageHelper2.MakeTransparentCopy(MapWizard.ESRIFile), MapTemplateType.EsriFile)
 				};
 				_templatesList.Items.AddRange(_mapTemplateInfos);
 			}

@@ -32,6 +32,6 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
             }
         }
         #endregion
-        public override Guid UserContext => BandedListSPDataOutputContext;
+        public override Guid UserContext => SmartPanelContexts.BandedListSPDataOutputContext;
     }
 }

@@ -131,7 +131,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
 				_typedValuePreventOrphanedHeader = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
 					BandedListSmartPanel.PreventOrphanedHeader,
 					_bandedList,
-					nameof(BandedListComponent.PreventOrphanedHeader));
+					nameof(GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.BandedListComponent.PreventOrphanedHeader));
 				// Without a header band the header options have nothing to act on, so they stay
 				// visible but disabled.
 				if (_bandedList.Header != null)
@@ -156,7 +156,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
 				_typedValuePreventOrphanedFooter = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
 					BandedListSmartPanel.PreventOrphanedFooter,
 					_bandedList,
-					nameof(BandedListComponent.PreventOrphanedFooter));
+					nameof(GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.BandedListComponent.PreventOrphanedFooter));
 				_typedValuePrintAtBottomFooter = new TypedValueEditor(ServiceProvider, LayoutStyle.NoLabel,
 					BandedListSmartPanel.PrintAtBottomFooter,
 					new HeaderFooterBand(BandType.FooterBand, _bandedList),

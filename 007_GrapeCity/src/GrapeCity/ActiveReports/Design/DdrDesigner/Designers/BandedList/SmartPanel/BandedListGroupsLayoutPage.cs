@@ -172,7 +172,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.BandedList.SmartP
 			// The layout manager is registered for disposal along with the page.
 			ComponentsToDispose.Add(new StackLayoutManager(this, ServiceProvider)
 			{
-				Direction = StackLayoutDirection.Vertical
+				Direction = GrapeCity.ActiveReports.Design.Controls.StackLayoutDirection.Vertical
 			});
 			// Subscribed only after all controls exist, because the handler calls UpdateUi, which
 			// touches every editor.

@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
             {
                 var properties = TypeDescriptor.GetProperties(item);
                 return new ListViewItem(DisplayMembers
-                    .Select(d => PropertyValueConverter.GetConvertedValue<string>(properties.Find(d, false), item)).ToArray());
+                    .Select(d => GrapeCity.ActiveReports.Design.Win.Internal.PropertyDescriptorExtensions.GetConvertedValue<string>(properties.Find(d, false), item)).ToArray());
             }
             return new ListViewItem(item.ToString());
         }
@@ -172,7 +172,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Common.SmartPanel
             return new ListViewEx(ServiceProvider)
             {
                 MultiSelect = false,
-                View = View.Details,
+                View = System.Windows.Forms.View.Details,
                 BorderStyle = BorderStyle.None,
                 FullRowSelect = true,
                 Columns = { string.Empty }

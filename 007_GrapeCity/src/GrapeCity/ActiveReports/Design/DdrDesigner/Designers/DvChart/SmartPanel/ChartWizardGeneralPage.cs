@@ -116,7 +116,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             {
                 // The old sorting field refers to a field of the previous data set, so it is reset
                 // to an empty expression.
-                ComponentProperty.Create(categoryEncoding, nameof(categoryEncoding.SortingField)).SetValue(ExpressionInfo.EmptyString);
+                ComponentProperty.Create(categoryEncoding, nameof(ValueAggregateEncoding.CategoryEncoding.SortingField)).SetValue(ExpressionInfo.EmptyString);
             }
 
             // set chart wizard axis titles to default

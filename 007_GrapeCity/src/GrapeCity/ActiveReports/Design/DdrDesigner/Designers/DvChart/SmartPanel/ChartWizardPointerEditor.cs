@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 				Services.UI.DesignerActionUI.Controls.LayoutStyle.LabelAbove,
 				Resources.DvChartSmartPanel.ExpressionLabel,
 				_pointer,
-				nameof(PointerDesigner.End));
+				nameof(GrapeCity.ActiveReports.PageReportModel.DV.Pointer.End));
 			_fieldValue.AccessibleName = "FieldValuePanel";
 			RebuildLayout();
 		}
@@ -150,7 +150,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 				Services.UI.DesignerActionUI.Controls.LayoutStyle.LabelAbove,
 				Resources.DvChartSmartPanel.ExpressionLabel,
 				_pointer,
-				nameof(PointerDesigner.End));
+				nameof(GrapeCity.ActiveReports.PageReportModel.DV.Pointer.End));
 		}
 
 		/// <summary>

@@ -231,8 +231,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
         {
             switch (e.ChangeType)
             {
-                case DesignerActionUIStateChangeType.Change:
-                case DesignerActionUIStateChangeType.Activate:
+                case DesignerActionUIStateChangeType.Refresh:
+                case DesignerActionUIStateChangeType.Show:
                     RefreshUIControls();
                     break;
 

@@ -86,7 +86,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
 
         protected override Control[,] CreateEditors()
         {
-            var barLinesProperty = ComponentProperty.Create(_component, nameof(PlotConfigDesigner.BarLines));
+            var barLinesProperty = ComponentProperty.Create(_component, "BarLines");
             var barLines = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.ShowBarLinesLabel, barLinesProperty)
             {
                 Margin = Padding.Empty
@@ -120,15 +120,15 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.SmartPane
             // non-null _WidthEditor in ArrangeItems.
             if (component is ItemDesignerBase itemDesignerBase && itemDesignerBase.GetProperties().Find("Height", true) != null)
             {
-                _HeightEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.HeightLabel, component, nameof(ItemDesignerBase.Height));
-                _WidthEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.WidthLabel, component, nameof(ItemDesignerBase.Width));
+                _HeightEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.HeightLabel, component, "Height");
+                _WidthEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.WidthLabel, component, "Width");
 
                 Controls.Add(_HeightEditor);
                 Controls.Add(_WidthEditor);
             }
 
-            _MaxHeightEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.MaxHeightLabel, component, nameof(ItemDesignerBase.MaxHeight));
-            _MaxWidthEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.MaxWidthLabel, component, nameof(ItemDesignerBase.MaxWidth));
+            _MaxHeightEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.MaxHeightLabel, component, "MaxHeight");
+            _MaxWidthEditor = new TypedValueEditor(ServiceProvider, LayoutStyle.LabelAbove, DvChartSmartPanel.MaxWidthLabel, component, "MaxWidth");
             Controls.Add(_MaxHeightEditor);
             Controls.Add(_MaxWidthEditor);
             ArrangeItems();

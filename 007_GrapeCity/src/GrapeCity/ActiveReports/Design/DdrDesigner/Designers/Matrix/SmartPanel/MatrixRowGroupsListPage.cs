@@ -396,7 +396,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.SmartPanel
 				// Maps the list position to the grouping's index in Matrix.RowGroupings; any
 				// failure, such as nothing selected, gives -1.
 				DesignRowGrouping currRowGrouping = (_listGroups.DataSource as DesignRowGroupingCollection)[_listGroups.SelectedIndex];
-				return Matrix.RowGroupings.IndexOf(currRowGrouping);
+				return Matrix.RowGroupings.IndexOf((GrapeCity.ActiveReports.PageReportModel.RowGrouping)currRowGrouping);
 			}
 			catch 
 			{ return -1; }

@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart.Designers
 	{
 		private static readonly List<string> UnsupportedProperties = new List<string>
 		{
-			nameof( AxisDesigner.LabelRowCount )
+			nameof( GrapeCity.ActiveReports.PageReportModel.DV.Axis.LabelRowCount )
 		};
 
 		/// <summary>
