@@ -4,6 +4,8 @@ using GrapeCity.ActiveReports.Dashboard.Design;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
+	using Common = GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common;
 	/// <summary>
 	/// Builds the wizard navigators for the sparkline smart panel; step order here is the order the
 	/// pages are shown.
@@ -23,19 +25,19 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				new SparklineGeneralPanel(designer),
 				Resources.SparklineSmartPanelGeneralPageTitle,
 				Resources.SparklineSmartPanelGeneralTitle,
-				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.General_16));
+				Resources.DashboardGeneral_16));
 			pages.Steps.Add(new WizardStep(
 				pages,
 				new DataPanel(designer),
 				Resources.SparklineSmartPanelDataPageTitle,
 				Resources.SparklineSmartPanelDataTitle,
-				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Data_16));
+				Common.Data_16));
 			pages.Steps.Add(new WizardStep(
 				pages,
 				new SparklineAppearancePanel(designer),
 				Resources.SparklineSmartPanelAppearancePageTitle,
 				Resources.SparklineSmartPanelAppearanceTitle,
-				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Appearance_16));
+				Common.Appearance_16));
 			pages.Steps.Add(new WizardStep(
 				pages,
 				new VisibilityPanel(designer),
@@ -53,7 +55,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				new SparklineFiltersPage(designer),
 				Resources.SparklineSmartPanelFiltersPageTitle,
 				Resources.SparklineSmartPanelFiltersTitle,
-				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Filters_16));
+				Common.Filters_16));
 			pages.Steps.Add(new WizardStep(
 				pages,
 				new SortingPanel(designer),
@@ -65,7 +67,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				new DataOutputPanel(designer),
 				Resources.SparklineSmartPanelDataOutputPageTitle,
 				Resources.SparklineSmartPanelDataOutputTitle,
-				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Data_Output_16));
+				Common.Data_Output_16));
 			return pages;
 		}
 
@@ -81,7 +83,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				new DataPanel(designer),
 				Resources.SparklineSmartPanelDataPageTitle,
 				Resources.SparklineSmartPanelDataTitle,
-				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Data_16));
+				Common.Data_16));
 			return pages;
 		}
 
@@ -98,7 +100,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				new SparklineFiltersPage(designer),
 				Resources.SparklineSmartPanelFiltersPageTitle,
 				Resources.SparklineSmartPanelFiltersTitle,
-				global::GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources.Data_16));
+				Common.Data_16));
 			return pages;
 		}
 	}
