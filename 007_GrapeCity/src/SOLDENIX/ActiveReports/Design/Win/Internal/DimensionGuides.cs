@@ -9,7 +9,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 using System;
 using System.ComponentModel.Design;
-using ReportElementCollection = GrapeCity.ActiveReports.PageReportModel.ReportElementCollection;
 using GrapeCity.ActiveReports.Design;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal {

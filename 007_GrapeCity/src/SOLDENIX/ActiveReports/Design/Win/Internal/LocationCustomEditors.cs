@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             PropertyEditor _labelsVisibilityEditor;
             PropertyEditor _labelFormatEditor;
-            FontEditor _labelFontEditor;
+            TextStyleEditor _labelFontEditor;
 
             public LabelEditorsPanel(IServiceProvider serviceProvider, BulletChartDesigner designer)
             {
@@ -72,7 +72,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     this.Controls.Add(this._labelFormatEditor);
 
                     CustomPropertyDescriptor property = _designer.DesignerCustomProperties["LabelStyle"];
-                    _labelFontEditor = new FontEditor(_serviceProvider, _designer.ReportItem, property);
+                    _labelFontEditor = new TextStyleEditor(_serviceProvider, _designer.ReportItem, property);
                     this._labelFontEditor.Margin = LayoutHelpers.UpdateMarginByIndent(Padding.Empty, _serviceProvider, 1);
                     this.Controls.Add(this._labelFontEditor);
                 }

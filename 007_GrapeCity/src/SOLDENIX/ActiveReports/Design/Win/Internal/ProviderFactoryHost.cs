@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
     /// <summary>
     /// Host services for the data wizard: provider factories, connection tests, query validation
-    /// and schemas. Connection options may be omitted, in which case null is passed. Both
+    /// and schemas. The parameter checker may be omitted, in which case null is passed. Both
     /// GetSchemaAsync overloads take user-provided credentials. The overload that takes a Query
     /// yields a DataSchemaResult; the other yields a DataSchema for the whole data source.
     /// </summary>
@@ -28,9 +28,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// </summary>
         /// <param name="providerId">Provider name.</param>
         /// <param name="connectionString">Connection string.</param>
-        /// <param name="options">Connection options.</param>
+        /// <param name="parameters">The wizard model that checks the data set parameters, or null.</param>
         /// <returns>Result of the connection test.</returns>
-        Task<OperationResult> TestConnectionAsync(string providerId, string connectionString, ConnectionOptions options = null);
+        Task<OperationResult> TestConnectionAsync(string providerId, string connectionString, ParentViewModel parameters = null);
 
         /// <summary>
         /// Validates query.

@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
   internal class XmlDataSetLoader : BackgroundTaskBase
   {
     private readonly XMLDataSource _dataSource;
-    public XmlFieldTree XmlTreeBuilder { get; private set; }
+    public XmlFieldTreeBuilder XmlTreeBuilder { get; private set; }
     public XmlDataSetLoader(object chart, ResourceLocator resourceLocator, System.Windows.Forms.Control control)
       : base(control)
 		{
@@ -27,7 +27,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     {
       try
       {
-        XmlTreeBuilder = new XmlFieldTree(_dataSource.RecordsetPattern);
+        XmlTreeBuilder = new XmlFieldTreeBuilder(_dataSource.RecordsetPattern);
 
         // Generate treeview using SelectNodes to follow the recordset pattern.
         System.Xml.XmlNamespaceManager nsmgr;
