@@ -13,13 +13,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     {
         private readonly CollectionEditorBase<T> _viewModel;
         private CollectionItemsPanel<T> _items;
-        private readonly ViewModelEditorBase<T> _editor;
+        private readonly ViewModelControl<T> _editor;
         private readonly string _title;
 
         /// <summary>
         /// Create instance of <see cref="CollectionEditorPanel{T}"/> .
         /// </summary>
-        public CollectionEditorPanel(string title, CollectionEditorBase<T> viewModel, ControlFactory ui, CollectionItemsPanel<T> items, ViewModelEditorBase<T> editor)
+        public CollectionEditorPanel(string title, CollectionEditorBase<T> viewModel, ControlFactory ui, CollectionItemsPanel<T> items, ViewModelControl<T> editor)
             : base(ui)
         {
             _title = title;
@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         /// <summary>
         /// Create instance of <see cref="CollectionEditorPanel{T}"/> .
         /// </summary>
-        public CollectionEditorPanel(CollectionEditorBase<T> viewModel, ControlFactory ui, CollectionItemsPanel<T> items, ViewModelEditorBase<T> editor)
+        public CollectionEditorPanel(CollectionEditorBase<T> viewModel, ControlFactory ui, CollectionItemsPanel<T> items, ViewModelControl<T> editor)
             : this(null, viewModel, ui, items, editor)
         {
         }

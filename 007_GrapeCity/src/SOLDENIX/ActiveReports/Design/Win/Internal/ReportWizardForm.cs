@@ -424,7 +424,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			if (step is DataSourceWizard.WizardStepFactory.SqlDataSetsStep sqlDataSetsStep)
 			{
-				return new DataSetsPage<QueryModel>(GetDataSetsTitle(sqlDataSetsStep.DataSource), (CollectionEditorBase<QueryModel>)sqlDataSetsStep.ViewModel.DataSets, _ui, new DataSetNameEditor<QueryModel>(sqlDataSetsStep.ViewModel.DataSets, _ui, "DataSetName"), new DataSetQueryPanel(_ui));
+				return new CollectionEditorPanel<QueryModel>(GetDataSetsTitle(sqlDataSetsStep.DataSource), (CollectionEditorBase<QueryModel>)sqlDataSetsStep.ViewModel.DataSets, _ui, new CollectionItemsPanel<QueryModel>(sqlDataSetsStep.ViewModel.DataSets, _ui, "DataSetName"), new DataSetQueryPanel(_ui));
 			}
 			if (step is DataSourceWizard.WizardStepFactory.ClassSelectionStep classStep)
 			{
@@ -432,7 +432,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			if (step is DataSourceWizard.WizardStepFactory.ValidatedDataSetsStep validatedDataSetsStep)
 			{
-				return new DataSetsPage<QueryViewModel>(DataBindingWizardResources.JsonDataSetsStepTitle, (CollectionEditorBase<QueryViewModel>)validatedDataSetsStep.ViewModel.DataSets, _ui, new DataSetNameEditor<QueryViewModel>(validatedDataSetsStep.ViewModel.DataSets, _ui, "DataSetName"), new DataSetEditor(_ui));
+				return new CollectionEditorPanel<QueryViewModel>(DataBindingWizardResources.JsonDataSetsStepTitle, (CollectionEditorBase<QueryViewModel>)validatedDataSetsStep.ViewModel.DataSets, _ui, new CollectionItemsPanel<QueryViewModel>(validatedDataSetsStep.ViewModel.DataSets, _ui, "DataSetName"), new DataSetEditor(_ui));
 			}
 			if (step is DataSourceWizard.WizardStepFactory.AssemblyStep assemblyStep)
 			{
@@ -440,7 +440,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			if (step is DataSourceWizard.WizardStepFactory.XmlDataSetsStep xmlDataSetsStep)
 			{
-				return new DataSetsPage<QueryViewModel>(DataBindingWizardResources.XmlDataSetsStepTitle, (CollectionEditorBase<QueryViewModel>)xmlDataSetsStep.ViewModel.DataSets, _ui, new DataSetNameEditor<QueryViewModel>(xmlDataSetsStep.ViewModel.DataSets, _ui, "DataSetName"), new DataSetEditor(_ui));
+				return new CollectionEditorPanel<QueryViewModel>(DataBindingWizardResources.XmlDataSetsStepTitle, (CollectionEditorBase<QueryViewModel>)xmlDataSetsStep.ViewModel.DataSets, _ui, new CollectionItemsPanel<QueryViewModel>(xmlDataSetsStep.ViewModel.DataSets, _ui, "DataSetName"), new DataSetEditor(_ui));
 			}
 			if (step is DataSourceWizard.WizardStepFactory.CsvColumnsStep csvColumnsStep)
 			{
@@ -456,7 +456,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			if (step is DataSourceWizard.WizardStepFactory.ExcelDataSetsStep excelDataSetsStep)
 			{
-				return new DataSetsPage<ExcelDataSetViewModel>(DataBindingWizardResources.ExcelDataSetsStepTitle, (CollectionEditorBase<ExcelDataSetViewModel>)excelDataSetsStep.ViewModel.DataSets, _ui, new DataSetNameEditor<ExcelDataSetViewModel>(excelDataSetsStep.ViewModel.DataSets, _ui, "DataSetName"), new ExcelSourceOptionsControl(_ui, useSheetTypeProperty: true));
+				return new CollectionEditorPanel<ExcelDataSetViewModel>(DataBindingWizardResources.ExcelDataSetsStepTitle, (CollectionEditorBase<ExcelDataSetViewModel>)excelDataSetsStep.ViewModel.DataSets, _ui, new CollectionItemsPanel<ExcelDataSetViewModel>(excelDataSetsStep.ViewModel.DataSets, _ui, "DataSetName"), new ExcelSourceOptionsControl(_ui, showNamePanel: true));
 			}
 			if (step is DataSourceWizard.WizardStepFactory.NoNextStep finalStep)
 			{

@@ -9,7 +9,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// Base for editors of one view model. A new model drops the previous bindings before
     /// OnSetViewModel builds new ones.
     /// </summary>
-    internal abstract class ViewModelEditorBase<T> : BindingPanelBase where T : ActiveModel
+    internal abstract class ViewModelControl<T> : BindingPanelBase where T : ActiveModel
     {
         private T _viewModel;
         public T ViewModel
@@ -26,7 +26,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             }
         }
 
-        protected ViewModelEditorBase(ControlFactory ui) : base(ui)
+        protected ViewModelControl(ControlFactory ui) : base(ui)
         {
         }
 
