@@ -2,11 +2,11 @@ using System.Collections.ObjectModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
-    internal interface DataSchemaResult
+    internal interface DataSchemaResult : ISchemaModel
     {
         /// <summary>
         /// A read-only collection: callers cannot add or remove fields.
         /// </summary>
-        ReadOnlyCollection<SchemaField> Fields { get; }
+        new ReadOnlyCollection<SchemaField> Fields { get; }
     }
 }

@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// Each handler re-raises the event with this router as sender, so listeners see the
 			// router and not the inner provider. The null check skips raising when no one has
 			// subscribed.
-			provider.ValidateQueryCompleted += delegate(object sender, QueryValidatedEventArgs e)
+			provider.ValidateQueryCompleted += delegate(object sender, ValidateQueryEventArgs e)
 			{
 				if (this.ValidateQueryCompleted != null)
 				{
@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 			};
 
-			provider.ValidateQueryStarted += delegate(object sender, QueryValidatedEventArgs e)
+			provider.ValidateQueryStarted += delegate(object sender, ValidateQueryEventArgs e)
 			{
 				if (this.ValidateQueryStarted != null)
 				{
@@ -64,7 +64,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 			};
 
-			provider.ValidateDataSourceCompleted += delegate(object sender, DataSourceValidatedEventArgs e)
+			provider.ValidateDataSourceCompleted += delegate(object sender, ValidateDataSourceEventArgs e)
 			{
 				if (this.ValidateDataSourceCompleted != null)
 				{
@@ -72,7 +72,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 			};
 
-			provider.ValidateDataSourceStarted += delegate(object sender, DataSourceValidatedEventArgs e)
+			provider.ValidateDataSourceStarted += delegate(object sender, ValidateDataSourceEventArgs e)
 			{
 				if (this.ValidateDataSourceStarted != null)
 				{
@@ -80,7 +80,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 			};
 
-			provider.GetSchemaCompleted += delegate(object sender, SchemaLoadedEventArgs e)
+			provider.GetSchemaCompleted += delegate(object sender, GetSchemaEventArgs e)
 			{
 				if (this.GetSchemaCompleted != null)
 				{
@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 			};
 
-			provider.GetSchemaStarted += delegate(object sender, SchemaLoadedEventArgs e)
+			provider.GetSchemaStarted += delegate(object sender, GetSchemaEventArgs e)
 			{
 				if (this.GetSchemaStarted != null)
 				{
@@ -96,7 +96,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 			};
 
-			provider.GetParametersCompleted += delegate(object sender, QueryParametersEventArgs e)
+			provider.GetParametersCompleted += delegate(object sender, GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.GetParametersEventArgs e)
 			{
 				if (this.GetParametersCompleted != null)
 				{
@@ -104,7 +104,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 			};
 
-			provider.GetParametersStarted += delegate(object sender, QueryParametersEventArgs e)
+			provider.GetParametersStarted += delegate(object sender, GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.GetParametersEventArgs e)
 			{
 				if (this.GetParametersStarted != null)
 				{

@@ -46,6 +46,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				private set;
 			}
 
+			System.Collections.ObjectModel.ReadOnlyCollection<GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField> ISchemaModel.Fields => new System.Collections.ObjectModel.ReadOnlyCollection<GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField>(Fields.ToArray());
 			public QuerySchema(SchemaField[] fields)
 			{
 				Fields = new System.Collections.ObjectModel.ReadOnlyCollection<SchemaField>(fields);

@@ -59,7 +59,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			this._dataSourceSchemaProvider.ValidateDataSourceCompleted += new ValidateDataSourceEventHandler(this.ValidateDataSourceCompletedHandler);
 			this._dataSourceSchemaProvider.ValidateDataSourceStarted += new ValidateDataSourceEventHandler(this.ValidateDataSourceStartedHandler);
 		}
-		private void ValidateDataSourceStartedHandler(object sender, DataSourceValidatedEventArgs e)
+		private void ValidateDataSourceStartedHandler(object sender, ValidateDataSourceEventArgs e)
 		{
 			if (e == null)
 			{
@@ -69,7 +69,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// directly with a null dataset.
 			this.OnUpdateStarted(e.DataSource, null);
 		}
-		private void ValidateDataSourceCompletedHandler(object sender, DataSourceValidatedEventArgs e)
+		private void ValidateDataSourceCompletedHandler(object sender, ValidateDataSourceEventArgs e)
 		{
 			if (e == null)
 			{
@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			this.OnUpdateStopped(e.DataSource, null);
 		}
-		private void GetSchemaCompletedHandler(object sender, SchemaLoadedEventArgs e)
+		private void GetSchemaCompletedHandler(object sender, GetSchemaEventArgs e)
 		{
 			// Notices with a missing data source or dataset are dropped, so counts stay keyed on
 			// real datasets.
@@ -87,7 +87,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			this.UpdateCompletedHandler(e.DataSource, e.DataSet);
 		}
-		private void GetSchemaStartedHandler(object sender, SchemaLoadedEventArgs e)
+		private void GetSchemaStartedHandler(object sender, GetSchemaEventArgs e)
 		{
 			if (e == null || e.DataSource == null || e.DataSet == null)
 			{
@@ -95,7 +95,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			this.UpdateStartedHandler(e.DataSource, e.DataSet);
 		}
-		private void GetParametersCompletedHandler(object sender, QueryParametersEventArgs e)
+		private void GetParametersCompletedHandler(object sender, GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.GetParametersEventArgs e)
 		{
 			if (e == null || e.DataSource == null || e.DataSet == null)
 			{
@@ -103,7 +103,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			this.UpdateCompletedHandler(e.DataSource, e.DataSet);
 		}
-		private void ValidateQueryCompletedHandler(object sender, QueryValidatedEventArgs e)
+		private void ValidateQueryCompletedHandler(object sender, ValidateQueryEventArgs e)
 		{
 			if (e == null || e.DataSource == null || e.DataSet == null)
 			{
@@ -111,7 +111,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			this.UpdateCompletedHandler(e.DataSource, e.DataSet);
 		}
-		private void GetParametersStartedHandler(object sender, QueryParametersEventArgs e)
+		private void GetParametersStartedHandler(object sender, GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.GetParametersEventArgs e)
 		{
 			if (e == null || e.DataSource == null || e.DataSet == null)
 			{
@@ -137,7 +137,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				this.OnUpdateStarted(dataSource, dataSet);
 			}
 		}
-		private void ValidateQueryStartedHandler(object sender, QueryValidatedEventArgs e)
+		private void ValidateQueryStartedHandler(object sender, ValidateQueryEventArgs e)
 		{
 			if (e == null || e.DataSource == null || e.DataSet == null)
 			{

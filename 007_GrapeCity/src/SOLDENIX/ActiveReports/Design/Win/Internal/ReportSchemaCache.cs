@@ -22,6 +22,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					return _fields;
 				}
 			}
+			ReadOnlyCollection<GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField> ISchemaModel.Fields => new ReadOnlyCollection<GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField>(System.Linq.Enumerable.ToArray(_fields));
 			public DataSetSchema(global::GrapeCity.ActiveReports.Design.Win.Internal.SchemaField[] fields)
 			{
 				_fields = new ReadOnlyCollection<global::GrapeCity.ActiveReports.Design.Win.Internal.SchemaField>(fields);

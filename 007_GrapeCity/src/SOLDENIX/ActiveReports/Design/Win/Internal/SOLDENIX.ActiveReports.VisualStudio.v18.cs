@@ -78,7 +78,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			// No result exists yet, so Started handlers receive a default outcome and must not
 			// read it as a real validation result.
-			GrapeCity.ActiveReports.Design.Win.Internal.QueryValidatedEventArgs args = new GrapeCity.ActiveReports.Design.Win.Internal.QueryValidatedEventArgs(dataSource, dataSet, default(GrapeCity.ActiveReports.Design.Win.Internal.QueryValidationOutcome));
+			GrapeCity.ActiveReports.Design.Win.Internal.ValidateQueryEventArgs args = new GrapeCity.ActiveReports.Design.Win.Internal.ValidateQueryEventArgs(dataSource, dataSet, default(GrapeCity.ActiveReports.Design.Win.Internal.QueryValidationOutcome));
 			ValidateQueryStarted(this, args);
 		}
 
@@ -88,7 +88,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				return;
 			}
-			GrapeCity.ActiveReports.Design.Win.Internal.QueryValidatedEventArgs args = new GrapeCity.ActiveReports.Design.Win.Internal.QueryValidatedEventArgs(dataSource, dataSet, outcome);
+			GrapeCity.ActiveReports.Design.Win.Internal.ValidateQueryEventArgs args = new GrapeCity.ActiveReports.Design.Win.Internal.ValidateQueryEventArgs(dataSource, dataSet, outcome);
 			// The invoker comes from the outcome that ValidateQuery returns, not from the caller.
 			// When the outcome carries one, Completed handlers run on that invoker's thread;
 			// otherwise they run on whichever thread finished the validation.
@@ -129,7 +129,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			// No result exists yet, so Started handlers receive a default outcome rather than a
 			// real one.
-			ValidateDataSourceStarted?.Invoke(this, new GrapeCity.ActiveReports.Design.Win.Internal.DataSourceValidatedEventArgs(dataSource, default(GrapeCity.ActiveReports.Design.Win.Internal.DataSourceValidationOutcome)));
+			ValidateDataSourceStarted?.Invoke(this, new GrapeCity.ActiveReports.Design.Win.Internal.ValidateDataSourceEventArgs(dataSource, default(GrapeCity.ActiveReports.Design.Win.Internal.DataSourceValidationOutcome)));
 		}
 
 		private void OnValidateDataSourceCompleted(GrapeCity.ActiveReports.PageReportModel.DataSource dataSource, GrapeCity.ActiveReports.Design.Win.Internal.DataSourceValidationOutcome outcome)
@@ -138,7 +138,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				return;
 			}
-			GrapeCity.ActiveReports.Design.Win.Internal.DataSourceValidatedEventArgs args = new GrapeCity.ActiveReports.Design.Win.Internal.DataSourceValidatedEventArgs(dataSource, outcome);
+			GrapeCity.ActiveReports.Design.Win.Internal.ValidateDataSourceEventArgs args = new GrapeCity.ActiveReports.Design.Win.Internal.ValidateDataSourceEventArgs(dataSource, outcome);
 			// The outcome is marshalled only when the caller is on another thread. On the
 			// invoker's own thread the handlers are called directly, which avoids a nested Invoke.
 			if (outcome.Invoker != null && outcome.Invoker.InvokeRequired)
@@ -178,12 +178,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private void OnGetSchemaStarted(GrapeCity.ActiveReports.PageReportModel.DataSource dataSource, GrapeCity.ActiveReports.PageReportModel.IDataSet dataSet)
 		{
 			// The schema is null on start; only the Completed arguments carry the loaded schema.
-			GetSchemaStarted?.Invoke(this, new GrapeCity.ActiveReports.Design.Win.Internal.SchemaLoadedEventArgs(null, dataSource, dataSet));
+			GetSchemaStarted?.Invoke(this, new GrapeCity.ActiveReports.Design.Win.Internal.GetSchemaEventArgs(null, dataSource, dataSet));
 		}
 
 		private void OnGetSchemaCompleted(GrapeCity.ActiveReports.Design.Win.Internal.DataSchemaResult schema, GrapeCity.ActiveReports.PageReportModel.DataSource dataSource, GrapeCity.ActiveReports.PageReportModel.IDataSet dataSet)
 		{
-			GetSchemaCompleted?.Invoke(this, new GrapeCity.ActiveReports.Design.Win.Internal.SchemaLoadedEventArgs(schema, dataSource, dataSet));
+			GetSchemaCompleted?.Invoke(this, new GrapeCity.ActiveReports.Design.Win.Internal.GetSchemaEventArgs(schema, dataSource, dataSet));
 		}
 
 		public event GrapeCity.ActiveReports.Design.Win.Internal.GetParametersEventHandler GetParametersStarted;
@@ -220,7 +220,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			// The parameter collection is null on start; only the Completed arguments carry the
 			// result.
-			GrapeCity.ActiveReports.Design.Win.Internal.QueryParametersEventArgs args = new GrapeCity.ActiveReports.Design.Win.Internal.QueryParametersEventArgs(dataSource, dataSet, null);
+			GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.GetParametersEventArgs args = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.GetParametersEventArgs(dataSource, dataSet, null);
 			GetParametersStarted(this, args);
 		}
 
@@ -230,7 +230,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				return;
 			}
-			GrapeCity.ActiveReports.Design.Win.Internal.QueryParametersEventArgs args = new GrapeCity.ActiveReports.Design.Win.Internal.QueryParametersEventArgs(dataSource, dataSet, parameters);
+			GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.GetParametersEventArgs args = new GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.GetParametersEventArgs(dataSource, dataSet, parameters);
 			GetParametersCompleted(this, args);
 		}
 	}
