@@ -187,52 +187,52 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			_columnDelimiterComboBox.Items.AddRange(_viewModel.GetColumnDelimiters());
 
 			AddBindings(
-				_viewModel.TwoWayBind(m => m.Uri, _uriTextBox, (a, b) =>
+				_viewModel.TwoWayBind(_uriTextBox, m => m.Uri, (a, b) =>
 				{
 					a.Uri = b;
 				}, new TextBoxAdapter(_uriTextBox, true)),
-				_viewModel.TwoWayBind(m => m.DataStartsRow, _dataStartsTextBox, (a, b) =>
+				_viewModel.TwoWayBind(_dataStartsTextBox, m => m.DataStartsRow, (a, b) =>
 				{
 					a.DataStartsRow = b;
 				}, new DataBindingWizard.Views.TextBoxConverterAdapter<uint>(_dataStartsTextBox,
 					a => ConvertUIntToString(a), a => _viewModel.GetValidStartRowValue(a), true)),
-				_viewModel.TwoWayBind(m => m.MergeConsecutiveColumnDelimiters, _mergeConsecutiveColumnDelimitersCheckBox, (a, b) =>
+				_viewModel.TwoWayBind(_mergeConsecutiveColumnDelimitersCheckBox, m => m.MergeConsecutiveColumnDelimiters, (a, b) =>
 				{
 					a.MergeConsecutiveColumnDelimiters = b;
 				}, new CheckBoxAdapter(_mergeConsecutiveColumnDelimitersCheckBox)),
-				_viewModel.TwoWayBind(m => m.MergeConsecutiveRowDelimiters, _mergeConsecutiveRowDelimitersCheckBox, (a, b) =>
+				_viewModel.TwoWayBind(_mergeConsecutiveRowDelimitersCheckBox, m => m.MergeConsecutiveRowDelimiters, (a, b) =>
 				{
 					a.MergeConsecutiveRowDelimiters = b;
 				}, new CheckBoxAdapter(_mergeConsecutiveRowDelimitersCheckBox)),
-				_viewModel.TwoWayBind(m => m.ReadFieldsFromFirstRow, _readFieldsFromFirstRowCheckBox, (a, b) =>
+				_viewModel.TwoWayBind(_readFieldsFromFirstRowCheckBox, m => m.ReadFieldsFromFirstRow, (a, b) =>
 				{
 					a.ReadFieldsFromFirstRow = b;
 				}, new CheckBoxAdapter(_readFieldsFromFirstRowCheckBox)),
-				_viewModel.TwoWayBind(m => m.Delimited, _delimitedRadioButton, (a, b) =>
+				_viewModel.TwoWayBind(_delimitedRadioButton, m => m.Delimited, (a, b) =>
 				{
 					a.Delimited = b;
 				}, new RadioButtonAdapter(_delimitedRadioButton)),
-				_viewModel.TwoWayBind(m => m.Fixed, _fixedRadioButton, (a, b) =>
+				_viewModel.TwoWayBind(_fixedRadioButton, m => m.Fixed, (a, b) =>
 				{
 					a.Fixed = b;
 				}, new RadioButtonAdapter(_fixedRadioButton)),
-				_viewModel.TwoWayBind(m => m.Encoding, _encodingComboBox, (a, b) =>
+				_viewModel.TwoWayBind(_encodingComboBox, m => m.Encoding, (a, b) =>
 				{
 					a.Encoding = b;
 				}, new ComboBoxValueAdapter<System.Text.EncodingInfo>(_encodingComboBox)),
-				_viewModel.TwoWayBind(m => m.Locale, _localeComboBox, (a, b) =>
+				_viewModel.TwoWayBind(_localeComboBox, m => m.Locale, (a, b) =>
 				{
 					a.Locale = b;
 				}, new ComboBoxValueAdapter<System.Globalization.CultureInfo>(_localeComboBox)),
-				_viewModel.TwoWayBind(m => m.ColumnDelimiter, _columnDelimiterComboBox, (a, b) =>
+				_viewModel.TwoWayBind(_columnDelimiterComboBox, m => m.ColumnDelimiter, (a, b) =>
 				{
 					a.ColumnDelimiter = b;
 				}, new ComboBoxValueAdapter<string>(_columnDelimiterComboBox)),
-				_viewModel.TwoWayBind(m => m.RowDelimiter, _rowDelimiterComboBox, (a, b) =>
+				_viewModel.TwoWayBind(_rowDelimiterComboBox, m => m.RowDelimiter, (a, b) =>
 				{
 					a.RowDelimiter = b;
 				}, new ComboBoxValueAdapter<string>(_rowDelimiterComboBox)),
-				_viewModel.TwoWayBind(m => m.TextQualifier, _textQualifierComboBox, (a, b) =>
+				_viewModel.TwoWayBind(_textQualifierComboBox, m => m.TextQualifier, (a, b) =>
 				{
 					a.TextQualifier = b;
 				}, new ComboBoxValueAdapter<string>(_textQualifierComboBox))

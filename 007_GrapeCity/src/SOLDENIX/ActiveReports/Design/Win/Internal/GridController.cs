@@ -1,4 +1,4 @@
-using ReportDesignHelpers2 = GrapeCity.ActiveReports.Advanced.Win.Internal.ReportDesignHelpers;
+using ReportDesignHelpers2 = GrapeCity.ActiveReports.Design.DesignerUtils;
 using ReportServerHelper = GrapeCity.ActiveReports.Design.Win.Internal.ReportServerExtensions;
 using System.Collections;
 using System.Collections.Generic;
@@ -2079,7 +2079,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                                 region.Union(bounds);
                             }
 
-                            if (grid.GridAdapter.Cells[cell].CellDesignation != CellRange2.Designation.Normal)
+                            if (grid.GridAdapter.Cells[cell].CellDesignation != CellRange2.Designation.Default)
                             {
                                 behavior.DecorateCell(args.Graphics, grid.GridAdapter.Cells[cell]);
                             }
@@ -2867,7 +2867,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                                 args.Graphics.DrawImage(header.Image, clip2);
                             }
 
-                            if (header.TextPosition != ImageWithText.CombineTextPosition.None && header.Text.Length > 0)
+                            if (header.TextPosition != ImageWithText.CombineTextPosition.NoText && header.Text.Length > 0)
                             {
                                 if (font == null)
                                 {

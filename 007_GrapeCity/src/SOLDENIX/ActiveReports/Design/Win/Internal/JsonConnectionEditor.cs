@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 
             var layout = Ui.TableLayoutEditors(
-                Ui.ColumnAuto(), Ui.ColumnPercent(100), Ui.ColumnAuto(),Ui.ColumnAuto(),
+                new[] { Ui.ColumnAuto(), Ui.ColumnPercent(100), Ui.ColumnAuto(), Ui.ColumnAuto() },
                 new Control[][]
                 {
                     new Control[] { Ui.Label(DataBindingWizardResources.FilePathLabel), _pathTextBox, selectFileButton, paramLinkLabel },

@@ -35,6 +35,7 @@ using TableColumn = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.T
 using MatrixRow = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.MatrixRow;
 using MatrixColumn = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Matrix.MatrixColumn;
 using BarcodeConstants = GrapeCity.ActiveReports.Rendering.Components.Barcode.BarcodeUtils.BarcodeConstants;
+using MicroQRVersion = GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Barcode.MicroQRVersion;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
@@ -119,7 +120,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			//Design
 			AddDefaultValue(typeof(ReportDesigner), nameof(ReportDesigner.GridMode), DesignerDefaults.GridMode);
 			AddTypeConverter(typeof(ReportDesigner), nameof(ReportDesigner.GridSpacing), typeof(LengthConverter), DesignerDefaults.GridSpacing, null, unit);
-			AddTypeConverter(typeof(Report), nameof(Report.GridSpacing), typeof(LengthConverter), DesignerDefaults.GridSpacing, null, unit);
+			AddTypeConverter(typeof(Report), "GridSpacing", typeof(LengthConverter), DesignerDefaults.GridSpacing, null, unit);
 			AddTypeConverter(typeof(Report), nameof(Report.PageWidth), typeof(LengthConverter), null, null, unit);
 			AddTypeConverter(typeof(Report), nameof(Report.PageHeight), typeof(AutoLengthConverter), null, null, unit);
 			AddDefaultValue(typeof(ReportDesigner), nameof(ReportDesigner.SnapToGrid), DesignerDefaults.SnapToGrid);
@@ -147,7 +148,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			AddTypeConverter(typeof(ReportItem), nameof(ReportItem.ToolTip), typeof(StringExpressionInfoConverter));
 			AddTypeConverter(typeof(ReportItem), nameof(ReportItem.Label), typeof(FieldsListVariantExpressionInfoConverter));
 			AddTypeConverter(typeof(ReportItem), nameof(ReportItem.Bookmark), typeof(FieldsListStringExpressionInfoConverter));
-			AddTypeConverter(typeof(ReportItem), nameof(ReportItem.RepeatWith), typeof(RepeatWithConverter));
+			AddTypeConverter(typeof(ReportItem), "RepeatWith", typeof(RepeatWithConverter));
 
 			AddTypeConverter(typeof(ReportItemDesigner), "ComponentLocation", typeof(PositionRootConverter), null, null, unit);
 			AddTypeConverter(typeof(ReportItemDesigner), "ComponentSize", typeof(SizeRootConverter), null, null, unit);
@@ -187,7 +188,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			AddTypeConverter(typeof(CheckBox), nameof(CheckBox.CheckAlignment), typeof(EnumConverter), System.Drawing.ContentAlignment.MiddleLeft, typeof(System.Drawing.ContentAlignment));
 
 			//Text
-			AddTypeConverter(typeof(ReportItem), nameof(ReportItem.NoRows), typeof(StringExpressionInfoConverter));
+			AddTypeConverter(typeof(ReportItem), "NoRows", typeof(StringExpressionInfoConverter));
 
 			//Grouping
 			AddTypeConverter(typeof(Grouping), nameof(Grouping.Label), typeof(FieldsListStringExpressionInfoConverter));
@@ -214,9 +215,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			AddTypeConverter(typeof(RectangleDesigner), nameof(RectangleDesigner.RoundingRadius), typeof(RoundingRadiusRootConverter), new DesignRoundingRadius(DesignerDefaults.DefaultRoundingRadius), null, "pt");
 			AddTypeConverter(typeof(ShapeDesigner), nameof(ShapeDesigner.RoundingRadius), typeof(RoundingRadiusRootConverter), new DesignRoundingRadius(DesignerDefaults.DefaultRoundingRadius), null, "pt");
 			AddTypeConverter(typeof(ShapeDesigner), nameof(ShapeDesigner.ShapeStyle), typeof(EnumExpressionInfoConverter), DesignerDefaults.DefaultShapeStyle, typeof(ShapeStyle));
-			AddTypeConverter(typeof(ShapeDesigner), nameof(ShapeDesigner.BorderColor), typeof(ColorExpressionInfoConverter), DesignerDefaults.DefaultBorderColor);
-			AddTypeConverter(typeof(ShapeDesigner), nameof(ShapeDesigner.BorderStyle), typeof(EnumExpressionInfoConverter), DesignerDefaults.DefaultLineBorderStyle, typeof(LineStyle));
-			AddTypeConverter(typeof(ShapeDesigner), nameof(ShapeDesigner.BorderWidth), typeof(LengthExpressionInfoConverter), DesignerDefaults.DefaultBorderWidth, null, "pt");
+			AddTypeConverter(typeof(ShapeDesigner), "BorderColor", typeof(ColorExpressionInfoConverter), DesignerDefaults.DefaultBorderColor);
+			AddTypeConverter(typeof(ShapeDesigner), "BorderStyle", typeof(EnumExpressionInfoConverter), DesignerDefaults.DefaultLineBorderStyle, typeof(LineStyle));
+			AddTypeConverter(typeof(ShapeDesigner), "BorderWidth", typeof(LengthExpressionInfoConverter), DesignerDefaults.DefaultBorderWidth, null, "pt");
 			AddTypeConverter(typeof(ShapeDesigner), nameof(ShapeDesigner.AccessibleInfo), typeof(StringExpressionInfoConverter));
 			//Image
 			AddTypeConverter(typeof(Image), nameof(Image.Value), typeof(ReportItemImageValueExpressionInfoConverter));
@@ -230,9 +231,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			AddTypeConverter(typeof(ImageDesigner), nameof(Image.MIMEType), typeof(MimeTypeExpressionInfoConverter));
 			AddTypeConverter(typeof(ImageDesigner), nameof(ImageDesigner.HorizontalAlignment), typeof(EnumExpressionInfoConverter), DesignerDefaults.ImageHorizontalAlignment, typeof(HorizontalAlign));
-			AddTypeConverter(typeof(ImageDesigner), nameof(ImageDesigner.VerticalAlignment), typeof(EnumExpressionInfoConverter), DesignerDefaults.ImageVerticalAlignment, typeof(VerticalAlign));
+			AddTypeConverter(typeof(ImageDesigner), nameof(ImageDesigner.VerticalAlignment), typeof(EnumExpressionInfoConverter), DesignerDefaults.ImageVerticalAlignment, typeof(GrapeCity.ActiveReports.Design.DdrDesigner.Tools.Enums.VerticalAlign));
 			AddTypeConverter(typeof(ImageDesigner), nameof(Image.Sizing), typeof(ImageSizingConverter));
-			AddTypeConverter(typeof(ImageDesigner), nameof(Image.AccessibleInfo), typeof(StringExpressionInfoConverter));
+			AddTypeConverter(typeof(ImageDesigner), "AccessibleInfo", typeof(StringExpressionInfoConverter));
 			AddDefaultValue(typeof(Image), nameof(Image.Sizing), DesignerDefaults.ImageSizing);
 			AddDefaultValue(typeof(Image), nameof(Image.Source), DesignerDefaults.ImageSource);
 
@@ -322,16 +323,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
  			AddPropertyAttribute(typeof(SubreportDesigner), nameof(SubreportDesigner.ReportName), new EditorAttribute(typeof(SubreportFileValueEditor), typeof(UITypeEditor)));
 
 			//BandedList
-			AddDefaultValue(typeof(BandDescriptor), nameof(BandDescriptor.PageBreakAtStart), DesignerDefaults.PageBreakAtStart);
-			AddDefaultValue(typeof(BandDescriptor), nameof(BandDescriptor.PageBreakAtEnd), DesignerDefaults.PageBreakAtEnd);
-			AddDefaultValue(typeof(BandDescriptor), nameof(BandDescriptor.KeepTogether), DesignerDefaults.KeepTogether);
+			AddDefaultValue(typeof(BandDescriptor), "PageBreakAtStart", DesignerDefaults.PageBreakAtStart);
+			AddDefaultValue(typeof(BandDescriptor), "PageBreakAtEnd", DesignerDefaults.PageBreakAtEnd);
+			AddDefaultValue(typeof(BandDescriptor), "KeepTogether", DesignerDefaults.KeepTogether);
 			AddDefaultValue(typeof(BandDescriptor), nameof(TextBox.CanGrow), DesignerDefaults.CanGrow);
 			AddDefaultValue(typeof(BandDescriptor), nameof(TextBox.CanShrink), DesignerDefaults.CanShrink);
-			AddDefaultValue(typeof(BandedListDesigner), nameof(BandedListDesigner.PageBreakAtStart), DesignerDefaults.PageBreakAtStart);
-			AddDefaultValue(typeof(BandedListDesigner), nameof(BandedListDesigner.PageBreakAtEnd), DesignerDefaults.PageBreakAtEnd);
-			AddDefaultValue(typeof(BandedListDesigner), nameof(BandedListDesigner.KeepTogether), DesignerDefaults.KeepTogether);
-			AddDefaultValue(typeof(BandedListDesigner), nameof(BandedListDesigner.PreventOrphanedHeader), DesignerDefaults.PreventOrphanedHeader);
-			AddDefaultValue(typeof(BandedListDesigner), nameof(BandedListDesigner.PreventOrphanedFooter), DesignerDefaults.PreventOrphanedFooter);
+			AddDefaultValue(typeof(BandedListDesigner), "PageBreakAtStart", DesignerDefaults.PageBreakAtStart);
+			AddDefaultValue(typeof(BandedListDesigner), "PageBreakAtEnd", DesignerDefaults.PageBreakAtEnd);
+			AddDefaultValue(typeof(BandedListDesigner), "KeepTogether", DesignerDefaults.KeepTogether);
+			AddDefaultValue(typeof(BandedListDesigner), "PreventOrphanedHeader", DesignerDefaults.PreventOrphanedHeader);
+			AddDefaultValue(typeof(BandedListDesigner), "PreventOrphanedFooter", DesignerDefaults.PreventOrphanedFooter);
 
 			// A float zero, so that it matches a float property. An int 0 would not compare equal
 			// to the value when deciding whether it was changed from the default.
@@ -400,17 +401,17 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			AddDefaultValue(typeof(DesignQRCodeOptions), nameof(DesignQRCodeOptions.Mask), Mask.Auto);
 			AddDefaultValue(typeof(DesignQRCodeOptions), nameof(DesignQRCodeOptions.Model), Model.Model2);
 			AddTypeConverter(typeof(DesignQRCodeOptions), nameof(DesignQRCodeOptions.Encoding), typeof(EncodingTypeConverter));
-			AddDefaultValue(typeof(DesignQRCodeOptions), nameof(DesignQRCodeOptions.Encoding), BarcodeConstants.BarCodeEncodingDefault);
+			AddDefaultValue(typeof(DesignQRCodeOptions), nameof(DesignQRCodeOptions.Encoding), BarcodeConstants.BarCodeEncodingDefault.CodePage);
 			AddTypeConverter(typeof(BarcodeDesigner), nameof(BarcodeDesigner.QRCodeOptions), typeof(QRCodeOptionsRootConverter), new DesignQRCodeOptions(false, 0, -1, ErrorLevel.L,
-				Mask.Auto, Model.Model2, BarcodeConstants.BarCodeEncodingDefault), null, unit);
+				Mask.Auto, Model.Model2, BarcodeConstants.BarCodeEncodingDefault.CodePage), null, unit);
 
 			AddDefaultValue(typeof(DesignMicroQRCodeOptions), nameof(DesignMicroQRCodeOptions.Version), MicroQRVersion.Auto);
 			AddTypeConverter(typeof(DesignMicroQRCodeOptions), nameof(DesignMicroQRCodeOptions.ErrorLevel), typeof(MicroQRCodeErrorLevelEnumConverter));
 			AddDefaultValue(typeof(DesignMicroQRCodeOptions), nameof(DesignMicroQRCodeOptions.ErrorLevel), MicroQRErrorLevel.L);
 			AddDefaultValue(typeof(DesignMicroQRCodeOptions), nameof(DesignMicroQRCodeOptions.Mask), MicroQRMask.Auto);
 			AddTypeConverter(typeof(DesignMicroQRCodeOptions), nameof(DesignMicroQRCodeOptions.Encoding), typeof(EncodingTypeConverter));
-			AddDefaultValue(typeof(DesignMicroQRCodeOptions), nameof(DesignMicroQRCodeOptions.Encoding), BarcodeConstants.BarCodeEncodingDefault);
-			AddTypeConverter(typeof(BarcodeDesigner), nameof(BarcodeDesigner.MicroQRCodeOptions), typeof(MicroQRCodeOptionsRootConverter), new DesignMicroQRCodeOptions(MicroQRVersion.Auto, MicroQRErrorLevel.L, MicroQRMask.Auto, BarcodeConstants.BarCodeEncodingDefault), null, unit);
+			AddDefaultValue(typeof(DesignMicroQRCodeOptions), nameof(DesignMicroQRCodeOptions.Encoding), BarcodeConstants.BarCodeEncodingDefault.CodePage);
+			AddTypeConverter(typeof(BarcodeDesigner), nameof(BarcodeDesigner.MicroQRCodeOptions), typeof(MicroQRCodeOptionsRootConverter), new DesignMicroQRCodeOptions(MicroQRVersion.Auto, MicroQRErrorLevel.L, MicroQRMask.Auto, BarcodeConstants.BarCodeEncodingDefault.CodePage), null, unit);
 
 			// "Mode" is registered on DesignMicroQRCodeOptions, not on DesignMaxiCodeOptions,
 			// which has the matching composite default on the next line.
@@ -426,25 +427,25 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			AddDefaultValue(typeof(DesignCode49Options), nameof(DesignCode49Options.GroupNumber), 0);
 			// The default of 33 for ErrorCorrection and 0 for Layers must match the DefaultValue
 			// entries that follow.
-			AddTypeConverter(typeof(BarcodeDesigner), nameof(BarcodeDesigner.AztecOptions), typeof(AztecOptionsRootConverter), new DesignAztecOptions(33, 0, BarcodeConstants.BarCodeEncodingDefault), null, unit);
+			AddTypeConverter(typeof(BarcodeDesigner), nameof(BarcodeDesigner.AztecOptions), typeof(AztecOptionsRootConverter), new DesignAztecOptions(33, 0, BarcodeConstants.BarCodeEncodingDefault.CodePage), null, unit);
 			AddDefaultValue(typeof(DesignAztecOptions), nameof(DesignAztecOptions.ErrorCorrection), 33);
 			AddDefaultValue(typeof(DesignAztecOptions), nameof(DesignAztecOptions.Layers), 0);
 			AddTypeConverter(typeof(DesignAztecOptions), nameof(DesignAztecOptions.Encoding), typeof(EncodingTypeConverter));
-			AddDefaultValue(typeof(DesignAztecOptions), nameof(DesignAztecOptions.Encoding), BarcodeConstants.BarCodeEncodingDefault);
+			AddDefaultValue(typeof(DesignAztecOptions), nameof(DesignAztecOptions.Encoding), BarcodeConstants.BarCodeEncodingDefault.CodePage);
 			AddTypeConverter(typeof(BarcodeDesigner), nameof(BarcodeDesigner.DataMatrixOptions), typeof(DataMatrixOptionsRootConverter), new DesignDataMatrixOptions(DataMatrixEcc000_140SymbolSize.Auto,
 				DataMatrixEcc200EncodingMode.Auto, DataMatrixEcc200SymbolSize.SquareAuto, DataMatrixEccMode.ECC200,
-				0, 0, false, BarcodeConstants.BarCodeEncodingDefault), null, unit);
-			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.DataMatrixEcc000_140SymbolSize), DataMatrixEcc000_140SymbolSize.Auto);
-			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.DataMatrixEcc200EncodingMode), DataMatrixEcc200EncodingMode.Auto);
-			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.DataMatrixEcc200SymbolSize), DataMatrixEcc200SymbolSize.SquareAuto);
-			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.DataMatrixEccMode), DataMatrixEccMode.ECC200);
+				0, 0, false, BarcodeConstants.BarCodeEncodingDefault.CodePage), null, unit);
+			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.Ecc000_140SymbolSize), DataMatrixEcc000_140SymbolSize.Auto);
+			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.Ecc200EncodingMode), DataMatrixEcc200EncodingMode.Auto);
+			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.Ecc200SymbolSize), DataMatrixEcc200SymbolSize.SquareAuto);
+			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.EccMode), DataMatrixEccMode.ECC200);
 			// Cast to byte so that the default's type matches the property's type. An int would
 			// never compare equal to the value.
-			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.DataMatrixFileIdentifier), (byte)0);
-			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.DataMatrixStructureNumber), 0);
-			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.DataMatrixStructuredAppend), false);
+			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.FileIdentifier), (byte)0);
+			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.StructureNumber), 0);
+			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.StructuredAppend), false);
 			AddTypeConverter(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.Encoding), typeof(EncodingTypeConverter));
-			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.Encoding), BarcodeConstants.BarCodeEncodingDefault);
+			AddDefaultValue(typeof(DesignDataMatrixOptions), nameof(DesignDataMatrixOptions.Encoding), BarcodeConstants.BarCodeEncodingDefault.CodePage);
 			AddTypeConverter(typeof(BarcodeDesigner), nameof(BarcodeDesigner.Code49Options), typeof(Code49OptionsRootConverter), new DesignCode49Options(false, 0), null, unit);
 			AddTypeConverter(typeof(DesignEndPoint), nameof(DesignEndPoint.Horizontal), typeof(LengthConverter), DesignerDefaults.LocationLeft, null, unit);
 			AddTypeConverter(typeof(DesignEndPoint), nameof(DesignEndPoint.Vertical), typeof(LengthConverter), DesignerDefaults.LocationTop, null, unit);
@@ -483,17 +484,17 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// comparison with the default fails.
 			AddDefaultValue(typeof(TableDesigner), "RepeatToFill", DesignerDefaults.NewSection);
 
-			AddDefaultValue(typeof(TableRow), nameof(TableRow.PrintAtBottom), DesignerDefaults.PrintAtBottom);
+			AddDefaultValue(typeof(TableRow), "PrintAtBottom", DesignerDefaults.PrintAtBottom);
 
-			AddTypeConverter(typeof(ListDesigner), nameof(ListDesigner.OverflowName), typeof(OverflowNameConverter));
-			AddTypeConverter(typeof(ListDesigner), nameof(ListDesigner.FixedSize), typeof(SizeRootConverter), null, null, unit);
-			AddTypeConverter(typeof(TableDesigner), nameof(TableDesigner.OverflowName), typeof(OverflowNameConverter));
-			AddTypeConverter(typeof(TableDesigner), nameof(TableDesigner.FixedSize), typeof(SizeRootConverter), null, null, unit);
-			AddTypeConverter(typeof(MatrixDesigner), nameof(MatrixDesigner.OverflowName), typeof(OverflowNameConverter));
-			AddTypeConverter(typeof(MatrixDesigner), nameof(MatrixDesigner.FixedSize), typeof(SizeRootConverter), null, null, unit);
-			AddTypeConverter(typeof(BandedListDesigner), nameof(BandedListDesigner.OverflowName), typeof(OverflowNameConverter));
+			AddTypeConverter(typeof(ListDesigner), "OverflowName", typeof(OverflowNameConverter));
+			AddTypeConverter(typeof(ListDesigner), "FixedSize", typeof(SizeRootConverter), null, null, unit);
+			AddTypeConverter(typeof(TableDesigner), "OverflowName", typeof(OverflowNameConverter));
+			AddTypeConverter(typeof(TableDesigner), "FixedSize", typeof(SizeRootConverter), null, null, unit);
+			AddTypeConverter(typeof(MatrixDesigner), "OverflowName", typeof(OverflowNameConverter));
+			AddTypeConverter(typeof(MatrixDesigner), "FixedSize", typeof(SizeRootConverter), null, null, unit);
+			AddTypeConverter(typeof(BandedListDesigner), "OverflowName", typeof(OverflowNameConverter));
 			AddTypeConverter(typeof(BandedListDesigner), nameof(BandedListDesigner.FixedSize), typeof(SizeRootConverter), null, null, unit);
-			AddTypeConverter(typeof(OverflowPlaceHolderDesigner), nameof(OverflowPlaceHolderDesigner.OverflowName), typeof(OverflowNameConverter));
+			AddTypeConverter(typeof(OverflowPlaceHolderDesigner), "OverflowName", typeof(OverflowNameConverter));
 
 			//chart
 			AddDefaultValue(typeof(ReferenceLineDescriptor), nameof(ReferenceLineDescriptor.LineColor), DesignerDefaults.ReferenceLineColor);

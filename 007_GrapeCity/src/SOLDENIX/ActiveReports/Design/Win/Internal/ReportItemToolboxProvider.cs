@@ -8,6 +8,8 @@ using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.PageReportModel;
 using Image = System.Drawing.Image;
+using ToolboxItemConfig = GrapeCity.ActiveReports.Design.Configuration.ToolboxItemConfig;
+using FlatExplorerImages = GrapeCity.ActiveReports.Design.Resources.FlatExplorerImages;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
@@ -40,82 +42,82 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			if (itemType == typeof(OverflowPlaceHolder))
 			{
-				return FlatExplorerImages.Oph;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_OverflowPlaceHolder;
 			}
 
 			if (itemType == typeof(TextBox))
 			{
-				return FlatExplorerImages.TextBox;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_TextBox;
 			}
 
 			if (itemType == typeof(CheckBox))
 			{
-				return FlatExplorerImages.CheckBox;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_CheckBox;
 			}
 
-			if (itemType == typeof(Chart))
+			if (itemType == typeof(GrapeCity.ActiveReports.PageReportModel.Chart))
 			{
-				return FlatExplorerImages.Chart;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_Chart;
 			}
 
 			if (itemType == typeof(GrapeCity.ActiveReports.PageReportModel.DV.Chart))
 			{
-				return FlatExplorerImages.DVChart;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_DV_Chart;
 			}
 
 			if (itemType == typeof(Container))
 			{
-				return FlatExplorerImages.Container;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_Container;
 			}
 
 			if (itemType == typeof(Line))
 			{
-				return FlatExplorerImages.Line;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_Line;
 			}
 
 			if (itemType == typeof(GrapeCity.ActiveReports.PageReportModel.Image))
 			{
-				return FlatExplorerImages.Image;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_Image;
 			}
 
 			if (itemType == typeof(List))
 			{
-				return FlatExplorerImages.List;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_List;
 			}
 
 			if (itemType == typeof(Map))
 			{
-				return FlatExplorerImages.Map;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_Map;
 			}
 
 			if (itemType == typeof(Shape))
 			{
-				return FlatExplorerImages.Shape;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_Shape;
 			}
 
 			if (itemType == typeof(Subreport))
 			{
-				return FlatExplorerImages.Subreport;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_Subreport;
 			}
 
 			if (itemType == typeof(Table))
 			{
-				return FlatExplorerImages.Table;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_Table;
 			}
 
 			if (itemType == typeof(TableOfContents))
 			{
-				return FlatExplorerImages.Toc;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_TableOfContents;
 			}
 
 			if (itemType == typeof(Tablix))
 			{
-				return FlatExplorerImages.Tablix;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_Tablix;
 			}
 
 			if (itemType == typeof(Matrix))
 			{
-				return FlatExplorerImages.Matrix;
+				return FlatExplorerImages.GrapeCity_ActiveReports_PageReportModel_Matrix;
 			}
 
 			return null;

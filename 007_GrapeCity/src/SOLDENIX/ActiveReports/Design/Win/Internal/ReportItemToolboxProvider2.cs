@@ -14,6 +14,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure;
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.PageReportModel;
 using DesignerAttribute = System.ComponentModel.DesignerAttribute;
+using ToolboxItemConfig = GrapeCity.ActiveReports.Design.Configuration.ToolboxItemConfig;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {

@@ -20,6 +20,7 @@ using GrapeCity.ActiveReports.SectionReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
     /// <summary>
     /// Appearance quick-edit panel. It shows or hides editors by sparkline type and enables the
     /// range editors only while the range is visible.
@@ -349,7 +350,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         {
             // Uses only the first row grouping; this throws if CustomData has no row groupings.
             var grouping = Designer.ReportItem.CustomData.DataRowGroupings[0].Grouping;
-            var seriesValueEditor = new PropertyEditor(ServiceProvider, Resources.SparklineSmartPanelSeriesValueLabel, Designer.ReportItem, nameof(ISparklineChart.SeriesValue));
+            var seriesValueEditor = new PropertyEditor(ServiceProvider, Resources.SparklineSmartPanelSeriesValueLabel, Designer.ReportItem, "SeriesValue");
             var whocares = DesignerActionContainersFactory.CreateGroupsEditor(ServiceProvider, grouping, Designer.ReportItem, Resources.SparklineSmartPanelGroupEditorLabel);
             using (new LayoutSuspender(this, true))
             {

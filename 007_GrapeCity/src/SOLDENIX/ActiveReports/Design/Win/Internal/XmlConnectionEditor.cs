@@ -69,7 +69,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 (sender, e) => { _viewModel.SelectFilePathParameter(); };
 
             var layout = Ui.TableLayoutEditors(
-                Ui.Column(_columnNameWidth), Ui.ColumnPercent(100), Ui.ColumnAuto(), Ui.ColumnAuto(),
+                new[] { Ui.Column(_columnNameWidth), Ui.ColumnPercent(100), Ui.ColumnAuto(), Ui.ColumnAuto() },
                 new Control[][]
                 {
                     new Control[] {uriLabel, _uriTextBox, selectFileButton, _uriParamLinkLabel },
@@ -107,7 +107,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 (sender, e) => { _viewModel.SelectTransformationPathParameter(); };
 
             var layout = Ui.TableLayoutEditors(
-                Ui.Column(_columnNameWidth), Ui.ColumnPercent(100), Ui.ColumnAuto(), Ui.ColumnAuto(),
+                new[] { Ui.Column(_columnNameWidth), Ui.ColumnPercent(100), Ui.ColumnAuto(), Ui.ColumnAuto() },
                 new Control[][]
                 {
                     new Control[]
