@@ -130,7 +130,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				throw new ApplicationException("Not a delegate.");
 			}
-			ParameterInfo[] pis = mi.GetParameters();
+			System.Reflection.ParameterInfo[] pis = mi.GetParameters();
 			var types = new Type[pis.Length];
 			for (int i = 0; i < pis.Length; i++)
 			{

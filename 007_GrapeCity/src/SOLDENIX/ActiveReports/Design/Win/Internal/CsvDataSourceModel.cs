@@ -86,9 +86,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             _columns.AddRange(columns.Select(columnInfo => new CsvColumnViewModel(ColumnTypeConverter.ConvertToCsvColumn(columnInfo.Name, columnInfo.Type, _csvCoreImplementation))));
 
-            if (_dataType == CsvDataType.PlainText)
+            if (_dataType == CsvDataType.Fixed)
             {
-                // Plain-text columns need a positive width; missing or zero widths become 1.
+                // Fixed-width columns need a positive width; missing or zero widths become 1.
                 _columns.Where(a => !a.Width.HasValue || a.Width == 0).ForEach(a => a.Width = MinColumnWidth);
             }
 
@@ -123,7 +123,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 Name = GenerateColumnName(_columns.Select(cb => cb?.Name)),
             };
 
-            if (_dataType == CsvDataType.PlainText)
+            if (_dataType == CsvDataType.Fixed)
                 column.Width = MinColumnWidth;
 
             e.NewObject = column;
@@ -152,7 +152,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     // instead.
                     if (string.IsNullOrWhiteSpace(_columns[e.NewIndex].Column.Name))
                     {
-                        if (_dataType == CsvDataType.PlainText)
+                        if (_dataType == CsvDataType.Fixed)
                         {
                             // Removing fires another ListChanged (ItemDeleted), which updates the
                             // connection string and preview; the break skips nothing else.

@@ -307,7 +307,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				var result = SchemaProvider.ValidateQuery(dataSource, query, default(Credentials));
 				// ValidWithoutFields counts as a pass for JSON and XML. Every other outcome
 				// becomes an error carrying the provider's message.
-				return result.Result == QueryValidationResult.Success ||
+				return result.Result == QueryValidationResult.Valid ||
 					   result.Result == QueryValidationResult.ValidWithoutFields
 					? OperationResult.Success()
 					: OperationResult.Error(result.Message);
@@ -338,7 +338,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				// A timeout of zero means the command waits without a time limit.
 				cmd.CommandTimeout = 0;
 				// Any command type other than Text is mapped to StoredProcedure.
-				cmd.CommandType = query.CommandType == GrapeCity.ActiveReports.PageReportModel.CommandType.Text ? System.Data.CommandType.Text : System.Data.CommandType.StoredProcedure;
+				cmd.CommandType = query.CommandType == GrapeCity.ActiveReports.PageReportModel.QueryCommandType.Text ? System.Data.CommandType.Text : System.Data.CommandType.StoredProcedure;
 				// A failure while setting the text, type or parameters makes this method return
 				// null. The caller then reports a generic command-creation error instead of the
 				// underlying message.
@@ -477,6 +477,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		#endregion
 
 		private readonly ResourceLocator _resourceLocator;
-		private readonly IDataProvidersFactory _providersFactory;
+		private readonly GrapeCity.ActiveReports.Core.Rendering.Data.IDataProvidersFactory _providersFactory;
 	}
 }

@@ -4,6 +4,7 @@ using System.Windows.Forms;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 	internal class DataPanel2 : BulletChartPanelBase
 	{
 		public DataPanel2(BulletChartDesigner designer)

@@ -141,7 +141,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private void InitCommand()
 		{
-			Select = new DelegateCommand((Action)delegate
+			Select = new DelegateCommand((System.Action)delegate
 			{
 				// Other buttons are deselected first so at most one stays selected. Next is then
 				// told to requery, because its availability depends on the selection.
@@ -254,7 +254,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				// The listener is attached before the preselection below, so selecting the default
 				// provider also sets SelectedDataSource.
-				item.Listen(m => m.Selected, delegate
+				item.Listen(m => m.Selected, () =>
 				{
 					SelectedDataSource = item.DataSource;
 				});
@@ -591,21 +591,21 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private void SubscribeToModelChanges()
 		{
-			this.Listen(m => m.NamedRangeType, delegate
+			this.Listen(m => m.NamedRangeType, () =>
 			{
 				if (NamedRangeType)
 				{
 					UpdateSources(ExcelSourceType.NamedRange);
 				}
 			});
-			this.Listen(m => m.TableType, delegate
+			this.Listen(m => m.TableType, () =>
 			{
 				if (TableType)
 				{
 					UpdateSources(ExcelSourceType.Table);
 				}
 			});
-			this.Listen(m => m.SheetType, delegate
+			this.Listen(m => m.SheetType, () =>
 			{
 				if (SheetType)
 				{
@@ -620,7 +620,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			SourceType = sourceType;
 			// The schema holds one table per source type, named after the enum value, and its
 			// column names are the selectable sources.
-			Table table = _schema.Tables.FirstOrDefault(t => t.Name.Name == sourceType.ToString());
+			var table = _schema.Tables.FirstOrDefault(t => t.Name.Name == sourceType.ToString());
 			IEnumerable<string> columnNames = table?.Columns.Select(column => column.Name);
 			Sources.AddRange(columnNames);
 			// Source is replaced only when the new list has entries, so an empty list keeps the
@@ -859,7 +859,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			DataSets = new DataSetListViewModel<QueryViewModel>(() => new QueryViewModel(validator, QueryEditor, selectParameterFn, QueryEditor.Fields.FirstOrDefault()?.
 					Path, getQueryValidationSettings
 			));
-			DataSets.Listen((x) => x.SelectedItem, delegate
+			DataSets.Listen((x) => x.SelectedItem, () =>
 			{
 				// The flag blocks the SelectedPath listener below, so moving the editor to the
 				// newly selected item's query does not write that path back into the item.

@@ -32,6 +32,9 @@ using PageReportModel = GrapeCity.ActiveReports.PageReportModel;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	using IDbCommandParametersAdapter = GrapeCity.ActiveReports.Core.Rendering.Data.IDbCommandParametersAdapter;
+	using IDataProvidersFactory = GrapeCity.ActiveReports.Core.Rendering.Data.IDataProvidersFactory;
+	using CommandParameter = GrapeCity.ActiveReports.Core.Rendering.Data.CommandParameter;
+	using LoginPasswordCredentials = GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials;
 	/// <summary>
 	/// Designer-side data access: evaluates connection and query expressions, runs preview queries,
 	/// reads result schemas and stored procedure parameters, and checks XML, CSV and JSON sources.
@@ -107,6 +110,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			_factory = factory;
 		}
 
+		private static LoginPasswordCredentials ToCredentials(Tuple<string, string> credentials)
+		{
+			return credentials == null ? LoginPasswordCredentials.Empty : new LoginPasswordCredentials(credentials.Item1, credentials.Item2);
+		}
+
 		internal DataSourceService(IExpressionEvaluatorService evaluatorService)
 		{
 			_evaluatorService = evaluatorService ?? ReportEval.MakeEvaluator(null);
@@ -116,7 +124,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			PageReportModel.Query evaluatedQuery = EvaluateQuery(query);
 			PageReportModel.ConnectionProperties evaluatedConnection = EvaluateConnectionProperties(connectionProperties);
-			DbCommand dbc = _factory.CreateCommand(evaluatedConnection, evaluatedQuery, (ExpressionInfo expression) => _evaluatorService.Evaluate(expression), null, _resourceLocator, credentials, null);
+			DbCommand dbc = _factory.CreateCommand(evaluatedConnection, evaluatedQuery, (ExpressionInfo expression) => _evaluatorService.Evaluate(expression), null, _resourceLocator, ToCredentials(credentials), null);
 			dbc.Connection.Open();
 			try
 			{
@@ -175,7 +183,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				PageReportModel.ConnectionProperties evaluatedConnection = EvaluateConnectionProperties(connectionProperties);
 				PageReportModel.Query evaluatedQuery = EvaluateQuery(query);
-				dbCommand = _factory.CreateCommand(evaluatedConnection, evaluatedQuery, (ExpressionInfo expression) => _evaluatorService.Evaluate(expression), null, _resourceLocator, credentials, null);
+				dbCommand = _factory.CreateCommand(evaluatedConnection, evaluatedQuery, (ExpressionInfo expression) => _evaluatorService.Evaluate(expression), null, _resourceLocator, ToCredentials(credentials), null);
 				dbCommand.Connection.Open();
 				// The OLEDB check uses the unevaluated provider name; evaluation copies
 				// DataProvider unchanged, so both agree.
@@ -266,7 +274,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		public IEnumerable<DbParameter> GetStoredProcedureParameters(PageReportModel.ConnectionProperties connectionProperties, string procedureName, Tuple<string, string> credentials, int? timeout)
 		{
-			using (DbConnection dbConnection = _factory.CreateConnection(connectionProperties, (ExpressionInfo expression) => _evaluatorService.Evaluate(expression), _resourceLocator, credentials))
+			using (DbConnection dbConnection = _factory.CreateConnection(connectionProperties, (ExpressionInfo expression) => _evaluatorService.Evaluate(expression), ToCredentials(credentials), _resourceLocator, null))
 			{
 				dbConnection.Open();
 				using (DbCommand dbCommand = dbConnection.CreateCommand())
@@ -430,7 +438,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}, delegate
 			{
 				isValid = true;
-			}, _resourceLocator, withExceptionThrow: false);
+			}, _resourceLocator, deferred: false);
 			return (isValid, errorMessage);
 		}
 
@@ -501,7 +509,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			if (adapter != null)
 			{
-				List<DbCommandParameter> list = new List<DbCommandParameter>();
+				List<CommandParameter> list = new List<CommandParameter>();
 				using (System.Collections.Generic.IEnumerator<PageReportModel.QueryParameter> enumerator = parameters.GetEnumerator())
 				{
 					while (enumerator.MoveNext())
@@ -509,14 +517,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 						PageReportModel.QueryParameter queryParameter = enumerator.Current;
 						// Only the first parameter with a given name is kept; later duplicates are
 						// skipped. queryParameter is read for its Name before the null check.
-						if (!list.Any((DbCommandParameter existing) => existing.Name == queryParameter.Name) && queryParameter != null)
+						if (!list.Any((CommandParameter existing) => existing.Name == queryParameter.Name) && queryParameter != null)
 						{
 							object value = EvaluateQueryParamerterValue(queryParameter.Value, evaluatorService) ?? DBNull.Value;
-							list.Add(new DbCommandParameter(queryParameter.Name, value));
+							list.Add(new CommandParameter(queryParameter.Name, value));
 						}
 					}
 				}
-				adapter.SetParameters(list, command);
+				adapter.SetParameters(command, list);
 			}
 			else
 			{

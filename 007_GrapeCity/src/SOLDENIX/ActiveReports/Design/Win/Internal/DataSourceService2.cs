@@ -33,6 +33,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	using System.Runtime.CompilerServices;
 	using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 	using GrapeCity.BI.Data.DataProviders;
+	using IDataProvidersFactory = GrapeCity.ActiveReports.Core.Rendering.Data.IDataProvidersFactory;
+	using IDbCommandParametersAdapter = GrapeCity.ActiveReports.Core.Rendering.Data.IDbCommandParametersAdapter;
 
 	internal sealed class DataSourceService2 : AsyncDataProvider
 	{
@@ -85,7 +87,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// life of the service.
 			_schemaProvidersFactory = new Lazy<Func<string, Func<DbConnection, DataSchema>>>(() =>
 			{
-				return SchemaProvidersFactory.CreateSchemaProvidersFactory(ConfigurationManager.DataProviders).Memoize(false);
+				return SchemaProvidersFactory.CreateSchemaProvidersFactory(GrapeCity.ActiveReports.Rdl.Tools.CollectionExtensions.AddRange(new DataProviderInfoCollection(), ConfigurationManager.DataProviders)).Memoize(false);
 			});
 		}
 
@@ -473,8 +475,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			try
 			{
-				var cnn = Providers.CreateConnection(connection, EvaluateExpressionAsString, _serviceProvider.GetService<ResourceLocator>(),
-					credentials.AreEmpty ? null : new Tuple<string, string>(credentials.UserName, credentials.Password));
+				var cnn = Providers.CreateConnection(connection, EvaluateExpressionAsString,
+					credentials.AreEmpty ? GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials.Empty : new GrapeCity.ActiveReports.Rendering.DataProcessing.LoginPasswordCredentials(credentials.UserName, credentials.Password), _serviceProvider.GetService<ResourceLocator>(), null);
 				return cnn;
 			}
 			catch (ArgumentException)

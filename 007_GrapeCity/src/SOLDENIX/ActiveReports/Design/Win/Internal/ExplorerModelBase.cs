@@ -430,8 +430,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             };
         }
 
-        internal bool SlicersNodeVisible => VisibleNodes.HasFlag(ReportExplorerNodes.Slicers);
+        internal bool SlicersNodeVisible => VisibleNodes.HasFlag((ReportExplorerNodes)ReportExplorerNodesInternal.Slicers);
 
-        internal bool SlicersNodeEnabled => EnabledNodes.HasFlag(ReportExplorerEnabledNodes.Slicers);
+        internal bool SlicersNodeEnabled => EnabledNodes.HasFlag((ReportExplorerEnabledNodes)ReportExplorerEnabledNodesInternal.Slicers);
     }
 }

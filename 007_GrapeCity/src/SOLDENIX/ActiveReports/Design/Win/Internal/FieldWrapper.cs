@@ -76,8 +76,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 // The null local only identifies the Field.Name property for ReflectionUtils, and
                 // the value comes from Component.
-                GrapeCity.ActiveReports.Data.Field field = null;
-                return ReflectionUtils.GetPropertyValue<GrapeCity.ActiveReports.Data.Field, string>(Component, _ => field.Name);
+                GrapeCity.ActiveReports.Data.Field nameOf = null;
+                return ReflectionUtils.GetPropertyValue<GrapeCity.ActiveReports.Data.Field, string>(Component, _ => nameOf.Name);
             }
         }
         #endregion

@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 	/// <summary>
 	/// Fill colour, gradient style and gradient end colour editors under one section caption, each
 	/// indented one level.

@@ -518,7 +518,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     {
       get
       {
-        var explorer = _model as ReportExplorerTree;
+        var explorer = _model as ReportExplorer2;
         if (explorer != null && explorer.DesignerHost != null)
         {
           var selection = explorer.DesignerHost.GetService(typeof(ISelectionService)) as DesignSelectionService;

@@ -156,8 +156,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					// treated as a keyword.
 					var contextAttribute = new ContextAttribute(
 							name == attributeTopic
-							? ContextAttributeUsage.HtmlHelpTopic
-							: ContextAttributeUsage.HtmlHelpKeyword, 
+							? ContextAttributeUsage.UsageHelpTopic
+							: ContextAttributeUsage.UsageLookup, 
 							name,
 							value);
 

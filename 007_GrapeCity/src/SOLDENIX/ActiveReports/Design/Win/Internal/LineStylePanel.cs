@@ -7,6 +7,7 @@ using GrapeCity.ActiveReports.PageReportModel;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 	/// <summary>
 	/// Line colour and width editors under a section caption, indented one level.
 	/// </summary>

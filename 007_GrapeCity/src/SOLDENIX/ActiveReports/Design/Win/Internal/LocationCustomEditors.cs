@@ -237,19 +237,19 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 new BulletChartGeneralPanel(designer),
                 Resources.BulletChartSmartPanelGeneralPageTitle,
                 Resources.BulletChartSmartPanelGeneralTitle,
-                    Resources.General_16));
+                    Resources.DashboardGeneral_16));
 
             wizard.Steps.Add(new WizardStep(wizard,
                 new BulletChartDataPanel(designer),
                 Resources.BulletChartSmartPanelDataPageTitle,
                 Resources.BulletChartSmartPanelDataTitle,
-                    Resources.Data_16));
+                    GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.Data_16));
 
             wizard.Steps.Add(new WizardStep(wizard,
                 new AppearancePanel(designer),
                 Resources.BulletChartSmartPanelAppearancePageTitle,
                 Resources.BulletChartSmartPanelAppearanceTitle,
-                    Resources.Appearance_16));
+                    GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.Appearance_16));
 
             wizard.Steps.Add(new WizardStep(wizard,
                 new RangesPanel(designer),
@@ -279,7 +279,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 new DataOutputSmartPanel(designer),
                 Resources.BulletChartSmartPanelDataOutputPageTitle,
                 Resources.BulletChartSmartPanelDataOutputTitle,
-                    Resources.Data_Output_16));
+                    GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.Data_Output_16));
 
             return wizard;
         }

@@ -51,8 +51,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       var generalColumns = new Func<ColumnStyle[]>(() => new ColumnStyle[] { Ui.Column(LayoutConstants.MediumWidthInGroup), Ui.ColumnPercent(100), Ui.ColumnAuto() });
       var server = Ui.TableLayoutEditors(
           generalColumns.Invoke(),
-          new[] { Ui.Label(DataBindingWizardResources.ServerCaption), _serverTextBox = Ui.FocusedTextBox(), _serverParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
-          new[] { Ui.Label(DataBindingWizardResources.DataBaseCaption), _databaseTextBox = Ui.TextBox(), _databaseParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) }
+          new Control[] { Ui.Label(DataBindingWizardResources.ServerCaption), _serverTextBox = Ui.FocusedTextBox(), _serverParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
+          new Control[] { Ui.Label(DataBindingWizardResources.DataBaseCaption), _databaseTextBox = Ui.TextBox(), _databaseParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) }
       );
 
       // auth type radio buttons
@@ -65,9 +65,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
       var user = Ui.TableLayoutEditors(
           generalColumns.Invoke(),
-          new[] { Ui.Label(DataBindingWizardResources.TypeCaption), typeAuthRadioButtonsContainer },
-          new[] { Ui.Label(DataBindingWizardResources.UserIDCaption), _userTextBox = Ui.TextBox(), _userParamLink = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
-          new[] { Ui.Label(DataBindingWizardResources.PasswordCaption), _passwordTextBox = Ui.TextBox(), _passwordParamLink = Ui.Link(DataBindingWizardResources.SelectParameterCaption) }
+          new Control[] { Ui.Label(DataBindingWizardResources.TypeCaption), typeAuthRadioButtonsContainer },
+          new Control[] { Ui.Label(DataBindingWizardResources.UserIDCaption), _userTextBox = Ui.TextBox(), _userParamLink = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
+          new Control[] { Ui.Label(DataBindingWizardResources.PasswordCaption), _passwordTextBox = Ui.TextBox(), _passwordParamLink = Ui.Link(DataBindingWizardResources.SelectParameterCaption) }
       );
       _passwordTextBox.PasswordChar = '*';
 
@@ -93,7 +93,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       ClearBindings();
 
       AddBindings(
-        this._viewModel.Bind(this, m => m.IsWindowsAuth, (c, state) =>
+        this.Bind(this._viewModel, m => m.IsWindowsAuth, (c, state) =>
         {
           // Windows authentication takes no user or password, so both boxes are disabled while it
           // is selected.
@@ -117,7 +117,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
           _sqlRadioButton.Checked = !_windowsRadioButton.Checked;
         }),
 
-        this._viewModel.Bind(this, m => m.HidePassword, (c, state) =>
+        this.Bind(this._viewModel, m => m.HidePassword, (c, state) =>
         {
           // '\0' turns masking off and shows the password as plain text; '*' masks it again.
           this._passwordTextBox.PasswordChar = state ? '*' : '\0';

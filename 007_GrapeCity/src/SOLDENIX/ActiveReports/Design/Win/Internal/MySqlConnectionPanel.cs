@@ -53,15 +53,15 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
       var server = Ui.TableLayoutEditors(
               generalColumns.Invoke(),
-              new[] { Ui.Label(DataBindingWizardResources.HostCaption), _serverTextBox = Ui.FocusedTextBox(), _serverParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
-              new[] { Ui.Label(DataBindingWizardResources.DataBaseCaption), _databaseTextBox = Ui.TextBox(), _dataBaseParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
-              new[] { Ui.Label(DataBindingWizardResources.PortCaption), _portTextBox = Ui.TextBox(), _portParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) }
+              new Control[] { Ui.Label(DataBindingWizardResources.HostCaption), _serverTextBox = Ui.FocusedTextBox(), _serverParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
+              new Control[] { Ui.Label(DataBindingWizardResources.DataBaseCaption), _databaseTextBox = Ui.TextBox(), _dataBaseParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
+              new Control[] { Ui.Label(DataBindingWizardResources.PortCaption), _portTextBox = Ui.TextBox(), _portParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) }
       );
 
       var user = Ui.TableLayoutEditors(
           generalColumns.Invoke(),
-          new[] { Ui.Label(DataBindingWizardResources.UserIDCaption), _userTextBox = Ui.TextBox(), _userParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
-          new[] { Ui.Label(DataBindingWizardResources.PasswordCaption), _passwordTextBox = Ui.TextBox(), _passwordParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) }
+          new Control[] { Ui.Label(DataBindingWizardResources.UserIDCaption), _userTextBox = Ui.TextBox(), _userParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
+          new Control[] { Ui.Label(DataBindingWizardResources.PasswordCaption), _passwordTextBox = Ui.TextBox(), _passwordParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) }
       );
       _passwordTextBox.PasswordChar = '*';
 
@@ -90,7 +90,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         _passwordParamLinkLabel.Bind(this._viewModel.SelectParameterCommand, () => MySqlConnectionViewModel.MySqlProperties.Password),
         _portParamLinkLabel.Bind(this._viewModel.SelectParameterCommand, () => MySqlConnectionViewModel.MySqlProperties.Port),
 
-        this._viewModel.Bind(this, m => m.HidePassword, (c, state) =>
+        this.Bind(this._viewModel, m => m.HidePassword, (c, state) =>
         {
           // '\0' shows the password in plain text; '*' masks each character.
           this._passwordTextBox.PasswordChar = state ? '*' : '\0';

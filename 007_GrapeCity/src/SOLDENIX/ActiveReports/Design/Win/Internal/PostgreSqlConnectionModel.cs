@@ -99,25 +99,25 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		public string Server
 		{
 			get { return _server; }
-			set { SetBuildProperty(ref _server, value); }
+			set { SetBuildProperty(() => Server, ref _server, value); }
 		}
 
 		public string Port
 		{
 			get { return _port; }
-			set { SetBuildProperty(ref _port, value); }
+			set { SetBuildProperty(() => Port, ref _port, value); }
 		}
 
 		public string Database
 		{
 			get { return _database; }
-			set { SetBuildProperty(ref _database, value); }
+			set { SetBuildProperty(() => Database, ref _database, value); }
 		}
 
 		public string User
 		{
 			get { return _user; }
-			set { SetBuildProperty(ref _user, value); }
+			set { SetBuildProperty(() => User, ref _user, value); }
 		}
 
 
@@ -125,7 +125,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			get { return _password; }
 			// Any new password value re-masks the field.
-			set { SetBuildProperty(ref _password, value); HidePassword = true; }
+			set { SetBuildProperty(() => Password, ref _password, value); HidePassword = true; }
 		}
 
 		protected override string AdvancedOptionsTitle { get; } = GrapeCity.ActiveReports.Design.DataBindingWizard.DataBindingWizardResources.PostgreSQLConnectionTitle;

@@ -39,13 +39,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             // The watchers are created before binding and disposed in finally, so update scopes
             // close even if binding throws.
             var reportAndReportItemsWatcher = new ComponentUpdate(report);
-            var datasourcesWatcher = new ComponentUpdate(report, ReportExplorerTree.DataSourcesDescriptor);
-            var parametersWatcher = new ComponentUpdate(report, ReportExplorerTree.ReportParametersDescriptor);
-            var datasetsWatcher = new ComponentUpdate(report, ReportExplorerTree.DataSetsDescriptor);
+            var datasourcesWatcher = new ComponentUpdate(report, ReportExplorer2.DataSourcesDescriptor);
+            var parametersWatcher = new ComponentUpdate(report, ReportExplorer2.ReportParametersDescriptor);
+            var datasetsWatcher = new ComponentUpdate(report, ReportExplorer2.DataSetsDescriptor);
             try
             {
                 // This inner watcher is disposed before the outer ones.
-                using var allChangesWatcher = new ComponentUpdate(report, ReportExplorerTree.DataSourcesDescriptor);
+                using var allChangesWatcher = new ComponentUpdate(report, ReportExplorer2.DataSourcesDescriptor);
                 bind(report, settings);
             }
             finally
@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         private static DataSource CreateDataSource(Report report, DataSourceDefinition settings)
         {
-            var dataSource = new DataSource { Name = ReportExplorerTree.GetDefaultDataSourceName(report) };
+            var dataSource = new DataSource { Name = ReportExplorer2.GetDefaultDataSourceName(report) };
             dataSource.ConnectionProperties.ConnectString = (ExpressionInfo)(!string.IsNullOrEmpty(settings.ConnectionName) ? settings.ConnectionName : settings.ConnectionString);
             // A non-empty ConnectionName takes precedence and makes the connection string shared.
             dataSource.ConnectionProperties.ConnectStringType = string.IsNullOrEmpty(settings.ConnectionName) ? ConnectStringType.Normal : ConnectStringType.Shared;

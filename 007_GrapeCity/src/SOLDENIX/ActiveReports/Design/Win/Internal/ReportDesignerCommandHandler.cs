@@ -52,10 +52,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			new ContextMenuId(null, UIContexts.MatrixStaticRowGroupUIContext, UIContexts.MatrixStaticGroupContextMenu),
 			new ContextMenuId(null, UIContexts.MatrixCellUIContext, UIContexts.MatrixCellContextMenu),
 			new ContextMenuId(null, UIContexts.MatrixCornerUIContext, UIContexts.MatrixCellContextMenu),
-			new ContextMenuId(typeof(Chart), UIContexts.ChartUIContext, UIContexts.ChartContextMenu),
-			new ContextMenuId(typeof(Chart), UIContexts.ChartDataAdornerUIContext, UIContexts.ChartDataAdornerContextMenu),
-			new ContextMenuId(typeof(Chart), UIContexts.ChartSeriesAdornerUIContext, UIContexts.ChartSeriesAdornerContextMenu),
-			new ContextMenuId(typeof(Chart), UIContexts.ChartCategoriesAdornerUIContext, UIContexts.ChartCategoriesAdornerContextMenu),
+			new ContextMenuId(typeof(GrapeCity.ActiveReports.PageReportModel.Chart), UIContexts.ChartUIContext, UIContexts.ChartContextMenu),
+			new ContextMenuId(typeof(GrapeCity.ActiveReports.PageReportModel.Chart), UIContexts.ChartDataAdornerUIContext, UIContexts.ChartDataAdornerContextMenu),
+			new ContextMenuId(typeof(GrapeCity.ActiveReports.PageReportModel.Chart), UIContexts.ChartSeriesAdornerUIContext, UIContexts.ChartSeriesAdornerContextMenu),
+			new ContextMenuId(typeof(GrapeCity.ActiveReports.PageReportModel.Chart), UIContexts.ChartCategoriesAdornerUIContext, UIContexts.ChartCategoriesAdornerContextMenu),
 			new ContextMenuId(null, UIContexts.BandedListUIContext, UIContexts.BandedListContextMenu),
 			new ContextMenuId(null, UIContexts.BarcodeUIContext, UIContexts.BarcodeContextMenu),
 			new ContextMenuId(null, UIContexts.ChartUIContext, UIContexts.ChartContextMenu),
@@ -1818,7 +1818,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					switch (commandId.ID)
 					{
 						case 43:
-							((EditorSourceUndo)syntaxEditor.Source).Undo();
+							syntaxEditor.Source.Undo();
 							break;
 						case 29:
 							syntaxEditor.Source.Redo();

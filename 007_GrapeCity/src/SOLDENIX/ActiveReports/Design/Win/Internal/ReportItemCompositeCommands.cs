@@ -946,7 +946,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         /// <summary>
         /// Moves freshly pasted items as a group into free space. The offset comes from
-        /// PasteMovement, which takes the primary item's index, the space that is already occupied,
+        /// PasteLayout, which takes the primary item's index, the space that is already occupied,
         /// and a step of one grid spacing.
         /// </summary>
         public void PositionItems(ICollection<ReportItem> items, int primaryIndex, Glyph skipOver)
@@ -970,7 +970,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 containerSize = this.GetContainerSize(skipOver);
                 flag = false;
             }
-            SizeF sizeF = PasteMovement.Paste(cannotPositionOver, primaryIndex, containerSize, enumerable, new SizeF(defaultIncrement, defaultIncrement), 0.001f);
+            SizeF sizeF = PasteLayout.Paste(cannotPositionOver, primaryIndex, containerSize, enumerable, new SizeF(defaultIncrement, defaultIncrement), 0.001f);
             Length length = Length.FromTwips(sizeF.Width, reportComponentDesigner.ComponentWidth.OriginalUnit);
             Length length2 = Length.FromTwips(sizeF.Height, reportComponentDesigner.ComponentHeight.OriginalUnit);
             // The lower limit starts out as effectively unlimited. Only a banded list with a
@@ -982,10 +982,10 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 if (bandedListDesigner is not null)
                 {
                     ReportComponentDesigner reportComponentDesigner2 = reportComponentDesigner;
-                    Band activeBand = bandedListDesigner.GetActiveBand();
+                    var activeBand = bandedListDesigner.GetActiveBand();
                     length3 = activeBand.Height;
                     Length length4 = reportComponentDesigner2.ConversionService.DisplayYToDesignY(bandedListDesigner.GetBandVerticalOffset(activeBand), reportComponentDesigner.ComponentHeight.OriginalUnit);
-                    // The offset from PasteMovement includes the band's vertical position in
+                    // The offset from PasteLayout includes the band's vertical position in
                     // display space, so that position is taken away here to give a value relative
                     // to the band.
                     length2 -= length4;

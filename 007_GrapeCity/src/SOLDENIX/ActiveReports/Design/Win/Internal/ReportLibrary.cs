@@ -210,7 +210,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private static bool IsSupported(ReportItem item)
 		{
 			return item is CustomReportItem
-						|| item is Chart
+						|| item is GrapeCity.ActiveReports.PageReportModel.Chart
 						|| item is Container
 						|| item is Image
 						|| item is List
@@ -308,7 +308,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// An expression name cannot be resolved at design time, so every embedded image in the
 			// report is added instead; the recursive calls pass plain names, which never take this
 			// branch again.
-			if (ReportExtensions2.IsExpression(embeddedImageName))
+			if (DesignExtensions.IsExpression(embeddedImageName))
 			{
 				// All embedded images present in the report are added
 				// to make sure that everything used in the report is added.

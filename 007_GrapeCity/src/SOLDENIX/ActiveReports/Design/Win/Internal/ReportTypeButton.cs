@@ -173,7 +173,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       ClearBindings();
 
       bindings.AddRange(new IDisposable[] {
-        _viewModel.Bind(this, m => m.Selected, (c, state) =>
+        this.Bind(_viewModel, m => m.Selected, (c, state) =>
         {
           // A selected button takes focus so keyboard navigation starts from it; Refresh repaints
           // the frame immediately for both states.

@@ -42,13 +42,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				return;
 			}
-			var surface = ReportDesigner.GetActiveSectionSurface();
+			var surface = ReportDesignerHelper.GetActiveSectionSurface(ReportDesigner);
 			ARControl newControl = null;
 			if (surface != null)
 			{
 				// Grouping the insert in one transaction makes the control and all its
 				// dependencies a single undo step.
-				_designerHost.DoTransaction(
+				BehaviorsImpl.DoTransaction(_designerHost,
 					"Importing '" + sectionReportItem.Name + "' from library",
 					_ =>
 					{

@@ -636,7 +636,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                         // This is true only for a container edge whose type is among the requested
                         // snapLineTypes.
                         bool flag = (fpp.SnapLineType & SnapLineType.Container) == SnapLineType.Container && ((int)fpp.SnapLineType & (int)snapLineTypes) > 0;
-                        if ((fpp.SnapDirection & SnapDirection.Horizontal) != SnapDirection.None)
+                        if ((fpp.SnapDirection & SnapDirection.Horizontal) != 0)
                         {
                             float num = fpp.X - fpt.X;
                             // An edge already aligned with a requested container edge sets the
@@ -654,7 +654,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                                 empty.Width = Math.Min(empty.Width, Math.Abs(num));
                             }
                         }
-                        if ((fpp.SnapDirection & SnapDirection.Vertical) != SnapDirection.None)
+                        if ((fpp.SnapDirection & SnapDirection.Vertical) != 0)
                         {
                             float num2 = fpp.Y - fpt.Y;
                             if (Math.Abs(num2) < 0.001f)

@@ -132,7 +132,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				case MeasurementUnits.Point:
 					return new Length("1pt");
 				case MeasurementUnits.System:
-					return a.ConversionService.DefaultLengthUnit == DesignerLengthUnits.Inches ? new Length("0.01in") : new Length("0.01cm");
+					return a.ConversionService.DefaultLengthUnit == Length.Unit.Inches ? new Length("0.01in") : new Length("0.01cm");
 				default:
 					return Length.Empty;
 			}
@@ -590,7 +590,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// point instead of forming a rectangle.
 			if (b != null && b.Equals(typeof(GrapeCity.ActiveReports.PageReportModel.Line)))
 			{
-				decorationLayer.Add(new LineRubberBand(TrackingInfo.Point, TrackingInfo.LastLocation));
+				decorationLayer.Add(new RubberBandLine(TrackingInfo.Point, TrackingInfo.LastLocation));
 				return;
 			}
 
