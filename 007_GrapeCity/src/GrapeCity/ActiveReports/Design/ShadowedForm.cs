@@ -4,6 +4,7 @@ using System.Windows.Forms;
 using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
+using WindowHelper2 = GrapeCity.ActiveReports.Viewer.Win.WindowHelper;
 
 namespace GrapeCity.ActiveReports.Design
 {

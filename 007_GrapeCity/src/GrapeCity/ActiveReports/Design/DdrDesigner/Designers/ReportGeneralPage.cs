@@ -639,7 +639,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
                 // Index 0 is inches and anything else centimetres, matching the order the items
                 // are added in InitializeComponent.
-                SetShadowProperty("RulerUnits", (MeasurementUnits)(_comboRulerUnits.SelectedIndex == 0 ? MeasurementUnits.Imperial : MeasurementUnits.Metric));
+                SetShadowProperty("RulerUnits", (MeasurementUnits)(_comboRulerUnits.SelectedIndex == 0 ? MeasurementUnits.Inches : MeasurementUnits.Metric));
             }
 
             private void SetInitialValues()

@@ -925,7 +925,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
 				if (synchSize || synchLocation)
 				{
-					var eventType = (synchSize ? LayoutChangeType.ControlResize : LayoutChangeType.ControlLocation); // these two are actually not meaningfully decomposed by VSL
+					var eventType = (synchSize ? LayoutChangeType.ControlSize : LayoutChangeType.ControlMove); // these two are actually not meaningfully decomposed by VSL
 					// abort if (nothing changed or the stopper property gives "no")
 					if (!this.RaiseLayoutChanging(eventType,
 												  this.ComponentName,
@@ -1645,7 +1645,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					// Designer-declared properties bind to the designer instance and the rest bind
 					// to the report item.
 					if (ReportComponentDesigner.IsDesignerProperty(o, typeof(GrapeCity.ActiveReports.PageReportModel.ReportItem)))
-					items.Add(new DesignerActionPropertyItem(o, (o.ComponentType == typeof(ReportItemDesigner)) ? (object)designer : designer.ReportItem));
+					items.Add(new DesignerActionPropertyItem(o, (o.ComponentType == typeof(ReportItemDesigner)) ? (IComponent)designer : designer.ReportItem));
 				}
 
 				foreach (var designerActionItem in designer.GetGeneralActionList(this))

@@ -536,7 +536,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				// (100,50).
 				var newLocation = new Point(originalReportItemPosition.X - delta.X, originalReportItemPosition.Y - delta.Y);
 				DesignPoint point;
-				var designSurfaceConstraintsService = itemDesigner.ControlGlyph.Component.Site.GetService<DesignSurfaceConstraintsService>("Unable to retrieve IDesignSurfaceConstraintsService");
+				var designSurfaceConstraintsService = ReportDesignHelpers.GetService<DesignSurfaceConstraintsService>(itemDesigner.ControlGlyph.Component.Site, "Unable to retrieve IDesignSurfaceConstraintsService");
 				// When snapping to lines, the exact pixel position is converted while keeping each
 				// axis's original unit. Otherwise the position is snapped to the grid.
 				if (designSurfaceConstraintsService.IsSnappingToLine)
@@ -587,7 +587,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				if (pasteDesigner == null)
 					continue;
 				pasteDesigner.SynchronizeWithDesigner();
-				RaiseLayoutChanged(cut ? LayoutChangeType.ReParent : LayoutChangeType.ControlAdd);
+				RaiseLayoutChanged(cut ? LayoutChangeType.ControlMove : LayoutChangeType.ControlAdd);
 			}
 
 			GetMinimalBounds(out var minimalPoint, out var minimalSize);
@@ -785,7 +785,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 			var newWidth = designer.ComponentWidth < minimalWidth ? minimalWidth : designer.ComponentWidth;
 			// Sets the size through a shadow property. The grown size is also passed to the parent
 			// below.
-			designer.SetShadowProperty(nameof(designer.ComponentSize), size = new DesignSize(newWidth, newHeight));
+			designer.SetShadowProperty("ComponentSize", size = new DesignSize(newWidth, newHeight));
 			if (!(_reportComponentContainer is ReportItem ri))
 			{
 				return;

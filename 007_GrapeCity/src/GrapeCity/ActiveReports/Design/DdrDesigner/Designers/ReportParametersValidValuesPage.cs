@@ -688,7 +688,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 
                 public void SetDirectionVisibility()
                 {
-                    if (orderBy.Condition == FilterCondition.None)
+                    if (orderBy.Condition == PageReportModel.OrderByCondition.None)
                     {
                         this.m_typedValueDirection.Visible = false;
                     }

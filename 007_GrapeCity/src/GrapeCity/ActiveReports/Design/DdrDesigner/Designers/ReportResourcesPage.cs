@@ -25,7 +25,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
     {
         private EmbeddedImagesEditor _embeddedImagesEditor;
 
-        public ReportResourcesPage(ReportDesigner designer) : base(designer, asyncInit: false)
+        public ReportResourcesPage(ReportDesigner designer) : base(designer)
         {
             InitializeComponent();
         }
@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             #region Constructor
 
             public EmbeddedImagesEditor(ReportDesigner designer)
-                : base(designer, asyncInit: false)
+                : base(designer)
             {
                 InitializeComponent();
                 // This is set only after InitializeComponent, so AddItem or Delete called during

@@ -449,7 +449,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 							// When both dimensions change, the change is reported as a page width
 							// change. Width changes carry no section name because they apply to
 							// the whole page.
-							var layoutChangeType = widthChanged ? LayoutChangeType.PageWidth : LayoutChangeType.PageHeight;
+							var layoutChangeType = widthChanged ? LayoutChangeType.ReportSize : LayoutChangeType.SectionSize;
 							string name = widthChanged ? null : InternalName;
 							PageReportModel.Length old = widthChanged ? oldValue.Width : oldValue.Height;
 							PageReportModel.Length _new = widthChanged ? newValue.Width : newValue.Height;

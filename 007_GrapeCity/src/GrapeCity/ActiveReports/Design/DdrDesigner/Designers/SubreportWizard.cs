@@ -20,7 +20,6 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.ReportViewerWinForms.UI.Control
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
-	using DataSet = GrapeCity.ActiveReports.PageReportModel.DataSet;
 	internal class SubreportWizard
 	{
 
@@ -496,7 +495,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					if (report == null)
 						return col;
 
-					foreach (DataSet set in report.DataSets)
+					foreach (GrapeCity.ActiveReports.PageReportModel.DataSet set in report.DataSets)
 					{
 						foreach (Field field in set.Fields)
 						{
@@ -582,7 +581,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 					if (null != designParameters)
 					{
 						foreach (ParameterWrapper pw in designParameters)
-							p.Add(pw);
+							p.Add((Parameter)pw);
 					}
 					return p.ToArray();
 				}

@@ -114,14 +114,14 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 		{
 			if (!this.SupportsComposition)
 			{
-				return new global::GrapeCity.ActiveReports.Design.DdrDesigner.CompositionCapabilities(false, false);
+				return new global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.CompositionCapabilities(false, false);
 			}
 			// A placeholder may not be dropped into another placeholder. The one-argument result
 			// is used here, while the two-argument form rejects everything when composition is
 			// off.
 			if (global::GrapeCity.ActiveReports.Design.Win.Internal.DesignerUtilities.DataContainsContentPlaceHolder(base.GetDesignerHost(), data))
 			{
-				return new global::GrapeCity.ActiveReports.Design.DdrDesigner.CompositionCapabilities(false);
+				return new global::GrapeCity.ActiveReports.Design.DdrDesigner.Designers.CompositionCapabilities(false);
 			}
 			return base.CanAccept(data);
 		}

@@ -108,7 +108,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
 			{
                 string connString;
 
-                PageReportModel.DataSource ds = GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorerTree.LoadSharedDataSource( sp, source.DataSourceReference, out connString );
+                PageReportModel.DataSource ds = GrapeCity.ActiveReports.Design.Win.Internal.ReportExplorer2.LoadSharedDataSource( sp, source.DataSourceReference, out connString );
 
 				if (ds == null)
 				{

@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools
             var c = context.Instance as OverlayDesigner;
             // This checks Parent.Type against ChartType, unlike the field converter, which checks
             // PlotChartType.
-            if (c.Parent.Type == ChartType.Candlestick || c.Parent.Type == ChartType.HighLowOpenClose)
+            if (c.Parent.Type == PageReportModel.ChartType.Candlestick || c.Parent.Type == PageReportModel.ChartType.HighLowOpenClose)
             {
                 return new StandardValuesCollection(finTypes);
             }

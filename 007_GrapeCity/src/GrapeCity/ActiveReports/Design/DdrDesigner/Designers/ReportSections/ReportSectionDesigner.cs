@@ -86,19 +86,19 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportSections
         #region Section Properties
 
         /// <summary>
-        ///     Expose Top property of ReportSection to PropertyGrid
+        ///     A report section has no top of its own (this model holds only its width): zero
         /// </summary>
         public override Length ComponentTop
         {
-            get { return Component.Top; }
+            get { return default(Length); }
         }
 
         /// <summary>
-        ///     Expose Left property of ReportSection to PropertyGrid
+        ///     A report section has no left of its own: zero
         /// </summary>
         public override Length ComponentLeft
         {
-            get { return Component.Left; }
+            get { return default(Length); }
         }
 
         /// <summary>
@@ -110,11 +110,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ReportSections
         }
 
         /// <summary>
-        ///     Expose Height property of ReportSection to PropertyGrid
+        ///     A report section has no height of its own: zero
         /// </summary>
         public override Length ComponentHeight
         {
-            get { return Component.Height; }
+            get { return default(Length); }
         }
 
         [ShadowPropertyAttribute("PropertySize", "PropertySizeDescription")]

@@ -53,11 +53,11 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 			// position is None.
 			if (row.TableSection == TableSection.Header)
 				return new ImageWithText(ImageHelper2.MakeTransparentCopy(CommonResources.groupHeader),
-					row.GroupNumber < 9 ? ImageWithText.CombineTextPosition.Top : ImageWithText.CombineTextPosition.None,
+					row.GroupNumber < 9 ? ImageWithText.CombineTextPosition.RightTop : ImageWithText.CombineTextPosition.NoText,
 					groupNumber);
 
 			return new ImageWithText(ImageHelper2.MakeTransparentCopy(CommonResources.groupFooter),
-				row.GroupNumber < 9 ? ImageWithText.CombineTextPosition.Bottom : ImageWithText.CombineTextPosition.None,
+				row.GroupNumber < 9 ? ImageWithText.CombineTextPosition.RightBottom : ImageWithText.CombineTextPosition.NoText,
 				groupNumber);
 		}
 
@@ -134,7 +134,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 		private void InitRowsAndCells(
 			IList<GrapeCity.ActiveReports.PageReportModel.TableRow> rows,
 			TableSection section,
-			Grouping group, int parentGroupLevel)
+			Grouping group = null, int parentGroupLevel = 0)
 		{
 			if (rows == null)
 				return;

@@ -65,12 +65,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 				return rows.Select(a => designer.tableRows[a].Row).ToList().AsReadOnly();
 			}
 
-			private ReadOnlyCollection<TableColumn> GetSelectedColumns()
+			private ReadOnlyCollection<PageReportModel.TableColumn> GetSelectedColumns()
 			{
 				var columns = ((IGridDesigner) designer).GetSelection().Columns;
 				if ((columns == null || columns.Length == 0) || (columns.Length > designer.ReportItem.TableColumns.Count))
 				{
-					return (new TableColumn[] { }).ToList().AsReadOnly();
+					return (new PageReportModel.TableColumn[] { }).ToList().AsReadOnly();
 				}
 
 				return columns.Select(a => designer.ReportItem.TableColumns[a]).ToList().AsReadOnly();
@@ -610,7 +610,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
 				var div = selection.Cells.GroupBy(cc =>
 				{
 					var row = designer.tableRows[cc.FirstRow];
-					return new SectionGroupKey<TableSection, int>(row.TableSection, row.GroupNumber);
+					return (row.TableSection, row.GroupNumber);
 				});
 
 				var inserted = new List<ReportItem>();

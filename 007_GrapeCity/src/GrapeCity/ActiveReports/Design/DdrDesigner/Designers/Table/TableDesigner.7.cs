@@ -59,7 +59,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
                 {
                     cell = ce,
                     rowGroup = designer.tableRows[ce.FirstRow]
-                }).GroupBy(ce => new SectionGroupKey<TableSection, int>(ce.rowGroup.TableSection, ce.rowGroup.GroupNumber), ce => ce.cell).All(ch =>
+                }).GroupBy(ce => (ce.rowGroup.TableSection, ce.rowGroup.GroupNumber), ce => ce.cell).All(ch =>
                 {
                     List<CellRange2> list = ch.ToList();
                     CellRange selectionToAdd = new CellRange(list);

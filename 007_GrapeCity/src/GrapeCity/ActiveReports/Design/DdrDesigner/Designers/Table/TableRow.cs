@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.PageReportModel;
-using DesignerAction = GrapeCity.ActiveReports.Design.Win.Internal.ReportItemActionList;
 using RowDataConverter = GrapeCity.ActiveReports.Design.DdrDesigner.Tools.ActionRootConverter;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Tools;
 using System.Drawing.Design;
@@ -159,7 +158,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
                     // when the component size is updated.
                     GridController.AdjustGridSizeForRows(_designer);
                     _designer.SetShadowProperty(
-                        nameof(_designer.ComponentSize),
+                        "ComponentSize",
                         new DesignSize(_designer.ComponentWidth, designer.GridUI.OriginalHeight));
                 }
                 finally
@@ -317,7 +316,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table
             GroupNumber = groupNumber;
             // The action list and the state fields are set before the base Initialize, which
             // relies on them.
-            this.ActionLists.Add(new DesignerAction(this));
+            this.ActionLists.Add(new ReportItemActionList(this));
             Initialize();
         }
 

@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                             // Inside a grid the designer size follows the view model; otherwise
                             // the new size is set through the shadow property.
                             tablixDesigner.SyncSizesWithViewModel();
-                            tablixDesigner.ViewModel.Update(false, false);
+                            tablixDesigner.ViewModel.Update(false);
                         }
                         else {
                             tablixDesigner.SetShadowProperty("ComponentSize", size);

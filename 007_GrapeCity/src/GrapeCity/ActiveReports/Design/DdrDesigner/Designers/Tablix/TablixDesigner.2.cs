@@ -151,7 +151,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
       // is created, because the view model reaches the internal designer through this designer.
       InitializeProperties();
       ViewModel = new TxViewModel(this);
-      ViewModel.Update(false, true);
+      ViewModel.Update(false);
       ActionLists.Add(new TablixActionList(this));
     }
 
@@ -210,7 +210,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
       // Cell items are positioned at the cell origin and share this tablix's layer and parent.
       aReportItem.Top = aReportItem.Left = DesignerCultureService.ZeroLength;
       aReportItem.LayerName = LayerName;
-      aReportItem.Parent = (ReportComponent) ReportItem;
+      aReportItem.Parent = (IReportComponentContainer) ReportItem;
     }
 
     /// <summary>
@@ -283,7 +283,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
       InternalDesigner.Body.BodyRows.Add(txBodyRowDesigner);
       // The view model is rebuilt from the new structure before bounds are fixed, so
       // FixDesignerBounds sees the cells created above.
-      ViewModel.Update(false, false);
+      ViewModel.Update(false);
       FixDesignerBounds();
       DesignSize componentSize = ComponentSize;
       // InitSize is raised only around the initial control resize and view-model resize, letting
@@ -423,7 +423,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
     public override void SynchronizeWithComponent()
     {
       base.SynchronizeWithComponent();
-      ViewModel.Update(false, false);
+      ViewModel.Update(false);
       // Bounds must be refixed after every view-model rebuild, because cells may have moved or
       // resized.
       FixDesignerBounds();
@@ -679,7 +679,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
       if (txCell == null)
         return;
       AssignReportItemToCell(aNewInstance, txCell);
-      ViewModel.Update(false, false);
+      ViewModel.Update(false);
       // When the replacement keeps the old name, a change notification is raised on the tablix so
       // listeners see the swap.
       if (!(oldInstance.Name == aNewInstance.Name) || !(Host.GetService(typeof (IComponentChangeService)) is IComponentChangeService changeService))
@@ -745,7 +745,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
         // The new item must be sited before the host can provide its designer.
         ReportDesignHelpers.SiteReportComponent(Host, aNewInstance);
         aCell.Contents.ReportItem = aNewInstance;
-        aNewInstance.Parent = (ReportComponent) ReportItem;
+        aNewInstance.Parent = (IReportComponentContainer) ReportItem;
         ReportItemDesigner designer = Host.GetDesigner((IComponent) aNewInstance) as ReportItemDesigner;
         // With no designer for the new item, the old item is put back in the cell and the new one
         // is destroyed.
@@ -1507,7 +1507,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
         using (new ComponentUpdate(designer.Component))
           flag = SerializeSelected(true);
         if (flag)
-          designer.ViewModel.Update(false, false);
+          designer.ViewModel.Update(false);
         return CommandStatus.NoError;
       }
 
@@ -1537,7 +1537,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
         }
         if (cell != null)
         {
-          designer.ViewModel.Update(false, false);
+          designer.ViewModel.Update(false);
           // After a paste, the new item becomes the only selection.
           designer.SelectionService.SetSelectedComponents((ICollection) new GrapeCity.ActiveReports.PageReportModel.ReportItem[1]
           {
@@ -1583,7 +1583,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
             })).Where<TxCell>((Func<TxCell, bool>) (found => found != null)))
               designer.AssignReportItemToCell(designer.DefaultReportItem(), cell);
           }
-          designer.ViewModel.Update(false, false);
+          designer.ViewModel.Update(false);
         }
         return CommandStatus.NoError;
       }

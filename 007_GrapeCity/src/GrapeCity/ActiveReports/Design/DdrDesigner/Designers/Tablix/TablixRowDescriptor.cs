@@ -37,7 +37,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 				{
 					return null;
 				}
-				return this._viewModel.Designer.Component;
+				return (ReportItem)this._viewModel.Designer.Component;
 			}
 		}
 
@@ -153,7 +153,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 					if (designer.IsParentGrid)
 					{
 						designer.SyncSizesWithViewModel();
-						designer.ViewModel.Update(false, false);
+						designer.ViewModel.Update(false);
 					}
 					else
 					{

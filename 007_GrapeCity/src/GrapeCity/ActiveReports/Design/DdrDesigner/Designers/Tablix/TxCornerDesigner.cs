@@ -15,8 +15,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 			if (corner == null)
 				throw new ArgumentException(nameof(corner));
 			Component = corner;
-			// Component was already checked for null above, so the empty array is never used.
-			var components = Component != null ? Component.TablixCornerRows : new TablixCornerRow[0];
+			var components = Component.TablixCornerRows;
 			CornerRows = new TxCornerRowCollection(components,
 				new ItemSite(() => Site, corner, nameof(CornerRows)));
 			AddProperty(this, x => x.CornerRows, BrowsableAttribute.No);

@@ -149,7 +149,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 					if (c is CompositeReportItemDesignerBase)
 					{
 						var cp = c as CompositeReportItemDesignerBase;
-						foreach (var d in cp.ContainerGlyphs)
+						foreach (Glyph d in cp.ContainerGlyphs)
 						{
 							BehaviorService.SendGlyphToBack(d, c.ControlGlyph);
 						}

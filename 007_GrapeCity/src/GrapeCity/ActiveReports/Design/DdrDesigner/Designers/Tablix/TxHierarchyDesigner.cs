@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
 			// The site is read lazily through the lambda, so members see the site assigned after
 			// this constructor runs.
 			Members = new TxMemberCollection(a.TablixMembers, new ItemSite(() => Site, a, "Members"), b);
-			AddProperty(this, x => x.Members, BrowsableAttribute.No);
+			AddProperty(this, x => x.Members, System.ComponentModel.BrowsableAttribute.No);
 		}
 		#endregion
 	}

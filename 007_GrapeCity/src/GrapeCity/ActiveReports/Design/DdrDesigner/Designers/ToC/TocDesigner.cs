@@ -548,12 +548,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.ToC
                     // Without an expression evaluator no style can be resolved, so nothing is
                     // drawn; the finally block still restores the graphics state.
                     if (evaluator == null) return;
-                    GrapeCity.ActiveReports.Design.Win.Internal.GraphicsUnitConverter.TwipsUnit(graphics);
+                    GrapeCity.ActiveReports.Design.Win.Internal.GraphicsDrawingExtensions.TwipsUnit(graphics);
 
                     var configurationManager = GlobalServices.Instance.EnsureConfigurationManager();
                     var canvas = GrapeCity.ActiveReports.Drawing.Gdi.GraphicsCanvasFactory.Create(graphics, _designer.FontsFactory, new GrapeCity.ActiveReports.Drawing.Gdi.GraphicsCanvasFactory.CanvasSettings
                     {
-                        LineBreaking = configurationManager.GetLineBreaking()
+                        LineBreaking = GrapeCity.ActiveReports.Configuration.SettingsExtensions.GetLineBreaking(configurationManager)
                     });
 
                     FillRectangle(canvas, evaluator, _designer.Toc.Style, _designer.StyleSheetService, bounds);

@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Tools.TypeConverters
 
         private static PaperSize FindPaperSize(Length width, Length height)
         {
-            return PaperSizes.FirstOrDefault(a => PaperSizeComparer.CompareSizes(string.Empty, new DesignPaperSize(a.Name, a.Width, a.Height),
+            return PaperSizes.FirstOrDefault(a => PaperSizeComparer.CompareSizes(string.Empty, new DesignPaperSize(a.Name, a.Width, a.Height, GrapeCity.ActiveReports.Printing.PaperKind.Custom),
                                                                                  width,
                                                                                  height));
         }

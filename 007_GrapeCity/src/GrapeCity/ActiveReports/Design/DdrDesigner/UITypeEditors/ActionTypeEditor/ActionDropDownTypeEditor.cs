@@ -109,7 +109,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.UITypeEditors.ActionTypeEdi
 
 			// The package theme is applied only when the host grid is the system property grid;
 			// otherwise the list box gets a null theme manager.
-			var themeManager = _winFormsEditorService.IsSystemPropertyGridView() ?
+			var themeManager = DesignerServiceHelper.IsSystemPropertyGridView(_winFormsEditorService) ?
 				((IPackageService)provider.GetService(typeof(IPackageService)))?.ThemeManager : null;
 
 			var listBox = new ListBoxEx(provider, themeManager) {BorderStyle = BorderStyle.None, DrawMode = DrawMode.Normal};

@@ -13,6 +13,25 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel
         private DesignTableGroup _activeTableGroup;
         private readonly TableGroupsPageBase _owner;
 
+        /// <summary>
+        /// The detail grouping page edits the details' grouping filters from the start; a groups
+        /// page follows the owner's selected group.
+        /// </summary>
+        public TableGroupsFiltersPage(TableDesigner designer, TableGroupsPageBase owner)
+            : base(designer.Component.Site, new FiltersPropertyProvider()
+            {
+                Owner = designer.ReportItem,
+                Filters = owner.IsDetailGrouping && designer.ReportItem.Details?.Grouping != null
+                    ? designer.ReportItem.Details.Grouping.Filters
+                    : new GrapeCity.ActiveReports.Design.DdrDesigner.Tools.GroupingWrapper().Filters,
+                PropertyDescriptor = System.ComponentModel.TypeDescriptor.GetProperties(designer.ReportItem.GetType())[@"Filters"]
+            })
+        {
+            _owner = owner;
+            _owner.SelectedTableGroupChanged += OnSelectedTableGroupChanged;
+            OnSelectedTableGroupChanged(this, System.EventArgs.Empty);
+        }
+
         private void OnSelectedTableGroupChanged(object sender, System.EventArgs e)
         {
             // The detail grouping is ignored here, so the provider keeps whatever was set before.

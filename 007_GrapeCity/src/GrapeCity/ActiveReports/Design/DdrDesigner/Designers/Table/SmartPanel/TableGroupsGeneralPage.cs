@@ -82,12 +82,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel
             _currentName = newValue;
             // The default message has no kind and no text, so it replaces any earlier error for
             // this editor.
-            UserMessage userMessage = new UserMessage(MessageKind.None, string.Empty, sender);
+            UserMessage userMessage = new UserMessage(MessageKind.None, string.Empty, groupingNameEditor);
             if (groupingNameEditor.Enabled)
             {
                 if (!_owner.IsUniqueName(_currentName))
                 {
-                    userMessage = new UserMessage(MessageKind.Error, GrapeCity.ActiveReports.Design.Resources.CommonSmartPanel.InvalidTableGroupName, sender);
+                    userMessage = new UserMessage(MessageKind.Error, GrapeCity.ActiveReports.Design.Resources.CommonSmartPanel.InvalidTableGroupName, groupingNameEditor);
                 }
             }
 

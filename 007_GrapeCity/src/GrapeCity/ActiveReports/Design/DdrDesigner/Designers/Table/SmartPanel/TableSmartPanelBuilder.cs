@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel
 		public static WizardGroup BuildDetailGroupChildSmartPanel(TableDesigner d, TableGroupsPageBase page)
 		{
 			var wizardGroup = new WizardGroup(null, null, d.ReportItem.Site);
-			wizardGroup.Steps.Add(new WizardStep(wizardGroup, new TableGroupsGeneralPage(d, page, isChild: true),
+			wizardGroup.Steps.Add(new WizardStep(wizardGroup, new TableGroupsGeneralPage(d, page, isDetailGrouping: true),
 				TableSmartPanel.TableSmartPanelDetailGroupingGeneralPageTitle, TableSmartPanel.Detail_Grouping_16));
 			wizardGroup.Steps.Add(new WizardStep(wizardGroup, new TableGroupsFiltersPage(d, page),
 				TableSmartPanel.TableSmartPanelDetailGroupingFiltersPageTitle, CommonSmartPanel.Filters_16));
@@ -102,7 +102,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Table.SmartPanel
 		public static WizardGroup BuildTableGroupsChildSmartPanel(TableDesigner d, TableGroupsPageBase page)
 		{
 			var wizardGroup = new WizardGroup(null, null, d.ReportItem.Site);
-			wizardGroup.Steps.Add(new WizardStep(wizardGroup, new TableGroupsGeneralPage(d, page, isChild: false),
+			wizardGroup.Steps.Add(new WizardStep(wizardGroup, new TableGroupsGeneralPage(d, page, isDetailGrouping: false),
 				TableSmartPanel.TableSmartPanelGroupsGeneralPageTitle, TableSmartPanel.TableSmartPanelGroupsGeneralPageTitle, TableSmartPanel.Groups_16));
 			wizardGroup.Steps.Add(new WizardStep(wizardGroup, new TableGroupsFiltersPage(d, page),
 				TableSmartPanel.TableSmartPanelGroupsFiltersPageTitle, CommonSmartPanel.Filters_16));

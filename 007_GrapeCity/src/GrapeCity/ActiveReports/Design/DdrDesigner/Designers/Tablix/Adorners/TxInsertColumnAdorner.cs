@@ -118,8 +118,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Adorners
                 // with an insert-left, and any other position inserts right of that column.
                 int position = _adorner.Position == -1 ? 0 : _adorner.Position;
                 TablixAddOperation addType = _adorner.Position == -1
-                    ? TablixAddOperation.InsertColumnLeft
-                    : TablixAddOperation.InsertColumnRight;
+                    ? TablixAddOperation.Before
+                    : TablixAddOperation.After;
 
                 // Columns[position] must exist, so Position has to be -1 or a valid column index
                 // when the marker is clicked.

@@ -117,8 +117,8 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Adorners
                 // insert-above, and any other position inserts below that row.
                 int position = _adorner.Position == -1 ? 0 : _adorner.Position;
                 TablixAddOperation addType = _adorner.Position == -1
-                    ? TablixAddOperation.InsertRowAbove
-                    : TablixAddOperation.InsertRowBelow;
+                    ? TablixAddOperation.Before
+                    : TablixAddOperation.After;
 
                 // Rows[position] must exist, so Position has to be -1 or a valid row index when
                 // the marker is clicked.

@@ -825,7 +825,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
 			var td = a.InternalDesigner;
 			// The view model is refreshed before reading sizes so the header and body designers
 			// match the model.
-			a.ViewModel.Update(false, false);
+			a.ViewModel.Update(false);
 			// Ratios are new size over old, per axis. Example: 4in to 5in gives 1.25, and every
 			// header and column width is multiplied by it.
 			float num2 = c.Width.ToTwips() / b.Width.ToTwips();
@@ -1243,7 +1243,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
             catch (ActionNotConfirmedException)
             {
                 DestroyComponents(designer, destroyed);
-                designer.ViewModel.Update(false, false);
+                designer.ViewModel.Update(false);
                 throw;
 			}
 
@@ -1825,7 +1825,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
 				destroyed.AddRange(RemoveColumn(a, index, deduct => width -= deduct));
 			}
 			designer.DestroyComponents(destroyed);
-			a.ViewModel.Update(false, false);
+			a.ViewModel.Update(false);
 			designer.SetWidth(width);
 			if (a.ViewModel.IsParentGrid)
 			{
@@ -1857,7 +1857,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix.Operations
                 destroyed.AddRange(RemoveRow(a, current, deduct => height -= deduct));
             }
             designer.DestroyComponents(destroyed);
-            a.ViewModel.Update(false, false);
+            a.ViewModel.Update(false);
             designer.SetHeight(height);
             if (a.ViewModel.IsParentGrid)
             {
