@@ -6,6 +6,7 @@ using GrapeCity.ActiveReports.Design.Resources.Ddr;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Resources = GrapeCity.ActiveReports.Design.Resources.Ddr.Resources;
 	internal static class BorderDefaults
 	{
 		/// <summary>

@@ -1462,7 +1462,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					// edited in the property grid. It must be removed through DestroyDescriptor,
 					// or it stays in the host container.
 					this._partDescriptor = host.CreateComponent(this._descriptorType, this._name) as ChartPartDescriptor;
-					this._partDescriptor.Initialize(this._chartUI.designer, this._partType, numberGliph);
+					this._partDescriptor.Initialize(this._chartUI.designer, (ChartAdornerController.ChartParts)this._partType, numberGliph);
 				}
 			}
 

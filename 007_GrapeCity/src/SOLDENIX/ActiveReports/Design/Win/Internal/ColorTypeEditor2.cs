@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             var currentColor = Color.Empty;
             // Only constant text expressions are evaluated to preselect the current color. Other
             // expressions leave Color.Empty.
-            if (expInfo != null && expInfo.IsConstant && expInfo.ResultType == ExpressionType.Text)
+            if (expInfo != null && expInfo.IsConstant && expInfo.ResultType == ExpressionResultType.Text)
             {
                 // it is possible this editor does not have access to an IExpressionEvaluatorService
                 var expressionEvaluator = StyleConverterExtensions.GetService<IExpressionEvaluatorService>(context);

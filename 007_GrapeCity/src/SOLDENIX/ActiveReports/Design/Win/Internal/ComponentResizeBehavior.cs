@@ -18,7 +18,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if (!TrackingInfo.TrackSize || glyph == null || glyph.Component == null || glyph.Component.Site == null ||
 				!((compositeDesigner = glyph.ComponentDesigner as CompositeReportItemDesignerBase) != null)) return false;
 
-			ReportItemDesigner designer = glyph.ComponentDesigner;
+			ReportItemDesigner designer = compositeDesigner;
 			ClearDecorationLayer(glyph.Component);
 			Rectangle oldBounds = designer.Bounds;
 			Size snappedChange = new Size(TrackingInfo.GetHorizontalSizeChange(delta), TrackingInfo.GetVerticalSizeChange(delta));

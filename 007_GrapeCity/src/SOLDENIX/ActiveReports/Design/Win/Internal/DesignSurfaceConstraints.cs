@@ -259,7 +259,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 var resizingEdge = glyph.GetHitTestPoints(mouseLocation);
                 // A hit on nothing or on the border still counts as a move when the glyph shows
                 // the SizeAll cursor.
-                if (resizingEdge == HitTestPoints.None || resizingEdge == HitTestPoints.HitBorder)
+                if (resizingEdge == HitTestPoints.HitNull || resizingEdge == HitTestPoints.HitBorder)
                 {
                     var cursor = glyph.GetHitTest(mouseLocation);
                     if (cursor == Cursors.SizeAll)

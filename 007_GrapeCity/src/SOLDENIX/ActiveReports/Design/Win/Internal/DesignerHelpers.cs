@@ -9,6 +9,7 @@ using System.Linq;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
     static class DesignerHelpers
     {
         #region General

@@ -65,7 +65,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 			}
 			_drawGrid = GlobalUserSettings.GetBool(SettingKeys.DrawGrid, true);
-			_gridMode = (GridMode)GlobalUserSettings.GetInt32(SettingKeys.GridMode, (int)GridMode.LinesWithSnap);
+			_gridMode = (GridMode)GlobalUserSettings.GetInt32(SettingKeys.GridMode, (int)GridMode.Lines);
 			_gridStepX = GlobalUserSettings.GetInt32(SettingKeys.GridX, 16);
 			_gridStepY = GlobalUserSettings.GetInt32(SettingKeys.GridY, 16);
 			_layoutMode = GlobalUserSettings.GetInt32(SettingKeys.LayoutMode, (int)LayoutMode.SnapLines);

@@ -333,13 +333,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             this._field = field;
         }
 
-        public static FieldPropertyDescriptor Create(string name, CustomPropertyGroup field, Attribute[] attributes)
+        public static FieldPropertyDescriptor Create(string name, CustomPropertyGroup field, params Attribute[] attributes)
         {
             if (field == null)
             {
                 throw new ArgumentNullException("field");
             }
-            // Attributes cannot be null here, because ToList would throw.
+            // Attributes may be left out (an empty array); a null array would throw in ToList.
             List<Attribute> allAttributes = attributes.ToList();
             if (field.DefaultValue != null)
             {
@@ -597,7 +597,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             this._customPropertyName = customPropertyName;
         }
 
-        public static CustomPropertyDescriptor Create(string name, string customPropertyName, Type propertyType, Attribute[] attributes)
+        public static CustomPropertyDescriptor Create(string name, string customPropertyName, Type propertyType, params Attribute[] attributes)
         {
             return new CustomPropertyDescriptor(name, attributes, customPropertyName, propertyType);
         }

@@ -13,6 +13,7 @@ using GrapeCity.Enterprise.Data.Expressions;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+	using Resources = GrapeCity.ActiveReports.Design.Resources.Dashboard.Resources;
 	/// <summary>
 	/// Grid wrapper for a data set Parameter; Context is the report component that
 	/// ExpressionActionEditor needs to open the expression dialog.

@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				Padding = Padding.Empty,
 				ColumnStyles = 
 				{
-					_ui.ColumnPercent(100f)
+					_ui.ColumnPercent(100)
 				},
 				RowStyles = 
 				{
@@ -140,7 +140,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					_ui.ColumnAuto(),
 					_ui.ColumnAuto(),
-					_ui.ColumnPercent(100f),
+					_ui.ColumnPercent(100),
 					_ui.Column(_backButton.Width),
 					_ui.ColumnGap(),
 					_ui.ColumnAuto(),
@@ -161,7 +161,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			DockPadding.All = 0;
 			FormBorderStyle = FormBorderStyle.FixedDialog;
 			ShowInTaskbar = false;
-			Size clientSize = LayoutConstants.DefaultClientSize;
+			System.Drawing.Size clientSize = LayoutConstants.DefaultClientSize;
 			clientSize.Height = LayoutConstants.DefaultClientSize.Height + 60;
 			ClientSize = clientSize;
 			base.MinimumSize = base.Size;

@@ -635,7 +635,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					{
 						throw new ArgumentException("TextDecoration");
 					}
-					return textDecorationComponentProperty.GetComputedValue(item);
+					return textDecorationComponentProperty.GetComputedValue((IComponent)item);
 				};
 
 				foreach (var reportItem in selection)

@@ -51,7 +51,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		private void InitializeComponent()
 		{
 			AutoSize = false;
-			BorderStyle = BorderStyle.FixedSingle;
+			BorderStyle = System.Windows.Forms.BorderStyle.FixedSingle;
 			Multiline = true;
 		}
 
