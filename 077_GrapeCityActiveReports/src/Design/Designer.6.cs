@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Design
                 var ws = new ReportItemWizardHelper2(_designer);
                 // Item creation is deferred to the root designer through the callback, so the
                 // helper decides whether and when an item is actually created.
-                var wizardEventArgs = new ItemCreationRequest(wizardArgs.Location, wizardArgs.Size, info => _rootDesigner.CreateReportItem(wizardArgs.Location, wizardArgs.Size, info), wizardArgs.IsDndApiCall, wizardArgs.SelectedDataSetName)
+                var wizardEventArgs = new ItemCreationRequest(wizardArgs.Location, wizardArgs.Size, info => DesignerUtilities.CreateReportItem(_designer.DesignerHost, info), wizardArgs.IsDndApiCall, wizardArgs.SelectedDataSetName)
                 {
                     ItemName = wizardArgs.ItemName
                 };
@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Design
                             {
                                 DefaultExt = Resources.CommonResources.PageReportDefaultExt,
                                 FileName = string.Empty,
-                                Filter = _rootDesigner != null && DesignerHelpers.IsFplReport(_rootDesigner.PageReport)
+                                Filter = _rootDesigner != null && DesignerUtilities.IsFplReport(_rootDesigner.PageReport)
                                     ? Resources.CommonResources.PageReportLoadFilter
                                     : Resources.CommonResources.RdlReportLoadFilter
                             };
@@ -92,7 +92,7 @@ namespace GrapeCity.ActiveReports.Design
                             // state.
                             Loader.Flush();
                             var isMasterReport = _masterContentService != null && _masterContentService.IsMaster;
-                            var isFplReport = _rootDesigner != null && DesignerHelpers.IsFplReport(_rootDesigner.PageReport);
+                            var isFplReport = _rootDesigner != null && DesignerUtilities.IsFplReport(_rootDesigner.PageReport);
 
                             var dlg = new SaveFileDialog
                             {
@@ -178,7 +178,7 @@ namespace GrapeCity.ActiveReports.Design
                         // System.Drawing.Color argument is converted first; other argument types
                         // pass through unchanged.
                         if (b is Color clr)
-                            b = DesignerHelpers.ToDdrColor(clr);
+                            b = DesignerUtilities.ToDdrColor(clr);
                         // When the command handler is unavailable the action is silently dropped.
                         CmdTarget?.Execute(Map(a), new object[] { b }, out _);
                         break;
@@ -247,7 +247,7 @@ namespace GrapeCity.ActiveReports.Design
                 if ((a == DesignerAction.PageHeader || a == DesignerAction.PageFooter) && (_rootDesigner == null || _rootDesigner.Mode == GrapeCity.ActiveReports.Design.DesignMode.Dashboard || !string.IsNullOrEmpty(_rootDesigner.PageReport.Report.MasterReport)))
                     return false;
 
-                if (a == DesignerAction.SetMasterReport || a == DesignerAction.ImportRdlReport || a == DesignerAction.ImportProject)
+                if (a == DesignerAction.SetMasterReport)
                 {
                     // These commands come from the command processor rather than the menu handler,
                     // and are disabled outright with no root designer or in dashboard mode.
@@ -270,7 +270,7 @@ namespace GrapeCity.ActiveReports.Design
 
                 // Visibility for these actions depends solely on the command processor; no
                 // processor means hidden.
-                if (a == DesignerAction.ReportParts || a == DesignerAction.ImportRdlReport || a == DesignerAction.ImportProject)
+                if (a == DesignerAction.ReportParts)
                 {
                     var command = _commandProcessor?.GetCommandState(Map(a));
                     return command?.Visible == true;
@@ -297,7 +297,7 @@ namespace GrapeCity.ActiveReports.Design
                     || a == DesignerAction.FormatForeColor
                     || a == DesignerAction.FormatBackColor)
                     && result != null)
-                    return DesignerHelpers.ColorFromString(result.OfType<string>().FirstOrDefault());
+                    return DesignerUtilities.ColorFromString(result.OfType<string>().FirstOrDefault());
                 if (result == null)
                     return null;
                 // For other commands only the first element of the result is returned, or null

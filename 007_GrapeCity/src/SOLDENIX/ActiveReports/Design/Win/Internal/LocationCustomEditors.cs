@@ -41,7 +41,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             PropertyEditor _labelsVisibilityEditor;
             PropertyEditor _labelFormatEditor;
-            FontEditor _labelFontEditor;
+            TextStyleEditor _labelFontEditor;
 
             public LabelEditorsPanel(IServiceProvider serviceProvider, BulletChartDesigner designer)
             {
@@ -72,7 +72,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     this.Controls.Add(this._labelFormatEditor);
 
                     CustomPropertyDescriptor property = _designer.DesignerCustomProperties["LabelStyle"];
-                    _labelFontEditor = new FontEditor(_serviceProvider, _designer.ReportItem, property);
+                    _labelFontEditor = new TextStyleEditor(_serviceProvider, _designer.ReportItem, property);
                     this._labelFontEditor.Margin = LayoutHelpers.UpdateMarginByIndent(Padding.Empty, _serviceProvider, 1);
                     this.Controls.Add(this._labelFontEditor);
                 }
@@ -237,19 +237,19 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 new BulletChartGeneralPanel(designer),
                 Resources.BulletChartSmartPanelGeneralPageTitle,
                 Resources.BulletChartSmartPanelGeneralTitle,
-                    Resources.General_16));
+                    Resources.DashboardGeneral_16));
 
             wizard.Steps.Add(new WizardStep(wizard,
                 new BulletChartDataPanel(designer),
                 Resources.BulletChartSmartPanelDataPageTitle,
                 Resources.BulletChartSmartPanelDataTitle,
-                    Resources.Data_16));
+                    GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.Data_16));
 
             wizard.Steps.Add(new WizardStep(wizard,
                 new AppearancePanel(designer),
                 Resources.BulletChartSmartPanelAppearancePageTitle,
                 Resources.BulletChartSmartPanelAppearanceTitle,
-                    Resources.Appearance_16));
+                    GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.Appearance_16));
 
             wizard.Steps.Add(new WizardStep(wizard,
                 new RangesPanel(designer),
@@ -279,7 +279,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 new DataOutputSmartPanel(designer),
                 Resources.BulletChartSmartPanelDataOutputPageTitle,
                 Resources.BulletChartSmartPanelDataOutputTitle,
-                    Resources.Data_Output_16));
+                    GrapeCity.ActiveReports.Design.Resources.SmartPanels.Common.Data_Output_16));
 
             return wizard;
         }
@@ -333,13 +333,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             this._field = field;
         }
 
-        public static FieldPropertyDescriptor Create(string name, CustomPropertyGroup field, Attribute[] attributes)
+        public static FieldPropertyDescriptor Create(string name, CustomPropertyGroup field, params Attribute[] attributes)
         {
             if (field == null)
             {
                 throw new ArgumentNullException("field");
             }
-            // Attributes cannot be null here, because ToList would throw.
+            // Attributes may be left out (an empty array); a null array would throw in ToList.
             List<Attribute> allAttributes = attributes.ToList();
             if (field.DefaultValue != null)
             {
@@ -597,7 +597,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             this._customPropertyName = customPropertyName;
         }
 
-        public static CustomPropertyDescriptor Create(string name, string customPropertyName, Type propertyType, Attribute[] attributes)
+        public static CustomPropertyDescriptor Create(string name, string customPropertyName, Type propertyType, params Attribute[] attributes)
         {
             return new CustomPropertyDescriptor(name, attributes, customPropertyName, propertyType);
         }

@@ -89,8 +89,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Services.UI.DesignerActionU
 		}
 
 		/// <summary>
-		/// For a descriptor that is not one of the component's own properties (a nested style
-		/// property that reads and writes through the component).
+		/// For a property descriptor already in hand (a compound value's sub-property), edited on the given component.
 		/// </summary>
 		public static ComponentProperty Create(PropertyDescriptor property, object component)
 		{
