@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using GrapeCity.ActiveReports.QueryDesigner.Expressions;
+using GrapeCity.Data.ExpressionInfo.Compilation;
 namespace GrapeCity.ActiveReports.QueryDesigner.Joins;
 
 internal static class RestBuilder
@@ -45,7 +46,7 @@ internal static class RestBuilder
             select p).ToList().ForEach(delegate(PropertyInfo prop)
         {
             string text = CombineUrl(url, prop.Name);
-            Func<object, object> getter = MemberCompiler.CompileGetter(type, prop);
+            Func<object, object> getter = ExpressionCompiler.CompileGetter(type, prop);
             Action<object, object> setter = MemberCompiler.CompileSetter(type, prop);
             // The owner instance is resolved again on every request, so routes always see the
             // current model rather than one captured at startup.
@@ -87,7 +88,7 @@ internal static class RestBuilder
             where NameValueExtensions.GetAttribute<RestMethodAttribute>(m, true) != null
             select m).ToList().ForEach(delegate(MethodInfo method)
         {
-            Func<object, object[], object> call = MemberCompiler.CompileMethod(type, method);
+            Func<object, object[], object> call = ExpressionCompiler.CompileMethod(type, method);
             // Every marked method on a type posts to the same url.
             host.Post(url, delegate(IRequestContext context)
             {
@@ -130,7 +131,7 @@ internal static class RestBuilder
         MethodInfo addMethod = type.GetMethod("Add");
         if (addMethod != null)
         {
-            Func<object, object[], object> add = MemberCompiler.CompileMethod(type, addMethod);
+            Func<object, object[], object> add = ExpressionCompiler.CompileMethod(type, addMethod);
             host.Put(url, delegate(IRequestContext context)
             {
                 Func<bool> func = TrackChanges(context, getModel);
@@ -156,7 +157,7 @@ internal static class RestBuilder
         // An indexer named Count is skipped; only a plain property gets the route.
         if (property != null && property.GetIndexParameters().Length == 0)
         {
-            Func<object, object> count = MemberCompiler.CompileGetter(type, property);
+            Func<object, object> count = ExpressionCompiler.CompileGetter(type, property);
             host.Get(CombineUrl(url, "Count"), delegate(IRequestContext context)
             {
                 object instance = getInstance(context);
