@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using System.Text;
+using System.Runtime.InteropServices;
 using u = GrapeCity.ActiveReports.Design.NativeMethods3;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
@@ -49,8 +50,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			get
 			{
-				u.CharRange result = new u.CharRange();
-				NativeMethods3.SendMessage(Handle, EM_EXGETSEL, 0, ref result);
+				DdrDesigner.NativeMethods.CHARRANGE result = new DdrDesigner.NativeMethods.CHARRANGE();
+				DdrDesigner.NativeMethods.SendMessage(new HandleRef(this, Handle), EM_EXGETSEL, 0, ref result);
 				// The selection is the range from cpMin up to but not including cpMax, so an empty
 				// selection gives 0.
 				return result.cpMax - result.cpMin;
