@@ -9,6 +9,7 @@ namespace GrapeCity.ActiveReports.Design
   using System.Collections.Generic;
   using System.Windows.Forms;
   using System.ComponentModel.Design;
+  using IServiceContainer = System.ComponentModel.Design.IServiceContainer;
   using System.Windows.Forms.Design;
   using System.Drawing.Design;
   using System.Linq;
@@ -19,7 +20,6 @@ namespace GrapeCity.ActiveReports.Design
   using GrapeCity.ActiveReports.Design.DataBindingWizard.Services;
   using GrapeCity.ActiveReports.Configuration;
   using GrapeCity.ActiveReports.Design.Win.Internal;
-  using Microsoft.Extensions.DependencyInjection;
   using GrapeCity.ActiveReports.Design.Tools;
   using GrapeCity.ActiveReports.Design.ArDesigner;
   using GrapeCity.ActiveReports.Design.ArDesigner.Dialogs;
@@ -59,7 +59,7 @@ namespace GrapeCity.ActiveReports.Design
         case DesignerAction.NewReport:
           CreateNewReport();
           return;
-        case DesignerAction.OpenReport:
+        case DesignerAction.FileOpen:
           // Open and Save only run when the host supplies a dialog host; without one the action
           // silently does nothing and still returns without reaching the inner implementation.
           if (DesignerHost.GetService(typeof(IContextMenuDialogHost)) is IContextMenuDialogHost dialogHost)
@@ -79,7 +79,7 @@ namespace GrapeCity.ActiveReports.Design
               // library instead of the design surface.
               if (chosenIndex == 0)
               {
-                var reportsLibrary = DesignerHost.GetService<IReportsLibraryService>();
+                var reportsLibrary = Win.Internal.ServiceProviderExtensions.GetService<IReportsLibraryService>(DesignerHost);
                 // Without a library service the library choice does nothing and no error is shown.
                 if (reportsLibrary != null)
                 {
@@ -135,34 +135,23 @@ namespace GrapeCity.ActiveReports.Design
       if (!(_hostingServiceContainer.GetService(typeof(IUIService)) is IUIService uiService))
         return;
 
-      // The flag only records whether a package service exists; it later selects programmatic data
-      // sources, so all known providers pass regardless of the configured list.
-      var packageService = _hostingServiceContainer?.GetService(typeof(IPackageService)) != null;
-      // Get DataProviders from configuration manager instance if available(in visual studio it can be available, in rdlc or wpf designer it can be not)
-      var configurationManager = GlobalServices.Instance.EnsureDesignConfiguration() as IConfigurationManager
-                                 ?? GlobalServices.Instance.EnsureConfigurationManager();
-
-      bool enableSampleReport = SampleReportEnabled(configurationManager);
-      // Custom (non-native) providers are offered only when the setting parses as true; any other
-      // value hides them.
-      bool allowCustomDataSources = bool.TryParse(configurationManager.Settings["LaunchDataSourceWizardWithCustomProviders"], out var enableCustom) && enableCustom;
-      var serviceCollection = new ConnectionValidator(_host, configurationManager.DataProviders, false);
-      var manager = serviceCollection.WizardManager;
-      var dataSources = DescribeDataSources(configurationManager.DataProviders, serviceCollection, allowCustomDataSources, packageService);
-      var viewModel = WizardViewModelFactory.CreateNewReportWizardViewModel(serviceCollection, dataSources, packageService, enableSampleReport);
-      manager.AddViewModel(viewModel);
-      var reportWizard = new ReportWizardForm(manager, new ControlFactory(_hostingServiceContainer));
-      reportWizard.StartPosition = FormStartPosition.CenterParent;
-        
-      // Cancelling the wizard leaves the current report untouched.
-      if (uiService.ShowDialog(reportWizard) != DialogResult.OK)
+      // The kept data binding wizard runs the new report wizard and gives the report it built
+      // (null when cancelled, leaving the current report untouched).
+      var report = DataBindingWizard.ReportWizard.CreateReport(_hostingServiceContainer, null);
+      if (report == null)
         return;
 
-      // Credentials resolved while the wizard ran are dropped before the report is built so the
+      // Credentials resolved while the wizard ran are dropped before the report is loaded so the
       // new report asks again instead of reusing them.
       CleanResolvedCredentialCache();
 
-      ReportItemBuilder.BuildReport(manager, this, serviceCollection);
+      if (report is PageReport pageReport)
+      {
+        using (var reader = XmlReader.Create(new StringReader(pageReport.ToRdlString())))
+          LoadReport(reader, DesignerReportType.Page);
+      }
+      else
+        Report = report;
     }
 
     internal void CreateReportItemUsingWizard(WizardType wizardType, ItemCreationRequest wizardInfo)
@@ -175,55 +164,17 @@ namespace GrapeCity.ActiveReports.Design
       }
     }
 
-    private DataSourceDescriptor[] DescribeDataSources(DataProviderInfoCollection dataProvider, IWizardDataService services, bool allowCustom, bool programmatic)
-    {
-      // A provider is offered only if custom ones are allowed or it is native, its factory can be
-      // created, and, unless programmatic, it appears in the configured provider list.
-      return DataSourceDescriptor.KnownProviders.Where(provider => ((allowCustom || provider.IsNativeProvider)) && HasFactory(services, provider.ProviderType.FactoryName) && (programmatic || dataProvider.Any(info => info.Type.Equals(provider.ProviderType.FactoryName)))).ToArray();
-    }
-
-    /// <summary>
-    /// Any exception from looking up the factory is treated as the factory being unavailable, so
-    /// one broken provider only hides itself from the list.
-    /// </summary>
-    private static bool HasFactory(IWizardDataService services, string factoryName)
-    {
-      try
-      {
-        return services.GetFactory(factoryName) != null;
-      }
-      catch 
-      {
-        return false;
-      }
-    }
-
     [Browsable(false)]
     object IARDesignerService.CreateReportviaWizard(string projectType)
     {
-     
-      if (!(_hostingServiceContainer.GetService(typeof(IUIService)) is IUIService uiService))
+      if (!(_hostingServiceContainer.GetService(typeof(IUIService)) is IUIService))
         return null;
-      var isSuit = _hostingServiceContainer?.GetService(typeof(IPackageService)) != null;
-      var configurationManager = GlobalServices.Instance.EnsureDesignConfiguration() as IConfigurationManager
-                                 ?? GlobalServices.Instance.EnsureConfigurationManager();
-
-      bool enableSampleReport = SampleReportEnabled(configurationManager);
-      var serviceCollection = new ConnectionValidator(_host, configurationManager.DataProviders, false);
-      // A project type makes the call programmatic only when a package service is present; then
-      // the configured provider list is applied and programmatic data sources are turned off.
-      var programmatic = isSuit && projectType != null;
-      var dataSources = DescribeDataSources(configurationManager.DataProviders, serviceCollection, true, !programmatic);
-      var viewModel = WizardViewModelFactory.CreateNewReportWizardViewModel(serviceCollection, dataSources, !programmatic, enableSampleReport);
-      viewModel.Model.ProjectType = projectType;
-      var manager = serviceCollection.WizardManager;
-      manager.AddViewModel(viewModel);
-      var reportWizard = new ReportWizardForm(manager, new ControlFactory(_hostingServiceContainer));
-      reportWizard.StartPosition = FormStartPosition.CenterParent;
-      if (uiService.ShowDialog(reportWizard) != DialogResult.OK)
-        return null;
-      CleanResolvedCredentialCache();
-      return ReportItemBuilder.BuildReport(manager, this, serviceCollection);
+      // The kept data binding wizard decides the report kind from the project type (a page
+      // report when a package service is present and a project type is given).
+      var report = DataBindingWizard.ReportWizard.CreateReport(_hostingServiceContainer, projectType);
+      if (report != null)
+        CleanResolvedCredentialCache();
+      return report;
     }
 
     internal void LoadSampleReport(Stream stream, string name)
@@ -234,7 +185,7 @@ namespace GrapeCity.ActiveReports.Design
       }
       // The sample report is always loaded as a page report, so its displayed name gets the page
       // report extension.
-      ReportNameChangedHandler?.Invoke(this, new ReportNameChangedEventArgs(name + ".rdlx"));
+      ReportNameChanged?.Invoke(this, new ReportNameChangedEventArgs(name + ".rdlx"));
       // A freshly loaded sample is marked dirty so it must be saved under a real file name.
       _impl.IsDirty = true;
     }
@@ -243,7 +194,7 @@ namespace GrapeCity.ActiveReports.Design
     {
       LoadReport(xmlReader, reportType, reportName);
       if (raiseEvent)
-        ReportNameChangedHandler?.Invoke(this, new ReportNameChangedEventArgs(reportName));
+        ReportNameChanged?.Invoke(this, new ReportNameChangedEventArgs(reportName));
       // The report is marked dirty whether or not the name event is raised.
       _impl.IsDirty = true;
     }
@@ -320,7 +271,7 @@ namespace GrapeCity.ActiveReports.Design
     /// </summary>
     [Browsable(false), EditorBrowsable(EditorBrowsableState.Never)]
     [DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
-    protected bool IsLicensed => _isEditorPane ? GrapeCity.ActiveReports.Win.Internal.EditorPaneLicense.IsLicensed(this._license) : Viewer.Win.Internal.DesignerLicenseProvider.IsLicensed(this._license);
+    protected bool IsLicensed => _isEditorPane ? global::GrapeCity.ActiveReports.Viewer.Win.Internal.EditorPaneLicenseProvider.IsLicensed(this._license) : global::GrapeCity.ActiveReports.Viewer.Win.Internal.DesignerLicenseProvider.IsLicensed(this._license);
 
     private void ValidateLicense()
     {
@@ -451,7 +402,7 @@ namespace GrapeCity.ActiveReports.Design
     /// <param name="e"></param>
     private void OnLocateDataSource(object sender, LocateDataSourceEventArgs e)
     {
-      LocateDataSourceHandler?.Invoke(sender, e);
+      LocateDataSource?.Invoke(sender, e);
     }
 
     /// <summary>
@@ -463,9 +414,9 @@ namespace GrapeCity.ActiveReports.Design
     private void OnLocateCredentials(object sender, LocateCredentialsEventArgs e)
     {
       // A user handler replaces the default credentials form entirely.
-      if (LocateCredentialsHandler != null)
+      if (LocateCredentials != null)
       {
-        LocateCredentialsHandler(sender, e);
+        LocateCredentials(sender, e);
       }
       else
       {
