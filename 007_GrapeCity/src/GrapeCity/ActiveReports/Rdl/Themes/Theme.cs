@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -35,10 +36,16 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 		public ConstantsCollection Constants { get; } = new ConstantsCollection();
 
 		/// <summary>
+		/// The same constants with their values as expressions and their descriptions, keyed without case: the designer's
+		/// expression editors list them and its theme editor edits them.
+		/// </summary>
+		public Dictionary<string, ThemeConstant> ConstantsDictionary { get; } = new Dictionary<string, ThemeConstant>(StringComparer.OrdinalIgnoreCase);
+
+		/// <summary>
 		/// Loads the theme file that the URI names, through the report's resource locator; null when
 		/// the locator finds no such resource. The file is the Theme element with its Colors (Dark1 ...
 		/// HyperlinkFollowed), Fonts (MajorFont, MinorFont: Family, Style, Size, Weight), Images (Image: Name,
-		/// ImageData in base64) and Constants (Constant: Key, Value); element names are read
+		/// ImageData in base64) and Constants (Constant: Key, Value, Description); element names are read
 		/// without their namespace.
 		/// </summary>
 		public static Theme Create(string uri, ResourceLocator resourceLocator)
@@ -81,8 +88,10 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 				{
 					string Child(string name) => constant.Elements().FirstOrDefault(e => e.Name.LocalName == name)?.Value;
 					var key = Child("Key");
-					if (!string.IsNullOrEmpty(key))
-						theme.Constants[key] = Child("Value");
+					if (string.IsNullOrEmpty(key))
+						continue;
+					theme.Constants[key] = Child("Value");
+					theme.ConstantsDictionary[key] = new ThemeConstant(key, GrapeCity.Enterprise.Data.Expressions.ExpressionInfo.FromString(Child("Value") ?? string.Empty), Child("Description"));
 				}
 			}
 			var images = root.Elements().FirstOrDefault(e => e.Name.LocalName == "Images");
