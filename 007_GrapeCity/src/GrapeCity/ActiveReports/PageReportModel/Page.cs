@@ -90,9 +90,15 @@ namespace GrapeCity.ActiveReports.PageReportModel
             set { _bottomMargin = ReportValidator.ValidateLength(value); }
         }
 
+        /// <summary>
+        /// Gets the page's custom properties; the designers keep the page's paper kind here. Created on first read.
+        /// </summary>
+        public CustomPropertyDefinitionCollection CustomProperties => _customProperties ??= new CustomPropertyDefinitionCollection();
+
         private Length _leftMargin;
         private Length _rightMargin;
         private Length _topMargin;
         private Length _bottomMargin;
+        private CustomPropertyDefinitionCollection _customProperties;
     }
 }

@@ -122,6 +122,13 @@ namespace GrapeCity.ActiveReports.PageReportModel
 		/// </summary>
 		public ExpressionInfo Label { get; set; }
 
+		/// <summary>
+		/// Gets the section's custom properties; the designers keep the section's paper kind here. Created on first read.
+		/// </summary>
+		public CustomPropertyDefinitionCollection CustomProperties => _customProperties ??= new CustomPropertyDefinitionCollection();
+
+		private CustomPropertyDefinitionCollection _customProperties;
+
         /// <summary>
         /// Accesses all report component contained in the page section. Note that ReportItems of the page header/footer items are shared, 
         /// meaning there will not be multiple occurrences of a report item in the collection that shown up on the page multiple times.
