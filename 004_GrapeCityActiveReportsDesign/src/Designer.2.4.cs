@@ -791,12 +791,5 @@ namespace GrapeCity.ActiveReports.Design
       toolPanelChangedHandler?.Invoke(sender, EventArgs.Empty);
     }
 
-    private bool _enablePreview;
-    private bool _enableScripting;
-    private bool _areReportTabsVisible;
-    private bool _areReportTabsPanelVisible;
-    private readonly HashSet<string> _resolvedCredentials;
-    private readonly DisposableList _hostDisposables;
-    private bool _destroySection;
   } // class Designer
 } // namespace GrapeCity.ActiveReports.Design
