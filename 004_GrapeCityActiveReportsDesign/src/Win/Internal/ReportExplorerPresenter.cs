@@ -348,7 +348,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if(item.Tag.GetType().InheritsFrom(typeof(GrapeCity.ActiveReports.SectionReportModel.Parameter)) && !this.EnabledNodes.HasFlag(ReportExplorerEnabledNodes.Parameters))
 				return;
 
-			if(DeletePrompt.CheckIfUserCancelledDeletion(new[] { item.Label }))
+			if(DeletePrompt.CheckIfUserCancelledDeletion(this._owner, new[] { item.Label }))
 				return;
 			if(this.EnabledNodes.HasFlag(ReportExplorerEnabledNodes.Parameters) && this._parametersRoot.Children.Contains(item))
 			{

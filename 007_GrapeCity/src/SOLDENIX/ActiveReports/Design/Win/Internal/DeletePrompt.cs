@@ -1,3 +1,5 @@
+// The name the item command handlers and the explorer call it by.
+global using DeletePromptDialog = GrapeCity.ActiveReports.Design.Win.Internal.DeletePrompt;
 using System;
 using System.Windows.Forms;
 using GrapeCity.ActiveReports.Design.Resources;
@@ -21,10 +23,18 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// </summary>
 		public static bool CheckIfUserCancelledDeletion(params string[] names)
 		{
+			return CheckIfUserCancelledDeletion(null, names);
+		}
+
+		/// <summary>
+		/// The same question, shown over the owner window (the explorer, the designer that deletes).
+		/// </summary>
+		public static bool CheckIfUserCancelledDeletion(IWin32Window owner, params string[] names)
+		{
 			if (DontDisplay || !GridSettings2.PromptUser || names == null || names.Length == 0)
 				return false;
 			var text = CommonResources.DeletingControls + Environment.NewLine + Environment.NewLine + string.Join(Environment.NewLine, names);
-			return MessageBox.Show(text, CommonResources.ExplorerTreeViewDelete, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes;
+			return MessageBox.Show(owner, text, CommonResources.ExplorerTreeViewDelete, MessageBoxButtons.YesNo, MessageBoxIcon.Question) != DialogResult.Yes;
 		}
 	}
 }

@@ -1,3 +1,5 @@
+// The name the subreport and data source file editors create it by.
+global using FileBrowseAction = GrapeCity.ActiveReports.Design.Win.Internal.FilePathEditorAction;
 using System;
 using System.ComponentModel;
 using System.Threading;
