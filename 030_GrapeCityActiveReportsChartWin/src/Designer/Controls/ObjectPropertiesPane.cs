@@ -162,11 +162,11 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
             {
                 if (obj == null)
                 {
-                    title = string.Format(GrapeCity.ActiveReports.Chart.Win.Globalization.ResourceStrings.ObjectPropertiesPaneNothingSelected);
+                    title = string.Format(GrapeCity.ActiveReports.Chart.Win.Globalization.strings.ControlPropertiesPaneDefTitle);
                 }
                 else if (obj is Exception)
                 {
-                    title = string.Format(GrapeCity.ActiveReports.Chart.Win.Globalization.ResourceStrings.ObjectPropertiesPaneError, (obj as Exception).Message);
+                    title = string.Format(GrapeCity.ActiveReports.Chart.Win.Globalization.strings.ControlPropertiesPaneErrText, (obj as Exception).Message);
                 }
                 else
                 {
@@ -176,7 +176,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
                     if (obj is  Backdrop || obj is Line || obj is PlaneItem || obj is SharpGraph || obj is Marker || obj is LabelInfo)
                         format = "{0}";
 
-                    title = string.Format(format, CollectionHelper.GetTitleFromName(obj.GetType().Name), obj.ToString());
+                    title = string.Format(format, ChartCollectionHelper.GetTitleFromName(obj.GetType().Name), obj.ToString());
                 }
             }
             this.panelPropertiesBox.Text = title;
@@ -232,7 +232,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
 
 
                     // The marker distance factor editor is hidden for pie and donut series.
-                    Control editor = createPropertyEditor(propertyType, (curSeries.Type == ChartType.Pie || curSeries.Type == ChartType.Donut));
+                    Control editor = createPropertyEditor(propertyType, (curSeries.Type == ChartType.Doughnut || curSeries.Type == ChartType.Doughnut3D));
                     if (editor != null)
                     {
                         CustomPropertyPane pane = new CustomPropertyPane();
@@ -349,7 +349,7 @@ namespace GrapeCity.ActiveReports.Chart.Win.Designer.Controls
             Marker m = new Marker();
             m.Size = 10;
             m.Label.Alignment = Alignment.TopRight;
-            m.Style = MarkerStyle.Auto;
+            m.Style = MarkerStyle.Triangle;
             m.Label.Format = "{Value:#.00}";
 
             typeToTemplateMap[typeof(Marker)] = m;

@@ -146,7 +146,7 @@ internal class ReportItemWizardHelper2
             return false;
         }
 
-        return DesignerHelpers.ReinitializeComponentDesigner(designer, component, cancelled);
+        return DesignerUtilities.ReinitializeComponentDesigner(designer, component, cancelled);
     }
 
     internal static (ReportItem Component, ReportItemDesigner Designer) ProcessComponentDesigner(
@@ -204,7 +204,7 @@ internal class ReportItemWizardHelper2
         // wizard's own component is used.
         if (settings.SkippedAndCreated)
         {
-            return DesignerHelpers.CreateReportItem(designerHost, settings.ReportItemType);
+            return DesignerUtilities.CreateReportItem(designerHost, settings.ReportItemType);
         }
         else
         {
@@ -245,7 +245,7 @@ internal class ReportItemWizardHelper2
         // steps can find it.
         settings.CreateItemFunc = itemType =>
         {
-            settings.Item = DesignerHelpers.CreateReportItem(_actionsHandler.DesignerHost, itemType);
+            settings.Item = DesignerUtilities.CreateReportItem(_actionsHandler.DesignerHost, itemType);
             return settings.Item;
         };
         _actionsHandler.CreateReportItemUsingWizard(type, settings);

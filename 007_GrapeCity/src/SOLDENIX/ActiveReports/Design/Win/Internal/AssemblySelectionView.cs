@@ -125,19 +125,19 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			_tableLayoutPanel.RowStyles.Add(new RowStyle { SizeType = SizeType.Percent, Height = 10 });
 			_tableLayoutPanel.RowStyles.Add(new RowStyle { SizeType = SizeType.Percent, Height = 10 });
 			_tableLayoutPanel.RowStyles.Add(new RowStyle { SizeType = SizeType.Percent, Height = 80 });
-			var header = Ui.Header(DataBindingWizardResources.ChooseAssemblyWithDataSourceDefinition);
+			var header = ControlFactory.Header(DataBindingWizardResources.ChooseAssemblyWithDataSourceDefinition);
 			header.Dock = DockStyle.Fill;
 			header.TextAlign = ContentAlignment.MiddleLeft;
 			header.AutoSize = true;
 			_tableLayoutPanel.Controls.Add(header, 0, 0);
 
-			var label = Ui.Label(DataBindingWizardResources.FilterLabel);
+			var label = ControlFactory.Label(DataBindingWizardResources.FilterLabel);
 			label.Dock = DockStyle.Left;
 			label.TextAlign = ContentAlignment.MiddleLeft;
 			label.Margin = new Padding(0, 0, 3, 0);
 			label.Padding = new Padding(0, label.Padding.Top, label.Padding.Right, label.Padding.Bottom);
 			label.AutoSize = true;
-			_filter = Ui.TextBox(x => { x.Dock = DockStyle.Fill; x.WordWrap = true; }, true);
+			_filter = ControlFactory.TextBox(x => { x.Dock = DockStyle.Fill; x.WordWrap = true; }, true);
 			var panel = new Panel() { Dock = DockStyle.Fill, };
 			panel.Controls.Add(_filter);
 			panel.Controls.Add(label);

@@ -42,7 +42,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			_tableLayoutPanel.RowCount = 2;
 			_tableLayoutPanel.RowStyles.Add(new RowStyle { SizeType = SizeType.Percent, Height = 10 });
 			_tableLayoutPanel.RowStyles.Add(new RowStyle { SizeType = SizeType.Percent, Height = 90 });
-			var header = Ui.Header(DataBindingWizardResources.ChooseDataClasses);
+			var header = ControlFactory.Header(DataBindingWizardResources.ChooseDataClasses);
 			header.Dock = DockStyle.Fill;
 			header.AutoSize = true;
 			_tableLayoutPanel.Controls.Add(header, 0, 0);

@@ -110,7 +110,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             if (!string.IsNullOrWhiteSpace(_title))
             {
-                var header = Ui.Header(_title);
+                var header = ControlFactory.Header(_title);
                 header.Dock = DockStyle.Top;
                 tableLayoutPanel.Controls.Add(header, 0, 0);
                 tableLayoutPanel.SetColumnSpan(header, 3);

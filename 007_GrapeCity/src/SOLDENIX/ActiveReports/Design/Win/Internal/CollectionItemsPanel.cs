@@ -136,13 +136,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                 Dock = DockStyle.Fill,
                 Margin = new Padding(top: 1, left: 1, right: 1, bottom: 5)
             };
-            _addButton = Ui.Button(DataBindingWizardResources.AddCaption);
+            _addButton = ControlFactory.Button(DataBindingWizardResources.AddCaption);
             _addButton.Dock = DockStyle.Top;
             _addButton.Height = 25;
             _addButton.Margin = new Padding(left: 0, top: 0, right: 6, bottom: 0);
             _addButton.Visible = _viewModel.AvailableActions.HasFlag(CollectionEditorAction.Add);
 
-            _removeButton = Ui.Button(DataBindingWizardResources.RemoveCaption);
+            _removeButton = ControlFactory.Button(DataBindingWizardResources.RemoveCaption);
             _removeButton.Dock = DockStyle.Top;
             _removeButton.Height = 25;
             _removeButton.Margin = new Padding(left: 6, top: 0, right: 0, bottom: 0);

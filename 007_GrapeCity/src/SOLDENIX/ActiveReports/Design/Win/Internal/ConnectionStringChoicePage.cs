@@ -36,20 +36,20 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
 
 			var selectPaneLayout = Ui.TableLayoutEditors(new[] {
-				Ui.Column(156), Ui.ColumnPercent(100)
+				ControlFactory.Column(156), ControlFactory.ColumnPercent(100)
 			}, new[] {
 				new Control[]
 				{
-					_configBtn = Ui.RadioButton(DataBindingWizardResources.FromConfigText)
+					_configBtn = ControlFactory.RadioButton(DataBindingWizardResources.FromConfigText)
 				},
 				new Control[]
 				{
-					Ui.Label(DataBindingWizardResources.SelectConnectionString),
-					_connectionStringNames = Ui.ComboBox(false),
+					ControlFactory.Label(DataBindingWizardResources.SelectConnectionString),
+					_connectionStringNames = ControlFactory.ComboBox(false),
 				},
 				new Control[]
 				{
-					_manualBtn = Ui.RadioButton(DataBindingWizardResources.FromManualText)
+					_manualBtn = ControlFactory.RadioButton(DataBindingWizardResources.FromManualText)
 				}
 			});
 			selectPaneLayout.SetColumnSpan(_configBtn, 2);
@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			_dataSourceEditor.Margin = Padding.Empty;
 			_dataSourceEditor.Padding = Padding.Empty;
 
-			Controls.Add(Ui.VStack(Ui.Header(_title), _choiceGroup = Ui.Group("", selectPaneLayout), _dataSourceEditor));
+			Controls.Add(Ui.VStack(ControlFactory.Header(_title), _choiceGroup = ControlFactory.Group("", selectPaneLayout), _dataSourceEditor));
 			if (_viewModel.IsConnectionStringFromConfig)
 			{
 				SetControlNameToFocused(_configBtn);

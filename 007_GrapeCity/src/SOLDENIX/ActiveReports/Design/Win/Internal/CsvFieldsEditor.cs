@@ -63,7 +63,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private GroupBox CreateFieldsGroupBox()
 		{
-			_fieldsDataGridView = Ui.DataGridView((object)null, (a) =>
+			_fieldsDataGridView = ControlFactory.DataGridView((object)null, (a) =>
 			{
 				a.AutoGenerateColumns = false;
 				a.MultiSelect = false;
@@ -75,18 +75,18 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				a.Name = "dataGridViewFields";
 				a.TabIndex = 0;
 			});
-			var wrapper = Ui.TableLayoutEditors(new[]{Ui.ColumnPercent(100)}, new[]
+			var wrapper = Ui.TableLayoutEditors(new[]{ControlFactory.ColumnPercent(100)}, new[]
 			{
 				new Control[]{_fieldsDataGridView}
 			});
 			wrapper.Dock = DockStyle.Fill;
 			wrapper.RowStyles[0] = new RowStyle(SizeType.Percent, 100.0f);
-			return Ui.Group(DataBindingWizardResources.CsvDataSetFieldsGroupCaption, wrapper);
+			return ControlFactory.Group(DataBindingWizardResources.CsvDataSetFieldsGroupCaption, wrapper);
 		}
 
 		private GroupBox CreatePreviewGroupBox()
 		{
-			_previewDataGridView = Ui.DataGridView((object)null, (a) =>
+			_previewDataGridView = ControlFactory.DataGridView((object)null, (a) =>
 			{
 				a.AllowUserToAddRows = false;
 				a.AllowUserToResizeRows = false;
@@ -96,13 +96,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				a.Name = "dataGridViewPreview";
 				a.TabIndex = 1;
 			});
-			var wrapper = Ui.TableLayoutEditors(new[] { Ui.ColumnPercent(100) }, new[]
+			var wrapper = Ui.TableLayoutEditors(new[] { ControlFactory.ColumnPercent(100) }, new[]
 			{
 				new Control[]{_previewDataGridView}
 			});
 			wrapper.Dock = DockStyle.Fill;
 			wrapper.RowStyles[0] = new RowStyle(SizeType.Percent, 100.0f);
-			return Ui.Group(DataBindingWizardResources.CsvDataSetPreviewGroupCaption, wrapper);
+			return ControlFactory.Group(DataBindingWizardResources.CsvDataSetPreviewGroupCaption, wrapper);
 		}
 
 		/// <summary>
@@ -181,13 +181,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			SuspendLayout();
 
-			var connectionHeader = Ui.Header(DataBindingWizardResources.CsvDatasetHeader);
+			var connectionHeader = ControlFactory.Header(DataBindingWizardResources.CsvDatasetHeader);
 			var fieldsGroupContent = CreateFieldsGroupBox();
 			fieldsGroupContent.Dock = DockStyle.Fill;
 			var previewGroupContent = CreatePreviewGroupBox();
 			previewGroupContent.Dock = DockStyle.Fill;
 			
-			var wrapper = Ui.VStack(connectionHeader, fieldsGroupContent, previewGroupContent);
+			var wrapper = ControlFactory.VStack(connectionHeader, fieldsGroupContent, previewGroupContent);
 			wrapper.RowStyles.Add(new RowStyle(SizeType.AutoSize));
 			wrapper.RowStyles.Add(new RowStyle(SizeType.Percent, 50.0f));
 			wrapper.RowStyles.Add(new RowStyle(SizeType.Percent, 50.0f));

@@ -22,13 +22,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       Margin = new Padding(0, 3, 0, 3);
       base.AutoScaleMode = AutoScaleMode.Dpi;
       base.AutoScaleDimensions = new SizeF(96f, 96f);
-      var header = Ui.Header(DataBindingWizardResources.SelectDataSourceTitle);
+      var header = ControlFactory.Header(DataBindingWizardResources.SelectDataSourceTitle);
       var listBox = new DataSourceTypePanel(_viewModel, Ui)
       {
         Dock = DockStyle.Fill,
         Margin = new Padding(0, 3, 0, 3),
       };
-      var layout = Ui.VStack(header, listBox);
+      var layout = ControlFactory.VStack(header, listBox);
       Controls.Add(layout);
       ResumeLayout(true);
     }

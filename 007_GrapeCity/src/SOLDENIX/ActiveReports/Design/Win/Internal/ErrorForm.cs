@@ -56,14 +56,14 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             _pictureBox1.Dock = DockStyle.Left;
             ((ISupportInitialize) _pictureBox1).EndInit();
             
-            _caption = _ui.Label(caption);
+            _caption = ControlFactory.Label(caption);
             _caption.Height = 50;
             _caption.TextAlign = System.Drawing.ContentAlignment.MiddleLeft;
             _caption.Dock = DockStyle.Left;
             _caption.TabIndex = 1;
 
 
-            _okButton = _ui.Button(DataBindingWizardResources.OKCaption);
+            _okButton = ControlFactory.Button(DataBindingWizardResources.OKCaption);
             _okButton.Dock = DockStyle.Right;
             _okButton.TabIndex = 2;
             _okButton.DialogResult = DialogResult.OK;
@@ -73,7 +73,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             AcceptButton = _okButton;
 
-            _detailsButton = _ui.Button(DataBindingWizardResources.OKCaption);
+            _detailsButton = ControlFactory.Button(DataBindingWizardResources.OKCaption);
             _detailsButton.Dock = DockStyle.Right;
             _detailsButton.TabIndex = 3;
             _detailsButton.Click += DetailsClick;
@@ -81,7 +81,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             _detailsButton.Height = 24;
             _detailsButton.Width = 80;
 
-            _details = _ui.TextBox(by =>
+            _details = ControlFactory.TextBox(by =>
             {
                 by.Text = PrepareMessage(details);
                 by.ReadOnly = true;
@@ -105,7 +105,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             wrapper.RowStyles.Add(new RowStyle(SizeType.Absolute, 64));
             wrapper.RowStyles.Add(new RowStyle(SizeType.Percent, 100));
 
-            var panelButtons = _ui.VStack(_okButton, _detailsButton);
+            var panelButtons = ControlFactory.VStack(_okButton, _detailsButton);
             panelButtons.Dock = DockStyle.Right;
             panelButtons.AutoSize = true;
             panelButtons.Margin = new Padding(10, 0, 0, 0);

@@ -31,20 +31,20 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       SuspendLayout();
       base.AutoScaleMode = AutoScaleMode.Dpi;
       base.AutoScaleDimensions = new System.Drawing.SizeF(96f, 96f);
-      _pathTextBox = Ui.FocusedTextBox(null, false);
-      var pathParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption);
+      _pathTextBox = ControlFactory.FocusedTextBox(null, false);
+      var pathParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption);
       pathParamLinkLabel.Click += PathParamLinkLabel_Click;
 
-      var selectFileButton = Ui.Button(DataBindingWizardResources.OpenFile);
+      var selectFileButton = ControlFactory.Button(DataBindingWizardResources.OpenFile);
       selectFileButton.Click += SelectFileButton_Click;
 
       var subLayout = Ui.TableLayoutEditors(
-        new ColumnStyle[] { Ui.ColumnAuto(), Ui.ColumnPercent(100), Ui.ColumnAuto(), Ui.ColumnAuto() },
-        new[] { new Control[] { Ui.Label(DataBindingWizardResources.FilePathLabel), _pathTextBox, selectFileButton, pathParamLinkLabel } });
+        new ColumnStyle[] { ControlFactory.ColumnAuto(), ControlFactory.ColumnPercent(100), ControlFactory.ColumnAuto(), ControlFactory.ColumnAuto() },
+        new[] { new Control[] { ControlFactory.Label(DataBindingWizardResources.FilePathLabel), _pathTextBox, selectFileButton, pathParamLinkLabel } });
 
       Controls.Add(Ui.VStack(
-        Ui.Header(DataBindingWizardResources.ExcelConnectionTitle),
-        Ui.Group(DataBindingWizardResources.GeneralGroupTitle, subLayout)));
+        ControlFactory.Header(DataBindingWizardResources.ExcelConnectionTitle),
+        ControlFactory.Group(DataBindingWizardResources.GeneralGroupTitle, subLayout)));
       ResumeLayout(true);
     }
 

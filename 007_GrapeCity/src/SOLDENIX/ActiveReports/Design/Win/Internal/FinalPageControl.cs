@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             this.AutoScaleDimensions = new SizeF(96f, 96f);
 
             var allControls = new List<Control>();
-            allControls.Add(Ui.Header(FinalPageResources.PageHeader));
+            allControls.Add(ControlFactory.Header(FinalPageResources.PageHeader));
             allControls.AddRange(GetFinalSection());
             allControls.AddRange(GetDataSourceSection());
             allControls.AddRange(GetVisibleParametersSection());
@@ -43,7 +43,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             allControls.AddRange(GetDefaultValuesSection());
             allControls.AddRange(GetСustomizeSection());
 
-            var thePanel = Ui.VStack(allControls.ToArray());
+            var thePanel = ControlFactory.VStack(allControls.ToArray());
             thePanel.AutoScroll = true;
             thePanel.Height = allControls.ToArray().Sum(a => a.Height);
             this.Controls.Add(thePanel);

@@ -29,18 +29,18 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			this.Text = DataBindingWizardResources.ParametersTitle;
 			this.BackColor = Color.White;
 			base.FormClosing += this.OnFormClosing;
-			DataSetsPage<ParameterViewModel2> parametersGrid = new DataSetsPage<ParameterViewModel2>(this._viewModel, this._ui, new DataSetNameEditor<ParameterViewModel2>(this._viewModel, this._ui, "Name"), new ReportParameterEditor(this._ui))
+			CollectionEditorPanel<ParameterViewModel2> parametersGrid = new CollectionEditorPanel<ParameterViewModel2>(this._viewModel, this._ui, new CollectionItemsPanel<ParameterViewModel2>(this._viewModel, this._ui, "Name"), new ReportParameterEditor(this._ui))
 			{
 				Dock = DockStyle.Fill
 			};
 			parametersGrid.Margin = new Padding(18, 0, 18, 10);
 			parametersGrid.Size = new Size(442, 292);
-			this._okButton = this._ui.Button(DataBindingWizardResources.OKCaption, delegate(Button a)
+			this._okButton = ControlFactory.Button(DataBindingWizardResources.OKCaption, delegate(Button a)
 			{
 				a.Dock = DockStyle.Left;
 			});
 			this._okButton.DialogResult = DialogResult.OK;
-			Button button = this._ui.Button(CommonSmartPanel.CancelButtonCaption, delegate(Button a)
+			Button button = ControlFactory.Button(CommonSmartPanel.CancelButtonCaption, delegate(Button a)
 			{
 				a.Dock = DockStyle.Left;
 			});
@@ -57,7 +57,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				Padding = Padding.Empty,
 				ColumnStyles = 
 				{
-					this._ui.ColumnPercent(100)
+					ControlFactory.ColumnPercent(100)
 				},
 				RowStyles = 
 				{
@@ -67,7 +67,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					new RowStyle(SizeType.AutoSize)
 				}
 			};
-			Label label = this._ui.Header(DataBindingWizardResources.ParametersPanelHeader);
+			Label label = ControlFactory.Header(DataBindingWizardResources.ParametersPanelHeader);
 			label.TextAlign = ContentAlignment.MiddleLeft;
 			label.Margin = new Padding(14, 0, 18, 0);
 			tableLayoutPanel.Controls.Add(label, 0, 0);
@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			this._buttonsPanel = new TableLayoutPanel
 			{
 				Height = 60,
-				BackColor = this._ui.ButtonsPanelBackColor,
+				BackColor = ControlFactory.ButtonsPanelBackColor,
 				Padding = LayoutConstants.ButtonPanelPadding,
 				Dock = DockStyle.Fill,
 				Margin = Padding.Empty,
@@ -87,18 +87,18 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				},
 				ColumnStyles = 
 				{
-					this._ui.ColumnPercent(100),
-					this._ui.ColumnGap(),
-					this._ui.ColumnAuto(),
-					this._ui.ColumnGap(),
-					this._ui.ColumnAuto(),
-					this._ui.ColumnGap(),
-					this._ui.ColumnAuto()
+					ControlFactory.ColumnPercent(100),
+					ControlFactory.ColumnGap(),
+					ControlFactory.ColumnAuto(),
+					ControlFactory.ColumnGap(),
+					ControlFactory.ColumnAuto(),
+					ControlFactory.ColumnGap(),
+					ControlFactory.ColumnAuto()
 				}
 			};
 			this._buttonsPanel.Controls.Add(this._okButton, 2, 0);
 			this._buttonsPanel.Controls.Add(button, 4, 0);
-			tableLayoutPanel.Controls.Add(this._ui.HorizontalSplitter(), 0, 2);
+			tableLayoutPanel.Controls.Add(ControlFactory.HorizontalSplitter(), 0, 2);
 			tableLayoutPanel.Controls.Add(this._buttonsPanel, 0, 3);
 			base.Controls.Add(tableLayoutPanel);
 			Form form = this;

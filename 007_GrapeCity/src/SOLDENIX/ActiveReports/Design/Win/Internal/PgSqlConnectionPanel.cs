@@ -29,63 +29,63 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				int mediumWidthInGroup = LayoutConstants.MediumWidthInGroup;
 				return new ColumnStyle[]
 				{
-					base.Ui.Column(mediumWidthInGroup),
-					base.Ui.ColumnFill(),
-					base.Ui.ColumnAuto()
+					ControlFactory.Column(mediumWidthInGroup),
+					ControlFactory.ColumnFill(),
+					ControlFactory.ColumnAuto()
 				};
 			};
 			TableLayoutPanel tableLayoutPanel = base.Ui.TableLayoutEditors(func(), new Control[][]
 			{
 				new Control[]
 				{
-					base.Ui.Label(DataBindingWizardResources.HostCaption),
-					this._serverTextBox = base.Ui.FocusedTextBox(null, false),
-					this._serverParamLink = base.Ui.Link(DataBindingWizardResources.SelectParameterCaption)
+					ControlFactory.Label(DataBindingWizardResources.HostCaption),
+					this._serverTextBox = ControlFactory.FocusedTextBox(null, false),
+					this._serverParamLink = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption)
 				},
 				new Control[]
 				{
-					base.Ui.Label(DataBindingWizardResources.DataBaseCaption),
-					this._databaseTextBox = base.Ui.TextBox(false),
-					this._dataBaseParamLink = base.Ui.Link(DataBindingWizardResources.SelectParameterCaption)
+					ControlFactory.Label(DataBindingWizardResources.DataBaseCaption),
+					this._databaseTextBox = ControlFactory.TextBox(false),
+					this._dataBaseParamLink = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption)
 				},
 				new Control[]
 				{
-					base.Ui.Label(DataBindingWizardResources.PortCaption),
-					this._portTextBox = base.Ui.TextBox(false),
-					this._portParamLink = base.Ui.Link(DataBindingWizardResources.SelectParameterCaption)
+					ControlFactory.Label(DataBindingWizardResources.PortCaption),
+					this._portTextBox = ControlFactory.TextBox(false),
+					this._portParamLink = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption)
 				}
 			});
 			TableLayoutPanel tableLayoutPanel2 = base.Ui.TableLayoutEditors(func(), new Control[][]
 			{
 				new Control[]
 				{
-					base.Ui.Label(DataBindingWizardResources.UserIDCaption),
-					this._userTextBox = base.Ui.TextBox(false),
-					this._userParamLink = base.Ui.Link(DataBindingWizardResources.SelectParameterCaption)
+					ControlFactory.Label(DataBindingWizardResources.UserIDCaption),
+					this._userTextBox = ControlFactory.TextBox(false),
+					this._userParamLink = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption)
 				},
 				new Control[]
 				{
-					base.Ui.Label(DataBindingWizardResources.PasswordCaption),
-					this._passwordTextBox = base.Ui.TextBox(delegate(TextBox a)
+					ControlFactory.Label(DataBindingWizardResources.PasswordCaption),
+					this._passwordTextBox = ControlFactory.TextBox(delegate(TextBox a)
 					{
 						a.Dock = DockStyle.Top;
 					}, false),
-					this._passwordParamLink = base.Ui.Link(DataBindingWizardResources.SelectParameterCaption)
+					this._passwordParamLink = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption)
 				}
 			});
 			this._passwordTextBox.PasswordChar = '*';
 			TableLayoutPanel tableLayoutPanel3 = base.Ui.TableLayoutEditors(new ColumnStyle[]
 			{
-				base.Ui.ColumnAuto(),
-				base.Ui.ColumnFill()
+				ControlFactory.ColumnAuto(),
+				ControlFactory.ColumnFill()
 			}, new Control[][]
 			{
-				new Control[] { this._advancedButton = base.Ui.WideButton(DataBindingWizardResources.AdvancedCaption) }
+				new Control[] { this._advancedButton = ControlFactory.WideButton(DataBindingWizardResources.AdvancedCaption) }
 			});
 			base.Controls.Add(base.Ui.VStack(new Control[]
 			{
-				base.Ui.Group(DataBindingWizardResources.GeneralGroupTitle, tableLayoutPanel),
-				base.Ui.Group(DataBindingWizardResources.AuthCaption, tableLayoutPanel2),
+				ControlFactory.Group(DataBindingWizardResources.GeneralGroupTitle, tableLayoutPanel),
+				ControlFactory.Group(DataBindingWizardResources.AuthCaption, tableLayoutPanel2),
 				tableLayoutPanel3
 			}));
 			base.ResumeLayout(false);

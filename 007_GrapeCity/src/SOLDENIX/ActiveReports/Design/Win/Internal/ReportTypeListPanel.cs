@@ -59,7 +59,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       }
 
       Controls.Add(_tableLayoutPanel);
-      var title = Ui.Header(DataBindingWizardResources.ReportTypeTitle);
+      var title = ControlFactory.Header(DataBindingWizardResources.ReportTypeTitle);
       Controls.Add(title);
 
       ResumeLayout(true);

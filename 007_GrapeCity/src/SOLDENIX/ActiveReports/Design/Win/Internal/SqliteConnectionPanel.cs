@@ -26,39 +26,39 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			GroupBox groupBox = this.CreateGeneralGroupBox();
 			TableLayoutPanel tableLayoutPanel = base.Ui.TableLayoutEditors(new ColumnStyle[]
 			{
-				base.Ui.ColumnAuto(),
-				base.Ui.ColumnFill()
+				ControlFactory.ColumnAuto(),
+				ControlFactory.ColumnFill()
 			}, new Control[][]
 			{
-				new Control[] { this._advancedButton = base.Ui.WideButton(DataBindingWizardResources.AdvancedCaption) }
+				new Control[] { this._advancedButton = ControlFactory.WideButton(DataBindingWizardResources.AdvancedCaption) }
 			});
-			TableLayoutPanel tableLayoutPanel2 = base.Ui.VStack(new Control[] { groupBox, tableLayoutPanel });
+			TableLayoutPanel tableLayoutPanel2 = ControlFactory.VStack(new Control[] { groupBox, tableLayoutPanel });
 			base.Controls.Add(tableLayoutPanel2);
 			base.ResumeLayout(false);
 		}
 
 		private GroupBox CreateGeneralGroupBox()
 		{
-			Label label = base.Ui.Label(DataBindingWizardResources.SQLiteDatabasePathCaption);
-			this._uriTextBox = base.Ui.FocusedTextBox(delegate(TextBox a)
+			Label label = ControlFactory.Label(DataBindingWizardResources.SQLiteDatabasePathCaption);
+			this._uriTextBox = ControlFactory.FocusedTextBox(delegate(TextBox a)
 			{
 				// TabIndex 0 puts the path box first in tab order within its table.
 				a.TabIndex = 0;
 			}, false);
-			this._selectDbFieButton = base.Ui.Button(DataBindingWizardResources.OpenFile);
+			this._selectDbFieButton = ControlFactory.Button(DataBindingWizardResources.OpenFile);
 			this._selectDbFieButton.Click += this.SelectDbFileButtonClick;
-			this._uriParamLinkLabel = base.Ui.Link(DataBindingWizardResources.SelectParameterCaption);
+			this._uriParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption);
 			TableLayoutPanel tableLayoutPanel = base.Ui.TableLayoutEditors(new ColumnStyle[]
 			{
-				base.Ui.Column(125 - LayoutConstants.GroupPaddings.Left),
-				base.Ui.ColumnPercent(100),
-				base.Ui.ColumnAuto(),
-				base.Ui.ColumnAuto()
+				ControlFactory.Column(125 - LayoutConstants.GroupPaddings.Left),
+				ControlFactory.ColumnPercent(100),
+				ControlFactory.ColumnAuto(),
+				ControlFactory.ColumnAuto()
 			}, new Control[][]
 			{
 				new Control[] { label, this._uriTextBox, this._selectDbFieButton, this._uriParamLinkLabel }
 			});
-			return base.Ui.Group(DataBindingWizardResources.GeneralGroupTitle, tableLayoutPanel);
+			return ControlFactory.Group(DataBindingWizardResources.GeneralGroupTitle, tableLayoutPanel);
 		}
 
 		/// <summary>
