@@ -35,7 +35,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			AutoScaleMode = AutoScaleMode.Dpi;
 			AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
 
-			var selectPaneLayout = Ui.TableLayoutEditors(new[] {
+			var selectPaneLayout = ControlFactory.TableLayoutEditors(new[] {
 				ControlFactory.Column(156), ControlFactory.ColumnPercent(100)
 			}, new[] {
 				new Control[]
@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			_dataSourceEditor.Margin = Padding.Empty;
 			_dataSourceEditor.Padding = Padding.Empty;
 
-			Controls.Add(Ui.VStack(ControlFactory.Header(_title), _choiceGroup = ControlFactory.Group("", selectPaneLayout), _dataSourceEditor));
+			Controls.Add(ControlFactory.VStack(ControlFactory.Header(_title), _choiceGroup = ControlFactory.Group("", selectPaneLayout), _dataSourceEditor));
 			if (_viewModel.IsConnectionStringFromConfig)
 			{
 				SetControlNameToFocused(_configBtn);

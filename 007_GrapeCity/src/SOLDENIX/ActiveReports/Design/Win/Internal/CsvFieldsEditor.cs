@@ -75,7 +75,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				a.Name = "dataGridViewFields";
 				a.TabIndex = 0;
 			});
-			var wrapper = Ui.TableLayoutEditors(new[]{ControlFactory.ColumnPercent(100)}, new[]
+			var wrapper = ControlFactory.TableLayoutEditors(new[]{ControlFactory.ColumnPercent(100)}, new[]
 			{
 				new Control[]{_fieldsDataGridView}
 			});
@@ -96,7 +96,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				a.Name = "dataGridViewPreview";
 				a.TabIndex = 1;
 			});
-			var wrapper = Ui.TableLayoutEditors(new[] { ControlFactory.ColumnPercent(100) }, new[]
+			var wrapper = ControlFactory.TableLayoutEditors(new[] { ControlFactory.ColumnPercent(100) }, new[]
 			{
 				new Control[]{_previewDataGridView}
 			});

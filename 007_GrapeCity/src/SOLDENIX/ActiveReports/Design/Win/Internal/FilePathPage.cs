@@ -38,11 +38,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       var selectFileButton = ControlFactory.Button(DataBindingWizardResources.OpenFile);
       selectFileButton.Click += SelectFileButton_Click;
 
-      var subLayout = Ui.TableLayoutEditors(
+      var subLayout = ControlFactory.TableLayoutEditors(
         new ColumnStyle[] { ControlFactory.ColumnAuto(), ControlFactory.ColumnPercent(100), ControlFactory.ColumnAuto(), ControlFactory.ColumnAuto() },
         new[] { new Control[] { ControlFactory.Label(DataBindingWizardResources.FilePathLabel), _pathTextBox, selectFileButton, pathParamLinkLabel } });
 
-      Controls.Add(Ui.VStack(
+      Controls.Add(ControlFactory.VStack(
         ControlFactory.Header(DataBindingWizardResources.ExcelConnectionTitle),
         ControlFactory.Group(DataBindingWizardResources.GeneralGroupTitle, subLayout)));
       ResumeLayout(true);

@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 using System.Security;
+using WindowHelper2 = GrapeCity.ActiveReports.Viewer.Win.WindowHelper;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal 
 {

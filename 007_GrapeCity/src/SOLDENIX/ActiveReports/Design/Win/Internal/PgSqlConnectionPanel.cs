@@ -34,7 +34,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					ControlFactory.ColumnAuto()
 				};
 			};
-			TableLayoutPanel tableLayoutPanel = base.Ui.TableLayoutEditors(func(), new Control[][]
+			TableLayoutPanel tableLayoutPanel = ControlFactory.TableLayoutEditors(func(), new Control[][]
 			{
 				new Control[]
 				{
@@ -55,7 +55,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					this._portParamLink = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption)
 				}
 			});
-			TableLayoutPanel tableLayoutPanel2 = base.Ui.TableLayoutEditors(func(), new Control[][]
+			TableLayoutPanel tableLayoutPanel2 = ControlFactory.TableLayoutEditors(func(), new Control[][]
 			{
 				new Control[]
 				{
@@ -74,7 +74,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 			});
 			this._passwordTextBox.PasswordChar = '*';
-			TableLayoutPanel tableLayoutPanel3 = base.Ui.TableLayoutEditors(new ColumnStyle[]
+			TableLayoutPanel tableLayoutPanel3 = ControlFactory.TableLayoutEditors(new ColumnStyle[]
 			{
 				ControlFactory.ColumnAuto(),
 				ControlFactory.ColumnFill()
@@ -82,7 +82,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			{
 				new Control[] { this._advancedButton = ControlFactory.WideButton(DataBindingWizardResources.AdvancedCaption) }
 			});
-			base.Controls.Add(base.Ui.VStack(new Control[]
+			base.Controls.Add(ControlFactory.VStack(new Control[]
 			{
 				ControlFactory.Group(DataBindingWizardResources.GeneralGroupTitle, tableLayoutPanel),
 				ControlFactory.Group(DataBindingWizardResources.AuthCaption, tableLayoutPanel2),

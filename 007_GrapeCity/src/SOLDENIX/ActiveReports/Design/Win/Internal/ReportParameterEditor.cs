@@ -27,27 +27,27 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			AutoScaleMode = AutoScaleMode.Dpi;
 			AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
 
-			_dataTypeComboBox = Ui.ComboBox();
+			_dataTypeComboBox = ControlFactory.ComboBox();
 			_dataTypeComboBox.DisplayMember = "DataType";
 			_dataTypeComboBox.Items.AddRange((object[])Enum.GetNames(typeof(ReportParameterDataType)));
 
-			_inputSourceComboBox = Ui.ComboBox();
+			_inputSourceComboBox = ControlFactory.ComboBox();
 			_inputSourceComboBox.DisplayMember = "Caption";
 			_inputSourceComboBox.ValueMember = "InputSource";
 			_inputSourceComboBox.Items.AddRange(new object[]
 			{
-				new CaptionSourcePair<string, InputSource>(DataBindingWizardResources.InputSourceProgrammatic, InputSource.Programmatic),
-				new CaptionSourcePair<string, InputSource>(DataBindingWizardResources.InputSourceInteractive, InputSource.Interactive),
+				new { Caption = DataBindingWizardResources.InputSourceProgrammatic, InputSource = InputSource.Programmatic },
+				new { Caption = DataBindingWizardResources.InputSourceInteractive, InputSource = InputSource.Interactive },
 			});
-			var editors = Ui.TableLayoutEditors(new[] { Ui.ColumnAuto(), Ui.ColumnPercent(100) }, new[] {
-				new Control[] { Ui.Label(DataBindingWizardResources.NameCaption), _nameTextBox = Ui.FocusedTextBox()},
+			var editors = ControlFactory.TableLayoutEditors(new[] { ControlFactory.ColumnAuto(), ControlFactory.ColumnPercent(100) }, new[] {
+				new Control[] { ControlFactory.Label(DataBindingWizardResources.NameCaption), _nameTextBox = ControlFactory.FocusedTextBox()},
 				System.Array.Empty<Control>(),
-				new Control[] { Ui.Label(DataBindingWizardResources.TypeCaption), _dataTypeComboBox},
+				new Control[] { ControlFactory.Label(DataBindingWizardResources.TypeCaption), _dataTypeComboBox},
 				System.Array.Empty<Control>(),
-				new Control[] { Ui.Label(DataBindingWizardResources.TestingValueCaption), _testValueTextBox=Ui.TextBox()},
+				new Control[] { ControlFactory.Label(DataBindingWizardResources.TestingValueCaption), _testValueTextBox=ControlFactory.TextBox()},
 				System.Array.Empty<Control>(),
-				new Control[] { Ui.Label(DataBindingWizardResources.InputSourceCaption), _inputSourceComboBox},
-				new Control[] { null, Ui.RowGap()}
+				new Control[] { ControlFactory.Label(DataBindingWizardResources.InputSourceCaption), _inputSourceComboBox},
+				new Control[] { null, ControlFactory.RowGap()}
 			});
 
 			editors.Dock = DockStyle.Fill;
@@ -66,7 +66,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				AddBindings(new[]
 				{
 					viewModel.TwoWayBind(_nameTextBox, m => m.Name, (m, val) => m.Name = val),
-					viewModel.Bind(m=>m.IsNameValid, _nameTextBox,(c,b)=>c.BackColor = b ? Ui.ValidBackgroundColor:Ui.InvalidBackgroundColor),
+					viewModel.Bind(m=>m.IsNameValid, _nameTextBox,(c,b)=>c.BackColor = b ? ControlFactory.ValidBackgroundColor:ControlFactory.InvalidBackgroundColor),
 					viewModel.TwoWayBind(_dataTypeComboBox, m => m.DataType, (m, val) => m.DataType = val, new ComboBoxAdapter<ReportParameterDataType>(_dataTypeComboBox)),
 					viewModel.TwoWayBind(_testValueTextBox, m => m.TestingValue, (m, val) => m.TestingValue = val),
 					viewModel.TwoWayBind(_inputSourceComboBox, m => m.InputSource, (m, val) => m.InputSource = val, new ComboBoxAdapter<InputSource>(_inputSourceComboBox))
@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				// With no model the editors are blanked and the name colour is reset, so no stale
 				// invalid highlight remains.
 				_nameTextBox.Text = string.Empty;
-				_nameTextBox.BackColor = Ui.ValidBackgroundColor;
+				_nameTextBox.BackColor = ControlFactory.ValidBackgroundColor;
 				_dataTypeComboBox.SelectedItem = null;
 				_testValueTextBox.Text = string.Empty;
 				_inputSourceComboBox.SelectedItem = null;

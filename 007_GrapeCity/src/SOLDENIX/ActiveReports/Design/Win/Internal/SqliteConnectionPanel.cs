@@ -24,7 +24,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			base.SuspendLayout();
 			GroupBox groupBox = this.CreateGeneralGroupBox();
-			TableLayoutPanel tableLayoutPanel = base.Ui.TableLayoutEditors(new ColumnStyle[]
+			TableLayoutPanel tableLayoutPanel = ControlFactory.TableLayoutEditors(new ColumnStyle[]
 			{
 				ControlFactory.ColumnAuto(),
 				ControlFactory.ColumnFill()
@@ -48,7 +48,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			this._selectDbFieButton = ControlFactory.Button(DataBindingWizardResources.OpenFile);
 			this._selectDbFieButton.Click += this.SelectDbFileButtonClick;
 			this._uriParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption);
-			TableLayoutPanel tableLayoutPanel = base.Ui.TableLayoutEditors(new ColumnStyle[]
+			TableLayoutPanel tableLayoutPanel = ControlFactory.TableLayoutEditors(new ColumnStyle[]
 			{
 				ControlFactory.Column(125 - LayoutConstants.GroupPaddings.Left),
 				ControlFactory.ColumnPercent(100),
