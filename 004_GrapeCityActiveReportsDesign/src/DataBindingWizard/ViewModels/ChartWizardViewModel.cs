@@ -165,9 +165,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels
             {
                 // These plot types need a start value and an end value for each point. Every other
                 // type uses a single value.
-                case DvChartTemplateType.Stock:
-                case DvChartTemplateType.Range:
-                case DvChartTemplateType.Gantt:
+                case DvChartTemplateType.RangeArea:
+                case DvChartTemplateType.RangeBar:
+                case DvChartTemplateType.RangeColumn:
                     return new WizardManager.Step.ChartValues<ChartValuesViewModel<ChartStartEndValueViewModel>>(
                         ChartValuesViewModelFactory.Create<ChartValuesViewModel<ChartStartEndValueViewModel>>(
                             step.ViewModel.SelectedFields, step.ViewModel.SelectedPlotType.Value), Model.PlotType);

@@ -71,11 +71,11 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.C
 			IsLayoutTypeAvailable = plotType == DvChartTemplateType.Polar
 									|| plotType == DvChartTemplateType.Spiral
 									|| plotType == DvChartTemplateType.Area
-									|| plotType == DvChartTemplateType.ClusteredColumn
+									|| plotType == DvChartTemplateType.Column
 									|| plotType == DvChartTemplateType.Bar;
 			// Area allows a layout choice but not the percentage-stacked one.
 			IsPercentageStackLayoutAvailable = plotType == DvChartTemplateType.Bar
-											   || plotType == DvChartTemplateType.ClusteredColumn
+											   || plotType == DvChartTemplateType.Column
 											   || plotType == DvChartTemplateType.Spiral
 											   || plotType == DvChartTemplateType.Polar;
 		}

@@ -5,6 +5,6 @@ namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition
 	/// </summary>
 	public enum AxisPosition
 	{
-		Default, Auto, Left, Right, Far
+		Default, Auto, Left, Right, Far, None
 	}
 }

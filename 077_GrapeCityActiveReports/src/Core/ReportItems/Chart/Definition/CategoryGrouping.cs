@@ -11,5 +11,7 @@ namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition
 	public class CategoryGrouping
 	{
 		public Grouping Grouping { get; set; } = new Grouping();
+		/// <summary>The sort of the groups (the data binding wizard's sorting step); saved as the DV encoding's sort.</summary>
+		public List<SortBy> Sorting { get; } = new List<SortBy>();
 	}
 }

@@ -22,5 +22,10 @@ namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition
         public PlotArea PlotArea { get; set; } = new PlotArea();
 
         public List<Plot> Plots { get; set; } = new List<Plot>();
+
+        /// <summary>The plots' colours (the data binding wizard's colour step sets Custom and the colours); saved as the DV chart's.</summary>
+        public ChartPalette Palette { get; set; } = ChartPalette.Office;
+
+        public GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection CustomPalette { get; set; } = new GrapeCity.Enterprise.Data.Expressions.ExpressionInfoCollection();
     }
 }

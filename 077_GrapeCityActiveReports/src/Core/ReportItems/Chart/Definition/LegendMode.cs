@@ -5,6 +5,6 @@ namespace GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition
 	/// </summary>
 	public enum LegendMode
 	{
-		Category, SeriesGroups, SeriesGroupings, Values, Visualization, Static, Native, Custom
+		Category, SeriesGroups, SeriesGroupings, Values, Visualization, Static, Native, Custom, Stacked, NonStacked
 	}
 }

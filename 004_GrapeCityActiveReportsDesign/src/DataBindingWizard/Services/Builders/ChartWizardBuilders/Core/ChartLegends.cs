@@ -68,7 +68,7 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Cha
 			// The last value is taken as the bubble size field and cast directly, so that value
 			// must be a ChartSimpleValueModel.
 			var sizeFieldName = ((ChartSimpleValueModel)model.ValuesSettings.Values.Last()).Field.Name;
-			legend.Field = AggregationFactoryBase.CreateDefaultExpression(sizeFieldName, isAggregative: true);
+			legend.Field = AggregationFactoryBase.CreateDefaultExpression(sizeFieldName, true);
 		}
 
 		private static bool HasValueAndSeriesGrouping(ChartWizardModel model)

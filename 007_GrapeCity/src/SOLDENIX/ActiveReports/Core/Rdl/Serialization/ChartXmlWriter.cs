@@ -6,6 +6,8 @@ using GrapeCity.ActiveReports.PageReportModel.DV;
 using GrapeCity.ActiveReports.Rdl.Tools;
 using GrapeCity.Enterprise.Data.Expressions;
 using ChartType = GrapeCity.ActiveReports.PageReportModel.ChartType;
+using SortBy = GrapeCity.ActiveReports.PageReportModel.SortBy;
+using SortByDirection = GrapeCity.ActiveReports.PageReportModel.SortByDirection;
 using Def = GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition;
 
 namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
@@ -47,6 +49,9 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
             chart.Filters.AddRange(definition.Filters);
             chart.DataSetParameters.AddRange(definition.DataSetParameters);
             chart.CustomProperties.AddRange(definition.CustomProperties);
+            chart.Palette = definition.Palette;
+            foreach (var color in definition.CustomPalette)
+                chart.CustomPalette.Add(color);
             SetHeaderFooter(chart.Header, definition.Header);
             SetHeaderFooter(chart.Footer, definition.Footer);
             chart.PlotArea.Style = definition.PlotArea.Style;
@@ -136,15 +141,27 @@ namespace GrapeCity.ActiveReports.Core.Rdl.Serialization
                 });
             }
             plot.Encodings.Category.Field = Field(from.CategoryGroupings.SelectMany(g => g.Grouping.GroupExpressions).Select(e => new FieldItem(e)));
+            SetSort(plot.Encodings.Category, from.CategoryGroupings.SelectMany(g => g.Sorting));
             foreach (var grouping in from.SeriesGroupings)
             {
-                plot.Encodings.Details.Add(new ValueAggregateEncoding.DetailEncoding
+                var detail = new ValueAggregateEncoding.DetailEncoding
                 {
                     Field = Field(grouping.Grouping.GroupExpressions.Select(e => new FieldItem(e))),
                     Group = plot.PlotChartSubtype == PlotChartSubtype.Stacked ? ValueAggregateEncoding.DetailEncoding.GroupType.Stack : ValueAggregateEncoding.DetailEncoding.GroupType.Cluster,
-                });
+                };
+                SetSort(detail, grouping.Sorting);
+                plot.Encodings.Details.Add(detail);
             }
             return plot;
+        }
+
+        /// <summary>A grouping's first sort (the wizard sorts a group by one aggregate) is the encoding's sort.</summary>
+        private static void SetSort(ValueAggregateEncoding.SortingEncoding to, System.Collections.Generic.IEnumerable<SortBy> sorting)
+        {
+            var sort = sorting.FirstOrDefault(s => s != null);
+            if (sort == null) return;
+            to.Sort = sort.Direction == SortByDirection.Desc || sort.Direction == SortByDirection.Descending ? SortType.Descending : SortType.Ascending;
+            to.SortingField = sort.SortExpression;
         }
 
         private static SimpleField Field(System.Collections.Generic.IEnumerable<FieldItem> items) =>

@@ -106,9 +106,9 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Cha
 				IsNoneArrangementType(plotType))
 				return;
 
-			// Any layout other than None or Grouped maps to Stacked.
-			plot.Config.SeriesArrangement = chartWizardModel.SeriesSettings.LayoutType == LayoutType.Grouped
-				? Arrangement.Grouped : Arrangement.Stacked;
+			// Any layout other than None or Cluster maps to Stacked.
+			plot.Config.SeriesArrangement = chartWizardModel.SeriesSettings.LayoutType == LayoutType.Cluster
+				? Arrangement.Clustered : Arrangement.Stacked;
 		}
 
 		private static void SetSorting(SeriesGrouping seriesGrouping, ChartDataGroupingsSeriesModel seriesSettings)

@@ -35,9 +35,13 @@ namespace GrapeCity.ActiveReports.Design.DataBindingWizard.Services.Builders.Cha
                     break;
                 case DvChartTemplateType.Pie:
                 // Pie, donut, funnel and pyramid charts all share one label builder.
-                case DvChartTemplateType.Donut:
-                case DvChartTemplateType.FunnelWide:
-                case DvChartTemplateType.PyramidNarrow:
+                case DvChartTemplateType.PieStacked:
+                case DvChartTemplateType.Doughnut:
+                case DvChartTemplateType.DoughnutStacked:
+                case DvChartTemplateType.Funnel:
+                case DvChartTemplateType.FunnelStacked:
+                case DvChartTemplateType.Pyramid:
+                case DvChartTemplateType.PyramidStacked:
                     builder = new PieDoughnutLabelsBuilder(template);
                     break;
                 default:
