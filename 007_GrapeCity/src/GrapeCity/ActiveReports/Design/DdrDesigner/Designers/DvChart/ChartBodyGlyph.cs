@@ -110,17 +110,28 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             g.DrawImage(bmap, Bounds, 0, 0, bmap.Width, bmap.Height, GraphicsUnit.Pixel, imageAttributes);
         }
 
+        /// <summary>The colour a transparent chart is painted on (white when not set).</summary>
+        internal Color? BackgroundFallbackColor { get; set; }
+
         internal Bitmap RenderChartToBitmap(Rectangle rect, IChart theChart)
+        {
+            var (res, model) = RenderChartToBitmap(theChart, rect, _designer.MetricsProvider, _designer.FontsFactory, _designer.ConversionService.ScalingFactor, BackgroundFallbackColor);
+            // The layout from each render is kept on the designer, so every paint replaces it.
+            _designer.SetModel(model);
+            return res;
+        }
+
+        /// <summary>Renders a chart with no designer (the data binding wizard's colour preview).</summary>
+        internal static (Bitmap, ChartModel) RenderChartToBitmap(IChart theChart, Rectangle rect, ITextMetricsProvider metricsProvider, Drawing.Core.IFontsFactory fontsFactory, float factor, Color? backgroundFallbackColor = null)
         {
             var res = new Bitmap(rect.Width, rect.Height, PixelFormat.Format32bppArgb);
             var graphic = Graphics.FromImage(res);
-            float factor = _designer.ConversionService.ScalingFactor;
             // The zoom factor is applied first; the twips unit conversion then sits on top of it.
             graphic.ScaleTransform(factor, factor);
             GraphicsUnitConverter.TwipsUnit(graphic);
             IConfigurationManager configManager = GlobalServices.Instance.EnsureConfigurationManager(null);
 
-            var canvas = GraphicsCanvasFactory.Create(graphic, _designer.FontsFactory, new GraphicsCanvasFactory.CanvasSettings { LineBreaking = configManager.GetLineBreaking() });
+            var canvas = GraphicsCanvasFactory.Create(graphic, fontsFactory, new GraphicsCanvasFactory.CanvasSettings { LineBreaking = configManager.GetLineBreaking() });
             float hRes = 1440 / graphic.DpiX;
             float vRes = 1440 / graphic.DpiY;
 
@@ -132,15 +143,12 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DvChart
             rect.Height = (int)(rect.Height * vRes / factor);
 
             Color bgColor = theChart.Style.BackgroundColor.ToColor();
-            // A transparent background is painted white so the preview stays visible.
-            BrushEx brush = canvas.CreateSolidBrush(bgColor.IsTransparent() ? Color.White : theChart.Style.BackgroundColor.ToColor());
+            // A transparent background is painted on the fallback colour so the preview stays visible.
+            BrushEx brush = canvas.CreateSolidBrush(bgColor.IsTransparent() ? backgroundFallbackColor ?? Color.White : theChart.Style.BackgroundColor.ToColor());
             canvas.FillRectangle(brush, rect);
 
             var textProvider = new TextLayoutService(theChart.Style.Language);
-            // The layout from each render is kept on the designer, so every paint replaces it.
-            _designer.SetModel(ChartRenderer.Render(theChart, _designer.MetricsProvider, canvas, null, new RectangleF(rect.X, rect.Y, rect.Width, rect.Height), textProvider));
-
-            return res;
+            return (res, ChartRenderer.Render(theChart, metricsProvider, canvas, null, new RectangleF(rect.X, rect.Y, rect.Width, rect.Height), textProvider));
         }
     }
 }
