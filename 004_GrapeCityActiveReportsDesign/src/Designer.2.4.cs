@@ -209,6 +209,14 @@ namespace GrapeCity.ActiveReports.Design
     internal ServiceContainer HostingServiceContainer => _hostingServiceContainer;
 
     /// <summary>
+    /// Whether dropping a data region opens its wizard: the AutoInvokeDataRegionWizard setting, read once.
+    /// </summary>
+    internal Tools.IAutoInvokeDataRegionWizardConfigurator AutoInvokeDataRegionWizardConfigurator =>
+      _dataRegionWizardSettings ??= new DataRegionWizardSettings();
+
+    private Tools.IAutoInvokeDataRegionWizardConfigurator _dataRegionWizardSettings;
+
+    /// <summary>
     /// This constructor sets only the field defaults and the license. InitializeComponent and the
     /// services are added by the chained private constructor.
     /// </summary>
