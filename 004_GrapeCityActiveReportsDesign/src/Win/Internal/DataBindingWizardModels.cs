@@ -271,7 +271,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// <summary>
 	/// Datasets collection model
 	/// </summary>
-	internal sealed class DataSetCollectionModel : ActiveModel, WizardManager.IDataSetsProvider
+	internal sealed class DataSetCollectionModel : ActiveModel, DataSourceWizard.IDataSetsProvider
 	{
 		/// <summary>
 		/// The constructor adds one dataset straight away, so the wizard opens with DataSet1
@@ -288,7 +288,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		/// Exposes the same items through the provider interface; yields null if DataSets were ever
 		/// null.
 		/// </summary>
-		IEnumerable<DataSetModel> WizardManager.IDataSetsProvider.DataSets => DataSets?.Items;
+		IEnumerable<IDataSetItem> DataSourceWizard.IDataSetsProvider.DataSets => DataSets?.Items;
 
 		public NamedItemCollection<QueryDesignerViewModel> DataSets { get; }
 	}

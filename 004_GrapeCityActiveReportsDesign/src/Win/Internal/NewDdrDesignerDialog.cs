@@ -12,7 +12,7 @@ using System.Drawing;
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
 	using Image = System.Drawing.Image;
-	internal class DataSetItem : ActiveModel, IDataSetViewModel
+	internal class DataSetItem : ActiveModel, IDataSetViewModel, IDataSetItem
 	{
 		private string _dataSetName;
 		private bool _isDataSetNameValid = true;

@@ -10,7 +10,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 	/// Turns parameter references in plain text into a concatenation expression, so
 	/// "Report_Parameters!P.Value.xls" becomes ="Report_" &amp; Parameters!P.Value &amp; ".xls".
 	/// </summary>
-	internal class ParameterExpressionBuilder : ExpressionBuilder
+	internal class ParameterExpressionBuilder : IExpressionBuilder
 	{
 		private IEnumerable<ParameterItem> _parameters;
 		private const char QuoteConst = '"';

@@ -56,7 +56,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			ExpressionInfo expressionInfo = GetExpressionInfo(context, value);
 			Color origColor = Color.Empty;
 			// Only constant text expressions are evaluated to preselect a colour in the drop-down.
-			if (expressionInfo != null && expressionInfo.IsConstant && expressionInfo.ResultType == DataType.Text)
+			if (expressionInfo != null && expressionInfo.IsConstant && expressionInfo.ResultType == ExpressionResultType.String)
 			{
 				var evaluatorService = context.GetService<IExpressionEvaluatorService>();
 				if (evaluatorService != null && !expressionInfo.IsEmptyExpression())
