@@ -151,7 +151,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             _activeReportParameter.DefaultValue != null &&
             _radiobuttonNone.Checked)
         {
-          using (var componentUpdate = new ComponentUpdate(_ownerPage.Report, _ownerPage.Properties.GetPropertyDescriptor(nameof(ReportXmlModelDoc.ReportParameters))))
+          using (var componentUpdate = new ComponentUpdate(_ownerPage.Report, _ownerPage.Properties.GetPropertyDescriptor("ReportParameters")))
           {
             _activeReportParameter.DefaultValue.Values.Clear();
             _activeReportParameter.DefaultValue.DataSetReference = new DataSetReference();
@@ -320,7 +320,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
             return;
           if (sender == _comboboxDataset)
           {
-            using (var componentUpdate = new ComponentUpdate(_ownerPage.Report, _ownerPage.Properties.GetPropertyDescriptor(nameof(ReportXmlModelDoc.ReportParameters))))
+            using (var componentUpdate = new ComponentUpdate(_ownerPage.Report, _ownerPage.Properties.GetPropertyDescriptor("ReportParameters")))
             {
               // Only the dataset name is written here; the value field is written on its own
               // SelectedIndexChanged, so each combo change becomes a separate undoable change.
@@ -329,7 +329,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
           }
           else if (sender == _comboboxValueField)
           {
-            using (var componentUpdate = new ComponentUpdate(_ownerPage.Report, _ownerPage.Properties.GetPropertyDescriptor(nameof(ReportXmlModelDoc.ReportParameters))))
+            using (var componentUpdate = new ComponentUpdate(_ownerPage.Report, _ownerPage.Properties.GetPropertyDescriptor("ReportParameters")))
             {
               _activeReportParameter.DefaultValue.DataSetReference.ValueField = _comboboxValueField.Text;
             }
@@ -393,7 +393,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
           if (_activeReportParameter == null)
             return;
 
-          using (ComponentUpdate componentUpdate = new ComponentUpdate(_ownerPage.Report, _ownerPage.Properties.GetPropertyDescriptor(nameof(ReportXmlModelDoc.ReportParameters))))
+          using (ComponentUpdate componentUpdate = new ComponentUpdate(_ownerPage.Report, _ownerPage.Properties.GetPropertyDescriptor("ReportParameters")))
           {
             _activeReportParameter.DefaultValue.DataSetReference.DataSetName = _comboboxDataset.Text;
             _activeReportParameter.DefaultValue.DataSetReference.ValueField = _comboboxValueField.Text;
@@ -409,7 +409,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
           if (_activeReportParameter == null)
             return;
 
-          using (ComponentUpdate componentUpdate = new ComponentUpdate(_ownerPage.Report, _ownerPage.Properties.GetPropertyDescriptor(nameof(ReportXmlModelDoc.ReportParameters))))
+          using (ComponentUpdate componentUpdate = new ComponentUpdate(_ownerPage.Report, _ownerPage.Properties.GetPropertyDescriptor("ReportParameters")))
           {
             _activeReportParameter.DefaultValue.DataSetReference.DataSetName = string.Empty;
             _activeReportParameter.DefaultValue.DataSetReference.LabelField = string.Empty;

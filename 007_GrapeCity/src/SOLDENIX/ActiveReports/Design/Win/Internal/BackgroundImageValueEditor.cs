@@ -89,7 +89,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			if (converter == null)
 				return backgroundImageDesigner.Source;
 
-			var context = new StyleTypeDescriptorContext(backgroundImageDesigner, backgroundImageDesigner.SourceProperty);
+			var context = new GrapeCity.ActiveReports.Design.DdrDesigner.Designers.StyleDesigner.StyleTypeDescriptorContext(backgroundImageDesigner, backgroundImageDesigner.SourceProperty);
 			// The source is round-tripped through the property converter so the converter's
 			// display value decides the source; a null string falls back to the raw Source.
 			var stringValue = (string)converter.ConvertTo(

@@ -68,7 +68,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			// All non-GDI modes share the static canvas renderer. Only the cross-platform mode
 			// with a font resolver gets a new renderer per call, which wraps that resolver.
-			IControlRenderer renderer = mode == CompatibilityModes.Gdi ? GdiRenderer : GcRenderer;
+			IControlRenderer renderer = mode == CompatibilityModes.GDI ? GdiRenderer : GcRenderer;
 			if(mode == CompatibilityModes.CrossPlatform && fontResolver != null)
 			{
 				renderer = new CanvasTextRenderer(new FontsFactoryAdapter(fontResolver));
@@ -150,7 +150,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 						new GrapeCity.ActiveReports.Drawing.Gdi.GraphicsCanvasFactory.CanvasSettings()
 						{
 							GraphicsUnit = GraphicsUnit.Inch,
-							ImageConverterService = GrapeCity.ActiveReports.ReportsCore.Tools.ImageConverterService.Instance,
+							ImageConverterService = GrapeCity.ActiveReports.ReportsCore.Tools.ImageConverterService.InstanceViewer,
 							LineBreaking = GrapeCity.ActiveReports.Configuration.SettingsExtensions.LineBreaking
 						});
 					control.HtmlItem.Draw(new GrapeCity.ActiveReports.Drawing.GraphicsRenderContext(
@@ -181,7 +181,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				try
 				{
 					graphics.IntersectClip(devBox);
-					if(control.RtfRenderingType == RtfRenderType.Image)
+					if(control.RtfRenderingType != GrapeCity.ActiveReports.SectionReportModel.RichTextRenderingType.RTF)
 					{
 						// The bitmap is sized in inches as device pixels divided by dpi, and
 						// rendered at the graphics' vertical dpi.
@@ -236,7 +236,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					RenderRTBHtml(control, graphics, devBox, location, graphicsState);
 
 				}
-				else if(control.CompatibilityMode == CompatibilityModes.Gdi)
+				else if(control.CompatibilityMode == CompatibilityModes.GDI)
 				{
 					RenderRTBRtf(control, graphics, devBox, location, graphicsState);
 				}

@@ -65,7 +65,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				output[i] = new DataSetDefinition
 				{
 					DataSetName = dataSetName,
-					CustomFields = customFields
+					Fields = customFields.Select(f => new DataSetFieldInfo(f.Key, f.Value, null)).ToArray()
 				};
 			}
 

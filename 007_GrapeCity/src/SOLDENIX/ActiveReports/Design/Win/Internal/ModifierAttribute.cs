@@ -89,7 +89,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		public virtual ITextRange Range {
 			// A new range on each call; changing it does not move the attribute.
-			get {return new TextRange(position, EndPosition);}
+			get {return new VelneNo.Syntax.TextRange(position, EndPosition);}
 		}
 		
 		protected virtual void OnPositionChanged()

@@ -45,8 +45,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal {
         private PointF RecalcCoordinates(PointF a) {
             ReportComponentDesigner cb;
             SizeF by;
-            if (_movingControl is ComponentGlyphs.ContainerGlyph2 cd) {
-                cb = cd.ContainerDesigner;
+            if (_movingControl is ContainerGlyph cd) {
+                cb = cd.ComponentDesigner as ReportComponentDesigner;
                 by = cb != null ? cb.GetReportOffsetForChild(null) : SizeF.Empty;
             }
             else {

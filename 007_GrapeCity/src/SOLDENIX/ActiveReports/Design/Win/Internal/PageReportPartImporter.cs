@@ -33,7 +33,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			var designerHostSvc = _designerHost.GetService<IReportDesignerHost>();
 			var tab = designerHostSvc.ActiveTab;
 
-			if (tab != ReportDesignerTab.Design)
+			if (tab != DesignerTab.Designer)
 			{
 				return;
 			}

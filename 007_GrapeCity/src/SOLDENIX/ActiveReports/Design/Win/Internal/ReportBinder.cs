@@ -98,12 +98,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     dataSet.DataSetName = ds.Name;
                     dataSet.QueryParameters?.ForEach(para => ds.Query.QueryParameters.Add(para));
 
-                    foreach (var field in dataSet.CustomFields)
+                    foreach (var field in dataSet.Fields)
                     {
                         ds.Fields.Add(new Field()
                         {
-                            Name = field.Key,
-                            DataField = field.Value
+                            Name = field.Name,
+                            DataField = field.DataField
                         });
                     }
 

@@ -67,7 +67,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			// the IDE is kept.
 			if (host.GetService(typeof(ITypeResolutionService)) == null)
 			{
-				((IServiceContainer)host).AddService(typeof(ITypeResolutionService), new TypeResolutionService2());
+				((IServiceContainer)host).AddService(typeof(ITypeResolutionService), new TypeResolutionService());
 			}
 
 			if (_serviceProvider == null)
