@@ -1098,7 +1098,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 							DataProvider = "XML",
 							ConnectString = ConnectionString,
 						},
-					});
+					}, default(Credentials));
 					return Schema;
 				}
 
@@ -1252,7 +1252,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 							ConnectString = ExpressionParameterBinder.EvaluateExpression((ExpressionInfo)ViewModel.ConnectionString, _parameters, true),
 						},
 					};
-					Schema = await _service.GetSchemaAsync(dataSource);
+					Schema = await _service.GetSchemaAsync(dataSource, default(Credentials));
 					return Schema != null;
 				}
 
@@ -1367,7 +1367,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					};
 
 					// The root JSONPath "$" asks for the schema of the whole document.
-					Schema = await service.GetSchemaAsync(dataSource, new Query { CommandText = (ExpressionInfo)"$" });
+					Schema = await service.GetSchemaAsync(dataSource, new Query { CommandText = (ExpressionInfo)"$" }, default(Credentials));
 					return Schema != null;
 				}
 
@@ -1495,7 +1495,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 						},
 					};
 
-					Schema = service.GetSchema(dataSource, new Query { CommandText = (ExpressionInfo)"$" });
+					Schema = service.GetSchema(dataSource, new Query { CommandText = (ExpressionInfo)"$" }, default(Credentials));
 					return Schema != null;
 				}
 
