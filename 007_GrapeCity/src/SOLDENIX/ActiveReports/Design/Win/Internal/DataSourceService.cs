@@ -50,6 +50,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 
 			System.Collections.ObjectModel.ReadOnlyCollection<GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField> ISchemaModel.Fields => new System.Collections.ObjectModel.ReadOnlyCollection<GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField>(Fields.ToArray());
+			System.Collections.ObjectModel.ReadOnlyCollection<GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField> GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaView.Fields => ((ISchemaModel)this).Fields;
 			public QuerySchema(SchemaField[] fields)
 			{
 				Fields = new System.Collections.ObjectModel.ReadOnlyCollection<SchemaField>(fields);

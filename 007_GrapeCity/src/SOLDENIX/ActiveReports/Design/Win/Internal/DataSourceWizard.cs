@@ -1176,6 +1176,23 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			public sealed class XmlDataSetsStep : WizardStepBase<QueryDataSourceViewModel>, DataSourceWizard.IBeforeNextStep
 			{
+				/// <summary>
+				/// The query is validated against the connection string of the connection step; both have
+				/// the report parameters substituted at each validation. The schema is loaded before the
+				/// first data set is added.
+				/// </summary>
+				public XmlDataSetsStep(ParentViewModel validator, string providerName, DataSchema schema, Action<Action<ParameterInfo2>, string> selectParameterFn, IEnumerable<ParameterViewModel2> parameters, string connectionString)
+					: base(new QueryDataSourceViewModel(validator, selectParameterFn, q =>
+					{
+						q.CommandText = ExpressionParameterBinder.EvaluateExpression(q.CommandText, parameters, true);
+						return new QueryValidationSettings((string)ExpressionParameterBinder.EvaluateExpression((ExpressionInfo)connectionString, parameters, true), providerName, q);
+					}))
+				{
+					ViewModel.QueryEditor.LoadSchema(schema);
+					ViewModel.DataSets.AddCommand?.Execute(null);
+					ViewModel.DataSets.Items.ListChanged += (sender, args) => RaiseCanGoNextChanged();
+				}
+
 				public override bool CanGoNext()
 				{
 					return ViewModel.DataSets.Items.Any(a => !String.IsNullOrEmpty(a.Query));
@@ -1424,6 +1441,21 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 			public sealed class ValidatedDataSetsStep : WizardStepBase<QueryDataSourceViewModel>, DataSourceWizard.IBeforeNextStep
 			{
+				/// <summary>
+				/// The JSON data sets: as the XML step, with the JSON schema of the connection step.
+				/// </summary>
+				public ValidatedDataSetsStep(ParentViewModel validator, string connectionString, string providerName, DataSchemaResult schema, Action<Action<ParameterInfo2>, string> selectParameterFn, IEnumerable<ParameterViewModel2> parameters)
+					: base(new QueryDataSourceViewModel(validator, selectParameterFn, q =>
+					{
+						q.CommandText = ExpressionParameterBinder.EvaluateExpression(q.CommandText, parameters, true);
+						return new QueryValidationSettings((string)ExpressionParameterBinder.EvaluateExpression((ExpressionInfo)connectionString, parameters, true), providerName, q);
+					}))
+				{
+					ViewModel.QueryEditor.LoadSchema(schema);
+					ViewModel.DataSets.AddCommand?.Execute(null);
+					ViewModel.DataSets.Items.ListChanged += (sender, args) => RaiseCanGoNextChanged();
+				}
+
 				public override bool CanGoNext()
 				{
 					return ViewModel.DataSets.Items.Any(a => !String.IsNullOrEmpty(a.Query));

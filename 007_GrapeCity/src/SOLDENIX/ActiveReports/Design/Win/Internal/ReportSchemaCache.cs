@@ -23,6 +23,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				}
 			}
 			ReadOnlyCollection<GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField> ISchemaModel.Fields => new ReadOnlyCollection<GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField>(System.Linq.Enumerable.ToArray(_fields));
+			System.Collections.ObjectModel.ReadOnlyCollection<GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaField> GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData.ISchemaView.Fields => ((ISchemaModel)this).Fields;
 			public DataSetSchema(global::GrapeCity.ActiveReports.Design.Win.Internal.SchemaField[] fields)
 			{
 				_fields = new ReadOnlyCollection<global::GrapeCity.ActiveReports.Design.Win.Internal.SchemaField>(fields);
