@@ -13,6 +13,8 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 		/// <summary>
 		/// The value of the constant with that key (keys compare without case), or null.
 		/// </summary>
+		public IEnumerable<string> Keys => _values.Keys;
+
 		public string this[string key]
 		{
 			get => key != null && _values.TryGetValue(key, out var value) ? value : null;
