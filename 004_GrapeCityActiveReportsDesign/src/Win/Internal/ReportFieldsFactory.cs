@@ -28,11 +28,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     return null;
                 lock (report.Component)
                 {
-                    var credentials = (DataSourceCredentials?) null;
+                    var credentials = (Credentials2?) null;
                     if (report.DataSource != null && report.DataSource.CredentialsMode !=
-                        CredentialsMode.CustomCredentials && credentialsService != null)
+                        CredentialsMode.NoCredentials && credentialsService != null)
                     {
-                        var schemaProvider = ServiceProviderExtensions.FindService<SchemaProvider>(report.Component.Site);
+                        var schemaProvider = ServiceProviderExtensions.FindService<IDataSourceService>(report.Component.Site);
                         credentials = credentialsService.ResolveCredentials(report.DataSource.DbConnectionString,
                             report.DataSource.DbProviderName, report.DataSource.CredentialsMode, owner,
                             schemaProvider);
