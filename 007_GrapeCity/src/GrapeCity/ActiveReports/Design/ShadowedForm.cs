@@ -5,6 +5,7 @@ using System;
 using System.ComponentModel;
 using GrapeCity.ActiveReports.Design.Win.Internal;
 using WindowHelper2 = GrapeCity.ActiveReports.Viewer.Win.WindowHelper;
+using ShadowWindow = GrapeCity.ActiveReports.Advanced.Win.Internal.ShadowWindowForm;
 
 namespace GrapeCity.ActiveReports.Design
 {

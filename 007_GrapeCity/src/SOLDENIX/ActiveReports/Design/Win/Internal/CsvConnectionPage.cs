@@ -36,8 +36,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			SuspendLayout();
 			AutoScaleMode = AutoScaleMode.Dpi;
 			AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
-			Controls.Add(Ui.VStack(
-				Ui.Header(DataBindingWizardResources.CsvConnectionTitle),
+			Controls.Add(ControlFactory.VStack(
+				ControlFactory.Header(DataBindingWizardResources.CsvConnectionTitle),
 				CreateGeneralGroupBox(),
 				CreateDataGroupBox(),
 				_delimitersGroupBox = CreateDelimitersGroupBox()
@@ -47,33 +47,33 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private GroupBox CreateGeneralGroupBox()
 		{
-			_uriTextBox = Ui.FocusedTextBox();
-			var selectFileButton = Ui.Button(DataBindingWizardResources.OpenFile);
+			_uriTextBox = ControlFactory.FocusedTextBox();
+			var selectFileButton = ControlFactory.Button(DataBindingWizardResources.OpenFile);
 			selectFileButton.Click += selectFilePathButton_Click;
-			_uriParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption);
+			_uriParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption);
 
-			_delimitedRadioButton = Ui.RadioButton(DataBindingWizardResources.CSVFileTypeDelimited);
-			_fixedRadioButton = Ui.RadioButton(DataBindingWizardResources.CSVFileTypeFixed);
-			_encodingComboBox = Ui.ComboBox(false);
-			_localeComboBox = Ui.ComboBox(false);
-			var tl = Ui.TableLayoutEditors(new[] {
-				Ui.Column(125), Ui.ColumnPercent(50), Ui.ColumnPercent(50), Ui.ColumnAuto(), Ui.ColumnAuto()
+			_delimitedRadioButton = ControlFactory.RadioButton(DataBindingWizardResources.CSVFileTypeDelimited);
+			_fixedRadioButton = ControlFactory.RadioButton(DataBindingWizardResources.CSVFileTypeFixed);
+			_encodingComboBox = ControlFactory.ComboBox(false);
+			_localeComboBox = ControlFactory.ComboBox(false);
+			var tl = ControlFactory.TableLayoutEditors(new[] {
+				ControlFactory.Column(125), ControlFactory.ColumnPercent(50), ControlFactory.ColumnPercent(50), ControlFactory.ColumnAuto(), ControlFactory.ColumnAuto()
 			}, new[]
 			{
 				new Control[]
 				{
-					Ui.Label(DataBindingWizardResources.FilePathLabel), _uriTextBox, null, selectFileButton, _uriParamLinkLabel
+					ControlFactory.Label(DataBindingWizardResources.FilePathLabel), _uriTextBox, null, selectFileButton, _uriParamLinkLabel
 				},
 				new Control[]
 				{
-					Ui.Label(DataBindingWizardResources.FileTypeCaption), _delimitedRadioButton, _fixedRadioButton
+					ControlFactory.Label(DataBindingWizardResources.FileTypeCaption), _delimitedRadioButton, _fixedRadioButton
 				},
 				new Control[]
 				{
-					Ui.Label(DataBindingWizardResources.FileEncodingCaption), _encodingComboBox
+					ControlFactory.Label(DataBindingWizardResources.FileEncodingCaption), _encodingComboBox
 				}, new Control[]
 				{
-					Ui.Label(DataBindingWizardResources.FileLocaleCaption), _localeComboBox
+					ControlFactory.Label(DataBindingWizardResources.FileLocaleCaption), _localeComboBox
 				}
 			});
 			tl.SetColumnSpan(_uriTextBox, 2);
@@ -83,7 +83,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			_delimitedRadioButton.CheckedChanged += RadioButton_CheckedChanged;
 			_fixedRadioButton.CheckedChanged += RadioButton_CheckedChanged;
 			_uriParamLinkLabel.Click += selectFilePathParameter_Click;
-			return Ui.Group(DataBindingWizardResources.CSVGeneralGroupName, tl);
+			return ControlFactory.Group(DataBindingWizardResources.CSVGeneralGroupName, tl);
 		}
 
 		private void RadioButton_CheckedChanged(object sender, EventArgs e)
@@ -97,21 +97,21 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private GroupBox CreateDataGroupBox()
 		{
-			var label = Ui.Label(DataBindingWizardResources.CSVDataStartsAtRowCaption);
-			_dataStartsTextBox = Ui.TextBox(a =>
+			var label = ControlFactory.Label(DataBindingWizardResources.CSVDataStartsAtRowCaption);
+			_dataStartsTextBox = ControlFactory.TextBox(a =>
 			{
 				a.Dock = DockStyle.Fill;
 				a.TextAlign = HorizontalAlignment.Right;
 			}, false);
 			_dataStartsTextBox.KeyPress += DataStartsTextBox_KeyPress;
-			_readFieldsFromFirstRowCheckBox = Ui.DefaultCheckBox(DataBindingWizardResources.CSVReadFieldNamesFromTheFirstRow);
-			var tl = Ui.TableLayoutEditors(new[] {
-				Ui.Column(125), Ui.ColumnPercent(100), Ui.Column(_columnLastCheckboxWidth)
+			_readFieldsFromFirstRowCheckBox = ControlFactory.DefaultCheckBox(DataBindingWizardResources.CSVReadFieldNamesFromTheFirstRow);
+			var tl = ControlFactory.TableLayoutEditors(new[] {
+				ControlFactory.Column(125), ControlFactory.ColumnPercent(100), ControlFactory.Column(_columnLastCheckboxWidth)
 			}, new[]
 			{
 				new Control[] { label, _dataStartsTextBox, _readFieldsFromFirstRowCheckBox }
 			});
-			return Ui.Group(DataBindingWizardResources.CSVDataGroupName, tl);
+			return ControlFactory.Group(DataBindingWizardResources.CSVDataGroupName, tl);
 		}
 
 		private void DataStartsTextBox_KeyPress(object sender, KeyPressEventArgs e)
@@ -122,18 +122,18 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private GroupBox CreateDelimitersGroupBox()
 		{
-			var labelColumns = Ui.Label(DataBindingWizardResources.CSVColumnDelimiterCaption);
-			_columnDelimiterComboBox = Ui.ComboBox(false);
-			_mergeConsecutiveColumnDelimitersCheckBox = Ui.DefaultCheckBox(DataBindingWizardResources.CSVMergeColumnsSeparatorsCaption);
+			var labelColumns = ControlFactory.Label(DataBindingWizardResources.CSVColumnDelimiterCaption);
+			_columnDelimiterComboBox = ControlFactory.ComboBox(false);
+			_mergeConsecutiveColumnDelimitersCheckBox = ControlFactory.DefaultCheckBox(DataBindingWizardResources.CSVMergeColumnsSeparatorsCaption);
 
-			var labelRows = Ui.Label(DataBindingWizardResources.CSVRowDelimiterCaption);
-			_rowDelimiterComboBox = Ui.ComboBox(false);
-			_mergeConsecutiveRowDelimitersCheckBox = Ui.DefaultCheckBox(DataBindingWizardResources.CSVMergeRowSeparatorsCaption);
+			var labelRows = ControlFactory.Label(DataBindingWizardResources.CSVRowDelimiterCaption);
+			_rowDelimiterComboBox = ControlFactory.ComboBox(false);
+			_mergeConsecutiveRowDelimitersCheckBox = ControlFactory.DefaultCheckBox(DataBindingWizardResources.CSVMergeRowSeparatorsCaption);
 
-			var labelQualifier = Ui.Label(DataBindingWizardResources.CSVTextQualifierCaption);
-			_textQualifierComboBox = Ui.ComboBox(false);
-			var tl = Ui.TableLayoutEditors(new[] {
-				Ui.Column(125), Ui.ColumnPercent(100), Ui.Column(_columnLastCheckboxWidth)
+			var labelQualifier = ControlFactory.Label(DataBindingWizardResources.CSVTextQualifierCaption);
+			_textQualifierComboBox = ControlFactory.ComboBox(false);
+			var tl = ControlFactory.TableLayoutEditors(new[] {
+				ControlFactory.Column(125), ControlFactory.ColumnPercent(100), ControlFactory.Column(_columnLastCheckboxWidth)
 			}, new[]
 			{
 				new Control[]
@@ -149,7 +149,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					labelQualifier, _textQualifierComboBox
 				},
 			});
-			return Ui.Group(DataBindingWizardResources.CSVDelimitersGroupName, tl);
+			return ControlFactory.Group(DataBindingWizardResources.CSVDelimitersGroupName, tl);
 		}
 
 		private void selectFilePathParameter_Click(object sender, EventArgs e)

@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         panel.TabIndex = tabIndex++;
       }
 
-      var layout = _ui.VStack(rowViews.ToArray());
+      var layout = ControlFactory.VStack(rowViews.ToArray());
       Controls.Add(layout);
       BackColor = _ui.Colors.Window;
       VerticalScroll.Enabled = false;
@@ -104,7 +104,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         defaultFocused.Name = "DefaultFocus";
       }
 
-      var result = _ui.Group(GetCaption(type), (control) =>
+      var result = ControlFactory.Group(GetCaption(type), (control) =>
       {
         control.AccessibleName = $"DataSourceSelectorPanel{type.ToString()}";
       });

@@ -39,26 +39,26 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       SuspendLayout();
       Padding = Padding.Empty;
       Margin = Padding.Empty;
-      var dataSetPanel = Ui.TableLayoutEditors(
-        new ColumnStyle[] { Ui.ColumnAuto(), Ui.ColumnFill() },
-        new[] { new Control[] { Ui.Label(DataBindingWizardResources.DataSetNameHeader), _nameTextBox = Ui.FocusedTextBox(null, false) } });
+      var dataSetPanel = ControlFactory.TableLayoutEditors(
+        new ColumnStyle[] { ControlFactory.ColumnAuto(), ControlFactory.ColumnFill() },
+        new[] { new Control[] { ControlFactory.Label(DataBindingWizardResources.DataSetNameHeader), _nameTextBox = ControlFactory.FocusedTextBox(null, false) } });
 
-      var dataOriginPanel = Ui.TableLayoutEditors(
-        new ColumnStyle[] { Ui.ColumnFill(), Ui.ColumnFill(), Ui.ColumnAuto(), Ui.ColumnFill() },
+      var dataOriginPanel = ControlFactory.TableLayoutEditors(
+        new ColumnStyle[] { ControlFactory.ColumnFill(), ControlFactory.ColumnFill(), ControlFactory.ColumnAuto(), ControlFactory.ColumnFill() },
         new[]
         {
           new Control[]
           {
-            _sheetRadioButton = Ui.RadioButton(DataBindingWizardResources.ExcelSheetSourceType),
-            _tableRadioButton = Ui.RadioButton(DataBindingWizardResources.ExcelTableSourceType),
-            _namedRangeRadioButton = Ui.RadioButton(DataBindingWizardResources.ExcelNamedRangeSourceType)
+            _sheetRadioButton = ControlFactory.RadioButton(DataBindingWizardResources.ExcelSheetSourceType),
+            _tableRadioButton = ControlFactory.RadioButton(DataBindingWizardResources.ExcelTableSourceType),
+            _namedRangeRadioButton = ControlFactory.RadioButton(DataBindingWizardResources.ExcelNamedRangeSourceType)
           }
         });
 
       _valuesList = new ListBox() { Dock = DockStyle.Fill, Margin = new Padding(0, 0, 1, 0) };
 
-      var paramsPanel = Ui.TableLayoutEditors(
-        new ColumnStyle[] { Ui.ColumnPercent(51), Ui.ColumnPercent(49) },
+      var paramsPanel = ControlFactory.TableLayoutEditors(
+        new ColumnStyle[] { ControlFactory.ColumnPercent(51), ControlFactory.ColumnPercent(49) },
         new[]
         {
           new Control[] { _firstRowIsHeaderCheckBox = Ui.CheckBox(DataBindingWizardResources.ExcelFirstRowIsHeader), _skipHiddenRowsCheckBox = Ui.CheckBox(DataBindingWizardResources.ExcelSkipHiddenRows) },
@@ -67,8 +67,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       paramsPanel.Dock = DockStyle.Bottom;
       paramsPanel.Margin = new Padding(0, 0, 0, 56);
       TableLayoutPanel layout = _showNamePanel ?
-        Ui.VStack(dataSetPanel, Ui.RowGap(), dataOriginPanel, Ui.RowGap(), _valuesList, Ui.RowGap(), paramsPanel) :
-        Ui.VStack(Ui.RowGap(), dataOriginPanel, Ui.RowGap(), _valuesList, Ui.RowGap(), paramsPanel);
+        ControlFactory.VStack(dataSetPanel, ControlFactory.RowGap(), dataOriginPanel, ControlFactory.RowGap(), _valuesList, ControlFactory.RowGap(), paramsPanel) :
+        ControlFactory.VStack(ControlFactory.RowGap(), dataOriginPanel, ControlFactory.RowGap(), _valuesList, ControlFactory.RowGap(), paramsPanel);
       Controls.Add(layout);
       ResumeLayout(true);
     }
@@ -80,8 +80,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         AddBindings(
           viewModel.TwoWayBind(_nameTextBox, vm => vm.DataSetName, (vm, val) => vm.DataSetName = val),
           viewModel.Bind(vm => vm.IsDataSetNameValid, _nameTextBox, (textBox, isValid) => textBox.BackColor = isValid
-            ? Ui.ValidBackgroundColor
-            : Ui.InvalidBackgroundColor),
+            ? ControlFactory.ValidBackgroundColor
+            : ControlFactory.InvalidBackgroundColor),
           viewModel.TwoWayBind(_skipHiddenColumnsCheckBox, vm => vm.SkipHiddenColumns, (vm, val) => vm.SkipHiddenColumns = val, new CheckBoxAdapter(_skipHiddenColumnsCheckBox)),
           viewModel.TwoWayBind(_skipHiddenRowsCheckBox, vm => vm.SkipHiddenRows, (vm, val) => vm.SkipHiddenRows = val, new CheckBoxAdapter(_skipHiddenRowsCheckBox)),
           viewModel.TwoWayBind(_skipEmptyRowsCheckBox, vm => vm.SkipEmptyRows, (vm, val) => vm.SkipEmptyRows = val, new CheckBoxAdapter(_skipEmptyRowsCheckBox)),
@@ -105,7 +105,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       {
         // Without a view model, the name box is cleared and its invalid colouring removed.
         _nameTextBox.Text = string.Empty;
-        _nameTextBox.BackColor = Ui.ValidBackgroundColor;
+        _nameTextBox.BackColor = ControlFactory.ValidBackgroundColor;
       }
     }
 

@@ -48,11 +48,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				};
 				this._fillLabel.Text = Resources.FillStyleCaption;
 
-				var fillColor = new PropertyEditor(this._serviceProvider, Resources.FillStyleColor1Label, BindingFactory.Create(fillColorProperty, this._reportItem));
+				var fillColor = new PropertyEditor(this._serviceProvider, Resources.FillStyleColor1Label, fillColorProperty, this._reportItem);
 				fillColor.Margin = LayoutHelpers.UpdateMarginByIndent(Padding.Empty, fillColor.ControlInfo, 1);
-				var fillStyleB = new PropertyEditor(this._serviceProvider, Resources.FillStyleGradientStyleLabel, BindingFactory.Create(gradientStildProperty, this._reportItem));
+				var fillStyleB = new PropertyEditor(this._serviceProvider, Resources.FillStyleGradientStyleLabel, gradientStildProperty, this._reportItem);
 				fillStyleB.Margin = LayoutHelpers.UpdateMarginByIndent(Padding.Empty, fillStyleB.ControlInfo, 1);
-				var fillColorB = new PropertyEditor(this._serviceProvider, Resources.FillStyleColor2Label, BindingFactory.Create(gradientEndColorProperty, this._reportItem));
+				var fillColorB = new PropertyEditor(this._serviceProvider, Resources.FillStyleColor2Label, gradientEndColorProperty, this._reportItem);
 				fillColorB.Margin = LayoutHelpers.UpdateMarginByIndent(Padding.Empty, fillColorB.ControlInfo, 1);
 
 				Controls.Add(this._fillLabel);

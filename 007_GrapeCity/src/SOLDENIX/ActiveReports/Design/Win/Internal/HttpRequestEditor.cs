@@ -56,22 +56,22 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			AutoScaleMode = AutoScaleMode.Dpi;
 			AutoScaleDimensions = new System.Drawing.SizeF(96F, 96F);
 
-			_urlParamLinkLabel = Ui.Link(DataBindingWizardResources.InsertParameter, a =>
+			_urlParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.InsertParameter, a =>
 			{
 				a.TabIndex = 1;
 			});
 			Func<ColumnStyle[]> layout = () => new[]
 			{
-				Ui.Column(125 - LayoutConstants.GroupPaddings.Left),
-				Ui.ColumnPercent(100),
-				Ui.ColumnAuto()
+				ControlFactory.Column(125 - LayoutConstants.GroupPaddings.Left),
+				ControlFactory.ColumnPercent(100),
+				ControlFactory.ColumnAuto()
 			};
-			var url = Ui.TableLayoutEditors(layout(), new[]
+			var url = ControlFactory.TableLayoutEditors(layout(), new[]
 			{
 				new Control[]
 				{
-					Ui.Label(DataBindingWizardResources.UrlCaption), 
-					_urlTextBox = Ui.FocusedTextBox((a) =>
+					ControlFactory.Label(DataBindingWizardResources.UrlCaption), 
+					_urlTextBox = ControlFactory.FocusedTextBox((a) =>
 					{
 						a.TabIndex = 0;
 					}, false),
@@ -79,19 +79,19 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				} 
 			});
 
-			_getRadioButton = Ui.RadioButton(DataBindingWizardResources.GetMethod);
+			_getRadioButton = ControlFactory.RadioButton(DataBindingWizardResources.GetMethod);
 			_getRadioButton.Dock = DockStyle.Left;
 			_getRadioButton.Checked = true;
 			_getRadioButton.TabIndex = 3;
 
-			_postRadioButton = Ui.RadioButton(DataBindingWizardResources.PostMethod);
+			_postRadioButton = ControlFactory.RadioButton(DataBindingWizardResources.PostMethod);
 			_postRadioButton.Dock = DockStyle.Left;
 			_postRadioButton.Checked = false;
 			_postRadioButton.TabIndex = 5;
 
-			var headerBody = Ui.Label(DataBindingWizardResources.HttpRequestBody);
+			var headerBody = ControlFactory.Label(DataBindingWizardResources.HttpRequestBody);
 
-			_bodyTextBox = Ui.TextBox(a =>
+			_bodyTextBox = ControlFactory.TextBox(a =>
 			{
 				a.AcceptsReturn = true;
 				a.Multiline = true;
@@ -99,12 +99,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				a.WordWrap = true;
 			}, true);
 			
-			_bodyParamLinkLabel = Ui.Link(DataBindingWizardResources.InsertParameter, a =>
+			_bodyParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.InsertParameter, a =>
 			{
 				a.TabIndex = 7;
 			});
 
-			var method = Ui.TableLayoutEditors(layout(), new[]
+			var method = ControlFactory.TableLayoutEditors(layout(), new[]
 			{
 				new Control[]{_getRadioButton, _postRadioButton},
 				new Control[] { headerBody, _bodyTextBox, _bodyParamLinkLabel }
@@ -113,13 +113,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			method.RowStyles.Add(new RowStyle(SizeType.Absolute, 180));
 			method.SetRowSpan(_bodyTextBox, 2);
 
-			_httpHeadersbtn = Ui.WideButton(DataBindingWizardResources.HttpHeaders);
+			_httpHeadersbtn = ControlFactory.WideButton(DataBindingWizardResources.HttpHeaders);
 			_httpHeadersbtn.Click += HttpHeadersbtn_Click;
 			_httpHeadersbtn.TabIndex = 8;
-			var methodBox = Ui.Group(DataBindingWizardResources.HttpMethod, method);
-			var wrapper = Ui.VStack(
-				Ui.Header(DataBindingWizardResources.WebApiConnectionTitle),
-				Ui.Group(DataBindingWizardResources.GeneralGroupTitle, url),
+			var methodBox = ControlFactory.Group(DataBindingWizardResources.HttpMethod, method);
+			var wrapper = ControlFactory.VStack(
+				ControlFactory.Header(DataBindingWizardResources.WebApiConnectionTitle),
+				ControlFactory.Group(DataBindingWizardResources.GeneralGroupTitle, url),
 				methodBox,
 				_httpHeadersbtn);
 			Controls.Add(wrapper);

@@ -45,26 +45,26 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             AutoScaleMode = AutoScaleMode.Dpi;
             AutoScaleDimensions = new System.Drawing.SizeF((float)96, (float)96);
 
-            _pathTextBox = Ui.FocusedTextBox(null);
+            _pathTextBox = ControlFactory.FocusedTextBox();
 
-            var paramLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption);
+            var paramLinkLabel = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption);
             paramLinkLabel.Click += PathParamLinkLabel_Click;
 
 
-            var selectFileButton = Ui.Button(DataBindingWizardResources.OpenFile);
+            var selectFileButton = ControlFactory.Button(DataBindingWizardResources.OpenFile);
             selectFileButton.Click += SelectFileButton_Click;
 
 
-            var layout = Ui.TableLayoutEditors(
-                new[] { Ui.ColumnAuto(), Ui.ColumnPercent(100), Ui.ColumnAuto(), Ui.ColumnAuto() },
+            var layout = ControlFactory.TableLayoutEditors(
+                new[] { ControlFactory.ColumnAuto(), ControlFactory.ColumnPercent(100), ControlFactory.ColumnAuto(), ControlFactory.ColumnAuto() },
                 new Control[][]
                 {
-                    new Control[] { Ui.Label(DataBindingWizardResources.FilePathLabel), _pathTextBox, selectFileButton, paramLinkLabel },
+                    new Control[] { ControlFactory.Label(DataBindingWizardResources.FilePathLabel), _pathTextBox, selectFileButton, paramLinkLabel },
                 });
 
-            Controls.Add(Ui.VStack(
-                Ui.Header(DataBindingWizardResources.JsonConnectionTitle),
-                Ui.Group(DataBindingWizardResources.GeneralGroupTitle, layout)));
+            Controls.Add(ControlFactory.VStack(
+                ControlFactory.Header(DataBindingWizardResources.JsonConnectionTitle),
+                ControlFactory.Group(DataBindingWizardResources.GeneralGroupTitle, layout)));
 
             ResumeLayout(true);
         }

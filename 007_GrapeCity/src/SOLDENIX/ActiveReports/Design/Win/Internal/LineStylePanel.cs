@@ -81,11 +81,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					var colorProperty = propertiesLine[LineProperties.LineColorPropertyName];
 					var widthProperty = propertiesLine[LineProperties.LineWidthPropertyName];
 
-					var lineColor = new PropertyEditor(this._serviceProvider, Resources.LineStyleColorLabel, BindingFactory.Create(colorProperty, this._reportItem));
+					var lineColor = new PropertyEditor(this._serviceProvider, Resources.LineStyleColorLabel, colorProperty, this._reportItem);
 					lineColor.Margin = new Padding(0, 0, 3, 0);
 					Controls.Add(lineColor);
 
-					var lineWidth = new PropertyEditor(this._serviceProvider, Resources.LineStyleWidthLabel, BindingFactory.Create(widthProperty, this._reportItem));
+					var lineWidth = new PropertyEditor(this._serviceProvider, Resources.LineStyleWidthLabel, widthProperty, this._reportItem);
 					lineWidth.Margin = new Padding(3, 0, 0, 0);
 					Controls.Add(lineWidth);
 				}

@@ -48,35 +48,35 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       SuspendLayout();
 
       // general
-      var generalColumns = new Func<ColumnStyle[]>(() => new ColumnStyle[] { Ui.Column(LayoutConstants.MediumWidthInGroup), Ui.ColumnPercent(100), Ui.ColumnAuto() });
-      var server = Ui.TableLayoutEditors(
+      var generalColumns = new Func<ColumnStyle[]>(() => new ColumnStyle[] { ControlFactory.Column(LayoutConstants.MediumWidthInGroup), ControlFactory.ColumnPercent(100), ControlFactory.ColumnAuto() });
+      var server = ControlFactory.TableLayoutEditors(
           generalColumns.Invoke(),
-          new Control[] { Ui.Label(DataBindingWizardResources.ServerCaption), _serverTextBox = Ui.FocusedTextBox(), _serverParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
-          new Control[] { Ui.Label(DataBindingWizardResources.DataBaseCaption), _databaseTextBox = Ui.TextBox(), _databaseParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) }
+          new Control[] { ControlFactory.Label(DataBindingWizardResources.ServerCaption), _serverTextBox = ControlFactory.FocusedTextBox(), _serverParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption) },
+          new Control[] { ControlFactory.Label(DataBindingWizardResources.DataBaseCaption), _databaseTextBox = ControlFactory.TextBox(), _databaseParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption) }
       );
 
       // auth type radio buttons
-      var typeAuthRadioButtonsContainer = new TableLayoutPanel() { Margin = new Padding(0), Height = 32, Dock = DockStyle.Fill, ColumnStyles = { Ui.ColumnPercent(25), Ui.ColumnPercent(75) } };
-      _sqlRadioButton = Ui.RadioButton(DataBindingWizardResources.AuthSQLCaption);
+      var typeAuthRadioButtonsContainer = new TableLayoutPanel() { Margin = new Padding(0), Height = 32, Dock = DockStyle.Fill, ColumnStyles = { ControlFactory.ColumnPercent(25), ControlFactory.ColumnPercent(75) } };
+      _sqlRadioButton = ControlFactory.RadioButton(DataBindingWizardResources.AuthSQLCaption);
       typeAuthRadioButtonsContainer.Controls.Add(_sqlRadioButton, 0, 0);
 
-      _windowsRadioButton = Ui.RadioButton(DataBindingWizardResources.AuthWIndowsCaption);
+      _windowsRadioButton = ControlFactory.RadioButton(DataBindingWizardResources.AuthWIndowsCaption);
       typeAuthRadioButtonsContainer.Controls.Add(_windowsRadioButton, 1, 0);
 
-      var user = Ui.TableLayoutEditors(
+      var user = ControlFactory.TableLayoutEditors(
           generalColumns.Invoke(),
-          new Control[] { Ui.Label(DataBindingWizardResources.TypeCaption), typeAuthRadioButtonsContainer },
-          new Control[] { Ui.Label(DataBindingWizardResources.UserIDCaption), _userTextBox = Ui.TextBox(), _userParamLink = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
-          new Control[] { Ui.Label(DataBindingWizardResources.PasswordCaption), _passwordTextBox = Ui.TextBox(), _passwordParamLink = Ui.Link(DataBindingWizardResources.SelectParameterCaption) }
+          new Control[] { ControlFactory.Label(DataBindingWizardResources.TypeCaption), typeAuthRadioButtonsContainer },
+          new Control[] { ControlFactory.Label(DataBindingWizardResources.UserIDCaption), _userTextBox = ControlFactory.TextBox(), _userParamLink = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption) },
+          new Control[] { ControlFactory.Label(DataBindingWizardResources.PasswordCaption), _passwordTextBox = ControlFactory.TextBox(), _passwordParamLink = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption) }
       );
       _passwordTextBox.PasswordChar = '*';
 
-      var advanced = Ui.TableLayoutEditors(
-          new[] { Ui.ColumnAuto(), Ui.ColumnFill() },
-          new[] { _advancedButton = Ui.WideButton(DataBindingWizardResources.AdvancedCaption) }
+      var advanced = ControlFactory.TableLayoutEditors(
+          new[] { ControlFactory.ColumnAuto(), ControlFactory.ColumnFill() },
+          new[] { _advancedButton = ControlFactory.WideButton(DataBindingWizardResources.AdvancedCaption) }
       );
 
-      var layout = Ui.VStack(Ui.Group(DataBindingWizardResources.GeneralGroupTitle, server), Ui.Group(DataBindingWizardResources.AuthCaption, user), advanced);
+      var layout = ControlFactory.VStack(ControlFactory.Group(DataBindingWizardResources.GeneralGroupTitle, server), ControlFactory.Group(DataBindingWizardResources.AuthCaption, user), advanced);
 
       Controls.Add(layout);
 

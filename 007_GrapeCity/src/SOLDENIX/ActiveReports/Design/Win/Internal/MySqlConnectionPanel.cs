@@ -49,28 +49,28 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
       AutoScaleMode = AutoScaleMode.Dpi;
       AutoScaleDimensions = new SizeF(96f, 96f);
 
-      var generalColumns = new Func<ColumnStyle[]>(() => new ColumnStyle[] { Ui.Column(LayoutConstants.MediumWidthInGroup), Ui.ColumnFill(), Ui.ColumnAuto() });
+      var generalColumns = new Func<ColumnStyle[]>(() => new ColumnStyle[] { ControlFactory.Column(LayoutConstants.MediumWidthInGroup), ControlFactory.ColumnFill(), ControlFactory.ColumnAuto() });
 
-      var server = Ui.TableLayoutEditors(
+      var server = ControlFactory.TableLayoutEditors(
               generalColumns.Invoke(),
-              new Control[] { Ui.Label(DataBindingWizardResources.HostCaption), _serverTextBox = Ui.FocusedTextBox(), _serverParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
-              new Control[] { Ui.Label(DataBindingWizardResources.DataBaseCaption), _databaseTextBox = Ui.TextBox(), _dataBaseParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
-              new Control[] { Ui.Label(DataBindingWizardResources.PortCaption), _portTextBox = Ui.TextBox(), _portParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) }
+              new Control[] { ControlFactory.Label(DataBindingWizardResources.HostCaption), _serverTextBox = ControlFactory.FocusedTextBox(), _serverParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption) },
+              new Control[] { ControlFactory.Label(DataBindingWizardResources.DataBaseCaption), _databaseTextBox = ControlFactory.TextBox(), _dataBaseParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption) },
+              new Control[] { ControlFactory.Label(DataBindingWizardResources.PortCaption), _portTextBox = ControlFactory.TextBox(), _portParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption) }
       );
 
-      var user = Ui.TableLayoutEditors(
+      var user = ControlFactory.TableLayoutEditors(
           generalColumns.Invoke(),
-          new Control[] { Ui.Label(DataBindingWizardResources.UserIDCaption), _userTextBox = Ui.TextBox(), _userParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) },
-          new Control[] { Ui.Label(DataBindingWizardResources.PasswordCaption), _passwordTextBox = Ui.TextBox(), _passwordParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption) }
+          new Control[] { ControlFactory.Label(DataBindingWizardResources.UserIDCaption), _userTextBox = ControlFactory.TextBox(), _userParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption) },
+          new Control[] { ControlFactory.Label(DataBindingWizardResources.PasswordCaption), _passwordTextBox = ControlFactory.TextBox(), _passwordParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption) }
       );
       _passwordTextBox.PasswordChar = '*';
 
-      var advanced = Ui.TableLayoutEditors(
-          new[] { Ui.ColumnAuto(), Ui.ColumnFill() },
-          new[] { _advancedButton = Ui.WideButton(DataBindingWizardResources.AdvancedCaption) }
+      var advanced = ControlFactory.TableLayoutEditors(
+          new[] { ControlFactory.ColumnAuto(), ControlFactory.ColumnFill() },
+          new[] { _advancedButton = ControlFactory.WideButton(DataBindingWizardResources.AdvancedCaption) }
       );
 
-      var layout = Ui.VStack(Ui.Group(DataBindingWizardResources.GeneralGroupTitle, server), Ui.Group(DataBindingWizardResources.AuthCaption, user), advanced);
+      var layout = ControlFactory.VStack(ControlFactory.Group(DataBindingWizardResources.GeneralGroupTitle, server), ControlFactory.Group(DataBindingWizardResources.AuthCaption, user), advanced);
       Controls.Add(layout);
       ResumeLayout(false);
     }

@@ -82,8 +82,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         BackColor = Color.Transparent
       };
 
-      _titleLabel = _ui.Label(_viewModel.Caption, (a) => { a.Font = new Font(_ui.TextFont, FontStyle.Bold); a.Dock = DockStyle.Fill; a.AutoEllipsis = true; a.TabStop = false; });
-      _descriptionLabel = _ui.Label(_viewModel.Description, (a) => { a.Dock = DockStyle.Fill; a.AutoEllipsis = true; a.TabStop = false; });
+      _titleLabel = ControlFactory.Label(_viewModel.Caption, (a) => { a.Font = new Font(ControlFactory.TextFont, FontStyle.Bold); a.Dock = DockStyle.Fill; a.AutoEllipsis = true; a.TabStop = false; });
+      _descriptionLabel = ControlFactory.Label(_viewModel.Description, (a) => { a.Dock = DockStyle.Fill; a.AutoEllipsis = true; a.TabStop = false; });
 
       layout.Controls.Add(_pictureBox, 0, 0);
       layout.SetRowSpan(_pictureBox, 4);

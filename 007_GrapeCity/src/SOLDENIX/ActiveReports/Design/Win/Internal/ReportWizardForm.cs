@@ -60,7 +60,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				Padding = Padding.Empty,
 				ColumnStyles = 
 				{
-					_ui.ColumnPercent(100)
+					ControlFactory.ColumnPercent(100)
 				},
 				RowStyles = 
 				{
@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				Margin = Padding.Empty
 			};
 			rootLayout.Controls.Add(_mainPanel, 0, 0);
-			_helpButton = _ui.Button(DataBindingWizardResources.HelpButtonCaption, delegate(Button button)
+			_helpButton = ControlFactory.Button(DataBindingWizardResources.HelpButtonCaption, delegate(Button button)
 			{
 				button.Visible = true;
 				button.Click += delegate
@@ -90,13 +90,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				button.Margin = margin;
 				button.Dock = DockStyle.Left;
 			});
-			_backButton = _ui.Button(DataBindingWizardResources.BackButtonCaption, delegate(Button button)
+			_backButton = ControlFactory.Button(DataBindingWizardResources.BackButtonCaption, delegate(Button button)
 			{
 				button.Visible = false;
 				button.TabIndex = 103;
 				button.Dock = DockStyle.Left;
 			});
-			_cancelButton = _ui.Button(CommonSmartPanel.CancelButtonCaption, delegate(Button button)
+			_cancelButton = ControlFactory.Button(CommonSmartPanel.CancelButtonCaption, delegate(Button button)
 			{
 				button.Margin = Padding.Empty;
 				button.DialogResult = DialogResult.Cancel;
@@ -104,19 +104,19 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				button.Dock = DockStyle.Left;
 			});
 			base.CancelButton = _cancelButton;
-			_nextButton = _ui.Button(DataBindingWizardResources.NextButtonCaption, delegate(Button button)
+			_nextButton = ControlFactory.Button(DataBindingWizardResources.NextButtonCaption, delegate(Button button)
 			{
 				button.TabIndex = 101;
 				button.Dock = DockStyle.Left;
 			});
 			base.AcceptButton = _nextButton;
-			_finishButton = _ui.Button(DataBindingWizardResources.FinishButtonCaption, delegate(Button button)
+			_finishButton = ControlFactory.Button(DataBindingWizardResources.FinishButtonCaption, delegate(Button button)
 			{
 				button.DialogResult = DialogResult.OK;
 				button.TabIndex = 102;
 				button.Dock = DockStyle.Left;
 			});
-			_testConnectionButton = _ui.Button(DataBindingWizardResources.TestConnectionCaption, delegate(Button button)
+			_testConnectionButton = ControlFactory.Button(DataBindingWizardResources.TestConnectionCaption, delegate(Button button)
 			{
 				button.Margin = Padding.Empty;
 				button.Width = 125;
@@ -126,7 +126,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			_buttonsPanel = new TableLayoutPanel
 			{
 				Height = 60,
-				BackColor = _ui.ButtonsPanelBackColor,
+				BackColor = ControlFactory.ButtonsPanelBackColor,
 				Padding = LayoutConstants.ButtonPanelPadding,
 				Dock = DockStyle.Fill,
 				Margin = Padding.Empty,
@@ -138,16 +138,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				},
 				ColumnStyles = 
 				{
-					_ui.ColumnAuto(),
-					_ui.ColumnAuto(),
-					_ui.ColumnPercent(100),
-					_ui.Column(_backButton.Width),
-					_ui.ColumnGap(),
-					_ui.ColumnAuto(),
-					_ui.ColumnGap(),
-					_ui.ColumnAuto(),
-					_ui.ColumnGap(),
-					_ui.ColumnAuto()
+					ControlFactory.ColumnAuto(),
+					ControlFactory.ColumnAuto(),
+					ControlFactory.ColumnPercent(100),
+					ControlFactory.Column(_backButton.Width),
+					ControlFactory.ColumnGap(),
+					ControlFactory.ColumnAuto(),
+					ControlFactory.ColumnGap(),
+					ControlFactory.ColumnAuto(),
+					ControlFactory.ColumnGap(),
+					ControlFactory.ColumnAuto()
 				}
 			};
 			_buttonsPanel.Controls.Add(_helpButton, 0, 0);
@@ -156,7 +156,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			_buttonsPanel.Controls.Add(_nextButton, 5, 0);
 			_buttonsPanel.Controls.Add(_finishButton, 7, 0);
 			_buttonsPanel.Controls.Add(_cancelButton, 9, 0);
-			rootLayout.Controls.Add(_ui.HorizontalSplitter(), 0, 1);
+			rootLayout.Controls.Add(ControlFactory.HorizontalSplitter(), 0, 1);
 			rootLayout.Controls.Add(_buttonsPanel, 0, 2);
 			DockPadding.All = 0;
 			FormBorderStyle = FormBorderStyle.FixedDialog;
@@ -328,7 +328,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					{
 						if (message.Value.Type == InfoPanelMessageType.Error)
 						{
-							new ErrorForm(new ControlFactory(), message.Value.ErrorType, message.Value.Message, message.Value.Details)
+							new ErrorForm(_ui, message.Value.ErrorType, message.Value.Message, message.Value.Details)
 							{
 								StartPosition = FormStartPosition.CenterParent
 							}.ShowDialog(form);

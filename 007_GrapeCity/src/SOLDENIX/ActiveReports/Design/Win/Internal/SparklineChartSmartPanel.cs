@@ -77,7 +77,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             var fillStyleValue = fillStyleProp.GetValue(Designer.ReportItem);
             var fillStyleProondreps = fillStyleProp.Converter.GetProperties(fillStyleValue);
             var fillColorProp = fillStyleProondreps[GradientProperties.FillColorPropertyName];
-            _baseFillColorEditor = new PropertyEditor(ServiceProvider, Resources.FillStyleColor1Label, BindingFactory.Create(fillColorProp, Designer.ReportItem));
+            _baseFillColorEditor = new PropertyEditor(ServiceProvider, Resources.FillStyleColor1Label, fillColorProp, Designer.ReportItem);
             _baseFillColorEditor.Margin = Padding.Empty;
             // Hidden here only as a starting state; UpdateStyleEditorVisibility sets its real
             // visibility straight away.
@@ -188,12 +188,12 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     var maxValueProp = rangeProperties[RangeBackdropProperties.MaxValuePropertyName];
 
                     // Lower Limit
-                    var lowerBoundEditor = new PropertyEditor(_serviceProvider, Resources.SparklineSmartPanelLowerBoundLabel, BindingFactory.Create(minValueProp, _reportItem));
+                    var lowerBoundEditor = new PropertyEditor(_serviceProvider, Resources.SparklineSmartPanelLowerBoundLabel, minValueProp, _reportItem);
                     lowerBoundEditor.Margin = new Padding(0, 0, 3, 0);
                     Controls.Add(lowerBoundEditor);
 
                     // Upper Limit
-                    var upperBoundEditor = new PropertyEditor(_serviceProvider, Resources.SparklineSmartPanelUpperBoundLabel, BindingFactory.Create(maxValueProp, _reportItem));
+                    var upperBoundEditor = new PropertyEditor(_serviceProvider, Resources.SparklineSmartPanelUpperBoundLabel, maxValueProp, _reportItem);
                     upperBoundEditor.Margin = new Padding(3, 0, 0, 0);
                     Controls.Add(upperBoundEditor);
                 }

@@ -43,8 +43,8 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             AutoScaleMode = AutoScaleMode.Dpi;
             AutoScaleDimensions = new System.Drawing.SizeF((float)96, (float)96);
 
-            Controls.Add(Ui.VStack(
-                Ui.Header(DataBindingWizardResources.XmlConnectionTitle),
+            Controls.Add(ControlFactory.VStack(
+                ControlFactory.Header(DataBindingWizardResources.XmlConnectionTitle),
                 CreateGeneralGroup(),
                 CreateTransformationGroup()
                 ));
@@ -54,28 +54,28 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         private GroupBox CreateGeneralGroup()
         {
-            var uriLabel = Ui.Label(DataBindingWizardResources.UriCaption);
+            var uriLabel = ControlFactory.Label(DataBindingWizardResources.UriCaption);
 
             // This is the box that takes focus when the page opens. The XSLT box below is a plain
             // TextBox.
-            _uriTextBox = Ui.FocusedTextBox(null);
+            _uriTextBox = ControlFactory.FocusedTextBox();
 
-            var selectFileButton = Ui.Button(DataBindingWizardResources.OpenFile);
+            var selectFileButton = ControlFactory.Button(DataBindingWizardResources.OpenFile);
             selectFileButton.Click += OnSelectXmlButtonOnClick;
 
 
-            _uriParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption);
+            _uriParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption);
             _uriParamLinkLabel.Click +=
                 (sender, e) => { _viewModel.SelectFilePathParameter(); };
 
-            var layout = Ui.TableLayoutEditors(
-                new[] { Ui.Column(_columnNameWidth), Ui.ColumnPercent(100), Ui.ColumnAuto(), Ui.ColumnAuto() },
+            var layout = ControlFactory.TableLayoutEditors(
+                new[] { ControlFactory.Column(_columnNameWidth), ControlFactory.ColumnPercent(100), ControlFactory.ColumnAuto(), ControlFactory.ColumnAuto() },
                 new Control[][]
                 {
                     new Control[] {uriLabel, _uriTextBox, selectFileButton, _uriParamLinkLabel },
                 });
 
-            return Ui.Group(DataBindingWizardResources.XmlGeneralGroupBoxTitle, layout);
+            return ControlFactory.Group(DataBindingWizardResources.XmlGeneralGroupBoxTitle, layout);
         }
 
         /// <summary>
@@ -93,21 +93,21 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
         }
         private GroupBox CreateTransformationGroup()
         {
-            var xsltUriLabel = Ui.Label(DataBindingWizardResources.XsltUriCaption);
+            var xsltUriLabel = ControlFactory.Label(DataBindingWizardResources.XsltUriCaption);
 
             // The XSLT path is optional, so the box is not made the focused one.
-            _xsltUriTextBox = Ui.TextBox(a => { a.Dock = DockStyle.Fill; }, false);
+            _xsltUriTextBox = ControlFactory.TextBox(a => { a.Dock = DockStyle.Fill; }, false);
 
 
-            var selectFileButton = Ui.Button(DataBindingWizardResources.OpenFile);
+            var selectFileButton = ControlFactory.Button(DataBindingWizardResources.OpenFile);
             selectFileButton.Click += OnSelectXsltButtonOnClick;
 
-            _xsltUriParamLinkLabel = Ui.Link(DataBindingWizardResources.SelectParameterCaption);
+            _xsltUriParamLinkLabel = ControlFactory.Link(DataBindingWizardResources.SelectParameterCaption);
             _xsltUriParamLinkLabel.Click +=
                 (sender, e) => { _viewModel.SelectTransformationPathParameter(); };
 
-            var layout = Ui.TableLayoutEditors(
-                new[] { Ui.Column(_columnNameWidth), Ui.ColumnPercent(100), Ui.ColumnAuto(), Ui.ColumnAuto() },
+            var layout = ControlFactory.TableLayoutEditors(
+                new[] { ControlFactory.Column(_columnNameWidth), ControlFactory.ColumnPercent(100), ControlFactory.ColumnAuto(), ControlFactory.ColumnAuto() },
                 new Control[][]
                 {
                     new Control[]
@@ -116,7 +116,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     }
                 });
 
-            return Ui.Group(DataBindingWizardResources.XmlTransformationGroupBoxTitle, layout);
+            return ControlFactory.Group(DataBindingWizardResources.XmlTransformationGroupBoxTitle, layout);
         }
 
         /// <summary>
