@@ -31,7 +31,7 @@ namespace GrapeCity.ActiveReports.Design
 
         [DllImport("User32.dll")]
         internal static extern IntPtr GetDCEx(IntPtr hWnd, IntPtr hrgnClip, int flags);
-        private static bool IsProLicensed => ReportExtensions2.IsProfessionalOrTrial(LicenseState.LicenseLevel);
+        private static bool IsProLicensed => GrapeCity.ActiveReports.Design.Win.Internal.DesignExtensions.IsProfessionalOrTrial(GrapeCity.ActiveReports.Design.Win.Internal.LicenseInfo.LicenseLevel);
 
         private void separatorPaint(object sender, PaintEventArgs e)
         {

@@ -114,7 +114,7 @@ namespace GrapeCity.ActiveReports.Design
 				},
 			};
 
-			if (ReportExtensions2.IsProfessionalOrTrial(LicenseState.LicenseLevel))
+			if (GrapeCity.ActiveReports.Design.Win.Internal.DesignExtensions.IsProfessionalOrTrial(GrapeCity.ActiveReports.Design.Win.Internal.LicenseInfo.LicenseLevel))
 			{
 				headerItems.Add(LayerPanel.LayerDesignerDataFieldVisibleProperty, new ColumnSettings
 				{

@@ -299,7 +299,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				DesignerLockProperty = AddProperty(component, l => l.DesignerLock, readOnlyAttr);
 				DesignerTransparencyProperty = AddProperty(this, l => l.DesignerTransparency, readOnlyAttr);
 				DesignerVisibleProperty = AddProperty(component, l => l.DesignerVisible, readOnlyAttr);
-				if (ReportExtensions2.IsProfessionalOrTrial(LicenseState.LicenseLevel))
+				if (GrapeCity.ActiveReports.Design.Win.Internal.DesignExtensions.IsProfessionalOrTrial(GrapeCity.ActiveReports.Design.Win.Internal.LicenseInfo.LicenseLevel))
 				{
 					DesignerDataFieldVisibleProperty = AddProperty(component, l => l.DesignerDataFieldVisible, readOnlyAttr);
 				}
