@@ -18,6 +18,7 @@ using GrapeCity.ActiveReports.Design.ReportsLibrary;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
+    using SerializationManager = GrapeCity.ActiveReports.Design.ArDesigner.SerializationManager;
     internal static class ReportPartExtensions
     {
         /// <summary>
