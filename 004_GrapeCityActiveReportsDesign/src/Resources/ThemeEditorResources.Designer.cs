@@ -148,5 +148,18 @@ namespace GrapeCity.ActiveReports.Design.Resources {
             }
         }
         
+        /// <summary>
+        /// The image a new theme starts with (the theme editor's default theme): the tree holds none, a blank 32x32
+        /// placeholder, PNG-encoded so that it saves in its own format.
+        /// </summary>
+        internal static global::System.Drawing.Bitmap logo {
+            get {
+                var stream = new global::System.IO.MemoryStream();
+                using (var blank = new global::System.Drawing.Bitmap(32, 32))
+                    blank.Save(stream, global::System.Drawing.Imaging.ImageFormat.Png);
+                return new global::System.Drawing.Bitmap(stream);
+            }
+        }
+        
     }
 }

@@ -7,7 +7,7 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 {
 	/// <summary>
 	/// Writes a theme file from the designer's theme pages (written from their calls): the Theme element with the
-	/// Colors, Fonts, Images and Constants that <see cref="Theme.Create"/> reads back.
+	/// Colors, Fonts, Images (Name, MIMEType, base64 ImageData) and Constants that <see cref="Theme.Create"/> reads back.
 	/// </summary>
 	internal static class XmlThemeWriter
 	{
@@ -23,6 +23,7 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 				new XElement("Fonts", Font("MajorFont", theme.Fonts.MajorFont), Font("MinorFont", theme.Fonts.MinorFont)),
 				new XElement("Images", theme.Images.Select(i => new XElement("Image",
 					new XElement("Name", i.Name),
+					new XElement("MIMEType", i.MIMEType),
 					new XElement("ImageData", i.ImageData == null ? string.Empty : Convert.ToBase64String(i.ImageData))))),
 				new XElement("Constants", theme.Constants.Keys.Select(k => new XElement("Constant",
 					new XElement("Key", k), new XElement("Value", theme.Constants[k])))));

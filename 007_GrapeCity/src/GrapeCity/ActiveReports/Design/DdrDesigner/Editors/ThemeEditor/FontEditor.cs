@@ -93,7 +93,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 		{
 			Length listItem = null;
 			// An invalid size leaves the selection null, so no list entry is highlighted.
-			var value = EditedFont.Size;
+			Length value = EditedFont.Size;
 			if (value.IsValid)
 			{
 				foreach (var it in this.listFontSizes.Items.Cast<Length>())
@@ -325,7 +325,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 					_font.Style = DefaultFontStyle;
 				}
 
-				if (_font.Size.IsUndefined)
+				if (((Length)_font.Size).IsUndefined)
 				{
 					_font.Size = DefaultFontSize;
 				}
@@ -432,7 +432,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 			Length size = this.listFontSizes.SelectedItem != null ? (Length)this.listFontSizes.SelectedItem : Length.Empty;
 			if (size != this.EditedFont.Size) _isDirty = true;
 
-			this.EditedFont.Size = size;
+			this.EditedFont.Size = (string)size;
 			this.txtFontSize.Text = this.EditedFont.Size.ToString();
 			UpdatePreview();
 		}
@@ -498,7 +498,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 		internal void UpdatePreview()
 		{
 			string family = this.EditedFont.Family;
-			float size = this.EditedFont.Size.ToPoints();
+			float size = ((Length)this.EditedFont.Size).ToPoints();
 
 			System.Drawing.FontStyle style = ResolveFontStyle(EditedFont);
 

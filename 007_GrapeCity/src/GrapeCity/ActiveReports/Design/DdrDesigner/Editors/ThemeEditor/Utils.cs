@@ -91,7 +91,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Editors.ThemeEditor
 
             if (withImage)
             {
-                Image image = new Image();
+                GrapeCity.ActiveReports.Rdl.Themes.Image image = new GrapeCity.ActiveReports.Rdl.Themes.Image();
                 image.Name = DefaultImageName;
                 image.MIMEType = DefaultImageMimeType;
                 image.ImageData = DefaultImageData;
