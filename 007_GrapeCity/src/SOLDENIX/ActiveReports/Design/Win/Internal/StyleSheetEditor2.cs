@@ -139,7 +139,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
 		private void AddNewStyle()
 		{
-			var dlg = new StyleEditorDialog(StyleSheet);
+			var dlg = new NewStyleDialog2(StyleSheet);
 			if (dlg.ShowDialog(this) != DialogResult.OK) return;
 			var newStyle = CreateStyle(dlg.StyleName, dlg.StyleParent, dlg.StyleType);
 			StyleSheet.Add(newStyle);
