@@ -8,7 +8,12 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 	/// </summary>
 	public sealed class ConstantsCollection
 	{
-		private readonly Dictionary<string, string> _values = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+		private readonly Dictionary<string, ThemeConstant> _values = new Dictionary<string, ThemeConstant>(StringComparer.OrdinalIgnoreCase);
+
+		/// <summary>
+		/// The constants with their descriptions, as the theme editor and the expression editor list and edit them.
+		/// </summary>
+		internal Dictionary<string, ThemeConstant> Items => _values;
 
 		/// <summary>
 		/// The value of the constant with that key (keys compare without case), or null.
@@ -17,8 +22,8 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 
 		public string this[string key]
 		{
-			get => key != null && _values.TryGetValue(key, out var value) ? value : null;
-			set => _values[key] = value;
+			get => key != null && _values.TryGetValue(key, out var value) ? value?.Value?.ToString() : null;
+			set => _values[key] = new ThemeConstant(key, value, _values.TryGetValue(key, out var old) ? old?.Description : null);
 		}
 	}
 }

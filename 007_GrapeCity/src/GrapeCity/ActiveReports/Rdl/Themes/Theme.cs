@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
 
@@ -35,10 +36,15 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 		public ConstantsCollection Constants { get; } = new ConstantsCollection();
 
 		/// <summary>
+		/// The constants by key with their values and descriptions (the designer's theme and expression editors).
+		/// </summary>
+		internal Dictionary<string, ThemeConstant> ConstantsDictionary => Constants.Items;
+
+		/// <summary>
 		/// Loads the theme file that the URI names, through the report's resource locator; null when
 		/// the locator finds no such resource. The file is the Theme element with its Colors (Dark1 ...
 		/// HyperlinkFollowed), Fonts (MajorFont, MinorFont: Family, Style, Size, Weight), Images (Image: Name, MIMEType,
-		/// ImageData in base64) and Constants (Constant: Key, Value); element names are read
+		/// ImageData in base64) and Constants (Constant: Key, Value, Description); element names are read
 		/// without their namespace.
 		/// </summary>
 		public static Theme Create(string uri, ResourceLocator resourceLocator)
@@ -82,7 +88,7 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 					string Child(string name) => constant.Elements().FirstOrDefault(e => e.Name.LocalName == name)?.Value;
 					var key = Child("Key");
 					if (!string.IsNullOrEmpty(key))
-						theme.Constants[key] = Child("Value");
+						theme.Constants.Items[key] = new ThemeConstant(key, Child("Value"), Child("Description"));
 				}
 			}
 			var images = root.Elements().FirstOrDefault(e => e.Name.LocalName == "Images");

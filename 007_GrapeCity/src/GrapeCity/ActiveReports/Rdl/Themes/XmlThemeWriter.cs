@@ -26,7 +26,8 @@ namespace GrapeCity.ActiveReports.Rdl.Themes
 					new XElement("MIMEType", i.MIMEType),
 					new XElement("ImageData", i.ImageData == null ? string.Empty : Convert.ToBase64String(i.ImageData))))),
 				new XElement("Constants", theme.Constants.Keys.Select(k => new XElement("Constant",
-					new XElement("Key", k), new XElement("Value", theme.Constants[k])))));
+					new XElement("Key", k), new XElement("Value", theme.Constants[k]),
+					new XElement("Description", theme.Constants.Items[k]?.Description)))));
 			new XDocument(root).Save(file.FullName);
 		}
 	}
