@@ -492,9 +492,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					Model.ConnectionString = (string)_expressionBuilder.BuildExpressionValue(step.ViewModel.ConnectionString, EncodingParameters.Default);
 					break;
 				case WizardStepFactory.JsonApiDataSourceStep step:
-					// When the web API has HTTP headers the value is encoded with UseJValue, and
-					// otherwise with the default encoding.
-					Model.ConnectionString = (string)_expressionBuilder.BuildExpressionValue(step.ViewModel.ConnectionString, step.HasHeaders ? EncodingParameters.UseJValue : EncodingParameters.Default);
+					// When the web API has HTTP headers the value is encoded with quotes (as the kept
+					// wizard does), and otherwise with the default encoding.
+					Model.ConnectionString = (string)_expressionBuilder.BuildExpressionValue(step.ViewModel.ConnectionString, step.HasHeaders ? EncodingParameters.Quotes : EncodingParameters.Default);
 					break;
 				case WizardStepFactory.IDatabaseConnectionStep step:
 					// A connection taken from configuration is stored by name only. Otherwise the
