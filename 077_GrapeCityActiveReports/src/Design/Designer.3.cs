@@ -428,11 +428,7 @@ namespace GrapeCity.ActiveReports.Design
         var invokerFactory = diContainer.GetRequiredService<IUIThreadInvokerFactory>();
         // The form is shown through the UI thread invoker, so the request may come from another
         // thread.
-        invokerFactory.Create(this).Invoke(() =>
-        {
-          var credentialForm = new DefaultCredentialForm(e, schemaProvider, diContainer, credentialService);
-          credentialForm.ShowDialog();
-        });
+        invokerFactory.Create(this).Invoke(() => AskCredentials(e.DataSource?.Name, e.PromptText, (user, password) => { e.UserName = user; e.Password = password; }));
       }
     }
 
@@ -452,11 +448,20 @@ namespace GrapeCity.ActiveReports.Design
       var diContainer = container.GetService(typeof(IDIContainer)) as DIContainer;
       var credentialService = diContainer.GetRequiredService<Win.Internal.CredentialsService>();
       var invokerFactory = diContainer.GetRequiredService<IUIThreadInvokerFactory>();
-      invokerFactory.Create(this).Invoke(() =>
+      invokerFactory.Create(this).Invoke(() => AskCredentials(e.Name, e.PromptText, (user, password) => { e.UserName = user; e.Password = password; }));
+    }
+
+    /// <summary>
+    /// The default credentials form: the built credentials dialog, named after the data source; the
+    /// user name and password go back to the request only when the user confirms.
+    /// </summary>
+    private void AskCredentials(string dataSourceName, string prompt, Action<string, string> setCredentials)
+    {
+      using (var dialog = new DdrDesigner.Services.UI.CredentialsDialog(dataSourceName, prompt))
       {
-        var credentialForm = new DefaultCredentialForm(e, schemaProvider, diContainer, credentialService);
-        credentialForm.ShowDialog();
-      });
+        if (((IUIService)this).ShowDialog(dialog) == DialogResult.OK)
+          setCredentials(dialog.UserName, dialog.Password);
+      }
     }
 
     internal Win.Internal.CredentialsService GetCredentialsService()

@@ -16,7 +16,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             return new MergeableColumn(mergePolicy)
             {
                 SourceFieldName = settings.SourceFieldName,
-                SortingItem = settings.SortingItem,
+                SortingItem = new DataBindingWizard.ViewModels.Grouping.SortingItem(settings.SortingItem.SortingType, settings.SortingItem.Name),
                 HeaderText = CaseSplitter.Convert(settings.SourceFieldName),
             };
         }

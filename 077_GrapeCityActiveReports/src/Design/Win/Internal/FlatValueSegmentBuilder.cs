@@ -12,6 +12,16 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     {
         private IEnumerable<TablixValue> nestingGroupValues;
 
+        /// <summary>
+        /// The column groups' segments: each group level names the column (and its parent column)
+        /// of the values nested in it.
+        /// </summary>
+        public FlatValueSegmentBuilder(GroupDescriptor columns, IEnumerable<TablixValue> values, string tablixName)
+            : base(columns, (value, name) => value.ColumnName = name, (value, name) => value.ParentColumnName = name, tablixName)
+        {
+            nestingGroupValues = values;
+        }
+
         protected override void SetValueDescriptorSegments(
             List<ValueDescriptor> flatValues, Action<ValueDescriptor, string> setCurrentDataAttribute, 
             Action<ValueDescriptor> completeDataAttributeCreation, string targetGroupName, string targetTotalGroupName, bool isTotalSiblingGroup = false)
@@ -20,8 +30,6 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
             var i = 0;
 
-            // nestingGroupValues is never assigned in this class, so the loop needs it set before
-            // Build runs.
             while (i < this.nestingGroupValues.Count())
             {
                 var groupIterationValue = this.nestingGroupValues.ElementAt(i);

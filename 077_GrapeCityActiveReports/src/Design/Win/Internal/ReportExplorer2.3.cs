@@ -551,5 +551,13 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			}
 			return NoItems;
 		}
+
+		/// <summary>
+		/// The nodes of the report items a container glyph holds.
+		/// </summary>
+		private IEnumerable<ITreeNode> ProcessGlyph(ReportItemContainerGlyph glyph)
+		{
+			return glyph.Container.ReportItems.Cast<IReportComponent>().Select(item => WrapComponent(item));
+		}
 	}
 }

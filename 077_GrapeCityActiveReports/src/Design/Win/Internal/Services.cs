@@ -88,11 +88,11 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
     /// <summary>
     /// resourceDir resolves relative resources; the validator is optional and may be null.
     /// </summary>
-    System.Threading.Tasks.Task<ValidationResult> TestConnectionAsync(string connectionString, string resourceDir, IDataSetValidator data = null);
+    System.Threading.Tasks.Task<OperationResult> TestConnectionAsync(string connectionString, string resourceDir, IDataSetValidator data = null);
     /// <summary>
     /// stripSourceElements controls whether source elements are removed before validating.
     /// </summary>
-    System.Threading.Tasks.Task<ValidationResult> ValidateAsync(WizardModel2.QueryValidationSettings vm, GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService evaluationSvc, bool stripSourceElements);
+    System.Threading.Tasks.Task<OperationResult> ValidateAsync(WizardModel2.QueryValidationSettings vm, GrapeCity.ActiveReports.Core.Rendering.IExpressionEvaluatorService evaluationSvc, bool stripSourceElements);
     IPackageService PackageService { get; }
     IDataSourceService SchemaProvider { get; }
     ISampleReportsProvider SampleReportsProvider { get; }
