@@ -89,9 +89,9 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return string.Empty;
 			}
 			string expression;
-			// Default aggregate uses the builder's default expression; any other aggregate is
+			// No aggregate (None) uses the builder's default expression; any other aggregate is
 			// wrapped as an aggregate call with a leading "=".
-			if (aggregate == AggregateType.Default)
+			if (aggregate == AggregateType.None)
 			{
 				expression = AggregationExpressionBuilder2.CreateDefaultExpression(fieldName, true);
 			}
