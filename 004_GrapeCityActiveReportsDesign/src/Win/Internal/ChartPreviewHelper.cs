@@ -18,6 +18,10 @@ using GrapeCity.ActiveReports.Layout;
 using GrapeCity.ActiveReports.PageReportModel;
 using GrapeCity.ActiveReports.Rendering.Text;
 using GrapeCity.Enterprise.Data.DataEngine.ExpressionEvaluation;
+using AxisType = GrapeCity.DataVisualization.Options.AxisType;
+using Plot = GrapeCity.ActiveReports.PageReportModel.DV.Plot;
+using ChartRenderer = GrapeCity.ActiveReports.Rendering.Components.DV.ChartRenderer;
+using FontHinting = GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi.FontHinting;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
@@ -35,7 +39,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
             {
                 try
                 {
-                    var chart = new GrapeCity.ActiveReports.Core.ReportItems.Chart.Definition.Chart
+                    var chart = new GrapeCity.ActiveReports.PageReportModel.DV.Chart
                     {
                         Name = "Chart",
                         Width = "3in",
@@ -45,22 +49,20 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                     {
                         Name = "plot1"
                     });
-                    chart.PlotArea.Axes.Add(new Axis()
-                    {
-                        Type = AxisType.Category,
-                        Plots = new Collection<string>() { "plot1" }
-                    });
-                    chart.PlotArea.Axes.Add(new Axis()
-                    {
-                        Type = AxisType.Value,
-                        Plots = new Collection<string>() { "plot1" }
-                    });
+                    var axisX = chart.CreateAxis();
+                    axisX.Type = AxisType.X;
+                    axisX.Plots = new Collection<string>() { "plot1" };
+                    chart.PlotArea.Axes.Add(axisX);
+                    var axisY = chart.CreateAxis();
+                    axisY.Type = AxisType.Y;
+                    axisY.Plots = new Collection<string>() { "plot1" };
+                    chart.PlotArea.Axes.Add(axisY);
 
                     // ApplyTemplate gets the single plot plus the category and value axes picked
                     // by type, so the two Axes.Add calls above must stay with one axis of each
                     // type.
-                    TemplateManager.ApplyTemplate(chart, chart.Plots.FirstOrDefault(), chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.Category),
-                        chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.Value), DvChartTemplateType.Column);
+                    TemplateManager.ApplyTemplate(chart, chart.Plots.FirstOrDefault(), chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.X),
+                        chart.PlotArea.Axes.FirstOrDefault(a => a.Type == AxisType.Y), DvChartTemplateType.Column);
 
                     // Size in pixels for a 300x300 bitmap; it is converted to twips below before
                     // rendering.
@@ -78,7 +80,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
                             {
                                 LineBreaking = configurationManager.GetLineBreaking(),
                                 FontHinting = configurationManager.IsTrueTypeFontHinting() ?
-                                    Drawing.Gdi.FontHinting.TrueType : Drawing.Gdi.FontHinting.Display,
+                                    FontHinting.TrueType : FontHinting.Default,
                             });
                             // Twips per pixel. At 96 DPI this is 1440 / 96 = 15, so the 300 px
                             // width becomes 4500 twips.

@@ -24,6 +24,7 @@ using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.FixedPage;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Infrastructure.ReportData;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Services.Data;
 using GrapeCity.ActiveReports.Design.DdrDesigner.Designers.DataSet;
+using NativeMethods = GrapeCity.ActiveReports.Design.DdrDesigner.NativeMethods;
 
 namespace GrapeCity.ActiveReports.Design.Win.Internal
 {
@@ -221,7 +222,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 
         #region got it
 
-        private static string GetAggregateForField(DataSchema2 schema, Field field)
+        private static string GetAggregateForField(DataSchemaResult schema, Field field)
         {
             // The schema is matched by DataField, not by the field name, ignoring case. A missing
             // schema or an unmatched field falls back to First.
