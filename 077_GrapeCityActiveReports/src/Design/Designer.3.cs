@@ -158,7 +158,7 @@ namespace GrapeCity.ActiveReports.Design
     {
       if (Report is PageReport pageReport)
       {
-        ReportItemWizardHelper.CreateReportItemUsingWizard(
+        DataBindingWizard.Services.ComponentWizards.ReportItemWizardFactory.CreateReportItemUsingWizard(
           _hostingServiceContainer, pageReport.Report, CleanResolvedCredentialCache, wizardType, wizardInfo,
           ReportType);
       }

@@ -1,3 +1,4 @@
+global using ItemCreationRequest = GrapeCity.ActiveReports.Design.DataBindingWizard.Settings.ReportItemWizardSettings;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;

@@ -1,4 +1,3 @@
-global using ItemCreationRequest = GrapeCity.ActiveReports.Design.Win.Internal.ReportItemCreationArgs2;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel.Design;

@@ -40,7 +40,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			Fields = new List<ISchemaField>( fields );
 			// None comes first so that "no grouping" is the top choice.
 			Fields.Insert( 0, NoneSchemaField.None );
-			GroupBy = ChartGroupingResolver.ResolveGrouping( assignedFields, fields, plotType );
+			GroupBy = GrapeCity.ActiveReports.Design.DataBindingWizard.ViewModels.Grouping.Chart.CategoryGroupingResolver.ResolveGrouping( assignedFields, fields, plotType );
 			// SortingOptions.Values needs a None entry; without one SortingValue stays null.
 			SortingValue = SortingValues.FirstOrDefault( option => option.SortingType == SortingType.None );
 		}

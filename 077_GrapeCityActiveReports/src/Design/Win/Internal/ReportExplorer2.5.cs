@@ -565,7 +565,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 		{
 			var uiService = GetService<IUIService>("Unable to retrieve UIService");
 			var report = PageReport.Report;
-			var styleSheetEditorForm = new StyleSheetEditorForm(PageReport, StyleSheetSource.Embedded, ExpressionInfo.EmptyString);
+			var styleSheetEditorForm = new StyleSheetEditorForm(report, StyleSheetSource.Embedded, ExpressionInfo.EmptyString);
 			if (uiService.ShowDialog(styleSheetEditorForm) == DialogResult.OK)
 			{
 				var embeddedStyleSheet = report.EmbeddedStyleSheets.FirstOrDefault(e => e.Name == styleSheetEditorForm.Value);
@@ -580,7 +580,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 			var embeddedStyleSheet = SelectedItem.Tag as EmbeddedStyleSheet;
 			var uiService = GetService<IUIService>("Unable to retrieve UIService");
 			var report = PageReport.Report;
-			var styleSheetEditorForm = new StyleSheetEditorForm(PageReport, StyleSheetSource.Embedded, embeddedStyleSheet.Name);
+			var styleSheetEditorForm = new StyleSheetEditorForm(report, StyleSheetSource.Embedded, embeddedStyleSheet.Name);
 			uiService.ShowDialog(styleSheetEditorForm);
 			StyleSheetDesigner.UpdateReport(report);
 		}

@@ -440,7 +440,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
                 }
                 // Rebuilt from the drop's own arguments, so the location used is the drop point.
                 DragDrop = new DragDropInfo(this, glyph, e, true);
-                ReportItemCreator reportItemBySmartTag = new ReportItemCreator(CreateDragDropInfoContext());
+                var reportItemBySmartTag = new DataBindingWizard.Services.Builders.ReportItemWizardHelper(new DataBindingWizard.Services.Builders.ItemInfoContextProviders.DragDropItemInfoContextProvider(DragDrop));
                 var designerHost = ViewModel.Designer.Component.Site.GetService(typeof(IDesignerHost)) as IDesignerHost;
                 var designerService = designerHost.GetService(typeof(IARDesignerService)) as IARDesignerService;
                 var wizardResult = reportItemBySmartTag.GetReportItemUsingWizard(designerHost, designerService);
@@ -483,7 +483,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
         /// Places the dragged item or data into the cell under the drop point. conductedItem, when
         /// not null, is used in place of a newly created item.
         /// </summary>
-        private void DropItemToCell(ReportItem conductedItem, ReportItemCreator.ReportItemWizardResult wizardResult)
+        private void DropItemToCell(ReportItem conductedItem, DataBindingWizard.Services.Builders.ReportItemWizardHelper.ReportItemWizardResult wizardResult)
         {
             var dragDrop = DragDrop;
             if (!dragDrop.Dragging || dragDrop.Effects == 0 || dragDrop.BehaviorService == null)
@@ -501,7 +501,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers.Tablix
             
             var isImage = DesignerUtilities.IsDataSuitableForImage(dragDrop.DataObjectNavigator);
             dragDrop = DragDrop;
-            var isDataSet = dragDrop.DataObjectNavigator != null && dragDrop.DataObjectNavigator.ObjectType == typeof(DataSet) && ReportItemCreator.IsValidDataObjectNavigator(dragDrop.DataObjectNavigator);
+            var isDataSet = dragDrop.DataObjectNavigator != null && dragDrop.DataObjectNavigator.ObjectType == typeof(DataSet) && DataBindingWizard.Services.Builders.ReportItemWizardHelper.IsValidDataObjectNavigator(dragDrop.DataObjectNavigator);
             dragDrop = DragDrop;
             // Report data counts as text unless it is an image, a data set, or a single embedded
             // image node.
