@@ -20,7 +20,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 		private ListBox listBox;
 		private System.ComponentModel.IContainer components;
 		private AdvancedComboBoxButton button;
-		private Panel panel;
+		private PopUpPanel panel;
 
 		internal ListBox InnerListBox
 		{
@@ -429,7 +429,7 @@ namespace GrapeCity.ActiveReports.Design.Controls
 			this.components = new System.ComponentModel.Container();
 			var resources = new System.ComponentModel.ComponentResourceManager(typeof(AdvancedCombobox));
 			this.button = new AdvancedComboBoxButton();
-			this.panel = new Panel();
+			this.panel = new PopUpPanel();
 			this.SuspendLayout();
 			// 
 			// button

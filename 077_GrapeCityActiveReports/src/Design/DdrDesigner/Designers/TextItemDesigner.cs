@@ -35,6 +35,7 @@ using static GrapeCity.ActiveReports.Design.DdrDesigner.Tools.DesignTextRenderer
 using GrapeCity.ActiveReports.Design.Tools;
 using GrapeCity.ActiveReports.Configuration;
 using GrapeCity.ActiveReports.Core.Rendering.Tools;
+using FontHinting = GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi.FontHinting;
 
 namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 {
@@ -1118,7 +1119,7 @@ namespace GrapeCity.ActiveReports.Design.DdrDesigner.Designers
 				var configurationManager = GlobalServices.Instance.EnsureConfigurationManager();
 				// Line breaking and hinting are read once here, so configuration changes made
 				// later do not reach an existing glyph.
-				_drawingFactory = new GcDrawingFactory(componentDesigner.FontsFactory, componentDesigner.MetricsProvider, configurationManager.GetLineBreaking(), configurationManager.IsTrueTypeFontHinting() ? FontHinting.Grid : FontHinting.Default);
+				_drawingFactory = new GcDrawingFactory(componentDesigner.FontsFactory, componentDesigner.MetricsProvider, configurationManager.GetLineBreaking(), configurationManager.IsTrueTypeFontHinting() ? FontHinting.TrueType : FontHinting.Default);
 			}
 
 			private TextItemDesigner ComponentDesigner => base.ComponentDesigner as TextItemDesigner;

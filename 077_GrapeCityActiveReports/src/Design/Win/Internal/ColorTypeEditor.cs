@@ -271,7 +271,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				return true;
 			}
 
-			object item = context.GetEditableItem(provider);
+			object item = DesignerServiceHelper.GetEditableItem(context, provider);
 			// Matches exact types only; subclasses of an allowed type are not accepted.
 			System.Type itemType = (item ?? context.Instance).GetType();
 			return visualizerAttribute.AllowTypes.Any(type => itemType == type);

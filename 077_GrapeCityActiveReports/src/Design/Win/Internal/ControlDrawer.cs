@@ -1177,7 +1177,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 					ImageConverterService = ImageConverterService.InstanceViewer,
 					LineBreaking = lineBreaking,
 #pragma warning disable CS0618 // Type or member is obsolete
-					FontHinting = SettingsExtensions.IsTrueTypeFontHinting(GlobalServices.Instance.EnsureConfigurationManager(null)) ? Gdi.FontHinting.IsTrueTypeFontHinting : Gdi.FontHinting.Default
+					FontHinting = SettingsExtensions.IsTrueTypeFontHinting(GlobalServices.Instance.EnsureConfigurationManager(null)) ? GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi.FontHinting.TrueType : GrapeCity.ActiveReports.Core.Document.Drawing.GcGdi.FontHinting.Default
 #pragma warning restore CS0618 // Type or member is obsolete
 				});
 
@@ -1214,7 +1214,7 @@ namespace GrapeCity.ActiveReports.Design.Win.Internal
 				{
 					g1.Renderer.Aliased = true;
 
-					var canvas = new GrapeCity.ActiveReports.Drawing.Core.GraphicsCanvas(g1, fontsFactory, new GrapeCity.ActiveReports.Drawing.Core.GraphicsCanvas.CanvasSettings
+					IDrawingCanvas canvas = new GrapeCity.ActiveReports.Drawing.Core.GraphicsCanvas(g1, fontsFactory, new GrapeCity.ActiveReports.Drawing.Core.GraphicsCanvas.CanvasSettings
 					{
 						LineBreaking = lineBreaking,
 					});
