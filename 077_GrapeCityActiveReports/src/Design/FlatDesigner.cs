@@ -26,8 +26,6 @@ namespace GrapeCity.ActiveReports.Design
 
 		public FlatDesigner() : base(ControlThemeManager.Instance)
 		{
-			// Registers the service globally before anything in this designer resolves it.
-			GlobalServices.Instance.ReplaceOrAddService(typeof(ActiveReportsServiceKey), new ActiveReportsServiceImpl());
 			(DesignerHost.GetService(typeof(ICommandsStateNotifier)) as ICommandsStateNotifier).CommandsStateChanged += CommandsStatusService_CommandsStateChanged;
 			// After a report loads or is cleared, the report itself is selected again so the
 			// property grid shows it.
